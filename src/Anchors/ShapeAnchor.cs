@@ -1,0 +1,99 @@
+using bgk;
+
+namespace Anchors
+{
+	/// <summary>
+	/// Places a shape by id, level and offset. The id is kept as 16 bits, so larger ids are
+	/// truncated.
+	/// </summary>
+	internal class ShapeAnchor
+	{
+		private int level;
+
+		private int offset;
+
+		private ushort shapeId;
+
+		internal ShapeAnchor(int shapeId)
+		{
+			this.shapeId = (ushort)shapeId;
+
+			level = 1;
+
+			// The default offset is id * 1024 + 1024, so id 2 gives 3072.
+			offset = shapeId * 1024 + 1024;
+		}
+
+		internal ShapeAnchor(int shapeId, int offset)
+		{
+			this.shapeId = (ushort)shapeId;
+
+			level = 1;
+
+			this.offset = offset;
+		}
+
+		internal void CopyFrom(ShapeAnchor source)
+		{
+			shapeId = source.shapeId;
+
+			offset = source.offset;
+
+			level = source.level;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal ushort get_ShapeId()
+		{
+			return shapeId;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int get_Level()
+		{
+			return level;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void set_Level(int value)
+		{
+			level = value;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int get_Offset()
+		{
+			return offset;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void set_Offset(int value)
+		{
+			offset = value;
+		}
+
+		/// <summary>
+		/// Moves level and offset by delta, then lets the owner's mapping replace the offset. A
+		/// result of -1 from usl keeps the shifted value.
+		/// </summary>
+		internal void Shift(BlockOwner owner, int delta)
+		{
+			level += delta;
+
+			offset += delta;
+
+			int mapped = owner.method_2().usl(shapeId, delta);
+
+			if (mapped != -1)
+			{
+				offset = mapped;
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int GetHeaderSize()
+		{
+			return 8;
+		}
+	}
+}

@@ -1,0 +1,96 @@
+using System.Text;
+
+namespace App.Caching.Formats
+{
+	/// <summary>
+	/// Sends each call to the modern or the classic writer. metadata.method_24() is checked on
+	/// every call rather than once, so both writers are built up front.
+	/// </summary>
+	internal class PageWriterRouter
+	{
+		private crp.fyo classicWriter;
+
+		private bmq.fzv modernWriter;
+
+		private Metadata7.Workbook2 metadata;
+
+		internal void FlushAll()
+		{
+			if (metadata.method_24())
+			{
+				modernWriter.angy();
+				return;
+			}
+			classicWriter.amrv();
+		}
+
+		internal void ClearAll()
+		{
+			if (metadata.method_24())
+			{
+				modernWriter.angz();
+				return;
+			}
+			classicWriter.amrw();
+		}
+
+		internal PageWriterRouter(Runtime2.Workbook2 workbook)
+		{
+			metadata = workbook.ldg();
+			classicWriter = new crp.fyo(workbook);
+			modernWriter = new bmq.fzv(workbook);
+		}
+
+		internal string GetText(Evaluation2.Cell cell)
+		{
+			if (metadata.method_24())
+			{
+				return modernWriter.anhb(cell);
+			}
+			return classicWriter.amry(cell);
+		}
+
+		/// <summary>
+		/// Single-block form of DecodeBlock; it passes -1 as the second index.
+		/// </summary>
+		internal string Decode(int index, byte[] data, int row, int column, bool isFormula)
+		{
+			return DecodeBlock(index, -1, data, row, column, isFormula);
+		}
+
+		internal string DecodeBlock(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
+		{
+			if (metadata.method_24())
+			{
+				return modernWriter.anhd(index, secondIndex, data, row, column, isFormula);
+			}
+			return classicWriter.amsa(index, secondIndex, data, row, column, isFormula);
+		}
+
+		internal void Render(StringBuilder builder, App.Charting.Expressions.FormulaNode node, int row, int column, bool isFormula)
+		{
+			if (metadata.method_24())
+			{
+				modernWriter.anhc(builder, node, row, column, isFormula);
+				return;
+			}
+			classicWriter.amsb(builder, node, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// Both branches use a fresh formatter, and only the flag differs: it is true on the
+		/// classic path.
+		/// </summary>
+		internal string Format(id.NameEntry entry)
+		{
+			Signatures.MemberRefFormatter formatter;
+			if (metadata.method_24())
+			{
+				formatter = new Signatures.MemberRefFormatter();
+				return formatter.FormatMemberReference(entry, false);
+			}
+			Signatures.MemberRefFormatter fallbackFormatter = new Signatures.MemberRefFormatter();
+			return fallbackFormatter.FormatMemberReference(entry, true);
+		}
+	}
+}

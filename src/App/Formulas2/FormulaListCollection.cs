@@ -1,0 +1,25 @@
+using System.Collections;
+
+namespace App.Formulas2 {
+	/// <summary>
+	/// A list of FormulaList entries owned by one sheet. Add appends an empty list and returns its
+	/// index.
+	/// </summary>
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class FormulaListCollection : System.Collections.CollectionBase {
+		internal global::Spreadsheet3.Sheet sheet;
+		internal FormulaListCollection(global::Spreadsheet3.Sheet worksheet) {
+			sheet = worksheet;
+		}
+
+		public btd.FormulaList this[int index] {
+			get { return (btd.FormulaList)InnerList[index]; }
+		}
+
+		public int Add() {
+			btd.FormulaList val = new btd.FormulaList();
+			InnerList.Add((object)val);
+			return InnerList.Count - 1;
+		}
+	}
+}

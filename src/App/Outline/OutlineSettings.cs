@@ -1,0 +1,54 @@
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using System.Web;
+using System.Management;
+using App.Tracking;
+
+
+namespace App.Outline
+{
+	internal class OutlineSettings
+	{
+		/// <summary>
+		/// ValueOne.Text picks the width. 0 gives 0, values above 1 give 25400, and anything else,
+		/// negatives included, gives 9525.
+		/// </summary>
+		internal int ComputeLineWidth(bwf.DrawingObject appInf)
+		{
+			int lineStyle = Converters2.EnumTextMapper.ParseInt(ValueOne.Text);
+			if (lineStyle == 0)
+			{
+				return 0;
+			}
+			if (lineStyle > 1)
+			{
+				return 25400;
+			}
+			return 9525;
+		}
+		
+		
+		/// <summary>
+		/// Copies into the existing TrackedValue objects, so all four must be set on both sides.
+		/// </summary>
+		internal void CopyFrom(OutlineSettings mCta)
+		{
+			ValueOne.CopyFrom(mCta.ValueOne);
+			ValueTwo.CopyFrom(mCta.ValueTwo);
+			ValueThree.CopyFrom(mCta.ValueThree);
+			ValueFour.CopyFrom(mCta.ValueFour);
+		}
+		
+
+		internal TrackedValue ValueOne;
+		
+	
+		internal TrackedValue ValueTwo;
+		
+	
+		internal TrackedValue ValueThree;
+		
+	
+		internal TrackedValue ValueFour;
+	}
+}

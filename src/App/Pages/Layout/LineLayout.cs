@@ -1,0 +1,268 @@
+using System.Collections;
+
+namespace App.Pages.Layout
+{
+	/// <summary>
+	/// Turns the runs of laid-out lines into text blocks in a drawing group. scales[0] and
+	/// scales[1] are separate factors; which one applies depends on orientation and alignment.
+	/// </summary>
+	internal class LineLayout
+	{
+		internal float pageWidth;
+
+		internal float pageHeight;
+
+		internal float lineWidth;
+
+		internal float margin;
+
+		internal rv.LineStyle horizontalAlignment;
+
+		internal rv.LineStyle verticalAlignment;
+
+		internal ArrayList Lines;
+
+		private double[] scales;
+
+		internal bool IsVertical;
+
+		internal App.Pages.Rendering.PageRenderer renderer;
+
+		private static System.Text.RegularExpressions.Regex firstPattern;
+
+		private static System.Text.RegularExpressions.Regex secondPattern;
+
+		static LineLayout()
+		{
+			firstPattern = new System.Text.RegularExpressions.Regex("PATTERN_1");
+			secondPattern = new System.Text.RegularExpressions.Regex("PATTERN_2");
+		}
+
+		/// <summary>
+		/// index counts runs that produced a block, hidden ones included. Null runs and empty text
+		/// do not advance it. It multiplies line.ppy to spread runs apart.
+		/// </summary>
+		internal void LayoutRuns(zw.DrawingGroup group)
+		{
+			for (int i = 0; i < Lines.Count; i++)
+			{
+				ain.dik line = (ain.dik)Lines[i];
+				int index = 0;
+				float x = line.ppv;
+				foreach (mw.dil run in line.ppr)
+				{
+					if (run == null)
+					{
+						continue;
+					}
+					System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.pqc.pqh.ngd());
+					// Values follow System.Drawing.FontStyle: Bold 1, Italic 2, Underline 4,
+					// Strikeout 8. For example, bold plus underline gives 5.
+					System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)((run.pqc.pqh.nez() ? 1 : 0) | (run.pqc.pqh.nex() ? 2 : 0) | (run.pqc.pqh.nfg() ? 8 : 0) | (run.pqc.pqh.nfq() != 0 ? 4 : 0));
+					// Writes back into the run, so the carriage return replacement persists after
+					// layout.
+					run.pqc.pqg = run.pqc.pqg.Replace('\r', ' ');
+					float left = 0f;
+					string text = run.pqc.pqg;
+					if (text.Length == 0)
+					{
+						continue;
+					}
+					float size;
+					wc.FontDescriptor font;
+					bls.TextBlock block;
+					if (IsVertical)
+					{
+						// The 0.1 floor keeps font creation valid for zero or negative sizes. For
+						// example, 10 × 0.75 = 7.5, and the 0.6 factor for either flag makes it
+						// 4.5.
+						size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[1]);
+						if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+						{
+							size *= 0.6f;
+						}
+						font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+						// Vertical runs are placed from the right edge, each later run ppy further
+						// left, with a fixed 2-unit inset.
+						left = lineWidth - (run.pqd + run.pqe) * (float)scales[1] - (float)index * line.ppy - 2f;
+						block = new bls.TextBlock(font, color, new System.Drawing.PointF(left, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+					}
+					else
+					{
+						left = line.ppv + run.pqd;
+						// Distributed and Right take x from the run offset and size fonts by
+						// scales[1]. Other alignments accumulate x and use scales[0].
+						if (verticalAlignment == rv.LineStyle.Distributed || verticalAlignment == rv.LineStyle.Right)
+						{
+							size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[1]);
+							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+							{
+								size *= 0.6f;
+							}
+							font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+							if (!(renderer is db.DocumentRenderer))
+							{
+								block.method_7((float)(run.pqe / run.pqf));
+							}
+							else
+							{
+								block.method_7(run.pqe * (float)(scales[0] - scales[1]) / (text.Length + 1));
+							}
+						}
+						else
+						{
+							size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[0]);
+							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+							{
+								size *= 0.6f;
+							}
+							font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+							block = new bls.TextBlock(font, color, new System.Drawing.PointF(x, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+							// The next run starts where this one ends. For example, width 40 at
+							// scale 0.5 moves x by 20.
+							x += run.pqe * (float)scales[0];
+							if (run.pqc != null && run.pqc.pqg.Length > 0)
+							{
+								if (renderer is db.DocumentRenderer)
+								{
+									// The width difference is spread over text length plus one.
+									// For example, (50 − 40) × 1.0 / (4 + 1) = 2.
+									block.method_7((float)((run.pqe - run.pqf) * scales[0] / ((double)run.pqc.pqg.Length + 1.0)));
+								}
+								else
+								{
+									block.method_7((float)(run.pqe / run.pqf));
+								}
+							}
+						}
+					}
+					block.por = run.pqc.pqh.nfq();
+					// Hidden runs create no block but still count in index, so they keep their
+					// spacing slot.
+					if (run.pqc.pqj != civ.dip.Hidden)
+					{
+						group.pqp(block);
+					}
+					index++;
+				}
+			}
+		}
+
+		private void ApplyHorizontalAlignment(cgd.LayoutContext context)
+		{
+			horizontalAlignment = context.method_7().kqa();
+			if (context.method_7().kpw() <= 0)
+			{
+				context.method_7().kpw();
+			}
+			if (context.method_7().kpw() == 0)
+			{
+				horizontalAlignment = context.method_7().kqa();
+			}
+		}
+
+		/// <summary>
+		/// For positive kpw, Top maps to Left and Bottom to Right; negative kpw reverses that. For
+		/// zero, Justify folds into Distributed and General into Left.
+		/// </summary>
+		private void ApplyVerticalAlignment(cgd.LayoutContext context)
+		{
+			verticalAlignment = context.method_15();
+			if (context.method_7().kpw() > 0)
+			{
+				switch (context.method_7().kqa())
+				{
+				case rv.LineStyle.Top:
+					verticalAlignment = rv.LineStyle.Left;
+					break;
+				case rv.LineStyle.Bottom:
+					verticalAlignment = rv.LineStyle.Right;
+					break;
+				default:
+					verticalAlignment = context.method_7().kqa();
+					break;
+				}
+				return;
+			}
+			if (context.method_7().kpw() < 0)
+			{
+				switch (context.method_7().kqa())
+				{
+				case rv.LineStyle.Top:
+					verticalAlignment = rv.LineStyle.Right;
+					break;
+				case rv.LineStyle.Bottom:
+					verticalAlignment = rv.LineStyle.Left;
+					break;
+				default:
+					verticalAlignment = context.method_7().kqa();
+					break;
+				}
+				return;
+			}
+			switch (verticalAlignment)
+			{
+			case rv.LineStyle.Justify:
+			case rv.LineStyle.Distributed:
+				verticalAlignment = rv.LineStyle.Distributed;
+				break;
+			case rv.LineStyle.General:
+				verticalAlignment = rv.LineStyle.Left;
+				break;
+			}
+		}
+
+		/// <summary>
+		/// Walks lines last to first, reducing each pps by the summed ppu of the lines after it.
+		/// With ppu 12 each, the third-from-last line shifts by 24.
+		/// </summary>
+		private void PositionLines(cgd.LayoutContext context)
+		{
+			float offset = 0f;
+			// Adds method_2 on every call, so a second call widens lineWidth again.
+			lineWidth += context.method_2();
+			for (int i = Lines.Count - 1; i >= 0; i--)
+			{
+				ain.dik line = (ain.dik)Lines[i];
+				line.pps -= offset;
+				offset += line.ppu;
+				switch (verticalAlignment)
+				{
+				case rv.LineStyle.Center:
+				case rv.LineStyle.CenterContinuous:
+					// For example, width 200 and text 120 give a start of 40.
+					line.ppv = (lineWidth - line.ppt) / 2f;
+					continue;
+				case rv.LineStyle.Distributed:
+					line.ppv = 1f;
+					// Converts pageWidth from 96 to 72 units per inch before scaling: 960 becomes
+					// 720.
+					lineWidth = pageWidth / 96f * 72f;
+					lineWidth *= (float)scales[0];
+					if (line.ppr.Count >= 2)
+					{
+						// Gap between runs. For example, (300 − 2 − 198) / (5 − 1) = 25. With one
+						// run, ppy keeps its earlier value.
+						line.ppy = (lineWidth - 2f - line.ppt) / (float)(line.ppr.Count - 1);
+					}
+					// The last line in the list gets no extra gap unless the gap is negative.
+					if (line.ppy >= 0f && i == Lines.Count - 1)
+					{
+						line.ppy = 0f;
+					}
+					continue;
+				case rv.LineStyle.Left:
+					line.ppv = 1f + context.method_2();
+					continue;
+				case rv.LineStyle.Right:
+					break;
+				default:
+					continue;
+				}
+				// Only Right reaches this line; every other case continues the loop.
+				line.ppv = lineWidth - line.ppt - 1f - context.method_2();
+			}
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using Pdf.Resources;
+
+namespace App.Pdf.ColorTables
+{
+    /// <summary>
+    /// Holds string entries. The count written always equals the number of entries added.
+    /// </summary>
+    class ColorTableObject : awn.NodeBase
+    {
+        private ResourceCache resources;
+        private box.StringListWriter entries;
+        internal ColorTableObject(adq.IDocumentContext source)
+            : base(source)
+        {
+            entries = new box.StringListWriter();
+            resources = new ResourceCache(source);
+        }
+        internal void AddEntry(string entry)
+        {
+            entries.Add(entry);
+
+        }
+        public override void WriteObject(aqw.ContentWriter writer)
+        {
+            writer.aeim(this);
+
+            writer.aekz();
+            writer.aelb("<NumberColorsInfo>", " #564");
+            writer.aelg("<NumberColors>", entries.Count);
+            writer.aekn(" #576");
+            entries.WriteStrings(writer);
+            writer.aekn(" #586");
+            writer.aekz();
+            // Resource dictionaries go inside this object's entry.
+            resources.WriteResourceDictionaries(writer);
+            writer.aela();
+            writer.aela();
+            writer.aein();
+            // The resource objects themselves are written after the entry closes.
+            resources.WriteResourceObjects(writer);
+        }
+        public ResourceCache GetDataObject()
+        {
+            return resources;
+        }
+    }
+}

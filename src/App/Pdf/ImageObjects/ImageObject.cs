@@ -1,0 +1,64 @@
+using App.Pdf.ColorTables;
+
+namespace App.Pdf.ImageObjects
+{
+    /// <summary>
+    /// Writes its own entry, then the color table and the flag object. Under PdfA compliance it
+    /// also writes two more objects taken from the context.
+    /// </summary>
+    class ImageObject : awn.NodeBase
+    {
+        private ColorTableObject colorTable;
+        private aho.fxz imageFlags;
+
+        internal ImageObject(adq.IDocumentContext source)
+            : base(source)
+        {
+            aeid = source;
+            colorTable = new ColorTableObject(source);
+            imageFlags = new aho.fxz(source);
+        }
+
+        override public void WriteObject(aqw.ContentWriter writer)
+        {
+            writer.aeim(this);
+
+            writer.aekz();
+            writer.aelb("<UnlzwInfo>", " #513");
+            writer.aelb("<ColorMapInfo>", colorTable.method_1());
+            // The transparency entries are written only when method_2 returns false.
+            if (!imageFlags.method_2())
+            {
+                writer.aelb("<TransparentColorInfo>", " #525");
+                writer.aelb("<TransparentColorIndex>", imageFlags.method_3());
+            }
+            if (aeid.method_1().aenw() == cbk.ComplianceLevel.PdfA)
+            {
+                writer.aelb("<BlaaInfo>", aeid.method_4().method_1());
+                writer.aekn(" #537");
+                writer.aekn(aeid.method_5().method_1());
+                writer.aekn(" #549");
+            }
+            writer.aela();
+            writer.aein();
+
+            colorTable.WriteObject(writer);
+            imageFlags.amka(writer);
+            // This repeats the PdfA test above, so the objects written here match the ones
+            // referenced in the entry.
+            if (aeid.method_1().aenw() == cbk.ComplianceLevel.PdfA)
+            {
+                aeid.method_4().WriteObject(writer);
+                aeid.method_5().WriteObject(writer);
+            }
+        }
+        internal ColorTableObject GetColorTable()
+        {
+            return colorTable;
+        }
+        internal aho.fxz GetImageFlags()
+        {
+            return imageFlags;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace App.Records
+{
+	internal class Mask
+	{
+		internal ushort Bits;
+
+		internal string Label;
+
+		internal Sessions.TreeItem Source;
+
+		internal Mask(Sessions.TreeItem source)
+		{
+			Source = source;
+			Bits = 1;
+		}
+
+		internal void CopyFrom(Mask other)
+		{
+			Label = other.Label;
+			Bits = other.Bits;
+		}
+
+		[global::System.Runtime.CompilerServices.SpecialName]
+		internal short BitCount()
+		{
+			if (Bits == 1)
+			{
+				return 1;
+			}
+			if (Bits == 0)
+			{
+				return 0;
+			}
+			int count = 0;
+			for (int i = 0; i < 16; i++)
+			{
+				count += Bits >> i & 1;
+			}
+			return (short)count;
+		}
+	}
+}

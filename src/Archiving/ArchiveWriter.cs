@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+namespace Archiving
+{
+	/// <summary>
+	/// Writes zip entries to the output stream; the constructor selects CompressionMethod.None.
+	/// </summary>
+	internal class ArchiveWriter
+	{
+		private readonly kq.WriteOptions zipStream;
+		internal ArchiveWriter(System.IO.Stream output)
+		{
+			this.zipStream = new kq.WriteOptions(output);
+			this.zipStream.method_10(afz.CompressionMethod.None);
+		}
+		internal void AddEntry(string name, System.IO.Stream source)
+		{
+			ld.ArchiveEntry entry = this.zipStream.rdm(name);
+			// Entries are stamped with local time.
+			entry.method_5(System.DateTime.Now);
+			byte[] array = new byte[1024];
+			int read;
+			// Copies source from its current position in 1024-byte pieces until Read returns 0;
+			// that last pass writes zero bytes.
+			do
+			{
+				read = source.Read(array, 0, array.Length);
+				this.zipStream.Write(array, 0, read);
+			}
+			while (read > 0);
+			this.zipStream.Flush();
+			this.zipStream.rdr();
+		}
+		public void Finish()
+		{
+			this.zipStream.Flush();
+			this.zipStream.rdq();
+		}
+		public void SetCompressionLevel(int level)
+		{
+			this.zipStream.method_6((cbx.CompressionLevel)level);
+		}
+	}
+}

@@ -1,0 +1,358 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using ayg;
+using cpn;
+using mi;
+using Rendering2;
+using bjf;
+using bxq;
+using Presets;
+using Graphics2;
+using Diagram;
+
+namespace ArrowShapes3
+{
+	/// <summary>
+	/// Draws the ribbon shape from the static vertex, segment and formula tables below. Every
+	/// instance shares that geometry; only the three adjust values differ per shape.
+	/// </summary>
+	internal class ArrowCalloutShape : ShapeBase
+	{
+		/// <summary>
+		/// The defaults 5400, 5400 and 18900 apply until a draw finds shape options. Once options
+		/// have been read, the stored values are replaced, and a later draw with no options keeps
+		/// the last values rather than returning to these.
+		/// </summary>
+		internal ArrowCalloutShape(RenderContext printer, float left, float top, Shape element) : base(printer, left, top, element)
+		{
+			this.adjustValues = new int[]
+			{
+				5400,
+				5400,
+				18900
+			};
+		}
+
+		internal override void DrawArrowCallout()
+		{
+			int left = (int)ihl.GetLeft();
+			int top = (int)ihl.GetTop();
+			int width = (int)ihl.GetWidth();
+			int height = (int)ihl.GetHeight();
+			RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
+			ihh.imethod_54();
+			ihh.imethod_55(SmoothingMode.AntiAlias);
+			int adjust1 = 0;
+			int adjust2 = 0;
+			int adjust3 = 0;
+			// Option ids 327, 328 and 329 feed the first, second and third adjust value. Any slot
+			// without a matching option takes its default.
+			if (ihl.selection.iil.Count > 0)
+			{
+				int count = ihl.selection.iil.Count;
+				// A single option is matched by id alone. 327 and 328 go to their own slots, and
+				// any other id, not only 329, is taken as the third value.
+				if (count != 1)
+				{
+					// Two options are recognised only in ascending id order, such as 327 then 329.
+					// The pair decides which slot is left to its default.
+					if (count != 2)
+					{
+						// Three options are read by position, not by id, so they must arrive as
+						// first, second, third. Four or more are ignored and all three defaults
+						// are used.
+						if (count != 3)
+						{
+							adjust1 = 5400;
+							adjust2 = 5400;
+							adjust3 = 18900;
+						}
+						else
+						{
+							// Convert.ToInt32 throws on a value outside the int range or on text
+							// that is not a number, which ends the draw.
+							adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+							adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).iio());
+						}
+					}
+					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
+					{
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust3 = 18900;
+					}
+					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+					{
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+						adjust2 = 5400;
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+					}
+					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+					{
+						adjust1 = 5400;
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+					}
+				}
+				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
+				{
+					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust2 = 5400;
+					adjust3 = 18900;
+				}
+				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
+				{
+					adjust1 = 5400;
+					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust3 = 18900;
+				}
+				else
+				{
+					adjust1 = 5400;
+					adjust2 = 5400;
+					adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+				}
+				// The values are written back to the instance, so later draws with no options
+				// reuse them (see the constructor).
+				ArrowCalloutShape shape = this;
+				int[] values = new int[3];
+				values[0] = adjust1;
+				values[1] = adjust2;
+				values[2] = adjust3;
+				shape.adjustValues = values;
+			}
+			// The tables are static and shared by every ArrowCalloutShape, so changing an entry
+			// changes every instance. Only adjustValues belongs to a single shape.
+			ShapeDefinition definition = new ShapeDefinition(vertices, segments, formulas, adjustValues, textRectangles, 21600, 21600, 10800, 10800, connectionPoints);
+			if (ihl.GetLineStyle().method_5())
+			{
+				ihl.GetLineStyle().method_3(Color.White);
+			}
+			ShapeRenderer renderer;
+			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().igs(), ihl.GetOutlineStyle().igx(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
+			renderer.Draw(ihh, ihl, rect);
+			base.vmethod_4();
+		}
+
+		/// <summary>
+		/// This builds the shared tables once per type. Each array is sized exactly to the entries
+		/// assigned to it, so enlarging one without filling the new slots leaves default entries in
+		/// the table.
+		/// </summary>
+		static ArrowCalloutShape()
+		{
+			// Point 2 is the literal bottom centre (10800, 21600). ArrowCalloutVariantShape puts
+			// its literal connection at the top instead, at (10800, 0).
+			Point[] connections = new Point[4];
+			connections[0] = new Point(10800, -2147483552);
+			connections[1] = new Point(2700, -2147483560);
+			connections[2] = new Point(10800, 21600);
+			connections[3] = new Point(18900, -2147483560);
+			ArrowCalloutShape.connectionPoints = connections;
+			TextRectangle[] rects = new TextRectangle[1];
+			rects[0] = new TextRectangle(-2147483643, -2147483564, -2147483632, -2147483555);
+			ArrowCalloutShape.textRectangles = rects;
+			// Entries 0 to 77 match ArrowCalloutVariantShape's formula table entry for entry,
+			// except that this table names 1103 and 1102 where that one names 329 and 328. Entries
+			// 78 to 96 exist only here.
+			PathCommand[] commands = new PathCommand[97];
+			commands[0] = new PathCommand(24576, 1103, 1061, 0);
+			commands[1] = new PathCommand(8193, 327, 1, 3);
+			commands[2] = new PathCommand(24576, 1024, 1063, 0);
+			commands[3] = new PathCommand(8193, 327, 2, 3);
+			commands[4] = new PathCommand(40960, 1030, 0, 1072);
+			commands[5] = new PathCommand(8192, 327, 0, 0);
+			commands[6] = new PathCommand(24576, 1053, 1061, 0);
+			commands[7] = new PathCommand(24576, 1053, 1102, 0);
+			commands[8] = new PathCommand(8192, 327, 2700, 0);
+			commands[9] = new PathCommand(24576, 1081, 1102, 0);
+			commands[10] = new PathCommand(40960, 1033, 0, 1082);
+			commands[11] = new PathCommand(8192, 1063, 21600, 0);
+			commands[12] = new PathCommand(57345, 1086, 1086, 1071);
+			commands[13] = new PathCommand(24576, 1042, 1088, 0);
+			commands[14] = new PathCommand(32768, 21600, 0, 1025);
+			commands[15] = new PathCommand(32768, 21600, 0, 1027);
+			commands[16] = new PathCommand(32768, 21600, 0, 327);
+			commands[17] = new PathCommand(32768, 21600, 0, 1032);
+			commands[18] = new PathCommand(24576, 1036, 1061, 0);
+			commands[19] = new PathCommand(8192, 327, 900, 0);
+			commands[20] = new PathCommand(24576, 1031, 1093, 0);
+			commands[21] = new PathCommand(8192, 327, 1800, 0);
+			commands[22] = new PathCommand(24576, 1048, 1100, 0);
+			commands[23] = new PathCommand(8192, 327, 2700, 0);
+			commands[24] = new PathCommand(24576, 1097, 1102, 0);
+			commands[25] = new PathCommand(24576, 1048, 1061, 0);
+			commands[26] = new PathCommand(32768, 21600, 0, 1043);
+			commands[27] = new PathCommand(32768, 21600, 0, 1045);
+			commands[28] = new PathCommand(32768, 21600, 0, 1047);
+			commands[29] = new PathCommand(57345, 1069, 1069, 1071);
+			commands[30] = new PathCommand(8193, 1091, 2, 3);
+			commands[31] = new PathCommand(24576, 1053, 1094, 0);
+			commands[32] = new PathCommand(8193, 1092, 1, 3);
+			commands[33] = new PathCommand(32768, 21600, 0, 1056);
+			commands[34] = new PathCommand(32768, 21600, 0, 1054);
+			commands[35] = new PathCommand(24576, 1102, 1055, 0);
+			commands[36] = new PathCommand(8192, 1102, 0, 0);
+			commands[37] = new PathCommand(32768, 21600, 0, 1062);
+			commands[38] = new PathCommand(24576, 1102, 1103, 0);
+			commands[39] = new PathCommand(24577, 1064, 1065, 1);
+			commands[40] = new PathCommand(16385, 10800, 1066, 1);
+			commands[41] = new PathCommand(8192, 1067, 0, 1);
+			commands[42] = new PathCommand(24577, 1103, 1, 5400);
+			commands[43] = new PathCommand(32768, 1, 0, 1068);
+			commands[44] = new PathCommand(8193, 1025, 1, 10800);
+			commands[45] = new PathCommand(32768, 1, 0, 1070);
+			commands[46] = new PathCommand(8193, 327, 1, 10800);
+			commands[47] = new PathCommand(32769, 1, 1, 1103);
+			commands[48] = new PathCommand(24577, 1073, 1074, 1);
+			commands[49] = new PathCommand(24577, 1075, 1066, 1);
+			commands[50] = new PathCommand(40960, 1069, 0, 1076);
+			commands[51] = new PathCommand(32768, 10800, 0, 327);
+			commands[52] = new PathCommand(32768, 1, 0, 1077);
+			commands[53] = new PathCommand(8193, 1027, 1, 10800);
+			commands[54] = new PathCommand(57345, 1079, 1079, 1071);
+			commands[55] = new PathCommand(32768, 1, 0, 1080);
+			commands[56] = new PathCommand(8193, 1032, 1, 10800);
+			commands[57] = new PathCommand(24576, 1078, 1061, 0);
+			commands[58] = new PathCommand(24577, 1083, 1084, 1);
+			commands[59] = new PathCommand(24577, 1085, 1066, 1);
+			commands[60] = new PathCommand(40960, 1079, 0, 1069);
+			commands[61] = new PathCommand(32768, 10800, 0, 1032);
+			commands[62] = new PathCommand(32768, 1, 0, 1087);
+			commands[63] = new PathCommand(1, 2700, 1, 10800);
+			commands[64] = new PathCommand(8193, 1102, 1, 2);
+			commands[65] = new PathCommand(32768, 1, 0, 1090);
+			commands[66] = new PathCommand(8193, 1054, 1, 10800);
+			commands[67] = new PathCommand(8192, 327, 5400, 0);
+			commands[68] = new PathCommand(8192, 327, 21600, 0);
+			commands[69] = new PathCommand(24577, 1073, 1, -12);
+			commands[70] = new PathCommand(24577, 1073, 1095, 1);
+			commands[71] = new PathCommand(40960, 1089, 0, 1069);
+			commands[72] = new PathCommand(8193, 1043, 1, 10800);
+			commands[73] = new PathCommand(57345, 1098, 1098, 1071);
+			commands[74] = new PathCommand(32768, 1, 0, 1099);
+			commands[75] = new PathCommand(8193, 1047, 1, 10800);
+			commands[76] = new PathCommand(24577, 1101, 1066, -12);
+			commands[77] = new PathCommand(32768, 10800, 0, 1047);
+			commands[78] = new PathCommand(32768, 21600, 0, 328);
+			commands[79] = new PathCommand(32768, 21600, 0, 329);
+			commands[80] = new PathCommand(32768, 21600, 0, 1024);
+			commands[81] = new PathCommand(32768, 21600, 0, 1026);
+			commands[82] = new PathCommand(32768, 21600, 0, 1028);
+			commands[83] = new PathCommand(32768, 21600, 0, 1030);
+			commands[84] = new PathCommand(32768, 21600, 0, 1031);
+			commands[85] = new PathCommand(32768, 21600, 0, 1033);
+			commands[86] = new PathCommand(32768, 21600, 0, 1034);
+			commands[87] = new PathCommand(32768, 21600, 0, 1035);
+			commands[88] = new PathCommand(32768, 21600, 0, 1037);
+			commands[89] = new PathCommand(32768, 21600, 0, 1044);
+			commands[90] = new PathCommand(32768, 21600, 0, 1046);
+			commands[91] = new PathCommand(32768, 21600, 0, 1048);
+			commands[92] = new PathCommand(32768, 21600, 0, 1049);
+			commands[93] = new PathCommand(32768, 21600, 0, 1053);
+			commands[94] = new PathCommand(32768, 21600, 0, 1055);
+			commands[95] = new PathCommand(32768, 21600, 0, 1059);
+			commands[96] = new PathCommand(32768, 21600, 0, 1060);
+			ArrowCalloutShape.formulas = commands;
+			// This is identical to ArrowCalloutVariantShape's segment list, and a change here does
+			// not carry over to it.
+			ArrowCalloutShape.segments = new ushort[]
+			{
+			8193,
+			2,
+			8193,
+			2,
+			24576,
+			32768,
+			8193,
+			2,
+			8193,
+			2,
+			24576,
+			32768,
+			8193,
+			2,
+			24576,
+			32770,
+			8193,
+			2,
+			24576,
+			32770,
+			8194,
+			1,
+			8194,
+			1,
+			24576,
+			32768
+			};
+			// The literal coordinates are the vertical mirror of ArrowCalloutVariantShape's.
+			// Points 8 and 19 have y = 0 here and 21600 there, and points 36 to 38 have y = 21600
+			// here and 0 there.
+			Point[] points = new Point[49];
+			points[0] = new Point(0, -2147483568);
+			points[1] = new Point(-2147483647, -2147483567);
+			points[2] = new Point(-2147483645, -2147483566);
+			points[3] = new Point(-2147483643, -2147483565);
+			points[4] = new Point(-2147483643, -2147483564);
+			points[5] = new Point(-2147483640, -2147483563);
+			points[6] = new Point(-2147483643, -2147483562);
+			points[7] = new Point(-2147483647, -2147483561);
+			points[8] = new Point(0, 0);
+			points[9] = new Point(2700, -2147483560);
+			points[10] = new Point(0, -2147483568);
+			points[11] = new Point(21600, -2147483568);
+			points[12] = new Point(-2147483634, -2147483567);
+			points[13] = new Point(-2147483633, -2147483566);
+			points[14] = new Point(-2147483632, -2147483565);
+			points[15] = new Point(-2147483632, -2147483564);
+			points[16] = new Point(-2147483631, -2147483563);
+			points[17] = new Point(-2147483632, -2147483562);
+			points[18] = new Point(-2147483634, -2147483561);
+			points[19] = new Point(21600, 0);
+			points[20] = new Point(18900, -2147483560);
+			points[21] = new Point(21600, -2147483568);
+			points[22] = new Point(-2147483643, -2147483564);
+			points[23] = new Point(-2147483629, -2147483559);
+			points[24] = new Point(-2147483627, -2147483558);
+			points[25] = new Point(-2147483625, -2147483557);
+			points[26] = new Point(-2147483625, -2147483556);
+			points[27] = new Point(-2147483643, -2147483564);
+			points[28] = new Point(-2147483632, -2147483564);
+			points[29] = new Point(-2147483622, -2147483559);
+			points[30] = new Point(-2147483621, -2147483558);
+			points[31] = new Point(-2147483620, -2147483557);
+			points[32] = new Point(-2147483620, -2147483556);
+			points[33] = new Point(-2147483632, -2147483564);
+			points[34] = new Point(-2147483643, -2147483555);
+			points[35] = new Point(-2147483618, -2147483554);
+			points[36] = new Point(-2147483616, 21600);
+			points[37] = new Point(10800, 21600);
+			points[38] = new Point(-2147483615, 21600);
+			points[39] = new Point(-2147483614, -2147483554);
+			points[40] = new Point(-2147483632, -2147483555);
+			points[41] = new Point(-2147483632, -2147483564);
+			points[42] = new Point(-2147483614, -2147483553);
+			points[43] = new Point(-2147483615, -2147483552);
+			points[44] = new Point(10800, -2147483552);
+			points[45] = new Point(-2147483616, -2147483552);
+			points[46] = new Point(-2147483618, -2147483553);
+			points[47] = new Point(-2147483643, -2147483564);
+			points[48] = new Point(-2147483643, -2147483555);
+			ArrowCalloutShape.vertices = points;
+		}
+
+		private static readonly Point[] connectionPoints;
+
+		private static TextRectangle[] textRectangles;
+
+		private int[] adjustValues;
+
+		private static readonly PathCommand[] formulas;
+
+		private static readonly ushort[] segments;
+
+		private static readonly Point[] vertices;
+	}
+}

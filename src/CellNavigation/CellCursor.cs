@@ -1,0 +1,229 @@
+using System.Collections;
+using App.Sequencing;
+using ary;
+using bap;
+using bgj;
+using Evaluation2;
+using hn;
+using mn;
+using Spreadsheet.Cells2;
+using uj;
+using Writers;
+
+
+namespace CellNavigation
+{
+	/// <summary>
+	/// Walks rows and cells in ascending order. Rows and cells with no stored entry are returned as
+	/// shared placeholder objects.
+	/// </summary>
+	internal class CellCursor : CellSourceBase
+	{
+		public virtual EventList NextRow()
+		{
+			int rowIndex = 0;
+			EventList row = null;
+			bool advanceCells = true;
+			if (!FeatureFlags.atbg(13412))
+			{
+				rowIndex = reader.gxm();
+				if (rowIndex < 0 || rowIndex > maxRow) return null;
+				// Row indexes must arrive in strictly increasing order because the row enumerator
+				// only moves forward.
+				if (rowIndex <= lastRow) throw new FormulaException(ErrorCode.OutOfOrder, FeatureFlags.atbh(263388));
+				if (nextRow != null)
+				{
+					if (rowIndex == nextRow.TrackIndex())
+					{
+						row = nextRow;
+					}
+					else if (rowIndex > nextRow.TrackIndex())
+					{
+						// Skips stored rows below the requested index. The first row at or past it
+						// stays in nextRow as lookahead for later calls.
+						while (rowEnumerator.MoveNext())
+						{
+							nextRow = (EventList)rowEnumerator.Current;
+							int trackIndex = nextRow.TrackIndex();
+							if (trackIndex > rowIndex)
+							{
+								break;
+							}
+							if (trackIndex == rowIndex)
+							{
+								row = nextRow;
+								break;
+							}
+						}
+					}
+					if (row != null)
+					{
+						// Keeps one row of lookahead so the next request can be matched without
+						// enumerating again.
+						if (rowEnumerator.MoveNext())
+						{
+							nextRow = (EventList)rowEnumerator.Current;
+						}
+						else
+						{
+							nextRow = null;
+						}
+						cellEnumerator = row.GetEnumerator();
+					}
+				}
+				advanceCells = row != null;
+			}
+			if (advanceCells)
+			{
+				if (cellEnumerator.MoveNext())
+				{
+					nextCell = (Cell)cellEnumerator.Current;
+					nextColumn = nextCell.GetColumn();
+				}
+				else
+				{
+					cellEnumerator = null;
+					nextCell = null;
+					nextColumn = -1;
+				}
+			}
+			// Every gap reuses the one emptyRow, so a returned placeholder is only valid until the
+			// next call.
+			if (row == null)
+			{
+				emptyRow.ResetDefaults();
+				emptyRow.SetTrackIndex(rowIndex);
+				row = emptyRow;
+				cellEnumerator = null;
+				nextCell = null;
+				nextColumn = -1;
+			}
+			// A new row restarts column ordering and makes the first empty cell recompute
+			// referenceIndex.
+			lastColumn = -1;
+			referenceIndex = -1;
+			emptyCell.rowInfo = row;
+			emptyCell.SetRow((ushort)rowIndex);
+			reader.aete(row);
+			return row;
+		}
+
+
+		public virtual Cell NextCell()
+		{
+			int columnIndex = 0;
+			Cell cell = null;
+			bool advanceCells = true;
+			if (!FeatureFlags.atbg(13416))
+			{
+				columnIndex = reader.gxn();
+				if (columnIndex < 0 || columnIndex > maxColumn) return null;
+				// Columns follow the same strictly increasing rule within a row.
+				if (columnIndex <= lastColumn) throw new FormulaException(ErrorCode.OutOfOrder, FeatureFlags.atbh(263474));
+				if (nextColumn > -1)
+				{
+					if (columnIndex == nextColumn)
+					{
+						cell = nextCell;
+					}
+					else if (columnIndex > nextColumn)
+					{
+						while (cellEnumerator.MoveNext())
+						{
+							nextCell = (Cell)cellEnumerator.Current;
+							nextColumn = nextCell.GetColumn();
+							int column = nextColumn;
+							if (column > columnIndex)
+							{
+								break;
+							}
+							if (column == columnIndex)
+							{
+								cell = nextCell;
+								break;
+							}
+						}
+					}
+				}
+				advanceCells = cell != null;
+			}
+			if (advanceCells)
+			{
+				if (cellEnumerator.MoveNext())
+				{
+					nextCell = (Cell)cellEnumerator.Current;
+					nextColumn = nextCell.GetColumn();
+				}
+				else
+				{
+					nextCell = null;
+					nextColumn = -1;
+				}
+			}
+			// emptyCell is shared, so its column and flags are overwritten on every gap.
+			if (cell == null)
+			{
+				cell = emptyCell;
+				emptyCell.SetColumnIndex(columnIndex);
+				emptyCell.isRelative = reader.aetg();
+				// Computed at most once per row and cached until NextRow sets it back to -1.
+				if (referenceIndex < 0)
+				{
+					if (emptyCell.rowInfo is ExportFilter)
+					{
+						referenceIndex = emptyCell.rowInfo.Channel();
+					}
+					else
+					{
+						referenceIndex = visitor.tyy(emptyCell.rowInfo.Channel());
+					}
+				}
+				emptyCell.referenceIndex = referenceIndex;
+			}
+			reader.aetf(cell);
+			return cell;
+		}
+
+
+		private readonly int maxRow;
+
+
+		private readonly short maxColumn;
+
+
+		private IEnumerator rowEnumerator;
+
+
+		private IEnumerator cellEnumerator;
+
+
+		private ConfigSection reader;
+
+
+		private ExportFilter emptyRow;
+
+
+		private ExtendedCell emptyCell;
+
+
+		private EventList nextRow;
+
+
+		private Cell nextCell;
+
+
+		private int nextColumn;
+
+
+		private int lastRow;
+
+
+		private int lastColumn;
+
+
+		private CellVisitor visitor;
+
+
+		private int referenceIndex;
+	}
+}

@@ -1,0 +1,761 @@
+using System ;
+using System.Drawing ;
+using System.Drawing.Text ;
+using System.Collections ;
+
+using ChartArea = l.ChartArea ;
+using ChartSeries = age.ChartSeries ;
+using SeriesCollection = App.Charting4.SeriesCollection ;
+using RenderContext = Graphics2.RenderContext ;
+using ChartType = Stacking.ChartType ;
+using AxisGroup = AxisRoles.AxisGroup ;
+using FeatureFlags = Config2.FeatureFlags ;
+
+namespace Charting11
+{
+	internal partial class AxisScaleHelper
+	{
+		#region methods
+
+		/// <summary>
+		/// 차트를 그립니다.
+		/// </summary>
+		/// <param name="chartArea">차트 영역</param>
+		internal static void DrawChart(ChartArea chartArea)
+		{
+			if(!FeatureFlags.atbg(8116))return;
+			if(!chartArea.ylq)yyl(chartArea);
+			// The current hint is captured before any AntiAlias switch, so each switch below can
+			// restore it. Each switch and its restore test the same condition.
+			TextRenderingHint textHint = chartArea.imethod_0().imethod_56();
+			App.Charting.Trendlines.TrendlineRenderer.CalculateAllTrendlines(chartArea);
+			RenderContext graphics = chartArea.imethod_0();
+			SeriesCollection seriesList = chartArea.method_7();
+
+			// Nothing is drawn when there are no series or every series has zero points.
+			if(chartArea.method_7().Count == 0 || GetMaxPointCount(chartArea.method_7().GetInnerList()) == 0)
+			{
+				//No chart is made.
+			}
+			else
+			{
+				SeriesCollection primarySeries = new SeriesCollection(chartArea);
+				SeriesCollection secondarySeries = new SeriesCollection(chartArea);
+
+				foreach(ChartSeries series in seriesList)
+				{
+					if(series.method_21() == AxisGroup.XAxis)
+					{
+						primarySeries.AddSeries(series);
+					}
+					else
+					{
+						secondarySeries.AddSeries(series);
+					}
+				}
+
+				// This reads the first primary series; ValidateSeries returns its error text when
+				// the chart has none.
+				ChartSeries firstSeries = primarySeries.SeriesAt(0);
+				// A placeholder column series stands in when there are no secondary series. Every
+				// secondary-axis query below then has a non-null series to read.
+				ChartSeries firstSecondary = new ChartSeries(chartArea, null, ChartType.Column);
+				if(secondarySeries.Count > 0)firstSecondary = (ChartSeries)secondarySeries[0];
+
+				bool isPrimaryFixed = IsSpecialSeriesType(firstSeries.method_22());
+				bool isSecondaryFixed = IsSpecialSeriesType(firstSecondary.method_22());
+				int primaryPointCount = GetMaxPointCount(primarySeries.GetInnerList());
+				int secondaryPointCount = GetMaxPointCount(secondarySeries.GetInnerList());
+
+				bool skipSeriesLayout = chartArea.method_8().yrd();
+
+				// Tested on the original Type, not method_22, so only Pie and PieOfPie take the
+				// yqu path here.
+				if(firstSeries.Type != ChartType.Pie && firstSeries.Type != ChartType.PieOfPie)
+					caq.ChartDrawing.zea(graphics, chartArea.method_8());
+				else
+					chartArea.method_8().yqu();
+
+				// Read after the call above, which receives the same method_8() object whose yqa
+				// is used for all positions below.
+				System.Drawing.Rectangle plotRect = chartArea.method_8().yqa;
+				// The value-cross position is computed along both X and Y for each group.
+				// Horizontal bar layouts and trendlines use crossX, while all other chart types
+				// use crossY.
+				float primaryCrossX = ComputeValueCrossPosition(chartArea.method_9(), plotRect.X, plotRect.Width, isPrimaryFixed);
+				double primaryCrossValue = chartArea.method_9().CrossAt;
+				float secondaryCrossX = ComputeValueCrossPosition(chartArea.method_10(), plotRect.X, plotRect.Width, isSecondaryFixed);
+				double secondaryCrossValue = chartArea.method_10().CrossAt;
+				float primaryCrossY = ComputeValueCrossPosition(chartArea.method_9(), plotRect.Y, plotRect.Height, isPrimaryFixed);
+				float secondaryCrossY = ComputeValueCrossPosition(chartArea.method_10(), plotRect.Y, plotRect.Height, isSecondaryFixed);
+				float primaryCategoryY = ComputeCategoryCrossPosition(chartArea.method_1(), plotRect.Y, plotRect.Height, isPrimaryFixed, primarySeries);
+
+				float secondaryCategoryY = ComputeCategoryCrossPosition(chartArea.method_2(), plotRect.Y, plotRect.Height, isSecondaryFixed, secondarySeries);
+
+				float primaryCategoryX = 0;
+				float secondaryCategoryX = 0;
+
+				// Bubble and scatter plot numeric X values, so their category axis is positioned
+				// like a value axis, with the fixed flag inverted.
+				if(firstSeries.method_22() != ChartType.Bubble && firstSeries.method_22() != ChartType.Scatter)
+					primaryCategoryX = ComputeCategoryCrossPosition(chartArea.method_1(), plotRect.X, plotRect.Width, isPrimaryFixed, primarySeries);
+				else
+					primaryCategoryX = ComputeValueCrossPosition(chartArea.method_1(), plotRect.X, plotRect.Width, !isPrimaryFixed);
+
+				if(firstSecondary.method_22() != ChartType.Bubble && firstSecondary.method_22() != ChartType.Scatter)
+					secondaryCategoryX = ComputeCategoryCrossPosition(chartArea.method_2(), plotRect.X, plotRect.Width, isSecondaryFixed, secondarySeries);
+				else
+					secondaryCategoryX = ComputeValueCrossPosition(chartArea.method_2(), plotRect.X, plotRect.Width, !isSecondaryFixed);
+
+				if(firstSeries.method_36())
+					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.method_9(), plotRect, primaryPointCount);
+				else
+				{
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_1(), plotRect, isPrimaryFixed, firstSeries);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_9(), plotRect, isPrimaryFixed, firstSeries);
+				}
+
+				if(firstSecondary.method_36())
+					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.method_10(), plotRect, secondaryPointCount);
+				else
+				{
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_2(), plotRect, isSecondaryFixed, firstSecondary);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_10(), plotRect, isSecondaryFixed, firstSecondary);
+				}
+
+				// Data labels, per-point labels and error-bar labels get the plot size before
+				// layout, because the label passes below use what was set here.
+				for(int i = 0; i < seriesList.Count; i++)
+				{
+					Charting14.DataLabel label = seriesList.SeriesAt(i).method_3();
+					label.GetSeries().yqv(chartArea.method_8().yqa.Width);
+					label.GetSeries().yqw(chartArea.method_8().yqa.Height);
+					for(int j = 0; j < seriesList[i].Points.Count; j++)
+					{
+						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).method_10().zic(j).method_6();
+						pointLabel.GetSeries().yqv(chartArea.method_8().yqa.Width);
+						pointLabel.GetSeries().yqw(chartArea.method_8().yqa.Height);
+					}
+					for(int j = 0; j < seriesList.SeriesAt(i).method_11().Count; j++)
+					{
+						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).method_11().zma(j);
+						errorBar.method_3().method_0().yqv(chartArea.method_8().yqa.Width);
+						errorBar.method_3().method_0().yqw(chartArea.method_8().yqa.Height);
+					}
+				}
+
+				int pointCount = 0;
+				float crossX = 0;
+				float crossY = 0;
+				double crossValue = 0;
+				System.Collections.IList sortedSeries = seriesList.GetSortedSeries();
+
+				// Layout items are collected first and their labels drawn only after every series
+				// and trendline, so labels sit on top.
+				System.Collections.ArrayList columnItems = new System.Collections.ArrayList();
+				System.Collections.ArrayList seriesItems = new System.Collections.ArrayList();
+				System.Collections.ArrayList barItems = new System.Collections.ArrayList();
+				System.Collections.ArrayList polarItems = new System.Collections.ArrayList();
+				// Only the first pie or doughnut series in sorted order is painted. Later ones
+				// fail this test and fall through to the remaining branches.
+				bool piePainted = false;
+
+				for(int i = 0; i < sortedSeries.Count; i++)
+				{
+					// When yrd is set, no series is laid out and the four item lists stay empty.
+					// Error-bar and trendline passes, axes, titles, data table and legend are
+					// still drawn.
+					if(skipSeriesLayout)break;
+
+					ChartSeries series = (ChartSeries)sortedSeries[i];
+					if(series.method_21() == AxisGroup.XAxis)
+					{
+						pointCount = primaryPointCount;
+						crossX = primaryCrossX;
+						crossValue = primaryCrossValue;
+						crossY = primaryCrossY;
+					}
+					else
+					{
+						pointCount = secondaryPointCount;
+						crossX = secondaryCrossX;
+						crossValue = secondaryCrossValue;
+						crossY = secondaryCrossY;
+					}
+
+					// For 2nd axis (ops-0002)
+					if(chartArea.ylm)
+						if(chartArea.method_9() == chartArea.yln)
+						{
+							// When ylm is set, the cross position and value come from whichever
+							// axis group yln matches, overriding the per-series choice above.
+							// pointCount still follows the series' own group, and the trendline
+							// loop below does not apply this override.
+							crossX = primaryCrossX;
+							crossValue = primaryCrossValue;
+							crossY = primaryCrossY;
+						}
+						else
+						{
+							crossX = secondaryCrossX;
+							crossValue = secondaryCrossValue;
+							crossY = secondaryCrossY;
+						}
+
+					// The first matching branch wins, so order matters. Column-style results go to
+					// columnItems, bar-style to barItems, radar-style to polarItems, the rest to
+					// seriesItems. Plain bar layouts take crossX and other clustered layouts take
+					// crossY. Stacked layouts take no cross value.
+					if(series.yvy(ChartType.Column))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.CalculateBarLayout(graphics, series, plotRect, crossY, crossValue, pointCount);
+						columnItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.ColumnStacked))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeColumnLayout(graphics, series, plotRect, pointCount);
+						columnItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.ColumnStacked100))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.LayoutStackedBars(graphics, series, plotRect, pointCount);
+						columnItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.Cylinder, ChartType.Cone))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.PlotLineSeries(graphics, series, plotRect, crossY, crossValue, pointCount);
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.CylinderStacked, ChartType.ConeStacked))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeClusteredLayout(graphics, series, plotRect, crossY, pointCount);
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.CylinderStacked100, ChartType.ConeStacked100))
+					{
+						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeColumnLayout(graphics, series, plotRect, crossY, pointCount);
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.Bar))
+					{
+						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildBarLayout(graphics, chartArea, series, plotRect, crossX, crossValue, pointCount);
+						barItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.BarStacked))
+					{
+						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildStackedBarLayout(graphics, chartArea, series, plotRect, pointCount);
+						barItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.BarStacked100))
+					{
+						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildPercentStackedBarLayout(graphics, chartArea, series, plotRect, pointCount);
+						barItems.AddRange(list);
+					}
+					else if(series.yvz(ChartType.Scatter))
+					{
+						System.Collections.ArrayList list = Charting5.PointPositioner.CalculatePointPositions(graphics, series, plotRect, crossY, crossValue, pointCount);
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.Pyramid))
+					{
+						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildLineSeriesPoints(graphics, chartArea, series, plotRect, crossY, crossValue, pointCount);
+
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.PyramidStacked))
+					{
+						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildStackedLinePoints(graphics, chartArea, series, plotRect, crossY, pointCount);
+
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.PyramidStacked100))
+					{
+						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildPercentStackedLinePoints(graphics, chartArea, series, plotRect, crossY, pointCount);
+
+						seriesItems.AddRange(list);
+					}
+					else if(series.yvz(ChartType.Pie, ChartType.Doughnut) && !piePainted)
+					{
+						Charting19.PieChartPainter.PaintPoint(graphics, plotRect, series);
+						piePainted = true;
+					}
+					else if(series.method_36())
+					{
+						System.Collections.ArrayList list = PolarCharts.PolarRenderer.DrawPolarSeries(graphics, series, plotRect, pointCount);
+						polarItems.AddRange(list);
+					}
+					else if(series.yvy(ChartType.Bubble, ChartType.Bubble3D))
+					{
+						System.Collections.ArrayList list = Charting3.BubbleChartRenderer.RenderSeriesPoints(graphics, series, plotRect, crossY, crossValue, pointCount);
+						seriesItems.AddRange(list);
+					}
+				}
+
+				// This runs over every series even when layout was skipped, after all series
+				// shapes are in place.
+				for(int i = 0; i < sortedSeries.Count; i++)
+				{
+					ChartSeries series = (ChartSeries)sortedSeries[i];
+					ato.ChartMath.zcp(graphics, series.method_4(), series.method_22(), plotRect);
+					ato.ChartMath.zcp(graphics, series.method_5(), series.method_22(), plotRect);
+				}
+
+				for(int i = 0; i < sortedSeries.Count; i++)
+				{
+					ChartSeries series = (ChartSeries)sortedSeries[i];
+					if(series.method_21() == AxisGroup.XAxis)
+					{
+						pointCount = primaryPointCount;
+						crossX = primaryCrossX;
+						crossValue = primaryCrossValue;
+						crossY = primaryCrossY;
+					}
+					else
+					{
+						pointCount = secondaryPointCount;
+						crossX = secondaryCrossX;
+						crossValue = secondaryCrossValue;
+						crossY = secondaryCrossY;
+					}
+
+					if(series.method_11().Count > 0)
+					{
+						// Tested on method_22, so every bar variant mapped to Bar, BarStacked or
+						// BarStacked100 gets horizontal trendlines measured from crossX.
+						if(series.method_22() == ChartType.Bar || series.method_22() == ChartType.BarStacked || series.method_22() == ChartType.BarStacked100)
+						{
+							App.Charting.Trendlines.TrendlineRenderer.DrawTrendlinesHorizontal(graphics, series, plotRect, crossX, crossValue);
+						}
+						else
+							App.Charting.Trendlines.TrendlineRenderer.DrawTrendlines(graphics, series, plotRect, crossY, crossValue);
+					}
+				}
+
+				Charting.BarChartRenderer.DrawLabels(graphics, chartArea, columnItems);
+				Charting.BarChartRenderer.DrawDataLabels(graphics, chartArea, seriesItems);
+				App.Charting2.BarLayoutHelper.PlaceBarLabels(graphics, chartArea, plotRect, barItems);
+				PolarCharts.PolarRenderer.DrawSavedMarkers(graphics, chartArea, polarItems);
+				if(chartArea.method_12().yos())TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_12());
+
+				// Axis labels are drawn antialiased only when this flag is on; the hint is
+				// restored right after the value-axis labels.
+				if(chartArea.method_3().method_1().method_3())
+					chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
+				
+				if(firstSeries.method_36())
+					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, primarySeries, chartArea.method_1(), plotRect);
+				else
+				{
+					// A fixed-type category axis is placed by the X cross of the value axis; the
+					// other cases use the Y cross. Each axis is drawn with the reversal flag of
+					// its paired axis.
+					if(chartArea.method_1().IsVisible)
+						if(isPrimaryFixed)
+							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossX, plotRect, primaryPointCount);
+						else if(firstSeries.method_38())
+							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossY, plotRect, firstSeries);
+						else
+							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossY, plotRect, primaryPointCount, isPrimaryFixed);
+				}
+
+				if(firstSecondary.method_36())
+					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, secondarySeries, chartArea.method_2(), plotRect);
+				else
+				{
+					if(chartArea.method_2().IsVisible)
+						if(isSecondaryFixed)
+							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossX, plotRect, secondaryPointCount);
+						else if(firstSecondary.method_38())
+							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossY, plotRect, firstSecondary);
+						else
+							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossY, plotRect, secondaryPointCount, isSecondaryFixed);
+				}
+
+				if(chartArea.method_9().IsVisible)
+					if(isPrimaryFixed)
+						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.method_9(), chartArea.method_1().IsPlotOrderReversed, primaryCategoryY, plotRect, firstSeries);
+					else if(firstSeries.method_36())
+						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, primarySeries, chartArea.method_9(), plotRect);
+					else
+						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_9(), chartArea.method_1().IsPlotOrderReversed, primaryCategoryX, plotRect, firstSeries);
+				if(chartArea.method_10().IsVisible)
+					if(isSecondaryFixed)
+						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.method_10(), chartArea.method_2().IsPlotOrderReversed, secondaryCategoryY, plotRect, firstSecondary);
+					else if(firstSecondary.method_36())
+						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, secondarySeries, chartArea.method_10(), plotRect);
+					else
+						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_10(), chartArea.method_1().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
+
+				if(chartArea.method_3().method_1().method_3())
+					chartArea.imethod_0().imethod_57(textHint);
+				
+
+				for(int i = 0; i < sortedSeries.Count; i++)
+				{
+					ChartSeries series = (ChartSeries)sortedSeries[i];
+					App.Charting.Trendlines.TrendlineRenderer.DrawTrendlineLabels(graphics, series);
+				}
+
+				// Axis titles get the current plot size before drawing. Secondary titles are drawn
+				// only when secondary series exist.
+				if(chartArea.method_1().method_10().yos())
+				{
+					chartArea.method_1().method_10().method_0().yqw(chartArea.method_8().yqa.Height);//spn-0016
+					chartArea.method_1().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_1().method_10());
+				}
+
+				if(chartArea.method_9().method_10().yos())
+				{//spn-0016
+					chartArea.method_9().method_10().method_0().yqw(chartArea.method_8().yqa.Height);
+					chartArea.method_9().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_9().method_10());
+				}
+
+				if(chartArea.method_2().method_10().yos() && secondarySeries.Count > 0)
+				{
+					chartArea.method_2().method_10().method_0().yqw(chartArea.method_8().yqa.Height);
+					chartArea.method_2().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_2().method_10());
+				}
+
+				if(chartArea.method_10().method_10().yos() && secondarySeries.Count > 0)
+				{
+					chartArea.method_10().method_10().method_0().yqw(chartArea.method_8().yqa.Height);//spn-0016
+					chartArea.method_10().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_10().method_10());
+				}
+
+				// Draw data table
+				if(chartArea.IsDataTableShown)
+				{
+					if(chartArea.method_3().method_1().method_3())
+						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
+
+					// For a text category axis or a date-time unit only X and width follow the
+					// plot area and Y is kept; otherwise the table is pinned to the plot area's
+					// bottom edge.
+					if(IsTextCategoryAxis(chartArea.method_1()) || IsDateTimeUnit(chartArea.Type))
+					{
+						chartArea.method_4().yrm.X = chartArea.method_8().yqa.X;
+						chartArea.method_4().yrm.Width = chartArea.method_8().yqa.Width;
+					}
+					else
+					{
+						chartArea.method_4().yrm.X = chartArea.method_8().yqa.X;
+						chartArea.method_4().yrm.Y = chartArea.method_8().yqa.Bottom;
+						chartArea.method_4().yrm.Width = chartArea.method_8().yqa.Width;
+					}
+
+					Charting.DataTables.DataTableRenderer.DrawDataTable(graphics, chartArea.method_4(), isPrimaryFixed);
+
+					if(chartArea.method_3().method_1().method_3())
+						chartArea.imethod_0().imethod_57(textHint);
+				}
+
+				//legend (ops--0025)
+				bool showUserAtPlotArea = chartArea.method_6().ysb;
+
+				if(chartArea.IsLegendShown)
+				{
+					// The legend is antialiased only when both the chart font flag and the
+					// legend's own font flag are on.
+					if(chartArea.method_3().method_1().method_3() && chartArea.method_6().method_0().method_1().method_3())
+						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
+
+					if(secondarySeries.Count == 0)
+					{
+						// With a single axis group, pie, doughnut or ysb charts use the grid
+						// legend and all others use item legends.
+						if(firstSeries.method_22() == ChartType.Pie || firstSeries.method_22() == ChartType.Doughnut || showUserAtPlotArea)
+						{
+							ChartSeries legendSeries = firstSeries;
+							// Only Doughnut and DoughnutExploded scan for a longer series; the
+							// strict comparison keeps the earlier series on a tie.
+							if(firstSeries.Type == ChartType.Doughnut || firstSeries.Type == ChartType.DoughnutExploded)
+							{
+								for(int i = 1; i < chartArea.method_7().Count; i++)
+								{
+									if(chartArea.method_7()[i].Points != null && legendSeries.method_10() != null 
+										&& chartArea.method_7()[i].Points.Count > legendSeries.method_10().Count)
+										legendSeries = chartArea.method_7().SeriesAt(i);
+								}
+							}
+
+							cje.LegendLayout.DrawGridLegend(graphics, chartArea.method_6(), legendSeries);
+						}
+						else
+							cje.LegendLayout.DrawLegendItems(graphics, chartArea.method_6(), isPrimaryFixed, firstSeries);
+					}
+					else
+					{
+						cje.LegendLayout.DrawLegendItems(graphics, chartArea.method_6(), isPrimaryFixed, firstSeries);
+					}//spn-0016
+
+					if(chartArea.method_3().method_1().method_3() && chartArea.method_6().method_0().method_1().method_3())
+						chartArea.imethod_0().imethod_57(textHint);
+				}
+			}
+
+			return;
+		}
+
+		/// <summary>
+		/// Returns an empty string on success, or the atbh message when no series is on the primary
+		/// group. In that case nothing is normalized or hidden.
+		/// </summary>
+		internal static string ValidateSeries(ChartArea chartArea)
+		{
+			SeriesCollection allSeries = chartArea.method_7();
+			SeriesCollection primarySeries = new SeriesCollection(chartArea);
+			SeriesCollection secondarySeries = new SeriesCollection(chartArea);
+			
+			foreach(ChartSeries series in allSeries)
+				if(series.method_21() == AxisGroup.XAxis)
+					primarySeries.AddSeries(series);
+				else
+					secondarySeries.AddSeries(series);
+			
+			if(primarySeries.Count == 0)
+				return FeatureFlags.atbh(239442);
+
+			NormalizeSeriesTypes(allSeries);
+            
+			ChartSeries firstSecondary = new ChartSeries(chartArea, null, ChartType.Column);
+			if(secondarySeries.Count > 0) firstSecondary = secondarySeries.SeriesAt(0);
+			else
+			{
+				// Without secondary series both secondary axes are hidden and their titles
+				// cleared.
+				chartArea.method_2().IsVisible = false;
+				chartArea.method_2().method_10().Text = "";
+
+				chartArea.method_10().IsVisible = false;
+				chartArea.method_10().method_10().Text = "";
+			}
+			return "";
+		}
+
+		/// <summary>
+		/// 차트 타입을 체크하여 변환합니다.
+		/// </summary>
+		/// <param name="seriesList">시리즈 목록</param>
+		private static void NormalizeSeriesTypes(SeriesCollection seriesList)
+		{
+			// Types are left as they are unless this flag check passes.
+			if(!FeatureFlags.atbg(8120))return;
+
+			foreach(ChartSeries series in seriesList)
+			{
+				// Seeding with the series' own Type means any type not listed in the switch keeps
+				// it. Type itself is never changed here, which is why DrawChart tests both Type
+				// and method_22.
+				series.method_23(series.Type);
+				// Chart Type Change - gni-0017
+				switch(series.Type)
+				{
+					case ChartType.Bar:
+						series.method_23(ChartType.Bar);
+						break;
+					case ChartType.BarStacked:
+						series.method_23(ChartType.BarStacked);
+						break;
+					case ChartType.BarStacked100:
+						series.method_23(ChartType.BarStacked100);
+						break;
+					case ChartType.Area:
+						series.method_23(ChartType.Area);
+						break;
+					case ChartType.AreaStacked:
+						series.method_23(ChartType.AreaStacked);
+						break;
+					// Variants collapse onto a base type, e.g. Bubble3D to Bubble, Cylinder, Cone
+					// and Pyramid to Column, PieOfPie and BarOfPie to Pie, and all scatter line
+					// styles to Scatter.
+					case ChartType.Bubble:
+					case ChartType.Bubble3D:
+						series.method_23(ChartType.Bubble);
+						break;
+					case ChartType.Stock:
+						series.method_23(ChartType.Stock);
+						break;
+					case ChartType.StockVolume:
+						series.method_23(ChartType.StockVolume);
+						break;
+					case ChartType.Pyramid:
+					case ChartType.Column:
+					case ChartType.Cylinder:
+					case ChartType.Cone:
+						series.method_23(ChartType.Column);
+						break;
+					case ChartType.PyramidStacked:
+					case ChartType.ColumnStacked:
+					case ChartType.CylinderStacked:
+					case ChartType.ConeStacked:
+						series.method_23(ChartType.ColumnStacked);
+						break;
+					case ChartType.PyramidStacked100:
+					case ChartType.ColumnStacked100:
+					case ChartType.CylinderStacked100:
+					case ChartType.ConeStacked100:
+						series.method_23(ChartType.ColumnStacked100);
+						break;
+					case ChartType.Doughnut:
+					case ChartType.DoughnutExploded:
+					case ChartType.Doughnut3D:
+						series.method_23(ChartType.Doughnut);
+						break;
+					case ChartType.Pie:
+					case ChartType.PieExploded:
+					case ChartType.Pie3D:
+					case ChartType.PieOfPie:
+					case ChartType.BarOfPie:
+						series.method_23(ChartType.Pie);
+						break;
+					case ChartType.Radar:
+					case ChartType.RadarMarkers:
+						series.method_23(ChartType.Radar);
+						break;
+					case ChartType.RadarFilled:
+						series.method_23(ChartType.RadarFilled);
+						break;
+					case ChartType.Scatter:
+					case ChartType.ScatterLines:
+					case ChartType.ScatterLinesNoMarkers:
+					case ChartType.ScatterSmooth:
+					case ChartType.ScatterSmoothNoMarkers:
+						series.method_23(ChartType.Scatter);
+						break;
+					default: break;
+				}
+			}
+		}
+
+		private static void ConfigureAxes(ChartArea chartArea, SeriesCollection primarySeries, SeriesCollection secondarySeries)
+		{
+			// The sense of this flag check is inverted: configuration is skipped when atbg returns
+			// true, while DrawChart and NormalizeSeriesTypes return early when it is false.
+			if(FeatureFlags.atbg(8124))return;
+
+			SeriesCollection allSeries = chartArea.method_7();
+
+			foreach(ChartSeries series in allSeries)
+			{
+				// Every series other than scatter and bubble gets DisplayType Remain.
+				if(series.method_22() != ChartType.Scatter && series.method_22() != ChartType.Bubble)
+					series.method_5().DisplayType = bcj.DisplayMode.Remain;
+
+				ChartType type = series.method_22();
+				switch(type)
+				{
+					// Bubble only clears between-categories on its group's category axis; continue
+					// skips the pie handling below.
+					case ChartType.Bubble:
+						if(series.method_21() == AxisGroup.XAxis)
+						{
+							chartArea.method_1().AxisBetweenCategories = false;
+							continue;
+						}
+						chartArea.method_2().AxisBetweenCategories = false;
+						continue;
+					// Radar turns off the data table, uses label data for categories, clears both
+					// axis titles and removes label formatting on its group.
+					case ChartType.Radar:
+					case ChartType.RadarFilled:
+						chartArea.IsDataTableShown = false;
+						if(series.method_21() == AxisGroup.XAxis)
+						{
+							chartArea.method_1().CategoryType = Categories.AxisCategoryType.LabelData;
+							chartArea.method_1().method_10().Text = "";
+							chartArea.method_9().method_10().Text = "";
+							chartArea.method_1().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.method_1().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+						}
+						else
+						{
+							chartArea.method_2().CategoryType = Categories.AxisCategoryType.LabelData;
+							chartArea.method_2().method_10().Text = "";
+							chartArea.method_10().method_10().Text = "";
+							chartArea.method_2().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.method_2().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+						}
+						continue;
+					// Only Pie and Doughnut reach the code after the switch; every other type
+					// continues.
+					case ChartType.Doughnut:
+					case ChartType.Pie:
+						break;
+					default: continue;
+				}
+				
+				// A pie or doughnut turns off the data table and hides both axes of its group with
+				// titles cleared and formatting removed.
+				if(series.method_12())
+					series.IsColorVaried = true;
+				chartArea.IsDataTableShown = false;
+				if(series.method_21() == AxisGroup.XAxis)
+				{
+					chartArea.method_1().IsVisible = false;
+					chartArea.method_1().method_10().Text = "";
+					chartArea.method_9().IsVisible = false;
+					chartArea.method_9().method_10().Text = "";
+					chartArea.method_1().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_1().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_9().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_9().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+				}
+				else
+				{
+					chartArea.method_2().IsVisible = false;
+					chartArea.method_2().method_10().Text = "";
+					chartArea.method_10().IsVisible = false;
+					chartArea.method_10().method_10().Text = "";
+					chartArea.method_2().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_2().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_10().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.method_10().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+				}
+			}
+
+			// When yoc is set, all series decide between-categories for the primary category axis
+			// and the secondary axis copies the result; otherwise each axis follows only its own
+			// group.
+			if(chartArea.method_1().yoc)
+			{
+				ApplyAxisBetweenCategories(allSeries, chartArea.method_1());
+				chartArea.method_2().yob = chartArea.method_1().yob;
+				chartArea.method_2().AxisBetweenCategories = chartArea.method_1().AxisBetweenCategories;
+			}
+			else
+			{
+				ApplyAxisBetweenCategories(primarySeries, chartArea.method_1());
+				ApplyAxisBetweenCategories(secondarySeries, chartArea.method_2());
+			}
+		}
+		/// <summary>
+		/// Use "BetweenCategories"
+		/// </summary>
+		/// <param name="seriesList"></param>
+		/// <param name="axis"></param>
+		private static void ApplyAxisBetweenCategories(SeriesCollection seriesList, bgq.Axis axis)
+		{
+			// Only scatter series clear AxisBetweenCategories; a mix of scatter and other types
+			// sets yob instead. With no scatter, or an empty list, the axis is left unchanged.
+			bool hasScatter = false;
+			bool hasOther = false;
+			foreach(ChartSeries series in seriesList)
+				if(series.method_22() == ChartType.Scatter)
+					hasScatter = true;
+				else
+					hasOther = true;
+			if(hasScatter && !hasOther)
+				axis.AxisBetweenCategories = false;
+			if(hasScatter)
+			{
+				if(hasOther)
+					axis.yob = true;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,12 @@
+namespace CipherTables
+{
+    class Rc4State
+    {
+        public uint[] S;
+        public uint I, J;
+        public Rc4State()
+        {
+            S = new uint[256];
+        }
+    }
+}

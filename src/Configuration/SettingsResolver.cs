@@ -1,0 +1,131 @@
+using System;
+
+namespace Configuration
+{
+	internal class SettingsResolver
+	{
+		/// <summary>
+		/// Number parsing runs first, so text that both parsers accept comes back as a number.
+		/// Returns null when neither parses, or when the date converts to a negative serial under
+		/// cprov.qqa().
+		/// </summary>
+		public static Results.ParseResult TryGetCachedValue(string format, apt.CalcContext cprov)
+		{
+			Parsing3.NumberParser imageCache = cprov.method_3().method_6();
+			object imageN = imageCache.Parse(format);
+			if (imageN != null)
+			{
+				return imageCache.GetResult();
+			}
+			App.DateParsing.DateTimeParser definedCache = cprov.method_3().method_7();
+			imageN = definedCache.ParseText(format);
+			if (imageN != null)
+			{
+				// When ParseText returns non-null, the value must be a DateTime, or this cast
+				// throws InvalidCastException.
+				if (App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)imageN, cprov.qqa()) < 0.0)
+				{
+					return null;
+				}
+				return definedCache.GetOutput();
+			}
+			else
+			{
+				return null;
+			}
+		}
+
+		public static Masking.MaskBuffer ReadStoredValue(object obj, string intType, apt.CalcContext dataset)
+		{
+			return dataset.method_3().qbn(intType, obj, false);
+		}
+
+		internal static string NormalizeDecimalSeparator(string str, apt.CalcContext cprov)
+		{
+			// Nothing changes when method_12() is true. Otherwise the method_2 character becomes
+			// '.' and the method_3 character becomes ','. If both are the same character, '.'
+			// wins.
+			if (!cprov.method_3().method_4().method_12())
+			{
+				char modify = cprov.method_3().method_4().method_2();
+				char modify2 = cprov.method_3().method_4().method_3();
+				char[] cval = str.ToCharArray();
+				int i = 0;
+				bool isEnable = false;
+				while (i < cval.Length)
+				{
+					if (cval[i] == modify)
+					{
+						cval[i] = '.';
+						isEnable = true;
+					}
+					else
+					{
+						if (cval[i] == modify2)
+						{
+							cval[i] = ',';
+							isEnable = true;
+						}
+						else
+						{
+							// SkipSegment gives the next index to examine, so the loop does not
+							// increment here. It must return a value greater than i, or the loop
+							// never ends.
+							i = Conversion2.FormatParserBase.SkipSegment(cval, i, cval.Length);
+							continue;
+						}
+					}
+					i++;
+				}
+				// With no replacement, the original instance is returned rather than a copy.
+				if (isEnable)
+				{
+					return new string(cval);
+				}
+			}
+			return str;
+		}
+
+		internal static string ApplyCultureSeparators(string str, apt.CalcContext cprov)
+		{
+			// This runs the other way: '.' becomes method_2 and ';' becomes method_3.
+			// NormalizeDecimalSeparator writes ',' rather than ';', so the two are not exact
+			// inverses.
+			if (!cprov.method_3().method_4().method_12())
+			{
+				char ch = cprov.method_3().method_4().method_2();
+				char ch2 = cprov.method_3().method_4().method_3();
+				char[] chArray = str.ToCharArray();
+				int index = 0;
+				bool flag = false;
+				while (index < chArray.Length)
+				{
+					if (chArray[index] == '.')
+					{
+						chArray[index] = ch;
+						flag = true;
+					}
+					else
+					{
+						if (chArray[index] == ';')
+						{
+							chArray[index] = ch2;
+							flag = true;
+						}
+						else
+						{
+							index = Conversion2.FormatParserBase.SkipSegment(chArray, index, chArray.Length);
+							continue;
+						}
+					}
+					index++;
+				}
+				if (flag)
+				{
+					return new string(chArray);
+				}
+			}
+			return str;
+		}
+	}
+}

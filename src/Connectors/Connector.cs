@@ -1,0 +1,22 @@
+using System.Windows.Forms;
+
+namespace Connectors
+{
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class Connector : bwf.DrawingObject
+	{
+		/// <summary>
+		/// Kind 6, with its own text content.
+		/// </summary>
+		internal Connector(gl.ItemList drawingDoc)
+			: base(drawingDoc, (bwq.ItemKind)6, drawingDoc)
+		{
+			((bwf.DrawingObject)this).ktj = new Shapes2.TextContent(this);
+		}
+
+		internal void CopyFrom(Connector sg, Display2.DisplayState rt)
+		{
+			kut(sg, rt);
+		}
+	}
+}

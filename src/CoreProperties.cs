@@ -1,0 +1,48 @@
+using Config2;
+using System;
+
+internal class CoreProperties
+{
+	private CoreProperties()
+	{
+	}
+
+	public static void WriteCoreProperties(ContentStreamWriter writer, string title, string subject, string creator, string keywords, string description, string lastModifiedBy, string revision, DateTime created, DateTime modified, DateTime lastPrinted, string category)
+	{
+		// Nothing at all is written unless this flag is set.
+		if (FeatureFlags.atbg(13868))
+		{
+			writer.ybq(FeatureFlags.atbh(284342));
+			writer.yby(FeatureFlags.atbh(284380), FeatureFlags.atbh(284400));
+			writer.yby(FeatureFlags.atbh(284546), FeatureFlags.atbh(284566));
+			writer.yby(FeatureFlags.atbh(284634), FeatureFlags.atbh(284664));
+			writer.yby(FeatureFlags.atbh(284718), FeatureFlags.atbh(284750));
+			writer.yby(FeatureFlags.atbh(284810), FeatureFlags.atbh(284832));
+			writer.ybv(FeatureFlags.atbh(284918), title);
+			writer.ybv(FeatureFlags.atbh(284938), subject);
+			writer.ybv(FeatureFlags.atbh(284962), creator);
+			writer.ybv(FeatureFlags.atbh(284986), keywords);
+			writer.ybv(FeatureFlags.atbh(285012), description);
+			writer.ybv(FeatureFlags.atbh(285044), lastModifiedBy);
+			writer.ybu(FeatureFlags.atbh(285082), revision);
+			// The creation date is always written. Modified and last-printed dates are optional.
+			writer.ybw(FeatureFlags.atbh(285108), created);
+			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285140), modified);
+			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285158), lastPrinted);
+			writer.ybv(FeatureFlags.atbh(285178), category);
+			writer.ybr();
+		}
+	}
+
+	private static void WriteOptionalDate(ContentStreamWriter writer, string name, DateTime value)
+	{
+		// A year of 1 means default(DateTime), i.e. unset, so the element is left out.
+		if (value.Year > 1)
+		{
+			writer.ybs(FeatureFlags.atbh(285204) + name);
+			writer.yby(FeatureFlags.atbh(285224), FeatureFlags.atbh(285244));
+			writer.ybx(Formatting2.InvariantFormat.FormatDate(value));
+			writer.ybt();
+		}
+	}
+}

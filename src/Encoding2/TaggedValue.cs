@@ -1,0 +1,109 @@
+using System;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using blv;
+using Grid.Filters;
+using Kinds;
+using Spreadsheet.Cells;
+using Spreadsheet.Sorting2;
+
+namespace Encoding2
+{
+  internal class TaggedValue
+  {
+    internal int Ordinal;
+    internal ushort Flags;
+    internal CriterionOperator PrimaryKind;
+    internal CriterionOperator SecondaryKind;
+    internal object SecondaryValue;
+    internal object PrimaryValue;
+
+    internal TaggedValue( int type )
+    {
+      PrimaryKind = CriterionOperator.None;
+      SecondaryKind = CriterionOperator.None;
+      Ordinal = type;
+    }
+
+    /// <summary>
+    /// Flags layout: 32 is the first flag, 64 the second flag, and bits 7 to 15 hold the count (0
+    /// to 511). For example, 0x0A30 gives firstFlag true, secondFlag false and count 20.
+    /// </summary>
+    internal void ReadFlags( out bool firstFlag, out bool secondFlag, out int count )
+    {
+      firstFlag = ( ( Flags & 32 ) != 0 );
+      secondFlag = ( ( Flags & 64 ) != 0 );
+      count = ( Flags & 65408 ) >> 7;
+    }
+
+    internal bool IsActive()
+    {
+      return ( ( Flags & 1 ) == 0 );
+    }
+
+    internal bool HasPrimary()
+    {
+      return ( ( Flags & 4 ) != 0 );
+    }
+
+    internal bool HasSecondary()
+    {
+      return ( ( Flags & 8 ) != 0 );
+    }
+
+    /// <summary>
+    /// HasExtra (16) takes precedence and builds a TopN payload. Otherwise PrimaryValue decides,
+    /// and the Empty and Default kinds are only looked at when it is null.
+    /// </summary>
+    internal ColumnFilter BuildNode( CellCollection cells )
+    {
+      ColumnFilter oref = new ColumnFilter( cells, Ordinal );
+      if ( this.HasExtra() )
+      {
+        bool firstFlag;
+        bool secondFlag;
+        int count;
+        ReadFlags( out firstFlag, out secondFlag, out count );
+        SortKey key = new SortKey( firstFlag, secondFlag, count );
+        oref.SetKind( EntryKind.TopN );
+        oref.SetPayload( key );
+        key.SetValue( PrimaryValue );
+        return oref;
+      }
+      else if ( PrimaryValue != null )
+      {
+        if ( SecondaryKind == CriterionOperator.None )
+        {
+          if ( HasPrimary() )
+            oref.SetTextFilter( PrimaryValue.ToString() );
+          else
+            oref.SetSortCriteria( PrimaryKind, PrimaryValue, false, CriterionOperator.None, null );
+        }
+        else if ( HasPrimary() && HasSecondary() )
+        {
+          oref.SetTextFilter( PrimaryValue.ToString() );
+          if ( SecondaryValue != null ) oref.SetTextFilter( SecondaryValue.ToString() );
+        }
+        else
+        {
+          // Only this two-condition path passes IsActive. A set 1 bit means inactive.
+          oref.SetSortCriteria( PrimaryKind, PrimaryValue, IsActive(), SecondaryKind, SecondaryValue );
+        }
+      }
+      else if ( PrimaryKind == CriterionOperator.Empty )
+      {
+        oref.SetEmptyFilter();
+      }
+      else if ( PrimaryKind == CriterionOperator.Default )
+      {
+        oref.SetDefaultSort();
+      }
+      return oref;
+    }
+
+    internal bool HasExtra()
+    {
+      return ( ( Flags & 16 ) != 0 );
+    }
+  }
+}

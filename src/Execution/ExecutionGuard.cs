@@ -1,0 +1,24 @@
+using App.Project;
+using Metadata7;
+
+namespace Execution
+{
+	internal class ExecutionGuard
+	{
+		internal static void RunWithFlag(Workbook2 workbook)
+		{
+			workbook.kep().qoc = true;
+			// The finally block clears qoc and calls aiky even when loading throws.
+			try
+			{
+				ProjectBuilder builder = new ProjectBuilder(workbook);
+				builder.LoadProject();
+			}
+			finally
+			{
+				workbook.kep().qoc = false;
+				workbook.kdy.mhc.aiky();
+			}
+		}
+	}
+}

@@ -1,0 +1,237 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using App.Data;
+using br;
+using bpr;
+using bwf;
+using bwq;
+using Config2;
+using Converters2;
+using gl;
+using ImageCache;
+using Imaging;
+using Imaging3;
+using Links;
+using Reporting.Export;
+using Web.Build;
+
+namespace Export {
+  internal class ExportWriter
+        {
+            internal string DocumentTitle;
+            internal string Subtitle;
+            internal ArrayList LinkEntries;
+            internal Hashtable NameMap;
+            internal Hashtable FieldTextMap;
+            internal ArrayList Registries;
+
+            internal SiteBuilder Document;
+            internal ReportExporter Package;
+            internal ChartModel2 Chart;
+            internal DrawingObject[] Items;
+            internal int NextIndex;
+            internal ArrayList Images;
+
+            internal int GetOrAssignIndex(DrawingObject item)
+            {
+                if (item.ksr != null && item.ksr.aokh != -1)
+                    return item.ksr.aokh;
+                return NextIndex++;
+            }
+
+            private void AppendEntries(ItemList items)
+            {
+                if (items != null)
+                {
+                    ArrayList entries = items.veh();
+                    if (entries != null && entries.Count > 0)
+                        LinkEntries.AddRange(entries);
+                }
+            }
+
+            internal string EmbedImage(byte[] data)
+            {
+                if (data != null && data.Length > 0)
+                {
+                    CachedImage cachedImage = new CachedImage();
+                    cachedImage.Data = data;
+
+                    MemoryStream memStream = new MemoryStream(data);
+                    Image image = Image.FromStream(memStream);
+                    cachedImage.MimeType = EnumTextMapper.BuildImageFileName(FeatureFlags.atbh(400570),
+                        Document.NextFreeId(), image.RawFormat);
+                    Images.Add(cachedImage);
+                    cachedImage.alfx = AddEntry(FeatureFlags.atbh(400584),
+                        FeatureFlags.atbh(400734) + cachedImage.MimeType, null);
+                    return cachedImage.alfx;
+                }
+                return null;
+            }
+
+            private ItemList GetItems()
+            {
+                if (Chart != null)
+                    return Chart.rgv();
+                return Package.akes.LinksOrNull();
+            }
+
+            private DrawingObject[] CollectItems()
+            {
+
+                ItemList itemList = GetItems();
+                if (itemList != null && itemList.Count != 0)
+                {
+                    int count = itemList.Count;
+                    DrawingObject[] collected = new DrawingObject[count];
+                    int i = 0;
+
+                    foreach (DrawingObject item in itemList)
+                        if (item.ksr == null || item.ksr.aokb == null)
+                        {
+
+                            if (item.kvo() == ItemKind.ImageActivity)
+                            {
+                                PictureElement picture = (PictureElement)item;
+                                if (picture.method_65() != null && picture.method_65().Length > 0)
+                                    continue;
+                                if (item.ksr == null ||
+                                    item.ksr.aokg == null)
+                                {
+                                    if (picture.IsLocked())
+                                    {
+                                        if (!NameMap.ContainsKey(picture.GetAltText()))
+                                        {
+                                            string entryId = AddEntry(FeatureFlags.atbh(400756),
+                                                picture.GetAltText(),
+                                                FeatureFlags.atbh(400906));
+                                            NameMap.Add(picture.GetAltText(), entryId);
+                                        }
+
+                                    }
+                                    else if (picture.GetImageIndex() == 0)
+                                    {
+                                        if (!NameMap.ContainsKey(picture.GetImageIndex()))
+                                        {
+                                            string label = FeatureFlags.atbh(400926);
+                                            string s = AddEntry(FeatureFlags.atbh(400938),
+                                                         label, null);
+                                            NameMap.Add(picture.GetImageIndex(), s);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        if (!Document.prefixes.ContainsKey(picture.GetImageIndex()))
+                                        {
+                                            continue;
+                                        }
+                                        if (!NameMap.ContainsKey(picture.GetImageIndex()))
+                                        {
+                                            string label = FeatureFlags.atbh(401088) + Document.prefixes[picture.GetImageIndex()];
+                                            string s = AddEntry(FeatureFlags.atbh(401110),
+                                                label, null);
+                                            NameMap.Add(picture.GetImageIndex(), s);
+                                        }
+                                    }
+                                }
+                                RegisterHyperlink(picture.kus());
+                            }
+                            else if (item.kvo() == ItemKind.PlanBarActivity)
+                            {
+                                ChartModel2 chart = ((ChartSeries)item).rdt();
+                                RegisterChart(chart);
+                            }
+                            if (item.kus() != null)
+                                RegisterHyperlink(item.kus());
+                            if (!item.method_33())
+                                if (EnumTextMapper.ShouldRetry(item) || item.kvo() == ItemKind.ImageActivity ||
+                                item.kvo() == ItemKind.PlanBarActivity ||
+                                item.kvo() == ItemKind.LevelOfEffort || item.kvo() == ItemKind.WBS ||
+                                 item.kvo() == ItemKind.Task ||
+                                item.kvo() == ItemKind.StartMileStone ||
+                                 item.kvo() == ItemKind.FinishMileStone)
+                                {
+                                    collected[i++] = item;
+                                    UpdateNextIndex(item);
+                                }
+
+                        }
+                    DrawingObject[] result = new DrawingObject[i];
+                    Array.Copy(collected, result, i);
+                    return result;
+                }
+                return null;
+            }
+            private void UpdateNextIndex(DrawingObject item)
+            {
+                if (item.ksr != null && item.ksr.aokh >= NextIndex)
+                    NextIndex = item.ksr.aokh + 1;
+            }
+
+            private void RegisterChart(ChartModel2 chart)
+            {
+                ImageRegistry registry = new ImageRegistry(Document, chart);
+                Document.extraCount++;
+                registry.algl = Document.extraCount;
+                string label = FeatureFlags.atbh(401260) + EnumTextMapper.FormatInt(registry.algl) + FeatureFlags.atbh(401294);
+                registry.algo = AddEntry(FeatureFlags.atbh(401306), label, null);
+                Registries.Add(registry);
+            }
+
+            private void RegisterHyperlink(HyperlinkModel link)
+            {
+                if (FeatureFlags.atbg(18132))
+                {
+                    return;
+                }
+                if (link == null)
+                    return;
+                string s = null;
+                int i = link.Classify(Document.project.kgg());
+                if (i == 0 || i == 1)
+                {
+                    string address = link.Address().Replace(FeatureFlags.atbh(401620), FeatureFlags.atbh(401626));
+                    if (i == 1 && address.IndexOf(FeatureFlags.atbh(401636)) != -1)
+                        address = FeatureFlags.atbh(401642) + address;
+                    s = AddEntry(FeatureFlags.atbh(401662), address,
+                             FeatureFlags.atbh(401820));
+                }
+                else
+                    s = AddEntry(FeatureFlags.atbh(401456),
+                        FeatureFlags.atbh(401614) + link.Address(), null);
+                FieldTextMap[link] = s;
+            }
+
+            internal string AddEntry(string group, string text, string description)
+            {
+                string s = FeatureFlags.atbh(401840) + NextEntryNumber();
+                ConnectionSettings entry = new ConnectionSettings(s, group, text, description);
+                LinkEntries.Add(entry);
+                return s;
+            }
+
+            private int NextEntryNumber()
+            {
+                int num1 = LinkEntries.Count;
+
+                int num2 = LinkEntries.Count;
+                for (int i = 0; i < num2; i++)
+                {
+                    ConnectionSettings entry = (ConnectionSettings)LinkEntries[i];
+                    try
+                    {
+                        int num3 =
+                            EnumTextMapper.ParseInt(entry.Account.Substring(3));
+                        if (num3 > num1)
+                            num1 = num3;
+                    }
+                    catch
+                    {
+                    }
+                }
+                return num1 + 1;
+            }
+        }
+    
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using aga;
+using bls;
+using bsn;
+using cfc;
+using Config2;
+using cqx;
+using crq;
+using Curves;
+using FontMetrics;
+using Fonts2;
+using FormatHelpers;
+using Formatting2;
+using Images;
+using Labels2;
+using PathWriting;
+using ShapeChecks;
+using wc;
+using xe;
+using zw;
+
+// ReSharper disable AccessToStaticMemberViaDerivedType
+
+namespace Exporting;
+
+/// <summary>
+/// Writes one page's nodes into a single stream. extendedData picks between a root map with version
+/// attributes and a nested one.
+/// </summary>
+internal class ContentWriter
+{
+	private bool clipping;
+	private readonly ReportSource source;
+	private readonly ContentStreamWriter writer;
+	private readonly bool extendedData;
+
+	internal ContentWriter(ReportSource inputValues, ContentStreamWriter xml, bool writeExtendedData)
+	{
+		source = inputValues;
+		writer = xml;
+		extendedData = writeExtendedData;
+	}
+
+	internal void WritePageHeader(int count, float dpiX, float dpiY)
+	{
+		if (FeatureFlags.atbg(13924))
+		{
+			return;
+		}
+		// The header uses ybq or ybs, and WritePageFooter must close with the matching ybr or ybt.
+		// The flag is readonly, so both sides always agree.
+		if (extendedData)
+		{
+			writer.ybq("Map");
+		}
+		else
+		{
+			writer.ybs("Map");
+		}
+		if (extendedData)
+		{
+			writer.yby("Version", "3.0");
+			writer.yby("MinimumVersion", "3.0");
+		}
+		// The Id is always "m0000". The count argument appears only as PointCount.
+		writer.yby("Id", "m0000");
+		writer.yby("DpiX", SvgFormat.FormatLength(dpiX));
+		writer.yby("DpiY", SvgFormat.FormatLength(dpiY));
+		writer.yby("PointCount", $"{count}");
+		// The comment is written only in extended mode, and only when ydg accepts the map name.
+		if (ConversionHelper.ydg(source.method_8().method_0()) && extendedData)
+		{
+			writer.method_0().WriteComment($"Imported Map Name: {source.method_8().method_0()}");
+		}
+		writer.ybs("Nodes");
+		Matrix matrix = new Matrix();
+		// This scales both axes by 4/3, so 72 units become 96.
+		matrix.Scale(1.3333334f, 1.3333334f, MatrixOrder.Prepend);
+		writer.yby("Transform", SvgFormat.FormatMatrix(matrix));
+	}
+
+	/// <summary>
+	/// Closes Nodes first, then the Map opened in WritePageHeader.
+	/// </summary>
+	internal void WritePageFooter()
+	{
+		writer.ybt();
+		if (extendedData)
+		{
+			writer.ybr();
+		}
+		else
+		{
+			writer.ybt();
+		}
+	}
+
+	/// <summary>
+	/// Leaves its Node open; EndGroup must close it. If the first figure's anchor exceeds 1E+07 on
+	/// either axis, Points is omitted but the Node stays open.
+	/// </summary>
+	internal void WriteShapeGroup(DrawingGroup mapTreeNode)
+	{
+		if (FeatureFlags.atbg(13928))
+		{
+			return;
+		}
+		writer.ybs("Node");
+		if (mapTreeNode.pof() != null)
+		{
+			writer.yby("URL", FormatHyperlink(mapTreeNode.pof()));
+		}
+		if (mapTreeNode.imethod_0() != null)
+		{
+			writer.yby("Arrow", SvgFormat.FormatMatrix(mapTreeNode.imethod_0()));
+		}
+		if (ShapeQueries.HasFill(mapTreeNode))
+		{
+			if (mapTreeNode.imethod_1() != null && mapTreeNode.imethod_1().pqr().Count > 0)
+			{
+				ArrayList arrayList = mapTreeNode.imethod_1().pqr();
+				BezierFigure figure = (BezierFigure)arrayList[0];
+				if (Math.Abs(figure.GetAnchor().X) > 1E+07 || Math.Abs(figure.GetAnchor().Y) > 1E+07)
+				{
+					return;
+				}
+			}
+			PathDataWriter pathWriter = new PathDataWriter();
+			writer.yby("Points", pathWriter.ConvertPath(mapTreeNode.imethod_1(), true));
+		}
+	}
+
+	internal void EndGroup()
+	{
+		writer.ybt();
+	}
+
+	internal void BeginClipping(BoundedShape bounds)
+	{
+		clipping = ClipHelper.ybk(writer, source, bounds);
+	}
+
+	/// <summary>
+	/// Closes only when BeginClipping reported that it wrote a clip.
+	/// </summary>
+	internal void EndClipping()
+	{
+		if (clipping)
+		{
+			ClipHelper.ybl(writer);
+		}
+	}
+
+	internal void WriteImage(ImageElement areaNode)
+	{
+		if (FeatureFlags.atbg(13932))
+		{
+			return;
+		}
+		writer.ybs("Node");
+		if (areaNode.Mapping() != null)
+		{
+			writer.yby("URL", FormatHyperlink(areaNode.Mapping()));
+		}
+		BoundedShape value = BoundedShape.psy(new RectangleF(areaNode.Location(), areaNode.Size()));
+		PathDataWriter pathWriter = new PathDataWriter();
+		writer.yby("Rectangle", pathWriter.ConvertPath(value, false));
+		writer.ybs("Content");
+		ImageDrawer.ydo(writer, source, areaNode.Data(), areaNode.Bounds(), WrapMode.Clamp, null);
+		// Closes Content and then Node, so an image needs no EndGroup.
+		writer.ybt();
+		writer.ybt();
+	}
+
+	internal void WriteTextRun(TextBlock textBoxObject)
+	{
+		if (FeatureFlags.atbg(13936))
+		{
+			return;
+		}
+		string text = writer.ybz(textBoxObject.Text);
+		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
+		text = source.yco(font, text);
+		// If ydg rejects the converted text, no T element is written.
+		if (!ConversionHelper.ydg(text))
+		{
+			return;
+		}
+		// The check is case-sensitive: "PAGE 2" becomes "[.PAGE]PAGE 2".
+		text = (text.StartsWith("PAGE") ? "[.PAGE]" + text : text);
+		writer.ybs("T");
+		writer.yby("Left", InvariantFormat.FormatSingleExtended(textBoxObject.method_4().X));
+		writer.yby("Top", InvariantFormat.FormatSingleExtended(textBoxObject.method_4().Y));
+		writer.yby("Text", text);
+		// The colour falls back from pos() to method_3() and then to black.
+		Color color = textBoxObject.pos().IsEmpty ? (textBoxObject.method_3().IsEmpty ? Color.Black : textBoxObject.method_3()) : textBoxObject.pos();
+		writer.yby("BackColor", SvgFormat.FormatColorValue(color));
+		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.method_1().ppj()));
+		font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
+		string value = source.ResolveFontName(font);
+		writer.yby("Font", value);
+		string value2 = GetFormatFlags(textBoxObject.method_1());
+		if (ConversionHelper.ydg(value2))
+		{
+			writer.yby("Format", value2);
+		}
+		if (textBoxObject.imethod_0() != null)
+		{
+			writer.yby("Arrow", SvgFormat.FormatMatrix(textBoxObject.imethod_0()));
+		}
+		if (textBoxObject.imethod_1() != null)
+		{
+			PathDataWriter pathWriter = new PathDataWriter();
+			writer.yby("Points", pathWriter.ConvertPath(textBoxObject.imethod_1(), true));
+		}
+		if (textBoxObject.pow() != null)
+		{
+			writer.yby("IconUrl", FormatHyperlink(textBoxObject.pow()));
+		}
+		writer.ybt();
+	}
+
+	/// <summary>
+	/// Returns "" unless method_4().Style differs from ppk(). Each non-empty result ends with a
+	/// comma, e.g. "UH,".
+	/// </summary>
+	private static string GetFormatFlags(FontDescriptor placeholderStyle)
+	{
+		string text = "";
+		if (placeholderStyle.method_4().Style != placeholderStyle.ppk())
+		{
+			if (placeholderStyle.ppl() && placeholderStyle.ppm())
+			{
+				text = "IB,U-,S-,";
+			}
+			else if (placeholderStyle.ppl())
+			{
+				text = "UH,";
+			}
+			else if (placeholderStyle.ppm())
+			{
+				text = "SH,";
+			}
+		}
+		return text;
+	}
+
+	private string FormatHyperlink(LabeledRect hyperlink)
+	{
+		// A label without a prefix is returned unchanged. A prefixed label is passed through ycm
+		// and tagged according to extendedData.
+		if (!hyperlink.HasPrefix())
+		{
+			return hyperlink.Label();
+		}
+		return string.Format(extendedData ? "[Global]:[External]:{0}" : "[FileLoc]:{0}", source.ycm(hyperlink.Label()));
+	}
+}
+
+// ReSharper restore AccessToStaticMemberViaDerivedType

@@ -1,0 +1,58 @@
+using Binary;
+namespace FontHeaders
+{
+    class TableHeader
+    {
+        internal uint Signature;
+        internal ushort Format;
+        internal ushort Width;
+        internal ushort Height;
+        internal ushort Stride;
+        internal ushort Depth;
+        internal ushort Planes;
+        internal ushort Colors;
+        internal ushort Flags;
+        internal ushort Reserved;
+        internal ushort Units;
+        internal ushort Origin;
+        internal ushort Limit;
+        internal ushort Marker;
+        internal ushort Checksum;
+        /// <summary>
+        /// Writes 32 bytes: a 4-byte signature and then fourteen 2-byte fields in declaration
+        /// order.
+        /// </summary>
+        internal void WriteHeader(BinaryDataWriter writer)
+        {
+            writer.WriteUInt32(Signature);
+            writer.WriteUInt16(Format);
+            // For this signature value only the signature and format are written, 6 bytes in all.
+            if (Signature == 20480u) return;
+
+            writer.WriteUInt16(Width);
+            writer.WriteUInt16(Height);
+            writer.WriteUInt16(Stride);
+            writer.WriteUInt16(Depth);
+            writer.WriteUInt16(Planes);
+            writer.WriteUInt16(Colors);
+            writer.WriteUInt16(Flags);
+            writer.WriteUInt16(Reserved);
+            writer.WriteUInt16(Units);
+            writer.WriteUInt16(Origin);
+            writer.WriteUInt16(Limit);
+            writer.WriteUInt16(Marker);
+            writer.WriteUInt16(Checksum);
+        }
+        /// <summary>
+        /// The stream is returned without rewinding.
+        /// </summary>
+        internal System.IO.MemoryStream ToBytes()
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            BinaryDataWriter writer = new BinaryDataWriter(stream);
+            WriteHeader(writer);
+            writer.Flush();
+            return stream;
+        }
+    }
+}

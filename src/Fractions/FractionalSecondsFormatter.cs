@@ -1,0 +1,35 @@
+namespace Fractions{
+    // Description: implements fractions of a second
+    internal class FractionalSecondsFormatter:PrefixSuffix.PrefixedFormatter
+    {
+        // number of digits
+        private readonly int digits;
+        
+        internal FractionalSecondsFormatter(ColorMarkup.ColorTagParser parser,string prefix,string suffix,int digitCount):base(parser,prefix,suffix)
+        {
+            digits=digitCount;
+        }
+
+        // writes the decimal separator and the fraction of the second
+        protected override void AppendFormat(Options5.PlaceholderOptions options,System.DateTime date,double serial,System.Text.StringBuilder output)
+        {
+            int millisec=date.Millisecond;
+
+            // The int cast truncates: 987 ms gives 9 for one digit and 98 for two. Any other count
+            // keeps the milliseconds.
+            switch(digits)
+            {
+                case 1: millisec=(int)(millisec/100.0F);break;
+                case 2: millisec=(int)(millisec/10.0F);break;
+            }
+
+            output.Append(formatHost.method_0().qbf().NumberFormat.NumberDecimalSeparator);
+            string text=millisec.ToString();
+            // The value is left-padded to digits, so 5 ms with three digits gives "005" and 987
+            // with four gives "0987".
+            for(int i=text.Length;i<digits;i++)
+                output.Append('0');
+            output.Append(text);
+        }
+    }
+}

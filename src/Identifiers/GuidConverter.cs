@@ -1,0 +1,15 @@
+namespace Identifiers
+{
+  using System;
+  using Transforms;
+  
+  internal class GuidConverter
+  {
+    [vb.FlagAttribute(true)]
+    internal static Guid BytesToGuid(byte[] bytes)
+    {
+      // Guid(byte[]) throws ArgumentException unless the transform yields exactly 16 bytes.
+      return new Guid(ByteTransformer.TransformBytes(bytes));
+    }
+  }
+}

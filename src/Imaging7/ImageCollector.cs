@@ -1,0 +1,186 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using App.Data;
+using br;
+using bpr;
+using bwf;
+using bwq;
+using Config2;
+using Converters2;
+using ImageCache;
+using Reporting.Export;
+using TextFormatting;
+
+namespace Imaging7
+{
+    internal class ImageCollector
+    {
+        internal string Title;
+        internal string Subtitle;
+        internal ArrayList Entries;
+
+        internal Hashtable NameTable;
+        internal Hashtable ValueTable;
+
+        internal ReportExporter Exporter;
+        internal ArrayList Annotations;
+        internal ArrayList Images;
+
+        internal ImageCollector()
+        {
+            Entries = new ArrayList();
+            NameTable = new Hashtable();
+            ValueTable = new Hashtable();
+            Annotations = new ArrayList();
+            Images = new ArrayList();
+        }
+
+        private void CollectImage(DrawingObject item)
+        {
+            byte[] data = item.kua().adjj();
+            if (data == null)
+                return;
+
+            CachedImage cachedImage = new CachedImage();
+            cachedImage.Data = data;
+            MemoryStream memStream = new MemoryStream(data);
+            Image image = Image.FromStream(memStream);
+            cachedImage.MimeType = EnumTextMapper.BuildImageFileName(FeatureFlags.atbh(402590),
+                Exporter.akew.NextFreeId(), image.RawFormat);
+            cachedImage.alfy = item;
+            Images.Add(cachedImage);
+            cachedImage.alfx = AddNamedEntry(FeatureFlags.atbh(402604),
+                FeatureFlags.atbh(402754) +
+                                                       cachedImage.MimeType, null);
+        }
+
+        internal string FindImageLink(DrawingObject item)
+        {
+            IEnumerator enumerator = Images.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    object current = enumerator.Current;
+                    CachedImage cachedImage = (CachedImage)current;
+                    if (cachedImage.alfy == item)
+                    {
+
+                        return cachedImage.alfx;
+
+                    }
+                }
+            }
+            finally
+            {
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+            return null;
+        }
+
+        private string BuildName(int oid)
+        {
+            string tid = EnumTextMapper.FormatInt(Exporter.akes.SheetIndex() + 1);
+            string name = tid + MarkupHelpers.PadNumber(oid, 4);
+            if (Exporter.HasCaption())
+            {
+                int padLen = 3;
+                while (NameInUse(name))
+                {
+                    padLen++;
+                    name = tid + MarkupHelpers.PadNumber(oid, padLen);
+                }
+            }
+            return name;
+        }
+
+        private bool NameInUse(string name)
+        {
+            ArrayList names = Exporter.akes.tables.ajet;
+            int count = names.Count;
+            for (int i = 0; i < count; i++)
+            {
+                string existing = (string) names[i];
+                if (existing.IndexOf(name) != -1)
+                    return true;
+            }
+            return false;
+        }
+
+        internal string AddDocumentLink(string group, string text)
+        {
+            string id = FeatureFlags.atbh(402776) + NextEntryNumber();
+            ConnectionSettings entry = new ConnectionSettings(id, group, text, null);
+            Entries.Add(entry);
+            return id;
+        }
+
+        internal string AddNamedEntry(string group, string text, string description)
+        {
+            string id = FeatureFlags.atbh(402786) + NextEntryNumber();
+            ConnectionSettings entry = new ConnectionSettings(id, group, text, description);
+            Entries.Add(entry);
+            return id;
+        }
+
+        private int NextEntryNumber()
+        {
+            int num1 = Entries.Count;
+
+            int num2 = Entries.Count;
+            for (int i = 0; i < num2; i++)
+            {
+                ConnectionSettings entry = (ConnectionSettings) Entries[i];
+                try
+                {
+                    int num3 =
+                        EnumTextMapper.ParseInt(entry.Account.Substring(3));
+                    if (num3 > num1)
+                        num1 = num3;
+                }
+                catch
+                {
+                }
+            }
+            return num1 + 1;
+        }
+
+        private ArrayList CollectExecutableItems()
+        {
+            ArrayList result = new ArrayList();
+            if (Exporter == null)
+                return result;
+            IEnumerator enumerator = Exporter.akes.LinksOrNull().GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    DrawingObject item = (DrawingObject)enumerator.Current;
+                    if (EnumTextMapper.IsExecutableMember(item))
+                        result.Add(item);
+                    else if (item.kvo() == ItemKind.PlanBarActivity)
+                    {
+                        ChartModel2 chart = ((ChartSeries)item).rdt();
+                        if (chart.rgv() != null && chart.rgv().Count > 0)
+                        {
+                            foreach (DrawingObject child in chart.rgv())
+                                if (EnumTextMapper.IsExecutableMember(child))
+                                    result.Add(child);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+            return result;
+        }
+    }
+}

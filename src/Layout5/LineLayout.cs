@@ -1,0 +1,131 @@
+namespace Layout5
+{
+	using agw;
+	using ArabicShaping;
+	using ary;
+	using aya;
+	using rv;
+	using System.Collections;
+	using System.Drawing;
+	using System.IO;
+
+	/// <summary>
+	/// Lines stack vertically. The total width is the widest line and the height is the sum.
+	/// </summary>
+	internal class LineLayout
+	{
+		protected ArrayList blocks;
+
+		protected zw.DrawingGroup graphics;
+
+		protected cks.PageItem fontMetrics;
+
+		protected SizeF size;
+
+		protected RectangleF bounds;
+
+		public double[] pointToMmConversionRates;
+
+		public LineStyle horizontalAlignment;
+
+		public LineStyle verticalAlignment;
+
+		private Workbook2 workbook;
+
+		public void AddLine()
+		{
+			blocks.Add(new cbn.fjj());
+		}
+
+		private SizeF getBlocksSize()
+		{
+			SizeF result = SizeF.Empty;
+			foreach (cbn.fjj item in blocks)
+			{
+				if (result.Width < item.agkg)
+				{
+					result.Width = item.agkg;
+				}
+				result.Height += item.agkf;
+			}
+			return result;
+		}
+
+		public void AddText(EntryItem entryItem)
+		{
+			if (FeatureFlags.atbg(14036))
+			{
+				return;
+			}
+			// Runs go into the last line, so AddLine must have been called first.
+			cbn.fjj obj = (cbn.fjj)blocks[blocks.Count - 1];
+			// Arabic text is split into runs, each forced to one fixed font name.
+			if (crf.ArabicShaper.HasArabic(entryItem.pqg))
+			{
+				rn.TextBlock textBlock = new rn.TextBlock();
+				ArrayList arrayList = textBlock.tjl(entryItem);
+				foreach (EntryItem item in arrayList)
+				{
+					item.pqh.SetFontName(FeatureFlags.atbh(298296));
+					obj.agkh(new aes.fjl(item));
+				}
+				// The size is recomputed after every addition so PositionLines sees current
+				// totals.
+				size = getBlocksSize();
+				return;
+			}
+			obj.agkh(new aes.fjl(entryItem));
+			size = getBlocksSize();
+		}
+
+		public void AddImage(MemoryStream imageStream, SizeF imageSize)
+		{
+			cbn.fjj obj = (cbn.fjj)blocks[blocks.Count - 1];
+			obj.agkh(new bys.fji(imageStream, imageSize));
+			size = getBlocksSize();
+		}
+
+		public void PositionLines()
+		{
+			if (FeatureFlags.atbg(14040))
+			{
+				return;
+			}
+			float num = 0f;
+			float num2 = 0f;
+			// Top alignment starts 1 below the top. Bottom alignment ends the last line at
+			// bounds.Bottom, and any other alignment starts at 0.
+			LineStyle vertical = verticalAlignment;
+			if (vertical != LineStyle.Bottom)
+			{
+				if (vertical == LineStyle.Top)
+				{
+					num2 = bounds.Top + 1f;
+				}
+			}
+			else
+			{
+				num2 = bounds.Bottom - size.Height;
+			}
+			foreach (cbn.fjj block in blocks)
+			{
+				// Left and right keep a 2-unit inset. For center with left 10, width 100 and a
+				// 40-wide line, x = 10 + 50 - 20 = 40.
+				switch (horizontalAlignment)
+				{
+				case LineStyle.Left:
+					num = bounds.Left + 2f;
+					break;
+				case LineStyle.Right:
+					num = bounds.Right - block.agkg - 2f;
+					break;
+				case LineStyle.Center:
+					num = bounds.Left + (bounds.Width / 2f - block.agkg / 2f);
+					break;
+				}
+				block.agki(ref graphics, new PointF(num, num2));
+				num2 += block.agkf;
+			}
+		}
+	}
+}

@@ -1,0 +1,245 @@
+using System.Collections;
+using System.Text.RegularExpressions;
+using App.Formatting2;
+using aya;
+using cgd;
+using chh;
+using Config2;
+using rv;
+
+namespace Layout9
+{
+	internal class LayoutEngine
+	{
+		internal float sizeA;
+		internal float sizeB;
+		internal float totalSize;
+		internal float sizeC;
+		internal LineStyle primaryDirection;
+		internal LineStyle secondaryDirection;
+		internal ArrayList lines;
+		private double[] scales;
+		internal bool isWrapped;
+		private static Regex tokenPattern;
+		private static Regex segmentPattern;
+
+		/// <summary>
+		/// Replaces each entry in place with one entry per char, copying pqh and pqj. Entries with
+		/// empty text disappear, and surrogate pairs are split into separate halves.
+		/// </summary>
+		internal static void SplitIntoChars(ArrayList entries)
+		{
+			ArrayList result = new ArrayList();
+			for (int i = 0; i < entries.Count; i++)
+			{
+				EntryItem entry = (EntryItem) entries[i];
+				string text = entry.pqg;
+				for (int position = 0; position < text.Length; position++)
+				{
+					char ch = text[position];
+					EntryItem part = new EntryItem();
+					part.pqg = "" + ch;
+					part.pqh = entry.pqh;
+					part.pqj = entry.pqj;
+					result.Add(part);
+				}
+			}
+			entries.Clear();
+			entries.AddRange(result);
+		}
+
+		/// <summary>
+		/// Each entry becomes the successive matches of segmentPattern, and every part keeps the
+		/// entry's format and pqj. The scan for an entry stops at the first failed match.
+		/// </summary>
+		internal static void SplitIntoSegments(ArrayList entries)
+		{
+			ArrayList result = new ArrayList();
+			for (int i = 0; i < entries.Count; i++)
+			{
+				EntryItem entry = (EntryItem) entries[i];
+				CellFormat format = entry.pqh;
+				int length = entry.pqg.Length;
+				int position = 0;
+				while (position < length)
+				{
+					Match match = segmentPattern.Match(entry.pqg, position);
+					if (!match.Success)
+					{
+						break;
+					}
+					EntryItem part = new EntryItem();
+					part.pqg = match.Value;
+					part.pqh = format;
+					part.pqj = entry.pqj;
+					result.Add(part);
+					position += match.Length;
+				}
+			}
+			entries.Clear();
+			entries.AddRange(result);
+		}
+
+		/// <summary>
+		/// Rotated text maps horizontal alignments 7 and 8 to 0 and 9, reversed for negative
+		/// angles. It also swaps sizeA with sizeB and scales[0] with scales[1]. Calling this twice
+		/// for the same rotated context undoes that swap.
+		/// </summary>
+		private void ResolvePrimaryDirection(LayoutContext context)
+		{
+			if (context.method_7().RotationAngle() > 0)
+			{
+				switch ((int) context.method_7().HorizontalAlignment())
+				{
+				default:
+					primaryDirection = context.method_7().HorizontalAlignment();
+					break;
+				case 7:
+					primaryDirection = (LineStyle) 0;
+					break;
+				case 8:
+					primaryDirection = (LineStyle) 9;
+					break;
+				}
+				float size = sizeB;
+				sizeB = sizeA;
+				sizeA = size;
+				double scale = scales[0];
+				scales[0] = scales[1];
+				scales[1] = scale;
+			}
+			else if (context.method_7().RotationAngle() < 0)
+			{
+				switch ((int) context.method_7().HorizontalAlignment())
+				{
+				default:
+					primaryDirection = context.method_7().HorizontalAlignment();
+					break;
+				case 7:
+					primaryDirection = (LineStyle) 9;
+					break;
+				case 8:
+					primaryDirection = (LineStyle) 0;
+					break;
+				}
+				float size = sizeB;
+				sizeB = sizeA;
+				sizeA = size;
+				double scale = scales[0];
+				scales[0] = scales[1];
+				scales[1] = scale;
+			}
+			// Unrotated text takes TextAlignment, and no swap happens.
+			if (context.method_7().RotationAngle() == 0)
+				primaryDirection = context.method_7().TextAlignment();
+		}
+
+		/// <summary>
+		/// Starts from method_15. Rotated text maps TextAlignment 0 and 9 to 7 and 8, reversed for
+		/// negative angles. Unrotated text turns 4 into 7 and 3 into 6. Other values stay
+		/// unchanged.
+		/// </summary>
+		private void ResolveSecondaryDirection(LayoutContext context)
+		{
+			secondaryDirection = context.method_15();
+			if (context.method_7().RotationAngle() > 0)
+			{
+				switch ((int) context.method_7().TextAlignment())
+				{
+				default:
+					secondaryDirection = context.method_7().TextAlignment();
+					break;
+				case 0:
+					secondaryDirection = (LineStyle) 7;
+					break;
+				case 9:
+					secondaryDirection = (LineStyle) 8;
+					break;
+				}
+			}
+			else
+			{
+				if (context.method_7().RotationAngle() < 0)
+				{
+					switch ((int) context.method_7().TextAlignment())
+					{
+					default:
+						secondaryDirection = context.method_7().TextAlignment();
+						break;
+					case 0:
+						secondaryDirection = (LineStyle) 8;
+						break;
+					case 9:
+						secondaryDirection = (LineStyle) 7;
+						break;
+					}
+				}
+				else
+				{
+					switch ((int) secondaryDirection)
+					{
+					case 4:
+						secondaryDirection = (LineStyle) 7;
+						break;
+					case 3:
+					case 6:
+						secondaryDirection = (LineStyle) 6;
+						break;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Walks lines from last to first. Each aglm is reduced by the summed aglo of the lines
+		/// after it. Example: with aglo 10 and 12 for lines 0 and 1, line 1 shifts by 0 and line 0
+		/// by 12.
+		/// </summary>
+		private void PositionLines(LayoutContext context)
+		{
+			float offset = 0f;
+			for (int index = lines.Count - 1; index >= 0; index--)
+			{
+				LayoutLine line = (LayoutLine) lines[index];
+				line.aglm -= offset;
+				offset += line.aglo;
+				switch ((int) secondaryDirection)
+				{
+				case 1:
+				case 2:
+					line.aglp = (totalSize - line.agln) / 2f;
+					break;
+				case 6:
+					line.aglp = 1f;
+					// Recomputes totalSize from sizeA, rescaled from 96 to 72 units per inch and
+					// then multiplied by scales[0]. Example: sizeA 96 with scale 1 gives 72.
+					totalSize = sizeA / 96f * 72f * (float) scales[0];
+					if (line.agll.Count >= 2)
+						line.agls = (totalSize - 2f - line.agln) / (line.agll.Count - 1);
+					// The last line in the list gets zero spacing whenever its computed value is
+					// not negative.
+					if (line.agls >= 0f && index == lines.Count - 1)
+						line.agls = 0f;
+					break;
+				case 7:
+					line.aglp = 1f + context.method_2();
+					break;
+				case 8:
+					line.aglp = totalSize - line.agln - 1f - context.method_2();
+					break;
+				}
+			}
+			// method_2 is added once, after all lines are placed.
+			totalSize += context.method_2();
+		}
+
+		/// <summary>
+		/// Both patterns are built once per type from FeatureFlags.atbh text.
+		/// </summary>
+		static LayoutEngine()
+		{
+			tokenPattern = new Regex(FeatureFlags.atbh(698460));
+			segmentPattern = new Regex(FeatureFlags.atbh(698608));
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using Diagram;
+using Graphics2;
+using Presets;
+using Rendering2;
+
+namespace LongPathShapes
+{
+    /// <summary>
+    /// A connector with two adjust values from options 327 and 328. Both default to 0, from the
+    /// zero-filled array in the constructor.
+    /// </summary>
+    internal class LongPathShape : ShapeBase
+    {
+        private static readonly Point[] vertices;
+        private static readonly ushort[] segments;
+        private static readonly PathCommand[] formulas;
+        private static readonly Point[] handles;
+        private int[] adjustValues;
+
+        internal LongPathShape(RenderContext context, float x, float y, Shape shape) : base(context, x, y, shape)
+        {
+            adjustValues = new int[2];
+        }
+
+        internal override void BuildShape()
+        {
+            int left = (int)ShapeData.GetLeft();
+            int top = (int)ShapeData.GetTop();
+            int width = (int)ShapeData.GetWidth();
+            int height = (int)ShapeData.GetHeight();
+            RectangleF bounds = new RectangleF(left, top, width, height);
+
+            ArrayList options = ShapeData.selection.Options;
+            int adjust1 = 0;
+            int adjust2 = 0;
+            // If the option list is empty, adjustValues is kept from the constructor or the
+            // previous build. A non-empty list without 327 or 328 resets the missing one to 0. If
+            // an id repeats, the later value wins. A value that Convert.ToInt32 cannot convert
+            // throws.
+            if (options.Count > 0)
+            {
+                foreach (ShapeOption option in options)
+                {
+                    if (option.GetId() == 327) adjust1 = Convert.ToInt32(option.GetValue());
+                    if (option.GetId() == 328) adjust2 = Convert.ToInt32(option.GetValue());
+                }
+                adjustValues = new int[] { adjust1, adjust2 };
+            }
+
+            ShapeDefinition definition = new ShapeDefinition(vertices, segments, formulas, adjustValues, (TextRectangle[])null, 21600, 21600, int.MinValue, int.MinValue, handles);
+            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.CurvedConnector4, left, top, width, height, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetLineStyle().GetDashStyle(), definition);
+            renderer.SetOffsetValue(ShapeData.GetAngle());
+            renderer.SetFillEnabled(ShapeData.GetIsHighlighted());
+            renderer.SetStrokeEnabled(ShapeData.GetIsVisible());
+            renderer.Draw(GraphicsCanvas, ShapeData, bounds);
+        }
+
+        static LongPathShape()
+        {
+            // Ten points run from the top-left corner to the bottom-right corner of the 21600
+            // space. Only the endpoints are fixed numbers.
+            vertices = new Point[] { new Point(0, 0), new Point(int.MinValue, 0), new Point(-2147483647, -2147483646), new Point(-2147483647, -2147483645), new Point(-2147483647, -2147483644), new Point(-2147483643, -2147483642), new Point(-2147483641, -2147483642), new Point(-2147483640, -2147483642), new Point(21600, -2147483639), new Point(21600, 21600) };
+            segments = new ushort[] { 8195, 32768 };
+            // These formulas take ids 327 and 328, the values gathered in BuildShape.
+            formulas = new PathCommand[] { new PathCommand(8193, 327, 1, 2), new PathCommand(8192, 327, 0, 0), new PathCommand(8193, 328, 1, 4), new PathCommand(8193, 328, 1, 2), new PathCommand(8193, 328, 3, 4), new PathCommand(24578, 327, 1031, 0), new PathCommand(8192, 328, 0, 0), new PathCommand(8194, 327, 21600, 0), new PathCommand(8194, 1031, 21600, 0), new PathCommand(8194, 328, 21600, 0) };
+            handles = new Point[0];
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace MaskPayloads
+{
+    using atu;
+    using cfn;
+    using System;
+
+    internal class MaskedIdWriter : bpa.PacketBase
+    {
+      internal MaskedIdWriter()
+      {
+        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        this.lht = 0x1d1;
+      }
+
+      /// <summary>
+      /// Record type 0x1d1. 6 bytes: Codec.mgc of afgu at offset 0. Byte 4 gets bit 1 when afgy is
+      /// false and bit 2 when afha is true.
+      /// </summary>
+      internal void WriteMaskRecord(EntryList2 entries)
+      {
+        this.lhs = new byte[6];
+        Array.Copy(BitConverter.GetBytes(Codec.mgc(entries.afgu())), 0, this.lhs, 0, 4);
+        if (!entries.afgy())
+        {
+          this.lhs[4] = (byte) (this.lhs[4] | 2);
+        }
+        if (entries.afha())
+        {
+          this.lhs[4] = (byte) (this.lhs[4] | 4);
+        }
+      }
+    }
+}

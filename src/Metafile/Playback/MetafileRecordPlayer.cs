@@ -1,0 +1,987 @@
+using ady;
+using afg;
+using aqe;
+using aqg;
+using ava;
+using avs;
+using bdy;
+using Brushes;
+using cah;
+using ccx;
+using cku;
+using Config2;
+using FillRecords;
+using Fonts3;
+using ii;
+using ImageIO;
+using Objects;
+using Palettes;
+using Processing;
+using RecordProcessing;
+using Rendering8;
+using Rendering9;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using TriangleRecords;
+using VertexData;
+using ve;
+using vj;
+
+namespace Metafile.Playback
+{
+	internal class MetafileRecordPlayer : RecordProcessorBase
+	{
+		internal MetafileRecordPlayer(PlaybackHost host, PathRenderer renderer) : base(host, renderer)
+		{
+		}
+
+		protected override void ProcessRecord(EmbeddedChunk record)
+		{
+			switch (record.GetChunkKind())
+			{
+			case RecordType.PolyBezier:
+				this.ProcessPolyBezier(PathFlags.None);
+				return;
+			case RecordType.Polygon:
+				this.ProcessPolygon(PathFlags.None);
+				return;
+			case RecordType.Polyline:
+				this.ProcessPolyline(PathFlags.None);
+				return;
+			case RecordType.PolyBezierTo:
+				this.ProcessPolyBezier(PathFlags.Relative);
+				return;
+			case RecordType.PolylineTo:
+				this.ProcessPolyline(PathFlags.Relative);
+				return;
+			case RecordType.PolyPolyline:
+				this.ProcessPolyPolyline(PathFlags.None);
+				return;
+			case RecordType.PolyPolygon:
+				this.ProcessPolyPolygon(PathFlags.None);
+				return;
+			case RecordType.SetWindowExtEx:
+				this.SetWindowExtent();
+				return;
+			case RecordType.SetWindowOrgEx:
+				this.SetWindowOrigin();
+				return;
+			case RecordType.SetViewportExtEx:
+				this.SetViewportExtent();
+				return;
+			case RecordType.SetViewportOrgEx:
+				this.SetViewportOrigin();
+				return;
+			case RecordType.SetBrushOrgEx:
+				this.ReadBrushOrigin();
+				return;
+			case RecordType.SetPixelV:
+				this.SetPixel();
+				return;
+			case RecordType.SetMapMode:
+				this.SetMapMode();
+				return;
+			case RecordType.SetBkMode:
+				this.SetBackgroundMode();
+				return;
+			case RecordType.SetPolyFillMode:
+				this.SetPolyFillMode();
+				return;
+			case RecordType.SetRop2:
+				this.SetRop2();
+				return;
+			case RecordType.SetStretchBltMode:
+				this.SetStretchMode();
+				return;
+			case RecordType.SetTextAlign:
+				this.SetTextAlign();
+				return;
+			case RecordType.SetTextColor:
+				this.SetTextColor();
+				return;
+			case RecordType.SetBkColor:
+				this.SetBackgroundColor();
+				return;
+			case RecordType.MoveToEx:
+				this.MoveTo();
+				return;
+			case RecordType.IntersectClipRect:
+				this.IntersectClipRect();
+				return;
+			case RecordType.ScaleViewportExtEx:
+				this.ScaleViewportExtent();
+				return;
+			case RecordType.ScaleWindowExtEx:
+				this.ScaleWindowExtent();
+				return;
+			case RecordType.SaveDC:
+				this.SaveState();
+				return;
+			case RecordType.RestoreDC:
+				this.RestoreState();
+				return;
+			case RecordType.SetWorldTransform:
+				this.SetWorldTransform();
+				return;
+			case RecordType.ModifyWorldTransform:
+				this.ModifyWorldTransform();
+				return;
+			case RecordType.SelectObject:
+				this.SelectObjectByIndex();
+				return;
+			case RecordType.CreatePen:
+				this.CreatePen();
+				return;
+			case RecordType.CreateBrushIndirect:
+				this.CreateBrush();
+				return;
+			case RecordType.DeleteObject:
+				this.DeleteObjectByIndex();
+				return;
+			case RecordType.Ellipse:
+				this.ProcessEllipse();
+				return;
+			case RecordType.Rectangle:
+				this.DrawRectangle();
+				return;
+			case RecordType.RoundRect:
+				this.DrawRoundRect();
+				return;
+			case RecordType.Arc:
+				this.ProcessArc(PathFlags.None);
+				return;
+			case RecordType.Chord:
+				this.ProcessChord();
+				return;
+			case RecordType.Pie:
+				this.ProcessPie();
+				return;
+			case RecordType.CreatePalette:
+				this.CreatePalette();
+				return;
+			case RecordType.LineTo:
+				this.LineTo();
+				return;
+			case RecordType.ArcTo:
+				this.ProcessArc(PathFlags.Relative);
+				return;
+			case RecordType.PolyDraw:
+				this.ProcessPolyDraw(PathFlags.None);
+				return;
+			case RecordType.SetArcDirection:
+				this.ReadArcDirection();
+				return;
+			case RecordType.SetMiterLimit:
+				this.ReadMiterLimit();
+				return;
+			case RecordType.BeginPath:
+				this.BeginPath();
+				return;
+			case RecordType.EndPath:
+				this.EndPath();
+				return;
+			case RecordType.CloseFigure:
+				this.CloseFigure();
+				return;
+			case RecordType.FillPath:
+				this.FillPath();
+				return;
+			case RecordType.StrokeAndFillPath:
+				this.StrokeAndFillPath();
+				return;
+			case RecordType.StrokePath:
+				this.StrokePath();
+				return;
+			case RecordType.SelectClipPath:
+				this.SelectClipPath();
+				return;
+			case RecordType.GdiComment:
+				this.ProcessComment();
+				return;
+			case RecordType.ExtSelectClipRgn:
+				this.SelectClipRegion();
+				return;
+			case RecordType.BitBlt:
+				this.ProcessBitBlt();
+				return;
+			case RecordType.StretchBlt:
+				this.ProcessStretchBlt();
+				return;
+			case RecordType.StretchDIBits:
+				this.ProcessStretchDib();
+				return;
+			case RecordType.ExtCreateFontIndirectW:
+				this.CreateFont();
+				return;
+			case RecordType.ExtTextOutA:
+				this.ProcessExtTextOutA();
+				return;
+			case RecordType.ExtTextOutW:
+				this.ProcessExtTextOut();
+				return;
+			case RecordType.PolyBezier16:
+				this.ProcessPolyBezier(PathFlags.Compressed);
+				return;
+			case RecordType.Polygon16:
+				this.ProcessPolygon(PathFlags.Compressed);
+				return;
+			case RecordType.Polyline16:
+				this.ProcessPolyline(PathFlags.Compressed);
+				return;
+			case RecordType.PolyBezierTo16:
+				this.ProcessPolyBezier(PathFlags.Compressed | PathFlags.Relative);
+				return;
+			case RecordType.PolylineTo16:
+				this.ProcessPolyline(PathFlags.Compressed | PathFlags.Relative);
+				return;
+			case RecordType.PolyPolyline16:
+				this.ProcessPolyPolyline(PathFlags.Compressed);
+				return;
+			case RecordType.PolyPolygon16:
+				this.ProcessPolyPolygon(PathFlags.Compressed);
+				return;
+			case RecordType.PolyDraw16:
+				this.ProcessPolyDraw(PathFlags.Compressed);
+				return;
+			case RecordType.CreateMonoBrush:
+				this.CreateMonoBrush();
+				return;
+			case RecordType.CreateDibPatternBrushPt:
+				this.CreateDibBrush();
+				return;
+			case RecordType.ExtCreatePen:
+				this.CreateExtendedPen();
+				return;
+			case RecordType.PolyTextOutA:
+				this.ProcessPolyTextOut();
+				return;
+			case RecordType.PolyTextOutW:
+				this.ProcessPolyTextOutW();
+				return;
+			case RecordType.SetIcmMode:
+				this.SetIcmMode();
+				return;
+			case RecordType.GradientFill:
+				this.ProcessGradientFill();
+				return;
+			default:
+				return;
+			}
+		}
+
+		private void ReadMiterLimit()
+		{
+			this.GetReader().ReadSingle();
+		}
+
+		private void ProcessStretchDib()
+		{
+			this.GetReader().afuk();
+			int destX = this.GetReader().ReadInt32();
+			int destY = this.GetReader().ReadInt32();
+			int srcX = this.GetReader().ReadInt32();
+			int srcY = this.GetReader().ReadInt32();
+			int srcWidth = this.GetReader().ReadInt32();
+			int srcHeight = this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+			int headerSize = this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+			int bitsSize = this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+			int destWidth = this.GetReader().ReadInt32();
+			int destHeight = this.GetReader().ReadInt32();
+			RectangleF destRect = new RectangleF((float)destX, (float)destY, (float)destWidth, (float)destHeight);
+			if (bitsSize == 0)
+			{
+				this.GetTarget().StrokeRectangle(destRect);
+				return;
+			}
+			byte[] bitmap = ImageFormats2.ReadDibWithPadding(this.GetReader(), headerSize, bitsSize);
+			RectangleF bitmapRect = new RectangleF((float)srcX, (float)srcY, (float)srcWidth, (float)srcHeight);
+			this.GetTarget().DrawImage(bitmapRect, destRect, bitmap);
+		}
+
+		private void ProcessStretchBlt()
+		{
+			this.GetReader().afuk();
+			int destX = this.GetReader().ReadInt32();
+			int destY = this.GetReader().ReadInt32();
+			int destWidth = this.GetReader().ReadInt32();
+			int destHeight = this.GetReader().ReadInt32();
+			RasterOperation operation = (RasterOperation)this.GetReader().ReadUInt32();
+			int srcX = this.GetReader().ReadInt32();
+			int srcY = this.GetReader().ReadInt32();
+			Matrix matrix = this.GetReader().afus();
+			Color color = this.GetReader().aful();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadUInt32();
+			int headerSize = this.GetReader().ReadInt32();
+			this.GetReader().ReadUInt32();
+			int bitsSize = this.GetReader().ReadInt32();
+			RectangleF destRect = new RectangleF((float)destX, (float)destY, (float)destWidth, (float)destHeight);
+			if (bitsSize == 0)
+			{
+				if (operation == RasterOperation.SourceCopy || operation == RasterOperation.PatternCopy)
+				{
+					this.GetTarget().StrokeRectangle(destRect);
+				}
+				return;
+			}
+			int srcWidth = this.GetReader().ReadInt32();
+			int srcHeight = this.GetReader().ReadInt32();
+			byte[] mask = ImageFormats2.ReadDibWithPadding(this.GetReader(), headerSize, bitsSize);
+			RectangleF bitmapRect = new RectangleF((float)srcX, (float)srcY, (float)srcWidth, (float)srcHeight);
+			this.GetTarget().DrawTransformedImage(bitmapRect, destRect, matrix, color, operation, mask);
+		}
+
+		private void ProcessBitBlt()
+		{
+			this.ProcessStretchBlt();
+		}
+
+		private void SetStretchMode()
+		{
+			this.GetDrawingContext().method_21((cha.CompositingMode)this.GetReader().ReadInt32());
+		}
+
+		private void ModifyWorldTransform()
+		{
+			Matrix matrix = this.GetReader().afus();
+			TransformOperation order = (TransformOperation)this.GetReader().ReadInt32();
+			this.GetDrawingContext().afws(matrix, order);
+		}
+
+		private void SetWorldTransform()
+		{
+			Matrix matrix = this.GetReader().afus();
+			this.GetDrawingContext().afwr(matrix);
+		}
+
+		private void BeginPath()
+		{
+			this.GetTarget().BeginPath();
+		}
+
+		private void EndPath()
+		{
+			this.GetTarget().EndPath();
+		}
+
+		private void CloseFigure()
+		{
+			this.GetTarget().ClosePathAndStroke();
+		}
+
+		private void FillPath()
+		{
+			this.GetTarget().ApplyBrushToShape();
+		}
+
+		private void StrokePath()
+		{
+			this.GetTarget().ApplyPenToShape();
+		}
+
+		private void StrokeAndFillPath()
+		{
+			this.GetTarget().ApplyPenAndBrush();
+		}
+
+		private void SetIcmMode()
+		{
+			this.GetDrawingContext().method_20((vd.InterpolationKind)this.GetReader().ReadInt32());
+		}
+
+		private void SelectClipRegion()
+		{
+			this.GetReader().ReadInt32();
+			int mode = this.GetReader().ReadInt32();
+			ClipKind clipKind = (ClipKind)mode;
+			if (clipKind != ClipKind.Copy)
+			{
+				return;
+			}
+			this.GetTarget().AddPathOperation(FillMode2.Copy);
+		}
+
+		private void IntersectClipRect()
+		{
+			RectangleF clip = this.GetReader().afuk();
+			PointF[] corners = new PointF[2];
+			corners[0] = clip.Location;
+			corners[1] = clip.Location;
+			corners[1].X += clip.Width;
+			corners[1].Y += clip.Height;
+			this.GetDrawingContext().method_29().TransformPoints(corners);
+			RectangleF region = new RectangleF(corners[0], new SizeF(corners[1].X - corners[0].X, corners[1].Y - corners[0].Y));
+			this.GetTarget().EndRegion(region);
+		}
+
+		private void SelectClipPath()
+		{
+			int mode = this.GetReader().ReadInt32();
+			this.GetTarget().AddPathOperation((FillMode2)mode);
+		}
+
+		private void SaveState()
+		{
+			this.GetTarget().PushGroup();
+			this.EndPage();
+		}
+
+		private void RestoreState()
+		{
+			this.EndClip();
+			this.GetTarget().PopGroup();
+		}
+
+		private void SetMapMode()
+		{
+			this.GetDrawingContext().method_17((lx.PageUnit)this.GetReader().ReadInt32());
+			this.GetDrawingContext().afwp();
+		}
+
+		private void ReadArcDirection()
+		{
+			this.GetReader().ReadInt32();
+		}
+
+		private void SetPolyFillMode()
+		{
+			this.GetDrawingContext().method_19((bll.FillRule)this.GetReader().ReadUInt32());
+		}
+
+		private void SetWindowOrigin()
+		{
+			this.GetDrawingContext().afwc(this.GetReader().afui());
+			this.GetDrawingContext().afwp();
+		}
+
+		private void SetWindowExtent()
+		{
+			SizeF extent = this.GetReader().afuj();
+			this.GetDrawingContext().afwd(extent);
+			this.GetDrawingContext().afwp();
+		}
+
+		private SizeF ReadScaledSize(SizeF size)
+		{
+			int xDenominator = this.GetReader().ReadInt32();
+			int xNumerator = this.GetReader().ReadInt32();
+			int yDenominator = this.GetReader().ReadInt32();
+			int yNumerator = this.GetReader().ReadInt32();
+			if (xDenominator == 0 || yDenominator == 0)
+			{
+				throw new Exception(FeatureFlags.atbh(567098));
+			}
+			return new SizeF(size.Width * (float)yNumerator / (float)yDenominator, size.Height * (float)xNumerator / (float)xDenominator);
+		}
+
+		private void ScaleWindowExtent()
+		{
+			RectangleF window = this.GetDrawingContext().method_12();
+			SizeF scaled = this.ReadScaledSize(window.Size);
+			this.GetDrawingContext().method_26().Scale(scaled.Width / this.GetDrawingContext().method_12().Size.Width, scaled.Height / this.GetDrawingContext().method_12().Size.Height);
+		}
+
+		private void ReadBrushOrigin()
+		{
+			this.GetReader().afui();
+		}
+
+		private void SetViewportOrigin()
+		{
+			this.SetCanvasOrigin(this.GetReader().afui());
+			this.GetDrawingContext().afwp();
+		}
+
+		private void SetViewportExtent()
+		{
+			SizeF extent = this.GetReader().afuj();
+			this.SetCanvasSize(extent);
+			this.GetDrawingContext().afwe(extent);
+			this.GetDrawingContext().afwp();
+		}
+
+		private void ScaleViewportExtent()
+		{
+			this.SetCanvasSize(this.ReadScaledSize(this.GetCanvasRectangle().Size));
+			this.GetDrawingContext().afwp();
+		}
+
+		private void SetTextAlign()
+		{
+			this.GetDrawingContext().method_16((AlignmentFlags)this.GetReader().ReadUInt32());
+		}
+
+		private void SetTextColor()
+		{
+			this.GetDrawingContext().method_14(this.GetReader().aful());
+		}
+
+		private void SetBackgroundMode()
+		{
+			this.GetDrawingContext().afwo((SmoothingKind)this.GetReader().ReadInt32());
+		}
+
+		private void SetBackgroundColor()
+		{
+			this.GetDrawingContext().afwm(this.GetReader().aful());
+		}
+
+		private void SetRop2()
+		{
+			this.GetDrawingContext().method_25((PaintMode)this.GetReader().ReadInt32());
+		}
+
+		private void ProcessExtTextOutA()
+		{
+			this.ProcessExtTextOut();
+		}
+
+		private void ProcessTextEntry()
+		{
+			PointF drawPoint = this.GetReader().afui();
+			int length = this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+			int options = this.GetReader().ReadInt32();
+			RectangleF clip = this.GetReader().afuk();
+			if (options == 2)
+			{
+				int alpha = 255;
+				byte r = this.GetDrawingContext().afwl().R;
+				byte g = this.GetDrawingContext().afwl().G;
+				Color color = this.GetDrawingContext().afwl();
+				using (SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, (int)r, (int)g, (int)color.B)))
+				{
+					this.GetTarget().FillRectangleWithBrush(clip, solidBrush);
+				}
+			}
+			this.GetReader().ReadInt32();
+			string str = this.GetReader().afuh(length);
+			if (length == 0)
+			{
+				return;
+			}
+			this.GetTarget().WriteLink(drawPoint, str);
+		}
+
+		private void ProcessExtTextOut()
+		{
+			this.GetReader().afuk();
+			this.GetReader().ReadInt32();
+			this.GetReader().ReadSingle();
+			this.GetReader().ReadSingle();
+			this.ProcessTextEntry();
+		}
+
+		private void ProcessPolyTextOutW()
+		{
+			this.ProcessPolyTextOut();
+		}
+
+		private void ProcessPolyTextOut()
+		{
+			this.GetReader().afuk();
+			this.GetReader().ReadInt32();
+			this.GetReader().ReadSingle();
+			this.GetReader().ReadSingle();
+			int count = this.GetReader().ReadInt32();
+			for (int i = 0; i < count; i++)
+			{
+				this.ProcessTextEntry();
+			}
+		}
+
+		private void DrawRectangle()
+		{
+			RectangleF rect = this.GetReader().afuk();
+			this.GetTarget().FillRectangle(rect);
+		}
+
+		private void DrawRoundRect()
+		{
+			RectangleF rect = this.GetReader().afuk();
+			SizeF ellipseSize = this.GetReader().afuj();
+			this.GetTarget().DrawImageBox(rect, ellipseSize);
+		}
+
+		private void MoveTo()
+		{
+			this.SetCurrentPoint(this.GetReader().afui());
+		}
+
+		private void LineTo()
+		{
+			PointF point = this.GetReader().afui();
+			this.GetTarget().MoveTo(point);
+			this.SetCurrentPoint(point);
+		}
+
+		private void SetPixel()
+		{
+			PointF point = this.GetReader().afui();
+			Color color = this.GetReader().aful();
+			this.GetTarget().SetColorAt(point, color);
+		}
+
+		private PointF[] PrependCurrentPoint(PointF[] points)
+		{
+			PointF[] array = new PointF[points.Length + 1];
+			array[0] = this.GetCurrentPoint();
+			points.CopyTo(array, 1);
+			return array;
+		}
+
+		private void ProcessPolyline(PathFlags flags)
+		{
+			this.GetReader().afuk();
+			PointF[] points;
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				points = this.GetReader().afuo();
+			}
+			else
+			{
+				points = this.GetReader().afum();
+			}
+			if (points.Length < 1)
+			{
+				return;
+			}
+			if (MetafileRecordPlayer.IsRelative(flags))
+			{
+				points = this.PrependCurrentPoint(points);
+				this.GetTarget().FillPolygon(points);
+				this.SetCurrentPoint(points[points.Length - 1]);
+				return;
+			}
+			this.GetTarget().FillPolygon(points);
+		}
+
+		private void ProcessPolyBezier(PathFlags flags)
+		{
+			this.GetTarget().afti = this.GetReader().afuk();
+			PointF[] points;
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				points = this.GetReader().afuo();
+			}
+			else
+			{
+				points = this.GetReader().afum();
+			}
+			if (points.Length < 1)
+			{
+				return;
+			}
+			if (MetafileRecordPlayer.IsRelative(flags))
+			{
+				points = this.PrependCurrentPoint(points);
+				this.GetTarget().StrokePolyline(points);
+				this.SetCurrentPoint(points[points.Length - 1]);
+				return;
+			}
+			this.GetTarget().StrokePolyline(points);
+		}
+
+		private void ProcessPolyPolyline(PathFlags flags)
+		{
+			this.GetReader().afuk();
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				this.GetTarget().FillPaths(this.GetReader().afur());
+				return;
+			}
+			this.GetTarget().FillPaths(this.GetReader().afuq());
+		}
+
+		private void ProcessPolygon(PathFlags flags)
+		{
+			this.GetReader().afuk();
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				this.GetTarget().ClipPolygon(this.GetReader().afuo());
+				return;
+			}
+			this.GetTarget().ClipPolygon(this.GetReader().afum());
+		}
+
+		private void ProcessPolyPolygon(PathFlags flags)
+		{
+			this.GetReader().afuk();
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				this.GetTarget().ClipPaths(this.GetReader().afur());
+				return;
+			}
+			this.GetTarget().ClipPaths(this.GetReader().afuq());
+		}
+
+		private void ProcessPolyDraw(PathFlags flags)
+		{
+			this.GetReader().afuk();
+			int count = this.GetReader().ReadInt32();
+			PointF[] points;
+			if (MetafileRecordPlayer.HasShortPoints(flags))
+			{
+				points = this.GetReader().afup(count);
+			}
+			else
+			{
+				points = this.GetReader().afun(count);
+			}
+			PointFlags[] types = this.GetReader().afut(count);
+			int i = 0;
+			while (i < count)
+			{
+				if ((types[i] & PointFlags.MoveTo) == PointFlags.MoveTo)
+				{
+					this.SetCurrentPoint(points[i]);
+					i++;
+					if (i >= count)
+					{
+						return;
+					}
+				}
+				if ((types[i] & PointFlags.LineTo) == PointFlags.LineTo)
+				{
+					this.GetTarget().MoveTo(points[i]);
+					this.SetCurrentPoint(points[i]);
+					if ((types[i] & PointFlags.CloseFigure) == PointFlags.CloseFigure)
+					{
+						return;
+					}
+					i++;
+					if (i >= count)
+					{
+						return;
+					}
+				}
+				if ((types[i] & PointFlags.BezierTo) == PointFlags.BezierTo)
+				{
+					if (i + 3 >= count)
+					{
+						return;
+					}
+					PointF[] bezier = new PointF[4];
+					bezier[0] = this.GetCurrentPoint();
+					bezier[1] = points[++i];
+					bezier[2] = points[++i];
+					bezier[3] = points[++i];
+					this.GetTarget().StrokePolyline(bezier);
+					this.SetCurrentPoint(points[i]);
+					if ((types[i] & PointFlags.CloseFigure) == PointFlags.CloseFigure)
+					{
+						return;
+					}
+				}
+			}
+		}
+
+		private void ProcessArc(PathFlags flags)
+		{
+			RectangleF clip = this.GetReader().afuk();
+			PointF start = this.GetReader().afui();
+			PointF end = this.GetReader().afui();
+			this.GetTarget().DrawArc(clip, start, end);
+			if ((flags & PathFlags.Relative) == PathFlags.Relative)
+			{
+				this.SetCurrentPoint(end);
+			}
+		}
+
+		private void ProcessEllipse()
+		{
+			RectangleF clipRect = this.GetReader().afuk();
+			clipRect = new RectangleF(clipRect.X, clipRect.Y, Math.Abs(clipRect.Width), Math.Abs(clipRect.Height));
+			this.GetTarget().BeginRegion(clipRect);
+		}
+
+		private void ProcessChord()
+		{
+			RectangleF rect = this.GetReader().afuk();
+			PointF start = this.GetReader().afui();
+			PointF end = this.GetReader().afui();
+			this.GetTarget().DrawBezier(rect, start, end);
+		}
+
+		private void ProcessPie()
+		{
+			RectangleF rect = this.GetReader().afuk();
+			PointF start = this.GetReader().afui();
+			PointF end = this.GetReader().afui();
+			this.GetTarget().DrawCurve(rect, start, end);
+		}
+
+		private void CreateBrush()
+		{
+			BrushObject brush = new BrushObject();
+			brush.LoadBrushRecord(this.GetReader());
+			this.SelectObject(brush);
+		}
+
+		private void CreateDibBrush()
+		{
+			BrushObject brush = new BrushObject();
+			brush.LoadDibBrush(this.GetReader());
+			this.SelectObject(brush);
+		}
+
+		private void CreateMonoBrush()
+		{
+			this.CreateDibBrush();
+		}
+
+		private void CreateFont()
+		{
+			FontObject font = new FontObject();
+			font.LoadFromStream(this.GetReader());
+			this.SelectObject(font);
+		}
+
+		private void CreatePen()
+		{
+			PenObject pen = new PenObject();
+			pen.LoadFromStream(this.GetReader());
+			this.SelectObject(pen);
+		}
+
+		private void CreateExtendedPen()
+		{
+			PenObject pen = new PenObject();
+			pen.LoadExtended(this.GetReader());
+			this.SelectObject(pen);
+		}
+
+		private void CreatePalette()
+		{
+			PaletteObject palette = new PaletteObject();
+			palette.LoadFromStream(this.GetReader());
+			this.SelectObject(palette);
+		}
+
+		private void SelectObjectByIndex()
+		{
+			this.GetDrawingContext().afwb(this.GetReader().ReadUInt32());
+		}
+
+		private void DeleteObjectByIndex()
+		{
+			this.DeleteObject(this.GetReader().ReadUInt32());
+		}
+
+		private void ProcessGradientFill()
+		{
+			this.GetReader().afuk();
+			int vertexCount = this.GetReader().ReadInt32();
+			int recordCount = this.GetReader().ReadInt32();
+			int mode = this.GetReader().ReadInt32();
+			List<VertexColor> vertexList = new List<VertexColor>();
+			for (int i = 0; i < vertexCount; i++)
+			{
+				vertexList.Add(new VertexColor(this.GetReader()));
+			}
+			VertexColor[] vertices = vertexList.ToArray();
+			List<ProcessorBase> records = new List<ProcessorBase>();
+			for (int j = 0; j < recordCount; j++)
+			{
+				if (mode == 2)
+				{
+					records.Add(new TriangleRecord(this.GetReader(), this.GetTarget()));
+				}
+				else
+				{
+					records.Add(new PathFillRecord(this.GetReader(), this.GetTarget()));
+				}
+			}
+			ProcessorBase[] array3 = records.ToArray();
+			for (int k = 0; k < array3.Length; k++)
+			{
+				array3[k].Process(vertices);
+			}
+		}
+
+		private static bool HasShortPoints(PathFlags flags)
+		{
+			return (flags & PathFlags.Compressed) == PathFlags.Compressed;
+		}
+
+		private static bool IsRelative(PathFlags flags)
+		{
+			return (flags & PathFlags.Relative) == PathFlags.Relative;
+		}
+
+		private void ProcessComment()
+		{
+			int size = this.GetReader().ReadInt32();
+			EscapeId escapeId = (EscapeId)this.GetReader().ReadUInt32();
+			if (escapeId != EscapeId.EmfPlus)
+			{
+				return;
+			}
+			this.ProcessExtendedRecord(size);
+		}
+
+		private void ProcessExtendedRecord(int size)
+		{
+			switch ((ExtendedRecordType)this.GetReader().ReadUInt16())
+			{
+			case ExtendedRecordType.EndOfFile:
+				this.GetReader().ReadBytes(12);
+				return;
+			case ExtendedRecordType.MultiFormatStart:
+			case ExtendedRecordType.MultiFormatSection:
+			case ExtendedRecordType.MultiFormatEnd:
+			case ExtendedRecordType.Object:
+			case ExtendedRecordType.MultiplyWorldTransform:
+				this.SkipObjectRecord();
+				return;
+			case ExtendedRecordType.Header:
+			case ExtendedRecordType.GetDC:
+			case ExtendedRecordType.FillRects:
+			case ExtendedRecordType.DrawRects:
+			case ExtendedRecordType.FillPolygon:
+			case ExtendedRecordType.DrawLines:
+			case ExtendedRecordType.FillEllipse:
+			case ExtendedRecordType.DrawEllipse:
+			case ExtendedRecordType.FillPie:
+			case ExtendedRecordType.DrawPie:
+			case ExtendedRecordType.FillRegion:
+			case ExtendedRecordType.FillPath:
+			case ExtendedRecordType.DrawPath:
+			case ExtendedRecordType.FillClosedCurve:
+			case ExtendedRecordType.DrawImage:
+			case ExtendedRecordType.DrawImagePoints:
+			case ExtendedRecordType.DrawString:
+			case ExtendedRecordType.EndContainer:
+			case ExtendedRecordType.DrawDriverString:
+				this.SkipDrawingRecord();
+				return;
+			default:
+				return;
+			}
+		}
+
+		private void SkipDrawingRecord()
+		{
+			this.GetReader().ReadUInt16();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadInt32();
+			this.GetReader().ReadInt32();
+		}
+
+		private void SkipObjectRecord()
+		{
+			this.GetReader().ReadUInt16();
+			this.GetReader().ReadUInt32();
+			this.GetReader().ReadBytes((int)this.GetReader().ReadUInt32());
+		}
+	}
+}

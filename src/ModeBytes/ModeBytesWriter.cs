@@ -1,0 +1,23 @@
+namespace ModeBytes
+{
+    using awh;
+
+    /// <summary>
+    /// Record type 0x1d3. 3 bytes: kmv and kmx each truncated to one byte, then 1 when kmz is true.
+    /// </summary>
+    internal class ModeBytesWriter : bpa.PacketBase
+    {
+      internal ModeBytesWriter(BarSettings settings)
+      {
+        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        this.lht = 0x1d3;
+        this.lhs = new byte[3];
+        this.lhs[0] = (byte) settings.kmv();
+        this.lhs[1] = (byte) settings.kmx();
+        if (settings.kmz())
+        {
+          this.lhs[2] = 1;
+        }
+      }
+    }
+}

@@ -1,0 +1,68 @@
+using FFImageLoading.Forms.Platform;
+using NewApp.Dorrero;
+using System;
+using NewApp.Doktor;
+using Com.OneSignal;
+using Com.OneSignal.Abstractions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using NewApp.Models;
+using NewApp.ConnectionHelper;
+
+namespace NewApp
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+
+            // MainPage is set before OneSignal starts, so an opened notification always has a page
+            // to push onto.
+            MainPage = new DorreroMasterMain();
+            
+            // Notifications arriving in the foreground still show as notifications, so opening one
+            // still reaches HandleNotificationOpened.
+            OneSignal.Current.StartInit("YOUR_ONESIGNAL_APP_ID")
+             .HandleNotificationOpened(HandleNotificationOpened)
+             .HandleNotificationReceived(HandleNotificationReceived)
+             .InFocusDisplaying(OSInFocusDisplayOption.Notification)
+             .EndInit();
+        }
+        private void HandleNotificationOpened(OSNotificationOpenedResult result)
+        {
+            // The payload must carry "key" and a "type" that parses as an integer, or
+            // Convert.ToInt32 throws.
+            string aa = result.notification.payload.additionalData["key"].ToString();
+            int id = Convert.ToInt32(result.notification.payload.additionalData["type"].ToString());
+
+            SQLiteManager notDb = new SQLiteManager();
+            AppNotification note = new AppNotification
+            {
+                Message = aa
+            };
+            notDb.InsertNotification(note);
+
+            MainPage.Navigation.PushModalAsync(new DorreroBildirim());
+        }
+
+        private void HandleNotificationReceived(OSNotification notification)
+        { 
+        }
+
+        public static  string DbName{ get; set; } = "UserDb.db3";
+
+
+        protected override void OnStart()
+        {
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}

@@ -1,0 +1,496 @@
+using newApp.Models;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+
+namespace newApp.Controllers
+{
+    public class HomeController : Controller
+    {
+        IAdPost interf; 
+        public HomeController(IAdPost i) {
+            this.interf = i;
+        }
+        public ActionResult Index()
+        {
+            return View();
+        }
+        public ActionResult delCar()
+        { return View(); }
+
+        public ActionResult About()
+        {
+            return View();
+        }
+        [HttpPost]
+        public ActionResult saveCar()
+        {
+            
+            car c = new car();
+            c.adTitle = Request["title"];
+            c.city = Request["city"];
+            c.condition = Request["cond"];
+            c.contact = Request["num"];
+            c.email = Request["email"];
+            c.make = Request["make"];
+            c.milage = Request["milage"];
+            c.model = Request["model"];
+            c.sname = Request["namee"];
+            c.type = Request["type"];
+
+            c.VIN = Request["vin"];
+            c.year = int.Parse(Request["year"]);
+
+            c.cat = Request["price"];
+            HttpPostedFileBase postedFile = Request.Files[0];
+            string fileName = Path.GetFileName(postedFile.FileName);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
+            c.url = imagePath;
+            this.interf.saveCar(c);
+
+            return View("Index");
+
+        }
+        [HttpPost]
+        public ActionResult updateCar(car s)
+        {
+            car c = new car();
+            int id = int.Parse(Request["id"]);        
+            c.adTitle = Request["title"];
+            c.city = Request["city"];
+            c.condition = Request["cond"];
+            c.contact = Request["num"];
+            c.email = Request["email"];
+            c.make = Request["make"];
+            c.milage = Request["milage"];
+            c.model = Request["model"];
+            c.sname = Request["sname"];
+            c.type = Request["type"];
+
+            c.VIN = Request["vin"];
+            c.year = int.Parse(Request["year"]);
+
+            c.cat = Request["price"];
+            HttpPostedFileBase postedFile = Request.Files[0];
+            string fileName = Path.GetFileName(postedFile.FileName);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
+            c.url = imagePath;
+            Database1Entities4 db = new Database1Entities4();
+            var cars = db.cars.Where(x=>x.cid == id).First();
+            cars.adTitle = c.adTitle;
+            cars.cat = c.cat;
+            cars.city = c.city;
+            cars.condition = c.condition;
+            cars.contact = c.contact;
+            cars.email = c.email;
+            cars.make = c.make;
+            cars.milage = c.milage;
+            cars.model = c.model;
+            cars.sname = c.sname;
+            cars.type = c.type;
+            cars.url = c.url;
+            cars.VIN = c.VIN;
+            cars.year = c.year;
+            this.interf.upCar(cars);
+
+            return View("Index");
+
+        }
+        public ActionResult updateCell(cell s) {
+                cell c = new cell();
+                int id = int.Parse(Request["id"]);
+                c.adTitle = Request["adTitle"];
+                c.city = Request["city"];
+                c.num = Request["num"];
+                c.email = Request["email"];
+                c.sname = Request["sname"];
+                c.type = Request["type"];
+                c.price = Convert.ToInt32(Request["price"]);
+                HttpPostedFileBase postedFile = Request.Files[0];
+                string fileName = Path.GetFileName(postedFile.FileName);
+                postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+                String imagePath = "../pics/" + fileName;
+                c.url = imagePath;
+                Database1Entities4 db = new Database1Entities4();
+                var cells = db.cells.Find(id);
+                cells.adTitle = c.adTitle;
+                cells.city = c.city;
+                cells.price = c.price;
+                cells.num = c.num;
+                cells.email = c.email;
+                cells.name = c.name;
+                cells.sname = c.sname;
+                cells.type = c.type;
+                cells.url = c.url;
+                this.interf.upCell(cells);
+                return View("Index");
+        }
+
+        public ActionResult saveCell(cell u)
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            u.price = Convert.ToInt32(Request["price"]);
+            String imagePath = "../pics/" + postedFile.FileName;
+            u.url = imagePath;
+            this.interf.saveCell(u);
+
+            return View("Index");
+        }
+        public ActionResult saveCloth()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            cloth c = new cloth();
+            c.adTitle = Request["title"];
+            c.city = Request["city"];
+            c.email = Request["email"];
+            c.name = Request["name"];
+            c.num = Request["num"];
+            c.price = double.Parse(Request["price"]);
+            c.sname = Request["sname"];
+            c.type = Request["type"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            c.url = imagePath;
+
+            this.interf.saveCloth(c);
+            return View("Index");
+        }
+        public ActionResult saveElectro()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            electonic e = new electonic();
+            e.adTitle = Request["title"];
+            e.city = Request["city"];
+            e.email = Request["email"];
+            e.name = Request["name"];
+            e.num = Request["num"];
+            e.price = double.Parse(Request["price"]);
+            e.sname = Request["sname"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            e.url = imagePath;
+
+            this.interf.saveElect(e);
+            return View("Index");
+        }
+        public ActionResult saveBook()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            book bb = new book();
+            bb.adTitle = Request["title"];
+            bb.city = Request["city"];
+            bb.email = Request["email"];
+            bb.name = Request["name"];
+            bb.num = Request["num"];
+            bb.price = double.Parse(Request["price"]);
+            bb.sname = Request["sname"];
+            bb.type = Request["type"];
+            bb.disc = Request["disc"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            bb.url = imagePath;
+            this.interf.saveBook(bb);
+            return View("Index");
+        }
+        public ActionResult sCell()
+        {
+            Database1Entities4 db = new Database1Entities4();
+            cell cel = new cell();
+            string book = Request["title"];
+            int id = int.Parse(Request["id"]);
+            try
+            {
+                cel = db.cells.Where(m => m.Id == id).First();
+
+            }
+            catch (Exception ex)
+            {
+                ViewBag.x = ex;
+                return View("Index");
+            }
+            string b = cel.adTitle;
+            if (b.Equals(book))
+            {
+                return RedirectToAction("upCell");
+            }
+            else
+            {
+                return RedirectToAction("PostAdd");
+            }
+        }
+
+        public ActionResult sCloth()
+        {
+            Database1Entities4 db = new Database1Entities4();
+            cloth cel = new cloth();
+            string book = Request["title"];
+            int id = int.Parse(Request["id"]);
+            try
+            {
+                cel = db.clothes.Where(m => m.Id == id).First();
+
+            }
+            catch (Exception ex)
+            {
+                ViewBag.x = ex;
+                return View("Index");
+            }
+            string b = cel.adTitle;
+            if (b.Equals(book))
+            {
+                return RedirectToAction("upCloth");
+            }
+            else
+            {
+                return RedirectToAction("PostAdd");
+            }
+        }
+        public ActionResult adCar()
+        {
+            return View();
+        }
+        public ActionResult adElectro()
+        {
+            return View();
+        }
+        public ActionResult adCell()
+        {
+            return View();
+        }
+        public ActionResult sElect()
+        {
+            Database1Entities4 db = new Database1Entities4();
+            electonic cel = new electonic();
+            string book = Request["title"];
+            int id = int.Parse(Request["id"]);
+            try
+            {
+                cel = db.electonics.Where(m => m.Id == id).First();
+
+            }
+            catch (Exception ex)
+            {
+                ViewBag.x = ex;
+                return View("Index");
+            }
+            string b = cel.adTitle;
+            if (b.Equals(book))
+            {
+                return RedirectToAction("upElec");
+            }
+            else
+            {
+                return RedirectToAction("PostAdd");
+            }
+        }
+
+        public ActionResult adCloth()
+        {
+            return View();
+        }
+
+        public ActionResult adBook()
+        {
+            return View();
+        }
+        public ActionResult upCar()
+        {
+            return View();
+        }
+        public ActionResult upElectro()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            electonic e = new electonic();
+            int id = int.Parse(Request["id"]);
+            e.adTitle = Request["title"];
+            e.city = Request["city"];
+            e.email = Request["email"];
+            e.name = Request["name"];
+            e.num = Request["num"];
+            e.price = double.Parse(Request["price"]);
+            e.sname = Request["sname"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            e.url = imagePath;
+            Database1Entities4 db = new Database1Entities4();
+            var electro = db.electonics.Where(x => x.Id == id).First();
+            electro.adTitle = e.adTitle;
+            electro.city = e.city;
+            electro.num = e.num;
+            electro.email = e.email;
+            electro.price = e.price;
+            electro.name = e.name;
+            electro.sname = e.sname;
+            electro.url = e.url;
+
+            this.interf.upElectro(electro);
+            return View("Index");
+
+        }
+
+
+        public ActionResult upCell()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            cell c = new cell();
+            int id = int.Parse(Request["id"]);
+            c.adTitle = Request["title"];
+            c.city = Request["city"];
+            c.email = Request["email"];
+            c.name = Request["name"];
+            c.num = Request["num"];
+            c.sname = Request["sname"];
+            c.type = Request["type"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            c.url = imagePath;
+            Database1Entities4 db = new Database1Entities4();
+            var cells = db.cells.Where(x => x.Id == id).First();
+            cells.adTitle = c.adTitle;
+            cells.city = c.city;
+            cells.num = c.num;
+            cells.email = c.email;
+            cells.price = c.price;
+            cells.name = c.name;
+            cells.sname = c.sname;
+            cells.type = c.type;
+            cells.url = c.url;
+
+            this.interf.upCell(cells);
+            return View("Index");
+        }
+        public ActionResult sBook()
+        {
+            Database1Entities4 db = new Database1Entities4();
+            book bb = new book();
+            string title = Request["title"];
+            int id = int.Parse(Request["id"]);
+            try 
+            { 
+                bb = db.books.Where(m => m.bid == id).First();
+ 
+            }
+            catch(Exception ex)
+            {
+                ViewBag.x = ex; 
+                return View("Index");
+            }
+                string b = bb.adTitle;
+                if (b.Equals(title))
+                {
+                    return RedirectToAction("upBook");
+                }
+                else
+                {
+                    return RedirectToAction("PostAdd");
+                }
+            
+        }
+
+        public ActionResult upCloth()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            cloth c = new cloth();
+            int id = int.Parse(Request["id"]);
+            c.adTitle = Request["title"];
+            c.city = Request["city"];
+            c.email = Request["email"];
+            c.name = Request["name"];
+            c.num = Request["num"];
+            c.price = double.Parse(Request["price"]);
+            c.sname = Request["sname"];
+            c.type = Request["type"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            c.url = imagePath;
+            Database1Entities4 db = new Database1Entities4();
+            var clothes = db.clothes.Where(x => x.Id == id).First();
+            clothes.adTitle = c.adTitle;
+            clothes.city = c.city;
+            clothes.num = c.num;
+            clothes.email = c.email;
+            clothes.price = c.price;
+            clothes.name = c.name;
+            clothes.sname = c.sname;
+            clothes.type = c.type;
+            clothes.url = c.url;
+
+            this.interf.upCloth(clothes);
+            return View("Index");
+        }
+
+        public ActionResult upBook()
+        {
+            HttpPostedFileBase postedFile = Request.Files[0];
+            book b = new book();
+            int id = int.Parse(Request["id"]);
+            b.adTitle = Request["title"];
+            b.city = Request["city"];
+            b.email = Request["email"];
+            b.name = Request["name"];
+            b.num = Request["num"];
+            b.price = double.Parse(Request["price"]);
+            b.sname = Request["sname"];
+            b.type = Request["type"];
+            b.disc = Request["disc"];
+            String imagePath = "../pics/" + postedFile.FileName;
+            b.url = imagePath;
+            Database1Entities4 db = new Database1Entities4();
+            var books = db.books.Where(x => x.bid == id).First();
+            books.adTitle = b.adTitle;
+            books.city = b.city;
+            books.num = b.num;
+            books.email = b.email;
+            books.disc = b.disc;
+            books.price = b.price;
+            books.name = b.name;
+            books.sname = b.sname;
+            books.type = b.type;
+            books.url = b.url;
+
+            this.interf.upBook(books);
+            return View("Index");
+        }
+
+        public ActionResult PostAdd()
+        {
+            return View();
+        }
+
+
+        public ActionResult Contact()
+        {
+            ViewBag.Message = "Your contact page.";
+
+            return View();
+        }
+        public ActionResult searchR()
+        {
+            string search1 = Request["s"];
+            ViewBag.s = search1;
+            return View();
+
+        }
+        public JsonResult Search()
+        {
+            string search1 = Request["search1"];
+
+            List<Object> items = this.interf.Search(search1);
+
+            return Json(items, JsonRequestBehavior.AllowGet);
+
+        }
+
+        public ActionResult dcar(int id)
+        {
+            using (Database1Entities4 db = new Database1Entities4())
+            {
+                car c = new car();
+                c = db.cars.Find(id);
+                db.cars.Remove(c);
+                db.SaveChanges();
+                return View("Index");
+            }
+        }
+
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NewApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HaberlerPage : ContentPage
+    {
+        public HaberlerPage()
+        {
+            InitializeComponent();
+            HaberGetir(13);
+          
+        }
+
+        public class ResimLer {
+            public int ResimId { get; set; }
+            public int ResimKategoriId { get; set; }
+            public string ResimAdi { get; set; }
+            public string ResimUrl { get; set; }
+        }
+
+        public class NewHaberDto
+        {
+            public int Id { get; set; }
+            public string Baslik { get; set; }
+            public string Aciklama { get; set; }
+            public string Resim { get; set; }
+            public int? FirmaId { get; set; }
+
+            public int begenenSayisi { get; set; }
+            public List<BegenenlerDto> begenenler { get; set; }
+            public float Begendim { get; set; }
+            
+        }
+        public class BegenenlerDto {
+            public int Id { get; set; }
+            public int KullaniciId { get; set; }
+            public int HaberId { get; set; }
+        }
+
+        public class BegenenResponse {
+            public string succ { get; set; }
+        }
+
+        public async void GTR() {
+           await HaberleriGetir(13);
+        }
+
+        async void Like(object sender, EventArgs e) { 
+        
+        
+            var imageClicked = (Image)sender;
+            var haberId = int.Parse(((TapGestureRecognizer)imageClicked.GestureRecognizers[0]).CommandParameter.ToString());
+
+           var isSuccess= await Begen(56,haberId);
+            if (isSuccess.succ == "1")
+            {
+                await DisplayAlert("Başarılı", "Haberi Beğendiniz", "OK");
+                imageClicked.Opacity = 1;
+
+            }
+            if (isSuccess.succ == "0") {
+                await DisplayAlert("Başarılı", "Beğenmekten Vazgeçtiniz", "OK");
+                imageClicked.Opacity = 0.3;
+            }
+            if (isSuccess.succ == "2") {
+                await DisplayAlert("Başarısız", "Hata Oluştu", "OK");
+            }
+        
+        
+        
+        
+        
+        }
+
+        public async Task<BegenenResponse> Begen(int _kullaniciId, int _haberId) {
+
+           
+            var begen = new BegenenlerDto()
+            {
+                KullaniciId = _kullaniciId,
+                HaberId = _haberId
+
+            };
+            
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", "BASIC_AUTH_CREDENTIALS");
+      
+        HttpContent content1 = new StringContent(JsonConvert.SerializeObject(begen));
+        content1.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+        var response1 = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Begen", content1);
+        BegenenResponse okResult = JsonConvert.DeserializeObject<BegenenResponse>(response1.Content.ReadAsStringAsync().Result);
+
+    
+     
+        return okResult;
+       
+
+        
+        }
+        public async Task<NewHaberDto> HaberleriGetir(int firmaId)
+        {
+            var httpClient = new HttpClient()
+            {
+                DefaultRequestHeaders =
+            {
+                Authorization =
+                    new AuthenticationHeaderValue("Basic",
+                        "BASIC_AUTH_CREDENTIALS"),
+                Accept = {
+                    new MediaTypeWithQualityHeaderValue("application/json")
+
+                }
+            }
+            };
+
+            var response = await httpClient.GetAsync("http://192.168.2.72/Api/MidalinApi/GetAllHaberler/" + firmaId);
+
+            var result = await response.Content.ReadAsStringAsync();
+
+            NewHaberDto deserializedProduct = JsonConvert.DeserializeObject<NewHaberDto>(result);
+            return deserializedProduct;
+        }
+        public async void  HaberGetir(int firmaId)
+        {
+            var httpClient = new HttpClient()
+            {
+                DefaultRequestHeaders =
+                {
+                    Authorization =
+                        new AuthenticationHeaderValue("Basic",
+                            "BASIC_AUTH_CREDENTIALS"),
+                    Accept = {
+                        new MediaTypeWithQualityHeaderValue("application/json")
+
+                    }
+                }
+            };
+
+            var response = await httpClient.GetAsync("http://192.168.2.72/Api/MidalinApi/HaberleriGetir?_firmaId=" + firmaId+"&_kullaniciId="+56);
+
+            var result = await response.Content.ReadAsStringAsync();
+
+            List<NewHaberDto> deserializedProduct = JsonConvert.DeserializeObject<List<NewHaberDto>>(result);
+            List<NewHaberDto> newresponse = new List<NewHaberDto>();
+            for (int i = 0; i < deserializedProduct.Count; i++)
+            {
+                float isLiked = deserializedProduct[i].begenenler.Exists(x => x.KullaniciId == 56) ? 1 : 0.3f;
+                newresponse.Add(new NewHaberDto()
+                {
+                    Baslik = deserializedProduct[i].Baslik,
+                    Aciklama=deserializedProduct[i].Aciklama,
+                    Id=deserializedProduct[i].Id,
+                    begenenler = deserializedProduct[i].begenenler,
+                    begenenSayisi = deserializedProduct[i].begenenSayisi,
+                    FirmaId = deserializedProduct[i].FirmaId,
+                    Resim = "http://192.168.1.103" + deserializedProduct[i].Resim,
+                    Begendim = isLiked
+                }) ;
+            }
+          
+           
+           this.myfloatList.BindingContext = newresponse;
+        }
+      
+
+        void ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+
+
+
+        }
+    }
+}

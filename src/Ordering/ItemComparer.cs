@@ -1,0 +1,42 @@
+namespace Ordering
+{
+    /// <summary>
+    /// Represents the comparer for a trendline.
+    /// </summary>
+	internal class ItemComparer : System.Collections.IComparer
+	{      
+        /// <summary>
+        /// Sorts ascending by vmethod_0, then by zlm, and returns 0 only when both are equal.
+        /// Anything that is not an ErrorBar throws InvalidCastException.
+        /// </summary>
+        public int Compare(object x, object y)
+        {
+            ccs.ErrorBar x1 = (ccs.ErrorBar)x;
+            ccs.ErrorBar y1 = (ccs.ErrorBar)y;
+
+            if (x1.vmethod_0() > y1.vmethod_0())
+            {
+                return 1;
+            }
+            else if (x1.vmethod_0() == y1.vmethod_0())
+            {
+                if (x1.zlm() < y1.zlm())
+                {
+                    return -1;
+                }
+                else if (x1.zlm() > y1.zlm())
+                {
+                    return 1;
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+            else
+            {
+                return -1;
+            }
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System.Drawing;
+using bke;
+using Config2;
+using cqx;
+using Paper;
+
+// ReSharper disable AccessToStaticMemberViaDerivedType
+
+namespace Packaging4;
+
+/// <summary>
+/// Static helpers only; the private constructor blocks instances.
+/// </summary>
+internal class PackageHelper
+{
+	private PackageHelper()
+	{
+	}
+
+	/// <summary>
+	/// The order matters: WriteContentTypeDefaults opens the Types root and the final ybr closes
+	/// it.
+	/// </summary>
+	public static void WriteSizedPage(ContentStreamWriter xmlFile, SizeF thumbnailSize, bool addDataSet)
+	{
+		WriteContentTypeDefaults(xmlFile);
+		WritePageSize(xmlFile, thumbnailSize);
+		WriteDataRelationship(xmlFile, addDataSet);
+		xmlFile.ybr();
+	}
+
+	public static void WriteEmptyPackage(ContentStreamWriter xmlFile)
+	{
+		WriteContentTypeDefaults(xmlFile);
+		xmlFile.ybr();
+	}
+
+	private static void WriteContentTypeDefaults(ContentStreamWriter xmlFile)
+	{
+		xmlFile.ybq("Types");
+		xmlFile.yby("xmlns", "http://schemas.openxmlformats.org/package/2006/content-types");
+		xmlFile.yby("Default", "xml");
+		xmlFile.yby("ContentType", "application/xml");
+		xmlFile.yby("Default", "jpeg");
+		xmlFile.yby("ContentType", "image/jpeg");
+		xmlFile.yby("Default", "rels");
+	}
+
+	private static void WritePageSize(ContentStreamWriter xmlFile, SizeF relativeSize)
+	{
+		// Unlike the early returns elsewhere, the size is written only when this flag is true.
+		if (FeatureFlags.atbg(13940))
+		{
+			bool flag;
+			// num is the shorter side and num2 the longer. 612×792 and 792×612 give the same pair;
+			// only flag differs. Square sizes count as not wide.
+			int num = (flag = relativeSize.Width > relativeSize.Height) ? UnitConverter.afro(relativeSize.Height) : UnitConverter.afro(relativeSize.Width);
+			int num2 = (flag ? UnitConverter.afro(relativeSize.Width) : UnitConverter.afro(relativeSize.Height));
+			BeginRelationship(xmlFile, "Override");
+			WriteTypeValue(xmlFile, PaperSizes.FindPaperName(relativeSize));
+			BeginRelationships(xmlFile, "ns0:Relationship");
+			WriteOverride(xmlFile, "_rels/.rels", num.ToString());
+			xmlFile.ybt();
+			BeginRelationships(xmlFile, "ns1:Transform");
+			WriteOverride(xmlFile, "m:scale/@m:val", num2.ToString());
+			xmlFile.ybt();
+			xmlFile.ybt();
+			xmlFile.ybt();
+			BeginRelationship(xmlFile, "Default");
+			WriteTypeValue(xmlFile, flag ? "er789RYL6UW3jeq9AT5fBA" : "en789RYL6UW3jeq9AT5fBA");
+			xmlFile.ybt();
+			xmlFile.ybt();
+		}
+	}
+
+	private static void WriteDataRelationship(ContentStreamWriter xmlFile, bool addDataSet)
+	{
+		// Writes two levels and closes both.
+		BeginRelationship(xmlFile, addDataSet ? "ns0:Relationship" : "ns1:Relationship");
+		WriteTypeValue(xmlFile, "Content-Types");
+		xmlFile.ybt();
+		xmlFile.ybt();
+	}
+
+	/// <summary>
+	/// Leaves Relationship open for the caller to close.
+	/// </summary>
+	private static void BeginRelationship(ContentStreamWriter xmlFile, string propertyName)
+	{
+		xmlFile.ybs("Relationship");
+		xmlFile.yby("Target", propertyName);
+	}
+
+	private static void WriteTypeValue(ContentStreamWriter xmlFile, string propertyName)
+	{
+		xmlFile.ybs("Type");
+		xmlFile.yby("Value", propertyName);
+	}
+
+	private static void BeginRelationships(ContentStreamWriter xmlFile, string propertyName)
+	{
+		xmlFile.ybs("Relationships");
+		xmlFile.yby("xmlns", propertyName);
+	}
+
+	/// <summary>
+	/// Self-contained: closes its own Override element.
+	/// </summary>
+	private static void WriteOverride(ContentStreamWriter xmlFile, string propertyName, string propertyValue)
+	{
+		xmlFile.ybs("Override");
+		xmlFile.yby("PartName", propertyName);
+		xmlFile.ybx(propertyValue);
+		xmlFile.ybt();
+	}
+}
+// ReSharper restore AccessToStaticMemberViaDerivedType

@@ -1,0 +1,64 @@
+using System.Collections;
+using System.Runtime.InteropServices;
+namespace PageLayouts
+{
+    /// <summary>
+    /// One page outline: a list of point paths plus its own extents, which PageSet fills in.
+    /// </summary>
+    [ComVisible(true)]
+    public class Sheet
+    {
+        internal bool isFilled;
+
+        internal CapStyle capStyle;
+
+        internal bool isClosed;
+
+        internal long maxY;
+
+        internal long maxX;
+
+        private ArrayList points;
+
+        public ArrayList Points
+        {
+            get
+            {
+                return this.points;
+            }
+        }
+
+        /// <summary>
+        /// Two units per path, plus two for a round cap and two more when open. Example: three
+        /// paths with a round cap, left open, give 6 + 2 + 2 = 10.
+        /// </summary>
+        internal int ComputeSize()
+        {
+            int size = 2 * this.Points.Count;
+            if (this.capStyle == CapStyle.Round)
+            {
+                size += 2;
+            }
+            if (!this.isClosed)
+            {
+                size += 2;
+            }
+            return size;
+        }
+
+        public Sheet()
+        {
+            this.capStyle = CapStyle.Flat;
+            this.isClosed = true;
+            this.points = new ArrayList();
+        }
+
+        /// <summary>
+        /// The path is stored by reference, not copied.
+        /// </summary>
+        public void AddPath(PointSets.PointPath path)
+        {
+            this.points.Add(path);
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System.Collections;
+using System.IO;
+using bpa;
+using Excel.Comments.Model;
+using Export10;
+using kq;
+using RectPayloads;
+using Reporting.Export;
+using Reporting.Formulas;
+using Reporting.Text;
+
+namespace RecordWriting2 {
+  
+  internal class RecordWriter
+        {
+            private ReportExporter exporter;
+
+            private MemoryStream stream;
+            private PackageExporter packageExporter;
+            private Hashtable authorIndexes;
+ 
+            internal RecordWriter(PackageExporter owner, ReportExporter reportExporter)
+            {
+                packageExporter = owner;
+                exporter = reportExporter;
+                stream = new MemoryStream();
+                authorIndexes = new Hashtable();
+                for (int i = 0; i < reportExporter.akes.Drawings().Count; i++)
+                {
+                    Note note = reportExporter.akes.Drawings().vve(i);
+                    if (authorIndexes[note.Author()] == null)
+                        authorIndexes.Add(note.Author(), i);
+                }
+            }
+
+            internal void WriteDocument(string path, WriteOptions options)
+            {
+                WriteRecords();
+                PackageExporter.WriteMemoryStream(path, stream, options);
+                stream.Close();
+                stream = null;
+            }
+
+            internal void WriteRecords()
+            {
+                PacketBase start = new PacketBase(628);
+                start.lhu(stream);
+
+                WriteHeader();
+                WriteNotes();
+
+                PacketBase end = new PacketBase(629);
+                end.lhu(stream);
+            }
+
+            private void WriteHeader()
+            {
+                PacketBase open = new PacketBase(630);
+                open.lhu(stream);
+
+                Note firstNote = exporter.akes.Drawings().vve(0);
+                string author = firstNote.Author();
+                TextRecord textRecord = new TextRecord(author);
+                textRecord.lhu(stream);
+
+                PacketBase close = new PacketBase(631);
+                close.lhu(stream);
+            }
+
+            private void WriteNotes()
+            {
+                PacketBase open = new PacketBase(633);
+                open.lhu(stream);
+
+                for (int i = 0; i < exporter.akes.Drawings().Count; i++)
+                {
+                    Note note = exporter.akes.Drawings().vve(i);
+                    WriteNote(note);
+                }
+
+                PacketBase close = new PacketBase(634);
+                close.lhu(stream);
+            }
+
+            private void WriteNote(Note note)
+            {
+                RectanglePayloadWriter payload = new RectanglePayloadWriter(0, note);
+                payload.lhu(stream);
+
+                if (note.TextData().adij() != null)
+                {
+                    FormulaRecord dotResourceDetail = new FormulaRecord();
+                    dotResourceDetail.WriteFormula(note.TextData(),
+                                          exporter.aket);
+                    dotResourceDetail.lhu(stream);
+                }
+
+                PacketBase close = new PacketBase(636);
+                close.lhu(stream);
+            }
+        }
+
+    
+}

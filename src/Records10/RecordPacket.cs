@@ -1,0 +1,60 @@
+using System;
+
+namespace Records10
+{
+    internal class RecordPacket : bpa.PacketBase
+    {
+        internal RecordPacket()
+        {
+            lht = 158;
+        }
+
+        internal void SerializeRecord(Metadata7.Workbook2 book)
+        {
+            Runtime2.Workbook2 workbook = book.kgg();
+            apt.CalcContext context = book.kep();
+            // 29 bytes: seven 32-bit values at offsets 0–24, then one flag byte at 28.
+            lhs = new byte[29];
+            Array.Copy(BitConverter.GetBytes(context.method_12()), 0, lhs, 0, 4);
+            Array.Copy(BitConverter.GetBytes(context.method_14()), 0, lhs, 4, 4);
+            Array.Copy(BitConverter.GetBytes(context.method_16()), 0, lhs, 8, 4);
+            Array.Copy(BitConverter.GetBytes(context.method_18()), 0, lhs, 12, 4);
+            Array.Copy(BitConverter.GetBytes(context.qrb()), 0, lhs, 16, 4);
+            Array.Copy(BitConverter.GetBytes(workbook.lgn()), 0, lhs, 20, 4);
+            Array.Copy(BitConverter.GetBytes(workbook.ldt()), 0, lhs, 24, 4);
+            // The flag byte starts at 64, so that bit is always set. Bit 2 is never set here.
+            byte b = 64;
+            bool flag2 = context.qsj();
+            if (flag2)
+            {
+                b |= 1;
+            }
+
+            bool flag3 = context.qsh();
+            if (flag3)
+            {
+                b |= 4;
+            }
+
+            bool flag4 = context.qrh();
+            if (flag4)
+            {
+                b |= 8;
+            }
+
+            bool flag5 = context.qrj();
+            if (flag5)
+            {
+                b |= 16;
+            }
+
+            bool flag6 = context.qrd();
+            if (flag6)
+            {
+                b |= 32;
+            }
+
+            lhs[28] = b;
+        }
+    }
+}

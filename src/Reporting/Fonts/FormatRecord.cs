@@ -1,0 +1,26 @@
+using System;
+using ClassSettings = qd.ClassSettings;
+using PacketBase = bpa.PacketBase;
+
+namespace Reporting.Fonts
+{
+	internal class FormatRecord : PacketBase
+	{
+		internal FormatRecord(ClassSettings settings)
+		{
+			this.lht = 669;
+			// 10-byte payload. Bytes 0-1 come from method_2, byte 2 is 1 when vtp is false, and
+			// byte 6 is 1 when vtt is false.
+			this.lhs = new byte[10];
+			Array.Copy(BitConverter.GetBytes(settings.method_2()), 0, this.lhs, 0, 2);
+			if (!settings.vtp())
+			{
+				this.lhs[2] = 1;
+			}
+			if (!settings.vtt())
+			{
+				this.lhs[6] = 1;
+			}
+		}
+	}
+}

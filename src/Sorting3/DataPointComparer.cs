@@ -1,0 +1,43 @@
+namespace Sorting3
+{
+    /// <summary>
+    /// Represents the comparer for chart series.
+    /// </summary>
+	internal class DataPointComparer : System.Collections.IComparer
+	{      
+        /// <summary>
+        /// Sorts ascending by vmethod_3, then by ywb, and returns 0 only when both are equal.
+        /// Anything that is not a ChartSeries throws InvalidCastException; null throws on the first
+        /// call.
+        /// </summary>
+        public int Compare(object x, object y)
+        {
+            age.ChartSeries x1 = (age.ChartSeries)x;
+            age.ChartSeries y1 = (age.ChartSeries)y;
+
+            if (x1.vmethod_3() > y1.vmethod_3())
+            {
+                return 1;
+            }
+            else if (x1.vmethod_3() == y1.vmethod_3())
+            {
+                if (x1.ywb() < y1.ywb())
+                {
+                    return -1;
+                }
+                else if (x1.ywb() > y1.ywb())
+                {
+                    return 1;
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+            else
+            {
+                return -1;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Spreadsheet.Visitors {
+    /// <summary>
+    /// Passes every visited cell style and index straight to the site builder host.
+    /// </summary>
+    internal class VisitForwarder : uj.CellVisitor {
+        private Web.Build.SiteBuilder siteBuilder;
+        internal override void vmethod_0(Formatting3.CellStyle style, int index) {
+            siteBuilder.host.AddCell(style, index);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+
+namespace Streams
+{
+    internal class StreamLoader
+    {
+        internal MemoryStream Buffer;
+
+        internal ka.PackageArchive Document;
+
+        internal void LoadFrom(Stream source)
+        {
+            long length = source.Length;
+            // MemoryStream capacity is an int, so longer streams are rejected. The source must
+            // support Length.
+            if (length > 2147483647L)
+            {
+                throw new bap.FormulaException(hn.ErrorCode.FileTooLarge, ary.FeatureFlags.GetString(365254));
+            }
+            int capacity = checked((int)length);
+            Buffer = new MemoryStream(capacity);
+            byte[] array = new byte[1024];
+            int read;
+            // Copies in 1024-byte chunks until Read returns 0.
+            do
+            {
+                read = source.Read(array, 0, array.Length);
+                Buffer.Write(array, 0, read);
+            }
+            while (read > 0);
+            // Rewind so the archive reads from the first byte.
+            Buffer.Position = 0L;
+            Document = ka.PackageArchive.Open(Buffer);
+        }
+
+        internal void ReleaseBuffer()
+        {
+            Buffer = null;
+        }
+
+        internal void Reset()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace StringPayloads
+{
+    /// <summary>
+    /// Record type 0x241. The payload is the name as one prefixed string: 4 bytes plus 2 per
+    /// character.
+    /// </summary>
+    internal class StringPayloadWriter : bpa.PacketBase
+    {
+      internal StringPayloadWriter(id.NameEntry entry)
+      {
+        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        this.lht = 0x241;
+        int index = 0;
+        string str = entry.tzu();
+        this.lhs = new byte[(str.Length * 2) + 4];
+        cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, str);
+      }
+    }
+}

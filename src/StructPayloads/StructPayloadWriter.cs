@@ -1,0 +1,16 @@
+namespace StructPayloads
+{
+    /// <summary>
+    /// Record type 0xa1. The 16-byte payload holds only the extent written by WriteRect.
+    /// </summary>
+    internal class StructPayloadWriter : bpa.PacketBase
+    {
+      internal StructPayloadWriter(Geometry3.Extent extent)
+      {
+        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        this.lht = 0xa1;
+        this.lhs = new byte[0x10];
+        cgh.RecordSerializer.WriteRect(extent, this.lhs, 0);
+      }
+    }
+}

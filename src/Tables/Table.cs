@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Windows.Forms;
+using Microsoft.Win32;
+
+namespace Tables
+{
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class Table : bwf.DrawingObject	
+	{
+		internal Table(gl.ItemList drawingDoc)
+			: base(drawingDoc, (bwq.ItemKind)2, drawingDoc)
+		{
+		}
+
+		/// <summary>
+		/// Both indexes pass through unchanged, in the same order, to method_63().
+		/// </summary>
+		public Spreadsheet.Columns.ColumnInfo GetCell(int value1, int value2)
+		{
+			return method_63().GetOrAddTextRun(value1, value2);
+		}
+
+		public ArrayList GetRowList()
+		{
+			return method_63().GetTextRuns();
+		}
+
+
+		internal void CopyFrom(Table st, Display2.DisplayState rt)
+		{
+			kut(st, rt);
+		}
+	}
+}

@@ -1,0 +1,194 @@
+using System;
+using System.Drawing;
+using System.Drawing.Text;
+
+namespace TextRendering
+{
+    /// <summary>
+    /// Static helpers that fill a cell's background and border and then draw its text, plus the
+    /// matching size calculations.
+    /// </summary>
+    internal struct CellTextRenderer
+    {
+        #region 绘制
+
+        public static void DrawCellText(l.ChartArea @as, api.TextCell bg)
+        {
+            // Axis cells are skipped entirely when this check on the area holds, so no fill,
+            // border or text is drawn for them.
+            if (bg.method_0().method_0() is bgq.Axis && @as.method_8().yrd())
+            {
+                return;
+            }
+
+            bxy.BarFill by = bg.method_0();
+            if (bg.yos())
+            {
+                Graphics2.RenderContext @do = @as.imethod_0();
+                bg.method_0().yqu();
+                Rectangle ie = bg.method_0().yqa;
+
+                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.method_0().method_1(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
+                {
+                    @do.iaz(@if, ie);
+                }
+
+                if (bg.method_0().method_2().ytv())
+                {
+                    @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.method_0().method_2()), ie);
+                }
+
+                // The current hint is saved before switching to AntiAlias, so the same hint can be
+                // put back after the text is drawn.
+                TextRenderingHint @in = @as.imethod_0().imethod_56();
+
+                if (@as.method_3().method_1().method_3() && bg.method_0().method_1().method_3())
+                {
+                    @as.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
+                }
+
+                DrawRotatedText(@as.imethod_0(), by.yqa, bg.Text, bg.Rotation, by.Font, by.FontColor, bg.TextHorizontalAlignment,
+                    bg.TextVerticalAlignment);
+
+
+                // The hint is restored only under the same kind of test that switched it, so the
+                // other branch leaves the context untouched.
+                if (@as.method_3().method_1().method_3() && by.method_1().method_3())
+                {
+                    @as.imethod_0().imethod_57(@in);
+                }
+            }
+        }
+
+        public static void DrawFormattedText(l.ChartArea @as, cob.ChartTextItem bg)
+        {
+            if (bg.vmethod_0() != 0 && bg.vmethod_2())
+            {
+                Graphics2.RenderContext by = @as.imethod_0();
+                bxy.BarFill @do = bg.method_2();
+                @do.yqu();
+
+                Rectangle ie = @do.yqa;
+
+                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(@do.method_1(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
+                {
+                    by.iaz(@if, ie);
+                }
+
+                if (@do.method_2().ytv())
+                {
+                    by.imethod_21(Charting.Lines.LineHelper.CreateLinePen(@do.method_2()), ie);
+                }
+
+
+                DrawRotatedText(@as.imethod_0(), @do.yqa, bg.vmethod_1(), bg.Rotation, @do.Font, @do.FontColor,
+                    bg.TextHorizontalAlignment, bg.TextVerticalAlignment);
+            }
+        }
+
+        #endregion
+
+        #region 计算
+
+        /// <summary>
+        /// When the guard fails, 0x0 is still written into yqb.Size, so an item that is not shown
+        /// never keeps a stale size.
+        /// </summary>
+        public static Size MeasureAndSetSize(l.ChartArea @as, cob.ChartTextItem bg, SizeF by, Rectangle @do)
+        {
+            bxy.BarFill ie = bg.method_2();
+            Size @if = new Size(0, 0);
+
+            if (bg.vmethod_0() != 0 && bg.vmethod_2())
+            {
+                @if = TextMeasurement.TextMeasurer.MeasureRotatedText(@as.imethod_0(), bg.vmethod_1(), bg.Rotation, ie.Font, by, bg.TextHorizontalAlignment,
+                    bg.TextVerticalAlignment);
+
+                // These receive the given bounds, not the measured size.
+                ie.yqv(@do.Width);
+                ie.yqw(@do.Height);
+            }
+
+            ie.yqb.Size = @if;
+
+            return @if;
+        }
+
+        public static Size MeasureCellText(Graphics2.RenderContext @as, api.TextCell bg, SizeF by)
+        {
+            return TextMeasurement.TextMeasurer.MeasureRotatedText(@as, bg.Text, bg.Rotation, bg.method_0().Font, by, bg.TextHorizontalAlignment,
+                bg.TextVerticalAlignment);
+        }
+
+        #endregion
+
+        #region 辅助
+
+        /// <summary>
+        /// A rotation of 255 means stacked vertical text, not an angle. The sign is ignored when
+        /// choosing a branch but kept for the rotation direction.
+        /// </summary>
+        public static void DrawRotatedText(Graphics2.RenderContext @as, Rectangle bg, string by, int @do, Font ie, Color @if, alf.TextAlignment @in,
+            alf.TextAlignment @is)
+        {
+            StringFormat on = new StringFormat();
+            on.Alignment = TextMeasurement.TextMeasurer.ToStringAlignment(@in);
+            on.LineAlignment = TextMeasurement.TextMeasurer.ToStringAlignment(@is);
+
+            switch (Math.Abs(@do))
+            {
+                case 255:
+                    TextMeasurement.TextMeasurer.DrawVerticalText(@as, by, ie, @if, bg.X, bg.Y, bg.Width, bg.Height);
+                    break;
+                case 90:
+                    // The origin moves to the box centre and is rotated by the negated angle.
+                    // Width and height are then swapped, so the text lays out along the rotated
+                    // axis.
+                    @as.ibp(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
+                    @as.ibk(-@do);
+
+                    // For example, a 100x40 box becomes (-20, -50, 40, 100), centred on the new
+                    // origin.
+                    bg = new Rectangle(-bg.Height / 2, -bg.Width / 2,
+                        bg.Height, bg.Width);
+
+                    @as.iar(by, ie, new SolidBrush(@if), bg, on);
+
+                    // Runs after drawing, paired with the translate and rotate above.
+                    @as.ibi();
+
+                    break;
+                case 0:
+                    @as.iar(by, ie, new SolidBrush(@if), bg, on);
+                    break;
+
+                default:
+                    // The diagonal is used as the layout width, the longest straight run that fits
+                    // in the box. For example, 30x40 gives 50.
+                    double qq =
+                        Math.Sqrt(Math.Pow(bg.Width, 2) +
+                                  Math.Pow(bg.Height, 2));
+
+                    // NoWrap keeps any angle on one line, so the measured size is a single run.
+                    on.FormatFlags = StringFormatFlags.NoWrap;
+
+                    SizeF @add = @as.ibg(by, ie, (int)qq, on);
+
+                    @as.ibp(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
+                    @as.ibk(-@do);
+
+                    // The measured run is centred on the rotated origin, which is the box centre.
+                    RectangleF @and = new RectangleF(-@add.Width / 2, -@add.Height / 2,
+                        @add.Width, @add.Height);
+
+                    @as.iaq(by, ie, new SolidBrush(@if), @and, on);
+
+                    @as.ibi();
+
+                    break;
+            }
+        }
+
+        #endregion
+    }
+}

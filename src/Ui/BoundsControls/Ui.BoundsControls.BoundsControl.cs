@@ -1,0 +1,187 @@
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+namespace Ui.BoundsControls
+{
+    [ComVisible(true)]
+    public class BoundsControl : bgt.FontInfo2
+    {
+        internal int boundsX;
+        internal int boundsY;
+        internal int boundsWidth;
+        internal int boundsHeight;
+
+        internal byte[] imageData;
+        private bool dirty;
+        private string labelText;
+
+        internal void ApplyColorScheme()
+        {
+            // Window types from 44 to 49 take one set of colour settings; all others get fixed
+            // greys of 128 and 192 on each channel.
+            if (App.Windows.WindowCollection.IsInRange44To49(ryt().rgz()))
+            {
+                ryv().rxd(false);
+                ryx().kjy(bzr.FillMode2.Solid);
+            }
+            else
+            {
+                ryv().rwp(System.Drawing.Color.FromArgb(128, 128, 128));
+                ryv().rwy(ajo.AutomaticColorIndex.None);
+                ryx().kjw(System.Drawing.Color.FromArgb(192, 192, 192));
+            }
+        }
+
+        internal BoundsControl(bpr.ChartModel2 @as) : base(@as)
+        {
+            method_8(bua.AnchorMode.Bounds);
+        }
+
+        public override int X
+        {
+            get { return rzl(); }
+            set
+            {
+                // The X, Y, Width and Height setters pass false to rys, while the SetBounds
+                // setters pass true; keep the two paths distinct.
+                rzk(value);
+                rzw(false);
+                rxl = false;
+                rys(false);
+            }
+        }
+
+        public override int Y
+        {
+            get { return rzn(); }
+            set
+            {
+                rzm(value);
+                rzw(false);
+                rxm = false;
+                rys(false);
+            }
+        }
+
+        public override int Height
+        {
+            get { return rzo(); }
+            set
+            {
+                rzp(value);
+                rzw(false);
+                // Height and Width both clear ryl, so either change resets the same flag.
+                ryl = false;
+                rys(false);
+            }
+        }
+
+        public override int Width
+        {
+            get { return rzr(); }
+            set
+            {
+                rzq(value);
+                rzw(false);
+                ryl = false;
+                rys(false);
+            }
+        }
+
+        public int GetBoundsX()
+        {
+            return boundsX;
+        }
+
+        public void SetBoundsX(int @as)
+        {
+            // Changes only the stored boundsX field, not the X property.
+            boundsX = @as;
+            rzw(false);
+            rxl = false;
+            rys(true);
+        }
+
+        public int GetBoundsY()
+        {
+            return boundsY;
+        }
+
+        public void SetBoundsY(int @as)
+        {
+            boundsY = @as;
+            rzw(false);
+            rxm = false;
+            rys(true);
+        }
+
+        public int GetBoundsHeight()
+        {
+            return boundsHeight;
+        }
+
+        public void SetBoundsHeight(int @as)
+        {
+            boundsHeight = @as;
+            rzw(false);
+            ryl = false;
+            rys(true);
+        }
+
+        public int GetBoundsWidth()
+        {
+            return boundsWidth;
+        }
+
+        public void SetBoundsWidth(int @as)
+        {
+            boundsWidth = @as;
+            rzw(false);
+            ryl = false;
+            rys(true);
+        }
+
+        /// <summary>
+        /// Writes the four fields only, with none of the rzw, flag or rys calls the single setters
+        /// make. Arguments run x, y, width, height.
+        /// </summary>
+        internal void SetBounds(int @as, int bg, int by, int @do)
+        {
+            boundsX = @as;
+            boundsY = bg;
+            boundsWidth = by;
+            boundsHeight = @do;
+        }
+
+        internal bool IsDirty()
+        {
+            return dirty;
+        }
+
+        internal void SetDirty(bool @as)
+        {
+            dirty = @as;
+        }
+
+        internal string GetLabelText()
+        {
+            return labelText;
+        }
+
+        internal void SetLabelText(string @as)
+        {
+            labelText = @as;
+        }
+
+        internal void CopyBoundsFrom(BoundsControl @as)
+        {
+            // Base state is copied first, then the four bound fields; imageData, dirty and
+            // labelText are not copied.
+            rzx(@as);
+            boundsX = @as.GetBoundsX();
+            boundsY = @as.GetBoundsY();
+            boundsWidth = @as.GetBoundsWidth();
+            boundsHeight = @as.GetBoundsHeight();
+        }
+    }
+}

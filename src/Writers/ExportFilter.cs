@@ -1,0 +1,21 @@
+namespace Writers
+{
+	internal class ExportFilter : App.Sequencing.EventList
+	{
+		private uj.CellVisitor visitor;
+
+		public override void RemapReferences(Formatting3.CellStyle style, Features.FeatureFlags options)
+		{
+			// The throw comes before SetHasChannel, so a rejected call leaves the channel state
+			// unchanged.
+			if(!options.GetOption01())
+			{
+				throw new Errors2.FormulaException(Codes3.ErrorCode.UnsupportedFeature, Config2.FeatureFlags.atbh(210736));
+			}
+
+			this.SetHasChannel(true);
+
+			this.Channel(this.visitor.tyx(style));
+		}
+	}
+}
