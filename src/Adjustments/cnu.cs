@@ -80,7 +80,7 @@ namespace Adjustments
         internal System.Drawing.Color ApplyAdjustments(System.Drawing.Color color, bool applyAll)
         {
             int index = 0;
-            if (ary.FeatureFlags.atbg(14428))
+            if (Config2.FeatureFlags.atbg(14428))
             {
                 index = 1;
             }

@@ -2,7 +2,7 @@ namespace AxisModels
 {
     using App.Conversion;
     using App.Sequencing;
-    using ary;
+    using Config2;
     using bhk;
     using Spreadsheet5;
     using System;

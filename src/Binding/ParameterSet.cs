@@ -21,7 +21,7 @@ namespace Binding
     // создаем свойство документа
     internal Documents.Properties.CustomProperty SetParameter(string name, object val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216072));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216072));
 
       // Each new field takes its index from DocInstance, one above the highest index already in
       // use.
@@ -32,7 +32,7 @@ namespace Binding
     // создание свойства из библиотеки во время выполнения
     public Documents.Properties.CustomProperty SetText(string name, string val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216084));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216084));
       
       return AddItem(
         ceo.FieldKind.Document, DocInstance(), name,val,false);  
@@ -40,7 +40,7 @@ namespace Binding
     // создание свойства из библиотеки во время выполнения
     public Documents.Properties.CustomProperty SetInteger(string name, int val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216096));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216096));
       
       return AddItem(
         ceo.FieldKind.Document, DocInstance(),name,val, false);
@@ -48,7 +48,7 @@ namespace Binding
     // создание свойства из библиотеки во время выполнения
     public Documents.Properties.CustomProperty SetDate(string name, System.DateTime val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216108));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216108));
      
       return AddItem(
         ceo.FieldKind.Document, DocInstance(),name,val,false); 
@@ -56,7 +56,7 @@ namespace Binding
     // создание свойства из библиотеки во время выполнения
     public Documents.Properties.CustomProperty SetFlag(string name, bool val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216120));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216120));
       
       return AddItem(
         ceo.FieldKind.Document, DocInstance(),name,val,false); 
@@ -64,7 +64,7 @@ namespace Binding
     // создание свойства из библиотеки во время выполнения
     public Documents.Properties.CustomProperty SetDecimal(string name, double val) 
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(name, ary.FeatureFlags.GetString(216132));
+      Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.GetString(216132));
       
       return AddItem(
         ceo.FieldKind.Document, DocInstance(),name,val, false); 
@@ -72,7 +72,7 @@ namespace Binding
     // создание ссылочного поля
     public Documents.Properties.CustomProperty SetMappedValue(string aspect_id, string reference_id)
     {
-      Spreadsheet.Common.BinaryHelper.RequireText(aspect_id, ary.FeatureFlags.GetString(216144));
+      Spreadsheet.Common.BinaryHelper.RequireText(aspect_id, Config2.FeatureFlags.GetString(216144));
 
       // refFormID stays empty if the record is missing or not valid for export, has no location,
       // or has no cell there. The field is still created in each of those cases.
@@ -99,8 +99,8 @@ namespace Binding
       int addedValue = forma.GetFlags() | 0x1000000;
       // The hidden field's name is built from both numbers, the visible field's flags and the
       // hidden index.
-      aspect_id = string.Concat(ary.FeatureFlags.GetString(216156), forma.GetFlags(),
-        ary.FeatureFlags.GetString(216184), addedValue);
+      aspect_id = string.Concat(Config2.FeatureFlags.GetString(216156), forma.GetFlags(),
+        Config2.FeatureFlags.GetString(216184), addedValue);
       
       //Создаем временно поле формы продубированное скрытым полем
       AddItem(

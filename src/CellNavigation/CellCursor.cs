@@ -1,6 +1,6 @@
 using System.Collections;
 using App.Sequencing;
-using ary;
+using Config2;
 using bap;
 using bgj;
 using Evaluation2;

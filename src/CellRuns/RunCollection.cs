@@ -763,7 +763,7 @@ namespace CellRuns
                             // row is renumbered.
                             if (row > area.RowStart && row <= area.RowEnd)
                             {
-                                throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(16214));
+                                throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(16214));
                             }
                             checkedArrays.Add(key, true);
                         }
@@ -773,7 +773,7 @@ namespace CellRuns
                     // the next run.
                     if (cell.GetKind() != atb.CellType.Blank && run.trackIndex + count > 1048575)
                     {
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(16290));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(16290));
                     }
                 }
                 if (run.trackIndex + count > 1048575)
@@ -1143,7 +1143,7 @@ namespace CellRuns
                     {
                         if (cell.GetKind() != atb.CellType.Blank)
                         {
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(16410));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(16410));
                         }
                         run.RemoveEventAt(j--);
                     }
@@ -1241,7 +1241,7 @@ namespace CellRuns
                     }
                     return;
                 }
-                throw new bap.FormulaException(hn.ErrorCode.InvalidArgument, ary.FeatureFlags.atbh(16530));
+                throw new bap.FormulaException(hn.ErrorCode.InvalidArgument, Config2.FeatureFlags.atbh(16530));
             }
             int lastKey = this.LastRunKey();
             // Row numbers are walked downward from the highest key, not by index. This means

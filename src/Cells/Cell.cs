@@ -45,7 +45,7 @@ namespace Cells
         /// </summary>
         public void MoveSelection(int offset)
         {
-            if (ary.FeatureFlags.atbg(3768))
+            if (Config2.FeatureFlags.atbg(3768))
                 return;
             this.Index();
             int from;
@@ -158,7 +158,7 @@ namespace Cells
         [SpecialName]
         public object Value()
         {
-            if (ary.FeatureFlags.atbg(3772) || (this.Definition() != null && this.Definition().mrc != null && this.Definition().mrc.mrz != null && this.index < this.Definition().mrc.mrz.Count && this.Definition().mrc.mrz[this.index] != null))
+            if (Config2.FeatureFlags.atbg(3772) || (this.Definition() != null && this.Definition().mrc != null && this.Definition().mrc.mrz != null && this.index < this.Definition().mrc.mrz.Count && this.Definition().mrc.mrz[this.index] != null))
                 return ((App.Data3.NamedValue)this.Definition().mrc.mrz[this.index]).Value;
 
             if (this.Definition() != null && this.Definition().mqv != null && this.index < this.Definition().mqv.Count && this.Definition().mqv[this.index] != null)
@@ -169,7 +169,7 @@ namespace Cells
         [SpecialName]
         public string DisplayText()
         {
-            if (!ary.FeatureFlags.atbg(3776))
+            if (!Config2.FeatureFlags.atbg(3776))
             {
                 if (this.cachedText != null)
                     return this.cachedText;
@@ -178,7 +178,7 @@ namespace Cells
                 {
                     this.cachedText = this.group.owner.Host.owner.FormatName();
                     if (this.cachedText == null)
-                        return ary.FeatureFlags.atbh(131186);
+                        return Config2.FeatureFlags.atbh(131186);
                 }
                 if (!this.Definition().method_20())
                 {

@@ -5,7 +5,7 @@ namespace ChartExport2
     using App.Formatting2;
     using App.Printing;
     using App.Sequencing;
-    using ary;
+    using Config2;
     using atl;
     using AxisModels;
     using bhk;

@@ -8,7 +8,7 @@ using age;
 using alf;
 using App.Charting;
 using App.Charts.Labels;
-using ary;
+using Config2;
 using ato;
 using bgq;
 using boz;

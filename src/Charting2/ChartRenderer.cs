@@ -101,7 +101,7 @@ namespace Charting2
         /// <param name="y">Vertikalna pozicija pocetka.</param>
         internal void DrawCellBorders(float x, float y)
         {
-            if (ary.FeatureFlags.atbg(5520)) return;
+            if (Config2.FeatureFlags.atbg(5520)) return;
             BoxTop = y;
             BoxLeft = x;
             int num = 0;
@@ -157,7 +157,7 @@ namespace Charting2
         /// <param name="rectangle">Pravougaonik u koji se upisuje boja.</param>
         internal void DrawGradientFill(RectangleF rectangle)
         {
-            if (ary.FeatureFlags.atbg(5524))
+            if (Config2.FeatureFlags.atbg(5524))
             {
                 Color color1 = Color.FromArgb(255, Series.method_7().BackgroundColor());
                 Color color2 = Color.FromArgb(255, Series.method_7().ForegroundColor());
@@ -237,7 +237,7 @@ namespace Charting2
         /// <param name="rectangle">Pravougaonik u kojeg se upisuje boja.</param>
         internal void DrawSolidFill(RectangleF rectangle)
         {
-            if (ary.FeatureFlags.atbg(5528))
+            if (Config2.FeatureFlags.atbg(5528))
             {
                 xe.BoundedShape bridgeGraphicsPath = null;
                 Color color = Color.FromArgb(255, FillColor);
@@ -265,7 +265,7 @@ namespace Charting2
         /// <param name="rectangle">Pravougaonik u koji se crta.</param>
         internal void DrawHatchFill(RectangleF rectangle)
         {
-            if (ary.FeatureFlags.atbg(5532))
+            if (Config2.FeatureFlags.atbg(5532))
             {
                 xe.BoundedShape bridgeGraphicsPath = xe.BoundedShape.psy(rectangle);
                 HatchStyle style = Rendering3.DrawingHelpers.GetHatchStyle(Series.method_7().FillPattern());
@@ -336,7 +336,7 @@ namespace Charting2
         /// </summary>
         internal void Render(float x, float y)
         {
-            if (ary.FeatureFlags.atbg(5536)) return;
+            if (Config2.FeatureFlags.atbg(5536)) return;
             // Grid lines run after DrawDataCells has filled EdgeMap, which is what lets inner grid
             // lines yield to recorded cell borders.
             if (DataSource.SheetObjects().vnx()) DrawCellBorders(x, y);
@@ -371,7 +371,7 @@ namespace Charting2
         /// </summary>
         internal void DrawDataCells()
         {
-            if (!ary.FeatureFlags.atbg(5540))
+            if (!Config2.FeatureFlags.atbg(5540))
             { return; }
 
             // Diagonals are drawn first, across the whole box, when Series.prb or Series.prc has a
@@ -523,7 +523,7 @@ namespace Charting2
         /// <param name="br">Indeks ivice.</param>
         private void AddEdgeStyle(Borders.BorderEdge pp, int br)
         {
-            if (ary.FeatureFlags.atbg(5544)) return;
+            if (Config2.FeatureFlags.atbg(5544)) return;
             float num = 1F;
             // Width factors relative to 1: 0.5 for thin, dashed, dotted, hair, dash-dot and
             // dash-dot-dot; 2 for thick; 0.667 for double; 1 for every other style. The result is
@@ -557,7 +557,7 @@ namespace Charting2
         /// <returns>Lista stilova.</returns>
         private ArrayList CollectCellEdges(App.Borders.BorderSet btx)
         {
-            if (!ary.FeatureFlags.atbg(5548))
+            if (!Config2.FeatureFlags.atbg(5548))
             {
                 // Six slots in DrawEdge side order. A fresh list each call keeps the previous
                 // cell's styles out.
@@ -580,7 +580,7 @@ namespace Charting2
             }
             else
             {
-                // When ary.FeatureFlags.atbg(5548) is true, the top slot stays empty and the
+                // When Config2.FeatureFlags.atbg(5548) is true, the top slot stays empty and the
                 // bottom slot is filled even for a None style.
                 MIsDrawingContours = true; AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Bottom), 3);
             }
@@ -633,7 +633,7 @@ namespace Charting2
         /// <param name="immediate">Da li se ivica odmah dodaje u grupu.</param>
         private void DrawEdge(zw.DrawingGroup group, int side, ArrayList pp, int row, int column, float x, float y, float width, float height, bool immediate)
         {
-            if (ary.FeatureFlags.atbg(5552)) return;
+            if (Config2.FeatureFlags.atbg(5552)) return;
 
             if (pp == null) return;
 
@@ -1087,7 +1087,7 @@ namespace Charting2
         /// <param name="v2">Kolona celije.</param>
         private void DrawEdges(ArrayList pp, int v1, int v2, float x, float y, float width, float height)
         {
-            if (ary.FeatureFlags.atbg(5556)) return;
+            if (Config2.FeatureFlags.atbg(5556)) return;
 
             int hhh = -1;
 
@@ -1134,7 +1134,7 @@ namespace Charting2
         /// </summary>
         private void DefineRect()
         {
-            if (ary.FeatureFlags.atbg(5560))
+            if (Config2.FeatureFlags.atbg(5560))
             {
                 float height = 0F;
                 float width = 0F;
@@ -1221,7 +1221,7 @@ namespace Charting2
         /// <param name="path">Put koji se transformise.</param>
         public void ApplyTextTransform(zw.DrawingGroup path)
         {
-            if (ary.FeatureFlags.atbg(5564)) return;
+            if (Config2.FeatureFlags.atbg(5564)) return;
             float num = 0F;
             float num2 = 0F;
             double num4 = Rotation / 180 * 3.141592653589793;
@@ -1313,7 +1313,7 @@ namespace Charting2
         /// <param name="path">Ulazni podatak.</param>
         public void ApplyRotationTransform(zw.DrawingGroup path)
         {
-            if (ary.FeatureFlags.atbg(5568))
+            if (Config2.FeatureFlags.atbg(5568))
             {
                 path.vmethod_1(null);
                 if (!(Rotation < -1E-45F) && Rotation <= float.Epsilon)
@@ -1344,7 +1344,7 @@ namespace Charting2
         /// <param name="yValue">Prelivanje udesno.</param>
         private void FindXandYAfterScaling(float x, float y, ref float xValue, ref float yValue)
         {
-            if (ary.FeatureFlags.atbg(5572))
+            if (Config2.FeatureFlags.atbg(5572))
             {
                 // The overflow is text width minus cell width. Example: text 100, cell 60 gives
                 // 40; two empty left neighbours of 30 each give xValue = 30 + 10 = 40.
@@ -1408,7 +1408,7 @@ namespace Charting2
         /// </summary>
         public void BuildLabels()
         {
-            if (ary.FeatureFlags.atbg(5576))
+            if (Config2.FeatureFlags.atbg(5576))
             {
                 bool flag = ArabicShaping.ArabicShaper.HasArabicRuns(Entries);
 
@@ -1514,7 +1514,7 @@ namespace Charting2
         /// <param name="stream">Tok koji sadrzi sliku.</param>
         public void LoadImage(Stream stream)
         {
-            if (ary.FeatureFlags.atbg(5580)) return;
+            if (Config2.FeatureFlags.atbg(5580)) return;
             Images.ImageElement image = Images.ImageElement.FromStream(new PointF(BoxLeft + OffsetX, BoxTop + OffsetY), new SizeF(BoxWidth, BoxHeight), stream);
             RectangleF rectangleF = new RectangleF(BoxLeft + OffsetX, BoxTop + OffsetY, BoxWidth, BoxHeight);
             // With a Series present the image is not added. Only the overlay clip is set to the
@@ -1554,7 +1554,7 @@ namespace Charting2
         /// </summary>
         internal void DrawCustomRenderers()
         {
-            if (ary.FeatureFlags.atbg(5584) && Series.pqy != null && Series.pqy.Count > 0)
+            if (Config2.FeatureFlags.atbg(5584) && Series.pqy != null && Series.pqy.Count > 0)
             {
                 RectangleF rect = new RectangleF(BoxLeft, BoxTop, BoxWidth, BoxHeight);
                 string[] keys = MRendererKeys;
@@ -1587,9 +1587,9 @@ namespace Charting2
             MPlaceholder = new zw.DrawingGroup();
             MRendererKeys = new string[]
 			{
-				ary.FeatureFlags.atbh(203440),
-				ary.FeatureFlags.atbh(203476),
-				ary.FeatureFlags.atbh(203504)
+				Config2.FeatureFlags.atbh(203440),
+				Config2.FeatureFlags.atbh(203476),
+				Config2.FeatureFlags.atbh(203504)
 			};
         }
     }

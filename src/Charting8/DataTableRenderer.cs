@@ -9,11 +9,11 @@ namespace Charting8
 	{
 		internal static void DrawDataTable(adl.RenderContext g, aky.ChartPanel Container, int X, int Y, int ChartAreaWidth, bool includeAll)
 		{
-			if (ary.FeatureFlags.atbg(10796))
+			if (Config2.FeatureFlags.atbg(10796))
 			{
 				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().method_8().aang()))
 				{
-					Size columnGap = ced.TextMeasurer.abfp(g, ary.FeatureFlags.atbh(245604), Container.Font);
+					Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245604), Container.Font);
 					// Multiply before dividing so integer math does not truncate the gap to zero.
 					// For example, Offset 100 and a measured width of 30 give 3000 / 300 = 10
 					// pixels.
@@ -220,7 +220,7 @@ namespace Charting8
 								// the atbh(245610) string, get no value.
 								if (!(csr.imethod_0()))
 								{
-									if (!((csr.vmethod_5() != null) && (csr.vmethod_5().ToString().Equals(ary.FeatureFlags.atbh(245610)))))
+									if (!((csr.vmethod_5() != null) && (csr.vmethod_5().ToString().Equals(Config2.FeatureFlags.atbh(245610)))))
 									{
 										string format = csr.vmethod_6();
 										bool plural = csr.vmethod_7();
@@ -252,7 +252,7 @@ namespace Charting8
 
 		private static void DrawLevelLabels(adl.RenderContext g, ArrayList[] YZSeries, float X, float Y, float columnWidth, bool ShowXValues, Charting18.Axis ChartDataTable, double SetWidth, aky.ChartPanel Container, alf.TextAlignment Mod, float YStartOfCategories, Rectangle rCatgArea, bool ignored)
 		{
-			if (ary.FeatureFlags.atbg(10800))
+			if (Config2.FeatureFlags.atbg(10800))
 			{
 				qe.ChartArea chart = Container.aanx();
 				int indexOf_ArrayListOfXValues_From_YZSeries = 0;
@@ -335,7 +335,7 @@ namespace Charting8
 		/// </summary>
 		internal static Size MeasureLabelRow(adl.RenderContext g, IList L, int indexOfZNeeded, aky.ChartPanel theContainer, SizeF setWidth)
 		{
-			if (!ary.FeatureFlags.atbg(10804))
+			if (!Config2.FeatureFlags.atbg(10804))
 				{
 					qe.ChartArea chart = theContainer.aanx();
 					int intWidth = 0;
@@ -387,7 +387,7 @@ namespace Charting8
 			int Width = 0;
 			int Height;
 			SizeF RowHeaderStringSize = new SizeF(0.0f, 0.0f);
-			if (!ary.FeatureFlags.atbg(10808))
+			if (!Config2.FeatureFlags.atbg(10808))
 			{
 				RowHeaderStringSize = IteratorToGetMaxOfSeriesHeader(g, Container);
 				if (Container.vmethod_0())
@@ -416,7 +416,7 @@ namespace Charting8
 			}
 			else
 			{
-				SizeF sampleSize = g.ibc(ary.FeatureFlags.atbh(245622), Container.Font);
+				SizeF sampleSize = g.ibc(Config2.FeatureFlags.atbh(245622), Container.Font);
 				Height = (int)(sampleSize.Height + 0.5) + 1 + dy.LegendItemRenderer.aboz;
 			}
 
@@ -458,10 +458,10 @@ namespace Charting8
 		
 		internal static int LayoutDataTableHeight(adl.RenderContext g, aky.ChartPanel ChartDataTable, System.Drawing.Rectangle rChartArea)
 		{
-			if (!ary.FeatureFlags.atbg(10812))
+			if (!Config2.FeatureFlags.atbg(10812))
 			{
 				qe.ChartArea chart = ChartDataTable.aanx();
-				Size columnGap = ced.TextMeasurer.abfp(g, ary.FeatureFlags.atbh(245628), ChartDataTable.Font);
+				Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245628), ChartDataTable.Font);
 				int gap = (columnGap.Width) * ChartDataTable.aanx().method_1().TickLabels.Offset / 300;
 				int ChartHeightNeeded = 0;
 				ChartHeightNeeded = 0 /*initial offset*/+ gap;
@@ -499,7 +499,7 @@ namespace Charting8
 				{
 					// With no labels, a sample string sets the header height so the band is not
 					// zero.
-					sChartRowSize = ced.TextMeasurer.abfm(g, ary.FeatureFlags.atbh(245634), 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
+					sChartRowSize = ced.TextMeasurer.abfm(g, Config2.FeatureFlags.atbh(245634), 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
 				}
 
 				ChartHeightNeeded = ChartHeightNeeded + sChartRowSize.Height;

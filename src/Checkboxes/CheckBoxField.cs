@@ -76,7 +76,7 @@ namespace Checkboxes
 					if( value == asl.EquipSlot.Checked )
 						cell.SetBoolValue( true );
 					else if( value == asl.EquipSlot.Undetermined )
-						cell.SetText( ary.FeatureFlags.atbh( 249128 ) );
+						cell.SetText( Config2.FeatureFlags.atbh( 249128 ) );
 					else
 						cell.SetBoolValue( false );
 				}

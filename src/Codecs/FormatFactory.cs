@@ -59,7 +59,7 @@ namespace Codecs
         /// </summary>
         internal static SaveOptions.SaveSettings CreateConverter(string fileName, bp.OutputKind kind, SaveOptions.SaveSettings settings)
         {
-            if (!ary.FeatureFlags.atbg(14436) && kind == bp.OutputKind.Auto && fileName != null)
+            if (!Config2.FeatureFlags.atbg(14436) && kind == bp.OutputKind.Auto && fileName != null)
             {
                 string text = System.IO.Path.GetExtension(fileName);
                 if (!string.IsNullOrEmpty(text))
@@ -118,7 +118,7 @@ namespace Codecs
         internal static cnu.AlgorithmKind ResolveMediaKind(string extension, cnu.AlgorithmKind fallback)
         {
             cnu.AlgorithmKind result = default(cnu.AlgorithmKind);
-            if (ary.FeatureFlags.atbg(14440))
+            if (Config2.FeatureFlags.atbg(14440))
             {
                 return result;
             }
@@ -132,26 +132,26 @@ namespace Codecs
                 {
                     System.Collections.Generic.Dictionary<string, int> dictionary = 
                         new System.Collections.Generic.Dictionary<string, int>(20);
-                    dictionary.Add(ary.FeatureFlags.atbh(315080), 0);
-                    dictionary.Add(ary.FeatureFlags.atbh(315092), 1);
-                    dictionary.Add(ary.FeatureFlags.atbh(315104), 2);
-                    dictionary.Add(ary.FeatureFlags.atbh(315118), 3);
-                    dictionary.Add(ary.FeatureFlags.atbh(315132), 4);
-                    dictionary.Add(ary.FeatureFlags.atbh(315144), 5);
-                    dictionary.Add(ary.FeatureFlags.atbh(315158), 6);
-                    dictionary.Add(ary.FeatureFlags.atbh(315172), 7);
-                    dictionary.Add(ary.FeatureFlags.atbh(315186), 8);
-                    dictionary.Add(ary.FeatureFlags.atbh(315198), 9);
-                    dictionary.Add(ary.FeatureFlags.atbh(315212), 10);
-                    dictionary.Add(ary.FeatureFlags.atbh(315224), 11);
-                    dictionary.Add(ary.FeatureFlags.atbh(315240), 12);
-                    dictionary.Add(ary.FeatureFlags.atbh(315252), 13);
-                    dictionary.Add(ary.FeatureFlags.atbh(315264), 14);
-                    dictionary.Add(ary.FeatureFlags.atbh(315276), 15);
-                    dictionary.Add(ary.FeatureFlags.atbh(315288), 16);
-                    dictionary.Add(ary.FeatureFlags.atbh(315300), 17);
-                    dictionary.Add(ary.FeatureFlags.atbh(315314), 18);
-                    dictionary.Add(ary.FeatureFlags.atbh(315326), 19);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315080), 0);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315092), 1);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315104), 2);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315118), 3);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315132), 4);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315144), 5);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315158), 6);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315172), 7);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315186), 8);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315198), 9);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315212), 10);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315224), 11);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315240), 12);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315252), 13);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315264), 14);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315276), 15);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315288), 16);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315300), 17);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315314), 18);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315326), 19);
                     cdo.LookupCache2.ixk = dictionary;
                 }
                 int num;
@@ -232,7 +232,7 @@ namespace Codecs
         public static bp.OutputKind ResolveFormatFromExtension(string extension)
         {
             string text;
-            if (ary.FeatureFlags.atbg(14444))
+            if (Config2.FeatureFlags.atbg(14444))
             {
                 return bp.OutputKind.Unknown;
             }
@@ -240,7 +240,7 @@ namespace Codecs
             // lookup.
             if (extension[0] != '.')
             {
-                extension = ary.FeatureFlags.atbh(315338) + extension;
+                extension = Config2.FeatureFlags.atbh(315338) + extension;
             }
             if ((text = extension.ToLower()) != null)
             {
@@ -250,25 +250,25 @@ namespace Codecs
                 {
                     System.Collections.Generic.Dictionary<string, int> dictionary = 
                         new System.Collections.Generic.Dictionary<string, int>(19);
-                    dictionary.Add(ary.FeatureFlags.atbh(315344), 0);
-                    dictionary.Add(ary.FeatureFlags.atbh(315356), 1);
-                    dictionary.Add(ary.FeatureFlags.atbh(315368), 2);
-                    dictionary.Add(ary.FeatureFlags.atbh(315382), 3);
-                    dictionary.Add(ary.FeatureFlags.atbh(315396), 4);
-                    dictionary.Add(ary.FeatureFlags.atbh(315408), 5);
-                    dictionary.Add(ary.FeatureFlags.atbh(315422), 6);
-                    dictionary.Add(ary.FeatureFlags.atbh(315436), 7);
-                    dictionary.Add(ary.FeatureFlags.atbh(315450), 8);
-                    dictionary.Add(ary.FeatureFlags.atbh(315462), 9);
-                    dictionary.Add(ary.FeatureFlags.atbh(315476), 10);
-                    dictionary.Add(ary.FeatureFlags.atbh(315488), 11);
-                    dictionary.Add(ary.FeatureFlags.atbh(315504), 12);
-                    dictionary.Add(ary.FeatureFlags.atbh(315516), 13);
-                    dictionary.Add(ary.FeatureFlags.atbh(315528), 14);
-                    dictionary.Add(ary.FeatureFlags.atbh(315540), 15);
-                    dictionary.Add(ary.FeatureFlags.atbh(315552), 16);
-                    dictionary.Add(ary.FeatureFlags.atbh(315564), 17);
-                    dictionary.Add(ary.FeatureFlags.atbh(315576), 18);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315344), 0);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315356), 1);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315368), 2);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315382), 3);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315396), 4);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315408), 5);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315422), 6);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315436), 7);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315450), 8);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315462), 9);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315476), 10);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315488), 11);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315504), 12);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315516), 13);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315528), 14);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315540), 15);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315552), 16);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315564), 17);
+                    dictionary.Add(Config2.FeatureFlags.atbh(315576), 18);
                     cdo.LookupCache2.ixl = dictionary;
                 }
                 int num;
@@ -331,14 +331,14 @@ namespace Codecs
             }
             else
             {
-                extension = ary.FeatureFlags.atbh(315588) + extension.ToLower();
+                extension = Config2.FeatureFlags.atbh(315588) + extension.ToLower();
             }
             string text;
             return (text = extension) != null && 
-                (text == ary.FeatureFlags.atbh(315594) ||
-                 text == ary.FeatureFlags.atbh(315606) ||
-                 text == ary.FeatureFlags.atbh(315620) ||
-                 text == ary.FeatureFlags.atbh(315634));
+                (text == Config2.FeatureFlags.atbh(315594) ||
+                 text == Config2.FeatureFlags.atbh(315606) ||
+                 text == Config2.FeatureFlags.atbh(315620) ||
+                 text == Config2.FeatureFlags.atbh(315634));
         }
 
         /// <summary>
@@ -350,23 +350,23 @@ namespace Codecs
             switch (format)
             {
             case qk.CsvFormat.TabDelimited:
-                return ary.FeatureFlags.atbh(315646);
+                return Config2.FeatureFlags.atbh(315646);
             case qk.CsvFormat.SpreadsheetML:
-                return ary.FeatureFlags.atbh(315658);
+                return Config2.FeatureFlags.atbh(315658);
             case qk.CsvFormat.Xlsb:
-                return ary.FeatureFlags.atbh(315670);
+                return Config2.FeatureFlags.atbh(315670);
             case qk.CsvFormat.Xlam:
-                return ary.FeatureFlags.atbh(315682);
+                return Config2.FeatureFlags.atbh(315682);
             case qk.CsvFormat.Xls:
-                return ary.FeatureFlags.atbh(315696);
+                return Config2.FeatureFlags.atbh(315696);
             case qk.CsvFormat.Xlsx:
-                return ary.FeatureFlags.atbh(315708);
+                return Config2.FeatureFlags.atbh(315708);
             default:
                 if (format != qk.CsvFormat.Csv)
                 {
                     return null;
                 }
-                return ary.FeatureFlags.atbh(315722);
+                return Config2.FeatureFlags.atbh(315722);
             }
         }
 
@@ -407,29 +407,29 @@ namespace Codecs
             switch (kind)
             {
             case bp.OutputKind.Csv:
-                return ary.FeatureFlags.atbh(315734);
+                return Config2.FeatureFlags.atbh(315734);
             case bp.OutputKind.Xls:
-                return ary.FeatureFlags.atbh(315746);
+                return Config2.FeatureFlags.atbh(315746);
             case bp.OutputKind.Xlsx:
-                return ary.FeatureFlags.atbh(315758);
+                return Config2.FeatureFlags.atbh(315758);
             case bp.OutputKind.Xlsm:
-                return ary.FeatureFlags.atbh(315772);
+                return Config2.FeatureFlags.atbh(315772);
             case bp.OutputKind.Xltx:
-                return ary.FeatureFlags.atbh(315786);
+                return Config2.FeatureFlags.atbh(315786);
             case bp.OutputKind.Xltm:
-                return ary.FeatureFlags.atbh(315800);
+                return Config2.FeatureFlags.atbh(315800);
             case bp.OutputKind.TabDelimited:
-                return ary.FeatureFlags.atbh(315814);
+                return Config2.FeatureFlags.atbh(315814);
             case bp.OutputKind.Html:
-                return ary.FeatureFlags.atbh(315826);
+                return Config2.FeatureFlags.atbh(315826);
             case bp.OutputKind.Ods:
-                return ary.FeatureFlags.atbh(315840);
+                return Config2.FeatureFlags.atbh(315840);
             case bp.OutputKind.SpreadsheetML:
-                return ary.FeatureFlags.atbh(315852);
+                return Config2.FeatureFlags.atbh(315852);
             case bp.OutputKind.Xlsb:
-                return ary.FeatureFlags.atbh(315864);
+                return Config2.FeatureFlags.atbh(315864);
             case bp.OutputKind.Xlam:
-                return ary.FeatureFlags.atbh(315876);
+                return Config2.FeatureFlags.atbh(315876);
             default:
                 return null;
             }
@@ -479,7 +479,7 @@ namespace Codecs
         /// </summary>
         internal static SaveOptions.SaveSettings CreateConverterFor(cnu.AlgorithmKind kind, SaveOptions.SaveSettings settings)
         {
-            if (!ary.FeatureFlags.atbg(14448))
+            if (!Config2.FeatureFlags.atbg(14448))
             {
                 switch (kind)
                 {

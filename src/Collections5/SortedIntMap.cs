@@ -1,6 +1,6 @@
 namespace Collections5
 {
-	using ary;
+	using Config2;
 	using System;
 
 	/// <summary>

@@ -102,7 +102,7 @@ namespace CriteriaLists
                 case blv.CriterionOperator.LessOrEqual:
                     // Any result from the evaluator that is not a bool counts as no match instead
                     // of raising an error.
-                    object lessOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, ary.FeatureFlags.atbh(132354), date1904);
+                    object lessOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, Config2.FeatureFlags.atbh(132354), date1904);
                     if (lessOrEqual is bool)
                     {
                         return (bool)lessOrEqual;
@@ -113,7 +113,7 @@ namespace CriteriaLists
                     }
 
                 case blv.CriterionOperator.LessThan:
-                    object lessThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, ary.FeatureFlags.atbh(132362), date1904);
+                    object lessThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, Config2.FeatureFlags.atbh(132362), date1904);
                     if (lessThan is bool)
                     {
                         return (bool)lessThan;
@@ -133,9 +133,9 @@ namespace CriteriaLists
                     // regex. The value is lower-cased too, so the match ignores case. The regex is
                     // rebuilt on every call.
                     string pattern = operand.ToString().ToLower();
-                    pattern = pattern.Replace(ary.FeatureFlags.atbh(132368), ary.FeatureFlags.atbh(132374));
-                    pattern = pattern.Replace(ary.FeatureFlags.atbh(132382), ary.FeatureFlags.atbh(132388));
-                    System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(ary.FeatureFlags.atbh(132396) + pattern + ary.FeatureFlags.atbh(132402));
+                    pattern = pattern.Replace(Config2.FeatureFlags.atbh(132368), Config2.FeatureFlags.atbh(132374));
+                    pattern = pattern.Replace(Config2.FeatureFlags.atbh(132382), Config2.FeatureFlags.atbh(132388));
+                    System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(Config2.FeatureFlags.atbh(132396) + pattern + Config2.FeatureFlags.atbh(132402));
                     if (regex.IsMatch(value.ToString().ToLower()))
                     {
                         return true;
@@ -143,7 +143,7 @@ namespace CriteriaLists
 
                     return false;
                 case blv.CriterionOperator.GreaterThan:
-                    object greaterThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, ary.FeatureFlags.atbh(132408), date1904);
+                    object greaterThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, Config2.FeatureFlags.atbh(132408), date1904);
                     if (greaterThan is bool)
                     {
                         return (bool)greaterThan;
@@ -162,9 +162,9 @@ namespace CriteriaLists
                     // NotEqual uses the same pattern construction as Equal and passes when that
                     // pattern does not match.
                     string excluded = operand.ToString().ToLower();
-                    excluded = excluded.Replace(ary.FeatureFlags.atbh(132414), ary.FeatureFlags.atbh(132420));
-                    excluded = excluded.Replace(ary.FeatureFlags.atbh(132428), ary.FeatureFlags.atbh(132434));
-                    System.Text.RegularExpressions.Regex excludedRegex = new System.Text.RegularExpressions.Regex(ary.FeatureFlags.atbh(132442) + excluded + ary.FeatureFlags.atbh(132448));
+                    excluded = excluded.Replace(Config2.FeatureFlags.atbh(132414), Config2.FeatureFlags.atbh(132420));
+                    excluded = excluded.Replace(Config2.FeatureFlags.atbh(132428), Config2.FeatureFlags.atbh(132434));
+                    System.Text.RegularExpressions.Regex excludedRegex = new System.Text.RegularExpressions.Regex(Config2.FeatureFlags.atbh(132442) + excluded + Config2.FeatureFlags.atbh(132448));
                     if (!excludedRegex.IsMatch(value.ToString().ToLower()))
                     {
                         return true;
@@ -172,7 +172,7 @@ namespace CriteriaLists
 
                     return false;
                 case blv.CriterionOperator.GreaterOrEqual:
-                    object greaterOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, ary.FeatureFlags.atbh(132454), date1904);
+                    object greaterOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(value, operand, Config2.FeatureFlags.atbh(132454), date1904);
                     if (greaterOrEqual is bool)
                     {
                         return (bool)greaterOrEqual;
@@ -231,7 +231,7 @@ namespace CriteriaLists
                         // Comparisons use the underlying value from GetValueForFormat. The pattern
                         // cases below use GetFormattedText, so text patterns see what the cell
                         // displays.
-                        object lessOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, ary.FeatureFlags.atbh(132462), date1904);
+                        object lessOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, Config2.FeatureFlags.atbh(132462), date1904);
                         if (lessOrEqual is bool)
                         {
                             return (bool)lessOrEqual;
@@ -242,7 +242,7 @@ namespace CriteriaLists
                         }
 
                     case blv.CriterionOperator.LessThan:
-                        object lessThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, ary.FeatureFlags.atbh(132470), date1904);
+                        object lessThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, Config2.FeatureFlags.atbh(132470), date1904);
                         if (lessThan is bool)
                         {
                             return (bool)lessThan;
@@ -259,9 +259,9 @@ namespace CriteriaLists
                         }
 
                         string pattern = operand.ToString().ToLower();
-                        pattern = pattern.Replace(ary.FeatureFlags.atbh(132476), ary.FeatureFlags.atbh(132482));
-                        pattern = pattern.Replace(ary.FeatureFlags.atbh(132490), ary.FeatureFlags.atbh(132496));
-                        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(ary.FeatureFlags.atbh(132504) + pattern + ary.FeatureFlags.atbh(132510));
+                        pattern = pattern.Replace(Config2.FeatureFlags.atbh(132476), Config2.FeatureFlags.atbh(132482));
+                        pattern = pattern.Replace(Config2.FeatureFlags.atbh(132490), Config2.FeatureFlags.atbh(132496));
+                        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(Config2.FeatureFlags.atbh(132504) + pattern + Config2.FeatureFlags.atbh(132510));
                         if (regex.IsMatch(cell.GetFormattedText().ToLower()))
                         {
                             return true;
@@ -269,7 +269,7 @@ namespace CriteriaLists
 
                         return false;
                     case blv.CriterionOperator.GreaterThan:
-                        object greaterThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, ary.FeatureFlags.atbh(132516), date1904);
+                        object greaterThan = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, Config2.FeatureFlags.atbh(132516), date1904);
                         if (greaterThan is bool)
                         {
                             return (bool)greaterThan;
@@ -291,9 +291,9 @@ namespace CriteriaLists
                         }
 
                         string excluded = operand.ToString().ToLower();
-                        excluded = excluded.Replace(ary.FeatureFlags.atbh(132522), ary.FeatureFlags.atbh(132528));
-                        excluded = excluded.Replace(ary.FeatureFlags.atbh(132536), ary.FeatureFlags.atbh(132542));
-                        System.Text.RegularExpressions.Regex excludedRegex = new System.Text.RegularExpressions.Regex(ary.FeatureFlags.atbh(132550) + excluded + ary.FeatureFlags.atbh(132556));
+                        excluded = excluded.Replace(Config2.FeatureFlags.atbh(132522), Config2.FeatureFlags.atbh(132528));
+                        excluded = excluded.Replace(Config2.FeatureFlags.atbh(132536), Config2.FeatureFlags.atbh(132542));
+                        System.Text.RegularExpressions.Regex excludedRegex = new System.Text.RegularExpressions.Regex(Config2.FeatureFlags.atbh(132550) + excluded + Config2.FeatureFlags.atbh(132556));
                         if (!excludedRegex.IsMatch(cell.GetFormattedText().ToLower()))
                         {
                             return true;
@@ -301,7 +301,7 @@ namespace CriteriaLists
 
                         return false;
                     case blv.CriterionOperator.GreaterOrEqual:
-                        object greaterOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, ary.FeatureFlags.atbh(132562), date1904);
+                        object greaterOrEqual = Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetValueForFormat(), operand, Config2.FeatureFlags.atbh(132562), date1904);
                         if (greaterOrEqual is bool)
                         {
                             return (bool)greaterOrEqual;

@@ -90,19 +90,19 @@ namespace Decoding
 					case 550:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						source.mxh=Records9.RecordSerializer.ReadStringAt(this.buffer,0);
-						if (source.mxh==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,ary.FeatureFlags.atbh(411484));
+						if (source.mxh==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,Config2.FeatureFlags.atbh(411484));
 						path=source.mxr(source.mxh);
-						this.sheet.tables.ajei=ary.FeatureFlags.atbh(411460)+path.Substring(2);
+						this.sheet.tables.ajei=Config2.FeatureFlags.atbh(411460)+path.Substring(2);
 						break;
 					case 551:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						source.mxf=Records9.RecordSerializer.ReadStringAt(this.buffer,0);
-						if (source.mxf==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,ary.FeatureFlags.atbh(411540));
+						if (source.mxf==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,Config2.FeatureFlags.atbh(411540));
 						path=source.mxr(source.mxf);
 						if (path[0]=='/')
-							this.sheet.tables.ajej=ary.FeatureFlags.atbh(411468)+path.Substring(3);
+							this.sheet.tables.ajej=Config2.FeatureFlags.atbh(411468)+path.Substring(3);
 						else
-							this.sheet.tables.ajej=ary.FeatureFlags.atbh(411476)+path.Substring(2);
+							this.sheet.tables.ajej=Config2.FeatureFlags.atbh(411476)+path.Substring(2);
 						break;
 					case 552:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
@@ -240,7 +240,7 @@ namespace Decoding
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 
 			Spreadsheet2.Range2 range=this.sheet.EnsureGrouping();
-			App.Records2.PokemonRecord record=this.workbook.kgg().lcx().mqb(ary.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
+			App.Records2.PokemonRecord record=this.workbook.kgg().lcx().mqb(Config2.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
 			if (record!=null)
 				range.LoadSelection(record);
 			int row=System.BitConverter.ToInt32(this.buffer,0);

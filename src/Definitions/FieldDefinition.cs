@@ -50,7 +50,7 @@ namespace Definitions
             // A computed name is the sort name for format, the text from atbh(131224), and the
             // base name joined together.
             if (this.isComputed)
-                return Spreadsheet.Labels.EnumDescriptions.GetSortName(this.format) + ary.FeatureFlags.atbh(131224) + this.baseName;
+                return Spreadsheet.Labels.EnumDescriptions.GetSortName(this.format) + Config2.FeatureFlags.atbh(131224) + this.baseName;
             return this.baseName;
         }
 

@@ -12,7 +12,7 @@ using App.Shapes3;
 using App.Spreadsheet;
 using App.Windows;
 using aq;
-using ary;
+using Config2;
 using aui;
 using bbp;
 using bdb;

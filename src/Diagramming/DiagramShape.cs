@@ -285,7 +285,7 @@ namespace Diagramming
 		/// </summary>
 		public virtual void Render(adl.RenderContext renderContext, bool align) {
 			// Nothing is drawn and no bounds are computed unless flag 1208 is set.
-			if (!ary.FeatureFlags.atbg (1208)) {
+			if (!Config2.FeatureFlags.atbg (1208)) {
 				return;
 			}
 			if (!this.boundsValid)
@@ -883,7 +883,7 @@ namespace Diagramming
 		/// old layoutBounds. Kinds that take no case keep the plain Bounds() rectangle.
 		/// </summary>
 		private void ComputeLayoutBounds() {
-			if (ary.FeatureFlags.atbg (1212)) {
+			if (Config2.FeatureFlags.atbg (1212)) {
 				return;
 			}
 			layoutBounds = Bounds();
@@ -1148,7 +1148,7 @@ namespace Diagramming
 		/// </summary>
 		internal bool HasArea()
 		{
-			if (ary.FeatureFlags.atbg (1216)) {
+			if (Config2.FeatureFlags.atbg (1216)) {
 				SetHeight (Height () + 1f);
 			} else {
 				if (SubKind () == (xm.ControlSize)20 || SubKind () == (xm.ControlSize)32 || SubKind () == (xm.ControlSize)34)
@@ -1176,7 +1176,7 @@ namespace Diagramming
 		/// </summary>
 		private void ComputeDrawBounds()
 		{
-			if (ary.FeatureFlags.atbg (1220)) {
+			if (Config2.FeatureFlags.atbg (1220)) {
 				drawBounds = Bounds ();
 				switch (ShapeKind ()) {
 					case (caw.ShapeType)30: 

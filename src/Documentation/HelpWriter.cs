@@ -1,6 +1,6 @@
 namespace Documentation
 {
-  using ary;
+  using Config2;
   using bnk;
 
   /// <summary>

@@ -4,7 +4,7 @@ using System.Xml;
 using agw;
 using App.Conversion;
 using App.Records2;
-using ary;
+using Config2;
 using cnm;
 using Documents.Layout;
 using ka;

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Drawing;
 using System.Windows.Forms;
-using ary;
+using Config2;
 using Converters2;
 
 namespace DrawingImport

@@ -7,7 +7,7 @@ namespace Export10
 
     /// <summary>
     /// Writes a workbook as a compressed package of XML parts, images and entries copied from the
-    /// project archive. Almost every step is switched on or off through ary.FeatureFlags.atbg.
+    /// project archive. Almost every step is switched on or off through Config2.FeatureFlags.atbg.
     /// </summary>
     internal class PackageExporter
     {
@@ -55,7 +55,7 @@ namespace Export10
       private void Export()
       {
         // When switch 0x4534 is off, nothing at all is written to the stream.
-        if (!ary.FeatureFlags.atbg(0x4534))
+        if (!Config2.FeatureFlags.atbg(0x4534))
         {
           return;
         }
@@ -67,16 +67,16 @@ namespace Export10
         this.WriteFieldList();
         this.WriteStringTable();
         this.WriteLinks(this.output);
-        string path = ary.FeatureFlags.atbh(0x5FEB2);
+        string path = Config2.FeatureFlags.atbh(0x5FEB2);
         bov.fvt moduleWriter = new bov.fvt(this, this.siteBuilder);
         moduleWriter.alcd(path, this.output);
-        string fileName = ary.FeatureFlags.atbh(0x5FED4);
+        string fileName = Config2.FeatureFlags.atbh(0x5FED4);
         bgg.MemberWriter memberWriter = new bgg.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
         // The module body part is written only when lbd.method_2 returns non-zero.
         if (this.workbook.kgg().lbd.method_2() != 0)
         {
-          string str3 = ary.FeatureFlags.atbh(0x5FEF2);
+          string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
           el.ModuleBodyWriter bodyWriter = new el.ModuleBodyWriter(this, this.workbook);
           bodyWriter.Save(str3, this.output);
         }
@@ -95,9 +95,9 @@ namespace Export10
       private void CopyProjectFiles()
       {
         string fileName = this.workbook.kdy.mhf;
-        this.CopyEntry(fileName, ary.FeatureFlags.atbh(0x5FF1E));
-        this.CopyEntry(ary.FeatureFlags.atbh(0x5FF44) + Path.GetFileName(fileName) + ary.FeatureFlags.atbh(0x5FF5A), ary.FeatureFlags.atbh(0x5FF68));
-        lk.BuildFile buildFile = this.workbook.kdy.mhx(ary.FeatureFlags.atbh(0x5FFA4));
+        this.CopyEntry(fileName, Config2.FeatureFlags.atbh(0x5FF1E));
+        this.CopyEntry(Config2.FeatureFlags.atbh(0x5FF44) + Path.GetFileName(fileName) + Config2.FeatureFlags.atbh(0x5FF5A), Config2.FeatureFlags.atbh(0x5FF68));
+        lk.BuildFile buildFile = this.workbook.kdy.mhx(Config2.FeatureFlags.atbh(0x5FFA4));
         if (buildFile != null)
         {
           string saveAs = buildFile.alcy;
@@ -117,7 +117,7 @@ namespace Export10
       /// </summary>
       private void WriteSource()
       {
-        if (ary.FeatureFlags.atbg(0x4538))
+        if (Config2.FeatureFlags.atbg(0x4538))
         {
           return;
         }
@@ -136,7 +136,7 @@ namespace Export10
         byte[] buffer = new byte[length];
         sourceStream.Read(buffer, 0, length);
         sourceStream.Close();
-        string path = ary.FeatureFlags.atbh(0x60002);
+        string path = Config2.FeatureFlags.atbh(0x60002);
         ld.ArchiveEntry entry = this.output.rdm(path);
         entry.method_5(DateTime.Now);
         this.output.Write(buffer, 0, buffer.Length);
@@ -150,7 +150,7 @@ namespace Export10
       /// </summary>
       private void CopyTemplateEntries()
       {
-        if (ary.FeatureFlags.atbg(0x453C))
+        if (Config2.FeatureFlags.atbg(0x453C))
         {
           return;
         }
@@ -158,25 +158,25 @@ namespace Export10
         {
           return;
         }
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x60028));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x60044));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x6006E));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x60086));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60028));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60044));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x6006E));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60086));
         if (this.workbook.kep().method_7())
         {
-          this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x600A6));
+          this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600A6));
         }
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x600C4));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600C4));
         if (this.workbook.kht())
         {
-          this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x600EC));
+          this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600EC));
         }
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x6010E));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x60126));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x6014A));
-        this.CopyEntry(ary.FeatureFlags.atbh(0x60164), ary.FeatureFlags.atbh(0x6018C));
-        this.CopyEntry(ary.FeatureFlags.atbh(0x601B4), ary.FeatureFlags.atbh(0x601E6));
-        this.CopyEntriesWithPrefix(ary.FeatureFlags.atbh(0x60218));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x6010E));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60126));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x6014A));
+        this.CopyEntry(Config2.FeatureFlags.atbh(0x60164), Config2.FeatureFlags.atbh(0x6018C));
+        this.CopyEntry(Config2.FeatureFlags.atbh(0x601B4), Config2.FeatureFlags.atbh(0x601E6));
+        this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60218));
         this.CopyExtraEntries();
         this.CopyLinkedFiles();
       }
@@ -187,7 +187,7 @@ namespace Export10
       /// </summary>
       private void CopyExtraEntries()
       {
-        string str = ary.FeatureFlags.atbh(0x60238);
+        string str = Config2.FeatureFlags.atbh(0x60238);
         IEnumerator enumerator = this.archive.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -206,7 +206,7 @@ namespace Export10
       /// </summary>
       private void CopyLinkedFiles()
       {
-        if (ary.FeatureFlags.atbg(0x4540))
+        if (Config2.FeatureFlags.atbg(0x4540))
         {
           return;
         }
@@ -216,7 +216,7 @@ namespace Export10
           for (int i = 0; i < mhn.Count; i++)
           {
             qr.FileRecord link = (qr.FileRecord) mhn[i];
-            if (!link.akrx.StartsWith(ary.FeatureFlags.atbh(0x60256)))
+            if (!link.akrx.StartsWith(Config2.FeatureFlags.atbh(0x60256)))
             {
               this.CopyEntry(link.akrw, link.akrx);
               string str2 = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(link.akrw);
@@ -252,7 +252,7 @@ namespace Export10
       /// </summary>
       private void WriteLinks(kq.WriteOptions options)
       {
-        if (ary.FeatureFlags.atbg(0x4544))
+        if (Config2.FeatureFlags.atbg(0x4544))
         {
           return;
         }
@@ -265,27 +265,27 @@ namespace Export10
           if (((num3 != null) && (num3.Trim().Length != 0)) && (((item.Kind() == bvo.NameScope.const_3) || (item.Kind() == bvo.NameScope.undefined)) || (item.Kind() == bvo.NameScope.const_4)))
           {
             num++;
-            string str2 = ary.FeatureFlags.atbh(0x6026C) + num + ary.FeatureFlags.atbh(0x602AA);
-            string str3 = ary.FeatureFlags.atbh(0x602B6) + num + ary.FeatureFlags.atbh(0x60300);
+            string str2 = Config2.FeatureFlags.atbh(0x6026C) + num + Config2.FeatureFlags.atbh(0x602AA);
+            string str3 = Config2.FeatureFlags.atbh(0x602B6) + num + Config2.FeatureFlags.atbh(0x60300);
             // The typed record is written only for undefined and const_4. For const_4 the path is
             // replaced by the second part from SplitPathParts. Nothing is written when the path
             // ends up null or empty.
             if ((item.Kind() == bvo.NameScope.undefined) || (item.Kind() == bvo.NameScope.const_4))
             {
               string pk = item.FullPath();
-              pk = pk.Replace(ary.FeatureFlags.atbh(0x60316), ary.FeatureFlags.atbh(0x6031C));
-              string url = ary.FeatureFlags.atbh(0x60326);
+              pk = pk.Replace(Config2.FeatureFlags.atbh(0x60316), Config2.FeatureFlags.atbh(0x6031C));
+              string url = Config2.FeatureFlags.atbh(0x60326);
               if (item.Kind() == bvo.NameScope.const_4)
               {
                 string str5;
                 string str6;
                 item.SplitPathParts(out str5, out str6);
                 pk = str6;
-                url = ary.FeatureFlags.atbh(0x603D2);
+                url = Config2.FeatureFlags.atbh(0x603D2);
               }
               if ((pk != null) && (pk != ""))
               {
-                this.WriteTypedRecord(str3, url, pk, ary.FeatureFlags.atbh(0x60470));
+                this.WriteTypedRecord(str3, url, pk, Config2.FeatureFlags.atbh(0x60470));
               }
             }
             akt.fqq linkWriter = new akt.fqq(this, item);
@@ -306,17 +306,17 @@ namespace Export10
       /// </summary>
       private void WriteCharts(Reporting.Export.ReportExporter exporter)
       {
-        if (!ary.FeatureFlags.atbg(0x4548))
+        if (!Config2.FeatureFlags.atbg(0x4548))
         {
           return;
         }
         if (exporter.ChartStore.akob != null)
         {
-          string fileName = ary.FeatureFlags.atbh(0x60484) + exporter.ChartStore.akoc;
+          string fileName = Config2.FeatureFlags.atbh(0x60484) + exporter.ChartStore.akoc;
           Export13.XmlExporter xmlExporter = new Export13.XmlExporter(exporter);
           xmlExporter.Export(this.output, fileName);
-          string str2 = ary.FeatureFlags.atbh(0x604A0);
-          fileName = str2 + exporter.ChartStore.akoc + ary.FeatureFlags.atbh(0x604C8);
+          string str2 = Config2.FeatureFlags.atbh(0x604A0);
+          fileName = str2 + exporter.ChartStore.akoc + Config2.FeatureFlags.atbh(0x604C8);
           if (exporter.ChartStore.akod.Count > 0)
           {
             System.Xml.XmlTextWriter writer = CreateXmlWriter(fileName, this.output);
@@ -341,7 +341,7 @@ namespace Export10
       /// </summary>
       private void WriteImage(ImageCache.CachedImage image)
       {
-        string str = ary.FeatureFlags.atbh(0x604D6) + image.MimeType;
+        string str = Config2.FeatureFlags.atbh(0x604D6) + image.MimeType;
         ld.ArchiveEntry entry = this.output.rdm(str);
         entry.method_5(DateTime.Now);
         this.output.Write(image.Data, 0, image.Data.Length);
@@ -382,7 +382,7 @@ namespace Export10
 
       private void WriteAccessors(Reporting.Export.ReportExporter exporter)
       {
-        if (!ary.FeatureFlags.atbg(0x454C))
+        if (!Config2.FeatureFlags.atbg(0x454C))
         {
           return;
         }
@@ -396,10 +396,10 @@ namespace Export10
             App.Data.ConnectionSettings header = btw.HeaderWriter.akri(exporter.akez, str);
             // Location must have at least two characters; the first two are dropped to form the
             // part name.
-            string fileName = ary.FeatureFlags.atbh(0x604EC) + header.Location.Substring(2);
+            string fileName = Config2.FeatureFlags.atbh(0x604EC) + header.Location.Substring(2);
             cfj.AccessorWriter accessorWriter = new cfj.AccessorWriter(this, doy);
             accessorWriter.Save(fileName, this.output);
-            this.siteBuilder.AddEntry(ary.FeatureFlags.atbh(0x604F4) + fileName, ary.FeatureFlags.atbh(0x604FA));
+            this.siteBuilder.AddEntry(Config2.FeatureFlags.atbh(0x604F4) + fileName, Config2.FeatureFlags.atbh(0x604FA));
           }
         }
       }
@@ -409,19 +409,19 @@ namespace Export10
       /// </summary>
       private void WriteImageCollection(Reporting.Export.ReportExporter exporter)
       {
-        if (!ary.FeatureFlags.atbg(0x4550))
+        if (!Config2.FeatureFlags.atbg(0x4550))
         {
           if ((exporter.akfe != null) && ((exporter.akfe.akod != null) && (exporter.akfe.akod.Count != 0)))
           {
             Imaging7.ImageCollector collector = exporter.akfe;
-            string path = ary.FeatureFlags.atbh(0x6053A) + collector.akoc;
+            string path = Config2.FeatureFlags.atbh(0x6053A) + collector.akoc;
             System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
             Export3.XmlExporter xmlExporter = new Export3.XmlExporter(exporter);
             xmlExporter.WriteDocument(xmlWriter);
             xmlWriter.Flush();
             if ((collector.akod != null) && (collector.akod.Count > 0))
             {
-              string str3 = ary.FeatureFlags.atbh(0x60556) + collector.akoc + ary.FeatureFlags.atbh(0x6057E);
+              string str3 = Config2.FeatureFlags.atbh(0x60556) + collector.akoc + Config2.FeatureFlags.atbh(0x6057E);
               xmlWriter = CreateXmlWriter(str3, this.output);
               dq.ListXmlWriter.aldc(xmlWriter, collector.akod);
               xmlWriter.Flush();
@@ -436,12 +436,12 @@ namespace Export10
       /// </summary>
       private void WriteLayouts(Reporting.Export.ReportExporter exporter)
       {
-        if (ary.FeatureFlags.atbg(0x4554))
+        if (Config2.FeatureFlags.atbg(0x4554))
         {
           for (int i = 0; i < exporter.akff.aknk.Count; i++)
           {
             Imaging3.ImageRegistry registry = (Imaging3.ImageRegistry) exporter.akff.aknk[i];
-            string path = ary.FeatureFlags.atbh(0x6058C) + Converters2.EnumTextMapper.FormatInt(registry.algl) + ary.FeatureFlags.atbh(0x605AE);
+            string path = Config2.FeatureFlags.atbh(0x6058C) + Converters2.EnumTextMapper.FormatInt(registry.algl) + Config2.FeatureFlags.atbh(0x605AE);
             System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
             DesignerXml.LayoutXmlWriter layoutWriter = new DesignerXml.LayoutXmlWriter(registry);
             layoutWriter.WriteDocument(xmlWriter);
@@ -476,7 +476,7 @@ namespace Export10
       private void WriteLayoutEntries(Imaging3.ImageRegistry registry)
       {
         int algl = registry.algl;
-        string path = ary.FeatureFlags.atbh(0x605BA) + Converters2.EnumTextMapper.FormatInt(algl) + ary.FeatureFlags.atbh(0x605E8);
+        string path = Config2.FeatureFlags.atbh(0x605BA) + Converters2.EnumTextMapper.FormatInt(algl) + Config2.FeatureFlags.atbh(0x605E8);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
         dq.ListXmlWriter.aldc(xmlWriter, registry.algn);
         xmlWriter.Flush();
@@ -487,11 +487,11 @@ namespace Export10
       /// </summary>
       private void WriteLayoutSource(Imaging3.ImageRegistry registry)
       {
-        if (ary.FeatureFlags.atbg(0x4558))
+        if (Config2.FeatureFlags.atbg(0x4558))
         {
           return;
         }
-        string path = ary.FeatureFlags.atbh(0x605FE) + registry.Source.akng;
+        string path = Config2.FeatureFlags.atbh(0x605FE) + registry.Source.akng;
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
         Exports.ItemXmlWriter itemWriter = new Exports.ItemXmlWriter(registry.Source);
         itemWriter.WriteDocument(xmlWriter);
@@ -499,12 +499,12 @@ namespace Export10
         System.Collections.ArrayList aknh = registry.Source.aknh;
         if ((aknh != null) && (aknh.Count > 0))
         {
-          string str2 = ary.FeatureFlags.atbh(0x6061A) + registry.Source.akng + ary.FeatureFlags.atbh(0x60642);
+          string str2 = Config2.FeatureFlags.atbh(0x6061A) + registry.Source.akng + Config2.FeatureFlags.atbh(0x60642);
           xmlWriter = CreateXmlWriter(str2, this.output);
           dq.ListXmlWriter.aldc(xmlWriter, aknh);
           xmlWriter.Flush();
         }
-        this.siteBuilder.AddEntry(ary.FeatureFlags.atbh(0x60650) + path, ary.FeatureFlags.atbh(0x60656));
+        this.siteBuilder.AddEntry(Config2.FeatureFlags.atbh(0x60650) + path, Config2.FeatureFlags.atbh(0x60656));
       }
 
       /// <summary>
@@ -513,10 +513,10 @@ namespace Export10
       /// </summary>
       private void WriteItemDocument(Reporting.Export.ReportExporter exporter)
       {
-        if (!ary.FeatureFlags.atbg(0x455C) && (exporter.akff.aknf != null))
+        if (!Config2.FeatureFlags.atbg(0x455C) && (exporter.akff.aknf != null))
         {
-          string path = ary.FeatureFlags.atbh(0x606E8) + exporter.akff.akng;
-          string str2 = ary.FeatureFlags.atbh(0x60704) + exporter.akff.akng + ary.FeatureFlags.atbh(0x6072C);
+          string path = Config2.FeatureFlags.atbh(0x606E8) + exporter.akff.akng;
+          string str2 = Config2.FeatureFlags.atbh(0x60704) + exporter.akff.akng + Config2.FeatureFlags.atbh(0x6072C);
           System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
           Exports.ItemXmlWriter itemWriter = new Exports.ItemXmlWriter(exporter.akff);
           itemWriter.WriteDocument(xmlWriter);
@@ -534,7 +534,7 @@ namespace Export10
       {
         if (exporter.HasPages())
         {
-          string path = ary.FeatureFlags.atbh(0x6073A) + exporter.akey;
+          string path = Config2.FeatureFlags.atbh(0x6073A) + exporter.akey;
           RecordWriting2.RecordWriter recordWriter = new RecordWriting2.RecordWriter(this, exporter);
           recordWriter.WriteDocument(path, this.output);
         }
@@ -547,10 +547,10 @@ namespace Export10
       {
         if ((exporter.akez != null) && (exporter.akez.Count != 0))
         {
-          string path = ary.FeatureFlags.atbh(0x60744) + exporter.akev + ary.FeatureFlags.atbh(0x6077A);
+          string path = Config2.FeatureFlags.atbh(0x60744) + exporter.akev + Config2.FeatureFlags.atbh(0x6077A);
           if (exporter.akes.Kind() == agc.ChunkKind.const_2)
           {
-            path = ary.FeatureFlags.atbh(0x60790) + exporter.akev + ary.FeatureFlags.atbh(0x607C8);
+            path = Config2.FeatureFlags.atbh(0x60790) + exporter.akev + Config2.FeatureFlags.atbh(0x607C8);
           }
           System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
           dq.ListXmlWriter.aldc(xmlWriter, exporter.akez);
@@ -560,21 +560,21 @@ namespace Export10
 
       private void WriteContent(Reporting.Export.ReportExporter exporter)
       {
-        string filename = ary.FeatureFlags.atbh(0x607DE) + exporter.akev + ary.FeatureFlags.atbh(0x6080A);
+        string filename = Config2.FeatureFlags.atbh(0x607DE) + exporter.akev + Config2.FeatureFlags.atbh(0x6080A);
         Writers2.ContentWriter contentWriter = new Writers2.ContentWriter(this, this.siteBuilder);
         contentWriter.WritePackage(exporter, filename, this.output);
       }
 
       private void WriteAssembly(Reporting.Export.ReportExporter exporter)
       {
-        string filename = ary.FeatureFlags.atbh(0x60816) + exporter.akev + ary.FeatureFlags.atbh(0x60840);
+        string filename = Config2.FeatureFlags.atbh(0x60816) + exporter.akev + Config2.FeatureFlags.atbh(0x60840);
         x.AssemblyWriter assemblyWriter = new x.AssemblyWriter(this, this.siteBuilder);
         assemblyWriter.SaveWithOwner(exporter, filename, this.output);
       }
 
       private void WritePlaceholders()
       {
-        string path = ary.FeatureFlags.atbh(0x6084C);
+        string path = Config2.FeatureFlags.atbh(0x6084C);
         System.Xml.XmlTextWriter writer = CreateXmlWriter(path, this.output);
         dq.ListXmlWriter.aldc(writer, this.siteBuilder.placeholders);
         writer.Flush();
@@ -582,15 +582,15 @@ namespace Export10
 
       private void WriteReport()
       {
-        string fileName = ary.FeatureFlags.atbh(0x60884);
+        string fileName = Config2.FeatureFlags.atbh(0x60884);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(fileName, this.output);
         Reporting3.ReportDocumentWriter reportWriter = new Reporting3.ReportDocumentWriter(this.siteBuilder);
         reportWriter.WriteReport(xmlWriter);
         xmlWriter.Flush();
         if (this.workbook.kdy != null)
         {
-          string str2 = ary.FeatureFlags.atbh(0x608AE) + Path.GetFileName(this.workbook.kdy.mhi) + ary.FeatureFlags.atbh(0x608D0);
-          string saveAs = ary.FeatureFlags.atbh(0x608DE);
+          string str2 = Config2.FeatureFlags.atbh(0x608AE) + Path.GetFileName(this.workbook.kdy.mhi) + Config2.FeatureFlags.atbh(0x608D0);
+          string saveAs = Config2.FeatureFlags.atbh(0x608DE);
           this.CopyEntry(str2, saveAs);
         }
       }
@@ -599,7 +599,7 @@ namespace Export10
       {
         if (this.siteBuilder.HasResources())
         {
-          string path = ary.FeatureFlags.atbh(0x6091E);
+          string path = Config2.FeatureFlags.atbh(0x6091E);
           System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
           Fields.FieldListWriter fieldWriter = new Fields.FieldListWriter(this.siteBuilder);
           fieldWriter.WriteFieldList(xmlWriter);
@@ -609,7 +609,7 @@ namespace Export10
 
       private void WriteSummary()
       {
-        string path = ary.FeatureFlags.atbh(0x60948);
+        string path = Config2.FeatureFlags.atbh(0x60948);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
         Summary.SummaryXmlWriter summaryWriter = new Summary.SummaryXmlWriter(this.siteBuilder);
         summaryWriter.WriteSummary(xmlWriter);
@@ -618,7 +618,7 @@ namespace Export10
 
       private void WriteDetails()
       {
-        string path = ary.FeatureFlags.atbh(0x6096C);
+        string path = Config2.FeatureFlags.atbh(0x6096C);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
         Details.DetailXmlWriter detailWriter = new Details.DetailXmlWriter(this.siteBuilder);
         detailWriter.WriteDetails(xmlWriter);
@@ -627,7 +627,7 @@ namespace Export10
 
       private void WriteIndex()
       {
-        string path = ary.FeatureFlags.atbh(0x60992);
+        string path = Config2.FeatureFlags.atbh(0x60992);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
         dq.ListXmlWriter.aldb(this.siteBuilder, xmlWriter);
         xmlWriter.Flush();
@@ -635,7 +635,7 @@ namespace Export10
 
       private void WriteProperties()
       {
-        System.Xml.XmlTextWriter writer = CreateXmlWriter(ary.FeatureFlags.atbh(0x609AC), this.output);
+        System.Xml.XmlTextWriter writer = CreateXmlWriter(Config2.FeatureFlags.atbh(0x609AC), this.output);
         Properties.PropertyListWriter propertyWriter = new Properties.PropertyListWriter(this.siteBuilder);
         propertyWriter.WriteProperties(writer);
         writer.Flush();
@@ -658,7 +658,7 @@ namespace Export10
       /// </summary>
       private void CopyEntries(string name, string saveAs, bool byPrefix)
       {
-        if (ary.FeatureFlags.atbg(0x4560))
+        if (Config2.FeatureFlags.atbg(0x4560))
         {
           return;
         }
@@ -712,7 +712,7 @@ namespace Export10
       /// </summary>
       private void Prepare()
       {
-        if (!ary.FeatureFlags.atbg(0x4564))
+        if (!Config2.FeatureFlags.atbg(0x4564))
         {
           PrepareSheets(this.workbook.kgg());
           this.workbook.kgg().ldl();
@@ -724,7 +724,7 @@ namespace Export10
           this.siteBuilder = new Web.Build.SiteBuilder(this.workbook, this.archive, this.includeAll, false);
           if (this.siteBuilder.items.Count == 0)
           {
-            throw new bap.FormulaException(hn.ErrorCode.const_6, ary.FeatureFlags.atbh(0x609D6));
+            throw new bap.FormulaException(hn.ErrorCode.const_6, Config2.FeatureFlags.atbh(0x609D6));
           }
           this.output = new kq.WriteOptions(this.outputStream);
           // Every entry is written at compression level const_9.
@@ -751,7 +751,7 @@ namespace Export10
       internal void WriteTypedRecord(string name, string url, string path, string kind)
       {
         System.Collections.ArrayList itemXml = new System.Collections.ArrayList();
-        App.Data.ConnectionSettings settings = new App.Data.ConnectionSettings(ary.FeatureFlags.atbh(0x60A72), url, path, kind);
+        App.Data.ConnectionSettings settings = new App.Data.ConnectionSettings(Config2.FeatureFlags.atbh(0x60A72), url, path, kind);
         itemXml.Add(settings);
         System.Xml.XmlTextWriter writer = CreateXmlWriter(name, this.output);
         dq.ListXmlWriter.aldc(writer, itemXml);

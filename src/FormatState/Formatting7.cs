@@ -1,3 +1,4 @@
+using Config2;
 namespace FormatState
 {
 	using Formatting7;

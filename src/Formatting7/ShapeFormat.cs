@@ -1,4 +1,5 @@
 using System;
+using Config2;
 using FormatState;
 using EffectSets;
 using Lines;

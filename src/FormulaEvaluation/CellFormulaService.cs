@@ -4,7 +4,7 @@ using App.Recoding;
 using App.Records2;
 using App.Rendering2;
 using App.Transcoding;
-using ary;
+using Config2;
 using ayp;
 using bap;
 using bcm;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using agw;
-using ary;
+using Config2;
 using bap;
 using bcm;
 using hn;

@@ -35,7 +35,7 @@ namespace Formulas3
                     {
                         // Replacing with null removes every occurrence of the substring before
                         // parsing.
-                        var text = value.ToString().Replace(ary.FeatureFlags.DecodeString(317898), (string)null);
+                        var text = value.ToString().Replace(Config2.FeatureFlags.DecodeString(317898), (string)null);
                         if (text != null && text != "")
                         {
                             value = WorkbookUtilities.ParseValueOrText(text, true);
@@ -70,20 +70,20 @@ namespace Formulas3
                 if (referenceFunctionNames == null)
                 {
                     var names = new Dictionary<string, int>(14);
-                    names.Add(ary.FeatureFlags.DecodeString(317904), 0);
-                    names.Add(ary.FeatureFlags.DecodeString(317916), 1);
-                    names.Add(ary.FeatureFlags.DecodeString(317932), 2);
-                    names.Add(ary.FeatureFlags.DecodeString(317950), 3);
-                    names.Add(ary.FeatureFlags.DecodeString(317962), 4);
-                    names.Add(ary.FeatureFlags.DecodeString(317988), 5);
-                    names.Add(ary.FeatureFlags.DecodeString(318002), 6);
-                    names.Add(ary.FeatureFlags.DecodeString(318018), 7);
-                    names.Add(ary.FeatureFlags.DecodeString(318026), 8);
-                    names.Add(ary.FeatureFlags.DecodeString(318034), 9);
-                    names.Add(ary.FeatureFlags.DecodeString(318044), 10);
-                    names.Add(ary.FeatureFlags.DecodeString(318062), 11);
-                    names.Add(ary.FeatureFlags.DecodeString(318078), 12);
-                    names.Add(ary.FeatureFlags.DecodeString(318084), 13);
+                    names.Add(Config2.FeatureFlags.DecodeString(317904), 0);
+                    names.Add(Config2.FeatureFlags.DecodeString(317916), 1);
+                    names.Add(Config2.FeatureFlags.DecodeString(317932), 2);
+                    names.Add(Config2.FeatureFlags.DecodeString(317950), 3);
+                    names.Add(Config2.FeatureFlags.DecodeString(317962), 4);
+                    names.Add(Config2.FeatureFlags.DecodeString(317988), 5);
+                    names.Add(Config2.FeatureFlags.DecodeString(318002), 6);
+                    names.Add(Config2.FeatureFlags.DecodeString(318018), 7);
+                    names.Add(Config2.FeatureFlags.DecodeString(318026), 8);
+                    names.Add(Config2.FeatureFlags.DecodeString(318034), 9);
+                    names.Add(Config2.FeatureFlags.DecodeString(318044), 10);
+                    names.Add(Config2.FeatureFlags.DecodeString(318062), 11);
+                    names.Add(Config2.FeatureFlags.DecodeString(318078), 12);
+                    names.Add(Config2.FeatureFlags.DecodeString(318084), 13);
                     referenceFunctionNames = names;
                 }
                 // Unknown names fall back to -1 and take the default branch.
@@ -204,7 +204,7 @@ namespace Formulas3
                             return 0d;
                         // Under this parent name any non-null value counts as 1; otherwise only a
                         // double counts.
-                        if (node.GetParent().GetName() == ary.FeatureFlags.DecodeString(318112))
+                        if (node.GetParent().GetName() == Config2.FeatureFlags.DecodeString(318112))
                             return 1d;
                         if (Type.GetTypeCode(value.GetType()) == TypeCode.Double)
                             return 1d;
@@ -223,7 +223,7 @@ namespace Formulas3
                         var value = EvaluateCell(target);
                         // Under this one parent name, every argument except the first is returned
                         // unconverted; only the first goes through the logical conversion below.
-                        if (node.GetParent().GetName() == ary.FeatureFlags.DecodeString(318128) && node.GetParent().GetChildren()[0] != node)
+                        if (node.GetParent().GetName() == Config2.FeatureFlags.DecodeString(318128) && node.GetParent().GetChildren()[0] != node)
                             return value;
                         if (value == null)
                             return false;
@@ -245,9 +245,9 @@ namespace Formulas3
                         var text = value.ToString().ToUpper();
                         if (text != null)
                         {
-                            if (text != ary.FeatureFlags.DecodeString(318136))
+                            if (text != Config2.FeatureFlags.DecodeString(318136))
                             {
-                                if (text != ary.FeatureFlags.DecodeString(318148))
+                                if (text != Config2.FeatureFlags.DecodeString(318148))
                                 {
                                     return null;
                                 }
@@ -452,7 +452,7 @@ namespace Formulas3
             if (node.GetParent() != null && cell != null && !cell.IsArrayFormulaCell())
             {
                 var name = node.GetParent().GetName();
-                if (name != null && name == ary.FeatureFlags.DecodeString(318162) && firstRow != lastRow)
+                if (name != null && name == Config2.FeatureFlags.DecodeString(318162) && firstRow != lastRow)
                 {
                     // A range spanning several rows and several columns cannot be reduced to one
                     // cell.

@@ -80,7 +80,7 @@ namespace Formulas4
 			set
 			{
                 // Writes happen only when this flag check passes.
-                if (ary.FeatureFlags.atbg(12068))
+                if (Config2.FeatureFlags.atbg(12068))
 				{
 					if (value != null && value != "")
 					{
@@ -156,7 +156,7 @@ namespace Formulas4
 		{
 			// Selection changes only when this flag check passes; setting the current value again
 			// does nothing.
-			if (ary.FeatureFlags.atbg(12072))
+			if (Config2.FeatureFlags.atbg(12072))
 			{
 				if (shdUseHrefValueSetChecked == value) return;
 				int index = -1;

@@ -65,7 +65,7 @@ namespace Formulas5
                         // When aehi and aehj differ and the parent has the tested name, each index
                         // from aehi to aehj is evaluated into one row. For example, aehi=2 and
                         // aehj=4 fill slots 0..2.
-                        if (fr.aehi != fr.aehj && @as.GetParent() != null && @as.GetParent().GetName() == ary.FeatureFlags.atbh(334778))
+                        if (fr.aehi != fr.aehj && @as.GetParent() != null && @as.GetParent().GetName() == Config2.FeatureFlags.atbh(334778))
                         {
                             ii = new object[1][];
                             ii[0] = new object[fr.aehj - fr.aehi + 1];
@@ -101,7 +101,7 @@ namespace Formulas5
                 {
                     if (ee >= 0 && ee < Context.kgg().Count)
                     {
-                        if (fr_x.aehi != fr_x.aehj && @as.GetParent() != null && @as.GetParent().GetName() == ary.FeatureFlags.atbh(334788))
+                        if (fr_x.aehi != fr_x.aehj && @as.GetParent() != null && @as.GetParent().GetName() == Config2.FeatureFlags.atbh(334788))
                         {
                             ret = new object[1][];
                             ret[0] = new object[fr_x.aehj - fr_x.aehi + 1];
@@ -161,7 +161,7 @@ namespace Formulas5
                         return EvaluateFunction(@as, Context.kgg().ldh(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
                     }
 
-                    else if(srbba.GetDecodedText() != null && srbba.GetDecodedText()!="" && srbba.GetDecodedText()!=ary.FeatureFlags.atbh(334798))
+                    else if(srbba.GetDecodedText() != null && srbba.GetDecodedText()!="" && srbba.GetDecodedText()!=Config2.FeatureFlags.atbh(334798))
                     {
                         try
                         {
@@ -174,7 +174,7 @@ namespace Formulas5
                         {
                             // Failures propagate as FormulaException unless the parent has the
                             // tested name, in which case they collapse to ajiz.
-                            if (@as.GetParent() == null || @as.GetParent().GetName() != ary.FeatureFlags.atbh(334804))
+                            if (@as.GetParent() == null || @as.GetParent().GetName() != Config2.FeatureFlags.atbh(334804))
                                 throw (bap.FormulaException)xxq;
                             return bcm.ErrorValue.ajiz;
                         }
@@ -258,7 +258,7 @@ namespace Formulas5
                 if (@as.GetParent() == null)
                     return (double)System.BitConverter.ToUInt16(@as.GetData(), 1);
 
-                if (@as.GetParent().GetName() == ary.FeatureFlags.atbh(334822))
+                if (@as.GetParent().GetName() == Config2.FeatureFlags.atbh(334822))
                     return 1.0;
 
                 return (double)System.BitConverter.ToUInt16(@as.GetData(), 1);
@@ -266,7 +266,7 @@ namespace Formulas5
                 // An 8-byte IEEE double at byte 1. The same parent rule applies as for 0x1E.
                 if (@as.GetParent() == null)
                     return System.BitConverter.ToDouble(@as.GetData(), 1);
-                if (@as.GetParent().GetName() == ary.FeatureFlags.atbh(334836))
+                if (@as.GetParent().GetName() == Config2.FeatureFlags.atbh(334836))
                     return 1.0;
                 return System.BitConverter.ToDouble(@as.GetData(), 1);
             case 0x20:
@@ -366,7 +366,7 @@ namespace Formulas5
                 {
                     // Defined by text rather than location: the text is parsed and evaluated with
                     // no current cell. Null, empty or the tested text gives ajjd.
-                    if(srh.GetDecodedText()!=null && srh.GetDecodedText()!="" && srh.GetDecodedText()!=ary.FeatureFlags.atbh(334850))
+                    if(srh.GetDecodedText()!=null && srh.GetDecodedText()!="" && srh.GetDecodedText()!=Config2.FeatureFlags.atbh(334850))
                     {
                         cont = Context.kgg().lfl().aeuk(srh, bg);
                        m = EvaluateNode(cont, null);
@@ -412,15 +412,15 @@ namespace Formulas5
                 {
                     string parentName = @as.GetParent().GetName();
                     // Under these parents the referenced content is not read at all.
-                    if (parentName == ary.FeatureFlags.atbh(334886) || parentName == ary.FeatureFlags.atbh(334898))
+                    if (parentName == Config2.FeatureFlags.atbh(334886) || parentName == Config2.FeatureFlags.atbh(334898))
                     {
                         return 1.0;
                     }
-                    else if (parentName == ary.FeatureFlags.atbh(334878))
+                    else if (parentName == Config2.FeatureFlags.atbh(334878))
                     {
                         // For this parent, a RangeReference is returned only when the grandparent
                         // also has the tested name. Otherwise the cell value is evaluated.
-                        if (@as.GetParent() != null && @as.GetParent().GetParent() != null && @as.GetParent().GetParent().GetName() == ary.FeatureFlags.atbh(334916))
+                        if (@as.GetParent() != null && @as.GetParent().GetParent() != null && @as.GetParent().GetParent().GetName() == Config2.FeatureFlags.atbh(334916))
                         {
                             ask.RangeReference ril4;
                             ril4 = default(ask.RangeReference);
@@ -432,7 +432,7 @@ namespace Formulas5
                             return ril4;
                         }
                     }
-                    else if (parentName == ary.FeatureFlags.atbh(334856) || parentName == ary.FeatureFlags.atbh(334872))
+                    else if (parentName == Config2.FeatureFlags.atbh(334856) || parentName == Config2.FeatureFlags.atbh(334872))
                     {
                         // Returns a one-cell RangeReference, with both corners equal, on the
                         // current sheet instead of the cell's value.

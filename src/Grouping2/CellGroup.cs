@@ -110,7 +110,7 @@ namespace Grouping2
         /// </summary>
         internal void EmitStyles(BinaryIo.ByteStreamWriter writer)
         {
-            if (ary.FeatureFlags.atbg(3780))
+            if (Config2.FeatureFlags.atbg(3780))
             {
                 App.Sending.DataPacket packet = new App.Sending.DataPacket();
                 foreach (Cells.Cell cell in this.cells)

@@ -3,7 +3,7 @@ namespace HeaderFooter
     using afi;
     using agw;
     using App.Formatting2;
-    using ary;
+    using Config2;
     using bap;
     using hn;
     using k;

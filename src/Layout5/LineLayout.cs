@@ -2,7 +2,7 @@ namespace Layout5
 {
 	using agw;
 	using ArabicShaping;
-	using ary;
+	using Config2;
 	using aya;
 	using rv;
 	using System.Collections;

@@ -12,7 +12,7 @@ namespace LayoutReport
     using TileExport;
     using chd;
     using em;
-    using ary;
+    using Config2;
     using blc;
     using hc;
     using Converters2;

@@ -268,18 +268,18 @@ namespace Links2 {
                     case '\'':
                         if (index + 1 >= chars.Length || chars[index + 1] == '\'')
                             break;
-                        builder.Append(ary.FeatureFlags.atbh(205514));
+                        builder.Append(Config2.FeatureFlags.atbh(205514));
                         break;
                     case '\u0001':
                         if (chars[index + 1] == '@') {
                             ++index;
-                            builder.Append(ary.FeatureFlags.atbh(205522));
+                            builder.Append(Config2.FeatureFlags.atbh(205522));
                             break;
                         }
 
                         builder.Append(chars[index + 1]);
                         ++index;
-                        builder.Append(ary.FeatureFlags.atbh(205530));
+                        builder.Append(Config2.FeatureFlags.atbh(205530));
                         break;
                     case '\u0002':
                         if (workbook.method_19() != null) {
@@ -287,7 +287,7 @@ namespace Links2 {
                             break;
                         }
 
-                        builder.Append(ary.FeatureFlags.atbh(205538));
+                        builder.Append(Config2.FeatureFlags.atbh(205538));
                         break;
                     // method_19() is used only while nothing has been written yet, so it can act
                     // only as a leading prefix.
@@ -297,7 +297,7 @@ namespace Links2 {
                             break;
                         }
 
-                        builder.Append(ary.FeatureFlags.atbh(205548));
+                        builder.Append(Config2.FeatureFlags.atbh(205548));
                         break;
                     // Keeps method_19() up to and including its last backslash, and keeps the
                     // whole string when there is no backslash or the backslash is last. Example:
@@ -314,7 +314,7 @@ namespace Links2 {
                             break;
                         }
 
-                        builder.Append(ary.FeatureFlags.atbh(205554));
+                        builder.Append(Config2.FeatureFlags.atbh(205554));
                         break;
                     case '\u0005':
                         if (index == 1)
@@ -367,14 +367,14 @@ namespace Links2 {
                 destination = parts[1];
                 if (destination != null && destination.Length > 2) {
                     if (destination[1] == ':') {
-                        destination = ary.FeatureFlags.atbh(205564) + destination;
+                        destination = Config2.FeatureFlags.atbh(205564) + destination;
                         return;
                     }
 
                     // Only destinations longer than 2 characters that start with a drive letter or
                     // a double backslash get the fixed prefix.
                     if (destination[0] == '\\' && destination[1] == '\\')
-                        destination = ary.FeatureFlags.atbh(205584) + destination;
+                        destination = Config2.FeatureFlags.atbh(205584) + destination;
                 }
             }
         }
@@ -383,7 +383,7 @@ namespace Links2 {
         /// The strip count of 8 must equal the length of the prefix string being tested.
         /// </summary>
         internal void JoinPathStrippingPrefix(string source, string destination) {
-            if (destination.StartsWith(ary.FeatureFlags.atbh(205604)))
+            if (destination.StartsWith(Config2.FeatureFlags.atbh(205604)))
                 destination = destination.Substring(8);
 
             this.encodedPath = source + '\u0003' + destination;
@@ -425,16 +425,16 @@ namespace Links2 {
                     return (string)null;
                 if (path.Length > 2) {
                     if (path[1] == ':')
-                        path = ary.FeatureFlags.atbh(205624) + path;
+                        path = Config2.FeatureFlags.atbh(205624) + path;
                     else if (path[0] == '\\' && path[1] == '\\')
-                        path = ary.FeatureFlags.atbh(205644) + path;
+                        path = Config2.FeatureFlags.atbh(205644) + path;
                 }
 
                 return path;
             }
             set {
                 string path = value;
-                if (path.StartsWith(ary.FeatureFlags.atbh(205664)))
+                if (path.StartsWith(Config2.FeatureFlags.atbh(205664)))
                     path = path.Substring(8);
                 this.encodedPath = EncodePath(path, wx.Alignment.None);
             }
@@ -518,21 +518,21 @@ namespace Links2 {
                     case '\u0001':
                         if (chars[index + 1] == '@') {
                             ++index;
-                            builder.Append(ary.FeatureFlags.atbh(205684));
+                            builder.Append(Config2.FeatureFlags.atbh(205684));
                         } else {
                             builder.Append(chars[index + 1]);
                             ++index;
-                            builder.Append(ary.FeatureFlags.atbh(205692));
+                            builder.Append(Config2.FeatureFlags.atbh(205692));
                         }
                         break;
                     case '\u0002':
-                        builder.Append(ary.FeatureFlags.atbh(205700));
+                        builder.Append(Config2.FeatureFlags.atbh(205700));
                         break;
                     case '\u0003':
-                        builder.Append(ary.FeatureFlags.atbh(205706));
+                        builder.Append(Config2.FeatureFlags.atbh(205706));
                         break;
                     case '\u0004':
-                        builder.Append(ary.FeatureFlags.atbh(205712));
+                        builder.Append(Config2.FeatureFlags.atbh(205712));
                         break;
                     case '\u0005':
                         ++index;

@@ -31,7 +31,7 @@ namespace LookupPayloads
       internal static int MapLookupId(string name)
       {
         string s = default(string);
-        if (!ary.FeatureFlags.atbg(0x4574))
+        if (!Config2.FeatureFlags.atbg(0x4574))
         {
           if ((s = name) == null)
           {
@@ -41,7 +41,7 @@ namespace LookupPayloads
           // calls.
           if (cdo.LookupCache2.ixu == null)
           {
-            cdo.LookupCache2.ixu = new System.Collections.Generic.Dictionary<string, int>(12) { { ary.FeatureFlags.atbh(0x60A96), 0 }, { ary.FeatureFlags.atbh(0x60AAC), 1 }, { ary.FeatureFlags.atbh(0x60AC6), 2 }, { ary.FeatureFlags.atbh(0x60AD4), 3 }, { ary.FeatureFlags.atbh(0x60AE4), 4 }, { ary.FeatureFlags.atbh(0x60AF2), 5 }, { ary.FeatureFlags.atbh(0x60B00), 6 }, { ary.FeatureFlags.atbh(0x60B0C), 7 }, { ary.FeatureFlags.atbh(0x60B1C), 8 }, { ary.FeatureFlags.atbh(0x60B42), 9 }, { ary.FeatureFlags.atbh(0x60B64), 10 }, { ary.FeatureFlags.atbh(0x60B90), 11 } };
+            cdo.LookupCache2.ixu = new System.Collections.Generic.Dictionary<string, int>(12) { { Config2.FeatureFlags.atbh(0x60A96), 0 }, { Config2.FeatureFlags.atbh(0x60AAC), 1 }, { Config2.FeatureFlags.atbh(0x60AC6), 2 }, { Config2.FeatureFlags.atbh(0x60AD4), 3 }, { Config2.FeatureFlags.atbh(0x60AE4), 4 }, { Config2.FeatureFlags.atbh(0x60AF2), 5 }, { Config2.FeatureFlags.atbh(0x60B00), 6 }, { Config2.FeatureFlags.atbh(0x60B0C), 7 }, { Config2.FeatureFlags.atbh(0x60B1C), 8 }, { Config2.FeatureFlags.atbh(0x60B42), 9 }, { Config2.FeatureFlags.atbh(0x60B64), 10 }, { Config2.FeatureFlags.atbh(0x60B90), 11 } };
           }
         }
         int num;

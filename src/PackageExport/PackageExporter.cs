@@ -28,7 +28,7 @@ namespace PackageExport {
 			this.converter = converter;
 		}
 		internal void Export() {
-			if(ary.FeatureFlags.IsEnabled(24160)) {
+			if(Config2.FeatureFlags.IsEnabled(24160)) {
 				workbook.GetBook().GetUpdateTracker().BeginUpdate();
 				// Must run first: it creates site and archiveWriter, which every later step uses,
 				// and opens the source package.
@@ -72,14 +72,14 @@ namespace PackageExport {
 		private void WriteCustomXml() {
 			// Written raw, so the custom XML goes into the part exactly as stored.
 			if(site.project.GetCustomXml() != null && site.project.GetCustomXml().Length > 0) {
-				string path = ary.FeatureFlags.GetText(668152);
+				string path = Config2.FeatureFlags.GetText(668152);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				writer.WriteRaw(site.project.GetCustomXml());
 				writer.Flush();
 			}
 		}
 		private void WriteMainStream() {
-			if(ary.FeatureFlags.IsEnabled(24164) && workbook.HasMainStream() && fullExport) {
+			if(Config2.FeatureFlags.IsEnabled(24164) && workbook.HasMainStream() && fullExport) {
 				// When the source names a main file, the main files are copied from the source
 				// package instead of writing the stream.
 				if(workbook.Extra != null && workbook.Extra.MainFileName != null) {
@@ -93,7 +93,7 @@ namespace PackageExport {
 				byte[] data = new byte[length];
 				stream.Read(data, 0, length);
 				stream.Close();
-				string entryName = ary.FeatureFlags.GetText(668198);
+				string entryName = Config2.FeatureFlags.GetText(668198);
 				ld.ArchiveEntry entry = archiveWriter.PutNextEntry(entryName);
 				entry.SetModified(System.DateTime.Now);
 				archiveWriter.Write(data, 0, data.Length);
@@ -101,14 +101,14 @@ namespace PackageExport {
 			} 
 		}
 		private void CopyParserResources() {
-			if(ary.FeatureFlags.IsEnabled(24168) && workbook.Extra != null) {
+			if(Config2.FeatureFlags.IsEnabled(24168) && workbook.Extra != null) {
 				ArrayList tokens = workbook.Extra.Parser.Tokens;
 				for(int i = 0; i < tokens.Count; i++) {
 					App.Parsing.SourceToken token = (App.Parsing.SourceToken)tokens[i];
 					string fileName = System.IO.Path.GetFileName(token.Prefix);
-					string resourcePath = ary.FeatureFlags.GetText(668236) + fileName;
+					string resourcePath = Config2.FeatureFlags.GetText(668236) + fileName;
 					CopyEntries(resourcePath, resourcePath, false);
-					string linksPath = ary.FeatureFlags.GetText(668268) + fileName + ary.FeatureFlags.GetText(668312);
+					string linksPath = Config2.FeatureFlags.GetText(668268) + fileName + Config2.FeatureFlags.GetText(668312);
 					CopyEntries(linksPath, linksPath, false);
 					// Returning here leaves the loop, so no later token is handled. CopyEntries
 					// already returns without a source archive, so the copies above write nothing
@@ -124,7 +124,7 @@ namespace PackageExport {
 								App.Data.ConnectionSettings link = (App.Data.ConnectionSettings)values.Current;
 								if(link != null) {
 									string target = link.Location;
-									target = ary.FeatureFlags.GetText(668326) + target;
+									target = Config2.FeatureFlags.GetText(668326) + target;
 									CopyEntries(target, target, false);
 								} 
 							}
@@ -135,7 +135,7 @@ namespace PackageExport {
 		}
 		private void WriteTables() {
 			// Unlike most steps, this one is skipped when its feature check passes.
-			if(ary.FeatureFlags.IsEnabled(24172)) return;
+			if(Config2.FeatureFlags.IsEnabled(24172)) return;
 			ArrayList tokens;
 			if(workbook.Extra != null) {
 				tokens = workbook.Extra.Parser.Tokens;
@@ -153,25 +153,25 @@ namespace PackageExport {
 					string tablePath, linksPath, rowsPath;
 					if(token.Label != null) {
 						name = "";
-						separator = token.Label.IndexOf(ary.FeatureFlags.GetText(668358));
+						separator = token.Label.IndexOf(Config2.FeatureFlags.GetText(668358));
 						if(separator != -1) {
 							// The name is the label up to the first separator; a label with the
 							// separator at index 3 gives a three-character name.
 							name = token.Label.Substring(0, separator);
-							tablePath = ary.FeatureFlags.GetText(668364) + name + ary.FeatureFlags.GetText(668396);
-							linksPath = ary.FeatureFlags.GetText(668408) + name + ary.FeatureFlags.GetText(668452);
+							tablePath = Config2.FeatureFlags.GetText(668364) + name + Config2.FeatureFlags.GetText(668396);
+							linksPath = Config2.FeatureFlags.GetText(668408) + name + Config2.FeatureFlags.GetText(668452);
 							// Substring(20) needs a name of at least 20 characters and throws on a
 							// shorter one; the same holds for the label below.
-							rowsPath = ary.FeatureFlags.GetText(668474) + name.Substring(20) + ary.FeatureFlags.GetText(668540);
+							rowsPath = Config2.FeatureFlags.GetText(668474) + name.Substring(20) + Config2.FeatureFlags.GetText(668540);
 						} else {
-							tablePath = ary.FeatureFlags.GetText(668552) + token.Label;
-							linksPath = ary.FeatureFlags.GetText(668584) + token.Label + ary.FeatureFlags.GetText(668628);
-							rowsPath = ary.FeatureFlags.GetText(668642) + token.Label.Substring(20);
+							tablePath = Config2.FeatureFlags.GetText(668552) + token.Label;
+							linksPath = Config2.FeatureFlags.GetText(668584) + token.Label + Config2.FeatureFlags.GetText(668628);
+							rowsPath = Config2.FeatureFlags.GetText(668642) + token.Label.Substring(20);
 						} 
 					} else {
-						tablePath = ary.FeatureFlags.GetText(668708) + token.Position + ary.FeatureFlags.GetText(668780);
-						linksPath = ary.FeatureFlags.GetText(668792) + token.Position + ary.FeatureFlags.GetText(668876);
-						rowsPath = ary.FeatureFlags.GetText(668898) + token.Position + ary.FeatureFlags.GetText(668964);
+						tablePath = Config2.FeatureFlags.GetText(668708) + token.Position + Config2.FeatureFlags.GetText(668780);
+						linksPath = Config2.FeatureFlags.GetText(668792) + token.Position + Config2.FeatureFlags.GetText(668876);
+						rowsPath = Config2.FeatureFlags.GetText(668898) + token.Position + Config2.FeatureFlags.GetText(668964);
 					} 
 					ProjectExport.ProjectXmlWriter tableWriter = new ProjectExport.ProjectXmlWriter(table);
 					System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(tablePath, archiveWriter);
@@ -187,7 +187,7 @@ namespace PackageExport {
 						while(keys.MoveNext()) {
 							key = (string)keys.Current;
 							link = (App.Data.ConnectionSettings)table.Lookup[key];
-							extensionIndex = link.Location.IndexOf(ary.FeatureFlags.GetText(668976));
+							extensionIndex = link.Location.IndexOf(Config2.FeatureFlags.GetText(668976));
 							if(extensionIndex != -1) {
 								// This rewrites the Location of the table's own lookup entry, so
 								// the new value stays after export. If the marker is found at
@@ -198,16 +198,16 @@ namespace PackageExport {
 							} 
 							links.Add(table.Lookup[key]);
 						}
-						int slash = tablePath.LastIndexOf(ary.FeatureFlags.GetText(668982));
+						int slash = tablePath.LastIndexOf(Config2.FeatureFlags.GetText(668982));
 						// The links part is named from the table part's file name, the text after
 						// its last separator, so it has to be built after tablePath is final.
-						tablePath = ary.FeatureFlags.GetText(668988) + tablePath.Substring(slash + 1) + ary.FeatureFlags.GetText(669032);
+						tablePath = Config2.FeatureFlags.GetText(668988) + tablePath.Substring(slash + 1) + Config2.FeatureFlags.GetText(669032);
 						writer = XmlIo.XmlStreamFactory.CreateEntryWriter(tablePath, archiveWriter);
 						dq.ListXmlWriter.WriteEntries(writer, links);
 						writer.Flush();
 					} else {
-						string target = ary.FeatureFlags.GetText(669046) + token.Position + ary.FeatureFlags.GetText(669084);
-						WriteSingleLink(linksPath, ary.FeatureFlags.GetText(669096), target, null);
+						string target = Config2.FeatureFlags.GetText(669046) + token.Position + Config2.FeatureFlags.GetText(669084);
+						WriteSingleLink(linksPath, Config2.FeatureFlags.GetText(669096), target, null);
 					} 
 					if(table.Results != null) {
 						LegacyExport.LegacyRowWriter rowWriter = new LegacyExport.LegacyRowWriter(table);
@@ -222,14 +222,14 @@ namespace PackageExport {
 			ArrayList links = new ArrayList();
 			// A single entry is wrapped in a list so the same list writer handles it; mode may be
 			// null.
-			App.Data.ConnectionSettings link = new App.Data.ConnectionSettings(ary.FeatureFlags.GetText(669270), type, target, mode);
+			App.Data.ConnectionSettings link = new App.Data.ConnectionSettings(Config2.FeatureFlags.GetText(669270), type, target, mode);
 			links.Add(link);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			dq.ListXmlWriter.WriteEntries(writer, links);
 			writer.Flush();
 		}
 		private void WriteQueries() {
-			if(ary.FeatureFlags.IsEnabled(24176)) {
+			if(Config2.FeatureFlags.IsEnabled(24176)) {
 				bme.EntryList2 links = workbook.GetBook().GetLinks();
 				// Without a default item no query is written at all, even for qualifying links.
 				if(!site.HasDefaultItem()) return;
@@ -242,25 +242,25 @@ namespace PackageExport {
 							// numbered 1, 2, 3 with no gaps; if links 0, 2 and 5 qualify, they
 							// become 1, 2 and 3.
 							queryIndex++;
-							string queryPath = ary.FeatureFlags.GetText(669282) + queryIndex + ary.FeatureFlags.GetText(669344);
-							string linksPath = ary.FeatureFlags.GetText(669356) + queryIndex + ary.FeatureFlags.GetText(669430);
+							string queryPath = Config2.FeatureFlags.GetText(669282) + queryIndex + Config2.FeatureFlags.GetText(669344);
+							string linksPath = Config2.FeatureFlags.GetText(669356) + queryIndex + Config2.FeatureFlags.GetText(669430);
 							string target, type, drive, path;
 							// Only relative and absolute links get a links part; web links get
 							// only the query part.
 							if(link.Kind() == bvo.NameScope.Relative || link.Kind() == bvo.NameScope.Absolute) {
 								target = null;
-								type = ary.FeatureFlags.GetText(669452);
+								type = Config2.FeatureFlags.GetText(669452);
 								if(link.Kind() == bvo.NameScope.Absolute) {
 									// For an absolute link the drive is dropped and only the
 									// remaining path is kept, and the type changes.
 									link.SplitPathWithDrive(out drive, out path);
 									target = path;
-									type = ary.FeatureFlags.GetText(669624);
+									type = Config2.FeatureFlags.GetText(669624);
 								} else target = link.FullPath();
-								target = target.Replace(ary.FeatureFlags.GetText(669782), ary.FeatureFlags.GetText(669788));
+								target = target.Replace(Config2.FeatureFlags.GetText(669782), Config2.FeatureFlags.GetText(669788));
 								// An empty target writes no links part, while the query part below
 								// is still written.
-								if(target != null && target != "") WriteSingleLink(linksPath, type, target, ary.FeatureFlags.GetText(669798));
+								if(target != null && target != "") WriteSingleLink(linksPath, type, target, Config2.FeatureFlags.GetText(669798));
 							} 
 							System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(queryPath, archiveWriter);
 							App.Query.QueryResultWriter queryWriter = new App.Query.QueryResultWriter(site, link);
@@ -271,14 +271,14 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteCharts(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24180)) return;
+			if(Config2.FeatureFlags.IsEnabled(24180)) return;
 			// A chart store with no content gets no parts at all.
 			if(item.ChartStore.Content == null) return;
-			string chartPath = ary.FeatureFlags.GetText(669818) + item.ChartStore.Name;
+			string chartPath = Config2.FeatureFlags.GetText(669818) + item.ChartStore.Name;
 			Export13.XmlExporter exporter = new Export13.XmlExporter(item);
 			exporter.Export(archiveWriter, chartPath);
-			string linksFolder = ary.FeatureFlags.GetText(669846);
-			string linksPath = linksFolder + item.ChartStore.Name + ary.FeatureFlags.GetText(669886);
+			string linksFolder = Config2.FeatureFlags.GetText(669846);
+			string linksPath = linksFolder + item.ChartStore.Name + Config2.FeatureFlags.GetText(669886);
 			System.Xml.XmlTextWriter writer;
 			// The links part is written only when the chart store has link entries.
 			if(item.ChartStore.LinkEntries.Count > 0) {
@@ -307,7 +307,7 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteItem(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24184)) {
+			if(Config2.FeatureFlags.IsEnabled(24184)) {
 				// Sheets of any other kind get no sheet part but still get every other part below.
 				if(item.Sheet.Kind() == agc.ChunkKind.Grid) WriteGridSheet(item); else if(item.Sheet.Kind() == agc.ChunkKind.Chart) WriteChartSheet(item);
 				WriteItemLinks(item);
@@ -343,12 +343,12 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteAttachments(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24188)) {
+			if(Config2.FeatureFlags.IsEnabled(24188)) {
 				int count = item.AttachmentParts.Count;
 				if(count == 0) return;
 				for(int i = 0; i < count; i++) {
 					aj.Attachment attachment = (aj.Attachment)item.AttachmentParts[i];
-					string entryName = ary.FeatureFlags.GetText(669900) + attachment.Name;
+					string entryName = Config2.FeatureFlags.GetText(669900) + attachment.Name;
 					ld.ArchiveEntry entry = archiveWriter.PutNextEntry(entryName);
 					entry.SetModified(System.DateTime.Now);
 					archiveWriter.Write(attachment.Data, 0, attachment.Data.Length);
@@ -370,7 +370,7 @@ namespace PackageExport {
 			} 
 		}
 		private void WritePatches(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24192)) return;
+			if(Config2.FeatureFlags.IsEnabled(24192)) return;
 			if(workbook.Extra == null) return;
 			if(item.Sheet.tables == null) return;
 			int count = item.Links.Count;
@@ -378,14 +378,14 @@ namespace PackageExport {
 				App.Data.ConnectionSettings link = (App.Data.ConnectionSettings)item.Links[i];
 				// Only links whose Secret equals this text are patched, and the patch is looked up
 				// by the link's Location.
-				if(link.Secret == ary.FeatureFlags.GetText(669910)) {
+				if(link.Secret == Config2.FeatureFlags.GetText(669910)) {
 					object patch = item.Sheet.tables.Entries[link.Location];
 					if(patch != null) {
 						abg.PatchEntry entry = (abg.PatchEntry)patch;
 						App.Templates.XmlTemplateEditor editor = new App.Templates.XmlTemplateEditor(item, entry.Document);
-						string templatePath = ary.FeatureFlags.GetText(670070) + System.IO.Path.GetFileName(link.Location);
+						string templatePath = Config2.FeatureFlags.GetText(670070) + System.IO.Path.GetFileName(link.Location);
 						editor.UpdateTemplate(archiveWriter, templatePath);
-						string linksPath = ary.FeatureFlags.GetText(670104) + System.IO.Path.GetFileName(link.Location) + ary.FeatureFlags.GetText(670150);
+						string linksPath = Config2.FeatureFlags.GetText(670104) + System.IO.Path.GetFileName(link.Location) + Config2.FeatureFlags.GetText(670150);
 						// The template's links part is copied unchanged from the source package.
 						CopyFile(linksPath, linksPath);
 					} 
@@ -393,7 +393,7 @@ namespace PackageExport {
 			}
 		}
 		private void WriteHyperlinkItems(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24196)) {
+			if(Config2.FeatureFlags.IsEnabled(24196)) {
 				int count = item.Hyperlinks.Count;
 				if(count == 0) return;
 				for(int i = 0; i < count; i++) {
@@ -401,7 +401,7 @@ namespace PackageExport {
 					// Linked items are skipped; only embedded item bytes are written.
 					if(!entry.Item.IsLinked()) {
 						byte[] data = entry.Item.GetBytes();
-						string entryName = ary.FeatureFlags.GetText(670164) + entry.Tag;
+						string entryName = Config2.FeatureFlags.GetText(670164) + entry.Tag;
 						ld.ArchiveEntry archiveEntry = archiveWriter.PutNextEntry(entryName);
 						archiveEntry.SetModified(System.DateTime.Now);
 						archiveWriter.Write(data, 0, data.Length);
@@ -411,7 +411,7 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteActions(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24200)) {
+			if(Config2.FeatureFlags.IsEnabled(24200)) {
 				if(item.Actions.Count == 0) return;
 				System.Collections.IDictionaryEnumerator actions = item.Actions.GetEnumerator();
 				while(actions.MoveNext()) {
@@ -420,13 +420,13 @@ namespace PackageExport {
 					App.Data.ConnectionSettings link = btw.HeaderWriter.FindEntry(item.Links, name);
 					// The first two characters of the link's Location are dropped; a Location
 					// shorter than two characters throws.
-					string actionPath = ary.FeatureFlags.GetText(670196) + link.Location.Substring(2);
+					string actionPath = Config2.FeatureFlags.GetText(670196) + link.Location.Substring(2);
 					System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(actionPath, archiveWriter);
 					il.ActionWriter actionWriter = new il.ActionWriter(item, key);
 					actionWriter.Write(writer);
 					writer.Flush();
 					// The action part is registered with the site after it is written.
-					site.AddEntry(ary.FeatureFlags.GetText(670204) + actionPath, ary.FeatureFlags.GetText(670210));
+					site.AddEntry(Config2.FeatureFlags.GetText(670204) + actionPath, Config2.FeatureFlags.GetText(670210));
 					if(key.Parameters != null && key.Parameters.Count > 0) {
 						ArrayList parameters = new ArrayList();
 						System.Collections.IEnumerator parameterNames = key.Parameters.Keys.GetEnumerator();
@@ -435,10 +435,10 @@ namespace PackageExport {
 						// clause adds its value, so the list holds the values in the dictionary's
 						// enumeration order.
 						for(; parameterNames.MoveNext(); parameters.Add(key.Parameters[parameterName])) parameterName = (string)parameterNames.Current;
-						int slash = actionPath.LastIndexOf(ary.FeatureFlags.GetText(670352));
+						int slash = actionPath.LastIndexOf(Config2.FeatureFlags.GetText(670352));
 						// The parameter list goes to a links path built from the action part's
 						// file name, replacing actionPath.
-						actionPath = ary.FeatureFlags.GetText(670358) + actionPath.Substring(slash + 1) + ary.FeatureFlags.GetText(670394);
+						actionPath = Config2.FeatureFlags.GetText(670358) + actionPath.Substring(slash + 1) + Config2.FeatureFlags.GetText(670394);
 						writer = XmlIo.XmlStreamFactory.CreateEntryWriter(actionPath, archiveWriter);
 						dq.ListXmlWriter.WriteEntries(writer, parameters);
 						writer.Flush();
@@ -447,7 +447,7 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteDocuments(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24204)) return;
+			if(Config2.FeatureFlags.IsEnabled(24204)) return;
 			agg.ChangeList documents = item.Sheet.validation;
 			if(documents != null && documents.Count != 0) {
 				for(int i = 0; i < documents.Count; i++) {
@@ -455,8 +455,8 @@ namespace PackageExport {
 					// The document must already be a key in itemIndexes; a missing key unboxes
 					// null and throws.
 					int index = (int)site.itemIndexes[document];
-					string documentPath = ary.FeatureFlags.GetText(670408) + index + ary.FeatureFlags.GetText(670462);
-					string linksPath = ary.FeatureFlags.GetText(670474) + index + ary.FeatureFlags.GetText(670540);
+					string documentPath = Config2.FeatureFlags.GetText(670408) + index + Config2.FeatureFlags.GetText(670462);
+					string linksPath = Config2.FeatureFlags.GetText(670474) + index + Config2.FeatureFlags.GetText(670540);
 					// A document without a model ends the whole method, not just this iteration,
 					// so later documents in the list get no parts.
 					if(document.Model == null) return;
@@ -465,16 +465,16 @@ namespace PackageExport {
 					Export12.XmlExporter exporter = new Export12.XmlExporter(document, token.Text);
 					exporter.WriteDocument(writer);
 					writer.Flush();
-					string target = ary.FeatureFlags.GetText(670562) + token.Position + ary.FeatureFlags.GetText(670634);
-					WriteSingleLink(linksPath, ary.FeatureFlags.GetText(670646), target, null);
+					string target = Config2.FeatureFlags.GetText(670562) + token.Position + Config2.FeatureFlags.GetText(670634);
+					WriteSingleLink(linksPath, Config2.FeatureFlags.GetText(670646), target, null);
 				}
 			} 
 		}
 		private void WriteImageRegistries(ArrayList registries) {
-			if(ary.FeatureFlags.IsEnabled(24208)) return;
+			if(Config2.FeatureFlags.IsEnabled(24208)) return;
 			for(int i = 0; i < registries.Count; i++) {
 				Imaging3.ImageRegistry registry = (Imaging3.ImageRegistry)registries[i];
-				string layoutPath = ary.FeatureFlags.GetText(670826) + Converters2.EnumTextMapper.FormatInt(registry.Index) + ary.FeatureFlags.GetText(670860);
+				string layoutPath = Config2.FeatureFlags.GetText(670826) + Converters2.EnumTextMapper.FormatInt(registry.Index) + Config2.FeatureFlags.GetText(670860);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(layoutPath, archiveWriter);
 				DesignerXml.LayoutXmlWriter layoutWriter = new DesignerXml.LayoutXmlWriter(registry);
 				layoutWriter.WriteDocument(writer);
@@ -505,7 +505,7 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteImage(ImageCache.CachedImage image) {
-			string entryName = ary.FeatureFlags.GetText(670872) + image.MimeType;
+			string entryName = Config2.FeatureFlags.GetText(670872) + image.MimeType;
 			ld.ArchiveEntry entry = archiveWriter.PutNextEntry(entryName);
 			entry.SetModified(System.DateTime.Now);
 			archiveWriter.Write(image.Data, 0, image.Data.Length);
@@ -513,41 +513,41 @@ namespace PackageExport {
 		}
 		private void WriteRegistryLinks(Imaging3.ImageRegistry registry) {
 			int index = registry.Index;
-			string linksPath = ary.FeatureFlags.GetText(670894) + Converters2.EnumTextMapper.FormatInt(index) + ary.FeatureFlags.GetText(670940);
+			string linksPath = Config2.FeatureFlags.GetText(670894) + Converters2.EnumTextMapper.FormatInt(index) + Config2.FeatureFlags.GetText(670940);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 			dq.ListXmlWriter.WriteEntries(writer, registry.LinkEntries);
 			writer.Flush();
 		}
 		private void WriteRegistrySource(Imaging3.ImageRegistry registry) {
-			if(ary.FeatureFlags.IsEnabled(24212)) return;
-			string documentPath = ary.FeatureFlags.GetText(670962) + registry.Source.FileName;
+			if(Config2.FeatureFlags.IsEnabled(24212)) return;
+			string documentPath = Config2.FeatureFlags.GetText(670962) + registry.Source.FileName;
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(documentPath, archiveWriter);
 			Exports.ItemXmlWriter itemWriter = new Exports.ItemXmlWriter(registry.Source);
 			itemWriter.WriteDocument(writer);
 			writer.Flush();
 			ArrayList links = registry.Source.LinkEntries;
 			if(links != null && links.Count > 0) {
-				string linksPath = ary.FeatureFlags.GetText(670990) + registry.Source.FileName + ary.FeatureFlags.GetText(671030);
+				string linksPath = Config2.FeatureFlags.GetText(670990) + registry.Source.FileName + Config2.FeatureFlags.GetText(671030);
 				writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();
 			} 
-			site.AddEntry(ary.FeatureFlags.GetText(671044) + documentPath, ary.FeatureFlags.GetText(671050));
+			site.AddEntry(Config2.FeatureFlags.GetText(671044) + documentPath, Config2.FeatureFlags.GetText(671050));
 			// Recursion through nested registries ends only when a source has no registries of its
 			// own.
 			if(registry.Source.Registries.Count != 0) WriteImageRegistries(registry.Source.Registries);
 		}
 		private void WriteCollectedImages(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24216)) {
+			if(Config2.FeatureFlags.IsEnabled(24216)) {
 				Imaging7.ImageCollector images = item.CollectedImages;
 				if(images != null && images.LinkEntries != null && images.LinkEntries.Count != 0) {
-					string imagesPath = ary.FeatureFlags.GetText(671196) + images.Name;
+					string imagesPath = Config2.FeatureFlags.GetText(671196) + images.Name;
 					System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(imagesPath, archiveWriter);
 					Export3.XmlExporter exporter = new Export3.XmlExporter(item);
 					exporter.WriteDocument(writer);
 					writer.Flush();
 					if(images.LinkEntries != null && images.LinkEntries.Count > 0) {
-						string linksPath = ary.FeatureFlags.GetText(671224) + images.Name + ary.FeatureFlags.GetText(671264);
+						string linksPath = Config2.FeatureFlags.GetText(671224) + images.Name + Config2.FeatureFlags.GetText(671264);
 						writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 						dq.ListXmlWriter.WriteEntries(writer, images.LinkEntries);
 						writer.Flush();
@@ -557,12 +557,12 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteExportDocument(Reporting.Export.ReportExporter item) {
-			if(ary.FeatureFlags.IsEnabled(24220)) {
+			if(Config2.FeatureFlags.IsEnabled(24220)) {
 				// Items whose writer has no document title get no export document, images or
 				// links.
 				if(item.Writer.DocumentTitle == null) return;
-				string documentPath = ary.FeatureFlags.GetText(671278) + item.Writer.FileName;
-				string linksPath = ary.FeatureFlags.GetText(671306) + item.Writer.FileName + ary.FeatureFlags.GetText(671346);
+				string documentPath = Config2.FeatureFlags.GetText(671278) + item.Writer.FileName;
+				string linksPath = Config2.FeatureFlags.GetText(671306) + item.Writer.FileName + Config2.FeatureFlags.GetText(671346);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(documentPath, archiveWriter);
 				Exports.ItemXmlWriter itemWriter = new Exports.ItemXmlWriter(item.Writer);
 				itemWriter.WriteDocument(writer);
@@ -577,7 +577,7 @@ namespace PackageExport {
 		}
 		private void WritePages(Reporting.Export.ReportExporter item) {
 			if(!item.HasPages()) return;
-			string pagePath = ary.FeatureFlags.GetText(671360) + item.PageName;
+			string pagePath = Config2.FeatureFlags.GetText(671360) + item.PageName;
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(pagePath, archiveWriter);
 			App.Export.WorkbookExporter exporter = new App.Export.WorkbookExporter(item);
 			exporter.WriteDocument(writer);
@@ -585,23 +585,23 @@ namespace PackageExport {
 		}
 		private void WriteItemLinks(Reporting.Export.ReportExporter item) {
 			if(item.Links != null && item.Links.Count != 0) {
-				string linksPath = ary.FeatureFlags.GetText(671370) + Converters2.EnumTextMapper.FormatInt(item.Index) + ary.FeatureFlags.GetText(671424);
+				string linksPath = Config2.FeatureFlags.GetText(671370) + Converters2.EnumTextMapper.FormatInt(item.Index) + Config2.FeatureFlags.GetText(671424);
 				// Chart sheets use their own links path in place of the one above.
-				if(item.Sheet.Kind() == agc.ChunkKind.Chart) linksPath = ary.FeatureFlags.GetText(671446) + Converters2.EnumTextMapper.FormatInt(item.Index) + ary.FeatureFlags.GetText(671502);
+				if(item.Sheet.Kind() == agc.ChunkKind.Chart) linksPath = Config2.FeatureFlags.GetText(671446) + Converters2.EnumTextMapper.FormatInt(item.Index) + Config2.FeatureFlags.GetText(671502);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, item.Links);
 				writer.Flush();
 			} 
 		}
 		private void WriteChartSheet(Reporting.Export.ReportExporter item) {
-			string sheetPath = ary.FeatureFlags.GetText(671524) + Converters2.EnumTextMapper.FormatInt(item.Index) + ary.FeatureFlags.GetText(671568);
+			string sheetPath = Config2.FeatureFlags.GetText(671524) + Converters2.EnumTextMapper.FormatInt(item.Index) + Config2.FeatureFlags.GetText(671568);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(sheetPath, archiveWriter);
 			App.Export3.SheetWriter sheetWriter = new App.Export3.SheetWriter(item);
 			sheetWriter.WriteDocument(writer);
 			writer.Flush();
 		}
 		private void WriteGridSheet(Reporting.Export.ReportExporter item) {
-			string sheetPath = ary.FeatureFlags.GetText(671580) + Converters2.EnumTextMapper.FormatInt(item.Index) + ary.FeatureFlags.GetText(671622);
+			string sheetPath = Config2.FeatureFlags.GetText(671580) + Converters2.EnumTextMapper.FormatInt(item.Index) + Config2.FeatureFlags.GetText(671622);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(sheetPath, archiveWriter);
 			Spreadsheet.Xml.Export.SheetXmlWriter sheetWriter = new Spreadsheet.Xml.Export.SheetXmlWriter(item, site.host, converter);
 			// The shared document writer collects from every grid sheet and is written later by
@@ -611,13 +611,13 @@ namespace PackageExport {
 			writer.Flush();
 		}
 		private void WritePlaceholders() {
-			string path = ary.FeatureFlags.GetText(671634);
+			string path = Config2.FeatureFlags.GetText(671634);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			dq.ListXmlWriter.WriteEntries(writer, site.placeholders);
 			writer.Flush();
 		}
 		private void WriteReport() {
-			string path = ary.FeatureFlags.GetText(671690);
+			string path = Config2.FeatureFlags.GetText(671690);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			Reporting3.ReportDocumentWriter reportWriter = new Reporting3.ReportDocumentWriter(site);
 			reportWriter.WriteReport(writer);
@@ -625,8 +625,8 @@ namespace PackageExport {
 			// With a source, the project's link list is copied to a fixed target and its entries
 			// are added to Extra.
 			if(workbook.Extra != null) {
-				string sourcePath = ary.FeatureFlags.GetText(671732) + System.IO.Path.GetFileName(workbook.Extra.ProjectPath) + ary.FeatureFlags.GetText(671766);
-				string targetPath = ary.FeatureFlags.GetText(671780);
+				string sourcePath = Config2.FeatureFlags.GetText(671732) + System.IO.Path.GetFileName(workbook.Extra.ProjectPath) + Config2.FeatureFlags.GetText(671766);
+				string targetPath = Config2.FeatureFlags.GetText(671780);
 				CopyLinkList(sourcePath, targetPath);
 			} 
 		}
@@ -634,27 +634,27 @@ namespace PackageExport {
 			// Skipped when the workbook has no configuration, although the writer reads from the
 			// site.
 			if(workbook.Configuration == null) return;
-			string path = ary.FeatureFlags.GetText(671844);
+			string path = Config2.FeatureFlags.GetText(671844);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			App.Serialization3.ConfigWriter configWriter = new App.Serialization3.ConfigWriter(site);
 			configWriter.WriteXml(writer);
 			writer.Flush();
 		}
 		private void WriteSignature() {
-			string path = ary.FeatureFlags.GetText(671884);
+			string path = Config2.FeatureFlags.GetText(671884);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			XmlExport.SignatureXmlExporter signatureWriter = new XmlExport.SignatureXmlExporter(site);
 			signatureWriter.WriteXml(writer);
 			writer.Flush();
 		}
 		private void WriteDocumentXml() {
-			string path = ary.FeatureFlags.GetText(671928);
+			string path = Config2.FeatureFlags.GetText(671928);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			documentWriter.WriteDocument(writer);
 			writer.Flush();
 		}
 		private void WriteProjectXml() {
-			string path = ary.FeatureFlags.GetText(671958);
+			string path = Config2.FeatureFlags.GetText(671958);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			Export9.ProjectXmlWriter projectWriter = new Export9.ProjectXmlWriter(site);
 			projectWriter.WriteDocument(writer);
@@ -665,54 +665,54 @@ namespace PackageExport {
 			stringTable.WriteTo(archiveWriter);
 		}
 		private void WriteStaticIndex() {
-			string path = ary.FeatureFlags.GetText(671992);
+			string path = Config2.FeatureFlags.GetText(671992);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			// Passing true writes standalone="yes" in the XML declaration.
 			writer.WriteStartDocument(true);
-			writer.WriteStartElement(ary.FeatureFlags.GetText(672034));
-			writer.WriteAttributeString(ary.FeatureFlags.GetText(672064), null, ary.FeatureFlags.GetText(672078));
-			writer.WriteElementString(ary.FeatureFlags.GetText(672202), ary.FeatureFlags.GetText(672220));
-			writer.WriteElementString(ary.FeatureFlags.GetText(672262), ary.FeatureFlags.GetText(672274));
-			writer.WriteElementString(ary.FeatureFlags.GetText(672316), ary.FeatureFlags.GetText(672326));
+			writer.WriteStartElement(Config2.FeatureFlags.GetText(672034));
+			writer.WriteAttributeString(Config2.FeatureFlags.GetText(672064), null, Config2.FeatureFlags.GetText(672078));
+			writer.WriteElementString(Config2.FeatureFlags.GetText(672202), Config2.FeatureFlags.GetText(672220));
+			writer.WriteElementString(Config2.FeatureFlags.GetText(672262), Config2.FeatureFlags.GetText(672274));
+			writer.WriteElementString(Config2.FeatureFlags.GetText(672316), Config2.FeatureFlags.GetText(672326));
 			writer.WriteEndElement();
 			writer.WriteEndDocument();
 			writer.Flush();
 		}
 		private void WriteStaticPartOne() {
-			if(ary.FeatureFlags.IsEnabled(24224)) {
-				string path = ary.FeatureFlags.GetText(672368);
+			if(Config2.FeatureFlags.IsEnabled(24224)) {
+				string path = Config2.FeatureFlags.GetText(672368);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				writer.WriteStartDocument(true);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(672420));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(672456), null, ary.FeatureFlags.GetText(672478));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(672558), ary.FeatureFlags.GetText(672572), null, ary.FeatureFlags.GetText(672580));
-				writer.WriteStartElement(ary.FeatureFlags.GetText(672710), null);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(672740), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(672768), ary.FeatureFlags.GetText(672784));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(672420));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(672456), null, Config2.FeatureFlags.GetText(672478));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(672558), Config2.FeatureFlags.GetText(672572), null, Config2.FeatureFlags.GetText(672580));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(672710), null);
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(672740), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(672768), Config2.FeatureFlags.GetText(672784));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(672908), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(672936), ary.FeatureFlags.GetText(672952));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(672908), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(672936), Config2.FeatureFlags.GetText(672952));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673020), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673048), ary.FeatureFlags.GetText(673064));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673020), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673048), Config2.FeatureFlags.GetText(673064));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673124), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673152), ary.FeatureFlags.GetText(673168));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673124), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673152), Config2.FeatureFlags.GetText(673168));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673302), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673330), ary.FeatureFlags.GetText(673346));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673302), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673330), Config2.FeatureFlags.GetText(673346));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673400), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673428), ary.FeatureFlags.GetText(673444));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673400), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673428), Config2.FeatureFlags.GetText(673444));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673578), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673606), ary.FeatureFlags.GetText(673622));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673578), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673606), Config2.FeatureFlags.GetText(673622));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673698), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673726), ary.FeatureFlags.GetText(673742));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673698), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673726), Config2.FeatureFlags.GetText(673742));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(673888), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(673916), ary.FeatureFlags.GetText(673932));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(673888), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(673916), Config2.FeatureFlags.GetText(673932));
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
@@ -720,16 +720,16 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteStaticPartTwo() {
-			if(ary.FeatureFlags.IsEnabled(24228)) {
-				string path = ary.FeatureFlags.GetText(674008);
+			if(Config2.FeatureFlags.IsEnabled(24228)) {
+				string path = Config2.FeatureFlags.GetText(674008);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				writer.WriteStartDocument(true);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674060));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674096), null, ary.FeatureFlags.GetText(674118));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674198), ary.FeatureFlags.GetText(674212), null, ary.FeatureFlags.GetText(674220));
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674350), null);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674380), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674408), ary.FeatureFlags.GetText(674424));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674060));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674096), null, Config2.FeatureFlags.GetText(674118));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674198), Config2.FeatureFlags.GetText(674212), null, Config2.FeatureFlags.GetText(674220));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674350), null);
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674380), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674408), Config2.FeatureFlags.GetText(674424));
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
@@ -737,46 +737,46 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteStaticPartThree() {
-			if(ary.FeatureFlags.IsEnabled(24232)) {
-				string path = ary.FeatureFlags.GetText(674548);
+			if(Config2.FeatureFlags.IsEnabled(24232)) {
+				string path = Config2.FeatureFlags.GetText(674548);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				writer.WriteStartDocument(true);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674600));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674636), null, ary.FeatureFlags.GetText(674658));
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674738), ary.FeatureFlags.GetText(674752), null, ary.FeatureFlags.GetText(674760));
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674890), null);
-				writer.WriteStartElement(ary.FeatureFlags.GetText(674920), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(674948), ary.FeatureFlags.GetText(674964));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674600));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674636), null, Config2.FeatureFlags.GetText(674658));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674738), Config2.FeatureFlags.GetText(674752), null, Config2.FeatureFlags.GetText(674760));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674890), null);
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(674920), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(674948), Config2.FeatureFlags.GetText(674964));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675090), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675118), ary.FeatureFlags.GetText(675134));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675090), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675118), Config2.FeatureFlags.GetText(675134));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675288), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675316), ary.FeatureFlags.GetText(675332));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675288), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675316), Config2.FeatureFlags.GetText(675332));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675400), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675428), ary.FeatureFlags.GetText(675444));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675400), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675428), Config2.FeatureFlags.GetText(675444));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675568), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675596), ary.FeatureFlags.GetText(675612));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675568), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675596), Config2.FeatureFlags.GetText(675612));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675688), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675716), ary.FeatureFlags.GetText(675732));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675688), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675716), Config2.FeatureFlags.GetText(675732));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(675866), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(675894), ary.FeatureFlags.GetText(675910));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(675866), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(675894), Config2.FeatureFlags.GetText(675910));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(676044), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(676072), ary.FeatureFlags.GetText(676088));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(676044), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(676072), Config2.FeatureFlags.GetText(676088));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(676234), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(676262), ary.FeatureFlags.GetText(676278));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(676234), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(676262), Config2.FeatureFlags.GetText(676278));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(676346), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(676374), ary.FeatureFlags.GetText(676390));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(676346), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(676374), Config2.FeatureFlags.GetText(676390));
 				writer.WriteEndElement();
-				writer.WriteStartElement(ary.FeatureFlags.GetText(676444), null);
-				writer.WriteAttributeString(ary.FeatureFlags.GetText(676472), ary.FeatureFlags.GetText(676488));
+				writer.WriteStartElement(Config2.FeatureFlags.GetText(676444), null);
+				writer.WriteAttributeString(Config2.FeatureFlags.GetText(676472), Config2.FeatureFlags.GetText(676488));
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
@@ -784,26 +784,26 @@ namespace PackageExport {
 			} 
 		}
 		private void WriteExtensionParts() {
-			if(ary.FeatureFlags.IsEnabled(24236)) {
+			if(Config2.FeatureFlags.IsEnabled(24236)) {
 				cjq.ExtraData extra = workbook.Extra;
 				if(extra != null) {
 					foreach(qr.FileRecord record in extra.FileRecords) {
 						// If any file record's source name contains the marker text, this step
 						// writes nothing at all.
-						if(record.SourceName.IndexOf(ary.FeatureFlags.GetText(676574)) != -1) return;
+						if(record.SourceName.IndexOf(Config2.FeatureFlags.GetText(676574)) != -1) return;
 					}
 				} 
-				bool hasPlaceholder = site.ContainsPlaceholder(site.placeholders, ary.FeatureFlags.GetText(676596));
+				bool hasPlaceholder = site.ContainsPlaceholder(site.placeholders, Config2.FeatureFlags.GetText(676596));
 				OptionCollections.OptionCollection options = site.project.GetOptions();
 				// With no options and no placeholder, nothing is written.
 				if(options.Count == 0 && !hasPlaceholder) return;
-				string path = ary.FeatureFlags.GetText(676754);
+				string path = Config2.FeatureFlags.GetText(676754);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				XmlItemExport.ItemWriter itemWriter = new XmlItemExport.ItemWriter(site);
 				itemWriter.WriteItems(writer);
 				writer.Flush();
 				WriteStaticIndex();
-				path = ary.FeatureFlags.GetText(676796);
+				path = Config2.FeatureFlags.GetText(676796);
 				writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				XmlExport2.ReportWriter reportWriter = new XmlExport2.ReportWriter(site);
 				reportWriter.WriteReport(writer);
@@ -815,31 +815,31 @@ namespace PackageExport {
 				// share entries.
 				ArrayList links = new ArrayList();
 				App.Data.ConnectionSettings link = new App.Data.ConnectionSettings();
-				link.Account = ary.FeatureFlags.GetText(676838);
-				link.Secret = ary.FeatureFlags.GetText(676850);
-				link.Location = ary.FeatureFlags.GetText(677018);
+				link.Account = Config2.FeatureFlags.GetText(676838);
+				link.Secret = Config2.FeatureFlags.GetText(676850);
+				link.Location = Config2.FeatureFlags.GetText(677018);
 				links.Add(link);
-				string linksPath = ary.FeatureFlags.GetText(677050);
+				string linksPath = Config2.FeatureFlags.GetText(677050);
 				writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();
 				links = new ArrayList();
 				link = new App.Data.ConnectionSettings();
-				link.Account = ary.FeatureFlags.GetText(677114);
-				link.Secret = ary.FeatureFlags.GetText(677126);
-				link.Location = ary.FeatureFlags.GetText(677294);
+				link.Account = Config2.FeatureFlags.GetText(677114);
+				link.Secret = Config2.FeatureFlags.GetText(677126);
+				link.Location = Config2.FeatureFlags.GetText(677294);
 				links.Add(link);
-				linksPath = ary.FeatureFlags.GetText(677326);
+				linksPath = Config2.FeatureFlags.GetText(677326);
 				writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();
 				links = new ArrayList();
 				link = new App.Data.ConnectionSettings();
-				link.Account = ary.FeatureFlags.GetText(677390);
-				link.Secret = ary.FeatureFlags.GetText(677402);
-				link.Location = ary.FeatureFlags.GetText(677570);
+				link.Account = Config2.FeatureFlags.GetText(677390);
+				link.Secret = Config2.FeatureFlags.GetText(677402);
+				link.Location = Config2.FeatureFlags.GetText(677570);
 				links.Add(link);
-				linksPath = ary.FeatureFlags.GetText(677602);
+				linksPath = Config2.FeatureFlags.GetText(677602);
 				writer = XmlIo.XmlStreamFactory.CreateEntryWriter(linksPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();
@@ -848,34 +848,34 @@ namespace PackageExport {
 		private void WriteFieldList() {
 			// No field list is written unless the site has resources.
 			if(!site.HasResources()) return;
-			string path = ary.FeatureFlags.GetText(677666);
+			string path = Config2.FeatureFlags.GetText(677666);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			Fields.FieldListWriter fieldWriter = new Fields.FieldListWriter(site);
 			fieldWriter.WriteFieldList(writer);
 			writer.Flush();
 		}
 		private void WriteSummary() {
-			string path = ary.FeatureFlags.GetText(677708);
+			string path = Config2.FeatureFlags.GetText(677708);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			Summary.SummaryXmlWriter summaryWriter = new Summary.SummaryXmlWriter(site);
 			summaryWriter.WriteSummary(writer);
 			writer.Flush();
 		}
 		private void WriteDetails() {
-			string path = ary.FeatureFlags.GetText(677744);
+			string path = Config2.FeatureFlags.GetText(677744);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			Details.DetailXmlWriter detailWriter = new Details.DetailXmlWriter(site);
 			detailWriter.WriteDetails(writer);
 			writer.Flush();
 		}
 		private void WriteManifest() {
-			string path = ary.FeatureFlags.GetText(677782);
+			string path = Config2.FeatureFlags.GetText(677782);
 			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 			dq.ListXmlWriter.WriteManifest(site, writer);
 			writer.Flush();
 		}
 		private void WriteProperties() {
-			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(ary.FeatureFlags.GetText(677808), archiveWriter);
+			System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(Config2.FeatureFlags.GetText(677808), archiveWriter);
 			Properties.PropertyListWriter propertyWriter = new Properties.PropertyListWriter(site);
 			propertyWriter.WriteProperties(writer);
 			writer.Flush();
@@ -884,7 +884,7 @@ namespace PackageExport {
 			App.Pages.Model.PageCollection pages = site.project.GetBook().GetPages();
 			// A missing or empty page collection writes no page list.
 			if(pages != null && pages.Count != 0) {
-				string path = ary.FeatureFlags.GetText(677850);
+				string path = Config2.FeatureFlags.GetText(677850);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(path, archiveWriter);
 				App.Pages.Serialization.PageSerializer serializer = new App.Pages.Serialization.PageSerializer(site);
 				serializer.WriteDocument(writer);
@@ -894,7 +894,7 @@ namespace PackageExport {
 		}
 		private void CopyPrefixedEntries() {
 			if(sourceArchive == null) return;
-			string prefix = ary.FeatureFlags.GetText(677882);
+			string prefix = Config2.FeatureFlags.GetText(677882);
 			System.Collections.IEnumerator entries = sourceArchive.GetEnumerator();
 			while(entries.MoveNext()) {
 				ld.ArchiveEntry entry = (ld.ArchiveEntry)entries.Current;
@@ -905,9 +905,9 @@ namespace PackageExport {
 		}
 		private void CopyMainFiles() {
 			string mainFile = workbook.Extra.MainFileName;
-			CopyFile(mainFile, ary.FeatureFlags.GetText(677912));
-			CopyFile(ary.FeatureFlags.GetText(677950) + System.IO.Path.GetFileName(mainFile) + ary.FeatureFlags.GetText(677972), ary.FeatureFlags.GetText(677986));
-			lk.BuildFile buildFile = workbook.Extra.FindFile(ary.FeatureFlags.GetText(678046));
+			CopyFile(mainFile, Config2.FeatureFlags.GetText(677912));
+			CopyFile(Config2.FeatureFlags.GetText(677950) + System.IO.Path.GetFileName(mainFile) + Config2.FeatureFlags.GetText(677972), Config2.FeatureFlags.GetText(677986));
+			lk.BuildFile buildFile = workbook.Extra.FindFile(Config2.FeatureFlags.GetText(678046));
 			if(buildFile != null) {
 				string filePath = buildFile.FilePath;
 				// A leading slash is removed so the entry name is relative. An empty FilePath
@@ -917,27 +917,27 @@ namespace PackageExport {
 			} 
 		}
 		private void CopySourceFiles() {
-			if(ary.FeatureFlags.IsEnabled(24240)) {
+			if(Config2.FeatureFlags.IsEnabled(24240)) {
 				if(workbook.Extra == null) return;
 				// Some folders are copied only when the workbook has active features or storage;
 				// prefixed entries and file records follow the folders.
-				CopyFolder(ary.FeatureFlags.GetText(678140));
-				CopyFolder(ary.FeatureFlags.GetText(678168));
-				if(workbook.GetFeatures().IsActive()) CopyFolder(ary.FeatureFlags.GetText(678192));
-				CopyFolder(ary.FeatureFlags.GetText(678222));
-				if(workbook.HasStorage()) CopyFolder(ary.FeatureFlags.GetText(678262));
-				CopyFolder(ary.FeatureFlags.GetText(678296));
-				CopyFolder(ary.FeatureFlags.GetText(678320));
-				CopyFolder(ary.FeatureFlags.GetText(678356));
-				CopyFolder(ary.FeatureFlags.GetText(678382));
-				CopyFile(ary.FeatureFlags.GetText(678400), ary.FeatureFlags.GetText(678450));
-				CopyFolder(ary.FeatureFlags.GetText(678500));
+				CopyFolder(Config2.FeatureFlags.GetText(678140));
+				CopyFolder(Config2.FeatureFlags.GetText(678168));
+				if(workbook.GetFeatures().IsActive()) CopyFolder(Config2.FeatureFlags.GetText(678192));
+				CopyFolder(Config2.FeatureFlags.GetText(678222));
+				if(workbook.HasStorage()) CopyFolder(Config2.FeatureFlags.GetText(678262));
+				CopyFolder(Config2.FeatureFlags.GetText(678296));
+				CopyFolder(Config2.FeatureFlags.GetText(678320));
+				CopyFolder(Config2.FeatureFlags.GetText(678356));
+				CopyFolder(Config2.FeatureFlags.GetText(678382));
+				CopyFile(Config2.FeatureFlags.GetText(678400), Config2.FeatureFlags.GetText(678450));
+				CopyFolder(Config2.FeatureFlags.GetText(678500));
 				CopyPrefixedEntries();
 				CopyFileRecords();
 			} 
 		}
 		private void CopyFileRecords() {
-			if(ary.FeatureFlags.IsEnabled(24244)) return;
+			if(Config2.FeatureFlags.IsEnabled(24244)) return;
 			if(workbook.Extra != null && workbook.Extra.FileRecords.Count != 0) {
 				ArrayList records = workbook.Extra.FileRecords;
 				for(int i = 0; i < records.Count; i++) {
@@ -970,7 +970,7 @@ namespace PackageExport {
 		private void CopyFile(string source, string target) => CopyEntries(source, target, false);
 		private void CopyEntries(string source, string target, bool isFolder) => CopyEntries(source, target, isFolder, null);
 		private void CopyEntries(string source, string target, bool isFolder, string exclude) {
-			if(ary.FeatureFlags.IsEnabled(24248)) return;
+			if(Config2.FeatureFlags.IsEnabled(24248)) return;
 			if(sourceArchive == null) return;
 			// Each call scans the whole source archive, so cost grows with the number of entries
 			// times the number of copy calls.
@@ -985,7 +985,7 @@ namespace PackageExport {
 					// Directory entries are skipped. A target ending in the link-list suffix is
 					// parsed and rewritten through CopyLinkList instead of being copied byte for
 					// byte.
-					if(!entry.IsDirectory()) if(target.EndsWith(ary.FeatureFlags.GetText(678532))) CopyLinkList(entry.GetName(), target); else CopyEntry(entry, target);
+					if(!entry.IsDirectory()) if(target.EndsWith(Config2.FeatureFlags.GetText(678532))) CopyLinkList(entry.GetName(), target); else CopyEntry(entry, target);
 				} 
 			} 
 		}
@@ -1003,7 +1003,7 @@ namespace PackageExport {
 			archiveWriter.Flush();
 		}
 		private void PrepareArchive() {
-			if(ary.FeatureFlags.IsEnabled(24252)) {
+			if(Config2.FeatureFlags.IsEnabled(24252)) {
 				// Sheets are prepared before the book refreshes and before the site builder reads
 				// the workbook.
 				PrepareSheets(workbook.GetBook());
@@ -1017,7 +1017,7 @@ namespace PackageExport {
 				site = new Web.Build.SiteBuilder(workbook, sourceArchive, fullExport, algorithm);
 				// An export with no items throws here, before the archive writer exists, so
 				// nothing has been written to the output yet.
-				if(site.items.Count == 0) throw new bap.FormulaException(hn.ErrorCode.NoData, ary.FeatureFlags.GetText(678546));
+				if(site.items.Count == 0) throw new bap.FormulaException(hn.ErrorCode.NoData, Config2.FeatureFlags.GetText(678546));
 				archiveWriter = new kq.WriteOptions(output);
 				archiveWriter.SetLevel(cbx.CompressionLevel.Normal);
 				archiveWriter.SetMethod(afz.CompressionMethod.Deflated);

@@ -43,13 +43,13 @@ namespace Packaging
     public ManifestBuilder(CertificateCollection certificates)
     {
       this.sha1 = new SHA1CryptoServiceProvider();
-      this.signaturePartPattern = new Regex(ary.FeatureFlags.atbh(275546));
+      this.signaturePartPattern = new Regex(Config2.FeatureFlags.atbh(275546));
       if (certificates == null)
-        throw new Exception(ary.FeatureFlags.atbh(275586));
+        throw new Exception(Config2.FeatureFlags.atbh(275586));
       this.certificates = certificates;
       // This single element object is added as a child of every part reference.
-      this.digestMethod = new AttributeElement(ary.FeatureFlags.atbh(275642));
-      this.digestMethod.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(275670), ary.FeatureFlags.atbh(275692)));
+      this.digestMethod = new AttributeElement(Config2.FeatureFlags.atbh(275642));
+      this.digestMethod.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(275670), Config2.FeatureFlags.atbh(275692)));
     }
     
     public void Save(Stream stream)
@@ -59,12 +59,12 @@ namespace Packaging
     
     private NamedElement BuildKeyInfo(SigningCertificate certificate)
     {
-      NamedElement keyInfo = new NamedElement(ary.FeatureFlags.atbh(275772), "");
+      NamedElement keyInfo = new NamedElement(Config2.FeatureFlags.atbh(275772), "");
       string keyXml = certificate.afko().PublicKey.Key.ToXmlString(false);
-      NamedElement keyValue = new NamedElement(ary.FeatureFlags.atbh(275790), keyXml);
+      NamedElement keyValue = new NamedElement(Config2.FeatureFlags.atbh(275790), keyXml);
       keyInfo.AddChild(keyValue);
       string rawData = Convert.ToBase64String(certificate.afko().RawData);
-      NamedElement x509Data = new NamedElement(ary.FeatureFlags.atbh(275810), ary.FeatureFlags.atbh(275830) + rawData + ary.FeatureFlags.atbh(275868));
+      NamedElement x509Data = new NamedElement(Config2.FeatureFlags.atbh(275810), Config2.FeatureFlags.atbh(275830) + rawData + Config2.FeatureFlags.atbh(275868));
       keyInfo.AddChild(x509Data);
       return keyInfo;
     }
@@ -82,10 +82,10 @@ namespace Packaging
         return null;
       Stream partStream = archive.lzg(entry);
       byte[] digest = this.sha1.ComputeHash(partStream);
-      NamedElement reference = new NamedElement(ary.FeatureFlags.atbh(275908), "");
-      reference.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(275930), uri));
+      NamedElement reference = new NamedElement(Config2.FeatureFlags.atbh(275908), "");
+      reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(275930), uri));
       reference.AddChild(this.digestMethod);
-      NamedElement digestValue = new NamedElement(ary.FeatureFlags.atbh(275940), Convert.ToBase64String(digest));
+      NamedElement digestValue = new NamedElement(Config2.FeatureFlags.atbh(275940), Convert.ToBase64String(digest));
       reference.AddChild(digestValue);
       return reference;
     }
@@ -93,9 +93,9 @@ namespace Packaging
     private NamedElement BuildSigningTime()
     {
       DateTime signingTime = this.currentCertificate.afks();
-      string formatted = signingTime.ToString(ary.FeatureFlags.atbh(275966));
-      string value = ary.FeatureFlags.atbh(276010) + formatted + ary.FeatureFlags.atbh(276322);
-      return new NamedElement(ary.FeatureFlags.atbh(276438), value);
+      string formatted = signingTime.ToString(Config2.FeatureFlags.atbh(275966));
+      string value = Config2.FeatureFlags.atbh(276010) + formatted + Config2.FeatureFlags.atbh(276322);
+      return new NamedElement(Config2.FeatureFlags.atbh(276438), value);
     }
     
     /// <summary>
@@ -106,29 +106,29 @@ namespace Packaging
     {
       XmlDocument relationships = new XmlDocument();
       relationships.Load(archive.lzg(entry));
-      NamedElement reference = new NamedElement(ary.FeatureFlags.atbh(276480), "");
-      reference.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(276502), "/" + entry.obz() + ary.FeatureFlags.atbh(276512)));
-      NamedElement transforms = new NamedElement(ary.FeatureFlags.atbh(276654), "");
+      NamedElement reference = new NamedElement(Config2.FeatureFlags.atbh(276480), "");
+      reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(276502), "/" + entry.obz() + Config2.FeatureFlags.atbh(276512)));
+      NamedElement transforms = new NamedElement(Config2.FeatureFlags.atbh(276654), "");
       reference.AddChild(transforms);
-      NamedElement transform = new NamedElement(ary.FeatureFlags.atbh(276678), "");
-      transform.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(276700), ary.FeatureFlags.atbh(276722)));
+      NamedElement transform = new NamedElement(Config2.FeatureFlags.atbh(276678), "");
+      transform.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(276700), Config2.FeatureFlags.atbh(276722)));
       transforms.AddChild(transform);
-      AttributeElement canonicalization = new AttributeElement(ary.FeatureFlags.atbh(276862));
-      canonicalization.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(276884), ary.FeatureFlags.atbh(276906)));
+      AttributeElement canonicalization = new AttributeElement(Config2.FeatureFlags.atbh(276862));
+      canonicalization.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(276884), Config2.FeatureFlags.atbh(276906)));
       transforms.AddChild(canonicalization);
       XmlElement relationshipsElement = (XmlElement) relationships.ChildNodes[1];
       foreach (XmlNode relationship in relationshipsElement.ChildNodes)
       {
-        string targetMode = XmlCanonicalizer.GetAttributeValue(relationship, ary.FeatureFlags.atbh(277004));
+        string targetMode = XmlCanonicalizer.GetAttributeValue(relationship, Config2.FeatureFlags.atbh(277004));
         // A relationship whose mode starts with the tested prefix, or whose type is empty or
         // starts with the excluded prefix, is left out of the transform list.
-        if (targetMode == null || !targetMode.StartsWith(ary.FeatureFlags.atbh(277028)))
+        if (targetMode == null || !targetMode.StartsWith(Config2.FeatureFlags.atbh(277028)))
         {
-          string type = XmlCanonicalizer.GetAttributeValue(relationship, ary.FeatureFlags.atbh(277048));
-          if (type != null && type.Length > 0 && !type.StartsWith(ary.FeatureFlags.atbh(277064)))
+          string type = XmlCanonicalizer.GetAttributeValue(relationship, Config2.FeatureFlags.atbh(277048));
+          if (type != null && type.Length > 0 && !type.StartsWith(Config2.FeatureFlags.atbh(277064)))
           {
-            AttributeElement relationshipReference = new AttributeElement(ary.FeatureFlags.atbh(277086));
-            relationshipReference.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(277144), XmlCanonicalizer.GetAttributeValue(relationship, ary.FeatureFlags.atbh(277164))));
+            AttributeElement relationshipReference = new AttributeElement(Config2.FeatureFlags.atbh(277086));
+            relationshipReference.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(277144), XmlCanonicalizer.GetAttributeValue(relationship, Config2.FeatureFlags.atbh(277164))));
             transform.AddChild(relationshipReference);
           }
         }
@@ -151,11 +151,11 @@ namespace Packaging
       }
       // DigestMethod and DigestValue are added after the canonical text is taken, so they are not
       // part of what is hashed.
-      AttributeElement digestAlgorithm = new AttributeElement(ary.FeatureFlags.atbh(277172));
-      digestAlgorithm.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(277200), ary.FeatureFlags.atbh(277222)));
+      AttributeElement digestAlgorithm = new AttributeElement(Config2.FeatureFlags.atbh(277172));
+      digestAlgorithm.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(277200), Config2.FeatureFlags.atbh(277222)));
       reference.AddChild(digestAlgorithm);
       byte[] digest = this.sha1.ComputeHash(Encoding.UTF8.GetBytes(canonical));
-      NamedElement digestValue = new NamedElement(ary.FeatureFlags.atbh(277302), Convert.ToBase64String(digest));
+      NamedElement digestValue = new NamedElement(Config2.FeatureFlags.atbh(277302), Convert.ToBase64String(digest));
       reference.AddChild(digestValue);
       return reference;
     }
@@ -183,19 +183,19 @@ namespace Packaging
     /// </summary>
     private NamedElement BuildPackageObject(PackageArchive archive)
     {
-      NamedElement packageObject = new NamedElement(ary.FeatureFlags.atbh(277328), "");
-      packageObject.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(277344), ary.FeatureFlags.atbh(277352)));
-      packageObject.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(277386), ary.FeatureFlags.atbh(277412)));
-      NamedElement manifest = new NamedElement(ary.FeatureFlags.atbh(277544), "");
+      NamedElement packageObject = new NamedElement(Config2.FeatureFlags.atbh(277328), "");
+      packageObject.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(277344), Config2.FeatureFlags.atbh(277352)));
+      packageObject.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(277386), Config2.FeatureFlags.atbh(277412)));
+      NamedElement manifest = new NamedElement(Config2.FeatureFlags.atbh(277544), "");
       NamedElement signatureProperties = this.BuildSigningTime();
       packageObject.AddChild(manifest);
       packageObject.AddChild(signatureProperties);
       foreach (ArchiveEntry entry in archive)
       {
-        if (entry.obz().Contains(ary.FeatureFlags.atbh(277564)) && entry.method_19())
+        if (entry.obz().Contains(Config2.FeatureFlags.atbh(277564)) && entry.method_19())
           manifest.AddChild(this.BuildRelationshipsReference(archive, entry));
       }
-      ArchiveEntry contentTypesEntry = archive.lzf(ary.FeatureFlags.atbh(277580));
+      ArchiveEntry contentTypesEntry = archive.lzf(Config2.FeatureFlags.atbh(277580));
       XmlDocument contentTypes = new XmlDocument();
       contentTypes.Load(archive.lzg(contentTypesEntry));
       XmlNode typesNode = contentTypes.ChildNodes[1];
@@ -203,23 +203,23 @@ namespace Packaging
       Hashtable defaults = new Hashtable();
       foreach (XmlElement element in typesNode.ChildNodes)
       {
-        if (element.Name == ary.FeatureFlags.atbh(277622))
+        if (element.Name == Config2.FeatureFlags.atbh(277622))
         {
-          string partName = XmlCanonicalizer.GetAttributeValue(element, ary.FeatureFlags.atbh(277642));
-          string contentType = XmlCanonicalizer.GetAttributeValue(element, ary.FeatureFlags.atbh(277662));
-          if (!partName.StartsWith(ary.FeatureFlags.atbh(277688)))
-            partName = ary.FeatureFlags.atbh(277694) + partName;
+          string partName = XmlCanonicalizer.GetAttributeValue(element, Config2.FeatureFlags.atbh(277642));
+          string contentType = XmlCanonicalizer.GetAttributeValue(element, Config2.FeatureFlags.atbh(277662));
+          if (!partName.StartsWith(Config2.FeatureFlags.atbh(277688)))
+            partName = Config2.FeatureFlags.atbh(277694) + partName;
           // The key drops the leading '/' so it matches archive entry names, which carry no
           // leading slash.
-          overrides[partName.TrimStart(new char[] { '/' })] = partName + ary.FeatureFlags.atbh(277700) + contentType;
+          overrides[partName.TrimStart(new char[] { '/' })] = partName + Config2.FeatureFlags.atbh(277700) + contentType;
         }
-        else if (element.Name == ary.FeatureFlags.atbh(277730))
+        else if (element.Name == Config2.FeatureFlags.atbh(277730))
         {
-          string extension = XmlCanonicalizer.GetAttributeValue(element, ary.FeatureFlags.atbh(277748));
-          string contentType = XmlCanonicalizer.GetAttributeValue(element, ary.FeatureFlags.atbh(277770));
+          string extension = XmlCanonicalizer.GetAttributeValue(element, Config2.FeatureFlags.atbh(277748));
+          string contentType = XmlCanonicalizer.GetAttributeValue(element, Config2.FeatureFlags.atbh(277770));
           // Keys combine the prefix with the extension because they are matched through
           // Path.GetExtension.
-          defaults[ary.FeatureFlags.atbh(277796) + extension] = ary.FeatureFlags.atbh(277802) + contentType;
+          defaults[Config2.FeatureFlags.atbh(277796) + extension] = Config2.FeatureFlags.atbh(277802) + contentType;
         }
       }
       // Any exception while hashing parts is swallowed. The manifest keeps the references added
@@ -228,12 +228,12 @@ namespace Packaging
       {
         foreach (ArchiveEntry entry in archive)
         {
-          if (!entry.obz().EndsWith(ary.FeatureFlags.atbh(277832)) && entry.obz() != ary.FeatureFlags.atbh(277846) && entry.obz().StartsWith(ary.FeatureFlags.atbh(277888)))
+          if (!entry.obz().EndsWith(Config2.FeatureFlags.atbh(277832)) && entry.obz() != Config2.FeatureFlags.atbh(277846) && entry.obz().StartsWith(Config2.FeatureFlags.atbh(277888)))
           {
             if (overrides[entry.obz()] != null)
               manifest.AddChild(this.BuildReference(archive, entry.obz(), (string) overrides[entry.obz()]));
             else if (defaults[Path.GetExtension(entry.obz())] != null)
-              manifest.AddChild(this.BuildReference(archive, entry.obz(), ary.FeatureFlags.atbh(277898) + entry.obz() + (string) defaults[Path.GetExtension(entry.obz())]));
+              manifest.AddChild(this.BuildReference(archive, entry.obz(), Config2.FeatureFlags.atbh(277898) + entry.obz() + (string) defaults[Path.GetExtension(entry.obz())]));
           }
         }
       }
@@ -246,9 +246,9 @@ namespace Packaging
     
     private NamedElement BuildOfficeObject(SigningCertificate certificate)
     {
-      string content = ary.FeatureFlags.atbh(277904) + certificate.afkq() + ary.FeatureFlags.atbh(278442);
-      NamedElement officeObject = new NamedElement(ary.FeatureFlags.atbh(279716), content);
-      officeObject.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(279732), ary.FeatureFlags.atbh(279740)));
+      string content = Config2.FeatureFlags.atbh(277904) + certificate.afkq() + Config2.FeatureFlags.atbh(278442);
+      NamedElement officeObject = new NamedElement(Config2.FeatureFlags.atbh(279716), content);
+      officeObject.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(279732), Config2.FeatureFlags.atbh(279740)));
       return officeObject;
     }
     
@@ -260,9 +260,9 @@ namespace Packaging
     {
       this.currentCertificate = certificate;
       RawNode root = new RawNode();
-      NamedElement signature = new NamedElement(ary.FeatureFlags.atbh(279772), "");
-      signature.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(279794), ary.FeatureFlags.atbh(279802)));
-      signature.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(279842), ary.FeatureFlags.atbh(279856)));
+      NamedElement signature = new NamedElement(Config2.FeatureFlags.atbh(279772), "");
+      signature.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(279794), Config2.FeatureFlags.atbh(279802)));
+      signature.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(279842), Config2.FeatureFlags.atbh(279856)));
       NamedElement packageObject = this.BuildPackageObject(archive);
       NamedElement officeObject = this.BuildOfficeObject(certificate);
       NamedElement signedInfo = this.BuildSignedInfo(packageObject, officeObject);
@@ -288,7 +288,7 @@ namespace Packaging
       while (true)
       {
         line = remaining.Substring(0, Math.Min(72, remaining.Length));
-        result = result + ary.FeatureFlags.atbh(279928) + line;
+        result = result + Config2.FeatureFlags.atbh(279928) + line;
         if (line.Length < 72)
           break;
         remaining = remaining.Substring(72);
@@ -318,10 +318,10 @@ namespace Packaging
       }
       RSACryptoServiceProvider privateKey = (RSACryptoServiceProvider) certificate.afko().PrivateKey;
       RSAPKCS1SignatureFormatter formatter = new RSAPKCS1SignatureFormatter(privateKey);
-      formatter.SetHashAlgorithm(ary.FeatureFlags.atbh(279944));
+      formatter.SetHashAlgorithm(Config2.FeatureFlags.atbh(279944));
       byte[] hash = this.sha1.ComputeHash(Encoding.UTF8.GetBytes(canonical));
       byte[] signatureBytes = formatter.CreateSignature(hash);
-      return new NamedElement(ary.FeatureFlags.atbh(279956), this.FormatBase64Lines(signatureBytes));
+      return new NamedElement(Config2.FeatureFlags.atbh(279956), this.FormatBase64Lines(signatureBytes));
     }
     
     private NamedElement BuildSignedInfo(NamedElement packageObject, NamedElement officeObject)
@@ -360,13 +360,13 @@ namespace Packaging
       byte[] officeDigest = this.sha1.ComputeHash(Encoding.ASCII.GetBytes(canonical));
       // SignedInfo is fixed text with the two base64 digests placed between the pieces.
       string[] parts = new string[5];
-      parts[0] = ary.FeatureFlags.atbh(279988);
+      parts[0] = Config2.FeatureFlags.atbh(279988);
       parts[1] = Convert.ToBase64String(packageDigest);
-      parts[2] = ary.FeatureFlags.atbh(280630);
+      parts[2] = Config2.FeatureFlags.atbh(280630);
       parts[3] = Convert.ToBase64String(officeDigest);
-      parts[4] = ary.FeatureFlags.atbh(281006);
+      parts[4] = Config2.FeatureFlags.atbh(281006);
       string content = string.Concat(parts);
-      return new NamedElement(ary.FeatureFlags.atbh(281062), content);
+      return new NamedElement(Config2.FeatureFlags.atbh(281062), content);
     }
     
     /// <summary>
@@ -375,12 +375,12 @@ namespace Packaging
     /// </summary>
     private TimestampNode BuildSignatureParts(PackageArchive archive)
     {
-      TimestampNode signatures = new TimestampNode(ary.FeatureFlags.atbh(281086));
+      TimestampNode signatures = new TimestampNode(Config2.FeatureFlags.atbh(281086));
       int index = 0;
       foreach (SigningCertificate certificate in this.certificates)
       {
         index = index + 1;
-        DocumentRoot part = new DocumentRoot(ary.FeatureFlags.atbh(281120) + index.ToString() + ary.FeatureFlags.atbh(281160));
+        DocumentRoot part = new DocumentRoot(Config2.FeatureFlags.atbh(281120) + index.ToString() + Config2.FeatureFlags.atbh(281160));
         part.AddChild(this.BuildSignature(archive, certificate, index));
         signatures.AddChild(part);
       }
@@ -389,8 +389,8 @@ namespace Packaging
     
     private TimestampNode AddSignatureOrigin(TimestampNode signatures)
     {
-      NamedElement relationships = new NamedElement(ary.FeatureFlags.atbh(281172), "");
-      relationships.Attributes.Add(new NameValuePair(ary.FeatureFlags.atbh(281202), ary.FeatureFlags.atbh(281216)));
+      NamedElement relationships = new NamedElement(Config2.FeatureFlags.atbh(281172), "");
+      relationships.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(281202), Config2.FeatureFlags.atbh(281216)));
       foreach (DocumentRoot part in signatures.aflu)
       {
         Match match = this.signaturePartPattern.Match(part.aflt);
@@ -399,21 +399,21 @@ namespace Packaging
         if (match.Groups.Count == 3)
         {
           string target = match.Groups[0].Value;
-          string id = ary.FeatureFlags.atbh(281340) + match.Groups[1].Value;
-          AttributeElement relationship = new AttributeElement(ary.FeatureFlags.atbh(281350));
-          relationship.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(281378), id));
-          relationship.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(281386), ary.FeatureFlags.atbh(281398)));
-          relationship.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(281578), target));
+          string id = Config2.FeatureFlags.atbh(281340) + match.Groups[1].Value;
+          AttributeElement relationship = new AttributeElement(Config2.FeatureFlags.atbh(281350));
+          relationship.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(281378), id));
+          relationship.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(281386), Config2.FeatureFlags.atbh(281398)));
+          relationship.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(281578), target));
           relationships.AddChild(relationship);
         }
       }
       // Added after the loop, so this part gets no origin relationship.
-      signatures.AddChild(new DocumentRoot(ary.FeatureFlags.atbh(281594)));
-      TimestampNode relationshipsFolder = new TimestampNode(ary.FeatureFlags.atbh(281650));
+      signatures.AddChild(new DocumentRoot(Config2.FeatureFlags.atbh(281594)));
+      TimestampNode relationshipsFolder = new TimestampNode(Config2.FeatureFlags.atbh(281650));
       signatures.AddChild(relationshipsFolder);
-      DocumentRoot relationshipsPart = new DocumentRoot(ary.FeatureFlags.atbh(281696));
+      DocumentRoot relationshipsPart = new DocumentRoot(Config2.FeatureFlags.atbh(281696));
       relationshipsFolder.AddChild(relationshipsPart);
-      RawNode declaration = new RawNode(ary.FeatureFlags.atbh(281774));
+      RawNode declaration = new RawNode(Config2.FeatureFlags.atbh(281774));
       relationshipsPart.AddChild(declaration);
       declaration.AddChild(relationships);
       return signatures;
@@ -476,13 +476,13 @@ namespace Packaging
     /// </summary>
     private void WriteContentTypes(TimestampNode signatures, PackageArchive archive, WriteOptions writer)
     {
-      DocumentRoot contentTypes = new DocumentRoot(ary.FeatureFlags.atbh(281890));
-      contentTypes.LoadDocument(archive, ary.FeatureFlags.atbh(281916));
-      AttributeElement defaultElement = new AttributeElement(ary.FeatureFlags.atbh(281942));
-      defaultElement.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(281970), ary.FeatureFlags.atbh(281978)));
-      defaultElement.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(281988), ary.FeatureFlags.atbh(282000)));
-      defaultElement.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(282174), ary.FeatureFlags.atbh(282190)));
-      contentTypes.AddWithIndex(ary.FeatureFlags.atbh(282246), defaultElement);
+      DocumentRoot contentTypes = new DocumentRoot(Config2.FeatureFlags.atbh(281890));
+      contentTypes.LoadDocument(archive, Config2.FeatureFlags.atbh(281916));
+      AttributeElement defaultElement = new AttributeElement(Config2.FeatureFlags.atbh(281942));
+      defaultElement.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(281970), Config2.FeatureFlags.atbh(281978)));
+      defaultElement.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(281988), Config2.FeatureFlags.atbh(282000)));
+      defaultElement.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(282174), Config2.FeatureFlags.atbh(282190)));
+      contentTypes.AddWithIndex(Config2.FeatureFlags.atbh(282246), defaultElement);
       OutputContext context = new OutputContext(writer);
       contentTypes.Write(context);
     }
@@ -501,7 +501,7 @@ namespace Packaging
       {
         foreach (NameValuePair attribute in relationship.afma)
         {
-          if (attribute.afls.StartsWith(ary.FeatureFlags.atbh(282280)))
+          if (attribute.afls.StartsWith(Config2.FeatureFlags.atbh(282280)))
           {
             toRemove.Add(relationship);
             break;
@@ -514,26 +514,26 @@ namespace Packaging
     
     private void WriteOriginRelationships(TimestampNode signatures, PackageArchive archive, WriteOptions writer)
     {
-      DocumentRoot relationshipsPart = new DocumentRoot(ary.FeatureFlags.atbh(282398));
-      relationshipsPart.LoadDocument(archive, ary.FeatureFlags.atbh(282440));
+      DocumentRoot relationshipsPart = new DocumentRoot(Config2.FeatureFlags.atbh(282398));
+      relationshipsPart.LoadDocument(archive, Config2.FeatureFlags.atbh(282440));
       // Old origin relationships are removed first, so signing again does not stack duplicates.
       this.RemoveExistingOriginRelationships(relationshipsPart);
-      AttributeElement originRelationship = new AttributeElement(ary.FeatureFlags.atbh(282482));
-      originRelationship.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(282500), ary.FeatureFlags.atbh(282522)));
-      originRelationship.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(282534), ary.FeatureFlags.atbh(282560)));
-      relationshipsPart.AddAtPath(ary.FeatureFlags.atbh(282690), originRelationship);
+      AttributeElement originRelationship = new AttributeElement(Config2.FeatureFlags.atbh(282482));
+      originRelationship.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(282500), Config2.FeatureFlags.atbh(282522)));
+      originRelationship.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(282534), Config2.FeatureFlags.atbh(282560)));
+      relationshipsPart.AddAtPath(Config2.FeatureFlags.atbh(282690), originRelationship);
       foreach (OutputNode node in signatures.aflu)
       {
         // Folder nodes are skipped; only parts whose name starts with the prefix get an entry.
         if (node is DocumentRoot)
         {
           DocumentRoot part = (DocumentRoot) node;
-          if (part.aflt.StartsWith(ary.FeatureFlags.atbh(282708)))
+          if (part.aflt.StartsWith(Config2.FeatureFlags.atbh(282708)))
           {
-            AttributeElement override_ = new AttributeElement(ary.FeatureFlags.atbh(282748));
-            override_.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(282768), ary.FeatureFlags.atbh(282788) + part.aflt));
-            override_.afma.Add(new NameValuePair(ary.FeatureFlags.atbh(282794), ary.FeatureFlags.atbh(282820)));
-            relationshipsPart.AddAtPath(ary.FeatureFlags.atbh(282970), override_);
+            AttributeElement override_ = new AttributeElement(Config2.FeatureFlags.atbh(282748));
+            override_.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(282768), Config2.FeatureFlags.atbh(282788) + part.aflt));
+            override_.afma.Add(new NameValuePair(Config2.FeatureFlags.atbh(282794), Config2.FeatureFlags.atbh(282820)));
+            relationshipsPart.AddAtPath(Config2.FeatureFlags.atbh(282970), override_);
           }
         }
       }

@@ -1,6 +1,6 @@
 namespace Parsing
 {
-    using ary;
+    using Config2;
     using bfo;
     using bhk;
     using bjb;

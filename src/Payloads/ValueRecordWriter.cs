@@ -19,7 +19,7 @@ namespace Payloads
       /// </summary>
       internal void WriteRecord(Links2.LinkTarget target)
       {
-        if (ary.FeatureFlags.atbg(0x4568))
+        if (Config2.FeatureFlags.atbg(0x4568))
         {
           int num = 2;
           if (target.Kind() == bvo.NameScope.undefined)
@@ -32,7 +32,7 @@ namespace Payloads
             byte[] buffer = new byte[] { 255, 255, 255, 0xff };
             Array.Copy(BitConverter.GetBytes((short) 0), 0, this.lhs, 0, 2);
             int index = 2;
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, ary.FeatureFlags.atbh(0x60A7E));
+            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, Config2.FeatureFlags.atbh(0x60A7E));
             Array.Copy(buffer, 0, this.lhs, index, 4);
           }
           else if (target.Kind() == bvo.NameScope.const_3)
@@ -58,7 +58,7 @@ namespace Payloads
             this.lhs = new byte[num];
             Array.Copy(BitConverter.GetBytes((short) 2), 0, this.lhs, 0, 2);
             int num3 = 2;
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num3, ary.FeatureFlags.atbh(0x60A8A));
+            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num3, Config2.FeatureFlags.atbh(0x60A8A));
             cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num3, head);
           }
         }

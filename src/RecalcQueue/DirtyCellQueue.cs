@@ -1,5 +1,5 @@
 using System.Collections;
-using ary;
+using Config2;
 using Evaluation2;
 
 

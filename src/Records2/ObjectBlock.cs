@@ -4,7 +4,7 @@ using System.IO;
 using afe;
 using akx;
 using Anchors;
-using ary;
+using Config2;
 using avn;
 using bgk;
 using bwf;

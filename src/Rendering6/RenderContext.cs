@@ -2,7 +2,7 @@ namespace Rendering6
 {
 	using App.Formatting2;
 	using App.Printing;
-	using ary;
+	using Config2;
 	using aya;
 	using bwf;
 	using cka;

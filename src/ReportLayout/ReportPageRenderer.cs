@@ -87,16 +87,16 @@ namespace ReportLayout
 			{
 				return;
 			}
-			wc.FontDescriptor font = new wc.FontDescriptor(ary.FeatureFlags.atbh(260486), 10f, FontStyle.Regular);
+			wc.FontDescriptor font = new wc.FontDescriptor(Config2.FeatureFlags.atbh(260486), 10f, FontStyle.Regular);
 			Color color = Color.Red;
 			PointF location = new PointF(10f, 10f);
 			object[] parts = new object[5];
-			parts[0] = ary.FeatureFlags.atbh(260500);
+			parts[0] = Config2.FeatureFlags.atbh(260500);
 			parts[1] = App.Spreadsheet.WorkbookUtilities.GetDefaultValue();
-			parts[2] = ary.FeatureFlags.atbh(260564);
+			parts[2] = Config2.FeatureFlags.atbh(260564);
 			// The year comes from the local clock at render time.
 			parts[3] = DateTime.Now.Year;
-			parts[4] = ary.FeatureFlags.atbh(260606);
+			parts[4] = Config2.FeatureFlags.atbh(260606);
 			bls.TextBlock notice = new bls.TextBlock(font, color, location, string.Concat(parts));
 			canvas.pqp(notice);
 		}
@@ -700,11 +700,11 @@ namespace ReportLayout
 			{
 				layout.method_34(string.Concat(new object[]
 				{
-					ary.FeatureFlags.atbh(260642),
+					Config2.FeatureFlags.atbh(260642),
 					reportSource.SheetIndex(),
-					ary.FeatureFlags.atbh(260656),
+					Config2.FeatureFlags.atbh(260656),
 					row,
-					ary.FeatureFlags.atbh(260662),
+					Config2.FeatureFlags.atbh(260662),
 					column
 				}));
 				if (layout.method_33() != null && layout.method_33().Length > 0)
@@ -719,9 +719,9 @@ namespace ReportLayout
 					{
 						"",
 						pageIndex,
-						ary.FeatureFlags.atbh(260668),
+						Config2.FeatureFlags.atbh(260668),
 						marginX + cellRenderer.BoxLeft - ((cks.PageItem)pageItems[pageIndex]).aglc.X,
-						ary.FeatureFlags.atbh(260674),
+						Config2.FeatureFlags.atbh(260674),
 						(float)(pageDimensions[1] - (cellRenderer.BoxTop + marginY - ((cks.PageItem)pageItems[pageIndex]).aglc.Y))
 					});
 				}
@@ -883,7 +883,7 @@ namespace ReportLayout
 				case (rv.LineStyle)7:
 					if (layout.method_7().IndentLevel() != 0)
 					{
-						layout.method_22(ary.FeatureFlags.atbh(260680));
+						layout.method_22(Config2.FeatureFlags.atbh(260680));
 						// GetLineSpacing gives pixels at 96 per inch, and 72/96 turns them into
 						// points. Example: 96 px gives 72 pt.
 						layout.method_3(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
@@ -894,7 +894,7 @@ namespace ReportLayout
 				case (rv.LineStyle)8:
 					if (layout.method_7().IndentLevel() != 0)
 					{
-						layout.method_22(ary.FeatureFlags.atbh(260706));
+						layout.method_22(Config2.FeatureFlags.atbh(260706));
 						layout.method_3(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
 						layout.method_39(layout.method_38() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), 1d));
 					}
@@ -1050,11 +1050,11 @@ namespace ReportLayout
 			}
 			// unit is one tenth of the width of the sample text. Example: width 50 and unit 7 give
 			// (50 - 2) / 7 = 6 repeats.
-			int unit = (int)(Rendering3.DrawingHelpers.MeasureTextWidth(ary.FeatureFlags.atbh(260734), format, 1d) / 10d);
+			int unit = (int)(Rendering3.DrawingHelpers.MeasureTextWidth(Config2.FeatureFlags.atbh(260734), format, 1d) / 10d);
 			int count = (width - 2) / unit;
 			for (int i = 0; i < count; i++)
 			{
-				text += ary.FeatureFlags.atbh(260758);
+				text += Config2.FeatureFlags.atbh(260758);
 			}
 			return text;
 		}
@@ -1303,7 +1303,7 @@ namespace ReportLayout
 					}
 					catch (Exception)
 					{
-						throw new bap.FormulaException((hn.ErrorCode)0, ary.FeatureFlags.atbh(260838));
+						throw new bap.FormulaException((hn.ErrorCode)0, Config2.FeatureFlags.atbh(260838));
 					}
 					return;
 				}
@@ -1313,7 +1313,7 @@ namespace ReportLayout
 				}
 				catch (Exception)
 				{
-					throw new bap.FormulaException((hn.ErrorCode)13, ary.FeatureFlags.atbh(260792));
+					throw new bap.FormulaException((hn.ErrorCode)13, Config2.FeatureFlags.atbh(260792));
 				}
 			}
 		}
@@ -1537,7 +1537,7 @@ namespace ReportLayout
 				{
 					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.kus()];
 					objectSources[drawing] = source;
-					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(ary.FeatureFlags.atbh(260884), drawing.GetHashCode()));
+					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260884), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
 					cellRenderer.OutputGroup.pqp(link);
 				}
@@ -1587,7 +1587,7 @@ namespace ReportLayout
 				{
 					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.kus()];
 					objectSources[drawing] = source;
-					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(ary.FeatureFlags.atbh(260902), drawing.GetHashCode()));
+					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260902), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
 					cellRenderer.OutputGroup.pqp(link);
 				}
@@ -1711,11 +1711,11 @@ namespace ReportLayout
 					RectangleF area = new RectangleF(cellRenderer.BoxLeft, cellRenderer.BoxTop, cellRenderer.BoxWidth, cellRenderer.BoxHeight);
 					Labels2.LabeledRect link = new Labels2.LabeledRect(area, string.Concat(new object[]
 					{
-						ary.FeatureFlags.atbh(260920),
+						Config2.FeatureFlags.atbh(260920),
 						cell.prz().GetSheet().Sheet().SheetIndex(),
-						ary.FeatureFlags.atbh(260926),
+						Config2.FeatureFlags.atbh(260926),
 						cell.prz().GetRow(),
-						ary.FeatureFlags.atbh(260932),
+						Config2.FeatureFlags.atbh(260932),
 						cell.prz().GetColumn()
 					}));
 					linkTargets[cell.prz()] = link;

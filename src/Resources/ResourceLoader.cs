@@ -7,20 +7,20 @@ namespace Resources
 		internal static byte[] ReadSchemaBytes()
 		{
 			// GetManifestResourceStream returns null when no resource has this name.
-			System.IO.Stream str = OpenManifestStream(ary.FeatureFlags.GetString(216190));
+			System.IO.Stream str = OpenManifestStream(Config2.FeatureFlags.GetString(216190));
 			return aqh.StreamHelper.ReadAllBytes(str, true);
 		}
 
 		internal static byte[] ReadDataBytes()
 		{
-			System.IO.Stream str = OpenManifestStream(ary.FeatureFlags.GetString(216238));
+			System.IO.Stream str = OpenManifestStream(Config2.FeatureFlags.GetString(216238));
 			return aqh.StreamHelper.ReadAllBytes(str, true);
 		}
 
 		internal static byte[] ReadIndexBytes()
 		{
 			System.IO.Stream str = OpenManifestStream(
-				ary.FeatureFlags.GetString(216294));
+				Config2.FeatureFlags.GetString(216294));
 			return aqh.StreamHelper.ReadAllBytes(str, true);
 		}
 
@@ -28,7 +28,7 @@ namespace Resources
     {
       // The using block disposes the stream once its bytes have been read.
       using (var str = wa.ResourceLoader.OpenStream(
-        ary.FeatureFlags.GetString(216350)
+        Config2.FeatureFlags.GetString(216350)
         ))
       {
         return aqh.StreamHelper.ReadAllBytes(str, false);
@@ -38,7 +38,7 @@ namespace Resources
     internal static byte[] ReadPackageBytes()
     {
       using (var str = wa.ResourceLoader.OpenStream(
-        ary.FeatureFlags.GetString(216412)
+        Config2.FeatureFlags.GetString(216412)
         ))
       {
         return aqh.StreamHelper.ReadAllBytes(str, false);
@@ -49,7 +49,7 @@ namespace Resources
 		public static System.IO.Stream OpenResourceStream()
 		{
 			return OpenManifestStream(
-				ary.FeatureFlags.GetString(216490)
+				Config2.FeatureFlags.GetString(216490)
 				);
 		}
 

@@ -130,7 +130,7 @@ namespace Rows
         /// </summary>
         private void CheckItemLimit(Sessions.TreeItem item, int limit)
         {
-            if (ary.FeatureFlags.atbg(3740))
+            if (Config2.FeatureFlags.atbg(3740))
             {
                 if (item.IsPlaceholder())
                     return;
@@ -142,17 +142,17 @@ namespace Rows
                     if (data.mqv == null)
                     {
                         if (data.method_27())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(128896));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(128896));
                         if (data.method_0().Results != null)
                             data.method_0().Results.mpe(data);
                         if (data.method_27())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129046));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129046));
                         if (data.mqv == null || data.mqv.Count <= limit)
                             return;
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129196));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129196));
                     }
                     if (data.mqv.Count > limit)
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129346));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129346));
                 }
             }
         }
@@ -165,12 +165,12 @@ namespace Rows
         public int AddItem(Sessions.TreeItem item)
         {
             bool release = false;
-            if (!ary.FeatureFlags.atbg(3744))
+            if (!Config2.FeatureFlags.atbg(3744))
             {
                 if (item == null)
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129496));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129496));
                 if (item.Host.placement != awt.AxisKind.None)
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129604));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129604));
 
                 awt.AxisKind previous = item.Kind;
                 if (this.placement == previous)
@@ -183,9 +183,9 @@ namespace Rows
                 {
                     case awt.AxisKind.Page:
                         if (!item.Sortable())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130016));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130016));
                         if (item.Container != null)
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130128));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130128));
 
                         // Page fields are capped at 32767 values.
                         this.CheckItemLimit(item, 32767);
@@ -223,10 +223,10 @@ namespace Rows
                         this.SyncCurrentItem(true, -1 + this.Count());
                         return (-1 + this.Count());
                     case awt.AxisKind.None:
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129710));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129710));
                     case awt.AxisKind.Row:
                         if (!item.Editable())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129790));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129790));
 
                         // The 32767 cap applies only when GroupingCount() is false.
                         if (!this.owner.Host.opd.BookName().GroupingCount())
@@ -246,7 +246,7 @@ namespace Rows
                         return index;
                     case awt.AxisKind.Column:
                         if (!item.Visible())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(129900));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129900));
 
                         // Column fields allow 255 values when GroupingCount() is false and 16383
                         // when it is true.
@@ -279,12 +279,12 @@ namespace Rows
         /// </summary>
         internal int InsertItem(Sessions.TreeItem item, int index)
         {
-            if (!ary.FeatureFlags.atbg(3748))
+            if (!Config2.FeatureFlags.atbg(3748))
             {
                 if (item == null)
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130226));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130226));
                 if (item.Host.placement != awt.AxisKind.None)
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130334));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130334));
 
                 awt.AxisKind previous = item.Kind;
                 if (this.placement == previous)
@@ -296,9 +296,9 @@ namespace Rows
                 {
                     case awt.AxisKind.Page:
                         if (!item.Sortable())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130746));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130746));
                         if (item.Container != null)
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130858));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130858));
 
                         this.CheckItemLimit(item, 32767);
 
@@ -319,7 +319,7 @@ namespace Rows
                     case awt.AxisKind.Data:
                         // Unlike AddItem, a data field here must not belong to a container.
                         if (item.Container != null)
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130956));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130956));
 
                         item.IsLocked(true);
                         Sessions.TreeItem copy = new Sessions.TreeItem(this, item);
@@ -327,10 +327,10 @@ namespace Rows
                         this.SyncCurrentItem(true, -1 + this.Count());
                         return (-1 + this.Count());
                     case awt.AxisKind.None:
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130440));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130440));
                     case awt.AxisKind.Row:
                         if (!item.Editable())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130520));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130520));
 
                         this.CheckItemLimit(item, 32767);
 
@@ -346,7 +346,7 @@ namespace Rows
                         return index;
                     case awt.AxisKind.Column:
                         if (!item.Visible())
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(130630));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(130630));
 
                         limit = 0;
                         if (!this.owner.Host.opd.BookName().GroupingCount())
@@ -374,7 +374,7 @@ namespace Rows
         /// </summary>
         private void UpdateUnderlines(int index)
         {
-            if (ary.FeatureFlags.atbg(3752))
+            if (Config2.FeatureFlags.atbg(3752))
                 return;
             if (this.Count() <= 1)
                 return;
@@ -448,7 +448,7 @@ namespace Rows
         /// </summary>
         internal void DetachItem(Sessions.TreeItem item)
         {
-            if (!ary.FeatureFlags.atbg(3756))
+            if (!Config2.FeatureFlags.atbg(3756))
                 return;
             if (this.placement == awt.AxisKind.None)
                 return;
@@ -505,7 +505,7 @@ namespace Rows
         /// </summary>
         private void SyncCurrentItem(bool added, int index)
         {
-            if (ary.FeatureFlags.atbg(3760))
+            if (Config2.FeatureFlags.atbg(3760))
                 return;
 
             RowCollection headers = this.owner.Headers();
@@ -608,13 +608,13 @@ namespace Rows
         /// </summary>
         internal void ReleaseItem(Sessions.TreeItem item)
         {
-            if (ary.FeatureFlags.atbg(3764))
+            if (Config2.FeatureFlags.atbg(3764))
             {
                 cav.SeriesDefinition tables = this.owner.Tables;
                 switch (item.Kind)
                 {
                     case awt.AxisKind.None:
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(131054));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(131054));
                     case awt.AxisKind.Row:
                         tables.oqm.RemoveItem(item);
                         break;
@@ -636,7 +636,7 @@ namespace Rows
                         item.org.IsLocked(false);
                         break;
                     default:
-                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, ary.FeatureFlags.atbh(131146));
+                        throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(131146));
                 }
             }
         }

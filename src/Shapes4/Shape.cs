@@ -80,7 +80,7 @@ namespace Shapes4
         /// </summary>
         internal void CopyFrom(Shapes4.Shape other)
         {
-            if (ary.FeatureFlags.atbg(14432))
+            if (Config2.FeatureFlags.atbg(14432))
             {
                 return;
             }

@@ -38,7 +38,7 @@ namespace Shapes5
 			float fi = 0;
 			float fd = 0;
 			float tang = 0;
-			if (ary.FeatureFlags.atbg(12060)) return list;
+			if (Config2.FeatureFlags.atbg(12060)) return list;
 			list = new GraphicsPath();
 			fi = 0;
 			fd = 0;

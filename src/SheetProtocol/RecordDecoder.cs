@@ -333,7 +333,7 @@ namespace SheetProtocol
 				int id = BitConverter.ToInt16(payload, 0);
 				if (id != 233 && id != 60)
 				{
-					throw new IOException(ary.FeatureFlags.atbh(564944));
+					throw new IOException(Config2.FeatureFlags.atbh(564944));
 				}
 				pictures.Add(payload);
 				remaining -= payload.Length - 4;
@@ -491,7 +491,7 @@ namespace SheetProtocol
 						{
 							if (tokenKind == (rx.FormulaTokenKind)6)
 							{
-								values.Add(ary.FeatureFlags.atbh(564982));
+								values.Add(Config2.FeatureFlags.atbh(564982));
 							}
 							else
 							{
@@ -584,21 +584,21 @@ namespace SheetProtocol
 			switch (code)
 			{
 			case 0:
-				return ary.FeatureFlags.atbh(565024);
+				return Config2.FeatureFlags.atbh(565024);
 			case 7:
-				return ary.FeatureFlags.atbh(565006);
+				return Config2.FeatureFlags.atbh(565006);
 			case 15:
-				return ary.FeatureFlags.atbh(564988);
+				return Config2.FeatureFlags.atbh(564988);
 			case 23:
-				return ary.FeatureFlags.atbh(565056);
+				return Config2.FeatureFlags.atbh(565056);
 			case 29:
-				return ary.FeatureFlags.atbh(565040);
+				return Config2.FeatureFlags.atbh(565040);
 			case 36:
-				return ary.FeatureFlags.atbh(565094);
+				return Config2.FeatureFlags.atbh(565094);
 			case 42:
-				return ary.FeatureFlags.atbh(565082);
+				return Config2.FeatureFlags.atbh(565082);
 			default:
-				return ary.FeatureFlags.atbh(565070);
+				return Config2.FeatureFlags.atbh(565070);
 			}
 		}
 
@@ -655,7 +655,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565108));
+					throw new IOException(Config2.FeatureFlags.atbh(565108));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -705,7 +705,7 @@ namespace SheetProtocol
 					ushort inner = recordId;
 					if (inner == 10 || inner == 574)
 					{
-						throw new IOException(ary.FeatureFlags.atbh(565146));
+						throw new IOException(Config2.FeatureFlags.atbh(565146));
 					}
 					if (inner == 4192)
 					{
@@ -1059,7 +1059,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565184));
+					throw new IOException(Config2.FeatureFlags.atbh(565184));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -1139,7 +1139,7 @@ namespace SheetProtocol
 					{
 					case 10:
 					case 574:
-						throw new IOException(ary.FeatureFlags.atbh(565222));
+						throw new IOException(Config2.FeatureFlags.atbh(565222));
 					case 4109:
 						style.rvs(ReadSeriesText());
 						break;
@@ -1512,7 +1512,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565260));
+					throw new IOException(Config2.FeatureFlags.atbh(565260));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -1562,7 +1562,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565298));
+					throw new IOException(Config2.FeatureFlags.atbh(565298));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -1648,7 +1648,7 @@ namespace SheetProtocol
 			recordId = reader.ReadUInt16(idBuffer);
 			if (recordId != 4103)
 			{
-				throw new IOException(ary.FeatureFlags.atbh(565336));
+				throw new IOException(Config2.FeatureFlags.atbh(565336));
 			}
 			ReadLineFormat(format);
 		}
@@ -1902,7 +1902,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565374));
+					throw new IOException(Config2.FeatureFlags.atbh(565374));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -1969,7 +1969,7 @@ namespace SheetProtocol
 			ushort id = reader.ReadUInt16(idBuffer);
 			if (id != 4146)
 			{
-				throw new IOException(ary.FeatureFlags.atbh(565412));
+				throw new IOException(Config2.FeatureFlags.atbh(565412));
 			}
 			ReadFrame(chart.rhh());
 		}
@@ -2049,7 +2049,7 @@ namespace SheetProtocol
 			ushort next = reader.ReadUInt16(idBuffer);
 			if (next != 4103)
 			{
-				throw new IOException(ary.FeatureFlags.atbh(565450));
+				throw new IOException(Config2.FeatureFlags.atbh(565450));
 			}
 			switch (lineKind)
 			{
@@ -2084,7 +2084,7 @@ namespace SheetProtocol
 				next = reader.ReadUInt16(idBuffer);
 				if (next != 4106)
 				{
-					throw new IOException(ary.FeatureFlags.atbh(565526));
+					throw new IOException(Config2.FeatureFlags.atbh(565526));
 				}
 				chw.AxisLabelStyle wall = axis.AxisType() == (bvf.AxisType)1 ? chart.method_27() : chart.method_34();
 				ReadAreaFormat(wall);
@@ -2097,7 +2097,7 @@ namespace SheetProtocol
 				ReadContinuedPicture(wall);
 				return;
 			default:
-				throw new IOException(ary.FeatureFlags.atbh(565488));
+				throw new IOException(Config2.FeatureFlags.atbh(565488));
 			}
 		}
 
@@ -2306,7 +2306,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565564));
+					throw new IOException(Config2.FeatureFlags.atbh(565564));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -2416,7 +2416,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565602));
+					throw new IOException(Config2.FeatureFlags.atbh(565602));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -2705,7 +2705,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565640));
+					throw new IOException(Config2.FeatureFlags.atbh(565640));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -2755,7 +2755,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565678));
+					throw new IOException(Config2.FeatureFlags.atbh(565678));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -2795,7 +2795,7 @@ namespace SheetProtocol
 			record = (App.Pending.PendingRecord)pendingRecords[parentIndex];
 			if (record.tag != 0)
 			{
-				throw new bap.FormulaException((hn.ErrorCode)6, ary.FeatureFlags.atbh(565716));
+				throw new bap.FormulaException((hn.ErrorCode)6, Config2.FeatureFlags.atbh(565716));
 			}
 			ae.Cell parent = (ae.Cell)record.payload;
 			recordId = reader.ReadUInt16(idBuffer);
@@ -3118,7 +3118,7 @@ namespace SheetProtocol
 					break;
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565806));
+					throw new IOException(Config2.FeatureFlags.atbh(565806));
 				default:
 					payloadLength = reader.ReadUInt16(idBuffer);
 					reader.SeekRelative(payloadLength);
@@ -3670,7 +3670,7 @@ namespace SheetProtocol
 				{
 				case 10:
 				case 574:
-					throw new IOException(ary.FeatureFlags.atbh(565844));
+					throw new IOException(Config2.FeatureFlags.atbh(565844));
 				case 4147:
 					SkipBegin();
 					depth++;

@@ -54,8 +54,8 @@ namespace Spreadsheet
 		/// </summary>
 		internal DataTable2(App.Entries.EntryList2 @as, int bg, Spreadsheet3.Sheet by)
 		{
-			RowName = ary.FeatureFlags.atbh(90974);
-			ColumnName = ary.FeatureFlags.atbh(90990);
+			RowName = Config2.FeatureFlags.atbh(90974);
+			ColumnName = Config2.FeatureFlags.atbh(90990);
 			Marker = 2730;
 			Host = @as;
 			Row = bg;
@@ -69,8 +69,8 @@ namespace Spreadsheet
 
 		internal DataTable2(App.Entries.EntryList2 @as)
 		{
-			RowName = ary.FeatureFlags.atbh(90996);
-			ColumnName = ary.FeatureFlags.atbh(91012);
+			RowName = Config2.FeatureFlags.atbh(90996);
+			ColumnName = Config2.FeatureFlags.atbh(91012);
 			Marker = 2730;
 			Host = @as;
 			Timestamp = new DateTime();
@@ -79,7 +79,7 @@ namespace Spreadsheet
 
 		internal void CopyFrom(DataTable2 @as)
 		{
-			if (ary.FeatureFlags.atbg(2400))
+			if (Config2.FeatureFlags.atbg(2400))
 			{
 				if (@as.SavedRecords != null)
 				{
@@ -94,15 +94,15 @@ namespace Spreadsheet
 					if (Host.Owner.method_10() == null)
 						Host.Owner.method_11(new Archive2.CompoundFile2(afe.Workbook2.lbg));
 
-					Folders.Folder by = Host.Owner.method_10().Root.GetFolder(ary.FeatureFlags.atbh(91018));
+					Folders.Folder by = Host.Owner.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(91018));
 					if (by == null)
 					{
-						by = new Folders.Folder(new Guid(ary.FeatureFlags.atbh(91042)));
-						Host.Owner.method_10().Root.AddFolder(ary.FeatureFlags.atbh(91118), by);
+						by = new Folders.Folder(new Guid(Config2.FeatureFlags.atbh(91042)));
+						Host.Owner.method_10().Root.AddFolder(Config2.FeatureFlags.atbh(91118), by);
 					}
 
 					string @do = Formatting2.InvariantFormat.FormatIntWide(Row);
-					MemoryStream ie = @as.Host.Owner.method_10().Root.GetFolder(ary.FeatureFlags.atbh(91142)).GetStream(Formatting2.InvariantFormat.FormatIntWide(@as.Row));
+					MemoryStream ie = @as.Host.Owner.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(91142)).GetStream(Formatting2.InvariantFormat.FormatIntWide(@as.Row));
 					if (ie != null)
 						by.SetStream(@do, ie);
 				}
@@ -154,7 +154,7 @@ namespace Spreadsheet
 								break;
 
 							default:
-								throw new ArgumentException(ary.FeatureFlags.atbh(91166));
+								throw new ArgumentException(Config2.FeatureFlags.atbh(91166));
 						}
 					}
 
@@ -171,7 +171,7 @@ namespace Spreadsheet
 
 		internal int FindHeader(string @as)
 		{
-			if (!ary.FeatureFlags.atbg(2404))
+			if (!Config2.FeatureFlags.atbg(2404))
 			{
 				ArrayList bg = Headers;
 				string by = @as.ToUpper();
@@ -218,7 +218,7 @@ namespace Spreadsheet
 
 		internal void AddHeader(string @as, string bg)
 		{
-			if (ary.FeatureFlags.atbg(2408))
+			if (Config2.FeatureFlags.atbg(2408))
 			{
 				for (int by = 0; by < Headers.Count; by++)
 				{
@@ -226,7 +226,7 @@ namespace Spreadsheet
 					// Duplicate detection here is an exact, case-sensitive comparison, unlike
 					// FindHeader.
 					if (@do.mqt != null && @do.mqt == @as)
-						throw new bap.FormulaException(hn.ErrorCode.DuplicateName, ary.FeatureFlags.atbh(91240));
+						throw new bap.FormulaException(hn.ErrorCode.DuplicateName, Config2.FeatureFlags.atbh(91240));
 				}
 
 				// The field is a new calculated field
@@ -274,7 +274,7 @@ namespace Spreadsheet
 
 		internal void RefreshHeaderTypes(int @as)
 		{
-			if (!ary.FeatureFlags.atbg(2412))
+			if (!Config2.FeatureFlags.atbg(2412))
 			{
 				zj.CellData bg = (zj.CellData)Headers[@as];
 
@@ -297,7 +297,7 @@ namespace Spreadsheet
 
 		internal tp.ColumnDescriptor CreateInputCell(string @as)
 		{
-			if (!ary.FeatureFlags.atbg(2416))
+			if (!Config2.FeatureFlags.atbg(2416))
 			{
 				tp.ColumnDescriptor bg = new tp.ColumnDescriptor(this, Sheet, @as);
 				object[] by = ResolveReference(Host.Owner, @as);
@@ -315,7 +315,7 @@ namespace Spreadsheet
 					// Get a local copy of the defined name, it will appear to have become defined within the worksheet that it refers to
 					bg.miu = ((App.Records2.PokemonRecord)@do).GetLocationRecord();
 					if (bg.miu == null)
-						throw new ArgumentException(ary.FeatureFlags.atbh(91400));
+						throw new ArgumentException(Config2.FeatureFlags.atbh(91400));
 					ie = bg.miu.Worksheet();
 					bg.miu.SetNameInternal(((App.Records2.PokemonRecord)@do).GetSpeciesNameRaw());
 				}
@@ -346,7 +346,7 @@ namespace Spreadsheet
 					// Height is RowEnd - RowStart + 1, so rows 2 to 5 give 4.
 					bg.miu = ie.SheetData().CreateRange(@in.RowStart, @in.ColumnStart, @in.RowEnd - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1);
 					if (bg.miu == null)
-						throw new ArgumentException(ary.FeatureFlags.atbh(91466));
+						throw new ArgumentException(Config2.FeatureFlags.atbh(91466));
 					ie = bg.miu.Worksheet();
 					if (by.Length > 2)
 						bg.miu.SetNameInternal(@as);
@@ -357,7 +357,7 @@ namespace Spreadsheet
 				{
 					// It is a range structure
 					if (ie == null)
-						throw new ArgumentException(ary.FeatureFlags.atbh(91520));
+						throw new ArgumentException(Config2.FeatureFlags.atbh(91520));
 					Geometry3.Extent @is = (Geometry3.Extent)@do;
 					bg.miu = ie.SheetData().CreateRange(@is.RowStart, @is.ColumnStart, @is.RowEnd - @is.RowStart + 1, @is.ColumnEnd - @is.ColumnStart + 1);
 				}
@@ -370,7 +370,7 @@ namespace Spreadsheet
 
 		internal void AdjustRangesForInsert(int @as, int bg, Spreadsheet3.Sheet by)
 		{
-			if (!ary.FeatureFlags.atbg(2420))
+			if (!Config2.FeatureFlags.atbg(2420))
 			{
 				if (InputCells != null)
 				{
@@ -411,7 +411,7 @@ namespace Spreadsheet
 
 		internal void AdjustRangesForMove(int @as, int bg, Spreadsheet3.Sheet by)
 		{
-			if (!ary.FeatureFlags.atbg(2424))
+			if (!Config2.FeatureFlags.atbg(2424))
 			{
 				if (InputCells != null)
 				{
@@ -463,7 +463,7 @@ namespace Spreadsheet
 			string ie = @do.mqt;
 			string @if = "";
 			if (ie == null)
-				@if = ary.FeatureFlags.atbh(91586);
+				@if = Config2.FeatureFlags.atbh(91586);
 			else
 				@if = ie;
 			if (App.Formulas3.FormulaHelpers.ContainsFormulaOperator(@if))
@@ -503,7 +503,7 @@ namespace Spreadsheet
 
 		internal void SetOneVariableInput(string @as)
 		{
-			if (!ary.FeatureFlags.atbg(2428))
+			if (!Config2.FeatureFlags.atbg(2428))
 			{
 				tp.ColumnDescriptor bg = CreateInputCell(@as);
 					
@@ -530,7 +530,7 @@ namespace Spreadsheet
 
 		internal void SetTwoVariableInput(string @as)
 		{
-			if (!ary.FeatureFlags.atbg(2432))
+			if (!Config2.FeatureFlags.atbg(2432))
 			{
 				tp.ColumnDescriptor bg = CreateInputCell(@as);
 
@@ -689,7 +689,7 @@ namespace Spreadsheet
 
 		private void LoadInputTables(Holders.RouteTable @as)
 		{
-			if (ary.FeatureFlags.atbg(2436))
+			if (Config2.FeatureFlags.atbg(2436))
 			{
 				if (@as != null && @as.GetStringRows() != null && @as.GetIntRows() != null)
 				{
@@ -716,7 +716,7 @@ namespace Spreadsheet
 
 					// Field to Unique string mappings
 					if (@as.GetIntRows().Count != bg)
-						throw new ArgumentException(ary.FeatureFlags.atbh(91604));
+						throw new ArgumentException(Config2.FeatureFlags.atbh(91604));
 
 					InputIndexes = new int[bg][];
 					for (int on = 0; on < @as.GetIntRows().Count; on++)
@@ -740,7 +740,7 @@ namespace Spreadsheet
 
 		private void BuildSharedItems(int @as, zj.CellData bg)
 		{
-			if (ary.FeatureFlags.atbg(2440))
+			if (Config2.FeatureFlags.atbg(2440))
 			{
 				// Compute fields
 				bool by = true;
@@ -798,7 +798,7 @@ namespace Spreadsheet
 
 		internal static object ConvertValue(object @as, zj.CellData bg, out bool by)
 		{
-			if (!ary.FeatureFlags.atbg(2444))
+			if (!Config2.FeatureFlags.atbg(2444))
 			{
 				by = false;
 				if (@as == null)
@@ -868,7 +868,7 @@ namespace Spreadsheet
 
 		internal void BuildFromInputs(string[] @as)
 		{
-			if (ary.FeatureFlags.atbg(2448))
+			if (Config2.FeatureFlags.atbg(2448))
 			{
 				if (TwoDimensional)
 				{
@@ -879,7 +879,7 @@ namespace Spreadsheet
 					InputIndexes = new int[bg][];
 					for (int @do = 0; @do < bg; @do++)
 					{
-						by[@do] = ary.FeatureFlags.atbh(91746) + (@do + 1);
+						by[@do] = Config2.FeatureFlags.atbh(91746) + (@do + 1);
 						InputIndexes[@do] = new int[] {@do};
 					}
 					InputValues = new string[1][];
@@ -892,18 +892,18 @@ namespace Spreadsheet
 				CellCount = Columns = 3 + @if;
 				Headers = new ArrayList(Columns);
 
-				zj.CellData @is = new zj.CellData(this, ary.FeatureFlags.atbh(91758), true);
+				zj.CellData @is = new zj.CellData(this, Config2.FeatureFlags.atbh(91758), true);
 				Headers.Add(@is);
-				zj.CellData on = new zj.CellData(this, ary.FeatureFlags.atbh(91768), true);
+				zj.CellData on = new zj.CellData(this, Config2.FeatureFlags.atbh(91768), true);
 				Headers.Add(on);
-				zj.CellData @or = new zj.CellData(this, ary.FeatureFlags.atbh(91784), false);
+				zj.CellData @or = new zj.CellData(this, Config2.FeatureFlags.atbh(91784), false);
 				Headers.Add(@or);
 
 				if (InputValues != null)
 				{
 					for (int qq = 0; qq < InputValues.Length; qq++)
 					{
-						Headers.Add(new zj.CellData(this, ary.FeatureFlags.atbh(91798) + (qq + 1), true));
+						Headers.Add(new zj.CellData(this, Config2.FeatureFlags.atbh(91798) + (qq + 1), true));
 						// add the index mapping for shared items per field
 						BuildSharedItems(qq, (zj.CellData)Headers[3 + qq]);
 					}
@@ -1115,7 +1115,7 @@ namespace Spreadsheet
 					break;
 
 				default:
-					throw new ArgumentException(ary.FeatureFlags.atbh(91810));
+					throw new ArgumentException(Config2.FeatureFlags.atbh(91810));
 			}
 
 			return @as;
@@ -1125,7 +1125,7 @@ namespace Spreadsheet
 		{
 			// This object has been read from a file - write it's records
 			// accordingly
-			if (!ary.FeatureFlags.atbg(2452))
+			if (!Config2.FeatureFlags.atbg(2452))
 			{
 				// A cache read from a file writes its original records unchanged.
 				if (SavedRecords != null)
@@ -1156,7 +1156,7 @@ namespace Spreadsheet
 
 		internal byte[] ToBytes()
 		{
-			if (!ary.FeatureFlags.atbg(2456))
+			if (!Config2.FeatureFlags.atbg(2456))
 			{
 				// Returns null for a worksheet cache without input cells, and WriteRecord then
 				// writes no header.
@@ -1187,7 +1187,7 @@ namespace Spreadsheet
 
 					default:
 						// Error (should never happen)
-						throw new ArgumentException(ary.FeatureFlags.atbh(91884));
+						throw new ArgumentException(Config2.FeatureFlags.atbh(91884));
 				}
 				return @as;
 			}
@@ -1197,7 +1197,7 @@ namespace Spreadsheet
 		internal void WriteRecords(MemoryStream @as)
 		{
 			// Write the FI's and possibly data cache records to the stream
-			if (!ary.FeatureFlags.atbg(2460))
+			if (!Config2.FeatureFlags.atbg(2460))
 			{
 				BinaryIo.ByteStreamWriter bg = new BinaryIo.ByteStreamWriter(@as);
 
@@ -1295,7 +1295,7 @@ namespace Spreadsheet
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int ComputeBodySize()
 		{
-			if (!ary.FeatureFlags.atbg(2464))
+			if (!Config2.FeatureFlags.atbg(2464))
 			{
 				// Must stay in step with WriteCells: 10 for the header block, per source its mja
 				// size, per index record 4 plus 2 per index (4 alone when there are no indexes),
@@ -1357,7 +1357,7 @@ namespace Spreadsheet
 
 		internal int WriteCells(byte[] @as, int bg)
 		{
-			if (!ary.FeatureFlags.atbg(2468))
+			if (!Config2.FeatureFlags.atbg(2468))
 			{
 				int by = bg;
 
@@ -1379,7 +1379,7 @@ namespace Spreadsheet
 		internal int WriteHeaderBlock(byte[] @as, int bg)
 		{
 			short by = 0;
-			if (!ary.FeatureFlags.atbg(2472))
+			if (!Config2.FeatureFlags.atbg(2472))
 			{
 				by = (short)(InputValues.Length | (TwoDimensional ? 0x8000 : 0));
 				@as[bg++] = 0xD0;
@@ -1398,7 +1398,7 @@ namespace Spreadsheet
 
 		internal int WriteIndexBlock(byte[] @as, int bg)
 		{
-			if (!ary.FeatureFlags.atbg(2476))
+			if (!Config2.FeatureFlags.atbg(2476))
 			{
 				int by = bg;
 
@@ -1440,7 +1440,7 @@ namespace Spreadsheet
 
 		internal int WriteLabelBlock(byte[] @as, int bg)
 		{
-			if (!ary.FeatureFlags.atbg(2480))
+			if (!Config2.FeatureFlags.atbg(2480))
 			{
 				int by = bg;
 
@@ -1492,7 +1492,7 @@ namespace Spreadsheet
 
 		internal static object[] ResolveReference(afe.Workbook2 @as, string bg)
 		{
-			if (!ary.FeatureFlags.atbg(2484))
+			if (!Config2.FeatureFlags.atbg(2484))
 			{
 				string[] by = App.Spreadsheet.WorkbookUtilities.SplitSheetReference(bg);
 				string @do = by[0];
@@ -1523,12 +1523,12 @@ namespace Spreadsheet
 							bsg.ActionKey cut = @add.EnsureOutline().vyn(@and);
 							// Only references containing ':' that end in the given suffix and are
 							// at least as long as the entry's name are considered.
-							if (ie.Length < cut.wbn().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(ary.FeatureFlags.atbh(91958)))
+							if (ie.Length < cut.wbn().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(Config2.FeatureFlags.atbh(91958)))
 								continue;
 
 							// The rewrite of ie persists for later entries and for the final
 							// fallback resolution.
-							ie = ie.Replace(ary.FeatureFlags.atbh(91964), ary.FeatureFlags.atbh(91972)).Replace(ary.FeatureFlags.atbh(91978), ary.FeatureFlags.atbh(91986));					
+							ie = ie.Replace(Config2.FeatureFlags.atbh(91964), Config2.FeatureFlags.atbh(91972)).Replace(Config2.FeatureFlags.atbh(91978), Config2.FeatureFlags.atbh(91986));					
 							string @for = ie.Substring(0, cut.wbn().Length);
 							if (@for == cut.wbn())
 							{
@@ -1561,7 +1561,7 @@ namespace Spreadsheet
 				// unresolved reference throws.
 				@in = App.Spreadsheet.WorkbookUtilities.ResolveReference(@as, @if == null ? -1 : @if.SheetIndex(), ie.ToCharArray());
 				if (@in == null)
-					throw new ArgumentException(ary.FeatureFlags.atbh(91992));
+					throw new ArgumentException(Config2.FeatureFlags.atbh(91992));
 
 				@is[0] = @in;
 				@is[1] = @if;

@@ -31,7 +31,7 @@ namespace Spreadsheet4
             this.offset = -1;
             this.formula = new Spreadsheet2.Range2(sheet, this);
 
-            this.formula.SetAddressText(ary.FeatureFlags.atbh(131236));
+            this.formula.SetAddressText(Config2.FeatureFlags.atbh(131236));
         }
         #endregion
 
@@ -121,7 +121,7 @@ namespace Spreadsheet4
         [SpecialName]
         public void Comment(string value)
         {
-            if (ary.FeatureFlags.atbg(3788))
+            if (Config2.FeatureFlags.atbg(3788))
                 return;
 
             Spreadsheet2.Range2 range = this.Formula();

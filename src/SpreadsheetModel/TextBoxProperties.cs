@@ -105,7 +105,7 @@ namespace SpreadsheetModel
                     // Any exception from the encode or name-lookup steps ends up here, not only a
                     // failed encode.
                     this._formulaBytes = this.GetWorkbook().GetFormulaService().EvaluateToBytes(
-                                    ary.FeatureFlags.GetString(249140) + value, 0, 0, ayp.ArgumentClass.None, cet.BorderStyle2.None, false, false);
+                                    Config2.FeatureFlags.GetString(249140) + value, 0, 0, ayp.ArgumentClass.None, cet.BorderStyle2.None, false, false);
                 }
                 // Returning here stops the clearing assignment below from running when the text is
                 // non-empty.
@@ -211,7 +211,7 @@ namespace SpreadsheetModel
             }
             else
             {
-                throw new ArgumentException(ary.FeatureFlags.GetString(249146));
+                throw new ArgumentException(Config2.FeatureFlags.GetString(249146));
             }
 
             // Single selection: any earlier entries are removed.
@@ -281,7 +281,7 @@ namespace SpreadsheetModel
             }
             else
             {
-                throw new ArgumentException(ary.FeatureFlags.GetString(249196));
+                throw new ArgumentException(Config2.FeatureFlags.GetString(249196));
             }
         }
 
@@ -709,7 +709,7 @@ namespace Shapes2
                 if (this._owner != null
                     && this._owner.GetKind() == bwq.ItemKind.Comment)
                 {
-                    this._fontStyle.ApplyFontNameWithUnderline(ary.FeatureFlags.GetString(249246), fv.Alignment.Normal);
+                    this._fontStyle.ApplyFontNameWithUnderline(Config2.FeatureFlags.GetString(249246), fv.Alignment.Normal);
                     this._fontStyle.SetWholeFontSize(8);
                     this._fontStyle.SetBold(true);
                 }

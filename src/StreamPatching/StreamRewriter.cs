@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using App.Spreadsheet;
-using ary;
+using Config2;
 using Checksums2;
 using ln;
 using Network.Encryption;

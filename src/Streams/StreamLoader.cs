@@ -16,7 +16,7 @@ namespace Streams
             // support Length.
             if (length > 2147483647L)
             {
-                throw new bap.FormulaException(hn.ErrorCode.FileTooLarge, ary.FeatureFlags.GetString(365254));
+                throw new bap.FormulaException(hn.ErrorCode.FileTooLarge, Config2.FeatureFlags.GetString(365254));
             }
             int capacity = checked((int)length);
             Buffer = new MemoryStream(capacity);

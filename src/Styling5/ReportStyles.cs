@@ -3,7 +3,7 @@ namespace Styling5
     using afe;
     using ahc;
     using ajs;
-    using ary;
+    using Config2;
     using atl;
     using aui;
     using bfz;

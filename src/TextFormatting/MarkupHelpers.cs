@@ -6,7 +6,7 @@ namespace TextFormatting
   using aem;
   using afe;
   using ajs;
-  using ary;
+  using Config2;
   using atl;
   using aui;
   using bk;

@@ -1,7 +1,7 @@
 namespace TextMeasuring
 {
     using agw;
-    using ary;
+    using Config2;
     using App.Formatting2;
     using em;
     using Formatting3;

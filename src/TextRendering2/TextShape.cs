@@ -14,7 +14,7 @@ namespace TextRendering2
 		internal override void Draw()
 		{
 			// Nothing is drawn unless this flag check passes.
-			if (!ary.FeatureFlags.atbg(12064)) return;
+			if (!Config2.FeatureFlags.atbg(12064)) return;
 
 			//get the graphics - we'll need it.
 			adl.RenderContext g = GraphicsCanvas;

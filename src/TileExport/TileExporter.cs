@@ -81,7 +81,7 @@ namespace TileExport
                         case bwq.ItemKind.Diagram:
                         {
                             Diagrams.DiagramShape shape = (Diagrams.DiagramShape)item;
-                            fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(607848), this.sheet.Name(), ary.FeatureFlags.atbh(607862), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(607868), this.GetExtension(options.GetImageFormat()) });
+                            fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607848), this.sheet.Name(), Config2.FeatureFlags.atbh(607862), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607868), this.GetExtension(options.GetImageFormat()) });
                             // Encoding happens before basePath is prepended, so only the generated
                             // name is form-encoded.
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
@@ -123,7 +123,7 @@ namespace TileExport
                             {
                                 continue;
                             }
-                            fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(607874), this.sheet.Name(), ary.FeatureFlags.atbh(607888), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(607894), this.GetExtension(options.GetImageFormat()) });
+                            fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607874), this.sheet.Name(), Config2.FeatureFlags.atbh(607888), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607894), this.GetExtension(options.GetImageFormat()) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
                             if (writer.method_1() == bp.OutputKind.Html)
                             {
@@ -149,7 +149,7 @@ namespace TileExport
                                 exportOptions.yxs(options.GetImageFormat());
                                 chart.rjy(stream, exportOptions);
                                 byte[] data = stream.ToArray();
-                                writer.method_3().Add(keyPrefix + basePath.Replace(ary.FeatureFlags.atbh(607900), ary.FeatureFlags.atbh(607906)) + fileName, data);
+                                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607900), Config2.FeatureFlags.atbh(607906)) + fileName, data);
                             }
                             fileName = basePath + fileName;
                             break;
@@ -172,7 +172,7 @@ namespace TileExport
                             }
                             // Images always use JPEG, whatever format the options ask for. This
                             // name takes no extension from GetExtension.
-                            fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(607912), this.sheet.Name(), ary.FeatureFlags.atbh(607926), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(607932) });
+                            fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607912), this.sheet.Name(), Config2.FeatureFlags.atbh(607926), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607932) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
                             if (writer.method_1() == bp.OutputKind.Html)
                             {
@@ -191,7 +191,7 @@ namespace TileExport
                                 exportOptions.yxs(ImageFormat.Jpeg);
                                 item.kzg(stream, exportOptions);
                                 byte[] data = stream.ToArray();
-                                writer.method_3().Add(keyPrefix + basePath.Replace(ary.FeatureFlags.atbh(607944), ary.FeatureFlags.atbh(607950)) + fileName, data);
+                                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607944), Config2.FeatureFlags.atbh(607950)) + fileName, data);
                             }
                             fileName = basePath + fileName;
                             break;
@@ -199,7 +199,7 @@ namespace TileExport
                         case bwq.ItemKind.Control:
                         {
                             Gadgets.ImageControl control = (Gadgets.ImageControl)item;
-                            fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(607956), this.sheet.Name(), ary.FeatureFlags.atbh(607986), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(607992), this.GetExtension(options.GetImageFormat()) });
+                            fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607956), this.sheet.Name(), Config2.FeatureFlags.atbh(607986), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607992), this.GetExtension(options.GetImageFormat()) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
                             this.SaveShapeImage(writer, control, options, basePath, keyPrefix, fileName);
                             fileName = basePath + fileName;
@@ -251,7 +251,7 @@ namespace TileExport
                         case bwq.ItemKind.Equation:
                         {
                             Formulas4.FormulaCell formula = (Formulas4.FormulaCell)item;
-                            fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(607998), this.sheet.Name(), ary.FeatureFlags.atbh(608026), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(608032), this.GetExtension(options.GetImageFormat()) });
+                            fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607998), this.sheet.Name(), Config2.FeatureFlags.atbh(608026), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(608032), this.GetExtension(options.GetImageFormat()) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
                             this.SaveShapeImage(writer, formula, options, basePath, keyPrefix, fileName);
                             fileName = basePath + fileName;
@@ -310,7 +310,7 @@ namespace TileExport
             exportOptions.yxs(options.GetImageFormat());
             shape.kzg(stream, exportOptions);
             byte[] data = stream.ToArray();
-            writer.method_3().Add(keyPrefix + basePath.Replace(ary.FeatureFlags.atbh(608038), ary.FeatureFlags.atbh(608044)) + fileName, data);
+            writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608038), Config2.FeatureFlags.atbh(608044)) + fileName, data);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace TileExport
         {
             boh.ExportOptions renderOptions = new boh.ExportOptions();
             renderOptions.yxs(ImageFormat.Png);
-            string fileName = string.Concat(new string[] { ary.FeatureFlags.atbh(608050), this.sheet.Name(), ary.FeatureFlags.atbh(608070), Converters2.EnumTextMapper.FormatInt(index), ary.FeatureFlags.atbh(608076) });
+            string fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(608050), this.sheet.Name(), Config2.FeatureFlags.atbh(608070), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(608076) });
             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
             Bitmap bitmap;
             try
@@ -356,7 +356,7 @@ namespace TileExport
                 exportOptions.yxs(ImageFormat.Png);
                 shape.kzg(stream, exportOptions);
                 byte[] data = stream.ToArray();
-                writer.method_3().Add(keyPrefix + basePath.Replace(ary.FeatureFlags.atbh(608088), ary.FeatureFlags.atbh(608094)) + fileName, data);
+                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608088), Config2.FeatureFlags.atbh(608094)) + fileName, data);
             }
             return fileName;
         }

@@ -10,7 +10,7 @@ using App.Recoding;
 using App.Spreadsheet;
 using App.Spreadsheet3;
 using App.Transcoding;
-using ary;
+using Config2;
 using bap;
 using ble;
 using boh;

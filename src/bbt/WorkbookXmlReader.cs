@@ -3,7 +3,7 @@ using System.Xml;
 using App.Data;
 using App.Protocol;
 using App.Spreadsheet3;
-using ary;
+using Config2;
 using bap;
 using btw;
 using bvo;

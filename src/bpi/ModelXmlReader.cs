@@ -2,7 +2,7 @@ using System.Xml;
 using afe;
 using App.Protocol;
 using App.Records2;
-using ary;
+using Config2;
 using bap;
 using Converters2;
 using fs;

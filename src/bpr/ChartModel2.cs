@@ -185,7 +185,7 @@ namespace bpr
 		/// </summary>
 		internal void UpdateRefersToInSeries()
 		{
-			if( ary.FeatureFlags.atbg(4764))
+			if( Config2.FeatureFlags.atbg(4764))
 			{
 				// A chart with a title only refreshes the title in this pass; series references
 				// are left untouched.
@@ -216,7 +216,7 @@ namespace bpr
 		/// <param name="categoryValues"></param>
 		private void updateRefersToInCategoryValues(wt.ControlEntry categoryValues)
 		{
-			if( ary.FeatureFlags.atbg(4768))
+			if( Config2.FeatureFlags.atbg(4768))
 			{
 				bool hasFunctionChange = false;
 				
@@ -233,7 +233,7 @@ namespace bpr
 						// acda flag is set.
 						if(!this.IsOnSheetChart || element1.acda)
 						{
-							string text2 = ary.FeatureFlags.atbh(171130);
+							string text2 = Config2.FeatureFlags.atbh(171130);
 							if ((element1.acdd == bk.CellKind.Text) || (element1.acdd == bk.CellKind.Number) || 
 								(element1.acdd == bk.CellKind.None))
 							{
@@ -246,7 +246,7 @@ namespace bpr
 							else
 							{
 
-								builder.Append(ary.FeatureFlags.atbh(171136) + text2);
+								builder.Append(Config2.FeatureFlags.atbh(171136) + text2);
 							}
 							flag1 = false;
 						}
@@ -277,7 +277,7 @@ namespace bpr
 		/// <param name="values"></param>
 		private void updateRefersToInValues(  bool hasOnlyNumber, wt.ControlEntry values)
 		{
-			if( ary.FeatureFlags.atbg(4772))
+			if( Config2.FeatureFlags.atbg(4772))
 				return;
 			int nRows = 1;
 
@@ -303,7 +303,7 @@ namespace bpr
 						}
 						else
 						{
-							builder.Append(ary.FeatureFlags.atbh(171142) + text2);
+							builder.Append(Config2.FeatureFlags.atbh(171142) + text2);
 						}
 						flag1 = false;
 					}
@@ -341,7 +341,7 @@ namespace bpr
 						}
 						else
 						{
-							builder2.Append(ary.FeatureFlags.atbh(171148) + text3);
+							builder2.Append(Config2.FeatureFlags.atbh(171148) + text3);
 						}
 					}
 				}
@@ -358,7 +358,7 @@ namespace bpr
 					}
 					else
 					{
-						builder.Append(ary.FeatureFlags.atbh(171154) + builder3.ToString());
+						builder.Append(Config2.FeatureFlags.atbh(171154) + builder3.ToString());
 					}
 				}
 			}
@@ -421,7 +421,7 @@ namespace bpr
 		/// </summary>
 		public void UpdateTitle()
 		{
-			if (ary.FeatureFlags.atbg(4776))
+			if (Config2.FeatureFlags.atbg(4776))
 			{
 				if( this.chartTitle != null && this.chartTitle != "")
 				{
@@ -546,7 +546,7 @@ namespace bpr
 
 		private void InitializeChartType()
 		{
-			if( ary.FeatureFlags.atbg(4792))
+			if( Config2.FeatureFlags.atbg(4792))
 				return;
 			if( this.sheet.Kind() == agc.ChunkKind.Chart)
 				this.chartFlags |= 4;
@@ -674,7 +674,7 @@ namespace bpr
 			get{return this.chartType;}
 			set
 			{
-				if(ary.FeatureFlags.atbg(4796))
+				if(Config2.FeatureFlags.atbg(4796))
 				{
 					// Setting the current type again is a no-op: groups and data labels keep their
 					// state.
@@ -694,7 +694,7 @@ namespace bpr
 							// volume-open-high-low-close.
 							if( this.seriesCells.Count != 3)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-									ary.FeatureFlags.atbh(171160));
+									Config2.FeatureFlags.atbh(171160));
 							for( int i = 0; i < 3; i++)
 							{
 								this.seriesCells.sis(i).atgb.rxd( false);
@@ -707,7 +707,7 @@ namespace bpr
 						case ckw.ActionCode.StockOpenHighLowClose:
 							if( this.seriesCells.Count != 4)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-									ary.FeatureFlags.atbh(171370));
+									Config2.FeatureFlags.atbh(171370));
 							for( int i = 0; i < 4; i++)
 							{
 								this.seriesCells.sis(i).atgb.rxd( false);
@@ -717,7 +717,7 @@ namespace bpr
 						case ckw.ActionCode.StockVolumeHighLowClose:
 							if( this.seriesCells.Count != 4)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-									ary.FeatureFlags.atbh(171608));
+									Config2.FeatureFlags.atbh(171608));
 							seriesCells.sis(0).method_29( this.chartGroups.szi(0));
 							for( int k = 1; k < 4; k++)
 							{
@@ -731,7 +731,7 @@ namespace bpr
 						case ckw.ActionCode.StockVolumeOpenHighLowClose:
 							if( this.seriesCells.Count != 5)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-									ary.FeatureFlags.atbh(171846));
+									Config2.FeatureFlags.atbh(171846));
 							seriesCells.sis(0).method_29( this.chartGroups.szi(0));
 							for( int j = 1; j < 5; j++)
 							{
@@ -928,9 +928,9 @@ namespace bpr
 		{
 			// When both captions match the given texts, exactly one of the two titles is retyped
 			// as Category, chosen by the x title's altText, before assignment.
-			if(xAxisTitle.captionText.ToLower() == ary.FeatureFlags.atbh(172112) && yAxisTitle.captionText.ToLower() == ary.FeatureFlags.atbh(172126))
+			if(xAxisTitle.captionText.ToLower() == Config2.FeatureFlags.atbh(172112) && yAxisTitle.captionText.ToLower() == Config2.FeatureFlags.atbh(172126))
 			{
-				if(xAxisTitle.altText == ary.FeatureFlags.atbh(172140) || xAxisTitle.altText == ary.FeatureFlags.atbh(172146))
+				if(xAxisTitle.altText == Config2.FeatureFlags.atbh(172140) || xAxisTitle.altText == Config2.FeatureFlags.atbh(172146))
 					xAxisTitle.AxisType = bvf.AxisType.Category;
 				else
 					yAxisTitle.AxisType = bvf.AxisType.Category;
@@ -1028,7 +1028,7 @@ namespace bpr
 				// The range is 0..360 inclusive and is stored on chart group 0 only, so
 				// chartGroups must already be built.
 				if( value < 0 || value > 360)
-					throw new System.ArgumentException(ary.FeatureFlags.atbh(172152));
+					throw new System.ArgumentException(Config2.FeatureFlags.atbh(172152));
 				this.chartGroups.szi(0).Angle = value;}
 		}
 	
@@ -1043,7 +1043,7 @@ namespace bpr
 			{
 				// The range is 0..500 inclusive, stored as group 0's Thickness.
 				if( value < 0 || value > 500)
-					throw new System.ArgumentException(ary.FeatureFlags.atbh(172244));
+					throw new System.ArgumentException(Config2.FeatureFlags.atbh(172244));
 				this.chartGroups.szi(0).Thickness = value;
 			}
 		}
@@ -1055,7 +1055,7 @@ namespace bpr
 			{
 				// The range is 0..500 inclusive.
 				if( value < 0 || value > 500)
-					throw new System.ArgumentException(ary.FeatureFlags.atbh(172326));
+					throw new System.ArgumentException(Config2.FeatureFlags.atbh(172326));
 				this.rotationAngle3D = value;
 			}
 		}
@@ -1098,7 +1098,7 @@ namespace bpr
 		#region NonPublicMethods
 		internal void CopyFrom(ChartModel2 sourceChart , Display2.DisplayState oCloner)
 		{
-			if(ary.FeatureFlags.atbg(4800))
+			if(Config2.FeatureFlags.atbg(4800))
 				return;
 			if( oCloner.Lookup == null)
 			{
@@ -1490,7 +1490,7 @@ namespace bpr
 				// The range is 5..500 inclusive.
 				if( value < 5 || value > 500)
 				throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-					ary.FeatureFlags.atbh(172408));
+					Config2.FeatureFlags.atbh(172408));
 				this.heightPercent = value;
 			}
 		}
@@ -1504,7 +1504,7 @@ namespace bpr
 			{
 				if(this.depth < 0 || this.depth > 100)
 					throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
-						ary.FeatureFlags.atbh(172502));
+						Config2.FeatureFlags.atbh(172502));
 				this.depth = value;
 			}
 		}
@@ -1683,7 +1683,7 @@ namespace bpr
 
 		internal void AddNewFormatOfSeriesCondition(App.Formatting2.CellFormat newFormat , ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4804))
+			if(Config2.FeatureFlags.atbg(4804))
 			{
 				Packets.Placement.PlacementInfo newFC = (Packets.Placement.PlacementInfo)newFormat.GetTag();
 				if( newFC == null)
@@ -1715,7 +1715,7 @@ namespace bpr
 			,  int siv,  ref bool seed)
 		{
 			int i;
-			if(ary.FeatureFlags.atbg(4808))
+			if(Config2.FeatureFlags.atbg(4808))
 				i = 1;
 			else
 			{
@@ -1748,7 +1748,7 @@ namespace bpr
 
 		internal void UpdateChartFormatListToChart( App.Formatting2.CellFormat newFormat , ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4812))
+			if(Config2.FeatureFlags.atbg(4812))
 				return;
 			// pendingFormats is non-null only inside UpdateChartFormats, so this method must only
 			// run from there.
@@ -1813,7 +1813,7 @@ namespace bpr
 		/// <param name="cpkList"></param>
 		internal void UpdateLegendFormat( ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4816))
+			if(Config2.FeatureFlags.atbg(4816))
 			{
 				// Nothing to do when the workbook uses the default kind and the legend has no own
 				// font.
@@ -1860,7 +1860,7 @@ namespace bpr
 
 		internal void UpdateChartFormatInSubElements( ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4820))
+			if(Config2.FeatureFlags.atbg(4820))
 			{
 			// Formats get indexes in the order they are visited here, so reordering these calls
 			// changes the source indexes assigned.
@@ -1914,7 +1914,7 @@ namespace bpr
 
 		internal void UpdateChartFormatInLabels( aq.AxisTitle labels, ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4824))
+			if(Config2.FeatureFlags.atbg(4824))
 				return;
 			if(labels!= null)
 			{
@@ -1967,7 +1967,7 @@ namespace bpr
 		internal void UpdateSwitchedAxisTitleInclusion( Charting.Axes.Axis axisTitleOne, 
 			Charting.Axes.Axis axisTitleTwo , ArrayList cpkList)
 		{
-			if(ary.FeatureFlags.atbg(4828))
+			if(Config2.FeatureFlags.atbg(4828))
 			{
 				// Only a Value axis with a nonzero tick label position and a visible axis line
 				// contributes its font.
@@ -1999,7 +1999,7 @@ namespace bpr
 
 		internal void AssignNewTokensToChart()
 		{
-			if(ary.FeatureFlags.atbg(4832))
+			if(Config2.FeatureFlags.atbg(4832))
 			{
 				Charting.Labels2.TickLabels asdControl = this.chartTitleAxis.TickLabelsInternal();
 				// Only number formats given as text and not linked to the source data are resolved
@@ -2084,7 +2084,7 @@ namespace bpr
 
 		internal void AddUnknownRecords()
 		{
-			if( ary.FeatureFlags.atbg(4836))
+			if( Config2.FeatureFlags.atbg(4836))
 				return;
 			// Both methods below touch the same fields in the same order; one encodes and the
 			// other decodes, so a field added to one belongs in the other.
@@ -2151,7 +2151,7 @@ namespace bpr
 
 		internal void RemoveUnknownRecords()
 		{
-			if( ary.FeatureFlags.atbg(4840))
+			if( Config2.FeatureFlags.atbg(4840))
 				return;
 			if(this.PeekItems() != null && this.PeekItems().Count > 0)
 				this.Items.vhh();
@@ -2217,7 +2217,7 @@ namespace bpr
 		/// </summary>
 		internal void WritePageSetup( BinaryIo.ByteStreamWriter oStream)
 		{
-			if(ary.FeatureFlags.atbg(4844))
+			if(Config2.FeatureFlags.atbg(4844))
 			{
 			// With no page setup, a fixed default block is written and nothing else.
 			if( this.pageSetup == null)

@@ -250,7 +250,7 @@ namespace App.Conversion
 			case "thin" : return "thin";
 			case "thick" : return "thick";
 			default :
-				if ( lower == ary.FeatureFlags.atbh( 180206 ) ) return ary.FeatureFlags.atbh( 180224 );
+				if ( lower == Config2.FeatureFlags.atbh( 180206 ) ) return Config2.FeatureFlags.atbh( 180224 );
 				return null;
 			}
 		}
@@ -671,12 +671,12 @@ namespace App.Conversion
 				case ckw.ActionCode.SurfaceContourWireframe :
 				case ckw.ActionCode.SurfaceWireframe :
 				case ckw.ActionCode.Surface3D :
-					return ary.FeatureFlags.atbh( 181356 );
+					return Config2.FeatureFlags.atbh( 181356 );
 				case ckw.ActionCode.Histogram :
 				case ckw.ActionCode.BoxWhisker :
 				case ckw.ActionCode.Waterfall :
 				case ckw.ActionCode.Funnel :
-					return ary.FeatureFlags.atbh( 181382 );
+					return Config2.FeatureFlags.atbh( 181382 );
 				default : return "<v:shape";
 			}
 		}
@@ -878,10 +878,10 @@ namespace App.Conversion
 				case xd.ChartKind.Automatic : return "auto";
 				case xd.ChartKind.Bottom : return "bottom";
 				case xd.ChartKind.Center : return "center";
-				case xd.ChartKind.Justify : return ary.FeatureFlags.atbh( 181716 );
-				case xd.ChartKind.Text : return ary.FeatureFlags.atbh( 181728 );
-				case xd.ChartKind.Distributed : return ary.FeatureFlags.atbh( 181740 );
-				case xd.ChartKind.Middle : return ary.FeatureFlags.atbh( 181752 );
+				case xd.ChartKind.Justify : return Config2.FeatureFlags.atbh( 181716 );
+				case xd.ChartKind.Text : return Config2.FeatureFlags.atbh( 181728 );
+				case xd.ChartKind.Distributed : return Config2.FeatureFlags.atbh( 181740 );
+				case xd.ChartKind.Middle : return Config2.FeatureFlags.atbh( 181752 );
 				case xd.ChartKind.Top :
 				default : return "top";
 			}
@@ -899,16 +899,16 @@ namespace App.Conversion
 				case aqd.ElementKind.diagUp : return "Edges_leftUpper,diagUp,Edges_rightLower";
 				case aqd.ElementKind.horizontal : return "Grid_left,horiz";
 				case aqd.ElementKind.vertical : return "Grid_top,vert";
-				case aqd.ElementKind.outline : return ary.FeatureFlags.atbh( 181964 );
-				case aqd.ElementKind.inside : return ary.FeatureFlags.atbh( 181974 );
-				case aqd.ElementKind.insideHorizontal : return ary.FeatureFlags.atbh( 181988 );
-				case aqd.ElementKind.insideVertical : return ary.FeatureFlags.atbh( 182006 );
-				case aqd.ElementKind.diagonal : return ary.FeatureFlags.atbh( 182024 );
-				case aqd.ElementKind.start : return ary.FeatureFlags.atbh( 182036 );
-				case aqd.ElementKind.end : return ary.FeatureFlags.atbh( 182056 );
-				case aqd.ElementKind.none : return ary.FeatureFlags.atbh( 182092 );
+				case aqd.ElementKind.outline : return Config2.FeatureFlags.atbh( 181964 );
+				case aqd.ElementKind.inside : return Config2.FeatureFlags.atbh( 181974 );
+				case aqd.ElementKind.insideHorizontal : return Config2.FeatureFlags.atbh( 181988 );
+				case aqd.ElementKind.insideVertical : return Config2.FeatureFlags.atbh( 182006 );
+				case aqd.ElementKind.diagonal : return Config2.FeatureFlags.atbh( 182024 );
+				case aqd.ElementKind.start : return Config2.FeatureFlags.atbh( 182036 );
+				case aqd.ElementKind.end : return Config2.FeatureFlags.atbh( 182056 );
+				case aqd.ElementKind.none : return Config2.FeatureFlags.atbh( 182092 );
 			}
-			return ary.FeatureFlags.atbh( 181794 );
+			return Config2.FeatureFlags.atbh( 181794 );
 		}
 
 		/// <summary>

@@ -9,7 +9,7 @@ using App.Spreadsheet;
 using App.Spreadsheet3;
 using apt;
 using Arrays;
-using ary;
+using Config2;
 using ayp;
 using bap;
 using bcm;

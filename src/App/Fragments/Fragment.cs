@@ -17,7 +17,7 @@ namespace App.Fragments
             // entries starts empty. ConfigWriter writes each entry as raw XML, so every entry must
             // be a well-formed fragment.
             entries = new ArrayList();
-            label = ary.FeatureFlags.atbh(132570);
+            label = Config2.FeatureFlags.atbh(132570);
             return;
         }
     }

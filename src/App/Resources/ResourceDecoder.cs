@@ -66,7 +66,7 @@ namespace App.Resources
 
 		internal void ParseRecord( ByteReader docFormat ) 
 		{
-			if ( ary.FeatureFlags.atbg( 2228 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2228 ) ) return ;
 
 			eng = docFormat ;
 			
@@ -109,7 +109,7 @@ namespace App.Resources
 
 		private void ReadTableHeader()
 		{
-			if ( ary.FeatureFlags.atbg( 2232 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2232 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 			byte cc = incomingBuff[3];  
@@ -131,7 +131,7 @@ namespace App.Resources
 
 		private void ReadSource ()
 		{
-			if ( !ary.FeatureFlags.atbg( 2236 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2236 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 			
@@ -196,7 +196,7 @@ namespace App.Resources
 
 		private void ReadInputCells()
 		{
-			if ( !ary.FeatureFlags.atbg( 2240 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2240 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 
@@ -233,7 +233,7 @@ namespace App.Resources
 
 		private void ReadInputCell ( System.Collections.ArrayList selLinks, int offSet ) 
 		{
-			if ( ary.FeatureFlags.atbg( 2244 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2244 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 			if ( document.InputIndexes == null || offSet < 0 || offSet >= document.InputIndexes.Length )
@@ -289,11 +289,11 @@ namespace App.Resources
 					cellRange.ColumnEnd - cellRange.ColumnStart + 1, workingSheet.SheetData() ) ;
 				if ( WorkbookUtilities.HasSpecialReferenceChars( workingSheet.Name() ) )
 				{
-					text = ary.FeatureFlags.atbh( 83694 ) + workingSheet.Name() + ary.FeatureFlags.atbh( 83700 ) + range.Address() ; 
+					text = Config2.FeatureFlags.atbh( 83694 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83700 ) + range.Address() ; 
 				}
 				else
 				{
-					text = workingSheet.Name() + ary.FeatureFlags.atbh( 83708 ) + range.Address() ; 
+					text = workingSheet.Name() + Config2.FeatureFlags.atbh( 83708 ) + range.Address() ; 
 				}
 
 				column = new tp.ColumnDescriptor( document, workingSheet, text ) ;
@@ -374,7 +374,7 @@ namespace App.Resources
 
 		private void ReadInputValues ()
 		{
-			if ( ary.FeatureFlags.atbg( 2248 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2248 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 			int count = BitConverter.ToInt32 ( incomingBuff, 0 ) ;
@@ -406,7 +406,7 @@ namespace App.Resources
 
 		private void ReadInputValueRow ( int row )
 		{
-			if ( !ary.FeatureFlags.atbg( 2252 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2252 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 			int count = BitConverter.ToInt32 ( incomingBuff, 0 ) ;
@@ -442,7 +442,7 @@ namespace App.Resources
 
 		private void ReadField ()
 		{
-			if ( !ary.FeatureFlags.atbg( 2260 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2260 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
@@ -494,7 +494,7 @@ namespace App.Resources
 
 		private void ReadFormat ( zj.CellData cus )
 		{
-			if ( ary.FeatureFlags.atbg( 2264 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2264 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ; 
 
@@ -532,7 +532,7 @@ namespace App.Resources
 
 		private void ReadFormatRange ( CellFormat totalSq )
 		{
-			if ( ary.FeatureFlags.atbg( 2268 ) ) return ; 
+			if ( Config2.FeatureFlags.atbg( 2268 ) ) return ; 
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
@@ -556,7 +556,7 @@ namespace App.Resources
 
 		private void ReadFormatEntries ( CellFormat wasp )
 		{
-			if ( !ary.FeatureFlags.atbg( 2272 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2272 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 			wasp.Entries = new System.Collections.ArrayList();
@@ -583,7 +583,7 @@ namespace App.Resources
 
 		private void ReadFormatChildren ( CellFormat sceleton )
 		{
-			if ( ary.FeatureFlags.atbg( 2276 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2276 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
@@ -619,25 +619,25 @@ namespace App.Resources
 						switch( incomingBuff[0] ) 
 						{
 							case 15 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83780 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83780 ) ;
 								break ;
 							case 7 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83798 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83798 ) ;
 								break ;
 							case 0:
-								userFeed.Value = ary.FeatureFlags.atbh( 83816 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83816 ) ;
 								break ;
 							case 29 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83832 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83832 ) ;
 								break ;
 							case 23 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83848 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83848 ) ;
 								break ;
 							case 42 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83862 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83862 ) ;
 								break ;
 							case 36 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83874 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83874 ) ;
 								break ;
 						}
 						sceleton.Children.Add( userFeed ) ;
@@ -714,7 +714,7 @@ namespace App.Resources
 
 		private void ReadFieldItems( zj.CellData cus )
 		{
-			if ( !ary.FeatureFlags.atbg( 2280 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2280 ) ) return ;
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
@@ -771,25 +771,25 @@ namespace App.Resources
 						switch( incomingBuff[0] ) 
 						{
 							case 15 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83888 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83888 ) ;
 								break ;
 							case 7 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83906 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83906 ) ;
 								break ;
 							case 0:
-								userFeed.Value = ary.FeatureFlags.atbh( 83924 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83924 ) ;
 								break ;
 							case 29 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83940 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83940 ) ;
 								break ;
 							case 23 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83956 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83956 ) ;
 								break ;
 							case 42 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83970 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83970 ) ;
 								break ;
 							case 36 :
-								userFeed.Value = ary.FeatureFlags.atbh( 83982 ) ;
+								userFeed.Value = Config2.FeatureFlags.atbh( 83982 ) ;
 								break ;
 						}
 						cus.mqv.Add( userFeed ) ;
@@ -826,25 +826,25 @@ namespace App.Resources
 									switch( incomingBuff[UIValue] )
 									{
 										case 15 :
-											userFeed.Value = ary.FeatureFlags.atbh( 83996 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 83996 ) ;
 											break ;
 										case 7 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84014 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84014 ) ;
 											break ;
 										case 0 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84032 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84032 ) ;
 											break ;
 										case 29 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84048 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84048 ) ;
 											break ;
 										case 23 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84064 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84064 ) ;
 											break ;
 										case 42 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84078 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84078 ) ;
 											break ;
 										case 36 :
-											userFeed.Value = ary.FeatureFlags.atbh( 84090 ) ;
+											userFeed.Value = Config2.FeatureFlags.atbh( 84090 ) ;
 											break ;
 									}
 									UIValue ++ ;
@@ -885,7 +885,7 @@ namespace App.Resources
 
 		private void ReadSourceRange ()
 		{
-			if ( !ary.FeatureFlags.atbg( 2256 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2256 ) ) return ;
 			
 			System.Collections.ArrayList numArray = new System.Collections.ArrayList();
 			tp.ColumnDescriptor cells = null ;
@@ -906,9 +906,9 @@ namespace App.Resources
 				Extent type6 = RecordSerializer.ReadRect ( incomingBuff, DataType );
 				Range2 excelTable = new Range2 ( type6.RowStart, type6.ColumnStart, type6.RowEnd - type6.RowStart + 1, type6.ColumnEnd - type6.ColumnStart + 1, at.SheetData() ) ;
 				if ( WorkbookUtilities.HasSpecialReferenceChars ( at.Name() ) )
-					action1 = ary.FeatureFlags.atbh( 83734 ) + at.Name() + ary.FeatureFlags.atbh( 83740 ) + excelTable.Address() ;
+					action1 = Config2.FeatureFlags.atbh( 83734 ) + at.Name() + Config2.FeatureFlags.atbh( 83740 ) + excelTable.Address() ;
 				else
-					action1 = at.Name() + ary.FeatureFlags.atbh( 83748 ) + excelTable.Address() ;
+					action1 = at.Name() + Config2.FeatureFlags.atbh( 83748 ) + excelTable.Address() ;
 				
 				cells = new tp.ColumnDescriptor ( document, at, action1 ) ;
 				cells.miu = excelTable ;
@@ -925,7 +925,7 @@ namespace App.Resources
 			else 
 			{
 				shadowBlend = RecordSerializer.ReadPrefixedString( incomingBuff, ref DataType ) ;
-				if( shadowBlend.StartsWith( ary.FeatureFlags.atbh( 83754 ) ) ) shadowBlend = shadowBlend.Substring( 1 ) ; 
+				if( shadowBlend.StartsWith( Config2.FeatureFlags.atbh( 83754 ) ) ) shadowBlend = shadowBlend.Substring( 1 ) ; 
 				bool flagRows = ((sheetName == null) || (sheetName == "")) ;
 				bool secondFlagRows = false ;
 				int index = flagRows ? -1 : workingSheet.SheetIndex() ;
@@ -952,9 +952,9 @@ namespace App.Resources
 				if ( !flagRows ) 
 				{
 					if ( WorkbookUtilities.HasSpecialReferenceChars( workingSheet.Name() ) )
-						key = ary.FeatureFlags.atbh( 83760 ) + workingSheet.Name() + ary.FeatureFlags.atbh( 83766 ) + jovial.Address() ;
+						key = Config2.FeatureFlags.atbh( 83760 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83766 ) + jovial.Address() ;
 					else
-						key = workingSheet.Name() + ary.FeatureFlags.atbh( 83774 ) + jovial.Address() ;
+						key = workingSheet.Name() + Config2.FeatureFlags.atbh( 83774 ) + jovial.Address() ;
 				}
 				tp.ColumnDescriptor id = new tp.ColumnDescriptor( document, workingSheet, key ) ;
 				id.miu = jovial ;
@@ -976,7 +976,7 @@ namespace App.Resources
 
 		private void ReadNamedFormula ()
 		{
-			if ( !ary.FeatureFlags.atbg( 2284 ) ) return ;
+			if ( !Config2.FeatureFlags.atbg( 2284 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 			Formula formula = new Formula( document ) ;
@@ -999,7 +999,7 @@ namespace App.Resources
 
 		private void ReadFormulaOptions ( CellOptions options )
 		{
-			if ( ary.FeatureFlags.atbg( 2288 ) ) return ;
+			if ( Config2.FeatureFlags.atbg( 2288 ) ) return ;
 
 			ControlState state = null ;
 			while( true ) 
@@ -1061,17 +1061,17 @@ namespace App.Resources
 
 		internal void OpenReferencedFile ()
 		{
-			if ( ary.FeatureFlags.atbg( 2292 ) )
+			if ( Config2.FeatureFlags.atbg( 2292 ) )
 			{
 				System.Collections.Hashtable jobApply = config.GetAliases() ;
 				if ( jobApply != null && filePath != null )
 				{
 					if ( !jobApply.ContainsKey( filePath ) )
-						throw new bap.FormulaException( hn.ErrorCode.InvalidReference, ary.FeatureFlags.atbh( 84104 ) + dataLength + ary.FeatureFlags.atbh( 84150 ) ) ;
+						throw new bap.FormulaException( hn.ErrorCode.InvalidReference, Config2.FeatureFlags.atbh( 84104 ) + dataLength + Config2.FeatureFlags.atbh( 84150 ) ) ;
 					ConnectionSettings crewmembers = (ConnectionSettings)jobApply[ filePath ] ;
 					cqy.ddu ensureString = new cqy.ddu( loader, config, document, crewmembers.Location, 
 						env ) ;
-					string paths = ary.FeatureFlags.atbh( 84222 ) + System.IO.Path.GetFileName( crewmembers.Location ) ;
+					string paths = Config2.FeatureFlags.atbh( 84222 ) + System.IO.Path.GetFileName( crewmembers.Location ) ;
 					ensureString.mwn( PackageLoader.ReadEntryBytes( env, paths ) ) ;
 				}
 			}
@@ -1081,7 +1081,7 @@ namespace App.Resources
 		{
 			int year = 0, month = 0 ; 
 			byte day = 0 ;
-			if ( !ary.FeatureFlags.atbg( 2296 ) )
+			if ( !Config2.FeatureFlags.atbg( 2296 ) )
 			{
 				year = System.BitConverter.ToUInt16 ( incomingBuff, offset  ) ;
 				month = System.BitConverter.ToUInt16 ( incomingBuff, 2 + offset  ) ;

@@ -17,7 +17,7 @@ namespace App.Serialization3
         /// </summary>
         internal ConfigWriter(Web.Build.SiteBuilder builder)
         {
-            header = ary.FeatureFlags.atbh(132688);
+            header = Config2.FeatureFlags.atbh(132688);
 
             site = builder;
             // builder must not be null, because its project is read here.
@@ -34,10 +34,10 @@ namespace App.Serialization3
             App.Fragments.Fragment fragment = workbook.kek;
             if (fragment != null)
             {
-                writer.WriteStartElement(ary.FeatureFlags.atbh(132798));
+                writer.WriteStartElement(Config2.FeatureFlags.atbh(132798));
                 // The attribute is left out when the label is empty.
                 if (fragment.label.Length > 0)
-                    writer.WriteAttributeString(ary.FeatureFlags.atbh(132824), fragment.label);
+                    writer.WriteAttributeString(Config2.FeatureFlags.atbh(132824), fragment.label);
                 // Each entry must be a string, or the loop throws InvalidCastException. WriteRaw
                 // copies it unescaped, so it has to be well-formed XML.
                 foreach (string entry in fragment.entries)

@@ -34,7 +34,7 @@ namespace App.Styling
         internal void ApplyStyle(ui.CellFormat format, int index)
         {
             // An early return here or on style None leaves every constructor default in place.
-            if (ary.FeatureFlags.IsSet(21556)) return;
+            if (Config2.FeatureFlags.IsSet(21556)) return;
             if (format.GetStyleKind() == fr.BorderStyle2.None) return;
             Payload[10] &= 0xfe;
             int colorIndex;
@@ -106,7 +106,7 @@ namespace App.Styling
         {
             // Without this flag byte 8 stays 0. Styles not listed keep whatever byte 8 already
             // holds.
-            if (!ary.FeatureFlags.IsSet(21560)) return;
+            if (!Config2.FeatureFlags.IsSet(21560)) return;
             Payload[8] = style == fr.BorderStyle2.Dash ? (byte)8 : (style == fr.BorderStyle2.Dot ? (byte)7 :
                 ((style == fr.BorderStyle2.Solid || style == fr.BorderStyle2.None) ? (byte)2 : (style == fr.BorderStyle2.DashDot ? (byte)6 :
                 (style == fr.BorderStyle2.Hair ? (byte)0 : (style == fr.BorderStyle2.DashDotDot ? (byte)9 : (style == fr.BorderStyle2.Thin ? (byte)1
@@ -155,7 +155,7 @@ namespace App.Shapes2
 
         internal void WriteShape(Ui.ScalableViews.ScalableForm form)
         {
-            if (ary.FeatureFlags.IsSet(21568)) return;
+            if (Config2.FeatureFlags.IsSet(21568)) return;
             Array.Copy(BitConverter.GetBytes(form.X), 0, Payload, 0, 4);
             Array.Copy(BitConverter.GetBytes(form.Y), 0, Payload, 4, 4);
             int size = 0;
@@ -241,7 +241,7 @@ namespace App.Sheets
             rt.HelpTextRecord result = null;
             TextStyling.TextStyle textStyle = null;
             cae.CellValue value;
-            if (ary.FeatureFlags.IsSet(21572)) return result;
+            if (Config2.FeatureFlags.IsSet(21572)) return result;
             // The result is null when the record has neither a value nor a fallback, and nothing
             // is written in that case.
             if (styleRecord == null)
@@ -274,7 +274,7 @@ namespace App.Sheets
 
         private void WriteFormatIndex(App.Formatting2.CellFormat format, int formatIndex, int length, ArrayList runs)
         {
-            if (ary.FeatureFlags.IsSet(21576)) return;
+            if (Config2.FeatureFlags.IsSet(21576)) return;
             // Nothing is written when there is neither a format nor an index. A format, when
             // present, overrides the index passed in.
             if (format == null && formatIndex == -1) return;
@@ -310,7 +310,7 @@ namespace App.Sheets
             ArrayList records = null;
             int cellIndex, index;
             ae.Cell cell;
-            if (!ary.FeatureFlags.IsSet(21580))
+            if (!Config2.FeatureFlags.IsSet(21580))
             {
                 records = new ArrayList();
                 for (cellIndex = 0; cellIndex < chart.GetCells().Count; cellIndex++)
@@ -348,7 +348,7 @@ namespace App.Sheets
 
         internal void WriteConditionalRule(ChartDataSources.ChartDataSource source, int cellIndex, ArrayList records)
         {
-            if (ary.FeatureFlags.IsSet(21584)) return;
+            if (Config2.FeatureFlags.IsSet(21584)) return;
             if (source != null)
             {
                 // A source with axis None writes nothing and adds no pending entry.
@@ -402,7 +402,7 @@ namespace App.Sheets
 
         internal void WriteConditionalFormat(ChartDataSources.ChartDataSource source, Colors3.ColorPalette palette, int cellIndex, wt.ControlEntry range, int position)
         {
-            if (ary.FeatureFlags.IsSet(21588))
+            if (Config2.FeatureFlags.IsSet(21588))
             {
                 App.Ranges.RangeRecord rangeRecord = new App.Ranges.RangeRecord(cnu.AlgorithmKind.Standard);
                 rangeRecord.SetConditionalRange(source);
@@ -469,7 +469,7 @@ namespace App.Sheets
 
         internal void WriteHyperlinks(bpr.ChartModel2 model)
         {
-            if (ary.FeatureFlags.IsSet(21592))
+            if (Config2.FeatureFlags.IsSet(21592))
             {
                 for (int cellIndex = 0; cellIndex < model.GetCells().Count; cellIndex++)
                 {
@@ -511,7 +511,7 @@ namespace App.Sheets
 
         internal void WriteCellRecord(ae.Cell cell, int index, int groupIndex, ckw.ActionCode code)
         {
-            if (ary.FeatureFlags.IsSet(21596))
+            if (Config2.FeatureFlags.IsSet(21596))
             {
                 WriteHeaderRecord(65535, index, groupIndex, cell.PeekState() != null && cell.GetState().NeedsRefresh);
                 writer.WriteInt32(4147);
@@ -647,7 +647,7 @@ namespace App.Sheets
 
         private void WriteLegendEntry(Legends.LegendEntry entry, int index)
         {
-            if (ary.FeatureFlags.IsSet(21600))
+            if (Config2.FeatureFlags.IsSet(21600))
             {
                 cn.LegendEntryRecord entryRecord = new cn.LegendEntryRecord(entry.GetEnabled(), index);
                 entryRecord.WriteTo(writer);
@@ -673,7 +673,7 @@ namespace App.Sheets
 
         private void WriteConnectors(ae.Cell cell, int index, ckw.ActionCode code)
         {
-            if (ary.FeatureFlags.IsSet(21604)) return;
+            if (Config2.FeatureFlags.IsSet(21604)) return;
             App.Collections3.IndexedEntryList connectors = cell.PeekConnectors();
             for (int connectorIndex = 0; connectorIndex < cell.PeekConnectors().Count(); connectorIndex++)
             {
@@ -713,7 +713,7 @@ namespace App.Sheets
 
         private void InsertSeriesRecords(ae.Cell cell, int cellIndex, ArrayList records, int start)
         {
-            if (ary.FeatureFlags.IsSet(21608))
+            if (Config2.FeatureFlags.IsSet(21608))
             {
                 SeriesCollections.SeriesCollection seriesList = cell.PeekSeries();
                 for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
@@ -747,7 +747,7 @@ namespace App.Sheets
 
         private void WritePendingSeries(ArrayList records, int start)
         {
-            if (ary.FeatureFlags.IsSet(21612))
+            if (Config2.FeatureFlags.IsSet(21612))
             {
                 for (int position = start; position < records.Count; position++)
                 {
@@ -834,7 +834,7 @@ namespace App.Sheets
 
         internal void WriteRangeBlock(bmj.ConditionalRule rule, int index, int pointIndex)
         {
-            if (ary.FeatureFlags.IsSet(21616)) return;
+            if (Config2.FeatureFlags.IsSet(21616)) return;
             ChartDataPointRecords.DataPointRecord dataPoint = new ChartDataPointRecords.DataPointRecord(workbook.GetAlgorithmKind());
             dataPoint.WriteDataPoint(rule);
             dataPoint.WriteTo(writer);
@@ -958,7 +958,7 @@ namespace App.Ranges
 
         internal void SetConditionalRange(ChartDataSources.ChartDataSource source)
         {
-            if (ary.FeatureFlags.IsSet(21620))
+            if (Config2.FeatureFlags.IsSet(21620))
             {
                 if ((int)source.GetSourceRange() != 0) return;
                 ushort count = 0;
@@ -976,7 +976,7 @@ namespace App.Ranges
 
         internal void SetColumnBounds(ae.Cell cell, ckw.ActionCode code)
         {
-            if (ary.FeatureFlags.IsSet(21624)) return;
+            if (Config2.FeatureFlags.IsSet(21624)) return;
             ushort valueCount = 0, categoryCount = 0;
             if (cell.GetCategoryRange() != null)
             {

@@ -585,7 +585,7 @@ namespace Diagram.Rendering2
             // Null or empty text measures as zero width with height lwq.
             if (text != null && text.Length != 0)
             {
-                Regex regex = new Regex(ary.FeatureFlags.atbh(16802));
+                Regex regex = new Regex(Config2.FeatureFlags.atbh(16802));
                 // Text that matches the regex, whole or in its last character, is measured by
                 // bracketing below instead of by pixels.
                 if (!regex.IsMatch(text) && !regex.IsMatch(text.Substring(text.Length - 1)))
@@ -601,7 +601,7 @@ namespace Diagram.Rendering2
                     // then found by the flagged scan below.
                     if (sizeF.Height < (float)lwq * 1.5f)
                     {
-                        text += ary.FeatureFlags.atbh(16822);
+                        text += Config2.FeatureFlags.atbh(16822);
                         layoutArea.Width += (float)lwq;
                         sizeF = graph.ibf(text, font, layoutArea, sf);
                         flag = true;
@@ -687,7 +687,7 @@ namespace Diagram.Rendering2
                     SizeF sizeF2 = graph.ibe(text, font, new PointF(0f, 0f), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
                     if (sizeF2.Height > (float)lwq * 1.5f)
                         return sizeF2;
-                    string @string = ary.FeatureFlags.atbh(16828);
+                    string @string = Config2.FeatureFlags.atbh(16828);
                     // The text is wrapped in the same string on both sides, and the width of two
                     // copies of that string alone is subtracted afterwards.
                     string text2 = @string + text + @string;

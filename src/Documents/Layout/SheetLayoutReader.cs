@@ -4,7 +4,7 @@ using System.Xml;
 using aki;
 using App.Spreadsheet3;
 using aqy;
-using ary;
+using Config2;
 using AxisModels;
 using blu;
 using cnm;

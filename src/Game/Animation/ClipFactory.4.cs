@@ -1,6 +1,6 @@
 using afe;
 using ahc;
-using ary;
+using Config2;
 using bty;
 using Formatting3;
 using Groups2;

@@ -18,48 +18,48 @@ namespace RichText.Html
 		static string BuildStyleString(rv.LineStyle alignment, App.Formatting2.CellFormat format)
 		{
 			StringBuilder sb = new StringBuilder();
-			if(format.IsBold()) sb.Append(ary.FeatureFlags.atbh(267108));
-			if(format.IsItalic()) sb.Append(ary.FeatureFlags.atbh(267148));
+			if(format.IsBold()) sb.Append(Config2.FeatureFlags.atbh(267108));
+			if(format.IsItalic()) sb.Append(Config2.FeatureFlags.atbh(267148));
 			// One decoration entry is written when either underline or the wrap flag is set. The
 			// underline part comes first and the wrap part is added after it.
 			if(format.GetNumberFormat() != k.UnderlineStyle.None || format.IsDefaultWrap())
 			{
-				sb.Append(ary.FeatureFlags.atbh(267190));
+				sb.Append(Config2.FeatureFlags.atbh(267190));
 				if(format.GetNumberFormat() != k.UnderlineStyle.None)
 				{
-					sb.Append(ary.FeatureFlags.atbh(267226));
+					sb.Append(Config2.FeatureFlags.atbh(267226));
 					if(format.IsDefaultWrap())
 					{
-						sb.Append(ary.FeatureFlags.atbh(267250));
+						sb.Append(Config2.FeatureFlags.atbh(267250));
 					}
 					else
 					{
-						sb.Append(ary.FeatureFlags.atbh(267282));
+						sb.Append(Config2.FeatureFlags.atbh(267282));
 					}
 				}
 				else
-				if(format.IsDefaultWrap()) sb.Append(ary.FeatureFlags.atbh(267288));
+				if(format.IsDefaultWrap()) sb.Append(Config2.FeatureFlags.atbh(267288));
 			}
-			sb.Append(ary.FeatureFlags.atbh(267320) + format.GetFontName() + ary.FeatureFlags.atbh(267350));
-			sb.Append(ary.FeatureFlags.atbh(267356) + format.GetFontSizeRounded().ToString() + ary.FeatureFlags.atbh(267382));
-			sb.Append(ary.FeatureFlags.atbh(267392) + format.GetColor().R.ToString(ary.FeatureFlags.atbh(267412)) + format.GetColor().G.ToString(ary.FeatureFlags.atbh(267422)) + format.GetColor().B.ToString(ary.FeatureFlags.atbh(267432)) + ary.FeatureFlags.atbh(267442));
+			sb.Append(Config2.FeatureFlags.atbh(267320) + format.GetFontName() + Config2.FeatureFlags.atbh(267350));
+			sb.Append(Config2.FeatureFlags.atbh(267356) + format.GetFontSizeRounded().ToString() + Config2.FeatureFlags.atbh(267382));
+			sb.Append(Config2.FeatureFlags.atbh(267392) + format.GetColor().R.ToString(Config2.FeatureFlags.atbh(267412)) + format.GetColor().G.ToString(Config2.FeatureFlags.atbh(267422)) + format.GetColor().B.ToString(Config2.FeatureFlags.atbh(267432)) + Config2.FeatureFlags.atbh(267442));
 			string text = null;
 			// Alignments other than left, right and centre add no alignment entry.
 			switch(alignment)
 			{
 				case rv.LineStyle.Left:
-					text = ary.FeatureFlags.atbh(267448);
+					text = Config2.FeatureFlags.atbh(267448);
 					break;
 				case rv.LineStyle.Right:
-					text = ary.FeatureFlags.atbh(267462);
+					text = Config2.FeatureFlags.atbh(267462);
 					break;
 				case rv.LineStyle.Center:
-					text = ary.FeatureFlags.atbh(267478);
+					text = Config2.FeatureFlags.atbh(267478);
 					break;
 			}
 			if(text != null)
 			{
-				sb.Append(ary.FeatureFlags.atbh(267496) + text);
+				sb.Append(Config2.FeatureFlags.atbh(267496) + text);
 			}
 			return sb.ToString();
 		}
@@ -76,14 +76,14 @@ namespace RichText.Html
 				for(int i = 0; i < array.Length; i = i + 1)
 				{
 					Spreadsheet.Columns.ColumnInfo run = array[i];
-					xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267524));
+					xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267524));
 					string value = null;
 					value = BuildStyleString(style.HorizontalAlignment(), run.GetStyle());
-					xmlTextWriter.WriteAttributeString(ary.FeatureFlags.atbh(267536), value);
+					xmlTextWriter.WriteAttributeString(Config2.FeatureFlags.atbh(267536), value);
 					// The tint elements nest inside the run element. Each one opened is closed
 					// again below, so the writer's element depth returns to the run.
-					if(run.GetStyle().HasPositiveTint()) xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267550));
-					if(run.GetStyle().HasNegativeTint()) xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267560));
+					if(run.GetStyle().HasPositiveTint()) xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267550));
+					if(run.GetStyle().HasNegativeTint()) xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267560));
 					// A run's "end index" holds a length, not a position. ParseMarkup builds each
 					// run as (start, stringBuilder.Length - runStart), so Substring gets (start,
 					// length).
@@ -95,12 +95,12 @@ namespace RichText.Html
 			}
 			else
 			{
-				xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267580));
+				xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267580));
 				string value = null;
 				value = BuildStyleString(style.HorizontalAlignment(), style.Properties());
-				xmlTextWriter.WriteAttributeString(ary.FeatureFlags.atbh(267592), value);
-				if(style.Properties().HasPositiveTint()) xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267606));
-				if(style.Properties().HasNegativeTint()) xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267616));
+				xmlTextWriter.WriteAttributeString(Config2.FeatureFlags.atbh(267592), value);
+				if(style.Properties().HasPositiveTint()) xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267606));
+				if(style.Properties().HasNegativeTint()) xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267616));
 				xmlTextWriter.WriteString(cell.GetFormattedText());
 				if(style.Properties().HasPositiveTint()) xmlTextWriter.WriteEndElement();
 				if(style.Properties().HasNegativeTint()) xmlTextWriter.WriteEndElement();
@@ -130,20 +130,20 @@ namespace RichText.Html
 				for(int i = 0; i < arrayList.Count; i = i + 1)
 				{
 					Spreadsheet.Columns.ColumnInfo run = (Spreadsheet.Columns.ColumnInfo)arrayList[i];
-					xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267636));
+					xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267636));
 					string value = null;
 					value = BuildStyleString(alignment, run.GetStyle());
-					xmlTextWriter.WriteAttributeString(ary.FeatureFlags.atbh(267648), value);
+					xmlTextWriter.WriteAttributeString(Config2.FeatureFlags.atbh(267648), value);
 					xmlTextWriter.WriteString(text.Substring(run.GetStartIndex(), run.GetEndIndex()));
 					xmlTextWriter.WriteEndElement();
 				}
 			}
 			else
 			{
-				xmlTextWriter.WriteStartElement(ary.FeatureFlags.atbh(267662));
+				xmlTextWriter.WriteStartElement(Config2.FeatureFlags.atbh(267662));
 				string value = null;
 				value = BuildStyleString(alignment, content.GetFontStyle());
-				xmlTextWriter.WriteAttributeString(ary.FeatureFlags.atbh(267674), value);
+				xmlTextWriter.WriteAttributeString(Config2.FeatureFlags.atbh(267674), value);
 				xmlTextWriter.WriteString(content.GetText());
 				xmlTextWriter.WriteEndElement();
 			}
@@ -158,7 +158,7 @@ namespace RichText.Html
 		{
 			// When a style attribute is present, only its declarations are applied and every other
 			// attribute is ignored; see the return at the end of this block.
-			string text = (string)data[ary.FeatureFlags.atbh(267688)];
+			string text = (string)data[Config2.FeatureFlags.atbh(267688)];
 			if(text != null)
 			{
 				string[] declarations = text.Split(new char[] { ';' });
@@ -167,42 +167,42 @@ namespace RichText.Html
 					string[] pair = declarations[i].Split(new char[] { ':' });
 					for(int j = 0; j < pair.Length; j = j + 1) pair[j] = pair[j].Trim();
 					string property = pair[0].ToUpper();
-					if(property == ary.FeatureFlags.atbh(267702))
+					if(property == Config2.FeatureFlags.atbh(267702))
 					{
-						format.SetBold(pair[1].ToUpper() == ary.FeatureFlags.atbh(268086));
+						format.SetBold(pair[1].ToUpper() == Config2.FeatureFlags.atbh(268086));
 					}
 					else
-					if(property == ary.FeatureFlags.atbh(267728))
+					if(property == Config2.FeatureFlags.atbh(267728))
 					{
-						format.SetItalic(pair[1].ToUpper() == ary.FeatureFlags.atbh(268070));
+						format.SetItalic(pair[1].ToUpper() == Config2.FeatureFlags.atbh(268070));
 					}
 					else
-					if(property == ary.FeatureFlags.atbh(267752))
+					if(property == Config2.FeatureFlags.atbh(267752))
 					{
 						string[] decorations = pair[1].ToUpper().Split(new char[] { ' ' });
 						for(int j = 0; j < decorations.Length; j = j + 1)
 						{
 							string decoration = decorations[j].Trim();
-							if(decoration == ary.FeatureFlags.atbh(268020))
+							if(decoration == Config2.FeatureFlags.atbh(268020))
 							{
 								format.SetNumberFormat(k.UnderlineStyle.Single);
 							}
 							else
-							if(decoration == ary.FeatureFlags.atbh(268042))
+							if(decoration == Config2.FeatureFlags.atbh(268042))
 							{
 								format.SetDefaultWrap(true);
 							}
 						}
 					}
 					else
-					if(property == ary.FeatureFlags.atbh(267786))
+					if(property == Config2.FeatureFlags.atbh(267786))
 					{
 						format.ApplyFontName(pair[1]);
 					}
 					else
-					if(property == ary.FeatureFlags.atbh(267812))
+					if(property == Config2.FeatureFlags.atbh(267812))
 					{
-						if(pair[1].ToUpper().StartsWith(ary.FeatureFlags.atbh(268008)))
+						if(pair[1].ToUpper().StartsWith(Config2.FeatureFlags.atbh(268008)))
 						{
 							// Drops the first four characters and the last one, leaving the
 							// comma-separated components. For a 12-character value, characters 4
@@ -217,7 +217,7 @@ namespace RichText.Html
 						}
 					}
 					else
-					if(property == ary.FeatureFlags.atbh(267826))
+					if(property == Config2.FeatureFlags.atbh(267826))
 					{
 						string size = pair[1].ToUpper();
 						if(fontSizeKeywords == null)
@@ -225,13 +225,13 @@ namespace RichText.Html
 							// The seven size keywords map to 8, 10, 12, 14, 18, 24 and 36 points.
 							fontSizeKeywords = new Dictionary<string, int>(7)
 							{
-								{ ary.FeatureFlags.atbh(267848), 0 },
-								{ ary.FeatureFlags.atbh(267866), 1 },
-								{ ary.FeatureFlags.atbh(267886), 2 },
-								{ ary.FeatureFlags.atbh(267900), 3 },
-								{ ary.FeatureFlags.atbh(267916), 4 },
-								{ ary.FeatureFlags.atbh(267930), 5 },
-								{ ary.FeatureFlags.atbh(267948), 6 }
+								{ Config2.FeatureFlags.atbh(267848), 0 },
+								{ Config2.FeatureFlags.atbh(267866), 1 },
+								{ Config2.FeatureFlags.atbh(267886), 2 },
+								{ Config2.FeatureFlags.atbh(267900), 3 },
+								{ Config2.FeatureFlags.atbh(267916), 4 },
+								{ Config2.FeatureFlags.atbh(267930), 5 },
+								{ Config2.FeatureFlags.atbh(267948), 6 }
 							};
 						}
 						int keyword;
@@ -271,7 +271,7 @@ namespace RichText.Html
 								break;
 							}
 						}
-						string unit = ary.FeatureFlags.atbh(267968);
+						string unit = Config2.FeatureFlags.atbh(267968);
 						double value = 0;
 						if(unitStart == -1)
 						{
@@ -284,25 +284,25 @@ namespace RichText.Html
 						}
 						double points = 0;
 						string unitName = unit.ToUpper();
-						if(unitName == ary.FeatureFlags.atbh(267976))
+						if(unitName == Config2.FeatureFlags.atbh(267976))
 						{
 							// Scaled by 72 over the workbook divisor. With a divisor of 96, a
 							// value of 16 gives 12 points.
 							points = value * 72 / workbook.method_75();
 						}
 						else
-						if(unitName == ary.FeatureFlags.atbh(267984))
+						if(unitName == Config2.FeatureFlags.atbh(267984))
 						{
 							points = value;
 						}
 						else
-						if(unitName == ary.FeatureFlags.atbh(267992))
+						if(unitName == Config2.FeatureFlags.atbh(267992))
 						{
 							// A value of 1.5 gives 108 points.
 							points = value * 72;
 						}
 						else
-						if(unitName == ary.FeatureFlags.atbh(268000))
+						if(unitName == Config2.FeatureFlags.atbh(268000))
 						{
 							// A value of 2.54 gives 72 points.
 							points = value * 72 / 2.54;
@@ -323,18 +323,18 @@ namespace RichText.Html
 				string key = (string)keys.Current;
 				object value = data[key];
 				string attribute = key.ToUpper();
-				if(attribute == ary.FeatureFlags.atbh(268098))
+				if(attribute == Config2.FeatureFlags.atbh(268098))
 				{
 					// Outside a style attribute, a size is read as a plain number with no unit.
 					format.SetFontSize(double.Parse((string)value));
 				}
 				else
-				if(attribute == ary.FeatureFlags.atbh(268110))
+				if(attribute == Config2.FeatureFlags.atbh(268110))
 				{
 					format.SetColor(ColorTranslator.FromHtml((string)value));
 				}
 				else
-				if(attribute == ary.FeatureFlags.atbh(268124))
+				if(attribute == Config2.FeatureFlags.atbh(268124))
 				{
 					string face = (string)value;
 					// From a comma-separated list of faces, only the first one is used.
@@ -551,21 +551,21 @@ namespace RichText.Html
 							{
 								closingTags = new Dictionary<string, int>(15)
 								{
-									{ ary.FeatureFlags.atbh(268136), 0 },
-									{ ary.FeatureFlags.atbh(268142), 1 },
-									{ ary.FeatureFlags.atbh(268150), 2 },
-									{ ary.FeatureFlags.atbh(268158), 3 },
-									{ ary.FeatureFlags.atbh(268166), 4 },
-									{ ary.FeatureFlags.atbh(268174), 5 },
-									{ ary.FeatureFlags.atbh(268186), 6 },
-									{ ary.FeatureFlags.atbh(268198), 7 },
-									{ ary.FeatureFlags.atbh(268204), 8 },
-									{ ary.FeatureFlags.atbh(268220), 9 },
-									{ ary.FeatureFlags.atbh(268226), 10 },
-									{ ary.FeatureFlags.atbh(268232), 11 },
-									{ ary.FeatureFlags.atbh(268238), 12 },
-									{ ary.FeatureFlags.atbh(268254), 13 },
-									{ ary.FeatureFlags.atbh(268264), 14 }
+									{ Config2.FeatureFlags.atbh(268136), 0 },
+									{ Config2.FeatureFlags.atbh(268142), 1 },
+									{ Config2.FeatureFlags.atbh(268150), 2 },
+									{ Config2.FeatureFlags.atbh(268158), 3 },
+									{ Config2.FeatureFlags.atbh(268166), 4 },
+									{ Config2.FeatureFlags.atbh(268174), 5 },
+									{ Config2.FeatureFlags.atbh(268186), 6 },
+									{ Config2.FeatureFlags.atbh(268198), 7 },
+									{ Config2.FeatureFlags.atbh(268204), 8 },
+									{ Config2.FeatureFlags.atbh(268220), 9 },
+									{ Config2.FeatureFlags.atbh(268226), 10 },
+									{ Config2.FeatureFlags.atbh(268232), 11 },
+									{ Config2.FeatureFlags.atbh(268238), 12 },
+									{ Config2.FeatureFlags.atbh(268254), 13 },
+									{ Config2.FeatureFlags.atbh(268264), 14 }
 								};
 							}
 							int tagKind;
@@ -614,9 +614,9 @@ namespace RichText.Html
 					continue;
 					// A tag whose name ends with this suffix changes no format and flushes no run.
 					// It adds a line break only when it also starts with the given prefix.
-					if(tagName.EndsWith(ary.FeatureFlags.atbh(268274)))
+					if(tagName.EndsWith(Config2.FeatureFlags.atbh(268274)))
 					{
-						if(tagName.StartsWith(ary.FeatureFlags.atbh(268280)))
+						if(tagName.StartsWith(Config2.FeatureFlags.atbh(268280)))
 						{
 							stringBuilder.Append('\n');
 						}
@@ -626,21 +626,21 @@ namespace RichText.Html
 					{
 						blockTags = new Dictionary<string, int>(15)
 						{
-							{ ary.FeatureFlags.atbh(268288), 0 },
-							{ ary.FeatureFlags.atbh(268296), 1 },
-							{ ary.FeatureFlags.atbh(268308), 2 },
-							{ ary.FeatureFlags.atbh(268320), 3 },
-							{ ary.FeatureFlags.atbh(268326), 4 },
-							{ ary.FeatureFlags.atbh(268342), 5 },
-							{ ary.FeatureFlags.atbh(268348), 6 },
-							{ ary.FeatureFlags.atbh(268354), 7 },
-							{ ary.FeatureFlags.atbh(268360), 8 },
-							{ ary.FeatureFlags.atbh(268376), 9 },
-							{ ary.FeatureFlags.atbh(268386), 10 },
-							{ ary.FeatureFlags.atbh(268396), 11 },
-							{ ary.FeatureFlags.atbh(268404), 12 },
-							{ ary.FeatureFlags.atbh(268412), 13 },
-							{ ary.FeatureFlags.atbh(268420), 14 }
+							{ Config2.FeatureFlags.atbh(268288), 0 },
+							{ Config2.FeatureFlags.atbh(268296), 1 },
+							{ Config2.FeatureFlags.atbh(268308), 2 },
+							{ Config2.FeatureFlags.atbh(268320), 3 },
+							{ Config2.FeatureFlags.atbh(268326), 4 },
+							{ Config2.FeatureFlags.atbh(268342), 5 },
+							{ Config2.FeatureFlags.atbh(268348), 6 },
+							{ Config2.FeatureFlags.atbh(268354), 7 },
+							{ Config2.FeatureFlags.atbh(268360), 8 },
+							{ Config2.FeatureFlags.atbh(268376), 9 },
+							{ Config2.FeatureFlags.atbh(268386), 10 },
+							{ Config2.FeatureFlags.atbh(268396), 11 },
+							{ Config2.FeatureFlags.atbh(268404), 12 },
+							{ Config2.FeatureFlags.atbh(268412), 13 },
+							{ Config2.FeatureFlags.atbh(268420), 14 }
 						};
 					}
 					int blockKind;
@@ -687,13 +687,13 @@ namespace RichText.Html
 									counterList[counterList.Count - 1] = number;
 								}
 								// The indent string is appended once per open counter level.
-								for(int j = 0; j < counterList.Count; j = j + 1) stringBuilder.Append(ary.FeatureFlags.atbh(268428));
+								for(int j = 0; j < counterList.Count; j = j + 1) stringBuilder.Append(Config2.FeatureFlags.atbh(268428));
 								// A number is written only when the innermost open list is of this
 								// kind.
-								if(stringList.Count > 0 && (string)stringList[stringList.Count - 1] == ary.FeatureFlags.atbh(268440))
+								if(stringList.Count > 0 && (string)stringList[stringList.Count - 1] == Config2.FeatureFlags.atbh(268440))
 								{
-									stringBuilder.Append(number + ary.FeatureFlags.atbh(268448));
-									stringBuilder.Append(ary.FeatureFlags.atbh(268454));
+									stringBuilder.Append(number + Config2.FeatureFlags.atbh(268448));
+									stringBuilder.Append(Config2.FeatureFlags.atbh(268454));
 								}
 								break;
 							}
@@ -712,17 +712,17 @@ namespace RichText.Html
 					{
 						inlineTags = new Dictionary<string, int>(11)
 						{
-							{ ary.FeatureFlags.atbh(268460), 0 },
-							{ ary.FeatureFlags.atbh(268468), 1 },
-							{ ary.FeatureFlags.atbh(268480), 2 },
-							{ ary.FeatureFlags.atbh(268492), 3 },
-							{ ary.FeatureFlags.atbh(268508), 4 },
-							{ ary.FeatureFlags.atbh(268514), 5 },
-							{ ary.FeatureFlags.atbh(268520), 6 },
-							{ ary.FeatureFlags.atbh(268526), 7 },
-							{ ary.FeatureFlags.atbh(268532), 8 },
-							{ ary.FeatureFlags.atbh(268548), 9 },
-							{ ary.FeatureFlags.atbh(268558), 10 }
+							{ Config2.FeatureFlags.atbh(268460), 0 },
+							{ Config2.FeatureFlags.atbh(268468), 1 },
+							{ Config2.FeatureFlags.atbh(268480), 2 },
+							{ Config2.FeatureFlags.atbh(268492), 3 },
+							{ Config2.FeatureFlags.atbh(268508), 4 },
+							{ Config2.FeatureFlags.atbh(268514), 5 },
+							{ Config2.FeatureFlags.atbh(268520), 6 },
+							{ Config2.FeatureFlags.atbh(268526), 7 },
+							{ Config2.FeatureFlags.atbh(268532), 8 },
+							{ Config2.FeatureFlags.atbh(268548), 9 },
+							{ Config2.FeatureFlags.atbh(268558), 10 }
 						};
 					}
 					int inlineKind;

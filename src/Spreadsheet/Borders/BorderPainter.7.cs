@@ -11,7 +11,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void WriteRowItems(int row, int column)
         {
-            if (ary.FeatureFlags.atbg(17016)) return;
+            if (Config2.FeatureFlags.atbg(17016)) return;
             for (int i = 0; i < bottomGroups.Count; i++)
             {
                 Fields2.FieldDescriptor field = (Fields2.FieldDescriptor)bottomGroups[i];
@@ -28,7 +28,7 @@ namespace Spreadsheet.Borders
                                 // A collapsed measure below aitn shows its axis value, the
                                 // atbh(372030) separator, and the header text for its display
                                 // index.
-                                aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + ary.FeatureFlags.atbh(372030) + aitf.Headers().ovq(headerIndex).Text());
+                                aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372030) + aitf.Headers().ovq(headerIndex).Text());
                             }
                             else aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
@@ -97,7 +97,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void WriteColumnItems(int row, int column)
         {
-            if (ary.FeatureFlags.atbg(17020))
+            if (Config2.FeatureFlags.atbg(17020))
             {
                 // Without aitt, only header names are written along one row. With no headers, a
                 // single atbh(372036) text goes into the first cell.
@@ -106,7 +106,7 @@ namespace Spreadsheet.Borders
                     int count = 1;
                     if (aitf.Headers().Count() == 0)
                     {
-                        aitg.hni(row, column, false).SetText(ary.FeatureFlags.atbh(372036));
+                        aitg.hni(row, column, false).SetText(Config2.FeatureFlags.atbh(372036));
                         return;
                     }
                     count = aitf.Headers().Count();
@@ -124,13 +124,13 @@ namespace Spreadsheet.Borders
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
-                                aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + ary.FeatureFlags.atbh(372050) + aitf.Headers().ovq(headerIndex).Text());
+                                aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372050) + aitf.Headers().ovq(headerIndex).Text());
                             }
                             else aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
                         else if (field.IsHidden())
                             if (aitf.Item() == null) aitg.hni(row, column + i, false).SetText(aitf.FormatName());
-                            else aitg.hni(row, column + i, false).SetText(ary.FeatureFlags.atbh(372056) + aitf.Headers().ovq(field.GetDisplayIndex()).Text());
+                            else aitg.hni(row, column + i, false).SetText(Config2.FeatureFlags.atbh(372056) + aitf.Headers().ovq(field.GetDisplayIndex()).Text());
                         else
                         {
                             level = field.ajat;
@@ -177,7 +177,7 @@ namespace Spreadsheet.Borders
         private bool IsSpanHidden(Fields2.FieldDescriptor field, Rows.RowCollection rows)
         {
             int start = 0;
-            if (!ary.FeatureFlags.atbg(17024))
+            if (!Config2.FeatureFlags.atbg(17024))
             {
                 Cells.Cell cell = null;
                 for (int level = field.ajat; level < field.Level; level++)
@@ -234,7 +234,7 @@ namespace Spreadsheet.Borders
 
         private void WriteValueCells(int row, int column, Fields2.FieldDescriptor rowField, System.Collections.ArrayList sourceRows)
         {
-            if (ary.FeatureFlags.atbg(17028)) return;
+            if (Config2.FeatureFlags.atbg(17028)) return;
             if (rowField != null)
                 if (IsSpanHidden(rowField, aitf.Columns())) return;
             Rows.RowCollection columnAxis = aitf.Rows();
@@ -404,9 +404,9 @@ namespace Spreadsheet.Borders
         /// </summary>
         private object NormalizeCellValue(object value)
         {
-            if (value != null && value.Equals(ary.FeatureFlags.atbh(372072)))
+            if (value != null && value.Equals(Config2.FeatureFlags.atbh(372072)))
                 if (aitf.okk())
-                    if (aitf.Subtitle().Equals(ary.FeatureFlags.atbh(372090)))
+                    if (aitf.Subtitle().Equals(Config2.FeatureFlags.atbh(372090)))
                         value = 0;
                     else
                         value = aitf.Subtitle();
@@ -416,7 +416,7 @@ namespace Spreadsheet.Borders
         private void WriteDataCells(int row, int column, Fields2.FieldDescriptor rowField, System.Collections.ArrayList sourceRows)
         {
             // Unlike the other writers, this one runs only when atbg(17032) is true.
-            if (ary.FeatureFlags.atbg(17032))
+            if (Config2.FeatureFlags.atbg(17032))
             {
                 // aiue is the row offset from BaseIndex; row 12 with BaseIndex 10 gives 2.
                 aiue = row - aitf.BaseIndex;
@@ -494,7 +494,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void BuildLayoutKeys()
         {
-            if (ary.FeatureFlags.atbg(17036))
+            if (Config2.FeatureFlags.atbg(17036))
             {
                 bool hasPlaceholder = false;
                 if (aitf.Columns().Count() > 0)
@@ -575,7 +575,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void ComputeLayoutBounds()
         {
-            if (ary.FeatureFlags.atbg(17040)) return;
+            if (Config2.FeatureFlags.atbg(17040)) return;
             int originX = aitf.OriginX;
             int originY = aitf.OriginY;
             if (aitu)
@@ -702,7 +702,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void BuildRowHeaderLabels(PivotNodes.PivotNode node, Rows.RowCollection rows, int depth)
         {
-            if (ary.FeatureFlags.atbg(17044)) return;
+            if (Config2.FeatureFlags.atbg(17044)) return;
             if (node != null && node.ajan != null && node.ajan.Count != 0)
             {
                 for (int i = 0; i < node.ajan.Count; i++)
@@ -711,19 +711,19 @@ namespace Spreadsheet.Borders
                     if (depth + 1 == rows.Count())
                     {
                         string label = (string)cellValues[aitx];
-                        if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372096)))
-                            cellValues[aitx] = label + ary.FeatureFlags.atbh(372122) + (depth + 1);
+                        if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372096)))
+                            cellValues[aitx] = label + Config2.FeatureFlags.atbh(372122) + (depth + 1);
                         else
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372128) + (depth + 1);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372128) + (depth + 1);
                         aitx++;
                     }
                     else if (child.ajak.method_0())
                     {
                         string label = (string)cellValues[aitx];
-                        if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372154)))
-                            cellValues[aitx] = label + ary.FeatureFlags.atbh(372180) + (depth + 1);
+                        if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372154)))
+                            cellValues[aitx] = label + Config2.FeatureFlags.atbh(372180) + (depth + 1);
                         else
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372186) + (depth + 1);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372186) + (depth + 1);
                         // routes records the slot index of each method_0 child before the counter
                         // moves on.
                         routes.Add(aitx);
@@ -731,7 +731,7 @@ namespace Spreadsheet.Borders
                         Sessions.TreeItem item = rows.ovq(depth);
                         if (item.Underlined())
                         {
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372212);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372212);
                             aitx++;
                         }
                     }
@@ -739,10 +739,10 @@ namespace Spreadsheet.Borders
                     {
                         Sessions.TreeItem item = rows.ovq(depth);
                         string label = (string)cellValues[aitx];
-                        if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372226)))
-                            cellValues[aitx] = label + ary.FeatureFlags.atbh(372252) + (depth + 1);
+                        if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372226)))
+                            cellValues[aitx] = label + Config2.FeatureFlags.atbh(372252) + (depth + 1);
                         else
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372258) + (depth + 1);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372258) + (depth + 1);
                         // The slot advances here only when the item is Bold. Otherwise the first
                         // label from the recursive call lands in this same slot and may be
                         // appended to this one.
@@ -762,13 +762,13 @@ namespace Spreadsheet.Borders
                         int count = aitf.Headers().Count();
                         for (int k = 0; k < count; k++)
                         {
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372284);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372284);
                             aitx++;
                         }
                     }
                     else
                     {
-                        cellValues[aitx] = ary.FeatureFlags.atbh(372314);
+                        cellValues[aitx] = Config2.FeatureFlags.atbh(372314);
                         aitx++;
                     }
                     return;
@@ -790,20 +790,20 @@ namespace Spreadsheet.Borders
                                 {
                                     int count = aitf.Headers().Count();
                                     for (int k = 0; k < count; k++) {
-                                        cellValues[aitx] = ary.FeatureFlags.atbh(372344) + depth;
+                                        cellValues[aitx] = Config2.FeatureFlags.atbh(372344) + depth;
                                         aitx++;
                                     }
                                 }
                                 else if ((parent.Bold() && !parent.Strikethrough()) || !parent.Bold())
                                 {
-                                    cellValues[aitx] = ary.FeatureFlags.atbh(372370) + depth;
+                                    cellValues[aitx] = Config2.FeatureFlags.atbh(372370) + depth;
                                     aitx++;
                                 }
                             }
                         }
                         else if ((parent.Bold() && !parent.Strikethrough()) || !parent.Bold())
                         {
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372396) + depth;
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372396) + depth;
                             aitx++;
                         }
                     }
@@ -813,9 +813,9 @@ namespace Spreadsheet.Borders
                         // The trailing slot is added unless the previous slot already holds
                         // atbh(372422).
                         string previous = (string)cellValues[aitx - 1];
-                        if (previous == null || previous != ary.FeatureFlags.atbh(372422))
+                        if (previous == null || previous != Config2.FeatureFlags.atbh(372422))
                         {
-                            cellValues[aitx] = ary.FeatureFlags.atbh(372436);
+                            cellValues[aitx] = Config2.FeatureFlags.atbh(372436);
                             aitx++;
                         }
                     }
@@ -829,7 +829,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private void BuildColumnHeaderLabels(PivotNodes.PivotNode node, Rows.RowCollection rows, int depth)
         {
-            if (ary.FeatureFlags.atbg(17048))
+            if (Config2.FeatureFlags.atbg(17048))
             {
                 if (node != null && node.ajan != null && node.ajan.Count != 0)
                 {
@@ -839,28 +839,28 @@ namespace Spreadsheet.Borders
                         if (depth + 1 == rows.Count())
                         {
                             string label = (string)columnHeaderLabels[aity];
-                            if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372450)))
-                                columnHeaderLabels[aity] = label + ary.FeatureFlags.atbh(372482) + (depth + 1);
+                            if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372450)))
+                                columnHeaderLabels[aity] = label + Config2.FeatureFlags.atbh(372482) + (depth + 1);
                             else
-                                columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372488) + (depth + 1);
+                                columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372488) + (depth + 1);
                             aity++;
                         }
                         else if (child.ajak.method_0())
                         {
                             string label = (string)columnHeaderLabels[aity];
-                            if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372520)))
-                                columnHeaderLabels[aity] = label + ary.FeatureFlags.atbh(372552) + (depth + 1);
+                            if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372520)))
+                                columnHeaderLabels[aity] = label + Config2.FeatureFlags.atbh(372552) + (depth + 1);
                             else
-                                columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372558) + (depth + 1);
+                                columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372558) + (depth + 1);
                             aity++;
                         }
                         else
                         {
                             string label = (string)columnHeaderLabels[aity];
-                            if ((object)label != null && label.StartsWith(ary.FeatureFlags.atbh(372590)))
-                                columnHeaderLabels[aity] = label + ary.FeatureFlags.atbh(372622) + (depth + 1);
+                            if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372590)))
+                                columnHeaderLabels[aity] = label + Config2.FeatureFlags.atbh(372622) + (depth + 1);
                             else
-                                columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372628) + (depth + 1);
+                                columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372628) + (depth + 1);
                             // aity is not advanced before recursing, so the child's first label
                             // goes into this same slot.
                             BuildColumnHeaderLabels(child, rows, depth + 1);
@@ -875,13 +875,13 @@ namespace Spreadsheet.Borders
                             if (aitf.Rows().Count() <= 1) return;
                             int count = aitf.Headers().Count();
                             for (int k = 0; k < count; k++) {
-                                columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372660);
+                                columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372660);
                                 aity++;
                             }
                         }
                         else
                         {
-                            columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372696);
+                            columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372696);
                             aity++;
                         }
                         return;
@@ -901,16 +901,16 @@ namespace Spreadsheet.Borders
                                 {
                                     int count = aitf.Headers().Count();
                                     for (int k = 0; k < count; k++) {
-                                        columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372732) + depth;
+                                        columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372732) + depth;
                                         aity++;
                                     }
                                     return;
                                 }
-                                columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372764) + depth;
+                                columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372764) + depth;
                                 aity++;
                                 return;
                             }
-                            columnHeaderLabels[aity] = ary.FeatureFlags.atbh(372796) + depth;
+                            columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372796) + depth;
                             aity++;
                         }
                     }

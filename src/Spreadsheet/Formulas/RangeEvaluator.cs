@@ -13,7 +13,7 @@ using id;
 using bcm;
 using bvo;
 using ask;
-using ary;
+using Config2;
 
 
 namespace Spreadsheet.Formulas

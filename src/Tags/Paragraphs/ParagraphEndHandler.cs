@@ -1,6 +1,6 @@
 namespace Tags.Paragraphs
 {
-	using ary;
+	using Config2;
 	using cka;
 	using Rendering6;
 

@@ -1,6 +1,6 @@
 namespace Tags.Placeholders
 {
-	using ary;
+	using Config2;
 	using cka;
 	using Rendering6;
 	using System;

@@ -1,6 +1,6 @@
 namespace Tags.Styles
 {
-	using ary;
+	using Config2;
 	using bap;
 	using cka;
 	using hn;

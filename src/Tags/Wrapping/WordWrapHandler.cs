@@ -1,6 +1,6 @@
 namespace Tags.Wrapping
 {
-	using ary;
+	using Config2;
 	using cka;
 	using Rendering3;
 	using Rendering6;

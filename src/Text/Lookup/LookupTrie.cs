@@ -1,6 +1,6 @@
 namespace Text.Lookup
 {
-	using ary;
+	using Config2;
 	using Binary;
 	using cmd;
 	using Collections5;

@@ -1,6 +1,6 @@
 namespace Text.Maps
 {
-	using ary;
+	using Config2;
 	using Glyphs;
 	using System;
 	using System.Collections;

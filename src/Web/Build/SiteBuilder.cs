@@ -585,9 +585,9 @@ namespace Web.Build
 				{
 					target = "BXP FastMacro";
 				}
-				else if (extension == ary.FeatureFlags.atbh(135814))
+				else if (extension == Config2.FeatureFlags.atbh(135814))
 				{
-					target = ary.FeatureFlags.atbh(135824) + extension;
+					target = Config2.FeatureFlags.atbh(135824) + extension;
 				}
 			}
 			catch
@@ -649,14 +649,14 @@ namespace Web.Build
 				if (exporter.akes.Kind() == agc.ChunkKind.Program)
 				{
 					string key = "XSP_PROGRAM_CHAIN_TREE_NODE_" + Converters2.EnumTextMapper.FormatInt(exporter.akev)
-						+ ary.FeatureFlags.atbh(137402);
+						+ Config2.FeatureFlags.atbh(137402);
 					AddEntry(key, "MPC.XML_LINKNODE");
 				}
 				else if (exporter.akes.Kind() == agc.ChunkKind.Subprogram)
 				{
 					string key = "XSP_SUBPROGRAM_TREE_NODE_" + Converters2.EnumTextMapper.FormatInt(exporter.akev)
-						+ ary.FeatureFlags.atbh(137610);
-					AddEntry(key, ary.FeatureFlags.atbh(137622));
+						+ Config2.FeatureFlags.atbh(137610);
+					AddEntry(key, Config2.FeatureFlags.atbh(137622));
 				}
 				if ((exporter.akey != null) && (exporter.akey.Length > 0))
 				{
@@ -679,12 +679,12 @@ namespace Web.Build
 			}
 			for (int i = 1; i <= extraCount; i++)
 			{
-				string key = ary.FeatureFlags.atbh(138208) + Converters2.EnumTextMapper.FormatInt(i)
-					+ ary.FeatureFlags.atbh(138244);
-				AddEntry(key, ary.FeatureFlags.atbh(138256));
+				string key = Config2.FeatureFlags.atbh(138208) + Converters2.EnumTextMapper.FormatInt(i)
+					+ Config2.FeatureFlags.atbh(138244);
+				AddEntry(key, Config2.FeatureFlags.atbh(138256));
 			}
-			AddEntry(ary.FeatureFlags.atbh(138390), ary.FeatureFlags.atbh(138436));
-			AddEntry(ary.FeatureFlags.atbh(138594), ary.FeatureFlags.atbh(138634));
+			AddEntry(Config2.FeatureFlags.atbh(138390), Config2.FeatureFlags.atbh(138436));
+			AddEntry(Config2.FeatureFlags.atbh(138594), Config2.FeatureFlags.atbh(138634));
 			if (HasResources())
 			{
 				AddEntry("SINGLE_USE_DATA", "URU");
@@ -747,39 +747,39 @@ namespace Web.Build
 						{
 							extension = extension.Substring(1);
 						}
-						if (extension == ary.FeatureFlags.atbh(139430)
-							|| extension == ary.FeatureFlags.atbh(139440)
-							|| extension == ary.FeatureFlags.atbh(139452))
+						if (extension == Config2.FeatureFlags.atbh(139430)
+							|| extension == Config2.FeatureFlags.atbh(139440)
+							|| extension == Config2.FeatureFlags.atbh(139452))
 						{
-							target = ary.FeatureFlags.atbh(139544);
+							target = Config2.FeatureFlags.atbh(139544);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139464))
+						else if (extension == Config2.FeatureFlags.atbh(139464))
 						{
-							target = ary.FeatureFlags.atbh(139596);
+							target = Config2.FeatureFlags.atbh(139596);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139476))
+						else if (extension == Config2.FeatureFlags.atbh(139476))
 						{
-							target = ary.FeatureFlags.atbh(139730);
+							target = Config2.FeatureFlags.atbh(139730);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139488))
+						else if (extension == Config2.FeatureFlags.atbh(139488))
 						{
-							target = ary.FeatureFlags.atbh(139826);
+							target = Config2.FeatureFlags.atbh(139826);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139498))
+						else if (extension == Config2.FeatureFlags.atbh(139498))
 						{
-							target = ary.FeatureFlags.atbh(139866);
+							target = Config2.FeatureFlags.atbh(139866);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139510))
+						else if (extension == Config2.FeatureFlags.atbh(139510))
 						{
-							target = ary.FeatureFlags.atbh(140012);
+							target = Config2.FeatureFlags.atbh(140012);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139520))
+						else if (extension == Config2.FeatureFlags.atbh(139520))
 						{
-							target = ary.FeatureFlags.atbh(140074);
+							target = Config2.FeatureFlags.atbh(140074);
 						}
-						else if (extension == ary.FeatureFlags.atbh(139532))
+						else if (extension == Config2.FeatureFlags.atbh(139532))
 						{
-							target = ary.FeatureFlags.atbh(140224);
+							target = Config2.FeatureFlags.atbh(140224);
 						}
 					}
 					// A known extension adds one build file per extension. Any other tag becomes a
@@ -793,7 +793,7 @@ namespace Web.Build
 					}
 					else if (!entry.Item.lit())
 					{
-						AddEntry(ary.FeatureFlags.atbh(140360) + entry.Tag, ary.FeatureFlags.atbh(140394));
+						AddEntry(Config2.FeatureFlags.atbh(140360) + entry.Tag, Config2.FeatureFlags.atbh(140394));
 					}
 				}
 			}
@@ -830,12 +830,12 @@ namespace Web.Build
 				{
 					App.Parsing.SourceToken token = (App.Parsing.SourceToken) enumerator.Value;
 					Spreadsheet.DataTable2 table = (Spreadsheet.DataTable2) enumerator.Key;
-					string key = "TEST1_" + token.Position + ary.FeatureFlags.atbh(142104);
+					string key = "TEST1_" + token.Position + Config2.FeatureFlags.atbh(142104);
 					if (table.Results != null
 						|| (project.kdy != null && project.kdy.mhl.mih.Count > 0))
 					{
-						string testKey = "TEST2_" + token.Position + ary.FeatureFlags.atbh(142184);
-						AddEntry(testKey, ary.FeatureFlags.atbh(142196));
+						string testKey = "TEST2_" + token.Position + Config2.FeatureFlags.atbh(142184);
+						AddEntry(testKey, Config2.FeatureFlags.atbh(142196));
 					}
 					AddEntry(key, "HELP_BUTTON");
 				}
@@ -846,7 +846,7 @@ namespace Web.Build
 				while (enumerator.MoveNext())
 				{
 					int id = (int) enumerator.Current;
-					string key = "MT" + id + ary.FeatureFlags.atbh(142590);
+					string key = "MT" + id + Config2.FeatureFlags.atbh(142590);
 					AddEntry(key, "PARAM_SET");
 				}
 			}
@@ -856,7 +856,7 @@ namespace Web.Build
 		{
 			AddFile("OUT", "OUT");
 			AddFile("TREE", "TREE");
-			AddFile(ary.FeatureFlags.atbh(142926), ary.FeatureFlags.atbh(142936));
+			AddFile(Config2.FeatureFlags.atbh(142926), Config2.FeatureFlags.atbh(142936));
 			AddScriptFiles();
 			AddEntry("ENQ_FILES", "ENQ_FILES");
 			AddEntry("PAN_BACKUP", "PAN_BACKUP");
@@ -876,44 +876,44 @@ namespace Web.Build
 				if (exporter.akes.Kind() == agc.ChunkKind.Program)
 				{
 					string key = "BXP_PROGRAM_" + Converters2.EnumTextMapper.FormatInt(exporter.akev)
-						+ ary.FeatureFlags.atbh(143778);
+						+ Config2.FeatureFlags.atbh(143778);
 					AddEntry(key, "out.html#MN");
 				}
 				else if (exporter.akes.Kind() == agc.ChunkKind.Subprogram)
 				{
-					string key = ary.FeatureFlags.atbh(143862) + Converters2.EnumTextMapper.FormatInt(exporter.akev)
-						+ ary.FeatureFlags.atbh(143908);
-					AddEntry(key, ary.FeatureFlags.atbh(143920));
+					string key = Config2.FeatureFlags.atbh(143862) + Converters2.EnumTextMapper.FormatInt(exporter.akev)
+						+ Config2.FeatureFlags.atbh(143908);
+					AddEntry(key, Config2.FeatureFlags.atbh(143920));
 				}
 				if ((exporter.akey != null) && (exporter.akey.Length > 0))
 				{
-					AddEntry(ary.FeatureFlags.atbh(144018) + exporter.akey, ary.FeatureFlags.atbh(144030));
+					AddEntry(Config2.FeatureFlags.atbh(144018) + exporter.akey, Config2.FeatureFlags.atbh(144030));
 				}
 				if (!chartFilesAdded)
 				{
 					if ((exporter.ChartStore.akob != null) || (exporter.akfe.akob != null))
 					{
-						AddFile(ary.FeatureFlags.atbh(144100), ary.FeatureFlags.atbh(144110));
+						AddFile(Config2.FeatureFlags.atbh(144100), Config2.FeatureFlags.atbh(144110));
 						chartFilesAdded = true;
 					}
 				}
 				if (exporter.akff.aknf != null)
 				{
-					string key = ary.FeatureFlags.atbh(144226) + exporter.akff.akng;
-					AddEntry(key, ary.FeatureFlags.atbh(144256));
+					string key = Config2.FeatureFlags.atbh(144226) + exporter.akff.akng;
+					AddEntry(key, Config2.FeatureFlags.atbh(144256));
 				}
 			}
 			for (int i = 1; i <= extraCount; i++)
 			{
-				string key = ary.FeatureFlags.atbh(144374) + Converters2.EnumTextMapper.FormatInt(i)
-					+ ary.FeatureFlags.atbh(144410);
-				AddEntry(key, ary.FeatureFlags.atbh(144422));
+				string key = Config2.FeatureFlags.atbh(144374) + Converters2.EnumTextMapper.FormatInt(i)
+					+ Config2.FeatureFlags.atbh(144410);
+				AddEntry(key, Config2.FeatureFlags.atbh(144422));
 			}
-			AddEntry(ary.FeatureFlags.atbh(144556), ary.FeatureFlags.atbh(144602));
-			AddEntry(ary.FeatureFlags.atbh(144682), ary.FeatureFlags.atbh(144722));
+			AddEntry(Config2.FeatureFlags.atbh(144556), Config2.FeatureFlags.atbh(144602));
+			AddEntry(Config2.FeatureFlags.atbh(144682), Config2.FeatureFlags.atbh(144722));
 			if (HasResources())
 			{
-				AddEntry(ary.FeatureFlags.atbh(144842), ary.FeatureFlags.atbh(144886));
+				AddEntry(Config2.FeatureFlags.atbh(144842), Config2.FeatureFlags.atbh(144886));
 			}
 			AddReportEntries();
 			AddProjectFiles();
@@ -957,9 +957,9 @@ namespace Web.Build
 					{
 						string target = file.alcz;
 						if (target != null
-							&& (target == ary.FeatureFlags.atbh(145188)
-								|| target == ary.FeatureFlags.atbh(145342)
-								|| target == ary.FeatureFlags.atbh(145492)))
+							&& (target == Config2.FeatureFlags.atbh(145188)
+								|| target == Config2.FeatureFlags.atbh(145342)
+								|| target == Config2.FeatureFlags.atbh(145492)))
 						{
 							continue;
 						}
@@ -983,8 +983,8 @@ namespace Web.Build
 				{
 					string secret = settings.Secret;
 					if (secret != null
-						&& (secret == ary.FeatureFlags.atbh(145654)
-							|| secret == ary.FeatureFlags.atbh(145824)))
+						&& (secret == Config2.FeatureFlags.atbh(145654)
+							|| secret == Config2.FeatureFlags.atbh(145824)))
 					{
 						continue;
 					}

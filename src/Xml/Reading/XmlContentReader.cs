@@ -16,7 +16,7 @@ using XmlTools;
 using afe;
 using ahf;
 using ajs;
-using ary;
+using Config2;
 using bco;
 using bga;
 using bhk;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 
 using App.Conversion;
-using ary;
+using Config2;
 using Markup2;
 using Shapes2;
 using Spreadsheet.Columns;

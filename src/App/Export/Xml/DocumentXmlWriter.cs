@@ -4,7 +4,7 @@ using System.Collections;
 using System.Xml;
 using afi;
 using Analysis;
-using ary;
+using Config2;
 using ChartExport2;
 using HeaderFooter;
 using Markup2;

@@ -3,7 +3,7 @@ using System.Xml;
 using aki;
 using App.Conversion;
 using App.Formatting2;
-using ary;
+using Config2;
 using aui;
 using k;
 using Markup2;

@@ -76,7 +76,7 @@ namespace App.Spreadsheet.Xml
                         continue;
                     }
 
-                    if (reader.LocalName == ary.FeatureFlags.atbh(561000))
+                    if (reader.LocalName == Config2.FeatureFlags.atbh(561000))
                     {
                         this.ReadColors(reader);
                         continue;
@@ -93,7 +93,7 @@ namespace App.Spreadsheet.Xml
         /// </summary>
         internal void ReadSheetData(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22092))
+            if (Config2.FeatureFlags.atbg(22092))
             {
                 this.ReadRoot(reader);
 
@@ -114,52 +114,52 @@ namespace App.Spreadsheet.Xml
                             continue;
                         }
 
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561016))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561016))
                         {
                             this.ReadNumberFormats(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561034))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561034))
                         {
                             this.ReadStyles(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561048))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561048))
                         {
                             this.ReadTransferStates(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561062))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561062))
                         {
                             this.ReadSnapshots(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561080))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561080))
                         {
                             this.ReadStyleFormats(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561108))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561108))
                         {
                             this.ReadCellFormats(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561126))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561126))
                         {
                             this.ReadNamedStyles(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561150))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561150))
                         {
                             this.ReadDifferentialFormats(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561162))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561162))
                         {
                             this.ReadGroups(reader);
                             continue;
                         }
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561188))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561188))
                         {
                             this.ReadExtensionList(reader);
                             continue;
@@ -185,13 +185,13 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadGroups(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22096)) { }
+            if (Config2.FeatureFlags.atbg(22096)) { }
             else
             {
                 zp.AttributeList groups = this.workbook.lhn();
                 // Both attributes are read before the reader moves on to the children.
-                groups.method_1(reader.GetAttribute(ary.FeatureFlags.atbh(561204)));
-                groups.method_3(reader.GetAttribute(ary.FeatureFlags.atbh(561242)));
+                groups.method_1(reader.GetAttribute(Config2.FeatureFlags.atbh(561204)));
+                groups.method_3(reader.GetAttribute(Config2.FeatureFlags.atbh(561242)));
 
                 if (reader.IsEmptyElement == true)
                 {
@@ -205,7 +205,7 @@ namespace App.Spreadsheet.Xml
                         reader.MoveToContent();
 
                         if (reader.NodeType == XmlNodeType.Element
-                            && reader.LocalName == ary.FeatureFlags.atbh(561280))
+                            && reader.LocalName == Config2.FeatureFlags.atbh(561280))
                         {
                             this.ReadGroup(reader);
                         }
@@ -223,7 +223,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadGroup(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22100))
+            if (Config2.FeatureFlags.atbg(22100))
             {
                 Group group = null;
 
@@ -234,15 +234,15 @@ namespace App.Spreadsheet.Xml
                 {
                     while (reader.MoveToNextAttribute())
                     {
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561304))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561304))
                         {
                             id = reader.Value;
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561316))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561316))
                         {
                             active = reader.Value;
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561330))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561330))
                         {
                             locked = reader.Value;
                         }
@@ -261,11 +261,11 @@ namespace App.Spreadsheet.Xml
                     {
                         // Only the exact token means true. Any other value, including a different
                         // case, sets false.
-                        group.SetIsActive((active == ary.FeatureFlags.atbh(561344)) ? true : false);
+                        group.SetIsActive((active == Config2.FeatureFlags.atbh(561344)) ? true : false);
                     }
                     if (locked != null)
                     {
-                        group.SetIsLocked((locked == ary.FeatureFlags.atbh(561350)) ? true : false);
+                        group.SetIsLocked((locked == Config2.FeatureFlags.atbh(561350)) ? true : false);
                     }
                 }
 
@@ -281,7 +281,7 @@ namespace App.Spreadsheet.Xml
                         reader.MoveToContent();
 
                         if (reader.NodeType == XmlNodeType.Element
-                            && reader.LocalName == ary.FeatureFlags.atbh(561356))
+                            && reader.LocalName == Config2.FeatureFlags.atbh(561356))
                         {
                             this.ReadPlacement(reader, group);
                         }
@@ -302,7 +302,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadPlacement(XmlTextReader reader, Group group)
         {
-            if (ary.FeatureFlags.atbg(22104))
+            if (Config2.FeatureFlags.atbg(22104))
             {
                 string kindText = null;
                 string slot = null;
@@ -311,15 +311,15 @@ namespace App.Spreadsheet.Xml
                 {
                     while (reader.MoveToNextAttribute())
                     {
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561394))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561394))
                         {
                             kindText = reader.Value;
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561406))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561406))
                         {
                             slot = reader.Value;
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561420))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561420))
                         {
                             quantity = reader.Value;
                         }
@@ -376,7 +376,7 @@ namespace App.Spreadsheet.Xml
 
         private void AdjustColumnWidths()
         {
-            if (ary.FeatureFlags.atbg(22108)) { }
+            if (Config2.FeatureFlags.atbg(22108)) { }
             else
             {
                 afe.Workbook2 book = this.registry.Host.kgg();
@@ -405,7 +405,7 @@ namespace App.Spreadsheet.Xml
         /// </summary>
         private string[] GetStyleNames()
         {
-            if (ary.FeatureFlags.atbg(22112)) { }
+            if (Config2.FeatureFlags.atbg(22112)) { }
             else
             {
                 CellList cells = this.workbook.method_58();
@@ -430,7 +430,7 @@ namespace App.Spreadsheet.Xml
 
         private void BuildStyles()
         {
-            if (ary.FeatureFlags.atbg(22116))
+            if (Config2.FeatureFlags.atbg(22116))
             {
                 // This must run before any ApplyFormat call. It fills method_52 with one format
                 // per font, and ApplyFormat indexes that list with a value taken from each font.
@@ -476,15 +476,15 @@ namespace App.Spreadsheet.Xml
                     // points at it.
                     if (i == 0)
                     {
-                        name = ary.FeatureFlags.atbh(561432);
+                        name = Config2.FeatureFlags.atbh(561432);
                     }
                     else if (descriptor.Context != null)
                     {
                         name = descriptor.Context.Key;
                         // One particular name is swapped for another before it is stored.
-                        if (name.Equals(ary.FeatureFlags.atbh(561448)))
+                        if (name.Equals(Config2.FeatureFlags.atbh(561448)))
                         {
-                            name = ary.FeatureFlags.atbh(561466);
+                            name = Config2.FeatureFlags.atbh(561466);
                         }
                     }
 
@@ -494,7 +494,7 @@ namespace App.Spreadsheet.Xml
                         // The style with this name takes slot 0 of the cell list instead of being
                         // appended. If its own properties were not set, it copies entry 0 of
                         // method_52.
-                        if (name.Equals(ary.FeatureFlags.atbh(561482)))
+                        if (name.Equals(Config2.FeatureFlags.atbh(561482)))
                         {
                             cells.ngv(0, style);
                             indexMap[i] = 0;
@@ -606,7 +606,7 @@ namespace App.Spreadsheet.Xml
 
         private Formatting3.CellStyle ApplyFormat(FrameDescriptor descriptor, Formatting3.CellStyle style, bool isCellFormat)
         {
-            if (ary.FeatureFlags.atbg(22120)) { }
+            if (Config2.FeatureFlags.atbg(22120)) { }
             else
             {
                 // Hop -1 means there is no font reference. Any other value indexes the list built
@@ -741,7 +741,7 @@ namespace App.Spreadsheet.Xml
         /// </summary>
         private static void RegisterStyle(afe.Workbook2 book, clb.CellStyle style, bool isFirst)
         {
-            if (ary.FeatureFlags.atbg(22124))
+            if (Config2.FeatureFlags.atbg(22124))
             {
                 return;
             }
@@ -786,7 +786,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadIndexedColors(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22128))
+            if (Config2.FeatureFlags.atbg(22128))
             {
                 return;
             }
@@ -794,7 +794,7 @@ namespace App.Spreadsheet.Xml
             // An empty palette element is rejected here, while the other list readers just skip an
             // empty container.
             if (reader.IsEmptyElement)
-                throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, ary.FeatureFlags.atbh(561498));
+                throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, Config2.FeatureFlags.atbh(561498));
 
             reader.Read();
 
@@ -804,7 +804,7 @@ namespace App.Spreadsheet.Xml
                 reader.MoveToContent();
 
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(561560))
+                    && reader.LocalName == Config2.FeatureFlags.atbh(561560))
                 {
                     // The first eight matching entries are consumed without being stored. The
                     // ninth entry is the first to reach kgy, at index - 8, which puts it in slot
@@ -816,7 +816,7 @@ namespace App.Spreadsheet.Xml
                     }
                     else
                     {
-                        string rgb = reader.GetAttribute(ary.FeatureFlags.atbh(561580), "");
+                        string rgb = reader.GetAttribute(Config2.FeatureFlags.atbh(561580), "");
                         if (rgb != null)
                         {
                             // HexNumber takes up to eight hex digits with no prefix. "FF00FF00"
@@ -858,7 +858,7 @@ namespace App.Spreadsheet.Xml
                 // Empty palette children are skipped here, so the empty-element check in
                 // ReadIndexedColors is not reached from this path.
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(561590) && reader.IsEmptyElement == false)
+                    && reader.LocalName == Config2.FeatureFlags.atbh(561590) && reader.IsEmptyElement == false)
                 {
                     this.ReadIndexedColors(reader);
                 }
@@ -887,7 +887,7 @@ namespace App.Spreadsheet.Xml
                 reader.MoveToContent();
 
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(561620))
+                    && reader.LocalName == Config2.FeatureFlags.atbh(561620))
                 {
                     TextPacket format = this.ReadNumberFormat(reader);
                     if (format.GetPayload() != null)
@@ -907,7 +907,7 @@ namespace App.Spreadsheet.Xml
         private TextPacket ReadNumberFormat(XmlTextReader reader)
         {
             TextPacket format = null;
-            if (ary.FeatureFlags.atbg(22132) == false)
+            if (Config2.FeatureFlags.atbg(22132) == false)
             {
                 format = new TextPacket();
                 if (reader.HasAttributes)
@@ -919,14 +919,14 @@ namespace App.Spreadsheet.Xml
                         // Attributes in any namespace are ignored.
                         if (reader.NamespaceURI == "")
                         {
-                            if (reader.LocalName == ary.FeatureFlags.atbh(561636))
+                            if (reader.LocalName == Config2.FeatureFlags.atbh(561636))
                             {
                                 // Convert.ToUInt16 throws on a negative value, on a value above
                                 // 65535, or on non-numeric text. The id stays 0 when the attribute
                                 // is missing.
                                 id = System.Convert.ToUInt16(reader.Value, CultureInfo.InvariantCulture);
                             }
-                            else if (reader.LocalName == ary.FeatureFlags.atbh(561656))
+                            else if (reader.LocalName == Config2.FeatureFlags.atbh(561656))
                             {
                                 code = reader.Value;
                             }
@@ -974,7 +974,7 @@ namespace App.Spreadsheet.Xml
                 reader.MoveToContent();
 
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(561680))
+                    && reader.LocalName == Config2.FeatureFlags.atbh(561680))
                 {
                     ItemRef named = this.ReadNamedStyle(reader);
 
@@ -992,7 +992,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private ItemRef ReadNamedStyle(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22136)) { }
+            if (Config2.FeatureFlags.atbg(22136)) { }
             else
             {
                 ItemRef named = new ItemRef();
@@ -1004,15 +1004,15 @@ namespace App.Spreadsheet.Xml
                         if (reader.NamespaceURI != "")
                             continue;
 
-                        if (reader.LocalName == ary.FeatureFlags.atbh(561702))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(561702))
                         {
                             named.Key = reader.Value;
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561714))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561714))
                         {
                             named.ItemId = EnumTextMapper.ParseInt(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(561726))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(561726))
                         {
                             named.ItemLevel = EnumTextMapper.ParseInt(reader.Value);
                         }
@@ -1027,7 +1027,7 @@ namespace App.Spreadsheet.Xml
                 // styleFormats must already be filled, which means the style-format element has to
                 // come before the named-style element. An ItemId outside that range throws.
                 if (named.ItemId < 0 || named.ItemId >= this.styleFormats.Count)
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, ary.FeatureFlags.atbh(561748));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, Config2.FeatureFlags.atbh(561748));
 
                 return named;
             }
@@ -1038,7 +1038,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadCellFormats(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22140))
+            if (Config2.FeatureFlags.atbg(22140))
             {
                 if (reader.IsEmptyElement)
                 {
@@ -1055,7 +1055,7 @@ namespace App.Spreadsheet.Xml
                     reader.MoveToContent();
 
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(561776))
+                        && reader.LocalName == Config2.FeatureFlags.atbh(561776))
                     {
                         FrameDescriptor descriptor = this.ReadFrame(reader, false);
                         descriptor.IsIdentified = false;
@@ -1075,7 +1075,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadStyleFormats(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22144)) { }
+            if (Config2.FeatureFlags.atbg(22144)) { }
             else
             {
                 if (reader.IsEmptyElement)
@@ -1093,7 +1093,7 @@ namespace App.Spreadsheet.Xml
                     reader.MoveToContent();
 
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(561784))
+                        && reader.LocalName == Config2.FeatureFlags.atbh(561784))
                     {
                         FrameDescriptor descriptor = this.ReadFrame(reader, true);
                         descriptor.IsIdentified = false;
@@ -1112,7 +1112,7 @@ namespace App.Spreadsheet.Xml
 
         private FrameDescriptor ReadFrame(XmlTextReader reader, bool applyAll)
         {
-            if (ary.FeatureFlags.atbg(22148) == false)
+            if (Config2.FeatureFlags.atbg(22148) == false)
             {
                 FrameDescriptor descriptor = new FrameDescriptor();
                 // Style formats (applyAll true) start with every apply flag on, and cell formats
@@ -1132,29 +1132,29 @@ namespace App.Spreadsheet.Xml
                     while (reader.MoveToNextAttribute())
                     {
                         string name = reader.LocalName;
-                        if (name == ary.FeatureFlags.atbh(561792))
+                        if (name == Config2.FeatureFlags.atbh(561792))
                             descriptor.Address1 = EnumTextMapper.ParseInt(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561812))
+                        else if (name == Config2.FeatureFlags.atbh(561812))
                             descriptor.Hop = EnumTextMapper.ParseInt(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561828))
+                        else if (name == Config2.FeatureFlags.atbh(561828))
                             descriptor.Sequence = EnumTextMapper.ParseInt(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561844))
+                        else if (name == Config2.FeatureFlags.atbh(561844))
                             descriptor.Timestamp = EnumTextMapper.ParseInt(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561864))
+                        else if (name == Config2.FeatureFlags.atbh(561864))
                             descriptor.Address0 = EnumTextMapper.ParseInt(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561876))
+                        else if (name == Config2.FeatureFlags.atbh(561876))
                             descriptor.IsFirst = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561914))
+                        else if (name == Config2.FeatureFlags.atbh(561914))
                             descriptor.IsLast = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561936))
+                        else if (name == Config2.FeatureFlags.atbh(561936))
                             descriptor.IsMore = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561958))
+                        else if (name == Config2.FeatureFlags.atbh(561958))
                             descriptor.IsRetry = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(561984))
+                        else if (name == Config2.FeatureFlags.atbh(561984))
                             descriptor.IsSecure = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(562016))
+                        else if (name == Config2.FeatureFlags.atbh(562016))
                             descriptor.IsAck = EnumTextMapper.IsFlagToken(reader.Value);
-                        else if (name == ary.FeatureFlags.atbh(562050))
+                        else if (name == Config2.FeatureFlags.atbh(562050))
                             descriptor.HasExtra = EnumTextMapper.IsFlagToken(reader.Value);
                     }
                     reader.MoveToElement();
@@ -1171,13 +1171,13 @@ namespace App.Spreadsheet.Xml
                     // consumes its child element.
                     while (XmlHelper.AdvanceToElement(reader) == true)
                     {
-                        if (reader.LocalName == ary.FeatureFlags.atbh(562076))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(562076))
                         {
                             // A channel element without attributes yields null, which leaves
                             // Extension unset for ApplyFormat.
                             descriptor.Extension = this.ReadChannel(reader);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562098))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562098))
                         {
                             descriptor.AuxFlags = this.ReadStatusFlags(reader);
                         }
@@ -1198,7 +1198,7 @@ namespace App.Spreadsheet.Xml
         {
             ChannelInfo channel = null;
 
-            if (ary.FeatureFlags.atbg(22152) == false)
+            if (Config2.FeatureFlags.atbg(22152) == false)
             {
                 // With no attributes there is nothing to record, so the element is skipped and
                 // null is returned.
@@ -1215,15 +1215,15 @@ namespace App.Spreadsheet.Xml
                     if (reader.NamespaceURI != "")
                         continue;
 
-                    if (reader.LocalName == ary.FeatureFlags.atbh(562122))
+                    if (reader.LocalName == Config2.FeatureFlags.atbh(562122))
                     {
                         channel.akke = reader.Value;
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562146))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562146))
                     {
                         channel.Label = reader.Value;
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562166))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562166))
                     {
                         channel.Elevation = EnumTextMapper.ParseInt(reader.Value);
 
@@ -1232,27 +1232,27 @@ namespace App.Spreadsheet.Xml
                         if (channel.Elevation != 255
                             && (channel.Elevation < 0 || channel.Elevation > 180))
                         {
-                            throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, ary.FeatureFlags.atbh(562308));
+                            throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, Config2.FeatureFlags.atbh(562308));
                         }
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562194)
-                        && (reader.Value == ary.FeatureFlags.atbh(562214)
-                            || reader.Value.ToLower() == ary.FeatureFlags.atbh(562220)))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562194)
+                        && (reader.Value == Config2.FeatureFlags.atbh(562214)
+                            || reader.Value.ToLower() == Config2.FeatureFlags.atbh(562220)))
                     {
                         channel.Flipped = true;
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562232))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562232))
                     {
                         channel.Offset = EnumTextMapper.ParseInt(reader.Value);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562248)
-                        && reader.Value == ary.FeatureFlags.atbh(562274))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562248)
+                        && reader.Value == Config2.FeatureFlags.atbh(562274))
                     {
                         // Only the exact token sets Reversed, and nothing here ever sets it back
                         // to false.
                         channel.Reversed = true;
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562280))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562280))
                     {
                         channel.Mode = EnumTextMapper.ParseLineRuleLenient(reader.Value);
                     }
@@ -1273,7 +1273,7 @@ namespace App.Spreadsheet.Xml
         {
             StatusFlags flags = null;
 
-            if (ary.FeatureFlags.atbg(22156) == false)
+            if (Config2.FeatureFlags.atbg(22156) == false)
             {
                 if (reader.HasAttributes == false)
                 {
@@ -1287,10 +1287,10 @@ namespace App.Spreadsheet.Xml
                     if (reader.NamespaceURI != "")
                         continue;
 
-                    if (reader.LocalName == ary.FeatureFlags.atbh(562394))
+                    if (reader.LocalName == Config2.FeatureFlags.atbh(562394))
                     {
                         // Any value other than the token, including an empty one, sets true.
-                        if (reader.Value == ary.FeatureFlags.atbh(562410))
+                        if (reader.Value == Config2.FeatureFlags.atbh(562410))
                         {
                             flags.IsActive = false;
                         }
@@ -1299,9 +1299,9 @@ namespace App.Spreadsheet.Xml
                             flags.IsActive = true;
                         }
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562416))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562416))
                     {
-                        if (reader.Value == ary.FeatureFlags.atbh(562432))
+                        if (reader.Value == Config2.FeatureFlags.atbh(562432))
                         {
                             flags.IsEnabled = false;
                         }
@@ -1324,7 +1324,7 @@ namespace App.Spreadsheet.Xml
 
         private void ReadSnapshots(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22160)) { }
+            if (Config2.FeatureFlags.atbg(22160)) { }
             else
             {
                 if (reader.IsEmptyElement)
@@ -1342,7 +1342,7 @@ namespace App.Spreadsheet.Xml
                     reader.MoveToContent();
 
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(562438))
+                        && reader.LocalName == Config2.FeatureFlags.atbh(562438))
                     {
                         Snapshot snapshot = null;
 
@@ -1370,17 +1370,17 @@ namespace App.Spreadsheet.Xml
 
         private Snapshot ReadSnapshot(XmlTextReader reader, bool useDefaultStyle)
         {
-            if (ary.FeatureFlags.atbg(22164) == false)
+            if (Config2.FeatureFlags.atbg(22164) == false)
             {
                 Snapshot snapshot = new Snapshot();
 
-                string primary = reader.GetAttribute(ary.FeatureFlags.atbh(562454));
-                string secondary = reader.GetAttribute(ary.FeatureFlags.atbh(562482));
+                string primary = reader.GetAttribute(Config2.FeatureFlags.atbh(562454));
+                string secondary = reader.GetAttribute(Config2.FeatureFlags.atbh(562482));
 
                 // These are read before the empty check. For an empty element they are discarded
                 // and null is returned, and the differential reader stores that null unchanged.
-                snapshot.hasPrimaryFlag = (primary == ary.FeatureFlags.atbh(562506) ? true : false);
-                snapshot.hasSecondaryFlag = (secondary == ary.FeatureFlags.atbh(562512) ? true : false);
+                snapshot.hasPrimaryFlag = (primary == Config2.FeatureFlags.atbh(562506) ? true : false);
+                snapshot.hasSecondaryFlag = (secondary == Config2.FeatureFlags.atbh(562512) ? true : false);
 
                 if (reader.IsEmptyElement)
                 {
@@ -1412,7 +1412,7 @@ namespace App.Spreadsheet.Xml
 
         private void ReadSnapshotPart(XmlTextReader reader, Snapshot snapshot, bool useDefaultStyle)
         {
-            if (ary.FeatureFlags.atbg(22168))
+            if (Config2.FeatureFlags.atbg(22168))
             {
                 return;
             }
@@ -1420,31 +1420,31 @@ namespace App.Spreadsheet.Xml
             AttributeValue part = new AttributeValue();
             // The part is assigned before its attributes are read. A later element with the same
             // name replaces it.
-            if (reader.LocalName == ary.FeatureFlags.atbh(562518))
+            if (reader.LocalName == Config2.FeatureFlags.atbh(562518))
             {
                 snapshot.rightValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562530))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562530))
             {
                 snapshot.bottomValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562544))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562544))
             {
                 snapshot.topValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562554))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562554))
             {
                 snapshot.leftValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562570))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562570))
             {
                 snapshot.extraValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562590))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562590))
             {
                 snapshot.outerValue = part;
             }
-            else if (reader.LocalName == ary.FeatureFlags.atbh(562614))
+            else if (reader.LocalName == Config2.FeatureFlags.atbh(562614))
             {
                 snapshot.innerValue = part;
             }
@@ -1454,7 +1454,7 @@ namespace App.Spreadsheet.Xml
                 return;
             }
 
-            string style = reader.GetAttribute(ary.FeatureFlags.atbh(562634), "");
+            string style = reader.GetAttribute(Config2.FeatureFlags.atbh(562634), "");
             if (style != null)
             {
                 part.akds = style;
@@ -1463,7 +1463,7 @@ namespace App.Spreadsheet.Xml
             {
                 // Used for differential formats: a part without a style attribute gets the default
                 // token instead of staying unset.
-                part.akds = ary.FeatureFlags.atbh(562648);
+                part.akds = Config2.FeatureFlags.atbh(562648);
             }
 
             if (reader.IsEmptyElement)
@@ -1478,7 +1478,7 @@ namespace App.Spreadsheet.Xml
                 reader.MoveToContent();
 
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(562660))
+                    && reader.LocalName == Config2.FeatureFlags.atbh(562660))
                 {
                     // If several colour children appear, the last one wins.
                     part.bitSet = ReadColor(reader, this.registry);
@@ -1494,7 +1494,7 @@ namespace App.Spreadsheet.Xml
 
         private void ReadTransferStates(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22172))
+            if (Config2.FeatureFlags.atbg(22172))
             {
                 if (reader.IsEmptyElement)
                 {
@@ -1514,7 +1514,7 @@ namespace App.Spreadsheet.Xml
                     // in transferStates. An entry with content is added even when
                     // ReadTransferState returns null.
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(562674) && reader.IsEmptyElement == false)
+                        && reader.LocalName == Config2.FeatureFlags.atbh(562674) && reader.IsEmptyElement == false)
                     {
                         TransferState state = this.ReadTransferState(reader);
                         this.transferStates.Add(state);
@@ -1531,7 +1531,7 @@ namespace App.Spreadsheet.Xml
 
         private TransferState ReadTransferState(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22176) == false)
+            if (Config2.FeatureFlags.atbg(22176) == false)
             {
                 TransferState state = new TransferState();
 
@@ -1544,11 +1544,11 @@ namespace App.Spreadsheet.Xml
                     {
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562686))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562686))
                     {
                         state.Placement = this.ReadPlacementInfo(reader);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562712))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562712))
                     {
                         state.Lighting = this.ReadLighting(reader);
                     }
@@ -1574,7 +1574,7 @@ namespace App.Spreadsheet.Xml
 
         private LightSettings ReadLighting(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22180))
+            if (Config2.FeatureFlags.atbg(22180))
             {
                 return null;
             }
@@ -1586,27 +1586,27 @@ namespace App.Spreadsheet.Xml
                 {
                     if (reader.NamespaceURI == "")
                     {
-                        if (reader.LocalName == ary.FeatureFlags.atbh(562740))
+                        if (reader.LocalName == Config2.FeatureFlags.atbh(562740))
                         {
                             lighting.Specular = EnumTextMapper.ParseDouble(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562756))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562756))
                         {
                             lighting.AngleDegrees = EnumTextMapper.ParseInt(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562772))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562772))
                         {
                             lighting.Ambient = EnumTextMapper.ParseDouble(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562784))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562784))
                         {
                             lighting.Diffuse = EnumTextMapper.ParseDouble(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562798))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562798))
                         {
                             lighting.Intensity = EnumTextMapper.ParseDouble(reader.Value);
                         }
-                        else if (reader.LocalName == ary.FeatureFlags.atbh(562808))
+                        else if (reader.LocalName == Config2.FeatureFlags.atbh(562808))
                         {
                             lighting.ModelKind = reader.Value;
                         }
@@ -1634,7 +1634,7 @@ namespace App.Spreadsheet.Xml
 
                 // Empty stops are skipped and contribute nothing.
                 if (reader.NodeType != XmlNodeType.Element
-                    || reader.LocalName != ary.FeatureFlags.atbh(562820)
+                    || reader.LocalName != Config2.FeatureFlags.atbh(562820)
                     || reader.IsEmptyElement)
                 {
                     reader.Skip();
@@ -1642,7 +1642,7 @@ namespace App.Spreadsheet.Xml
                 }
 
                 double weight = 0.0;
-                string position = reader.GetAttribute(ary.FeatureFlags.atbh(562832));
+                string position = reader.GetAttribute(Config2.FeatureFlags.atbh(562832));
                 // A stop without a position gets weight 0.
                 if (position != null)
                 {
@@ -1657,7 +1657,7 @@ namespace App.Spreadsheet.Xml
                     // the same length. Two colours in one stop give two entries with the same
                     // weight.
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(562852))
+                        && reader.LocalName == Config2.FeatureFlags.atbh(562852))
                     {
                         ColorChoice color = ReadColor(reader, this.registry);
                         if (color.IsAutomatic())
@@ -1696,10 +1696,10 @@ namespace App.Spreadsheet.Xml
 
         private PlacementInfo ReadPlacementInfo(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22184) == false)
+            if (Config2.FeatureFlags.atbg(22184) == false)
             {
                 PlacementInfo info = new PlacementInfo();
-                string code = reader.GetAttribute(ary.FeatureFlags.atbh(562866), "");
+                string code = reader.GetAttribute(Config2.FeatureFlags.atbh(562866), "");
                 if (code != null)
                 {
                     // The parsed kind is not kept; Code stores the raw text.
@@ -1723,11 +1723,11 @@ namespace App.Spreadsheet.Xml
                     {
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562892))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562892))
                     {
                         info.Primary = ReadColor(reader, this.registry);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562910))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562910))
                     {
                         info.akia = ReadColor(reader, this.registry);
                     }
@@ -1747,7 +1747,7 @@ namespace App.Spreadsheet.Xml
 
         private void ReadStyles(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22188))
+            if (Config2.FeatureFlags.atbg(22188))
             {
                 return;
             }
@@ -1767,7 +1767,7 @@ namespace App.Spreadsheet.Xml
                 reader.MoveToContent();
 
                 if (reader.NodeType == XmlNodeType.Element
-                    && reader.LocalName == ary.FeatureFlags.atbh(562928))
+                    && reader.LocalName == Config2.FeatureFlags.atbh(562928))
                 {
                     // An empty font element still adds a placeholder marked through armq. Later
                     // fonts therefore keep the positions that Hop refers to, and RegisterStyle
@@ -1782,7 +1782,7 @@ namespace App.Spreadsheet.Xml
                     }
                     else
                     {
-                        clb.CellStyle style = ReadStyle(reader, this.registry, ary.FeatureFlags.atbh(562940));
+                        clb.CellStyle style = ReadStyle(reader, this.registry, Config2.FeatureFlags.atbh(562940));
                         this.styles.Add(style);
                     }
                 }
@@ -1803,7 +1803,7 @@ namespace App.Spreadsheet.Xml
         {
             clb.CellStyle style = null;
 
-            if (ary.FeatureFlags.atbg(22192) == false)
+            if (Config2.FeatureFlags.atbg(22192) == false)
             {
                 if (reader.IsEmptyElement)
                 {
@@ -1825,9 +1825,9 @@ namespace App.Spreadsheet.Xml
                     {
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562952))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562952))
                     {
-                        string size = reader.GetAttribute(ary.FeatureFlags.atbh(562960), "");
+                        string size = reader.GetAttribute(Config2.FeatureFlags.atbh(562960), "");
                         if (size != null)
                         {
                             style.arnm(EnumTextMapper.ParseDouble(size));
@@ -1837,7 +1837,7 @@ namespace App.Spreadsheet.Xml
                     }
                     else if (reader.LocalName == nameElement)
                     {
-                        string fontName = reader.GetAttribute(ary.FeatureFlags.atbh(562970), "");
+                        string fontName = reader.GetAttribute(Config2.FeatureFlags.atbh(562970), "");
                         if (fontName != null)
                         {
                             style.arno(EnumTextMapper.DecodeName(fontName));
@@ -1845,9 +1845,9 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(562980))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(562980))
                     {
-                        string family = reader.GetAttribute(ary.FeatureFlags.atbh(562996), "");
+                        string family = reader.GetAttribute(Config2.FeatureFlags.atbh(562996), "");
                         if (family != null)
                         {
                             style.method_9(EnumTextMapper.ParseInt(family));
@@ -1855,12 +1855,12 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563006))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563006))
                     {
-                        string value = reader.GetAttribute(ary.FeatureFlags.atbh(563012), "");
+                        string value = reader.GetAttribute(Config2.FeatureFlags.atbh(563012), "");
                         // A missing val attribute gives null, which never equals the token, so a
                         // bare element means true.
-                        if (value == ary.FeatureFlags.atbh(563022))
+                        if (value == Config2.FeatureFlags.atbh(563022))
                         {
                             style.arnk(false);
                         }
@@ -1871,10 +1871,10 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563028))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563028))
                     {
-                        string value = reader.GetAttribute(ary.FeatureFlags.atbh(563034), "");
-                        if (value == ary.FeatureFlags.atbh(563044))
+                        string value = reader.GetAttribute(Config2.FeatureFlags.atbh(563034), "");
+                        if (value == Config2.FeatureFlags.atbh(563044))
                         {
                             style.arni(false);
                         }
@@ -1885,9 +1885,9 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563050))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563050))
                     {
-                        string underline = reader.GetAttribute(ary.FeatureFlags.atbh(563056), "");
+                        string underline = reader.GetAttribute(Config2.FeatureFlags.atbh(563056), "");
                         if (underline != null)
                         {
                             style.method_3(EnumTextMapper.ParseExportMode(underline));
@@ -1899,13 +1899,13 @@ namespace App.Spreadsheet.Xml
                         }
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563066))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563066))
                     {
                         style.method_11(ReadColor(reader, registry));
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563080))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563080))
                     {
-                        string charset = reader.GetAttribute(ary.FeatureFlags.atbh(563098), "");
+                        string charset = reader.GetAttribute(Config2.FeatureFlags.atbh(563098), "");
                         if (charset != null)
                         {
                             // Convert.ToInt16 uses the current culture and throws on non-numeric
@@ -1915,10 +1915,10 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563108))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563108))
                     {
-                        string value = reader.GetAttribute(ary.FeatureFlags.atbh(563124), "");
-                        if (value == ary.FeatureFlags.atbh(563134))
+                        string value = reader.GetAttribute(Config2.FeatureFlags.atbh(563124), "");
+                        if (value == Config2.FeatureFlags.atbh(563134))
                         {
                             style.arnq(false);
                         }
@@ -1929,25 +1929,25 @@ namespace App.Spreadsheet.Xml
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563140))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563140))
                     {
-                        string position = reader.GetAttribute(ary.FeatureFlags.atbh(563162), "");
-                        if (position == ary.FeatureFlags.atbh(563172))
+                        string position = reader.GetAttribute(Config2.FeatureFlags.atbh(563162), "");
+                        if (position == Config2.FeatureFlags.atbh(563172))
                         {
                             // Only two position values are recognised. Any other value changes
                             // nothing.
                             style.arns(true);
                         }
-                        else if (position == ary.FeatureFlags.atbh(563194))
+                        else if (position == Config2.FeatureFlags.atbh(563194))
                         {
                             style.arnu(true);
                         }
 
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563220))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563220))
                     {
-                        style.method_1(reader.GetAttribute(ary.FeatureFlags.atbh(563236), ""));
+                        style.method_1(reader.GetAttribute(Config2.FeatureFlags.atbh(563236), ""));
 
                         reader.Skip();
 
@@ -1961,7 +1961,7 @@ namespace App.Spreadsheet.Xml
                             bool isMajor = true;
                             // Only this lowercase token selects false. Any other scheme value
                             // keeps isMajor true.
-                            if (style.method_0().ToLower() == ary.FeatureFlags.atbh(563246))
+                            if (style.method_0().ToLower() == Config2.FeatureFlags.atbh(563246))
                             {
                                 isMajor = false;
                             }
@@ -1991,16 +1991,16 @@ namespace App.Spreadsheet.Xml
         {
             ColorChoice color = null;
 
-            if (ary.FeatureFlags.atbg(22196) == false)
+            if (Config2.FeatureFlags.atbg(22196) == false)
             {
                 registry.Host.kgg().method_24();
 
                 color = new ColorChoice(false);
 
-                string indexed = reader.GetAttribute(ary.FeatureFlags.atbh(563260));
-                string rgb = reader.GetAttribute(ary.FeatureFlags.atbh(563278));
-                string theme = reader.GetAttribute(ary.FeatureFlags.atbh(563288));
-                string tint = reader.GetAttribute(ary.FeatureFlags.atbh(563302));
+                string indexed = reader.GetAttribute(Config2.FeatureFlags.atbh(563260));
+                string rgb = reader.GetAttribute(Config2.FeatureFlags.atbh(563278));
+                string theme = reader.GetAttribute(Config2.FeatureFlags.atbh(563288));
+                string tint = reader.GetAttribute(Config2.FeatureFlags.atbh(563302));
 
                 // All attributes are captured first, because after Skip the reader is past the
                 // element and they can no longer be read.
@@ -2054,7 +2054,7 @@ namespace App.Spreadsheet.Xml
         [vb.FlagAttribute(true)]
         private void ReadRoot(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22200)) { }
+            if (Config2.FeatureFlags.atbg(22200)) { }
             else
             {
                 // Set before anything is read, so whitespace nodes never reach the child loops.
@@ -2065,12 +2065,12 @@ namespace App.Spreadsheet.Xml
                 string ns = reader.NamespaceURI;
                 if (!(EnumTextMapper.AcceptAnyName(ns)))
                 {
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, ary.FeatureFlags.atbh(563314) + ns);
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, Config2.FeatureFlags.atbh(563314) + ns);
                 }
 
                 // The root must have the expected local name, or the part is rejected.
                 if ((reader.NodeType == XmlNodeType.Element)
-                    && (reader.LocalName == ary.FeatureFlags.atbh(563358)))
+                    && (reader.LocalName == Config2.FeatureFlags.atbh(563358)))
                 {
                     XmlNameTable nameTable = reader.NameTable;
                     // Added through the reader's name table, so the stored string is the same
@@ -2084,8 +2084,8 @@ namespace App.Spreadsheet.Xml
                         {
                             // Two attribute names are left out. The rest are kept in document
                             // order and stored only if at least one remains.
-                            if ((reader.Name != ary.FeatureFlags.atbh(563382))
-                                && (reader.Name != ary.FeatureFlags.atbh(563396)))
+                            if ((reader.Name != Config2.FeatureFlags.atbh(563382))
+                                && (reader.Name != Config2.FeatureFlags.atbh(563396)))
                             {
                                 attributes.Add(new rm.XmlAttributeEntry(reader.Name, reader.Value));
                             }
@@ -2099,14 +2099,14 @@ namespace App.Spreadsheet.Xml
                 }
                 else
                 {
-                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, ary.FeatureFlags.atbh(563414));
+                    throw new bap.FormulaException(hn.ErrorCode.InvalidFormat, Config2.FeatureFlags.atbh(563414));
                 }
             }
         }
 
         private void ReadDifferentialFormats(XmlTextReader reader)
         {
-            if (ary.FeatureFlags.atbg(22204))
+            if (Config2.FeatureFlags.atbg(22204))
             {
                 if (reader.IsEmptyElement)
                 {
@@ -2124,7 +2124,7 @@ namespace App.Spreadsheet.Xml
                     // Empty entries are skipped without adding a style, so they take no position
                     // in the list passed to ucg.
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == ary.FeatureFlags.atbh(563474) && reader.IsEmptyElement == false)
+                        && reader.LocalName == Config2.FeatureFlags.atbh(563474) && reader.IsEmptyElement == false)
                     {
                         hm.CellFormat format = this.ReadCellFormat(reader);
                         Formatting3.CellStyle style = new Formatting3.CellStyle(this.workbook);
@@ -2145,7 +2145,7 @@ namespace App.Spreadsheet.Xml
         {
             hm.CellFormat format = null;
 
-            if (ary.FeatureFlags.atbg(22208) == false)
+            if (Config2.FeatureFlags.atbg(22208) == false)
             {
                 format = new hm.CellFormat();
 
@@ -2165,27 +2165,27 @@ namespace App.Spreadsheet.Xml
                     {
                         reader.Skip();
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563484))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563484))
                     {
-                        format.armk = ReadStyle(reader, this.registry, ary.FeatureFlags.atbh(563496));
+                        format.armk = ReadStyle(reader, this.registry, Config2.FeatureFlags.atbh(563496));
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563508))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563508))
                     {
                         format.arml = this.ReadTransferState(reader);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563520))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563520))
                     {
                         format.armm = this.ReadSnapshot(reader, true);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563536))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563536))
                     {
                         format.armn = this.ReadNumberFormat(reader);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563552))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563552))
                     {
                         format.armo = this.ReadChannel(reader);
                     }
-                    else if (reader.LocalName == ary.FeatureFlags.atbh(563574))
+                    else if (reader.LocalName == Config2.FeatureFlags.atbh(563574))
                     {
                         format.armp = this.ReadStatusFlags(reader);
                     }

@@ -35,7 +35,7 @@ namespace Spreadsheet.Xml.Import
 
 		internal void ReadSheetData(XmlTextReader xmlTextReader, cnm.GroupContext document)
 		{
-			if (ary.FeatureFlags.atbg(23396))
+			if (Config2.FeatureFlags.atbg(23396))
 			{
 				return;
 			}
@@ -60,27 +60,27 @@ namespace Spreadsheet.Xml.Import
 						cdo.LookupCache2.jbr = new System.Collections.Generic.Dictionary<string, int>(6)
 						{
 							{
-								ary.FeatureFlags.atbh(617284),
+								Config2.FeatureFlags.atbh(617284),
 								0
 							},
 							{
-								ary.FeatureFlags.atbh(617312),
+								Config2.FeatureFlags.atbh(617312),
 								1
 							},
 							{
-								ary.FeatureFlags.atbh(617334),
+								Config2.FeatureFlags.atbh(617334),
 								2
 							},
 							{
-								ary.FeatureFlags.atbh(617372),
+								Config2.FeatureFlags.atbh(617372),
 								3
 							},
 							{
-								ary.FeatureFlags.atbh(617416),
+								Config2.FeatureFlags.atbh(617416),
 								4
 							},
 							{
-								ary.FeatureFlags.atbh(617456),
+								Config2.FeatureFlags.atbh(617456),
 								5
 							}
 						};
@@ -119,7 +119,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadColumns()
 		{
-			if (!ary.FeatureFlags.atbg(23400))
+			if (!Config2.FeatureFlags.atbg(23400))
 			{
 				return;
 			}
@@ -134,17 +134,17 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(617490))
+					if (a == Config2.FeatureFlags.atbh(617490))
 					{
 						this.ReadColumn();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617518))
+					if (a == Config2.FeatureFlags.atbh(617518))
 					{
 						this.ReadColumns();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617562))
+					if (a == Config2.FeatureFlags.atbh(617562))
 					{
 						this.ReadColumnGroup();
 						continue;
@@ -156,7 +156,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadColumnGroup()
 		{
-			if (!ary.FeatureFlags.atbg(23404))
+			if (!Config2.FeatureFlags.atbg(23404))
 			{
 				return;
 			}
@@ -172,17 +172,17 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(617602))
+					if (a == Config2.FeatureFlags.atbh(617602))
 					{
 						this.ReadColumn();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617630))
+					if (a == Config2.FeatureFlags.atbh(617630))
 					{
 						this.ReadColumns();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617674))
+					if (a == Config2.FeatureFlags.atbh(617674))
 					{
 						this.ReadColumnGroup();
 						continue;
@@ -199,7 +199,7 @@ namespace Spreadsheet.Xml.Import
 			int num2 = 0;
 			int num3 = 0;
 			int num4 = 0;
-			if (!ary.FeatureFlags.atbg(23408))
+			if (!Config2.FeatureFlags.atbg(23408))
 			{
 				num = (int)(d * (double)this.workbook.Ratio / 72.0);
 				afe.Workbook2 cut = this.workbook.Context.kgg();
@@ -221,7 +221,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadColumn()
 		{
-			if (ary.FeatureFlags.atbg(23412))
+			if (Config2.FeatureFlags.atbg(23412))
 			{
 				return;
 			}
@@ -236,22 +236,22 @@ namespace Spreadsheet.Xml.Import
 					string a;
 					if ((a = this.reader.LocalName.ToLower()) != null)
 					{
-						if (!(a == ary.FeatureFlags.atbh(617714)))
+						if (!(a == Config2.FeatureFlags.atbh(617714)))
 						{
-							if (!(a == ary.FeatureFlags.atbh(617738)))
+							if (!(a == Config2.FeatureFlags.atbh(617738)))
 							{
- 								if (!(a == ary.FeatureFlags.atbh(617788)))
+ 								if (!(a == Config2.FeatureFlags.atbh(617788)))
  								{
- 									if (a == ary.FeatureFlags.atbh(617838))
+ 									if (a == Config2.FeatureFlags.atbh(617838))
  									{
  										string a2;
  										if ((a2 = this.reader.Value) != null)
  										{
- 											if (!(a2 == ary.FeatureFlags.atbh(617862)))
+ 											if (!(a2 == Config2.FeatureFlags.atbh(617862)))
  											{
- 												if (!(a2 == ary.FeatureFlags.atbh(617880)))
+ 												if (!(a2 == Config2.FeatureFlags.atbh(617880)))
  												{
- 													if (a2 == ary.FeatureFlags.atbh(617900))
+ 													if (a2 == Config2.FeatureFlags.atbh(617900))
  													{
  														flag = false;
  														flag2 = false;
@@ -321,7 +321,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadRows()
 		{
-			if (ary.FeatureFlags.atbg(23416))
+			if (Config2.FeatureFlags.atbg(23416))
 			{
 				return;
 			}
@@ -336,17 +336,17 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(617916))
+					if (a == Config2.FeatureFlags.atbh(617916))
 					{
 						this.ReadRow();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617938))
+					if (a == Config2.FeatureFlags.atbh(617938))
 					{
 						this.ReadRows();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(617976))
+					if (a == Config2.FeatureFlags.atbh(617976))
 					{
 						this.ReadRowGroup();
 						continue;
@@ -358,7 +358,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadRowGroup()
 		{
-			if (!ary.FeatureFlags.atbg(23420))
+			if (!Config2.FeatureFlags.atbg(23420))
 			{
 				return;
 			}
@@ -374,17 +374,17 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(618010))
+					if (a == Config2.FeatureFlags.atbh(618010))
 					{
 						this.ReadRow();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(618032))
+					if (a == Config2.FeatureFlags.atbh(618032))
 					{
 						this.ReadRows();
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(618070))
+					if (a == Config2.FeatureFlags.atbh(618070))
 					{
 						this.ReadRowGroup();
 						continue;
@@ -397,7 +397,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadRow()
 		{
-			if (ary.FeatureFlags.atbg(23424))
+			if (Config2.FeatureFlags.atbg(23424))
 			{
 				return;
 			}
@@ -418,12 +418,12 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(618104))
+					if (a == Config2.FeatureFlags.atbh(618104))
 					{
 						this.ReadCell(cellCount, num, false);
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(618128))
+					if (a == Config2.FeatureFlags.atbh(618128))
 					{
 						this.ReadCell(cellCount, num, true);
 						continue;
@@ -437,7 +437,7 @@ namespace Spreadsheet.Xml.Import
 		[vb.FlagAttribute(true)]
 		private void ReadRowAttributes(out int cellCount, out int styleIndex)
 		{
-			if (ary.FeatureFlags.atbg(23428))
+			if (Config2.FeatureFlags.atbg(23428))
 			{
 				styleIndex = 0;
 				cellCount = 0;
@@ -455,22 +455,22 @@ namespace Spreadsheet.Xml.Import
 					string a;
 					if ((a = this.reader.LocalName.ToLower()) != null)
 					{
-						if (!(a == ary.FeatureFlags.atbh(618168)))
+						if (!(a == Config2.FeatureFlags.atbh(618168)))
 						{
-							if (!(a == ary.FeatureFlags.atbh(618192)))
+							if (!(a == Config2.FeatureFlags.atbh(618192)))
 							{
-								if (!(a == ary.FeatureFlags.atbh(618236)))
+								if (!(a == Config2.FeatureFlags.atbh(618236)))
 								{
 									continue;
 								}
 								string a2;
 								if ((a2 = this.reader.Value) != null)
 								{
-									if (!(a2 == ary.FeatureFlags.atbh(618260)))
+									if (!(a2 == Config2.FeatureFlags.atbh(618260)))
 									{
-										if (!(a2 == ary.FeatureFlags.atbh(618278)))
+										if (!(a2 == Config2.FeatureFlags.atbh(618278)))
 										{
-											if (a2 == ary.FeatureFlags.atbh(618298))
+											if (a2 == Config2.FeatureFlags.atbh(618298))
 											{
 												flag = false;
 												flag2 = false;
@@ -542,7 +542,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ReadCell(int cellCount, int cellFormat, bool ignoreStyle)
 		{
-			if (ary.FeatureFlags.atbg(23432))
+			if (Config2.FeatureFlags.atbg(23432))
 			{
 				return;
 			}
@@ -568,51 +568,51 @@ namespace Spreadsheet.Xml.Import
 							cdo.LookupCache2.jbs = new System.Collections.Generic.Dictionary<string, int>(12)
 							{
 								{
-									ary.FeatureFlags.atbh(618314),
+									Config2.FeatureFlags.atbh(618314),
 									0
 								},
 								{
-									ary.FeatureFlags.atbh(618376),
+									Config2.FeatureFlags.atbh(618376),
 									1
 								},
 								{
-									ary.FeatureFlags.atbh(618432),
+									Config2.FeatureFlags.atbh(618432),
 									2
 								},
 								{
-									ary.FeatureFlags.atbh(618482),
+									Config2.FeatureFlags.atbh(618482),
 									3
 								},
 								{
-									ary.FeatureFlags.atbh(618506),
+									Config2.FeatureFlags.atbh(618506),
 									4
 								},
 								{
-									ary.FeatureFlags.atbh(618530),
+									Config2.FeatureFlags.atbh(618530),
 									5
 								},
 								{
-									ary.FeatureFlags.atbh(618554),
+									Config2.FeatureFlags.atbh(618554),
 									6
 								},
 								{
-									ary.FeatureFlags.atbh(618568),
+									Config2.FeatureFlags.atbh(618568),
 									7
 								},
 								{
-									ary.FeatureFlags.atbh(618592),
+									Config2.FeatureFlags.atbh(618592),
 									8
 								},
 								{
-									ary.FeatureFlags.atbh(618622),
+									Config2.FeatureFlags.atbh(618622),
 									9
 								},
 								{
-									ary.FeatureFlags.atbh(618670),
+									Config2.FeatureFlags.atbh(618670),
 									10
 								},
 								{
-									ary.FeatureFlags.atbh(618712),
+									Config2.FeatureFlags.atbh(618712),
 									11
 								}
 							};
@@ -774,31 +774,31 @@ namespace Spreadsheet.Xml.Import
 						cdo.LookupCache2.jbt = new System.Collections.Generic.Dictionary<string, int>(7)
 						{
 							{
-								ary.FeatureFlags.atbh(618730),
+								Config2.FeatureFlags.atbh(618730),
 								0
 							},
 							{
-								ary.FeatureFlags.atbh(618748),
+								Config2.FeatureFlags.atbh(618748),
 								1
 							},
 							{
-								ary.FeatureFlags.atbh(618760),
+								Config2.FeatureFlags.atbh(618760),
 								2
 							},
 							{
-								ary.FeatureFlags.atbh(618772),
+								Config2.FeatureFlags.atbh(618772),
 								3
 							},
 							{
-								ary.FeatureFlags.atbh(618792),
+								Config2.FeatureFlags.atbh(618792),
 								4
 							},
 							{
-								ary.FeatureFlags.atbh(618816),
+								Config2.FeatureFlags.atbh(618816),
 								5
 							},
 							{
-								ary.FeatureFlags.atbh(618830),
+								Config2.FeatureFlags.atbh(618830),
 								6
 							}
 						};
@@ -811,11 +811,11 @@ namespace Spreadsheet.Xml.Import
 						case 0:
 							if (flag2)
 							{
-								ctg.SetValueKeepFormula(critNodeText.ToLower() == ary.FeatureFlags.atbh(618846));
+								ctg.SetValueKeepFormula(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618846));
 							}
 							else
 							{
-								ctg.SetBoolValue(critNodeText.ToLower() == ary.FeatureFlags.atbh(618858));
+								ctg.SetBoolValue(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618858));
 							}
 							break;
 						case 1:
@@ -927,31 +927,31 @@ namespace Spreadsheet.Xml.Import
 						cdo.LookupCache2.jbu = new System.Collections.Generic.Dictionary<string, int>(7)
 						{
 							{
-								ary.FeatureFlags.atbh(618870),
+								Config2.FeatureFlags.atbh(618870),
 								0
 							},
 							{
-								ary.FeatureFlags.atbh(618882),
+								Config2.FeatureFlags.atbh(618882),
 								1
 							},
 							{
-								ary.FeatureFlags.atbh(618894),
+								Config2.FeatureFlags.atbh(618894),
 								2
 							},
 							{
-								ary.FeatureFlags.atbh(618912),
+								Config2.FeatureFlags.atbh(618912),
 								3
 							},
 							{
-								ary.FeatureFlags.atbh(618940),
+								Config2.FeatureFlags.atbh(618940),
 								4
 							},
 							{
-								ary.FeatureFlags.atbh(618954),
+								Config2.FeatureFlags.atbh(618954),
 								5
 							},
 							{
-								ary.FeatureFlags.atbh(618960),
+								Config2.FeatureFlags.atbh(618960),
 								6
 							}
 						};
@@ -965,19 +965,19 @@ namespace Spreadsheet.Xml.Import
 							this.ReadRichTextRun(arrayList, null, ctg, rowCount, colCount);
 							continue;
 						case 1:
-							this.shapeReader.aool(this.sheet, ary.FeatureFlags.atbh(618984), this.row, this.column, this.reader);
+							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(618984), this.row, this.column, this.reader);
 							continue;
 						case 2:
-							this.shapeReader.aool(this.sheet, ary.FeatureFlags.atbh(618996), this.row, this.column, this.reader);
+							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(618996), this.row, this.column, this.reader);
 							continue;
 						case 3:
-							this.shapeReader.aool(this.sheet, ary.FeatureFlags.atbh(619014), this.row, this.column, this.reader);
+							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(619014), this.row, this.column, this.reader);
 							continue;
 						case 4:
 							this.shapeReader.aool(this.sheet, null, this.row, this.column, this.reader);
 							continue;
 						case 5:
-							if (name != null && !(name == ary.FeatureFlags.atbh(619042)))
+							if (name != null && !(name == Config2.FeatureFlags.atbh(619042)))
 							{
 								this.reader.Skip();
 								continue;
@@ -1005,7 +1005,7 @@ namespace Spreadsheet.Xml.Import
 				}
 				this.ApplyRichText(ctg, arrayList);
 			}
-			else if (name == ary.FeatureFlags.atbh(619058) && critNodeText == null)
+			else if (name == Config2.FeatureFlags.atbh(619058) && critNodeText == null)
 			{
 				if (ctg.IsFormula())
 				{
@@ -1031,21 +1031,21 @@ namespace Spreadsheet.Xml.Import
 		internal static string ConvertFormula(string formula, string sheetName)
 		{
 			StringBuilder stringBuilder = null;
-			if (ary.FeatureFlags.atbg(23436))
+			if (Config2.FeatureFlags.atbg(23436))
 			{
-				stringBuilder.Append(ary.FeatureFlags.atbh(619142));
+				stringBuilder.Append(Config2.FeatureFlags.atbh(619142));
 			}
-			if (formula.StartsWith(ary.FeatureFlags.atbh(619074)))
+			if (formula.StartsWith(Config2.FeatureFlags.atbh(619074)))
 			{
-				return formula.Substring(ary.FeatureFlags.atbh(619090).Length);
+				return formula.Substring(Config2.FeatureFlags.atbh(619090).Length);
 			}
 			stringBuilder = new StringBuilder();
 			int num = 0;
-			if (formula.StartsWith(ary.FeatureFlags.atbh(619106)))
+			if (formula.StartsWith(Config2.FeatureFlags.atbh(619106)))
 			{
 				num = 5;
 			}
-			else if (formula.StartsWith(ary.FeatureFlags.atbh(619120)))
+			else if (formula.StartsWith(Config2.FeatureFlags.atbh(619120)))
 			{
 				num = 3;
 			}
@@ -1089,9 +1089,9 @@ namespace Spreadsheet.Xml.Import
 					else
 					{
 						string text = formula.Substring(num + 1, num2 - (num + 1));
-						if (text.IndexOf(ary.FeatureFlags.atbh(619130)) != -1)
+						if (text.IndexOf(Config2.FeatureFlags.atbh(619130)) != -1)
 						{
-							stringBuilder.Append(ary.FeatureFlags.atbh(619142));
+							stringBuilder.Append(Config2.FeatureFlags.atbh(619142));
 						}
 						else
 						{
@@ -1122,7 +1122,7 @@ namespace Spreadsheet.Xml.Import
 		private static string[] SplitAt(char c, string value)
 		{
 			int num = 0;
-			if (!ary.FeatureFlags.atbg(23440))
+			if (!Config2.FeatureFlags.atbg(23440))
 			{
 				num = SpreadsheetXmlReader.IndexOfUnquoted(c, value, 0);
 				if (num == -1)
@@ -1150,7 +1150,7 @@ namespace Spreadsheet.Xml.Import
 
 		private static int IndexOfUnquoted(char c, string value, int start)
 		{
-			if (ary.FeatureFlags.atbg(23444))
+			if (Config2.FeatureFlags.atbg(23444))
 			{
 				while (start < value.Length && value[start] != '\'')
 				{
@@ -1188,7 +1188,7 @@ namespace Spreadsheet.Xml.Import
 
 		private static void AppendAreaReference(StringBuilder sb, string sheetName, string from, string to)
 		{
-			if (ary.FeatureFlags.atbg(23448))
+			if (Config2.FeatureFlags.atbg(23448))
 			{
 				return;
 			}
@@ -1268,13 +1268,13 @@ namespace Spreadsheet.Xml.Import
 
 		private static void AppendCellReference(StringBuilder sb, string reference)
 		{
-			if (!ary.FeatureFlags.atbg(23452))
+			if (!Config2.FeatureFlags.atbg(23452))
 			{
 				return;
 			}
-			if (reference.IndexOf(ary.FeatureFlags.atbh(619156)) != -1)
+			if (reference.IndexOf(Config2.FeatureFlags.atbh(619156)) != -1)
 			{
-				sb.Append(ary.FeatureFlags.atbh(619168));
+				sb.Append(Config2.FeatureFlags.atbh(619168));
 				return;
 			}
 			int index = SpreadsheetXmlReader.IndexOfUnquoted('.', reference, 0);
@@ -1341,7 +1341,7 @@ namespace Spreadsheet.Xml.Import
 
 		private void ApplyRichText(Evaluation2.Cell cell, ArrayList runs)
 		{
-			if (!ary.FeatureFlags.atbg(23456))
+			if (!Config2.FeatureFlags.atbg(23456))
 			{
 				return;
 			}
@@ -1378,7 +1378,7 @@ namespace Spreadsheet.Xml.Import
 		[vb.FlagAttribute(true)]
 		internal void ReadInlineText(Evaluation2.Cell cell, ArrayList runs, int rowCount, int columnCount)
 		{
-			if (!ary.FeatureFlags.atbg(23460))
+			if (!Config2.FeatureFlags.atbg(23460))
 			{
 				return;
 			}
@@ -1390,7 +1390,7 @@ namespace Spreadsheet.Xml.Import
 			if (runs.Count != 0)
 			{
 				uz.TextSegment last = (uz.TextSegment)runs[runs.Count - 1];
-				last.agoj = last.agoj + ary.FeatureFlags.atbh(619182);
+				last.agoj = last.agoj + Config2.FeatureFlags.atbh(619182);
 				runs[runs.Count - 1] = last;
 			}
 			this.reader.Read();
@@ -1399,7 +1399,7 @@ namespace Spreadsheet.Xml.Import
 				if (this.reader.NodeType == XmlNodeType.Whitespace)
 				{
 					uz.TextSegment space = new uz.TextSegment();
-					space.agoj = ary.FeatureFlags.atbh(619188);
+					space.agoj = Config2.FeatureFlags.atbh(619188);
 					runs.Add(space);
 					this.reader.Skip();
 					continue;
@@ -1419,12 +1419,12 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(619194))
+					if (a == Config2.FeatureFlags.atbh(619194))
 					{
 						this.ReadRichTextRun(runs, null, cell, rowCount, columnCount);
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(619206))
+					if (a == Config2.FeatureFlags.atbh(619206))
 					{
 						this.ReadTextValue(cell, null, rowCount, columnCount);
 						continue;
@@ -1438,7 +1438,7 @@ namespace Spreadsheet.Xml.Import
 		[vb.FlagAttribute(true)]
 		internal void ReadRichTextRun(ArrayList runs, App.Formatting2.CellFormat format, Evaluation2.Cell cell, int rowCount, int columnCount)
 		{
-			if (ary.FeatureFlags.atbg(23464))
+			if (Config2.FeatureFlags.atbg(23464))
 			{
 				return;
 			}
@@ -1448,7 +1448,7 @@ namespace Spreadsheet.Xml.Import
 				while (this.reader.MoveToNextAttribute())
 				{
 					string attributeName = this.reader.LocalName;
-					if (attributeName != null && attributeName == ary.FeatureFlags.atbh(619212))
+					if (attributeName != null && attributeName == Config2.FeatureFlags.atbh(619212))
 					{
 						segment.agok = (App.Formatting2.CellFormat)this.workbook.Colors[this.reader.Value];
 					}
@@ -1465,7 +1465,7 @@ namespace Spreadsheet.Xml.Import
 			{
 				if (this.reader.NodeType == XmlNodeType.Whitespace)
 				{
-					segment.agoj = ary.FeatureFlags.atbh(619236);
+					segment.agoj = Config2.FeatureFlags.atbh(619236);
 					runs.Add(segment);
 					this.reader.Skip();
 					continue;
@@ -1484,12 +1484,12 @@ namespace Spreadsheet.Xml.Import
 				string a;
 				if ((a = this.reader.LocalName.ToLower()) != null)
 				{
-					if (a == ary.FeatureFlags.atbh(619242))
+					if (a == Config2.FeatureFlags.atbh(619242))
 					{
 						this.ReadRichTextRun(runs, segment.agok, cell, rowCount, columnCount);
 						continue;
 					}
-					if (a == ary.FeatureFlags.atbh(619254))
+					if (a == Config2.FeatureFlags.atbh(619254))
 					{
 						this.ReadTextValue(cell, segment.agok, rowCount, columnCount);
 						continue;
@@ -1503,7 +1503,7 @@ namespace Spreadsheet.Xml.Import
 		[vb.FlagAttribute(true)]
 		internal void ReadTextValue(Evaluation2.Cell cell, App.Formatting2.CellFormat format, int rowCount, int columnCount)
 		{
-			if (ary.FeatureFlags.atbg(23468))
+			if (Config2.FeatureFlags.atbg(23468))
 			{
 				return;
 			}
@@ -1513,7 +1513,7 @@ namespace Spreadsheet.Xml.Import
 				while (this.reader.MoveToNextAttribute())
 				{
 					string attributeName = this.reader.LocalName;
-					if (attributeName != null && attributeName == ary.FeatureFlags.atbh(619260))
+					if (attributeName != null && attributeName == Config2.FeatureFlags.atbh(619260))
 					{
 						target = this.reader.Value;
 					}
@@ -1533,7 +1533,7 @@ namespace Spreadsheet.Xml.Import
 					}
 					else if (this.workbook.Context.kgg().ldj(target) != null)
 					{
-						target = target + ary.FeatureFlags.atbh(619272) + this.workbook.Context.kgg().ldj(target).ScenarioNameOrDefault();
+						target = target + Config2.FeatureFlags.atbh(619272) + this.workbook.Context.kgg().ldj(target).ScenarioNameOrDefault();
 					}
 				}
 				int index = ranges.InsertRange(this.row, this.column, rowCount, columnCount, target);
