@@ -22,9 +22,6 @@ namespace Charting11
 {
 	internal partial class AxisScaleHelper
 	{
-		public static int DefaultMajorDivisions;
-		public static int DefaultMinorDivisions;
-		public static int DefaultLabelPadding;
 		/// <summary>
 		/// Lays out the chart area in stages. It splits the series by axis group, reserves room for
 		/// the title, legend, axis titles and data table, then shrinks the plot rectangle for tick

@@ -1268,17 +1268,5 @@ namespace Charting11
 				}
 			}
 		}
-
-		/// <summary>
-		/// Added to Rectangle coordinates as the margin between placed elements and the plot or
-		/// area edge in PositionAlongAxis.
-		/// </summary>
-		public static int DefaultMajorDivisions;
-
-		/// <summary>
-		/// Gap added after each element PlaceSideElement reserves, and extra trim for date axes
-		/// shown with a data table.
-		/// </summary>
-		public static int DefaultMinorDivisions;
 	}
 }

@@ -1,6 +1,6 @@
 using System;using System.Collections;using System.Drawing;
 namespace Charting22{using Graphics2;using Charting.LabelItems;using Charting.CategoryItems;using ChartModel2;using Stacking;using Charting.DataPoints;using Charting.Measurement;using xn=System.Drawing.Color;using Charting.Labels3;using Charting.LabelStyles;using Charting18;using SeriesModel;using mr=System.Math;using Charting.Text;using Charting.TickLabels;using Charting.TickMarks;using Charting.Axes;using Charting.Alignment;using Charting.Layout;using Charting.MathUtil;using Categories;using Units;using DataPoints2;using Config2;using Evaluation;using Charting6;using Charting23;
-internal struct AxisRenderer {internal static Size MeasureLabelBlock(RenderContext context,IList labels,int rotation,LabelStyle style,SizeF labelArea) {
+internal partial struct AxisRenderer {internal static Size MeasureLabelBlock(RenderContext context,IList labels,int rotation,LabelStyle style,SizeF labelArea) {
 ChartArea area;
 int maxWidth=0;int maxHeight=0;int index;
 Size size=new Size();

@@ -5,15 +5,6 @@ namespace Charting6
     /// </summary>
     internal partial struct AxisHelper
     {
-        /// <summary>
-        /// Represents the editable axis margin
-        /// </summary>
-        public static int FirstValue;
-        /// <summary>
-        /// Represents the editable gap space between axis line  and tick label/tick 
-        /// </summary>
-        public static int DataTableGap;
-
         internal static void ApplySeriesColors(ChartModel2.ChartArea chart)
         {
             // This flag turns the whole colouring pass off, and nothing on the chart is changed.

@@ -6,11 +6,6 @@ namespace Charting6
 {
 	internal partial struct AxisHelper
 	{
-		/// <summary>
-		/// Extra height reserved below category labels when a data table is shown. At 0 it adds
-		/// nothing.
-		/// </summary>
-		public static int DataTableGap = 0;
 		private static void AdjustPlotAreaForAxis( ChartModel2.ChartArea area, Graphics2.RenderContext context, Charting18.Axis axis, Size labelSize, int spacing, ref Rectangle bounds, bool horizontal, bool secondary )
 		{
 			if( horizontal )

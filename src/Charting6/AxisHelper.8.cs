@@ -1016,12 +1016,6 @@ internal partial struct AxisHelper
 		}
 	}
 
-	public static int FirstValue;
-
-	public static int DataTableGap;
-
-	public static int TertiarySpacing;
-
 	static AxisHelper()
 	{
 		// Runs before the fields are assigned.

@@ -1,9 +1,9 @@
 namespace Charting6
 {
     /// <summary>
-    /// Only static fields, so all charts share these values, starting at zero.
+    /// Only static fields, so all charts share these values; the static constructor sets them.
     /// </summary>
-    internal struct AxisHelper
+    internal partial struct AxisHelper
     {
         public static int FirstValue;
         public static int DataTableGap;

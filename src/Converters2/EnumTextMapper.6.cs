@@ -9,7 +9,7 @@ namespace Converters2
     /// Static helper with no state of its own. The name-to-index table it uses lives in
     /// LookupCache2.LookupCache2.ColorIndices and is shared by every caller.
     /// </summary>
-    internal class EnumTextMapper
+    internal partial class EnumTextMapper
     {
         /// <summary>
         /// Maps a colour name to an opaque RGB colour. A null or unmatched name gives FromArgb(0,

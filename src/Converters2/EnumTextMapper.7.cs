@@ -4,7 +4,7 @@ namespace Converters2
     /// Maps colour values and two small setting enums to and from the text used for display and
     /// storage. Unknown input on either side falls back to a fixed default rather than throwing.
     /// </summary>
-    internal class EnumTextMapper
+    internal partial class EnumTextMapper
     {
         /// <summary>
         /// Returns the display name for a packed ARGB colour. Only exact matches on the listed

@@ -3,7 +3,7 @@ namespace Converters2
 	/// <summary>
 	/// Конвертация строка-значение перечислимого типа и обратно.
 	/// </summary>
-	internal class EnumTextMapper
+	internal partial class EnumTextMapper
 	{
 		/// <summary>
 		/// Получить значение перечисления RecordKind по строке.

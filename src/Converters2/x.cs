@@ -1,4 +1,4 @@
-namespace Converters2{internal class EnumTextMapper{internal static string GetLabel(po.ErrorKind kind){switch(kind){default:return null;
+namespace Converters2{internal partial class EnumTextMapper{internal static string GetLabel(po.ErrorKind kind){switch(kind){default:return null;
 // GetLabel turns a category into its display text by looking up one fixed text id per category.
 // Only values 1 to 187 have a case. Anything else takes the default and returns null, including 0
 // and the generic category 188 that ConvertCode falls back to. Callers must therefore handle a

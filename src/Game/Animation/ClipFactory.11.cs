@@ -12,7 +12,7 @@ namespace Game.Animation
 	/// Each method builds a complete style group from fresh CellStyle instances and returns it. No
 	/// two returned groups share a style object, and no style is shared between placements.
 	/// </summary>
-	internal class ClipFactory
+	internal partial class ClipFactory
 	{
 		/// <summary>
 		/// Builds thirteen styles, mostly from theme colour 4, and places each on one table part.

@@ -22,7 +22,7 @@ namespace Game.Animation
     /// workbook. Every call creates its own CellStyle objects, so two groups built here never share
     /// a style.
     /// </summary>
-    class ClipFactory
+    partial class ClipFactory
     {
     
         /// <summary>

@@ -9,7 +9,7 @@ namespace Game.Animation
 	/// and -0.499984740745262 about -0.5. Copy them digit for digit when adding a scheme so it
 	/// matches the others exactly.
 	/// </summary>
-	internal class ClipFactory
+	internal partial class ClipFactory
 	{
 		internal static Groups2.Group BuildFullClipLevel7(Runtime2.Workbook2 workbook)
 		{

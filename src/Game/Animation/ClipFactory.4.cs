@@ -14,7 +14,7 @@ namespace Game.Animation
     /// objects bound to the given workbook and a new Group. Nothing is cached or shared between
     /// calls or between presets.
     /// </summary>
-    class ClipFactory
+    partial class ClipFactory
     {
         /// <summary>
         /// First preset: ten formats for ten regions. It uses theme colour 9 for fills and borders,

@@ -6,7 +6,7 @@ namespace Game.Animation
     /// group with the same name text, so calling a builder twice builds a second group under that
     /// name. A null workbook fails no later than the GetStyleTable call.
     /// </summary>
-    class ClipFactory
+    partial class ClipFactory
     {
         /// <summary>
         /// This is the only single-accent builder with no accent slot. Its colours come from theme

@@ -5,7 +5,7 @@ namespace Game.Animation
    /// workbook it is given. There are no fields, so every call creates fresh styles, and no style
    /// object is shared between calls or between groups.
    /// </summary>
-   internal class ClipFactory
+   internal partial class ClipFactory
    {
    /// <summary>
    /// Builds the base set of thirteen styles placed on thirteen BoneIds. Most of its tints use

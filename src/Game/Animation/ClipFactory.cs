@@ -12,7 +12,7 @@ namespace Game.Animation
 	/// Static factory that builds the preset table style groups; each method returns a new group
 	/// and keeps no state between calls.
 	/// </summary>
-	internal class ClipFactory
+	internal partial class ClipFactory
 	{
 		/// <summary>
 		/// Builds the 13-part group: dark bold header cells, tinted stripes and column borders, and

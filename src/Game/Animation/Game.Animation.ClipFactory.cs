@@ -4,7 +4,7 @@ namespace Game.Animation
     /// Stateless factory: the class has no fields, so each method's result depends only on the
     /// workbook passed in and the literals below.
     /// </summary>
-    internal class ClipFactory
+    internal partial class ClipFactory
     {
         /// <summary>
         /// Builds the two-style preset of black borders. Every call creates fresh CellStyle
