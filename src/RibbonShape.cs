@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using ayg;
+using bjf;
 
 /// <summary>
 /// Outline of a four-way arrow around a central box, built as one 32-point polygon. Adjustment

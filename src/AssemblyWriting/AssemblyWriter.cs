@@ -12,6 +12,7 @@ namespace AssemblyWriting
 	using App.Sequencing;
 	using BarCharts;
 	using Blobs;
+	using bpa;
 	using CellFormatting;
 	using CellStyleRules;
 	using CellTypes;

@@ -22,7 +22,7 @@ namespace ChartAxisRecords
 			this.Payload[41] = 1;
 		}
 
-		[vb.FlagAttribute(true)]
+		[Markup2.FlagAttribute(true)]
 		internal void WriteScaleValues(Charting.Axes.Axis info)
 		{
 			try

@@ -1,6 +1,6 @@
 namespace ChartExport2
 {
-    using afe;
+    using Runtime2;
     using Analysis;
     using App.Formatting2;
     using App.Printing;

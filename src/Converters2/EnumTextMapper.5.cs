@@ -1,4 +1,9 @@
 using System.Collections.Generic;
+using aif;
+using atr;
+using buq;
+using bwl;
+using mx;
 
 namespace Converters2
 {

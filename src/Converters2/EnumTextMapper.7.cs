@@ -1,3 +1,5 @@
+using cei;
+
 namespace Converters2
 {
     /// <summary>

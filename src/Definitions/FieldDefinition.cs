@@ -2,6 +2,7 @@
 namespace Definitions
 {
     using System.Runtime.CompilerServices;
+    using bsc = Values2;
 
     /// <summary>
     /// Display settings for a field.

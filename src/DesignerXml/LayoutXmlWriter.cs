@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Xml;
 using ae;
 using aed;
-using agw;
+using Metadata7;
 using App.Collections3;
 using App.DataTables;
 using App.Formatting2;

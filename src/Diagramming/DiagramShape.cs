@@ -32,9 +32,9 @@ namespace Diagramming
 		private ape.ConnectorStyle stroke;
 		private System.Drawing.Font font;
 		private System.Drawing.Color color;
-		private bjz.TextAlignment startArrow, endArrow;
+		private Shapes8.TextAlignment startArrow, endArrow;
 		private axe.Geometry6 layout;
-		private anv.BorderStyle2 shadow;
+		private Fills4.BorderStyle2 shadow;
 		private int layer;
 		private bool marked;
 		private Layout4.Margins2 matrix;
@@ -65,7 +65,7 @@ namespace Diagramming
 		internal System.Drawing.RectangleF drawBounds, layoutBounds;
 		private bool boundsValid;
 		public Collections8.ArgumentList extra;
-		private adl.RenderContext context;
+		private Graphics2.RenderContext context;
 
 		internal void SetVisible(bool value) {
 			this.visible = value;
@@ -171,30 +171,30 @@ namespace Diagramming
 		public void SetColor(System.Drawing.Color value) {
 			this.color = value;
 		}
-		public bjz.TextAlignment StartArrow() {
+		public Shapes8.TextAlignment StartArrow() {
 			return this.startArrow;
 		}
 
-		public void SetStartArrow(bjz.TextAlignment value)
+		public void SetStartArrow(Shapes8.TextAlignment value)
 		{
 			this.startArrow = value;
 		}
-		public bjz.TextAlignment EndArrow() {
+		public Shapes8.TextAlignment EndArrow() {
 			return this.endArrow;
 		}
-		public void SetEndArrow(bjz.TextAlignment value) {
+		public void SetEndArrow(Shapes8.TextAlignment value) {
 			this.endArrow = value;
 		}
 		public axe.Geometry6 Layout() {
 			return this.layout;
 		}
 
-		public anv.BorderStyle2 Shadow()
+		public Fills4.BorderStyle2 Shadow()
 		{
 			return this.shadow;
 		}
 
-		public void SetShadow(anv.BorderStyle2 value) {
+		public void SetShadow(Fills4.BorderStyle2 value) {
 			this.shadow = value;
 		}
 
@@ -283,7 +283,7 @@ namespace Diagramming
 		/// shape is first moved so its Left/Top match the layout rectangle origin. Group members
 		/// are painted with align false, so they are not moved.
 		/// </summary>
-		public virtual void Render(adl.RenderContext renderContext, bool align) {
+		public virtual void Render(Graphics2.RenderContext renderContext, bool align) {
 			// Nothing is drawn and no bounds are computed unless flag 1208 is set.
 			if (!Config2.FeatureFlags.atbg (1208)) {
 				return;
@@ -1127,10 +1127,10 @@ namespace Diagramming
 			if (!this.boundsValid)
 				this.ComputeDrawBounds ();
 		}
-		public adl.RenderContext Context() {
+		public Graphics2.RenderContext Context() {
 			return this.context;
 		}
-		public void SetContext(adl.RenderContext value) {
+		public void SetContext(Graphics2.RenderContext value) {
 			this.context = value;
 		}
 		/// <summary>

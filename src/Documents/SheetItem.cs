@@ -129,7 +129,7 @@ namespace Documents
             bool active = key.waw();
             if (active)
             {
-                Workbook2.Worksheet2 worksheet = key.method_12().method_4().SheetData();
+                Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
                 worksheet.hni(key.wal(), this.AbsoluteIndex(), false).SetText(value);
             }
         }
@@ -181,7 +181,7 @@ namespace Documents
                 bool active = key.wba();
                 if (active)
                 {
-                    Workbook2.Worksheet2 worksheet = key.method_12().method_4().SheetData();
+                    Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
                     Evaluation2.Cell cell = worksheet.hni(key.wap(), this.AbsoluteIndex(), false);
                     // abg clears the cell. Every other style writes a formula built from its
                     // function code.

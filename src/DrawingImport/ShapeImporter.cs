@@ -24,7 +24,7 @@ namespace DrawingImport
 		/// Sheet mode: shapes are created through the sheet's EnsureLinks list, and chart stays
 		/// null.
 		/// </summary>
-		internal ShapeImporter(apc.Book book, XmlDocument document, Hashtable relationships, ka.PackageArchive archive)
+		internal ShapeImporter(apc.Book book, XmlDocument document, Hashtable relationships, Settings4.PackageArchive archive)
 		{
 			// Initialize runs before any member is set.
 			fs.Bootstrap.Initialize();
@@ -45,7 +45,7 @@ namespace DrawingImport
 		/// Chart mode: shapes go to the chart's shape list, and placement uses ratios instead of
 		/// the anchor fields.
 		/// </summary>
-		internal ShapeImporter(apc.Book book, bpr.ChartModel2 chart, XmlDocument document, Hashtable relationships, ka.PackageArchive archive)
+		internal ShapeImporter(apc.Book book, bpr.ChartModel2 chart, XmlDocument document, Hashtable relationships, Settings4.PackageArchive archive)
 		{
 			fs.Bootstrap.Initialize();
 			this.book = book;
@@ -1031,7 +1031,7 @@ namespace DrawingImport
 			if (this.archive.IndexOf(relsPath, true) != -1)
 			{
 				XmlTextReader relsReader = App.Project.ProjectBuilder.OpenXml(this.archive, relsPath);
-				hashtable = btw.HeaderWriter.ReadRelationships(relsReader);
+				hashtable = btw.HeaderWriter.akrc(relsReader);
 				relsReader.Close();
 			}
 			Layout.Xml.SheetXmlReader chartReader = new Layout.Xml.SheetXmlReader(this.book.ImportContext, this.book, chartModel, hashtable);
@@ -1063,7 +1063,7 @@ namespace DrawingImport
 			// file name and a fixed suffix.
 			string relsPath = path + FeatureFlags.GetText(417148) + fileName + FeatureFlags.GetText(417164);
 			XmlTextReader xmlTextReader = App.Project.ProjectBuilder.OpenXml(this.archive, relsPath);
-			Hashtable hashtable = btw.HeaderWriter.ReadRelationships(xmlTextReader);
+			Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
 			xmlTextReader.Close();
 			string relationshipId = chartModel.Config.FirstText;
 			string shapesPath;
@@ -1087,7 +1087,7 @@ namespace DrawingImport
 				if (this.archive.IndexOf(shapesRelsPath, true) != -1)
 				{
 					xmlTextReader = App.Project.ProjectBuilder.OpenXml(this.archive, shapesRelsPath);
-					hashtable2 = btw.HeaderWriter.ReadRelationships(xmlTextReader);
+					hashtable2 = btw.HeaderWriter.akrc(xmlTextReader);
 					xmlTextReader.Close();
 				}
 				ld.ArchiveEntry entry = this.archive.GetEntry(shapesPath);
@@ -2899,7 +2899,7 @@ namespace DrawingImport
 
 		private bpr.ChartModel2 chart;
 
-		private ka.PackageArchive archive;
+		private Settings4.PackageArchive archive;
 
 		private agw.Workbook2 workbook;
 

@@ -3,7 +3,7 @@ namespace Emission
     internal class ModuleWriter
     {
         private Spreadsheet3.Sheet sheet;
-        private Workbook2.Worksheet2 worksheet;
+        private Spreadsheet5.Worksheet2 worksheet;
         private Metadata7.Workbook2 book;
         private Runtime2.Workbook2 runtimeBook;
         private Spreadsheet.Biff.SheetWriter sheetWriter;
@@ -82,7 +82,7 @@ namespace Emission
             writer.WriteInt16Cast(2);
             if (this.sheet.BookName().CalcSettings().RecalcBeforeSave()) writer.WriteInt16Cast(1);
             else writer.WriteInt16Cast(0);
-            Workbook2.Worksheet2 worksheet = this.sheet.SheetData();
+            Spreadsheet5.Worksheet2 worksheet = this.sheet.SheetData();
             App.Printing.PageSetup pageSetup = worksheet.SheetObjects();
             writer.WriteInt16Cast(42);
             writer.WriteInt16Cast(2);

@@ -2,7 +2,7 @@ using System ;
 
 using System.Collections ;
 
-namespace Encoding
+namespace DeltaEncoding
 {
 	/// <summary>
 	/// Writes packet 215: id, payload length, then the offset list; the length is set to 2 bytes

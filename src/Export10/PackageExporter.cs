@@ -16,7 +16,7 @@ namespace Export10
       private kq.WriteOptions output;
       private Web.Build.SiteBuilder siteBuilder;
       private bool includeAll = true;
-      private ka.PackageArchive archive;
+      private Settings4.PackageArchive archive;
 
       /// <summary>
       /// includeAll is kept for Prepare, which passes it to the SiteBuilder it creates.
@@ -240,7 +240,7 @@ namespace Export10
           reader.Close();
           this.workbook.kdy.mhv(itemXml);
           System.Xml.XmlTextWriter writer = CreateXmlWriter(targetName, this.output);
-          dq.ListXmlWriter.aldc(writer, itemXml);
+          dq.ListXmlWriter.WriteEntries(writer, itemXml);
           writer.Flush();
         }
       }
@@ -320,7 +320,7 @@ namespace Export10
           if (exporter.ChartStore.akod.Count > 0)
           {
             System.Xml.XmlTextWriter writer = CreateXmlWriter(fileName, this.output);
-            dq.ListXmlWriter.aldc(writer, exporter.ChartStore.akod);
+            dq.ListXmlWriter.WriteEntries(writer, exporter.ChartStore.akod);
             writer.Flush();
           }
           int count = exporter.ChartStore.Images.Count;
@@ -393,7 +393,7 @@ namespace Export10
           {
             bsg.ActionKey doy = (bsg.ActionKey) enumerator.Key;
             string str = (string) enumerator.Value;
-            App.Data.ConnectionSettings header = btw.HeaderWriter.akri(exporter.akez, str);
+            App.Data.ConnectionSettings header = btw.HeaderWriter.FindEntry(exporter.akez, str);
             // Location must have at least two characters; the first two are dropped to form the
             // part name.
             string fileName = Config2.FeatureFlags.atbh(0x604EC) + header.Location.Substring(2);
@@ -423,7 +423,7 @@ namespace Export10
             {
               string str3 = Config2.FeatureFlags.atbh(0x60556) + collector.akoc + Config2.FeatureFlags.atbh(0x6057E);
               xmlWriter = CreateXmlWriter(str3, this.output);
-              dq.ListXmlWriter.aldc(xmlWriter, collector.akod);
+              dq.ListXmlWriter.WriteEntries(xmlWriter, collector.akod);
               xmlWriter.Flush();
             }
           }
@@ -478,7 +478,7 @@ namespace Export10
         int algl = registry.algl;
         string path = Config2.FeatureFlags.atbh(0x605BA) + Converters2.EnumTextMapper.FormatInt(algl) + Config2.FeatureFlags.atbh(0x605E8);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
-        dq.ListXmlWriter.aldc(xmlWriter, registry.algn);
+        dq.ListXmlWriter.WriteEntries(xmlWriter, registry.algn);
         xmlWriter.Flush();
       }
 
@@ -501,7 +501,7 @@ namespace Export10
         {
           string str2 = Config2.FeatureFlags.atbh(0x6061A) + registry.Source.akng + Config2.FeatureFlags.atbh(0x60642);
           xmlWriter = CreateXmlWriter(str2, this.output);
-          dq.ListXmlWriter.aldc(xmlWriter, aknh);
+          dq.ListXmlWriter.WriteEntries(xmlWriter, aknh);
           xmlWriter.Flush();
         }
         this.siteBuilder.AddEntry(Config2.FeatureFlags.atbh(0x60650) + path, Config2.FeatureFlags.atbh(0x60656));
@@ -524,7 +524,7 @@ namespace Export10
           if ((exporter.akff.aknh != null) && (exporter.akff.aknh.Count > 0))
           {
             xmlWriter = CreateXmlWriter(str2, this.output);
-            dq.ListXmlWriter.aldc(xmlWriter, exporter.akff.aknh);
+            dq.ListXmlWriter.WriteEntries(xmlWriter, exporter.akff.aknh);
             xmlWriter.Flush();
           }
         }
@@ -553,7 +553,7 @@ namespace Export10
             path = Config2.FeatureFlags.atbh(0x60790) + exporter.akev + Config2.FeatureFlags.atbh(0x607C8);
           }
           System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
-          dq.ListXmlWriter.aldc(xmlWriter, exporter.akez);
+          dq.ListXmlWriter.WriteEntries(xmlWriter, exporter.akez);
           xmlWriter.Flush();
         }
       }
@@ -576,7 +576,7 @@ namespace Export10
       {
         string path = Config2.FeatureFlags.atbh(0x6084C);
         System.Xml.XmlTextWriter writer = CreateXmlWriter(path, this.output);
-        dq.ListXmlWriter.aldc(writer, this.siteBuilder.placeholders);
+        dq.ListXmlWriter.WriteEntries(writer, this.siteBuilder.placeholders);
         writer.Flush();
       }
 
@@ -754,7 +754,7 @@ namespace Export10
         App.Data.ConnectionSettings settings = new App.Data.ConnectionSettings(Config2.FeatureFlags.atbh(0x60A72), url, path, kind);
         itemXml.Add(settings);
         System.Xml.XmlTextWriter writer = CreateXmlWriter(name, this.output);
-        dq.ListXmlWriter.aldc(writer, itemXml);
+        dq.ListXmlWriter.WriteEntries(writer, itemXml);
         writer.Flush();
       }
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Xml;
 using App.Formatting2;
-using App.Formatting3;
+using App.StyleConversion;
 using App.Formulas4;
 using App.Spreadsheet2;
 using atl;

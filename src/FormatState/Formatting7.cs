@@ -288,6 +288,7 @@ namespace EffectSets
 namespace Reflection
 {
 	using Offsets;
+	using buq;
 
 	internal class ReflectionFormat
 	{
@@ -344,6 +345,8 @@ namespace Reflection
 namespace ThreeD
 {
 	using Offsets;
+	using aif;
+	using atr;
 
 	internal class ThreeDFormat
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Globalization;
-using afe;
+using Runtime2;
 using apk;
 using App.Charting.Expressions;
 using App.Formulas;

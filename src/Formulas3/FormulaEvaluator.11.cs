@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using agw;
+using Metadata7;
 using Config2;
 using bap;
 using bcm;

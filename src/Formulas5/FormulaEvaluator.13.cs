@@ -721,7 +721,7 @@ namespace Formulas5 {
                     continue;
                 }
 
-                Workbook2.Worksheet2 worksheet = sheet.SheetData();
+                Spreadsheet5.Worksheet2 worksheet = sheet.SheetData();
                 Cell cell = null;
                 for (int row = firstRow; row <= lastRow; row++) {
                     App.Sequencing.EventList rowInfo = worksheet.CellStore().hwp(row);

@@ -11,6 +11,10 @@ using PathSegments;
 using PathEngine;
 using Points;
 using App.Diagrams.Rendering;
+using bho;
+using bpd;
+using cbf;
+using cld;
 namespace GaugeShapes
 {
     /// <summary>

@@ -13,7 +13,7 @@ namespace GuidPayloads
         this.lht = 0x1aa;
         int length = buffer.GetData().Length;
         this.lhs = new byte[0x11 + length];
-        cgh.RecordSerializer.WriteRect(buffer.GetRegion(), this.lhs, 0);
+        Records9.RecordSerializer.WriteRect(buffer.GetRegion(), this.lhs, 0);
         Array.Copy(buffer.GetData(), 0, this.lhs, 0x11, length);
       }
     }

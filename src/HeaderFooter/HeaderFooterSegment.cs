@@ -1,7 +1,7 @@
 namespace HeaderFooter
 {
     using afi;
-    using agw;
+    using Metadata7;
     using App.Formatting2;
     using Config2;
     using bap;

@@ -5,7 +5,7 @@ namespace Identifiers
   
   internal class GuidConverter
   {
-    [vb.FlagAttribute(true)]
+    [Markup2.FlagAttribute(true)]
     internal static Guid BytesToGuid(byte[] bytes)
     {
       // Guid(byte[]) throws ArgumentException unless the transform yields exactly 16 bytes.

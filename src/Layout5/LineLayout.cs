@@ -1,6 +1,6 @@
 namespace Layout5
 {
-	using agw;
+	using Metadata7;
 	using ArabicShaping;
 	using Config2;
 	using aya;

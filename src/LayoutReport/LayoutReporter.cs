@@ -1,7 +1,7 @@
 namespace LayoutReport
 {
     using App.Reporting;
-    using agw;
+    using Metadata7;
     using App.Sequencing;
     using Spreadsheet3;
     using Evaluation2;

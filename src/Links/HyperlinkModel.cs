@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
-using afe;
+using Runtime2;
 using atb;
 using chl;
 using k;

@@ -19,7 +19,7 @@ namespace ListPayloads
         int num = 12 + (region.Rects.Count * 0x10);
         this.lhs = new byte[num];
         Array.Copy(BitConverter.GetBytes(region.ItemCount()), 0, this.lhs, 0, 4);
-        cgh.RecordSerializer.WriteRectList(region.Rects, this.lhs, 8);
+        Records9.RecordSerializer.WriteRectList(region.Rects, this.lhs, 8);
       }
     }
 }

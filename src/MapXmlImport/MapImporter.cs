@@ -1202,7 +1202,7 @@ namespace MapXmlImport
 
 		private System.IO.Stream OpenEntry(string filePath)
 		{
-			ka.PackageArchive archive = workbook.Layout;
+			Settings4.PackageArchive archive = workbook.Layout;
 			ld.ArchiveEntry entry = archive.lzf(filePath);
 			if(entry == null) return null;
 			return archive.lzg(entry);

@@ -5,7 +5,7 @@ namespace MemberWriting
 	using System.Drawing;
 	using System.IO;
 	using System.Runtime.CompilerServices;
-	using App.Encoding;
+	using App.PacketEncoding;
 	using App.Formatting2;
 	using App.Frames;
 	using Attributes;

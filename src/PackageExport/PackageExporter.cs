@@ -9,7 +9,7 @@ namespace PackageExport {
 		private kq.WriteOptions archiveWriter;
 		private Web.Build.SiteBuilder site;
 		private bool fullExport = false;
-		private ka.PackageArchive sourceArchive = null;
+		private Settings4.PackageArchive sourceArchive = null;
 		private cnu.AlgorithmKind algorithm = cnu.AlgorithmKind.Standard;
 		private Converters.ExportConverter converter = null;
 		private Export11.DocumentXmlWriter documentWriter = null;
@@ -116,7 +116,7 @@ namespace PackageExport {
 					if(sourceArchive == null) return;
 					if(sourceArchive.IndexOf(linksPath, true) != -1) {
 						System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(sourceArchive, linksPath);
-						Hashtable links = btw.HeaderWriter.ReadTable(reader);
+						Hashtable links = btw.HeaderWriter.akrc(reader);
 						reader.Close();
 						if(links != null && links.Count > 0) {
 							System.Collections.IEnumerator values = links.Values.GetEnumerator();
@@ -956,7 +956,7 @@ namespace PackageExport {
 			if(sourceArchive == null) return;
 			if(sourceArchive.IndexOf(sourcePath, true) != -1) {
 				System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(sourceArchive, sourcePath);
-				ArrayList links = btw.HeaderWriter.ReadList(reader);
+				ArrayList links = btw.HeaderWriter.akrb(reader);
 				reader.Close();
 				// Every link list copied is also added to Extra, so entries build up over all
 				// calls in one export.

@@ -19,7 +19,7 @@ namespace Packaging
   using App.Signing.Timestamps;
   using bbi;
   using bop;
-  using ka;
+  using Settings4;
   using kq;
   using ld;
   using pq;

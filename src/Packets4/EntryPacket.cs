@@ -66,7 +66,7 @@ namespace Packets4 {
         /// byte count equals the character count, otherwise 1), then the bytes. Example: "abc" as 3
         /// bytes gives a length of 8.
         /// </summary>
-        [vb.Flag(true)]
+        [Markup2.Flag(true)]
         internal void WriteString(string path) {
             byte[] bytes = WorkbookUtilities.ToAsciiBytes(path);
             this.SetPayloadLength((short)(5 + bytes.Length));
@@ -83,7 +83,7 @@ namespace Packets4 {
         /// of 100 bytes bring it to 8152. The 80th name would reach 8255, so the split falls at
         /// index 79.
         /// </summary>
-        [vb.Flag(true)]
+        [Markup2.Flag(true)]
         internal void WriteStringList(string cwd, string[] argv) {
             byte[] cwdBytes = WorkbookUtilities.ToAsciiBytes(cwd);
             this.SetPayloadLength((short)(5 + cwdBytes.Length));

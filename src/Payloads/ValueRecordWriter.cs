@@ -32,7 +32,7 @@ namespace Payloads
             byte[] buffer = new byte[] { 255, 255, 255, 0xff };
             Array.Copy(BitConverter.GetBytes((short) 0), 0, this.lhs, 0, 2);
             int index = 2;
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, Config2.FeatureFlags.atbh(0x60A7E));
+            Records9.RecordSerializer.WritePrefixedString(this.lhs, ref index, Config2.FeatureFlags.atbh(0x60A7E));
             Array.Copy(buffer, 0, this.lhs, index, 4);
           }
           else if (target.Kind() == bvo.NameScope.const_3)
@@ -46,8 +46,8 @@ namespace Payloads
             this.lhs = new byte[num];
             Array.Copy(BitConverter.GetBytes((short) 1), 0, this.lhs, 0, 2);
             int num2 = 2;
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num2, str2);
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num2, str);
+            Records9.RecordSerializer.WritePrefixedString(this.lhs, ref num2, str2);
+            Records9.RecordSerializer.WritePrefixedString(this.lhs, ref num2, str);
           }
           else
           {
@@ -58,8 +58,8 @@ namespace Payloads
             this.lhs = new byte[num];
             Array.Copy(BitConverter.GetBytes((short) 2), 0, this.lhs, 0, 2);
             int num3 = 2;
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num3, Config2.FeatureFlags.atbh(0x60A8A));
-            cgh.RecordSerializer.WritePrefixedString(this.lhs, ref num3, head);
+            Records9.RecordSerializer.WritePrefixedString(this.lhs, ref num3, Config2.FeatureFlags.atbh(0x60A8A));
+            Records9.RecordSerializer.WritePrefixedString(this.lhs, ref num3, head);
           }
         }
       }

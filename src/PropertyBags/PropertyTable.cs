@@ -8,7 +8,7 @@ using System.Reflection;
 
 using System.Text;
 
-using afe;
+using Runtime2;
 
 using axz;
 

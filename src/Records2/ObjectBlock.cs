@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using afe;
+using Runtime2;
 using akx;
 using Anchors;
 using Config2;

@@ -21,7 +21,7 @@ namespace RectPayloads
         quad.RowEnd = note.Row();
 
         Array.Copy(BitConverter.GetBytes(id), 0, this.lhs, 0, 4);
-        cgh.RecordSerializer.WriteRect(quad, this.lhs, 4);
+        Records9.RecordSerializer.WriteRect(quad, this.lhs, 4);
       }
     }
 }

@@ -45,7 +45,7 @@ namespace Resources
       }
     }
 
-		[vb.Flag(true)]
+		[Markup2.Flag(true)]
 		public static System.IO.Stream OpenResourceStream()
 		{
 			return OpenManifestStream(
@@ -53,7 +53,7 @@ namespace Resources
 				);
 		}
 
-		[vb.Flag(true)]
+		[Markup2.Flag(true)]
 		public static byte[] ReadResourceBytes()
 		{
 			using(var s = OpenResourceStream())

@@ -1,4 +1,6 @@
 #pragma warning disable
+using awt = Axes2;
+using bcb = States;
 namespace Rows
 {
     using System;

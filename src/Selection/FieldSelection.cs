@@ -1,6 +1,8 @@
 namespace Selection
 {
     using System;
+    using bng;
+    using cax;
 
     /// <summary>
     /// Holds field values with a 64-bit override mask. A stored value is returned only while its
@@ -13,6 +15,18 @@ namespace Selection
         internal string Description;
         internal string Format;
         private long flags;
+
+        internal string ShapeXml;
+        internal string EffectXml;
+        internal string SceneXml;
+
+        /// <summary>
+        /// The stored values under the name the XML export checks before it asks for an override.
+        /// </summary>
+        internal FieldValues Settings
+        {
+            get { return this.Values; }
+        }
 
         /// <summary>
         /// Values is always null at this point, so every new instance starts with an empty

@@ -12,7 +12,7 @@ namespace Shapes5
 	/// </summary>
 	internal class WaveShape : bjf.ShapeBase
 	{
-		internal WaveShape(adl.RenderContext g, float xPap, float yPap, Diagram.Shape rendShape):base(g, xPap, yPap, rendShape)
+		internal WaveShape(Graphics2.RenderContext g, float xPap, float yPap, Diagram.Shape rendShape):base(g, xPap, yPap, rendShape)
 		{
 		}
 

@@ -3,6 +3,8 @@ namespace Spreadsheet4
 {
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using sb = Kinds;
+    using auo = Types;
 
     /// <summary>
     /// A cell model whose text and comment can live in a filter on its range rather than in its own

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Diagram;
 using Graphics2;
-using ShapeCore;
-using ShapeSettings;
+using bjf;
+using ayg;
 
 namespace StepArrowShapes
 {

@@ -3,6 +3,10 @@ using Diagram;
 using Graphics2;
 using Presets;
 using Rendering2;
+using bjf;
+using bxq;
+using cpn;
+using mi;
 
 namespace StepShapes
 {

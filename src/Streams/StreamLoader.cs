@@ -7,7 +7,7 @@ namespace Streams
     {
         internal MemoryStream Buffer;
 
-        internal ka.PackageArchive Document;
+        internal Settings4.PackageArchive Document;
 
         internal void LoadFrom(Stream source)
         {
@@ -31,7 +31,7 @@ namespace Streams
             while (read > 0);
             // Rewind so the archive reads from the first byte.
             Buffer.Position = 0L;
-            Document = ka.PackageArchive.Open(Buffer);
+            Document = Settings4.PackageArchive.Open(Buffer);
         }
 
         internal void ReleaseBuffer()

@@ -13,7 +13,7 @@ namespace StringPayloads
         int index = 0;
         string str = entry.tzu();
         this.lhs = new byte[(str.Length * 2) + 4];
-        cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, str);
+        Records9.RecordSerializer.WritePrefixedString(this.lhs, ref index, str);
       }
     }
 }

@@ -10,7 +10,7 @@ namespace StructPayloads
         fs.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0xa1;
         this.lhs = new byte[0x10];
-        cgh.RecordSerializer.WriteRect(extent, this.lhs, 0);
+        Records9.RecordSerializer.WriteRect(extent, this.lhs, 0);
       }
     }
 }

@@ -1,6 +1,6 @@
 namespace Styling5
 {
-    using afe;
+    using Runtime2;
     using ahc;
     using ajs;
     using Config2;

@@ -4,7 +4,7 @@ namespace TextFormatting
   using System.Collections;
   using System.Text;
   using aem;
-  using afe;
+  using Runtime2;
   using ajs;
   using Config2;
   using atl;
@@ -14,7 +14,7 @@ namespace TextFormatting
   using mt;
   using rv;
   using App.Formatting2;
-  using App.Formatting3;
+  using App.StyleConversion;
   using App.Records2;
   using App.Spreadsheet;
   using App.Spreadsheet2;

@@ -1,6 +1,6 @@
 namespace TextMeasuring
 {
-    using agw;
+    using Metadata7;
     using Config2;
     using App.Formatting2;
     using em;

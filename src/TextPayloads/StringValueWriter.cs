@@ -21,7 +21,7 @@ namespace TextPayloads
         this.lhs = new byte[8 + (expression.Length * 2)];
         Array.Copy(BitConverter.GetBytes(value.Kind), 0, this.lhs, 0, 4);
         int index = 4;
-        cgh.RecordSerializer.WritePrefixedString(this.lhs, ref index, expression);
+        Records9.RecordSerializer.WritePrefixedString(this.lhs, ref index, expression);
       }
     }
 }

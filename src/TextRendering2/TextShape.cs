@@ -6,7 +6,7 @@ namespace TextRendering2
 {
 	internal class TextShape : bjf.ShapeBase
 	{
-		internal TextShape(adl.RenderContext g, float xPap, float yPap, Diagram.Shape rendShape):base(g, xPap, yPap, rendShape)
+		internal TextShape(Graphics2.RenderContext g, float xPap, float yPap, Diagram.Shape rendShape):base(g, xPap, yPap, rendShape)
 		{
 		}
 
@@ -17,7 +17,7 @@ namespace TextRendering2
 			if (!Config2.FeatureFlags.atbg(12064)) return;
 
 			//get the graphics - we'll need it.
-			adl.RenderContext g = GraphicsCanvas;
+			Graphics2.RenderContext g = GraphicsCanvas;
 
 			//use Anti aliasing
 			g.imethod_55( System.Drawing.Drawing2D.SmoothingMode.AntiAlias );

@@ -2,7 +2,7 @@ namespace Tooltips {
 using System;
 using Geometry3;
 using Network.Packets;
-using vb;
+using Markup2;
 
 class TooltipWriter:PacketBase
     {

@@ -16,7 +16,7 @@ using id;
 using Links2;
 using Storage.Records;
 using Timelines;
-using vb;
+using Markup2;
 using XmlTools;
 
 namespace bbt

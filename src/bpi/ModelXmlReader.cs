@@ -1,5 +1,5 @@
 using System.Xml;
-using afe;
+using Runtime2;
 using App.Protocol;
 using App.Records2;
 using Config2;

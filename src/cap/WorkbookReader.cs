@@ -7,7 +7,7 @@ using System.Text;
 using System.Xml;
 using App.Data2;
 using App.Formatting2;
-using App.Formatting3;
+using App.StyleConversion;
 using App.Formulas4;
 using App.Grid;
 using App.Import;

@@ -9,7 +9,7 @@ namespace App.Collections7
 
         private IEnumerator itemEnumerator;
 
-        internal GroupedCursor(Spreadsheet3.Sheet sheet)
+        internal GroupedCursor(global::Spreadsheet3.Sheet sheet)
         {
             this.groupEnumerator = sheet.SheetData().hmk().GetEnumerator();
         }

@@ -5,7 +5,7 @@ namespace App.Commands
         private Metadata7.Workbook2 workbook;
         private PackageLoading2.PackageLoader loader;
         private acv.ByteReader reader;
-        private Spreadsheet3.Sheet sheet;
+        private global::Spreadsheet3.Sheet sheet;
         private apc.Book book;
         private App.Protocol.HeaderRegistry headers;
         private int recordId;

@@ -1,6 +1,6 @@
 using System;
 
-namespace App.Encoding
+namespace App.PacketEncoding
 {
     internal class PacketEncoder : bpa.PacketBase
     {

@@ -6,7 +6,7 @@ namespace App.Export3
 	internal class SheetWriter
 	{
 		private Metadata7.Workbook2 workbook;
-		private Spreadsheet3.Sheet sheet;
+		private global::Spreadsheet3.Sheet sheet;
 		private Reporting.Export.ReportExporter exporter;
 		private App.Printing.PageSetup pageSetup;
 

@@ -12,7 +12,7 @@ using Geometry3;
 using Converters2;
 using Spreadsheet.Labels;
 
-namespace App.Formatting3
+namespace App.StyleConversion
 {
     /// <summary>
     /// Text conversions between formatting enums and their textual names, plus parsing of

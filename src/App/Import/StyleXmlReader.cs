@@ -9,7 +9,7 @@ using Clipping;
 using Spreadsheet3;
 using Converters2;
 using Drawing;
-using App.Formatting3;
+using App.StyleConversion;
 using App.Formulas4;
 using App.Spreadsheet2;
 

@@ -11,7 +11,7 @@ namespace App.Packets2
 
 		private App.Serialization.ByteReader reader;
 
-		private Spreadsheet3.Sheet sheet;
+		private global::Spreadsheet3.Sheet sheet;
 
 		private apc.Book book;
 
@@ -23,7 +23,7 @@ namespace App.Packets2
 
 		private int recordLength;
 
-		private Workbook2.Worksheet2 worksheet;
+		private Spreadsheet5.Worksheet2 worksheet;
 
 		private Owners.ActionKey table;
 

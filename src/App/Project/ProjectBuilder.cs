@@ -78,7 +78,7 @@ namespace App.Project
 			{
 				for (int i = 0; i < workbook.kgg().Count; i++)
 				{
-					Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+					global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
 					if (sheet.tables != null && sheet.tables.ajev.Count > 0)
 					{
 						// Walked from the end, so that when vgi takes out the entry at index, the
@@ -191,7 +191,7 @@ namespace App.Project
 		{
 			for (int i = 0; i < workbook.kgg().Count; i++)
 			{
-				Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+				global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
 				// vyz is called only on outlines that hold entries.
 				if (sheet.EnsureOutline() != null && sheet.EnsureOutline().Count > 0)
 				{
@@ -209,7 +209,7 @@ namespace App.Project
 			{
 				for (int i = 0; i < workbook.kgg().Count; i++)
 				{
-					Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+					global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
 					if (sheet.validation != null && sheet.validation.Count > 0)
 					{
 						for (int j = 0; j < sheet.validation.Count; j++)
@@ -1230,7 +1230,7 @@ namespace App.Project
 			Stream stream = package.lzg(entry);
 			XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlPreserveWhitespace(stream);
 			stream.Close();
-			Spreadsheet3.Sheet sheet = drawing.method_26();
+			global::Spreadsheet3.Sheet sheet = drawing.method_26();
 			// A fresh registry and book hold this import, apart from any builder's registry.
 			Documents3.HeaderRegistry headerRegistry = new Documents3.HeaderRegistry(owner);
 			apc.Book book = new apc.Book(headerRegistry, sheet);

@@ -290,7 +290,7 @@ namespace App.Records2
 						}
 					}
 				}
-				Spreadsheet3.Sheet sheet = container.ldh(num2);
+				global::Spreadsheet3.Sheet sheet = container.ldh(num2);
 				if (sheet.LinksOrNull() != null && sheet.Windows().Count > 0 && sheet.Windows().tfz(num))
 				{
 					return true;

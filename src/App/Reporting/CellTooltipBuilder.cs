@@ -15,7 +15,7 @@ namespace App.Reporting {
         internal ArrayList Notes;
 
         int rowOffset;
-        Spreadsheet3.Sheet sheet;
+        global::Spreadsheet3.Sheet sheet;
         ArrayList segments;
         App.Sequencing.EventList activeFilter;
         int lastIndex;

@@ -109,7 +109,7 @@ namespace App.Spreadsheet4
             ReadStream(stream);
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private string ReadPrefixedString(byte[] data, int offset)
         {
 
@@ -386,7 +386,7 @@ namespace App.Spreadsheet4
 			}
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private string ReadString(ref int offset, int length)
         {
             string text = null;

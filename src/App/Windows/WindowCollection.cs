@@ -9,13 +9,13 @@ namespace App.Windows
 		/// <summary>
 		/// The bootstrap call runs before the owner is stored. The owner is never reassigned.
 		/// </summary>
-		internal WindowCollection(Spreadsheet3.Sheet owner)
+		internal WindowCollection(global::Spreadsheet3.Sheet owner)
 		{
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
 			sheet = owner;
 		}
 
-		internal Spreadsheet3.Sheet Owner()
+		internal global::Spreadsheet3.Sheet Owner()
 		{
 			return sheet;
 		}
@@ -161,7 +161,7 @@ namespace App.Windows
 		/// Walks every window and every cell in list order. For each cell it writes the ser()
 		/// payload, then the payloads of slots 16, 18 and 20, all with the same range arguments.
 		/// </summary>
-		internal void ExportPageSet(int start, int end, Spreadsheet3.Sheet target, bool option)
+		internal void ExportPageSet(int start, int end, global::Spreadsheet3.Sheet target, bool option)
 		{
 			if (Config2.FeatureFlags.atbg(5356))
 			{
@@ -228,7 +228,7 @@ namespace App.Windows
 		/// Same walk and order as ExportPageSet, but it writes through WriteRangeB and never resets
 		/// a slot.
 		/// </summary>
-		internal void ExportPageSetCompact(int start, int end, Spreadsheet3.Sheet target, bool option)
+		internal void ExportPageSetCompact(int start, int end, global::Spreadsheet3.Sheet target, bool option)
 		{
 			if (Config2.FeatureFlags.atbg(5360))
 			{
@@ -280,7 +280,7 @@ namespace App.Windows
 		/// Each payload in the walk goes through DispatchSegmentWrite with the same extent, index
 		/// and bounds.
 		/// </summary>
-		internal void ExportPageSetToStream(Geometry3.Extent extent, int index, acx.BoundsSource bounds, Spreadsheet3.Sheet target, bool option)
+		internal void ExportPageSetToStream(Geometry3.Extent extent, int index, acx.BoundsSource bounds, global::Spreadsheet3.Sheet target, bool option)
 		{
 			if (Config2.FeatureFlags.atbg(5364))
 			{
@@ -1211,6 +1211,6 @@ namespace App.Windows
 		/// <summary>
 		/// Set once by the constructor; every add, remove and export works against this sheet.
 		/// </summary>
-		private Spreadsheet3.Sheet sheet;
+		private global::Spreadsheet3.Sheet sheet;
 	}
 }

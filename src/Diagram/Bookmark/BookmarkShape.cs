@@ -18,7 +18,7 @@ namespace Diagram.Bookmark
         /// </summary>
         float insetX;
         float insetY;
-        internal BookmarkShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal BookmarkShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override void Draw()
@@ -84,9 +84,9 @@ namespace Diagram.Bookmark
             if (!ihl.GetOutlineStyle().method_0())
                 r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
-            if (ihl.GetStartArrow() == bjz.TextAlignment.Left || ihl.GetStartArrow() == bjz.TextAlignment.BottomLeft)
+            if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
-            else if (ihl.GetStartArrow() == bjz.TextAlignment.Right || ihl.GetStartArrow() == bjz.TextAlignment.BottomRight)
+            else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
             r.X += ihl.GetTooltip().ihx();
             // Moves the label down by the same two insets the front sheet is shifted by. The next

@@ -11,7 +11,7 @@ namespace Diagram.Delay
     /// </summary>
     class DelayShape : bjf.ShapeBase
     {
-        internal DelayShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal DelayShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)

@@ -6,7 +6,7 @@ namespace Diagram.Diamond
 {
     class DiamondShape : bjf.ShapeBase
     {
-        internal DiamondShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal DiamondShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         /// <summary>

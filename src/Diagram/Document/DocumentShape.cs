@@ -6,7 +6,7 @@ namespace Diagram.Document
 {
     class DocumentShape : bjf.ShapeBase
     {
-        internal DocumentShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal DocumentShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)

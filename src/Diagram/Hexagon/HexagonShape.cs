@@ -13,7 +13,7 @@ namespace Diagram.Hexagon
         /// built.
         /// </summary>
         float cornerInset;
-        internal HexagonShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal HexagonShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)
@@ -56,9 +56,9 @@ namespace Diagram.Hexagon
             r.Width -= cornerInset * 2;
 
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
-            if (ihl.GetStartArrow() == bjz.TextAlignment.Left || ihl.GetStartArrow() == bjz.TextAlignment.BottomLeft)
+            if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
-            else if (ihl.GetStartArrow() == bjz.TextAlignment.Right || ihl.GetStartArrow() == bjz.TextAlignment.BottomRight)
+            else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
 
             if (r.Height < ihl.GetFont().Height)

@@ -11,7 +11,7 @@ namespace Diagram.Junction
     /// </summary>
     class JunctionShape : bjf.ShapeBase
     {
-        internal JunctionShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal JunctionShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override void Draw()

@@ -10,7 +10,7 @@ namespace Diagram.Pentagon
     /// </summary>
     class PentagonShape : bjf.ShapeBase
     {
-        internal PentagonShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal PentagonShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)

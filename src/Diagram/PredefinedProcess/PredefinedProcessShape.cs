@@ -7,7 +7,7 @@ namespace Diagram.PredefinedProcess
 { 
     class PredefinedProcessShape : bjf.ShapeBase
     {
-        internal PredefinedProcessShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal PredefinedProcessShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override void Draw()
@@ -49,9 +49,9 @@ namespace Diagram.PredefinedProcess
             if (!ihl.GetOutlineStyle().method_0())
                 r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
-            if (ihl.GetStartArrow() == bjz.TextAlignment.Left || ihl.GetStartArrow() == bjz.TextAlignment.BottomLeft)
+            if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
-            else if (ihl.GetStartArrow() == bjz.TextAlignment.Right || ihl.GetStartArrow() == bjz.TextAlignment.BottomRight)
+            else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
             r.X += ihl.GetTooltip().ihx() + ihl.GetWidth() / (float)8;
             r.Y += ihl.GetTooltip().ihz();

@@ -10,7 +10,7 @@ namespace Diagram.Rectangle
     /// </summary>
     class RectangleShape : bjf.ShapeBase
     {
-        internal RectangleShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal RectangleShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)

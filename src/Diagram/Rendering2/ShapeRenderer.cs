@@ -262,7 +262,7 @@ namespace Diagram.Rendering2
         /// <param name="lu">颜色</param>
         /// <param name="lv">文字水平对齐方式</param>
         /// <param name="lw">文字垂直对齐方式</param>
-        internal static void DrawLabel(adl.RenderContext g, Shape lrz, RectangleF lr, string ln, anv.BorderStyle2 isY, System.Drawing.Font lt, Color lu, bjz.TextAlignment lv, bjz.TextAlignment lw)
+        internal static void DrawLabel(Graphics2.RenderContext g, Shape lrz, RectangleF lr, string ln, Fills4.BorderStyle2 isY, System.Drawing.Font lt, Color lu, Shapes8.TextAlignment lv, Shapes8.TextAlignment lw)
         {
             // A shape with connections is laid out through TextLayout4. ln, isY, lt, lu, lv and lw
             // are not used on that path.
@@ -282,16 +282,16 @@ namespace Diagram.Rendering2
                     default:
                         lwq = 0;
                         break;
-                    case anv.BorderStyle2.VertFareast:
+                    case Fills4.BorderStyle2.VertFareast:
                         lwq = -90;
                         break;
-                    case anv.BorderStyle2.Vert270:
+                    case Fills4.BorderStyle2.Vert270:
                         lwq = 90;
                         break;
-                    case anv.BorderStyle2.HorzAnticlockwise:
+                    case Fills4.BorderStyle2.HorzAnticlockwise:
                         lwq = 0;
                         break;
-                    case anv.BorderStyle2.Stack:
+                    case Fills4.BorderStyle2.Stack:
                         lwq = 0;
                         break;
                 }
@@ -304,7 +304,7 @@ namespace Diagram.Rendering2
         /// Alignment comes from the shape itself. GetStartArrow feeds the horizontal setting and
         /// GetEndArrow the vertical one.
         /// </summary>
-        private static void DrawTextLayout(adl.RenderContext g, Shape lrz, RectangleF lr)
+        private static void DrawTextLayout(Graphics2.RenderContext g, Shape lrz, RectangleF lr)
         {
             TextLayoutOptions lrw = new TextLayoutOptions();
             lrw.SetTrimming(lrz.GetGeometry());
@@ -314,20 +314,20 @@ namespace Diagram.Rendering2
             SizeF ls;
             // For Vert270 the layout box is narrowed to the text's unconstrained measured width.
             // X, Y and height are kept.
-            if (lrz.GetFillStyle() == anv.BorderStyle2.Vert270)
+            if (lrz.GetFillStyle() == Fills4.BorderStyle2.Vert270)
             {
                 ls = MeasureText(g, lrz.GetText(), lrz.GetFont(), new SizeF(int.MaxValue, int.MaxValue));
                 lr = new RectangleF(lr.X, lr.Y, ls.Width, lr.Height);
             }
             TextLayout4 lrv = new TextLayout4(lr, lrw, lrz.GetConnections(), lrz.GetFont());
-            bjz.TextAlignment lum = lrz.GetEndArrow();
-            bjz.TextAlignment lul = lrz.GetStartArrow();
+            Shapes8.TextAlignment lum = lrz.GetEndArrow();
+            Shapes8.TextAlignment lul = lrz.GetStartArrow();
             // Only the two vertical styles build a matrix. Horizontal text is laid out without one
             // from this method.
-            if (lrz.GetFillStyle() == anv.BorderStyle2.Vert270 || lrz.GetFillStyle() == anv.BorderStyle2.VertFareast)
+            if (lrz.GetFillStyle() == Fills4.BorderStyle2.Vert270 || lrz.GetFillStyle() == Fills4.BorderStyle2.VertFareast)
             {
                 float lv = -90f;
-                if (lrz.GetFillStyle() == anv.BorderStyle2.VertFareast)
+                if (lrz.GetFillStyle() == Fills4.BorderStyle2.VertFareast)
                     lv = 90f;
                 // The rotation centre is the rectangle's midpoint truncated to whole units. For
                 // example, X 10 and width 101 give 60.
@@ -339,13 +339,13 @@ namespace Diagram.Rendering2
                 // Each pair of end and start alignments gets its own offset, and a pair not listed
                 // keeps the plain rotation. For Center/Center, lr.X 10, width 100 and shape width
                 // 100 give lwr.X 60 and a Y shift of -(60 - 50) = -10.
-                if (lum == bjz.TextAlignment.Center && lul == bjz.TextAlignment.Center)
+                if (lum == Shapes8.TextAlignment.Center && lul == Shapes8.TextAlignment.Center)
                     lmatrix.Translate(0f, -(lwr.X - lrz.GetWidth() / 2f));
-                else if (lum == bjz.TextAlignment.Top && lul == bjz.TextAlignment.Center)
+                else if (lum == Shapes8.TextAlignment.Top && lul == Shapes8.TextAlignment.Center)
                     lmatrix.Translate(lr.Height / 2f - lr.Width / 2f, lr.Height / 2f - (lwr.X - lrz.GetWidth() / 2f) - 5f);
-                else if (lum == bjz.TextAlignment.Top && lul == bjz.TextAlignment.Left)
+                else if (lum == Shapes8.TextAlignment.Top && lul == Shapes8.TextAlignment.Left)
                     lmatrix.Translate(lr.Height / 2f - lr.Width / 4f, lr.Height / 2f - lwr.X - 5f);
-                else if (lum == bjz.TextAlignment.Top && lul == bjz.TextAlignment.Right)
+                else if (lum == Shapes8.TextAlignment.Top && lul == Shapes8.TextAlignment.Right)
                 {
                     // The offset depends on whether the shape is wider than the layout box. The
                     // same split recurs in several branches below.
@@ -354,45 +354,45 @@ namespace Diagram.Rendering2
                     else
                         lmatrix.Translate(lr.Height / 2f - lr.Width / 2f, lrz.GetHeight() / 2f - lrz.GetWidth() / 2f);
                 }
-                else if (lum == bjz.TextAlignment.Top && lul == bjz.TextAlignment.Justify)
+                else if (lum == Shapes8.TextAlignment.Top && lul == Shapes8.TextAlignment.Justify)
                     lmatrix.Translate(lr.Height / 2f - lr.Width / 4f, lr.Height / 2f - lwr.X - 5f);
-                else if (lum == bjz.TextAlignment.Center && lul == bjz.TextAlignment.Left)
+                else if (lum == Shapes8.TextAlignment.Center && lul == Shapes8.TextAlignment.Left)
                     lmatrix.Translate(0f, -(lwr.X - lr.Left));
-                else if (lum == bjz.TextAlignment.Center && lul == bjz.TextAlignment.Right)
+                else if (lum == Shapes8.TextAlignment.Center && lul == Shapes8.TextAlignment.Right)
                     lmatrix.Translate(0f, -(lwr.X - lrz.GetWidth() + lr.Left));
-                else if (lum == bjz.TextAlignment.Center && lul == bjz.TextAlignment.Justify)
+                else if (lum == Shapes8.TextAlignment.Center && lul == Shapes8.TextAlignment.Justify)
                     lmatrix.Translate(0f, -(lwr.X - lr.Left));
-                else if (lum == bjz.TextAlignment.Bottom && lul == bjz.TextAlignment.Left)
+                else if (lum == Shapes8.TextAlignment.Bottom && lul == Shapes8.TextAlignment.Left)
                 {
                     if (lr.Width > lrz.GetWidth())
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f + lrz.GetWidth()));
                     else
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f + lr.Width / 2f - lr.Left));
                 }
-                else if (lum == bjz.TextAlignment.Bottom && lul == bjz.TextAlignment.Center)
+                else if (lum == Shapes8.TextAlignment.Bottom && lul == Shapes8.TextAlignment.Center)
                 {
                     if (lr.Width > lrz.GetWidth())
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f + lrz.GetWidth() / 2f - lr.Left));
                     else
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f - (lrz.GetWidth() / 2f - lr.Width / 2f) - lr.Left));
                 }
-                else if (lum == bjz.TextAlignment.Bottom && lul == bjz.TextAlignment.Right)
+                else if (lum == Shapes8.TextAlignment.Bottom && lul == Shapes8.TextAlignment.Right)
                 {
                     if (lr.Width > lrz.GetWidth())
                         lmatrix.Translate(-(lr.Height / 2f - lrz.GetWidth()), -(lr.Height / 2f + lrz.GetWidth() / 2f + lr.Left));
                     else
                         lmatrix.Translate(-(lr.Height / 2f - (lrz.GetWidth() - lr.Width + 10f)), -(lr.Height / 2f - lrz.GetWidth() / 2f - lr.Left));
                 }
-                else if (lum == bjz.TextAlignment.Bottom && lul == bjz.TextAlignment.Justify)
+                else if (lum == Shapes8.TextAlignment.Bottom && lul == Shapes8.TextAlignment.Justify)
                 {
                     if (lr.Width > lrz.GetWidth())
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f + lrz.GetWidth()));
                     else
                         lmatrix.Translate(-(lr.Height / 2f - lr.Width / 2f), -(lr.Height / 2f + lr.Width / 2f - lr.Left));
                 }
-                else if (lum == bjz.TextAlignment.Justify && lul == bjz.TextAlignment.Left)
+                else if (lum == Shapes8.TextAlignment.Justify && lul == Shapes8.TextAlignment.Left)
                     lmatrix.Translate((float)lwr.X - lr.Height / 2f, (float)lwr.Y - lr.Width / 2f);
-                else if (lum == bjz.TextAlignment.Justify && lul == bjz.TextAlignment.Center)
+                else if (lum == Shapes8.TextAlignment.Justify && lul == Shapes8.TextAlignment.Center)
                 {
                     if (lrz.GetWidth() < lr.Width)
                     {
@@ -406,7 +406,7 @@ namespace Diagram.Rendering2
                         lmatrix.Translate((float)lwr.X - lr.Height / 2f - num, (float)lwr.Y + num);
                     }
                 }
-                else if (lum == bjz.TextAlignment.Justify && lul == bjz.TextAlignment.Right)
+                else if (lum == Shapes8.TextAlignment.Justify && lul == Shapes8.TextAlignment.Right)
                 {
                     if (lrz.GetWidth() < lr.Width)
                         lmatrix.Translate((float)lwr.X - lr.Height / 2f, lr.Height / 2f - lr.Width / 2f + lrz.GetWidth() / 2f);
@@ -416,7 +416,7 @@ namespace Diagram.Rendering2
                         lmatrix.Translate((float)lwr.X - lr.Height / 2f - num2, (float)lwr.Y + lrz.GetWidth() / 2f);
                     }
                 }
-                else if (lum == bjz.TextAlignment.Justify && lul == bjz.TextAlignment.Justify)
+                else if (lum == Shapes8.TextAlignment.Justify && lul == Shapes8.TextAlignment.Justify)
                     lmatrix.Translate((float)lwr.X - lr.Height / 2f, (float)lwr.Y - lr.Width / 2f);
                 // The finished matrix goes to g before Layout runs below.
                 g.imethod_58(lmatrix);
@@ -429,7 +429,7 @@ namespace Diagram.Rendering2
         /// into lr. At ±90 the box is turned. Any other value draws one unwrapped line on a layout
         /// as long as the diagonal.
         /// </summary>
-        private static void DrawPlainText(adl.RenderContext g, Shape lrz, RectangleF lr, string ln, int isz, System.Drawing.Font lt, Color lu, bjz.TextAlignment lv, bjz.TextAlignment lw)
+        private static void DrawPlainText(Graphics2.RenderContext g, Shape lrz, RectangleF lr, string ln, int isz, System.Drawing.Font lt, Color lu, Shapes8.TextAlignment lv, Shapes8.TextAlignment lw)
         {
             StringFormat lx = new StringFormat(StringFormat.GenericTypographic);
             // This unbounded measurement feeds both the stacked-column height estimate and the
@@ -437,7 +437,7 @@ namespace Diagram.Rendering2
             SizeF lwb = MeasureText(g, ln, lt, new SizeF(int.MaxValue, int.MaxValue));
             // Stacked text goes into a column 12 wide, placed by the alignment pair. The
             // StringFormat keeps its Near defaults on this path.
-            if (lrz.GetFillStyle() == anv.BorderStyle2.Stack)
+            if (lrz.GetFillStyle() == Fills4.BorderStyle2.Stack)
             {
                 float num = 12f;
                 int length = ln.Length;
@@ -445,37 +445,37 @@ namespace Diagram.Rendering2
                 // Estimated column height is the average character width times 2n − 1. Five
                 // characters measured 40 wide give 8 × 9 = 72.
                 float single = lwb.Width / (float)length * (float)num2;
-                if (lw == bjz.TextAlignment.Center && lv == bjz.TextAlignment.Center)
+                if (lw == Shapes8.TextAlignment.Center && lv == Shapes8.TextAlignment.Center)
                     lr = new RectangleF(lr.Width / 2f - num / 2f, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Top && lv == bjz.TextAlignment.Left)
+                else if (lw == Shapes8.TextAlignment.Top && lv == Shapes8.TextAlignment.Left)
                     lr = new RectangleF(lr.X, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Top && lv == bjz.TextAlignment.Center)
+                else if (lw == Shapes8.TextAlignment.Top && lv == Shapes8.TextAlignment.Center)
                     lr = new RectangleF(lr.Width / 2f - num / 2f, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Top && lv == bjz.TextAlignment.Right)
+                else if (lw == Shapes8.TextAlignment.Top && lv == Shapes8.TextAlignment.Right)
                     lr = new RectangleF(lr.Width - num / 2f, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Top && lv == bjz.TextAlignment.Justify)
+                else if (lw == Shapes8.TextAlignment.Top && lv == Shapes8.TextAlignment.Justify)
                     lr = new RectangleF(lr.Width - num, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Center && lv == bjz.TextAlignment.Left)
+                else if (lw == Shapes8.TextAlignment.Center && lv == Shapes8.TextAlignment.Left)
                     lr = new RectangleF(lr.X, lr.Height / 2f - single / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Center && lv == bjz.TextAlignment.Right)
+                else if (lw == Shapes8.TextAlignment.Center && lv == Shapes8.TextAlignment.Right)
                     lr = new RectangleF(lr.Width - num / 2f, lr.Height / 2f - single / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Center && lv == bjz.TextAlignment.Justify)
+                else if (lw == Shapes8.TextAlignment.Center && lv == Shapes8.TextAlignment.Justify)
                     lr = new RectangleF(lr.Width - num, lr.Height / 2f - single / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Bottom && lv == bjz.TextAlignment.Left)
+                else if (lw == Shapes8.TextAlignment.Bottom && lv == Shapes8.TextAlignment.Left)
                     lr = new RectangleF(lr.X, lr.Height / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Bottom && lv == bjz.TextAlignment.Center)
+                else if (lw == Shapes8.TextAlignment.Bottom && lv == Shapes8.TextAlignment.Center)
                     lr = new RectangleF(lr.Width / 2f - num / 2f, lr.Height / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Bottom && lv == bjz.TextAlignment.Right)
+                else if (lw == Shapes8.TextAlignment.Bottom && lv == Shapes8.TextAlignment.Right)
                     lr = new RectangleF(lr.Width - num / 2f, lr.Height / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Bottom && lv == bjz.TextAlignment.Justify)
+                else if (lw == Shapes8.TextAlignment.Bottom && lv == Shapes8.TextAlignment.Justify)
                     lr = new RectangleF(lr.Width - num, lr.Height / 2f, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Justify && lv == bjz.TextAlignment.Left)
+                else if (lw == Shapes8.TextAlignment.Justify && lv == Shapes8.TextAlignment.Left)
                     lr = new RectangleF(lr.X, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Justify && lv == bjz.TextAlignment.Center)
+                else if (lw == Shapes8.TextAlignment.Justify && lv == Shapes8.TextAlignment.Center)
                     lr = new RectangleF(lr.Width / 2f - num / 2f, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Justify && lv == bjz.TextAlignment.Right)
+                else if (lw == Shapes8.TextAlignment.Justify && lv == Shapes8.TextAlignment.Right)
                     lr = new RectangleF(lr.Width - num / 2f, lr.Y, num, lr.Height);
-                else if (lw == bjz.TextAlignment.Justify && lv == bjz.TextAlignment.Justify)
+                else if (lw == Shapes8.TextAlignment.Justify && lv == Shapes8.TextAlignment.Justify)
                     lr = new RectangleF(lr.Width - num, lr.Y, num, lr.Height);
             }
             else
@@ -515,9 +515,9 @@ namespace Diagram.Rendering2
                     // Top and Bottom move the text along X by the spare length plus 10, in
                     // opposite directions. Other alignments stay centred. Height 100 with text
                     // width 60 gives 50.
-                    if (lw != bjz.TextAlignment.Bottom)
+                    if (lw != Shapes8.TextAlignment.Bottom)
                     {
-                        if (lw == bjz.TextAlignment.Top)
+                        if (lw == Shapes8.TextAlignment.Top)
                             g.ibp(lr.Height - lwb.Width + 10f, 0f);
                     }
                     else
@@ -541,17 +541,17 @@ namespace Diagram.Rendering2
         /// </summary>
         /// <param name="Inform">文本水平/垂直对齐方式</param>
         /// <returns>StringAlignment: Near-水平左/垂直上;Center-水平/垂直居中;Far-水平右/垂直下;</returns>
-        public static System.Drawing.StringAlignment ToStringAlignment(bjz.TextAlignment Inform)
+        public static System.Drawing.StringAlignment ToStringAlignment(Shapes8.TextAlignment Inform)
         {
             // Center maps to Center. Right and Bottom map to Far. Left, Top, Justify and any other
             // value map to Near.
-            if (Inform == bjz.TextAlignment.Center)
+            if (Inform == Shapes8.TextAlignment.Center)
                 return StringAlignment.Center;
-            if (Inform != bjz.TextAlignment.Left)
+            if (Inform != Shapes8.TextAlignment.Left)
             {
-                if (Inform == bjz.TextAlignment.Top)
+                if (Inform == Shapes8.TextAlignment.Top)
                     return StringAlignment.Near;
-                if (Inform == bjz.TextAlignment.Bottom || Inform == bjz.TextAlignment.Right)
+                if (Inform == Shapes8.TextAlignment.Bottom || Inform == Shapes8.TextAlignment.Right)
                     return StringAlignment.Far;
                 return StringAlignment.Near;
             }
@@ -577,7 +577,7 @@ namespace Diagram.Rendering2
         /// <param name="font">字体</param>
         /// <param name="layoutArea">布局框</param>
         /// <returns>文本长度</returns>
-        public static System.Drawing.SizeF MeasureText(adl.RenderContext graph, string text, System.Drawing.Font font, SizeF layoutArea)
+        public static System.Drawing.SizeF MeasureText(Graphics2.RenderContext graph, string text, System.Drawing.Font font, SizeF layoutArea)
         {
             // lwq is the rounded-up value from imethod_2 for this font. It serves as the
             // single-line threshold and as the fallback height.

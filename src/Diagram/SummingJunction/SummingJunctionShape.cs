@@ -11,7 +11,7 @@ namespace Diagram.SummingJunction
     /// </summary>
     class SummingJunctionShape : bjf.ShapeBase
     {
-        internal SummingJunctionShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal SummingJunctionShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override void Draw()

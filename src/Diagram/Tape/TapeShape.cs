@@ -7,7 +7,7 @@ namespace Diagram.Tape
 {
     class TapeShape : bjf.ShapeBase
     {
-        internal TapeShape(adl.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        internal TapeShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
         {
         }
         internal override GraphicsPath BuildPath(RectangleF r)
@@ -56,9 +56,9 @@ namespace Diagram.Tape
             if (!ihl.GetOutlineStyle().method_0())
                 r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
-            if (ihl.GetStartArrow() == bjz.TextAlignment.Left || ihl.GetStartArrow() == bjz.TextAlignment.BottomLeft)
+            if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
-            else if (ihl.GetStartArrow() == bjz.TextAlignment.Right || ihl.GetStartArrow() == bjz.TextAlignment.BottomRight)
+            else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
             r.X += ihl.GetTooltip().ihx();
             // Moves the label down by 20% of the height so it starts below the top wave.

@@ -13,7 +13,7 @@ using Formatting3;
 using Profile;
 using Spreadsheet.Model;
 using Spreadsheet3;
-using vb;
+using Markup2;
 using XmlTools;
 
 namespace Documents.Layout

@@ -1,4 +1,4 @@
-using afe;
+using Runtime2;
 using ahc;
 using Config2;
 using bty;

@@ -6,10 +6,10 @@ using Runtime2;
 using Config2;
 using Formatting3;
 using Groups2;
-using Values;
+using ahc;
 using Borders;
-using Skeleton;
-
+using jg;
+using bty;
 
 
 

@@ -3,7 +3,7 @@ namespace Game.Networking {
 	using System.Collections;
 	using System.IO;
 	using System.Text;
-	using afe;
+	using Runtime2;
 	using ajs;
 	using Anchoring;
 	using App.Codes;
@@ -33,7 +33,7 @@ namespace Game.Networking {
 	using Sessions;
 	using Spreadsheet;
 	using Spreadsheet3;
-	using vb;
+	using Markup2;
 	using zj;
 	
 	internal class GamePacketHandler {

@@ -23,7 +23,7 @@ namespace ShapeRendering.Bevels
 		/// <param name="tm">
 		/// 图形。
 		/// </param>
-		internal BevelShadingRenderer(adl.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
+		internal BevelShadingRenderer(Graphics2.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
 		{
 		}
 

@@ -27,7 +27,7 @@ namespace ShapeRendering.Borders
 		/// <param name="tm">
 		/// 图形。
 		/// </param>
-		internal BorderBandRenderer(adl.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
+		internal BorderBandRenderer(Graphics2.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
 		{
 		}
 
@@ -214,11 +214,11 @@ namespace ShapeRendering.Borders
 
 			float w = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());
 			// Font padding is taken from the side the text is aligned to.
-			if (ShapeData.GetStartArrow() == bjz.TextAlignment.Left || ShapeData.GetStartArrow() == bjz.TextAlignment.LeftBottom)
+			if (ShapeData.GetStartArrow() == Shapes8.TextAlignment.Left || ShapeData.GetStartArrow() == Shapes8.TextAlignment.LeftBottom)
 			{
 				rect.X += w;
 			}
-			else if (ShapeData.GetStartArrow() == bjz.TextAlignment.Right || ShapeData.GetStartArrow() == bjz.TextAlignment.RightBottom)
+			else if (ShapeData.GetStartArrow() == Shapes8.TextAlignment.Right || ShapeData.GetStartArrow() == Shapes8.TextAlignment.RightBottom)
 			{
 				rect.Width = rect.Width - w;
 			}

@@ -31,7 +31,7 @@ namespace ShapeRendering.Fills
 		/// <param name="tm">
 		/// 图形。
 		/// </param>
-		internal PresetFillRenderer(adl.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
+		internal PresetFillRenderer(Graphics2.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
 		{
 		}
 

@@ -31,7 +31,7 @@ namespace ShapeRendering.Outlines
 		/// <param name="tm">
 		/// 图形。
 		/// </param>
-		internal OutlineArcRenderer(adl.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
+		internal OutlineArcRenderer(Graphics2.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
 		{
 		}
 

@@ -10,7 +10,7 @@ namespace ShapeRendering.Paths
 	/// </summary>
 	class RoundedCornerPathProvider:bjf.ShapeBase
 	{
-		internal RoundedCornerPathProvider(adl.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
+		internal RoundedCornerPathProvider(Graphics2.RenderContext cs, float fl, float fr, Diagram.Shape tm):base(cs, fl, fr, tm)
 		{
 		}
 

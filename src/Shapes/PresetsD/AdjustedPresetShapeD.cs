@@ -6,6 +6,11 @@ using Diagram;
 using Graphics2;
 using Presets;
 using Rendering2;
+using ayg;
+using bjf;
+using bxq;
+using cpn;
+using mi;
 
 namespace Shapes.PresetsD
 {

@@ -513,7 +513,7 @@ namespace Spreadsheet.Biff
                 cellData.SetLength(0L);
             }
             pendingFormatIds.Push((int)writer.GetPosition() - blockStart);
-            Encoding.DeltaListWriter offsetWriter = new Encoding.DeltaListWriter();
+            DeltaEncoding.DeltaListWriter offsetWriter = new DeltaEncoding.DeltaListWriter();
             offsetWriter.SetItems(offsets);
             offsetWriter.WriteTo(writer);
             offsets.Clear();

@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using awt = Axes2;
+using bcb = States;
+using aud = FieldKinds;
 
 namespace Spreadsheet.Borders
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Collections;
 
-using afe;
+using Runtime2;
 using Storage.Records;
 using Timelines;
 using Links2;

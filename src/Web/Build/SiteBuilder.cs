@@ -23,7 +23,7 @@ namespace Web.Build
 		internal bool isWebSite;
 		private int nextId = 1;
 		private ArrayList usedIds = new ArrayList();
-		internal ka.PackageArchive resources;
+		internal Settings4.PackageArchive resources;
 		internal ArrayList extraFiles;
 		internal ArrayList buildFiles = new ArrayList();
 		internal string suffix;

@@ -24,7 +24,7 @@ namespace Web.Config
 		/// </summary>
 		internal void WriteTo(XmlTextWriter ostream)
 		{
-			ka.PackageArchive archive = siteBuilder.resources;
+			Settings4.PackageArchive archive = siteBuilder.resources;
 			ld.ArchiveEntry node = archive.lzf(options.mxt);
 			Stream isStream = archive.lzg(node);
 			document = App.Xml.XmlHelper.LoadXmlFromStream(isStream);

@@ -41,7 +41,7 @@ namespace Workbook.ArrayCalc
 			{
 				int num = reference.ahkk.RowStart + i;
 				int num2 = reference.ahkk.ColumnStart + j;
-				Workbook2.Worksheet2 worksheet = sheet.ldh(reference.ahki).SheetData();
+				Spreadsheet5.Worksheet2 worksheet = sheet.ldh(reference.ahki).SheetData();
 				Cell found = worksheet.FindCell(num, num2);
 				if (found == null)
 				{

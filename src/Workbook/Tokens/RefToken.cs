@@ -45,7 +45,7 @@ namespace Workbook.Tokens
 		internal DataPoints.DataPoint[] GetCellValues()
 		{
 			ResolveFormula();
-			Workbook2.Worksheet2 sheet = Owner.Book().ldj(SheetRef).SheetData();
+			Spreadsheet5.Worksheet2 sheet = Owner.Book().ldj(SheetRef).SheetData();
 			DataPoints.DataPoint[] points;
 			if (FirstRow == LastRow)
 			{

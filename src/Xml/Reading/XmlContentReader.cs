@@ -13,7 +13,7 @@ using Parsing;
 using Profile;
 using Spreadsheet.Model;
 using XmlTools;
-using afe;
+using Runtime2;
 using ahf;
 using ajs;
 using Config2;
@@ -27,7 +27,7 @@ using cmi;
 using k;
 using ku;
 using rv;
-using vb;
+using Markup2;
 
 namespace Xml.Reading
 {

@@ -9,7 +9,7 @@ namespace App.Pages.Storage
 	{
 		private apc.Book book;
 
-		private Spreadsheet3.Sheet sheet;
+		private global::Spreadsheet3.Sheet sheet;
 
 		private string path;
 

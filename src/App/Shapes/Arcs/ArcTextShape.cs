@@ -6,6 +6,11 @@ using Graphics2;
 using Presets;
 using Rendering2;
 using Shapes8;
+using ayg;
+using bjf;
+using bxq;
+using cpn;
+using mi;
 
 namespace App.Shapes.Arcs
 {

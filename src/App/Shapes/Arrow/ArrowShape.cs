@@ -1,6 +1,12 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using ayg;
+using bjf;
+using bqi;
+using bxq;
+using cpn;
+using mi;
 
 namespace App.Shapes.Arrow
 {

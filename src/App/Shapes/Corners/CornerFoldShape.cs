@@ -5,6 +5,8 @@ using Diagram;
 using Diagram.Rendering2;
 using Graphics2;
 using Shapes8;
+using ayg;
+using bjf;
 
 namespace App.Shapes.Corners
 {

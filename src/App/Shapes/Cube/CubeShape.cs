@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using ayg;
+using bjf;
 
 namespace App.Shapes.Cube
 {

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Diagram;
 using Graphics2;
+using bjf;
 
 namespace App.Shapes.Diamonds
 {

@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using Guides = cbf;
+using PathPoints = bpd;
 
 namespace App.Shapes.Rendering
 {
@@ -139,7 +141,7 @@ namespace App.Shapes.Rendering
           -27273042329635L, -27273042329642L, -27273042329618L, -27273042329603L,
           -27273042329651L, -27273042329652L, -27273042329618L, -27273042329603L,
           -27273042329653L, -27273042329649L, -27273042329638L, -27273042329642L
-        }, 0L, 0L, Fills.PathFillMode.Normal, false, false);
+        }, 0L, 0L, bho.PathFillMode.Normal, false, false);
         PathPoints.PointKind[] pointKinds2 = new PathPoints.PointKind[5];
         pointKinds2[0] = PathPoints.PointKind.MoveTo;
         pointKinds2[1] = PathPoints.PointKind.ArcTo;
@@ -151,7 +153,7 @@ namespace App.Shapes.Rendering
           -27273042329618L, -27273042329611L, -27273042329618L, -27273042329603L,
           -27273042329655L, -27273042329655L, -27273042329615L, -27273042329609L,
           -27273042329618L, -27273042329603L, -27273042329657L, -5400000L
-        }, 0L, 0L, Fills.PathFillMode.DarkenLess, false, false);
+        }, 0L, 0L, bho.PathFillMode.DarkenLess, false, false);
         PathPoints.PointKind[] pointKinds3 = new PathPoints.PointKind[11];
         pointKinds3[0] = PathPoints.PointKind.MoveTo;
         pointKinds3[1] = PathPoints.PointKind.ArcTo;
@@ -177,11 +179,11 @@ namespace App.Shapes.Rendering
           -27273042329618L, -27273042329603L, -27273042329655L, -27273042329655L,
           -27273042329615L, -27273042329609L, -27273042329618L, -27273042329603L,
           -27273042329657L, -5400000L
-        }, 0L, 0L, Fills.PathFillMode.None, true, false);
+        }, 0L, 0L, bho.PathFillMode.None, true, false);
         Points.PointPair north = new Points.PointPair(-27273042329608L, -27273042329609L);
         Points.PointPair south = new Points.PointPair(-27273042329610L, -27273042329611L);
         PathEngine.ShapeBuilder daqShape = new PathEngine.ShapeBuilder(AdjustValueList, GeometryList, links, styleRules, pathList, north, south);
-        daqShape.ApplySource(Quality.RenderQuality.Default);
+        daqShape.ApplySource(cld.RenderQuality.Default);
         // The builder receives this rectangle, so paths are placed at this origin and sized to the
         // shape's bounds.
         float X = this.TextInsetTop;

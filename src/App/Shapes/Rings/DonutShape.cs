@@ -3,6 +3,8 @@ using System.Drawing;
 using System;
 using Diagram;
 using Graphics2;
+using ayg;
+using bjf;
 
 namespace App.Shapes.Rings
 {

@@ -1,6 +1,11 @@
 using System;
 using System.Drawing.Drawing2D;
 using System.Drawing;
+using ayg;
+using bjf;
+using bxq;
+using cpn;
+using mi;
 
 namespace App.Shapes.Star
 {

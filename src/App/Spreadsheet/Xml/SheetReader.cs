@@ -57,7 +57,7 @@ namespace App.Spreadsheet.Xml
         /// Reads only the colour section of the root element and skips every other child. It builds
         /// no styles.
         /// </summary>
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         internal void ReadWorkbook(XmlTextReader reader)
         {
             this.ReadRoot(reader);
@@ -175,14 +175,14 @@ namespace App.Spreadsheet.Xml
             }
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadExtensionList(XmlTextReader reader)
         {
             // ReadOuterXml consumes the element and returns its markup, which is stored unparsed.
             this.registry.Host.kdy.mho.aedi(cph.AttributeKind.ExtensionList, reader.ReadOuterXml());
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadGroups(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22096)) { }
@@ -220,7 +220,7 @@ namespace App.Spreadsheet.Xml
             }
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadGroup(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22100))
@@ -299,7 +299,7 @@ namespace App.Spreadsheet.Xml
             }
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadPlacement(XmlTextReader reader, Group group)
         {
             if (Config2.FeatureFlags.atbg(22104))
@@ -783,7 +783,7 @@ namespace App.Spreadsheet.Xml
             book.method_52().Add(format);
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadIndexedColors(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22128))
@@ -841,7 +841,7 @@ namespace App.Spreadsheet.Xml
             reader.ReadEndElement();
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadColors(XmlTextReader reader)
         {
             if (reader.IsEmptyElement)
@@ -956,7 +956,7 @@ namespace App.Spreadsheet.Xml
             return format;
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadNamedStyles(XmlTextReader reader)
         {
             if (reader.IsEmptyElement)
@@ -989,7 +989,7 @@ namespace App.Spreadsheet.Xml
             reader.ReadEndElement();
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private ItemRef ReadNamedStyle(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22136)) { }
@@ -1035,7 +1035,7 @@ namespace App.Spreadsheet.Xml
             return null;
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadCellFormats(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22140))
@@ -1072,7 +1072,7 @@ namespace App.Spreadsheet.Xml
             }
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadStyleFormats(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22144)) { }
@@ -1193,7 +1193,7 @@ namespace App.Spreadsheet.Xml
             return null;
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private ChannelInfo ReadChannel(XmlTextReader reader)
         {
             ChannelInfo channel = null;
@@ -1268,7 +1268,7 @@ namespace App.Spreadsheet.Xml
             return null;
         }
 
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private StatusFlags ReadStatusFlags(XmlTextReader reader)
         {
             StatusFlags flags = null;
@@ -2051,7 +2051,7 @@ namespace App.Spreadsheet.Xml
         /// <summary>
         ///  check if the root node name and namespace fit
         /// </summary>
-        [vb.FlagAttribute(true)]
+        [Markup2.FlagAttribute(true)]
         private void ReadRoot(XmlTextReader reader)
         {
             if (Config2.FeatureFlags.atbg(22200)) { }

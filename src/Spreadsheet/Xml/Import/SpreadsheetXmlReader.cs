@@ -434,7 +434,7 @@ namespace Spreadsheet.Xml.Import
 			this.row += cellCount - 1;
 		}
 
-		[vb.FlagAttribute(true)]
+		[Markup2.FlagAttribute(true)]
 		private void ReadRowAttributes(out int cellCount, out int styleIndex)
 		{
 			if (Config2.FeatureFlags.atbg(23428))
@@ -1375,7 +1375,7 @@ namespace Spreadsheet.Xml.Import
 			cell.SetRichTextParts(text.ToString(), parts);
 		}
 
-		[vb.FlagAttribute(true)]
+		[Markup2.FlagAttribute(true)]
 		internal void ReadInlineText(Evaluation2.Cell cell, ArrayList runs, int rowCount, int columnCount)
 		{
 			if (!Config2.FeatureFlags.atbg(23460))
@@ -1435,7 +1435,7 @@ namespace Spreadsheet.Xml.Import
 			this.reader.ReadEndElement();
 		}
 
-		[vb.FlagAttribute(true)]
+		[Markup2.FlagAttribute(true)]
 		internal void ReadRichTextRun(ArrayList runs, App.Formatting2.CellFormat format, Evaluation2.Cell cell, int rowCount, int columnCount)
 		{
 			if (Config2.FeatureFlags.atbg(23464))
@@ -1500,7 +1500,7 @@ namespace Spreadsheet.Xml.Import
 			this.reader.ReadEndElement();
 		}
 
-		[vb.FlagAttribute(true)]
+		[Markup2.FlagAttribute(true)]
 		internal void ReadTextValue(Evaluation2.Cell cell, App.Formatting2.CellFormat format, int rowCount, int columnCount)
 		{
 			if (Config2.FeatureFlags.atbg(23468))

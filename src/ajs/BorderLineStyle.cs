@@ -1,0 +1,48 @@
+namespace ajs {
+	/// <summary>
+	/// Line style of a cell border (4-bit record codes 0 to 13), and further kinds.
+	/// </summary>
+	public enum BorderLineStyle {
+		None = 0,
+		Thin = 1,
+		Medium = 2,
+		Dashed = 3,
+		Dotted = 4,
+		Thick = 5,
+		Double = 6,
+		Hair = 7,
+		MediumDashed = 8,
+		DashDot = 9,
+		MediumDashDot = 10,
+		DashDotDot = 11,
+		MediumDashDotDot = 12,
+		SlantedDashDot = 13,
+		SlantDashDot = SlantedDashDot,
+		Dot = 14,
+		Rectangle = 15,
+		Ellipse = 16,
+		Column = 17,
+		Fill = 18,
+		Outline = 19,
+		Insertion = 20,
+		Bumper = 21,
+		Table = 22,
+		Perimeter = 23,
+		Diamond = 24,
+		LargeRectangle = 25,
+		LargeDiamond = 26,
+		Triangle = 27,
+		Invisible = 28,
+		Miss = 29,
+		Null = 30,
+		VeryBold = 31,
+		Bold = 32,
+		DoubleThin = 33,
+		DoubleBold = 34,
+		Wave = 35,
+		DoubleWave = 36,
+		Solid = 37,
+		Import = 38,
+		Custom = 39
+	}
+}

@@ -1,0 +1,10 @@
+namespace akf {
+	/// <summary>
+	/// Length of a line-end arrow head.
+	/// </summary>
+	public enum AnchorKind {
+		Short = 0,
+		Medium = 1,
+		Long = 2
+	}
+}

@@ -1,0 +1,667 @@
+using System;
+using System.Globalization;
+
+namespace apt
+{
+	/// <summary>
+	/// The settings of a workbook (what Metadata7.Workbook2.kep() returns): date system,
+	/// calculation, number formats and locale, encoding, protection password, the workbook window
+	/// and the view options.
+	/// </summary>
+	public class CalcContext
+	{
+		private Metadata7.Workbook2 owner;
+		private bool date1904;
+		private Formatting4.LocaleFormatter formatter;
+		private System.Text.Encoding encoding;
+		private bool defaultEncoding;
+		private string password;
+		private de.AuthMode calcMode;
+		private de.AuthMode displayMode;
+		private bool iterationEnabled;
+		private int maxIterations;
+		private double maxChange;
+		private bool r1c1;
+		private bool recalcBeforeSave;
+		private bool precisionAsDisplayed;
+		private bool writeProtected;
+		private bool schemaParts;
+		private byu.ModuleKind objectDisplay;
+		private DocumentModel.DisplayMode viewMode;
+		private bool viewFlag;
+		private int windowX;
+		private int windowY;
+		private int windowWidth;
+		private int windowHeight;
+		private int tabRatio;
+		private bool windowHidden;
+		private bool windowIconic;
+		private bool showHorizontalScrollBar;
+		private bool showVerticalScrollBar;
+		private bool showSheetTabs;
+		private bool notificationsEnabled;
+		private bool popupThresholdEnabled;
+		private int popupThreshold;
+		private bool priorityWeightEnabled;
+		private int maxDepth;
+
+		/// <summary>
+		/// Set while a guarded block of code runs.
+		/// </summary>
+		internal bool qoc;
+
+		/// <summary>
+		/// Set while the grid is drawn.
+		/// </summary>
+		internal bool qog;
+
+		internal CalcContext(Metadata7.Workbook2 owner)
+		{
+			this.owner = owner;
+			this.formatter = new Formatting4.LocaleFormatter();
+			this.encoding = System.Text.Encoding.Default;
+			this.defaultEncoding = true;
+			this.calcMode = de.AuthMode.Automatic;
+			this.displayMode = de.AuthMode.Standard;
+			this.maxIterations = 100;
+			this.maxChange = 0.001;
+			this.recalcBeforeSave = true;
+			this.objectDisplay = (byu.ModuleKind)0;
+			this.windowWidth = 16384;
+			this.windowHeight = 8192;
+			this.tabRatio = 600;
+			this.showHorizontalScrollBar = true;
+			this.showVerticalScrollBar = true;
+			this.showSheetTabs = true;
+			this.notificationsEnabled = true;
+			this.popupThresholdEnabled = true;
+			this.priorityWeightEnabled = true;
+			this.maxDepth = 1000;
+		}
+
+		#region date system
+
+		internal bool qqa()
+		{
+			return this.date1904;
+		}
+
+		internal bool Is1904DateSystem()
+		{
+			return this.date1904;
+		}
+
+		internal bool IsDate1904()
+		{
+			return this.date1904;
+		}
+
+		internal bool UsesDate1904()
+		{
+			return this.date1904;
+		}
+
+		internal bool Uses1904Dates()
+		{
+			return this.date1904;
+		}
+
+		internal bool Date1904()
+		{
+			return this.date1904;
+		}
+
+		internal bool GetPreferred()
+		{
+			return this.date1904;
+		}
+
+		internal void qqb(bool value)
+		{
+			this.date1904 = value;
+		}
+
+		/// <summary>
+		/// The date system as a number: 1 for 1904, 0 for 1900.
+		/// </summary>
+		internal int qqx()
+		{
+			return this.date1904 ? 1 : 0;
+		}
+
+		#endregion
+
+		#region locale and number formats
+
+		/// <summary>
+		/// The locale: number formats, parsers and the language.
+		/// </summary>
+		internal Formatting4.LocaleFormatter method_3()
+		{
+			return this.formatter;
+		}
+
+		internal Formatting4.LocaleFormatter GetNumberFormats()
+		{
+			return this.formatter;
+		}
+
+		internal Formatting4.LocaleFormatter NumberFormats()
+		{
+			return this.formatter;
+		}
+
+		internal anj.LanguageId qrr()
+		{
+			return this.formatter.LanguageId();
+		}
+
+		internal CultureInfo qrp()
+		{
+			return this.formatter.Culture();
+		}
+
+		#endregion
+
+		#region encoding
+
+		internal System.Text.Encoding qrv()
+		{
+			return this.encoding;
+		}
+
+		internal System.Text.Encoding GetEncoding()
+		{
+			return this.encoding;
+		}
+
+		internal void qrw(System.Text.Encoding value)
+		{
+			this.encoding = value;
+			this.defaultEncoding = false;
+		}
+
+		/// <summary>
+		/// No encoding was set: text files are read with the system default.
+		/// </summary>
+		internal bool IsDefaultEncoding
+		{
+			get { return this.defaultEncoding; }
+		}
+
+		internal bool qoz
+		{
+			get { return this.defaultEncoding; }
+		}
+
+		/// <summary>
+		/// The code page written for the book's strings.
+		/// </summary>
+		internal ushort qob
+		{
+			get { return (ushort)this.encoding.CodePage; }
+		}
+
+		#endregion
+
+		#region protection
+
+		/// <summary>
+		/// The password that opens or protects the file, or null.
+		/// </summary>
+		internal string qrx()
+		{
+			return this.password;
+		}
+
+		internal string Password()
+		{
+			return this.password;
+		}
+
+		internal void SetPassword(string value)
+		{
+			this.password = value;
+		}
+
+		/// <summary>
+		/// Saving asks for the file to be opened read-only.
+		/// </summary>
+		internal bool qsd()
+		{
+			return this.writeProtected;
+		}
+
+		/// <summary>
+		/// The schema parts are written with the file.
+		/// </summary>
+		internal bool qrl()
+		{
+			return this.schemaParts;
+		}
+
+		#endregion
+
+		#region calculation
+
+		internal de.AuthMode GetCalcMode()
+		{
+			return this.calcMode;
+		}
+
+		internal void SetCalculationMode(de.AuthMode value)
+		{
+			this.calcMode = value;
+		}
+
+		internal bool IsIterationEnabled()
+		{
+			return this.iterationEnabled;
+		}
+
+		internal bool qqn()
+		{
+			return this.iterationEnabled;
+		}
+
+		internal void qqi(bool value)
+		{
+			this.iterationEnabled = value;
+		}
+
+		internal int GetMaxIterations()
+		{
+			return this.maxIterations;
+		}
+
+		internal int qqp()
+		{
+			return this.maxIterations;
+		}
+
+		internal double GetMaxChange()
+		{
+			return this.maxChange;
+		}
+
+		internal bool UsesR1C1()
+		{
+			return this.r1c1;
+		}
+
+		/// <summary>
+		/// Formulas are shown in R1C1 style.
+		/// </summary>
+		internal bool IsAlternateMode()
+		{
+			return this.r1c1;
+		}
+
+		internal bool RecalcBeforeSave()
+		{
+			return this.recalcBeforeSave;
+		}
+
+		internal bool CalculateBeforeSave()
+		{
+			return this.recalcBeforeSave;
+		}
+
+		/// <summary>
+		/// The option bits of a formula record: 2 (calculate on load) when the book is
+		/// recalculated before saving.
+		/// </summary>
+		internal byte qoi
+		{
+			get { return (byte)(this.recalcBeforeSave ? 2 : 0); }
+		}
+
+		/// <summary>
+		/// Precision as displayed.
+		/// </summary>
+		internal bool qqd()
+		{
+			return this.precisionAsDisplayed;
+		}
+
+		internal void qqe(bool value)
+		{
+			this.precisionAsDisplayed = value;
+		}
+
+		/// <summary>
+		/// How deep nested formula evaluation may go.
+		/// </summary>
+		internal int GetMaxDepth()
+		{
+			return this.maxDepth;
+		}
+
+		/// <summary>
+		/// The number of threads a recalculation may use.
+		/// </summary>
+		internal int qtt()
+		{
+			return Environment.ProcessorCount;
+		}
+
+		/// <summary>
+		/// Leaves the transient state: no guarded block and no drawing in progress.
+		/// </summary>
+		internal void Reset()
+		{
+			this.qoc = false;
+			this.qog = false;
+		}
+
+		/// <summary>
+		/// Brings the settings inside their limits.
+		/// </summary>
+		internal void Validate()
+		{
+			if (this.maxIterations < 1)
+			{
+				this.maxIterations = 1;
+			}
+			if (this.maxIterations > 32767)
+			{
+				this.maxIterations = 32767;
+			}
+			if (this.tabRatio < 0 || this.tabRatio > 1000)
+			{
+				this.tabRatio = 600;
+			}
+		}
+
+		/// <summary>
+		/// Of two merged areas that overlap, the later one is dropped (and the first not widened)
+		/// while the book is being edited in manual calculation mode.
+		/// </summary>
+		internal bool DropOverlaps()
+		{
+			return this.calcMode == de.AuthMode.Manual;
+		}
+
+		#endregion
+
+		#region options
+
+		internal void SetMode(de.AuthMode value)
+		{
+			this.displayMode = value;
+		}
+
+		internal de.AuthMode GetMode()
+		{
+			return this.displayMode;
+		}
+
+		internal void SetNotificationsEnabled(bool value)
+		{
+			this.notificationsEnabled = value;
+		}
+
+		internal void SetPopupThresholdEnabled(bool value)
+		{
+			this.popupThresholdEnabled = value;
+		}
+
+		internal void SetPopupThreshold(int value)
+		{
+			this.popupThreshold = value;
+			this.popupThresholdEnabled = true;
+		}
+
+		internal void SetPriorityWeightEnabled(bool value)
+		{
+			this.priorityWeightEnabled = value;
+		}
+
+		/// <summary>
+		/// How objects are shown: 0 all, 1 placeholders, 2 none.
+		/// </summary>
+		internal byu.ModuleKind qql()
+		{
+			return this.objectDisplay;
+		}
+
+		internal byu.ModuleKind GetObjectDisplay()
+		{
+			return this.objectDisplay;
+		}
+
+		/// <summary>
+		/// The view settings of the book.
+		/// </summary>
+		internal CalcContext method_9()
+		{
+			return this;
+		}
+
+		internal void anlz(DocumentModel.DisplayMode mode)
+		{
+			this.viewMode = mode;
+		}
+
+		internal void anlx(bool value)
+		{
+			this.viewFlag = value;
+		}
+
+		#endregion
+
+		#region window
+
+		internal CalcContext GetWindow()
+		{
+			return this;
+		}
+
+		internal int method_12()
+		{
+			return this.windowX;
+		}
+
+		internal void method_13(int value)
+		{
+			this.windowX = value;
+		}
+
+		internal int method_14()
+		{
+			return this.windowY;
+		}
+
+		internal void method_15(int value)
+		{
+			this.windowY = value;
+		}
+
+		internal int method_16()
+		{
+			return this.windowWidth;
+		}
+
+		internal void method_17(int value)
+		{
+			this.windowWidth = value;
+		}
+
+		internal int method_18()
+		{
+			return this.windowHeight;
+		}
+
+		internal void method_19(int value)
+		{
+			this.windowHeight = value;
+		}
+
+		internal int GetWindowLeft()
+		{
+			return this.windowX;
+		}
+
+		internal int GetWindowTop()
+		{
+			return this.windowY;
+		}
+
+		internal int GetWindowWidth()
+		{
+			return this.windowWidth;
+		}
+
+		internal int GetWindowHeight()
+		{
+			return this.windowHeight;
+		}
+
+		/// <summary>
+		/// The share of the window width the sheet tabs take, in thousandths.
+		/// </summary>
+		internal int qrb()
+		{
+			return this.tabRatio;
+		}
+
+		internal int GetTabRatio()
+		{
+			return this.tabRatio;
+		}
+
+		internal void qrc(int value)
+		{
+			this.tabRatio = value;
+		}
+
+		internal bool qsj()
+		{
+			return this.windowHidden;
+		}
+
+		internal void qsk(bool value)
+		{
+			this.windowHidden = value;
+		}
+
+		internal bool qsh()
+		{
+			return this.windowIconic;
+		}
+
+		internal void qsi(bool value)
+		{
+			this.windowIconic = value;
+		}
+
+		internal bool qrh()
+		{
+			return this.showHorizontalScrollBar;
+		}
+
+		internal bool ShowHorizontalScrollBar()
+		{
+			return this.showHorizontalScrollBar;
+		}
+
+		internal bool ShowHorizontalScroll()
+		{
+			return this.showHorizontalScrollBar;
+		}
+
+		internal void qri(bool value)
+		{
+			this.showHorizontalScrollBar = value;
+		}
+
+		internal void SetShowHorizontalScrollBar(bool value)
+		{
+			this.showHorizontalScrollBar = value;
+		}
+
+		internal void SetHorizontalScrollBarVisible(bool value)
+		{
+			this.showHorizontalScrollBar = value;
+		}
+
+		internal bool qrj()
+		{
+			return this.showVerticalScrollBar;
+		}
+
+		internal bool ShowVerticalScrollBar()
+		{
+			return this.showVerticalScrollBar;
+		}
+
+		internal bool ShowVerticalScroll()
+		{
+			return this.showVerticalScrollBar;
+		}
+
+		internal void qrk(bool value)
+		{
+			this.showVerticalScrollBar = value;
+		}
+
+		internal void SetShowVerticalScrollBar(bool value)
+		{
+			this.showVerticalScrollBar = value;
+		}
+
+		internal void SetVerticalScrollBarVisible(bool value)
+		{
+			this.showVerticalScrollBar = value;
+		}
+
+		internal bool qrd()
+		{
+			return this.showSheetTabs;
+		}
+
+		internal bool ShowSheetTabs()
+		{
+			return this.showSheetTabs;
+		}
+
+		internal bool ShowTabs()
+		{
+			return this.showSheetTabs;
+		}
+
+		internal void qre(bool value)
+		{
+			this.showSheetTabs = value;
+		}
+
+		internal void SetShowSheetTabs(bool value)
+		{
+			this.showSheetTabs = value;
+		}
+
+		internal void SetTabsVisible(bool value)
+		{
+			this.showSheetTabs = value;
+		}
+
+		#endregion
+
+		#region display
+
+		internal int GetDpi()
+		{
+			return this.owner.kgg().GetDpi();
+		}
+
+		/// <summary>
+		/// The pictures of the book's drawing group.
+		/// </summary>
+		internal bgk.BlockOwner GetImages()
+		{
+			return this.owner.kgg().method_84();
+		}
+
+		#endregion
+	}
+}

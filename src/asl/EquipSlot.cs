@@ -1,0 +1,11 @@
+namespace asl {
+	/// <summary>
+	/// Check state of a check box.
+	/// </summary>
+	public enum EquipSlot {
+		Unchecked = 0,
+		Checked = 1,
+		Mixed = 2,
+		Undetermined = 3
+	}
+}

@@ -1,0 +1,10 @@
+namespace ccf
+{
+	/// <summary>
+	/// Cipher algorithm of a cipher context.
+	/// </summary>
+	public enum CipherAlgorithm
+	{
+		Rc4 = 1
+	}
+}

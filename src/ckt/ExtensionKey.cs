@@ -1,0 +1,21 @@
+namespace ckt
+{
+	/// <summary>
+	/// Key of an extension value stored on a shape: alpha, blank, font reference, mode, style and the
+	/// primary and secondary align, anchor and fill modes.
+	/// </summary>
+	public enum ExtensionKey
+	{
+		Alpha,
+		Blank,
+		FontRef,
+		Mode,
+		Style,
+		PrimaryAlign,
+		PrimaryAnchor,
+		PrimaryFillMode,
+		SecondaryAlign,
+		SecondaryAnchor,
+		SecondaryFillMode,
+	}
+}

@@ -1,0 +1,16 @@
+namespace de
+{
+	/// <summary>
+	/// Calculation mode as the module writer stores it: Manual is 0 and AutomaticExceptTables 2 (1 is
+	/// automatic); SemiAutomatic is the same as AutomaticExceptTables. Standard and Expert are the workbook
+	/// display modes.
+	/// </summary>
+	public enum AuthMode
+	{
+		Manual = 0,
+		AutomaticExceptTables = 2,
+		SemiAutomatic = AutomaticExceptTables,
+		Standard = 3,
+		Expert = 4,
+	}
+}
