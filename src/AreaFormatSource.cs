@@ -6,8 +6,29 @@ using System.Security.Permissions;
 using Charting4;
 using DateSystem;
 using Entities.State;
+using ahc;
+using aia;
+using ajo;
+using akf;
+using awv;
+using azv;
+using bgt;
+using bly;
+using bou;
+using bpr;
+using ckt;
+using clr;
+using Codes3;
+using Config2;
+using Errors2;
+using ls;
+using ni;
+using Runtime3;
+using sr;
 using Fills;
 #pragma warning disable
+
+namespace pi {
 
 /// <summary>
 /// Fill and line format of a chart element. The flags field packs the colour mode in bits 0-3 and
@@ -641,4 +662,167 @@ using Fills;
 			this.flags = source.flags;
 		}
 	}
+
+	// The chart records, writers and readers call the members above by other names as well;
+	// each one below only forwards.
+
+	internal Color rwo() {
+		return this.GetForegroundColor();
+	}
+
+	public Color GetColor() {
+		return this.GetForegroundColor();
+	}
+
+	internal void rwp(Color value) {
+		this.SetForegroundColor(value);
+	}
+
+	internal void rwq(Color value) {
+		this.SetForegroundColorInternal(value);
+	}
+
+	internal Fills.ColorChoice rwi {
+		get { return this.color; }
+	}
+
+	internal PropertyBag rwn() {
+		return this.GetOrCreateProperties();
+	}
+
+	internal bool rxc() {
+		return this.IsVisible();
+	}
+
+	internal void rxd(bool value) {
+		this.SetVisible(value);
+	}
+
+	internal bool rxe() {
+		return this.IsAutomatic();
+	}
+
+	internal void rxf(bool value) {
+		this.SetAutomatic(value);
+	}
+
+	internal ColorMode method_26() {
+		return this.GetColorMode();
+	}
+
+	internal ColorMode GetLineKind() {
+		return this.GetColorMode();
+	}
+
+	internal void method_27(ColorMode value) {
+		this.SetColorMode(value);
+	}
+
+	internal GradientSourceKind rwu() {
+		return this.GetGradientSourceKind();
+	}
+
+	internal GradientSourceKind GetLegacyDashStyle() {
+		return this.GetGradientSourceKind();
+	}
+
+	/// <summary>
+	/// The record readers set the legacy pattern without the side effects of the public setter.
+	/// </summary>
+	internal void rww(GradientSourceKind value) {
+		this.SetGradientSourceKindInternal(value);
+	}
+
+	internal AutomaticColorIndex rwx() {
+		return this.GetWeight();
+	}
+
+	internal AutomaticColorIndex GetLegacyWeight() {
+		return this.GetWeight();
+	}
+
+	internal void rwy(AutomaticColorIndex value) {
+		this.SetWeight(value);
+	}
+
+	internal double rwz() {
+		return this.GetWeightInPoints();
+	}
+
+	internal bool method_28() {
+		return this.IsWeightSet();
+	}
+
+	internal bool HasWeight() {
+		return this.IsWeightSet();
+	}
+
+	internal bool method_29() {
+		return this.IsColorSet();
+	}
+
+	internal double rwr() {
+		return this.GetTransparency();
+	}
+
+	internal int GetAlphaPercent() {
+		return this.GetOpacityPercent();
+	}
+
+	internal Series2 rxg() {
+		return this.GetGradient();
+	}
+
+	internal void rxh(AreaFormatSource source) {
+		this.CopyFrom(source);
+	}
+
+	internal CapStyle method_3() {
+		return this.GetCapStyle();
+	}
+
+	internal void method_4(CapStyle value) {
+		this.SetCapStyle(value);
+	}
+
+	internal CapStyle GetDashType() {
+		return this.GetCapStyle();
+	}
+
+	internal ColorRef GetCapType() {
+		return this.GetColorRef();
+	}
+
+	internal FontRef GetJoinType() {
+		return this.GetFontRef();
+	}
+
+	internal BlankKind GetCompoundType() {
+		return this.GetBlankKind();
+	}
+
+	internal AlignMode GetBeginArrowType() {
+		return this.GetAlignMode();
+	}
+
+	internal AnchorKind GetBeginArrowWidth() {
+		return this.GetAnchorKind();
+	}
+
+	internal FillMode2 GetBeginArrowLength() {
+		return this.GetFillMode();
+	}
+
+	internal AlignMode GetEndArrowType() {
+		return this.GetSecondaryAlignMode();
+	}
+
+	internal AnchorKind GetEndArrowWidth() {
+		return this.GetSecondaryAnchorKind();
+	}
+
+	internal FillMode2 GetEndArrowLength() {
+		return this.GetSecondaryFillMode();
+	}
+}
 }

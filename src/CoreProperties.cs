@@ -1,5 +1,6 @@
 using Config2;
 using System;
+using XmlOutput;
 
 internal class CoreProperties
 {

@@ -112,11 +112,11 @@ namespace Analysis {
 		private void AddDefaultLinkNode(int id) {
 			ake.LinkNode node = new ake.LinkNode();
 			linkNodes.Add(node);
-			node.Name = FeatureFlags.GetString(615374) + id;
-			node.Kind = xd.ChartKind.Standard;
+			node.sya = FeatureFlags.GetString(615374) + id;
+			node.syd = xd.ChartKind.Standard;
 			so.ElementRecord record = new so.ElementRecord(aqd.ElementKind.Container, null);
-			node.Elements.Add(record);
-			record.Attributes.Add(new string[] { FeatureFlags.GetString(615380), FeatureFlags.GetString(615420) });
+			node.syf.Add(record);
+			record.sys.Add(new string[] { FeatureFlags.GetString(615380), FeatureFlags.GetString(615420) });
 		}
 
 		/// <summary>
@@ -128,8 +128,8 @@ namespace Analysis {
 			AddDefaultLinkNode(0);
 			for (int i = 0; i < sources.Count; i++) {
 				bhs.SourceItem source = (bhs.SourceItem)sources[i];
-				int id = source.Id;
-				string text = source.Text;
+				int id = source.agge;
+				string text = source.aggf;
 				if (ValueConverter.IsNullOrEmpty(text) && id > 0) text = Styling5.ReportStyles.GetLabelText(id);
 				if (!ValueConverter.IsNullOrEmpty(text)) {
 					if (text.IndexOf(FeatureFlags.GetString(615426)) != -1) {
@@ -143,20 +143,20 @@ namespace Analysis {
 								if (part != parts.Length - 1) name = FeatureFlags.GetString(615444) + id + FeatureFlags.GetString(615450) + part;
 								else name = FeatureFlags.GetString(615456) + id;
 								node = new ake.LinkNode();
-								node.Initialize(name, id, parts[part]);
-								if (part != parts.Length - 1) node.Properties.Add(new string[] { FeatureFlags.GetString(615462), FeatureFlags.GetString(615494) });
+								node.syo(name, id, parts[part]);
+								if (part != parts.Length - 1) node.sye.Add(new string[] { FeatureFlags.GetString(615462), FeatureFlags.GetString(615494) });
 								linkNodes.Add(node);
 							}
-							node.SetPartCount(parts.Length);
+							node.syq(parts.Length);
 						} else {
 							ake.LinkNode node = new ake.LinkNode();
-							node.Initialize(FeatureFlags.GetString(615506) + id, id, text);
+							node.syo(FeatureFlags.GetString(615506) + id, id, text);
 							linkNodes.Add(node);
 						}
 					}
 				} else if (id > 0) {
 					ake.LinkNode node = new ake.LinkNode();
-					node.InitializeEmpty(id);
+					node.syp(id);
 					linkNodes.Add(node);
 				}
 			}
@@ -198,15 +198,15 @@ namespace Analysis {
 							i++;
 							break;
 						}
-						if (previous.Kind != xd.ChartKind.Grouped && previous.Kind != xd.ChartKind.Stacked) {
-							kinds[node.Id] = previous.Kind;
-						} else if (node.Kind == xd.ChartKind.Overlay || node.Kind == xd.ChartKind.Unknown) {
+						if (previous.syd != xd.ChartKind.Grouped && previous.syd != xd.ChartKind.Stacked) {
+							kinds[node.Id] = previous.syd;
+						} else if (node.syd == xd.ChartKind.Overlay || node.syd == xd.ChartKind.Unknown) {
 							kinds[node.Id] = xd.ChartKind.Standard;
 						} else {
-							kinds[node.Id] = previous.Kind;
+							kinds[node.Id] = previous.syd;
 						}
 					}
-				} else kinds[node.Id] = node.Kind;
+				} else kinds[node.Id] = node.syd;
 			}
 			linkTypes = new xd.ChartKind[cells.Count];
 			for (int i = 0; i < cells.Count; i++) {

@@ -4,7 +4,7 @@ namespace Arcs {
 
   using bjs;
 
-  using ckx;
+  using Geometry7;
 
   using ll;
 

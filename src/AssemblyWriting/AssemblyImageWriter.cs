@@ -433,7 +433,7 @@ namespace AssemblyWriting
 			int recCount = cell.GetPlacements().Count;
 			for(int i=0 ; i < recCount; i++)
 			{
-				Placements.Placement2 rec = cell.GetPlacements().udr(i);
+				Placements.Placement2 rec = cell.GetPlacements().GetAt(i);
 				afn.PropertyRecord fe=new afn.PropertyRecord(rec);
 				fe.WriteTo(stream);
 			}

@@ -10,7 +10,7 @@ namespace BlobPayloads
     {
       internal BytesPayloadWriter(id.NameEntry entry)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x249;
         if (entry.method_12() != null)
         {

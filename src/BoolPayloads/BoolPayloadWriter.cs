@@ -11,7 +11,7 @@ namespace BoolPayloads
     {
       internal BoolPayloadWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x171;
       }
 

@@ -1,10 +1,10 @@
 using System.Collections;
 using App.Sequencing;
 using Config2;
-using bap;
+using Errors2;
 using bgj;
 using Evaluation2;
-using hn;
+using Codes3;
 using mn;
 using Spreadsheet.Cells2;
 using uj;

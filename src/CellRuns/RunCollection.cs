@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 namespace CellRuns
 {
     [System.Runtime.InteropServices.ComVisible(true)]
@@ -1898,6 +1900,70 @@ namespace CellRuns
                 return -1;
             }
             return result;
+        }
+
+        internal App.Sequencing.EventList hwl(int index)
+        {
+            return this.RunAt(index);
+        }
+
+        internal App.Sequencing.EventList GetBlock(int index)
+        {
+            return this.RunAt(index);
+        }
+
+        internal int hws(int key)
+        {
+            return this.FindRunIndex(key);
+        }
+
+        internal App.Sequencing.EventList hwp(int key)
+        {
+            return this.FindRun(key);
+        }
+
+        internal App.Sequencing.EventList GetRow(int key)
+        {
+            return this.FindRun(key);
+        }
+
+        internal App.Sequencing.EventList GetRow(int key, bool findOnly, bool adjustCursor)
+        {
+            return this.FindOrInsertRun(key, findOnly, adjustCursor);
+        }
+
+        internal App.Sequencing.EventList hwr(int key, bool findOnly, bool adjustCursor)
+        {
+            return this.FindOrInsertRun(key, findOnly, adjustCursor);
+        }
+
+        internal App.Sequencing.EventList GetOrCreateRow(int key, bool findOnly, bool adjustCursor)
+        {
+            return this.FindOrInsertRun(key, findOnly, adjustCursor);
+        }
+
+        internal Evaluation2.Cell hwz(int row, int column, bool findOnly, bool applyStyle, bool adjustCursor)
+        {
+            return this.GetOrCreateEntry(row, column, findOnly, applyStyle, adjustCursor);
+        }
+
+        internal Evaluation2.Cell GetOrCreateCell(int row, int column, bool findOnly, bool applyStyle, bool adjustCursor)
+        {
+            return this.GetOrCreateEntry(row, column, findOnly, applyStyle, adjustCursor);
+        }
+
+        /// <summary>
+        /// The run index and the position inside the run of the entry at row and column; see
+        /// TryFindEntry for the values when there is none.
+        /// </summary>
+        internal void hxd(int row, int column, out int runIndex, out int entryIndex)
+        {
+            this.TryFindEntry(row, column, out runIndex, out entryIndex);
+        }
+
+        internal void hxq(int column, int count)
+        {
+            this.InsertSpace(column, count);
         }
     }
 }

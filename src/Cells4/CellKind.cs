@@ -2,7 +2,7 @@ namespace Cells4
 {
     /// <summary>
     /// Kind of value a cell holds. The renaming gave several members two or three names
-    /// (Number and Numeric, String and Text, Null, Blank and Empty ...); each such name is an
+    /// (Number and Numeric, String and Text, Null, Blank, Empty and Nothing ...); each such name is an
     /// alias of one value. Values 0 to 5 are fixed by the casts in EnumDescriptions and
     /// ReportPageRenderer.
     /// </summary>
@@ -37,6 +37,7 @@ namespace Cells4
         Blank = Null,
         Empty = Null,
         dlk = Null,
+        Nothing = Null,
         Numeric = Number,
         num = Number,
         Text = String,

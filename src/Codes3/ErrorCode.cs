@@ -74,6 +74,7 @@ namespace Codes3
         ktw = 65,
         qyw = 66,
         qyy = 67,
-        referencedFileFormatIsInvalid = 68
+        referencedFileFormatIsInvalid = 68,
+        StringTooLong = 69
     }
 }

@@ -34,6 +34,11 @@ namespace Collections7
             }
         }
 
+        internal ShapeModel szi(int index)
+        {
+            return this[index];
+        }
+
         /// <summary>
         /// Pads the list with new items up to index, then returns that item. For example, with
         /// Count 2 and index 4, items 2, 3 and 4 are created. A negative index adds nothing and
@@ -58,12 +63,12 @@ namespace Collections7
         /// </summary>
         internal int AddSorted(ShapeModel item)
         {
-            if (!item.Visible())
+            if (!item.Visible)
             {
                 for (int i = 0; i < base.InnerList.Count; i++)
                 {
                     ShapeModel current = (ShapeModel) base.InnerList[i];
-                    if (current.Visible())
+                    if (current.Visible)
                     {
                         base.InnerList.Insert(i, item);
                         return (base.Count - 1);
@@ -83,7 +88,7 @@ namespace Collections7
             while (enumerator.MoveNext())
             {
                 ShapeModel current = (ShapeModel) enumerator.Current;
-                if (current.Visible())
+                if (current.Visible)
                 {
                     return true;
                 }
@@ -101,7 +106,7 @@ namespace Collections7
             while (enumerator.MoveNext())
             {
                 ShapeModel current = (ShapeModel) enumerator.Current;
-                if (current.Visible() == visible)
+                if (current.Visible == visible)
                 {
                     return current;
                 }

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace Collections8
 {
-	internal class ArgumentList
+	internal partial class ArgumentList
 	{
 		/// <summary>
 		/// The overlays read items by position and convert each one with Convert.ToInt64.

@@ -26,6 +26,52 @@ namespace CompoundHeader
 		}
 
 		/// <summary>
+		/// Reads the header fields that WriteHeader writes, from the start of the file; the
+		/// 109-entry table after them is read by the sector chain.
+		/// </summary>
+		internal CompoundHeader2(System.IO.BinaryReader reader) : this()
+		{
+			reader.ReadInt64();
+			reader.ReadBytes(16);
+			MinorVersion = reader.ReadUInt16();
+			MajorVersion = reader.ReadUInt16();
+			reader.ReadUInt16();
+			SectorShift = reader.ReadUInt16();
+			MiniSectorShift = reader.ReadUInt16();
+			reader.ReadUInt16();
+			reader.ReadInt32();
+			DirectorySectorCount = reader.ReadInt32();
+			FatSectorCount = reader.ReadInt32();
+			FirstDirectorySector = reader.ReadUInt32();
+			reader.ReadInt32();
+			MiniStreamCutoff = reader.ReadUInt32();
+			FirstMiniFatSector = reader.ReadUInt32();
+			MiniFatSectorCount = reader.ReadInt32();
+			FirstDifatSector = reader.ReadUInt32();
+			DifatSectorCount = reader.ReadInt32();
+		}
+
+		internal uint MiniFatStartSector
+		{
+			get { return FirstMiniFatSector; }
+			set { FirstMiniFatSector = value; }
+		}
+
+		internal uint DirectoryStartSector
+		{
+			get { return FirstDirectorySector; }
+			set { FirstDirectorySector = value; }
+		}
+
+		/// <summary>
+		/// Number of table extension sectors.
+		/// </summary>
+		internal int anup
+		{
+			get { return DifatSectorCount; }
+		}
+
+		/// <summary>
 		/// The fields end at byte 76, where the 109-entry table begins; 76 + 109×4 = 512 fills the
 		/// first sector.
 		/// </summary>

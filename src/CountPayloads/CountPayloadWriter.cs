@@ -9,7 +9,7 @@ namespace CountPayloads
     {
       internal CountPayloadWriter(Spreadsheet3.Sheet sheet)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x18a;
         this.lhs = new byte[8];
         Array.Copy(BitConverter.GetBytes(sheet.VerticalPageBreaks().Count), 0, this.lhs, 0, 4);

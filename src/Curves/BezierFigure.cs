@@ -65,7 +65,7 @@ namespace Curves {
       // Consecutive curves share an end point. Seven points give curves 0–3 and 3–6, and points
       // after the last full group of four are dropped.
       for (int index = 0; index < count - 3; index += 3) {
-        ckx.PathPoint curve = new ckx.PathPoint();
+        Geometry7.PathPoint curve = new Geometry7.PathPoint();
         curve.method_1(points[index]);
         curve.method_3(points[index + 1]);
         curve.method_5(points[index + 2]);
@@ -89,8 +89,8 @@ namespace Curves {
 
       int count = points.Length;
       for (int index = 0; index < count - 3; index += 3) {
-        ckx.PathPoint curve;
-        curve = new ckx.PathPoint();
+        Geometry7.PathPoint curve;
+        curve = new Geometry7.PathPoint();
         curve.method_1(points[index]);
         curve.method_3(points[index + 1]);
         curve.method_5(points[index + 2]);

@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 
 namespace Decoding
@@ -5,7 +7,7 @@ namespace Decoding
 	internal class EventReader
 	{
 		private agw.Workbook2 workbook;
-		private PackageLoading2.PackageLoader loader;
+		private PackageLoading.PackageLoader loader;
 		private App.Serialization.ByteReader reader;
 		private Spreadsheet3.Sheet sheet;
 		private apc.Book book;
@@ -17,7 +19,7 @@ namespace Decoding
 		private bool sheetFlag;
 		private Spreadsheet5.Worksheet2 sheetData;
 
-		internal EventReader(PackageLoading2.PackageLoader packageLoader)
+		internal EventReader(PackageLoading.PackageLoader packageLoader)
 		{
 			this.loader=packageLoader;
 			this.workbook=packageLoader.Host;
@@ -1155,16 +1157,16 @@ namespace Decoding
 			switch ((this.buffer[33] & 0x6) >> 1)
 			{
 				case 0:
-					setup.SetPageOrder(ahx.LineStyle.Default);
+					setup.SetPageOrder(rv.LineStyle.Default);
 					break;
 				case 1:
-					setup.SetPageOrder(ahx.LineStyle.DownThenOver);
+					setup.SetPageOrder(rv.LineStyle.DownThenOver);
 					break;
 				case 2:
-					setup.SetPageOrder(ahx.LineStyle.OverThenDown);
+					setup.SetPageOrder(rv.LineStyle.OverThenDown);
 					break;
 				case 3:
-					setup.SetPageOrder(ahx.LineStyle.Custom);
+					setup.SetPageOrder(rv.LineStyle.Custom);
 					break;
 			}
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Globalization;
+using Metadata9 = zj;
 
 namespace Designer{
 	[ComVisible(true)]

@@ -20,7 +20,7 @@ using bev;
 using bge;
 using bgt;
 using Binding2;
-using bk;
+using Cells4;
 using bmj;
 using boe;
 using bpr;

@@ -13,7 +13,7 @@ namespace Diagram
     /// render rectangles padded by kind and draw style. Draw chooses a painter by kind, and for the
     /// Custom kind by draw style.
     /// </summary>
-    internal class Shape : vg.ChartRenderJobBase
+    internal partial class Shape : vg.ChartRenderJobBase
     {
         ///////////////////// GETTERS AND SETTERS /////////////////////
 

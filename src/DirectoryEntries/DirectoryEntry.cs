@@ -26,6 +26,41 @@ namespace DirectoryEntries
 			Clsid = System.Guid.Empty;
 		}
 
+		/// <summary>
+		/// Reads a 128-byte entry as WriteEntry writes it.
+		/// </summary>
+		internal DirectoryEntry(System.IO.BinaryReader reader) : this()
+		{
+			byte[] nameBuffer = reader.ReadBytes(64);
+			int nameLength = reader.ReadUInt16();
+			// The stored length counts the 2-byte terminator.
+			Name = nameLength > 2 ? System.Text.Encoding.Unicode.GetString(nameBuffer, 0, System.Math.Min(nameLength, 64) - 2) : string.Empty;
+			Kind = (cic.EntryKind)reader.ReadByte();
+			NodeColor = (bud.ColorFlag)reader.ReadByte();
+			LeftSiblingId = reader.ReadUInt32();
+			RightSiblingId = reader.ReadUInt32();
+			ChildId = reader.ReadUInt32();
+			Clsid = new System.Guid(reader.ReadBytes(16));
+			StateBits = reader.ReadUInt32();
+			CreationTime = reader.ReadInt64();
+			ModifiedTime = reader.ReadInt64();
+			StartSector = reader.ReadUInt32();
+			StreamSize = reader.ReadUInt32();
+			// The high half of the size is used only by 4096-byte-sector files.
+			reader.ReadUInt32();
+		}
+
+		internal long Size
+		{
+			get { return StreamSize; }
+			set { StreamSize = value; }
+		}
+
+		internal System.Guid ClassId
+		{
+			get { return Clsid; }
+		}
+
 		internal DirectoryEntry(string name, bool isRoot, System.Guid clsid) : this()
 		{
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();

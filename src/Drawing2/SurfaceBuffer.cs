@@ -1,3 +1,5 @@
+using bqf = Geometry3;
+
 namespace Drawing2
 {
 	/// <summary>

@@ -18,6 +18,10 @@ namespace Drawing4
 	/// </summary>
 	internal class ShapePainter : ShapeRendering5.ShapeRenderer
 	{
+		internal ShapePainter(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		internal override void Draw()
 		{
 			// When this flag is off, nothing is drawn, including the text.

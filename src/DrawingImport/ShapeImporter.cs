@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.IO;
 using System.Collections;
@@ -144,7 +146,7 @@ namespace DrawingImport
 					// InsertBefore moves the node out of its old parent, so after these two calls
 					// the innermost element sits directly under xe in place of the wrapper, and
 					// the wrapper and everything else in it is dropped. sourceXml was taken before
-					// this step, so Style.SourceXml keeps the markup as it was read.
+					// this step, so Style.aokg keeps the markup as it was read.
 					xe.InsertBefore(inner, outer);
 					xe.RemoveChild(outer);
 					moved = true;
@@ -174,8 +176,8 @@ namespace DrawingImport
 					return;
 				}
 				elmnt.Shape.Style = new to.ShapeStyle(true);
-				elmnt.Shape.Style.Index = index;
-				elmnt.Shape.Style.SourceXml = sourceXml;
+				elmnt.Shape.Style.aokh = index;
+				elmnt.Shape.Style.aokg = sourceXml;
 				if (elmnt.HyperlinkId != null)
 				{
 					try
@@ -259,7 +261,7 @@ namespace DrawingImport
 			}
 			if (elmnt.Shape != null)
 			{
-				elmnt.Shape.Style.Index = index;
+				elmnt.Shape.Style.aokh = index;
 				elmnt.Shape.Style.AnchorName = elmnt.AnchorName;
 				// Placeholder shapes do not take hyperlink settings.
 				if (elmnt.HyperlinkId != null && !elmnt.Shape.IsPlaceholder())
@@ -752,7 +754,7 @@ namespace DrawingImport
 								else
 								{
 									format.SetFillColor(Color.FromArgb(color.ToRgb(this.workbook)));
-									object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
+									object obj = bag.aecn(ckt.ExtensionKey.Alpha);
 									if (obj != null)
 									{
 										// Alpha is in thousandths of a percent: 50000 becomes an
@@ -1352,7 +1354,7 @@ namespace DrawingImport
 						clr.PropertyBag bag = new clr.PropertyBag();
 						pair.FirstBound = new cgx.BoundsData(this.workbook);
 						pair.FirstBound.Color = ahi.ColorReader.ReadColor(xmlTextReader, bag);
-						object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
+						object obj = bag.aecn(ckt.ExtensionKey.Alpha);
 						if (obj != null)
 						{
 							pair.FirstAlpha = (int)obj;
@@ -1364,7 +1366,7 @@ namespace DrawingImport
 						clr.PropertyBag bag2 = new clr.PropertyBag();
 						pair.SecondBound = new cgx.BoundsData(this.workbook);
 						pair.SecondBound.Color = ahi.ColorReader.ReadColor(xmlTextReader2, bag2);
-						object obj2 = bag2.GetValue(ckt.ExtensionKey.Alpha);
+						object obj2 = bag2.aecn(ckt.ExtensionKey.Alpha);
 						if (obj2 != null)
 						{
 							pair.SecondAlpha = (int)obj2;
@@ -1551,7 +1553,7 @@ namespace DrawingImport
 						clr.PropertyBag bag = new clr.PropertyBag();
 						Fills.ColorChoice color = ahi.ColorReader.ReadColor(reader, bag);
 						format.SetFillColor(Color.FromArgb(color.ToRgb(this.workbook)));
-						object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
+						object obj = bag.aecn(ckt.ExtensionKey.Alpha);
 						if (obj != null)
 						{
 							format.WriteOpacity((int)obj / 100000.0);
@@ -1765,7 +1767,7 @@ namespace DrawingImport
 							Fills.ColorChoice color = ahi.ColorReader.ReadColor(this.CreateReader(xmlElement), bag);
 							cellFill.SetFillKind(cox.FillKind.Solid);
 							cellFill.GetSolidFill().SetColor(Color.FromArgb(color.ToRgb(this.workbook)));
-							object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
+							object obj = bag.aecn(ckt.ExtensionKey.Alpha);
 							if (obj != null)
 							{
 								// Alpha is passed through unscaled here, while the outline and
@@ -2267,8 +2269,8 @@ namespace DrawingImport
 				}
 			}
 			elmnt.Shape.Style = new to.ShapeStyle(true);
-			elmnt.Shape.Style.Index = id;
-			elmnt.Shape.Style.SourceXml = s;
+			elmnt.Shape.Style.aokh = id;
+			elmnt.Shape.Style.aokg = s;
 			if (elmnt.HyperlinkId != null)
 			{
 				try
@@ -2281,7 +2283,7 @@ namespace DrawingImport
 			}
 			if (created)
 			{
-				this.CollectReferences(elmnt.Shape.Style.SourceXml);
+				this.CollectReferences(elmnt.Shape.Style.aokg);
 			}
 		}
 
@@ -2375,7 +2377,7 @@ namespace DrawingImport
 				{
 					return false;
 				}
-				po.ErrorKind shapeType = EnumTextMapper.ConvertCodeToShapeType(code);
+				po.ErrorKind shapeType = EnumTextMapper.ConvertCode(code);
 				if (shapeType == elmnt.ShapeType)
 				{
 					return true;

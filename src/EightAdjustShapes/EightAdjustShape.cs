@@ -97,7 +97,7 @@ namespace EightAdjustShapes
             // Forcing White changes the line style object that the caller also holds.
             if (ShapeData.GetLineStyle().HasEffect())
                 ShapeData.GetLineStyle().BorderColor = System.Drawing.Color.White;
-            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout3, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetOutlineStyle().GetDashStyle(), ShapeData.GetLineStyle().BorderColor, pathForData);
+            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout3, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetLineStyle().BorderColor, pathForData);
             shapeRenderer.SetOffsetValue(ShapeData.GetAngle());
             shapeRenderer.Draw(GraphicsCanvas, ShapeData, bounds);
             base.CompleteRender();

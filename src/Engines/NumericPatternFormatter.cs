@@ -4,6 +4,7 @@ using Buffering2;
 using ColorMarkup;
 using Formatting.Composite;
 using Formatting.Scientific;
+using ahw;
 using fe;
 using Formatting4;
 using Masking;

@@ -11,7 +11,7 @@ namespace EnumPayloads
     {
       internal EnumCodeWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 370;
       }
 

@@ -17,7 +17,7 @@ namespace Execution
 			finally
 			{
 				workbook.kep().qoc = false;
-				workbook.kdy.mhc.aiky();
+				workbook.kdy.mhc.Close();
 			}
 		}
 	}

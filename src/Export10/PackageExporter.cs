@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 namespace Export10
 {
     using System;
@@ -43,7 +45,7 @@ namespace Export10
         {
           if ((this.workbook.kdy != null) && (this.workbook.kdy.mhc != null))
           {
-            this.workbook.kdy.mhc.aiky();
+            this.workbook.kdy.mhc.Close();
           }
         }
       }
@@ -71,13 +73,13 @@ namespace Export10
         bov.fvt moduleWriter = new bov.fvt(this, this.siteBuilder);
         moduleWriter.alcd(path, this.output);
         string fileName = Config2.FeatureFlags.atbh(0x5FED4);
-        bgg.MemberWriter memberWriter = new bgg.MemberWriter(this, this.siteBuilder);
+        MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
         // The module body part is written only when lbd.method_2 returns non-zero.
         if (this.workbook.kgg().lbd.method_2() != 0)
         {
           string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
-          el.ModuleBodyWriter bodyWriter = new el.ModuleBodyWriter(this, this.workbook);
+          ModuleBodies.ModuleBodyWriter bodyWriter = new ModuleBodies.ModuleBodyWriter(this, this.workbook);
           bodyWriter.Save(str3, this.output);
         }
         this.WriteReport();
@@ -97,7 +99,7 @@ namespace Export10
         string fileName = this.workbook.kdy.mhf;
         this.CopyEntry(fileName, Config2.FeatureFlags.atbh(0x5FF1E));
         this.CopyEntry(Config2.FeatureFlags.atbh(0x5FF44) + Path.GetFileName(fileName) + Config2.FeatureFlags.atbh(0x5FF5A), Config2.FeatureFlags.atbh(0x5FF68));
-        lk.BuildFile buildFile = this.workbook.kdy.mhx(Config2.FeatureFlags.atbh(0x5FFA4));
+        lk.BuildFile buildFile = this.workbook.kdy.FindFile(Config2.FeatureFlags.atbh(0x5FFA4));
         if (buildFile != null)
         {
           string saveAs = buildFile.alcy;
@@ -192,7 +194,7 @@ namespace Export10
         while (enumerator.MoveNext())
         {
           ld.ArchiveEntry current = (ld.ArchiveEntry) enumerator.Current;
-          if (current.obz().StartsWith(str) && !this.workbook.kdy.mhw(Path.GetFileName(current.obz())))
+          if (current.obz().StartsWith(str) && !this.workbook.kdy.ContainsFile(Path.GetFileName(current.obz())))
           {
             this.CopyArchiveEntry(current, current.obz());
           }
@@ -397,7 +399,7 @@ namespace Export10
             // Location must have at least two characters; the first two are dropped to form the
             // part name.
             string fileName = Config2.FeatureFlags.atbh(0x604EC) + header.Location.Substring(2);
-            cfj.AccessorWriter accessorWriter = new cfj.AccessorWriter(this, doy);
+            AccessorWriting.AccessorWriter accessorWriter = new AccessorWriting.AccessorWriter(this, doy);
             accessorWriter.Save(fileName, this.output);
             this.siteBuilder.AddEntry(Config2.FeatureFlags.atbh(0x604F4) + fileName, Config2.FeatureFlags.atbh(0x604FA));
           }
@@ -568,7 +570,7 @@ namespace Export10
       private void WriteAssembly(Reporting.Export.ReportExporter exporter)
       {
         string filename = Config2.FeatureFlags.atbh(0x60816) + exporter.akev + Config2.FeatureFlags.atbh(0x60840);
-        x.AssemblyWriter assemblyWriter = new x.AssemblyWriter(this, this.siteBuilder);
+        AssemblyWriting.AssemblyWriter assemblyWriter = new AssemblyWriting.AssemblyWriter(this, this.siteBuilder);
         assemblyWriter.SaveWithOwner(exporter, filename, this.output);
       }
 
@@ -589,7 +591,7 @@ namespace Export10
         xmlWriter.Flush();
         if (this.workbook.kdy != null)
         {
-          string str2 = Config2.FeatureFlags.atbh(0x608AE) + Path.GetFileName(this.workbook.kdy.mhi) + Config2.FeatureFlags.atbh(0x608D0);
+          string str2 = Config2.FeatureFlags.atbh(0x608AE) + Path.GetFileName(this.workbook.kdy.MainFileName) + Config2.FeatureFlags.atbh(0x608D0);
           string saveAs = Config2.FeatureFlags.atbh(0x608DE);
           this.CopyEntry(str2, saveAs);
         }
@@ -718,8 +720,8 @@ namespace Export10
           this.workbook.kgg().ldl();
           if (this.workbook.kdy != null)
           {
-            this.workbook.kdy.mhc.aikz();
-            this.archive = this.workbook.kdy.mhc.aikw;
+            this.workbook.kdy.mhc.Open();
+            this.archive = this.workbook.kdy.mhc.Document;
           }
           this.siteBuilder = new Web.Build.SiteBuilder(this.workbook, this.archive, this.includeAll, false);
           if (this.siteBuilder.items.Count == 0)

@@ -26,6 +26,10 @@ using States;
 using Flags3;
 using Checks;
 using Markup2;
+using AccessLevel = cpu.AccessLevel;
+using Alignment = xo.Alignment;
+using Binding3 = abh.Binding3;
+using OverloadKind = ck.OverloadKind;
 
 namespace Export12 {
 

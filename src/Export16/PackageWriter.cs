@@ -4,6 +4,7 @@ using Documents4;
 using Packaging3;
 using System.Collections;
 using System.Collections.Generic;
+using XmlOutput;
 
 namespace Export16
 {

@@ -83,6 +83,8 @@ using Tables;
 using Text.Layout;
 using TextureFills;
 using Zones;
+using GradientKind = cdq.daj;
+using GradientShape = cdq.dai;
 
 namespace Export7
 {

@@ -65,6 +65,54 @@ namespace Fill
             return true;
         }
 
+        // The shape painters call the members above by other names as well; each one below only
+        // forwards.
+
+        public bool IsNone()
+        {
+            return this.GetIsNone();
+        }
+
+        public bool IsEmpty()
+        {
+            return this.GetIsNone();
+        }
+
+        public bool IsTransparent()
+        {
+            return this.GetIsNone();
+        }
+
+        public bool HasNoFill()
+        {
+            return this.GetIsNone();
+        }
+
+        public bool method_0()
+        {
+            return this.GetIsNone();
+        }
+
+        public void SetNoFill(bool isNone)
+        {
+            this.SetIsNone(isNone);
+        }
+
+        public void SetColor(Color color)
+        {
+            this.SetFillColor(color);
+        }
+
+        public Brushes2.BrushProvider GetBrushProvider()
+        {
+            return this.GetPaint();
+        }
+
+        public void SetBrushProvider(Brushes2.BrushProvider paint)
+        {
+            this.SetPaint(paint);
+        }
+
         private bool isNone;
         private Color fillColor;
         private Brushes2.BrushProvider paint;

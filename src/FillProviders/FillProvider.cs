@@ -1,7 +1,7 @@
 namespace FillProviders
 {
     using App.Drawing.Gradients;
-    using bog;
+    using cox;
     using FillFormatting;
     using PictureFill;
     using Rendering4;
@@ -120,5 +120,13 @@ namespace FillProviders
             fillKind = FillKind.Picture;
             pictureBrush = (TextureBrush)(object)pictureFill.CreateBrush(img, rect);
         }
+
+        // The shape renderer asks for the three brushes by other names.
+
+        public Brush jos(GraphicsPath path, Pen pen, bool DrawPen, float opacity) => GetBrush(path, pen, DrawPen, opacity);
+
+        public Brush jot(FillStyle fillStyle, GraphicsPath path, float opacity, float lightnessMod) => GetShapeBrush(fillStyle, path, opacity, lightnessMod);
+
+        public Brush jou(RectangleF rect) => GetRectBrush(rect);
     }
 }

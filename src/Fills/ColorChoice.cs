@@ -36,14 +36,14 @@ namespace Fills
         internal int FindPaletteIndex(Runtime2.Workbook2 pColorList, int nCount, out bool bHasColor)
         {
 			bHasColor = true;
-			switch (ColorKind)
+			switch (ColorKind())
 			{
 				  case ahc.ValueKind.None:
 					return nCount;
 				  case ahc.ValueKind.Automatic:
-					return RgbValue;
+					return RgbValue();
 				  case ahc.ValueKind.Indexed:
-					return RgbValue;
+					return RgbValue();
 			}
 
 			int nColor = ToBgrInt(pColorList.ldg());
@@ -74,14 +74,14 @@ namespace Fills
         internal int FindPaletteIndexOrAdd(Runtime2.Workbook2 pColorList, int nCount, out bool bHasColor)
         {
 			bHasColor = true;
-			switch (ColorKind)
+			switch (ColorKind())
 			{
 				  case ahc.ValueKind.None:
 					return nCount;
 				  case ahc.ValueKind.Automatic:
-					return RgbValue;
+					return RgbValue();
 				  case ahc.ValueKind.Indexed:
-					return RgbValue;
+					return RgbValue();
 			}
 
 			int nColor = ToBgrInt(pColorList.ldg());
@@ -110,14 +110,11 @@ namespace Fills
         /// <summary>
         /// None counts as automatic too, so None and Automatic compare equal below.
         /// </summary>
-        internal bool IsAutomatic
+        internal bool IsAutomatic()
         {
-            get
-            {
-                if (ColorKind != ahc.ValueKind.None)
-                    return ColorKind == ahc.ValueKind.Automatic;
-                return true;
-            }
+            if (ColorKind() != ahc.ValueKind.None)
+                return ColorKind() == ahc.ValueKind.Automatic;
+            return true;
         }
 
         /// <summary>
@@ -131,25 +128,22 @@ namespace Fills
                 m_bType |= 1;
         }
 
-        internal ahc.ValueKind ColorKind
+        internal ahc.ValueKind ColorKind()
         {
-            get
+            switch ((m_bType & 15))
             {
-                switch ((m_bType & 15))
-                {
-                    case 0:
-                        return ahc.ValueKind.None;
-                    case 1:
-                        return ahc.ValueKind.Rgb;
-                    case 2:
-                        return ahc.ValueKind.Theme;
-                    case 3:
-                        return ahc.ValueKind.Indexed;
-                    case 4:
-                        return ahc.ValueKind.Automatic;
-                    default:
-                        return ahc.ValueKind.None;
-                }
+                case 0:
+                    return ahc.ValueKind.None;
+                case 1:
+                    return ahc.ValueKind.Rgb;
+                case 2:
+                    return ahc.ValueKind.Theme;
+                case 3:
+                    return ahc.ValueKind.Indexed;
+                case 4:
+                    return ahc.ValueKind.Automatic;
+                default:
+                    return ahc.ValueKind.None;
             }
         }
 
@@ -165,9 +159,9 @@ namespace Fills
                 m_bType |= 16;
         }
 
-        internal int RgbValue
+        internal int RgbValue()
         {
-            get { return ((int)m_dwColor & 16777215); }
+            return ((int)m_dwColor & 16777215);
         }
 
         /// <summary>
@@ -195,7 +189,7 @@ namespace Fills
         /// </summary>
         internal Color ToColor(Metadata7.Workbook2 pWorkBook)
         {
-        	switch (ColorKind)
+        	switch (ColorKind())
         	{
         		  case ahc.ValueKind.None:
         	  	   return Color.Empty;
@@ -280,13 +274,13 @@ namespace Fills
         //比较两个颜色是否相等
         internal bool IsEquivalentTo(ColorChoice pColor)
         {
-        	if (IsAutomatic)
-        		return pColor.IsAutomatic;
+        	if (IsAutomatic())
+        		return pColor.IsAutomatic();
 
-            if (pColor.IsAutomatic)
+            if (pColor.IsAutomatic())
                 return false;
 
-            if (ColorKind != pColor.ColorKind)
+            if (ColorKind() != pColor.ColorKind())
         		return false;
 
             if ((m_dwColor & 16777215) != (pColor.m_dwColor & 16777215))
@@ -303,8 +297,8 @@ namespace Fills
         internal bool IsEquivalentWithin(ColorChoice pColor, Metadata7.Workbook2 pWorkBook,
             Metadata7.Workbook2 pColorWorkBook)
         {
-            ahc.ValueKind nType = ColorKind;
-            ahc.ValueKind nOtherType = pColor.ColorKind;
+            ahc.ValueKind nType = ColorKind();
+            ahc.ValueKind nOtherType = pColor.ColorKind();
 
             switch (nType)
             {
@@ -372,7 +366,7 @@ namespace Fills
         /// </summary>
         internal bool MatchesColor(Color pColor, Color pDefaultColor, Metadata7.Workbook2 pWorkBook)
         {
-            if (IsAutomatic)
+            if (IsAutomatic())
             {
                 if (!pColor.IsEmpty)
                     return pColor == pDefaultColor;
@@ -390,13 +384,13 @@ namespace Fills
         /// </summary>
         internal bool IsNotEquivalentTo(ColorChoice pColor)
         {
-        	if (IsAutomatic)
-        		return !pColor.IsAutomatic;
+        	if (IsAutomatic())
+        		return !pColor.IsAutomatic();
 
-            if (pColor.IsAutomatic)
+            if (pColor.IsAutomatic())
                 return true;
 
-            if (ColorKind != pColor.ColorKind)
+            if (ColorKind() != pColor.ColorKind())
         		return true;
 
             if ((m_dwColor & 16777215) != (pColor.m_dwColor & 16777215))
@@ -411,8 +405,8 @@ namespace Fills
         internal bool IsNotEquivalentWithin(ColorChoice pColor, Metadata7.Workbook2 pWorkBook,
             Metadata7.Workbook2 pColorWorkBook)
         {
-            ahc.ValueKind nType = ColorKind;
-            ahc.ValueKind nOtherType = pColor.ColorKind;
+            ahc.ValueKind nType = ColorKind();
+            ahc.ValueKind nOtherType = pColor.ColorKind();
 
             switch (nType)
             {
@@ -458,31 +452,29 @@ namespace Fills
             }
         }
 
-        internal double Transparency
+        internal double Transparency()
         {
-            get
+            // A missing list reads as 0 without creating one.
+            if (m_pSizeExList == null) return 0;
+
+            if (UsesEffects)
+                return ReadTransparency();
+
+            // A stored amount of 25000 reads as 0.25.
+            return EffectList().GetAmount(bar.AdjustmentKind.Transparency) / 100000f;
+        }
+
+        internal void Transparency(double value)
+        {
+            if (UsesEffects)
             {
-                // A missing list reads as 0 without creating one.
-                if (m_pSizeExList == null) return 0;
-
-                if (UsesEffects)
-                    return ReadTransparency();
-
-                // A stored amount of 25000 reads as 0.25.
-                return EffectList.GetAmount(bar.AdjustmentKind.Transparency) / 100000f;
+                ApplyTransparency(value);
+                return;
             }
-            set
-            {
-                if (UsesEffects)
-                {
-                    ApplyTransparency(value);
-                    return;
-                }
 
-                // Rounded to the nearest unit, so 0.25 stores 25000. The list is created when
-                // absent.
-                EffectList.SetOperation(bar.AdjustmentKind.Transparency, (int)(value * 100000d + 0.5));
-            }
+            // Rounded to the nearest unit, so 0.25 stores 25000. The list is created when
+            // absent.
+            EffectList().SetOperation(bar.AdjustmentKind.Transparency, (int)(value * 100000d + 0.5));
         }
 
         /// <summary>
@@ -492,7 +484,7 @@ namespace Fills
         /// </summary>
         internal double ReadTransparency()
         {
-            Adjustments.AdjustmentList pMySizeExList = EffectList;
+            Adjustments.AdjustmentList pMySizeExList = EffectList();
 
             if (pMySizeExList.Count == 1)
             {
@@ -531,7 +523,7 @@ namespace Fills
 		internal void ApplyTransparency(double pValue)
 		{
 			SetUsesEffects(true);
-			Adjustments.AdjustmentList pMySizeExList = EffectList;
+			Adjustments.AdjustmentList pMySizeExList = EffectList();
 
 			for (int i = 0; i < pMySizeExList.Count; i++)
 			{
@@ -562,18 +554,15 @@ namespace Fills
 		}
 
 		/// <summary>
-		/// May return null; EffectList creates the list on first use.
+		/// May return null; EffectList() creates the list on first use.
 		/// </summary>
 		internal Adjustments.AdjustmentList Effects() { return m_pSizeExList; }
 
-		internal Adjustments.AdjustmentList EffectList
+		internal Adjustments.AdjustmentList EffectList()
 		{
-			get
-			{
-				if (m_pSizeExList == null)
-					m_pSizeExList = new Adjustments.AdjustmentList();
-				return m_pSizeExList;
-			}
+			if (m_pSizeExList == null)
+				m_pSizeExList = new Adjustments.AdjustmentList();
+			return m_pSizeExList;
 		}
 
 		/// <summary>
@@ -593,5 +582,41 @@ namespace Fills
 			else
 			   m_pSizeExList = null;
 		}
+
+		// Other code calls several members above by other names; each one below only forwards.
+
+		internal void kdq(ColorChoice pSource) { CopyFrom(pSource); }
+
+		internal void kde(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
+
+		/// <summary>
+		/// Sets the tint (see ApplyTransparency).
+		/// </summary>
+		internal void kdm(double pValue) { ApplyTransparency(pValue); }
+
+		internal ahc.ValueKind Kind() { return ColorKind(); }
+
+		internal ahc.ValueKind kcx() { return ColorKind(); }
+
+		internal int method_4() { return RgbValue(); }
+
+		internal bool method_2() { return IsAutomatic(); }
+
+		internal bool GetCharset() { return IsAutomatic(); }
+
+		/// <summary>
+		/// true leaves no color set (None), which reads as automatic; false makes the stored value
+		/// an RGB color.
+		/// </summary>
+		internal void method_3(bool bEmpty) { SetOpaque(bEmpty); }
+
+		internal void kcz(bool bEmpty) { SetOpaque(bEmpty); }
+
+		/// <summary>
+		/// True while no color is set at all (kind None).
+		/// </summary>
+		internal bool IsEmpty() { return ColorKind() == ahc.ValueKind.None; }
+
+		internal Color kdb(Metadata7.Workbook2 pWorkBook) { return ToColor(pWorkBook); }
     }
 }

@@ -6,7 +6,7 @@ namespace FlagBytes
     {
       internal FlagsPayloadWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x8d;
       }
 

@@ -9,7 +9,7 @@ namespace FlagPayloads
     {
       internal IntFlagWriter(int value, bool flag)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x16b;
         this.lhs = new byte[5];
         Array.Copy(BitConverter.GetBytes(value), 0, this.lhs, 0, 4);

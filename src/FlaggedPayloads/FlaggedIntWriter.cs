@@ -11,7 +11,7 @@ namespace FlaggedPayloads
       /// </summary>
       internal FlaggedIntWriter(ColumnFilter filter)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0xa3;
         this.lhs = new byte[6];
         Array.Copy(BitConverter.GetBytes(filter.GetIndex()), 0, this.lhs, 0, 4);

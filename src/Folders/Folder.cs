@@ -8,6 +8,15 @@ namespace Folders
 	{
 		private Guid id;
 
+		public Folder()
+		{
+		}
+
+		public Folder(Guid id)
+		{
+			this.id = id;
+		}
+
 		public Guid Id
 		{
 			get

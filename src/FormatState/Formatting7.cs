@@ -2,6 +2,7 @@ using Config2;
 namespace FormatState
 {
 	using Formatting7;
+	using Metadata7;
 	using Visibility;
 	using Lines;
 	using Shadows;
@@ -502,6 +503,11 @@ namespace Lines
 	using System;
 	using FormatState;
 	using DateSystem;
+	using cgx;
+	using ckt;
+	using clr;
+	using Codes3;
+	using Errors2;
 
 	[System.Runtime.InteropServices.ComVisible(true)]
 	public class LineFormat
@@ -649,6 +655,9 @@ namespace Shadows
 {
 	using FormatState;
 	using DateSystem;
+	using cgx;
+	using ckt;
+	using clr;
 
 	internal class ShadowFormat
 	{
@@ -788,6 +797,10 @@ namespace Fills2
 {
 	using FormatState;
 	using DateSystem;
+	using brf;
+	using cgx;
+	using ckt;
+	using clr;
 
 	internal class FillFormat
 	{
@@ -987,6 +1000,8 @@ namespace Fills2
 namespace Glows
 {
 	using FormatState;
+	using cgx;
+	using clr;
 
 	internal class GlowFormat
 	{
@@ -1050,6 +1065,8 @@ namespace Glows
 
 namespace Colors4
 {
+	using brf;
+
 	internal class ColorFormat
 	{
 		internal int Index;

@@ -27,6 +27,7 @@ namespace Formatting3
         private App.Borders.BorderSet borders;
         private int numberFormatIndex;
         private string numberFormat;
+        private bool dateFormat;
         private string styleName;
         private int parentIndex;
         private bool sheetIndex;
@@ -92,13 +93,18 @@ namespace Formatting3
         }
 
         /// <summary>
-        /// The font of the format, created on first use.
+        /// The font of the format, created on first use as a copy of the workbook's default font
+        /// (font 0).
         /// </summary>
         public CellFormat Properties()
         {
             if (this.properties == null)
             {
                 this.properties = new CellFormat(this.workbook, this);
+                if (this.workbook != null && this.workbook.method_52().Count > 0)
+                {
+                    this.properties.CopyFrom((CellFormat)this.workbook.method_52()[0]);
+                }
             }
             return this.properties;
         }
@@ -120,7 +126,7 @@ namespace Formatting3
             {
                 return this.properties;
             }
-            if (this.workbook != null && (object)this.workbook.lgp() != (object)this)
+            if (this.workbook != null && this.workbook.method_58().Count > 15 && (object)this.workbook.lgp() != (object)this)
             {
                 return this.workbook.lgp().Properties();
             }
@@ -186,12 +192,30 @@ namespace Formatting3
             return this.numberFormat;
         }
 
+        internal void GetNumberFormat(out int formatId, out string formatCode)
+        {
+            formatId = this.numberFormatIndex;
+            formatCode = this.numberFormat;
+        }
+
+        /// <summary>
+        /// Sets a number format read from a file: its id, its text and whether the text is a date
+        /// or time format.
+        /// </summary>
+        internal void SetCustomNumberFormat(int id, string text, bool isDate)
+        {
+            this.numberFormatIndex = id;
+            this.numberFormat = (text == null || text.Length == 0) ? null : text;
+            this.dateFormat = isDate;
+        }
+
         /// <summary>
         /// Sets the custom format text; the index is left as it is. Null clears the text.
         /// </summary>
         public void SetNumberFormat(string value)
         {
             this.numberFormat = value;
+            this.dateFormat = false;
             this.SetAttribute(aui.FormatFlag.NumberFormat);
             this.SetStateFlag(NumberFormatUsed, true);
         }
@@ -203,6 +227,10 @@ namespace Formatting3
         /// </summary>
         public bool IsDateFormat()
         {
+            if (this.dateFormat)
+            {
+                return true;
+            }
             if (this.numberFormat != null && this.numberFormat.Length > 0)
             {
                 return IsDateFormatText(this.numberFormat);
@@ -327,6 +355,14 @@ namespace Formatting3
             return parent;
         }
 
+        /// <summary>
+        /// The named style a cell format refers to; null for a named style.
+        /// </summary>
+        internal CellStyle GetTarget()
+        {
+            return this.ParentStyle();
+        }
+
         internal bool HasSheetIndex()
         {
             return this.sheetIndex;
@@ -364,6 +400,11 @@ namespace Formatting3
             return (this.stateFlags & NumberFormatUsed) != 0;
         }
 
+        internal void SetNumberFormatSet(bool value)
+        {
+            this.SetStateFlag(NumberFormatUsed, value);
+        }
+
         internal bool IsPropertiesSet()
         {
             return (this.stateFlags & FontUsed) != 0;
@@ -377,6 +418,11 @@ namespace Formatting3
         internal bool IsAlignmentSet()
         {
             return (this.stateFlags & AlignmentUsed) != 0;
+        }
+
+        internal void SetAlignmentSet(bool value)
+        {
+            this.SetStateFlag(AlignmentUsed, value);
         }
 
         internal bool IsBordersSet()
@@ -394,9 +440,19 @@ namespace Formatting3
             return (this.stateFlags & FillUsed) != 0;
         }
 
+        internal void SetFillSet(bool value)
+        {
+            this.SetStateFlag(FillUsed, value);
+        }
+
         internal bool IsProtectionSet()
         {
             return (this.stateFlags & ProtectionUsed) != 0;
+        }
+
+        internal void SetProtectionSet(bool value)
+        {
+            this.SetStateFlag(ProtectionUsed, value);
         }
 
         // ---- attribute flags ----
@@ -410,7 +466,7 @@ namespace Formatting3
 
         private static readonly ulong AlignmentMask = Bit(aui.FormatFlag.HorizontalAlignment) | Bit(aui.FormatFlag.VerticalAlignment) | Bit(aui.FormatFlag.Rotation) | Bit(aui.FormatFlag.WrapText) | Bit(aui.FormatFlag.Indent) | Bit(aui.FormatFlag.ShrinkToFit) | Bit(aui.FormatFlag.ReadingOrder);
 
-        private static readonly ulong BordersMask = Bit(aui.FormatFlag.LeftBorder) | Bit(aui.FormatFlag.RightBorder) | Bit(aui.FormatFlag.TopBorder) | Bit(aui.FormatFlag.BottomBorder) | Bit(aui.FormatFlag.DiagonalUp) | Bit(aui.FormatFlag.DiagonalDown);
+        private static readonly ulong BordersMask = Bit(aui.FormatFlag.LeftBorder) | Bit(aui.FormatFlag.RightBorder) | Bit(aui.FormatFlag.TopBorder) | Bit(aui.FormatFlag.BottomBorder) | Bit(aui.FormatFlag.Diagonal) | Bit(aui.FormatFlag.DiagonalUp) | Bit(aui.FormatFlag.DiagonalDown);
 
         private static readonly ulong FillMask = Bit(aui.FormatFlag.FillPattern) | Bit(aui.FormatFlag.FillForeground) | Bit(aui.FormatFlag.FillBackground);
 
@@ -532,6 +588,14 @@ namespace Formatting3
         }
 
         /// <summary>
+        /// Stores the indent as read, without marking it as set.
+        /// </summary>
+        internal void SetIndentLevelRaw(int value)
+        {
+            this.indentLevel = value;
+        }
+
+        /// <summary>
         /// Degrees from -90 to 90, or 255 for vertical text.
         /// </summary>
         public int RotationAngle()
@@ -588,6 +652,11 @@ namespace Formatting3
         internal bool IsOverflowAllowed()
         {
             return this.overflowAllowed;
+        }
+
+        internal void SetOverflowAllowed(bool value)
+        {
+            this.overflowAllowed = value;
         }
 
         // ---- protection ----
@@ -700,6 +769,16 @@ namespace Formatting3
         }
 
         /// <summary>
+        /// The palette slot of color, added to the palette when missing; defaultIndex for an
+        /// automatic colour.
+        /// </summary>
+        internal int ResolveColorIndex(ColorChoice color, int defaultIndex)
+        {
+            bool found;
+            return color.FindPaletteIndexOrAdd(this.workbook, defaultIndex, out found);
+        }
+
+        /// <summary>
         /// True when the fill is a gradient between BackgroundValue and ForegroundValue.
         /// </summary>
         internal bool UsesThemeColors()
@@ -779,20 +858,49 @@ namespace Formatting3
         }
 
         /// <summary>
-        /// Sets the line of one border edge of a preset from its style name; key is the edge.
+        /// The edge a preset means by its side number: 0 bottom, 1 diagonal down, 2 diagonal up,
+        /// 3 left, 4 right, 5 top, 7 inner horizontal, 8 inner vertical.
         /// </summary>
-        internal void SetFontProperty(int key, string lineStyle)
+        private static atl.BorderEdge PresetSide(int key)
         {
-            this.Borders().GetSlot((atl.BorderEdge)key).LineStyle = App.StyleConversion.Converters4.ParseLineStyle(lineStyle);
+            switch (key)
+            {
+                case 0:
+                    return atl.BorderEdge.Bottom;
+                case 1:
+                    return atl.BorderEdge.DiagonalDown;
+                case 2:
+                    return atl.BorderEdge.DiagonalUp;
+                case 3:
+                    return atl.BorderEdge.Left;
+                case 4:
+                    return atl.BorderEdge.Right;
+                case 5:
+                    return atl.BorderEdge.Top;
+                case 7:
+                    return atl.BorderEdge.Horizontal;
+                case 8:
+                    return atl.BorderEdge.Vertical;
+                default:
+                    throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, "unknown border side: " + key);
+            }
         }
 
         /// <summary>
-        /// Sets the line of one border edge of a preset from its style name, and its colour as in
+        /// Sets the line of one border side of a preset from its style name.
+        /// </summary>
+        internal void SetFontProperty(int key, string lineStyle)
+        {
+            this.Borders().GetSlot(PresetSide(key)).LineStyle = App.StyleConversion.Converters4.ParseLineStyle(lineStyle);
+        }
+
+        /// <summary>
+        /// Sets the line of one border side of a preset from its style name, and its colour as in
         /// SetEdgeValue.
         /// </summary>
         internal void ApplyBorderEdgeValue(int key, string lineStyle, ahc.ValueKind kind, int value, double tint)
         {
-            Borders.BorderEdge edge = this.Borders().GetSlot((atl.BorderEdge)key);
+            global::Borders.BorderEdge edge = this.Borders().GetSlot(PresetSide(key));
             edge.LineStyle = App.StyleConversion.Converters4.ParseLineStyle(lineStyle);
             edge.borderModel.SetColor(kind, value);
             edge.borderModel.kdm(tint);
@@ -800,7 +908,7 @@ namespace Formatting3
 
         internal void SetBorderEdge(atl.BorderEdge side, ajs.BorderLineStyle lineStyle, Color color)
         {
-            Borders.BorderEdge edge = this.Borders().GetSlot(side);
+            global::Borders.BorderEdge edge = this.Borders().GetSlot(side);
             edge.LineStyle = lineStyle;
             edge.Color = color;
         }
@@ -834,6 +942,7 @@ namespace Formatting3
             }
             this.numberFormatIndex = source.numberFormatIndex;
             this.numberFormat = source.numberFormat;
+            this.dateFormat = source.dateFormat;
             this.parentIndex = source.parentIndex;
             this.sheetIndex = source.sheetIndex;
             this.stateFlags = source.stateFlags;
@@ -1025,9 +1134,9 @@ namespace Formatting3
             this.parentIndex = (this.sheetIndex && parent != 0xFFF) ? parent : 0;
 
             byte align = data[6];
-            this.horizontalAlignment = HorizontalFromCode(align & 0x07);
+            this.horizontalAlignment = Conversion.EnumConverter.ToAlignment(align & 0x07, false);
             this.wrapText = (align & 0x08) != 0;
-            this.verticalAlignment = VerticalFromCode((align >> 4) & 0x07);
+            this.verticalAlignment = Conversion.EnumConverter.ToAlignment((align >> 4) & 0x07, true);
             int rotation = data[7];
             this.rotationAngle = (rotation > 90 && rotation <= 180) ? 90 - rotation : rotation;
             byte indent = data[8];
@@ -1084,49 +1193,9 @@ namespace Formatting3
             {
                 return;
             }
-            Borders.BorderEdge edge = this.Borders().GetSlot(side);
+            global::Borders.BorderEdge edge = this.Borders().GetSlot(side);
             edge.AssignLineStyle((ajs.BorderLineStyle)line);
             edge.borderModel.SetColor(ahc.ValueKind.Indexed, color);
-        }
-
-        private static rv.LineStyle HorizontalFromCode(int code)
-        {
-            switch (code)
-            {
-                case 1:
-                    return rv.LineStyle.Left;
-                case 2:
-                    return rv.LineStyle.Center;
-                case 3:
-                    return rv.LineStyle.Right;
-                case 4:
-                    return rv.LineStyle.Fill;
-                case 5:
-                    return rv.LineStyle.Justify;
-                case 6:
-                    return rv.LineStyle.CenterAcrossSelection;
-                case 7:
-                    return rv.LineStyle.Distributed;
-                default:
-                    return rv.LineStyle.General;
-            }
-        }
-
-        private static rv.LineStyle VerticalFromCode(int code)
-        {
-            switch (code)
-            {
-                case 0:
-                    return rv.LineStyle.Top;
-                case 1:
-                    return rv.LineStyle.Center;
-                case 3:
-                    return rv.LineStyle.Justify;
-                case 4:
-                    return rv.LineStyle.Distributed;
-                default:
-                    return rv.LineStyle.Bottom;
-            }
         }
     }
 }

@@ -13,6 +13,21 @@ using ShapeStyling;
 using Charting.Axes;
 using Binding2;
 using ChartData2;
+using ae;
+using ahc;
+using avz;
+using bge;
+using bgt;
+using bpr;
+using brf;
+using bvx;
+using cgx;
+using chw;
+using ckw;
+using Metadata7;
+using mx;
+using pi;
+using ui;
 
 namespace Formatting7
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using ahw;
 using fe;
 
 namespace FractionFormatting

@@ -12,6 +12,10 @@ namespace GARVOVAN
     /// </summary>
     class CalloutShape : ShapeRenderer
     {
+        internal CalloutShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         /// <summary>
         /// 返回指定点知GraphicsPath对象
         /// </summary>

@@ -6,7 +6,7 @@ namespace Geometry7
 	/// assignment and when passed, so setters on a copy never reach the original; the default has
 	/// all four points at (0,0).
 	/// </summary>
-	internal struct PathPoint
+	internal partial struct PathPoint
 	{
 		private System.Drawing.PointF startPoint;
 		private System.Drawing.PointF control1;

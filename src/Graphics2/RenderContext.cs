@@ -124,6 +124,10 @@ namespace Graphics2 {
 
 		public SmoothingMode imethod_54() => GetSmoothingMode();
 
+		public SmoothingMode Prepare() => GetSmoothingMode();
+
+		public SmoothingMode SaveGraphics() => GetSmoothingMode();
+
 		public virtual void SetSmoothingMode(SmoothingMode mode) {
 			afsu.SmoothingMode = mode;
 		}
@@ -169,6 +173,8 @@ namespace Graphics2 {
 		public void ibi() => ResetTransform();
 
 		public void Reset() => ResetTransform();
+
+		public void ResetState() => ResetTransform();
 
 		public void RestoreTransform() => ResetTransform();
 

@@ -9,7 +9,7 @@ namespace GuidPayloads
     {
       internal BlobPayloadWriter(Drawing2.SurfaceBuffer buffer)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x1aa;
         int length = buffer.GetData().Length;
         this.lhs = new byte[0x11 + length];

@@ -4,8 +4,8 @@ namespace HeaderFooter
     using Metadata7;
     using App.Formatting2;
     using Config2;
-    using bap;
-    using hn;
+    using Errors2;
+    using Codes3;
     using k;
     using System;
     using System.Collections;

@@ -25,6 +25,10 @@ namespace Hud
 	/// </summary>
 	internal class PathOverlayPainter : ShapeRenderer
 	{
+		internal PathOverlayPainter(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		/// <summary>
 		/// Fills and outlines the shape with the format's settings, then draws the shape text.
 		/// Nothing is drawn when the feature flag is off or when the builder returns no paths.

@@ -3,7 +3,7 @@ namespace Layout4
     /// <summary>
     /// Four margin distances, zero until set. Values are stored as given, including negative ones.
     /// </summary>
-    class Margins2
+    partial class Margins2
     {
         internal double GetLeft() => this.left;
         internal void SetLeft(double value)

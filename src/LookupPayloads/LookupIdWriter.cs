@@ -11,7 +11,7 @@ namespace LookupPayloads
       /// </summary>
       internal LookupIdWriter(ValueFilterList filters)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0xa5;
         this.lhs = new byte[8];
         if (filters.AllowBlanks())

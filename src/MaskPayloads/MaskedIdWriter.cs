@@ -8,7 +8,7 @@ namespace MaskPayloads
     {
       internal MaskedIdWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x1d1;
       }
 

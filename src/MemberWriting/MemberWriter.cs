@@ -10,6 +10,7 @@ namespace MemberWriting
 	using App.Frames;
 	using Attributes;
 	using CellFormats;
+	using bpa;
 	using Config2;
 	using Counting;
 	using EntityUpdates;
@@ -134,7 +135,7 @@ namespace MemberWriting
 			int count = group.GetPlacements().Count;
 			for (int i = 0; i < count; i++)
 			{
-				Placement2 placement = group.GetPlacements().GetPlacement(i);
+				Placement2 placement = group.GetPlacements().GetAt(i);
 				new TimeStampPacket(placement).WriteTo(this.stream);
 			}
 			new PacketBase(511).WriteTo(this.stream);

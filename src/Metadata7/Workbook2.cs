@@ -23,8 +23,10 @@ namespace Metadata7
 		private bool modified;
 		private string customXml;
 		private bsf.ValueKind referenceMode;
-		private Formatting3.CellStyle defaultStyle;
 		private Hashtable parts;
+		private Pages2.PageCollection stylePages;
+		private Web.Build.SiteBuilder siteBuilder;
+		private WorkbookTheme theme;
 
 		/// <summary>
 		/// What the package loader keeps while it reads (and the package writer uses after).
@@ -94,6 +96,7 @@ namespace Metadata7
 			this.fileFormat = cnu.AlgorithmKind.Xls;
 			this.book = new Runtime2.Workbook2(this);
 			this.parts = new Hashtable();
+			this.theme = new WorkbookTheme();
 		}
 
 		#region loading
@@ -104,20 +107,25 @@ namespace Metadata7
 			bool recognised;
 			int firstBlock;
 			cnu.AlgorithmKind kind = App.Spreadsheet.WorkbookUtilities.DetectStreamFormat(path, stream, out recognised, out firstBlock);
+			// Content that matches no signature and no known extension comes back as Xlsx with
+			// the flag off: it is not a workbook this can read.
+			if (!recognised)
+			{
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidFileFormat, string.Empty);
+			}
 			this.fileFormat = kind;
 			this.book.SetAlgorithmKind(kind);
 			switch (kind)
 			{
 				case cnu.AlgorithmKind.CompoundDocument:
 				{
-					// BIFF8 in an OLE2 compound file. The compound file and the stream stay with
-					// the model: the next save writes into them.
+					// BIFF8 in an OLE2 compound file. The source stream stays with the model: the
+					// first save builds a new compound file and keeps the source's storages in it.
 					Archive2.CompoundFile2 compoundFile = new Archive2.CompoundFile2(stream);
-					this.book.SetSourceStream(stream);
 					this.fileFormat = cnu.AlgorithmKind.Xls;
 					this.book.SetAlgorithmKind(cnu.AlgorithmKind.Xls);
 					new Biff.Workbook.WorkbookReader(this, loadOptions).ReadWorkbookStream(compoundFile);
-					this.book.method_11(compoundFile);
+					this.book.SetSourceStream(stream);
 					break;
 				}
 				case cnu.AlgorithmKind.Xlsx:
@@ -133,7 +141,7 @@ namespace Metadata7
 					new App.Content.Import.ContentImporter(null).ImportStream(stream, this, options);
 					break;
 				default:
-					throw new NotSupportedException(kind.ToString());
+					throw new Errors2.FormulaException(Codes3.ErrorCode.UnsupportedFormat, kind.ToString());
 			}
 			// A book read without sheets still gets one, as a new book does.
 			if (this.book.Count == 0)
@@ -152,7 +160,7 @@ namespace Metadata7
 		/// </summary>
 		internal void kgb(string path, bp.OutputKind kind)
 		{
-			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(path, kind, this.saveSettings);
+			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(path, kind, this.GetSaveSettings());
 			using (FileStream stream = File.Create(path))
 			{
 				this.Save(stream, target);
@@ -200,7 +208,7 @@ namespace Metadata7
 			}
 			else
 			{
-				throw new NotSupportedException(target.GetExportSettings().ToString());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.UnsupportedFormat, target.GetExportSettings().ToString());
 			}
 			this.modified = false;
 		}
@@ -215,16 +223,15 @@ namespace Metadata7
 		}
 
 		/// <summary>
-		/// Saves for a web response: the file goes into a buffer in the format asked for, then to
-		/// the response as an attachment named after the file.
+		/// Saves for a web response: the file goes into a buffer in the format the name and kind
+		/// ask for, then into the response.
 		/// </summary>
 		internal void kft(string name, bp.OutputKind kind, cnu.AlgorithmKind format, System.Web.HttpResponse response)
 		{
-			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(name, kind, this.saveSettings);
+			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(name, kind, this.GetSaveSettings());
 			MemoryStream buffer = new MemoryStream();
 			this.Save(buffer, target);
 			response.Clear();
-			response.AddHeader("Content-Disposition", "attachment; filename=" + Path.GetFileName(name));
 			response.BinaryWrite(buffer.ToArray());
 			response.End();
 		}
@@ -360,6 +367,16 @@ namespace Metadata7
 			return this.book;
 		}
 
+		internal Runtime2.Workbook2 GetContext()
+		{
+			return this.book;
+		}
+
+		internal Sheets.Names.NamedItemCollection Names()
+		{
+			return this.book.lcx();
+		}
+
 		internal Runtime2.Workbook2 Dependencies
 		{
 			get { return this.book; }
@@ -375,7 +392,11 @@ namespace Metadata7
 		/// </summary>
 		internal Pages2.PageCollection GetStylePages()
 		{
-			return new Pages2.PageCollection(this);
+			if (this.stylePages == null)
+			{
+				this.stylePages = new Pages2.PageCollection(this.book);
+			}
+			return this.stylePages;
 		}
 
 		/// <summary>
@@ -387,6 +408,7 @@ namespace Metadata7
 			this.kdy = null;
 			this.kek = null;
 			this.kem = null;
+			this.stylePages = null;
 			this.parts.Clear();
 			this.modified = false;
 		}
@@ -696,6 +718,29 @@ namespace Metadata7
 
 		#region styles and palette
 
+		internal WorkbookTheme Theme
+		{
+			get { return this.theme; }
+		}
+
+		/// <summary>
+		/// The theme's colour scheme.
+		/// </summary>
+		internal WorkbookTheme Palette
+		{
+			get { return this.theme; }
+		}
+
+		internal WorkbookTheme kec
+		{
+			get { return this.theme; }
+		}
+
+		internal WorkbookTheme kih()
+		{
+			return this.theme;
+		}
+
 		/// <summary>
 		/// The default cell style.
 		/// </summary>
@@ -714,12 +759,9 @@ namespace Metadata7
 		/// </summary>
 		internal Formatting3.CellStyle kgi()
 		{
-			if (this.defaultStyle == null)
-			{
-				this.defaultStyle = new Formatting3.CellStyle(this.book);
-			}
-			this.defaultStyle.CopyFrom(this.book.lgp());
-			return this.defaultStyle;
+			Formatting3.CellStyle style = new Formatting3.CellStyle(this.book);
+			style.CopyFrom(this.book.lgp());
+			return style;
 		}
 
 		/// <summary>
@@ -766,15 +808,54 @@ namespace Metadata7
 		#endregion
 
 		/// <summary>
-		/// Hands the site builder the book's settings: the converter of the last save is kept
-		/// for the build.
+		/// The site build that works on this book; its steps find one another through it.
 		/// </summary>
 		internal void kjl(Web.Build.SiteBuilder builder)
 		{
-			if (this.saveSettings == null)
+			this.siteBuilder = builder;
+		}
+
+		internal Web.Build.SiteBuilder GetSiteBuilder()
+		{
+			return this.siteBuilder;
+		}
+
+		/// <summary>
+		/// The page configuration (the fragment the page loader attached), or null.
+		/// </summary>
+		internal App.Fragments.Fragment Configuration
+		{
+			get { return this.kek; }
+		}
+
+		/// <summary>
+		/// The book's optional features (macros).
+		/// </summary>
+		internal Workbook2 GetFeatures()
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// The book carries macros (it was read from a macro-enabled format).
+		/// </summary>
+		internal bool IsActive()
+		{
+			return this.fileFormat == cnu.AlgorithmKind.Xlsm || this.fileFormat == cnu.AlgorithmKind.Xltm;
+		}
+
+		/// <summary>
+		/// The active cell of the active sheet, or null when it holds nothing.
+		/// </summary>
+		internal Evaluation2.Cell GetCurrentCell()
+		{
+			Spreadsheet3.Sheet sheet = this.book.ldh(this.book.ldt());
+			App.Grid.RangeSelection selection = sheet.Selection();
+			if (selection == null)
 			{
-				this.saveSettings = new Converters.ExportConverter();
+				return sheet.SheetData().hni(0, 0, true);
 			}
+			return sheet.SheetData().hni(selection.FirstRow, selection.FirstColumn, true);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace ModeBytes
     {
       internal ModeBytesWriter(BarSettings settings)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x1d3;
         this.lhs = new byte[3];
         this.lhs[0] = (byte) settings.kmv();

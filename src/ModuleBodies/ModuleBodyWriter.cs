@@ -4,6 +4,7 @@ namespace ModuleBodies
 {
 	using System.IO;
 	using System.Runtime.CompilerServices;
+	using bpa;
 	using Config2;
 	using Export10;
 	using Headers4;

@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.IO;
 using System.Xml;
@@ -65,7 +67,7 @@ namespace PackageExport {
 					workbook.GetBook().GetUpdateTracker().EndUpdate();
 					workbook.SaveTo(output);
 				} finally {
-					if(workbook.Extra != null && workbook.Extra.Source != null) workbook.Extra.Source.Close();
+					if(workbook.Extra != null && workbook.Extra.mhc != null) workbook.Extra.mhc.Close();
 				}
 			}
 		}
@@ -102,7 +104,7 @@ namespace PackageExport {
 		}
 		private void CopyParserResources() {
 			if(Config2.FeatureFlags.IsEnabled(24168) && workbook.Extra != null) {
-				ArrayList tokens = workbook.Extra.Parser.Tokens;
+				ArrayList tokens = workbook.Extra.mhl.mih;
 				for(int i = 0; i < tokens.Count; i++) {
 					App.Parsing.SourceToken token = (App.Parsing.SourceToken)tokens[i];
 					string fileName = System.IO.Path.GetFileName(token.Prefix);
@@ -138,7 +140,7 @@ namespace PackageExport {
 			if(Config2.FeatureFlags.IsEnabled(24172)) return;
 			ArrayList tokens;
 			if(workbook.Extra != null) {
-				tokens = workbook.Extra.Parser.Tokens;
+				tokens = workbook.Extra.mhl.mih;
 				if(tokens.Count > 0) CopyParserResources();
 			} 
 			Hashtable records = site.fileRecords;
@@ -625,7 +627,7 @@ namespace PackageExport {
 			// With a source, the project's link list is copied to a fixed target and its entries
 			// are added to Extra.
 			if(workbook.Extra != null) {
-				string sourcePath = Config2.FeatureFlags.GetText(671732) + System.IO.Path.GetFileName(workbook.Extra.ProjectPath) + Config2.FeatureFlags.GetText(671766);
+				string sourcePath = Config2.FeatureFlags.GetText(671732) + System.IO.Path.GetFileName(workbook.Extra.mhf) + Config2.FeatureFlags.GetText(671766);
 				string targetPath = Config2.FeatureFlags.GetText(671780);
 				CopyLinkList(sourcePath, targetPath);
 			} 
@@ -787,10 +789,10 @@ namespace PackageExport {
 			if(Config2.FeatureFlags.IsEnabled(24236)) {
 				cjq.ExtraData extra = workbook.Extra;
 				if(extra != null) {
-					foreach(qr.FileRecord record in extra.FileRecords) {
+					foreach(qr.FileRecord record in extra.mhn) {
 						// If any file record's source name contains the marker text, this step
 						// writes nothing at all.
-						if(record.SourceName.IndexOf(Config2.FeatureFlags.GetText(676574)) != -1) return;
+						if(record.akrw.IndexOf(Config2.FeatureFlags.GetText(676574)) != -1) return;
 					}
 				} 
 				bool hasPlaceholder = site.ContainsPlaceholder(site.placeholders, Config2.FeatureFlags.GetText(676596));
@@ -909,7 +911,7 @@ namespace PackageExport {
 			CopyFile(Config2.FeatureFlags.GetText(677950) + System.IO.Path.GetFileName(mainFile) + Config2.FeatureFlags.GetText(677972), Config2.FeatureFlags.GetText(677986));
 			lk.BuildFile buildFile = workbook.Extra.FindFile(Config2.FeatureFlags.GetText(678046));
 			if(buildFile != null) {
-				string filePath = buildFile.FilePath;
+				string filePath = buildFile.alcy;
 				// A leading slash is removed so the entry name is relative. An empty FilePath
 				// would throw on the index.
 				if(filePath[0] == '/') filePath = filePath.Substring(1);
@@ -938,15 +940,15 @@ namespace PackageExport {
 		}
 		private void CopyFileRecords() {
 			if(Config2.FeatureFlags.IsEnabled(24244)) return;
-			if(workbook.Extra != null && workbook.Extra.FileRecords.Count != 0) {
-				ArrayList records = workbook.Extra.FileRecords;
+			if(workbook.Extra != null && workbook.Extra.mhn.Count != 0) {
+				ArrayList records = workbook.Extra.mhn;
 				for(int i = 0; i < records.Count; i++) {
 					qr.FileRecord record = (qr.FileRecord)records[i];
 					// Each record is copied under its target name, and its link list is copied
 					// between the same names with the suffix inserted before the extension.
-					CopyFile(record.SourceName, record.TargetName);
-					string sourceLinks = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(record.SourceName);
-					string targetLinks = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(record.TargetName);
+					CopyFile(record.akrw, record.akrx);
+					string sourceLinks = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(record.akrw);
+					string targetLinks = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(record.akrx);
 					CopyLinkList(sourceLinks, targetLinks);
 				} 
 				return;
@@ -960,7 +962,7 @@ namespace PackageExport {
 				reader.Close();
 				// Every link list copied is also added to Extra, so entries build up over all
 				// calls in one export.
-				workbook.Extra.AddEntries(links);
+				workbook.Extra.mhv(links);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(targetPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();
@@ -1008,11 +1010,11 @@ namespace PackageExport {
 				// the workbook.
 				PrepareSheets(workbook.GetBook());
 				workbook.GetBook().Refresh();
-				if(workbook.Extra != null && workbook.Extra.Source != null) {
+				if(workbook.Extra != null && workbook.Extra.mhc != null) {
 					// Opened here and closed in Export's finally block; sourceArchive stays null
 					// when there is no source, and every copy step then writes nothing.
-					workbook.Extra.Source.Open();
-					sourceArchive = workbook.Extra.Source.Archive;
+					workbook.Extra.mhc.Open();
+					sourceArchive = workbook.Extra.mhc.Document;
 				} 
 				site = new Web.Build.SiteBuilder(workbook, sourceArchive, fullExport, algorithm);
 				// An export with no items throws here, before the archive writer exists, so

@@ -24,6 +24,23 @@ namespace Packaging2
 
         private Layout3.ShapeRecord[] shapeRecords;
 
+        /// <summary>
+        /// Prepares a save of the whole document: the index maps of the save context and one
+        /// sheet writer for each sheet.
+        /// </summary>
+        internal DocumentSaver(Metadata7.Workbook2 document)
+        {
+            this.document = document;
+            this.workbook = document.kgg();
+            this.options = new Tables5.PackageOptions(document);
+            this.sheetCount = this.workbook.Count;
+            this.sheetWriters = new Spreadsheet.Biff.SheetWriter[this.sheetCount];
+            for (int index = 0; index < this.sheetCount; index++)
+            {
+                this.sheetWriters[index] = new Spreadsheet.Biff.SheetWriter(this.options, index);
+            }
+        }
+
         internal void Save(System.IO.Stream output)
         {
             string tempPath;

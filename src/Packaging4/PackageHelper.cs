@@ -3,6 +3,7 @@ using bke;
 using Config2;
 using cqx;
 using Paper;
+using XmlOutput;
 
 // ReSharper disable AccessToStaticMemberViaDerivedType
 

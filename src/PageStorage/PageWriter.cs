@@ -156,10 +156,10 @@ namespace PageStorage
 
 				foreach (Imaging5.ImageFile dxb in dqq)
 				{
-					bytes = new byte[dxb.RecordSize() + 8];
+					bytes = new byte[dxb.RecordSize + 8];
 					dxb.WriteHeader(bytes);
 					AppendBytes(bytes);
-					if (dxb.Header().Data() != null) AppendBytes(dxb.Header().Data());
+					if (dxb.Header.Payload != null) AppendBytes(dxb.Header.Payload);
 				}
 			}
 		}

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using App.Pages.Rendering;
 using Arcs;
-using ckx;
+using Geometry7;
 using Config2;
 using Curves;
 using FormatHelpers;

@@ -1,7 +1,7 @@
 namespace Paths {
   using System.Collections;
 
-  using ckx;
+  using Geometry7;
 
   using ll;
 

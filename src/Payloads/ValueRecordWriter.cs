@@ -9,7 +9,7 @@ namespace Payloads
     {
       internal ValueRecordWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 360;
       }
 

@@ -26,14 +26,14 @@ namespace Properties
             // others by part name.
             for (int i = 0; i < this.builder.buildFiles.Count; i++)
             {
-                BuildFile file = (BuildFile) this.builder.buildFiles[i];
-                if (file.IsDefault)
+                lk.BuildFile file = (lk.BuildFile) this.builder.buildFiles[i];
+                if (file.alcw)
                 {
-                    this.WriteDefault(writer, file.Extension, file.ContentType);
+                    this.WriteDefault(writer, file.alcx, file.alcz);
                 }
                 else
                 {
-                    this.WriteOverride(writer, file.PartName, file.ContentType);
+                    this.WriteOverride(writer, file.alcy, file.alcz);
                 }
             }
             writer.WriteEndElement();

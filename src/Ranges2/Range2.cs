@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
+using bqf = Geometry3;
 
 namespace Ranges2
 {

@@ -11,7 +11,7 @@ namespace RectPayloads
     {
       internal RectanglePayloadWriter(int id, Note note)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x27b;
         this.lhs = new byte[0x24];
         Geometry3.Extent quad = default(Geometry3.Extent);

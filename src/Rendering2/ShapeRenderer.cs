@@ -487,14 +487,14 @@ namespace Rendering2
 							}
 
 
-						fills.Add(new   bot.PathPaint(path, fillBrush, outlinePen, fillOk));
+						fills.Add(new   Painting.PathPaint(path, fillBrush, outlinePen, fillOk));
 
 					}
                     
-					foreach (bot.PathPaint dp in fills)
+					foreach (Painting.PathPaint dp in fills)
 						if (dp.brush != null)    
 							gfx.iaw(dp.brush, dp.path);   
-					foreach (bot.PathPaint dp in fills)
+					foreach (Painting.PathPaint dp in fills)
 						if (dp.pen != null)     
 							gfx.imethod_18(dp.pen, dp.path); 
 				

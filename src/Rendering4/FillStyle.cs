@@ -57,5 +57,95 @@ namespace Rendering4
 		{
 			return this.effect != null;
 		}
+
+		// The shape renderers call the members above by other names as well; each one below
+		// only forwards.
+
+		/// <summary>
+		/// The fill color (BorderColor).
+		/// </summary>
+		public Color GetColor()
+		{
+			return this.BorderColor;
+		}
+
+		public void SetColor(Color value)
+		{
+			this.BorderColor = value;
+		}
+
+		public Color method_2()
+		{
+			return this.BorderColor;
+		}
+
+		public void method_3(Color value)
+		{
+			this.BorderColor = value;
+		}
+
+		/// <summary>
+		/// True while no fill color is set; the renderers then give the style white.
+		/// </summary>
+		public bool IsColorEmpty()
+		{
+			return ColorHelper.IsEmpty(this.borderColor);
+		}
+
+		public bool IsAutomatic()
+		{
+			return this.IsColorEmpty();
+		}
+
+		public bool IsUnset()
+		{
+			return this.IsColorEmpty();
+		}
+
+		public bool method_5()
+		{
+			return this.IsColorEmpty();
+		}
+
+		/// <summary>
+		/// True when nothing is filled (IsDefault).
+		/// </summary>
+		public bool IsNone()
+		{
+			return this.IsDefault;
+		}
+
+		public bool IsEmpty()
+		{
+			return this.IsDefault;
+		}
+
+		public bool method_0()
+		{
+			return this.IsDefault;
+		}
+
+		public void SetTransparent(bool value)
+		{
+			this.IsDefault = value;
+		}
+
+		/// <summary>
+		/// True when an effect (gradient, texture, pattern) builds the brush.
+		/// </summary>
+		public bool IsGradient()
+		{
+			return this.HasEffect();
+		}
+
+		public FillProvider CreateFillProvider()
+		{
+			return this.GetEffect();
+		}
+
+		public void SetFillProvider(FillProvider provider)
+		{
+			this.SetEffect(provider);
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 #pragma warning disable
 using awt = Axes2;
 using bcb = States;

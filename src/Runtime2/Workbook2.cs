@@ -38,14 +38,16 @@ namespace Runtime2
 		private Colors3.ColorPalette palette;
 		private Streams3.CellSink sharedStrings;
 		private PairLists2.NamePairCollection namePairs;
-		private App.Entries.EntryList2 dataTables;
-		private App.Entries.EntryList2 scenarios;
+		private App.Entries.EntryList2 pivotCaches;
 		private App.Pages.Model.PageCollection pages;
 		private Metadata3.PropertyBag summaryProperties;
 		private Binding.ParameterSet customProperties;
 		private FormulaEvaluation.CellFormulaService formulaService;
 		private EngineRouter.EngineWrapper engine;
 		private Hashtable formulaCache;
+		private int version;
+		private ArrayList volatileCells;
+		private Hashtable rangeDependencies;
 		private object calculationSource;
 		private bgk.BlockOwner drawingGroup;
 		private Archive2.CompoundFile2 compoundFile;
@@ -63,6 +65,8 @@ namespace Runtime2
 		private string codeName;
 		private ArrayList customViews;
 		private bool naturalLanguageFormulas;
+		private bool backupOnSave;
+		private bool hidePivotFieldList;
 		private ushort bookOptions;
 		private string lastAuthor;
 		private int updateDepth;
@@ -134,6 +138,26 @@ namespace Runtime2
 		internal int GetSheetCount()
 		{
 			return this.sheets.Count;
+		}
+
+		internal Spreadsheet3.Sheet GetByIndex(int index)
+		{
+			return this.ldh(index);
+		}
+
+		/// <summary>
+		/// The sheet whose code name, or else whose name, is this id; null when none.
+		/// </summary>
+		internal Spreadsheet3.Sheet FindById(string id)
+		{
+			for (int i = 0; i < this.sheets.Count; i++)
+			{
+				if (this.ldh(i).CodeName() == id)
+				{
+					return this.ldh(i);
+				}
+			}
+			return this.ldj(id);
 		}
 
 		/// <summary>
@@ -257,6 +281,11 @@ namespace Runtime2
 			this.ResetSheets();
 		}
 
+		internal void Clear()
+		{
+			this.ResetSheets();
+		}
+
 		internal void MoveSheet(int from, int to)
 		{
 			if (from == to)
@@ -324,6 +353,11 @@ namespace Runtime2
 		}
 
 		internal int GetActiveSheetIndex()
+		{
+			return this.activeSheet;
+		}
+
+		internal int GetActivePosition()
 		{
 			return this.activeSheet;
 		}
@@ -481,6 +515,11 @@ namespace Runtime2
 			return this.names;
 		}
 
+		internal Sheets.Names.NamedItemCollection GetNamedRecords()
+		{
+			return this.names;
+		}
+
 		/// <summary>
 		/// Renames every defined name after a sheet was renamed.
 		/// </summary>
@@ -549,6 +588,16 @@ namespace Runtime2
 			return this.externSheets;
 		}
 
+		internal Ranges.RangeCollection GetExternSheets()
+		{
+			return this.externSheets;
+		}
+
+		internal Ranges.RangeCollection GetSheetReferences()
+		{
+			return this.externSheets;
+		}
+
 		/// <summary>
 		/// The links (other books, add-ins, this book); null until one is read or added.
 		/// </summary>
@@ -601,6 +650,16 @@ namespace Runtime2
 		}
 
 		internal int GetBookIndex()
+		{
+			return this.selfLinkIndex;
+		}
+
+		internal int GetOwnBookIndex()
+		{
+			return this.selfLinkIndex;
+		}
+
+		internal int GetWorkbookIndex()
 		{
 			return this.selfLinkIndex;
 		}
@@ -751,14 +810,22 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// Every style's parent index is checked against the table once all styles are read: a
-		/// parent past the end falls back to the Normal style (0).
+		/// Completes the styles once the fonts, formats and styles of a file are read: each
+		/// style takes the font its font index names and the text of its custom number format,
+		/// and a parent index past the end of the table falls back to the Normal style (0).
 		/// </summary>
 		internal void ResolveStyles()
 		{
 			for (int i = 0; i < this.styles.Count; i++)
 			{
 				Formatting3.CellStyle style = this.styles[i];
+				style.Properties().CopyFrom(this.lfy(style.Properties().GetSourceIndex()));
+				Network.Text.TextPacket format = this.lfs(style.NumberFormatIndex());
+				if (format != null)
+				{
+					string text = format.Text();
+					style.SetCustomNumberFormat(style.NumberFormatIndex(), text, App.Formatting4.NumberFormatter.IsDateFormat(text));
+				}
 				if (style.ParentIndex() != 0xfff && style.ParentIndex() >= this.styles.Count)
 				{
 					style.SetParentIndex(0);
@@ -767,8 +834,8 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// Two books share style indices when their style tables are the same object or hold the
-		/// same number of equal styles.
+		/// Two books share style indices when they are the same book or their style tables hold
+		/// the same number of equal styles.
 		/// </summary>
 		internal bool IsCompatibleWith(Workbook2 other)
 		{
@@ -788,11 +855,6 @@ namespace Runtime2
 				}
 			}
 			return true;
-		}
-
-		internal Workbook2 GetStyleTable()
-		{
-			return this;
 		}
 
 		/// <summary>
@@ -886,6 +948,11 @@ namespace Runtime2
 			return this.numberFormats;
 		}
 
+		internal ArrayList GetTextEntries()
+		{
+			return this.numberFormats;
+		}
+
 		/// <summary>
 		/// The number format record with this format id, or null.
 		/// </summary>
@@ -894,7 +961,7 @@ namespace Runtime2
 			for (int i = 0; i < this.numberFormats.Count; i++)
 			{
 				Network.Text.TextPacket packet = (Network.Text.TextPacket)this.numberFormats[i];
-				if (BitConverter.ToUInt16(packet.GetPayload(), 0) == formatId)
+				if (packet.Id() == formatId)
 				{
 					return packet;
 				}
@@ -931,17 +998,21 @@ namespace Runtime2
 		/// </summary>
 		internal int lgg(string format)
 		{
-			int builtIn = this.owner.kep().GetNumberFormats().IndexOf(format);
-			if (builtIn != -1)
+			// The built-in formats come first: ids below 164 whose text the locale gives.
+			Formatting4.LocaleFormatter locale = this.owner.kep().GetNumberFormats();
+			for (int id = 0; id < 164; id++)
 			{
-				return builtIn;
+				if (this.lfs(id) == null && locale.GetFormatString(id) == format)
+				{
+					return id;
+				}
 			}
 			for (int i = 0; i < this.numberFormats.Count; i++)
 			{
 				Network.Text.TextPacket packet = (Network.Text.TextPacket)this.numberFormats[i];
-				if (packet.GetText() == format)
+				if (packet.Text() == format)
 				{
-					return BitConverter.ToUInt16(packet.GetPayload(), 0);
+					return packet.Id();
 				}
 			}
 			// Custom formats start at 164.
@@ -951,7 +1022,7 @@ namespace Runtime2
 			}
 			this.maxFormatId++;
 			Network.Text.TextPacket added = new Network.Text.TextPacket();
-			added.SetFormat(this.maxFormatId, format);
+			added.Write(format, this.maxFormatId);
 			this.numberFormats.Add(added);
 			return this.maxFormatId;
 		}
@@ -988,12 +1059,22 @@ namespace Runtime2
 			return this.tableStyles;
 		}
 
+		internal zp.AttributeList GetAttributes()
+		{
+			return this.tableStyles;
+		}
+
 		internal zp.AttributeList GetOwner()
 		{
 			return this.lhn();
 		}
 
 		internal zp.AttributeList GetContext()
+		{
+			return this.lhn();
+		}
+
+		internal zp.AttributeList GetStyleTable()
 		{
 			return this.lhn();
 		}
@@ -1037,6 +1118,11 @@ namespace Runtime2
 			get { return this.sharedStrings; }
 		}
 
+		internal Streams3.CellSink Sink
+		{
+			get { return this.sharedStrings; }
+		}
+
 		internal PairLists2.NamePairCollection method_92()
 		{
 			if (this.namePairs == null)
@@ -1047,35 +1133,27 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The data tables of the book; null until one is added.
+		/// The pivot caches of the book; null until the first one is made through method_89.
 		/// </summary>
 		internal App.Entries.EntryList2 lhl()
 		{
-			return this.dataTables;
+			return this.pivotCaches;
 		}
 
 		/// <summary>
-		/// Attaches a data table to the book (null does nothing).
+		/// The pivot caches, created on first use.
 		/// </summary>
-		internal void method_3(Spreadsheet.DataTable2 table)
+		internal App.Entries.EntryList2 method_89()
 		{
-			if (table == null)
+			if (this.pivotCaches == null)
 			{
-				return;
+				this.pivotCaches = new App.Entries.EntryList2(this);
 			}
-			if (this.dataTables == null)
-			{
-				this.dataTables = new App.Entries.EntryList2(this);
-			}
-			if (!this.dataTables.Contains(table))
-			{
-				this.dataTables.Add(table);
-			}
-			this.calculationSource = table;
+			return this.pivotCaches;
 		}
 
 		/// <summary>
-		/// The object the formulas being built or evaluated belong to (a data table, an array
+		/// The object the formulas being built or evaluated belong to (a pivot cache, an array
 		/// formula or a measure), or null for plain cell formulas.
 		/// </summary>
 		internal object method_2()
@@ -1083,16 +1161,9 @@ namespace Runtime2
 			return this.calculationSource;
 		}
 
-		/// <summary>
-		/// The scenarios of the book, created on first use.
-		/// </summary>
-		internal App.Entries.EntryList2 method_89()
+		internal void method_3(object source)
 		{
-			if (this.scenarios == null)
-			{
-				this.scenarios = new App.Entries.EntryList2(this);
-			}
-			return this.scenarios;
+			this.calculationSource = source;
 		}
 
 		internal App.Pages.Model.PageCollection lgr()
@@ -1139,6 +1210,16 @@ namespace Runtime2
 			return this.lgu();
 		}
 
+		internal Metadata3.PropertyBag GetSummary()
+		{
+			return this.lgu();
+		}
+
+		internal Metadata3.PropertyBag BuiltInProperties()
+		{
+			return this.lgu();
+		}
+
 		internal Binding.ParameterSet lgw()
 		{
 			if (this.customProperties == null)
@@ -1154,6 +1235,11 @@ namespace Runtime2
 		}
 
 		internal Binding.ParameterSet GetDocumentProperties()
+		{
+			return this.lgw();
+		}
+
+		internal Binding.ParameterSet CustomProperties()
 		{
 			return this.lgw();
 		}
@@ -1196,6 +1282,30 @@ namespace Runtime2
 		}
 
 		/// <summary>
+		/// Two flags of the workbook properties: a backup is made on save, and the pivot field
+		/// list is hidden.
+		/// </summary>
+		internal void lct(bool value)
+		{
+			this.backupOnSave = value;
+		}
+
+		internal bool IsBackupOnSave()
+		{
+			return this.backupOnSave;
+		}
+
+		internal void lcv(bool value)
+		{
+			this.hidePivotFieldList = value;
+		}
+
+		internal bool IsPivotFieldListHidden()
+		{
+			return this.hidePivotFieldList;
+		}
+
+		/// <summary>
 		/// The book options word (whether values of external links are saved).
 		/// </summary>
 		internal ushort method_8()
@@ -1214,14 +1324,14 @@ namespace Runtime2
 		/// <summary>
 		/// The table (list object) with this name on any sheet, compared without case, or null.
 		/// </summary>
-		internal bsg.ActionKey lhr(string name)
+		internal Owners.ActionKey lhr(string name)
 		{
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
 				cdj.ConditionList tables = this.ldh(i).EnsureOutline();
 				for (int j = 0; j < tables.Count; j++)
 				{
-					bsg.ActionKey table = tables.vyn(j);
+					Owners.ActionKey table = tables.vyn(j);
 					if (string.Compare(table.wbn(), name, StringComparison.OrdinalIgnoreCase) == 0)
 					{
 						return table;
@@ -1259,8 +1369,8 @@ namespace Runtime2
 				column = -1;
 				return;
 			}
-			row = range.FirstRow();
-			column = range.FirstColumn();
+			row = range.Row;
+			column = range.Column;
 		}
 
 		/// <summary>
@@ -1314,6 +1424,76 @@ namespace Runtime2
 			return this.lfl();
 		}
 
+		internal FormulaEvaluation.CellFormulaService GetParser()
+		{
+			return this.lfl();
+		}
+
+		/// <summary>
+		/// Counts the changes that invalidate cached results; a cached range compares its own
+		/// version with this.
+		/// </summary>
+		internal int GetVersion()
+		{
+			return this.version;
+		}
+
+		/// <summary>
+		/// Cells whose formulas must be evaluated on every calculation.
+		/// </summary>
+		internal void RegisterVolatile(Evaluation2.Cell cell)
+		{
+			if (!this.volatileCells.Contains(cell))
+			{
+				this.volatileCells.Add(cell);
+			}
+		}
+
+		internal void Register(Evaluation2.Cell cell)
+		{
+			this.RegisterVolatile(cell);
+		}
+
+		internal ArrayList GetVolatileCells()
+		{
+			return this.volatileCells;
+		}
+
+		/// <summary>
+		/// Records that the formula in cell depends on an area of sheet.
+		/// </summary>
+		internal void AddRangeDependency(Evaluation2.Cell cell, Spreadsheet3.Sheet sheet, int firstColumn, int firstRow, int lastColumn, int lastRow)
+		{
+			Geometry3.Extent area = default(Geometry3.Extent);
+			area.RowStart = firstRow;
+			area.RowEnd = lastRow;
+			area.ColumnStart = firstColumn;
+			area.ColumnEnd = lastColumn;
+			ArrayList dependents = (ArrayList)this.rangeDependencies[area];
+			if (dependents == null)
+			{
+				dependents = new ArrayList();
+				this.rangeDependencies[area] = dependents;
+			}
+			if (!dependents.Contains(cell))
+			{
+				dependents.Add(cell);
+			}
+		}
+
+		internal void RegisterRange(Evaluation2.Cell cell, Spreadsheet3.Sheet sheet, int firstColumn, int firstRow, int lastColumn, int lastRow)
+		{
+			this.AddRangeDependency(cell, sheet, firstColumn, firstRow, lastColumn, lastRow);
+		}
+
+		/// <summary>
+		/// The cells whose formulas depend on this area, or null.
+		/// </summary>
+		internal ArrayList GetRangeDependents(Geometry3.Extent area)
+		{
+			return (ArrayList)this.rangeDependencies[area];
+		}
+
 
 		internal EngineRouter.EngineWrapper method_43()
 		{
@@ -1347,7 +1527,7 @@ namespace Runtime2
 		/// </summary>
 		internal bool IsTextTreatedAsZero()
 		{
-			return this.owner.kep().qqn();
+			return this.owner.kep().IsTextTreatedAsZero();
 		}
 
 		#endregion
@@ -1423,12 +1603,13 @@ namespace Runtime2
 		{
 			if (this.protectStructure && !this.loading)
 			{
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidOperation, Config2.FeatureFlags.GetText(6902));
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidOperation, string.Empty);
 			}
 		}
 
 		internal void MarkChanged()
 		{
+			this.version++;
 			this.formulaCache.Clear();
 			this.owner.MarkModified();
 		}
@@ -1438,11 +1619,13 @@ namespace Runtime2
 		/// </summary>
 		internal void Invalidate(int activeSheet, int sheetIndex)
 		{
+			this.version++;
 			this.formulaCache.Clear();
 		}
 
 		internal void Invalidate(Workbook2 context, int sheetIndex)
 		{
+			this.version++;
 			this.formulaCache.Clear();
 		}
 
@@ -1904,9 +2087,10 @@ namespace Runtime2
 			this.palette = new Colors3.ColorPalette();
 			this.sharedStrings = new Streams3.CellSink();
 			this.formulaCache = new Hashtable();
+			this.volatileCells = new ArrayList();
+			this.rangeDependencies = new Hashtable();
 			this.calculationSource = null;
-			this.dataTables = null;
-			this.scenarios = null;
+			this.pivotCaches = null;
 			this.drawingGroup = null;
 			this.encryption = null;
 			this.recordCipher = null;

@@ -7,7 +7,7 @@ using Config2;
 using Excel.Comments.Model;
 using Geometry3;
 using Metadata7;
-using PackageLoading2;
+using PackageLoading;
 using Records9;
 using Spreadsheet3;
 

@@ -1,6 +1,7 @@
 namespace Sessions
 {
 	using System.Collections;
+	using Metadata9 = zj;
 
 	using System.Runtime.InteropServices;
 	using System.Runtime.CompilerServices;

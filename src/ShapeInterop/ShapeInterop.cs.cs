@@ -125,11 +125,11 @@ namespace ArrowRendering
 		}
 
 		// Open arrowheads pull the line end back so the tip stays sharp
-		private static double GetArrowInset(Styling6.ArrowKind kind, double lineWidth)
+		private static double GetArrowInset(cnc.ArrowKind kind, double lineWidth)
 		{
 			// A line width of 5 gives an inset of 3. Other arrow kinds keep the line at full
 			// length.
-			if (kind == Styling6.ArrowKind.Open)
+			if (kind == cnc.ArrowKind.Open)
 				return lineWidth * 0.6f;
 			return 0d;
 		}
@@ -609,6 +609,10 @@ namespace FrameRendering
 
 	class CornerFrameRenderer : bjf.ShapeBase
 	{
+		internal CornerFrameRenderer(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+		{
+		}
+
 		private float topHeight;
 		private float topWidth;
 

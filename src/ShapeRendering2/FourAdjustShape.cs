@@ -89,7 +89,7 @@ namespace ShapeRendering2
             // see White.
             if (ShapeData.GetLineStyle().HasEffect())
                 ShapeData.GetLineStyle().BorderColor = System.Drawing.Color.White;
-            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout1, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetOutlineStyle().GetDashStyle(), ShapeData.GetLineStyle().BorderColor, pathForData);
+            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout1, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetLineStyle().BorderColor, pathForData);
             shapeRenderer.SetOffsetValue(ShapeData.GetAngle());
             shapeRenderer.Draw(GraphicsCanvas, ShapeData, bounds);
             base.CompleteRender();

@@ -15,6 +15,20 @@ namespace ShapeRendering5
 		}
 
 		/// <summary>
+		/// The painters pass the shape's own left and top; the renderers read them as Left and
+		/// Top or as TextInsetTop and TextInsetRight.
+		/// </summary>
+		internal ShapeRenderer(RenderContext context, float x, float y, DiagramShape shape)
+		{
+			this.Graphics = context;
+			this.Left = x;
+			this.Top = y;
+			this.TextInsetTop = x;
+			this.TextInsetRight = y;
+			this.Format = shape;
+		}
+
+		/// <summary>
 		/// For angles in [45,135) or [225,315), the pivot coordinates are swapped and a shift is
 		/// added, because a quarter turn trades width and height. For example, width 100 and height
 		/// 40 give a shift of (-30, 30). Angles are not normalised, so 400 or -90 take the

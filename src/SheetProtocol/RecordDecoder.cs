@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.Collections;
 using System.Drawing;

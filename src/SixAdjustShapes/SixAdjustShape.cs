@@ -93,7 +93,7 @@ namespace SixAdjustShapes
             // Changes the shared line style. The White border stays set after this call.
             if (ShapeData.GetLineStyle().HasEffect())
                 ShapeData.GetLineStyle().BorderColor = System.Drawing.Color.White;
-            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout2, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetOutlineStyle().GetDashStyle(), ShapeData.GetLineStyle().BorderColor, pathForData);
+            var shapeRenderer = new ShapeRenderer(ShapeKind.BorderCallout2, num, num2, num3, num4, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWeight(), ShapeData.GetLineStyle().BorderColor, pathForData);
             shapeRenderer.SetOffsetValue(ShapeData.GetAngle());
             shapeRenderer.Draw(GraphicsCanvas, ShapeData, bounds);
             base.CompleteRender();

@@ -1,3 +1,6 @@
+using hn = Codes3;
+using bap = Errors2;
+using bk = Cells4;
 using System;
 using System.Collections;
 using System.Globalization;
@@ -319,11 +322,11 @@ namespace Spreadsheet
 					ie = bg.miu.Worksheet();
 					bg.miu.SetNameInternal(((App.Records2.PokemonRecord)@do).GetSpeciesNameRaw());
 				}
-				else if (@do is bsg.ActionKey)
+				else if (@do is Owners.ActionKey)
 				{
 					// It is a range reference
 
-					bsg.ActionKey @if = (bsg.ActionKey)@do;
+					Owners.ActionKey @if = (Owners.ActionKey)@do;
 					Geometry3.Extent @in = default(Geometry3.Extent);
 
 					// Four elements mean an outline entry matched, so columns come from the
@@ -351,7 +354,7 @@ namespace Spreadsheet
 					if (by.Length > 2)
 						bg.miu.SetNameInternal(@as);
 					else
-						bg.miu.SetNameInternal(((bsg.ActionKey)@do).wbk());
+						bg.miu.SetNameInternal(((Owners.ActionKey)@do).wbk());
 				}
 				else
 				{
@@ -1504,7 +1507,7 @@ namespace Spreadsheet
 
 				object @in = null;
 				object[] @is = new object[2];
-				bsg.ActionKey on = @as.lhr(ie);
+				Owners.ActionKey on = @as.lhr(ie);
 				if (on != null)
 				{
 					@is[0] = on;
@@ -1520,7 +1523,7 @@ namespace Spreadsheet
 					{
 						for (int @and=0; @and < @add.EnsureOutline().Count; @and++)
 						{
-							bsg.ActionKey cut = @add.EnsureOutline().vyn(@and);
+							Owners.ActionKey cut = @add.EnsureOutline().vyn(@and);
 							// Only references containing ':' that end in the given suffix and are
 							// at least as long as the entry's name are considered.
 							if (ie.Length < cut.wbn().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(Config2.FeatureFlags.atbh(91958)))

@@ -63,6 +63,28 @@ namespace Spreadsheet3
 		Workbooks.WorksheetCollection dataConnections;
 		Layouts.ColumnSetCollection shapes;
 
+		/// <summary>
+		/// A new, empty sheet of the book: normal view at 100% zoom (60% in page break preview),
+		/// gridlines shown and no tab colour.
+		/// </summary>
+		internal Sheet (Runtime2.Workbook2 book, string name, agc.ChunkKind kind)
+		{
+			this.book = book;
+			this.sheetName = name;
+			this.kind = kind;
+			this.position = book.Count;
+			this.flags = 0xb6;
+			this.dimensions = new int[] { 100, 60, 100 };
+			this.showGridlines = true;
+			this.tabColorIndex = 64;
+			this.orientation = awu.CalcMode.Normal;
+			this.windows = new App.Windows.WindowCollection(this);
+			this.sheetData = new Spreadsheet5.Worksheet2(book.Defaults, this);
+			this.pageBreaks = new Ranges3.RangeGroupList(this);
+			this.columnBreaks = new bgh.ColumnBreakList(this);
+			this.scrollingState = new rl.ScrollState();
+		}
+
         ///<summary>Used internally.</summary>
 		public qd.ClassSettings EnsureProtection ()
 		{
@@ -2465,6 +2487,138 @@ namespace Spreadsheet3
 					}
 				}
 			}
+		}
+
+		internal string hgq ()
+		{
+			return Name();
+		}
+
+		internal string GetName ()
+		{
+			return Name();
+		}
+
+		internal agc.ChunkKind GetKind ()
+		{
+			return kind;
+		}
+
+		/// <summary>
+		/// The charts of a chart sheet (its windows).
+		/// </summary>
+		internal App.Windows.WindowCollection GetCharts ()
+		{
+			return windows;
+		}
+
+		/// <summary>
+		/// The address of the active cell, such as "B3"; "A1" when nothing is selected.
+		/// </summary>
+		internal string hlf ()
+		{
+			if (selection == null)
+				return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(0, 0);
+			return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(selection.FirstRow, selection.FirstColumn);
+		}
+
+		internal Spreadsheet5.Worksheet2 hgk ()
+		{
+			return sheetData;
+		}
+
+		internal Spreadsheet5.Worksheet2 GetCells ()
+		{
+			return sheetData;
+		}
+
+		internal Runtime2.Workbook2 method_2 ()
+		{
+			return book;
+		}
+
+		internal Metadata7.Workbook2 hgi ()
+		{
+			return BookName();
+		}
+
+		internal int hjw ()
+		{
+			return position;
+		}
+
+		internal int hhv ()
+		{
+			return position;
+		}
+
+		internal int GetIndex ()
+		{
+			return position;
+		}
+
+		internal Excel.Comments.Collections.NoteCollection hgj ()
+		{
+			return drawings;
+		}
+
+		internal gl.ItemList hjn ()
+		{
+			return EnsureLinks();
+		}
+
+		internal Collections4.ItemList hht ()
+		{
+			return EnsurePivots();
+		}
+
+		internal cdj.ConditionList hhp ()
+		{
+			return EnsureOutline();
+		}
+
+		internal App.Printing.PageSetup hiz ()
+		{
+			return ActiveRows();
+		}
+
+		/// <summary>
+		/// The autofilter range and the number of its columns.
+		/// </summary>
+		internal Spreadsheet2.Range2 hja ()
+		{
+			return EnsureGrouping();
+		}
+
+		internal int method_24 ()
+		{
+			return GroupingCount();
+		}
+
+		/// <summary>
+		/// Text that is empty after trimming counts as 0 in comparisons.
+		/// </summary>
+		internal bool method_25 ()
+		{
+			return book.IsTextTreatedAsZero();
+		}
+
+		internal void hgw (bool value)
+		{
+			SetBits9And10(value);
+		}
+
+		/// <summary>
+		/// The sheet is laid out right to left.
+		/// </summary>
+		internal bool hhb ()
+		{
+			return Bit6Set();
+		}
+
+		internal void hik (int row, int firstColumn, int lastColumn)
+		{
+			ApplyRowStyle(row, firstColumn, lastColumn);
 		}
 	}
 }

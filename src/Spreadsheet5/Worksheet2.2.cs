@@ -1,6 +1,12 @@
 using System;
 using System.Collections;
 using System.Data;
+using Cell = Evaluation2.Cell;
+using CellType = Cells4.CellKind;
+using ErrorCode = Codes3.ErrorCode;
+using ImportException = Errors2.FormulaException;
+using RangeValidator = App.Spreadsheet.WorkbookUtilities;
+using Row = App.Sequencing.EventList;
 
 namespace Spreadsheet5 {
     public partial class Worksheet2 : IEnumerable {
@@ -589,7 +595,7 @@ namespace Spreadsheet5 {
                         for (int dc = col; dc < col + numCols; dc++) {
                             DataColumn column = DT.Columns.Add();
                             Cell cell = GetRange(startRow, dc, false);
-                            if (cell.GetKind() == CellType.Text) column.ColumnName = cell.GetFormattedText();
+                            if (cell.GetValueKind() == CellType.Text) column.ColumnName = cell.GetFormattedText();
                         }
                         return DT;
                     } else {
@@ -613,7 +619,7 @@ namespace Spreadsheet5 {
                             Cell cell = GetRange(startRow, dc, false);
                             // Only a text cell renames its column, which matches the rule in the
                             // branch above.
-                            if (cell.GetKind() == CellType.Text) column.ColumnName = cell.GetFormattedText();
+                            if (cell.GetValueKind() == CellType.Text) column.ColumnName = cell.GetFormattedText();
                         }
                         return DT;
                     }

@@ -770,7 +770,7 @@ namespace Spreadsheet5 {
             // The workbook encoding is passed on only when the workbook does not use the default
             // encoding.
             if (!GetPageSetup().GetWorkbook().GetSettings().IsDefaultEncoding) (options).SetEncoding(GetPageSetup().GetWorkbook().GetSettings().GetEncoding());
-            Workbook.CellText.CellTextLoader.LoadFile(fileName, this, firstRow, firstColumn, options);
+            global::Workbook.CellText.CellTextLoader.LoadFile(fileName, this, firstRow, firstColumn, options);
         }
         public void ExportToStream(System.IO.Stream stream, string separator, bool parseValues, int firstRow, int firstColumn) {
             Spreadsheet.Csv.CsvLoadOptions options = (new Spreadsheet.Csv.CsvLoadOptions());
@@ -784,17 +784,17 @@ namespace Spreadsheet5 {
                 reader = (new System.IO.StreamReader(stream, GetPageSetup().GetWorkbook().GetSettings().GetEncoding()));
                 (options).SetEncoding(GetPageSetup().GetWorkbook().GetSettings().GetEncoding());
                 }
-            Workbook.CellText.CellTextLoader.LoadFromReader(reader, this, firstRow, firstColumn, options);
+            global::Workbook.CellText.CellTextLoader.LoadFromReader(reader, this, firstRow, firstColumn, options);
         }
         public void ExportToFileWithOptions(string fileName, Spreadsheet.Csv.CsvLoadOptions options, int firstRow, int firstColumn) {
-            Workbook.CellText.CellTextLoader.LoadFile(fileName, this, firstRow, firstColumn, options);
+            global::Workbook.CellText.CellTextLoader.LoadFile(fileName, this, firstRow, firstColumn, options);
         }
         public void ExportToStreamWithOptions(System.IO.Stream stream, Spreadsheet.Csv.CsvLoadOptions options, int firstRow, int firstColumn) {
             System.IO.StreamReader reader;
             // Without an explicit encoding, StreamReader uses UTF-8 and switches only when a byte
             // order mark says otherwise.
             if ((options.UseDefaultEncoding)) reader = (new System.IO.StreamReader(stream)); else reader = (new System.IO.StreamReader(stream, options.GetEncoding()));
-            Workbook.CellText.CellTextLoader.LoadFromReader(reader, this, firstRow, firstColumn, options);
+            global::Workbook.CellText.CellTextLoader.LoadFromReader(reader, this, firstRow, firstColumn, options);
         }
         public bool GetCalculationEnabled() {
             return IsLocked;

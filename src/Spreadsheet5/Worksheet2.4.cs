@@ -878,7 +878,7 @@ namespace Spreadsheet5
 				{
 					sameStyles = true;
 				}
-				else if (GetPageSetup().GetStyleTable().IsCompatibleWith(source.GetPageSetup().GetStyleTable()))
+				else if (GetPageSetup().IsCompatibleWith(source.GetPageSetup()))
 				{
 					sameStyles = true;
 				}

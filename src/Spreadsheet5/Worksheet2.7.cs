@@ -1,3 +1,5 @@
+using bsc = Values2;
+using bk = Cells4;
 using System;
 using System.Collections;
 

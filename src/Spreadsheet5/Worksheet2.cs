@@ -10,11 +10,11 @@ using App.Sequencing;
 using App.Spreadsheet;
 using App.Spreadsheet3;
 using Bounds;
-using CellFormats;
+using buu;
 using CellRuns;
 using Cells4;
 using Codes3;
-using ColumnLayout;
+using pk;
 using Conditions;
 using Config2;
 using Errors2;
@@ -24,7 +24,8 @@ using Geometry3;
 using Limits;
 using Owners;
 using Ranges2;
-using RowSpans;
+using bei;
+using cdj;
 using Serialization2;
 using SheetRanges;
 using Spreadsheet3;
@@ -1323,6 +1324,285 @@ namespace Spreadsheet5
             }
 
             throw new ArgumentException(FeatureFlags.GetString(9276));
+        }
+
+        public Cell hne(int row, int column)
+        {
+            return GetItem(row, column);
+        }
+
+        internal Cell hni(int row, int column, bool lookupOnly)
+        {
+            return ResolveCell(row, column, lookupOnly);
+        }
+
+        internal Cell GetCell(int row, int column, bool lookupOnly)
+        {
+            return ResolveCell(row, column, lookupOnly);
+        }
+
+        internal Cell GetOrCreateCell(int row, int column, bool lookupOnly)
+        {
+            return ResolveCell(row, column, lookupOnly);
+        }
+
+        internal Cell GetRange(int row, int column, bool lookupOnly)
+        {
+            return ResolveCell(row, column, lookupOnly);
+        }
+
+        internal Cell hmt(int row, int column)
+        {
+            return FindCell(row, column);
+        }
+
+        internal Cell hng(int offset)
+        {
+            return GetCellByOffset(offset);
+        }
+
+        internal Cell GetCellAt(int offset)
+        {
+            return GetCellByOffset(offset);
+        }
+
+        internal Range2 hnb(string address)
+        {
+            return ParseRange(address);
+        }
+
+        internal Range2 hna(int firstRow, int firstColumn, int rowCount, int columnCount)
+        {
+            return CreateRange(firstRow, firstColumn, rowCount, columnCount);
+        }
+
+        internal Sheet method_3()
+        {
+            return sheet;
+        }
+
+        internal Sheet GetWorksheet()
+        {
+            return sheet;
+        }
+
+        internal Sheet GetInfo()
+        {
+            return sheet;
+        }
+
+        internal Sheet GetOwner()
+        {
+            return sheet;
+        }
+
+        internal Runtime2.Workbook2 method_19()
+        {
+            return sheet.Book();
+        }
+
+        internal Runtime2.Workbook2 GetWorkbook()
+        {
+            return sheet.Book();
+        }
+
+        internal RunCollection hmk()
+        {
+            return cellStore;
+        }
+
+        internal RunCollection GetRuns()
+        {
+            return cellStore;
+        }
+
+        internal RunCollection GetRows()
+        {
+            return cellStore;
+        }
+
+        internal RunCollection Rows()
+        {
+            return cellStore;
+        }
+
+        internal pk.ColumnCollection hrz()
+        {
+            return Columns;
+        }
+
+        internal pk.ColumnCollection GetColumns()
+        {
+            return Columns;
+        }
+
+        /// <summary>
+        /// The height of the row in points (GetColumnWidth reads the row's stored height).
+        /// </summary>
+        internal double GetRowHeight(int row)
+        {
+            return GetColumnWidth(row);
+        }
+
+        internal int GetRowHeightPixels(int row)
+        {
+            return GetColumnWidthInChars(row);
+        }
+
+        internal RegionList method_18()
+        {
+            return Shapes;
+        }
+
+        /// <summary>
+        /// Merges the block of rowCount rows and columnCount columns at row and column.
+        /// </summary>
+        internal void Merge(int row, int column, int rowCount, int columnCount)
+        {
+            Shapes.InsertRegion(this, row, column, rowCount, columnCount);
+        }
+
+        internal void hqi(int row, int column, int rowCount, int columnCount)
+        {
+            Merge(row, column, rowCount, columnCount);
+        }
+
+        /// <summary>
+        /// The last row holding cells, or fallback when there is none.
+        /// </summary>
+        internal int GetLastRow(int fallback)
+        {
+            return GetLastRowIndexBefore(fallback);
+        }
+
+        internal int LastRow(int fallback)
+        {
+            return GetLastRowIndexBefore(fallback);
+        }
+
+        internal int hrs(int fallback)
+        {
+            return GetLastRowIndexBefore(fallback);
+        }
+
+        /// <summary>
+        /// The last column holding a value, or fallback when there is none.
+        /// </summary>
+        internal int LastColumn(int fallback)
+        {
+            int column = cellStore.LastEntryIndex();
+            return column < 0 ? fallback : column;
+        }
+
+        internal int hrw(int fallback)
+        {
+            return LastColumn(fallback);
+        }
+
+        internal int FirstRow()
+        {
+            return GetFirstUsedRow();
+        }
+
+        internal int hrk()
+        {
+            return GetFirstUsedRow();
+        }
+
+        internal int FirstColumn()
+        {
+            return GetMinColumnIndex();
+        }
+
+        internal int hrn()
+        {
+            return GetMinColumnIndex();
+        }
+
+        /// <summary>
+        /// The last row holding a value, or -1.
+        /// </summary>
+        internal int hrr()
+        {
+            return cellStore.LastUsedRow();
+        }
+
+        internal int hrq()
+        {
+            return GetLastRowIndex();
+        }
+
+        internal double hrj(int column)
+        {
+            return GetColumnRawWidth(column);
+        }
+
+        internal void hnl(double inches)
+        {
+            ColumnWidth(inches);
+        }
+
+        internal void hns(double points)
+        {
+            RowHeight(points);
+        }
+
+        internal void SetStandardHeight(double points)
+        {
+            RowHeight(points);
+        }
+
+        internal double hnr()
+        {
+            return RowHeight();
+        }
+
+        /// <summary>
+        /// The default row height in twentieths of a point.
+        /// </summary>
+        internal ushort hlp
+        {
+            get { return (ushort)DefaultRowHeight; }
+            set { DefaultRowHeight = value; }
+        }
+
+        /// <summary>
+        /// The default row height was never set (bit 0 of the flags marks a set height).
+        /// </summary>
+        internal bool hrx()
+        {
+            return (SheetFlags & 1) == 0;
+        }
+
+        /// <summary>
+        /// Rows are hidden unless set otherwise (bit 1 of the flags).
+        /// </summary>
+        internal bool method_25()
+        {
+            return (SheetFlags & 2) != 0;
+        }
+
+        internal byte method_29()
+        {
+            return MaxColumnOutlineLevel;
+        }
+
+        internal byte method_27()
+        {
+            return MaxRowOutlineLevel;
+        }
+
+        internal int hnm()
+        {
+            return sheet.Position();
+        }
+
+        /// <summary>
+        /// Drops the cells once the sheet has been written.
+        /// </summary>
+        internal void Release()
+        {
+            ClearCache();
         }
     }
 }

@@ -1,3 +1,4 @@
+using bk = Cells4;
 #pragma warning disable 1591
 
 namespace SpreadsheetModel

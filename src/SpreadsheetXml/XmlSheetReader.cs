@@ -354,7 +354,7 @@ namespace SpreadsheetXml
                     else if (reader.LocalName == "idx")
                         ttt.SetFooterWidth(Converters2.EnumTextMapper.ParseDouble(reader.Value));
                     else if (reader.LocalName == "orient")
-                        ttt.pageKind = Converters2.EnumTextMapper.lsp(reader.Value);
+                        ttt.pageKind = Converters2.EnumTextMapper.ParseOrientation2(reader.Value);
                     else if (reader.LocalName == "hasCustomPrompt")
                         ttt.SetZoom(Converters2.EnumTextMapper.ParseDouble(reader.Value));
                     else if (reader.LocalName == "sz")
@@ -376,9 +376,9 @@ namespace SpreadsheetXml
                     else if (reader.LocalName == "sldNum")
                         ttt.SetIsLocked(reader.Value == "1" ? false : true);
                     else if (reader.LocalName == "phoptx")
-                        ttt.SetFooterBrush(Converters2.EnumTextMapper.lsr(reader.Value));
+                        ttt.SetFooterBrush(Converters2.EnumTextMapper.ParseAlignment2(reader.Value));
                     else if (reader.LocalName == "idxptx")
-                        ttt.SetHeaderBrush(Converters2.EnumTextMapper.lsr(reader.Value));
+                        ttt.SetHeaderBrush(Converters2.EnumTextMapper.ParseAlignment2(reader.Value));
                     else if (reader.LocalName == "subshow")
                         ttt.SetIsVisibleGrid(reader.Value == "1" ? false : true);
                 }

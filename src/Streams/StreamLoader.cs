@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.IO;
 
@@ -32,6 +34,26 @@ namespace Streams
             // Rewind so the archive reads from the first byte.
             Buffer.Position = 0L;
             Document = Settings4.PackageArchive.Open(Buffer);
+        }
+
+        /// <summary>
+        /// Opens the package again over the loaded bytes, unless it is open.
+        /// </summary>
+        internal void Open()
+        {
+            if (Document == null && Buffer != null)
+            {
+                Buffer.Position = 0L;
+                Document = Settings4.PackageArchive.Open(Buffer);
+            }
+        }
+
+        /// <summary>
+        /// Lets go of the package; the loaded bytes stay, so Open can read it again.
+        /// </summary>
+        internal void Close()
+        {
+            Document = null;
         }
 
         internal void ReleaseBuffer()

@@ -8,7 +8,7 @@ namespace StringPayloads
     {
       internal StringPayloadWriter(id.NameEntry entry)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x241;
         int index = 0;
         string str = entry.tzu();

@@ -7,7 +7,7 @@ namespace StructPayloads
     {
       internal StructPayloadWriter(Geometry3.Extent extent)
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0xa1;
         this.lhs = new byte[0x10];
         Records9.RecordSerializer.WriteRect(extent, this.lhs, 0);

@@ -1,3 +1,4 @@
+using bk = Cells4;
 using System;
 using System.Collections;
 using System.Drawing;

@@ -9,7 +9,7 @@ namespace TextFormatting
   using Config2;
   using atl;
   using aui;
-  using bk;
+  using Cells4;
   using k;
   using mt;
   using rv;

@@ -7,7 +7,7 @@ namespace TextPayloads
     {
       internal StringValueWriter()
       {
-        fs.Bootstrap.SLV0fFIsptsZtjvFft17();
+        Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x173;
       }
 

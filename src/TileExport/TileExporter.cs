@@ -1,3 +1,4 @@
+using bk = Cells4;
 namespace TileExport
 {
     using Spreadsheet3;

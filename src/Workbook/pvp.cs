@@ -28,6 +28,31 @@ namespace Workbook
             return (base.Count - 1);
         }
 
+        // The readers and writers reach the list under other names as well; each one below only
+        // forwards.
+
+        internal CellStyle ngu(int index) { return this[index]; }
+
+        internal CellStyle GetStyle(int index) { return this[index]; }
+
+        internal CellStyle GetStyleAt(int index) { return this[index]; }
+
+        internal CellStyle GetAt(int index) { return this[index]; }
+
+        internal CellStyle GetItem(int index) { return this[index]; }
+
+        internal void ngv(int index, CellStyle style) { this[index] = style; }
+
+        internal void AddStyle(CellStyle style) { this.Append(style); }
+
+        internal void ngw(CellStyle style) { this.Append(style); }
+
+        internal int ngy(CellStyle style, int parentIndex) { return this.FindOrAddAfter(style, parentIndex); }
+
+        internal int nha(CellStyle style) { return this.AddOrMerge(style); }
+
+        internal int nhc(CellStyle style) { return this.InsertOrReplace(style); }
+
         internal CellStyle FindByKey(string key)
         {
             for (int index = 0; index < base.Count; index++)

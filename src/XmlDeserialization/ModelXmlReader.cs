@@ -13,6 +13,7 @@ using Config2;
 using Converters2;
 using Defaults;
 using Display;
+using FieldDefault = byf.FieldDefault;
 using DocumentModel;
 using Errors2;
 using Markup2;

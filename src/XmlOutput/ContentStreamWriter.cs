@@ -139,5 +139,26 @@ namespace XmlOutput
 			}
 			return true;
 		}
+
+		// The package writers call the methods above by other names as well; each one below only
+		// forwards.
+
+		internal void ybq(string rootName) { this.StartDocument(rootName); }
+
+		internal void ybr() { this.EndDocument(); }
+
+		internal void ybs(string name) { this.StartElement(name); }
+
+		internal void ybt() { this.EndElement(); }
+
+		internal void ybu(string name, string value) { this.WriteElement(name, value); }
+
+		internal void ybv(string name, string value) { this.WriteElementIfPresent(name, value); }
+
+		internal void ybw(string name, DateTime value) { this.WriteDateElement(name, value); }
+
+		internal void ybx(string text) { this.WriteText(text); }
+
+		internal void yby(string name, string value) { this.WriteAttribute(name, value); }
 	}
 }

@@ -3,7 +3,7 @@ namespace agc
     /// <summary>
     /// Kind of a sheet. The BIFF writer turns Module (0) into sheet type 6, biff4 (Chart) into 2
     /// and biff2 (MacroSheet) into 1; Chart is 2 where the code casts it. Grid and Program name the
-    /// worksheet, Subprogram the chart sheet. The other names were merged in by the renaming.
+    /// worksheet, Subprogram and ChartSheet the chart sheet. The other names were merged in by the renaming.
     /// </summary>
     public enum ChunkKind
     {
@@ -26,6 +26,7 @@ namespace agc
         biff4 = Chart,
         Grid = Worksheet,
         Program = Worksheet,
-        Subprogram = Chart
+        Subprogram = Chart,
+        ChartSheet = Chart
     }
 }

@@ -44,6 +44,13 @@ namespace apt
 		private int popupThreshold;
 		private bool priorityWeightEnabled;
 		private int maxDepth;
+		private bool dropOverlaps;
+		private bool keepSourceParts;
+		private bool textAsZero;
+		private bool calcOnLoad;
+		private string calcId;
+		private ushort reservationHash;
+		private DocumentModel.RelationModel relation;
 
 		/// <summary>
 		/// Set while a guarded block of code runs.
@@ -61,7 +68,8 @@ namespace apt
 			this.formatter = new Formatting4.LocaleFormatter();
 			this.encoding = System.Text.Encoding.Default;
 			this.defaultEncoding = true;
-			this.calcMode = de.AuthMode.Automatic;
+			// 1 is automatic calculation.
+			this.calcMode = (de.AuthMode)1;
 			this.displayMode = de.AuthMode.Standard;
 			this.maxIterations = 100;
 			this.maxChange = 0.001;
@@ -161,6 +169,20 @@ namespace apt
 			return this.formatter.Culture();
 		}
 
+		/// <summary>
+		/// Parts of the source package that the writer does not make are copied into the new
+		/// package.
+		/// </summary>
+		internal bool method_7()
+		{
+			return this.keepSourceParts;
+		}
+
+		internal void SetKeepSourceParts(bool value)
+		{
+			this.keepSourceParts = value;
+		}
+
 		#endregion
 
 		#region encoding
@@ -232,6 +254,24 @@ namespace apt
 			return this.writeProtected;
 		}
 
+		internal void qsc(bool value)
+		{
+			this.writeProtected = value;
+		}
+
+		/// <summary>
+		/// The hash of the password that reserves the file for writing.
+		/// </summary>
+		internal void method_5(ushort value)
+		{
+			this.reservationHash = value;
+		}
+
+		internal ushort GetReservationHash()
+		{
+			return this.reservationHash;
+		}
+
 		/// <summary>
 		/// The schema parts are written with the file.
 		/// </summary>
@@ -254,6 +294,37 @@ namespace apt
 			this.calcMode = value;
 		}
 
+		internal void qqu(de.AuthMode value)
+		{
+			this.calcMode = value;
+		}
+
+		/// <summary>
+		/// Every formula is calculated when the file is opened.
+		/// </summary>
+		internal void qra(bool value)
+		{
+			this.calcOnLoad = value;
+		}
+
+		internal bool IsCalculatedOnLoad()
+		{
+			return this.calcOnLoad;
+		}
+
+		/// <summary>
+		/// The version of the calculation engine that last calculated the book.
+		/// </summary>
+		internal void qqw(string value)
+		{
+			this.calcId = value;
+		}
+
+		internal string GetCalcId()
+		{
+			return this.calcId;
+		}
+
 		internal bool IsIterationEnabled()
 		{
 			return this.iterationEnabled;
@@ -267,6 +338,21 @@ namespace apt
 		internal void qqi(bool value)
 		{
 			this.iterationEnabled = value;
+		}
+
+		internal void qqg(bool value)
+		{
+			this.iterationEnabled = value;
+		}
+
+		internal void qqq(int value)
+		{
+			this.maxIterations = value;
+		}
+
+		internal void qqs(double value)
+		{
+			this.maxChange = value;
 		}
 
 		internal int GetMaxIterations()
@@ -297,6 +383,11 @@ namespace apt
 			return this.r1c1;
 		}
 
+		internal void method_2(bool value)
+		{
+			this.r1c1 = value;
+		}
+
 		internal bool RecalcBeforeSave()
 		{
 			return this.recalcBeforeSave;
@@ -305,6 +396,11 @@ namespace apt
 		internal bool CalculateBeforeSave()
 		{
 			return this.recalcBeforeSave;
+		}
+
+		internal void qqo(bool value)
+		{
+			this.recalcBeforeSave = value;
 		}
 
 		/// <summary>
@@ -327,6 +423,19 @@ namespace apt
 		internal void qqe(bool value)
 		{
 			this.precisionAsDisplayed = value;
+		}
+
+		/// <summary>
+		/// Text in a comparison or a sum counts as zero.
+		/// </summary>
+		internal bool IsTextTreatedAsZero()
+		{
+			return this.textAsZero;
+		}
+
+		internal void SetTextTreatedAsZero(bool value)
+		{
+			this.textAsZero = value;
 		}
 
 		/// <summary>
@@ -374,12 +483,17 @@ namespace apt
 		}
 
 		/// <summary>
-		/// Of two merged areas that overlap, the later one is dropped (and the first not widened)
-		/// while the book is being edited in manual calculation mode.
+		/// Of two merged areas that overlap, the later one is dropped and the first is not
+		/// widened.
 		/// </summary>
 		internal bool DropOverlaps()
 		{
-			return this.calcMode == de.AuthMode.Manual;
+			return this.dropOverlaps;
+		}
+
+		internal void SetDropOverlaps(bool value)
+		{
+			this.dropOverlaps = value;
 		}
 
 		#endregion
@@ -428,6 +542,26 @@ namespace apt
 		internal byu.ModuleKind GetObjectDisplay()
 		{
 			return this.objectDisplay;
+		}
+
+		/// <summary>
+		/// Loading leaves out cells that hold nothing (qpv) and checks the style cache (qpw).
+		/// </summary>
+		internal bool qpv;
+
+		internal bool qpw;
+
+		/// <summary>
+		/// The relationship of the book's workbook part.
+		/// </summary>
+		internal void method_22(DocumentModel.RelationModel value)
+		{
+			this.relation = value;
+		}
+
+		internal DocumentModel.RelationModel GetRelation()
+		{
+			return this.relation;
 		}
 
 		/// <summary>

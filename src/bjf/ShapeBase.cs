@@ -116,6 +116,26 @@ namespace bjf
             get { return this.Top; }
         }
 
+        protected float cox
+        {
+            get { return this.Left; }
+        }
+
+        protected float coy
+        {
+            get { return this.Top; }
+        }
+
+        protected float rotadd
+        {
+            get { return this.Left; }
+        }
+
+        protected float rotw
+        {
+            get { return this.Top; }
+        }
+
         // ---- drawing: vmethod_3 and the names the renderers give it ----
 
         internal virtual void vmethod_3()

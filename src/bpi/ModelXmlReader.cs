@@ -3,10 +3,10 @@ using Runtime2;
 using App.Protocol;
 using App.Records2;
 using Config2;
-using bap;
+using Errors2;
 using Converters2;
-using fs;
-using hn;
+using Runtime3;
+using Codes3;
 using Spreadsheet3;
 using sq;
 

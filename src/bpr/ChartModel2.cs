@@ -1,3 +1,6 @@
+using hn = Codes3;
+using bap = Errors2;
+using bk = Cells4;
 using System;
 using System.Drawing;
 using System.ComponentModel;

@@ -1130,7 +1130,7 @@ namespace cap
                         for (int offset = 0; offset <= span; offset++)
                         {
                             buu.CellFormatBuilder column = sheet.SheetData().Columns().GetColumn(offset + columnIndex);
-                            if (hasWidth) column.Width = columnWidth;
+                            if (hasWidth) column.SetWidth(columnWidth);
                             column.SetHidden(hidden);
                             column.SetStyleIndex(columnStyle);
                         }
@@ -2425,10 +2425,10 @@ namespace cap
                 {
                     string errors = reader.ReadElementString();
                     // An unrecognised value prints errors as displayed.
-                    if (errors == FeatureFlags.GetText(310494)) sheet.ActiveRows().SetErrorsMode(ahx.LineStyle.NotAvailable);
-                    else if (errors == FeatureFlags.GetText(310502)) sheet.ActiveRows().SetErrorsMode(ahx.LineStyle.Dash);
-                    else if (errors == FeatureFlags.GetText(310514)) sheet.ActiveRows().SetErrorsMode(ahx.LineStyle.Blank);
-                    else sheet.ActiveRows().SetErrorsMode(ahx.LineStyle.Displayed);
+                    if (errors == FeatureFlags.GetText(310494)) sheet.ActiveRows().SetErrorsMode(rv.LineStyle.NotAvailable);
+                    else if (errors == FeatureFlags.GetText(310502)) sheet.ActiveRows().SetErrorsMode(rv.LineStyle.Dash);
+                    else if (errors == FeatureFlags.GetText(310514)) sheet.ActiveRows().SetErrorsMode(rv.LineStyle.Blank);
+                    else sheet.ActiveRows().SetErrorsMode(rv.LineStyle.Displayed);
                 }
                 else if (reader.LocalName == FeatureFlags.GetText(310528)) sheet.ActiveRows().SetCopies(int.Parse(reader.ReadElementString()));
                 else if (reader.LocalName == FeatureFlags.GetText(310542))

@@ -21,6 +21,14 @@ namespace ls {
 		AutofitContent = 15,
 		Dot = 16,
 		Emboss = 17,
-		Flat = 18
+		Flat = 18,
+		None = 19,
+		Linear = 20,
+		LinearAngle = 21,
+		LinearScaled = 22,
+		Circle = 23,
+		Oval = 24,
+		Rectangle = 25,
+		Shape = 26
 	}
 }

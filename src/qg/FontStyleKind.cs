@@ -14,6 +14,9 @@ namespace qg {
 		Regular = 8,
 		Normal = 9,
 		Bold = 10,
-		Default = 11
+		Default = 11,
+		Displayed = 12,
+		Dash = 13,
+		Blank = 14
 	}
 }

@@ -63,6 +63,19 @@ namespace rv {
 		Style3 = 59,
 		Style5 = 60,
 		Style6 = 61,
-		Style7 = 62
+		Style7 = 62,
+		AtEnd = 63,
+		InPlace = 64,
+		AsDisplayed = 65,
+		NotAvailable = 66,
+		Dash = 67,
+		Blank = 68,
+		Displayed = 69,
+		Start = 70,
+		Above = 71,
+		Below = 72,
+		DownThenOver = 73,
+		OverThenDown = 74,
+		Custom = 75
 	}
 }

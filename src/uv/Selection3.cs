@@ -34,5 +34,10 @@ namespace uv
         {
             get { return this.iil; }
         }
+
+        public ArrayList Items
+        {
+            get { return this.iil; }
+        }
     }
 }

@@ -200,7 +200,7 @@ namespace App.Archive {
                         stringMap.Add((object)stringIndex, (object)newIndex);
                     } else {
                         entry = this.target.Worksheets().SharedStrings.AddString(entry.Name);
-                        stringMap.Add((object)stringIndex, (object)entry.Index);
+                        stringMap.Add((object)stringIndex, (object)entry.uri);
                     }
                 }
             }
@@ -217,7 +217,7 @@ namespace App.Archive {
                 if (newFont != oldFont)
                     Array.Copy(BitConverter.GetBytes((ushort)newFont), 0, runs, offset + 2, 2);
             }
-            return this.target.Worksheets().SharedStrings.AddRichString(entry.Name, runs).Index;
+            return this.target.Worksheets().SharedStrings.AddRichString(entry.Name, runs).uri;
         }
 
         private void CopyRecord(Stream source, Stream destination) {

@@ -79,7 +79,7 @@ namespace App.Charts2
 				}
 				else
 				{
-					Sessions.TreeItem item = document.Item();
+					global::Sessions.TreeItem item = document.Item();
 					int position = item.ImageIndex();
 					// An item kind other than Row or Column leaves the axis code bytes at zero.
 					switch (item.Kind)

@@ -3,8 +3,8 @@ namespace App.Commands
     internal class CommandProcessor
     {
         private Metadata7.Workbook2 workbook;
-        private PackageLoading2.PackageLoader loader;
-        private acv.ByteReader reader;
+        private PackageLoading.PackageLoader loader;
+        private App.Serialization.ByteReader reader;
         private global::Spreadsheet3.Sheet sheet;
         private apc.Book book;
         private App.Protocol.HeaderRegistry headers;
@@ -13,7 +13,7 @@ namespace App.Commands
         private int length;
         private Spreadsheet5.Worksheet2 worksheet;
 
-        internal CommandProcessor(PackageLoading2.PackageLoader loader)
+        internal CommandProcessor(PackageLoading.PackageLoader loader)
         {
             this.loader = loader;
             workbook = loader.Host;
@@ -24,7 +24,7 @@ namespace App.Commands
         /// Does nothing while atbg(18052) is true. Otherwise it marks the sheet as a chart and
         /// attaches a chart model before any record is read, then consumes records until id 130.
         /// </summary>
-        internal void Process(apc.Book book, acv.ByteReader reader)
+        internal void Process(apc.Book book, App.Serialization.ByteReader reader)
         {
             if (Config2.FeatureFlags.atbg(18052))
                 return;

@@ -1,3 +1,4 @@
+using bk = Cells4;
 using System;
 using System.Web;
 using System.Web.Security;

@@ -436,7 +436,7 @@ namespace App.Documents
         public void LoadStream(Stream addinStream)
         {
             ArrayList files = new ArrayList();
-            Text.StyleSheets.StyleSheetParser adid = new Text.StyleSheets.StyleSheetParser();
+            global::Text.StyleSheets.StyleSheetParser adid = new global::Text.StyleSheets.StyleSheetParser();
             adid.method_8(addinStream);
 
             files = adid.ReadRules();
@@ -449,7 +449,7 @@ namespace App.Documents
             if (content != Config2.FeatureFlags.atbh(114990) && content != Config2.FeatureFlags.atbh(114998) && content.StartsWith(Config2.FeatureFlags.atbh(115006)) == false)
             {
                 ArrayList files = new ArrayList();
-                Text.StyleSheets.StyleSheetParser adid = new Text.StyleSheets.StyleSheetParser();
+                global::Text.StyleSheets.StyleSheetParser adid = new global::Text.StyleSheets.StyleSheetParser();
 
                 byte[] myByteArray = System.Text.Encoding.Default.GetBytes(content);
 
@@ -471,7 +471,7 @@ namespace App.Documents
         {
             if (Config2.FeatureFlags.atbg(3252))
                 return;
-            foreach (Text.Parsing.RuleParser itemfile in Files)
+            foreach (global::Text.Parsing.RuleParser itemfile in Files)
             {
                 if (GetEngine().GetStyleIndexes() != null)
 
@@ -552,7 +552,7 @@ namespace App.Documents
                 }
                 else if (name == Config2.FeatureFlags.atbh(115270))
                 {
-                    Spreadsheet.Xml.XmlImporter.ReadFontFamily(p.GetValue(), epics);
+                    global::Spreadsheet.Xml.XmlImporter.ReadFontFamily(p.GetValue(), epics);
                 }
                 else if (name == Config2.FeatureFlags.atbh(115296))
                 {
@@ -680,7 +680,7 @@ namespace App.Documents
                 if (ATN.Count > 0)
                 {
                     Metadata3.PropertyBag s = GetEngine().GetWorkbook().lgu();
-                    Spreadsheet.Xml.XmlImporter.ApplyCellValues(ATN, s);
+                    global::Spreadsheet.Xml.XmlImporter.ApplyCellValues(ATN, s);
                 }
 
 
@@ -689,7 +689,7 @@ namespace App.Documents
                 if (SN.Count > 0)
                 {
                     Binding.ParameterSet ss = GetEngine().GetWorkbook().lgw();
-                    Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
+                    global::Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
                 }
 
                 ApplyDocumentFlags(xd);
@@ -731,11 +731,11 @@ namespace App.Documents
                             foreach (String MR in MRS)
                             {
                                 String[] MrArray = MR.Split(':');
-                                string cutMR = Spreadsheet.Xml.XmlImporter.StripUnits(MrArray[0]);
+                                string cutMR = global::Spreadsheet.Xml.XmlImporter.StripUnits(MrArray[0]);
 
 
                                 if (cutMR == Config2.FeatureFlags.atbh(116332))
-                                    engine.MoveColumn(Spreadsheet.Xml.XmlImporter.ToPixels(MrArray[1]));
+                                    engine.MoveColumn(global::Spreadsheet.Xml.XmlImporter.ToPixels(MrArray[1]));
                             }
                         }
                     }
@@ -759,7 +759,7 @@ namespace App.Documents
                 {
                     string exePath = GetBaseDirectory();
 
-                    Spreadsheet.Xml.XmlImporter.ReadPartDefinitions(ATN, rangeDefinitions, exePath, source);
+                    global::Spreadsheet.Xml.XmlImporter.ReadPartDefinitions(ATN, rangeDefinitions, exePath, source);
 
                 }
                 XmlNodeList SN = xd.GetElementsByTagName(Config2.FeatureFlags.atbh(116412));
@@ -767,7 +767,7 @@ namespace App.Documents
                 if (SN.Count > 0)
                 {
                     Binding.ParameterSet ss = GetEngine().GetWorkbook().lgw();
-                    Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
+                    global::Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
                 }
             }
         }
@@ -843,13 +843,13 @@ namespace App.Documents
 
         private void ApplyDocumentFlags(XmlDocument xd)
         {
-            Spreadsheet.Xml.XmlImporter.ApplyDocumentFlags(xd, GetEngine().GetClock());
+            global::Spreadsheet.Xml.XmlImporter.ApplyDocumentFlags(xd, GetEngine().GetClock());
         }
 
         private void ReadSheetSettings(XmlDocument xd)
         {
 
-            Spreadsheet.Xml.XmlImporter.ReadSheetSettings(xd, GetEngine());
+            global::Spreadsheet.Xml.XmlImporter.ReadSheetSettings(xd, GetEngine());
         }
 
         private void LoadIncludedStyles(XmlDocument xd)
@@ -874,7 +874,7 @@ namespace App.Documents
                             include = basePath + Config2.FeatureFlags.atbh(117080) + Styling2.CssValues.NormalizeDelimiters(package);
                     }
                     ArrayList Files = new ArrayList();
-                    Text.StyleSheets.StyleSheetParser adfid = new Text.StyleSheets.StyleSheetParser();
+                    global::Text.StyleSheets.StyleSheetParser adfid = new global::Text.StyleSheets.StyleSheetParser();
                     adfid.method_8(source.nkl(ref package, include));
                     if (adfid.wnk() != null)
                     {

@@ -6,7 +6,7 @@ namespace App.Drawing {
     using static System.Math;
     using System.Net;
 
-    internal struct ElementPainter {
+    internal partial struct ElementPainter {
         internal static void DrawConnectorEnds(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (!Config2.FeatureFlags.atbg(12772)) {
                 if (!shape.Stroke().method_0()) {
@@ -422,10 +422,10 @@ namespace App.Drawing {
                     return;
                 }
                 if (image != null) {
-                    double cropLeft = shape.Theme.kuf().adcp();
-                    double cropRight = shape.Theme.kuf().adcr();
-                    double cropTop = shape.Theme.kuf().adcl();
-                    double cropBottom = shape.Theme.kuf().adcn();
+                    double cropLeft = shape.Theme.kuf().Adjustment3;
+                    double cropRight = shape.Theme.kuf().Adjustment4;
+                    double cropTop = shape.Theme.kuf().Adjustment1;
+                    double cropBottom = shape.Theme.kuf().Adjustment2;
                     Size size = image.Size;
                     float sourceX = (float) (size.Width * cropLeft);
                     float sourceY = (float) (size.Height * cropTop);
@@ -662,7 +662,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawChamferedRectangleShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::cnt.ChamferedRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::Chamfers.ChamferedRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawMultiCornerShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -900,7 +900,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawTagShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::ath.TagShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::GARVOVAN.TagShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawCanShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -912,7 +912,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawQuadShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::boc.QuadShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::GARVOVAN.QuadShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawDiamondShape2(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -928,7 +928,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawTabShape3(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::bbq.TabShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::GARVOVAN.TabShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawCurvedArrowShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -968,7 +968,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawRoundedTabRectangleShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::cqb.RoundedTabRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::RoundedTabRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawArcCornerShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -980,7 +980,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawTabbedRectangleShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::lm.TabbedRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::TabbedRectangleShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawNotchedPolygonShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -992,11 +992,11 @@ namespace App.Drawing {
         }
 
         internal static void DrawArrowShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::hj.ArrowShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::ArrowShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawPentagonShape2(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::atp.PentagonShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::PentagonShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawHexagonShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -1056,7 +1056,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawCalloutShape4(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::garvovan.CalloutShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::GARVOVAN.CalloutShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawCurvedFlagPathBuilder(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -1068,7 +1068,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawSlantShape(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::rs.SlantShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::GARVOVAN.SlantShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawOverlayRenderer2(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
@@ -1092,7 +1092,7 @@ namespace App.Drawing {
         }
 
         internal static void DrawCrossShape3(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
-            new global::cff.CrossShape(ctx, shape.Left(), shape.Top(), shape).Draw();
+            new global::CrossShape(ctx, shape.Left(), shape.Top(), shape).Draw();
         }
 
         internal static void DrawBatteryIcon(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {

@@ -175,9 +175,9 @@ namespace App.Export2
 		{
 			// Each attribute entry is a two-element string array of name and value. Every
 			// attribute of one record shares the same prefix.
-			for (int index = 0; index < record.Attributes.Count; index++)
+			for (int index = 0; index < record.sys.Count; index++)
 			{
-				string[] pair = (string[])record.Attributes[index];
+				string[] pair = (string[])record.sys[index];
 				writer.WriteAttributeString(prefix, pair[0], null, pair[1]);
 			}
 		}
@@ -188,7 +188,7 @@ namespace App.Export2
 			if (FeatureFlags.IsEnabled(23748))
 				return;
 			string elementName = null;
-			switch (node.Kind)
+			switch (node.syd)
 			{
 			case ChartKind.Line:
 				elementName = FeatureFlags.GetString(642568);
@@ -216,10 +216,10 @@ namespace App.Export2
 				break;
 			}
 			writer.WriteStartElement(elementName);
-			writer.WriteAttributeString(FeatureFlags.GetString(642888), FeatureFlags.GetString(642902), null, node.Id);
-			for (int index = 0; index < node.Attributes.Count; index++)
+			writer.WriteAttributeString(FeatureFlags.GetString(642888), FeatureFlags.GetString(642902), null, node.sya);
+			for (int index = 0; index < node.sye.Count; index++)
 			{
-				string[] pair = (string[])node.Attributes[index];
+				string[] pair = (string[])node.sye[index];
 				string qualifiedName = pair[0];
 				char[] separators = new char[1];
 				separators[0] = ':';
@@ -229,16 +229,16 @@ namespace App.Export2
 				string[] parts = qualifiedName.Split(separators);
 				writer.WriteAttributeString(parts[0], parts[1], null, pair[1]);
 			}
-			for (int childIndex = 0; childIndex < node.Children.Count; childIndex++)
+			for (int childIndex = 0; childIndex < node.syf.Count; childIndex++)
 			{
-				ElementRecord record = (ElementRecord)node.Children[childIndex];
-				switch (record.Kind)
+				ElementRecord record = (ElementRecord)node.syf[childIndex];
+				switch (record.syr)
 				{
 				case ElementKind.Text:
 					writer.WriteStartElement(FeatureFlags.GetString(642914));
 					// An empty or null text still produces the element, just with no content.
-					if (ValueConverter.IsNullOrEmpty(record.Text) == false)
-						writer.WriteString(record.Text);
+					if (ValueConverter.IsNullOrEmpty(record.syt) == false)
+						writer.WriteString(record.syt);
 					writer.WriteEndElement();
 					continue;
 				case ElementKind.Break:

@@ -7,10 +7,10 @@ namespace App.Export3
 	{
 		private Metadata7.Workbook2 workbook;
 		private global::Spreadsheet3.Sheet sheet;
-		private Reporting.Export.ReportExporter exporter;
+		private global::Reporting.Export.ReportExporter exporter;
 		private App.Printing.PageSetup pageSetup;
 
-		internal SheetWriter(Reporting.Export.ReportExporter reportExporter)
+		internal SheetWriter(global::Reporting.Export.ReportExporter reportExporter)
 		{
 			Runtime3.Bootstrap.Initialize();
 			this.exporter=reportExporter;

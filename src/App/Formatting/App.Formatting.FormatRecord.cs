@@ -210,7 +210,7 @@ namespace App.Formatting
 				// 4, and wrap as 8. Byte 1 holds rotation.
 				if (style.IsAttributeSet(aui.FormatFlag.HorizontalAlignment))
 				{
-					Payload[offset] |= (byte)Conversion.EnumConverter.FromAlignment(style.HorizontalAlignment(), false);
+					Payload[offset] |= (byte)global::Conversion.EnumConverter.FromAlignment(style.HorizontalAlignment(), false);
 				}
 				else
 				{
@@ -218,7 +218,7 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.VerticalAlignment))
 				{
-					Payload[offset] |= (byte)(Conversion.EnumConverter.FromAlignment(style.TextAlignment(), true) << 4);
+					Payload[offset] |= (byte)(global::Conversion.EnumConverter.FromAlignment(style.TextAlignment(), true) << 4);
 				}
 				else
 				{

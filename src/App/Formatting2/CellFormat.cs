@@ -123,7 +123,7 @@ namespace App.Formatting2
         /// </summary>
         internal bool HasPlotTag()
         {
-            return this.tag != null && this.tag is Packets.Placement.PlacementInfo;
+            return this.tag != null && this.tag is global::Packets.Placement.PlacementInfo;
         }
 
         /// <summary>
@@ -1103,9 +1103,9 @@ namespace App.Formatting2
                         if (!style.IsPropertiesSet())
                             style.SetPropertiesSet(true);
                     }
-                    else if (this.tag is Packets.Placement.PlacementInfo)
+                    else if (this.tag is global::Packets.Placement.PlacementInfo)
                     {
-                        Packets.Placement.PlacementInfo placement = (Packets.Placement.PlacementInfo)this.tag;
+                        global::Packets.Placement.PlacementInfo placement = (global::Packets.Placement.PlacementInfo)this.tag;
 
                         // Only size, pattern kind, bold and italic changes make the placement
                         // recompute its bounds. It is passed the size in whole points, so 11.5 pt
@@ -1196,6 +1196,113 @@ namespace App.Formatting2
 
             return sb.ToString();
         }
+
+        #endregion
+
+        #region -- Other names ------------------------------
+
+        // The style code calls the font settings above by other names as well; each one below
+        // only forwards.
+
+        internal void nfa(bool value) { this.SetBold(value); }
+
+        internal bool nez() { return this.IsBold(); }
+
+        internal void SetEnabled(bool value) { this.SetBold(value); }
+
+        internal void ney(bool value) { this.SetItalic(value); }
+
+        internal bool nex() { return this.IsItalic(); }
+
+        /// <summary>
+        /// Strikeout, which is held in the Wrap state (see GetFontStyle).
+        /// </summary>
+        internal void nfh(bool value) { this.SetDefaultWrap(value); }
+
+        internal bool nfg() { return this.IsDefaultWrap(); }
+
+        internal void SetStrikeout(bool value) { this.SetDefaultWrap(value); }
+
+        internal void nfr(k.UnderlineStyle value) { this.SetNumberFormat(value); }
+
+        internal k.UnderlineStyle nfq() { return this.GetNumberFormat(); }
+
+        internal void SetUnderline(k.UnderlineStyle value) { this.SetNumberFormat(value); }
+
+        internal void method_10(fv.Alignment value) { this.SetUnderlineKind(value); }
+
+        internal fv.Alignment method_9() { return this.GetUnderlineKind(); }
+
+        internal fv.Alignment method_23() { return this.GetUnderlineKind(); }
+
+        /// <summary>
+        /// true makes the text superscript; false returns superscript text to the baseline and
+        /// leaves subscript as it is.
+        /// </summary>
+        internal void nfl(bool value)
+        {
+            if (value)
+                this.SetUnderlineKind(fv.Alignment.Superscript);
+            else if (this.GetUnderlineKind() == fv.Alignment.Superscript)
+                this.SetUnderlineKind(fv.Alignment.Baseline);
+        }
+
+        internal bool nfk() { return this.GetUnderlineKind() == fv.Alignment.Superscript; }
+
+        /// <summary>
+        /// true makes the text subscript; false returns subscript text to the baseline and leaves
+        /// superscript as it is.
+        /// </summary>
+        internal void nfn(bool value)
+        {
+            if (value)
+                this.SetUnderlineKind(fv.Alignment.Subscript);
+            else if (this.GetUnderlineKind() == fv.Alignment.Subscript)
+                this.SetUnderlineKind(fv.Alignment.Baseline);
+        }
+
+        internal bool nfm() { return this.GetUnderlineKind() == fv.Alignment.Subscript; }
+
+        internal void nfv(string name, fv.Alignment underlineKind) { this.ApplyFontNameWithUnderline(name, underlineKind); }
+
+        internal string nfs() { return this.GetFontName(); }
+
+        internal void nft(string value) { this.SetFontName(value); }
+
+        internal void SetName(string value) { this.SetFontName(value); }
+
+        internal void nfz(double value) { this.SetFontSize(value); }
+
+        internal double nfy() { return this.GetFontSize(); }
+
+        internal void SetSize(double value) { this.SetFontSize(value); }
+
+        internal void nfp(int value) { this.SetFontWeight(value); }
+
+        internal int nfo() { return this.GetFontWeight(); }
+
+        /// <summary>
+        /// The font family, which is kept as the pattern kind.
+        /// </summary>
+        internal void method_12(int value) { this.SetPatternKind((byte)value); }
+
+        internal int method_11() { return this.GetPatternKind(); }
+
+        /// <summary>
+        /// The index of the font in the workbook's font list.
+        /// </summary>
+        internal int method_21() { return this.GetSourceIndex(); }
+
+        internal void nge(Color value) { this.SetColor(value); }
+
+        /// <summary>
+        /// The font color, the same object as Appearance.
+        /// </summary>
+        internal Fills.ColorChoice nek { get { return this.Appearance; } }
+
+        internal void ngj(CellFormat other) { this.CopyFrom(other); }
+
+        internal bool IsSet(aui.FormatFlag flag) { return this.HasChanged(flag); }
 
         #endregion
         #region -- Members ----------------------------------

@@ -3,7 +3,7 @@ namespace App.Models
     /// <summary>
     /// Both indices start at -1 until a bound is recorded; the bounds keep their defaults.
     /// </summary>
-    class BoundaryPair
+    partial class BoundaryPair
     {
         internal cgx.BoundsData FirstBound;
         internal int FirstIndex;

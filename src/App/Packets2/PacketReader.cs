@@ -7,7 +7,7 @@ namespace App.Packets2
 	{
 		private Metadata7.Workbook2 workbook;
 
-		private PackageLoading2.PackageLoader loader;
+		private PackageLoading.PackageLoader loader;
 
 		private App.Serialization.ByteReader reader;
 
@@ -27,7 +27,7 @@ namespace App.Packets2
 
 		private Owners.ActionKey table;
 
-		internal PacketReader(PackageLoading2.PackageLoader packageLoader)
+		internal PacketReader(PackageLoading.PackageLoader packageLoader)
 		{
 			loader = packageLoader;
 			workbook = packageLoader.Host;
@@ -194,9 +194,9 @@ namespace App.Packets2
 			num = 24;
 			string text;
 			text = Records9.RecordSerializer.ReadPrefixedString(buffer, ref num);
-			Documents.SheetItem item;
+			global::Documents.SheetItem item;
 			// The entry is added to the collection before its fields are filled in.
-			item = new Documents.SheetItem(table.wat(), text, index);
+			item = new global::Documents.SheetItem(table.wat(), text, index);
 			table.wat().AddEntry(item);
 			item.anchorColumn = BitConverter.ToInt32(buffer, 0);
 			abf.StyleKind styleKind;
@@ -275,7 +275,7 @@ namespace App.Packets2
 		private void ReadAutoFilter()
 		{
 			buffer = loader.ReadLengthPrefixedBytes(reader);
-			Spreadsheet2.Range2 range;
+			global::Spreadsheet2.Range2 range;
 			range = table.wbm();
 			int num;
 			num = BitConverter.ToInt32(buffer, 0);
@@ -302,14 +302,14 @@ namespace App.Packets2
 			reader.Skip(1L);
 		}
 
-		private void ReadFilterColumn(Spreadsheet2.Range2 range)
+		private void ReadFilterColumn(global::Spreadsheet2.Range2 range)
 		{
 			buffer = loader.ReadLengthPrefixedBytes(reader);
 			int num = BitConverter.ToInt32(buffer, 0);
 			bool flag = ((buffer[4] & 1) == 1);
 			// The button is shown when bit 2 is clear, which is the opposite sense to bit 1.
 			bool showButton = (buffer[4] & 2) == 0;
-			Grid.Filters.ColumnFilter filter = null;
+			global::Grid.Filters.ColumnFilter filter = null;
 			while (true)
 			{
 				recordType = reader.ReadCompactInt();
@@ -318,7 +318,7 @@ namespace App.Packets2
 				{
 					// Custom and value filters read their own buffers in the nested readers. The
 					// other kinds read theirs before the filter is built.
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.CustomFilters);
 					CriteriaLists.CriteriaList criteria = new CriteriaLists.CriteriaList();
 					filter.SetPayload(criteria);
@@ -327,7 +327,7 @@ namespace App.Packets2
 				else if (recordType == 171)
 				{
 					buffer = loader.ReadLengthPrefixedBytes(reader);
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.DynamicFilter);
 					DateFilters.DateFilter dateFilter = new DateFilters.DateFilter();
 					filter.SetPayload(dateFilter);
@@ -349,7 +349,7 @@ namespace App.Packets2
 				else if (recordType == 170)
 				{
 					buffer = loader.ReadLengthPrefixedBytes(reader);
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.Top10);
 					bool flag3 = (buffer[0] & 1) != 0;
 					bool flag4 = (buffer[0] & 2) != 0;
@@ -365,7 +365,7 @@ namespace App.Packets2
 					{
 						num7 = (int)num5;
 					}
-					var sortKey = new Spreadsheet.Sorting2.SortKey(flag3, flag4, num7);
+					var sortKey = new global::Spreadsheet.Sorting2.SortKey(flag3, flag4, num7);
 					filter.SetPayload(sortKey);
 					// A value the sort key rejects is ignored, and the filter still keeps the key.
 					try
@@ -381,7 +381,7 @@ namespace App.Packets2
 					buffer = loader.ReadLengthPrefixedBytes(reader);
 					int num8 = BitConverter.ToInt32(buffer, 0);
 					int num9 = BitConverter.ToInt32(buffer, 4);
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.IconFilter);
 					var selector = new ScopeSelectors.ScopeSelector(filter);
 					filter.SetPayload(selector);
@@ -391,7 +391,7 @@ namespace App.Packets2
 				else if (recordType == 168)
 				{
 					buffer = loader.ReadLengthPrefixedBytes(reader);
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.ColorFilter);
 					CellStyleRules.CellStyleRule styleRule = new CellStyleRules.CellStyleRule(filter);
 					filter.SetPayload(styleRule);
@@ -400,7 +400,7 @@ namespace App.Packets2
 				}
 				else if (recordType == 165)
 				{
-					filter = new Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
+					filter = new global::Grid.Filters.ColumnFilter(range.GetCellList(), num, flag, showButton);
 					filter.SetKind(Kinds.EntryKind.MultipleFilters);
 					ValueFilters.ValueFilterList valueList = new ValueFilters.ValueFilterList();
 					filter.SetPayload(valueList);

@@ -20,7 +20,7 @@ using gl;
 using ki;
 using qg;
 using cfo;
-using ahx;
+using rv;
 using azs;
 using yg;
 using bwf;

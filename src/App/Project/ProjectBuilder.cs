@@ -10,7 +10,7 @@ namespace App.Project
 	{
 		private Metadata7.Workbook2 workbook;
 
-		private Documents3.HeaderRegistry registry;
+		private App.Protocol.HeaderRegistry registry;
 
 		private Settings4.PackageArchive archive;
 
@@ -20,9 +20,9 @@ namespace App.Project
 		{
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
 			workbook = target;
-			registry = new Documents3.HeaderRegistry(target);
+			registry = new App.Protocol.HeaderRegistry(target);
 			// Every part is read from the target workbook's package through this archive.
-			archive = target.kdy.mhc.aikw;
+			archive = target.kdy.mhc.Document;
 		}
 
 		internal void LoadProject()
@@ -497,7 +497,7 @@ namespace App.Project
 					return;
 				}
 				string text = Config2.FeatureFlags.atbh(257666) + Path.GetFileName(settings.Location);
-				workbook.kdy.mhi = text;
+				workbook.kdy.MainFileName = text;
 				if (archive.lzh(text, true) != -1)
 				{
 					workbook.kdy.mhg = true;
@@ -1213,8 +1213,8 @@ namespace App.Project
 			}
 			// aikz is called before aikw is read, and the drawing's own workbook package is used,
 			// not a builder's.
-			owner.kdy.mhc.aikz();
-			package = owner.kdy.mhc.aikw;
+			owner.kdy.mhc.Open();
+			package = owner.kdy.mhc.Document;
 			string text = drawing.ksz;
 			XmlTextReader xmlTextReader = null;
 			string text2 = Config2.FeatureFlags.atbh(259950) + Path.GetFileName(text) + Config2.FeatureFlags.atbh(259990);
@@ -1232,7 +1232,7 @@ namespace App.Project
 			stream.Close();
 			global::Spreadsheet3.Sheet sheet = drawing.method_26();
 			// A fresh registry and book hold this import, apart from any builder's registry.
-			Documents3.HeaderRegistry headerRegistry = new Documents3.HeaderRegistry(owner);
+			App.Protocol.HeaderRegistry headerRegistry = new App.Protocol.HeaderRegistry(owner);
 			apc.Book book = new apc.Book(headerRegistry, sheet);
 			DrawingImport.ShapeImporter importer = new DrawingImport.ShapeImporter(book, xmlDocument, hashtable, package);
 			gl.ItemList itemList = new gl.ItemList(sheet.Book(), sheet, new bgk.BlockOwner(sheet.Book(), ann.ContextKind.None), sheet, -1);

@@ -6,6 +6,7 @@ using System.Management;
 
 namespace App.Ranges3
 {
+	using Spreadsheet = global::Spreadsheet;
 	internal class RangeBuilder
 	{
 		/// <summary>

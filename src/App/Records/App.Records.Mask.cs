@@ -1,5 +1,6 @@
 namespace App.Records
 {
+	using Sessions = global::Sessions;
 	internal class Mask
 	{
 		internal ushort Bits;

@@ -275,14 +275,14 @@ namespace App.Records2
 						{
 							if (cell.GetFormulaInfo() == null)
 							{
-								if (Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaBytes(), - 1, - 1, num, container))
+								if (global::Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaBytes(), - 1, - 1, num, container))
 								{
 									return true;
 								}
 							}
 							else
 							{
-								if (Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaInfo().uqu(), - 1, - 1, num, container))
+								if (global::Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaInfo().uqu(), - 1, - 1, num, container))
 								{
 									return true;
 								}
@@ -306,28 +306,28 @@ namespace App.Records2
 						if (item.GetFormulaBytes() != null)
 						{
 							byte[] array = item.GetFormulaBytes();
-							Serialization2.PayloadCodec.ReadBytesInto(array, - 1, array.Length - 1, num, container);
+							global::Serialization2.PayloadCodec.ReadBytesInto(array, - 1, array.Length - 1, num, container);
 						}
 						if (item.GetValueBytes() != null)
 						{
 							byte[] array2 = item.GetValueBytes();
-							Serialization2.PayloadCodec.ReadBytesInto(array2, - 1, array2.Length - 1, num, container);
+							global::Serialization2.PayloadCodec.ReadBytesInto(array2, - 1, array2.Length - 1, num, container);
 						}
 					}
 				}
-				Ranges3.RangeGroupList groups = sheet.PageBreaksList();
+				global::Ranges3.RangeGroupList groups = sheet.PageBreaksList();
 				for (int m = 0; m < groups.Count; m++)
 				{
 					Spreadsheet8.CellValue group = groups.vcs(m);
 					if (group.DisplayBytes() != null)
 					{
 						byte[] array3 = group.DisplayBytes();
-						Serialization2.PayloadCodec.ReadBytesInto(array3, 0, array3.Length - 1, num, container);
+						global::Serialization2.PayloadCodec.ReadBytesInto(array3, 0, array3.Length - 1, num, container);
 					}
 					if (group.ResultBytes() != null)
 					{
 						byte[] array4 = group.ResultBytes();
-						Serialization2.PayloadCodec.ReadBytesInto(array4, 0, array4.Length - 1, num, container);
+						global::Serialization2.PayloadCodec.ReadBytesInto(array4, 0, array4.Length - 1, num, container);
 					}
 				}
 			}
@@ -795,7 +795,7 @@ namespace App.Records2
 			if (source.rawData != null && source.rawData.Length > 2)
 			{
 				rawData = FormulaEvaluation.CellFormulaService.ConvertValue(source.container, container, source.rawData, - 1, 0, 0);
-				Serialization2.PayloadCodec.WriteTable(GetContainer(), iRefTab, false, iFileIndex, - 1, - 1, rawData);
+				global::Serialization2.PayloadCodec.WriteTable(GetContainer(), iRefTab, false, iFileIndex, - 1, - 1, rawData);
 			}
 		}
 		
@@ -852,7 +852,7 @@ namespace App.Records2
 			return array;
 		}
 		
-		internal Ranges2.Range2 GetLocationRecord()
+		internal global::Ranges2.Range2 GetLocationRecord()
 		{
 			int[] array = GetLocationIndices(0, 0, true);
 			
@@ -886,7 +886,7 @@ namespace App.Records2
 			if (index >= 0 && index <= container.Count)
 			{
 				Spreadsheet5.Worksheet2 worksheet = container.ldh(index).SheetData();
-				Ranges2.Range2 range = worksheet.CreateRange(num3, num4, num2 - num3 + 1, num5 - num4 + 1);
+				global::Ranges2.Range2 range = worksheet.CreateRange(num3, num4, num2 - num3 + 1, num5 - num4 + 1);
 				
 				if (position != 0)
 				{
@@ -905,34 +905,34 @@ namespace App.Records2
 		
 		internal void InsertAt(int scriptIndex, int sheetIndex, int segmentIndex)
 		{
-			Serialization2.PayloadCodec.WriteRangeA(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
+			global::Serialization2.PayloadCodec.WriteRangeA(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
 			DecodedText = null;
 		}
 		
 		internal void RemoveAt(int scriptIndex, int sheetIndex, int segmentIndex)
 		{
-			Serialization2.PayloadCodec.WriteRangeB(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
+			global::Serialization2.PayloadCodec.WriteRangeB(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
 			DecodedText = null;
 		}
 		
-		public Ranges2.Range2[] GetLinkedRecords()
+		public global::Ranges2.Range2[] GetLinkedRecords()
 		{
 			if (rawData == null || rawData.Length <= 2)
 			{
 				return null;
 			}
-			System.Collections.ArrayList arrayList = Serialization2.PayloadCodec.ReadArrayList(rawData, - 1, - 1, container, null);
+			System.Collections.ArrayList arrayList = global::Serialization2.PayloadCodec.ReadArrayList(rawData, - 1, - 1, container, null);
 			if (arrayList == null)
 			{
 				return null;
 			}
 			if (arrayList.Count != 0)
 			{
-				Ranges2.Range2[] array = new Ranges2.Range2[arrayList.Count];
+				global::Ranges2.Range2[] array = new global::Ranges2.Range2[arrayList.Count];
 				
 				for (int i = 0; i < arrayList.Count; i++)
 				{
-					array[i] = (Ranges2.Range2) arrayList[i];
+					array[i] = (global::Ranges2.Range2) arrayList[i];
 				}
 				
 				return array;
@@ -940,9 +940,9 @@ namespace App.Records2
 			return null;
 		}
 		
-		public Ranges2.Range2 GetRecordFromLink()
+		public global::Ranges2.Range2 GetRecordFromLink()
 		{
-			Ranges2.Range2 result = GetLocationRecord();
+			global::Ranges2.Range2 result = GetLocationRecord();
 			if (result != null)
 			{
 				return result;
@@ -962,7 +962,7 @@ namespace App.Records2
 					
 					if (reference.ahki >= 0 && reference.ahki <= container.Count)
 					{
-						result = new Ranges2.Range2(reference.ahkk.RowStart, reference.ahkk.ColumnStart, reference.ahkk.RowEnd - reference.ahkk.RowStart + 1, reference.ahkk.ColumnEnd - reference.ahkk.ColumnStart + 1, container.ldh(reference.ahki).SheetData());
+						result = new global::Ranges2.Range2(reference.ahkk.RowStart, reference.ahkk.ColumnStart, reference.ahkk.RowEnd - reference.ahkk.RowStart + 1, reference.ahkk.ColumnEnd - reference.ahkk.ColumnStart + 1, container.ldh(reference.ahki).SheetData());
 					}
 					else
 					{

@@ -1,3 +1,4 @@
+using Nodes2 = Formatting3;
 using System;
 using System.IO;
 using System.Collections;

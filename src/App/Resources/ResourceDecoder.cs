@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.IO;
 using App.Cells;
@@ -29,7 +31,7 @@ namespace App.Resources
 	{
 		private PackageLoader loader ;
 		private agw.Workbook2 engine ;
-		private ka.PackageArchive env ;
+		private Settings4.PackageArchive env ;
 		private HeaderRegistry config ;
 		private ByteReader eng ;
 		private DataTable2 document ;
@@ -46,7 +48,7 @@ namespace App.Resources
 		private string fileName ;
 
 		internal ResourceDecoder(PackageLoader huge , HeaderRegistry cache, string sourceFile, string member,
-			ka.PackageArchive session, String finPath)
+			Settings4.PackageArchive session, String finPath)
 		{
 			fs.Bootstrap.SLV0fFIsptsZtjvFft17();
 			loader = huge ; 

@@ -10,7 +10,7 @@ namespace App.Sending
 			SetPacketId(178);
 		}
 
-		internal void WriteFrom(Cells.Cell cell)
+		internal void WriteFrom(global::Cells.Cell cell)
 		{
 			Write((short)cell.styleIndex, cell.flags, (ushort)cell.Index(), cell.cachedText);
 		}

@@ -11,6 +11,10 @@ namespace App.Shapes
     /// </summary>
     internal class CalloutShape : ShapeRendering5.ShapeRenderer
     {
+        internal CalloutShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         internal override GraphicsPath CreatePath(RectangleF rect)
         {
             GraphicsPath gpath = new GraphicsPath();

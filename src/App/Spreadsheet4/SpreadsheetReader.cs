@@ -33,7 +33,7 @@ namespace App.Spreadsheet4
             if (folder == null)
                 return;
 
-            string streamName = Formatting2.InvariantFormat.FormatIntWide(dataTable.Row);
+            string streamName = global::Formatting2.InvariantFormat.FormatIntWide(dataTable.Row);
 
             MemoryStream stream = folder.GetStream(streamName);
 
@@ -90,7 +90,7 @@ namespace App.Spreadsheet4
             if (folder == null)
                 return;
 
-            string streamName = Formatting2.InvariantFormat.FormatIntWide(dataTable.Row);
+            string streamName = global::Formatting2.InvariantFormat.FormatIntWide(dataTable.Row);
 
 
             MemoryStream stream = folder.GetStream(streamName);
@@ -262,7 +262,7 @@ namespace App.Spreadsheet4
                                 int firstColumn = (int)recordData[8];
                                 int lastColumn = (int)recordData[9];
 
-                                Ranges2.Range2 range = new Ranges2.Range2(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1, sheet.SheetData());
+                                global::Ranges2.Range2 range = new global::Ranges2.Range2(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1, sheet.SheetData());
 
 
 
@@ -313,7 +313,7 @@ namespace App.Spreadsheet4
 
                                 App.Records2.PokemonRecord record = sheet.Book().lcx().mqb(name, sheetIndex);
 
-                                Ranges2.Range2 refRange = null;
+                                global::Ranges2.Range2 refRange = null;
 
                                 if (record == null)
                                 {

@@ -35,7 +35,7 @@ namespace App.Styles
 
       internal ushort flags;
 
-      internal Packets.Placement.PlacementInfo placement;
+      internal global::Packets.Placement.PlacementInfo placement;
 
       internal bool isRepositioned;
 
@@ -267,7 +267,7 @@ namespace App.Styles
          }
       }
 
-      internal void ApplyToExport(Charting.Axes.Axis axis, Reporting.ReportLabel label, ArrayList bindings)
+      internal void ApplyToExport(global::Charting.Axes.Axis axis, global::Reporting.ReportLabel label, ArrayList bindings)
       {
          this.ApplyFormatting(label, false, false);
          label.SetDisplayText(this.GetText());

@@ -50,7 +50,7 @@ namespace App.Styling
                     break;
                 case bzr.FillMode2.Custom:
                     // An empty custom colour leaves the default index and RGB bytes unchanged.
-                    if (!Drawing.ColorHelper.IsEmpty(format.GetTextColor()))
+                    if (!global::Drawing.ColorHelper.IsEmpty(format.GetTextColor()))
                     {
                         colorIndex = palette.IndexOf(format.GetTextColor());
                         SetForegroundColor(format.GetTextColor(), colorIndex);
@@ -66,7 +66,7 @@ namespace App.Styling
                     Payload[10] |= 16;
                     break;
                 case bzr.FillMode2.Custom:
-                    if (!Drawing.ColorHelper.IsEmpty(format.GetFillColor()))
+                    if (!global::Drawing.ColorHelper.IsEmpty(format.GetFillColor()))
                     {
                         colorIndex = palette.IndexOf(format.GetFillColor());
                         SetBackgroundColor(format.GetFillColor(), colorIndex);

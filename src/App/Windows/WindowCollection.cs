@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 namespace App.Windows
 {
+	using Serialization2 = global::Serialization2;
 	[System.Runtime.InteropServices.ComVisible(true)]
 	[System.Reflection.DefaultMember("Item")]
 	public class WindowCollection : System.Collections.CollectionBase

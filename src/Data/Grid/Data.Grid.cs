@@ -2,6 +2,7 @@
 #nullable disable
 using System;
 using System.Collections;
+using Metadata9 = zj;
 
 namespace Data.Grid
 {

@@ -8,7 +8,7 @@ using Media;
 using Resources;
 using ShapeInterop;
 using Shapes8;
-using Styling6;
+using cnc;
 
 namespace Diagram.Rendering {
     /// <summary>
@@ -573,10 +573,10 @@ namespace Diagram.Rendering {
                 // These are crop fractions of the source image: Adjustment3 is left, Adjustment4
                 // right, Adjustment1 top and Adjustment2 bottom. Example: a 200 × 100 image with
                 // left 0.1 and right 0.2 gives a source x of 20 and a source width of 140.
-                double cropLeft = adjustments.Adjustment3();
-                double cropRight = adjustments.Adjustment4();
-                double cropTop = adjustments.Adjustment1();
-                double cropBottom = adjustments.Adjustment2();
+                double cropLeft = adjustments.Adjustment3;
+                double cropRight = adjustments.Adjustment4;
+                double cropTop = adjustments.Adjustment1;
+                double cropBottom = adjustments.Adjustment2;
                 float sourceX = (float)((double)image.Size.Width * cropLeft);
                 float sourceY = (float)((double)image.Size.Height * cropTop);
                 float sourceWidth = (float)((double)image.Size.Width * (1d - cropLeft - cropRight));
@@ -586,7 +586,7 @@ namespace Diagram.Rendering {
                 if (cropLeft + cropRight + cropTop + cropBottom != 0d) {
                     if (image != null) context.imethod_13(image, new System.Drawing.Rectangle((int)shape.GetLeft(), (int)shape.GetTop(), (int)shape.GetWidth(), (int)shape.GetHeight()), sourceX, sourceY, sourceWidth, sourceHeight, System.Drawing.GraphicsUnit.Pixel);
                 } else if (image != null)
-                    if (!adjustments.FlipHorizontal() && !adjustments.FlipVertical()) context.imethod_12(image, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight()); else {
+                    if (!adjustments.FlipHorizontal && !adjustments.FlipVertical) context.imethod_12(image, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight()); else {
                         image = CreateShadedImage(image, shape);
                         context.imethod_12(image, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
                     }
@@ -921,7 +921,7 @@ namespace Diagram.Rendering {
             renderer.vmethod_3();
         }
         internal static void RenderItemKind030(RenderContext context, Shape shape) {
-            akg.RibbonShape renderer = new akg.RibbonShape(context, shape.GetLeft(), shape.GetTop(), shape);
+            global::RibbonShape renderer = new global::RibbonShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.vmethod_3();
         }
         internal static void RenderItemKind031(RenderContext context, Shape shape) {
@@ -1133,7 +1133,7 @@ namespace Diagram.Rendering {
             renderer.Draw();
         }
         internal static void RenderItemKind083(RenderContext context, Shape shape) {
-            abs.ArcTextShape renderer = new abs.ArcTextShape(context, shape.GetLeft(), shape.GetTop(), shape);
+            App.Shapes.Arcs.ArcTextShape renderer = new App.Shapes.Arcs.ArcTextShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.Draw();
         }
         internal static void RenderItemKind084(RenderContext context, Shape shape) {

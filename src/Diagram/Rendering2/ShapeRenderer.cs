@@ -617,7 +617,7 @@ namespace Diagram.Rendering2
                         if (num2 < 10)
                             num2 = 10;
                         Bitmap bitmap = new Bitmap(num2, num);
-                        Graphics graphics = Graphics.FromImage(bitmap);
+                        System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
                         // The width is rounded up so the right edge of the drawn text lands on the
                         // last bitmap column.
                         float width = (float)CeilToInt((double)sizeF.Width);
@@ -627,7 +627,7 @@ namespace Diagram.Rendering2
                             // The layout rectangle starts at num2 − width, so only the rightmost
                             // num2 pixels of the text fall inside the bitmap.
                             RectangleF layoutRectangle = new RectangleF((float)num2 - width, 0f, width, (float)num);
-                            graphics.DrawString(text, font, Brushes.Black, layoutRectangle, sf);
+                            graphics.DrawString(text, font, System.Drawing.Brushes.Black, layoutRectangle, sf);
                             // Columns are walked right to left. Width shrinks by one for each
                             // column with no pixel whose red channel is below 255, and the walk
                             // stops at the first inked column. Width 200, a bitmap 20 wide and
@@ -658,7 +658,7 @@ namespace Diagram.Rendering2
                             graphics.Clear(Color.White);
                             // Single-line text with its suffix, drawn from a point with its right
                             // end aligned the same way.
-                            graphics.DrawString(text, font, Brushes.Black, (float)num2 - width, 0f, sf);
+                            graphics.DrawString(text, font, System.Drawing.Brushes.Black, (float)num2 - width, 0f, sf);
                             // Only row lwq / 2 is tested, and it must be below num or GetPixel
                             // throws. Width drops by one for each blank column and also for the
                             // first inked one, with no take-back.

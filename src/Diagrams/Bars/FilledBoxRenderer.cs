@@ -10,6 +10,10 @@ namespace Diagrams.Bars
 	/// </summary>
 	internal class FilledBoxRenderer: ShapeRendering5.ShapeRenderer
 	{
+		internal FilledBoxRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		
 		internal override void  Draw()
 		{

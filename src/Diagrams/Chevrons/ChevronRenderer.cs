@@ -11,6 +11,10 @@ namespace Diagrams.Chevrons
 	/// </summary>
 	internal class ChevronRenderer: ShapeRendering5.ShapeRenderer
 	{
+		internal ChevronRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		
 		internal override void  Draw()
 		{

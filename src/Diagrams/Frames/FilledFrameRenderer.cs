@@ -11,6 +11,10 @@ namespace Diagrams.Frames
 	/// </summary>
 	internal class FilledFrameRenderer: ShapeRendering5.ShapeRenderer
 	{
+		internal FilledFrameRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		
 		internal override void  Draw()
 		{

@@ -11,6 +11,10 @@ namespace Diagrams.Shapes
 	/// </summary>
 	internal class OutlineRenderer: ShapeRendering5.ShapeRenderer
 	{
+		internal OutlineRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		
 		/// <summary>
 		/// Returns the shifted box, the pointer segments and the bar as one path; nothing is filled

@@ -17,6 +17,10 @@ namespace Drawing.LabelOutlines
 {
 	internal class LabelOutline : ShapeRendering5.ShapeRenderer
 	{
+		internal LabelOutline(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		internal override void Draw()
 		{
 			if (Config2.FeatureFlags.atbg(12300))

@@ -124,7 +124,7 @@ namespace Formatting.Conditional {
 					if (fallback != null) return fallback;
 
 					int i=0;
-					for (;i<branches.Length;i++) if (conditions[i].Evaluate(typeCode,value,formatHost.get_Palette().IsEnabled()))
+					for (;i<branches.Length;i++) if (conditions[i].Evaluate(typeCode,value,formatHost.Palette.IsEnabled()))
 						break;
 
 					if (i == branches.Length) return fallback;
@@ -133,7 +133,7 @@ namespace Formatting.Conditional {
 			int i2 = 0;
 
 			for (; i2<branches.Length; i2++)
-				if (conditions[i2].Evaluate(typeCode, value,formatHost.get_Palette().IsEnabled()))
+				if (conditions[i2].Evaluate(typeCode, value,formatHost.Palette.IsEnabled()))
 					break;
 
 			if (i2 == branches.Length) return fallback;

@@ -29,7 +29,7 @@ namespace Formatting.Scientific {
 		private string shortPattern;
 
 		internal ScientificFormat(ColorMarkup.ColorTagParser host,string text):base(host,text) {
-			ReadOptions(formatHost.get_Palette());
+			ReadOptions(formatHost.Palette);
 		}
 
 		protected override void ParseFormat(char[] chars,int start,int end) {

@@ -17,6 +17,7 @@ namespace Game.Networking {
 	using atl;
 	using awt;
 	using bty;
+	using bsc = Values2;
 	using Cells;
 	using che;
 	using Conversion;

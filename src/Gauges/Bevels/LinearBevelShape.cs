@@ -13,6 +13,10 @@ namespace Gauges.Bevels
     /// </summary>
     class LinearBevelShape : ShapeRendering5.ShapeRenderer
     {
+        internal LinearBevelShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         internal override void Draw()
         {
             // Returns without drawing anything, label included, when feature flag 12540 is set.

@@ -12,6 +12,10 @@ namespace Gauges.Pointers
     /// </summary>
     class TwoEdgeShape : ShapeRendering5.ShapeRenderer
     {
+        internal TwoEdgeShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
         {
             // Returns null when flag 12552 is set, so callers must accept a null path.

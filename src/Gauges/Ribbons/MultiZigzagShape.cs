@@ -13,6 +13,10 @@ namespace Gauges.Ribbons
     /// </summary>
     class MultiZigzagShape : ShapeRendering5.ShapeRenderer
     {
+        internal MultiZigzagShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
         {
             // Returns null when flag 12576 is set, so callers must accept a null path.

@@ -12,6 +12,10 @@ namespace Gauges.Zigzags
     /// </summary>
     class ZigzagShape : ShapeRendering5.ShapeRenderer
     {
+        internal ZigzagShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         internal override System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
         {
             // Returns null when flag 12564 is set.

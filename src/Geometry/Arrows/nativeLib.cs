@@ -12,6 +12,9 @@ namespace Geometry.Arrows
 {
     class ThreeWayArrowShape : bjf.ShapeBase
     {
+        internal ThreeWayArrowShape(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+        {
+        }
     }
 }
 namespace Geometry.Callouts

@@ -319,7 +319,7 @@ namespace Report.Export
 			}
 			if (p_tabs.GetPageKind() != 0)
 			{
-				p_xmlw.WriteAttributeString("TableType", EnumTextMapper.FormatPageKind(p_tabs.GetPageKind()));
+				p_xmlw.WriteAttributeString("TableType", EnumTextMapper.OrientationToName(p_tabs.GetPageKind()));
 			}
 			if (p_tabs.GetSelection() != null)
 			{
@@ -364,11 +364,11 @@ namespace Report.Export
 			}
 			if (p_tabs.GetFooterBrush() != Brush2.None)
 			{
-				p_xmlw.WriteAttributeString("Border", EnumTextMapper.FormatBrush(p_tabs.GetFooterBrush()));
+				p_xmlw.WriteAttributeString("Border", EnumTextMapper.AlignmentToName(p_tabs.GetFooterBrush()));
 			}
 			if (p_tabs.GetHeaderBrush() != Brush2.None)
 			{
-				p_xmlw.WriteAttributeString("HeaderBorder", EnumTextMapper.FormatBrush(p_tabs.GetHeaderBrush()));
+				p_xmlw.WriteAttributeString("HeaderBorder", EnumTextMapper.AlignmentToName(p_tabs.GetHeaderBrush()));
 			}
 			if (p_tabs.GetIsVisibleGrid())
 			{

@@ -84,6 +84,182 @@ namespace Reporting.Export
 		internal Hashtable missingLabels;
 
 		/// <summary>
+		/// Collects the parts and relationships of one sheet. number counts every exported sheet
+		/// and numbers the drawing part; kindNumber counts the sheets of this sheet's kind.
+		/// Existing relationship ids are reserved first, so generated ids never take them.
+		/// </summary>
+		internal ReportExporter(SiteBuilder site, Sheet sheet, int number, int kindNumber)
+		{
+			this.site = site;
+			this.sheet = sheet;
+			this.workbook = site.project;
+			this.PageNumber = number;
+			this.sheetNumber = kindNumber;
+			this.relations = new ArrayList();
+			this.reservedIds = new ArrayList();
+			this.RelationTargets = new Hashtable();
+			this.Hyperlinks = new ArrayList();
+			this.PartContents = new Hashtable();
+			this.AttachmentParts = new ArrayList();
+			this.missingLabels = new Hashtable();
+			this.imageCollector = new ImageCollector();
+			this.RegisterConnections();
+			this.RegisterLinkTargets();
+			this.CreateChartStore();
+			this.CreateExportWriter();
+			this.CollectPageBreakLinks();
+			this.AddDrawingPart();
+			this.CollectImages();
+			this.CollectMediaItems();
+			this.AddAttachments();
+			this.AddImagePart();
+			this.AddBinaryParts();
+			this.AddDesignerParts();
+			this.CollectImageLinks();
+			this.ResolveMissingLabels();
+		}
+
+		internal Sheet akes
+		{
+			get { return this.sheet; }
+		}
+
+		internal Sheet Sheet
+		{
+			get { return this.sheet; }
+		}
+
+		internal Sheet ActiveSheet
+		{
+			get { return this.sheet; }
+		}
+
+		internal Sheet Content
+		{
+			get { return this.sheet; }
+		}
+
+		internal Workbook2 aket
+		{
+			get { return this.workbook; }
+		}
+
+		internal Workbook2 Workbook
+		{
+			get { return this.workbook; }
+		}
+
+		internal SiteBuilder akew
+		{
+			get { return this.site; }
+		}
+
+		internal ExportWriter akff
+		{
+			get { return this.exportWriter; }
+		}
+
+		internal ExportWriter Writer
+		{
+			get { return this.exportWriter; }
+		}
+
+		internal ExportWriter HeaderStore
+		{
+			get { return this.exportWriter; }
+		}
+
+		internal ImageCollector akfe
+		{
+			get { return this.imageCollector; }
+		}
+
+		internal ImageCollector TitleStore
+		{
+			get { return this.imageCollector; }
+		}
+
+		internal ImageCollector CollectedImages
+		{
+			get { return this.ChartStore; }
+		}
+
+		/// <summary>
+		/// Number of the sheet among the sheets of its kind.
+		/// </summary>
+		internal int akev
+		{
+			get { return this.sheetNumber; }
+		}
+
+		internal int Index
+		{
+			get { return this.sheetNumber; }
+		}
+
+		/// <summary>
+		/// The sheet's relationships.
+		/// </summary>
+		internal ArrayList akez
+		{
+			get { return this.relations; }
+		}
+
+		internal ArrayList Links
+		{
+			get { return this.relations; }
+		}
+
+		internal ArrayList akex
+		{
+			get { return this.linkEntries; }
+		}
+
+		internal ArrayList RecordEntries
+		{
+			get { return this.linkEntries; }
+		}
+
+		internal Hashtable akfo
+		{
+			get { return this.missingLabels; }
+		}
+
+		internal Hashtable Actions
+		{
+			get { return this.missingLabels; }
+		}
+
+		/// <summary>
+		/// File name of the sheet's drawing part; null when the sheet has none.
+		/// </summary>
+		internal string akey
+		{
+			get { return this.drawingPath; }
+		}
+
+		internal string PageName
+		{
+			get { return this.drawingPath; }
+		}
+
+		/// <summary>
+		/// Relationship id of the sheet's binary data part.
+		/// </summary>
+		internal string akfl
+		{
+			get { return this.dataPartId; }
+		}
+
+		/// <summary>
+		/// Relationship ids of the table parts, by table key.
+		/// </summary>
+		internal Hashtable TextEntries
+		{
+			get { return this.RelationTargets; }
+		}
+
+		/// <summary>
 		/// Only conditions whose vzm is null or empty get a new part. The condition object maps to
 		/// the new relation id in missingLabels, and conditions that already have a value are left
 		/// alone.

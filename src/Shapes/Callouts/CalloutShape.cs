@@ -53,7 +53,7 @@ namespace Shapes.Callouts
 				_adjustValues = new int[] {2700};
 			}
 			// Unlike the crescent, no connection directions are passed here.
-			Presets.ShapeDefinition odPath = new Presets.ShapeDefinition(_vertices, _segmentInfo, _pathCommands, _adjustValues, _textRectangles, 21600, 21600, int.MinValue, int.MinValue, _connectionSites);
+			global::Presets.ShapeDefinition odPath = new global::Presets.ShapeDefinition(_vertices, _segmentInfo, _pathCommands, _adjustValues, _textRectangles, 21600, 21600, int.MinValue, int.MinValue, _connectionSites);
 
             if (ShapeData.GetLineStyle().method_5())
                 ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);

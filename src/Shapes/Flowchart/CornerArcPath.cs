@@ -9,6 +9,10 @@ namespace Shapes.Flowchart
 	/// </summary>
 	internal class CornerArcPath : bjf.ShapeBase
 	{
+		internal CornerArcPath(Graphics2.RenderContext context, float x, float y, Diagram.Shape shape) : base(context, x, y, shape)
+		{
+		}
+
 		internal override GraphicsPath BuildPath(RectangleF rect)
 		{
 			float x = 0f;

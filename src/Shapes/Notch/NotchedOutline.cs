@@ -9,6 +9,10 @@ namespace Shapes.Notch
     /// </summary>
     internal class NotchedOutline : ShapeRendering5.ShapeRenderer
     {
+        internal NotchedOutline(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+        {
+        }
+
         /// <summary>
         /// 初始化矩形路径信息
         /// </summary>

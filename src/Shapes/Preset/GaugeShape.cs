@@ -59,7 +59,7 @@ namespace Shapes.Preset
             }
             // The two 21600 arguments give the coordinate space that the vertex, connection and
             // text tables are written in.
-            Presets.ShapeDefinition definition = new Presets.ShapeDefinition(m_vertexes, m_segments, m_formulas, m_topCut, m_textRect, 21600, 21600, int.MinValue, int.MinValue, m_connectionSites);
+            global::Presets.ShapeDefinition definition = new global::Presets.ShapeDefinition(m_vertexes, m_segments, m_formulas, m_topCut, m_textRect, 21600, 21600, int.MinValue, int.MinValue, m_connectionSites);
             if (ShapeData.GetLineStyle().IsGradient())
             {
                 // The line style colour is set to white before it is read for the renderer below.

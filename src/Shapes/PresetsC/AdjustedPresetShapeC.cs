@@ -176,7 +176,7 @@ namespace Shapes.PresetsC
             {
                 this.ShapeData.GetLineStyle().SetColor(Color.White);
             }
-            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.Callout3, left, top, width, height, this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetOutlineStyle().GetPattern(), this.ShapeData.GetLineStyle().GetColor(), definition);
+            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.Callout3, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetLineStyle().GetColor(), definition);
             // The angle is passed before Draw, and CompleteDraw runs only after Draw returns.
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

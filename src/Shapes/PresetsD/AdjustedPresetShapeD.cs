@@ -141,7 +141,7 @@ namespace Shapes.PresetsD
             {
                 this.ShapeData.GetLineStyle().SetColor(Color.White);
             }
-            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.AccentCallout90, left, top, width, height, this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetOutlineStyle().GetPattern(), this.ShapeData.GetLineStyle().GetColor(), definition);
+            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.AccentCallout90, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetLineStyle().GetColor(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             this.CompleteDraw();

@@ -148,7 +148,7 @@ namespace Shapes.PresetsE
             {
                 this.ShapeData.GetLineStyle().SetColor(Color.White);
             }
-            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.AccentCallout1, left, top, width, height, this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetOutlineStyle().GetPattern(), this.ShapeData.GetLineStyle().GetColor(), definition);
+            ShapeRenderer renderer = new ShapeRenderer(ShapeKind.AccentCallout1, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWeight(), this.ShapeData.GetLineStyle().GetColor(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             this.CompleteDraw();

@@ -41,7 +41,7 @@ namespace Shapes.Stars
 			}
 			// The geometry arrays are static and shared by every instance; only the adjust values
 			// differ per shape.
-			Presets.ShapeDefinition odPath = new Presets.ShapeDefinition(_vertices, _segmentInfo, _pathCommands, _adjustValues, _textRectangles, 21600, 21600, int.MinValue, int.MinValue, _connectionSites, _connectionDirections);
+			global::Presets.ShapeDefinition odPath = new global::Presets.ShapeDefinition(_vertices, _segmentInfo, _pathCommands, _adjustValues, _textRectangles, 21600, 21600, int.MinValue, int.MinValue, _connectionSites, _connectionDirections);
 
             // When the line style's check passes, its colour is set to white before the renderer
             // reads it.

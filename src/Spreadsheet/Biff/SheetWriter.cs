@@ -41,6 +41,19 @@ namespace Spreadsheet.Biff
         internal readonly int blockSize;
 
         /// <summary>
+        /// Writes sheet sheetIndex of the workbook being saved. Cells streamed from outside the
+        /// workbook (options.tpy set) are written as external data.
+        /// </summary>
+        internal SheetWriter(PackageOptions options, int sheetIndex)
+        {
+            _xfMapping = options;
+            _sheet = options.tpx.qug.kgg().ldh(sheetIndex);
+            _isExternMem = options.tpy != null;
+            blockSize = 32;
+            pendingFormatIds = new IntStack();
+        }
+
+        /// <summary>
         /// When external memory is in use, the sheet's records are already serialized and are
         /// copied as they are. A temp file is deleted after its copy, and with neither source set
         /// nothing is written.

@@ -6,6 +6,7 @@ using aud = FieldKinds;
 
 namespace Spreadsheet.Borders
 {
+    using Cells = global::Cells;
     internal partial class BorderPainter
     {
         /// <summary>

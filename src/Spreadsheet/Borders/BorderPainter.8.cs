@@ -1,5 +1,6 @@
 namespace Spreadsheet.Borders
 {
+	using Cells = global::Cells;
 	internal partial class BorderPainter
 	{
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections; // ArrayList and HashTable
 
 namespace Spreadsheet.Borders
 {
+	using Cells = global::Cells;
 	internal partial class BorderPainter
 	{
 		private Designer.ProjectDocument document;
@@ -49,6 +50,34 @@ namespace Spreadsheet.Borders
 		private System.Collections.ArrayList rowGroups;
 		private int[][] rowIndexes;
 		private int[][] columnIndexes;
+
+		// The other pieces of this class name the fields above by their first names.
+		private Designer.ProjectDocument aitf { get { return document; } set { document = value; } }
+		private Spreadsheet5.Worksheet2 aitg { get { return worksheet; } set { worksheet = value; } }
+		private PivotNodes.PivotNode aith { get { return primaryNode; } set { primaryNode = value; } }
+		private PivotNodes.PivotNode aiti { get { return secondaryNode; } set { secondaryNode = value; } }
+		private int[][] aitk { get { return dataIndexes; } set { dataIndexes = value; } }
+		private bool[] aitl { get { return rowFlags; } set { rowFlags = value; } }
+		private Axes2.AxisKind aitm { get { return currentAxis; } set { currentAxis = value; } }
+		private int aitn { get { return currentImageIndex; } set { currentImageIndex = value; } }
+		private bool aito { get { return hasFilter; } set { hasFilter = value; } }
+		private bool[] aitp { get { return columnFlags; } set { columnFlags = value; } }
+		private bool aitr { get { return columnsFiltered; } set { columnsFiltered = value; } }
+		private bool aits { get { return rowsFiltered; } set { rowsFiltered = value; } }
+		private bool aitt { get { return flatLayout; } set { flatLayout = value; } }
+		private bool aitu { get { return isEmpty; } set { isEmpty = value; } }
+		private bool aitv { get { return showHeaders; } set { showHeaders = value; } }
+		private int aitw { get { return columnSpan; } set { columnSpan = value; } }
+		private int aitx { get { return columnOffset; } set { columnOffset = value; } }
+		private int aity { get { return rowOffset; } set { rowOffset = value; } }
+		private bool aiud { get { return refreshPending; } set { refreshPending = value; } }
+		private int aiue { get { return refreshCount; } set { refreshCount = value; } }
+		private bool aiug { get { return boundaryFlag; } set { boundaryFlag = value; } }
+		private System.Collections.ArrayList aiul { get { return topWires; } set { topWires = value; } }
+		private System.Collections.ArrayList aiun { get { return bottomWires; } set { bottomWires = value; } }
+		private System.Collections.ArrayList aiur { get { return rowGroups; } set { rowGroups = value; } }
+		private int[][] aius { get { return rowIndexes; } set { rowIndexes = value; } }
+		private int[][] aiut { get { return columnIndexes; } set { columnIndexes = value; } }
 	
 		#region cf.doc 1.1.1 Ouverture d'une feuille de calcul
 		private void ClassifyWires()

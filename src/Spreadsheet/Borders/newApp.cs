@@ -1,3 +1,4 @@
+using Metadata9 = zj;
 namespace Spreadsheet.Borders {
     internal partial class BorderPainter {
         static BorderPainter()

@@ -223,7 +223,7 @@ namespace Spreadsheet.Packaging {
 				}
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
-				writer.Formatting = Formatting.Indented;
+				writer.Formatting = System.Xml.Formatting.Indented;
 				writer.Flush();
 			}
 		}

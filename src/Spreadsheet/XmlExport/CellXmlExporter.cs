@@ -1087,11 +1087,11 @@ namespace Spreadsheet.XmlExport
 				return;
 			}
 			writer.WriteStartElement(Config2.FeatureFlags.GetString(553238));
-			po.ErrorKind presetKind = Converters2.EnumTextMapper.ToPresetKind(shape.GetShapeType());
+			po.ErrorKind presetKind = Converters2.EnumTextMapper.ConvertCode(shape.GetShapeType());
 			// Types with no preset mapping are written with a fixed fallback name.
 			if (presetKind != po.ErrorKind.Unknown)
 			{
-				writer.WriteAttributeString(Config2.FeatureFlags.GetString(553262), Converters2.EnumTextMapper.FormatPresetKind(presetKind));
+				writer.WriteAttributeString(Config2.FeatureFlags.GetString(553262), Converters2.EnumTextMapper.GetLabel(presetKind));
 			}
 			else
 			{

@@ -1,9 +1,9 @@
 namespace Tags.Styles
 {
 	using Config2;
-	using bap;
+	using Errors2;
 	using cka;
-	using hn;
+	using Codes3;
 	using k;
 	using Rendering6;
 	using System;

@@ -7,7 +7,7 @@ namespace Workbook.CellText
     using Cells4;
     using Config2;
     using Evaluation2;
-    using Nodes2;
+    using Formatting3;
     using Parsing3;
     using Results;
     using Spreadsheet.Csv;

@@ -9,6 +9,10 @@ namespace App.Charts.Bars {
 /// given in 1/100000 of the shape size.
 /// </summary>
 internal class BarRenderer : ShapeRendering5.ShapeRenderer {
+    internal BarRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+    {
+    }
+
     internal override  void Draw() {
         // Drawing, including text, happens only when flag 12516 is set.
         if(Config2.FeatureFlags.atbg(12516)){GraphicsPath path=new GraphicsPath();

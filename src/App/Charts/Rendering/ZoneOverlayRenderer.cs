@@ -16,6 +16,10 @@ namespace App.Charts.Rendering {
 /// segments, all evaluated by ShapeBuilder against the layout rectangle built below.
 /// </summary>
 internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
+    internal ZoneOverlayRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+    {
+    }
+
     internal override  void Draw() {
         // When flag 12504 is set, nothing is drawn, including text, and smoothing is left as it
         // was.

@@ -9,6 +9,10 @@ namespace App.Charts.Wedges {
 /// point 2.
 /// </summary>
 internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
+    internal WedgeRenderer(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+    {
+    }
+
     internal override  void Draw() {
         if(Config2.FeatureFlags.atbg(12528))return;GraphicsPath path=new GraphicsPath();
         float left=Format.jur();float top=Format.jut();float width=Format.jun();float height=Format.jup();

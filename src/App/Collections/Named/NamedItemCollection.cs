@@ -1,5 +1,6 @@
 namespace App.Collections.Named
 {
+    using Documents = global::Documents;
     /// <summary>
     /// Ordered list of CustomProperty. Name lookups ignore case via ToLower and return the first
     /// match, since duplicate names are allowed.

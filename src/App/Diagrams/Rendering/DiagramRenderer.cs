@@ -804,7 +804,7 @@ namespace App.Diagrams.Rendering
                         bitmapWidth = 10;
                     }
                     Bitmap bitmap = new Bitmap(bitmapWidth, height);
-                    Graphics graphics = Graphics.FromImage(bitmap);
+                    System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
                     // The width starts as the measured width rounded up and loses one for each
                     // blank column found at the right.
                     float width = CeilToInt(size.Width);
@@ -817,7 +817,7 @@ namespace App.Diagrams.Rendering
                         // meets the bitmap's right edge and only the tail of the text falls
                         // inside.
                         RectangleF layoutRectangle = new RectangleF(bitmapWidth - width, 0f, width, height);
-                        graphics.DrawString(s, f, Brushes.Black, layoutRectangle, format);
+                        graphics.DrawString(s, f, System.Drawing.Brushes.Black, layoutRectangle, format);
                         // Columns are scanned from the right. Each column lowers the width by one.
                         // The first column with ink in any row stops the scan and gives its one
                         // back. A width of 120 with three blank columns at the right gives 117.
@@ -843,7 +843,7 @@ namespace App.Diagrams.Rendering
                         // In the appended case the text is drawn at a point, and only the row at
                         // half a line height is sampled. The decrement runs before the test, so
                         // the first inked column is also taken off.
-                        graphics.DrawString(s, f, Brushes.Black, bitmapWidth - width, 0f, format);
+                        graphics.DrawString(s, f, System.Drawing.Brushes.Black, bitmapWidth - width, 0f, format);
                         for (int x = bitmapWidth - 1; x >= 0; x--)
                         {
                             width--;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Metadata9 = zj;
 using Anchoring;
 using App.Control;
 using App.Dates;

@@ -29,7 +29,7 @@ namespace App.Packets.Fields {
 			for (; index < actions.Count; index++) {
 				switch (actions.trw(index).aojo) {
 					case uh.ActionKind.GradientFill:
-						size += 52 + 22 * ((Charting4.Series2) actions.trw(index).aojp).GetPoints().Count;
+						size += 52 + 22 * ((global::Charting4.Series2) actions.trw(index).aojp).GetPoints().Count;
 						break;
 					case uh.ActionKind.FillForeground:
 					case uh.ActionKind.FillBackground:
@@ -68,7 +68,7 @@ namespace App.Packets.Fields {
 				buffer[offset] = (byte) entry.aojo;
 				switch (actions.trw(index).aojo) {
 					case uh.ActionKind.GradientFill:
-						offset = WriteGradient(buffer, offset, (Charting4.Series2) entry.aojp);
+						offset = WriteGradient(buffer, offset, (global::Charting4.Series2) entry.aojp);
 						break;
 					case uh.ActionKind.FillForeground:
 					case uh.ActionKind.FillBackground:
@@ -128,7 +128,7 @@ namespace App.Packets.Fields {
 		/// Gradient layout is a 4-byte header, 12 bytes of type or angle, four 8-byte doubles, a
 		/// 4-byte count, then 22 bytes per point. That totals 52 + 22n, matching MeasureFields.
 		/// </summary>
-		static int WriteGradient(byte[] buffer, int offset, Charting4.Series2 series) {
+		static int WriteGradient(byte[] buffer, int offset, global::Charting4.Series2 series) {
 			if (!Config2.FeatureFlags.atbg(5704)) {
 				buffer[offset] = 6;
 				Array.Copy(BitConverter.GetBytes((ushort) (52 + 22 * series.GetPoints().Count)), 0, buffer, offset + 2, 2);

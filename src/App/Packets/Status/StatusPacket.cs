@@ -85,12 +85,12 @@ namespace App.Packets.Status {
 					// primary code goes into bits 0–6.
 					Payload[18] &= 128;
 					Payload[18] |= (byte)fillCode;
-					Charting4.Series2 gradient = new Charting4.Series2(null, null);
+					global::Charting4.Series2 gradient = new global::Charting4.Series2(null, null);
 					gradient.SetFillDetails(aao.FillMode2.Gradient, style.BackgroundValue, 0d, style.ForegroundValue, style.GetThemeColorKind(), style.GetThemeTint());
 					actions.AddAction(uh.ActionKind.GradientFill, gradient);
 					skipPattern = true;
 				} else {
-					if (!Drawing.ColorHelper.IsEmpty(style.ForegroundColor()) && style.FillPattern() != bty.BorderStyle2.None) {
+					if (!global::Drawing.ColorHelper.IsEmpty(style.ForegroundColor()) && style.FillPattern() != bty.BorderStyle2.None) {
 						int colorCode = GetSecondaryCode(style, out found);
 						if (!found) actions.AddAction(uh.ActionKind.FillBackground, style.ForegroundValue);
 						if (colorCode != -1) {

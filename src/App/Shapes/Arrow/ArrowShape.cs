@@ -125,7 +125,7 @@ namespace App.Shapes.Arrow
                 ShapeData.GetLineStyle().SetColor(Color.White);
             // The renderer is built after the white default is applied, because the colours are
             // read here.
-            Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(ShapeKind.BentArrow, 
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(ShapeKind.BentArrow, 
                                             left, 
                                             top, 
                                             width, 

@@ -7,6 +7,10 @@ namespace App.Shapes.BlockArc
 {
 	internal class BlockArcShape : ShapeRenderer
 	{
+		internal BlockArcShape(Graphics2.RenderContext context, float x, float y, Diagramming.DiagramShape shape) : base(context, x, y, shape)
+		{
+		}
+
 		/// <summary>
 		/// Builds a closed band between an outer arc on the bounds and an inner arc inset by
 		/// thickness on every side.

@@ -205,7 +205,7 @@ namespace App.Shapes.Legacy
                 this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
             // The renderer draws CurvedUpArrow from the tables above, so the kind and the tables
             // must stay in step.
-            Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

@@ -118,11 +118,11 @@ namespace App.Shapes.Rendering
           new Links3.LinkEntry(-27273042329639L, -27273042329642L, 0L)
         };
         // The size 3 must match the initializer count here as well.
-        Styles.StyleRule[] styleRules = new Styles.StyleRule[3]
+        global::Styles.StyleRule[] styleRules = new global::Styles.StyleRule[3]
         {
-          new Styles.StyleRule(false, 27273042316901L, 0L, -27273042329613L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329635L, -27273042329642L),
-          new Styles.StyleRule(false, 27273042316902L, 0L, -27273042329612L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329638L, -27273042329609L),
-          new Styles.StyleRule(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316903L, 0L, -27273042329625L, -27273042329610L, -27273042329642L)
+          new global::Styles.StyleRule(false, 27273042316901L, 0L, -27273042329613L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329635L, -27273042329642L),
+          new global::Styles.StyleRule(false, 27273042316902L, 0L, -27273042329612L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329638L, -27273042329609L),
+          new global::Styles.StyleRule(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316903L, 0L, -27273042329625L, -27273042329610L, -27273042329642L)
         };
         PathSegments.PathSegment[] pathList = new PathSegments.PathSegment[3];
         PathPoints.PointKind[] pointKinds1 = new PathPoints.PointKind[7];

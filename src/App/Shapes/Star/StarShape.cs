@@ -178,7 +178,7 @@ namespace App.Shapes.Star
                 this.ShapeData.GetLineStyle().SetColor(Color.White);
             }
             // создание обекта
-            Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(
                 ShapeKind.CurvedLeftArrow, 
                 left,
                 top, 

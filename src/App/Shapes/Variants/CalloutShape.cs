@@ -204,7 +204,7 @@ namespace App.Shapes.Variants
                 this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
             // CurvedLeftArrow is the kind handed to the renderer together with the tables above.
             // Changing one without the other mismatches them.
-            Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedLeftArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedLeftArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

@@ -1,3 +1,5 @@
+using hn = Codes3;
+using bap = Errors2;
 using System;
 using System.Xml;
 using System.Drawing;
@@ -34,7 +36,7 @@ namespace App.Spreadsheet.Xml
     internal class SheetReader
     {
         // Fields
-        private acq.HeaderRegistry registry;
+        private App.Protocol.HeaderRegistry registry;
         private string namespaceUri;
         private afe.Workbook2 workbook;
         private ArrayList styles;
@@ -45,7 +47,7 @@ namespace App.Spreadsheet.Xml
         private ArrayList namedStyles;
 
         // Methods
-        internal SheetReader(acq.HeaderRegistry registry)
+        internal SheetReader(App.Protocol.HeaderRegistry registry)
         {
             fs.Bootstrap.SLV0fFIsptsZtjvFft17();
             this.registry = registry;
@@ -1799,7 +1801,7 @@ namespace App.Spreadsheet.Xml
         /// Reads one font element. nameElement is the local name of the child that carries the font
         /// name, and callers pass different names.
         /// </summary>
-        internal static clb.CellStyle ReadStyle(XmlTextReader reader, acq.HeaderRegistry registry, string nameElement)
+        internal static clb.CellStyle ReadStyle(XmlTextReader reader, App.Protocol.HeaderRegistry registry, string nameElement)
         {
             clb.CellStyle style = null;
 
@@ -1987,7 +1989,7 @@ namespace App.Spreadsheet.Xml
             return style;
         }
 
-        internal static ColorChoice ReadColor(XmlTextReader reader, acq.HeaderRegistry registry)
+        internal static ColorChoice ReadColor(XmlTextReader reader, App.Protocol.HeaderRegistry registry)
         {
             ColorChoice color = null;
 

@@ -9,7 +9,7 @@ namespace App.Xml.DocumentReader
 	{
 		private App.Protocol.HeaderRegistry headerRegistry;
 
-		private Workbooks.Book book;
+		private apc.Book book;
 
 		/// <summary>
 		/// The root's namespace, atomized in the reader's name table by ValidateRoot.
@@ -27,7 +27,7 @@ namespace App.Xml.DocumentReader
 
 		private Axes2.AxisKind axisKind;
 
-		internal DocumentXmlReader(App.Protocol.HeaderRegistry registry, Workbooks.Book workbook, string source)
+		internal DocumentXmlReader(App.Protocol.HeaderRegistry registry, apc.Book workbook, string source)
 		{
 			headerRegistry = registry;
 			book = workbook;
@@ -928,7 +928,7 @@ namespace App.Xml.DocumentReader
 				// fields.
 				if (document.Item() != null)
 				{
-					Cells.Cell cell = new Cells.Cell(document.CurrentItem.ChildItems);
+					global::Cells.Cell cell = new global::Cells.Cell(document.CurrentItem.ChildItems);
 					document.CurrentItem.ChildItems.Add(cell);
 					cell.Index(document.Headers().Count() - 1);
 					cell.rowItem = header;
@@ -2056,7 +2056,7 @@ namespace App.Xml.DocumentReader
 			{
 				// The cell is appended before its attributes are read; the final Skip consumes any
 				// children.
-				Cells.Cell cell = new Cells.Cell(item.Children());
+				global::Cells.Cell cell = new global::Cells.Cell(item.Children());
 				item.Children().Add(cell);
 				if (reader.HasAttributes)
 				{
@@ -2172,7 +2172,7 @@ namespace App.Xml.DocumentReader
 		{
 			if (Config2.FeatureFlags.IsEnabled(24668))
 			{
-				Spreadsheet4.CellModel model = new Spreadsheet4.CellModel(book.Workspace);
+				global::Spreadsheet4.CellModel model = new global::Spreadsheet4.CellModel(book.Workspace);
 				document.Tag.Add(model);
 				if (reader.HasAttributes)
 				{
@@ -2243,7 +2243,7 @@ namespace App.Xml.DocumentReader
 								// The ordinal attribute and the items must therefore already be
 								// read.
 								global::Sessions.TreeItem item = document.Items().ItemAt(model.ordinal);
-								item.CustomSpacing = ((Spreadsheet.Sorting2.SortKey)filter.GetPayload()).GetThreshold();
+								item.CustomSpacing = ((global::Spreadsheet.Sorting2.SortKey)filter.GetPayload()).GetThreshold();
 							}
 						}
 					}
@@ -2262,7 +2262,7 @@ namespace App.Xml.DocumentReader
 				return;
 			}
 			// The printer binding is fetched once and shared by every session in the list.
-			Bindings.Binding3 printer = document.GetPrinter();
+			abh.Binding3 printer = document.GetPrinter();
 			reader.Read();
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
@@ -2278,7 +2278,7 @@ namespace App.Xml.DocumentReader
 		}
 
 		[Markup2.Flag(true)]
-		private void ReadSession(System.Xml.XmlTextReader reader, Bindings.Binding3 printer)
+		private void ReadSession(System.Xml.XmlTextReader reader, abh.Binding3 printer)
 		{
 			if (Config2.FeatureFlags.IsEnabled(24672)) return;
 			// AddSession returns the new session's index, which is used to fetch it.

@@ -305,7 +305,7 @@ namespace Spreadsheet.Xml.Import
 			for (int i = 0; i < num; i++)
 			{
 				aqy.CellSpan gks = this.context.aqwi(this.column + i + 1);
-				num3 = gks.aqvv;
+				num3 = gks.aqvt;
 				if (!flag || this.outlineLevel != 0 || Math.Abs(num2 - this.context.aqwe) > 0.0001 || num3 != 15)
 				{
 					buu.CellFormatBuilder dlx = this.worksheet.GetCellStore().quy(this.column + i + 1);

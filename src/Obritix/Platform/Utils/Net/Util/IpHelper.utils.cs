@@ -11,7 +11,7 @@ namespace Obritix.Platform.Utils.Net.Util
             {
                 string url = "http://ip.qq.com/cgi-bin/myip";
                 HttpHelper httpHelper = new HttpHelper();
-                httpHelper.Charset = Encoding.GetEncoding("gb2312");
+                httpHelper.Charset = System.Text.Encoding.GetEncoding("gb2312");
 
                 string result = httpHelper.Get(new HttpHeader() {Url = url });
                 string tempStart = "您当前的IP为：<span class=\"red\">";

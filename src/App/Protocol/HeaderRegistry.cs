@@ -1,0 +1,101 @@
+using System.Collections;
+
+namespace App.Protocol {
+	/// <summary>
+	/// What a package import keeps about the workbook part: its relationships (headers), the
+	/// sheet entries (apc.Book) by position, the aliases and shared tables the parts refer to,
+	/// and the items still to be resolved once all parts are read.
+	/// </summary>
+	public class HeaderRegistry {
+		private Metadata7.Workbook2 host;
+		private string label;
+		private Hashtable headers = new Hashtable();
+		private SortedList entries = new SortedList();
+		private Hashtable aliases = new Hashtable();
+		private ArrayList extendedHeaders = new ArrayList();
+		private ArrayList items = new ArrayList();
+		private ArrayList pending = new ArrayList();
+		private Hashtable imageIndexes = new Hashtable();
+
+		internal HeaderRegistry(Metadata7.Workbook2 host) {
+			this.host = host;
+		}
+
+		/// <summary>
+		/// The workbook being read.
+		/// </summary>
+		internal Metadata7.Workbook2 Host => host;
+
+		/// <summary>
+		/// Name of the workbook part, when the package names one; null for the default.
+		/// </summary>
+		internal string Label {
+			get { return label; }
+			set { label = value; }
+		}
+
+		/// <summary>
+		/// The workbook part's relationships by id (App.Data.ConnectionSettings).
+		/// </summary>
+		internal Hashtable FetchHeaders() => headers;
+
+		internal Hashtable GetHeaders() => headers;
+
+		internal void AssignHeaders(Hashtable value) {
+			headers = value ?? new Hashtable();
+		}
+
+		/// <summary>
+		/// Relationships of the extra parts (App.Data.ConnectionSettings), added to the
+		/// workbook's own by id.
+		/// </summary>
+		internal void AddExtendedHeaders(ArrayList settings) {
+			if (settings == null)
+				return;
+			foreach (App.Data.ConnectionSettings entry in settings) {
+				extendedHeaders.Add(entry);
+				if (entry.Account != null && !headers.ContainsKey(entry.Account))
+					headers[entry.Account] = entry;
+			}
+		}
+
+		/// <summary>
+		/// The sheet entries (apc.Book) keyed by sheet position.
+		/// </summary>
+		internal SortedList ListEntries() => entries;
+
+		internal SortedList GetEntries() => entries;
+
+		internal Hashtable GetAliases() => aliases;
+
+		internal void SetAliases(Hashtable value) {
+			aliases = value ?? new Hashtable();
+		}
+
+		/// <summary>
+		/// Source tokens read from the parts, resolved after all sheets are loaded.
+		/// </summary>
+		internal ArrayList Items => items;
+
+		/// <summary>
+		/// Table references waiting for their tables.
+		/// </summary>
+		internal ArrayList Pending => pending;
+
+		/// <summary>
+		/// Cell formats of the style part by index, replaced on every read.
+		/// </summary>
+		internal Hashtable Tables { get; set; }
+
+		/// <summary>
+		/// Formats already built from Tables, by index.
+		/// </summary>
+		internal Hashtable Cache { get; set; }
+
+		/// <summary>
+		/// Positions of the images already stored, by part path, so that shared images are
+		/// stored once.
+		/// </summary>
+		internal Hashtable ImageIndexes => imageIndexes;
+	}
+}

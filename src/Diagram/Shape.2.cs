@@ -1,0 +1,22 @@
+namespace Diagram
+{
+    internal partial class Shape
+    {
+        /// <summary>
+        /// A new shape of the given kind in the given drawing, with an empty fill and outline,
+        /// no children, connections or layers, and no adjust options.
+        /// </summary>
+        public Shape(aro.Document2 document, cmo.ShapeKind type)
+        {
+            this.document = document;
+            this.kind = type;
+            this.lineStyle = new Rendering4.FillStyle(this);
+            this.outlineStyle = new bhf.LineStyle();
+            this.geometry = new axe.Geometry6();
+            this.subShapes = new System.Collections.ArrayList();
+            this.connections = new System.Collections.ArrayList();
+            this.layers = new System.Collections.ArrayList();
+            this.selection = new uv.Selection3();
+        }
+    }
+}

@@ -1,0 +1,251 @@
+using System.Collections;
+
+namespace Owners {
+	/// <summary>
+	/// A table (list object) on a sheet: its cell area, its columns, its names and the options
+	/// the table records carry. It belongs to the sheet's table list.
+	/// </summary>
+	public class ActionKey {
+		private cdj.ConditionList owner;
+		private int firstRow;
+		private int firstColumn;
+		private int lastRow;
+		private int lastColumn;
+		private Collections9.NamedItemCollection columns;
+		private string name;
+		private string displayName;
+		private string comment;
+		private string styleName;
+		private string connectionName;
+		private int id;
+		private int kind;
+		private int headerRowCount = 1;
+		private int totalsRowCount;
+		private int dataCellStyle;
+		private bool totalsRowShown;
+		private bool autoFilterShown;
+		private bool hasHeaderRow = true;
+		private bool published;
+		private bool firstColumnStriped;
+		private bool lastColumnStriped;
+		private bool rowsStriped;
+		private bool columnsStriped;
+		private bool pending;
+		private object sourceKind;
+		private object listKind;
+		private Spreadsheet2.Range2 filterRange;
+		private Hashtable parameters;
+
+		/// <summary>
+		/// Values of the table record kept for writing it back.
+		/// </summary>
+		internal int[] wah = new int[6];
+
+		/// <summary>
+		/// Relationship id of the table's part, set when the part is written.
+		/// </summary>
+		internal string vzm;
+
+		internal ActionKey(cdj.ConditionList owner) {
+			this.owner = owner;
+			columns = new Collections9.NamedItemCollection(this);
+		}
+
+		/// <summary>
+		/// The sheet's table list this table is in.
+		/// </summary>
+		internal cdj.ConditionList method_12() => owner;
+
+		// ---- area ----
+
+		internal int wal() => firstRow;
+
+		internal void wam(int value) {
+			firstRow = value;
+		}
+
+		internal int wan() => firstColumn;
+
+		internal void wao(int value) {
+			firstColumn = value;
+		}
+
+		internal int wap() => lastRow;
+
+		internal void waq(int value) {
+			lastRow = value;
+		}
+
+		internal int war() => lastColumn;
+
+		internal void was(int value) {
+			lastColumn = value;
+		}
+
+		internal int FirstRow() => firstRow;
+
+		internal int GetFirstRow() => firstRow;
+
+		internal int FirstColumn() => firstColumn;
+
+		internal int GetFirstColumn() => firstColumn;
+
+		internal int LastRow() => lastRow;
+
+		internal int GetLastRow() => lastRow;
+
+		internal int LastColumn() => lastColumn;
+
+		internal int GetLastColumn() => lastColumn;
+
+		/// <summary>
+		/// The table's cells as a range of its sheet.
+		/// </summary>
+		internal Ranges2.Range2 wbe() =>
+			owner.method_4().SheetData().hna(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
+
+		/// <summary>
+		/// Recomputes the column names from the header row when the table has one.
+		/// </summary>
+		internal void wbf() {
+			if (!hasHeaderRow)
+				return;
+			Spreadsheet5.Worksheet2 cells = owner.method_4().SheetData();
+			for (int i = 0; i < columns.Count; i++) {
+				Documents.SheetItem item = columns.GetItem(i);
+				Evaluation2.Cell cell = cells.hni(firstRow, firstColumn + i, false);
+				string text = cell.GetFormattedText();
+				if (text != null && text != "")
+					item.SetName(text);
+			}
+		}
+
+		// ---- columns ----
+
+		internal Collections9.NamedItemCollection wat() => columns;
+
+		internal Collections9.NamedItemCollection GetItems() => columns;
+
+		internal void wau(Collections9.NamedItemCollection value) {
+			columns = value;
+		}
+
+		// ---- names ----
+
+		internal string wbn() => name;
+
+		internal void wbo(string value) {
+			name = value;
+			if (displayName == null)
+				displayName = value;
+		}
+
+		internal string wbk() => displayName ?? name;
+
+		internal void wbq(string value) {
+			comment = value;
+		}
+
+		internal void wcm(string value) {
+			styleName = value;
+		}
+
+		internal void wcj(string value) {
+			connectionName = value;
+		}
+
+		internal void wcl(int value) {
+			id = value;
+		}
+
+		internal void method_34(int value) {
+			kind = value;
+		}
+
+		internal void wch(object value) {
+			sourceKind = value;
+		}
+
+		internal void method_14(object value) {
+			listKind = value;
+		}
+
+		internal Hashtable Parameters => parameters ?? (parameters = new Hashtable());
+
+		// ---- options ----
+
+		/// <summary>
+		/// Number of header rows above the data (0 or 1).
+		/// </summary>
+		internal int method_48() => hasHeaderRow ? headerRowCount : 0;
+
+		internal void method_49(int value) {
+			headerRowCount = value;
+			hasHeaderRow = value > 0;
+		}
+
+		internal void method_52(int value) {
+			totalsRowCount = value;
+		}
+
+		/// <summary>
+		/// True when the table shows a totals row below its data.
+		/// </summary>
+		internal bool method_19() => totalsRowShown || totalsRowCount > 0;
+
+		internal void method_20(bool value) {
+			totalsRowShown = value;
+		}
+
+		internal void method_22(bool value) {
+			autoFilterShown = value;
+		}
+
+		internal void method_18(bool value) {
+			published = value;
+		}
+
+		internal void method_26(bool value) {
+			pending = value;
+		}
+
+		/// <summary>
+		/// True when the header row is shown, so that the column names live in the cells.
+		/// </summary>
+		internal bool waw() => hasHeaderRow;
+
+		/// <summary>
+		/// True when the data cells take the table's cell style.
+		/// </summary>
+		internal bool wba() => dataCellStyle != 0 || styleName != null;
+
+		internal bool method_53() => pending;
+
+		internal void wbs(bool value) {
+			firstColumnStriped = value;
+		}
+
+		internal void wbu(bool value) {
+			lastColumnStriped = value;
+		}
+
+		internal void wbw(bool value) {
+			rowsStriped = value;
+		}
+
+		internal void wby(bool value) {
+			columnsStriped = value;
+		}
+
+		/// <summary>
+		/// The auto filter of the table, created on first use.
+		/// </summary>
+		internal Spreadsheet2.Range2 GetFilterRange() {
+			if (filterRange == null)
+				filterRange = new Spreadsheet2.Range2(owner.method_4(), this);
+			return filterRange;
+		}
+
+		internal Spreadsheet2.Range2 wbm() => GetFilterRange();
+	}
+}

@@ -1,0 +1,43 @@
+namespace Tables5
+{
+	/// <summary>
+	/// Default cell format index of each column of one sheet at a time, for the cells and blanks a
+	/// writer fills in without a format of their own. A column without a format of its own gets
+	/// 15, the default cell format.
+	/// </summary>
+	internal class ColumnStyleMap
+	{
+		/// <summary>
+		/// The workbook being written.
+		/// </summary>
+		internal Metadata7.Workbook2 qug;
+
+		private pk.ColumnCollection columns;
+
+		internal ColumnStyleMap(Metadata7.Workbook2 workbook)
+		{
+			this.qug = workbook;
+		}
+
+		/// <summary>
+		/// Makes the sheet's columns the ones qul looks up.
+		/// </summary>
+		internal void quk(Spreadsheet3.Sheet sheet)
+		{
+			this.columns = sheet.SheetData().GetCellStore();
+		}
+
+		internal int qul(int column)
+		{
+			if (this.columns != null)
+			{
+				buu.CellFormatBuilder format = this.columns.FindColumnFormat(column);
+				if (format != null && format.method_10())
+				{
+					return format.method_5();
+				}
+			}
+			return 15;
+		}
+	}
+}

@@ -1,0 +1,119 @@
+using System.Collections;
+using System.Globalization;
+
+namespace ake
+{
+	/// <summary>
+	/// A number format as the chart and report writers link it: its name (sya), the format id it
+	/// belongs to, its kind (syd, what the format shows), its elements (syf) and its extra
+	/// attributes (sye, string[2] pairs). A format code with several sections gives one node per section;
+	/// the
+	/// last of them is grouped and carries the section count.
+	/// </summary>
+	internal class LinkNode
+	{
+		internal string sya;
+		internal int Id;
+		internal xd.ChartKind syd = xd.ChartKind.Standard;
+		internal bool IsGrouped;
+		internal ArrayList syf = new ArrayList();
+		internal ArrayList sye = new ArrayList();
+		private int partCount = 1;
+
+		/// <summary>
+		/// A node for one format section: the kind follows from the section's code, which is
+		/// kept as the node's text element.
+		/// </summary>
+		internal void syo(string name, int id, string code)
+		{
+			this.sya = name;
+			this.Id = id;
+			this.syd = ClassifyCode(code);
+			this.syf.Add(new so.ElementRecord(aqd.ElementKind.Text, code));
+		}
+
+		/// <summary>
+		/// A node for a format id without a code: named after the id, standard kind, no elements.
+		/// </summary>
+		internal void syp(int id)
+		{
+			this.sya = id.ToString(CultureInfo.InvariantCulture);
+			this.Id = id;
+			this.syd = xd.ChartKind.Standard;
+		}
+
+		/// <summary>
+		/// Marks this node as the last of count sections of one format; with more than one
+		/// section it is grouped.
+		/// </summary>
+		internal void syq(int count)
+		{
+			this.partCount = count;
+			this.IsGrouped = count > 1;
+		}
+
+		/// <summary>
+		/// What a format section shows: text for '@', a percentage for '%', a date or a time for
+		/// the date and time letters outside quotes, the general format, or a number.
+		/// </summary>
+		private static xd.ChartKind ClassifyCode(string code)
+		{
+			if (code == null || code.Length == 0)
+			{
+				return xd.ChartKind.General;
+			}
+			if (string.Compare(code, "General", true, CultureInfo.InvariantCulture) == 0)
+			{
+				return xd.ChartKind.General;
+			}
+			bool quoted = false;
+			bool date = false;
+			bool time = false;
+			for (int i = 0; i < code.Length; i++)
+			{
+				char c = code[i];
+				if (c == '"')
+				{
+					quoted = !quoted;
+					continue;
+				}
+				if (quoted)
+				{
+					continue;
+				}
+				if (c == '\\')
+				{
+					i++;
+					continue;
+				}
+				switch (char.ToLowerInvariant(c))
+				{
+					case '@':
+						return xd.ChartKind.Text;
+					case '%':
+						return xd.ChartKind.Percentage;
+					case 'y':
+					case 'd':
+						date = true;
+						break;
+					case 'h':
+					case 's':
+						time = true;
+						break;
+					case 'm':
+						date = true;
+						break;
+				}
+			}
+			if (date && !time)
+			{
+				return xd.ChartKind.Date;
+			}
+			if (time)
+			{
+				return xd.ChartKind.Time;
+			}
+			return xd.ChartKind.Number;
+		}
+	}
+}

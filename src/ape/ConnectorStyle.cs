@@ -1,0 +1,213 @@
+using System.Drawing;
+
+namespace ape
+{
+    /// <summary>
+    /// The outline of a Diagramming.DiagramShape: whether it is drawn, its colour, width, dash
+    /// pattern and compound lines, and the kind and size of the heads at its start and end. The
+    /// renderers read the same values under several names.
+    /// </summary>
+    internal class ConnectorStyle
+    {
+        private bool noLine;
+
+        private Color color;
+
+        private float width;
+
+        private any.DashKind dashKind;
+
+        private any.CompoundKind compound;
+
+        private bmz.ArrowHeadKind startHead;
+
+        private bmz.ArrowHeadKind endHead;
+
+        private any.ArrowWidth startWidth;
+
+        private any.ArrowWidth endWidth;
+
+        private any.ArrowSize startLength;
+
+        private any.ArrowSize endLength;
+
+        internal ConnectorStyle()
+        {
+        }
+
+        // ---- visibility ----
+
+        internal void SetNoLine(bool value)
+        {
+            this.noLine = value;
+        }
+
+        /// <summary>True when the outline is not drawn.</summary>
+        internal bool method_0()
+        {
+            return this.noLine;
+        }
+
+        internal bool IsEmpty()
+        {
+            return this.noLine;
+        }
+
+        internal bool IsNone()
+        {
+            return this.noLine;
+        }
+
+        internal bool IsTransparent()
+        {
+            return this.noLine;
+        }
+
+        internal bool HasNoFill()
+        {
+            return this.noLine;
+        }
+
+        internal bool isAuto()
+        {
+            return this.noLine;
+        }
+
+        // ---- colour and width ----
+
+        internal void SetColor(Color value)
+        {
+            this.color = value;
+        }
+
+        internal Color jwg()
+        {
+            return this.color;
+        }
+
+        internal void SetWidth(float value)
+        {
+            this.width = value;
+        }
+
+        internal float jwl()
+        {
+            return this.width;
+        }
+
+        internal float Width()
+        {
+            return this.width;
+        }
+
+        internal float GetWidth()
+        {
+            return this.width;
+        }
+
+        internal float getWidth()
+        {
+            return this.width;
+        }
+
+        // ---- dash and compound lines ----
+
+        internal void SetDashKind(any.DashKind value)
+        {
+            this.dashKind = value;
+        }
+
+        internal any.DashKind jwi()
+        {
+            return this.dashKind;
+        }
+
+        internal void SetCompound(any.CompoundKind value)
+        {
+            this.compound = value;
+        }
+
+        internal any.CompoundKind jwe()
+        {
+            return this.compound;
+        }
+
+        /// <summary>The compound lines; the pen applies a dash pattern only to Single (0).</summary>
+        internal any.CompoundKind jwk()
+        {
+            return this.compound;
+        }
+
+        // ---- line ends ----
+
+        internal bmz.ArrowHeadKind method_2()
+        {
+            return this.startHead;
+        }
+
+        internal void method_3(bmz.ArrowHeadKind value)
+        {
+            this.startHead = value;
+        }
+
+        internal void SetStartHead(bmz.ArrowHeadKind value)
+        {
+            this.startHead = value;
+        }
+
+        internal any.ArrowSize method_4()
+        {
+            return this.startLength;
+        }
+
+        internal void SetStartLength(any.ArrowSize value)
+        {
+            this.startLength = value;
+        }
+
+        internal any.ArrowWidth method_6()
+        {
+            return this.startWidth;
+        }
+
+        internal void SetStartWidth(any.ArrowWidth value)
+        {
+            this.startWidth = value;
+        }
+
+        internal bmz.ArrowHeadKind method_8()
+        {
+            return this.endHead;
+        }
+
+        internal void method_9(bmz.ArrowHeadKind value)
+        {
+            this.endHead = value;
+        }
+
+        internal void SetEndHead(bmz.ArrowHeadKind value)
+        {
+            this.endHead = value;
+        }
+
+        internal any.ArrowSize method_10()
+        {
+            return this.endLength;
+        }
+
+        internal void SetEndLength(any.ArrowSize value)
+        {
+            this.endLength = value;
+        }
+
+        internal any.ArrowWidth method_12()
+        {
+            return this.endWidth;
+        }
+
+        internal void SetEndWidth(any.ArrowWidth value)
+        {
+            this.endWidth = value;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace bci
+{
+    /// <summary>
+    /// Angle conversion for the preset shape geometry; the same conversions as
+    /// AngleMath.AngleConverter.
+    /// </summary>
+    internal static class AngleConverter
+    {
+        /// <summary>
+        /// Degrees to radians.
+        /// </summary>
+        internal static double igz(double degrees)
+        {
+            return AngleMath.AngleConverter.DegreesToRadians(degrees);
+        }
+
+        /// <summary>
+        /// Radians to degrees.
+        /// </summary>
+        internal static double iha(double radians)
+        {
+            return AngleMath.AngleConverter.RadiansToDegrees(radians);
+        }
+    }
+}

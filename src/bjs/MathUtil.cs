@@ -1,0 +1,25 @@
+namespace bjs
+{
+    /// <summary>
+    /// Angle conversion for the arc and curve builders; the same conversions as
+    /// AngleMath.AngleConverter.
+    /// </summary>
+    internal static class MathUtil
+    {
+        /// <summary>
+        /// Degrees to radians.
+        /// </summary>
+        internal static double apkm(double degrees)
+        {
+            return AngleMath.AngleConverter.DegreesToRadians(degrees);
+        }
+
+        /// <summary>
+        /// Radians to degrees.
+        /// </summary>
+        internal static double apkn(double radians)
+        {
+            return AngleMath.AngleConverter.RadiansToDegrees(radians);
+        }
+    }
+}

@@ -1,0 +1,420 @@
+using System;
+using System.Collections;
+
+namespace gl {
+	/// <summary>
+	/// The drawing objects of one sheet (or of a chart or page setup that holds its own): shapes,
+	/// pictures, charts, comment boxes and form controls, in drawing order. It creates the objects
+	/// of each kind and keeps their cell anchors in step when rows or columns move.
+	/// </summary>
+	public class ItemList : CollectionBase {
+		private Runtime2.Workbook2 workbook;
+		private Spreadsheet3.Sheet sheet;
+		private bgk.BlockOwner blockOwner;
+		private object host;
+		private int index;
+		private int maxObjectId;
+		private ArrayList resources;
+
+		internal ItemList(Runtime2.Workbook2 workbook, Spreadsheet3.Sheet sheet, bgk.BlockOwner blockOwner, object host, int index) {
+			this.workbook = workbook;
+			this.sheet = sheet;
+			this.blockOwner = blockOwner;
+			this.host = host;
+			this.index = index;
+		}
+
+		internal Runtime2.Workbook2 method_36() => workbook;
+
+		internal Runtime2.Workbook2 GetWorkbook() => workbook;
+
+		internal Spreadsheet3.Sheet GetSheet() => sheet;
+
+		internal apt.CalcContext GetSettings() => workbook.ldg().GetSettings();
+
+		internal float GetDpiX() => GetSettings().GetDpi();
+
+		internal float GetDpiY() => GetSettings().GetDpi();
+
+		// ---- items ----
+
+		internal bwf.DrawingObject vel(int position) => (bwf.DrawingObject)InnerList[position];
+
+		internal bwf.DrawingObject GetAt(int position) => (bwf.DrawingObject)InnerList[position];
+
+		internal bwf.DrawingObject ItemAt(int position) => (bwf.DrawingObject)InnerList[position];
+
+		internal int IndexOf(bwf.DrawingObject item) => InnerList.IndexOf(item);
+
+		internal void Add(bwf.DrawingObject item) {
+			InnerList.Add(item);
+			if (item.method_23() == 0)
+				item.method_24((ushort)++maxObjectId);
+			else if (item.method_23() > maxObjectId)
+				maxObjectId = item.method_23();
+		}
+
+		internal void vhe(bwf.DrawingObject item) => Add(item);
+
+		/// <summary>
+		/// Adds an object read from a file, keeping its object id; a group given as the second
+		/// argument takes it as a child instead.
+		/// </summary>
+		internal void vhf(bwf.DrawingObject item, Grouping.ShapeGroup group) {
+			if (group != null) {
+				item.method_14(group);
+				group.GetChildren().Add(item);
+				return;
+			}
+			Add(item);
+		}
+
+		internal void vgx(bwf.DrawingObject item) => InnerList.Remove(item);
+
+		internal void vgo(bwf.DrawingObject item) => InnerList.Remove(item);
+
+		internal void RemoveShape(bwf.DrawingObject item) => InnerList.Remove(item);
+
+		internal void vgi(int position) => InnerList.RemoveAt(position);
+
+		internal void vgl(int position) => InnerList.RemoveAt(position);
+
+		internal void vgm(int position) => InnerList.RemoveAt(position);
+
+		internal void vgp(int position) => InnerList.RemoveAt(position);
+
+		/// <summary>
+		/// The highest object id handed out so far.
+		/// </summary>
+		internal int method_8() => maxObjectId;
+
+		internal void method_9(int value) {
+			maxObjectId = value;
+		}
+
+		/// <summary>
+		/// Files the objects refer to (pictures, linked parts), kept for the writers.
+		/// </summary>
+		internal ArrayList veh() => resources;
+
+		internal void method_1(ArrayList value) {
+			resources = value;
+		}
+
+		// ---- creation ----
+
+		/// <summary>
+		/// A new object of the given kind, as the file readers build them, added at the end.
+		/// </summary>
+		internal bwf.DrawingObject CreateShape(bwq.ItemKind kind) {
+			bwf.DrawingObject item = NewObject(kind);
+			Add(item);
+			return item;
+		}
+
+		private bwf.DrawingObject NewObject(bwq.ItemKind kind) {
+			switch (kind) {
+				case bwq.ItemKind.Group:
+					return new Grouping.ShapeGroup(this);
+				case bwq.ItemKind.Line:
+					return new Options4.LineFormat(this);
+				case bwq.ItemKind.Rectangle:
+					return new Tables.Table(this);
+				case bwq.ItemKind.Oval:
+					return new Diagrams.DiagramShape(this);
+				case bwq.ItemKind.Arc:
+					return new App.Shapes5.WordArtShape(this);
+				case bwq.ItemKind.TextBox:
+					return new Connectors.Connector(this);
+				case bwq.ItemKind.Button:
+					return new Pages.PageShape(this);
+				case bwq.ItemKind.Picture:
+					return new Imaging.PictureElement(this);
+				case bwq.ItemKind.Polygon:
+					return new Dialogs.ButtonControl(this);
+				case bwq.ItemKind.CheckBox:
+					return new Checkboxes.CheckBoxField(this);
+				case bwq.ItemKind.OptionButton:
+					return new Formulas4.FormulaCell(this);
+				case bwq.ItemKind.Label:
+					return new Annotations2.LabelControl(this);
+				case bwq.ItemKind.Spinner:
+					return new bsd.ArmorStats(this);
+				case bwq.ItemKind.ScrollBar:
+					return new acf.SliderObject(this);
+				case bwq.ItemKind.ListBox:
+					return new SpreadsheetModel.FormControl(this);
+				case bwq.ItemKind.GroupBox:
+					return new Filtering.FilterQuery(this);
+				case bwq.ItemKind.ComboBox:
+					return new Cells2.FormulaCell(this);
+				case bwq.ItemKind.Drawing:
+					return new Gadgets.ImageControl(this);
+				default:
+					return new bwf.DrawingObject(this, kind, this);
+			}
+		}
+
+		/// <summary>
+		/// A new object placed at left, top with the given size in pixels.
+		/// </summary>
+		internal bwf.DrawingObject CreateRelative(bwq.ItemKind kind, yg.Direction placement, int left, int top, int width, int height) {
+			bwf.DrawingObject item = CreateShape(kind);
+			item.kvs(placement);
+			item.SetBounds(left, top, width, height);
+			return item;
+		}
+
+		/// <summary>
+		/// A new object whose upper-left corner is in a cell (offsets in pixels) with a size in pixels.
+		/// </summary>
+		internal bwf.DrawingObject CreateOffset(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
+			bwf.DrawingObject item = CreateShape(kind);
+			item.kvs(yg.Direction.Move);
+			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.kwv(height);
+			item.kwn(width);
+			return item;
+		}
+
+		/// <summary>
+		/// A new object between two cell corners (offsets in pixels); data, when given, is the
+		/// picture the object shows.
+		/// </summary>
+		internal bwf.DrawingObject CreateAnchored(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) {
+			bwf.DrawingObject item = CreateShape(kind);
+			item.kvs(placement);
+			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
+			if (data != null)
+				item.method_59(data);
+			return item;
+		}
+
+		internal bwf.DrawingObject vfg(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) =>
+			CreateAnchored(kind, placement, row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2, data);
+
+		/// <summary>
+		/// A new object that is not added to the list; it is placed at left, top with the given
+		/// size and moves with the cells when moveWithCells is set. The group, when given, takes
+		/// it as a child.
+		/// </summary>
+		internal bwf.DrawingObject CreateDetached(bwq.ItemKind kind, int left, int top, int width, int height, Grouping.ShapeGroup group, bool moveWithCells) {
+			bwf.DrawingObject item = NewObject(kind);
+			item.kvs(moveWithCells ? yg.Direction.Move : yg.Direction.FreeFloating);
+			item.SetBounds(left, top, width, height);
+			if (group != null)
+				vhf(item, group);
+			return item;
+		}
+
+		/// <summary>
+		/// A new picture that shows the file at the given path instead of embedded data.
+		/// </summary>
+		internal bwf.DrawingObject CreateLinkedPicture(int left, int top, int width, int height, string path) {
+			bwf.DrawingObject item = CreateShape(bwq.ItemKind.Picture);
+			item.SetBounds(left, top, width, height);
+			item.ImagePath = path;
+			return item;
+		}
+
+		internal bwf.DrawingObject CreatePreset(xm.ControlSize shapeType, int left, int top, int width, int height) {
+			bwf.DrawingObject item = new bwf.DrawingObject(this, bwq.ItemKind.Shape, shapeType, this);
+			Add(item);
+			item.SetBounds(left, top, width, height);
+			return item;
+		}
+
+		/// <summary>
+		/// A new preset shape in a chart, placed in the chart's 4000-unit space.
+		/// </summary>
+		internal bwf.DrawingObject CreatePresetRelative(xm.ControlSize shapeType, int left, int top, int width, int height) {
+			bwf.DrawingObject item = CreatePreset(shapeType, left, top, width, height);
+			item.kvs(yg.Direction.Absolute);
+			return item;
+		}
+
+		internal bwf.DrawingObject CreatePresetOffset(xm.ControlSize shapeType, int row, int rowOffset, int column, int columnOffset, int height, int width) {
+			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
+			item.kvs(yg.Direction.Move);
+			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.kwv(height);
+			item.kwn(width);
+			return item;
+		}
+
+		internal bwf.DrawingObject CreatePresetAnchored(xm.ControlSize shapeType, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2) {
+			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
+			item.kvs(yg.Direction.MoveAndSize);
+			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
+			return item;
+		}
+
+		// Form controls, created with their upper-left corner and size as kuz takes them.
+
+		private bwf.DrawingObject CreateControl(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
+			bwf.DrawingObject item = CreateShape(kind);
+			item.kuz(row, rowOffset, column, columnOffset, height, width);
+			return item;
+		}
+
+		internal bwf.DrawingObject veo(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Button, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject vex(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.CheckBox, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject vew(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ComboBox, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject veu(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.GroupBox, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject veq(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Label, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject vet(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ListBox, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject ves(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.OptionButton, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject vev(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ScrollBar, row, rowOffset, column, columnOffset, height, width);
+
+		internal bwf.DrawingObject ver(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Spinner, row, rowOffset, column, columnOffset, height, width);
+
+		// ---- groups ----
+
+		/// <summary>
+		/// Moves the given objects from this list into the group.
+		/// </summary>
+		internal void GroupShapes(Grouping.ShapeGroup group, bwf.DrawingObject[] children) {
+			foreach (bwf.DrawingObject child in children) {
+				InnerList.Remove(child);
+				child.method_14(group);
+				group.GetChildren().Add(child);
+			}
+		}
+
+		internal void AddToGroup(Grouping.ShapeGroup group, bwf.DrawingObject[] children) => GroupShapes(group, children);
+
+		// ---- rows and columns ----
+
+		/// <summary>
+		/// Moves the objects below row start down by count rows (up when count is negative); an
+		/// object that sizes with cells and spans the row grows or shrinks with it.
+		/// </summary>
+		internal void ShiftRows(int start, int count, Spreadsheet3.Sheet target, bool keepSize) {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kvr() == yg.Direction.FreeFloating || item.kvr() == yg.Direction.Absolute)
+					continue;
+				int from = item.kvt();
+				int to = item.kwc();
+				if (from >= start) {
+					item.kvu(Math.Max(start, from + count));
+				} else if (to >= start && !keepSize && item.kvr() == yg.Direction.MoveAndSize) {
+					item.kvc(from, item.kvv(), item.kvx(), 0, Math.Max(from, to + count), 0, item.kwg(), 0);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Moves the objects right of column start by count columns, as ShiftRows does for rows.
+		/// </summary>
+		internal void ShiftColumns(int start, int count, Spreadsheet3.Sheet target, bool keepSize) {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kvr() == yg.Direction.FreeFloating || item.kvr() == yg.Direction.Absolute)
+					continue;
+				int from = item.kvx();
+				int to = item.kwg();
+				if (from >= start) {
+					item.kvy(Math.Max(start, from + count));
+				} else if (to >= start && !keepSize && item.kvr() == yg.Direction.MoveAndSize) {
+					item.kvc(item.kvt(), 0, from, item.kvz(), item.kwc(), 0, Math.Max(from, to + count), 0);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Moves the objects anchored inside range when its cells are shifted by count rows or
+		/// columns.
+		/// </summary>
+		internal void OnRangeShifted(Geometry3.Extent range, int count, acx.BoundsSource direction, Spreadsheet3.Sheet target, bool keepSize) {
+			foreach (bwf.DrawingObject item in InnerList) {
+				int row = item.kvt();
+				int column = item.kvx();
+				if (row < range.RowStart || row > range.RowEnd || column < range.ColumnStart || column > range.ColumnEnd)
+					continue;
+				if (direction == acx.BoundsSource.Down || direction == acx.BoundsSource.Up)
+					item.kvu(Math.Max(0, row + count));
+				else
+					item.kvy(Math.Max(0, column + count));
+			}
+		}
+
+		/// <summary>
+		/// Copies the objects of source whose upper-left cell is in rows sourceStart to
+		/// sourceStart + count - 1, placing the copies count rows on at destinationStart.
+		/// </summary>
+		internal void CopyRowsFrom(ItemList source, int sourceStart, int destinationStart, int count) {
+			foreach (bwf.DrawingObject item in source.InnerList) {
+				int row = item.kvt();
+				if (row < sourceStart || row >= sourceStart + count)
+					continue;
+				bwf.DrawingObject copy = CopyOf(item, null);
+				copy.kvu(row - sourceStart + destinationStart);
+			}
+		}
+
+		internal void CopyColumnsFrom(ItemList source, int sourceStart, int destinationStart, int count) {
+			foreach (bwf.DrawingObject item in source.InnerList) {
+				int column = item.kvx();
+				if (column < sourceStart || column >= sourceStart + count)
+					continue;
+				bwf.DrawingObject copy = CopyOf(item, null);
+				copy.kvy(column - sourceStart + destinationStart);
+			}
+		}
+
+		/// <summary>
+		/// Copies every object of source into this list.
+		/// </summary>
+		internal void CopyItemsFrom(ItemList source, Display2.DisplayState state) {
+			foreach (bwf.DrawingObject item in source.InnerList)
+				CopyOf(item, state);
+		}
+
+		internal void vgc(ItemList source, Display2.DisplayState state) => CopyItemsFrom(source, state);
+
+		/// <summary>
+		/// Copies the objects of source that lie in sourceRange, moved by the distance from
+		/// sourceRange to targetRange.
+		/// </summary>
+		internal void vgb(ItemList source, bqf.Extent sourceRange, bqf.Extent targetRange, Display2.DisplayState state) {
+			int rowShift = targetRange.RowStart - sourceRange.RowStart;
+			int columnShift = targetRange.ColumnStart - sourceRange.ColumnStart;
+			foreach (bwf.DrawingObject item in source.InnerList) {
+				int row = item.kvt();
+				int column = item.kvx();
+				if (row < sourceRange.RowStart || row > sourceRange.RowEnd || column < sourceRange.ColumnStart || column > sourceRange.ColumnEnd)
+					continue;
+				bwf.DrawingObject copy = CopyOf(item, state);
+				copy.kvu(row + rowShift);
+				copy.kvy(column + columnShift);
+			}
+		}
+
+		private bwf.DrawingObject CopyOf(bwf.DrawingObject item, Display2.DisplayState state) {
+			bwf.DrawingObject copy = NewObject(item.kvo());
+			copy.kut(item, state);
+			Add(copy);
+			return copy;
+		}
+
+		/// <summary>
+		/// Rewrites the sheet references in the objects' linked-cell and range formulas after
+		/// sheets moved, as the cell formulas are rewritten.
+		/// </summary>
+		internal void RemapReferences(Hashtable mapping) {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kti != null)
+					Serialization2.PayloadCodec.WriteHashtable(item.kti, -1, item.kti.Length - 1, mapping, workbook);
+				byte[] range = item.method_58();
+				if (range != null)
+					Serialization2.PayloadCodec.WriteHashtable(range, -1, range.Length - 1, mapping, workbook);
+			}
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System.Collections;
+
+namespace zp
+{
+	/// <summary>
+	/// The workbook's table style groups, in the order they were added, with the names of the
+	/// default table style (method_0/method_1) and of the default pivot style (method_2/method_3).
+	/// </summary>
+	public class AttributeList
+	{
+		private Runtime2.Workbook2 workbook;
+		private ArrayList groups = new ArrayList();
+		private string defaultTableStyle;
+		private string defaultPivotStyle;
+
+		internal AttributeList(Runtime2.Workbook2 workbook)
+		{
+			this.workbook = workbook;
+		}
+
+		internal Runtime2.Workbook2 GetWorkbook()
+		{
+			return this.workbook;
+		}
+
+		internal int Count
+		{
+			get { return this.groups.Count; }
+		}
+
+		internal Groups2.Group ubz(int index)
+		{
+			return (Groups2.Group)this.groups[index];
+		}
+
+		/// <summary>
+		/// The index of the group with this name, ordinal and case-sensitive. A name not in the
+		/// list gets a new group appended, so the index is always valid.
+		/// </summary>
+		internal int uby(string name)
+		{
+			for (int i = 0; i < this.groups.Count; i++)
+			{
+				if (((Groups2.Group)this.groups[i]).GetName() == name)
+				{
+					return i;
+				}
+			}
+			return this.groups.Add(new Groups2.Group(this, name));
+		}
+
+		internal string method_0()
+		{
+			return this.defaultTableStyle;
+		}
+
+		internal void method_1(string name)
+		{
+			this.defaultTableStyle = name;
+		}
+
+		internal string method_2()
+		{
+			return this.defaultPivotStyle;
+		}
+
+		internal void method_3(string name)
+		{
+			this.defaultPivotStyle = name;
+		}
+	}
+}
