@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using ayg;
+using bjf;
 
+namespace chv {
 /// <summary>
 /// Outline of a plain cross of four arrows, built as a 24-point polygon. Adjustment values are in a
 /// 21600-unit space.
@@ -124,4 +127,5 @@ internal class CrossShape : ShapeBase {
 		graphicsPath.AddPolygon(points);
 		return graphicsPath;
 	}
+}
 }

@@ -42,34 +42,21 @@ namespace Anchors
 			level = source.level;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		internal ushort get_ShapeId()
+		internal ushort ShapeId
 		{
-			return shapeId;
+			get { return shapeId; }
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		internal int get_Level()
+		internal int Level
 		{
-			return level;
+			get { return level; }
+			set { level = value; }
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		internal void set_Level(int value)
+		internal int Offset
 		{
-			level = value;
-		}
-
-		[System.Runtime.CompilerServices.SpecialName]
-		internal int get_Offset()
-		{
-			return offset;
-		}
-
-		[System.Runtime.CompilerServices.SpecialName]
-		internal void set_Offset(int value)
-		{
-			offset = value;
+			get { return offset; }
+			set { offset = value; }
 		}
 
 		/// <summary>

@@ -320,10 +320,10 @@ namespace AssemblyWriting
 					Packets4.EntryPacket gz=new Packets4.EntryPacket();
 					gz.WriteEntry(ro, cellCount);
 					gz.SendTo(stream);
-					for(int j=0; j<ro.Items().Count; j++)
+					for(int j=0; j<ro.Items.Count; j++)
 					{
 						Records8.RecordPacket cell=new Records8.RecordPacket();
-						cell.WriteRecord((id.NameEntry)ro.Items()[j]);
+						cell.WriteRecord((id.NameEntry)ro.Items[j]);
 						cell.WriteTo(stream);
 					}
 					if(ro.GetRows()!=null)
@@ -371,7 +371,7 @@ namespace AssemblyWriting
 
 			if(xlsx.kec.ubo())
 			{
-				kd.XmlManifestWriter hipag=new kd.XmlManifestWriter();
+				Manifests.XmlManifestWriter hipag=new Manifests.XmlManifestWriter();
 				hipag.WriteDocument(xlsx);
 				hipag.WriteTo2(stream);
 			}
@@ -548,7 +548,7 @@ namespace AssemblyWriting
 				for(int i=0 ; i < rows.Count ; i++)
 				{
 					Links2.LinkTarget row=rows.tzc(i);
-					if(row.IsKindOne()==true)
+					if(row.IsKindOne==true)
 					{
 						break;
 					}

@@ -220,6 +220,56 @@ namespace Borders
         /// Sets the style without marking the owner's borders or attribute flags, unlike the
         /// LineStyle setter.
         /// </summary>
+        // The style code reaches the edge by these names as well; each one only forwards.
+
+        internal BorderLineStyle ukt()
+        {
+            return this.LineStyle;
+        }
+
+        internal void uku(BorderLineStyle value)
+        {
+            this.LineStyle = value;
+        }
+
+        internal BorderLineStyle GetLineStyle()
+        {
+            return this.LineStyle;
+        }
+
+        internal void SetLineStyle(BorderLineStyle value)
+        {
+            this.LineStyle = value;
+        }
+
+        internal void uks(Color value)
+        {
+            this.Color = value;
+        }
+
+        internal Color GetColor()
+        {
+            return this.Color;
+        }
+
+        internal void SetColor(Color value)
+        {
+            this.Color = value;
+        }
+
+        /// <summary>
+        /// The color model of the edge (borderModel).
+        /// </summary>
+        internal ColorChoice uko
+        {
+            get { return this.borderModel; }
+        }
+
+        internal void ukw(BorderEdge source)
+        {
+            this.CopyFrom(source);
+        }
+
         internal void AssignLineStyle(BorderLineStyle style)
         {
             this.lineStyle = style;

@@ -26,12 +26,12 @@ namespace CellStyleRules
         internal bool Matches(Evaluation2.Cell cell, int row, int column)
         {
             Spreadsheet3.Sheet sheet = this.filter.GetSource().pcu().method_0();
-            afe.Workbook2 workbook = sheet.Book;
+            afe.Workbook2 workbook = sheet.Book();
             if (this.ruleIndex >= 0 && this.ruleIndex <= workbook.method_56().Count)
             {
                 Formatting3.CellStyle ruleStyle = workbook.method_56().uch(this.ruleIndex);
                 Formatting3.CellStyle cellStyle = null;
-                int styleIndex = sheet.SheetData.ResolveCellIndex(cell, 0, 0);
+                int styleIndex = sheet.SheetData().ResolveCellIndex(cell, 0, 0);
                 // A result of -1 takes the style from lgp instead of looking one up by index.
                 if (styleIndex == -1)
                 {
@@ -47,19 +47,19 @@ namespace CellStyleRules
                     // The None pattern matches only unfilled cells. Solid compares only the
                     // background. Any other pattern needs the same pattern plus an equivalent
                     // background and foreground.
-                    switch (ruleStyle.FillPattern)
+                    switch (ruleStyle.FillPattern())
                     {
                         case bty.BorderStyle2.None:
-                            return cellStyle.FillPattern == bty.BorderStyle2.None;
+                            return cellStyle.FillPattern() == bty.BorderStyle2.None;
                         case bty.BorderStyle2.Solid:
-                            if (cellStyle.FillPattern == bty.BorderStyle2.Solid)
+                            if (cellStyle.FillPattern() == bty.BorderStyle2.Solid)
                             {
                                 return cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
                             }
 
                             return false;
                         default:
-                            if (cellStyle.FillPattern == ruleStyle.FillPattern && cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg()))
+                            if (cellStyle.FillPattern() == ruleStyle.FillPattern() && cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg()))
                             {
                                 return cellStyle.ForegroundValue.IsEquivalentWithin(ruleStyle.ForegroundValue, workbook.ldg(), workbook.ldg());
                             }
@@ -68,14 +68,14 @@ namespace CellStyleRules
                     }
                 }
 
-                if (ruleStyle.BackgroundValue.IsAutomatic)
+                if (ruleStyle.BackgroundValue.IsAutomatic())
                 {
                     // The mask 16777215 (0xFFFFFF) keeps the RGB bits and drops alpha, so the cell
                     // passes only when its RGB value is 0.
-                    return (cellStyle.Properties.ngd().ToArgb() & 16777215) == 0;
+                    return (cellStyle.Properties().ngd().ToArgb() & 16777215) == 0;
                 }
 
-                return cellStyle.Properties.nek.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
+                return cellStyle.Properties().nek.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
             }
 
             return true;
@@ -112,6 +112,27 @@ namespace CellStyleRules
             {
                 this.ruleIndex = value;
             }
+        }
+
+        // The record readers set the two values by these names.
+        internal void method_2(int value)
+        {
+            this.RuleIndex = value;
+        }
+
+        internal void SetRuleIndex(int value)
+        {
+            this.RuleIndex = value;
+        }
+
+        internal void peh(bool value)
+        {
+            this.Enabled = value;
+        }
+
+        internal void SetInverted(bool value)
+        {
+            this.Enabled = value;
         }
 
         public System.Drawing.Color ColorFor(afe.Workbook2 workbook)

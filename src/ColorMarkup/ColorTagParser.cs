@@ -30,6 +30,14 @@ namespace ColorMarkup
         }
 
         Formatting4.LocaleFormatter palette = null;
+        /// <summary>
+        /// The same as Palette.
+        /// </summary>
+        internal Formatting4.LocaleFormatter method_0()
+        {
+            return this.palette;
+        }
+
         internal Formatting4.LocaleFormatter Palette
         {
             get

@@ -14,6 +14,18 @@ namespace Colors3{
         // color info used only for the public API
         private Color[] colors;
 
+        // creates the default palette: slots 0..7 hold the eight basic colours and slots 8..63
+        // the 56 default colours of the format (whose first eight are the same basic colours)
+        internal ColorPalette()
+        {
+            int[] defaults=App.StyleConversion.Converters4.DefaultPalette;
+            indexMap=new SortedList(0x40);
+            for(int i=0;i<8;i++)
+                indexMap[i]=defaults[i];
+            for(int i=0;i<0x38;i++)
+                indexMap[i+8]=defaults[i];
+        }
+
 
         // gives the list of palette colours
         internal SortedList IndexMap()
@@ -330,6 +342,46 @@ namespace Colors3{
             return colors;
         }
         
+        // The readers and writers reach the palette by these names as well.
+
+        // changes a colour given as an integer R+(G<<8)+(B<<16), as the palette record holds it
+        internal void SetColor(int value,int index)
+        {
+            SetColor(ToColor(value),index);
+        }
+
+        internal Color GetColor(int index)
+        {
+            return GetColorAt(index);
+        }
+
+        internal SortedList Entries()
+        {
+            return IndexMap();
+        }
+
+        internal SortedList GetColors()
+        {
+            return IndexMap();
+        }
+
+        // the colour of a code, as GetColorByCode gives it
+        internal Color qjz(int code)
+        {
+            return GetColorByCode(code);
+        }
+
+        // the colour of an index as a packed ARGB value
+        internal int qjv(byte index)
+        {
+            return GetColorAt(index).ToArgb();
+        }
+
+        internal bool qkb(Color color)
+        {
+            return Contains(color);
+        }
+
         // indicates if a colour is in the palette
         internal bool Contains(Color color)
         {

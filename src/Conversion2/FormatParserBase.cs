@@ -56,6 +56,11 @@ namespace Conversion2
             return this.Format(context, Type.GetTypeCode(value.GetType()), value);
         }
 
+        public Masking.MaskBuffer qbu(Options5.PlaceholderOptions context, object value)
+        {
+            return this.Format(context, value);
+        }
+
         /// <summary>
         /// 格式化数值并以数据包的形式返回
         /// </summary>

@@ -499,40 +499,40 @@ namespace Converters2
 			throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidValue, "invalid string for what to edit");
 		}
 
-		internal static string FormatLineStyle(ahx.LineStyle value)
+		internal static string FormatLineStyle(rv.LineStyle value)
 		{
 			switch (value)
 			{
-			case ahx.LineStyle.Start:
+			case rv.LineStyle.Start:
 				return "start";
-			case ahx.LineStyle.End:
+			case rv.LineStyle.End:
 				return "end";
-			case ahx.LineStyle.Above:
+			case rv.LineStyle.Above:
 				return "above";
-			case ahx.LineStyle.Below:
+			case rv.LineStyle.Below:
 				return "below";
 			default:
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidValue, "invalid value for NodePosition");
 			}
 		}
 
-		internal static ahx.LineStyle ParseLineStyle(string text)
+		internal static rv.LineStyle ParseLineStyle(string text)
 		{
 			if (text == "start")
 			{
-				return ahx.LineStyle.Start;
+				return rv.LineStyle.Start;
 			}
 			if (text == "end")
 			{
-				return ahx.LineStyle.End;
+				return rv.LineStyle.End;
 			}
 			if (text == "above")
 			{
-				return ahx.LineStyle.Above;
+				return rv.LineStyle.Above;
 			}
 			if (text == "below")
 			{
-				return ahx.LineStyle.Below;
+				return rv.LineStyle.Below;
 			}
 			throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidValue, "invalid string for NodePosition");
 		}

@@ -12,6 +12,7 @@ using Licensing;
 using Masking;
 using Options5;
 using Spreadsheet5;
+using Platform;
 
 namespace CsvExport
 {

@@ -50,6 +50,8 @@ namespace DataBinding
     using lo;
     using wq;
     using zm;
+    using PokemonRecord = App.Records2.PokemonRecord;
+    using SaveFormat = bp.OutputKind;
 
     /// <summary>
     /// Provides methods to fill the marker cells of a workbook template with data.

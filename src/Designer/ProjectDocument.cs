@@ -6,7 +6,7 @@ using Metadata9 = zj;
 
 namespace Designer{
 	[ComVisible(true)]
-		public class ProjectDocument{
+		public partial class ProjectDocument{
 		internal agg.ChangeList Host ; 
 		internal cav.SeriesDefinition Tables ; 
 		internal App.Data.Sheets.SheetState Attributes ; 

@@ -18,5 +18,21 @@ namespace Diagram
             this.layers = new System.Collections.ArrayList();
             this.selection = new uv.Selection3();
         }
+
+        /// <summary>
+        /// Keeps the context the exporter draws this shape into.
+        /// </summary>
+        public override void imethod_1(Graphics2.RenderContext context)
+        {
+            this.SetRenderContext(context);
+        }
+
+        /// <summary>
+        /// Draws the shape into the context set last.
+        /// </summary>
+        public override void imethod_2()
+        {
+            this.Refresh();
+        }
     }
 }

@@ -20,6 +20,20 @@ namespace Diagramming
 			this.Children = new ArrayList();
 		}
 
+		/// <summary>
+		/// Keeps the context the exporter draws this shape into.
+		/// </summary>
+		public override void imethod_1(Graphics2.RenderContext context) {
+			this.SetContext(context);
+		}
+
+		/// <summary>
+		/// Draws the shape into the context set last.
+		/// </summary>
+		public override void imethod_2() {
+			this.Paint();
+		}
+
 		// The renderers written against other copies of this class call its members by these
 		// names; each returns the same value as the member it stands for.
 

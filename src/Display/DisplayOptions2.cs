@@ -37,6 +37,21 @@ namespace Display
         {
             startIndex = (byte)value;
         }
+        internal int method_2()
+        {
+            return Level();
+        }
+
+        internal int method_4()
+        {
+            return StartIndex();
+        }
+
+        internal void method_5(int value)
+        {
+            SetStartIndex(value);
+        }
+
         internal bool UseGrouping()
         {
             return HasOption(4);

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Drawing;
+using bwf;
 using Config2;
 using PageLayouts;
 using PointSets;

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using adq;
-using ckx;
+using Geometry7;
 using ll;
 using xe;
 using Arcs;
@@ -378,6 +378,46 @@ namespace Drawing5
 		internal GraphicsState2 State()
 		{
 			return state;
+		}
+
+		internal GraphicsState2 GetCurrentState()
+		{
+			return State();
+		}
+
+		internal void ConcatMatrix(Matrix mx, StreamObject stream)
+		{
+			ApplyTransform(mx, stream);
+		}
+
+		internal void SetColorSpace(FileFormat colour, bool isFilling, StreamObject stream)
+		{
+			SetBrush(colour, isFilling, stream);
+		}
+
+		internal void SetLineWidth(float thickness, StreamObject stream)
+		{
+			SetPenWidth(thickness, stream);
+		}
+
+		internal void SetTextRenderingMode(int mode, StreamObject stream)
+		{
+			SetAlignment(mode, stream);
+		}
+
+		internal void SetHorizontalScale(float scale, StreamObject stream)
+		{
+			SetOpacity(scale, stream);
+		}
+
+		internal void WriteLeading(float leading, StreamObject stream)
+		{
+			SetFlatness(leading, stream);
+		}
+
+		internal void SetDashPattern(float[] pattern, float phase, StreamObject stream)
+		{
+			WriteDashPattern(pattern, phase, stream);
 		}
 	}
 }

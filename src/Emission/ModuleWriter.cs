@@ -401,7 +401,7 @@ namespace Emission
             }
             if (this.sheet.ColumnBreaksList() != null)
             {
-                bgh.EntityList entities = this.sheet.ColumnBreaksList();
+                bgh.ColumnBreakList entities = this.sheet.ColumnBreaksList();
                 for (int i = 0; i < entities.Count; i++)
                 {
                     ajp.EntityListData entity = entities.GetAt(i);

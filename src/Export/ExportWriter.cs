@@ -34,6 +34,93 @@ namespace Export {
             internal int NextIndex;
             internal ArrayList Images;
 
+            // The name of a drawing part is a hidden string (prefix and extension), blank in this
+            // repository (see Config2.FeatureFlags); none is supplied here.
+            private static readonly string DrawingPartPrefix = string.Empty;
+            private static readonly string DrawingPartExtension = string.Empty;
+
+            /// <summary>
+            /// The drawing of a chart, with the chart's image registry as its owner.
+            /// </summary>
+            internal ExportWriter(ImageRegistry registry)
+            {
+                this.Document = registry.Context;
+                this.Chart = registry.Owner;
+                this.Initialize();
+            }
+
+            /// <summary>
+            /// The drawing of the sheet a report exporter writes.
+            /// </summary>
+            internal ExportWriter(ReportExporter exporter)
+            {
+                this.Document = exporter.akew;
+                this.Package = exporter;
+                this.Initialize();
+            }
+
+            /// <summary>
+            /// Collects the items to write and registers their relationships. A drawing with no
+            /// item gets no part name (akng stays null) and is not written.
+            /// </summary>
+            private void Initialize()
+            {
+                this.LinkEntries = new ArrayList();
+                this.NameMap = new Hashtable();
+                this.FieldTextMap = new Hashtable();
+                this.Registries = new ArrayList();
+                this.Images = new ArrayList();
+                this.NextIndex = 1;
+                this.Items = CollectItems();
+                if (this.Items != null && this.Items.Length != 0)
+                {
+                    this.akng = DrawingPartPrefix + this.Document.NextFreeId() + DrawingPartExtension;
+                }
+            }
+
+            /// <summary>
+            /// The part name of this drawing, or null when it has nothing to write.
+            /// </summary>
+            internal string akng;
+
+            internal string FileName
+            {
+                get { return this.akng; }
+            }
+
+            /// <summary>
+            /// The relationship id the sheet or chart uses for this drawing (DocumentTitle).
+            /// </summary>
+            internal string aknf
+            {
+                get { return this.DocumentTitle; }
+            }
+
+            internal ArrayList aknh
+            {
+                get { return this.LinkEntries; }
+            }
+
+            internal ArrayList aknk
+            {
+                get { return this.Registries; }
+            }
+
+            internal DrawingObject[] DrawingObjects
+            {
+                get { return this.Items; }
+            }
+
+            internal ChartModel2 ChartModel
+            {
+                get { return this.Chart; }
+            }
+
+            internal Metadata7.Workbook2 Workbook
+            {
+                get { return this.Document.project; }
+            }
+
             internal int GetOrAssignIndex(DrawingObject item)
             {
                 if (item.ksr != null && item.ksr.aokh != -1)

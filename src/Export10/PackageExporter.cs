@@ -393,7 +393,7 @@ namespace Export10
           IDictionaryEnumerator enumerator = exporter.akfo.GetEnumerator();
           while (enumerator.MoveNext())
           {
-            bsg.ActionKey doy = (bsg.ActionKey) enumerator.Key;
+            Owners.ActionKey doy = (Owners.ActionKey) enumerator.Key;
             string str = (string) enumerator.Value;
             App.Data.ConnectionSettings header = btw.HeaderWriter.FindEntry(exporter.akez, str);
             // Location must have at least two characters; the first two are dropped to form the

@@ -4,7 +4,6 @@ namespace Export2
     using bnk;
     using bp;
     using cjg;
-    using cno;
     using Config2;
     using Documentation2;
     using FontSources;
@@ -19,6 +18,7 @@ namespace Export2
     using System.Collections;
     using System.IO;
     using System.Text;
+    using Platform;
 
     /// <summary>
     /// Drives one export of a workbook to web output. Both constructors prepare the runtime sheets
@@ -104,7 +104,7 @@ namespace Export2
             Stream stream = new MemoryStream();
             // A null encoding in the text settings falls back to UTF-8. This encoding is only
             // handed to the package writer; the part content is set to UTF-8 separately.
-            Encoding encoding = this.context.TextSettings().GetEncoding();
+            Encoding encoding = this.context.TextSettings.GetEncoding();
             if (encoding == null)
             {
                 encoding = System.Text.Encoding.UTF8;
@@ -146,7 +146,7 @@ namespace Export2
             // Images are exported only with a base directory and no encryption. This first pass
             // uses false and a frame name derived from the page base name. The second pass, after
             // the main page, uses true and the extended prefix.
-            if ((this.context.baseDirectory != null) && (this.context.TextSettings().GetEncryption() == null))
+            if ((this.context.baseDirectory != null) && (this.context.TextSettings.GetEncryption() == null))
             {
                 new ImageExporter(this.context).ExportImages(writer, filename, htmlKeyFrameName + htmlName + FeatureFlags.atbh(112610), htmlImageName, frameName, false);
             }
@@ -167,7 +167,7 @@ namespace Export2
                     htmlKeyFrameName = htmlKeyFrameName + htmlName + FeatureFlags.atbh(112640);
                 }
             }
-            if ((this.context.baseDirectory != null) && (this.context.TextSettings().GetEncryption() == null))
+            if ((this.context.baseDirectory != null) && (this.context.TextSettings.GetEncryption() == null))
             {
                 new ImageExporter(this.context).ExportImages(writer, filename, htmlKeyFrameName, htmlImageName, frameName, true);
             }
@@ -311,7 +311,7 @@ namespace Export2
         internal void ExportToStream(Stream stream)
         {
             Stream stream2 = new MemoryStream();
-            Encoding encoding = this.context.TextSettings().GetEncoding();
+            Encoding encoding = this.context.TextSettings.GetEncoding();
             if (encoding == null)
             {
                 encoding = System.Text.Encoding.UTF8;
@@ -345,7 +345,7 @@ namespace Export2
                 writer.method_0(System.Text.Encoding.UTF8);
                 filename = FeatureFlags.atbh(113082) + filename;
             }
-            if ((this.context.baseDirectory != null) && (this.context.TextSettings().GetEncryption() == null))
+            if ((this.context.baseDirectory != null) && (this.context.TextSettings.GetEncryption() == null))
             {
                 new ImageExporter(this.context).ExportImages(writer, filename, htmlKeyFrameName + htmlName + FeatureFlags.atbh(113090), htmlImageName, frameName, false);
             }
@@ -356,7 +356,7 @@ namespace Export2
                 framesList.Add(pageName);
                 htmlKeyFrameName = htmlKeyFrameName + htmlName + FeatureFlags.atbh(113120);
             }
-            if ((this.context.baseDirectory != null) && (this.context.TextSettings().GetEncryption() == null))
+            if ((this.context.baseDirectory != null) && (this.context.TextSettings.GetEncryption() == null))
             {
                 new ImageExporter(this.context).ExportImages(writer, filename, htmlKeyFrameName, htmlImageName, frameName, true);
             }

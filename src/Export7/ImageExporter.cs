@@ -85,6 +85,10 @@ using TextureFills;
 using Zones;
 using GradientKind = cdq.daj;
 using GradientShape = cdq.dai;
+using LineFormat = Options4.LineFormat;
+using TextureAlignment = bby.dah;
+using TextureKind = bby.daf;
+using TextureWrapMode = bby.dag;
 
 namespace Export7
 {
@@ -471,9 +475,9 @@ namespace Export7
 							// Rows FirstRow through LastRow are read inclusively from the single
 							// column of the range, and each row's display text becomes one entry.
 							// An empty formula adds no entries.
-							for (int row = list.GetFormulaRange().FirstRow; row <= list.GetFormulaRange().LastRow; row++)
+							for (int row = list.GetFormulaRange().RowStart; row <= list.GetFormulaRange().RowEnd; row++)
 							{
-								string entry = list.GetWorksheet().GetCells().GetCell(row, list.GetFormulaRange().Column, false).GetDisplayText();
+								string entry = list.GetWorksheet().GetCells().GetCell(row, list.GetFormulaRange().ColumnStart, false).GetDisplayText();
 								shape.Handles().Add(entry);
 							}
 							if (list.GetSelectedIndexes() != null)
@@ -494,9 +498,9 @@ namespace Export7
 						{
 							// Rows are read inclusively from one column, as for the list box. The
 							// cached text is stored only when the formula is not empty.
-							for (int row = dropDown.GetFormulaReference().FirstRow; row <= dropDown.GetFormulaReference().LastRow; row++)
+							for (int row = dropDown.GetFormulaReference().RowStart; row <= dropDown.GetFormulaReference().RowEnd; row++)
 							{
-								string entry = dropDown.GetWorksheet().GetCells().GetCell(row, dropDown.GetFormulaReference().Column, false).GetDisplayText();
+								string entry = dropDown.GetWorksheet().GetCells().GetCell(row, dropDown.GetFormulaReference().ColumnStart, false).GetDisplayText();
 								shape.Handles().Add(entry);
 							}
 							if (dropDown.GetCachedText() != null)
@@ -556,15 +560,15 @@ namespace Export7
 				return;
 			foreach (Sheet sheet in sheets)
 			{
-				if (!sheet.IsEnabled)
+				if (!sheet.isEnabled)
 					continue;
 				ArrayList collections = new ArrayList();
 				ItemStore store = new ItemStore();
-				foreach (PointPath path in sheet.Points())
+				foreach (PointPath path in sheet.Points)
 				{
 					ItemCollection collection = new ItemCollection();
-					collection.SetLayoutInfo(ConvertSegmentKind(path.Source()));
-					collection.SetItems(path.Points());
+					collection.SetLayoutInfo(ConvertSegmentKind(path.Source));
+					collection.SetItems(path.Points);
 					collections.Add(collection);
 				}
 				store.SetItems(collections);
@@ -776,25 +780,25 @@ namespace Export7
 			PictureItem picture = fill.GetPicture();
 			if (picture == null)
 				return;
-			texture.SetTile(picture.UsesGrayscale());
+			texture.SetTile(picture.UsesGrayscale);
 			// The grayscale path returns early, so color adjustments are never applied to a
 			// grayscale picture.
-			if (picture.UsesGrayscale())
+			if (picture.UsesGrayscale)
 			{
-				texture.SetOffsetX(picture.GrayscaleSettings().GetOffsetX());
-				texture.SetOffsetY(picture.GrayscaleSettings().GetOffsetY());
-				texture.SetBrightness(picture.GrayscaleSettings().GetBrightness());
-				texture.SetContrast(picture.GrayscaleSettings().GetContrast());
-				texture.SetWrapMode(ConvertWrapMode(picture.GrayscaleSettings().GetAnchor()));
-				texture.SetAlignment(ConvertTextureAlignment(picture.GrayscaleSettings().GetBrushStyle()));
+				texture.SetOffsetX(picture.GrayscaleSettings.GetOffsetX());
+				texture.SetOffsetY(picture.GrayscaleSettings.GetOffsetY());
+				texture.SetBrightness(picture.GrayscaleSettings.GetBrightness());
+				texture.SetContrast(picture.GrayscaleSettings.GetContrast());
+				texture.SetWrapMode(ConvertWrapMode(picture.GrayscaleSettings.GetAnchor()));
+				texture.SetAlignment(ConvertTextureAlignment(picture.GrayscaleSettings.GetBrushStyle()));
 				return;
 			}
-			texture.SetTextureKind(ConvertTextureKind(picture.ColorSettings().GetAccent()));
-			texture.SetHue(picture.ColorSettings().GetHue());
-			texture.SetSaturation(picture.ColorSettings().GetSaturation());
-			texture.SetLightnessShift(picture.ColorSettings().GetLightnessShift());
-			texture.SetTintShift(picture.ColorSettings().GetTintShift());
-			texture.SetScale(picture.ColorSettings().GetScale());
+			texture.SetTextureKind(ConvertTextureKind(picture.ColorSettings.GetAccent()));
+			texture.SetHue(picture.ColorSettings.GetHue());
+			texture.SetSaturation(picture.ColorSettings.GetSaturation());
+			texture.SetLightnessShift(picture.ColorSettings.GetLightnessShift());
+			texture.SetTintShift(picture.ColorSettings.GetTintShift());
+			texture.SetScale(picture.ColorSettings.GetScale());
 		}
 
 		private static void ApplyOutline(DrawingObject source, DiagramShape shape)

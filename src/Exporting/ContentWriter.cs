@@ -13,6 +13,7 @@ using Curves;
 using FontMetrics;
 using Fonts2;
 using FormatHelpers;
+using XmlOutput;
 using Formatting2;
 using Images;
 using Labels2;

@@ -4,6 +4,12 @@ namespace Exports
     using System.Collections;
     using System.Text;
     using System.Xml;
+    using agc;
+    using bgb;
+    using bpr;
+    using br;
+    using bwf;
+    using bwq;
 
     /// <summary>
     /// Writes the drawing part for one sheet or for a standalone chart. The constructor picks the

@@ -2,6 +2,7 @@ namespace Fields
 {
     using System;
     using System.Xml;
+    using DataType = ah.DataType;
 
     /// <summary>
     /// Writes the custom document properties part, one field element per eligible property.

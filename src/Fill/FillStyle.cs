@@ -103,6 +103,11 @@ namespace Fill
             this.SetFillColor(color);
         }
 
+        public Color method_2()
+        {
+            return this.GetFillColor();
+        }
+
         public Brushes2.BrushProvider GetBrushProvider()
         {
             return this.GetPaint();

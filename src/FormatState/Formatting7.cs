@@ -298,6 +298,11 @@ namespace Reflection
 		internal int Start;
 		internal OffsetFormat Offset;
 
+		// The effect writer and the shape presets use these names for the fields above.
+		internal int alsf { get { return Size; } set { Size = value; } }
+		internal int alsg { get { return Start; } set { Start = value; } }
+		internal OffsetFormat alsh { get { return Offset; } set { Offset = value; } }
+
 		/// <summary>
 		/// Size starts non-zero, so a fresh reflection already has a size before any copy.
 		/// </summary>
@@ -379,6 +384,24 @@ namespace ThreeD
 			lighting = value;
 		}
 
+		internal EdgeType GetEdgeType()
+		{
+			return GetLighting();
+		}
+
+		internal void SetEdgeType(EdgeType value)
+		{
+			SetLighting(value);
+		}
+
+		/// <summary>
+		/// The rotation triple, kept in Extrusion; created on first use.
+		/// </summary>
+		internal OffsetFormat GetRotation()
+		{
+			return EnsureExtrusion();
+		}
+
 		internal BevelStyle GetBevelStyle()
 		{
 			return bevelStyle;
@@ -417,6 +440,11 @@ namespace Gradients2
 		internal Offsets2.Offset Start;
 		internal Offsets2.Offset Middle;
 		internal Offsets2.Offset End;
+
+		// The effect writer and the shape presets use these names for the fields above.
+		internal Offsets2.Offset also { get { return Start; } set { Start = value; } }
+		internal Offsets2.Offset alsp { get { return Middle; } set { Middle = value; } }
+		internal Offsets2.Offset alsq { get { return End; } set { End = value; } }
 
 		/// <summary>
 		/// Stops is a new list holding the source's element references. Each offset present is
@@ -458,6 +486,12 @@ namespace Offsets
 		internal int X;
 		internal int Y;
 		internal int Z;
+
+		// The effect writer and the shape presets use these names for the fields above.
+		internal int alss { get { return X; } set { X = value; } }
+		internal int alst { get { return Y; } set { Y = value; } }
+		internal int alsu { get { return Z; } set { Z = value; } }
+		internal int Angle { get { return Z; } set { Z = value; } }
 
 		internal void CopyFrom(OffsetFormat source)
 		{
@@ -516,6 +550,9 @@ namespace Lines
 		internal BoundsData Brush;
 		private PropertyBag properties;
 		internal int Weight;
+
+		// The effect writer and the shape presets use these names for the fields above.
+		internal int altc { get { return Weight; } set { Weight = value; } }
 
 		internal LineFormat(FormatState2 owner)
 		{
@@ -668,6 +705,11 @@ namespace Shadows
 		internal int Scale;
 		internal int Blur;
 
+		// The effect writer and the shape presets use these names for the fields above (blur radius, distance, direction).
+		internal int altr { get { return Blur; } set { Blur = value; } }
+		internal int altt { get { return Distance; } set { Distance = value; } }
+		internal int alts { get { return Scale; } set { Scale = value; } }
+
 		internal ShadowFormat(FormatState2 owner)
 		{
 			this.owner = owner;
@@ -816,6 +858,15 @@ namespace Fills2
 		internal bool Enabled;
 		internal int Alpha;
 		internal int Saturation;
+
+		// The effect writer and the shape presets use these names for the fields above.
+		internal int aluf { get { return Opacity; } set { Opacity = value; } }
+		internal int alui { get { return Offset; } set { Offset = value; } }
+		internal int alum { get { return Alpha; } set { Alpha = value; } }
+		internal int alun { get { return Saturation; } set { Saturation = value; } }
+		internal int aluk { get { return Angle; } set { Angle = value; } }
+		internal AnchorPosition alug { get { return BlendMode; } set { BlendMode = value; } }
+		internal bool alul { get { return Enabled; } set { Enabled = value; } }
 
 		/// <summary>
 		/// Enabled, Alpha and Saturation start non-zero, so a fresh fill is not all-zero.
@@ -1012,6 +1063,10 @@ namespace Glows
 		internal int Radius;
 		internal int Transparency;
 
+		// The effect writer and the shape presets use these names for the fields above.
+		internal string aluz { get { return Name; } set { Name = value; } }
+		internal int alva { get { return Radius; } set { Radius = value; } }
+
 		internal GlowFormat(FormatState2 owner)
 		{
 			this.owner = owner;
@@ -1083,6 +1138,15 @@ namespace Colors4
 		internal int Offset;
 		internal double Width;
 		internal double Height;
+
+		// The effect writer and the shape presets use these names for the fields above.
+		internal int alvr { get { return Tint; } set { Tint = value; } }
+		internal int alvk { get { return Offset; } set { Offset = value; } }
+		internal double alvi { get { return Brightness; } set { Brightness = value; } }
+		internal double alvm { get { return Saturation; } set { Saturation = value; } }
+		internal double alvs { get { return Width; } set { Width = value; } }
+		internal double alvo { get { return Shade; } set { Shade = value; } }
+		internal bool alvp { get { return Enabled; } set { Enabled = value; } }
 
 		public ColorFormat()
 		{

@@ -50,10 +50,79 @@ namespace Formatting10{
             return new string[0];
         }
 
+        // Reads the separators and the date and time part order of a culture. The character
+        // fields hold the decimal separator (quote), the group separator (escape), the date
+        // separator and the time separator (lineBreak); the text fields hold the month, day, hour,
+        // minute and second codes of the culture's date and time patterns (trueText, falseText,
+        // nanText, infinityText, negativeInfinityText).
+        internal FormatSettings2(System.Globalization.CultureInfo culture)
+        {
+            this.culture=culture;
+            this.cultureName=culture.Name;
+            System.Globalization.NumberFormatInfo numbers=culture.NumberFormat;
+            System.Globalization.DateTimeFormatInfo dates=culture.DateTimeFormat;
+            this.quote=FirstCharOr(numbers.NumberDecimalSeparator,'.');
+            this.escape=FirstCharOr(numbers.NumberGroupSeparator,',');
+            this.separator=FirstCharOr(dates.DateSeparator,'/');
+            this.lineBreak=FirstCharOr(dates.TimeSeparator,':');
+            // The date parts, in pattern order, give the order; each code is the pattern's own
+            // part in lower case ("MM" gives "mm"), empty when the pattern has no such part.
+            string order="";
+            this.trueText="";
+            this.falseText="";
+            foreach(string part in SplitList(dates.ShortDatePattern,dates.DateSeparator+"/-. "))
+            {
+                string code=part.Trim().ToLowerInvariant();
+                if(code.Length==0) continue;
+                char letter=code[0];
+                if(letter!='y' && letter!='m' && letter!='d') continue;
+                if(order.IndexOf(letter)<0) order+=letter;
+                if(letter=='m') this.trueText=code;
+                else if(letter=='d') this.falseText=code;
+            }
+            switch(order)
+            {
+                case "dmy": this.dialect=ces.DateOrder.DMY; break;
+                case "ymd": this.dialect=ces.DateOrder.YMD; break;
+                case "ydm": this.dialect=ces.DateOrder.YDM; break;
+                case "myd": this.dialect=ces.DateOrder.MYD; break;
+                case "dym": this.dialect=ces.DateOrder.DYM; break;
+                default: this.dialect=ces.DateOrder.MDY; break;
+            }
+            this.nanText="";
+            this.infinityText="";
+            this.negativeInfinityText="";
+            foreach(string part in SplitList(dates.LongTimePattern,dates.TimeSeparator+": "))
+            {
+                string code=part.Trim().ToLowerInvariant();
+                if(code.Length==0) continue;
+                if(code[0]=='h') this.nanText=code;
+                else if(code[0]=='m') this.infinityText=code;
+                else if(code[0]=='s') this.negativeInfinityText=code;
+            }
+        }
+
+        // The number formatter asks for the two separators by these names.
+        internal char method_2()
+        {
+            return this.Quote();
+        }
+
+        internal char method_3()
+        {
+            return this.Escape();
+        }
+
+        // true when the separators already are '.' and ',', so numbers need no rewriting
+        internal bool method_12()
+        {
+            return this.Quote()=='.' && this.Escape()==',';
+        }
+
         // gives the quote character
         public char Quote()
         {
-            // Fixed at '\0' by the readonly initializer, like the other character fields.
+            // The decimal separator of the culture (see the constructor).
             return quote;
         }
 

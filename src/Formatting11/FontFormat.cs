@@ -18,7 +18,7 @@ namespace Formatting11
 
 		internal PropertyBags.PropertyTable GetFontStore()
 		{
-			return owner.method_27().get_ComplexData();
+			return owner.method_27().ComplexData;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

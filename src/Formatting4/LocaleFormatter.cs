@@ -164,7 +164,7 @@ namespace Formatting4
                 else
                 {
                     this.cultureId = BitTests.LocaleMapper.ToLcid(languageId);
-                    this.culture = cmf.CultureProvider.quc(languageId);
+                    this.culture = CultureAccess.CultureProvider.quc(languageId);
                 }
                 this.ResetCaches();
             }
@@ -492,6 +492,61 @@ namespace Formatting4
                 return new TypeNameParsing.TypeNameParser(this).ParseTypeName(pattern, useCache);
             }
             return this.GetGeneralFormat();
+        }
+
+        // The workbook code reaches the members above by these names as well.
+
+        internal short method_3()
+        {
+            return this.CultureId();
+        }
+
+        internal CultureInfo qbf()
+        {
+            return this.Culture();
+        }
+
+        internal Formatting10.FormatSettings2 method_4()
+        {
+            return this.LocaleData();
+        }
+
+        internal Parsing3.NumberParser method_6()
+        {
+            return this.DateFormatter();
+        }
+
+        internal App.DateParsing.DateTimeParser method_7()
+        {
+            return this.TimeFormatter();
+        }
+
+        internal Options5.PlaceholderOptions method_9()
+        {
+            return this.FormatContext();
+        }
+
+        internal string qbl(int index)
+        {
+            return this.GetFormatString(index);
+        }
+
+        internal Masking.MaskBuffer qbm(int index, object value)
+        {
+            return this.FormatValue(index, value);
+        }
+
+        internal Masking.MaskBuffer qbn(string pattern, object value, bool useCache)
+        {
+            return this.FormatWithPattern(pattern, value, useCache);
+        }
+
+        /// <summary>
+        /// A null pattern formats with the general format.
+        /// </summary>
+        internal Masking.MaskBuffer Format(string pattern, object value, bool useCache)
+        {
+            return this.FormatWithPattern(pattern, value, useCache);
         }
 
         internal Formatting.Numeric.NumberFormat2 GetGeneralFormat()

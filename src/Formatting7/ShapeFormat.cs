@@ -42,6 +42,10 @@ namespace Formatting7
 		Workbook2 workbook;
 		internal object host;
 		internal AnnotationSlot slot;
+
+		// The effect writer reads the host and the slot by these names.
+		internal object alpm { get { return host; } }
+		internal AnnotationSlot alpn { get { return slot; } }
 		Shape textFrame;
 		EffectSet effects;
 		FormatState2 state;

@@ -24,7 +24,7 @@ namespace Formulas5 {
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
             object value = EvaluateNode(argument, address);
             if (value == null)
-                return ErrorValue.aezq(8);
+                return (ErrorValue)8;
             else if (value is ErrorValue)
                 return value;
 
@@ -34,12 +34,12 @@ namespace Formulas5 {
             switch (System.Type.GetTypeCode(value.GetType())) {
                 case TypeCode.Double:
                     code = (int)ValueConverter.ToDouble(value);
-                    if (code <= 0 || code > 255) return ErrorValue.aezq(8);
+                    if (code <= 0 || code > 255) return (ErrorValue)8;
                     break;
                 case TypeCode.DateTime:
                     // Dates are turned into a serial number and then range-checked like numbers.
                     code = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value, Context.kep().qqa());
-                    if (code <= 0 || code > 255) return ErrorValue.aezq(8);
+                    if (code <= 0 || code > 255) return (ErrorValue)8;
                     break;
                 case TypeCode.String:
                     string text = (string)value;
@@ -49,20 +49,20 @@ namespace Formulas5 {
                             // becomes error value 8, like any other rejected text.
                             code = (int)double.Parse(text);
                             if (code > 0 && code <= 255) break;
-                            else return ErrorValue.aezq(8);
+                            else return (ErrorValue)8;
                         } catch {
-                            return ErrorValue.aezq(8);
+                            return (ErrorValue)8;
                         }
-                    } else return ErrorValue.aezq(8);
+                    } else return (ErrorValue)8;
                 case TypeCode.Boolean:
                     // TRUE is treated as code 1; FALSE would be 0, which is out of range.
                     if ((bool)value)
                         code = 1;
                     else
-                        return ErrorValue.aezq(8);
+                        return (ErrorValue)8;
                     break;
                 default:
-                    return ErrorValue.aezq(8);
+                    return (ErrorValue)8;
             }
 
             // The cast yields the UTF-16 code unit with that value, so 128–255 give Latin-1
@@ -86,21 +86,21 @@ namespace Formulas5 {
 
             value = EvaluateNode((FormulaNode)expression.GetChildren()[0], address);
             if (value == null)
-                return ErrorValue.aezq(8);
+                return (ErrorValue)8;
 
             value = FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
             if (value is ErrorValue) return value;
             // A string left after conversion gives error value 8.
-            if (value is string) return ErrorValue.aezq(8);
+            if (value is string) return (ErrorValue)8;
 
             // The index is truncated, so 2.9 picks choice 2.
             int index = (int)ValueConverter.ToDouble(value);
-            if (index <= 0) return ErrorValue.aezq(8);
+            if (index <= 0) return (ErrorValue)8;
             // Index n maps straight to child n. In CHOOSE(2, a, b) there are 3 children: 2 picks
             // b, and 3 or more is out of range. Only the chosen child is evaluated, so errors in
             // the others never surface.
             if (index >= expression.GetChildren().Count)
-                return ErrorValue.aezq(8);
+                return (ErrorValue)8;
             else
                 return EvaluateNode((FormulaNode)expression.GetChildren()[index], address);
         }
@@ -140,7 +140,7 @@ namespace Formulas5 {
             // = 3, so 9. A negative quotient gives error value 5, e.g. -7 with 3, where
             // ceiling(-2.33) = -2. -7 with -3 gives 3 and so -9.
             double result = System.Math.Ceiling(number / significance);
-            if (result < 0.0) return ErrorValue.aezq(5);
+            if (result < 0.0) return (ErrorValue)5;
 
             return result *= significance;
         }
@@ -195,7 +195,7 @@ namespace Formulas5 {
                         // separator token. Any other text gives error value 8.
                         if (FormulaHelpers.IsSeparatorToken(argument.GetData()[0]))
                             continue;
-                        return ErrorValue.aezq(8);
+                        return (ErrorValue)8;
                     case TypeCode.Int32:
                         int intValue = (int)value;
                         if (intValue == 0)
@@ -255,7 +255,7 @@ namespace Formulas5 {
             }
 
             if (count == 0)
-                return ErrorValue.aezq(8);
+                return (ErrorValue)8;
             else
                 return (object)result;
         }
@@ -341,7 +341,7 @@ namespace Formulas5 {
             }
             // With no counted value the result is error value 0, instead of a division by zero.
             if (count == 0)
-                return ErrorValue.aezq(0);
+                return (ErrorValue)0;
             else {
                 sum /= count;
                 carryCount = 0;
@@ -403,7 +403,7 @@ namespace Formulas5 {
                 // Math.Acos would return NaN outside [-1, 1]; such input gives error value 5
                 // instead.
                 if (System.Math.Abs(number) > 1)
-                    return ErrorValue.aezq(5);
+                    return (ErrorValue)5;
                 return System.Math.Acos(number);
             } else return value;
         }
@@ -426,7 +426,7 @@ namespace Formulas5 {
                 // Written as a negated range test, so any value not inside [-1, 1] gives error
                 // value 5 rather than the NaN from Math.Asin.
                 if (!(number >= -1 && number <= 1))
-                    return ErrorValue.aezq(5);
+                    return (ErrorValue)5;
                 return System.Math.Asin((double)value);
             } else return value;
         }
@@ -513,15 +513,15 @@ namespace Formulas5 {
                             // Fewer numbers than k gives error value 5, e.g. k = 4 over three
                             // numbers.
                             if (buffer.aehm < k)
-                                return ErrorValue.aezq(5);
+                                return (ErrorValue)5;
                             // k is 1-based, while the buffer index is 0-based.
                             return buffer.aeho(k - 1);
                         } else
-                            return ErrorValue.aezq(5);
+                            return (ErrorValue)5;
                     }
                     // Array data with a non-numeric k gives error value 8, while scalar data with
                     // one gives error value 5.
-                    return ErrorValue.aezq(8);
+                    return (ErrorValue)8;
                 } else if (data is double) {
                     if (position is double) {
                         int k = first ? (int)ValueConverter.ToDouble(position) : (int)System.Math.Ceiling(ValueConverter.ToDouble(position));
@@ -530,13 +530,13 @@ namespace Formulas5 {
                         if (k == 1)
                             return data;
                         else
-                            return ErrorValue.aezq(5);
+                            return (ErrorValue)5;
                     } else
-                        return ErrorValue.aezq(5);
+                        return (ErrorValue)5;
                 }
 
                 // Empty data, or data of any other type, ends here with error value 5.
-                return ErrorValue.aezq(5);
+                return (ErrorValue)5;
             } else
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ktw, FeatureFlags.atbh(346094) + address.GetSheet().Sheet().Name() + FeatureFlags.atbh(346136) + address.GetAddress());
         }
@@ -588,9 +588,9 @@ namespace Formulas5 {
                 // Numbers 12–99 pass the modulo unchanged and are rejected here. 100 reduces to 0,
                 // which passes this check but reaches the default case at the end and also yields
                 // error value 8.
-                if (function > 11) return ErrorValue.aezq(8);
+                if (function > 11) return (ErrorValue)8;
             } else
-                return ErrorValue.aezq(8);
+                return (ErrorValue)8;
 
             ArrayList values = new ArrayList();
             int count = 0;
@@ -790,7 +790,7 @@ namespace Formulas5 {
                     case 9: return Statistics.Distributions.DistributionFunctions.Sum(numbers);
                     case 10: return Statistics.Distributions.DistributionFunctions.SampleVariance(numbers);
                     case 11: return Statistics.Distributions.DistributionFunctions.PopulationVariance(numbers);
-                    default: return ErrorValue.aezq(8);
+                    default: return (ErrorValue)8;
                 }
             } else
                 return (double)count;
@@ -828,14 +828,14 @@ namespace Formulas5 {
             argument = (FormulaNode)expression.GetChildren()[3];
             value = EvaluateNode(argument, address);
             // A boolean occurrence gives error value 8 rather than being converted to a number.
-            if (value != null && value is bool) return ErrorValue.aezq(8);
+            if (value != null && value is bool) return (ErrorValue)8;
 
             value = FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
             if (value is ErrorValue) return value;
 
             // The occurrence is truncated, so 2.9 means the second occurrence.
             int occurrence = (int)ValueConverter.ToDouble(value);
-            if (occurrence <= 0) return ErrorValue.aezq(8);
+            if (occurrence <= 0) return (ErrorValue)8;
 
             int position = 0;
             // Each search starts after the end of the previous match, so matches never overlap. In

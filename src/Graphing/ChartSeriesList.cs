@@ -62,6 +62,16 @@ namespace Graphing
             return (DataPoint)this.InnerList[nIndex];
         }
 
+        internal DataPoint aclv(int nIndex)
+        {
+            return this.GetItem(nIndex);
+        }
+
+        internal DataPoint GetAt(int nIndex)
+        {
+            return this.GetItem(nIndex);
+        }
+
         public void SetItem(int nIndex, DataPoint outLine)
         {
             this.InnerList[nIndex] = outLine;

@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace GridRendering
 {
+	using Graphics = System.Drawing.Graphics;
 	internal class GridRenderer
 	{
 		private static Graphics CreateMeasuringGraphics()

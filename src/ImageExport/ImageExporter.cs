@@ -10,6 +10,7 @@ using Imaging6;
 
 namespace ImageExport
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// 转换为位图的类型
     /// </summary>

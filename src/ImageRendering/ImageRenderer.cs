@@ -16,6 +16,8 @@ using zw;
 
 namespace ImageRendering
 {
+    using Metafile = System.Drawing.Imaging.Metafile;
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Text is collected into a DrawingGroup tree. WriteOutput later paints that tree to either a
     /// bitmap or an EMF metafile.

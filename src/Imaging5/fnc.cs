@@ -822,6 +822,14 @@ internal class ImageFile : System.Object
 		Info.asub++;
 	}
 
+	/// <summary>
+	/// One more shape uses this picture: the store entry's reference count goes up.
+	/// </summary>
+	internal void AddReference()
+	{
+		Info.asub++;
+	}
+
 	internal int Width
 	{
 		get { return width; }

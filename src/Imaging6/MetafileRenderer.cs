@@ -9,6 +9,8 @@ using ImageExport;
 
 namespace Imaging6
 {
+    using Metafile = System.Drawing.Imaging.Metafile;
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Records a chart as an EMF into the output stream, optionally resampled so its header reports
     /// yxh() by yxj() dots per inch.

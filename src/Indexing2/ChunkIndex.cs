@@ -66,6 +66,11 @@ namespace Indexing2
 			return this.blocks;
 		}
 
+		internal System.Collections.ArrayList method_1()
+		{
+			return this.GetBlocks();
+		}
+
 		internal ushort GetNextBlockId()
 		{
 			return this.nextBlockId;
@@ -174,6 +179,11 @@ namespace Indexing2
 			this.GetUsageMap().asun = limit;
 
 			return this.GetUsageMap().asun;
+		}
+
+		internal int usl(int shapeId, int count)
+		{
+			return this.ExtendBlock(shapeId, count);
 		}
 
 		internal int ExtendBlock(int shapeId, int count)

@@ -1,10 +1,11 @@
 namespace Interaction
 {
     /// <summary>
-    /// State of a check box or option button drawn for a Diagram.Shape; 0 is unchecked.
+    /// State of a check box or option button drawn for a Diagram.Shape.
     /// </summary>
     internal enum CheckState
     {
+        Unchecked = 0,
         Checked = 1,
         Indeterminate = 2
     }

@@ -76,6 +76,14 @@ namespace Masking
             }
             return new string(content);
         }
+
+        /// <summary>
+        /// The text, as an object (Text()).
+        /// </summary>
+        internal object qgi()
+        {
+            return Text();
+        }
         /// <summary>
         /// Inserts each flag's symbol at its shift. Shifts must not decrease with flag index,
         /// because content is copied backwards between them. Only the highest-index special flag is

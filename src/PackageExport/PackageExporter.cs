@@ -417,7 +417,7 @@ namespace PackageExport {
 				if(item.Actions.Count == 0) return;
 				System.Collections.IDictionaryEnumerator actions = item.Actions.GetEnumerator();
 				while(actions.MoveNext()) {
-					bsg.ActionKey key = (bsg.ActionKey)actions.Key;
+					Owners.ActionKey key = (Owners.ActionKey)actions.Key;
 					string name = (string)actions.Value;
 					App.Data.ConnectionSettings link = btw.HeaderWriter.FindEntry(item.Links, name);
 					// The first two characters of the link's Location are dropped; a Location

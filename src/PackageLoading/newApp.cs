@@ -335,6 +335,59 @@ namespace PackageLoading
 			source.Close();
 		}
 
+		/// <summary>
+		/// The workbook being loaded.
+		/// </summary>
+		internal Workbook2 Host
+		{
+			get { return this.workbook; }
+		}
+
+		/// <summary>
+		/// The relationship registry of the load.
+		/// </summary>
+		internal HeaderRegistry State
+		{
+			get { return this.headers; }
+		}
+
+		/// <summary>
+		/// Reads a record body: its size, in 7-bit groups, then that many bytes.
+		/// </summary>
+		internal byte[] ReadLengthPrefixedBytes(App.Serialization.ByteReader reader)
+		{
+			int length = reader.Read7BitEncodedInt();
+			return reader.ReadBytes(length);
+		}
+
+		/// <summary>
+		/// The whole content of the named entry, or null when the package has no such entry.
+		/// </summary>
+		internal static byte[] ReadEntryBytes(PackageArchive archive, string name)
+		{
+			ArchiveEntry entry = archive.GetEntry(name);
+			if (entry == null)
+			{
+				return null;
+			}
+			Stream stream = archive.OpenEntry(entry);
+			try
+			{
+				MemoryStream buffer = new MemoryStream();
+				byte[] chunk = new byte[4096];
+				int read;
+				while ((read = stream.Read(chunk, 0, chunk.Length)) > 0)
+				{
+					buffer.Write(chunk, 0, read);
+				}
+				return buffer.ToArray();
+			}
+			finally
+			{
+				stream.Close();
+			}
+		}
+
 		internal static XmlTextReader OpenXmlReader(PackageArchive archive, string path)
 		{
 			XmlTextReader reader = XmlTools.XmlHelper.OpenReader(archive, path);

@@ -42,6 +42,7 @@ using zn;
 
 namespace PageExport
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Turns the laid-out pages of a workbook into image files, multi-page TIFF, XPS or SVG
     /// streams, printed pages, or one document written through the renderer and writer. Pages,

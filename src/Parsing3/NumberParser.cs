@@ -541,5 +541,16 @@ namespace Parsing3
 		{
 			return result.GetText();
 		}
+
+		// The cell loaders call the parse and its format through ParserBase.
+		internal override object qku(string text)
+		{
+			return Parse(text);
+		}
+
+		internal override string qkv()
+		{
+			return GetOutputText();
+		}
 	}
 }

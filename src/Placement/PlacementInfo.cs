@@ -9,6 +9,11 @@ namespace Placement
 		internal string Code;
 		internal Fills.ColorChoice Primary;
 		internal Fills.ColorChoice Secondary;
+
+		// The XML reader and writer use these names for the three fields.
+		internal string akhy { get { return this.Code; } set { this.Code = value; } }
+		internal Fills.ColorChoice akhz { get { return this.Primary; } set { this.Primary = value; } }
+		internal Fills.ColorChoice akia { get { return this.Secondary; } set { this.Secondary = value; } }
 		public PlacementInfo()
 		{
 			this.Primary = new Fills.ColorChoice(false);

@@ -9,7 +9,7 @@ using App.Options3;
 using Config2;
 using Converters2;
 using Markup2;
-using Metadata9;
+using zj;
 using Runtime3;
 using Spreadsheet;
 using System;

@@ -14,7 +14,7 @@ namespace ProjectXmlLoader
         private App.Protocol.HeaderRegistry registry;
         private string mainNamespace;
         private string relationshipNamespace;
-        private Codes2.Sheet sheet;
+        private Spreadsheet3.Sheet sheet;
         private apc.Book book;
         private Hashtable sharedFormulas;
         private Streams3.CellSink cellSink;
@@ -2284,7 +2284,7 @@ namespace ProjectXmlLoader
             pageSetup.SetPrintGridlines(false);
             pageSetup.SetPrintComments((qg.FontStyleKind) 1);
             pageSetup.SetPrintDraft(false);
-            pageSetup.SetPageOrder((ahx.LineStyle) 2);
+            pageSetup.SetPageOrder((rv.LineStyle) 2);
             pageSetup.SetFirstPageNumber(1);
             pageSetup.SetUseFirstPageNumber(true);
             pageSetup.SetHorizontalDpi(600);

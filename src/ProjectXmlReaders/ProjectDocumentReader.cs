@@ -358,7 +358,7 @@ namespace ProjectXmlReaders
             pageSetup.SetPrintGridlines(false);
             pageSetup.SetPrintComments(qg.FontStyleKind.Regular);
             pageSetup.SetPrintDraft(false);
-            pageSetup.SetPageOrder(ahx.LineStyle.Dashed);
+            pageSetup.SetPageOrder(rv.LineStyle.Dashed);
             pageSetup.SetFirstPageNumber(1);
             pageSetup.SetFitToPagesTall(1);
             pageSetup.SetFitToPagesWide(1);

@@ -80,6 +80,11 @@ namespace Records2
 			return header;
 		}
 
+		internal ShapeAnchor method_2()
+		{
+			return Header();
+		}
+
 		/// <summary>
 		/// Created on first call only; until then GetBodySize adds nothing for the extension.
 		/// </summary>

@@ -10,7 +10,7 @@ using bls;
 using box;
 using cc;
 using cgy;
-using ckx;
+using Geometry7;
 using col;
 using xa;
 using xe;

@@ -1299,8 +1299,8 @@ namespace Rendering3
                 input = sName.Substring(0, index);
                 text2 = sName.Substring(index);
             }
-            bsg.ActionKey key = null;
-            foreach (bsg.ActionKey candidate in thisAppear.EnsureOutline())
+            Owners.ActionKey key = null;
+            foreach (Owners.ActionKey candidate in thisAppear.EnsureOutline())
             {
                 if (candidate.wbk() == input)
                 {

@@ -84,6 +84,16 @@ namespace Rendering4
 			this.BorderColor = value;
 		}
 
+		public Color GetDashStyle()
+		{
+			return this.BorderColor;
+		}
+
+		public FillProvider ifa()
+		{
+			return this.GetEffect();
+		}
+
 		/// <summary>
 		/// True while no fill color is set; the renderers then give the style white.
 		/// </summary>

@@ -500,9 +500,9 @@ namespace Reporting2
 			else if ( setup.GetPrintComments() == 0 )
 				writer.nlm( Text( 603732 ) );
 
-			if ( setup.GetPageOrder() == ahx.LineStyle.Dashed )
+			if ( setup.GetPageOrder() == rv.LineStyle.Dashed )
 				writer.nlm( Text( 603828 ) );
-			else if ( setup.GetPageOrder() == ahx.LineStyle.Thin )
+			else if ( setup.GetPageOrder() == rv.LineStyle.Thin )
 				writer.nlm( Text( 603902 ) );
 			else if ( setup.GetPageOrder() == 0 )
 				writer.nlm( Text( 603980 ) );

@@ -4,6 +4,9 @@ namespace Reporting3
     using System.IO;
     using System.Text;
     using System.Xml;
+    using cph;
+    using ld;
+    using rm;
 
     /// <summary>
     /// Writes the theme part. The body is either the stored theme or a built-in default, and its

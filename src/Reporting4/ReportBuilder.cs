@@ -12,6 +12,7 @@ using FontMetrics;
 using ny;
 using Packaging3;
 using Packaging4;
+using XmlOutput;
 
 // ReSharper disable AccessToStaticMemberViaDerivedType
 

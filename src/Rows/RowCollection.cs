@@ -91,6 +91,14 @@ namespace Rows
         [SpecialName]
         public Sessions.TreeItem Item(int index) { return (Sessions.TreeItem)this.items[index]; }
 
+        // The painter, readers and writers use these names for Count and Item.
+        internal int ovp() { return this.Count(); }
+        internal int GetCount() { return this.Count(); }
+        internal Sessions.TreeItem ovq(int index) { return this.Item(index); }
+        internal Sessions.TreeItem GetAt(int index) { return this.Item(index); }
+        internal Sessions.TreeItem ItemAt(int index) { return this.Item(index); }
+        internal Sessions.TreeItem GetItem(int index) { return this.Item(index); }
+
         /// <summary>
         /// Case-insensitive match on the default caption. Items with a null caption are skipped,
         /// and the first match wins.

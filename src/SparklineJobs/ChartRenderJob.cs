@@ -66,6 +66,16 @@ namespace SparklineJobs
 			}
 		}
 
+		public override void imethod_1(Graphics2.RenderContext context)
+		{
+			RenderContext = context;
+		}
+
+		public override void imethod_2()
+		{
+			Render();
+		}
+
 		/// <summary>
 		/// RenderContext must be assigned before this is called, because it goes straight to the
 		/// renderer. Page kinds other than 0, 1 and 2 draw nothing, and the result of Draw is not

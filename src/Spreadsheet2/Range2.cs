@@ -702,6 +702,11 @@ namespace Spreadsheet2
 			return this.extent;
 		}
 
+		internal Geometry3.Extent method_7()
+		{
+			return GetAddress();
+		}
+
 		/// <summary>
 		/// A positive count inserts rows at position, and a negative one deletes -count rows from
 		/// there. If the header row is deleted, the filter is dropped: the address becomes null,

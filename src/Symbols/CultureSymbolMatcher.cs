@@ -528,6 +528,94 @@ namespace Symbols
 			return (chars[index] == '秒') ? 1 : 0;
 		}
 
+		// The parsers call these through SymbolMatcher; each forwards to the method above that
+		// does the matching (the date separator is MatchDecimalSeparator, the time separator
+		// MatchGroupSeparator).
+		int SymbolMatcher.MatchDateSeparator(char[] pattern, int index)
+		{
+			return MatchDecimalSeparator(pattern, index);
+		}
+
+		int SymbolMatcher.MatchTimeSeparator(char[] pattern, int index)
+		{
+			return MatchGroupSeparator(pattern, index);
+		}
+
+		int SymbolMatcher.MatchMonthName(char[] pattern, int index)
+		{
+			return MatchMonthOrDayName(pattern, index);
+		}
+
+		int SymbolMatcher.MatchAmDesignator(char[] pattern, int index, StringBuilder result)
+		{
+			return MatchAmPmDesignator(pattern, index, result);
+		}
+
+		int SymbolMatcher.MatchPmDesignator(char[] pattern, int index, StringBuilder result)
+		{
+			return MatchPmAmDesignator(pattern, index, result);
+		}
+
+		int SymbolMatcher.MatchYearSymbol(char[] chars, int index)
+		{
+			return MatchYearMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchYearSuffix(char[] chars, int index)
+		{
+			return MatchYearMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchMonthSymbol(char[] chars, int index)
+		{
+			return MatchMonthMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchMonthSuffix(char[] chars, int index)
+		{
+			return MatchMonthMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchDaySymbol(char[] chars, int index)
+		{
+			return MatchDayMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchDaySuffix(char[] chars, int index)
+		{
+			return MatchDayMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchHourSymbol(char[] chars, int index)
+		{
+			return MatchHourMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchHourSuffix(char[] chars, int index)
+		{
+			return MatchHourMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchMinuteSymbol(char[] chars, int index)
+		{
+			return MatchMinuteMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchMinuteSuffix(char[] chars, int index)
+		{
+			return MatchMinuteMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchSecondSymbol(char[] chars, int index)
+		{
+			return MatchSecondMarker(chars, index);
+		}
+
+		int SymbolMatcher.MatchSecondSuffix(char[] chars, int index)
+		{
+			return MatchSecondMarker(chars, index);
+		}
+
 		/// <summary>
 		/// The currency and percent symbols are copied from the culture once, at construction.
 		/// </summary>

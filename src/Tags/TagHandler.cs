@@ -11,7 +11,7 @@ namespace Tags
 	{
 		public RenderContext owner;
 
-		[vb.Flag(true)]
+		[Markup2.Flag(true)]
 		public abstract PlacementResult Handle(ref string inputString);
 	}
 }

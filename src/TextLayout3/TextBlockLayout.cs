@@ -10,6 +10,7 @@ using Rendering.Text2;
 
 namespace TextLayout3
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Lays out the pieces of a styled text block inside _rect and draws them. The entry objects
 	/// are shared with the caller's collection, and their Text, size and bounds are rewritten

@@ -5,6 +5,7 @@ using ek;
 
 namespace TextMeasure
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// 对Graphics的封装，提供measure的功能
     /// </summary>
@@ -48,9 +49,29 @@ namespace TextMeasure
             return region.IsEmpty(graphics);
         }
 
+        public bool IsRegionEmpty(Region region)
+        {
+            return IsEmpty(region);
+        }
+
         public float GetFontHeight(Font font)
         {
             return font.GetHeight(graphics);
+        }
+
+        public float imethod_2(Font font)
+        {
+            return GetFontHeight(font);
+        }
+
+        public float GetHeight(Font font)
+        {
+            return GetFontHeight(font);
+        }
+
+        public float GetFontUnit(Font font)
+        {
+            return GetFontHeight(font);
         }
 
         public SizeF MeasureString(string text, Font font)

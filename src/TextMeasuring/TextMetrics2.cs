@@ -7,7 +7,7 @@ namespace TextMeasuring
     using Formatting3;
     using Fonts2;
     using FontMetrics;
-    using fs;
+    using Runtime3;
     using TextFormatting;
     using System;
     using System.Collections;

@@ -5,6 +5,7 @@ using cnv;
 
 namespace TextureFills
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Picture fill settings. The setters pin out-of-range values to the nearest limit instead of
     /// rejecting them.

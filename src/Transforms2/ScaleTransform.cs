@@ -2,7 +2,7 @@ using adq;
 using aqw;
 using awn;
 using bxa;
-using cbk;
+using Client.Settings2;
 using Config2;
 
 namespace Transforms2

@@ -43,7 +43,7 @@ namespace Workbook
 
         internal void ngv(int index, CellStyle style) { this[index] = style; }
 
-        internal void AddStyle(CellStyle style) { this.Append(style); }
+        internal int AddStyle(CellStyle style) { return this.Append(style); }
 
         internal void ngw(CellStyle style) { this.Append(style); }
 

@@ -90,7 +90,7 @@ namespace XmlExport3
 		{
 			isWrapped = true;
 			wrapper = itemWrapper;
-			workbook = itemWrapper.alqz.phv;
+			workbook = itemWrapper.Context.Workbook;
 		}
 
 		private bool WriteElement(XmlTextWriter writer)
@@ -596,7 +596,7 @@ namespace XmlExport3
 			// ItemWrapper, and with imageRegistry otherwise. The returned reference is written
 			// into the blip attribute below.
 			if (isWrapped)
-				reference = wrapper.alra.aknt(picture.ExportBytes());
+				reference = wrapper.Context.EmbedImage(picture.ExportBytes());
 			else
 				reference = imageRegistry.RegisterImage(picture.ExportBytes());
 

@@ -5,6 +5,7 @@ namespace akf {
 	public enum AnchorKind {
 		Short = 0,
 		Medium = 1,
+		None = Medium,
 		Long = 2
 	}
 }

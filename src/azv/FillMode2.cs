@@ -5,6 +5,7 @@ namespace azv {
 	public enum FillMode2 {
 		Narrow = 0,
 		Medium = 1,
+		Automatic = Medium,
 		Wide = 2
 	}
 }

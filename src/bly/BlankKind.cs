@@ -7,6 +7,7 @@ namespace bly
 	public enum BlankKind
 	{
 		Gap = 0,
+		None = Gap,
 		Zero = 1,
 		Span = 2,
 	}

@@ -98,21 +98,21 @@ namespace bpa
 			int index = autoIndex;
 			bool validRgb = false;
 			int rgb = 0;
-			switch (color.ColorKind)
+			switch (color.ColorKind())
 			{
 				case ahc.ValueKind.Rgb:
 					kind = 2;
 					index = 0;
 					validRgb = true;
-					rgb = color.RgbValue;
+					rgb = color.RgbValue();
 					break;
 				case ahc.ValueKind.Indexed:
 					kind = 1;
-					index = color.RgbValue;
+					index = color.RgbValue();
 					break;
 				case ahc.ValueKind.Theme:
 					kind = 3;
-					index = color.RgbValue;
+					index = color.RgbValue();
 					break;
 				default:
 					kind = 0;

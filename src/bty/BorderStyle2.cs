@@ -50,6 +50,10 @@ namespace bty
 		ThinDiagonalStripe = LightUp,
 		ThinHorizontalCrosshatch = LightGrid,
 		ThinDiagonalCrosshatch = LightTrellis,
+		DiagonalCross = DarkGrid,
+		ThickDiagonalCross = DarkTrellis,
+		ThinHorizontalCross = LightGrid,
+		ThinDiagonalCross = LightTrellis,
 
 		// The names the drawing code gives the hatches (see the HatchStyle each one maps to).
 		FillPattern10 = MediumGray,
@@ -61,7 +65,6 @@ namespace bty
 		ForwardDiagonal = DarkUp,
 		FillPattern50 = DarkGrid,
 		FillPattern60 = DarkTrellis,
-		DiagonalCross = LightHorizontal,
 		LightDownwardDiagonal = LightDown,
 		LightUpwardDiagonal = LightUp,
 		FillPattern70 = LightGrid,

@@ -217,6 +217,60 @@ namespace buu
             return style;
         }
 
+        /// <summary>
+        /// Applies the attributes of style that options select to the column: to the cells it
+        /// holds, to a cell made in each row that has a format of its own, and to the column's
+        /// format. With option 1 the style replaces every format outright.
+        /// </summary>
+        internal void ApplyStyle(CellStyle style, Features.FeatureFlags options)
+        {
+            Workbook.CellList styles = this.sheet.Book().method_58();
+            CellRuns.RunCollection rows = this.sheet.SheetData().CellStore();
+            if (options.GetOption01())
+            {
+                CellStyle copy = new CellStyle(this.sheet.Book());
+                copy.CopyFrom(style);
+                this.styleIndex = styles.AddOrMerge(copy);
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    Evaluation2.Cell cell = rows.RunAt(i).TryFindEvent(this.index);
+                    if (cell != null)
+                    {
+                        cell.SetStoredStyleIndex(this.styleIndex);
+                    }
+                }
+                return;
+            }
+            // Keyed by a cell's current format index, so each distinct format is changed once.
+            System.Collections.Hashtable done = new System.Collections.Hashtable();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                App.Sequencing.EventList row = rows.RunAt(i);
+                Evaluation2.Cell cell = row.TryFindEvent(this.index);
+                if (cell == null)
+                {
+                    if (!row.HasReference())
+                    {
+                        continue;
+                    }
+                    cell = this.sheet.SheetData().hni(row.trackIndex, this.index, false);
+                }
+                int key = cell.ComputeStyleIndex();
+                if (done[key] != null)
+                {
+                    cell.SetStoredStyleIndex((int)done[key]);
+                    continue;
+                }
+                CellStyle changed = cell.CloneStyle();
+                App.Spreadsheet.WorkbookUtilities.CopyCellFormatting(style, changed, options);
+                cell.SetStyleIndex(changed);
+                done[key] = cell.ComputeStyleIndex();
+            }
+            CellStyle own = this.CloneStyle();
+            App.Spreadsheet.WorkbookUtilities.CopyCellFormatting(style, own, options);
+            this.styleIndex = styles.AddOrMerge(own);
+        }
+
         // ---- state ----
 
         public bool IsHidden()

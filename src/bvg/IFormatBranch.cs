@@ -11,5 +11,10 @@ namespace bvg
 		Masking.MaskBuffer Format(Options5.PlaceholderOptions context, object value);
 
 		Masking.MaskBuffer Format(Options5.PlaceholderOptions context, System.TypeCode typeCode, object value);
+
+		/// <summary>
+		/// The same as Format(context, value); the CSV writer calls it by this name.
+		/// </summary>
+		Masking.MaskBuffer qbu(Options5.PlaceholderOptions context, object value);
 	}
 }

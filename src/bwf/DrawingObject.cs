@@ -215,7 +215,7 @@ namespace bwf {
 
 		internal Graphics.Records.GraphicsObject method_27() {
 			if (graphicsObject == null)
-				graphicsObject = new Graphics.Records.GraphicsObject(this, null);
+				graphicsObject = new Graphics.Records.GraphicsObject(this, items.method_4());
 			return graphicsObject;
 		}
 

@@ -79,12 +79,12 @@ namespace bwh
 		/// <summary>
 		/// Stored in the inherited complianceLevel field.
 		/// </summary>
-		public cbk.ComplianceLevel GetPageSettings()
+		public Client.Settings2.ComplianceLevel GetPageSettings()
 		{
 			return complianceLevel;
 		}
 
-		public void SetPageSettings(cbk.ComplianceLevel value)
+		public void SetPageSettings(Client.Settings2.ComplianceLevel value)
 		{
 			complianceLevel = value;
 		}

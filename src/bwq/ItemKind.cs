@@ -59,6 +59,10 @@ namespace bwq {
 		StartMileStone = 60,
 		FinishMileStone = 61,
 		Note = 62,
-		Header = 63
+		Header = 63,
+		Freeform = 64,
+		Ellipse = 65,
+		FormControl = 66,
+		None = 67
 	}
 }

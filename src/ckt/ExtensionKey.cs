@@ -17,5 +17,15 @@ namespace ckt
 		SecondaryAlign,
 		SecondaryAnchor,
 		SecondaryFillMode,
+
+		Transparency = Alpha,
+		BlankKind = Blank,
+		AlignMode = PrimaryAlign,
+		SecondaryAlignMode = SecondaryAlign,
+		AnchorKind = PrimaryAnchor,
+		SecondaryAnchorKind = SecondaryAnchor,
+		FillMode = PrimaryFillMode,
+		ColorRef = Mode,
+		CapStyle = Style,
 	}
 }

@@ -3,7 +3,7 @@ namespace cph
 	/// <summary>
 	/// Key of a value kept in an attribute bag while a document is read, so that its writer can put it
 	/// back: root attributes, an extension list, raw XML, a caption, a refresh error, workbook options, a
-	/// style sheet, custom XML, extensions and the field codes.
+	/// style sheet, custom XML, extensions, the field codes and the attributes of a colour extension.
 	/// </summary>
 	public enum AttributeKind
 	{
@@ -19,5 +19,6 @@ namespace cph
 		FLDDSPCODE = 9,
 		FORMULA = 10,
 		SEQCODE = 11,
+		Extension = 12,
 	}
 }

@@ -15,6 +15,7 @@ namespace gl {
 		private int index;
 		private int maxObjectId;
 		private ArrayList resources;
+		private Records2.ObjectBlock objectBlock;
 
 		internal ItemList(Runtime2.Workbook2 workbook, Spreadsheet3.Sheet sheet, bgk.BlockOwner blockOwner, object host, int index) {
 			this.workbook = workbook;
@@ -29,6 +30,16 @@ namespace gl {
 		internal Runtime2.Workbook2 GetWorkbook() => workbook;
 
 		internal Spreadsheet3.Sheet GetSheet() => sheet;
+
+		/// <summary>
+		/// The drawing record block these objects are written in, created on first use with the
+		/// drawing id given at construction.
+		/// </summary>
+		internal Records2.ObjectBlock method_4() {
+			if (objectBlock == null)
+				objectBlock = new Records2.ObjectBlock(this, blockOwner, index);
+			return objectBlock;
+		}
 
 		internal apt.CalcContext GetSettings() => workbook.ldg().GetSettings();
 

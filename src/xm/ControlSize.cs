@@ -358,6 +358,9 @@ namespace xm {
 		OpenBook = 502,
 		Layers = 503,
 		Switch = 504,
-		TextItem = 505
+		TextItem = 505,
+		Elbow = 506,
+		Connector = 507,
+		Curve = 508
 	}
 }

@@ -113,7 +113,7 @@ namespace App.Archive {
                     archive.Root.Remove((object)FeatureFlags.GetString(538804));
                 } else
                     archive.Root.Remove((object)FeatureFlags.GetString(538824));
-                RecordReader reader = new RecordReader((Stream)stream);
+                RecordReader reader = new RecordReader(stream);
                 source.Worksheets().Reset();
                 handler.ProcessRecord(reader);
                 this.dataOffsets.Add((object)stream.Position);

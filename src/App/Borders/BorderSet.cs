@@ -6,7 +6,7 @@ namespace App.Borders {
 	/// plus the outer and inner edges a range format sets.
 	/// </summary>
 	public class BorderSet {
-		private Formatting3.CellStyle owner;
+		private global::Formatting3.CellStyle owner;
 		private global::Borders.BorderEdge left;
 		private global::Borders.BorderEdge right;
 		private global::Borders.BorderEdge top;
@@ -23,11 +23,11 @@ namespace App.Borders {
 		/// </summary>
 		internal bool ujz;
 
-		internal BorderSet(Formatting3.CellStyle owner) {
+		internal BorderSet(global::Formatting3.CellStyle owner) {
 			this.owner = owner;
 		}
 
-		internal Formatting3.CellStyle GetOwner() => owner;
+		internal global::Formatting3.CellStyle GetOwner() => owner;
 
 		/// <summary>
 		/// The edge of the given side, created when first asked for.
@@ -100,9 +100,9 @@ namespace App.Borders {
 		/// <summary>
 		/// Colour of the diagonals.
 		/// </summary>
-		internal Fills.ColorChoice GetColorValue() => Diagonal().borderModel;
+		internal global::Fills.ColorChoice GetColorValue() => Diagonal().borderModel;
 
-		internal Fills.ColorChoice method_7() => Diagonal().borderModel;
+		internal global::Fills.ColorChoice method_7() => Diagonal().borderModel;
 
 		/// <summary>
 		/// Gives the four outer sides the same line style and colour.

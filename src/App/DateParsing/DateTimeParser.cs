@@ -52,6 +52,26 @@ namespace App.DateParsing
         private int pos;
         private char[] chars;
 
+        /// <summary>
+        /// A null matcher in options is replaced by one for the culture, as NumberParser does.
+        /// </summary>
+        internal DateTimeParser(CultureInfo culture, Formatting10.FormatSettings2 settings, Options6.ParserOptions options)
+        {
+            this.result = new Results.ParseResult();
+            this.format = new StringBuilder(50);
+            this.designator = new StringBuilder(10);
+            this.culture = culture;
+            this.settings = settings;
+            this.options = options;
+            this.matcher = options.GetMatcher();
+            if (this.matcher == null)
+                this.matcher = new Symbols.CultureSymbolMatcher(culture, settings);
+            // Each group holds at most three numbers.
+            this.values = new int[3];
+            this.starts = new int[3];
+            this.ends = new int[3];
+        }
+
         public object ParseText(string text)
         {
             int number;
@@ -3334,6 +3354,17 @@ namespace App.DateParsing
         public string DescribeOutput()
         {
             return result.GetText();
+        }
+
+        // The cell loaders call the parse and its format through ParserBase.
+        internal override object qku(string text)
+        {
+            return ParseText(text);
+        }
+
+        internal override string qkv()
+        {
+            return DescribeOutput();
         }
     }
 }

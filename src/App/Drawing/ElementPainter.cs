@@ -417,7 +417,7 @@ namespace App.Drawing {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreateBaseBrush(shape.Style(), rect);
                     ctx.iba(brush, rect);
                 }
-                Image image = ResolveImage((Imaging.PictureElement) shape.Theme);
+                Image image = ResolveImage((global::Imaging.PictureElement) shape.Theme);
                 if (image == null) {
                     return;
                 }
@@ -488,7 +488,7 @@ namespace App.Drawing {
             }
         }
 
-        internal static Image ResolveImage(Imaging.PictureElement picture) {
+        internal static Image ResolveImage(global::Imaging.PictureElement picture) {
             if (picture == null) {
                 return null;
             }

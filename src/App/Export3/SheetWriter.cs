@@ -141,7 +141,7 @@ namespace App.Export3
 
 					if (setup.GetPrintDraft()) writer.WriteAttributeString(Config2.FeatureFlags.GetText(650762),Config2.FeatureFlags.GetText(650776));
 					
-					if (setup.GetPageOrder()!=ahx.LineStyle.Default) writer.WriteAttributeString(Config2.FeatureFlags.GetText(650782),Converters2.EnumTextMapper.FormatLineStyle(setup.GetPageOrder()));
+					if (setup.GetPageOrder()!=rv.LineStyle.Default) writer.WriteAttributeString(Config2.FeatureFlags.GetText(650782),Converters2.EnumTextMapper.FormatLineStyle(setup.GetPageOrder()));
 
 					if (!setup.GetUseFirstPageNumber()) 
 					{

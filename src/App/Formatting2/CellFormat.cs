@@ -103,6 +103,16 @@ namespace App.Formatting2
         }
 
         /// <summary>
+        /// The same, with the effects flag of the font color given (chart fonts pass true, so
+        /// their color keeps tint effects as luminance items).
+        /// </summary>
+        internal CellFormat(Runtime2.Workbook2 sheet, object tag, bool usesEffects)
+            : this(sheet, tag)
+        {
+            this.Appearance.SetUsesEffects(usesEffects);
+        }
+
+        /// <summary>
         /// Gets the object bound to the format.
         /// </summary>
         internal object GetTag()
@@ -1294,6 +1304,8 @@ namespace App.Formatting2
         internal int method_21() { return this.GetSourceIndex(); }
 
         internal void nge(Color value) { this.SetColor(value); }
+
+        internal Color ngd() { return this.GetColor(); }
 
         /// <summary>
         /// The font color, the same object as Appearance.

@@ -144,6 +144,36 @@ public class PageSetup
     }
 
     /// <summary>
+    /// The page setup of a new sheet: portrait, 100 % scale, one copy, pages numbered from 1,
+    /// margins of 0.75 inch left and right, 1 inch top and bottom and 0.5 inch for the header
+    /// and footer.
+    /// </summary>
+    internal PageSetup(Sheet sheet)
+    {
+        this.sheet = sheet;
+        this.leftMarginInches = 0.75;
+        this.rightMarginInches = 0.75;
+        this.topMarginInches = 1.0;
+        this.bottomMarginInches = 1.0;
+        this.headerMarginInches = 0.5;
+        this.footerMarginInches = 0.5;
+        this.scale = 100;
+        this.usesScale = true;
+        this.usesStoredScale = true;
+        this.firstPageNumber = 1;
+        this.fitToPagesTall = 1;
+        this.fitToPagesWide = 1;
+        this.copies = 1;
+        this.colorMode = ColorMode.Portrait;
+    }
+
+    /// <summary>The drawing objects of the sheet, created on first use.</summary>
+    internal ItemList vpt()
+    {
+        return GetDrawingObjects();
+    }
+
+    /// <summary>
     /// Built on first use and shared by every *SectionText getter.
     /// </summary>
     [SpecialName]

@@ -224,7 +224,7 @@ namespace App.Project
 								// entries in mcw; item k takes entry k.
 								for (int k = 0; k < document.Model.mcw.Count; k++)
 								{
-									document.Items().ovq(k).Source = (Metadata9.CellData)document.Model.mcw[k];
+									document.Items().ovq(k).Source = (zj.CellData)document.Model.mcw[k];
 								}
 								UpdateFormulaAxes(document);
 							}
@@ -242,7 +242,7 @@ namespace App.Project
 			}
 			for (int i = 0; i < document.Items().ovp(); i++)
 			{
-				Sessions.TreeItem item = document.Items().ovq(i);
+				global::Sessions.TreeItem item = document.Items().ovq(i);
 				if (item.HasAnyChildFlag() && document.Model.mdc != null)
 				{
 					App.Collections4.FormulaList formulas = document.Model.mdc;

@@ -7,7 +7,7 @@ namespace App.Protocol {
 	/// and the items still to be resolved once all parts are read.
 	/// </summary>
 	public class HeaderRegistry {
-		private Metadata7.Workbook2 host;
+		private global::Metadata7.Workbook2 host;
 		private string label;
 		private Hashtable headers = new Hashtable();
 		private SortedList entries = new SortedList();
@@ -17,14 +17,14 @@ namespace App.Protocol {
 		private ArrayList pending = new ArrayList();
 		private Hashtable imageIndexes = new Hashtable();
 
-		internal HeaderRegistry(Metadata7.Workbook2 host) {
+		internal HeaderRegistry(global::Metadata7.Workbook2 host) {
 			this.host = host;
 		}
 
 		/// <summary>
 		/// The workbook being read.
 		/// </summary>
-		internal Metadata7.Workbook2 Host => host;
+		internal global::Metadata7.Workbook2 Host => host;
 
 		/// <summary>
 		/// Name of the workbook part, when the package names one; null for the default.
@@ -65,6 +65,14 @@ namespace App.Protocol {
 		internal SortedList ListEntries() => entries;
 
 		internal SortedList GetEntries() => entries;
+
+		/// <summary>
+		/// The sheet at the given position, or null.
+		/// </summary>
+		internal global::Spreadsheet3.Sheet GetEntry(int position) {
+			apc.Book book = (apc.Book)entries[position];
+			return book == null ? null : book.mxd;
+		}
 
 		internal Hashtable GetAliases() => aliases;
 

@@ -38,6 +38,21 @@ using Rendering.Styling;
 using Spreadsheet.Columns;
 using SpreadsheetModel;
 using Tables;
+using agf;
+using anx;
+using ayg;
+using bdu;
+using bgd;
+using btz;
+using bwf;
+using bwq;
+using cmo;
+using cnc;
+using cox;
+using ip;
+using sp;
+using uv;
+using xm;
 
 namespace App.Rendering
 {

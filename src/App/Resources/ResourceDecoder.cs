@@ -19,7 +19,7 @@ using App.Spreadsheet3;
 using Converters2;
 using Data.Grid;
 using Geometry3;
-using PackageLoading2;
+using PackageLoading;
 using Ranges2;
 using Records9;
 using Spreadsheet;

@@ -335,6 +335,10 @@ namespace App.Sequencing {
 			return this.FindOrInsertEvent(tick, true, false);
 		}
 
+		internal Cell RangeFromRowCol(int column) {
+			return this.TryFindEvent(column);
+		}
+
 		[SpecialName]
 		internal int Flags() {
 			return this.flags;

@@ -95,6 +95,11 @@ namespace App.Windows
 			return (bpr.ChartModel2)InnerList[index];
 		}
 
+		internal bpr.ChartModel2 GetAt(int index)
+		{
+			return GetWindowAt(index);
+		}
+
 		/// <summary>
 		/// Returns the first window in list order whose name equals name. A window with a null name
 		/// never matches, so a null name returns null.

@@ -390,14 +390,14 @@ namespace Biff.Workbook
 			{
 				if (this.data[2] == 1 && this.data[3] == 4)
 				{
-					link.Kind(NameScope.Internal);
+					link.Kind = NameScope.Internal;
 					this.book.SetSelfLinkIndex(this.book.ExternalLinks().Count);
 				}
 				else
 				{
 					if (this.data[0] == 1 && this.data[2] == 1 && this.data[3] == 58)
 					{
-						link.Kind(NameScope.AddIn);
+						link.Kind = NameScope.AddIn;
 					}
 				}
 			}
@@ -406,22 +406,22 @@ namespace Biff.Workbook
 				int sheetCount = (int)BitConverter.ToUInt16(this.data, 0);
 				if (sheetCount == 0)
 				{
-					link.Kind(NameScope.Dde);
+					link.Kind = NameScope.Dde;
 				}
 				else
 				{
-					link.Kind(NameScope.External);
+					link.Kind = NameScope.External;
 				}
 				int offset = 2;
 				int length = (int)BitConverter.ToUInt16(this.data, 2);
 				if (this.data[offset + 2] == 1)
 				{
-					link.EncodedPath(Encoding.Unicode.GetString(this.data, offset + 3, length * 2));
+					link.EncodedPath = Encoding.Unicode.GetString(this.data, offset + 3, length * 2);
 					offset += 3 + length * 2;
 				}
 				else
 				{
-					link.EncodedPath(Encoding.ASCII.GetString(this.data, offset + 3, length));
+					link.EncodedPath = Encoding.ASCII.GetString(this.data, offset + 3, length);
 					offset += 3 + length;
 				}
 				if (sheetCount > 0)
@@ -452,7 +452,7 @@ namespace Biff.Workbook
 							offset = 0;
 						}
 					}
-					link.Names(names);
+					link.Names = names;
 				}
 			}
 			while (true)
@@ -483,11 +483,11 @@ namespace Biff.Workbook
 					Array.Copy(this.data, position, definition, 0, definition.Length);
 					entry.SetDefinition(definition);
 				}
-				if (link.Kind() == NameScope.Dde && link.Items().Count == 0 && this.data.Length == 9)
+				if (link.Kind == NameScope.Dde && link.Items.Count == 0 && this.data.Length == 9)
 				{
-					link.Kind(NameScope.Ole);
+					link.Kind = NameScope.Ole;
 				}
-				link.Items().Add(entry);
+				link.Items.Add(entry);
 			}
 			reader.SeekRelative(-2);
 			this.book.ExternalLinks().AddLink(link);
@@ -1490,6 +1490,15 @@ namespace Biff.Workbook
 				}
 			}
 		}
+		/// <summary>
+		/// Reads only the workbook globals from the reader, up to their end record; the reader is
+		/// left at the first sheet's records.
+		/// </summary>
+		internal void ReadGlobalsFrom(RecordReader reader)
+		{
+			this.book.BeginLoad();
+			this.ReadGlobals(reader);
+		}
 		internal void ReadWorkbookStream(CompoundFile2 compoundFile)
 		{
 			MemoryStream memoryStream = compoundFile.Root.GetStream(FeatureFlags.GetString(740356));
@@ -1518,7 +1527,7 @@ namespace Biff.Workbook
 				for (int i = 0; i < this.book.ExternalLinks().Count; i++)
 				{
 					LinkTarget link = this.book.ExternalLinks().GetLink(i);
-					if (link.IsKindOne())
+					if (link.IsKindOne)
 					{
 						selfIndex = i;
 						break;

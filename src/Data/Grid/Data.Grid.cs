@@ -1242,5 +1242,50 @@ namespace Sheets.Names
                 return reference;
 			return reference.Substring(separator + 1);
 		}		
+
+		// The formula, reader and sheet code call the methods above by these names.
+		internal int mpj(string name) { return GetOrAddIndex(name); }
+		internal int mpk(int sheetIndex, string name) { return AddOrFindItem(sheetIndex, name); }
+		internal int mpl(int sheetIndex, string name) { return AddOrFindItemExact(sheetIndex, name); }
+		internal int mpm(App.Records2.PokemonRecord record, bool addToIndex) { return AppendItem(record, addToIndex); }
+		internal void mpn(bool unchecked_) { RefreshItemNames(unchecked_); }
+		internal App.Records2.PokemonRecord mpo(int index) { return GetItemAt(index); }
+		internal App.Records2.PokemonRecord mpp(string name) { return GetItemByName(name); }
+		internal int mqa(string name, int sheetIndex, bool allowGlobal) { return FindIndex(name, sheetIndex, allowGlobal); }
+		internal App.Records2.PokemonRecord mqb(string name, int sheetIndex) { return FindItem(name, sheetIndex); }
+		internal int mqc(string name, int sheetIndex) { return FindIndexByName(name, sheetIndex); }
+		internal int[] mqd(int sheetIndex, string reference, bool flagged, bool create) { return ResolveReference(sheetIndex, reference, flagged, create); }
+		internal void mqp(App.Records2.PokemonRecord record, string newName) { RenameIndexKey(record, newName); }
+		internal int Add(App.Records2.PokemonRecord record, bool addToIndex) { return AppendItem(record, addToIndex); }
+		internal int Add(int sheetIndex, string name) { return AddOrFindItem(sheetIndex, name); }
+		internal App.Records2.PokemonRecord GetAt(int index) { return GetItemAt(index); }
+		internal App.Records2.PokemonRecord Get(int index) { return GetItemAt(index); }
+		internal App.Records2.PokemonRecord GetRecord(int index) { return GetItemAt(index); }
+		internal App.Records2.PokemonRecord FindByName(string name) { return GetItemByName(name); }
+		internal App.Records2.PokemonRecord FindRecord(string name) { return GetItemByName(name); }
+		internal App.Records2.PokemonRecord Find(string name, int sheetIndex) { return FindItem(name, sheetIndex); }
+		internal int IndexOf(string name, int sheetIndex) { return FindIndexByName(name, sheetIndex); }
+		internal int IndexOf(string name, int sheetIndex, bool allowGlobal) { return FindIndex(name, sheetIndex, allowGlobal); }
+		internal int[] FindName(int sheetIndex, string reference, bool flagged, bool create) { return ResolveReference(sheetIndex, reference, flagged, create); }
+		internal void ShiftColumns(int sheetIndex, int start, int count) { ShiftDataColumns(sheetIndex, start, count); }
+		internal void ShiftColumnReferences(int sheetIndex, int start, int count) { ShiftDataColumns(sheetIndex, start, count); }
+		internal void ShiftRowReferences(int sheetIndex, int start, int count) { ShiftDataRows(sheetIndex, start, count); }
+
+		public App.Records2.PokemonRecord this[string name]
+		{
+			get { return GetItemByName(name); }
+		}
+
+		/// <summary>
+		/// The range a name refers to, looked up for the sheet at sheetIndex; null when there is no
+		/// such name or it has no range.
+		/// </summary>
+		internal Ranges2.Range2 Resolve(string name, int sheetIndex)
+		{
+			App.Records2.PokemonRecord record = FindItem(name, sheetIndex);
+			if (record == null)
+				return null;
+			return record.GetLocationRecord();
+		}
 	}
 }

@@ -180,7 +180,7 @@ namespace Formatting.Composite
 				return; 
 			}
 			
-			SetPlainText(result, sectionOnly ? "":formatHost.get_Palette().GetGeneralFormat().Format(options,TypeCode.Double,number).Text()); 
+			SetPlainText(result, sectionOnly ? "":formatHost.Palette.GetGeneralFormat().Format(options,TypeCode.Double,number).Text()); 
 		}
 
 		private void FormatText(Options5.PlaceholderOptions options,string text,Masking.MaskBuffer result,bool sectionOnly) {

@@ -47,6 +47,17 @@ namespace Formatting.Numeric
 		private bool hasAffixes;
 
 
+		/// <summary>
+		/// The general format, with an optional prefix and suffix section around the number. The
+		/// decimal separator comes from the host's locale.
+		/// </summary>
+		internal NumberFormat2(ColorMarkup.ColorTagParser host,bvg.IFormatBranch prefix,bvg.IFormatBranch suffix):base(host,"") {
+			prefixBranch=prefix;
+			suffixBranch=suffix;
+			hasAffixes=(prefix!=null || suffix!=null);
+			ReadDecimalSeparator(host.Palette);
+		}
+
 		protected override void ParseChars(char[] chars,int start,int end) {}
 
 		public override Masking.MaskBuffer Format(Options5.PlaceholderOptions options,TypeCode typeCode,Object value) {
@@ -128,7 +139,7 @@ namespace Formatting.Numeric
 
 			// Without a provider the width comes from the palette; otherwise the provider derives
 			// it from the affix text and the sign.
-			if (options.Provider()==null) width=formatHost.get_Palette().Version();
+			if (options.Provider()==null) width=formatHost.Palette.Version();
 			else {
 				System.Text.StringBuilder specChars = null;
 

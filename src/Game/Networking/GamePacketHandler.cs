@@ -15,7 +15,8 @@ namespace Game.Networking {
 	using App.Selection;
 	using App.Spreadsheet4;
 	using atl;
-	using awt;
+	using Axes2;
+	using Archive2;
 	using bty;
 	using bsc = Values2;
 	using Cells;

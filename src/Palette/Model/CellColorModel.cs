@@ -35,6 +35,34 @@ namespace Palette.Model
 
 		internal ColorChoice backgroundValue;
 
+		// The drawing writers use these names as well.
+		internal ColorChoice alwa { get { return this.foregroundValue; } }
+
+		internal ChartTypeCode alwc()
+		{
+			return this.FormatInfo();
+		}
+
+		internal Color alwi()
+		{
+			return this.ForegroundColor();
+		}
+
+		internal Color method_2()
+		{
+			return this.BackgroundColor();
+		}
+
+		internal double alwe()
+		{
+			return this.BackgroundTransparency();
+		}
+
+		internal double method_6()
+		{
+			return this.ForegroundTransparency();
+		}
+
 		internal int ForegroundScalePercent()
 		{
 			// Scales are stored in thousandths of a percent, so 100 percent is 100000. Reading

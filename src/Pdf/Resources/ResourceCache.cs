@@ -103,6 +103,11 @@ namespace Pdf.Resources
 			/// Always creates a new painter, with no lookup first; a repeated method_3 key makes
 			/// Add throw.
 			/// </summary>
+			internal BrushResource aeiz(Brush brush)
+			{
+				return GetOrCreateBrush(brush);
+			}
+
 			internal BrushPainter GetOrCreatePattern(Brush brush)
 			{
 				BrushPainter painter = BrushPainter.Create(brush, document);
@@ -117,6 +122,11 @@ namespace Pdf.Resources
 				SortedList sortedList = GetList(RecordKind.Shading);
 				sortedList.Add(transform.method_3(), transform);
 				return transform;
+			}
+
+			internal ScaleTransform aejb()
+			{
+				return GetOrCreateGraphicsState();
 			}
 
 			internal ImageRecorder CreateImage(ImageBase image)

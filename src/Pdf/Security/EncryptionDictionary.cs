@@ -4,7 +4,6 @@ using System.Text;
 using aqw;
 using awn;
 using cfz;
-using cjr;
 using Config2;
 using Markup2;
 using Preferences;
@@ -48,6 +47,16 @@ namespace Pdf.Security
 		private int objectKeyLength;
 
 		internal int permissions;
+
+		internal EncryptionDictionary(PdfDocumentWriter document, ClientOptions options)
+			: base(document.Objects())
+		{
+			hasher = document;
+			this.options = options;
+			digest = new HashCipher();
+			state = new byte[256];
+			userKey = new byte[32];
+		}
 
 		internal string GetUserPassword()
 		{
@@ -261,6 +270,11 @@ namespace Pdf.Security
 		/// bytes to the document key. Its length is the key length plus 5, capped at 16: a 5-byte
 		/// key gives 10 and a 16-byte key gives 16.
 		/// </summary>
+		internal void aemq(NodeBase node)
+		{
+			PrepareObjectKey(node);
+		}
+
 		internal void PrepareObjectKey(NodeBase node)
 		{
             if (FeatureFlags.atbg(13328))

@@ -46,6 +46,16 @@ namespace Spreadsheet.Collections
             return _content[index];
         }
 
+        public int GetCount()
+        {
+            return this.Size();
+        }
+
+        public int GetAt(int index)
+        {
+            return this.ItemAt(index);
+        }
+
         /// <summary>
         /// Throws on an empty stack; otherwise the array may shrink first, see Resize.
         /// </summary>

@@ -48,6 +48,9 @@ using Zones;
 
 namespace Spreadsheet.Import
 {
+	using Cells2 = global::Cells2;
+	using Formulas4 = global::Formulas4;
+
 	/// <summary>
 	/// Imports one drawing part into book. It builds comments, pictures, embedded objects and form
 	/// controls, applies their attributes and child settings, and records the package resources

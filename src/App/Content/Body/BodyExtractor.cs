@@ -1,5 +1,7 @@
 namespace App.Content.Body
 {
+    using Documents = global::Documents;
+
     class BodyExtractor
     {
         /// <summary>

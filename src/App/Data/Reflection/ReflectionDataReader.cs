@@ -16,6 +16,41 @@ namespace App.Data.Reflection
         private IEnumerator enumerator;
         private PropertyInfo[] properties;
 
+        /// <summary>
+        /// Reads the readable public properties of the first non-null item's type as the
+        /// columns.
+        /// </summary>
+        internal ReflectionDataReader(ICollection source)
+        {
+            this.source = source;
+            this.propertyMap = new Hashtable();
+            System.Type type = null;
+            foreach (object item in source)
+            {
+                if (item != null)
+                {
+                    type = item.GetType();
+                    break;
+                }
+            }
+            ArrayList readable = new ArrayList();
+            if (type != null)
+            {
+                foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    if (property.CanRead && property.GetIndexParameters().Length == 0)
+                        readable.Add(property);
+                }
+            }
+            this.properties = (PropertyInfo[])readable.ToArray(typeof(PropertyInfo));
+            this.ColumnNames = new string[this.properties.Length];
+            for (int i = 0; i < this.properties.Length; i++)
+            {
+                this.ColumnNames[i] = this.properties[i].Name;
+                this.propertyMap[this.properties[i].Name] = this.properties[i];
+            }
+        }
+
         public string[] Columns
         {
             get

@@ -437,7 +437,7 @@ namespace App.Diagrams.Rendering
             {
                 // The layout size of about int.MaxValue is in effect unbounded, so the result is
                 // the size of a single unwrapped line.
-                SizeF textSize = ShapeRenderer.MeasureText(g, textObj.Text(), textObj.Font(), new SizeF(2.14748365E+09f, 2.14748365E+09f));
+                SizeF textSize = DiagramRenderer.MeasureText(g, textObj.Text(), textObj.Font(), new SizeF(2.14748365E+09f, 2.14748365E+09f));
                 rect = new RectangleF(rect.X, rect.Y, textSize.Width, rect.Height);
             }
             TextFlow flow = new TextFlow(rect, format, textObj.Labels(), textObj.Font());

@@ -19,7 +19,7 @@ using DateFilters;
 using Definitions;
 using Designer;
 using Grid.Filters;
-using PackageLoading2;
+using PackageLoading;
 using Records9;
 using Rows;
 using ScopeSelectors;

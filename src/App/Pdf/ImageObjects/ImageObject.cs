@@ -32,7 +32,7 @@ namespace App.Pdf.ImageObjects
                 writer.aelb("<TransparentColorInfo>", " #525");
                 writer.aelb("<TransparentColorIndex>", imageFlags.method_3());
             }
-            if (aeid.method_1().aenw() == cbk.ComplianceLevel.PdfA)
+            if (aeid.method_1().aenw() == Client.Settings2.ComplianceLevel.PdfA)
             {
                 writer.aelb("<BlaaInfo>", aeid.method_4().method_1());
                 writer.aekn(" #537");
@@ -46,7 +46,7 @@ namespace App.Pdf.ImageObjects
             imageFlags.amka(writer);
             // This repeats the PdfA test above, so the objects written here match the ones
             // referenced in the entry.
-            if (aeid.method_1().aenw() == cbk.ComplianceLevel.PdfA)
+            if (aeid.method_1().aenw() == Client.Settings2.ComplianceLevel.PdfA)
             {
                 aeid.method_4().WriteObject(writer);
                 aeid.method_5().WriteObject(writer);

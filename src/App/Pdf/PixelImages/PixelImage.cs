@@ -8,6 +8,7 @@ using Imaging2;
 
 namespace App.Pdf.PixelImages
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Wraps a bitmap and, in the constructor, extracts pixel bytes, the palette and an alpha mask.
     /// The bitmap may be replaced by a 32-bit copy.

@@ -13,6 +13,14 @@ namespace App.Signing.Elements
     {
         internal ArrayList Attributes;
 
+        /// <summary>
+        /// The attribute list under the name the package signer uses.
+        /// </summary>
+        internal ArrayList afma
+        {
+            get { return Attributes; }
+        }
+
         internal AttributeElement(string name)
         {
             Attributes = new ArrayList();

@@ -21,6 +21,19 @@ namespace App.Signing.Nodes
 
 		internal ArrayList Children;
 
+		/// <summary>
+		/// The node's name (aflt) and child list (aflu) under the names the package signer uses.
+		/// </summary>
+		internal string aflt
+		{
+			get { return Name; }
+		}
+
+		internal ArrayList aflu
+		{
+			get { return Children; }
+		}
+
 		protected OutputNode()
 		{
 			Name = "";

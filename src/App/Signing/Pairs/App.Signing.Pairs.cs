@@ -9,6 +9,14 @@ namespace App.Signing.Pairs
 
         internal string Value;
 
+        /// <summary>
+        /// The attribute value under the name the package signer uses.
+        /// </summary>
+        internal string afls
+        {
+            get { return Value; }
+        }
+
         public NameValuePair(string name, string value)
         {
             Name = name;

@@ -1251,7 +1251,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(472438), FeatureFlags.atbh(472452));
 			}
-			if (pageSetup.GetPageOrder() != ahx.LineStyle.Default)
+			if (pageSetup.GetPageOrder() != rv.LineStyle.Default)
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(472458), EnumTextMapper.FormatLineStyle(pageSetup.GetPageOrder()));
 			}

@@ -1,0 +1,83 @@
+using App.Pdf.ColorTables;
+using Client.Settings2;
+using Drawing5;
+using Pdf.Resources;
+using Pdf.Security;
+
+namespace adq {
+	/// <summary>
+	/// What the objects of one PDF document share: the writer's settings and resources, the
+	/// graphics state of the content being written, and the counter that numbers the objects.
+	/// </summary>
+	internal class IDocumentContext {
+		private readonly PdfDocumentWriter document;
+
+		private readonly ShapeStateWriter stateWriter;
+
+		private int lastObjectNumber;
+
+		internal IDocumentContext(PdfDocumentWriter document) {
+			this.document = document;
+			stateWriter = new ShapeStateWriter(this);
+			stateWriter.ResetState();
+		}
+
+		/// <summary>
+		/// Numbers start at 1 and are never reused.
+		/// </summary>
+		internal int NextObjectNumber() {
+			lastObjectNumber++;
+			return lastObjectNumber;
+		}
+
+		internal ConnectionSettings method_1() {
+			return document.Settings();
+		}
+
+		internal ConnectionSettings GetSettings() {
+			return method_1();
+		}
+
+		internal ResourceCache method_2() {
+			return document.FontSet();
+		}
+
+		internal ResourceCache GetResources() {
+			return method_2();
+		}
+
+		internal cqn.fxx method_3() {
+			return document.Fonts();
+		}
+
+		internal xp.fqj method_4() {
+			return document.SecurityHandler();
+		}
+
+		internal amy.fqg method_5() {
+			return document.Annotations();
+		}
+
+		internal ShapeStateWriter method_6() {
+			return stateWriter;
+		}
+
+		internal ShapeStateWriter GetStateWriter() {
+			return stateWriter;
+		}
+
+		/// <summary>
+		/// The encryption dictionary, or null when the document is not encrypted.
+		/// </summary>
+		internal EncryptionDictionary method_7() {
+			return method_1().Storage;
+		}
+
+		/// <summary>
+		/// The root of the page tree.
+		/// </summary>
+		internal ColorTableObject aeik() {
+			return document.GetPageStream();
+		}
+	}
+}

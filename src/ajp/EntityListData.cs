@@ -1,0 +1,54 @@
+using System.Collections;
+
+namespace ajp
+{
+	/// <summary>
+	/// A protected range of a sheet: its title (wdt), its ranges (method_0, Geometry3.Extent
+	/// items), its password hash (method_1/method_2, 0 for none), its security descriptor text
+	/// (web/wec) and its binary security descriptor (wdr, null for none).
+	/// </summary>
+	internal class EntityListData
+	{
+		private string title;
+		private ArrayList ranges;
+		private int password;
+		private string securityDescriptor;
+		internal byte[] wdr;
+
+		internal EntityListData(string title, ArrayList ranges)
+		{
+			this.title = title;
+			this.ranges = ranges;
+		}
+
+		internal ArrayList method_0()
+		{
+			return this.ranges;
+		}
+
+		internal int method_1()
+		{
+			return this.password;
+		}
+
+		internal void method_2(ushort value)
+		{
+			this.password = value;
+		}
+
+		internal string wdt()
+		{
+			return this.title;
+		}
+
+		internal string web()
+		{
+			return this.securityDescriptor;
+		}
+
+		internal void wec(string value)
+		{
+			this.securityDescriptor = value;
+		}
+	}
+}

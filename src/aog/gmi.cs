@@ -1,0 +1,46 @@
+using System.Collections;
+using System.Runtime.CompilerServices;
+
+namespace aog
+{
+	/// <summary>
+	/// The view of a sheet as read from a package: its pane (arpj, null for none) and its
+	/// selections (arpk, ats.gmk items). A view read for a sheet is kept with that sheet (arpn)
+	/// so that a save of the sheet writes it back (arpo).
+	/// </summary>
+	internal class gmi
+	{
+		private static readonly ConditionalWeakTable<Spreadsheet3.Sheet, gmi> Views = new ConditionalWeakTable<Spreadsheet3.Sheet, gmi>();
+
+		internal m.gmj arpj;
+		internal ArrayList arpk = new ArrayList();
+
+		/// <summary>
+		/// Keeps this view as the view of sheet, replacing one kept before.
+		/// </summary>
+		internal void arpn(Spreadsheet3.Sheet sheet)
+		{
+			lock (Views)
+			{
+				Views.Remove(sheet);
+				Views.Add(sheet, this);
+			}
+		}
+
+		/// <summary>
+		/// The view kept for sheet, or an empty view (no pane, no selection).
+		/// </summary>
+		internal static gmi arpo(Spreadsheet3.Sheet sheet)
+		{
+			gmi view;
+			lock (Views)
+			{
+				if (Views.TryGetValue(sheet, out view))
+				{
+					return view;
+				}
+			}
+			return new gmi();
+		}
+	}
+}

@@ -1,0 +1,29 @@
+namespace atx
+{
+	/// <summary>
+	/// The options of one page part read from a package: its path (mxt; FileName) and whether
+	/// the page advances on a click (mxv, read by mxy) and after its time (mxu, read by mxw).
+	/// Both switches are on until a part turns them off.
+	/// </summary>
+	internal class BuildOptions
+	{
+		internal string mxt;
+		internal bool mxu = true;
+		internal bool mxv = true;
+
+		internal string FileName
+		{
+			get { return this.mxt; }
+		}
+
+		internal bool mxw()
+		{
+			return this.mxu;
+		}
+
+		internal bool mxy()
+		{
+			return this.mxv;
+		}
+	}
+}

@@ -1,0 +1,80 @@
+using System.Globalization;
+using adq;
+using aqw;
+
+namespace awn {
+	/// <summary>
+	/// An indirect object of a PDF document. It takes its object number from the document when it
+	/// is created; method_1 gives the reference other objects write to point at it.
+	/// </summary>
+	internal abstract class NodeBase {
+		/// <summary>
+		/// The document this object belongs to.
+		/// </summary>
+		internal IDocumentContext aeid;
+
+		/// <summary>
+		/// The object number.
+		/// </summary>
+		internal int aeie;
+
+		protected NodeBase(IDocumentContext context) {
+			aeid = context;
+			aeie = context.NextObjectNumber();
+		}
+
+		internal IDocumentContext Context {
+			get { return aeid; }
+		}
+
+		internal int method_0() {
+			return aeie;
+		}
+
+		/// <summary>
+		/// The indirect reference, e.g. "12 0 R".
+		/// </summary>
+		internal string method_1() {
+			return aeie.ToString(CultureInfo.InvariantCulture) + " 0 R";
+		}
+
+		internal string GetIndirectReference() {
+			return method_1();
+		}
+
+		/// <summary>
+		/// The number the resource dictionaries name this object by.
+		/// </summary>
+		internal int method_3() {
+			return aeie;
+		}
+
+		/// <summary>
+		/// The name a content stream uses for this object, as the resource dictionary lists it.
+		/// </summary>
+		internal string GetResourceName() {
+			return string.Format("/F{0:N0}", method_3());
+		}
+
+		/// <summary>
+		/// Writes this object, and any objects it owns, to the document.
+		/// </summary>
+		public virtual void WriteObject(ContentWriter writer) {
+			Accept(writer);
+		}
+
+		public virtual void Accept(ContentWriter writer) {
+			WriteContent(writer);
+		}
+
+		/// <summary>
+		/// An object without entries of its own is an empty dictionary.
+		/// </summary>
+		public virtual void WriteContent(ContentWriter writer) {
+			writer.BeginObject(this);
+			writer.BeginDictionary();
+			writer.EndDictionary();
+			writer.EndObject();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace cbb
+{
+	/// <summary>
+	/// A parser of typed cell text (Parsing3.NumberParser, App.DateParsing.DateTimeParser): qku
+	/// turns the text into a value, or null when the text is not of its kind, and qkv then gives
+	/// the display format that the parsed text implies.
+	/// </summary>
+	internal abstract class ParserBase
+	{
+		internal abstract object qku(string text);
+
+		internal abstract string qkv();
+	}
+}

@@ -1,0 +1,40 @@
+using System.Security.Cryptography;
+
+namespace cfz {
+	/// <summary>
+	/// The MD5 digest the PDF security handler derives its keys with: feed blocks with afqt, end
+	/// with afqu, read method_2, and start over with afqs.
+	/// </summary>
+	internal class HashCipher {
+		private MD5 md5 = MD5.Create();
+
+		/// <summary>
+		/// Starts a new digest.
+		/// </summary>
+		internal void afqs() {
+			md5.Initialize();
+		}
+
+		internal int afqt(byte[] input, int offset, int count, byte[] output, int outputOffset) {
+			return md5.TransformBlock(input, offset, count, output, outputOffset);
+		}
+
+		internal byte[] afqu(byte[] input, int offset, int count) {
+			return md5.TransformFinalBlock(input, offset, count);
+		}
+
+		/// <summary>
+		/// The digest of the blocks fed since the last afqs, after afqu.
+		/// </summary>
+		internal byte[] method_2() {
+			return md5.Hash;
+		}
+
+		/// <summary>
+		/// The digest of data on its own.
+		/// </summary>
+		internal byte[] afqv(byte[] data) {
+			return md5.ComputeHash(data);
+		}
+	}
+}

@@ -1,0 +1,26 @@
+namespace mn
+{
+	/// <summary>
+	/// The source a cell cursor asks while it walks a sheet: the index of the next row (gxm) and
+	/// of the next cell in it (gxn), whether an empty cell is relative (aetg), and the callbacks
+	/// that receive each row (aete) and cell (aetf). A caller derives from it to drive the walk.
+	/// </summary>
+	public abstract class ConfigSection
+	{
+		/// <summary>
+		/// The index of the next row to visit; a negative value ends the walk.
+		/// </summary>
+		internal abstract int gxm();
+
+		/// <summary>
+		/// The index of the next cell of the current row to visit; a negative value ends the row.
+		/// </summary>
+		internal abstract int gxn();
+
+		internal abstract void aete(App.Sequencing.EventList row);
+
+		internal abstract void aetf(Evaluation2.Cell cell);
+
+		internal abstract bool aetg();
+	}
+}

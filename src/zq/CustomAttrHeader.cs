@@ -1,0 +1,50 @@
+using System;
+
+namespace zq
+{
+	/// <summary>
+	/// The workbook window record (61): window position and size, the display flags (hidden,
+	/// minimised, scroll bars, sheet tabs), the active and first visible sheet, one selected sheet
+	/// and the tab bar ratio.
+	/// </summary>
+	internal class CustomAttrHeader : Network.Packets.PacketBase
+	{
+		internal CustomAttrHeader(Runtime2.Workbook2 workbook)
+		{
+			SetPacketId(61);
+			apt.CalcContext context = workbook.ldg().kep();
+			SetPayloadLength(18);
+			Payload = new byte[18];
+			Array.Copy(BitConverter.GetBytes((short)context.method_12()), 0, Payload, 0, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.method_14()), 0, Payload, 2, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.method_16()), 0, Payload, 4, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.method_18()), 0, Payload, 6, 2);
+			ushort flags = 0;
+			if (context.qsj())
+			{
+				flags |= 1;
+			}
+			if (context.qsh())
+			{
+				flags |= 2;
+			}
+			if (context.qrh())
+			{
+				flags |= 8;
+			}
+			if (context.qrj())
+			{
+				flags |= 16;
+			}
+			if (context.qrd())
+			{
+				flags |= 32;
+			}
+			Array.Copy(BitConverter.GetBytes(flags), 0, Payload, 8, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)workbook.ldt()), 0, Payload, 10, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)workbook.lgn()), 0, Payload, 12, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)1), 0, Payload, 14, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)context.qrb()), 0, Payload, 16, 2);
+		}
+	}
+}
