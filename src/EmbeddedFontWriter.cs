@@ -1,6 +1,7 @@
 using Config2;
 using FontMetrics;
 using Packaging3;
+using xa;
 using System;
 
 /// <summary>

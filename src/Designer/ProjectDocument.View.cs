@@ -7,6 +7,25 @@ namespace Designer{
 	/// </summary>
 	public partial class ProjectDocument{
 
+		/// <summary>
+		/// A new, empty pivot table of the sheet that host belongs to: no fields on any axis, the
+		/// default bounds from the origin, and no number format precision.
+		/// </summary>
+		internal ProjectDocument(agg.ChangeList host){
+			this.Host = host;
+			this.Tables = new cav.SeriesDefinition(this, "");
+			this.Attributes = new App.Data.Sheets.SheetState(this);
+			this.Properties = new Styles2.CellStyle(this);
+			this.Segments = new System.Collections.ArrayList();
+			this.Links = new System.Collections.ArrayList();
+			this.Styles = new Records5.RecordList();
+			this.Tracker = new App.Images.IconImage();
+			this.Cells = new App.Collections5.ItemList(this);
+			this.Tag = new Grid.Collections.EntryCollection(this);
+			this.Precision = -1;
+			this.InitializeBounds();
+		}
+
 		// ---- the fields of ProjectDocument.cs under the names other code uses ----
 
 		/// <summary>The first header row of the table (rwFirstHead).</summary>

@@ -52,6 +52,16 @@ namespace Display
             SetStartIndex(value);
         }
 
+        internal int method_8()
+        {
+            return EndIndex();
+        }
+
+        internal void method_9(int value)
+        {
+            SetEndIndex(value);
+        }
+
         internal bool UseGrouping()
         {
             return HasOption(4);

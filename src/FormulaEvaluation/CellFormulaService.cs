@@ -97,7 +97,7 @@ namespace FormulaEvaluation
 				if (formula[0] != '=') throw new FormulaException(ErrorCode.FormulaError, FeatureFlags.atbh(263580));
 				node = ParseFormula(formula);
 				// The whole formula must parse to a single name.
-				if (node.GetNodeKind() != NodeKind.Name) throw new FormulaException(ErrorCode.FormulaError, FeatureFlags.atbh(263632));
+				if (node.GetNodeKind() != NodeKind.Operand) throw new FormulaException(ErrorCode.FormulaError, FeatureFlags.atbh(263632));
 				node.SetNodeKind(NodeKind.DefinedName);
 				name = node.GetName();
 			}

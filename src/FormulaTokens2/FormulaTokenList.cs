@@ -24,7 +24,7 @@ namespace FormulaTokens2
 		/// <summary>
 		/// Flushes pending text as an operand, then wraps the last node in a postfix UnaryOperator
 		/// with Code20 data. It throws when there is nothing to wrap or the last node is
-		/// Function-kind.
+		/// Operator-kind.
 		/// </summary>
 		internal bool AppendText( System.Text.StringBuilder text )
 		{
@@ -35,7 +35,7 @@ namespace FormulaTokens2
 			else if (Count == 0)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348856 ) );
 			last = (FormulaNode)InnerList[Count - 1];
-			if (last.GetNodeKind() == NodeKind.Function)
+			if (last.GetNodeKind() == NodeKind.Operator)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348892 ) );
 			InnerList.RemoveAt( Count - 1 );
 
@@ -52,14 +52,14 @@ namespace FormulaTokens2
 
 		/// <summary>
 		/// index 3 marks an operator still waiting for its operand; InsertNode and FlushText reset
-		/// it to 0. With an empty list, a Function-kind last node or a waiting prefix last, the
+		/// it to 0. With an empty list, a Operator-kind last node or a waiting prefix last, the
 		/// token becomes a prefix UnaryOperator with Code18 or ahun data. Otherwise it gets ahur or
 		/// ahus. primary picks the first of each pair.
 		/// </summary>
 		internal void AppendToken( System.Text.StringBuilder text, string name, bool primary )
 		{
 			FormulaNode node = new FormulaNode();
-			node.SetNodeKind( NodeKind.Function );
+			node.SetNodeKind( NodeKind.Operator );
 			node.SetName( name );
 			node.index = 3;
 			if (text.Length != 0)
@@ -77,7 +77,7 @@ namespace FormulaTokens2
 				FormulaNode last = (FormulaNode)InnerList[Count - 1];
 				switch (last.GetNodeKind())
 				{
-					case NodeKind.Function:
+					case NodeKind.Operator:
 						node.SetNodeKind( NodeKind.UnaryOperator );
 						if (primary)
 							node.SetData( ByteCodes.Code18 );
@@ -115,7 +115,7 @@ namespace FormulaTokens2
 		}
 
 		/// <summary>
-		/// Needs an operand before it, so an empty list, a waiting prefix or a Function-kind last
+		/// Needs an operand before it, so an empty list, a waiting prefix or a Operator-kind last
 		/// node throws.
 		/// </summary>
 		internal bool AppendRawToken( System.Text.StringBuilder text, string name, int index, byte[] data )
@@ -131,14 +131,14 @@ namespace FormulaTokens2
 					if (last.index == 3)
 						throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348970 ) );
 					break;
-				case NodeKind.Function:
+				case NodeKind.Operator:
 					throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 349006 ) );
 			}
 
 			FormulaNode node = new FormulaNode();
 			node.SetName( name );
 			node.SetData( data );
-			node.SetNodeKind( NodeKind.Function );
+			node.SetNodeKind( NodeKind.Operator );
 			node.index = index;
 			InnerList.Add( node );
 			return true;

@@ -494,10 +494,10 @@ namespace Formulas3
                     case vk.NodeKind.Reference:
                         expr = ResolveValue(val1, cell);
                         break;
-                    case vk.NodeKind.Function:
+                    case vk.NodeKind.Operator:
                         expr = EvaluateToken(val1, cell);
                         break;
-                    case vk.NodeKind.Constant:
+                    case vk.NodeKind.Function:
                         expr = ahdu(val1, cell);
                         break;
                 }
@@ -509,10 +509,10 @@ namespace Formulas3
                     case vk.NodeKind.Reference:
                         expr1 = ResolveValue(val2, cell);
                         break;
-                    case vk.NodeKind.Function:
+                    case vk.NodeKind.Operator:
                         expr1 = EvaluateToken(val2, cell);
                         break;
-                    case vk.NodeKind.Constant:
+                    case vk.NodeKind.Function:
                         expr1 = ahdu(val2, cell);
                         break;
                 }
@@ -534,9 +534,9 @@ namespace Formulas3
                     object result = ResolveValue(val3, cell);
                     result = App.Formulas3.FormulaHelpers.ConvertToDouble(result, Context.kep().qqa());
                     return result;
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     return EvaluateToken(val3, cell);
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     return ahdu(val3, cell);
             }
         }
@@ -558,10 +558,10 @@ namespace Formulas3
                     case vk.NodeKind.Reference:
                         operand1 = ResolveValue(operand1A, cell);
                         break;
-                    case vk.NodeKind.Function:
+                    case vk.NodeKind.Operator:
                         operand1 = EvaluateToken(operand1A, cell);
                         break;
-                    case vk.NodeKind.Constant:
+                    case vk.NodeKind.Function:
                         operand1 = ahdu(operand1A, cell);
                         break;
                 }
@@ -573,10 +573,10 @@ namespace Formulas3
                     case vk.NodeKind.Reference:
                         operand2 = ResolveValue(operand2A, cell);
                         break;
-                    case vk.NodeKind.Function:
+                    case vk.NodeKind.Operator:
                         operand2 = EvaluateToken(operand2A, cell);
                         break;
-                    case vk.NodeKind.Constant:
+                    case vk.NodeKind.Function:
                         operand2 = ahdu(operand2A, cell);
                         break;
                 }
@@ -592,7 +592,7 @@ namespace Formulas3
                     // and DateTime values are also accepted.
                     break;
 
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     result = EvaluateToken(av, cell);
                     if (result == null)
                         return 0.0;
@@ -641,7 +641,7 @@ namespace Formulas3
                             return bcm.ErrorValue.Value;
                     }
 
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     result = ahdu(av, cell);
                     if (result == null)
                         return 0.0;
@@ -709,10 +709,10 @@ namespace Formulas3
                 case vk.NodeKind.Reference:
                     result1 = ResolveValue(op1, cell);
                     break;
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     result1 = EvaluateToken(op1, cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     result1 = ahdu(op1, cell);
                     break;
             }
@@ -724,10 +724,10 @@ namespace Formulas3
                 case vk.NodeKind.Reference:
                     result2 = ResolveValue(rp2, cell);
                     break;
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     result2 = EvaluateToken(rp2, cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     result2 = ahdu(rp2, cell);
                     break;
             }
@@ -764,10 +764,10 @@ namespace Formulas3
                 case vk.NodeKind.Reference:
                     result1 = ResolveValue(leftPar, cell);
                     break;
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     result1 = EvaluateToken(leftPar, cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     result1 = ahdu(leftPar, cell);
                     break;
             }
@@ -789,10 +789,10 @@ namespace Formulas3
                 case vk.NodeKind.Reference:
                     result2 = ResolveValue(rightPar, cell);
                     break;
-                case vk.NodeKind.Function:
+                case vk.NodeKind.Operator:
                     result2 = EvaluateToken(rightPar, cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     result2 = ahdu(rightPar, cell);
                     break;
             }

@@ -834,7 +834,7 @@ namespace Formulas5
 				else if (child.GetData() != null)
 				{
 					NodeKind area = child.GetNodeKind();
-					if (area == NodeKind.Function)
+					if (area == NodeKind.Operator)
 					{
 						switch (child.GetData()[0])
 						{

@@ -363,10 +363,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     result = this.EvaluateToken(f, Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     result = this.EvaluateByOpCode(f, Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                 case vk.NodeKind.ListData:
                     result = this.EvaluateConstant(f, Cell);
                     break;
@@ -458,10 +458,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     obfn = this.EvaluateToken(subF, Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     obfn = this.EvaluateByOpCode(subF, Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     obfn = this.EvaluateConstant(subF, Cell);
                     break;
                 default:
@@ -671,10 +671,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA1 = this.EvaluateToken(subF1, Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA1 = this.EvaluateConstant(subF1, Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA1 = this.EvaluateByOpCode(subF1, Cell);
                     break;
                 default:
@@ -686,10 +686,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA2 = this.EvaluateToken(subF2, Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA2 = this.EvaluateByOpCode(subF2, Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA2 = this.EvaluateConstant(subF2, Cell);
                     break;
                 default:
@@ -1103,10 +1103,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA1 = this.EvaluateToken((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA1 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA1 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 default:
@@ -1119,10 +1119,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA2 = this.EvaluateToken((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA2 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA2 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 default:
@@ -1171,10 +1171,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA1 = this.EvaluateToken((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA1 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA1 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 default:
@@ -1187,10 +1187,10 @@ namespace Formulas5
                 case vk.NodeKind.Formula:
                     bgA2 = this.EvaluateToken((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
-                case vk.NodeKind.Reference:
+                case vk.NodeKind.Operator:
                     bgA2 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
-                case vk.NodeKind.Constant:
+                case vk.NodeKind.Function:
                     bgA2 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 default:

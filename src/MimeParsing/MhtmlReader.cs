@@ -2,7 +2,6 @@ namespace MimeParsing
 {
     using avj;
     using bbw;
-    using buk;
     using Config2;
     using System;
     using System.Collections;

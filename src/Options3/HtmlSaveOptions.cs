@@ -5,7 +5,6 @@ namespace Options3
     using blc;
     using bp;
     using brw;
-    using hc;
     using SaveOptions;
     using System;
     using System.ComponentModel;

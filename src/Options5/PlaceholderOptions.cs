@@ -1,3 +1,5 @@
+using bym;
+
 namespace Options5
 {
     /// <summary>

@@ -18,11 +18,9 @@ namespace Packaging
   using App.Signing.Raw;
   using App.Signing.Timestamps;
   using bbi;
-  using bop;
   using Settings4;
   using kq;
   using ld;
-  using pq;
   
   /// <summary>
   /// Builds one signature part per certificate for the zip package in the stream. It then merges

@@ -1,7 +1,6 @@
 using System.Drawing;
 using bke;
 using Config2;
-using cqx;
 using Paper;
 using XmlOutput;
 

@@ -3,10 +3,8 @@ namespace Parsing
     using Config2;
     using bfo;
     using bhk;
-    using bjb;
     using bty;
     using cox;
-    using dx;
     using System;
     using xm;
 

@@ -132,7 +132,7 @@ namespace PictureFill
             if (tileMode == TileAlignment.Stretch)
             {
                 Bitmap stretched = new Bitmap((int)bounds.Width, (int)bounds.Height);
-                Graphics stretchedGraphics = Graphics.FromImage(stretched);
+                System.Drawing.Graphics stretchedGraphics = System.Drawing.Graphics.FromImage(stretched);
                 RectangleF stretchedTarget = new RectangleF(0f, 0f, stretched.Width, stretched.Height);
                 RectangleF stretchedSource = new RectangleF(0f, 0f, image.Width, image.Height);
                 stretchedGraphics.DrawImage(image, stretchedTarget, stretchedSource, GraphicsUnit.Pixel);
@@ -148,7 +148,7 @@ namespace PictureFill
             else
                 scaled = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / scale));
 
-            Graphics scaledGraphics = Graphics.FromImage(scaled);
+            System.Drawing.Graphics scaledGraphics = System.Drawing.Graphics.FromImage(scaled);
             RectangleF target = new RectangleF(0f, 0f, scaled.Width, scaled.Height);
             RectangleF source = new RectangleF(0f, 0f, image.Width, image.Height);
             scaledGraphics.DrawImage(image, target, source, GraphicsUnit.Pixel);

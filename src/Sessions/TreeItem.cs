@@ -124,6 +124,16 @@ namespace Sessions
 			Kind = Axes2.AxisKind.Data;
 		}
 
+		/// <summary>
+		/// A root-style item made by the table itself rather than taken from its field list, such
+		/// as the data item placed over the data fields.
+		/// </summary>
+		internal TreeItem(Designer.ProjectDocument container, Rows.RowCollection host)
+			: this(host)
+		{
+			Container = container;
+		}
+
 		internal TreeItem()
 		{
 			DefaultText = Config2.FeatureFlags.atbh(128222);

@@ -204,5 +204,30 @@ namespace State2
 		{
 			scaleStyle = value;
 		}
+
+		internal Matrix GetTransform()
+		{
+			return Transform();
+		}
+
+		internal Color GetFillColor()
+		{
+			return FillColor();
+		}
+
+		internal int GetRenderingMode()
+		{
+			return Alignment();
+		}
+
+		internal float GetLeading()
+		{
+			return Opacity();
+		}
+
+		internal void SetLeading(float value)
+		{
+			SetOpacity(value);
+		}
 	}
 }

@@ -116,12 +116,12 @@ namespace Styling
         {
             m_iLevel = pSource.m_iLevel;
 
-            if (pSource.firstColor.ColorKind == ahc.ValueKind.Indexed && (object)pSource.colorSpace != (object)colorSpace)
+            if (pSource.firstColor.ColorKind() == ahc.ValueKind.Indexed && (object)pSource.colorSpace != (object)colorSpace)
                 firstColor.SetColor(ahc.ValueKind.Rgb, pSource.firstColor.ToRgb(pSource.colorSpace));
             else
                 firstColor.CopyFrom(pSource.firstColor);
 
-            if (pSource.secondColor.ColorKind == ahc.ValueKind.Indexed && (object)pSource.colorSpace != (object)colorSpace)
+            if (pSource.secondColor.ColorKind() == ahc.ValueKind.Indexed && (object)pSource.colorSpace != (object)colorSpace)
             {
                 secondColor.SetColor(ahc.ValueKind.Rgb, pSource.secondColor.ToRgb(pSource.colorSpace));
                 return;

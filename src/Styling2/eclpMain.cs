@@ -604,12 +604,12 @@ namespace Imaging
 
 		public int GetImageWidth()
 		{
-			return this.GetCurrentImage().Height();
+			return this.GetCurrentImage().Height;
 		}
 
 		public int GetImageHeight()
 		{
-			return this.GetCurrentImage().Width();
+			return this.GetCurrentImage().Width;
 		}
 
 		internal int GetImageIndex()
@@ -650,7 +650,7 @@ namespace Imaging
 				return null;
 			}
 			ImageFile imageFile = this.GetCurrentImage();
-			return imageFile.ExportBytes();
+			return imageFile.ExportBytes;
 		}
 
 		public void SetImageBytes(byte[] @as)
@@ -727,9 +727,9 @@ namespace Imaging
 		{
 			ImageFile imageFile = this.GetCurrentImage();
 			// Falls back to Bmp when there is no image or its header lacks the needed part.
-			if (imageFile != null && imageFile.Header() != null && imageFile.Header().method_6() != null)
+			if (imageFile != null && imageFile.Header != null && imageFile.Header.method_6() != null)
 			{
-				return imageFile.FileFormat();
+				return imageFile.FileFormat;
 			}
 			return ImageFormat.Bmp;
 		}

@@ -57,9 +57,9 @@ namespace Tables4
 						cachedWidth = cell.GetSheet().GetColumnRawWidth(cell.GetColumn());
 						return cachedWidth;
 					}
-					// Table().Row() and Height() bound the columns whose widths are summed.
-					column = table.Row();
-					end = column + table.Height();
+					// Table().Row and Height bound the columns whose widths are summed.
+					column = table.Row;
+					end = column + table.Height;
 				}
 				Worksheet2 sheet = cell.GetSheet();
 				// Reset before summing so a repeat call does not add to the old total.

@@ -57,6 +57,21 @@ namespace awn {
 		}
 
 		/// <summary>
+		/// The resource list of a page this object is named in.
+		/// </summary>
+		internal virtual bxa.RecordKind vmethod_0() {
+			return bxa.RecordKind.XObject;
+		}
+
+		internal virtual bxa.RecordKind GetRecordKind() {
+			return vmethod_0();
+		}
+
+		internal virtual bxa.RecordKind GetEncoding() {
+			return vmethod_0();
+		}
+
+		/// <summary>
 		/// Writes this object, and any objects it owns, to the document.
 		/// </summary>
 		public virtual void WriteObject(ContentWriter writer) {

@@ -9,6 +9,11 @@ namespace App.Records
 
 		internal Sessions.TreeItem Source;
 
+		// The readers, writers and the field code use these names for Bits and Label.
+		internal ushort ajce { get { return Bits; } set { Bits = value; } }
+		internal ushort Value { get { return Bits; } set { Bits = value; } }
+		internal string ajcf { get { return Label; } set { Label = value; } }
+
 		internal Mask(Sessions.TreeItem source)
 		{
 			Source = source;

@@ -154,7 +154,7 @@ namespace Formatting.Numeric
 						specChars.Append(suffix.FormatText(0,false));
 				}
 
-				width = options.Provider().imethod_0( specChars == null ? null : specChars.ToString(), negative );
+				width = options.Provider().GetColumnWidth( specChars == null ? null : specChars.ToString(), negative );
 			}
 
 			if (width<1)

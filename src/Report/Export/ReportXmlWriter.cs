@@ -19,7 +19,6 @@ using abh;
 using ahc;
 using aos;
 using ble;
-using cgl;
 using cgx;
 using cph;
 namespace Report.Export

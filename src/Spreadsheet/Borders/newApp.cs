@@ -501,6 +501,13 @@ namespace PivotNodes {
         internal int StartColumn;
         internal int EndColumn;
 
+        // The painter reads the node's item, its index and its children under these names.
+        internal Cells.Cell ajak { get { return Item; } }
+        internal Cells.Cell Cell { get { return Item; } }
+        internal int Key { get { return ItemIndex; } }
+        internal System.Collections.ArrayList ajan { get { return Children; } }
+        internal System.Collections.ArrayList Rows { get { return Children; } }
+
         public PivotNode()
         {
             Children = new System.Collections.ArrayList();
@@ -518,6 +525,14 @@ namespace Fields2 {
         internal System.Collections.ArrayList Members;
         internal int Level;
         internal int[] ExtraValues;
+
+        // The painter reads the start level, the depth and the item indexes under these names.
+        internal int ajat { get { return Index; } }
+        internal int StartLevel { get { return Index; } }
+        internal int Depth { get { return Level; } }
+        internal int[] ajax { get { return ExtraValues; } }
+        internal int[] MemberIndexes { get { return ExtraValues; } }
+        internal int[] LevelValues { get { return ExtraValues; } }
 
         internal FieldDescriptor(int[] data)
         {

@@ -4,6 +4,10 @@ namespace Spreadsheet.Visitors {
     /// </summary>
     internal class VisitForwarder : uj.CellVisitor {
         private Web.Build.SiteBuilder siteBuilder;
+
+        internal VisitForwarder(Web.Build.SiteBuilder siteBuilder, mn.ConfigSection section) : base(section) {
+            this.siteBuilder = siteBuilder;
+        }
         internal override void vmethod_0(Formatting3.CellStyle style, int index) {
             siteBuilder.host.AddCell(style, index);
         }

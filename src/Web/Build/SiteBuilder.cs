@@ -40,6 +40,75 @@ namespace Web.Build
 		internal bool flagW;
 		internal bool hasCustomPages;
 
+		// hidden string, blank in this repository (see Config2.FeatureFlags); none is supplied here
+		private static readonly string PartExtension = string.Empty;
+
+		/// <summary>
+		/// Default cell format of each column of the sheet being written.
+		/// </summary>
+		internal Tables5.ColumnStyleMap phw;
+
+		/// <summary>
+		/// A package export: isWebSite is the caller's full-export flag, platform the requested
+		/// package kind.
+		/// </summary>
+		internal SiteBuilder(agw.Workbook2 project, Settings4.PackageArchive resources, bool isWebSite, cnu.AlgorithmKind platform)
+		{
+			this.project = project;
+			this.resources = resources;
+			this.isWebSite = isWebSite;
+			this.platform = platform;
+			this.extraFiles = new ArrayList();
+			this.suffix = PartExtension;
+			this.phw = new Tables5.ColumnStyleMap(project);
+			Initialize();
+		}
+
+		/// <summary>
+		/// The same with legacyLayout choosing the older build list and script prefixes.
+		/// </summary>
+		internal SiteBuilder(agw.Workbook2 project, Settings4.PackageArchive resources, bool isWebSite, bool legacyLayout)
+		{
+			this.project = project;
+			this.resources = resources;
+			this.isWebSite = isWebSite;
+			this.legacyLayout = legacyLayout;
+			this.extraFiles = new ArrayList();
+			this.suffix = PartExtension;
+			this.phw = new Tables5.ColumnStyleMap(project);
+			Initialize();
+		}
+
+		/// <summary>
+		/// The workbook being exported.
+		/// </summary>
+		internal Metadata7.Workbook2 phv
+		{
+			get { return project; }
+		}
+
+		/// <summary>
+		/// Style and string remapping for cells coming from the converter's options; null when
+		/// there are none.
+		/// </summary>
+		internal uj.CellVisitor piu
+		{
+			get { return rules; }
+		}
+
+		/// <summary>
+		/// The number given to each parameter set (ProjectDocument) by CollectParameterSets.
+		/// </summary>
+		internal Hashtable pid
+		{
+			get { return parameterSets; }
+		}
+
+		internal Hashtable itemIndexes
+		{
+			get { return parameterSets; }
+		}
+
 		/// <summary>
 		/// Gives every parameter set of every program sheet its own number. The numbers are
 		/// consecutive in sheet order and start after the highest chain number already in the

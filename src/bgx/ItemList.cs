@@ -1,0 +1,65 @@
+using System.Collections;
+
+namespace bgx
+{
+	/// <summary>
+	/// The pictures of a workbook's picture stores, in store order, each wrapped as an
+	/// aji.ImageItem (its data and format). agjx takes the drawing group's store, agjy the store
+	/// the header and footer pictures use.
+	/// </summary>
+	internal class ItemList
+	{
+		private readonly ArrayList items = new ArrayList();
+
+		internal ItemList()
+		{
+		}
+
+		internal int Count
+		{
+			get { return items.Count; }
+		}
+
+		/// <summary>
+		/// Wraps one stored picture.
+		/// </summary>
+		internal static aji.ImageItem agjv(Imaging5.ImageFile file)
+		{
+			return new aji.ImageItem(file);
+		}
+
+		/// <summary>
+		/// Adds the pictures of the workbook's drawing group.
+		/// </summary>
+		internal void agjx(Runtime2.Workbook2 workbook)
+		{
+			AddStore(workbook.method_84());
+		}
+
+		/// <summary>
+		/// Adds the pictures of the store the header and footer drawings use.
+		/// </summary>
+		internal void agjy(Runtime2.Workbook2 workbook)
+		{
+			AddStore(workbook.method_87());
+		}
+
+		internal aji.ImageItem agjz(int index)
+		{
+			return (aji.ImageItem)items[index];
+		}
+
+		private void AddStore(bgk.BlockOwner owner)
+		{
+			if (owner == null || owner.method_0() == null)
+			{
+				return;
+			}
+			ada.KeyIndex store = owner.method_0();
+			for (int i = 0; i < store.Count; i++)
+			{
+				items.Add(agjv(store.uap(i)));
+			}
+		}
+	}
+}
