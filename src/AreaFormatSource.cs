@@ -221,7 +221,7 @@ namespace pi {
 	}
 	
 	public Color GetForegroundColor() {
-		return this.color.ToColor(this.chart.GetWorkbook().GetPalette());
+		return this.color.ToColor(this.chart.WorkbookContainer.GetPalette());
 	}
 	
 	public void SetForegroundColor(Color value) {
@@ -624,7 +624,7 @@ namespace pi {
 		{
 			if (this.gradient == null)
 			{
-				this.gradient = new Series2(this, this.chart.GetWorkbook().GetPalette());
+				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetPalette());
 			}
 			return this.gradient;
 		}
@@ -639,9 +639,9 @@ namespace pi {
 	internal void CopyFrom(AreaFormatSource source) {
 		if (FeatureFlags.IsSet(5040))
 		{
-			if (source.color.ColorKind() == ValueKind.Rgb && (object)source.chart.GetWorkbook() != (object)this.chart.GetWorkbook())
+			if (source.color.ColorKind() == ValueKind.Rgb && (object)source.chart.WorkbookContainer != (object)this.chart.WorkbookContainer)
 			{
-				this.color.SetColor(ValueKind.Rgb, source.color.ToRgb(source.chart.GetWorkbook().GetPalette()));
+				this.color.SetColor(ValueKind.Rgb, source.color.ToRgb(source.chart.WorkbookContainer.GetPalette()));
 			}
 			else
 			{
@@ -654,7 +654,7 @@ namespace pi {
 			}
 			if (source.gradient != null)
 			{
-				this.gradient = new Series2(this, this.chart.GetWorkbook().GetPalette());
+				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetPalette());
 				this.gradient.CopyFrom(source.gradient);
 			}
 			this.weight = source.weight;

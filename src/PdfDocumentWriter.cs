@@ -1,5 +1,7 @@
 using App.Pdf.ColorTables;
 using App.Pdf.ImageObjects;
+using adq;
+using aqw;
 using Client.Settings2;
 using Config2;
 using LocalizedText;

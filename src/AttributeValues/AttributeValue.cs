@@ -11,6 +11,14 @@ namespace AttributeValues
         internal Fills.ColorChoice bitSet;
         internal ajs.BorderLineStyle code;
 
+        /// <summary>
+        /// The line style text under the name the style writers use.
+        /// </summary>
+        internal string akds
+        {
+            get { return lineStyleText; }
+        }
+
         internal static AttributeValue FromRecord(Formatting3.CellStyle style, atl.BorderEdge side)
         {
             AttributeValue value = new AttributeValue();

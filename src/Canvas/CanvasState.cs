@@ -528,5 +528,105 @@ namespace Canvas
             return new SizeF(fWidth, fHeight);
         }
 
+        internal void afwp()
+        {
+            ComputePageTransform();
+        }
+
+        internal Color afwl()
+        {
+            return DisplayColor;
+        }
+
+        internal RectangleF method_12()
+        {
+            return Bounds;
+        }
+
+        internal Matrix method_26()
+        {
+            return PageTransform;
+        }
+
+        internal Matrix method_29()
+        {
+            return Transform;
+        }
+
+        internal void afwb(uint id)
+        {
+            ApplyResource(id);
+        }
+
+        internal void afwc(PointF location)
+        {
+            SetLocation(location);
+        }
+
+        internal void afwd(SizeF size)
+        {
+            SetSize(size);
+        }
+
+        internal void afwe(SizeF size)
+        {
+            SetNormalizedPageSize(size);
+        }
+
+        internal void afwm(Color color)
+        {
+            BaseColor = color;
+        }
+
+        internal void afwo(SmoothingKind mode)
+        {
+            Visibility = mode;
+        }
+
+        internal void afwr(Matrix matrix)
+        {
+            SetUserTransform(matrix);
+        }
+
+        internal void afws(Matrix matrix, TransformOperation operation)
+        {
+            ApplyTransform(matrix, operation);
+        }
+
+        internal void method_14(Color color)
+        {
+            LineColor = color;
+        }
+
+        internal void method_16(AlignmentFlags alignment)
+        {
+            Alignment = alignment;
+        }
+
+        internal void method_17(lx.PageUnit unit)
+        {
+            PageUnit = unit;
+        }
+
+        internal void method_19(bll.FillRule rule)
+        {
+            FillRule = rule;
+        }
+
+        internal void method_20(InterpolationKind mode)
+        {
+            PenAlignment = mode;
+        }
+
+        internal void method_21(cha.CompositingMode mode)
+        {
+            StrokeStyle = mode;
+        }
+
+        internal void method_25(avs.PaintMode mode)
+        {
+            PaintMode = mode;
+        }
+
     }
 }

@@ -27,6 +27,23 @@ namespace CellFormatting
             this._fieldOptionsFlags = style._fieldOptionsFlags;
         }
 
+        // The drawing record reader sets the shape type, the shape id and the shape flags by
+        // these names.
+        internal void method_1(short value)
+        {
+            this.SetBorderFlags(value);
+        }
+
+        internal void method_3(int value)
+        {
+            this.SetFontIndex(value);
+        }
+
+        internal void method_5(int value)
+        {
+            this.SetStyleFlags(value);
+        }
+
         internal int GetBorderFlags()
         {
             return this._borderFlags;

@@ -508,7 +508,7 @@ namespace Charting
         {
             //Cache the chart bounds.
 
-            if (point.method_3().Formatting != ErrorKinds.FormattingType.None || point.method_4().ytv())
+            if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().ytv())
                 point.method_12(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 
             // Narrow bars have X truncated to a whole pixel; wider ones keep fractional placement.
@@ -532,7 +532,7 @@ namespace Charting
                     invertIfNegative = true;
 
             //Fill color
-            if (point.method_3().Formatting != ErrorKinds.FormattingType.None)
+            if (point.method_3().Formatting != cit.TextFormatting2.None)
             {
                 using (Brush fBrush = Charting.Fills.FillHelper.CreateBrushForArea(point.method_3(), bounds, invertIfNegative))
                 {
@@ -567,7 +567,7 @@ namespace Charting
             if (point.vmethod_11())
             {
                 //Draw the shaped bar.
-                if (point.method_3().Formatting != ErrorKinds.FormattingType.None || point.method_4().Formatting != ErrorKinds.FormattingType.None)
+                if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().Formatting != cit.TextFormatting2.None)
                 {
                     using (Pen blkPen = new Pen(Color.Black, 2))
                     {
@@ -589,7 +589,7 @@ namespace Charting
         private static void DrawFilledBox(Graphics2.RenderContext context, bxy.BarFill fill, RectangleF bounds)
         {
             //Get the fill color
-            if (fill.method_1().Formatting != ErrorKinds.FormattingType.None)
+            if (fill.method_1().Formatting != cit.TextFormatting2.None)
             {
                 using (Brush fBrush = Charting.Fills.FillHelper.CreateBrush(fill.method_1(), bounds))
                 {

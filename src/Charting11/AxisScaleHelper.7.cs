@@ -4,6 +4,7 @@ using System.Collections;
 using App.Charting;
 using App.Charts.Labels;
 using TextMeasurement;
+using RenderContext = Graphics2.RenderContext;
 
 namespace Charting11
 {

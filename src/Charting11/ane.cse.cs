@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Globalization;
 using acj;
-using adl;
+using RenderContext = Graphics2.RenderContext;
 using age;
 using alf;
 using App.Charting;
@@ -14,7 +14,7 @@ using bgq;
 using boz;
 using ckl;
 using l;
-using nj;
+using Stacking;
 using TextMeasurement;
 
 namespace Charting11

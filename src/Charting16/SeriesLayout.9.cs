@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using adl;
+using RenderContext = Graphics2.RenderContext;
 using chq;
 using cqq;
 using qe;

@@ -7,7 +7,7 @@ namespace Charting8
 {
 	internal struct DataTableRenderer
 	{
-		internal static void DrawDataTable(adl.RenderContext g, aky.ChartPanel Container, int X, int Y, int ChartAreaWidth, bool includeAll)
+		internal static void DrawDataTable(Graphics2.RenderContext g, aky.ChartPanel Container, int X, int Y, int ChartAreaWidth, bool includeAll)
 		{
 			if (Config2.FeatureFlags.atbg(10796))
 			{
@@ -250,7 +250,7 @@ namespace Charting8
 			}
 		}
 
-		private static void DrawLevelLabels(adl.RenderContext g, ArrayList[] YZSeries, float X, float Y, float columnWidth, bool ShowXValues, Charting18.Axis ChartDataTable, double SetWidth, aky.ChartPanel Container, alf.TextAlignment Mod, float YStartOfCategories, Rectangle rCatgArea, bool ignored)
+		private static void DrawLevelLabels(Graphics2.RenderContext g, ArrayList[] YZSeries, float X, float Y, float columnWidth, bool ShowXValues, Charting18.Axis ChartDataTable, double SetWidth, aky.ChartPanel Container, alf.TextAlignment Mod, float YStartOfCategories, Rectangle rCatgArea, bool ignored)
 		{
 			if (Config2.FeatureFlags.atbg(10800))
 			{
@@ -333,7 +333,7 @@ namespace Charting8
 		/// Returns the widest and tallest label sizes, taken independently. An empty list gives 0 x
 		/// 0.
 		/// </summary>
-		internal static Size MeasureLabelRow(adl.RenderContext g, IList L, int indexOfZNeeded, aky.ChartPanel theContainer, SizeF setWidth)
+		internal static Size MeasureLabelRow(Graphics2.RenderContext g, IList L, int indexOfZNeeded, aky.ChartPanel theContainer, SizeF setWidth)
 		{
 			if (!Config2.FeatureFlags.atbg(10804))
 				{
@@ -364,7 +364,7 @@ namespace Charting8
 		/// Each line is drawn after advancing by the child's width, so it marks that child's far
 		/// edge. The starting edge is drawn by the caller.
 		/// </summary>
-		private static void DrawLevelSeparators(adl.RenderContext g, aoc.DataPointList SetXValues, float Xzt, float YbaseStart, float YXvalues, bool ShowXValues, Charting18.Axis ChartDataTable, double setWidth)
+		private static void DrawLevelSeparators(Graphics2.RenderContext g, aoc.DataPointList SetXValues, float Xzt, float YbaseStart, float YXvalues, bool ShowXValues, Charting18.Axis ChartDataTable, double setWidth)
 		{
 			float XForSetPlotting = Xzt;
 			for(int acSets = 0; acSets < SetXValues.Count; acSets++)
@@ -381,7 +381,7 @@ namespace Charting8
 		}
 
 
-		internal static Size MeasureDataTable(adl.RenderContext g, aky.ChartPanel Container)
+		internal static Size MeasureDataTable(Graphics2.RenderContext g, aky.ChartPanel Container)
 		{
 
 			int Width = 0;
@@ -436,7 +436,7 @@ namespace Charting8
 		/// <summary>
 		/// Width and height maxima are tracked separately and may come from different series.
 		/// </summary>
-		private static SizeF IteratorToGetMaxOfSeriesHeader(adl.RenderContext g, aky.ChartPanel Container)
+		private static SizeF IteratorToGetMaxOfSeriesHeader(Graphics2.RenderContext g, aky.ChartPanel Container)
 		{
 			bsv.SeriesCollection S = Container.aanx().method_7();
 			SizeF maxSize = new SizeF(0.0f, 0.0f);
@@ -456,7 +456,7 @@ namespace Charting8
 			return maxSize;
 		}
 		
-		internal static int LayoutDataTableHeight(adl.RenderContext g, aky.ChartPanel ChartDataTable, System.Drawing.Rectangle rChartArea)
+		internal static int LayoutDataTableHeight(Graphics2.RenderContext g, aky.ChartPanel ChartDataTable, System.Drawing.Rectangle rChartArea)
 		{
 			if (!Config2.FeatureFlags.atbg(10812))
 			{

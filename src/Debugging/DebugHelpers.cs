@@ -57,13 +57,13 @@ namespace Debugging
 			{
 				label = new StringBuilder();
 				link = workbook.method_39().tzc(bookIndex);
-				if (link.Kind() == bvo.NameScope.ATTACHEDLABEL)
+				if (link.Kind == bvo.NameScope.ATTACHEDLABEL)
 					return "";
 
-				if (link.Names() == null || firstSheet < 0 || firstSheet >= link.Names().Length)
+				if (link.Names == null || firstSheet < 0 || firstSheet >= link.Names.Length)
 					return Config2.FeatureFlags.atbh(383626);
 
-				sheetName = link.Names()[firstSheet];
+				sheetName = link.Names[firstSheet];
 				label.Append('\'');
 
 				// In mode 1, the file text comes from the fileNames table keyed by book index
@@ -117,7 +117,7 @@ namespace Debugging
 				{
 					//range of cells across sheets - use :
 					label.Append(':');
-					sheetName = link.Names()[lastSheet];
+					sheetName = link.Names[lastSheet];
 					if (sheetName.IndexOf('\'') != -1)
 					{
 						sheetName = sheetName.Replace(Config2.FeatureFlags.atbh(383612), Config2.FeatureFlags.atbh(383618));

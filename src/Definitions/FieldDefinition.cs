@@ -22,6 +22,11 @@ namespace Definitions
         #endregion
         #region Constructors
         internal FieldDefinition() { }
+
+        internal FieldDefinition(Sessions.TreeItem item)
+        {
+            this.item = item;
+        }
         #endregion
 
         /// <summary>

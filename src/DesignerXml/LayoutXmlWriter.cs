@@ -56,7 +56,7 @@ using Spreadsheet.Columns;
 using TextStyling;
 using Ui.BoundsControls;
 using Ui.ScalableViews;
-using vb;
+using Markup2;
 using vr;
 using wt;
 

@@ -163,6 +163,20 @@ namespace Documents
             return this.owner.Owner().wan() + this.Index();
         }
 
+        internal int method_5()
+        {
+            return this.AbsoluteIndex();
+        }
+
+        /// <summary>
+        /// The item's layout under the name the table importer uses.
+        /// </summary>
+        internal zv.LayoutInfo akbl
+        {
+            get { return this.layout; }
+            set { this.layout = value; }
+        }
+
         public abf.StyleKind Style()
         {
             return this.style;

@@ -263,8 +263,8 @@ namespace Export10
         for (int i = 0; i < niData.Count; i++)
         {
           Links2.LinkTarget item = niData.tzc(i);
-          string num3 = item.ScriptPath();
-          if (((num3 != null) && (num3.Trim().Length != 0)) && (((item.Kind() == bvo.NameScope.const_3) || (item.Kind() == bvo.NameScope.undefined)) || (item.Kind() == bvo.NameScope.const_4)))
+          string num3 = item.ScriptPath;
+          if (((num3 != null) && (num3.Trim().Length != 0)) && (((item.Kind == bvo.NameScope.const_3) || (item.Kind == bvo.NameScope.undefined)) || (item.Kind == bvo.NameScope.const_4)))
           {
             num++;
             string str2 = Config2.FeatureFlags.atbh(0x6026C) + num + Config2.FeatureFlags.atbh(0x602AA);
@@ -272,12 +272,12 @@ namespace Export10
             // The typed record is written only for undefined and const_4. For const_4 the path is
             // replaced by the second part from SplitPathParts. Nothing is written when the path
             // ends up null or empty.
-            if ((item.Kind() == bvo.NameScope.undefined) || (item.Kind() == bvo.NameScope.const_4))
+            if ((item.Kind == bvo.NameScope.undefined) || (item.Kind == bvo.NameScope.const_4))
             {
               string pk = item.FullPath();
               pk = pk.Replace(Config2.FeatureFlags.atbh(0x60316), Config2.FeatureFlags.atbh(0x6031C));
               string url = Config2.FeatureFlags.atbh(0x60326);
-              if (item.Kind() == bvo.NameScope.const_4)
+              if (item.Kind == bvo.NameScope.const_4)
               {
                 string str5;
                 string str6;

@@ -1390,7 +1390,7 @@ namespace ExpressionDecoding
 							LinkTarget	sb;
 							sb	= Doc.tzc( iSupbook );
 							NameEntry	defName;
-							defName	= (NameEntry)sb.Items()[iXti - 1];
+							defName	= (NameEntry)sb.Items[iXti - 1];
 
 							return Func( defName.tzu().ToUpper(), cArgs, Expression, cell );
 						}

@@ -1,6 +1,7 @@
 using System.Drawing;
 using PropertyBags;
 using DateSystem;
+using bwf;
 namespace FormatSettings
 {
     /// <summary>

@@ -14,6 +14,17 @@ namespace Formatters {
 		private System.Globalization.CultureInfo culture;
 		private string pattern;// 默认图样
 
+		/// <summary>
+		/// Builds the formatter for a date pattern. With normalize set, the pattern's date codes are
+		/// rewritten to .NET codes first; otherwise only its literals are resolved. The culture is
+		/// the host's.
+		/// </summary>
+		internal DateFormat(ColorMarkup.ColorTagParser parser,string text,bool normalize):base(parser,text) {
+			if (text==null) text=parser.Text;
+			this.culture=parser.method_0().Culture();
+			this.pattern=BuildPattern(text,normalize);
+		}
+
 		protected override void ParseChars(char[] chars,int start,int end) {}
 
 		/// <summary>

@@ -113,6 +113,12 @@ namespace Formatting10{
             return this.Escape();
         }
 
+        // The date formatter writes this string in place of a '/' in a pattern.
+        internal string method_5()
+        {
+            return this.Separator().ToString();
+        }
+
         // true when the separators already are '.' and ',', so numbers need no rewriting
         internal bool method_12()
         {

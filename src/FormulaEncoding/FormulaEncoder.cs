@@ -1746,7 +1746,7 @@ namespace FormulaEncoding
                 for (int i = 0; i < workbook.method_39().Count; i++)
                 {
                     LinkTarget link = workbook.method_39().tzc(i);
-                    if (link.IsKindOne())
+                    if (link.IsKindOne)
                     {
                         arrayIdx = i;
                         break;
@@ -1992,7 +1992,7 @@ namespace FormulaEncoding
             for (int VVs = 0; VVs < CNPs.Count; VVs++)
             {
                 CRgObj = CNPs.tzc(VVs);
-                if (CRgObj.IsKindTwo())
+                if (CRgObj.IsKindTwo)
                 {
                     idxL = VVs;
                     found1 = true;
@@ -2004,11 +2004,11 @@ namespace FormulaEncoding
             if (found1 == false)
             {
                 CRgObj = new LinkTarget();
-                CRgObj.Kind(NameScope.AddIn);
+                CRgObj.Kind = NameScope.AddIn;
 
                 QryTbl = new NameEntry(CRgObj);
                 QryTbl.tzz(alpha, true);
-                CRgObj.Items().Add(QryTbl);
+                CRgObj.Items.Add(QryTbl);
                 idxC = 1;
 
                 // The entry is added first, so Count - 1 below is its own position.
@@ -2019,9 +2019,9 @@ namespace FormulaEncoding
             {
                 refIndex = workbook.method_32().ufm(idxL, 0xFFFE, 0xFFFE);
 
-                for (int x = 0; x < CRgObj.Items().Count; x++)
+                for (int x = 0; x < CRgObj.Items.Count; x++)
                 {
-                    QryTbl = (NameEntry)CRgObj.Items()[x];
+                    QryTbl = (NameEntry)CRgObj.Items[x];
                     if (QryTbl.tzu().ToUpper() == alpha.ToUpper())
                     {
                         idxC = x + 1;
@@ -2034,10 +2034,10 @@ namespace FormulaEncoding
                 { // Nem volt... adjunk hozzá
                     QryTbl = new NameEntry(CRgObj);
                     QryTbl.tzz(alpha, true);
-                    CRgObj.Items().Add(QryTbl);
+                    CRgObj.Items.Add(QryTbl);
 
                     // Count after the Add is the new item's 1-based index.
-                    idxC = CRgObj.Items().Count;
+                    idxC = CRgObj.Items.Count;
                 }
             }
 
@@ -2420,9 +2420,9 @@ namespace FormulaEncoding
                 N = N.ToUpper();
 
                 LinkTarget List = wb.method_39().tzc(BooknameIndex);
-                for (int i = 0; i < List.Items().Count; i++)
+                for (int i = 0; i < List.Items.Count; i++)
                 {
-                    NameEntry tbl = (NameEntry)List.Items()[i];
+                    NameEntry tbl = (NameEntry)List.Items[i];
                     // The loop does not stop at a match, so with repeated names the last one wins.
                     if (tbl.tzu().ToUpper() == N) S = i;
                 }
@@ -2432,7 +2432,7 @@ namespace FormulaEncoding
                     NameEntry tbl = new NameEntry(List);
                     tbl.tzv(N);
                     // ArrayList.Add returns the new item's index.
-                    S = List.Items().Add(tbl);
+                    S = List.Items.Add(tbl);
                 }
             }
 

@@ -2144,7 +2144,7 @@ namespace FormulaTokens
 							sheetIndex = book.method_32().ufp(refIndex);
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 3) - 1;
 							LinkTarget link = book.method_39().tzc(bookIndex);
-							NameEntry entry = (NameEntry)link.Items()[nameIndex];
+							NameEntry entry = (NameEntry)link.Items[nameIndex];
 							CollectNamedReferences(entry.method_5(), -1, -1, baseRow, baseColumn, book, worksheet, references, true, link.GetDecodedPath(), sheetName);
 							pos += 7;
 							break;
@@ -2168,7 +2168,7 @@ namespace FormulaTokens
 								break;
 							}
 							LinkTarget link = book.method_39().tzc(bookIndex);
-							string[] names = link.Names();
+							string[] names = link.Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
 								range = new NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column);
@@ -2198,7 +2198,7 @@ namespace FormulaTokens
 								break;
 							}
 							LinkTarget link = book.method_39().tzc(bookIndex);
-							string[] names = book.method_39().tzc(bookIndex).Names();
+							string[] names = book.method_39().tzc(bookIndex).Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
 								range = new NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);

@@ -331,8 +331,8 @@ namespace Formulas {
             if(node.GetNodeKind() == NodeKind.Operand) {
                 string key;
                 if((key = text.ToUpper()) != null) {
-                    if(LookupCache2.izo == null) {
-                        LookupCache2.izo = new System.Collections.Generic.Dictionary<string, int>(12) {
+                    if(cdo.LookupCache2.izo == null) {
+                        cdo.LookupCache2.izo = new System.Collections.Generic.Dictionary<string, int>(12) {
                             {
                                 "",
                                 0
@@ -384,7 +384,7 @@ namespace Formulas {
                         };
                     }
                     int constantIndex;
-                    if(LookupCache2.izo.TryGetValue(key, out constantIndex)) {
+                    if(cdo.LookupCache2.izo.TryGetValue(key, out constantIndex)) {
                         switch(constantIndex) {
                             case 0:
                             case 1:
@@ -450,8 +450,8 @@ namespace Formulas {
             }
             string key2;
             if((key2 = text) != null) {
-                if(LookupCache2.izp == null) {
-                    LookupCache2.izp = new System.Collections.Generic.Dictionary<string, int>(259) {
+                if(cdo.LookupCache2.izp == null) {
+                    cdo.LookupCache2.izp = new System.Collections.Generic.Dictionary<string, int>(259) {
                         {
                             "sin",
                             0
@@ -1491,7 +1491,7 @@ namespace Formulas {
                     };
                 }
                 int functionIndex;
-                if (LookupCache2.izp.TryGetValue(key2, out functionIndex)) { switch (functionIndex)
+                if (cdo.LookupCache2.izp.TryGetValue(key2, out functionIndex)) { switch (functionIndex)
                 {
                 case 0:
                     if ((node.GetChildren() != null) && (node.GetChildren().Count == 2))
@@ -2624,9 +2624,9 @@ namespace Formulas {
                         node.GetData()[0] = 16;
                         string key;
                         if((key = text) != null) {
-                            if (LookupCache2.izq == null)
+                            if (cdo.LookupCache2.izq == null)
                             {
-                                LookupCache2.izq = new System.Collections.Generic.Dictionary<string, int>(7)
+                                cdo.LookupCache2.izq = new System.Collections.Generic.Dictionary<string, int>(7)
                                 {
                                     {
                                         "t",
@@ -2659,7 +2659,7 @@ namespace Formulas {
                                 };
                             }
                             int errorIndex;
-                            if(LookupCache2.izq.TryGetValue(key, out errorIndex)) {
+                            if(cdo.LookupCache2.izq.TryGetValue(key, out errorIndex)) {
                                 switch(errorIndex) {
                                     case 0:
                                     node.GetData()[1] = 7;
@@ -3199,7 +3199,7 @@ namespace Formulas {
             if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
                 for(int i = 0; i < this.workbook.method_39().Count; i++) {
                     LinkTarget link = this.workbook.method_39().tzc(i);
-                    if(link.IsKindOne()) {
+                    if(link.IsKindOne) {
                         linkIndex = i;
                         break;
                     }
@@ -3365,7 +3365,7 @@ namespace Formulas {
             if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
                 for(int i = 0; i < this.workbook.method_39().Count; i++) {
                     LinkTarget link = this.workbook.method_39().tzc(i);
-                    if(link.IsKindOne()) {
+                    if(link.IsKindOne) {
                         linkIndex = i;
                         break;
                     }
@@ -3581,7 +3581,7 @@ namespace Formulas {
             int i;
             for(i = 0; i < links.Count; i++) {
                 link = links.tzc(i);
-                if(link.IsKindTwo()) {
+                if(link.IsKindTwo) {
                     linkIndex = i;
                     linkFound = true;
                     break;
@@ -3589,18 +3589,18 @@ namespace Formulas {
             }
             if(!linkFound) {
                 link = new LinkTarget();
-                link.Kind(NameScope.AddIn);
+                link.Kind = NameScope.AddIn;
                 NameEntry entry = new NameEntry(link);
                 entry.tzz(functionName, false);
-                link.Items().Add(entry);
+                link.Items.Add(entry);
                 nameIndex = 1;
                 this.workbook.method_39().tze(link);
                 referenceIndex = this.workbook.method_32().uff((ushort)(this.workbook.method_39().Count - 1), 65534, 65534);
             } else {
                 referenceIndex = this.workbook.method_32().ufm(linkIndex, 65534, 65534);
                 linkFound = true;
-                for(i = 0; i < link.Items().Count; i++) {
-                    NameEntry existing = (NameEntry)link.Items()[i];
+                for(i = 0; i < link.Items.Count; i++) {
+                    NameEntry existing = (NameEntry)link.Items[i];
                     if(existing.tzu().ToUpper() == functionName.ToUpper()) {
                         nameIndex = i + 1;
                         nameFound = true;
@@ -3610,8 +3610,8 @@ namespace Formulas {
                 if(!nameFound) {
                     NameEntry entry = new NameEntry(link);
                     entry.tzz(functionName, false);
-                    link.Items().Add(entry);
-                    nameIndex = link.Items().Count;
+                    link.Items.Add(entry);
+                    nameIndex = link.Items.Count;
                 }
             }
             byte[] array = new byte[7];
@@ -3852,9 +3852,9 @@ namespace Formulas {
                 }
                 name = name.ToUpper();
                 LinkTarget link = workbook.method_39().tzc(linkIndex);
-                if(link.Items().Count > 0) {
-                    for(int i = 0; i < link.Items().Count; i++) {
-                        NameEntry entry = (NameEntry)link.Items()[i];
+                if(link.Items.Count > 0) {
+                    for(int i = 0; i < link.Items.Count; i++) {
+                        NameEntry entry = (NameEntry)link.Items[i];
                         if(entry.tzu().ToUpper() == name)
                             nameIndex = i;
                     }
@@ -3862,7 +3862,7 @@ namespace Formulas {
                 if(nameIndex == -1) {
                     NameEntry entry = new NameEntry(link);
                     entry.tzv(name);
-                    nameIndex = link.Items().Add(entry);
+                    nameIndex = link.Items.Add(entry);
                 }
             }
             array = new byte[7];

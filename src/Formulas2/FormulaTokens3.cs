@@ -2253,7 +2253,7 @@ namespace Formulas2
 						// anything nested in it is read with the external rules and labelled with
 						// the link's decoded path.
 						Links2.LinkTarget link = book.method_39().tzc(bookRef);
-						id.NameEntry entry = (id.NameEntry)link.Items()[nameIndex];
+						id.NameEntry entry = (id.NameEntry)link.Items[nameIndex];
 						CollectReferences(entry.method_5(), -1, -1, formulaRow, formulaColumn, book, worksheet, collection, true, link.GetDecodedPath(), sheetName);
 						pos += 7;
 						break;
@@ -2280,7 +2280,7 @@ namespace Formulas2
 							break;
 						}
 						Links2.LinkTarget link = book.method_39().tzc(bookRef);
-						string[] names = link.Names();
+						string[] names = link.Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
 							range = new Workbook.Formulas.NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column);
@@ -2310,7 +2310,7 @@ namespace Formulas2
 							break;
 						}
 						Links2.LinkTarget link = book.method_39().tzc(bookRef);
-						string[] names = book.method_39().tzc(bookRef).Names();
+						string[] names = book.method_39().tzc(bookRef).Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
 							range = new Workbook.Formulas.NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);

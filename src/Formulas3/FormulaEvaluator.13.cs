@@ -16,9 +16,9 @@ using Errors2;
 using Evaluation2;
 using Finance;
 using FinancialFunctions;
-using FormulaErrors;
-using FormulaOffsets;
-using FormulaReferences;
+using bcm;
+using axa;
+using ask;
 using Ranges2;
 
 namespace Formulas3
@@ -689,8 +689,8 @@ namespace Formulas3
 					// flag byte at offset 4 is passed along with them.
 					result = new int[]
 					{
-						OffsetCalculator.GetRelativeRow(data, 1, row, data[4]),
-						OffsetCalculator.GetRelativeColumn(data, 3, column, data[4]),
+						OffsetCalculator.aehf(data, 1, row, data[4]),
+						OffsetCalculator.aehg(data, 3, column, data[4]),
 						bookIndex,
 						sheetIndex
 					};
@@ -700,8 +700,8 @@ namespace Formulas3
 				case 109:
 					result = new int[]
 					{
-						OffsetCalculator.GetRelativeRow(data, 1, row, data[6]),
-						OffsetCalculator.GetRelativeColumn(data, 5, column, data[6]),
+						OffsetCalculator.aehf(data, 1, row, data[6]),
+						OffsetCalculator.aehg(data, 5, column, data[6]),
 						bookIndex,
 						sheetIndex
 					};

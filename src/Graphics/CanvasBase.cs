@@ -1,5 +1,7 @@
 namespace Graphics
 {
+	using ady;
+	using cej;
 	/// <summary>
 	/// Base for canvases that replay drawing calls. Subclasses implement each operation. Shared
 	/// state such as context, settings and cursor position is read from and written to the
@@ -81,19 +83,19 @@ namespace Graphics
 		{
 		}
 
-		internal Canvas.CanvasState Context()
+		internal Canvas.CanvasState Context
 		{
-			return this.host.method_5();
+			get { return this.host.method_5(); }
 		}
 
-		protected IconImageReader Settings()
+		protected IconImageReader Settings
 		{
-			return this.host.method_4();
+			get { return this.host.method_4(); }
 		}
 
-		protected System.Drawing.PointF Origin()
+		protected System.Drawing.PointF Origin
 		{
-			return this.host.method_8();
+			get { return this.host.method_8(); }
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Identity
 	/// </summary>
 	internal class ArchiveEntry
 	{
-		internal bqf.Extent Bounds;
+		internal Geometry3.Extent Bounds;
 
 		internal int NameHigh;
 

@@ -8,6 +8,7 @@ using System.Text;
 namespace ImageIO
 {
     using Graphics = System.Drawing.Graphics;
+    using cej;
     internal class ImageFormats2
     {
         private ImageFormats2() => Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();

@@ -238,8 +238,8 @@ namespace PackageExport {
 				int queryIndex = 0;
 				for(int i = 0; i < links.Count; i++) {
 					Links2.LinkTarget link = links.GetAt(i);
-					string script = link.ScriptPath();
-					if(script != null && script.Trim().Length != 0) if(link.Kind() == bvo.NameScope.Web || link.Kind() == bvo.NameScope.Relative || link.Kind() == bvo.NameScope.Absolute) {
+					string script = link.ScriptPath;
+					if(script != null && script.Trim().Length != 0) if(link.Kind == bvo.NameScope.Web || link.Kind == bvo.NameScope.Relative || link.Kind == bvo.NameScope.Absolute) {
 							// queryIndex counts only links that qualify, so query parts are
 							// numbered 1, 2, 3 with no gaps; if links 0, 2 and 5 qualify, they
 							// become 1, 2 and 3.
@@ -249,10 +249,10 @@ namespace PackageExport {
 							string target, type, drive, path;
 							// Only relative and absolute links get a links part; web links get
 							// only the query part.
-							if(link.Kind() == bvo.NameScope.Relative || link.Kind() == bvo.NameScope.Absolute) {
+							if(link.Kind == bvo.NameScope.Relative || link.Kind == bvo.NameScope.Absolute) {
 								target = null;
 								type = Config2.FeatureFlags.GetText(669452);
-								if(link.Kind() == bvo.NameScope.Absolute) {
+								if(link.Kind == bvo.NameScope.Absolute) {
 									// For an absolute link the drive is dropped and only the
 									// remaining path is kept, and the type changes.
 									link.SplitPathWithDrive(out drive, out path);

@@ -15,6 +15,8 @@ using cpu;
 
 namespace Parsing4
 {
+	using PageLayout = eq.PageLayout;
+
 	/// <summary> Reads  page  layouts  and  cell  styles  into  the  workbook.
 	/// </summary>
 	internal class DocumentReader2

@@ -86,7 +86,7 @@ namespace Playback
 					// and DrawBitmap rely on.
 					this.stream.Position -= (long)record.GetDataLength();
 				}
-				RecordType recordType = record.GetChunkKind();
+				RecordType recordType = (RecordType)record.GetChunkKind();
 				// Record types without a case are ignored; their bytes stay in the stream unread.
 				switch (recordType)
 				{
@@ -237,7 +237,7 @@ namespace Playback
 		{
 			// Every mapping change recomputes the page transform so points in later records use
 			// the new mapping.
-			this.GetCanvasState().PageUnit((PageUnit)this.reader.ReadInt16());
+			this.GetCanvasState().PageUnit = (PageUnit)this.reader.ReadInt16();
 			this.GetCanvasState().ComputePageTransform();
 		}
 
@@ -255,7 +255,7 @@ namespace Playback
 
 		private void OffsetWindowOrigin()
 		{
-			RectangleF bounds = this.GetCanvasState().Bounds();
+			RectangleF bounds = this.GetCanvasState().Bounds;
 			PointF location = bounds.Location;
 			PointF offset = this.reader.ReadPointF();
 			// The offset adds to the current origin: origin (10,20) with offset (5,-5) becomes
@@ -266,7 +266,7 @@ namespace Playback
 
 		private void ScaleWindowExtent()
 		{
-			this.GetCanvasState().SetSize(this.ReadScaledSize(this.GetCanvasState().Bounds().Size));
+			this.GetCanvasState().SetSize(this.ReadScaledSize(this.GetCanvasState().Bounds.Size));
 			this.GetCanvasState().ComputePageTransform();
 		}
 
@@ -382,31 +382,31 @@ namespace Playback
 		private void SetBackgroundColor()
 		{
 			Color color = this.reader.ReadColor();
-			this.GetCanvasState().BaseColor(color);
+			this.GetCanvasState().BaseColor = color;
 		}
 
 		private void SetBackgroundMode()
 		{
 			SmoothingKind mode = (SmoothingKind)this.reader.ReadUInt16();
-			this.GetCanvasState().Visibility(mode);
+			this.GetCanvasState().Visibility = mode;
 		}
 
 		private void SetPolyFillMode()
 		{
 			FillRule fillRule = (FillRule)this.reader.ReadUInt16();
-			this.GetCanvasState().FillRule(fillRule);
+			this.GetCanvasState().FillRule = fillRule;
 		}
 
 		private void SetTextColor()
 		{
 			Color color = this.reader.ReadColor();
-			this.GetCanvasState().LineColor(color);
+			this.GetCanvasState().LineColor = color;
 		}
 
 		private void SetTextAlign()
 		{
 			AlignmentFlags alignment = (AlignmentFlags)this.reader.ReadUInt16();
-			this.GetCanvasState().Alignment(alignment);
+			this.GetCanvasState().Alignment = alignment;
 		}
 
 		private void SetTextCharacterExtra()
@@ -414,7 +414,7 @@ namespace Playback
 			// The character extra is stored through Rotation(); PathRecorder reads it back as
 			// extra width per character.
 			int extra = (int)this.reader.ReadInt16();
-			this.GetCanvasState().Rotation(extra);
+			this.GetCanvasState().Rotation = extra;
 		}
 
 		private void DrawTextOut()

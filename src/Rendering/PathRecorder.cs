@@ -47,7 +47,7 @@ namespace Rendering
 			float penHalfWidth = this.GetPenHalfWidth();
 			this.tracker.AddPoints(new PointF[]
 			{
-				this.Origin(),
+				this.Origin,
 				point
 			}, penHalfWidth);
 		}
@@ -127,13 +127,13 @@ namespace Rendering
 			bool skipped = FeatureFlags.atbg(22680);
 			if (!skipped)
 			{
-				RectangleF textBounds = new RectangleF(position, FontDescriptor.ppo(text, this.Context().Font()));
+				RectangleF textBounds = new RectangleF(position, FontDescriptor.ppo(text, this.Context.Font));
 				// Widens the box by the per-character extra spacing stored through Rotation():
 				// five characters with an extra of 2 add 10 units.
-				textBounds.Width += this.Context().Rotation() * (float)text.Length;
+				textBounds.Width += this.Context.Rotation * (float)text.Length;
 				// ComputeFlipTransform takes the position by reference and may move it, so the box
 				// location is reset from it afterwards.
-				Matrix matrix = this.Context().ComputeFlipTransform(ref position, textBounds.Size, this.Context().Font());
+				Matrix matrix = this.Context.ComputeFlipTransform(ref position, textBounds.Size, this.Context.Font);
 				textBounds.Location = position;
 				PointF[] corners = new PointF[]
 				{
@@ -356,7 +356,7 @@ namespace Rendering
 		/// </summary>
 		private float GetPenHalfWidth()
 		{
-			bool noPen = this.Context().Pen() == null;
+			bool noPen = this.Context.Pen == null;
 			float result;
 			if (noPen)
 			{
@@ -364,7 +364,7 @@ namespace Rendering
 			}
 			else
 			{
-				result = this.Context().Pen().Width / 2f;
+				result = this.Context.Pen.Width / 2f;
 			}
 			return result;
 		}

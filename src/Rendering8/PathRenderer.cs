@@ -39,6 +39,15 @@ namespace Rendering8
         private DrawingGroup m_root;
         internal RectangleF m_rectOrigin;
 
+        /// <summary>
+        /// The bounds the current path record gives; the same field as m_rectOrigin.
+        /// </summary>
+        internal RectangleF afti
+        {
+            get { return m_rectOrigin; }
+            set { m_rectOrigin = value; }
+        }
+
         internal PathRenderer(PlaybackHost host)
             : base(host)
         {

@@ -23,29 +23,23 @@ namespace ScopeSelectors
             this.index = other.index;
         }
 
-        public bdj.BdjKind Target
+        public bdj.BdjKind Target()
         {
-            get
-            {
-                return this.target;
-            }
-            set
-            {
-                this.target = value;
-            }
+            return this.target;
         }
 
-        public int Index
+        // The readers set the target under these names.
+        internal void peo(bdj.BdjKind value) { this.target = value; }
+        internal void SetScope(bdj.BdjKind value) { this.target = value; }
+
+        public int Index()
         {
-            get
-            {
-                return this.index;
-            }
-            set
-            {
-                this.index = value;
-            }
+            return this.index;
         }
+
+        // The readers set the index under these names.
+        internal void peq(int value) { this.index = value; }
+        internal void SetCount(int value) { this.index = value; }
 
         internal bool Accepts(Evaluation2.Cell cell)
         {

@@ -52,6 +52,11 @@ namespace Segments2
 
         internal ushort Parent;
 
+        // The cache readers use these names for Level, Index and Parent.
+        internal ushort aila { get { return Level; } set { Level = value; } }
+        internal ushort ailb { get { return Index; } set { Index = value; } }
+        internal ushort ailc { get { return Parent; } set { Parent = value; } }
+
         private Lists.PositionList positions;
     }
 }

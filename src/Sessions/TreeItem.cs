@@ -312,6 +312,21 @@ namespace Sessions
 			return Host.owner.GetList(Kind).IndexOf(this);
 		}
 
+		// The readers and the painter use these names for the members above.
+		internal TreeItem Parent { get { return Root; } set { Root = value; } }
+		internal TreeItem org { get { return Root; } }
+		internal Axes2.AxisKind Axis { get { return Kind; } }
+		internal int GetPosition() { return ImageIndex(); }
+		internal bool ouq() { return !Enabled(); }
+		internal bool IsCollapsed() { return !Expanded(); }
+		internal bool IsGrouped() { return Collapsible(); }
+
+		/// <summary>True for the last field on its axis, the one nearest the data.</summary>
+		internal bool IsInnermost()
+		{
+			return ImageIndex() == Host.owner.GetList(Kind).Count() - 1;
+		}
+
 		[SpecialName]
 		public string DefaultCaption()
 		{

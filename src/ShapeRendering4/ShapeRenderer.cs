@@ -37,7 +37,7 @@ namespace ShapeRendering4
                 RecordProcessorBase processor = new MetafileRecordPlayer(host, renderer);
                 processor.Process(location, size);
             }
-            return renderer.ClipGroup();
+            return renderer.ClipGroup;
         }
     }
 }

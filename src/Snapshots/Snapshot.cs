@@ -27,7 +27,7 @@ namespace Snapshots
             bool flag = value.lineStyleText != null && value.lineStyleText.Length > 0;
             if (flag)
             {
-                edge.LineStyle(Converters2.EnumTextMapper.ParseChartType(value.lineStyleText));
+                edge.SetLineStyle(Converters2.EnumTextMapper.ParseChartType(value.lineStyleText));
             }
 
             edge.borderModel.CopyFrom(value.bitSet);

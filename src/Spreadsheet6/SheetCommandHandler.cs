@@ -85,6 +85,46 @@ namespace Spreadsheet6
         private string text;
         private DocumentLoader inlineLoader;
         private aty.DocumentModel fileResolver;
+
+        // hidden strings, blank in this repository (see Config2.FeatureFlags); none is supplied here
+        private static readonly string DefaultBorderColor = string.Empty;
+        private static readonly string DefaultWidth = string.Empty;
+
+        /// <summary>
+        /// A handler for the workbook being loaded; loader receives the inline data blocks. The
+        /// number and date parsers are the workbook's own (its locale formatter's).
+        /// </summary>
+        internal SheetCommandHandler(Metadata7.Workbook2 clock, DocumentLoader loader)
+        {
+            this.clock = clock;
+            this.workbook = clock.kgg();
+            this.inlineLoader = loader;
+            this.mergeRegions = new ArrayList();
+            this.textRuns = new ArrayList();
+            this.currentRun = new SheetCursor();
+            this.columnWidths = new Hashtable();
+            this.defaultBorderColor = DefaultBorderColor;
+            this.defaultWidth = DefaultWidth;
+            Formatting4.LocaleFormatter locale = clock.kep().method_3();
+            this.numberParser = locale.DateFormatter();
+            this.dateParser = locale.TimeFormatter();
+            this.row = -1;
+            this.column = -1;
+        }
+
+        // The members below are the same steps under the names the markup and web archive
+        // readers use.
+        internal Runtime2.Workbook2 nyn() => GetWorkbook();
+        internal Sheet method_70() => GetSheet();
+        internal void method_71(Sheet value) => SetSheet(value);
+        internal void method_72(Worksheet2 value) => SetGrid(value);
+        internal Hashtable method_73() => GetStyleIndexes();
+        internal void method_74(Hashtable value) => SetStyleIndexes(value);
+
+        /// <summary>
+        /// Ends a parse: the column widths gathered while reading are applied.
+        /// </summary>
+        internal void nyi() => FlushPendingValues();
         [System.Runtime.CompilerServices.SpecialName]
         public void SetFileResolver(aty.DocumentModel resolver) => fileResolver = resolver;
         public void StartRow(Hashtable info)

@@ -98,6 +98,33 @@ namespace TextStyling
             bottomMargin = (int)(value * 1000.0 + 0.5);
         }
 
+        // The image exporter reads the texture settings by these names: the accent and the four
+        // stored values in the order they are declared.
+        public AccentKind GetAccent()
+        {
+            return GetFontFace();
+        }
+
+        public double GetHue()
+        {
+            return GetLeftMargin();
+        }
+
+        public double GetSaturation()
+        {
+            return GetRightMargin();
+        }
+
+        public double GetLightnessShift()
+        {
+            return GetTopMargin();
+        }
+
+        public double GetTintShift()
+        {
+            return GetBottomMargin();
+        }
+
         /// <summary>
         /// Bold, italic and underline are bits 2048, 1024 and 512 of flags. Their setters leave all
         /// other bits unchanged.

@@ -8,6 +8,8 @@ namespace Tokens2
 
 		internal int Tag;
 
+		internal int uri;
+
 		internal ScopedName()
 		{
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();

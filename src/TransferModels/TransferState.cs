@@ -8,6 +8,19 @@ namespace TransferModels
 		internal int Revision;
 		internal global::Placement.PlacementInfo Placement;
 		internal global::Lighting.LightSettings Lighting;
+
+		/// <summary>
+		/// The plain fill (akhg) and the theme lighting (akhh) under the names the style readers use.
+		/// </summary>
+		internal global::Placement.PlacementInfo akhg
+		{
+			get { return Placement; }
+		}
+
+		internal global::Lighting.LightSettings akhh
+		{
+			get { return Lighting; }
+		}
 		internal static TransferModels.TransferState FromActor(Formatting3.CellStyle style)
 		{
 			TransferModels.TransferState state = new TransferModels.TransferState();

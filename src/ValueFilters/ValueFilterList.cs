@@ -110,17 +110,17 @@ namespace ValueFilters
             }
         }
 
-        public bool AllowBlanks
+        public bool AllowBlanks()
         {
-            get
-            {
-                return this.allowBlanks;
-            }
-            set
-            {
-                this.allowBlanks = value;
-            }
+            return this.allowBlanks;
         }
+
+        // The readers set the blank entry under these names.
+        internal void pey(bool value) { this.allowBlanks = value; }
+        internal void SetExclude(bool value) { this.allowBlanks = value; }
+
+        internal object pez(int index) { return this[index]; }
+        internal object GetValue(int index) { return this[index]; }
 
         public object this[int index]
         {
@@ -147,7 +147,7 @@ namespace ValueFilters
         /// </summary>
         internal bool Matches(Evaluation2.Cell cell)
         {
-            if (this.AllowBlanks)
+            if (this.AllowBlanks())
                 if (cell == null || cell.GetValueKind() == bk.CellKind.Blank)
                 {
                     return true;
@@ -184,7 +184,7 @@ namespace ValueFilters
         /// </summary>
         internal bool MatchesValue(object value)
         {
-            if (this.AllowBlanks)
+            if (this.AllowBlanks())
                 if (value == null)
                 {
                     return true;

@@ -43,6 +43,8 @@ namespace Workbook
 
         internal void ngv(int index, CellStyle style) { this[index] = style; }
 
+        internal void SetAt(int index, CellStyle style) { this[index] = style; }
+
         internal int AddStyle(CellStyle style) { return this.Append(style); }
 
         internal void ngw(CellStyle style) { this.Append(style); }

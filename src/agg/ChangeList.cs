@@ -148,7 +148,7 @@ namespace agg
 		private static object ValueAt(Spreadsheet5.Worksheet2 cells, int row, int column)
 		{
 			Evaluation2.Cell cell = cells.FindCell(row, column);
-			return cell == null ? null : cell.Value();
+			return cell == null ? null : cell.GetTypedValue();
 		}
 
 		/// <summary>

@@ -14,6 +14,20 @@ namespace App.Channels
         internal rv.LineStyle End;
 
         /// <summary>
+        /// The horizontal alignment text under the name the style writers use.
+        /// </summary>
+        internal string akke
+        {
+            get { return Code; }
+            set { Code = value; }
+        }
+
+        internal void akko(Formatting3.CellStyle style, bool raw)
+        {
+            WriteTo(style, raw);
+        }
+
+        /// <summary>
         /// Offset, Start and End are not compared, so two infos that differ only in indent still
         /// match.
         /// </summary>

@@ -58,7 +58,7 @@ namespace App.Charting
 			ckl.LabelStyle style = axis.method_9();
 			ArrayList labels;
 			ArrayList[] groups;
-			if (axis.method_3() == ckl.eds.xay) {
+			if (axis.method_3() == aci.AxisOrientation.Category) {
 				labels = area.method_7().method_0();
 				groups = area.method_7().method_4();
 			} else {
@@ -386,7 +386,7 @@ namespace App.Charting
 			bool useLabelList = false;
 			ArrayList labels;
 			ArrayList[] groups;
-			if (axis.method_3() == ckl.eds.xay) {
+			if (axis.method_3() == aci.AxisOrientation.Category) {
 				labels = area.method_7().method_0();
 				groups = area.method_7().method_4();
 				useLabelList = area.method_7().yoy;

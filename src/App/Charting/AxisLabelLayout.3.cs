@@ -88,7 +88,7 @@ namespace App.Charting
 			System.Collections.ArrayList[] groupLists;
 			// Primary axes read the first label group and the group lists; other axes read the
 			// second group and the sorted groups.
-			if((int)axis.method_3()==(int)sr.ecz.zdf)
+			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 			{
 				labels=area.method_7().GetFirstGroup();
 				groupLists=area.method_7().GetGroupLists();
@@ -421,7 +421,7 @@ namespace App.Charting
 			bool groupEnabled=false;
 			System.Collections.ArrayList labels;
 			System.Collections.ArrayList[] groupLists;
-			if((int)axis.method_3()==(int)sr.ecz.zdf)
+			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 			{
 				labels=area.method_7().GetFirstGroup();
 				groupLists=area.method_7().GetGroupLists();
@@ -728,7 +728,7 @@ namespace App.Charting
 				ckl.LabelStyle style=axis.method_9();
 				seriesCollection.SeriesAt(0);
 				System.Collections.ArrayList labels;
-				if((int)axis.method_3()==(int)sr.ecz.zdf)
+				if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 				{
 					labels=area.method_7().GetFirstGroup();
 					area.method_7().GetGroupLists();

@@ -189,7 +189,7 @@ namespace App.Charting2
 		{
 			// The rectangle is handed to method_12 before the integer snap and the outline shrink
 			// below alter rc.
-			if (pt.method_3().Formatting != FormattingMode.Off || pt.method_4().ytv())
+			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().ytv())
 			{
 				pt.method_12(new RectangleF(rc.X,rc.Y,rc.Width,rc.Height));
 			}
@@ -204,7 +204,7 @@ namespace App.Charting2
 			// negative side: left on a normal axis, right on a reversed one.
 			if ((rc.X+2 < xOrigin && invert && !d.IsPlotOrderReversed)
 				||	(rc.Right- 2 > xOrigin && invert && d.IsPlotOrderReversed)) b = true;
-			if (pt.method_3().Formatting != FormattingMode.Off)
+			if (pt.method_3().Formatting != cit.TextFormatting2.None)
 			{
 				using (Brush mylb = FillHelper.CreateBrushForArea(pt.method_3(),rc,b))
 				{
@@ -224,7 +224,7 @@ namespace App.Charting2
 			// Draws a 2 px black line one pixel below the bottom edge and, unless trns, down the
 			// right edge.
 			if (pt.vmethod_11())
-			if (pt.method_3().Formatting != FormattingMode.Off || pt.method_4().Formatting != FormattingMode.Off)
+			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().Formatting != cit.TextFormatting2.None)
 			using (Pen p = new Pen(Color.Black,2))
 			{
 				int angle = 2;

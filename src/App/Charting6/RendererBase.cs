@@ -34,7 +34,7 @@ namespace App.Charting6
             {
                 // The percentage is divided by 100 and formatted invariantly, so the formula text
                 // parses the same under any culture. Example: 50 becomes 0.5.
-                string percentText = Config2.FeatureFlags.atbh(272048) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272076) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272082) + Formatting2.InvariantFormat.FormatDoubleInvariant((double)((double)result/100)) + Config2.FeatureFlags.atbh(272088);
+                string percentText = Config2.FeatureFlags.atbh(272048) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272076) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272082) + global::Formatting2.InvariantFormat.FormatDoubleInvariant((double)((double)result/100)) + Config2.FeatureFlags.atbh(272088);
                 byte[] percentBytes = cell.GetSheet().method_19().lfl().EvaluateToBytes(percentText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
                 App.Charting.Expressions.FormulaNode percentNode = cell.GetSheet().method_19().lfl().BuildFormula(cell, percentBytes, (int)0);
                 result = engine.EvaluateFormula(percentNode, cell);

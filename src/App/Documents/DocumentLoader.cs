@@ -1166,5 +1166,21 @@ namespace App.Documents
         {
             return results;
         }
+
+        // The same members under the names the web archive reader uses.
+        internal void nsv(Stream stream)
+        {
+            LoadStream(stream);
+        }
+
+        internal Hashtable method_33()
+        {
+            return GetResourceStreams();
+        }
+
+        internal Spreadsheet6.SheetCommandHandler method_34()
+        {
+            return GetEngine();
+        }
     }
 }

@@ -9,8 +9,8 @@ namespace App.Export
     using Excel.Comments.Model;
     using Export11;
     using Markup2;
-    using Reporting.Export;
-    using Spreadsheet.Columns;
+    using global::Reporting.Export;
+    using global::Spreadsheet.Columns;
 
     /// <summary>
     /// Writes the cell comments as one XML document. The authors list comes first, then one element

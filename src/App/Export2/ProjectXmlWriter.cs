@@ -14,8 +14,8 @@ namespace App.Export2
 	using Markup2;
 	using Runtime3;
 	using Selection2;
-	using Spreadsheet.Packaging;
-	using Spreadsheet3;
+	using global::Spreadsheet.Packaging;
+	using global::Spreadsheet3;
 	using ake;
 	using aqd;
 	using bwf;

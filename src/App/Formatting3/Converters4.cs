@@ -23,6 +23,10 @@ namespace App.StyleConversion
         public static readonly string[] PrimaryLabels = new string[]{FeatureFlags.atbh(313626), FeatureFlags.atbh(313640), FeatureFlags.atbh(313658), FeatureFlags.atbh(313674), FeatureFlags.atbh(313694), FeatureFlags.atbh(313720), FeatureFlags.atbh(313744), FeatureFlags.atbh(313764), FeatureFlags.atbh(313782), FeatureFlags.atbh(313804), FeatureFlags.atbh(313830), FeatureFlags.atbh(313848), FeatureFlags.atbh(313870), FeatureFlags.atbh(313884), FeatureFlags.atbh(313898), FeatureFlags.atbh(313922), FeatureFlags.atbh(313942), FeatureFlags.atbh(313982), FeatureFlags.atbh(314000), FeatureFlags.atbh(314018), FeatureFlags.atbh(314030), FeatureFlags.atbh(314060), FeatureFlags.atbh(314074), FeatureFlags.atbh(314088), FeatureFlags.atbh(314112), FeatureFlags.atbh(314156)};
         public static readonly string[] SecondaryLabels = new string[]{FeatureFlags.atbh(314174), FeatureFlags.atbh(314224), FeatureFlags.atbh(314270), FeatureFlags.atbh(314306)};
         public static readonly string[] TertiaryLabels = new string[]{FeatureFlags.atbh(314332), FeatureFlags.atbh(314354), FeatureFlags.atbh(314372), FeatureFlags.atbh(314384), FeatureFlags.atbh(314404), FeatureFlags.atbh(314432)};
+        // The workbook reader matches its document property and style child elements by position
+        // in these two lists.
+        internal static string[] DocumentPropertyNames => PrimaryLabels;
+        internal static string[] StyleElementNames => TertiaryLabels;
         /// <summary>
         /// 56 packed colour integers indexed by palette position. Some values repeat, so looking up
         /// an entry by value can match more than one index.
@@ -155,7 +159,7 @@ namespace App.StyleConversion
         /// </summary>
         public static string DescribeSlot(CellStyle format, atl.BorderEdge location)
         {
-            Borders.BorderEdge side = format.Borders().ukd(location);
+            global::Borders.BorderEdge side = format.Borders().ukd(location);
 
             ajs.BorderLineStyle values = side.LineStyle;
             if (values == ajs.BorderLineStyle.None)

@@ -320,7 +320,7 @@ namespace App.Formulas3
 					for (int i = 0; i < links.Count; i++)
 					{
 						LinkTarget target = links.tzc(i);
-						if (target.IsKindZero())
+						if (target.IsKindZero)
 						{
 							int[] range = FormulaHelpers.FindLinkedSheetRange(workbook, target, bookName, sheetRange, i);
 							found = range != null;

@@ -64,9 +64,9 @@ namespace App.Formulas4
 		{
 			StringBuilder stringBuilder = new StringBuilder(8);
 			stringBuilder.Append('#');
-			stringBuilder.Append(Formatting2.InvariantFormat.FormatIntPadded(color.R));
-			stringBuilder.Append(Formatting2.InvariantFormat.FormatIntPadded(color.G));
-			stringBuilder.Append(Formatting2.InvariantFormat.FormatIntPadded(color.B));
+			stringBuilder.Append(global::Formatting2.InvariantFormat.FormatIntPadded(color.R));
+			stringBuilder.Append(global::Formatting2.InvariantFormat.FormatIntPadded(color.G));
+			stringBuilder.Append(global::Formatting2.InvariantFormat.FormatIntPadded(color.B));
 			return stringBuilder.ToString();
 		}
 

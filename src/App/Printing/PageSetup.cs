@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 using App.Formatting2;
 using Spreadsheet3;
 using Geometry3;
-using Imaging;
+using global::Imaging;
 using HeaderFooter;
 using SheetRanges;
 using cja;
@@ -171,6 +171,18 @@ public class PageSetup
     internal ItemList vpt()
     {
         return GetDrawingObjects();
+    }
+
+    /// <summary>Sets whether the print titles were changed since they were read.</summary>
+    internal void SetTitlesDirty(bool value)
+    {
+        this.isDirty = value;
+    }
+
+    /// <summary>Sets whether the print area was changed since it was read.</summary>
+    internal void SetAreaDirty(bool value)
+    {
+        this.printAreaModified = value;
     }
 
     /// <summary>

@@ -855,7 +855,7 @@ namespace App.Project
 									Stream stream = archive.lzg(archiveEntry);
 									byte[] array = new byte[archiveEntry.obw()];
 									stream.Read(array, 0, (int)archiveEntry.obw());
-									Imaging.PictureElement picture = book.mxd.ActiveRows().vpy(entry.GetName(), array);
+									global::Imaging.PictureElement picture = book.mxd.ActiveRows().vpy(entry.GetName(), array);
 									entry.ApplyTo(picture, workbook.kgg().method_75());
 									workbook.kdy.mhk.Add(Path.GetFileName(text2));
 								}

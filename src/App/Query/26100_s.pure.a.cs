@@ -48,7 +48,7 @@ namespace App.Query
                 writer.WriteAttributeString(FeatureFlags.atbh(0xa00ac), EnumTextMapper.HeaderTemplate);
                 // An unknown kind throws FormulaException after the declaration and the root start
                 // tag have already been written.
-                switch (this.linkTarget.Kind())
+                switch (this.linkTarget.Kind)
                 {
                     case NameScope.Local:
                         this.WriteWorkbook(writer);
@@ -63,7 +63,7 @@ namespace App.Query
                         break;
 
                     default:
-                        throw new FormulaException(ErrorCode.InvalidOperation, FeatureFlags.atbh(0xa00ba) + this.linkTarget.Kind());
+                        throw new FormulaException(ErrorCode.InvalidOperation, FeatureFlags.atbh(0xa00ba) + this.linkTarget.Kind);
                 }
                 writer.WriteEndElement();
                 writer.WriteEndDocument();

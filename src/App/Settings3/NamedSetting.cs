@@ -11,6 +11,10 @@ namespace App.Settings3
         internal string location; // situación del .asp
         internal bool enabled;
         /// <summary>
+        /// The setting's element as XML text, written back unchanged when the sheet is saved.
+        /// </summary>
+        internal string php;
+        /// <summary>
         /// constructor por defecto
         /// </summary>
         public NamedSetting()

@@ -9,7 +9,7 @@ namespace App.Templates
     using Errors2;
     using kq;
     using ld;
-    using Reporting.Export;
+    using global::Reporting.Export;
     using Settings4;
 
     /// <summary>

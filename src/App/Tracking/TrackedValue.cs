@@ -30,5 +30,36 @@ namespace App.Tracking
 		
 	
 		internal Fills.ColorChoice Settings;
+
+		/// <summary>
+		/// The reference index text (Index) and its colour (ColorRef, Color) under the names the
+		/// shape readers and writers use. Setting Color copies into Settings, as CopyFrom does.
+		/// </summary>
+		internal string Index
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
+
+		internal Fills.ColorChoice ColorRef
+		{
+			get { return Settings; }
+		}
+
+		internal Fills.ColorChoice Color
+		{
+			get { return Settings; }
+			set
+			{
+				if (value == null)
+				{
+					Settings = new Fills.ColorChoice(true);
+				}
+				else
+				{
+					Settings.CopyFrom(value);
+				}
+			}
+		}
 	}
 }

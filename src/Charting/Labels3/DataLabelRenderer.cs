@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-using adl;
+using RenderContext = Graphics2.RenderContext;
 using alf;
 using bna;
 using bsv;
@@ -12,7 +12,7 @@ using ced;
 using chq;
 using cie;
 using dy;
-using nj;
+using Stacking;
 using qe;
 using Charting.DataLabels;
 using Charting.LabelItems;

@@ -13,6 +13,12 @@ namespace Data.Grid
 		internal bool[] columnFlags;
 		internal Spreadsheet.DataTable2 source;
 
+		// The cache readers and writers use these names for the rows and the two builders.
+		internal ArrayList moz { get { return rows; } }
+		internal ArrayList Rows { get { return rows; } }
+		internal void mpd() { LoadFromSource(); }
+		internal void mpe(Metadata9.CellData column) { BuildColumnIndex(column); }
+
 		internal RecordGrid(Spreadsheet.DataTable2 table)
 		{
 			Runtime3.Bootstrap.Initialize();

@@ -4,6 +4,7 @@ using System.Text;
 using aqw;
 using awn;
 using cfz;
+using cjr;
 using Config2;
 using Markup2;
 using Preferences;

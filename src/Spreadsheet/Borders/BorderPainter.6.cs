@@ -1,5 +1,6 @@
 using System.Collections;
 
+using FieldDescriptor = Fields2.FieldDescriptor;
 using Options;
 using ant;
 using Formatting3;

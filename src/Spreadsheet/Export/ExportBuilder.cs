@@ -13,6 +13,23 @@ namespace Spreadsheet.Export {
         internal System.Collections.Hashtable cellIndexMap;
         internal System.Collections.Hashtable styleIndexMap;
         private Web.Build.SiteBuilder siteBuilder;
+
+        // The lists and maps under the names the package writers use: fills (afar, Transfers),
+        // borders (afas, Snapshots), style records (afat, Frames), cell records (afau,
+        // SectionFrames), style names (afav, ItemRefs) and the style index to cell record map
+        // (afaw, Lookup).
+        internal System.Collections.ArrayList afar { get { return fills; } }
+        internal System.Collections.ArrayList afas { get { return borders; } }
+        internal System.Collections.ArrayList afat { get { return styleRecords; } }
+        internal System.Collections.ArrayList afau { get { return cellRecords; } }
+        internal System.Collections.ArrayList afav { get { return styleNames; } }
+        internal System.Collections.Hashtable afaw { get { return cellIndexMap; } }
+        internal System.Collections.ArrayList Transfers { get { return fills; } }
+        internal System.Collections.ArrayList Snapshots { get { return borders; } }
+        internal System.Collections.ArrayList Frames { get { return styleRecords; } }
+        internal System.Collections.ArrayList SectionFrames { get { return cellRecords; } }
+        internal System.Collections.ArrayList ItemRefs { get { return styleNames; } }
+        internal System.Collections.Hashtable Lookup { get { return cellIndexMap; } }
         /// <summary>
         /// Order matters. The two default fills take fill positions 0 and 1, and the default border
         /// takes border position 0. Style 0 is added first, then style 15, then the rest in

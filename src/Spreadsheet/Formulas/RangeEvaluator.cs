@@ -73,7 +73,7 @@ namespace Spreadsheet.Formulas
         internal static Object EvaluateFunction(FormulaNode node, Workbook2 workbook, int projectIndex, int rangeIndex, int entryIndex, bool isArray, Hashtable cache)
         {
             LinkTarget project = workbook.getScripts().getScriptProject(projectIndex);
-            if ((project.Kind() != default(NameScope)) || (project.Items == null) || (entryIndex < 0) || (entryIndex >= project.Items.Count))
+            if ((project.Kind != default(NameScope)) || (project.Items == null) || (entryIndex < 0) || (entryIndex >= project.Items.Count))
                 return ErrorValue.NotAvailable;
             NameEntry entry = (NameEntry) project.Items[(int) entryIndex];
             int firstRow = 0;

@@ -135,8 +135,8 @@ namespace Spreadsheet.Formulas3
             {
                 LinkTarget link = workbook.method_39().tzc(bookIndex);
                 names[0] = link.ExpandMacros(workbook.ldg());
-                if (link.Names() != null && sheetIndex >= 0 && sheetIndex < link.Names().Length)
-                    names[1] = link.Names()[sheetIndex];
+                if (link.Names != null && sheetIndex >= 0 && sheetIndex < link.Names.Length)
+                    names[1] = link.Names[sheetIndex];
                 else
                     names[1] = FeatureFlags.atbh(522012);
             }

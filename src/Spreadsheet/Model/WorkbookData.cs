@@ -29,6 +29,13 @@ namespace Spreadsheet.Model {
 
         #region Methods
 
+        internal WorkbookData(Metadata7.Workbook2 context)
+        {
+            this.Context = context;
+            this.Drawings = new akb.DrawingCollection();
+        }
+
+
         /// <summary>
         /// Returns null when the key is absent. Every value stored in Entries must be a NamedRange,
         /// or the cast throws.

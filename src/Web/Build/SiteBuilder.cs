@@ -49,8 +49,9 @@ namespace Web.Build
 		internal Tables5.ColumnStyleMap phw;
 
 		/// <summary>
-		/// A package export: isWebSite is the caller's full-export flag, platform the requested
-		/// package kind.
+		/// A package export of XML parts: isWebSite is the caller's full-export flag, platform the
+		/// requested package kind. It uses the legacy layout, whose cell index map holds text (the
+		/// XML writers read it as strings).
 		/// </summary>
 		internal SiteBuilder(agw.Workbook2 project, Settings4.PackageArchive resources, bool isWebSite, cnu.AlgorithmKind platform)
 		{
@@ -58,6 +59,7 @@ namespace Web.Build
 			this.resources = resources;
 			this.isWebSite = isWebSite;
 			this.platform = platform;
+			this.legacyLayout = true;
 			this.extraFiles = new ArrayList();
 			this.suffix = PartExtension;
 			this.phw = new Tables5.ColumnStyleMap(project);
@@ -65,7 +67,8 @@ namespace Web.Build
 		}
 
 		/// <summary>
-		/// The same with legacyLayout choosing the older build list and script prefixes.
+		/// The same with legacyLayout chosen by the caller; the record writers pass false and read
+		/// the cell index map as numbers.
 		/// </summary>
 		internal SiteBuilder(agw.Workbook2 project, Settings4.PackageArchive resources, bool isWebSite, bool legacyLayout)
 		{
@@ -271,9 +274,9 @@ namespace Web.Build
 			for (int i = 0; i < targets.Count; i++)
 			{
 				Links2.LinkTarget target = targets.tzc(i);
-				if ((target.Kind() == bvo.NameScope.Year)
-					|| (target.Kind() == bvo.NameScope.Month)
-					|| (target.Kind() == bvo.NameScope.Hour))
+				if ((target.Kind == bvo.NameScope.Year)
+					|| (target.Kind == bvo.NameScope.Month)
+					|| (target.Kind == bvo.NameScope.Hour))
 				{
 					num ++;
 					string url = AddPlaceholder("BXT_REPORTS"
@@ -779,9 +782,9 @@ namespace Web.Build
 			for (int i = 0; i < targets.Count; ++ i)
 			{
 				Links2.LinkTarget target = targets.tzc(i);
-				if (target.Kind() == bvo.NameScope.Year
-					|| target.Kind() == bvo.NameScope.Month
-					|| target.Kind() == bvo.NameScope.Hour)
+				if (target.Kind == bvo.NameScope.Year
+					|| target.Kind == bvo.NameScope.Month
+					|| target.Kind == bvo.NameScope.Hour)
 				{
 					num ++;
 					string key = "RM" + num + suffix;
@@ -1176,18 +1179,18 @@ namespace Web.Build
 			for (int s = 0; s < targets.Count; ++ s)
 			{
 				Links2.LinkTarget target = targets.tzc(s);
-				string path = target.ScriptPath();
+				string path = target.ScriptPath;
 				if (path == null)
 				{
 					continue;
 				}
 				if (path.Trim().Length != 0)
 				{
-					if (target.Kind() == bvo.NameScope.Year || target.Kind() == bvo.NameScope.Month)
+					if (target.Kind == bvo.NameScope.Year || target.Kind == bvo.NameScope.Month)
 					{
 						return true;
 					}
-					if (target.Kind() == bvo.NameScope.Hour)
+					if (target.Kind == bvo.NameScope.Hour)
 					{
 						return true;
 					}

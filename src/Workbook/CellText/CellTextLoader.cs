@@ -36,6 +36,23 @@ namespace Workbook.CellText
         private Hashtable valueCache;
         private ParserBase[] columnParsers;
 
+        /// <summary>
+        /// The number and date parsers are the workbook's own (its locale formatter's), and the
+        /// column parsers come from the options. No text is listed as text-only here.
+        /// </summary>
+        internal CellTextLoader(Worksheet2 worksheet, CsvLoadOptions options)
+        {
+            this.worksheet = worksheet;
+            this.options = options;
+            this.result = new ParseResult();
+            this.textOnlyValues = new Hashtable();
+            this.valueCache = new Hashtable();
+            this.columnParsers = options.GetColumnTypes();
+            Formatting4.LocaleFormatter locale = worksheet.GetPageSetup().ldg().kep().method_3();
+            this.numberParser = locale.DateFormatter();
+            this.dateParser = locale.TimeFormatter();
+        }
+
         // Methods
         internal static void LoadFile(string path, Worksheet2 worksheet, int firstRow, int firstColumn, CsvLoadOptions options)
         {

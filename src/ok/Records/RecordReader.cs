@@ -23,7 +23,7 @@ using Errors2;
 using id;
 using Links2;
 using Markup2;
-using PackageLoading2;
+using PackageLoading;
 using Records9;
 using Settings4;
 using Spreadsheet3;
@@ -288,7 +288,7 @@ namespace ok.Records {
                         string entryName = RecordSerializer.ReadStringAt(buffer, 0);
                         NameEntry nameEntry = new NameEntry(target);
                         nameEntry.tzv(entryName);
-                        target.Items().Add(nameEntry);
+                        target.Items.Add(nameEntry);
                         break;
                     case 356:
                     case 359:

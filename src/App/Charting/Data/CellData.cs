@@ -2,6 +2,7 @@ using System;
 
 namespace App.Charting.Data
 {
+    using Serialization2 = global::Serialization2;
     /// <summary>
     /// Holds one threshold of a conditional format. The threshold is either a plain value or its
     /// encoded formula bytes, together with a kind, an enabled flag and the cached range bounds

@@ -30,6 +30,10 @@ namespace App.Data.Sheets
 
 		internal ArrayList Blocks;
 
+		// The designer and the readers use these names for Tag and TableStyle.
+		internal string ajco { get { return Tag; } set { Tag = value; } }
+		internal string ajct { get { return TableStyle; } set { TableStyle = value; } }
+
 		internal SheetState(Designer.ProjectDocument source)
 		{
 			SourceRange = source;

@@ -446,7 +446,7 @@ namespace Spreadsheet.Xml.Export
 		{
 			if (FeatureFlags.atbg(19252))
 			{
-				bgh.dvd entityLists = this.sheet.ColumnBreaksList();
+				bgh.ColumnBreakList entityLists = this.sheet.ColumnBreaksList();
 				if (entityLists.Count != 0)
 				{
 					writer.WriteStartElement(FeatureFlags.atbh(469058));

@@ -1,0 +1,51 @@
+namespace Playback {
+	/// <summary>
+	/// Function number of a Windows-metafile record (META_*), the 16-bit field after the record
+	/// size. The record list keeps it as an Objects.RecordType; the player reads it back as this.
+	/// </summary>
+	public enum RecordType {
+		SaveDC = 0x001E,
+		CreatePalette = 0x00F7,
+		SetBkMode = 0x0102,
+		SetMapMode = 0x0103,
+		SetPolyFillMode = 0x0106,
+		SetTextCharExtra = 0x0108,
+		RestoreDC = 0x0127,
+		SelectObject = 0x012D,
+		SetTextAlign = 0x012E,
+		DibCreatePatternBrush = 0x0142,
+		DeleteObject = 0x01F0,
+		CreatePatternBrush = 0x01F9,
+		SetBkColor = 0x0201,
+		SetTextColor = 0x0209,
+		SetWindowOrg = 0x020B,
+		SetWindowExt = 0x020C,
+		SetViewportOrg = 0x020D,
+		SetViewportExt = 0x020E,
+		OffsetWindowOrg = 0x020F,
+		OffsetViewportOrg = 0x0211,
+		LineTo = 0x0213,
+		MoveTo = 0x0214,
+		CreatePenIndirect = 0x02FA,
+		CreateFontIndirect = 0x02FB,
+		CreateBrushIndirect = 0x02FC,
+		Polygon = 0x0324,
+		Polyline = 0x0325,
+		ScaleWindowExt = 0x0410,
+		ScaleViewportExt = 0x0412,
+		Ellipse = 0x0418,
+		Rectangle = 0x041B,
+		SetPixel = 0x041F,
+		TextOut = 0x0521,
+		PolyPolygon = 0x0538,
+		RoundRect = 0x061C,
+		CreateRegion = 0x06FF,
+		Arc = 0x0817,
+		Pie = 0x081A,
+		Chord = 0x0830,
+		DibBitBlt = 0x0940,
+		ExtTextOut = 0x0A32,
+		DibStretchBlt = 0x0B41,
+		StretchDib = 0x0F43
+	}
+}

@@ -1,0 +1,13 @@
+namespace bxc {
+	/// <summary>
+	/// Separator between the parts of a data label (0 to 5, the numbers bas.DisplayKind uses).
+	/// </summary>
+	public enum LabelSeparator {
+		Comma = 0,
+		Semicolon = 1,
+		Period = 2,
+		NewLine = 3,
+		Colon = 4,
+		Auto = 5
+	}
+}

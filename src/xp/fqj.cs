@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+
+namespace xp
+{
+	/// <summary>
+	/// The document information a PDF/A file repeats in its own object: the creation date, the
+	/// producer and the subject the document was written with.
+	/// </summary>
+	internal class fqj : awn.NodeBase
+	{
+		private DateTime creationDate;
+		private string producer;
+		private string subject;
+
+		internal fqj(adq.IDocumentContext context, DateTime creationDate, string producer, string subject)
+			: base(context)
+		{
+			this.creationDate = creationDate;
+			this.producer = producer;
+			this.subject = subject;
+		}
+
+		public override void WriteContent(aqw.ContentWriter writer)
+		{
+			writer.BeginObject(this);
+			writer.aekz();
+			writer.aelb("/CreationDate", "(D:" + this.creationDate.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "Z)");
+			if (this.producer != null)
+				writer.aelb("/Producer", "(" + this.producer + ")");
+			if (this.subject != null)
+				writer.aelb("/Subject", "(" + this.subject + ")");
+			writer.aela();
+			writer.EndObject();
+		}
+	}
+}
