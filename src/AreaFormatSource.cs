@@ -749,6 +749,11 @@ namespace pi {
 		return this.GetWeightInPoints();
 	}
 
+	// rxa follows rwz: the map importer sets an arrow line's width in points with it.
+	internal void rxa(double value) {
+		this.SetWeightInPoints(value);
+	}
+
 	internal bool method_28() {
 		return this.IsWeightSet();
 	}

@@ -11,7 +11,22 @@ using Display2;
 using Factories;
 using Spreadsheet.Columns;
 using Spreadsheet3;
+using ahc;
+using aui;
+using bgt;
+using bua;
+using bzr;
+using Codes3;
+using Config2;
+using Errors2;
+using jf;
+using rv;
+using Runtime3;
+using wt;
 #pragma warning disable
+
+namespace aq {
+using ChartModel2 = bpr.ChartModel2;
 
 /// <summary>
 /// Title of a chart axis. The text is either literal or driven by a linked source, stored as
@@ -481,4 +496,5 @@ using Spreadsheet3;
 	internal void SetTextWrapped(bool value) {
 		this.textWrapped = value;
 	}
+}
 }

@@ -8,40 +8,56 @@ using System;
 /// Records a relationship on the current entry for each font or image it resolves. BeginEntry must
 /// come first, or currentEntry is null.
 /// </summary>
-internal class EmbeddedFontWriter : ReportSource
+internal class EmbeddedFontWriter : SvgExport2.ReportSource
 {
 	private readonly Documents4.ZipDocument document;
 
 	private PackageEntry currentEntry;
 
-	internal override string ResolveFontName(TextMetrics2 font)
+	/// <summary>
+	/// Fonts and images are named under one resource folder of the package (the folder name is
+	/// not known from the first commit; "./resources" is chosen here).
+	/// </summary>
+	internal EmbeddedFontWriter(Documents4.ZipDocument document) : base("./resources")
 	{
-		string text = base.ResolveFontName(font);
+		this.document = document;
+	}
+
+	// The report builder reads the export's metadata and font table by these names.
+	internal Metadata.FileMetadata method_8() => base.ResourceTable();
+
+	internal System.Collections.Hashtable method_9() => base.FontCache();
+
+	internal System.Collections.Hashtable method_10() => base.ImageCache();
+
+	internal override string GetNameOf(TextMetrics2 font)
+	{
+		string text = base.GetNameOf(font);
 		this.currentEntry.Relations().GetOrAddId(FeatureFlags.atbh(286152), text, false);
 		return text;
 	}
 
-	internal override EmbeddedResource EncodeFontData(byte[] data)
+	internal override bmp.EmbeddedResource GetOrCreateImage(byte[] data)
 	{
-		EmbeddedResource resource = base.EncodeFontData(data);
+		bmp.EmbeddedResource resource = base.GetOrCreateImage(data);
 		this.currentEntry.Relations().GetOrAddId(FeatureFlags.atbh(286272), resource.ResourceName(), false);
 		return resource;
 	}
 
-	internal override void WriteFontFiles()
+	internal override void OnExporting()
 	{
 		if (FeatureFlags.atbg(13900))
 		{
-			foreach (object obj in base.method_9().Keys)
+			foreach (object obj in this.method_9().Keys)
 			{
 				string text = (string)obj;
-				GlyphMap glyphMap = (GlyphMap)base.method_9()[text];
+				GlyphMap glyphMap = (GlyphMap)this.method_9()[text];
 				this.document.Entries().AddEntry(Obfuscation.FontObfuscator.CreateObfuscatedEntry(glyphMap, text));
 			}
-			foreach (object obj2 in base.method_10().Keys)
+			// The image table is keyed by the hash of the bytes (an int), so the key is not cast.
+			foreach (object obj2 in this.method_10().Keys)
 			{
-				string text2 = (string)obj2;
-				EmbeddedResource resource = (EmbeddedResource)base.method_10()[text2];
+				bmp.EmbeddedResource resource = (bmp.EmbeddedResource)this.method_10()[obj2];
 				PackageEntry entry = EmbeddedFontWriter.CreateImageEntry(resource);
 				this.document.Entries().AddEntry(entry);
 			}
@@ -64,7 +80,7 @@ internal class EmbeddedFontWriter : ReportSource
 		this.document.Entries().AddEntry(this.currentEntry);
 	}
 
-	private static PackageEntry CreateImageEntry(EmbeddedResource resource)
+	private static PackageEntry CreateImageEntry(bmp.EmbeddedResource resource)
 	{
 		ImageKind kind = ImageIO.ImageFormats2.DetectFormat(resource.Payload());
 		PackageEntry entry = new PackageEntry(resource.ResourceName(), EmbeddedFontWriter.GetImageContentType(kind));

@@ -22,4 +22,5 @@ namespace cqt { }
 namespace er { }
 namespace gw { }
 namespace ii { }
+namespace lq { }
 namespace vj { }

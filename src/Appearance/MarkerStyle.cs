@@ -71,5 +71,22 @@ namespace Appearance {
 		internal MarkerStyle() {
 				this.isNew = true;
 		}
+
+		/// <summary>
+		/// The text properties of a font: its name (Label), size, colour, bold (IsFilled), italic
+		/// (IsHollow), underline (IsDashed, Symbol) and strikeout (IsHidden). The font is kept as
+		/// segment, whose change flags decide whether the name is written.
+		/// </summary>
+		internal MarkerStyle(App.Formatting2.CellFormat format) {
+			this.segment = format;
+			this.geometryName = format.GetFontName();
+			this.width = format.GetFontSize();
+			this.backgroundColor = format.GetColor();
+			this.backgroundColorEnabled = format.IsBold();
+			this.fillVisible = format.IsItalic();
+			this.symbolStyle = format.GetNumberFormat();
+			this.lineVisible = this.symbolStyle != k.UnderlineStyle.None;
+			this.connectorsVisible = format.IsDefaultWrap();
+		}
 	}
 }

@@ -33,8 +33,8 @@ namespace AttributeValues
 
             // Both the text form and the enum are stored. The text feeds comparison and ApplyEdge;
             // the enum feeds the record code.
-            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(style.Borders().ukd(side).LineStyle());
-            value.code = style.Borders().ukd(side).LineStyle();
+            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(style.Borders().ukd(side).LineStyle);
+            value.code = style.Borders().ukd(side).LineStyle;
             return value;
         }
 
@@ -48,8 +48,8 @@ namespace AttributeValues
                 value.bitSet.SetColor((ahc.ValueKind)1, 64);
             }
 
-            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(edge.LineStyle());
-            value.code = edge.LineStyle();
+            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(edge.LineStyle);
+            value.code = edge.LineStyle;
             return value;
         }
 

@@ -23,7 +23,7 @@ namespace Calc
         /// </summary>
         internal static bool NearlyEqual(double n1, double n2)
         {
-            double dabs = Math.Abs(n1 - n2);
+            double dabs = System.Math.Abs(n1 - n2);
 
             // Double.Epsilon is the smallest positive double, so only a zero difference passes
             // here.
@@ -35,13 +35,13 @@ namespace Calc
                 // Tolerance scales with n1. For 12.7, exp is 1 and digits is 13, so differences
                 // under 1e-13 count as equal. From 1e15 up, digits is negative and the exact
                 // comparison below decides.
-                int exp = (int)Math.Log10(Math.Abs(n1));
+                int exp = (int)System.Math.Log10(System.Math.Abs(n1));
                 int digits = 14 - exp;
                 if (digits >= 0)
                 {
                     if (digits < PowerOfTenTable.Length)
                         return dabs < PowerOfTenTable[digits];
-                    return dabs < Math.Pow(10, -digits);
+                    return dabs < System.Math.Pow(10, -digits);
                 }
             }
 
@@ -59,9 +59,9 @@ namespace Calc
             switch (Type.GetTypeCode(v.GetType()))
             {
                 case TypeCode.Double:
-                    return Math.Abs((double)v);
+                    return System.Math.Abs((double)v);
                 case TypeCode.DateTime:
-                    return Math.Abs(App.Spreadsheet3.SpreadsheetUtils.DateToDouble(((System.DateTime)v), ignorecase));
+                    return System.Math.Abs(App.Spreadsheet3.SpreadsheetUtils.DateToDouble(((System.DateTime)v), ignorecase));
                 case TypeCode.String:
                     return bcm.ErrorValue.Text;
                 case TypeCode.Boolean:
@@ -78,7 +78,7 @@ namespace Calc
             if (n2 < 0) return 1 / Power(n1, -n2);
 
             int whole = (int)n2;
-            if (n2 != whole) return Math.Pow(n1, n2);
+            if (n2 != whole) return System.Math.Pow(n1, n2);
 
             return IntegerPower(n1, whole);
         }
@@ -119,28 +119,28 @@ namespace Calc
             {
                 // decimal cannot hold magnitudes beyond about 7.92e28, so the cast would overflow.
                 // Larger values take the double path.
-                if (Math.Abs(value) < 7.9228162514264337E+28)
+                if (System.Math.Abs(value) < 7.9228162514264337E+28)
                 {
                     // we can convert on only 95 bits!
                     decimal preRound = (decimal)value;
                     // Converting double to decimal keeps at most 15 significant digits. That drops
                     // noise such as 2.67499999999999982, so 2.675 rounds to 2.68.
-                    return (double)Math.Round(preRound, digits, MidpointRounding.AwayFromZero);
+                    return (double)System.Math.Round(preRound, digits, MidpointRounding.AwayFromZero);
                 }
                 else
                 {
-                    return Math.Round(Math.Round((double)value, 13), digits, MidpointRounding.AwayFromZero);
+                    return System.Math.Round(System.Math.Round((double)value, 13), digits, MidpointRounding.AwayFromZero);
                 }
             }
             else
             {
                 // Below 2 digits, including negative counts, this rounds half away from zero by
                 // scaling. For 1250 with digits -2, 12.5 + 0.5 floors to 13, giving 1300.
-                double m = Math.Pow(10, (int)digits);
+                double m = System.Math.Pow(10, (int)digits);
                 if (value > 0.0)
-                    return Math.Floor(value * m + 0.5) / m;
+                    return System.Math.Floor(value * m + 0.5) / m;
                 else
-                    return Math.Ceiling(value * m - 0.5) / m;
+                    return System.Math.Ceiling(value * m - 0.5) / m;
             }
         }
 
@@ -223,7 +223,7 @@ namespace Calc
             double n2 = (double)val2;
 
             // Only a zero divisor of either sign is below Double.Epsilon.
-            if (Math.Abs(n2) < Double.Epsilon)
+            if (System.Math.Abs(n2) < Double.Epsilon)
                 return bcm.ErrorValue.DivisionByZero; //division by zero is error.
 
             double result = n1 / n2;
@@ -372,19 +372,19 @@ namespace Calc
 
             // Zero base with a negative exponent is DivisionByZero, and 0^0 is NotAvailable. Other
             // exponents fall through to Math.Pow.
-            if (Math.Abs(left) < Double.Epsilon)
+            if (System.Math.Abs(left) < Double.Epsilon)
             {
                 if ((double)val2 < 0) return bcm.ErrorValue.DivisionByZero;
-                if (Math.Abs(right) < Double.Epsilon) return bcm.ErrorValue.NotAvailable;
+                if (System.Math.Abs(right) < Double.Epsilon) return bcm.ErrorValue.NotAvailable;
             }
 
             // Negative bases with |right| of 1 or more go to Math.Pow. It yields NaN for
             // non-integer exponents, which becomes NotAvailable.
             if (left < 0.0)
             {
-                if (Math.Abs(right) < Double.Epsilon) return 1.0;
+                if (System.Math.Abs(right) < Double.Epsilon) return 1.0;
                 // A negative number such as -2 raised to (1/3) exists
-                if (Math.Abs(right) < 1.0)
+                if (System.Math.Abs(right) < 1.0)
                 {
                     double invExponent = 1 / right;
                     // NotAvailable comes only when 1/right is exactly even. Any other value,
@@ -393,7 +393,7 @@ namespace Calc
                     if ((invExponent % 2) != 0.0)
                     {
                         // Check to see whether inverse exponent is odd or even
-                        double powVal = -Math.Pow(-left, right);
+                        double powVal = -System.Math.Pow(-left, right);
                         if (Double.IsNaN(powVal)) return bcm.ErrorValue.NotAvailable;
                         return powVal;
                     }
@@ -402,7 +402,7 @@ namespace Calc
             }
 
 
-            double rv = Math.Pow((double)val1, (double)val2);
+            double rv = System.Math.Pow((double)val1, (double)val2);
             if (Double.IsNaN(rv)) return bcm.ErrorValue.NotAvailable;
 
             return rv;
@@ -421,7 +421,7 @@ namespace Calc
             //fix 12.7 = 12.699999999999999
             int digits = (int)Conversions2.ValueConverter.ToDouble(v2);
             if (digits < -308) return bcm.ErrorValue.NotAvailable;
-            double mul = Math.Pow(10, digits);
+            double mul = System.Math.Pow(10, digits);
             m *= mul; //12.699999999999999*100 = 1269.9999999999998, but need 1270, because last 9 - wrong digit
 
             if (m < 2147483647 && m > -2147483648)
@@ -435,12 +435,12 @@ namespace Calc
                 var digitsToRoundTo = v1i.ToString().Length;
                 //Excel 15 digits
                 if (digitsToRoundTo < 15)
-                    m = Math.Round(m, 15 - digitsToRoundTo);
+                    m = System.Math.Round(m, 15 - digitsToRoundTo);
             }
 
             // Floor for positive values and Ceiling otherwise cut toward zero.
-            if (m > 0) return Math.Floor(m) / mul; //using full precision here!
-            else return Math.Ceiling(m) / mul;
+            if (m > 0) return System.Math.Floor(m) / mul; //using full precision here!
+            else return System.Math.Ceiling(m) / mul;
         }
 
         internal static object Round(object val1, object val2, Metadata7.Workbook2 ds)
@@ -468,7 +468,7 @@ namespace Calc
 
             int digits = (int)Conversions2.ValueConverter.ToDouble(v2);
             if (digits < -308) return bcm.ErrorValue.NotAvailable;
-            double mul = Math.Pow(10, digits);
+            double mul = System.Math.Pow(10, digits);
             m *= mul;
 
             // Same 15-digit noise correction as Truncate, so noise just above a whole number is
@@ -480,13 +480,13 @@ namespace Calc
                 var digitsToRoundTo = v1i.ToString().Length;
                 //Excel 15 digits
                 if (digitsToRoundTo < 15)
-                    m = Math.Round(m, 15 - digitsToRoundTo);
+                    m = System.Math.Round(m, 15 - digitsToRoundTo);
             }
 
             // Ceiling for positive values and Floor otherwise round away from zero. For 3.141 with
             // 2 digits, 314.1 becomes 315, giving 3.15.
-            if (m > 0) return Math.Ceiling(m) / mul;
-            else return Math.Floor(m) / mul;
+            if (m > 0) return System.Math.Ceiling(m) / mul;
+            else return System.Math.Floor(m) / mul;
         }
     }
 }

@@ -102,6 +102,21 @@ namespace Charting14
         /// </summary>
         public bau.IChartElement GetChartElement() { return this.parent; }
         /// <summary>
+        /// Creates the label of a series or data point; parent is the frame of the owner.
+        /// </summary>
+        internal DataLabel(bxy.BarFill parent)
+        {
+            this.parent = parent;
+            this.customLabels = new Labels.DataLabelCollection();
+            this.position = cie.LabelPosition.BestFit;
+            this.separator = bxc.LabelSeparator.Auto;
+            this.horizontalAlignment = alf.TextAlignment.Center;
+            this.verticalAlignment = alf.TextAlignment.Center;
+            this.linkedSource = true;
+        }
+        bau.IChartElement ael.IDataLabel.GetFrame() { return this.parent; }
+        axm.ILabelCollection ael.IDataLabel.GetRichText() { return this.customLabels; }
+        /// <summary>
         /// Determines if the data label will be displayed.
         /// </summary>
         internal bool HasContent()

@@ -25,10 +25,10 @@ namespace Charting16
 			double per_value2 = 1;
 			switch( ser.BarShape )
 			{
-				case jv.BarShapeKind.Cuboid:
+				case jv.BarShapeKind.Box:
 					ComputeFacePoints( graph, value, chart, cx, cy, width, height, depth, ( float )per_value1, ( float )per_value2 );
 					break;
-				case jv.BarShapeKind.Cylinder:
+				case jv.BarShapeKind.PyramidToPoint:
 					{
 						if( ser.method_29( ) )
 						{
@@ -103,7 +103,7 @@ namespace Charting16
 						ComputeFacePoints( graph, value, chart, cx, cy, width, height, depth, ( float )per_value1, ( float )per_value2 );
 						break;
 					}
-				case jv.BarShapeKind.Cone:
+				case jv.BarShapeKind.PyramidToMax:
 					{
 						if( ser.method_29( ) )
 						{
@@ -158,10 +158,10 @@ namespace Charting16
 						ComputeFacePoints( graph, value, chart, cx, cy, width, height, depth, ( float )per_value1, ( float )per_value2 );
 						break;
 					}
-				case jv.BarShapeKind.Pyramid:
+				case jv.BarShapeKind.Cylinder:
 					BuildArcPoints( graph, value, chart, cx, cy, width, height, depth, ( float )per_value1, ( float )per_value2 );
 					break;
-				case jv.BarShapeKind.Plotted:
+				case jv.BarShapeKind.ConeToPoint:
 					{
 						if( ser.method_29( ) || ser.method_31( ) )
 						{
@@ -189,7 +189,7 @@ namespace Charting16
 						BuildArcPoints( graph, value, chart, cx, cy, width, height, depth, ( float )per_value1, ( float )per_value2 );
 						break;
 					}
-				case jv.BarShapeKind.Sphere:
+				case jv.BarShapeKind.ConeToMax:
 					{
 						if( ser.method_29( ) )
 						{
@@ -485,16 +485,16 @@ namespace Charting16
 
 			switch( ser.BarShape )
 			{
-				case jv.BarShapeKind.Cuboid:
+				case jv.BarShapeKind.Box:
 					BuildBarSidePoints( graph, value, chart, cx, cy, width, height, depth, noOfPoints, noOfSeries, 1 );
 					break;
-				case jv.BarShapeKind.Cylinder:
+				case jv.BarShapeKind.PyramidToPoint:
 					BuildBarSidePoints( graph, value, chart, cx, cy, width, height, depth, noOfPoints, noOfSeries, 0 );
 					break;
-				case jv.BarShapeKind.Pyramid:
+				case jv.BarShapeKind.Cylinder:
 					BuildCircularOutline( graph, value, chart, cx, cy, width, height, depth, noOfPoints, noOfSeries, 1 );
 					break;
-				case jv.BarShapeKind.Plotted:
+				case jv.BarShapeKind.ConeToPoint:
 					BuildCircularOutline( graph, value, chart, cx, cy, width, height, depth, noOfPoints, noOfSeries, .0f );
 					break;
 			}

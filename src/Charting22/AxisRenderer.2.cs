@@ -59,7 +59,7 @@ namespace Charting22
 			chartArea.GetCategoryData();
 			bpo.LabelStyle tickLabels=axis.GetTickLabels();
 			ArrayList labels;ArrayList[] levels;
-			if(axis.GetAxisType()==Categories.AxisType.Category)
+			if(axis.GetAxisType()==aci.AxisOrientation.Category)
 			{
 				labels=chartArea.GetCategoryData().GetPrimaryLabels();levels=chartArea.GetCategoryData().GetPrimaryLevels();
 			}

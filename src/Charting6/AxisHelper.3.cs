@@ -1152,7 +1152,7 @@ namespace Charting6
 					default:
 						// X error bars are kept only for scatter and bubble, where the horizontal
 						// axis holds values.
-						series.GetXErrorBars().DisplayType = ErrorBars.DisplayMode.None;
+						series.GetXErrorBars().DisplayType = bcj.DisplayMode.None;
 						break;
 					}
 					switch (series.GetChartType())
@@ -1165,16 +1165,16 @@ namespace Charting6
 							area.GetCategoryAxis().CategoryType = Categories.AxisCategoryType.CategoryScale;
 							area.GetCategoryAxis().GetTitle().Text = "";
 							area.GetValueAxis().GetTitle().Text = "";
-							area.GetCategoryAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetCategoryAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
+							area.GetCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
 						}
 						else
 						{
 							area.GetSecondaryCategoryAxis().CategoryType = Categories.AxisCategoryType.CategoryScale;
 							area.GetSecondaryCategoryAxis().GetTitle().Text = "";
 							area.GetSecondaryValueAxis().GetTitle().Text = "";
-							area.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
+							area.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
 						}
 						break;
 					case Stacking.ChartType.Doughnut:
@@ -1192,10 +1192,10 @@ namespace Charting6
 							area.GetCategoryAxis().GetTitle().Text = "";
 							area.GetValueAxis().IsVisible = false;
 							area.GetValueAxis().GetTitle().Text = "";
-							area.GetCategoryAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetCategoryAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetValueAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetValueAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
+							area.GetCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetValueAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetValueAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
 						}
 						else
 						{
@@ -1203,10 +1203,10 @@ namespace Charting6
 							area.GetSecondaryCategoryAxis().GetTitle().Text = "";
 							area.GetSecondaryValueAxis().IsVisible = false;
 							area.GetSecondaryValueAxis().GetTitle().Text = "";
-							area.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetSecondaryValueAxis().GetMajorGridLines().Formatting = Formats.TextFormatting2.Automatic;
-							area.GetSecondaryValueAxis().GetMinorGridLines().Formatting = Formats.TextFormatting2.Automatic;
+							area.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetSecondaryValueAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+							area.GetSecondaryValueAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
 						}
 						break;
 					}
@@ -1274,7 +1274,7 @@ namespace Charting6
 			int width)
 		{
 			// Widths apply only to custom formatting. Automatic formats keep their own width.
-			if (format.Formatting != Formats.TextFormatting2.Custom)
+			if (format.Formatting != cit.TextFormatting2.Custom)
 			{
 				return;
 			}

@@ -38,7 +38,7 @@ namespace Converters2
             for (int index = 0; index < items.Count; index++)
             {
                 App.Shapes3.ShapeModel shape = items.szi(index);
-                ckw.ActionCode code = shape.Kind();
+                ckw.ActionCode code = shape.Kind;
                 if (!AcceptAllDma(code)) return false;
             }
             return true;

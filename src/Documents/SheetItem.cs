@@ -233,10 +233,10 @@ namespace Documents
             stringBuilder.Append(num);
             stringBuilder.Append(Config2.FeatureFlags.atbh(396242));
             Ranges2.Range2 range = this.owner.Owner().wbe();
-            string address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(range.Column(), this.AbsoluteIndex());
+            string address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(range.Column, this.AbsoluteIndex());
             stringBuilder.Append(address);
             stringBuilder.Append(Config2.FeatureFlags.atbh(396248));
-            address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(range.Column() + range.Width() - 1, this.AbsoluteIndex());
+            address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(range.Column + range.Width - 1, this.AbsoluteIndex());
             stringBuilder.Append(address);
             stringBuilder.Append(Config2.FeatureFlags.atbh(396254));
             return stringBuilder.ToString();

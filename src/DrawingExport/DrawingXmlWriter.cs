@@ -502,13 +502,13 @@ namespace DrawingExport
 		internal void WriteValueAttribute(BorderEdge edge, string prefix, string localName)
 		{
 			// A line style of 0 means no line, and then no attribute is written.
-			if (edge.LineStyle() != 0)
+			if (edge.LineStyle != 0)
 			{
-				string value = ValueConverter.DescribeKind(edge.LineStyle());
+				string value = ValueConverter.DescribeKind(edge.LineStyle);
 				// The colour is appended to the kind text only when method_2 returns false.
 				if (!edge.borderModel.method_2())
 				{
-					value += ValueConverter.ColorToHexFormatted(edge.Color());
+					value += ValueConverter.ColorToHexFormatted(edge.Color);
 				}
 				this.writer.WriteAttributeString(prefix, localName, null, value);
 			}

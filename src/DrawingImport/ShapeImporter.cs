@@ -1990,7 +1990,7 @@ namespace DrawingImport
 								{
 									layout.maxX = elmnt.ExtentX;
 								}
-								pageSet.Pages();
+								pageSet.Pages;
 								XmlNodeList childNodes2 = xmlElement2.ChildNodes;
 								// The current point starts at the origin and is moved by move,
 								// curve and line segments. The first point of each curve or line
@@ -2009,7 +2009,7 @@ namespace DrawingImport
 											{
 												PointSets.PointPath moveTo = new PointSets.PointPath(jm.SegmentKind.MoveTo);
 												empty = this.ReadPoint((XmlElement)xmlElement3.ChildNodes[0]);
-												moveTo.Points().Add(empty);
+												moveTo.Points.Add(empty);
 												layout.AddPath(moveTo);
 											}
 										}
@@ -2018,11 +2018,11 @@ namespace DrawingImport
 											if (xmlElement3.ChildNodes.Count == 3)
 											{
 												PointSets.PointPath curveTo = new PointSets.PointPath(jm.SegmentKind.CurveTo);
-												curveTo.Points().Add(empty);
-												curveTo.Points().Add(this.ReadPoint((XmlElement)xmlElement3.ChildNodes[0]));
-												curveTo.Points().Add(this.ReadPoint((XmlElement)xmlElement3.ChildNodes[1]));
+												curveTo.Points.Add(empty);
+												curveTo.Points.Add(this.ReadPoint((XmlElement)xmlElement3.ChildNodes[0]));
+												curveTo.Points.Add(this.ReadPoint((XmlElement)xmlElement3.ChildNodes[1]));
 												empty = this.ReadPoint((XmlElement)xmlElement3.ChildNodes[2]);
-												curveTo.Points().Add(empty);
+												curveTo.Points.Add(empty);
 												layout.AddPath(curveTo);
 											}
 										}
@@ -2056,9 +2056,9 @@ namespace DrawingImport
 											// An arc starts from PositionX/PositionY rather than
 											// the current point, and it does not move the current
 											// point. Missing arc attributes read as 0.
-											arcTo.Points().Add(new Point(elmnt.PositionX, elmnt.PositionY));
-											arcTo.Points().Add(new Point(widthRadius, heightRadius));
-											arcTo.Points().Add(new Point(startAngle, swingAngle));
+											arcTo.Points.Add(new Point(elmnt.PositionX, elmnt.PositionY));
+											arcTo.Points.Add(new Point(widthRadius, heightRadius));
+											arcTo.Points.Add(new Point(startAngle, swingAngle));
 											layout.AddPath(arcTo);
 										}
 										else if (xmlElement3.LocalName == FeatureFlags.GetText(418786))
@@ -2066,9 +2066,9 @@ namespace DrawingImport
 											if (xmlElement3.ChildNodes.Count == 1)
 											{
 												PointSets.PointPath lineTo = new PointSets.PointPath(jm.SegmentKind.LineTo);
-												lineTo.Points().Add(empty);
+												lineTo.Points.Add(empty);
 												empty = this.ReadPoint((XmlElement)xmlElement3.ChildNodes[0]);
-												lineTo.Points().Add(empty);
+												lineTo.Points.Add(empty);
 												layout.AddPath(lineTo);
 											}
 										}
@@ -2083,7 +2083,7 @@ namespace DrawingImport
 								// read from the file.
 								PointSets.PointPath end = new PointSets.PointPath(jm.SegmentKind.End);
 								layout.AddPath(end);
-								pageSet.Pages().Add(layout);
+								pageSet.Pages.Add(layout);
 							}
 						}
 					}

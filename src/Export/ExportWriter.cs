@@ -278,7 +278,7 @@ namespace Export {
                 int i = link.Classify(Document.project.kgg());
                 if (i == 0 || i == 1)
                 {
-                    string address = link.Address().Replace(FeatureFlags.atbh(401620), FeatureFlags.atbh(401626));
+                    string address = link.Address.Replace(FeatureFlags.atbh(401620), FeatureFlags.atbh(401626));
                     if (i == 1 && address.IndexOf(FeatureFlags.atbh(401636)) != -1)
                         address = FeatureFlags.atbh(401642) + address;
                     s = AddEntry(FeatureFlags.atbh(401662), address,
@@ -286,7 +286,7 @@ namespace Export {
                 }
                 else
                     s = AddEntry(FeatureFlags.atbh(401456),
-                        FeatureFlags.atbh(401614) + link.Address(), null);
+                        FeatureFlags.atbh(401614) + link.Address, null);
                 FieldTextMap[link] = s;
             }
 

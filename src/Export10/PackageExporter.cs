@@ -274,7 +274,7 @@ namespace Export10
             // ends up null or empty.
             if ((item.Kind == bvo.NameScope.undefined) || (item.Kind == bvo.NameScope.const_4))
             {
-              string pk = item.FullPath();
+              string pk = item.FullPath;
               pk = pk.Replace(Config2.FeatureFlags.atbh(0x60316), Config2.FeatureFlags.atbh(0x6031C));
               string url = Config2.FeatureFlags.atbh(0x60326);
               if (item.Kind == bvo.NameScope.const_4)

@@ -72,13 +72,13 @@ namespace Export14
             for (int i = 0; i < this.dest.PageBreakSource().Count; i++)
             {
                 Links.HyperlinkModel pm = this.dest.PageBreakSource().GetRangeAt(i);
-                if (pm.Target().ColumnStart > this.maxCol)
+                if (pm.Target.ColumnStart > this.maxCol)
                 {
-                    this.maxCol = pm.Target().ColumnStart;
+                    this.maxCol = pm.Target.ColumnStart;
                 }
-                if (pm.Target().RowStart > this.maxRow)
+                if (pm.Target.RowStart > this.maxRow)
                 {
-                    this.maxRow = pm.Target().RowStart;
+                    this.maxRow = pm.Target.RowStart;
                 }
             }
 
@@ -788,7 +788,7 @@ namespace Export14
                         {
                             this.writer.WriteStartElement(FeatureFlags.atbh(646216));
                             int linkKind = link.Classify(this.exportVars.arar.Book());
-                            string address = link.Address();
+                            string address = link.Address;
                             // For this link kind the address gets a prefix, and '!' is replaced
                             // with '.', so Sheet2!A1 becomes the prefix followed by Sheet2.A1.
                             if (linkKind == 2)
@@ -1021,7 +1021,7 @@ namespace Export14
             {
                 Segments.SegmentMap g = (Segments.SegmentMap)s.GetDisplayValue();
                 string text = g.urg;
-                byte[] cl = g.get_RunData();
+                byte[] cl = g.RunData;
 
                 System.Xml.Formatting sav = this.writer.Formatting;
                 this.writer.Formatting = System.Xml.Formatting.None;
@@ -1445,7 +1445,7 @@ namespace Export14
                 Links.HyperlinkModel link = links.GetRangeAt(i);
                 // The first link in list order whose target contains the cell wins, with inclusive
                 // bounds. The list is searched again for every cell.
-                if (link.Target().RowStart <= row && link.Target().RowEnd >= row && link.Target().ColumnStart <= col && link.Target().ColumnEnd >= col)
+                if (link.Target.RowStart <= row && link.Target.RowEnd >= row && link.Target.ColumnStart <= col && link.Target.ColumnEnd >= col)
                     return link;
             }
             return null;

@@ -122,7 +122,7 @@ namespace Export2
             // Either case falls back to the font set's file name, then to a fixed default.
             // Example: "C:\out\report.mht" gives "report".
             string htmlName = Path.GetFileNameWithoutExtension(this.outputPath);
-            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet().khv())) ? FeatureFlags.atbh(112354) : Path.GetFileNameWithoutExtension(this.context.FontSet().khv());
+            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.khv())) ? FeatureFlags.atbh(112354) : Path.GetFileNameWithoutExtension(this.context.FontSet.khv());
 
             if (this.outputKind == OutputKind.Mhtml)
             {
@@ -328,7 +328,7 @@ namespace Export2
             // outputPath is always null for an exporter built from a stream, so the name comes
             // from the font set or the fixed default.
             string htmlName = Path.GetFileNameWithoutExtension(this.outputPath);
-            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet().khv())) ? FeatureFlags.atbh(112834) : Path.GetFileNameWithoutExtension(this.context.FontSet().khv());
+            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.khv())) ? FeatureFlags.atbh(112834) : Path.GetFileNameWithoutExtension(this.context.FontSet.khv());
 
             if (this.outputKind == OutputKind.Mhtml)
             {

@@ -155,7 +155,7 @@ namespace Export5
                     if (sheet.Bit3Set()) mode = (short)2;
                     // A zero width means the panes divide along one axis only. A zero height,
                     // further down, means the other axis. In every other case both axes are set.
-                    if (selection.WidthValue() == 0)
+                    if (selection.WidthValue == 0)
                     {
                         WriteElement(FeatureFlags.atbh(632116), FeatureFlags.atbh(632158), ValueConverter.FormatShort(mode));
                         WriteElement(FeatureFlags.atbh(632172), FeatureFlags.atbh(632210), FeatureFlags.atbh(632224));
@@ -164,11 +164,11 @@ namespace Export5
                         // The cast truncates toward zero, so this rounds half up only when x is
                         // zero or more. For example, 300 gives 20.5, written as 20, and 310 gives
                         // about 21.17, written as 21.
-                        if (sheet.Bit3Set()) WriteElement(FeatureFlags.atbh(632230), FeatureFlags.atbh(632280), ValueConverter.FormatInt(selection.RowStart()));
-                        else WriteElement(FeatureFlags.atbh(632290), FeatureFlags.atbh(632340), ValueConverter.FormatInt((int)(selection.HeightValue() * 4 / 60f + 0.5)));
+                        if (sheet.Bit3Set()) WriteElement(FeatureFlags.atbh(632230), FeatureFlags.atbh(632280), ValueConverter.FormatInt(selection.RowStart));
+                        else WriteElement(FeatureFlags.atbh(632290), FeatureFlags.atbh(632340), ValueConverter.FormatInt((int)(selection.HeightValue * 4 / 60f + 0.5)));
                         WriteElement(FeatureFlags.atbh(632350), FeatureFlags.atbh(632396), FeatureFlags.atbh(632406));
                         // Edge modes other than those listed write no element.
-                        switch (selection.EdgeMode())
+                        switch (selection.EdgeMode)
                         {
                             case (short)1:
                                 WriteElement(FeatureFlags.atbh(632412), FeatureFlags.atbh(632448), FeatureFlags.atbh(632462));
@@ -178,14 +178,14 @@ namespace Export5
                                 break;
                         }
                     }
-                    else if (selection.HeightValue() == 0)
+                    else if (selection.HeightValue == 0)
                     {
                         WriteElement(FeatureFlags.atbh(632524), FeatureFlags.atbh(632566), FeatureFlags.atbh(632580));
                         WriteElement(FeatureFlags.atbh(632586), FeatureFlags.atbh(632624), ValueConverter.FormatShort(mode));
                         WriteElement(FeatureFlags.atbh(632638), FeatureFlags.atbh(632688), FeatureFlags.atbh(632698));
-                        if (sheet.Bit3Set()) WriteElement(FeatureFlags.atbh(632704), FeatureFlags.atbh(632750), ValueConverter.FormatInt(selection.ColumnStart()));
-                        else WriteElement(FeatureFlags.atbh(632760), FeatureFlags.atbh(632806), ValueConverter.FormatInt((int)(selection.WidthValue() * 4 / 60f + 0.5)));
-                        switch (selection.EdgeMode())
+                        if (sheet.Bit3Set()) WriteElement(FeatureFlags.atbh(632704), FeatureFlags.atbh(632750), ValueConverter.FormatInt(selection.ColumnStart));
+                        else WriteElement(FeatureFlags.atbh(632760), FeatureFlags.atbh(632806), ValueConverter.FormatInt((int)(selection.WidthValue * 4 / 60f + 0.5)));
+                        switch (selection.EdgeMode)
                         {
                             case (short)2:
                                 WriteElement(FeatureFlags.atbh(632816), FeatureFlags.atbh(632852), FeatureFlags.atbh(632866));
@@ -201,16 +201,16 @@ namespace Export5
                         WriteElement(FeatureFlags.atbh(632984), FeatureFlags.atbh(633022), ValueConverter.FormatShort(mode));
                         if (sheet.Bit3Set())
                         {
-                            WriteElement(FeatureFlags.atbh(633036), FeatureFlags.atbh(633086), ValueConverter.FormatInt(selection.RowStart()));
-                            WriteElement(FeatureFlags.atbh(633096), FeatureFlags.atbh(633142), ValueConverter.FormatInt(selection.ColumnStart()));
+                            WriteElement(FeatureFlags.atbh(633036), FeatureFlags.atbh(633086), ValueConverter.FormatInt(selection.RowStart));
+                            WriteElement(FeatureFlags.atbh(633096), FeatureFlags.atbh(633142), ValueConverter.FormatInt(selection.ColumnStart));
                         }
                         else
                         {
-                            WriteElement(FeatureFlags.atbh(633152), FeatureFlags.atbh(633202), ValueConverter.FormatInt((int)(selection.HeightValue() * 4 / 60f + 0.5)));
-                            WriteElement(FeatureFlags.atbh(633212), FeatureFlags.atbh(633258), ValueConverter.FormatInt((int)(selection.WidthValue() * 4 / 60f + 0.5)));
+                            WriteElement(FeatureFlags.atbh(633152), FeatureFlags.atbh(633202), ValueConverter.FormatInt((int)(selection.HeightValue * 4 / 60f + 0.5)));
+                            WriteElement(FeatureFlags.atbh(633212), FeatureFlags.atbh(633258), ValueConverter.FormatInt((int)(selection.WidthValue * 4 / 60f + 0.5)));
                         }
 
-                        switch (selection.EdgeMode())
+                        switch (selection.EdgeMode)
                         {
                             case (short)0:
                                 WriteElement(FeatureFlags.atbh(633268), FeatureFlags.atbh(633304), FeatureFlags.atbh(633318));
@@ -235,13 +235,13 @@ namespace Export5
                     // Otherwise it is the selection's start row and start column.
                     if (sheet.Bit3Set())
                     {
-                        WriteElement(FeatureFlags.atbh(633566), FeatureFlags.atbh(633596), ValueConverter.FormatInt(sheet.OffsetYValue() + selection.HeightValue()));
-                        WriteElement(FeatureFlags.atbh(633606), FeatureFlags.atbh(633638), ValueConverter.FormatInt(sheet.OffsetXValue() + selection.WidthValue()));
+                        WriteElement(FeatureFlags.atbh(633566), FeatureFlags.atbh(633596), ValueConverter.FormatInt(sheet.OffsetYValue() + selection.HeightValue));
+                        WriteElement(FeatureFlags.atbh(633606), FeatureFlags.atbh(633638), ValueConverter.FormatInt(sheet.OffsetXValue() + selection.WidthValue));
                     }
                     else
                     {
-                        WriteElement(FeatureFlags.atbh(633648), FeatureFlags.atbh(633678), ValueConverter.FormatInt(selection.RowStart()));
-                        WriteElement(FeatureFlags.atbh(633688), FeatureFlags.atbh(633720), ValueConverter.FormatInt(selection.ColumnStart()));
+                        WriteElement(FeatureFlags.atbh(633648), FeatureFlags.atbh(633678), ValueConverter.FormatInt(selection.RowStart));
+                        WriteElement(FeatureFlags.atbh(633688), FeatureFlags.atbh(633720), ValueConverter.FormatInt(selection.ColumnStart));
                     }
                 }
                 else

@@ -7,6 +7,9 @@ namespace Expressions
 
         internal object Value;
 
+        // The payload writers read the raw value under this name.
+        internal object agwa { get { return this.Value; } }
+
         /// <summary>
         /// Null is Empty, an ErrorValue is Error, and Int32 and Double are Number. A string that
         /// EnumConverter.IsValidName accepts counts as Error, and other strings count as Text. Any

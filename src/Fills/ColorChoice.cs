@@ -589,6 +589,11 @@ namespace Fills
 
 		internal void kde(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
 
+		internal void Set(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
+
+		// kdf follows kde (SetColor) as IsEquivalentTo follows SetColor in this class.
+		internal bool kdf(ColorChoice pColor) { return IsEquivalentTo(pColor); }
+
 		/// <summary>
 		/// Sets the tint (see ApplyTransparency).
 		/// </summary>

@@ -19,7 +19,7 @@ namespace FormatSettings
 
         internal PropertyTable Properties()
         {
-            return this.drawingObject.ShapeProperties().ComplexData;
+            return this.drawingObject.method_27().ComplexData;
         }
 
         public Alignment TextAlignment()

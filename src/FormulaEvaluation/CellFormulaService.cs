@@ -284,6 +284,53 @@ namespace FormulaEvaluation
 		}
 
 
+		/// <summary>
+		/// The formula tree of a cell, as GetCellFormula gives it.
+		/// </summary>
+		internal FormulaNode ParseFormula(Cell cell)
+		{
+			return GetCellFormula(cell);
+		}
+
+
+		/// <summary>
+		/// Same as EvaluateToBytes.
+		/// </summary>
+		internal byte[] aeue(string formula, int row, int column, ArgumentClass argumentClass, BorderStyle2 style, bool first, bool relative)
+		{
+			return EvaluateToBytes(formula, row, column, argumentClass, style, first, relative);
+		}
+
+
+		/// <summary>
+		/// The tree of formula bytes that start with their 2-byte length, such as a name's
+		/// definition, evaluated for the given cell.
+		/// </summary>
+		internal FormulaNode aeuk(byte[] data, Cell cell)
+		{
+			return BuildFormula(cell, data, -1);
+		}
+
+
+		/// <summary>
+		/// Same as BuildFormula.
+		/// </summary>
+		internal FormulaNode aeum(Cell cell, byte[] data, int length)
+		{
+			return BuildFormula(cell, data, length);
+		}
+
+
+		/// <summary>
+		/// Same as ReadCellAddress: the anchor row and column a shared or array formula's header
+		/// points at.
+		/// </summary>
+		internal void aeuo(byte[] buffer, out int row, out int column)
+		{
+			ReadCellAddress(buffer, out row, out column);
+		}
+
+
 		internal FormulaNode GetCellFormula(Cell cell)
 		{
 			// A cell with no encoded bytes cannot be decoded, so it is reported instead.
@@ -315,9 +362,9 @@ namespace FormulaEvaluation
 		{
 			if (workbook.ldg().method_24())
 			{
-				return tokenParser.angi;
+				return tokenParser.HasSpecialFunction;
 			}
-			return decoder.amsq;
+			return decoder.HasSpecialFunction;
 		}
 
 

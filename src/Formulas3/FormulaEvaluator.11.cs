@@ -5,7 +5,7 @@ using Config2;
 using Errors2;
 using bcm;
 using Codes3;
-using lj;
+using Conversions2;
 using App.Charting.Expressions;
 using App.Formulas3;
 using App.Records2;

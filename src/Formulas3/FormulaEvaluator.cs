@@ -63,6 +63,85 @@ namespace Formulas3 {
         }
 
         /// <summary>
+        /// Returns the value of a cell, evaluating its formula once per calculation. Flag 0 marks a
+        /// cell not yet evaluated, 1 one being evaluated and 2 one done. Reaching a cell with flag 1
+        /// again is a cycle: with iteration enabled the cell is queued for RecalculateDirty and its
+        /// stored value is used, otherwise the cycle is cut with the circular-reference error.
+        /// </summary>
+        internal object EvaluateCell( Evaluation2.Cell cell ) {
+            if ( !cell.IsFormula() )
+                return cell.GetTypedValue();
+            switch ( cell.GetFlags() ) {
+                case 0:
+                    break;
+                case 1:
+                    if ( Context.kep().qqn() ) {
+                        if ( cellCache == null )
+                            cellCache = new System.Collections.Hashtable();
+                        string key = cell.GetSheet().method_3().Name() + "!" + cell.GetAddress();
+                        if ( !isCalculating && cellCache[key] == null ) {
+                            cellCache[key] = cell;
+                            dirtyCells.Add( cell );
+                        }
+                        return cell.GetValueForFormat();
+                    }
+                    cell.SetFlags( 2 );
+                    return bcm.ErrorValue.CircularReference;
+                default:
+                    return cell.GetTypedValue();
+            }
+            cell.SetFlags( 1 );
+            App.Charting.Expressions.FormulaNode formula = Context.kgg().lfl().GetCellFormula( cell );
+            if ( formula == null ) {
+                cell.SetFlags( 2 );
+                return cell.GetValueForFormat();
+            }
+            object value = EvaluateOperand( formula, cell );
+            if ( cell.IsShared() )
+                FormulaEvaluation.CellFormulaService.FillRangeValues( value, cell );
+            else
+                cell.SetValueWithType( value, 2 );
+            // Arrays and null are read back from the cell rather than returned as they are.
+            if ( value != null && !( value is Array ) )
+                return value;
+            return cell.GetTypedValue();
+        }
+
+        /// <summary>
+        /// Evaluates the cells queued by a cycle again, up to the workbook's iteration count, and
+        /// stops early once a pass leaves every value as it was. The queue is emptied afterwards.
+        /// </summary>
+        internal void RecalculateDirty() {
+            if ( isCalculating || dirtyCells.Count == 0 )
+                return;
+            isCalculating = true;
+            try {
+                for ( int iteration = 0;iteration < Context.kep().qqp();iteration++ ) {
+                    bool converged = true;
+                    for ( int index = 0;index < dirtyCells.Count;index++ ) {
+                        Evaluation2.Cell cell = (Evaluation2.Cell)dirtyCells[ index ];
+                        App.Charting.Expressions.FormulaNode formula = Context.kgg().lfl().GetCellFormula( cell );
+                        if ( formula == null )
+                            continue;
+                        object previous = cell.GetTypedValue();
+                        object value = EvaluateOperand( formula, cell );
+                        if ( !object.Equals( previous, value ) )
+                            converged = false;
+                        cell.SetValueWithType( value, 2 );
+                    }
+                    if ( converged )
+                        break;
+                }
+            }
+            finally {
+                dirtyCells.Clear();
+                if ( cellCache != null )
+                    cellCache.Clear();
+                isCalculating = false;
+            }
+        }
+
+        /// <summary>
         /// Despite the field name, the array is indexed by sheet. It is rebuilt only when the sheet
         /// count changes or after Reset, so row-limit changes inside a sheet are not seen until
         /// then. Negative limits are stored as 0.

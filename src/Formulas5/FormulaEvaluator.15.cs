@@ -461,12 +461,12 @@ namespace Formulas5
 				for (int index = 0; index < pendingEntries.Count; index++)
 				{
 					AnalysisState entry = (AnalysisState)pendingEntries[index];
-					object value = EvaluateNode( entry.andk, entry.andp );
-					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.andm, FeatureFlags.atbh( 348796 ), Context.kep().qqa() );
+					object value = EvaluateNode( entry.Formula, entry.TargetCell );
+					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.Value, FeatureFlags.atbh( 348796 ), Context.kep().qqa() );
 					if (same == null || !(same is bool) || !(bool)same)
 						converged = false;
-					entry.andm = value;
-					entry.andp.SetValueWithType( value, 2 );
+					entry.Value = value;
+					entry.TargetCell.SetValueWithType( value, 2 );
 				}
 				if (converged)
 					break;
@@ -476,7 +476,7 @@ namespace Formulas5
 			for (int i = 0; i < cachedResults.Count; i++)
 				((LookupIndex)cachedResults[i]).IsSorted = false;
 			for (int index = start; index < pendingEntries.Count; index++)
-				((AnalysisState)pendingEntries[index]).andp.SetDirty( false );
+				((AnalysisState)pendingEntries[index]).TargetCell.SetDirty( false );
 			// Both collections are emptied so the next cycle detection starts from nothing.
 			// Resetting isDirty afterwards lets EvaluateCell start a new resolution.
 			dependencyMap.Clear();
@@ -523,19 +523,19 @@ namespace Formulas5
 							// Check to see if we are on a recalc or not
 							if (!isDirty)
 								ResolveCircularRefs();
-							return existing.andm;
+							return existing.Value;
 						}
 						else
 						{
 							// We see this cell for the first time
 							AnalysisState state = new AnalysisState();
 							formula = Context.kgg().lfl().GetCellFormula( cell );
-							state.andk = formula;
-							state.andl = 1;
-							state.andm = cell.GetValueForFormat();
-							state.andn = false;
-							state.ando = dependencyMap.Count;
-							state.andp = cell;
+							state.Formula = formula;
+							state.Depth = 1;
+							state.Value = cell.GetValueForFormat();
+							state.Resolved = false;
+							state.Position = dependencyMap.Count;
+							state.TargetCell = cell;
 							// Mark this dependant node as in rec cycle
 							cell.SetDirty(true);
 							GetPendingMap()[key] = state;

@@ -641,12 +641,12 @@ namespace Formulas5
                 string key = cell.GetSheet().GetOwner().Name() + "!" + cell.GetAddress();
                 AnalysisState state = new AnalysisState();
                 state.Formula = Context.GetEngine().GetParser().ParseFormula(cell);
-                state.Kind = 1;
-                state.FormatValue = cell.GetValueForFormat();
-                state.Done = false;
+                state.Depth = 1;
+                state.Value = cell.GetValueForFormat();
+                state.Resolved = false;
                 // Queue order is the size of dependencyMap at the time of queuing.
-                state.Order = this.dependencyMap.Count;
-                state.Cell = cell;
+                state.Position = this.dependencyMap.Count;
+                state.TargetCell = cell;
                 cell.SetDirty(true);
                 // Keyed by owner name and address, so a repeat replaces the map slot, while
                 // pendingEntries keeps every state added.

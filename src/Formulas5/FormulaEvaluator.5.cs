@@ -68,7 +68,7 @@ namespace Formulas5 { partial class FormulaEvaluator
 	/// their case, so they never pass through the normalisation at the end. That normalisation
 	/// applies only to values from the external resolver.
 	/// </summary>
-	object EvaluateBuiltInFunction(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
+	object EvaluateFunction(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 	{
 		object result = null;
 		// When atbg(15480) is true, neither the table nor the resolver is consulted. Result stays

@@ -60,8 +60,8 @@ namespace Formulas5
                     Spreadsheet5.Worksheet2 worksheet = Context.kgg().ldh(range.ahki).SheetData();
                     Geometry3.Extent extent = range.ahkk;
                     // The int cast truncates toward zero, so 2.9 becomes 2 and -0.5 becomes 0.
-                    int rowOffset = (int)lj.ValueConverter.ToDouble(rowValue);
-                    int columnOffset = (int)lj.ValueConverter.ToDouble(columnValue);
+                    int rowOffset = (int)Conversions2.ValueConverter.ToDouble(rowValue);
+                    int columnOffset = (int)Conversions2.ValueConverter.ToDouble(columnValue);
                     int firstColumn;
                     if (rowOffset == 0)
                     {
@@ -209,9 +209,9 @@ namespace Formulas5
 
                     // Row position 0 takes one column across all rows. The width is checked
                     // against the first row.
-                    if ((int)lj.ValueConverter.ToDouble(rowValue) == 0)
+                    if ((int)Conversions2.ValueConverter.ToDouble(rowValue) == 0)
                     {
-                        int columnIndex = (int)lj.ValueConverter.ToDouble(columnValue);
+                        int columnIndex = (int)Conversions2.ValueConverter.ToDouble(columnValue);
                         columnIndex--;
                         object[] row = (object[])rows[0];
                         if (columnIndex > (row.Length - 1))
@@ -238,7 +238,7 @@ namespace Formulas5
                         // Past the last row, a single-row array is indexed by the row position
                         // instead, matching the one-row range case. Example: {{a,b,c}} with row 2
                         // gives b.
-                        if (((index = (int)lj.ValueConverter.ToDouble(rowValue)) - 1) > (rows.Length - 1))
+                        if (((index = (int)Conversions2.ValueConverter.ToDouble(rowValue)) - 1) > (rows.Length - 1))
                         {
                             if (rows.Length == 1)
                             {
@@ -252,7 +252,7 @@ namespace Formulas5
 
                         object selected = rows[index - 1];
                         rows = (object[])selected;
-                        index = (int)lj.ValueConverter.ToDouble(columnValue);
+                        index = (int)Conversions2.ValueConverter.ToDouble(columnValue);
                         // Column position 0 returns the whole row. A one-element row is unwrapped
                         // to a scalar; otherwise the row is wrapped so the result stays a one-row
                         // 2D array.
@@ -276,7 +276,7 @@ namespace Formulas5
                 else
                 {
                     // A scalar acts as a 1x1 reference, so only position (1,1) returns it.
-                    if (((int)lj.ValueConverter.ToDouble(rowValue) == 1) && ((int)lj.ValueConverter.ToDouble(columnValue) == 1))
+                    if (((int)Conversions2.ValueConverter.ToDouble(rowValue) == 1) && ((int)Conversions2.ValueConverter.ToDouble(columnValue) == 1))
                         return reference;
                     return bcm.ErrorValue.Referencevalue;
                 }

@@ -12,7 +12,7 @@ namespace Formulas5
         /// Caches held below belong to one workbook. ClearCaches resets the range cache, the result
         /// table, the dependency map, carryCount and the per-sheet row levels.
         /// </summary>
-        internal bin.CalculationMode CalculationMode;
+        internal bin.CalculationMode ahle;
         internal bool ForceRecalc;
         private bool isScoped = false;
         private ArrayList cachedResults;
@@ -368,7 +368,7 @@ namespace Formulas5
                     break;
                 case vk.NodeKind.Function:
                 case vk.NodeKind.ListData:
-                    result = this.EvaluateConstant(f, Cell);
+                    result = this.EvaluateFunction(f, Cell);
                     break;
             }
             return result;
@@ -462,7 +462,7 @@ namespace Formulas5
                     obfn = this.EvaluateByOpCode(subF, Cell);
                     break;
                 case vk.NodeKind.Function:
-                    obfn = this.EvaluateConstant(subF, Cell);
+                    obfn = this.EvaluateFunction(subF, Cell);
                     break;
                 default:
                     obfn = null;
@@ -672,7 +672,7 @@ namespace Formulas5
                     bgA1 = this.EvaluateToken(subF1, Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA1 = this.EvaluateConstant(subF1, Cell);
+                    bgA1 = this.EvaluateFunction(subF1, Cell);
                     break;
                 case vk.NodeKind.Operator:
                     bgA1 = this.EvaluateByOpCode(subF1, Cell);
@@ -690,7 +690,7 @@ namespace Formulas5
                     bgA2 = this.EvaluateByOpCode(subF2, Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA2 = this.EvaluateConstant(subF2, Cell);
+                    bgA2 = this.EvaluateFunction(subF2, Cell);
                     break;
                 default:
                     bgA2 = null;
@@ -1107,7 +1107,7 @@ namespace Formulas5
                     bgA1 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA1 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
+                    bgA1 = this.EvaluateFunction((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 default:
                     bgA1 = null;
@@ -1123,7 +1123,7 @@ namespace Formulas5
                     bgA2 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA2 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
+                    bgA2 = this.EvaluateFunction((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 default:
                     bgA2 = null;
@@ -1175,7 +1175,7 @@ namespace Formulas5
                     bgA1 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA1 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
+                    bgA1 = this.EvaluateFunction((App.Charting.Expressions.FormulaNode)f.GetChildren()[0], Cell);
                     break;
                 default:
                     bgA1 = null;
@@ -1191,7 +1191,7 @@ namespace Formulas5
                     bgA2 = this.EvaluateByOpCode((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 case vk.NodeKind.Function:
-                    bgA2 = this.EvaluateConstant((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
+                    bgA2 = this.EvaluateFunction((App.Charting.Expressions.FormulaNode)f.GetChildren()[1], Cell);
                     break;
                 default:
                     bgA2 = null;

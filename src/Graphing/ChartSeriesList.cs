@@ -32,7 +32,7 @@ namespace Graphing
         {
             DataPoint cap = new DataPoint(this);
             cap.SetValue(weightPt);
-            cap.acli = clr.kkh;
+            cap.color = clr.kkh;
             cap.SetPercent(type);
             AddItem(cap);
         }
@@ -42,8 +42,8 @@ namespace Graphing
             DataPoint cap = new DataPoint(this);
             cap.SetValue(weightPt);
             // Each colored point gets its own new ColorChoice holding the RGB value.
-            cap.acli = new ColorChoice(true);
-            cap.acli.SetColor(ValueKind.Rgb, color.ToArgb());
+            cap.color = new ColorChoice(true);
+            cap.color.SetColor(ValueKind.Rgb, color.ToArgb());
             cap.SetPercent(type);
             AddItem(cap);
         }

@@ -35,6 +35,16 @@ namespace HeaderFooter
             return this.format;
         }
 
+        /// <summary>
+        /// The run's format under the name the page setup uses to give format-less runs the
+        /// default one.
+        /// </summary>
+        internal CellFormat arcl
+        {
+            get { return this.format; }
+            set { this.format = value; }
+        }
+
         public string Text()
         {
             return this.text;

@@ -9,6 +9,7 @@ namespace ImageIO
 {
     using Graphics = System.Drawing.Graphics;
     using cej;
+    using xa;
     internal class ImageFormats2
     {
         private ImageFormats2() => Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();

@@ -158,6 +158,10 @@ namespace Owners {
 			id = value;
 		}
 
+		internal int GetId() => id;
+
+		internal string GetStyleName() => styleName;
+
 		internal void method_34(int value) {
 			kind = value;
 		}
@@ -247,5 +251,42 @@ namespace Owners {
 		}
 
 		internal Spreadsheet2.Range2 wbm() => GetFilterRange();
+
+		/// <summary>
+		/// Copies every setting of source, its columns too, into this table (kept in its own list).
+		/// </summary>
+		internal void CopyFrom(ActionKey source) {
+			firstRow = source.firstRow;
+			firstColumn = source.firstColumn;
+			lastRow = source.lastRow;
+			lastColumn = source.lastColumn;
+			columns = new Collections9.NamedItemCollection(this);
+			columns.CopyFrom(source.columns);
+			name = source.name;
+			displayName = source.displayName;
+			comment = source.comment;
+			styleName = source.styleName;
+			connectionName = source.connectionName;
+			id = source.id;
+			kind = source.kind;
+			headerRowCount = source.headerRowCount;
+			totalsRowCount = source.totalsRowCount;
+			dataCellStyle = source.dataCellStyle;
+			totalsRowShown = source.totalsRowShown;
+			autoFilterShown = source.autoFilterShown;
+			hasHeaderRow = source.hasHeaderRow;
+			published = source.published;
+			firstColumnStriped = source.firstColumnStriped;
+			lastColumnStriped = source.lastColumnStriped;
+			rowsStriped = source.rowsStriped;
+			columnsStriped = source.columnsStriped;
+			pending = source.pending;
+			sourceKind = source.sourceKind;
+			listKind = source.listKind;
+			parameters = source.parameters == null ? null : (Hashtable)source.parameters.Clone();
+			wah = (int[])source.wah.Clone();
+			vzm = source.vzm;
+			filterRange = null;
+		}
 	}
 }

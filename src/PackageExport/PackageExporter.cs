@@ -258,7 +258,7 @@ namespace PackageExport {
 									link.SplitPathWithDrive(out drive, out path);
 									target = path;
 									type = Config2.FeatureFlags.GetText(669624);
-								} else target = link.FullPath();
+								} else target = link.FullPath;
 								target = target.Replace(Config2.FeatureFlags.GetText(669782), Config2.FeatureFlags.GetText(669788));
 								// An empty target writes no links part, while the query part below
 								// is still written.

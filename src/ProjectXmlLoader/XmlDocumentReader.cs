@@ -930,11 +930,11 @@ namespace ProjectXmlLoader
             {
                 if (reader.LocalName == FeatureFlags.atbh(485126))
                 {
-                    operand.Text(reader.Value);
+                    operand.Text = reader.Value;
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485150))
                 {
-                    operand.OperandType((cnl.OperandType)(EnumTextMapper.IsFlagToken(reader.Value) ? 1 : 0));
+                    operand.OperandType = (cnl.OperandType)(EnumTextMapper.IsFlagToken(reader.Value) ? 1 : 0);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485174))
                 {
@@ -945,11 +945,11 @@ namespace ProjectXmlLoader
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485188))
                 {
-                    operand.SetPattern(operand.Pattern(), EnumTextMapper.ParseInt(reader.Value));
+                    operand.SetPattern(operand.Pattern, EnumTextMapper.ParseInt(reader.Value));
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485204))
                 {
-                    operand.SetPattern(EnumTextMapper.ParseBdjKind(reader.Value), operand.PatternArg());
+                    operand.SetPattern(EnumTextMapper.ParseBdjKind(reader.Value), operand.PatternArg);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485222))
                 {
@@ -960,19 +960,19 @@ namespace ProjectXmlLoader
                     string kind = reader.Value;
                     if (kind == FeatureFlags.atbh(485248))
                     {
-                        operand.ValueKind(ceg.ValueTag.DD);
+                        operand.ValueKind = ceg.ValueTag.DD;
                     }
                     else if (kind == FeatureFlags.atbh(485262))
                     {
-                        operand.ValueKind(ceg.ValueTag.UD);
+                        operand.ValueKind = ceg.ValueTag.UD;
                     }
                     else if (kind == FeatureFlags.atbh(485284))
                     {
-                        operand.ValueKind(ceg.ValueTag.UU);
+                        operand.ValueKind = ceg.ValueTag.UU;
                     }
                     else if (kind == FeatureFlags.atbh(485306))
                     {
-                        operand.ValueKind(ceg.ValueTag.DU);
+                        operand.ValueKind = ceg.ValueTag.DU;
                     }
                 }
             }
@@ -986,7 +986,7 @@ namespace ProjectXmlLoader
             Geometry3.Extent range = EnumTextMapper.ParseRange(reference);
             int index2;
             int last;
-            if (operand.Context().SortByRows())
+            if (operand.Context.SortByRows)
             {
                 index2 = range.RowStart;
                 last = range.RowEnd;
@@ -996,13 +996,13 @@ namespace ProjectXmlLoader
                 index2 = range.ColumnStart;
                 last = range.ColumnEnd;
             }
-            operand.Index(index2);
+            operand.Index = index2;
             while (index2 < last)
             {
                 index2++;
                 Operands.Operand item = new Operands.Operand(sort);
                 item.CopyFrom(operand);
-                item.Index(index2);
+                item.Index = index2;
                 sort.AddSortKeyEntry(item);
             }
             reader.MoveToElement();
@@ -1019,11 +1019,11 @@ namespace ProjectXmlLoader
             {
                 if (reader.LocalName == FeatureFlags.atbh(485318))
                 {
-                    sort.IgnoreCase(EnumTextMapper.IsFlagToken(reader.Value));
+                    sort.IgnoreCase = EnumTextMapper.IsFlagToken(reader.Value);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485348))
                 {
-                    sort.SortByRows(EnumTextMapper.IsFlagToken(reader.Value));
+                    sort.SortByRows = EnumTextMapper.IsFlagToken(reader.Value);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485372))
                 {

@@ -15,6 +15,7 @@ namespace ReportHtml
 	using Reporting2;
 	using Spreadsheet3;
 	using TextFormatting;
+	using bnk;
 	using Writers;
 
 	/// <summary>

@@ -15,6 +15,7 @@ namespace ReportImages
 	using OfficeDrawing;
 	using Spreadsheet3;
 	using TextFormatting;
+	using bnk;
 	using Writers;
 
 	/// <summary>

@@ -1897,7 +1897,7 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The window position and size (an Extent), or null when none was read.
+		/// The OLE size range (the cells shown when the book is embedded, an Extent), or null when none was read.
 		/// </summary>
 		internal object lgz()
 		{

@@ -22,6 +22,7 @@ namespace SaveOptions
 		internal TextAnnotation bookmarkOptions;
 		internal string subject;
 		internal bool includeMetadata;
+		private bool clearCacheAfterSave;
 
 		/// <summary>
 		/// Cell names are exported by default; every other option starts false or null.
@@ -197,6 +198,20 @@ namespace SaveOptions
 			includeMetadata = value;
 		}
 
+		/// <summary>
+		/// Whether the worksheet's cached data is dropped once the workbook is written; off by
+		/// default.
+		/// </summary>
+		public bool ClearCacheAfterSave()
+		{
+			return clearCacheAfterSave;
+		}
+
+		public void ClearCacheAfterSave(bool value)
+		{
+			clearCacheAfterSave = value;
+		}
+
 		/// <summary> Copies the settings of another instance into this one.</summary>
 		internal void CopySettingsFrom(SaveSettings other)
 		{
@@ -212,6 +227,7 @@ namespace SaveOptions
 			subject = other.subject;
 			defaultFontName = other.defaultFontName;
 			complianceLevel = other.complianceLevel;
+			clearCacheAfterSave = other.clearCacheAfterSave;
 		}
 	}
 }

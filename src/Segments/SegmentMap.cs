@@ -101,6 +101,22 @@ namespace Segments
 			}
 		}
 
+		internal void CopyFormatting(Cell cell, CellStyle style, FeatureFlags flags)
+		{
+			Relocate(cell, style, flags);
+		}
+
+		/// <summary>
+		/// The cell text under the name the page writer uses.
+		/// </summary>
+		internal string urg
+		{
+			get
+			{
+				return Name;
+			}
+		}
+
 		internal void CopyRunsFrom(SegmentMap source, Cell cell)
 		{
 			ParseRuns(source.runData, cell);

@@ -18,6 +18,12 @@ namespace Snapshots
         internal bool hasPrimaryFlag;
         internal bool hasSecondaryFlag;
 
+        // The export builder keeps the border's list position in kind (akde) and applies a read
+        // border with akdp.
+        internal int akde { get { return this.kind; } set { this.kind = value; } }
+
+        internal void akdp(Formatting3.CellStyle style) { this.ApplyTo(style); }
+
         /// <summary>
         /// A null or empty line style text leaves the edge's line style unchanged. The colour is
         /// always copied.

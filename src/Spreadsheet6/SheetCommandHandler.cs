@@ -442,18 +442,18 @@ namespace Spreadsheet6
                                     .ukd(atl.BorderEdge.Right);
                                 if (rightParts.Length == 3)
                                 {
-                                    rightEdge.Color(CssValues.ParseColor(rightParts[2]));
+                                    rightEdge.Color = CssValues.ParseColor(rightParts[2]);
                                     ajs.BorderLineStyle rightLine =
                                         FormatParser.ParseDataType(string.Concat(rightParts[0], FeatureFlags.atbh(119220), rightParts[1]));
-                                    rightEdge.LineStyle(rightLine);
+                                    rightEdge.LineStyle = rightLine;
                                 }
                                 else if (rightParts.Length == 2)
                                 {
-                                    rightEdge.LineStyle(FormatParser.ParseDataType(item.GetValue()));
+                                    rightEdge.LineStyle = FormatParser.ParseDataType(item.GetValue());
                                 }
                                 else
                                 {
-                                    rightEdge.LineStyle(ajs.BorderLineStyle.None);
+                                    rightEdge.LineStyle = ajs.BorderLineStyle.None;
                                 }
                                 break;
                             case 4:
@@ -467,31 +467,31 @@ namespace Spreadsheet6
                                     if (item.GetValue()
                                             .IndexOf(FeatureFlags.atbh(119226)) > -1)
                                     {
-                                        bottomEdge.Color(CssValues.ParseColor(bottomParts[0]));
+                                        bottomEdge.Color = CssValues.ParseColor(bottomParts[0]);
                                         bottomLine =
                                             FormatParser.ParseDataType(string.Concat(bottomParts[1], FeatureFlags.atbh(119234), bottomParts[2]));
-                                        bottomEdge.LineStyle(bottomLine);
+                                        bottomEdge.LineStyle = bottomLine;
                                     }
                                     else
                                     {
-                                        bottomEdge.Color(CssValues.ParseColor(bottomParts[2]));
+                                        bottomEdge.Color = CssValues.ParseColor(bottomParts[2]);
                                         bottomLine = FormatParser.ParseDataType(string.Concat(bottomParts[0], FeatureFlags.atbh(119240), bottomParts[1]));
-                                        bottomEdge.LineStyle(bottomLine);
+                                        bottomEdge.LineStyle = bottomLine;
                                     }
                                 }
                                 else if (bottomParts.Length == 2)
                                 {
-                                    bottomEdge.LineStyle(FormatParser.ParseDataType(item.GetValue()));
+                                    bottomEdge.LineStyle = FormatParser.ParseDataType(item.GetValue());
                                 }
                                 else
                                 {
-                                    bottomEdge.LineStyle(ajs.BorderLineStyle.None);
+                                    bottomEdge.LineStyle = ajs.BorderLineStyle.None;
                                 }
                                 break;
                             case 5:
                                 style.Borders()
                                     .ukd(atl.BorderEdge.Bottom)
-                                    .Color(CssValues.ParseColor(item.GetValue()));
+                                    .Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 6:
                                 edgeStyle = item.GetValue();
@@ -507,16 +507,16 @@ namespace Spreadsheet6
                                                                             allParts[1]));
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Bottom)
-                                        .LineStyle(allLine);
+                                        .LineStyle = allLine;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Top)
-                                        .LineStyle(allLine);
+                                        .LineStyle = allLine;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Left)
-                                        .LineStyle(allLine);
+                                        .LineStyle = allLine;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Right)
-                                        .LineStyle(allLine);
+                                        .LineStyle = allLine;
                                     string colorText = allParts[2];
                                     Color borderColor;
                                     if (colorText == FeatureFlags.atbh(119252))
@@ -529,16 +529,16 @@ namespace Spreadsheet6
                                     }
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Bottom)
-                                        .Color(borderColor);
+                                        .Color = borderColor;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Top)
-                                        .Color(borderColor);
+                                        .Color = borderColor;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Left)
-                                        .Color(borderColor);
+                                        .Color = borderColor;
                                     style.Borders()
                                         .ukd(atl.BorderEdge.Right)
-                                        .Color(borderColor);
+                                        .Color = borderColor;
                                 }
                                 break;
                             case 12:
@@ -593,23 +593,23 @@ namespace Spreadsheet6
                                     .ukd(atl.BorderEdge.Top);
                                 if (topParts.Length == 3)
                                 {
-                                    topEdge.Color(CssValues.ParseColor(topParts[2]));
+                                    topEdge.Color = CssValues.ParseColor(topParts[2]);
                                     ajs.BorderLineStyle topLine = FormatParser.ParseDataType(string.Concat(topParts[0], FeatureFlags.atbh(119306), topParts[1]));
-                                    topEdge.LineStyle(topLine);
+                                    topEdge.LineStyle = topLine;
                                 }
                                 else if (topParts.Length == 2)
                                 {
-                                    topEdge.LineStyle(FormatParser.ParseDataType(item.GetValue()));
+                                    topEdge.LineStyle = FormatParser.ParseDataType(item.GetValue());
                                 }
                                 else
                                 {
-                                    topEdge.LineStyle(ajs.BorderLineStyle.None);
+                                    topEdge.LineStyle = ajs.BorderLineStyle.None;
                                 }
                                 break;
                             case 19:
                                 Borders.BorderEdge topColorEdge = style.Borders()
                                     .ukd(atl.BorderEdge.Top);
-                                topColorEdge.Color(CssValues.ParseColor(item.GetValue()));
+                                topColorEdge.Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 20:
                                 string[] leftParts = item.GetValue()
@@ -618,23 +618,23 @@ namespace Spreadsheet6
                                     .ukd(atl.BorderEdge.Left);
                                 if (leftParts.Length == 3)
                                 {
-                                    leftEdge.Color(CssValues.ParseColor(leftParts[2]));
+                                    leftEdge.Color = CssValues.ParseColor(leftParts[2]);
                                     ajs.BorderLineStyle leftLine = FormatParser.ParseDataType(string.Concat(leftParts[0], FeatureFlags.atbh(119312), leftParts[1]));
-                                    leftEdge.LineStyle(leftLine);
+                                    leftEdge.LineStyle = leftLine;
                                 }
                                 else if (leftParts.Length == 2)
                                 {
-                                    leftEdge.LineStyle(FormatParser.ParseDataType(item.GetValue()));
+                                    leftEdge.LineStyle = FormatParser.ParseDataType(item.GetValue());
                                 }
                                 else
                                 {
-                                    leftEdge.LineStyle(ajs.BorderLineStyle.None);
+                                    leftEdge.LineStyle = ajs.BorderLineStyle.None;
                                 }
                                 break;
                             case 21:
                                 Borders.BorderEdge leftColorEdge = style.Borders()
                                     .ukd(atl.BorderEdge.Left);
-                                leftColorEdge.Color(CssValues.ParseColor(item.GetValue()));
+                                leftColorEdge.Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 22:
                                 if (item.GetValue()
@@ -653,7 +653,7 @@ namespace Spreadsheet6
             if (edgeStyle != null && edgeWidth != null)
                 style.Borders()
                     .ukd(atl.BorderEdge.Bottom)
-                    .LineStyle(FormatParser.ParseDataType(string.Concat(edgeWidth, FeatureFlags.atbh(119368), edgeStyle)));
+                    .LineStyle = FormatParser.ParseDataType(string.Concat(edgeWidth, FeatureFlags.atbh(119368), edgeStyle));
             if (backgroundColor != null || fillColor != null)
                 if (borderSpec == null)
                 {

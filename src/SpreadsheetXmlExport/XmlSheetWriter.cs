@@ -1027,17 +1027,17 @@ namespace SpreadsheetXmlExport
 						writer.WriteElementString(FeatureFlags.GetString(704690), null);
 						writer.WriteElementString(FeatureFlags.GetString(704716), null);
 					}
-					if (selection.WidthValue() != 0)
+					if (selection.WidthValue != 0)
 					{
-						writer.WriteElementString(FeatureFlags.GetString(704746), EnumTextMapper.FormatInt(selection.WidthValue()));
-						writer.WriteElementString(FeatureFlags.GetString(704780), EnumTextMapper.FormatInt(selection.ColumnStart()));
+						writer.WriteElementString(FeatureFlags.GetString(704746), EnumTextMapper.FormatInt(selection.WidthValue));
+						writer.WriteElementString(FeatureFlags.GetString(704780), EnumTextMapper.FormatInt(selection.ColumnStart));
 					}
-					if (selection.HeightValue() != 0)
+					if (selection.HeightValue != 0)
 					{
-						writer.WriteElementString(FeatureFlags.GetString(704816), EnumTextMapper.FormatInt(selection.HeightValue()));
-						writer.WriteElementString(FeatureFlags.GetString(704846), EnumTextMapper.FormatInt(selection.RowStart()));
+						writer.WriteElementString(FeatureFlags.GetString(704816), EnumTextMapper.FormatInt(selection.HeightValue));
+						writer.WriteElementString(FeatureFlags.GetString(704846), EnumTextMapper.FormatInt(selection.RowStart));
 					}
-					writer.WriteElementString(FeatureFlags.GetString(704888), EnumTextMapper.FormatByte(selection.EdgeMode()));
+					writer.WriteElementString(FeatureFlags.GetString(704888), EnumTextMapper.FormatByte(selection.EdgeMode));
 				}
 				if (sheet.ScenariosOrNull() != null && sheet.ScenariosOrNull().Count != 0)
 				{
@@ -1083,7 +1083,7 @@ namespace SpreadsheetXmlExport
 				{
 					HyperlinkModel candidate = cells.Sheet().PageBreakSource().GetRangeAt(index);
 					// The first matching hyperlink wins when targets overlap.
-					if (candidate.Target().ColumnStart <= column && column <= candidate.Target().ColumnEnd && candidate.Target().RowStart <= row && row <= candidate.Target().RowEnd)
+					if (candidate.Target.ColumnStart <= column && column <= candidate.Target.ColumnEnd && candidate.Target.RowStart <= row && row <= candidate.Target.RowEnd)
 					{
 						hyperlink = candidate;
 						break;
@@ -1141,7 +1141,7 @@ namespace SpreadsheetXmlExport
 			for (; hyperlinkIndex < hyperlinks.Count; hyperlinkIndex += 1)
 			{
 				HyperlinkModel hyperlink = hyperlinks.GetRangeAt(hyperlinkIndex);
-				if (hyperlink.Target().RowStart <= row && hyperlink.Target().RowEnd >= row)
+				if (hyperlink.Target.RowStart <= row && hyperlink.Target.RowEnd >= row)
 					return true;
 			}
 			NoteCollection notes = sheet.Drawings();
@@ -1181,8 +1181,8 @@ namespace SpreadsheetXmlExport
 			for (int index = 0; index < hyperlinks.Count; index += 1)
 			{
 				HyperlinkModel hyperlink = hyperlinks.GetRangeAt(index);
-				if (hyperlink.Target().RowEnd > lastRow) lastRow = hyperlink.Target().RowEnd;
-				if (hyperlink.Target().ColumnEnd > lastColumn) lastColumn = hyperlink.Target().ColumnEnd;
+				if (hyperlink.Target.RowEnd > lastRow) lastRow = hyperlink.Target.RowEnd;
+				if (hyperlink.Target.ColumnEnd > lastColumn) lastColumn = hyperlink.Target.ColumnEnd;
 			}
 			NoteCollection notes = sheet.Drawings();
 			for (int index = 0; index < notes.Count; index += 1)
@@ -1377,12 +1377,12 @@ namespace SpreadsheetXmlExport
 								}
 								if (state.format != null)
 								{
-									string address = state.format.Address();
+									string address = state.format.Address;
 									if (state.format.Classify(sheet.Book()) == 2)
 										address = FeatureFlags.GetString(705398) + address;
 									writer.WriteAttributeString(FeatureFlags.GetString(705404), null, address);
-									if (state.format.ScreenTip() != null && state.format.ScreenTip() != "")
-										writer.WriteAttributeString(FeatureFlags.GetString(705422), null, state.format.ScreenTip());
+									if (state.format.ScreenTip != null && state.format.ScreenTip != "")
+										writer.WriteAttributeString(FeatureFlags.GetString(705422), null, state.format.ScreenTip);
 								}
 								if (state.cell != null)
 								{
@@ -2061,21 +2061,21 @@ namespace SpreadsheetXmlExport
 				{
 					writer.WriteStartElement(FeatureFlags.GetString(708590), null);
 					BorderSet borders = style.Borders();
-					if (borders.GetSlot(BorderEdges.BorderEdge.Left).LineStyle() != BorderLineStyle.None)
+					if (borders.GetSlot(BorderEdges.BorderEdge.Left).LineStyle != BorderLineStyle.None)
 						WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.Left), writer, FeatureFlags.GetString(708614));
-					if (borders.GetSlot(BorderEdges.BorderEdge.Top).LineStyle() != BorderLineStyle.None)
+					if (borders.GetSlot(BorderEdges.BorderEdge.Top).LineStyle != BorderLineStyle.None)
 						WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.Top), writer, FeatureFlags.GetString(708626));
-					if (borders.GetSlot(BorderEdges.BorderEdge.Right).LineStyle() != BorderLineStyle.None)
+					if (borders.GetSlot(BorderEdges.BorderEdge.Right).LineStyle != BorderLineStyle.None)
 						WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.Right), writer, FeatureFlags.GetString(708636));
-					if (borders.GetSlot(BorderEdges.BorderEdge.Bottom).LineStyle() != BorderLineStyle.None)
+					if (borders.GetSlot(BorderEdges.BorderEdge.Bottom).LineStyle != BorderLineStyle.None)
 						WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.Bottom), writer, FeatureFlags.GetString(708650));
 					// Diagonal edges are written only when GetBorderKind is not 0, even if the
 					// diagonals carry a line style.
 					if (borders.GetBorderKind() != 0)
 					{
-						if (borders.GetSlot(BorderEdges.BorderEdge.DiagonalUp).LineStyle() != BorderLineStyle.None)
+						if (borders.GetSlot(BorderEdges.BorderEdge.DiagonalUp).LineStyle != BorderLineStyle.None)
 							WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.DiagonalUp), writer, FeatureFlags.GetString(708666));
-						if (borders.GetSlot(BorderEdges.BorderEdge.DiagonalDown).LineStyle() != BorderLineStyle.None)
+						if (borders.GetSlot(BorderEdges.BorderEdge.DiagonalDown).LineStyle != BorderLineStyle.None)
 							WriteBorder(borders.GetSlot(BorderEdges.BorderEdge.DiagonalDown), writer, FeatureFlags.GetString(708696));
 					}
 					writer.WriteEndElement();
@@ -2264,9 +2264,9 @@ namespace SpreadsheetXmlExport
 		private static bool HasBorders(Formatting3.CellStyle style)
 		{
 			BorderSet borders = style.Borders();
-			if (borders.GetSlot(BorderEdges.BorderEdge.Bottom).LineStyle() == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.DiagonalDown).LineStyle() == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.DiagonalUp).LineStyle() == BorderLineStyle.None
-&& borders.GetSlot(BorderEdges.BorderEdge.Left).LineStyle() == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.Right).LineStyle() == BorderLineStyle.None)
-				return borders.GetSlot(BorderEdges.BorderEdge.Top).LineStyle() != BorderLineStyle.None;
+			if (borders.GetSlot(BorderEdges.BorderEdge.Bottom).LineStyle == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.DiagonalDown).LineStyle == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.DiagonalUp).LineStyle == BorderLineStyle.None
+&& borders.GetSlot(BorderEdges.BorderEdge.Left).LineStyle == BorderLineStyle.None && borders.GetSlot(BorderEdges.BorderEdge.Right).LineStyle == BorderLineStyle.None)
+				return borders.GetSlot(BorderEdges.BorderEdge.Top).LineStyle != BorderLineStyle.None;
 			return true;
 		}
 
@@ -2274,10 +2274,10 @@ namespace SpreadsheetXmlExport
 		{
 			writer.WriteStartElement(FeatureFlags.GetString(710064), null);
 			writer.WriteAttributeString(FeatureFlags.GetString(710086), null, position);
-			writer.WriteAttributeString(FeatureFlags.GetString(710112), null, FormulaTools.ToHexString(border.Color()));
+			writer.WriteAttributeString(FeatureFlags.GetString(710112), null, FormulaTools.ToHexString(border.Color));
 			string lineStyle;
 			double weight;
-			GetLineStyle(border.LineStyle(), out lineStyle, out weight);
+			GetLineStyle(border.LineStyle, out lineStyle, out weight);
 			writer.WriteAttributeString(FeatureFlags.GetString(710132), null, lineStyle);
 			writer.WriteAttributeString(FeatureFlags.GetString(710160), null, EnumTextMapper.FormatDouble(weight));
 			writer.WriteEndElement();

@@ -215,7 +215,7 @@ namespace TextFunctions2
                 return start;
             }
             // Truncates any fraction and converts the 1-based start to a 0-based index.
-            int startIndex = (int)lj.ValueConverter.ToDouble(start) - 1;
+            int startIndex = (int)Conversions2.ValueConverter.ToDouble(start) - 1;
             if (wildcard) return FindWildcardFrom(find, within, startIndex + 1);
             if (startIndex >= 0 && startIndex < within.Length)
             {

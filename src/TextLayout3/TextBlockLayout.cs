@@ -4,12 +4,15 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Drawing.Text;
 using System.Windows.Forms;
+using acl;
+using axm;
 using Graphics2;
 using Legends2;
 using Rendering.Text2;
 
 namespace TextLayout3
 {
+	using Brushes = System.Drawing.Brushes;
 	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Lays out the pieces of a styled text block inside _rect and draws them. The entry objects

@@ -537,156 +537,259 @@ namespace FontMetrics
             adjustmentCache = Hashtable.Synchronized(new Hashtable());
         }
 
-        public string FontName
+        public string FontName()
         {
-            get { return this.fontName; }
-            set { this.fontName = value; }
+            return this.fontName;
         }
 
-        public string DisplayName
+        public void FontName(string value)
         {
-            set { this.displayName = value; }
+            this.fontName = value;
         }
 
-        public string Description
+        public string DisplayName()
         {
-            get { return this.description; }
-            set { this.description = value; }
+            return this.displayName;
         }
 
-        public string Caption
+        public void DisplayName(string value)
         {
-            get { return this.caption; }
-            set { this.caption = value; }
+            this.displayName = value;
         }
 
-        public string Comment
+        public string Description()
         {
-            get { return this.comment; }
-            set { this.comment = value; }
+            return this.description;
         }
 
-        public CharacterMap GlyphMap
+        public void Description(string value)
         {
-            get { return this.glyphMap; }
-            set { this.glyphMap = value; }
+            this.description = value;
         }
 
-        public FontStyle Style
+        public string Caption()
         {
-            get { return this.style; }
-            set { this.style = value; }
+            return this.caption;
         }
 
-        public int PixelSize
+        public void Caption(string value)
         {
-            get { return this.pixelSize; }
-            set { this.pixelSize = value; }
+            this.caption = value;
         }
 
-        public int LeftInset
+        public string Comment()
         {
-            get { return this.leftInset; }
-            set { this.leftInset = value; }
+            return this.comment;
         }
 
-        public int RightInset
+        public void Comment(string value)
         {
-            get { return this.rightInset; }
-            set { this.rightInset = value; }
+            this.comment = value;
         }
 
-        public int TotalInset
+        public CharacterMap GlyphMap()
         {
-            get { return this.leftInset + this.rightInset; }
+            return this.glyphMap;
         }
 
-        public int Weight
+        public void GlyphMap(CharacterMap value)
         {
-            get { return this.weight; }
-            set { this.weight = value; }
+            this.glyphMap = value;
+        }
+
+        public FontStyle Style()
+        {
+            return this.style;
+        }
+
+        public void Style(FontStyle value)
+        {
+            this.style = value;
+        }
+
+        public int PixelSize()
+        {
+            return this.pixelSize;
+        }
+
+        public void PixelSize(int value)
+        {
+            this.pixelSize = value;
+        }
+
+        public int LeftInset()
+        {
+            return this.leftInset;
+        }
+
+        public void LeftInset(int value)
+        {
+            this.leftInset = value;
+        }
+
+        public int RightInset()
+        {
+            return this.rightInset;
+        }
+
+        public void RightInset(int value)
+        {
+            this.rightInset = value;
+        }
+
+        public int TotalInset()
+        {
+            return this.leftInset + this.rightInset;
+        }
+
+        public int Weight()
+        {
+            return this.weight;
+        }
+
+        public void Weight(int value)
+        {
+            this.weight = value;
         }
 
         public float ScaleWeight(float size)
         {
-            return this.ScaleToPoints((float) this.Weight, size);
+            return this.ScaleToPoints((float) this.Weight(), size);
         }
 
-        public int Baseline
+        public int Baseline()
         {
-            set { this.baseline = value; }
+            return this.baseline;
+        }
+
+        public void Baseline(int value)
+        {
+            this.baseline = value;
         }
 
         public float ScaleRightInset(float size)
         {
-            return this.ScaleToPoints((float) this.RightInset, size);
+            return this.ScaleToPoints((float) this.RightInset(), size);
         }
 
-        public int Ascent
+        public int Ascent()
         {
-            set { this.ascent = value; }
+            return this.ascent;
         }
 
-        public int Descent
+        public void Ascent(int value)
         {
-            set { this.descent = value; }
+            this.ascent = value;
         }
 
-        public int Leading
+        public int Descent()
         {
-            set { this.leading = value; }
+            return this.descent;
         }
 
-        public int Spacing
+        public void Descent(int value)
         {
-            set { this.spacing = value; }
+            this.descent = value;
         }
 
-        public int Offset
+        public int Leading()
         {
-            set { this.offset = value; }
+            return this.leading;
         }
 
-        public int Kerning
+        public void Leading(int value)
         {
-            get { return this.kerning; }
-            set { this.kerning = value; }
+            this.leading = value;
         }
 
-        internal LookupTrie Theme
+        public int Spacing()
         {
-            get { return this.theme; }
-            set { this.theme = value; }
+            return this.spacing;
         }
 
-        public int Column
+        public void Spacing(int value)
         {
-            get { return this.column; }
-            set { this.column = value; }
+            this.spacing = value;
         }
 
-        public int Row
+        public int Offset()
         {
-            get { return this.row; }
-            set { this.row = value; }
+            return this.offset;
         }
 
-        public int Indent
+        public void Offset(int value)
         {
-            get { return this.indent; }
-            set { this.indent = value; }
+            this.offset = value;
         }
 
-        public int Margin
+        public int Kerning()
         {
-            get { return this.margin; }
-            set { this.margin = value; }
+            return this.kerning;
         }
 
-        public float Scale
+        public void Kerning(int value)
         {
-            get { return this.scale; }
-            set { this.scale = value; }
+            this.kerning = value;
+        }
+
+        internal LookupTrie Theme()
+        {
+            return this.theme;
+        }
+
+        internal void Theme(LookupTrie value)
+        {
+            this.theme = value;
+        }
+
+        public int Column()
+        {
+            return this.column;
+        }
+
+        public void Column(int value)
+        {
+            this.column = value;
+        }
+
+        public int Row()
+        {
+            return this.row;
+        }
+
+        public void Row(int value)
+        {
+            this.row = value;
+        }
+
+        public int Indent()
+        {
+            return this.indent;
+        }
+
+        public void Indent(int value)
+        {
+            this.indent = value;
+        }
+
+        public int Margin()
+        {
+            return this.margin;
+        }
+
+        public void Margin(int value)
+        {
+            this.margin = value;
+        }
+
+        public float Scale()
+        {
+            return this.scale;
+        }
+
+        public void Scale(float value)
+        {
+            this.scale = value;
         }
 
         /// <summary>
@@ -717,7 +820,7 @@ namespace FontMetrics
         {
             CharacterGlyph glyph = this.glyphMap.GetEntryOrDefault(ch);
             // Scales to the size, then converts points to pixels.
-            return ((glyph.Advance() * size) / this.PixelSize) * 1.3334f;
+            return ((glyph.Advance() * size) / this.PixelSize()) * 1.3334f;
         }
 
         public float GetGlyphAdvance(char ch, float size)
@@ -767,58 +870,98 @@ namespace FontMetrics
         {
             // Scales design units to the requested size, value * size / PixelSize. With PixelSize
             // 2048 and size 11, 1024 units give 5.5.
-            float ratio = this.PixelSize / size;
+            float ratio = this.PixelSize() / size;
             return (value / ratio);
         }
 
-        public FontHeader Binding
+        public FontHeader Binding()
         {
-            get { return this.binding; }
-            set { this.binding = value; }
+            return this.binding;
         }
 
-        public int Ordinal
+        public void Binding(FontHeader value)
         {
-            get { return this.ordinal; }
-            set { this.ordinal = value; }
+            this.binding = value;
         }
 
-        public ushort Code
+        public int Ordinal()
         {
-            set { this.code = value; }
+            return this.ordinal;
         }
 
-        internal PairTable Renderer
+        public void Ordinal(int value)
         {
-            set { this.renderer = value; }
+            this.ordinal = value;
         }
 
-        internal KerningReader Layout
+        public ushort Code()
         {
-            get { return this.layout; }
-            set { this.layout = value; }
+            return this.code;
         }
 
-        internal bool IsDirty
+        public void Code(ushort value)
         {
-            set { this.isDirty = value; }
+            this.code = value;
         }
 
-        internal TableHeader PrimaryBorder
+        internal PairTable Renderer()
         {
-            set { this.primaryBorder = value; }
+            return this.renderer;
         }
 
-        internal TableHeader SecondaryBorder
+        internal void Renderer(PairTable value)
         {
-            get { return this.secondaryBorder; }
-            set { this.secondaryBorder = value; }
+            this.renderer = value;
         }
 
-        internal bool IsLocked
+        internal KerningReader Layout()
         {
-            get { return this.isLocked; }
-            set { this.isLocked = value; }
+            return this.layout;
+        }
+
+        internal void Layout(KerningReader value)
+        {
+            this.layout = value;
+        }
+
+        internal bool IsDirty()
+        {
+            return this.isDirty;
+        }
+
+        internal void IsDirty(bool value)
+        {
+            this.isDirty = value;
+        }
+
+        internal TableHeader PrimaryBorder()
+        {
+            return this.primaryBorder;
+        }
+
+        internal void PrimaryBorder(TableHeader value)
+        {
+            this.primaryBorder = value;
+        }
+
+        internal TableHeader SecondaryBorder()
+        {
+            return this.secondaryBorder;
+        }
+
+        internal void SecondaryBorder(TableHeader value)
+        {
+            this.secondaryBorder = value;
+        }
+
+        internal bool IsLocked()
+        {
+            return this.isLocked;
+        }
+
+        internal void IsLocked(bool value)
+        {
+            this.isLocked = value;
         }
 
         internal GlyphInfo GetGlyphInfo(int pixelSize, char ch, int pointSize)
@@ -838,18 +981,18 @@ namespace FontMetrics
             // shifted value well inside an int.
             width = width << 6;
             height = height << 6;
-            int unitsPerEm = this.PixelSize;
+            int unitsPerEm = this.PixelSize();
             info.pxg = FixedMath.DivideFixed(width, unitsPerEm);
             info.pxh = FixedMath.DivideFixed(height, unitsPerEm);
             // Adding 0x20 before the shift rounds back to whole pixels.
             info.pxe = (ushort) ((width + 0x20) >> 6);
             info.pxf = (ushort) ((height + 0x20) >> 6);
-            info.pxi = FixedMath.AlignUp64(FixedMath.MultiplyFixed(this.LeftInset, info.pxh));
-            info.pxj = FixedMath.AlignDown64(FixedMath.MultiplyFixed(-this.RightInset, info.pxh));
-            info.pxk = FixedMath.RoundTo64(FixedMath.MultiplyFixed(this.TotalInset, info.pxh));
-            info.pxl = FixedMath.RoundTo64(FixedMath.MultiplyFixed(this.Ordinal, info.pxg));
+            info.pxi = FixedMath.AlignUp64(FixedMath.MultiplyFixed(this.LeftInset(), info.pxh));
+            info.pxj = FixedMath.AlignDown64(FixedMath.MultiplyFixed(-this.RightInset(), info.pxh));
+            info.pxk = FixedMath.RoundTo64(FixedMath.MultiplyFixed(this.TotalInset(), info.pxh));
+            info.pxl = FixedMath.RoundTo64(FixedMath.MultiplyFixed(this.Ordinal(), info.pxg));
             int glyphId = this.MeasureChar(ch);
-            int kerningValue = FindKerningValue(glyphId, pixelSize, this.Layout);
+            int kerningValue = FindKerningValue(glyphId, pixelSize, this.Layout());
             int advance;
             // A positive value from the per-size table is a whole-pixel advance and replaces the
             // scaled glyph advance. The -1 returned when nothing matches, or a stored 0, falls
@@ -864,12 +1007,12 @@ namespace FontMetrics
             }
             else
             {
-                CharacterGlyph glyph = this.GlyphMap.GetEntryOrDefault(ch);
+                CharacterGlyph glyph = this.GlyphMap().GetEntryOrDefault(ch);
                 advance = glyph.Advance();
                 advance = FixedMath.MultiplyFixed(advance, info.pxg);
                 advance = FixedMath.RoundTo64(advance);
                 info.pxm = (advance + 0x3f) >> 6;
-                byte[] adjustments = this.LoadAdjustmentTable(this.FontName, pointSize, this.Style);
+                byte[] adjustments = this.LoadAdjustmentTable(this.FontName(), pointSize, this.Style());
                 if ((adjustments != null) && (adjustments.Length > 0) && (ch <= 0x7f) && (ch >= ' '))
                 {
                     // The table holds 96 bytes per point size, starting at size 2, one byte per
@@ -917,7 +1060,7 @@ namespace FontMetrics
                 {
                     // Without a cached value, the height is the scaled weight converted from
                     // points to pixels at 96/72 = 1.3333.
-                    info.pxk = (int) (metrics.ScaleToPoints((float) metrics.Weight, (float) pointSize) * 1.3333f);
+                    info.pxk = (int) (metrics.ScaleToPoints((float) metrics.Weight(), (float) pointSize) * 1.3333f);
                 }
                 if (size.Height < info.pxk)
                 {
@@ -1045,20 +1188,46 @@ namespace FontMetrics
             return -1;
         }
 
-        internal bool IsReady
+        internal bool IsReady()
         {
-            get { return this.isReady; }
-            set { this.isReady = value; }
+            return this.isReady;
         }
 
-        internal bool IsCached
+        internal void IsReady(bool value)
         {
-            set { this.isCached = value; }
+            this.isReady = value;
         }
 
-        public int FontPixelSize
+        internal bool IsCached()
         {
-            get { return this.pixelSize; }
+            return this.isCached;
+        }
+
+        internal void IsCached(bool value)
+        {
+            this.isCached = value;
+        }
+
+        // The PDF font writer asks for the glyph map, the PostScript name (may be null) and the
+        // full name by these names.
+        internal CharacterMap method_7()
+        {
+            return this.GlyphMap();
+        }
+
+        internal string method_5()
+        {
+            return this.Caption();
+        }
+
+        internal string method_3()
+        {
+            return this.Description();
+        }
+
+        public int FontPixelSize()
+        {
+            return this.pixelSize;
         }
     }
 }

@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
-using p = Config2.FeatureFlags;
 namespace XmlExport
 {
+	using p = Config2.FeatureFlags;
+
 	/// <summary>
 	/// Create XML reports
 	/// </summary>

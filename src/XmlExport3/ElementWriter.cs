@@ -596,24 +596,24 @@ namespace XmlExport3
 			// ItemWrapper, and with imageRegistry otherwise. The returned reference is written
 			// into the blip attribute below.
 			if (isWrapped)
-				reference = wrapper.Context.EmbedImage(picture.ExportBytes());
+				reference = wrapper.Context.EmbedImage(picture.ExportBytes);
 			else
-				reference = imageRegistry.RegisterImage(picture.ExportBytes());
+				reference = imageRegistry.RegisterImage(picture.ExportBytes);
 
 			writer.WriteStartElement(FeatureFlags.atbh(463704), null);
 			writer.WriteStartElement(FeatureFlags.atbh(463728), null);
 			writer.WriteAttributeString(FeatureFlags.atbh(463744), reference);
-			if (picture.QualityScaled() != 100000)
+			if (picture.QualityScaled != 100000)
 			{
 				writer.WriteStartElement(FeatureFlags.atbh(463762), null);
-				writer.WriteAttributeString(FeatureFlags.atbh(463792), EnumTextMapper.FormatInt(picture.QualityScaled()));
+				writer.WriteAttributeString(FeatureFlags.atbh(463792), EnumTextMapper.FormatInt(picture.QualityScaled));
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
 			writer.WriteElementString(FeatureFlags.atbh(463802), null);
 			// Grayscale settings and color settings are alternatives; exactly one of them is
 			// written.
-			if (picture.UsesGrayscale())
+			if (picture.UsesGrayscale)
 				WriteGrayscale(writer, picture);
 			else
 				WriteColorSettings(writer, picture);
@@ -623,7 +623,7 @@ namespace XmlExport3
 		[Flag(true)]
 		private void WriteGrayscale(XmlTextWriter writer, PictureItem picture)
 		{
-			PlotMetrics metrics = picture.GrayscaleSettings();
+			PlotMetrics metrics = picture.GrayscaleSettings;
 			writer.WriteStartElement(FeatureFlags.atbh(463824), null);
 			if (metrics.GetWidth() != 0d)
 				writer.WriteAttributeString(FeatureFlags.atbh(463840), EnumTextMapper.FormatInt((int)metrics.GetWidth()));
@@ -641,7 +641,7 @@ namespace XmlExport3
 		[Flag(true)]
 		private void WriteColorSettings(XmlTextWriter writer, PictureItem picture)
 		{
-			TextStyle settings = picture.ColorSettings();
+			TextStyle settings = picture.ColorSettings;
 			writer.WriteStartElement(FeatureFlags.atbh(463896), null);
 			writer.WriteStartElement(FeatureFlags.atbh(463918), null);
 			// Margins are truncated to whole numbers before writing, and zero margins are omitted.

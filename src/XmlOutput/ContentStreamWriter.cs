@@ -14,6 +14,17 @@ namespace XmlOutput
 
 		private readonly StringBuilder buffer;
 
+		/// <summary>
+		/// Writes UTF-8 (without a byte order mark) into stream; indent lays the elements out on
+		/// indented lines.
+		/// </summary>
+		internal ContentStreamWriter(System.IO.Stream stream, bool indent)
+		{
+			writer = new XmlTextWriter(stream, new UTF8Encoding(false));
+			writer.Formatting = indent ? Formatting.Indented : Formatting.None;
+			buffer = new StringBuilder();
+		}
+
 		public XmlTextWriter Writer()
 		{
 			return writer;
@@ -142,6 +153,10 @@ namespace XmlOutput
 
 		// The package writers call the methods above by other names as well; each one below only
 		// forwards.
+
+		internal XmlTextWriter method_0() { return this.Writer(); }
+
+		internal string ybz(string text) { return this.SanitizeText(text); }
 
 		internal void ybq(string rootName) { this.StartDocument(rootName); }
 

@@ -3,13 +3,13 @@ namespace ask
 	/// <summary>
 	/// A range as the evaluators pass it between functions instead of its values: the area, the
 	/// sheet it lies on (by index and as the sheet itself) and the index of the workbook link it
-	/// comes through. Area is the same storage as ahkk and SheetIndex as ahki, so either name can
+	/// comes through. ahkk is the same storage as Area and SheetIndex as ahki, so either name can
 	/// set and read them.
 	/// </summary>
 	internal class RangeReference
 	{
 		/// <summary>The area, first and last row and column.</summary>
-		internal Geometry3.Extent ahkk;
+		internal Geometry3.Extent Area;
 
 		/// <summary>The index of the sheet.</summary>
 		internal int ahki;
@@ -32,9 +32,9 @@ namespace ask
 		/// <summary>The index of the script project the range belongs to.</summary>
 		internal int ProjectIndex;
 
-		internal ref Geometry3.Extent Area
+		internal ref Geometry3.Extent ahkk
 		{
-			get { return ref this.ahkk; }
+			get { return ref this.Area; }
 		}
 
 		internal int SheetIndex

@@ -28,6 +28,15 @@ namespace ata
 			return index;
 		}
 
+		/// <summary>
+		/// Appends style as read from a file, so that it keeps the file's position; returns that
+		/// position.
+		/// </summary>
+		internal int ucg(Formatting3.CellStyle style)
+		{
+			return this.styles.Add(style);
+		}
+
 		internal Formatting3.CellStyle uch(int index)
 		{
 			return (Formatting3.CellStyle)this.styles[index];

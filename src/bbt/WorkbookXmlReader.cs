@@ -114,7 +114,7 @@ namespace bbt
         [Flag(true)]
         private ArrayList ReadOleItems(XmlTextReader reader, LinkTarget link)
         {
-            ArrayList items = link.Items();
+            ArrayList items = link.Items;
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
@@ -206,7 +206,7 @@ namespace bbt
         [Flag(true)]
         private void ReadDdeItems(XmlTextReader reader, LinkTarget link)
         {
-            ArrayList items = link.Items();
+            ArrayList items = link.Items;
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
@@ -292,7 +292,7 @@ namespace bbt
                             names[i] = (string)sheetNames[i];
                             m_registry.Host.kgg().method_32().uff((ushort)index, (ushort)i, (ushort)i);
                         }
-                        link.Names(names);
+                        link.Names = names;
                     }
                     else if (reader.LocalName == FeatureFlags.atbh(559666) && !reader.IsEmptyElement)
                         ReadDefinedNames(reader, link);
@@ -306,7 +306,7 @@ namespace bbt
                 reader.Skip();
             // The path is set after all children are read. It is null when no key or connection
             // table resolved it.
-            link.FullPath(path);
+            link.FullPath = path;
         }
 
         private void ReadSheetDataSet(XmlTextReader reader, LinkTarget link)
@@ -335,7 +335,7 @@ namespace bbt
             RowSet rows = link.GetOrCreateRow(EnumTextMapper.ParseInt(sheetId));
             string attributeValue = reader.GetAttribute(FeatureFlags.atbh(559762));
             if (attributeValue != null)
-                rows.Attributes().aedi(AttributeKind.RefreshError, attributeValue);
+                rows.Attributes.aedi(AttributeKind.RefreshError, attributeValue);
             if (reader.IsEmptyElement)
             {
                 reader.Skip();
@@ -473,7 +473,7 @@ namespace bbt
                     // An empty formula is treated like a missing one and is not parsed.
                     if (formula != null && formula != "")
                         entry.tzx(m_registry.Host.kgg(), formula);
-                    link.Items().Add(entry);
+                    link.Items.Add(entry);
                 }
                 else
                     reader.Skip();

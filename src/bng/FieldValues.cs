@@ -17,6 +17,12 @@ namespace bng
 		internal string GroupFillXml;
 		internal string PatternXml;
 
+		/// <summary>
+		/// Set when the values were read for a group (IsGroup) or for a line (IsLine).
+		/// </summary>
+		internal bool IsGroup;
+		internal bool IsLine;
+
 		internal string FirstName;
 		internal string LastName;
 		internal string MiddleName;

@@ -146,6 +146,31 @@ namespace buu
             return this.customWidth || this.HasStyle() || this.hidden || this.outlineLevel != 0 || this.collapsed;
         }
 
+        internal bool IsCustom()
+        {
+            return this.method_18();
+        }
+
+        /// <summary>
+        /// Brings the settings into the ranges a file record holds: width 0 to 255 characters,
+        /// outline level 0 to 7.
+        /// </summary>
+        internal void Normalize()
+        {
+            if (this.width < 0.0)
+            {
+                this.width = 0.0;
+            }
+            else if (this.width > 255.0)
+            {
+                this.width = 255.0;
+            }
+            if (this.outlineLevel > 7)
+            {
+                this.outlineLevel = 7;
+            }
+        }
+
         // ---- format ----
 
         public bool HasStyle()
@@ -395,6 +420,11 @@ namespace buu
         }
 
         internal bool HasSameFormat(CellFormatBuilder other)
+        {
+            return this.qvv(other);
+        }
+
+        internal bool IsSameAs(CellFormatBuilder other)
         {
             return this.qvv(other);
         }

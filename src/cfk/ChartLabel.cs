@@ -32,47 +32,70 @@ namespace cfk
 			labels = new LabelCollection(this);
 			isVisible = true;
 			text = "";
-			IsHidden = false;
-			IsCollapsed = false;
+			isHidden = false;
+			isCollapsed = false;
 		}
 
-		public object Tag
+		public object Tag()
 		{
-			get { return tag; }
+			return tag;
 		}
 
-		public bool IsVisible
+		/// <summary>
+		/// True when the label's format is its own (a custom date format), not the linked one.
+		/// </summary>
+		public bool IsVisible()
 		{
-			get { return isVisible; }
-			set { isVisible = value; }
+			return isVisible;
 		}
 
-		public string Text
+		public void SetCustom(bool value)
 		{
-			get { return text; }
-			set { text = value; }
+			isVisible = value;
 		}
 
-		public DataPointList Labels
+		/// <summary>
+		/// Number format of the label.
+		/// </summary>
+		public string Text()
 		{
-			get { return labels; }
+			return text;
 		}
 
-		public CategoryItem Parent
+		public void SetNumberFormat(string value)
 		{
-			get { return parent; }
+			text = value;
 		}
 
-		public bool IsHidden
+		public DataPointList Labels()
 		{
-			get { return isHidden; }
-			set { isHidden = value; }
+			return labels;
 		}
 
-		public bool IsCollapsed
+		public DataPointList GetChildren()
 		{
-			get { return isCollapsed; }
-			set { isCollapsed = value; }
+			return labels;
 		}
+
+		public CategoryItem Parent()
+		{
+			return parent;
+		}
+
+		public bool IsHidden()
+		{
+			return isHidden;
+		}
+
+		public void SetHidden(bool value)
+		{
+			isHidden = value;
+		}
+
+		public bool IsCollapsed()
+		{
+			return isCollapsed;
+		}
+
 	}
 }

@@ -929,7 +929,7 @@ namespace cow
                 {
                     case TypeCode.Double:
                         // The cast truncates toward zero, so 3.9 becomes 3 and -0.5 becomes 0.
-                        parts[i] = (int)(lj.ValueConverter.ToDouble(args[i]));
+                        parts[i] = (int)(Conversions2.ValueConverter.ToDouble(args[i]));
                         break;
                     case TypeCode.DateTime:
                         switch (i)

@@ -21,6 +21,19 @@ namespace dq
 		private static readonly string TargetAttribute = string.Empty;
 		private static readonly string ModeAttribute = string.Empty;
 
+		/// <summary>
+		/// Writes the list of the site's numbered link placeholders (the workbook part's links).
+		/// </summary>
+		internal static void WriteManifest(Web.Build.SiteBuilder site, XmlTextWriter writer)
+		{
+			WriteEntries(writer, site.placeholders);
+		}
+
+		internal static void aldb(Web.Build.SiteBuilder site, XmlTextWriter writer)
+		{
+			WriteManifest(site, writer);
+		}
+
 		internal static void WriteEntries(XmlTextWriter writer, ArrayList entries)
 		{
 			writer.WriteStartDocument(true);

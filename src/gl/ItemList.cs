@@ -27,7 +27,7 @@ namespace gl {
 
 		internal Runtime2.Workbook2 method_36() => workbook;
 
-		internal Runtime2.Workbook2 GetWorkbook() => workbook;
+		internal Metadata7.Workbook2 GetWorkbook() => workbook.ldg();
 
 		internal Spreadsheet3.Sheet GetSheet() => sheet;
 

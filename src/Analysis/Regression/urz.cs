@@ -3,6 +3,8 @@ using System.Drawing;
 
 namespace Analysis.Regression
 {
+    using Calculation = bcm;
+
     internal class CurveFitter
     {
         /// <summary>

@@ -5,8 +5,8 @@ namespace App.Entries {
     using System.Runtime.CompilerServices;
     using che;
     using Holders;
-    using Spreadsheet;
-    using Spreadsheet3;
+    using global::Spreadsheet;
+    using global::Spreadsheet3;
 
     [DefaultMember("Item")]
     internal class EntryList2 : CollectionBase {

@@ -23,6 +23,26 @@ namespace App.Export
         private Hashtable authorLookup;
         private ArrayList authors;
 
+        /// <summary>
+        /// Lists the distinct authors of the sheet's notes in note order; authorLookup gives each
+        /// author's position in that list as text, e.g. the second author maps to "1".
+        /// </summary>
+        internal WorkbookExporter(ReportExporter exporter)
+        {
+            this.exporter = exporter;
+            this.authors = new ArrayList();
+            this.authorLookup = new Hashtable();
+            for (int i = 0; i < exporter.akes.hgj().Count; i++)
+            {
+                string author = exporter.akes.hgj().vve(i).Author();
+                if (author != null && !this.authorLookup.ContainsKey(author))
+                {
+                    this.authorLookup.Add(author, EnumTextMapper.FormatInt(this.authors.Count));
+                    this.authors.Add(author);
+                }
+            }
+        }
+
         [Flag(true)]
         internal void WriteDocument(XmlTextWriter writer)
         {

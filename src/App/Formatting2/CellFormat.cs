@@ -665,7 +665,7 @@ namespace App.Formatting2
         public Color GetColor()
         {
             if (this.Appearance.IsAutomatic())
-                return Color.Black;
+                return System.Drawing.Color.Black;
             else
                 return this.Appearance.ToColor(Sheet.ldg());
         }
@@ -1311,6 +1311,9 @@ namespace App.Formatting2
         /// The font color, the same object as Appearance.
         /// </summary>
         internal Fills.ColorChoice nek { get { return this.Appearance; } }
+
+        // The drawing importer assigns a read colour choice here as a whole.
+        internal Fills.ColorChoice Color { get { return this.Appearance; } set { this.Appearance = value; } }
 
         internal void ngj(CellFormat other) { this.CopyFrom(other); }
 

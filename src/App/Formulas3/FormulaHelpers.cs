@@ -19,7 +19,7 @@ using cet;
 using Evaluation2;
 using Codes3;
 using Links2;
-using lj;
+using Conversions2;
 using vk;
 using wx;
 

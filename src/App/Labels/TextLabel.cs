@@ -18,6 +18,15 @@ namespace App.Labels
         private Color textColor;
 
         /// <summary>
+        /// The same fields by the names the label layout uses: bounds, kind and measured size.
+        /// </summary>
+        internal ref RectangleF actr => ref bounds;
+
+        internal ref LabelKind acts => ref kind;
+
+        internal ref SizeF actt => ref textSize;
+
+        /// <summary>
         /// A label of kind Text with null or empty text is turned into Auto. Callers should read
         /// kind afterwards instead of assuming it matches the argument.
         /// </summary>

@@ -10,6 +10,18 @@ namespace App.Outline
 	internal class OutlineSettings
 	{
 		/// <summary>
+		/// The four style references of a shape owned by owner, each starting at index 0 (no
+		/// theme style) with an empty colour; a reader then fills them in.
+		/// </summary>
+		internal OutlineSettings(object owner)
+		{
+			ValueOne = new TrackedValue("0");
+			ValueTwo = new TrackedValue("0");
+			ValueThree = new TrackedValue("0");
+			ValueFour = new TrackedValue("0");
+		}
+
+		/// <summary>
 		/// ValueOne.Text picks the width. 0 gives 0, values above 1 give 25400, and anything else,
 		/// negatives included, gives 9525.
 		/// </summary>

@@ -895,7 +895,7 @@ namespace App.Project
 			string text = Config2.FeatureFlags.atbh(258620) + fileName;
 			ProjectXmlLoader.XmlDocumentReader documentReader = new ProjectXmlLoader.XmlDocumentReader(registry, book);
 			XmlTextReader xmlTextReader = OpenXml(archive, text);
-			documentReader.ExtensionReader(tableReader);
+			documentReader.ExtensionReader = tableReader;
 			documentReader.ReadChildElements(xmlTextReader);
 			xmlTextReader.Close();
 			// Records which part the book's content came from.

@@ -10,6 +10,7 @@ namespace App.Query
     using Codes3;
     using Config2;
     using Conversion;
+    using EnumConverter = global::Conversion.EnumConverter;
     using Converters2;
     using cph;
     using Errors2;
@@ -92,7 +93,7 @@ namespace App.Query
             // Rows are written only when this check returns true.
             if (FeatureFlags.atbg(0x5dc4))
             {
-                string[] names = this.linkTarget.Names();
+                string[] names = this.linkTarget.Names;
                 if ((names != null) && (names.Length != 0))
                 {
                     int length = names.Length;
@@ -131,7 +132,7 @@ namespace App.Query
                                 writer.WriteAttributeString(FeatureFlags.atbh(0xa01fe), (string)caption);
                             }
                         }
-                        if (rowSet.HasSamples())
+                        if (rowSet.HasSamples)
                         {
                             ArrayList list = rowSet.samples;
                             int recordCount = list.Count;
@@ -225,7 +226,7 @@ namespace App.Query
         [Flag(true)]
         private void WriteNameList(XmlTextWriter writer)
         {
-            string[] names = this.linkTarget.Names();
+            string[] names = this.linkTarget.Names;
             if ((names != null) && (names.Length != 0))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(0xa0280));
@@ -247,7 +248,7 @@ namespace App.Query
             {
                 return;
             }
-            ArrayList list = this.linkTarget.Items();
+            ArrayList list = this.linkTarget.Items;
             // Items() must not return null. An empty list writes nothing.
             if (list.Count != 0)
             {
@@ -296,7 +297,7 @@ namespace App.Query
             {
                 return;
             }
-            ArrayList list = this.linkTarget.Items();
+            ArrayList list = this.linkTarget.Items;
             if (list.Count != 0)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(0xa03fc));
@@ -339,7 +340,7 @@ namespace App.Query
             // WriteExternalNames.
             if (FeatureFlags.atbg(0x5dd4))
             {
-                ArrayList list = this.linkTarget.Items();
+                ArrayList list = this.linkTarget.Items;
                 if (list.Count != 0)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(0xa052c));

@@ -43,14 +43,17 @@ using anx;
 using ayg;
 using bdu;
 using bgd;
+using bow;
 using btz;
 using bwf;
 using bwq;
+using cfd;
 using cmo;
 using cnc;
 using cox;
 using ip;
 using sp;
+using tc;
 using uv;
 using xm;
 

@@ -445,10 +445,10 @@ namespace App.Settings2
 				switch (match)
 				{
 					case 2:
-						selection.EdgeMode(3);
+						selection.EdgeMode = 3;
 						break;
 					case 3:
-						selection.EdgeMode(1);
+						selection.EdgeMode = 1;
 						break;
 					default:
 						break;
@@ -470,10 +470,10 @@ namespace App.Settings2
 				switch (match)
 				{
 					case 0:
-						selection.EdgeMode(3);
+						selection.EdgeMode = 3;
 						break;
 					case 2:
-						selection.EdgeMode(2);
+						selection.EdgeMode = 2;
 						break;
 					default:
 						break;
@@ -499,16 +499,16 @@ namespace App.Settings2
 				switch (match)
 				{
 					case 0:
-						selection.EdgeMode(3);
+						selection.EdgeMode = 3;
 						break;
 					case 1:
-						selection.EdgeMode(1);
+						selection.EdgeMode = 1;
 						break;
 					case 2:
-						selection.EdgeMode(2);
+						selection.EdgeMode = 2;
 						break;
 					case 3:
-						selection.EdgeMode(0);
+						selection.EdgeMode = 0;
 						break;
 				}
 

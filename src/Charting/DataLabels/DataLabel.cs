@@ -35,6 +35,18 @@ namespace Charting.DataLabels
 		internal nf.BarFillStyle GetPoint() { return _point; }
 		[System.Runtime.CompilerServices.SpecialName]
 		public bau.IChartElement GetSeriesHost() { return _point; }
+		internal DataLabel(nf.BarFillStyle point)
+		{
+			_point = point;
+			_fragments = new global::Labels.DataLabelCollection();
+			_position = cie.LabelPosition.BestFit;
+			_separator = bxc.LabelSeparator.Auto;
+			_horizontalAlignment = alf.TextAlignment.Center;
+			_verticalAlignment = alf.TextAlignment.Center;
+			_linkedSource = true;
+		}
+		bau.IChartElement ael.IDataLabel.GetFrame() { return _point; }
+		axm.ILabelCollection ael.IDataLabel.GetRichText() { return _fragments; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool HasContent()
 		{

@@ -1068,7 +1068,7 @@ namespace Project.Loading
             // A workbook-wide name moves m_efSet to the sheet the name points at, so ApplyRange
             // records that sheet.
             if (global)
-                m_efSet = record.GetRecordFromLink().Worksheet();
+                m_efSet = record.GetRecordFromLink().Worksheet;
             Range2 location = record.GetLocationRecord();
             if (location == null)
             {
@@ -1195,7 +1195,7 @@ namespace Project.Loading
                     if (record != null)
                     {
                         if (global)
-                            m_efSet = record.GetRecordFromLink().Worksheet();
+                            m_efSet = record.GetRecordFromLink().Worksheet;
                         range = record.GetLocationRecord();
                         if (range == null)
                         {
@@ -1220,7 +1220,7 @@ namespace Project.Loading
                                     // inclusive. For example, wal 2 and wap 6 give 5 rows.
                                     range = sheet.SheetData().hna(key.wal(), key.wan(), key.wap() - key.wal() + 1, key.war() - key.wan() + 1);
                                     range.SetNameInternal(key.wbk());
-                                    m_efSet = key.wbe().Worksheet();
+                                    m_efSet = key.wbe().Worksheet;
                                     found = true;
                                 }
                                 else if (name.Length >= key.wbn().Length && name.IndexOf(':') != -1 && name.EndsWith(FeatureFlags.atbh(301642)))
@@ -1244,7 +1244,7 @@ namespace Project.Loading
                                         {
                                             range = sheet.SheetData().hna(key.wal(), firstColumn, key.wap() - key.wal() + 1, lastColumn + 1);
                                             range.SetNameInternal(name);
-                                            m_efSet = key.wbe().Worksheet();
+                                            m_efSet = key.wbe().Worksheet;
                                             found = true;
                                         }
                                     }
@@ -1333,8 +1333,8 @@ namespace Project.Loading
         {
             // Height becomes the column count and Width minus one becomes the row count. A range 3
             // high and 5 wide gives Columns 3 and RowCount 4.
-            m_dtTableSchema.CellCount = m_dtTableSchema.Columns = range.Height();
-            m_dtTableSchema.RowCount = range.Width() - 1;
+            m_dtTableSchema.CellCount = m_dtTableSchema.Columns = range.Height;
+            m_dtTableSchema.RowCount = range.Width - 1;
             m_dtTableSchema.Sheet = m_efSet;
             // Headers is replaced by an empty list sized for Columns, which drops any headers
             // already read.

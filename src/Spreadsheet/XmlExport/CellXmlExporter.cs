@@ -1027,7 +1027,7 @@ namespace Spreadsheet.XmlExport
 				writer.WriteStartElement(Config2.FeatureFlags.GetString(553016));
 				writer.WriteStartElement(Config2.FeatureFlags.GetString(553040));
 				DocumentPages.PageSet pathSet = shape.GetPathSet();
-				ArrayList paths = pathSet.Pages();
+				ArrayList paths = pathSet.Pages;
 				// Bounds are recalculated before the loop because each path's Width and maxX are
 				// written from the recalculated values.
 				pathSet.RecalculateBounds();
@@ -1049,29 +1049,29 @@ namespace Spreadsheet.XmlExport
 					}
 					writer.WriteAttributeString(Config2.FeatureFlags.GetString(553144), Converters2.EnumTextMapper.FormatFloat(path.Width));
 					writer.WriteAttributeString(Config2.FeatureFlags.GetString(553150), Converters2.EnumTextMapper.FormatFloat(path.maxX));
-					for (int k = 0; k < path.Points().Count; k++)
+					for (int k = 0; k < path.Points.Count; k++)
 					{
-						PointSets.PointPath segment = (PointSets.PointPath)path.Points()[k];
-						switch (segment.Source())
+						PointSets.PointPath segment = (PointSets.PointPath)path.Points[k];
+						switch (segment.Source)
 						{
 							// LineTo writes only point 1 and CurveTo writes points 1 to 3; point 0
 							// of these segments is never written. Segment kinds not listed produce
 							// no element.
 							case jm.SegmentKind.LineTo:
 								writer.WriteStartElement(Config2.FeatureFlags.GetString(553156));
-								WritePoint(writer, ((Point)segment.Points()[1]).X, ((Point)segment.Points()[1]).Y);
+								WritePoint(writer, ((Point)segment.Points[1]).X, ((Point)segment.Points[1]).Y);
 								writer.WriteEndElement();
 								break;
 							case jm.SegmentKind.CurveTo:
 								writer.WriteStartElement(Config2.FeatureFlags.GetString(553172));
-								WritePoint(writer, ((Point)segment.Points()[1]).X, ((Point)segment.Points()[1]).Y);
-								WritePoint(writer, ((Point)segment.Points()[2]).X, ((Point)segment.Points()[2]).Y);
-								WritePoint(writer, ((Point)segment.Points()[3]).X, ((Point)segment.Points()[3]).Y);
+								WritePoint(writer, ((Point)segment.Points[1]).X, ((Point)segment.Points[1]).Y);
+								WritePoint(writer, ((Point)segment.Points[2]).X, ((Point)segment.Points[2]).Y);
+								WritePoint(writer, ((Point)segment.Points[3]).X, ((Point)segment.Points[3]).Y);
 								writer.WriteEndElement();
 								break;
 							case jm.SegmentKind.MoveTo:
 								writer.WriteStartElement(Config2.FeatureFlags.GetString(553200));
-								WritePoint(writer, ((Point)segment.Points()[0]).X, ((Point)segment.Points()[0]).Y);
+								WritePoint(writer, ((Point)segment.Points[0]).X, ((Point)segment.Points[0]).Y);
 								writer.WriteEndElement();
 								break;
 							case jm.SegmentKind.Close:
@@ -1496,10 +1496,10 @@ namespace Spreadsheet.XmlExport
 			if (Config2.FeatureFlags.IsSet(21924))
 			{
 				ShapeInterop.ShapeAdjustmentHost host = shape.GetAdjustmentHost();
-				double first = host.Adjustment1();
-				double second = host.Adjustment2();
-				double third = host.Adjustment3();
-				double fourth = host.Adjustment4();
+				double first = host.Adjustment1;
+				double second = host.Adjustment2;
+				double third = host.Adjustment3;
+				double fourth = host.Adjustment4;
 				if (first == 0.0 && second == 0.0 && third == 0.0 && fourth == 0.0)
 				{
 					return;

@@ -134,9 +134,9 @@ namespace Workbook.Ptg
 				// when the index falls outside that list.
 				Links2.LinkTarget theBook = ap.method_39().tzc(sheetInternedIndex);
 				file_sheet[0] = theBook.ExpandMacros(ap.ldg());
-				if (theBook.Names() != null && sheetExternedIndex >= 0 && sheetExternedIndex < theBook.Names().Length)
+				if (theBook.Names != null && sheetExternedIndex >= 0 && sheetExternedIndex < theBook.Names.Length)
 				{
-					file_sheet[1] = theBook.Names()[sheetExternedIndex];
+					file_sheet[1] = theBook.Names[sheetExternedIndex];
 				}
 				else
 				{

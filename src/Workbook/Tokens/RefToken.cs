@@ -57,12 +57,12 @@ namespace Workbook.Tokens
 					points[i] = point;
 					if (cell == null)
 					{
-						point.anrd = Cells4.CellKind.Empty;
+						point.DrawDirection = Cells4.CellKind.Empty;
 					}
 					else
 					{
-						point.anrd = cell.GetValueKind();
-						point.anrc = cell.GetValueForFormat();
+						point.DrawDirection = cell.GetValueKind();
+						point.Value = cell.GetValueForFormat();
 					}
 				}
 			}
@@ -76,12 +76,12 @@ namespace Workbook.Tokens
 					points[i] = point;
 					if (cell == null)
 					{
-						point.anrd = Cells4.CellKind.Empty;
+						point.DrawDirection = Cells4.CellKind.Empty;
 					}
 					else
 					{
-						point.anrd = cell.GetValueKind();
-						point.anrc = cell.GetValueForFormat();
+						point.DrawDirection = cell.GetValueKind();
+						point.Value = cell.GetValueForFormat();
 					}
 				}
 			}

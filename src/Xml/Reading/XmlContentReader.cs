@@ -1300,10 +1300,10 @@ namespace Xml.Reading
                                 {
                                     continue;
                                 }
-                                style.Borders().ukd(atl.BorderEdge.Top).LineStyle(BorderLineStyle.None);
-                                style.Borders().ukd(atl.BorderEdge.Left).LineStyle(BorderLineStyle.None);
-                                style.Borders().ukd(atl.BorderEdge.Bottom).LineStyle(BorderLineStyle.None);
-                                style.Borders().ukd(atl.BorderEdge.Right).LineStyle(BorderLineStyle.None);
+                                style.Borders().ukd(atl.BorderEdge.Top).LineStyle = BorderLineStyle.None;
+                                style.Borders().ukd(atl.BorderEdge.Left).LineStyle = BorderLineStyle.None;
+                                style.Borders().ukd(atl.BorderEdge.Bottom).LineStyle = BorderLineStyle.None;
+                                style.Borders().ukd(atl.BorderEdge.Right).LineStyle = BorderLineStyle.None;
                                 continue;
                             }
                             // The all-edges attribute sets the four edges, and a later per-edge
@@ -1456,7 +1456,7 @@ namespace Xml.Reading
             {
                 return;
             }
-            style.Borders().ukd(side).LineStyle(BorderLineStyle.None);
+            style.Borders().ukd(side).LineStyle = BorderLineStyle.None;
         }
 
         /// <summary>
@@ -1472,7 +1472,7 @@ namespace Xml.Reading
                 if (index != -1)
                 {
                     string color = value.Substring(index + 1);
-                    edge.Color(ValueConverter.ParseHexColor(color));
+                    edge.Color = ValueConverter.ParseHexColor(color);
                     value = value.Substring(0, index).Trim();
                 }
                 index = value.IndexOf(' ');
@@ -1484,39 +1484,39 @@ namespace Xml.Reading
                 }
                 if (lineStyle == FeatureFlags.atbh(628260))
                 {
-                    edge.LineStyle(BorderLineStyle.None);
+                    edge.LineStyle = BorderLineStyle.None;
                     return;
                 }
                 if (lineStyle == FeatureFlags.atbh(628272))
                 {
-                    edge.LineStyle(BorderLineStyle.Double);
+                    edge.LineStyle = BorderLineStyle.Double;
                     return;
                 }
                 // Thin is the fallback. It also covers an empty width and widths above 4, so 5
                 // ends up Thin.
-                edge.LineStyle(BorderLineStyle.Thin);
+                edge.LineStyle = BorderLineStyle.Thin;
                 if (value != null && value != "")
                 {
                     // Named widths are matched before any numeric parse, so these words never
                     // reach ParseLengthToPoints.
                     if (value == FeatureFlags.atbh(628288))
                     {
-                        edge.LineStyle(BorderLineStyle.Thin);
+                        edge.LineStyle = BorderLineStyle.Thin;
                         return;
                     }
                     if (value == FeatureFlags.atbh(628300))
                     {
-                        edge.LineStyle(BorderLineStyle.Thick);
+                        edge.LineStyle = BorderLineStyle.Thick;
                         return;
                     }
                     if (value == FeatureFlags.atbh(628314))
                     {
-                        edge.LineStyle(BorderLineStyle.Medium);
+                        edge.LineStyle = BorderLineStyle.Medium;
                         return;
                     }
                     if (value == FeatureFlags.atbh(628330))
                     {
-                        edge.LineStyle(BorderLineStyle.Hair);
+                        edge.LineStyle = BorderLineStyle.Hair;
                         return;
                     }
                     // The thresholds are checked from thinnest up: 0.05 or less is Hair, 1 or less
@@ -1525,22 +1525,22 @@ namespace Xml.Reading
                     double width = ValueConverter.ParseLengthToPoints(_doc.Ratio, value);
                     if (width <= 0.05)
                     {
-                        edge.LineStyle(BorderLineStyle.Hair);
+                        edge.LineStyle = BorderLineStyle.Hair;
                         return;
                     }
                     if (width <= 1d)
                     {
-                        edge.LineStyle(BorderLineStyle.Thin);
+                        edge.LineStyle = BorderLineStyle.Thin;
                         return;
                     }
                     if (width <= 2.5)
                     {
-                        edge.LineStyle(BorderLineStyle.Medium);
+                        edge.LineStyle = BorderLineStyle.Medium;
                         return;
                     }
                     if (width <= 4d)
                     {
-                        edge.LineStyle(BorderLineStyle.Thick);
+                        edge.LineStyle = BorderLineStyle.Thick;
                     }
                 }
             }

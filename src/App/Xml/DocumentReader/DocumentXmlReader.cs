@@ -1,5 +1,7 @@
 namespace App.Xml.DocumentReader
 {
+	using Permissions = cpu;
+
 	/// <summary>
 	/// Reads one document root from XML into a new ProjectDocument. Child elements are handled in
 	/// document order. Later elements look items up by their position in the items list, so the
@@ -2236,7 +2238,7 @@ namespace App.Xml.DocumentReader
 						ProjectXmlLoader.XmlDocumentReader.ReadDataSource(reader, model.formula);
 						for (int i = 0; i < model.formula.Filters().Count; i++)
 						{
-							Grid.Filters.ColumnFilter filter = model.formula.Filters().FilterAt(i);
+							global::Grid.Filters.ColumnFilter filter = model.formula.Filters().FilterAt(i);
 							if (filter.GetKind() == Kinds.EntryKind.TopN)
 							{
 								// A TopN filter copies its threshold to the item at model.ordinal.

@@ -583,11 +583,11 @@ namespace Spreadsheet.Xml.Export
 			if (FeatureFlags.atbg(19260))
 			{
 				writer.WriteStartElement(FeatureFlags.atbh(469876));
-				if (sort.IgnoreCase())
+				if (sort.IgnoreCase)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469898), FeatureFlags.atbh(469928));
 				}
-				if (sort.SortByRows())
+				if (sort.SortByRows)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469934), FeatureFlags.atbh(469958));
 				}
@@ -603,10 +603,10 @@ namespace Spreadsheet.Xml.Export
 					// index. For example, a range over rows 0 to 9 and columns 0 to 3, sorted by
 					// column 2, gives rows 0 to 9 of column 2.
 					Geometry3.Extent levelRange = default(Geometry3.Extent);
-					if (sort.SortByRows())
+					if (sort.SortByRows)
 					{
-						levelRange.RowStart = operand.Index();
-						levelRange.RowEnd = operand.Index();
+						levelRange.RowStart = operand.Index;
+						levelRange.RowEnd = operand.Index;
 						levelRange.ColumnStart = range.ColumnStart;
 						levelRange.ColumnEnd = range.ColumnEnd;
 					}
@@ -614,8 +614,8 @@ namespace Spreadsheet.Xml.Export
 					{
 						levelRange.RowStart = range.RowStart;
 						levelRange.RowEnd = range.RowEnd;
-						levelRange.ColumnStart = operand.Index();
-						levelRange.ColumnEnd = operand.Index();
+						levelRange.ColumnStart = operand.Index;
+						levelRange.ColumnEnd = operand.Index;
 					}
 					SheetXmlWriter.WriteSortCondition(writer, operand, levelRange);
 				}
@@ -628,17 +628,17 @@ namespace Spreadsheet.Xml.Export
 			if (FeatureFlags.atbg(19264))
 			{
 				writer.WriteStartElement(FeatureFlags.atbh(469998));
-				if (operand.OperandType() == cnl.OperandType.Descending)
+				if (operand.OperandType == cnl.OperandType.Descending)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(470028), FeatureFlags.atbh(470052));
 				}
-				switch (operand.ValueKind())
+				switch (operand.ValueKind)
 				{
 				case ceg.ValueTag.Value:
 					// Empty or null text writes a fixed fallback attribute instead of the text.
-					if (operand.Text() != null && operand.Text() != "")
+					if (operand.Text != null && operand.Text != "")
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(470058), operand.Text());
+						writer.WriteAttributeString(FeatureFlags.atbh(470058), operand.Text);
 					}
 					else
 					{
@@ -647,19 +647,19 @@ namespace Spreadsheet.Xml.Export
 					break;
 				case ceg.ValueTag.CellColor:
 					writer.WriteAttributeString(FeatureFlags.atbh(470112), FeatureFlags.atbh(470128));
-					writer.WriteAttributeString(FeatureFlags.atbh(470150), EnumTextMapper.FormatInt(operand.Position()));
+					writer.WriteAttributeString(FeatureFlags.atbh(470150), EnumTextMapper.FormatInt(operand.Position));
 					break;
 				case ceg.ValueTag.FontColor:
 					writer.WriteAttributeString(FeatureFlags.atbh(470164), FeatureFlags.atbh(470180));
-					writer.WriteAttributeString(FeatureFlags.atbh(470202), EnumTextMapper.FormatInt(operand.Position()));
+					writer.WriteAttributeString(FeatureFlags.atbh(470202), EnumTextMapper.FormatInt(operand.Position));
 					break;
 				case ceg.ValueTag.Icon:
 					writer.WriteAttributeString(FeatureFlags.atbh(470216), FeatureFlags.atbh(470232));
-					writer.WriteAttributeString(FeatureFlags.atbh(470244), EnumTextMapper.FormatBdjKind(operand.Pattern()));
+					writer.WriteAttributeString(FeatureFlags.atbh(470244), EnumTextMapper.FormatBdjKind(operand.Pattern));
 					// -1 means there is no pattern argument, and the attribute is left out.
-					if (operand.PatternArg() != -1)
+					if (operand.PatternArg != -1)
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(470262), EnumTextMapper.FormatInt(operand.PatternArg()));
+						writer.WriteAttributeString(FeatureFlags.atbh(470262), EnumTextMapper.FormatInt(operand.PatternArg));
 					}
 					break;
 				}
@@ -726,8 +726,8 @@ namespace Spreadsheet.Xml.Export
 						// InvalidCastException.
 						CellStyleRules.CellStyleRule styleRule = (CellStyleRules.CellStyleRule)filter.GetPayload();
 						writer.WriteStartElement(FeatureFlags.atbh(470428));
-						writer.WriteAttributeString(FeatureFlags.atbh(470454), EnumTextMapper.FormatInt(styleRule.RuleIndex()));
-						writer.WriteAttributeString(FeatureFlags.atbh(470468), styleRule.Enabled() ? FeatureFlags.atbh(470496) : FeatureFlags.atbh(470490));
+						writer.WriteAttributeString(FeatureFlags.atbh(470454), EnumTextMapper.FormatInt(styleRule.RuleIndex));
+						writer.WriteAttributeString(FeatureFlags.atbh(470468), styleRule.Enabled ? FeatureFlags.atbh(470496) : FeatureFlags.atbh(470490));
 						writer.WriteEndElement();
 						break;
 					}
@@ -737,7 +737,7 @@ namespace Spreadsheet.Xml.Export
 						writer.WriteStartElement(FeatureFlags.atbh(470502));
 						// The match-all attribute needs MatchAll and more than one criterion; with
 						// a single criterion it is left out.
-						if (criteria.MatchAll() && criteria.Count > 1)
+						if (criteria.MatchAll && criteria.Count > 1)
 						{
 							writer.WriteAttributeString(FeatureFlags.atbh(470532), FeatureFlags.atbh(470542));
 						}
@@ -745,10 +745,10 @@ namespace Spreadsheet.Xml.Export
 						{
 							Criteria.Criterion criterion = criteria.pfj(i);
 							writer.WriteStartElement(FeatureFlags.atbh(470548));
-							writer.WriteAttributeString(FeatureFlags.atbh(470576), EnumTextMapper.FormatStatusText(criterion.Operation()));
-							if (criterion.Operand() != null)
+							writer.WriteAttributeString(FeatureFlags.atbh(470576), EnumTextMapper.FormatStatusText(criterion.Operation));
+							if (criterion.Operand != null)
 							{
-								writer.WriteAttributeString(FeatureFlags.atbh(470596), Spreadsheet2.Range2.FormatValue(criterion.Operand()));
+								writer.WriteAttributeString(FeatureFlags.atbh(470596), Spreadsheet2.Range2.FormatValue(criterion.Operand));
 							}
 							writer.WriteEndElement();
 						}
@@ -759,14 +759,14 @@ namespace Spreadsheet.Xml.Export
 					{
 						DateFilters.DateFilter dateFilter = (DateFilters.DateFilter)filter.GetPayload();
 						writer.WriteStartElement(FeatureFlags.atbh(470606));
-						writer.WriteAttributeString(FeatureFlags.atbh(470636), EnumTextMapper.ToCodeLabel(dateFilter.Kind()));
-						if (dateFilter.LowerBound() != null)
+						writer.WriteAttributeString(FeatureFlags.atbh(470636), EnumTextMapper.ToCodeLabel(dateFilter.Kind));
+						if (dateFilter.LowerBound != null)
 						{
-							writer.WriteAttributeString(FeatureFlags.atbh(470648), Spreadsheet2.Range2.FormatValue(dateFilter.LowerBound()));
+							writer.WriteAttributeString(FeatureFlags.atbh(470648), Spreadsheet2.Range2.FormatValue(dateFilter.LowerBound));
 						}
-						if (dateFilter.UpperBound() != null)
+						if (dateFilter.UpperBound != null)
 						{
-							writer.WriteAttributeString(FeatureFlags.atbh(470658), Spreadsheet2.Range2.FormatValue(dateFilter.UpperBound()));
+							writer.WriteAttributeString(FeatureFlags.atbh(470658), Spreadsheet2.Range2.FormatValue(dateFilter.UpperBound));
 						}
 						writer.WriteEndElement();
 						break;
@@ -2692,17 +2692,17 @@ namespace Spreadsheet.Xml.Export
 				case aem.ItemKind.AboveAverage:
 				{
 					DisplayOptions.DisplayFlags flags = rule.GetCellFormat();
-					if (!flags.Enabled())
+					if (!flags.Enabled)
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(476964), FeatureFlags.atbh(476992));
 					}
-					if (flags.Locked())
+					if (flags.Locked)
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(476998), FeatureFlags.atbh(477026));
 					}
-					if (flags.Level() != 0)
+					if (flags.Level != 0)
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(477032), EnumTextMapper.FormatInt(rule.GetCellFormat().Level()));
+						writer.WriteAttributeString(FeatureFlags.atbh(477032), EnumTextMapper.FormatInt(rule.GetCellFormat().Level));
 					}
 					break;
 				}

@@ -1,0 +1,102 @@
+namespace api
+{
+	/// <summary>
+	/// Title of a legacy chart or of one of its axes: the text, its rotation and alignment, and the
+	/// frame it is laid out and drawn in.
+	/// </summary>
+	internal class TextCell
+	{
+		private bxy.BarFill frame;
+
+		private string text;
+
+		private int rotation;
+
+		private bool autoRotation = true;
+
+		private alf.TextAlignment horizontalAlignment = alf.TextAlignment.Center;
+
+		private alf.TextAlignment verticalAlignment = alf.TextAlignment.Center;
+
+		internal TextCell(l.ChartArea area, object owner)
+		{
+			frame = new bxy.BarFill(area, owner);
+		}
+
+		internal bxy.BarFill method_0()
+		{
+			return frame;
+		}
+
+		/// <summary>
+		/// A title is shown when it has text.
+		/// </summary>
+		internal bool yos()
+		{
+			return text != null && text.Length > 0;
+		}
+
+		public string Text
+		{
+			get
+			{
+				return text;
+			}
+			set
+			{
+				text = value;
+			}
+		}
+
+		/// <summary>
+		/// Rotation in degrees; setting it ends the automatic rotation.
+		/// </summary>
+		public int Rotation
+		{
+			get
+			{
+				return rotation;
+			}
+			set
+			{
+				rotation = value;
+				autoRotation = false;
+			}
+		}
+
+		/// <summary>
+		/// True while the rotation is automatic, so a title on a vertical axis may be turned.
+		/// </summary>
+		internal bool yoq
+		{
+			get
+			{
+				return autoRotation;
+			}
+		}
+
+		public alf.TextAlignment TextHorizontalAlignment
+		{
+			get
+			{
+				return horizontalAlignment;
+			}
+			set
+			{
+				horizontalAlignment = value;
+			}
+		}
+
+		public alf.TextAlignment TextVerticalAlignment
+		{
+			get
+			{
+				return verticalAlignment;
+			}
+			set
+			{
+				verticalAlignment = value;
+			}
+		}
+	}
+}

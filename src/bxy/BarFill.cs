@@ -1,0 +1,428 @@
+using System;
+using System.Drawing;
+
+namespace bxy
+{
+	/// <summary>
+	/// Frame of a legacy chart element with a box: a title, a data label, a display-unit label or
+	/// the plot area. It holds the element that owns it, the fill, border and font of the box, the
+	/// laid-out rectangle (yqb) and the rectangle it is drawn in (yqa).
+	/// </summary>
+	internal class BarFill : bau.IChartElement, IDisposable
+	{
+		private object owner;
+
+		private l.ChartArea area;
+
+		private bqn.FillStyle fill;
+
+		private cma.LineStyle border;
+
+		private Font font;
+
+		private Color fontColor = Color.Black;
+
+		/// <summary>
+		/// Rectangle given by layout. Callers move it field by field.
+		/// </summary>
+		internal Rectangle yqb;
+
+		private Rectangle drawBounds;
+
+		private Rectangle bounds;
+
+		private Rectangle requestedBounds;
+
+		private Rectangle layoutBounds;
+
+		private int maxWidth;
+
+		private int maxHeight;
+
+		private double x;
+
+		private double y;
+
+		private bool autoLayout = true;
+
+		private bool autoRadius = true;
+
+		private bool autoPosition = true;
+
+		private bool outerLayout = true;
+
+		private bool overlay;
+
+		private bool shadow;
+
+		private bool disposed;
+
+		internal BarFill(l.ChartArea area, object owner)
+		{
+			this.area = area;
+			this.owner = owner;
+			fill = new bqn.FillStyle(area);
+			fill.Formatting = cit.TextFormatting2.None;
+			border = new cma.LineStyle(area);
+			border.Formatting = cit.TextFormatting2.None;
+			if (area != null)
+			{
+				font = area.Font;
+				fontColor = area.FontColor;
+			}
+		}
+
+		/// <summary>
+		/// The element this frame belongs to: a series, a data point, an axis or the chart area.
+		/// </summary>
+		internal object method_0()
+		{
+			return owner;
+		}
+
+		internal l.ChartArea GetOwner()
+		{
+			return area;
+		}
+
+		internal bqn.FillStyle method_1()
+		{
+			return fill;
+		}
+
+		internal bqn.FillStyle GetFill()
+		{
+			return fill;
+		}
+
+		internal bqn.FillStyle GetFillStyle()
+		{
+			return fill;
+		}
+
+		internal cma.LineStyle method_2()
+		{
+			return border;
+		}
+
+		internal cma.LineStyle GetBorder()
+		{
+			return border;
+		}
+
+		internal cma.LineStyle GetBorderStyle()
+		{
+			return border;
+		}
+
+		public alc.IArea Area
+		{
+			get
+			{
+				return fill;
+			}
+		}
+
+		public btu.ILineFormat Border
+		{
+			get
+			{
+				return border;
+			}
+		}
+
+		public Font Font
+		{
+			get
+			{
+				return font;
+			}
+			set
+			{
+				font = value;
+			}
+		}
+
+		public Color FontColor
+		{
+			get
+			{
+				return fontColor;
+			}
+			set
+			{
+				fontColor = value;
+			}
+		}
+
+		/// <summary>
+		/// Height of one line of the font in pixels at 96 dpi, 0 without a font.
+		/// </summary>
+		internal float yrc()
+		{
+			if (font == null)
+				return 0f;
+			return font.GetHeight(96f);
+		}
+
+		/// <summary>
+		/// Rectangle the frame is drawn in, set by yqu.
+		/// </summary>
+		internal Rectangle yqa
+		{
+			get
+			{
+				return drawBounds;
+			}
+		}
+
+		/// <summary>
+		/// Width available to the element.
+		/// </summary>
+		internal void yqv(int value)
+		{
+			maxWidth = value;
+		}
+
+		/// <summary>
+		/// Height available to the element.
+		/// </summary>
+		internal void yqw(int value)
+		{
+			maxHeight = value;
+		}
+
+		/// <summary>
+		/// Takes the laid-out rectangle as the drawing rectangle, cut to the available width and
+		/// height when those are set.
+		/// </summary>
+		internal void yqu()
+		{
+			Rectangle rect = yqb;
+			if (maxWidth > 0 && rect.Width > maxWidth)
+				rect.Width = maxWidth;
+			if (maxHeight > 0 && rect.Height > maxHeight)
+				rect.Height = maxHeight;
+			drawBounds = rect;
+		}
+
+		internal int Width
+		{
+			get
+			{
+				return yqb.Width;
+			}
+		}
+
+		internal int Height
+		{
+			get
+			{
+				return yqb.Height;
+			}
+		}
+
+		internal Rectangle Bounds
+		{
+			get
+			{
+				return bounds;
+			}
+			set
+			{
+				bounds = value;
+			}
+		}
+
+		internal Rectangle RequestedBounds
+		{
+			get
+			{
+				return requestedBounds;
+			}
+			set
+			{
+				requestedBounds = value;
+			}
+		}
+
+		internal Rectangle LayoutBounds
+		{
+			get
+			{
+				return layoutBounds;
+			}
+			set
+			{
+				layoutBounds = value;
+			}
+		}
+
+		/// <summary>
+		/// Takes the requested rectangle as the frame's bounds, kept inside the chart area.
+		/// </summary>
+		internal void UpdateBounds()
+		{
+			Rectangle rect = requestedBounds;
+			if (area != null)
+			{
+				if (rect.Right > area.Width)
+					rect.X = area.Width - rect.Width;
+				if (rect.Bottom > area.Height)
+					rect.Y = area.Height - rect.Height;
+				if (rect.X < 0)
+					rect.X = 0;
+				if (rect.Y < 0)
+					rect.Y = 0;
+			}
+			bounds = rect;
+			yqb = rect;
+		}
+
+		/// <summary>
+		/// Manual horizontal offset (for a pie label, the angle in degrees).
+		/// </summary>
+		internal double X
+		{
+			get
+			{
+				return x;
+			}
+			set
+			{
+				x = value;
+				autoLayout = false;
+			}
+		}
+
+		/// <summary>
+		/// Manual vertical offset (for a pie label, the distance in 1/500 of the radius).
+		/// </summary>
+		internal double Y
+		{
+			get
+			{
+				return y;
+			}
+			set
+			{
+				y = value;
+				autoRadius = false;
+			}
+		}
+
+		float bau.IChartElement.X
+		{
+			get
+			{
+				return (float)x;
+			}
+			set
+			{
+				X = value;
+			}
+		}
+
+		float bau.IChartElement.Y
+		{
+			get
+			{
+				return (float)y;
+			}
+			set
+			{
+				Y = value;
+			}
+		}
+
+		float bau.IChartElement.Width
+		{
+			get
+			{
+				return yqb.Width;
+			}
+			set
+			{
+				yqb.Width = (int)value;
+			}
+		}
+
+		float bau.IChartElement.Height
+		{
+			get
+			{
+				return yqb.Height;
+			}
+			set
+			{
+				yqb.Height = (int)value;
+			}
+		}
+
+		internal bool IsAutoLayout()
+		{
+			return autoLayout;
+		}
+
+		internal bool IsAutoRadius()
+		{
+			return autoRadius;
+		}
+
+		public void SetAutoLayout(bool value)
+		{
+			autoLayout = value;
+			autoRadius = value;
+		}
+
+		/// <summary>
+		/// True while the element is placed automatically.
+		/// </summary>
+		internal bool imethod_0()
+		{
+			return autoPosition;
+		}
+
+		public void SetAutoPosition(bool value)
+		{
+			autoPosition = value;
+		}
+
+		/// <summary>
+		/// True when the element is laid out outside the plot area.
+		/// </summary>
+		internal bool vmethod_2()
+		{
+			return outerLayout;
+		}
+
+		public void SetOuterLayout(bool value)
+		{
+			outerLayout = value;
+		}
+
+		public bool IsOverlay()
+		{
+			return overlay;
+		}
+
+		public void SetOverlay(bool value)
+		{
+			overlay = value;
+		}
+
+		public void SetShadow(bool value)
+		{
+			shadow = value;
+		}
+
+		public void Dispose()
+		{
+			if (!disposed)
+			{
+				fill.Dispose();
+				disposed = true;
+			}
+		}
+	}
+}

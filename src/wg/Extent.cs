@@ -1,0 +1,151 @@
+namespace wg
+{
+	/// <summary>
+	/// Geometry of the plot of a legacy chart area: left and bottom edge, width, height and depth in
+	/// pixels, the plot fill and border, and the bar sizes worked out from the category count.
+	/// </summary>
+	internal class Extent
+	{
+		private l.ChartArea area;
+
+		private float left;
+
+		private float bottom;
+
+		private float width;
+
+		private float height;
+
+		private float depth;
+
+		private float barGap;
+
+		private bqn.FillStyle fill;
+
+		private cma.LineStyle border;
+
+		internal Extent(l.ChartArea area)
+		{
+			this.area = area;
+			fill = new bqn.FillStyle(area);
+			border = new cma.LineStyle(area);
+		}
+
+		internal cma.LineStyle method_0()
+		{
+			return border;
+		}
+
+		internal bqn.FillStyle method_1()
+		{
+			return fill;
+		}
+
+		/// <summary>
+		/// Left edge of the plot.
+		/// </summary>
+		internal float ysx()
+		{
+			return left;
+		}
+
+		internal void ysy(float value)
+		{
+			left = value;
+		}
+
+		/// <summary>
+		/// Bottom edge of the plot.
+		/// </summary>
+		internal float ysz()
+		{
+			return bottom;
+		}
+
+		internal void yta(float value)
+		{
+			bottom = value;
+		}
+
+		/// <summary>
+		/// Width of the plot.
+		/// </summary>
+		internal float ytb()
+		{
+			return width;
+		}
+
+		internal void ytc(float value)
+		{
+			width = value;
+		}
+
+		/// <summary>
+		/// Depth of the plot (3-D charts).
+		/// </summary>
+		internal float ytd()
+		{
+			return depth;
+		}
+
+		internal void yte(float value)
+		{
+			depth = value;
+		}
+
+		/// <summary>
+		/// Height of the plot.
+		/// </summary>
+		internal float ytf()
+		{
+			return height;
+		}
+
+		internal void ytg(float value)
+		{
+			height = value;
+		}
+
+		/// <summary>
+		/// Right edge of the plot.
+		/// </summary>
+		internal float method_2()
+		{
+			return left + width;
+		}
+
+		/// <summary>
+		/// Thickness of one bar when count categories share the plot length (the height for
+		/// horizontal bars, else the width) and each holds the given number of bars. The gap
+		/// between categories is GapWidth percent of a bar, and bars of one category overlap by the
+		/// first series' Overlap percent; the spacing that gives between bars is kept for yti.
+		/// </summary>
+		internal float yth(bool horizontal, int count, int bars)
+		{
+			if (count <= 0)
+				count = 1;
+			if (bars <= 0)
+				bars = 1;
+			float length = horizontal ? height : width;
+			float slot = length / count;
+			float overlap = 0f;
+			if (area.method_7().Count > 0)
+				overlap = area.method_7().SeriesAt(0).Overlap / 100f;
+			float units = bars - (bars - 1) * overlap + area.GapWidth / 100f;
+			if (units <= 0f)
+				units = 1f;
+			float bar = slot / units;
+			barGap = -bar * overlap;
+			return bar;
+		}
+
+		/// <summary>
+		/// Spacing between two bars of one category from the last yth call: negative when they
+		/// overlap.
+		/// </summary>
+		internal float yti()
+		{
+			return barGap;
+		}
+	}
+}
