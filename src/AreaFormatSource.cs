@@ -221,7 +221,7 @@ namespace pi {
 	}
 	
 	public Color GetForegroundColor() {
-		return this.color.ToColor(this.chart.WorkbookContainer.GetPalette());
+		return this.color.ToColor(this.chart.WorkbookContainer.GetWorkbook());
 	}
 	
 	public void SetForegroundColor(Color value) {
@@ -624,7 +624,7 @@ namespace pi {
 		{
 			if (this.gradient == null)
 			{
-				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetPalette());
+				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetWorkbook());
 			}
 			return this.gradient;
 		}
@@ -641,7 +641,7 @@ namespace pi {
 		{
 			if (source.color.ColorKind() == ValueKind.Rgb && (object)source.chart.WorkbookContainer != (object)this.chart.WorkbookContainer)
 			{
-				this.color.SetColor(ValueKind.Rgb, source.color.ToRgb(source.chart.WorkbookContainer.GetPalette()));
+				this.color.SetColor(ValueKind.Rgb, source.color.ToRgb(source.chart.WorkbookContainer.GetWorkbook()));
 			}
 			else
 			{
@@ -654,7 +654,7 @@ namespace pi {
 			}
 			if (source.gradient != null)
 			{
-				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetPalette());
+				this.gradient = new Series2(this, this.chart.WorkbookContainer.GetWorkbook());
 				this.gradient.CopyFrom(source.gradient);
 			}
 			this.weight = source.weight;

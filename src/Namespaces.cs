@@ -1,4 +1,13 @@
 // Namespaces that the code imports (`using`) but that hold no type in this repository.
+namespace Charting.Alignment { }
+namespace Charting.CategoryItems { }
+namespace Charting.DataPoints { }
+namespace Charting.LabelStyles { }
+namespace Charting.MathUtil { }
+namespace Charting.Measurement { }
+namespace Charting.Text { }
+namespace Charting.TickLabels { }
+namespace Charting.TickMarks { }
 namespace Drawing6 { }
 namespace aaw { }
 namespace abq { }

@@ -15,10 +15,10 @@ namespace AssemblyWriting
 	using bpa;
 	using CellFormatting;
 	using CellStyleRules;
-	using CellTypes;
+	using atb;
 	using ChatPackets;
 	using Clipping;
-	using ColumnLayout;
+	using buu;
 	using Columns;
 	using Config2;
 	using Constants;

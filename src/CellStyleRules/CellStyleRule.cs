@@ -115,6 +115,11 @@ namespace CellStyleRules
         }
 
         // The record readers set the two values by these names.
+        // Getter forms for the record writers.
+        internal int GetRuleIndex() { return this.RuleIndex; }
+
+        internal bool IsEnabled() { return this.Enabled; }
+
         internal void method_2(int value)
         {
             this.RuleIndex = value;

@@ -545,12 +545,12 @@ namespace Charting
             }
 
             //Leave space for the border.
-            if (bounds.Width > point.method_4().LineStyle.Width / 2)
-                bounds.Width -= (float)(point.method_4().LineStyle.Width / 2);
+            if (bounds.Width > point.method_4().Settings.Width / 2)
+                bounds.Width -= (float)(point.method_4().Settings.Width / 2);
             // As with width, height shrinks by half the border width only when larger than it, so
             // a very thin bar keeps its size.
-            if (bounds.Height > point.method_4().LineStyle.Width / 2)
-                bounds.Height -= (float)point.method_4().LineStyle.Width / 2;
+            if (bounds.Height > point.method_4().Settings.Width / 2)
+                bounds.Height -= (float)point.method_4().Settings.Width / 2;
 
             //Border color
             Charting.Lines.LineHelper.DrawRectangleOutline(context, bounds, point.method_4());
@@ -600,8 +600,8 @@ namespace Charting
             //Draw the border style
             if (fill.method_2().ytv())
             {
-                if (bounds.Width > fill.method_2().LineStyle.Width / 2)
-                    bounds.Width -= (float)fill.method_2().LineStyle.Width / 2;
+                if (bounds.Width > fill.method_2().Settings.Width / 2)
+                    bounds.Width -= (float)fill.method_2().Settings.Width / 2;
                 // Heights below one pixel are raised to one so the outline still shows.
                 if (bounds.Height < 1)
                     bounds.Height = 1;

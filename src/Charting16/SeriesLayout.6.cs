@@ -1,5 +1,6 @@
 namespace Charting16
 {
+	using MathUtils = cok;
 	internal partial struct SeriesLayout
 	{
 		/// <summary>

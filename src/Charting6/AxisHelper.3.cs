@@ -5,6 +5,7 @@ using System.Drawing;
 
 namespace Charting6
 {
+	using ChartMath = cok;
 	internal partial struct AxisHelper
 	{
 		/// <summary>

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 
 namespace Charting6 {
+	using Maths = cok;
 	internal partial struct AxisHelper {
 		internal static bool IsDateScaleType(Stacking.ChartType chartType) {
 			switch (chartType) {
@@ -139,7 +140,7 @@ namespace Charting6 {
 		internal static void ApplyAutoScale(Charting18.Axis axis, double dataMax, double dataMin, Stacking.ChartType chartType, float axisLength, bool autoScale, SeriesModel.Series2 series, bool adjustMax, bool adjustMin, bool enabled) {
 			ChartModel2.ChartArea area = axis.GetScaleInfo();
 			ArrayList ticks = axis.gridLines;
-			if (axis.TickLabelPosition == AxisLabels.TickLabelPosition.None || ticks.Count <= 2)
+			if (axis.TickLabelPosition == boz.TickLabelPosition.None || ticks.Count <= 2)
 				return;
 			// All-zero data is shown as 0 to 1 with fixed ends, so later steps never divide a zero
 			// span.
@@ -203,7 +204,7 @@ namespace Charting6 {
 		private static void AdjustMajorUnit(ref double majorUnit, Charting18.Axis axis, SeriesModel.Series2 series, float axisLength, int mode, double lastTick, double firstTick, double dataMax, double dataMin, bool adjustMax, bool adjustMin, bool isPercent) {
 			ChartModel2.ChartArea area = axis.GetScaleInfo();
 			ArrayList ticks = axis.gridLines;
-			if (axis.TickLabelPosition == AxisLabels.TickLabelPosition.None || ticks.Count <= 2)
+			if (axis.TickLabelPosition == boz.TickLabelPosition.None || ticks.Count <= 2)
 				return;
 			float labelHeight = axis.GetTickLabels().GetHeight();
 			float spacing = axisLength / (float)(axis.gridLines.Count - 1);
@@ -415,7 +416,7 @@ namespace Charting6 {
 				if (axis.CategoryType == Categories.AxisCategoryType.TimeScale) {
 					AxisHelper.PopulateDateAxisLabels(context, axis, bounds, chartType, otherSeries, redraw);
 				} else {
-					ArrayList items = axis.GetAxisType() != AxisKinds.AxisKind.Category ? area.GetCategories().GetSecondaryLabels() : area.GetCategories().GetPrimaryLabels();
+					ArrayList items = axis.GetAxisType() != aci.AxisOrientation.Category ? area.GetCategories().GetSecondaryLabels() : area.GetCategories().GetPrimaryLabels();
 					if (items.Count > 0) {
 						bool isText = AxisHelper.AreLabelsText(items);
 						// Stored labels beyond the largest point count are ignored.
@@ -491,7 +492,7 @@ namespace Charting6 {
 			ChartModel2.ChartArea area = axis.GetScaleInfo();
 			ArrayList labels;
 			ArrayList[] levels;
-			if (axis.GetAxisType() == AxisKinds.AxisKind.Category) {
+			if (axis.GetAxisType() == aci.AxisOrientation.Category) {
 				labels = area.GetCategories().GetPrimaryLabels();
 				levels = area.GetCategories().GetPrimaryLevels();
 			} else {
@@ -526,7 +527,7 @@ namespace Charting6 {
 			ChartModel2.ChartArea area = axis.GetScaleInfo();
 			ArrayList labels;
 			ArrayList[] levels;
-			if (axis.GetAxisType() == AxisKinds.AxisKind.Category) {
+			if (axis.GetAxisType() == aci.AxisOrientation.Category) {
 				labels = area.GetCategories().GetPrimaryLabels();
 				levels = area.GetCategories().GetPrimaryLevels();
 			} else {
@@ -592,7 +593,7 @@ namespace Charting6 {
 		private static void PopulateDateAxisLabels(Graphics2.RenderContext context, Charting18.Axis axis, Rectangle bounds, Stacking.ChartType chartType, SeriesList.SeriesCollection series, bool redraw) {
 			ChartModel2.ChartArea area = axis.GetScaleInfo();
 			ArrayList ticks = axis.gridLines;
-			ArrayList items = axis.GetAxisType() != AxisKinds.AxisKind.Category ? area.GetCategories().GetSecondaryLabels() : area.GetCategories().GetPrimaryLabels();
+			ArrayList items = axis.GetAxisType() != aci.AxisOrientation.Category ? area.GetCategories().GetSecondaryLabels() : area.GetCategories().GetPrimaryLabels();
 			int pointCount = AxisHelper.GetMaxPointCount(series.GetSeriesList());
 			bool useIndexes = false;
 			if (items.Count == 0)

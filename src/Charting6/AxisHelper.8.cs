@@ -4,6 +4,8 @@ using System.Drawing;
 
 namespace Charting6
 {
+using Numerics = cok;
+using TextLayout = ced;
 internal partial struct AxisHelper
 {
 	/// <summary>
@@ -23,7 +25,7 @@ internal partial struct AxisHelper
 		SizeF textSize = new SizeF((float)bounds.Width, (float)bounds.Height);
 		bool isRotateLabel = axis.GetTickLabels().IsRotateAuto();
 		// The label for the maximum value is measured once, and that size stands for every label.
-		Size labelSize = TextLayout.TextMeasurer.Measure(area.GetGraphics(), valueString, 0, axis.GetTickLabels().Font, textSize, Formatting.TextAlignment.Center, Formatting.TextAlignment.Center);
+		Size labelSize = TextLayout.TextMeasurer.Measure(area.GetGraphics(), valueString, 0, axis.GetTickLabels().Font, textSize, alf.TextAlignment.Center, alf.TextAlignment.Center);
 		float available;
 		float labelExtent;
 		if (isValueAxis)
@@ -771,7 +773,7 @@ internal partial struct AxisHelper
 				text = Charting22.AxisRenderer.FormatAxisLabel(axis, value);
 			}
 			Size textSize = new Size(bounds.Width, bounds.Height);
-			Size labelSize = TextLayout.TextMeasurer.MeasureInBounds(axis.GetScaleInfo().GetGraphics(), text, labelStyle.Rotation, labelStyle.Font, textSize, Formatting.TextAlignment.Center, Formatting.TextAlignment.Center);
+			Size labelSize = TextLayout.TextMeasurer.MeasureInBounds(axis.GetScaleInfo().GetGraphics(), text, labelStyle.Rotation, labelStyle.Font, textSize, alf.TextAlignment.Center, alf.TextAlignment.Center);
 			bool isEndLabel = index == 0 || index == axis.gridLines.Count - 1;
 			if (isHorizontal)
 			{

@@ -66,6 +66,13 @@ namespace DateFilters
             this.UpperBound = value;
         }
 
+        // Getter forms for the packet writers.
+        internal bvj.Alignment GetKind() { return this.Kind; }
+
+        internal object GetLowerBound() { return this.LowerBound; }
+
+        internal object GetUpperBound() { return this.UpperBound; }
+
         public bvj.Alignment Kind
         {
             get

@@ -1,5 +1,6 @@
 using hn = Codes3;
 using bap = Errors2;
+using sb = Kinds;
 using System;
 
 namespace Decoding

@@ -19,6 +19,7 @@ using Images;
 using Labels2;
 using PathWriting;
 using ShapeChecks;
+using SvgExport2;
 using wc;
 using xe;
 using zw;

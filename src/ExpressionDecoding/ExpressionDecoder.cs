@@ -1002,7 +1002,7 @@ namespace ExpressionDecoding
 							_decodingSharedFormula = true;
 							try
 							{
-								return DecodeExpression( cell, Sheet.GetFormulaInfo().uqu(), -1 );
+								return DecodeExpression( cell, Sheet.GetFormulaInfo().GetData(), -1 );
 							}
 							finally
 							{
@@ -1023,7 +1023,7 @@ namespace ExpressionDecoding
 			return expr;
 		}
 
-		private FormulaNode Optional( byte[] data, ref int ptr, System.Collections.ArrayList Expression, Cell cell)
+		internal FormulaNode Optional( byte[] data, ref int ptr, System.Collections.ArrayList Expression, Cell cell)
 		{
 			FormulaNode expr = new FormulaNode( this._host );
 
@@ -1175,7 +1175,7 @@ namespace ExpressionDecoding
 			return expr;
 		}
 
-		private FormulaNode FuncVar( byte[] data, int Ptr, System.Collections.ArrayList Expression, Cell cell )
+		internal FormulaNode FuncVar( byte[] data, int Ptr, System.Collections.ArrayList Expression, Cell cell )
 		{
 			ushort	iftab	= BitConverter.ToUInt16( data, Ptr + 1 );
 		
@@ -1287,7 +1287,7 @@ namespace ExpressionDecoding
 			throw new FormulaException( ErrorCode.Unsupported, FeatureFlags.atbh( 519172 ) + iftab.ToString() );
 		}
 
-		private FormulaNode Func( byte[] data, int Ptr, System.Collections.ArrayList Expression, Cell cell )
+		internal FormulaNode Func( byte[] data, int Ptr, System.Collections.ArrayList Expression, Cell cell )
 		{
 			byte cArgs	= data[Ptr + 1];
 
@@ -1419,7 +1419,7 @@ namespace ExpressionDecoding
 			}
 			throw new FormulaException( ErrorCode.Unsupported, FeatureFlags.atbh( 520168 ) + iftab.ToString() );
 		}
-		private void Common_Function( FormulaNode expr, System.Collections.ArrayList Expression )
+		internal void Common_Function( FormulaNode expr, System.Collections.ArrayList Expression )
 		{
 			expr.SetNodeKind( NodeKind.Operator );
 

@@ -128,5 +128,9 @@ namespace FillProviders
         public Brush jot(FillStyle fillStyle, GraphicsPath path, float opacity, float lightnessMod) => GetShapeBrush(fillStyle, path, opacity, lightnessMod);
 
         public Brush jou(RectangleF rect) => GetRectBrush(rect);
+
+        // The second lazy getter in declaration order; the text shape calls it only to make sure
+        // the picture fill builder exists.
+        internal PictureFillStyle method_1() => GetTextureBuilder();
     }
 }

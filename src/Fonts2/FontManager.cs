@@ -40,6 +40,14 @@ namespace Fonts2
 		private static readonly int[] entrySelectors = new int[] { 0, 0, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 3, 3, 3, 3, 4, 4, 4, 4, 4 };
 		internal static Settings4.PackageArchive standardEncoding = null;
 
+		/// <summary>
+		/// The archive of bundled font resources (the same one LoadStandardEncoding opens).
+		/// </summary>
+		internal static Settings4.PackageArchive FontResourceStore
+		{
+			get { return standardEncoding; }
+		}
+
 		internal static string GetFirstDirectory()
 		{
 			if (FontDirectories.Count == 0) return "";

@@ -64,7 +64,7 @@ namespace Formatting7
 			AnnotationSlot _backRef2ShapeIconType)
 		{
 			workbook = backRefConnector.
-				GetOwner().GetWorkbook();
+				WorkbookContainer.GetWorkbook();
 			host = _backRef2Shape;
 			slot = _backRef2ShapeIconType;
 		}
@@ -322,7 +322,7 @@ namespace Formatting7
 			switch (slot)
 			{
 				case AnnotationSlot.Axis:
-					return ((Axis)host).LabelStyle();
+					return ((Axis)host).LabelStyle;
 				case AnnotationSlot.CellFormat:
 					return ((CellFormat)host).GetFillFormat();
 				case AnnotationSlot.Connector:
@@ -394,11 +394,11 @@ namespace Formatting7
 			switch (slot)
 			{
 				case AnnotationSlot.Axis:
-					return ((Axis)host).Gridlines();
+					return ((Axis)host).Gridlines;
 				case AnnotationSlot.MajorGridlines:
-					return ((Axis)host).MajorGridlines();
+					return ((Axis)host).MajorGridlines;
 				case AnnotationSlot.MinorGridlines:
-					return ((Axis)host).MinorGridlines();
+					return ((Axis)host).MinorGridlines;
 				case AnnotationSlot.DataTable:
 					return ((ChartDataTable)host).GetTableSettings();
 				case AnnotationSlot.CellFormat:
@@ -418,13 +418,13 @@ namespace Formatting7
 				case AnnotationSlot.Font:
 					return ((FontInfo2)host).GetLine();
 				case AnnotationSlot.ShapeOutline:
-					return ((ShapeModel)host).Outline();
+					return ((ShapeModel)host).Outline;
 				case AnnotationSlot.ShapeBorder:
-					return ((ShapeModel)host).Border();
+					return ((ShapeModel)host).Border;
 				case AnnotationSlot.ShapeShadow:
-					return ((ShapeModel)host).Shadow();
+					return ((ShapeModel)host).Shadow;
 				case AnnotationSlot.ShapeGlow:
-					return ((ShapeModel)host).Glow();
+					return ((ShapeModel)host).Glow;
 				case AnnotationSlot.CellAlt:
 					return ((Cell)host).GetAltLine();
 				default:

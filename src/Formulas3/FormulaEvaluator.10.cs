@@ -781,8 +781,8 @@ namespace Formulas3
                         {
                             return new ask.RangeReference
                             {
-                                ahkk = namedRange.Bounds(),
-                                ahki = namedRange.Worksheet().SheetIndex()
+                                ahkk = namedRange.Bounds,
+                                ahki = namedRange.Worksheet.SheetIndex()
                             };
                         }
                         else if (parentName == Config2.FeatureFlags.atbh(328350))
@@ -794,8 +794,8 @@ namespace Formulas3
                             {
                                 return new ask.RangeReference
                                 {
-                                    ahkk = namedRange.Bounds(),
-                                    ahki = namedRange.Worksheet().SheetIndex()
+                                    ahkk = namedRange.Bounds,
+                                    ahki = namedRange.Worksheet.SheetIndex()
                                 };
                             }
                             useFirstCell = true;
@@ -804,19 +804,19 @@ namespace Formulas3
                         {
                             // The column is reported 1-based, while width and height below are
                             // plain counts.
-                            return (object)((double)(namedRange.Column() + 1));
+                            return (object)((double)(namedRange.Column + 1));
                         }
                         else if (parentName == Config2.FeatureFlags.atbh(328378))
                         {
-                            return (object)((double)(namedRange.Row() + 1));
+                            return (object)((double)(namedRange.Row + 1));
                         }
                         else if (parentName == Config2.FeatureFlags.atbh(328394))
                         {
-                            return (object)((double)namedRange.Width());
+                            return (object)((double)namedRange.Width);
                         }
                         else if (parentName == Config2.FeatureFlags.atbh(328406))
                         {
-                            return (object)((double)namedRange.Height());
+                            return (object)((double)namedRange.Height);
                         }
                         else
                         {
@@ -839,7 +839,7 @@ namespace Formulas3
                 }
                 else
                 {
-                    return this.ReadRangeValues(node, namedRange.Worksheet(), cell, namedRange.Column(), namedRange.Column() + namedRange.Width() - 1, namedRange.Row(), namedRange.Row() + namedRange.Height() - 1);
+                    return this.ReadRangeValues(node, namedRange.Worksheet, cell, namedRange.Column, namedRange.Column + namedRange.Width - 1, namedRange.Row, namedRange.Row + namedRange.Height - 1);
                 }
             }
             else

@@ -717,10 +717,10 @@ namespace Formulas3
 						return null;
 					result = new int[]
 					{
-						range.Column(),
-						range.Row(),
+						range.Column,
+						range.Row,
 						bookIndex,
-						range.Worksheet().GetIndex()
+						range.Worksheet.GetIndex()
 					};
 					break;
 				case 36:

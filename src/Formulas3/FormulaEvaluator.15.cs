@@ -718,5 +718,183 @@ namespace Formulas3 {
 
 			return value;
 		}
+
+		/// <summary>
+		/// Only the first argument is read. An empty value counts as 0 and arrays go to
+		/// ArrayHelpers.AbsoluteValues. Dates become their serial number and booleans 1 or 0; text
+		/// and any other type give #VALUE!.
+		/// </summary>
+		private  object EvaluateAbs(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell);
+			if (value == null) return 0.0;
+			if (value is bcm.ErrorValue) return value;
+			if (value is System.Array) return Arrays.ArrayHelpers.AbsoluteValues(Context, value);
+			switch (System.Type.GetTypeCode(value.GetType())) {
+				case System.TypeCode.DateTime:
+					return System.Math.Abs(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime) value, Context.kep().qqa()));
+				case System.TypeCode.Double:
+					return System.Math.Abs((double) value);
+				case System.TypeCode.Boolean:
+					return (bool) value ? 1.0 : 0.0;
+			}
+			return bcm.ErrorValue.Value;
+		}
+
+		/// <summary>
+		/// Row and column are 1-based and truncated, and anything below 1 gives #VALUE!. The
+		/// optional mode makes the column (2, 6), the row (3, 7) or both (4, 8) relative; an
+		/// omitted mode counts as 1, both absolute. A fifth argument names the sheet.
+		/// </summary>
+		private  object EvaluateAddress(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.kep().qqa());
+			if (rowValue is bcm.ErrorValue) return rowValue;
+			int row = (int) Conversions2.ValueConverter.ToDouble(rowValue);
+			if (row < 1) return bcm.ErrorValue.Value;
+			object columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.kep().qqa());
+			if (columnValue is bcm.ErrorValue) return columnValue;
+			int column = (int) Conversions2.ValueConverter.ToDouble(columnValue);
+			if (column < 1) return bcm.ErrorValue.Value;
+			row--;
+			column--;
+			bool rowAbsolute = true;
+			bool columnAbsolute = true;
+			if (node.GetChildren().Count > 2) {
+				App.Charting.Expressions.FormulaNode modeNode = (App.Charting.Expressions.FormulaNode) node.GetChildren()[2];
+				object mode = EvaluateOperand(modeNode, cell);
+				// A missing argument (token 22) means mode 1.
+				if (mode == null && modeNode.GetData() != null && modeNode.GetData()[0] == 22)
+					mode = 1.0;
+				else
+					mode = App.Formulas3.FormulaHelpers.ConvertToDouble(mode, Context.kep().qqa());
+				if (mode is bcm.ErrorValue) return mode;
+				if (mode != null) {
+					switch ((int) Conversions2.ValueConverter.ToDouble(mode)) {
+						case 1:
+						case 5:
+							break;
+						case 2:
+						case 6:
+							columnAbsolute = false;
+							break;
+						case 3:
+						case 7:
+							rowAbsolute = false;
+							break;
+						case 4:
+						case 8:
+							rowAbsolute = columnAbsolute = false;
+							break;
+						default:
+							return bcm.ErrorValue.Value;
+					}
+				}
+			}
+			if (node.GetChildren().Count > 3)
+				EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell);
+			string sheetName = null;
+			if (node.GetChildren().Count > 4) {
+				object sheetValue = EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[4], cell);
+				if (sheetValue != null) {
+					sheetValue = App.Formulas3.FormulaHelpers.ToScalarText(sheetValue);
+					if (sheetValue is bcm.ErrorValue) return sheetValue;
+					sheetName = (string) sheetValue;
+					if (sheetName != null && App.Spreadsheet.WorkbookUtilities.HasSpecialReferenceChars(sheetName))
+						sheetName = Config2.FeatureFlags.atbh(348766) + sheetName + Config2.FeatureFlags.atbh(348772);
+				}
+			}
+			string address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(row, column);
+			if (rowAbsolute) {
+				// The row marker goes before the first digit of the formatted address.
+				for (int index = 0; index < address.Length; index++) {
+					if (address[index] >= '0' && address[index] <= '9') {
+						address = address.Insert(index, Config2.FeatureFlags.atbh(348778));
+						break;
+					}
+				}
+			}
+			if (columnAbsolute)
+				address = address.Insert(0, Config2.FeatureFlags.atbh(348784));
+			if (sheetName != null)
+				address = sheetName + Config2.FeatureFlags.atbh(348790) + address;
+			return address;
+		}
+
+		private  object EvaluateAtan(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348430, 348472);
+			if (value is double) return System.Math.Atan((double) value);
+			return value;
+		}
+
+		/// <summary>
+		/// Arguments come as (x, y), while Math.Atan2 takes (y, x). Both zero gives #DIV/0!, and an
+		/// error in x is returned before y is evaluated.
+		/// </summary>
+		private  object EvaluateAtan2(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			if (node.GetChildren() == null || node.GetChildren().Count != 2) {
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(348478) + ((object) cell.GetSheet().method_3().hgq()) + Config2.FeatureFlags.atbh(348520) + cell.GetAddress());
+			}
+			object x = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.kep().qqa());
+			if (!(x is double)) return x;
+			object y = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.kep().qqa());
+			if (!(y is double)) return y;
+			if ((double) x == 0 && (double) y == 0) return bcm.ErrorValue.DivideByZero;
+			return System.Math.Atan2((double) y, (double) x);
+		}
+
+		private  object EvaluateSqrt(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348526, 348568);
+			if (!(value is double)) return value;
+			if ((double) value < 0) return bcm.ErrorValue.Number;
+			return System.Math.Sqrt((double) value);
+		}
+
+		/// <summary>
+		/// e^x overflows to infinity from about x = 709.79, which gives #NUM!.
+		/// </summary>
+		private  object EvaluateExp(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348574, 348616);
+			if (!(value is double)) return value;
+			double result = System.Math.Exp((double) value);
+			if (double.IsInfinity(result)) return bcm.ErrorValue.Number;
+			return result;
+		}
+
+		private  object EvaluateLn(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348622, 348664);
+			if (!(value is double)) return value;
+			if ((double) value <= 0) return bcm.ErrorValue.Number;
+			return System.Math.Log((double) value);
+		}
+
+		private  object EvaluateLog10(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348670, 348712);
+			if (!(value is double)) return value;
+			if ((double) value <= 0) return bcm.ErrorValue.Number;
+			return System.Math.Log10((double) value);
+		}
+
+		/// <summary>
+		/// -1, 0 or 1. NaN fails both comparisons and gives 0.
+		/// </summary>
+		private  object EvaluateSign(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
+			object value = EvaluateSingleNumber(node, cell, 348718, 348760);
+			if (!(value is double)) return value;
+			double number = (double) value;
+			if (number < 0) return -1.0;
+			if (number > 0) return 1.0;
+			return 0.0;
+		}
+
+		/// <summary>
+		/// The one argument of a numeric function, converted to a double; a value that does not
+		/// convert, such as an error, is returned as it is. Another argument count throws with the
+		/// two message pieces given.
+		/// </summary>
+		private  object EvaluateSingleNumber(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, int messageId, int addressId) {
+			if (node.GetChildren() == null || node.GetChildren().Count != 1) {
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(messageId) + ((object) cell.GetSheet().method_3().hgq()) + Config2.FeatureFlags.atbh(addressId) + cell.GetAddress());
+			}
+			return App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.kep().qqa());
+		}
 	}
 }

@@ -2181,8 +2181,8 @@ namespace Formulas3
 					// so the caller gets cell values and not the range object. The array-formula
 					// flag is true only when a cell is present and is an array formula cell.
 					Ranges2.Range2 range = (Ranges2.Range2)result;
-					Geometry3.Extent extent = range.Bounds();
-					result = EvaluateFormula(node, range.Worksheet(), cell, extent.RowStart, extent.RowEnd, extent.ColumnStart, extent.ColumnEnd, cell != null && cell.IsArrayFormulaCell(), true);
+					Geometry3.Extent extent = range.Bounds;
+					result = EvaluateFormula(node, range.Worksheet, cell, extent.RowStart, extent.RowEnd, extent.ColumnStart, extent.ColumnEnd, cell != null && cell.IsArrayFormulaCell(), true);
 				}
 			}
 			// A null result from the host is returned as null, without conversion to an error.

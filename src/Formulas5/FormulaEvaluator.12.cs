@@ -839,10 +839,10 @@ namespace Formulas5
                     if (dim == null)
                         return null;
                     ret = new int[4];
-                    ret[0] = dim.Column();
-                    ret[1] = dim.Row();
+                    ret[0] = dim.Column;
+                    ret[1] = dim.Row;
                     ret[2] = sheet_index;
-                    ret[3] = dim.Worksheet().GetIndex();
+                    ret[3] = dim.Worksheet.GetIndex();
                     break;
                 case 36:
                 case 68:

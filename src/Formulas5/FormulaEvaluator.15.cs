@@ -384,7 +384,7 @@ namespace Formulas5
 		internal void MarkDependents( Cell cell, Cell stopCell)
 		{
 			// Get the range of cells sharing this cell's formula
-			Extent range = cell.GetFormulaInfo().uqt();
+			Extent range = cell.GetFormulaInfo().GetRegion();
 
 			for (int row = range.RowStart; row <= range.RowEnd; row++)
 			{
@@ -569,7 +569,7 @@ namespace Formulas5
 				// MarkDependents from the anchor may already evaluate this cell. Its flag is then
 				// no longer 0, and the stored value is returned below.
 				anchor = cell.FindAnchorCell();
-				if (anchor != null && anchor.GetFlags() == 0 && anchor.GetFormulaInfo() != null && !anchor.GetFormulaInfo().method_1())
+				if (anchor != null && anchor.GetFlags() == 0 && anchor.GetFormulaInfo() != null && !anchor.GetFormulaInfo().IsLocked())
 					MarkDependents( anchor, cell );
 			}
 			if (cell.GetFlags() != 0)

@@ -813,10 +813,10 @@ namespace Formulas5 { partial class FormulaEvaluator
 				// A range is not returned as a reference. It is evaluated over its own bounds on
 				// its own worksheet, and that value replaces it.
 				Ranges2.Range2 range = (Ranges2.Range2)result;
-				Geometry3.Extent bounds = range.Bounds();
+				Geometry3.Extent bounds = range.Bounds;
 				// The array-formula flag is false when cell is null, so a null cell is accepted on
 				// this path.
-				result = this.EvaluateFunctionCore(node, range.Worksheet(), cell, bounds.RowStart, bounds.RowEnd, bounds.ColumnStart, bounds.ColumnEnd, cell != null && cell.IsArrayFormulaCell(), true);
+				result = this.EvaluateFunctionCore(node, range.Worksheet, cell, bounds.RowStart, bounds.RowEnd, bounds.ColumnStart, bounds.ColumnEnd, cell != null && cell.IsArrayFormulaCell(), true);
 			}
 		}
 		return result;

@@ -624,7 +624,7 @@ namespace Formulas5
                             // Without a cell there is no evaluation context, so a reference to the
                             // name's bounds and sheet is returned instead of values.
                             if (cell == null)
-                                return new ask.RangeReference() {ahkk = namedRange.Bounds(), ahki = namedRange.Worksheet().SheetIndex()}
+                                return new ask.RangeReference() {ahkk = namedRange.Bounds, ahki = namedRange.Worksheet.SheetIndex()}
                                 ;
                             // A parent without a name reads only the first cell.
                             if ((node.GetParent() != null) && (node.GetParent().GetName() != null))
@@ -671,7 +671,7 @@ namespace Formulas5
                                                 break;
                                             case 4:
                                             case 5:
-                                                return new ask.RangeReference() {ahkk = namedRange.Bounds(), ahki = namedRange.Worksheet().SheetIndex()}
+                                                return new ask.RangeReference() {ahkk = namedRange.Bounds, ahki = namedRange.Worksheet.SheetIndex()}
                                                 ;
                                             case 6:
                                                 // A reference is returned when the name is the
@@ -679,19 +679,19 @@ namespace Formulas5
                                                 // only the first cell.
                                                 if (node.GetParent().GetChildren()[0] == node)
                                                     return new ask.RangeReference()
-                                                           {ahkk = namedRange.Bounds(), ahki = namedRange.Worksheet().SheetIndex()}
+                                                           {ahkk = namedRange.Bounds, ahki = namedRange.Worksheet.SheetIndex()}
 
                                                     ;
                                                 useFirstCell = true;
                                                 break;
                                             case 7:
-                                                return (double)(namedRange.Column() + 1);
+                                                return (double)(namedRange.Column + 1);
                                             case 8:
-                                                return (double)(namedRange.Row() + 1);
+                                                return (double)(namedRange.Row + 1);
                                             case 9:
-                                                return (double)namedRange.Width();
+                                                return (double)namedRange.Width;
                                             case 10:
-                                                return (double)namedRange.Height();
+                                                return (double)namedRange.Height;
                                             default:
                                                 useFirstCell = Formulas6.FormulaReferences.IsCircular(node, true);
                                                 break;
@@ -713,8 +713,8 @@ namespace Formulas5
                             return EvaluateReference(null, firstCell.GetSheet().Sheet(), cell, firstCell.GetRow(), firstCell.GetColumn());
                         }
                         else
-                            return EvaluateRangeFallback(node, namedRange.Worksheet(), cell, namedRange.Column(), namedRange.Column() + namedRange.Width() - 1, namedRange.Row(),
-                                        namedRange.Row() + namedRange.Height() - 1);
+                            return EvaluateRangeFallback(node, namedRange.Worksheet, cell, namedRange.Column, namedRange.Column + namedRange.Width - 1, namedRange.Row,
+                                        namedRange.Row + namedRange.Height - 1);
                     }
 
                     return bcm.ErrorValue.Referencevalue;

@@ -371,7 +371,7 @@ namespace GameNetworking
 					this.WriteColor(this.Data, 4, border.borderModel, 64, workbook);
 				}
 			}
-			int lineStyle = atu.Codec.EncodeLineStyle(border.LineStyle());
+			int lineStyle = atu.Codec.EncodeLineStyle(border.LineStyle);
 			System.Array.Copy(System.BitConverter.GetBytes((ushort)lineStyle), 0, this.Data, 12, 2);
 			return this.Data;
 		}

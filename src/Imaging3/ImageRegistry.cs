@@ -69,5 +69,15 @@ namespace Imaging3
 		internal Export.ExportWriter Source;
 
 		internal Web.Build.SiteBuilder Context;
+
+		/// <summary>
+		/// Number of the chart this registry belongs to.
+		/// </summary>
+		internal int algl;
+
+		/// <summary>
+		/// Relationship id made for the chart.
+		/// </summary>
+		internal string algo;
 	}
 }

@@ -179,14 +179,14 @@ namespace LoginPackets
                         DisplayOptions.DisplayFlags format = value.GetCellFormat();
                         // The level takes all four bytes 16–19, not just byte 16 as the other
                         // kinds use.
-                        Array.Copy(BitConverter.GetBytes(format.Level()), 0, lhs, 16, 4);
-                        bool flag7 = format.Enabled();
+                        Array.Copy(BitConverter.GetBytes(format.Level), 0, lhs, 16, 4);
+                        bool flag7 = format.Enabled;
                         // Enabled and locked together pick one of four subtypes: 25 (enabled,
                         // unlocked), 29 (enabled, locked), 26 (disabled, unlocked), 30 (disabled,
                         // locked).
                         if (flag7)
                         {
-                            bool flag8 = format.Locked();
+                            bool flag8 = format.Locked;
                             if (flag8)
                             {
                                 lhs[0] = 2;
@@ -200,7 +200,7 @@ namespace LoginPackets
                         }
                         else
                         {
-                            bool flag9 = format.Locked();
+                            bool flag9 = format.Locked;
                             if (flag9)
                             {
                                 lhs[0] = 2;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Runtime.InteropServices;
+using cgf;
 namespace PageLayouts
 {
     /// <summary>
@@ -17,6 +18,22 @@ namespace PageLayouts
         internal long maxY;
 
         internal long maxX;
+
+        /// <summary>
+        /// Left extent; the outline's coordinates start at 0 unless a path sets it.
+        /// </summary>
+        internal long minX;
+
+        /// <summary>
+        /// The same fields by the names the shape record and the exporters use.
+        /// </summary>
+        internal ref bool adlr => ref isFilled;
+
+        internal ref bool isEnabled => ref isClosed;
+
+        internal ref CapStyle adls => ref capStyle;
+
+        internal ref bool adlt => ref isClosed;
 
         private ArrayList points;
 

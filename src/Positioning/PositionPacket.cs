@@ -13,15 +13,15 @@ namespace Positioning
 		internal void BuildPositionRecord(DateFilters.DateFilter filter)
 		{
 			this.Data = new byte[21];
-			System.Array.Copy(System.BitConverter.GetBytes(atu.Codec.EncodeFilterKind(filter.Kind())), 0, this.Data, 0, 4);
-			if (filter.UpperBound() != null)
+			System.Array.Copy(System.BitConverter.GetBytes(atu.Codec.EncodeFilterKind(filter.Kind)), 0, this.Data, 0, 4);
+			if (filter.UpperBound != null)
 			{
 				this.Data[4] = 1;
 			}
-			System.Array.Copy(System.BitConverter.GetBytes((double)filter.LowerBound()), 0, this.Data, 5, 8);
-			if (filter.UpperBound() != null)
+			System.Array.Copy(System.BitConverter.GetBytes((double)filter.LowerBound), 0, this.Data, 5, 8);
+			if (filter.UpperBound != null)
 			{
-				System.Array.Copy(System.BitConverter.GetBytes((double)filter.UpperBound()), 0, this.Data, 13, 8);
+				System.Array.Copy(System.BitConverter.GetBytes((double)filter.UpperBound), 0, this.Data, 13, 8);
 			}
 		}
 	}

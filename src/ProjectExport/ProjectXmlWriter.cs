@@ -10,6 +10,7 @@ using Config2;
 using Converters2;
 using Markup2;
 using zj;
+using BitDepth = che.BitDepth;
 using Runtime3;
 using Spreadsheet;
 using System;

@@ -50,6 +50,19 @@ namespace PropertyBags
 			entries = new Hashtable();
 		}
 
+		/// <summary>
+		/// The workbook of the shape that owns this table; null for a table without a shape.
+		/// </summary>
+		internal Runtime2.Workbook2 Palette
+		{
+			get
+			{
+				if (owner is GraphicsObject)
+					return ((GraphicsObject)owner).GetContext().GetWorkbook();
+				return null;
+			}
+		}
+
 		internal void ClearAll()
 		{
 			entries.Clear();

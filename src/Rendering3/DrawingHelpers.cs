@@ -72,7 +72,7 @@ namespace Rendering3
                 case bty.BorderStyle2.FillPattern60:
                     return HatchStyle.Trellis;
 
-                case bty.BorderStyle2.DiagonalCross:
+                case bty.BorderStyle2.LightHorizontal:
                     return HatchStyle.LightHorizontal;
 
                 case bty.BorderStyle2.LightVertical:

@@ -207,6 +207,34 @@ namespace SvgExport2
 			return imageCounter = imageCounter + 1;
 		}
 
+		internal string ResolveFontName(TextMetrics2 font)
+		{
+			return GetNameOf(font);
+		}
+
+		/// <summary>
+		/// Writes the font and image files the export collected.
+		/// </summary>
+		internal void WriteFontFiles()
+		{
+			OnExporting();
+		}
+
+		internal string ycm(string key)
+		{
+			return GetNamedId(key);
+		}
+
+		internal string yco(TextMetrics2 font, string text)
+		{
+			return FilterCharacters(font, text);
+		}
+
+		internal FileMetadata method_8()
+		{
+			return ResourceTable();
+		}
+
 		internal FileMetadata ResourceTable()
 		{
 			return metadata;

@@ -359,7 +359,7 @@ namespace TextFormatting
       {
         try
         {
-          string address = link.Address();
+          string address = link.Address;
           // Without a sheet separator, the address is treated as a name and replaced by the
           // matching record's text.
           if (address.IndexOf('!') == -1)
@@ -369,7 +369,7 @@ namespace TextFormatting
               PokemonRecord record = workbook.lcx().mpo(i);
               // The loop does not stop at a match, so the last matching record wins. The
               // comparison is ordinal and case-sensitive.
-              if (record.GetSpeciesName().Equals(link.Address())) address = record.GetDecodedText();
+              if (record.GetSpeciesName().Equals(link.Address)) address = record.GetDecodedText();
             }
           }
 

@@ -18,7 +18,7 @@ using DocumentModel;
 using Errors2;
 using Markup2;
 using ModelReferences;
-using Progress;
+using sq;
 using Relations;
 using Settings4;
 using Spreadsheet3;

@@ -4,9 +4,11 @@ namespace api
 	/// Title of a legacy chart or of one of its axes: the text, its rotation and alignment, and the
 	/// frame it is laid out and drawn in.
 	/// </summary>
-	internal class TextCell
+	internal class TextCell : bzs.IChartTitle
 	{
 		private bxy.BarFill frame;
+
+		private Labels.DataLabelCollection richText = new Labels.DataLabelCollection();
 
 		private string text;
 
@@ -23,9 +25,31 @@ namespace api
 			frame = new bxy.BarFill(area, owner);
 		}
 
+		/// <summary>
+		/// A text box drawn in a frame it shares with another element, such as a trendline's
+		/// equation label.
+		/// </summary>
+		internal TextCell(bxy.BarFill frame)
+		{
+			this.frame = frame;
+		}
+
 		internal bxy.BarFill method_0()
 		{
 			return frame;
+		}
+
+		public bau.IChartElement GetFrame()
+		{
+			return frame;
+		}
+
+		/// <summary>
+		/// Runs of rich text of the title, each with its own font and colour.
+		/// </summary>
+		public axm.ILabelCollection GetRichText()
+		{
+			return richText;
 		}
 
 		/// <summary>

@@ -79,7 +79,7 @@ namespace bqn
 			}
 		}
 
-		public FillFormat FillFormat
+		public uy.IFillFormat FillFormat
 		{
 			get
 			{
@@ -175,30 +175,34 @@ namespace bqn
 	/// <summary>
 	/// Gradient, pattern and texture settings of a FillStyle, and the brush they give.
 	/// </summary>
-	internal class FillFormat : IDisposable
+	internal class FillFormat : uy.IFillFormat, IDisposable
 	{
 		private FillStyle owner;
 
-		private int gradientAngle = 90;
+		private GradientFill gradient = new GradientFill();
+
+		private ImageFill texture = new ImageFill();
 
 		private HatchStyle hatchStyle = HatchStyle.Percent50;
-
-		private Image texture;
 
 		internal FillFormat(FillStyle owner)
 		{
 			this.owner = owner;
 		}
 
-		internal int GradientAngle
+		public cdn.IGradientFill GradientFill
 		{
 			get
 			{
-				return gradientAngle;
+				return gradient;
 			}
-			set
+		}
+
+		public bxw.IImageFill TextureFill
+		{
+			get
 			{
-				gradientAngle = value;
+				return texture;
 			}
 		}
 
@@ -210,41 +214,32 @@ namespace bqn
 			owner.Formatting = cit.TextFormatting2.Pattern;
 		}
 
-		internal void SetImage(Image image)
-		{
-			texture = image;
-		}
-
 		/// <summary>
-		/// Makes the brush for the path. A gradient runs from the foreground to the background
-		/// colour (reversed when useBackground is set) at GradientAngle; a pattern hatches the two
-		/// colours; a texture tiles the image. Every colour is scaled by factor, so 0.5 gives a
-		/// darker face of a 3-D shape. The caller disposes the brush.
+		/// Makes the brush for the path: the gradient (from the foreground to the background
+		/// colour, reversed when useBackground is set), the hatch of the two colours, or the
+		/// texture. Every colour is scaled by factor, so 0.5 gives a darker face of a 3-D shape.
+		/// The caller disposes the brush.
 		/// </summary>
 		internal Brush zek(GraphicsPath path, bool useBackground, float factor)
 		{
 			Color first = Scale(useBackground ? owner.BackgroundColor : owner.ForegroundColor, factor);
 			Color second = Scale(useBackground ? owner.ForegroundColor : owner.BackgroundColor, factor);
-			RectangleF bounds = path.GetBounds();
 			switch (owner.Formatting)
 			{
 				case cit.TextFormatting2.Gradient:
-					if (bounds.Width <= 0 || bounds.Height <= 0)
-						return new SolidBrush(first);
-					return new LinearGradientBrush(bounds, first, second, gradientAngle, true);
+					return gradient.CreateBrush(path, first, second, factor);
 				case cit.TextFormatting2.Pattern:
 					return new HatchBrush(hatchStyle, first, second);
 				case cit.TextFormatting2.Texture:
-					if (texture == null)
-						return new SolidBrush(first);
-					TextureBrush brush = new TextureBrush(texture, WrapMode.Tile);
-					brush.TranslateTransform(bounds.X, bounds.Y);
-					return brush;
+					Brush brush = texture.CreateBrush(path.GetBounds());
+					if (brush != null)
+						return brush;
+					break;
 			}
 			return new SolidBrush(first);
 		}
 
-		private static Color Scale(Color color, float factor)
+		internal static Color Scale(Color color, float factor)
 		{
 			if (color.IsEmpty || factor == 1f)
 				return color;
@@ -262,11 +257,8 @@ namespace bqn
 
 		public void Dispose()
 		{
-			if (texture != null)
-			{
-				texture.Dispose();
-				texture = null;
-			}
+			if (texture.GetImage() != null)
+				texture.GetImage().Dispose();
 		}
 	}
 }

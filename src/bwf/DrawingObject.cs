@@ -33,8 +33,6 @@ namespace bwf {
 		private int toColumn;
 		private int toColumnOffset;
 		private double rotation;
-		private bool flippedHorizontally;
-		private bool flippedVertically;
 
 		private int objectId;
 		private string name = "";
@@ -120,6 +118,10 @@ namespace bwf {
 
 		internal xm.ControlSize GetShapeType() => shapeType;
 
+		internal xm.ControlSize GetSizeMode() => shapeType;
+
+		internal xm.ControlSize GetControlSize() => shapeType;
+
 		internal xm.ControlSize GetSubKind() => shapeType;
 
 		/// <summary>
@@ -128,6 +130,8 @@ namespace bwf {
 		internal gl.ItemList kvd() => items;
 
 		internal gl.ItemList GetDocument() => items;
+
+		internal gl.ItemList GetOwner() => items;
 
 		/// <summary>
 		/// The other objects of the same drawing list.
@@ -206,6 +210,8 @@ namespace bwf {
 
 		internal int GetZOrder() => items.IndexOf(this);
 
+		internal int GetZIndex() => items.IndexOf(this);
+
 		/// <summary>
 		/// Size in bytes of the object's shape container.
 		/// </summary>
@@ -218,6 +224,20 @@ namespace bwf {
 				graphicsObject = new Graphics.Records.GraphicsObject(this, items.method_4());
 			return graphicsObject;
 		}
+
+		/// <summary>
+		/// The shape record container: its flags (flip), its anchor in 4000ths of the parent
+		/// (GetExtents) and its property table. The readers and writers reach it by these names too.
+		/// </summary>
+		internal Graphics.Records.GraphicsObject GetTransform() => method_27();
+
+		internal Graphics.Records.GraphicsObject GetLayout() => method_27();
+
+		internal Graphics.Records.GraphicsObject GetPlacement() => method_27();
+
+		internal Graphics.Records.GraphicsObject GetAnchor() => method_27();
+
+		internal Graphics.Records.GraphicsObject ShapeProperties() => method_27();
 
 		internal Formatting.ObjectFormat ktz() {
 			if (lineFormat == null)
@@ -295,9 +315,20 @@ namespace bwf {
 
 		internal DocumentPages.PageSet GetPathSet() => lal();
 
+		internal DocumentPages.PageSet GetPageLayout() => lal();
+
+		internal DocumentPages.PageSet GetTimeline() => lal();
+
 		internal App.Outline.OutlineSettings GetOutlineSettings() => outlineSettings;
 
 		internal App.Outline.OutlineSettings GetStyleReferences() => outlineSettings;
+
+		/// <summary>
+		/// The theme style references (line, fill, effect, font), or null when the object has none.
+		/// </summary>
+		internal App.Outline.OutlineSettings GetFillSource() => outlineSettings;
+
+		internal App.Outline.OutlineSettings ktq() => outlineSettings;
 
 		internal void SetOutlineSettings(App.Outline.OutlineSettings value) {
 			outlineSettings = value;
@@ -312,6 +343,11 @@ namespace bwf {
 			get { return style; }
 			set { style = value; }
 		}
+
+		/// <summary>
+		/// What was kept from the file the object was read from (its raw markup among it).
+		/// </summary>
+		internal to.ShapeStyle Cache => style;
 
 		internal void kzo(cax.DirtyFlags flags) {
 			dirtyFlags |= flags;
@@ -589,12 +625,18 @@ namespace bwf {
 			rotation = value ? 90.0 : 0.0;
 		}
 
-		internal bool kyk() => flippedHorizontally;
+		/// <summary>
+		/// Flipped left to right: the flag bit 0x40 of the shape record.
+		/// </summary>
+		internal bool kyk() => method_27().GetPageLayout().HasFlagBit6();
 
-		internal bool kym() => flippedVertically;
+		/// <summary>
+		/// Flipped top to bottom: the flag bit 0x80 of the shape record.
+		/// </summary>
+		internal bool kym() => method_27().GetPageLayout().HasFlagBit7();
 
 		internal void SetFlippedHorizontally(bool value) {
-			flippedHorizontally = value;
+			method_27().GetPageLayout().SetFlagBit6(value);
 		}
 
 		/// <summary>
@@ -958,8 +1000,6 @@ namespace bwf {
 			toColumn = source.toColumn;
 			toColumnOffset = source.toColumnOffset;
 			rotation = source.rotation;
-			flippedHorizontally = source.flippedHorizontally;
-			flippedVertically = source.flippedVertically;
 			shapeType = source.shapeType;
 			name = source.name;
 			alternativeText = source.alternativeText;

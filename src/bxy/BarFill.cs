@@ -39,9 +39,13 @@ namespace bxy
 
 		private int maxHeight;
 
-		private double x;
+		private int x;
 
-		private double y;
+		private int y;
+
+		private int width;
+
+		private int height;
 
 		private bool autoLayout = true;
 
@@ -81,6 +85,11 @@ namespace bxy
 		}
 
 		internal l.ChartArea GetOwner()
+		{
+			return area;
+		}
+
+		internal l.ChartArea yqn()
 		{
 			return area;
 		}
@@ -206,22 +215,6 @@ namespace bxy
 			drawBounds = rect;
 		}
 
-		internal int Width
-		{
-			get
-			{
-				return yqb.Width;
-			}
-		}
-
-		internal int Height
-		{
-			get
-			{
-				return yqb.Height;
-			}
-		}
-
 		internal Rectangle Bounds
 		{
 			get
@@ -280,9 +273,10 @@ namespace bxy
 		}
 
 		/// <summary>
-		/// Manual horizontal offset (for a pie label, the angle in degrees).
+		/// Left edge set by hand, in 1/4000 of the chart width (for a pie label, the angle it is
+		/// turned by, in degrees). Setting it ends the automatic layout.
 		/// </summary>
-		internal double X
+		internal int X
 		{
 			get
 			{
@@ -296,9 +290,10 @@ namespace bxy
 		}
 
 		/// <summary>
-		/// Manual vertical offset (for a pie label, the distance in 1/500 of the radius).
+		/// Top edge set by hand, in 1/4000 of the chart height (for a pie label, the distance it is
+		/// moved out, in 1/500 of the radius).
 		/// </summary>
-		internal double Y
+		internal int Y
 		{
 			get
 			{
@@ -311,15 +306,45 @@ namespace bxy
 			}
 		}
 
+		/// <summary>
+		/// Width set by hand, in 1/4000 of the chart width.
+		/// </summary>
+		internal int Width
+		{
+			get
+			{
+				return width;
+			}
+			set
+			{
+				width = value;
+			}
+		}
+
+		/// <summary>
+		/// Height set by hand, in 1/4000 of the chart height.
+		/// </summary>
+		internal int Height
+		{
+			get
+			{
+				return height;
+			}
+			set
+			{
+				height = value;
+			}
+		}
+
 		float bau.IChartElement.X
 		{
 			get
 			{
-				return (float)x;
+				return x;
 			}
 			set
 			{
-				X = value;
+				X = (int)value;
 			}
 		}
 
@@ -327,11 +352,11 @@ namespace bxy
 		{
 			get
 			{
-				return (float)y;
+				return y;
 			}
 			set
 			{
-				Y = value;
+				Y = (int)value;
 			}
 		}
 
@@ -339,11 +364,11 @@ namespace bxy
 		{
 			get
 			{
-				return yqb.Width;
+				return width;
 			}
 			set
 			{
-				yqb.Width = (int)value;
+				width = (int)value;
 			}
 		}
 
@@ -351,17 +376,97 @@ namespace bxy
 		{
 			get
 			{
-				return yqb.Height;
+				return height;
 			}
 			set
 			{
-				yqb.Height = (int)value;
+				height = (int)value;
 			}
+		}
+
+		private int ChartWidth()
+		{
+			return area == null ? 0 : area.Width;
+		}
+
+		private int ChartHeight()
+		{
+			return area == null ? 0 : area.Height;
+		}
+
+		/// <summary>
+		/// Left edge set by hand, in pixels.
+		/// </summary>
+		internal int yqs()
+		{
+			return (int)((long)x * ChartWidth() / 4000);
+		}
+
+		/// <summary>
+		/// Top edge set by hand, in pixels.
+		/// </summary>
+		internal int yqt()
+		{
+			return (int)((long)y * ChartHeight() / 4000);
+		}
+
+		/// <summary>
+		/// Width set by hand, in pixels.
+		/// </summary>
+		internal int yqq()
+		{
+			return (int)((long)width * ChartWidth() / 4000);
+		}
+
+		/// <summary>
+		/// Height set by hand, in pixels.
+		/// </summary>
+		internal int yqr()
+		{
+			return (int)((long)height * ChartHeight() / 4000);
 		}
 
 		internal bool IsAutoLayout()
 		{
 			return autoLayout;
+		}
+
+		/// <summary>
+		/// True while the element is sized and placed by the layout; otherwise vmethod_1 and yqp
+		/// give the rectangle and size set for it.
+		/// </summary>
+		internal bool imethod_3()
+		{
+			return autoLayout;
+		}
+
+		internal bool IsDefaultLayout()
+		{
+			return autoLayout && autoPosition;
+		}
+
+		/// <summary>
+		/// The rectangle set for the element by hand, in pixels.
+		/// </summary>
+		internal Rectangle vmethod_1()
+		{
+			return new Rectangle(yqs(), yqt(), yqq(), yqr());
+		}
+
+		/// <summary>
+		/// The size set for the element.
+		/// </summary>
+		internal Size yqp()
+		{
+			return new Size(yqq(), yqr());
+		}
+
+		/// <summary>
+		/// True when the element lies over the plot instead of taking room from it.
+		/// </summary>
+		internal bool yrd()
+		{
+			return overlay;
 		}
 
 		internal bool IsAutoRadius()

@@ -6,7 +6,7 @@ namespace ckl
 	/// Tick labels of a legacy axis: font, colour, rotation, number format and the distance of the
 	/// labels from the axis.
 	/// </summary>
-	internal class LabelStyle
+	internal class LabelStyle : cea.ITickLabels
 	{
 		private bgq.Axis axis;
 

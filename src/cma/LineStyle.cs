@@ -18,6 +18,8 @@ namespace cma
 
 		private LineSettings settings = new LineSettings();
 
+		private bqn.GradientFill gradient = new bqn.GradientFill();
+
 		internal LineStyle(l.ChartArea area)
 		{
 			this.area = area;
@@ -41,13 +43,30 @@ namespace cma
 		}
 
 		/// <summary>
-		/// Width and dash style of the line.
+		/// Width and dash style of the line. (A member cannot share the class name, so the line
+		/// format's LineStyle is implemented explicitly.)
 		/// </summary>
-		public LineSettings LineStyle
+		internal LineSettings Settings
 		{
 			get
 			{
 				return settings;
+			}
+		}
+
+		LineSettings btu.ILineFormat.LineStyle
+		{
+			get
+			{
+				return settings;
+			}
+		}
+
+		public cdn.IGradientFill GradientFill
+		{
+			get
+			{
+				return gradient;
 			}
 		}
 

@@ -4,11 +4,11 @@ namespace cob
 	/// Display-unit label of a legacy value axis: the power of ten the axis values are divided by,
 	/// the label text and its rotation, alignment and frame.
 	/// </summary>
-	internal class ChartTextItem
+	internal class ChartTextItem : byh.IDisplayUnit
 	{
 		private bxy.BarFill frame;
 
-		private int exponent;
+		private ot.NativeResult unit;
 
 		private string text;
 
@@ -32,17 +32,23 @@ namespace cob
 			return frame;
 		}
 
+		public bau.IChartElement GetLabelFrame()
+		{
+			return frame;
+		}
+
 		/// <summary>
-		/// Power of ten of the display unit: 0 for none, 3 for thousands, 6 for millions.
+		/// Power of ten the axis values are multiplied by for display: 0 for none, -3 for
+		/// thousands, -6 for millions.
 		/// </summary>
 		internal int vmethod_0()
 		{
-			return exponent;
+			return (int)unit;
 		}
 
-		internal void SetExponent(int value)
+		public void SetUnit(ot.NativeResult value)
 		{
-			exponent = value;
+			unit = value;
 		}
 
 		/// <summary>

@@ -18,6 +18,14 @@ namespace to
 		internal string AnchorName;
 		internal int HyperlinkIndex = -1;
 
+		/// <summary>
+		/// The markup the object was read from (aokg), under the name the item writer uses.
+		/// </summary>
+		internal string RawXml
+		{
+			get { return aokg; }
+		}
+
 		internal ShapeStyle()
 		{
 		}

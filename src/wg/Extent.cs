@@ -4,7 +4,7 @@ namespace wg
 	/// Geometry of the plot of a legacy chart area: left and bottom edge, width, height and depth in
 	/// pixels, the plot fill and border, and the bar sizes worked out from the category count.
 	/// </summary>
-	internal class Extent
+	internal class Extent : cai.IWall, iy.IFloor
 	{
 		private l.ChartArea area;
 
@@ -39,6 +39,22 @@ namespace wg
 		internal bqn.FillStyle method_1()
 		{
 			return fill;
+		}
+
+		public alc.IArea Area
+		{
+			get
+			{
+				return fill;
+			}
+		}
+
+		public btu.ILineFormat Border
+		{
+			get
+			{
+				return border;
+			}
 		}
 
 		/// <summary>

@@ -188,7 +188,7 @@ namespace App.Charting
 					// A tick within half the axis line width of the previous loop tick is not
 					// drawn again. lastMajorX starts at -1, so the first loop tick is not held
 					// back by it.
-					if (tickX >= plotArea.X && tickX <= plotArea.X + plotArea.Width && Math.Abs(lastMajorX - tickX) > axis.method_6().LineStyle.Width / 2f) {
+					if (tickX >= plotArea.X && tickX <= plotArea.X + plotArea.Width && Math.Abs(lastMajorX - tickX) > axis.method_6().Settings.Width / 2f) {
 						DrawMajorTickMarks(context, axis, isFlipped, tickX, axisY, plotArea);
 						lastMajorX = tickX;
 					}
@@ -199,7 +199,7 @@ namespace App.Charting
 						minorX -= (float)(step * axis.TickMarkSpacing / 2);
 					else
 						minorX += (float)(step * axis.TickMarkSpacing / 2);
-					if (minorX > plotArea.X && minorX < plotArea.X + plotArea.Width && Math.Abs(lastMinorX - minorX) > axis.method_6().LineStyle.Width / 2f) {
+					if (minorX > plotArea.X && minorX < plotArea.X + plotArea.Width && Math.Abs(lastMinorX - minorX) > axis.method_6().Settings.Width / 2f) {
 						DrawMinorTickMarks(context, axis, isFlipped, minorX, axisY, plotArea);
 						lastMinorX = minorX;
 					}

@@ -213,8 +213,8 @@ namespace App.Charting2
 			}
 			// Shrinks by half the pen width so the outline stays inside the fill; skipped when the
 			// bar is no larger than that, so the size never goes negative.
-			if (rc.Width > pt.method_4().LineStyle.Width/2.0) rc.Width -= ((float)pt.method_4().LineStyle.Width)/2;
-			if (rc.Height > pt.method_4().LineStyle.Width/2.0) rc.Height -= ((float)pt.method_4().LineStyle.Width)/2;
+			if (rc.Width > pt.method_4().Settings.Width/2.0) rc.Width -= ((float)pt.method_4().Settings.Width)/2;
+			if (rc.Height > pt.method_4().Settings.Width/2.0) rc.Height -= ((float)pt.method_4().Settings.Width)/2;
 			LineHelper.DrawRectangleOutline(g,rc,pt.method_4());
 			bool trns = false;
 			// No right-hand line is drawn when the bar's right end is less than 2 px right of the

@@ -9,6 +9,8 @@ using System.Management;
 
 namespace App.Conversion
 {
+	using Formatting2 = global::Formatting2;
+
 	/// <summary>
 	/// Static helpers for converting between file formats. The format and parse routines that take
 	/// CultureInfo.InvariantCulture give the same text on every machine.

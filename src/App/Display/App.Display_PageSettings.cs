@@ -43,11 +43,11 @@ namespace App.Display {
         public mx.Category Flags {
             get {
                 this.EnsureDefaults();
-                return this.format.EnsureTextFrame().GetCategory();
+                return this.format.EnsureTextFrame().GetMode();
             }
             set {
                 this.EnsureDefaults();
-                this.format.EnsureTextFrame().SetCategory(value);
+                this.format.EnsureTextFrame().SetMode(value);
             }
         }
 

@@ -637,7 +637,7 @@ namespace App.Formatting2
         {
             if (this.Appearance.ColorKind() == ahc.ValueKind.Theme)
             {
-                con.ColorRef color = Conversion.EnumConverter.ToPaletteIndex(this.Appearance.RgbValue());
+                con.ColorRef color = global::Conversion.EnumConverter.ToPaletteIndex(this.Appearance.RgbValue());
 
                 return new ComExports.ScaleSetting(color, this.Appearance.Transparency());
             }
@@ -653,7 +653,7 @@ namespace App.Formatting2
         public void SetThemeColor(ComExports.ScaleSetting value)
         {
             // value must not be null, because GetOwner is called on it.
-            this.Appearance.SetColor(ahc.ValueKind.Theme, Conversion.EnumConverter.FromPaletteIndex(value.GetOwner()));
+            this.Appearance.SetColor(ahc.ValueKind.Theme, global::Conversion.EnumConverter.FromPaletteIndex(value.GetOwner()));
             this.Appearance.Transparency(value.GetRatio());
 
             this.MarkChanged(aui.FormatFlag.Color);

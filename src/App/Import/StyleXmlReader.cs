@@ -290,7 +290,7 @@ namespace App.Import
         /// </summary>
         private void ApplyBorder(CellStyle style, atl.BorderEdge location, string value)
         {
-            Borders.BorderEdge border = style.Borders().ukd(location);
+            global::Borders.BorderEdge border = style.Borders().ukd(location);
             if (value == FeatureFlags.atbh(315038)) {
                 border.LineStyle = ajs.BorderLineStyle.None;
                 return;

@@ -62,5 +62,23 @@ namespace App.Outline
 		
 	
 		internal TrackedValue ValueFour;
+
+		// The references are line (ValueOne), font (ValueTwo), fill (ValueThree) and effect
+		// (ValueFour), as the shape writer orders them. The names below are the ones the
+		// renderers use.
+		internal TrackedValue Background
+		{
+			get { return ValueThree; }
+		}
+
+		internal TrackedValue adzo
+		{
+			get { return ValueThree; }
+		}
+
+		internal int adzq(bwf.DrawingObject owner)
+		{
+			return ComputeLineWidth(owner);
+		}
 	}
 }

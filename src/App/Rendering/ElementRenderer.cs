@@ -37,22 +37,52 @@ using Rendering.Items;
 using Rendering.Styling;
 using Spreadsheet.Columns;
 using SpreadsheetModel;
+using Runtime2;
+using Shapes2;
+using Shapes8;
 using Tables;
+using Zones;
+using Fills4;
+using Graphics2;
+using Interaction;
 using agf;
+using akf;
 using anx;
+using aqb;
+using asl;
+using abj;
 using ayg;
+using azv;
+using bbg;
 using bdu;
 using bgd;
+using bif;
+using bkm;
+using boh;
+using bpr;
+using br;
+using brf;
 using bow;
 using btz;
 using bwf;
 using bwq;
+using cae;
+using cdi;
 using cfd;
+using clq;
+using clz;
 using cmo;
 using cnc;
 using cox;
+using cre;
 using ip;
+using jm;
+using lr;
+using ls;
+using ni;
+using rv;
 using sp;
+using sr;
 using tc;
 using uv;
 using xm;
@@ -448,7 +478,7 @@ namespace App.Rendering
                     }
                 case ItemKind.RadioButton:
                     {
-                        Formulas4.FormulaCell radioButton = (Formulas4.FormulaCell)element;
+                        global::Formulas4.FormulaCell radioButton = (global::Formulas4.FormulaCell)element;
                         ApplyText(radioButton.GetTextContent(), shape);
                         // A radio button has only two states here, so it is never Indeterminate.
                         if (radioButton.IsSelected())
@@ -643,24 +673,24 @@ namespace App.Rendering
                 return;
             // The tiled flag follows UsesGrayscale. Grayscale pictures take offsets, percents,
             // anchor and blend; the rest take tile mode and color adjustments.
-            style.SetTiled(picture.UsesGrayscale());
-            if (picture.UsesGrayscale())
+            style.SetTiled(picture.UsesGrayscale);
+            if (picture.UsesGrayscale)
             {
-                style.SetOffsetX(picture.GrayscaleSettings().GetOffsetX());
-                style.SetOffsetY(picture.GrayscaleSettings().GetOffsetY());
-                style.SetPercentStart(picture.GrayscaleSettings().GetPercentStart());
-                style.SetPercentEnd(picture.GrayscaleSettings().GetPercentEnd());
-                style.SetStyle(MapPictureFillStyle(picture.GrayscaleSettings().GetAnchor()));
-                style.SetBlend(MapBlendMode(picture.GrayscaleSettings().GetBrushStyle()));
+                style.SetOffsetX(picture.GrayscaleSettings.GetOffsetX());
+                style.SetOffsetY(picture.GrayscaleSettings.GetOffsetY());
+                style.SetPercentStart(picture.GrayscaleSettings.GetPercentStart());
+                style.SetPercentEnd(picture.GrayscaleSettings.GetPercentEnd());
+                style.SetStyle(MapPictureFillStyle(picture.GrayscaleSettings.GetAnchor()));
+                style.SetBlend(MapBlendMode(picture.GrayscaleSettings.GetBrushStyle()));
             }
             else
             {
-                style.SetTileMode(MapTileAlignment(picture.ColorSettings().GetAccent()));
-                style.SetBrightnessLevel(picture.ColorSettings().GetBrightness());
-                style.SetContrastLevel(picture.ColorSettings().GetContrast());
-                style.SetSaturationLevel(picture.ColorSettings().GetSaturation());
-                style.SetTintLevel(picture.ColorSettings().GetTint());
-                style.SetScale(picture.ColorSettings().GetScale());
+                style.SetTileMode(MapTileAlignment(picture.ColorSettings.GetAccent()));
+                style.SetBrightnessLevel(picture.ColorSettings.GetBrightness());
+                style.SetContrastLevel(picture.ColorSettings.GetContrast());
+                style.SetSaturationLevel(picture.ColorSettings.GetSaturation());
+                style.SetTintLevel(picture.ColorSettings.GetTint());
+                style.SetScale(picture.ColorSettings.GetScale());
             }
         }
 
@@ -1340,12 +1370,12 @@ namespace App.Rendering
                 ArrayList nodes = new ArrayList();
                 TimelineSpan span = new TimelineSpan();
                 NodeState node = null;
-                points = sheet.Points();
+                points = sheet.Points;
                 foreach (PointPath path in points)
                 {
                     node = new NodeState();
-                    node.SetMode(MapNodeMode(path.Source()));
-                    node.SetChildren(path.Points());
+                    node.SetMode(MapNodeMode(path.Source));
+                    node.SetChildren(path.Points);
                     nodes.Add(node);
                 }
                 span.SetEntries(nodes);

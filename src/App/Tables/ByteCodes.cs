@@ -29,5 +29,13 @@ namespace App.Tables
 		internal static byte[] Code15 = new byte[]{0x0F};
 		internal static byte[] Code16 = new byte[]{0x10};
 		internal static byte[] Code17 = new byte[]{0x11};
+		/// <summary>The binary plus token, as Code3.</summary>
+		internal static byte[] ahur = Code3;
+		/// <summary>The binary minus token, as Code4.</summary>
+		internal static byte[] ahus = Code4;
+		/// <summary>The multiplication token, as Code5.</summary>
+		internal static byte[] ahut = Code5;
+		/// <summary>The unary minus token, as Code19.</summary>
+		internal static byte[] ahun = Code19;
 	}
 }

@@ -41,6 +41,21 @@ namespace App.Tracking
 			set { Text = value; }
 		}
 
+		internal string Flag
+		{
+			get { return Text; }
+		}
+
+		internal Fills.ColorChoice ColorValue
+		{
+			get { return Settings; }
+		}
+
+		internal Fills.ColorChoice adzt
+		{
+			get { return Settings; }
+		}
+
 		internal Fills.ColorChoice ColorRef
 		{
 			get { return Settings; }

@@ -62,15 +62,15 @@ namespace Charting.Lines
 		/// </summary>
 		public static Pen CreateLinePen (cma.LineStyle line)
 		{
-			float width = (float) line.LineStyle.Width;
+			float width = (float) line.Settings.Width;
 			System.Drawing.Pen pen = new System.Drawing.Pen (line.Color, width);
 
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.Solid)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.Solid)
 			{
 				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.Dash)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.Dash)
 			{
 				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
 
@@ -86,7 +86,7 @@ namespace Charting.Lines
 					pen.DashPattern = new float[] {7, 4};
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.Dot)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.Dot)
 			{
 				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
 
@@ -100,7 +100,7 @@ namespace Charting.Lines
 					pen.DashPattern = new float[] {2, 4};
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.DashDot)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.DashDot)
 			{
 				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
 
@@ -114,7 +114,7 @@ namespace Charting.Lines
 					pen.DashPattern = new float[] {7, 4, 2, 4};
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.DashDotDot)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.DashDotDot)
 			{
 				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
 
@@ -128,7 +128,7 @@ namespace Charting.Lines
 					pen.DashPattern = new float[] {7, 4, 2, 4, 2, 4};
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.DarkGray)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.DarkGray)
 			{
 				// The gray styles ignore line.Color and hatch black on white at the given density.
 				System.Drawing.Color foreColor = System.Drawing.Color.Black;
@@ -142,7 +142,7 @@ namespace Charting.Lines
 				pen = new System.Drawing.Pen (hatchBrush, width);
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.MediumGray)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.MediumGray)
 			{
 				System.Drawing.Color foreColor = System.Drawing.Color.Black;
 				System.Drawing.Color backColor = System.Drawing.Color.White;
@@ -155,7 +155,7 @@ namespace Charting.Lines
 				pen = new System.Drawing.Pen (hatchBrush, width);
 			}
 			else
-			if (line.LineStyle.DashStyle == bdp.DashStyleKind.LightGray)
+			if (line.Settings.DashStyle == bdp.DashStyleKind.LightGray)
 			{
 				System.Drawing.Color foreColor = System.Drawing.Color.Black;
 				System.Drawing.Color backColor = System.Drawing.Color.White;

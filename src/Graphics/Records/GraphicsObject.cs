@@ -71,6 +71,24 @@ namespace Graphics.Records
             return primaryBlock;
         }
 
+        internal PropertyBags.PropertyTable method_2()
+        {
+            return GetPrimaryBlock();
+        }
+
+        /// <summary>
+        /// The shape's property table, under the names the shape wrappers read it by.
+        /// </summary>
+        internal PropertyBags.PropertyTable ComplexData
+        {
+            get { return GetPrimaryBlock(); }
+        }
+
+        internal PropertyBags.PropertyTable get_Palette()
+        {
+            return GetPrimaryBlock();
+        }
+
         /// <summary>
         /// May return null, unlike the other getters; use EnsureSecondaryBlock when a table must
         /// exist.
@@ -106,6 +124,11 @@ namespace Graphics.Records
         }
 
         [System.Runtime.CompilerServices.SpecialName]
+        internal Layout6.PanelState method_7()
+        {
+            return GetExtents();
+        }
+
         internal void SetExtents(Layout6.PanelState value)
         {
             extents = value;
@@ -227,8 +250,8 @@ namespace Graphics.Records
                                 break;
                             }
                             PointSets.PointPath Line = new PointSets.PointPath(jm.SegmentKind.LineTo);
-                            Line.Points().Add(pointList[pointListIndex++]);
-                            Line.Points().Add(pointList[pointListIndex]);
+                            Line.Points.Add(pointList[pointListIndex++]);
+                            Line.Points.Add(pointList[pointListIndex]);
                             SubPath.AddPath(Line);
                         }
                         break;
@@ -243,10 +266,10 @@ namespace Graphics.Records
                                 break;
                             }
                             PointSets.PointPath ArcLine = new PointSets.PointPath(jm.SegmentKind.CurveTo);
-                            ArcLine.Points().Add(pointList[pointListIndex++]);
-                            ArcLine.Points().Add(pointList[pointListIndex++]);
-                            ArcLine.Points().Add(pointList[pointListIndex++]);
-                            ArcLine.Points().Add(pointList[pointListIndex]);
+                            ArcLine.Points.Add(pointList[pointListIndex++]);
+                            ArcLine.Points.Add(pointList[pointListIndex++]);
+                            ArcLine.Points.Add(pointList[pointListIndex++]);
+                            ArcLine.Points.Add(pointList[pointListIndex]);
                             SubPath.AddPath(ArcLine);
                         }
                         break;
@@ -259,7 +282,7 @@ namespace Graphics.Records
                             break;
                         }
                         PointSets.PointPath MoveTo = new PointSets.PointPath(jm.SegmentKind.MoveTo);
-                        MoveTo.Points().Add(pointList[pointListIndex]);
+                        MoveTo.Points.Add(pointList[pointListIndex]);
                         SubPath.AddPath(MoveTo);
                         break;
                     // Close consumes no point.
@@ -332,23 +355,23 @@ namespace Graphics.Records
                     {
                         anyPath = (PageLayouts.Sheet)shapePathList[i];
 
-                        for (lInternalIndex = 0; lInternalIndex < anyPath.Points().Count; lInternalIndex++)
+                        for (lInternalIndex = 0; lInternalIndex < anyPath.Points.Count; lInternalIndex++)
                         {
-                            act = (PointSets.PointPath)anyPath.Points()[lInternalIndex];
+                            act = (PointSets.PointPath)anyPath.Points[lInternalIndex];
                             // This is the inverse of ParsePaths' chaining. A line adds only its
                             // end point and a curve its three later points, because each one's
                             // first point is shared with the previous segment. A MoveTo adds its
                             // point only when it opens the path.
-                            switch (act.Source())
+                            switch (act.Source)
                             {
                                 case jm.SegmentKind.LineTo:
-                                    pointPack.Add((System.Drawing.Point)act.Points()[1]);
+                                    pointPack.Add((System.Drawing.Point)act.Points[1]);
                                     continue;
                                 case jm.SegmentKind.CurveTo:
-                                    for (int j = 1; j < 4; j++) pointPack.Add((System.Drawing.Point)act.Points()[j]);
+                                    for (int j = 1; j < 4; j++) pointPack.Add((System.Drawing.Point)act.Points[j]);
                                     continue;
                                 case jm.SegmentKind.MoveTo:
-                                    if (lInternalIndex == 0) pointPack.Add((System.Drawing.Point)act.Points()[0]);
+                                    if (lInternalIndex == 0) pointPack.Add((System.Drawing.Point)act.Points[0]);
                                     continue;
                             }
                         }
@@ -422,16 +445,16 @@ namespace Graphics.Records
                     for (i = 0; i < shapePathList.Count; i++)
                     {
                         anyPath = (PageLayouts.Sheet)shapePathList[i];
-                        for (int j = 0; j < anyPath.Points().Count; j++)
+                        for (int j = 0; j < anyPath.Points.Count; j++)
                         {
-                            act = (PointSets.PointPath)anyPath.Points()[j];
+                            act = (PointSets.PointPath)anyPath.Points[j];
                             // Each entry carries a count of 1 for LineTo, CurveTo and Close and 0
                             // otherwise, so every segment gets its own entry. Example: command 1
                             // with count 1 is 0x2001, stored as 01 20.
                             int type = 0;
-                            int tIndex = Conversion.EnumConverter.FromVerticalAlign(act.Source());
+                            int tIndex = Conversion.EnumConverter.FromVerticalAlign(act.Source);
 
-                            switch (act.Source())
+                            switch (act.Source)
                             {
                                 case jm.SegmentKind.LineTo:
                                     type = 1;
@@ -448,7 +471,7 @@ namespace Graphics.Records
                             System.Array.Copy(System.BitConverter.GetBytes((tIndex << 13) + type), 0, PointValueBinary, index1, 2);
                             index1 += 2;
 
-                            if (act.Source() == jm.SegmentKind.MoveTo)
+                            if (act.Source == jm.SegmentKind.MoveTo)
                             {
                                 // High byte 0xAA has 0x0A in its low 5 bits, and 0xAB has 0x0B;
                                 // ParsePaths reads these codes back into the same flags.

@@ -27,8 +27,8 @@ namespace Reporting.Values
 			}
 			int num = 10;
 			int num2 = 0;
-			byte operation = Codec.mgh(criterion.Operation());
-			object obj = criterion.Operand();
+			byte operation = Codec.mgh(criterion.Operation);
+			object obj = criterion.Operand;
 			if (obj != null)
 			{
 				TypeCode typeCode = Type.GetTypeCode(obj.GetType());

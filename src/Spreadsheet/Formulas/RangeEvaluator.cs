@@ -150,7 +150,7 @@ namespace Spreadsheet.Formulas
                                 // Clamp the last row to the last stored key so the loop never
                                 // scans past the data. For example, a request for rows 0..9999
                                 // with a last key of 42 loops over rows 0..42 only.
-                                lastRow = lastRow > rows.LastKey() ? rows.LastKey() : lastRow;
+                                lastRow = lastRow > rows.LastKey ? rows.LastKey : lastRow;
                                 for (int j = firstRow; j <= lastRow; j++)
                                 {
                                     Record2 record = rows.FindSample(j);
@@ -250,8 +250,8 @@ namespace Spreadsheet.Formulas
                 // Clamp both ends to the stored key range before sizing the array. For example, a
                 // request for rows 0..100 with keys 5..20 gives 16 rows, and row 5 lands at offset
                 // 0.
-                firstRow = firstRow < rows.FirstKey() ? rows.FirstKey() : firstRow;
-                lastRow = lastRow > rows.LastKey() ? rows.LastKey() : lastRow;
+                firstRow = firstRow < rows.FirstKey ? rows.FirstKey : firstRow;
+                lastRow = lastRow > rows.LastKey ? rows.LastKey : lastRow;
                 Object[][] values = new object[lastRow - firstRow + 1][];
 
                 int offset = 0;

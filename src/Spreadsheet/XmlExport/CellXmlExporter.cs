@@ -398,10 +398,10 @@ namespace Spreadsheet.XmlExport
 			Shapes2.TextContent content = shape.GetTextContent();
 			if (content != null)
 			{
-				blz.TextBodyModel body = null;
+				blz.FormulaBlock body = null;
 				if (shape.GetKind() == bwq.ItemKind.Connector)
 				{
-					body = blz.TextBodyModel.FromConnector((Connectors.Connector)(object)shape, item.Context.Workbook);
+					body = blz.FormulaBlock.FromConnector((Connectors.Connector)(object)shape, item.Context.Workbook);
 					// A connector with no text but a positive font size is written with the
 					// lighter form.
 					if (content.GetText() == null && content.GetFontSize() > 0)
@@ -415,7 +415,7 @@ namespace Spreadsheet.XmlExport
 				}
 				else
 				{
-					body = blz.TextBodyModel.FromText(content, item.Context.Workbook);
+					body = blz.FormulaBlock.FromText(content, item.Context.Workbook);
 					DesignerXml.LayoutXmlWriter.WriteFormulaPart(writer, body);
 				}
 			}

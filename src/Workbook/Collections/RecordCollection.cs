@@ -26,6 +26,8 @@ namespace Workbook.Collections
         }
 
         // Properties
+        internal Range2 GetAt(int index) { return this[index]; }
+
         public Range2 this[int index]
         {
             get

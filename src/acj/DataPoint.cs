@@ -1,0 +1,492 @@
+using System;
+using System.Drawing;
+
+namespace acj
+{
+	/// <summary>
+	/// One data point of a legacy chart series: its X and Y values, bubble size and number
+	/// formats, the flags for blank, error and interpolated values, and its fill, border, marker
+	/// and data label.
+	/// </summary>
+	internal class DataPoint : ap.IPoint, IDisposable
+	{
+		private l.ChartArea area;
+
+		private buw.PointCollection owner;
+
+		private double yValue;
+
+		private double xValue;
+
+		private double bubbleSize;
+
+		private object valueObject;
+
+		private object xValueObject;
+
+		private ard.FrameNative valueKind;
+
+		private ard.FrameNative xValueKind;
+
+		private string numberFormat = "General";
+
+		private bool numberFormatLinked = true;
+
+		private string xNumberFormat = "General";
+
+		private bool xNumberFormatLinked = true;
+
+		private string bubbleNumberFormat = "General";
+
+		private bool bubbleNumberFormatLinked = true;
+
+		private bool blank;
+
+		private bool error;
+
+		private bool xBlank;
+
+		private bool xError;
+
+		private bool interpolated;
+
+		private bool shadowed;
+
+		private double explosion;
+
+		private bqn.FillStyle fill;
+
+		private cma.LineStyle border;
+
+		private tq.SeriesMarker marker;
+
+		private Charting14.DataLabel dataLabel;
+
+		private RectangleF bounds;
+
+		private bool disposed;
+
+		/// <summary>
+		/// Size of the point's marker or bubble in pixels, set when the series is drawn.
+		/// </summary>
+		internal float zhr;
+
+		internal DataPoint(l.ChartArea area, double value)
+		{
+			this.area = area;
+			yValue = value;
+			fill = new bqn.FillStyle(area);
+			border = new cma.LineStyle(area);
+			marker = new tq.SeriesMarker(area, this);
+			dataLabel = new Charting14.DataLabel(new bxy.BarFill(area, this));
+		}
+
+		internal l.ChartArea GetChartArea()
+		{
+			return area;
+		}
+
+		internal l.ChartArea zhy()
+		{
+			return area;
+		}
+
+		/// <summary>
+		/// The point collection of the series the point belongs to.
+		/// </summary>
+		internal buw.PointCollection method_1()
+		{
+			return owner;
+		}
+
+		internal void method_2(buw.PointCollection value)
+		{
+			owner = value;
+		}
+
+		/// <summary>
+		/// Takes the series' data label settings when the point joins its series.
+		/// </summary>
+		internal void zhx()
+		{
+			if (owner == null || owner.method_0() == null)
+				return;
+			Charting14.DataLabel seriesLabel = owner.method_0().method_3();
+			dataLabel.IsSeriesNameShown = seriesLabel.IsSeriesNameShown;
+			dataLabel.IsCategoryNameShown = seriesLabel.IsCategoryNameShown;
+			dataLabel.IsValueShown = seriesLabel.IsValueShown;
+			dataLabel.IsPercentageShown = seriesLabel.IsPercentageShown;
+			dataLabel.IsBubbleSizeShown = seriesLabel.IsBubbleSizeShown;
+			dataLabel.IsLegendKeyShown = seriesLabel.IsLegendKeyShown;
+			dataLabel.Separator = seriesLabel.Separator;
+			dataLabel.SetPosition(seriesLabel.GetPosition());
+		}
+
+		/// <summary>
+		/// Position of the point in its series.
+		/// </summary>
+		internal int zhz()
+		{
+			if (owner == null)
+				return -1;
+			return owner.Points.IndexOf(this);
+		}
+
+		public double YValue
+		{
+			get
+			{
+				return yValue;
+			}
+			set
+			{
+				yValue = value;
+			}
+		}
+
+		public double XValue
+		{
+			get
+			{
+				return xValue;
+			}
+			set
+			{
+				xValue = value;
+			}
+		}
+
+		/// <summary>
+		/// Y value as a power of ten, for a logarithmic value axis.
+		/// </summary>
+		internal double method_8()
+		{
+			return Math.Log10(yValue);
+		}
+
+		/// <summary>
+		/// Bubble size of the point.
+		/// </summary>
+		internal double vmethod_8()
+		{
+			return bubbleSize;
+		}
+
+		public void SetBubbleSize(double value)
+		{
+			bubbleSize = value;
+		}
+
+		public void SetValueObject(object value)
+		{
+			valueObject = value;
+		}
+
+		public void SetValueKind(ard.FrameNative value)
+		{
+			valueKind = value;
+		}
+
+		public void SetXValueObject(object value)
+		{
+			xValueObject = value;
+		}
+
+		public void SetXValueKind(ard.FrameNative value)
+		{
+			xValueKind = value;
+		}
+
+		internal string GetNumberFormat()
+		{
+			return numberFormat;
+		}
+
+		internal string vmethod_6()
+		{
+			return numberFormat;
+		}
+
+		internal string imethod_10()
+		{
+			return numberFormat;
+		}
+
+		public void SetNumberFormat(string value)
+		{
+			numberFormat = value;
+		}
+
+		/// <summary>
+		/// True when the number format is the one of the source cell.
+		/// </summary>
+		internal bool vmethod_7()
+		{
+			return numberFormatLinked;
+		}
+
+		internal bool imethod_12()
+		{
+			return numberFormatLinked;
+		}
+
+		internal bool HasCustomFormat()
+		{
+			return !numberFormatLinked;
+		}
+
+		public void SetNumberFormatLinked(bool value)
+		{
+			numberFormatLinked = value;
+		}
+
+		public void SetXNumberFormat(string value)
+		{
+			xNumberFormat = value;
+		}
+
+		public void SetXNumberFormatLinked(bool value)
+		{
+			xNumberFormatLinked = value;
+		}
+
+		public void SetBubbleNumberFormat(string value)
+		{
+			bubbleNumberFormat = value;
+		}
+
+		public void SetBubbleNumberFormatLinked(bool value)
+		{
+			bubbleNumberFormatLinked = value;
+		}
+
+		/// <summary>
+		/// True for a blank value: the point is not plotted.
+		/// </summary>
+		public bool imethod_0()
+		{
+			return blank;
+		}
+
+		internal bool IsEmpty()
+		{
+			return blank;
+		}
+
+		public void SetBlank(bool value)
+		{
+			blank = value;
+		}
+
+		/// <summary>
+		/// True for an error value.
+		/// </summary>
+		internal bool method_10()
+		{
+			return error;
+		}
+
+		public void SetError(bool value)
+		{
+			error = value;
+		}
+
+		public bool imethod_6()
+		{
+			return error;
+		}
+
+		/// <summary>
+		/// True when the point has no usable value, so a fit leaves it out.
+		/// </summary>
+		public bool IsSkipped()
+		{
+			return error || xError;
+		}
+
+		/// <summary>
+		/// True when either value is blank: a bubble needs both.
+		/// </summary>
+		public bool imethod_2()
+		{
+			return blank || xBlank;
+		}
+
+		/// <summary>
+		/// True for an X value that is an error.
+		/// </summary>
+		internal bool vmethod_0()
+		{
+			return xError;
+		}
+
+		public void SetXError(bool value)
+		{
+			xError = value;
+		}
+
+		/// <summary>
+		/// True for a blank X value.
+		/// </summary>
+		internal bool vmethod_1()
+		{
+			return xBlank;
+		}
+
+		internal bool IsDeleted()
+		{
+			return xBlank;
+		}
+
+		public void SetXBlank(bool value)
+		{
+			xBlank = value;
+		}
+
+		/// <summary>
+		/// True for a hidden value that is drawn interpolated.
+		/// </summary>
+		internal bool IsHidden()
+		{
+			return interpolated;
+		}
+
+		public void SetInterpolated(bool value)
+		{
+			interpolated = value;
+		}
+
+		/// <summary>
+		/// True when the bar of the point has a shadow.
+		/// </summary>
+		internal bool vmethod_11()
+		{
+			return shadowed;
+		}
+
+		public void SetShadowed(bool value)
+		{
+			shadowed = value;
+		}
+
+		/// <summary>
+		/// Distance of an exploded pie slice from the centre, in percent of the radius.
+		/// </summary>
+		public double Explosion
+		{
+			get
+			{
+				return explosion;
+			}
+			set
+			{
+				explosion = value;
+			}
+		}
+
+		internal bqn.FillStyle method_3()
+		{
+			return fill;
+		}
+
+		internal bqn.FillStyle GetFill()
+		{
+			return fill;
+		}
+
+		public alc.IArea Area
+		{
+			get
+			{
+				return fill;
+			}
+		}
+
+		internal cma.LineStyle method_4()
+		{
+			return border;
+		}
+
+		internal cma.LineStyle GetBorder()
+		{
+			return border;
+		}
+
+		internal cma.LineStyle GetLineFormat()
+		{
+			return border;
+		}
+
+		public btu.ILineFormat Border
+		{
+			get
+			{
+				return border;
+			}
+		}
+
+		internal tq.SeriesMarker method_5()
+		{
+			return marker;
+		}
+
+		public byi.IDataPointMarker Marker
+		{
+			get
+			{
+				return marker;
+			}
+		}
+
+		internal Charting14.DataLabel method_6()
+		{
+			return dataLabel;
+		}
+
+		internal Charting14.DataLabel GetDataLabel()
+		{
+			return dataLabel;
+		}
+
+		public ael.IDataLabel DataLabels
+		{
+			get
+			{
+				return dataLabel;
+			}
+		}
+
+		/// <summary>
+		/// Keeps the rectangle the point was drawn in.
+		/// </summary>
+		internal void method_12(RectangleF value)
+		{
+			bounds = value;
+		}
+
+		~DataPoint()
+		{
+			Dispose(false);
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (!disposed)
+			{
+				if (disposing)
+				{
+					fill.Dispose();
+					marker.Dispose();
+					dataLabel.Dispose();
+				}
+				disposed = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using azs;
+
+namespace axz {
+	/// <summary>
+	/// One entry of a drawing property table: the property id, the kind of its value, and the
+	/// value itself.
+	/// </summary>
+	internal class PackedEntry {
+		private readonly ushort id;
+
+		private PropertyType type;
+
+		private object value;
+
+		internal PackedEntry(ushort id, PropertyType type, object value) {
+			this.id = id;
+			this.type = type;
+			this.value = value;
+		}
+
+		internal PackedEntry(int id, PropertyType type, object value)
+			: this((ushort)id, type, value) {
+		}
+
+		/// <summary>
+		/// True when the value is stored after the fixed part of the table (text, binary data, a
+		/// hyperlink or an array) rather than in the entry's own four bytes.
+		/// </summary>
+		internal bool method_0() {
+			switch (type) {
+				case PropertyType.Complex:
+				case PropertyType.ComplexArray:
+				case PropertyType.Binary:
+				case PropertyType.Hyperlink:
+				case PropertyType.Text:
+				case PropertyType.String:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		internal ushort method_1() {
+			return id;
+		}
+
+		internal PropertyType method_2() {
+			return type;
+		}
+
+		internal void method_3(PropertyType value) {
+			type = value;
+		}
+
+		internal object method_4() {
+			return value;
+		}
+
+		internal object GetRawValue() {
+			return method_4();
+		}
+
+		internal void method_5(object value) {
+			this.value = value;
+		}
+	}
+}

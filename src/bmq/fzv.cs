@@ -1,0 +1,42 @@
+using System.Text;
+using App.Charting.Expressions;
+using Evaluation2;
+
+namespace bmq
+{
+	/// <summary>
+	/// Writes formulas of the newer token layout (the package formats) as text, in A1 form. The
+	/// work is crp.fyo's; these are the names its router calls.
+	/// </summary>
+	internal class fzv : crp.fyo
+	{
+		internal fzv(Runtime2.Workbook2 workbook) : base(workbook, true, false)
+		{
+		}
+
+		internal void angy()
+		{
+			amrv();
+		}
+
+		internal void angz()
+		{
+			amrw();
+		}
+
+		internal string anhb(Cell cell)
+		{
+			return amry(cell);
+		}
+
+		internal string anhd(int index, int length, byte[] data, int row, int column, bool withEquals)
+		{
+			return amsa(index, length, data, row, column, withEquals);
+		}
+
+		internal void anhc(StringBuilder builder, FormulaNode node, int row, int column, bool withEquals)
+		{
+			amsb(builder, node, row, column, withEquals);
+		}
+	}
+}

@@ -1,0 +1,16 @@
+namespace cgf
+{
+	/// <summary>
+	/// The alert a layout gives: none, or one of the five kinds that Conversion.EnumConverter
+	/// reads and writes as "#Bell", "#Exclamation", "#Question", "#Stop" and "#Sound".
+	/// </summary>
+	public enum CapStyle
+	{
+		None = 0,
+		Bell = 1,
+		Exclamation = 2,
+		Question = 3,
+		Stop = 4,
+		Sound = 5,
+	}
+}

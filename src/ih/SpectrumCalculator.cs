@@ -1,0 +1,17 @@
+namespace ih
+{
+	/// <summary>
+	/// Writes formulas as text in R1C1 form, in the token layout of the workbook (see crp.fyo).
+	/// </summary>
+	internal class SpectrumCalculator : crp.fyo
+	{
+		internal SpectrumCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.ldg().method_24(), true)
+		{
+		}
+
+		internal string FormatResult(int index, int length, byte[] data, int row, int column, bool withEquals)
+		{
+			return amsa(index, length, data, row, column, withEquals);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace jr
+{
+	/// <summary>
+	/// Writes formulas as text in A1 form, in the token layout of the workbook (see crp.fyo).
+	/// </summary>
+	internal class AreaCalculator : crp.fyo
+	{
+		internal AreaCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.ldg().method_24(), false)
+		{
+		}
+
+		internal string FormatResult(int index, int length, byte[] data, int row, int column, bool withEquals)
+		{
+			return amsa(index, length, data, row, column, withEquals);
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using System.Collections;
+
+namespace ti
+{
+	/// <summary>
+	/// The threshold values (App.Charting.Data.CellData) read for one conditional format of a
+	/// cell range, in the order read: two for a two-colour scale, three for a three-colour one.
+	/// </summary>
+	internal class fdj
+	{
+		private readonly ArrayList values = new ArrayList();
+
+		/// <summary>
+		/// An empty list for the conditional format item owner.
+		/// </summary>
+		internal fdj(App.Spreadsheet2.CellValue owner)
+		{
+		}
+
+		internal int Count
+		{
+			get { return values.Count; }
+		}
+
+		internal void afhh(App.Charting.Data.CellData value)
+		{
+			values.Add(value);
+		}
+
+		internal App.Charting.Data.CellData afhg(int index)
+		{
+			return (App.Charting.Data.CellData)values[index];
+		}
+	}
+}
