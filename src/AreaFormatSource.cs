@@ -702,6 +702,11 @@ namespace pi {
 		return this.IsAutomatic();
 	}
 
+	// The chart text records switch the automatic line on and off by this name.
+	internal void SetAuto(bool value) {
+		this.SetAutomatic(value);
+	}
+
 	internal void rxf(bool value) {
 		this.SetAutomatic(value);
 	}

@@ -15,17 +15,15 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 	private PackageEntry currentEntry;
 
 	/// <summary>
-	/// Fonts and images are named under one resource folder of the package (the folder name is
-	/// not known from the first commit; "./resources" is chosen here).
+	/// Fonts and images are named under the package folder the report builder writes its parts
+	/// to ("./images", as ReportBuilder's entries and font relations use).
 	/// </summary>
-	internal EmbeddedFontWriter(Documents4.ZipDocument document) : base("./resources")
+	internal EmbeddedFontWriter(Documents4.ZipDocument document) : base("./images")
 	{
 		this.document = document;
 	}
 
-	// The report builder reads the export's metadata and font table by these names.
-	internal Metadata.FileMetadata method_8() => base.ResourceTable();
-
+	// The report builder reads the export's font and image tables by these names.
 	internal System.Collections.Hashtable method_9() => base.FontCache();
 
 	internal System.Collections.Hashtable method_10() => base.ImageCache();

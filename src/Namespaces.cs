@@ -1,4 +1,5 @@
 // Namespaces that the code imports (`using`) but that hold no type in this repository.
+namespace App.Columns { }
 namespace Charting.Alignment { }
 namespace Charting.CategoryItems { }
 namespace Charting.DataPoints { }
@@ -18,6 +19,7 @@ namespace aqx { }
 namespace bkb { }
 namespace blf { }
 namespace buo { }
+namespace buy { }
 namespace cah { }
 namespace cam { }
 namespace cb { }

@@ -10,7 +10,9 @@ namespace AssemblyWriting
 	using App.Printing;
 	using App.Ranges2;
 	using App.Sequencing;
-	using BarCharts;
+	using BarSettings = awh.BarSettings;
+	using EntryList2 = cfn.EntryList2;
+	using RectanglePacket = Colors2.RectanglePacket;
 	using Blobs;
 	using bpa;
 	using CellFormatting;
@@ -20,6 +22,7 @@ namespace AssemblyWriting
 	using Clipping;
 	using buu;
 	using Columns;
+	using ColumnCollection = pk.ColumnCollection;
 	using Config2;
 	using Constants;
 	using CountPackets;
@@ -38,13 +41,13 @@ namespace AssemblyWriting
 	using FlagsPackets;
 	using Geometry3;
 	using Grid.Filters;
-	using GroupModels;
+	using GroupInfo = bbx.GroupInfo;
 	using Groups;
 	using GuidPayloads;
 	using GuildPackets;
 	using Handshake2;
 	using ItemInfoPackets;
-	using ItemKinds;
+	using ItemKind = aem.ItemKind;
 	using Kinds;
 	using ListPayloads;
 	using LocalWriting;
@@ -91,6 +94,7 @@ namespace AssemblyWriting
 	using ValuePackets;
 	using VectorPackets;
 	using Web.Build;
+	using WriteOptions = kq.WriteOptions;
 
 	internal class AssemblyWriter
 	{

@@ -106,6 +106,14 @@ namespace CellFormatting
             this._fieldOptionsFlags &= ~64;
             this._fieldOptionsFlags |= value ? 64 : 0;
         }
+        // The exporters read the two flip bits under these names: bit 6 (0x40) is the horizontal
+        // flip, bit 7 (0x80) the vertical one.
+        internal bool IsFlipX() { return this.HasFlagBit6(); }
+        internal bool IsFlippedH() { return this.HasFlagBit6(); }
+        internal bool IsVisible() { return this.HasFlagBit6(); }
+        internal bool IsFlipY() { return this.HasFlagBit7(); }
+        internal bool IsFlippedV() { return this.HasFlagBit7(); }
+        internal bool IsHighlighted() { return this.HasFlagBit7(); }
         internal int GetDefaultStyleId()
         {
             return 8;

@@ -9,9 +9,9 @@ using Graphics2;
 using GraphicsUtilities;
 using Charting.Fills;
 using Charting.Lines;
-using Charting.Points;
-using Charting.Areas;
-using Charting.Styles;
+using acj;
+using l;
+using bqn;
 
 #endregion
 

@@ -24,7 +24,7 @@ namespace Charting11
 		internal static void DrawChart(ChartArea chartArea)
 		{
 			if(!FeatureFlags.atbg(8116))return;
-			if(!chartArea.ylq)yyl(chartArea);
+			if(!chartArea.ylq)ApplyLayout(chartArea);
 			// The current hint is captured before any AntiAlias switch, so each switch below can
 			// restore it. Each switch and its restore test the same condition.
 			TextRenderingHint textHint = chartArea.imethod_0().imethod_56();

@@ -4,6 +4,21 @@ using System.Collections;
 using App.Charting;
 using App.Charts.Labels;
 using TextMeasurement;
+using acj;
+using age;
+using alf;
+using aoc;
+using aru;
+using ato;
+using bem;
+using bgq;
+using boz;
+using bwa;
+using cfk;
+using ckl;
+using l;
+using Stacking;
+using Units;
 using RenderContext = Graphics2.RenderContext;
 
 namespace Charting11

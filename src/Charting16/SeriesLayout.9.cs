@@ -4,9 +4,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using RenderContext = Graphics2.RenderContext;
-using chq;
-using cqq;
-using qe;
+using DataPoints2;
+using Shading2;
+using ChartModel2;
 
 namespace Charting16
 {

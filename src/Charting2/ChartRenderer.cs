@@ -377,7 +377,7 @@ namespace Charting2
 
             // Diagonals are drawn first, across the whole box, when Series.prb or Series.prc has a
             // style.
-            if (Series.prb != null && Series.prb.LineStyle() != ajs.BorderLineStyle.None || Series.prc != null && Series.prc.LineStyle() != ajs.BorderLineStyle.None)
+            if (Series.prb != null && Series.prb.LineStyle != ajs.BorderLineStyle.None || Series.prc != null && Series.prc.LineStyle != ajs.BorderLineStyle.None)
             {
                 CollectDiagonalEdges(Series.method_7().Borders());
                 DrawEdges(SegmentStyles, Series.method_23(), Series.method_24(), BoxLeft, BoxTop, BoxWidth, BoxHeight);
@@ -436,25 +436,25 @@ namespace Charting2
                     // Series.method_7().Borders() replaces the cell's own side in style and color.
                     if (Series.method_7() != null && Series.method_7().Borders() != null && (Series.method_27() == 1 && Series.method_25() == 1 || Series.psa()))
                     {
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle() != ajs.BorderLineStyle.None)
+                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Left).LineStyle(Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle());
-                            borders.GetSlot(atl.BorderEdge.Left).Color(Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).Color());
+                            borders.GetSlot(atl.BorderEdge.Left).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Left).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle() != ajs.BorderLineStyle.None)
+                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Top).LineStyle(Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle());
-                            borders.GetSlot(atl.BorderEdge.Top).Color(Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).Color());
+                            borders.GetSlot(atl.BorderEdge.Top).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Top).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle() != ajs.BorderLineStyle.None)
+                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Right).LineStyle(Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle());
-                            borders.GetSlot(atl.BorderEdge.Right).Color(Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).Color());
+                            borders.GetSlot(atl.BorderEdge.Right).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Right).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle() != ajs.BorderLineStyle.None)
+                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle(Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle());
-                            borders.GetSlot(atl.BorderEdge.Bottom).Color(Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).Color());
+                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Bottom).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).Color;
                         }
                     }
 
@@ -469,7 +469,7 @@ namespace Charting2
 
                             if (!EdgeMap.Contains(key))
                                 EdgeMap[key] = MPlaceholder;
-                            borders.GetSlot(atl.BorderEdge.Left).LineStyle(ajs.BorderLineStyle.None);
+                            borders.GetSlot(atl.BorderEdge.Left).LineStyle = ajs.BorderLineStyle.None;
                         }
                         if (j != firstColumn + Series.method_27() - 1 + hiddenColumns)
                         {
@@ -477,7 +477,7 @@ namespace Charting2
 
                             if (!EdgeMap.Contains(key))
                                 EdgeMap[key] = MPlaceholder;
-                            borders.GetSlot(atl.BorderEdge.Right).LineStyle(ajs.BorderLineStyle.None);
+                            borders.GetSlot(atl.BorderEdge.Right).LineStyle = ajs.BorderLineStyle.None;
                         }
                     }
 
@@ -490,7 +490,7 @@ namespace Charting2
 
                             if (!EdgeMap.Contains(key))
                                 EdgeMap[key] = MPlaceholder;
-                            borders.GetSlot(atl.BorderEdge.Top).LineStyle(ajs.BorderLineStyle.None);
+                            borders.GetSlot(atl.BorderEdge.Top).LineStyle = ajs.BorderLineStyle.None;
                         }
 
                         if (i != Series.method_23() + Series.method_25() - 1 + hiddenRows)
@@ -499,7 +499,7 @@ namespace Charting2
 
                             if (!EdgeMap.Contains(key))
                                 EdgeMap[key] = MPlaceholder;
-                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle(ajs.BorderLineStyle.None);
+                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle = ajs.BorderLineStyle.None;
                         }
                     }
 
@@ -529,7 +529,7 @@ namespace Charting2
             // Width factors relative to 1: 0.5 for thin, dashed, dotted, hair, dash-dot and
             // dash-dot-dot; 2 for thick; 0.667 for double; 1 for every other style. The result is
             // multiplied by the horizontal scale, so thick at scale 1.5 gives 3.0.
-            switch (pp.LineStyle())
+            switch (pp.LineStyle)
             {
                 case ajs.BorderLineStyle.Thin: num *= 0.5F; break;
                 case ajs.BorderLineStyle.Dashed: num *= 0.5F; break;
@@ -546,9 +546,9 @@ namespace Charting2
             ArrayList arrayList = new ArrayList(3);
             arrayList.Add((float)(num * Scales[0]));
             // Alpha is forced to 255, so border colors are always opaque.
-            Color color = Color.FromArgb(255, pp.Color());
+            Color color = Color.FromArgb(255, pp.Color);
             arrayList.Add(color);
-            arrayList.Add(pp.LineStyle());
+            arrayList.Add(pp.LineStyle);
             SegmentStyles[num2] = arrayList;
         }
         /// <summary>
@@ -566,7 +566,7 @@ namespace Charting2
 
                 for (int i = 0; i < 6; i++) SegmentStyles.Add(null);
 
-                if (btx.GetSlot(atl.BorderEdge.Top).LineStyle() != ajs.BorderLineStyle.None)
+                if (btx.GetSlot(atl.BorderEdge.Top).LineStyle != ajs.BorderLineStyle.None)
                 {
                     // Any non-None edge sets MIsDrawingContours. Fills and rotated text read it
                     // until Render resets it.
@@ -574,7 +574,7 @@ namespace Charting2
                     AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Top), 1);
                 }
 
-                if (btx.GetSlot(atl.BorderEdge.Bottom).LineStyle() != ajs.BorderLineStyle.None)
+                if (btx.GetSlot(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
                 {
                     MIsDrawingContours = true; AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Bottom), 3);
                 }
@@ -586,12 +586,12 @@ namespace Charting2
                 MIsDrawingContours = true; AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Bottom), 3);
             }
 
-            if (btx.GetSlot(atl.BorderEdge.Left).LineStyle() != ajs.BorderLineStyle.None)
+            if (btx.GetSlot(atl.BorderEdge.Left).LineStyle != ajs.BorderLineStyle.None)
             {
                 MIsDrawingContours = true; AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Left), 0);
             }
 
-            if (btx.GetSlot(atl.BorderEdge.Right).LineStyle() != ajs.BorderLineStyle.None)
+            if (btx.GetSlot(atl.BorderEdge.Right).LineStyle != ajs.BorderLineStyle.None)
             {
                 MIsDrawingContours = true; AddEdgeStyle(btx.GetSlot(atl.BorderEdge.Right), 2);
             }
@@ -609,13 +609,13 @@ namespace Charting2
 
             for (int i = 0; i < 6; i++) SegmentStyles.Add(null);
 
-            if (btx.GetSlot(atl.BorderEdge.DiagonalUp).LineStyle() != ajs.BorderLineStyle.None)
+            if (btx.GetSlot(atl.BorderEdge.DiagonalUp).LineStyle != ajs.BorderLineStyle.None)
             {
                 MIsDrawingContours = true;
                 AddEdgeStyle(btx.GetSlot(atl.BorderEdge.DiagonalUp), 4);
             }
 
-            if (btx.GetSlot(atl.BorderEdge.DiagonalDown).LineStyle() != ajs.BorderLineStyle.None)
+            if (btx.GetSlot(atl.BorderEdge.DiagonalDown).LineStyle != ajs.BorderLineStyle.None)
             {
                 MIsDrawingContours = true;
                 AddEdgeStyle(btx.GetSlot(atl.BorderEdge.DiagonalDown), 5);

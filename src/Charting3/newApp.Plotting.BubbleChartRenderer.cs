@@ -252,7 +252,7 @@ namespace Charting3
                 2f * (float)radius,
                 2f * (float)radius);
 
-            if (point.method_3().Formatting != FillFormatting.None)
+            if (point.method_3().Formatting != cit.TextFormatting2.None)
             {
                 // The raw value is read again because bubbleValue may have been made absolute.
                 // Shown negative bubbles are filled white instead of with the point's fill.

@@ -5,6 +5,7 @@ using System.Globalization;
 
 namespace Charting6 {
 	using Maths = cok;
+	using CategoryItems = bem;
 	internal partial struct AxisHelper {
 		internal static bool IsDateScaleType(Stacking.ChartType chartType) {
 			switch (chartType) {

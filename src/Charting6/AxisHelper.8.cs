@@ -6,6 +6,10 @@ namespace Charting6
 {
 using Numerics = cok;
 using TextLayout = ced;
+using LabelStyles = bpo;
+using DataModel = aoc;
+using Categories = bem;
+using SeriesData = SeriesModel;
 internal partial struct AxisHelper
 {
 	/// <summary>

@@ -5,6 +5,10 @@ using System.Drawing.Text;
 
 namespace Charting8
 {
+	using qe = ChartModel2;
+	using chq = DataPoints2;
+	using bna = SeriesModel;
+	using bsv = SeriesList;
 	internal struct DataTableRenderer
 	{
 		internal static void DrawDataTable(Graphics2.RenderContext g, aky.ChartPanel Container, int X, int Y, int ChartAreaWidth, bool includeAll)

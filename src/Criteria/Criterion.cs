@@ -40,6 +40,22 @@ namespace Criteria
             }
         }
 
+        /// <summary>
+        /// Sets Operation; the binary readers use this name.
+        /// </summary>
+        internal void pfs(blv.CriterionOperator value)
+        {
+            this.operation = value;
+        }
+
+        /// <summary>
+        /// Sets Operand; the binary readers use this name.
+        /// </summary>
+        internal void pfu(object value)
+        {
+            this.operand = value;
+        }
+
         public Criterion()
         {
             // Neither matching method has a case for None, so a new criterion accepts every

@@ -15,6 +15,11 @@ internal class DataPoint
 {
 public object Value;
 
+/// <summary>
+/// The same value, by the name the line sparkline reads it with.
+/// </summary>
+internal object anrc => Value;
+
 
 public Cells4.CellKind DrawDirection;// X-MarginDrawDirection
 

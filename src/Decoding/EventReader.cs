@@ -1,6 +1,7 @@
 using hn = Codes3;
 using bap = Errors2;
 using sb = Kinds;
+using byp = Spreadsheet8;
 using System;
 
 namespace Decoding

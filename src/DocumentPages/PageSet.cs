@@ -72,6 +72,11 @@ namespace DocumentPages
             }
         }
 
+        internal ArrayList GetSheets()
+        {
+            return this.Pages;
+        }
+
         internal int TotalSize()
         {
             int total = 0;

@@ -687,9 +687,9 @@ namespace Emission
                     Links.HyperlinkModel link = this.worksheet.HyperlinkAreas().GetAt(i);
                     // Links with a null or empty address are skipped entirely, together with their
                     // screen tip.
-                    if (link.Address() != null && link.Address() != "")
+                    if (link.Address != null && link.Address != "")
                     {
-                        Hyperlinks.HyperlinkWriter linkWriter = new Hyperlinks.HyperlinkWriter(link.Target(), link.TextToDisplay(), link.Address(), link);
+                        Hyperlinks.HyperlinkWriter linkWriter = new Hyperlinks.HyperlinkWriter(link.Target, link.TextToDisplay, link.Address, link);
                         if (offset < buffer.Length)
                             if (offset + 4 + linkWriter.GetPayload().Length < buffer.Length)
                             {
@@ -712,10 +712,10 @@ namespace Emission
                                 System.Array.Copy(linkWriter.GetPayload(), 0, buffer, 0 + 4, linkWriter.GetPayloadLength());
                                 offset = 0 + (4 + linkWriter.GetPayloadLength());
                             }
-                        if (link.ScreenTip() != null && link.ScreenTip() != "")
+                        if (link.ScreenTip != null && link.ScreenTip != "")
                         {
                             Tooltips.TooltipWriter tooltip = new Tooltips.TooltipWriter();
-                            tooltip.WriteTooltip(link.Target(), link.ScreenTip());
+                            tooltip.WriteTooltip(link.Target, link.ScreenTip);
                             // The test is strict, so at most 9999 bytes of the buffer are ever
                             // used.
                             if (offset + 4 + tooltip.GetPayload().Length < buffer.Length)
@@ -786,10 +786,10 @@ namespace Emission
                         levelRange = default(Geometry3.Extent);
                         // Sorting by rows gives each level a single row across the sort's columns.
                         // Otherwise each level is a single column across the sort's rows.
-                        if (sort.SortByRows())
+                        if (sort.SortByRows)
                         {
-                            levelRange.RowStart = level.Index();
-                            levelRange.RowEnd = level.Index();
+                            levelRange.RowStart = level.Index;
+                            levelRange.RowEnd = level.Index;
                             levelRange.ColumnStart = range.ColumnStart;
                             levelRange.ColumnEnd = range.ColumnEnd;
                         }
@@ -797,8 +797,8 @@ namespace Emission
                         {
                             levelRange.RowStart = range.RowStart;
                             levelRange.RowEnd = range.RowEnd;
-                            levelRange.ColumnStart = level.Index();
-                            levelRange.ColumnEnd = level.Index();
+                            levelRange.ColumnStart = level.Index;
+                            levelRange.ColumnEnd = level.Index;
                         }
                         levelRecord.WriteRecord(level, levelRange);
                         levelRecord.WriteTo(writer);

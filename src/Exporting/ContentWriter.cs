@@ -8,7 +8,7 @@ using bsn;
 using cfc;
 using Config2;
 using cqx;
-using crq;
+using ByteUtils;
 using Curves;
 using FontMetrics;
 using Fonts2;

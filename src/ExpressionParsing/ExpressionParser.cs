@@ -874,13 +874,13 @@ namespace ExpressionParsing
 					return null;
 				
 				case 1:
-					return tokens.GetNode(0);
+					return tokens[0];
 
 				default:
 					FormulaNode[] nodes = new FormulaNode[tokens.Count];
 					for (int index = 0; index < nodes.Length; index++)
 					{
-						nodes[index] = tokens.GetNode(index);
+						nodes[index] = tokens[index];
 					}
 
 					// 1 is the value the comparison operators use.

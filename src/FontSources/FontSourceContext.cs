@@ -345,12 +345,12 @@ namespace FontSources
             {
                 Sheet sheet = (Sheet)selectedFaces[i];
 
-                if (sheet.SheetData().Hyperlinks().Count <= 0)
+                if (sheet.SheetData().Hyperlinks.Count <= 0)
                     continue;
 
-                for (int j = 0; j < sheet.SheetData().Hyperlinks().Count; j++)
+                for (int j = 0; j < sheet.SheetData().Hyperlinks.Count; j++)
                 {
-                    Links.HyperlinkModel link = sheet.SheetData().Hyperlinks().GetAt( j );
+                    Links.HyperlinkModel link = sheet.SheetData().Hyperlinks.GetAt( j );
                     try
                     {
                         // Only links classified as 2 are kept. A link whose classification throws

@@ -255,9 +255,9 @@ namespace Fonts2
 					// the method throws before anything is written.
 					ushort glyphCount = (ushort)rewriter.Rebuild(FindTable("px_glyf"), FindTable("px_loca"), subset);
 					if (glyphCount != subset.Count()) throw new InvalidOperationException("lololol such hax0rin!");
-					locaStream = rewriter.LocaStream();
-					glyfStream = rewriter.GlyfStream();
-					hintStream = rewriter.HintStream();
+					locaStream = rewriter.LocaStream;
+					glyfStream = rewriter.GlyfStream;
+					hintStream = rewriter.HintStream;
 					// The glyph count is stored in both tables so that the written tables match
 					// the subset.
 					formatHeader.Format = glyphCount;
@@ -313,9 +313,9 @@ namespace Fonts2
 				bool shortOffsets = fontHeader.aqhs == 0;
 				FontTables.GlyphTableRewriter rewriter = new FontTables.GlyphTableRewriter(Reader, shortOffsets, pairTable);
 				ushort glyphCount = (ushort)rewriter.Rebuild(FindTable("px_glyf"), FindTable("px_loca"), subset);
-				locaStream = rewriter.LocaStream();
-				glyfStream = rewriter.GlyfStream();
-				hintStream = rewriter.HintStream();
+				locaStream = rewriter.LocaStream;
+				glyfStream = rewriter.GlyfStream;
+				hintStream = rewriter.HintStream;
 				formatHeader.Format = glyphCount;
 				hheaTable.NumberOfMetrics = glyphCount;
 				writer = new Binary.BinaryDataWriter(output);

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
-using bke;
+using Measurement2;
 using Config2;
 using Formatting2;
 

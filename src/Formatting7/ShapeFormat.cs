@@ -309,7 +309,7 @@ namespace Formatting7
 		/// </summary>
 		private bool IsExcludedKind(Cell cell)
 		{
-			ActionCode kind = cell.GetShapeModel().Kind();
+			ActionCode kind = cell.GetShapeModel().Kind;
 			bool inFirstRange = WindowCollection.IsInRange37To43(kind) || WindowCollection.IsInRange65To68(kind);
 			bool inSecondRange = WindowCollection.IsInRange60To64(kind);
 

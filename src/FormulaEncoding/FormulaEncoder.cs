@@ -2205,9 +2205,9 @@ namespace FormulaEncoding
                         throw new FormulaException(ErrorCode.NameNotFound, FeatureFlags.atbh(388028));
                     }
 
-                    if (workbook.method_2() is Formula)
+                    if (workbook.method_2() is App.Formulas.Formula)
                     {
-                        Formula formula = (Formula)workbook.method_2();
+                        App.Formulas.Formula formula = (App.Formulas.Formula)workbook.method_2();
 
                         int LAddress = formula.FindOperandIndex(a);
                         if (LAddress != -1)

@@ -303,12 +303,11 @@ namespace FormulaEvaluation
 
 
 		/// <summary>
-		/// The tree of formula bytes that start with their 2-byte length, such as a name's
-		/// definition, evaluated for the given cell.
+		/// Same as ResolveSharedFormula: the formula tree of a name's definition.
 		/// </summary>
-		internal FormulaNode aeuk(byte[] data, Cell cell)
+		internal FormulaNode aeuk(PokemonRecord record, Cell cell)
 		{
-			return BuildFormula(cell, data, -1);
+			return ResolveSharedFormula(record, cell);
 		}
 
 
@@ -328,6 +327,20 @@ namespace FormulaEvaluation
 		internal void aeuo(byte[] buffer, out int row, out int column)
 		{
 			ReadCellAddress(buffer, out row, out column);
+		}
+
+
+		/// <summary>
+		/// Formula bytes as text (see crp.fyo.amsa): from index, or after the token length when index
+		/// is -1, with relative references resolved against row and column.
+		/// </summary>
+		internal string aeyl(int index, byte[] data, int row, int column, bool withEquals)
+		{
+			if (writer == null)
+			{
+				writer = workbook.ldg().method_24() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
+			}
+			return writer.amsa(index, -1, data, row, column, withEquals);
 		}
 
 
@@ -504,5 +517,8 @@ namespace FormulaEvaluation
 
 
 		private FormulaTokenParser tokenParser;
+
+
+		private crp.fyo writer;
 	}
 }

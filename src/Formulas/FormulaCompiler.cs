@@ -3712,8 +3712,8 @@ namespace Formulas {
                         }
                         throw new FormulaException(ErrorCode.UnknownName, "Unknown Frame Label Name");
                     }
-                    if(this.workbook.method_2() is Formula) {
-                        Formula formula = (Formula)this.workbook.method_2();
+                    if(this.workbook.method_2() is App.Formulas.Formula) {
+                        App.Formulas.Formula formula = (App.Formulas.Formula)this.workbook.method_2();
                         int operandIndex = -1;
                         operandIndex = formula.FindOperandIndex(name);
                         if(operandIndex != -1) {

@@ -668,7 +668,7 @@ internal partial class FormulaEvaluator
 			if (operand is RangeReference)
 			{
 				RangeReference range = (RangeReference)operand;
-				sheet = Context.GetSheets().FindSheet(range.SheetId);
+				sheet = Context.GetSheets().GetSheetAt(range.SheetId);
 				firstRow = range.Area.FirstRow;
 				firstColumn = range.Area.FirstColumn;
 				lastRow = range.Area.LastRow;

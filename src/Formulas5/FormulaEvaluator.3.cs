@@ -378,7 +378,7 @@ namespace Formulas5
                             break;
 
                         FormulaNode parent = node.GetParent();
-                        int[] data = parent.GetData();
+                        byte[] data = parent.GetData();
                         if (data[0] == 34 && parent.GetParent() != null)
                         {
                             FormulaNode outer = parent.GetParent();

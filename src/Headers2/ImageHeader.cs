@@ -102,6 +102,14 @@ internal class ImageHeader : System.Object
 	}
 	
 	/// <summary>
+	/// The image bytes the format is read from; null when the header holds none.
+	/// </summary>
+	internal byte[] method_6()
+	{
+		return payload;
+	}
+
+	/// <summary>
 	/// Byte count between the 8-byte record header and the payload. ReadHeader, WriteHeader and
 	/// BuildRecord walk the same fields, so all four must change together. The extended layout is
 	/// 50 bytes: 16 Info.astz bytes, 4 signature, 16 bounds, 8 size, 4 payload length and 2 flags.

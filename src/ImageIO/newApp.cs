@@ -8,7 +8,10 @@ using System.Text;
 namespace ImageIO
 {
     using Graphics = System.Drawing.Graphics;
+    using a;
+    using ByteUtils;
     using cej;
+    using Measurement2;
     using xa;
     internal class ImageFormats2
     {
@@ -881,6 +884,7 @@ namespace ImageIO
 
 namespace UriPaths
 {
+    using ByteUtils;
     internal class UriEscaper
     {
         private static readonly char[] HexDigits;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-using bke;
+using Measurement2;
 using bls;
 using boh;
 using cjh;

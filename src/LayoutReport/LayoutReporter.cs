@@ -139,7 +139,7 @@ namespace LayoutReport
                 for (int i = 0; i <= this.exporter.GetLastIndex(); i++)
                 {
                     int num2 = this.exporter.GetSize(i);
-                    double dblHeight = this.fontContext.Options().PixelsToPoints(num2);
+                    double dblHeight = this.fontContext.Options.PixelsToPoints(num2);
                     StringBuilder str = new StringBuilder();
                     str.Append(FeatureFlags.atbh(606648)).Append(EnumTextMapper.FormatInt(num2)).Append(FeatureFlags.atbh(606676)).Append(EnumTextMapper.FormatDouble(dblHeight)).Append(FeatureFlags.atbh(606708));
                     this.writer.nlm(str.ToString());
@@ -212,7 +212,7 @@ namespace LayoutReport
                 {
                     str.Append(FeatureFlags.atbh(606788));
                     str2.Append(FeatureFlags.atbh(606816));
-                    str.Append(this.fontContext.Options().PointsToPixels(dblSpaceBefore));
+                    str.Append(this.fontContext.Options.PointsToPixels(dblSpaceBefore));
                     str2.Append(EnumTextMapper.FormatDouble(dblSpaceBefore)).Append(FeatureFlags.atbh(606902));
                 }
                 else
@@ -264,7 +264,7 @@ namespace LayoutReport
                     {
                         txtSummary.Append(FeatureFlags.atbh(607078)).Append(EnumTextMapper.FormatInt(lineObj.aqtd));
                     }
-                    txtSummary.Append(FeatureFlags.atbh(607094)).Append(EnumTextMapper.FormatDouble(this.fontContext.Options().PixelsToPoints(this.defaultSize))).Append(FeatureFlags.atbh(607126));
+                    txtSummary.Append(FeatureFlags.atbh(607094)).Append(EnumTextMapper.FormatDouble(this.fontContext.Options.PixelsToPoints(this.defaultSize))).Append(FeatureFlags.atbh(607126));
                 }
                 else if (lineObj.aqtf)
                 {

@@ -1,4 +1,4 @@
-using bke;
+using Measurement2;
 
 namespace Metrics
 {

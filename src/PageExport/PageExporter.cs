@@ -589,7 +589,7 @@ namespace PageExport
         {
             if (Config2.FeatureFlags.Check(17608)) return;
             // Lowercased for matching only. The record lookup below uses the address as given.
-            string address = link.Address().ToLower();
+            string address = link.Address.ToLower();
             if (address.IndexOf(Config2.FeatureFlags.GetString(388898)) != -1)
             {
                 char[] separators = {'!'};
@@ -619,9 +619,9 @@ namespace PageExport
                     }
                 }
             }
-            else if (records.Contains(link.Address()))
+            else if (records.Contains(link.Address))
             {
-                PokemonRecord record = (PokemonRecord)records[link.Address()];
+                PokemonRecord record = (PokemonRecord)records[link.Address];
                 int sheetIndex = 0;
                 Range2[] ranges = record.GetLinkedRecords();
                 // A record without ranges leaves the link unresolved. Otherwise only the first
@@ -629,8 +629,8 @@ namespace PageExport
                 if (ranges != null && ranges.Length != 0)
                 {
                     Range2 range = ranges[0];
-                    sheetIndex = range.Worksheet().SheetIndex();
-                    Cell cell = workbook.GetSheets().GetByIndex(sheetIndex).SheetData().GetCell(range.Column(), range.Row(), false);
+                    sheetIndex = range.Worksheet.SheetIndex();
+                    Cell cell = workbook.GetSheets().GetByIndex(sheetIndex).SheetData().GetCell(range.Column, range.Row, false);
                     if (objectMap[link] == null) objectMap.Add(link, cell);
                 }
             }
@@ -651,6 +651,8 @@ namespace PageExport
             ExportOptions options = new ExportOptions();
             options.SetEmbedFonts(imageOptions.GetEmbedFonts());
             options.SetImageSource(imageOptions.GetImageSource());
+            // Pages are buffered here and copied to outputStream one at a time.
+            writer = new OutputWriter();
             renderer = new DocumentRenderer(writer, settings);
             renderer.Format = imageOptions.ImageType;
             // Link targets and annotations must be collected before pages are built, because each

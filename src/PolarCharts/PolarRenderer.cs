@@ -1,3 +1,8 @@
+using age;
+using ato;
+using bgq;
+using cje;
+using l;
 namespace PolarCharts
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using App.Cells;
 using App.Collections4;
-using App.Columns;
+using tp;
 using App.Control;
 using App.Data3;
 using App.Formulas;

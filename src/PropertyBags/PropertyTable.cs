@@ -188,7 +188,7 @@ namespace PropertyBags
 					{
 						hyperlink = (HyperlinkModel)value.method_4();
 
-						HyperlinkWriter writer = new HyperlinkWriter(hyperlink.Target(), "", hyperlink.Address(), hyperlink);
+						HyperlinkWriter writer = new HyperlinkWriter(hyperlink.Target, "", hyperlink.Address, hyperlink);
 
 						// The writer's first 8 bytes are dropped. get_ComplexData puts 8 bytes
 						// back before parsing.
@@ -223,9 +223,9 @@ namespace PropertyBags
 
 			// Only the last hyperlink seen passes its screen tip on, stored as text under 50061 in
 			// the secondary block. get_ComplexData moves it back and removes it.
-			if (owner is GraphicsObject && hyperlink != null && hyperlink.ScreenTip() != null && hyperlink.ScreenTip() != "")
+			if (owner is GraphicsObject && hyperlink != null && hyperlink.ScreenTip != null && hyperlink.ScreenTip != "")
 			{
-				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry(50061, PropertyType.Text, hyperlink.ScreenTip());
+				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry(50061, PropertyType.Text, hyperlink.ScreenTip);
 			}
 
 			return num;
@@ -394,6 +394,10 @@ namespace PropertyBags
 
 			return null;
 		}
+
+		internal int pyk(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
+
+		internal void pyh(int id, PropertyType type, object value) { SetEntry((ushort)id, type, value); }
 
 		internal int GetInt(ushort id, int defaultValue)
 		{

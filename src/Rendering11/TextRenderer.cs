@@ -34,6 +34,8 @@ namespace Rendering11
 		/// </summary>
 		internal string RenderBytes(int id, byte[] data, int offset, int length, bool option) => RenderBytesAt(id, -1, data, offset, length, option);
 
+		internal string asgh(int id, int position, byte[] data, int offset, int length, bool option) => RenderBytesAt(id, position, data, offset, length, option);
+
 		internal string RenderBytesAt(int id, int position, byte[] data, int offset, int length, bool option)
 		{
 			if (workbook.ldg().method_24())

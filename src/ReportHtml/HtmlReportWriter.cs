@@ -57,11 +57,11 @@ namespace ReportHtml
 						output.WriteHtmlStart(true, false);
 						output.WriteNewLine();
 						output.BeginHead();
-						output.WriteMetaTags(this.context.IsCollection());
+						output.WriteMetaTags(this.context.IsCollection);
 						this.WriteStylesheetLinks(output);
 						this.WriteTitle(output);
 						this.WriteDocumentProperties(output);
-						if (this.context.IsCollection())
+						if (this.context.IsCollection)
 						{
 							this.WriteSheetScript(output);
 						}
@@ -71,7 +71,7 @@ namespace ReportHtml
 						}
 						this.WriteWorkbookData(output);
 						output.EndHead();
-						if (this.context.IsCollection())
+						if (this.context.IsCollection)
 						{
 							this.WriteFrameset(output);
 						}
@@ -361,7 +361,7 @@ namespace ReportHtml
 				output.WriteLine(FeatureFlags.GetString(594808));
 				output.WriteLine(FeatureFlags.GetString(594860));
 				output.WriteLine(FeatureFlags.GetString(594900));
-				bool flag2 = this.context.IsCollection();
+				bool flag2 = this.context.IsCollection;
 				if (flag2)
 				{
 					for (int i = 0; i < this.context.selectedFaces.Count; i++)
@@ -379,7 +379,7 @@ namespace ReportHtml
 					output.WriteLine(FeatureFlags.GetString(595042));
 				}
 				output.WriteLine(FeatureFlags.GetString(595090));
-				bool flag3 = this.context.IsCollection();
+				bool flag3 = this.context.IsCollection;
 				// Only a collection has a separate tab-strip page to reference.
 				if (flag3)
 				{

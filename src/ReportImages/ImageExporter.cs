@@ -54,12 +54,12 @@ namespace ReportImages
 			}
 			// A directory is only needed when pictures go straight to disk: there is no writer and
 			// script export is off.
-			if (!this.context.TextSettings().GetExportScripts() && writer == null)
+			if (!this.context.TextSettings.GetExportScripts() && writer == null)
 			{
 				Directory.CreateDirectory(this.context.baseDirectory);
 			}
 			// The mapping table is replaced on every call and sized to the item count.
-			this.context.Mappings(new Hashtable(count));
+			this.context.Mappings = new Hashtable(count);
 			// Numbers are consecutive over named pictures only, so items skipped by the null-data
 			// or sheet check leave no gap in the file names.
 			int imageNumber = 0;
@@ -99,8 +99,8 @@ namespace ReportImages
 				{
 					string name = FeatureFlags.GetString(591922) + MarkupHelpers.PadNumber(imageNumber, 3) + FeatureFlags.GetString(591936);
 					imageNumber++;
-					this.context.Mappings().Add(index, this.context.GetBasePath(basePath) + name);
-					if (this.context.TextSettings().GetExportScripts() && writer == null)
+					this.context.Mappings.Add(index, this.context.GetBasePath(basePath) + name);
+					if (this.context.TextSettings.GetExportScripts() && writer == null)
 					{
 						return;
 					}
@@ -146,8 +146,8 @@ namespace ReportImages
 					}
 					string name = FeatureFlags.GetString(591962) + MarkupHelpers.PadNumber(imageNumber, 3) + extension;
 					imageNumber++;
-					this.context.Mappings().Add(index, this.context.GetBasePath(basePath) + name);
-					if (!this.context.TextSettings().GetExportScripts() || writer != null)
+					this.context.Mappings.Add(index, this.context.GetBasePath(basePath) + name);
+					if (!this.context.TextSettings.GetExportScripts() || writer != null)
 					{
 						string path = this.context.baseDirectory + name;
 						try

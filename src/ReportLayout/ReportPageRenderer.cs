@@ -1566,10 +1566,10 @@ namespace ReportLayout
 			}
 			group.pqp(image);
 			ShapeInterop.ShapeAdjustmentHost crop = shape.kuf();
-			double cropLeft = crop.Adjustment3();
-			double cropRight = crop.Adjustment4();
-			double cropTop = crop.Adjustment1();
-			double cropBottom = crop.Adjustment2();
+			double cropLeft = crop.Adjustment3;
+			double cropRight = crop.Adjustment4;
+			double cropTop = crop.Adjustment1;
+			double cropBottom = crop.Adjustment2;
 			float originX = (float)(image.Size().Width * cropLeft);
 			float originY = (float)(image.Size().Height * cropTop);
 			// Crop fractions cut from each side. Example: width 400 with 0.1 left and 0.2 right

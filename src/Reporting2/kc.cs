@@ -252,7 +252,7 @@ namespace Reporting2
 				else
 					fileName = context.baseDirectory + fileName;
 			}
-			else if ( !context.IsCollection() )
+			else if ( !context.IsCollection )
 			{
 				fileName = string.Concat( context.tempDirectory, Path.DirectorySeparatorChar, fileName );
 			}
@@ -539,7 +539,7 @@ namespace Documentation2
 		internal TypeDocumenter( FontSources.FontSourceContext source )
 		{
 			context = source;
-			defaultStyle = context.Catalog();
+			defaultStyle = context.Catalog;
 		}
 
 		private static string Text( int id )
@@ -591,7 +591,7 @@ namespace Documentation2
 
 		private void WriteFontClasses( bnk.ReportWriter writer )
 		{
-			ArrayList fonts = context.Resolver().Items;
+			ArrayList fonts = context.Resolver.Items;
 			for ( int i = 0; i < fonts.Count; i++ )
 			{
 				App.Formatting2.CellFormat font = (App.Formatting2.CellFormat)fonts[i];
@@ -748,7 +748,7 @@ namespace Documentation2
 
 		private int GetIndentWidth( Formatting3.CellStyle style )
 		{
-			int unit = context.Options().aqoy( style, Text( 605674 ) );
+			int unit = context.Options.aqoy( style, Text( 605674 ) );
 			// The indent width is unit times level: a unit of 9 with level 2 gives 18.
 			return unit * style.IndentLevel();
 		}
@@ -849,14 +849,14 @@ namespace Documentation2
 		private string FormatBorder( Formatting3.CellStyle style, atl.BorderEdge edge )
 		{
 			global::Borders.BorderEdge border = style.Borders().ukd( edge );
-			ajs.BorderLineStyle line = border.LineStyle();
+			ajs.BorderLineStyle line = border.LineStyle;
 			// Line style 0 returns a fixed text with no color.
 			if ( line == 0 )
 				return Text( 606420 );
 
 			StringBuilder text = new StringBuilder( Spreadsheet.Labels.EnumDescriptions.DescribeErrorKind( line ) );
 			if ( !border.borderModel.method_2() )
-				text.Append( Text( 606432 ) + Converters2.EnumTextMapper.FormatHexColor( border.Color() ) );
+				text.Append( Text( 606432 ) + Converters2.EnumTextMapper.FormatHexColor( border.Color ) );
 			else
 				text.Append( Text( 606440 ) );
 
@@ -875,6 +875,11 @@ namespace Indexing
 		internal ArrayList Items;
 
 		internal Hashtable KeyIndex;
+
+		/// <summary>
+		/// The same map, by the name the cell writer reads it with.
+		/// </summary>
+		internal Hashtable FaceIndexes => KeyIndex;
 
 		internal MemberIndex()
 		{

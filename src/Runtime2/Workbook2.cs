@@ -910,6 +910,11 @@ namespace Runtime2
 			return this.lfy(index);
 		}
 
+		internal App.Formatting2.CellFormat GetFont(int index)
+		{
+			return this.lfy(index);
+		}
+
 		/// <summary>
 		/// The record index of a font equal to this one; a copy is added when there is none.
 		/// </summary>

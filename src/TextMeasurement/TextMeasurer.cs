@@ -237,7 +237,7 @@ namespace TextMeasurement
                     // 1. 创建一张宽度为文本宽度0.1倍和高度为文本高度的空白图片
 
                     using (Bitmap @new = new Bitmap(let, key))
-                    using (Graphics @not = Graphics.FromImage(@new))
+                    using (System.Drawing.Graphics @not = System.Drawing.Graphics.FromImage(@new))
                     {
                         // 2. 在图片右侧对齐位置绘制文本
 
@@ -250,7 +250,7 @@ namespace TextMeasurement
                             RectangleF @ref = new RectangleF(let - @out,
                                 0, @out, key);
 
-                            @not.DrawString(bg, by, Brushes.Black, @ref, @for);
+                            @not.DrawString(bg, by, System.Drawing.Brushes.Black, @ref, @for);
 
                             // 3. 通过循环计算图片剩余空白的宽度
 
@@ -280,7 +280,7 @@ namespace TextMeasurement
                         {
                             @not.Clear(Color.White);
 
-                            @not.DrawString(bg, by, Brushes.Black,
+                            @not.DrawString(bg, by, System.Drawing.Brushes.Black,
                                 let - @out, 0,
                                 @for);
 

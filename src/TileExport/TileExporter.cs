@@ -49,7 +49,7 @@ namespace TileExport
                 return;
             }
             string basePath = "";
-            brw.Encryption2 encryption = this.context.TextSettings().GetEncryption();
+            brw.Encryption2 encryption = this.context.TextSettings.GetEncryption();
             // basePath is only resolved without encryption. With encryption the name comes from
             // the encryption call, and nothing is rendered here.
             if (encryption == null)
@@ -57,7 +57,7 @@ namespace TileExport
                 basePath = this.context.GetBasePath(sourcePath);
             }
             this.pictures = new ArrayList();
-            Hashtable mappings = this.context.Mappings();
+            Hashtable mappings = this.context.Mappings;
             for (int index = 0; index < items.Count; index++)
             {
                 bwf.DrawingObject item = items.vel(index);
@@ -130,7 +130,7 @@ namespace TileExport
                             {
                                 // When scripts are exported no file is written, yet the picture
                                 // entry below still receives the file name.
-                                if (!this.context.TextSettings().GetExportScripts())
+                                if (!this.context.TextSettings.GetExportScripts())
                                 {
                                     Directory.CreateDirectory(this.context.baseDirectory);
                                     // The path is built by concatenation, so baseDirectory must
@@ -177,7 +177,7 @@ namespace TileExport
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
                             if (writer.method_1() == bp.OutputKind.Html)
                             {
-                                if (!this.context.TextSettings().GetExportScripts())
+                                if (!this.context.TextSettings.GetExportScripts())
                                 {
                                     Directory.CreateDirectory(this.context.baseDirectory);
                                     string path = this.context.baseDirectory + fileName;
@@ -342,7 +342,7 @@ namespace TileExport
             }
             if (writer.method_1() == bp.OutputKind.Html)
             {
-                if (!this.context.TextSettings().GetExportScripts())
+                if (!this.context.TextSettings.GetExportScripts())
                 {
                     Directory.CreateDirectory(this.context.baseDirectory);
                     string path = this.context.baseDirectory + fileName;
@@ -422,7 +422,7 @@ namespace TileExport
                     // catalog. Other blanks are passed over.
                     if (cell.GetValueKind() == bk.CellKind.Blank)
                     {
-                        if (style != null && TextFormatting.MarkupHelpers.AreEquivalentItems(style, this.context.Catalog()))
+                        if (style != null && TextFormatting.MarkupHelpers.AreEquivalentItems(style, this.context.Catalog))
                         {
                             if (lastColumn < cell.GetColumn())
                             {
@@ -448,13 +448,13 @@ namespace TileExport
                                 aya.EntryItem run = (aya.EntryItem)runs[i];
                                 // Each run's measured width is stored back on the run before it is
                                 // added.
-                                run.pqi = this.context.Options().aqoz(run.pqh, run.pqg);
+                                run.pqi = this.context.Options.aqoz(run.pqh, run.pqg);
                                 textWidth += run.pqi;
                             }
                         }
                         else
                         {
-                            textWidth = this.context.Options().aqoy(cell.GetStyle(), text);
+                            textWidth = this.context.Options.aqoy(cell.GetStyle(), text);
                         }
                         int covered = 0;
                         // For example, 100-pixel text in a 64-pixel column followed by another
@@ -793,7 +793,7 @@ namespace TileExport
             for (int i = 0; i < count; i++)
             {
                 Links.HyperlinkModel link = (Links.HyperlinkModel)this.hyperlinks[i];
-                Geometry3.Extent area = link.Target();
+                Geometry3.Extent area = link.Target;
                 if (rowIndex >= area.RowStart && rowIndex <= area.RowEnd)
                 {
                     row.ArrayFormulas.Add(link);
@@ -878,7 +878,7 @@ namespace TileExport
 
         internal App.Reporting.CellTooltipBuilder CreateSlice(App.Sequencing.EventList events, int index)
         {
-            App.Reporting.CellTooltipBuilder row = new App.Reporting.CellTooltipBuilder(this.context, this, events, index, this.context.TextSettings(), this.namePrefix);
+            App.Reporting.CellTooltipBuilder row = new App.Reporting.CellTooltipBuilder(this.context, this, events, index, this.context.TextSettings, this.namePrefix);
             this.AssignMergeRegions(row);
             this.AssignHyperlinks(row);
             this.AssignReferenceRanges(row);

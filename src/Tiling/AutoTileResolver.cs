@@ -351,17 +351,17 @@ namespace Tiling
 
             if (SquareOne != null)
             {
-                if (SquareOne.LineStyle() == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
+                if (SquareOne.LineStyle == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
             }
 
             if (SquareTwo != null)
             {
-                if (SquareTwo.LineStyle() == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
+                if (SquareTwo.LineStyle == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
             }
 
             if (SquareThree != null)
             {
-                if (SquareThree.LineStyle() == ajs.BorderLineStyle.Double) wtk = true; else wtk = false;
+                if (SquareThree.LineStyle == ajs.BorderLineStyle.Double) wtk = true; else wtk = false;
             }
 
             // None Double gives 1. Only the third Double gives -1. Exactly one of the first two
@@ -391,12 +391,12 @@ namespace Tiling
 
             if (SquareOne != null)
             {
-                if (SquareOne.LineStyle() == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
+                if (SquareOne.LineStyle == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
             }
 
             if (SquareTwo != null)
             {
-                if (SquareTwo.LineStyle() == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
+                if (SquareTwo.LineStyle == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
             }
 
             // Whenever this is nonzero the second edge is Double, so the first check below
@@ -423,12 +423,12 @@ namespace Tiling
 
             if (SquareOne != null)
             {
-                if (SquareOne.LineStyle() == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
+                if (SquareOne.LineStyle == ajs.BorderLineStyle.Double) sqI = true; else sqI = false;
             }
 
             if (SquareTwo != null)
             {
-                if (SquareTwo.LineStyle() == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
+                if (SquareTwo.LineStyle == ajs.BorderLineStyle.Double) sqII = true; else sqII = false;
             }
 
             // Whenever this is nonzero the first edge is Double, so the first check below applies.
@@ -450,7 +450,7 @@ namespace Tiling
         internal static float GetEdgeTypeWeight(Borders.BorderEdge mynode)
         {
             if (mynode == null) return 0f;
-            switch (mynode.LineStyle())
+            switch (mynode.LineStyle)
             {
                 case ajs.BorderLineStyle.Thick:
                     return 2f;

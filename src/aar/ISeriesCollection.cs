@@ -7,6 +7,8 @@ namespace aar
 	{
 		int Count { get; }
 
+		bwa.Series2 this[int index] { get; }
+
 		bwa.Series2 Add(Stacking.ChartType type);
 
 		void RemoveAt(int index);

@@ -28,15 +28,15 @@ namespace acj
 
 		private ard.FrameNative xValueKind;
 
-		private string numberFormat = "General";
+		private string numberFormat = "";
 
 		private bool numberFormatLinked = true;
 
-		private string xNumberFormat = "General";
+		private string xNumberFormat = "";
 
 		private bool xNumberFormatLinked = true;
 
-		private string bubbleNumberFormat = "General";
+		private string bubbleNumberFormat = "";
 
 		private bool bubbleNumberFormatLinked = true;
 
@@ -52,7 +52,7 @@ namespace acj
 
 		private bool shadowed;
 
-		private double explosion;
+		private float explosion;
 
 		private bqn.FillStyle fill;
 
@@ -372,7 +372,7 @@ namespace acj
 		/// <summary>
 		/// Distance of an exploded pie slice from the centre, in percent of the radius.
 		/// </summary>
-		public double Explosion
+		public float Explosion
 		{
 			get
 			{
@@ -381,6 +381,18 @@ namespace acj
 			set
 			{
 				explosion = value;
+			}
+		}
+
+		double ap.IPoint.Explosion
+		{
+			get
+			{
+				return explosion;
+			}
+			set
+			{
+				explosion = (float)value;
 			}
 		}
 
@@ -462,6 +474,87 @@ namespace acj
 		internal void method_12(RectangleF value)
 		{
 			bounds = value;
+		}
+
+		// Readable names used by some renderers for the same values.
+
+		internal bool IsBlank()
+		{
+			return blank;
+		}
+
+		/// <summary>
+		/// True for a point without a value (blank).
+		/// </summary>
+		internal bool IsNull()
+		{
+			return blank;
+		}
+
+		/// <summary>
+		/// What a point without a value shows: its source value, or nothing.
+		/// </summary>
+		internal object GetNullValue()
+		{
+			return valueObject == null ? "" : valueObject;
+		}
+
+		internal double GetBubbleSize()
+		{
+			return bubbleSize;
+		}
+
+		internal string GetBubbleSizeFormat()
+		{
+			return bubbleNumberFormat;
+		}
+
+		internal bool IsBubbleSizeFormatLinked()
+		{
+			return bubbleNumberFormatLinked;
+		}
+
+		/// <summary>
+		/// The category (X) value of the point: its source value, else its X value.
+		/// </summary>
+		internal object GetCategoryValue()
+		{
+			return xValueObject != null ? xValueObject : (object)xValue;
+		}
+
+		internal string GetCategoryFormat()
+		{
+			return xNumberFormat;
+		}
+
+		internal bool IsCategoryFormatLinked()
+		{
+			return xNumberFormatLinked;
+		}
+
+		internal string GetValueFormat()
+		{
+			return numberFormat;
+		}
+
+		internal bool IsValueFormatLinked()
+		{
+			return numberFormatLinked;
+		}
+
+		internal bool IsSourceLinked()
+		{
+			return numberFormatLinked;
+		}
+
+		internal bqn.FillStyle GetFillStyle()
+		{
+			return fill;
+		}
+
+		internal cma.LineStyle GetLineStyle()
+		{
+			return border;
 		}
 
 		~DataPoint()

@@ -32,6 +32,8 @@ namespace ael
 
 		void SetNumberFormat(string value);
 
+		string GetNumberFormat();
+
 		int Rotation { get; set; }
 
 		alf.TextAlignment TextHorizontalAlignment { get; set; }

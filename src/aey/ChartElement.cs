@@ -6,7 +6,7 @@ namespace aey
 	/// Data table of a legacy chart: the table under the plot with one row per series. Holds its
 	/// rectangle, font, lines, which lines and keys are shown and the sizes the layout measured.
 	/// </summary>
-	internal class ChartElement
+	internal class ChartElement : aen.IChartDataTable
 	{
 		private const int Margin = 3;
 
@@ -37,12 +37,15 @@ namespace aey
 
 		private int captionHeight;
 
+		private ank.SeriesCollection items;
+
 		internal ChartElement(l.ChartArea area)
 		{
 			this.area = area;
 			font = area.Font;
 			fontColor = area.FontColor;
 			border = new cma.LineStyle(area);
+			items = new ank.SeriesCollection(area);
 		}
 
 		/// <summary>
@@ -58,7 +61,7 @@ namespace aey
 		/// </summary>
 		internal ank.SeriesCollection yrt()
 		{
-			return area.method_6().yrt();
+			return items;
 		}
 
 		public Font Font

@@ -49,6 +49,8 @@ namespace age
 
 		private acj.DataPoint summaryPoint;
 
+		private acj.DataPoint keyPoint;
+
 		private int index;
 
 		private int legendId;
@@ -124,6 +126,7 @@ namespace age
 			downBars = new bxy.BarFill(area, this);
 			upBars = new bxy.BarFill(area, this);
 			summaryPoint = new acj.DataPoint(area, 0);
+			keyPoint = new acj.DataPoint(area, 0);
 		}
 
 		internal l.ChartArea yvw()
@@ -346,11 +349,6 @@ namespace age
 		internal AxisRoles.AxisGroup method_21()
 		{
 			return plotOnSecondAxis ? AxisRoles.AxisGroup.Secondary : AxisRoles.AxisGroup.Primary;
-		}
-
-		internal AxisRoles.AxisGroup method_20()
-		{
-			return method_21();
 		}
 
 		internal AxisRoles.AxisGroup GetAxisGroup()
@@ -1088,6 +1086,88 @@ namespace age
 			UpdateMarkerFormat();
 		}
 
+		// Readable names used by some renderers for the same values.
+
+		internal buw.PointCollection GetDataPoints()
+		{
+			return points;
+		}
+
+		internal bxy.BarFill GetDownBarsFill()
+		{
+			return downBars;
+		}
+
+		internal bxy.BarFill GetUpBarsFill()
+		{
+			return upBars;
+		}
+
+		internal cma.LineStyle GetDropLineStyle()
+		{
+			return dropLines;
+		}
+
+		internal cma.LineStyle GetHighLowLineStyle()
+		{
+			return highLowLines;
+		}
+
+		internal bdw.ErrorBar GetErrorBar()
+		{
+			return yErrorBar;
+		}
+
+		internal cma.LineStyle GetLineStyle()
+		{
+			return line;
+		}
+
+		internal bool ShowsHighLowLines()
+		{
+			return hasHighLowLines;
+		}
+
+		/// <summary>
+		/// A percent-stacked series works like a linear gauge: its axis runs to 100.
+		/// </summary>
+		internal bool IsLinearGauge()
+		{
+			return method_32();
+		}
+
+		/// <summary>
+		/// True for a series drawn against a category axis: all but pie and doughnut.
+		/// </summary>
+		internal bool method_19()
+		{
+			return !method_34();
+		}
+
+		/// <summary>
+		/// True for a series drawn against a value axis: all but pie and doughnut.
+		/// </summary>
+		internal bool method_20()
+		{
+			return !method_34();
+		}
+
+		/// <summary>
+		/// A point that carries the series' own fill, line and marker, for drawing the series'
+		/// key when it has no points.
+		/// </summary>
+		internal acj.DataPoint method_0()
+		{
+			keyPoint.method_3().Formatting = fill.Formatting;
+			keyPoint.method_3().ForegroundColor = fill.ForegroundColor;
+			keyPoint.method_3().BackgroundColor = fill.BackgroundColor;
+			keyPoint.method_4().Formatting = line.Formatting;
+			keyPoint.method_4().ytw(line.Color);
+			keyPoint.method_5().MarkerStyle = marker.MarkerStyle;
+			keyPoint.method_5().MarkerSize = marker.MarkerSize;
+			return keyPoint;
+		}
+
 		~ChartSeries()
 		{
 			Dispose(false);
@@ -1111,6 +1191,7 @@ namespace age
 					downBars.Dispose();
 					upBars.Dispose();
 					summaryPoint.Dispose();
+					keyPoint.Dispose();
 				}
 				disposed = true;
 			}

@@ -14,6 +14,7 @@ namespace alf {
 		Near = Left,
 		Far = Right,
 		om = Top,
+		NoMinLimit = Center,
 		yth = Bottom
 	}
 }

@@ -18,6 +18,7 @@ namespace ank
             this.area = area;
         }
 
+        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
         public LegendItem this[int index] => (LegendItem)List[index];
 
         /// <summary>
@@ -31,6 +32,9 @@ namespace ank
         }
 
         public int AppendSeries(LegendItem item) => InnerList.Add(item);
+
+        internal LegendItem Item(int index) => (LegendItem)InnerList[index];
+
 
         /// <summary>
         /// CountDeleted plus CountActive always equals the number of entries.

@@ -10,5 +10,9 @@ namespace aoc
 		bem.CategoryItem this[int index] { get; }
 
 		bem.CategoryItem AddLabel(object tag);
+
+		void Add(bem.CategoryItem item);
+
+		void Clear();
 	}
 }

@@ -43,6 +43,12 @@ namespace ask
 			set { this.ahki = value; }
 		}
 
+		internal int WorkbookIndex
+		{
+			get { return this.ahkh; }
+			set { this.ahkh = value; }
+		}
+
 		internal int SheetId
 		{
 			get { return this.ahki; }

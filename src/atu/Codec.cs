@@ -438,6 +438,32 @@ namespace atu
 		}
 
 		/// <summary>
+		/// The record code of a value object's type, the reverse of mgl.
+		/// </summary>
+		internal static int EncodeValueObjectKind(btf.BtfKind kind)
+		{
+			switch ((int)kind)
+			{
+				case 1:
+					return 2;
+				case 2:
+					return 3;
+				case 3:
+					return 6;
+				case 4:
+					return 4;
+				case 5:
+					return 5;
+				case 6:
+					return 7;
+				case 7:
+					return 8;
+				default:
+					return 1;
+			}
+		}
+
+		/// <summary>
 		/// Type of a table: 0 worksheet, 1 XML map, 2 query table.
 		/// </summary>
 		internal static object mgn(int code)

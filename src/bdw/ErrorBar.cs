@@ -117,6 +117,14 @@ namespace bdw
 			linked = value;
 		}
 
+		/// <summary>
+		/// True for the X error bars of the series.
+		/// </summary>
+		internal bool IsXBar()
+		{
+			return series != null && series.method_5() == this;
+		}
+
 		internal cma.LineStyle GetLine()
 		{
 			return line;
@@ -168,6 +176,22 @@ namespace bdw
 		}
 
 		internal void SetPosition(PointF origin, float minusLength, float plusLength)
+		{
+			zkp(origin, minusLength, plusLength);
+		}
+
+		/// <summary>
+		/// zkq.
+		/// </summary>
+		internal double GetNumericValue(object value)
+		{
+			return zkq(value);
+		}
+
+		/// <summary>
+		/// zkp.
+		/// </summary>
+		internal void Draw(PointF origin, float minusLength, float plusLength)
 		{
 			zkp(origin, minusLength, plusLength);
 		}

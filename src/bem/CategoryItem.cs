@@ -6,6 +6,32 @@ namespace bem
 	/// </summary>
 	internal interface CategoryItem
 	{
+		object Tag();
+
+		/// <summary>
+		/// True when the label has its own format; IsVisible(bool) sets it.
+		/// </summary>
+		bool IsVisible();
+
+		void IsVisible(bool value);
+
+		bool IsHidden();
+
+		void IsHidden(bool value);
+
+		bool IsCollapsed();
+
+		void IsCollapsed(bool value);
+
+		/// <summary>
+		/// Number format of the label; Text(string) sets it.
+		/// </summary>
+		string Text();
+
+		void Text(string value);
+
+		aoc.DataPointList Labels();
+
 		void SetNumberFormat(string value);
 
 		void SetHidden(bool value);

@@ -794,6 +794,116 @@ namespace bgq
 			titleOrigin = value;
 		}
 
+		// The renderers that use readable names call these; each gives what the member named in
+		// its comment gives.
+
+		/// <summary>
+		/// yoi.
+		/// </summary>
+		internal l.ChartArea GetChartArea()
+		{
+			return chartArea;
+		}
+
+		/// <summary>
+		/// method_9.
+		/// </summary>
+		internal ckl.LabelStyle GetTickLabelStyle()
+		{
+			return tickLabels;
+		}
+
+		/// <summary>
+		/// method_11.
+		/// </summary>
+		internal cob.ChartTextItem GetDisplayUnit()
+		{
+			return displayUnit;
+		}
+
+		/// <summary>
+		/// Width of the axis line in whole pixels, which bars and lines are clipped against.
+		/// </summary>
+		internal int GetClipMode()
+		{
+			return (int)axisLine.Settings.Width;
+		}
+
+		internal IList TickValues
+		{
+			get
+			{
+				return ynv;
+			}
+		}
+
+		/// <summary>
+		/// yoj.
+		/// </summary>
+		internal double TransformValue(double value)
+		{
+			return yoj(value);
+		}
+
+		public bool IsMajorUnitAuto()
+		{
+			return majorUnitAuto;
+		}
+
+		public bool IsMinorUnitAuto()
+		{
+			return minorUnitAuto;
+		}
+
+		public bool IsMaxValueAuto()
+		{
+			return maxAuto;
+		}
+
+		public bool IsMinValueAuto()
+		{
+			return minAuto;
+		}
+
+		public bool IsBaseUnitAuto()
+		{
+			return baseUnitAuto;
+		}
+
+		/// <summary>
+		/// True when the maximum is set by hand.
+		/// </summary>
+		internal bool IsMaximumFixed
+		{
+			get
+			{
+				return !maxAuto;
+			}
+		}
+
+		/// <summary>
+		/// The maximum set by hand (meaningful while IsMaxValueAuto is false).
+		/// </summary>
+		internal double GetFixedMaxValue()
+		{
+			return maxValue;
+		}
+
+		internal double GetFixedMinValue()
+		{
+			return minValue;
+		}
+
+		/// <summary>
+		/// The axis group of the axis: secondary for the secondary category and value axes.
+		/// </summary>
+		internal AxisRoles.AxisGroup GetAxisGroup()
+		{
+			if (axisType == aci.AxisOrientation.SecondaryCategory || axisType == aci.AxisOrientation.SecondaryValue)
+				return AxisRoles.AxisGroup.Secondary;
+			return AxisRoles.AxisGroup.Primary;
+		}
+
 		~Axis()
 		{
 			Dispose(false);

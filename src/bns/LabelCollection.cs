@@ -23,6 +23,14 @@ namespace bns
         /// <summary>
         /// The new label's parent is this collection's owning label, which builds the nesting.
         /// </summary>
+        /// <summary>
+        /// Adds a label made elsewhere, such as a copy from the other axis.
+        /// </summary>
+        public void Add(CategoryItem item)
+        {
+            InnerList.Add(item);
+        }
+
         public CategoryItem AddLabel(object tag)
         {
             ChartLabel label = new ChartLabel(parent, tag);

@@ -86,11 +86,11 @@ namespace bpa
 		}
 
 		/// <summary>
-		/// Writes an 8-byte colour at offset: byte 0 holds the valid-RGB bit and the colour kind
-		/// shifted left by one (0 automatic, 1 palette index, 2 RGB, 3 theme), byte 1 the index,
-		/// bytes 2-3 the tint, then red, green, blue and alpha. An automatic or unset colour
-		/// takes autoIndex as its index; theme and palette colours also carry their RGB resolved
-		/// through the workbook when one is given.
+		/// Writes an 8-byte colour at offset: byte 0 holds the colour kind (0 automatic, 1 palette
+		/// index, 2 RGB, 3 theme), as Decoding.EventReader.ReadNoteValue reads it back, byte 1 the
+		/// index, bytes 2-3 the tint, then red, green, blue and alpha. An automatic or unset
+		/// colour takes autoIndex as its index; theme and palette colours also carry their RGB
+		/// resolved through the workbook when one is given.
 		/// </summary>
 		internal void WriteColor(byte[] data, int offset, Fills.ColorChoice color, int autoIndex, Metadata7.Workbook2 workbook)
 		{
@@ -123,7 +123,7 @@ namespace bpa
 				rgb = color.ToRgb(workbook);
 				validRgb = true;
 			}
-			data[offset] = (byte)(kind << 1 | (validRgb ? 1 : 0));
+			data[offset] = (byte)kind;
 			data[offset + 1] = (byte)index;
 			data[offset + 2] = 0;
 			data[offset + 3] = 0;
@@ -162,7 +162,7 @@ namespace bpa
 			}
 			else
 			{
-				data[offset] = 2 << 1 | 1;
+				data[offset] = 2;
 				data[offset + 1] = 0;
 				data[offset + 4] = color.R;
 				data[offset + 5] = color.G;
@@ -171,6 +171,53 @@ namespace bpa
 			data[offset + 2] = 0;
 			data[offset + 3] = 0;
 			data[offset + 7] = 255;
+		}
+
+		/// <summary>
+		/// The cell format record index a format index is written as: its entry in lookup, 0 when
+		/// it has none.
+		/// </summary>
+		internal static int FormatRecordIndex(System.Collections.Hashtable lookup, int styleIndex)
+		{
+			if (lookup != null && styleIndex >= 0 && lookup.ContainsKey(styleIndex))
+			{
+				return (int)lookup[styleIndex];
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Writes the start of a cell record: with full, the column at 0 and the format record at
+		/// 4; otherwise (a cell right after the previous one) the format record alone. Returns the
+		/// offset after it.
+		/// </summary>
+		internal static int WriteCellStart(byte[] data, bool full, Evaluation2.Cell cell, System.Collections.Hashtable lookup)
+		{
+			int offset = 0;
+			if (full)
+			{
+				Array.Copy(BitConverter.GetBytes(cell.GetColumn()), 0, data, 0, 4);
+				offset = 4;
+			}
+			int format = FormatRecordIndex(lookup, cell.ComputeStyleIndex()) & 0xFFFFFF;
+			Array.Copy(BitConverter.GetBytes(format), 0, data, offset, 4);
+			return offset + 4;
+		}
+
+		/// <summary>
+		/// The formula tokens of a formula cell as a record carries them after its value: the
+		/// stored tokens without their two-byte length.
+		/// </summary>
+		internal static byte[] FormulaTail(Evaluation2.Cell cell)
+		{
+			byte[] tokens = cell.GetFormulaBytes();
+			if (tokens == null || tokens.Length < 2)
+			{
+				return new byte[0];
+			}
+			byte[] tail = new byte[tokens.Length - 2];
+			Array.Copy(tokens, 2, tail, 0, tail.Length);
+			return tail;
 		}
 	}
 }

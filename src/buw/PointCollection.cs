@@ -22,6 +22,11 @@ namespace buw
         public ChartSeries Axis => series;
 
         /// <summary>
+        /// The series the points belong to.
+        /// </summary>
+        internal ChartSeries method_0() => series;
+
+        /// <summary>
         /// An out-of-range index returns null instead of throwing.
         /// </summary>
         public IPoint this[int index]
@@ -44,6 +49,10 @@ namespace buw
             }
             return null;
         }
+
+        internal DataPoint zic(int index) => GetPoint(index);
+
+        internal DataPoint GetItem(int index) => GetPoint(index);
 
         public ChartArea Chart => area;
 

@@ -7,7 +7,11 @@ namespace bxc {
 		Semicolon = 1,
 		Period = 2,
 		NewLine = 3,
-		Colon = 4,
-		Auto = 5
+		Space = 4,
+		Auto = 5,
+		Colon = 6,
+		Comma2 = 7,
+		DashedLine = 8,
+		HorizLine = 9
 	}
 }

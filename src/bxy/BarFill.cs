@@ -521,6 +521,19 @@ namespace bxy
 			shadow = value;
 		}
 
+		/// <summary>
+		/// Width set by hand, in pixels (yqq).
+		/// </summary>
+		internal int GetWidth()
+		{
+			return yqq();
+		}
+
+		internal int GetHeight()
+		{
+			return yqr();
+		}
+
 		public void Dispose()
 		{
 			if (!disposed)

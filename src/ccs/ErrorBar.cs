@@ -219,7 +219,7 @@ namespace ccs
 			coefficients = value;
 		}
 
-		internal object GetRSquared()
+		internal double GetRSquared()
 		{
 			return rSquared;
 		}

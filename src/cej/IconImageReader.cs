@@ -34,7 +34,7 @@ namespace cej {
 		internal IconImageReader(byte[] data) {
 			using (BinaryReader reader = new BinaryReader(new MemoryStream(data))) {
 				if (data.Length >= 44 && BitConverter.ToUInt32(data, 0) == 1u && BitConverter.ToUInt32(data, 40) == EmfSignature)
-					ReadEnhanced(reader);
+					ReadEnhanced(reader, data);
 				else
 					ReadWindows(reader, data);
 			}
@@ -71,7 +71,7 @@ namespace cej {
 			}
 		}
 
-		private void ReadEnhanced(BinaryReader reader) {
+		private void ReadEnhanced(BinaryReader reader, byte[] data) {
 			byte[] header = reader.ReadBytes(88);
 			reader.BaseStream.Position = 0;
 			int boundsLeft = BitConverter.ToInt32(header, 8);
@@ -88,18 +88,12 @@ namespace cej {
 				dpiX = devicePixelsX * 25.4f / deviceMillimetersX;
 			if (deviceMillimetersY > 0)
 				dpiY = devicePixelsY * 25.4f / deviceMillimetersY;
-			kind = MeasurementUnit.EmfOnly;
+			kind = ImageIO.ImageFormats2.ClassifyEmfSignature(data);
 			while (reader.BaseStream.Position < reader.BaseStream.Length) {
 				EmbeddedChunk record = new EmbeddedChunk();
 				record.ReadChunk(reader);
 				if (record.IsNull())
 					break;
-				// An EMF+ header in the first comment tells whether GDI records follow too.
-				if (records.Count == 1 && record.GetChunkKind() == RecordType.GdiComment && record.GetHasSignature()) {
-					byte[] comment = record.GetData();
-					int flags = comment.Length >= 12 ? BitConverter.ToUInt16(comment, 10) : 1;
-					kind = (flags & 1) != 0 ? MeasurementUnit.EmfPlusDual : MeasurementUnit.EmfPlusOnly;
-				}
 				records.Add(record);
 				if (record.GetChunkKind() == RecordType.EndOfFile)
 					break;

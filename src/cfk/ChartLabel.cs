@@ -54,6 +54,11 @@ namespace cfk
 			isVisible = value;
 		}
 
+		public void IsVisible(bool value)
+		{
+			isVisible = value;
+		}
+
 		/// <summary>
 		/// Number format of the label.
 		/// </summary>
@@ -63,6 +68,11 @@ namespace cfk
 		}
 
 		public void SetNumberFormat(string value)
+		{
+			text = value;
+		}
+
+		public void Text(string value)
 		{
 			text = value;
 		}
@@ -92,9 +102,19 @@ namespace cfk
 			isHidden = value;
 		}
 
+		public void IsHidden(bool value)
+		{
+			isHidden = value;
+		}
+
 		public bool IsCollapsed()
 		{
 			return isCollapsed;
+		}
+
+		public void IsCollapsed(bool value)
+		{
+			isCollapsed = value;
 		}
 
 	}

@@ -2,7 +2,8 @@ namespace cgf
 {
 	/// <summary>
 	/// The alert a layout gives: none, or one of the five kinds that Conversion.EnumConverter
-	/// reads and writes as "#Bell", "#Exclamation", "#Question", "#Stop" and "#Sound".
+	/// reads and writes as "#Bell", "#Exclamation", "#Question", "#Stop" and "#Sound". The page
+	/// layout outlines keep their line cap in it too: none, flat or round.
 	/// </summary>
 	public enum CapStyle
 	{
@@ -12,5 +13,7 @@ namespace cgf
 		Question = 3,
 		Stop = 4,
 		Sound = 5,
+		Flat = 6,
+		Round = 7,
 	}
 }

@@ -1065,7 +1065,7 @@ namespace cje
             if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
                 (legend.vmethod_0() != bwb.LegendDockStyle.DataModel || legend.vmethod_1()))
             {
-                plotHeight = legend.ysf().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                plotHeight = legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
                 maxMarkerWidth = legend.ysf().Width / 3;
 
                 maxLabelSize = new SizeF(maxMarkerWidth, plotHeight);
@@ -1085,11 +1085,11 @@ namespace cje
                 return new Size(width, height);
             }
 
-            maxLabelSize = new SizeF((float)(legend.ysf().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.ysf().ChartArea.Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
+            maxLabelSize = new SizeF((float)(legend.ysf().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.ysf().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
             maxMarkerSize = MeasureSymbolSize(context, legend);
             maxSeriesSize = MeasureMaxItemSize(context, legend, series, maxLabelSize);
             data = (int)(maxMarkerSize.Width + maxSeriesSize.Width) + 1;
-            plotWidth = legend.ysf().ChartArea.Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions - LegendPadding;
+            plotWidth = legend.ysf().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions - LegendPadding;
             // Integer division, so a partial entry does not count as a column. It is raised to 1
             // so a single over-wide entry still gets a column.
             columns = plotWidth / data;
@@ -1111,7 +1111,7 @@ namespace cje
                 // Otherwise the height is rows times the label height plus padding on top and
                 // bottom. The check below limits this to half the chart area height.
                 height = ato.ChartMath.zcs((float)countLeg / (float)columns) * (int)maxSeriesSize.Height + 2 * LegendPadding;
-                int maxHeight = legend.ysf().ChartArea.Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                int maxHeight = legend.ysf().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                 if (height > maxHeight)
                 {
                     // find the next highest matching value if more than one line to determine height
@@ -1146,8 +1146,8 @@ namespace cje
             }
             // Whatever branch ran, the height never exceeds the chart area height minus twice
             // DefaultMajorDivisions.
-            if (height > legend.ysf().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
-                height = legend.ysf().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+            if (height > legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
+                height = legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
             return new Size(width, height);
         }
         internal static Point PositionLegend(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series, ref Rectangle plotArea)
@@ -1443,7 +1443,7 @@ namespace cje
             legendLabelSpacing = legend.method_9();
 
             legend.method_0().yqn().method_7();
-            int seriesCount = legend.method_1().CountActive();
+            int seriesCount = legend.method_1().CountActive;
 
             if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
                 (legend.vmethod_0() != bwb.LegendDockStyle.DataModel || legend.vmethod_1()))
@@ -1452,7 +1452,7 @@ namespace cje
                 // it false for single-line or multi-column layouts and leaves it unchanged
                 // otherwise.
                 legend.method_6(true);
-                int plotHeight = legend.method_0().yqn().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                int plotHeight = legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
                 int maxMarkerWidth = legend.method_0().yqn().Width / 3;
 
                 SizeF szMaxLabel = new SizeF(maxMarkerWidth, plotHeight);
@@ -1472,7 +1472,7 @@ namespace cje
             }
             else
             {
-                SizeF szMaxLabel = new SizeF((float)(legend.method_0().yqn().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().yqn().ChartArea.Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
+                SizeF szMaxLabel = new SizeF((float)(legend.method_0().yqn().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().yqn().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
                 int labelSpacing = ato.ChartMath.zcs(szMaxMarker.Width + szMaxSeries.Width);
                 int columnWidth = ato.ChartMath.zcu(szMaxLabel.Width) - legendSpacing;
@@ -1502,7 +1502,7 @@ namespace cje
                     entryHeight = ato.ChartMath.zcs((float)seriesCount / (float)columns) *
                         (ato.ChartMath.zcs(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
 
-                    int maxHeight = legend.method_0().yqn().ChartArea.Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                    int maxHeight = legend.method_0().yqn().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                     if (entryHeight > maxHeight)
                     {
                         // find the next highest matching value if more than one line to determine height
@@ -1535,8 +1535,8 @@ namespace cje
             }
             // Same final cap as ComputeLegendSize: never taller than the chart area less two
             // DefaultMajorDivisions.
-            if (entryHeight > legend.method_0().yqn().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
-                entryHeight = legend.method_0().yqn().ChartArea.Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+            if (entryHeight > legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
+                entryHeight = legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
             return new Size(entryWidth, entryHeight);
         }
         internal static SizeF MeasureLegendItems(Graphics2.RenderContext context, bc.Legend legend, SizeF maxSize)
@@ -1573,7 +1573,7 @@ namespace cje
         {
             // If there is an alternate series, method_12() gives the cell size. Otherwise the cell
             // is method_10() wide and one text line (yrc()) high.
-            if (legend.method_1().HasAlternateSeries())
+            if (legend.method_1().HasAlternateSeries)
                 return legend.method_12();
 
             float height = legend.method_0().yrc();

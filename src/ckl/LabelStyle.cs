@@ -18,7 +18,7 @@ namespace ckl
 
 		private bool autoRotation = true;
 
-		private string numberFormat = "General";
+		private string numberFormat = "";
 
 		private bool linkedSource = true;
 
@@ -107,6 +107,19 @@ namespace ckl
 			numberFormat = value;
 		}
 
+		internal void imethod_1(string value)
+		{
+			numberFormat = value;
+		}
+
+		/// <summary>
+		/// vmethod_1.
+		/// </summary>
+		internal bool IsRotatable()
+		{
+			return autoRotation;
+		}
+
 		/// <summary>
 		/// True when the number format groups thousands.
 		/// </summary>
@@ -148,7 +161,7 @@ namespace ckl
 		/// <summary>
 		/// Distance of the labels from the axis in pixels, worked out from Offset by the layout.
 		/// </summary>
-		internal float method_1()
+		internal int method_1()
 		{
 			return offsetPixels;
 		}

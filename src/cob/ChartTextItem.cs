@@ -46,6 +46,11 @@ namespace cob
 			return (int)unit;
 		}
 
+		internal int GetPower()
+		{
+			return vmethod_0();
+		}
+
 		public void SetUnit(ot.NativeResult value)
 		{
 			unit = value;

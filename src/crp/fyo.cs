@@ -298,10 +298,28 @@ namespace crp
 		}
 
 		/// <summary>
-		/// A reference to a table range is written as the area it covers.
+		/// A reference to a table column is written as the area it covers.
 		/// </summary>
 		private void WriteExtended(StringBuilder builder, byte[] data, int row, int column)
 		{
+			if (data[1] == 0x1D)
+			{
+				// An operand of the calculation source: an item of a calculated item's field or a
+				// field of a pivot cache, by index.
+				int index = BitConverter.ToInt32(data, 2);
+				object source = workbook.method_2();
+				string name = null;
+				if (source is App.Formulas.Formula)
+				{
+					name = ((App.Formulas.Formula)source).GetOperandName(index);
+				}
+				else if (source is Spreadsheet.DataTable2)
+				{
+					name = ((Spreadsheet.DataTable2)source).GetHeaderText(index);
+				}
+				builder.Append(name != null ? name : EnumConverter.ByteErrorText(0x17));
+				return;
+			}
 			int[] area = data[1] == 0x19 ? bjd.ArrayFormulaReader.amsn(workbook, data, 0, row, column) : null;
 			if (area == null)
 			{

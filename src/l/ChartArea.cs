@@ -126,13 +126,13 @@ namespace l
 		}
 
 		/// <summary>
-		/// Width of the chart in pixels: the width of the chart area's frame.
+		/// Width of the chart in pixels: the width set for the chart area's frame.
 		/// </summary>
 		internal int Width
 		{
 			get
 			{
-				return chartFrame.yqb.Width;
+				return chartFrame.Width;
 			}
 		}
 
@@ -140,18 +140,7 @@ namespace l
 		{
 			get
 			{
-				return chartFrame.yqb.Height;
-			}
-		}
-
-		/// <summary>
-		/// Frame of the whole chart.
-		/// </summary>
-		internal new bxy.BarFill ChartArea
-		{
-			get
-			{
-				return chartFrame;
+				return chartFrame.Height;
 			}
 		}
 
@@ -546,6 +535,96 @@ namespace l
 		protected override cai.IWall GetCanvasBackWall()
 		{
 			return walls;
+		}
+
+		// The renderers that use readable names call these; each gives what the member named in
+		// its comment gives.
+
+		/// <summary>
+		/// method_1.
+		/// </summary>
+		internal bgq.Axis GetCategoryAxis()
+		{
+			return primaryCategoryAxis;
+		}
+
+		/// <summary>
+		/// method_9.
+		/// </summary>
+		internal bgq.Axis GetValueAxis()
+		{
+			return primaryValueAxis;
+		}
+
+		/// <summary>
+		/// vmethod_2.
+		/// </summary>
+		internal Formatting4.LocaleFormatter GetFormatter()
+		{
+			return GetNumberFormats();
+		}
+
+		/// <summary>
+		/// vmethod_0.
+		/// </summary>
+		internal bool Uses1904DateSystem()
+		{
+			return IsDate1904();
+		}
+
+		internal bool UsesDate1904()
+		{
+			return IsDate1904();
+		}
+
+		internal Formatting4.LocaleFormatter GetNumberFormatContext()
+		{
+			return GetNumberFormats();
+		}
+
+		internal bool UsesDateCategories()
+		{
+			return IsDate1904();
+		}
+
+		/// <summary>
+		/// method_30.
+		/// </summary>
+		internal bool IsSeriesIsolated()
+		{
+			return method_30();
+		}
+
+		/// <summary>
+		/// True when the plot area is placed by hand.
+		/// </summary>
+		internal bool HasManualLayout()
+		{
+			return !plotFrame.imethod_3();
+		}
+
+		/// <summary>
+		/// method_8.
+		/// </summary>
+		internal bxy.BarFill GetInnerPlotArea()
+		{
+			return plotFrame;
+		}
+
+		/// <summary>
+		/// method_13.
+		/// </summary>
+		internal wg.Extent GetPlotLayout()
+		{
+			return plot;
+		}
+
+		/// <summary>
+		/// method_7.
+		/// </summary>
+		internal App.Charting4.SeriesCollection GetCategoryData()
+		{
+			return series;
 		}
 
 		~ChartArea()

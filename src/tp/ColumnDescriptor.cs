@@ -87,7 +87,7 @@ namespace tp
 			string sheetName = this.GetSheetName();
 			if (sheetName != null)
 			{
-				size += StringSize(sheetName) + 1;
+				size += StringSize((char)2 + sheetName);
 			}
 			return size;
 		}

@@ -44,9 +44,13 @@ namespace tq
 
         internal FillStyle GetArea() => area;
 
+        internal FillStyle method_0() => area;
+
         public IArea Area => area;
 
         internal LineStyle GetBorder() => border;
+
+        internal LineStyle method_1() => border;
 
         public ILineFormat Border => border;
 
@@ -63,6 +67,8 @@ namespace tq
             get => (formatting == TextFormatting2.A) ? MarkerStyle.B : markerStyle;
             set => markerStyle = value;
         }
+
+        internal bool zip() => HasMarker;
 
         public bool HasMarker
         {

@@ -41,6 +41,20 @@ namespace ul
 			return false;
 		}
 
+		/// <summary>
+		/// True for the address of one cell, such as "B7" or "$B$7": a column and a row.
+		/// </summary>
+		internal static bool amrl (string text)
+		{
+			int row;
+			int column;
+			bool rowAbsolute = false;
+			bool columnAbsolute = false;
+			bool noColumn = false;
+			bool noRow = false;
+			return TryParseCellReference (text, out row, out column, ref rowAbsolute, ref columnAbsolute, ref noColumn, ref noRow) && !noColumn && !noRow;
+		}
+
 		internal static bool TryParseCellReference (string text, out int row, out int column, ref bool rowAbsolute, ref bool columnAbsolute, ref bool noColumn, ref bool noRow)
 		{
 			row = -1;

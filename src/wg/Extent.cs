@@ -163,5 +163,40 @@ namespace wg
 		{
 			return barGap;
 		}
+
+		// Readable names of the same values, as some renderers call them.
+
+		internal float GetLeft()
+		{
+			return left;
+		}
+
+		internal float GetBottom()
+		{
+			return bottom;
+		}
+
+		internal float GetPlotWidth()
+		{
+			return width;
+		}
+
+		internal float GetPlotHeight()
+		{
+			return height;
+		}
+
+		internal float GetDepth()
+		{
+			return depth;
+		}
+
+		/// <summary>
+		/// yth.
+		/// </summary>
+		internal float GetBarWidth(bool horizontal, int count, int bars)
+		{
+			return yth(horizontal, count, bars);
+		}
 	}
 }

@@ -57,8 +57,8 @@ namespace App.Charting {
                 }
                 ckl.LabelStyle labelStyle = axis.method_9();
                 float zoom = ato.ChartMath.zdg(area, verticalAxis);
-                string numberFormat = series.method_10()[0].imethod_10();
-                bool showPositiveSign = series.method_10()[0].imethod_12();
+                string numberFormat = series.method_10().zic(0).imethod_10();
+                bool showPositiveSign = series.method_10().zic(0).imethod_12();
                 string tickMarkLabel = "";
                 bool labelVisible = false;
                 bool useDataTableLabels = false;
@@ -308,10 +308,10 @@ namespace App.Charting {
                                         // stays.
                                         foreach (cfk.ChartLabel label in labels)
                                         {
-                                            if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag, area.vmethod_0()) == Convert.ToInt32(values[i]))
+                                            if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == Convert.ToInt32(values[i]))
                                             {
-                                                tickMarkLabel = label.Text;
-                                                labelVisible = label.IsVisible;
+                                                tickMarkLabel = label.Text();
+                                                labelVisible = label.IsVisible();
                                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                                 break;
                                             }
@@ -322,8 +322,8 @@ namespace App.Charting {
                                 {
                                     // Values beyond the end of labels get an empty, hidden label
                                     // text.
-                                    tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text : "";
-                                    labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible : false;
+                                    tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
+                                    labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
                                     {
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
@@ -552,10 +552,10 @@ namespace App.Charting {
                             {
                                 foreach (cfk.ChartLabel label in labels)
                                 {
-                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag, area.vmethod_0()) == Convert.ToInt32(values[i]))
+                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == Convert.ToInt32(values[i]))
                                     {
-                                        tickMarkLabel = label.Text;
-                                        labelVisible = label.IsVisible;
+                                        tickMarkLabel = label.Text();
+                                        labelVisible = label.IsVisible();
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
@@ -564,8 +564,8 @@ namespace App.Charting {
                         }
                         else if (useDataTableLabels)
                         {
-                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text : "";
-                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible : false;
+                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
+                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
@@ -657,10 +657,10 @@ namespace App.Charting {
                             {
                                 foreach (cfk.ChartLabel label in labels)
                                 {
-                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag, area.vmethod_0()) == Convert.ToInt32(values[i]))
+                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == Convert.ToInt32(values[i]))
                                     {
-                                        tickMarkLabel = label.Text;
-                                        labelVisible = label.IsVisible;
+                                        tickMarkLabel = label.Text();
+                                        labelVisible = label.IsVisible();
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
@@ -669,8 +669,8 @@ namespace App.Charting {
                         }
                         else if (useDataTableLabels)
                         {
-                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text : "";
-                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible : false;
+                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
+                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
@@ -771,10 +771,10 @@ namespace App.Charting {
                             {
                                 foreach (cfk.ChartLabel label in labels)
                                 {
-                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag, area.vmethod_0()) == Convert.ToInt32(values[i]))
+                                    if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == Convert.ToInt32(values[i]))
                                     {
-                                        tickMarkLabel = label.Text;
-                                        labelVisible = label.IsVisible;
+                                        tickMarkLabel = label.Text();
+                                        labelVisible = label.IsVisible();
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
@@ -783,8 +783,8 @@ namespace App.Charting {
                         }
                         else if (useDataTableLabels)
                         {
-                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text : "";
-                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible : false;
+                            tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
+                            labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
@@ -895,10 +895,10 @@ namespace App.Charting {
                                     {
                                         foreach (cfk.ChartLabel label in labels)
                                         {
-                                            if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag, area.vmethod_0()) == Convert.ToInt32(values[i]))
+                                            if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == Convert.ToInt32(values[i]))
                                             {
-                                                tickMarkLabel = label.Text;
-                                                labelVisible = label.IsVisible;
+                                                tickMarkLabel = label.Text();
+                                                labelVisible = label.IsVisible();
                                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                                 break;
                                             }
@@ -907,8 +907,8 @@ namespace App.Charting {
                                 }
                                 else if (useDataTableLabels)
                                 {
-                                    tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text : "";
-                                    labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible : false;
+                                    tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
+                                    labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if (series.method_38())
                                     {
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);

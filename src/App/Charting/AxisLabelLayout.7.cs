@@ -43,7 +43,7 @@ namespace App.Charting
                 bool isCategoryAxis = true;
                 PointF[] axisLine;
                 // Only the first two points are used, as the two ends of the axis line.
-                if (axis.method_3() == AxisCategoryType.Category) axisLine = ChartLayoutHelper.GetWallCorners(area); else
+                if (axis.method_3() == aci.AxisOrientation.Category) axisLine = ChartLayoutHelper.GetWallCorners(area); else
                 {
                     axisLine = ChartLayoutHelper.GetFloorEdge(area);
                     isCategoryAxis = false;
@@ -1024,7 +1024,7 @@ namespace App.Charting
             for (var i = 0; i < ticks.Count; i++)
             {
                 var text = "";
-                if (axis.method_3() == AxisCategoryType.Category)
+                if (axis.method_3() == aci.AxisOrientation.Category)
                     if (useCustomLabels)
                     {
                         labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";

@@ -67,11 +67,19 @@ namespace App.Charting4
 		{
 			sortedGroups = value;
 		}
-		public bwa.Series2 this[int index]
+		public age.ChartSeries this[int index]
 		{
 			get
 			{
 				return (age.ChartSeries)base.InnerList[index];
+			}
+		}
+
+		bwa.Series2 aar.ISeriesCollection.this[int index]
+		{
+			get
+			{
+				return this[index];
 			}
 		}
 		internal age.ChartSeries SeriesAt(int index)
@@ -170,7 +178,7 @@ namespace App.Charting4
 			// Sorting a copy keeps InnerList order, and with it the indexes used by the indexer
 			// and SeriesAt, unchanged.
 			arrayList.AddRange(base.InnerList);
-			Sorting3.DataPointComparer value = new Sorting3.DataPointComparer();
+			global::Sorting3.DataPointComparer value = new global::Sorting3.DataPointComparer();
 			arrayList.Sort(value);
 			return arrayList;
 		}
@@ -219,7 +227,7 @@ namespace App.Charting4
 			// when no series matches or target is not among the matches.
 			if (arrayList.Count > 0)
 			{
-				Sorting3.DataPointComparer value = new Sorting3.DataPointComparer();
+				global::Sorting3.DataPointComparer value = new global::Sorting3.DataPointComparer();
 				arrayList.Sort(value);
 				for (int j = 0; j < arrayList.Count; j++)
 				{
@@ -297,6 +305,122 @@ namespace App.Charting4
 				}
 			}
 			return false;
+		}
+
+		// The renderers call the group lists and series by these names as well; each gives what
+		// the member named in its comment gives.
+
+		/// <summary>
+		/// GetFirstGroup.
+		/// </summary>
+		internal ArrayList method_0()
+		{
+			return firstGroup;
+		}
+
+		/// <summary>
+		/// GetSecondGroup.
+		/// </summary>
+		internal ArrayList method_2()
+		{
+			return secondGroup;
+		}
+
+		/// <summary>
+		/// GetGroupLists.
+		/// </summary>
+		internal ArrayList[] method_4()
+		{
+			return groupLists;
+		}
+
+		/// <summary>
+		/// GetSortedGroups.
+		/// </summary>
+		internal ArrayList[] method_7()
+		{
+			return sortedGroups;
+		}
+
+		/// <summary>
+		/// isPrimaryEnabled: the primary axes have category labels.
+		/// </summary>
+		internal bool yoy
+		{
+			get
+			{
+				return isPrimaryEnabled;
+			}
+		}
+
+		/// <summary>
+		/// isSecondaryEnabled.
+		/// </summary>
+		internal bool yoz
+		{
+			get
+			{
+				return isSecondaryEnabled;
+			}
+		}
+
+		/// <summary>
+		/// SeriesAt.
+		/// </summary>
+		internal age.ChartSeries ypd(int index)
+		{
+			return SeriesAt(index);
+		}
+
+		/// <summary>
+		/// MaxPointCount.
+		/// </summary>
+		internal int ypf()
+		{
+			return MaxPointCount();
+		}
+
+		/// <summary>
+		/// GetInnerList.
+		/// </summary>
+		internal ArrayList ypk()
+		{
+			return base.InnerList;
+		}
+
+		public aoc.DataPointList imethod_0()
+		{
+			return primaryAxis;
+		}
+
+		public aoc.DataPointList imethod_1()
+		{
+			return secondaryAxis;
+		}
+
+		public aoc.DataPointList GetCategoryLabels()
+		{
+			return primaryAxis;
+		}
+
+		public aoc.DataPointList GetSecondaryCategoryLabels()
+		{
+			return secondaryAxis;
+		}
+
+		internal aoc.DataPointList GetBottomCategories()
+		{
+			return primaryAxis;
+		}
+
+		internal aoc.DataPointList GetTopCategories()
+		{
+			return secondaryAxis;
+		}
+
+		internal aoc.DataPointList GetSecondaryCategories()
+		{
+			return secondaryAxis;
 		}
 	}
 }

@@ -10,6 +10,13 @@ namespace App.Images
 
 		internal ushort state;
 
+		// The 16-bit value read after the path in the icon record: the state.
+		internal ushort ajde
+		{
+			get { return state; }
+			set { state = value; }
+		}
+
 		/// <summary>
 		/// A state of 0 means active. Any other value reads as inactive.
 		/// </summary>

@@ -645,9 +645,9 @@ namespace App.Rendering
                         ApplyPictureFill(fill, provider.GetTextureBuilder());
                         // Without exported bytes the texture settings are applied but no image is
                         // attached.
-                        if (fill.GetPicture().ExportBytes() != null)
+                        if (fill.GetPicture().ExportBytes != null)
                         {
-                            byte[] data = fill.GetPicture().ExportBytes();
+                            byte[] data = fill.GetPicture().ExportBytes;
                             // The MemoryStream stays undisposed because GDI+ needs the source
                             // stream open for the life of an image made with Image.FromStream.
                             MemoryStream imageStream = new MemoryStream(data);
@@ -1100,7 +1100,7 @@ namespace App.Rendering
             }
         }
 
-        private static HatchStyle MapHatchStyle(ChartTypeCode pattern)
+        internal static HatchStyle MapHatchStyle(ChartTypeCode pattern)
         {
             switch (pattern)
             {

@@ -24,7 +24,7 @@ namespace App.Reporting {
         FontSources.FontSourceContext fontContext;
         TextMeasuring.TextMetrics2 metrics;
         internal bool alwaysShowCount = false;
-        Options3.HtmlSaveOptions options;
+        global::Options3.HtmlSaveOptions options;
         bool truncateText;
         bool disableOverflow;
         string namePrefix;
@@ -89,7 +89,7 @@ namespace App.Reporting {
             if (ArrayFormulas != null) {
                 for (int i = 0; i < ArrayFormulas.Count; i++) {
                     Links.HyperlinkModel link = (Links.HyperlinkModel)ArrayFormulas[i];
-                    Geometry3.Extent area = link.Target();
+                    Geometry3.Extent area = link.Target;
                     if ((column >= area.ColumnStart) && (column <= area.ColumnEnd)) {
                         slot.Hyperlink = link;
                         break;
@@ -303,10 +303,10 @@ namespace App.Reporting {
             }
             global::Borders.BorderEdge right = borders.GetSlot(atl.BorderEdge.Right);
             global::Borders.BorderEdge bottom = borders.GetSlot(atl.BorderEdge.Bottom);
-            if (right.LineStyle() != 0) {
+            if (right.LineStyle != 0) {
                 segment.RightBorder = right;
             }
-            if (bottom.LineStyle() != 0) {
+            if (bottom.LineStyle != 0) {
                 segment.BottomBorder = bottom;
             }
         }
@@ -375,7 +375,7 @@ namespace App.Reporting {
                         return false;
                     }
                 }
-                aoq.StyleComparer comparer = new aoq.StyleComparer(fontContext.Catalog(), segment.Style, slot.Style);
+                aoq.StyleComparer comparer = new aoq.StyleComparer(fontContext.Catalog, segment.Style, slot.Style);
                 if (!comparer.MatchesText()) {
                     return false;
                 }
@@ -704,7 +704,7 @@ namespace App.Reporting {
                 default:
                     if (!style.ForegroundValue.IsEmpty()) foreground = Config2.FeatureFlags.GetString(609276) + Converters2.EnumTextMapper.FormatHexColor(style.ForegroundColor());
                     if (!style.BackgroundValue.IsEmpty()) background = Config2.FeatureFlags.GetString(609282) + Converters2.EnumTextMapper.FormatHexColor(style.BackgroundColor());
-                    pattern = Config2.FeatureFlags.GetString(609288) + Spreadsheet.Labels.EnumDescriptions.DescribePatternType(style.FillPattern());
+                    pattern = Config2.FeatureFlags.GetString(609288) + global::Spreadsheet.Labels.EnumDescriptions.DescribePatternType(style.FillPattern());
                     break;
             }
             output.Append(Config2.FeatureFlags.GetString(609314) + foreground + Config2.FeatureFlags.GetString(609340) + background + pattern);
@@ -782,8 +782,8 @@ namespace App.Reporting {
                                     }
                                     int fontIndex = -1;
                                     if (run.Font != null) {
-                                        if (fontContext.Resolver().FaceIndexes.ContainsKey(run.Font.GetSourceIndex())) {
-                                            fontIndex = (int)fontContext.Resolver().FaceIndexes[run.Font.GetSourceIndex()];
+                                        if (fontContext.Resolver.FaceIndexes.ContainsKey(run.Font.GetSourceIndex())) {
+                                            fontIndex = (int)fontContext.Resolver.FaceIndexes[run.Font.GetSourceIndex()];
                                         }
                                     }
                                     if (!truncateText) {
@@ -939,7 +939,7 @@ namespace App.Reporting {
                     string target = BuildLinkTarget(segment.Hyperlink);
                     int linkKind = segment.Hyperlink.Classify(fontContext.fontCollection.GetOwner());
                     link.Append(Config2.FeatureFlags.GetString(610076));
-                    if (((fontContext.IsCollection() && (linkKind == 1)))) {
+                    if (((fontContext.IsCollection && (linkKind == 1)))) {
                         link.Append(Config2.FeatureFlags.GetString(610092));
                     }
                     link.Append(TextFormatting.MarkupHelpers.EscapeHtml(target));
@@ -1014,11 +1014,11 @@ namespace App.Reporting {
                 default:
                     return null;
             }
-            ajs.BorderLineStyle lineStyle = border.LineStyle();
-            string lineText = Spreadsheet.Labels.EnumDescriptions.DescribeErrorKind(lineStyle);
+            ajs.BorderLineStyle lineStyle = border.LineStyle;
+            string lineText = global::Spreadsheet.Labels.EnumDescriptions.DescribeErrorKind(lineStyle);
             style.Append(lineText);
             if (!border.borderModel.IsEmpty()) {
-                style.Append(Config2.FeatureFlags.GetString(610400) + Converters2.EnumTextMapper.FormatHexColor(border.Color()));
+                style.Append(Config2.FeatureFlags.GetString(610400) + Converters2.EnumTextMapper.FormatHexColor(border.Color));
             } else {
                 style.Append(Config2.FeatureFlags.GetString(610408));
             }
@@ -1041,7 +1041,7 @@ namespace App.Reporting {
                 string prefix = fontContext.FindFaceIndex(sheetName);
                 return prefix + areaText;
             }
-            return link.Address();
+            return link.Address;
         }
 
         /// <summary>

@@ -341,7 +341,7 @@ namespace App.Styles
                }
                else
                {
-                  bge.ConnectorHost point = cell.GetPoints().FindByIndex(this.GetBinding().pointIndex);
+                  bge.ConnectorHost point = cell.GetPoints().Find(this.GetBinding().pointIndex);
                   label = point.GetOrCreateLabel();
                }
             }
@@ -666,7 +666,7 @@ namespace App.Styles
          if (pointIndexes.Count == 0)
          {
             int index = 0;
-            while (index < cell.GetPoints().GetCount())
+            while (index < cell.GetPoints().Count)
             {
                bmj.ConditionalRule child = cell.GetPoints().GetAt(index).GetLabel();
                if (child != null)
@@ -678,7 +678,7 @@ namespace App.Styles
             return;
          }
          bool applyStyle = true;
-         for (int p = 0; p < cell.GetPoints().GetCount(); p++)
+         for (int p = 0; p < cell.GetPoints().Count; p++)
          {
             bge.ConnectorHost point = cell.GetPoints().GetAt(p);
             bmj.ConditionalRule pointLabel = point.GetLabel();

@@ -22,6 +22,7 @@ namespace Charting.DataLabels
 		private string _label;
 		private bool _isTextLinked;
 		private string _text;
+		private string _numberFormat;
 		private global::Labels.DataLabelCollection _fragments;
 		internal Drawing.RectangleF _outerBounds;
 		internal Drawing.RectangleF _innerBounds;
@@ -46,6 +47,8 @@ namespace Charting.DataLabels
 			_linkedSource = true;
 		}
 		bau.IChartElement ael.IDataLabel.GetFrame() { return _point; }
+		public void SetNumberFormat(string value) { _numberFormat = value; }
+		public string GetNumberFormat() { return _numberFormat; }
 		axm.ILabelCollection ael.IDataLabel.GetRichText() { return _fragments; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool HasContent()

@@ -56,5 +56,22 @@ namespace Charting.LabelItems
 		public bool GetDirty() { return _dirty; }
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetDirty(bool value) { _dirty = value; }
+
+		// The category label interface, in the names the legacy engine uses; the flag pairs
+		// match those of cfk.ChartLabel (hidden = auto position, collapsed = dirty).
+		object bem.CategoryItem.Tag() { return _value; }
+		bool bem.CategoryItem.IsVisible() { return _visible; }
+		void bem.CategoryItem.IsVisible(bool value) { _visible = value; }
+		bool bem.CategoryItem.IsHidden() { return _autoPosition; }
+		void bem.CategoryItem.IsHidden(bool value) { _autoPosition = value; }
+		bool bem.CategoryItem.IsCollapsed() { return _dirty; }
+		void bem.CategoryItem.IsCollapsed(bool value) { _dirty = value; }
+		string bem.CategoryItem.Text() { return _text; }
+		void bem.CategoryItem.Text(string value) { _text = value; }
+		aoc.DataPointList bem.CategoryItem.Labels() { return _labels; }
+		void bem.CategoryItem.SetNumberFormat(string value) { _text = value; }
+		void bem.CategoryItem.SetHidden(bool value) { _autoPosition = value; }
+		void bem.CategoryItem.SetCustom(bool value) { _visible = value; }
+		aoc.DataPointList bem.CategoryItem.GetChildren() { return _labels; }
 	}
 }

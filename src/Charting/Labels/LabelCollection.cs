@@ -11,6 +11,14 @@ namespace Charting.Labels
 		{
 			_parent = parent;
 		}
+		/// <summary>
+		/// Adds a label made elsewhere.
+		/// </summary>
+		public void Add(bem.CategoryItem item)
+		{
+			InnerList.Add(item);
+		}
+
 		public bem.CategoryItem this[int index]
 		{
 			get { return (bem.CategoryItem)InnerList[index]; }

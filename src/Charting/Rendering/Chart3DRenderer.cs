@@ -6,6 +6,7 @@ namespace Charting.Rendering
 	using Charting.Lines;
 	using GraphicsUtilities;
 	using ImageFormats;
+	using AxisType = aci.AxisOrientation;
 	using System;
 	using System.Drawing;
 	using System.Drawing.Drawing2D;

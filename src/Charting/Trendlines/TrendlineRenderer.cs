@@ -1035,7 +1035,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawTextFragments(Graphics2.RenderContext context, System.Drawing.RectangleF bounds, Charting.DataLabels.DataLabel label)
 		{
-			Rendering.Text2.AlignmentSettings alignment = new Rendering.Text2.AlignmentSettings();
+			global::Rendering.Text2.AlignmentSettings alignment = new global::Rendering.Text2.AlignmentSettings();
 			alignment.Alignment = ced.TextMeasurer.abfw(label.TextHorizontalAlignment);
 			alignment.LineAlignment = ced.TextMeasurer.abfw(label.TextVerticalAlignment);
 			TextLayout3.TextBlockLayout layout = new TextLayout3.TextBlockLayout(bounds, alignment, label.GetFragments(), label.GetPoint().Font);

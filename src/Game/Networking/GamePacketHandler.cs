@@ -694,7 +694,7 @@ namespace Game.Networking {
             int cacheIndex = BitConverter.ToUInt16(payload, 14);
             if (workbook.method_89().Count > 0)
             {
-                DataTable2 table = workbook.method_89().mfc(cacheIndex);
+                DataTable2 table = workbook.method_89().GetEntry(cacheIndex);
                 table.Index++;
                 BitDepth kind = table.Kind;
                 if (kind != BitDepth.Worksheet && kind != BitDepth.Consolidation)

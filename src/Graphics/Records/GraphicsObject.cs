@@ -129,6 +129,16 @@ namespace Graphics.Records
             return GetExtents();
         }
 
+        // Names the shape wrappers use for the same parts: the anchor block (PanelState), the
+        // shape record with the flip bits (CellFormat), the parsed paths and a full copy.
+        internal Layout6.PanelState GetScale() { return GetExtents(); }
+        internal Layout6.PanelState GetPanelState() { return GetExtents(); }
+        internal Layout6.PanelState GetBounds() { return GetExtents(); }
+        internal CellFormatting.CellFormat GetFlip() { return GetPageLayout(); }
+        internal CellFormatting.CellFormat GetFlags() { return GetPageLayout(); }
+        internal System.Collections.ArrayList ReadSheets() { return ParsePaths(); }
+        internal void pzb(GraphicsObject source) { CopyFrom(source); }
+
         internal void SetExtents(Layout6.PanelState value)
         {
             extents = value;
@@ -556,10 +566,10 @@ namespace Graphics.Records
             if (Fill.sao() == cox.FillKind.Picture)
             {
                 Pictures2.PictureItem picture = Fill.sat();
-                if (picture.Format() == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
+                if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
                 else SimplifiedBuilder.method_1(bpj.FillKind.Texture);
-                if (picture.Image() != null) SimplifiedBuilder.method_19(picture.Image().method_2());
-                SimplifiedBuilder.wvc(picture.Quality());
+                if (picture.Image != null) SimplifiedBuilder.method_19(picture.Image.method_2());
+                SimplifiedBuilder.wvc(picture.Quality);
                 return;
             }
             if (Fill.sao() == cox.FillKind.Gradient)

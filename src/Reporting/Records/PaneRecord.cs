@@ -18,8 +18,8 @@ namespace Reporting.Records
 		internal void WritePaneInfo(CellStyleRule rule)
 		{
 			this.lhs = new byte[8];
-			Array.Copy(BitConverter.GetBytes(rule.RuleIndex()), 0, this.lhs, 0, 4);
-			if (rule.Enabled())
+			Array.Copy(BitConverter.GetBytes(rule.GetRuleIndex()), 0, this.lhs, 0, 4);
+			if (rule.IsEnabled())
 			{
 				this.lhs[4] = 1;
 			}

@@ -473,11 +473,11 @@ namespace Workbook.Ptg
 			bool parsed = false;
 			if (formula.IndexOf(',') != -1)
 			{
-				rawData = ul.TextUtilities.amrm(ap, RangeIndex, formula, false, true, out parsed);
+				rawData = ul.TextUtilities.EncodeUnionTokens(ap, RangeIndex, formula, false, true, out parsed);
 			}
 			else
 			{
-				rawData = ul.TextUtilities.amrn(ap, RangeIndex, formula, true, true, true, out parsed);
+				rawData = ul.TextUtilities.EncodeReferenceToken(ap, RangeIndex, formula, true, true, true, out parsed);
 			}
 			if (!parsed)
 			{

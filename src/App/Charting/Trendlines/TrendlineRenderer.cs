@@ -1435,7 +1435,7 @@ namespace App.Charting.Trendlines
 
 		private static void DrawCustomLabel(Graphics2.RenderContext g, System.Drawing.RectangleF rect, Charting14.DataLabel label)
 		{
-			Rendering.Text2.AlignmentSettings option = new Rendering.Text2.AlignmentSettings();
+			global::Rendering.Text2.AlignmentSettings option = new global::Rendering.Text2.AlignmentSettings();
 			option.Alignment = TextMeasurement.TextMeasurer.ToStringAlignment(label.TextHorizontalAlignment);
 			option.LineAlignment = TextMeasurement.TextMeasurer.ToStringAlignment(label.TextVerticalAlignment);
             TextLayout3.TextBlockLayout labelRenderer = new TextLayout3.TextBlockLayout(rect, option, label.GetCustomLabels(), label.GetSeries().Font);
@@ -1467,6 +1467,21 @@ namespace App.Charting.Trendlines
             }
 
             return "";
+        }
+
+        /// <summary>
+        /// Formats each coefficient of a trendline with the number format of its label (the area's
+        /// formats decide what an empty format gives), for the equation text.
+        /// </summary>
+        private static string[] FormatCoefficients(l.ChartArea area, double[] coefficients, ccs.ErrorBar trendLine)
+        {
+            string format = trendLine.DataLabels.GetNumberFormat();
+            if (format == null)
+                format = "";
+            string[] result = new string[coefficients.Length];
+            for (int i = 0; i < coefficients.Length; i++)
+                result[i] = Evaluation.ExpressionEvaluator.EvaluateFormula(area.GetFormulaContext(), System.Math.Abs(coefficients[i]), format);
+            return result;
         }
     }
 }

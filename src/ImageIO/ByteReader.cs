@@ -1,0 +1,62 @@
+using System.IO;
+using System.Text;
+
+namespace ImageIO
+{
+    /// <summary>
+    /// Reads the big-endian fields of PNG, JPEG and TIFF headers.
+    /// </summary>
+    internal class ByteReader : BinaryReader
+    {
+        internal ByteReader(Stream input) : base(input)
+        {
+        }
+
+        internal Stream method_0()
+        {
+            return BaseStream;
+        }
+
+        internal int afpp()
+        {
+            return (int)afpq();
+        }
+
+        internal uint afpq()
+        {
+            byte[] bytes = ReadBytes(4);
+            if (bytes.Length < 4)
+                throw new EndOfStreamException();
+            return ((uint)bytes[0] << 24) | ((uint)bytes[1] << 16) | ((uint)bytes[2] << 8) | bytes[3];
+        }
+
+        /// <summary>
+        /// The TIFF byte-order mark ("II" or "MM"), which reads the same either way.
+        /// </summary>
+        internal ushort afpr()
+        {
+            return afps();
+        }
+
+        internal ushort afps()
+        {
+            byte[] bytes = ReadBytes(2);
+            if (bytes.Length < 2)
+                throw new EndOfStreamException();
+            return (ushort)((bytes[0] << 8) | bytes[1]);
+        }
+
+        internal byte afpt()
+        {
+            return ReadByte();
+        }
+
+        /// <summary>
+        /// count one-byte characters, such as a chunk type or a segment identifier.
+        /// </summary>
+        internal char[] afpv(int count)
+        {
+            return Encoding.ASCII.GetChars(ReadBytes(count));
+        }
+    }
+}

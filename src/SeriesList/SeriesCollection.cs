@@ -1,0 +1,377 @@
+using System;
+using System.Collections;
+
+namespace SeriesList
+{
+	/// <summary>
+	/// The series of a modern chart canvas, in the order they were added, with the category
+	/// labels of the primary and secondary axes (their leaf labels and, for multi-level
+	/// categories, the labels of each level), and lookups of series by axis group and chart type.
+	/// Lookups by type walk the series in plot order.
+	/// </summary>
+	internal class SeriesCollection : CollectionBase, aar.ISeriesCollection
+	{
+		private ChartModel2.ChartArea chartArea;
+
+		private bns.LabelCollection primaryLabels;
+
+		private bns.LabelCollection secondaryLabels;
+
+		private ArrayList primaryLeafLabels;
+
+		private ArrayList secondaryLeafLabels;
+
+		private ArrayList[] primaryLevels;
+
+		private ArrayList[] secondaryLevels;
+
+		/// <summary>
+		/// True when the primary category axis has labels of its own.
+		/// </summary>
+		internal bool aald;
+
+		/// <summary>
+		/// True when the secondary category axis has labels of its own.
+		/// </summary>
+		internal bool aale;
+
+		internal SeriesCollection(ChartModel2.ChartArea area)
+		{
+			chartArea = area;
+			primaryLabels = new bns.LabelCollection(null);
+			secondaryLabels = new bns.LabelCollection(null);
+			primaryLeafLabels = new ArrayList();
+			secondaryLeafLabels = new ArrayList();
+		}
+
+		internal ChartModel2.ChartArea GetChartArea()
+		{
+			return chartArea;
+		}
+
+		/// <summary>
+		/// Category labels of the primary axis, as the chart builder adds them.
+		/// </summary>
+		public aoc.DataPointList imethod_0()
+		{
+			return primaryLabels;
+		}
+
+		public aoc.DataPointList GetCategoryLabels()
+		{
+			return primaryLabels;
+		}
+
+		/// <summary>
+		/// Category labels of the secondary axis.
+		/// </summary>
+		public aoc.DataPointList imethod_1()
+		{
+			return secondaryLabels;
+		}
+
+		public aoc.DataPointList GetSecondaryCategoryLabels()
+		{
+			return secondaryLabels;
+		}
+
+		/// <summary>
+		/// Leaf labels of the primary category axis: the labels the categories are drawn with.
+		/// </summary>
+		internal ArrayList method_0()
+		{
+			return primaryLeafLabels;
+		}
+
+		internal ArrayList GetCategoryValues()
+		{
+			return primaryLeafLabels;
+		}
+
+		internal ArrayList GetPrimaryCategories()
+		{
+			return primaryLeafLabels;
+		}
+
+		internal void method_1(ArrayList value)
+		{
+			primaryLeafLabels = value;
+		}
+
+		/// <summary>
+		/// Leaf labels of the secondary category axis.
+		/// </summary>
+		internal ArrayList method_2()
+		{
+			return secondaryLeafLabels;
+		}
+
+		internal ArrayList GetSecondaryCategories()
+		{
+			return secondaryLeafLabels;
+		}
+
+		internal void method_3(ArrayList value)
+		{
+			secondaryLeafLabels = value;
+		}
+
+		/// <summary>
+		/// Labels of each upper level of multi-level primary categories, null for one level.
+		/// </summary>
+		internal ArrayList[] method_4()
+		{
+			return primaryLevels;
+		}
+
+		internal void method_5(ArrayList[] value)
+		{
+			primaryLevels = value;
+		}
+
+		/// <summary>
+		/// Labels of each upper level of multi-level secondary categories, null for one level.
+		/// </summary>
+		internal ArrayList[] method_7()
+		{
+			return secondaryLevels;
+		}
+
+		internal void method_8(ArrayList[] value)
+		{
+			secondaryLevels = value;
+		}
+
+		internal SeriesModel.Series2 this[int index]
+		{
+			get { return (SeriesModel.Series2)InnerList[index]; }
+		}
+
+		bwa.Series2 aar.ISeriesCollection.this[int index]
+		{
+			get { return (SeriesModel.Series2)InnerList[index]; }
+		}
+
+		internal SeriesModel.Series2 aali(int index)
+		{
+			return (SeriesModel.Series2)InnerList[index];
+		}
+
+		internal SeriesModel.Series2 GetSeries(int index)
+		{
+			return aali(index);
+		}
+
+		internal SeriesModel.Series2 GetSeriesAt(int index)
+		{
+			return aali(index);
+		}
+
+		/// <summary>
+		/// Creates a series of the given type at the end. Its index, sort index and plot order all
+		/// start as its position.
+		/// </summary>
+		public bwa.Series2 Add(Stacking.ChartType type)
+		{
+			SeriesModel.Series2 series = new SeriesModel.Series2(chartArea, this, type);
+			series.SetIndex(Count);
+			series.SetSortIndex(Count);
+			series.SetPlotOrder(Count);
+			InnerList.Add(series);
+			return series;
+		}
+
+		/// <summary>
+		/// Adds a series as it is, for a grouping of the chart's series.
+		/// </summary>
+		internal void Add(SeriesModel.Series2 series)
+		{
+			InnerList.Add(series);
+		}
+
+		/// <summary>
+		/// Adds a series; one without a collection of its own takes this one, and every series
+		/// takes this collection's chart area.
+		/// </summary>
+		internal void aalj(SeriesModel.Series2 series)
+		{
+			if (series.aarp() == null)
+				series.SetOwner(this);
+			series.SetChartArea(chartArea);
+			InnerList.Add(series);
+		}
+
+		internal void AddSeries(SeriesModel.Series2 series)
+		{
+			aalj(series);
+		}
+
+		/// <summary>
+		/// The largest number of points of any series; 0 without series.
+		/// </summary>
+		internal int aalk()
+		{
+			int max = 0;
+			for (int i = 0; i < Count; i++)
+				if (aali(i).method_9().Count > max)
+					max = aali(i).method_9().Count;
+			return max;
+		}
+
+		internal int GetMaxPointCount()
+		{
+			return aalk();
+		}
+
+		/// <summary>
+		/// The first stacked series on the axis group, or null.
+		/// </summary>
+		internal SeriesModel.Series2 aall(AxisRoles.AxisGroup group)
+		{
+			foreach (SeriesModel.Series2 series in InnerList)
+				if (series.method_29() && series.method_20() == group)
+					return series;
+			return null;
+		}
+
+		/// <summary>
+		/// Number of stacked series on the axis group.
+		/// </summary>
+		internal int aalm(AxisRoles.AxisGroup group)
+		{
+			int count = 0;
+			foreach (SeriesModel.Series2 series in InnerList)
+				if (series.method_29() && series.method_20() == group)
+					count++;
+			return count;
+		}
+
+		/// <summary>
+		/// The first series of the type on the axis group, or null.
+		/// </summary>
+		internal SeriesModel.Series2 aaln(AxisRoles.AxisGroup group, Stacking.ChartType type)
+		{
+			foreach (SeriesModel.Series2 series in InnerList)
+				if (series.Type == type && series.method_20() == group)
+					return series;
+			return null;
+		}
+
+		internal int aalo(AxisRoles.AxisGroup group, Stacking.ChartType type)
+		{
+			int count = 0;
+			foreach (SeriesModel.Series2 series in InnerList)
+				if (series.Type == type && series.method_20() == group)
+					count++;
+			return count;
+		}
+
+		internal ArrayList aalp()
+		{
+			return InnerList;
+		}
+
+		/// <summary>
+		/// A copy of the series in plot order; the collection keeps its own order.
+		/// </summary>
+		internal ArrayList method_15()
+		{
+			ArrayList sorted = new ArrayList(InnerList);
+			sorted.Sort(new abu.eim());
+			return sorted;
+		}
+
+		internal IList GetSeriesList()
+		{
+			return method_15();
+		}
+
+		internal IList GetPointLists()
+		{
+			return method_15();
+		}
+
+		internal IList GetDrawOrder()
+		{
+			return method_15();
+		}
+
+		/// <summary>
+		/// The series of any of the types on the axis group, in plot order.
+		/// </summary>
+		internal IList aalq(AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		{
+			ArrayList result = new ArrayList();
+			foreach (SeriesModel.Series2 series in method_15())
+				if (series.IsChartType(types) && series.method_20() == group)
+					result.Add(series);
+			return result;
+		}
+
+		/// <summary>
+		/// The series at a position of aalq's list, or null past its end.
+		/// </summary>
+		internal SeriesModel.Series2 aalr(int index, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		{
+			IList list = aalq(group, types);
+			if (index >= 0 && index < list.Count)
+				return (SeriesModel.Series2)list[index];
+			return null;
+		}
+
+		/// <summary>
+		/// Position of the series among the series of the types on the axis group, in plot order;
+		/// -1 when it is not among them.
+		/// </summary>
+		internal int aals(SeriesModel.Series2 target, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		{
+			return aalq(group, types).IndexOf(target);
+		}
+
+		internal int IndexOf(SeriesModel.Series2 target, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		{
+			return aals(target, group, types);
+		}
+
+		/// <summary>
+		/// The trendlines of the series on the primary axes, series by series.
+		/// </summary>
+		internal ArrayList aalt()
+		{
+			return CollectTrendlines(false);
+		}
+
+		/// <summary>
+		/// The trendlines of the series on the secondary axes.
+		/// </summary>
+		internal ArrayList aalu()
+		{
+			return CollectTrendlines(true);
+		}
+
+		private ArrayList CollectTrendlines(bool secondary)
+		{
+			ArrayList result = new ArrayList();
+			foreach (SeriesModel.Series2 series in InnerList)
+			{
+				if (series.PlotOnSecondAxis != secondary)
+					continue;
+				for (int i = 0; i < series.method_10().Count; i++)
+					result.Add(series.method_10().abhr(i));
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Number of colours the series need: one past the largest colour index.
+		/// </summary>
+		internal int method_22()
+		{
+			int count = 0;
+			foreach (SeriesModel.Series2 series in InnerList)
+				if (series.vmethod_4() + 1 > count)
+					count = series.vmethod_4() + 1;
+			return count;
+		}
+	}
+}

@@ -1,0 +1,625 @@
+using System.Drawing;
+
+namespace ae {
+	/// <summary>
+	/// One series of a chart: its data references (values, categories, bubble sizes), its name,
+	/// the chart group it is plotted in, its format (line, area, marker, explosion, smoothing),
+	/// its data labels, its per-point formats, its trendlines and error bars. The group settings
+	/// (gap width, drop lines, up and down bars ...) are read through the series from its group.
+	/// </summary>
+	public class Cell {
+		private Runtime2.Workbook2 workbook;
+		private Spreadsheet7.CellCollection owner;
+		private int index;
+		private App.Shapes3.ShapeModel group;
+		private ckw.ActionCode chartType;
+		private wt.ControlEntry values;
+		private wt.ControlEntry categories;
+		private wt.ControlEntry bubbleSizes;
+		private object nameData;
+		private int formatIndex;
+		private int gap;
+		private Entities.State.EntityState state;
+		private bmj.ConditionalRule dataLabels;
+		private App.Collections3.IndexedEntryList points;
+		private SeriesCollections.SeriesCollection trendlines;
+		private ChartDataSources.ChartDataSource xErrorBar;
+		private ChartDataSources.ChartDataSource yErrorBar;
+		private Formatting7.ShapeFormat shapeFormat;
+
+		/// <summary>
+		/// The text cached for a name given by a formula.
+		/// </summary>
+		internal string sdl;
+
+		/// <summary>
+		/// The number format index of the values, as the series reference record gives it.
+		/// </summary>
+		internal int sdr;
+
+		/// <summary>
+		/// Attributes of the series kept from the file it was read from.
+		/// </summary>
+		internal aos.AttributeBag sdh = new aos.AttributeBag();
+
+		internal Cell(Runtime2.Workbook2 workbook, Spreadsheet7.CellCollection owner, int index) {
+			this.workbook = workbook;
+			this.owner = owner;
+			this.index = index;
+			this.formatIndex = index;
+		}
+
+		// ---- owners ----
+
+		/// <summary>
+		/// The series collection of the chart.
+		/// </summary>
+		internal Spreadsheet7.CellCollection sen() => owner;
+
+		internal bpr.ChartModel2 GetChart() => owner.GetWorksheet();
+
+		internal Runtime2.Workbook2 method_10() => workbook;
+
+		internal Runtime2.Workbook2 GetSourceKind() => workbook;
+
+		/// <summary>
+		/// The sheet the chart is on (the sheet references are relative to).
+		/// </summary>
+		internal Spreadsheet3.Sheet method_11() => GetChart().Sheet;
+
+		internal Spreadsheet3.Sheet GetSourceContext() => method_11();
+
+		/// <summary>
+		/// The index of the series (the number given to it in the file).
+		/// </summary>
+		internal int method_0() => index;
+
+		internal int GetIndex() => index;
+
+		internal void method_2(int value) {
+			index = value;
+		}
+
+		/// <summary>
+		/// The position of the series in the chart's series collection.
+		/// </summary>
+		internal int sim() => ((System.Collections.IList)owner).IndexOf(this);
+
+		internal int GetPlotOrder() => sim();
+
+		/// <summary>
+		/// The index used to pick the series' automatic colours.
+		/// </summary>
+		internal int GetFormatIndex() => formatIndex;
+
+		internal void method_1(int value) {
+			formatIndex = value;
+		}
+
+		// ---- chart group and type ----
+
+		/// <summary>
+		/// The chart group the series is plotted in (the chart's first group until one is set).
+		/// </summary>
+		internal App.Shapes3.ShapeModel method_28() {
+			if (group == null)
+				group = GetChart().chartGroups.GetOrCreate(0);
+			return group;
+		}
+
+		internal App.Shapes3.ShapeModel GetGroup() => method_28();
+
+		internal App.Shapes3.ShapeModel GetShapeModel() => method_28();
+
+		internal App.Shapes3.ShapeModel GetDefaults() => method_28();
+
+		internal void method_29(App.Shapes3.ShapeModel value) {
+			group = value;
+		}
+
+		internal int GetGroupIndex() => ((System.Collections.IList)GetChart().chartGroups).IndexOf(method_28());
+
+		/// <summary>
+		/// The chart type of the series.
+		/// </summary>
+		internal ckw.ActionCode sfu() => chartType;
+
+		internal ckw.ActionCode GetChartType() => chartType;
+
+		internal ckw.ActionCode GetActionCode() => chartType;
+
+		internal void sfw(ckw.ActionCode value) {
+			chartType = value;
+		}
+
+		internal void sfv(ckw.ActionCode value) => sfw(value);
+
+		/// <summary>
+		/// Takes the chart type of the series' group.
+		/// </summary>
+		internal void seg() {
+			chartType = method_28().Kind;
+		}
+
+		/// <summary>
+		/// True when the series is plotted on the secondary axes.
+		/// </summary>
+		internal bool sgo() => method_28().Visible;
+
+		internal bool IsSecondary() => sgo();
+
+		/// <summary>
+		/// True when the series is plotted (it has values).
+		/// </summary>
+		internal bool IsPlotted() => values != null;
+
+		// ---- data ----
+
+		internal wt.ControlEntry method_16() => values;
+
+		internal wt.ControlEntry GetValues() => values;
+
+		internal wt.ControlEntry GetValueRange() => values;
+
+		internal void method_17(wt.ControlEntry value) {
+			values = value;
+		}
+
+		/// <summary>
+		/// Sets the values from a formula text.
+		/// </summary>
+		internal void sey(string formula) {
+			values = formula == null ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), formula);
+		}
+
+		/// <summary>
+		/// The values formula as text ("" without values).
+		/// </summary>
+		internal string sex() => values == null ? "" : values.imethod_9();
+
+		internal wt.ControlEntry method_18() => categories;
+
+		internal wt.ControlEntry GetCategories() => categories;
+
+		internal wt.ControlEntry GetCategoryRange() => categories;
+
+		internal void method_19(wt.ControlEntry value) {
+			categories = value;
+		}
+
+		/// <summary>
+		/// The categories formula as text ("" without categories).
+		/// </summary>
+		internal string sfa() => categories == null ? "" : categories.imethod_9();
+
+		internal void sfb(string formula) {
+			categories = formula == null || formula == "" ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), formula);
+		}
+
+		internal wt.ControlEntry method_20() => bubbleSizes;
+
+		internal wt.ControlEntry GetBubbleSizes() => bubbleSizes;
+
+		internal wt.ControlEntry GetBubbleRange() => bubbleSizes;
+
+		internal void method_21(wt.ControlEntry value) {
+			bubbleSizes = value;
+		}
+
+		// ---- name ----
+
+		/// <summary>
+		/// The name: a string, or the formula bytes of a reference; null when the series has none.
+		/// </summary>
+		internal object ser() => nameData;
+
+		internal object GetNameData() => nameData;
+
+		internal void seq(string text) {
+			nameData = text;
+		}
+
+		internal void seq(byte[] formula) {
+			nameData = formula;
+		}
+
+		/// <summary>
+		/// Sets the name from a text: a reference ("=Sheet1!A1") becomes a formula, anything else
+		/// the literal name.
+		/// </summary>
+		internal void sep(string text) {
+			if (text != null && text.StartsWith("=")) {
+				wt.ControlEntry entry = Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), text);
+				nameData = entry.imethod_4();
+			}
+			else
+				nameData = text;
+		}
+
+		internal string cachedName {
+			get { return sdl; }
+			set { sdl = value; }
+		}
+
+		/// <summary>
+		/// The name as text: the literal name, or the formula's text.
+		/// </summary>
+		internal string seo() {
+			if (nameData is string)
+				return (string)nameData;
+			if (nameData is byte[]) {
+				wt.ControlEntry entry = Factories.RendererFactory.CreateRenderer(workbook, method_11());
+				entry.Load((byte[])nameData);
+				return entry.Values;
+			}
+			return null;
+		}
+
+		internal string GetName() => seo();
+
+		// ---- format ----
+
+		/// <summary>
+		/// The format of the series, created on first use.
+		/// </summary>
+		internal Entities.State.EntityState GetState() {
+			if (state == null)
+				state = new Entities.State.EntityState(this);
+			return state;
+		}
+
+		internal Entities.State.EntityState PeekState() => state;
+
+		internal Entities.State.EntityState sem() => state;
+
+		internal void method_8(Entities.State.EntityState value) {
+			state = value;
+		}
+
+		/// <summary>
+		/// The line format.
+		/// </summary>
+		internal pi.AreaFormatSource atgb => GetState().GetAppearance();
+
+		internal pi.AreaFormatSource sek() => atgb;
+
+		internal pi.AreaFormatSource GetLine() => atgb;
+
+		internal pi.AreaFormatSource GetAltLine() => atgb;
+
+		internal pi.AreaFormatSource PeekLine() => state == null ? null : state.PeekAppearance();
+
+		internal pi.AreaFormatSource PeekAltLine() => PeekLine();
+
+		internal pi.AreaFormatSource GetAreaFormat() => PeekLine();
+
+		/// <summary>
+		/// The area format.
+		/// </summary>
+		internal chw.AxisLabelStyle seh() => GetState().GetModel();
+
+		internal chw.AxisLabelStyle GetArea() => seh();
+
+		internal chw.AxisLabelStyle sei() => state == null ? null : state.PeekModel();
+
+		internal chw.AxisLabelStyle PeekArea() => sei();
+
+		internal chw.AxisLabelStyle GetLabelStyle() => sei();
+
+		/// <summary>
+		/// The marker format.
+		/// </summary>
+		internal ui.CellFormat sfz() => GetState().GetInventory();
+
+		internal ui.CellFormat GetMarker() => sfz();
+
+		internal ui.CellFormat sgb() => state == null ? null : state.PeekInventory();
+
+		internal ui.CellFormat PeekMarker() => sgb();
+
+		internal ui.CellFormat GetCellFormat() => sgb();
+
+		/// <summary>
+		/// True when the markers are filled.
+		/// </summary>
+		internal bool sfi() => sfz().GetFillMode() != bzr.FillMode2.None;
+
+		/// <summary>
+		/// The marker style, foreground and background colours of the series.
+		/// </summary>
+		internal fr.BorderStyle2 atgd {
+			get { return sfz().GetStyleKind(); }
+			set { sfz().SetStyleKind(value); }
+		}
+
+		internal Color atgf {
+			get { return sfz().GetTextColor(); }
+			set { sfz().SetTextColor(value); }
+		}
+
+		internal Color atgh {
+			get { return sfz().GetFillColor(); }
+			set { sfz().SetFillColor(value); }
+		}
+
+		/// <summary>
+		/// The explosion of pie slices in percent of the radius (0 when none was set).
+		/// </summary>
+		internal int sie() => state == null || state.PeekMovement() == null ? 0 : state.PeekMovement().GetDepth();
+
+		internal double GetExplosion() => sie();
+
+		internal bool IsExplosionDefault() => state == null || state.PeekMovement() == null;
+
+		/// <summary>
+		/// The bar shape.
+		/// </summary>
+		internal cfu.CfuKind sfm() => state == null ? (cfu.CfuKind)0 : state.GetFacing();
+
+		internal cfu.CfuKind GetBarShape() => sfm();
+
+		internal cfu.CfuKind GetDirectionFlags() => sfm();
+
+		internal cfu.CfuKind GetActionFlags() => sfm();
+
+		/// <summary>
+		/// Smoothed line.
+		/// </summary>
+		internal bool IsStacked() => state != null && state.IsHidden();
+
+		internal bool IsSmooth() => IsStacked();
+
+		internal bool sfg() => IsStacked();
+
+		/// <summary>
+		/// 3-D bubbles.
+		/// </summary>
+		internal bool IsPercent() => state != null && state.IsSpawned();
+
+		internal bool sfk() => IsPercent();
+
+		/// <summary>
+		/// Shadow.
+		/// </summary>
+		internal bool HasShadow() => state != null && state.IsMounted();
+
+		internal bool IsShadowed() => HasShadow();
+
+		/// <summary>
+		/// True unless the area of the series is turned off.
+		/// </summary>
+		internal bool IsFilled() => PeekArea() == null || PeekArea().kjx() != bzr.FillMode2.None;
+
+		internal void SetFilled(bool value) {
+			if (!value)
+				seh().kjy(bzr.FillMode2.None);
+			else if (PeekArea() != null && PeekArea().kjx() == bzr.FillMode2.None)
+				seh().kjy(bzr.FillMode2.Automatic);
+		}
+
+		/// <summary>
+		/// The shape format (of the xlsx chart parts), created on first use.
+		/// </summary>
+		internal Formatting7.ShapeFormat sio() {
+			if (shapeFormat == null)
+				shapeFormat = new Formatting7.ShapeFormat(GetChart(), this, avz.AnnotationSlot.Cell);
+			return shapeFormat;
+		}
+
+		internal Formatting7.ShapeFormat sip() => shapeFormat;
+
+		/// <summary>
+		/// The gap kept for the series (0 for none).
+		/// </summary>
+		internal int shl() => gap;
+
+		internal void shk(int value) {
+			gap = value;
+		}
+
+		/// <summary>
+		/// Sets the angle of the first slice of the series' group.
+		/// </summary>
+		internal void shm(short value) {
+			method_28().Angle = value;
+		}
+
+		/// <summary>
+		/// Sets whether the series' group varies the colours by point.
+		/// </summary>
+		internal void sfl(bool value) {
+			method_28().IsLocked = value;
+		}
+
+		/// <summary>
+		/// True when the colours vary by point (set on the series' group).
+		/// </summary>
+		internal bool IsVaryColors() => method_28().IsLocked;
+
+		internal bool IsColorVaried() => IsVaryColors();
+
+		/// <summary>
+		/// True when the fill colour comes from the canvas series (the automatic colour).
+		/// </summary>
+		internal bool sfy() => sei() == null || sei().kjx() == bzr.FillMode2.Automatic;
+
+		// ---- data labels, points, trendlines, error bars ----
+
+		/// <summary>
+		/// The data labels of the series, created on first use.
+		/// </summary>
+		internal bmj.ConditionalRule sfs() {
+			if (dataLabels == null)
+				dataLabels = new bmj.ConditionalRule(this, GetChart());
+			return dataLabels;
+		}
+
+		internal bmj.ConditionalRule GetDataLabels() => sfs();
+
+		internal bmj.ConditionalRule sft() => dataLabels;
+
+		internal bmj.ConditionalRule GetRule() => dataLabels;
+
+		internal bmj.ConditionalRule GetLabel() => dataLabels;
+
+		internal bmj.ConditionalRule PeekDataLabels() => dataLabels;
+
+		/// <summary>
+		/// The points that have a format or a label of their own, created on first use.
+		/// </summary>
+		internal App.Collections3.IndexedEntryList see() {
+			if (points == null)
+				points = new App.Collections3.IndexedEntryList(this);
+			return points;
+		}
+
+		internal App.Collections3.IndexedEntryList GetPoints() => see();
+
+		internal App.Collections3.IndexedEntryList GetPointFormats() => see();
+
+		internal App.Collections3.IndexedEntryList GetConnectors() => see();
+
+		internal App.Collections3.IndexedEntryList sef() => points;
+
+		internal App.Collections3.IndexedEntryList PeekConnectors() => points;
+
+		internal App.Collections3.IndexedEntryList PeekPointFormats() => points;
+
+		/// <summary>
+		/// The trendlines, created on first use.
+		/// </summary>
+		internal SeriesCollections.SeriesCollection sfe() {
+			if (trendlines == null)
+				trendlines = new SeriesCollections.SeriesCollection(this);
+			return trendlines;
+		}
+
+		internal SeriesCollections.SeriesCollection GetSeries() => sfe();
+
+		internal SeriesCollections.SeriesCollection GetTrendlines() => trendlines;
+
+		internal SeriesCollections.SeriesCollection sff() => trendlines;
+
+		internal SeriesCollections.SeriesCollection PeekSeries() => trendlines;
+
+		/// <summary>
+		/// The X error bars, created on first use.
+		/// </summary>
+		internal ChartDataSources.ChartDataSource sgq() {
+			if (xErrorBar == null)
+				xErrorBar = new ChartDataSources.ChartDataSource(this);
+			return xErrorBar;
+		}
+
+		internal ChartDataSources.ChartDataSource GetXErrorBar() => sgq();
+
+		internal ChartDataSources.ChartDataSource GetSecondarySource() => sgq();
+
+		internal ChartDataSources.ChartDataSource sgr() => xErrorBar;
+
+		internal ChartDataSources.ChartDataSource PeekXErrorBar() => xErrorBar;
+
+		/// <summary>
+		/// The Y error bars, created on first use.
+		/// </summary>
+		internal ChartDataSources.ChartDataSource sgs() {
+			if (yErrorBar == null)
+				yErrorBar = new ChartDataSources.ChartDataSource(this);
+			return yErrorBar;
+		}
+
+		internal ChartDataSources.ChartDataSource GetYErrorBar() => sgs();
+
+		internal ChartDataSources.ChartDataSource GetPrimarySource() => sgs();
+
+		internal ChartDataSources.ChartDataSource sgt() => yErrorBar;
+
+		internal ChartDataSources.ChartDataSource PeekYErrorBar() => yErrorBar;
+
+		// ---- settings of the series' group ----
+
+		internal short GetGapWidth() => (short)method_28().Thickness;
+
+		internal int GetOverlap() => method_28().Offset;
+
+		internal int GetFirstSliceAngle() => method_28().Angle;
+
+		internal int GetDoughnutHoleSize() => method_28().Radius;
+
+		internal int GetSecondPlotSize() => method_28().Size;
+
+		internal v.DashStyleKind GetSplitType() => method_28().Pattern;
+
+		internal double GetSplitValue() => method_28().Scale;
+
+		internal bool IsSplitAuto() => method_28().AutoScale;
+
+		internal int GetBubbleScale() => method_28().Spacing;
+
+		internal bool GetShowNegativeBubbles() => method_28().Selected;
+
+		internal bbp.BoolKind GetSizeRepresents() => method_28().Color;
+
+		internal bool HasDropLines() => method_28().HasBorder;
+
+		internal pi.AreaFormatSource GetDropLines() => method_28().Border;
+
+		internal bool HasHighLowLines() => method_28().HasShadow;
+
+		internal pi.AreaFormatSource GetHighLowLines() => method_28().Shadow;
+
+		internal bool HasSeriesLines() => method_28().HasOutline;
+
+		internal pi.AreaFormatSource GetSeriesLines() => method_28().Outline;
+
+		internal bool HasLeaderLines() => method_28().Smooth;
+
+		internal pi.AreaFormatSource GetLeaderLines() => method_28().Glow;
+
+		internal bool HasUpDownBars() => method_28().HasGradient;
+
+		internal Binding2.BindingHost GetUpBars() => method_28().GradientStart;
+
+		internal Binding2.BindingHost GetDownBars() => method_28().GradientEnd;
+
+		// ---- copies ----
+
+		/// <summary>
+		/// Copies the data, the name, the type and every format of source; the formats are copied
+		/// into objects owned by this series.
+		/// </summary>
+		internal void sfr(Cell source, Display2.DisplayState state) {
+			index = source.index;
+			formatIndex = source.formatIndex;
+			chartType = source.chartType;
+			gap = source.gap;
+			sdl = source.sdl;
+			sdr = source.sdr;
+			nameData = source.nameData is byte[] ? ((byte[])source.nameData).Clone() : source.nameData;
+			values = source.values;
+			categories = source.categories;
+			bubbleSizes = source.bubbleSizes;
+			if (source.group != null) {
+				int groupIndex = ((System.Collections.IList)source.GetChart().chartGroups).IndexOf(source.group);
+				if (groupIndex >= 0)
+					group = GetChart().chartGroups.GetOrCreate(groupIndex);
+			}
+			if (source.state != null) {
+				this.state = new Entities.State.EntityState(this);
+				this.state.CopyFrom(source.state);
+			}
+			if (source.dataLabels != null)
+				sfs().CopyFrom(source.dataLabels);
+			if (source.points != null)
+				see().CopyFrom(source.points);
+			if (source.trendlines != null)
+				sfe().CopyPagesFrom(source.trendlines);
+			if (source.xErrorBar != null)
+				sgq().CopyFrom(source.xErrorBar);
+			if (source.yErrorBar != null)
+				sgs().CopyFrom(source.yErrorBar);
+			if (source.shapeFormat != null)
+				sio().CopyFrom(source.shapeFormat);
+		}
+	}
+}

@@ -1,0 +1,450 @@
+using System.Runtime.InteropServices;
+
+namespace bgt {
+	/// <summary>
+	/// A framed part of a chart (title, legend, plot area, data labels ...): its position and size
+	/// (in 4000ths of the chart), how it is anchored and which of them are automatic, its frame
+	/// (border line, area, shadow) and its font.
+	/// </summary>
+	[ComVisible(true)]
+	public class FontInfo2 {
+		private bpr.ChartModel2 chart;
+		private int x;
+		private int y;
+		private int width;
+		private int height;
+		private bua.AnchorMode anchorMode;
+		private bool autoPosition = true;
+		private bool innerMode;
+		private bool xSpecified;
+		private bool ySpecified;
+		private bool shadow;
+		private bool autoFormat = true;
+		private bom.AxisPositionKind backgroundMode;
+		private pi.AreaFormatSource line;
+		private chw.AxisLabelStyle area;
+		private Formatting7.ShapeFormat shapeFormat;
+		private bro.FontInfo2 textBounds;
+		private Packets.Placement.PlacementInfo fontPlacement;
+
+		/// <summary>
+		/// True while the left position is chosen by the chart.
+		/// </summary>
+		internal bool rxl = true;
+
+		/// <summary>
+		/// True while the top position is chosen by the chart.
+		/// </summary>
+		internal bool rxm = true;
+
+		/// <summary>
+		/// True while the size is chosen by the chart.
+		/// </summary>
+		internal bool ryl = true;
+
+		/// <summary>
+		/// The font, built on first use by Font.
+		/// </summary>
+		protected internal App.Formatting2.CellFormat fontFormat;
+
+		/// <summary>
+		/// The record index of the workbook font the font copies, or -1 for the default font.
+		/// </summary>
+		protected internal int fontIndex = -1;
+
+		protected internal bool autoScaleFont = true;
+
+		internal FontInfo2(bpr.ChartModel2 chart) {
+			this.chart = chart;
+		}
+
+		internal bpr.ChartModel2 ryt() => chart;
+
+		internal bpr.ChartModel2 GetChart() => chart;
+
+		// ---- position and size ----
+
+		public virtual int X {
+			get { return x; }
+			set { x = value; }
+		}
+
+		public virtual int Y {
+			get { return y; }
+			set { y = value; }
+		}
+
+		public virtual int Width {
+			get { return width; }
+			set { width = value; }
+		}
+
+		public virtual int Height {
+			get { return height; }
+			set { height = value; }
+		}
+
+		internal int rzl() => x;
+
+		internal void rzk(int value) {
+			x = value;
+		}
+
+		internal int rzn() => y;
+
+		internal void rzm(int value) {
+			y = value;
+		}
+
+		internal int rzo() => height;
+
+		internal void rzp(int value) {
+			height = value;
+		}
+
+		internal int rzr() => width;
+
+		internal void rzq(int value) {
+			width = value;
+		}
+
+		internal int GetXValue() => x;
+
+		internal void SetXValue(int value) => rzk(value);
+
+		internal int GetYValue() => y;
+
+		internal void SetYValue(int value) => rzm(value);
+
+		internal int GetHeightValue() => height;
+
+		internal void SetHeightValue(int value) => rzp(value);
+
+		internal int GetWidthValue() => width;
+
+		internal void SetWidthValue(int value) => rzq(value);
+
+		internal int GetLeft() => x;
+
+		internal void SetLeft(int value) => rzk(value);
+
+		internal int GetTop() => y;
+
+		internal void SetTop(int value) => rzm(value);
+
+		internal int GetWidth() => width;
+
+		internal void SetWidth(int value) => rzq(value);
+
+		internal int GetHeight() => height;
+
+		internal void SetHeight(int value) => rzp(value);
+
+		/// <summary>
+		/// Sets position and size at once (x, y, width, height).
+		/// </summary>
+		internal void rzs(int left, int top, int newWidth, int newHeight) {
+			x = left;
+			y = top;
+			width = newWidth;
+			height = newHeight;
+		}
+
+		internal void SetBounds(int left, int top, int newWidth, int newHeight) => rzs(left, top, newWidth, newHeight);
+
+		// ---- anchoring and automatic layout ----
+
+		internal bua.AnchorMode GetAnchorMode() => anchorMode;
+
+		internal void SetAnchorMode(bua.AnchorMode value) {
+			anchorMode = value;
+		}
+
+		internal void method_8(bua.AnchorMode value) => SetAnchorMode(value);
+
+		internal bool IsAutoX() => rxl;
+
+		internal void method_19(bool value) {
+			rxl = value;
+		}
+
+		internal void SetXAutomatic(bool value) => method_19(value);
+
+		internal void SetAutoLeft(bool value) => method_19(value);
+
+		internal bool IsAutoY() => rxm;
+
+		internal void method_21(bool value) {
+			rxm = value;
+		}
+
+		internal void SetYAutomatic(bool value) => method_21(value);
+
+		internal void SetAutoTop(bool value) => method_21(value);
+
+		/// <summary>
+		/// True while the size is chosen by the chart.
+		/// </summary>
+		internal bool IsAutoSize() => ryl;
+
+		internal bool IsAutoSized() => ryl;
+
+		internal bool IsAutoLayout() => ryl;
+
+		internal bool rzg() => ryl;
+
+		internal void rzh(bool value) {
+			ryl = value;
+		}
+
+		internal void SetAutoSize(bool value) => rzh(value);
+
+		/// <summary>
+		/// True while the chart places the part (the automatic position flag of its frame).
+		/// </summary>
+		internal bool IsAutoPosition() => autoPosition;
+
+		internal bool method_17() => autoPosition;
+
+		internal void rzw(bool value) {
+			autoPosition = value;
+		}
+
+		internal void SetAutoPosition(bool value) => rzw(value);
+
+		/// <summary>
+		/// True when the position and size given are those of the inner area (without axis labels).
+		/// </summary>
+		internal bool IsInnerMode() => innerMode;
+
+		internal bool ryr() => innerMode;
+
+		internal void rys(bool value) {
+			innerMode = value;
+		}
+
+		internal void SetXSpecified(bool value) {
+			xSpecified = value;
+		}
+
+		internal void SetYSpecified(bool value) {
+			ySpecified = value;
+		}
+
+		/// <summary>
+		/// The position and size as the text properties record stored them.
+		/// </summary>
+		internal void SetFontSettings(bro.FontInfo2 value) {
+			textBounds = value;
+		}
+
+		/// <summary>
+		/// Puts every setting back to the defaults of a new part.
+		/// </summary>
+		internal void Reset() {
+			x = y = width = height = 0;
+			rxl = rxm = ryl = true;
+			autoPosition = true;
+			innerMode = false;
+			xSpecified = ySpecified = false;
+			shadow = false;
+			autoFormat = true;
+			line = null;
+			area = null;
+			shapeFormat = null;
+			textBounds = null;
+		}
+
+		// ---- frame ----
+
+		/// <summary>
+		/// The border line, created on first use.
+		/// </summary>
+		internal pi.AreaFormatSource ryv() {
+			if (line == null)
+				line = new pi.AreaFormatSource(chart, this);
+			return line;
+		}
+
+		internal pi.AreaFormatSource GetLine() => ryv();
+
+		internal pi.AreaFormatSource GetBorder() => ryv();
+
+		internal pi.AreaFormatSource GetAreaFormat() => ryv();
+
+		internal pi.AreaFormatSource PeekLine() => line;
+
+		/// <summary>
+		/// The area, created on first use.
+		/// </summary>
+		internal chw.AxisLabelStyle ryx() {
+			if (area == null)
+				area = new chw.AxisLabelStyle(chart, this);
+			return area;
+		}
+
+		internal chw.AxisLabelStyle GetArea() => ryx();
+
+		internal chw.AxisLabelStyle GetLabelStyle() => ryx();
+
+		internal chw.AxisLabelStyle PeekArea() => area;
+
+		/// <summary>
+		/// The shape format (of the xlsx chart parts), created on first use.
+		/// </summary>
+		internal Formatting7.ShapeFormat rzy() {
+			if (shapeFormat == null)
+				shapeFormat = new Formatting7.ShapeFormat(chart, this, avz.AnnotationSlot.Font);
+			return shapeFormat;
+		}
+
+		/// <summary>
+		/// True unless the area is turned off.
+		/// </summary>
+		internal bool IsFilled() => area == null || area.kjx() != bzr.FillMode2.None;
+
+		internal void SetFilled(bool value) {
+			if (!value)
+				ryx().kjy(bzr.FillMode2.None);
+			else if (area != null && area.kjx() == bzr.FillMode2.None)
+				area.kjy(bzr.FillMode2.Automatic);
+		}
+
+		internal bool IsShadowed() => shadow;
+
+		internal bool HasShadow() => shadow;
+
+		internal void rzu(bool value) {
+			shadow = value;
+		}
+
+		internal void SetShadow(bool value) => rzu(value);
+
+		/// <summary>
+		/// True while the frame has the automatic formats; a change of its line or area clears it.
+		/// </summary>
+		internal bool IsAutoFormat() => autoFormat;
+
+		internal void SetAutoFormat(bool value) {
+			autoFormat = value;
+		}
+
+		internal void NotifyChanged(object source) {
+			autoFormat = false;
+		}
+
+		internal bom.AxisPositionKind rzb() => backgroundMode;
+
+		internal bom.AxisPositionKind GetBackgroundMode() => backgroundMode;
+
+		internal void SetBackgroundMode(bom.AxisPositionKind value) {
+			backgroundMode = value;
+		}
+
+		// ---- font ----
+
+		internal App.Formatting2.CellFormat ryh {
+			get { return fontFormat; }
+			set { fontFormat = value; }
+		}
+
+		internal bool ryj {
+			get { return autoScaleFont; }
+			set { autoScaleFont = value; }
+		}
+
+		/// <summary>
+		/// The font: a copy of the workbook font the part refers to, or the default font.
+		/// </summary>
+		public virtual App.Formatting2.CellFormat Font {
+			get {
+				if (fontFormat == null) {
+					Runtime2.Workbook2 workbook = chart.WorkbookContainer;
+					fontFormat = new App.Formatting2.CellFormat(workbook, null, true);
+					fontFormat.CopyFrom(fontIndex == -1 ? workbook.lgx() : workbook.GetFont(fontIndex));
+					if (fontPlacement != null)
+						fontFormat.SetTag(fontPlacement);
+					else if (autoScaleFont)
+						fontFormat.SetTag(new Packets.Placement.PlacementInfo(chart, 10, true));
+				}
+				return fontFormat;
+			}
+		}
+
+		internal App.Formatting2.CellFormat ryz() => Font;
+
+		internal App.Formatting2.CellFormat PeekFont() => fontFormat;
+
+		public virtual bool AutoScaleFont {
+			get { return autoScaleFont; }
+			set { autoScaleFont = value; }
+		}
+
+		internal int FontIndex() => fontIndex;
+
+		/// <summary>
+		/// Makes the part use the workbook font with this record index.
+		/// </summary>
+		internal void method_14(int index) {
+			fontIndex = index;
+			fontFormat = null;
+		}
+
+		internal void method_40(int index) => method_14(index);
+
+		internal void SetColorIndex(int index) => method_14(index);
+
+		/// <summary>
+		/// Sets whether the font scales with the chart, with the scaling it keeps.
+		/// </summary>
+		internal void SetPlacement(bool scaled, Packets.Placement.PlacementInfo placement) {
+			autoScaleFont = scaled;
+			fontPlacement = placement;
+			if (fontFormat != null && placement != null)
+				fontFormat.SetTag(placement);
+		}
+
+		// ---- copies ----
+
+		/// <summary>
+		/// Copies the position, the layout flags, the frame and the font settings of source.
+		/// </summary>
+		internal void rzx(FontInfo2 source) {
+			x = source.x;
+			y = source.y;
+			width = source.width;
+			height = source.height;
+			anchorMode = source.anchorMode;
+			rxl = source.rxl;
+			rxm = source.rxm;
+			ryl = source.ryl;
+			autoPosition = source.autoPosition;
+			innerMode = source.innerMode;
+			xSpecified = source.xSpecified;
+			ySpecified = source.ySpecified;
+			shadow = source.shadow;
+			backgroundMode = source.backgroundMode;
+			textBounds = source.textBounds;
+			fontIndex = source.fontIndex;
+			autoScaleFont = source.autoScaleFont;
+			fontPlacement = source.fontPlacement;
+			if (source.line != null) {
+				line = new pi.AreaFormatSource(chart, this);
+				line.rxh(source.line);
+			}
+			if (source.area != null) {
+				area = new chw.AxisLabelStyle(chart, this);
+				area.kkf(source.area);
+			}
+			if (source.shapeFormat != null)
+				rzy().CopyFrom(source.shapeFormat);
+			if (source.fontFormat != null) {
+				fontFormat = new App.Formatting2.CellFormat(chart.WorkbookContainer, null, true);
+				fontFormat.CopyFrom(source.fontFormat);
+			}
+			autoFormat = source.autoFormat;
+		}
+
+		internal void CopyBaseFrom(FontInfo2 source) => rzx(source);
+	}
+}
