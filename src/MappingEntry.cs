@@ -1,4 +1,5 @@
 using Config2;
+using ByteUtils;
 
 /// <summary>
 /// Fields are readonly. Changing a mapping means registering a new entry over it.

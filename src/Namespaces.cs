@@ -1,5 +1,6 @@
 // Namespaces that the code imports (`using`) but that hold no type in this repository.
 namespace App.Columns { }
+namespace CellFormats { }
 namespace Charting.Alignment { }
 namespace Charting.CategoryItems { }
 namespace Charting.DataPoints { }
@@ -12,6 +13,7 @@ namespace Charting.TickMarks { }
 namespace Drawing6 { }
 namespace aaw { }
 namespace abq { }
+namespace ahn { }
 namespace ahz { }
 namespace ali { }
 namespace aqk { }
@@ -29,9 +31,13 @@ namespace ciy { }
 namespace cjr { }
 namespace cku { }
 namespace cnv { }
+namespace cpk { }
 namespace cqt { }
+namespace cqx { }
 namespace er { }
+namespace ff { }
 namespace gw { }
 namespace ii { }
 namespace lq { }
+namespace ny { }
 namespace vj { }

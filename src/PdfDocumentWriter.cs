@@ -211,6 +211,12 @@ internal class PdfDocumentWriter
 	internal aho.fxz GetContentStream() =>
 		this.imageObject.GetImageFlags();
 
+	internal aho.fxz GetOutline() =>
+		this.GetContentStream();
+
+	internal cqn.fxx GetLinkTable() =>
+		this.fonts;
+
 	internal ColorTableObject GetPageStream() =>
 		this.imageObject.GetColorTable();
 

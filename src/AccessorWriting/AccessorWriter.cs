@@ -13,6 +13,8 @@ namespace AccessorWriting
 	using Owners;
 	using Records;
 	using TypeHeaders;
+	using bpa;
+	using WriteOptions = kq.WriteOptions;
 
 	internal class AccessorWriter
 	{

@@ -59,6 +59,17 @@ namespace Anchors
 			set { offset = value; }
 		}
 
+		// The drawing record reader sets the level and the offset by these names.
+		internal void method_2(int value)
+		{
+			level = value;
+		}
+
+		internal void method_4(int value)
+		{
+			offset = value;
+		}
+
 		/// <summary>
 		/// Moves level and offset by delta, then lets the owner's mapping replace the offset. A
 		/// result of -1 from usl keeps the shifted value.

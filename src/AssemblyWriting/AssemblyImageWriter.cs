@@ -379,7 +379,7 @@ namespace AssemblyWriting
 			// These two records always close the stream, with the empty record last.
 			ckh.FileHeaderRecord colInfo=new ckh.FileHeaderRecord(0,sh.ldg().kep().qtt());
 			colInfo.WriteTo(stream);
-			cng.EmptyRecord select=new cng.EmptyRecord();
+			EmptyRecords.EmptyRecord select=new EmptyRecords.EmptyRecord();
 			select.WriteTo(stream);
 		}
 

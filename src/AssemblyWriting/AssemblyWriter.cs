@@ -263,7 +263,7 @@ namespace AssemblyWriting
 				new StructPayloadWriter(range.GetAddress()).WriteTo(output);
 				for (int i = 0; i < range.GetCellList().Count; i++)
 				{
-					ColumnFilter filter = range.GetCellList().GetFilter(i);
+					ColumnFilter filter = range.GetCellList().GetCell(i);
 					if (filter.GetKind() != EntryKind.None)
 					{
 						new FlaggedIntWriter(filter).WriteTo(output);
@@ -284,14 +284,14 @@ namespace AssemblyWriting
 							// least two. MatchAll with 3 criteria gives 1; MatchAll with 1 gives
 							// 0.
 							int num = 0;
-							if (criteriaList.MatchAll() && criteriaList.Count > 1)
+							if (criteriaList.MatchAll && criteriaList.Count > 1)
 							{
 								num = 1;
 							}
 							new PacketBase(172, num).WriteTo(output);
 							for (int j = 0; j < criteriaList.Count; j++)
 							{
-								Criterion criterion = criteriaList.GetCriterion(j);
+								Criterion criterion = criteriaList[j];
 								CellValueRecord valueRecord = new CellValueRecord();
 								valueRecord.WriteCellValue(criterion);
 								valueRecord.WriteTo(output);
@@ -372,7 +372,7 @@ namespace AssemblyWriting
 					for (int i = 0; i < sheet.HorizontalPageBreaks().Count; i++)
 					{
 						EncodingWriter breakWriter = new EncodingWriter();
-						breakWriter.WriteLimit(sheet.HorizontalPageBreaks().GetBreak(i));
+						breakWriter.WriteLimit(sheet.HorizontalPageBreaks()[i]);
 						breakWriter.WriteTo(this.stream);
 					}
 					new PacketBase(393).WriteTo(this.stream);
@@ -383,7 +383,7 @@ namespace AssemblyWriting
 					for (int j = 0; j < sheet.VerticalPageBreaks().Count; j++)
 					{
 						EncodingWriter breakWriter = new EncodingWriter();
-						breakWriter.WriteBound(sheet.VerticalPageBreaks().GetBreak(j));
+						breakWriter.WriteBound(sheet.VerticalPageBreaks()[j]);
 						breakWriter.WriteTo(this.stream);
 					}
 					new PacketBase(395).WriteTo(this.stream);
@@ -425,7 +425,7 @@ namespace AssemblyWriting
 				countPacket.WriteTo(this.stream);
 				for (int i = 0; i < sheet.PageBreaksList().Count; i++)
 				{
-					Spreadsheet8.CellValue entry = sheet.PageBreaksList().GetEntry(i);
+					Spreadsheet8.CellValue entry = sheet.PageBreaksList().GetItem(i);
 					ItemInfoPacket infoPacket = new ItemInfoPacket();
 					infoPacket.WriteHeader(entry);
 					infoPacket.WriteTo(this.stream);
@@ -447,7 +447,7 @@ namespace AssemblyWriting
 				{
 					for (int i = 0; i < sheet.EnsureCharts().Count; i++)
 					{
-						ClipRegion region = sheet.EnsureCharts().GetChart(i);
+						ClipRegion region = sheet.EnsureCharts().GetEntry(i);
 						EntryListWriter listWriter = new EntryListWriter();
 						listWriter.WriteEntriesRecord(region);
 						listWriter.WriteTo(this.stream);
@@ -517,13 +517,13 @@ namespace AssemblyWriting
 			{
 				SeriesFormat seriesFormat = rule.GetDataBinding();
 				this.WriteCellData(seriesFormat.primaryCell);
-				if (seriesFormat.middleCell != null)
+				if (seriesFormat.percentCell != null)
 				{
-					this.WriteCellData(seriesFormat.middleCell);
+					this.WriteCellData(seriesFormat.percentCell);
 				}
 				this.WriteCellData(seriesFormat.sourceCell);
 				new KeyRecord(seriesFormat.GetLowStore(), this.workbook).WriteTo(this.stream);
-				if (seriesFormat.middleCell != null)
+				if (seriesFormat.percentCell != null)
 				{
 					new KeyRecord(seriesFormat.GetMidStore(), this.workbook).WriteTo(this.stream);
 				}
@@ -550,7 +550,7 @@ namespace AssemblyWriting
 			if (FeatureFlags.IsSet(18660))
 			{
 				ColumnCollection columns = this.owner.ActiveSheet.SheetData().GetCellStore();
-				if (columns.Count == 0 && (columns.DefaultFormat == null || !columns.DefaultFormat.IsCustom()))
+				if (columns.Count == 0 && (columns.DefaultColumn == null || !columns.DefaultColumn.IsCustom()))
 				{
 					return;
 				}
@@ -558,11 +558,11 @@ namespace AssemblyWriting
 				// Start index of the default run; 16383 is also the last index of the tail run
 				// written below.
 				int num = 16383;
-				CellFormatBuilder defaultFormat = columns.DefaultFormat;
+				CellFormatBuilder defaultFormat = columns.DefaultColumn;
 				if (defaultFormat != null && defaultFormat.IsCustom())
 				{
 					// SetIndex below acts on this new builder, not on the object in
-					// columns.DefaultFormat.
+					// columns.DefaultColumn.
 					defaultFormat = new CellFormatBuilder(defaultFormat.GetIndex(), this.owner.ActiveSheet, columns.GetDefaultWidth(), defaultFormat);
 					num = defaultFormat.GetIndex();
 				}
@@ -574,7 +574,7 @@ namespace AssemblyWriting
 				int num2 = 0;
 				for (int i = 0; i < columns.Count; i++)
 				{
-					CellFormatBuilder column = columns.GetFormat(i);
+					CellFormatBuilder column = columns.GetAt(i);
 					// A gap before this column is filled with the default run only if the column
 					// lies past the default's start, and the gap never starts before that start.
 					// Example: default at 0, identical columns 2 to 4 and a column at 7 give runs
@@ -597,7 +597,7 @@ namespace AssemblyWriting
 					i++;
 					while (i < columns.Count)
 					{
-						CellFormatBuilder next = columns.GetFormat(i);
+						CellFormatBuilder next = columns.GetAt(i);
 						if (next.GetIndex() != column.GetIndex() + j + 1 || !column.IsSameAs(next))
 						{
 							break;

@@ -18,6 +18,10 @@ namespace Binding
       document = doc;
     }
 
+    internal int GetCount() { return this.Count(); }
+
+    internal int ygb() { return this.Count(); }
+
     // создаем свойство документа
     internal Documents.Properties.CustomProperty SetParameter(string name, object val) 
     {
@@ -85,7 +89,7 @@ namespace Binding
         if (FormCard != null)
         {
           // GetCell is called with the column first, then the row.
-          Evaluation2.Cell valControl = FormCard.Worksheet().GetCells().GetCell(FormCard.Column(), FormCard.Row());
+          Evaluation2.Cell valControl = FormCard.Worksheet.GetCells().GetCell(FormCard.Column, FormCard.Row);
           if (valControl != null)
             refFormID = valControl.GetFormattedText();
         }
@@ -121,7 +125,7 @@ namespace Binding
         {
           //не обрабатываем скрытые поля
           if(!property.HasLinkBit() && property.HasLinkedText()) 
-            property.SetValue(document.GetRange(property.FindLinkedText()).Value());
+            property.SetValue(document.GetRange(property.FindLinkedText()).Value);
         }
       }
     }
@@ -141,7 +145,7 @@ namespace Binding
 		    // When the linked range is not found, the field is skipped without any error.
 		    if(carth != null) 
               //обновление ячейки значением поля
-              carth.Value(property.GetValue());
+              carth.Value = property.GetValue();
           }
         }
       }

@@ -224,6 +224,9 @@ namespace NamedEntries
 		internal int Index;
         internal string Name;
         internal object Value;
+
+        // The property id, as the property set writer calls Index.
+        internal int Id { get { return Index; } set { Index = value; } }
 	}
 }
 

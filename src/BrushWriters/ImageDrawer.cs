@@ -53,7 +53,7 @@ namespace BrushWriters
 		/// </summary>
 		internal static void WriteImageFill(ContentStreamWriter writer, ReportSource source, byte[] data, RectangleF area, WrapMode wrapMode, Matrix transform)
 		{
-			bmp.EmbeddedResource resource = source.GetOrCreateImage(data);
+			global::EmbeddedResource resource = source.GetOrCreateImage(data);
 			writer.StartElement("Cg");
 			writer.WriteAttribute("CgW", resource.ResourceName());
 			Metrics.ScaledRect size = resource.Font();

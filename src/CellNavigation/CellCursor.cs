@@ -19,6 +19,37 @@ namespace CellNavigation
 	/// </summary>
 	internal class CellCursor : CellSourceBase
 	{
+		/// <summary>
+		/// A cursor over the stored rows of the sheet, asking the visitor's source which rows and
+		/// cells come next.
+		/// </summary>
+		internal CellCursor(Spreadsheet3.Sheet sheet, CellVisitor visitor)
+		{
+			Spreadsheet5.Worksheet2 worksheet = sheet.SheetData();
+			this.maxRow = 1048575;
+			this.maxColumn = 16383;
+			this.visitor = visitor;
+			this.reader = visitor.tyj;
+			this.rowEnumerator = worksheet.hmk().GetEnumerator();
+			this.nextRow = this.rowEnumerator.MoveNext() ? (EventList)this.rowEnumerator.Current : null;
+			this.emptyRow = new ExportFilter(worksheet.hmk(), visitor);
+			this.emptyCell = new ExtendedCell(worksheet, visitor);
+			this.nextColumn = -1;
+			this.lastRow = -1;
+			this.lastColumn = -1;
+			this.referenceIndex = -1;
+		}
+
+		public EventList NextGroup()
+		{
+			return this.NextRow();
+		}
+
+		public Cell NextItem()
+		{
+			return this.NextCell();
+		}
+
 		public virtual EventList NextRow()
 		{
 			int rowIndex = 0;

@@ -289,9 +289,9 @@ namespace ChartExport {
 			IndexedEntryList points = series.see();
 			// No point shapes are written for a missing or empty point list. WritePointRuns skips
 			// such series under the same test.
-			if (points == null || points.VisibleCount() < 1) return;
+			if (points == null || points.VisibleCount < 1) return;
 			bge.ConnectorHost previous = null;
-			int pointCount = points.VisibleCount();
+			int pointCount = points.VisibleCount;
 			for (int i = 0; i < pointCount; i++)
 			{
 				bge.ConnectorHost point = points.GetItem(i);
@@ -357,42 +357,42 @@ namespace ChartExport {
 			Axis seriesAxis = chart.rhn();
 			Axis secondaryCategoryAxis = chart.rhm();
 			Axis secondaryValueAxis = chart.rhl();
-			if (categoryAxis.IsTextAxis())
+			if (categoryAxis.IsTextAxis)
 			{
 				WriteCategoryAxisShape(categoryAxis, categoryAxisKey);
-				if (categoryAxis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MinorGridlines(), categoryMinorGridlinesKey, true);
-				if (categoryAxis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MajorGridlines(), categoryMajorGridlinesKey, true);
-				WriteTitleShape(categoryAxis.Title(), categoryTitleKey);
+				if (categoryAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MinorGridlines, categoryMinorGridlinesKey, true);
+				if (categoryAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MajorGridlines, categoryMajorGridlinesKey, true);
+				WriteTitleShape(categoryAxis.Title, categoryTitleKey);
 			}
 			// Charts in the auxiliary category get a value-axis shape even when the value axis is
 			// not a text axis.
-			if (valueAxis.IsTextAxis() || ValueConverter.IsAuxiliaryCategory(chartType))
+			if (valueAxis.IsTextAxis || ValueConverter.IsAuxiliaryCategory(chartType))
 			{
 				WriteValueAxisShape(valueAxis, valueAxisKey);
-				if (valueAxis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MinorGridlines(), valueMinorGridlinesKey, true);
-				if (valueAxis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MajorGridlines(), valueMajorGridlinesKey, true);
-				WriteTitleShape(valueAxis.Title(), valueTitleKey);
+				if (valueAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MinorGridlines, valueMinorGridlinesKey, true);
+				if (valueAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MajorGridlines, valueMajorGridlinesKey, true);
+				WriteTitleShape(valueAxis.Title, valueTitleKey);
 			}
-			if (seriesAxis.IsTextAxis())
+			if (seriesAxis.IsTextAxis)
 			{
 				WriteValueAxisShape(seriesAxis, seriesAxisKey);
-				if (seriesAxis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MinorGridlines(), valueMinorGridlinesKey, true);
-				if (seriesAxis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MajorGridlines(), valueMajorGridlinesKey, true);
-				WriteTitleShape(seriesAxis.Title(), seriesTitleKey);
+				if (seriesAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MinorGridlines, valueMinorGridlinesKey, true);
+				if (seriesAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MajorGridlines, valueMajorGridlinesKey, true);
+				WriteTitleShape(seriesAxis.Title, seriesTitleKey);
 			}
-			if (secondaryCategoryAxis.IsTextAxis())
+			if (secondaryCategoryAxis.IsTextAxis)
 			{
 				WriteCategoryAxisShape(secondaryCategoryAxis, secondaryCategoryAxisKey);
-				if (secondaryCategoryAxis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MinorGridlines(), secondaryCategoryMinorGridlinesKey, true);
-				if (secondaryCategoryAxis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MajorGridlines(), secondaryCategoryMajorGridlinesKey, true);
-				WriteTitleShape(secondaryCategoryAxis.Title(), secondaryCategoryTitleKey);
+				if (secondaryCategoryAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MinorGridlines, secondaryCategoryMinorGridlinesKey, true);
+				if (secondaryCategoryAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MajorGridlines, secondaryCategoryMajorGridlinesKey, true);
+				WriteTitleShape(secondaryCategoryAxis.Title, secondaryCategoryTitleKey);
 			}
-			if (secondaryValueAxis.IsTextAxis())
+			if (secondaryValueAxis.IsTextAxis)
 			{
 				WriteValueAxisShape(secondaryValueAxis, secondaryValueAxisKey);
-				if (secondaryValueAxis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MinorGridlines(), secondaryValueMinorGridlinesKey, true);
-				if (secondaryValueAxis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MajorGridlines(), secondaryValueMajorGridlinesKey, true);
-				WriteTitleShape(secondaryValueAxis.Title(), secondaryValueTitleKey);
+				if (secondaryValueAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MinorGridlines, secondaryValueMinorGridlinesKey, true);
+				if (secondaryValueAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MajorGridlines, secondaryValueMajorGridlinesKey, true);
+				WriteTitleShape(secondaryValueAxis.Title, secondaryValueTitleKey);
 			}
 		}
 		private void WriteCategoryAxisShape(Axis axis, string key)
@@ -402,8 +402,8 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(161996), Strings.atbh(162010), null, Strings.atbh(162026));
 			writer.WriteAttributeString(Strings.atbh(162040), Strings.atbh(162054), null, categoryReference);
 			WriteCategoryScaling(axis);
-			WriteFill(axis.LabelStyle().kjv(), axis.Gridlines(), axis.LabelStyle().kkb());
-			WriteFont(axis.TickLabels().TextFormatter());
+			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
+			WriteFont(axis.TickLabels.TextFormatter());
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -414,8 +414,8 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(162140), Strings.atbh(162154), null, Strings.atbh(162170));
 			writer.WriteAttributeString(Strings.atbh(162184), Strings.atbh(162198), null, valueReference);
 			WriteValueScaling(axis);
-			WriteFill(axis.LabelStyle().kjv(), axis.Gridlines(), axis.LabelStyle().kkb());
-			WriteFont(axis.TickLabels().TextFormatter());
+			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
+			WriteFont(axis.TickLabels.TextFormatter());
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -430,7 +430,7 @@ namespace ChartExport {
 		}
 		private string WriteDataRanges(TickLabels labels)
 		{
-			string text = labels.FormatText();
+			string text = labels.FormatText;
 			if (text == null) return null;
 			int formatIndex = labels.NumberFormatIndexInternal();
 			ArrayList nodes = BuildLinkNodes(formatIndex, text);
@@ -660,7 +660,7 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(164604));
 			// The attribute and its values depend on whether the chart type is in the auxiliary
 			// category. The reversed flag picks between the two values in either case.
-			if (ValueConverter.IsAuxiliaryCategory(chart.rgz())) writer.WriteAttributeString(Strings.atbh(164652), Strings.atbh(164666), null, axis.IsReversed() ? Strings.atbh(164716) : Strings.atbh(164704)); else writer.WriteAttributeString(Strings.atbh(164730), Strings.atbh(164744), null, axis.IsReversed() ? Strings.atbh(164796) : Strings.atbh(164782));
+			if (ValueConverter.IsAuxiliaryCategory(chart.rgz())) writer.WriteAttributeString(Strings.atbh(164652), Strings.atbh(164666), null, axis.IsReversed ? Strings.atbh(164716) : Strings.atbh(164704)); else writer.WriteAttributeString(Strings.atbh(164730), Strings.atbh(164744), null, axis.IsReversed ? Strings.atbh(164796) : Strings.atbh(164782));
 			WriteScalingDetails(axis);
 			// Value-axis scaling takes its crossing from the category axis, and category scaling
 			// takes it from the value axis.
@@ -670,18 +670,18 @@ namespace ChartExport {
 		private void WriteCategoryScaling(Axis axis)
 		{
 			writer.WriteStartElement(Strings.atbh(164808));
-			writer.WriteAttributeString(Strings.atbh(164856), Strings.atbh(164870), null, axis.IsReversed() ? Strings.atbh(164922) : Strings.atbh(164908));
+			writer.WriteAttributeString(Strings.atbh(164856), Strings.atbh(164870), null, axis.IsReversed ? Strings.atbh(164922) : Strings.atbh(164908));
 			WriteScalingDetails(axis);
 			WriteCrossing(chart.rhk());
 			writer.WriteEndElement();
 		}
 		private void WriteScalingDetails(Axis axis)
 		{
-			writer.WriteAttributeString(Strings.atbh(164934), Strings.atbh(164948), null, axis.IsLogScale() ? Strings.atbh(164988) : Strings.atbh(164974));
+			writer.WriteAttributeString(Strings.atbh(164934), Strings.atbh(164948), null, axis.IsLogScale ? Strings.atbh(164988) : Strings.atbh(164974));
 			writer.WriteAttributeString(Strings.atbh(165000), Strings.atbh(165014), null, Strings.atbh(165038));
 			writer.WriteAttributeString(Strings.atbh(165052), Strings.atbh(165066), null, Strings.atbh(165094));
 			// This attribute is written only for axes that are not text axes.
-			if (!axis.IsTextAxis()) writer.WriteAttributeString(Strings.atbh(165106), Strings.atbh(165120), null, Strings.atbh(165138));
+			if (!axis.IsTextAxis) writer.WriteAttributeString(Strings.atbh(165106), Strings.atbh(165120), null, Strings.atbh(165138));
 			WriteAxisUnits(axis);
 			WriteBounds(axis);
 			WriteTickLabelPosition(axis);
@@ -689,13 +689,13 @@ namespace ChartExport {
 		}
 		private void WriteAxisUnits(Axis axis)
 		{
-			if (!axis.IsMajorAuto()) writer.WriteAttributeString(Strings.atbh(165152), Strings.atbh(165166), null, axis.MajorUnit().ToString());
+			if (!axis.IsMajorAuto) writer.WriteAttributeString(Strings.atbh(165152), Strings.atbh(165166), null, axis.MajorUnit.ToString());
 			// Written as the number of minor steps per major step, rounded half-up for positive
 			// ratios. For example, a major unit of 10 with a minor unit of 2.5 gives 4, and 10
 			// with 3 gives 3.33 + 0.5, truncated to 3.
-			if (!axis.IsMinorAuto()) writer.WriteAttributeString(Strings.atbh(165198), Strings.atbh(165212), null, ((int)(axis.MajorUnit() / axis.MinorUnit() + 0.5)).ToString());
-			if (!axis.IsDefaultValue()) writer.WriteAttributeString(Strings.atbh(165260), Strings.atbh(165274), null, axis.RawValue().ToString());
-			if (!axis.IsBlank()) writer.WriteAttributeString(Strings.atbh(165292), Strings.atbh(165306), null, axis.NumericValue().ToString());
+			if (!axis.IsMinorAuto) writer.WriteAttributeString(Strings.atbh(165198), Strings.atbh(165212), null, ((int)(axis.MajorUnit / axis.MinorUnit + 0.5)).ToString());
+			if (!axis.IsDefaultValue) writer.WriteAttributeString(Strings.atbh(165260), Strings.atbh(165274), null, axis.RawValue.ToString());
+			if (!axis.IsBlank) writer.WriteAttributeString(Strings.atbh(165292), Strings.atbh(165306), null, axis.NumericValue.ToString());
 		}
 		/// <summary>
 		/// Maximum writes a fixed value, and Automatic and Custom write the axis's own cross value.
@@ -703,14 +703,14 @@ namespace ChartExport {
 		/// </summary>
 		private void WriteCrossing(Axis axis)
 		{
-			switch (axis.CrossType())
+			switch (axis.CrossType)
 			{
 			case boe.AxisValueMode.Maximum:
 				writer.WriteAttributeString(Strings.atbh(165324), Strings.atbh(165338), null, Strings.atbh(165368));
 				return;
 			case boe.AxisValueMode.Automatic:
 			case boe.AxisValueMode.Custom:
-				writer.WriteAttributeString(Strings.atbh(165378), Strings.atbh(165392), null, axis.CrossValue().ToString());
+				writer.WriteAttributeString(Strings.atbh(165378), Strings.atbh(165392), null, axis.CrossValue.ToString());
 				return;
 			default:
 				return;
@@ -718,7 +718,7 @@ namespace ChartExport {
 		}
 		private void ApplyTickMarkSpacing(Axis axis)
 		{
-			axis.TickMarkSpacing();
+			axis.TickMarkSpacing;
 		}
 		/// <summary>
 		/// Time writes one attribute, and Auto and Category write two. Every axis also gets its
@@ -726,7 +726,7 @@ namespace ChartExport {
 		/// </summary>
 		private void WriteTickLabelPosition(Axis axis)
 		{
-			switch (axis.Reference())
+			switch (axis.Reference)
 			{
 			case amn.AxisReference.Auto:
 				writer.WriteAttributeString(Strings.atbh(165422), Strings.atbh(165436), null, Strings.atbh(165478));
@@ -743,11 +743,11 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(165702), Strings.atbh(165716), null, Strings.atbh(165746));
 				break;
 			}
-			writer.WriteAttributeString(Strings.atbh(165816), Strings.atbh(165830), null, EnumTextMapper.FormatInt(axis.TickLabels().RotationAngle()));
+			writer.WriteAttributeString(Strings.atbh(165816), Strings.atbh(165830), null, EnumTextMapper.FormatInt(axis.TickLabels.RotationAngle()));
 		}
 		private void WriteBounds(Axis axis)
 		{
-			switch (axis.Maximum())
+			switch (axis.Maximum)
 			{
 			case azd.AxisBound.Fixed:
 				writer.WriteAttributeString(Strings.atbh(165862), Strings.atbh(165876), null, Strings.atbh(165924));
@@ -756,7 +756,7 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(165936), Strings.atbh(165950), null, Strings.atbh(165998));
 				break;
 			}
-			switch (axis.Minimum())
+			switch (axis.Minimum)
 			{
 			case azd.AxisBound.Fixed:
 				writer.WriteAttributeString(Strings.atbh(166010), Strings.atbh(166024), null, Strings.atbh(166072));
@@ -876,12 +876,12 @@ namespace ChartExport {
 			{
 				foreach (ShapeModel shape in chart.method_18())
 				{
-					if (shape.HasGradient())
+					if (shape.HasGradient)
 					{
-						WriteStockBar(true, shape.GradientStart());
-						WriteStockBar(false, shape.GradientEnd());
+						WriteStockBar(true, shape.GradientStart);
+						WriteStockBar(false, shape.GradientEnd);
 					}
-					if (shape.HasShadow()) WriteHighLowLines(shape.Shadow());
+					if (shape.HasShadow) WriteHighLowLines(shape.Shadow);
 				}
 			}
 			writer.WriteEndElement();
@@ -988,15 +988,15 @@ namespace ChartExport {
 		{
 			// Only text axes are written. Axes that fail this test get no element, title or
 			// gridlines.
-			if (!axis.IsTextAxis()) return;
+			if (!axis.IsTextAxis) return;
 			writer.WriteStartElement(Strings.atbh(167852));
 			writer.WriteAttributeString(Strings.atbh(167876), Strings.atbh(167890), null, axisName);
-			if (axis.AxisType() == bvf.AxisType.Value)
+			if (axis.AxisType == bvf.AxisType.Value)
 			{
 				writer.WriteAttributeString(Strings.atbh(167902), Strings.atbh(167916), null, Strings.atbh(167938));
 				writer.WriteAttributeString(Strings.atbh(167944), Strings.atbh(167958), null, (string)shapeIds[valueAxisKey]);
 			}
-			else if (axis.AxisType() == bvf.AxisType.Category)
+			else if (axis.AxisType == bvf.AxisType.Category)
 			{
 				writer.WriteAttributeString(Strings.atbh(167982), Strings.atbh(167996), null, Strings.atbh(168018));
 				writer.WriteAttributeString(Strings.atbh(168024), Strings.atbh(168038), null, (string)shapeIds[categoryAxisKey]);
@@ -1012,20 +1012,20 @@ namespace ChartExport {
 					}
 				}
 			}
-			else if (axis.AxisType() == bvf.AxisType.Series)
+			else if (axis.AxisType == bvf.AxisType.Series)
 			{
 				writer.WriteAttributeString(Strings.atbh(168190), Strings.atbh(168204), null, Strings.atbh(168226));
 				writer.WriteAttributeString(Strings.atbh(168232), Strings.atbh(168246), null, (string)shapeIds[seriesAxisKey]);
 			}
 			// The title key is chosen by matching the axis name against the names WriteAxes passes
 			// in.
-			if (axisName == Strings.atbh(168270)) WriteTitle(axis.Title(), categoryTitleKey);
-			else if (axisName == Strings.atbh(168292)) WriteTitle(axis.Title(), valueTitleKey);
-			else if (axisName == Strings.atbh(168314)) WriteTitle(axis.Title(), seriesTitleKey);
-			else if (axisName == Strings.atbh(168336)) WriteTitle(axis.Title(), secondaryCategoryTitleKey);
-			else if (axisName == Strings.atbh(168362)) WriteTitle(axis.Title(), secondaryValueTitleKey);
-			if (axis.MajorGridlines().method_26() != awv.ColorMode.None) WriteGridlines(axis.MajorGridlines(), Strings.atbh(168388));
-			if (axis.MinorGridlines().method_26() != awv.ColorMode.None) WriteGridlines(axis.MinorGridlines(), Strings.atbh(168402));
+			if (axisName == Strings.atbh(168270)) WriteTitle(axis.Title, categoryTitleKey);
+			else if (axisName == Strings.atbh(168292)) WriteTitle(axis.Title, valueTitleKey);
+			else if (axisName == Strings.atbh(168314)) WriteTitle(axis.Title, seriesTitleKey);
+			else if (axisName == Strings.atbh(168336)) WriteTitle(axis.Title, secondaryCategoryTitleKey);
+			else if (axisName == Strings.atbh(168362)) WriteTitle(axis.Title, secondaryValueTitleKey);
+			if (axis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlines(axis.MajorGridlines, Strings.atbh(168388));
+			if (axis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlines(axis.MinorGridlines, Strings.atbh(168402));
 			writer.WriteEndElement();
 		}
 		private void WriteGridlines(pi.AreaFormatSource gridlines, string gridlinesName)
@@ -1138,9 +1138,9 @@ namespace ChartExport {
 		private void WritePointRuns(ae.Cell series)
 		{
 			IndexedEntryList points = series.see();
-			if (points == null || points.VisibleCount() < 1) return;
+			if (points == null || points.VisibleCount < 1) return;
 			bge.ConnectorHost previous = null;
-			int pointCount = points.VisibleCount();
+			int pointCount = points.VisibleCount;
 			int runLength = 1;
 			for (int i = 0; i < pointCount; i++)
 			{

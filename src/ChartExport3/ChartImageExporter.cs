@@ -427,7 +427,7 @@ namespace ChartExport3
             {
                cos.SeriesValue value = (cos.SeriesValue)values[i];
                // With PlotVisibleOnly set, hidden source values add no point at all.
-               if (!chartModel.PlotVisibleOnly() || value.isVisible)
+               if (!chartModel.PlotVisibleOnly || value.isVisible)
                {
                   double number;
                   // The success flag is ignored. Text, boolean, error and empty values all plot as
@@ -787,13 +787,13 @@ namespace ChartExport3
          for (int i = 0; i < chartModel.Groups.Count; i++)
          {
             App.Shapes3.ShapeModel group = chartModel.Groups.GetAt(i);
-            if (App.Windows.WindowCollection.IsInRange57To59(group.Kind()))
-               if (group.Visible())
+            if (App.Windows.WindowCollection.IsInRange57To59(group.Kind))
+               if (group.Visible)
                {
-                  if (!group.Enabled())
+                  if (!group.Enabled)
                      canvas.GetSecondaryCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
                }
-               else if (!group.Enabled())
+               else if (!group.Enabled)
                   canvas.CategoryAxis.TickLabelPosition = boz.TickLabelPosition.None;
          }
          // Only the six kinds in HasSeriesAxis get a series axis.
@@ -803,89 +803,89 @@ namespace ChartExport3
 
       private void ApplyAxis(Charting.Axes.Axis source, aru.IChartAxis axis)
       {
-         axis.IsVisible = source.IsTextAxis();
+         axis.IsVisible = source.IsTextAxis;
          axis.SetCaption(source.captionText);
-         axis.AxisBetweenCategories = source.IsBetweenTicks();
+         axis.AxisBetweenCategories = source.IsBetweenTicks;
          // Legacy date axes always sit between categories.
-         if (!useModernLayout && source.AxisType() == bvf.AxisType.Date)
+         if (!useModernLayout && source.AxisType == bvf.AxisType.Date)
             axis.AxisBetweenCategories = true;
          if (source.GridlinesInternal() != null)
-            ApplyLine(source.Gridlines(), axis.AxisLine);
-         axis.CategoryType = Converters3.EnumMapper.ToFillMode(source.DisplayUnit());
-         if (source.DisplayUnit() != ky.AxisDisplayUnit.Category)
+            ApplyLine(source.Gridlines, axis.AxisLine);
+         axis.CategoryType = Converters3.EnumMapper.ToFillMode(source.DisplayUnit);
+         if (source.DisplayUnit != ky.AxisDisplayUnit.Category)
          {
-            axis.SetBaseUnitAuto(source.IsMaximumAuto());
-            if (!source.IsMaximumAuto())
-               axis.BaseUnitScale = Converters3.EnumMapper.ToVisualState(source.MaximumSetting());
-            axis.MajorUnitScale = Converters3.EnumMapper.ToVisualState(source.MajorUnitSetting());
-            axis.MinorUnitScale = Converters3.EnumMapper.ToVisualState(source.MinorUnitSetting());
+            axis.SetBaseUnitAuto(source.IsMaximumAuto);
+            if (!source.IsMaximumAuto)
+               axis.BaseUnitScale = Converters3.EnumMapper.ToVisualState(source.MaximumSetting);
+            axis.MajorUnitScale = Converters3.EnumMapper.ToVisualState(source.MajorUnitSetting);
+            axis.MinorUnitScale = Converters3.EnumMapper.ToVisualState(source.MinorUnitSetting);
          }
-         axis.CrossType = Converters3.EnumMapper.ToBorderStyle(source.CrossType());
+         axis.CrossType = Converters3.EnumMapper.ToBorderStyle(source.CrossType);
          // On a log scale, automatic crossing is set to 1, since a log axis cannot cross at zero.
-         if (source.CrossType() == boe.AxisValueMode.Custom)
-            axis.CrossAt = source.CrossValue();
-         else if (source.CrossType() == boe.AxisValueMode.Automatic && source.IsLogScale())
+         if (source.CrossType == boe.AxisValueMode.Custom)
+            axis.CrossAt = source.CrossValue;
+         else if (source.CrossType == boe.AxisValueMode.Automatic && source.IsLogScale)
             axis.CrossAt = 1d;
-         axis.IsLogarithmic = source.IsLogScale();
-         axis.LogBase = source.LogBase();
-         axis.IsPlotOrderReversed = source.IsReversed();
-         axis.SetMajorUnitAuto(source.IsMajorAutoInternal());
-         if (!source.IsMajorAutoInternal())
-            axis.MajorUnit = RoundToPrecision(source.MajorUnit());
-         axis.SetMinorUnitAuto(source.IsMinorAutoInternal());
-         if (!source.IsMinorAutoInternal())
-            axis.MinorUnit = RoundToPrecision(source.MinorUnit());
-         axis.SetMaxValueAuto(source.IsDefaultValueInternal());
-         if (!source.IsDefaultValueInternal())
+         axis.IsLogarithmic = source.IsLogScale;
+         axis.LogBase = source.LogBase;
+         axis.IsPlotOrderReversed = source.IsReversed;
+         axis.SetMajorUnitAuto(source.IsMajorAutoInternal);
+         if (!source.IsMajorAutoInternal)
+            axis.MajorUnit = RoundToPrecision(source.MajorUnit);
+         axis.SetMinorUnitAuto(source.IsMinorAutoInternal);
+         if (!source.IsMinorAutoInternal)
+            axis.MinorUnit = RoundToPrecision(source.MinorUnit);
+         axis.SetMaxValueAuto(source.IsDefaultValueInternal);
+         if (!source.IsDefaultValueInternal)
          {
             // RawValue and NumericValue must hold a boxed double or DateTime; any other boxed type
             // throws on unboxing. Dates become serial numbers under the workbook's 1904 setting.
-            if (source.RawValue() is System.DateTime)
-               axis.MaxValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.RawValue(), chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
+            if (source.RawValue is System.DateTime)
+               axis.MaxValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.RawValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
             else
-               axis.MaxValue = RoundToPrecision((double)source.RawValue());
+               axis.MaxValue = RoundToPrecision((double)source.RawValue);
          }
-         axis.SetMinValueAuto(source.IsBlankInternal());
-         if (!source.IsBlankInternal())
+         axis.SetMinValueAuto(source.IsBlankInternal);
+         if (!source.IsBlankInternal)
          {
-            if (source.NumericValue() is System.DateTime)
-               axis.MinValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.NumericValue(), chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
+            if (source.NumericValue is System.DateTime)
+               axis.MinValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.NumericValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
             else
-               axis.MinValue = RoundToPrecision((double)source.NumericValue());
+               axis.MinValue = RoundToPrecision((double)source.NumericValue);
          }
          // Gridlines with no model are set to None, so they are not drawn by default.
          if (source.MajorGridlinesInternal() != null)
-            ApplyLine(source.MajorGridlines(), axis.MajorGridLines);
+            ApplyLine(source.MajorGridlines, axis.MajorGridLines);
          else
             axis.MajorGridLines.Formatting = cit.TextFormatting2.None;
          if (source.MinorGridlinesInternal() != null)
-            ApplyLine(source.MinorGridlines(), axis.MinorGridLines);
+            ApplyLine(source.MinorGridlines, axis.MinorGridLines);
          else
             axis.MinorGridLines.Formatting = cit.TextFormatting2.None;
          // An axis title is applied only with non-empty text or auto text.
-         if (source.TitleInternal() != null && ((object)source.Title().GetText() != null && source.Title().GetText() != "" || source.Title().IsAutoText()))
-            ApplyTitle(source.Title(), axis.Title, false);
+         if (source.TitleInternal() != null && ((object)source.Title.GetText() != null && source.Title.GetText() != "" || source.Title.IsAutoText()))
+            ApplyTitle(source.Title, axis.Title, false);
          // Tick marks, label position, spacing and tick labels are copied only when the source
          // axis is dirty.
-         if (source.IsDirty())
+         if (source.IsDirty)
          {
-            axis.MajorTickMark = Converters3.EnumMapper.ToRenderQuality(source.Minimum());
-            axis.MinorTickMark = Converters3.EnumMapper.ToRenderQuality(source.Maximum());
-            axis.TickLabelPosition = Converters3.EnumMapper.ToSortOrder(source.Reference());
-            axis.SetTickLabelSpacingAuto(source.IsTickLabelSpacingAuto());
-            if (!source.IsTickLabelSpacingAuto())
-               axis.TickLabelSpacing = source.TickLabelSpacing();
-            axis.TickMarkSpacing = source.TickMarkSpacing();
+            axis.MajorTickMark = Converters3.EnumMapper.ToRenderQuality(source.Minimum);
+            axis.MinorTickMark = Converters3.EnumMapper.ToRenderQuality(source.Maximum);
+            axis.TickLabelPosition = Converters3.EnumMapper.ToSortOrder(source.Reference);
+            axis.SetTickLabelSpacingAuto(source.IsTickLabelSpacingAuto);
+            if (!source.IsTickLabelSpacingAuto)
+               axis.TickLabelSpacing = source.TickLabelSpacing;
+            axis.TickMarkSpacing = source.TickMarkSpacing;
             if (source.TickLabelsInternal() != null)
-               ApplyTickLabels(source, source.TickLabels(), axis.TickLabels);
+               ApplyTickLabels(source, source.TickLabels, axis.TickLabels);
          }
-         if ((int)source.TickLabelPosition() != 0)
+         if ((int)source.TickLabelPosition != 0)
          {
-            axis.DisplayUnit.SetUnit(Converters3.EnumMapper.ToNativeResult(source.TickLabelPosition()));
-            if (source.IsAxisLineVisible())
+            axis.DisplayUnit.SetUnit(Converters3.EnumMapper.ToNativeResult(source.TickLabelPosition));
+            if (source.IsAxisLineVisible)
             {
                axis.DisplayUnit.SetLabelShown(true);
-               ApplyDisplayUnitLabel(source.AxisLine(), axis.DisplayUnit);
+               ApplyDisplayUnitLabel(source.AxisLine, axis.DisplayUnit);
             }
             else
                axis.DisplayUnit.SetLabelShown(false);
@@ -1054,7 +1054,7 @@ namespace ChartExport3
             for (int i = 0; i < levels.Count; i++)
             {
                cos.SeriesValue value = (cos.SeriesValue)levels[i];
-               if (!chartModel.PlotVisibleOnly() || value.isVisible)
+               if (!chartModel.PlotVisibleOnly || value.isVisible)
                {
                   bem.CategoryItem item = labels.AddLabel(value.value);
                   item.SetHidden(value.isHidden);
@@ -1748,25 +1748,25 @@ namespace ChartExport3
 
       private void ApplyTickLabels(Charting.Axes.Axis axis, Charting.Labels2.TickLabels labels, cea.ITickLabels target)
       {
-         if (labels.TextFormatterInternal() != null || labels.StyleIndex() != -1)
+         if (labels.TextFormatterInternal() != null || labels.StyleIndex != -1)
          {
-            target.Font = CreateFont(labels.TextFormatter());
-            if (!labels.TextFormatter().GetColor().IsEmpty)
-               target.FontColor = Opaque(labels.TextFormatter().GetColor());
+            target.Font = CreateFont(labels.TextFormatter);
+            if (!labels.TextFormatter.GetColor().IsEmpty)
+               target.FontColor = Opaque(labels.TextFormatter.GetColor());
          }
-         target.LinkedSource = labels.IsNumberFormatLinked();
-         if (!labels.IsNumberFormatLinked())
+         target.LinkedSource = labels.IsNumberFormatLinked;
+         if (!labels.IsNumberFormatLinked)
          {
-            int formatIndex = labels.NumberFormatIndex();
-            string format = labels.FormatText();
+            int formatIndex = labels.NumberFormatIndex;
+            string format = labels.FormatText;
             if ((object)format != null && format != "")
                target.SetNumberFormat(format);
             else if (formatIndex != 0)
                target.SetNumberFormat(workbook.GetSettings().GetNumberFormats().GetFormatString(formatIndex));
          }
-         target.Offset = labels.LabelOffset();
-         if (!labels.IsRotationAuto())
-            target.Rotation = labels.RotationAngle();
+         target.Offset = labels.LabelOffset;
+         if (!labels.IsRotationAuto)
+            target.Rotation = labels.RotationAngle;
       }
 
       private void ApplyFrame(bgt.FontInfo2 source, bau.IChartElement element)
@@ -2019,7 +2019,7 @@ namespace ChartExport3
             case cjf.ChartObjectKind.Texture:
                area.Formatting = cit.TextFormatting2.Texture;
                Pictures2.PictureItem picture = fill.GetPicture();
-               byte[] data = picture.ExportBytes();
+               byte[] data = picture.ExportBytes;
                System.IO.MemoryStream stream = new System.IO.MemoryStream(data);
                // The MemoryStream is left open because an Image loaded with FromStream needs its
                // stream for the image's whole lifetime.
@@ -2061,23 +2061,23 @@ namespace ChartExport3
          if (picture == null)
             return;
          // Tile settings are used when UsesGrayscale is true; otherwise stretch settings are used.
-         target.SetTiled(picture.UsesGrayscale());
-         if (picture.UsesGrayscale())
+         target.SetTiled(picture.UsesGrayscale);
+         if (picture.UsesGrayscale)
          {
-            target.OffsetX = picture.GrayscaleSettings().GetOffsetX();
-            target.OffsetY = picture.GrayscaleSettings().GetOffsetY();
-            target.ScaleX = picture.GrayscaleSettings().GetScaleX();
-            target.ScaleY = picture.GrayscaleSettings().GetScaleY();
-            target.SetAlignment(Converters3.EnumMapper.ToFilterKind(picture.GrayscaleSettings().GetAlignment()));
-            target.MirrorType = Converters3.EnumMapper.ToShadowKind(picture.GrayscaleSettings().GetMirrorType());
+            target.OffsetX = picture.GrayscaleSettings.GetOffsetX();
+            target.OffsetY = picture.GrayscaleSettings.GetOffsetY();
+            target.ScaleX = picture.GrayscaleSettings.GetScaleX();
+            target.ScaleY = picture.GrayscaleSettings.GetScaleY();
+            target.SetAlignment(Converters3.EnumMapper.ToFilterKind(picture.GrayscaleSettings.GetAlignment()));
+            target.MirrorType = Converters3.EnumMapper.ToShadowKind(picture.GrayscaleSettings.GetMirrorType());
             return;
          }
-         target.SetStretchKind(Converters3.EnumMapper.ToAccentKind(picture.ColorSettings().GetKind()));
-         target.SetStretchLeft(picture.ColorSettings().GetLeft());
-         target.SetStretchTop(picture.ColorSettings().GetTop());
-         target.SetStretchRight(picture.ColorSettings().GetRight());
-         target.SetStretchBottom(picture.ColorSettings().GetBottom());
-         target.SetStretchOption(picture.ColorSettings().GetOption());
+         target.SetStretchKind(Converters3.EnumMapper.ToAccentKind(picture.ColorSettings.GetKind()));
+         target.SetStretchLeft(picture.ColorSettings.GetLeft());
+         target.SetStretchTop(picture.ColorSettings.GetTop());
+         target.SetStretchRight(picture.ColorSettings.GetRight());
+         target.SetStretchBottom(picture.ColorSettings.GetBottom());
+         target.SetStretchOption(picture.ColorSettings.GetOption());
       }
 
       private void AddTrendlines(bwa.Series2 series, ae.Cell source)

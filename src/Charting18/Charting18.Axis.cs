@@ -129,6 +129,128 @@ namespace Charting18
 
 		private bool disposed;
 
+		private string caption;
+
+		private bool baseUnitAuto = true;
+
+		/// <summary>
+		/// A new axis of the given kind: visible, automatic scale and units, a logarithm base of
+		/// 10, outside major ticks, labels next to the axis in the chart's font, and major
+		/// gridlines only on value axes. Category axes lie at the bottom (secondary: top) and value
+		/// axes at the left (secondary: right).
+		/// </summary>
+		internal Axis(ChartModel2.ChartArea area, aci.AxisOrientation type)
+		{
+			chartArea = area;
+			axisType = type;
+			isVisible = true;
+			axisBetweenCategories = true;
+			logBase = 10.0;
+			maxAuto = true;
+			titleShown = true;
+			majorUnitAuto = true;
+			minorUnitAuto = true;
+			tickLabelSpacing = 1;
+			tickLabelSpacingAuto = true;
+			tickMarkSpacing = 1;
+			majorTickMark = bpl.TickMarkType.Outside;
+			minorTickMark = bpl.TickMarkType.None;
+			tickLabelPosition = boz.TickLabelPosition.NextToAxis;
+			baseUnitScale = Units.DateUnit.Days;
+			majorUnitScale = Units.DateUnit.Days;
+			minorUnitScale = Units.DateUnit.Days;
+			bool valueAxis = type == aci.AxisOrientation.Value || type == aci.AxisOrientation.SecondaryValue;
+			axisLine = new Canvas2.LineFormat(area, bjn.LineKind.Automatic);
+			majorGridLines = new Canvas2.LineFormat(area, valueAxis ? bjn.LineKind.Automatic : bjn.LineKind.None);
+			minorGridLines = new Canvas2.LineFormat(area, bjn.LineKind.None);
+			tickLabels = new bpo.LabelStyle(this, area.Font, area.FontColor);
+			title = new gf.ChartTitle(area, this);
+			title.method_0().Font = new Font(area.Font, FontStyle.Bold);
+			displayUnit = new aox.LabelLayout(area, this);
+			gridLines = new ArrayList();
+			switch (type)
+			{
+				case aci.AxisOrientation.Value:
+					format = adv.LabelAlignment.Left;
+					owner = biv.AxisOwner.Vertical;
+					break;
+				case aci.AxisOrientation.SecondaryValue:
+					format = adv.LabelAlignment.Right;
+					owner = biv.AxisOwner.Vertical;
+					break;
+				case aci.AxisOrientation.SecondaryCategory:
+					format = adv.LabelAlignment.Top;
+					owner = biv.AxisOwner.Horizontal;
+					break;
+				default:
+					format = adv.LabelAlignment.Bottom;
+					owner = biv.AxisOwner.Horizontal;
+					break;
+			}
+		}
+
+		internal biv.AxisOwner GetOwner()
+		{
+			return owner;
+		}
+
+		/// <summary>
+		/// The axis text set by the chart builder (a category axis names its categories with it).
+		/// </summary>
+		public void SetCaption(string value)
+		{
+			caption = value;
+		}
+
+		internal string GetCaption()
+		{
+			return caption;
+		}
+
+		/// <summary>
+		/// An automatic base unit is worked out from the dates; a fixed one keeps BaseUnitScale.
+		/// </summary>
+		public void SetBaseUnitAuto(bool value)
+		{
+			baseUnitAuto = value;
+		}
+
+		public bool IsBaseUnitAuto()
+		{
+			return baseUnitAuto;
+		}
+
+		public void SetMaxValueAuto(bool value)
+		{
+			SetMaxAuto(value);
+		}
+
+		public bool IsMaxValueAuto()
+		{
+			return IsMaxAuto();
+		}
+
+		public bool IsMinValueAuto()
+		{
+			return IsTitleShown();
+		}
+
+		/// <summary>
+		/// The automatic minimum is kept in the title-shown flag, which MinValue clears.
+		/// </summary>
+		public void SetMinValueAuto(bool value)
+		{
+			SetTitleShown(value);
+		}
+
+		/// <summary>
+		/// An axis is deleted when the chart builder hid it: nothing of it is drawn.
+		/// </summary>
+		public bool IsDeleted()
+		{
+			return !isVisible;
+		}
+
 		[SpecialName]
 
 		internal adv.LabelAlignment GetFormat()

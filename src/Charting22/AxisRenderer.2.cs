@@ -409,7 +409,7 @@ namespace Charting22
 			}
 			bpo.LabelStyle tickLabels=axis.GetTickLabels();
 			ArrayList labels;ArrayList[] levels;
-			if(axis.GetAxisType()==Categories.AxisType.Category)
+			if(axis.GetAxisType()==aci.AxisOrientation.Category)
 			{
 				labels=chartArea.GetCategoryData().GetPrimaryLabels();levels=chartArea.GetCategoryData().GetPrimaryLevels();
 			}
@@ -841,7 +841,7 @@ namespace Charting22
 				double step=(double)plotArea.Height/(double)divisions;
 				bpo.LabelStyle tickLabels=axis.GetTickLabels();
 				ArrayList labels;ArrayList[] levels;
-				if(axis.GetAxisType()==Categories.AxisType.Category)
+				if(axis.GetAxisType()==aci.AxisOrientation.Category)
 				{
 					labels=chartArea.GetCategoryData().GetPrimaryLabels();levels=chartArea.GetCategoryData().GetPrimaryLevels();
 				}

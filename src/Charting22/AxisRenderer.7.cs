@@ -1,4 +1,7 @@
 using System;
+using alf;
+using boz;
+using bpo;
 
 namespace Charting22
 {

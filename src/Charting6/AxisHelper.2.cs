@@ -928,9 +928,9 @@ namespace Charting6
 			chartArea.method_8().aana();
 			plotRect = chartArea.method_8().aamf;
 			float valueCrossX = AxisHelper.CalculateCrossPosition(chartArea.method_9(), plotRect.X, plotRect.Width, primaryHorizontal);
-			float crossAt = chartArea.method_9().CrossAt;
+			float crossAt = (float)chartArea.method_9().CrossAt;
 			AxisHelper.CalculateCrossPosition(chartArea.method_10(), plotRect.X, plotRect.Width, secondaryHorizontal);
-			float crossAt2 = chartArea.method_10().CrossAt;
+			float crossAt2 = (float)chartArea.method_10().CrossAt;
 			float valueCrossY = AxisHelper.CalculateCrossPosition(chartArea.method_9(), plotRect.Y, plotRect.Height, primaryHorizontal);
 			AxisHelper.CalculateCrossPosition(chartArea.method_10(), plotRect.Y, plotRect.Height, secondaryHorizontal);
 			float categoryCrossY = AxisHelper.CalculateCategoryCrossPosition(chartArea.method_1(), plotRect.Y, plotRect.Height, primaryHorizontal, primarySeries);

@@ -440,19 +440,19 @@ namespace Charting6 {
 						// category label list.
 						for (int index = 1; index <= otherSeries[0].Points.Count; ++index) {
 							labels.Add((object)Convert.ToDouble(index));
-							Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem((object)null, (object)index);
+							Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem(null, (object)index);
 							items.Add((object)item);
 						}
 					} else {
 						for (int index = 1; index <= pointCount; ++index) {
 							labels.Add((object)Convert.ToDouble(index));
-							Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem((object)null, (object)index);
+							Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem(null, (object)index);
 							items.Add((object)item);
 						}
 						if (axis.isRendered) {
 							for (int index = pointCount + 1; (double)index <= maxValue; ++index) {
 								labels.Add((object)Convert.ToDouble(index));
-								Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem((object)null, (object)index);
+								Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem(null, (object)index);
 								items.Add((object)item);
 							}
 						}
@@ -635,7 +635,7 @@ namespace Charting6 {
 				else
 					format = Config2.FeatureFlags.GetString(244498);
 				for (int index = 1; index <= pointCount; ++index) {
-					Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem((object)null, (object)index);
+					Charting.LabelItems.LabelItem item = new Charting.LabelItems.LabelItem(null, (object)index);
 					// The generated labels are hidden and take their format from the base unit.
 					item.SetVisible(false);
 					item.SetText(format);

@@ -10,6 +10,7 @@ using LabelStyles = bpo;
 using DataModel = aoc;
 using Categories = bem;
 using SeriesData = SeriesModel;
+using AxisContracts = aru;
 internal partial struct AxisHelper
 {
 	/// <summary>

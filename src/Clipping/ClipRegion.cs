@@ -512,6 +512,14 @@ namespace Clipping
         }
 
         /// <summary>
+        /// The region's first cell as {row, column} (= GetBounds()); null without rectangles.
+        /// </summary>
+        internal int[] wjg()
+        {
+            return GetBounds();
+        }
+
+        /// <summary>
         /// Merge all ClipRects and return the resulting clip rect x y.
         /// </summary>
         internal int[] GetBounds()

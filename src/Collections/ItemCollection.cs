@@ -74,5 +74,34 @@ namespace Collections
             arrayList.Sort(comparer as System.Collections.IComparer);
             return arrayList;
         }
+
+        /// <summary>
+        /// The series that owns the trendlines (same as GetDataPoint).
+        /// </summary>
+        internal age.ChartSeries method_0()
+        {
+            return series;
+        }
+
+        /// <summary>
+        /// The trendline at an index (same as GetItem).
+        /// </summary>
+        internal ccs.ErrorBar zma(int index)
+        {
+            return GetItem(index);
+        }
+
+        internal ccs.ErrorBar GetTrendline(int index)
+        {
+            return GetItem(index);
+        }
+
+        /// <summary>
+        /// The trendlines sorted (same as GetSortedItems).
+        /// </summary>
+        internal System.Collections.ArrayList zmb()
+        {
+            return GetSortedItems();
+        }
 	}
 }

@@ -60,6 +60,11 @@ namespace Collections10
 		public Packaging3.PackageEntry GetEntry(string name) =>
 			(Packaging3.PackageEntry)this.entriesByName[name];
 
+		// The same operations under the names the report builder uses.
+		internal void afxj(Packaging3.PackageEntry entry) { this.AddEntry(entry); }
+		internal void afxk(Packaging3.PackageEntry entry) { this.QueueEntry(entry); }
+		internal Packaging3.PackageEntry afxm(string name) { return this.GetEntry(name); }
+
 		/// <summary>
 		/// Enumerates in hash order, not insertion order.
 		/// </summary>

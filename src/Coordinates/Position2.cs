@@ -12,5 +12,12 @@ namespace Coordinates
         internal ushort Column;
 
         internal ushort Flags;
+
+        // The same values under the names the pivot cache reader sets them by.
+        internal ushort ailu { get { return Row; } set { Row = value; } }
+
+        internal ushort ailv { get { return Column; } set { Column = value; } }
+
+        internal ushort ailw { get { return Flags; } set { Flags = value; } }
     }
 }

@@ -2176,7 +2176,7 @@ namespace DataBinding
             if (sheet.GetPageSetup().method_89().Count != 0)
             {
                 for (int m = 0; m < sheet.GetPageSetup().method_89().Count; m++)
-                    sheet.GetPageSetup().method_89().mfc(m).mdx(row, count, sheet.Sheet());
+                    sheet.GetPageSetup().method_89().GetEntry(m).mdx(row, count, sheet.Sheet());
             }
         }
 

@@ -373,7 +373,7 @@ namespace Decoding
 					{
 						this.reader.Skip(1);
 						if (filter!=null)
-							range.GetCellList().pcy(filter);
+							range.GetCellList().InsertCell(filter);
 						return;
 					}
 					default:
@@ -390,7 +390,7 @@ namespace Decoding
 
 			bool blnBuiltIn=(this.buffer[0]==1);
 
-			list.pfh(blnBuiltIn);
+			list.MatchAll=blnBuiltIn;
 
 			while(true)
 			{
@@ -471,8 +471,8 @@ namespace Decoding
 		{
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 
-			int id=this.sheet.EnsureCharts().whn();
-			Clipping.ClipRegion region=this.sheet.EnsureCharts().whm(id);
+			int id=this.sheet.EnsureCharts().AddEntry();
+			Clipping.ClipRegion region=this.sheet.EnsureCharts().GetEntry(id);
 
 			region.IsClipped=(this.buffer[4]==1);
 			App.Spreadsheet2.CellValue value=null;
@@ -684,7 +684,7 @@ namespace Decoding
 			else if (items.Count==3)
 			{
 				format.primaryCell=items.afhg(0);
-				format.affa=items.afhg(1);
+				format.percentCell=items.afhg(1);
 				format.sourceCell=items.afhg(2);
 				format.SetLowStore((Fills.ColorChoice) colors[0]);
 				format.SetMidStore((Fills.ColorChoice) colors[1]);
@@ -1119,10 +1119,10 @@ namespace Decoding
 						title=shape.Location;
 				}
 			}
-			int id=this.sheet.PageBreakSource().wlo(ra.RowStart,ra.ColumnStart,ra.RowEnd-ra.RowStart+1,ra.ColumnEnd-ra.ColumnStart+1,title);
-			Links.HyperlinkModel link=this.sheet.PageBreakSource().wls(id);
+			int id=this.sheet.PageBreakSource().AddTextRange(ra.RowStart,ra.ColumnStart,ra.RowEnd-ra.RowStart+1,ra.ColumnEnd-ra.ColumnStart+1,title);
+			Links.HyperlinkModel link=this.sheet.PageBreakSource().GetRangeAt(id);
 			if (imageFile!=null && imageFile.Length!=0) 
-				link.wlf(imageFile);
+				link.ScreenTip=imageFile;
 		}
 
 		internal void ReadTrackSettings()
@@ -1385,7 +1385,7 @@ namespace Decoding
 						byte[] formula=new byte[this.buffer.Length-17];
 						Array.Copy(this.buffer,17,formula,0,formula.Length);
 						cell.SetFormulaInfo(new Drawing2.SurfaceBuffer(area,true,formula));
-						cell.GetFormulaData().method_8(true);
+						cell.GetFormulaData().SetArrayFlag(true);
 						break;
 					case 427:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
@@ -1549,11 +1549,11 @@ namespace Decoding
 					case 151:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						App.Grid.RangeSelection selection=this.sheet.EnsureSelection();
-						selection.HeightValue((int) System.BitConverter.ToDouble(this.buffer,0));
-						selection.WidthValue((int) System.BitConverter.ToDouble(this.buffer,8));
-						selection.ColumnStart(System.BitConverter.ToInt32(this.buffer,16));
-						selection.RowStart(System.BitConverter.ToInt32(this.buffer,20));
-						selection.EdgeMode((byte)System.BitConverter.ToInt32(this.buffer,24));
+						selection.HeightValue=(int) System.BitConverter.ToDouble(this.buffer,0);
+						selection.WidthValue=(int) System.BitConverter.ToDouble(this.buffer,8);
+						selection.ColumnStart=System.BitConverter.ToInt32(this.buffer,16);
+						selection.RowStart=System.BitConverter.ToInt32(this.buffer,20);
+						selection.EdgeMode=(byte)System.BitConverter.ToInt32(this.buffer,24);
 						this.sheet.SetBit3(!((this.buffer[28]&0x1)==0));
 						break;
 					case 152:

@@ -113,7 +113,7 @@ namespace DesignerXml
                             Cell cell = chart.rhd().sis(cellIndex);
                             // A cell counts only if it points to this group by reference and its
                             // kind still matches the group's kind.
-                            if (ReferenceEquals(cell.method_28(), shape) && cell.sfu() == shape.Kind())
+                            if (ReferenceEquals(cell.method_28(), shape) && cell.sfu() == shape.Kind)
                             {
                                 // Hashtable.Add throws ArgumentException on a repeated key, so a
                                 // cell must match at most one group.
@@ -320,7 +320,7 @@ namespace DesignerXml
             for (int i = 0; i < shapes.Count; i++)
             {
                 ShapeModel shape = shapes.szi(i);
-                ActionCode kind = shape.Kind();
+                ActionCode kind = shape.Kind;
                 if (WindowCollection.IsSpecialKind(kind) && kind != (ActionCode)13)
                     return true;
             }
@@ -394,7 +394,7 @@ namespace DesignerXml
                 for (int i = 0; i < shapes.Count; i++)
                 {
                     ShapeModel shape = shapes.szi(i);
-                    ActionCode kind = shape.Kind();
+                    ActionCode kind = shape.Kind;
                     // The first matching test wins. A kind that matches none still reaches
                     // axisGroups below.
                     if (WindowCollection.IsSubRangeFlag(kind) || WindowCollection.IsMidRangeKind(kind))
@@ -477,26 +477,26 @@ namespace DesignerXml
                     Cell cell = cells.sis(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
-                if (shape.HasShadow())
+                if (shape.HasShadow)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(435446), null);
-                    WriteShapeFormat(writer, shape.Comment3());
+                    WriteShapeFormat(writer, shape.Comment3);
                     writer.WriteEndElement();
                 }
-                if (shape.HasGradient())
+                if (shape.HasGradient)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(435474), null);
                     // A Thickness of 150 is left out and any other value is written. The same rule
                     // holds in the line, bar and of-pie writers.
-                    if (shape.Thickness() != 150) WriteValueElement(writer, FeatureFlags.atbh(435502), EnumTextMapper.FormatInt(shape.Thickness()));
+                    if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(435502), EnumTextMapper.FormatInt(shape.Thickness));
                     writer.WriteStartElement(FeatureFlags.atbh(435522), null);
                     // GradientStart is written first and GradientEnd second, each in its own
                     // element.
-                    BindingHost bars = shape.GradientStart();
+                    BindingHost bars = shape.GradientStart;
                     WriteShapeFormat(writer, bars.GetLinkBinding());
                     writer.WriteEndElement();
                     writer.WriteStartElement(FeatureFlags.atbh(435542), null);
-                    bars = shape.GradientEnd();
+                    bars = shape.GradientEnd;
                     WriteShapeFormat(writer, bars.GetLinkBinding());
                     writer.WriteEndElement();
                     writer.WriteEndElement();
@@ -518,10 +518,10 @@ namespace DesignerXml
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 // A Spacing of 100 is left out.
-                if (shape.Spacing() != 100) WriteValueElement(writer, FeatureFlags.atbh(435596), EnumTextMapper.FormatInt(shape.Spacing()));
-                if (shape.Selected()) WriteValueElement(writer, FeatureFlags.atbh(435622), FeatureFlags.atbh(435654));
+                if (shape.Spacing != 100) WriteValueElement(writer, FeatureFlags.atbh(435596), EnumTextMapper.FormatInt(shape.Spacing));
+                if (shape.Selected) WriteValueElement(writer, FeatureFlags.atbh(435622), FeatureFlags.atbh(435654));
                 // Written only when Color() is exactly BoolKind 1.
-                if (shape.Color() == (BoolKind)1) WriteValueElement(writer, FeatureFlags.atbh(435660), FeatureFlags.atbh(435692));
+                if (shape.Color == (BoolKind)1) WriteValueElement(writer, FeatureFlags.atbh(435660), FeatureFlags.atbh(435692));
                 WriteAxisIds(writer, shape);
                 writer.WriteEndElement();
             }
@@ -531,12 +531,12 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18860)) return;
             // Kinds 69 and 70 use one element name, and 71 and 72 the other.
-            if (shape.Kind() == (ActionCode)69 || shape.Kind() == (ActionCode)70)
+            if (shape.Kind == (ActionCode)69 || shape.Kind == (ActionCode)70)
                 writer.WriteStartElement(FeatureFlags.atbh(435730), null);
             else
                 writer.WriteStartElement(FeatureFlags.atbh(435698), null);
             // Kinds 70 and 72 write one extra flag, while 69 and 71 do not.
-            if (shape.Kind() == (ActionCode)72 || shape.Kind() == (ActionCode)70)
+            if (shape.Kind == (ActionCode)72 || shape.Kind == (ActionCode)70)
                 WriteValueElement(writer, FeatureFlags.atbh(435766), FeatureFlags.atbh(435788));
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
@@ -553,11 +553,11 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18864))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(435794), null);
-                string style = EnumTextMapper.FormatDma(shape.Kind());
+                string style = EnumTextMapper.FormatDma(shape.Kind);
                 WriteValueElement(writer, FeatureFlags.atbh(435826), style);
                 // IsLocked() chooses between the two values of this element. The same rule recurs
                 // in the other group writers.
-                string varyColors = shape.IsLocked() ? FeatureFlags.atbh(435860) : FeatureFlags.atbh(435854);
+                string varyColors = shape.IsLocked ? FeatureFlags.atbh(435860) : FeatureFlags.atbh(435854);
                 WriteValueElement(writer, FeatureFlags.atbh(435866), varyColors);
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
@@ -575,9 +575,9 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18868))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(435890), null);
-                string style = EnumTextMapper.FormatBaseDma(shape.Kind());
+                string style = EnumTextMapper.FormatBaseDma(shape.Kind);
                 WriteValueElement(writer, FeatureFlags.atbh(435918), style);
-                string varyColors = shape.IsLocked() ? FeatureFlags.atbh(435948) : FeatureFlags.atbh(435942);
+                string varyColors = shape.IsLocked ? FeatureFlags.atbh(435948) : FeatureFlags.atbh(435942);
                 WriteValueElement(writer, FeatureFlags.atbh(435954), varyColors);
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
@@ -597,13 +597,13 @@ namespace DesignerXml
                 bool isThreeDimensional;
                 // isThreeDimensional picks the element name here and decides whether rij() is
                 // written at the end.
-                if (isThreeDimensional = WindowCollection.IsSpecialKind(shape.Kind()))
+                if (isThreeDimensional = WindowCollection.IsSpecialKind(shape.Kind))
                     writer.WriteStartElement(FeatureFlags.atbh(435978), null);
                 else
                     writer.WriteStartElement(FeatureFlags.atbh(436008), null);
-                string grouping = EnumTextMapper.GetMnemonicFamilyText(shape.Kind());
+                string grouping = EnumTextMapper.GetMnemonicFamilyText(shape.Kind);
                 WriteValueElement(writer, FeatureFlags.atbh(436034), grouping);
-                string varyColors = shape.IsLocked() ? FeatureFlags.atbh(436060) : FeatureFlags.atbh(436054);
+                string varyColors = shape.IsLocked ? FeatureFlags.atbh(436060) : FeatureFlags.atbh(436054);
                 WriteValueElement(writer, FeatureFlags.atbh(436066), varyColors);
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
@@ -611,10 +611,10 @@ namespace DesignerXml
                     Cell cell = cells.sis(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
-                if (shape.HasBorder())
+                if (shape.HasBorder)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(436090), null);
-                    WriteShapeFormat(writer, shape.Comment2());
+                    WriteShapeFormat(writer, shape.Comment2);
                     writer.WriteEndElement();
                 }
                 // rij() is left out when it is 150, and always for flat area groups.
@@ -629,7 +629,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18876))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(436136), null);
-                string varyColors = shape.IsLocked() ? FeatureFlags.atbh(436176) : FeatureFlags.atbh(436170);
+                string varyColors = shape.IsLocked ? FeatureFlags.atbh(436176) : FeatureFlags.atbh(436170);
                 WriteValueElement(writer, FeatureFlags.atbh(436182), varyColors);
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
@@ -638,8 +638,8 @@ namespace DesignerXml
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 // An Angle of 0 is left out. Radius() is always written.
-                if (shape.Angle() != 0) WriteValueElement(writer, FeatureFlags.atbh(436206), EnumTextMapper.FormatInt(shape.Angle()));
-                WriteValueElement(writer, FeatureFlags.atbh(436236), EnumTextMapper.FormatInt(shape.Radius()));
+                if (shape.Angle != 0) WriteValueElement(writer, FeatureFlags.atbh(436206), EnumTextMapper.FormatInt(shape.Angle));
+                WriteValueElement(writer, FeatureFlags.atbh(436236), EnumTextMapper.FormatInt(shape.Radius));
                 writer.WriteEndElement();
             }
         }
@@ -649,9 +649,9 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18880)) return;
             writer.WriteStartElement(FeatureFlags.atbh(436256), null);
             // Kind 49 and kind 46 take different type values.
-            string value = shape.Kind() == (ActionCode)49 ? FeatureFlags.atbh(436294) : FeatureFlags.atbh(436284);
+            string value = shape.Kind == (ActionCode)49 ? FeatureFlags.atbh(436294) : FeatureFlags.atbh(436284);
             WriteValueElement(writer, FeatureFlags.atbh(436304), value);
-            value = shape.IsLocked() ? FeatureFlags.atbh(436332) : FeatureFlags.atbh(436326);
+            value = shape.IsLocked ? FeatureFlags.atbh(436332) : FeatureFlags.atbh(436326);
             WriteValueElement(writer, FeatureFlags.atbh(436338), value);
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
@@ -659,20 +659,20 @@ namespace DesignerXml
                 Cell cell = cells.sis(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
-            if (shape.Thickness() != 150) WriteValueElement(writer, FeatureFlags.atbh(436362), EnumTextMapper.FormatInt(shape.Thickness()));
+            if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(436362), EnumTextMapper.FormatInt(shape.Thickness));
             // The split type and its value are written only when AutoScale() is false.
-            if (!shape.AutoScale())
+            if (!shape.AutoScale)
             {
-                value = EnumTextMapper.GetUnitText(shape.Pattern());
+                value = EnumTextMapper.GetUnitText(shape.Pattern);
                 WriteValueElement(writer, FeatureFlags.atbh(436382), value);
-                WriteValueElement(writer, FeatureFlags.atbh(436404), EnumTextMapper.FormatDouble(shape.Scale()));
+                WriteValueElement(writer, FeatureFlags.atbh(436404), EnumTextMapper.FormatDouble(shape.Scale));
             }
-            WriteValueElement(writer, FeatureFlags.atbh(436424), EnumTextMapper.FormatInt(shape.Size()));
-            AreaFormatSource seriesLines = shape.Outline();
+            WriteValueElement(writer, FeatureFlags.atbh(436424), EnumTextMapper.FormatInt(shape.Size));
+            AreaFormatSource seriesLines = shape.Outline;
             if (seriesLines != null)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(436454), null);
-                WriteShapeFormat(writer, shape.Comment1());
+                WriteShapeFormat(writer, shape.Comment1);
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();
@@ -683,11 +683,11 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18884))
             {
                 // Kinds 45 and 48 use the second element name, and 44 and 47 the first.
-                if (shape.Kind() == (ActionCode)45 || shape.Kind() == (ActionCode)48)
+                if (shape.Kind == (ActionCode)45 || shape.Kind == (ActionCode)48)
                     writer.WriteStartElement(FeatureFlags.atbh(436502), null);
                 else
                     writer.WriteStartElement(FeatureFlags.atbh(436478), null);
-                string varyColors = shape.IsLocked() ? FeatureFlags.atbh(436536) : FeatureFlags.atbh(436530);
+                string varyColors = shape.IsLocked ? FeatureFlags.atbh(436536) : FeatureFlags.atbh(436530);
                 WriteValueElement(writer, FeatureFlags.atbh(436542), varyColors);
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
@@ -695,7 +695,7 @@ namespace DesignerXml
                     Cell cell = cells.sis(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
-                if (shape.Angle() != 0) WriteValueElement(writer, FeatureFlags.atbh(436566), EnumTextMapper.FormatInt(shape.Angle()));
+                if (shape.Angle != 0) WriteValueElement(writer, FeatureFlags.atbh(436566), EnumTextMapper.FormatInt(shape.Angle));
                 writer.WriteEndElement();
             }
         }
@@ -704,13 +704,13 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18888)) return;
             // Only kind 43 uses the other element name, and only kind 43 may write rij() below.
-            if (shape.Kind() == (ActionCode)43)
+            if (shape.Kind == (ActionCode)43)
                 writer.WriteStartElement(FeatureFlags.atbh(436596), null);
             else
                 writer.WriteStartElement(FeatureFlags.atbh(436626), null);
-            string grouping = EnumTextMapper.GetMnemonicGroupText(shape.Kind());
+            string grouping = EnumTextMapper.GetMnemonicGroupText(shape.Kind);
             WriteValueElement(writer, FeatureFlags.atbh(436652), grouping);
-            string varyColors = shape.IsLocked() ? FeatureFlags.atbh(436678) : FeatureFlags.atbh(436672);
+            string varyColors = shape.IsLocked ? FeatureFlags.atbh(436678) : FeatureFlags.atbh(436672);
             WriteValueElement(writer, FeatureFlags.atbh(436684), varyColors);
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
@@ -718,35 +718,35 @@ namespace DesignerXml
                 Cell cell = cells.sis(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
-            if (shape.HasBorder())
+            if (shape.HasBorder)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(436708), null);
-                WriteShapeFormat(writer, shape.Comment2());
+                WriteShapeFormat(writer, shape.Comment2);
                 writer.WriteEndElement();
             }
-            if (shape.HasShadow())
+            if (shape.HasShadow)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(436734), null);
-                WriteShapeFormat(writer, shape.Comment3());
+                WriteShapeFormat(writer, shape.Comment3);
                 writer.WriteEndElement();
             }
-            if (shape.HasGradient())
+            if (shape.HasGradient)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(436762), null);
-                if (shape.Thickness() != 150) WriteValueElement(writer, FeatureFlags.atbh(436790), EnumTextMapper.FormatInt(shape.Thickness()));
+                if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(436790), EnumTextMapper.FormatInt(shape.Thickness));
                 writer.WriteStartElement(FeatureFlags.atbh(436810), null);
-                BindingHost bars = shape.GradientStart();
+                BindingHost bars = shape.GradientStart;
                 WriteShapeFormat(writer, bars.GetLinkBinding());
                 writer.WriteEndElement();
                 writer.WriteStartElement(FeatureFlags.atbh(436830), null);
-                bars = shape.GradientEnd();
+                bars = shape.GradientEnd;
                 WriteShapeFormat(writer, bars.GetLinkBinding());
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
             // This value is the same for every line group.
             WriteValueElement(writer, FeatureFlags.atbh(436854), FeatureFlags.atbh(436870));
-            if (shape.Kind() == (ActionCode)43 && chart.rij() != 150)
+            if (shape.Kind == (ActionCode)43 && chart.rij() != 150)
                 WriteValueElement(writer, FeatureFlags.atbh(436876), EnumTextMapper.FormatInt(chart.rij()));
             WriteAxisIds(writer, shape);
             writer.WriteEndElement();
@@ -756,16 +756,16 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18892)) return;
             bool isThreeDimensional;
-            if (isThreeDimensional = WindowCollection.IsSpecialKind(shape.Kind()))
+            if (isThreeDimensional = WindowCollection.IsSpecialKind(shape.Kind))
                 writer.WriteStartElement(FeatureFlags.atbh(436896), null);
             else
                 writer.WriteStartElement(FeatureFlags.atbh(436924), null);
             string direction, grouping;
             // GetMnemonicParts splits the kind into the two values written next.
-            EnumTextMapper.GetMnemonicParts(shape.Kind(), out direction, out grouping);
+            EnumTextMapper.GetMnemonicParts(shape.Kind, out direction, out grouping);
             WriteValueElement(writer, FeatureFlags.atbh(436948), direction);
             WriteValueElement(writer, FeatureFlags.atbh(436964), grouping);
-            string varyColors = shape.IsLocked() ? FeatureFlags.atbh(436990) : FeatureFlags.atbh(436984);
+            string varyColors = shape.IsLocked ? FeatureFlags.atbh(436990) : FeatureFlags.atbh(436984);
             WriteValueElement(writer, FeatureFlags.atbh(436996), varyColors);
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
@@ -774,22 +774,22 @@ namespace DesignerXml
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
             // An Offset of 0 is left out.
-            if (shape.Offset() != 0) WriteValueElement(writer, FeatureFlags.atbh(437020), EnumTextMapper.FormatInt(shape.Offset()));
-            if (shape.Thickness() != 150) WriteValueElement(writer, FeatureFlags.atbh(437038), EnumTextMapper.FormatInt(shape.Thickness()));
+            if (shape.Offset != 0) WriteValueElement(writer, FeatureFlags.atbh(437020), EnumTextMapper.FormatInt(shape.Offset));
+            if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(437038), EnumTextMapper.FormatInt(shape.Thickness));
             if (isThreeDimensional && chart.rij() != 150) WriteValueElement(writer, FeatureFlags.atbh(437058), EnumTextMapper.FormatInt(chart.rij()));
             string barShape;
             if (isThreeDimensional)
             {
                 // A null shape text means no element is written.
-                barShape = EnumTextMapper.DmaCategoryName(shape.Kind());
+                barShape = EnumTextMapper.DmaCategoryName(shape.Kind);
                 if (barShape != null) WriteValueElement(writer, FeatureFlags.atbh(437078), barShape);
             }
-            AreaFormatSource seriesLines = shape.Outline();
+            AreaFormatSource seriesLines = shape.Outline;
             // Both HasOutline() and a non-null Outline() are required.
-            if (shape.HasOutline() && seriesLines != null)
+            if (shape.HasOutline && seriesLines != null)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(437092), null);
-                WriteShapeFormat(writer, shape.Comment1());
+                WriteShapeFormat(writer, shape.Comment1);
                 writer.WriteEndElement();
             }
             WriteAxisIds(writer, shape);
@@ -806,7 +806,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18896))
             {
-                ActionCode kind = cell.method_28().Kind();
+                ActionCode kind = cell.method_28().Kind;
                 bool isBar = WindowCollection.IsSubRangeFlag(kind) || WindowCollection.IsMidRangeKind(kind);
                 // Kinds 65–68 are handled like line series here, and doughnut kinds 35–36 like pie
                 // series.
@@ -846,7 +846,7 @@ namespace DesignerXml
                 if (cell.sef() != null)
                 {
                     IndexedEntryList points = cell.see();
-                    for (int i = 0; i < points.Count(); i++)
+                    for (int i = 0; i < points.Count; i++)
                     {
                         ConnectorHost point = points.GetAt(i);
                         // Points for which svw() is true are skipped entirely.
@@ -937,9 +937,9 @@ namespace DesignerXml
                 if (cell.seh().kjx() == (FillMode2)2 && cell.seh().kkb().atga == (ChartObjectKind)2)
                 {
                     PictureItem picture = cell.seh().kkb().sat();
-                    if (!picture.UsesGrayscale())
+                    if (!picture.UsesGrayscale)
                     {
-                        TextStyle settings = picture.ColorSettings();
+                        TextStyle settings = picture.ColorSettings;
                         writer.WriteStartElement(FeatureFlags.atbh(437462), null);
                         if (!settings.IsItalic()) WritePrefixedValueElement(writer, FeatureFlags.atbh(437498), FeatureFlags.atbh(437504), FeatureFlags.atbh(437532));
                         if (!settings.IsBold()) WritePrefixedValueElement(writer, FeatureFlags.atbh(437538), FeatureFlags.atbh(437544), FeatureFlags.atbh(437572));
@@ -1300,7 +1300,7 @@ namespace DesignerXml
             if (cell.sef() != null)
             {
                 IndexedEntryList points = cell.see();
-                for (int i = 0; i < points.Count(); i++)
+                for (int i = 0; i < points.Count; i++)
                 {
                     ConnectorHost point = points.GetAt(i);
                     if (point.swr() != null) return true;
@@ -1345,13 +1345,13 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18936))
             {
                 if (!HasDataLabels(cell)) return;
-                ActionCode kind = cell.method_28().Kind();
+                ActionCode kind = cell.method_28().Kind;
                 ConditionalRule labels = cell.sft();
                 writer.WriteStartElement(FeatureFlags.atbh(438276), null);
                 if (cell.sef() != null)
                 {
                     IndexedEntryList points = cell.see();
-                    for (int i = 0; i < points.Count(); i++)
+                    for (int i = 0; i < points.Count; i++)
                     {
                         ConnectorHost point = points.GetAt(i);
                         // A point label is written when the series has no labels of its own, or
@@ -1453,7 +1453,7 @@ namespace DesignerXml
                 if (cell.method_28().PeekGlow() != null)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(438662), null);
-                    WriteShapeFormat(writer, cell.method_28().Comment4());
+                    WriteShapeFormat(writer, cell.method_28().Comment4);
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
@@ -1541,18 +1541,18 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18944))
             {
                 string orientation = FeatureFlags.atbh(439216);
-                if (axis.IsReversed()) orientation = FeatureFlags.atbh(439232);
+                if (axis.IsReversed) orientation = FeatureFlags.atbh(439232);
                 writer.WriteStartElement(FeatureFlags.atbh(439248), null);
-                if (axis.IsLogScale()) WriteValueElement(writer, FeatureFlags.atbh(439270), EnumTextMapper.FormatDouble(axis.LogBase()));
+                if (axis.IsLogScale) WriteValueElement(writer, FeatureFlags.atbh(439270), EnumTextMapper.FormatDouble(axis.LogBase));
                 WriteValueElement(writer, FeatureFlags.atbh(439288), orientation);
-                if (!axis.IsDefaultValueInternal())
+                if (!axis.IsDefaultValueInternal)
                 {
-                    string rawText = FormatAxisValue(axis.RawValue(), asPercent);
+                    string rawText = FormatAxisValue(axis.RawValue, asPercent);
                     WriteValueElement(writer, FeatureFlags.atbh(439314), rawText);
                 }
-                if (!axis.IsBlankInternal())
+                if (!axis.IsBlankInternal)
                 {
-                    string numericText = FormatAxisValue(axis.NumericValue(), asPercent);
+                    string numericText = FormatAxisValue(axis.NumericValue, asPercent);
                     WriteValueElement(writer, FeatureFlags.atbh(439324), numericText);
                 }
                 writer.WriteEndElement();
@@ -1588,34 +1588,34 @@ namespace DesignerXml
             if (axis.TitleInternal() != null) WriteTitle(writer, axis.TitleInternal(), false);
             // Major gridlines are always written when the chart's rgz() kind is one handled by
             // WriteRadarChart, even without a gridline object.
-            if (axis.MajorGridlinesInternal() != null && axis.MajorGridlines().rxc() || EnumTextMapper.IsBaseDma(chart.rgz()))
+            if (axis.MajorGridlinesInternal() != null && axis.MajorGridlines.rxc() || EnumTextMapper.IsBaseDma(chart.rgz()))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(439334), null);
-                WriteShapeFormat(writer, axis.SecondaryArea());
+                WriteShapeFormat(writer, axis.SecondaryArea);
                 writer.WriteEndElement();
             }
-            if (axis.MinorGridlinesInternal() != null && axis.MinorGridlines().rxc())
+            if (axis.MinorGridlinesInternal() != null && axis.MinorGridlines.rxc())
             {
                 writer.WriteStartElement(FeatureFlags.atbh(439370), null);
-                WriteShapeFormat(writer, axis.TertiaryArea());
+                WriteShapeFormat(writer, axis.TertiaryArea);
                 writer.WriteEndElement();
             }
             string formatCode;
-            if (axis.IsTextAxis())
+            if (axis.IsTextAxis)
             {
                 WriteValueElement(writer, FeatureFlags.atbh(439406), FeatureFlags.atbh(439422));
                 writer.WriteStartElement(FeatureFlags.atbh(439428), null);
                 // Both branches write the same format code. Only the value of the second attribute
                 // differs.
-                if (!axis.TickLabels().IsNumberFormatLinked())
+                if (!axis.TickLabels.IsNumberFormatLinked())
                 {
-                    formatCode = GetNumberFormatCode(axis.TickLabels());
+                    formatCode = GetNumberFormatCode(axis.TickLabels);
                     writer.WriteAttributeString(FeatureFlags.atbh(439448), formatCode);
                     writer.WriteAttributeString(FeatureFlags.atbh(439472), FeatureFlags.atbh(439500));
                 }
                 else
                 {
-                    formatCode = GetNumberFormatCode(axis.TickLabels());
+                    formatCode = GetNumberFormatCode(axis.TickLabels);
                     writer.WriteAttributeString(FeatureFlags.atbh(439506), formatCode);
                     writer.WriteAttributeString(FeatureFlags.atbh(439530), FeatureFlags.atbh(439558));
                 }
@@ -1623,25 +1623,25 @@ namespace DesignerXml
             }
             else
                 WriteValueElement(writer, FeatureFlags.atbh(439564), FeatureFlags.atbh(439580));
-            string tickMark = EnumTextMapper.FormatPosition(axis.Minimum());
+            string tickMark = EnumTextMapper.FormatPosition(axis.Minimum);
             WriteValueElement(writer, FeatureFlags.atbh(439586), tickMark);
-            tickMark = EnumTextMapper.FormatPosition(axis.Maximum());
+            tickMark = EnumTextMapper.FormatPosition(axis.Maximum);
             WriteValueElement(writer, FeatureFlags.atbh(439616), tickMark);
-            string labelPosition = EnumTextMapper.FormatUnitKind(axis.Reference());
+            string labelPosition = EnumTextMapper.FormatUnitKind(axis.Reference);
             // For those charts, a fixed label position replaces the mapped one when the axis type
             // is 0 and the first chart group is not Enabled().
-            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType() == 0 && chart.rel.Count > 0 && !chart.rel.szi(0).Enabled())
+            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.szi(0).Enabled())
                 labelPosition = FeatureFlags.atbh(439646);
             WriteValueElement(writer, FeatureFlags.atbh(439658), labelPosition);
-            WriteShapeFormat(writer, axis.PrimaryArea());
+            WriteShapeFormat(writer, axis.PrimaryArea);
             // Text properties are written only when the tick label format differs from the chart's
             // or the labels are rotated. A rotated axis without its own format falls back to
             // TextFormatter().
-            if (!FormatsEqual(chart.rhi().ryz(), axis.TickLabels().TextFormatterInternal()) || axis.TickLabels().RotationAngle() != 0)
+            if (!FormatsEqual(chart.rhi().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle() != 0)
             {
-                CellFormat font = axis.TickLabels().TextFormatterInternal();
-                if (font == null && axis.TickLabels().RotationAngle() != 0) font = axis.TickLabels().TextFormatter();
-                WriteTextProperties(writer, font, axis.TickLabels().IsRotationAuto(), axis.TickLabels().RotationAngle(), null);
+                CellFormat font = axis.TickLabels.TextFormatterInternal();
+                if (font == null && axis.TickLabels.RotationAngle() != 0) font = axis.TickLabels.TextFormatter();
+                WriteTextProperties(writer, font, axis.TickLabels.IsRotationAuto(), axis.TickLabels.RotationAngle(), null);
             }
         }
 
@@ -1661,18 +1661,18 @@ namespace DesignerXml
                 WriteAxisCommon(writer, axis);
                 Axis crossAxis = chart.rhk();
                 WriteValueElement(writer, FeatureFlags.atbh(439732), EnumTextMapper.FormatInt(crossAxis.GetHashCode()));
-                if (crossAxis.CrossType() != (AxisValueMode)2)
+                if (crossAxis.CrossType != (AxisValueMode)2)
                 {
-                    string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType());
+                    string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType);
                     WriteValueElement(writer, FeatureFlags.atbh(439750), crosses);
                 }
                 else
                 {
-                    double crossesAt = crossAxis.CrossValue();
+                    double crossesAt = crossAxis.CrossValue;
                     WriteValueElement(writer, FeatureFlags.atbh(439768), EnumTextMapper.FormatDouble(crossesAt));
                 }
-                WriteValueElement(writer, FeatureFlags.atbh(439790), EnumTextMapper.FormatInt(axis.TickLabelSpacing()));
-                WriteValueElement(writer, FeatureFlags.atbh(439816), EnumTextMapper.FormatInt(axis.TickMarkSpacing()));
+                WriteValueElement(writer, FeatureFlags.atbh(439790), EnumTextMapper.FormatInt(axis.TickLabelSpacing));
+                WriteValueElement(writer, FeatureFlags.atbh(439816), EnumTextMapper.FormatInt(axis.TickMarkSpacing));
                 writer.WriteEndElement();
             }
         }
@@ -1684,7 +1684,7 @@ namespace DesignerXml
         private void WriteCategoryAxis(XmlTextWriter writer, Axis axis, Axis crossAxis, bool asPercent, bool isSecondary)
         {
             if (FeatureFlags.atbg(18956)) return;
-            if (axis.DisplayUnit() == (AxisDisplayUnit)2)
+            if (axis.DisplayUnit == (AxisDisplayUnit)2)
                 writer.WriteStartElement(FeatureFlags.atbh(439844), null);
             else
                 writer.WriteStartElement(FeatureFlags.atbh(439864), null);
@@ -1694,14 +1694,14 @@ namespace DesignerXml
             WriteValueElement(writer, FeatureFlags.atbh(439894), position);
             WriteAxisCommon(writer, axis);
             WriteValueElement(writer, FeatureFlags.atbh(439908), EnumTextMapper.FormatInt(crossAxis.GetHashCode()));
-            if (crossAxis.CrossType() != (AxisValueMode)2)
+            if (crossAxis.CrossType != (AxisValueMode)2)
             {
-                string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType());
+                string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType);
                 WriteValueElement(writer, FeatureFlags.atbh(439926), crosses);
             }
             else
             {
-                double crossesAt = crossAxis.CrossValue();
+                double crossesAt = crossAxis.CrossValue;
                 // The crossing value is scaled by 0.01 when asPercent is set, so 25 becomes 0.25.
                 if (asPercent) crossesAt *= 0.01;
                 WriteValueElement(writer, FeatureFlags.atbh(439944), EnumTextMapper.FormatDouble(crossesAt));
@@ -1709,40 +1709,40 @@ namespace DesignerXml
             // With showTitle set, DisplayUnit 0 gives one value and any other unit the second.
             if (axis.showTitle)
             {
-                if ((int)axis.DisplayUnit() == 0)
+                if ((int)axis.DisplayUnit == 0)
                     WriteValueElement(writer, FeatureFlags.atbh(439966), FeatureFlags.atbh(439978));
                 else
                     WriteValueElement(writer, FeatureFlags.atbh(439984), FeatureFlags.atbh(439996));
             }
-            if (axis.DisplayUnit() == (AxisDisplayUnit)2)
+            if (axis.DisplayUnit == (AxisDisplayUnit)2)
             {
-                if (!axis.IsMaximumAuto())
+                if (!axis.IsMaximumAuto)
                 {
-                    string baseUnit = EnumTextMapper.GetSortOrderText(axis.MaximumSetting());
+                    string baseUnit = EnumTextMapper.GetSortOrderText(axis.MaximumSetting);
                     WriteValueElement(writer, FeatureFlags.atbh(440002), baseUnit);
                 }
-                if (!axis.IsMajorAutoInternal())
+                if (!axis.IsMajorAutoInternal)
                 {
-                    WriteValueElement(writer, FeatureFlags.atbh(440030), EnumTextMapper.FormatDouble(axis.MajorUnit()));
-                    string majorTimeUnit = EnumTextMapper.GetSortOrderText(axis.MajorUnitSetting());
+                    WriteValueElement(writer, FeatureFlags.atbh(440030), EnumTextMapper.FormatDouble(axis.MajorUnit));
+                    string majorTimeUnit = EnumTextMapper.GetSortOrderText(axis.MajorUnitSetting);
                     WriteValueElement(writer, FeatureFlags.atbh(440052), majorTimeUnit);
                 }
-                if (!axis.IsMinorAutoInternal())
+                if (!axis.IsMinorAutoInternal)
                 {
-                    WriteValueElement(writer, FeatureFlags.atbh(440082), EnumTextMapper.FormatDouble(axis.MinorUnit()));
-                    string minorTimeUnit = EnumTextMapper.GetSortOrderText(axis.MinorUnitSetting());
+                    WriteValueElement(writer, FeatureFlags.atbh(440082), EnumTextMapper.FormatDouble(axis.MinorUnit));
+                    string minorTimeUnit = EnumTextMapper.GetSortOrderText(axis.MinorUnitSetting);
                     WriteValueElement(writer, FeatureFlags.atbh(440104), minorTimeUnit);
                 }
             }
             else
             {
-                WriteValueElement(writer, FeatureFlags.atbh(440134), EnumTextMapper.FormatInt(axis.TickLabels().LabelOffset()));
+                WriteValueElement(writer, FeatureFlags.atbh(440134), EnumTextMapper.FormatInt(axis.TickLabels.LabelOffset()));
                 // Tick label spacing is written only when not automatic, and tick mark spacing
                 // only when not 1.
-                if (!axis.IsTickLabelSpacingAuto()) WriteValueElement(writer, FeatureFlags.atbh(440156), EnumTextMapper.FormatInt(axis.TickLabelSpacing()));
-                if (axis.TickMarkSpacing() != 1) WriteValueElement(writer, FeatureFlags.atbh(440182), EnumTextMapper.FormatInt(axis.TickMarkSpacing()));
+                if (!axis.IsTickLabelSpacingAuto) WriteValueElement(writer, FeatureFlags.atbh(440156), EnumTextMapper.FormatInt(axis.TickLabelSpacing));
+                if (axis.TickMarkSpacing != 1) WriteValueElement(writer, FeatureFlags.atbh(440182), EnumTextMapper.FormatInt(axis.TickMarkSpacing));
             }
-            WriteValueElement(writer, FeatureFlags.atbh(440210), axis.IsDateAxis() ? FeatureFlags.atbh(440246) : FeatureFlags.atbh(440240));
+            WriteValueElement(writer, FeatureFlags.atbh(440210), axis.IsDateAxis ? FeatureFlags.atbh(440246) : FeatureFlags.atbh(440240));
             writer.WriteEndElement();
         }
 
@@ -1760,16 +1760,16 @@ namespace DesignerXml
             else if (!isValueAxis)
             {
                 if (isSecondary)
-                    position = crossAxis.IsReversed() ? FeatureFlags.atbh(440294) : FeatureFlags.atbh(440288);
+                    position = crossAxis.IsReversed ? FeatureFlags.atbh(440294) : FeatureFlags.atbh(440288);
                 else
-                    position = crossAxis.IsReversed() ? FeatureFlags.atbh(440306) : FeatureFlags.atbh(440300);
+                    position = crossAxis.IsReversed ? FeatureFlags.atbh(440306) : FeatureFlags.atbh(440300);
             }
-            else if ((int)axis.AxisType() == 0)
-                position = crossAxis.IsReversed() ? FeatureFlags.atbh(440258) : FeatureFlags.atbh(440252);
+            else if ((int)axis.AxisType == 0)
+                position = crossAxis.IsReversed ? FeatureFlags.atbh(440258) : FeatureFlags.atbh(440252);
             else if (!isSecondary)
-                position = crossAxis.IsReversed() ? FeatureFlags.atbh(440282) : FeatureFlags.atbh(440276);
+                position = crossAxis.IsReversed ? FeatureFlags.atbh(440282) : FeatureFlags.atbh(440276);
             else
-                position = crossAxis.IsReversed() ? FeatureFlags.atbh(440270) : FeatureFlags.atbh(440264);
+                position = crossAxis.IsReversed ? FeatureFlags.atbh(440270) : FeatureFlags.atbh(440264);
             return position;
         }
 
@@ -1787,28 +1787,28 @@ namespace DesignerXml
                 WriteValueElement(writer, FeatureFlags.atbh(440342), position);
                 WriteAxisCommon(writer, axis);
                 WriteValueElement(writer, FeatureFlags.atbh(440356), EnumTextMapper.FormatInt(crossAxis.GetHashCode()));
-                if (crossAxis.CrossType() != (AxisValueMode)2)
+                if (crossAxis.CrossType != (AxisValueMode)2)
                 {
-                    string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType());
+                    string crosses = EnumTextMapper.FormatToggle(crossAxis.CrossType);
                     WriteValueElement(writer, FeatureFlags.atbh(440374), crosses);
                 }
                 else
-                    WriteValueElement(writer, FeatureFlags.atbh(440392), EnumTextMapper.FormatDouble(crossAxis.CrossValue()));
+                    WriteValueElement(writer, FeatureFlags.atbh(440392), EnumTextMapper.FormatDouble(crossAxis.CrossValue));
                 string crossBetween = FeatureFlags.atbh(440414);
-                if (!paired && crossAxis.IsBetweenTicks()) crossBetween = FeatureFlags.atbh(440430);
+                if (!paired && crossAxis.IsBetweenTicks) crossBetween = FeatureFlags.atbh(440430);
                 WriteValueElement(writer, FeatureFlags.atbh(440448), crossBetween);
                 WriteDisplayUnits(writer, axis);
-                if (!axis.IsMajorAutoInternal())
+                if (!axis.IsMajorAutoInternal)
                 {
-                    double majorUnit = axis.MajorUnit();
+                    double majorUnit = axis.MajorUnit;
                     // Major and minor units are scaled by 0.01 when asPercent is set, so 20
                     // becomes 0.2.
                     if (asPercent) majorUnit *= 0.01;
                     WriteValueElement(writer, FeatureFlags.atbh(440476), EnumTextMapper.FormatDouble(majorUnit));
                 }
-                if (!axis.IsMinorAutoInternal())
+                if (!axis.IsMinorAutoInternal)
                 {
-                    double minorUnit = axis.MinorUnit();
+                    double minorUnit = axis.MinorUnit;
                     if (asPercent) minorUnit *= 0.01;
                     WriteValueElement(writer, FeatureFlags.atbh(440498), EnumTextMapper.FormatDouble(minorUnit));
                 }
@@ -1823,10 +1823,10 @@ namespace DesignerXml
         private void WriteDisplayUnits(XmlTextWriter writer, Axis axis)
         {
             writer.WriteStartElement(FeatureFlags.atbh(440520), null);
-            if ((int)axis.TickLabelPosition() != 0)
-                WriteValueElement(writer, FeatureFlags.atbh(440546), EnumTextMapper.FormatRecordKind(axis.TickLabelPosition()));
-            if (axis.AxisLineInternal() != null && axis.IsAxisLineVisible())
-                WriteDisplayUnitsLabel(writer, axis.AxisLine());
+            if ((int)axis.TickLabelPosition != 0)
+                WriteValueElement(writer, FeatureFlags.atbh(440546), EnumTextMapper.FormatRecordKind(axis.TickLabelPosition));
+            if (axis.AxisLineInternal() != null && axis.IsAxisLineVisible)
+                WriteDisplayUnitsLabel(writer, axis.AxisLine);
             writer.WriteEndElement();
         }
 
@@ -1930,7 +1930,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18984)) return;
             string firstAxisId, secondAxisId;
-            if (!shape.Visible())
+            if (!shape.Visible)
             {
                 firstAxisId = EnumTextMapper.FormatInt(chart.rhj().GetHashCode());
                 secondAxisId = EnumTextMapper.FormatInt(chart.rhk().GetHashCode());
@@ -1942,7 +1942,7 @@ namespace DesignerXml
             }
             WriteValueElement(writer, FeatureFlags.atbh(440924), firstAxisId);
             WriteValueElement(writer, FeatureFlags.atbh(440936), secondAxisId);
-            if (WindowCollection.IsLeafKind(shape.Kind()))
+            if (WindowCollection.IsLeafKind(shape.Kind))
             {
                 string seriesAxisId = EnumTextMapper.FormatInt(chart.rhn().GetHashCode());
                 WriteValueElement(writer, FeatureFlags.atbh(440948), seriesAxisId);
@@ -2543,9 +2543,9 @@ namespace DesignerXml
         private string GetNumberFormatCode(TickLabels labels)
         {
             // Index 0 with no text gives a fixed code. Explicit text wins over any index.
-            if (labels.NumberFormatIndex() == 0 && labels.FormatText() == null) return FeatureFlags.atbh(443074);
-            if (labels.FormatText() != null) return labels.FormatText();
-            return EnumTextMapper.FormatStatusCode(labels.NumberFormatIndex());
+            if (labels.NumberFormatIndex == 0 && labels.FormatText == null) return FeatureFlags.atbh(443074);
+            if (labels.FormatText != null) return labels.FormatText;
+            return EnumTextMapper.FormatStatusCode(labels.NumberFormatIndex);
         }
 
         private string GetLabelNumberFormat(ConditionalRule label)

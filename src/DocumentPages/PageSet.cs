@@ -2,6 +2,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using bwf;
+using axz;
 using Config2;
 using PageLayouts;
 using PointSets;
@@ -23,6 +24,14 @@ namespace DocumentPages
         internal long maxX;
 
         internal bool withinLimits;
+
+        /// <summary>
+        /// True when every point fits the 16-bit form (same as withinLimits).
+        /// </summary>
+        internal bool admi
+        {
+            get { return withinLimits; }
+        }
 
         internal PageSet(DrawingObject drawingObject)
         {

@@ -41,7 +41,7 @@ namespace Emission
             // The cache is cleared only after WriteMetadataTables, because those tables still read
             // worksheet data.
             if (this.book.SaveOptions().ClearCacheAfterSave()) this.worksheet.ClearCache();
-            cng.EmptyRecord endRecord = new cng.EmptyRecord();
+            EmptyRecords.EmptyRecord endRecord = new EmptyRecords.EmptyRecord();
             endRecord.WriteTo(writer);
         }
         internal void WriteImageHeader(BinaryIo.ByteStreamWriter writer, long indexPosition)

@@ -18,6 +18,10 @@ namespace Encoding2
     internal object SecondaryValue;
     internal object PrimaryValue;
 
+    // The flags and the first operator under the names the filter record writer reads.
+    internal ushort ajis { get { return Flags; } set { Flags = value; } }
+    internal CriterionOperator ajit { get { return PrimaryKind; } set { PrimaryKind = value; } }
+
     internal TaggedValue( int type )
     {
       PrimaryKind = CriterionOperator.None;

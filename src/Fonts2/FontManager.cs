@@ -29,12 +29,12 @@ namespace Fonts2
 		internal static ArrayList FontDirectories = new ArrayList();
 		internal static ArrayList FontFiles = new ArrayList();
 		private static string currentFontFile;
-		private static Hashtable resolvedNames = avd.HashtableFactory.CreateCaseInsensitiveTable();
-		private static Hashtable familyAliases = avd.HashtableFactory.CreateCaseInsensitiveTable();
-		private static Hashtable extraTable = avd.HashtableFactory.CreateCaseInsensitiveTable();
-		private static readonly Hashtable fontFileMap = avd.HashtableFactory.CreateCaseInsensitiveTable();
-		private static readonly Hashtable faceCache = avd.HashtableFactory.CreateCaseInsensitiveTable();
-		private static readonly Hashtable familyCache = avd.HashtableFactory.CreateCaseInsensitiveTable();
+		private static Hashtable resolvedNames = global::HashtableFactory.CreateCaseInsensitiveTable();
+		private static Hashtable familyAliases = global::HashtableFactory.CreateCaseInsensitiveTable();
+		private static Hashtable extraTable = global::HashtableFactory.CreateCaseInsensitiveTable();
+		private static readonly Hashtable fontFileMap = global::HashtableFactory.CreateCaseInsensitiveTable();
+		private static readonly Hashtable faceCache = global::HashtableFactory.CreateCaseInsensitiveTable();
+		private static readonly Hashtable familyCache = global::HashtableFactory.CreateCaseInsensitiveTable();
 		private static readonly string[] requiredTables = new string[] { "px_head", "px_name", "px_font", "px_blend", "px_chmap", "px_feat", "px_glyf", "px_loca", "px_post" };
 		private static readonly string[] optionalTables = new string[] { "px_lich", "px_sepf", "px_metr", "px_hdmx" };
 		private static readonly int[] entrySelectors = new int[] { 0, 0, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 3, 3, 3, 3, 4, 4, 4, 4, 4 };

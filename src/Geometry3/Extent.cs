@@ -25,6 +25,22 @@ namespace Geometry3
 		/// </summary>
 		public int				ColumnEnd;
 
+		/// <summary>First row (same field as RowStart).</summary>
+		public int FirstRow { get { return RowStart; } set { RowStart = value; } }
+		/// <summary>Last row (same field as RowEnd).</summary>
+		public int LastRow { get { return RowEnd; } set { RowEnd = value; } }
+		/// <summary>First column (same field as ColumnStart).</summary>
+		public int FirstColumn { get { return ColumnStart; } set { ColumnStart = value; } }
+		/// <summary>Last column (same field as ColumnEnd).</summary>
+		public int LastColumn { get { return ColumnEnd; } set { ColumnEnd = value; } }
+		internal int firstRow { get { return RowStart; } }
+		internal int lastRow { get { return RowEnd; } }
+		internal int column { get { return ColumnStart; } }
+		internal int hyi { get { return RowStart; } set { RowStart = value; } }
+		internal int hyj { get { return RowEnd; } set { RowEnd = value; } }
+		internal int hyk { get { return ColumnStart; } set { ColumnStart = value; } }
+		internal int hyl { get { return ColumnEnd; } set { ColumnEnd = value; } }
+
 		#region IComparable Members
 
 		/// <summary>

@@ -67,6 +67,18 @@ namespace Handles3
 				this[id] = null;
 			}
 		}
+		internal IGraphicObject appj(uint id)
+		{
+			return this.GetObject(id);
+		}
+		internal void appk(IGraphicObject graphicObject)
+		{
+			this.Add(graphicObject);
+		}
+		internal void appl(uint id)
+		{
+			this.Remove(id);
+		}
 		[Markup2.Flag(true)]
 		private uint FindFreeSlot()
 		{

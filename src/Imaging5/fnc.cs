@@ -174,8 +174,8 @@ internal class ImageFile : System.Object
 				byte[]	pngData = convertedStream.ToArray();
 				ScaledRect	pngSize	= ImageFormats2.ReadPngInfo(pngData);
 				
-				metWidth = (int)((double)pngSize.ScaledWidth * (double) horizontalDpi / 72 + 0.5);
-				metHeight= (int)((double)pngSize.ScaledHeight * (double) verticalDpi / 72 + 0.5);
+				metWidth = (int)((double)pngSize.ScaledWidth() * (double) horizontalDpi / 72 + 0.5);
+				metHeight= (int)((double)pngSize.ScaledHeight() * (double) verticalDpi / 72 + 0.5);
 			}
 
 			convertedStream.Position = 0;
@@ -220,8 +220,8 @@ internal class ImageFile : System.Object
 			{
 				ScaledRect pngInfo = ImageFormats2.ReadPngInfo(data);
 				
-				metWidth	= (int)((double)pngInfo.ScaledWidth * (double) horizontalDpi / 72 + 0.5);
-				metHeight	= (int)((double)pngInfo.ScaledHeight * (double) verticalDpi / 72 + 0.5);
+				metWidth	= (int)((double)pngInfo.ScaledWidth() * (double) horizontalDpi / 72 + 0.5);
+				metHeight	= (int)((double)pngInfo.ScaledHeight() * (double) verticalDpi / 72 + 0.5);
 			}
 			pngStream.Close();
 			break;
@@ -301,9 +301,9 @@ internal class ImageFile : System.Object
 
 			// Example: ScaledWidth 72 at 96 dpi gives 96. Adding 0.5 before truncation rounds half
 			// up for non-negative values.
-			ret[1]		= (int)((double)size.ScaledWidth * (double) horizontalDpi / 72 + 0.5);
-			ret[2]		= (int)((double)size.ScaledHeight * (double) verticalDpi / 72 + 0.5);
-			ret[3]		= (int)(size.HorizontalDpi);
+			ret[1]		= (int)((double)size.ScaledWidth() * (double) horizontalDpi / 72 + 0.5);
+			ret[2]		= (int)((double)size.ScaledHeight() * (double) verticalDpi / 72 + 0.5);
+			ret[3]		= (int)(size.HorizontalDpi());
 			ret[4]		= ret[3]==96 ? 0 : 1;
 		}
 		catch (Exception)
@@ -802,6 +802,14 @@ internal class ImageFile : System.Object
 		get { return header; }
 	}
 
+	/// <summary>
+	/// The picture as a file (ExportBytes).
+	/// </summary>
+	internal byte[] method_2()
+	{
+		return ExportBytes;
+	}
+
 	internal PictureData Info
 	{
 		get { return info; }
@@ -1187,6 +1195,52 @@ public class PictureItem : System.Object
 			int loss = 100 - (int)(value * 100);
 			LossPercent = loss;
 		}
+	}
+
+	// The names the fill wrappers use for the same parts.
+	internal byte[] GetImageData()
+	{
+		return ExportBytes;
+	}
+
+	internal void SetImageData(byte[] data)
+	{
+		Load(data);
+	}
+
+	internal String TextureName
+	{
+		get { return name; }
+		set { name = value; }
+	}
+
+	internal PictureMode PictureMode
+	{
+		get { return surface; }
+		set { surface = value; }
+	}
+
+	internal DataFormat GetImageFormat()
+	{
+		return Format;
+	}
+
+	/// <summary>
+	/// Quality reads 0 by default, which is an opaque picture: it is the fill's transparency.
+	/// </summary>
+	internal double GetTransparency()
+	{
+		return Quality;
+	}
+
+	internal void SetTransparency(double value)
+	{
+		Quality = value;
+	}
+
+	internal TextStyle GetTextStyle()
+	{
+		return GetColorSettings();
 	}
 
 	/// <summary>

@@ -28,6 +28,23 @@ namespace Imaging7
         internal ArrayList Annotations;
         internal ArrayList Images;
 
+        /// <summary>
+        /// The relationship id of the collector's VML drawing part; null when there is none.
+        /// </summary>
+        internal string akob;
+
+        internal string Item
+        {
+            get { return akob; }
+            set { akob = value; }
+        }
+
+        internal string Reference
+        {
+            get { return akob; }
+            set { akob = value; }
+        }
+
         internal ImageCollector()
         {
             Entries = new ArrayList();
@@ -49,9 +66,9 @@ namespace Imaging7
             Image image = Image.FromStream(memStream);
             cachedImage.MimeType = EnumTextMapper.BuildImageFileName(FeatureFlags.atbh(402590),
                 Exporter.akew.NextFreeId(), image.RawFormat);
-            cachedImage.alfy = item;
+            cachedImage.Tag = item;
             Images.Add(cachedImage);
-            cachedImage.alfx = AddNamedEntry(FeatureFlags.atbh(402604),
+            cachedImage.RelationId = AddNamedEntry(FeatureFlags.atbh(402604),
                 FeatureFlags.atbh(402754) +
                                                        cachedImage.MimeType, null);
         }
@@ -65,10 +82,10 @@ namespace Imaging7
                 {
                     object current = enumerator.Current;
                     CachedImage cachedImage = (CachedImage)current;
-                    if (cachedImage.alfy == item)
+                    if (cachedImage.Tag == item)
                     {
 
-                        return cachedImage.alfx;
+                        return cachedImage.RelationId;
 
                     }
                 }
@@ -164,7 +181,7 @@ namespace Imaging7
                         result.Add(item);
                     else if (item.kvo() == ItemKind.PlanBarActivity)
                     {
-                        ChartModel2 chart = ((ChartSeries)item).rdt();
+                        bpr.ChartModel2 chart = ((ChartSeries)item).rdt();
                         if (chart.rgv() != null && chart.rgv().Count > 0)
                         {
                             foreach (DrawingObject child in chart.rgv())

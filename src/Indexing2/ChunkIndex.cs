@@ -81,6 +81,16 @@ namespace Indexing2
 			this.nextBlockId = value;
 		}
 
+		internal ushort method_2()
+		{
+			return this.GetNextBlockId();
+		}
+
+		internal void method_3(ushort value)
+		{
+			this.SetNextBlockId(value);
+		}
+
 		internal Records2.ObjectBlock Allocate(gl.ItemList items, bgk.BlockOwner blockOwner)
 		{
 			int limit = 0;

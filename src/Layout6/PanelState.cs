@@ -203,6 +203,47 @@ namespace Layout6
             bottomMargin = value;
         }
 
+        // The same settings under the names the readers and writers use: achb and achc are the
+        // two extents, achf the alternate mode, and the setters and getters below follow the
+        // declaration order of the settings above.
+        internal static float achb
+        {
+            get { return DefaultExtent; }
+        }
+
+        internal static float achc
+        {
+            get { return MinimumExtent; }
+        }
+
+        internal Direction achf
+        {
+            get { return AlternateMode; }
+            set { AlternateMode = value; }
+        }
+
+        internal void method_1(bool value) { SetIsActive(value); }
+        internal void method_4(Direction value) { SetMode(value); }
+        internal void method_6(int value) { SetScale(value); }
+        internal void method_8(int value) { SetTopMargin(value); }
+        internal int achr() { return GetSpacing(); }
+        internal void achs(int value) { SetSpacing(value); }
+        internal int acht() { return GetLeftMargin(); }
+        internal void achu(int value) { SetLeftMargin(value); }
+        internal int achv() { return GetOffset(); }
+        internal void achw(int value) { SetOffset(value); }
+        internal int achx() { return GetRightMargin(); }
+        internal void achy(int value) { SetRightMargin(value); }
+
+        // The anchor of a shape inside a group or chart (xLeft, yTop, xRight, yBottom in the left,
+        // top, bottom and right margins), under the names the exporters read it by.
+        internal int GetScaleX() { return GetLeftMargin(); }
+        internal int GetScaleY() { return GetTopMargin(); }
+        internal int GetTop() { return GetLeftMargin(); }
+        internal int GetLeft() { return GetTopMargin(); }
+        internal int GetRight() { return GetBottomMargin(); }
+        internal int GetBottom() { return GetRightMargin(); }
+
         static PanelState()
         {
             // These static extents are shared by every panel and can be reassigned from anywhere

@@ -35,6 +35,9 @@ namespace MemberWriting
 	using TransferModels;
 	using Transfers;
 	using Web.Build;
+	using AttributeList = zp.AttributeList;
+	using CellFormatList = ata.CellFormatList;
+	using WriteOptions = kq.WriteOptions;
 
 	/// <summary>
 	/// Writes the style part as one stream opened by record 278 and closed by 279.

@@ -109,6 +109,12 @@ namespace Metrics
             this.verticalDpi = value;
         }
 
+        // The natural size in points under the names the page renderer uses.
+        internal double method_0() { return ScaledWidth(); }
+        internal double method_1() { return ScaledHeight(); }
+        internal double xzg() { return ScaledWidth(); }
+        internal double xzi() { return ScaledHeight(); }
+
         public double ScaledWidth()
         {
             return UnitConverter.afrq(this.width, this.horizontalDpi);

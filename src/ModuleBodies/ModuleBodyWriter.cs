@@ -15,6 +15,7 @@ namespace ModuleBodies
 	using Segments;
 	using Streams3;
 	using Tokens2;
+	using WriteOptions = kq.WriteOptions;
 
 	internal class ModuleBodyWriter
 	{

@@ -46,6 +46,11 @@ namespace Owners {
 		/// </summary>
 		internal string vzm;
 
+		/// <summary>
+		/// The relationships of the table's part (by id), read with the part.
+		/// </summary>
+		internal Hashtable vzl;
+
 		internal ActionKey(cdj.ConditionList owner) {
 			this.owner = owner;
 			columns = new Collections9.NamedItemCollection(this);
@@ -154,6 +159,8 @@ namespace Owners {
 			connectionName = value;
 		}
 
+		internal string GetConnectionName() => connectionName;
+
 		internal void wcl(int value) {
 			id = value;
 		}
@@ -241,6 +248,14 @@ namespace Owners {
 			columnsStriped = value;
 		}
 
+		internal bool IsFirstColumnStriped() => firstColumnStriped;
+
+		internal bool IsLastColumnStriped() => lastColumnStriped;
+
+		internal bool AreRowsStriped() => rowsStriped;
+
+		internal bool AreColumnsStriped() => columnsStriped;
+
 		/// <summary>
 		/// The auto filter of the table, created on first use.
 		/// </summary>
@@ -286,6 +301,7 @@ namespace Owners {
 			parameters = source.parameters == null ? null : (Hashtable)source.parameters.Clone();
 			wah = (int[])source.wah.Clone();
 			vzm = source.vzm;
+			vzl = source.vzl;
 			filterRange = null;
 		}
 	}

@@ -275,6 +275,7 @@ namespace PageExport
                     ReportPageRenderer previous = (ReportPageRenderer)Pages[index - 1];
                     if (previous.reportSource.Position() != current.reportSource.Position()) renderer.ClearObjects();
                 }
+                if (!(renderer is ElementPainter)) renderer = new ElementPainter();
                 ((ElementPainter)renderer).Paint(current, graphics);
                 renderer.VisitEnd();
                 if (index < Pages.Count - 1) return true;
@@ -304,6 +305,7 @@ namespace PageExport
                 // Drawing is in points, scaled by dpi / 96. At 96 dpi the factor is 1; at 300 dpi
                 // it is 3.125.
                 graphics.ScaleTransform(options.GetHorizontalDpi() / 96f, options.GetVerticalDpi() / 96f);
+                if (!(renderer is ElementPainter)) renderer = new ElementPainter();
                 ElementPainter painter = (ElementPainter)renderer;
                 painter.Format = options.GetRenderFormat();
                 painter.monochrome = options.IsMonochrome;

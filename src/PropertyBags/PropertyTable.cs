@@ -395,6 +395,12 @@ namespace PropertyBags
 			return null;
 		}
 
+		internal string pyj(int id) { return GetString((ushort)id); }
+
+		internal PackedEntry pyf(int id) { return GetEntry((ushort)id); }
+
+		internal void pyb(int id) { Remove((ushort)id); }
+
 		internal int pyk(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
 
 		internal void pyh(int id, PropertyType type, object value) { SetEntry((ushort)id, type, value); }
@@ -508,12 +514,11 @@ namespace PropertyBags
 			return (float)(value >> 16) + (float)(value & 65535) / 65536f;
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		internal Workbook2 get_Palette()
+		private Workbook2 PaletteWorkbook()
 		{
 			if (owner is GraphicsObject)
 			{
-				return ((GraphicsObject)owner).GetOutputTarget().method_1();
+				return Palette;
 			}
 
 			if (owner is CellValue)
@@ -565,7 +570,7 @@ namespace PropertyBags
 			{
 				// Palette lookup on the low 24 bits. An empty result returns the default and
 				// leaves the entry undecoded.
-				color = get_Palette().method_24().qjz(num & 16777215);
+				color = PaletteWorkbook().method_24().qjz(num & 16777215);
 
 				if (color.IsEmpty)
 				{

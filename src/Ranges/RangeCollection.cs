@@ -453,6 +453,7 @@ namespace Ranges
         internal int GetBookIndex(int index) { return GetSheetAt(index); }
         internal int getScriptProjectIndexByAlias(int index) { return GetSheetAt(index); }
         internal int GetSheetIndex(int index) { return GetFirstAt(index); }
+        internal int ResolveReference(int index) { return GetSheetAt(index); }
         internal int Add(int sheetIndex, int first, int last) { return AppendSpan((ushort)sheetIndex, (ushort)first, (ushort)last); }
         internal int Insert(ushort sheetIndex, int first, int last) { return AppendSpan(sheetIndex, (ushort)first, (ushort)last); }
         internal int AddSelf(ushort sheetIndex, ushort first, ushort last) { return FindOrAddExact(sheetIndex, first, last); }

@@ -2101,6 +2101,14 @@ namespace Ranges2
         }
 
         /// <summary>
+        /// The cell at the given row and column offset inside the range (the indexer), created if needed.
+        /// </summary>
+        internal Evaluation2.Cell mky(int row, int column)
+        {
+            return this[row, column];
+        }
+
+        /// <summary>
         /// Returns the existing cell at the given offset inside the range, or null.
         /// </summary>
         public Evaluation2.Cell FindCell(int column, int row)

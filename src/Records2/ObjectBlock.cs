@@ -85,6 +85,21 @@ namespace Records2
 			return Header();
 		}
 
+		internal RecordExtension method_3()
+		{
+			return Extension();
+		}
+
+		internal TrailerBlock method_6()
+		{
+			return Trailer();
+		}
+
+		internal TrailerBlock vhr()
+		{
+			return PeekTrailer();
+		}
+
 		/// <summary>
 		/// Created on first call only; until then GetBodySize adds nothing for the extension.
 		/// </summary>

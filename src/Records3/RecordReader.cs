@@ -348,11 +348,11 @@ namespace Records3
 					if (_filterRange != null && _hasFilterRange && m_groups.Count == 0)
 					{
 						Layout6.PanelState anchor = ret.method_27().method_7();
-						if (anchor.GetScale() == _filterRange.Bounds().hyi &&
-						    anchor.GetOffset() == _filterRange.Bounds().hyi + 1 &&
+						if (anchor.GetScale() == _filterRange.Bounds.hyi &&
+						    anchor.GetOffset() == _filterRange.Bounds.hyi + 1 &&
 						    anchor.GetPadding() - anchor.GetSpacing() >= 1 &&
-						    anchor.GetPadding() <= _filterRange.Bounds().hyl + 1 &&
-						    anchor.GetSpacing() >= _filterRange.Bounds().hyk
+						    anchor.GetPadding() <= _filterRange.Bounds.hyl + 1 &&
+						    anchor.GetSpacing() >= _filterRange.Bounds.hyk
 						   )
 							return null;
 					}

@@ -132,7 +132,7 @@ namespace Rendering3
                 // zero-width rectangle.
                 Rectangle rectangle = new Rectangle(aijRange.GetLevel(), aijRange.GetPageNumber(), ((aijRange.GetIndex() - aijRange.GetLevel()) + 1), ((aijRange.GetFirstIndex() - aijRange.GetPageNumber()) + 1));
                 // The cell rectangle spans Column to ajoc and Line to Width, both inclusive.
-                Rectangle rectangle2 = new Rectangle(thisCell.Column, thisCell.Line, ((thisCell.ajoc - thisCell.Column) + 1), ((thisCell.Width - thisCell.Line) + 1));
+                Rectangle rectangle2 = new Rectangle(thisCell.Column, thisCell.Line, ((thisCell.Height - thisCell.Column) + 1), ((thisCell.Width - thisCell.Line) + 1));
                 return rectangle.IntersectsWith(rectangle2);
             }
             return false;
@@ -369,7 +369,7 @@ namespace Rendering3
         {
             if (fmtCond != null)
             {
-                return fmtCond.CloneWithStyle(clRangeIndex.Line, clRangeIndex.Column, clRangeIndex.Width, clRangeIndex.ajoc);
+                return fmtCond.CloneWithStyle(clRangeIndex.Line, clRangeIndex.Column, clRangeIndex.Width, clRangeIndex.Height);
             }
 
             int nCondCnfIndex = clDoc.CellStore().hws(nIndex);
@@ -403,8 +403,8 @@ namespace Rendering3
             CellStyle b = new CellStyle(clDoc.GetPageSetup());
             Cell fmtCondition = clDoc.FindCell(rcAppearRange.Line, rcAppearRange.Column);
             Region2 headerRange = new Region2(nStartHeaderRow, nEndHeaderRow, nStartFooterRow, nEndFooterRow);
-            CellStyle item = ResolveCellStyle(clDoc, fmtCondition, rcAppearRange.Line, rcAppearRange.ajoc, clDoc.GetPageSetup().lgp(), headerRange);
-            fmtCondition = clDoc.FindCell(rcAppearRange.Width, rcAppearRange.ajoc);
+            CellStyle item = ResolveCellStyle(clDoc, fmtCondition, rcAppearRange.Line, rcAppearRange.Height, clDoc.GetPageSetup().lgp(), headerRange);
+            fmtCondition = clDoc.FindCell(rcAppearRange.Width, rcAppearRange.Height);
             b.CopyFrom(item);
             b.Borders().ukd(atl.BorderEdge.Top).uku(ajs.BorderLineStyle.None);
             b.Borders().ukd(atl.BorderEdge.Bottom).uku(ajs.BorderLineStyle.None);

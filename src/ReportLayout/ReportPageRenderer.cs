@@ -70,6 +70,50 @@ namespace ReportLayout
 		private Options5.PlaceholderOptions formatOptions;
 		private bool rendersToScreen;
 
+		/// <summary>
+		/// Labels the page's links resolve to (cell -> text) and the rectangles they were drawn in
+		/// (cell -> rectangle); the exporter hands the same tables to every page.
+		/// </summary>
+		internal Hashtable labelTexts;
+
+		internal Hashtable labelRects;
+
+		/// <summary>
+		/// One printed page of owner as item lays it out. pageNumber is the number printed on this
+		/// page and pageCount the number of pages (the header and footer fields use both).
+		/// </summary>
+		internal ReportPageRenderer(Spreadsheet3.Sheet owner, cks.PageItem item, int pageNumber, int pageCount, ArrayList pages, boh.ExportOptions options, PageExport.PageExporter exporter)
+		{
+			reportSource = owner;
+			workbook = owner.BookName();
+			worksheet = owner.SheetData();
+			imageBook = workbook.GetRuntimeBook();
+			sectionLayout = item;
+			sheetIndex = item.PageIndex;
+			firstPage = pageNumber;
+			this.pageNumber = pageCount;
+			pageItems = pages;
+			exportOptions = options;
+			printArea = item.Region;
+			scale = item.Scale;
+			marginLeft = item.PaperWidth;
+			marginTop = item.PaperHeight;
+			pageDimensions = new double[] { item.PaperWidth * 72.0, item.PaperHeight * 72.0 };
+			defaultStyle = workbook.GetDefaultStyle();
+			fallbackFont = defaultStyle == null ? null : defaultStyle.Properties();
+			settings = exporter == null || exporter.settings == null ? new Client.Settings2.ConnectionSettings() : exporter.settings;
+			cellRenderer = new Charting2.ChartRenderer(exporter);
+			formatOptions = new Options5.PlaceholderOptions();
+			imageCache = new Hashtable();
+			objectMap = new Hashtable();
+			linkTargets = new Hashtable();
+			cellAnchors = new Hashtable();
+			objectSources = new Hashtable();
+			annotations = new Hashtable();
+			labelTexts = new Hashtable();
+			labelRects = new Hashtable();
+		}
+
 		static ReportPageRenderer()
 		{
 			RenderLock = new ArrayList();
@@ -131,7 +175,7 @@ namespace ReportLayout
 		/// </summary>
 		private zw.DrawingGroup BuildHeadings(float offsetX, float offsetY, float[] headingSize)
 		{
-			for (int column = sectionLayout.agkk.Column; column <= sectionLayout.agkk.ajoc; column++)
+			for (int column = sectionLayout.agkk.Column; column <= sectionLayout.agkk.Height; column++)
 			{
 				pageContext.Records.Add(column);
 			}
@@ -196,7 +240,7 @@ namespace ReportLayout
 			return group;
 		}
 
-		public override void Render(App.Pages.Rendering.PageRenderer page)
+		public override void Accept(App.Pages.Rendering.PageRenderer page)
 		{
 			formatOptions.SetProvider(new Text.Measurement.FontScaleMeasure(workbook, true));
 			pageContext = page;
@@ -342,7 +386,7 @@ namespace ReportLayout
 			int rangeFirstRow = range.Line;
 			int rangeLastRow = range.Width;
 			int rangeFirstColumn = range.Column;
-			int rangeLastColumn = range.ajoc;
+			int rangeLastColumn = range.Height;
 			frozenColumnOffset = 0d;
 			cellRenderer.FirstRow = rangeFirstRow;
 			cellRenderer.FirstColumn = rangeFirstColumn;
@@ -448,7 +492,7 @@ namespace ReportLayout
 						// Anchor rectangles are inclusive on both ends, hence the +1. Example:
 						// columns 2..4 give a width of 3.
 						Rectangle drawingBounds = new Rectangle(drawing.GetLevel(), drawing.GetPageNumber(), drawing.GetIndex() - drawing.GetLevel() + 1, drawing.GetFirstIndex() - drawing.GetPageNumber() + 1);
-						Rectangle rangeBounds = new Rectangle(range.Column, range.Line, range.ajoc - range.Column + 1, range.Width - range.Line + 1);
+						Rectangle rangeBounds = new Rectangle(range.Column, range.Line, range.Height - range.Column + 1, range.Width - range.Line + 1);
 						if (rangeBounds.IntersectsWith(drawingBounds))
 						{
 							RenderDrawing(drawing, repeated);
@@ -473,7 +517,7 @@ namespace ReportLayout
 					for (int i = 0; i < cells.Count; i++)
 					{
 						CellEntries.Cell cell = cells.GetCell(i);
-						if (cell.GetRow() >= range.Line && cell.GetRow() <= range.Width && cell.GetColumn() >= range.Column && cell.GetColumn() <= range.ajoc)
+						if (cell.GetRow() >= range.Line && cell.GetRow() <= range.Width && cell.GetColumn() >= range.Column && cell.GetColumn() <= range.Height)
 						{
 							left = originLeft;
 							top = originTop;
@@ -731,7 +775,7 @@ namespace ReportLayout
 			}
 			foreach (Geometry4.Region2 merge in mergedRegions)
 			{
-				if (row < merge.Line || row > merge.Width || column < merge.Column || column > merge.ajoc)
+				if (row < merge.Line || row > merge.Width || column < merge.Column || column > merge.Height)
 				{
 					continue;
 				}
@@ -756,12 +800,12 @@ namespace ReportLayout
 				{
 					int top = Math.Max(RepeatRowStart, merge.Line);
 					int bottom = Math.Min(RepeatRowEnd, merge.Width);
-					layout.method_8(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, top, merge.Column, bottom, merge.ajoc, merge));
+					layout.method_8(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, top, merge.Column, bottom, merge.Height, merge));
 				}
 				// Spans count only visible columns and rows. Example: merged columns 2..5 with
 				// column 3 hidden give a column span of 3.
 				layout.method_28(0);
-				for (int c = column; c <= merge.ajoc; c++)
+				for (int c = column; c <= merge.Height; c++)
 				{
 					if (worksheet.GetColumnInnerWidthPixels(c) != 0)
 					{
@@ -1017,11 +1061,11 @@ namespace ReportLayout
 			for (int i = mergedRegions.Count - 1; i >= 0; i--)
 			{
 				Geometry4.Region2 merge = (Geometry4.Region2)mergedRegions[i];
-				if (merge.Line > row || merge.Width < row || merge.Column > column || merge.ajoc < column)
+				if (merge.Line > row || merge.Width < row || merge.Column > column || merge.Height < column)
 				{
 					continue;
 				}
-				for (int c = merge.Column; c <= merge.ajoc; c++)
+				for (int c = merge.Column; c <= merge.Height; c++)
 				{
 					if (worksheet.GetColumnInnerWidthPixels(c) <= 0)
 					{
@@ -1080,7 +1124,7 @@ namespace ReportLayout
 				cgd.LayoutContext cell = BuildCell(row, column, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn);
 				if (cell.method_13())
 				{
-					column = cell.method_30().ajoc;
+					column = cell.method_30().Height;
 					continue;
 				}
 				cells.Add(cell);
@@ -1657,7 +1701,7 @@ namespace ReportLayout
 			foreach (cks.PageItem page in pages)
 			{
 				index++;
-				if (page.agkj == cell.prz().GetSheet().Sheet().Position() && cell.method_23() >= page.agkk.Line && cell.method_23() <= page.agkk.Width && cell.method_24() >= page.agkk.Column && cell.method_24() <= page.agkk.ajoc)
+				if (page.agkj == cell.prz().GetSheet().Sheet().Position() && cell.method_23() >= page.agkk.Line && cell.method_23() <= page.agkk.Width && cell.method_24() >= page.agkk.Column && cell.method_24() <= page.agkk.Height)
 				{
 					return index;
 				}
@@ -1814,7 +1858,7 @@ namespace ReportLayout
 				{
 				}
 			}
-			Geometry4.Region2 range = new Geometry4.Region2(startRow, startColumn, endRow, layout.agkk.ajoc);
+			Geometry4.Region2 range = new Geometry4.Region2(startRow, startColumn, endRow, layout.agkk.Height);
 			RenderRange(range, left, top);
 			return cellRenderer.OutputGroup;
 		}
@@ -1854,7 +1898,7 @@ namespace ReportLayout
 				{
 				}
 			}
-			Geometry4.Region2 range = new Geometry4.Region2(startRow, layout.agkk.Column, endRow, layout.agkk.ajoc);
+			Geometry4.Region2 range = new Geometry4.Region2(startRow, layout.agkk.Column, endRow, layout.agkk.Height);
 			RenderRange(range, left, top);
 			return cellRenderer.OutputGroup;
 		}
@@ -1931,7 +1975,7 @@ namespace ReportLayout
 			cellRenderer.FirstRow = printArea.Line;
 			cellRenderer.FirstColumn = Math.Min(printArea.Column, RepeatColumnStart);
 			cellRenderer.LastRow = printArea.Width;
-			cellRenderer.LastColumn = Math.Max(printArea.ajoc, RepeatColumnEnd);
+			cellRenderer.LastColumn = Math.Max(printArea.Height, RepeatColumnEnd);
 			cellRenderer.DataSource = reportSource.SheetData();
 			cellRenderer.ResetForegroundGroup();
 			cellRenderer.ResetBackgroundGroup();
@@ -2004,7 +2048,7 @@ namespace ReportLayout
 			{
 				return group;
 			}
-			for (int column = printArea.Column; column <= printArea.ajoc; column++)
+			for (int column = printArea.Column; column <= printArea.Height; column++)
 			{
 				width += (float)(reportSource.SheetData().GetColumnWidthRatio(column) * 72d * scale[0]);
 			}
@@ -2032,7 +2076,7 @@ namespace ReportLayout
 			cellRenderer.FirstRow = Math.Min(RepeatRowStart, printArea.Line);
 			cellRenderer.FirstColumn = printArea.Column;
 			cellRenderer.LastRow = Math.Max(RepeatRowEnd, printArea.Width);
-			cellRenderer.LastColumn = printArea.ajoc;
+			cellRenderer.LastColumn = printArea.Height;
 			cellRenderer.DataSource = reportSource.SheetData();
 			cellRenderer.ResetForegroundGroup();
 			cellRenderer.ResetBackgroundGroup();
@@ -2046,7 +2090,7 @@ namespace ReportLayout
 			{
 				double rowHeight = reportSource.SheetData().GetColumnWidthInInchesOf(row);
 				pageContext.Commands.Add(row);
-				RenderRow(row, RepeatRowStart, printArea.Column, RepeatRowEnd, printArea.ajoc);
+				RenderRow(row, RepeatRowStart, printArea.Column, RepeatRowEnd, printArea.Height);
 				cellRenderer.BoxTop += (float)(rowHeight * 72d * scale[1]);
 			}
 			Geometry4.Region2 range = new Geometry4.Region2(cellRenderer.FirstRow, cellRenderer.FirstColumn, cellRenderer.LastRow, cellRenderer.LastColumn);

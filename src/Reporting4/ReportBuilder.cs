@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Drawing;
-using ahn;
 using Config2;
-using cpk;
-using cqx;
 using Documents4;
 using Export16;
 using Exporting;
-using ff;
 using FontMetrics;
-using ny;
 using Packaging3;
 using Packaging4;
 using XmlOutput;
@@ -62,7 +57,7 @@ internal class ReportBuilder
 			TextMetrics2 oldValue = ((GlyphMap)fontWriter.method_9()[key]).Font();
 			if (oldValue.IsLocked())
 			{
-				postData.Relations().afxy("./images/$ParentMapNode$", (string)key, false);
+				postData.Relations().GetOrAddId("./images/$ParentMapNode$", (string)key, false);
 			}
 		}
 		// The index is finished before the remaining parts are added. PackageWriter runs last so
@@ -140,14 +135,14 @@ internal class ReportBuilder
 			document.Entries().afxj(entry);
 		}
 		// Every page gets the relation, including pages that reuse an existing size part.
-		fontWriter.CurrentEntry().Relations().afxy("m:pagesetup", text2, false);
+		fontWriter.CurrentEntry().Relations().GetOrAddId("m:pagesetup", text2, false);
 	}
 
 	private void WriteContentTypes(PackageEntry iteratorIndex)
 	{
 		PackageEntry entry = new PackageEntry("./images/Content_Types.xml", "");
 		PackageHelper.WriteEmptyPackage(new ContentStreamWriter(entry.Buffer(), true));
-		iteratorIndex.Relations().afxy("/_rels/.rels", entry.EntryName(), false);
+		iteratorIndex.Relations().GetOrAddId("/_rels/.rels", entry.EntryName(), false);
 		document.Entries().afxj(entry);
 	}
 
@@ -156,7 +151,7 @@ internal class ReportBuilder
 		PackageEntry entry = new PackageEntry("./images/document.xml", "");
 		// If AddPage was never called on page 1, firstPageSize is still 0×0.
 		PackageHelper.WriteSizedPage(new ContentStreamWriter(entry.Buffer(), true), firstPageSize, false);
-		iteratorIndex.Relations().afxy("/_rels/.rels", entry.EntryName(), false);
+		iteratorIndex.Relations().GetOrAddId("/_rels/.rels", entry.EntryName(), false);
 		document.Entries().afxj(entry);
 	}
 
@@ -186,7 +181,7 @@ internal class ReportBuilder
 		writer.yby("Count", "1");
 		writer.ybt();
 		writer.ybr();
-		document.RelationIds().afxy("/map_data.xml", "maps/0000.xml", false);
+		document.RelationIds().GetOrAddId("/map_data.xml", "maps/0000.xml", false);
 		// The document.xml relation hangs off the map-data entry, which is added afterwards.
 		WriteDocumentPart(entry);
 		document.Entries().afxj(entry);
@@ -201,8 +196,11 @@ internal class ReportBuilder
 		PackageEntry entry = new PackageEntry("maps/map_700.xml", "");
 		ContentStreamWriter writer = new ContentStreamWriter(entry.Buffer(), false);
 		// The arguments are positional. Keep their order in step with WriteCoreProperties.
-		CoreProperties.WriteCoreProperties(writer, fontWriter.method_8().afod(), fontWriter.method_8().afoe(), fontWriter.method_8().method_1(), fontWriter.method_8().afof(), fontWriter.method_8().method_2(), fontWriter.method_8().method_3(), fontWriter.method_8().method_4(), fontWriter.method_8().afoh(), fontWriter.method_8().method_5(), fontWriter.method_8().method_6(), fontWriter.method_8().afog());
-		document.RelationIds().afxy("/legend.xml", "maps/map_700.xml", false);
+		// FileMetadata names its fields after assembly metadata; they fill title, subject,
+		// creator, keywords, description, last author, revision, the three dates and category.
+		Metadata.FileMetadata metadata = fontWriter.method_8();
+		CoreProperties.WriteCoreProperties(writer, metadata.Title(), metadata.Product(), metadata.Vendor(), metadata.Trademark(), metadata.Comments(), metadata.Company(), metadata.Version(), metadata.CreatedAt(), metadata.ModifiedAt(), metadata.AccessedAt(), metadata.Language());
+		document.RelationIds().GetOrAddId("/legend.xml", "maps/map_700.xml", false);
 		document.Entries().afxj(entry);
 	}
 

@@ -17,6 +17,8 @@ namespace SeriesList
 
 		private bns.LabelCollection secondaryLabels;
 
+		private bns.LabelCollection savedLabels;
+
 		private ArrayList primaryLeafLabels;
 
 		private ArrayList secondaryLeafLabels;
@@ -40,6 +42,7 @@ namespace SeriesList
 			chartArea = area;
 			primaryLabels = new bns.LabelCollection(null);
 			secondaryLabels = new bns.LabelCollection(null);
+			savedLabels = new bns.LabelCollection(null);
 			primaryLeafLabels = new ArrayList();
 			secondaryLeafLabels = new ArrayList();
 		}
@@ -76,6 +79,23 @@ namespace SeriesList
 		}
 
 		/// <summary>
+		/// The labels the primary categories are taken from when the secondary labels replace
+		/// them.
+		/// </summary>
+		internal aoc.DataPointList GetSourceLabels()
+		{
+			return secondaryLabels;
+		}
+
+		/// <summary>
+		/// Copies of the primary labels kept when the secondary labels replace them.
+		/// </summary>
+		internal aoc.DataPointList GetSavedLabels()
+		{
+			return savedLabels;
+		}
+
+		/// <summary>
 		/// Leaf labels of the primary category axis: the labels the categories are drawn with.
 		/// </summary>
 		internal ArrayList method_0()
@@ -89,6 +109,11 @@ namespace SeriesList
 		}
 
 		internal ArrayList GetPrimaryCategories()
+		{
+			return primaryLeafLabels;
+		}
+
+		internal ArrayList GetPrimaryLabels()
 		{
 			return primaryLeafLabels;
 		}
@@ -111,6 +136,11 @@ namespace SeriesList
 			return secondaryLeafLabels;
 		}
 
+		internal ArrayList GetSecondaryLabels()
+		{
+			return secondaryLeafLabels;
+		}
+
 		internal void method_3(ArrayList value)
 		{
 			secondaryLeafLabels = value;
@@ -124,6 +154,11 @@ namespace SeriesList
 			return primaryLevels;
 		}
 
+		internal ArrayList[] GetPrimaryLevels()
+		{
+			return primaryLevels;
+		}
+
 		internal void method_5(ArrayList[] value)
 		{
 			primaryLevels = value;
@@ -133,6 +168,11 @@ namespace SeriesList
 		/// Labels of each upper level of multi-level secondary categories, null for one level.
 		/// </summary>
 		internal ArrayList[] method_7()
+		{
+			return secondaryLevels;
+		}
+
+		internal ArrayList[] GetSecondaryLevels()
 		{
 			return secondaryLevels;
 		}

@@ -880,6 +880,14 @@ namespace SeriesModel
 			return series;
 		}
 
+		/// <summary>
+		/// The series the trendlines belong to.
+		/// </summary>
+		internal Series2 method_0()
+		{
+			return series;
+		}
+
 		internal byx.StackItem abhr(int index)
 		{
 			return (byx.StackItem)InnerList[index];
@@ -895,7 +903,7 @@ namespace SeriesModel
 		/// </summary>
 		public int Add(bjp.TrendlineType type)
 		{
-			byx.StackItem trendline = new byx.StackItem(area, series);
+			byx.StackItem trendline = new byx.StackItem(area, this);
 			trendline.Type = type;
 			return InnerList.Add(trendline);
 		}

@@ -39,7 +39,7 @@ namespace Sessions2 {
             header[12] = (byte)2;
             handler.WriteBuffer(header);
             handler.WriteBytes(this.pageWriter.GetPayload(), num);
-            ArrayList pages = this.pageWriter.Pages;
+            ArrayList pages = this.pageWriter.Pages();
             if (pages == null)
                 return;
             header[12] = (byte)6;

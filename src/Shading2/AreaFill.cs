@@ -126,6 +126,14 @@ namespace Shading2
 		}
 
 		/// <summary>
+		/// True when the area is filled, so text over it is drawn antialiased.
+		/// </summary>
+		internal bool method_2()
+		{
+			return !IsTransparent();
+		}
+
+		/// <summary>
 		/// Sets a solid fill of the given colour.
 		/// </summary>
 		internal void SetColor(Color value)

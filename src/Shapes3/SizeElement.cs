@@ -13,6 +13,10 @@ namespace Shapes3 {
     /// <summary>
     /// Leaves size at zero width and height.
     /// </summary>
+    public SizeElement(float width, float height)
+      : this(new SizeF(width, height)) {
+    }
+
     public SizeElement() {
     }
 

@@ -272,6 +272,17 @@ namespace Spreadsheet
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetPhase() { return Phase; }
+
+		// The fields under the names the report builders and readers use: the record data
+		// (mcu, Data), the fields (mcw, Records), the calculated items (mdc), the format index map
+		// (mdj) and the cache index (mdt).
+		internal global::Data.Grid.RecordGrid mcu { get { return Results; } }
+		internal global::Data.Grid.RecordGrid Data { get { return Results; } }
+		internal System.Collections.ArrayList mcw { get { return Headers; } }
+		internal System.Collections.ArrayList Records { get { return Headers; } }
+		internal App.Collections4.FormulaList mdc { get { return Names; } }
+		internal System.Collections.Hashtable mdj { get { return Lookup; } set { Lookup = value; } }
+		internal int mdt() { return Phase; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetPhase(int @as) { Phase = @as; }
 
@@ -319,7 +330,7 @@ namespace Spreadsheet
 					bg.miu = ((App.Records2.PokemonRecord)@do).GetLocationRecord();
 					if (bg.miu == null)
 						throw new ArgumentException(Config2.FeatureFlags.atbh(91400));
-					ie = bg.miu.Worksheet();
+					ie = bg.miu.Worksheet;
 					bg.miu.SetNameInternal(((App.Records2.PokemonRecord)@do).GetSpeciesNameRaw());
 				}
 				else if (@do is Owners.ActionKey)
@@ -350,7 +361,7 @@ namespace Spreadsheet
 					bg.miu = ie.SheetData().CreateRange(@in.RowStart, @in.ColumnStart, @in.RowEnd - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1);
 					if (bg.miu == null)
 						throw new ArgumentException(Config2.FeatureFlags.atbh(91466));
-					ie = bg.miu.Worksheet();
+					ie = bg.miu.Worksheet;
 					if (by.Length > 2)
 						bg.miu.SetNameInternal(@as);
 					else
@@ -383,12 +394,12 @@ namespace Spreadsheet
 					{
 						tp.ColumnDescriptor ie = InputCells[@do];
 						Ranges2.Range2 @if = ie.miu;
-						Geometry3.Extent @in = @if.Bounds();
+						Geometry3.Extent @in = @if.Bounds;
 
 						for (int @is = 0; @is < by.Book().lcx().Count; @is++)
 						{
 							App.Records2.PokemonRecord on = by.Book().lcx().mpo(@is);
-							if (@if.Name() == on.GetSpeciesName())
+							if (@if.Name == on.GetSpeciesName())
 							{
 								ie.miu = on.GetLocationRecord();
 								// Returning here ends the whole method, so later input cells are
@@ -401,7 +412,7 @@ namespace Spreadsheet
 						// covering rows 2 to 13.
 						if (by == ie.mit && @as == @in.RowEnd)
 						{
-							string @or = ie.miu.Name();
+							string @or = ie.miu.Name;
 
 							// identified range was expanded - redefine pivot cache range
 							ie.miu = new Ranges2.Range2(@in.RowStart, @in.ColumnStart, @in.RowEnd + bg - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1, by.SheetData());
@@ -424,7 +435,7 @@ namespace Spreadsheet
 					{
 						tp.ColumnDescriptor ie = InputCells[@do];
 						Ranges2.Range2 @if = ie.miu;
-						Geometry3.Extent @in = @if.Bounds();
+						Geometry3.Extent @in = @if.Bounds;
 
 						// When the sheet has any outline entries, no range is adjusted.
 						if (by.EnsureOutline() != null && by.EnsureOutline().Count > 0)
@@ -436,7 +447,7 @@ namespace Spreadsheet
 							for (int @is = 0; @is < by.Book().lcx().Count; @is++)
 							{
 								App.Records2.PokemonRecord on = by.Book().lcx().mpo(@is);
-								if (@if.Name() == on.GetSpeciesName())
+								if (@if.Name == on.GetSpeciesName())
 								{
 									ie.miu = on.GetLocationRecord();
 									return;
@@ -518,12 +529,12 @@ namespace Spreadsheet
 					CollectNonEmptyHeaders(by);
 				Ranges2.Range2 @do = bg.miu;
 				bg.mit.SheetData();
-				int @in = @do.Column();
-				int @is = @do.Row();
+				int @in = @do.Column;
+				int @is = @do.Row;
 
-				CellCount = @do.Height() + by.Count;
-				Columns = @do.Height();
-				RowCount = @do.Width() - 1;
+				CellCount = @do.Height + by.Count;
+				Columns = @do.Height;
+				RowCount = @do.Width - 1;
 
 				// Keep for later. Calculated fields
 				PreviousHeaders = Headers;
@@ -544,13 +555,13 @@ namespace Spreadsheet
 					CollectNonEmptyHeaders(by);
 				Ranges2.Range2 @do = bg.miu;
 				Spreadsheet5.Worksheet2 ie = bg.mit.SheetData();
-				int @if = @do.Column();
-				int @in = @do.Row();
+				int @if = @do.Column;
+				int @in = @do.Row;
 
 				// Setup initial pointers
-				CellCount = @do.Height() + by.Count;
-				Columns = @do.Height();
-				RowCount = @do.Width() - 1;
+				CellCount = @do.Height + by.Count;
+				Columns = @do.Height;
+				RowCount = @do.Width - 1;
 
 				// Keep for later. Calculated fields.
 				PreviousHeaders = Headers;
@@ -574,7 +585,7 @@ namespace Spreadsheet
 				// Each row of the range becomes a field named from its first cell. The remaining
 				// cells across become its records, which is why Columns comes from Height and
 				// RowCount from Width - 1.
-				for (int @for = 0; @for < @do.Height(); @for++)
+				for (int @for = 0; @for < @do.Height; @for++)
 				{
 					string dup;
 					@or = ie.hni(@if, @for + @in, false);
@@ -920,7 +931,7 @@ namespace Spreadsheet
 					// Each source adds (Width - 1) * (Height - 1) records, its header row and
 					// column excluded. A 4 x 5 range adds 3 * 4 = 12. RowCount is added to and not
 					// reset, so it must be zero on entry.
-					RowCount += ((@and.Width() - 1) * (@and.Height() - 1));
+					RowCount += ((@and.Width - 1) * (@and.Height - 1));
 				}
 
 				Results = new Data.Grid.RecordGrid(this, RowCount, Columns);
@@ -946,10 +957,10 @@ namespace Spreadsheet
 				{
 					Spreadsheet5.Worksheet2 args = InputCells[@var].mit.SheetData();
 					Ranges2.Range2 atie = InputCells[@var].miu;
-					int atif = atie.Column();
-					int atig = atie.Width() - 1;
-					int atih = atie.Row();
-					int atii = atie.Height() - 1;
+					int atif = atie.Column;
+					int atig = atie.Width - 1;
+					int atih = atie.Row;
+					int atii = atie.Height - 1;
 
 					ushort[] atij = null;
 					if (InputIndexes != null)
@@ -1229,13 +1240,13 @@ namespace Spreadsheet
 							{
 								for (int qq = 0; qq < on.Functions.Count; qq++)
 								{
-									Segments2.Segment2 @add = on.Functions.ailx(qq);
+									Segments2.Segment2 @add = on.Functions.GetSegment(qq);
 									adg.HeaderWriter @and = new adg.HeaderWriter(@add);
 									@and.WriteTo(bg);
 
 									for (int cut = 0; cut < @add.EnsurePositions().Count; cut++)
 									{
-										Coordinates.Position2 @for = @add.EnsurePositions().ailz(cut);
+										Coordinates.Position2 @for = @add.EnsurePositions().GetPosition(cut);
 										Handles.PositionBlock @get = new Handles.PositionBlock(@for);
 										@get.WriteTo(bg);
 									}
@@ -1246,11 +1257,11 @@ namespace Spreadsheet
 							@int.WriteTo(bg);
 
 							// Write VIEWFIELDS
-							if (on.Options.muu != null)
+							if (on.Options.Items != null)
 							{
-								for (int key = 0; key < on.Options.muu.Count; key++)
+								for (int key = 0; key < on.Options.Items.Count; key++)
 								{
-									App.Control.ControlState let = (App.Control.ControlState) on.Options.muu[key];
+									App.Control.ControlState let = (App.Control.ControlState) on.Options.Items[key];
 									bsr.ItemRecordWriter @new = new bsr.ItemRecordWriter(let);
 									@new.WriteTo(bg);
 
@@ -1341,7 +1352,7 @@ namespace Spreadsheet
 
 			foreach (tp.ColumnDescriptor @do in InputCells)
 				if (@do.miu != null)
-					@as += @do.miu.Width() - 1;
+					@as += @do.miu.Width - 1;
 
 			return @as;
 		}
@@ -1541,8 +1552,8 @@ namespace Spreadsheet
 								// at the end.
 								string @int = ie.Substring(@for.Length + 2, @get - @for.Length - 3);
 								string key = ie.Substring(@get + 2, ie.Length - @get - 4);
-								int let = cut.wat().agqi(@int);
-								int @new = cut.wat().agqi(key);
+								int let = cut.wat().IndexOfName(@int);
+								int @new = cut.wat().IndexOfName(key);
 
 								// Both names must resolve. A 4-element result carries the column
 								// bounds in [2] and [3], which CreateInputCell uses in place of
@@ -1550,7 +1561,7 @@ namespace Spreadsheet
 								if (let != -1 && @new != -1)
 								{
 									@or[0] = cut;
-									@or[1] = cut.wbe().Worksheet();
+									@or[1] = cut.wbe().Worksheet;
 									@or[2] = let;
 									@or[3] = @new;
 									return @or;

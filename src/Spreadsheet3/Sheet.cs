@@ -35,6 +35,22 @@ namespace Spreadsheet3
 		System.Collections.ArrayList merges;
 		axh.ColumnTable columnTable;
 		internal Client.Session.ClientSession tables;
+
+		/// <summary>
+		/// The session tables of the sheet (names of the objects read with it ...), created on
+		/// first use.
+		/// </summary>
+		internal Client.Session.ClientSession hfj
+		{
+			get
+			{
+				if (tables == null)
+				{
+					tables = new Client.Session.ClientSession(this);
+				}
+				return tables;
+			}
+		}
 		Excel.Comments.Authors.AuthorList scenarios;
 		gl.ItemList links;
 		Ranges3.RangeGroupList pageBreaks;

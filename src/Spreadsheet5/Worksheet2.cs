@@ -1582,14 +1582,60 @@ namespace Spreadsheet5
             return (SheetFlags & 2) != 0;
         }
 
+        /// <summary>
+        /// Sets whether the default row height was never set (clears bit 0 of the flags) or was
+        /// (sets it).
+        /// </summary>
+        internal void hry(bool notSet)
+        {
+            if (notSet)
+            {
+                SheetFlags &= 254;
+            }
+            else
+            {
+                SheetFlags |= 1;
+            }
+        }
+
+        internal void method_26(bool hidden)
+        {
+            if (hidden)
+            {
+                SheetFlags |= 2;
+            }
+            else
+            {
+                SheetFlags &= 253;
+            }
+        }
+
         internal byte method_29()
         {
             return MaxColumnOutlineLevel;
         }
 
+        internal void method_30(byte value)
+        {
+            MaxColumnOutlineLevel = value;
+        }
+
         internal byte method_27()
         {
             return MaxRowOutlineLevel;
+        }
+
+        internal void method_28(byte value)
+        {
+            MaxRowOutlineLevel = value;
+        }
+
+        /// <summary>
+        /// Sets the default column width, in characters of the default font.
+        /// </summary>
+        internal void hnq(double width)
+        {
+            GetCellStore().SetStandardWidth(width);
         }
 
         internal int hnm()

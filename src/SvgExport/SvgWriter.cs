@@ -88,12 +88,12 @@ namespace SvgExport
                     this.writer.WriteStartElement(FeatureFlags.atbh(234516), null);
                     string points = FeatureFlags.atbh(234528) + SvgFormat.FormatPoint(line.Start) + FeatureFlags.atbh(234536) + SvgFormat.FormatPoint(line.End);
                     this.WriteAttribute(FeatureFlags.atbh(234546), points);
-                    this.WriteColorAttribute(FeatureFlags.atbh(234552), line.Stroke.xut);
-                    this.WriteNumberAttribute(FeatureFlags.atbh(234568), line.Stroke.xuu);
-                    if ((int) line.Stroke.xuz != 0)
+                    this.WriteColorAttribute(FeatureFlags.atbh(234552), line.Stroke.Color);
+                    this.WriteNumberAttribute(FeatureFlags.atbh(234568), line.Stroke.Width);
+                    if ((int) line.Stroke.DashStyle != 0)
                     {
-                        this.WriteAttribute(FeatureFlags.atbh(234596), SvgFormat.FormatDashCap(line.Stroke.xux).ToLower());
-                        this.WriteAttribute(FeatureFlags.atbh(234628), SvgFormat.FormatDashArray(line.Stroke.method_0()));
+                        this.WriteAttribute(FeatureFlags.atbh(234596), SvgFormat.FormatDashCap(line.Stroke.DashCap).ToLower());
+                        this.WriteAttribute(FeatureFlags.atbh(234628), SvgFormat.FormatDashArray(line.Stroke.DashPattern()));
                     }
                     this.WriteAttribute(FeatureFlags.atbh(234664), FeatureFlags.atbh(234676));
                     this.writer.WriteEndElement();
@@ -162,7 +162,7 @@ namespace SvgExport
         {
             if (FeatureFlags.atbg(7780))
             {
-                this.writer.Formatting = Formatting.Indented;
+                this.writer.Formatting = System.Xml.Formatting.Indented;
                 // The argument true marks the XML declaration as standalone.
                 this.writer.WriteStartDocument(true);
                 this.writer.WriteStartElement(FeatureFlags.atbh(232480), null);
@@ -248,12 +248,12 @@ namespace SvgExport
                 this.WriteAttribute(FeatureFlags.atbh(234214), pathData);
                 if (shape.psr != null)
                 {
-                    this.WriteColorAttribute(FeatureFlags.atbh(234220), shape.psr.xut);
-                    this.WriteNumberAttribute(FeatureFlags.atbh(234236), shape.psr.xuu);
-                    if ((int) shape.psr.xuz != 0)
+                    this.WriteColorAttribute(FeatureFlags.atbh(234220), shape.psr.Color);
+                    this.WriteNumberAttribute(FeatureFlags.atbh(234236), shape.psr.Width);
+                    if ((int) shape.psr.DashStyle != 0)
                     {
-                        this.WriteAttribute(FeatureFlags.atbh(234264), SvgFormat.FormatDashCap(shape.psr.xux).ToLower());
-                        this.WriteAttribute(FeatureFlags.atbh(234296), SvgFormat.FormatDashArray(shape.psr.method_0()));
+                        this.WriteAttribute(FeatureFlags.atbh(234264), SvgFormat.FormatDashCap(shape.psr.DashCap).ToLower());
+                        this.WriteAttribute(FeatureFlags.atbh(234296), SvgFormat.FormatDashArray(shape.psr.DashPattern()));
                     }
                 }
                 else
@@ -491,7 +491,7 @@ namespace SvgExport
         /// </summary>
         private void WriteHatchBrush(Brush brush)
         {
-            byte[] buffer = bqa.eaz.yaq((HatchBrush) brush);
+            byte[] buffer = PatternCache.HatchBrushCache.GetPatternBytes((HatchBrush) brush);
             ScaledRect info = ImageFormats2.LoadImageInfo(buffer);
             RectangleF bounds = new RectangleF(0f, 0f, (float) info.Width(), (float) info.Height());
             this.WriteBrushImage(buffer, bounds, WrapMode.Tile, null);
@@ -503,9 +503,11 @@ namespace SvgExport
         /// </summary>
         private void WriteTextureBrush(TextureBrush brush)
         {
-            using (bfb.eba source = new bfb.eba(brush))
+            // The brush's picture goes out as PNG bytes.
+            using (System.IO.MemoryStream source = new System.IO.MemoryStream())
             {
-                byte[] buffer = bet.ebb.ybf(source);
+                brush.Image.Save(source, System.Drawing.Imaging.ImageFormat.Png);
+                byte[] buffer = source.ToArray();
                 try
                 {
                     ScaledRect info = ImageFormats2.LoadImageInfo(buffer);

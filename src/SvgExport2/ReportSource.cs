@@ -50,16 +50,16 @@ namespace SvgExport2
 			return GetFontFileName(font);
 		}
 
-		internal virtual bmp.EmbeddedResource GetOrCreateImage(byte[] data)
+		internal virtual global::EmbeddedResource GetOrCreateImage(byte[] data)
 		{
 			// Transcoding runs first so identical output bytes share one resource. Resources are
 			// keyed only by this hash.
 			data = TranscodeCached(data);
 			int key = Hashing3.DoubleQuadKey.ComputeBytesHash(data);
-			bmp.EmbeddedResource resource = (bmp.EmbeddedResource)images[key];
+			global::EmbeddedResource resource = (global::EmbeddedResource)images[key];
 			if (resource == null)
 			{
-				resource = new bmp.EmbeddedResource(CreateImageName(data), ImageIO.ImageFormats2.LoadImageInfo(data), data);
+				resource = new global::EmbeddedResource(CreateImageName(data), ImageIO.ImageFormats2.LoadImageInfo(data), data);
 				images[key] = resource;
 			}
 			return resource;
@@ -102,7 +102,7 @@ namespace SvgExport2
 
 		internal string FilterCharacters(TextMetrics2 font, string text)
 		{
-			ny.GlyphMap glyphMap = GetGlyphMap(font);
+			global::GlyphMap glyphMap = GetGlyphMap(font);
 			filterBuilder.Length = 0;
 			for (int index = 0; index < text.Length; index++)
 			{
@@ -115,13 +115,13 @@ namespace SvgExport2
 			return filterBuilder.ToString();
 		}
 
-		private ny.GlyphMap GetGlyphMap(TextMetrics2 font)
+		private global::GlyphMap GetGlyphMap(TextMetrics2 font)
 		{
 			string key = GetFontFileName(font);
-			ny.GlyphMap glyphMap = (ny.GlyphMap)glyphMaps[key];
+			global::GlyphMap glyphMap = (global::GlyphMap)glyphMaps[key];
 			if (glyphMap == null)
 			{
-				glyphMap = new ny.GlyphMap(font, false);
+				glyphMap = new global::GlyphMap(font, false);
 				glyphMaps[key] = glyphMap;
 			}
 			return glyphMap;

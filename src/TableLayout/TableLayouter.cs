@@ -21,6 +21,7 @@ using PageLayout;
 
 namespace TableLayout
 {
+	using PageItem = cks.PageItem;
 	internal class TableLayouter
 	{
 		private agw.Workbook2 workbook;
@@ -356,7 +357,7 @@ namespace TableLayout
 		{
 			for(int i=region.Line;i<=region.Width;i++)
 				if(targetSheet.SheetData().GetColumnWidth(i)!=0.00)
-					for(int j=region.Column;j<=region.LastColumn;j++)
+					for(int j=region.Column;j<=region.Height;j++)
 						if(targetSheet.SheetData().GetColumnRawWidth(j)!=0.00 && IsVisibleCell(targetSheet.SheetData().FindCell(i,j),baseStyle))
 							return true;
 			return false;
@@ -436,7 +437,7 @@ namespace TableLayout
 					for( int i=regions.Count-1;i>=0;i--)
 					{
 						Region2 region = (Region2)regions[i];
-						if(region.Line<=maxRow && region.Width>=startRow && region.Column<=maxColumn && region.LastColumn>=startColumn &&
+						if(region.Line<=maxRow && region.Width>=startRow && region.Column<=maxColumn && region.Height>=startColumn &&
 							region.Width > result )
 							result = region.Width;
 					}
@@ -486,7 +487,7 @@ namespace TableLayout
 				for( int i=regions.Count-1;i>=0;i--)
 				{
 					Region2 region = (Region2)regions[i];
-					if(region.Line<=endRow && region.Width>=startRow && region.Column<=endColumn && region.LastColumn>=startColumn)
+					if(region.Line<=endRow && region.Width>=startRow && region.Column<=endColumn && region.Height>=startColumn)
 						return true;
 				}
 			}
@@ -627,8 +628,8 @@ namespace TableLayout
 			for(int i=0;i<regions.Count;i++)
 			{
 				Region2 region=(Region2)regions[i];
-				if(lastColumn<region.LastColumn && region.LastColumn!=16383 && RegionHasContent(sheet,region,defaultStyle))
-					lastColumn=region.LastColumn;
+				if(lastColumn<region.Height && region.Height!=16383 && RegionHasContent(sheet,region,defaultStyle))
+					lastColumn=region.Height;
 			}
 
 			ArrayList drawings=(ArrayList)drawingsBySheet[sheet];
@@ -652,6 +653,14 @@ namespace TableLayout
 		/// defaultStyle must be set before layout, because the border tests compare against it.
 		/// options must not be null, since ComputeBounds and AddPage call it directly.
 		/// </summary>
+		internal TableLayouter(agw.Workbook2 workbook)
+		{
+			this.workbook = workbook;
+			this.runtimeWorkbook = workbook.GetRuntimeBook();
+			this.cache = new Hashtable();
+			this.drawingsBySheet = new Hashtable();
+		}
+
 		public void Render(Sheet targetSheet,boh.ExportOptions options)
 		{
 			renderOptions = options;
@@ -711,7 +720,7 @@ namespace TableLayout
 				{
 					for(int row=region.Line;row<=region.Width;row++)
 						if(worksheet.GetColumnWidthInChars(row)>0)
-							for(int column=region.Column;column<=region.LastColumn;column++)
+							for(int column=region.Column;column<=region.Height;column++)
 								if(worksheet.GetColumnInnerWidthPixels(column)>0)
 								{
 									Cell cell=worksheet.FindCell(row,column);
@@ -728,7 +737,7 @@ namespace TableLayout
 				{
 					for(int row=region.Line;row<=region.Width;row++)
 						if(worksheet.GetColumnWidthInChars(row)>0)
-							for(int column=region.Column;column<=region.LastColumn;column++)
+							for(int column=region.Column;column<=region.Height;column++)
 							{
 								Cell cell = worksheet.FindCell(row,column);
 								if(cell!=null && cell.GetFormattedText()!=null && cell.GetFormattedText().Length>0)
@@ -744,7 +753,7 @@ namespace TableLayout
 						if(!drawing.IsHidden() && drawing.IsPrintable() && !drawing.IsDeleted())
 						{
 							Rectangle drawingRect = new Rectangle( drawing.GetLeftColumn(), drawing.GetTopRow(), drawing.GetRightColumn() - drawing.GetLeftColumn(), drawing.GetBottomRow() - drawing.GetTopRow() );
-							Rectangle areaRect = new Rectangle( region.Column, region.Line, region.LastColumn - region.Column, region.Width - region.Line );
+							Rectangle areaRect = new Rectangle( region.Column, region.Line, region.Height - region.Column, region.Width - region.Line );
 							if(drawingRect.IntersectsWith(areaRect))
 								return true;
 						}
@@ -798,12 +807,12 @@ namespace TableLayout
 						cellRange.Line = (int)rowBreaks[r-1];
 						for(int c=1;c<columnBreaks.Count;c++)
 						{
-							cellRange.LastColumn = (int)columnBreaks[c]-1;
+							cellRange.Height = (int)columnBreaks[c]-1;
 							cellRange.Column = (int)columnBreaks[c-1];
 							// The last row band is only emitted if NeedsPageBreak finds something
 							// in it. Explicit print areas skip this test and the empty-page
 							// filter.
-							if(r != rowBreaks.Count-1 || columnsDefined || NeedsPageBreak(cellRange.Line,cellRange.Column,cellRange.Width,cellRange.LastColumn))
+							if(r != rowBreaks.Count-1 || columnsDefined || NeedsPageBreak(cellRange.Line,cellRange.Column,cellRange.Width,cellRange.Height))
 							{
 								pageRect = new RectangleF((float)columnOffsets[c-1],(float)rowOffsets[r-1],(float)columnOffsets[c]-(float)columnOffsets[c-1],(float)rowOffsets[r]-(float)rowOffsets[r-1]);
 								if(columnsDefined || HasPrintableContent(cellRange))
@@ -816,15 +825,15 @@ namespace TableLayout
 
 				for(int c=1;c<columnBreaks.Count;c++)
 				{
-					cellRange.LastColumn = (int)columnBreaks[c]-1;
+					cellRange.Height = (int)columnBreaks[c]-1;
 					cellRange.Column = (int)columnBreaks[c-1];
-					if(cellRange.Column <= cellRange.LastColumn)
+					if(cellRange.Column <= cellRange.Height)
 					{
 						for(int r=1;r<rowBreaks.Count;r++)
 						{
 							cellRange.Width = (int)rowBreaks[r]-1;
 							cellRange.Line = (int)rowBreaks[r-1];
-							if(c != columnBreaks.Count-1 || columnsDefined || NeedsPageBreak(cellRange.Line,cellRange.Column,cellRange.Width,cellRange.LastColumn))
+							if(c != columnBreaks.Count-1 || columnsDefined || NeedsPageBreak(cellRange.Line,cellRange.Column,cellRange.Width,cellRange.Height))
 							{
 								pageRect = new RectangleF((float)columnOffsets[c-1],(float)rowOffsets[r-1],(float)columnOffsets[c]-(float)columnOffsets[c-1],(float)rowOffsets[r]-(float)rowOffsets[r-1]);
 								if(columnsDefined || HasPrintableContent(cellRange))
@@ -918,7 +927,7 @@ namespace TableLayout
 
 			double[] margins=new double[2];
 
-			ComputeHorizontalMargins(region.Column,region.LastColumn,page.PaperWidth,margins);
+			ComputeHorizontalMargins(region.Column,region.Height,page.PaperWidth,margins);
 			page.LeftMargin=margins[0];
 			page.RightMargin=margins[1];
 
@@ -1041,7 +1050,7 @@ namespace TableLayout
 		{
 			PageItem page=new PageItem();
 			page.PageIndex = pageIndex;
-			page.Region = new Region2(region.Line, region.Column, region.Width, region.LastColumn);
+			page.Region = new Region2(region.Line, region.Column, region.Width, region.Height);
 
 			// The scale is copied so a later column fit cannot change pages already added.
 			double[] pageScale = new double[2];
@@ -1083,7 +1092,7 @@ namespace TableLayout
 			// With KeepsScale the margins are never assigned here.
 			if(!renderOptions.KeepsScale())
 			{
-				ComputeHorizontalMargins(region.Column,region.LastColumn,page.PaperWidth,margins);
+				ComputeHorizontalMargins(region.Column,region.Height,page.PaperWidth,margins);
 				page.LeftMargin=margins[0];
 				page.RightMargin=margins[1];
 				ComputeVerticalMargins(region.Line,region.Width,page.PaperHeight,margins);

@@ -17,6 +17,11 @@ namespace Tables3
 
 		internal int length;
 
+		// The checksum and the offset under the names the font writer uses.
+		internal int agdr { get { return checksum; } set { checksum = value; } }
+
+		internal int agds { get { return offset; } set { offset = value; } }
+
 		internal TableHeader(ByteReader reader)
 		{
 			// The tag is four characters. WriteTo writes only the low byte of each character.

@@ -58,27 +58,27 @@ namespace Writing
 
 		public override void VisitBlockStart(DrawingGroup group)
 		{
-			this.builder.PageExporter().agba(group);
+			this.builder.PageExporter().WriteShapeGroup(group);
 		}
 
 		public override void VisitBlockEnd(DrawingGroup group)
 		{
-			this.builder.PageExporter().agbb();
+			this.builder.PageExporter().EndGroup();
 		}
 
 		public override void VisitText(TextBlock text)
 		{
-			this.builder.PageExporter().agbf(text);
+			this.builder.PageExporter().WriteTextRun(text);
 		}
 
 		public override void VisitImageStart(BoundedShape shape)
 		{
-			this.builder.PageExporter().agbc(shape);
+			this.builder.PageExporter().BeginClipping(shape);
 		}
 
 		public override void VisitImageEnd(BoundedShape shape)
 		{
-			this.builder.PageExporter().agbd();
+			this.builder.PageExporter().EndClipping();
 		}
 
 		public override void VisitMark(LineSegment segment)
@@ -108,7 +108,7 @@ namespace Writing
 				group.vmethod_0(this);
 				return;
 			}
-			this.builder.PageExporter().agbe(image);
+			this.builder.PageExporter().WriteImage(image);
 		}
 	}
 }

@@ -1,25 +1,22 @@
-using System.Collections;
-
 namespace akx
 {
 	/// <summary>
-	/// Extra drawing records kept with a drawing block and written after its own records.
+	/// An extra drawing record kept with a drawing block as read (the colour list of the
+	/// drawing), counted in the block's size.
 	/// </summary>
 	internal class RecordExtension
 	{
-		private ArrayList records = new ArrayList();
+		/// <summary>
+		/// The record with its 8-byte header; null when there is none.
+		/// </summary>
+		internal byte[] asuh;
 
 		/// <summary>
-		/// Bytes the records take.
+		/// Bytes the record takes.
 		/// </summary>
 		internal int asui()
 		{
-			int size = 0;
-			foreach (byte[] record in this.records)
-			{
-				size += record.Length;
-			}
-			return size;
+			return this.asuh == null ? 0 : this.asuh.Length;
 		}
 	}
 }

@@ -22,5 +22,12 @@ namespace aos {
 		internal void aedi(cph.AttributeKind kind, object value) {
 			items[kind] = value;
 		}
+
+		internal object aedj(cph.AttributeKind kind) => items[kind];
+
+		/// <summary>
+		/// The raw markup kept with the object, or null.
+		/// </summary>
+		internal string aedk => items[cph.AttributeKind.RawXml] as string;
 	}
 }

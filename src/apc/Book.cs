@@ -77,6 +77,8 @@ namespace apc {
 
 		internal Spreadsheet3.Sheet ActiveSheet => mxd;
 
+		internal Spreadsheet3.Sheet Workspace => mxd;
+
 		internal App.Protocol.HeaderRegistry ImportContext => mxn;
 
 		/// <summary>

@@ -18,6 +18,8 @@ namespace aru
 
 		void SetBaseUnitAuto(bool value);
 
+		bool IsBaseUnitAuto();
+
 		Units.DateUnit MajorUnitScale { get; set; }
 
 		Units.DateUnit MinorUnitScale { get; set; }
@@ -36,17 +38,25 @@ namespace aru
 
 		void SetMajorUnitAuto(bool value);
 
+		bool IsMajorUnitAuto();
+
 		double MinorUnit { get; set; }
 
 		void SetMinorUnitAuto(bool value);
+
+		bool IsMinorUnitAuto();
 
 		double MaxValue { get; set; }
 
 		void SetMaxValueAuto(bool value);
 
+		bool IsMaxValueAuto();
+
 		double MinValue { get; set; }
 
 		void SetMinValueAuto(bool value);
+
+		bool IsMinValueAuto();
 
 		btu.ILineFormat AxisLine { get; }
 

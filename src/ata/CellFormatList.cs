@@ -41,5 +41,10 @@ namespace ata
 		{
 			return (Formatting3.CellStyle)this.styles[index];
 		}
+
+		internal Formatting3.CellStyle GetStyle(int index)
+		{
+			return this.uch(index);
+		}
 	}
 }

@@ -172,6 +172,8 @@ namespace bgt {
 
 		internal void SetAutoLeft(bool value) => method_19(value);
 
+		internal bool IsAutoLeft() => rxl;
+
 		internal bool IsAutoY() => rxm;
 
 		internal void method_21(bool value) {
@@ -181,6 +183,8 @@ namespace bgt {
 		internal void SetYAutomatic(bool value) => method_21(value);
 
 		internal void SetAutoTop(bool value) => method_21(value);
+
+		internal bool IsAutoTop() => rxm;
 
 		/// <summary>
 		/// True while the size is chosen by the chart.
@@ -381,6 +385,8 @@ namespace bgt {
 		}
 
 		internal int FontIndex() => fontIndex;
+
+		internal int GetColorIndex() => fontIndex;
 
 		/// <summary>
 		/// Makes the part use the workbook font with this record index.

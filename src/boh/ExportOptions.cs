@@ -42,8 +42,15 @@ namespace boh {
 		/// </summary>
 		private bool withHeadings;
 
+		/// <summary>
+		/// The hooks told of each page drawn, or null.
+		/// </summary>
+		private ReportLayout.IPageDrawCallback pageDrawCallback;
+
 		public ExportOptions() {
 		}
+
+		internal ReportLayout.IPageDrawCallback yxz() => pageDrawCallback;
 
 		/// <summary>
 		/// Whether the output is drawn in black and white.

@@ -1900,7 +1900,7 @@ namespace bpr
 				if(series.sef() != null)
 				{
 					App.Collections3.IndexedEntryList dct = series.see();
-					for(int j = 0; j < dct.Count(); j++)
+					for(int j = 0; j < dct.Count; j++)
 							this.UpdateChartFormatInWorkbook( dct.GetAt( j).swr(), cpkList);
 				}
 				if( series.sff() != null && series.sfe().Count != 0)
@@ -1954,15 +1954,15 @@ namespace bpr
 		{
 			if(chartObject == null)
 				return;
-			if(chartObject.TickLabelsInternal() != null && chartObject.TickLabels().TextFormatterInternal() != null)
+			if(chartObject.TickLabelsInternal() != null && chartObject.TickLabels.TextFormatterInternal() != null)
 			{
-				this.ApplyFormat(chartObject.TickLabels().TextFormatter() , cpkList);
-				chartObject.TickLabels().StyleIndex = chartObject.TickLabels().TextFormatter().GetSourceIndex();
+				this.ApplyFormat(chartObject.TickLabels.TextFormatter() , cpkList);
+				chartObject.TickLabels.StyleIndex = chartObject.TickLabels.TextFormatter().GetSourceIndex();
 			}
 			if(chartObject.AxisLineInternal() != null && chartObject.AxisLineInternal().ryz() != null)
 			{
-				this.ApplyFormat( chartObject.AxisLine().Font , cpkList);
-				chartObject.AxisLine().method_14( chartObject.AxisLine().Font.GetSourceIndex());
+				this.ApplyFormat( chartObject.AxisLine.Font , cpkList);
+				chartObject.AxisLine.method_14( chartObject.AxisLine.Font.GetSourceIndex());
 			}
 			this.UpdateChartFormatInLabels(  chartObject.TitleInternal() , cpkList);
 		}
@@ -1975,27 +1975,27 @@ namespace bpr
 				// Only a Value axis with a nonzero tick label position and a visible axis line
 				// contributes its font.
 				bool include1 = axisTitleOne.AxisType == bvf.AxisType.Value &&
-					axisTitleOne.TickLabelPosition() != 0 && axisTitleOne.IsAxisLineVisible();
+					axisTitleOne.TickLabelPosition != 0 && axisTitleOne.IsAxisLineVisible;
 				App.Formatting2.CellFormat font = null;
 				if( include1)
 				{
-					font = axisTitleOne.AxisLine().Font;
+					font = axisTitleOne.AxisLine.Font;
 					this.ApplyFormat( font , cpkList);
 					// An auto-scaled font also records its index on its placement, so
 					// FindSeriesFormat can find it.
-					if(axisTitleOne.AxisLine().AutoScaleFont)
+					if(axisTitleOne.AxisLine.AutoScaleFont)
 						((Packets.Placement.PlacementInfo)font.GetTag()).aoay = font.GetSourceIndex();
-					axisTitleOne.AxisLine().method_14( font.GetSourceIndex());
+					axisTitleOne.AxisLine.method_14( font.GetSourceIndex());
 				}
 				bool include2 = axisTitleTwo.AxisType == bvf.AxisType.Value &&
-					axisTitleTwo.TickLabelPosition() != 0 && axisTitleTwo.IsAxisLineVisible();
+					axisTitleTwo.TickLabelPosition != 0 && axisTitleTwo.IsAxisLineVisible;
 				if(include2)
 				{
-					font = axisTitleTwo.AxisLine().Font;
+					font = axisTitleTwo.AxisLine.Font;
 					this.ApplyFormat( font , cpkList);
-					if(axisTitleTwo.AxisLine().AutoScaleFont)
+					if(axisTitleTwo.AxisLine.AutoScaleFont)
 						((Packets.Placement.PlacementInfo)font.GetTag()).aoay = font.GetSourceIndex();
-					axisTitleTwo.AxisLine().method_14( font.GetSourceIndex());
+					axisTitleTwo.AxisLine.method_14( font.GetSourceIndex());
 				}
 			}
 		}
@@ -2007,23 +2007,23 @@ namespace bpr
 				Charting.Labels2.TickLabels asdControl = this.chartTitleAxis.TickLabelsInternal();
 				// Only number formats given as text and not linked to the source data are resolved
 				// to a workbook format index.
-				if( asdControl != null && asdControl.FormatText() != null && !asdControl.IsNumberFormatLinked())
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText()));
+				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
+					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
 				asdControl = this.xAxisTitle.TickLabelsInternal();
-				if( asdControl != null && asdControl.FormatText() != null && !asdControl.IsNumberFormatLinked())
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText()));
+				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
+					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
 				asdControl = this.YAxisTitle.TickLabelsInternal();
-				if( asdControl != null && asdControl.FormatText() != null && !asdControl.IsNumberFormatLinked())
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText()));
+				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
+					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
 				if( this.PeekZAxisTitle() != null)
 				{
 					asdControl = this.PeekZAxisTitle().TickLabelsInternal();
-					if( asdControl != null && asdControl.FormatText() != null && !asdControl.IsNumberFormatLinked())
-						asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText()));
+					if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
+						asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
 				}
 				asdControl = this.CategoryAxisTitle.TickLabelsInternal();
-				if( asdControl != null && asdControl.FormatText() != null && !asdControl.IsNumberFormatLinked())
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText()));
+				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
+					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
 				foreach( ae.Cell series in this.seriesCells)
 				{
 					bmj.ConditionalRule xyValues = null;

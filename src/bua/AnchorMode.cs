@@ -10,6 +10,9 @@ namespace bua
 		Axis = 1,
 		Manual = 2,
 		Bounds = 3,
-		Scaled = 4
+		Scaled = 4,
+
+		// The mode a new title starts in: placed by the chart.
+		Automatic = Chart
 	}
 }

@@ -69,6 +69,7 @@ namespace bwf {
 		private cax.DirtyFlags dirtyFlags;
 
 		private Graphics.Records.GraphicsObject graphicsObject;
+		private ObjectRecordData objectRecord;
 		private Formatting.ObjectFormat lineFormat;
 		private Formatting11.FontFormat fontFormat;
 		private cae.CellValue fillData;
@@ -193,7 +194,7 @@ namespace bwf {
 
 		internal int method_23() => objectId;
 
-		internal void method_24(ushort id) {
+		internal void method_24(int id) {
 			objectId = id;
 		}
 
@@ -218,6 +219,15 @@ namespace bwf {
 		internal int kvf() => method_27().ComputeSize();
 
 		// ---- parts ----
+
+		/// <summary>
+		/// The object record data kept for writing it back, created on first use.
+		/// </summary>
+		internal ObjectRecordData method_28() {
+			if (objectRecord == null)
+				objectRecord = new ObjectRecordData(this);
+			return objectRecord;
+		}
 
 		internal Graphics.Records.GraphicsObject method_27() {
 			if (graphicsObject == null)
@@ -564,6 +574,14 @@ namespace bwf {
 		internal bool kvk() => printable;
 
 		internal bool IsLocked() => locked;
+
+		internal void SetLocked(bool value) {
+			locked = value;
+		}
+
+		internal void SetPrintable(bool value) {
+			printable = value;
+		}
 
 		internal bool GetLocksWithSheet() => locked;
 
@@ -1026,6 +1044,8 @@ namespace bwf {
 			rangeFormula = source.rangeFormula;
 			if (source.graphicsObject != null)
 				method_27().CopyFrom(source.graphicsObject);
+			if (source.objectRecord != null)
+				method_28().aokv(source.objectRecord);
 			if (source.ktj != null && ktj != null)
 				ktj.CopyFrom(source.ktj);
 		}

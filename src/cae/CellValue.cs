@@ -89,6 +89,10 @@ namespace cae {
 
 		internal tc.ChartTypeCode sbj() => hatch;
 
+		internal tc.ChartTypeCode GetPattern() => hatch;
+
+		internal tc.ChartTypeCode GetPatternCode() => hatch;
+
 		internal void sbk(tc.ChartTypeCode value) {
 			hatch = value;
 		}

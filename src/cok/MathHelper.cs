@@ -95,12 +95,12 @@ namespace cok
 		/// <summary>
 		/// Rounds a pixel amount to the nearest whole pixel.
 		/// </summary>
-		internal static int Round(float value)
+		internal static int Round(double value)
 		{
 			return (int)Math.Round(value, MidpointRounding.AwayFromZero);
 		}
 
-		internal static int ToInt(float value)
+		internal static int ToInt(double value)
 		{
 			return Round(value);
 		}
@@ -141,7 +141,7 @@ namespace cok
 			return Math.Floor(value);
 		}
 
-		internal static int Ceiling(float value)
+		internal static int Ceiling(double value)
 		{
 			return (int)Math.Ceiling(value);
 		}
@@ -149,12 +149,12 @@ namespace cok
 		/// <summary>
 		/// Position of a pixel edge: rounded to the nearest pixel.
 		/// </summary>
-		internal static int aayt(float value)
+		internal static int aayt(double value)
 		{
 			return Round(value);
 		}
 
-		internal static int ToPixel(float value)
+		internal static int ToPixel(double value)
 		{
 			return aayt(value);
 		}
@@ -162,12 +162,12 @@ namespace cok
 		/// <summary>
 		/// A pixel size: rounded up, so the whole extent stays covered.
 		/// </summary>
-		internal static int aayr(float value)
+		internal static int aayr(double value)
 		{
 			return (int)Math.Ceiling(value);
 		}
 
-		internal static int ToPixelSize(float value)
+		internal static int ToPixelSize(double value)
 		{
 			return aayr(value);
 		}
@@ -175,9 +175,9 @@ namespace cok
 		/// <summary>
 		/// Number of digits of the whole part of a value: 123.4 gives 3, 0.5 gives 1.
 		/// </summary>
-		internal static int aaza(float value)
+		internal static int aaza(double value)
 		{
-			double whole = Math.Floor(Math.Abs((double)value));
+			double whole = Math.Floor(Math.Abs(value));
 			if (double.IsNaN(whole) || double.IsInfinity(whole))
 				return 0;
 			return whole < 1.0 ? 1 : (int)Math.Floor(Math.Log10(whole)) + 1;
@@ -272,14 +272,29 @@ namespace cok
 		}
 
 		/// <summary>
-		/// Whole axis value of a category: a date becomes its serial day, anything else is
-		/// converted as a number.
+		/// A value as a whole number, or fallback when it does not convert (text that is no
+		/// number, for example).
 		/// </summary>
-		internal static int ToInt32(object value, bool isOADate)
+		internal static int ToInt32(object value, int fallback)
 		{
-			if (value is DateTime)
-				return (int)DateToNumber((DateTime)value, !isOADate);
-			return Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
+			if (value == null)
+				return fallback;
+			try
+			{
+				return Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			catch (FormatException)
+			{
+				return fallback;
+			}
+			catch (InvalidCastException)
+			{
+				return fallback;
+			}
+			catch (OverflowException)
+			{
+				return fallback;
+			}
 		}
 
 		/// <summary>

@@ -13,6 +13,18 @@ namespace cqn
 
 		private Hashtable destinations = new Hashtable();
 
+		/// <summary>The link annotations added so far.</summary>
+		internal ArrayList Links
+		{
+			get { return this.links; }
+		}
+
+		/// <summary>The destinations by link name.</summary>
+		internal Hashtable Destinations
+		{
+			get { return this.destinations; }
+		}
+
 		/// <summary>Adds a link annotation.</summary>
 		internal void amjq(cgy.LinkElement link)
 		{

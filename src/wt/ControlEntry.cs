@@ -36,6 +36,8 @@ namespace wt {
 
 		void Load(byte[] formula);
 
+		byte[] ToBytes();
+
 		/// <summary>
 		/// The values with each category level as a list; levels gives their number.
 		/// </summary>
@@ -57,6 +59,8 @@ namespace wt {
 		string imethod_9();
 
 		string Values { get; }
+
+		string GetText();
 
 		/// <summary>
 		/// The first and last sheet of a reference over several sheets.
@@ -83,6 +87,19 @@ namespace wt {
 		rx.FormulaTokenKind GetTokenKind();
 
 		void imethod_14(rx.FormulaTokenKind kind);
+
+		void SetTokenKind(rx.FormulaTokenKind kind);
+
+		/// <summary>
+		/// True when the reference holds one value only.
+		/// </summary>
+		bool IsSingleValue();
+
+		/// <summary>
+		/// Takes the formula of source (a reference made on the sheet at sourceSheet) re-expressed
+		/// for this reference's sheet.
+		/// </summary>
+		void CopyFrom(ControlEntry source, int sourceSheet, Display2.DisplayState state);
 
 		/// <summary>
 		/// True when the reference holds neither a formula nor values.

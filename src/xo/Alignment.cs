@@ -2,7 +2,8 @@ namespace xo
 {
 	/// <summary>
 	/// How a pivot data field shows its values: as they are, or as a difference, a percentage or
-	/// a running total relative to a base field and item. 0 to 8 as the pivot records store it.
+	/// a running total relative to a base field and item. 0 to 8 as the pivot records store it; 9 to 14
+	/// are the kinds only the extension element carries.
 	/// </summary>
 	public enum Alignment
 	{
@@ -15,5 +16,11 @@ namespace xo
 		PercentOfColumn = 6,
 		PercentOfTotal = 7,
 		Index = 8,
+		Justified = 9,
+		Distributed = 10,
+		CenterAcross = 11,
+		Filled = 12,
+		Wrapped = 13,
+		Indented = 14,
 	}
 }

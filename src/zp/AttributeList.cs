@@ -33,6 +33,11 @@ namespace zp
 			return (Groups2.Group)this.groups[index];
 		}
 
+		internal Groups2.Group GetGroup(int index)
+		{
+			return this.ubz(index);
+		}
+
 		/// <summary>
 		/// The index of the group with this name, ordinal and case-sensitive. A name not in the
 		/// list gets a new group appended, so the index is always valid.

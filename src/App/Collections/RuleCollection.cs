@@ -48,5 +48,10 @@ namespace App.Collections
 				return (Workbook.Formulas.NamedRange)base.InnerList[index];
 			}
 		}
+
+		internal Workbook.Formulas.NamedRange aezi(int index)
+		{
+			return this[index];
+		}
 	}
 }

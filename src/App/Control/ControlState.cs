@@ -21,6 +21,20 @@ namespace App.Control {
 		/// </summary>
 		internal ushort ExtendedBits { get; set; }
 
+		/// <summary>
+		/// Sets the low byte of the extended bits (the item type), keeping the high byte.
+		/// </summary>
+		internal void SetExtendedBits(int value) {
+			ExtendedBits = (ushort)((ExtendedBits & 0xFF00) | (value & 0xFF));
+		}
+
+		/// <summary>
+		/// Sets the high byte of the extended bits (the level), keeping the low byte.
+		/// </summary>
+		internal void SetShiftedExtendedBits(byte value) {
+			ExtendedBits = (ushort)((value << 8) | (ExtendedBits & 0xFF));
+		}
+
 		internal ushort StatusCode {
 			get { return statusCode; }
 			set { statusCode = value; }
@@ -39,7 +53,14 @@ namespace App.Control {
 			options = value & 0x1FFF;
 		}
 
+		internal int GetOptions() => options;
+
 		internal bool IsStatusFlagSet() => statusFlag;
+
+		internal bool Option1 {
+			get { return statusFlag; }
+			set { statusFlag = value; }
+		}
 
 		internal void SetStatusFlag(bool value) {
 			statusFlag = value;

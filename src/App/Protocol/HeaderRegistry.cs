@@ -69,6 +69,18 @@ namespace App.Protocol {
 		/// <summary>
 		/// The sheet at the given position, or null.
 		/// </summary>
+		/// <summary>
+		/// Records a sheet of the workbook part: its position, its sheet id and the relationship
+		/// id of its part.
+		/// </summary>
+		internal void RegisterEntry(global::Spreadsheet3.Sheet sheet, int position, string entryId, string relationId) {
+			apc.Book book = new apc.Book(this, sheet);
+			book.mxa = position;
+			book.mxb = entryId;
+			book.mxc = relationId;
+			entries[position] = book;
+		}
+
 		internal global::Spreadsheet3.Sheet GetEntry(int position) {
 			apc.Book book = (apc.Book)entries[position];
 			return book == null ? null : book.mxd;

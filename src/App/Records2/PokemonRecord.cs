@@ -852,6 +852,11 @@ namespace App.Records2
 			return array;
 		}
 		
+		internal global::Ranges2.Range2 mnd()
+		{
+			return GetLocationRecord();
+		}
+
 		internal global::Ranges2.Range2 GetLocationRecord()
 		{
 			int[] array = GetLocationIndices(0, 0, true);

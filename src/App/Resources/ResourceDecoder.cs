@@ -981,7 +981,7 @@ namespace App.Resources
 			if ( !Config2.FeatureFlags.atbg( 2284 ) ) return ;
 
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
-			Formula formula = new Formula( document ) ;
+			App.Formulas.Formula formula = new App.Formulas.Formula( document ) ;
 			if ( document.Names == null )
 				document.Names = new FormulaList() ;
 			document.Names.AddFormula( formula ) ;

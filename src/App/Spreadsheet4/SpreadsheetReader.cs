@@ -109,6 +109,42 @@ namespace App.Spreadsheet4
             ReadStream(stream);
         }
 
+        // The storage names, reference separators and name prefix the reader compares with are
+        // hidden strings, blank in this repository (see Config2.FeatureFlags); none is supplied
+        // here.
+        private string aim() { return string.Empty; }
+
+        private string ain() { return string.Empty; }
+
+        private string aio() { return string.Empty; }
+
+        private string aip() { return string.Empty; }
+
+        private string aiq() { return string.Empty; }
+
+        private string air() { return string.Empty; }
+
+        private string ais() { return string.Empty; }
+
+        private string ait() { return string.Empty; }
+
+        private string aiu() { return string.Empty; }
+
+        // The texts of the error codes a cached error item holds (15, 7, 0, 29, 23, 42, 36).
+        private string aiv() { return global::Conversion.EnumConverter.ByteErrorText(15); }
+
+        private string aiw() { return global::Conversion.EnumConverter.ByteErrorText(7); }
+
+        private string aix() { return global::Conversion.EnumConverter.ByteErrorText(0); }
+
+        private string aiy() { return global::Conversion.EnumConverter.ByteErrorText(29); }
+
+        private string aiz() { return global::Conversion.EnumConverter.ByteErrorText(23); }
+
+        private string aja() { return global::Conversion.EnumConverter.ByteErrorText(42); }
+
+        private string ajb() { return global::Conversion.EnumConverter.ByteErrorText(36); }
+
         [Markup2.FlagAttribute(true)]
         private string ReadPrefixedString(byte[] data, int offset)
         {
@@ -269,9 +305,9 @@ namespace App.Spreadsheet4
                                 string address = null;
 
                                 if (App.Spreadsheet.WorkbookUtilities.HasSpecialReferenceChars(targetSheet.Name()))
-                                      address = this.aio() + targetSheet.Name() + this.aip() + range.Address();
+                                      address = this.aio() + targetSheet.Name() + this.aip() + range.Address;
                                 else
-                                    address = targetSheet.Name() + this.aiq () + range.Address();
+                                    address = targetSheet.Name() + this.aiq () + range.Address;
 
 
 
@@ -324,7 +360,7 @@ namespace App.Spreadsheet4
                                 if (record != null)
                                 {
                                     if (fromLink && record.GetRecordFromLink() != null)
-                                        refSheet = record.GetRecordFromLink().Worksheet();
+                                        refSheet = record.GetRecordFromLink().Worksheet;
 
 
                                     refRange = record.GetLocationRecord();
@@ -337,9 +373,9 @@ namespace App.Spreadsheet4
 
                                         if (!sameSheet)
                                             if (App.Spreadsheet.WorkbookUtilities.HasSpecialReferenceChars(refSheet.Name()))
-                                                  refAddress = this.ais() + refSheet.Name() + this.ait() + refRange.Address();
+                                                  refAddress = this.ais() + refSheet.Name() + this.ait() + refRange.Address;
                                             else
-                                                refAddress = refSheet.Name() + this.aiu() + refRange.Address();
+                                                refAddress = refSheet.Name() + this.aiu() + refRange.Address;
 
 
 

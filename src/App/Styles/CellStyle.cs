@@ -290,10 +290,10 @@ namespace App.Styles
             switch (this.GetBinding().linkType)
             {
                case 2:
-                  this.CopyStyleTo(chart.GetSecondaryValueAxis().Title());
+                  this.CopyStyleTo(chart.YAxisTitle.Title);
                   break;
                case 3:
-                  this.CopyStyleTo(chart.GetSecondaryCategoryAxis().Title());
+                  this.CopyStyleTo(chart.CategoryAxisTitle.Title);
                   break;
             }
          else
@@ -301,13 +301,13 @@ namespace App.Styles
             switch (this.GetBinding().linkType)
             {
                case 7:
-                  this.CopyStyleTo(chart.GetSeriesAxis().Title());
+                  this.CopyStyleTo(chart.ZAxisTitle.Title);
                   break;
                case 2:
-                  this.CopyStyleTo(chart.GetValueAxis().Title());
+                  this.CopyStyleTo(chart.XAxisTitle.Title);
                   break;
                case 3:
-                  this.CopyStyleTo(chart.GetCategoryAxis().Title());
+                  this.CopyStyleTo(chart.ChartTitleObject.Title);
                   break;
             }
          }
@@ -315,7 +315,7 @@ namespace App.Styles
 
       internal void ApplyToValue(bpr.ChartModel2 chart, ArrayList records, ArrayList bindings)
       {
-         ckw.ActionCode chartType = chart.GetChartType();
+         ckw.ActionCode chartType = chart.ChartType;
          bool isCell = false;
          bmj.ConditionalRule label = null;
          int seriesIndex = -1;

@@ -1,9 +1,9 @@
 using System;
-using Drawing = System.Drawing;
 using System.Runtime.CompilerServices;
 
 namespace Charting.DataLabels
 {
+	using Drawing = System.Drawing;
 	internal class DataLabel : IDisposable, ael.IDataLabel
 	{
 		private nf.BarFillStyle _point;

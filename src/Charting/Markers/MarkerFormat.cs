@@ -215,6 +215,16 @@ namespace Charting.Markers
 			Dispose(false);
 		}
 
+		// The renderers call these by their short names; each does what the member named in its
+		// body does.
+		internal bool abdr() { return IsVisible(); }
+		internal void abdt(nc.MarkerStyle style) { SetStyleIfDefault(style); }
+		internal void abdu(int size) { SetSizeIfDefault(size); }
+		internal void abdv(float x, float y) { DrawMarkerAt(x, y); }
+		internal void abdw(float x, float y, float size) { DrawMarkerShape(x, y, size); }
+		internal Canvas2.LineFormat method_1() { return GetBorderLine(); }
+		internal Shading2.AreaFill method_2() { return GetAreaFill(); }
+
 		public void Dispose()
 		{
 			Dispose(true);

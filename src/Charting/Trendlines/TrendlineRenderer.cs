@@ -1063,5 +1063,20 @@ namespace Charting.Trendlines
 			}
 			return "";
 		}
+
+		/// <summary>
+		/// Formats each coefficient of a trendline (without its sign) with the number format of the
+		/// trendline's label, for the equation text.
+		/// </summary>
+		private static string[] abrc(ChartModel2.ChartArea area, double[] coefficients, byx.StackItem trendline)
+		{
+			string format = trendline.method_3().GetNumberFormat();
+			if (format == null)
+				format = "";
+			string[] result = new string[coefficients.Length];
+			for (int i = 0; i < coefficients.Length; i++)
+				result[i] = Evaluation.ExpressionEvaluator.EvaluateFormula(area.vmethod_2(), System.Math.Abs(coefficients[i]), format);
+			return result;
+		}
 	}
 }

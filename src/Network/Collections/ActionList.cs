@@ -35,6 +35,11 @@ namespace Network.Collections
 			return (clp.ActionEntry)this.InnerList[index];
 		}
 
+		internal clp.ActionEntry trw(int index)
+		{
+			return this.GetEntry(index);
+		}
+
 		public clp.ActionEntry FindEntry(uh.ActionKind kind)
 		{
 			for (int num = 0; num < this.Count; num++)
@@ -134,20 +139,20 @@ namespace Network.Collections
 					break;
 				}
 				case uh.ActionKind.TopBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Top).uko = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.Top).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.BottomBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Bottom).uko = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.Bottom).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.LeftBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Left).uko = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.Left).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.RightBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Right).uko = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.Right).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.DiagonalBorderColor:
-					style.Borders().ukd(atl.BorderEdge.DiagonalDown).uko = (ColorChoice)entry.aojp;
-					style.Borders().ukd(atl.BorderEdge.DiagonalUp).uko = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.DiagonalDown).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().ukd(atl.BorderEdge.DiagonalUp).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.FontColor:
 					result = true;

@@ -78,6 +78,11 @@ namespace Network.Packets
 
             stream.WriteBuffer(byBuffer);
         }
+
+        internal void vmethod_0(BinaryIo.ByteStreamWriter stream)
+        {
+            this.WriteTo(stream);
+        }
         /// <summary>
         /// 设置命令数据域
         /// </summary>

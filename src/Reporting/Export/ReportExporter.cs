@@ -169,6 +169,11 @@ namespace Reporting.Export
 			get { return this.exportWriter; }
 		}
 
+		internal ExportWriter Background
+		{
+			get { return this.exportWriter; }
+		}
+
 		internal ImageCollector akfe
 		{
 			get { return this.imageCollector; }

@@ -21,6 +21,14 @@ namespace Text.Layout
         /// </summary>
         internal SizeF size;
         /// <summary>
+        /// 行信息类型 (runKind)
+        /// </summary>
+        internal ref RunKind order => ref runKind;
+        /// <summary>
+        /// 行尺寸 (size)
+        /// </summary>
+        internal ref SizeF Width_Height => ref size;
+        /// <summary>
         /// 行文字字体
         /// </summary>
         private Font font;

@@ -10,7 +10,7 @@ namespace App.Gif.DeflateEncoding
 
         internal DeflateEncoder(Stream stream) : base(stream)
         {
-            compressor = new CompressedStream(apxe, vq.CompressionMode.Compress);
+            compressor = new CompressedStream(innerStream, vq.CompressionMode.Compress);
         }
         /// <summary>
         /// Every call compresses, flushes and finishes its own buffer, so each Write stands alone.

@@ -18,7 +18,7 @@ namespace App.Gif.LzwEncoding
 
         public LzwEncoder(Stream stream) : base(stream)
         {
-            apxe = stream;
+            innerStream = stream;
             // The hash table has more slots than the 3838 codes (258 to 4095) it can hold before a
             // reset, so a probe always reaches a free slot.
             dictionary = new HashEntry[5021];
@@ -59,7 +59,7 @@ namespace App.Gif.LzwEncoding
         private void FlushBits()
         {
             if (bitMask != 128)
-                apxe.WriteByte((byte)bitBuffer);
+                innerStream.WriteByte((byte)bitBuffer);
         }
         /// <summary>
         /// Adds a single bit to the output, writing each completed byte
@@ -71,7 +71,7 @@ namespace App.Gif.LzwEncoding
             bitMask >>= 1;
             if (bitMask == 0)
             {
-                apxe.WriteByte((byte)bitBuffer);
+                innerStream.WriteByte((byte)bitBuffer);
                 bitBuffer = 0;
                 bitMask = 128;
             }

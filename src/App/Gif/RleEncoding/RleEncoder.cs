@@ -121,7 +121,7 @@ namespace App.Gif.RleEncoding
 
             // Each Write ends with 128, which is neither a literal header (0 to 127) nor a repeat
             // header (129 to 255). Empty input writes only this byte.
-            apxe.WriteByte(128);
+            innerStream.WriteByte(128);
         }
         private enum runstates
         {
@@ -132,14 +132,14 @@ namespace App.Gif.RleEncoding
         }
         private void NonRun(byte[] buff, int buffFill)
         {
-            apxe.WriteByte((byte)(buffFill - 1));
-            apxe.Write(buff, 0, buffFill);
+            innerStream.WriteByte((byte)(buffFill - 1));
+            innerStream.Write(buff, 0, buffFill);
         }
 
         private void StoreRun(byte r, int runLength)
         {
-            apxe.WriteByte((byte)(257 - runLength));
-            apxe.WriteByte(r);
+            innerStream.WriteByte((byte)(257 - runLength));
+            innerStream.WriteByte(r);
         }
     }
 }

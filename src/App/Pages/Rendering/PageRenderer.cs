@@ -34,11 +34,11 @@ namespace App.Pages.Rendering
 			Format = ImageFormat.Emf;
 		}
 
-		public virtual void VisitLineStart(Shapes3.SizeElement element)
+		public virtual void VisitLineStart(global::Shapes3.SizeElement element)
 		{
 		}
 
-		public virtual void VisitLineEnd(Shapes3.SizeElement element)
+		public virtual void VisitLineEnd(global::Shapes3.SizeElement element)
 		{
 		}
 
@@ -82,7 +82,7 @@ namespace App.Pages.Rendering
 		{
 		}
 
-		public virtual void VisitLink(Images.ImageElement image)
+		public virtual void VisitLink(global::Images.ImageElement image)
 		{
 		}
 

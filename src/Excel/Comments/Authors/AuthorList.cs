@@ -41,6 +41,14 @@ namespace Excel.Comments.Authors
 			return Config2.FeatureFlags.atbh(219710);
 		}
 
+		/// <summary>
+		/// The active cell of the selection, by address (SetTitle).
+		/// </summary>
+		internal void SetAddress(string cellReference)
+		{
+			this.SetTitle(cellReference);
+		}
+
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetTitle(string cellReference)
 		{

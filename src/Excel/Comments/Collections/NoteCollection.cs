@@ -72,6 +72,17 @@ namespace Excel.Comments.Collections
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
+		// The same operations under the names other classes call them by.
+		internal int Add(int row, int column) { return this.FindOrAdd(row, column); }
+		internal Note Get(int index) { return this.Item(index); }
+		internal Note GetAt(int index) { return this.Item(index); }
+		internal Note GetNote(int index) { return this.Item(index); }
+		internal int vvb(int row, int column) { return this.FindOrAdd(row, column); }
+		internal int vvd(string cellReference) { return this.AddFromReference(cellReference); }
+		internal Note vve(int index) { return this.Item(index); }
+		internal void vvh(Note note) { this.AddNote(note); }
+		internal void vvm(Ranges2.Range2 source, Ranges2.Range2 destination, bool transpose) { this.RelocateRange(source, destination, transpose); }
+
 		public Note Item(int index)
 		{
 			return (Note)base.InnerList[index];
@@ -173,29 +184,29 @@ namespace Excel.Comments.Collections
 			for (int i = 0; i < base.Count; i++)
 			{
 				Note note = this.Item(i);
-				if (note.Row() >= destination.Bounds().RowStart && note.Row() <= destination.Bounds().RowEnd && note.Column() >= destination.Bounds().ColumnStart && note.Column() <= destination.Bounds().ColumnEnd)
+				if (note.Row() >= destination.Bounds.RowStart && note.Row() <= destination.Bounds.RowEnd && note.Column() >= destination.Bounds.ColumnStart && note.Column() <= destination.Bounds.ColumnEnd)
 				{
 					this.Sheet().EnsureLinks().vgx(note.Shape());
 					i--;
 				}
 			}
-			for (int j = 0; j < source.Worksheet().Drawings().Count; j++)
+			for (int j = 0; j < source.Worksheet.Drawings().Count; j++)
 			{
-				Note sourceNote = source.Worksheet().Drawings().Item(j);
-				if (sourceNote.Row() >= source.Bounds().RowStart && sourceNote.Row() <= source.Bounds().RowEnd && sourceNote.Column() >= source.Bounds().ColumnStart && sourceNote.Column() <= source.Bounds().ColumnEnd)
+				Note sourceNote = source.Worksheet.Drawings().Item(j);
+				if (sourceNote.Row() >= source.Bounds.RowStart && sourceNote.Row() <= source.Bounds.RowEnd && sourceNote.Column() >= source.Bounds.ColumnStart && sourceNote.Column() <= source.Bounds.ColumnEnd)
 				{
 					// Keeps the note's offset within the block. For example, source top-left
 					// (5,2), note at (7,3) and destination top-left (10,10) gives (12,11); with
 					// transpose it gives (11,12).
-					int rowOffset = sourceNote.Row() - source.Bounds().RowStart;
-					int columnOffset = sourceNote.Column() - source.Bounds().ColumnStart;
+					int rowOffset = sourceNote.Row() - source.Bounds.RowStart;
+					int columnOffset = sourceNote.Column() - source.Bounds.ColumnStart;
 					if (transpose)
 					{
 						int swap = rowOffset;
 						rowOffset = columnOffset;
 						columnOffset = swap;
 					}
-					int index = this.FindOrAdd(destination.Bounds().RowStart + rowOffset, destination.Bounds().ColumnStart + columnOffset);
+					int index = this.FindOrAdd(destination.Bounds.RowStart + rowOffset, destination.Bounds.ColumnStart + columnOffset);
 					Note targetNote = this.Item(index);
 					targetNote.CopyFrom(sourceNote);
 				}

@@ -60,6 +60,8 @@ namespace Excel.Comments.Model
 			return this.Shape().method_63();
 		}
 
+		internal Shapes2.TextContent GetTextContent() => this.TextData();
+
 		internal void CreateShape()
 		{
 			// Runs only when flag 6924 is set; otherwise the shape keeps its default margins.

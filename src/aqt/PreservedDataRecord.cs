@@ -1,0 +1,35 @@
+using Network.Packets;
+
+namespace aqt
+{
+	/// <summary>
+	/// The header/footer picture record (HFPicture, 0x866) that was read with the sheet and is
+	/// written back unchanged.
+	/// </summary>
+	internal class PreservedDataRecord : PacketBase
+	{
+		internal PreservedDataRecord()
+		{
+			SetPacketId(0x866);
+			SetPayloadLength(0);
+		}
+
+		internal void SetData(byte[] data)
+		{
+			Payload = data;
+			SetPayloadLength((short)(data == null ? 0 : data.Length));
+		}
+
+		internal void vqg(byte[] data)
+		{
+			SetData(data);
+		}
+	}
+
+	/// <summary>
+	/// The same record under the name the chart sheet writer uses.
+	/// </summary>
+	internal class dty : PreservedDataRecord
+	{
+	}
+}

@@ -1,0 +1,46 @@
+namespace awh {
+	/// <summary>
+	/// How a data bar rule draws the bars of negative values: a fill colour and a border colour,
+	/// each either the positive bars' own (Automatic) or given (Custom).
+	/// </summary>
+	public class NegativeBarFormat {
+		private bno.dbz fillMode = bno.dbz.Automatic;
+		private bno.dbz borderMode = bno.dbz.Automatic;
+		private Fills.ColorChoice fillColor = new Fills.ColorChoice(true);
+		private Fills.ColorChoice borderColor = new Fills.ColorChoice(true);
+
+		internal NegativeBarFormat() {
+		}
+
+		internal bno.dbz knn() => fillMode;
+
+		internal void kno(bno.dbz value) {
+			fillMode = value;
+		}
+
+		internal bno.dbz knj() => borderMode;
+
+		internal void knk(bno.dbz value) {
+			borderMode = value;
+		}
+
+		internal Fills.ColorChoice method_0() => fillColor;
+
+		internal void method_1(Fills.ColorChoice value) {
+			fillColor.CopyFrom(value);
+		}
+
+		internal Fills.ColorChoice method_2() => borderColor;
+
+		internal void method_3(Fills.ColorChoice value) {
+			borderColor.CopyFrom(value);
+		}
+
+		internal void CopyFrom(NegativeBarFormat source) {
+			fillMode = source.fillMode;
+			borderMode = source.borderMode;
+			fillColor.CopyFrom(source.fillColor);
+			borderColor.CopyFrom(source.borderColor);
+		}
+	}
+}
