@@ -496,5 +496,82 @@ using ChartModel2 = bpr.ChartModel2;
 	internal void SetTextWrapped(bool value) {
 		this.textWrapped = value;
 	}
+
+	// The stored chart text record (App.Styles.CellStyle) copies its look onto titles under these
+	// names; each is the member named in its comment.
+
+	/// <summary>
+	/// GetHorizontalAlignment.
+	/// </summary>
+	internal LineStyle GetAlignment() {
+		return this.GetHorizontalAlignment();
+	}
+
+	internal void SetAlignment(LineStyle value) {
+		this.SetHorizontalAlignment(value);
+	}
+
+	/// <summary>
+	/// GetVerticalAlignment.
+	/// </summary>
+	internal LineStyle GetAnchor() {
+		return this.GetVerticalAlignment();
+	}
+
+	internal void SetAnchor(LineStyle value) {
+		this.SetVerticalAlignment(value);
+	}
+
+	/// <summary>
+	/// GetRotationAngle.
+	/// </summary>
+	internal int GetRotation() {
+		return this.GetRotationAngle();
+	}
+
+	internal void SetRotation(int value) {
+		this.SetRotationAngle(value);
+	}
+
+	/// <summary>
+	/// GetAlignmentKind (the reading order).
+	/// </summary>
+	internal AlignmentKind GetFormat() {
+		return this.GetAlignmentKind();
+	}
+
+	internal void SetFormat(AlignmentKind value) {
+		this.SetAlignmentKind(value);
+	}
+
+	/// <summary>
+	/// GetLinkedSource.
+	/// </summary>
+	internal string GetReference() {
+		return this.GetLinkedSource();
+	}
+
+	internal void SetReference(string formula) {
+		this.SetLinkedSource(formula);
+	}
+
+	/// <summary>
+	/// SetHidden: a deleted text is hidden.
+	/// </summary>
+	internal void SetDeleted(bool value) {
+		this.SetHidden(value);
+	}
+
+	/// <summary>
+	/// The linked source as compiled bytes (the linkedSource field).
+	/// </summary>
+	internal byte[] sourceData {
+		get {
+			return this.linkedSource;
+		}
+		set {
+			this.linkedSource = value;
+		}
+	}
 }
 }

@@ -19,7 +19,9 @@ namespace ali { }
 namespace aqk { }
 namespace aqx { }
 namespace bkb { }
+namespace bkq { }
 namespace blf { }
+namespace bnl { }
 namespace buo { }
 namespace buy { }
 namespace cah { }
@@ -41,3 +43,4 @@ namespace ii { }
 namespace lq { }
 namespace ny { }
 namespace vj { }
+namespace zn { }

@@ -28,6 +28,15 @@ namespace ChartDataSources
 				private ControlEntry labelRange;
 				private Formatting7.ShapeFormat formatting;
 
+				/// <summary>
+				/// Error bars or other ranges of one series (cell), formatted as chart lines of the
+				/// series' chart.
+				/// </summary>
+				internal ChartDataSource (Cell cell) : base (cell.GetChart (), cell)
+				{
+						this.cell = cell;
+				}
+
 				internal void CopyFrom (ChartDataSource lbl)
 				{
 						// Every field except cell is taken from the source, so this object stays

@@ -37,6 +37,29 @@ namespace ChartModel
 
 				private Formatting7.ShapeFormat formatting;
 
+				/// <summary>
+				/// A trendline of the given type on the series (cell), with its default name and a
+				/// line in the chart's default weight.
+				/// </summary>
+				internal ChartSeries (Cell cell, SmoothingKind type) : base (cell.GetChart (), cell)
+				{
+						this.cell = cell;
+						chartType = type;
+						useDefaultName = true;
+						ThicknessLevel = 2;
+						stackOrder = 2;
+						InitializeDefaults (cell);
+				}
+
+				/// <summary>
+				/// A trendline with a name of its own.
+				/// </summary>
+				internal ChartSeries (Cell cell, SmoothingKind type, string name) : this (cell, type)
+				{
+						this.name = name;
+						useDefaultName = false;
+				}
+
 
 				[SpecialName]
 				internal Cell GetSheet ()

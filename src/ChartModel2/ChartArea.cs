@@ -485,6 +485,19 @@ namespace ChartModel2
 			return !IsDate1904();
 		}
 
+		internal bool Uses1904DateSystem()
+		{
+			return IsDate1904();
+		}
+
+		/// <summary>
+		/// The chart's text style: the frame of the chart area, whose font the texts default to.
+		/// </summary>
+		internal nf.BarFillStyle GetTextStyle()
+		{
+			return chartFrame;
+		}
+
 		/// <summary>
 		/// The number formats values, labels and dates are formatted with.
 		/// </summary>

@@ -31,7 +31,7 @@ namespace Charting16
 {
     internal partial struct SeriesLayout
     {
-        private static ArrayList ComputeBarEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue, int categoryCount)
+        internal static ArrayList ComputeBarEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue, int categoryCount)
         {
             ChartArea area = series.aarl();
             SeriesCollection seriesCollection = area.method_7();

@@ -919,14 +919,14 @@ namespace Charting6
 									}
 								}
 							}
-							Legends.LegendItemRenderer.DrawPointEntries(
+							dy.LegendItemRenderer.DrawPointEntries(
 								context,
 								area.GetLegend(),
 								legendSeries);
 						}
 						else
 						{
-							Legends.LegendItemRenderer.DrawSeriesEntries(
+							dy.LegendItemRenderer.DrawSeriesEntries(
 								context,
 								area.GetLegend(),
 								primaryIsMarkerType,

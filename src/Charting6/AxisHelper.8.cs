@@ -11,6 +11,7 @@ using DataModel = aoc;
 using Categories = bem;
 using SeriesData = SeriesModel;
 using AxisContracts = aru;
+using AxisOptions = boz;
 internal partial struct AxisHelper
 {
 	/// <summary>

@@ -8,5 +8,14 @@ namespace Charting6
         public static int FirstValue;
         public static int DataTableGap;
         public static int TertiarySpacing;
+
+        /// <summary>
+        /// Lays out a chart that was not laid out yet, so painting finds every position set.
+        /// </summary>
+        internal static void InitializeArea(ChartModel2.ChartArea area)
+        {
+            LayoutChart(area);
+            area.isInitialized = true;
+        }
     }
 }

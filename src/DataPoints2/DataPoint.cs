@@ -127,7 +127,16 @@ namespace DataPoints2
 			set { xValue = value; }
 		}
 
-		public double Explosion
+		/// <summary>
+		/// How far the slice of the point is pulled out of the pie, in percent of the radius.
+		/// </summary>
+		internal float Explosion
+		{
+			get { return (float)explosion; }
+			set { explosion = value; }
+		}
+
+		double ap.IPoint.Explosion
 		{
 			get { return explosion; }
 			set { explosion = value; }

@@ -1156,7 +1156,7 @@ namespace Designer{
 						descriptor.miu = this.Host.opd.BookName().kgg().lcx().mpp(text.Substring(1)).mnd();
 					descriptor.miw = text.Substring(1); 
 					descriptor.miv = descriptor.miu; 
-					descriptor.mit = descriptor.miu.Worksheet();
+					descriptor.mit = descriptor.miu.Worksheet;
 				} else { 
 					String sheetName=""; 
 					int firstMarker=text.IndexOf(Config2.FeatureFlags.atbh(126466));
@@ -1173,7 +1173,7 @@ namespace Designer{
 						Ranges2.Range2 range=sheet.SheetData().hnb(text); 
 						descriptor.miu = range; 
 						descriptor.miv = range; 
-						descriptor.mit = range.Worksheet(); 
+						descriptor.mit = range.Worksheet; 
 					}
 				}
 			}
@@ -1269,10 +1269,10 @@ namespace Designer{
 					ArrayList headers = new ArrayList(); 
 					if(this.Model.Headers != null) 
 						this.Model.CollectNonEmptyHeaders(headers); 
-					if((previous == null || this.Model.InputCells[i].miu.Bounds().Equals(previous.Bounds())) 
+					if((previous == null || this.Model.InputCells[i].miu.Bounds.Equals(previous.Bounds)) 
 						&& this.Items().Count() == this.Model.Columns + headers.Count) 
 						continue; 
-					this.SyncColumns(this.Model.InputCells[i].miu.Bounds()); 
+					this.SyncColumns(this.Model.InputCells[i].miu.Bounds); 
 				}
 				this.RebuildConditions(); 
 				int count=this.Cells.Count;

@@ -13,7 +13,6 @@ using App.Spreadsheet;
 using App.Spreadsheet3;
 using arv;
 using awf;
-using bnl;
 using boh;
 using bp;
 using bwf;
@@ -38,7 +37,6 @@ using Spreadsheet3;
 using SvgExport;
 using TableLayout;
 using Writing;
-using zn;
 
 namespace PageExport
 {

@@ -202,6 +202,14 @@ namespace SeriesList
 			return aali(index);
 		}
 
+		/// <summary>
+		/// The series of any of the types on the axis group (same as aalq).
+		/// </summary>
+		internal IList GetSeries(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
+		{
+			return aalq(group, types);
+		}
+
 		internal SeriesModel.Series2 GetSeriesAt(int index)
 		{
 			return aali(index);
@@ -339,7 +347,7 @@ namespace SeriesList
 		/// <summary>
 		/// The series of any of the types on the axis group, in plot order.
 		/// </summary>
-		internal IList aalq(AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		internal IList aalq(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			ArrayList result = new ArrayList();
 			foreach (SeriesModel.Series2 series in method_15())
@@ -351,7 +359,7 @@ namespace SeriesList
 		/// <summary>
 		/// The series at a position of aalq's list, or null past its end.
 		/// </summary>
-		internal SeriesModel.Series2 aalr(int index, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		internal SeriesModel.Series2 aalr(int index, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			IList list = aalq(group, types);
 			if (index >= 0 && index < list.Count)
@@ -363,12 +371,12 @@ namespace SeriesList
 		/// Position of the series among the series of the types on the axis group, in plot order;
 		/// -1 when it is not among them.
 		/// </summary>
-		internal int aals(SeriesModel.Series2 target, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		internal int aals(SeriesModel.Series2 target, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			return aalq(group, types).IndexOf(target);
 		}
 
-		internal int IndexOf(SeriesModel.Series2 target, AxisRoles.AxisGroup group, Stacking.ChartType[] types)
+		internal int IndexOf(SeriesModel.Series2 target, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			return aals(target, group, types);
 		}

@@ -198,7 +198,7 @@ namespace Spreadsheet2
 			bool missingRange = range == null;
 			if (!missingRange)
 			{
-				this.extent = range.Bounds();
+				this.extent = range.Bounds;
 				this.address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(this.extent.RowStart, this.extent.ColumnStart) + Config2.FeatureFlags.atbh(131410) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(this.extent.RowEnd, this.extent.ColumnEnd);
 			}
 		}

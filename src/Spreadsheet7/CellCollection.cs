@@ -345,7 +345,7 @@ namespace Spreadsheet7
                     // return before the 256 check.
                     if (bFirstRowHasLabel)
                         {
-                            if (multiPanels.Height() == 1)
+                            if (multiPanels.Height == 1)
                                 {
                                     s = new ae.Cell(GetColumnSet(), this, Count);
                                     s.method_17(reference);
@@ -356,7 +356,7 @@ namespace Spreadsheet7
                         }
                     else
                     {
-                        if (multiPanels.Width() == 1)
+                        if (multiPanels.Width == 1)
                             {
                                 s = new ae.Cell(GetColumnSet(), this, Count);
                                 s.method_17(reference);
@@ -365,8 +365,8 @@ namespace Spreadsheet7
                                 return carToRet;
                             }
                     }
-                    Geometry3.Extent bounds = multiPanels.Bounds();
-                    AddRangeCells(bFirstRowHasLabel, multiPanels.Worksheet().Name(), bounds.RowStart, bounds.ColumnStart, bounds.RowEnd, bounds.ColumnEnd, false);
+                    Geometry3.Extent bounds = multiPanels.Bounds;
+                    AddRangeCells(bFirstRowHasLabel, multiPanels.Worksheet.Name(), bounds.RowStart, bounds.ColumnStart, bounds.RowEnd, bounds.ColumnEnd, false);
                     break;
                 }
 

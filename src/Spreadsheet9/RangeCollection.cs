@@ -210,7 +210,7 @@ namespace Spreadsheet9
 			{
 				return;
 			}
-			Extent selection8 = dwdRow.Target();
+			Extent selection8 = dwdRow.Target;
 			RunCollection area7 = report8.SheetData().hmk();
 			for (int i = selection8.RowStart; i <= selection8.RowEnd; i++)
 			{
@@ -245,7 +245,7 @@ namespace Spreadsheet9
 					{
 						return;
 					}
-					Extent selection8 = dwdRow.Target();
+					Extent selection8 = dwdRow.Target;
 					RunCollection area7 = report8.SheetData().hmk();
 					for (int j = selection8.RowStart; j <= selection8.RowEnd; j++)
 					{
@@ -291,7 +291,7 @@ namespace Spreadsheet9
 			for (int i = 0; i < base.InnerList.Count; i++)
 			{
 				HyperlinkModel dwdRow = this.GetRangeAt(i);
-				Extent selection5 = dwdRow.Target();
+				Extent selection5 = dwdRow.Target;
 				bool flag4 = false;
 				selection5 = RangeOperations.ShiftRows(selection5, nStart, nOffsetRow, ref flag4);
 				if (flag4)
@@ -315,7 +315,7 @@ namespace Spreadsheet9
 			for (int i = 0; i < base.InnerList.Count; i++)
 			{
 				HyperlinkModel dwdRow = this.GetRangeAt(i);
-				Extent selection5 = dwdRow.Target();
+				Extent selection5 = dwdRow.Target;
 				bool flag4 = false;
 				selection5 = RangeOperations.ShiftColumns(selection5, nStart, nOffsetCol, ref flag4);
 				if (flag4)
@@ -359,7 +359,7 @@ namespace Spreadsheet9
 				for (int i = 0; i < base.InnerList.Count; i++)
 				{
 					HyperlinkModel dwdRow = (HyperlinkModel)base.InnerList[i];
-					Extent selection = dwdRow.Target();
+					Extent selection = dwdRow.Target;
 					if (location5b.ColumnStart <= selection.ColumnStart && location5b.ColumnEnd >= selection.ColumnEnd)
 					{
 						if (location5b.RowStart <= selection.RowStart)
@@ -389,7 +389,7 @@ namespace Spreadsheet9
 			for (int i = 0; i < base.InnerList.Count; i++)
 			{
 				HyperlinkModel dwdRow = (HyperlinkModel)base.InnerList[i];
-				Extent selection = dwdRow.Target();
+				Extent selection = dwdRow.Target;
 				if (location5b.RowStart <= selection.RowStart && location5b.RowEnd >= selection.RowEnd)
 				{
 					if (location5b.ColumnStart <= selection.ColumnStart)
@@ -421,7 +421,7 @@ namespace Spreadsheet9
 				for (int i = 0; i < num; i++)
 				{
 					HyperlinkModel dwdRow = dwdRows.GetRangeAt(i);
-					object obj4 = RangeOperations.Intersect(dwdRow.Target(), location5b);
+					object obj4 = RangeOperations.Intersect(dwdRow.Target, location5b);
 					if (obj4 != null)
 					{
 						Extent data8 = (Extent)obj4;
@@ -429,16 +429,16 @@ namespace Spreadsheet9
 						int num4 = data8.ColumnStart - location5b.ColumnStart;
 						int nLeft = location5a.RowStart + num3;
 						int nTop = location5a.ColumnStart + num4;
-						int num6 = AddTextRange(nLeft, nTop, (data8.RowEnd - data8.RowStart) + 1, (data8.ColumnEnd - data8.ColumnStart) + 1, dwdRow.Address());
+						int num6 = AddTextRange(nLeft, nTop, (data8.RowEnd - data8.RowStart) + 1, (data8.ColumnEnd - data8.ColumnStart) + 1, dwdRow.Address);
 						// TextToDisplay and ScreenTip are copied only when set; null values keep
 						// what AddTextRange assigned.
-						if (dwdRow.TextToDisplay() != null)
+						if (dwdRow.TextToDisplay != null)
 						{
-							GetRangeAt(num6).wkz(dwdRow.TextToDisplay());
+							GetRangeAt(num6).wkz(dwdRow.TextToDisplay);
 						}
-						if (dwdRow.ScreenTip() != null)
+						if (dwdRow.ScreenTip != null)
 						{
-							GetRangeAt(num6).wlf(dwdRow.ScreenTip());
+							GetRangeAt(num6).wlf(dwdRow.ScreenTip);
 						}
 					}
 				}
@@ -460,7 +460,7 @@ namespace Spreadsheet9
 				for (int i = 0; i < num2; i++)
 				{
 					HyperlinkModel dwdRow = dwdRows.GetRangeAt(i);
-					Extent selection = dwdRow.Target();
+					Extent selection = dwdRow.Target;
 					int num4 = (nStart > selection.ColumnStart) ? nStart : selection.ColumnStart;
 					int num5 = (num < selection.ColumnEnd) ? num : selection.ColumnEnd;
 					if (num4 <= num5)

@@ -62,6 +62,11 @@ namespace aox
 			return vmethod_0();
 		}
 
+		internal int GetExponent()
+		{
+			return vmethod_0();
+		}
+
 		public void SetUnit(ot.NativeResult value)
 		{
 			unit = value;

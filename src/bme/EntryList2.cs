@@ -43,6 +43,103 @@ namespace bme {
 		/// Adds to this list (the target book's) a copy of the source book's link at
 		/// sourceIndex and returns its position here.
 		/// </summary>
+		/// <summary>
+		/// The reference to the whole of the workbook itself: {sheet reference index, index of
+		/// the workbook's own link, -1, -1} (no sheets).
+		/// </summary>
+		internal int[] tzd(Runtime2.Workbook2 workbook) {
+			int externIndex = workbook.method_36();
+			int refIndex = workbook.method_32().ufn(externIndex, 65534, 65534, true);
+			return new int[] { refIndex, externIndex, -1, -1 };
+		}
+
+		/// <summary>
+		/// Resolves a DDE reference "application|topic!item": finds or adds the DDE link to
+		/// application and topic and the item's name in it, and returns {sheet reference index,
+		/// name index (1-based)}.
+		/// </summary>
+		internal static int[] tzi(Runtime2.Workbook2 workbook, string reference) {
+			int bar = reference.IndexOf('|');
+			string application = reference.Substring(0, bar);
+			string rest = reference.Substring(bar + 1);
+			int bang = rest.LastIndexOf('!');
+			string topic = bang == -1 ? rest : rest.Substring(0, bang);
+			string item = bang == -1 ? "" : rest.Substring(bang + 1);
+			topic = Unquote(topic);
+			item = Unquote(item);
+			if (workbook.method_39() == null) {
+				workbook.method_40(new EntryList2());
+				Links2.LinkTarget self = new Links2.LinkTarget();
+				self.Kind = bvo.NameScope.Internal;
+				workbook.method_39().tze(self);
+			}
+			EntryList2 links = workbook.method_39();
+			int linkIndex = -1;
+			for (int i = 0; i < links.Count; i++) {
+				Links2.LinkTarget candidate = links.tzc(i);
+				if (candidate.Kind != bvo.NameScope.Dde)
+					continue;
+				string source;
+				string destination;
+				candidate.SplitPathParts(out source, out destination);
+				if (string.Compare(source, application, true) == 0 && string.Compare(destination, topic, true) == 0) {
+					linkIndex = i;
+					break;
+				}
+			}
+			if (linkIndex == -1) {
+				Links2.LinkTarget link = new Links2.LinkTarget(bvo.NameScope.Dde);
+				link.JoinPathParts(application, topic);
+				linkIndex = links.Count;
+				links.tze(link);
+			}
+			Links2.LinkTarget target = links.tzc(linkIndex);
+			int nameIndex = target.FindOrAddItem(workbook, item);
+			id.NameEntry entry = (id.NameEntry)target.Items[nameIndex - 1];
+			if (entry.tzu() == null || entry.tzu() == "")
+				entry.SetName(item);
+			int refIndex = workbook.method_32().ufn(linkIndex, 65534, 65534, true);
+			return new int[] { refIndex, nameIndex };
+		}
+
+		private static string Unquote(string text) {
+			if (text.Length >= 2 && text[0] == '\'' && text[text.Length - 1] == '\'')
+				return text.Substring(1, text.Length - 2).Replace("''", "'");
+			return text;
+		}
+
+		/// <summary>
+		/// Moves the values cached for sheet in the links to the workbook's own file when count
+		/// rows are inserted (count above 0) or deleted (below 0) at row start.
+		/// </summary>
+		internal void ShiftRows(int start, int count, Spreadsheet3.Sheet sheet) {
+			string path = sheet.Book().ldg().khv();
+			if (path == null)
+				return;
+			for (int i = 0; i < InnerList.Count; i++) {
+				Links2.LinkTarget link = GetLink(i);
+				if (link.Kind != bvo.NameScope.External)
+					continue;
+				string linkPath = link.FullPath;
+				if (linkPath == null || string.Compare(linkPath, path, true) != 0)
+					continue;
+				Timelines.RowSet rows = link.FindRowByName(sheet.Name());
+				if (rows == null)
+					continue;
+				for (int index = rows.samples.Count - 1; index >= 0; index--) {
+					Storage.Records.Record2 record = (Storage.Records.Record2)rows.samples[index];
+					int row = record.GetRecordId();
+					if (row < start)
+						continue;
+					if (count < 0 && row < start - count) {
+						rows.samples.RemoveAt(index);
+						continue;
+					}
+					System.Array.Copy(System.BitConverter.GetBytes(row + count), 0, record.Buffer, 4, 4);
+				}
+			}
+		}
+
 		internal int insertProject(Runtime2.Workbook2 target, Runtime2.Workbook2 source, int sourceIndex, Hashtable nameMap) {
 			Links2.LinkTarget copy = new Links2.LinkTarget();
 			copy.CopyFrom(source.getScripts().getScriptProject(sourceIndex));

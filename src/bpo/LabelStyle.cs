@@ -130,7 +130,7 @@ namespace bpo
 		/// <summary>
 		/// Distance of the labels from the axis in pixels, worked out from Offset by the layout.
 		/// </summary>
-		internal float method_1()
+		internal int method_1()
 		{
 			return offsetPixels;
 		}
@@ -146,6 +146,11 @@ namespace bpo
 		}
 
 		internal void method_2(int value)
+		{
+			offsetPixels = value;
+		}
+
+		internal void SetOffset(int value)
 		{
 			offsetPixels = value;
 		}

@@ -44,6 +44,11 @@ namespace ced
 			return abfl(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
+		internal static Size Measure(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
+		{
+			return abfm(context, text, rotation, font, bounds, horizontal, vertical);
+		}
+
 		/// <summary>
 		/// Size of text turned by rotation degrees within the bounds, measured typographically
 		/// (without trailing spaces).

@@ -132,6 +132,11 @@ namespace nf
 			set { font = value; }
 		}
 
+		internal Font GetFont()
+		{
+			return font;
+		}
+
 		public Color FontColor
 		{
 			get { return fontColor; }

@@ -101,7 +101,7 @@ namespace App.Rendering
         /// </summary>
         internal static RectangleF GetBounds(DrawingObject element)
         {
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             if (element.GetItemKind() == ItemKind.Chart)
             {
                 chart = ((ChartSeries)element).GetChartModel();
@@ -122,7 +122,7 @@ namespace App.Rendering
         internal static PointF SaveToStream(Stream stream, ExportOptions options, DrawingObject element)
         {
             Shape shape;
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             if (element.GetItemKind() == ItemKind.Chart)
             {
                 chart = ((ChartSeries)element).GetChartModel();
@@ -152,7 +152,7 @@ namespace App.Rendering
 
         internal static void SaveToStreamWithFormat(Stream stream, ImageFormat format, DrawingObject element)
         {
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             Shape shape;
             if (element.GetItemKind() == ItemKind.Chart)
             {
@@ -179,7 +179,7 @@ namespace App.Rendering
 
         internal static void SaveToFile(string fileName, ExportOptions options, DrawingObject element)
         {
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             Shape shape;
             if (element.GetItemKind() == ItemKind.Chart)
             {
@@ -212,7 +212,7 @@ namespace App.Rendering
 
         internal static void WriteToStream(Stream stream, ExportOptions options, DrawingObject element)
         {
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             Shape shape;
             if (element.GetItemKind() == ItemKind.Chart)
             {
@@ -241,7 +241,7 @@ namespace App.Rendering
         /// </summary>
         internal static Bitmap RenderBitmap(ExportOptions options, DrawingObject element)
         {
-            ChartModel2 chart;
+            bpr.ChartModel2 chart;
             Shape shape;
             if (element.GetItemKind() == ItemKind.Chart)
             {

@@ -291,11 +291,11 @@ namespace App.Resources
 					cellRange.ColumnEnd - cellRange.ColumnStart + 1, workingSheet.SheetData() ) ;
 				if ( WorkbookUtilities.HasSpecialReferenceChars( workingSheet.Name() ) )
 				{
-					text = Config2.FeatureFlags.atbh( 83694 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83700 ) + range.Address() ; 
+					text = Config2.FeatureFlags.atbh( 83694 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83700 ) + range.Address ; 
 				}
 				else
 				{
-					text = workingSheet.Name() + Config2.FeatureFlags.atbh( 83708 ) + range.Address() ; 
+					text = workingSheet.Name() + Config2.FeatureFlags.atbh( 83708 ) + range.Address ; 
 				}
 
 				column = new tp.ColumnDescriptor( document, workingSheet, text ) ;
@@ -304,8 +304,8 @@ namespace App.Resources
 				selLinks.Add( column ) ;
 				column.mit.Rename( store ) ;
 
-				document.CellCount = document.Columns = range.Height() ;
-				document.RowCount = range.Width() - 1 ;
+				document.CellCount = document.Columns = range.Height ;
+				document.RowCount = range.Width - 1 ;
 				document.Sheet = workingSheet ;
 				document.Headers = new System.Collections.ArrayList( document.Columns ) ;
 				int rangeSize = Math.Max( document.RowCount, document.Tag ) ;
@@ -341,7 +341,7 @@ namespace App.Resources
 			{
 				if( parameter )
 				{
-					workingSheet = paletteInfo.GetRecordFromLink().Worksheet() ;
+					workingSheet = paletteInfo.GetRecordFromLink().Worksheet ;
 				}
 				location = paletteInfo.GetLocationRecord() ;
 				if( location == null )
@@ -359,8 +359,8 @@ namespace App.Resources
 				rs.miv = location ;
 				selLinks.Add( rs ) ;
 
-				document.CellCount = document.Columns = location.Height( ) ;
-				document.RowCount = location.Width( ) - 1 ;
+				document.CellCount = document.Columns = location.Height ;
+				document.RowCount = location.Width - 1 ;
 				document.Sheet = workingSheet ;
 				document.Headers = new System.Collections.ArrayList( document.Columns ) ;
 				document.Results = new RecordGrid( document, document.RowCount, document.Columns ) ;
@@ -908,17 +908,17 @@ namespace App.Resources
 				Extent type6 = RecordSerializer.ReadRect ( incomingBuff, DataType );
 				Range2 excelTable = new Range2 ( type6.RowStart, type6.ColumnStart, type6.RowEnd - type6.RowStart + 1, type6.ColumnEnd - type6.ColumnStart + 1, at.SheetData() ) ;
 				if ( WorkbookUtilities.HasSpecialReferenceChars ( at.Name() ) )
-					action1 = Config2.FeatureFlags.atbh( 83734 ) + at.Name() + Config2.FeatureFlags.atbh( 83740 ) + excelTable.Address() ;
+					action1 = Config2.FeatureFlags.atbh( 83734 ) + at.Name() + Config2.FeatureFlags.atbh( 83740 ) + excelTable.Address ;
 				else
-					action1 = at.Name() + Config2.FeatureFlags.atbh( 83748 ) + excelTable.Address() ;
+					action1 = at.Name() + Config2.FeatureFlags.atbh( 83748 ) + excelTable.Address ;
 				
 				cells = new tp.ColumnDescriptor ( document, at, action1 ) ;
 				cells.miu = excelTable ;
 				cells.miv = excelTable ;
 				numArray.Add( cells ) ; 
 				cells.mit.Rename( sheetName ) ;
-				document.CellCount = document.Columns = excelTable.Height() ;
-				document.RowCount = excelTable.Width() - 1 ;
+				document.CellCount = document.Columns = excelTable.Height ;
+				document.RowCount = excelTable.Width - 1 ;
 				document.Sheet = workingSheet ;
 				document.Headers = new System.Collections.ArrayList( document.Columns ) ;
 				int m30 = Math.Max( document.RowCount, document.Tag ) ;
@@ -943,7 +943,7 @@ namespace App.Resources
 					return ;
 				}
 				if ( secondFlagRows && storeInfo.GetRecordFromLink() != null )
-					workingSheet = storeInfo.GetRecordFromLink().Worksheet() ;
+					workingSheet = storeInfo.GetRecordFromLink().Worksheet ;
 				Range2 jovial = storeInfo.GetLocationRecord() ;
 				if ( jovial == null ) 
 				{
@@ -954,16 +954,16 @@ namespace App.Resources
 				if ( !flagRows ) 
 				{
 					if ( WorkbookUtilities.HasSpecialReferenceChars( workingSheet.Name() ) )
-						key = Config2.FeatureFlags.atbh( 83760 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83766 ) + jovial.Address() ;
+						key = Config2.FeatureFlags.atbh( 83760 ) + workingSheet.Name() + Config2.FeatureFlags.atbh( 83766 ) + jovial.Address ;
 					else
-						key = workingSheet.Name() + Config2.FeatureFlags.atbh( 83774 ) + jovial.Address() ;
+						key = workingSheet.Name() + Config2.FeatureFlags.atbh( 83774 ) + jovial.Address ;
 				}
 				tp.ColumnDescriptor id = new tp.ColumnDescriptor( document, workingSheet, key ) ;
 				id.miu = jovial ;
 				id.miv = jovial ;
 				numArray.Add( id ) ;
-				document.CellCount = document.Columns = jovial.Height() ;
-				document.RowCount = jovial.Width() - 1 ;
+				document.CellCount = document.Columns = jovial.Height ;
+				document.RowCount = jovial.Width - 1 ;
 				document.Sheet = workingSheet ;
 				document.Headers = new System.Collections.ArrayList( document.Columns ) ;
 			}

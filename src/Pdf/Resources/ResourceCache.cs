@@ -5,7 +5,6 @@ using adq;
 using App.Pdf.FontBases;
 using aqw;
 using awn;
-using bkq;
 using BrushRendering;
 using bxa;
 using cc;
@@ -92,7 +91,7 @@ namespace Pdf.Resources
 				if (gradient != null)
 				{
 					resource = new BrushResource(document, gradient);
-					SortedList sortedList = GetList(RecordKind.ExtGState);
+					SortedList sortedList = GetList(RecordKind.Shading);
 					sortedList.Add(resource.method_3(), resource);
 					return resource;
 				}
