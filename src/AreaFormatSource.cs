@@ -39,7 +39,7 @@ namespace pi {
 
 	protected object owner;
 	
-	private ChartModel2 chart;
+	private bpr.ChartModel2 chart;
 	
 	private PropertyBag properties;
 
@@ -51,7 +51,7 @@ namespace pi {
 	
 	private Series2 gradient;
 	
-	internal AreaFormatSource(ChartModel2 chart, object owner) {
+	internal AreaFormatSource(bpr.ChartModel2 chart, object owner) {
 		Bootstrap.Initialize();
 		this.owner = owner;
 		this.chart = chart;

@@ -35,9 +35,9 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 		return text;
 	}
 
-	internal override bmp.EmbeddedResource GetOrCreateImage(byte[] data)
+	internal override global::EmbeddedResource GetOrCreateImage(byte[] data)
 	{
-		bmp.EmbeddedResource resource = base.GetOrCreateImage(data);
+		global::EmbeddedResource resource = base.GetOrCreateImage(data);
 		this.currentEntry.Relations().GetOrAddId(FeatureFlags.atbh(286272), resource.ResourceName(), false);
 		return resource;
 	}
@@ -55,7 +55,7 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 			// The image table is keyed by the hash of the bytes (an int), so the key is not cast.
 			foreach (object obj2 in this.method_10().Keys)
 			{
-				bmp.EmbeddedResource resource = (bmp.EmbeddedResource)this.method_10()[obj2];
+				global::EmbeddedResource resource = (global::EmbeddedResource)this.method_10()[obj2];
 				PackageEntry entry = EmbeddedFontWriter.CreateImageEntry(resource);
 				this.document.Entries().AddEntry(entry);
 			}
@@ -78,7 +78,7 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 		this.document.Entries().AddEntry(this.currentEntry);
 	}
 
-	private static PackageEntry CreateImageEntry(bmp.EmbeddedResource resource)
+	private static PackageEntry CreateImageEntry(global::EmbeddedResource resource)
 	{
 		ImageKind kind = ImageIO.ImageFormats2.DetectFormat(resource.Payload());
 		PackageEntry entry = new PackageEntry(resource.ResourceName(), EmbeddedFontWriter.GetImageContentType(kind));

@@ -62,6 +62,7 @@ using wt;
 
 namespace DesignerXml
 {
+    using ChartModel2 = bpr.ChartModel2;
     internal class LayoutXmlWriter
     {
         private ChartModel2 chart;
@@ -268,7 +269,7 @@ namespace DesignerXml
 
         private void WriteSideWall(XmlTextWriter writer)
         {
-            cjl.SectionModel wall = chart.riw();
+            cjl.dnl wall = chart.riw();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435004), null);
             WriteShapeFormat(writer, wall.sxz());
@@ -277,7 +278,7 @@ namespace DesignerXml
 
         private void WriteBackWall(XmlTextWriter writer)
         {
-            cjl.SectionModel wall = chart.riv();
+            cjl.dnl wall = chart.riv();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435028), null);
             WriteShapeFormat(writer, wall.sxz());

@@ -29,7 +29,7 @@ namespace Export {
 
             internal SiteBuilder Document;
             internal ReportExporter Package;
-            internal ChartModel2 Chart;
+            internal bpr.ChartModel2 Chart;
             internal DrawingObject[] Items;
             internal int NextIndex;
             internal ArrayList Images;
@@ -96,6 +96,14 @@ namespace Export {
                 get { return this.DocumentTitle; }
             }
 
+            /// <summary>
+            /// The same relationship id, as the chart sheet writers name it.
+            /// </summary>
+            internal string Path
+            {
+                get { return this.DocumentTitle; }
+            }
+
             internal ArrayList aknh
             {
                 get { return this.LinkEntries; }
@@ -111,7 +119,7 @@ namespace Export {
                 get { return this.Items; }
             }
 
-            internal ChartModel2 ChartModel
+            internal bpr.ChartModel2 ChartModel
             {
                 get { return this.Chart; }
             }
@@ -226,7 +234,7 @@ namespace Export {
                             }
                             else if (item.kvo() == ItemKind.PlanBarActivity)
                             {
-                                ChartModel2 chart = ((ChartSeries)item).rdt();
+                                bpr.ChartModel2 chart = ((ChartSeries)item).rdt();
                                 RegisterChart(chart);
                             }
                             if (item.kus() != null)
@@ -256,7 +264,7 @@ namespace Export {
                     NextIndex = item.ksr.aokh + 1;
             }
 
-            private void RegisterChart(ChartModel2 chart)
+            private void RegisterChart(bpr.ChartModel2 chart)
             {
                 ImageRegistry registry = new ImageRegistry(Document, chart);
                 Document.extraCount++;

@@ -489,9 +489,9 @@ namespace Fills
             if (pMySizeExList.Count == 1)
             {
                 AdjustmentItems.AdjustmentItem pCurSizeExItem = pMySizeExList.GetItem(0);
-                if (pCurSizeExItem.agum != bar.AdjustmentKind.LuminanceModulation)
+                if (pCurSizeExItem.Kind != bar.AdjustmentKind.LuminanceModulation)
                     return 0;
-                return (pCurSizeExItem.agun - DateSystem.DateConstants.PercentUnit) * 1.0 / DateSystem.DateConstants.PercentUnit;
+                return (pCurSizeExItem.Amount - DateSystem.DateConstants.PercentUnit) * 1.0 / DateSystem.DateConstants.PercentUnit;
             }
 
             if (pMySizeExList.Count != 2)
@@ -503,15 +503,15 @@ namespace Fills
             for (int i = 0; i < pMySizeExList.Count; i++)
             {
                 AdjustmentItems.AdjustmentItem pCurSizeExItem = pMySizeExList.GetItem(i);
-                if (pCurSizeExItem.agum == bar.AdjustmentKind.LuminanceModulation)
+                if (pCurSizeExItem.Kind == bar.AdjustmentKind.LuminanceModulation)
                     pLumModItem = pCurSizeExItem;
-                else if (pCurSizeExItem.agum == bar.AdjustmentKind.LuminanceOffset)
+                else if (pCurSizeExItem.Kind == bar.AdjustmentKind.LuminanceOffset)
                     pLumOffItem = pCurSizeExItem;
             }
 
             if (pLumModItem != null && pLumOffItem != null &&
-                pLumModItem.agun + pLumOffItem.agun == DateSystem.DateConstants.PercentUnit)
-                return (DateSystem.DateConstants.PercentUnit - pLumModItem.agun) * 1.0 / DateSystem.DateConstants.PercentUnit;
+                pLumModItem.Amount + pLumOffItem.Amount == DateSystem.DateConstants.PercentUnit)
+                return (DateSystem.DateConstants.PercentUnit - pLumModItem.Amount) * 1.0 / DateSystem.DateConstants.PercentUnit;
 
             return 0;
         }
@@ -529,9 +529,9 @@ namespace Fills
 			{
 				AdjustmentItems.AdjustmentItem pSizeEx = pMySizeExList.GetItem(i);
 				// The i-- re-checks the item shifted into the removed slot.
-				if (pSizeEx.agum == bar.AdjustmentKind.Brightness || pSizeEx.agum == bar.AdjustmentKind.Contrast ||
-					pSizeEx.agum == bar.AdjustmentKind.LuminanceModulation || pSizeEx.agum == bar.AdjustmentKind.LuminanceOffset ||
-					pSizeEx.agum == bar.AdjustmentKind.AlphaInverse || pSizeEx.agum == bar.AdjustmentKind.Transparency)
+				if (pSizeEx.Kind == bar.AdjustmentKind.Brightness || pSizeEx.Kind == bar.AdjustmentKind.Contrast ||
+					pSizeEx.Kind == bar.AdjustmentKind.LuminanceModulation || pSizeEx.Kind == bar.AdjustmentKind.LuminanceOffset ||
+					pSizeEx.Kind == bar.AdjustmentKind.AlphaInverse || pSizeEx.Kind == bar.AdjustmentKind.Transparency)
 					pMySizeExList.RemoveAt(i--);
 			}
 

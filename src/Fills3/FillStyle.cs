@@ -175,7 +175,7 @@ namespace Fills3
         public void ApplyGradient(Color color, double degree, kp.GradientKind style, int variant)
         {
             this._fill.SetFillKind(cox.FillKind.Gradient);
-            this._fill.GetGradientFill().SetOneColorGradient(color, degree, style, variant);
+            this._fill.GetGradientFill().SetSingleColorFill(color, degree, style, variant);
         }
 
         public cdv.DataFormat GetPatternKind()

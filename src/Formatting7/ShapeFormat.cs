@@ -60,7 +60,7 @@ namespace Formatting7
 		/// The workbook is resolved once here from the connector's owner. New brushes in the
 		/// sub-formats are bound to it.
 		/// </summary>
-		internal ShapeFormat(ChartModel2 backRefConnector, Object _backRef2Shape,
+		internal ShapeFormat(bpr.ChartModel2 backRefConnector, Object _backRef2Shape,
 			AnnotationSlot _backRef2ShapeIconType)
 		{
 			workbook = backRefConnector.

@@ -18,6 +18,12 @@ namespace GradientStops
             return (ColorStop)InnerList[Index];
         }
 
+        // The chart image exporter adds its stops by this name.
+        public void Add(Color color, float position)
+        {
+            AddStop(color, position);
+        }
+
         public void AddStop(Color color, float position)
         {
             var colorStop = new ColorStop();

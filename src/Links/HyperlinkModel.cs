@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 using Runtime2;
 using atb;
-using chl;
+using Spreadsheet9;
 using k;
 using App.Formatting2;
 using App.Records2;

@@ -24,6 +24,7 @@ namespace Metadata7
 		private string customXml;
 		private bsf.ValueKind referenceMode;
 		private Hashtable parts;
+		private OptionCollections.OptionCollection options;
 		private Pages2.PageCollection stylePages;
 		private Web.Build.SiteBuilder siteBuilder;
 		private WorkbookTheme theme;
@@ -443,6 +444,14 @@ namespace Metadata7
 		}
 
 		/// <summary>
+		/// The settings that give the resolution the workbook measures in.
+		/// </summary>
+		internal apt.CalcContext GetScreen()
+		{
+			return this.settings;
+		}
+
+		/// <summary>
 		/// The loader's scratch data (kdy under another name).
 		/// </summary>
 		internal cjq.ExtraData Extra
@@ -634,9 +643,16 @@ namespace Metadata7
 			return this.parts;
 		}
 
-		internal Hashtable kje()
+		/// <summary>
+		/// The workbook's custom options (name and value pairs), created on first use.
+		/// </summary>
+		internal OptionCollections.OptionCollection kje()
 		{
-			return this.parts;
+			if (this.options == null)
+			{
+				this.options = new OptionCollections.OptionCollection();
+			}
+			return this.options;
 		}
 
 		#endregion

@@ -381,7 +381,7 @@ namespace PackageExport {
 				// Only links whose Secret equals this text are patched, and the patch is looked up
 				// by the link's Location.
 				if(link.Secret == Config2.FeatureFlags.GetText(669910)) {
-					object patch = item.Sheet.tables.Entries[link.Location];
+					object patch = item.Sheet.tables.ajey[link.Location];
 					if(patch != null) {
 						abg.PatchEntry entry = (abg.PatchEntry)patch;
 						App.Templates.XmlTemplateEditor editor = new App.Templates.XmlTemplateEditor(item, entry.Document);

@@ -1,5 +1,6 @@
 using Config2;
 using System.IO;
+using ByteUtils;
 
 namespace Packaging3
 {

@@ -1,5 +1,5 @@
 using System.Drawing;
-using bke;
+using Measurement2;
 using Config2;
 using Paper;
 using XmlOutput;

@@ -6,7 +6,7 @@ using App.Formatting2;
 using App.Records2;
 using App.Sequencing;
 using aya;
-using bsl;
+using FontManager = Fonts2.FontManager;
 using bwf;
 using bwq;
 using cgd;
@@ -294,6 +294,8 @@ namespace Indexing3
 }
 namespace Measurement
 {
+	using Graphics = System.Drawing.Graphics;
+
 	internal class TextLayoutHelper
 	{
 		private static Graphics CreateMeasuringGraphics()

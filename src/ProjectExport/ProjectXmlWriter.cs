@@ -71,14 +71,14 @@ internal class ProjectXmlWriter
 		FormulaList names = table.Names;
 		for (int num = 0; num < names.Count; num++)
 		{
-			Formula formula = names.GetFormula(num);
+			App.Formulas.Formula formula = names.GetFormula(num);
 			WriteName(writer, formula);
 		}
 		writer.WriteEndElement();
 	}
 
 	[Flag(true)]
-	private void WriteName(XmlTextWriter writer, Formula formula)
+	private void WriteName(XmlTextWriter writer, App.Formulas.Formula formula)
 	{
 		// When flag 24028 is set, no name is written, though the count attribute above still
 		// includes it.

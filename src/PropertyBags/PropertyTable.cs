@@ -18,7 +18,7 @@ using bwf;
 
 using cae;
 
-using chl;
+using Spreadsheet9;
 
 using Drawing;
 

@@ -33,6 +33,14 @@ namespace Reporting
 
 		private jf.AlignmentKind format;
 
+		/// <summary>
+		/// The line of an axis, kept with the axis it belongs to.
+		/// </summary>
+		internal ReportLabel(Axis axis)
+		{
+			this.axis = axis;
+		}
+
 		public rv.LineStyle GetAlignment()
 		{
 			return this.alignment;

@@ -43,6 +43,8 @@ namespace Runtime2
 		private Metadata3.PropertyBag summaryProperties;
 		private Binding.ParameterSet customProperties;
 		private FormulaEvaluation.CellFormulaService formulaService;
+		private App.Caching.Formats.PageWriterRouter formulaWriter;
+		private Rendering11.TextRenderer textRenderer;
 		private EngineRouter.EngineWrapper engine;
 		private Hashtable formulaCache;
 		private int version;
@@ -1409,24 +1411,43 @@ namespace Runtime2
 			return this.lfl();
 		}
 
-		internal FormulaEvaluation.CellFormulaService GetFormulaParser()
+		internal App.Caching.Formats.PageWriterRouter GetFormulaParser()
 		{
-			return this.lfl();
+			return this.GetFormulaWriter();
 		}
 
-		internal FormulaEvaluation.CellFormulaService GetFormulaReader()
+		internal App.Caching.Formats.PageWriterRouter GetFormulaReader()
 		{
-			return this.lfl();
+			return this.GetFormulaWriter();
 		}
 
-		internal FormulaEvaluation.CellFormulaService method_4()
+		internal App.Caching.Formats.PageWriterRouter method_4()
 		{
-			return this.lfl();
+			return this.GetFormulaWriter();
 		}
 
-		internal FormulaEvaluation.CellFormulaService method_5()
+		/// <summary>
+		/// The text renderer of the book's formulas, created on first use.
+		/// </summary>
+		internal Rendering11.TextRenderer method_5()
 		{
-			return this.lfl();
+			if (this.textRenderer == null)
+			{
+				this.textRenderer = new Rendering11.TextRenderer(this);
+			}
+			return this.textRenderer;
+		}
+
+		/// <summary>
+		/// The writer that turns formula bytes into text for the book, created on first use.
+		/// </summary>
+		private App.Caching.Formats.PageWriterRouter GetFormulaWriter()
+		{
+			if (this.formulaWriter == null)
+			{
+				this.formulaWriter = new App.Caching.Formats.PageWriterRouter(this);
+			}
+			return this.formulaWriter;
 		}
 
 		internal FormulaEvaluation.CellFormulaService GetParser()

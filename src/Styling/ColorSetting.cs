@@ -107,6 +107,31 @@ namespace Styling
             }
         }
 
+        // The fill and record code reach the solid fill by these names as well; each one only
+        // forwards.
+        internal Fills.ColorChoice kce { get { return this.firstColor; } }
+
+        internal Fills.ColorChoice kcf { get { return this.secondColor; } }
+
+        internal System.Drawing.Color kcj() { return this.Color; }
+
+        internal void kck(System.Drawing.Color value) { this.Color = value; }
+
+        internal System.Drawing.Color kcp() { return this.SecondaryColor; }
+
+        internal int method_0() { return this.OpacityScaled; }
+
+        internal System.Drawing.Color GetColor() { return this.Color; }
+
+        internal void SetColor(System.Drawing.Color value) { this.Color = value; }
+
+        internal double GetTransparency() { return this.Transparency; }
+
+        internal void SetTransparency(double value) { this.Transparency = value; }
+
+        // Alpha in thousandths of a percent, as OpacityScaled keeps it.
+        internal void SetAlpha(int value) { this.OpacityScaled = value; }
+
         /// <summary>
         /// Indexed colours are positions in the source workbook's palette. Across workbooks they
         /// are resolved to RGB through the source first, and within the same workbook the index is

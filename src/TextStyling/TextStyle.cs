@@ -125,6 +125,56 @@ namespace TextStyling
             return GetBottomMargin();
         }
 
+        // The chart image exporter reads the same settings as a stretch: the kind, the four
+        // insets and, as its option, the flag at bit 1024 (the first of the three flags the layout
+        // writer puts out).
+        public AccentKind GetKind()
+        {
+            return GetFontFace();
+        }
+
+        public double GetLeft()
+        {
+            return GetLeftMargin();
+        }
+
+        public double GetTop()
+        {
+            return GetTopMargin();
+        }
+
+        public double GetRight()
+        {
+            return GetRightMargin();
+        }
+
+        public double GetBottom()
+        {
+            return GetBottomMargin();
+        }
+
+        public bool GetOption()
+        {
+            return IsItalic();
+        }
+
+        // The element renderer passes the four insets on as picture levels, in the order left,
+        // top, right (GetSaturation), bottom.
+        public double GetBrightness()
+        {
+            return GetLeftMargin();
+        }
+
+        public double GetContrast()
+        {
+            return GetTopMargin();
+        }
+
+        public double GetTint()
+        {
+            return GetBottomMargin();
+        }
+
         /// <summary>
         /// Bold, italic and underline are bits 2048, 1024 and 512 of flags. Their setters leave all
         /// other bits unchanged.

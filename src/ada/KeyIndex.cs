@@ -24,6 +24,41 @@ namespace ada
 		}
 
 		/// <summary>
+		/// Adds the picture read from the stream (from its current position to the end); returns
+		/// its 0-based position.
+		/// </summary>
+		internal int uas(System.IO.Stream stream)
+		{
+			byte[] data = new byte[stream.Length - stream.Position];
+			int done = 0;
+			while (done < data.Length)
+			{
+				int read = stream.Read(data, done, data.Length - done);
+				if (read <= 0)
+				{
+					break;
+				}
+				done += read;
+			}
+			return this.Add(new Imaging5.ImageFile(data, 96));
+		}
+
+		/// <summary>
+		/// The picture of a copied shape: in the same store (shared) the shape refers to the
+		/// picture it had, at its 1-based number index, which gains a reference; from another
+		/// store a copy of the picture is added. Returns the 1-based number the copy refers to.
+		/// </summary>
+		internal int uaq(Imaging5.ImageFile image, int index, bool shared)
+		{
+			if (shared && index >= 1 && index <= this.Count)
+			{
+				this.GetAt(index - 1).AddReference();
+				return index;
+			}
+			return this.Add(new Imaging5.ImageFile(image.ExportBytes, 96)) + 1;
+		}
+
+		/// <summary>
 		/// Bytes the store's entries take: each entry's record with its 8-byte header, and its
 		/// picture data.
 		/// </summary>

@@ -50,7 +50,7 @@ namespace apt
 		private bool calcOnLoad;
 		private string calcId;
 		private ushort reservationHash;
-		private DocumentModel.RelationModel relation;
+		private Relations.RelationModel relation;
 
 		/// <summary>
 		/// Set while a guarded block of code runs.
@@ -554,12 +554,12 @@ namespace apt
 		/// <summary>
 		/// The relationship of the book's workbook part.
 		/// </summary>
-		internal void method_22(DocumentModel.RelationModel value)
+		internal void method_22(Relations.RelationModel value)
 		{
 			this.relation = value;
 		}
 
-		internal DocumentModel.RelationModel GetRelation()
+		internal Relations.RelationModel GetRelation()
 		{
 			return this.relation;
 		}
@@ -786,6 +786,16 @@ namespace apt
 		internal int GetDpi()
 		{
 			return this.owner.kgg().GetDpi();
+		}
+
+		internal int GetHorizontalDpi()
+		{
+			return this.GetDpi();
+		}
+
+		internal int GetVerticalDpi()
+		{
+			return this.GetDpi();
 		}
 
 		/// <summary>

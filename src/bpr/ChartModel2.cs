@@ -36,7 +36,7 @@ namespace bpr
 		private xg.ggk customData;
 		private ckw.ActionCode chartType;
 		internal Collections7.ItemList chartGroups;
-		private aed.CellCollection seriesCells;
+		private Spreadsheet7.CellCollection seriesCells;
 		private aq.AxisTitle xLabels;
 		private Ui.BoundsControls.BoundsControl yAxis;
 		private bmg.CurrentControl legend;
@@ -76,8 +76,65 @@ namespace bpr
 		internal int chartNumber;
 		private bex.dbi linkedRecord;
 		private Packets.Flags.FlagsPacket flagsPacket;
+		private string sourceReference;
+		private bool selected;
+		private bool rectangularCorners;
+		private bool dateSystem1904;
+		private bool walls2D;
+		private byte layoutFlags;
+		private float chartX;
+		private float chartY;
+
+		/// <summary>
+		/// Counts the series links read so far; each new series takes the next value.
+		/// </summary>
+		internal int rfs;
 
 		#endregion
+
+		/// <summary>
+		/// A chart on the sheet whose drawing objects hold it: the chart object itself, one chart
+		/// group of the default type (clustered columns), the primary axes, a legend and a plot
+		/// area.
+		/// </summary>
+		internal ChartModel2(Spreadsheet3.Sheet sheet, gl.ItemList items)
+		{
+			this.sheet = sheet;
+			this.workbook = sheet.Book();
+			this.items = items;
+			this.recordList = new ArrayList();
+			this.chartType = ckw.ActionCode.ColumnClustered;
+			this.chartIndex = 2;
+			this.seriesCells = new Spreadsheet7.CellCollection(this);
+			this.legend = new bmg.CurrentControl(this);
+			this.yAxis = new Ui.BoundsControls.BoundsControl(this);
+			this.chartTitleAxis = new Charting.Axes.Axis(bvf.AxisType.Category, true, this);
+			this.xAxisTitle = new Charting.Axes.Axis(bvf.AxisType.Value, true, this);
+			this.yAxisTitle = new Charting.Axes.Axis(bvf.AxisType.Value, false, this);
+			this.categoryAxisTitle = new Charting.Axes.Axis(bvf.AxisType.Category, false, this);
+			this.pageSetup = new App.Printing.PageSetup(sheet);
+			this.showLegend = true;
+			this.plotAreaPresent = true;
+			this.autoScaling = true;
+			this.rotation = 20;
+			this.elevation = 15;
+			this.perspective = true;
+			this.heightPercent = 100;
+			this.depth = 30;
+			this.autoRotateAngle = 100;
+			this.rotationAngle3D = 150;
+			if (items != null)
+				this.chartArea = new br.ChartSeries(items, this);
+			this.InitializeChartType();
+		}
+
+		/// <summary>
+		/// A chart of its own (a chart sheet): its drawing objects are created when first asked.
+		/// </summary>
+		internal ChartModel2(Spreadsheet3.Sheet sheet) : this(sheet, null)
+		{
+			this.chartArea = new br.ChartSeries(this.Items, this);
+		}
 
 		/// <summary>
 		/// Gets or sets the chart position on a given sheet.
@@ -142,7 +199,7 @@ namespace bpr
 		/// <summary>
 		/// Gets the collection of the serieses defined in this chart.
 		/// </summary>
-		public aed.CellCollection Series
+		public Spreadsheet7.CellCollection Series
 		{
 			get{return this.seriesCells;}
 		}
@@ -2309,6 +2366,955 @@ namespace bpr
 		{
 			get{ return flagsPacket;}
 			set{ flagsPacket = value;}
+		}
+
+		// The members below give the parts and settings of the chart under the names its readers,
+		// writers and renderers use. Each says which property or field above it stands for.
+
+		/// <summary>
+		/// The chart itself (the same object the window shows).
+		/// </summary>
+		internal ChartModel2 Model()
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// The chart object on the sheet (ChartArea).
+		/// </summary>
+		internal br.ChartSeries rfy()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetChartObject()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetChartShape()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetSizeInfo()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetBounds()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetShape()
+		{
+			return this.chartArea;
+		}
+
+		internal br.ChartSeries GetDrawing()
+		{
+			return this.chartArea;
+		}
+
+		/// <summary>
+		/// The series (Series).
+		/// </summary>
+		internal Spreadsheet7.CellCollection rhd()
+		{
+			return this.seriesCells;
+		}
+
+		internal Spreadsheet7.CellCollection GetSeriesCollection()
+		{
+			return this.seriesCells;
+		}
+
+		internal Spreadsheet7.CellCollection GetCells()
+		{
+			return this.seriesCells;
+		}
+
+		/// <summary>
+		/// The chart type (ChartType).
+		/// </summary>
+		internal ckw.ActionCode rgz()
+		{
+			return this.chartType;
+		}
+
+		internal ckw.ActionCode GetChartType()
+		{
+			return this.chartType;
+		}
+
+		internal void rha(ckw.ActionCode value)
+		{
+			this.ChartType = value;
+		}
+
+		/// <summary>
+		/// Sets the type without rebuilding the chart groups (SetChartTypeInternal).
+		/// </summary>
+		internal void rhb(ckw.ActionCode value)
+		{
+			this.SetChartTypeInternal(value);
+		}
+
+		/// <summary>
+		/// The plot area (YAxis).
+		/// </summary>
+		internal Ui.BoundsControls.BoundsControl rhh()
+		{
+			return this.yAxis;
+		}
+
+		internal Ui.BoundsControls.BoundsControl GetPlotArea()
+		{
+			return this.yAxis;
+		}
+
+		/// <summary>
+		/// The chart area: its frame, font and fill (Legend).
+		/// </summary>
+		internal bmg.CurrentControl rhi()
+		{
+			return this.legend;
+		}
+
+		internal bmg.CurrentControl GetChartArea()
+		{
+			return this.legend;
+		}
+
+		/// <summary>
+		/// The chart title (XLabels), created on first use.
+		/// </summary>
+		internal aq.AxisTitle rhe()
+		{
+			return this.XLabels;
+		}
+
+		internal aq.AxisTitle GetTitle()
+		{
+			return this.XLabels;
+		}
+
+		/// <summary>
+		/// The chart title, or null when the chart has none (PeekXLabels).
+		/// </summary>
+		internal aq.AxisTitle rhf()
+		{
+			return this.xLabels;
+		}
+
+		internal aq.AxisTitle PeekTitle()
+		{
+			return this.xLabels;
+		}
+
+		/// <summary>
+		/// The primary category axis (ChartTitleObject).
+		/// </summary>
+		internal Charting.Axes.Axis rhj()
+		{
+			return this.chartTitleAxis;
+		}
+
+		internal Charting.Axes.Axis GetCategoryAxis()
+		{
+			return this.chartTitleAxis;
+		}
+
+		/// <summary>
+		/// The primary value axis (XAxisTitle).
+		/// </summary>
+		internal Charting.Axes.Axis rhk()
+		{
+			return this.xAxisTitle;
+		}
+
+		internal Charting.Axes.Axis GetValueAxis()
+		{
+			return this.xAxisTitle;
+		}
+
+		/// <summary>
+		/// The secondary value axis (YAxisTitle).
+		/// </summary>
+		internal Charting.Axes.Axis rhl()
+		{
+			return this.yAxisTitle;
+		}
+
+		internal Charting.Axes.Axis GetSecondaryValueAxis()
+		{
+			return this.yAxisTitle;
+		}
+
+		/// <summary>
+		/// The secondary category axis (CategoryAxisTitle).
+		/// </summary>
+		internal Charting.Axes.Axis rhm()
+		{
+			return this.categoryAxisTitle;
+		}
+
+		internal Charting.Axes.Axis GetSecondaryCategoryAxis()
+		{
+			return this.categoryAxisTitle;
+		}
+
+		/// <summary>
+		/// The series axis of a 3-D chart (ZAxisTitle).
+		/// </summary>
+		internal Charting.Axes.Axis rhn()
+		{
+			return this.ZAxisTitle;
+		}
+
+		internal Charting.Axes.Axis GetSeriesAxis()
+		{
+			return this.ZAxisTitle;
+		}
+
+		/// <summary>
+		/// The legend (DataLabelsCollection), created on first use.
+		/// </summary>
+		internal Ui.ScalableViews.ScalableForm rhr()
+		{
+			return this.DataLabelsCollection;
+		}
+
+		internal Ui.ScalableViews.ScalableForm GetLegend()
+		{
+			return this.DataLabelsCollection;
+		}
+
+		internal Ui.ScalableViews.ScalableForm PeekLegend()
+		{
+			return this.dataLabels;
+		}
+
+		/// <summary>
+		/// True when the legend is shown (LegendIsPresent).
+		/// </summary>
+		internal bool rhx()
+		{
+			return this.showLegend;
+		}
+
+		internal bool HasLegend()
+		{
+			return this.showLegend;
+		}
+
+		/// <summary>
+		/// The data table (DataTable), created on first use.
+		/// </summary>
+		internal ChartData2.ChartDataTable rht()
+		{
+			return this.DataTable;
+		}
+
+		internal ChartData2.ChartDataTable rhu()
+		{
+			return this.DataTable;
+		}
+
+		internal ChartData2.ChartDataTable GetDataTable()
+		{
+			return this.DataTable;
+		}
+
+		/// <summary>
+		/// True when the data table is shown (DataTableIsPresent).
+		/// </summary>
+		internal bool rid()
+		{
+			return this.showDataTable;
+		}
+
+		internal bool HasDataTable()
+		{
+			return this.showDataTable;
+		}
+
+		internal void rie(bool value)
+		{
+			this.showDataTable = value;
+		}
+
+		/// <summary>
+		/// The chart groups (ChartTypeGroups).
+		/// </summary>
+		internal Collections7.ItemList method_18()
+		{
+			return this.chartGroups;
+		}
+
+		internal Collections7.ItemList rel
+		{
+			get { return this.chartGroups; }
+		}
+
+		internal Collections7.ItemList Groups
+		{
+			get { return this.chartGroups; }
+		}
+
+		internal Collections7.ItemList GetPlotGroups()
+		{
+			return this.chartGroups;
+		}
+
+		/// <summary>
+		/// The workbook of the chart (WorkbookContainer).
+		/// </summary>
+		internal afe.Workbook2 method_14()
+		{
+			return this.workbook;
+		}
+
+		internal afe.Workbook2 GetWorkbook()
+		{
+			return this.workbook;
+		}
+
+		/// <summary>
+		/// The sheet of the chart (Sheet).
+		/// </summary>
+		internal Spreadsheet3.Sheet method_15()
+		{
+			return this.sheet;
+		}
+
+		internal Spreadsheet3.Sheet GetSheet()
+		{
+			return this.sheet;
+		}
+
+		/// <summary>
+		/// The page setup of a chart sheet (AxisOptions).
+		/// </summary>
+		internal App.Printing.PageSetup rko()
+		{
+			return this.pageSetup;
+		}
+
+		internal App.Printing.PageSetup GetPageSetup()
+		{
+			return this.pageSetup;
+		}
+
+		internal App.Printing.PageSetup PageSetup()
+		{
+			return this.pageSetup;
+		}
+
+		/// <summary>
+		/// The drawing objects placed on the chart (Items), created on first use.
+		/// </summary>
+		internal gl.ItemList rgu()
+		{
+			return this.Items;
+		}
+
+		internal gl.ItemList GetDrawingObjects()
+		{
+			return this.Items;
+		}
+
+		internal gl.ItemList GetShapes()
+		{
+			return this.Items;
+		}
+
+		/// <summary>
+		/// The drawing objects, or null when there are none yet (PeekItems).
+		/// </summary>
+		internal gl.ItemList rgv()
+		{
+			return this.items;
+		}
+
+		internal gl.ItemList PeekDrawingObjects()
+		{
+			return this.items;
+		}
+
+		internal void rgw(gl.ItemList value)
+		{
+			this.items = value;
+		}
+
+		internal void rgy(xg.ggk value)
+		{
+			this.customData = value;
+		}
+
+		/// <summary>
+		/// The floor of a 3-D chart, or null (ChartLineIfAvailable).
+		/// </summary>
+		internal bvx.LineInfo riq()
+		{
+			return this.chartLine;
+		}
+
+		internal bvx.LineInfo rip()
+		{
+			return this.chartLine;
+		}
+
+		internal bvx.LineInfo PeekFloor()
+		{
+			return this.chartLine;
+		}
+
+		internal bvx.LineInfo GetFloor()
+		{
+			return this.EnsuredChartLine;
+		}
+
+		/// <summary>
+		/// The walls of a 3-D chart, or null (the XAxisArea field).
+		/// </summary>
+		internal cjl.dnl rir()
+		{
+			return this.axisArea;
+		}
+
+		internal cjl.dnl PeekWalls()
+		{
+			return this.axisArea;
+		}
+
+		internal cjl.dnl GetWalls()
+		{
+			return this.XAxisAreaInternal;
+		}
+
+		/// <summary>
+		/// The back wall, or null; it shares the walls' field (YAxisArea).
+		/// </summary>
+		internal cjl.dnl riv()
+		{
+			return this.axisArea;
+		}
+
+		internal cjl.dnl PeekBackWall()
+		{
+			return this.axisArea;
+		}
+
+		internal cjl.dnl GetBackWall()
+		{
+			return this.YAxisAreaInternal;
+		}
+
+		/// <summary>
+		/// The side wall, or null (ZAxisArea).
+		/// </summary>
+		internal cjl.dnl riw()
+		{
+			return this.zAxisArea;
+		}
+
+		internal cjl.dnl PeekSideWall()
+		{
+			return this.zAxisArea;
+		}
+
+		internal cjl.dnl GetSideWall()
+		{
+			return this.ZAxisAreaInternal;
+		}
+
+		/// <summary>
+		/// The floor, created on first use (EnsuredChartLine).
+		/// </summary>
+		internal bvx.LineInfo method_27()
+		{
+			return this.EnsuredChartLine;
+		}
+
+		/// <summary>
+		/// The side wall, created on first use (ZAxisAreaInternal).
+		/// </summary>
+		internal cjl.dnl method_33()
+		{
+			return this.ZAxisAreaInternal;
+		}
+
+		/// <summary>
+		/// The walls, created on first use (XAxisAreaInternal).
+		/// </summary>
+		internal cjl.dnl method_34()
+		{
+			return this.XAxisAreaInternal;
+		}
+
+		/// <summary>
+		/// How blank cells are plotted (DataSourceType).
+		/// </summary>
+		internal ble.DataSourceType rgk()
+		{
+			return this.dataSourceType;
+		}
+
+		internal ble.DataSourceType GetDisplayBlanksAs()
+		{
+			return this.dataSourceType;
+		}
+
+		internal void rgl(ble.DataSourceType value)
+		{
+			this.dataSourceType = value;
+		}
+
+		/// <summary>
+		/// True when only visible cells are plotted (PlotVisibleOnly).
+		/// </summary>
+		internal bool rgm()
+		{
+			return this.plotVisibleOnly;
+		}
+
+		internal void rgn(bool value)
+		{
+			this.plotVisibleOnly = value;
+		}
+
+		/// <summary>
+		/// The external source the chart's data is linked to, or null.
+		/// </summary>
+		internal string rgc()
+		{
+			return this.sourceReference;
+		}
+
+		internal void rgd(string value)
+		{
+			this.sourceReference = value;
+		}
+
+		internal string GetLinkedSource()
+		{
+			return this.sourceReference;
+		}
+
+		internal string GetSourceFormula()
+		{
+			return this.sourceReference;
+		}
+
+		internal void SetSourceFormula(string value)
+		{
+			this.sourceReference = value;
+		}
+
+		/// <summary>
+		/// True when the values come from a linked source, so the cached values are plotted.
+		/// </summary>
+		internal bool method_5()
+		{
+			return this.sourceReference != null && this.sourceReference.Length > 0;
+		}
+
+		/// <summary>
+		/// The name of the chart (ChartTitle).
+		/// </summary>
+		internal string rgo()
+		{
+			return this.chartTitle;
+		}
+
+		internal bool IsSelected()
+		{
+			return this.selected;
+		}
+
+		internal void rgr(bool value)
+		{
+			this.selected = value;
+		}
+
+		/// <summary>
+		/// True when dates are serial numbers of the 1904 date system.
+		/// </summary>
+		internal bool rhz()
+		{
+			return this.dateSystem1904;
+		}
+
+		internal void rgb(bool value)
+		{
+			this.dateSystem1904 = value;
+		}
+
+		/// <summary>
+		/// True when the chart area has square corners.
+		/// </summary>
+		internal bool IsRectangularCornered()
+		{
+			return this.rectangularCorners;
+		}
+
+		internal void ria(bool value)
+		{
+			this.rectangularCorners = value;
+		}
+
+		/// <summary>
+		/// The chart style, 1 to 48 (ChartIndex), or -1 when none was set.
+		/// </summary>
+		internal int rfv()
+		{
+			return this.chartIndex == 0 ? -1 : this.chartIndex;
+		}
+
+		internal int GetStyle()
+		{
+			return this.chartIndex == 0 ? 2 : this.chartIndex;
+		}
+
+		/// <summary>
+		/// Layout flags of the plot area: bits 8 and 16 together mean its rectangle was set by
+		/// hand.
+		/// </summary>
+		internal int method_10()
+		{
+			return this.layoutFlags;
+		}
+
+		internal int GetLayoutFlags()
+		{
+			return this.layoutFlags;
+		}
+
+		internal void method_11(byte value)
+		{
+			this.layoutFlags = value;
+		}
+
+		/// <summary>
+		/// Position of the chart read from its record, in points.
+		/// </summary>
+		internal void method_50(float value)
+		{
+			this.chartX = value;
+		}
+
+		internal void method_52(float value)
+		{
+			this.chartY = value;
+		}
+
+		/// <summary>
+		/// Which kind of file the chart was read from (LinkedRecord).
+		/// </summary>
+		internal bex.dbi method_56()
+		{
+			return this.linkedRecord;
+		}
+
+		internal void method_57(bex.dbi value)
+		{
+			this.linkedRecord = value;
+		}
+
+		/// <summary>
+		/// A chart read from a binary file is drawn with the legacy layout.
+		/// </summary>
+		internal bex.LayoutVersion GetLayoutVersion()
+		{
+			return this.linkedRecord == bex.dbi.rwn ? bex.LayoutVersion.Legacy : bex.LayoutVersion.Modern;
+		}
+
+		internal void SetFlagsPacket(Packets.Flags.FlagsPacket value)
+		{
+			this.flagsPacket = value;
+		}
+
+		/// <summary>
+		/// The report settings kept for the chart (reportConfig).
+		/// </summary>
+		internal ReportModel.ReportConfig rdv
+		{
+			get { return this.reportConfig; }
+		}
+
+		internal ReportModel.ReportConfig Config
+		{
+			get { return this.reportConfig; }
+			set { this.reportConfig = value; }
+		}
+
+		/// <summary>
+		/// The records kept for the chart (recordList).
+		/// </summary>
+		internal ArrayList rdw
+		{
+			get { return this.recordList; }
+			set { this.recordList = value; }
+		}
+
+		internal ArrayList method_3()
+		{
+			if (this.recordList == null)
+				this.recordList = new ArrayList();
+			return this.recordList;
+		}
+
+		/// <summary>
+		/// The formats of the series (AllSeriesList).
+		/// </summary>
+		internal ArrayList method_35()
+		{
+			return this.AllSeriesList;
+		}
+
+		/// <summary>
+		/// The format at an index of the format list (FindSeriesFormat).
+		/// </summary>
+		internal Packets.Placement.PlacementInfo rke(int index)
+		{
+			return this.FindSeriesFormat(index);
+		}
+
+		internal Packets.Placement.PlacementInfo GetPlacement(int index)
+		{
+			return this.FindSeriesFormat(index);
+		}
+
+		/// <summary>
+		/// Marks the chart as up to date or not (SetUpdated).
+		/// </summary>
+		internal void rhy(bool value)
+		{
+			this.SetUpdated(value);
+		}
+
+		internal void rim(bool value)
+		{
+			this.SetUpdated(value);
+		}
+
+		/// <summary>
+		/// Refreshes the chart (RefreshChart).
+		/// </summary>
+		internal void rin(bool valueDoDataUpdate, bool onClone)
+		{
+			this.RefreshChart(valueDoDataUpdate, onClone);
+		}
+
+		internal void Refresh(bool valueDoDataUpdate, bool onClone)
+		{
+			this.RefreshChart(valueDoDataUpdate, onClone);
+		}
+
+		// The 3-D view: rotation, elevation, right-angle axes, automatic scaling, height percent,
+		// perspective distance, depth percent and gap depth, as the view records store them.
+
+		internal int riz()
+		{
+			return this.rotation;
+		}
+
+		internal int GetRotation()
+		{
+			return this.rotation;
+		}
+
+		internal void rja(short value)
+		{
+			this.rotation = value;
+		}
+
+		internal int rjd()
+		{
+			return this.elevation;
+		}
+
+		internal int GetElevation()
+		{
+			return this.elevation;
+		}
+
+		internal void rje(short value)
+		{
+			this.elevation = value;
+		}
+
+		internal bool rjf()
+		{
+			return this.rightAngleAxes;
+		}
+
+		internal bool GetRightAngleAxes()
+		{
+			return this.rightAngleAxes;
+		}
+
+		internal void rjg(bool value)
+		{
+			this.rightAngleAxes = value;
+		}
+
+		internal bool rjh()
+		{
+			return this.AutoScaling;
+		}
+
+		internal bool GetAutoScaling()
+		{
+			return this.AutoScaling;
+		}
+
+		internal void rji(bool value)
+		{
+			this.autoScaling = value;
+		}
+
+		internal short rjj()
+		{
+			return this.heightPercent;
+		}
+
+		internal int GetHeightPercent()
+		{
+			return this.heightPercent;
+		}
+
+		internal void rjk(short value)
+		{
+			this.heightPercent = value;
+		}
+
+		internal short rjl()
+		{
+			return this.depth;
+		}
+
+		internal void rjm(short value)
+		{
+			this.depth = value;
+		}
+
+		internal int rjo()
+		{
+			return this.autoRotateAngle;
+		}
+
+		internal int GetDepthPercent()
+		{
+			return this.autoRotateAngle;
+		}
+
+		internal void rjp(short value)
+		{
+			this.autoRotateAngle = value;
+		}
+
+		internal int rij()
+		{
+			return this.rotationAngle3D;
+		}
+
+		internal int GetGapDepth()
+		{
+			return this.rotationAngle3D;
+		}
+
+		internal void rik(short value)
+		{
+			this.rotationAngle3D = value;
+		}
+
+		/// <summary>
+		/// Gap between the bar clusters of the first chart group, in percent of a bar.
+		/// </summary>
+		internal int GetGapWidth()
+		{
+			if (this.chartGroups == null || this.chartGroups.Count == 0)
+				return 150;
+			return this.chartGroups.szi(0).Spacing;
+		}
+
+		/// <summary>
+		/// True when the walls of a 3-D chart are drawn flat.
+		/// </summary>
+		internal void riy(bool value)
+		{
+			this.walls2D = value;
+		}
+
+		internal bool IsWalls2D()
+		{
+			return this.walls2D;
+		}
+
+		// The chart as an image; each is the ConvertToInstanceOfExcelBmpApp overload with the same
+		// arguments.
+
+		internal Bitmap rjq()
+		{
+			return this.ConvertToInstanceOfExcelBmpApp();
+		}
+
+		internal Bitmap ToBitmap(boh.ExportOptions options)
+		{
+			return this.ConvertToInstanceOfExcelBmpApp(options);
+		}
+
+		internal Bitmap RenderBitmap(boh.ExportOptions options)
+		{
+			return this.ConvertToInstanceOfExcelBmpApp(options);
+		}
+
+		internal void rjv(System.IO.Stream stream, ImageFormat format)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, format);
+		}
+
+		internal void SaveToStream(System.IO.Stream stream, ImageFormat format)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, format);
+		}
+
+		internal void WriteImageAs(System.IO.Stream stream, ImageFormat format)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, format);
+		}
+
+		internal void rju(System.IO.Stream stream, long quality)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, quality);
+		}
+
+		internal void rjy(System.IO.Stream stream, boh.ExportOptions options)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, options);
+		}
+
+		internal void WriteToStream(System.IO.Stream stream, boh.ExportOptions options)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, options);
+		}
+
+		internal void WriteImage(System.IO.Stream stream, boh.ExportOptions options)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(stream, options);
+		}
+
+		internal void SaveToFile(string path, boh.ExportOptions options)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(path, options);
+		}
+
+		internal void WriteImageFile(string path, boh.ExportOptions options)
+		{
+			this.ConvertToInstanceOfExcelBmpApp(path, options);
 		}
 	}
 }

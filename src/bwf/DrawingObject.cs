@@ -70,6 +70,7 @@ namespace bwf {
 
 		private Graphics.Records.GraphicsObject graphicsObject;
 		private ObjectRecordData objectRecord;
+		private bel.EmbeddedData fillWriter;
 		private Formatting.ObjectFormat lineFormat;
 		private Formatting11.FontFormat fontFormat;
 		private cae.CellValue fillData;
@@ -122,6 +123,8 @@ namespace bwf {
 		internal xm.ControlSize GetSizeMode() => shapeType;
 
 		internal xm.ControlSize GetControlSize() => shapeType;
+
+		internal xm.ControlSize GetCode() => shapeType;
 
 		internal xm.ControlSize GetSubKind() => shapeType;
 
@@ -273,6 +276,18 @@ namespace bwf {
 
 		internal Shapes2.TextContent method_63() => ktj;
 
+		/// <summary>
+		/// The object's label text with the font it is drawn in (null when the object holds no
+		/// text).
+		/// </summary>
+		internal ccz.LabelText GetLabelText() {
+			if (ktj == null)
+				return null;
+			App.Formatting2.CellFormat font = ktj.GetFontStyle();
+			return new ccz.LabelText(ktj.GetText(), font.GetFontName(), font.GetFontSizeRounded(), font.GetMaxValue(),
+				font.IsBold(), font.IsItalic(), font.GetNumberFormat() != k.UnderlineStyle.None, 1d);
+		}
+
 		internal Shapes2.TextContent GetTextContent() => ktj;
 
 		internal cae.CellValue kud() {
@@ -286,6 +301,8 @@ namespace bwf {
 		internal cae.CellValue GetFill() => kud();
 
 		internal cae.CellValue GetFillData() => kud();
+
+		internal Fills3.FillStyle GetFillInfo() => kua();
 
 		internal Fills3.FillStyle kua() {
 			if (fillStyle == null)
@@ -307,6 +324,29 @@ namespace bwf {
 			if (objectTable == null)
 				objectTable = new Handles4.ObjectTable(this, method_27().GetPrimaryBlock());
 			return objectTable;
+		}
+
+		internal Handles4.ObjectTable GetProperties() => GetObjectTable();
+
+		/// <summary>
+		/// Writes the fill of the object into its property table.
+		/// </summary>
+		internal bel.EmbeddedData method_6() {
+			if (fillWriter == null)
+				fillWriter = new bel.EmbeddedData(this);
+			return fillWriter;
+		}
+
+		/// <summary>
+		/// The place of an object in a chart as fractions of the chart in 4000ths: its left and
+		/// top and its right and bottom edges.
+		/// </summary>
+		internal void GetRelativeBounds(out int relativeLeft, out int relativeTop, out int relativeRight, out int relativeBottom) {
+			Layout6.PanelState anchor = method_27().GetExtents();
+			relativeLeft = anchor.GetLeftMargin();
+			relativeTop = anchor.GetTopMargin();
+			relativeRight = anchor.GetBottomMargin();
+			relativeBottom = anchor.GetRightMargin();
 		}
 
 		internal FormatSettings.ObjectStyle GetObjectStyle() {
@@ -987,6 +1027,24 @@ namespace bwf {
 			ColumnAt(left, out fromColumn, out fromColumnOffset);
 			RowAt(top + height, out toRow, out toRowOffset);
 			ColumnAt(left + width, out toColumn, out toColumnOffset);
+		}
+
+		/// <summary>
+		/// How the object is placed (moves and sizes with its cells, moves only, or floats).
+		/// </summary>
+		internal yg.Direction boundsMode => placement;
+
+		/// <summary>
+		/// Left, top, width and height in pixels: taken from the cell anchor when the object moves
+		/// and sizes with its cells, else the rectangle kept for it.
+		/// </summary>
+		internal int[] ComputeBounds(yg.Direction mode) {
+			if (mode == yg.Direction.MoveAndSize || mode == yg.Direction.TwoCell) {
+				int x1 = PositionX(fromColumn, fromColumnOffset);
+				int y1 = PositionY(fromRow, fromRowOffset);
+				return new int[] { x1, y1, Math.Max(0, PositionX(toColumn, toColumnOffset) - x1), Math.Max(0, PositionY(toRow, toRowOffset) - y1) };
+			}
+			return new int[] { left, top, width, height };
 		}
 
 		private void UpdateRectangleFromAnchor() {

@@ -5,9 +5,11 @@ namespace che {
 	public enum BitDepth {
 		OneBit = 1,
 		Depth1 = OneBit,
+		Soundtrack = OneBit,
 		TwoBit = 2,
 		FourBit = 4,
 		Depth4 = FourBit,
+		CDROM = FourBit,
 		EightBit = 8,
 		Worksheet = 9,
 		Consolidation = 10,

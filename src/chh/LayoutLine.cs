@@ -4,10 +4,30 @@ using System.Drawing;
 namespace chh
 {
 	/// <summary>
-	/// Column padding used when fitting widths to text.
+	/// One laid-out line of text: its entries, its position, width and height, and the spacing
+	/// between its entries when they are distributed. Also the column padding used when fitting
+	/// widths to text.
 	/// </summary>
-	internal static class LayoutLine
+	internal class LayoutLine
 	{
+		/// <summary>The entries (Layout9.EntryItem) on this line, in order.</summary>
+		internal System.Collections.ArrayList agll = new System.Collections.ArrayList();
+
+		/// <summary>Vertical position of the line.</summary>
+		internal float aglm;
+
+		/// <summary>Width of the line.</summary>
+		internal float agln;
+
+		/// <summary>Height of the line.</summary>
+		internal float aglo;
+
+		/// <summary>Horizontal offset of the line.</summary>
+		internal float aglp;
+
+		/// <summary>Spacing between the entries when the line is distributed.</summary>
+		internal float agls;
+
 		/// <summary>
 		/// A quarter of the cell padding in pixels for the font: callers add four of these plus one
 		/// pixel, which gives the usual 2 * ceil(digit width / 4) + 1 of a column (5 pixels for a

@@ -41,6 +41,17 @@ namespace gl {
 			return objectBlock;
 		}
 
+		/// <summary>
+		/// The drawing group these objects belong to (it keeps the picture store).
+		/// </summary>
+		internal bgk.BlockOwner method_5() => blockOwner;
+
+		/// <summary>
+		/// Stores the picture read from stream in the drawing group's picture store and returns
+		/// its 1-based index, as a picture object keeps it.
+		/// </summary>
+		internal int vhd(Imaging.PictureElement picture, System.IO.MemoryStream stream) => method_5().method_0().uas(stream) + 1;
+
 		internal apt.CalcContext GetSettings() => workbook.ldg().GetSettings();
 
 		internal float GetDpiX() => GetSettings().GetDpi();

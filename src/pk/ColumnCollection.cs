@@ -55,6 +55,21 @@ namespace pk {
 		internal double GetDefaultWidth() => standardWidth;
 
 		/// <summary>
+		/// The column information records of the sheet: one for each column entry, in column
+		/// order.
+		/// </summary>
+		internal ArrayList GetStyles() {
+			ArrayList records = new ArrayList(Count);
+			for (int i = 0; i < Count; i++) {
+				buu.CellFormatBuilder entry = (buu.CellFormatBuilder)InnerList[i];
+				bhh.CellStyleRecord record = new bhh.CellStyleRecord();
+				record.WriteCell(entry, 0, 0, entry.Index(), entry.Index());
+				records.Add(record);
+			}
+			return records;
+		}
+
+		/// <summary>
 		/// Width of a column: its entry's width, else the default entry's when useDefaultEntry is
 		/// set and one exists, else the standard width.
 		/// </summary>

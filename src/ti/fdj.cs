@@ -31,5 +31,10 @@ namespace ti
 		{
 			return (App.Charting.Data.CellData)values[index];
 		}
+
+		internal App.Charting.Data.CellData GetItem(int index)
+		{
+			return this.afhg(index);
+		}
 	}
 }

@@ -47,6 +47,19 @@ namespace App.Styles
 
       private bool dirty;
 
+      // The record decoder sets the fields above by these names, in the same order.
+      internal bool aphk { get { return this.linkedToSource; } set { this.linkedToSource = value; } }
+
+      internal bool aphl { get { return this.skipRotation; } set { this.skipRotation = value; } }
+
+      internal ushort aphm { get { return this.flags; } set { this.flags = value; } }
+
+      internal global::Packets.Placement.PlacementInfo aphn { get { return this.placement; } set { this.placement = value; } }
+
+      internal bool apho { get { return this.isRepositioned; } set { this.isRepositioned = value; } }
+
+      internal byte[] aphr { get { return this.extraPayload; } set { this.extraPayload = value; } }
+
       internal CellStyle(Runtime2.Workbook2 workbook, bpr.ChartModel2 chart)
          : base(chart)
       {
@@ -120,9 +133,9 @@ namespace App.Styles
 
       internal bool HasMatchingColor()
       {
-         // Indexes above 4 are shifted down by one before the palette lookup. For example, index 6
-         // reads palette entry 5, while indexes 0 to 4 read their own entry.
-         App.Formatting2.CellFormat format = (App.Formatting2.CellFormat)this.workbook.GetPalette()[(this.GetColorIndex() > 4) ? this.GetColorIndex() - 1 : this.GetColorIndex()];
+         // Indexes above 4 are shifted down by one before the font lookup. For example, index 6
+         // reads font entry 5, while indexes 0 to 4 read their own entry.
+         App.Formatting2.CellFormat format = (App.Formatting2.CellFormat)this.workbook.Fonts()[(this.GetColorIndex() > 4) ? this.GetColorIndex() - 1 : this.GetColorIndex()];
 
          return SheetProtocol.RecordDecoder.IsDefaultColor(format, this.backColor);
       }

@@ -43,6 +43,22 @@ namespace Packets.Placement {
 		/// </summary>
 		internal int Scale { get; set; }
 
+		/// <summary>
+		/// Lays the text out again for a font of fontSize points: the font height becomes the
+		/// basis, and so does the chart's present size (in twips) when the chart has its frame.
+		/// </summary>
+		internal void ComputeBounds(int fontSize) {
+			Range = fontSize * 20;
+			if (source != null && source.ChartArea != null) {
+				br.ChartSeries frame = source.ChartArea;
+				int dpi = frame.GetWorkbook().method_75();
+				if (dpi > 0) {
+					Left = frame.GetWidth() * 1440 / dpi;
+					Top = frame.GetHeight() * 1440 / dpi;
+				}
+			}
+		}
+
 		internal void CopyFrom(PlacementInfo other) {
 			source = other.source;
 			aoay = other.aoay;

@@ -130,6 +130,15 @@ namespace Palette.Model
 				backgroundValue.CopyFrom(psrc.backgroundValue);
 			}
 		}
+		// The fill wrapper reads the pattern fill's colours and transparency by these names.
+		internal Color GetForegroundColor() { return this.ForegroundColor(); }
+
+		internal Color GetBackgroundColor() { return this.BackgroundColor(); }
+
+		internal double GetTransparency() { return this.ForegroundTransparency(); }
+
+		internal void SetTransparency(double value) { this.SetForegroundTransparency(value); }
+
 		public ChartTypeCode FormatInfo()
 		{
 			return formatInfo;

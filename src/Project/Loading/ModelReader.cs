@@ -36,6 +36,7 @@ using tp;
 
 namespace Project.Loading
 {
+    using Formula = App.Formulas.Formula;
     /// <summary>
     /// Builds one DataTable2 from a what-if table XML part and links its inputs to sheet ranges or
     /// defined names. Fields carry state between calls, so ReadNode must run before

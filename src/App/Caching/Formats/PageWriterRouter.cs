@@ -67,6 +67,57 @@ namespace App.Caching.Formats
 			return classicWriter.amsa(index, secondIndex, data, row, column, isFormula);
 		}
 
+		// Callers reach the members above under these names too; each is the member named in its
+		// comment.
+
+		/// <summary>
+		/// DecodeBlock.
+		/// </summary>
+		internal string aeym(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
+		{
+			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// DecodeBlock.
+		/// </summary>
+		internal string DecodeFormula(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
+		{
+			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// DecodeBlock.
+		/// </summary>
+		internal string ReadText(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
+		{
+			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// Decode.
+		/// </summary>
+		internal string aeyl(int index, byte[] data, int row, int column, bool isFormula)
+		{
+			return Decode(index, data, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// Render.
+		/// </summary>
+		internal void aeyn(StringBuilder builder, App.Charting.Expressions.FormulaNode node, int row, int column, bool isFormula)
+		{
+			Render(builder, node, row, column, isFormula);
+		}
+
+		/// <summary>
+		/// GetText.
+		/// </summary>
+		internal string FormatFormula(Evaluation2.Cell cell)
+		{
+			return GetText(cell);
+		}
+
 		internal void Render(StringBuilder builder, App.Charting.Expressions.FormulaNode node, int row, int column, bool isFormula)
 		{
 			if (metadata.method_24())

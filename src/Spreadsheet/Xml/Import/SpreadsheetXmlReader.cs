@@ -1523,7 +1523,7 @@ namespace Spreadsheet.Xml.Import
 			string text = this.reader.ReadElementString();
 			if (target != null && target != "")
 			{
-				chl.RangeCollection ranges = this.context.aqvz.PageBreakSource();
+				Spreadsheet9.RangeCollection ranges = this.context.aqvz.PageBreakSource();
 				if (target[0] == '#')
 				{
 					target = target.Substring(1);

@@ -1,0 +1,42 @@
+using System.Collections;
+
+namespace cfn
+{
+	/// <summary>
+	/// The icons of a custom icon set, one dw.dbr (icon set and index of the icon in it) for each
+	/// threshold.
+	/// </summary>
+	internal class IconCollection
+	{
+		private ArrayList icons = new ArrayList();
+
+		internal int Count
+		{
+			get { return this.icons.Count; }
+		}
+
+		/// <summary>
+		/// The icon at index; the list grows with new icons up to it.
+		/// </summary>
+		internal dw.dbr kle(int index)
+		{
+			while (this.icons.Count <= index)
+			{
+				this.icons.Add(new dw.dbr());
+			}
+			return (dw.dbr)this.icons[index];
+		}
+
+		internal void CopyFrom(IconCollection source)
+		{
+			this.icons.Clear();
+			for (int i = 0; i < source.Count; i++)
+			{
+				dw.dbr icon = new dw.dbr();
+				icon.kla(source.kle(i).kkz());
+				icon.klc(source.kle(i).klb());
+				this.icons.Add(icon);
+			}
+		}
+	}
+}
