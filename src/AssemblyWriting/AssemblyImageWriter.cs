@@ -332,7 +332,7 @@ namespace AssemblyWriting
 						for(int j=0; j<case1.Count; j++)
 						{
 							Timelines.RowSet gc=(Timelines.RowSet)case1[j];
-							if(gc != null && gc.HasSamples()==true)
+							if(gc != null && gc.HasSamples==true)
 							{
 								writeTextBox(stream, gc, j);
 							}

@@ -20,6 +20,26 @@ namespace CellStyling
         private bool fallbackUsed;
         private AxisLabelStyle cellFormat;
 
+        /// <summary>
+        /// The area format record (0x100A), 16 bytes: until a format is set it is automatic, a
+        /// solid white fill over black in the default palette entries 0x4E and 0x4D.
+        /// </summary>
+        internal CellStyleRecord(cnu.AlgorithmKind kind, ColorPalette palette)
+        {
+            SetPacketId(0x100A);
+            Opcode = kind;
+            this.palette = palette;
+            SetPayloadLength(16);
+            Payload = new byte[16];
+            Payload[0] = 0xff;
+            Payload[1] = 0xff;
+            Payload[2] = 0xff;
+            Payload[8] = 1;
+            Payload[10] = 1;
+            Payload[12] = 0x4e;
+            Payload[14] = 0x4d;
+        }
+
         internal AxisLabelStyle GetCellFormat()
         {
             return this.cellFormat;

@@ -28,17 +28,17 @@ namespace ChartAxisRecords
 			try
 			{
 				// Minimum
-				if (!info.IsBlankInternal())
+				if (!info.IsBlankInternal)
 				{
 					double imagemarg;
-					if (info.NumericValue() is double)
-						imagemarg = (double) info.NumericValue();
+					if (info.NumericValue is double)
+						imagemarg = (double) info.NumericValue;
 					else
-						imagemarg = ((System.DateTime) info.NumericValue()).ToOADate();
+						imagemarg = ((System.DateTime) info.NumericValue).ToOADate();
 
 					// On a log scale the minimum is stored as its base-10 exponent rounded down,
 					// e.g. 50 gives 1.699, which is stored as 1.
-					if (info.IsLogScale())
+					if (info.IsLogScale)
 					{
 						imagemarg = Math.Log10(imagemarg);
 						imagemarg = _Dependent((double)imagemarg);
@@ -48,16 +48,16 @@ namespace ChartAxisRecords
 					this.Payload[40] &= 255-1;
 				}
 				// Maximum
-				if (!info.IsDefaultValueInternal())
+				if (!info.IsDefaultValueInternal)
 				{
 					double imagemarg;
-					if (info.RawValue() is double)
-						imagemarg = (double) info.RawValue();
+					if (info.RawValue is double)
+						imagemarg = (double) info.RawValue;
 					else
-						imagemarg = ((System.DateTime) info.RawValue()).ToOADate();
+						imagemarg = ((System.DateTime) info.RawValue).ToOADate();
 					// The maximum exponent is rounded up instead, e.g. 50 gives 1.699, which is
 					// stored as 2.
-					if (info.IsLogScale())
+					if (info.IsLogScale)
 					{
 						imagemarg = Math.Log10(imagemarg);
 						imagemarg = Dependent((double)imagemarg);
@@ -66,41 +66,41 @@ namespace ChartAxisRecords
 					this.Payload[40] &= 255-2;
 				}
 				// Major unit
-				if (!info.IsMajorAutoInternal())
+				if (!info.IsMajorAutoInternal)
 				{
-					double imagemarg = info.MajorUnit();
-					if (info.IsLogScale())
+					double imagemarg = info.MajorUnit;
+					if (info.IsLogScale)
 						imagemarg = Math.Log10(imagemarg);
 					Array.Copy(BitConverter.GetBytes(imagemarg), 0, this.Payload, 16, 8);
 					this.Payload[40] &= 255-4;
 				}
 				// Minor unit
-				if (!info.IsMinorAutoInternal())
+				if (!info.IsMinorAutoInternal)
 				{
-					double imagemarg = info.MinorUnit();
-					if (info.IsLogScale())
+					double imagemarg = info.MinorUnit;
+					if (info.IsLogScale)
 						imagemarg = Math.Log10(imagemarg);
 					Array.Copy(BitConverter.GetBytes(imagemarg), 0, this.Payload, 24, 8);
 					this.Payload[40] &= 255-8;
 				}
 			
 				// Crossing point
-				if (info.CrossType() == boe.AxisValueMode.Custom)
+				if (info.CrossType == boe.AxisValueMode.Custom)
 				{
-					double imagemarg = info.CrossValue();
-					if (info.IsLogScale())
+					double imagemarg = info.CrossValue;
+					if (info.IsLogScale)
 						imagemarg = Math.Log10(imagemarg);
 					Array.Copy(BitConverter.GetBytes(imagemarg), 0, this.Payload, 32, 8);
 					this.Payload[40] &= 255-16;	
 				}
 				else
-					if (info.CrossType() == boe.AxisValueMode.Maximum)
+					if (info.CrossType == boe.AxisValueMode.Maximum)
 					this.Payload[40] |= 0x80;
 				
-				if (info.IsLogScale())
+				if (info.IsLogScale)
 					this.Payload[40] |= 0x20;
 				
-				if (info.IsReversed())
+				if (info.IsReversed)
 					this.Payload[40] |= 0x40;
 			}
 			catch (Exception e)

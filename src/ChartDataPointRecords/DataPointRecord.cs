@@ -9,6 +9,22 @@ namespace ChartDataPointRecords
 	internal class DataPointRecord : Network.Packets.PacketBase
 	{
 		/// <summary>
+		/// The text record (0x1025), 32 bytes: centred both ways over a transparent background in
+		/// the default text colour (palette entry 0x4D) until the writers below set it.
+		/// </summary>
+		internal DataPointRecord(cnu.AlgorithmKind kind)
+		{
+			SetPacketId(0x1025);
+			Opcode = kind;
+			SetPayloadLength(32);
+			this.Payload = new byte[32];
+			this.Payload[0] = 2;
+			this.Payload[1] = 2;
+			this.Payload[2] = 1;
+			this.Payload[26] = 0x4d;
+		}
+
+		/// <summary>
 		/// Every method writes into Payload in place, so it must already hold at least 31 bytes.
 		/// WriteSeriesText resets bytes 24, 28 and 29, so only changes made after it remain.
 		/// </summary>
@@ -386,7 +402,7 @@ namespace ChartDataPointRecords
 
 			// With the axis line hidden, bit 64 is set regardless of text. With it shown,
 			// non-empty text clears bit 16.
-			if (axis.IsAxisLineVisible())
+			if (axis.IsAxisLineVisible)
 			{
 				if (info.GetDisplayText() != null && info.GetDisplayText() != "")
 					this.Payload[24] &= 239;

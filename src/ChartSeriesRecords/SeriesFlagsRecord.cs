@@ -30,16 +30,16 @@ namespace ChartSeriesRecords
 
 		internal void WriteSeriesFlags(Charting.Axes.Axis line)
 		{
-			if (line.CrossType() == boe.AxisValueMode.Maximum)
+			if (line.CrossType == boe.AxisValueMode.Maximum)
 				this.Payload[6] |= 2;
-			else if (line.CrossType() == boe.AxisValueMode.Custom && line.DisplayUnit() != ky.AxisDisplayUnit.TimeScale)
-				Array.Copy(BitConverter.GetBytes((ushort) line.CrossValue()), this.Payload, 2);
-			Array.Copy(BitConverter.GetBytes((ushort) line.TickLabelSpacing()), 0, this.Payload, 2, 2);
-			Array.Copy(BitConverter.GetBytes((ushort) line.TickMarkSpacing()), 0, this.Payload, 4, 2);
-			if (line.IsReversed())
+			else if (line.CrossType == boe.AxisValueMode.Custom && line.DisplayUnit != ky.AxisDisplayUnit.TimeScale)
+				Array.Copy(BitConverter.GetBytes((ushort) line.CrossValue), this.Payload, 2);
+			Array.Copy(BitConverter.GetBytes((ushort) line.TickLabelSpacing), 0, this.Payload, 2, 2);
+			Array.Copy(BitConverter.GetBytes((ushort) line.TickMarkSpacing), 0, this.Payload, 4, 2);
+			if (line.IsReversed)
 				this.Payload[6] |= 4;
 
-			if (!line.IsBetweenTicks())
+			if (!line.IsBetweenTicks)
 				this.Payload[6] &= (255 - 1);
 		}
 

@@ -28,7 +28,7 @@ namespace ChartTickRecords
 		internal void WriteTickFormat(Charting.Axes.Axis page_break)
 		{
 			// Major tick marks
-			switch (page_break.Minimum())
+			switch (page_break.Minimum)
 			{
 				case azd.AxisBound.Cross:
 					this.Payload[0] = 3;
@@ -45,7 +45,7 @@ namespace ChartTickRecords
 			}
 						
 			// Minor tick marks
-			switch (page_break.Maximum())
+			switch (page_break.Maximum)
 			{
 				case azd.AxisBound.Cross:
 					this.Payload[1] = 3;
@@ -62,7 +62,7 @@ namespace ChartTickRecords
 			}
 			
 			// Tick label position
-			switch (page_break.Reference())
+			switch (page_break.Reference)
 			{
 				case amn.AxisReference.High:
 					this.Payload[2] = 2;
@@ -98,18 +98,18 @@ namespace ChartTickRecords
 				}
 				
 				// Rotation
-				if ((anchorinfo.RotationAngle() >= -90 && anchorinfo.RotationAngle() <= 90) || (anchorinfo.RotationAngle() == 255))
+				if ((anchorinfo.RotationAngle >= -90 && anchorinfo.RotationAngle <= 90) || (anchorinfo.RotationAngle == 255))
 				{
-					if (anchorinfo.RotationAngle() < 0)
-						this.Payload[28] = (byte) (90 - anchorinfo.RotationAngle());
+					if (anchorinfo.RotationAngle < 0)
+						this.Payload[28] = (byte) (90 - anchorinfo.RotationAngle);
 					else
-						this.Payload[28] = (byte) anchorinfo.RotationAngle();
+						this.Payload[28] = (byte) anchorinfo.RotationAngle;
 				} 
 				
 
 				// Bits 4 and 8 of byte 24 give the orientation, and mask 243 clears both. Bit 0x20
 				// survives only for angle 0 with automatic rotation.
-				switch (anchorinfo.RotationAngle())
+				switch (anchorinfo.RotationAngle)
 				{
 					case -90:
 						this.Payload[24] |= 12;
@@ -117,7 +117,7 @@ namespace ChartTickRecords
 						break;
 					case 0:
 						this.Payload[24] &= 243;
-						if (!anchorinfo.IsRotationAuto())
+						if (!anchorinfo.IsRotationAuto)
 							this.Payload[24] &= 255-32;
 						break;
 					case 255:
@@ -135,7 +135,7 @@ namespace ChartTickRecords
 				}
 
 				// Reading order
-				switch (anchorinfo.TextFormat())
+				switch (anchorinfo.TextFormat)
 				{
 					case jf.AlignmentKind.LeftToRight:
 						this.Payload[25] |= 64;
@@ -146,7 +146,7 @@ namespace ChartTickRecords
 				}
 
 				// Background mode
-				switch (anchorinfo.BackgroundMode())
+				switch (anchorinfo.BackgroundMode)
 				{
 					case bom.AxisPositionKind.Opaque:
 						this.Payload[24] &= 253;

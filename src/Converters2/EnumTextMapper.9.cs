@@ -20,9 +20,9 @@ namespace Converters2
 		/// The value of the named attribute, or null when the element does not have it (unlike
 		/// XmlElement.GetAttribute, which gives an empty string).
 		/// </summary>
-		internal static string GetAttributeValue(XmlElement element, string name)
+		internal static string GetAttributeValue(XmlNode element, string name)
 		{
-			XmlAttribute attribute = element.GetAttributeNode(name);
+			XmlAttribute attribute = element.Attributes == null ? null : element.Attributes[name];
 			return attribute == null ? null : attribute.Value;
 		}
 

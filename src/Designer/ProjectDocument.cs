@@ -3,6 +3,8 @@ using System.Runtime.InteropServices;
 using System.Collections;
 using System.Globalization;
 using Metadata9 = zj;
+using aba;
+using bsr;
 
 namespace Designer{
 	[ComVisible(true)]

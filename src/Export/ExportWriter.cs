@@ -104,6 +104,11 @@ namespace Export {
                 get { return this.DocumentTitle; }
             }
 
+            internal string Record
+            {
+                get { return this.DocumentTitle; }
+            }
+
             internal ArrayList aknh
             {
                 get { return this.LinkEntries; }

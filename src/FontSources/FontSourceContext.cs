@@ -56,6 +56,56 @@ namespace FontSources
 
         private ArrayList matchedRecords;
 
+        /// <summary>
+        /// Sets up one web export of the workbook. A file target gives the main page's folder,
+        /// name and extension; the supplementary files go to folderName beside it (tempDirectory
+        /// is that folder as the pages link to it, baseDirectory the folder on disk). A stream
+        /// target has no folder unless the options name an output directory, and then no
+        /// supplementary file is written. The sheets to export are selected here.
+        /// </summary>
+        internal FontSourceContext(Metadata7.Workbook2 workbook, string path, string folderName, Stream stream, Options3.HtmlSaveOptions options)
+        {
+            fontCollection = workbook;
+            inputStream = stream;
+            textSettings = options;
+            label = options.GetSubject();
+            preferredPath = options.GetImageDirectory();
+            streamManager = options.GetDocumentModel();
+            if (streamManager == null)
+                streamManager = new aty.DocumentModel();
+
+            if (path != null && path.Length > 0)
+            {
+                rootDirectory = Path.GetDirectoryName(Path.GetFullPath(path));
+                baseName = Path.GetFileNameWithoutExtension(path);
+                extension = Path.GetExtension(path);
+                title = Path.GetFileName(path);
+            }
+            else if (options.GetOutputDirectory() != null && options.GetOutputDirectory().Length > 0)
+            {
+                rootDirectory = Path.GetFullPath(options.GetOutputDirectory());
+            }
+            if (rootDirectory != null && !rootDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                rootDirectory += Path.DirectorySeparatorChar;
+
+            tempDirectory = (folderName != null && folderName.Length > 0) ? folderName : baseName;
+            if (rootDirectory != null && tempDirectory != null && tempDirectory.Length > 0)
+                baseDirectory = rootDirectory + tempDirectory + Path.DirectorySeparatorChar;
+
+            this.options = new TextMeasuring.TextMetrics2(workbook);
+            resolver = Indexing.MemberIndex.FromProgram(workbook);
+            catalog = workbook.GetDefaultStyle();
+            mappings = new Hashtable();
+
+            pendingFaces = new ArrayList();
+            selectedFaces = new ArrayList();
+            writtenPaths = new Hashtable();
+            openedStreams = new ArrayList();
+            matchedRecords = new ArrayList();
+
+            SelectSheets();
+        }
+
         internal bool IsCollection
         {
             get { return isCollection; }
@@ -345,12 +395,12 @@ namespace FontSources
             {
                 Sheet sheet = (Sheet)selectedFaces[i];
 
-                if (sheet.SheetData().Hyperlinks.Count <= 0)
+                if (sheet.SheetData().HyperlinkAreas().Count <= 0)
                     continue;
 
-                for (int j = 0; j < sheet.SheetData().Hyperlinks.Count; j++)
+                for (int j = 0; j < sheet.SheetData().HyperlinkAreas().Count; j++)
                 {
-                    Links.HyperlinkModel link = sheet.SheetData().Hyperlinks.GetAt( j );
+                    Links.HyperlinkModel link = sheet.SheetData().HyperlinkAreas().GetAt( j );
                     try
                     {
                         // Only links classified as 2 are kept. A link whose classification throws

@@ -6,6 +6,7 @@ namespace Grouping2
     using System.Reflection;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using bru = Flags3;
 
     /// <summary>
     /// Ordered cells of one pivot item. A cell's list position and its Index are kept separately,

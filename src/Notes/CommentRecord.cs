@@ -25,8 +25,8 @@ namespace Notes
             this.Payload[1] = 8;
             // Byte 12 flags: bit 0 sort by rows, bit 1 ignore case, bit 2 non-empty label. Bits 3
             // and up hold the source, 2 for a Range2, so a range source adds 16.
-            if (sort.SortByRows()) this.Payload[12] |= 1;
-            if (sort.IgnoreCase()) this.Payload[12] |= 2;
+            if (sort.SortByRows) this.Payload[12] |= 1;
+            if (sort.IgnoreCase) this.Payload[12] |= 2;
             if (sort.label != null && sort.label != "") this.Payload[12] |= 4;
             byte source = 0;
             if (sort.GetSource() is Range2) source = 2;

@@ -46,10 +46,6 @@ namespace Owners {
 		/// </summary>
 		internal string vzm;
 
-		/// <summary>
-		/// The relationships of the table's part (by id), read with the part.
-		/// </summary>
-		internal Hashtable vzl;
 
 		internal ActionKey(cdj.ConditionList owner) {
 			this.owner = owner;
@@ -183,6 +179,14 @@ namespace Owners {
 
 		internal Hashtable Parameters => parameters ?? (parameters = new Hashtable());
 
+		/// <summary>
+		/// The relationships of the table's part (by id): the same table as Parameters.
+		/// </summary>
+		internal Hashtable vzl {
+			get { return Parameters; }
+			set { parameters = value; }
+		}
+
 		// ---- options ----
 
 		/// <summary>
@@ -301,7 +305,6 @@ namespace Owners {
 			parameters = source.parameters == null ? null : (Hashtable)source.parameters.Clone();
 			wah = (int[])source.wah.Clone();
 			vzm = source.vzm;
-			vzl = source.vzl;
 			filterRange = null;
 		}
 	}

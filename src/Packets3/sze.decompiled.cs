@@ -734,11 +734,11 @@ namespace Measurement
 					// removed to keep the index small.
 					hashtable3.Remove(row.trackIndex - 1);
 				}
-				if (row.IsDisabled() && flags.WrapText())
+				if (row.IsDisabled() && flags.WrapText)
 				{
 					continue;
 				}
-				if (flags.ShowHeaders() && !row.IsEnabled())
+				if (flags.ShowHeaders && !row.IsEnabled())
 				{
 					continue;
 				}
@@ -801,7 +801,7 @@ namespace Measurement
 					}
 					// Cells inside a merged region are skipped. The only exception is the top-left
 					// cell of a one-row region when ShowGridLines is set.
-					if (merged && !(region.RowStart == region.RowEnd && flags.ShowGridLines() && cell.GetRow() == region.RowStart && cell.GetColumn() == region.ColumnStart))
+					if (merged && !(region.RowStart == region.RowEnd && flags.ShowGridLines && cell.GetRow() == region.RowStart && cell.GetColumn() == region.ColumnStart))
 					{
 						continue;
 					}
@@ -904,7 +904,7 @@ namespace Measurement
 				row.Duration((ushort)height);
 				// The enabled flag is reset on every measured row. It stays on only when printing
 				// with gridlines off.
-				if (flags.printing && !flags.ShowGridLines())
+				if (flags.printing && !flags.ShowGridLines)
 				{
 					row.SetEnabled(true);
 				}

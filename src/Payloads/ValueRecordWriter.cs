@@ -22,7 +22,7 @@ namespace Payloads
         if (Config2.FeatureFlags.atbg(0x4568))
         {
           int num = 2;
-          if (target.Kind() == bvo.NameScope.undefined)
+          if (target.Kind == bvo.NameScope.undefined)
           {
             // Size is 2 tag bytes, 12 bytes for the fixed prefixed string, and 4 trailing 0xFF
             // bytes: 18 in total.
@@ -35,7 +35,7 @@ namespace Payloads
             Records9.RecordSerializer.WritePrefixedString(this.lhs, ref index, Config2.FeatureFlags.atbh(0x60A7E));
             Array.Copy(buffer, 0, this.lhs, index, 4);
           }
-          else if (target.Kind() == bvo.NameScope.const_3)
+          else if (target.Kind == bvo.NameScope.const_3)
           {
             string str;
             string str2;

@@ -720,7 +720,7 @@ namespace Records3
 										Links2.LinkTarget link = links.tzc(linkIndex);
 										string formatName;
 										string path;
-										if (link.ScriptPath() != null)
+										if (link.ScriptPath != null)
 										{
 											formatName = null;
 											path = null;
@@ -732,7 +732,7 @@ namespace Records3
 											item.SetEntryIndex(linkIndex);
 										}
 
-										id.NameEntry name = (id.NameEntry) link.Items()[nameIndex - 1];
+										id.NameEntry name = (id.NameEntry) link.Items[nameIndex - 1];
 										item.SetEntryId(name.method_3());
 									}
 								}

@@ -6,7 +6,7 @@ namespace ReportHtml
 	using App.Records2;
 	using Config2;
 	using Converters2;
-	using Documentation;
+	using ev;
 	using Documentation2;
 	using Fields;
 	using FontSources;
@@ -25,6 +25,36 @@ namespace ReportHtml
 	/// </summary>
 	internal class HtmlReportWriter
 	{
+		/// <summary>
+		/// Binds the writer to the export's context. With no selected sheet only a blank page is
+		/// written. Otherwise the page starts on the workbook's active sheet when it is among the
+		/// selected ones (else on the first), and the sheet report of the first selected sheet
+		/// (of the single sheet outside a collection) writes under framePrefix.
+		/// </summary>
+		internal HtmlReportWriter(FontSourceContext context, string framePrefix)
+		{
+			this.context = context;
+			this.workbook = context.fontCollection;
+			this.sheetCount = context.selectedFaces.Count;
+			this.blankPage = this.sheetCount == 0;
+			this.activeSheetIndex = 0;
+			if (this.blankPage)
+			{
+				return;
+			}
+			int active = this.workbook.kgg().GetActiveSheetIndex();
+			for (int i = 0; i < this.sheetCount; i++)
+			{
+				if (((Sheet)context.selectedFaces[i]).Position() == active)
+				{
+					this.activeSheetIndex = i;
+					break;
+				}
+			}
+			this.currentSheet = (Sheet)context.selectedFaces[context.IsCollection ? this.activeSheetIndex : 0];
+			this.sheetReport = new SheetReport(context, 0, framePrefix);
+		}
+
 		/// <summary>
 		/// Replaces one fixed substring in sheet and defined names before they are written into the
 		/// workbook data block.

@@ -11,6 +11,13 @@ namespace ReportModel
         internal string FifthText;
         internal ArrayList Items;
         internal clb.CellStyle ContentStyle;
+        /// <summary>The chart part's path in the package (set by the drawing importer).</summary>
+        internal string ChartPath;
+        /// <summary>
+        /// Raw chart style markup read from the part; the chart XML writer copies it verbatim
+        /// (LayoutXmlWriter.WriteHeader). Setting a chart style index clears it.
+        /// </summary>
+        internal string apbt;
 
         /// <summary>
         /// Items starts empty. The text fields and ContentStyle stay null until set.

@@ -124,13 +124,13 @@ namespace Reporting
 		{
 			// A hidden axis line gives an empty string even when text was set. Null text falls
 			// back per position, and positions without a case return null.
-			if (!this.axis.IsAxisLineVisible())
+			if (!this.axis.IsAxisLineVisible)
 			{
 				return "";
 			}
 			if (this.displayText == null)
 			{
-				p.RecordKind kind = this.axis.TickLabelPosition();
+				p.RecordKind kind = this.axis.TickLabelPosition;
 				switch (kind)
 				{
 				case (p.RecordKind)0:
@@ -192,9 +192,9 @@ namespace Reporting
 				if (this.ryh == null)
 				{
 					this.ryh = new CellFormat(this.ryt().method_14(), (object)null, true);
-					if (this.axis.ChartModel().rhi() != null)
+					if (this.axis.ChartModel.rhi() != null)
 					{
-						this.ryh.CopyFrom(this.axis.ChartModel().rhi().Font);
+						this.ryh.CopyFrom(this.axis.ChartModel.rhi().Font);
 						this.ryh.ResetChangeMask();
 					}
 					// This tag uses 10, while the setter uses the font's rounded size.

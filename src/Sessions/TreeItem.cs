@@ -314,7 +314,7 @@ namespace Sessions
 
 		// The readers and the painter use these names for the members above.
 		internal TreeItem Parent { get { return Root; } set { Root = value; } }
-		internal TreeItem org { get { return Root; } }
+		internal TreeItem org { get { return Root; } set { Root = value; } }
 		internal Axes2.AxisKind Axis { get { return Kind; } }
 		internal int GetPosition() { return ImageIndex(); }
 		internal bool ouq() { return !Enabled(); }

@@ -766,7 +766,7 @@ namespace SheetProtocol
 			int shapeCount = chart.method_18().Count;
 			if (chart.rhd().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
 			{
-				if (chart.rel.szi(0).HasShadow())
+				if (chart.rel.szi(0).HasShadow)
 				{
 					kind = (ckw.ActionCode)65;
 				}
@@ -775,17 +775,17 @@ namespace SheetProtocol
 			{
 				if (shapeCount == 1)
 				{
-					if (kind == (ckw.ActionCode)37 && chart.method_18().szi(0).HasGradient())
+					if (kind == (ckw.ActionCode)37 && chart.method_18().szi(0).HasGradient)
 					{
 						kind = (ckw.ActionCode)66;
 					}
 				}
-				else if (shapeCount == 2 && !chart.method_18().szi(0).Visible() && chart.method_18().szi(1).Visible() && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind() == (ckw.ActionCode)37)
+				else if (shapeCount == 2 && !chart.method_18().szi(0).Visible && chart.method_18().szi(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind == (ckw.ActionCode)37)
 				{
 					kind = (ckw.ActionCode)67;
 				}
 			}
-			else if (chart.rhd().Count == 5 && shapeCount == 2 && !chart.method_18().szi(0).Visible() && chart.method_18().szi(1).Visible() && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind() == (ckw.ActionCode)37 && chart.method_18().szi(1).HasGradient())
+			else if (chart.rhd().Count == 5 && shapeCount == 2 && !chart.method_18().szi(0).Visible && chart.method_18().szi(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind == (ckw.ActionCode)37 && chart.method_18().szi(1).HasGradient)
 			{
 				kind = (ckw.ActionCode)68;
 			}
@@ -968,7 +968,7 @@ namespace SheetProtocol
 						axis = chart.rhn();
 						break;
 					}
-					axis.IsTextAxis(true);
+					axis.IsTextAxis = true;
 					break;
 				case 4126:
 					labelColor = ReadTickFormat(axis, out autoColor);
@@ -997,15 +997,15 @@ namespace SheetProtocol
 					{
 						break;
 					}
-					axis.TickLabels().StyleIndex(styleIndex);
+					axis.TickLabels.StyleIndex = styleIndex;
 					Packets.Placement.PlacementInfo placement = FindPlacement(styleIndex);
-					axis.TickLabels().IsAutoScaleFontInternal(placement != null);
+					axis.TickLabels.IsAutoScaleFontInternal(placement != null);
 					App.Formatting2.CellFormat format = GetFormat(styleIndex);
 					if (IsDefaultColor(format, labelColor))
 					{
 						break;
 					}
-					axis.TickLabels().TextFormatter().SetColor(labelColor);
+					axis.TickLabels.TextFormatter.SetColor(labelColor);
 					break;
 				case 4116:
 					ReadChartGroup(isSecondary);
@@ -1056,7 +1056,7 @@ namespace SheetProtocol
 					style = ReadStyleBlock(axis, false);
 					if (style.GetBinding() != null)
 					{
-						style.ApplyToExport(axis, axis.AxisLine(), placements);
+						style.ApplyToExport(axis, axis.AxisLine, placements);
 					}
 					break;
 				case 10:
@@ -1270,7 +1270,7 @@ namespace SheetProtocol
 			{
 				settings.SetScale(BitConverter.ToDouble(payload, 6));
 			}
-			picture.ColorSettings(settings);
+			picture.ColorSettings = settings;
 		}
 
 		private void ReadContinuedPicture(chw.AxisLabelStyle style)
@@ -1290,23 +1290,23 @@ namespace SheetProtocol
 		private void ReadAxisLineFormat(Charting.Axes.Axis axis)
 		{
 			ReadPayload();
-			axis.IsAxisLineVisible((payload[14] & 2) != 0);
+			axis.IsAxisLineVisible = (payload[14] & 2) != 0;
 			switch (payload[4])
 			{
 			case 1:
-				axis.TickLabelPosition((p.RecordKind)1);
+				axis.TickLabelPosition = (p.RecordKind)1;
 				break;
 			case 2:
-				axis.TickLabelPosition((p.RecordKind)2);
+				axis.TickLabelPosition = (p.RecordKind)2;
 				break;
 			case 5:
-				axis.TickLabelPosition((p.RecordKind)5);
+				axis.TickLabelPosition = (p.RecordKind)5;
 				break;
 			case 8:
-				axis.TickLabelPosition((p.RecordKind)8);
+				axis.TickLabelPosition = (p.RecordKind)8;
 				break;
 			case 9:
-				axis.TickLabelPosition((p.RecordKind)9);
+				axis.TickLabelPosition = (p.RecordKind)9;
 				break;
 			}
 		}
@@ -1314,12 +1314,12 @@ namespace SheetProtocol
 		private void ReadTickLabelOffset(Charting.Axes.Axis axis)
 		{
 			ReadPayload();
-			if ((int)axis.AxisType() == 0)
+			if ((int)axis.AxisType == 0)
 			{
-				axis.TickLabels().LabelOffset(BitConverter.ToUInt16(payload, 4));
-				if (axis.TickLabelSpacing() == 1)
+				axis.TickLabels.LabelOffset = BitConverter.ToUInt16(payload, 4);
+				if (axis.TickLabelSpacing == 1)
 				{
-					axis.IsTickLabelSpacingAuto((payload[8] & 1) != 0);
+					axis.IsTickLabelSpacingAuto = (payload[8] & 1) != 0;
 				}
 			}
 		}
@@ -1330,61 +1330,61 @@ namespace SheetProtocol
 			switch (payload[0])
 			{
 			case 0:
-				axis.Minimum((azd.AxisBound)2);
+				axis.Minimum = (azd.AxisBound)2;
 				break;
 			case 1:
-				axis.Minimum((azd.AxisBound)1);
+				axis.Minimum = (azd.AxisBound)1;
 				break;
 			case 2:
-				axis.Minimum((azd.AxisBound)3);
+				axis.Minimum = (azd.AxisBound)3;
 				break;
 			case 3:
-				axis.Minimum((azd.AxisBound)0);
+				axis.Minimum = (azd.AxisBound)0;
 				break;
 			}
 			switch (payload[1])
 			{
 			case 0:
-				axis.Maximum((azd.AxisBound)2);
+				axis.Maximum = (azd.AxisBound)2;
 				break;
 			case 1:
-				axis.Maximum((azd.AxisBound)1);
+				axis.Maximum = (azd.AxisBound)1;
 				break;
 			case 2:
-				axis.Maximum((azd.AxisBound)3);
+				axis.Maximum = (azd.AxisBound)3;
 				break;
 			case 3:
-				axis.Maximum((azd.AxisBound)0);
+				axis.Maximum = (azd.AxisBound)0;
 				break;
 			}
 			switch (payload[2])
 			{
 			case 0:
-				axis.Reference((amn.AxisReference)3);
+				axis.Reference = (amn.AxisReference)3;
 				break;
 			case 1:
-				axis.Reference((amn.AxisReference)1);
+				axis.Reference = (amn.AxisReference)1;
 				break;
 			case 2:
-				axis.Reference((amn.AxisReference)0);
+				axis.Reference = (amn.AxisReference)0;
 				break;
 			case 3:
-				axis.Reference((amn.AxisReference)2);
+				axis.Reference = (amn.AxisReference)2;
 				break;
 			}
 			if ((payload[24] & 2) != 0)
 			{
-				axis.TickLabels().BackgroundMode((bom.AxisPositionKind)0);
+				axis.TickLabels.BackgroundMode = (bom.AxisPositionKind)0;
 			}
 			else
 			{
 				switch (payload[3])
 				{
 				case 1:
-					axis.TickLabels().BackgroundMode((bom.AxisPositionKind)2);
+					axis.TickLabels.BackgroundMode = (bom.AxisPositionKind)2;
 					break;
 				case 2:
-					axis.TickLabels().BackgroundMode((bom.AxisPositionKind)1);
+					axis.TickLabels.BackgroundMode = (bom.AxisPositionKind)1;
 					break;
 				}
 			}
@@ -1392,20 +1392,20 @@ namespace SheetProtocol
 			{
 				if (payload[28] > 90 && payload[28] != 255)
 				{
-					axis.TickLabels().RotationAngle(90 - payload[28]);
+					axis.TickLabels.RotationAngle = 90 - payload[28];
 				}
 				else
 				{
-					axis.TickLabels().RotationAngle(payload[28]);
+					axis.TickLabels.RotationAngle = payload[28];
 				}
 			}
 			if ((payload[25] & 64) != 0)
 			{
-				axis.TickLabels().TextFormat((jf.AlignmentKind)1);
+				axis.TickLabels.TextFormat = (jf.AlignmentKind)1;
 			}
 			else if ((payload[25] & 128) != 0)
 			{
-				axis.TickLabels().TextFormat((jf.AlignmentKind)2);
+				axis.TickLabels.TextFormat = (jf.AlignmentKind)2;
 			}
 			autoColor = (payload[24] & 1) != 0;
 			if (!autoColor)
@@ -1418,13 +1418,13 @@ namespace SheetProtocol
 		private void ReadNumberFormat(Charting.Axes.Axis axis)
 		{
 			ReadPayload();
-			Charting.Labels2.TickLabels labels = axis.TickLabels();
-			labels.IsNumberFormatLinked(false);
+			Charting.Labels2.TickLabels labels = axis.TickLabels;
+			labels.IsNumberFormatLinked = false;
 			int formatIndex = BitConverter.ToUInt16(payload, 0);
 			string format = FindFormatString(formatIndex);
 			if (format != null && format != "")
 			{
-				labels.FormatText(format);
+				labels.FormatText = format;
 				return;
 			}
 			labels.NumberFormatIndexInternal(formatIndex);
@@ -1435,8 +1435,8 @@ namespace SheetProtocol
 			ReadPayload();
 			int shapeIndex = BitConverter.ToUInt16(payload, 18);
 			App.Shapes3.ShapeModel shape = chart.method_18().szj(shapeIndex);
-			shape.Visible(isSecondary);
-			shape.IsLocked((payload[16] & 1) != 0);
+			shape.Visible = isSecondary;
+			shape.IsLocked = (payload[16] & 1) != 0;
 			int depth = 0;
 			while (true)
 			{
@@ -1527,7 +1527,7 @@ namespace SheetProtocol
 		{
 			ReadPayload();
 			shape.SetGradientRaw(true);
-			Binding2.BindingHost host = shape.GradientStart();
+			Binding2.BindingHost host = shape.GradientStart;
 			int depth = 0;
 			while (true)
 			{
@@ -1590,14 +1590,14 @@ namespace SheetProtocol
 		private void ReadRadarArea(App.Shapes3.ShapeModel shape)
 		{
 			ReadPayload();
-			shape.Enabled((payload[0] & 1) != 0);
+			shape.Enabled = (payload[0] & 1) != 0;
 			shape.SetKindRaw((ckw.ActionCode)59);
 		}
 
 		private void ReadRadar(App.Shapes3.ShapeModel shape)
 		{
 			ReadPayload();
-			shape.Enabled((payload[0] & 1) != 0);
+			shape.Enabled = (payload[0] & 1) != 0;
 			shape.SetDirty((payload[0] & 2) != 0);
 			shape.SetKindRaw((ckw.ActionCode)58);
 		}
@@ -1629,18 +1629,18 @@ namespace SheetProtocol
 			{
 			case 0:
 				shape.SetBorderRaw(true);
-				format = shape.Border();
+				format = shape.Border;
 				break;
 			case 1:
 				shape.SetHasShadowRaw(true);
-				format = shape.Shadow();
+				format = shape.Shadow;
 				break;
 			case 2:
 				shape.SetOutlineRaw(true);
-				format = shape.Outline();
+				format = shape.Outline;
 				break;
 			case 3:
-				format = shape.Glow();
+				format = shape.Glow;
 				break;
 			}
 			if (format == null)
@@ -1661,16 +1661,16 @@ namespace SheetProtocol
 			if ((payload[4] & 1) != 0)
 			{
 				shape.SetDirty((payload[4] & 4) != 0);
-				shape.Selected((payload[4] & 2) != 0);
+				shape.Selected = (payload[4] & 2) != 0;
 				shape.SetKindRaw((ckw.ActionCode)12);
-				shape.Spacing(BitConverter.ToUInt16(payload, 0));
+				shape.Spacing = BitConverter.ToUInt16(payload, 0);
 				switch (payload[2])
 				{
 				case 1:
-					shape.Color((bbp.BoolKind)0);
+					shape.Color = (bbp.BoolKind)0;
 					break;
 				case 2:
-					shape.Color((bbp.BoolKind)1);
+					shape.Color = (bbp.BoolKind)1;
 					break;
 				}
 				return;
@@ -1697,36 +1697,36 @@ namespace SheetProtocol
 				switch (payload[2])
 				{
 				case 0:
-					shape.Pattern((v.DashStyleKind)0);
-					shape.Scale(BitConverter.ToInt16(payload, 4));
+					shape.Pattern = (v.DashStyleKind)0;
+					shape.Scale = BitConverter.ToInt16(payload, 4);
 					break;
 				case 1:
-					shape.Pattern((v.DashStyleKind)1);
-					shape.Scale(BitConverter.ToInt16(payload, 6));
+					shape.Pattern = (v.DashStyleKind)1;
+					shape.Scale = BitConverter.ToInt16(payload, 6);
 					break;
 				case 2:
-					shape.Pattern((v.DashStyleKind)2);
-					shape.Scale(BitConverter.ToDouble(payload, 12));
+					shape.Pattern = (v.DashStyleKind)2;
+					shape.Scale = BitConverter.ToDouble(payload, 12);
 					break;
 				case 3:
-					shape.Pattern((v.DashStyleKind)3);
+					shape.Pattern = (v.DashStyleKind)3;
 					shape.SetAutoScale(false);
 					break;
 				}
 			}
-			shape.Size(BitConverter.ToUInt16(payload, 8));
-			shape.Thickness(BitConverter.ToUInt16(payload, 10));
+			shape.Size = BitConverter.ToUInt16(payload, 8);
+			shape.Thickness = BitConverter.ToUInt16(payload, 10);
 			shape.SetDirty((payload[20] & 1) != 0);
 		}
 
 		private void ReadPie(App.Shapes3.ShapeModel shape)
 		{
 			ReadPayload();
-			shape.Angle(BitConverter.ToUInt16(payload, 0));
-			shape.Radius(BitConverter.ToUInt16(payload, 2));
+			shape.Angle = BitConverter.ToUInt16(payload, 0);
+			shape.Radius = BitConverter.ToUInt16(payload, 2);
 			shape.SetDirty((payload[4] & 1) != 0);
-			shape.Smooth((payload[4] & 2) != 0);
-			if (shape.Radius() == 0)
+			shape.Smooth = (payload[4] & 2) != 0;
+			if (shape.Radius == 0)
 			{
 				shape.SetKindRaw((ckw.ActionCode)44);
 				return;
@@ -1766,7 +1766,7 @@ namespace SheetProtocol
 			chart.riy((payload[12] & 32) != 0);
 			chart.rjg((payload[12] & 1) == 0);
 			bool clustered = (payload[12] & 2) != 0;
-			switch (shape.Kind())
+			switch (shape.Kind)
 			{
 			case (ckw.ActionCode)69:
 				if (chart.rjd() == 90 && chart.riz() == 0)
@@ -1832,8 +1832,8 @@ namespace SheetProtocol
 		private void ReadBar(App.Shapes3.ShapeModel shape)
 		{
 			ReadPayload();
-			shape.Offset(-BitConverter.ToInt16(payload, 0));
-			shape.Thickness(BitConverter.ToInt16(payload, 2));
+			shape.Offset = -BitConverter.ToInt16(payload, 0);
+			shape.Thickness = BitConverter.ToInt16(payload, 2);
 			bool vertical = (payload[4] & 1) != 0;
 			bool stacked = (payload[4] & 2) != 0;
 			bool percent = (payload[4] & 4) != 0;
@@ -1981,49 +1981,49 @@ namespace SheetProtocol
 			ReadPayload();
 			byte flags = payload[40];
 			bool logScale = (flags & 32) != 0;
-			axis.IsLogScale(logScale);
+			axis.IsLogScale = logScale;
 			if ((flags & 1) == 0)
 			{
 				if (logScale)
 				{
-					axis.NumericValue(Math.Pow(10d, BitConverter.ToDouble(payload, 0)));
+					axis.NumericValue = Math.Pow(10d, BitConverter.ToDouble(payload, 0));
 				}
 				else
 				{
-					axis.NumericValue(BitConverter.ToDouble(payload, 0));
+					axis.NumericValue = BitConverter.ToDouble(payload, 0);
 				}
 			}
 			if ((flags & 2) == 0)
 			{
 				if (logScale)
 				{
-					axis.RawValue(Math.Pow(10d, BitConverter.ToDouble(payload, 8)));
+					axis.RawValue = Math.Pow(10d, BitConverter.ToDouble(payload, 8));
 				}
 				else
 				{
-					axis.RawValue(BitConverter.ToDouble(payload, 8));
+					axis.RawValue = BitConverter.ToDouble(payload, 8);
 				}
 			}
 			if ((flags & 4) == 0)
 			{
 				if (logScale)
 				{
-					axis.MajorUnit(Math.Pow(10d, BitConverter.ToDouble(payload, 16)));
+					axis.MajorUnit = Math.Pow(10d, BitConverter.ToDouble(payload, 16));
 				}
 				else
 				{
-					axis.MajorUnit(BitConverter.ToDouble(payload, 16));
+					axis.MajorUnit = BitConverter.ToDouble(payload, 16);
 				}
 			}
 			if ((flags & 8) == 0)
 			{
 				if (logScale)
 				{
-					axis.MinorUnit(Math.Pow(10d, BitConverter.ToDouble(payload, 24)));
+					axis.MinorUnit = Math.Pow(10d, BitConverter.ToDouble(payload, 24));
 				}
 				else
 				{
-					axis.MinorUnit(BitConverter.ToDouble(payload, 24));
+					axis.MinorUnit = BitConverter.ToDouble(payload, 24);
 				}
 			}
 			if ((flags & 16) == 0)
@@ -2037,10 +2037,10 @@ namespace SheetProtocol
 					axis.CrossValueInternal(BitConverter.ToDouble(payload, 32));
 				}
 			}
-			axis.IsReversed((flags & 64) != 0);
+			axis.IsReversed = (flags & 64) != 0;
 			if ((flags & 128) != 0)
 			{
-				axis.CrossType((boe.AxisValueMode)1);
+				axis.CrossType = (boe.AxisValueMode)1;
 			}
 		}
 
@@ -2069,12 +2069,12 @@ namespace SheetProtocol
 				axis.MinorGridlinesInternal(minor);
 				return;
 			case 3:
-				if ((int)axis.AxisType() == 0)
+				if ((int)axis.AxisType == 0)
 				{
 					hasAxisFill = true;
 					ReadLineFormat(chart.method_34().sxw());
 				}
-				else if (axis.AxisType() == (bvf.AxisType)1)
+				else if (axis.AxisType == (bvf.AxisType)1)
 				{
 					ReadLineFormat(chart.method_27().sxw());
 				}
@@ -2088,7 +2088,7 @@ namespace SheetProtocol
 				{
 					throw new IOException(Config2.FeatureFlags.atbh(565526));
 				}
-				chw.AxisLabelStyle wall = axis.AxisType() == (bvf.AxisType)1 ? chart.method_27() : chart.method_34();
+				chw.AxisLabelStyle wall = axis.AxisType == (bvf.AxisType)1 ? chart.method_27() : chart.method_34();
 				ReadAreaFormat(wall);
 				next = reader.ReadUInt16(idBuffer);
 				if (next != 4198)
@@ -2106,22 +2106,22 @@ namespace SheetProtocol
 		private void ReadCategoryRange(Charting.Axes.Axis axis)
 		{
 			ReadPayload();
-			axis.IsReversed((payload[6] & 4) != 0);
-			axis.IsBetweenTicks((payload[6] & 1) != 0);
+			axis.IsReversed = (payload[6] & 4) != 0;
+			axis.IsBetweenTicks = (payload[6] & 1) != 0;
 			if ((payload[6] & 2) != 0)
 			{
-				axis.CrossType((boe.AxisValueMode)1);
+				axis.CrossType = (boe.AxisValueMode)1;
 			}
 			else
 			{
-				axis.CrossValue(BitConverter.ToUInt16(payload, 0));
+				axis.CrossValue = BitConverter.ToUInt16(payload, 0);
 			}
 			ushort spacing = BitConverter.ToUInt16(payload, 2);
 			if (spacing != 1)
 			{
-				axis.TickLabelSpacing(spacing);
+				axis.TickLabelSpacing = spacing;
 			}
-			axis.TickMarkSpacing(BitConverter.ToUInt16(payload, 4));
+			axis.TickMarkSpacing = BitConverter.ToUInt16(payload, 4);
 		}
 
 		private DateTime ToDate(int value, hv.AxisUnitSetting unit)
@@ -2150,57 +2150,57 @@ namespace SheetProtocol
 			bool isAuto = (payload[16] & 128) != 0;
 			if (isDateAxis)
 			{
-				axis.DisplayUnit((ky.AxisDisplayUnit)2);
+				axis.DisplayUnit = (ky.AxisDisplayUnit)2;
 			}
 			else if (isAuto)
 			{
-				axis.DisplayUnit((ky.AxisDisplayUnit)0);
+				axis.DisplayUnit = (ky.AxisDisplayUnit)0;
 			}
 			else
 			{
-				axis.DisplayUnit((ky.AxisDisplayUnit)1);
+				axis.DisplayUnit = (ky.AxisDisplayUnit)1;
 			}
-			axis.MaximumSetting(ToUnitSetting(payload[12]));
-			axis.IsMaximumAuto((payload[16] & 32) != 0);
+			axis.MaximumSetting = ToUnitSetting(payload[12]);
+			axis.IsMaximumAuto = (payload[16] & 32) != 0;
 			if ((payload[16] & 1) != 1)
 			{
 				int minimum = BitConverter.ToUInt16(payload, 0);
-				if (isDateAxis && !axis.IsMaximumAuto())
+				if (isDateAxis && !axis.IsMaximumAuto)
 				{
-					axis.NumericValue(ToDate(minimum, axis.MaximumSetting()));
+					axis.NumericValue = ToDate(minimum, axis.MaximumSetting);
 				}
 				else
 				{
-					axis.NumericValue(minimum);
+					axis.NumericValue = minimum;
 				}
 			}
 			if ((payload[16] & 2) != 2)
 			{
 				int maximum = BitConverter.ToUInt16(payload, 2);
-				if (isDateAxis && !axis.IsMaximumAuto())
+				if (isDateAxis && !axis.IsMaximumAuto)
 				{
-					axis.RawValue(ToDate(maximum, axis.MaximumSetting()));
+					axis.RawValue = ToDate(maximum, axis.MaximumSetting);
 				}
 				else
 				{
-					axis.RawValue(maximum);
+					axis.RawValue = maximum;
 				}
 			}
 			if ((payload[16] & 4) != 4)
 			{
 				axis.MajorUnitInternal(BitConverter.ToUInt16(payload, 4));
-				axis.IsMajorAuto(false);
+				axis.IsMajorAuto = false;
 				axis.MajorUnitSettingInternal(ToUnitSetting(payload[6]));
 			}
 			if ((payload[16] & 8) != 8)
 			{
 				axis.MinorUnitInternal(BitConverter.ToUInt16(payload, 8));
-				axis.IsMinorAuto(false);
+				axis.IsMinorAuto = false;
 				axis.MinorUnitSettingInternal(ToUnitSetting(payload[10]));
 			}
 			if ((payload[16] & 64) != 64)
 			{
-				axis.CrossValue(BitConverter.ToUInt16(payload, 14));
+				axis.CrossValue = BitConverter.ToUInt16(payload, 14);
 				return;
 			}
 			axis.isCrossAuto = true;
@@ -3043,7 +3043,7 @@ namespace SheetProtocol
 			else if (target is App.Shapes3.ShapeModel)
 			{
 				App.Shapes3.ShapeModel shape = (App.Shapes3.ShapeModel)target;
-				shape.Effect(state);
+				shape.Effect = state;
 			}
 			int depth = 0;
 			bool hasLineFormat = false;
@@ -3315,13 +3315,13 @@ namespace SheetProtocol
 			ReadPayload();
 			if ((payload[8] & 8) != 0 && (payload[8] & 4) == 0 && payload[4] == 5)
 			{
-				axis.IsTextAxis(false);
+				axis.IsTextAxis = false;
 			}
-			if (!axis.IsTextAxis())
+			if (!axis.IsTextAxis)
 			{
 				return;
 			}
-			pi.AreaFormatSource line = axis.Gridlines();
+			pi.AreaFormatSource line = axis.Gridlines;
 			if ((payload[8] & 1) != 0)
 			{
 				return;
@@ -3724,7 +3724,7 @@ namespace SheetProtocol
 			{
 				return;
 			}
-			switch (shape.Kind())
+			switch (shape.Kind)
 			{
 			case (ckw.ActionCode)9:
 				if (state.HasOverride)
@@ -3865,7 +3865,7 @@ namespace SheetProtocol
 				{
 					return;
 				}
-				switch (shape.Kind())
+				switch (shape.Kind)
 				{
 				case (ckw.ActionCode)40:
 					shape.SetKindRaw((ckw.ActionCode)37);
@@ -3889,7 +3889,7 @@ namespace SheetProtocol
 			}
 			if (state.PeekMovement() != null && state.GetMovement().GetDepth() != 0)
 			{
-				switch (shape.Kind())
+				switch (shape.Kind)
 				{
 				case (ckw.ActionCode)44:
 					shape.SetKindRaw((ckw.ActionCode)47);
@@ -3969,7 +3969,7 @@ namespace SheetProtocol
 			{
 				return;
 			}
-			switch (shape.Kind())
+			switch (shape.Kind)
 			{
 			case (ckw.ActionCode)40:
 			case (ckw.ActionCode)41:

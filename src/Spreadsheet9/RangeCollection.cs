@@ -174,6 +174,16 @@ namespace Spreadsheet9
 			return nInsertLocation;
 		}
 
+		// The readers, writers and renderers reach the list under these names as well.
+		internal HyperlinkModel wls(int nIndex) { return this.GetRangeAt(nIndex); }
+		internal HyperlinkModel Get(int nIndex) { return this.GetRangeAt(nIndex); }
+		internal HyperlinkModel GetAt(int nIndex) { return this.GetRangeAt(nIndex); }
+		internal HyperlinkModel GetLink(int nIndex) { return this.GetRangeAt(nIndex); }
+		internal int Add(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { return this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
+		internal int wlo(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { return this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
+		internal void wlm(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
+		internal void wmc(RangeCollection dwdRows, Extent location5b, Extent location5a) { this.PasteRanges(dwdRows, location5b, location5a); }
+
 		internal int AddExisting(HyperlinkModel dwdCell)
 		{
 			base.InnerList.Add(dwdCell);

@@ -4,6 +4,14 @@ namespace Writers
 	{
 		private uj.CellVisitor visitor;
 
+		/// <summary>
+		/// The placeholder row of a cell cursor, which remaps styles through the visitor.
+		/// </summary>
+		internal ExportFilter(CellRuns.RunCollection owner, uj.CellVisitor visitor) : base(owner)
+		{
+			this.visitor = visitor;
+		}
+
 		public override void RemapReferences(Formatting3.CellStyle style, Features.FeatureFlags options)
 		{
 			// The throw comes before SetHasChannel, so a rejected call leaves the channel state

@@ -21,7 +21,7 @@ namespace XmlOutput
 		internal ContentStreamWriter(System.IO.Stream stream, bool indent)
 		{
 			writer = new XmlTextWriter(stream, new UTF8Encoding(false));
-			writer.Formatting = indent ? Formatting.Indented : Formatting.None;
+			writer.Formatting = indent ? System.Xml.Formatting.Indented : System.Xml.Formatting.None;
 			buffer = new StringBuilder();
 		}
 

@@ -574,6 +574,8 @@ namespace ae {
 
 		internal bool HasLeaderLines() => method_28().Smooth;
 
+		internal bool sii() => HasLeaderLines();
+
 		internal pi.AreaFormatSource GetLeaderLines() => method_28().Glow;
 
 		internal bool HasUpDownBars() => method_28().HasGradient;

@@ -47,6 +47,10 @@ namespace awh {
 
 		internal App.Charting.Data.CellData kmq() => klq;
 
+		internal App.Charting.Data.CellData Minimum => klp;
+
+		internal App.Charting.Data.CellData Maximum => klq;
+
 		/// <summary>
 		/// The length of the shortest bar in percent of the cell width.
 		/// </summary>
@@ -96,6 +100,8 @@ namespace awh {
 		/// The fill colour of the bars.
 		/// </summary>
 		internal Fills.ColorChoice method_4() => fillColor;
+
+		internal Fills.ColorChoice GetFillColor() => fillColor;
 
 		internal void method_5(Fills.ColorChoice value) {
 			fillColor.CopyFrom(value);

@@ -345,6 +345,8 @@ namespace bgt {
 			backgroundMode = value;
 		}
 
+		internal void rzc(bom.AxisPositionKind value) => SetBackgroundMode(value);
+
 		// ---- font ----
 
 		internal App.Formatting2.CellFormat ryh {
@@ -387,6 +389,8 @@ namespace bgt {
 		internal int FontIndex() => fontIndex;
 
 		internal int GetColorIndex() => fontIndex;
+
+		internal int method_13() => fontIndex;
 
 		/// <summary>
 		/// Makes the part use the workbook font with this record index.

@@ -75,7 +75,7 @@ namespace bpr
 
 		internal int chartNumber;
 		private bex.dbi linkedRecord;
-		private Packets.Flags.FlagsPacket flagsPacket;
+		private global::App.Packets.Flags.FlagsPacket flagsPacket;
 		private string sourceReference;
 		private bool selected;
 		private bool rectangularCorners;
@@ -2362,7 +2362,7 @@ namespace bpr
 			get{ return linkedRecord;}
 			set{ linkedRecord = value;}
 		}
-		internal Packets.Flags.FlagsPacket Flags
+		internal global::App.Packets.Flags.FlagsPacket Flags
 		{
 			get{ return flagsPacket;}
 			set{ flagsPacket = value;}
@@ -3031,7 +3031,7 @@ namespace bpr
 			return this.linkedRecord == bex.dbi.rwn ? bex.LayoutVersion.Legacy : bex.LayoutVersion.Modern;
 		}
 
-		internal void SetFlagsPacket(Packets.Flags.FlagsPacket value)
+		internal void SetFlagsPacket(global::App.Packets.Flags.FlagsPacket value)
 		{
 			this.flagsPacket = value;
 		}

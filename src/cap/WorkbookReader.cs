@@ -1050,8 +1050,8 @@ namespace cap
                     // A default width that rounds to 0 is not stored as a width. The default
                     // column is hidden instead, and the standard width keeps its earlier value.
                     double defaultWidth = WorkbookUtilities.RoundToGrid(context.ScaleX / pointsPerPixel, sheet.Book());
-                    if (defaultWidth == 0d) sheet.SheetData().Columns().DefaultColumn().SetHidden(true);
-                    else sheet.SheetData().Columns().SetStandardWidth(defaultWidth);
+                    if (defaultWidth == 0d) sheet.SheetData().Columns.DefaultColumn().SetHidden(true);
+                    else sheet.SheetData().Columns.SetStandardWidth(defaultWidth);
                 }
                 value = reader.GetAttribute(FeatureFlags.GetText(307324), sheetNamespace);
                 // The height is kept in points, with no pixel conversion, unlike the widths. The
@@ -1063,7 +1063,7 @@ namespace cap
                     // The id must name a style read earlier in the document, so the styles have to
                     // come before the worksheet for this lookup to succeed.
                     object tableStyle = styleIndexes[context.StyleId];
-                    sheet.SheetData().Columns().DefaultColumn().SetStyleIndex((int)tableStyle);
+                    sheet.SheetData().Columns.DefaultColumn().SetStyleIndex((int)tableStyle);
                 }
                 value = reader.GetAttribute(FeatureFlags.GetText(307378), sheetNamespace);
                 // Both table offsets are the document's value minus 2, so an attribute of 3 gives
@@ -1129,7 +1129,7 @@ namespace cap
                         // offset runs up to span inclusive, so a span of n covers n + 1 columns.
                         for (int offset = 0; offset <= span; offset++)
                         {
-                            buu.CellFormatBuilder column = sheet.SheetData().Columns().GetColumn(offset + columnIndex);
+                            buu.CellFormatBuilder column = sheet.SheetData().Columns.GetColumn(offset + columnIndex);
                             if (hasWidth) column.SetWidth(columnWidth);
                             column.SetHidden(hidden);
                             column.SetStyleIndex(columnStyle);
@@ -1628,12 +1628,12 @@ namespace cap
             if (splitWidth != -1 || splitHeight != -1)
             {
                 RangeSelection selection = sheet.EnsureSelection();
-                selection.ColumnStart(firstColumn);
-                selection.RowStart(firstRow);
-                if (splitHeight != -1) selection.HeightValue(splitHeight);
-                if (splitWidth != -1) selection.WidthValue(splitWidth);
+                selection.ColumnStart = firstColumn;
+                selection.RowStart = firstRow;
+                if (splitHeight != -1) selection.HeightValue = splitHeight;
+                if (splitWidth != -1) selection.WidthValue = splitWidth;
                 // Convert.ToByte throws OverflowException for values outside 0..255.
-                if (activePane != -1) selection.EdgeMode(Convert.ToByte(activePane));
+                if (activePane != -1) selection.EdgeMode = Convert.ToByte(activePane);
             }
         }
 

@@ -207,9 +207,42 @@ namespace gl {
 			bwf.DrawingObject item = CreateShape(kind);
 			item.kvs(placement);
 			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
-			if (data != null)
-				item.method_59(data);
+			if (data != null && item is Imaging.PictureElement)
+				((Imaging.PictureElement)item).SetImageIndex(vhd((Imaging.PictureElement)item, new System.IO.MemoryStream(data)));
 			return item;
+		}
+
+		/// <summary>
+		/// Adds the picture read from stream between the upper-left corners of the two cells, and
+		/// lists it in the sheet's pictures.
+		/// </summary>
+		internal void vfp(int firstRow, int firstColumn, int lastRow, int lastColumn, System.IO.Stream stream) {
+			byte[] data = ReadAll(stream);
+			bwf.DrawingObject picture = CreateAnchored(bwq.ItemKind.Picture, yg.Direction.MoveAndSize, firstRow, 0, firstColumn, 0, lastRow, 0, lastColumn, 0, data);
+			sheet.EnsurePrintSettings().AppendPicture((Imaging.PictureElement)picture);
+		}
+
+		/// <summary>
+		/// Adds the picture read from stream at the upper-left corner of the cell, at its own size
+		/// scaled by widthScale and heightScale percent, and lists it in the sheet's pictures.
+		/// </summary>
+		internal void vfq(int row, int column, System.IO.Stream stream, int widthScale, int heightScale) {
+			byte[] data = ReadAll(stream);
+			int width;
+			int height;
+			using (System.Drawing.Image image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(data))) {
+				width = image.Width * widthScale / 100;
+				height = image.Height * heightScale / 100;
+			}
+			bwf.DrawingObject picture = CreateOffset(bwq.ItemKind.Picture, row, 0, column, 0, height, width);
+			((Imaging.PictureElement)picture).SetImageIndex(vhd((Imaging.PictureElement)picture, new System.IO.MemoryStream(data)));
+			sheet.EnsurePrintSettings().AppendPicture((Imaging.PictureElement)picture);
+		}
+
+		private static byte[] ReadAll(System.IO.Stream stream) {
+			System.IO.MemoryStream copy = new System.IO.MemoryStream();
+			stream.CopyTo(copy);
+			return copy.ToArray();
 		}
 
 		internal bwf.DrawingObject vfg(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) =>

@@ -24,7 +24,7 @@ namespace App.Markup
 		private StringBuilder textBuffer;
 
 		private DocumentLoader loader;
-		private  DocumentModel document;
+		private  aty.DocumentModel document;
 		public void SetCurrentElement(aty.DocumentModel model)
 		{
 			document = model;

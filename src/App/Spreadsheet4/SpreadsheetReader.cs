@@ -28,7 +28,7 @@ namespace App.Spreadsheet4
             handler = packetHandler;
             Archive2.CompoundFile2 file = packetHandler.ainu;
 
-            Folders.Folder folder = file.get_Root().GetFolder(this.ain());
+            Folders.Folder folder = file.Root.GetFolder(this.ain());
 
             if (folder == null)
                 return;
@@ -85,7 +85,7 @@ namespace App.Spreadsheet4
             handler = packetHandler;
             Archive2.CompoundFile2 file = packetHandler.ainu;
 
-            Folders.Folder folder = file.get_Root().GetFolder(this.aim());
+            Folders.Folder folder = file.Root.GetFolder(this.aim());
 
             if (folder == null)
                 return;

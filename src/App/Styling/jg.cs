@@ -476,7 +476,7 @@ namespace App.Sheets
                     ae.Cell cell = model.GetCells().ItemAt(cellIndex);
                     if (cell.PeekConnectors() != null)
                     {
-                        for (int connectorIndex = 0; connectorIndex < cell.GetConnectors().Count(); connectorIndex++)
+                        for (int connectorIndex = 0; connectorIndex < cell.GetConnectors().Count; connectorIndex++)
                         {
                             bge.ConnectorHost connector = cell.GetConnectors().GetAt(connectorIndex);
                             // Connector rules are written when visible or carrying custom text.
@@ -607,7 +607,7 @@ namespace App.Sheets
                 // This closes the 4147 written above in this method. The 4148 at the end closes
                 // the one written by WriteCell.
                 writer.WriteInt32(4148);
-                if (cell.PeekConnectors() != null && cell.PeekConnectors().Count() > 0) WriteConnectors(cell, index, code);
+                if (cell.PeekConnectors() != null && cell.PeekConnectors().Count > 0) WriteConnectors(cell, index, code);
                 // Record 4165 carries a two-byte payload holding the gap width. Values beyond the
                 // short range lose their high bits.
                 writer.WriteInt16Cast(4165);
@@ -675,7 +675,7 @@ namespace App.Sheets
         {
             if (Config2.FeatureFlags.IsSet(21604)) return;
             App.Collections3.IndexedEntryList connectors = cell.PeekConnectors();
-            for (int connectorIndex = 0; connectorIndex < cell.PeekConnectors().Count(); connectorIndex++)
+            for (int connectorIndex = 0; connectorIndex < cell.PeekConnectors().Count; connectorIndex++)
             {
                 bge.ConnectorHost connector = connectors.GetAt(connectorIndex);
                 // Deleted connectors write nothing, not even a header, so header ids can have

@@ -780,7 +780,7 @@ namespace Reporting.Export
 				// but have no Name.
 				if (entry.Mode == 0 || entry.Mode == 1)
 				{
-					string address = link.Address().Replace(FeatureFlags.atbh(399862), FeatureFlags.atbh(399868));
+					string address = link.Address.Replace(FeatureFlags.atbh(399862), FeatureFlags.atbh(399868));
 					if (entry.Mode == 1 && address.IndexOf(FeatureFlags.atbh(399878)) != -1)
 					{
 						address = FeatureFlags.atbh(399884) + address;

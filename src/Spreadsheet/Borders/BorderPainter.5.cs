@@ -90,7 +90,7 @@ namespace Spreadsheet.Borders
                             this.SetVerticalFlags(options, column, firstColumn, this.columnCount - 1);
                             options.ShowRowTotals = true;
                             options.ShowColumnTotals = true;
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, 18, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, 18, this.cellBorderTables[row, column]);
                         }
                     }
                 }
@@ -133,7 +133,7 @@ namespace Spreadsheet.Borders
                                 this.SetVerticalFlags(options, column, firstColumn, this.columnCount - 1);
                                 options.ShowRowTotals = true;
                                 options.ShowColumnTotals = true;
-                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, styleId, this.cellBorderTables[row, column]);
+                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, styleId, this.cellBorderTables[row, column]);
                             }
                         }
                     }
@@ -175,7 +175,7 @@ namespace Spreadsheet.Borders
                                 this.SetVerticalFlags(options, column, firstColumn, lastColumn);
                                 options.ShowRowTotals = true;
                                 options.ShowColumnTotals = true;
-                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, styleId, this.cellBorderTables[row, column]);
+                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, styleId, this.cellBorderTables[row, column]);
                             }
                         }
                     }
@@ -219,7 +219,7 @@ namespace Spreadsheet.Borders
                             this.SetVerticalFlags(options, column, firstColumn, this.columnCount - 1);
                             options.ShowRowTotals = true;
                             options.ShowColumnTotals = true;
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, styleId, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, styleId, this.cellBorderTables[row, column]);
                         }
                     }
                 }
@@ -366,7 +366,7 @@ namespace Spreadsheet.Borders
                             this.SetHorizontalFlags(options, row, startRow, endRow);
                             options.ShowRowHeaders = true;
                             options.ShowColumnHeaders = true;
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], spanStyle, options, spanStyleId, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], spanStyle, options, spanStyleId, this.cellBorderTables[row, column]);
                         }
                     }
                 }
@@ -464,7 +464,7 @@ namespace Spreadsheet.Borders
                             this.SetVerticalFlags(options, column, rangeStart, rangeEnd);
                             options.ShowRowTotals = true;
                             options.ShowColumnTotals = true;
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], rowStyle, options, rowStyleId, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], rowStyle, options, rowStyleId, this.cellBorderTables[row, column]);
                         }
                     }
                 }
@@ -659,7 +659,7 @@ namespace Spreadsheet.Borders
                                     this.SetHorizontalFlags(options, row, rangeStart, rangeEnd);
                                     options.ShowRowHeaders = true;
                                     options.ShowColumnHeaders = true;
-                                    PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, outputColumn], style, options, styleId, this.cellBorderTables[row, outputColumn]);
+                                    PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, outputColumn], style, options, styleId, this.cellBorderTables[row, outputColumn]);
                                 }
                             }
                             // outputColumn only advances when a strip was painted. A non-Bold item
@@ -713,7 +713,7 @@ namespace Spreadsheet.Borders
                                             options.ShowColumnTotals = true;
                                             options.ShowRowHeaders = true;
                                             options.ShowColumnHeaders = true;
-                                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, startColumn], style, options, styleId, this.cellBorderTables[row, startColumn]);
+                                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, startColumn], style, options, styleId, this.cellBorderTables[row, startColumn]);
                                         }
                                         else if (levels[index] != this.aitf.Columns().Count())
                                         {
@@ -729,7 +729,7 @@ namespace Spreadsheet.Borders
                                                 this.SetVerticalFlags(options, column, startColumn, endColumn);
                                                 options.ShowRowTotals = true;
                                                 options.ShowColumnTotals = true;
-                                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, styleId, this.cellBorderTables[row, column]);
+                                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, styleId, this.cellBorderTables[row, column]);
                                             }
                                         }
                                     }
@@ -789,7 +789,7 @@ namespace Spreadsheet.Borders
                         DisplayOptions2 options = new DisplayOptions2();
                         options.ShowColumnTotals = true;
                         for (int column = firstColumn; column <= lastColumn; ++column)
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, BorderPainter.DefaultStyle, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, BorderPainter.DefaultStyle, this.cellBorderTables[row, column]);
                     }
                 }
             }
@@ -831,7 +831,7 @@ namespace Spreadsheet.Borders
                             {
                                 style = ChartStyles.CreateChartStyle003(workbook, trailing);
                                 DisplayOptions2 options = new DisplayOptions2();
-                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, 25, this.cellBorderTables[row, column]);
+                                PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, 25, this.cellBorderTables[row, column]);
                             }
                         }
                         continue;
@@ -845,7 +845,7 @@ namespace Spreadsheet.Borders
                         {
                             style = ChartStyles.CreateChartStyle003(workbook, trailing);
                             DisplayOptions2 options = new DisplayOptions2();
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, 25, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, 25, this.cellBorderTables[row, column]);
                         }
                         continue;
                     }
@@ -858,7 +858,7 @@ namespace Spreadsheet.Borders
                         {
                             style = ChartStyles.CreateChartStyle003(workbook, 0);
                             DisplayOptions2 options = new DisplayOptions2();
-                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.Cells[row, column], style, options, 29, this.cellBorderTables[row, column]);
+                            PropertyMerger.ApplyPropertiesByIndex(this.aitf.CellStyles[row, column], style, options, 29, this.cellBorderTables[row, column]);
                         }
                     }
                 }
@@ -895,8 +895,8 @@ namespace Spreadsheet.Borders
                             if (!entry.IsPlaceholder())
                             {
                                 targetColumn = this.CountVisibleBefore(levels[index] - 1);
-                                this.aitf.Cells[row, targetColumn].SetNumberFormat(entry.Label());
-                                this.aitf.Cells[row, targetColumn].SetNumberFormatId(entry.Size());
+                                this.aitf.CellStyles[row, targetColumn].SetNumberFormat(entry.Label());
+                                this.aitf.CellStyles[row, targetColumn].SetNumberFormatId(entry.Size());
                             }
                         }
                         continue;
@@ -908,8 +908,8 @@ namespace Spreadsheet.Borders
                         if (!entry.IsPlaceholder())
                         {
                             targetColumn = this.CountVisibleBefore(level - 1);
-                            this.aitf.Cells[row, targetColumn].SetNumberFormat(entry.Label());
-                            this.aitf.Cells[row, targetColumn].SetNumberFormatId(entry.Size());
+                            this.aitf.CellStyles[row, targetColumn].SetNumberFormat(entry.Label());
+                            this.aitf.CellStyles[row, targetColumn].SetNumberFormatId(entry.Size());
                         }
                         continue;
                     }
@@ -917,8 +917,8 @@ namespace Spreadsheet.Borders
                     {
                         TreeItem entry = this.aitf.Columns().ItemAt(0);
                         targetColumn = 0;
-                        this.aitf.Cells[row, targetColumn].SetNumberFormat(entry.Label());
-                        this.aitf.Cells[row, targetColumn].SetNumberFormatId(entry.Size());
+                        this.aitf.CellStyles[row, targetColumn].SetNumberFormat(entry.Label());
+                        this.aitf.CellStyles[row, targetColumn].SetNumberFormatId(entry.Size());
                     }
                 }
             }
@@ -943,8 +943,8 @@ namespace Spreadsheet.Borders
                                 // matching the header row that holds that level. Rows() items are
                                 // used here instead of Columns().
                                 targetRow = levels[index];
-                                this.aitf.Cells[targetRow, column].SetNumberFormat(entry.Label());
-                                this.aitf.Cells[targetRow, column].SetNumberFormatId(entry.Size());
+                                this.aitf.CellStyles[targetRow, column].SetNumberFormat(entry.Label());
+                                this.aitf.CellStyles[targetRow, column].SetNumberFormatId(entry.Size());
                             }
                         }
                         continue;
@@ -956,8 +956,8 @@ namespace Spreadsheet.Borders
                         if (!entry.IsPlaceholder())
                         {
                             targetRow = level;
-                            this.aitf.Cells[targetRow, column].SetNumberFormat(entry.Label());
-                            this.aitf.Cells[targetRow, column].SetNumberFormatId(entry.Size());
+                            this.aitf.CellStyles[targetRow, column].SetNumberFormat(entry.Label());
+                            this.aitf.CellStyles[targetRow, column].SetNumberFormatId(entry.Size());
                         }
                         continue;
                     }
@@ -967,8 +967,8 @@ namespace Spreadsheet.Borders
                     {
                         TreeItem entry = this.aitf.Rows().ItemAt(0);
                         targetRow = 1;
-                        this.aitf.Cells[1, column].SetNumberFormat(entry.Label());
-                        this.aitf.Cells[1, column].SetNumberFormatId(entry.Size());
+                        this.aitf.CellStyles[1, column].SetNumberFormat(entry.Label());
+                        this.aitf.CellStyles[1, column].SetNumberFormatId(entry.Size());
                     }
                 }
             }
@@ -984,8 +984,8 @@ namespace Spreadsheet.Borders
                 TreeItem header = this.aitf.Headers().ItemAt((column - firstColumn) % headerCount);
                 for (int row = firstRow; row <= lastRow; ++row)
                 {
-                    this.aitf.Cells[row, column].SetNumberFormat(header.Label());
-                    this.aitf.Cells[row, column].SetNumberFormatId(header.Size());
+                    this.aitf.CellStyles[row, column].SetNumberFormat(header.Label());
+                    this.aitf.CellStyles[row, column].SetNumberFormatId(header.Size());
                 }
             }
         }

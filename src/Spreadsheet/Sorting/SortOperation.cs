@@ -338,7 +338,7 @@ namespace Spreadsheet.Sorting
 				return;
 			}
 
-			this.activeSheet.CellStore.ClearPendingFlags();
+			this.activeSheet.CellStore().ClearPendingFlags();
 
 			ArrayList rowOrder = new ArrayList();
 			// The header row stays in place and is not compared.
@@ -348,16 +348,16 @@ namespace Spreadsheet.Sorting
 			int num4 = -1;
 			for (int i = num; i <= this.sortRange.RowEnd; i++)
 			{
-				EventList sheet = this.activeSheet.CellStore.FindOrInsertRun(i, true, false);
-				if (sheet != null && sheet.LayerIndex != 0)
+				EventList sheet = this.activeSheet.CellStore().FindOrInsertRun(i, true, false);
+				if (sheet != null && sheet.LayerIndex() != 0)
 				if (sheet.trackIndex == num || sheet.trackIndex == num + 1)
 				{
 					num2 = num3 = sheet.trackIndex;
 					i++;
 					while (i <= this.sortRange.RowEnd)
 					{
-						sheet = this.activeSheet.CellStore.FindOrInsertRun(i, true, false);
-						if (sheet == null || sheet.LayerIndex == 0)
+						sheet = this.activeSheet.CellStore().FindOrInsertRun(i, true, false);
+						if (sheet == null || sheet.LayerIndex() == 0)
 						{
 							num4 = sheet.trackIndex;
 							break;
@@ -383,14 +383,14 @@ namespace Spreadsheet.Sorting
 			this.SortLevel(0, this.Key1Column, this.Key1Order, rowOrder);
 
 			int num5 = num;
-			RunCollection sheet2 = this.activeSheet.CellStore;
+			RunCollection sheet2 = this.activeSheet.CellStore();
 			sheet2.ResetCursor();
 
 			// Hyperlink targets are snapshotted, and WriteSortedRow edits only this array.
 			// Otherwise a link already moved onto row R would match again and move a second time
 			// when R's own contents are written. The live ranges are updated only after every row
 			// is placed.
-			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet.hid();
+			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().hid();
 			Extent[] range = new Extent[cells.Count];
 			for (int k = 0; k < range.Length; k++)
 			{
@@ -399,11 +399,11 @@ namespace Spreadsheet.Sorting
 			// Cells in the sort columns are moved out of the sheet into this clone first, so
 			// writing sorted rows back never overwrites a source row that has not been read yet.
 			// Cells outside the column span stay in the sheet.
-			RunCollection clone = new RunCollection(this.activeSheet, this.activeSheet.StandardWidth, this.sortRange.RowEnd - this.sortRange.RowStart + 1);
+			RunCollection clone = new RunCollection(this.activeSheet, this.activeSheet.StandardWidth(), this.sortRange.RowEnd - this.sortRange.RowStart + 1);
 			EventList sheet3 = null;
 			for (int j = num; j <= this.sortRange.RowEnd; j++)
 			{
-				EventList sheet4 = this.activeSheet.CellStore.FindOrInsertRun(j, true, false);
+				EventList sheet4 = this.activeSheet.CellStore().FindOrInsertRun(j, true, false);
 				if (sheet4 != null)
 				{
 					sheet3 = clone.AddRunAtEnd(j, this.sortRange.ColumnEnd - this.sortRange.ColumnStart + 1);
@@ -418,7 +418,7 @@ namespace Spreadsheet.Sorting
 					// Relies on a run's cells being ordered by column: the first cell past
 					// ColumnEnd ends the scan, and the copied cells form one contiguous index
 					// range for RemoveEventRange.
-					for (int k = 0; k < sheet4.EventCount; k++)
+					for (int k = 0; k < sheet4.EventCount(); k++)
                     {
 						Cell cell = sheet4.GetEventAt(k);
 						if (cell.GetColumn() >= this.sortRange.ColumnStart)
@@ -474,12 +474,12 @@ namespace Spreadsheet.Sorting
 			{
 				return;
 			}
-			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet.hid();
+			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().hid();
 			for (int i = 0; i < cells.Count; i++)
 			{
 				HyperlinkModel workingRange = cells.GetRangeAt(i);
 				Extent range = workingRange.Target;
-				if (range.RowEnd == range.RowStart && range.RowStart == rowDestination.TrackIndex && range.ColumnStart >= fromColumn && range.ColumnEnd <= toColumn)
+				if (range.RowEnd == range.RowStart && range.RowStart == rowDestination.TrackIndex() && range.ColumnStart >= fromColumn && range.ColumnEnd <= toColumn)
 				{
 					range.RowStart = range.RowEnd = rowIndex;
 					ranges[i] = range;
@@ -488,28 +488,28 @@ namespace Spreadsheet.Sorting
 			EventList sheet = null;
 			if (groupsheet)
 			{
-				sheet = this.activeSheet.CellStore.FindOrInsertRun(rowIndex, false, true);
-				sheet.SetLayerIndex(rowDestination.LayerIndex);
+				sheet = this.activeSheet.CellStore().FindOrInsertRun(rowIndex, false, true);
+				sheet.SetLayerIndex(rowDestination.LayerIndex());
 			}
 			// A row with no cells and no HasReference writes nothing beyond its group layer.
-			if (!rowDestination.HasReference && rowDestination.EventCount == 0)
+			if (!rowDestination.HasReference() && rowDestination.EventCount() == 0)
 			{
 				return;
 			}
 			if (sheet == null)
 			{
-				sheet = this.activeSheet.CellStore.FindOrInsertRun(rowIndex, false, true);
+				sheet = this.activeSheet.CellStore().FindOrInsertRun(rowIndex, false, true);
 			}
 			// With HasReference, every column in the span gets a cell; columns with no stored cell
 			// take the row's Channel as their style index.
-			if (rowDestination.HasReference)
+			if (rowDestination.HasReference())
 			{
 				for (int i = fromColumn; i <= toColumn; i++)
 				{
 					Cell cell2 = sheet.FindEvent(i);
 					Cell cell = rowDestination.TryFindEvent(i);
 					if (cell == null)
-						cell2.SetStoredStyleIndex(rowDestination.Channel);
+						cell2.SetStoredStyleIndex(rowDestination.Channel());
 					else
 						this.CopyCellAdjustingRows(cell, cell2);
 				}
@@ -552,7 +552,7 @@ namespace Spreadsheet.Sorting
 				{
 					byte[] data = dstCell2.GetFormulaBytes();
 					// Moving from row 10 to row 4 shifts references by -6.
-					PayloadCodec.WriteRangeRef(this.activeSheet.Sheet, true, 0, dstCell2.GetRow() - cell.GetRow(), 0, 0, -1, -1, data);
+					PayloadCodec.WriteRangeRef(this.activeSheet.Sheet(), true, 0, dstCell2.GetRow() - cell.GetRow(), 0, 0, -1, -1, data);
 				}
 			}
 			else
@@ -742,7 +742,7 @@ namespace Spreadsheet.Sorting
 		}
 		private void SortColumns()
 		{
-			this.activeSheet.CellStore.ResetCursor();
+			this.activeSheet.CellStore().ResetCursor();
 			ArrayList indexs = new ArrayList();
 			// In column mode the header is the first column, and every row of the range takes
 			// part.
@@ -777,7 +777,7 @@ namespace Spreadsheet.Sorting
 					if (cell != null)
 					{
 						list.Add(cell);
-						this.activeSheet.CellStore.RemoveEntry(n, num2);
+						this.activeSheet.CellStore().RemoveEntry(n, num2);
 					}
 				}
 				// Each pass writes the held cells into column num and picks up what was there. The
@@ -955,7 +955,7 @@ namespace Spreadsheet.Sorting
 				if (cell != null)
 				{
 					arrayList.Add(cell);
-					this.activeSheet.CellStore.RemoveEntry(i, column);
+					this.activeSheet.CellStore().RemoveEntry(i, column);
 				}
 			}
 
@@ -975,7 +975,7 @@ namespace Spreadsheet.Sorting
 				{
 					byte[] data = dstCell2.GetFormulaBytes();
 					// Moving from column 7 to column 3 shifts references by -4.
-					PayloadCodec.WriteRangeB(this.activeSheet.Sheet, true, 0, dstCell2.GetColumn() - cell.GetColumn(), 0, 0, -1, -1, data);
+					PayloadCodec.WriteRangeB(this.activeSheet.Sheet(), true, 0, dstCell2.GetColumn() - cell.GetColumn(), 0, 0, -1, -1, data);
 				}
 			}
 			else

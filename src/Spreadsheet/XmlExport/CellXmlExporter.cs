@@ -19,7 +19,7 @@ namespace Spreadsheet.XmlExport
 		private string extraName;
 		private string prefix;
 		private Selection.FieldSelection overrides;
-		private Export.ExportWriter exportWriter;
+		private global::Export.ExportWriter exportWriter;
 
 		/// <summary>
 		/// Writes one drawing object. A top-level item gets an anchor element around it; a nested

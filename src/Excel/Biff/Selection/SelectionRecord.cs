@@ -22,11 +22,11 @@ namespace Excel.Biff.Selection
 			}
 			SetPayloadLength(10);
 			Payload = new byte[10];
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.HeightValue()), 0, Payload, 0, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.WidthValue()), 0, Payload, 2, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.ColumnStart()), 0, Payload, 4, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.RowStart()), 0, Payload, 6, 2);
-			Payload[8] = selection.EdgeMode();
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.HeightValue), 0, Payload, 0, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.WidthValue), 0, Payload, 2, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.ColumnStart), 0, Payload, 4, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.RowStart), 0, Payload, 6, 2);
+			Payload[8] = selection.EdgeMode;
 		}
 
 		internal void WriteSelectionRange(App.Grid.RangeSelection selection)
@@ -37,11 +37,11 @@ namespace Excel.Biff.Selection
 			}
 			SetPayloadLength(10);
 			Payload = new byte[10];
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.HeightValue()), 0, Payload, 0, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.WidthValue()), 0, Payload, 2, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.ColumnStart()), 0, Payload, 4, 2);
-			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.RowStart()), 0, Payload, 6, 2);
-			Payload[8] = selection.EdgeMode();
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.HeightValue), 0, Payload, 0, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.WidthValue), 0, Payload, 2, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.ColumnStart), 0, Payload, 4, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)selection.RowStart), 0, Payload, 6, 2);
+			Payload[8] = selection.EdgeMode;
 		}
 	}
 }
