@@ -68,6 +68,14 @@ using ChartModel2 = bpr.ChartModel2;
 		this.textWrapped = true;
 		base.SetAnchorMode(AnchorMode.Automatic);
 	}
+
+	/// <summary>
+	/// The title of a stored axis (Charting.Axes.Axis.Title).
+	/// </summary>
+	internal AxisTitle(Axis axis) : this(axis.ChartModel)
+	{
+		this.axis = axis;
+	}
 	
 	public LineStyle GetHorizontalAlignment() {
 		return this.horizontalAlignment;
@@ -296,7 +304,7 @@ using ChartModel2 = bpr.ChartModel2;
 			{
 				font.ApplyBoldWeight(true);
 			}
-			if (chart.GetChartArea().Font.HasChanged(FormatFlag.Size))
+			if (chart.GetChartArea().Font.HasChanged(FormatFlag.FontSize))
 			{
 				// The main title follows a user-changed area size at 1.2 times, e.g. 10 pt becomes
 				// 12 pt. Otherwise it gets a fixed 18 pt.
@@ -328,7 +336,7 @@ using ChartModel2 = bpr.ChartModel2;
 		{
 			font.ApplyBoldWeight(true);
 		}
-		if (chart.GetChartArea().Font.HasChanged(FormatFlag.Size))
+		if (chart.GetChartArea().Font.HasChanged(FormatFlag.FontSize))
 		{
 			font.SetFontSizeRaw(chart.GetChartArea().Font.GetFontSize());
 		}
@@ -572,6 +580,121 @@ using ChartModel2 = bpr.ChartModel2;
 		set {
 			this.linkedSource = value;
 		}
+	}
+
+	// The chart record reader and writers (SheetProtocol/RecordDecoder, ChartExport, DesignerXml)
+	// use these short names; each is the member named in its comment.
+
+	/// <summary>GetText.</summary>
+	internal string rvq() {
+		return this.GetText();
+	}
+
+	/// <summary>SetText.</summary>
+	internal void rvs(string value) {
+		this.SetText(value);
+	}
+
+	/// <summary>IsHidden: the text is deleted.</summary>
+	internal bool rvy() {
+		return this.IsHidden();
+	}
+
+	/// <summary>IsHidden: a deleted title is not laid out.</summary>
+	internal bool GetScaleChanged() {
+		return this.IsHidden();
+	}
+
+	/// <summary>GetHorizontalAlignment.</summary>
+	internal LineStyle rvg() {
+		return this.GetHorizontalAlignment();
+	}
+
+	/// <summary>SetHorizontalAlignment.</summary>
+	internal void rvh(LineStyle value) {
+		this.SetHorizontalAlignment(value);
+	}
+
+	/// <summary>GetVerticalAlignment.</summary>
+	internal LineStyle rvi() {
+		return this.GetVerticalAlignment();
+	}
+
+	/// <summary>SetVerticalAlignment.</summary>
+	internal void rvj(LineStyle value) {
+		this.SetVerticalAlignment(value);
+	}
+
+	/// <summary>GetRotationAngle.</summary>
+	internal int rvk() {
+		return this.GetRotationAngle();
+	}
+
+	/// <summary>SetRotationAngle.</summary>
+	internal void rvl(int value) {
+		this.SetRotationAngle(value);
+	}
+
+	/// <summary>SetAlignmentKind.</summary>
+	internal void rwb(AlignmentKind value) {
+		this.SetAlignmentKind(value);
+	}
+
+	/// <summary>GetLinkedSource.</summary>
+	internal string rwd() {
+		return this.GetLinkedSource();
+	}
+
+	/// <summary>The linked source as compiled bytes (the linkedSource field).</summary>
+	internal byte[] rvc {
+		get {
+			return this.linkedSource;
+		}
+		set {
+			this.linkedSource = value;
+		}
+	}
+
+	/// <summary>GetCharacterRuns.</summary>
+	internal ArrayList method_39() {
+		return this.GetCharacterRuns();
+	}
+
+	/// <summary>SetCharacterRuns.</summary>
+	internal void method_40(ArrayList value) {
+		this.SetCharacterRuns(value);
+	}
+
+	/// <summary>GetCharacterRuns.</summary>
+	internal ArrayList GetRichTextRuns() {
+		return this.GetCharacterRuns();
+	}
+
+	/// <summary>CopyFrom.</summary>
+	internal void rwc(AxisTitle source, DisplayState state) {
+		this.CopyFrom(source, state);
+	}
+
+	/// <summary>True when the overlay was given explicitly (the overlaySet field).</summary>
+	internal bool rve {
+		get {
+			return this.overlaySet;
+		}
+	}
+
+	/// <summary>IsOverlay.</summary>
+	internal bool method_43() {
+		return this.IsOverlay();
+	}
+
+	/// <summary>HasManualX: the X position was set.</summary>
+	internal bool method_1() {
+		return this.HasManualX();
+	}
+
+	/// <summary>HasManualY: the Y position was set.</summary>
+	internal bool method_3() {
+		return this.HasManualY();
 	}
 }
 }

@@ -4,8 +4,14 @@ using System.Security;
 using System.Security.Permissions;
 using App.Formatting2;
 using Packets.Placement;
+using bgt;
+using bpr;
+using bua;
+using Config2;
+using Runtime3;
 #pragma warning disable
 
+namespace bmg {
 /// <summary>
 /// Chart element anchored manually. styleIndex stays -1 until it is assigned.
 /// </summary>
@@ -13,7 +19,7 @@ using Packets.Placement;
 
 	private int styleIndex;
 	
-	internal CurrentControl(ChartModel2 chart) : base(chart)
+	internal CurrentControl(bpr.ChartModel2 chart) : base(chart)
 	{
 		Bootstrap.Initialize();
 		this.styleIndex = -1;
@@ -124,4 +130,14 @@ using Packets.Placement;
 	{
 		this.CopyBaseFrom(source);
 	}
+
+	internal int method_39() {
+		return this.GetStyleIndex();
+	}
+
+	internal void rxj(CurrentControl source)
+	{
+		this.CopyFrom(source);
+	}
+}
 }

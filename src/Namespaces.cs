@@ -18,6 +18,7 @@ namespace ahz { }
 namespace ali { }
 namespace aqk { }
 namespace aqx { }
+namespace avn { }
 namespace bkb { }
 namespace bkq { }
 namespace blf { }

@@ -2064,12 +2064,12 @@ namespace ChartExport3
          target.SetTiled(picture.UsesGrayscale);
          if (picture.UsesGrayscale)
          {
-            target.OffsetX = picture.GrayscaleSettings.GetOffsetX();
-            target.OffsetY = picture.GrayscaleSettings.GetOffsetY();
-            target.ScaleX = picture.GrayscaleSettings.GetScaleX();
-            target.ScaleY = picture.GrayscaleSettings.GetScaleY();
-            target.SetAlignment(Converters3.EnumMapper.ToFilterKind(picture.GrayscaleSettings.GetAlignment()));
-            target.MirrorType = Converters3.EnumMapper.ToShadowKind(picture.GrayscaleSettings.GetMirrorType());
+            target.OffsetX = picture.GrayscaleSettings.GetWidth();
+            target.OffsetY = picture.GrayscaleSettings.GetHeight();
+            target.ScaleX = picture.GrayscaleSettings.GetThickness();
+            target.ScaleY = picture.GrayscaleSettings.GetDepth();
+            target.SetAlignment(Converters3.EnumMapper.ToFilterKind(picture.GrayscaleSettings.GetAnchorPosition()));
+            target.MirrorType = Converters3.EnumMapper.ToShadowKind(picture.GrayscaleSettings.GetBrushStyle());
             return;
          }
          target.SetStretchKind(Converters3.EnumMapper.ToAccentKind(picture.ColorSettings.GetKind()));

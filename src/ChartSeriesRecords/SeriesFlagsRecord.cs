@@ -32,7 +32,7 @@ namespace ChartSeriesRecords
 		{
 			if (line.CrossType == boe.AxisValueMode.Maximum)
 				this.Payload[6] |= 2;
-			else if (line.CrossType == boe.AxisValueMode.Custom && line.DisplayUnit != ky.AxisDisplayUnit.TimeScale)
+			else if (line.CrossType == boe.AxisValueMode.Custom && line.DisplayUnit != ky.AxisDisplayUnit.Date)
 				Array.Copy(BitConverter.GetBytes((ushort) line.CrossValue), this.Payload, 2);
 			Array.Copy(BitConverter.GetBytes((ushort) line.TickLabelSpacing), 0, this.Payload, 2, 2);
 			Array.Copy(BitConverter.GetBytes((ushort) line.TickMarkSpacing), 0, this.Payload, 4, 2);

@@ -506,18 +506,18 @@ namespace Charting
                 return;
             }
             ChartSeries series = point.method_1().method_0();
-            // Both ratios default to 1, and Cylinder and CylinderCone use them unchanged.
+            // Both ratios default to 1, and Box and Cylinder use them unchanged.
             double startRatio = 1.0;
             double endRatio = 1.0;
             switch (series.BarShape)
             {
                 default:
-                    // Other shapes draw nothing. Cylinder leaves previousRatio untouched.
+                    // Other shapes draw nothing. Box leaves previousRatio untouched.
                     return;
-                case BarShapeKind.Cylinder:
+                case BarShapeKind.Box:
                     BuildBarOutline(context, point, area, baseY, height, position, width, barDepth, (float)startRatio, (float)endRatio);
                     return;
-                case BarShapeKind.Cone:
+                case BarShapeKind.PyramidToPoint:
                     {
                         if (!series.method_30() && !series.method_32())
                         {
@@ -555,7 +555,7 @@ namespace Charting
                         BuildBarOutline(context, point, area, baseY, height, position, width, barDepth, (float)startRatio, (float)endRatio);
                         return;
                     }
-                case BarShapeKind.InvertedCone:
+                case BarShapeKind.PyramidToMax:
                     if (series.method_30())
                     {
                         // Same formula, but the divisor comes from GetMaxPositiveAndMinNegative.
@@ -607,12 +607,12 @@ namespace Charting
                     previousRatio = startRatio;
                     BuildBarOutline(context, point, area, baseY, height, position, width, barDepth, (float)startRatio, (float)endRatio);
                     return;
-                case BarShapeKind.CylinderCone:
-                    // CylinderCone resets previousRatio to 1.
+                case BarShapeKind.Cylinder:
+                    // Cylinder resets previousRatio to 1.
                     previousRatio = startRatio;
                     BuildRingOutline(context, point, area, baseY, height, position, width, barDepth, (float)startRatio, (float)endRatio);
                     return;
-                case BarShapeKind.InvertedCylinderCone:
+                case BarShapeKind.ConeToPoint:
                     {
                         if (!series.method_30() && !series.method_32())
                         {
@@ -641,7 +641,7 @@ namespace Charting
                         BuildRingOutline(context, point, area, baseY, height, position, width, barDepth, (float)startRatio, (float)endRatio);
                         return;
                     }
-                case BarShapeKind.InvertedCylinderConeToMax:
+                case BarShapeKind.ConeToMax:
                     if (series.method_30())
                     {
                         GetMaxPositiveAndMinNegative(series.ywa(), point.zhz(), out var maxPositive, out var minNegative);
@@ -915,16 +915,16 @@ namespace Charting
                 {
                     default:
                         break;
-                    case BarShapeKind.Cylinder:
+                    case BarShapeKind.Box:
                         DrawBoxBar(context, point, area, baseY, height, position, width, barDepth, seriesNumber, seriesCount, 1f);
                         break;
-                    case BarShapeKind.Cone:
+                    case BarShapeKind.PyramidToPoint:
                         DrawBoxBar(context, point, area, baseY, height, position, width, barDepth, seriesNumber, seriesCount, 0f);
                         break;
-                    case BarShapeKind.CylinderCone:
+                    case BarShapeKind.Cylinder:
                         DrawRoundBar(context, point, area, baseY, height, position, width, barDepth, seriesNumber, seriesCount, 1f);
                         break;
-                    case BarShapeKind.InvertedCylinderCone:
+                    case BarShapeKind.ConeToPoint:
                         DrawRoundBar(context, point, area, baseY, height, position, width, barDepth, seriesNumber, seriesCount, 0f);
                         break;
                 }

@@ -50,6 +50,23 @@ namespace Charting4
 		private object owner       = null;
 		internal Metadata7.Workbook2 workbook = null;
 
+		/// <summary>
+		/// True when the gradient turns with the shape (the isEnabled field).
+		/// </summary>
+		internal bool acke
+		{
+			get { return this.isEnabled; }
+			set { this.isEnabled = value; }
+		}
+
+		/// <summary>
+		/// The linear or path fill, null when there is none (the fill field).
+		/// </summary>
+		internal object ackc
+		{
+			get { return this.fill; }
+		}
+
 		#endregion //Fields
 
 		#region Methods

@@ -363,8 +363,8 @@ namespace DataBinding
 
                     Operand operand = new Operand(sort);
                     int position = marker.afiu - 1;
-                    operand.Index(marker.afhr.GetColumn());
-                    operand.OperandType(marker.afiv ? OperandType.Ascending : OperandType.Descending);
+                    operand.Index = marker.afhr.GetColumn();
+                    operand.OperandType = marker.afiv ? OperandType.Ascending : OperandType.Descending;
                     // afiu is 1-based. A level past the current end is appended, otherwise it is
                     // inserted, so keys given as 2 and then 1 end up in the order 1, 2.
                     if (position >= sort.GetSortLevels().Count)

@@ -54,6 +54,22 @@ namespace Designer{
 		internal Sessions.TreeItem oif { get { return this.LastItem; } set { this.LastItem = value; } }
 		internal int oil { get { return this.Order; } set { this.Order = value; } }
 
+		/// <summary>The pivot cache the table reads.</summary>
+		internal Spreadsheet.DataTable2 ogh { get { return this.Model; } }
+
+		/// <summary>The fields of the table.</summary>
+		internal Rows.RowCollection ojr() { return this.Items(); }
+
+		/// <summary>True once the table has been laid out from its cache (EnsureLoaded).</summary>
+		internal bool isEvaluated { get { return this.IsLoaded; } }
+		internal void Evaluate() { this.EnsureLoaded(); }
+
+		// The data binder marks each table to refresh from its cache and repaints it.
+		internal bool onh() { return this.IsAutoRefresh(); }
+		internal void oni(bool value) { this.SetAutoRefresh(value); }
+		internal void onk(bool value) { this.SetDirty(value); }
+		internal void onq() { this.Refresh(); }
+
 		// Flags the painter tests under other names.
 		internal bool oke() { return this.IsExpanded(); }
 		internal bool okk() { return this.IsSubtitleVisible(); }

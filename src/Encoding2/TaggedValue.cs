@@ -30,6 +30,60 @@ namespace Encoding2
     }
 
     /// <summary>
+    /// The AUTOFILTER record form of a filter column (the reverse of BuildNode): a top-N key sets
+    /// bit 16 with its top (32) and percent (64) flags and the count in bits 7 to 15; a value list
+    /// gives Equal conditions on its first one or two texts (4 and 8 mark them as simple, 1 joins two
+    /// with Or), or Equal with no value for the blanks-only list; criteria give their first two
+    /// operators and operands, bit 1 set when they are joined with Or.
+    /// </summary>
+    internal TaggedValue( ColumnFilter filter ) : this( filter == null ? 0 : filter.GetIndex() )
+    {
+      if ( filter == null ) return;
+      object payload = filter.GetPayload();
+      switch ( filter.GetKind() )
+      {
+        case EntryKind.Top:
+          SortKey key = payload as SortKey;
+          if ( key != null )
+          {
+            int flags = 16 | ( key.GetAscending() ? 32 : 0 ) | ( key.GetIgnoreCase() ? 64 : 0 ) | ( ( key.GetThreshold() & 511 ) << 7 );
+            Flags = (ushort) flags;
+            PrimaryValue = key.GetValue();
+          }
+          break;
+        case EntryKind.Values:
+          ValueFilters.ValueFilterList values = payload as ValueFilters.ValueFilterList;
+          if ( values == null || values.Count == 0 )
+          {
+            PrimaryKind = CriterionOperator.Equal;
+            break;
+          }
+          PrimaryKind = CriterionOperator.Equal;
+          PrimaryValue = values.pez( 0 );
+          Flags |= 4;
+          if ( values.Count > 1 )
+          {
+            SecondaryKind = CriterionOperator.Equal;
+            SecondaryValue = values.pez( 1 );
+            Flags |= 8 | 1;
+          }
+          break;
+        case EntryKind.Criteria:
+          CriteriaLists.CriteriaList criteria = payload as CriteriaLists.CriteriaList;
+          if ( criteria == null || criteria.Count == 0 ) break;
+          PrimaryKind = criteria[0].Operation;
+          PrimaryValue = criteria[0].Operand;
+          if ( criteria.Count > 1 )
+          {
+            SecondaryKind = criteria[1].Operation;
+            SecondaryValue = criteria[1].Operand;
+          }
+          if ( !criteria.MatchAll ) Flags |= 1;
+          break;
+      }
+    }
+
+    /// <summary>
     /// Flags layout: 32 is the first flag, 64 the second flag, and bits 7 to 15 hold the count (0
     /// to 511). For example, 0x0A30 gives firstFlag true, secondFlag false and count 20.
     /// </summary>

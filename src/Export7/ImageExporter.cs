@@ -92,6 +92,7 @@ using TextureWrapMode = bby.dag;
 
 namespace Export7
 {
+	using ChartModel2 = bpr.ChartModel2;
 	internal class ImageExporter
 	{
 		/// <summary>
@@ -700,9 +701,9 @@ namespace Export7
 						// Texture settings are applied before the byte check, so they are set even
 						// when the picture has no image data.
 						ApplyTexture(source.GetFillData(), brushes.ImageFactory());
-						if (fill.GetPicture().ExportBytes() == null)
+						if (fill.GetPicture().ExportBytes == null)
 							return;
-						byte[] data = fill.GetPicture().ExportBytes();
+						byte[] data = fill.GetPicture().ExportBytes;
 						MemoryStream stream = new MemoryStream(data);
 						Image image = Image.FromStream(stream);
 						GraphicsPath path = new GraphicsPath();
@@ -785,11 +786,13 @@ namespace Export7
 			// grayscale picture.
 			if (picture.UsesGrayscale)
 			{
-				texture.SetOffsetX(picture.GrayscaleSettings.GetOffsetX());
-				texture.SetOffsetY(picture.GrayscaleSettings.GetOffsetY());
-				texture.SetBrightness(picture.GrayscaleSettings.GetBrightness());
-				texture.SetContrast(picture.GrayscaleSettings.GetContrast());
-				texture.SetWrapMode(ConvertWrapMode(picture.GrayscaleSettings.GetAnchor()));
+				// The tile settings: width and height are the offsets in points, thickness and depth
+				// the scales in percent.
+				texture.SetOffsetX(picture.GrayscaleSettings.GetWidth());
+				texture.SetOffsetY(picture.GrayscaleSettings.GetHeight());
+				texture.SetBrightness(picture.GrayscaleSettings.GetThickness());
+				texture.SetContrast(picture.GrayscaleSettings.GetDepth());
+				texture.SetWrapMode(ConvertWrapMode(picture.GrayscaleSettings.GetAnchorPosition()));
 				texture.SetAlignment(ConvertTextureAlignment(picture.GrayscaleSettings.GetBrushStyle()));
 				return;
 			}

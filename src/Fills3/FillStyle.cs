@@ -232,6 +232,16 @@ namespace Fills3
             this.SetOpacity(value);
         }
 
+        internal Color GetForeColor()
+        {
+            return this.GetColor();
+        }
+
+        internal Color GetBackColor()
+        {
+            return this.GetSecondaryColor();
+        }
+
         /// <summary>
         /// None is always hidden, and solid, gradient, texture and pattern are always shown. Other
         /// kinds, such as Automatic, are hidden only when the parent is a line.

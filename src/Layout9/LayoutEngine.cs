@@ -24,6 +24,32 @@ namespace Layout9
 		private static Regex segmentPattern;
 
 		/// <summary>
+		/// Lays the entries out for a box of width by height 96-dpi pixels (sizeA and sizeB):
+		/// resolves both directions (which swaps the sizes and scales of rotated text), builds the
+		/// lines and positions them. isWrapped is kept as given.
+		/// </summary>
+		internal LayoutEngine(ArrayList entries, LayoutContext context, float width, float height, double[] scales, bool isWrapped)
+		{
+			sizeA = width;
+			sizeB = height;
+			this.scales = scales;
+			this.isWrapped = isWrapped;
+			lines = new ArrayList();
+			ResolvePrimaryDirection(context);
+			ResolveSecondaryDirection(context);
+			BuildLines(entries, context);
+			PositionLines(context);
+		}
+
+		/// <summary>
+		/// Height of the laid-out text in points (sizeC).
+		/// </summary>
+		internal float asgl
+		{
+			get { return sizeC; }
+		}
+
+		/// <summary>
 		/// Replaces each entry in place with one entry per char, copying pqh and pqj. Entries with
 		/// empty text disappear, and surrogate pairs are split into separate halves.
 		/// </summary>
@@ -78,6 +104,95 @@ namespace Layout9
 			}
 			entries.Clear();
 			entries.AddRange(result);
+		}
+
+		/// <summary>
+		/// The successive matches of tokenPattern in the text, any text between or after them
+		/// being a token of its own. A failed or empty match ends the scan (an empty match would
+		/// not move on), and the rest of the text stays one token.
+		/// </summary>
+		private static ArrayList SplitIntoTokens(string text)
+		{
+			ArrayList tokens = new ArrayList();
+			int position = 0;
+			while (position < text.Length)
+			{
+				Match match = tokenPattern.Match(text, position);
+				if (!match.Success || match.Length == 0)
+				{
+					break;
+				}
+				if (match.Index > position)
+				{
+					tokens.Add(text.Substring(position, match.Index - position));
+				}
+				tokens.Add(match.Value);
+				position = match.Index + match.Length;
+			}
+			if (position < text.Length)
+			{
+				tokens.Add(text.Substring(position));
+			}
+			return tokens;
+		}
+
+		/// <summary>
+		/// Puts the entries into lines, each token of an entry (SplitIntoTokens) becoming an entry
+		/// that keeps the format and pqj. A '\n' starts a new line; wrapped text also starts one
+		/// before a token that would take the line past sizeA (96 to 72 units per inch, times
+		/// scales[0], less the point kept on each side). Widths are scaled by scales[0] and heights
+		/// by scales[1]; a line is as high as its tallest font, an empty one as the font of its
+		/// run. totalSize becomes the widest line and sizeC the summed heights, and every aglm
+		/// starts at sizeC, the bottom PositionLines lifts each line from.
+		/// </summary>
+		private void BuildLines(ArrayList entries, LayoutContext context)
+		{
+			bool wrap = context.method_7().WrapText();
+			float maxWidth = sizeA / 96f * 72f * (float) scales[0] - 2f;
+			LayoutLine line = new LayoutLine();
+			lines.Add(line);
+			for (int i = 0; i < entries.Count; i++)
+			{
+				EntryItem entry = (EntryItem) entries[i];
+				float height = Rendering3.DrawingHelpers.MeasureTextSize("", entry.pqh, scales).Height * (float) scales[1];
+				string[] parts = entry.pqg.Split('\n');
+				for (int p = 0; p < parts.Length; p++)
+				{
+					if (p > 0)
+					{
+						line = new LayoutLine();
+						lines.Add(line);
+					}
+					if (line.aglo < height)
+						line.aglo = height;
+					foreach (string token in SplitIntoTokens(parts[p]))
+					{
+						float width = Rendering3.DrawingHelpers.MeasureTextSize(token, entry.pqh, scales).Width * (float) scales[0];
+						if (wrap && line.agll.Count > 0 && line.agln + width > maxWidth)
+						{
+							line = new LayoutLine();
+							line.aglo = height;
+							lines.Add(line);
+						}
+						EntryItem part = new EntryItem();
+						part.pqg = token;
+						part.pqh = entry.pqh;
+						part.pqj = entry.pqj;
+						line.agll.Add(part);
+						line.agln += width;
+					}
+				}
+			}
+			totalSize = 0f;
+			sizeC = 0f;
+			foreach (LayoutLine built in lines)
+			{
+				if (totalSize < built.agln)
+					totalSize = built.agln;
+				sizeC += built.aglo;
+			}
+			foreach (LayoutLine built in lines)
+				built.aglm = sizeC;
 		}
 
 		/// <summary>

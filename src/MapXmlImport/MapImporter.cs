@@ -331,8 +331,8 @@ namespace MapXmlImport
 						bool visible = strVisible == "true";
 						for(int i2 = 0;i2<mcShape.method_18 ().Count ; i2++)
 						{
-							if( (mcShape.method_18 ().szi (i2).Kind() == uType)
-								&& (visible == mcShape.method_18 ().szi (i2).Visible ()))
+							if( (mcShape.method_18 ().szi (i2).Kind == uType)
+								&& (visible == mcShape.method_18 ().szi (i2).Visible))
 								u.method_29 (mcShape.method_18 ().szi (i2));
 						}
 						if(u.method_28 () == null)

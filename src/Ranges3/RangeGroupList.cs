@@ -77,6 +77,21 @@ namespace Ranges3
             return (CellValue) base.InnerList[index];
         }
 
+        // The readers, writers and sheet code reach this list under these names as well.
+        internal CellValue GetAt(int index) { return this.GetItem(index); }
+        internal CellValue Get(int index) { return this.GetItem(index); }
+        internal CellValue vcs(int index) { return this.GetItem(index); }
+        internal int AddNew() { return this.AppendNewGroup(); }
+        internal int vcq() { return this.AppendNewGroup(); }
+        internal void vdb(RangeGroupList source, Extent from, Extent to, DisplayState state, bool skip) { this.CopyMovedRange(source, from, to, state, skip); }
+        internal void CopyRowsFrom(RangeGroupList source, int firstRow, int targetRow, int rowCount, DisplayState state) { this.CopyShiftedColumns(source, firstRow, targetRow, rowCount, state); }
+        internal void CopyColumnsFrom(RangeGroupList source, int firstColumn, int targetColumn, int columnCount, DisplayState state) { this.CopyShiftedRows(source, firstColumn, targetColumn, columnCount, state); }
+        internal void ShiftRows(int start, int count) { this.OffsetRows(start, count); }
+        internal void ShiftColumns(int start, int count) { this.OffsetColumns(start, count); }
+        internal void OnRangeShifted(Extent area, int count, acx.BoundsSource operation, Spreadsheet3.Sheet targetSheet, bool option) { this.ApplyEditOperation(area, count, operation, targetSheet, option); }
+        internal bool method_8() { return this.ContainsActiveCell(); }
+        internal void method_7(int index) { this.SetPendingIndex(index); }
+
         public void OffsetGroups(int row, int column)
         {
             foreach (CellValue group in this)

@@ -18,6 +18,11 @@ namespace ReportModel
         /// (LayoutXmlWriter.WriteHeader). Setting a chart style index clears it.
         /// </summary>
         internal string apbt;
+        /// <summary>
+        /// A stored raw trailer of the chart part, written verbatim after the chart
+        /// (LayoutXmlWriter.WriteTrailer); it must be well-formed markup.
+        /// </summary>
+        internal string apbu;
 
         /// <summary>
         /// Items starts empty. The text fields and ContentStyle stay null until set.

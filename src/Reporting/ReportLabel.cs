@@ -36,7 +36,7 @@ namespace Reporting
 		/// <summary>
 		/// The line of an axis, kept with the axis it belongs to.
 		/// </summary>
-		internal ReportLabel(Axis axis)
+		internal ReportLabel(Axis axis) : base(axis == null ? null : axis.ChartModel)
 		{
 			this.axis = axis;
 		}

@@ -27,7 +27,7 @@ namespace Resources
     internal static byte[] ReadEmbeddedBytes()
     {
       // The using block disposes the stream once its bytes have been read.
-      using (var str = wa.ResourceLoader.OpenStream(
+      using (var str = OpenManifestStream(
         Config2.FeatureFlags.GetString(216350)
         ))
       {
@@ -37,7 +37,7 @@ namespace Resources
 
     internal static byte[] ReadPackageBytes()
     {
-      using (var str = wa.ResourceLoader.OpenStream(
+      using (var str = OpenManifestStream(
         Config2.FeatureFlags.GetString(216412)
         ))
       {

@@ -98,6 +98,8 @@ namespace Rows
         internal Sessions.TreeItem GetAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem ItemAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem GetItem(int index) { return this.Item(index); }
+        internal void ovn(zj.CellData data) { this.AddSourceItem(data); }
+        internal Sessions.TreeItem owd(string name) { return this.FindByName(name); }
 
         /// <summary>
         /// Case-insensitive match on the default caption. Items with a null caption are skipped,

@@ -53,6 +53,7 @@ namespace Runtime2
 		private object calculationSource;
 		private bgk.BlockOwner drawingGroup;
 		private Archive2.CompoundFile2 compoundFile;
+		private KeptRecords keptRecords;
 		private System.IO.Stream sourceStream;
 		private bool sourceAttached;
 		private ln.Encryption2 encryption;
@@ -860,6 +861,15 @@ namespace Runtime2
 		}
 
 		/// <summary>
+		/// The globals records kept from the file this book was read from, written back as they
+		/// are when it is saved as BIFF; null when none are kept.
+		/// </summary>
+		internal KeptRecords method_50()
+		{
+			return this.keptRecords;
+		}
+
+		/// <summary>
 		/// The fonts, in record order (App.Formatting2.CellFormat).
 		/// </summary>
 		internal ArrayList method_52()
@@ -1292,9 +1302,9 @@ namespace Runtime2
 		/// Two flags of the workbook properties: a backup is made on save, and the pivot field
 		/// list is hidden.
 		/// </summary>
-		internal void lct(bool value)
+		internal void lct(bool b)
 		{
-			this.backupOnSave = value;
+			this.backupOnSave = b;
 		}
 
 		internal bool IsBackupOnSave()
@@ -1302,9 +1312,9 @@ namespace Runtime2
 			return this.backupOnSave;
 		}
 
-		internal void lcv(bool value)
+		internal void lcv(bool b)
 		{
-			this.hidePivotFieldList = value;
+			this.hidePivotFieldList = b;
 		}
 
 		internal bool IsPivotFieldListHidden()
@@ -1897,9 +1907,9 @@ namespace Runtime2
 			return this.protectWindows;
 		}
 
-		internal void method_78(bool value)
+		internal void method_78(bool b)
 		{
-			this.protectWindows = value;
+			this.protectWindows = b;
 		}
 
 		internal bool method_79()
@@ -1907,9 +1917,9 @@ namespace Runtime2
 			return this.protectStructure;
 		}
 
-		internal void method_80(bool value)
+		internal void method_80(bool b)
 		{
-			this.protectStructure = value;
+			this.protectStructure = b;
 		}
 
 		internal ushort method_81()

@@ -80,6 +80,14 @@ namespace SeriesCollections
 						get { return (ChartSeries) InnerList[index]; }
 				}
 
+				/// <summary>
+				/// The series at the index (the indexer).
+				/// </summary>
+				internal ChartSeries tad (int index)
+				{
+						return this[index];
+				}
+
 				internal void AttachPage (ChartSeries lbl)
 				{
 						InnerList.Add(lbl);

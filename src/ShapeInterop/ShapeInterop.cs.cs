@@ -110,6 +110,35 @@ namespace ShapeInterop
 
 		public bool FlipVertical
 		{get{ return m_jseln.GetFlag(319, 2, false); }}
+
+		/// <summary>
+		/// Child elements kept as raw XML on import and written back raw on export.
+		/// </summary>
+		internal System.Collections.ArrayList ListStyles
+		{get{ return m_JSaipLst;}
+			set{ m_JSaipLst = value;}}
+
+		internal System.Collections.ArrayList ExtraXml
+		{get{ return m_JSaipLst;}}
+
+		// The crop fractions by side, as the picture readers and writers call them: the same
+		// four slots as Adjustment1 (top), Adjustment2 (bottom), Adjustment3 (left) and
+		// Adjustment4 (right).
+		internal double adcl() { return Adjustment1; }
+
+		internal void adcm(double value) { Adjustment1 = value; }
+
+		internal double adcn() { return Adjustment2; }
+
+		internal void adco(double value) { Adjustment2 = value; }
+
+		internal double adcp() { return Adjustment3; }
+
+		internal void adcq(double value) { Adjustment3 = value; }
+
+		internal double adcr() { return Adjustment4; }
+
+		internal void adcs(double value) { Adjustment4 = value; }
 	}
 }
 

@@ -55,6 +55,10 @@ namespace Shapes4
             return this.primaryMeasure;
         }
 
+        // The 3-D settings (App.Display.PageSettings) call the primary measure their layout.
+        internal Measures.LengthValue GetLayout() { return this.EnsurePrimaryMeasure(); }
+        internal Measures.LengthValue FindLayout() { return this.PeekPrimaryMeasure(); }
+
         internal Measures.LengthValue PeekSecondaryMeasure() { return this.secondaryMeasure; }
 
         internal Measures.LengthValue EnsureSecondaryMeasure()

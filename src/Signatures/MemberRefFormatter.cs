@@ -24,7 +24,7 @@ namespace Signatures
             var owner = asheet.method_0();
 
             string[] names;
-            names = owner.method_4();
+            names = owner.Names;
             int i;
             i = 4;
             if (bisR1C1)

@@ -423,6 +423,8 @@ namespace Spreadsheet
 			}
 		}
 
+		internal void mdx(int row, int count, Spreadsheet3.Sheet sheet) { AdjustRangesForInsert(row, count, sheet); }
+
 		internal void AdjustRangesForMove(int @as, int bg, Spreadsheet3.Sheet by)
 		{
 			if (!Config2.FeatureFlags.atbg(2424))

@@ -138,6 +138,16 @@ namespace Spreadsheet3
 			return book;
 		}
 
+		internal Runtime2.Workbook2 GetOwner ()
+		{
+			return book;
+		}
+
+		internal Runtime2.Workbook2 GetWorkbook ()
+		{
+			return book;
+		}
+
         /// <summary>
         /// <para>Represents a reference to workbook.</para>
         /// </summary>
@@ -168,6 +178,25 @@ namespace Spreadsheet3
 			if (validation == null)
 				validation = new agg.ChangeList(this);
 			return validation;
+		}
+
+		/// <summary>
+		/// The pivot tables of the sheet (created on first use): they answer the GETPIVOTDATA
+		/// lookups of formulas whose table reference points at this sheet.
+		/// </summary>
+		internal agg.ChangeList hgm ()
+		{
+			return EnsureValidation();
+		}
+
+		internal agg.ChangeList Settings
+		{
+			get { return EnsureValidation(); }
+		}
+
+		internal agg.ChangeList Documents ()
+		{
+			return EnsureValidation();
 		}
 
 		internal int ScrollPosition ()
@@ -204,7 +233,7 @@ namespace Spreadsheet3
 			}
 
 			if(selection != null)
-				if (selection.ColumnStart() > 65535 || selection.RowStart() > 255)
+				if (selection.ColumnStart > 65535 || selection.RowStart > 255)
 					if (Bit3Set())
 						RemoveSelectionIfActive();
 					else
@@ -242,13 +271,13 @@ namespace Spreadsheet3
 									switch(di.PaneKind())
 									{
 										case 0:
-											di.SetActiveCell(selection.ColumnStart(), selection.RowStart());
+											di.SetActiveCell(selection.ColumnStart, selection.RowStart);
 											break;
 										case 1:
-											di.SetActiveCell(0, selection.RowStart());
+											di.SetActiveCell(0, selection.RowStart);
 											break;
 										case 2:
-											di.SetActiveCell(selection.ColumnStart(), 0);
+											di.SetActiveCell(selection.ColumnStart, 0);
 											break;
 										case 3:
 											di.SetActiveCell(0, 0);
@@ -714,10 +743,10 @@ namespace Spreadsheet3
 			{
 				// The split position is the offset plus the pane size. For example, offsetX 2 and
 				// width 3 give x = 5.
-				x = offsetX + selection.WidthValue();
-				y = offsetY + selection.HeightValue();
-				pane_position = selection.WidthValue();
-				active_postion = selection.HeightValue();
+				x = offsetX + selection.WidthValue;
+				y = offsetY + selection.HeightValue;
+				pane_position = selection.WidthValue;
+				active_postion = selection.HeightValue;
 				return true;
 			}
 			else
@@ -927,6 +956,14 @@ namespace Spreadsheet3
         }
 
         public Spreadsheet9.RangeCollection PageBreakSource()
+		{
+			return sheetData.HyperlinkAreas();
+		}
+
+		/// <summary>
+		/// The ranges of the sheet's hyperlinks (the same collection as PageBreakSource).
+		/// </summary>
+		internal Spreadsheet9.RangeCollection hid ()
 		{
 			return sheetData.HyperlinkAreas();
 		}
@@ -1362,7 +1399,7 @@ namespace Spreadsheet3
 				return;
 			App.Sequencing.EventList lastRow = sheetData.CellStore().RunAt(sheetData.CellStore().Count - 1);
 			RenderOptions.RenderFlags renderFlags = new RenderOptions.RenderFlags();
-			renderFlags.ShowHeaders(showHeaders);
+			renderFlags.ShowHeaders = showHeaders;
 			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.ResolveDefaultRowHeight(0), renderFlags);
 		}
 

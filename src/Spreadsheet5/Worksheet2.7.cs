@@ -1,4 +1,5 @@
 using bsc = Values2;
+using pm = RowOperations;
 using bk = Cells4;
 using System;
 using System.Collections;

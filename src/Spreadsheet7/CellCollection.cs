@@ -493,6 +493,10 @@ namespace Spreadsheet7
             return owner;
         }
 
+        internal bpr.ChartModel2 sjn() { return this.GetWorksheet(); }
+
+        internal ae.Cell sis(int nIndex) { return this[nIndex]; }
+
         /// <summary>
         /// Counts entries whose method_28().Visible() equals the argument.
         /// </summary>

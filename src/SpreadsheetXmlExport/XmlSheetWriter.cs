@@ -9,7 +9,7 @@ using System.Xml;
 
 using AccessLevel = cpu.AccessLevel;
 using AlignmentKind = jf.AlignmentKind;
-using AuthMode = AuthModes.AuthMode;
+using AuthMode = byu.ModuleKind;
 using Bootstrap = Runtime3.Bootstrap;
 using BorderLineStyle = ajs.BorderLineStyle;
 using BorderSet = App.Borders.BorderSet;
@@ -45,7 +45,7 @@ using FormulaException = Errors2.FormulaException;
 using FormulaTools = App.Formulas4.FormulaTools;
 using GroupInfo = bbx.GroupInfo;
 using HyperlinkModel = Links.HyperlinkModel;
-using InvariantFormat = App.Formatting2.InvariantFormat;
+using InvariantFormat = Formatting2.InvariantFormat;
 using LicenseLoader = Licensing.LicenseLoader;
 using MarkupHelpers = TextFormatting.MarkupHelpers;
 using Note = Excel.Comments.Model.Note;
@@ -61,7 +61,7 @@ using RangeLimit = Limits.RangeLimit;
 using RangeSelection = App.Grid.RangeSelection;
 using Region2 = Geometry4.Region2;
 using RegionList = App.Ranges2.RegionList;
-using RowSpanCollection = RowSpans.RowSpanCollection;
+using RowSpanCollection = bei.RowSpanCollection;
 using RunCollection = CellRuns.RunCollection;
 using SaveSettings = SaveOptions.SaveSettings;
 using Sheet = Spreadsheet3.Sheet;
@@ -73,10 +73,10 @@ using Worksheet2 = Spreadsheet5.Worksheet2;
 using AlignmentStyles = rv;
 using BorderEdges = atl;
 using PrintOptions = rv;
-using PropertyKinds = mt;
+using PropertyKinds = ah;
 using ValidationOperators = mt;
 using ValidationStyles = beq;
-using ValidationTypes = mt;
+using ValidationTypes = bph;
 
 namespace SpreadsheetXmlExport
 {

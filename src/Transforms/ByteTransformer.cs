@@ -4,8 +4,8 @@ namespace Transforms
   {
     public static byte[] TransformBytes(byte[] bytes)
     {
-      // The result of adz.BinaryTransform.afqm is returned as is.
-      return adz.BinaryTransform.afqm(bytes);
+      // The digest of Hashing2.BinaryTransform.ComputeHash is returned as is.
+      return Hashing2.BinaryTransform.ComputeHash(bytes);
     }
   }
 }

@@ -24,28 +24,28 @@ namespace ValueFilters
                 if (item is App.Dates.DateSpec)
                 {
                     App.Dates.DateSpec spec = (App.Dates.DateSpec)item;
-                    if (spec.Precision == precision)
+                    if (spec.Precision() == precision)
                     {
                         bool matches = false;
                         switch (precision)
                         {
                             case aaq.AreaKind.Day:
-                                matches = spec.Year == year && spec.Month == month && spec.Day == day;
+                                matches = spec.Year() == year && spec.Month() == month && spec.Day() == day;
                                 break;
                             case aaq.AreaKind.Hour:
-                                matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour;
+                                matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour;
                                 break;
                             case aaq.AreaKind.Minute:
-                                matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour && spec.Minute == minute;
+                                matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour && spec.Minute() == minute;
                                 break;
                             case aaq.AreaKind.Month:
-                                matches = spec.Year == year && spec.Month == month;
+                                matches = spec.Year() == year && spec.Month() == month;
                                 break;
                             case aaq.AreaKind.Second:
-                                matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour && spec.Minute == minute && spec.Second == second;
+                                matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour && spec.Minute() == minute && spec.Second() == second;
                                 break;
                             case aaq.AreaKind.Year:
-                                matches = spec.Year == year;
+                                matches = spec.Year() == year;
                                 break;
                         }
 

@@ -99,6 +99,16 @@ namespace acj
 			return owner;
 		}
 
+		/// <summary>
+		/// The point collection again, under the name the 3-D radar painter calls it by
+		/// (BarChartRenderer.DrawRadarArea reads it and its series and drops both, as
+		/// DrawCuboidFaces does with method_1().method_0()).
+		/// </summary>
+		internal buw.PointCollection GetEnvironment()
+		{
+			return owner;
+		}
+
 		internal void method_2(buw.PointCollection value)
 		{
 			owner = value;

@@ -124,9 +124,9 @@ namespace apt
 			return this.date1904;
 		}
 
-		internal void qqb(bool value)
+		internal void qqb(bool b)
 		{
-			this.date1904 = value;
+			this.date1904 = b;
 		}
 
 		/// <summary>
@@ -254,9 +254,9 @@ namespace apt
 			return this.writeProtected;
 		}
 
-		internal void qsc(bool value)
+		internal void qsc(bool b)
 		{
-			this.writeProtected = value;
+			this.writeProtected = b;
 		}
 
 		/// <summary>
@@ -577,9 +577,9 @@ namespace apt
 			this.viewMode = mode;
 		}
 
-		internal void anlx(bool value)
+		internal void anlx(bool b)
 		{
-			this.viewFlag = value;
+			this.viewFlag = b;
 		}
 
 		#endregion
@@ -674,9 +674,9 @@ namespace apt
 			return this.windowHidden;
 		}
 
-		internal void qsk(bool value)
+		internal void qsk(bool b)
 		{
-			this.windowHidden = value;
+			this.windowHidden = b;
 		}
 
 		internal bool qsh()
@@ -684,9 +684,9 @@ namespace apt
 			return this.windowIconic;
 		}
 
-		internal void qsi(bool value)
+		internal void qsi(bool b)
 		{
-			this.windowIconic = value;
+			this.windowIconic = b;
 		}
 
 		internal bool qrh()
@@ -734,9 +734,9 @@ namespace apt
 			return this.showVerticalScrollBar;
 		}
 
-		internal void qrk(bool value)
+		internal void qrk(bool b)
 		{
-			this.showVerticalScrollBar = value;
+			this.showVerticalScrollBar = b;
 		}
 
 		internal void SetShowVerticalScrollBar(bool value)
@@ -764,9 +764,9 @@ namespace apt
 			return this.showSheetTabs;
 		}
 
-		internal void qre(bool value)
+		internal void qre(bool b)
 		{
-			this.showSheetTabs = value;
+			this.showSheetTabs = b;
 		}
 
 		internal void SetShowSheetTabs(bool value)

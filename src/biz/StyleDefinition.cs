@@ -11,7 +11,7 @@ namespace biz
 	internal class StyleDefinition
 	{
 		private string action;
-		private string kind;
+		private ckw.ActionCode kind;
 		private Color imageColor;
 		private Color linkColor;
 		private bool lineStyle;
@@ -44,9 +44,10 @@ namespace biz
 		internal void method_1(string value) { this.action = value; }
 
 		/// <summary>
-		/// The kind of object the layer makes; nothing in the layer sets it.
+		/// The chart kind the layer's object is made with (WindowCollection.tfp/tfq); nothing in
+		/// the layer sets it, so it stays (ActionCode)0.
 		/// </summary>
-		internal string method_2() { return this.kind; }
+		internal ckw.ActionCode method_2() { return this.kind; }
 
 		internal Color method_3() { return this.imageColor; }
 

@@ -2681,6 +2681,32 @@ namespace bpr
 			return this.workbook;
 		}
 
+		internal afe.Workbook2 GetOwner()
+		{
+			return this.workbook;
+		}
+
+		/// <summary>
+		/// True when the chart is drawn with depth (a 3-D chart, Is3D): it then has walls, a floor
+		/// and a 3-D view.
+		/// </summary>
+		internal bool rjn()
+		{
+			return this.Is3D;
+		}
+
+		/// <summary>
+		/// Rebuilds the series of a linked chart whose series list is empty from its source
+		/// reference (GetLinkedSource), one series per column as a new chart reads its range.
+		/// Nothing is added when there is no source reference.
+		/// </summary>
+		internal void RestoreSeries()
+		{
+			if (!this.method_5())
+				return;
+			this.seriesCells.ParseAndAdd(this.sourceReference, true);
+		}
+
 		/// <summary>
 		/// The sheet of the chart (Sheet).
 		/// </summary>

@@ -26,6 +26,8 @@ namespace buw
         /// </summary>
         internal ChartSeries method_0() => series;
 
+        internal ChartSeries Initialize() => series;
+
         /// <summary>
         /// An out-of-range index returns null instead of throwing.
         /// </summary>

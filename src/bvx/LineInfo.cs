@@ -4,7 +4,7 @@ namespace bvx
 	/// Format of the floor of a 3-D chart, and the base of the wall formats: the area fill of
 	/// chw.AxisLabelStyle plus the border line around it.
 	/// </summary>
-	internal class LineInfo : chw.AxisLabelStyle
+	public class LineInfo : chw.AxisLabelStyle
 	{
 		private bpr.ChartModel2 chart;
 

@@ -518,7 +518,7 @@ namespace cap
                         value = reader.ReadElementString();
                         // A non-numeric index is not caught here and ends the read with a
                         // FormatException.
-                        workbook.InnerBook().SetActiveSheetIndex(int.Parse(value));
+                        workbook.InnerBook().SetActiveSheetIndex(ushort.Parse(value));
                     }
                     else if (name == FeatureFlags.GetText(303394))
                     {
@@ -982,7 +982,7 @@ namespace cap
             }
             if (name == null) ThrowInvalid(FeatureFlags.GetText(306962), reader.LineNumber);
             // The sheet must already have been created by ReadWorksheetNames in the first pass.
-            Sheet sheet = workbook.InnerBook().GetSheet(name);
+            Sheet sheet = workbook.InnerBook().FindSheet(name);
             // Any attribute value other than one specific value protects the sheet. With no
             // attribute at all, the sheet is unprotected.
             if (isProtected) sheet.ApplyProtectionOption(cdx.ProtectionType.All);
@@ -1027,7 +1027,7 @@ namespace cap
             double dpi = 0d;
             using (Bitmap bitmap = new Bitmap(10, 10))
             {
-                using (Graphics graphics = Graphics.FromImage(bitmap))
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     dpi = graphics.DpiX;
                 }
@@ -1042,7 +1042,7 @@ namespace cap
                 value = reader.GetAttribute(FeatureFlags.GetText(307214), sheetNamespace);
                 context.IsLocked = value != null && value != "" && value != FeatureFlags.GetText(307242);
                 value = reader.GetAttribute(FeatureFlags.GetText(307248), sheetNamespace);
-                context.AreRowsLocked = value != null && value != "" && value != FeatureFlags.GetText(307278);
+                context.IsHidden = value != null && value != "" && value != FeatureFlags.GetText(307278);
                 value = reader.GetAttribute(FeatureFlags.GetText(307284), sheetNamespace);
                 if (value != null)
                 {
@@ -1050,20 +1050,20 @@ namespace cap
                     // A default width that rounds to 0 is not stored as a width. The default
                     // column is hidden instead, and the standard width keeps its earlier value.
                     double defaultWidth = WorkbookUtilities.RoundToGrid(context.ScaleX / pointsPerPixel, sheet.Book());
-                    if (defaultWidth == 0d) sheet.SheetData().Columns.DefaultColumn().SetHidden(true);
-                    else sheet.SheetData().Columns.SetStandardWidth(defaultWidth);
+                    if (defaultWidth == 0d) sheet.SheetData().GetCellStore().DefaultColumn.SetHidden(true);
+                    else sheet.SheetData().GetCellStore().SetStandardWidth(defaultWidth);
                 }
                 value = reader.GetAttribute(FeatureFlags.GetText(307324), sheetNamespace);
                 // The height is kept in points, with no pixel conversion, unlike the widths. The
                 // same parsed number is kept in context.ScaleY.
                 if (value != null) sheet.SheetData().SetStandardHeight(context.ScaleY = EnumTextMapper.ParseDouble(value));
-                context.StyleId = reader.GetAttribute(FeatureFlags.GetText(307360), sheetNamespace);
-                if (context.StyleId != null && context.StyleId != "")
+                context.StyleName = reader.GetAttribute(FeatureFlags.GetText(307360), sheetNamespace);
+                if (context.StyleName != null && context.StyleName != "")
                 {
                     // The id must name a style read earlier in the document, so the styles have to
                     // come before the worksheet for this lookup to succeed.
-                    object tableStyle = styleIndexes[context.StyleId];
-                    sheet.SheetData().Columns.DefaultColumn().SetStyleIndex((int)tableStyle);
+                    object tableStyle = styleIndexes[context.StyleName];
+                    sheet.SheetData().GetCellStore().DefaultColumn.SetStyleIndex((int)tableStyle);
                 }
                 value = reader.GetAttribute(FeatureFlags.GetText(307378), sheetNamespace);
                 // Both table offsets are the document's value minus 2, so an attribute of 3 gives
@@ -1129,7 +1129,7 @@ namespace cap
                         // offset runs up to span inclusive, so a span of n covers n + 1 columns.
                         for (int offset = 0; offset <= span; offset++)
                         {
-                            buu.CellFormatBuilder column = sheet.SheetData().Columns.GetColumn(offset + columnIndex);
+                            buu.CellFormatBuilder column = sheet.SheetData().GetCellStore().GetColumn(offset + columnIndex);
                             if (hasWidth) column.SetWidth(columnWidth);
                             column.SetHidden(hidden);
                             column.SetStyleIndex(columnStyle);
@@ -1179,7 +1179,7 @@ namespace cap
                             object rowStyle = styleIndexes[value];
                             // Unlike columns, rows reject a style id that is not in styleIndexes.
                             if (rowStyle == null) ThrowInvalid(FeatureFlags.GetText(307600) + value + FeatureFlags.GetText(307634), reader.LineNumber);
-                            else sheet.SheetData().Rows().GetRow(context.ColumnIndex + rowIndex, false, false).SetStyleIndex((int)rowStyle);
+                            else sheet.SheetData().Rows().GetRow(context.ColumnIndex + rowIndex, false, false).Channel((int)rowStyle);
                         }
                         bool hasHeight = false;
                         value = reader.GetAttribute(FeatureFlags.GetText(307640), sheetNamespace);
@@ -1188,7 +1188,7 @@ namespace cap
                             hasHeight = true;
                             // Height and style go only to the first row of a span. Only the hidden
                             // flag below is spread over all span + 1 rows.
-                            sheet.SheetData().SetRowHeight(context.ColumnIndex + rowIndex, EnumTextMapper.ParseDouble(value));
+                            sheet.SheetData().SetRowHeightValue(context.ColumnIndex + rowIndex, EnumTextMapper.ParseDouble(value));
                         }
                         value = reader.GetAttribute(FeatureFlags.GetText(307656), sheetNamespace);
                         // Any value of this attribute hides the rows, including an empty one; only
@@ -1196,18 +1196,18 @@ namespace cap
                         if (value != null)
                         {
                             for (int offset = 0; offset <= span; offset++)
-                                sheet.SheetData().Rows().GetRow(context.ColumnIndex + rowIndex + offset, false, false).SetHidden(true);
+                                sheet.SheetData().Rows().GetRow(context.ColumnIndex + rowIndex + offset, false, false).SetDisabled(true);
                         }
                         value = reader.GetAttribute(FeatureFlags.GetText(307672), sheetNamespace);
                         // An explicit height always turns auto-fit off for this row element.
                         bool autoFit = value != null && value != "" && value != FeatureFlags.GetText(307702) && !hasHeight;
-                        if (context.AreRowsLocked != autoFit)
+                        if (context.IsHidden != autoFit)
                         {
                             SpanRange range = new SpanRange();
                             range.Start = context.ColumnIndex + rowIndex;
                             range.Length = span;
                             range.IsEnabled = autoFit;
-                            context.RowRanges.Add(range);
+                            context.Ranges.Add(range);
                         }
                         // rowIndex is left on the last covered row, and the increment at the top
                         // of the next row element moves past it. Example: index 5 with span 2
@@ -1511,17 +1511,17 @@ namespace cap
             }
 
             // Rows use the same scheme as columns, driven by the table's row auto-fit default and
-            // context.RowRanges.
-            if (!context.AreRowsLocked)
+            // context.Ranges.
+            if (!context.IsHidden)
             {
-                foreach (SpanRange range in context.RowRanges)
+                foreach (SpanRange range in context.Ranges)
                 {
                     for (int row = range.Start; row <= range.Start + range.Length; row++) sheet.ApplySingleRow(row);
                 }
             }
             else
             {
-                IEnumerator ranges = context.RowRanges.GetEnumerator();
+                IEnumerator ranges = context.Ranges.GetEnumerator();
                 SpanRange currentRange = ranges.MoveNext() ? (SpanRange)ranges.Current : null;
                 // Each row from the first to the last used row is visited, skipping rows inside
                 // the current recorded range.
@@ -1767,12 +1767,12 @@ namespace cap
                                         // With no row bounds the break covers full height. If one
                                         // bound is missing it defaults to 0 or 255. Example: a
                                         // start of 10 alone gives rows 10..255.
-                                        if (rowStart == -1 && rowEnd == -1) sheet.VerticalPageBreaks().AddBreak(0, column);
+                                        if (rowStart == -1 && rowEnd == -1) sheet.VerticalPageBreaks().Add(0, column);
                                         else
                                         {
                                             if (rowStart == -1) rowStart = 0;
                                             if (rowEnd == -1) rowEnd = 255;
-                                            sheet.VerticalPageBreaks().AddRangeBreak(rowStart, rowEnd, column);
+                                            sheet.VerticalPageBreaks().Add(rowStart, rowEnd, column);
                                         }
                                     }
                                     reader.ReadEndElement();
@@ -1818,12 +1818,12 @@ namespace cap
                                     {
                                         // Horizontal breaks follow the same rule. Example: a
                                         // column start of 3 alone gives columns 3..255.
-                                        if (columnStart == -1 && columnEnd == -1) sheet.HorizontalPageBreaks().AddBreak(row, 0);
+                                        if (columnStart == -1 && columnEnd == -1) sheet.HorizontalPageBreaks().Add(row, 0);
                                         else
                                         {
                                             if (columnStart == -1) columnStart = 0;
                                             if (columnEnd == -1) columnEnd = 255;
-                                            sheet.HorizontalPageBreaks().AddRangeBreak(row, columnStart, columnEnd);
+                                            sheet.HorizontalPageBreaks().Add(row, columnStart, columnEnd);
                                         }
                                     }
                                     reader.ReadEndElement();
@@ -2245,8 +2245,8 @@ namespace cap
                     if (value != null)
                     {
                         // Any orientation value other than one specific value gives Portrait.
-                        if (value == FeatureFlags.GetText(309970)) sheet.ActiveRows().SetOrientation(ki.ColorMode.Landscape);
-                        else sheet.ActiveRows().SetOrientation(ki.ColorMode.Portrait);
+                        if (value == FeatureFlags.GetText(309970)) sheet.ActiveRows().SetOrientation(cpu.AccessLevel.Landscape);
+                        else sheet.ActiveRows().SetOrientation(cpu.AccessLevel.Portrait);
                     }
                     value = reader.GetAttribute(FeatureFlags.GetText(309992), excelNamespace);
                     if (value != null)

@@ -4,7 +4,7 @@ namespace cjl
 	/// Format of the walls of a 3-D chart (the back wall and the side wall each have one): the fill
 	/// and the border line.
 	/// </summary>
-	internal class dnl : bvx.LineInfo
+	public class dnl : bvx.LineInfo
 	{
 		internal dnl(bpr.ChartModel2 chart) : base(chart)
 		{

@@ -18,6 +18,65 @@ namespace cos
 			this.seriesMode = true;
 		}
 
+		/// <summary>
+		/// A value with its number format index and its display text.
+		/// </summary>
+		internal SeriesValue(object value, int numberFormatIndex, string text) : this()
+		{
+			this.Value = value;
+			this.xColumn = numberFormatIndex;
+			this.text = text;
+		}
+
+		/// <summary>The value (Value).</summary>
+		internal object value
+		{
+			get { return this.Value; }
+			set { this.Value = value; }
+		}
+
+		/// <summary>The value (Value).</summary>
+		internal object accx
+		{
+			get { return this.Value; }
+			set { this.Value = value; }
+		}
+
+		/// <summary>The kind of the value (Format).</summary>
+		internal Cells4.CellKind kind
+		{
+			get { return this.Format; }
+			set { this.Format = value; }
+		}
+
+		/// <summary>The kind of the value (Format).</summary>
+		internal Cells4.CellKind acdd
+		{
+			get { return this.Format; }
+			set { this.Format = value; }
+		}
+
+		/// <summary>The index of the value's number format, 0 for General (xColumn).</summary>
+		internal int numberFormatIndex
+		{
+			get { return this.xColumn; }
+			set { this.xColumn = value; }
+		}
+
+		/// <summary>False when the value's row or column is hidden (seriesMode).</summary>
+		internal bool isVisible
+		{
+			get { return this.seriesMode; }
+			set { this.seriesMode = value; }
+		}
+
+		/// <summary>False when the value's row or column is hidden (seriesMode).</summary>
+		internal bool acda
+		{
+			get { return this.seriesMode; }
+			set { this.seriesMode = value; }
+		}
+
 		internal string GetValueText()
 		{
 			if ( Value == null ) return "";

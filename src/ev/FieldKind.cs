@@ -6,6 +6,8 @@ namespace ev
 	public enum FieldKind
 	{
 		Normal = 0,
+		/// <summary>A name that refers to another workbook.</summary>
+		External = 1,
 		Procedure = 4,
 		BuiltIn = 32
 	}

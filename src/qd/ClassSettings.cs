@@ -46,17 +46,7 @@ namespace qd {
 		/// The 16-bit password verifier of the binary file format.
 		/// </summary>
 		private static ushort Verifier(string password) {
-			if (password.Length == 0)
-				return 0;
-			int hash = 0;
-			for (int i = password.Length - 1; i >= 0; i--) {
-				hash = ((hash >> 14) & 1) | ((hash << 1) & 0x7FFF);
-				hash ^= password[i] & 0xFF;
-			}
-			hash = ((hash >> 14) & 1) | ((hash << 1) & 0x7FFF);
-			hash ^= password.Length;
-			hash ^= 0xCE4B;
-			return (ushort)hash;
+			return (ushort)ax.PasswordHasher.Hash(password);
 		}
 
 		internal bool AllowContents() => contentsAllowed;

@@ -185,6 +185,64 @@ public class PageSetup
         this.printAreaModified = value;
     }
 
+    // The readers, writers and painters reach the settings under these names as well.
+    internal string TitleRows() { return this.GetPrintTitleRows(); }
+    internal void vlr(string value) { this.SetPrintTitleRows(value); }
+    internal string TitleColumns() { return this.GetPrintTitleColumns(); }
+    internal void vlp(string value) { this.SetPrintTitleColumns(value); }
+    internal bool PrintTitlesChanged() { return this.GetIsDirty(); }
+    internal void SetPrintTitlesChanged(bool value) { this.SetIsDirty(value); }
+    internal string PrintArea() { return this.GetPrintArea(); }
+    internal void vpq(string value) { this.SetPrintArea(value); }
+    internal bool PrintAreaChanged() { return this.GetPrintAreaModified(); }
+    internal void SetPrintAreaChanged(bool value) { this.SetPrintAreaModified(value); }
+    internal bool method_0() { return this.GetIsInitialized(); }
+    internal void method_1(bool value) { this.SetIsInitialized(value); }
+    internal byte[] method_4() { return this.GetPreservedData(); }
+    internal void method_5(byte[] value) { this.SetPreservedData(value); }
+    internal void voe(byte[] data) { this.LoadFromBytes(data); }
+    internal void vpn(byte[] data) { this.LoadHeaderSections(data); }
+    internal void vpo(byte[] data) { this.LoadFooterSections(data); }
+    internal PictureElement vpy(string name, byte[] imageData) { return this.CreatePictureObject(name, imageData); }
+    internal bool vnx() { return this.GetPrintGridlines(); }
+    internal void SetBlackAndWhite(bool value) { this.SetPrintBlackAndWhite(value); }
+    internal void SetDraft(bool value) { this.SetPrintDraft(value); }
+    internal void SetPrintHeadings(bool value) { this.SetPrintRowColHeadings(value); }
+    internal void SetAccessLevel(AccessLevel value) { this.SetOrientation(value); }
+    internal void SetCommentsMode(FontStyleKind value) { this.SetPrintComments(value); }
+    internal void SetHorizontalResolution(int value) { this.SetHorizontalDpi(value); }
+    internal void SetVerticalResolution(int value) { this.SetVerticalDpiRaw(value); }
+    internal void ShiftRows(int position, int count) { this.AdjustRowReferences(position, count); }
+    internal void ShiftColumns(int position, int count) { this.AdjustColumnReferences(position, count); }
+
+    // Margins in inches, as the chart sheet records hold them.
+    internal void vmn(double value) { this.SetLeftMarginInches(value); }
+    internal void vmr(double value) { this.SetRightMarginInches(value); }
+    internal void vmv(double value) { this.SetTopMarginInches(value); }
+    internal void vmz(double value) { this.SetBottomMarginInches(value); }
+
+    // Margins in centimetres, as the XML readers convert them.
+    internal void SetLeftMargin(double value) { this.SetLeftMarginCm(value); }
+    internal void SetRightMargin(double value) { this.SetRightMarginCm(value); }
+    internal void SetTopMargin(double value) { this.SetTopMarginCm(value); }
+    internal void SetBottomMargin(double value) { this.SetBottomMarginCm(value); }
+    internal void SetHeaderMargin(double value) { this.SetHeaderMarginCm(value); }
+    internal void SetFooterMargin(double value) { this.SetFooterMarginCm(value); }
+
+    /// <summary>Whether the sheet shows its grid lines on screen (a sheet setting).</summary>
+    internal void SetDisplayGridlines(bool value)
+    {
+        this.sheet.SetShowGridlines(value);
+    }
+
+    /// <summary>How cell errors are printed: as displayed, blank, as dashes or as #N/A.</summary>
+    private LineStyle printErrors = LineStyle.Displayed;
+
+    internal void SetErrorsMode(LineStyle value)
+    {
+        this.printErrors = value;
+    }
+
     /// <summary>
     /// Built on first use and shared by every *SectionText getter.
     /// </summary>

@@ -25,6 +25,12 @@ namespace App.Ranges2
 			InnerList[index] = region;
 		}
 
+		// The sheet, range and reader code reach the list under these names as well.
+		internal Geometry3.Extent wgn(int index) { return GetRegion(index); }
+		internal void wgo(Geometry3.Extent region) { AddRegion(region); }
+		internal bool wgs(int row, int column) { return Contains(row, column); }
+		internal void whg(Geometry3.Extent source, int rowCount, int columnCount, int targetRow, int targetColumn) { OffsetRegions(source, rowCount, columnCount, targetRow, targetColumn); }
+
 		/// <summary>
 		/// Each block's rows go through ShiftRows. Blocks it reports as removed are dropped, and i
 		/// steps back so the entry sliding into slot i is not skipped.

@@ -358,6 +358,17 @@ namespace App.Shapes3
 			return effect.PeekMovement();
 		}
 
+		// The same group defaults under the names the series record writer uses.
+		internal EntityState GetState() => GetEffect();
+
+		internal AreaFormatSource GetAreaFormat() => GetShadowOrNull();
+
+		internal AxisLabelStyle GetLabelStyle() => GetOutlineOrNull();
+
+		internal CellFormat GetCellFormat() => GetFillOrNull();
+
+		internal ColumnCursor GetCursor() => GetGlowOrNull();
+
 		internal ActionCode Kind
 		{
 			get { return kind; }

@@ -947,7 +947,7 @@ namespace App.Spreadsheet4
                                 cell.mrc.Visible = (recordData[0] & 1) != 0;
                                 cell.mrc.Enabled = (recordData[0] & 2) != 0;
 
-                                cell.mrc.Kind = dp.AlignmentStyles.aijz((recordData[0] & 31) >> 2);
+                                cell.mrc.Kind = global::Checks.AlignmentStyles.aijz((recordData[0] & 31) >> 2);
 
                                 System.Array.Copy(recordData, cell.mrc.Data, 2);
 

@@ -1037,7 +1037,7 @@ namespace Biff.Workbook
 			byte[] array = new byte[this.recordLength - 12];
 			Array.Copy(this.data, 12, array, 0, array.Length);
 			cell.SetFormulaInfo(new SurfaceBuffer(extent, true, array));
-			cell.GetFormulaData().SetIsArray(true);
+			cell.GetFormulaData().SetArrayFlag(true);
 		}
 		private void ReadSharedFormula(Cell cell, RecordReader reader)
 		{

@@ -330,7 +330,6 @@ namespace Data.Grid
 
 namespace Sheets.Names
 {
-	[System.Reflection.DefaultMember("Item")]
 	[System.Runtime.InteropServices.ComVisible(true)]
 	public class NamedItemCollection : System.Collections.CollectionBase
 	{

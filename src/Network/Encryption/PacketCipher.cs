@@ -37,6 +37,37 @@ namespace Network.Encryption
 
 		private uint decryptPosition;
 
+		/// <summary>The cryptographic provider name given at creation (kept, not written).</summary>
+		internal string ProviderName;
+
+		/// <summary>
+		/// RC4 CryptoAPI cipher: the base key is SHA-1 of the salt followed by the UTF-16 password; each
+		/// 1024-byte block is keyed with SHA-1(base key + block number) cut to keyBits/8 bytes
+		/// (see Rekey). providerType is written as the header's provider type (Sequence); a 40-bit
+		/// key is padded to 16 bytes, so it uses the plain 16-byte key setup.
+		/// </summary>
+		internal PacketCipher(string password, byte[] salt, string providerName, uint providerType, uint minorVersion, uint hashAlgorithmId, uint cipherAlgorithmId, uint keyBits)
+		{
+			this.Password = password ?? string.Empty;
+			this.ProviderName = providerName;
+			this.Sequence = providerType;
+			this.minorVersion = minorVersion;
+			this.hashAlgorithmId = hashAlgorithmId;
+			this.cipherAlgorithmId = cipherAlgorithmId;
+			this.KeyBits = keyBits;
+			this.plainSetup = keyBits == 40u;
+			this.Sha1 = System.Security.Cryptography.SHA1.Create();
+			this.CipherState = Rc4Engine.Rc4Operations.Create(ccf.CipherAlgorithm.Rc4, aw.CipherMode2.Standard);
+			byte[] passwordBytes = System.Text.Encoding.Unicode.GetBytes(this.Password);
+			byte[] input = new byte[(salt == null ? 0 : salt.Length) + passwordBytes.Length];
+			if (salt != null)
+			{
+				System.Array.Copy(salt, 0, input, 0, salt.Length);
+			}
+			System.Array.Copy(passwordBytes, 0, input, input.Length - passwordBytes.Length, passwordBytes.Length);
+			this.Key = this.Sha1.ComputeHash(input);
+		}
+
 		internal static PacketCipher Create(string password, crh.ServerType serverType, int keyBits)
 		{
 			// placeholder salt

@@ -8,7 +8,6 @@ using ActionKey = Owners.ActionKey;
 using Attachment = aj.Attachment;
 using AttachmentData = byq.AttachmentData;
 using BuildFile = lk.BuildFile;
-using ChartModel2 = bpr.ChartModel2;
 using ConditionList = cdj.ConditionList;
 using ConnectionSettings = App.Data.ConnectionSettings;
 using DocumentMetadata = Metadata2.DocumentMetadata;
@@ -31,6 +30,8 @@ using Workbook2 = Metadata7.Workbook2;
 
 namespace Reporting.Export
 {
+	using ChartModel2 = bpr.ChartModel2;
+
 	/// <summary>
 	/// Gathers the relationships one sheet needs and hands out their ids. Generated ids come from
 	/// NextNameId, which skips any number already taken by RegisterPart.

@@ -13,6 +13,21 @@ namespace App.Data.Readers
         internal string[] ColumnNames;
         internal IDataReader DataReader;
 
+        /// <summary>
+        /// Wraps an open reader; its column names are taken now, and recordCount is the number of
+        /// records the caller reports as Count.
+        /// </summary>
+        internal DataReaderWrapper(IDataReader reader, int recordCount)
+        {
+            this.DataReader = reader;
+            this.RowCount = recordCount;
+            this.ColumnNames = new string[reader.FieldCount];
+            for (int i = 0; i < this.ColumnNames.Length; i++)
+            {
+                this.ColumnNames[i] = reader.GetName(i);
+            }
+        }
+
         public string[] Columns
         {
             get

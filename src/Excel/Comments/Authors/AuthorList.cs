@@ -14,7 +14,7 @@ namespace Excel.Comments.Authors
 			int size = 3;
 			if (this.sheet.Selection() != null)
 			{
-				size = this.sheet.EnsureSelection().method_0();
+				size = this.sheet.EnsureSelection().EdgeMode;
 			}
 			return (byte)size;
 		}
