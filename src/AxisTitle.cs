@@ -595,6 +595,16 @@ using ChartModel2 = bpr.ChartModel2;
 		this.SetText(value);
 	}
 
+	/// <summary>The text (GetText/SetText).</summary>
+	internal string ruy {
+		get {
+			return this.GetText();
+		}
+		set {
+			this.SetText(value);
+		}
+	}
+
 	/// <summary>IsHidden: the text is deleted.</summary>
 	internal bool rvy() {
 		return this.IsHidden();

@@ -1,5 +1,6 @@
 // Namespaces that the code imports (`using`) but that hold no type in this repository.
 namespace App.Columns { }
+namespace App.Media { }
 namespace CellFormats { }
 namespace Charting.Alignment { }
 namespace Charting.CategoryItems { }
@@ -13,6 +14,7 @@ namespace Charting.TickMarks { }
 namespace Drawing6 { }
 namespace aaw { }
 namespace abq { }
+namespace aga { }
 namespace ahn { }
 namespace ahz { }
 namespace ali { }
@@ -23,6 +25,7 @@ namespace bkb { }
 namespace bkq { }
 namespace blf { }
 namespace bnl { }
+namespace bsn { }
 namespace buo { }
 namespace buy { }
 namespace bvm { }
@@ -32,6 +35,7 @@ namespace cam { }
 namespace cb { }
 namespace cbv { }
 namespace ccx { }
+namespace cfc { }
 namespace cfo { }
 namespace cgl { }
 namespace chx { }
@@ -47,11 +51,15 @@ namespace ec { }
 namespace er { }
 namespace ff { }
 namespace gw { }
+namespace hc { }
 namespace ii { }
 namespace jc { }
+namespace la { }
 namespace lo { }
 namespace lq { }
+namespace nr { }
 namespace ny { }
+namespace tm { }
 namespace vj { }
 namespace wq { }
 namespace zm { }

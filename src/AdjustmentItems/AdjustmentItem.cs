@@ -17,5 +17,18 @@ namespace AdjustmentItems
         internal AdjustmentItem()
         {
         }
+
+        // The kind and the amount under the names the colour writer uses.
+        internal bar.AdjustmentKind agum
+        {
+            get { return this.Kind; }
+            set { this.Kind = value; }
+        }
+
+        internal int agun
+        {
+            get { return this.Amount; }
+            set { this.Amount = value; }
+        }
     }
 }

@@ -240,6 +240,18 @@ namespace Adjustments
             }
             return null;
         }
+
+        // The colour writer's names: aguf adds an adjustment (AddOperation), agul finds the
+        // first of a kind (FindItem).
+        internal int aguf(bar.AdjustmentKind kind, int amount)
+        {
+            return this.AddOperation(kind, amount);
+        }
+
+        internal AdjustmentItems.AdjustmentItem agul(bar.AdjustmentKind kind)
+        {
+            return this.FindItem(kind);
+        }
     }
 }
 
@@ -256,6 +268,15 @@ namespace Offsets2
         internal int Minutes;
 
         internal int Seconds;
+
+        /// <summary>
+        /// The middle field (Minutes), as the 3-D rotation writer reads it.
+        /// </summary>
+        internal int agup
+        {
+            get { return this.Minutes; }
+            set { this.Minutes = value; }
+        }
 
         internal void CopyFrom(Offsets2.Offset other)
         {

@@ -24,6 +24,16 @@ namespace Analysis {
 		internal ArrayList segments;
 		private Dispatch.ResultDispatcher dispatcher;
 
+		/// <summary>
+		/// The value kind of each cell style (linkTypes, by style index) and the formula text of a
+		/// cell (ResolveName), under the names the sheet writer uses.
+		/// </summary>
+		internal xd.ChartKind[] aqye { get { return linkTypes; } }
+
+		internal String aqyk(Evaluation2.Cell cell) {
+			return ResolveName(cell);
+		}
+
 		internal ReportBuilder(Metadata7.Workbook2 document) {
 				this.document = document;
 				this.groups = new System.Collections.ArrayList();

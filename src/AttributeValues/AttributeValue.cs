@@ -17,6 +17,7 @@ namespace AttributeValues
         internal string akds
         {
             get { return lineStyleText; }
+            set { lineStyleText = value; }
         }
 
         internal static AttributeValue FromRecord(Formatting3.CellStyle style, atl.BorderEdge side)

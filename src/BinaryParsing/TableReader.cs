@@ -38,7 +38,7 @@ namespace BinaryParsing
 			{
 				DataPoint point = new DataPoint(points);
 				// Packs the three colour bytes as R<<16 | G<<8 | B.
-				point.acli.kde(ValueKind.Rgb, (int)(data[offset]) << 16 | (int)(data[offset + 1]) << 8 | (int)(data[offset + 2]));
+				point.color.kde(ValueKind.Rgb, (int)(data[offset]) << 16 | (int)(data[offset + 1]) << 8 | (int)(data[offset + 2]));
 				offset += 4;
 				// Position in percent is (fraction / 65536 + whole byte) * 100. For example,
 				// fraction 32768 with whole byte 0 gives 0.5 * 100 = 50.
@@ -72,7 +72,7 @@ namespace BinaryParsing
 					{
 						DataPoint mirrored = new DataPoint(points);
 						mirrored.SetValue(100.0 - current.GetValue());
-						mirrored.acli.kdq(current.acli);
+						mirrored.color.kdq(current.color);
 						points.InsertItem(count, mirrored);
 					}
 				}

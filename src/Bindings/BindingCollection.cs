@@ -51,7 +51,7 @@ namespace Bindings
 			{
 				LinkTarget existing = ItemAt(index).GetSheet();
 				// Ignores case, so paths that differ only in letter case count as the same entry.
-				if (string.Compare(existing.ScriptPath(), path, true) == 0)
+				if (string.Compare(existing.ScriptPath, path, true) == 0)
 				{
 					items[index] = cell;
 					return index;
@@ -87,7 +87,7 @@ namespace Bindings
 			for (int index = 0; index < Count(); index++)
 			{
 				LinkTarget existing = ItemAt(index).GetSheet();
-				if (string.Compare(existing.ScriptPath(), path, true) == 0)
+				if (string.Compare(existing.ScriptPath, path, true) == 0)
 				{
 					items[index] = cell;
 					return index;
@@ -124,13 +124,13 @@ namespace Bindings
 					break;
 				}
 				LinkTarget target = entries.tzc(index);
-				if (target.IsKindOne())
+				if (target.IsKindOne)
 				{
 					kindOneIndex = index;
 				}
 				else
 				{
-					if (target.IsKindZero())
+					if (target.IsKindZero)
 					{
 						FormulaCell cell = new FormulaCell(this);
 						cell.SetSheet(target);

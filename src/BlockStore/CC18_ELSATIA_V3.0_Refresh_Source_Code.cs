@@ -308,10 +308,10 @@ namespace StorageWriting
 
                 for (int i = 0; i < sections.Count; i++)
                 {
-                    writer.Write(sections.anre(i).method_1().ToByteArray());
+                    writer.Write(sections[i].method_1().ToByteArray());
                     int value = num + (int)memoryStream.Length;
                     writer.Write(value);
-                    byte[] array = sections.anre(i).anrl();
+                    byte[] array = sections[i].anrl();
                     memoryStream.Write(array, 0, array.Length);
                 }
 

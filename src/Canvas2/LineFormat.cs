@@ -37,6 +37,11 @@ namespace Canvas2
 			return area;
 		}
 
+		internal ChartModel2.ChartArea aaso()
+		{
+			return area;
+		}
+
 		public cit.TextFormatting2 Formatting
 		{
 			get { return formatting; }

@@ -338,7 +338,7 @@ namespace CellRuns
             }
             for (int i = 0; i < conditions.Count; i++)
             {
-                bsg.ActionKey key = conditions.vyn(i);
+                Owners.ActionKey key = conditions.vyn(i);
                 // Only conditions lying wholly inside the cleared range are removed. i-- keeps the
                 // index on the next item.
                 if (key.wal() >= firstRow && key.wap() <= lastRow && key.wan() >= firstColumn && key.war() <= lastColumn)

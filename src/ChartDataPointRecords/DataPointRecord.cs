@@ -322,7 +322,7 @@ namespace ChartDataPointRecords
 			{
 				this.Payload[24] |= 64;
 			}
-			else if (info.rvw()) 
+			else if (info.IsAutoText()) 
 			{
 				this.Payload[24] |= 16;
 			}
@@ -342,7 +342,7 @@ namespace ChartDataPointRecords
 			this.Payload[29]= (16);
 
 			// Reading order
-			switch (info.rwa())
+			switch (info.GetFormat())
 			{
 				case jf.AlignmentKind.LeftToRight:
 					this.Payload[29] |= 64;

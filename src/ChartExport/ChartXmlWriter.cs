@@ -147,11 +147,11 @@ namespace ChartExport {
 			// WriteCategoryAxisShape and WriteValueAxisShape emit categoryReference and
 			// valueReference. Each is null when the labels have no format text or produce no
 			// nodes.
-			categoryReference = WriteDataRanges(chart.rhj().TickLabels());
-			valueReference = WriteDataRanges(chart.rhk().TickLabels());
+			categoryReference = WriteDataRanges(chart.rhj().TickLabels);
+			valueReference = WriteDataRanges(chart.rhk().TickLabels);
 			// The series range is only written for charts with depth. seriesReference is left
 			// unchanged otherwise.
-			if (chart.rjn()) seriesReference = WriteDataRanges(chart.rhn().TickLabels());
+			if (chart.rjn()) seriesReference = WriteDataRanges(chart.rhn().TickLabels);
 			WriteChartAreaShape();
 			WriteTitleShape(chart.rhe(), titleKey);
 			WriteLegendShape();
@@ -403,7 +403,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(162040), Strings.atbh(162054), null, categoryReference);
 			WriteCategoryScaling(axis);
 			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
-			WriteFont(axis.TickLabels.TextFormatter());
+			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -415,7 +415,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(162184), Strings.atbh(162198), null, valueReference);
 			WriteValueScaling(axis);
 			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
-			WriteFont(axis.TickLabels.TextFormatter());
+			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -718,7 +718,7 @@ namespace ChartExport {
 		}
 		private void ApplyTickMarkSpacing(Axis axis)
 		{
-			axis.TickMarkSpacing;
+			_ = axis.TickMarkSpacing;
 		}
 		/// <summary>
 		/// Time writes one attribute, and Auto and Category write two. Every axis also gets its
@@ -743,7 +743,7 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(165702), Strings.atbh(165716), null, Strings.atbh(165746));
 				break;
 			}
-			writer.WriteAttributeString(Strings.atbh(165816), Strings.atbh(165830), null, EnumTextMapper.FormatInt(axis.TickLabels.RotationAngle()));
+			writer.WriteAttributeString(Strings.atbh(165816), Strings.atbh(165830), null, EnumTextMapper.FormatInt(axis.TickLabels.RotationAngle));
 		}
 		private void WriteBounds(Axis axis)
 		{
@@ -958,7 +958,7 @@ namespace ChartExport {
 			// Requires at least one series, because categories are read from the first series'
 			// formula.
 			if (chart.rhd().Count < 1) return;
-			if (!chart.rhj().IsTextAxis()) return;
+			if (!chart.rhj().IsTextAxis) return;
 			writer.WriteStartElement(Strings.atbh(167420));
 			writer.WriteAttributeString(Strings.atbh(167444), Strings.atbh(167458), null, Strings.atbh(167480));
 			writer.WriteAttributeString(Strings.atbh(167486), Strings.atbh(167500), null, Strings.atbh(167512));
@@ -1068,7 +1068,7 @@ namespace ChartExport {
 				}
 			}
 			if (series.seo() != null && series.seo() != "") writer.WriteAttributeString(Strings.atbh(168740), Strings.atbh(168754), null, NormalizeReference(series.seo()));
-			if (series.sgo() && chart.rhl() != null && chart.rhl().IsTextAxis()) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
+			if (series.sgo() && chart.rhl() != null && chart.rhl().IsTextAxis) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
 			writer.WriteAttributeString(Strings.atbh(168864), Strings.atbh(168878), null, (string)shapeIds[key]);
 			// The extra formula is only written for bubble and scatter series that have one.
 			if ((IsBubbleChart(series.method_28().method_11()) || IsScatterChart(series.method_28().method_11())) && series.method_18() != null)

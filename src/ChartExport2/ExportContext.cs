@@ -57,6 +57,41 @@ namespace ChartExport2
         internal ArrayList cellSpans;
 
         /// <summary>
+        /// The state of one sheet of the report. The sheet's default row group and default column
+        /// point are numbered after those already in the builder's lists and added to them, so
+        /// their names stay distinct across sheets.
+        /// </summary>
+        internal ExportContext(ReportBuilder builder, Sheet sheet)
+        {
+            this.builder = builder;
+            this.sheet = sheet;
+            this.worksheet = sheet.GetCells();
+            this.profileNames = new Hashtable();
+            this.axisNames = new Hashtable();
+            this.mergedFormats = new ArrayList();
+            this.defaultAxisGroup = new AxisGroup(this.worksheet, builder.auxList.Count + 1);
+            builder.auxList.Add(this.defaultAxisGroup);
+            this.defaultProfilePoint = new ProfilePoint(this.worksheet, builder.extraList.Count + 1);
+            builder.extraList.Add(this.defaultProfilePoint);
+        }
+
+        // The page writers (Export14, Export11, DrawingExport) read the fields under these names.
+        internal AxisGroup araj => this.defaultAxisGroup;
+        internal ProfilePoint arak => this.defaultProfilePoint;
+        internal Sheet arar => this.sheet;
+        internal Worksheet2 aras => this.worksheet;
+        internal ReportBuilder arat => this.builder;
+        internal string arau => this.primaryLabel;
+        internal string arav => this.secondaryLabel;
+        internal bool arax => this.hasFlaggedColumns;
+        internal bool aray => this.differentFirstPage;
+        internal ArrayList[] araz => this.firstHeaderSegments;
+        internal ArrayList[] arba => this.firstFooterSegments;
+        internal ArrayList[] arbb => this.headerSegments;
+        internal ArrayList[] arbc => this.footerSegments;
+        internal ArrayList arbd => this.cellSpans;
+
+        /// <summary>
         /// Only entries that differ from the default are recorded in axisNames, and Hashtable
         /// returns null for an absent key, so a missing index falls back to the default group's
         /// caption.

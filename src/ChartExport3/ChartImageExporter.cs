@@ -226,7 +226,7 @@ namespace ChartExport3
             canvas = legacyChart;
          }
          canvas.SetDefaults(App.Spreadsheet.WorkbookUtilities.GetDefaultValue());
-         canvas.SetDate1904(chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
+         canvas.SetDate1904(chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().IsDate1904());
          ApplyChartSettings();
          AddSeries();
          // Axes are applied after series on purpose. A manual axis major unit must override the
@@ -768,10 +768,10 @@ namespace ChartExport3
          if (useModernLayout && chartModel.GetPlotArea().IsInnerMode() && (!chartModel.GetPlotArea().IsAutoSize() || !chartModel.GetPlotArea().IsAutoPosition()))
          {
             canvas.PlotArea.SetAutoLayout(false);
-            canvas.PlotArea.X = chartModel.GetPlotArea().GetInnerX();
-            canvas.PlotArea.Y = chartModel.GetPlotArea().GetInnerY();
-            canvas.PlotArea.Width = chartModel.GetPlotArea().GetInnerWidth();
-            canvas.PlotArea.Height = chartModel.GetPlotArea().GetInnerHeight();
+            canvas.PlotArea.X = chartModel.GetPlotArea().GetBoundsX();
+            canvas.PlotArea.Y = chartModel.GetPlotArea().GetBoundsY();
+            canvas.PlotArea.Width = chartModel.GetPlotArea().GetBoundsWidth();
+            canvas.PlotArea.Height = chartModel.GetPlotArea().GetBoundsHeight();
          }
       }
 
@@ -841,7 +841,7 @@ namespace ChartExport3
             // RawValue and NumericValue must hold a boxed double or DateTime; any other boxed type
             // throws on unboxing. Dates become serial numbers under the workbook's 1904 setting.
             if (source.RawValue is System.DateTime)
-               axis.MaxValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.RawValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
+               axis.MaxValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.RawValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().IsDate1904());
             else
                axis.MaxValue = RoundToPrecision((double)source.RawValue);
          }
@@ -849,7 +849,7 @@ namespace ChartExport3
          if (!source.IsBlankInternal)
          {
             if (source.NumericValue is System.DateTime)
-               axis.MinValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.NumericValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().GetDate1904());
+               axis.MinValue = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)source.NumericValue, chartModel.GetChartObject().GetSheet().GetOwner().GetWorkbook().GetSettings().IsDate1904());
             else
                axis.MinValue = RoundToPrecision((double)source.NumericValue);
          }
@@ -1222,7 +1222,7 @@ namespace ChartExport3
                   if (value.numberFormatIndex != 0)
                      format = workbook.GetSettings().GetNumberFormats().GetFormatString(value.numberFormatIndex);
                // The conversion uses the 1904 setting of the chart's sheet's workbook.
-               System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(number, chartModel.GetSheet().GetWorkbook().GetSettings().GetDate1904());
+               System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(number, chartModel.GetSheet().GetWorkbook().GetSettings().IsDate1904());
                if ((object)format != null && format == "")
                   format = null;
                Masking.MaskBuffer formatted = workbook.GetSettings().GetNumberFormats().Format(format, (object)date, false);

@@ -301,7 +301,7 @@ namespace ChartModel
 				[SpecialName]
 				public LegendEntry GetAnchorCell ()
 				{
-						LegendEntryCollection frame = cell.sen ().sjn ().rhr ().sci ();
+						LegendEntryCollection frame = cell.sen ().sjn ().rhr ().GetChildCollection ();
 						// Series entries are offset by cell.sen().Count. With seriesIndex 2 and a
 						// Count of 3, entry 5 is used.
 						return frame.GetOrCreate (seriesIndex + cell.sen().Count);

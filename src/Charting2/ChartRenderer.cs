@@ -63,6 +63,10 @@ namespace Charting2
         public zw.DrawingGroup RotatedGroup;
         public float FitScale;
         public bool NoClip;
+        /// <summary>
+        /// Grid lines are drawn for the cell: the sheet prints them or the export asks for them.
+        /// </summary>
+        public bool tmp;
         public Hashtable EdgeMap;
         private bool MIsDrawingContours;
         private Collections5.SortedIntMap MPendingImages;

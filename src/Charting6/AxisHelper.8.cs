@@ -889,9 +889,9 @@ internal partial struct AxisHelper
 			}
 			target.AxisBetweenCategories = source.AxisBetweenCategories;
 			target.CategoryType = source.CategoryType;
-			target.SetRefreshNeeded(source.IsRefreshNeeded());
+			target.SetBaseUnitAuto(source.IsBaseUnitAuto());
 			// The base unit is copied only when the source does not need a refresh.
-			if (!source.IsRefreshNeeded())
+			if (!source.IsBaseUnitAuto())
 			{
 				target.BaseUnitScale = source.BaseUnitScale;
 			}
@@ -908,13 +908,13 @@ internal partial struct AxisHelper
 			{
 				target.MinorUnit = source.MinorUnit;
 			}
-			target.SetMaxAuto(source.IsMaxAuto());
-			if (!source.IsMaxAuto())
+			target.SetMaxValueAuto(source.IsMaxValueAuto());
+			if (!source.IsMaxValueAuto())
 			{
 				target.MaxValue = source.MaxValue;
 			}
-			target.SetTitleShown(source.IsTitleShown());
-			if (!source.IsTitleShown())
+			target.SetMinValueAuto(source.IsMinValueAuto());
+			if (!source.IsMinValueAuto())
 			{
 				target.MinValue = source.MinValue;
 			}

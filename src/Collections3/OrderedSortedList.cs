@@ -10,5 +10,12 @@ namespace Collections3
     public OrderedSortedList() : this(true)
     {
     }
+
+    /// <summary>
+    /// Keys are ordered and matched as ordinal strings; with caseSensitive false, case is ignored.
+    /// </summary>
+    public OrderedSortedList(bool caseSensitive) : base(caseSensitive ? (IComparer)System.StringComparer.Ordinal : System.StringComparer.OrdinalIgnoreCase)
+    {
+    }
   }
 }

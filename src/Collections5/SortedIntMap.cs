@@ -133,6 +133,15 @@ namespace Collections5
 			}
 		}
 
+		/// <summary>
+		/// The indexer's getter and setter under the names the font writers call them by.
+		/// </summary>
+		internal object agey(int key) => this[key];
+
+		internal void agez(int key, object value) => this[key] = value;
+
+		internal object GetValue(int key) => this[key];
+
 		public int IndexOfKey(int key)
 		{
 			int num = fx.ghb.apkl(keys, 0, nbEntries, key);

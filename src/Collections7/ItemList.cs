@@ -24,6 +24,11 @@ namespace Collections7
             return this.owner;
         }
 
+        internal ChartModel2 szh()
+        {
+            return this.owner;
+        }
+
         public ShapeModel this[int index]
         {
             get
@@ -118,6 +123,17 @@ namespace Collections7
         {
             // An item not in the list is ignored.
             base.InnerList.Remove(item);
+        }
+
+        // The names the chart readers and writers use: GetAt as the indexer, szk as AddSorted.
+        internal ShapeModel GetAt(int index)
+        {
+            return this[index];
+        }
+
+        internal int szk(ShapeModel item)
+        {
+            return this.AddSorted(item);
         }
     }
 }

@@ -150,9 +150,9 @@ namespace Converters2
 
 		internal static string ToLevelLabel(xo.Alignment value) => value.ToString();
 
-		internal static bsc.Alignment ParseStateName(string text) => ParseMemberName<bsc.Alignment>(text);
+		internal static Values2.Alignment ParseStateName(string text) => ParseMemberName<Values2.Alignment>(text);
 
-		internal static string ToStateLabel(bsc.Alignment value) => value.ToString();
+		internal static string ToStateLabel(Values2.Alignment value) => value.ToString();
 
 		internal static Flags3.AccessFlag ParseModeName(string text) => ParseMemberName<Flags3.AccessFlag>(text);
 

@@ -1219,11 +1219,11 @@ namespace Designer{
 						}
 					}
 					else{
-						this.Model.Host.mex++; 
-						Spreadsheet.DataTable2 copy=new Spreadsheet.DataTable2(this.Model.Host, this.Model.Host.mex, this.Host.opd); 
+						this.Model.Host.NextId++; 
+						Spreadsheet.DataTable2 copy=new Spreadsheet.DataTable2(this.Model.Host, this.Model.Host.NextId, this.Host.opd); 
 						copy.CopyFrom(this.Model);
 						this.Model = copy;
-						this.Model.Host.mfa(copy);
+						this.Model.Host.AppendEntry(copy);
 						
 						if(this.Model.InputCells != null){ 
 							if (i < this.Model.InputCells.Length) { 

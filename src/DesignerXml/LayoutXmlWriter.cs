@@ -3,7 +3,8 @@ using System.Collections;
 using System.Globalization;
 using System.Xml;
 using ae;
-using aed;
+using XmlExport3;
+using Spreadsheet7;
 using Metadata7;
 using App.Collections3;
 using App.DataTables;
@@ -1608,7 +1609,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(439428), null);
                 // Both branches write the same format code. Only the value of the second attribute
                 // differs.
-                if (!axis.TickLabels.IsNumberFormatLinked())
+                if (!axis.TickLabels.IsNumberFormatLinked)
                 {
                     formatCode = GetNumberFormatCode(axis.TickLabels);
                     writer.WriteAttributeString(FeatureFlags.atbh(439448), formatCode);
@@ -1631,18 +1632,18 @@ namespace DesignerXml
             string labelPosition = EnumTextMapper.FormatUnitKind(axis.Reference);
             // For those charts, a fixed label position replaces the mapped one when the axis type
             // is 0 and the first chart group is not Enabled().
-            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.szi(0).Enabled())
+            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.szi(0).Enabled)
                 labelPosition = FeatureFlags.atbh(439646);
             WriteValueElement(writer, FeatureFlags.atbh(439658), labelPosition);
             WriteShapeFormat(writer, axis.PrimaryArea);
             // Text properties are written only when the tick label format differs from the chart's
             // or the labels are rotated. A rotated axis without its own format falls back to
             // TextFormatter().
-            if (!FormatsEqual(chart.rhi().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle() != 0)
+            if (!FormatsEqual(chart.rhi().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle != 0)
             {
                 CellFormat font = axis.TickLabels.TextFormatterInternal();
-                if (font == null && axis.TickLabels.RotationAngle() != 0) font = axis.TickLabels.TextFormatter();
-                WriteTextProperties(writer, font, axis.TickLabels.IsRotationAuto(), axis.TickLabels.RotationAngle(), null);
+                if (font == null && axis.TickLabels.RotationAngle != 0) font = axis.TickLabels.TextFormatter;
+                WriteTextProperties(writer, font, axis.TickLabels.IsRotationAuto, axis.TickLabels.RotationAngle, null);
             }
         }
 
@@ -1737,7 +1738,7 @@ namespace DesignerXml
             }
             else
             {
-                WriteValueElement(writer, FeatureFlags.atbh(440134), EnumTextMapper.FormatInt(axis.TickLabels.LabelOffset()));
+                WriteValueElement(writer, FeatureFlags.atbh(440134), EnumTextMapper.FormatInt(axis.TickLabels.LabelOffset));
                 // Tick label spacing is written only when not automatic, and tick mark spacing
                 // only when not 1.
                 if (!axis.IsTickLabelSpacingAuto) WriteValueElement(writer, FeatureFlags.atbh(440156), EnumTextMapper.FormatInt(axis.TickLabelSpacing));

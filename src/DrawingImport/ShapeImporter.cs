@@ -1990,7 +1990,7 @@ namespace DrawingImport
 								{
 									layout.maxX = elmnt.ExtentX;
 								}
-								pageSet.Pages;
+								_ = pageSet.Pages;
 								XmlNodeList childNodes2 = xmlElement2.ChildNodes;
 								// The current point starts at the origin and is moved by move,
 								// curve and line segments. The first point of each curve or line

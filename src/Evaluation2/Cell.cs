@@ -66,12 +66,22 @@ namespace Evaluation2
             return this.row;
         }
 
+        internal int hal()
+        {
+            return this.row;
+        }
+
         internal void SetRow(int value)
         {
             this.row = value;
         }
 
         public int GetColumn()
+        {
+            return this.column;
+        }
+
+        internal int han()
         {
             return this.column;
         }
@@ -677,6 +687,14 @@ namespace Evaluation2
             return this.GetFormattedText();
         }
 
+        /// <summary>
+        /// The text the cell shows: its formatted value.
+        /// </summary>
+        internal string GetDisplayText()
+        {
+            return this.GetFormattedText();
+        }
+
         // ---- value setters ----
 
         /// <summary>
@@ -992,6 +1010,11 @@ namespace Evaluation2
                 return null;
             }
             return map.GetSegments(this.Book(), this);
+        }
+
+        internal ArrayList GetRuns()
+        {
+            return this.GetTextRuns();
         }
 
         internal ColumnInfo[] GetRichTextRuns()

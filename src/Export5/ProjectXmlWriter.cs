@@ -168,7 +168,7 @@ namespace Export5
                         else WriteElement(FeatureFlags.atbh(632290), FeatureFlags.atbh(632340), ValueConverter.FormatInt((int)(selection.HeightValue * 4 / 60f + 0.5)));
                         WriteElement(FeatureFlags.atbh(632350), FeatureFlags.atbh(632396), FeatureFlags.atbh(632406));
                         // Edge modes other than those listed write no element.
-                        switch (selection.EdgeMode)
+                        switch ((short)selection.EdgeMode)
                         {
                             case (short)1:
                                 WriteElement(FeatureFlags.atbh(632412), FeatureFlags.atbh(632448), FeatureFlags.atbh(632462));
@@ -185,7 +185,7 @@ namespace Export5
                         WriteElement(FeatureFlags.atbh(632638), FeatureFlags.atbh(632688), FeatureFlags.atbh(632698));
                         if (sheet.Bit3Set()) WriteElement(FeatureFlags.atbh(632704), FeatureFlags.atbh(632750), ValueConverter.FormatInt(selection.ColumnStart));
                         else WriteElement(FeatureFlags.atbh(632760), FeatureFlags.atbh(632806), ValueConverter.FormatInt((int)(selection.WidthValue * 4 / 60f + 0.5)));
-                        switch (selection.EdgeMode)
+                        switch ((short)selection.EdgeMode)
                         {
                             case (short)2:
                                 WriteElement(FeatureFlags.atbh(632816), FeatureFlags.atbh(632852), FeatureFlags.atbh(632866));
@@ -210,7 +210,7 @@ namespace Export5
                             WriteElement(FeatureFlags.atbh(633212), FeatureFlags.atbh(633258), ValueConverter.FormatInt((int)(selection.WidthValue * 4 / 60f + 0.5)));
                         }
 
-                        switch (selection.EdgeMode)
+                        switch ((short)selection.EdgeMode)
                         {
                             case (short)0:
                                 WriteElement(FeatureFlags.atbh(633268), FeatureFlags.atbh(633304), FeatureFlags.atbh(633318));

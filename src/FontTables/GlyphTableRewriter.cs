@@ -122,7 +122,7 @@ namespace FontTables
                 }
 
                 // Each glyph's new offset is its start position in the rebuilt glyf stream.
-                newOffsets.Add((int)glyfWriter.Output.Position);
+                newOffsets.Add((int)glyfWriter.Output().Position);
                 int start = 0;
                 int size = 0;
                 // Offsets outside the table leave start and size at 0, which writes an empty
@@ -214,8 +214,8 @@ namespace FontTables
             glyfWriter.Flush();
             // The end offset is rounded up to a multiple of 4, and zero bytes are written up to
             // it. For example, position 1029 becomes 1032 and 3 zero bytes are written.
-            newOffsets.Add((((int)glyfWriter.Output.Position + 3) & (~3)));
-            glyfWriter.WriteBytes(new byte[4], 0, (((int)glyfWriter.Output.Position + 3) & (~3)) - (int)glyfWriter.Output.Position);
+            newOffsets.Add((((int)glyfWriter.Output().Position + 3) & (~3)));
+            glyfWriter.WriteBytes(new byte[4], 0, (((int)glyfWriter.Output().Position + 3) & (~3)) - (int)glyfWriter.Output().Position);
             glyfWriter.Flush();
 
             hintWriter.Flush();

@@ -48,7 +48,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Strikeout;
 				}
-				if (format.GetNumberFormat() != App.Formatting2.UnderlineType.None)
+				if (format.GetNumberFormat() != k.UnderlineStyle.None)
 				{
 					fontStyle |= FontStyle.Underline;
 				}
@@ -321,7 +321,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Strikeout;
 				}
-				if (format.GetNumberFormat() != App.Formatting2.UnderlineType.None)
+				if (format.GetNumberFormat() != k.UnderlineStyle.None)
 				{
 					fontStyle |= FontStyle.Underline;
 				}

@@ -41,7 +41,7 @@ namespace Import{
 				{
 					SheetItem item;
 					item = new Documents.SheetItem(action.wat(), name, columnIndex);
-					item.Comment = name;
+					item.Comment(name);
 					item.akbl = new zv.LayoutInfo() ;
 					item.akbl.aogn = page.Index ;
 					item.akbl.aogp = FeatureFlags.atbh(742194);

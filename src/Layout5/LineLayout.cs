@@ -32,6 +32,50 @@ namespace Layout5
 
 		private Workbook2 workbook;
 
+		/// <summary>
+		/// One section of a page's header (position Top) or footer (position Bottom), placed left,
+		/// centre or right by alignment. Its area runs between the page's left and right margins,
+		/// and from the header margin to the top margin (from the bottom margin to the footer
+		/// margin for a footer), in points on the page; text and pictures scale with the page. It
+		/// starts with one empty line.
+		/// </summary>
+		internal LineLayout(zw.DrawingGroup group, cks.PageItem pageItem, App.Printing.PageSetup pageSetup, LineStyle alignment, LineStyle position, Workbook2 workbook)
+		{
+			graphics = group;
+			fontMetrics = pageItem;
+			pointToMmConversionRates = pageItem.Scale;
+			horizontalAlignment = alignment;
+			verticalAlignment = position;
+			this.workbook = workbook;
+			float pageWidth = (float)(pageItem.PaperWidth * 72.0);
+			float pageHeight = (float)(pageItem.PaperHeight * 72.0);
+			float left = (float)(pageSetup.GetLeftMarginInches() * 72.0);
+			float right = pageWidth - (float)(pageSetup.GetRightMarginInches() * 72.0);
+			float top;
+			float bottom;
+			if (position == LineStyle.Bottom)
+			{
+				top = pageHeight - (float)(pageSetup.GetBottomMarginInches() * 72.0);
+				bottom = pageHeight - (float)(pageSetup.GetFooterMarginInches() * 72.0);
+			}
+			else
+			{
+				top = (float)(pageSetup.GetHeaderMarginInches() * 72.0);
+				bottom = (float)(pageSetup.GetTopMarginInches() * 72.0);
+			}
+			bounds = new RectangleF(left, top, right - left, bottom - top);
+			blocks = new ArrayList();
+			AddLine();
+		}
+
+		/// <summary>
+		/// The section's area on the page, in points.
+		/// </summary>
+		internal RectangleF Bounds
+		{
+			get { return bounds; }
+		}
+
 		public void AddLine()
 		{
 			blocks.Add(new cbn.fjj());

@@ -284,7 +284,7 @@ namespace MemberWriting
 		{
 			if (!FeatureFlags.IsSet(18632))
 			{
-				CellFormatList arrayList = this.workbook.GetCore().GetCellFormats();
+				CellFormatList arrayList = this.workbook.GetCore().method_56();
 				int count = arrayList.Count;
 				if (count != 0)
 				{

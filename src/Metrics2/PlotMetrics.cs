@@ -83,6 +83,21 @@ namespace Metrics2
             anchorPosition = value;
         }
 
+        /// <summary>
+        /// The tile offsets, scales and alignment under the names the shape export reads them
+        /// by: horizontal and vertical offset in points, horizontal and vertical scale in per
+        /// cent, and the anchor.
+        /// </summary>
+        internal double GetOffsetX() => GetWidth();
+
+        internal double GetOffsetY() => GetHeight();
+
+        internal double GetPercentStart() => GetThickness();
+
+        internal double GetPercentEnd() => GetDepth();
+
+        internal AnchorPosition GetAnchor() => GetAnchorPosition();
+
         internal void CopyFrom(PlotMetrics lineEnds)
         {
             // Copies every field, so any new field must be added here too.

@@ -1,5 +1,6 @@
 using Config2;
 using Packaging3;
+using aqh;
 
 namespace Obfuscation
 {

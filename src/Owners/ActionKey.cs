@@ -177,6 +177,15 @@ namespace Owners {
 			listKind = value;
 		}
 
+		internal object GetListKind() => listKind;
+
+		internal int GetKind() => kind;
+
+		/// <summary>
+		/// The comment of the table (the text wbq sets).
+		/// </summary>
+		internal string GetComment() => comment;
+
 		internal Hashtable Parameters => parameters ?? (parameters = new Hashtable());
 
 		/// <summary>
@@ -203,6 +212,8 @@ namespace Owners {
 			totalsRowCount = value;
 		}
 
+		internal int GetTotalsRowCount() => totalsRowCount;
+
 		/// <summary>
 		/// True when the table shows a totals row below its data.
 		/// </summary>
@@ -216,9 +227,13 @@ namespace Owners {
 			autoFilterShown = value;
 		}
 
+		internal bool IsAutoFilterShown() => autoFilterShown;
+
 		internal void method_18(bool value) {
 			published = value;
 		}
+
+		internal bool IsPublished() => published;
 
 		internal void method_26(bool value) {
 			pending = value;

@@ -61,7 +61,7 @@ namespace Records2
 		internal int SaveTo(DrawingObject drawing, Stream stream)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().method_9().method_3(Header().Offset);
+			drawing.method_27().GetPageLayout().method_3(Header().Offset);
 			if (stream != null)
 			{
 				return owner.ual(stream);
@@ -72,7 +72,7 @@ namespace Records2
 		internal void Register(DrawingObject drawing)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().method_9().method_3(Header().Offset);
+			drawing.method_27().GetPageLayout().method_3(Header().Offset);
 		}
 
 		internal ShapeAnchor Header()

@@ -273,7 +273,7 @@ namespace Records3
 						media.method_24(ret.method_23());
 						ret = media;
 						if (!IsDirectContainer())
-							_sheet.EnsurePivots().uxu(media);
+							_sheet.EnsurePivots().AddItem(media);
 						media.SetModified(true);
 						ApplyStyleRuns(media);
 					}
@@ -413,8 +413,8 @@ namespace Records3
 
 					if (!group.method_33() && group.kwm() != 0 && group.kwu() != 0)
 					{
-						int maxRight = group.GetAttributes().agvv + group.GetAttributes().agvu;
-						int maxBottom = group.GetAttributes().agvx + group.GetAttributes().agvw;
+						int maxRight = group.GetAttributes().Top + group.GetAttributes().Left;
+						int maxBottom = group.GetAttributes().Bottom + group.GetAttributes().Right;
 
 						for (int objectIndex = 0; objectIndex < objects.Count; objectIndex++)
 						{
@@ -433,19 +433,19 @@ namespace Records3
 							}
 						}
 
-						grown = maxRight > group.GetAttributes().agvv + group.GetAttributes().agvu + 10 ||
-						        maxBottom > group.GetAttributes().agvx + group.GetAttributes().agvw + 10;
+						grown = maxRight > group.GetAttributes().Top + group.GetAttributes().Left + 10 ||
+						        maxBottom > group.GetAttributes().Bottom + group.GetAttributes().Right + 10;
 
 						if (grown)
 						{
-							double width = maxRight - group.GetAttributes().agvu;
-							ratioX = width / group.GetAttributes().agvv;
+							double width = maxRight - group.GetAttributes().Left;
+							ratioX = width / group.GetAttributes().Top;
 
-							double height = maxBottom - group.GetAttributes().agvw;
-							ratioY = height / group.GetAttributes().agvx;
+							double height = maxBottom - group.GetAttributes().Right;
+							ratioY = height / group.GetAttributes().Bottom;
 
-							group.GetAttributes().agvv = maxRight - group.GetAttributes().agvu;
-							group.GetAttributes().agvx = maxBottom - group.GetAttributes().agvw;
+							group.GetAttributes().Top = maxRight - group.GetAttributes().Left;
+							group.GetAttributes().Bottom = maxBottom - group.GetAttributes().Right;
 						}
 					}
 
@@ -456,8 +456,8 @@ namespace Records3
 
 						objectValue.method_27().method_7()
 							.SetLeftMargin((int)
-								((objectValue.method_27().method_7().GetLeftMargin() - group.GetAttributes().agvu) /
-								 (double) group.GetAttributes().agvv * 4000.0d + 0.5d));
+								((objectValue.method_27().method_7().GetLeftMargin() - group.GetAttributes().Left) /
+								 (double) group.GetAttributes().Top * 4000.0d + 0.5d));
 						if (objectValue.method_27().method_7().GetLeftMargin() < 0)
 						{
 							objectValue.method_27().method_7().SetLeftMargin(0);
@@ -465,16 +465,16 @@ namespace Records3
 
 						objectValue.method_27().method_7()
 							.SetTopMargin((int)
-								((objectValue.method_27().method_7().GetTopMargin() - group.GetAttributes().agvw) /
-								 (double) group.GetAttributes().agvx * 4000.0d + 0.5d));
+								((objectValue.method_27().method_7().GetTopMargin() - group.GetAttributes().Right) /
+								 (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 
 						objectValue.method_27().method_7()
 							.SetBottomMargin((int) ((double) objectValue.method_27().method_7().GetBottomMargin() /
-							                        (double) group.GetAttributes().agvv * 4000.0d + 0.5d));
+							                        (double) group.GetAttributes().Top * 4000.0d + 0.5d));
 
 						objectValue.method_27().method_7()
 							.SetRightMargin((int) ((double) objectValue.method_27().method_7().GetRightMargin() /
-							                       (double) group.GetAttributes().agvx * 4000.0d + 0.5d));
+							                       (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 					}
 
 					if (grown && !group.method_33())
@@ -1214,7 +1214,7 @@ namespace Records3
 
 			// clear
 			parent.method_27().method_2().ClearAll();
-			parent.method_27().pzd();
+			parent.method_27().ClearSecondaryBlock();
 			Grouping.ShapeGroup group = null;
 
 			int recordLength = 0;
@@ -1276,22 +1276,22 @@ namespace Records3
 
 						group = (Grouping.ShapeGroup) m_groups[m_groups.Count - 1];
 
-						group.GetAttributes().agvu = BitConverter.ToInt32(refData, offset);
-						group.GetAttributes().agvw = BitConverter.ToInt32(refData, offset + 4);
+						group.GetAttributes().Left = BitConverter.ToInt32(refData, offset);
+						group.GetAttributes().Right = BitConverter.ToInt32(refData, offset + 4);
 
-						group.GetAttributes().agvv = BitConverter.ToInt32(refData, offset + 8) - group.GetAttributes().agvu;
-						group.GetAttributes().agvx = BitConverter.ToInt32(refData, offset + 12) - group.GetAttributes().agvw;
+						group.GetAttributes().Top = BitConverter.ToInt32(refData, offset + 8) - group.GetAttributes().Left;
+						group.GetAttributes().Bottom = BitConverter.ToInt32(refData, offset + 12) - group.GetAttributes().Right;
 
 						offset += 16;
 						break;
 					// shape
 					case 0xF00A:
 						recordLength = 8;
-						parent.method_27().method_9().method_1((short) (BitConverter.ToUInt16(refData, offset) >> 4));
+						parent.method_27().GetPageLayout().method_1((short) (BitConverter.ToUInt16(refData, offset) >> 4));
 						offset += 8;
 
-						parent.method_27().method_9().method_3(BitConverter.ToInt32(refData, offset));
-						parent.method_27().method_9().method_5(BitConverter.ToInt32(refData, offset + 4));
+						parent.method_27().GetPageLayout().method_3(BitConverter.ToInt32(refData, offset));
+						parent.method_27().GetPageLayout().method_5(BitConverter.ToInt32(refData, offset + 4));
 
 						offset += 8;
 						break;
@@ -1500,7 +1500,7 @@ namespace Records3
 										byte[] arrayData = new byte[value];
 										Array.Copy(refData, tertiaryIndex, arrayData, 0, value);
 
-										target.method_27().method_5().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+										target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 										tertiaryIndex += value;
 									}
 									else
@@ -1509,13 +1509,13 @@ namespace Records3
 										byte[] complexData = new byte[value];
 										Array.Copy(refData, tertiaryIndex, complexData, 0, value);
 
-										target.method_27().method_5().SetEntry(code, azs.PropertyType.Complex, complexData);
+										target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
 										tertiaryIndex += value;
 									}
 								}
 								else
 								{
-									target.method_27().method_5().SetEntry(code, azs.PropertyType.Value, value);
+									target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
 								}
 
 								offset += 6;
@@ -1529,7 +1529,7 @@ namespace Records3
 						CheckRange(refData, offset + 8, recordLength);
 						byte[] record = new byte[recordLength + 8];
 						Array.Copy(refData, offset, record, 0, record.Length);
-						parent.method_27().method_1().Add(record);
+						parent.method_27().GetExtraRecords().Add(record);
 						offset += 8 + recordLength;
 						break;
 				}
@@ -1609,7 +1609,7 @@ namespace Records3
 
 							if ((code & 0x8000) == 0)
 							{
-								worldObject.method_27().method_5().SetEntry(code, azs.PropertyType.Value, value);
+								worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
 							}
 							else
 							{
@@ -1628,14 +1628,14 @@ namespace Records3
 									CheckRange(buffer, complexIndex, value);
 									byte[] arrayData = new byte[value];
 									Array.Copy(buffer, complexIndex, arrayData, 0, value);
-									worldObject.method_27().method_5().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+									worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 								}
 								else
 								{
 									CheckRange(buffer, complexIndex, value);
 									byte[] complexData = new byte[value];
 									Array.Copy(buffer, complexIndex, complexData, 0, value);
-									worldObject.method_27().method_5().SetEntry(code, azs.PropertyType.Complex, complexData);
+									worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
 								}
 
 								complexIndex += value;

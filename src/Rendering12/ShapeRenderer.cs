@@ -55,6 +55,20 @@ namespace Rendering12
 
 		private StringListWriter linkReferences;
 
+		/// <summary>
+		/// A page of width by height points: its own content stream, with a pen renderer and a
+		/// text writer that write into it and share the document's resources.
+		/// </summary>
+		internal ShapeRenderer(adq.IDocumentContext context, float width, float height)
+			: base(context)
+		{
+			this.width = width;
+			this.height = height;
+			contentStream = new StreamObject(context);
+			penRenderer = new PenRenderer(context, context.method_2(), contentStream);
+			textWriter = new TextLineWriter(context, contentStream);
+		}
+
 		public void Reset()
 		{
 		}

@@ -63,6 +63,37 @@ namespace Rendering6
 
 		public double[] pointToMmConversionRates;
 
+		/// <summary>
+		/// Parses one header or footer section of the sheet into layout. The parser starts at
+		/// the dispatching state with an empty buffer and the default font of the workbook; the
+		/// width a line may take before the text wraps is the section's, and text and pictures
+		/// scale like the layout. Pictures already encoded are kept in imageCache, shared by the
+		/// sections of every page.
+		/// </summary>
+		public RenderContext(LineLayout layout, Sheet document, Hashtable imageCache, int pageNumber, int pageCount)
+		{
+			this.layout = layout;
+			this.document = document;
+			this.imageCache = imageCache;
+			this.pageNumber = pageNumber;
+			this.pageCount = pageCount;
+			startState = new Tags.Newlines.NewlineTagHandler(this);
+			textState = new Tags.Wrapping.WordWrapHandler(this);
+			paragraphState = new Tags.Paragraphs.ParagraphEndHandler(this);
+			ampersandState = new Tags.Placeholders.PlaceholderHandler(this);
+			errorState = new Tags.Styles.StyleTagHandler(this);
+			endState = new bus.ImageTagHandler(this);
+			currentState = startState;
+			buffer = "";
+			parameters = new CellFormat(document.Book(), null);
+			parameters.CopyFrom(document.BookName().khd().kpu());
+			pointToMmConversionRates = layout.pointToMmConversionRates;
+			maxWidth = layout.Bounds.Width;
+			pageSetup = document.ActiveRows();
+			marginTop = (float)(pageSetup.GetHeaderMarginInches() * 72.0);
+			marginBottom = (float)(pageSetup.GetFooterMarginInches() * 72.0);
+		}
+
 		public void ParseAttributes(string param)
 		{
 			if (FeatureFlags.atbg(14012))

@@ -9,8 +9,8 @@ namespace ReportImages
 	using Converters2;
 	using FontSources;
 	using ImageIO;
-	using ImageItems;
-	using ImageLists;
+	using aji;
+	using bgx;
 	using Imaging;
 	using OfficeDrawing;
 	using Spreadsheet3;

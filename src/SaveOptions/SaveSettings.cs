@@ -1,6 +1,6 @@
 using System;
 using bp;
-using cbk;
+using Client.Settings2;
 using Spreadsheet.Annotations;
 
 namespace SaveOptions

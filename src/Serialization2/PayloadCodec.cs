@@ -331,7 +331,7 @@ namespace Serialization2
 				Formulas2.FormulaTokens3.ShiftRangeColumns(setServer, colsize, setSerial, to_rmp, result, pos, pos_size, offset, nspName, id, index);
 				return;
 			}
-			FormulaTokens.FormulaTokenUtils.ClampRangeCoordinates(setServer, colsize, setSerial, to_rmp, result, pos, pos_size, offset, nspName, id, index);
+			FormulaTokens.FormulaTokenUtils.ClampRangeCoordinates(setServer, colsize, setSerial, to_rmp, result, pos, pos_size, offset, nspName, id);
 		}
 
 		internal static void WriteSegmentD(Geometry3.Extent setServer, int colsize, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos, int pos_size)

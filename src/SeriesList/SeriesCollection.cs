@@ -165,6 +165,15 @@ namespace SeriesList
 		}
 
 		/// <summary>
+		/// Leaf labels of the saved primary labels: the categories shown for a secondary group
+		/// whose own category axis is hidden (the labels were swapped onto the primary axis).
+		/// </summary>
+		internal ArrayList method_6()
+		{
+			return Charting6.AxisHelper.GetLeafItems(savedLabels);
+		}
+
+		/// <summary>
 		/// Labels of each upper level of multi-level secondary categories, null for one level.
 		/// </summary>
 		internal ArrayList[] method_7()

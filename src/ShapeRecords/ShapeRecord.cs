@@ -61,7 +61,7 @@ namespace ShapeRecords
                 offsets = new int[2];
                 Array.Copy(BitConverter.GetBytes(form.X), 0, Payload, 4, 4);
                 Array.Copy(BitConverter.GetBytes(form.Y), 0, Payload, 8, 4);
-                if (!form.IsAbs())
+                if (!form.IsAutoSize())
                 {
                     // Width is in 1/4000ths of the inner width. For example, Width 2000 on an
                     // inner width of 800 gives 400, and subtracting an offset of 30 gives 370.
@@ -89,12 +89,12 @@ namespace ShapeRecords
                     Array.Copy(BitConverter.GetBytes(left), 0, Payload, 4, 4);
                     Array.Copy(BitConverter.GetBytes(top), 0, Payload, 8, 4);
                 }
-                else if ((title.GetAnchorMode() == AnchorMode.Axis) && (title.HasManualX() || title.HasManualY()) && (title.LinkedAxis != null))
+                else if ((title.GetAnchorMode() == AnchorMode.Axis) && (title.HasManualX() || title.HasManualY()) && (title.axis != null))
                 {
                     title.GetChart().Refresh(false, false);
                     int left = title.X - title.GetOriginX();
                     int top = title.Y - title.GetOriginY();
-                    Axis axis = title.LinkedAxis;
+                    Axis axis = title.axis;
                     // The offset is converted to thousandths of the plot size and rounded by
                     // adding 0.5. For example, an offset of 50 on a plot width of 500 gives 100.
                     float offsetX = (left * axis.ChartModel.GetMetrics().GetOuterWidth()) / 4000f;

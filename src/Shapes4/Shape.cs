@@ -16,6 +16,10 @@ namespace Shapes4
         internal int FirstPosition;
         internal int SecondPosition;
 
+        // The two positions under the names the 3-D settings writer reads them by.
+        internal int aguy { get { return this.FirstPosition; } }
+        internal int aguz { get { return this.SecondPosition; } }
+
         private System.Collections.ArrayList items;
         internal int Index;
 

@@ -4,7 +4,8 @@ namespace Shapes8
     /// Horizontal and vertical text alignment of a shape's label. The renderers treat 7 and 9
     /// as left aligned (the label box moves right by the font padding) and 0 and 8 as right
     /// aligned (the box loses the padding on the right); the copies of that code name these
-    /// values differently, so several names below share a value.
+    /// values differently, so several names below share a value (the vertical ones too:
+    /// Middle is Center, VerticalJustify Justify and VerticalDistributed Distributed).
     /// </summary>
     internal enum TextAlignment
     {
@@ -17,7 +18,9 @@ namespace Shapes8
 
         const_1 = 1,
         Center = 2,
+        Middle = 2,
         Justify = 3,
+        VerticalJustify = 3,
         Top = 4,
         Bottom = 5,
         General = 6,
@@ -55,6 +58,7 @@ namespace Shapes8
         VerticalStacked = 9,
         FlipHV = 9,
         TopToBottom90 = 9,
+        VerticalDistributed = 9,
         ics = 9,
 
         Fill = 10,

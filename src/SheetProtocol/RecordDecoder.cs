@@ -762,7 +762,7 @@ namespace SheetProtocol
 				chart.rhh().ryx().kjy((bzr.FillMode2)1);
 				chart.rhh().ryv().rxd(false);
 			}
-			ckw.ActionCode kind = chart.method_18().szl(false).Kind();
+			ckw.ActionCode kind = chart.method_18().FindItem(false).Kind;
 			int shapeCount = chart.method_18().Count;
 			if (chart.rhd().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
 			{
@@ -794,7 +794,7 @@ namespace SheetProtocol
 			{
 				if (series.method_16() != null && series.sef() != null)
 				{
-					series.sef().method_4();
+					series.sef().Truncate();
 				}
 			}
 			if (chart.rgv() != null && chart.rgv().Count != 0)
@@ -1434,7 +1434,7 @@ namespace SheetProtocol
 		{
 			ReadPayload();
 			int shapeIndex = BitConverter.ToUInt16(payload, 18);
-			App.Shapes3.ShapeModel shape = chart.method_18().szj(shapeIndex);
+			App.Shapes3.ShapeModel shape = chart.method_18().GetOrCreate(shapeIndex);
 			shape.Visible = isSecondary;
 			shape.IsLocked = (payload[16] & 1) != 0;
 			int depth = 0;
@@ -2670,7 +2670,7 @@ namespace SheetProtocol
 					break;
 				case 4165:
 					ReadSeriesToChart(series);
-					chart.rhd().sjg(series);
+					chart.rhd().AddCell(series);
 					pendingRecords.Add(new App.Pending.PendingRecord(series, 0));
 					break;
 				case 4147:
@@ -2724,7 +2724,7 @@ namespace SheetProtocol
 			{
 				entryIndex = recordIndex;
 			}
-			Legends.LegendEntry entry = chart.rhr().GetChildCollection().acdi(entryIndex);
+			Legends.LegendEntry entry = chart.rhr().GetChildCollection().GetOrCreate(entryIndex);
 			App.Pending.PendingRecord record = (App.Pending.PendingRecord)pendingRecords[recordIndex];
 			record.rule = entry;
 			if ((payload[2] & 1) != 0)
@@ -2967,7 +2967,7 @@ namespace SheetProtocol
 				kind = (bev.SmoothingKind)3;
 				break;
 			}
-			int index = parent.sfe().tab(kind);
+			int index = parent.sfe().AddPageAtNextIndex(kind);
 			ChartModel.ChartSeries trend = parent.sfe().tad(index);
 			if (record == null)
 			{
@@ -3029,7 +3029,7 @@ namespace SheetProtocol
 				}
 				if (pointIndex != 65535)
 				{
-					bge.ConnectorHost point = series.see().suz(pointIndex);
+					bge.ConnectorHost point = series.see().GetOrCreate(pointIndex);
 					point.method_3(state);
 					target = point;
 					isPointFormat = true;
@@ -3644,7 +3644,7 @@ namespace SheetProtocol
 				for (int i = 0; i < missing; i++)
 				{
 					App.Shapes3.ShapeModel shape = new App.Shapes3.ShapeModel(chart.method_18());
-					chart.method_18().szk(shape);
+					chart.method_18().AddSorted(shape);
 				}
 			}
 			return chart.method_18().szi(index);

@@ -633,6 +633,19 @@ namespace Spreadsheet2
 			return this.cells != null && this.cells.Count > 0;
 		}
 
+		// The readers, writers and sheet code reach the filter under these names as well.
+		internal Spreadsheet.Cells.CellCollection GetColumnFilters() { return this.GetCellList(); }
+		internal Spreadsheet.Cells.CellCollection Filters() { return this.GetCellList(); }
+		internal bool IsFilterMode() { return this.HasCells(); }
+		internal bool NeedsRefresh { get { return this.Modified; } }
+		internal void Refresh() { this.RecalculateRange(); }
+		internal Spreadsheet.Sorting.SortOperation Sort { get { return this.GetFormat(); } }
+		internal void pbr(string text) { this.SetAddressText(text); }
+		internal Spreadsheet3.Sheet method_0() { return this.GetWorksheet(); }
+		internal Geometry3.Extent GetExtent() { return this.GetAddress(); }
+		internal void ShiftRows(int position, int count) { this.ShiftAddress(position, count); }
+		internal void ShiftColumns(int position, int count) { this.ShiftCells(position, count); }
+
 		/// <summary>
 		/// Counts the header cells the user sees, where a merged region crossing the header row
 		/// counts once and is clipped to the range. Example: columns B..G with a merge over C..E

@@ -404,6 +404,11 @@ namespace Spreadsheet3
 			return sheetName;
 		}
 
+		internal string GetText ()
+		{
+			return sheetName;
+		}
+
         /// <summary>
         /// <para>Contains the worksheet name.</para>
         /// </summary>
@@ -2386,10 +2391,10 @@ namespace Spreadsheet3
             {
                 ctr3 = (cks.PageItem)f.pages[i];
                 rs[i] = new Geometry3.Extent();
-                rs[i].RowStart = ctr3.Bounds.FirstRow;
-                rs[i].ColumnStart = ctr3.Bounds.FirstColumn;
-                rs[i].RowEnd = ctr3.Bounds.LastRow;
-                rs[i].ColumnEnd = ctr3.Bounds.LastColumn;
+                rs[i].RowStart = ctr3.FirstRow;
+                rs[i].ColumnStart = ctr3.FirstColumn;
+                rs[i].RowEnd = ctr3.LastRow;
+                rs[i].ColumnEnd = ctr3.LastColumn;
             }
 
             return rs;

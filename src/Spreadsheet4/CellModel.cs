@@ -58,8 +58,8 @@ namespace Spreadsheet4
                 if (kind == sb.EntryKind.Criteria)
                 {
                     CriteriaLists.CriteriaList criteria = (CriteriaLists.CriteriaList)filter.GetPayload();
-                    Criteria.Criterion first = criteria.pfj(0);
-                    return first.Operand().ToString();
+                    Criteria.Criterion first = criteria[0];
+                    return first.Operand.ToString();
                 }
                 else if (kind == sb.EntryKind.TopN)
                 {
@@ -83,7 +83,7 @@ namespace Spreadsheet4
                 if (kind == sb.EntryKind.Criteria)
                 {
                     CriteriaLists.CriteriaList criteria = (CriteriaLists.CriteriaList)filter.GetPayload();
-                    Criteria.Criterion first = criteria.pfj(0);
+                    Criteria.Criterion first = criteria[0];
                     first.pfu(value);
                 }
                 else if (kind == sb.EntryKind.TopN)
@@ -110,8 +110,8 @@ namespace Spreadsheet4
                     CriteriaLists.CriteriaList criteria = (CriteriaLists.CriteriaList)filter.GetPayload();
                     if (criteria.Count > 1)
                     {
-                        Criteria.Criterion second = criteria.pfj(1);
-                        return second.Operand().ToString();
+                        Criteria.Criterion second = criteria[1];
+                        return second.Operand.ToString();
                     }
                     return this.comment;
                 }
@@ -137,7 +137,7 @@ namespace Spreadsheet4
                     CriteriaLists.CriteriaList criteria = (CriteriaLists.CriteriaList)filter.GetPayload();
                     if (criteria.Count > 1)
                     {
-                        Criteria.Criterion second = criteria.pfj(1);
+                        Criteria.Criterion second = criteria[1];
                         second.pfu(value);
                     }
                     else this.comment = value;

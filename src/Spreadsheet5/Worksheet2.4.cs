@@ -817,7 +817,7 @@ namespace Spreadsheet5
 					for (int index = 0; index < linkCount; index++)
 					{
 						Links.HyperlinkModel link = source.Sparklines.GetRangeAt(index);
-						Geometry3.Extent area = link.Target();
+						Geometry3.Extent area = link.Target;
 						// Only links lying wholly inside the moved rows are carried over, with
 						// their columns kept. Rows 4..6 moved from start 3 to 10 become 11..13. A
 						// copy is added, and the source entry is left in place here.
@@ -909,7 +909,7 @@ namespace Spreadsheet5
 				for (int index = 0; index < source.ChartObjects.Count; index++)
 				{
 					Ranges2.Range2 original = source.ChartObjects.GetAt(index);
-					Ranges2.Range2 copy = new Ranges2.Range2(original.Column(), original.Row(), original.Width(), original.Height(), this);
+					Ranges2.Range2 copy = new Ranges2.Range2(original.Column, original.Row, original.Width, original.Height, this);
 					copy.CopyFrom(original);
 				}
 			}

@@ -804,7 +804,7 @@ namespace Spreadsheet5
 				for (int i = 0; i < sheet.PageBreakSource().Count; i++)
 				{
 					Links.HyperlinkModel link = sheet.PageBreakSource().GetRangeAt(i);
-					if (link.Target().RowStart >= firstRow && link.Target().ColumnStart >= firstColumn && link.Target().RowEnd <= lastRow && link.Target().ColumnEnd <= lastColumn)
+					if (link.Target.RowStart >= firstRow && link.Target.ColumnStart >= firstColumn && link.Target.RowEnd <= lastRow && link.Target.ColumnEnd <= lastColumn)
 					{
 						sheet.PageBreakSource().RemoveEntry(i--);
 					}

@@ -352,7 +352,7 @@ namespace Spreadsheet5
 				if (record.GetRawData() != null)
 				{
 					Ranges2.Range2 range = record.GetRecordFromLink();
-					if (range != null && range.Worksheet().SheetIndex() == this.sheet.SheetIndex() && range.Column() <= row && range.Column() + range.Width() - 1 >= row && range.Row() <= column && range.Row() + range.Height() - 1 >= column)
+					if (range != null && range.Worksheet.SheetIndex() == this.sheet.SheetIndex() && range.Column <= row && range.Column + range.Width - 1 >= row && range.Row <= column && range.Row + range.Height - 1 >= column)
 					{
 						hashtable[j] = true;
 					}

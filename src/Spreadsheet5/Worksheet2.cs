@@ -246,7 +246,7 @@ namespace Spreadsheet5
                 // Iterating backwards keeps unvisited indices stable while entries are removed.
                 for (int num2 = Names.Count - 1; num2 >= 0; num2--)
                 {
-                    RangeLimit columnLimit = Names.Item(num2);
+                    RangeLimit columnLimit = Names[num2];
                     // An entry is kept when its base value is at most 65535 and its upper value at
                     // most 255. Its max value is then clamped to 255.
                     if (columnLimit.BaseValue() <= 65535 && columnLimit.UpperValue() <= 255)
@@ -267,7 +267,7 @@ namespace Spreadsheet5
             {
                 for (int num3 = Hyperlinks.Count - 1; num3 >= 0; num3--)
                 {
-                    BoundLimit rowLimit = Hyperlinks.Item(num3);
+                    BoundLimit rowLimit = Hyperlinks[num3];
                     // Same rule with the limits swapped: base up to 255 and upper up to 65535,
                     // with the max value clamped to 65535.
                     if (rowLimit.BaseValue() <= 255 && rowLimit.UpperValue() <= 65535)

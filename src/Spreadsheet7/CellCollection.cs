@@ -46,6 +46,16 @@ namespace Spreadsheet7
             InnerList.RemoveRange(nStartIndex, nCount);
         }
 
+        internal void siu(int nStartIndex, int nCount) { this.RemoveCellRange(nStartIndex, nCount); }
+
+        internal ae.Cell Get(int nIndex) { return this[nIndex]; }
+
+        internal void siw(string strValue) { this.SetPlainValue(strValue); }
+
+        internal void sjg(ae.Cell s) { this.AddCell(s); }
+
+        internal int sji(string strRange, bool bFirstRowHasLabel) { return this.ParseAndAdd(strRange, bFirstRowHasLabel); }
+
         /// <summary>
         /// Returns the sfa() of the first entry whose sgo() is false, or an empty string when there
         /// is none. SetPlainValue writes to every such entry.

@@ -467,7 +467,7 @@ namespace Annotations2
     {
         internal LabelControl(gl.ItemList items) : base(items, bwq.ItemKind.Label, items)
         {
-            this.textContent = new Shapes2.TextContent(this);
+            this.ktj = new Shapes2.TextContent(this);
         }
 
         /// <summary>
@@ -478,9 +478,9 @@ namespace Annotations2
         {
             this.CopyBaseFrom(field, flags);
 
-            if (field.textContent != null)
+            if (field.ktj != null)
             {
-                this.GetTextContent().CopyFrom(field.textContent);
+                this.GetTextContent().CopyFrom(field.ktj);
             }
         }
     }
@@ -664,6 +664,21 @@ namespace Shapes2
             }
             this._verticalAlign = value;
         }
+        // The readers and writers reach the text, its runs and its flags under these names as
+        // well.
+        internal string adij() { return this.GetText(); }
+        internal void adin(string value) { this.SetTextDirect(value); }
+        internal ArrayList method_12() { return this._textRuns; }
+        internal void method_13(ArrayList runs) { this._textRuns = runs; }
+        internal bool adhs { get { return this.CanModifyContent; } }
+        internal bool WrapText { get { return this._isWrapped; } }
+
+        /// <summary>
+        /// Whether the text runs vertically.
+        /// </summary>
+        internal bool IsVerticalText { get { return this._isVerticalText; } set { this._isVerticalText = value; } }
+        private bool _isVerticalText;
+
         internal string GetText()
         {
             return this._text;

@@ -31,6 +31,14 @@ namespace Styling4
         }
         #endregion
 
+        /// <summary>
+        /// The index of the item's name in the workbook's string list (indent) and the name
+        /// (text), under the names the binary reader uses.
+        /// </summary>
+        internal short NameIndex { get { return this.indent; } set { this.indent = value; } }
+
+        internal string Name { get { return this.text; } set { this.text = value; } }
+
         [SpecialName]
         internal string Text() { return this.text; }
 

@@ -82,6 +82,89 @@ namespace Typography
 		internal ushort maxOriginHeight;
 
 		/// <summary>
+		/// Reads the OS/2 table at the reader's position into the fields, in their order: version,
+		/// average width, weight and width class, embedding type, the sub- and superscript sizes
+		/// and offsets, strikeout size and position, family class, PANOSE (10 bytes), the four
+		/// Unicode range words, vendor id (4 bytes), selection bits, first and last character,
+		/// typographic ascender, descender and line gap, Windows ascent and descent; from version 1
+		/// the two code page words, from version 2 x-height, cap height, default and break
+		/// character and context length.
+		/// </summary>
+		internal FontHeader(cmd.ByteReader reader)
+		{
+			unitsPerEm = reader.afps();
+			designHeight = reader.afpr();
+			fileVersion = reader.afps();
+			ascent = reader.afps();
+			descent = reader.afps();
+			internalLeading = reader.afpr();
+			externalLeading = reader.afpr();
+			underlineThickness = reader.afpr();
+			underlinePosition = reader.afpr();
+			strikeoutThickness = reader.afpr();
+			strikeoutPosition = reader.afpr();
+			italicAngle = reader.afpr();
+			leftItalicCorrection = reader.afpr();
+			originItalicCorrection = reader.afpr();
+			boundsItalicCorrection = reader.afpr();
+			bearingItalicCorrection = reader.afpr();
+			tableData = reader.afpu(10);
+			classification = reader.afpq();
+			italicAngleDegrees = reader.afpq();
+			codePages = reader.afpq();
+			unicodeRanges = reader.afpq();
+			styleName = reader.afpu(4);
+			macStyle = reader.afps();
+			simulationFlags = reader.afps();
+			cornerTolerance = reader.afps();
+			realItalicAngle = reader.afpr();
+			realUnderlinePosition = reader.afpr();
+			realUnderlineThickness = reader.afpr();
+			minLeftSideBearing = reader.afps();
+			minRightSideBearing = reader.afps();
+			if (unitsPerEm >= 1)
+			{
+				maxAdvance = reader.afpq();
+				maxExtent = reader.afpq();
+			}
+			if (unitsPerEm >= 2)
+			{
+				globalItalicCorrection = reader.afpr();
+				maxHeight = reader.afpr();
+				maxAscent = reader.afps();
+				maxDepth = reader.afps();
+				maxOriginHeight = reader.afps();
+			}
+		}
+
+		/// <summary>Weight class.</summary>
+		internal ushort aqce => fileVersion;
+
+		/// <summary>Embedding type bits.</summary>
+		internal ushort aqcg => descent;
+
+		/// <summary>Subscript height.</summary>
+		internal short aqci => externalLeading;
+
+		/// <summary>Subscript vertical offset.</summary>
+		internal short aqck => underlinePosition;
+
+		/// <summary>Superscript height.</summary>
+		internal short aqcm => strikeoutPosition;
+
+		/// <summary>Superscript vertical offset.</summary>
+		internal short aqco => leftItalicCorrection;
+
+		/// <summary>Strikeout size.</summary>
+		internal short aqcp => originItalicCorrection;
+
+		/// <summary>Strikeout position.</summary>
+		internal short aqcq => boundsItalicCorrection;
+
+		/// <summary>Cap height (version 2 and later; 0 before).</summary>
+		internal short aqdj => maxHeight;
+
+		/// <summary>
 		/// Maps macStyle bits as follows: 0x01 to Italic, 0x02 to Underline, 0x10 to Strikeout,
 		/// 0x20 to Bold. All other bits are ignored. For example, 0x21 gives Bold | Italic.
 		/// </summary>

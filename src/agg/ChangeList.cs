@@ -22,6 +22,22 @@ namespace agg
 			get { return this.opd; }
 		}
 
+		// The painter reaches the sheet under these names as well.
+		internal Spreadsheet3.Sheet Owner
+		{
+			get { return this.opd; }
+		}
+
+		internal Spreadsheet3.Sheet Book
+		{
+			get { return this.opd; }
+		}
+
+		internal Spreadsheet3.Sheet Workbook
+		{
+			get { return this.opd; }
+		}
+
 		internal Designer.ProjectDocument opw(int index)
 		{
 			return (Designer.ProjectDocument)this.InnerList[index];

@@ -22,5 +22,23 @@ namespace aji {
 		internal ImageFormat agjt() {
 			return file.FileFormat;
 		}
+
+		/// <summary>
+		/// agjr and agjt under the names the web page image export reads them by.
+		/// </summary>
+		internal byte[] GetData() {
+			return agjr();
+		}
+
+		internal ImageFormat GetFormat() {
+			return agjt();
+		}
+
+		/// <summary>
+		/// True for an EMF or WMF picture, which the web export writes out as it is stored.
+		/// </summary>
+		internal bool IsMetafile {
+			get { return ImageFormat.Emf.Equals(agjt()) || ImageFormat.Wmf.Equals(agjt()); }
+		}
 	}
 }

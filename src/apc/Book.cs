@@ -82,6 +82,32 @@ namespace apc {
 		internal App.Protocol.HeaderRegistry ImportContext => mxn;
 
 		/// <summary>
+		/// The sheet, whose name (GetText) selects it for import.
+		/// </summary>
+		internal Spreadsheet3.Sheet Name => mxd;
+
+		/// <summary>
+		/// Adds to list the sheet relationships that none of the fields above takes (their parts
+		/// are kept and written back), in id order, each with its id as Host: a save gives them
+		/// new ids (Account) and rewrites the references from Host.
+		/// </summary>
+		internal void mxq(ArrayList list) {
+			if (mxe == null)
+				return;
+			ArrayList ids = new ArrayList(mxe.Keys);
+			ids.Sort();
+			foreach (string id in ids) {
+				if (id == mxf || id == mxg || id == mxh || id == mxi || id == mxj)
+					continue;
+				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)mxe[id];
+				if (mxk.Contains(settings))
+					continue;
+				settings.Host = settings.Account;
+				list.Add(settings);
+			}
+		}
+
+		/// <summary>
 		/// The sheet relationship with the given id, or null.
 		/// </summary>
 		internal App.Data.ConnectionSettings mxs(string id) {

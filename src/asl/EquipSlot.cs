@@ -6,6 +6,8 @@ namespace asl {
 		Unchecked = 0,
 		Checked = 1,
 		Mixed = 2,
-		Undetermined = 3
+		Undetermined = 3,
+		Off = Unchecked,
+		On = Checked
 	}
 }

@@ -7,8 +7,15 @@ namespace axm
 	/// </summary>
 	internal interface ILabelCollection
 	{
-		void Add(string text, Font font, Color color, acl.LegendEntryKind kind);
+		aks.ILegendEntry Add(string text, Font font, Color color, acl.LegendEntryKind kind);
 
 		void Clear();
+
+		int Count { get; }
+
+		/// <summary>
+		/// The run at index, or null at or past Count.
+		/// </summary>
+		aks.ILegendEntry this[int index] { get; }
 	}
 }

@@ -2,8 +2,8 @@ namespace bar
 {
     /// <summary>
     /// A colour adjustment step of an Adjustments.AdjustmentList (tint, shade, channel values,
-    /// offsets and modulations, gamma and so on). LuminanceModulation is another name for
-    /// LuminanceModulate.
+    /// offsets and modulations, gamma and so on). Each XModulation is another name for
+    /// XModulate, and Grayscale for Gray (the colour writer's names).
     /// </summary>
     internal enum AdjustmentKind
     {
@@ -12,15 +12,19 @@ namespace bar
         Complement = 2,
         Inverse = 3,
         Gray = 4,
+        Grayscale = 4,
         Alpha = 5,
         AlphaOffset = 6,
         AlphaModulate = 7,
+        AlphaModulation = 7,
         Hue = 8,
         HueOffset = 9,
         HueModulate = 10,
+        HueModulation = 10,
         Saturation = 11,
         SaturationOffset = 12,
         SaturationModulate = 13,
+        SaturationModulation = 13,
         Luminance = 14,
         LuminanceOffset = 15,
         LuminanceModulate = 16,
@@ -28,12 +32,15 @@ namespace bar
         Red = 17,
         RedOffset = 18,
         RedModulate = 19,
+        RedModulation = 19,
         Green = 20,
         GreenOffset = 21,
         GreenModulate = 22,
+        GreenModulation = 22,
         Blue = 23,
         BlueOffset = 24,
         BlueModulate = 25,
+        BlueModulation = 25,
         Gamma = 26,
         InverseGamma = 27,
         Brightness = 28,

@@ -39,5 +39,29 @@ namespace bem
 		void SetCustom(bool value);
 
 		aoc.DataPointList GetChildren();
+
+		// The names the modern chart engine reads and writes a label by: GetValue is Tag,
+		// GetVisible/SetVisible the own-format flag, GetText/SetText the number format,
+		// GetLabels the children, GetAutoPosition/SetAutoPosition the hidden flag and
+		// GetDirty/SetDirty the collapsed flag.
+		object GetValue();
+
+		bool GetVisible();
+
+		void SetVisible(bool value);
+
+		string GetText();
+
+		void SetText(string value);
+
+		aoc.DataPointList GetLabels();
+
+		bool GetAutoPosition();
+
+		void SetAutoPosition(bool value);
+
+		bool GetDirty();
+
+		void SetDirty(bool value);
 	}
 }

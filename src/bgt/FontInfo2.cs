@@ -18,6 +18,8 @@ namespace bgt {
 		private bool innerMode;
 		private bool xSpecified;
 		private bool ySpecified;
+		private int originX;
+		private int originY;
 		private bool shadow;
 		private bool autoFormat = true;
 		private bom.AxisPositionKind backgroundMode;
@@ -26,6 +28,11 @@ namespace bgt {
 		private Formatting7.ShapeFormat shapeFormat;
 		private bro.FontInfo2 textBounds;
 		private Packets.Placement.PlacementInfo fontPlacement;
+
+		/// <summary>
+		/// The manual layout kept as read from the file, written back unchanged; null when none.
+		/// </summary>
+		internal ala.MarginModel rxk;
 
 		/// <summary>
 		/// True while the left position is chosen by the chart.
@@ -228,12 +235,36 @@ namespace bgt {
 		}
 
 		internal void SetXSpecified(bool value) {
+			if (value && !xSpecified)
+				originX = X;
 			xSpecified = value;
 		}
 
 		internal void SetYSpecified(bool value) {
+			if (value && !ySpecified)
+				originY = Y;
 			ySpecified = value;
 		}
+
+		/// <summary>
+		/// True when the left (top) position was given rather than chosen by the chart.
+		/// </summary>
+		internal bool HasManualX() => xSpecified;
+
+		internal bool HasManualY() => ySpecified;
+
+		/// <summary>
+		/// The position the part had before its left (top) position was given: the origin its
+		/// manual offset is measured from.
+		/// </summary>
+		internal int GetOriginX() => originX;
+
+		internal int GetOriginY() => originY;
+
+		/// <summary>
+		/// The position and size as the text properties record stored them, or null.
+		/// </summary>
+		internal bro.FontInfo2 method_32() => textBounds;
 
 		/// <summary>
 		/// The position and size as the text properties record stored them.
@@ -251,6 +282,7 @@ namespace bgt {
 			autoPosition = true;
 			innerMode = false;
 			xSpecified = ySpecified = false;
+			originX = originY = 0;
 			shadow = false;
 			autoFormat = true;
 			line = null;
@@ -432,12 +464,15 @@ namespace bgt {
 			innerMode = source.innerMode;
 			xSpecified = source.xSpecified;
 			ySpecified = source.ySpecified;
+			originX = source.originX;
+			originY = source.originY;
 			shadow = source.shadow;
 			backgroundMode = source.backgroundMode;
 			textBounds = source.textBounds;
 			fontIndex = source.fontIndex;
 			autoScaleFont = source.autoScaleFont;
 			fontPlacement = source.fontPlacement;
+			rxk = source.rxk;
 			if (source.line != null) {
 				line = new pi.AreaFormatSource(chart, this);
 				line.rxh(source.line);

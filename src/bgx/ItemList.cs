@@ -49,6 +49,19 @@ namespace bgx
 			return (aji.ImageItem)items[index];
 		}
 
+		/// <summary>
+		/// The names the image exporter uses: Collect = agjx, GetItem = agjz.
+		/// </summary>
+		internal void Collect(Runtime2.Workbook2 workbook)
+		{
+			agjx(workbook);
+		}
+
+		internal aji.ImageItem GetItem(int index)
+		{
+			return agjz(index);
+		}
+
 		private void AddStore(bgk.BlockOwner owner)
 		{
 			if (owner == null || owner.method_0() == null)

@@ -29,7 +29,7 @@ namespace bit {
 			}
 			set
 			{
-				target.SetPathAndNames(value, target.Names(), wx.Alignment.Left);
+				target.SetPathAndNames(value, target.Names, wx.Alignment.Left);
 			}
 		}
 
@@ -67,28 +67,28 @@ namespace bit {
                 entry.tzt(retVal + 1);
 			    entry.tzx(this.owner.Session(), val);
 			    
-			    if (this.target.Items() == null)
-				    this.target.Items(new System.Collections.ArrayList());
+			    if (this.target.Items == null)
+				    this.target.Items = new System.Collections.ArrayList();
 			    
 			    int b;
 			    // An entry with the same stored sheet index and the same name, ignoring case, is
 			    // replaced in place. Otherwise the new entry is appended, so each name stays
 			    // unique per sheet.
-			    for (b = 0; b < this.target.Items().Count; b++)
+			    for (b = 0; b < this.target.Items.Count; b++)
 			    {
-				    id.NameEntry existing = (id.NameEntry)this.target.Items()[b];
+				    id.NameEntry existing = (id.NameEntry)this.target.Items[b];
 				    if (existing.tzs() == retVal + 1 && string.Compare(existing.tzu(), str, true) == 0)
 					    break;
 			    }
 			    
-			    if (b >= this.target.Items().Count)
+			    if (b >= this.target.Items.Count)
 			    {
-				    this.target.Items().Add(entry);
+				    this.target.Items.Add(entry);
 				    return ;
 			    }
 			    else
 			    {
-				    this.target.Items()[b] = entry;
+				    this.target.Items[b] = entry;
 				    return ;
 			    }
             }

@@ -22,6 +22,9 @@ namespace bmj {
 		private bool emphasized;
 		private int offsetX;
 		private int offsetY;
+		private int defaultX;
+		private int defaultY;
+		private bool defaultPositionKnown;
 
 		/// <summary>
 		/// True while the labels stay at the position the chart gives them.
@@ -58,6 +61,11 @@ namespace bmj {
 		internal bool method_61() => owner is ae.Cell;
 
 		internal bool isSeriesLabel => owner is ae.Cell;
+
+		/// <summary>
+		/// True for the label of one data point.
+		/// </summary>
+		internal bool method_62() => owner is bge.ConnectorHost;
 
 		/// <summary>
 		/// The chart type of the labelled series.
@@ -183,9 +191,29 @@ namespace bmj {
 		internal bdb.DataKind squ() => position;
 
 		internal void SetPosition(bdb.DataKind value) {
+			if (value == bdb.DataKind.Moved && position != bdb.DataKind.Moved) {
+				// The place the label leaves is its default position, which its offsets are
+				// measured from.
+				defaultX = X;
+				defaultY = Y;
+				defaultPositionKnown = true;
+			}
 			position = value;
 			sny = false;
 		}
+
+		/// <summary>
+		/// True when the default position of a moved label is known (else the chart is laid out
+		/// to find it).
+		/// </summary>
+		internal bool rzz() => defaultPositionKnown;
+
+		/// <summary>
+		/// The default position (left, top) of the label, before it was moved.
+		/// </summary>
+		internal int saa() => defaultX;
+
+		internal int sab() => defaultY;
 
 		internal void sqv(bdb.DataKind value) => SetPosition(value);
 
@@ -424,6 +452,9 @@ namespace bmj {
 			emphasized = source.emphasized;
 			offsetX = source.offsetX;
 			offsetY = source.offsetY;
+			defaultX = source.defaultX;
+			defaultY = source.defaultY;
+			defaultPositionKnown = source.defaultPositionKnown;
 			payload = source.payload;
 		}
 

@@ -137,6 +137,15 @@ namespace bpr
 		}
 
 		/// <summary>
+		/// A chart of the given type on the sheet, held by the sheet's drawing objects.
+		/// </summary>
+		internal ChartModel2(Spreadsheet3.Sheet sheet, ckw.ActionCode kind) : this(sheet, sheet.EnsureLinks())
+		{
+			this.chartType = kind;
+			this.InitializeChartType();
+		}
+
+		/// <summary>
 		/// Gets or sets the chart position on a given sheet.
 		/// </summary>
 		internal int ChartIndex
@@ -649,33 +658,33 @@ namespace bpr
 			{
 				case ckw.ActionCode.StockHighLowClose:
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.Line, false);
-					chartGroup.HasShadow(true);
+					chartGroup.HasShadow = true;
 					this.chartGroups.AddSorted(chartGroup);
 					break;
 				case ckw.ActionCode.StockOpenHighLowClose:
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.Line, false);
-					chartGroup.HasShadow(true);
-					chartGroup.HasGradient(true);
+					chartGroup.HasShadow = true;
+					chartGroup.HasGradient = true;
 					this.chartGroups.AddSorted(chartGroup);
 					break;
 				case ckw.ActionCode.StockVolumeHighLowClose:
-					this.YAxisTitle.IsTextAxis(true);
+					this.YAxisTitle.IsTextAxis = true;
 					// Volume stock types get two groups, a column group and a line group. The
 					// ChartType setter puts series 0 in group 0 and the rest in group 1.
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.ColumnClustered, false);
 					this.chartGroups.AddSorted(chartGroup);
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.Line, true);
-					chartGroup.HasShadow(true);
+					chartGroup.HasShadow = true;
 					this.chartGroups.AddSorted(chartGroup);
 					break;
 				case ckw.ActionCode.StockVolumeOpenHighLowClose:
-					this.YAxisTitle.IsTextAxis(true);
+					this.YAxisTitle.IsTextAxis = true;
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.ColumnClustered, false);
 					this.chartGroups.AddSorted(chartGroup);
 					chartGroup = new App.Shapes3.ShapeModel(this.chartGroups, ckw.ActionCode.Line, true);
-					chartGroup.HasShadow(true);
+					chartGroup.HasShadow = true;
 					chartGroup.Thickness = 100;
-					chartGroup.HasGradient(true);
+					chartGroup.HasGradient = true;
 					this.chartGroups.AddSorted(chartGroup);
 					break;
 				default:
@@ -698,6 +707,11 @@ namespace bpr
 		internal App.Windows.WindowCollection ChartContainer
 		{
 			get{ return this.sheet.Windows();}
+		}
+
+		internal App.Windows.WindowCollection rgt()
+		{
+			return this.ChartContainer;
 		}
 
 		public gl.ItemList Items
@@ -2013,8 +2027,8 @@ namespace bpr
 				return;
 			if(chartObject.TickLabelsInternal() != null && chartObject.TickLabels.TextFormatterInternal() != null)
 			{
-				this.ApplyFormat(chartObject.TickLabels.TextFormatter() , cpkList);
-				chartObject.TickLabels.StyleIndex = chartObject.TickLabels.TextFormatter().GetSourceIndex();
+				this.ApplyFormat(chartObject.TickLabels.TextFormatter , cpkList);
+				chartObject.TickLabels.StyleIndex = chartObject.TickLabels.TextFormatter.GetSourceIndex();
 			}
 			if(chartObject.AxisLineInternal() != null && chartObject.AxisLineInternal().ryz() != null)
 			{

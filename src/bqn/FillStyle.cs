@@ -119,6 +119,15 @@ namespace bqn
 		}
 
 		/// <summary>
+		/// Text over a transparent chart area is drawn anti-aliased (the label painters switch the
+		/// hint on this test).
+		/// </summary>
+		internal bool IsTextAntiAliased()
+		{
+			return IsTransparent();
+		}
+
+		/// <summary>
 		/// True while the fill is automatic, so settings such as InvertIfNegative come from the
 		/// owner.
 		/// </summary>

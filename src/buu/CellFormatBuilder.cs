@@ -75,6 +75,11 @@ namespace buu
             return this.index;
         }
 
+        internal Spreadsheet3.Sheet GetSheet()
+        {
+            return this.sheet;
+        }
+
         internal int GetColumnIndex()
         {
             return this.index;

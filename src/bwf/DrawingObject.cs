@@ -167,6 +167,12 @@ namespace bwf {
 
 		internal bool method_33() => parent is DrawingObject;
 
+		/// <summary>
+		/// True for an object inside a group: the group holds the anchor, so the object's own
+		/// shape record is written without the anchor block.
+		/// </summary>
+		internal bool method_32() => parent is DrawingObject;
+
 		internal bool kve() => kind == bwq.ItemKind.Group;
 
 		internal bool IsGroup() => kind == bwq.ItemKind.Group;
@@ -327,6 +333,18 @@ namespace bwf {
 		}
 
 		internal Handles4.ObjectTable GetProperties() => GetObjectTable();
+
+		/// <summary>
+		/// The guides (named formulas) of the shape, in the object table.
+		/// </summary>
+		internal Handles4.ObjectTable GetGuideTable() => GetObjectTable();
+
+		internal Handles4.ObjectTable GetEffects() => GetObjectTable();
+
+		/// <summary>
+		/// The shape records (shape type and flags, properties, anchor) of the object.
+		/// </summary>
+		internal Graphics.Records.GraphicsObject GetPictureFormat() => method_27();
 
 		/// <summary>
 		/// Writes the fill of the object into its property table.
@@ -789,6 +807,13 @@ namespace bwf {
 			return dpi > 0f ? dpi : 96.0;
 		}
 
+		/// <summary>
+		/// The right and bottom edges in pixels.
+		/// </summary>
+		internal int kwk() => left + width;
+
+		internal int kwl() => top + height;
+
 		internal double kxa() => left * 72.0 / Dpi();
 
 		internal void kxb(double points) => SetOffsetX((int)(points * Dpi() / 72.0 + 0.5));
@@ -813,6 +838,13 @@ namespace bwf {
 		/// Pixels to points for display.
 		/// </summary>
 		internal double kyz(int pixels) => pixels * 72.0 / Dpi();
+
+		/// <summary>
+		/// The offsets of the lower-right corner in its cell (column, then row), in points.
+		/// </summary>
+		internal double kxg() => kyz(toColumnOffset);
+
+		internal double kxm() => kyz(toRowOffset);
 
 		/// <summary>
 		/// Pixels to inches for printing.

@@ -109,6 +109,11 @@ namespace bxy
 			return fill;
 		}
 
+		internal bqn.FillStyle GetSettings()
+		{
+			return fill;
+		}
+
 		internal cma.LineStyle method_2()
 		{
 			return border;

@@ -217,7 +217,7 @@ namespace byx
 		/// <summary>
 		/// R squared of the last fit.
 		/// </summary>
-		internal object method_6()
+		internal double method_6()
 		{
 			return rSquared;
 		}

@@ -2662,7 +2662,7 @@ namespace cap
                 }
             }
             note.TextData().SetText(text.ToString());
-            note.TextData().SetFormattingRuns(runs);
+            note.TextData().SetTextRuns(runs);
         }
 
         /// <summary>

@@ -117,5 +117,19 @@ namespace cfk
 			isCollapsed = value;
 		}
 
+		// The same label under the names the modern chart engine uses (see
+		// Charting.LabelItems.LabelItem): value = tag, visible = own format, auto position =
+		// hidden, dirty = collapsed.
+		public object GetValue() { return tag; }
+		public bool GetVisible() { return isVisible; }
+		public void SetVisible(bool value) { isVisible = value; }
+		public string GetText() { return text; }
+		public void SetText(string value) { text = value; }
+		public DataPointList GetLabels() { return labels; }
+		public bool GetAutoPosition() { return isHidden; }
+		public void SetAutoPosition(bool value) { isHidden = value; }
+		public bool GetDirty() { return isCollapsed; }
+		public void SetDirty(bool value) { isCollapsed = value; }
+
 	}
 }

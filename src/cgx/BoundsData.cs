@@ -25,6 +25,8 @@ namespace cgx {
 
 		internal Fills.ColorChoice Choice => kkh;
 
+		internal Fills.ColorChoice Reference => kkh;
+
 		internal Fills.ColorChoice Color {
 			get { return kkh; }
 			set { kkh = value; }

@@ -79,6 +79,84 @@ namespace gl {
 		internal void vhe(bwf.DrawingObject item) => Add(item);
 
 		/// <summary>
+		/// True when the list holds a group box: option buttons then form one group per group box
+		/// (and one of those outside every box) instead of one group for the whole list.
+		/// </summary>
+		internal bool method_38() {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kvo() == bwq.ItemKind.GroupBox)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Adds an embedded object whose upper-left corner is in cell (row, column), offsets in
+		/// pixels, of the given format kind, holding the first length bytes of data.
+		/// </summary>
+		internal void InsertRow(int row, int rowOffset, int column, int columnOffset, int kind, int length, byte[] data) {
+			Media.MediaItem item = new Media.MediaItem(this);
+			Add(item);
+			item.kvs(yg.Direction.Move);
+			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.SetMediaKind((bql.FormatKind)kind);
+			byte[] contents = new byte[length];
+			Array.Copy(data, contents, length);
+			item.ParseData(contents);
+		}
+
+		/// <summary>
+		/// A picture no longer uses the store entry at the 1-based index: the entry's reference
+		/// count goes down (the entry keeps its place, so the other indexes stay valid).
+		/// </summary>
+		internal void vgy(int index) {
+			ada.KeyIndex store = method_5().method_0();
+			if (index < 1 || index > store.Count)
+				return;
+			aok.PictureData entry = store.uap(index - 1).Info;
+			if (entry.asub > 0)
+				entry.asub--;
+		}
+
+		/// <summary>
+		/// The chart these objects are on has given its fonts their final indexes: the objects'
+		/// text is marked changed so that its runs are written with those indexes.
+		/// </summary>
+		internal void vej() {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.ktj != null)
+					item.MarkDirty(cax.DirtyFlags.Text);
+			}
+		}
+
+		/// <summary>
+		/// Encodes the linked-cell and range formulas of the objects, as the chart encodes its own
+		/// formulas before it is kept (vhh decodes them again, the same fields in the same order).
+		/// </summary>
+		internal void vhi() {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kti != null)
+					item.kti = App.Transcoding.Transcoder.Encode(item.kti, -1, 0, 0, false);
+				byte[] range = item.method_58();
+				if (range != null)
+					item.method_59(App.Transcoding.Transcoder.Encode(range, -1, 0, 0, false));
+			}
+		}
+
+		/// <summary>
+		/// Decodes the formulas that vhi encoded.
+		/// </summary>
+		internal void vhh() {
+			foreach (bwf.DrawingObject item in InnerList) {
+				if (item.kti != null)
+					item.kti = App.Recoding.BlockTranscoder.Decode(item.kti, -1);
+				byte[] range = item.method_58();
+				if (range != null)
+					item.method_59(App.Recoding.BlockTranscoder.Decode(range, -1));
+			}
+		}
+
+		/// <summary>
 		/// Adds an object read from a file, keeping its object id; a group given as the second
 		/// argument takes it as a child instead.
 		/// </summary>
@@ -437,7 +515,7 @@ namespace gl {
 		/// Copies the objects of source that lie in sourceRange, moved by the distance from
 		/// sourceRange to targetRange.
 		/// </summary>
-		internal void vgb(ItemList source, bqf.Extent sourceRange, bqf.Extent targetRange, Display2.DisplayState state) {
+		internal void vgb(ItemList source, Geometry3.Extent sourceRange, Geometry3.Extent targetRange, Display2.DisplayState state) {
 			int rowShift = targetRange.RowStart - sourceRange.RowStart;
 			int columnShift = targetRange.ColumnStart - sourceRange.ColumnStart;
 			foreach (bwf.DrawingObject item in source.InnerList) {

@@ -7,6 +7,7 @@ namespace ky {
     public enum AxisDisplayUnit {
         Automatic = 0,
         Text = 1,
+        Category = Text,
         Date = 2
     }
 }

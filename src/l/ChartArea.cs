@@ -58,6 +58,8 @@ namespace l
 
 		private aey.ChartElement dataTable;
 
+		private ShapeList shapes;
+
 		private int primaryPieRadius;
 
 		private int secondaryPieRadius;
@@ -107,6 +109,7 @@ namespace l
 			title = new api.TextCell(this, this);
 			legend = new bc.Legend(this);
 			dataTable = new aey.ChartElement(this);
+			shapes = new ShapeList();
 		}
 
 		internal Font Font
@@ -145,6 +148,15 @@ namespace l
 		}
 
 		internal bxy.BarFill method_3()
+		{
+			return chartFrame;
+		}
+
+		/// <summary>
+		/// The chart area frame again, as the legacy label painter reaches the chart-wide fill
+		/// (DataLabelLayout.DrawTextWithRotation; the data table painter reads method_3()).
+		/// </summary>
+		internal bxy.BarFill GetDocument()
 		{
 			return chartFrame;
 		}
@@ -469,6 +481,21 @@ namespace l
 				Charting.Layout.ChartLayoutHelper.RenderChart(this);
 			else
 				Charting11.AxisScaleHelper.DrawChart(this);
+			// The drawing objects placed on the chart go over it, in the order they were added.
+			foreach (Diagram.Shape shape in shapes)
+			{
+				shape.imethod_1(imethod_0());
+				shape.imethod_2();
+			}
+		}
+
+		/// <summary>
+		/// The drawing objects placed on the chart (the exporter adds them with their bounds in
+		/// chart pixels).
+		/// </summary>
+		internal ShapeList GetShapes()
+		{
+			return shapes;
 		}
 
 		protected override aar.ISeriesCollection GetCanvasSeries()
@@ -655,6 +682,27 @@ namespace l
 				}
 				disposed = true;
 			}
+		}
+	}
+
+	/// <summary>
+	/// The drawing objects placed on a legacy chart, in drawing order.
+	/// </summary>
+	internal class ShapeList : System.Collections.CollectionBase
+	{
+		/// <summary>
+		/// Adds a shape of the kind and returns it, so its properties can be copied in.
+		/// </summary>
+		internal Diagram.Shape Add(cmo.ShapeKind kind)
+		{
+			Diagram.Shape shape = new Diagram.Shape(kind);
+			InnerList.Add(shape);
+			return shape;
+		}
+
+		internal Diagram.Shape this[int index]
+		{
+			get { return (Diagram.Shape)InnerList[index]; }
 		}
 	}
 

@@ -29,6 +29,7 @@ namespace ls {
 		Circle = 23,
 		Oval = 24,
 		Rectangle = 25,
-		Shape = 26
+		Shape = 26,
+		DashDotDot = 27
 	}
 }

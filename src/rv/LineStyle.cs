@@ -76,6 +76,8 @@ namespace rv {
 		Below = 72,
 		DownThenOver = 73,
 		OverThenDown = 74,
-		Custom = 75
+		Custom = 75,
+		VerticalJustify = 76,
+		VerticalDistributed = 77
 	}
 }

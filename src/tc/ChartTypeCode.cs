@@ -51,6 +51,9 @@ namespace tc {
 		Sphere = 77,
 		SmallCheckerBoard = 78,
 		LargeCheckerBoard = 79,
-		SolidDiamond = 80
+		SolidDiamond = 80,
+		Percent05 = Percent5,
+		Percent30 = 81,
+		Percent40 = 82
 	}
 }

@@ -10,6 +10,7 @@ namespace zp
 	{
 		private Runtime2.Workbook2 workbook;
 		private ArrayList groups = new ArrayList();
+		private Hashtable builtIn = new Hashtable();
 		private string defaultTableStyle;
 		private string defaultPivotStyle;
 
@@ -52,6 +53,45 @@ namespace zp
 				}
 			}
 			return this.groups.Add(new Groups2.Group(this, name));
+		}
+
+		/// <summary>
+		/// The group with this name, ordinal and case-sensitive, or null when the list has none.
+		/// </summary>
+		internal Groups2.Group uca(string name)
+		{
+			for (int i = 0; i < this.groups.Count; i++)
+			{
+				if (((Groups2.Group)this.groups[i]).GetName() == name)
+				{
+					return (Groups2.Group)this.groups[i];
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The group of a built-in kind. DEFAULT is the default pivot style's group when that name
+		/// is set and in the list; otherwise each kind has one group of its own, named by the kind's
+		/// text, made on first use and kept apart from the groups the workbook defines.
+		/// </summary>
+		internal Groups2.Group ucc(ami.foh kind)
+		{
+			if (kind == ami.foh.DEFAULT && this.defaultPivotStyle != null)
+			{
+				Groups2.Group named = this.uca(this.defaultPivotStyle);
+				if (named != null)
+				{
+					return named;
+				}
+			}
+			Groups2.Group group = (Groups2.Group)this.builtIn[kind];
+			if (group == null)
+			{
+				group = new Groups2.Group(this, Checks.AlignmentStyles.aikh(kind));
+				this.builtIn[kind] = group;
+			}
+			return group;
 		}
 
 		internal string method_0()

@@ -289,6 +289,16 @@ namespace App.Collections3
 			get { return Items.Count; }
 		}
 
+		internal int GetCount()
+		{
+			return Count;
+		}
+
+		internal ConnectorHost sux(int key)
+		{
+			return GetItem(key);
+		}
+
 		/// <summary>
 		/// Same search as FindOrInsert, but it returns null on a miss and never inserts.
 		/// </summary>

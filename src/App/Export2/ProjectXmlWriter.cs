@@ -142,7 +142,7 @@ namespace App.Export2
 			// and an offset of 3 give 6, appended to the prefix string.
 			int row = drawing.GetSheet().SheetIndex() + drawing.GetOffset() + 1;
 			writer.WriteAttributeString(FeatureFlags.GetString(642232), FeatureFlags.GetString(642244), null, FeatureFlags.GetString(642256) + row);
-			FillStyle fill = drawing.GetFill();
+			FillStyle fill = drawing.GetFillInfo();
 			// The fill is used without a null check, so every drawing passed here needs one. The
 			// texture name is written only for texture fills.
 			PictureMode mode = fill.GetPictureMode();

@@ -1,6 +1,29 @@
 namespace App.Locale {
 	internal class LocaleMapper : Network.Packets.PacketBase {
 		/// <summary>
+		/// The COUNTRY record (140): the country code of the user interface, taken from the
+		/// culture's region (GetRegionCode), and the workbook's own country, or the same code when
+		/// the workbook has none.
+		/// </summary>
+		internal LocaleMapper(System.Globalization.CultureInfo culture, anj.LanguageId country) {
+			SetPacketId(140);
+			SetPayloadLength(4);
+			Payload = new byte[4];
+			ushort interfaceCode = 1;
+			if (culture != null) {
+				System.Globalization.RegionInfo region = null;
+				try {
+					region = new System.Globalization.RegionInfo(culture.Name);
+				} catch {
+					region = null;
+				}
+				interfaceCode = region != null ? GetRegionCode(region, culture) : GetLanguageCode(culture);
+			}
+			ushort workbookCode = country != anj.LanguageId.None ? (ushort)country : interfaceCode;
+			System.Array.Copy(System.BitConverter.GetBytes(interfaceCode), 0, Payload, 0, 2);
+			System.Array.Copy(System.BitConverter.GetBytes(workbookCode), 0, Payload, 2, 2);
+		}
+		/// <summary>
 		/// One region name maps to 32. Every other region, or any exception while reading the
 		/// region, falls back to the language code.
 		/// </summary>

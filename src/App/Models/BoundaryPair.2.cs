@@ -21,5 +21,31 @@ namespace App.Models
             get { return this.SecondIndex; }
             set { this.SecondIndex = value; }
         }
+
+        // A picture's duotone keeps its two colours in the pair: the importer reads each colour
+        // with its alpha (-1 when the colour has none) and the writer writes them back.
+        internal int FirstAlpha = -1;
+
+        internal int SecondAlpha = -1;
+
+        internal cgx.BoundsData FirstColor
+        {
+            get { return this.FirstBound; }
+        }
+
+        internal cgx.BoundsData SecondColor
+        {
+            get { return this.SecondBound; }
+        }
+
+        internal int FirstShade
+        {
+            get { return this.FirstAlpha; }
+        }
+
+        internal int SecondShade
+        {
+            get { return this.SecondAlpha; }
+        }
     }
 }

@@ -19,6 +19,8 @@ namespace App.Options3 {
 		/// </summary>
 		internal ArrayList Items => items;
 
+		internal ArrayList muu => items;
+
 		internal byte Level { get; set; }
 
 		/// <summary>

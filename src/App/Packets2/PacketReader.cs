@@ -430,7 +430,7 @@ namespace App.Packets2
 		{
 			buffer = loader.ReadLengthPrefixedBytes(reader);
 			bool matchAll = buffer[0] == 1;
-			criteria.pfh(matchAll);
+			criteria.MatchAll = matchAll;
 			while (true)
 			{
 				recordType = reader.ReadCompactInt();

@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using App.Formatting2;
-using Spreadsheet3;
+using global::Spreadsheet3;
 using Geometry3;
 using global::Imaging;
 using HeaderFooter;
@@ -261,7 +261,7 @@ public class PageSetup
     /// pictures are duplicated rather than shared, so later edits to one instance do not reach the
     /// other. A null or empty source preservedData leaves this instance's own value in place.
     /// </summary>
-    internal void CopyFrom(PageSetup source, DisplayState displayState)
+    internal void CopyFrom(PageSetup source, Display2.DisplayState displayState)
     {
         this.printTitleRows = source.printTitleRows;
         this.printTitleColumns = source.printTitleColumns;

@@ -16,6 +16,7 @@ namespace App.Protocol {
 		private ArrayList items = new ArrayList();
 		private ArrayList pending = new ArrayList();
 		private Hashtable imageIndexes = new Hashtable();
+		private Hashtable fontIndexes = new Hashtable();
 
 		internal HeaderRegistry(global::Metadata7.Workbook2 host) {
 			this.host = host;
@@ -117,5 +118,11 @@ namespace App.Protocol {
 		/// stored once.
 		/// </summary>
 		internal Hashtable ImageIndexes => imageIndexes;
+
+		/// <summary>
+		/// The fonts of the package's style part by their position there, as the book's font
+		/// source indexes (what the text runs of notes refer to).
+		/// </summary>
+		internal Hashtable GetIndexes() => fontIndexes;
 	}
 }

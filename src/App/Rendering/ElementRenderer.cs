@@ -757,7 +757,7 @@ namespace App.Rendering
             // stops are not touched.
             if (element.GetFill().GetGradient() == null)
                 return;
-            Workbook2 workbook = element.GetOwner().GetWorkbook();
+            Metadata7.Workbook2 workbook = element.GetOwner().GetWorkbook();
             Series2 gradient = element.GetFill().GetGradient();
             format.SetAngle(gradient.GetAngle());
             format.SetStyle(MapDirection(gradient.GetChartKind()));

@@ -146,6 +146,169 @@ namespace App.Serialization4
 			}
 		}
 
+		/// <summary>
+		/// Reads the section that starts at offset in a property set stream: the dictionary (id 0)
+		/// names the entries it lists, the code page (id 1) says how strings are encoded, and every
+		/// other property becomes an entry with its typed value. Ids 0 and 1 are not kept as
+		/// entries, since anrl writes them again.
+		/// </summary>
+		internal static PropertySet Read(Guid formatId, byte[] data, int offset)
+		{
+			PropertySet set = new PropertySet(formatId);
+			int count = BitConverter.ToInt32(data, offset + 4);
+			int[] ids = new int[count];
+			int[] positions = new int[count];
+			int codePage = UnicodeCodePage;
+			int dictionary = -1;
+			for (int i = 0; i < count; i++)
+			{
+				ids[i] = BitConverter.ToInt32(data, offset + 8 + 8 * i);
+				positions[i] = offset + BitConverter.ToInt32(data, offset + 12 + 8 * i);
+				if (ids[i] == CodePageId)
+				{
+					codePage = (ushort)BitConverter.ToInt16(data, positions[i] + 4);
+				}
+				else if (ids[i] == DictionaryId)
+				{
+					dictionary = positions[i];
+				}
+			}
+			Encoding encoding = codePage == UnicodeCodePage ? Encoding.Unicode : GetEncoding(codePage);
+			System.Collections.Hashtable names = dictionary < 0 ? new System.Collections.Hashtable() : ReadDictionary(data, dictionary, codePage == UnicodeCodePage, encoding);
+			for (int i = 0; i < count; i++)
+			{
+				if (ids[i] == CodePageId || ids[i] == DictionaryId)
+				{
+					continue;
+				}
+				int position = positions[i];
+				object value = ReadValue(data, ref position, encoding);
+				set.properties.Add(new NamedEntry(ids[i], (string)names[ids[i]], value));
+			}
+			return set;
+		}
+
+		/// <summary>
+		/// The names of the dictionary by property id. Unicode names are counted in characters and
+		/// padded to four bytes; other names are counted in bytes and not padded.
+		/// </summary>
+		private static System.Collections.Hashtable ReadDictionary(byte[] data, int position, bool unicode, Encoding encoding)
+		{
+			System.Collections.Hashtable names = new System.Collections.Hashtable();
+			int count = BitConverter.ToInt32(data, position);
+			position += 4;
+			for (int i = 0; i < count; i++)
+			{
+				int id = BitConverter.ToInt32(data, position);
+				int length = BitConverter.ToInt32(data, position + 4);
+				position += 8;
+				int size = unicode ? length * 2 : length;
+				names[id] = encoding.GetString(data, position, size).TrimEnd('\0');
+				position += size;
+				if (unicode)
+				{
+					position += (4 - size % 4) % 4;
+				}
+			}
+			return names;
+		}
+
+		/// <summary>
+		/// A typed value at position, moved past it: the integer, real, flag, string, date and
+		/// blob types WriteValue writes, plus the others summary streams carry (2-byte integers,
+		/// unsigned and 8-byte integers, clipboard data and vectors, read as object arrays).
+		/// </summary>
+		private static object ReadValue(byte[] data, ref int position, Encoding encoding)
+		{
+			int type = BitConverter.ToInt32(data, position);
+			position += 4;
+			if ((type & 0x1000) != 0)
+			{
+				int count = BitConverter.ToInt32(data, position);
+				position += 4;
+				object[] items = new object[count];
+				for (int i = 0; i < count; i++)
+				{
+					items[i] = ReadScalar(data, ref position, type & 0xFFF, encoding);
+				}
+				return items;
+			}
+			return ReadScalar(data, ref position, type, encoding);
+		}
+
+		private static object ReadScalar(byte[] data, ref int position, int type, Encoding encoding)
+		{
+			object value;
+			switch (type)
+			{
+				case 12:
+					return ReadValue(data, ref position, encoding);
+				case 2:
+					value = (int)BitConverter.ToInt16(data, position);
+					position += 4;
+					return value;
+				case 3:
+				case 19:
+					value = BitConverter.ToInt32(data, position);
+					position += 4;
+					return value;
+				case 20:
+				case 21:
+					value = BitConverter.ToInt64(data, position);
+					position += 8;
+					return value;
+				case 4:
+					value = (double)BitConverter.ToSingle(data, position);
+					position += 4;
+					return value;
+				case 5:
+					value = BitConverter.ToDouble(data, position);
+					position += 8;
+					return value;
+				case 11:
+					value = BitConverter.ToInt16(data, position) != 0;
+					position += 4;
+					return value;
+				case 64:
+					value = DateTime.FromFileTimeUtc(BitConverter.ToInt64(data, position));
+					position += 8;
+					return value;
+				case 30:
+				case 31:
+				{
+					int length = BitConverter.ToInt32(data, position);
+					int size = type == 31 ? length * 2 : length;
+					Encoding text = type == 31 ? Encoding.Unicode : encoding;
+					value = text.GetString(data, position + 4, size).TrimEnd('\0');
+					position += 4 + size + (4 - size % 4) % 4;
+					return value;
+				}
+				case 65:
+				case 71:
+				{
+					int size = BitConverter.ToInt32(data, position);
+					byte[] bytes = new byte[size];
+					Array.Copy(data, position + 4, bytes, 0, size);
+					position += 4 + size + (4 - size % 4) % 4;
+					return bytes;
+				}
+				default:
+					return null;
+			}
+		}
+
+		private static Encoding GetEncoding(int codePage)
+		{
+			try
+			{
+				return Encoding.GetEncoding(codePage);
+			}
+			catch (Exception)
+			{
+				return Encoding.Default;
+			}
+		}
+
 		private static void Pad(BinaryWriter writer)
 		{
 			while (writer.BaseStream.Length % 4 != 0)

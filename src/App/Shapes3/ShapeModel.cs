@@ -369,6 +369,13 @@ namespace App.Shapes3
 
 		internal ColumnCursor GetCursor() => GetGlowOrNull();
 
+		// The list, the kind and the area default under the names the chart writers use.
+		internal ItemList method_0() => owner;
+
+		internal ActionCode method_11() => kind;
+
+		internal AreaFormatSource ssl() => GetShadowOrNull();
+
 		internal ActionCode Kind
 		{
 			get { return kind; }

@@ -1778,7 +1778,7 @@ namespace App.Spreadsheet {
         lld.SetStyleIndex(stylef);
 
         sheet.ApplySingleRow(3);
-        Ranges2.Range2 ars = sheet.SheetData().GetRange(Config2.FeatureFlags.DecodeString(100038),Config2.FeatureFlags.DecodeString(100046));
+        global::Ranges2.Range2 ars = sheet.SheetData().GetRange(Config2.FeatureFlags.DecodeString(100038),Config2.FeatureFlags.DecodeString(100046));
         ars.SetBorder(atl.BorderEdge.Top,ajs.BorderLineStyle.Medium,Color.Blue);
         ars.SetBorder(atl.BorderEdge.Bottom,ajs.BorderLineStyle.Medium,Color.Blue);
         ars.SetBorder(atl.BorderEdge.Left,ajs.BorderLineStyle.Medium,Color.Blue);

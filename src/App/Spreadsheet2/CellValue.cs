@@ -1097,9 +1097,9 @@ namespace App.Spreadsheet2
 				{
 					rule.GetDataBinding().sourceCell.ApplyTransform(insert, row, column);
 				}
-				if (rule.GetDataBinding().affa != null)
+				if (rule.GetDataBinding().percentCell != null)
 				{
-					rule.GetDataBinding().affa.ApplyTransform(insert, row, column);
+					rule.GetDataBinding().percentCell.ApplyTransform(insert, row, column);
 				}
 				if (rule.GetDataBinding().primaryCell != null)
 				{

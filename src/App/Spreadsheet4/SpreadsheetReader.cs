@@ -616,7 +616,7 @@ namespace App.Spreadsheet4
 
                             Coordinates.Position2 position = new Coordinates.Position2();
 
-                            segment.EnsurePositions().aima(position);
+                            segment.EnsurePositions().AddPosition(position);
 
                             position.ailu = System.BitConverter.ToUInt16(recordData, 0);
                             position.ailv = System.BitConverter.ToUInt16(recordData, 2);
@@ -947,7 +947,7 @@ namespace App.Spreadsheet4
                                 cell.mrc.Visible = (recordData[0] & 1) != 0;
                                 cell.mrc.Enabled = (recordData[0] & 2) != 0;
 
-                                cell.mrc.Kind = global::Checks.AlignmentStyles.aijz((recordData[0] & 31) >> 2);
+                                cell.mrc.Kind = (bko.CellKind)((recordData[0] & 31) >> 2);
 
                                 System.Array.Copy(recordData, cell.mrc.Data, 2);
 

@@ -315,12 +315,12 @@ namespace App.Sheets
                 records = new ArrayList();
                 for (cellIndex = 0; cellIndex < chart.GetCells().Count; cellIndex++)
                 {
-                    WriteCell(chart.GetCells().ItemAt(cellIndex), cellIndex);
-                    records.Add(new App.Pending.PendingRecord(chart.GetCells().ItemAt(cellIndex), 0));
+                    WriteCell(chart.GetCells()[cellIndex], cellIndex);
+                    records.Add(new App.Pending.PendingRecord(chart.GetCells()[cellIndex], 0));
                 }
                 for (index = 0; index < chart.GetCells().Count; index++)
                 {
-                    cell = chart.GetCells().ItemAt(index);
+                    cell = chart.GetCells()[index];
                     if (cell.PeekSeries() != null && cell.PeekSeries().Count > 0)
                         InsertSeriesRecords(cell, index, records, chart.GetCells().Count);
                 }
@@ -333,7 +333,7 @@ namespace App.Sheets
             ae.Cell sourceCell;
             for (sourceIndex = 0; sourceIndex < chart.GetCells().Count; sourceIndex++)
             {
-                sourceCell = chart.GetCells().ItemAt(sourceIndex);
+                sourceCell = chart.GetCells()[sourceIndex];
                 WriteConditionalRule(sourceCell.GetPrimarySource(), sourceIndex, records);
                 WriteConditionalRule(sourceCell.GetSecondarySource(), sourceIndex, records);
             }
@@ -425,7 +425,7 @@ namespace App.Sheets
                 Packets.Action.ActionPacket action = new Packets.Action.ActionPacket();
                 action.WriteTo(writer);
                 ChartAreaRecords.AreaFormatRecord areaRecord = new ChartAreaRecords.AreaFormatRecord(cnu.AlgorithmKind.Standard, palette);
-                if (!source.IsDefaultFormat()) areaRecord.WriteInvertedAreaFormat(source, false);
+                if (!source.IsAutomatic()) areaRecord.WriteInvertedAreaFormat(source, false);
                 areaRecord.WriteTo(writer);
                 CellStyling.CellStyleRecord styleRecord = new CellStyling.CellStyleRecord(cnu.AlgorithmKind.Standard, palette);
                 styleRecord.WriteTo(writer);
@@ -473,7 +473,7 @@ namespace App.Sheets
             {
                 for (int cellIndex = 0; cellIndex < model.GetCells().Count; cellIndex++)
                 {
-                    ae.Cell cell = model.GetCells().ItemAt(cellIndex);
+                    ae.Cell cell = model.GetCells()[cellIndex];
                     if (cell.PeekConnectors() != null)
                     {
                         for (int connectorIndex = 0; connectorIndex < cell.GetConnectors().Count; connectorIndex++)
@@ -495,12 +495,12 @@ namespace App.Sheets
                 int seriesPosition = model.GetCells().Count;
                 for (int cellIndex = 0; cellIndex < model.GetCells().Count; cellIndex++)
                 {
-                    ae.Cell cell = model.GetCells().ItemAt(cellIndex);
+                    ae.Cell cell = model.GetCells()[cellIndex];
                     if (cell.PeekSeries() != null && cell.GetSeries().Count != 0)
                     {
                         for (int seriesIndex = 0; seriesIndex < cell.GetSeries().Count; seriesIndex++)
                         {
-                            ChartModel.ChartSeries series = cell.GetSeries().GetAt(seriesIndex);
+                            ChartModel.ChartSeries series = cell.GetSeries()[seriesIndex];
                             if (series.PeekDataLabels() != null) WriteRangeBlock(series.GetDataLabels(), seriesPosition, 65535);
                             seriesPosition++;
                         }
@@ -718,7 +718,7 @@ namespace App.Sheets
                 SeriesCollections.SeriesCollection seriesList = cell.PeekSeries();
                 for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
                 {
-                    ChartModel.ChartSeries series = seriesList.GetAt(seriesIndex);
+                    ChartModel.ChartSeries series = seriesList[seriesIndex];
                     App.Pending.PendingRecord pending = new App.Pending.PendingRecord(series, 1);
                     pending.rowIndex = cellIndex;
                     pending.columnIndex = seriesIndex;
@@ -778,7 +778,7 @@ namespace App.Sheets
                     writer.WriteInt32(4147);
                     Packets.Action.ActionPacket action = new Packets.Action.ActionPacket(); action.WriteTo(writer);
                     ChartAreaRecords.AreaFormatRecord areaRecord = new ChartAreaRecords.AreaFormatRecord(workbook.GetAlgorithmKind(), workbook.GetPalette());
-                    if (!series.IsDefaultFormat()) areaRecord.WriteInvertedAreaFormat(series, false);
+                    if (!series.IsAutomatic()) areaRecord.WriteInvertedAreaFormat(series, false);
                     areaRecord.WriteTo(writer);
                     CellStyling.CellStyleRecord styleRecord = new CellStyling.CellStyleRecord(workbook.GetAlgorithmKind(), workbook.GetPalette());
                     styleRecord.WriteTo(writer);
@@ -938,6 +938,13 @@ namespace App.Ranges
 {
     internal class RangeRecord : Network.Packets.PacketBase
     {
+        /// <summary>The values of a range as they stand (not the cached ones); null when it has none.</summary>
+        private static ArrayList CurrentValues(wt.ControlEntry range)
+        {
+            bool usedCache = false;
+            return range.GetValues(false, false, ref usedCache);
+        }
+
         internal RangeRecord(cnu.AlgorithmKind kind)
         {
             SetPacketId(4099);
@@ -995,9 +1002,9 @@ namespace App.Ranges
                 if (valueCount > categoryCount && !App.Windows.WindowCollection.IsSpecialCase(code) && cell.GetValueRange().GetTokenKind() != rx.FormulaTokenKind.Text &&
                     cell.GetValueRange().GetTokenKind() != rx.FormulaTokenKind.Reference && cell.GetCategoryRange() != null && cell.GetCategoryRange().IsSingleValue()) valueCount = categoryCount;
                 if (cell.GetValueRange().GetTokenKind() == rx.FormulaTokenKind.Text) Payload[0] = 3;
-                else if (cell.GetValueRange().GetTokenKind() != rx.FormulaTokenKind.Reference && cell.GetValueRange().GetValues() != null)
+                else if (cell.GetValueRange().GetTokenKind() != rx.FormulaTokenKind.Reference && CurrentValues(cell.GetValueRange()) != null)
                 {
-                    ArrayList values = cell.GetValueRange().GetValues();
+                    ArrayList values = CurrentValues(cell.GetValueRange());
                     for (int i = 0; i < values.Count; i++)
                     {
                         // One string among the values is enough to mark the whole range as text.

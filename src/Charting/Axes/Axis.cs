@@ -60,6 +60,35 @@ namespace Charting.Axes {
         private Formatting7.ShapeFormat secondaryArea;
         private Formatting7.ShapeFormat tertiaryArea;
 
+        /// <summary>
+        /// A new axis of the chart with every scale setting automatic: the bounds, the units, the
+        /// crossing and the label spacing. visible is what IsTextAxis reports (the image exporter
+        /// shows the axis by it): the chart's primary axes start visible, the secondary ones
+        /// hidden until a chart type needs them.
+        /// </summary>
+        internal Axis(bvf.AxisType axisType, bool visible, bpr.ChartModel2 chartModel) {
+            this.axisType = axisType;
+            this.isTextAxis = visible;
+            this.chartModel = chartModel;
+            captionText = "";
+            altText = "";
+            isBlank = true;
+            isDefaultValue = true;
+            isMajorAuto = true;
+            isMinorAuto = true;
+            isCrossAuto = true;
+            crossType = boe.AxisValueMode.Automatic;
+            logBase = 10.0;
+            isTickLabelSpacingAuto = true;
+            tickLabelSpacing = 1;
+            tickMarkSpacing = 1;
+            isMaximumAuto = true;
+            // Major tick marks outside, no minor ones, labels next to the axis.
+            minimum = azd.AxisBound.Outside;
+            maximum = azd.AxisBound.None;
+            reference = amn.AxisReference.NextToAxis;
+        }
+
         internal bpr.ChartModel2 ChartModel {
             get { return chartModel; }
         }
@@ -666,6 +695,28 @@ namespace Charting.Axes {
                 if (tertiaryArea == null) tertiaryArea = new Formatting7.ShapeFormat(chartModel, this, avz.AnnotationSlot.Tertiary);
                 return tertiaryArea;
             }
+        }
+
+        // The names the chart map importer uses (MapXmlImport.MapImporter): the gridlines, the
+        // reference, the tick labels, the title and the major gridlines.
+        internal pi.AreaFormatSource rqw() {
+            return Gridlines;
+        }
+
+        internal void rrd(amn.AxisReference value) {
+            Reference = value;
+        }
+
+        internal Charting.Labels2.TickLabels rrt() {
+            return TickLabels;
+        }
+
+        internal aq.AxisTitle rsi() {
+            return Title;
+        }
+
+        internal pi.AreaFormatSource rsz() {
+            return MajorGridlines;
         }
     }
 }

@@ -87,6 +87,13 @@ namespace Charting.DataLabels
 		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsTextLinked() { return _isTextLinked; }
 		public string Text { get { return _text; } set { _text = value; } }
+
+		// Where the pie painter put the label: the bounds it drew it in, the bounds it first
+		// computed, the point its leader line ends at and the middle angle of its slice.
+		internal Drawing.RectangleF LabelBounds { get { return _outerBounds; } set { _outerBounds = value; } }
+		internal Drawing.RectangleF DefaultBounds { get { return _innerBounds; } set { _innerBounds = value; } }
+		internal Drawing.PointF AnchorPoint { get { return _anchorPoint; } set { _anchorPoint = value; } }
+		internal double MidAngle { get { return _angle; } set { _angle = value; } }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal bool ShouldShowLabel()
 		{

@@ -139,6 +139,15 @@ namespace Charting.Labels2 {
             get { return isRotationAuto; }
         }
 
+        // The font and the rotation under the names the chart map importer uses.
+        internal App.Formatting2.CellFormat rts() {
+            return TextFormatter;
+        }
+
+        internal void rue(int value) {
+            RotationAngle = value;
+        }
+
         /// <summary>
         /// A custom format string replaces the index with 0 and unlinks the format from the source
         /// data.

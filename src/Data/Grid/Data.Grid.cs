@@ -16,6 +16,8 @@ namespace Data.Grid
 		// The cache readers and writers use these names for the rows and the two builders.
 		internal ArrayList moz { get { return rows; } }
 		internal ArrayList Rows { get { return rows; } }
+		internal ArrayList Records { get { return rows; } }
+		internal bool[] FieldFlags { get { return keyColumns; } }
 		internal void mpd() { LoadFromSource(); }
 		internal void mpe(Metadata9.CellData column) { BuildColumnIndex(column); }
 
@@ -905,11 +907,11 @@ namespace Sheets.Names
 				{
 					
 					Links2.LinkTarget link = workbook.GetExternalLinks().GetLink(linkIndex);
-					if (link.Items().Count > 0) 
+					if (link.Items.Count > 0) 
 					{
-						for (int entryIndex = 0; entryIndex < link.Items().Count; entryIndex = entryIndex + 1)
+						for (int entryIndex = 0; entryIndex < link.Items.Count; entryIndex = entryIndex + 1)
 						{
-							id.NameEntry entry = (id.NameEntry)link.Items()[entryIndex];
+							id.NameEntry entry = (id.NameEntry)link.Items[entryIndex];
 							if (entry.GetName().ToUpper() == upperName)
 								itemIndex = entryIndex;
 						}
@@ -918,7 +920,7 @@ namespace Sheets.Names
 					{
 						id.NameEntry newEntry = new id.NameEntry(link);
 						newEntry.SetName(reference);
-						itemIndex = link.Items().Add(newEntry);
+						itemIndex = link.Items.Add(newEntry);
 					}
 					int[] external = new int[2];
 					external[0] = bookIndex;

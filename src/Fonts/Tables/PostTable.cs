@@ -39,6 +39,45 @@ namespace Fonts.Tables
 
 		internal ArrayList PR;
 
+		/// <summary>
+		/// Reads the table at the reader's position: the 32-byte header, and for format 131072 the
+		/// glyph count, one name index per glyph and, for every index from 258 up to the largest
+		/// used, its name as a length-prefixed ASCII string.
+		/// </summary>
+		internal PostTable(ByteReader stream)
+		{
+			format = stream.afpp();
+			unknown1 = stream.afpp();
+			unknown2 = stream.afpr();
+			unknown3 = stream.afpr();
+			permission = stream.afpp();
+			gidOwner = stream.afpp();
+			uidOwner = stream.afpp();
+			deviceNum = stream.afpp();
+			inodeNumber = stream.afpp();
+			symlinks = new int[0];
+			PR = new ArrayList();
+			if (format != 131072)
+			{
+				return;
+			}
+			id = stream.afps();
+			symlinks = new int[id];
+			int last = 0;
+			for (int i = 0; i < id; i++)
+			{
+				symlinks[i] = stream.afps();
+				if (symlinks[i] <= 32767 && symlinks[i] > last)
+				{
+					last = symlinks[i];
+				}
+			}
+			for (int i = 258; i <= last; i++)
+			{
+				PR.Add(getPascalString(stream));
+			}
+		}
+
 		internal override void Write(BinaryDataWriter stream)
 		{
 			if (!FeatureFlags.atbg(13972))

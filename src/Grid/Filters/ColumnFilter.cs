@@ -329,7 +329,7 @@ namespace Grid.Filters
       // holds one NotEqual criterion whose value is null.
       this.kind = Kinds.EntryKind.Criteria;
       CriteriaLists.CriteriaList criteria = new CriteriaLists.CriteriaList();
-      criteria.pfh(false);
+      criteria.MatchAll = false;
       this.payload = criteria;
       Criteria.Criterion criterion = new Criteria.Criterion();
       criterion.pfs(blv.CriterionOperator.NotEqual);
@@ -341,7 +341,7 @@ namespace Grid.Filters
     {
       this.kind = Kinds.EntryKind.Criteria;
       CriteriaLists.CriteriaList criteria = new CriteriaLists.CriteriaList();
-      criteria.pfh(joinWithAnd);
+      criteria.MatchAll = joinWithAnd;
       this.payload = criteria;
       Criteria.Criterion first = new Criteria.Criterion();
       first.pfs(firstOperator);

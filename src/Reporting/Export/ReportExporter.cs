@@ -592,7 +592,7 @@ namespace Reporting.Export
 			int count = this.sheet.EnsurePivots().Count;
 			for (int num = 0; num < count; num++)
 			{
-				MediaItem item = this.sheet.EnsurePivots().uxt(num);
+				MediaItem item = this.sheet.EnsurePivots().GetItem(num);
 				ItemEntry entry = new ItemEntry();
 				entry.Item = item;
 				if (!item.IsLinked())
@@ -627,7 +627,8 @@ namespace Reporting.Export
 
 		private void CreateChartStore()
 		{
-			this.ChartStore = new ImageCollector(this);
+			this.ChartStore = new ImageCollector();
+			this.ChartStore.Exporter = this;
 		}
 
 		internal bool HasHyperlinks()
@@ -728,7 +729,7 @@ namespace Reporting.Export
 							this.imageCollector.NameTable.Add(picture.GetImageIndex(), value);
 						}
 					}
-					if (this.imageCollector.akod.Count == 0)
+					if (this.imageCollector.Entries.Count == 0)
 					{
 						this.imageCollector = new ImageCollector();
 						return;

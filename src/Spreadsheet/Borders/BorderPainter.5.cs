@@ -381,7 +381,7 @@ namespace Spreadsheet.Borders
             // When locked, the right edge of the header rows is pulled in. On the Column axis,
             // with more than one row item, it moves in by the header count; on the other axis it
             // moves in by one column.
-            if (this.aitf.IsLocked())
+            if (this.aitf.GetLocked())
             {
                 if (this.aitm == AxisKind.Column)
                 {

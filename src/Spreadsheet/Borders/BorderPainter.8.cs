@@ -178,7 +178,7 @@ namespace Spreadsheet.Borders
 				// The trailing key has level 1, key[1] = 13, and 2560 (0xA00, bits 9 and 11) added
 				// to key[3], with every level past the first set to 32767. Its records come from
 				// PendingWires, so CollectMatchingRows must run first.
-				if (aitf.IsLocked() && rows.Placement() == Axes2.AxisKind.Row || (aitf.IsReadOnly() && rows.Placement() == Axes2.AxisKind.Column))
+				if (aitf.GetLocked() && rows.Placement() == Axes2.AxisKind.Row || (aitf.IsReadOnly() && rows.Placement() == Axes2.AxisKind.Column))
 				{
 					// Bit 0 is set when aitf.Item() lies on this same axis.
 					if ((aitf.Item() != null && aitf.Item().Kind == Axes2.AxisKind.Column && rows.placement == Axes2.AxisKind.Column) || (aitf.Item() != null && aitf.Item().Kind == Axes2.AxisKind.Row && rows.placement == Axes2.AxisKind.Row))

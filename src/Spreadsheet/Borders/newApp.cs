@@ -661,6 +661,8 @@ namespace Styles2 {
 
         internal States.AssemblyKind GetState() => state;
 
+        internal States.AssemblyKind ajbg() => state;
+
         internal void SetState(States.AssemblyKind value)
         {
             // The document's HasValue is reset before every state change.

@@ -1,9 +1,16 @@
 namespace Spreadsheet.Csv {
     [System.Runtime.InteropServices.ComVisible(true)]
-    public class CsvLoadOptions : Common.ExportOptions {
+    public class CsvLoadOptions : global::Common.ExportOptions {
         private string separator;
         private System.Text.Encoding encoding;
         internal bool encodingIsDefault;
+
+        /// <summary>
+        /// True while no encoding was chosen, so files are read with the reader's own default.
+        /// </summary>
+        internal bool UseDefaultEncoding { get { return encodingIsDefault; } }
+
+        internal bool afby { get { return encodingIsDefault; } }
         private cbb.ParserBase[] columnTypes;
         private bool trimValues;
         private bool ignoreBlankRows;

@@ -196,10 +196,10 @@ namespace Spreadsheet.Export {
         /// </summary>
         private short GetBorderIndex(Formatting3.CellStyle style) {
             if (!style.HasBorders()) return 0;
-            Snapshots.Snapshot border = Snapshots.Snapshot.Capture(style);
+            Snapshots.Snapshot border = global::Snapshots.Snapshot.Capture(style);
             for (int i = 0; i < borders.Count; i++) {
                 Snapshots.Snapshot existing = (Snapshots.Snapshot)borders[i];
-                if (Snapshots.Snapshot.AreEqual(border, existing)) {
+                if (global::Snapshots.Snapshot.AreEqual(border, existing)) {
                     return (short)existing.akde;
                 }
             }

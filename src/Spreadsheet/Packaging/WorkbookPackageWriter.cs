@@ -42,7 +42,7 @@ namespace Spreadsheet.Packaging {
 		/// sheets untouched.
 		/// </summary>
 		private static void PrepareSheets(Runtime2.Workbook2 sheets) {
-			if (LicenseLoader.GetStatus()) {
+			if (LicenseLoader.GetStatus() == Platform.LicenseStatus.OK) {
 			}
 			else {
 				for (int index = 0; index < sheets.Count; index++) {

@@ -729,7 +729,7 @@ namespace Spreadsheet.XmlExport
 				}
 				writer.WriteStartElement(Config2.FeatureFlags.GetString(551944));
 				writer.WriteAttributeString(Config2.FeatureFlags.GetString(551972), Converters2.EnumTextMapper.GetCodeMessage(shape.GetShapeType()));
-				Handles4.ObjectTable adjustments = shape.GetAdjustments();
+				Handles4.ObjectTable adjustments = shape.GetObjectTable();
 				// Missing adjustments count as zero, so the adjust list is skipped entirely.
 				int count = ((adjustments == null) ? 0 : adjustments.CountSlots());
 				if (count > 0)

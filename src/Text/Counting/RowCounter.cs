@@ -17,5 +17,10 @@ namespace Text.Counting
             }
             return rowCount;
         }
+
+        int bym.FormatProvider.GetColumnWidth(string text, bool exclusive)
+        {
+            return CountRows(text, exclusive);
+        }
     }
 }

@@ -37,6 +37,12 @@ namespace Text.Lookup
 
 		internal int[] dataValues;
 
+		// The glyph map reads the segments under these names: twice the segment count, and the
+		// first and last character code of each segment.
+		internal int agfo { get { return segCountX2; } }
+		internal int[] agft { get { return startCount; } }
+		internal int[] agfs { get { return endCount; } }
+
 		/// <summary>
 		/// Reads a segment-mapping subtable. The format word must be 4, and each array holds
 		/// segCountX2 / 2 entries.

@@ -155,6 +155,16 @@ namespace App.Charting.Styles
         internal App.Charting.Data.CellData primaryCell;
         internal App.Charting.Data.CellData percentCell;
         internal App.Charting.Data.CellData sourceCell;
+
+        /// <summary>
+        /// The mid value as the readers and writers reach it: the stored field, null when there is
+        /// none (GetPercentCell creates one).
+        /// </summary>
+        internal App.Charting.Data.CellData affa
+        {
+            get { return this.percentCell; }
+            set { this.percentCell = value; }
+        }
         internal Fills.ColorChoice colorLow;
         internal Fills.ColorChoice colorMid;
         internal Fills.ColorChoice colorHigh;

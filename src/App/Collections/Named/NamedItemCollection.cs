@@ -26,9 +26,9 @@ namespace App.Collections.Named
             {
                 // A name without text throws InvalidArgument, while a name that is simply absent
                 // returns null.
-                if (!Spreadsheet.Common.BinaryHelper.HasText(name))
+                if (!global::Spreadsheet.Common.BinaryHelper.HasText(name))
                     throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, Config2.FeatureFlags.atbh(237892));
-                Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.atbh(237984));
+                global::Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.atbh(237984));
                 for (int i = 0; i < this.items.Count; i++)
                 {
                     Documents.Properties.CustomProperty tc = (Documents.Properties.CustomProperty)this.items[i];
@@ -106,7 +106,7 @@ namespace App.Collections.Named
         /// </summary>
         public void RemoveByName(string name)
         {
-            Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.atbh(237996));
+            global::Spreadsheet.Common.BinaryHelper.RequireText(name, Config2.FeatureFlags.atbh(237996));
             int indexBy = this.IndexOf(name);
 
             if (indexBy != -1)

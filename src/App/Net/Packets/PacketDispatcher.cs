@@ -1128,7 +1128,7 @@ namespace App.Net.Packets
                 return;
             data=loader.ReadLengthPrefixedBytes(reader);
             bool matchAll=(data[0]==1?true:false);
-            criteria.SetMatchAll(matchAll);
+            criteria.MatchAll = matchAll;
             while (true)
             {
                 recordType=reader.ReadCompactInt();
@@ -1141,15 +1141,15 @@ namespace App.Net.Packets
                         byte operatorCode=data[1];
                         Criterion criterion=new Criterion();
                         criteria.AddCriterion(criterion);
-                        criterion.SetOperator(atu.Codec.ToComparison(operatorCode));
+                        criterion.Operation = atu.Codec.ToComparison(operatorCode);
                         if(valueType==6)
                         {
                             string text=RecordSerializer.ReadStringAt(data,10);
-                            criterion.SetValue(text);
+                            criterion.Operand = text;
                         }
                         else
                         {
-                            criterion.SetValue(System.BitConverter.ToDouble(data,2));
+                            criterion.Operand = System.BitConverter.ToDouble(data,2);
                         }
 
                         break;

@@ -164,8 +164,8 @@ namespace App.Packets.Fields {
 			offset += 4;
 			for (int position = 0; position < series.GetPoints().Count; position++) {
 				ChartData.DataPoint point = series.GetPoints().aclv(position);
-				int color = point.acli.RgbValue();
-				switch (point.acli.ColorKind()) {
+				int color = point.color.RgbValue();
+				switch (point.color.ColorKind()) {
 					case ahc.ValueKind.Automatic: buffer[offset] = 0; break;
 					case ahc.ValueKind.None: buffer[offset] = 0; break;
 					case ahc.ValueKind.Rgb:
@@ -182,7 +182,7 @@ namespace App.Packets.Fields {
 				Array.Copy(BitConverter.GetBytes(color), 0, buffer, offset + 2, 4);
 				// The point value is divided by 100, so 50 becomes 0.5.
 				Array.Copy(BitConverter.GetBytes(point.GetValue() / 100.0), 0, buffer, offset + 6, 8);
-				Array.Copy(BitConverter.GetBytes(point.acli.Transparency()), 0, buffer, offset + 14, 8);
+				Array.Copy(BitConverter.GetBytes(point.color.Transparency()), 0, buffer, offset + 14, 8);
 				offset += 22;
 			}
 			return offset;

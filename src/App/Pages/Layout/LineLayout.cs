@@ -32,6 +32,218 @@ namespace App.Pages.Layout
 
 		private static System.Text.RegularExpressions.Regex secondPattern;
 
+		/// <summary>
+		/// Breaks the runs of one cell into lines and places them. width is the inner width of
+		/// the cell's columns in pixels and lastRow the last of its rows on the page, which give
+		/// the space the text has. Rotated text swaps that space and the two scales. Line breaks
+		/// in the text always start a new line; wrapped (and distributed) text also breaks
+		/// between words, and a word wider than the cell between characters. Stacked text puts
+		/// every character on a line of its own. Right-to-left text of general alignment goes to
+		/// the right.
+		/// </summary>
+		internal LineLayout(ArrayList entries, cgd.LayoutContext context, int width, int lastRow, double[] scales, bool rightToLeft)
+		{
+			this.scales = new double[] { scales[0], scales[1] };
+			Lines = new ArrayList();
+			ApplyHorizontalAlignment(context);
+			ApplyVerticalAlignment(context);
+			Formatting3.CellStyle style = context.method_7();
+			int angle = style != null ? style.RotationAngle() : 0;
+			IsVertical = angle == 255;
+			pageWidth = width;
+			Evaluation2.Cell cell = context.prz();
+			if (cell != null)
+			{
+				pageHeight = (float)(context.psc(cell.GetSheet().Sheet(), context.method_23(), lastRow, context.method_25()) * 96.0 / 72.0);
+			}
+			if (angle != 0 && !IsVertical)
+			{
+				float size = pageWidth;
+				pageWidth = pageHeight;
+				pageHeight = size;
+				double scale = this.scales[0];
+				this.scales[0] = this.scales[1];
+				this.scales[1] = scale;
+			}
+			if (rightToLeft && style != null && style.HorizontalAlignment() == rv.LineStyle.General)
+			{
+				verticalAlignment = rv.LineStyle.Right;
+			}
+			bool wrap = style != null && (style.WrapText() || verticalAlignment == rv.LineStyle.Distributed);
+			float limit = pageWidth / 96f * 72f - 2f - context.method_2();
+			ArrayList pieces = new ArrayList();
+			float x = 0f;
+			App.Formatting2.CellFormat format = null;
+			foreach (aya.EntryItem entry in entries)
+			{
+				if (entry == null || entry.pqg == null || entry.pqh == null)
+				{
+					continue;
+				}
+				format = entry.pqh;
+				string text = entry.pqg;
+				int start = 0;
+				for (int i = 0; i <= text.Length; i++)
+				{
+					if (i < text.Length && text[i] != '\n')
+					{
+						continue;
+					}
+					string part = text.Substring(start, i - start);
+					if (i < text.Length && part.EndsWith("\r"))
+					{
+						part = part.Substring(0, part.Length - 1);
+					}
+					if (IsVertical)
+					{
+						foreach (char c in part)
+						{
+							AddPiece(pieces, entry, c.ToString());
+							FinishLine(pieces, format);
+						}
+					}
+					else if (wrap)
+					{
+						x = AddWords(pieces, entry, part, x, limit, format);
+					}
+					else
+					{
+						AddPiece(pieces, entry, part);
+					}
+					if (i < text.Length)
+					{
+						FinishLine(pieces, format);
+						x = 0f;
+					}
+					start = i + 1;
+				}
+			}
+			if (pieces.Count > 0 || Lines.Count == 0)
+			{
+				FinishLine(pieces, format);
+			}
+			lineWidth = 0f;
+			margin = 0f;
+			foreach (ain.dik line in Lines)
+			{
+				lineWidth = System.Math.Max(lineWidth, line.ppt);
+				margin += line.ppu;
+			}
+			foreach (ain.dik line in Lines)
+			{
+				line.pps = margin;
+			}
+			PositionLines(context);
+		}
+
+		/// <summary>
+		/// Adds a wrapped piece of text word by word: a word (with the spaces after it) that
+		/// would pass the limit starts a new line, and a word longer than a whole line is cut
+		/// between characters. Returns the width of the current line so far.
+		/// </summary>
+		private float AddWords(ArrayList pieces, aya.EntryItem entry, string text, float x, float limit, App.Formatting2.CellFormat format)
+		{
+			int position = 0;
+			while (position < text.Length)
+			{
+				int end = position;
+				while (end < text.Length && text[end] != ' ')
+				{
+					end++;
+				}
+				while (end < text.Length && text[end] == ' ')
+				{
+					end++;
+				}
+				string word = text.Substring(position, end - position);
+				position = end;
+				float visible = mw.dil.Measure(word.TrimEnd(' '), entry.pqh);
+				if (x > 0f && x + visible > limit)
+				{
+					FinishLine(pieces, format);
+					x = 0f;
+				}
+				if (visible > limit && limit > 0f)
+				{
+					foreach (char c in word)
+					{
+						float advance = mw.dil.Measure(c.ToString(), entry.pqh);
+						if (x > 0f && x + advance > limit && c != ' ')
+						{
+							FinishLine(pieces, format);
+							x = 0f;
+						}
+						AddPiece(pieces, entry, c.ToString());
+						x += advance;
+					}
+					continue;
+				}
+				AddPiece(pieces, entry, word);
+				x += mw.dil.Measure(word, entry.pqh);
+			}
+			return x;
+		}
+
+		/// <summary>
+		/// Appends text of an entry to the current line, to the last piece when it comes from
+		/// the same entry.
+		/// </summary>
+		private static void AddPiece(ArrayList pieces, aya.EntryItem entry, string text)
+		{
+			if (text.Length == 0)
+			{
+				return;
+			}
+			if (pieces.Count > 0)
+			{
+				object[] last = (object[])pieces[pieces.Count - 1];
+				if (last[0] == entry)
+				{
+					((aya.EntryItem)last[1]).pqg += text;
+					return;
+				}
+			}
+			aya.EntryItem piece = new aya.EntryItem();
+			piece.pqg = text;
+			piece.pqh = entry.pqh;
+			piece.pqj = entry.pqj;
+			pieces.Add(new object[] { entry, piece });
+		}
+
+		/// <summary>
+		/// Turns the pieces of the current line into its runs and adds the line: its width is
+		/// the sum of the runs, its height the tallest font's ascent and descent (of format for
+		/// an empty line), both scaled; the pieces are cleared.
+		/// </summary>
+		private void FinishLine(ArrayList pieces, App.Formatting2.CellFormat format)
+		{
+			ain.dik line = new ain.dik();
+			float offset = 0f;
+			float ascent = 0f;
+			float descent = 0f;
+			foreach (object[] piece in pieces)
+			{
+				aya.EntryItem item = (aya.EntryItem)piece[1];
+				mw.dil run = new mw.dil(item, offset);
+				line.ppr.Add(run);
+				offset += run.pqe;
+				wc.FontDescriptor font = mw.dil.Font(item.pqh);
+				ascent = System.Math.Max(ascent, font.method_1());
+				descent = System.Math.Max(descent, font.method_2());
+			}
+			if (pieces.Count == 0 && format != null)
+			{
+				wc.FontDescriptor font = mw.dil.Font(format);
+				ascent = font.method_1();
+				descent = font.method_2();
+			}
+			pieces.Clear();
+			line.ppt = offset * (float)scales[0];
+			line.ppu = (ascent + descent) * (float)scales[1];
+			line.ppw = descent;
+			Lines.Add(line);
+		}
+
 		static LineLayout()
 		{
 			firstPattern = new System.Text.RegularExpressions.Regex("PATTERN_1");

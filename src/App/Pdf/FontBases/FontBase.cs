@@ -38,6 +38,13 @@ namespace App.Pdf.FontBases
 
         abstract internal bool ShouldEmbed();
         virtual public void WriteSubset(Stream stream) { }
+        /// <summary>
+        /// The name the font is written under; an embedded subset adds its own tag to it.
+        /// </summary>
+        internal virtual string GetSubsetName()
+        {
+            return fullName;
+        }
         public static FontBase CreateFont(adq.IDocumentContext source, string fontname, FontStyle fs, bool loadAsAOTFont)
         {
             if (loadAsAOTFont)

@@ -884,7 +884,7 @@ namespace App.Xml.DocumentReader
 								int index = Converters2.EnumTextMapper.ParseInt(reader.Value);
 								header = new global::Sessions.TreeItem();
 								header.Host = headers;
-								header.Source = document.Items().ItemAt(index);
+								header.Source = document.Items().ItemAt(index).Source;
 								// The header's id is its position: headers.Count() before the add,
 								// so the first header gets 0.
 								header.ItemId(headers.Count());
@@ -1144,7 +1144,7 @@ namespace App.Xml.DocumentReader
 								// The code is stored, and its display text is looked up in the
 								// registry host's names.
 								item.ExtendedFlags.Code = Converters2.EnumTextMapper.ParseShort(reader.Value);
-								item.ExtendedFlags.Text = headerRegistry.Host.Names().Get(item.ExtendedFlags.Code);
+								item.ExtendedFlags.Text(headerRegistry.Host.Names().Get(item.ExtendedFlags.Code));
 							}
 							else if (name == Config2.FeatureFlags.Text(695238))
 							{

@@ -36,7 +36,7 @@ namespace Excel.Biff.Worksheet
 				// writing pass below sees all items already prepared.
 				foreach (bwf.DrawingObject item in this.items)
 				{
-					item.method_27().pzg();
+					item.method_27().WritePaths();
 				}
 				foreach (bwf.DrawingObject item2 in this.items)
 				{
@@ -164,7 +164,7 @@ namespace Excel.Biff.Worksheet
 							break;
 						}
 					}
-					CellFormatting.CellFormat cellFormat = formulaCell.method_27().method_9();
+					CellFormatting.CellFormat cellFormat = formulaCell.method_27().GetPageLayout();
 					// This runs once per record, so a range written as three records raises the
 					// font index by three.
 					cellFormat.SetFontIndex(cellFormat.GetFontIndex() + 1);
@@ -209,7 +209,7 @@ namespace Excel.Biff.Worksheet
 					// One record per footer, ending two rows above OriginX. For example, OriginX
 					// 10 with 3 footers gives rows 6, 7 and 8, all in column OriginY + 1.
 					row3 = (ushort)(document.OriginX - 1 - (footers.Count() - j));
-					CellFormatting.CellFormat cellFormat3 = formulaCell.method_27().method_9();
+					CellFormatting.CellFormat cellFormat3 = formulaCell.method_27().GetPageLayout();
 					cellFormat3.SetFontIndex(cellFormat3.GetFontIndex() + 1);
 					chunkWriter.asvd(formulaCell, headerSize, row3, column3, (byte)(column3 + 1));
 					chunkWriter.asvg(this.writer);

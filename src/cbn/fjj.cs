@@ -1,0 +1,70 @@
+using System.Collections;
+using System.Drawing;
+
+namespace cbn
+{
+	/// <summary>
+	/// One line of a header or footer section: text runs (aes.fjl) and pictures (bys.fji) side
+	/// by side on one baseline, with the line's width and height in points.
+	/// </summary>
+	internal class fjj
+	{
+		private ArrayList items = new ArrayList();
+
+		private float ascent;
+
+		private float descent;
+
+		/// <summary>Height of the line.</summary>
+		internal float agkf;
+
+		/// <summary>Width of the line.</summary>
+		internal float agkg;
+
+		/// <summary>
+		/// Appends a text run; the line grows by its width and to its height.
+		/// </summary>
+		internal void agkh(aes.fjl text)
+		{
+			items.Add(text);
+			agkg += text.Width;
+			ascent = System.Math.Max(ascent, text.Ascent);
+			descent = System.Math.Max(descent, text.Descent);
+			agkf = ascent + descent;
+		}
+
+		/// <summary>
+		/// Appends a picture, which stands on the baseline.
+		/// </summary>
+		internal void agkh(bys.fji picture)
+		{
+			items.Add(picture);
+			agkg += picture.Width;
+			ascent = System.Math.Max(ascent, picture.Height);
+			agkf = ascent + descent;
+		}
+
+		/// <summary>
+		/// Draws the line into graphics with its top-left corner at origin, the items left to
+		/// right on the common baseline.
+		/// </summary>
+		internal void agki(ref zw.DrawingGroup graphics, PointF origin)
+		{
+			float x = origin.X;
+			float baseline = origin.Y + ascent;
+			foreach (object item in items)
+			{
+				aes.fjl text = item as aes.fjl;
+				if (text != null)
+				{
+					text.Draw(graphics, x, baseline);
+					x += text.Width;
+					continue;
+				}
+				bys.fji picture = (bys.fji)item;
+				picture.Draw(graphics, x, baseline);
+				x += picture.Width;
+			}
+		}
+	}
+}
