@@ -59,6 +59,10 @@ using ChartModel2 = bpr.ChartModel2;
 	
 	private bool textWrapped;
 
+	private int originX;
+
+	private int originY;
+
 
 	internal AxisTitle(ChartModel2 chart) : base(chart)
 	{
@@ -593,6 +597,23 @@ using ChartModel2 = bpr.ChartModel2;
 	/// <summary>SetText.</summary>
 	internal void rvs(string value) {
 		this.SetText(value);
+	}
+
+	/// <summary>
+	/// The position the chart layout gives the title before any manual move; X and Y less these
+	/// are the offsets the chart records store. Set by SetOrigin.
+	/// </summary>
+	internal int GetOriginX() {
+		return this.originX;
+	}
+
+	internal int GetOriginY() {
+		return this.originY;
+	}
+
+	internal void SetOrigin(int x, int y) {
+		this.originX = x;
+		this.originY = y;
 	}
 
 	/// <summary>The text (GetText/SetText).</summary>

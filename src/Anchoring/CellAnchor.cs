@@ -22,6 +22,13 @@ namespace Anchoring
         }
         #endregion
 
+        // The XML writer reads the fields under these names: the selected item (priority), the
+        // hierarchy (endRow), the name (label) and the caption (note).
+        internal short Position { get { return this.priority; } }
+        internal int Level { get { return this.endRow; } }
+        internal string Name { get { return this.label; } }
+        internal string Caption { get { return this.note; } }
+
         /// <summary>
         /// Copies only the priority.
         /// </summary>

@@ -286,6 +286,50 @@ namespace StorageWriting
             sections = new SeriesStorage.SeriesList();
         }
 
+        /// <summary>
+        /// Reads a property set stream: byte order (0xFFFE), version, system id, class id, the
+        /// section count, then for each section its format id and its offset from the start of
+        /// the stream; each section is parsed by App.Serialization4.PropertySet.Read. A stream
+        /// too short or with another byte order gives an empty storage.
+        /// </summary>
+        internal StorageWriter(Stream input) : this()
+        {
+            if (input == null)
+            {
+                return;
+            }
+            byte[] data;
+            using (MemoryStream copy = new MemoryStream())
+            {
+                input.CopyTo(copy);
+                data = copy.ToArray();
+            }
+            if (data.Length < 28 || BitConverter.ToUInt16(data, 0) != 65534)
+            {
+                return;
+            }
+            byte[] guid = new byte[16];
+            Array.Copy(data, 8, guid, 0, 16);
+            classId = new Guid(guid);
+            int count = BitConverter.ToInt32(data, 24);
+            for (int i = 0; i < count; i++)
+            {
+                int entry = 28 + 20 * i;
+                if (entry + 20 > data.Length)
+                {
+                    break;
+                }
+                Array.Copy(data, entry, guid, 0, 16);
+                Guid formatId = new Guid(guid);
+                int offset = BitConverter.ToInt32(data, entry + 16);
+                if (offset < 0 || offset + 8 > data.Length)
+                {
+                    continue;
+                }
+                sections.Add(App.Serialization4.PropertySet.Read(formatId, data, offset));
+            }
+        }
+
         private Guid classId = Guid.Empty;
 
         private SeriesStorage.SeriesList sections = new SeriesStorage.SeriesList();

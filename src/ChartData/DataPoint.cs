@@ -31,6 +31,20 @@ namespace ChartData
 		private int       percentMilli    = 100000;
 		#endregion //Fields
 
+		/// <summary>The stop's colour (the color field).</summary>
+		internal Fills.ColorChoice colorRef
+		{
+			get { return this.color; }
+			set { this.color = value; }
+		}
+
+		/// <summary>The stop's colour (the color field).</summary>
+		internal Fills.ColorChoice acli
+		{
+			get { return this.color; }
+			set { this.color = value; }
+		}
+
 		#region Properties
 
 		#region GetValue()

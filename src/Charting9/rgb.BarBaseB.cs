@@ -46,6 +46,22 @@ private float valueRange;
 
 private float baseValue;
 /// <summary>
+/// A column sparkline of width by height pixels drawn through graphics (into bitmap, which
+/// RenderHistogram returns). The columns keep 4 pixels free above and below, so they are scaled
+/// to the height less 8; the points are laid out here.
+/// </summary>
+internal HistogramRenderer(Worksheet2 worksheet, DataPoint[] dataPoints, int width, int height, Bitmap bitmap, Graphics2.RenderContext graphics)
+{
+  this.worksheet = worksheet;
+  this.bitmap = bitmap;
+  this.graphics = graphics;
+  plotWidth = width;
+  canvasHeight = height;
+  plotHeight = height - 8;
+  values = new float[dataPoints.Length];
+  BuildPoints(dataPoints);
+}
+/// <summary>
 /// Does nothing unless the checked flag is on, which leaves points empty. values is written by
 /// index, so it needs one slot for each data point.
 /// </summary>

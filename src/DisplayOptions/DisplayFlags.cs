@@ -23,6 +23,13 @@ namespace DisplayOptions
 			return;
 		}
 
+		// The XML reader sets the three values under these names.
+		internal void ajhc(bool value) { this.Enabled = value; }
+
+		internal void ajhe(bool value) { this.Locked = value; }
+
+		internal void ajhg(int value) { this.Level = value; }
+
 		public bool Enabled
 		{
 			get

@@ -14,6 +14,11 @@ namespace EntryLists
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
 		}
 
+		// The XML reader and writer reach the entries under these names as well.
+		internal NameValues.NameValueEntry anlg(int index) { return EntryAt(index); }
+
+		internal void anli(string name, string value) { AddOrUpdate(name, value); }
+
 		public NameValues.NameValueEntry EntryAt(int index)
 		{
 			return (NameValues.NameValueEntry)base.InnerList[index];

@@ -71,5 +71,13 @@ namespace Geometry4
 		public int Width;
 
 		public int Height;
+
+		/// <summary>
+		/// The last column (the Height field, which the Extent constructor fills with ColumnEnd).
+		/// </summary>
+		internal int EndColumn
+		{
+			get { return this.Height; }
+		}
 	}
 }

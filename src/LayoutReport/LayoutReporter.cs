@@ -37,6 +37,25 @@ namespace LayoutReport
         private HtmlSaveOptions saveOptions;
         private string prefix;
 
+        /// <summary>
+        /// Writes the layout of one worksheet of the web export into writer. pageName is the
+        /// page's part name (the prefix of its archive keys in a single-file page) and sourcePath
+        /// where its supplementary files are referred to from; folder and suffix complete the
+        /// part header. The sheet's pictures are exported by the tile exporter made here.
+        /// </summary>
+        internal LayoutReporter(FontSourceContext context, Sheet sheet, ReportWriter writer, string pageName, string sourcePath, string folder, string suffix, HtmlSaveOptions options)
+        {
+            this.fontContext = context;
+            this.sheet = sheet;
+            this.writer = writer;
+            this.workbook = context.fontCollection;
+            this.saveOptions = options;
+            this.prefix = sourcePath;
+            this.isFirst = true;
+            this.defaultSize = sheet.SheetData().ColumnWidthPixels();
+            this.exporter = new TileExporter(context, sheet, writer, sourcePath, pageName, folder, suffix, options);
+        }
+
         public void SetPrefix(string value)
         {
             this.prefix = value;

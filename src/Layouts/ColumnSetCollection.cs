@@ -49,6 +49,11 @@ namespace Layouts
 			return this.FindOrAddSection(start, end);
 		}
 
+		// The XML reader and writer reach the sections under these names as well.
+		internal int anll(string address) { return FindOrAddSectionByName(address); }
+
+		internal ColumnSets.ColumnSet anlm(int index) { return SectionAt(index); }
+
 		public ColumnSets.ColumnSet SectionAt(int index)
 		{
 			return (ColumnSets.ColumnSet)base.InnerList[index];

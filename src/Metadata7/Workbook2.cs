@@ -373,9 +373,12 @@ namespace Metadata7
 			return this.book;
 		}
 
-		internal Sheets.Names.NamedItemCollection Names()
+		/// <summary>
+		/// The book's defined names as texts by index (Get(int)).
+		/// </summary>
+		internal Runtime2.Workbook2 Names()
 		{
-			return this.book.lcx();
+			return this.book;
 		}
 
 		internal Runtime2.Workbook2 Dependencies

@@ -50,6 +50,11 @@ namespace OptionCollections
 		}
 
 		[SpecialName]
+		internal OptionItems.OptionItem ksd(string name)
+		{
+			return FindByName(name);
+		}
+
 		public OptionItems.OptionItem FindByName(string name)
 		{
 			int num;

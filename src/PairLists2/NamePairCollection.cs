@@ -14,6 +14,13 @@ namespace PairLists2
 			Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
 		}
 
+		// The XML readers and writer reach the pairs under these names as well.
+		internal NamePairs.NamePair anlq(int index) { return PairAt(index); }
+
+		internal void anls(string key, string value, string alias) { FindOrAddPairWithAlias(key, value, alias); }
+
+		internal int anlt(NamePairs.NamePair pair) { return IndexOfPair(pair); }
+
 		public NamePairs.NamePair PairAt(int index)
 		{
 			return (NamePairs.NamePair)base.InnerList[index];

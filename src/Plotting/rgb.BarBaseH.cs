@@ -47,6 +47,29 @@ private float[] values = new float[1];
 private bool disposed = false;
 private float firstValue;
 /// <summary>
+/// A win/loss sparkline of width by height pixels drawn through graphics (into bitmap, which
+/// RenderBars returns). Bands share 70% of the width and gaps 30%, with half a gap before the
+/// first; bars are the height less 8 thick, around the axis 4 pixels below their middle.
+/// </summary>
+internal BarRenderer(Worksheet2 worksheet, DataPoint[] dataPoints, int width, int height, Bitmap bitmap, Graphics2.RenderContext graphics)
+{
+  this.worksheet = worksheet;
+  this.bitmap = bitmap;
+  this.graphics = graphics;
+  plotWidth = width;
+  canvasHeight = height;
+  barThickness = height - 8;
+  int count = dataPoints.Length;
+  if (count > 0)
+  {
+    bandWidth = (float)(plotWidth * 0.7 / count);
+    barGap = (float)(plotWidth * 0.3 / count);
+    startOffset = (float)((plotWidth * 0.3 - barGap * (count - 1)) / 2);
+  }
+  values = new float[count];
+  BuildPoints(dataPoints);
+}
+/// <summary>
 /// Does nothing unless the checked flag is on. values is written by index, so it needs one slot for
 /// each data point. An empty array leaves points empty.
 /// </summary>

@@ -41,6 +41,10 @@ namespace Profile {
 			this.ownerModelType = ot;
 		}
 		
+		internal string arab() {
+			return Text();
+		}
+
 		internal ProfilePoint() {
 				this.ownerModelType = bhk.Alignment.General;
 		}

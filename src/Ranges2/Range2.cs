@@ -2103,6 +2103,14 @@ namespace Ranges2
         /// <summary>
         /// The cell at the given row and column offset inside the range (the indexer), created if needed.
         /// </summary>
+        // The writers and painters reach the name, the address and the bounds under these names
+        // as well.
+        internal string GetName() { return Name; }
+
+        internal string ToText() { return Address; }
+
+        internal bqf.Extent mjk() { return Bounds; }
+
         internal Evaluation2.Cell mky(int row, int column)
         {
             return this[row, column];

@@ -1,4 +1,5 @@
 using bk = Cells4;
+using kpu = bty.BorderStyle2;
 using System;
 using System.Collections;
 using System.Drawing;
@@ -1196,7 +1197,7 @@ namespace Rendering3
             // The values are swapped when the orientation equals LANDSCAPE. LEDGER and
             // LETTER_ROTATED are listed wide, so for them the swap gives the narrow side as the
             // width.
-            if (thisPageSetup.GetColorMode() == cja.fkf.LANDSCAPE)
+            if (thisPageSetup.GetColorMode() == ki.ColorMode.Landscape)
             {
                 double num = dWidth;
                 dWidth = dHeight;
@@ -1494,7 +1495,7 @@ namespace Rendering3
             FontStyle style = (entry.pqh.IsBold() ? FontStyle.Bold : FontStyle.Regular)
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
-                | ((entry.pqh.GetNumberFormat() == nte.none) ? FontStyle.Regular : FontStyle.Underline);
+                | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
             bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             if (Math.Abs(iFirstInScale) == 90)
             {
@@ -1515,7 +1516,7 @@ namespace Rendering3
             FontStyle style = (entry.pqh.IsBold() ? FontStyle.Bold : FontStyle.Regular)
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
-                | ((entry.pqh.GetNumberFormat() == nte.none) ? FontStyle.Regular : FontStyle.Underline);
+                | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
             bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             return (int)((((block.Size.Width / 72f) * 96f) * dScale) + 0.999f);
         }
@@ -1532,7 +1533,7 @@ namespace Rendering3
             FontStyle style = (entry.pqh.IsBold() ? FontStyle.Bold : FontStyle.Regular)
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
-                | ((entry.pqh.GetNumberFormat() == nte.none) ? FontStyle.Regular : FontStyle.Underline);
+                | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
             bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             return block.Size;
         }

@@ -6,6 +6,7 @@ namespace ReportHtml
 	using App.Records2;
 	using Config2;
 	using Converters2;
+	using Documentation;
 	using ev;
 	using Documentation2;
 	using Fields;

@@ -13,6 +13,8 @@ namespace ReportModel
         internal clb.CellStyle ContentStyle;
         /// <summary>The chart part's path in the package (set by the drawing importer).</summary>
         internal string ChartPath;
+        /// <summary>The chart's user-shapes part path in the package (set by the drawing importer).</summary>
+        internal string UserShapesPath;
         /// <summary>
         /// Raw chart style markup read from the part; the chart XML writer copies it verbatim
         /// (LayoutXmlWriter.WriteHeader). Setting a chart style index clears it.

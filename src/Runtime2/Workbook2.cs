@@ -544,6 +544,11 @@ namespace Runtime2
 			return this.GetName(index);
 		}
 
+		internal string Get(int index)
+		{
+			return this.GetName((short)index);
+		}
+
 		/// <summary>
 		/// The range a workbook-level defined name refers to, or null.
 		/// </summary>
@@ -768,9 +773,13 @@ namespace Runtime2
 			this.AddNamedStyle(style);
 		}
 
-		internal void lge(Formatting3.CellStyle style)
+		/// <summary>
+		/// Registers the font of a rich-text run with the book's fonts: the font takes the record
+		/// index of the equal font (added when there is none).
+		/// </summary>
+		internal void lge(App.Formatting2.CellFormat font)
 		{
-			this.lga(style);
+			font.SetSourceIndex(this.AddFont(font));
 		}
 
 		/// <summary>
@@ -1388,6 +1397,24 @@ namespace Runtime2
 			}
 			row = range.Row;
 			column = range.Column;
+		}
+
+		/// <summary>
+		/// True when the formula bytes (a two-byte length, then the tokens) start with a token of
+		/// this type; type 1 is the exp token of a cell in a shared or array formula.
+		/// </summary>
+		internal bool Contains(int tokenType, byte[] tokens)
+		{
+			return tokens != null && tokens.Length > 2 && tokens[2] == tokenType;
+		}
+
+		/// <summary>
+		/// The row and column an exp token points at: the cell holding the shared or array formula.
+		/// </summary>
+		internal void GetIndices(byte[] tokens, out int row, out int column)
+		{
+			row = BitConverter.ToUInt16(tokens, 3);
+			column = tokens.Length >= 7 ? BitConverter.ToUInt16(tokens, 5) : tokens[5];
 		}
 
 		/// <summary>

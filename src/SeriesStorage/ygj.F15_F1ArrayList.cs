@@ -17,5 +17,13 @@ public new PropertySet this[int index]
 // Hides the ArrayList indexer, and items of another type read back as null here.
 get { return base[index] as PropertySet; }
 set { base[index] = value; }
+}
+
+/// <summary>
+/// The property set at index (the indexer).
+/// </summary>
+internal PropertySet GetPropertySet(int index)
+{
+return this[index];
 } } 
 }

@@ -42,6 +42,25 @@ namespace SparklineRendering
 		private float minimum;
 
 		/// <summary>
+		/// A line sparkline of width by height pixels drawn through context (into bitmap, which
+		/// Draw returns). The line keeps 4 pixels free above and below, so it is plotted over the
+		/// height less 8; the points are laid out here.
+		/// </summary>
+		internal LineSparklineRenderer(Worksheets.Worksheet2 worksheet, DataPoints.DataPoint[] data, int width, int height, System.Drawing.Bitmap bitmap, Graphics2.RenderContext context)
+		{
+			this.worksheet = worksheet;
+			this.bitmap = bitmap;
+			this.context = context;
+			imageWidth = width;
+			imageHeight = height;
+			plotWidth = width;
+			plotHeight = height - 8;
+			points = new System.Collections.ArrayList();
+			values = new float[data.Length];
+			LoadPoints(data);
+		}
+
+		/// <summary>
 		/// values must hold at least data.Length slots. step uses integer division, so an empty
 		/// array throws DivideByZeroException before any loop. Example: plotWidth 100 with 7 points
 		/// gives step 14, putting x at 7, 21, ... 91, the centre of each slot.

@@ -148,6 +148,21 @@ namespace Spreadsheet3
 			return book;
 		}
 
+		internal Runtime2.Workbook2 GetStyleOwner ()
+		{
+			return book;
+		}
+
+		internal Spreadsheet5.Worksheet2 GetActiveSheet ()
+		{
+			return sheetData;
+		}
+
+		internal Spreadsheet5.Worksheet2 GetSession ()
+		{
+			return sheetData;
+		}
+
         /// <summary>
         /// <para>Represents a reference to workbook.</para>
         /// </summary>

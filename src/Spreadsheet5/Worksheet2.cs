@@ -363,6 +363,17 @@ namespace Spreadsheet5
             return cellStore.GetOrCreateEntry(row, column, true, false, false);
         }
 
+        /// <summary>
+        /// The cell at an address such as "B3", as GetCell(row, column) gives it.
+        /// </summary>
+        internal Cell GetCell(string cellName)
+        {
+            int row;
+            int column;
+            App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(cellName, out row, out column);
+            return GetCell(row, column);
+        }
+
         public EventList GetRow(int row)
         {
             return CellStore().FindOrInsertRun(row, true, false);

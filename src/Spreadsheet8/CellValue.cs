@@ -386,6 +386,11 @@ namespace Spreadsheet8
 			return this.ranges;
 		}
 
+		internal System.Collections.ArrayList Areas()
+		{
+			return this.ranges;
+		}
+
 		public void AddRange(Geometry3.Extent area)
 		{
 			// The owner is updated before the area is appended. Areas within this rule are not

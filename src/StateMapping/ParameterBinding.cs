@@ -24,6 +24,13 @@ namespace StateMapping
 			this.values = new EntryLists.EntryCollection();
 		}
 
+		// The XML reader sets the binding under these names as well.
+		internal void ankn(bool value) { SetEnabled(value); }
+
+		internal void method_1(bool value) { SetLocked(value); }
+
+		internal void method_3(NamePairs.NamePair value) { SetPair(value); }
+
 		public bool Enabled()
 		{
 			return this.enabled;

@@ -39,6 +39,10 @@ namespace Styling4
 
         internal string Name { get { return this.text; } set { this.text = value; } }
 
+        internal short Code { get { return this.indent; } set { this.indent = value; } }
+
+        internal short Depth { get { return this.indent; } }
+
         [SpecialName]
         internal string Text() { return this.text; }
 

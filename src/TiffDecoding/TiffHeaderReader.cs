@@ -20,6 +20,12 @@ namespace TiffDecoding
 		private ushort samplesPerPixel;
 		private ushort numberOfInks;
 		private ushort[] bitsPerSample;
+		/// <summary>
+		/// Reads the first directory of the TIFF held in data.
+		/// </summary>
+		public TiffHeaderReader(byte[] data) : this(new cmd.ByteReader(new System.IO.MemoryStream(data ?? new byte[0])))
+		{
+		}
 		public TiffHeaderReader(cmd.ByteReader reader)
 		{
 			// Defaults come first because a tag absent from the directory leaves its field

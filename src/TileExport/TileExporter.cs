@@ -28,6 +28,30 @@ namespace TileExport
         private System.Collections.Hashtable sizeCache;
         private string namePrefix;
 
+        /// <summary>
+        /// Prepares one sheet for the web page writer: the last row (firstIndex) and column
+        /// (lastIndex) the page shows, the column blocks, and the merged regions, hyperlinks,
+        /// reference ranges and pictures the rows take up, the pictures exported as they are
+        /// collected. sourcePath is where the page's supplementary files are referred to from
+        /// (also the prefix of picture names), keyPrefix the prefix of archive keys in a
+        /// single-file page.
+        /// </summary>
+        internal TileExporter(FontSources.FontSourceContext context, Sheet sheet, bnk.ReportWriter writer, string sourcePath, string keyPrefix, string imageFolder, string imageTitle, Options3.HtmlSaveOptions options)
+        {
+            this.context = context;
+            this.sheet = sheet;
+            this.namePrefix = sourcePath;
+            this.sizeCache = new System.Collections.Hashtable();
+            this.columnBlocks = new ArrayList();
+            this.firstIndex = this.FindLastRow();
+            this.lastIndex = this.FindLastColumn();
+            this.BuildColumnBlocks();
+            this.PrepareMergedRanges();
+            this.PrepareHyperlinks();
+            this.PrepareReferenceRanges();
+            this.CollectPictures(writer, sourcePath, keyPrefix, imageFolder, imageTitle, options);
+        }
+
         internal Sheet GetDocument() =>
             this.sheet;
 

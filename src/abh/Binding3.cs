@@ -24,6 +24,11 @@ namespace abh
 			return (App.Sessions.SessionHost)this.InnerList[index];
 		}
 
+		internal App.Sessions.SessionHost GetItem(int index)
+		{
+			return this.oqg(index);
+		}
+
 		internal App.Sessions.SessionHost GetSession(int index)
 		{
 			return oqg(index);

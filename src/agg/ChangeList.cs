@@ -112,6 +112,27 @@ namespace agg
 		}
 
 		/// <summary>
+		/// The first table whose bounds hold the cell (row, column); null when there is none.
+		/// </summary>
+		internal Designer.ProjectDocument opy(int row, int column)
+		{
+			for (int i = 0; i < this.Count; i++)
+			{
+				Geometry3.Extent bounds = opw(i).Bounds();
+				if (row >= bounds.RowStart && row <= bounds.RowEnd && column >= bounds.ColumnStart && column <= bounds.ColumnEnd)
+				{
+					return opw(i);
+				}
+			}
+			return null;
+		}
+
+		internal object opi(int row, int column, string dataField, object[] arguments)
+		{
+			return this.Invoke(row, column, dataField, arguments);
+		}
+
+		/// <summary>
 		/// A GETPIVOTDATA lookup on the table that holds the cell (row, column): the first data
 		/// cell whose row and column labels hold every item named in arguments (given as field,
 		/// item pairs), or the bottom-right (grand total) cell when no item is named. #REF! when

@@ -14,7 +14,9 @@ namespace aqh {
 				return null;
 			try {
 				MemoryStream memory = stream as MemoryStream;
-				if (memory != null && memory.Position == 0)
+				// A memory stream gives its whole content wherever its position is (a writer may hand
+				// it over still at its end).
+				if (memory != null)
 					return memory.ToArray();
 				using (MemoryStream buffer = new MemoryStream()) {
 					byte[] chunk = new byte[81920];

@@ -59,6 +59,17 @@ namespace bel
 			this.Properties().SetEntry(0x183, PropertyType.Color, color);
 		}
 
+		/// <summary>
+		/// Transparency of a picture fill, 0 (opaque) to 1: stored as the fill opacity (0x182),
+		/// 1 minus the transparency.
+		/// </summary>
+		internal void wvc(double transparency)
+		{
+			if (transparency < 0) transparency = 0;
+			if (transparency > 1) transparency = 1;
+			this.Properties().SetFloat(0x182, (float)(1.0 - transparency));
+		}
+
 		internal void wve(Color color)
 		{
 			this.wvc(color);

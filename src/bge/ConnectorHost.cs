@@ -103,6 +103,13 @@ namespace bge {
 
 		internal double GetExplosion() => svs();
 
+		/// <summary>
+		/// Sets how far the point (a pie slice) is pulled out, in percent of the radius.
+		/// </summary>
+		internal void svt(int value) {
+			GetState().GetMovement().SetDepth(value);
+		}
+
 		internal bool IsExplosionDefault() => swc() == null;
 
 		internal bool GetShadowed() => state != null && state.IsMounted();

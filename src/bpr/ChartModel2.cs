@@ -2771,6 +2771,22 @@ namespace bpr
 		}
 
 		/// <summary>
+		/// The drawing objects of the chart, which hold the shapes read from its user-shapes part.
+		/// </summary>
+		internal gl.ItemList GetUserShapes()
+		{
+			return this.Items;
+		}
+
+		/// <summary>
+		/// The chart's frame size in points (the scale of the chart records' positions).
+		/// </summary>
+		internal ChartMetrics GetMetrics()
+		{
+			return new ChartMetrics(this);
+		}
+
+		/// <summary>
 		/// The drawing objects, or null when there are none yet (PeekItems).
 		/// </summary>
 		internal gl.ItemList rgv()

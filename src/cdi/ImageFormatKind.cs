@@ -1,7 +1,8 @@
 namespace cdi {
 	/// <summary>
 	/// Where a rectangular or radial gradient starts: from one of the four corners or from the
-	/// center; None when the fill is no such gradient.
+	/// center; None when the fill is no such gradient. The linear directions (Horizontal,
+	/// Vertical, DiagonalUp, DiagonalDown) follow.
 	/// </summary>
 	public enum ImageFormatKind {
 		FromCorner1 = 0,
@@ -14,6 +15,10 @@ namespace cdi {
 		BottomRight = FromCorner4,
 		FromCenter = 4,
 		Center = FromCenter,
-		None = 5
+		None = 5,
+		Horizontal = 6,
+		Vertical = 7,
+		DiagonalUp = 8,
+		DiagonalDown = 9
 	}
 }

@@ -20,6 +20,7 @@ namespace rx
 		Area = RangeReference,
 		Range = RangeReference,
 		SheetSpan = Expression,
+		Formula = Expression,
 		Array = ExpressionList
 	}
 }

@@ -459,7 +459,7 @@ namespace App.Drawing {
         internal static void DrawEmbeddedImage(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (!Config2.FeatureFlags.atbg(12812)) {
                 RectangleF rect = new RectangleF(shape.Left(), shape.Top(), shape.Width(), shape.Height());
-                Media.MediaItem item = shape.Theme as Media.MediaItem;
+                global::Media.MediaItem item = shape.Theme as global::Media.MediaItem;
                 byte[] buffer = item.GetItemBytes();
                 if (buffer != null) {
                     Stream stream = new MemoryStream(buffer);

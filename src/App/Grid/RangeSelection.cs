@@ -241,6 +241,18 @@ namespace App.Grid {
 			}
 		}
 
+		// The sheet code moves the panes by these names: rows inserted or deleted move the pane
+		// of ResizeColumns (its extents are shifted by rows), columns that of ResizeRows.
+		internal void ShiftRows(int row, int offset)
+		{
+			this.ResizeColumns(row, offset);
+		}
+
+		internal void ShiftColumns(int column, int offset)
+		{
+			this.ResizeRows(column, offset);
+		}
+
 		/// <summary>
 		/// Copies every pane field. The sheet this instance belongs to stays the same.
 		/// </summary>

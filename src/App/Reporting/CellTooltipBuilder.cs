@@ -29,6 +29,28 @@ namespace App.Reporting {
         bool disableOverflow;
         string namePrefix;
 
+        /// <summary>
+        /// One row of the sheet the exporter writes: the row index, its filter entry (null for
+        /// none), the measurer of the export and its options. The row stands for one row
+        /// (LastIndex 1) until empty rows after it are merged in. In the cross mode the text is
+        /// not measured for overflow; otherwise text that runs into a filled neighbour is cut.
+        /// </summary>
+        internal CellTooltipBuilder(FontSources.FontSourceContext context, TileExport.TileExporter exporter, App.Sequencing.EventList events, int index, global::Options3.HtmlSaveOptions options, string namePrefix) {
+            this.fontContext = context;
+            this.exporter = exporter;
+            this.activeFilter = events;
+            this.rowOffset = index;
+            this.options = options;
+            this.namePrefix = namePrefix;
+            this.sheet = exporter.GetDocument();
+            this.metrics = context.Options;
+            this.segments = new ArrayList();
+            this.lastIndex = 1;
+            bool cross = options.GetExportMode() == global::bdh.ExportMode.Cross;
+            this.disableOverflow = cross;
+            this.truncateText = !cross;
+        }
+
         public void NamePrefix(string prefix) {
             namePrefix = prefix;
         }

@@ -50,6 +50,8 @@ namespace App.Sessions
             mode = value;
             return;
         }
+        internal Clipping.ClipRegion phi { get { return this.Session(); } }
+
         /// <summary>
         /// la property para obtener los miembros y grupos con esta asignación
         /// </summary>

@@ -222,8 +222,8 @@ namespace Charting.Markers
 		internal void abdu(int size) { SetSizeIfDefault(size); }
 		internal void abdv(float x, float y) { DrawMarkerAt(x, y); }
 		internal void abdw(float x, float y, float size) { DrawMarkerShape(x, y, size); }
-		internal Canvas2.LineFormat method_1() { return GetBorderLine(); }
-		internal Shading2.AreaFill method_2() { return GetAreaFill(); }
+		internal Shading2.AreaFill method_1() { return GetAreaFill(); }
+		internal Canvas2.LineFormat method_2() { return GetBorderLine(); }
 
 		public void Dispose()
 		{

@@ -423,6 +423,20 @@ namespace Sheets.Names
 			InnerList.Add(record);
 			return index;
 		}
+		/// <summary>
+		/// After rows or columns of the sheet at sheetPosition of workbook were removed: the
+		/// decoded text of every name that keeps formula bytes is dropped, so it is decoded again
+		/// from the bytes as they now stand.
+		/// </summary>
+		internal void Invalidate(Runtime2.Workbook2 workbook, int sheetPosition)
+		{
+			for (int index = 0; index < Count; index = index + 1)
+			{
+				App.Records2.PokemonRecord record = GetItemAt(index);
+				if (record.GetRawData() != null)
+					record.ClearDecodedText();
+			}
+		}
 		internal void RefreshItemNames(bool unchecked_)
 		{
 			if (unchecked_)

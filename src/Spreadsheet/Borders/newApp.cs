@@ -663,6 +663,13 @@ namespace Styles2 {
 
         internal States.AssemblyKind ajbg() => state;
 
+        /// <summary>
+        /// The name of the table style (label), under the names the XML reader and writer use.
+        /// </summary>
+        internal string Caption { get { return label; } set { label = value; } }
+
+        internal string Source => label;
+
         internal void SetState(States.AssemblyKind value)
         {
             // The document's HasValue is reset before every state change.

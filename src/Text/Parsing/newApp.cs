@@ -176,6 +176,14 @@ namespace Text.Parsing
             this.reader = new StreamReader(this.source);
         }
 
+        // The document loader reaches the source and the read properties under these names as
+        // well.
+        internal void method_8(Stream value) { this.SetSource(value); }
+
+        internal Stream wnk() { return this.GetSource(); }
+
+        internal ArrayList method_0() { return this.GetItems(); }
+
         public string GetName2()
         {
             return this.name;
