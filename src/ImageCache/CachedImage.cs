@@ -17,5 +17,14 @@ namespace ImageCache
 		internal string RelationId;
 
 		internal object Tag;
+
+		/// <summary>
+		/// RelationId under the name the export writer reads and sets it by.
+		/// </summary>
+		internal string alfx
+		{
+			get { return RelationId; }
+			set { RelationId = value; }
+		}
 	}
 }

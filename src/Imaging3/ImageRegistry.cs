@@ -79,5 +79,24 @@ namespace Imaging3
 		/// Relationship id made for the chart.
 		/// </summary>
 		internal string algo;
+
+		/// <summary>
+		/// The chart's number (algl) and the relationships of its drawing part (Relations) under
+		/// the names the package exporters read them by.
+		/// </summary>
+		internal int Index
+		{
+			get { return this.algl; }
+		}
+
+		internal ArrayList LinkEntries
+		{
+			get { return this.Relations; }
+		}
+
+		internal ArrayList algn
+		{
+			get { return this.Relations; }
+		}
 	}
 }

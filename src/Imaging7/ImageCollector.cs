@@ -45,6 +45,46 @@ namespace Imaging7
             set { akob = value; }
         }
 
+        internal string Content
+        {
+            get { return akob; }
+            set { akob = value; }
+        }
+
+        /// <summary>
+        /// The file name of the collector's VML drawing part, which the exporters put after a
+        /// fixed folder.
+        /// </summary>
+        internal string akoc;
+
+        internal string Name
+        {
+            get { return akoc; }
+            set { akoc = value; }
+        }
+
+        /// <summary>
+        /// The relationships of the drawing part (App.Data.ConnectionSettings), as Entries holds
+        /// them.
+        /// </summary>
+        internal ArrayList akod
+        {
+            get { return Entries; }
+        }
+
+        internal ArrayList LinkEntries
+        {
+            get { return Entries; }
+        }
+
+        /// <summary>
+        /// Picture index to the relationship id of that picture in the drawing part (NameTable).
+        /// </summary>
+        internal Hashtable akoe
+        {
+            get { return NameTable; }
+        }
+
         internal ImageCollector()
         {
             Entries = new ArrayList();

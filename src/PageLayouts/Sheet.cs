@@ -35,6 +35,48 @@ namespace PageLayouts
 
         internal ref bool adlt => ref isClosed;
 
+        /// <summary>
+        /// The same fields by the names the drawing reader sets them by (IsFlipped, Scope,
+        /// IsScaled) and the drawing writer reads them by (ExtrusionOk, FillMode, Stroke, Width).
+        /// </summary>
+        internal bool IsFlipped
+        {
+            get { return isFilled; }
+            set { isFilled = value; }
+        }
+
+        internal bool ExtrusionOk
+        {
+            get { return isFilled; }
+        }
+
+        internal CapStyle Scope
+        {
+            get { return capStyle; }
+            set { capStyle = value; }
+        }
+
+        internal CapStyle FillMode
+        {
+            get { return capStyle; }
+        }
+
+        internal bool IsScaled
+        {
+            get { return isClosed; }
+            set { isClosed = value; }
+        }
+
+        internal bool Stroke
+        {
+            get { return isClosed; }
+        }
+
+        internal float Width
+        {
+            get { return maxY; }
+        }
+
         private ArrayList points;
 
         public ArrayList Points

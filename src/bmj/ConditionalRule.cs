@@ -191,29 +191,32 @@ namespace bmj {
 		internal bdb.DataKind squ() => position;
 
 		internal void SetPosition(bdb.DataKind value) {
-			if (value == bdb.DataKind.Moved && position != bdb.DataKind.Moved) {
-				// The place the label leaves is its default position, which its offsets are
-				// measured from.
-				defaultX = X;
-				defaultY = Y;
-				defaultPositionKnown = true;
-			}
 			position = value;
 			sny = false;
 		}
 
 		/// <summary>
-		/// True when the default position of a moved label is known (else the chart is laid out
-		/// to find it).
+		/// True when the chart layout has given the label its default position (else the chart is
+		/// laid out to find it).
 		/// </summary>
 		internal bool rzz() => defaultPositionKnown;
 
 		/// <summary>
-		/// The default position (left, top) of the label, before it was moved.
+		/// The default position (left, top) the chart layout computed for the label; a moved
+		/// label's offsets are measured from it.
 		/// </summary>
 		internal int saa() => defaultX;
 
 		internal int sab() => defaultY;
+
+		/// <summary>
+		/// Stores the default position the chart layout computed for the label.
+		/// </summary>
+		internal void SetDefaultPosition(int x, int y) {
+			defaultX = x;
+			defaultY = y;
+			defaultPositionKnown = true;
+		}
 
 		internal void sqv(bdb.DataKind value) => SetPosition(value);
 

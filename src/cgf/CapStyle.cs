@@ -15,5 +15,8 @@ namespace cgf
 		Sound = 5,
 		Flat = 6,
 		Round = 7,
+
+		/// <summary>The cap an outline has unless it says otherwise (flat).</summary>
+		Normal = Flat,
 	}
 }

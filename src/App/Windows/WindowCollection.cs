@@ -109,6 +109,7 @@ namespace App.Windows
 		// as well.
 		internal bpr.ChartModel2 tfr(int index) { return GetWindowAt(index); }
 		internal void tgc(bpr.ChartModel2 window) { AppendWindow(window); }
+		internal void Add(bpr.ChartModel2 window) { AppendWindow(window); }
 		internal int tfp(ckw.ActionCode kind, int top, int left, int bottom, int right) { return AddWindow(kind, top, left, bottom, right); }
 		internal int tfq(ckw.ActionCode kind, int top, int left, int bottom, int right) { return AddCustomWindow(kind, top, left, bottom, right); }
 		internal bool tfz(int value) { return ContainsMatch(value); }

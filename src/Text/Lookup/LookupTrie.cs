@@ -44,6 +44,40 @@ namespace Text.Lookup
 		internal int[] agfs { get { return endCount; } }
 
 		/// <summary>
+		/// Reads the character map of a font from the reader's position: the table header, then
+		/// the segment-mapping subtable of the Windows platform (Unicode encoding preferred, else
+		/// the symbol encoding, else the first subtable). Platform and encoding are kept in
+		/// unknown1 and headerB, as Write writes them back.
+		/// </summary>
+		internal LookupTrie(ByteReader stream)
+		{
+			long tableStart = stream.method_0().Position;
+			stream.afps();
+			int count = stream.afps();
+			long chosenOffset = -1;
+			int chosenRank = int.MaxValue;
+			for (int i = 0; i < count; i++)
+			{
+				int platform = stream.afps();
+				int encoding = stream.afps();
+				uint offset = stream.afpq();
+				int rank = platform == 3 && encoding == 1 ? 0 : (platform == 3 && encoding == 0 ? 1 : 2);
+				if (rank < chosenRank)
+				{
+					chosenRank = rank;
+					chosenOffset = offset;
+					unknown1 = platform;
+					headerB = encoding;
+				}
+			}
+			if (chosenOffset >= 0)
+			{
+				stream.method_0().Position = tableStart + chosenOffset;
+				parseS8_2Section(stream);
+			}
+		}
+
+		/// <summary>
 		/// Reads a segment-mapping subtable. The format word must be 4, and each array holds
 		/// segCountX2 / 2 entries.
 		/// </summary>
