@@ -464,7 +464,7 @@ using ChartModel2 = bpr.ChartModel2;
 	internal bool HasVisibleFormat() {
 		if (!this.GetArea().IsVisible())
 		{
-			return this.GetBorder().GetFillMode() != FillMode2.None;
+			return this.GetBorder().GetColorMode() != awv.ColorMode.None;
 		}
 		return true;
 	}
@@ -477,7 +477,7 @@ using ChartModel2 = bpr.ChartModel2;
 		ChartModel2 chart = base.GetChart();
 		ControlEntry entry = RendererFactory.CreateRenderer(chart.GetWorkbook(), chart.GetSheet());
 		entry.Load(this.linkedSource);
-		entry.SetTokenKind(FormulaTokenKind.Formula);
+		entry.SetTokenKind(rx.FormulaTokenKind.Formula);
 		return entry.Values;
 	}
 	

@@ -14,7 +14,6 @@ namespace Charting.TickMarks { }
 namespace Drawing6 { }
 namespace aaw { }
 namespace abq { }
-namespace aga { }
 namespace ahn { }
 namespace ahz { }
 namespace ali { }

@@ -28,6 +28,14 @@ namespace AxisModels
             this.caption = value;
         }
 
+        /// <summary>
+        /// Caption() by the name the page writer calls it by (the row style name).
+        /// </summary>
+        internal string arcf()
+        {
+            return this.caption;
+        }
+
         internal double Size()
         {
             return this.size;

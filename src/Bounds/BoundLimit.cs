@@ -42,5 +42,13 @@ namespace Bounds
         {
             return this.baseValue;
         }
+
+        /// <summary>
+        /// The position of the break (BaseValue), as the page layout reads it.
+        /// </summary>
+        internal int GetPosition()
+        {
+            return this.baseValue;
+        }
     }
 }

@@ -34,6 +34,11 @@ namespace CellFormatting
             this.SetBorderFlags(value);
         }
 
+        internal void SetRotateMode(short value)
+        {
+            this.method_1(value);
+        }
+
         internal void method_3(int value)
         {
             this.SetFontIndex(value);
@@ -114,6 +119,9 @@ namespace CellFormatting
         internal bool IsFlipY() { return this.HasFlagBit7(); }
         internal bool IsFlippedV() { return this.HasFlagBit7(); }
         internal bool IsHighlighted() { return this.HasFlagBit7(); }
+        // The drawing XML reader sets the two flip bits from the transform element by these names.
+        internal void SetBright(bool value) { this.SetFlagBit6(value); }
+        internal void SetContrast(bool value) { this.SetFlagBit7(value); }
         internal int GetDefaultStyleId()
         {
             return 8;

@@ -64,6 +64,49 @@ namespace ChartExport {
 		private string valueReference;
 		private string seriesReference;
 
+		/// <summary>
+		/// A writer of one chart object's part. The canvas is the chart built as for drawing
+		/// (series fills of varied colours come from it); no axis widens the plot area unless an
+		/// offset is set for its slot (0 bottom, 1 left, 2 top, 3 right). The keys only name the
+		/// shapes registered in shapeIds.
+		/// </summary>
+		internal ChartXmlWriter(kq.WriteOptions writeOptions, br.ChartSeries sheetChart, string documentName)
+		{
+			this.writeOptions = writeOptions;
+			this.sheetChart = sheetChart;
+			this.documentName = documentName;
+			chart = sheetChart.rdt();
+			shapeIds = new Hashtable();
+			axisOffsets = new double[4][];
+			canvas = ChartExport3.ChartImageExporter.BuildChart(chart);
+			chartAreaKey = "chartArea";
+			titleKey = "title";
+			categoryTitleKey = "categoryTitle";
+			valueTitleKey = "valueTitle";
+			secondaryCategoryTitleKey = "secondaryCategoryTitle";
+			secondaryValueTitleKey = "secondaryValueTitle";
+			seriesTitleKey = "seriesTitle";
+			legendKey = "legend";
+			plotAreaKey = "plotArea";
+			valueAxisKey = "valueAxis";
+			categoryAxisKey = "categoryAxis";
+			seriesAxisKey = "seriesAxis";
+			secondaryValueAxisKey = "secondaryValueAxis";
+			secondaryCategoryAxisKey = "secondaryCategoryAxis";
+			valueMajorGridlinesKey = "valueMajorGridlines";
+			valueMinorGridlinesKey = "valueMinorGridlines";
+			categoryMajorGridlinesKey = "categoryMajorGridlines";
+			categoryMinorGridlinesKey = "categoryMinorGridlines";
+			secondaryValueMajorGridlinesKey = "secondaryValueMajorGridlines";
+			secondaryValueMinorGridlinesKey = "secondaryValueMinorGridlines";
+			secondaryCategoryMajorGridlinesKey = "secondaryCategoryMajorGridlines";
+			secondaryCategoryMinorGridlinesKey = "secondaryCategoryMinorGridlines";
+			seriesKeyPrefix = "series";
+			pointKeyPrefix = "point";
+			wallsKey = "walls";
+			floorKey = "floor";
+		}
+
 		public void Export()
 		{
 			WriteDocument();

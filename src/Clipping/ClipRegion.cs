@@ -315,6 +315,14 @@ namespace Clipping
         public int ItemCount() => items.Count;
         public int RectCount() => Rects.Count;
 
+        /// <summary>
+        /// The region list the region belongs to (Host), and its rectangle count, under the
+        /// names the formula tools read them by.
+        /// </summary>
+        internal RowCollection wie => Host;
+
+        internal int wiy() => Rects.Count;
+
         public CellValue GetItem(int index)
         {
             if (index < 0 || index >= ItemCount()) throw new System.ArgumentException(Config2.FeatureFlags.atbh(220950) + index);

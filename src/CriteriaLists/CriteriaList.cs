@@ -46,6 +46,19 @@ namespace CriteriaLists
         }
 
         /// <summary>
+        /// The MatchAll setter and the indexer by the names the XML reader and writer call them by.
+        /// </summary>
+        internal void pfh(bool value)
+        {
+            this.MatchAll = value;
+        }
+
+        internal Criteria.Criterion pfj(int index)
+        {
+            return this[index];
+        }
+
+        /// <summary>
         /// Stops at the first failure under AND and at the first success under OR. An empty list
         /// passes when MatchAll is set and fails otherwise.
         /// </summary>

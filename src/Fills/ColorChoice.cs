@@ -623,5 +623,10 @@ namespace Fills
 		internal bool IsEmpty() { return ColorKind() == ahc.ValueKind.None; }
 
 		internal Color kdb(Metadata7.Workbook2 pWorkBook) { return ToColor(pWorkBook); }
+
+		/// <summary>
+		/// ToBgrInt by the name the element renderer calls it by (red in the low byte).
+		/// </summary>
+		internal int Resolve(Metadata7.Workbook2 pWorkBook) { return ToBgrInt(pWorkBook); }
     }
 }

@@ -429,6 +429,11 @@ namespace Handles4
 			return Entries;
 		}
 
+		internal ArrayList GetItems()
+		{
+			return GetEntries();
+		}
+
 		internal ObjectTable(DrawingObject o, PropertyTable prm)
 		{
 			_innerobject = prm;

@@ -321,6 +321,16 @@ namespace FormulaEvaluation
 
 
 		/// <summary>
+		/// Same as HasRecordType: whether the formula bytes start with the header token of that
+		/// type (1 a shared or array formula's anchor reference).
+		/// </summary>
+		internal bool aeun(byte recordType, byte[] buffer)
+		{
+			return HasRecordType(recordType, buffer);
+		}
+
+
+		/// <summary>
 		/// Same as ReadCellAddress: the anchor row and column a shared or array formula's header
 		/// points at.
 		/// </summary>

@@ -137,6 +137,14 @@ namespace Formulas4
 		}
 
 
+		/// <summary>
+		/// Sets LinkedCell (the option button's linked cell, shared with its group).
+		/// </summary>
+		internal void kzm(string value)
+		{
+			LinkedCell = value;
+		}
+
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetSelectedFlag(bool value)
 		{

@@ -850,6 +850,19 @@ internal class ImageFile : System.Object
 		set { height = value; }
 	}
 
+	/// <summary>
+	/// Height and Width in pixels, under the names the page setup sizes header pictures by.
+	/// </summary>
+	internal int wzn()
+	{
+		return Height;
+	}
+
+	internal int wzp()
+	{
+		return Width;
+	}
+
 	internal int Dpi
 	{
 		get { return dpi; }

@@ -9,6 +9,26 @@ namespace Layout7
 	/// </summary>
 	internal class ItemLayout
 	{
+		/// <summary>
+		/// One exported picture of a sheet: the drawing object it was made from (its style), its
+		/// index among the sheet's drawings and the file it was saved to (its caption). It is
+		/// placed at the object's top-left cell: left is the row and top the column, with the
+		/// offsets into that cell, the object's size and the number of rows and columns it spans.
+		/// </summary>
+		internal ItemLayout(bwf.DrawingObject item, int index, string fileName)
+		{
+			this.style = item;
+			this.caption = fileName;
+			this.left = item.GetFromRow();
+			this.top = item.GetFromColumn();
+			this.offsetX = item.GetColumnOffset();
+			this.offsetY = item.GetRowOffset();
+			this.extentX = item.GetWidth();
+			this.extentY = item.GetHeight();
+			this.spanX = item.GetToRow() - item.GetFromRow();
+			this.spanY = item.kwg() - item.GetFromColumn();
+		}
+
 		[SpecialName]
 		public int GetLeft()
 		{

@@ -401,6 +401,15 @@ namespace PropertyBags
 
 		internal void pyb(int id) { Remove((ushort)id); }
 
+		/// <summary>
+		/// The value stored under the property id, null when the table has none.
+		/// </summary>
+		internal object GetValue(int id)
+		{
+			PackedEntry entry = GetEntry((ushort)id);
+			return entry == null ? null : entry.method_4();
+		}
+
 		internal int pyk(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
 
 		internal void pyh(int id, PropertyType type, object value) { SetEntry((ushort)id, type, value); }

@@ -464,7 +464,7 @@ namespace Spreadsheet7
 
         public bool GetFirstCellFlag()
         {
-            return owner.rel.szi(0).IsLocked();
+            return owner.rel.szi(0).IsLocked;
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace Spreadsheet7
                 {
                     if (Count == 1)
                         {
-                            owner.rel.szi(0).IsLocked(bFlag);
+                            owner.rel.szi(0).IsLocked = bFlag;
                         }
                     break;
                 }
@@ -491,7 +491,7 @@ namespace Spreadsheet7
                 case ckw.ActionCode.SharedFlag5:
                 case ckw.ActionCode.SharedFlag6:
                 {
-                    owner.rel.szi(0).IsLocked(bFlag);
+                    owner.rel.szi(0).IsLocked = bFlag;
                     break;
                 }
 
@@ -515,7 +515,7 @@ namespace Spreadsheet7
             int count = 0;
             foreach (ae.Cell item in this)
                 {
-                    if (item.method_28().Visible() == bMultipleItems)
+                    if (item.method_28().Visible == bMultipleItems)
                         {
                             count++;
                         }

@@ -527,6 +527,7 @@ namespace Imaging
 	public class PictureElement : DrawingObject
 	{
 		private byte stateFlags;
+		private PictureSettings settings;
 		internal PictureElement(ItemList @as) : base(@as, ItemKind.Picture, @as)
 		{
 			// A new picture always starts with state flags of 1.
@@ -711,6 +712,18 @@ namespace Imaging
 		{
 			// Bit 8 is also set by SetAltText.
 			return (this.GetFlags() & 8) != 0;
+		}
+
+		/// <summary>
+		/// The picture's markup settings, created on first use.
+		/// </summary>
+		internal PictureSettings GetSettings()
+		{
+			if (this.settings == null)
+			{
+				this.settings = new PictureSettings();
+			}
+			return this.settings;
 		}
 
 		internal byte GetStateFlags()

@@ -64,6 +64,11 @@ namespace agg
 			this.InnerList.Add(document);
 		}
 
+		internal void Add(Designer.ProjectDocument document)
+		{
+			this.Register(document);
+		}
+
 		/// <summary>The cell areas of all tables (Geometry3.Extent values).</summary>
 		internal ArrayList opm()
 		{

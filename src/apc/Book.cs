@@ -45,6 +45,13 @@ namespace apc {
 		internal string mxj;
 
 		/// <summary>
+		/// Relationship id of the sheet's comments part. The sheet names it only by its
+		/// relationship type (a hidden string, blank in the stand-in), so it stays null unless a
+		/// reader sets it.
+		/// </summary>
+		internal string mxo;
+
+		/// <summary>
 		/// Relationships of the other pictures (App.Data.ConnectionSettings).
 		/// </summary>
 		internal ArrayList mxk = new ArrayList();
@@ -87,6 +94,11 @@ namespace apc {
 		internal Spreadsheet3.Sheet Name => mxd;
 
 		/// <summary>
+		/// Package path of the sheet's comments part, or null.
+		/// </summary>
+		internal string mxp() => mxr(mxo);
+
+		/// <summary>
 		/// Adds to list the sheet relationships that none of the fields above takes (their parts
 		/// are kept and written back), in id order, each with its id as Host: a save gives them
 		/// new ids (Account) and rewrites the references from Host.
@@ -97,7 +109,7 @@ namespace apc {
 			ArrayList ids = new ArrayList(mxe.Keys);
 			ids.Sort();
 			foreach (string id in ids) {
-				if (id == mxf || id == mxg || id == mxh || id == mxi || id == mxj)
+				if (id == mxf || id == mxg || id == mxh || id == mxi || id == mxj || id == mxo)
 					continue;
 				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)mxe[id];
 				if (mxk.Contains(settings))

@@ -18,8 +18,6 @@ namespace bgt {
 		private bool innerMode;
 		private bool xSpecified;
 		private bool ySpecified;
-		private int originX;
-		private int originY;
 		private bool shadow;
 		private bool autoFormat = true;
 		private bom.AxisPositionKind backgroundMode;
@@ -171,6 +169,8 @@ namespace bgt {
 
 		internal bool IsAutoX() => rxl;
 
+		internal bool method_18() => rxl;
+
 		internal void method_19(bool value) {
 			rxl = value;
 		}
@@ -182,6 +182,8 @@ namespace bgt {
 		internal bool IsAutoLeft() => rxl;
 
 		internal bool IsAutoY() => rxm;
+
+		internal bool method_20() => rxm;
 
 		internal void method_21(bool value) {
 			rxm = value;
@@ -235,14 +237,10 @@ namespace bgt {
 		}
 
 		internal void SetXSpecified(bool value) {
-			if (value && !xSpecified)
-				originX = X;
 			xSpecified = value;
 		}
 
 		internal void SetYSpecified(bool value) {
-			if (value && !ySpecified)
-				originY = Y;
 			ySpecified = value;
 		}
 
@@ -252,14 +250,6 @@ namespace bgt {
 		internal bool HasManualX() => xSpecified;
 
 		internal bool HasManualY() => ySpecified;
-
-		/// <summary>
-		/// The position the part had before its left (top) position was given: the origin its
-		/// manual offset is measured from.
-		/// </summary>
-		internal int GetOriginX() => originX;
-
-		internal int GetOriginY() => originY;
 
 		/// <summary>
 		/// The position and size as the text properties record stored them, or null.
@@ -282,7 +272,6 @@ namespace bgt {
 			autoPosition = true;
 			innerMode = false;
 			xSpecified = ySpecified = false;
-			originX = originY = 0;
 			shadow = false;
 			autoFormat = true;
 			line = null;
@@ -464,8 +453,6 @@ namespace bgt {
 			innerMode = source.innerMode;
 			xSpecified = source.xSpecified;
 			ySpecified = source.ySpecified;
-			originX = source.originX;
-			originY = source.originY;
 			shadow = source.shadow;
 			backgroundMode = source.backgroundMode;
 			textBounds = source.textBounds;

@@ -1,6 +1,7 @@
 namespace blv {
 	/// <summary>
-	/// Comparison operator of a criterion, and further kinds.
+	/// Comparison operator of a criterion. The other names are the same operators as the
+	/// AUTOFILTER writer (src/Formula/FormulaRecord.cs) and the filter reader name them.
 	/// </summary>
 	public enum CriterionOperator {
 		None = 0,
@@ -10,14 +11,14 @@ namespace blv {
 		GreaterOrEqual = 4,
 		LessThan = 5,
 		LessOrEqual = 6,
-		Miss = 7,
-		Clear = 8,
-		OutputPrint = 9,
-		Empty = 10,
-		Default = 11,
-		Null = 12,
-		System = 13,
-		OutputScreen = 14,
-		ReportPrint = 15
+		Miss = None,
+		Clear = Equal,
+		OutputPrint = NotEqual,
+		Empty = Equal,
+		Default = NotEqual,
+		Null = LessOrEqual,
+		System = LessThan,
+		OutputScreen = GreaterThan,
+		ReportPrint = GreaterOrEqual
 	}
 }

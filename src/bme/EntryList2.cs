@@ -17,8 +17,11 @@ namespace bme {
 
 		internal Links2.LinkTarget getScriptProject(int index) => (Links2.LinkTarget)InnerList[index];
 
-		internal void tze(Links2.LinkTarget link) {
-			InnerList.Add(link);
+		/// <summary>
+		/// Adds a link; returns its index.
+		/// </summary>
+		internal int tze(Links2.LinkTarget link) {
+			return InnerList.Add(link);
 		}
 
 		internal void AddLink(Links2.LinkTarget link) {

@@ -227,7 +227,7 @@ namespace bmj {
 		/// </summary>
 		internal bool method_34() => !sny && position == bdb.DataKind.Moved;
 
-		internal bool method_18() => IsAutoPosition();
+		internal new bool method_18() => IsAutoPosition();
 
 		internal bool HasLayout() => !IsAutoPosition();
 
@@ -348,7 +348,10 @@ namespace bmj {
 			set { linkedSource = value; }
 		}
 
-		internal byte[] sop() => linkedSource;
+		/// <summary>
+		/// The linked reference of the label as formula text, or null.
+		/// </summary>
+		internal string sop() => GetLinkedSource();
 
 		internal bool IsLinked() => linkedSource != null;
 

@@ -23,6 +23,12 @@ namespace bng
 		internal bool IsGroup;
 		internal bool IsLine;
 
+		/// <summary>
+		/// Asks the XML export to write lines and connector presets as connector elements
+		/// (CellXmlExporter.IsConnectorShape); false unless set.
+		/// </summary>
+		internal bool UseConnectorElements;
+
 		internal string FirstName;
 		internal string LastName;
 		internal string MiddleName;

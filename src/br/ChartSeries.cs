@@ -20,5 +20,15 @@ namespace br {
 		internal bpr.ChartModel2 method_69() => chart;
 
 		internal bpr.ChartModel2 GetChartModel() => chart;
+
+		/// <summary>
+		/// True when this object is the frame of a chart sheet (the chart is the sheet's own,
+		/// in its first window) rather than a chart placed on a worksheet.
+		/// </summary>
+		internal bool method_30() {
+			Spreadsheet3.Sheet sheet = method_26();
+			return sheet != null && sheet.Kind() == agc.ChunkKind.Chart && sheet.Windows().Count > 0
+				&& (object)sheet.Windows().GetWindowAt(0) == (object)chart;
+		}
 	}
 }

@@ -9,7 +9,7 @@ namespace btj
 	/// given as a handler that takes the function name, the argument values and the context list
 	/// (workbook, sheet, cell, arguments, rules) and returns the result.
 	/// </summary>
-	internal class BorderStyle2
+	public class BorderStyle2
 	{
 		private Func<string, ArrayList, ArrayList, object> handler;
 

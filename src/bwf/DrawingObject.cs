@@ -238,6 +238,10 @@ namespace bwf {
 			return objectRecord;
 		}
 
+		internal void method_29(ObjectRecordData value) {
+			objectRecord = value;
+		}
+
 		internal Graphics.Records.GraphicsObject method_27() {
 			if (graphicsObject == null)
 				graphicsObject = new Graphics.Records.GraphicsObject(this, items.method_4());
@@ -416,6 +420,12 @@ namespace bwf {
 		/// What was kept from the file the object was read from (its raw markup among it).
 		/// </summary>
 		internal to.ShapeStyle Cache => style;
+
+		/// <summary>
+		/// The style the object was read with: its field selection (Overrides) says how the
+		/// writers put the object out again.
+		/// </summary>
+		internal to.ShapeStyle Owner => style;
 
 		internal void kzo(cax.DirtyFlags flags) {
 			dirtyFlags |= flags;
@@ -771,6 +781,10 @@ namespace bwf {
 			top = Math.Max(0, value);
 			UpdateAnchorFromRectangle();
 		}
+
+		internal void kxd(int value) => SetOffsetX(value);
+
+		internal void kxj(int value) => SetOffsetY(value);
 
 		/// <summary>
 		/// Places the object at left, top with the given size, all in pixels.

@@ -80,7 +80,16 @@ namespace cae {
 		/// <summary>
 		/// True unless the fill is turned off.
 		/// </summary>
-		internal bool IsFilled => kind != cox.FillKind.None && kind != cox.FillKind.NoFill;
+		internal bool IsFilled {
+			get { return kind != cox.FillKind.None && kind != cox.FillKind.NoFill; }
+			set {
+				// Off gives no fill; on gives a solid fill when the fill is off or not set.
+				if (!value)
+					kind = cox.FillKind.None;
+				else if (!IsFilled || kind == cox.FillKind.Automatic)
+					kind = cox.FillKind.Solid;
+			}
+		}
 
 		/// <summary>
 		/// The hatch of a pattern fill.

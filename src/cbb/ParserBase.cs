@@ -5,7 +5,7 @@ namespace cbb
 	/// turns the text into a value, or null when the text is not of its kind, and qkv then gives
 	/// the display format that the parsed text implies.
 	/// </summary>
-	internal abstract class ParserBase
+	public abstract class ParserBase
 	{
 		internal abstract object qku(string text);
 

@@ -80,6 +80,13 @@ namespace chw {
 		/// </summary>
 		internal int GetAlphaPercent() => kkb().sau().Opacity;
 
+		/// <summary>
+		/// Sets the transparency of the fill colour (0 opaque to 1 clear).
+		/// </summary>
+		internal void kkd(double transparency) {
+			kkb().sau().Transparency = transparency;
+		}
+
 		// ---- mode ----
 
 		internal bzr.FillMode2 kjx() => fillMode;

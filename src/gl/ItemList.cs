@@ -201,6 +201,8 @@ namespace gl {
 			resources = value;
 		}
 
+		internal void SetResources(ArrayList value) => method_1(value);
+
 		// ---- creation ----
 
 		/// <summary>

@@ -5,7 +5,6 @@ namespace rv {
 	public enum LineStyle {
 		Bottom = 0,
 		Center = 1,
-		Middle = Center,
 		Distributed = 3,
 		Justify = 6,
 		Left = 7,
@@ -78,6 +77,7 @@ namespace rv {
 		OverThenDown = 74,
 		Custom = 75,
 		VerticalJustify = 76,
-		VerticalDistributed = 77
+		VerticalDistributed = 77,
+		Middle = 78
 	}
 }

@@ -26,6 +26,15 @@ namespace to
 			get { return aokg; }
 		}
 
+		/// <summary>
+		/// The field selection holding the raw parts (Selection), under the name the cell exporter
+		/// reads the override settings through.
+		/// </summary>
+		internal global::Selection.FieldSelection Overrides
+		{
+			get { return Selection; }
+		}
+
 		internal ShapeStyle()
 		{
 		}

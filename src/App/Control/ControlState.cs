@@ -40,7 +40,7 @@ namespace App.Control {
 			set { statusCode = value; }
 		}
 
-		internal short GetStatusCode() => (short)statusCode;
+		internal ushort GetStatusCode() => statusCode;
 
 		internal void SetStatusCode(ushort value) {
 			statusCode = value;

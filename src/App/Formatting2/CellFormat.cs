@@ -1283,7 +1283,7 @@ namespace App.Formatting2
 
         internal void nfz(double value) { this.SetFontSize(value); }
 
-        internal double nfy() { return this.GetFontSize(); }
+        internal int nfy() { return this.GetFontSizeRounded(); }
 
         internal void SetSize(double value) { this.SetFontSize(value); }
 

@@ -12,8 +12,19 @@ namespace App.Formulas2 {
 			sheet = worksheet;
 		}
 
+		// Named apart from the Item method, which gives the same list.
+		[System.Runtime.CompilerServices.IndexerName("ListAt")]
 		public btd.FormulaList this[int index] {
 			get { return (btd.FormulaList)InnerList[index]; }
+		}
+
+		/// <summary>The list at the index (the same as the indexer).</summary>
+		public btd.FormulaList Item(int index) {
+			return this[index];
+		}
+
+		internal btd.FormulaList GetAt(int index) {
+			return this[index];
 		}
 
 		public int Add() {

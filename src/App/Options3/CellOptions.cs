@@ -112,6 +112,9 @@ namespace App.Options3 {
 		/// <summary>
 		/// Bit 13 of the flag word.
 		/// </summary>
-		internal bool IsHidden => GetBit(13);
+		internal bool IsHidden {
+			get { return GetBit(13); }
+			set { SetBit(13, value); }
+		}
 	}
 }

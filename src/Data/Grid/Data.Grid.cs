@@ -1269,7 +1269,7 @@ namespace Sheets.Names
 		internal int mpk(int sheetIndex, string name) { return AddOrFindItem(sheetIndex, name); }
 		internal int mpl(int sheetIndex, string name) { return AddOrFindItemExact(sheetIndex, name); }
 		internal int mpm(App.Records2.PokemonRecord record, bool addToIndex) { return AppendItem(record, addToIndex); }
-		internal void mpn(bool unchecked_) { RefreshItemNames(unchecked_); }
+		internal void mpn(bool b_) { RefreshItemNames(b_); }
 		internal App.Records2.PokemonRecord mpo(int index) { return GetItemAt(index); }
 		internal App.Records2.PokemonRecord mpp(string name) { return GetItemByName(name); }
 		internal int mqa(string name, int sheetIndex, bool allowGlobal) { return FindIndex(name, sheetIndex, allowGlobal); }

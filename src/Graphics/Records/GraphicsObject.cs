@@ -84,9 +84,34 @@ namespace Graphics.Records
             get { return GetPrimaryBlock(); }
         }
 
-        internal PropertyBags.PropertyTable get_Palette()
+        /// <summary>
+        /// The shape record (the group constructor sets its flags through it).
+        /// </summary>
+        internal CellFormatting.CellFormat get_Palette()
+        {
+            return GetPageLayout();
+        }
+
+        /// <summary>
+        /// The shape's property table, and copying another table into it, under the names the
+        /// shape importer uses.
+        /// </summary>
+        internal PropertyBags.PropertyTable GetProperties()
         {
             return GetPrimaryBlock();
+        }
+
+        internal void SetProperties(PropertyBags.PropertyTable source)
+        {
+            GetPrimaryBlock().CopyFrom(source);
+        }
+
+        /// <summary>
+        /// The shape record, under the name the shape importer uses for its picture settings.
+        /// </summary>
+        internal CellFormatting.CellFormat GetImageSettings()
+        {
+            return GetPageLayout();
         }
 
         /// <summary>

@@ -98,6 +98,24 @@ namespace Spreadsheet.Formulas4
             }
         }
 
+        /// <summary>
+        /// The formula text kept with the tokens (null when the text is to be rebuilt from them).
+        /// </summary>
+        internal string Text
+        {
+            get { return sourceName; }
+        }
+
+        /// <summary>
+        /// The kept source the tokens were parsed from; set to null after the bytes change so
+        /// the text is formatted again from them.
+        /// </summary>
+        internal string ParsedTokens
+        {
+            get { return sourceName; }
+            set { sourceName = value; }
+        }
+
         internal FormulaEntry() { }
 
         internal FormulaEntry(string name, byte[] tokens, object value)

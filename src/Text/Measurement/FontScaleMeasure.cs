@@ -12,6 +12,25 @@ namespace Text.Measurement
 
         private int fontIndex;
 
+        /// <summary>
+        /// A measure over the fonts of the workbook, font 0 selected. Widths are measured in
+        /// screen pixels; for print they are taken to points (96 pixels to 72 points).
+        /// </summary>
+        internal FontScaleMeasure(Metadata7.Workbook2 workbook, bool forScreen)
+        {
+            System.Collections.ArrayList workbookFonts = workbook.kgg().method_52();
+            fonts = new Fonts.FontDescriptor[workbookFonts.Count];
+            unitWidths = new double[workbookFonts.Count];
+            for (int i = 0; i < workbookFonts.Count; i++)
+            {
+                App.Formatting2.CellFormat font = (App.Formatting2.CellFormat)workbookFonts[i];
+                fonts[i] = new Fonts.FontDescriptor(font.GetFontName(), font.GetFontSizeRounded(), font.GetFontStyle(), true, null);
+                unitWidths[i] = MeasureFontUnit(fonts[i]);
+            }
+            scale = forScreen ? 1.0 : 96.0 / 72.0;
+            fontIndex = 0;
+        }
+
         internal void SelectFont(int index)
         {
             // An out-of-range index falls back to font 0.

@@ -18,6 +18,16 @@ namespace App.Pages.Model
 
 		internal string Name;
 
+		/// <summary>
+		/// The schema location (Name), under the name the document saver clears it by before the
+		/// pages are written.
+		/// </summary>
+		internal string pkz
+		{
+			get { return Name; }
+			set { Name = value; }
+		}
+
 		internal PageCollection()
 		{
 			RawFragments = new ArrayList();

@@ -1,0 +1,33 @@
+using System.Collections;
+
+namespace bsj
+{
+	/// <summary>
+	/// The custom properties of a sheet (byq.AttachmentData: a name and a text value), in the
+	/// order they were added.
+	/// </summary>
+	internal class NoteSettings : CollectionBase
+	{
+		internal NoteSettings()
+		{
+		}
+
+		internal byq.AttachmentData GetAt(int index)
+		{
+			return (byq.AttachmentData)this.InnerList[index];
+		}
+
+		internal byq.AttachmentData vrb(int index)
+		{
+			return this.GetAt(index);
+		}
+
+		/// <summary>
+		/// Adds a property with its name and text value.
+		/// </summary>
+		internal void vra(string name, string value)
+		{
+			this.InnerList.Add(new byq.AttachmentData(name, value));
+		}
+	}
+}
