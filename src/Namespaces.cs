@@ -22,6 +22,7 @@ namespace aqx { }
 namespace avn { }
 namespace bkb { }
 namespace bkq { }
+namespace bl { }
 namespace blf { }
 namespace bnl { }
 namespace bsn { }

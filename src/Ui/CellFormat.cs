@@ -315,7 +315,7 @@ namespace ui
                 }
             if (parent is App.Shapes3.ShapeModel)
                 {
-                    return ((App.Shapes3.ShapeModel)parent).Owner().szh();
+                    return ((App.Shapes3.ShapeModel)parent).Owner.szh();
                 }
             return null;
         }
@@ -413,6 +413,42 @@ namespace ui
                     borderFormat = new Formatting7.ShapeFormat(state.GetSource(), this, avz.AnnotationSlot.Border);
                 }
             return borderFormat;
+        }
+
+        // The short names other files call these members by.
+        internal fr.BorderStyle2 skb()
+        {
+            return GetStyleKind();
+        }
+
+        internal void skc(fr.BorderStyle2 pos)
+        {
+            SetStyleKind(pos);
+        }
+
+        internal int ske()
+        {
+            return GetFontSize();
+        }
+
+        internal void skf(int size)
+        {
+            SetFontSize(size);
+        }
+
+        internal chw.AxisLabelStyle ska()
+        {
+            return GetFillFormat();
+        }
+
+        internal void skl(Color c)
+        {
+            SetTextColor(c);
+        }
+
+        internal void skp(Color c)
+        {
+            SetFillColor(c);
         }
     }
 }

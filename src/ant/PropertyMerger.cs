@@ -57,9 +57,9 @@ namespace ant
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().ney(second.Properties().nex());
-				if(second.IsAttributeSet(aui.FormatFlag.FontItalic))
 					first.Properties().nfa(second.Properties().nez());
+				if(second.IsAttributeSet(aui.FormatFlag.FontItalic))
+					first.Properties().ney(second.Properties().nex());
 				if(second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().nfr(second.Properties().nfq());
 				if(second.IsAttributeSet(aui.FormatFlag.FontScript))
@@ -158,9 +158,9 @@ namespace ant
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().ney(second.Properties().nex());
-				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
 					first.Properties().nfa(second.Properties().nez());
+				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
+					first.Properties().ney(second.Properties().nex());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().nfr(second.Properties().nfq());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
@@ -277,9 +277,9 @@ namespace ant
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
-					first.Properties().ney(second.Properties().nex());
-				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
 					first.Properties().nfa(second.Properties().nez());
+				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
+					first.Properties().ney(second.Properties().nex());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
 					first.Properties().nfr(second.Properties().nfq());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
@@ -403,9 +403,9 @@ namespace ant
 						first.SetAttribute(aui.FormatFlag.FontColor);
 						}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
-					first.Properties().ney(second.Properties().nex());
-				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
 					first.Properties().nfa(second.Properties().nez());
+				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
+					first.Properties().ney(second.Properties().nex());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
 					first.Properties().nfr(second.Properties().nfq());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
@@ -511,9 +511,9 @@ namespace ant
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().ney(second.Properties().nex());
-				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
 					first.Properties().nfa(second.Properties().nez());
+				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
+					first.Properties().ney(second.Properties().nex());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().nfr(second.Properties().nfq());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
@@ -628,9 +628,9 @@ namespace ant
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().ney(second.Properties().nex());
-				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
 					first.Properties().nfa(second.Properties().nez());
+				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
+					first.Properties().ney(second.Properties().nex());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().nfr(second.Properties().nfq());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))

@@ -6,7 +6,7 @@ namespace aof
 	/// The text boxes of a sheet (Connectors.Connector), in the order they were read; the
 	/// drawing objects of the sheet (owner) hold them as well.
 	/// </summary>
-	internal class ConditionalFormatCollection : CollectionBase
+	public class ConditionalFormatCollection : CollectionBase
 	{
 		private gl.ItemList owner;
 

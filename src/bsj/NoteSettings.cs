@@ -6,7 +6,7 @@ namespace bsj
 	/// The custom properties of a sheet (byq.AttachmentData: a name and a text value), in the
 	/// order they were added.
 	/// </summary>
-	internal class NoteSettings : CollectionBase
+	public class NoteSettings : CollectionBase
 	{
 		internal NoteSettings()
 		{

@@ -6,7 +6,7 @@ namespace cew
 	/// The check boxes of a sheet (Checkboxes.CheckBoxField), in the order they were read; the
 	/// drawing objects of the sheet (owner) hold them as well.
 	/// </summary>
-	internal class SparklineCollection : CollectionBase
+	public class SparklineCollection : CollectionBase
 	{
 		private gl.ItemList owner;
 

@@ -6,7 +6,7 @@ namespace cll
 	/// The options of the page parts read for a sheet from a package (atx.BuildOptions), in the
 	/// order they were read; the package writer writes a part for each.
 	/// </summary>
-	internal class ComponentList : CollectionBase
+	public class ComponentList : CollectionBase
 	{
 		internal ComponentList()
 		{

@@ -14,6 +14,7 @@ namespace Ui.ScalableViews
         private bool scaleChanged;
         private bool refreshPending;
         internal bool refreshRequested;
+        private bool overlay;
 
         internal ScalableForm(bpr.ChartModel2 @as) : base(@as)
         {
@@ -138,6 +139,20 @@ namespace Ui.ScalableViews
             // refreshRequested is set on every call, even when false is passed.
             refreshPending = @as;
             refreshRequested = true;
+        }
+
+        /// <summary>
+        /// Whether the legend overlaps the plot area. No reader sets it yet, so it stays off.
+        /// </summary>
+        internal bool IsOverlay()
+        {
+            return overlay;
+        }
+
+        // The short name the map importer calls SetScaleMode by.
+        internal void scg(cft.Category @as)
+        {
+            SetScaleMode(@as);
         }
     }
 }
