@@ -14,6 +14,15 @@ namespace Connectors
 			((bwf.DrawingObject)this).ktj = new Shapes2.TextContent(this);
 		}
 
+		/// <summary>
+		/// The text box's text, which holds whether its text is locked (the TXO record's lock-text
+		/// bit, and on by default for a text box read from XML).
+		/// </summary>
+		internal Shapes2.TextContent GetLinkState()
+		{
+			return GetTextContent();
+		}
+
 		internal void CopyFrom(Connector sg, Display2.DisplayState rt)
 		{
 			kut(sg, rt);

@@ -976,7 +976,7 @@ namespace Fonts2
 
 		private void LoadStandardEncoding()
 		{
-			Stream resource = wa.ResourceLoader.afhc("res.post-table-exceptions.xml");
+			Stream resource = Resources.ResourceLoader.OpenManifestStream("res.post-table-exceptions.xml");
 			standardEncoding = Settings4.PackageArchive.mab(resource);
 		}
 
