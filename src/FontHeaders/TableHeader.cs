@@ -19,6 +19,30 @@ namespace FontHeaders
         internal ushort Marker;
         internal ushort Checksum;
         /// <summary>
+        /// Reads the table at the reader's position, fields in declaration order; for the
+        /// short signature only the signature and format are read (as WriteHeader writes them).
+        /// </summary>
+        internal TableHeader(cmd.ByteReader reader)
+        {
+            Signature = reader.afpq();
+            Format = reader.afps();
+            if (Signature == 20480u) return;
+
+            Width = reader.afps();
+            Height = reader.afps();
+            Stride = reader.afps();
+            Depth = reader.afps();
+            Planes = reader.afps();
+            Colors = reader.afps();
+            Flags = reader.afps();
+            Reserved = reader.afps();
+            Units = reader.afps();
+            Origin = reader.afps();
+            Limit = reader.afps();
+            Marker = reader.afps();
+            Checksum = reader.afps();
+        }
+        /// <summary>
         /// Writes 32 bytes: a 4-byte signature and then fourteen 2-byte fields in declaration
         /// order.
         /// </summary>

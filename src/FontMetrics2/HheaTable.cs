@@ -21,6 +21,30 @@ namespace FontMetrics2
         internal short MetricDataFormat;
         internal ushort NumberOfMetrics;
         /// <summary>
+        /// Reads the 36-byte table at the reader's position, fields in declaration order (as
+        /// WriteFields writes them).
+        /// </summary>
+        internal HheaTable(cmd.ByteReader reader)
+        {
+            Version = reader.afpq();
+            Ascender = reader.afpr();
+            Descender = reader.afpr();
+            LineGap = reader.afpr();
+            AdvanceWidthMax = reader.afps();
+            MinLeftSideBearing = reader.afpr();
+            MinRightSideBearing = reader.afpr();
+            XMaxExtent = reader.afpr();
+            CaretSlopeRise = reader.afpr();
+            CaretSlopeRun = reader.afpr();
+            CaretOffset = reader.afpr();
+            Reserved1 = reader.afpr();
+            Reserved2 = reader.afpr();
+            Reserved3 = reader.afpr();
+            Reserved4 = reader.afpr();
+            MetricDataFormat = reader.afpr();
+            NumberOfMetrics = reader.afps();
+        }
+        /// <summary>
         /// Fields are written in declaration order: a 4-byte version and then sixteen 2-byte
         /// fields, 36 bytes in all. Reordering these calls changes the layout.
         /// </summary>

@@ -70,6 +70,39 @@ namespace Spreadsheet
 			Writer.AddStateRecord(this);
 		}
 
+		/// <summary>
+		/// A cache of the given kind over the named sources: the label tables come from the
+		/// routes when there are any, and the fields are built as CopyFrom builds them per kind.
+		/// </summary>
+		internal DataTable2(App.Entries.EntryList2 @as, che.BitDepth bg, string[] by, Holders.RouteTable @do, bool ie, int @if, Spreadsheet3.Sheet @in)
+			: this(@as, @if, @in)
+		{
+			Kind = bg;
+			TwoDimensional = ie;
+			InputCells = new tp.ColumnDescriptor[by.Length];
+			if (@do != null)
+				LoadInputTables(@do);
+
+			switch (Kind)
+			{
+				case che.BitDepth.Consolidation:
+					BuildFromInputs(by);
+					break;
+
+				case che.BitDepth.Worksheet:
+					for (int @is = 0; @is < by.Length; @is++)
+						SetOneVariableInput(by[@is]);
+					break;
+
+				default:
+					// A cache over names keeps one input cell per name, which IndexOfEntry
+					// compares with the names asked for.
+					for (int @is = 0; @is < by.Length; @is++)
+						InputCells[@is] = CreateInputCell(by[@is]);
+					break;
+			}
+		}
+
 		internal DataTable2(App.Entries.EntryList2 @as)
 		{
 			RowName = Config2.FeatureFlags.atbh(90996);

@@ -746,6 +746,10 @@ namespace Shapes2
         {
             return this._isWrapped;
         }
+        internal bool IsLinked()
+        {
+            return this._isWrapped;
+        }
         internal void SetIsWrapped(bool value)
         {
             this.MarkDirty();
