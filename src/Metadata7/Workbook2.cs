@@ -185,6 +185,12 @@ namespace Metadata7
 			this.saveSettings = target;
 			if (target is Spreadsheet.Setup.PageSetupOptions)
 			{
+				// As in ArchiveBuilder.WriteData, an unlicensed copy writes the evaluation sheet
+				// with the book; the other writers add it themselves.
+				if (Licensing.LicenseLoader.GetStatus() == Platform.LicenseStatus.Unlicensed)
+				{
+					this.book.AddLicenseSheet();
+				}
 				new Packaging2.DocumentSaver(this).Save(stream);
 			}
 			else if (target is Converters.ExportConverter)
