@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+namespace ExcelCutter.Tests {
+	/// <summary>
+	/// Opening a workbook, as MainUi.MainForm.LoadWorkbook does. The stream and extension names the
+	/// readers look up are hidden strings, blank here (Config2.FeatureFlags), so a load stops there;
+	/// the readers behind that lookup are tested on their own.
+	/// </summary>
+	public class LoadTests {
+		static string Write(string extension, byte[] bytes) {
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);
+			File.WriteAllBytes(path, bytes);
+			return path;
+		}
+
+		[Fact]
+		public void XlsLoadOpensTheCompoundFileAndStopsAtTheBlankStreamName() {
+			string path = Write(".xls", Samples.CompoundFile("Workbook", Samples.WorkbookStream(12, 3)));
+			Errors2.FormulaException e = Assert.Throws<Errors2.FormulaException>(() => new Metadata7.Workbook2(path, new Common.ExportOptions()));
+			Assert.Equal(Codes3.ErrorCode.StreamNotFound, e.code);
+		}
+
+		[Fact]
+		public void XlsxLoadStopsAtTheBlankExtensionTable() {
+			// Seven blank extensions go into one dictionary: the second one throws.
+			MemoryStream zip = new MemoryStream();
+			using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true)) {
+				archive.CreateEntry("xl/workbook.xml");
+			}
+			string path = Write(".xlsx", zip.ToArray());
+			Assert.Throws<ArgumentException>(() => new Metadata7.Workbook2(path, new Common.ExportOptions()));
+		}
+
+		[Fact]
+		public void UnknownContentIsRejected() {
+			string path = Write(".bin", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+			Errors2.FormulaException e = Assert.Throws<Errors2.FormulaException>(() => new Metadata7.Workbook2(path));
+			Assert.Equal(Codes3.ErrorCode.InvalidFileFormat, e.code);
+		}
+
+		[Fact]
+		public void BiffReaderGivesTheRowsAndColumnsMainFormCounts() {
+			// The compound file reader finds the stream by its real name; the BIFF8 reader then
+			// reads it, as ReadWorkbookStream would once the stream name is known.
+			Archive2.CompoundFile2 file = new Archive2.CompoundFile2(new MemoryStream(Samples.CompoundFile("Workbook", Samples.WorkbookStream(12, 3))));
+			MemoryStream stream = file.Root.GetStream("Workbook");
+			Metadata7.Workbook2 book = new Metadata7.Workbook2();
+			Biff.Workbook.WorkbookReader reader = new Biff.Workbook.WorkbookReader(book, null);
+			typeof(Biff.Workbook.WorkbookReader).GetMethod("ReadWorkbook", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reader, new object[] { stream });
+
+			Assert.Equal(1, book.kgg().Count);
+			Spreadsheet5.Worksheet2 sheet = book.kgg().ldh(0).SheetData();
+			Assert.Equal(12, sheet.CellStore().Count);
+			Assert.Equal(3, sheet.GetDefaultRowHeight() + 1);
+			Assert.Equal("H1", sheet.hne(0, 1).hdo());
+			Assert.Equal(52.0, sheet.hne(5, 2).hdo());
+			Assert.Equal(Cells4.CellKind.Number, sheet.hne(5, 2).hba());
+		}
+	}
+}
