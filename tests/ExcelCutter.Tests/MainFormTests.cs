@@ -29,12 +29,8 @@ namespace ExcelCutter.Tests {
 		static string LaunchInNewDomain(string storedCount) {
 			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 			AppDomain domain = AppDomain.CreateDomain("launch", null, AppDomain.CurrentDomain.SetupInformation);
-			try {
-				Launcher launcher = (Launcher)domain.CreateInstanceAndUnwrap(typeof(Launcher).Assembly.FullName, typeof(Launcher).FullName);
-				return launcher.Launch(storedCount);
-			} finally {
-				AppDomain.Unload(domain);
-			}
+			Launcher launcher = (Launcher)domain.CreateInstanceAndUnwrap(typeof(Launcher).Assembly.FullName, typeof(Launcher).FullName);
+			return launcher.Launch(storedCount);
 		}
 
 		static object Call(object owner, string method, params object[] arguments) =>

@@ -9,7 +9,8 @@ namespace ExcelCutter.Tests {
 	/// <summary>
 	/// The registration dialog (Ui.MainForm) stores a right activation code and restarts the program.
 	/// Each case runs in a new AppDomain: Mono reads MONO_REGISTRY_PATH once per domain, and there
-	/// Application.Restart, having no entry assembly, throws instead of starting the test host again.
+	/// Application.Restart, having no entry assembly, throws instead of starting the test host again. The domains stay loaded until the test host ends:
+	/// Mono can abort the whole process while it unloads a domain that holds Windows Forms.
 	/// </summary>
 	public class RegistrationDialogTests {
 		public class DialogDriver : MarshalByRefObject {
@@ -36,12 +37,8 @@ namespace ExcelCutter.Tests {
 		static string ConfirmInNewDomain(string machineCode, string activationCode) {
 			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 			AppDomain domain = AppDomain.CreateDomain("registration", null, AppDomain.CurrentDomain.SetupInformation);
-			try {
-				DialogDriver driver = (DialogDriver)domain.CreateInstanceAndUnwrap(typeof(DialogDriver).Assembly.FullName, typeof(DialogDriver).FullName);
-				return driver.Confirm(machineCode, activationCode);
-			} finally {
-				AppDomain.Unload(domain);
-			}
+			DialogDriver driver = (DialogDriver)domain.CreateInstanceAndUnwrap(typeof(DialogDriver).Assembly.FullName, typeof(DialogDriver).FullName);
+			return driver.Confirm(machineCode, activationCode);
 		}
 
 		[Fact]

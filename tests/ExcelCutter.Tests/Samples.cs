@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Text;
 
+// The forms under Mono share one X connection and the registry tests set MONO_REGISTRY_PATH for the
+// whole process: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ExcelCutter.Tests {
 	/// <summary>
 	/// Builds the spreadsheet files the tests read: a BIFF8 workbook stream (one sheet "S", row 0
