@@ -66,11 +66,6 @@ namespace Canvas2
 			autoColor = value;
 		}
 
-		internal bool IsAutoColor()
-		{
-			return autoColor;
-		}
-
 		/// <summary>
 		/// Gives the line its automatic colour; a colour set by hand is kept.
 		/// </summary>

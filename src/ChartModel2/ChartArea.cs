@@ -539,11 +539,6 @@ namespace ChartModel2
 			return antiAlias;
 		}
 
-		internal void SetAntiAlias(bool value)
-		{
-			antiAlias = value;
-		}
-
 		/// <summary>
 		/// True for 3-D chart types, whose series lie behind one another so each draws only its
 		/// own lines, up/down bars and labels.
@@ -602,11 +597,6 @@ namespace ChartModel2
 		{
 			plotRectangle = value;
 			innerPlotAreaSet = true;
-		}
-
-		internal RectangleF GetPlotRectangle()
-		{
-			return plotRectangle;
 		}
 
 		/// <summary>

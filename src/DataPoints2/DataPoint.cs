@@ -266,11 +266,6 @@ namespace DataPoints2
 			xValueKind = value;
 		}
 
-		internal ard.FrameNative GetXValueKind()
-		{
-			return xValueKind;
-		}
-
 		public void SetNumberFormat(string value)
 		{
 			numberFormat = value;
@@ -377,14 +372,6 @@ namespace DataPoints2
 		public bool IsSkipped()
 		{
 			return error || xError;
-		}
-
-		/// <summary>
-		/// True for a hidden value that is drawn interpolated between its neighbours.
-		/// </summary>
-		internal bool IsInterpolated()
-		{
-			return interpolated;
 		}
 
 		public void SetInterpolated(bool value)

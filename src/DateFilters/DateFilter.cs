@@ -69,8 +69,6 @@ namespace DateFilters
         // Getter forms for the packet writers.
         internal bvj.Alignment GetKind() { return this.Kind; }
 
-        internal object GetLowerBound() { return this.LowerBound; }
-
         internal object GetUpperBound() { return this.UpperBound; }
 
         public bvj.Alignment Kind

@@ -168,13 +168,5 @@ namespace ErrorBars
 		{
 			return segments;
 		}
-
-		/// <summary>
-		/// Forgets the bars of an earlier layout.
-		/// </summary>
-		internal void ClearSegments()
-		{
-			segments.Clear();
-		}
 	}
 }

@@ -840,11 +840,6 @@ namespace Metadata7
 			this.siteBuilder = builder;
 		}
 
-		internal Web.Build.SiteBuilder GetSiteBuilder()
-		{
-			return this.siteBuilder;
-		}
-
 		/// <summary>
 		/// The page configuration (the fragment the page loader attached), or null.
 		/// </summary>

@@ -105,14 +105,5 @@ namespace Metadata7
 			}
 			return major ? this.MajorFont : this.vil;
 		}
-
-		/// <summary>
-		/// Sets the heading (major) or body font for a language.
-		/// </summary>
-		internal void SetScriptFont(anj.LanguageId language, bool major, string font)
-		{
-			this.scriptFonts[(major ? 1 : 0) + ":" + (int)language] = font;
-			this.IsModified = true;
-		}
 	}
 }

@@ -1517,11 +1517,6 @@ namespace Runtime2
 			this.RegisterVolatile(cell);
 		}
 
-		internal ArrayList GetVolatileCells()
-		{
-			return this.volatileCells;
-		}
-
 		/// <summary>
 		/// Records that the formula in cell depends on an area of sheet.
 		/// </summary>
@@ -1547,14 +1542,6 @@ namespace Runtime2
 		internal void RegisterRange(Evaluation2.Cell cell, Spreadsheet3.Sheet sheet, int firstColumn, int firstRow, int lastColumn, int lastRow)
 		{
 			this.AddRangeDependency(cell, sheet, firstColumn, firstRow, lastColumn, lastRow);
-		}
-
-		/// <summary>
-		/// The cells whose formulas depend on this area, or null.
-		/// </summary>
-		internal ArrayList GetRangeDependents(Geometry3.Extent area)
-		{
-			return (ArrayList)this.rangeDependencies[area];
 		}
 
 

@@ -210,11 +210,6 @@ namespace SeriesModel
 			baseType = value;
 		}
 
-		internal Stacking.ChartType GetBaseType()
-		{
-			return baseType;
-		}
-
 		internal bool IsChartType(params Stacking.ChartType[] types)
 		{
 			return Array.IndexOf(types, type) >= 0;

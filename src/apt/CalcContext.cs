@@ -178,11 +178,6 @@ namespace apt
 			return this.keepSourceParts;
 		}
 
-		internal void SetKeepSourceParts(bool value)
-		{
-			this.keepSourceParts = value;
-		}
-
 		#endregion
 
 		#region encoding
@@ -239,11 +234,6 @@ namespace apt
 		internal string Password()
 		{
 			return this.password;
-		}
-
-		internal void SetPassword(string value)
-		{
-			this.password = value;
 		}
 
 		/// <summary>
@@ -433,11 +423,6 @@ namespace apt
 			return this.textAsZero;
 		}
 
-		internal void SetTextTreatedAsZero(bool value)
-		{
-			this.textAsZero = value;
-		}
-
 		/// <summary>
 		/// How deep nested formula evaluation may go.
 		/// </summary>
@@ -489,11 +474,6 @@ namespace apt
 		internal bool DropOverlaps()
 		{
 			return this.dropOverlaps;
-		}
-
-		internal void SetDropOverlaps(bool value)
-		{
-			this.dropOverlaps = value;
 		}
 
 		#endregion
@@ -557,11 +537,6 @@ namespace apt
 		internal void method_22(Relations.RelationModel value)
 		{
 			this.relation = value;
-		}
-
-		internal Relations.RelationModel GetRelation()
-		{
-			return this.relation;
 		}
 
 		/// <summary>

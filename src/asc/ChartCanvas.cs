@@ -226,11 +226,6 @@ namespace asc
 			palette = colors;
 		}
 
-		public bool IsWatermarkVisible()
-		{
-			return watermarkVisible;
-		}
-
 		public void SetWatermarkVisible(bool value)
 		{
 			watermarkVisible = value;

@@ -41,22 +41,12 @@ namespace ayc
 			return left;
 		}
 
-		internal void aaot(float value)
-		{
-			left = value;
-		}
-
 		/// <summary>
 		/// Bottom edge of the plot.
 		/// </summary>
 		internal float aaou()
 		{
 			return bottom;
-		}
-
-		internal void aaov(float value)
-		{
-			bottom = value;
 		}
 
 		/// <summary>
@@ -67,11 +57,6 @@ namespace ayc
 			return width;
 		}
 
-		internal void aaox(float value)
-		{
-			width = value;
-		}
-
 		/// <summary>
 		/// Depth of the plot (3-D charts).
 		/// </summary>
@@ -80,22 +65,12 @@ namespace ayc
 			return depth;
 		}
 
-		internal void aaoz(float value)
-		{
-			depth = value;
-		}
-
 		/// <summary>
 		/// Height of the plot.
 		/// </summary>
 		internal float aapa()
 		{
 			return height;
-		}
-
-		internal void aapb(float value)
-		{
-			height = value;
 		}
 
 		/// <summary>

@@ -91,6 +91,8 @@ namespace bei {
 		internal Bounds.BoundLimit BreakAt(int index) => this[index];
 		internal void wgc(int firstColumn, int lastColumn, int row) => Add(firstColumn, lastColumn, row);
 		internal void wgf(int value, int firstColumn) => Add(value, firstColumn);
+		internal void AddBreak(int value, int firstColumn) => Add(value, firstColumn);
+		internal void AddRangeBreak(int firstColumn, int lastColumn, int row) => Add(firstColumn, lastColumn, row);
 
 		public void RemoveAt2(int index) {
 			_ = (Bounds.BoundLimit)InnerList[index];

@@ -209,15 +209,6 @@ namespace bmj {
 
 		internal int sab() => defaultY;
 
-		/// <summary>
-		/// Stores the default position the chart layout computed for the label.
-		/// </summary>
-		internal void SetDefaultPosition(int x, int y) {
-			defaultX = x;
-			defaultY = y;
-			defaultPositionKnown = true;
-		}
-
 		internal void sqv(bdb.DataKind value) => SetPosition(value);
 
 		internal bool usesDefaultPosition => sny;
@@ -368,8 +359,6 @@ namespace bmj {
 		internal void SetDeleted(bool value) => SetHidden(value);
 
 		internal bool snz() => IsAutoText();
-
-		internal bool IsEmphasized() => emphasized;
 
 		internal void SetEmphasized(bool value) {
 			emphasized = value;

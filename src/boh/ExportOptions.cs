@@ -114,10 +114,6 @@ namespace boh {
 
 		internal cko.CompressionMode GetCompression() => compression;
 
-		internal void SetCompression(cko.CompressionMode value) {
-			compression = value;
-		}
-
 		/// <summary>
 		/// Which pages count as empty and are left out.
 		/// </summary>
@@ -130,8 +126,6 @@ namespace boh {
 		internal void SetSinglePage(bool value) {
 			singlePage = value;
 		}
-
-		internal bool IsSinglePage() => singlePage;
 
 		internal void SetEmbedFonts(bool value) {
 			embedFonts = value;

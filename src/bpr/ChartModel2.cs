@@ -3305,11 +3305,6 @@ namespace bpr
 			this.walls2D = value;
 		}
 
-		internal bool IsWalls2D()
-		{
-			return this.walls2D;
-		}
-
 		// The chart as an image; each is the ConvertToInstanceOfExcelBmpApp overload with the same
 		// arguments.
 

@@ -41,7 +41,6 @@ namespace bwf {
 		private string description = "";
 		private string typeName;
 		private string macro;
-		private string macroFormula;
 		private string action;
 		private string targetFrame;
 		private string toolTip;
@@ -60,7 +59,6 @@ namespace bwf {
 		private bool tiled;
 		private bool useBackgroundFill;
 		private bool isButton;
-		private bool autoFill;
 		private double saturation;
 		private double fillColor;
 		private double lineColor;

@@ -1767,12 +1767,12 @@ namespace cap
                                         // With no row bounds the break covers full height. If one
                                         // bound is missing it defaults to 0 or 255. Example: a
                                         // start of 10 alone gives rows 10..255.
-                                        if (rowStart == -1 && rowEnd == -1) sheet.VerticalPageBreaks().Add(0, column);
+                                        if (rowStart == -1 && rowEnd == -1) sheet.VerticalPageBreaks().AddBreak(0, column);
                                         else
                                         {
                                             if (rowStart == -1) rowStart = 0;
                                             if (rowEnd == -1) rowEnd = 255;
-                                            sheet.VerticalPageBreaks().Add(rowStart, rowEnd, column);
+                                            sheet.VerticalPageBreaks().AddRangeBreak(rowStart, rowEnd, column);
                                         }
                                     }
                                     reader.ReadEndElement();
@@ -1818,12 +1818,12 @@ namespace cap
                                     {
                                         // Horizontal breaks follow the same rule. Example: a
                                         // column start of 3 alone gives columns 3..255.
-                                        if (columnStart == -1 && columnEnd == -1) sheet.HorizontalPageBreaks().Add(row, 0);
+                                        if (columnStart == -1 && columnEnd == -1) sheet.HorizontalPageBreaks().AddBreak(row, 0);
                                         else
                                         {
                                             if (columnStart == -1) columnStart = 0;
                                             if (columnEnd == -1) columnEnd = 255;
-                                            sheet.HorizontalPageBreaks().Add(row, columnStart, columnEnd);
+                                            sheet.HorizontalPageBreaks().AddRangeBreak(row, columnStart, columnEnd);
                                         }
                                     }
                                     reader.ReadEndElement();

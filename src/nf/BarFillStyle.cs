@@ -311,14 +311,6 @@ namespace nf
 			return autoLayout || width == 0 || height == 0;
 		}
 
-		/// <summary>
-		/// True when the element is laid out outside the plot area.
-		/// </summary>
-		internal bool IsOuterLayout()
-		{
-			return outerLayout;
-		}
-
 		public void SetOuterLayout(bool value)
 		{
 			outerLayout = value;
@@ -350,11 +342,6 @@ namespace nf
 		internal void method_18(bool value)
 		{
 			outward = value;
-		}
-
-		internal bool IsOutward()
-		{
-			return outward;
 		}
 
 		/// <summary>

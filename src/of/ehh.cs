@@ -87,11 +87,6 @@ namespace of
 			position = value;
 		}
 
-		internal bool IsScaleChanged()
-		{
-			return scaleChanged;
-		}
-
 		public void SetScaleChanged(bool value)
 		{
 			scaleChanged = value;
