@@ -87,6 +87,7 @@ namespace Ui
             this.cancelButton.TabIndex = 5;
             this.cancelButton.Text = FeatureFlags.atbh(2818);
             this.cancelButton.UseVisualStyleBackColor = true;
+            this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
             // statusStrip
             // 

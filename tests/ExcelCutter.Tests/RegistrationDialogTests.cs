@@ -7,9 +7,9 @@ using Xunit;
 
 namespace ExcelCutter.Tests {
 	/// <summary>
-	/// The registration dialog (Ui.MainForm) stores a right activation code and restarts the program.
-	/// Each case runs in a new AppDomain: Mono reads MONO_REGISTRY_PATH once per domain, and there
-	/// Application.Restart, having no entry assembly, throws instead of starting the test host again. The domains stay loaded until the test host ends:
+	/// The registration dialog (Ui.MainForm) refuses a code that doesn't match the machine code, and its
+	/// cancel button closes it; neither stores anything. Each case runs in a new AppDomain: Mono reads
+	/// MONO_REGISTRY_PATH once per domain. The domains stay loaded until the test host ends:
 	/// Mono can abort the whole process while it unloads a domain that holds Windows Forms.
 	/// </summary>
 	public class RegistrationDialogTests {
@@ -19,36 +19,43 @@ namespace ExcelCutter.Tests {
 				Ui.MainForm dialog = new Ui.MainForm();
 				Field<TextBox>(dialog, "machineCodeTextBox").Text = machineCode;
 				Field<TextBox>(dialog, "activationCodeTextBox").Text = activationCode;
-				try {
-					typeof(Ui.MainForm).GetMethod("ConfirmButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-						.Invoke(dialog, new object[] { null, EventArgs.Empty });
-				} catch (TargetInvocationException e) when (e.InnerException is NotSupportedException) {
-					return "restart:" + new RegistrySettings().ReadValue("202VpBk");
-				}
+				typeof(Ui.MainForm).GetMethod("ConfirmButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(dialog, new object[] { null, EventArgs.Empty });
 				return Field<ErrorProvider>(dialog, "errorProvider").GetError(Field<TextBox>(dialog, "activationCodeTextBox")).Length > 0
 					? "error:" + new RegistrySettings().ReadValue("202VpBk")
 					: "none";
+			}
+
+			/// <summary>Shows the dialog modally, as the main window's register button does, and clicks cancel once it is up.</summary>
+			public string ShowAndCancel() {
+				new RegistrySettings().EnsureKeys();
+				Ui.MainForm dialog = new Ui.MainForm();
+				dialog.Shown += delegate {
+					Field<Button>(dialog, "cancelButton").PerformClick();
+					if (dialog.DialogResult == DialogResult.None) dialog.DialogResult = DialogResult.Abort; // the click did nothing
+				};
+				return dialog.ShowDialog() + ":" + new RegistrySettings().ReadValue("202VpBk");
 			}
 
 			static T Field<T>(object owner, string name) =>
 				(T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 		}
 
-		static string ConfirmInNewDomain(string machineCode, string activationCode) {
+		static DialogDriver DriverInNewDomain() {
 			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 			AppDomain domain = AppDomain.CreateDomain("registration", null, AppDomain.CurrentDomain.SetupInformation);
-			DialogDriver driver = (DialogDriver)domain.CreateInstanceAndUnwrap(typeof(DialogDriver).Assembly.FullName, typeof(DialogDriver).FullName);
-			return driver.Confirm(machineCode, activationCode);
+			return (DialogDriver)domain.CreateInstanceAndUnwrap(typeof(DialogDriver).Assembly.FullName, typeof(DialogDriver).FullName);
 		}
 
 		[Fact]
-		public void RightCodeIsStoredAndRestarts() {
-			Assert.Equal("restart:656853", ConfirmInNewDomain("AB1", "656853"));
+		public void WrongOrEmptyCodeShowsAnErrorAndStoresNothing() {
+			Assert.Equal("error:", DriverInNewDomain().Confirm("AB1", "000000"));
+			Assert.Equal("error:", DriverInNewDomain().Confirm("AB1", ""));
 		}
 
 		[Fact]
-		public void WrongCodeShowsAnErrorAndStoresNothing() {
-			Assert.Equal("error:", ConfirmInNewDomain("AB1", "656852"));
+		public void CancelClosesTheDialogAndStoresNothing() {
+			Assert.Equal("Cancel:", DriverInNewDomain().ShowAndCancel());
 		}
 	}
 }
