@@ -278,7 +278,7 @@ namespace newApp.Controllers
             string b = cel.adTitle;
             if (b.Equals(book))
             {
-                return RedirectToAction("upElec");
+                return RedirectToAction("upElectro");
             }
             else
             {

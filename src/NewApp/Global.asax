@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="newApp.MvcApplication" Language="C#" %>

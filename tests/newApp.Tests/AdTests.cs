@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using newApp.Controllers;
+using newApp.Models;
+using Xunit;
+
+namespace newApp.Tests {
+	/// <summary>
+	/// The site's jobs through its controllers, made by the dependency resolver that MvcApplication
+	/// sets up, on a new SQLite file made from App_Data/schema.sql.
+	/// </summary>
+	public class AdTests {
+		static AdTests() {
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			AppDomain.CurrentDomain.SetData("DataDirectory", folder);
+			MvcApplication.CreateTables(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql"));
+			MvcApplication.Join(new RouteCollection());
+		}
+
+		[DatabaseFact]
+		public void PostedAdsAreListedOnTheirCategoryPages() {
+			PostFive("Listed");
+			Assert.Contains(Listed<car>(c => c.car()), a => a.adTitle == "Listed" && a.year == 2010 && a.url == "../pics/a.png");
+			Assert.Contains(Listed<cell>(c => c.cellPhone()), a => a.adTitle == "Listed" && a.price == 5);
+			Assert.Contains(Listed<cloth>(c => c.cloth()), a => a.adTitle == "Listed" && a.price == 5);
+			Assert.Contains(Listed<electonic>(c => c.electro()), a => a.adTitle == "Listed" && a.price == 5);
+			Assert.Contains(Listed<book>(c => c.book()), a => a.adTitle == "Listed" && a.price == 5);
+		}
+
+		[DatabaseFact]
+		public void UpdatingACarChangesIt() {
+			Home("title", "Old", "year", "2010").saveCar();
+			int id = Listed<car>(c => c.car()).Single(a => a.adTitle == "Old").cid;
+			Home("id", id.ToString(), "title", "New", "year", "2012").updateCar(null);
+			car updated = Listed<car>(c => c.car()).Single(a => a.cid == id);
+			Assert.Equal("New", updated.adTitle);
+			Assert.Equal(2012, updated.year);
+		}
+
+		[DatabaseFact]
+		public void SearchFindsExactTitlesAcrossTheKinds() {
+			PostFive("Found");
+			List<object> found = (List<object>)Home("search1", "Found").Search().Data;
+			Assert.Equal(new[] { typeof(book), typeof(electonic), typeof(car), typeof(cloth), typeof(cell) }, found.Select(o => o.GetType()));
+			Assert.Empty((List<object>)Home("search1", "Foun").Search().Data);
+		}
+
+		[DatabaseFact]
+		public void DeletingACarRemovesIt() {
+			Home("title", "Gone", "year", "2010").saveCar();
+			int id = Listed<car>(c => c.car()).Single(a => a.adTitle == "Gone").cid;
+			Home().dcar(id);
+			Assert.DoesNotContain(Listed<car>(c => c.car()), a => a.cid == id);
+		}
+
+		[DatabaseFact]
+		public void EditRequestsWithAnUnknownIdGoToIndexAndWithAnotherTitleToPostAdd() {
+			PostFive("Edited");
+			var edits = new (int id, Func<HomeController, ActionResult> edit)[] {
+				(Listed<cell>(c => c.cellPhone()).Last().Id, h => h.sCell()),
+				(Listed<cloth>(c => c.cloth()).Last().Id, h => h.sCloth()),
+				(Listed<electonic>(c => c.electro()).Last().Id, h => h.sElect()),
+				(Listed<book>(c => c.book()).Last().bid, h => h.sBook()),
+			};
+			foreach (var (id, edit) in edits) {
+				Assert.Equal("Index", ((ViewResult)edit(Home("id", "0", "title", "Edited"))).ViewName);
+				Assert.Equal("PostAdd", ((RedirectToRouteResult)edit(Home("id", id.ToString(), "title", "Other"))).RouteValues["action"]);
+			}
+			Assert.Equal("upElectro", ((RedirectToRouteResult)edits[2].edit(Home("id", edits[2].id.ToString(), "title", "Edited"))).RouteValues["action"]);
+		}
+
+		static void PostFive(string title) {
+			string[] form = { "title", title, "year", "2010", "price", "5" };
+			Home(form).saveCar();
+			Home(form).saveCell(new cell { adTitle = title });
+			Home(form).saveCloth();
+			Home(form).saveElectro();
+			Home(form).saveBook();
+		}
+
+		static IEnumerable<T> Listed<T>(Func<categoryController, ActionResult> page) {
+			return (IEnumerable<T>)((ViewResult)page(Made<categoryController>())).ViewData.Values.Single();
+		}
+
+		static HomeController Home(params string[] form) {
+			HomeController home = Made<HomeController>();
+			home.ControllerContext = new ControllerContext(new Http(form), new RouteData(), home);
+			return home;
+		}
+
+		static T Made<T>() {
+			return (T)DependencyResolver.Current.GetService(typeof(T));
+		}
+
+		/// <summary>A request with form fields, one uploaded picture a.png, and ~/pics in the temp folder.</summary>
+		class Http : HttpContextBase {
+			readonly Request request = new Request();
+			public Http(string[] form) {
+				for (int i = 0; i < form.Length; i += 2) request.Fields[form[i]] = form[i + 1];
+			}
+			public override HttpRequestBase Request => request;
+			public override HttpServerUtilityBase Server => new Server();
+		}
+
+		class Request : HttpRequestBase {
+			public readonly NameValueCollection Fields = new NameValueCollection();
+			public override string this[string key] => Fields[key];
+			public override HttpFileCollectionBase Files => new Files();
+		}
+
+		class Files : HttpFileCollectionBase {
+			public override HttpPostedFileBase this[int index] => new Picture();
+		}
+
+		class Picture : HttpPostedFileBase {
+			public override string FileName => "a.png";
+			public override void SaveAs(string filename) { }
+		}
+
+		class Server : HttpServerUtilityBase {
+			public override string MapPath(string path) => Path.GetTempPath();
+		}
+	}
+
+	/// <summary>
+	/// A test on the site's SQLite database: the SQLite packages carry a native library for x86_64
+	/// only, so elsewhere (Arm) it is skipped.
+	/// </summary>
+	public sealed class DatabaseFactAttribute : FactAttribute {
+		public DatabaseFactAttribute() {
+			if (RuntimeInformation.ProcessArchitecture != Architecture.X64) {
+				Skip = "SQLite.Interop.dll ships for x86_64 only; this machine is " + RuntimeInformation.ProcessArchitecture;
+			}
+		}
+	}
+}
