@@ -52,6 +52,18 @@ namespace NewApp
 
         public static  string DbName{ get; set; } = "UserDb.db3";
 
+        // The servers the pages call, one setting for each address the code names; the pages build
+        // their URLs from these.
+        public static string ShopUrl { get; set; } = "https://www.shop.example";
+        // DorreroPopupView names the shop without "www.".
+        public static string ShopNoWwwUrl { get; set; } = "https://shop.example";
+        // DorreroLoginPage's login; registration is on ShopUrl.
+        public static string StoreSiteUrl { get; set; } = "https://www.store-site.example";
+        // DorreroReferanslar's pictures.
+        public static string MediaUrl { get; set; } = "https://media.example";
+        // The video API that YouTubeChannelPageModel reads.
+        public static string YouTubeApiUrl { get; set; } = "https://www.googleapis.com";
+
 
         protected override void OnStart()
         {

@@ -12,8 +12,7 @@ namespace NewApp.ConnectionHelper
     {
         public SQLiteConnection GetConnection()
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             return new SQLiteConnection(Path.Combine(folder, App.DbName));
         }
     }

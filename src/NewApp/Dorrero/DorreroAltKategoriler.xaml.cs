@@ -44,7 +44,7 @@ namespace NewApp.Dorrero
                         Accept = {new MediaTypeWithQualityHeaderValue("application/json") }
                     }
                 };
-                var response = await _client.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products/categories?parent="+id);
+                var response = await _client.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/categories?parent="+id);
                 // A body that is not a JSON array throws here, and a literal null body leaves
                 // _Posts null so Count throws; both end in the catch alert.
                 var _Posts = JsonConvert.DeserializeObject<List<Category>>(await response.Content.ReadAsStringAsync());

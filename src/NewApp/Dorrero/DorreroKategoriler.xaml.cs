@@ -28,7 +28,7 @@ namespace NewApp.Dorrero
             ind.IsRunning = true;
             try
             {
-                string url = "https://www.shop.example/tr/wp-json/wc/v2/products/categories?parent=0";
+                string url = App.ShopUrl + "/tr/wp-json/wc/v2/products/categories?parent=0";
                 var httpClient = new HttpClient
                 {
                     DefaultRequestHeaders =

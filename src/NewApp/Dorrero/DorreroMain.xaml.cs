@@ -103,7 +103,7 @@ namespace NewApp.Dorrero
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // The status code is not checked; an error body that does not deserialize to a
                 // list ends in the catch block and the generic alert.
-                var response = await httpClient.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products/categories?parent=0");
+                var response = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/categories?parent=0");
                 var result = await response.Content.ReadAsStringAsync();
 
                 var lssAllItems = JsonConvert.DeserializeObject<List<Category>>(result);
@@ -139,7 +139,7 @@ namespace NewApp.Dorrero
                 var authToken = "YOUR_BASIC_AUTH_TOKEN";
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authToken);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var response = await httpClient.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products/categories?parent=" + id);
+                var response = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/categories?parent=" + id);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var lssAllItems = JsonConvert.DeserializeObject<List<Category>>(result);
@@ -171,7 +171,7 @@ namespace NewApp.Dorrero
                 var authToken = "YOUR_BASIC_AUTH_TOKEN";
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authToken);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var response = await httpClient.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products?category=" + id);
+                var response = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products?category=" + id);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var lssAllItems = JsonConvert.DeserializeObject<List<Product>>(result);

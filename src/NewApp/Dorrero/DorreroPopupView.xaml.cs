@@ -35,7 +35,7 @@ namespace NewApp.Dorrero
                 const string auth = "YOUR_BASE64_API_CREDENTIALS";
                 var client = new HttpClient { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Basic", auth), Accept = { new MediaTypeWithQualityHeaderValue("application/json") } } };
                 // parent=0 asks the WooCommerce API for top-level categories only.
-                var response = await client.GetAsync("https://shop.example/tr/wp-json/wc/v2/products/categories?parent=0");
+                var response = await client.GetAsync(App.ShopNoWwwUrl + "/tr/wp-json/wc/v2/products/categories?parent=0");
                 string content = await response.Content.ReadAsStringAsync();
                 // A null result or malformed JSON throws at the Count check or here, and the catch
                 // below shows the general alert.
@@ -64,7 +64,7 @@ namespace NewApp.Dorrero
                 var client = new HttpClient { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Basic", auth), Accept = { new MediaTypeWithQualityHeaderValue("application/json") } } };
                 // Children of the given category; a category with none shows the empty-result
                 // alert.
-                var response = await client.GetAsync("https://shop.example/tr/wp-json/wc/v2/products/categories?parent=" + id);
+                var response = await client.GetAsync(App.ShopNoWwwUrl + "/tr/wp-json/wc/v2/products/categories?parent=" + id);
                 string content = await response.Content.ReadAsStringAsync();
                 var json = JsonConvert.DeserializeObject<List<Category>>(content);
                 if (json.Count > 0)
@@ -90,7 +90,7 @@ namespace NewApp.Dorrero
             {
                 const string auth = "YOUR_BASE64_API_CREDENTIALS";
                 var client = new HttpClient { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Basic", auth), Accept = { new MediaTypeWithQualityHeaderValue("application/json") } } };
-                var response = await client.GetAsync("https://shop.example/tr/wp-json/wc/v2/products?category=" + id);
+                var response = await client.GetAsync(App.ShopNoWwwUrl + "/tr/wp-json/wc/v2/products?category=" + id);
                 string content = await response.Content.ReadAsStringAsync();
                 var json = JsonConvert.DeserializeObject<List<Product>>(content);
                 // Products are copied into Category items because the list template binds only

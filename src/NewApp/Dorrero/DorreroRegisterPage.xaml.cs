@@ -65,8 +65,8 @@ namespace NewApp.Dorrero
                     email = txtEmail.Text,
                     password = txtSifre.Text
                 }));
-                httpContent.Headers.ContentType = new MediaTypeHeaderValue("application / json");
-                var response = await httpClient.PostAsync("https://www.shop.example/tr/wp-json/json-user/kayit", httpContent);
+                httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+                var response = await httpClient.PostAsync(App.ShopUrl + "/tr/wp-json/json-user/kayit", httpContent);
 
                 var responseResult = response.Content.ReadAsStringAsync().Result;
 

@@ -88,7 +88,7 @@ namespace NewApp.Dorrero
                 "YOUR_BASE64_CREDENTIALS"
             );
 
-            var json = await httpClient.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products/" + id);
+            var json = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/" + id);
             // Any failure here, a null product, null Images or null short_description, throws into
             // the catch below and shows the alert.
             var content = json.Content.ReadAsStringAsync().Result;

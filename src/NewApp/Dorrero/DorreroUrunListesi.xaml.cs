@@ -128,7 +128,7 @@ namespace NewApp.Dorrero
          
                 // The status code is not checked, so an error response body reaches the
                 // deserializer. A non-list body then throws and ends in the generic alert.
-                var json = await (await client.GetAsync("https://www.shop.example/tr/wp-json/wc/v2/products?category=" + id)).Content.ReadAsStringAsync();
+                var json = await (await client.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products?category=" + id)).Content.ReadAsStringAsync();
                 var myCategories = JsonConvert.DeserializeObject<System.Collections.Generic.List<Product>>(json);
 
                 var myUrunler = new System.Collections.Generic.List<MyProduct>();

@@ -15,7 +15,6 @@ namespace NewApp.ViewModels
     /// </summary>
     public class YouTubeChannelPageModel
     {
-        public static string ApiBaseAddress { get; set; } = "https://www.googleapis.com/youtube/v3/";
         public static string ApiKey { get; set; } = "YOUR_YOUTUBE_API_KEY";
         public static string ChannelId { get; set; } = "YOUR_CHANNEL_ID";
 
@@ -32,7 +31,7 @@ namespace NewApp.ViewModels
 
         static string Url(string resource, string query)
         {
-            return ApiBaseAddress + resource + "?key=" + ApiKey + "&" + query;
+            return App.YouTubeApiUrl + "/youtube/v3/" + resource + "?key=" + ApiKey + "&" + query;
         }
 
         /// <summary>
