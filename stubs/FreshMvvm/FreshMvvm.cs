@@ -1,6 +1,5 @@
 // Stand-in for the FreshMvvm package, which no registry here serves: only the members NewApp calls.
 using System;
-using System.Threading.Tasks;
 using FreshMvvm.PluginInterfaces;
 using Xamarin.Forms;
 
@@ -13,16 +12,6 @@ namespace FreshMvvm
     {
         public FreshNavigationContainer(Page page) : base(page)
         {
-        }
-
-        public Task PushPage(Page page, bool modal, bool animate)
-        {
-            return modal ? Navigation.PushModalAsync(page, animate) : Navigation.PushAsync(page, animate);
-        }
-
-        public Task PopPage(bool modal, bool animate)
-        {
-            return modal ? Navigation.PopModalAsync(animate) : Navigation.PopAsync(animate);
         }
     }
 
@@ -58,12 +47,9 @@ namespace FreshMvvm
 namespace FreshMvvm.PluginInterfaces
 {
     /// <summary>
-    /// Pushes and pops pages on a navigation container's stack.
+    /// What a navigation container is; FreshNavigationContainer is the one there is.
     /// </summary>
     public interface IFreshNavigation
     {
-        Task PushPage(Page page, bool modal, bool animate);
-
-        Task PopPage(bool modal, bool animate);
     }
 }
