@@ -12,10 +12,9 @@ namespace Com.OneSignal
     {
         public static OneSignal Current { get; } = new OneSignal();
 
-        public string AppId { get; private set; }
-
-        public OSInFocusDisplayOption InFocusDisplayType { get; private set; }
-
+        // Kept as a platform would keep them; nothing here shows a notification by itself.
+        string appId;
+        OSInFocusDisplayOption inFocusDisplaying;
         NotificationOpened opened;
         NotificationReceived received;
 
@@ -77,8 +76,8 @@ namespace Com.OneSignal
 
             public void EndInit()
             {
-                owner.AppId = appId;
-                owner.InFocusDisplayType = display;
+                owner.appId = appId;
+                owner.inFocusDisplaying = display;
                 owner.opened = opened;
                 owner.received = received;
             }
