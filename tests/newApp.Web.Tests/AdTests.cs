@@ -62,19 +62,21 @@ namespace newApp.Tests {
 		}
 
 		[DatabaseFact]
-		public void EditRequestsWithAnUnknownIdGoToIndexAndWithAnotherTitleToPostAdd() {
+		public void EditRequestsUpdateAMatchingAdAndGoToIndexForAnUnknownIdAndToPostAddForAnotherTitle() {
 			PostFive("Edited");
-			var edits = new (int id, Func<HomeController, ActionResult> edit)[] {
-				(Listed<cell>(c => c.cellPhone()).Last().Id, h => h.sCell()),
-				(Listed<cloth>(c => c.cloth()).Last().Id, h => h.sCloth()),
-				(Listed<electonic>(c => c.electro()).Last().Id, h => h.sElect()),
-				(Listed<book>(c => c.book()).Last().bid, h => h.sBook()),
+			var edits = new (int id, Func<HomeController, ActionResult> edit, Func<int, double?> price)[] {
+				(Listed<cell>(c => c.cellPhone()).Last().Id, h => h.sCell(), id => Listed<cell>(c => c.cellPhone()).Single(a => a.Id == id).price),
+				(Listed<cloth>(c => c.cloth()).Last().Id, h => h.sCloth(), id => Listed<cloth>(c => c.cloth()).Single(a => a.Id == id).price),
+				(Listed<electonic>(c => c.electro()).Last().Id, h => h.sElect(), id => Listed<electonic>(c => c.electro()).Single(a => a.Id == id).price),
+				(Listed<book>(c => c.book()).Last().bid, h => h.sBook(), id => Listed<book>(c => c.book()).Single(a => a.bid == id).price),
 			};
-			foreach (var (id, edit) in edits) {
+			foreach (var (id, edit, price) in edits) {
 				Assert.Equal("Index", ((ViewResult)edit(Home("id", "0", "title", "Edited"))).ViewName);
-				Assert.Equal("PostAdd", ((RedirectToRouteResult)edit(Home("id", id.ToString(), "title", "Other"))).RouteValues["action"]);
+				Assert.Equal("PostAdd", ((RedirectToRouteResult)edit(Home("id", id.ToString(), "title", "Other", "price", "7"))).RouteValues["action"]);
+				Assert.Equal(5, price(id));
+				Assert.Equal("Index", ((ViewResult)edit(Home("id", id.ToString(), "title", "Edited", "price", "7"))).ViewName);
+				Assert.Equal(7, price(id));
 			}
-			Assert.Equal("upElectro", ((RedirectToRouteResult)edits[2].edit(Home("id", edits[2].id.ToString(), "title", "Edited"))).RouteValues["action"]);
 		}
 
 		static void PostFive(string title) {

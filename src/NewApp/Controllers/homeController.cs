@@ -135,6 +135,7 @@ namespace newApp.Controllers
         {
             HttpPostedFileBase postedFile = Request.Files[0];
             u.price = Convert.ToInt32(Request["price"]);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             u.url = imagePath;
             this.interf.saveCell(u);
@@ -153,6 +154,7 @@ namespace newApp.Controllers
             c.price = double.Parse(Request["price"]);
             c.sname = Request["sname"];
             c.type = Request["type"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
 
@@ -170,6 +172,7 @@ namespace newApp.Controllers
             e.num = Request["num"];
             e.price = double.Parse(Request["price"]);
             e.sname = Request["sname"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             e.url = imagePath;
 
@@ -189,6 +192,7 @@ namespace newApp.Controllers
             bb.sname = Request["sname"];
             bb.type = Request["type"];
             bb.disc = Request["disc"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             bb.url = imagePath;
             this.interf.saveBook(bb);
@@ -213,7 +217,7 @@ namespace newApp.Controllers
             string b = cel.adTitle;
             if (b.Equals(book))
             {
-                return RedirectToAction("upCell");
+                return upCell();
             }
             else
             {
@@ -240,7 +244,7 @@ namespace newApp.Controllers
             string b = cel.adTitle;
             if (b.Equals(book))
             {
-                return RedirectToAction("upCloth");
+                return upCloth();
             }
             else
             {
@@ -278,7 +282,7 @@ namespace newApp.Controllers
             string b = cel.adTitle;
             if (b.Equals(book))
             {
-                return RedirectToAction("upElectro");
+                return upElectro();
             }
             else
             {
@@ -311,6 +315,7 @@ namespace newApp.Controllers
             e.num = Request["num"];
             e.price = double.Parse(Request["price"]);
             e.sname = Request["sname"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             e.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
@@ -342,6 +347,8 @@ namespace newApp.Controllers
             c.num = Request["num"];
             c.sname = Request["sname"];
             c.type = Request["type"];
+            c.price = Convert.ToInt32(Request["price"]);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
@@ -378,7 +385,7 @@ namespace newApp.Controllers
                 string b = bb.adTitle;
                 if (b.Equals(title))
                 {
-                    return RedirectToAction("upBook");
+                    return upBook();
                 }
                 else
                 {
@@ -400,6 +407,7 @@ namespace newApp.Controllers
             c.price = double.Parse(Request["price"]);
             c.sname = Request["sname"];
             c.type = Request["type"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
@@ -432,6 +440,7 @@ namespace newApp.Controllers
             b.sname = Request["sname"];
             b.type = Request["type"];
             b.disc = Request["disc"];
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             b.url = imagePath;
             Database1Entities4 db = new Database1Entities4();

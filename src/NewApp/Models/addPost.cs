@@ -80,6 +80,7 @@ public class addPost : IAdPost
             bo.name = s.name;
             bo.sname = s.sname;
             bo.type = s.type;
+            bo.disc = s.disc;
             bo.url = s.url;
             Db.SaveChanges();
         }
