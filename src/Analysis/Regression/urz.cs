@@ -144,7 +144,7 @@ namespace Analysis.Regression
             double[][] normal = Multiply(designTransposed, design);
             double[][] inverse = InvertMatrix(normal);
 
-            for (int i = 0; i < inverse.Length; i++)
+            for (int i = 0; inverse != null && i < inverse.Length; i++)
             {
                 if (i < inverse[i].Length)
                 {
@@ -246,17 +246,17 @@ namespace Analysis.Regression
                 ssr += (yMean - fitted[row]) * (yMean - fitted[row]);
             }
 
-            double degreesOfFreedom = n - k - 1;
+            double degreesOfFreedom = n - k;
             double variance = sse / degreesOfFreedom;
             double standardError = Math.Sqrt(variance);
             result[2][1] = standardError;
 
-            double[][] design = BuildDesignMatrix(x);
+            double[][] design = x;
             double[][] designTransposed = Transpose(design);
             double[][] normal = Multiply(designTransposed, design);
             double[][] inverse = InvertMatrix(normal);
 
-            for (int i = 0; i < inverse.Length; i++)
+            for (int i = 0; inverse != null && i < inverse.Length; i++)
             {
                 if (i < inverse[i].Length)
                 {
