@@ -546,16 +546,16 @@ namespace App.Arrows {
                             }
                             else if (Format.Width() > Format.Height()) {
                                 // Thin Triangle insets both axes. The start moves in by 4 × jwl()
-                                // in x and y, and the end moves left by 4 × jwl() but down by 4 ×
-                                // jwl(), past Format.Height(). With jwl() 1 and a 100 × 50 box,
-                                // the line runs from (4, 4) to (96, 54) relative to Format.Left()
+                                // in x and y, and the end moves left and up by 4 × jwl(), inside
+                                // Format.Height(). With jwl() 1 and a 100 × 50 box,
+                                // the line runs from (4, 4) to (96, 46) relative to Format.Left()
                                 // and Format.Top().
                                 trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() + 4f * Format.Stroke().jwl());
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
                             }
                             else {
                                 trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() + 4f * Format.Stroke().jwl());
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
                             }
                             path.AddLine(trianglePoints[0], trianglePoints[3]);
                         }
@@ -595,11 +595,11 @@ namespace App.Arrows {
                             }
                             else if (Format.Width() > Format.Height()) {
                                 trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() + 4f * Format.Stroke().jwl());
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
                             }
                             else {
                                 trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() + 4f * Format.Stroke().jwl());
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
                             }
                             path.AddLine(trianglePoints[3], trianglePoints[0]);
                         }
