@@ -78,7 +78,7 @@ namespace App.Channels
         }
         internal static ChannelInfo Read(Formatting3.CellStyle style)
         {
-            ChannelInfo info = null;
+            ChannelInfo info = new ChannelInfo();
             bool isSet;
             Formatting3.CellStyle parent;
 
