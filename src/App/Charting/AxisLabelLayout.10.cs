@@ -219,6 +219,10 @@ namespace App.Charting
 				// unitCount must be positive. The sign of step follows the direction from start to
 				// end.
 				float step = (end.Y - start.Y) / unitCount;
+				// Coincident ends give a zero step, and the loop would never move, so nothing is
+				// drawn.
+				if (step == 0)
+					return;
 				float x = start.X;
 				float y = start.Y;
 
@@ -349,6 +353,10 @@ namespace App.Charting
 					range = axis.MaxValue - axis.MinValue;
 
 				float step = (float) ((end.Y - start.Y) / range);
+				// Coincident ends give a zero step, and the loop would never move, so nothing is
+				// drawn.
+				if (step == 0)
+					return;
 				float x = start.X;
 				float y = start.Y;
 
@@ -393,10 +401,13 @@ namespace App.Charting
 				y = start.Y;
 				while 
 				(
-					(start.Y <= y && y <= end.Y) ||
-					(start.Y >= y && y >= end.Y) ||
-					(Math.Round (y) == Math.Round (start.Y)) ||
-					(Math.Round (y) == Math.Round (end.Y))
+					(minorInside || minorOutside) &&
+					(
+						(start.Y <= y && y <= end.Y) ||
+						(start.Y >= y && y >= end.Y) ||
+						(Math.Round (y) == Math.Round (start.Y)) ||
+						(Math.Round (y) == Math.Round (end.Y))
+					)
 				)
 				{
 					if (minorInside)
