@@ -159,9 +159,9 @@ namespace App.Charting
 							DrawRotatedText(context, Rectangle.Round(cell), text, style.Rotation, style.Font, color, horizontal, vertical);
 						}
 					} else if (style.Rotation == 255) {
-						TextMeasurement.TextMeasurer.DrawVerticalText(context, text, style.Font, color, centerX, labelTop, axis.yns, axis.ynr);
+						TextMeasurement.TextMeasurer.DrawVerticalText(context, text, style.Font, color, (float)(cellLeft + step / 2), labelTop, axis.yns, axis.ynr);
 					} else {
-						DrawTrimmedText(context, text, new PointF(centerX, anchorY), new SizeF(axis.yns, height), style.Rotation, style.Font, color, axis.method_0());
+						DrawTrimmedText(context, text, new PointF((float)(cellLeft + step / 2), anchorY), new SizeF(axis.yns, height), style.Rotation, style.Font, color, axis.method_0());
 					}
 				}
 				// Loop ticks fall at slot ends, so the tick at the starting edge is drawn here
@@ -699,7 +699,7 @@ namespace App.Charting
 				}
 				// Converts MinorUnit to pixels: a range of 100, MinorUnit 5 and width 400 give 20
 				// px. Reversed order walks leftwards from right. The do-while always marks the
-				// start, and it ends only if step is nonzero.
+				// start, and it stops when step is 0 or when x leaves left..right.
 				float step = (float)(axis.MinorUnit / (axis.MaxValue - axis.MinValue) * (right - left));
 				float start;
 				if (axis.IsPlotOrderReversed) {
@@ -715,7 +715,7 @@ namespace App.Charting
 					if (drawDown)
 						global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.method_20(), axis.method_6());
 					x += step;
-				} while (left <= x && x <= right);
+				} while (step != 0f && left <= x && x <= right);
 			}
 		}
 	}
