@@ -623,8 +623,8 @@ namespace App.Charting
 
 				ckl.LabelStyle style=axis.method_9();
 				acj.DataPoint firstPoint=series.method_10().zic(0);
-				string format = firstPoint.imethod_10();
-				bool visible=firstPoint.imethod_12();
+				string format = firstPoint != null ? firstPoint.imethod_10() : "";
+				bool visible=firstPoint != null && firstPoint.imethod_12();
 				bool linked=false;
 				if(style.LinkedSource && firstPoint != null)
 					linked=true;
