@@ -254,9 +254,10 @@ namespace App.Charting
                                 }
                                 else if (Math.Abs(labelStyle.Rotation) == 90)
                                 {
-                                    // Upright labels on a horizontal axis stack side by side, so
-                                    // the box width must hold one line height.
-                                    if (labelBounds.Width < sampleSize.Height)
+                                    // Upright labels on a horizontal or shallow axis stack side by
+                                    // side, so the box width must hold one line height. On a steep
+                                    // axis the box height must hold the widest label.
+                                    if ((isHorizontal || isShallow) ? labelBounds.Width < sampleSize.Height : labelBounds.Height < widestLabel)
                                     {
                                         retry = true;
                                         axis.TickLabelSpacing += 1;
@@ -824,8 +825,9 @@ namespace App.Charting
                                     }
                                     else if (Math.Abs(labelStyle.Rotation) == 90)
                                     {
-                                        // At 90 degrees every orientation is tested the same way:
-                                        // the box width against one line height.
+                                        // At 90 degrees horizontal and shallow axes test the box
+                                        // width against one line height. Steep axes, like vertical
+                                        // ones, test the box height against the widest label.
                                         if (isHorizontal)
                                         {
                                             if (labelBounds.Width < sampleSize.Height)
@@ -842,7 +844,7 @@ namespace App.Charting
                                                 retry = true;
                                             }
                                         }
-                                        else if (labelBounds.Width < sampleSize.Height)
+                                        else if (labelBounds.Height < widestLabel)
                                         {
                                             axis.TickLabelSpacing += 1;
                                             retry = true;
