@@ -356,8 +356,8 @@ namespace App.Charting
 				// The number format comes from the first point of the first series.
 				ChartSeries series = area.method_7().ypd(0);
 				DataPoint point = series.method_10().zic(0);
-				string format = point.vmethod_6();
-				bool formatVisible = point.vmethod_7();
+				string format = (point != null) ? point.vmethod_6() : null;
+				bool formatVisible = (point != null) ? point.vmethod_7() : false;
 				bool useLinkedFormat = false;
 				if (style.LinkedSource && point != null)
 				{
@@ -547,8 +547,8 @@ namespace App.Charting
 					start = top;
 				}
 				float y = start;
-				// A do-while loop, so the tick at the start edge is always drawn. It steps until y
-				// leaves [top, bottom], and it also draws over major tick positions.
+				// A do-while loop, so the tick at the start edge is always drawn. It steps until
+				// step is 0 or y leaves [top, bottom], and it also draws over major tick positions.
 				do
 				{
 					if (drawRight)
@@ -561,7 +561,7 @@ namespace App.Charting
 					}
 					y += step;
 				}
-				while (top <= y && y <= bottom);
+				while (step != 0f && top <= y && y <= bottom);
 			}
 		}
 
