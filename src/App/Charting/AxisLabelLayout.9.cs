@@ -436,6 +436,10 @@ namespace App.Charting
 
                     float width = (pMax.X - pMin.X) / thickness;
                     float slope1 = (pMax.Y - pMin.Y) / thickness;
+                    // Coincident corners give a zero step, and the loop would never move, so
+                    // nothing is drawn.
+                    if (width == 0 && slope1 == 0)
+                        return;
 
                     float x = pMin.X;
                     float y = pMin.Y;
@@ -485,7 +489,7 @@ namespace App.Charting
                     x = pMin.X;
                     y = pMin.Y;
 
-                    while ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y))
+                    while ((tajor || tinor) && ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y)))
                     {
                         if (tajor == true)
                             LineHelper.DrawLine(xl, x, y, x + axis.method_20(), y, axis.method_6());
@@ -577,7 +581,7 @@ namespace App.Charting
                     }
                     x1 = pMin1.X;
                     y1 = pMin1.Y;
-                    while ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X))
+                    while ((tajor1 || tinor1) && ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X)))
                     {
                         if (tajor1 == true)
                             LineHelper.DrawLine(xl, x1, y1 - axis.method_20(), x1, y1, axis.method_6());
@@ -620,8 +624,8 @@ namespace App.Charting
             LabelStyle fd = axis.method_9();
             ChartSeries series = cg.method_7().ypd(0);
             DataPoint point = series.method_10().zic(0);
-            string format = point.vmethod_6();
-            bool formatFlag = point.vmethod_7();
+            string format = (point != null) ? point.vmethod_6() : null;
+            bool formatFlag = (point != null) && point.vmethod_7();
             bool qNum = false;
 
             if (fd.LinkedSource && point != null)
