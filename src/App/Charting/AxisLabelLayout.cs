@@ -194,7 +194,7 @@ namespace App.Charting
                         offset = pixelsPerUnit * categoryNumber;
                         // A minor position that falls on a major line is skipped, but only when
                         // major lines are drawn, so no line is drawn twice.
-                        if (categoryNumber % majorStep == 0 && axis.method_7().ytv())
+                        if (majorStep != 0 && categoryNumber % majorStep == 0 && axis.method_7().ytv())
                         {
                             onMajorLine = true;
                         }
@@ -583,7 +583,7 @@ namespace App.Charting
                     }
 
                     // Reversed order maps MinValue to bounds.Y, so values grow downward.
-                    float y = (float)(bounds.Y + (tickValue - axis.MinValue) / (axis.MaxValue - axis.MinValue) * bounds.Height);
+                    float y = (float)(bounds.Y + (tickValue - minValue) / (maxValue - minValue) * bounds.Height);
                     if (axis.ynw != 0)
                     {
                         if (AxisScaleHelper.IsTimeScaleType(chartType))
