@@ -175,6 +175,7 @@ namespace Charting.Trendlines
 				if (categoryAxis.IsPlotOrderReversed) pixelX = plotArea.Right - pixelX; else pixelX = plotArea.Left + pixelX;
 				double pixelY = originPixel;
 				double value = EvaluateTrendline(trendline, x);
+				if (valueAxis.IsLogarithmic) value = valueAxis.ToLogScale(value);
 				double height = (value - originValue) / (valueMax - valueMin) * plotArea.Height;
 				if (!valueAxis.IsPlotOrderReversed) pixelY -= height; else pixelY += height;
 				System.Drawing.PointF point = new System.Drawing.PointF((float)pixelX, (float)pixelY);
@@ -236,6 +237,7 @@ namespace Charting.Trendlines
 					else
 						pixelX = plotArea.Left + pixelX;
 					double pixelY = originPixel;
+					if (valueAxis.IsLogarithmic) average = valueAxis.ToLogScale(average);
 					double height = (average - originValue) / (valueMax - valueMin) * plotArea.Height;
 					if (!valueAxis.IsPlotOrderReversed)
 						pixelY -= height;
@@ -310,6 +312,7 @@ namespace Charting.Trendlines
 			if (!categoryAxis.IsPlotOrderReversed) startY = plotArea.Bottom - startY; else startY = plotArea.Top + startY;
 			double startX = originPixel;
 			double startValue = EvaluateTrendline(trendline, minX);
+			if (valueAxis.IsLogarithmic) startValue = valueAxis.ToLogScale(startValue);
 			double startWidth = (startValue - originValue) / (valueMax - valueMin) * plotArea.Width;
 			// Values above the origin extend to the right unless the value axis is reversed.
 			if (!valueAxis.IsPlotOrderReversed) startX += startWidth; else startX -= startWidth;
@@ -317,6 +320,7 @@ namespace Charting.Trendlines
 			if (!categoryAxis.IsPlotOrderReversed) endY = plotArea.Bottom - endY; else endY = plotArea.Top + endY;
 			double endX = originPixel;
 			double endValue = EvaluateTrendline(trendline, maxX);
+			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endWidth = (endValue - originValue) / (valueMax - valueMin) * plotArea.Width;
 			if (!valueAxis.IsPlotOrderReversed) endX += endWidth; else endX -= endWidth;
 			trendline.method_1().aasu((float)startX, (float)startY, (float)endX, (float)endY);
@@ -366,6 +370,7 @@ namespace Charting.Trendlines
 					pixelY = plotArea.Top + pixelY;
 				double pixelX = originPixel;
 				double value = EvaluateTrendline(trendline, x);
+				if (valueAxis.IsLogarithmic) value = valueAxis.ToLogScale(value);
 				double width = (value - originValue) / (valueMax - valueMin) * plotArea.Width;
 				if (!valueAxis.IsPlotOrderReversed)
 					pixelX += width;
@@ -418,6 +423,7 @@ namespace Charting.Trendlines
 						pixelY = (dataPoint.XValue - axisMin) * scale; else pixelY = (dataPoint.XValue - axisMin + majorUnit / 2) * scale;
 					if (!categoryAxis.IsPlotOrderReversed) pixelY = plotArea.Bottom - pixelY; else pixelY = plotArea.Top + pixelY;
 					double pixelX = originPixel;
+					if (valueAxis.IsLogarithmic) average = valueAxis.ToLogScale(average);
 					double width = (average - originValue) / (valueMax - valueMin) * plotArea.Width;
 					if (!valueAxis.IsPlotOrderReversed) pixelX += width; else pixelX -= width;
 					System.Drawing.PointF point = new System.Drawing.PointF((float)pixelX, (float)pixelY);

@@ -188,6 +188,7 @@ namespace App.Charting.Trendlines
                 scaledCrossingXValue = chartRect.Left + scaledCrossingXValue;
             double scaledY0 = crossPosition;
             double transformedYValue = EvaluateTrendline(trendline, xValue);
+            if (secondaryAxis.IsLogarithmic) transformedYValue = ato.ChartMath.ToLogValue(transformedYValue);
 			// The value's offset from the crossing value, scaled by the value-axis span. Example:
 			// min 0, max 100, height 200, crossValue 0 at crossPosition 250. A value of 50 is 100
 			// px, giving y = 150.
@@ -205,6 +206,7 @@ namespace App.Charting.Trendlines
                 scaledCrossingX = chartRect.Left + scaledCrossingX;
             double scaledY1 = crossPosition;
             double transformedYEndValue = EvaluateTrendline(trendline, xEndValue);
+            if (secondaryAxis.IsLogarithmic) transformedYEndValue = ato.ChartMath.ToLogValue(transformedYEndValue);
 			double scaledEndValue = (transformedYEndValue - crossValue) / (max - min) * chartRect.Height;
 			if (!secondaryAxis.IsPlotOrderReversed)
 				scaledY1 = scaledY1 - scaledEndValue;
@@ -288,6 +290,7 @@ namespace App.Charting.Trendlines
                     scaledX = chartRect.Left + scaledX;
                 double scaledY0 = crossPosition;
                 double transformedValue = EvaluateTrendline(trendline, currValue);
+                if (secondaryAxis.IsLogarithmic) transformedValue = ato.ChartMath.ToLogValue(transformedValue);
 				double scaledY = (transformedValue - crossValue) / (max - min) * chartRect.Height;
 				if (!secondaryAxis.IsPlotOrderReversed)
 					scaledY0 = scaledY0 - scaledY;
@@ -376,6 +379,7 @@ namespace App.Charting.Trendlines
                     else
                         scaledX = chartRect.Left + scaledX;
                     double scaledY0 = crossPosition;
+                    if (secondaryAxis.IsLogarithmic) avgVal = ato.ChartMath.ToLogValue(avgVal);
                     double scaledY = (avgVal - crossValue) / (max - min) * chartRect.Height;
                     if (!secondaryAxis.IsPlotOrderReversed)
                         scaledY0 = scaledY0 - scaledY;
@@ -496,6 +500,7 @@ namespace App.Charting.Trendlines
                 scaledY0 = chartRect.Top + scaledY0;
             double scaledX0 = crossPosition;
             double transformedYValue = EvaluateTrendline(trendline, xValue);
+            if (secondaryAxis.IsLogarithmic) transformedYValue = ato.ChartMath.ToLogValue(transformedYValue);
             double scaledYValue = (transformedYValue - crossValue) / (max - min) * chartRect.Width;
             // Value offsets grow to the right, so they are added to crossPosition unless the value
             // axis is reversed.
@@ -510,6 +515,7 @@ namespace App.Charting.Trendlines
                 scaledY = chartRect.Top + scaledY;
             double scaledX = crossPosition;
             double transformedYEndValue = EvaluateTrendline(trendline, xEndValue);
+            if (secondaryAxis.IsLogarithmic) transformedYEndValue = ato.ChartMath.ToLogValue(transformedYEndValue);
             double scaledEndValue = (transformedYEndValue - crossValue) / (max - min) * chartRect.Width;
             if (!secondaryAxis.IsPlotOrderReversed)
                 scaledX = scaledX + scaledEndValue;
@@ -580,6 +586,7 @@ namespace App.Charting.Trendlines
                     scaledY = chartRect.Top + scaledY;
                 double scaledX0 = crossPosition;
                 double transformedValue = EvaluateTrendline(trendline, currVal);
+                if (secondaryAxis.IsLogarithmic) transformedValue = ato.ChartMath.ToLogValue(transformedValue);
                 double scaledY0 = (transformedValue - crossValue) / (max - min) * chartRect.Width;
                 if (!secondaryAxis.IsPlotOrderReversed)
                     scaledX0 = scaledX0 + scaledY0;
@@ -662,6 +669,7 @@ namespace App.Charting.Trendlines
                     else
                         scaledY = chartRect.Top + scaledY;
                     double scaledX0 = crossPosition;
+                    if (secondaryAxis.IsLogarithmic) avgVal = ato.ChartMath.ToLogValue(avgVal);
                     double scaledY0 = (avgVal - crossValue) / (max - min) * chartRect.Width;
                     if (!secondaryAxis.IsPlotOrderReversed)
                         scaledX0 = scaledX0 + scaledY0;
@@ -1129,8 +1137,8 @@ namespace App.Charting.Trendlines
 								dataLabel += number[1];
 								labels.Add(dataLabel);
 								break;
-							// This text reads three coefficients, so it needs a fit of order two
-							// or more after the cap.
+							// This text reads up to three coefficients. The third is skipped when
+							// the capped fit has only two.
 							case bjp.TrendlineType.Polynomial:
 								dataLabel = Config2.FeatureFlags.GetString(241720);
 								if (coefficients[0] != 0)
@@ -1156,7 +1164,7 @@ namespace App.Charting.Trendlines
 									else
 										dataLabel = dataLabel + number[1] + Config2.FeatureFlags.GetString(241784);
 								}
-								if (coefficients[2] != 0)
+								if (coefficients.Length > 2 && coefficients[2] != 0)
 								{
 									if (coefficients[2] > 0)
 										dataLabel += Config2.FeatureFlags.GetString(241790);
