@@ -94,7 +94,8 @@ namespace App.Charting2
 				double value = pt.YValue;
 				// length is signed: negative when the value lies above minValue. With minValue 0,
 				// range 0..100, width 400 and value 25, length is -100.
-				float length = (float)(minValue-value)/(float)(maxAxisValue-minAxisValue)*r.Width;
+				double scaledValue = (valueAxis.IsLogarithmic)?ato.ChartMath.zcw(value):value;
+				float length = (float)(minValue-scaledValue)/(float)(maxAxisValue-minAxisValue)*r.Width;
 				bool noBar = false;
 				if (length == 0) noBar = true;
 
@@ -410,7 +411,8 @@ namespace App.Charting2
 				if (pt == null || pt.imethod_0()) continue;
 
 				double value = pt.YValue;
-				float length = (float)(minValue-value)/(float)(maxAxisValue-minAxisValue)*r.Width;
+				double scaledValue = (xi.IsLogarithmic)?ato.ChartMath.zcw(value):value;
+				float length = (float)(minValue-scaledValue)/(float)(maxAxisValue-minAxisValue)*r.Width;
 				bool noBar = false;
 				if (length == 0) noBar = true;
 				float barStart = xOrigin;
