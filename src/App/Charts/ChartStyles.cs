@@ -139,7 +139,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle011(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
-      // The style is created, with nfa and keys 3 and 4, only when atbg(16124) returns false. Each
+      // nfa and keys 3 and 4 are set only when atbg(16124) returns false. Each
       // gated preset passes a different atbg argument, so reusing one would tie two presets to the
       // same check.
       if (!Config2.FeatureFlags.atbg(16124))
@@ -149,6 +149,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349270), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349282), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349294), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349306), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
 
@@ -217,6 +218,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349414), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349426), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349438), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349450), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -228,7 +230,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle017(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = null;
-      // Gated on atbg(16132); the style is created only when this returns false.
+      // Gated on atbg(16132); nfa and key 3 are set only when this returns false.
       if (!Config2.FeatureFlags.atbg(16132))
       {
         style = new Formatting3.CellStyle(workbook);
@@ -239,6 +241,7 @@ namespace App.Charts
         }
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349462), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349474), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349486), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349498), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -258,6 +261,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349510), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349522), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349534), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349546), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
 
@@ -307,6 +311,7 @@ namespace App.Charts
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.Black);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349594), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349606), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349618), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -371,6 +376,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349762), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349774), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349786), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349798), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
 
@@ -423,6 +429,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349918), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349930), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349942), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349954), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
 
@@ -441,6 +448,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349966), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349978), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349990), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350002), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(350014), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -496,6 +504,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350110), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350122), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350134), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350146), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -541,6 +550,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350196), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350208), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350220), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350232), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -562,6 +572,7 @@ namespace App.Charts
         }
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350244), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350256), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350268), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350280), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -621,6 +632,7 @@ namespace App.Charts
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350366), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350378), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyQuaternary, Config2.FeatureFlags.atbh(350392), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -700,6 +712,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350596), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350608), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350620), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350632), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyQuaternary, Config2.FeatureFlags.atbh(350644), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -734,6 +747,7 @@ namespace App.Charts
         style.SetHorizontalAlignment(rv.LineStyle.Single);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350704), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350716), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350728), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350740), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -908,6 +922,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350966), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350978), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350990), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351002), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -927,6 +942,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351026), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351038), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351050), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyQuaternary, Config2.FeatureFlags.atbh(351062), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(351074), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -958,6 +974,7 @@ namespace App.Charts
         style.SetHorizontalAlignment(rv.LineStyle.Single);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351122), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351134), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351146), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351158), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -978,6 +995,7 @@ namespace App.Charts
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351170), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351182), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351194), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351206), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1031,6 +1049,7 @@ namespace App.Charts
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351280), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351292), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(351306), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1110,6 +1129,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351366), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351378), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351390), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyQuaternary, Config2.FeatureFlags.atbh(351402), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(351414), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1175,6 +1195,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351498), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351510), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351522), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351534), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -1288,6 +1309,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351692), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351704), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351716), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351728), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       return style;
@@ -1313,6 +1335,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351788), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351800), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351812), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351824), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       return style;
@@ -1476,6 +1499,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352114), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352126), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyQuaternary, Config2.FeatureFlags.atbh(352138), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352150), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -1501,6 +1525,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352162), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352178), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352190), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352202), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
@@ -1729,6 +1754,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352646), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352658), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352670), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(352682), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352694), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1751,6 +1777,7 @@ namespace App.Charts
         style.SetRotationAngle(90); // szövegirány: 90°
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352706), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352718), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352730), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
@@ -1774,6 +1801,7 @@ namespace App.Charts
         style.SetRotationAngle(90); // szövegirány: 90°
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352754), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352766), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352778), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
@@ -1826,6 +1854,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352874), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352886), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(352898), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
@@ -1871,6 +1900,7 @@ namespace App.Charts
         style.Properties().nfz(11);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352982), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352994), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353008), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       return style;
@@ -2010,6 +2040,7 @@ namespace App.Charts
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353240), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353252), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353264), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353276), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2028,6 +2059,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353288), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353300), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353312), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353324), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -2150,6 +2182,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353556), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353572), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353584), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
@@ -2216,6 +2249,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353720), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353732), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353744), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353756), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -2308,6 +2342,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353888), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353900), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(353912), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 204, 0));
@@ -2353,6 +2388,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353996), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354008), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354020), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
@@ -2372,6 +2408,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(354032), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(354044), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354056), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354068), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -2438,6 +2475,7 @@ namespace App.Charts
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(354204), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354216), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354228), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(354240), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3377,6 +3415,7 @@ namespace App.Charts
         style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355026), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       }
+      if (style == null) style = new Formatting3.CellStyle(workbook);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(355040), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(355054), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355068), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
