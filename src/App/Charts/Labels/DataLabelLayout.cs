@@ -83,7 +83,7 @@ namespace App.Charts.Labels
 				labelSource=labels;
 				// With the secondary category axis hidden, text and formats come from the series
 				// list while the ordinal still comes from the secondary group. Indexes are checked
-				// against labels only, so labelSource must have at least as many entries.
+				// against both lists, so a missing entry leaves the text blank.
 				if (!area.GetSecondaryCategoryAxis().IsVisible && hasLabels)
 					labelSource=area.GetSeriesCollection().GetSeriesList();
 			}
@@ -105,8 +105,8 @@ namespace App.Charts.Labels
 			}
 			else if (hasLabels)
 			{
-				string labelFormat=(z<labels.Count) ? ((ChartLabel)labelSource[z]).Text() : "";
-				bool labelCustom=(z<labels.Count) && ((ChartLabel)labelSource[z]).IsVisible();
+				string labelFormat=(z<labels.Count && z<labelSource.Count) ? ((ChartLabel)labelSource[z]).Text() : "";
+				bool labelCustom=(z<labels.Count && z<labelSource.Count) && ((ChartLabel)labelSource[z]).IsVisible();
 				// A linked label uses the category label's own format and visibility instead of
 				// the data label's number format.
 				if (linkedMark)
@@ -118,7 +118,7 @@ namespace App.Charts.Labels
 				{
 					object tag=((ChartLabel)labels[z]).Tag();
 					int ordinal=AxisScaleHelper.ToAxisOrdinal(tag, area.UsesDateCategories());
-					object sourceTag=((ChartLabel)labelSource[z]).Tag();
+					object sourceTag=(z<labelSource.Count) ? ((ChartLabel)labelSource[z]).Tag() : null;
 					// An ordinal of -1 leaves the category blank.
 					categoryText=(ordinal==-1) ? "" : FormatValue(area.GetFormatter(), sourceTag, format, customText);
 				}
@@ -273,8 +273,8 @@ namespace App.Charts.Labels
             }
             else if (hasLabels)
             {
-				string labelFormat=(z<labels.Count) ? ((ChartLabel)labelSource[z]).Text() : "";
-				bool labelCustom=(z<labels.Count) && ((ChartLabel)labelSource[z]).IsVisible();
+				string labelFormat=(z<labels.Count && z<labelSource.Count) ? ((ChartLabel)labelSource[z]).Text() : "";
+				bool labelCustom=(z<labels.Count && z<labelSource.Count) && ((ChartLabel)labelSource[z]).IsVisible();
 				if (linkedMark)
 				{
 					format=labelFormat;
@@ -284,7 +284,7 @@ namespace App.Charts.Labels
                 {
 					object tag=((ChartLabel)labels[z]).Tag();
 					int ordinal=AxisScaleHelper.ToAxisOrdinal(tag, area.UsesDateCategories());
-					object sourceTag=((ChartLabel)labelSource[z]).Tag();
+					object sourceTag=(z<labelSource.Count) ? ((ChartLabel)labelSource[z]).Tag() : null;
 					categoryText=(ordinal==-1) ? "" : FormatValue(area.GetFormatter(), sourceTag, format, customText);
                     if (linkedMark)
                         negativeCategory=IsNegativeValueFormat(tag, format);
