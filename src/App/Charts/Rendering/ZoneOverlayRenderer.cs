@@ -132,9 +132,8 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
             // If no paths are built, drawing ends here, before DrawText and before smoothing is
             // restored.
             int count=polygons.Length;if(count==0)return;
-            // The loop stops at count-1, so the last path from BuildPaths is never filled or
-            // stroked here.
-            for(int i=0;i<count-1;i++){
+            // Every path from BuildPaths is filled and stroked here.
+            for(int i=0;i<count;i++){
                 // Fill and stroke are skipped independently by their own method_0 checks. Filling
                 // comes first so the outline is painted over the fill.
                 if(!Format.jux().method_0()){
