@@ -54,7 +54,7 @@ namespace App.Conversion
 				{
 					case "px": number = number * 72 / dpi;
 						break;
-					case "pt": number *= 72;
+					case "pt":
 						break;
 					case "cm": number = number * 72 / 2.54 ;
 						break;
@@ -218,7 +218,7 @@ namespace App.Conversion
 				if ( ss.Length > 1 )
 				{
 					sb.Append( ':' );
-					if ( ss [ 1 ].IndexOf( '.' ) != -1 )
+					if ( ss [ 1 ].IndexOf( '!' ) != -1 )
 					{
 						sb.Append( ss [ 1 ].Replace( '!', '.' ) );
 						return;
@@ -263,6 +263,7 @@ namespace App.Conversion
 		{
 			if ( hex [ 0 ] == '#' ) hex = hex.Substring( 1 );
 			int i = int.Parse( hex, NumberStyles.HexNumber );
+			if ( hex.Length <= 6 ) i |= unchecked( ( int ) 0xFF000000 );
 			return Color.FromArgb( i );
 		}
 
@@ -522,7 +523,7 @@ namespace App.Conversion
 			int index = value.IndexOf( "mso-" );
 			if ( index == 0 )
 			{
-				return value.Substring( 2 );
+				return value.Substring( 4 );
 			}
 			return value;
 		}
