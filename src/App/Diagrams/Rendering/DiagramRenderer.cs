@@ -1573,15 +1573,15 @@ namespace App.Diagrams.Rendering
             {
                 result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
             }
-            else if (width > textObj.Width() && height < textObj.Height())
+            else if (width > textObj.Width() && height <= textObj.Height())
             {
                 result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height);
             }
-            else if (width < textObj.Width() && height > textObj.Height())
+            else if (width <= textObj.Width() && height > textObj.Height())
             {
                 result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, height);
             }
-            else if (width < textObj.Width() && height < textObj.Height())
+            else if (width <= textObj.Width() && height <= textObj.Height())
             {
                 result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height);
             }
@@ -1967,17 +1967,20 @@ namespace App.Diagrams.Rendering
             float x1 = 0f;
             float x2 = 0f;
             float y1 = 0f;
+            float y2 = 0f;
             if (textObj.extra != null)
             {
                 x1 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
                 x2 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
                 y1 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
+                y2 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
             }
             else
             {
                 x1 = -0.08333f * textObj.Width();
                 x2 = -0.38333f * textObj.Width();
                 y1 = 0.1875f * textObj.Height();
+                y2 = 1.125f * textObj.Height();
             }
             float extraWidth = 0f;
             float minX = x1 > x2 ? x2 : x1;
@@ -1987,8 +1990,8 @@ namespace App.Diagrams.Rendering
             if (maxX > textObj.Width())
                 extraWidth += maxX - textObj.Width();
             float extraHeight = 0f;
-            float minY = x1 > y1 ? y1 : x1;
-            float maxY = x1 < y1 ? y1 : x1;
+            float minY = y1 > y2 ? y2 : y1;
+            float maxY = y1 < y2 ? y2 : y1;
             if (minY < 0f)
                 extraHeight += -minY;
             if (maxY > textObj.Height())
