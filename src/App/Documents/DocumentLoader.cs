@@ -235,7 +235,7 @@ namespace App.Documents
                     engine.SetItalic();
                     return;
                 }
-                styleAttributes.Add(Config2.FeatureFlags.atbh(114176), true);
+                styleAttributes[Config2.FeatureFlags.atbh(114176)] = true;
             }
             else if (action == Config2.FeatureFlags.atbh(113936))
             {
@@ -244,7 +244,7 @@ namespace App.Documents
                     engine.SetShrink();
                     return;
                 }
-                styleAttributes.Add(Config2.FeatureFlags.atbh(114186), true);
+                styleAttributes[Config2.FeatureFlags.atbh(114186)] = true;
             }
             else if (action == Config2.FeatureFlags.atbh(113942))
             {
@@ -924,7 +924,7 @@ namespace App.Documents
                                 Image = Styling2.CssValues.NormalizeDelimiters(originimg);
                             else
                             {
-                                String cutstr = originimg.Substring(0, (originimg.LastIndexOf(Config2.FeatureFlags.atbh(117312)) == -1 ? originimg.LastIndexOf(Config2.FeatureFlags.atbh(117324)) : originimg.LastIndexOf(Config2.FeatureFlags.atbh(117318))));
+                                String cutstr = originimg.Substring(0, Math.Max(0, (originimg.LastIndexOf(Config2.FeatureFlags.atbh(117312)) == -1 ? originimg.LastIndexOf(Config2.FeatureFlags.atbh(117324)) : originimg.LastIndexOf(Config2.FeatureFlags.atbh(117318)))));
                                 if (filePath != null)
                                 {
                                     Image = System.IO.Path.GetDirectoryName(filePath) + Config2.FeatureFlags.atbh(117330) + Styling2.CssValues.NormalizeDelimiters(originimg);
