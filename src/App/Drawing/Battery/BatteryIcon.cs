@@ -44,7 +44,7 @@ namespace App.Drawing.Battery
 					// hundred-thousandths of the shorter side. For example, 50000 on a 100x60
 					// frame gives 30.
 					h = nNumberX * (Convert.ToSingle(Format.extra.kcd[0]) / 100000);
-					j = nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000;
+					j = Format.extra.kcd.Count > 1 ? nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000 : nNumberX / 2;
 				}
 				else
 				{
