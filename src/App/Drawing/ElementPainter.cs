@@ -327,8 +327,8 @@ namespace App.Drawing {
                 DrawScrollButton(ctx, downButton);
                 ctx.ibb(new SolidBrush(Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
                 if ((shape.Handles() != null) && ((lastIndex - shape.Index()) < (shape.Handles().Count - 1))) {
-                    float thumbHeight = ((lastIndex + 1) / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
-                    float thumbOffset = ((shape.Index() + 1) / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
+                    float thumbHeight = ((float) ((lastIndex - shape.Index()) + 1) / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
+                    float thumbOffset = ((float) shape.Index() / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
                     RectangleF thumb = new RectangleF(track.X, (track.Y + upButton.Height) + thumbOffset, barWidth, thumbHeight);
                     DrawScrollButton(ctx, thumb);
                 }
