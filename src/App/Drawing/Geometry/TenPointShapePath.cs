@@ -45,16 +45,16 @@ namespace App.Drawing.Geometry
 				}
 				// For example, 100 wide, 200 tall and a value of 50000 give shaftLength = 200 * (1
 				// - 50000 / 200000) = 150.
-				shaftLength = (float)bounds.Height * (1f - Convert.ToSingle(this.Format.extra._pts[1]) / (100000f * height));
+				shaftLength = (float)bounds.Height * (1f - (this.Format.extra._pts.Count > 1 ? Convert.ToSingle(this.Format.extra._pts[1]) : 50000f) / (100000f * height));
 			}
 			else
 			{
 				// Without adjustment values, the shaft is half the width.
 				shaftWidth = (float)bounds.Width * 0.5f;
-				// This ratio is Height / Width for any aspect, so wide bounds give a ratio below
-				// 1. For example, 200 wide and 100 tall give 0.5, and shaftLength = 100 * (1 - 1)
-				// = 0.
-				float width = bounds.Height / bounds.Width;
+				// This ratio is Height / Width for tall bounds and 1 otherwise, as in the adjusted
+				// branch. For example, 200 wide and 100 tall give 1, and shaftLength = 100 * (1 -
+				// 0.5) = 50.
+				float width = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
 				shaftLength = (float)bounds.Height * (1f - 50000f / (100000f * width));
 			}
 			// With no shaft width and shaftLength equal to the width, a line is drawn from left
