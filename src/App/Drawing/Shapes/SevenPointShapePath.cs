@@ -45,7 +45,7 @@ namespace App.Drawing.Shapes
 				}
 				// For example, 100 wide, 200 tall and a value of 50000 give a ratio of 2 and
 				// shaftLength = 200 * (1 - 0.25) = 150, leaving a head 50 deep.
-				shaftLength = (float)bounds.Height * (1f - Convert.ToSingle(this.Format.extra._pts[1]) / (100000f * height));
+				shaftLength = (float)bounds.Height * (1f - (this.Format.extra._pts.Count > 1 ? Convert.ToSingle(this.Format.extra._pts[1]) : 50000f) / (100000f * height));
 			}
 			else
 			{
