@@ -46,7 +46,7 @@ namespace App.Entries {
         }
 
         internal int FindOrCreate(BitDepth kind, string[] names, bool flag, RouteTable routes) {
-            int num = this.IndexOfEntry(BitDepth.Named, names);
+            int num = this.IndexOfEntry(kind, names);
             if (num != -1) {
                 return num;
             }
