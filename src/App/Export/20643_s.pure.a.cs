@@ -1,5 +1,6 @@
 namespace App.Export
 {
+    using System;
     using System.Collections;
     using System.Xml;
     using App.Formatting2;
@@ -120,7 +121,8 @@ namespace App.Export
                     {
                         format = defaultFormat;
                     }
-                    string text = note.TextData().adij().Substring(run.GetStartIndex(), run.GetEndIndex());
+                    string noteText = note.TextData().adij();
+                    string text = noteText.Substring(run.GetStartIndex(), Math.Min(run.GetEndIndex(), noteText.Length - run.GetStartIndex()));
                     this.WriteRun(writer, format, text);
                 }
             }
