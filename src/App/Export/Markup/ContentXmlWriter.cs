@@ -73,6 +73,9 @@ namespace App.Export.Markup
 						if (pnFormatPosition >= text.Length)
 							break;
 					}
+
+					if (pnFormatPosition < text.Length - 1)
+						WriteLines(writer, text.Substring(pnFormatPosition + 1), content.GetFontSize(), id);
 				}
 				else
 					WriteLines(writer, text, content.GetFontSize(), id);
