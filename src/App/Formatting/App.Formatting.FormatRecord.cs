@@ -68,7 +68,7 @@ namespace App.Formatting
 				flagMask |= 536870912u;
 				len += 4;
 			}
-			if (style.IsAttributeSet(aui.FormatFlag.Locked))
+			if (style.IsProtectionSet())
 			{
 				flagMask |= 1073741824u;
 				len += 2;
