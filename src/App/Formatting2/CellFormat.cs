@@ -1163,7 +1163,7 @@ namespace App.Formatting2
         /// </summary>
         public override string ToString()
         {
-            StringBuilder sb = null;
+            StringBuilder sb = new StringBuilder();
 
             if (!Config2.FeatureFlags.atbg(3108))
             {
