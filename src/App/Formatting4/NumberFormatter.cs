@@ -115,8 +115,9 @@ namespace App.Formatting4
 						}
 						break;
 					case '\\':
-						builder.Append(format[pos++]);
 						builder.Append(format[pos]);
+						if (pos + 1 < length)
+							builder.Append(format[++pos]);
 						break;
 					default:
 						builder.Append(format[pos]);
@@ -1364,6 +1365,8 @@ namespace App.Formatting4
 				numerator = (int)(value * denominator + 0.5);
 				if (numerator == 0)
 				{
+					if (wholeFormat != null)
+						return builder.ToString();
 					return ErrorStrings.Error1790;
 				}
 				builder.Append(numerator);
