@@ -445,7 +445,7 @@ namespace App.Formulas3
 				// The name appended is the upper-cased form, because sheetRange was upper-cased
 				// above.
 				target.AddName(sheetRange);
-				firstSheet = target.Names.Length - 1;
+				firstSheet = (lastSheet = target.Names.Length - 1);
 				workbook.method_32().uff((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
 			}
 			return new int[]
@@ -1310,6 +1310,7 @@ namespace App.Formulas3
 				{
 					if (inQuotes && i + 1 < chars.Length && chars[i + 1] == '\'')
 					{
+						i++;
 						continue;
 					}
 					inQuotes = !inQuotes;
