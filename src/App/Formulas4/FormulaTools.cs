@@ -213,7 +213,7 @@ namespace App.Formulas4
 				// Each digit run ends a candidate reference, whose extent runs back over letters
 				// and '$' and forward over digits.
 				bool isSheetName = false;
-				int referenceStart = copyStart;
+				int referenceStart = i;
 				int referenceEnd = formula.Length - 1;
 				for (int k = i + 1; k < formula.Length; k++)
 				{
@@ -274,7 +274,7 @@ namespace App.Formulas4
 		}
 
 		/// <summary>
-		/// Copies formula[start..end], but turns each '$' followed by letters into "C" and the
+		/// Copies formula[start..end], but outside double quotes turns each '$' followed by letters into "C" and the
 		/// one-based column number, so "$AB" becomes "C28". More than three letters throws from
 		/// ColumnLettersToIndex.
 		/// </summary>
@@ -282,6 +282,17 @@ namespace App.Formulas4
 		{
 			for (int i = start; i <= end; i++)
 			{
+				if (formula[i] == '"')
+				{
+					int quoteEnd = formula.IndexOf('"', i + 1);
+					if (quoteEnd == -1 || quoteEnd > end)
+					{
+						quoteEnd = end;
+					}
+					builder.Append(formula, i, quoteEnd - i + 1);
+					i = quoteEnd;
+					continue;
+				}
 				if (formula[i] != '$' || i == end || !char.IsLetter(formula[i + 1]))
 				{
 					builder.Append(formula[i]);
@@ -354,7 +365,7 @@ namespace App.Formulas4
 			}
 			// With no row digits after the letters, or too many letters, this falls back to
 			// column-number rewriting.
-			if (lettersEnd == -1 || digitsStart == -1 || digitsStart > end || lettersEnd - start > 3)
+			if (lettersEnd == -1 || digitsStart == -1 || digitsStart > end || lettersEnd - start > 2)
 			{
 				AppendWithColumnNumbers(builder, formula, start, end);
 				return;
@@ -626,6 +637,10 @@ namespace App.Formulas4
 					builder.Append(':');
 					if (!isRange)
 					{
+						if (position != firstEnd && (formula[position + 1] != '[' || column == -1))
+						{
+							builder.Append('$');
+						}
 						AppendColumnLetters(builder, columnIndex);
 						break;
 					}
@@ -744,6 +759,7 @@ namespace App.Formulas4
 								end = formula.Length - 1;
 							}
 						}
+						rowIsAbsolute = true;
 						if (formula[rowPosition + 1] == '[' || formula[rowPosition + 1] == ':')
 						{
 							rowIsAbsolute = false;
