@@ -326,6 +326,10 @@ namespace App.Grid {
 						// give 300.
 						height = (int)(height * 72f * 20f / sheet.Book().method_75() + 0.5);
 					}
+					else
+					{
+						height = 8070;
+					}
 					firstRow = (short)num2;
 					firstColumn = 0;
 				}
