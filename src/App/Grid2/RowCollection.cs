@@ -216,7 +216,7 @@ namespace App.Grid2
 							}
 						}
 					}
-					if (rect.ColumnStart == rect.ColumnEnd)
+					if (rect.ColumnStart == rect.ColumnEnd && targetColumn == rect.ColumnStart)
 					{
 						if (targetRow == rect.RowStart - 1)
 						{
