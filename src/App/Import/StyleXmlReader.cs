@@ -48,7 +48,7 @@ namespace App.Import
 			// Moves onto the first child. MoveToContent below skips whitespace, and any other
 			// non-element node is skipped.
 			reader.Read();
-            while (reader.NodeType != XmlNodeType.EndElement) {
+            while (reader.MoveToContent() != XmlNodeType.EndElement) {
                 reader.MoveToContent();
                 if (reader.NodeType != XmlNodeType.Element)
                     reader.Skip();
@@ -91,7 +91,7 @@ namespace App.Import
             string format = null;
 
             reader.Read();
-            while (reader.NodeType != XmlNodeType.EndElement) {
+            while (reader.MoveToContent() != XmlNodeType.EndElement) {
                 reader.MoveToContent();
                 if (reader.NodeType != XmlNodeType.Element)
                     reader.Skip();
