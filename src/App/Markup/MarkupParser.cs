@@ -131,9 +131,10 @@ namespace App.Markup
 				ResetLoader();
 				char next = ' ';
 
-				// Primes the current character; every Read* helper must leave the next unhandled
-				// character in current before returning.
-				SetCurrent(ReadChar());
+				// Primes current with '>' as if a tag had just closed. A current other than '<' means
+				// the next character read starts text: ReadTag, ReadComment and ReadCData leave '>'
+				// in current, and ReadText leaves the '<' or line break that ended it.
+				SetCurrent('>');
 				while (!IsAtEnd())
 				{
 					if (GetCurrent() == 0x003c)
@@ -316,7 +317,7 @@ namespace App.Markup
 					}
 					commentBuffer.Append(current);
 				}
-				SetCurrent(ReadChar());
+				SetCurrent('>');
 			}
 		}
 
@@ -333,7 +334,7 @@ namespace App.Markup
 				}
 				commentBuffer.Append(current);
 			}
-			SetCurrent(ReadChar());
+			SetCurrent('>');
 		}
 
 		private void ResetItems(Workbook2 workbook)
