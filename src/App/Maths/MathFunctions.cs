@@ -346,7 +346,7 @@ namespace App.Maths
             // value.
             if (number.Length > 3 && number.Length < 10)
                 return (bcm.ErrorValue.Num);
-            if (number.Length == 10 && number.ToUpper()[0] == 'F' && number.ToUpper().CompareTo("FFFFFFE00") < 0)
+            if (number.Length == 10 && number.ToUpper()[0] == 'F' && number.ToUpper().CompareTo("FFFFFFFE00") < 0)
                 return (bcm.ErrorValue.Num);
             return (ConvertBase(number, 16, 2));
         }
@@ -360,7 +360,7 @@ namespace App.Maths
                 {
                     if (number.Length < 10) return (bcm.ErrorValue.Num);
                 }
-                if (number.Length == 10 && number.ToUpper()[0] == 'F' && number.ToUpper().CompareTo("FFFFFFE00") < 0)
+                if (number.Length == 10 && number.ToUpper()[0] == 'F' && number.ToUpper().CompareTo("FFFFFFFE00") < 0)
                     return (bcm.ErrorValue.Num);
                 return (ConvertBaseWithPadding(number, 16, 2, places));
             }
@@ -376,7 +376,7 @@ namespace App.Maths
         {
             if (number.Length > 10)
                 return (bcm.ErrorValue.Num);
-            if (number.Length == 8 && number.ToUpper().CompareTo("FFFFFFFF") > 0)
+            if (number.Length == 8 && number.ToUpper().CompareTo("1FFFFFFF") > 0)
                 return (bcm.ErrorValue.Num);
             if (number.Length > 8 && number.Length < 10)
                 return (bcm.ErrorValue.Num);
@@ -388,7 +388,7 @@ namespace App.Maths
         {
             if (number.Length <= 10 && places >= 0)
             {
-                if (number.Length == 8 && number.ToUpper().CompareTo("FFFFFFFF") > 0)
+                if (number.Length == 8 && number.ToUpper().CompareTo("1FFFFFFF") > 0)
                     return (bcm.ErrorValue.Num);
                 if (number.Length > 8)
                 {
@@ -406,7 +406,7 @@ namespace App.Maths
             // Below ten digits, the largest octal value accepted is 777, which is 511, the top of
             // the positive ten-bit range. Digits 8 or 9 make ConvertBase throw.
             if (number.ToString().Length < 10 && number > 777) return (bcm.ErrorValue.Num);
-            if (number.ToString().Length == 10 && number > 7777777000) return (bcm.ErrorValue.Num);
+            if (number.ToString().Length == 10 && number < 7777777000) return (bcm.ErrorValue.Num);
             return (ConvertBase(number.ToString(), 8, 2));
         }
         internal static object OctalToBinaryPadded(long number, int places)
@@ -414,7 +414,7 @@ namespace App.Maths
             if (number.ToString().Length <= 10 && places >= 0)
             {
                 if (number.ToString().Length < 10 && number > 777) return (bcm.ErrorValue.Num);
-                if (number.ToString().Length == 10 && number > 7777777000) return (bcm.ErrorValue.Num);
+                if (number.ToString().Length == 10 && number < 7777777000) return (bcm.ErrorValue.Num);
                 return (ConvertBaseWithPadding(number.ToString(), 8, 2, places));
             }
             return (bcm.ErrorValue.Num);
