@@ -55,7 +55,7 @@ namespace App.Packets.Status {
 			return color.FindPaletteIndexOrAdd(style.OwnerSheet(), 64, out found);
 		}
 		internal Network.Collections.ActionList BuildFieldList(Formatting3.CellStyle style, int index) {
-			Network.Collections.ActionList actions = null;
+			Network.Collections.ActionList actions = new Network.Collections.ActionList();
 			int pattern = 0;
 			bool found = false;
 			bool skipPattern = false;
