@@ -458,6 +458,11 @@ namespace App.Packets2
 				{
 					break;
 				}
+				else
+				{
+					recordLength = reader.Read7BitEncodedInt();
+					reader.Skip(recordLength);
+				}
 			}
 			reader.Skip(1L);
 		}
