@@ -34,7 +34,7 @@ namespace App.Pages.Parsing
 					string localName;
 					switch (localName = reader.LocalName)
 					{
-					case "xsi:schemaLocation":
+					case "schemaLocation":
 						registry.Host.kgg().lgr().Name = reader.Value;
 						break;
 					case "xmlns":
@@ -89,11 +89,11 @@ namespace App.Pages.Parsing
 			{
 				while (reader.MoveToNextAttribute())
 				{
-					if (reader.LocalName == "id")
+					if (reader.LocalName == "id" && reader.Prefix.Length == 0)
 					{
 						item.Index = Converters2.EnumTextMapper.ParseInt(reader.Value);
 					}
-					else if (reader.LocalName == "relts:id")
+					else if (reader.LocalName == "id")
 					{
 						item.WriteCaption(reader.Value);
 					}
