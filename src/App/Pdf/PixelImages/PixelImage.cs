@@ -97,6 +97,8 @@ namespace App.Pdf.PixelImages
                 }
                 if (stride < 0)
                     src -= this.bitmap.Width * 3 * 2;
+                else
+                    src += stride - this.bitmap.Width * (Image.GetPixelFormatSize(pixelFormat) / 8);
             }
         }
         /// <summary>
