@@ -175,7 +175,7 @@ namespace App.Project
 					}
 					// Runs for every sheet and drops each disabled setting; l-- after RemoveAt
 					// revisits the slot the next setting slid into, so none is skipped.
-					for (int l = 0; l < sheet.tables.ajeq.Count; l++)
+					for (int l = 0; sheet.tables != null && l < sheet.tables.ajeq.Count; l++)
 					{
 						App.Settings3.NamedSetting setting2 = (App.Settings3.NamedSetting)sheet.tables.ajeq[l];
 						if (!setting2.enabled)
@@ -794,7 +794,7 @@ namespace App.Project
 					Stream stream = archive.lzg(entry);
 					// Sized from the entry's length and decoded as UTF-16 little-endian text.
 					byte[] array = new byte[entry.obw()];
-					stream.Read(array, 0, (int)entry.obw());
+					ReadFully(stream, array);
 					string value = Encoding.Unicode.GetString(array);
 					book.mxd.EnsureNotes().vra(text, value);
 				}
@@ -807,7 +807,7 @@ namespace App.Project
 			ld.ArchiveEntry entry = archive.lzf(text);
 			Stream stream = archive.lzg(entry);
 			byte[] array = new byte[entry.obw()];
-			stream.Read(array, 0, (int)entry.obw());
+			ReadFully(stream, array);
 			book.mxd.SetImageBytes(array);
 			workbook.kdy.mhk.Add(Path.GetFileName(text));
 		}
@@ -854,7 +854,7 @@ namespace App.Project
 									ld.ArchiveEntry archiveEntry = archive.lzf(text2);
 									Stream stream = archive.lzg(archiveEntry);
 									byte[] array = new byte[archiveEntry.obw()];
-									stream.Read(array, 0, (int)archiveEntry.obw());
+									ReadFully(stream, array);
 									global::Imaging.PictureElement picture = book.mxd.ActiveRows().vpy(entry.GetName(), array);
 									entry.ApplyTo(picture, workbook.kgg().method_75());
 									workbook.kdy.mhk.Add(Path.GetFileName(text2));
@@ -1245,6 +1245,20 @@ namespace App.Project
 		internal static XmlTextReader OpenXml(Settings4.PackageArchive package, string path)
 		{
 			return XmlTools.XmlHelper.OpenReader(package, path);
+		}
+
+		private static void ReadFully(Stream stream, byte[] buffer)
+		{
+			int offset = 0;
+			while (offset < buffer.Length)
+			{
+				int read = stream.Read(buffer, offset, buffer.Length - offset);
+				if (read <= 0)
+				{
+					break;
+				}
+				offset += read;
+			}
 		}
 	}
 }
