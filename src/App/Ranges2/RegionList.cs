@@ -314,7 +314,9 @@ namespace App.Ranges2
 						{
 							region.RowEnd = existing.RowEnd;
 						}
-						InnerList.RemoveAt(i--);
+						InnerList.RemoveAt(i);
+						// The grown block may now reach blocks already passed, so scan again.
+						i = -1;
 					}
 				}
 				bool valueTaken = false;
