@@ -43,12 +43,12 @@ namespace App.Ranges3
 					}
 					else
 					{
-						for(int j = index+1;j<runs.Count-1; j++)
+						for(int j = index+1;j<runs.Count; j++)
 						{
 							int key = (int)runs.GetKey(j);
 							if(key<column.GetStartIndex() + column.GetEndIndex())
 							{
-								key = (int)runs.GetKey(j+1);
+								key = j+1<runs.Count ? (int)runs.GetKey(j+1) : text.Length;
 								if(key<=column.GetStartIndex() + column.GetEndIndex())
 								{
 									runs.RemoveAt(j);
@@ -57,7 +57,8 @@ namespace App.Ranges3
 								}
 								else if(key>column.GetStartIndex() + column.GetEndIndex())
 								{
-									runs[(object)(column.GetStartIndex() + column.GetEndIndex())] = (object)column.GetStyle().GetSourceIndex();
+									runs[(object)(column.GetStartIndex() + column.GetEndIndex())] = runs.GetByIndex(j);
+									runs.RemoveAt(j);
 									break;
 								}
 							}
