@@ -41,7 +41,7 @@ namespace App.Records3
             return System.BitConverter.ToUInt16(buffer, 0);
         }
 
-        internal void SeekTo(int offset) { stream.Seek(offset, System.IO.SeekOrigin.Begin); }
+        internal void SeekTo(int offset) { stream.Seek(offset, System.IO.SeekOrigin.Begin); endReached = false; }
 
         internal void SeekRelative(int offset) { stream.Seek(offset, System.IO.SeekOrigin.Current); }
 
