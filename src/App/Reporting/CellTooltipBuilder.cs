@@ -574,6 +574,7 @@ namespace App.Reporting {
             while (encoded.Length >= 32768) {
                 double width = 0;
                 double height = 0;
+                stream.Position = 0;
                 System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
                 if (image.Width >= image.Height) {
                     width = image.Width - 80;
