@@ -143,6 +143,7 @@ namespace App.Serialization2
 				writer.WriteInt32(uniqueCount);
 				writer.WriteBytes(buffer, length);
 				// Cleared here, so every later call writes a continuation.
+				streamPosition += 8;
 				isFirstRecord = false;
 			}
 			else
@@ -459,7 +460,7 @@ namespace App.Serialization2
 					{
 						System.Array.Copy(runs, 0, buffer, bufferPosition, runs.Length);
 						bufferPosition += runs.Length;
-						recordOffset += chars.Length + runs.Length;
+						recordOffset += runs.Length;
 					}
 				}
 			}
@@ -580,7 +581,7 @@ namespace App.Serialization2
 						{
 							System.Array.Copy(runs, 0, buffer, bufferPosition, runs.Length);
 							bufferPosition += runs.Length;
-							recordOffset += chars.Length + runs.Length;
+							recordOffset += runs.Length;
 						}
 					}
 					else
@@ -628,7 +629,7 @@ namespace App.Serialization2
 					buffer[2] = 9;
 					System.Array.Copy(BitConverter.GetBytes((ushort)(runs.Length / 4)), 0, buffer, bufferPosition + 3, 2);
 					bufferPosition += 2;
-					if ((chars.Length + 3) > (buffer.Length))
+					if ((chars.Length + 5) > (buffer.Length))
 					{
 						System.Array.Copy(chars, 0, buffer, bufferPosition + 3, buffer.Length - 6);
 						WriteRecord(writer, buffer.Length - 1);
@@ -710,7 +711,7 @@ namespace App.Serialization2
 					{
 						System.Array.Copy(runs, 0, buffer, bufferPosition, runs.Length);
 						bufferPosition += runs.Length;
-						recordOffset += chars.Length + runs.Length;
+						recordOffset += runs.Length;
 					}
 				}
 			}
