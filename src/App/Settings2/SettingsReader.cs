@@ -297,12 +297,11 @@ namespace App.Settings2
 
 			while (XmlHelper.WrapReader(reader) == true)
 			{
-				// An empty child element ends the item at once, and nothing is applied to the
-				// sheet.
+				// An empty child element is skipped, and the remaining children are still read.
 				if (reader.IsEmptyElement == true)
 				{
 					reader.Skip();
-					return;
+					continue;
 				}
 
 				switch (reader.LocalName)
@@ -375,7 +374,7 @@ namespace App.Settings2
 								useMax = int.Parse(text);
 								break;
 							case "MaxMs":
-								maxMs = useMax;
+								maxMs = int.Parse(text);
 								break;
 							case "UseWarm":
 								// Any text other than "yes" counts as off.
