@@ -43,9 +43,9 @@ namespace App.Shapes.Arrows
           if (this.Format.extra.AdjustValues.Count > 0)
           {
             num1 = num9 * (System.Convert.ToSingle(this.Format.extra.AdjustValues[0]) / 100000f);
-            num2 = num9 * System.Convert.ToSingle(this.Format.extra.AdjustValues[1]) / 100000f;
-            num3 = num9 * System.Convert.ToSingle(this.Format.extra.AdjustValues[2]) / 100000f;
-            num4 = height * System.Convert.ToSingle(this.Format.extra.AdjustValues[3]) / 100000f;
+            num2 = this.Format.extra.AdjustValues.Count > 1 ? num9 * System.Convert.ToSingle(this.Format.extra.AdjustValues[1]) / 100000f : num9 * 0.25f;
+            num3 = this.Format.extra.AdjustValues.Count > 2 ? num9 * System.Convert.ToSingle(this.Format.extra.AdjustValues[2]) / 100000f : num9 * 0.25f;
+            num4 = this.Format.extra.AdjustValues.Count > 3 ? height * System.Convert.ToSingle(this.Format.extra.AdjustValues[3]) / 100000f : height * 0.66019f;
           }
           else
           {
