@@ -51,9 +51,9 @@ namespace App.Shapes.BlockArc
 			float width = this.Format.Bounds().Width;
 			float height = this.Format.Bounds().Height;
 			RectangleF rect = new RectangleF(left, top, width, height);
-			// The sweep is end minus start when end is in (180, 360]. Otherwise it wraps past
+			// The sweep is end minus start when end is past start. Otherwise it wraps past
 			// zero, so start 180 with end 0 gives 180.
-			if (endAngle > 180f && endAngle <= 360f)
+			if (endAngle > startAngle)
 			{
 				graphicsPath.AddArc(rect, startAngle, endAngle - startAngle);
 			}
@@ -61,7 +61,7 @@ namespace App.Shapes.BlockArc
 			{
 				graphicsPath.AddArc(rect, startAngle, 360f - startAngle + endAngle);
 			}
-			if (endAngle > 180f && endAngle <= 360f)
+			if (endAngle > startAngle)
 			{
 				// The inner arc runs back from endAngle over the same sweep, so CloseFigure joins
 				// it to the outer start.
