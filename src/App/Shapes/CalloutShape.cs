@@ -21,7 +21,7 @@ namespace App.Shapes
             float ww = 0, wh = 0, xx = 0, yy = 0;
             PointF[] pth = new PointF[7];
 
-            if (Format.adj != null && Format.adj.directionHint.Count > 0)
+            if (Format.adj != null && Format.adj.directionHint.Count > 1)
             {
                 yy = System.Convert.ToSingle(Format.adj.directionHint[0]);
                 xx = System.Convert.ToSingle(Format.adj.directionHint[1]);
@@ -80,7 +80,7 @@ namespace App.Shapes
                 pth[5] = new PointF(rect.X + rect.Width, rect.Y);
                 pth[6] = new PointF(rect.X + rect.Width, rect.Y + rect.Height * 0.58f);
             }
-            else if (bh > 90 - xwLen && bh < 90)
+            else if (bh >= 90 - xwLen && bh < 90)
             {
                 pth[0] = new PointF(rect.X + ww, rect.Y + wh);
                 pth[1] = new PointF(rect.X + rect.Width * 0.58f, rect.Y + rect.Height);
@@ -121,7 +121,7 @@ namespace App.Shapes
                     pth[6] = new PointF(0.42f * rect.Width + rect.X, rect.Height + rect.Y);
                 }
             }
-            else if (bh > 90 + xwLen && bh < 180)
+            else if (bh >= 90 + xwLen && bh < 180)
             {
                 float delt = ww - rect.Width;
                 pth[0] = new PointF(rect.X, wh + rect.Y);
@@ -161,7 +161,7 @@ namespace App.Shapes
                     pth[6] = new PointF(delt + rect.X, rect.Height * 0.42f + rect.Y);
                 }
             }
-            else if (bh > 180 + (90 - xwLen) && bh < 270)
+            else if (bh >= 180 + (90 - xwLen) && bh < 270)
             {
                 if (ww > rect.Width)
                 {
@@ -198,7 +198,7 @@ namespace App.Shapes
                 pth[5] = new PointF(rect.X, delt2 + rect.Y);
                 pth[6] = new PointF(0.58f * rect.Width + rect.X, delt2 + rect.Y);
             }
-            else if (bh > 270 + xwLen && bh < 360)
+            else if (bh >= 270 + xwLen && bh < 360)
             {
                 if (wh > rect.Height)
                 {
@@ -240,7 +240,7 @@ namespace App.Shapes
             float ww = 0, wh = 0, xx = 0, yy = 0;
             RectangleF rect;
 
-            if (Format.adj != null)
+            if (Format.adj != null && Format.adj.directionHint.Count > 1)
             {
                 xx = System.Convert.ToSingle(Format.adj.directionHint[0]);
                 yy = System.Convert.ToSingle(Format.adj.directionHint[1]);
@@ -271,7 +271,7 @@ namespace App.Shapes
             {
                 rect = Format.getDrawRectangle();
             }
-            else if (bh > 90 - xwLen && bh < 90)
+            else if (bh >= 90 - xwLen && bh < 90)
             {
                 rect = Format.getDrawRectangle();
             }
@@ -287,9 +287,9 @@ namespace App.Shapes
                     rect = Format.getDrawRectangle();
                 }
             }
-            else if (bh > 90 + xwLen && bh < 180)
+            else if (bh >= 90 + xwLen && bh < 180)
             {
-                float delt = ww - Format.getDrawWidth();
+                float delt = Math.Max(0f, ww - Format.getDrawWidth());
                 rect = new RectangleF(Format.getDrawX() + delt, Format.getDrawY(), Format.getDrawRectangle().Width, Format.getDrawRectangle().Height);
             }
             else if (bh > 180 && bh < 180 + (90 - xwLen))
@@ -302,11 +302,11 @@ namespace App.Shapes
                 }
                 else
                 {
-                    float delt = ww - Format.getDrawWidth();
+                    float delt = Math.Max(0f, ww - Format.getDrawWidth());
                     rect = new RectangleF(Format.getDrawX() + delt, Format.getDrawY(), Format.getDrawRectangle().Width, Format.getDrawRectangle().Height);
                 }
             }
-            else if (bh > 180 + (90 - xwLen) && bh < 270)
+            else if (bh >= 180 + (90 - xwLen) && bh < 270)
             {
                 if (ww > Format.getDrawWidth())
                 {
@@ -315,16 +315,16 @@ namespace App.Shapes
                 }
                 else
                 {
-                    float delt2 = wh - Format.getDrawHeight();
+                    float delt2 = Math.Max(0f, wh - Format.getDrawHeight());
                     rect = new RectangleF(Format.getDrawX(), Format.getDrawY() + delt2, Format.getDrawRectangle().Width, Format.getDrawRectangle().Height);
                 }
             }
             else if (bh > 270 && bh < 270 + xwLen)
             {
-                float delt2 = wh - Format.getDrawHeight();
+                float delt2 = Math.Max(0f, wh - Format.getDrawHeight());
                 rect = new RectangleF(Format.getDrawX(), Format.getDrawY() + delt2, Format.getDrawRectangle().Width, Format.getDrawRectangle().Height);
             }
-            else if (bh > 270 + xwLen && bh < 360)
+            else if (bh >= 270 + xwLen && bh < 360)
             {
                 if (wh > Format.getDrawHeight())
                 {

@@ -38,7 +38,7 @@ namespace App.Shapes.Callouts
             // scaled against the shorter side. Example: width 100, height 200 and adjust 50000
             // give ratio 2 and y = 200 × (1 − 0.25) = 150.
             float num1 = Bounds.Height <= Bounds.Width ? 1f : Bounds.Height / Bounds.Width;
-            y = Bounds.Height * (1f - System.Convert.ToSingle(this.Format.extra.AdjustValues[1]) / (100000f * num1));
+            y = Bounds.Height * (1f - (this.Format.extra.AdjustValues.Count > 1 ? System.Convert.ToSingle(this.Format.extra.AdjustValues[1]) : 50000f) / (100000f * num1));
           }
           else
           {
