@@ -31,7 +31,7 @@ namespace App.Shapes.Callouts
         graphicsPath = new GraphicsPath();
         if (this.Format.extra != null)
         {
-          if (this.Format.extra.AdjustValues.Count > 0)
+          if (this.Format.extra.AdjustValues.Count > 1)
           {
             x = Bounds.Width * System.Convert.ToSingle(this.Format.extra.AdjustValues[0]) / 100000f;
             // The ratio is height over width when the shape is taller, else 1, so adjust 1 is
