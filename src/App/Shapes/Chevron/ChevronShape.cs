@@ -82,8 +82,8 @@ namespace App.Shapes.Chevron
             // gives 10.
             float margin = bounds.Width / 9f;
             float padding = Diagram.Rendering2.ShapeRenderer.GetFontPadding(this.ShapeData.GetFont());
-            // Left alignment reduces the width. Right alignment moves X but keeps the width, so
-            // the rectangle shifts instead of shrinking.
+            // Left alignment reduces the width. Right alignment moves X and reduces the width by
+            // the same amount, so the rectangle shrinks from the left.
             switch (this.ShapeData.GetStartArrow())
             {
                 case Shapes8.TextAlignment.Left:
@@ -93,6 +93,7 @@ namespace App.Shapes.Chevron
                 case Shapes8.TextAlignment.Right:
                 case Shapes8.TextAlignment.RightJustified:
                     rectangleFLine.X += padding + margin;
+                    rectangleFLine.Width -= padding + margin;
                     break;
             }
             Diagram.Rendering2.ShapeRenderer.DrawLabel(
