@@ -365,6 +365,7 @@ namespace App.Shapes.Corners
 			// ** padding operations
 			RectangleF rect = this.ShapeData.GetBounds();
 			rect.Width -= depth;
+			rect.Height -= depth;
 			// Half the stroke width comes off every side, e.g. a 4-wide line shrinks both width
 			// and height by 4.
 			if (!ShapeData.GetOutlineStyle().IsEmpty())
