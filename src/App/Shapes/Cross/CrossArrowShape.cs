@@ -33,8 +33,8 @@ namespace App.Shapes.Cross
 					// head length, all in hundred-thousandths of the shorter side. Each defaults
 					// to 25000.
 					fSlen = nNumberX * (Convert.ToSingle(Format.extra.kcd[0]) / 100000);
-					f2len = nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000;
-					f6len = nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000;
+					f2len = Format.extra.kcd.Count > 1 ? nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000 : nNumberX * 0.25f;
+					f6len = Format.extra.kcd.Count > 2 ? nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000 : nNumberX * 0.25f;
 				}
 				else
 				{
