@@ -29,11 +29,11 @@ namespace App.Shapes.Notch
                  if (Format.extra.kcd.Count > 0)
                  {
                      w = nNumberX * (Convert.ToSingle(Format.extra.kcd[0]) / 100000);
-                     f = nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000;
-                     l = nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000;
+                     f = Format.extra.kcd.Count > 1 ? nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000 : nNumberX * 0.25f;
+                     l = Format.extra.kcd.Count > 2 ? nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000 : nNumberX * 0.25f;
                      // kcd[3] scales by the height, while the others scale by the shorter side.
                      // The default box is 0.66019 of the height.
-                     k = allwidth * Convert.ToSingle(Format.extra.kcd[3]) / 100000;
+                     k = Format.extra.kcd.Count > 3 ? allwidth * Convert.ToSingle(Format.extra.kcd[3]) / 100000 : allwidth * 0.66019f;
                  }
                  else
                  {
