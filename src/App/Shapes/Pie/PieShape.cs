@@ -42,7 +42,12 @@ namespace App.Shapes.Pie
 				startAngle = 38f;
 				endAngle = 270f;
 			}
-			graphicsPath.AddArc(left, top, width, height, startAngle, endAngle - startAngle);
+			float sweepAngle = endAngle - startAngle;
+			if (sweepAngle < 0f)
+			{
+				sweepAngle += 360f;
+			}
+			graphicsPath.AddArc(left, top, width, height, startAngle, sweepAngle);
 			// No centre point is added, so closing joins the arc's two ends directly.
 			graphicsPath.CloseFigure();
 			return graphicsPath;
