@@ -95,7 +95,7 @@ namespace App.Shapes.Polygon
 				if (this.Format.extra.Adjustments.Count > 0)
 				{
 					single = Math.Min(rectF.Width, rectF.Height) * Convert.ToSingle(this.Format.extra.Adjustments[0]) / 100000f;
-					single1 = Math.Min(rectF.Width, rectF.Height) * Convert.ToSingle(this.Format.extra.Adjustments[1]) / 100000f;
+					single1 = this.Format.extra.Adjustments.Count > 1 ? Math.Min(rectF.Width, rectF.Height) * Convert.ToSingle(this.Format.extra.Adjustments[1]) / 100000f : 0f;
 				}
 				else
 				{
