@@ -34,7 +34,7 @@ namespace App.Shapes.Tab
                     h1 = rect.Height * Convert.ToSingle(Format.extra.kcd[0]) / 100000;
 					if (rect.Width < rect.Height)
 						htw = 1;
-					h2 = rect.Width * (1f - Convert.ToSingle(Format.extra.kcd[1]) / (100000f * htw));
+					h2 = rect.Width * (1f - (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 50000f) / (100000f * htw));
 				}
 				else
 				{
