@@ -28,7 +28,7 @@ namespace App.Shapes6
 				// Adjustment values are in hundred-thousandths of the shorter side. For 200 by 100
 				// bounds, a value of 16667 gives a radius of about 16.7.
 				num = Math.Min(rectangle.Width, rectangle.Height) * System.Convert.ToSingle(Format.extra.kcd[0]) / 100000f;
-				num2 = Math.Min(rectangle.Width, rectangle.Height) * System.Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
+				num2 = Format.extra.kcd.Count > 1 ? Math.Min(rectangle.Width, rectangle.Height) * System.Convert.ToSingle(Format.extra.kcd[1]) / 100000f : 0f;
 			}
 			else
 			{
