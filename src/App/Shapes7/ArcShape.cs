@@ -173,6 +173,9 @@ namespace App.Shapes7
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
                             break;
                         }
+                        adjust1 = 13000;
+                        adjust2 = 19400;
+                        adjust3 = 14400;
                         break;
                     // With three options the ids are not checked. The values are taken in list
                     // order as the first, second and third adjust value.
