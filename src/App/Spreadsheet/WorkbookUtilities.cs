@@ -1648,8 +1648,8 @@ namespace App.Spreadsheet {
         if(west==null)
             return null;
         return new Geometry3.Extent(){
-            RowStart=east[0],ColumnStart=(byte)east[1],
-            RowEnd=west[0],ColumnEnd=(byte)west[1]};
+            RowStart=east[0],ColumnStart=east[1],
+            RowEnd=west[0],ColumnEnd=west[1]};
     }
 
     /// <summary>
@@ -1834,15 +1834,22 @@ namespace App.Spreadsheet {
     }
     #endregion dca/dcb
     #region eaj/eak
+    private static double ParseDotDecimal(string s)
+    {
+        NumberFormatInfo nfi = CultureInfo.CurrentCulture.NumberFormat;
+        if (nfi.NumberDecimalSeparator != ".")
+            s = s.Replace(".", nfi.NumberDecimalSeparator);
+        return double.Parse(s, nfi);
+    }
     /// <summary>
     /// Tries a number, then a currency amount, then a date. Returns a double, with dates converted
     /// by ToOADate, or null. str must be non-empty: IsLocalizedNumber("") is false, so str[0] then
-    /// throws. double.Parse uses the current culture.
+    /// throws. Numbers are parsed in the current culture, with '.' read as the decimal point.
     /// </summary>
     internal static object ParseLooseValue(string str)
     {
       if(IsLocalizedNumber(str))  //  数字?
-        return (Object)double.Parse(str);
+        return (Object)ParseDotDecimal(str);
 
       String moneyValueString=null;      
       switch(str[0])  
@@ -1862,7 +1869,7 @@ namespace App.Spreadsheet {
       }  
       if(moneyValueString != null) {
         if(IsLocalizedNumber(moneyValueString))
-          return (Object)double.Parse(moneyValueString);
+          return (Object)ParseDotDecimal(moneyValueString);
         String regex_str1 = Config2.FeatureFlags.DecodeString(100272);           
         // The date pattern is tested against the full text, including the currency sign, not
         // against moneyValueString. A failed DateTime.Parse is swallowed and ends in null.
@@ -1895,7 +1902,7 @@ namespace App.Spreadsheet {
       if(IsLocalizedNumber(str))  //  数字?
       {
         try{ 
-          float_val=(Object)double.Parse(str); 
+          float_val=(Object)ParseDotDecimal(str); 
           return float_val; 
         }catch{/* do nothing*/}
       }
@@ -1932,7 +1939,7 @@ namespace App.Spreadsheet {
         if(moneyValueString!=null)
         {
           if(IsLocalizedNumber(moneyValueString))
-            return (Object)double.Parse(moneyValueString); 
+            return (Object)ParseDotDecimal(moneyValueString); 
 
           String regex_str=Config2.FeatureFlags.DecodeString(100680);           
           if(Regex.IsMatch(str, regex_str, RegexOptions.IgnoreCase))        
