@@ -64,6 +64,7 @@ namespace App.Xml.DocumentReader
 					// Skips whitespace, comments and processing instructions, so the name checks
 					// see the next element or the end tag.
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(692300) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadItems(reader);
 					else if (reader.LocalName == Config2.FeatureFlags.Text(692326) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadLocation(reader);
 					else if (reader.LocalName == Config2.FeatureFlags.Text(692346) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadColumnFields(reader);
@@ -466,6 +467,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(694196) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadItem(reader);
 				else reader.Skip();
 			}
@@ -486,6 +488,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(694220) && reader.NodeType == System.Xml.XmlNodeType.Element)
 				{
 					// The index is parsed even when the marker case below does not use it.
@@ -532,6 +535,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(694254) && reader.NodeType == System.Xml.XmlNodeType.Element)
 					{
 						// Segment layout: [0] is the count of leading members copied from the
@@ -623,6 +627,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				// Only elements in the root's namespace are read here; elements in any other
 				// namespace are skipped whole.
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
@@ -673,6 +678,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(694360) && reader.NodeType == System.Xml.XmlNodeType.Element)
 					{
 						// Same layout as column segments, sized by the row fields, which must
@@ -740,6 +746,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(694448) && reader.NodeType == System.Xml.XmlNodeType.Element)
 					{
 						int index = Converters2.EnumTextMapper.ParseInt(reader.GetAttribute(Config2.FeatureFlags.Text(694462)));
@@ -777,6 +784,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(694482) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadFooterField(reader);
 				else reader.Skip();
 			}
@@ -847,6 +855,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(694560) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadHeaderField(reader);
 				else reader.Skip();
 			}
@@ -944,6 +953,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(694710) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadDisplayList(reader, header);
 					else reader.Skip();
 				}
@@ -1202,6 +1212,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(695658) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadCells(reader, item);
 					else if (reader.LocalName == Config2.FeatureFlags.Text(695672) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadAppearances(reader, item);
 					else if (reader.LocalName == Config2.FeatureFlags.Text(695702) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadDisplayList(reader, item);
@@ -1223,6 +1234,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(695718) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadExtensionEntry(reader);
@@ -1258,6 +1270,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType != System.Xml.XmlNodeType.Element) reader.Skip();
 				else if (reader.LocalName == Config2.FeatureFlags.Text(695738) && reader.NodeType == System.Xml.XmlNodeType.Element)
 				{
@@ -1289,6 +1302,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(695898) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadDisplay(reader, item);
@@ -1325,6 +1339,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.NodeType != System.Xml.XmlNodeType.Element) reader.Skip();
 					else if (reader.LocalName == Config2.FeatureFlags.Text(695918) && reader.NodeType == System.Xml.XmlNodeType.Element)
 					{
@@ -1368,6 +1383,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(696138) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadAppearance(reader, item);
@@ -1414,6 +1430,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(696214) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadControlStates(reader, options, item);
@@ -1436,6 +1453,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(696238) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadControlState(reader, options, item);
 				else reader.Skip();
 			}
@@ -1476,6 +1494,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(696300) && reader.NodeType == System.Xml.XmlNodeType.Element)
@@ -1664,6 +1683,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 					{
 						if (reader.LocalName == Config2.FeatureFlags.Text(696772) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadOptionStates(reader, options);
@@ -1687,6 +1707,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(696796) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadOptionState(reader, options);
 				else reader.Skip();
 			}
@@ -1840,6 +1861,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 					{
 						if (reader.LocalName == Config2.FeatureFlags.Text(697238) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadOptionStates(reader, options);
@@ -2000,6 +2022,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 					{
 						if (reader.LocalName == Config2.FeatureFlags.Text(697728) && reader.NodeType == System.Xml.XmlNodeType.Element)
@@ -2032,6 +2055,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					// Children without the first checked attribute become cells. Children with it
@@ -2105,6 +2129,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(697892) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadSelection(reader);
 				else reader.Skip();
 			}
@@ -2145,6 +2170,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(697952) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadSelectionOptions(reader, selection);
 				else reader.Skip();
 			}
@@ -2163,6 +2189,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(697974) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadCellModel(reader);
 				else reader.Skip();
 			}
@@ -2230,6 +2257,7 @@ namespace App.Xml.DocumentReader
 				while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
+					if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 					if (reader.LocalName == Config2.FeatureFlags.Text(698150) && reader.NodeType == System.Xml.XmlNodeType.Element)
 					{
 						// No Skip follows, so the loop relies on ReadDataSource consuming the
@@ -2269,6 +2297,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.NodeType == System.Xml.XmlNodeType.Element && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 				{
 					if (reader.LocalName == Config2.FeatureFlags.Text(698174)) ReadSession(reader, printer);
@@ -2312,6 +2341,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(698246) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadSessionOptionList(reader, session);
 				else reader.Skip();
 			}
@@ -2329,6 +2359,7 @@ namespace App.Xml.DocumentReader
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
 				reader.MoveToContent();
+				if (reader.NodeType == System.Xml.XmlNodeType.EndElement) break;
 				if (reader.LocalName == Config2.FeatureFlags.Text(698270) && reader.NodeType == System.Xml.XmlNodeType.Element) ReadSessionOptions(reader, session);
 				else reader.Skip();
 			}
