@@ -117,14 +117,19 @@ namespace Archive
             MemoryStream output = new MemoryStream(
                 (int)((input.Length + 15) / 16) * 16);
             BinaryWriter writer = new BinaryWriter(output);
+            reader.BaseStream.Seek(0, SeekOrigin.Begin);
+            long storedSize = reader.ReadUInt32();
             reader.BaseStream.Seek(8, SeekOrigin.Begin);
             byte[] block = new byte[16];
-            for (int index = 0; index < (input.Length + 15) / 16; index++)
+            for (int index = 0; index < (input.Length - 8 + 15) / 16; index++)
             {
                 reader.Read(block, 0, 16);
                 aes.Decrypt(block, block);
                 writer.Write(block);
             }
+            writer.Flush();
+            if (storedSize < output.Length)
+                output.SetLength(storedSize);
             reader.Close();
             output.Seek(0, SeekOrigin.Begin);
             return output;
