@@ -96,6 +96,7 @@ namespace Archive2
 
 		public void Save(Stream output)
 		{
+			this.root = this.Root;
 			this.stream = output;
 			this.stream.Position = 512L;
 			this.header = new CompoundHeader2();
