@@ -47,7 +47,14 @@ namespace Archives
 			// The buffer is sized from the stream's reported length, so each entry is held whole
 			// in memory.
 			byte[] data = new byte[(int)stream.Length];
-			stream.Read(data, 0, data.Length);
+			int offset = 0;
+			while (offset < data.Length)
+			{
+				int read = stream.Read(data, offset, data.Length - offset);
+				if (read <= 0)
+					break;
+				offset += read;
+			}
 			
 			return data;
 		}
