@@ -60,6 +60,11 @@ namespace Arcs {
       // ellipse.
       float startEta = this.EllipseAngle(start);
       float endEta = this.EllipseAngle(start + sweep);
+      if (sweep > 0 && endEta < startEta) {
+        endEta += (float)(2 * Math.PI);
+      } else if (sweep < 0 && endEta > startEta) {
+        endEta -= (float)(2 * Math.PI);
+      }
       float delta = endEta - startEta;
       float half = delta / 2;
       // Distance of the control points along the tangent. For a parametric delta of a quarter pi
