@@ -288,7 +288,7 @@ namespace Arrays
 				object o = arg1.GetValue(i);
 				if (o == null)
 				{
-					om[i] = new object[] { arg2.GetValue(i).ToString() };
+					om[i] = new object[] { arg2.GetValue(i) == null ? "" : arg2.GetValue(i).ToString() };
 					continue;
 				}
 
@@ -335,7 +335,7 @@ namespace Arrays
 				object o = arg1.GetValue(i);
 				if (o == null)
 				{
-					om[i] = new object[] { arg2.ToString() };
+					om[i] = new object[] { arg2 == null ? "" : arg2.ToString() };
 					continue;
 				}
 
@@ -643,11 +643,11 @@ namespace Arrays
 			int m = 0;
 			for (int i = 0; i < av1.Length; i++)
 			{
-				// Null rows stay null in the mask; the mask width is taken from the first row.
+				// Null rows stay null in the mask; the mask width is taken from the first non-null row.
 				if (av1.GetValue(i) == null)
 					continue;
 				System.Array temp = (System.Array) av1.GetValue(i);
-				if (i == 0)
+				if (m == 0)
 					m = temp.Length;
 
 				av2[i] = new object[m];
