@@ -33,7 +33,7 @@ internal class ArrowShape : ShapeRenderer
                 shaftHeight = minSide * (Convert.ToSingle(Format.extra.kcd[0]) / (100000f * width / height));
             else
                 shaftHeight = minSide * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-            headLength = minSide * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
+            headLength = Format.extra.kcd.Count > 1 ? minSide * Convert.ToSingle(Format.extra.kcd[1]) / 100000f : minSide * 0.5f;
         }
         else
         {
