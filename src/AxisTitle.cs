@@ -455,6 +455,8 @@ using ChartModel2 = bpr.ChartModel2;
 			}
 			this.isAutoText = source.isAutoText;
 			this.textWrapped = source.textWrapped;
+			this.overlay = source.overlay;
+			this.overlaySet = source.overlaySet;
 		}
 	}
 	
