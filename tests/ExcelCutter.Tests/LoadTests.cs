@@ -41,15 +41,20 @@ namespace ExcelCutter.Tests {
 			Assert.Equal(Codes3.ErrorCode.InvalidFileFormat, e.code);
 		}
 
-		[Fact]
-		public void BiffReaderGivesTheRowsAndColumnsMainFormCounts() {
+		static Metadata7.Workbook2 ReadBiff(byte[] workbookStream) {
 			// The compound file reader finds the stream by its real name; the BIFF8 reader then
 			// reads it, as ReadWorkbookStream would once the stream name is known.
-			Archive2.CompoundFile2 file = new Archive2.CompoundFile2(new MemoryStream(Samples.CompoundFile("Workbook", Samples.WorkbookStream(12, 3))));
+			Archive2.CompoundFile2 file = new Archive2.CompoundFile2(new MemoryStream(Samples.CompoundFile("Workbook", workbookStream)));
 			MemoryStream stream = file.Root.GetStream("Workbook");
 			Metadata7.Workbook2 book = new Metadata7.Workbook2();
 			Biff.Workbook.WorkbookReader reader = new Biff.Workbook.WorkbookReader(book, null);
 			typeof(Biff.Workbook.WorkbookReader).GetMethod("ReadWorkbook", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reader, new object[] { stream });
+			return book;
+		}
+
+		[Fact]
+		public void BiffReaderGivesTheRowsAndColumnsMainFormCounts() {
+			Metadata7.Workbook2 book = ReadBiff(Samples.WorkbookStream(12, 3));
 
 			Assert.Equal(1, book.kgg().Count);
 			Spreadsheet5.Worksheet2 sheet = book.kgg().ldh(0).SheetData();
@@ -58,6 +63,25 @@ namespace ExcelCutter.Tests {
 			Assert.Equal("H1", sheet.hne(0, 1).hdo());
 			Assert.Equal(52.0, sheet.hne(5, 2).hdo());
 			Assert.Equal(Cells4.CellKind.Number, sheet.hne(5, 2).hba());
+		}
+
+		[Fact]
+		public void BiffReaderKeepsLatin1LettersInAnArrayFormulasCachedText() {
+			// B1 holds {=A1}: FORMULA marks a string result, ARRAY follows, then STRING with the
+			// text stored one byte a character (grbit 0), which is Latin-1.
+			Metadata7.Workbook2 book = ReadBiff(Samples.WorkbookStream(2, 1, w => {
+				Samples.Record(w, 0x0006, Samples.Bytes(f => {
+					f.Write((ushort)0); f.Write((ushort)1); f.Write((ushort)15);
+					f.Write(new byte[] { 0, 0, 0, 0, 0, 0, 0xFF, 0xFF }); f.Write((ushort)0); f.Write(0);
+					f.Write((ushort)5); f.Write((byte)0x02); f.Write((ushort)0); f.Write((ushort)1);
+				}));
+				Samples.Record(w, 0x0221, Samples.Bytes(a => {
+					a.Write((ushort)0); a.Write((ushort)0); a.Write((byte)1); a.Write((byte)1); a.Write((ushort)0); a.Write(0);
+					a.Write((ushort)5); a.Write((byte)0x44); a.Write((ushort)0); a.Write((ushort)0xC000);
+				}));
+				Samples.Record(w, 0x0207, new byte[] { 4, 0, 0, 0x63, 0x61, 0x66, 0xE9 });
+			}));
+			Assert.Equal("caf\u00e9", book.kgg().ldh(0).SheetData().hne(0, 1).hdo());
 		}
 	}
 }

@@ -13,13 +13,13 @@ namespace ExcelCutter.Tests {
 	/// compound file holding one stream.
 	/// </summary>
 	internal static class Samples {
-		static void Record(BinaryWriter w, int id, byte[] data) {
+		internal static void Record(BinaryWriter w, int id, byte[] data) {
 			w.Write((ushort)id);
 			w.Write((ushort)data.Length);
 			w.Write(data);
 		}
 
-		static byte[] Bytes(Action<BinaryWriter> write) {
+		internal static byte[] Bytes(Action<BinaryWriter> write) {
 			MemoryStream m = new MemoryStream();
 			BinaryWriter w = new BinaryWriter(m);
 			write(w);
@@ -32,7 +32,7 @@ namespace ExcelCutter.Tests {
 			w.Write(0x000100C1); w.Write(0x00000406);
 		});
 
-		internal static byte[] WorkbookStream(int rows, int columns) {
+		internal static byte[] WorkbookStream(int rows, int columns, Action<BinaryWriter> moreCells = null) {
 			MemoryStream m = new MemoryStream();
 			BinaryWriter w = new BinaryWriter(m);
 			Record(w, 0x0809, Bof(0x0005));
@@ -70,6 +70,7 @@ namespace ExcelCutter.Tests {
 					Record(w, 0x0203, Bytes(n => { n.Write((ushort)row); n.Write((ushort)column); n.Write((ushort)15); n.Write((double)(row * 10 + column)); }));
 				}
 			}
+			moreCells?.Invoke(w);
 			Record(w, 0x000A, new byte[0]);
 			w.Flush();
 			byte[] bytes = m.ToArray();

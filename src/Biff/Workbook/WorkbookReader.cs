@@ -421,7 +421,7 @@ namespace Biff.Workbook
 				}
 				else
 				{
-					link.EncodedPath = Encoding.ASCII.GetString(this.data, offset + 3, length);
+					link.EncodedPath = Encoding.GetEncoding(28591).GetString(this.data, offset + 3, length);
 					offset += 3 + length;
 				}
 				if (sheetCount > 0)
@@ -437,7 +437,7 @@ namespace Biff.Workbook
 						}
 						else
 						{
-							names[i] = Encoding.ASCII.GetString(this.data, offset + 3, length);
+							names[i] = Encoding.GetEncoding(28591).GetString(this.data, offset + 3, length);
 							offset += 3 + length;
 						}
 						if (offset >= (int)this.recordLength && i != sheetCount - 1)
@@ -469,7 +469,7 @@ namespace Biff.Workbook
 				int position = 8;
 				if (this.data[7] == 0)
 				{
-					entry.SetName(Encoding.ASCII.GetString(this.data, 8, (int)this.data[6]));
+					entry.SetName(Encoding.GetEncoding(28591).GetString(this.data, 8, (int)this.data[6]));
 					position += (int)this.data[6];
 				}
 				else
@@ -571,7 +571,7 @@ namespace Biff.Workbook
 						int length = (int)BitConverter.ToUInt16(this.data, offset + 1);
 						if (this.data[offset + 3] == 0)
 						{
-							record.WriteValue(column, Encoding.ASCII.GetString(this.data, offset + 4, length));
+							record.WriteValue(column, Encoding.GetEncoding(28591).GetString(this.data, offset + 4, length));
 							offset += 4 + length;
 						}
 						else
@@ -920,7 +920,7 @@ namespace Biff.Workbook
 					string text;
 					if (this.data[2] == 0)
 					{
-						text = Encoding.ASCII.GetString(this.data, 3, this.data.Length - 3);
+						text = Encoding.GetEncoding(28591).GetString(this.data, 3, this.data.Length - 3);
 					}
 					else
 					{
@@ -998,7 +998,7 @@ namespace Biff.Workbook
 				this.ReadRecord(reader);
 				if (this.data[2] == 0)
 				{
-					value = Encoding.ASCII.GetString(this.data, 3, this.data.Length - 3);
+					value = Encoding.GetEncoding(28591).GetString(this.data, 3, this.data.Length - 3);
 				}
 				else
 				{
