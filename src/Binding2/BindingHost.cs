@@ -64,11 +64,11 @@ namespace Binding2
         {
             if (source.dataBinding != null)
             {
-                this.dataBinding.kkf(source.dataBinding);
+                this.GetDataBinding().kkf(source.dataBinding);
             }
             if (source.viewBinding != null)
             {
-                this.viewBinding.rxh(source.viewBinding);
+                this.GetViewBinding().rxh(source.viewBinding);
             }
             // The link holder is always replaced by a new one built from the source, not merged
             // into the existing one.
