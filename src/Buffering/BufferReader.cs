@@ -34,6 +34,7 @@ namespace Buffering
         {
             Array.Copy(buffer, (int) position, pb, offset, (int) len);
             position += len;
+            length -= len;
             return len;
         }
 
