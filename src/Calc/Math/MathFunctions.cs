@@ -161,9 +161,9 @@ namespace Calc.Math
         }
         internal static double LeastCommonMultiple(int f1,int f2)
         {
-            // The product is divided in int arithmetic, and Gcd divides it exactly, e.g. 4 and 6
+            // The product is formed in long arithmetic, and Gcd divides it exactly, e.g. 4 and 6
             // give 24 / 2 = 12.
-            return f1 * f2 / Gcd(f1,f2);
+            return (long)f1 * f2 / Gcd(f1,f2);
         }
         /// <summary>
         /// Multiplies all the numbers and divides by their common GCD at every step after the
