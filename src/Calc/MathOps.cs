@@ -387,10 +387,9 @@ namespace Calc
                 if (System.Math.Abs(right) < 1.0)
                 {
                     double invExponent = 1 / right;
-                    // NotAvailable comes only when 1/right is exactly even. Any other value,
-                    // including a non-integer, is computed as the negated root, so -8 raised to
-                    // 1/3 becomes -(8 raised to 1/3).
-                    if ((invExponent % 2) != 0.0)
+                    // Only an odd whole 1/right is computed as the negated root, so -8 raised to
+                    // 1/3 becomes -(8 raised to 1/3). Any other value gives NotAvailable.
+                    if (MathOps.NearlyEqual(invExponent, System.Math.Round(invExponent)) && (System.Math.Round(invExponent) % 2) != 0.0)
                     {
                         // Check to see whether inverse exponent is odd or even
                         double powVal = -System.Math.Pow(-left, right);
