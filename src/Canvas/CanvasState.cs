@@ -171,6 +171,10 @@ namespace Canvas
 
             if (FeatureFlags.atbg(13844))
             {
+                matrix = new Matrix();
+                matrix.Translate(-CoordinateX(size), CoordinateY(font));
+                elements = matrix.Elements;
+                signs = new float[4] { System.Math.Sign(elements[0]), System.Math.Sign(elements[3]), System.Math.Sign(elements[4]), System.Math.Sign(elements[5]) };
             }
             else
             {
