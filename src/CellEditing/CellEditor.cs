@@ -150,7 +150,7 @@ namespace CellEditing {
                             // "BC" and name "x" give "axAx". Positions in us index s, so this
                             // relies on ToUpper keeping the length.
                             String us = s.ToUpper();
-                            if (us.IndexOf(match) != -1)
+                            if (match.Length > 0 && us.IndexOf(match) != -1)
                             {
                                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                                 int st = 0;
@@ -499,13 +499,13 @@ namespace CellEditing {
             if (name.Rows.Count + lin <= 65535)
                 y = name.Rows.Count;
             else
-                y = 65535;
+                y = 65535 - lin;
             
             int x;
             if (name.Columns.Count + coln <= 255)
                 x = name.Columns.Count;
             else
-                x = 255;
+                x = 255 - coln;
             
             Spreadsheet5.Worksheet2 ct = start.GetSheet();
             
