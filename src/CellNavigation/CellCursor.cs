@@ -62,6 +62,7 @@ namespace CellNavigation
 				// Row indexes must arrive in strictly increasing order because the row enumerator
 				// only moves forward.
 				if (rowIndex <= lastRow) throw new FormulaException(ErrorCode.OutOfOrder, FeatureFlags.atbh(263388));
+				lastRow = rowIndex;
 				if (nextRow != null)
 				{
 					if (rowIndex == nextRow.TrackIndex())
@@ -151,6 +152,7 @@ namespace CellNavigation
 				if (columnIndex < 0 || columnIndex > maxColumn) return null;
 				// Columns follow the same strictly increasing rule within a row.
 				if (columnIndex <= lastColumn) throw new FormulaException(ErrorCode.OutOfOrder, FeatureFlags.atbh(263474));
+				lastColumn = columnIndex;
 				if (nextColumn > -1)
 				{
 					if (columnIndex == nextColumn)
