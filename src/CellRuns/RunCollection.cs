@@ -486,6 +486,7 @@ namespace CellRuns
                             run = this.RunAt(index);
                             if (run.EventCount() != 0)
                             {
+                                this.currentRun = index;
                                 this.currentOffset = 0;
                                 return;
                             }
@@ -880,6 +881,7 @@ namespace CellRuns
 
         internal void RemoveRangeAndShift(int row, int count)
         {
+            this.ResetCursor();
             // Formula cells are refreshed before any row is removed or renumbered.
             for (int i = 0; i < this.Count; i++)
             {
@@ -1775,6 +1777,12 @@ namespace CellRuns
             if (!found)
             {
                 this.ClearAll();
+                return;
+            }
+            this.totalLength = 0;
+            for (int i = 0; i < this.Count; i++)
+            {
+                this.totalLength += this.RunAt(i).EventCount();
             }
         }
 
