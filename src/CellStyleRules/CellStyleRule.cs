@@ -27,7 +27,7 @@ namespace CellStyleRules
         {
             Spreadsheet3.Sheet sheet = this.filter.GetSource().pcu().method_0();
             afe.Workbook2 workbook = sheet.Book();
-            if (this.ruleIndex >= 0 && this.ruleIndex <= workbook.method_56().Count)
+            if (this.ruleIndex >= 0 && this.ruleIndex < workbook.method_56().Count)
             {
                 Formatting3.CellStyle ruleStyle = workbook.method_56().uch(this.ruleIndex);
                 Formatting3.CellStyle cellStyle = null;
