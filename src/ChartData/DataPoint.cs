@@ -128,9 +128,9 @@ namespace ChartData
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument,
                     Config2.FeatureFlags.atbh(248726));
 
-			// The cast truncates: 0.257 gives 25, so the percentage becomes 75 and percentMilli
-			// 75000.
-			int result = 100 - (int)(value * 100);
+			// The value is rounded to the nearest hundredth: 0.257 gives 26, so the percentage
+			// becomes 74 and percentMilli 74000.
+			int result = 100 - (int)Math.Round(value * 100, MidpointRounding.AwayFromZero);
 
 			this.SetPercent(result);
 		}
