@@ -1853,7 +1853,7 @@ namespace ChartExport3
             else if (title.linkedSource != null)
                target.Text = Config2.FeatureFlags.GetString(172690);
          }
-         else if ((object)target.Text == null)
+         else if ((object)title.GetText() == null)
             target.Text = "";
          else
          {
