@@ -569,6 +569,7 @@ namespace Charting.Axes {
             crossValue = source.crossValue;
             crossType = source.crossType;
             isLogScale = source.isLogScale;
+            logBase = source.logBase;
             isReversed = source.isReversed;
             isBetweenTicks = source.isBetweenTicks;
             // A new TickLabels is created here rather than through the getter, so the dirty flag
