@@ -94,7 +94,7 @@ namespace Charting
 				float space = barWidth*overlap;
 				float gap = barWidth*gapWidth;
 
-				totalOffsetX += seriesIndex*(barWidth-space);
+				totalOffsetX = seriesIndex*(barWidth-space);
 				
 				
 				#region get x,y
@@ -681,7 +681,7 @@ namespace Charting
 
 			App.Charting4.SeriesCollection series = chart.method_7();
 			// categories counts every series in the collection, not categories. The up/down bar
-			// end point is read from the list at that position in bsh.
+			// end point is read from the last list in bsh.
 			int categories = series.Count;
 			float gapWidth = chartSeries.GapWidth/100f;
 
@@ -975,7 +975,7 @@ namespace Charting
 							height_stPt = p.Y;
 							isFoundStPt = true;
 						}
-						else if(b==categories-1)
+						else if(b==bsh.Count-1)
 						{
 							height_edPt = p.Y;
 							isFoundEdPt = true;
