@@ -308,14 +308,13 @@ namespace Charting
                                     minY = seriesPt.Y;
                             }
                             // firstY comes only from the first list. lastY comes only from the
-                            // list at index spCol.Count - 1. With a single list, hasLast never
-                            // becomes true.
+                            // last list. With a single list, hasLast never becomes true.
                             if (listIndex == 0)
                             {
                                 firstY = seriesPt.Y;
                                 hasFirst = true;
                             }
-                            else if (listIndex == barValCount - 1)
+                            else if (listIndex == up_downPts.Count - 1)
                             {
                                 lastY = seriesPt.Y;
                                 hasLast = true;
@@ -433,6 +432,11 @@ namespace Charting
                 for (var pointIndex = 0; pointIndex < axisCross2.Count; pointIndex++)
                 {
                     var pVal = axisCross2.GetPoint(pointIndex);
+                    if (pVal == null)
+                    {
+                        ConnectSeriesLines(chart, Series, ref pointArray, new ArrayList());
+                        continue;
+                    }
                     // Bar width divides the category width among dataCol bars, minus the
                     // overlapped parts, plus one gap. Example: a 100 px category, 3 series,
                     // Overlap 0 and GapWidth 150 give 100 / (3 + 1.5) ≈ 22.2 px per bar, with a
