@@ -211,8 +211,8 @@ namespace Charting
 							// Error amounts are turned into percentages of the same total as the
 							// point. A fixed amount of 10 with a total of 200 gives 5%, which is
 							// 10 px on a 0 to 100 axis that is 200 px high.
-							plus = plus * 100d / absoluteTotal;
-							minus = minus * 100d / absoluteTotal;
+							plus = absoluteTotal != 0d ? plus * 100d / absoluteTotal : 0d;
+							minus = absoluteTotal != 0d ? minus * 100d / absoluteTotal : 0d;
 							minusLength = (float)minus / valueRange * bounds.Height;
 							plusLength = (float)plus / valueRange * bounds.Height;
 							if (!valueAxis.IsPlotOrderReversed)
@@ -280,8 +280,7 @@ namespace Charting
 
 			// Second pass, per category, over every collected series. High-low lines need at least
 			// two points here. Up/down bars need the point of the first collected series and of
-			// the series at index seriesCount - 1. pointX ends up as the x of the last series that
-			// has a point.
+			// the last one. pointX ends up as the x of the last series that has a point.
 			for (int p = 0; p < pointCount; p++)
 			{
 				bool hasMax = false;
@@ -328,7 +327,7 @@ namespace Charting
 							firstY = location.Y;
 							hasFirst = true;
 						}
-						else if (s == seriesCount - 1)
+						else if (s == seriesPoints.Count - 1)
 						{
 							lastY = location.Y;
 							hasLast = true;
@@ -663,7 +662,7 @@ namespace Charting
 							firstY = location.Y;
 							hasFirst = true;
 						}
-						else if (s == seriesCount - 1)
+						else if (s == seriesPoints.Count - 1)
 						{
 							lastY = location.Y;
 							hasLast = true;
