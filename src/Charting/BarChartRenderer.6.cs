@@ -932,7 +932,7 @@ namespace Charting
 						acj.DataPoint point = points.GetPoint(remappedRow);
 						if (point != null && !point.imethod_0())
 						{
-							double pointOffsetY = yAxis.yoj(point.YValue);
+							double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.yoj(point.YValue)) : yAxis.yoj(point.YValue);
 							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().ytf();
 							
 							if (yAxis.IsPlotOrderReversed)
@@ -1001,7 +1001,7 @@ namespace Charting
 							acj.DataPoint point = points.GetPoint(l3);
 							if (point != null && !point.imethod_0())
 							{
-								double pointOffsetY = yAxis.yoj(point.YValue);
+								double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.yoj(point.YValue)) : yAxis.yoj(point.YValue);
 								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().ytf();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
@@ -1022,6 +1022,8 @@ namespace Charting
 								
 								metaVertices.Add(arrayList1);
 							}
+							else
+								preComputedPixels.Add(null);
 						}
 
 						DrawConnectorSeries(context, odpvChartArea, preComputedPixels);
