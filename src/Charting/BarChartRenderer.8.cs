@@ -355,10 +355,15 @@ namespace Charting
       for (int i = 0; i < collection.Count; i++)
       {
         age.ChartSeries series = collection.SeriesAt(i);
-        double yValue = series.method_10()[ri].YValue;
+        acj.DataPoint dataPoint = series.method_10().zic(ri);
 
-        // Zero values add to neither sum, so 3, 0, -2 and 5 give 8 and -2. Every series must have
-        // a point at ri.
+        if (dataPoint == null)
+          continue;
+
+        double yValue = dataPoint.YValue;
+
+        // Zero values add to neither sum, so 3, 0, -2 and 5 give 8 and -2. A series without a
+        // point at ri adds nothing.
         if (yValue > 0)
           maxY += yValue;
         if (yValue < 0)
