@@ -130,7 +130,7 @@ namespace Charting
                 // Signed height in pixels. It is positive when the value lies below the origin,
                 // because screen Y grows downward. Origin 0, value 50, an axis of 0 to 100 and a
                 // 200 px plot give -100, a bar rising 100 px from the baseline.
-                barHeight = (float)(originValue - yValue) / (float)(yMax - yMin) * plotArea.Height;
+                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
 
                 bool isupExtend = false;
                 // A zero-height bar is not drawn but is still recorded below, so its label is
@@ -399,7 +399,7 @@ namespace Charting
                     continue;
 
                 yValue = series.YValue;
-                barHeight = (float)(originValue - yValue) / (float)(yMax - yMin) * plotArea.Height;
+                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
 
                 bool isupExtend = false;
                 if (barHeight == 0f)
@@ -855,7 +855,7 @@ namespace Charting
                                 // When the line style changes, the run so far is drawn in the old
                                 // style. A new run then starts from its last point, so the two
                                 // pieces still meet.
-                                if (!sSeries.method_4().ytx(cSeries.method_4()) && data.Count > 1)
+                                if (sSeries != null && !sSeries.method_4().ytx(cSeries.method_4()) && data.Count > 1)
                                 {
                                     PointF[] points = ToPointArray(data);
                                     DrawSmoothedCurve(context, points, sSeries);
