@@ -44,10 +44,10 @@ namespace Charting.Labels2 {
                 if (Config2.FeatureFlags.atbg(5016) || labelFont != null) return labelFont;
                 labelFont = new App.Formatting2.CellFormat(owner.ChartModel.method_14(), (object)null, true);
                 labelFont.SetWholeFontSize(10);
-                // With no style index the chart-level font is copied, and it gets a fresh
+                // With no style index the chart-level font, if any, is copied, and it gets a fresh
                 // placement tag only when auto-scaling is on.
                 if (styleIndex == -1) {
-                    labelFont.CopyFrom(owner.ChartModel.rhi().Font);
+                    if (owner.ChartModel.rhi() != null) labelFont.CopyFrom(owner.ChartModel.rhi().Font);
                     if (IsAutoScaleFont) labelFont.SetTag(new Packets.Placement.PlacementInfo(owner.ChartModel, labelFont.GetFontSizeRounded(), true));
                     return labelFont;
                 }
