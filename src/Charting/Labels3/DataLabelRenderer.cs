@@ -456,7 +456,7 @@ namespace Charting.Labels3
 			{
 				TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
 				if(typeCode == TypeCode.Double || typeCode == TypeCode.Int32)
-					if(format.ToLower().IndexOf("0.00_);[Red](0.00)") > 0)
+					if(format.ToLower().IndexOf("0.00_);[red](0.00)") > 0)
 					{
 						if(!(Convert.ToDouble(value) < 0.0))
 							return defaultColor;
