@@ -465,8 +465,8 @@ namespace Charting.Layout
 						int newRowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
 						if (newRowsHeight > area.method_4().method_9())
 						{
-							area.method_4().method_10(newRowsHeight);
 							int extraHeight = newRowsHeight - area.method_4().method_9();
+							area.method_4().method_10(newRowsHeight);
 							area.method_4().yrm.Height += extraHeight;
 							GetWallCorners(area);
 							if (area.Elevation > 0 && !isHorizontal)
@@ -1493,6 +1493,7 @@ namespace Charting.Layout
 				{
 					bounds.Height -= titleSize.Height + titlePadding - bottomRoom;
 				}
+				return;
 			}
 			if (area.Elevation > 0)
 			{
@@ -1634,6 +1635,7 @@ namespace Charting.Layout
 				Axis seriesAxis = area.method_11();
 				ArrayList labels = area.method_11().ynv;
 				IList sortedSeries = area.method_7().GetSortedSeries();
+				labels.Clear();
 				for (int i = 0; i < sortedSeries.Count; i++)
 				{
 					ChartSeries series = (ChartSeries)sortedSeries[i];
