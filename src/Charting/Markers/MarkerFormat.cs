@@ -73,7 +73,8 @@ namespace Charting.Markers
 		internal bool IsEquivalentTo(MarkerFormat other)
 		{
 			// Style, fill, border and size are compared only when both markers are visible.
-			if (IsVisible() == other.IsVisible() && IsVisible())
+			if (IsVisible() != other.IsVisible()) return false;
+			if (IsVisible())
 			{
 				if (MarkerStyle != other.MarkerStyle) return false;
 				if (!GetAreaFill().aatq(other.GetAreaFill())) return false;
