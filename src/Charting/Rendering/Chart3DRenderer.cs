@@ -1058,8 +1058,8 @@ namespace Charting.Rendering
 				}
 			}
 
-			// The guard tests the transformed minorstep, but the loop below advances by MinorUnit
-			// as set.
+			// The guard tests the transformed minorstep, and the loop below advances by the same
+			// minorstep.
 			if(that.method_8().ytv() && minorstep > 0)
 			{
 				double fromstep ;
@@ -1097,7 +1097,7 @@ namespace Charting.Rendering
 					if(that.method_3() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
 						fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MinorUnitScale,(int)that.MinorUnit,(int)fromstep,that.yoi().vmethod_0());
 					else
-						fromstep += that.MinorUnit;
+						fromstep += minorstep;
 				}
 			}
 		}
