@@ -119,6 +119,7 @@ namespace Charting.Trendlines
 			if (categoryAxis.IsPlotOrderReversed) startX = plotArea.Right - startX; else startX = plotArea.Left + startX;
 			double startY = originPixel;
 			double startValue = EvaluateTrendline(trendline, minX);
+			if (valueAxis.IsLogarithmic) startValue = valueAxis.ToLogScale(startValue);
 			// The value is measured from the origin as a share of the value-axis range. Example:
 			// axis 0..100, height 200, value 25 gives 50 px.
 			double startHeight = (startValue - originValue) / (valueMax - valueMin) * plotArea.Height;
@@ -128,6 +129,7 @@ namespace Charting.Trendlines
 			if (categoryAxis.IsPlotOrderReversed) endX = plotArea.Right - endX; else endX = plotArea.Left + endX;
 			double endY = originPixel;
 			double endValue = EvaluateTrendline(trendline, maxX);
+			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endHeight = (endValue - originValue) / (valueMax - valueMin) * plotArea.Height;
 			if (!valueAxis.IsPlotOrderReversed) endY -= endHeight; else endY += endHeight;
 			trendline.method_1().aasu((float)startX, (float)startY, (float)endX, (float)endY);
@@ -507,7 +509,7 @@ namespace Charting.Trendlines
 				System.Drawing.Drawing2D.GraphicsPath path = new GraphicsPath();
 				// Smooth curves go through the points as a cardinal spline, while moving averages
 				// use straight segments between the points.
-				if (smooth) path.AddCurve(pointArray); else path.AddPolygon(pointArray);
+				if (smooth) path.AddCurve(pointArray); else path.AddLines(pointArray);
 				trendline.method_1().aasy(path);
 			}
 		}
@@ -799,9 +801,9 @@ namespace Charting.Trendlines
 										else
 											text = text + formatted[1] + Config2.FeatureFlags.atbh(245874);
 									}
-									// The polynomial label reads coefficients 0 to 2 only, so it
-									// always shows the terms of an order-2 equation.
-									if (coefficients[2] != 0) {
+									// The polynomial label reads at most coefficients 0 to 2, so it
+									// shows at most the terms of an order-2 equation.
+									if (coefficients.Length > 2 && coefficients[2] != 0) {
 										if (coefficients[2] > 0) text += Config2.FeatureFlags.atbh(245880);
 										else if (coefficients[2] < 0) text += Config2.FeatureFlags.atbh(245890);
 										text += formatted[2];
