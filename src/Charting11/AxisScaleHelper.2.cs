@@ -537,7 +537,7 @@ namespace Charting11
 						int secondaryCategoryGap = (int)(area.method_2().method_9().method_1() + area.method_2().method_18() + area.method_2().method_20() + 0.5);
 						if (secondaryFirstSeries.method_22() == ChartType.Scatter || secondaryFirstSeries.method_22() == ChartType.Bubble)
 						{
-							ApplyYAxisLabelRotation(area.method_1(), secondaryRotated);
+							ApplyYAxisLabelRotation(area.method_2(), secondaryRotated);
 							SizeF secondaryCategoryLabelTitleLimit = default(SizeF);
 							if (secondaryRotated)
 							{
@@ -547,7 +547,7 @@ namespace Charting11
 							{
 								secondaryCategoryLabelTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 							}
-							Size secondaryCategoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_1().method_11(), secondaryCategoryLabelTitleLimit, initialRect);
+							Size secondaryCategoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_2().method_11(), secondaryCategoryLabelTitleLimit, initialRect);
 							secondaryCategoryGap += secondaryCategoryLabelTitleSize.Height;
 						}
 						if (primaryRotated == secondaryRotated)
