@@ -384,7 +384,7 @@ namespace Charting11
 					else if(firstSecondary.method_36())
 						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, secondarySeries, chartArea.method_10(), plotRect);
 					else
-						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_10(), chartArea.method_1().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
+						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_10(), chartArea.method_2().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
 
 				if(chartArea.method_3().method_1().method_3())
 					chartArea.imethod_0().imethod_57(textHint);
