@@ -188,8 +188,8 @@ namespace Charting11
 									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().method_1().ytw(pointMarker);
-										point.method_5().method_0().zdy(Color.Black);
+										point.method_5().method_1().ytw(Color.Black);
+										point.method_5().method_0().zdy(pointMarker);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
 								}
@@ -234,14 +234,14 @@ namespace Charting11
 										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().method_1().ytw(markerColor);
+											point.method_5().method_1().ytw(pointMarker);
 											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
 												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().method_0().zdy(markerColor);
+													point.method_5().method_0().zdy(pointMarker);
 												}
 												else
 												{
@@ -556,7 +556,7 @@ namespace Charting11
 						}
 						else
 						{
-							axis.method_10().method_0().yqb.X = plotRect.X - size.Width;
+							axis.method_10().method_0().yqb.X = AxisScaleHelper.DefaultMajorDivisions;
 						}
 					}
 				}
@@ -593,7 +593,7 @@ namespace Charting11
 					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().vmethod_2();
 					if (noRoomAbove)
 					{
-						axis.method_10().method_0().yqb.Y = size.Height + AxisScaleHelper.DefaultMajorDivisions;
+						axis.method_10().method_0().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
