@@ -188,7 +188,7 @@ namespace Charting11
 				// value. For example, a second radius of 150 at 150% gives a main radius of 100.
 				area.method_18(area.method_19() * 100 / secondPlotSize);
 				area.method_22((int)((float)area.method_17() * (float)gapSize / 100f));
-				int spareWidth2 = rectangle.Width - (2 * area.method_17() + area.method_21() + 2 * area.method_19());
+				int spareWidth2 = rectangle.Width - (2 * area.method_17() + area.method_21() + area.method_19());
 				int spareHeight2 = rectangle.Height - 2 * area.method_19();
 				rectangle.Inflate(-spareWidth2 / 2, -spareHeight2 / 2);
 				return;
