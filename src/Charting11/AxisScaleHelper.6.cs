@@ -899,13 +899,13 @@ namespace Charting11
 			ArrayList sorted = new ArrayList();
 			sorted.AddRange(arrayList3);
 			sorted.Sort();
-			if (axis.imethod_5())
+			if (axis.imethod_5() && sorted.Count > 0)
 			{
 				// Bounds are snapped to the start of their BaseUnitScale period so that ticks
 				// counted from MinValue fall on period starts.
 				axis.MaxValue = AxisLabelLayout.GetPeriodStart(axis.BaseUnitScale, (int)sorted[sorted.Count - 1], chartArea.vmethod_0());
 			}
-			if (axis.imethod_3())
+			if (axis.imethod_3() && sorted.Count > 0)
 			{
 				axis.MinValue = AxisLabelLayout.GetPeriodStart(axis.BaseUnitScale, (int)sorted[0], chartArea.vmethod_0());
 			}
