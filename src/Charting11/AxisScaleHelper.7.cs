@@ -817,8 +817,8 @@ namespace Charting11
 			tickLabelFont = prop.GetTickLabelStyle();
             DataPoint tickLabels = args.GetDataPoints().GetItem(0);
 			// The number format comes from the first data point of the series.
-			tickLabelFormat = tickLabels.GetNumberFormat();
-			sourceLinked = tickLabels.IsSourceLinked();
+			tickLabelFormat = tickLabels != null ? tickLabels.GetNumberFormat() : null;
+			sourceLinked = tickLabels != null && tickLabels.IsSourceLinked();
 			useNumberFormat = false;
 			if (tickLabelFont.LinkedSource && tickLabels != null)
 				useNumberFormat = true;
