@@ -24,6 +24,8 @@ namespace Charting11
 	/// </summary>
 	internal partial class AxisScaleHelper
 	{
+		// Returns the value axis that GetVisibleAxis does not pick: the one that takes the shared
+		// axis's scale.
 		private static Axis GetPrimaryAxis(ChartArea area)
 		{
 			Axis mainAxis = area.method_9();
@@ -286,7 +288,7 @@ namespace Charting11
 					// the spread, as with 1000..1100. Otherwise the axis is anchored at 0.
 					if (minValue / range >= 5)
 					{
-						niceMin = ChartMath.zcz(minValue, rangeBound) / 2;
+						niceMin = ChartMath.zcz(minValue, rangeBound / 2);
 						niceMax = minValue + rangeBound;
 						step = Math.Abs(rangeStep);
 						// A step that would give 8 or more intervals over the data is moved up one
@@ -705,8 +707,8 @@ namespace Charting11
 			ChartType chartType = series.method_22();
 			LabelStyle labelStyle = axis.method_9();
 			DataPoint point = series.method_10().zic(0);
-			string format = point.vmethod_6();
-			bool linked = point.vmethod_7();
+			string format = point != null ? point.vmethod_6() : null;
+			bool linked = point != null && point.vmethod_7();
 			bool useSourceFormat = false;
 			if (labelStyle.LinkedSource && point != null)
 				useSourceFormat = true;
