@@ -120,7 +120,7 @@ namespace Charting12
                 double yValue = chartPoint.YValue;
                 // Example: range 0..100, height 300, minimum 0 and value 25 give 75 px, drawn
                 // above origin unless the value axis is reversed.
-                double num7 = ((yValue - actualAxisMinimum) / (num2 - num3)) * rectangle.Height;
+                double num7 = (((axis2.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue) - actualAxisMinimum) / (num2 - num3)) * rectangle.Height;
                 if (!axis2.IsPlotOrderReversed)
                 {
                     num9 -= num7;
@@ -174,8 +174,8 @@ namespace Charting12
                     // axis 300 px high is 12 px.
                     num13 = (((float)num10) / ((float)(num2 - num3))) * rectangle.Height;
                     num14 = (((float)num12) / ((float)(num2 - num3))) * rectangle.Height;
+                    seriesErrorBars.zkp(value, num13, num14);
                 }
-                seriesErrorBars.zkp(value, num13, num14);
             }
             // positiveLine is 1 for only positives, 2 for only negatives, 3 for both, and 0 when
             // no value was non-zero.
@@ -321,8 +321,8 @@ namespace Charting12
                         }
                         minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                         plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
+                        seriesErrorBars.zkp(value, minusHeight, plusHeight);
                     }
-                    seriesErrorBars.zkp(value, minusHeight, plusHeight);
                 }
                 else if (chartPoint == null)
                 {
@@ -513,8 +513,8 @@ namespace Charting12
                                 }
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
+                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
                             }
-                            seriesErrorBars.zkp(value, minusHeight, plusHeight);
                         }
                     }
                     else
@@ -706,8 +706,8 @@ namespace Charting12
                                 }
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
+                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
                             }
-                            seriesErrorBars.zkp(value, minusHeight, plusHeight);
                         }
                     }
                     else
@@ -912,8 +912,8 @@ namespace Charting12
                                 minus = (minus * 100.0) / sum;
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
+                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
                             }
-                            seriesErrorBars.zkp(value, minusHeight, plusHeight);
                         }
                     }
                     else
@@ -1110,8 +1110,8 @@ namespace Charting12
                                 minus = (minus * 100.0) / sum;
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
+                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
                             }
-                            seriesErrorBars.zkp(value, minusHeight, plusHeight);
                         }
                     }
                     else
@@ -1646,10 +1646,6 @@ namespace Charting12
                                 labels.Add(new object[] { seriesNumber, pointIndex, labelPoint });
                             }
                         }
-                        else
-                        {
-                            edges.Add(null);
-                        }
                     }
                     // Edges and labels are cleared after each series so the next ribbon starts
                     // empty.
@@ -1766,10 +1762,6 @@ namespace Charting12
                                 }
                                 labels.Add(new object[] { seriesNumber, pointIndex, labelPoint });
                             }
-                        }
-                        else
-                        {
-                            edges.Add(null);
                         }
                     }
                     Draw3DRibbon(context, chartLayout, lastPoint, edges);
@@ -1927,10 +1919,6 @@ namespace Charting12
                                 labels.Add(new object[] { seriesNumber, pointIndex, labelPoint });
                             }
                         }
-                        else
-                        {
-                            edges.Add(null);
-                        }
                     }
                     Draw3DRibbon(context, chartLayout, lastPoint, edges);
                     edges.Clear();
@@ -2046,10 +2034,6 @@ namespace Charting12
                                 }
                                 labels.Add(new object[] { seriesNumber, pointIndex, labelPoint });
                             }
-                        }
-                        else
-                        {
-                            edges.Add(null);
                         }
                     }
                     Draw3DRibbon(context, chartLayout, lastPoint, edges);
@@ -2719,8 +2703,12 @@ namespace Charting12
                 }
                 int last = layers.Count - 1;
                 // Top faces always take the style of the last series, points[layers.Count - 2];
-                // that entry must not be null.
+                // without a valid point in that series no top face is drawn.
                 acj.DataPoint point = points[last - 1];
+                if (point == null)
+                {
+                    continue;
+                }
                 bqn.FillStyle fill = point.method_3();
                 using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
                 {
@@ -2818,6 +2806,10 @@ namespace Charting12
             for (int i = 1; i < layers.Count; i++)
             {
                 acj.DataPoint point = points[i - 1];
+                if (point == null)
+                {
+                    continue;
+                }
                 bqn.FillStyle fill = point.method_3();
                 using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
                 {
@@ -2851,6 +2843,10 @@ namespace Charting12
             for (int i = 1; i < layers.Count; i++)
             {
                 acj.DataPoint point = points[i - 1];
+                if (point == null)
+                {
+                    continue;
+                }
                 bqn.FillStyle fill = point.method_3();
                 using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
                 {
