@@ -464,7 +464,8 @@ namespace Charting15
         minusLength = ( Single )minus / ( Single )valueRange * height;
         plusLength = ( Single )plus / ( Single )valueRange * height;
       }
-      errorBar.abgm( point, minusLength, plusLength );
+      if ( errorBar != null )
+        errorBar.abgm( point, minusLength, plusLength );
     }
 
     private static void DrawSeriesArea( Graphics2.RenderContext context, SeriesModel.Series2 series, IList points, ArrayList emptyIndexes, Single baseline, Boolean hasDropLines, Canvas2.LineFormat dropLineFormat, ArrayList labels, Charting18.Axis categoryAxis, Rectangle plotArea )
@@ -795,7 +796,6 @@ namespace Charting15
 
           if ( !hasValue )
           {
-            ribbon.Add( null );
             continue;
           }
           if ( !current.method_38() )
@@ -1143,6 +1143,7 @@ namespace Charting15
 
         var top = layers.Count - 1;
         var dataPoint = lastPoints[top - 1];
+        if ( dataPoint == null ) continue;
         var fill = dataPoint.method_3();
         PointF[] crossings;
         // Only the front crossing decides the result; the back crossing point is still stored for
@@ -1186,6 +1187,7 @@ namespace Charting15
       for ( var s = 1; s < layers.Count; s++ )
       {
         var dataPoint = lastPoints[s - 1];
+        if ( dataPoint == null ) continue;
         var fill = dataPoint.method_3();
         var lower = ( IList )layers[s - 1];
         var upper = ( IList )layers[s];
@@ -1209,6 +1211,7 @@ namespace Charting15
       for ( var s = 1; s < layers.Count; s++ )
       {
         var dataPoint = lastPoints[s - 1];
+        if ( dataPoint == null ) continue;
         var fill = dataPoint.method_3();
         var lower = ( IList )layers[s - 1];
         var upper = ( IList )layers[s];
