@@ -121,7 +121,7 @@ namespace Charting16
                     // The height scales the distance from the crossing value by the axis span. For
                     // example, on an axis from 0 to 200 with cross 0, a value of 50 on a 300 px
                     // plot rises 75 px from baseY.
-                    double height = (value - crossValue) / (maxValue - minValue) * plotArea.Height;
+                    double height = ((valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value) - crossValue) / (maxValue - minValue) * plotArea.Height;
                     ErrorBars.ErrorBar errorBar = series.method_3();
                     if (errorBar != null && current.Equals(series) && errorBar.DisplayType != bcj.DisplayMode.None)
                     {
@@ -527,7 +527,7 @@ namespace Charting16
                     }
                     float y = baseY;
                     float value = (float)point.YValue;
-                    float height = (float)(value - crossValue) / (float)(maxValue - minValue) * plotArea.Height;
+                    float height = (float)((valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value) - crossValue) / (float)(maxValue - minValue) * plotArea.Height;
                     ErrorBars.ErrorBar errorBar = series.method_3();
                     if (errorBar != null && current.Equals(series) && errorBar.DisplayType != bcj.DisplayMode.None)
                     {
@@ -752,8 +752,8 @@ namespace Charting16
                 points.Add(point);
                 return;
             }
-            // The non-reversed path places the point right after the last non-null entry, or at
-            // the front if every entry is null.
+            // The non-reversed path places the point right after the last non-null entry whose X
+            // is not larger, or at the front if there is none.
             int index = points.Count - 1;
             while (index >= 0)
             {
@@ -774,15 +774,8 @@ namespace Charting16
                     }
                     else
                     {
-                        if (index == points.Count - 1)
-                        {
-                            points.Add(point);
-                        }
-                        else
-                        {
-                            points.Insert(index + 1, point);
-                        }
-                        inserted = true;
+                        index--;
+                        continue;
                     }
                     break;
                 }
@@ -883,7 +876,7 @@ namespace Charting16
                 float columnWidth = (float)categoryWidth / (stackedSeriesCount - overlap * (stackedSeriesCount - 1) + gapRatio);
                 float overlapWidth = columnWidth * overlap;
                 float gapWidth = columnWidth * gapRatio;
-                stackOffset += stackIndex * (columnWidth - overlapWidth);
+                stackOffset = stackIndex * (columnWidth - overlapWidth);
                 float x = (float)categoryWidth * pointIndex + gapWidth / 2f + stackOffset;
                 // On-tick placement shifts each column left by half a category, so the slot is
                 // centred on its tick.
