@@ -788,7 +788,12 @@ namespace Charting16
                     }
 
                     //this may be if dr graph whit three points 0,0,0
-                    if (total == 0) continue;
+                    if (total == 0)
+                    {
+                        otherLine.Add(null);
+                        if (other.Equals(series)) linePoints.Add(null);
+                        continue;
+                    }
 
                     // y is the distance from the baseline to this series' cumulative percent, as
                     // in the column layout.
