@@ -193,10 +193,14 @@ namespace Charting16
 						}
 						
 					}
-					// A zero total gives no usable percentage; the category is skipped and no
-					// entry, not even null, is added to seriesPoints or visiblePoints.
+					// A zero total gives no usable percentage; the category is skipped and a
+					// null entry is added to seriesPoints and visiblePoints.
 					if(categoryTotal==0)//if Aggregate datavalue is 0
+					{
+						seriesPoints.Add(null);
+						if (series.Equals(barGroup))   visiblePoints.Add(null);
 						continue;
+					}
 					// Share of the category total in percent, scaled to the value range. Example:
 					// stacked value 40, total 100, axis 0 to 100 and height 200 give 40% and 80
 					// pixels.
@@ -389,7 +393,9 @@ namespace Charting16
 								//Draw UP Bar
 								barRect =new RectangleF();
                                 // The rectangle always spans from the smaller Y to the larger;
-                                // equal open and close give a zero-height bar with the up fill.
+                                // equal open and close give a zero-height bar. upBarFill holds
+                                // method_16 (the down bars) and downBarFill method_15 (the up
+                                // bars), so an open drawn above the close (a fall) gets the down bars.
                                 if (open <= close)
                                 {
                                     barRect.Width = widthOfBar;
