@@ -595,7 +595,7 @@ namespace Charting16
 							continue;
 						}
 
-						double value = valueAxis.ClampToRange(point.YValue);
+						double value = valueAxis.ClampToRange(valueAxis.IsLogarithmic ? valueAxis.ToLogScale(point.YValue) : point.YValue);
 						float offset = (float)(crossValue - value) / (float)(maxValue - minValue) * area.GetPlotArea().GetHeight();
 						if (valueAxis.IsPlotOrderReversed)
 						{
@@ -670,7 +670,7 @@ namespace Charting16
 							continue;
 						}
 
-						double value = valueAxis.ClampToRange(point.YValue);
+						double value = valueAxis.ClampToRange(valueAxis.IsLogarithmic ? valueAxis.ToLogScale(point.YValue) : point.YValue);
 						float offset = (float)(crossValue - value) / (float)(maxValue - minValue) * area.GetPlotArea().GetHeight();
 						if (valueAxis.IsPlotOrderReversed)
 						{
