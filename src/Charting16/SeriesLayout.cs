@@ -117,7 +117,7 @@ namespace Charting16
                 // This is the signed pixel distance from the baseline (leftValue) to the value.
                 // For example, baseline 0, value 50, range 0..100 and height 200 give -100. A
                 // negative result means the value is above the baseline on a non-reversed axis.
-                float yTempValue = (float)(leftValue - yValue) / (float)(maxValue - minValue) * bounds.Height;
+                float yTempValue = (float)(leftValue - (yAxis.IsLogarithmic ? yAxis.ToLogScale(yValue) : yValue)) / (float)(maxValue - minValue) * bounds.Height;
                 bool barHeightIsZero = false;
                 // A zero-height bar still gets an entry and a label, but its point gets no fill or
                 // border bounds.
@@ -311,7 +311,7 @@ namespace Charting16
                 if (axis.IsPlotOrderReversed) xValue -= clusterIndex * (barWidth - overlapSeriesWidth); else xValue += clusterIndex * (barWidth - overlapSeriesWidth);
                 if (point == null || point.imethod_0()) continue;
                 double yValue = point.YValue;
-                float yTempValue = (float)(leftValue - yValue) / (float)(maxValue - minValue) * bounds.Height;
+                float yTempValue = (float)(leftValue - (yAxis.IsLogarithmic ? yAxis.ToLogScale(yValue) : yValue)) / (float)(maxValue - minValue) * bounds.Height;
                 bool barHeightIsZero = false;
                 if (yTempValue == 0f) barHeightIsZero = true;
                 ErrorBar errorBar = series.method_3();
@@ -598,7 +598,7 @@ namespace Charting16
                             // When the line format changes, the run so far is drawn in the old
                             // format. The new segment starts from the run's last point, so the
                             // line stays joined.
-                            if (!segmentPoint.method_4().aasr(currentPoint.method_4()) && segment.Count > 1)
+                            if (segmentPoint != null && !segmentPoint.method_4().aasr(currentPoint.method_4()) && segment.Count > 1)
                             {
                                 DrawPolyline(context, ToPointArray(segment), segmentPoint);
                                 segmentPoint = currentPoint;
