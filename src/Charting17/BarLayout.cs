@@ -52,7 +52,7 @@ namespace Charting17
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
                 return LayoutClusteredBarsOnDateAxis(context, area, series, bounds, baseline, origin);
 
-            // These scaled bounds feed only the error bar lengths below.
+            // These scaled bounds feed the bar and error bar lengths below.
             double scaledMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue,
                 scaledMin = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
 
@@ -121,7 +121,7 @@ namespace Charting17
                     // length is negative when value lies above origin. Example: range 0 to 100,
                     // width 500, origin 0 and value 20 give -100, a 100-pixel bar to the right of
                     // baseline on an unreversed axis.
-                    float length = (float) (origin - value) / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
+                    float length = (float) (origin - (valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value)) / (float) (scaledMax - scaledMin) *
                                    bounds.Width;
                     bool empty = false;
                     // A zero-length bar is not painted, but it still gets a label entry below.
@@ -171,7 +171,7 @@ namespace Charting17
                             anchor.X += length;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     // Normalises to a positive length and a left edge. On an unreversed axis,
                     // values above origin grow right from baseline and values below grow left. A
@@ -512,7 +512,7 @@ namespace Charting17
                 {
                     double value = point.YValue;
 
-                    float length = (float) (origin - value) / (float) (scaledMax - scaledMin) * bounds.Width;
+                    float length = (float) (origin - (valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value)) / (float) (scaledMax - scaledMin) * bounds.Width;
                     bool empty = false;
                     if (length == 0) empty = true;
                     float left = baseline;
@@ -551,7 +551,7 @@ namespace Charting17
                             anchor.X += length;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     // The same direction rules as the category-axis form apply; the result is a
                     // positive length and a left edge.
@@ -788,7 +788,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     // extent becomes the segment's left x. Continuing the example with baseline
                     // 100: 100 + 100 - 40 = 160, so the segment spans 160 to 200.
@@ -1080,7 +1080,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -1327,7 +1327,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -1572,7 +1572,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
