@@ -400,7 +400,7 @@ namespace Charting18
 			}
 			set
 			{
-				if (logBase >= 2.0 && logBase <= 1000.0)
+				if (value >= 2.0 && value <= 1000.0)
 				{
 					if (cok.MathHelper.aayv(value) > 1)
 					{
