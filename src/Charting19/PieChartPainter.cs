@@ -1155,7 +1155,7 @@ namespace Charting19
                     // follow that slice if it is exploded.
                     int slice = FindSliceAtAngle(secondaryStarts, secondarySweeps, angle * 180d / Math.PI);
                     acj.DataPoint slicePoint = series.GetPoints().GetPoint(primaryValues.Length - 1 + slice);
-                    if (slicePoint.Explosion > 0f)
+                    if (slice >= 0 && slicePoint.Explosion > 0f)
                     {
                         float shift = (float)(secondaryPieRadius * slicePoint.Explosion / 100d);
                         double sliceAngle = (360d - secondaryStarts[slice] - secondarySweeps[slice] / 2d) * Math.PI / 180d % (2 * Math.PI);
@@ -1164,7 +1164,7 @@ namespace Charting19
                     }
                     slice = FindSliceAtAngle(secondaryStarts, secondarySweeps, 360d - angle * 180d / Math.PI);
                     slicePoint = series.GetPoints().GetPoint(primaryValues.Length - 1 + slice);
-                    if (slicePoint.Explosion > 0f)
+                    if (slice >= 0 && slicePoint.Explosion > 0f)
                     {
                         float shift = (float)(secondaryPieRadius * slicePoint.Explosion / 100d);
                         double sliceAngle = (360d - secondaryStarts[slice] - secondarySweeps[slice] / 2d) * Math.PI / 180d % (2 * Math.PI);
@@ -1199,7 +1199,7 @@ namespace Charting19
                     }
                     int slice = FindSliceAtAngle(secondaryStarts, secondarySweeps, angle * 180d / Math.PI);
                     acj.DataPoint slicePoint = series.GetPoints().GetPoint(primaryValues.Length - 1 + slice);
-                    if (slicePoint.Explosion > 0f)
+                    if (slice >= 0 && slicePoint.Explosion > 0f)
                     {
                         float shift = (float)(secondaryPieRadius * slicePoint.Explosion / 100d);
                         double sliceAngle = (360d - secondaryStarts[slice] - secondarySweeps[slice] / 2d) * Math.PI / 180d % (2 * Math.PI);
@@ -1208,7 +1208,7 @@ namespace Charting19
                     }
                     slice = FindSliceAtAngle(secondaryStarts, secondarySweeps, 360d - angle * 180d / Math.PI);
                     slicePoint = series.GetPoints().GetPoint(primaryValues.Length - 1 + slice);
-                    if (slicePoint.Explosion > 0f)
+                    if (slice >= 0 && slicePoint.Explosion > 0f)
                     {
                         float shift = (float)(secondaryPieRadius * slicePoint.Explosion / 100d);
                         double sliceAngle = (360d - secondaryStarts[slice] - secondarySweeps[slice] / 2d) * Math.PI / 180d % (2 * Math.PI);
@@ -1951,6 +1951,8 @@ namespace Charting19
                 ringRect.Width += 2f * (float)ringWidth;
                 ringRect.Height += 2f * (float)ringWidth;
             }
+            centerX = bounds.X + bounds.Width / 2d;
+            centerY = bounds.Y + bounds.Height / 2d;
             float maxWidth;
             // With automatic plot layout, label width is limited to the doughnut's diameter;
             // otherwise to 20% of the area width.
@@ -2015,7 +2017,7 @@ namespace Charting19
 
         /// <summary>
         /// Same as DrawDoughnut, except that the outer radius leaves room for the first series'
-        /// explosion and label positions start again from the undisplaced centre.
+        /// explosion.
         /// </summary>
         private static void DrawExplodedDoughnut(Graphics2.RenderContext context, l.ChartArea area, Rectangle bounds, IList seriesList)
         {
@@ -3019,7 +3021,7 @@ namespace Charting19
                         moved++;
                     }
                 }
-                SortByAngle(series, group, first, last + moved - 1, ascending);
+                SortByAngle(series, group, first, first + moved - 1, ascending);
                 SortByAngle(series, group, first + moved + 1, last, ascending);
             }
         }
