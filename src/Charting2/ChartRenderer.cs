@@ -419,6 +419,8 @@ namespace Charting2
 
                 float left = BoxLeft;
 
+                hiddenColumns = 0;
+
                 for (int j = firstColumn; j < firstColumn + Series.method_27() + hiddenColumns; j++)
                 {
                     // Column indexes above 16383 are never visited.

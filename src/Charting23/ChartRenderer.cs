@@ -1861,7 +1861,7 @@ namespace Charting23
                         iR.Height -= zSize.Height + ChartRenderer.innerPadding - ptY;
                     }
                 }
-
+                return;
             }
 
             if (area.Elevation > 0)
@@ -1949,8 +1949,8 @@ namespace Charting23
                 return;
             }
 
-            // Only a positive elevation returns before this line. At zero or negative elevation
-            // the depth axis title therefore ends with empty text.
+            // Zero and positive elevation return before this line. At negative elevation the
+            // depth axis title therefore ends with empty text.
             meuLegend.GetTitle().Text = "";
         }
 
