@@ -554,8 +554,8 @@ namespace Charting22
 			// The number format and the link-to-source flag come from the first point of the
 			// series only.
 			DataPoints2.DataPoint point=series.GetPoints().GetPoint(0);
-			string format=point.GetNumberFormat();
-			bool isVisible=point.IsLinkedToSource();
+			string format=point!=null?point.GetNumberFormat():"";
+			bool isVisible=point!=null&&point.IsLinkedToSource();
 			bool useSource=false;
 			if(tickLabels.LinkedSource &&point!=null)useSource=true;
 			axis.GetAxisLine().DrawLine(plotArea.X,position,plotArea.Right,position);
@@ -755,7 +755,7 @@ namespace Charting22
 						break;
 				}
 				// Example: a range of 0 to 100, MinorUnit 5 and 400 px give a mark every 20 px.
-				// MinorUnit must be non-zero, or x never leaves the range and the loop never ends.
+				// A zero MinorUnit gives a zero step, so only the first mark is drawn.
 				float step=(float)(axis.MinorUnit/(axis.MaxValue-axis.MinValue)*(end-start));
 				float first;
 				if(axis.IsPlotOrderReversed)
@@ -771,6 +771,7 @@ namespace Charting22
 					if(drawUp)axis.GetAxisLine().DrawLine(x,position,x,position-axis.GetMaxTickIndex());
 					if(drawDown)axis.GetAxisLine().DrawLine(x,position,x,position+axis.GetMaxTickIndex());
 					x+=step;
+					if(step==0)return;
 					if(!(start<=x))return;
 					if(!(x<=end))return;
 				}
