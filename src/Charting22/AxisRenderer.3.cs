@@ -444,8 +444,8 @@ namespace Charting22
                 displayUnitLabel.method_2().aamg.X = bounds.Right - displayUnitLabel.method_2().aamg.Width;
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
                 DataPoints2.DataPoint firstPoint = series.method_9().abay(0);
-                string numberFormat = firstPoint.imethod_10();
-                bool isSourceLinked = firstPoint.imethod_12();
+                string numberFormat = firstPoint != null ? firstPoint.imethod_10() : "";
+                bool isSourceLinked = firstPoint != null ? firstPoint.imethod_12() : false;
                 bool useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null)
                 {
@@ -931,8 +931,8 @@ namespace Charting22
             DataPoints2.DataPoint firstPoint = series.method_9().abay(0);
             Stacking.ChartType chartType = series.method_22();
             bpo.LabelStyle labelStyle = axis.GetTickLabels();
-            string numberFormat = firstPoint.vmethod_6();
-            bool isSourceLinked = firstPoint.vmethod_7();
+            string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : "";
+            bool isSourceLinked = firstPoint != null ? firstPoint.vmethod_7() : false;
             bool useLinkedFormat = false;
             if (labelStyle.LinkedSource && firstPoint != null)
             {
