@@ -383,15 +383,15 @@ namespace Charting22
         System.Collections.ArrayList values = axis.gridLines; 
       
         // Labels here are driven by gridLines, not by a category count.
-        for(int index=0;index<values.Count;index++) 
+        for(int gridIndex=0;gridIndex<values.Count;gridIndex++) 
         { 
-            int itemIndex=index;
+            int itemIndex=gridIndex;
             if (axis.IsPlotOrderReversed)
-                itemIndex = values.Count - 1 - index; 
+                itemIndex = values.Count - 1 - gridIndex; 
            
-            int value = System.Convert.ToInt32(axis.gridLines[index]); 
+            int value = System.Convert.ToInt32(axis.gridLines[gridIndex]); 
         
-            CountUnitsBetween(baseUnit, value, minValue, axis.GetScaleInfo().vmethod_0()); 
+            int index = CountUnitsBetween(baseUnit, value, minValue, axis.GetScaleInfo().vmethod_0()); 
           
             string labelText = ""; 
             System.Drawing.Color labelColor = axis.GetTickLabels().FontColor; 
