@@ -164,8 +164,11 @@ namespace Charting22
                                 bounds.Height = (float)axis.layoutY;
                             }
                         }
-                        bounds.Width = (float)axis.layoutX;
-                        bounds.Height = (float)axis.layoutY;
+                        else
+                        {
+                            bounds.Width = (float)axis.layoutX;
+                            bounds.Height = (float)axis.layoutY;
+                        }
                         DrawRotatedText(context, System.Drawing.Rectangle.Round(bounds), label, tickLabels.Rotation, tickLabels.Font, tickLabels.FontColor, TextAlignment.Center, TextAlignment.Center);
                     }
                 }
