@@ -253,7 +253,7 @@ namespace Charting22
 						{
 							int minorIndex = CountUnitsBetween(axis.BaseUnitScale, (int)minorPosition, (int)minValue, axis.GetScaleInfo().vmethod_0());
 							minorOffset = unitLength * minorIndex;
-							if (minorIndex % majorStep == 0 && axis.GetMajorGridLines().aasp())
+							if (majorStep != 0 && minorIndex % majorStep == 0 && axis.GetMajorGridLines().aasp())
 							{
 								skip = true;
 							}
@@ -639,8 +639,8 @@ namespace Charting22
 				ChartType chartType = series.method_22();
 				LabelStyle tickLabels = axis.GetTickLabels();
 				DataPoint firstPoint = series.method_9().abay(0);
-				string numberFormat = firstPoint.vmethod_6();
-				bool sourceLinked = firstPoint.vmethod_7();
+				string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
+				bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
 				bool useSourceFormat = false;
 				if (tickLabels.LinkedSource && firstPoint != null)
 				{
@@ -780,7 +780,7 @@ namespace Charting22
 						}
 
 						// On reversed axes the minimum maps to the top.
-						float labelY = (float)(plotArea.Y + ((tickValue - axis.MinValue) / (axis.MaxValue - axis.MinValue)) * plotArea.Height);
+						float labelY = (float)(plotArea.Y + ((tickValue - minValue) / (maxValue - minValue)) * plotArea.Height);
 						if (axis.labelOffset != 0)
 						{
 							if (AxisHelper.IsDateScaleType(chartType))
@@ -996,7 +996,7 @@ namespace Charting22
 
 				y = y + step;
 			}
-			while (top <= y && y <= bottom);
+			while (step != 0 && top <= y && y <= bottom);
         }
     }
 }
