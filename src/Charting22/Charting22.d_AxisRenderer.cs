@@ -72,6 +72,12 @@ namespace Charting22
 					}
 					float stepX = (pointF2.X - pointF.X) / (float)count;
 					float stepY = (pointF2.Y - pointF.Y) / (float)count;
+					// Coincident corners give a zero step, and the loops would never move, so
+					// nothing is drawn.
+					if (stepX == 0f && stepY == 0f)
+					{
+						return;
+					}
 					float x;
 					float y;
 					// 0.785… is π/4. When the edge is steeper than 45°, ticks are drawn as short
@@ -164,7 +170,7 @@ namespace Charting22
 						}
 						x = pointF.X;
 						y = pointF.Y;
-						while ((pointF.Y <= y && y <= pointF2.Y) || (pointF.Y >= y && y >= pointF2.Y) || Math.Round((double)y) == Math.Round((double)pointF.Y) || Math.Round((double)y) == Math.Round((double)pointF2.Y))
+						while ((drawMinorRight || drawMinorLeft) && ((pointF.Y <= y && y <= pointF2.Y) || (pointF.Y >= y && y >= pointF2.Y) || Math.Round((double)y) == Math.Round((double)pointF.Y) || Math.Round((double)y) == Math.Round((double)pointF2.Y)))
 						{
 							if (drawMinorRight)
 							{
@@ -256,7 +262,7 @@ namespace Charting22
 						}
 						x = pointF.X;
 						y = pointF.Y;
-						while ((pointF.X <= x && x <= pointF2.X) || (pointF.X >= x && x >= pointF2.X) || Math.Round((double)x) == Math.Round((double)pointF.X) || Math.Round((double)x) == Math.Round((double)pointF2.X))
+						while ((drawMinorAbove || drawMinorBelow) && ((pointF.X <= x && x <= pointF2.X) || (pointF.X >= x && x >= pointF2.X) || Math.Round((double)x) == Math.Round((double)pointF.X) || Math.Round((double)x) == Math.Round((double)pointF2.X)))
 						{
 							if (drawMinorAbove)
 							{
@@ -302,8 +308,8 @@ namespace Charting22
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
 			SeriesModel.Series2 series = chartArea.method_7().aali(0);
 			DataPoints2.DataPoint dataPoint = series.method_9().abay(0);
-			string text = dataPoint.vmethod_6();
-			bool flag = dataPoint.vmethod_7();
+			string text = (dataPoint != null) ? dataPoint.vmethod_6() : null;
+			bool flag = dataPoint != null && dataPoint.vmethod_7();
 			bool flag2 = false;
 			if (labelStyle.LinkedSource && dataPoint != null)
 			{
@@ -762,6 +768,12 @@ namespace Charting22
 					pointF2 = new PointF(array[0].X, array[0].Y - layout.aapa());
 				}
 				float step = (pointF2.Y - pointF.Y) / count;
+				// Coincident ends give a zero step, and the loop would never move, so nothing is
+				// drawn.
+				if (step == 0f)
+				{
+					return;
+				}
 				float x = pointF.X;
 				float y = pointF.Y;
 				while ((pointF.Y <= y && y <= pointF2.Y) || (pointF.Y >= y && y >= pointF2.Y) || Math.Round((double)y) == Math.Round((double)pointF.Y) || Math.Round((double)y) == Math.Round((double)pointF2.Y))
@@ -878,6 +890,12 @@ namespace Charting22
 					num6 = axis.MaxValue - axis.MinValue;
 				}
 				float num3 = (float)((double)(pointF2.Y - pointF.Y) / num6);
+				// Coincident ends give a zero step, and the loops would never move, so nothing is
+				// drawn.
+				if (num3 == 0f)
+				{
+					return;
+				}
 				float num4 = pointF.X;
 				float num5 = pointF.Y;
 				while ((pointF.Y <= num5 && num5 <= pointF2.Y) || (pointF.Y >= num5 && num5 >= pointF2.Y) || Math.Round((double)num5) == Math.Round((double)pointF.Y) || Math.Round((double)num5) == Math.Round((double)pointF2.Y))
@@ -909,7 +927,7 @@ namespace Charting22
 				}
 				num4 = pointF.X;
 				num5 = pointF.Y;
-				while ((pointF.Y <= num5 && num5 <= pointF2.Y) || (pointF.Y >= num5 && num5 >= pointF2.Y) || Math.Round((double)num5) == Math.Round((double)pointF.Y) || Math.Round((double)num5) == Math.Round((double)pointF2.Y))
+				while ((drawMinorRight || drawMinorLeft) && ((pointF.Y <= num5 && num5 <= pointF2.Y) || (pointF.Y >= num5 && num5 >= pointF2.Y) || Math.Round((double)num5) == Math.Round((double)pointF.Y) || Math.Round((double)num5) == Math.Round((double)pointF2.Y)))
 				{
 					if (drawMinorRight)
 					{
