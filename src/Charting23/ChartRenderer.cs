@@ -705,8 +705,8 @@ namespace Charting23
                         int newTableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.method_4(), r);
                         if (newTableHeight > area.method_4().method_3())
                         {
-                            area.method_4().method_4(newTableHeight);
                             int delta = newTableHeight - area.method_4().method_3();
+                            area.method_4().method_4(newTableHeight);
                             area.method_4().aanr.Height += delta;
 
                             ChartRenderer.GetBaseCorners(area);
@@ -2038,7 +2038,7 @@ namespace Charting23
         }
 
         /// <summary>
-        /// Appends one label per series to the depth axis gridlines without clearing them first,
+        /// Clears the depth axis gridlines and adds one label per series to them,
         /// then sets the scale to run from 0 to the series count. The minor unit is half the major
         /// unit.
         /// </summary>
@@ -2052,6 +2052,7 @@ namespace Charting23
             System.Collections.IList aUValues = area.method_7().aalp();
 
             SeriesModel.Series2 sc;
+            aULabels.Clear();
             for (int i = 0; i < aUValues.Count; i++)
             {
                 sc = (SeriesModel.Series2)aUValues[i];
