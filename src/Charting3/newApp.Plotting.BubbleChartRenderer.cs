@@ -85,10 +85,10 @@ namespace Charting3
                     // Points outside the current axis limits are skipped, not clipped, so a bubble
                     // whose centre is off the plot is never drawn, even when part of it would
                     // show.
-                    if (point.imethod_2() || point.YValue > yMax || point.YValue < yMin || point.XValue > xMax || point.XValue < xMin)
+                    if (point.imethod_2() || point.YValue > yAxis.MaxValue || point.YValue < yAxis.MinValue || point.XValue > xAxis.MaxValue || point.XValue < xAxis.MinValue)
                         continue;
 
-                    double x = (float)xScale * (point.XValue - xMin);
+                    double x = (float)xScale * ((xAxis.IsLogarithmic ? ChartMath.zcw(point.XValue) : point.XValue) - xMin);
                     // On a reversed X axis the offset is measured from the right edge. With X=10,
                     // Width=200, limits 0..100 and XValue 25, the offset is 50, so x is 60
                     // normally and 160 reversed.
@@ -101,9 +101,12 @@ namespace Charting3
                     // The offset is measured from baseValue, not from yMin, because the caller's
                     // baseY is the pixel row of that base value. With limits 0..50, Height 300 and
                     // YValue 20 above a base of 0, the offset is 120 pixels.
-                    double yOffset = ((double)point.YValue - baseValue) / (yMax - yMin) * bounds.Height;
+                    double yOffset = ((yAxis.IsLogarithmic ? ChartMath.zcw(point.YValue) : (double)point.YValue) - baseValue) / (yMax - yMin) * bounds.Height;
                     ErrorBar xErrorBar = series.method_5();
                     PointF errorOrigin = new PointF((float)x, baseY);
+                    // The origin is moved up or down to the bubble centre before any error bar is
+                    // drawn, following the Y axis direction.
+                    if (!yAxis.IsPlotOrderReversed) errorOrigin.Y -= (float)yOffset; else errorOrigin.Y += (float)yOffset;
 
                     double minus = 0, plus = 0;
                     float minusLength = 0, plusLength = 0;
@@ -137,9 +140,6 @@ namespace Charting3
                         minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
                         plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
 
-                        // The origin is moved up or down to the bubble centre before the X bar is
-                        // drawn, following the Y axis direction.
-                        if (!yAxis.IsPlotOrderReversed) errorOrigin.Y -= (float)yOffset; else errorOrigin.Y += (float)yOffset;
                         xErrorBar.zkp(errorOrigin, minusLength, plusLength);
                     }
 
@@ -456,7 +456,7 @@ namespace Charting3
                             labels.Reverse();
 
                             // Minus numbers on to zero
-                            value = 0;
+                            value = -step;
                             while (value > last || ChartMath.zcz(last, value) < step)
                             {
                                 value = ChartMath.zda(value, decimals);
@@ -593,7 +593,7 @@ namespace Charting3
                         labels.Reverse();
 
                         // Minus numbers on to zero
-                        value = 0;
+                        value = -step;
                         while (value > last || ChartMath.zcz(last, value) < step)
                         {
                             value = ChartMath.zda(value, decimals);
