@@ -68,7 +68,7 @@ namespace Charting5
                 if (linePen != null)
                     linePen.Dispose();
                 linePen = Charting.Lines.LineHelper.CreateLinePen(point.GetLineFormat());
-                double x = (float)unitWidth * (point.XValue - categoryMin);
+                double x = (float)unitWidth * ((categoryAxis.IsLogarithmic ? ato.ChartMath.ToLogScale(point.XValue) : point.XValue) - categoryMin);
                 if (categoryAxis.AxisBetweenCategories)
                     x += (float)unitWidth / 2f;
                 // Reversed order mirrors x from the right edge.
@@ -77,7 +77,7 @@ namespace Charting5
                 else
                     x = bounds.X + x;
                 double y = baseline;
-                double value = point.YValue;
+                double value = valueAxis.IsLogarithmic ? ato.ChartMath.ToLogScale(point.YValue) : point.YValue;
                 // Pixel distance from origin to the value, on the origin-based baseline. With min
                 // 0, max 100, origin 0 and a 200-pixel height, a value of 25 gives 50 pixels.
                 double height = (value - origin) / (valueMax - valueMin) * bounds.Height;
@@ -120,7 +120,8 @@ namespace Charting5
                         errorBarOrigin.Y += (float)height;
                 }
 
-                xErrorBar.SetPosition(errorBarOrigin, minusLength, plusLength);
+                if (xErrorBar != null)
+                    xErrorBar.SetPosition(errorBarOrigin, minusLength, plusLength);
 
                 bdw.ErrorBar yErrorBar = series.GetYErrorBar();
                 minusAmount = 0d;
@@ -149,7 +150,8 @@ namespace Charting5
                     plusLength = (float)plusAmount / (float)(valueMax - valueMin) * bounds.Height;
                 }
 
-                yErrorBar.SetPosition(errorBarOrigin, minusLength, plusLength);
+                if (yErrorBar != null)
+                    yErrorBar.SetPosition(errorBarOrigin, minusLength, plusLength);
 
                 if (!valueAxis.IsPlotOrderReversed)
                     y -= height;
