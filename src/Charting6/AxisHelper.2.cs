@@ -391,7 +391,7 @@ namespace Charting6
 					double ownRange2;
 					bool ownRangeResult = AxisHelper.CalculateValueRange(primarySeries.method_15(), out ownRange1, out ownRange2, chartArea.method_9());
 					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), ownRange2, ownRange1, ownRangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
-					rangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out ownRange1, out ownRange2, chartArea.method_10());
+					ownRangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out ownRange1, out ownRange2, chartArea.method_10());
 					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), ownRange2, ownRange1, ownRangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.aali(0));
 					AxisHelper.BackupScaleState(chartArea.method_9());
 					AxisHelper.BackupScaleState(chartArea.method_10());
@@ -568,7 +568,7 @@ namespace Charting6
 					int secondCategoryExtent = (int)(chartArea.method_2().GetTickLabels().method_1() + chartArea.method_2().GetMinTickIndex() + chartArea.method_2().GetMaxTickIndex() + 0.5);
 					if (firstSecondary.method_22() == Stacking.ChartType.Scatter || firstSecondary.method_22() == Stacking.ChartType.Bubble)
 					{
-						AxisHelper.RotateDataLabelsVertical(chartArea.method_1(), secondaryHorizontal);
+						AxisHelper.RotateDataLabelsVertical(chartArea.method_2(), secondaryHorizontal);
 						global::System.Drawing.SizeF secondCategoryUnitMax = default(global::System.Drawing.SizeF);
 						if (secondaryHorizontal)
 						{
@@ -578,7 +578,7 @@ namespace Charting6
 						{
 							secondCategoryUnitMax = new global::System.Drawing.SizeF((float)initialPlotRect.Width, (float)initialPlotRect.Height);
 						}
-						global::System.Drawing.Size secondCategoryUnitSize = chartArea.method_1().GetDisplayUnit().abbz(secondCategoryUnitMax);
+						global::System.Drawing.Size secondCategoryUnitSize = chartArea.method_2().GetDisplayUnit().abbz(secondCategoryUnitMax);
 						secondCategoryExtent += secondCategoryUnitSize.Height;
 					}
 					if (primaryHorizontal == secondaryHorizontal)
