@@ -526,7 +526,7 @@ namespace Charting6
                 {
                     if (axisRect.X < labelSize.Width + FirstValue && axis.GetTitle().method_0().imethod_0())
                     {
-                       axis.GetTitle().method_0().aamg.X = axisRect.X - labelSize.Width;
+                       axis.GetTitle().method_0().aamg.X = FirstValue;
                     }
                     else
                        axis.GetTitle().method_0().aamg.X = axisRect.X - labelSize.Width;
@@ -556,7 +556,7 @@ namespace Charting6
                 else
                 {
                     if (axisRect.Y < labelSize.Height + FirstValue && axis.GetTitle().method_0().vmethod_1())
-                        axis.GetTitle().method_0().aamg.Y = labelSize.Height + FirstValue;
+                        axis.GetTitle().method_0().aamg.Y = FirstValue;
                     else
                        axis.GetTitle().method_0().aamg.Y = axisRect.Y - labelSize.Height;
                 }
