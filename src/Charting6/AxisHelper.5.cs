@@ -211,7 +211,7 @@ namespace Charting6
 								bounds.Width -= overlap;
 							}
 						}
-						else
+						else if (passes == 1)
 						{
 							if (axis.IsPlotOrderReversed)
 							{
@@ -253,7 +253,7 @@ namespace Charting6
 								bounds.Height -= overlap;
 							}
 						}
-						else
+						else if (passes == 1)
 						{
 							if (axis.IsPlotOrderReversed)
 							{
