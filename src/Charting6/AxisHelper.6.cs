@@ -352,7 +352,7 @@ namespace Charting6 {
 					// When the minimum is at least five times the spread, the axis does not start
 					// at zero. Otherwise the minimum is pulled down to 0.
 					if (oldMinimum/dif >= 5) {//Positive and Very small.
-						minimum = cok.MathHelper.aayx(oldMinimum, difDlt)/2;
+						minimum = cok.MathHelper.aayx(oldMinimum, difDlt/2);
 						maximum=oldMinimum + difDlt;
 						majorUnit = Math.Abs(difDlt_origin);
 						// With eight or more steps across the range, the unit moves up one rung,
@@ -675,8 +675,8 @@ namespace Charting6 {
 			ChartModel2.ChartArea ehb3=bg.GetScaleInfo();
 			bpo.LabelStyle yf2=bg.GetTickLabels();
 			DataPoints2.DataPoint sad=@do.method_9().abay(0);
-			format=sad.vmethod_6();
-			bool uOXSlash=sad.vmethod_7();
+			if(sad!=null) format=sad.vmethod_6();
+			bool uOXSlash=sad!=null&&sad.vmethod_7();
 			if(yf2.LinkedSource && sad!=null) usingSpecialW=true;
 			string maxString="";
 			for(int ix=0;ix<bg.gridLines.Count;ix++) {
