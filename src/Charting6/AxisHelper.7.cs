@@ -423,7 +423,7 @@ namespace Charting6 {
 						// Stored labels beyond the largest point count are ignored.
 						for (int index = 0; index < items.Count && index < pointCount; ++index) {
 							Charting.LabelItems.LabelItem item = (Charting.LabelItems.LabelItem)items[index];
-							if (item.GetAutoPosition() && isText) {
+							if (item.GetAutoPosition() && !isText) {
 								DateTime dateTime = Maths.MathHelper.ToDateTime(Convert.ToDouble(item.GetValue()), area.UsesOADate());
 								string str = Evaluation.ExpressionEvaluator.EvaluateFormula(area.GetFormatContext(), (object)dateTime, item.GetText());
 								labels.Add((object)str);
@@ -659,9 +659,9 @@ namespace Charting6 {
 			ArrayList sorted = new ArrayList();
 			sorted.AddRange((ICollection)values);
 			sorted.Sort();
-			if (axis.IsMaxAuto())
+			if (axis.IsMaxAuto() && sorted.Count > 0)
 				axis.MaxValue = (double)Charting22.AxisRenderer.UnitStartNumber(axis.BaseUnitScale, (int)sorted[sorted.Count - 1], area.UsesOADate());
-			if (axis.IsTitleShown())
+			if (axis.IsTitleShown() && sorted.Count > 0)
 				axis.MinValue = (double)Charting22.AxisRenderer.UnitStartNumber(axis.BaseUnitScale, (int)sorted[0], area.UsesOADate());
 			// The base unit is recomputed only on refresh, after min and max were aligned to the
 			// old unit.
