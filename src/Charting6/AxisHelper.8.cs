@@ -753,8 +753,8 @@ internal partial struct AxisHelper
 		ChartModel2.ChartArea area = axis.GetScaleInfo();
 		LabelStyles.LabelStyle labelStyle = axis.GetTickLabels();
 		DataPoints2.DataPoint firstPoint = series.GetDataPoints().GetAt(0);
-		string numberFormat = firstPoint.GetNumberFormat();
-		bool formatLinked = firstPoint.IsFormatLinked();
+		string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : null;
+		bool formatLinked = firstPoint != null && firstPoint.IsFormatLinked();
 		bool useSourceFormat = false;
 		if (labelStyle.LinkedSource && firstPoint != null)
 		{
