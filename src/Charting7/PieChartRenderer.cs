@@ -223,11 +223,11 @@ namespace Charting7
             {
                 DataPoint point = points.GetAt(k);
                 DataLabel label = point.GetDataLabel();
+                sweep = GetSweepAngle(point.YValue, total);
                 if (label.HasContent())
                 {
                     // Each slice's share of the absolute total. For example, 30 of 120 gives 0.25.
                     double percentage = (total == 0 ? 0.01 : Math.Abs(point.YValue) / total);
-                    sweep = GetSweepAngle(point.YValue, total);
                     // Mid-angle of the slice in radians, measured counter-clockwise from 3
                     // o'clock. startAngle holds the math angle of the slice's leading edge in this
                     // pass, and the slice runs clockwise from it, so the middle is startAngle -
@@ -247,8 +247,8 @@ namespace Charting7
                     // Leader lines are drawn only for labels in the Outside position, and only
                     // when the series has leader lines on.
                     if (series.HasLeaderLines && label.GetPosition() == LabelPosition.Outside) DrawLeaderLine(context, sliceBounds, slicePaths, series.GetLeaderLineFormat(), labelRect, label.AnchorPoint, leaderOffset);
-                    startAngle -= sweep;
                 }
+                startAngle -= sweep;
             }
         }
 
@@ -948,7 +948,7 @@ namespace Charting7
                     // the slice under the top endpoint.
                     int sliceIndex = FindSliceIndex(secondStarts, secondSweeps, tangent * 180 / Math.PI);
                     DataPoint slicePoint = series.GetPoints().GetAt(mainValues.Length - 1 + sliceIndex);
-                    if (slicePoint.Explosion > 0)
+                    if (sliceIndex >= 0 && slicePoint.Explosion > 0)
                     {
                         float shift = (float)(secondRadius * slicePoint.Explosion / 100);
                         // Converts the exploded slice's GDI+ mid-angle to a math angle so the
@@ -959,7 +959,7 @@ namespace Charting7
                     }
                     sliceIndex = FindSliceIndex(secondStarts, secondSweeps, 360 - tangent * 180 / Math.PI);
                     slicePoint = series.GetPoints().GetAt(mainValues.Length - 1 + sliceIndex);
-                    if (slicePoint.Explosion > 0)
+                    if (sliceIndex >= 0 && slicePoint.Explosion > 0)
                     {
                         float shift = (float)(secondRadius * slicePoint.Explosion / 100);
                         double mid = (360 - secondStarts[sliceIndex] - secondSweeps[sliceIndex] / 2) * Math.PI / 180 % (2 * Math.PI);
@@ -994,7 +994,7 @@ namespace Charting7
                     }
                     int sliceIndex = FindSliceIndex(secondStarts, secondSweeps, tangent * 180 / Math.PI);
                     DataPoint slicePoint = series.GetPoints().GetAt(mainValues.Length - 1 + sliceIndex);
-                    if (slicePoint.Explosion > 0)
+                    if (sliceIndex >= 0 && slicePoint.Explosion > 0)
                     {
                         float shift = (float)(secondRadius * slicePoint.Explosion / 100);
                         double mid = (360 - secondStarts[sliceIndex] - secondSweeps[sliceIndex] / 2) * Math.PI / 180 % (2 * Math.PI);
@@ -1003,7 +1003,7 @@ namespace Charting7
                     }
                     sliceIndex = FindSliceIndex(secondStarts, secondSweeps, 360 - tangent * 180 / Math.PI);
                     slicePoint = series.GetPoints().GetAt(mainValues.Length - 1 + sliceIndex);
-                    if (slicePoint.Explosion > 0)
+                    if (sliceIndex >= 0 && slicePoint.Explosion > 0)
                     {
                         float shift = (float)(secondRadius * slicePoint.Explosion / 100);
                         double mid = (360 - secondStarts[sliceIndex] - secondSweeps[sliceIndex] / 2) * Math.PI / 180 % (2 * Math.PI);
@@ -1047,7 +1047,7 @@ namespace Charting7
                     maxWidth = area.Width * 0.175f;
                 else
                     maxWidth = area.Width * 0.2f;
-                double percentage = mainValues[0];
+                double percentage = k < mainCount ? (total == 0 ? 0.01 : mainValues[k] / total) : (total == 0 ? 0.01 : secondValues[k - mainCount] / total);
                 SizeF labelSize = new SizeF(0, 0);
                 labelSize = MeasureLabel(context, area.GetSeriesCollection(), seriesIndex, k - 1, percentage, maxWidth, areaHeight, mainValues[0]);
                 double labelX = 0;
@@ -1431,8 +1431,8 @@ namespace Charting7
                         maxWidth = area.Width * 0.175f;
                     else
                         maxWidth = area.Width * 0.2f;
-                    labelSize = MeasureLabel(context, area.GetSeriesCollection(), seriesIndex, k - 1, percentage, maxWidth, areaHeight, mainValues[0]);
                     percentage = total == 0 ? 0.01 : mainValues[k] / total;
+                    labelSize = MeasureLabel(context, area.GetSeriesCollection(), seriesIndex, k - 1, percentage, maxWidth, areaHeight, mainValues[0]);
                     sweep = mainTotal == 0 ? 0 : mainValues[k] / mainTotal * 360;
                     // The explosion offset here is taken from mainSize.
                     double offset = mainSize * explosion;
@@ -1672,7 +1672,7 @@ namespace Charting7
                         outerRect.Y -= (float)ringWidth;
                         outerRect.Width += 2f * (float)ringWidth;
                         outerRect.Height += 2f * (float)ringWidth;
-                        slice.AddArc(outerRect, (float)startAngle, (float)sweep);
+                        slice.AddArc(outerRect, (float)(startAngle + sweep), -(float)sweep);
                         edgeAngle = (360 - startAngle) * Math.PI / 180;
                         x = innerRadius * Math.Cos(edgeAngle);
                         y = innerRadius * Math.Sin(edgeAngle);
@@ -1697,6 +1697,8 @@ namespace Charting7
                 ringRect.Width += 2f * (float)ringWidth;
                 ringRect.Height += 2f * (float)ringWidth;
             }
+            centerX = bounds.X + bounds.Width / 2d;
+            centerY = bounds.Y + bounds.Height / 2d;
             float areaHeight = area.Height;
             /// 计算每段文本位置
             for (int layer = 0; layer < seriesList.Count; layer++)
