@@ -72,8 +72,8 @@ if (Config2.FeatureFlags.IsEnabled(21164))
   int count = dataPoints.Length;
   direction = StateHelper.CombineStates(dataPoints);
   // This is integer division: plotWidth 300 over 7 points gives a step of 42, and the remainder is
-  // dropped. An empty array divides by zero here, before any count > 0 check.
-  int step = plotWidth / count;
+  // dropped. An empty array gives a step of 0.
+  int step = count > 0 ? plotWidth / count : 0;
   DataPoint point = null;
   for (int i = 0; i < count; i++)
   {
