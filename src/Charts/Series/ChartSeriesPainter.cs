@@ -40,14 +40,14 @@ internal class ChartSeriesPainter : ShapeRenderer
 		long val = 0L;
 		long val2 = 0L;
 		long val3 = 0L;
-		// Three entries are read, so a non-empty kcd must hold at least three. Numeric fractional
+		// Up to three entries are read; any that kcd lacks take the defaults below. Numeric fractional
 		// entries are rounded to the nearest integer (halves to even), not truncated. Values stay
 		// in raw units; unlike the float shapes, nothing is divided by 100000 here.
 		if (Format.extra != null && Format.extra.kcd.Count > 0)
 		{
 			val = Convert.ToInt64(Format.extra.kcd[0]);
-			val2 = Convert.ToInt64(Format.extra.kcd[1]);
-			val3 = Convert.ToInt64(Format.extra.kcd[2]);
+			val2 = Format.extra.kcd.Count > 1 ? Convert.ToInt64(Format.extra.kcd[1]) : 50000L;
+			val3 = Format.extra.kcd.Count > 2 ? Convert.ToInt64(Format.extra.kcd[2]) : 25000L;
 		}
 		else
 		{
