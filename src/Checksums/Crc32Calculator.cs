@@ -47,7 +47,6 @@ namespace Checksums
 			{
 				output.Write(buffer, 0, count);
 			}
-			this.totalBytesRead += (long)count;
 			while (count > 0)
 			{
 				this.UpdateWithBytes(buffer, 0, count);
@@ -56,7 +55,6 @@ namespace Checksums
 				{
 					output.Write(buffer, 0, count);
 				}
-				this.totalBytesRead += (long)count;
 			}
 			return ~(int)this.register;
 		}
