@@ -22,10 +22,10 @@ namespace Ciphers
                     ivLength = 16;
                     break;
                 case AesKeySize.Aes192:
-                    ivLength = 24;
+                    ivLength = 16;
                     break;
                 case AesKeySize.Aes256:
-                    ivLength = 32;
+                    ivLength = 16;
                     break;
             }
             decryptor = rijndael.CreateDecryptor(key, new byte[ivLength]);
