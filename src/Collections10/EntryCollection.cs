@@ -55,6 +55,7 @@ namespace Collections10
 				entry.Buffer().Close();
 				entry.SetBuffer(null);
 			}
+			this.queued.Clear();
 		}
 
 		public Packaging3.PackageEntry GetEntry(string name) =>
