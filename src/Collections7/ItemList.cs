@@ -76,7 +76,7 @@ namespace Collections7
                     if (current.Visible)
                     {
                         base.InnerList.Insert(i, item);
-                        return (base.Count - 1);
+                        return i;
                     }
                 }
             }
