@@ -109,6 +109,9 @@ namespace Colors3{
             // define custom palette colours manually skipping defaults
             for(int i=8;i<0x40;i++)
                 indexMap[i]=source.indexMap[i];
+
+            // the cached colour array no longer matches the copied colours
+            colors=null;
         }
 
 
