@@ -61,18 +61,18 @@ namespace ComplexNumbers
         }
 
         /// <summary>
-        /// A '+' anywhere wins. A '-' at index 0 belongs to the leading number, so "-4i" yields ""
-        /// and goes through the no-separator branch of parse.
+        /// The separator is the last '+' or '-' after index 0 that does not follow an exponent
+        /// 'E', so "-3-4i" gives "-" and "3+1E-05i" gives "+". A sign at index 0 belongs to the
+        /// leading number, so "-4i" yields "" and goes through the no-separator branch of parse.
         /// </summary>
         private String getSign(String s) // method to get the sign, starting from the 2nd character
         {
-            int i = s.IndexOf('-');
-            
-            if (s.IndexOf('+') != -1)
-                return "+";
+            int i = s.Length - 1;
+            while (i > 0 && (s[i] != '+' && s[i] != '-' || s[i - 1] == 'E' || s[i - 1] == 'e'))
+                i--;
 
-            else if ((i != -1) && (i != 0))
-                return "-";
+            if (i > 0)
+                return s[i].ToString();
             else
                 return "";
         }
@@ -116,7 +116,10 @@ namespace ComplexNumbers
                 }
                 return;
             }
-            i = s.IndexOf(sign);
+            // The same separator getSign found: the last sign character not after an 'E'.
+            i = s.Length - 1;
+            while (s[i] != sign[0] || s[i - 1] == 'E' || s[i - 1] == 'e')
+                i--;
             j = s.Length;
             String a = s.Substring(0, i);
             // The part between the sign and the last character is the coefficient, and the length
