@@ -728,10 +728,10 @@ namespace Converters2
                 format.SetSourceIndex(formats.Count);
             }
 
-            // The return value is the list count after the append, which is the old count plus
-            // one. With 2 entries this returns 3, and with 5 it returns 6.
+            // The return value is the source index just assigned. With 2 entries this returns 2,
+            // and with 5 it returns 6.
             formats.Add(format);
-            return formats.Count;
+            return format.GetSourceIndex();
         }
 
         /// <summary>
