@@ -204,7 +204,7 @@ namespace Converters2
                 case 66: return System.Drawing.Color.FromArgb(173, 216, 230);
                 case 67: return System.Drawing.Color.FromArgb(240, 128, 128);
                 case 68: return System.Drawing.Color.FromArgb(224, 255, 255);
-                case 69: return System.Drawing.Color.FromArgb(250, 250, 120);
+                case 69: return System.Drawing.Color.FromArgb(250, 250, 210);
                 case 70: return System.Drawing.Color.FromArgb(211, 211, 211);
                 case 71: return System.Drawing.Color.FromArgb(144, 238, 144);
                 case 72: return System.Drawing.Color.FromArgb(255, 182, 193);
