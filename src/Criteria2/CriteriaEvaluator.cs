@@ -797,7 +797,7 @@ namespace Criteria2
       /// <summary>
       /// Returns whether left op right holds. "=" accepts NearlyEqual pairs or a difference up to
       /// 1e-16. "&gt;" and "&lt;" reject NearlyEqual pairs so they agree with "=". "&gt;=" and
-      /// "&lt;=" test only the 1e-16 band. An unknown operator gives false.
+      /// "&lt;=" also accept the pairs "=" accepts. An unknown operator gives false.
       /// </summary>
       internal static System.Boolean CompareDoublesByOperator(System.Double left, System.Double right, System.String op)
       {
@@ -821,11 +821,11 @@ namespace Criteria2
                return true;
             return false;
          case ">=":
-            if(left>right||Math.Abs(left-right)<=1e-16)
+            if(left>right||MathOps.NearlyEqual(left,right)||Math.Abs(left-right)<=1e-16)
                return true;
             break;
          case "<=":
-            if(left<right||Math.Abs(left-right)<=1e-16)
+            if(left<right||MathOps.NearlyEqual(left,right)||Math.Abs(left-right)<=1e-16)
                return true;
             break;
          case "<>":
