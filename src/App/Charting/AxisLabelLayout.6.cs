@@ -175,8 +175,8 @@ namespace App.Charting
 			acj.DataPoint objHelper = chart.method_10().zic(0);
 			Stacking.ChartType chartType =chart.method_22();
 			ckl.LabelStyle objFont = prop.method_9();
-			string format = objHelper.vmethod_6();
-			bool isThousSep = objHelper.vmethod_7();
+			string format = objHelper != null ? objHelper.vmethod_6() : null;
+			bool isThousSep = objHelper != null && objHelper.vmethod_7();
 			
 			bool isDoubleToDateConversion = false;
 			if(objFont.LinkedSource  && objHelper !=null)
