@@ -186,7 +186,7 @@ namespace Charting {
                         // Pixels per value unit are bounds.Height / (maxValue - minValue). With a
                         // range of 0..100, height 200, base 0 and value 25, delta is 50, so the
                         // point sits 50 px above the baseline.
-                        double delta = (value - baseValue) / (maxValue - minValue) * bounds.Height;
+                        double delta = ((valueAxis.IsLogarithmic ? ChartMath.zcw(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height;
                         ErrorBar errorBar = series.method_4();
                         // The error bar settings always come from this series, but zkp runs only
                         // for this series; the other series just reach this code.
@@ -506,7 +506,7 @@ namespace Charting {
                         else x = bounds.X + offset;
                         float y = baseline;
                         float value = (float)point.YValue;
-                        float delta = (float)((value - baseValue) / (maxValue - minValue) * bounds.Height);
+                        float delta = (float)(((valueAxis.IsLogarithmic ? ChartMath.zcw(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height);
                         ErrorBar errorBar = series.method_4();
                         if (errorBar != null && errorBar.DisplayType != DisplayMode.None) {
                             PointF origin = new PointF(x, baseline);
