@@ -32,7 +32,7 @@ namespace Shapes.Callout
             {
                 num = rect.Height * Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f;
                 float num3 = (rect.Width <= rect.Height) ? 1f : (rect.Width / rect.Height);
-                num2 = rect.Width * (1f - Convert.ToSingle(Format.extra.Adjustments[1]) / (100000f * num3));
+                num2 = rect.Width * (1f - (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 50000f) / (100000f * num3));
             }
             else
             {
