@@ -451,10 +451,10 @@ namespace Diagram.Rendering {
                 // GetZOrder() + 1 is less than the item count. The track is bounds.Height minus
                 // the two 11-unit buttons. Example: 20 items, GetZOrder() 0, 5 rows shown and
                 // height 80 give a track of 58. The thumb is then 5/20 × 58 = 14.5 high and starts
-                // 1/20 × 58 = 2.9 below the up button.
+                // 0/20 × 58 = 0 below the up button.
                 if (shape.GetLayers() != null && lastRow - shape.GetZOrder() < shape.GetLayers().Count - 1) {
-                    float thumbHeight = ((float)(lastRow + 1) / (float)shape.GetLayers().Count) * (bounds.Height - upButton.Height - downButton.Height);
-                    float thumbOffset = ((float)(shape.GetZOrder() + 1) / (float)shape.GetLayers().Count) * (bounds.Height - upButton.Height - downButton.Height);
+                    float thumbHeight = ((float)(lastRow - shape.GetZOrder() + 1) / (float)shape.GetLayers().Count) * (bounds.Height - upButton.Height - downButton.Height);
+                    float thumbOffset = ((float)shape.GetZOrder() / (float)shape.GetLayers().Count) * (bounds.Height - upButton.Height - downButton.Height);
                     System.Drawing.RectangleF thumb = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Y + upButton.Height + thumbOffset, scrollBarWidth, thumbHeight);
                     DrawScrollButton(context, thumb);
                 }
