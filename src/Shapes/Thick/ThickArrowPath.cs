@@ -32,16 +32,15 @@ namespace Shapes.Thick
             {
                 num = rect.Height * Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f;
                 float num3 = (!(rect.Width > rect.Height)) ? 1f : (rect.Width / rect.Height);
-                num2 = rect.Width * (1f - Convert.ToSingle(Format.extra.Adjustments[1]) / (100000f * num3));
+                num2 = rect.Width * (1f - (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 50000f) / (100000f * num3));
             }
             else
             {
-                // The ratio is not clamped in this branch. For 200x100 the ratio is 2, num2 is
+                // The ratio is clamped to at least 1 as above. For 200x100 the ratio is 2, num2 is
                 // 150, each head is 50 long, and the shaft runs from x 50 to 150 at y 25 to 75.
-                // For 50x100 the ratio is 0.5 and num2 is 0, so each head's base lies on the
-                // opposite edge and the two heads overlap completely.
+                // For 50x100 the ratio is 1 and num2 is 25, so each head is 25 long.
                 num = rect.Height * 0.5f;
-                float num4 = rect.Width / rect.Height;
+                float num4 = (!(rect.Width > rect.Height)) ? 1f : (rect.Width / rect.Height);
                 num2 = rect.Width * (1f - 50000f / (100000f * num4));
             }
             // Zero thickness and zero head length draw only open strokes, with no filled figure. A
