@@ -117,8 +117,7 @@ namespace Shapes.Geometry
 			}
 			// The diagonals split the circle into eight sectors. Each sector puts the pointer base
 			// on the edge facing the tip, spanning a quarter of that edge (0.58 to 0.83, or 0.17
-			// to 0.42). Sector bounds are open, so an angle exactly on a bound matches no branch
-			// and every point stays at (0,0).
+			// to 0.42). An angle exactly on a bound goes to the sector that starts there.
 			if (tipAngle > 0f && tipAngle < 90f - diagonalAngle)
 			{
 				points[0] = new System.Drawing.PointF(bounds.X + offsetX, bounds.Y + offsetY);
@@ -129,7 +128,7 @@ namespace Shapes.Geometry
 				points[5] = new System.Drawing.PointF(bounds.X + bounds.Width, bounds.Y);
 				points[6] = new System.Drawing.PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height * 0.58f);
 			}
-			else if (tipAngle > 90f - diagonalAngle && tipAngle < 90f)
+			else if (tipAngle >= 90f - diagonalAngle && tipAngle < 90f)
 			{
 				points[0] = new System.Drawing.PointF(bounds.X + offsetX, bounds.Y + offsetY);
 				points[1] = new System.Drawing.PointF(bounds.X + bounds.Width * 0.58f, bounds.Y + bounds.Height);
@@ -165,7 +164,7 @@ namespace Shapes.Geometry
 					points[6] = new System.Drawing.PointF(0.42f * bounds.Width + bounds.X, bounds.Height + bounds.Y);
 				}
 			}
-			else if (tipAngle > 90f + diagonalAngle && tipAngle < 180f)
+			else if (tipAngle >= 90f + diagonalAngle && tipAngle < 180f)
 			{
 				float shiftX = offsetX;
 				points[0] = new System.Drawing.PointF(bounds.X, offsetY + bounds.Y);
@@ -176,7 +175,7 @@ namespace Shapes.Geometry
 				points[5] = new System.Drawing.PointF(shiftX + bounds.X, bounds.Height + bounds.Y);
 				points[6] = new System.Drawing.PointF(shiftX + bounds.X, bounds.Height * 0.83f + bounds.Y);
 			}
-			else if (tipAngle > 180f && tipAngle < 180f + (90f - diagonalAngle))
+			else if (tipAngle >= 180f && tipAngle < 180f + (90f - diagonalAngle))
 			{
 				// Tip above and left: the box moves down by offsetY as well as right by offsetX.
 				if (adjustY < 0f)
@@ -203,7 +202,7 @@ namespace Shapes.Geometry
 					points[6] = new System.Drawing.PointF(shiftX + bounds.X, bounds.Height * 0.42f + bounds.Y);
 				}
 			}
-			else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+			else if (tipAngle >= 180f + (90f - diagonalAngle) && tipAngle < 270f)
 			{
 				if (adjustX < 0f)
 				{
@@ -229,7 +228,7 @@ namespace Shapes.Geometry
 					points[6] = new System.Drawing.PointF(bounds.Width * 0.17f + bounds.X, shiftY + bounds.Y);
 				}
 			}
-			else if (tipAngle > 270f && tipAngle < 270f + diagonalAngle)
+			else if (tipAngle >= 270f && tipAngle < 270f + diagonalAngle)
 			{
 				if (offsetX > bounds.Width)
 				{
@@ -254,7 +253,7 @@ namespace Shapes.Geometry
 					points[6] = new System.Drawing.PointF(0.58f * bounds.Width + bounds.X, shiftY + bounds.Y);
 				}
 			}
-			else if (tipAngle > 270f + diagonalAngle && tipAngle < 360f)
+			else if (tipAngle >= 270f + diagonalAngle && tipAngle < 360f)
 			{
 				if (adjustY < 0f)
 				{
@@ -379,7 +378,7 @@ namespace Shapes.Geometry
 			{
 				labelArea = ShapeData.GetBounds();
 			}
-			else if (tipAngle > 90f - diagonalAngle && tipAngle < 90f)
+			else if (tipAngle >= 90f - diagonalAngle && tipAngle < 90f)
 			{
 				labelArea = ShapeData.GetBounds();
 			}
@@ -397,12 +396,12 @@ namespace Shapes.Geometry
 					labelArea = ShapeData.GetBounds();
 				}
 			}
-			else if (tipAngle > 90f + diagonalAngle && tipAngle < 180f)
+			else if (tipAngle >= 90f + diagonalAngle && tipAngle < 180f)
 			{
 				float shiftX = offsetX;
 				labelArea = new System.Drawing.RectangleF(ShapeData.GetLeft() + shiftX, ShapeData.GetTop(), ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 			}
-			else if (tipAngle > 180f && tipAngle < 180f + (90f - diagonalAngle))
+			else if (tipAngle >= 180f && tipAngle < 180f + (90f - diagonalAngle))
 			{
 				if (adjustY < 0f)
 				{
@@ -416,7 +415,7 @@ namespace Shapes.Geometry
 					labelArea = new System.Drawing.RectangleF(ShapeData.GetLeft() + shiftX, ShapeData.GetTop(), ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 				}
 			}
-			else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+			else if (tipAngle >= 180f + (90f - diagonalAngle) && tipAngle < 270f)
 			{
 				if (adjustX < 0f)
 				{
@@ -430,12 +429,12 @@ namespace Shapes.Geometry
 					labelArea = new System.Drawing.RectangleF(ShapeData.GetLeft(), ShapeData.GetTop() + shiftY, ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 				}
 			}
-			else if (tipAngle > 270f && tipAngle < 270f + diagonalAngle)
+			else if (tipAngle >= 270f && tipAngle < 270f + diagonalAngle)
 			{
 				float shiftY = offsetY;
 				labelArea = new System.Drawing.RectangleF(ShapeData.GetLeft(), ShapeData.GetTop() + shiftY, ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 			}
-			else if (tipAngle > 270f + diagonalAngle && tipAngle < 360f)
+			else if (tipAngle >= 270f + diagonalAngle && tipAngle < 360f)
 			{
 				if (adjustY < 0f)
 				{
