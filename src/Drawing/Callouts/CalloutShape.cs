@@ -108,7 +108,7 @@ namespace Drawing.Callouts
 				corner.X = rc.Left;
 				graphicsPath.AddArc(corner, 90f, 90f);
 			}
-			else if (tipAngle > 90f - diagonalAngle && tipAngle < 90f)
+			else if (tipAngle >= 90f - diagonalAngle && tipAngle < 90f)
 			{
 				points[0] = new PointF(rc.X + rc.Width * 0.83f, rc.Y + rc.Height);
 				points[1] = new PointF(rc.X + tipX, rc.Y + tipY);
@@ -159,7 +159,7 @@ namespace Drawing.Callouts
 					graphicsPath.AddArc(corner, 90f, 90f);
 				}
 			}
-			else if (tipAngle > 90f + diagonalAngle && tipAngle < 180f)
+			else if (tipAngle >= 90f + diagonalAngle && tipAngle < 180f)
 			{
 				points[0] = new PointF(tipX + rc.X, rc.Height * 0.83f + rc.Y);
 				points[1] = new PointF(rc.X, tipY + rc.Y);
@@ -175,7 +175,7 @@ namespace Drawing.Callouts
 				graphicsPath.AddLine(points[0], points[1]);
 				graphicsPath.AddLine(points[1], points[2]);
 			}
-			else if (tipAngle > 180f && tipAngle < 180f + (90f - diagonalAngle))
+			else if (tipAngle >= 180f && tipAngle < 180f + (90f - diagonalAngle))
 			{
 				if (adjustY < 0f)
 				{
@@ -213,7 +213,7 @@ namespace Drawing.Callouts
 					graphicsPath.AddLine(points[1], points[2]);
 				}
 			}
-			else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+			else if (tipAngle >= 180f + (90f - diagonalAngle) && tipAngle < 270f)
 			{
 				if (adjustX < 0f)
 				{
@@ -251,7 +251,7 @@ namespace Drawing.Callouts
 					graphicsPath.AddArc(corner, 90f, 90f);
 				}
 			}
-			else if (tipAngle > 270f && tipAngle < 270f + diagonalAngle)
+			else if (tipAngle >= 270f && tipAngle < 270f + diagonalAngle)
 			{
 				points[0] = new PointF(0.58f * rc.Width + rc.X, tipY + rc.Y);
 				points[1] = new PointF(rc.X + tipX, rc.Y);
@@ -267,7 +267,7 @@ namespace Drawing.Callouts
 				corner.X = rc.Left;
 				graphicsPath.AddArc(corner, 90f, 90f);
 			}
-			else if (tipAngle > 270f + diagonalAngle && tipAngle < 360f)
+			else if (tipAngle >= 270f + diagonalAngle && tipAngle < 360f)
 			{
 				if (adjustY < 0f)
 				{
@@ -348,7 +348,7 @@ namespace Drawing.Callouts
 			{
 				bounds = ShapeData.GetBounds();
 			}
-			else if (tipAngle > 90f - diagonalAngle && tipAngle < 90f)
+			else if (tipAngle >= 90f - diagonalAngle && tipAngle < 90f)
 			{
 				bounds = ShapeData.GetBounds();
 			}
@@ -363,11 +363,11 @@ namespace Drawing.Callouts
 					bounds = ShapeData.GetBounds();
 				}
 			}
-			else if (tipAngle > 90f + diagonalAngle && tipAngle < 180f)
+			else if (tipAngle >= 90f + diagonalAngle && tipAngle < 180f)
 			{
 				bounds = new RectangleF(ShapeData.GetLeft() + tipX, ShapeData.GetTop(), ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 			}
-			else if (tipAngle > 180f && tipAngle < 180f + (90f - diagonalAngle))
+			else if (tipAngle >= 180f && tipAngle < 180f + (90f - diagonalAngle))
 			{
 				if (adjustY < 0f)
 				{
@@ -378,7 +378,7 @@ namespace Drawing.Callouts
 					bounds = new RectangleF(ShapeData.GetLeft() + tipX, ShapeData.GetTop(), ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 				}
 			}
-			else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+			else if (tipAngle >= 180f + (90f - diagonalAngle) && tipAngle < 270f)
 			{
 				if (adjustX < 0f)
 				{
@@ -389,11 +389,11 @@ namespace Drawing.Callouts
 					bounds = new RectangleF(ShapeData.GetLeft(), ShapeData.GetTop() + tipY, ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 				}
 			}
-			else if (tipAngle > 270f && tipAngle < 270f + diagonalAngle)
+			else if (tipAngle >= 270f && tipAngle < 270f + diagonalAngle)
 			{
 				bounds = new RectangleF(ShapeData.GetLeft(), ShapeData.GetTop() + tipY, ShapeData.GetBounds().Width, ShapeData.GetBounds().Height);
 			}
-			else if (tipAngle > 270f + diagonalAngle && tipAngle < 360f)
+			else if (tipAngle >= 270f + diagonalAngle && tipAngle < 360f)
 			{
 				if (adjustY < 0f)
 				{
