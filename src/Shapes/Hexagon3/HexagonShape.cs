@@ -93,6 +93,7 @@ internal class HexagonShape : ShapeRenderer
 		case TextAlignment.Right:
 		case TextAlignment.BottomRight:
 			rectangleF.X += num2 + num;
+			rectangleF.Width -= num2 + num;
 			break;
 		case TextAlignment.Left:
 		case TextAlignment.BottomLeft:
