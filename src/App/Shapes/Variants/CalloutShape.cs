@@ -174,6 +174,9 @@ namespace App.Shapes.Variants
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
                             break;
                         }
+                        adjust1 = 13000;
+                        adjust2 = 19400;
+                        adjust3 = 7200;
                         break;
                     // Three options are read in list order without checking their ids.
                     case 3:
