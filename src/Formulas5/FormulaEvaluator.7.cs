@@ -597,7 +597,7 @@ namespace Formulas5
                             }
                             try
                             {
-                                rowOffset = (int)double.Parse(text);
+                                rowOffset = (int)double.Parse(text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
                             }
                             catch
                             {
