@@ -706,7 +706,7 @@ namespace Formulas3
                             {
                                 try
                                 {
-                                    sr = (int)double.Parse(sa2);
+                                    sr = (int)double.Parse(sa2.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
                                 }
                                 catch
                                 {
