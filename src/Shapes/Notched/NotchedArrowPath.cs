@@ -44,9 +44,9 @@ namespace Shapes.Notched
             if (Format.extra != null && Format.extra.Adjustments.Count > 0)
             {
                 num3 = num11 * (Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f);
-                num4 = num11 * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f;
-                num5 = num11 * Convert.ToSingle(Format.extra.Adjustments[2]) / 100000f;
-                num6 = width * Convert.ToSingle(Format.extra.Adjustments[3]) / 100000f;
+                num4 = Format.extra.Adjustments.Count > 1 ? num11 * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f : num11 * 0.25f;
+                num5 = Format.extra.Adjustments.Count > 2 ? num11 * Convert.ToSingle(Format.extra.Adjustments[2]) / 100000f : num11 * 0.25f;
+                num6 = Format.extra.Adjustments.Count > 3 ? width * Convert.ToSingle(Format.extra.Adjustments[3]) / 100000f : width * 0.64616f;
             }
             else
             {
