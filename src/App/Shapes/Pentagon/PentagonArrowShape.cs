@@ -32,9 +32,9 @@ namespace App.Shapes.Pentagon
                     // kcd[0] to kcd[2] scale by the shorter side, but kcd[3] scales by the width,
                     // so the box length follows the frame's length only.
                     w = nNumberX * (Convert.ToSingle(Format.extra.kcd[0]) / 100000);
-					f = nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000;
-					l = nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000;
-                    k = alllength * Convert.ToSingle(Format.extra.kcd[3]) / 100000;
+					f = Format.extra.kcd.Count > 1 ? nNumberX * Convert.ToSingle(Format.extra.kcd[1]) / 100000 : nNumberX * 0.25f;
+					l = Format.extra.kcd.Count > 2 ? nNumberX * Convert.ToSingle(Format.extra.kcd[2]) / 100000 : nNumberX * 0.25f;
+                    k = Format.extra.kcd.Count > 3 ? alllength * Convert.ToSingle(Format.extra.kcd[3]) / 100000 : alllength * 0.64616f;
 				}
 				else
 				{
