@@ -175,6 +175,9 @@ namespace App.Shapes.Legacy
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
                             break;
                         }
+                        adjust1 = 13000;
+                        adjust2 = 19400;
+                        adjust3 = 7200;
                         break;
                     // Three options are assigned by list order alone; their ids are not examined.
                     case 3:
