@@ -84,7 +84,7 @@ namespace App.Shapes.Star
             this.GraphicsCanvas.Prepare();
             this.GraphicsCanvas.SetSmoothingMode(SmoothingMode.AntiAlias);
             // All three values start at zero. A two-option pair that matches none of the patterns
-            // below leaves them at zero, and the zeros are still written into adjustValues.
+            // below takes the presets, as four or more options do.
             int firstAdjust = 0;
             int secondAdjust = 0;
             int thirdAdjust = 0;
@@ -140,6 +140,12 @@ namespace App.Shapes.Star
                             firstAdjust = 13000;
                             secondAdjust = Convert.ToInt32(((ShapeOption)this.ShapeData.selection.Options[0]).GetValue());
                             thirdAdjust = Convert.ToInt32(((ShapeOption)this.ShapeData.selection.Options[1]).GetValue());
+                        }
+                        else
+                        {
+                            firstAdjust = 13000;
+                            secondAdjust = 19400;
+                            thirdAdjust = 14400;
                         }
                         break;
                     // With exactly three options, the values are taken by position without
