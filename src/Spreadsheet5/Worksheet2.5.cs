@@ -1298,7 +1298,7 @@ namespace Spreadsheet5
 							{
 								try
 								{
-									double number = double.Parse(text);
+									double number = double.Parse(text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
 									cell.SetDoubleValue(number);
 								}
 								catch
