@@ -297,8 +297,9 @@ namespace pi {
 		{
 			throw new FormulaException(ErrorCode.InvalidValue, FeatureFlags.GetString(178268));
 		}
-		// Truncates: 0.255 gives 25.5, cut to 25, so the stored opacity is 75000.
-		this.SetOpacityPercent(100 - (int)(value * 100.0));
+		// Rounds to the nearest hundredth: 0.255 gives 25.5, rounded to 26, so the stored opacity
+		// is 74000.
+		this.SetOpacityPercent(100 - (int)Math.Round(value * 100.0, MidpointRounding.AwayFromZero));
 	}
 	
 	/// <summary>
