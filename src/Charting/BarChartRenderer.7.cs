@@ -221,6 +221,10 @@ namespace Charting
                             object[] label = new object[3] { seriesNumber, pointIndex, ((PointF[])bar[1])[edge] };
                             labelEntries.Add(label);
                         }
+                        else
+                        {
+                            barEntries.Add(null);
+                        }
                     }
                     DrawConnectorSeries(context, area, barEntries);
                     barEntries.Clear();
