@@ -98,11 +98,11 @@ namespace Styling
             get { return Math.Round((100 - Opacity) / 100d, 2); }
             set
             {
-                // Values outside 0..1 throw. Inside the range the cast truncates: 0.25 gives
-                // opacity 75, and 0.333 gives 67.
+                // Values outside 0..1 throw. Inside the range the value is rounded to the
+                // nearest hundredth: 0.25 gives opacity 75, 0.333 gives 67 and 0.29 gives 71.
                 if (value < 0d || value > 1d)
                     throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, Config2.FeatureFlags.atbh(17492));
-                int nOpacity = 100 - (int)(value * 100d);
+                int nOpacity = 100 - (int)Math.Round(value * 100d, MidpointRounding.AwayFromZero);
                 Opacity = nOpacity;
             }
         }
