@@ -57,8 +57,8 @@ namespace App.Charting {
                 }
                 ckl.LabelStyle labelStyle = axis.method_9();
                 float zoom = ato.ChartMath.zdg(area, verticalAxis);
-                string numberFormat = series.method_10().zic(0).imethod_10();
-                bool showPositiveSign = series.method_10().zic(0).imethod_12();
+                string numberFormat = series.method_10().zic(0) != null ? series.method_10().zic(0).imethod_10() : "";
+                bool showPositiveSign = series.method_10().zic(0) != null && series.method_10().zic(0).imethod_12();
                 string tickMarkLabel = "";
                 bool labelVisible = false;
                 bool useDataTableLabels = false;
