@@ -1079,8 +1079,8 @@ namespace Charting16
 
 		/// <summary>
 		/// Sums point j over every series, keeping positives and negatives apart. Zeros are ignored
-		/// and negative never rises above 0. Example: 3, -2 and 5 give 8 and -2. Every series is
-		/// indexed at j.
+		/// and negative never rises above 0. Example: 3, -2 and 5 give 8 and -2. A series without
+		/// a point at j adds nothing.
 		/// </summary>
 		internal static void SumPositiveAndNegative( SeriesList.SeriesCollection ser, int j, out double positive, out double negative )
 		{
@@ -1090,7 +1090,9 @@ namespace Charting16
 			for( int i = 0; i < ser.Count; i++ )
 			{
 				SeriesModel.Series2 ser1 = ser.aali( i );
-				double temp = ser1.method_9( )[ j ].YValue;
+				DataPoints2.DataPoint point = ser1.method_9( )[ j ];
+				if( point == null ) continue;
+				double temp = point.YValue;
 				if( temp > 0 ) positive += temp;
 				if( temp < 0 ) negative += temp;
 			}
