@@ -84,11 +84,16 @@ namespace tq
 
         /// <summary>
         /// Two markers that both have a marker must match in style, fill, border and size. Two
-        /// markers without one count as equivalent whatever their other settings.
+        /// markers without one count as equivalent whatever their other settings; a marker and
+        /// none are not equivalent.
         /// </summary>
         public bool IsEquivalentTo(SeriesMarker other)
         {
-            if (HasMarker == other.HasMarker && HasMarker)
+            if (HasMarker != other.HasMarker)
+            {
+                return false;
+            }
+            if (HasMarker)
             {
                 if (MarkerStyle != other.MarkerStyle)
                 {
