@@ -25,8 +25,8 @@ ChartArea area=axis.GetScaleInfo();
 DataPoint point=series.GetDataPoints().GetPoint(0);
 ChartType chartType=series.GetChartType();
 LabelStyle tickLabels=axis.GetTickLabels();
-string numberFormat=point.GetNumberFormat();
-bool is24Hour=point.Is24Hour();
+string numberFormat=point!=null?point.GetNumberFormat():null;
+bool is24Hour=point!=null&&point.Is24Hour();
 bool linked=false;
 if (tickLabels.LinkedSource && point!=null)linked=true;
 int startOffset=0;int endOffset=0;
@@ -393,7 +393,7 @@ axis.GetAxisLine().DrawLine(anchor.X,anchor.Y,anchor.X,anchor.Y-layout.GetLength
 LabelStyle style=axis.GetTickLabels();
 Series2 series=area.GetSeriesCollection().GetSeries(0);
 DataPoint point=series.GetDataPoints().GetPoint(0);
-string numberFormat=point.GetNumberFormat();bool is24Hour=point.Is24Hour();
+string numberFormat=point!=null?point.GetNumberFormat():null;bool is24Hour=point!=null&&point.Is24Hour();
 bool linked=false;
 if (style.LinkedSource && point!=null) linked=true;
 float labelX=0f;
@@ -478,5 +478,5 @@ do{
 if (right) axis.GetAxisLine().DrawLine(x,y,x+axis.GetMaxTickIndex(),y);
 if (left) axis.GetAxisLine().DrawLine(x-axis.GetMaxTickIndex(),y,x,y);
 y+=step;}
-while (top<=y && y<=bottom);}}}
+while (step!=0 && top<=y && y<=bottom);}}}
 }}
