@@ -73,10 +73,10 @@ namespace App.Charting5
                     // Points outside the current axis limits are skipped, not clipped, so a bubble
                     // whose centre is off the plot is never drawn, even when part of it would
                     // show.
-                    if (point.imethod_2() || point.YValue > yMax || point.YValue < yMin || point.XValue > xMax || point.XValue < xMin)
+                    if (point.imethod_2() || point.YValue > yAxis.MaxValue || point.YValue < yAxis.MinValue || point.XValue > xAxis.MaxValue || point.XValue < xAxis.MinValue)
                         continue;
 
-                    double x = (float)xScale * (point.XValue - xMin);
+                    double x = (float)xScale * ((xAxis.IsLogarithmic ? Math.Log10(point.XValue) : point.XValue) - xMin);
                     // On a reversed X axis the offset is measured from the right edge. With X=10,
                     // Width=200, limits 0..100 and XValue 25, the offset is 50, so x is 60
                     // normally and 160 reversed.
@@ -89,9 +89,12 @@ namespace App.Charting5
                     // The offset is measured from baseValue, not from yMin, because the caller's
                     // baseY is the pixel row of that base value. With limits 0..50, Height 300 and
                     // YValue 20 above a base of 0, the offset is 120 pixels.
-                    double yOffset = ((double)point.YValue - baseValue) / (yMax - yMin) * bounds.Height;
+                    double yOffset = ((yAxis.IsLogarithmic ? Math.Log10(point.YValue) : (double)point.YValue) - baseValue) / (yMax - yMin) * bounds.Height;
                     ErrorBars.ErrorBar xErrorBar = series.GetXErrorBars();
                     PointF errorOrigin = new PointF((float)x, baseY);
+                    // The origin is moved up or down to the bubble centre before any error bar is
+                    // drawn, following the Y axis direction.
+                    if (!yAxis.IsPlotOrderReversed) errorOrigin.Y -= (float)yOffset; else errorOrigin.Y += (float)yOffset;
 
                     double minus = 0, plus = 0;
                     float minusLength = 0, plusLength = 0;
@@ -125,9 +128,6 @@ namespace App.Charting5
                         minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
                         plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
 
-                        // The origin is moved up or down to the bubble centre before the X bar is
-                        // drawn, following the Y axis direction.
-                        if (!yAxis.IsPlotOrderReversed) errorOrigin.Y -= (float)yOffset; else errorOrigin.Y += (float)yOffset;
                         xErrorBar.abgm(errorOrigin, minusLength, plusLength);
                     }
 
@@ -452,7 +452,7 @@ namespace App.Charting5
                             labels.Reverse();
 
                             // Minus numbers on to zero
-                            value = 0;
+                            value = -step;
                             while (value > last || cok.MathHelper.aayx(last, value) < step)
                             {
                                 value = cok.MathHelper.aayy(value, decimals);
@@ -589,7 +589,7 @@ namespace App.Charting5
                         labels.Reverse();
 
                         // Minus numbers on to zero
-                        value = 0;
+                        value = -step;
                         while (value > last || cok.MathHelper.aayx(last, value) < step)
                         {
                             value = cok.MathHelper.aayy(value, decimals);
