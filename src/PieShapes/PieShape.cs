@@ -40,7 +40,7 @@ namespace PieShapes
                     GraphicsPath graphicsPath = new GraphicsPath();
                     if (this.Format.extra != null)
                     {
-                        if (this.Format.extra.Values.Count > 0)
+                        if (this.Format.extra.Values.Count > 1)
                         {
                             startValue = Convert.ToSingle(this.Format.extra.Values[0]);
                             endValue = Convert.ToSingle(this.Format.extra.Values[1]);
@@ -141,7 +141,7 @@ namespace PieShapes
                 if (!this.Format.Stroke().IsEmpty())
                 {
                     GraphicsPath graphicsPath2 = new GraphicsPath();
-                    if (this.Format.extra != null && this.Format.extra.Values.Count > 0)
+                    if (this.Format.extra != null && this.Format.extra.Values.Count > 1)
                     {
                         startValue = Convert.ToSingle(this.Format.extra.Values[0]);
                         endValue = Convert.ToSingle(this.Format.extra.Values[1]);
