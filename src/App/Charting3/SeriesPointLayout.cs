@@ -139,7 +139,10 @@ namespace App.Charting3
                                 plusPosition.Y += (float) yOffset;
                             }
                         }
-                        xErrorBar.abgm(plusPosition, minusLength, plusLength);
+                        if (xErrorBar != null)
+                        {
+                            xErrorBar.abgm(plusPosition, minusLength, plusLength);
+                        }
                         ErrorBar yErrorBar = series.method_3();
                         minusAmount = 0.0;
                         plusAmount = 0.0;
@@ -169,7 +172,10 @@ namespace App.Charting3
                             minusLength = ((float) minusAmount) / ((float) (yMax - yMin)) * rectangle.Height;
                             plusLength = ((float) plusAmount) / ((float) (yMax - yMin)) * rectangle.Height;
                         }
-                        yErrorBar.abgm(plusPosition, minusLength, plusLength);
+                        if (yErrorBar != null)
+                        {
+                            yErrorBar.abgm(plusPosition, minusLength, plusLength);
+                        }
                         if (!axis2.IsPlotOrderReversed)
                         {
                             y -= yOffset;
