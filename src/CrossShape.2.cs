@@ -26,18 +26,18 @@ internal class CrossShape : ShapeRenderer
         float innerWidth = 0f;
         PointF[] points = new PointF[32];
         float minSide = Math.Min(bounds.Width, bounds.Height);
-        // This reads kcd[0..3]. Shaft width, head half-width and head length scale by the shorter
-        // side. kcd[3] sizes the centre box against each axis separately, so the box follows the
-        // aspect of the bounds.
+        // This reads kcd[0..3]; entries a shorter list lacks take the defaults below. Shaft width,
+        // head half-width and head length scale by the shorter side. kcd[3] sizes the centre box
+        // against each axis separately, so the box follows the aspect of the bounds.
         if (Format.extra != null && Format.extra.kcd.Count > 0)
         {
             shaftWidth = minSide * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-            headWidth = minSide * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
-            headLength = minSide * Convert.ToSingle(Format.extra.kcd[2]) / 100000f;
+            headWidth = minSide * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 18515f) / 100000f;
+            headLength = minSide * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 18515f) / 100000f;
             // For example, 200x100 bounds with kcd[3]=50000 give a 100x50 box spanning x+50..x+150
             // and y+25..y+75.
-            innerHeight = bounds.Height * Convert.ToSingle(Format.extra.kcd[3]) / 100000f;
-            innerWidth = bounds.Width * Convert.ToSingle(Format.extra.kcd[3]) / 100000f;
+            innerHeight = bounds.Height * (Format.extra.kcd.Count > 3 ? Convert.ToSingle(Format.extra.kcd[3]) : 48123f) / 100000f;
+            innerWidth = bounds.Width * (Format.extra.kcd.Count > 3 ? Convert.ToSingle(Format.extra.kcd[3]) : 48123f) / 100000f;
         }
         else
         {
