@@ -111,6 +111,10 @@ namespace bmg {
 					return this.fontFormat;
 				}
 			}
+			if (placement == null)
+			{
+				return this.fontFormat;
+			}
 			PlacementInfo copy = new PlacementInfo(placement.Source, 0, false);
 			copy.CopyFrom(placement);
 			this.fontFormat.SetTag(copy);
