@@ -724,7 +724,6 @@ namespace Sheets.Names
                     if (used[originalIndex])
                     {
                         mapping.Add(originalIndex, mapping.Count);
-                        record.ClearData();
                     }
                     else
                         InnerList.RemoveAt(index--);
@@ -1045,6 +1044,8 @@ namespace Sheets.Names
 					record.SetPosition(targetIndex + 1);
 				else if (record.GetPosition() <= sheetIndex && record.GetPosition() > targetIndex)
 					record.SetPosition(record.GetPosition() + 1);
+				else if (record.GetPosition() > sheetIndex + 1 && record.GetPosition() <= targetIndex + 1)
+					record.SetPosition(record.GetPosition() - 1);
 			}
 		}
         internal void CopyFrom(NamedItemCollection other)
@@ -1211,7 +1212,7 @@ namespace Sheets.Names
 				string oldKey = BuildKey(record.GetPosition() -1 , record.GetSpeciesName());
 				string newKey= BuildKey(record.GetPosition() -1 , newName);
 
-				if (nameIndex[newKey] != null)
+				if (newKey != oldKey && nameIndex[newKey] != null)
 					throw new Errors2.FormulaException(Codes3.ErrorCode.DuplicateName , Config2.FeatureFlags.GetString(101460) + newName + Config2.FeatureFlags.GetString(101498));
                 
 				object index = nameIndex[oldKey];
