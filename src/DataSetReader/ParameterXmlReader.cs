@@ -116,7 +116,7 @@ namespace DataSetReader
 					// without advancing the column.
 					if (ds.Results!=null && iTableIndex < ds.Results.moz.Count && iColumnIndex < ((Object[])ds.Results.moz[iTableIndex]).Length)
 					{
-						((Object[])(ds.Results.moz[iTableIndex]))[iColumnIndex] = EnumTextMapper.ParseInt(stream_.GetAttribute ("Value"));
+						((Object[])(ds.Results.moz[iTableIndex]))[iColumnIndex] = (String)(stream_.GetAttribute ("Value"));
 						++iColumnIndex;
 					}
 					stream_.Skip();
