@@ -174,6 +174,8 @@ namespace DateFormatting{
 
 					case 'D':
 					case 'd':
+						if(monthStart>-1)
+							SetFlag(2,true);
 						monthStart=-1;
 						output.Append('d');
 						previous='d';
@@ -204,6 +206,8 @@ namespace DateFormatting{
 
 					case 'H':
 					case 'h':
+						if(monthStart>-1)
+							SetFlag(2,true);
 						monthStart=-1;
 						previous=c;
 						output.Append(c);
@@ -242,6 +246,8 @@ namespace DateFormatting{
 
 					case 'Y':
 					case 'y':
+						if(monthStart>-1)
+							SetFlag(2,true);
 						monthStart=-1;
 						output.Append('y');
 						previous='y';
