@@ -418,6 +418,8 @@ namespace Decoding
 						this.reader.Skip(1);
 						return;
 					default:
+						this.skipLength=this.reader.Read7BitEncodedInt();
+						this.reader.Skip(this.skipLength);
 						break;
 				}
 			}
