@@ -250,7 +250,7 @@ namespace Designer{
 											}
 											else newCell.Index(item.ChildItems.CellCount() - 1);
 											foreach(Cells.Cell old in previous) 
-												if (old.Value()== newCell.Value()) newCell.flags=old.flags;
+												if (object.Equals(old.Value(), newCell.Value())) newCell.flags=old.flags;
 										}
 									}
 								}
@@ -276,7 +276,7 @@ namespace Designer{
 									int position =0; 
 									for (; position< item.ChildItems.CellCount(); position++){ 
 										Cells.Cell cell = item.ChildItems.oxt(position); 
-										if(cursorValue.Equals(cell.Value())) 
+										if(object.Equals(cursorValue, cell.Value())) 
 											break; 
 									}
 									if(position < item.ChildItems.CellCount())
@@ -1292,7 +1292,7 @@ namespace Designer{
 								ushort index=state.GetStatusCode(); 
 								if(index != 65534 && 
 									selection.items.Items.Count > 0 && state.Items.Count >0 &&
-									this.Items().ovq(index).Source != null && this.Items().ovq(index).Source.mqv.Count>1) {
+									this.Items().ovq(index).Source != null && this.Items().ovq(index).Source.mqv != null && this.Items().ovq(index).Source.mqv.Count>1) {
 									found = true;
 									break;
 								}
@@ -1363,7 +1363,7 @@ namespace Designer{
 				this.DataStartY += count;
 				this.EndY += count;
 			}
-			else if(position <= this.EndX){
+			else if(position <= this.EndY){
 				throw new ArgumentException(Config2.FeatureFlags.atbh(126838));
 			}
 			return false;
