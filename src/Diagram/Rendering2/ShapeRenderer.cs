@@ -172,10 +172,10 @@ namespace Diagram.Rendering2
 				};
                         break;
                     case anx.DashStyleCode.Dash:
-                        pen.DashStyle = DashStyle.Dot;
+                        pen.DashStyle = DashStyle.Dash;
                         break;
                     case anx.DashStyleCode.Solid:
-                        pen.DashStyle = DashStyle.Dot;
+                        pen.DashStyle = DashStyle.Solid;
                         break;
                 }
             }
