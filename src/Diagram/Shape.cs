@@ -101,12 +101,15 @@ namespace Diagram
         private System.Drawing.RectangleF hitBounds;
         private System.Drawing.RectangleF lastBounds;
         /// <summary>
-        /// Shared by ComputeHitBounds and ComputeRenderBounds. Whichever finishes first sets it,
-        /// and nothing in this class sets it back to false. After that, neither method runs again,
-        /// so hitBounds and renderBounds keep the values from that first run even if size,
-        /// position, angle or outline change later.
+        /// Set by ComputeHitBounds, and nothing in this class sets it back to false. After that,
+        /// ComputeHitBounds does not run again, so hitBounds keeps the values from that first run
+        /// even if size, position, angle or outline change later.
         /// </summary>
         private bool boundsReady = false;
+        /// <summary>
+        /// The same for ComputeRenderBounds and renderBounds.
+        /// </summary>
+        private bool renderBoundsReady = false;
         private string text;
         private System.Collections.ArrayList connections;
         private Interaction.CheckState shadow;
@@ -297,7 +300,7 @@ namespace Diagram
         }
 
         /// <summary>
-        /// If ComputeRenderBounds has already set the shared flag, hitBounds is not computed here.
+        /// Once ComputeHitBounds has set the flag, hitBounds is not computed again here.
         /// </summary>
         internal System.Drawing.RectangleF GetHitBounds()
         {
@@ -1409,8 +1412,8 @@ namespace Diagram
                                 // fields as well as in the local rectangle. The helpers below
                                 // receive the shape itself, and their result replaces bounds, so
                                 // only the change to width and height carries on. Example: width
-                                // 0.5 becomes 2.5. Because of the shared flag, this growth happens
-                                // at most once.
+                                // 0.5 becomes 2.5. Because of the flag, this method applies this
+                                // growth at most once.
                                 bounds = this.hitBounds;
                                 if (GetWidth() <= 1f)
                                 {
@@ -1624,9 +1627,9 @@ namespace Diagram
         /// </summary>
         public void EnsureHitBounds()
         {
-            // Runs ComputeRenderBounds, which sets the shared boundsReady flag. After that,
-            // ComputeHitBounds is no longer entered.
-            if (!this.boundsReady) ComputeRenderBounds();
+            // Runs ComputeRenderBounds, which sets only renderBoundsReady, so hitBounds is still
+            // computed on its first use.
+            if (!this.renderBoundsReady) ComputeRenderBounds();
         }
 
         public xm.ControlSize GetDrawStyle()
@@ -1669,9 +1672,8 @@ namespace Diagram
 
         internal RectangleF GetRenderBounds()
         {
-            // The flag is shared with ComputeHitBounds. If hit bounds were computed first, this
-            // does not compute, and renderBounds keeps whatever it already holds.
-            if (!this.boundsReady)
+            // Computes on first use; later calls return the cached renderBounds.
+            if (!this.renderBoundsReady)
                 ComputeRenderBounds();
             return this.renderBounds;
         }
@@ -1681,7 +1683,7 @@ namespace Diagram
         /// </summary>
         private void ComputeRenderBounds()
         {
-            // While atbg(816) is true this returns before setting boundsReady, so every call comes
+            // While atbg(816) is true this returns before setting renderBoundsReady, so every call comes
             // back here and renderBounds keeps its previous value.
             if (Config2.FeatureFlags.atbg(816))
                 return;
@@ -1734,8 +1736,8 @@ namespace Diagram
                             {
                                 bounds.Width += 2f;
                                 // This is the same growth of the width and height fields as in
-                                // ComputeHitBounds. Only whichever of the two methods runs first
-                                // applies it.
+                                // ComputeHitBounds. Once either method has grown a side above 1,
+                                // the other leaves it.
                                 width += 2f;
                             }
                             if (GetHeight() <= 1f)
@@ -1917,7 +1919,7 @@ namespace Diagram
                     break;
                 #endregion
             }
-            this.boundsReady = true;
+            this.renderBoundsReady = true;
         }
     }
 }
