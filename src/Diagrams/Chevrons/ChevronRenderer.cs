@@ -128,7 +128,7 @@ namespace Diagrams.Chevrons
 			Y = Format.jut();
 			w = Format.jun();
 			h = Format.jup();
-			if (Format.juh != null)
+			if (Format.juh != null && Format.juh.kcd.Count > 0)
 			{
 				// Only the minimum and maximum of these points are used here, so which index feeds
 				// which point does not change the label rect.
