@@ -156,7 +156,7 @@ namespace Diagrams.Shapes
 			Y = Format.jut();
 			w = Format.jun();
 			h = Format.jup();
-			if (Format.juh != null)
+			if (Format.juh != null && Format.juh.kcd.Count > 0)
 			{
 				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
 				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
