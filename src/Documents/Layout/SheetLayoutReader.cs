@@ -74,7 +74,7 @@ namespace Documents.Layout
                 ActSheet.ActiveRows().SetPrintTitleRows(FeatureFlags.atbh(628848) + SpreadsheetUtils.ToColumnLetters(iTitleColFirst) + FeatureFlags.atbh(628854) + SpreadsheetUtils.ToColumnLetters(iTitleColLast));
             }
 
-            int num = iDefaultRowCount + 255 - iRowStartCol;
+            int num = iDefaultColCount + 255 - iRowStartCol;
             double num2 = 64.8;
             IEnumerator enumerator = htColStyles.Keys.GetEnumerator();
             while (enumerator.MoveNext())
