@@ -626,7 +626,8 @@ namespace Drawing.WaveFrames
             // delta_x is the width of each wave once they are staggered by 2 * |dx|. Width 200
             // with dx 50 gives 100; |dx| = width / 2 gives 0.
             float delta_x = width - 2 * Math.Abs(dx);
-            if (ShapeData.GetIsHighlighted() == ShapeData.GetIsVisible())
+            // The band is always built unmirrored; with exactly one of the two flips set it is
+            // mirrored left to right below, as the double wave draws it.
             {
                 // For dx >= 0 the top wave starts at the left edge and the bottom wave ends 2 *
                 // |dx| in from the left. A negative dx shifts the top wave right instead.
@@ -647,6 +648,8 @@ namespace Drawing.WaveFrames
                     tmp_path.CloseFigure();
                 }
             }
+            if (ShapeData.GetIsHighlighted() != ShapeData.GetIsVisible())
+                tmp_path.Transform(new Matrix(-1, 0, 0, 1, 2 * left + width, 0));
             return tmp_path;
         }
     }
