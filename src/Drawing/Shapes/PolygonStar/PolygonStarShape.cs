@@ -69,14 +69,14 @@ namespace Drawing.Shapes.PolygonStar
             switch (Format.ZOrder)
             {
                 // This case is mirrored vertically: the single point faces down, at Y plus the
-                // scaled height.
+                // box height.
                 case 2:
                 case 3:
                     for (int j = 0; j < 5; j++)
                     {
-                        pts[0] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(18 + j * 72)) * Width / 2.0), (int)(Y + Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(18 + j * 72)) * Height / 2.0)));
-                        pts[1] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(54 + j * 72)) * innerWidth / 2.0), (int)(Y + Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(54 + j * 72)) * innerHeight / 2.0)));
-                        pts[2] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(18 + (j + 1) * 72)) * Width / 2.0), (int)(Y + Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(18 + (j + 1) * 72)) * Height / 2.0)));
+                        pts[0] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(18 + j * 72)) * Width / 2.0), (int)(Y + bounds.Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(18 + j * 72)) * Height / 2.0)));
+                        pts[1] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(54 + j * 72)) * innerWidth / 2.0), (int)(Y + bounds.Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(54 + j * 72)) * innerHeight / 2.0)));
+                        pts[2] = new PointF((int)(X + Width / 2f + Math.Cos(AngleConverter.DegreesToRadians(18 + (j + 1) * 72)) * Width / 2.0), (int)(Y + bounds.Height - (Height / 2f - Math.Sin(AngleConverter.DegreesToRadians(18 + (j + 1) * 72)) * Height / 2.0)));
                         path.AddLine(pts[0], pts[1]);
                         path.AddLine(pts[1], pts[2]);
                     }
