@@ -92,11 +92,11 @@ namespace Drawing2
 
 		internal void SetUpperFlags(byte value)
 		{
-			// The upper nibble is kept and the lower one cleared, then value is ORed in, so value
-			// can add upper bits but never remove them; flags 0x35 with value 0x02 becomes 0x32.
-			this.flags = (byte)(this.flags & (byte)240);
+			// The lower nibble is kept and the upper one cleared, then the upper nibble of value is
+			// ORed in, so value replaces the upper bits; flags 0x35 with value 0x20 becomes 0x25.
+			this.flags = (byte)(this.flags & (byte)15);
 
-			this.flags = (byte)(this.flags | value);
+			this.flags = (byte)(this.flags | (value & (byte)240));
 		}
 
 		internal byte[] GetData()
