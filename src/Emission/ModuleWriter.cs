@@ -55,7 +55,7 @@ namespace Emission
                     writer.WriteInt16Cast(1);
                     break;
                 case de.AuthMode.AutomaticExceptTables:
-                    writer.WriteUInt16(2);
+                    writer.WriteUInt16(65535);
                     break;
                 case de.AuthMode.Manual:
                     writer.WriteInt16Cast(0);

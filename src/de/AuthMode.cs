@@ -1,8 +1,8 @@
 namespace de
 {
 	/// <summary>
-	/// Calculation mode as the module writer stores it: Manual is 0, Automatic 1 and
-	/// AutomaticExceptTables 2; SemiAutomatic is the same as AutomaticExceptTables. Standard and
+	/// Calculation mode: Manual is 0, Automatic 1 and AutomaticExceptTables 2, which the module
+	/// writer stores as 0xFFFF; SemiAutomatic is the same as AutomaticExceptTables. Standard and
 	/// Expert are the workbook display modes.
 	/// </summary>
 	public enum AuthMode
