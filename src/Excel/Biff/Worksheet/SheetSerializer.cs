@@ -16,12 +16,9 @@ namespace Excel.Biff.Worksheet
 			this.items = items;
 			this.writer = writer;
 			this.groupStack = new System.Collections.ArrayList();
-			// templateWriter is set only when the sheet has at least one window and stays null
-			// otherwise. The Chart case in WriteObjectRecord calls through it.
-			if (sheet.Windows().Count != 0)
-			{
-				this.templateWriter = new App.Layout.TemplateWriter(workbook, sheet.Position(), sheet.Windows(), writer);
-			}
+			// templateWriter is set even when the sheet has no windows, because a chart drawing can
+			// outlive its window. The Chart case in WriteObjectRecord calls through it.
+			this.templateWriter = new App.Layout.TemplateWriter(workbook, sheet.Position(), sheet.Windows(), writer);
 		}
 
 		internal void WriteSheetData()
