@@ -855,7 +855,7 @@ namespace Export14
                 last = info.aqwv[k].aqwr;
             }
             if (last != info.aqwu.aqxe)
-                writeCol(info.aqwu.aqxe - last - 1);
+                writeCol(info.aqwu.aqxe - last);
         }
 
         /// <summary>
@@ -891,7 +891,7 @@ namespace Export14
                     last = info.aqwv[k].aqwr;
                 }
                 if (last != info.aqwu.aqxe)
-                    writeCol(info.aqwu.aqxe - last - 1);
+                    writeCol(info.aqwu.aqxe - last);
             }
         }
 
@@ -972,7 +972,7 @@ namespace Export14
                     writeInterval(currentRow, res[1] - res[0] + 1);
                     this.writer.WriteEndElement();
                     if (res[1] != i + fullRows - 1) // there are columns after the intersection
-                        writeInterval(currentRow, i + fullRows - res[1]);
+                        writeInterval(currentRow, i + fullRows - 1 - res[1]);
                     return;
                 }
             }
