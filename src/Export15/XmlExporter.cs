@@ -46,9 +46,12 @@ namespace Export15
 				if (region.Rects != null || region.ItemCount() != 0)
 				{
 					// All rects of the region go into one compact string.
-					string value = EnumTextMapper.FormatRangeListCompact(region.Rects, 0, region.Rects.Count);
-					xmlWriter.WriteElementString(FeatureFlags.atbh(698680), value);
-					int[] bounds = region.GetBounds();
+					if (region.Rects != null)
+					{
+						string value = EnumTextMapper.FormatRangeListCompact(region.Rects, 0, region.Rects.Count);
+						xmlWriter.WriteElementString(FeatureFlags.atbh(698680), value);
+					}
+					int[] bounds = region.Rects != null ? region.GetBounds() : new int[2];
 					int firstRow = bounds[0];
 					int firstColumn = bounds[1];
 					for (int item = 0; item < region.ItemCount(); item++)
@@ -56,8 +59,8 @@ namespace Export15
 						CellValue cell = region.GetItem(item);
 						WriteCell(xmlWriter, cell, firstRow, firstColumn);
 					}
-					xmlWriter.WriteEndElement();
 				}
+				xmlWriter.WriteEndElement();
 			}
 		}
 
