@@ -271,9 +271,9 @@ namespace Export7
 					if (target != null)
 						item = target;
 				}
-				shape = new DiagramShape(ConvertElementType(item.GetItemKind()));
-				CopyProperties(item, shape);
 			}
+			shape = new DiagramShape(ConvertElementType(item.GetItemKind()));
+			CopyProperties(item, shape);
 			if (!shape.IsPortrait)
 			{
 				shape.SetLeft(0f);
