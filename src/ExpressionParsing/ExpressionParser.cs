@@ -505,7 +505,7 @@ namespace ExpressionParsing
 				node.SetNodeKind(NodeKind.Function);
 				// The name is upper-cased for lookup and displayName keeps the typed case. The
 				// buffer is cleared so the name does not also become an argument.
-				node.SetName(name.ToString().ToUpper());
+				node.SetName(name.ToString().ToUpperInvariant());
 				node.displayName = name.ToString();
 				name.Remove(0, name.Length);
 			}
@@ -828,6 +828,7 @@ namespace ExpressionParsing
 				{
 					break;
 				}
+				buffer.Append(chars[position + 1]);
 				
 				position++;
 			}
