@@ -365,7 +365,7 @@ namespace Finance
             int months = 12 / periodsPerYear;
             int stepMonths = -months;
             DateTime couponStart;
-            if (settlement > firstInterest) couponStart = PreviousCouponDate(firstInterest, settlement, months, basis);
+            if (settlement > firstInterest) couponStart = PreviousCouponDate(firstInterest, settlement, periodsPerYear, basis);
             else couponStart = AddCouponStep(firstInterest, stepMonths, basis, false);
 
             // Accrual starts at the later of the issue date and the start of the coupon period.
@@ -1092,7 +1092,7 @@ namespace Finance
                 DateTime previous = (DateTime)LastCouponDateChecked(settlement, maturity, frequency, basis);
                 double accruedDays = DayCount(previous, settlement, 1, basis);
                 double periodLength = (double)CouponPeriodLength(settlement, maturity, frequency, basis);
-                double daysToNext = periodLength - accruedDays + 1;
+                double daysToNext = periodLength - accruedDays;
                 double result;
                 // With at most one period left, the yield has a closed form, and the solver is not
                 // used.
@@ -1313,6 +1313,7 @@ namespace Finance
         static internal double NumberOfPeriods(double rate, double payment, double presentValue, double futureValue, double type)
         {
             double ratio = 0;
+            if (rate == 0) return -(presentValue + futureValue) / payment;
             // Rate 0.01, pmt -100, pv 1000 and fv 0 give a ratio of 1.111 and about 10.59 periods.
             ratio = (payment * (1 + rate * type) / rate - futureValue) / (presentValue + payment * (1 + rate * type) / rate);
             return Math.Log(ratio, 1 + rate);
@@ -1403,7 +1404,7 @@ namespace Finance
             double whole = (int)value;
             double rest = value % 1;
             // Value 1.02 with fraction 16 gives 1 + 0.02 / 16 * 100 = 1.125.
-            double result = whole + (rest / fraction) * 100;
+            double result = whole + (rest / fraction) * Math.Pow(10, Math.Ceiling(Math.Log10(fraction)));
             return result;
         }
 
@@ -1414,7 +1415,7 @@ namespace Finance
             double whole = (int)value;
             double rest = value % 1;
             // Value 1.125 with fraction 16 gives 1 + 0.125 * 16 / 100 = 1.02.
-            double result = whole + rest * fraction / 100;
+            double result = whole + rest * fraction / Math.Pow(10, Math.Ceiling(Math.Log10(fraction)));
             return result;
         }
 
@@ -1548,11 +1549,11 @@ namespace Finance
             // Cash flows that are all of one sign have no rate, and an empty array also counts as
             // having no negative value.
             if (negatives == 0 || negatives == values.Length) return ErrorValue.Div0;
-            double[] positive = new double[values.Length - negatives];
-            double[] negative = new double[negatives];
+            double[] positive = new double[values.Length];
+            double[] negative = new double[values.Length];
             int positiveIndex = 0;
             int negativeIndex = 0;
-            for (int i = 0; i < values.Length; i++) if (values[i] < 0) negative[negativeIndex++] = values[i]; else positive[positiveIndex++] = values[i];
+            for (int i = 0; i < values.Length; i++) if (values[i] < 0) negative[i] = values[i]; else positive[i] = values[i];
             double numerator = -NetPresentValue(reinvestRate, positive) * Math.Pow(1 + reinvestRate, positive.Length);
             double denominator = NetPresentValue(financeRate, negative) * (1 + financeRate);
             // The exponent uses the count of all values, so n values span n - 1 periods.
