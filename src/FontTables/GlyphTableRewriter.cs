@@ -138,9 +138,9 @@ namespace FontTables
                 // The contour count is read even for an empty glyph. The else branch steps back
                 // over it and copies size bytes, so nothing of it is kept when size is 0.
                 short contourCount = reader.ReadInt16();
-                // A non-positive contour count is treated as composite data whose component
+                // A negative contour count is treated as composite data whose component
                 // indices must be remapped. Any other glyph is copied unchanged.
-                if (size > 0 && contourCount <= 0)
+                if (size > 0 && contourCount < 0)
                 {
                     glyfWriter.WriteInt16(contourCount);
                     byte[] bounds = reader.ReadBytes(8);
