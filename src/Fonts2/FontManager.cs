@@ -411,7 +411,7 @@ namespace Fonts2
 			FontCaching.FontFaceCache cache = new FontCaching.FontFaceCache(family);
 			foreach (string key in fontFileMap.Keys)
 			{
-				string keyFamily = key.Substring(0, key.IndexOf("+"));
+				string keyFamily = key.Substring(0, key.IndexOfAny(new char[] { ':', '|' }));
 				if (keyFamily.Equals(family))
 				{
 					string file = (string)fontFileMap[key];
@@ -868,7 +868,7 @@ namespace Fonts2
 			try
 			{
 				string windowsDirectory = Path.GetDirectoryName(Environment.SystemDirectory);
-				string fontsDirectory = Path.Combine(windowsDirectory, "WINDOWS\\Fonts");
+				string fontsDirectory = Path.Combine(windowsDirectory, "Fonts");
 				using (Microsoft.Win32.RegistryKey fontsKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Fonts", false))
 				{
 					if (fontsKey == null) return;
@@ -877,10 +877,14 @@ namespace Fonts2
 					{
 						// Path.Combine returns a rooted second argument unchanged, so registry
 						// values that hold a full path are used as they are.
-						string file = Path.Combine(fontsDirectory, (string)fontsKey.GetValue(valueName));
-						lastFile = file;
-						ArrayList entries = ScanFontFile(file);
-						foreach (object entry in entries) if (entry != null && !fontFileMap.ContainsKey((string)entry)) fontFileMap[(string)entry] = file;
+						try
+						{
+							string file = Path.Combine(fontsDirectory, (string)fontsKey.GetValue(valueName));
+							lastFile = file;
+							ArrayList entries = ScanFontFile(file);
+							foreach (object entry in entries) if (entry != null && !fontFileMap.ContainsKey((string)entry)) fontFileMap[(string)entry] = file;
+						}
+						catch (Exception) { }
 					}
 				}
 			}
@@ -1012,6 +1016,7 @@ namespace Fonts2
 		internal static bool CanRender(string family, FontStyle style, string text)
 		{
 			FontMetrics.TextMetrics2 face = GetFont(family, style, false);
+			if (face == null) return false;
 			if (face.FontName() != ResolveFamilyName(family)) return false;
 			for (int index = 0; index < text.Length; index++) if ((text[index] != '\n') && (text[index] != '\r') && !face.GlyphMap().ContainsKey(text[index])) return false;
 			return true;
