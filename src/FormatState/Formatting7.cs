@@ -671,7 +671,7 @@ namespace Lines
 			if (source.Brush != null)
 			{
 				Brush = new BoundsData(owner.GetShapeHost());
-				Brush.Color = source.Brush.Color;
+				Brush.Color.CopyFrom(source.Brush.Color);
 			}
 
 			Weight = source.Weight;
