@@ -105,6 +105,7 @@ namespace Formula
             }
             // Resetting here keeps a record built by an earlier call from being written again.
             this.filterRecord = null;
+            this.SetPayloadLength(24);
             switch (cellFormat.GetKind())
             {
                 case EntryKind.Text:
@@ -187,7 +188,7 @@ namespace Formula
                     {
                         // Text not found in the table is appended after the fixed part as a marker
                         // byte plus UTF-16 characters: "abc" adds 1 + 6 = 7 bytes, taking 24 to
-                        // 31. The length grows from its current value, not from 24.
+                        // 31. ParseRecord resets the length to 24 first; back text adds to it.
                         this.SetPayloadLength((short)(this.GetPayloadLength() + (2 * hexFont.Length) + 1));
                     }
                 }
