@@ -974,7 +974,7 @@ namespace FormulaEncoding
                     case 171: RequireArguments(node, 1, AnyCount); return EncodeVariableFunction(node, 37, refType, argClass);
                     case 172: RequireArguments(node, 2, 2); return EncodeFixedFunction(node, 312, refType, argClass);
                     case 173: RequireArguments(node, 2, 2); return EncodeFixedFunction(node, 328, refType, argClass);
-                    case 174: RequireArguments(node, 2, 3); return EncodeFixedFunction(node, 329, refType, argClass);
+                    case 174: RequireArguments(node, 2, 3); return EncodeVariableFunction(node, 329, refType, argClass);
                     case 175: RequireArguments(node, 2, 2); return EncodeFixedFunction(node, 299, refType, argClass);
                     case 176: RequireArguments(node, 1, 1); return EncodeFixedFunction(node, 360, refType, argClass);
                     case 177: RequireOptionalArguments(node, 0, 0); return EncodeFixedFunction(node, 19, refType, argClass);
