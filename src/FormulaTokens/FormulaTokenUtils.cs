@@ -832,6 +832,10 @@ namespace FormulaTokens
 									{
 										row = 65535;
 									}
+									else if (row < 0)
+									{
+										row = 0;
+									}
 									Array.Copy(BitConverter.GetBytes((ushort)row), 0, tokens, pos + 3, 2);
 								}
 							}
@@ -1020,7 +1024,7 @@ namespace FormulaTokens
 						start++;
 						break;
 					case 23:
-						start += BitConverter.ToUInt16(tokens, start + 1) * 2 + 3;
+						start += tokens[start + 2] == 0 ? tokens[start + 1] + 3 : tokens[start + 1] * 2 + 3;
 						break;
 					case 25:
 						start += tokens[start + 1] == 4 ? BitConverter.ToUInt16(tokens, start + 2) + 5 : 4;
@@ -1032,7 +1036,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 32: case 64: case 96:
-						start += 15;
+						start += 8;
 						break;
 					case 30: case 33: case 65: case 97:
 					case 41: case 73: case 105:
@@ -3587,7 +3591,7 @@ namespace FormulaTokens
 							Extent result = SubtractRangeLeft(area, count, row, column, lastRow, lastColumn, out changed, out removed);
 							if (removed)
 							{
-								tokens[start] += 6;
+								tokens[start] += 2;
 							}
 							else if (changed)
 							{
