@@ -64,7 +64,7 @@ namespace FormulaTokens2
 			node.index = 3;
 			if (text.Length != 0)
 				FlushText( text );
-			else if (Count == 0)
+			if (Count == 0)
 			{
 				node.SetNodeKind( NodeKind.UnaryOperator );
 				if (primary)
