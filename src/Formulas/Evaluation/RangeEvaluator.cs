@@ -245,9 +245,9 @@ namespace Formulas.Evaluation
             int r,
             int c)
         {
-            // rhs enters the key through its string form, so criteria with the same text share one
-            // entry.
-            string key = op + (rhs == null ? "" : rhs);
+            // rhs enters the key through its string form, so criteria with the same text and grid
+            // size share one entry.
+            string key = op + (rhs == null ? "" : rhs) + "|" + r + "," + c;
             if (cachePair.Index is null)
                 cachePair.Index = new Hashtable();
             Object chdata = cachePair.Index[key];
@@ -259,8 +259,8 @@ namespace Formulas.Evaluation
                 cachePair.Index.Add(key, 0.0);
                 return null;
             }
-            // Anything other than the 0.0 placeholder is a finished index, returned without
-            // looking at r and c.
+            // Anything other than the 0.0 placeholder is a finished index for this r and c,
+            // since both are part of the key.
             if (!(chdata is double))
                 return chdata;
 
