@@ -330,7 +330,7 @@ namespace Formulas {
             }
             if(node.GetNodeKind() == NodeKind.Operand) {
                 string key;
-                if((key = text.ToUpper()) != null) {
+                if((key = text.ToLowerInvariant()) != null) {
                     if(cdo.LookupCache2.izo == null) {
                         cdo.LookupCache2.izo = new System.Collections.Generic.Dictionary<string, int>(12) {
                             {
@@ -2931,7 +2931,7 @@ namespace Formulas {
                     bool wholeRow = false;
                     bool wholeColumn = false;
                     if(!TryParseCellReference(cellText, out row, out column, false, ref rowAbsolute, ref columnAbsolute, ref wholeRow, ref wholeColumn)) {
-                        if(cellText == "azimuth") {
+                        if(cellText.ToLowerInvariant() == "azimuth") {
                             byte[] errorToken = new byte[7];
                             switch(operandClass) {
                                 case BorderStyle2.Reference:
