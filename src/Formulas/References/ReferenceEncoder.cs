@@ -347,7 +347,7 @@ namespace Formulas.References
             if (ma.Success)
             {
                 crossSheet = true;
-                string shtName = fmlaop.Substring(0, ma.Index).Trim();
+                string shtName = fmlaop.Substring(0, ma.Groups[2].Index).Trim();
                 // is sheet name in single quotes
                 if ('\'' == shtName[0] && '\'' == shtName[shtName.Length - 1])
                 {
@@ -366,7 +366,7 @@ namespace Formulas.References
                 // The third value from ResolveReference replaces dwsIndex, which the name lookup
                 // below uses as its scope.
                 dwsIndex = dlen;
-                fmlaop = fmlaop.Substring(ma.Index + 1).Trim();
+                fmlaop = fmlaop.Substring(ma.Groups[2].Index + 1).Trim();
             }
             else
             {
@@ -378,7 +378,7 @@ namespace Formulas.References
             }
 
             // areas A1:B2
-            r = new Regex(@"(r(\d+)c(\d+)):(r(\d+)c(\d+))?$");
+            r = new Regex(@"(?<=^[$A-Za-z0-9]+):(?=[$A-Za-z0-9]+$)");
             ma = r.Match(fmlaop);
             byte[] dcell = null;
             if (ma.Success)
