@@ -340,8 +340,8 @@ namespace Formulas3
                 return FeatureFlags.atbh(328628) + number.ToString(format);
             }
             // Negative decimals round the absolute value half-up to a power of ten. For example,
-            // 1234.5 with -2 gives (int)(12.345+0.5) = 12, then 12 * 100 = 1200.
-            number = (int)(number / Math.Pow(10d, (double)(-decimals)) + 0.5) * Math.Pow(10d, (double)(-decimals));
+            // 1234.5 with -2 gives Math.Floor(12.345+0.5) = 12, then 12 * 100 = 1200.
+            number = Math.Floor(number / Math.Pow(10d, (double)(-decimals)) + 0.5) * Math.Pow(10d, (double)(-decimals));
             if (negative)
             {
                 return FeatureFlags.atbh(328634) + number.ToString() + FeatureFlags.atbh(328642);
@@ -638,9 +638,9 @@ namespace Formulas3
                         if (number == 0d)
                         {
                             // Any zero ends the loop at once, so later arguments are never
-                            // evaluated and an error in them is not reported. This exit returns an
-                            // int 0, whereas the all-blank case below returns a double 0.
-                            return 0;
+                            // evaluated and an error in them is not reported. This exit returns a
+                            // double 0, like the all-blank case below.
+                            return 0d;
                         }
                         product *= number;
                         empty = false;
@@ -649,7 +649,7 @@ namespace Formulas3
                         number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.kep().qqa());
                         if (number == 0d)
                         {
-                            return 0;
+                            return 0d;
                         }
                         product *= number;
                         empty = false;
@@ -659,7 +659,7 @@ namespace Formulas3
                         // otherwise it is silently ignored. A counted string must look like a
                         // formatted number or the whole call gives #VALUE!. If it passes that test
                         // but double.Parse still throws, the string is skipped without an error.
-                        if (node.GetData()[0] != 23)
+                        if (node.GetData() == null || node.GetData().Length == 0 || node.GetData()[0] != 23)
                         {
                             break;
                         }
@@ -703,7 +703,7 @@ namespace Formulas3
                                             number = (double)item;
                                             if (number == 0d)
                                             {
-                                                return 0;
+                                                return 0d;
                                             }
                                             product *= number;
                                             empty = false;
@@ -712,7 +712,7 @@ namespace Formulas3
                                             number = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.kep().qqa());
                                             if (number == 0d)
                                             {
-                                                return 0;
+                                                return 0d;
                                             }
                                             product *= number;
                                             empty = false;
