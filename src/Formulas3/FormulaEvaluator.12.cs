@@ -703,6 +703,10 @@ namespace Formulas3
 					}
 					for (int j = 0; j < arrayList.Count; j++)
 					{
+						if ((double)arrayList[j] < 0.0)
+						{
+							return ErrorValue.Num;
+						}
 						product *= (double)arrayList[j];
 					}
 					count += arrayList.Count;
@@ -835,7 +839,7 @@ namespace Formulas3
 			}
 			// Sample standard deviation from running sums: sqrt((n*Σx² − (Σx)²) / (n*(n−1))). For
 			// 2, 4, 6: n = 3, Σx = 12, Σx² = 56, so (168 − 144) / 6 = 4 and the result is 2.
-			result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
+			result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * (count - 1)));
 			return result;
 		}
 
@@ -889,7 +893,7 @@ namespace Formulas3
 			}
 			// The population form divides by n² instead of n(n−1). For 2, 4, 6 this is 24 / 9,
 			// about 1.633 after the root.
-			result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
+			result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * count));
 			return result;
 		}
 
