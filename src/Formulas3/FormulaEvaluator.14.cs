@@ -783,6 +783,7 @@ internal partial class FormulaEvaluator
 						}
 					}
 				}
+				continue;
 			}
 
 			if (!(operand is System.Array))
@@ -879,7 +880,7 @@ internal partial class FormulaEvaluator
 		// Without a fourth argument every occurrence is replaced.
 		if (node.GetChildren().Count == 3)
 		{
-			return text.Replace(oldText, newText);
+			return oldText.Length == 0 ? text : text.Replace(oldText, newText);
 		}
 		operand = (FormulaNode)node.GetChildren()[3];
 		value = EvaluateOperand(operand, cell);
@@ -1180,12 +1181,20 @@ internal partial class FormulaEvaluator
 
 		double number = (double)value;
 		value = EvaluateOperand((FormulaNode)node.GetChildren()[1], cell);
+		if (value == null)
+		{
+			return ErrorValue.Value;
+		}
 		if (value is ErrorValue)
 		{
 			return value;
 		}
 		string fromUnit = value.ToString();
 		value = EvaluateOperand((FormulaNode)node.GetChildren()[2], cell);
+		if (value == null)
+		{
+			return ErrorValue.Value;
+		}
 		if (value is ErrorValue)
 		{
 			return value;
