@@ -571,7 +571,7 @@ namespace Formulas3 {
 				if (values[0] > values[1]) {
 					return bcm.ErrorValue.Num;
 				}
-				return (object) (double) random.Next((int) values[0], (int) values[1]);
+				return (object) (double) random.Next((int) values[0], (int) values[1] + 1);
 			}
 			if (name == Config2.FeatureFlags.atbh(332260)) {
 				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.kep().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.kep().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
