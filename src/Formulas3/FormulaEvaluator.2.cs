@@ -146,7 +146,7 @@ namespace Formulas3
                     // Text starting with '=', '<' or '>' is split into its operator and operand.
                     // Such a cell skips the typed parsing below, so its operand stays whatever
                     // SplitOperatorPrefix returns.
-                    if (value[0] == '=' || value[0] == '<' || value[0] == '>')
+                    if (value.Length > 0 && (value[0] == '=' || value[0] == '<' || value[0] == '>'))
                     {
                         object[] temp = Criteria2.CriteriaEvaluator.SplitOperatorPrefix(value);
                         searchConditions[j][k] = temp;
@@ -615,7 +615,8 @@ namespace Formulas3
                             // IsNestedInNamedScope holds. Otherwise it returns a Value error.
                             if (result is object[][] && IsNestedInNamedScope(av))
                             {
-                                foreach (object[] gun in App.Arrays.ArrayBroadcaster.CopyJaggedArray((object[][])result))
+                                result = App.Arrays.ArrayBroadcaster.CopyJaggedArray((object[][])result);
+                                foreach (object[] gun in (object[][])result)
                                 {
                                     for (int i1 = 0; i1 < gun.Length; i1++)
                                     {
@@ -696,7 +697,7 @@ namespace Formulas3
                     }
                 }
             }
-            return result;
+            return temp1;
         }
         private object EvaluateProduct(FormulaNode node, Cell cell)
         {
