@@ -233,9 +233,8 @@ namespace Formulas3
                     double count = 0.0;
                     if (lastRow > sheet.SheetData().GetMaxRowIndex())
                     {
-                        // Rows past the sheet's highest row index are never scanned; the cast
-                        // keeps the bound in 16 bits.
-                        lastRow = (ushort)sheet.SheetData().GetMaxRowIndex();
+                        // Rows past the sheet's highest row index are never scanned.
+                        lastRow = (int)sheet.SheetData().GetMaxRowIndex();
                     }
                     for (int rowNumber = firstRow; rowNumber <= lastRow; rowNumber++)
                     {
