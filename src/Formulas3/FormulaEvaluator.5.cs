@@ -112,7 +112,7 @@ namespace Formulas3
 
 				case 0x39:
 				case 0x59:
-				case 0x69:
+				case 0x79:
 					{
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
 						// Bytes 3-4 hold a 1-based position in lcx(), so mpo is called with the
