@@ -6,6 +6,7 @@ namespace Formulas3
 {
 	internal partial class FormulaEvaluator
 	{
+		private static readonly Random sharedRandomGenerator = new Random();
 		/// <summary>
 		/// Evaluates a function call node for the given cell. A name found in the static table is
 		/// sent to a built-in handler chosen by its table index. Any other name, including a null
@@ -1928,10 +1929,13 @@ namespace Formulas3
 						return EvaluateMathFunction(node, cell);
 					case 258:
 					{
-						// A new generator is created on every evaluation. NextDouble gives a value
+						// One shared generator serves every evaluation. NextDouble gives a value
 						// of at least 0.0 and less than 1.0.
-						Random random = new Random();
-						return random.NextDouble();
+						Random random = sharedRandomGenerator;
+						lock (random)
+						{
+							return random.NextDouble();
+						}
 					}
 					case 259:
 						return EvaluateMathFunction(node, cell);
