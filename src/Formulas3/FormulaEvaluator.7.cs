@@ -550,15 +550,15 @@ namespace Formulas3
 				if (argument is ErrorValue)
 					return argument;
 				int days = (int)Conversions2.ValueConverter.ToDouble(argument);
-				// The weekend defaults to code 1. A double is converted to Int32, and anything
-				// else is passed on as text.
+				// The weekend defaults to code 1, also when the argument is empty. A double is
+				// converted to Int32, and any other value is passed on as text.
 				object weekend = 1;
 				if (node.GetChildren().Count >= 3)
 				{
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[2], cell);
 					if (argument is double)
 						weekend = Conversions2.ValueConverter.ToInt32(argument);
-					else
+					else if (argument != null)
 						weekend = argument.ToString();
 				}
 				DateTime[] holidays = null;
@@ -613,7 +613,7 @@ namespace Formulas3
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[2], cell);
 					if (argument is double)
 						weekend = Conversions2.ValueConverter.ToInt32(argument);
-					else
+					else if (argument != null)
 						weekend = argument.ToString();
 				}
 				DateTime[] holidays = null;
@@ -714,9 +714,9 @@ namespace Formulas3
 			double number = (double)value;
 			double rounded;
 			if (number > 0d)
-				rounded = (int)(number * factor + 0.5) / factor;
+				rounded = Math.Truncate(number * factor + 0.5) / factor;
 			else
-				rounded = (int)(number * factor - 0.5) / factor;
+				rounded = Math.Truncate(number * factor - 0.5) / factor;
 			bool noGrouping = false;
 			if (node.GetChildren().Count == 3)
 			{
@@ -732,10 +732,10 @@ namespace Formulas3
 			// decimal separators, with one digit placeholder per decimal place.
 			if (noGrouping)
 				return rounded.ToString();
-			StringBuilder format = new StringBuilder(Config2.FeatureFlags.atbh(325504) + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + Config2.FeatureFlags.atbh(325510));
+			StringBuilder format = new StringBuilder(Config2.FeatureFlags.atbh(325504) + "," + Config2.FeatureFlags.atbh(325510));
 			if (digits > 0)
 			{
-				format.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+				format.Append(".");
 				for (int i = 0; i < digits; i++)
 					format.Append(Config2.FeatureFlags.atbh(325520));
 			}
@@ -776,7 +776,7 @@ namespace Formulas3
 
 		private object EvaluateAmortization(FormulaNode node, Cell cell)
 		{
-			if (node.GetChildren() == null || node.GetChildren().Count < 2 || node.GetChildren().Count > 5)
+			if (node.GetChildren() == null || node.GetChildren().Count < 3 || node.GetChildren().Count > 5)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325622) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(325664) + cell.GetAddress());
 			int count = node.GetChildren().Count;
 			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.kep().qqa());
