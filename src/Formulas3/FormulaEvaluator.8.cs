@@ -630,7 +630,7 @@ namespace Formulas3
             {
                 return ErrorValue.Value;
             }
-            else if ((((String)oa1).Length * nm) > 32767)
+            else if ((((long)((String)oa1).Length) * nm) > 32767)
             {
                 return ErrorValue.Value;
             }
