@@ -746,6 +746,9 @@ namespace Formulas3
 
 			object newValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell);
 			newValue = App.Formulas3.FormulaHelpers.ToScalarText(newValue);
+			if (newValue is bcm.ErrorValue)
+				return newValue;
+
 			string newText = (string)newValue;
 			// The byte variant is given the start back as 1-based.
 			if (countBytes)
@@ -841,13 +844,17 @@ namespace Formulas3
 						return comparison;
 
 					if (!((double)comparison < 0.0))
+					{
+						if (resultVector is ask.RangeReference && ((ask.RangeReference)resultVector).ahkk.hyi != ((ask.RangeReference)resultVector).ahkk.hyj)
+							return IndexInto(resultVector, column, 0);
 						return IndexInto(resultVector, 0, column);
+					}
 				}
 				return bcm.ErrorValue.NotAvailable;
 			}
 
-			// The scan runs from the last row back, and the result is taken from the same row of
-			// the result vector.
+			// The scan runs from the last row back, and the result is taken from the same position
+			// of the result vector, whichever way it runs.
 			for (int rowIndex = rows.Length - 1; rowIndex >= 0; rowIndex--)
 			{
 				System.Array row = (System.Array)rows.GetValue(rowIndex);
@@ -861,7 +868,11 @@ namespace Formulas3
 						return comparison;
 
 					if (!((double)comparison < 0.0))
+					{
+						if (resultVector is ask.RangeReference && ((ask.RangeReference)resultVector).ahkk.hyk != ((ask.RangeReference)resultVector).ahkk.hyl)
+							return IndexInto(resultVector, 0, rowIndex);
 						return IndexInto(resultVector, rowIndex, 0);
+					}
 				}
 			}
 			return bcm.ErrorValue.NotAvailable;
