@@ -437,6 +437,7 @@ namespace Formulas3 {
                     secondColumn = firstColumn;
                     firstColumn = swapColumn;
                 }
+                if ( cell == null ) return bcm.ErrorValue.Reference;
                 return ReadRange(node, cell.GetSheet().method_3(), cell, firstRow, secondRow, firstColumn, secondColumn, arrayMode);
             }
             if ( !( leftValue is ask.RangeReference ) || !( rightValue is ask.RangeReference ) ) {
@@ -845,7 +846,7 @@ namespace Formulas3 {
             }
             // Array-formula cells and data code 97 compare item by item. Everything else is a
             // single scalar comparison.
-            if ( !cell.IsArrayFormulaCell() && ( node.GetData()[0] != 97 ) )
+            if ( ( cell != null ) && !cell.IsArrayFormulaCell() && ( node.GetData()[0] != 97 ) )
                 return Calc.MathOps.CompareEqual(Context, leftValue, rightValue);
             return Arrays.ArrayHelpers.ApplyRecursive(Context, leftValue, rightValue);
         }
