@@ -673,7 +673,7 @@ namespace Formulas5
                             // Text is counted only when the argument's first token byte is 23.
                             // Other text is ignored. Counted text must pass IsFormattedNumber and
                             // then parse, or the result is #VALUE.
-                            if (argument.GetData()[0] != 23)
+                            if (argument.GetData() == null || argument.GetData().Length == 0 || argument.GetData()[0] != 23)
                             {
                                 break;
                             }
