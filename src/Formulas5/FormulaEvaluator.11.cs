@@ -565,6 +565,10 @@ namespace Formulas5
 			for (int j = 0; j < matrices.Length; j++)
 			{
 				double[][] matrix = matrices[j];
+				if (matrix == null)
+				{
+					return ErrorValue.Value;
+				}
 				if (j == 0)
 				{
 					rowCount = matrix.Length;
@@ -965,6 +969,9 @@ namespace Formulas5
 			if (criterion is ErrorValue)
 			{
 				criterion = EnumConverter.ErrorCodeText((ErrorValue) criterion);
+				object[] parts = CriteriaEvaluator.SplitOperatorPrefix((string) criterion);
+				operators[0] = (string) parts[0];
+				criteria[0] = parts[1];
 			}
 			else if (flag && criterion is Array)
 			{
