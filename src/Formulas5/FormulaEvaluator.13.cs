@@ -823,7 +823,7 @@ namespace Formulas5 {
 
             // With only three arguments every occurrence is replaced.
             if (expression.GetChildren().Count == 3)
-                return text.Replace(oldText, newText);
+                return oldText.Length == 0 ? text : text.Replace(oldText, newText);
 
             argument = (FormulaNode)expression.GetChildren()[3];
             value = EvaluateNode(argument, address);
@@ -1044,6 +1044,7 @@ namespace Formulas5 {
             double number = (double)value;
 
             value = EvaluateNode((FormulaNode)expression.GetChildren()[1], address);
+            if (value == null) return (ErrorValue)8;
             if (value is ErrorValue) return value;
 
             // Unit names are passed to ConvertUnits as their ToString text, with case and spacing
@@ -1051,6 +1052,7 @@ namespace Formulas5 {
             string fromUnit = value.ToString();
 
             value = EvaluateNode((FormulaNode)expression.GetChildren()[2], address);
+            if (value == null) return (ErrorValue)8;
             if (value is ErrorValue) return value;
             string toUnit = value.ToString();
 
