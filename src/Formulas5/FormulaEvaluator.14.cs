@@ -499,7 +499,7 @@ namespace Formulas5 {
 				// The bound order is checked on the raw values. The bounds are truncated to int
 				// only when the number is drawn.
 				if (values[0] > values[1]) return bcm.ErrorValue.Num;
-				return (double)random.Next((int)values[0], (int)values[1]);
+				return (double)random.Next((int)values[0], (int)values[1] + 1);
 			case 65:
 				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], values.Length > 4 ? (int)values[4] : 0);
 			case 66:
