@@ -180,7 +180,7 @@ namespace Formulas5 {
                  fieldIndex = (int)ValueConverter.ToDouble(fieldValue)-1;
                  if(fieldIndex < 0 || fieldIndex >= database[0].Length ) {return  ErrorValue.Value;}
 
-                 for(column=0;column < database[0].Length;column++){ headers[column] =  database[0][column].ToString().ToUpper(); }
+                 for(column=0;column < database[0].Length;column++){ if(database[0][column] == null ){ continue;} headers[column] =  database[0][column].ToString().ToUpper(); }
            }else{
 
                  string fieldName = fieldValue.ToString().ToUpper();
@@ -657,18 +657,18 @@ namespace Formulas5 {
                        case TypeCode.Double : return  (double)(-1)*((double)value);
                        case TypeCode.DateTime : return (double)(-1)*(SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().IsDate1904()));
                        case TypeCode.String : return ErrorValue.Value;
-                       case TypeCode.Boolean : if((bool)value == true ){ return (double)-1;}return 0;
+                       case TypeCode.Boolean : if((bool)value == true ){ return (double)-1;}return 0d;
                        // Array results are processed only when HasNamedParent(operand) is true;
                        // otherwise an array gives Value.
                        default :   { if(   value is Object[][] && HasNamedParent(operand) == true ) {
-                                                     foreach (object[] o in ArrayBroadcaster.CopyJaggedArray((object[][])value )) {   for(int i=0;i < o.Length ;i++)
+                                                     rows = ArrayBroadcaster.CopyJaggedArray((object[][])value ); foreach (object[] o in rows) {   for(int i=0;i < o.Length ;i++)
                                                      { object element = o[i]; if(element != null ){
                                                      switch(Type.GetTypeCode( element.GetType())) {
                                                                 case TypeCode.Double : o[i] = (double)(-1) *((double)element);continue;
                                                                 case TypeCode.DateTime : o[i] = (double)(-1)*(SpreadsheetUtils.DateToDouble((DateTime)element, Context.GetSettings().IsDate1904()));continue;
                                                                 case TypeCode.Boolean : if((bool)element == true ) o[i]=-1d; else o[i] =0d ; continue;
                                                                 default: o[i]=ErrorValue.Value ; continue;
-                                                                                    }}}               }  return value; } return ErrorValue.Value ; }
+                                                                                    }}}               }  return rows; } return ErrorValue.Value ; }
                  }
 
            case NodeKind.Function:
@@ -678,7 +678,7 @@ namespace Formulas5 {
                  {
                        case TypeCode.String : return ErrorValue.Value ;
                        case TypeCode.Double : return  (double)(-1)*((double)value);
-                       case TypeCode.Boolean : if((bool)value == true ){ return (double)-1;}return 0;
+                       case TypeCode.Boolean : if((bool)value == true ){ return (double)-1;}return 0d;
                        default : return ErrorValue.Value ;
                  }
            }
@@ -707,7 +707,7 @@ namespace Formulas5 {
                                                                 case TypeCode.Boolean : if((bool)element == true ) o[i]=-1d; else o[i]=0d ; continue;
                                                                 default: o[i]=ErrorValue.Value ; continue;
                                                                                     }}}               }
-           return value;
+           return rows;
      }
 
      private Object  EvaluateProduct(FormulaNode node, Cell cell)
