@@ -118,6 +118,12 @@ namespace Formulas5
             // taken. With -2 the factor is 0.01 and 1234 becomes Floor(12.34) / 0.01 = 1200.
             if (digits < 0)
                 digits = 0;
+            // Above 15 digits Math.Round would throw. From 1e16 on number * factor has no fraction
+            // left to drop, and for a large count it overflows, so the number is returned as is.
+            if (digits > 15 && Math.Abs(number * factor) >= 1e16)
+                return number;
+            if (digits > 15)
+                return (number > 0d ? Math.Floor(number * factor) : Math.Ceiling(number * factor)) / factor;
             if (number > 0d)
                 return Math.Round(Math.Floor(number * factor) / factor, digits);
             return Math.Round(Math.Ceiling(number * factor) / factor, digits);
@@ -387,7 +393,7 @@ namespace Formulas5
                             {
                                 if (outerName == "GPERCENT")
                                 {
-                                    if (outer.GetChildren()[1] != node)
+                                    if (parent.GetChildren().Count < 2 || parent.GetChildren()[1] != node)
                                     {
                                         lastRow = sheet.SheetData().GetLastRow(0) < lastRow ? sheet.SheetData().GetLastRow(0) : lastRow;
                                         return MakeRange(firstRow, lastRow, firstColumn, lastColumn, sheet.SheetIndex());
