@@ -121,7 +121,7 @@ namespace Formulas5
                 }
             case 0x39:
             case 0x59:
-            case 0x69:
+            case 0x79:
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
                 // ei is one-based, so it is decremented before indexing lcx(). endd of -1 gives
                 // ajja.
