@@ -531,9 +531,9 @@ namespace Formulas5
                         day--;
                         if (day < 0)
                         {
-                            return 6;
+                            return 6.0;
                         }
-                        return day;
+                        return (double) day;
 
                     case 11:
                     case 12:
@@ -550,7 +550,7 @@ namespace Formulas5
                         {
                             day += 7;
                         }
-                        return day;
+                        return (double) day;
                 }
             }
             // Without a type, or with a type not listed above, Sunday is 1 through Saturday is 7.
@@ -645,8 +645,8 @@ namespace Formulas5
                     return value;
                 }
                 int days = (int) Conversions2.ValueConverter.ToDouble(value);
-                // The weekend code defaults to 1. A number is passed on as an Int32 and anything
-                // else as its text.
+                // The weekend code defaults to 1. A number is passed on as an Int32 and any other
+                // non-empty value as its text.
                 object weekend = 1;
                 if (node.GetChildren().Count >= 3)
                 {
@@ -655,7 +655,7 @@ namespace Formulas5
                     {
                         weekend = Conversions2.ValueConverter.DoubleToInt32((double) value);
                     }
-                    else
+                    else if (value != null)
                     {
                         weekend = value.ToString();
                     }
@@ -713,7 +713,7 @@ namespace Formulas5
             if (name == Config2.FeatureFlags.atbh(341132))
             {
                 // The weekend code defaults to 1 and is converted as in EvaluateDateSpan: an Int32
-                // for numbers, text for anything else.
+                // for numbers, text for any other non-empty value.
                 object weekend = 1;
                 if (node.GetChildren().Count >= 3)
                 {
@@ -722,7 +722,7 @@ namespace Formulas5
                     {
                         weekend = Conversions2.ValueConverter.DoubleToInt32((double) value);
                     }
-                    else
+                    else if (value != null)
                     {
                         weekend = value.ToString();
                     }
@@ -863,11 +863,11 @@ namespace Formulas5
                 // Rounds half away from zero by adding or subtracting 0.5 before truncation. For
                 // example, 2.5 with 0 decimals gives 3, and -2.5 gives -3. With -2 decimals the
                 // factor is 0.01, so 1234.5 becomes 12.345 + 0.5 = 12, then 1200.
-                rounded = ((int) ((number * factor) + 0.5)) / factor;
+                rounded = Math.Truncate((number * factor) + 0.5) / factor;
             }
             else
             {
-                rounded = ((int) ((number * factor) - 0.5)) / factor;
+                rounded = Math.Truncate((number * factor) - 0.5) / factor;
             }
             bool noCommas = false;
             if (node.GetChildren().Count == 3)
@@ -964,7 +964,7 @@ namespace Formulas5
             // Arguments, in order, are rate, periods, payment, an optional present value (default
             // 0) and an optional type.
             int count = (node.GetChildren() != null) ? node.GetChildren().Count : 0;
-            if (((node.GetChildren() == null) || (count < 2)) || (count > 5))
+            if (((node.GetChildren() == null) || (count < 3)) || (count > 5))
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341382) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(341424) + cell.GetAddress());
             }
