@@ -796,7 +796,7 @@ namespace Formulas5
                 {
                     // With a parent whose first data item is 17, a single cell is still returned
                     // as a reference.
-                    if (parent != null && parent.GetData() != null && node.GetData().Length > 0 && parent.GetData()[0] == 17)
+                    if (parent != null && parent.GetData() != null && parent.GetData().Length > 0 && parent.GetData()[0] == 17)
                     {
                         node.SetName(Config2.FeatureFlags.atbh(342486));
                         range.ahkk = extent;
