@@ -328,10 +328,10 @@ namespace Formulas5
                     // gives 0 below.
                     if (number * multiple < 0) return ErrorValue.Number;
                     // The signs agree at this point, so the quotient is non-negative, and adding
-                    // 0.5 before the truncating int cast rounds halves away from zero. Example: 7
+                    // 0.5 before Math.Floor rounds halves away from zero. Example: 7
                     // with multiple 3 is 2.33 + 0.5, truncated to 2, giving 6; 7.5 with 3 is
                     // exactly 3.0, giving 9; -7 with -3 gives -6.
-                    int count = (int)(number / multiple + 0.5);
+                    double count = Math.Floor(number / multiple + 0.5);
                     return multiple * count;
                 }
                 else
