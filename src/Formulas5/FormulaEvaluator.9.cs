@@ -303,17 +303,15 @@ namespace Formulas5
             {
                 App.Charting.Expressions.FormulaNode styleNode = (App.Charting.Expressions.FormulaNode)node.GetChildren()[1];
                 object style = EvaluateNode(styleNode, cell);
-                // Any whole number, 0 and 1 included, selects R1C1 style, and only a fractional
-                // number keeps A1. Example: 1 gives R1C1 and 1.5 gives A1. A boolean is used
+                // Zero selects R1C1 style, and any other number keeps A1. Example: 0 gives R1C1
+                // and 1 gives A1. A boolean is used
                 // directly, with true meaning A1. Any other type gives #REF.
                 switch (Type.GetTypeCode(style.GetType()))
                 {
                     case TypeCode.Double:
                         double number = (double)style;
-                        // Since double.Epsilon is the smallest positive double, this holds only
-                        // when the number equals its truncation exactly. Example: 2.0 passes and
-                        // 2.0000001 does not.
-                        if (Math.Abs(number - (int)number) < double.Epsilon)
+                        // Only an exact zero selects R1C1. Example: 0 passes and 2.0 does not.
+                        if (number == 0d)
                             return ResolveReference(node, cell, false);
                         else
                             return ResolveReference(node, cell, true);
@@ -665,7 +663,7 @@ namespace Formulas5
                                                 // The whole range is used only when the name is the
                                                 // parent's second argument. Otherwise only its first
                                                 // cell is read.
-                                                if (node.GetParent().GetChildren()[1] == node)
+                                                if ((node.GetParent().GetChildren().Count > 1) && (node.GetParent().GetChildren()[1] == node))
                                                     break;
                                                 useFirstCell = true;
                                                 break;
