@@ -225,6 +225,8 @@ namespace Formulas5
             // Values untouched.
             if (!repiatNotice)
                 return tp;
+            if (tp == null)
+                tp = new LookupCache.LookupIndex();
 
             // A block read earlier without evaluation still holds formula cells as Cell objects.
             // They are evaluated once, in place, and IsComplete stops a second pass.
@@ -572,9 +574,9 @@ namespace Formulas5
             // isReal is true when there is no cell context or the cell is part of an array
             // formula. It is handed on to EvaluateFunction.
             bool isReal = Cell == null || Cell.IsArrayFormulaCell();
-            // Two text operands are used only if both parse as valid references. Other text pairs
-            // fall through to null.
-            if (bgA1 is string && bgA2 is string &&
+            // Two text operands are used only if both parse as valid references and a cell
+            // context exists. Other text pairs fall through to null.
+            if (Cell != null && bgA1 is string && bgA2 is string &&
                 Formulas.References.ReferenceEncoder.IsValidReference((string)bgA1) && Formulas.References.ReferenceEncoder.IsValidReference((string)bgA2))
             {//It's ok to calculate text references if they are legal references
                 int col1, row1;
