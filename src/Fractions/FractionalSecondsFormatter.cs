@@ -25,11 +25,13 @@ namespace Fractions{
 
             output.Append(formatHost.method_0().qbf().NumberFormat.NumberDecimalSeparator);
             string text=millisec.ToString();
-            // The value is left-padded to digits, so 5 ms with three digits gives "005" and 987
-            // with four gives "0987".
-            for(int i=text.Length;i<digits;i++)
+            // The value is left-padded to at most three digits, so 5 ms with three digits gives "005",
+            // and zeros fill any further digits, so 987 with four gives "9870".
+            for(int i=text.Length;i<System.Math.Min(digits,3);i++)
                 output.Append('0');
             output.Append(text);
+            for(int i=3;i<digits;i++)
+                output.Append('0');
         }
     }
 }
