@@ -195,7 +195,7 @@ namespace Frames
                 output.aeim(this);
                 output.BeginDictionary();
                 WriteHeaderExtras(output);
-                output.WriteNameNumber("/L", stream.Length);
+                output.WriteNameNumber("/Length", stream.Length);
                 if (writeLength1)
                 {
                     output.WriteNameNumber("/Length1", buffer.Length);
