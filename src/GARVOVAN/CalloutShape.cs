@@ -110,7 +110,7 @@ namespace GARVOVAN
 
             // The pointer leaves the right edge with its base from 58% to 83% of the height, so
             // its lines sit between the top-right and bottom-right arcs.
-            if (angle > 0 && angle < 90 - radian)
+            if (angle > 0 && angle <= 90 - radian)
             {
                 SizeF cutSize = new SizeF(radius, radius);
                 RectangleF cutrect = new RectangleF(size.Location, cutSize);
@@ -154,7 +154,7 @@ namespace GARVOVAN
                 cutrect.X = size.Left;
                 path.AddArc(cutrect, 90, 90);
             }
-            else if (angle > 90 && angle < 90 + radian)
+            else if (angle > 90 && angle <= 90 + radian)
             {
                 // The tip is below and to the left. When farwidth passes the width, the whole body
                 // moves right by the overhang so the tip lands on size.X, which puts the tip
@@ -237,7 +237,7 @@ namespace GARVOVAN
                 path.AddLine(points[1], points[2]);
 
             }
-            else if (angle > 180 && angle < 180 + (90 - radian))
+            else if (angle > 180 && angle <= 180 + (90 - radian))
             {
                 // The tip is up and to the left. When farheight also passes the height, the body
                 // moves down by that overhang too, and the tip lands on size's top-left corner.
@@ -355,7 +355,7 @@ namespace GARVOVAN
                     path.AddArc(cutrect, 90, 90);
                 }
             }
-            else if (angle > 270 && angle < 270 + radian)
+            else if (angle > 270 && angle <= 270 + radian)
             {
 
                 SizeF cutSize = new SizeF(radius, radius);
@@ -478,13 +478,15 @@ namespace GARVOVAN
             // The label box is the body rectangle moved by the same overhang shifts as the
             // outline, so the text follows the body and not the pointer.
             RectangleF reg = new RectangleF();
-            if (angle > 0 && angle < 90 - radian)
+            if (farwidth <= Format.Width() && farheight <= Format.Height())
+                reg = Format.Bounds();
+            else if (angle > 0 && angle <= 90 - radian)
                 reg = Format.Bounds();
 
 
             else if (angle > 90 - radian && angle < 90)
                 reg = Format.Bounds();
-            else if (angle > 90 && angle < 90 + radian)
+            else if (angle > 90 && angle <= 90 + radian)
             {
                 if (farwidth > Format.Width())
                 {
@@ -501,7 +503,7 @@ namespace GARVOVAN
                 reg = new RectangleF(Format.Left() + outxrange, Format.Top(), Format.Bounds().Width, Format.Bounds().Height);
 
             }
-            else if (angle > 180 && angle < 180 + (90 - radian))
+            else if (angle > 180 && angle <= 180 + (90 - radian))
             {
                 if (farheight > Format.Height())
                 {
@@ -529,7 +531,7 @@ namespace GARVOVAN
                     reg = new RectangleF(Format.Left(), Format.Top() + outynum, Format.Bounds().Width, Format.Bounds().Height);
                 }
             }
-            else if (angle > 270 && angle < 270 + radian)
+            else if (angle > 270 && angle <= 270 + radian)
             {
                 float outynum = farheight - Format.Height();
 
