@@ -29,8 +29,8 @@ namespace GARVOVAN
             myPoint = new PointF[4];
             myPoint[0] = new PointF(x, y);
             myPoint[1] = new PointF(x + width, y);
-            myPoint[3] = new PointF(x + width, y + height);
-            myPoint[2] = new PointF(x, y + height);
+            myPoint[2] = new PointF(x + width, y + height);
+            myPoint[3] = new PointF(x, y + height);
 
             GraphicsPath path = new GraphicsPath();
             path.AddPolygon(myPoint);
