@@ -1113,19 +1113,21 @@ namespace Game.Networking {
                     short num3 = BitConverter.ToInt16(payload, 10);
                     if (num3 != -1)
                     {
-                        if (num3 + 21 > payload.Length)
+                        int available = Math.Max(0, payload.Length - 21);
+                        if (payload.Length > 21 && payload[20] != 0)
                         {
-                            extended.formula = Encoding.Unicode.GetString(payload, 20, num3 * 2);
+                            extended.formula = Encoding.Unicode.GetString(payload, 21, Math.Min((int)num3, available / 2) * 2);
                         }
                         else
                         {
-                            byte[] numArray = new byte[2 * num3];
-                            for (int i = 0; i < num3; i++)
+                            int count = Math.Min((int)num3, available);
+                            byte[] numArray = new byte[2 * count];
+                            for (int i = 0; i < count; i++)
                             {
                                 numArray[2 * i] = payload[21 + i];
                             }
                             extended.formula = Encoding.Unicode.GetString(numArray, 0, numArray.Length);
-                            if (extended.formula[0] == '?')
+                            if (extended.formula.Length > 0 && extended.formula[0] == '?')
                             {
                                 extended.formula = field.BasicFlags.ajcf + extended.formula.Substring(1);
                             }
