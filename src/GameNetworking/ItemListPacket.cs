@@ -264,12 +264,11 @@ namespace GameNetworking
 		/// </summary>
 		private byte[] BuildLightingEntry(int id, Lighting.LightSettings settings)
 		{
-			byte[] buffer = null;
+			byte[] buffer = new byte[48];
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)id), 0, buffer, 0, 2);
+			buffer[2] = 48;
 			if (!Config2.FeatureFlags.IsEnabled(17916))
 			{
-				buffer = new byte[48];
-				System.Array.Copy(System.BitConverter.GetBytes((ushort)id), 0, buffer, 0, 2);
-				buffer[2] = 48;
 				if (settings.ModelKind == Config2.FeatureFlags.GetText(400102))
 				{
 					System.Array.Copy(System.BitConverter.GetBytes(1), 0, buffer, 4, 4);
@@ -357,11 +356,11 @@ namespace GameNetworking
 		/// </summary>
 		private byte[] BuildBorderEntry(int id, atl.BorderEdge edge, Borders.BorderEdge border, Formatting3.CellStyle style, bool isAutomatic, Metadata7.Workbook2 workbook)
 		{
+			this.Data = new byte[14];
+			System.Array.Copy(System.BitConverter.GetBytes((ushort)id), 0, this.Data, 0, 2);
+			this.Data[2] = 14;
 			if (!Config2.FeatureFlags.IsEnabled(17920))
 			{
-				this.Data = new byte[14];
-				System.Array.Copy(System.BitConverter.GetBytes((ushort)id), 0, this.Data, 0, 2);
-				this.Data[2] = 14;
 				if (isAutomatic)
 				{
 					this.Data[4] = 4;
