@@ -166,11 +166,11 @@ namespace GaugeShapes
                 {
                     return;
                 }
-                Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), paths[1]);
+                Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), paths[0]);
                 // Fill, then stroke, so the outline is not covered. An empty style skips its step.
                 if (!this.Format.Style().IsEmpty())
                 {
-                    this.Graphics.FillPath(brush, paths[1]);
+                    this.Graphics.FillPath(brush, paths[0]);
                 }
                 if (!this.Format.Stroke().IsEmpty())
                 {
