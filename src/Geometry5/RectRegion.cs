@@ -58,7 +58,7 @@ namespace Geometry5 {
         }
       }
 
-      return 1;
+      return count;
     }
 
     private static bool OverlapsArea(RectangleF first, RectangleF second) {
