@@ -56,6 +56,10 @@ namespace Gradients
             {
                 return new SolidBrush(Color.Empty);
             }
+            if (this.stops.Count == 0)
+            {
+                return new SolidBrush(Color.Empty);
+            }
             System.Drawing.Drawing2D.ColorBlend interpolationColors = this.CreateColorBlend(brightness);
             switch (this.GetGradientKind())
             {
