@@ -382,6 +382,7 @@ namespace Grid.Filters
           // Criteria and date tests receive a setting read through the owning sheet's workbook.
           return ((CriteriaLists.CriteriaList) this.payload).MatchesValue(value, this.source.GetOwner().GetWorksheet().Book().ldg().kep().qqa());
         case Kinds.EntryKind.StyleRule:
+          return true;
         case Kinds.EntryKind.Dates:
           return ((DateFilters.DateFilter) this.payload).MatchesDate(value, this.source.GetOwner().GetWorksheet().Book().ldg().kep().qqa());
         case Kinds.EntryKind.Values:
