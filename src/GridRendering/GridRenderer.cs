@@ -325,7 +325,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Underline;
 				}
-				fontName=format.GetFontName();
+				fontName=style.OwnerSheet().ldg().keo(format.GetFontName());
 				fontSize=format.GetFontSizeRounded();
 			}
 			// With wrapping, only the line with most characters is kept; the first wins a tie.
