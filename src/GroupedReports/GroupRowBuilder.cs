@@ -453,9 +453,9 @@ namespace GroupedReports
                             this.currentRow--;
                             index = -1;
                         }
-                        else if (str3 != "")
+                        else
                         {
-                            index = this.currentRow;
+                            index = (str3 != "") ? this.currentRow : -1;
                         }
                     }
                 }
