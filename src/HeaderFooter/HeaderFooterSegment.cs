@@ -149,6 +149,7 @@ namespace HeaderFooter
                             list.Add(new HeaderFooterSegment(RunKind.Text, format, source.Substring(segmentStart, (index - 1) - segmentStart)));
                             index++;
                             segmentStart = index;
+                            continue;
                         }
                         index++;
                         continue;
@@ -303,7 +304,7 @@ namespace HeaderFooter
                     }
                     // Text resumes after the code character, except after "&&", where the second
                     // '&' is kept as text.
-                    if (source[index] == '&')
+                    if ((index < source.Length) && (source[index] == '&'))
                     {
                         segmentStart = index;
                     }
