@@ -52,6 +52,7 @@ internal class ImageHeader : System.Object
 		
 		flagsLow = source.flagsLow;
 		flagsHigh = source.flagsHigh;
+		trailerByte = source.trailerByte;
 		
 		signature = source.signature;
 
