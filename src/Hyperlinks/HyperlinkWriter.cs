@@ -383,7 +383,7 @@ void WriteLink( Extent position,string layerName,string value,HyperlinkModel tex
             Match em=Regex.Match(temp2,@"2$",RegexOptions.IgnoreCase);
             // An address ending in '2' takes the longer form that includes the 16-byte block.
             if(!em.Success)
-                if(!temp2.StartsWith("AFTBAND"))IsStraight=true;
+                if(!temp2.StartsWith("AFTBAND",StringComparison.OrdinalIgnoreCase))IsStraight=true;
 
             // A 3-character layerName with "abc" gives 44+12 = 56, or 72 with the 16-byte block.
             if(IsStraight)                          
