@@ -156,6 +156,8 @@ namespace HypothesisTesting
             else return ErrorValue.Number;
 
             double result = DistributionFunctions.TwoTailedTProbability((double)t, df, tails, out failed);
+            if (failed)
+                return ErrorValue.Number;
             return result;
         }
     }
