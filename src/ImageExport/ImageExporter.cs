@@ -244,6 +244,8 @@ namespace ImageExport
                 {
                     Bitmap bmp2 = ResizeToResolution(bmp);
                     compress_bmp = ToMonochrome(bmp2, option);
+                    if (!ReferenceEquals(bmp2, bmp))
+                        bmp2.Dispose();
                 }
 
 
@@ -286,6 +288,7 @@ namespace ImageExport
                 {
                     g.DrawImage(img_tem, 0, 0, img_dest.Width, img_dest.Height);
                 }
+                img_tem.Dispose();
                 // The metafile stream is closed after this single use.
                 stream.Close();
 
@@ -301,7 +304,7 @@ namespace ImageExport
 
         /// <summary>
         /// Builds a one-bit image. A pixel gets bit 1, which is white in the default one-bit
-        /// palette, when bytes 1 to 3 of its 4-byte value sum to more than 500. Null input returns
+        /// palette, when bytes 0 to 2 of its 4-byte value sum to more than 500. Null input returns
         /// null.
         /// </summary>
         private Bitmap ToMonochrome(Bitmap img, boh.ExportOptions option)
@@ -359,7 +362,7 @@ namespace ImageExport
                 bz = 128;
                 for (int j = 0; j < bw; j++)
                 {
-                    av = ((int)srcbuf[srcindex + 1] + (int)srcbuf[srcindex + 2] + (int)srcbuf[srcindex + 3]);
+                    av = ((int)srcbuf[srcindex] + (int)srcbuf[srcindex + 1] + (int)srcbuf[srcindex + 2]);
                     if (av > oi)
                         bv += (byte)bz;
                     // Bits pack most significant first, and after the eighth pixel (bz == 1) the
