@@ -767,25 +767,33 @@ namespace ImageIO
         [Markup2.FlagAttribute(true)]
         internal static void SaveAsBmp(Image image, Stream output)
         {
-            var bitmap = CreateBitmap32(image.Width, image.Height);
-            bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-            var graphics = Graphics.FromImage(bitmap);
-            graphics.Clear(Color.White);
-            graphics.DrawImage(image, 0, 0);
-            bitmap.Save(output, ImageFormat.Bmp);
+            using (var bitmap = CreateBitmap32(image.Width, image.Height))
+            {
+                bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.White);
+                    graphics.DrawImage(image, 0, 0);
+                }
+
+                bitmap.Save(output, ImageFormat.Bmp);
+            }
         }
 
         [Markup2.FlagAttribute(true)]
         internal static void SaveAsPng(Image image, Stream output)
         {
-            var bitmap = CreateBitmap32(image.Width, image.Height);
-            // No Clear here, so areas the source leaves transparent stay transparent in the PNG.
-            bitmap.MakeTransparent();
-            bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-            var graphics = Graphics.FromImage(bitmap);
-            graphics.DrawImage(image, 0, 0);
-            bitmap.Save(output, ImageFormat.Png);
-            graphics.Dispose();
+            using (var bitmap = CreateBitmap32(image.Width, image.Height))
+            {
+                // No Clear here, so areas the source leaves transparent stay transparent in the PNG.
+                bitmap.MakeTransparent();
+                bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.DrawImage(image, 0, 0);
+                    bitmap.Save(output, ImageFormat.Png);
+                }
+            }
         }
 
         /// <summary>
