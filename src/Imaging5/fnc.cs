@@ -362,13 +362,22 @@ internal class ImageFile : System.Object
 				return data;
 			}
 
-			byte[] bitmapData = new byte[data.Length+54];
+			int headerSize = BitConverter.ToInt32(data, 0);
+			int bitCount = BitConverter.ToInt16(data, 14);
+			int colors = data.Length >= 36 ? BitConverter.ToInt32(data, 32) : 0;
+			if(colors == 0 && bitCount > 0 && bitCount <= 8)
+				colors = 1 << bitCount;
+			int pixelOffset = 14 + headerSize + colors * 4;
+			if(headerSize == 40 && BitConverter.ToInt32(data, 16) == 3)
+				pixelOffset += 12;
+
+			byte[] bitmapData = new byte[data.Length+14];
 
 			// File header
 			bitmapData[0]		= 0x42;
 			bitmapData[1]		= 0x4D;
 			Array.Copy(BitConverter.GetBytes(bitmapData.Length),	0, bitmapData, 2, 4);
-			Array.Copy(BitConverter.GetBytes((uint)54),	0, bitmapData, 10, 4);
+			Array.Copy(BitConverter.GetBytes((uint)pixelOffset),	0, bitmapData, 10, 4);
 			
 			Array.Copy(data, 0, bitmapData, 14, data.Length);
 			
@@ -384,6 +393,7 @@ internal class ImageFile : System.Object
 		info = new PictureData();
 		info.asuf(source.Info);
 		formatCode = source.formatCode;
+		dpi = source.dpi;
 
 		header = new ImageHeader(this);
 		header.CopyFrom(source.header);
@@ -696,13 +706,21 @@ internal class ImageFile : System.Object
 
 		offset+=8;
 
-		// Within each pair the odd code marks a record with an extra 16-byte block. Only codes 4,
-		// 6 and 7 are checked.
+		// Within each pair the odd code marks a record with an extra 16-byte block.
 		bool hasExtraData = false;
 		switch(this.FormatCode)
 		{
+			case 0x02:
+				hasExtraData = (target.Code ^ 0x03d4) == 1;
+				break;
+			case 0x03:
+				hasExtraData = (target.Code ^ 0x0216) == 1;
+				break;
 			case 0x04:
 				hasExtraData = (target.Code ^ 0x0542) == 1;
+				break;
+			case 0x05:
+				hasExtraData = (target.Code ^ 0x046a) == 1;
 				break;
 			case 0x06:
 				hasExtraData = (target.Code ^ 0x06E8) == 1;
@@ -715,16 +733,16 @@ internal class ImageFile : System.Object
 		// The field order here must mirror WriteHeader and BuildRecord.
 		if(target.IsExtended)
 		{
-			// Skips the 16 stored bytes. Info.astz is recomputed from the payload below rather
-			// than read from here.
-			offset += 16;
-
 			if(hasExtraData)
 			{
 				target.ExtraData = new byte[16];
 				Array.Copy(data, offset, target.ExtraData, 0, 16);
 				offset += 16;
 			}
+
+			// Skips the 16 stored bytes. Info.astz is recomputed from the payload below rather
+			// than read from here.
+			offset += 16;
 			
 			target.signature	= BitConverter.ToInt32(data, offset);
 			offset += 4;
