@@ -89,6 +89,7 @@ namespace Imaging6
             {
                 // The metafile is disposed before its header is read or rewritten, since the
                 // stream holds a finished header only after that.
+                DisposeGraphics();
                 if (metafile != null)
                     metafile.Dispose();
                 if (hdc != IntPtr.Zero)
@@ -133,6 +134,11 @@ namespace Imaging6
                 }
                 finally
                 {
+                    if (g != null)
+                    {
+                        g.Dispose();
+                        g = null;
+                    }
                     if (metafile != null)
                         metafile.Dispose();
                     if (hdc != IntPtr.Zero)
