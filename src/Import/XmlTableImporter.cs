@@ -14,8 +14,8 @@ using Geometry3;
 namespace Import{
 	
 	/// <summary>
-	/// The static fields below are set only by the static constructor, so they carry over from one
-	/// import to the next.
+	/// The static fields below are set by the static constructor and reset at the start of each
+	/// import.
 	/// </summary>
 	internal class XmlTableImporter
 	{
@@ -95,9 +95,8 @@ namespace Import{
 					ArrayList entries;
 					entries = new System.Collections.ArrayList();
 					bool found;
-					// found is set once for the whole element and never cleared, so after one
-					// value joins an existing entry, later unmatched attributes or text of this
-					// element are not added as new entries.
+					// found is set once any value of this element joins an existing entry; each
+					// unmatched attribute or text of this element is still added as a new entry.
 					found = false;
 					path = path+FeatureFlags.atbh(742238)+element.LocalName;
 					XmlAttributeCollection attributes ;
@@ -141,7 +140,7 @@ namespace Import{
 									match.Values.Add(attribute.Value);
 									found = true;
 								}
-								if (!found)
+								if (match == null)
 								{
 									string value;
 									value = attribute.Value;
@@ -221,7 +220,7 @@ namespace Import{
 										match.Values.Add(((XmlText)child).Value);
 										found = true;
 									}
-									if (!found)
+									if (match == null)
 									{
 										string value;
 										value = ((XmlText)child).Value;
@@ -343,7 +342,7 @@ namespace Import{
 						if (levelTotal < count)
 							levelTotal = count;
 					}
-					else if (entry.ParentPath != LastParentPath && entry.ParentPath.IndexOf(LastParentPath) == -1)
+					else if (entry.ParentPath != LastParentPath && (LastParentPath.Length == 0 || entry.ParentPath.IndexOf(LastParentPath) == -1))
 					{
 						parentTotal += count;
 						LastParentPath = entry.ParentPath;
@@ -403,6 +402,11 @@ namespace Import{
 						columnIndex = 0;
 						row = startRow + 1;
 						column = startColumn;
+						MaxLevel = 0;
+						GroupCounter = 0;
+						LastParentPath = "";
+						GroupsByKey.Clear();
+						GroupOrder.Clear();
 						CollectNodeValues(page, action, root, 0, "", sheet, row, column, level);
 						int rowCount;
 						rowCount = CountRows(GroupsByKey);
@@ -509,7 +513,7 @@ namespace Import{
 							}
 						}
 						for (int i = 0;((i < action.wat().Count));i ++)
-							sheet.SheetData().hne(0, i).haf(action.wat().agqg(i).Name());
+							sheet.SheetData().hne(startRow, startColumn + i).haf(action.wat().agqg(i).Name());
 						sheet.ApplyWholeSheet();
 						action.wam(startRow);
 						action.wao(startColumn);
