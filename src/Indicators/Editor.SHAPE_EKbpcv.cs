@@ -56,7 +56,7 @@ namespace Indicators
                 }
                 else
                 {
-                    v2 = rel.Width - rel.Width * (Convert.ToSingle(((ShapeOption)ShapeData.selection.Adjustments[0]).GetValue()) / 21600f);
+                    v2 = rel.Height - 2f * (rel.Height * Convert.ToSingle(((ShapeOption)ShapeData.selection.Adjustments[0]).GetValue()) / 21600f);
                     v1 = rel.Width - rel.Width * 0.7558333f;
                 }
             }
