@@ -120,7 +120,11 @@ namespace Layout
 					return (int)(Width - primaryFont.MeasureWidth(text) / primaryScale);
 				}
 			}
-			return (int)((Width - primaryFont.MeasureWidth(text)) / primaryScale);
+			if (primaryFont == null)
+			{
+				PreparePrimary();
+			}
+			return (int)((Width - ((text == null) ? 0.0 : primaryFont.MeasureWidth(text))) / primaryScale);
 		}
 	}
 }
