@@ -25,7 +25,7 @@ internal class LegacyRowWriter
 		{
 			return;
 		}
-		// Any exception, including one caused by null Results, ends the write without reaching the
+		// Any exception, including one caused by null Results, ends the write and is passed on to the
 		// caller, and the output may stop partway through an element.
 		try
 		{
@@ -103,6 +103,7 @@ internal class LegacyRowWriter
 		}
 		catch (Exception)
 		{
+			throw;
 		}
 	}
 }
