@@ -114,7 +114,7 @@ namespace Lighting
 			}
 			kp.GradientKind kind = kp.GradientKind.Vertical;
 			int variant = 0;
-			if (settings.Endpoints.Length == 0)
+			if (settings.Endpoints == null || settings.Endpoints.Length == 0)
 			{
 				return;
 			}
