@@ -44,9 +44,9 @@ namespace Localization
     /// <returns>LCID, or -1 when unknown</returns>
     private int GetLcidByCultureName(string cultureName)
     {
-      // The comparer already ignores case. ToLower throws NullReferenceException on a null name,
-      // so callers must check for null first, as GetLanguageDisplayName does.
-      object oref = cultureTable[ cultureName.ToLower() ];
+      // The comparer already ignores case. ToLowerInvariant throws NullReferenceException on a null
+      // name, so callers must check for null first, as GetLanguageDisplayName does.
+      object oref = cultureTable[ cultureName.ToLowerInvariant() ];
       if ( oref == null ) return -1;
       // Entries are boxed ints, so this unboxing cast only works while every value added to the
       // table is an int.
@@ -114,8 +114,8 @@ namespace Localization
     internal int GetIndexByName( string name )
     {
       // Same case handling as the culture table. A null name throws NullReferenceException here,
-      // because no null check comes before ToUpper.
-      object oref = codePageTable[ name.ToUpper() ];
+      // because no null check comes before ToUpperInvariant.
+      object oref = codePageTable[ name.ToUpperInvariant() ];
       if ( oref == null ) return -1;
       return ( int ) oref;
     }
