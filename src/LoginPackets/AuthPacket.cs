@@ -246,16 +246,15 @@ namespace LoginPackets
             bool flag17 = formulaBytes != null;
             if (flag17)
             {
-                // Only the first 4 bytes are copied into the header here. The array must hold at
-                // least 4 bytes, or Array.Copy throws.
-                Array.Copy(formulaBytes, 0, lhs, 30, 4);
+                // The header stores the array's length here as 4 bytes.
+                Array.Copy(BitConverter.GetBytes(formulaBytes.Length), 0, lhs, 30, 4);
             }
 
             bool flag18 = valueBytes != null;
             if (flag18)
             {
-                // Same 4-byte rule as the formula bytes, at header offset 34.
-                Array.Copy(valueBytes, 0, lhs, 34, 4);
+                // Same 4-byte length as the formula bytes, at header offset 34.
+                Array.Copy(BitConverter.GetBytes(valueBytes.Length), 0, lhs, 34, 4);
             }
 
             // The variable part starts right after the 42-byte header. It must follow the same
