@@ -217,6 +217,8 @@ namespace Lookup
 							Object cmrs = MatchString(upcase,table,rslt + 1,ihi,jlo,byColumn,matchType);
 							if (cmrs is bcm.ErrorValue)
 								cmrs = MatchString(upcase,table,ilo,rslt - 1,jlo,byColumn,matchType);
+							if (cmrs is bcm.ErrorValue && rb != -1)
+								return (Double)rb;
 							return cmrs;
 						}
 						String ts2 = cel.ToString().ToUpper();
@@ -343,6 +345,8 @@ namespace Lookup
 							Object cmrs2 = MatchString(upcase,table,(rslt + 1),ihi,jlo,byColumn,matchType);
 							if (cmrs2 is bcm.ErrorValue)
 								cmrs2 = MatchString(upcase,table,ilo,(rslt - 1),jlo,byColumn,matchType);
+							if (cmrs2 is bcm.ErrorValue && rb != -1)
+								return (Double)rb;
 							return cmrs2;
 						}
 						String ts2 = cel.ToString().ToUpper();
