@@ -74,6 +74,7 @@ namespace LookupFunctions {
       approximate = true;
       if (node.GetChildren().Count == 4) {
         matchType = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[3], cell);
+        if (matchType == null) matchType = 0d;
         if (matchType is ErrorValue) return matchType;
         switch (Type.GetTypeCode(matchType.GetType())) {
         case TypeCode.Decimal:
@@ -193,7 +194,7 @@ namespace LookupFunctions {
             found = index;
             for (int next = index + 1; next != count; next++) {
               object following = row.GetValue(next);
-              if (following == null && found >= count / 2) return (double)found;
+              if (following == null) return (double)found;
               following = FormulaHelpers.ConvertToDouble(following, evaluator.Context.kep().qqa());
               if (!(following is double)) return (double)found;
               if (!(Math.Abs(lookupValue - (double)following) < Double.Epsilon)) return (double)found;
