@@ -322,7 +322,9 @@ namespace LookupFunctions2
 				{
 					object result = BinarySearchText( evaluator, text, middle + 1, high, table );
 					if( result is ErrorValue)
-						return BinarySearchText( evaluator, text, low, middle - 1, table );
+						result = BinarySearchText( evaluator, text, low, middle - 1, table );
+					if( result is ErrorValue && found != -1)
+						return (double)found;
 					return result;
 				}
 
