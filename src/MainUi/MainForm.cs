@@ -63,6 +63,14 @@ namespace MainUi {
       Control.CheckForIllegalCrossThreadCalls = false;
     }
 
+    private void OnUi(MethodInvoker action) {
+      if (InvokeRequired) {
+        Invoke(action);
+      } else {
+        action();
+      }
+    }
+
     private void MainForm_Load(object sender, EventArgs e) {
       this.Text = Application.ProductName + Application.ProductVersion;
       CheckLicense();
@@ -123,20 +131,27 @@ namespace MainUi {
         Sheet sheet = new Workbook2(fileName, options).kgg().ldh(0);
         totalRowCount = sheet.SheetData().CellStore().Count;
         columnCount = sheet.SheetData().GetDefaultRowHeight() + 1;
-        UpdateSummary();
-        this.Enabled = true;
+        OnUi(delegate {
+          UpdateSummary();
+          this.Enabled = true;
+        });
       } catch (Exception ex) {
-        MessageBox.Show(ex.Message);
-        this.Enabled = true;
+        totalRowCount = 0;
+        OnUi(delegate {
+          MessageBox.Show(ex.Message);
+          splitButton.Enabled = false;
+          this.Enabled = true;
+        });
       }
       GC.Collect();
     }
 
     private void UpdateSummary() {
-      // Fewer than ten rows, including none loaded yet, only shows a message and leaves the split
-      // button as it was.
+      // Fewer than ten rows, including none loaded yet, only shows a message and disables the split
+      // button.
       if (totalRowCount < 10) {
         MessageBox.Show(string.Format(FeatureFlags.atbh(442), totalRowCount), FeatureFlags.atbh(524), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        splitButton.Enabled = false;
       } else {
         dataRowCount = totalRowCount - (headerCheckBox.Checked ? 1 : 0);
         if (byFileCountRadioButton.Checked) {
@@ -178,6 +193,7 @@ namespace MainUi {
     }
 
     private void SplitWorkbook(object state) {
+      try {
       Workbook2 source = new Workbook2(fileName);
       Sheet sourceSheet = source.kgg().ldh(0);
       // processed counts source rows consumed across all output files; with a header it starts
@@ -222,16 +238,27 @@ namespace MainUi {
           }
           // processed ends equal to totalRowCount with or without a header, so the bar finishes at
           // 100.
-          ProgressBar.Value = processed * 100 / totalRowCount;
-          StatusLabel.Text = string.Format(FeatureFlags.atbh(736), processed, totalRowCount);
+          OnUi(delegate {
+            ProgressBar.Value = processed * 100 / totalRowCount;
+            StatusLabel.Text = string.Format(FeatureFlags.atbh(736), processed, totalRowCount);
+          });
         }
         target.kgb(outputPath, xlsRadioButton.Checked ? OutputKind.Excel97To2003 : OutputKind.Xlsx);
         GC.Collect();
       }
-      this.Enabled = true;
-      StatusLabel.Text = FeatureFlags.atbh(754);
-      ProgressBar.Value = 0;
-      MessageBox.Show(FeatureFlags.atbh(762), FeatureFlags.atbh(812), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      OnUi(delegate {
+        this.Enabled = true;
+        StatusLabel.Text = FeatureFlags.atbh(754);
+        ProgressBar.Value = 0;
+        MessageBox.Show(FeatureFlags.atbh(762), FeatureFlags.atbh(812), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      });
+      } catch (Exception ex) {
+        OnUi(delegate {
+          ProgressBar.Value = 0;
+          MessageBox.Show(ex.Message);
+          this.Enabled = true;
+        });
+      }
     }
 
     private void registerButton_Click(object sender, EventArgs e) {

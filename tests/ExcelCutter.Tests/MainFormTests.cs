@@ -42,6 +42,21 @@ namespace ExcelCutter.Tests {
 		static void SetField(object owner, string name, object value) =>
 			owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
 
+		/// <summary>Runs the action on this thread and closes each message box it shows; gives their number.</summary>
+		static int CloseMessageBoxes(Action action) {
+			int shown = 0;
+			using (Timer timer = new Timer { Interval = 50 }) {
+				timer.Tick += delegate {
+					foreach (Form open in Application.OpenForms) {
+						if (open.Modal) { shown++; open.Close(); break; }
+					}
+				};
+				timer.Start();
+				action();
+			}
+			return shown;
+		}
+
 		[Fact]
 		public void FirstLaunchCreatesTheProductKey() {
 			Assert.Equal("True:", LaunchInNewDomain(null));
@@ -80,6 +95,27 @@ namespace ExcelCutter.Tests {
 			SetField(form, "totalRowCount", 150000);
 			Call(form, "UpdateSummary");
 			Assert.True(Field<RadioButton>(form, "xlsRadioButton").Enabled);
+		}
+
+		[Fact]
+		public void AnUnreadableSourceIsReportedAndLeavesNothingToSplit() {
+			MainUi.MainForm form = new MainUi.MainForm();
+			SetField(form, "totalRowCount", 95);
+			Call(form, "UpdateSummary");
+			string path = Path.GetTempFileName();
+			File.WriteAllText(path, "not a workbook");
+			SetField(form, "fileName", path);
+
+			// Loaded after a counted file: the old plan must not stay splittable.
+			form.Enabled = false;
+			Assert.Equal(1, CloseMessageBoxes(() => Call(form, "LoadWorkbook", (object)null)));
+			Assert.False(Field<Button>(form, "splitButton").Enabled);
+			Assert.True(form.Enabled);
+
+			// A split that can't read its source reports it instead of ending the process.
+			form.Enabled = false;
+			Assert.Equal(1, CloseMessageBoxes(() => Call(form, "SplitWorkbook", (object)null)));
+			Assert.True(form.Enabled);
 		}
 	}
 }
