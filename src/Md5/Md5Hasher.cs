@@ -200,6 +200,9 @@ namespace Md5
             state.StateB = 0xefcdab89;
             state.StateC = 0x98badcfe;
             state.StateD = 0x10325476;
+            state.Count = 0;
+            state.BitCountLow = 0;
+            state.BitCountHigh = 0;
         }
 
 
