@@ -36,9 +36,9 @@ namespace Metadata3
         // если его нет, то заводим на основании имен из таблицы кэширования
         if (val == null)
         {
-          // The cache is searched with the name as the caller passed it, not the alias result. The
+          // The cache is searched with the name after alias resolution. The
           // match ignores case.
-          Defaults.ValueDefinition em = GetBufferedData(name);
+          Defaults.ValueDefinition em = GetBufferedData(s);
           if (em != null)
             val = AddItem(em.Descriptor, em.Id, em.Name, em.GetDefaultValue(), false);
         }
