@@ -207,7 +207,7 @@ namespace Metafile.Playback
 				this.ProcessBitBlt();
 				return;
 			case RecordType.StretchBlt:
-				this.ProcessStretchBlt();
+				this.ProcessStretchBlt(true);
 				return;
 			case RecordType.StretchDIBits:
 				this.ProcessStretchDib();
@@ -304,7 +304,7 @@ namespace Metafile.Playback
 			this.GetTarget().DrawImage(bitmapRect, destRect, bitmap);
 		}
 
-		private void ProcessStretchBlt()
+		private void ProcessStretchBlt(bool stretch)
 		{
 			this.GetReader().afuk();
 			int destX = this.GetReader().ReadInt32();
@@ -330,8 +330,9 @@ namespace Metafile.Playback
 				}
 				return;
 			}
-			int srcWidth = this.GetReader().ReadInt32();
-			int srcHeight = this.GetReader().ReadInt32();
+			// Only a stretch record stores the source size; a plain copy uses the destination's.
+			int srcWidth = stretch ? this.GetReader().ReadInt32() : destWidth;
+			int srcHeight = stretch ? this.GetReader().ReadInt32() : destHeight;
 			byte[] mask = ImageFormats2.ReadDibWithPadding(this.GetReader(), headerSize, bitsSize);
 			RectangleF bitmapRect = new RectangleF((float)srcX, (float)srcY, (float)srcWidth, (float)srcHeight);
 			this.GetTarget().DrawTransformedImage(bitmapRect, destRect, matrix, color, operation, mask);
@@ -339,7 +340,7 @@ namespace Metafile.Playback
 
 		private void ProcessBitBlt()
 		{
-			this.ProcessStretchBlt();
+			this.ProcessStretchBlt(false);
 		}
 
 		private void SetStretchMode()
@@ -469,15 +470,15 @@ namespace Metafile.Playback
 
 		private SizeF ReadScaledSize(SizeF size)
 		{
-			int xDenominator = this.GetReader().ReadInt32();
 			int xNumerator = this.GetReader().ReadInt32();
-			int yDenominator = this.GetReader().ReadInt32();
+			int xDenominator = this.GetReader().ReadInt32();
 			int yNumerator = this.GetReader().ReadInt32();
+			int yDenominator = this.GetReader().ReadInt32();
 			if (xDenominator == 0 || yDenominator == 0)
 			{
 				throw new Exception(FeatureFlags.atbh(567098));
 			}
-			return new SizeF(size.Width * (float)yNumerator / (float)yDenominator, size.Height * (float)xNumerator / (float)xDenominator);
+			return new SizeF(size.Width * (float)xNumerator / (float)xDenominator, size.Height * (float)yNumerator / (float)yDenominator);
 		}
 
 		private void ScaleWindowExtent()
