@@ -50,7 +50,7 @@ namespace Metafiles
             comp = new byte[offset + size];
 
             int numread = 0;
-            while ((numread = inflater.Read(comp, offset, size)) > 0)
+            while ((numread = inflater.Read(comp, offset, comp.Length - offset)) > 0)
             {
                 if ((offset + numread) >= comp.Length)
                     break;
