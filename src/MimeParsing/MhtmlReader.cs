@@ -165,7 +165,7 @@ namespace MimeParsing
                     this.AddPart(underStream, fileName, type, encode, partTag);
                     writer.Close();
                 }
-                if (flushAtEnd)
+                else if (flushAtEnd)
                 {
                     writer.Flush();
                     underStream.Position = 0L;
