@@ -70,8 +70,8 @@ namespace Network.Encryption
 
 		internal static PacketCipher Create(string password, crh.ServerType serverType, int keyBits)
 		{
-			// placeholder salt
-			byte[] array = new byte[16];
+			// random salt
+			byte[] array = PacketCipher.RandomBlock(16);
 			string text = "";
 			switch (serverType)
 			{
@@ -83,15 +83,27 @@ namespace Network.Encryption
 				break;
 			}
 			PacketCipher cipher = new PacketCipher(password, array, text, 1u, 0u, 32772u, 26625u, (uint)keyBits);
-			// placeholder salt
-			cipher.Seed = new byte[16];
+			// Seed is written as the header's salt, so it must be the salt the key was made from.
+			cipher.Seed = array;
+			// random verifier
+			byte[] verifier = PacketCipher.RandomBlock(16);
 			cipher.Iv = new byte[16];
 			cipher.Digest = new byte[20];
 			cipher.Rekey(0u);
-			Rc4Engine.Rc4Operations.TransformCopy(cipher.CipherState, array, 0u, 16u, cipher.Iv, 0u, 16u);
-			System.Array.Copy(cipher.Sha1.ComputeHash(cipher.Seed), cipher.Digest, 20);
+			Rc4Engine.Rc4Operations.TransformCopy(cipher.CipherState, verifier, 0u, 16u, cipher.Iv, 0u, 16u);
+			System.Array.Copy(cipher.Sha1.ComputeHash(verifier), cipher.Digest, 20);
 			Rc4Engine.Rc4Operations.TransformCopy(cipher.CipherState, cipher.Digest, 0u, 20u, cipher.Digest, 0u, 20u);
 			return cipher;
+		}
+
+		private static byte[] RandomBlock(int length)
+		{
+			byte[] block = new byte[length];
+			using (System.Security.Cryptography.RandomNumberGenerator rng = System.Security.Cryptography.RandomNumberGenerator.Create())
+			{
+				rng.GetBytes(block);
+			}
+			return block;
 		}
 
 		public void Reset()
