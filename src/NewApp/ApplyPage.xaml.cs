@@ -49,14 +49,23 @@ namespace NewApp
 
         private async void Apply_Clicked(object sender, EventArgs e)
         {
-            ApplyPage.GeneralReponse response = await Basvur(_pozisyonId,_firmaId,_kullaniciId);
-            if (response.succ)
+            ApplyPage.GeneralReponse response;
+            try
+            {
+                response = await Basvur(_pozisyonId,_firmaId,_kullaniciId);
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Başvuru Yapılamadı", ex.Message, "Ok");
+                return;
+            }
+            if (response != null && response.succ)
             {
                 await DisplayAlert("Başvuru Yapıldı", response.message, "Ok");
             }
             else
             {
-                await DisplayAlert("Başvuru Yapılamadı", response.message, "Ok");
+                await DisplayAlert("Başvuru Yapılamadı", response?.message ?? string.Empty, "Ok");
             }
         }
         public async Task<ApplyPage.GeneralReponse> Basvur(int pozisyonId, int firmaId, int kullaniciId)
