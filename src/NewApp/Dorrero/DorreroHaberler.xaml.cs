@@ -65,6 +65,8 @@ namespace NewApp.Dorrero
         }
         public async void HaberGetir(int firmaId)
         {
+            try
+            {
             HttpClient client = new HttpClient()
             {
                 DefaultRequestHeaders =
@@ -96,6 +98,11 @@ namespace NewApp.Dorrero
                 });
             }
             myList.ItemsSource = haberList;
+            }
+            catch (Exception)
+            {
+                myList.ItemsSource = new List<NewHaberDto>();
+            }
         }
         private void myList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
