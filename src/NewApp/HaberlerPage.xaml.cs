@@ -61,6 +61,11 @@ namespace NewApp
             var haberId = int.Parse(((TapGestureRecognizer)imageClicked.GestureRecognizers[0]).CommandParameter.ToString());
 
            var isSuccess= await Begen(56,haberId);
+            if (isSuccess == null)
+            {
+                await DisplayAlert("Başarısız", "Hata Oluştu", "OK");
+                return;
+            }
             if (isSuccess.succ == "1")
             {
                 await DisplayAlert("Başarılı", "Haberi Beğendiniz", "OK");
@@ -145,6 +150,8 @@ namespace NewApp
                 }
             };
 
+            try
+            {
             var response = await httpClient.GetAsync("http://192.168.2.72/Api/MidalinApi/HaberleriGetir?_firmaId=" + firmaId+"&_kullaniciId="+56);
 
             var result = await response.Content.ReadAsStringAsync();
@@ -169,6 +176,10 @@ namespace NewApp
           
            
            this.myfloatList.BindingContext = newresponse;
+            }
+            catch (Exception)
+            {
+            }
         }
       
 
