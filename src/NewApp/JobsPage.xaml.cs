@@ -23,8 +23,7 @@ namespace NewApp
         }
 
         /// <summary>
-        /// Async void, so the constructor does not wait and any exception here is not caught by the
-        /// caller.
+        /// Async void, so the constructor does not wait for it.
         /// </summary>
         public async void AcikPozisyonGetir(int firmaId)
         {
@@ -33,8 +32,17 @@ namespace NewApp
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", "YOUR_BASIC_AUTH_CREDENTIALS");
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            HttpResponseMessage AcikPozisyonlarJsonObjesi = await client.GetAsync($"https://api.example/Api/MidalinApi/PozisyonlariGetir?_firmaId={firmaId}");
-            string acikPozisyonlarResult = await AcikPozisyonlarJsonObjesi.Content.ReadAsStringAsync();
+            string acikPozisyonlarResult;
+            try
+            {
+                HttpResponseMessage AcikPozisyonlarJsonObjesi = await client.GetAsync($"https://api.example/Api/MidalinApi/PozisyonlariGetir?_firmaId={firmaId}");
+                acikPozisyonlarResult = await AcikPozisyonlarJsonObjesi.Content.ReadAsStringAsync();
+            }
+            catch (Exception)
+            {
+                // Offline or unreachable service: leave the list empty.
+                return;
+            }
             // A JSON "null" body yields a null list, which makes the loop below throw.
             List<AcikPozisyonlar> acikPozisyonlar = JsonConvert.DeserializeObject<List<AcikPozisyonlar>>(acikPozisyonlarResult);
             List<AcikPozisyonlar> test = new List<AcikPozisyonlar>();
