@@ -100,7 +100,7 @@ namespace NumberPacking
         /// </summary>
         internal static byte[] Pack(double num)
         {
-            byte[] v = default(byte[]);
+            byte[] v = new byte[4];
             byte[] floatData;
             if (!Config2.FeatureFlags.atbg(13500))
             {
