@@ -45,6 +45,11 @@ namespace Objects
 			this.data = br.ReadBytes(this.dataLength);
 			if (this.GetChunkKind() == RecordType.GdiComment)
 			{
+				if (this.GetDataLength() < 8)
+				{
+					this.kind = RecordType.None;
+					return;
+				}
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(this.data, 0, this.GetDataLength());
 				memoryStream.Position -= (long)this.GetDataLength();
