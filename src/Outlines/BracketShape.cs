@@ -49,11 +49,11 @@ namespace Outlines
 					stemLength = bounds.Height * 0.74819446f;
 				}
 				break;
-			// With two options, the first is taken directly as the stem's share of the height
-			// rather than subtracted from it. The second is the side inset.
+			// With two options, the first is subtracted from the height as in the one-option
+			// case. The second is the side inset.
 			case 2:
 				stemWidth = bounds.Width - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f) * bounds.Width;
-				stemLength = Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Height;
+				stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Height;
 				break;
 			}
 			// With no stem width and a full-height stem, the shape becomes open lines: the top
