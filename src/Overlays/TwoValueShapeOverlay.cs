@@ -36,12 +36,12 @@ namespace Overlays
 			long second = 0L;
 			if (this.Format.extra != null)
 			{
-				// A non-empty list needs at least two items convertible to long, or the reads
-				// below throw.
+				// Items in a non-empty list must be convertible to long, or the reads below
+				// throw. A missing second item falls back to 50000.
 				if (this.Format.extra.Items.Count > 0)
 				{
 					first = Convert.ToInt64(this.Format.extra.Items[0]);
-					second = Convert.ToInt64(this.Format.extra.Items[1]);
+					second = this.Format.extra.Items.Count > 1 ? Convert.ToInt64(this.Format.extra.Items[1]) : 50000L;
 				}
 				else
 				{
