@@ -44,6 +44,7 @@ internal class PackageHelper
 		xmlFile.yby("Default", "jpeg");
 		xmlFile.yby("ContentType", "image/jpeg");
 		xmlFile.yby("Default", "rels");
+		xmlFile.yby("ContentType", "application/vnd.openxmlformats-package.relationships+xml");
 	}
 
 	private static void WritePageSize(ContentStreamWriter xmlFile, SizeF relativeSize)
