@@ -40,7 +40,7 @@ namespace Packets2
                 // With no rectangles, the box is written as row min 0xffff, column min 0xff and
                 // both maxima 0.
                 int min_x = 0xffff;
-                int min_y = 0xff;
+                int min_y = nrOfRects > 0 ? 0xffff : 0xff;
                 int max_x = 0;
                 int max_y = 0;
                 byte[] source = this.Payload;
