@@ -77,9 +77,9 @@ namespace Packets3
 					num++;
 				}
 				SetPayloadLength((short)(GetPayloadLength() + num));
-				// A new array replaces the old one, so every byte set before this point is zero
-				// again.
+				// A new array replaces the old one, so byte 1 is set to 2 again.
 				base.Payload = new byte[GetPayloadLength()];
+				base.Payload[1] = 2;
 				Array.Copy(BitConverter.GetBytes((ushort)num), 0, base.Payload, 16, 2);
 				Array.Copy(BitConverter.GetBytes((ushort)drawingObject.method_58().Length), 0, base.Payload, 18, 2);
 				Array.Copy(BitConverter.GetBytes(174200844), 0, base.Payload, 20, 4);
