@@ -161,7 +161,7 @@ namespace Packets4 {
                 byte[] rest = new byte[pending];
                 for (; splitIndex < argv.Length; ++splitIndex) {
                     Array.Copy(BitConverter.GetBytes((ushort)argv[splitIndex].Length), 0, rest, offset, 2);
-                    if (argv[splitIndex] == null) {
+                    if (argBytes[splitIndex] == null) {
                         rest[offset + 2] = (byte)0;
                         offset += 3;
                     } else {
