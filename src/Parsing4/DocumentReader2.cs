@@ -393,6 +393,8 @@ namespace Parsing4
 							tr.Skip();
 					}
 				}
+				else
+					tr.Skip();
 			}
 		}
 
