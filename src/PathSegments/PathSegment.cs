@@ -114,7 +114,11 @@ namespace PathSegments
 						startAngle = (float)(start * 180.0 / 3.1415926535897931);
 						end = Math.Atan2(Math.Sin(end) * scaleY, Math.Cos(end) * scaleX);
 						float sweep = (float)(end * 180.0 / 3.1415926535897931) - startAngle;
-						if (sweepAngle < 0f && sweep > 0f)
+						if (Math.Abs(sweepAngle) >= 360f)
+						{
+							// A full turn keeps its original sweep, since its mapped ends coincide.
+						}
+						else if (sweepAngle < 0f && sweep > 0f)
 						{
 							sweepAngle = sweep - 360f;
 						}
