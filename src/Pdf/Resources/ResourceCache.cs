@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using adq;
 using App.Pdf.FontBases;
 using aqw;
@@ -191,7 +192,7 @@ namespace Pdf.Resources
                     {
                         NodeBase node = (NodeBase)item.Value;
                         // Each name is "/F" followed by method_3, e.g. 3 gives "/F3".
-                        writer.WriteNameValue(string.Format("/F{0:N0}", node.method_3()), node.method_1());
+                        writer.WriteNameValue(string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", node.method_3()), node.method_1());
                     }
                     writer.EndDictionary();
                 }
