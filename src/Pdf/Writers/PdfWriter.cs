@@ -158,7 +158,7 @@ namespace Pdf.Writers
 					if (GetEncryptor() == null)
 					{
 						WriteRaw(" (");
-						WriteRaw(value);
+						WriteEscapedText(value);
 						WriteRaw(")\r\n");
 						return;
 					}
