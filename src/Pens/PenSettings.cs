@@ -44,6 +44,8 @@ namespace Pens
             pen.EndCap = settings.EndCap;
             pen.DashCap = settings.DashCap;
             pen.DashOffset = settings.DashOffset;
+            pen.LineJoin = settings.LineJoin;
+            pen.MiterLimit = settings.MiterLimit;
             pen.DashStyle = settings.DashStyle;
             if (settings.DashStyle != DashStyle.Solid)
                 pen.DashPattern = settings.DashPattern();
