@@ -142,8 +142,8 @@ namespace PictureFill
             Bitmap scaled;
             // FitWidth keeps the aspect ratio at the bounds' width. For example, a 200x100 picture
             // in bounds 400 wide gives a 400x200 tile. The other modes also divide the height by
-            // scale, so scale 2 gives 400x100.
-            if (tileMode == TileAlignment.FitWidth)
+            // a positive scale, so scale 2 gives 400x100; a scale of 0 leaves the height as FitWidth.
+            if (tileMode == TileAlignment.FitWidth || scale <= 0d)
                 scaled = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width));
             else
                 scaled = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / scale));
