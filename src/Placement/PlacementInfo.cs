@@ -29,9 +29,8 @@ namespace Placement
 			}
 			if (left != null && right != null)
 			{
-				// Code is compared with Equals, so left.Code must be non-null when both sides
-				// exist.
-				return !left.Primary.IsNotEquivalentTo(right.Primary) && !left.Secondary.IsNotEquivalentTo(right.Secondary) && left.Code.Equals(right.Code);
+				// Code is compared with the static string.Equals, so either Code may be null.
+				return !left.Primary.IsNotEquivalentTo(right.Primary) && !left.Secondary.IsNotEquivalentTo(right.Secondary) && string.Equals(left.Code, right.Code);
 			}
 			return false;
 		}
