@@ -80,6 +80,7 @@ namespace Playback
 				bool hasData = record.GetDataLength() > 0;
 				if (hasData)
 				{
+					this.stream.Seek(0L, SeekOrigin.End);
 					this.stream.Write(record.GetData(), 0, record.GetDataLength());
 					// Rewinds to the first byte of the record just appended so handlers read from
 					// its start; the record stays the last data in the stream, which DrawTextOut
