@@ -128,7 +128,7 @@ namespace PngWriter
                         break;
 
                     case 1:
-                        InsertChunk("iPHYs");
+                        InsertChunk("pHYs");
                         insertedCount += 1;
                         CopyChunk();
                         WriteDrawingChunk();
@@ -212,19 +212,19 @@ namespace PngWriter
         /// </summary>
         private void WriteDrawingChunk()
         {
-            App.Checksums.Crc16 crc = new App.Checksums.Crc16();
+            uint crc = 0xFFFFFFFFu;
 
             WriteBigEndian(drawingData.Length + 11, output);
             byte[] data = new byte[] { 109, 115, 79, 71, 77, 83, 79, 70, 70, 73, 67, 69, 57, 46, 48 };
             output.Write(data, 0, data.Length);
-            crc.Update(data);
+            crc = UpdateCrc32(crc, data);
 
             output.Write(drawingData, 0, drawingData.Length);
-            crc.Update(drawingData);
+            crc = UpdateCrc32(crc, drawingData);
 
 
             // The checksum covers the type, signature and data but not the length field.
-            WriteBigEndian((int)crc.Checksum(), output);
+            WriteBigEndian((int)(crc ^ 0xFFFFFFFFu), output);
         }
 
         /// <summary>
@@ -236,6 +236,17 @@ namespace PngWriter
             byte[] bytes = BitConverter.GetBytes(value);
             for (int i = 3; i > -1; i--)
                 stream.WriteByte(bytes[i]);
+        }
+
+        private static uint UpdateCrc32(uint crc, byte[] bytes)
+        {
+            foreach (byte b in bytes)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+            }
+            return crc;
         }
 
     }
