@@ -68,7 +68,7 @@ namespace PolarCharts
                     linePen.Dispose();
 
                 linePen = Charting.Lines.LineHelper.CreateLinePen(p.method_4());
-                double v = System.Math.Abs(p.YValue - minValue);
+                double v = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.zcw(p.YValue) : p.YValue) - minValue);
                 // Scales the offset from the axis minimum to the radius: min 0, max 100, value 50,
                 // radius 80 gives 40.
                 double distance = radius * v / (maxValue - minValue);
@@ -101,9 +101,9 @@ namespace PolarCharts
                 // Recomputed at the first spoke's angle to add the closing segment back to the
                 // start.
                 var firstPoint = datapoints.GetPoint(0);
-                if (firstPoint != null && !firstPoint.imethod_0())
+                if (firstPoint != null && !firstPoint.imethod_0() && !firstPoint.method_10())
                 {
-                    double v2 = System.Math.Abs(firstPoint.YValue - minValue);
+                    double v2 = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.zcw(firstPoint.YValue) : firstPoint.YValue) - minValue);
                     double distance2 = radius * v2 / (maxValue - minValue);
                     double xp2 = xOrigin + distance2 * System.Math.Cos(System.Math.PI / 2);
                     double yp2 = yOrigin - distance2 * System.Math.Sin(System.Math.PI / 2);
