@@ -499,7 +499,6 @@ namespace Project.Loading
             {
                 if (xnx.IsEmptyElement)
                 {
-                    xnx.Skip();
                     return;
                 }
                 // Entries is created only for a non-empty element; a self-closing one leaves
@@ -1243,7 +1242,7 @@ namespace Project.Loading
                                         // name was not found.
                                         if (firstColumn != -1 && lastColumn != -1)
                                         {
-                                            range = sheet.SheetData().hna(key.wal(), firstColumn, key.wap() - key.wal() + 1, lastColumn + 1);
+                                            range = sheet.SheetData().hna(key.wal(), key.wan() + firstColumn, key.wap() - key.wal() + 1, lastColumn - firstColumn + 1);
                                             range.SetNameInternal(name);
                                             m_efSet = key.wbe().Worksheet;
                                             found = true;
