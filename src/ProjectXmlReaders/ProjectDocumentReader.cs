@@ -216,6 +216,11 @@ namespace ProjectXmlReaders
                 reader.MoveToContent();
                 if (reader.LocalName == Config2.FeatureFlags.atbh(690756))
                 {
+                    if (reader.IsEmptyElement)
+                    {
+                        reader.Skip();
+                        continue;
+                    }
                     reader.Read();
                     while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
                     {
