@@ -27,7 +27,7 @@ namespace Ranges
                 px.SheetRange range = (px.SheetRange)this.InnerList[i];
                 if (range.SheetIndex == sheetIndex)
                 {
-                    if (i - target > 1)
+                    if (i - target > 0)
                     {
                         this.InnerList.RemoveAt(i);
                         this.InnerList.Insert(target, range);
