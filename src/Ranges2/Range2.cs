@@ -1345,10 +1345,10 @@ namespace Ranges2
             if (columns > targetColumns) columns = targetColumns;
 
             bool overlapping = false;
-            // On one sheet, a target starting below the source's first row and inside its span is
+            // On one sheet, a target starting at or below the source's first row and inside its span is
             // filled from the last cell back. This way source cells are read before they are
             // overwritten.
-            if (source.sheetData == sheetData && to.RowStart > from.RowStart && to.RowStart <= from.RowStart + rows &&
+            if (source.sheetData == sheetData && to.RowStart >= from.RowStart && to.RowStart <= from.RowStart + rows &&
                 to.ColumnStart >= from.ColumnStart && to.ColumnStart <= from.ColumnStart + columns)
             {
                 overlapping = true;
@@ -1405,7 +1405,7 @@ namespace Ranges2
             if (columns > targetColumns) columns = targetColumns;
 
             bool overlapping = false;
-            if (source.sheetData == sheetData && to.RowStart > from.RowStart && to.RowStart <= from.RowStart + rows &&
+            if (source.sheetData == sheetData && to.RowStart >= from.RowStart && to.RowStart <= from.RowStart + rows &&
                 to.ColumnStart >= from.ColumnStart && to.ColumnStart <= from.ColumnStart + columns)
             {
                 overlapping = true;
@@ -2004,9 +2004,9 @@ namespace Ranges2
             }
 
             bool overlapping = false;
-            // The overlap rule matches CopyFrom. A target starting below the source's first row
+            // The overlap rule matches CopyFrom. A target starting at or below the source's first row
             // and within its span is filled from the last cell back.
-            if (source.sheetData == sheetData && to.RowStart > from.RowStart && to.RowStart <= from.RowStart + rows &&
+            if (source.sheetData == sheetData && to.RowStart >= from.RowStart && to.RowStart <= from.RowStart + rows &&
                 to.ColumnStart >= from.ColumnStart && to.ColumnStart <= from.ColumnStart + columns)
             {
                 overlapping = true;
