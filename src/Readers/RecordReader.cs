@@ -26,6 +26,7 @@ namespace Readers
 				byte b = base.ReadByte();
 				if (b == 0)
 				{
+					base.ReadBytes(count - i - 1);
 					break;
 				}
 				stringBuilder.Append((char)b);
