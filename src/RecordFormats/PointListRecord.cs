@@ -41,7 +41,7 @@ namespace RecordFormats
 			}
 			// 8222 / 8 = 1027 entries per chunk.
 			int entriesPerChunk = 8222 / entrySize;
-			length = entriesPerChunk * entrySize;
+			length = entriesPerChunk * entrySize + 2;
 			for (int j = 0; j < entries.Count; j++)
 			{
 				if (j == 0)
