@@ -132,6 +132,7 @@ namespace Records3
 								position += colors.Length;
 								break;
 							case 61720:
+							default:
 								position += 8 + BitConverter.ToInt32(_data, position + 4);
 								break;
 						}
@@ -223,7 +224,7 @@ namespace Records3
 					ret = oval;
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					if (length != 0)
-						ReadClientData(ret);
+						ret = ReadClientData(ret);
 					break;
 				case bwq.ItemKind.Arc:
 					App.Shapes5.WordArtShape arc = new App.Shapes5.WordArtShape(_items);
@@ -371,7 +372,7 @@ namespace Records3
 					ret = drawing;
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					if (length != 0)
-						ReadClientData(ret);
+						ret = ReadClientData(ret);
 					break;
 				default:
 					ret = new bwf.DrawingObject(_items, type, (object) _items);
@@ -1665,8 +1666,6 @@ namespace Records3
 					// next shape or group
 					case 0xF003:
 					case 0xF004:
-						AnalyzeObject(worldObject);
-
 						_code = _stream.ReadUInt16(_header);
 						if (_code != 93)
 						{
@@ -1916,7 +1915,7 @@ namespace Records3
 
 			int count = 0;
 
-			while (copyLength - targetOffset > _dataLength)
+			while (position + copyLength - targetOffset > _dataLength)
 			{
 				count = _dataLength - position;
 				Array.Copy(_data, position, target, targetOffset, count);
