@@ -283,7 +283,7 @@ namespace Rendering.Text
 					if (Measure(head, textFont).Width > fWidth)
 					{
 						strs[0] = str.Substring(0, length - 1);
-						strs[1] = str.Substring((length - 2 <= 0 ? length - 1 : length - 2));
+						strs[1] = str.Substring(length - 1);
 						break;
 					}
 					length++;
@@ -429,6 +429,8 @@ namespace Rendering.Text
 										rows.Insert(i, head);
 										label.SetText(parts[1]);
 										label.actt = Measure(label.GetText(), label.GetFont());
+										label.actt.Width *= this.scaleX;
+										label.actt.Height *= this.scaleY;
 										if (maxHeight < label.actt.Height)
 										{
 											maxHeight = label.actt.Height;
@@ -445,6 +447,7 @@ namespace Rendering.Text
 									}
 									point.X += label.actt.Width;
 								}
+								i--;
 								continue;
 							}
 							// The run is too wide mid-line: start a new line and retry the same
@@ -512,6 +515,8 @@ namespace Rendering.Text
 						rows.Insert(i, head);
 						item.SetText(strs[1]);
 						item.actt = Measure(item.GetText(), item.GetFont());
+						item.actt.Width *= this.scaleX;
+						item.actt.Height *= this.scaleY;
 						if (maxHeight < item.actt.Height)
 						{
 							maxHeight = item.actt.Height;
