@@ -188,7 +188,7 @@ namespace Rendering8
         override internal void ClipPolygon(PointF[] points)
         {
             BoundedShape shape = ShapeFactory.CreatePathFromPoints(points, true);
-            this.m_path = (BezierFigure)shape.pqq(0);
+            this.m_path = null;
             AddShape(shape, true, true);
             m_style = shape;
         }
