@@ -78,7 +78,7 @@ namespace ReportHtml
 				ReportWriter output = this.context.GetWriter(writer, basePath, fileName, contentType, encoding);
 				try
 				{
-					// WriteBlankPage closes the output itself.
+					// WriteBlankPage flushes the output; closing is left to the finally block.
 					if (this.blankPage)
 					{
 						this.WriteBlankPage(output);
@@ -139,7 +139,7 @@ namespace ReportHtml
 			output.WriteLine(FeatureFlags.GetString(592084));
 			output.WriteHtmlEnd();
 			output.WriteNewLine();
-			output.Close();
+			output.Flush();
 		}
 
 		private void WriteTitle(ReportWriter output)
