@@ -273,7 +273,7 @@ namespace ReportLayout
 			// titles first. Clearing must happen before those calls.
 			page.Records.Clear();
 			page.Commands.Clear();
-			if (!exportOptions.yyf())
+			if (exportOptions == null || !exportOptions.yyf())
 			{
 				canvas.pqp(BuildSummary());
 			}
@@ -1325,7 +1325,7 @@ namespace ReportLayout
 			{
 				cellRenderer.Entries = cell.method_36();
 				cellRenderer.Series = cell;
-				if (exportOptions.yxz() != null)
+				if (exportOptions != null && exportOptions.yxz() != null)
 				{
 					exportOptions.yxz().tly(cellRenderer);
 				}
@@ -1428,7 +1428,7 @@ namespace ReportLayout
 						// the same half-point allowance.
 						group.method_4(new Geometry5.RectRegion(bounds.X - 0.5f, bounds.Y - 0.5f, bounds.Width + 1f, bounds.Height + 1f));
 					}
-					if (exportOptions.yxz() != null)
+					if (exportOptions != null && exportOptions.yxz() != null)
 					{
 						stream.Seek(0L, SeekOrigin.Begin);
 						exportOptions.yxz().tlz(stream, bounds);
@@ -1677,7 +1677,7 @@ namespace ReportLayout
 					{
 						group.method_4(null);
 					}
-					if (exportOptions.yxz() != null)
+					if (exportOptions != null && exportOptions.yxz() != null)
 					{
 						stream.Seek(0L, SeekOrigin.Begin);
 						exportOptions.yxz().tlz(stream, bounds);
