@@ -39,12 +39,16 @@ namespace Reporting.Formulas
 				{
 					this.lhs = new byte[5 + content.GetText().Length * 2 + 4 + num * 4];
 				}
+				else
+				{
+					this.lhs = new byte[5 + 4 + num * 4];
+				}
 				this.lhs[0] = 1;
 				int num2 = 1;
 				RecordSerializer.WritePrefixedString(this.lhs, ref num2, content.GetText());
 				Array.Copy(BitConverter.GetBytes(num), 0, this.lhs, num2, 4);
 				num2 += 4;
-				if (num == 1)
+				if (content.GetTextRuns() == null)
 				{
 					int num3 = content.GetFontSize();
 					Array.Copy(BitConverter.GetBytes(0), 0, this.lhs, num2, 2);
