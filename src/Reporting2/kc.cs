@@ -113,7 +113,7 @@ namespace Reporting2
 			{
 				Clipping.ClipRegion region = regions.GetEntry( i );
 				if ( region.ItemCount() == 0 )
-					return;
+					continue;
 
 				writer.nlm( Text( 597706 ) );
 				// The range line is written only when the region has at least one rectangle.
