@@ -59,11 +59,12 @@ namespace Diagramming
 		public System.Drawing.PointF Location;
 		public System.Drawing.PointF Offset;
 		/// <summary>
-		/// Cached rectangles guarded by boundsValid. Writing to them from outside neither marks
-		/// them valid nor invalid.
+		/// Cached rectangles, layoutBounds guarded by boundsValid and drawBounds by drawBoundsValid.
+		/// Writing to them from outside neither marks them valid nor invalid.
 		/// </summary>
 		internal System.Drawing.RectangleF drawBounds, layoutBounds;
 		private bool boundsValid;
+		private bool drawBoundsValid;
 		public Collections8.ArgumentList extra;
 		private Graphics2.RenderContext context;
 
@@ -259,9 +260,8 @@ namespace Diagramming
 			this.isFlipped = value;
 		}
 		/// <summary>
-		/// Layout and draw bounds share one boundsValid flag. Once either compute method has set
-		/// it, neither getter recomputes, so the other rectangle keeps whatever value it last held.
-		/// Setters such as SetWidth or SetLeft do not clear the flag.
+		/// Layout bounds are computed once, then boundsValid is set; draw bounds have their own
+		/// drawBoundsValid flag. Setters such as SetWidth or SetLeft do not clear either flag.
 		/// </summary>
 		internal System.Drawing.RectangleF GetLayoutBounds() {
 			if (!this.boundsValid)
@@ -269,12 +269,12 @@ namespace Diagramming
 			return this.layoutBounds;
 		}
 		/// <summary>
-		/// Recomputes only while boundsValid is false, and ComputeDrawBounds itself works only
+		/// Recomputes only while drawBoundsValid is false, and ComputeDrawBounds itself works only
 		/// under flag 1220. Otherwise the stored drawBounds comes back unchanged, which is an empty
 		/// rectangle if nothing has set it.
 		/// </summary>
 		internal System.Drawing.RectangleF GetDrawBounds () {
-			if (!this.boundsValid)
+			if (!this.drawBoundsValid)
 				this.ComputeDrawBounds();
 			return this.drawBounds;
 		}
@@ -1119,12 +1119,12 @@ namespace Diagramming
 			layoutBounds.Y += deltaY;
 		}
 		/// <summary>
-		/// Shares the GetDrawBounds guard, so it does nothing once layout bounds have set
-		/// boundsValid.
+		/// Shares the GetDrawBounds guard, so it does nothing once draw bounds have set
+		/// drawBoundsValid.
 		/// </summary>
 		public void EnsureDrawBounds()
 		{
-			if (!this.boundsValid)
+			if (!this.drawBoundsValid)
 				this.ComputeDrawBounds ();
 		}
 		public Graphics2.RenderContext Context() {
@@ -1171,7 +1171,7 @@ namespace Diagramming
 		}
 		/// <summary>
 		/// Mirrors ComputeLayoutBounds for drawBounds, but it runs only when flag 1220 is set.
-		/// Without that flag neither drawBounds nor boundsValid changes. Sub-kinds 33 to 40 always
+		/// Without that flag neither drawBounds nor drawBoundsValid changes. Sub-kinds 33 to 40 always
 		/// take the rotated measure here and leave labelBounds alone.
 		/// </summary>
 		private void ComputeDrawBounds()
@@ -1340,7 +1340,7 @@ namespace Diagramming
 					case (caw.ShapeType)23: 
 						break;
 				}
-				boundsValid = true;
+				drawBoundsValid = true;
 			}
 		}
 	}
