@@ -443,7 +443,7 @@ namespace Drawing.Callouts
 				}
 				if (tipX > width && tipY < height / 2f)
 				{
-					return 360f - ArcTangentDegrees((height / 2f + tipY) / (tipX - width / 2f));
+					return 360f - ArcTangentDegrees((height / 2f - tipY) / (tipX - width / 2f));
 				}
 				// For example, a tip at 50,25 gives atan(0.5), about 26.6 degrees.
 				return ArcTangentDegrees(tipY / tipX);
