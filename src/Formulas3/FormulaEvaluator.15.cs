@@ -566,12 +566,14 @@ namespace Formulas3 {
 				return (object) (values[0] * System.Math.PI / 180);
 			}
 			if (name == Config2.FeatureFlags.atbh(332234)) {
-				System.Random random = new System.Random();
+				System.Random random = sharedRandomGenerator;
 				// A lower bound above the upper bound gives #NUM before any number is drawn.
 				if (values[0] > values[1]) {
 					return bcm.ErrorValue.Num;
 				}
-				return (object) (double) random.Next((int) values[0], (int) values[1] + 1);
+				lock (random) {
+					return (object) (double) random.Next((int) values[0], (int) values[1] + 1);
+				}
 			}
 			if (name == Config2.FeatureFlags.atbh(332260)) {
 				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.kep().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.kep().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
