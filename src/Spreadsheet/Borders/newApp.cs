@@ -944,7 +944,7 @@ namespace Aggregates {
                 return "(Formula)";
             double sum = 0;
             double sumOfSquares = 0;
-            int n = values.Count;
+            double n = values.Count;
             int i = 0;
             while (i < values.Count) {
                 double value = (double)values[i];
@@ -984,7 +984,7 @@ namespace Aggregates {
                 return "(Currency)";
             double sum = 0;
             double sumOfSquares = 0;
-            int n = values.Count;
+            double n = values.Count;
             int i = 0;
             while (i < values.Count) {
                 double value = (double)values[i];
