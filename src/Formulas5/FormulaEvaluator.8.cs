@@ -802,9 +802,9 @@ namespace Formulas5
                     if (range.ahkk.hyi != range.ahkk.hyj && range.ahkk.hyk != range.ahkk.hyl)
                         return ErrorValue.NotAvailable;
                 }
-                // A one-row search array is scanned along its columns and the result is offset by
-                // column. Otherwise the first column of each row is scanned and the result is
-                // offset by row. A search value that is not an array ends at #N/A.
+                // A one-row search array is scanned along its columns, otherwise the first column of
+                // each row is scanned. The result is taken from the same position of the result source,
+                // whichever way it runs. A search value that is not an array ends at #N/A.
                 if (searchValue is System.Array)
                 {
                     System.Array array = (System.Array)searchValue;
@@ -824,7 +824,11 @@ namespace Formulas5
                                     return back;
                                 double index = (double)back;
                                 if (index >= 0)
+                                {
+                                    if (resultSource is RangeReference && ((RangeReference)resultSource).ahkk.hyi != ((RangeReference)resultSource).ahkk.hyj)
+                                        return GetCellOffset(resultSource, i, 0);
                                     return GetCellOffset(resultSource, 0, i);
+                                }
                             }
                         }
                     }
@@ -843,7 +847,11 @@ namespace Formulas5
                                     return back;
                                 double index = (double)back;
                                 if (index >= 0)
+                                {
+                                    if (resultSource is RangeReference && ((RangeReference)resultSource).ahkk.hyk != ((RangeReference)resultSource).ahkk.hyl)
+                                        return GetCellOffset(resultSource, 0, i);
                                     return GetCellOffset(resultSource, i, 0);
+                                }
                             }
                         }
                     }
