@@ -336,7 +336,7 @@ namespace Formulas3
 			// The sign check above leaves a positive quotient, so adding 0.5 and truncating rounds
 			// half up: 7 by 3 gives 2.33 + 0.5, truncated to 2, so 6; 7.5 by 3 gives 3.0, so 9;
 			// -7.5 by -3 also gives 3, so -9.
-			int count = (int)(number / multiple + 0.5);
+			double count = System.Math.Floor(number / multiple + 0.5);
 			return multiple * (double)count;
 		}
 
