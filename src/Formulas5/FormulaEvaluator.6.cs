@@ -953,10 +953,10 @@ namespace Formulas5
             {
                 return bcm.ErrorValue.Number;
             }
-            // The int cast truncates toward zero, and the sign check above makes both inputs share
-            // a sign, so the result moves toward zero. For example, 7.5 with 2 gives (int)3.75 × 2
-            // = 6, and -7.5 with -2 gives -6.
-            return (((int) (number / significance)) * significance);
+            // Math.Truncate rounds toward zero, and the sign check above makes both inputs share
+            // a sign, so the result moves toward zero. For example, 7.5 with 2 gives Truncate(3.75)
+            // × 2 = 6, and -7.5 with -2 gives -6.
+            return (Math.Truncate(number / significance) * significance);
         }
 
         private object EvaluateDepreciation(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
