@@ -141,7 +141,7 @@ namespace cow
                     return (double) dayOfWeek;
                 case 3:
                     dayOfWeek--;
-                    if (dayOfWeek < 0) return 6;
+                    if (dayOfWeek < 0) return 6.0;
                     return (double) dayOfWeek;
                 default:
                     return (double) (dayOfWeek + 1);
