@@ -351,8 +351,8 @@ namespace Formulas5
                 return number.ToString(format);
             }
             // Negative decimals round to a power of ten. With decimals -2, 1234.5 becomes
-            // (int)(12.345 + 0.5) * 100, which is 1200.
-            number = (int)(number / Math.Pow(10, -decimals) + 0.5) * Math.Pow(10, -decimals);
+            // Math.Floor(12.345 + 0.5) * 100, which is 1200.
+            number = Math.Floor(number / Math.Pow(10, -decimals) + 0.5) * Math.Pow(10, -decimals);
             if (negative)
             {
                 return "(" + number.ToString() + ")";
