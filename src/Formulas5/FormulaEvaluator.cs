@@ -1153,9 +1153,9 @@ namespace Formulas5
                 }
                 return false;
             }
-            // Outside an array formula, and unless the opcode is 97, a single scalar compare is
-            // done. Otherwise the comparison recurses element by element.
-            if (!Cell.IsArrayFormulaCell())
+            // With a calling cell outside an array formula, and unless the opcode is 97, a single
+            // scalar compare is done. Otherwise the comparison recurses element by element.
+            if (Cell != null && !Cell.IsArrayFormulaCell())
             {
                 if (f.GetData()[0] != 97)
                 {
