@@ -901,10 +901,9 @@ namespace Formulas3
                         if (ext.RowStart == ext.RowEnd && ext.ColumnStart == ext.ColumnEnd)
                         {
                             // A single cell still returns the reference when the parent's data
-                            // starts with 17. This test also needs the node's own data to be
-                            // non-empty.
+                            // starts with 17.
                             if (ast.GetParent() != null && ast.GetParent().GetData() != null &&
-                                ast.GetData().Length > 0 && ast.GetParent().GetData()[0] == 17)
+                                ast.GetParent().GetData().Length > 0 && ast.GetParent().GetData()[0] == 17)
                             {
                                 ast.SetName(FeatureFlags.atbh(326702));
                                 spl.ahkk = ext;
