@@ -219,6 +219,7 @@ namespace Formulas3 {
             // Values is indexed by row offset from rowStart, then column offset. Row 0 is always
             // allocated, so callers can read the width from it. Other rows with no stored run stay
             // null, and callers must treat a null row as blank.
+            if ( load && ( entry == null ) ) entry = new LookupCache.LookupIndex();
             if ( load && ( entry.Values == null ) ) {
                 int rowCount = rowEnd - rowStart + 1;
                 int columnCount = columnEnd - columnStart + 1;
