@@ -625,7 +625,7 @@ namespace Formulas5
 
         /// <summary>
         /// Null arguments and non-numeric values are skipped. The first error is returned. Any zero
-        /// factor returns 0 at once, as a boxed int, without evaluating the rest. If no factor was
+        /// factor returns 0 at once, as a double, without evaluating the rest. If no factor was
         /// counted, the result is 0.0 rather than 1.
         /// </summary>
         private object ProductOfValues(FormulaNode node, Cell cell)
@@ -651,7 +651,7 @@ namespace Formulas5
                             double number = (double)value;
                             if (number == 0.0)
                             {
-                                return 0;
+                                return 0d;
                             }
                             product *= number;
                             empty = false;
@@ -662,7 +662,7 @@ namespace Formulas5
                             double number = SpreadsheetUtils.DateToDouble((DateTime)value, Context.kep().qqa());
                             if (number == 0.0)
                             {
-                                return 0;
+                                return 0d;
                             }
                             product *= number;
                             empty = false;
@@ -722,7 +722,7 @@ namespace Formulas5
                                                 double number = (double)item;
                                                 if (number == 0.0)
                                                 {
-                                                    return 0;
+                                                    return 0d;
                                                 }
                                                 product *= number;
                                                 empty = false;
@@ -733,7 +733,7 @@ namespace Formulas5
                                                 double number = SpreadsheetUtils.DateToDouble((DateTime)item, Context.kep().qqa());
                                                 if (number == 0.0)
                                                 {
-                                                    return 0;
+                                                    return 0d;
                                                 }
                                                 product *= number;
                                                 empty = false;
