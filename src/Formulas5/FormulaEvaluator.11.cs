@@ -620,6 +620,10 @@ namespace Formulas5
 					}
 					for (int j = 0; j < arrayList.Count; j++)
 					{
+						if ((double) arrayList[j] < 0.0)
+						{
+							return ErrorValue.Num;
+						}
 						product *= (double) arrayList[j];
 					}
 					count += arrayList.Count;
@@ -639,8 +643,7 @@ namespace Formulas5
 				}
 				double number = (double) value;
 				// An empty or zero scalar ends the evaluation with 0 at once, even if later
-				// arguments hold errors. Array elements are multiplied without this check or the
-				// sign check below.
+				// arguments hold errors. Array elements are multiplied without this zero check.
 				if (number == 0.0)
 				{
 					return 0.0;
@@ -739,7 +742,7 @@ namespace Formulas5
 			}
 			// Sample form: sqrt((n*Σx² − (Σx)²) / (n(n−1))). For 2,4,4,4,5,5,7,9: n = 8, Σx = 40,
 			// Σx² = 232, so 256/56 gives about 2.138.
-			result = System.Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
+			result = System.Math.Sqrt((count * sumOfSquares - sum * sum) / ((double) count * (count - 1)));
 			return result;
 		}
 		
@@ -795,7 +798,7 @@ namespace Formulas5
 			}
 			// Population form divides by n² instead. The same eight values give 256/64 = 4, so the
 			// result is 2.
-			result = System.Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
+			result = System.Math.Sqrt((count * sumOfSquares - sum * sum) / ((double) count * count));
 			return result;
 		}
 		
