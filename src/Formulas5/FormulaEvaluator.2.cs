@@ -231,7 +231,7 @@ namespace Formulas5 {
                        // Each non-null criteria cell becomes a two-element array, operator text
                        // then operand, which is the shape the matching loop casts to. Cells that
                        // begin with a comparison sign are split by SplitOperatorPrefix.
-                       if(text[0] == '=' || text[0] == '<' || text[0] == '>')
+                       if(text.Length > 0 && (text[0] == '=' || text[0] == '<' || text[0] == '>'))
                        {
                              Object[] split = CriteriaEvaluator.SplitOperatorPrefix(text);
                              criteriaRow[cellIndex] = split;
