@@ -890,13 +890,13 @@ namespace Formulas5
                 // True drops grouping and uses the default number text.
                 return rounded.ToString();
             }
-            // The pattern uses the current culture's group and decimal separators, with one
-            // placeholder per decimal. Zero or negative decimals produce a pattern with no decimal
-            // part.
-            StringBuilder builder = new StringBuilder(Config2.FeatureFlags.atbh(341264) + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + Config2.FeatureFlags.atbh(341270));
+            // The pattern uses the invariant group and decimal placeholders, which .NET renders
+            // with the current culture's separators, and one placeholder per decimal. Zero or
+            // negative decimals produce a pattern with no decimal part.
+            StringBuilder builder = new StringBuilder(Config2.FeatureFlags.atbh(341264) + "," + Config2.FeatureFlags.atbh(341270));
             if (decimals > 0)
             {
-                builder.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                builder.Append(".");
                 for (int i = 0; i < decimals; i++)
                 {
                     builder.Append(Config2.FeatureFlags.atbh(341280));
