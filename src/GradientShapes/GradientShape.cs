@@ -165,12 +165,12 @@ namespace GradientShapes
                 {
                     return;
                 }
-                Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), paths[1]);
+                Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), paths[0]);
                 // Fill comes before stroke so the outline stays on top. Each step is skipped when
                 // its style is empty.
                 if (!this.Format.Style().IsEmpty())
                 {
-                    this.Graphics.FillPath(brush, paths[1]);
+                    this.Graphics.FillPath(brush, paths[0]);
                 }
                 if (!this.Format.Stroke().IsEmpty())
                 {
