@@ -92,6 +92,8 @@ namespace FillFormatting
             // transparent solid brush instead.
             if (bounds.Width <= 0f || bounds.Height <= 0f)
                 return new SolidBrush(Color.Empty);
+            if (gradientStops.Count == 0)
+                return new SolidBrush(Color.Empty);
             var colorBlend = CreateColorBlend(opacity);
             if (GetStyle() == GradientStyle.Linear)
             {
