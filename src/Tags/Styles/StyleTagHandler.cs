@@ -95,7 +95,7 @@ namespace Tags.Styles
 				num--;
 				break;
 			}
-			inputString = inputString.Substring(num + 1);
+			inputString = inputString.Substring(Math.Min(num + 1, inputString.Length));
 			owner.currentState = owner.startState;
 			return PlacementResult.Continue;
 		}
