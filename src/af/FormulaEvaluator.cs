@@ -324,6 +324,8 @@ namespace af
                                 object result = MatchString(upper, values, middle + 1, end, line, byRows, matchType);
                                 if (result is ErrorValue)
                                     result = MatchString(upper, values, start, middle - 1, line, byRows, matchType);
+                                if (result is ErrorValue && found != -1)
+                                    return (double)found;
                                 return result;
                             }
                             text = item.ToString().ToUpper();
