@@ -36,13 +36,13 @@ namespace Drawing3
 			long third = 0L;
 			if (this.Format.extra != null)
 			{
-				// A non-empty list needs at least three items convertible to long, or the reads
-				// below throw.
+				// Items in a non-empty list must be convertible to long, or the reads below
+				// throw. Missing later items fall back to their defaults.
 				if (this.Format.extra.Items.Count > 0)
 				{
 					first = Convert.ToInt64(this.Format.extra.Items[0]);
-					second = Convert.ToInt64(this.Format.extra.Items[1]);
-					third = Convert.ToInt64(this.Format.extra.Items[2]);
+					second = this.Format.extra.Items.Count > 1 ? Convert.ToInt64(this.Format.extra.Items[1]) : -670584L;
+					third = this.Format.extra.Items.Count > 2 ? Convert.ToInt64(this.Format.extra.Items[2]) : 75000L;
 				}
 				else
 				{
