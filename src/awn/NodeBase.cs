@@ -53,7 +53,7 @@ namespace awn {
 		/// The name a content stream uses for this object, as the resource dictionary lists it.
 		/// </summary>
 		internal string GetResourceName() {
-			return string.Format("/F{0:N0}", method_3());
+			return string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", method_3());
 		}
 
 		/// <summary>
