@@ -1010,6 +1010,9 @@ namespace Formulas3
 			if (criterion is ErrorValue)
 			{
 				criterion = EnumConverter.ErrorCodeText((ErrorValue)criterion);
+				object[] parts = CriteriaEvaluator.SplitOperatorPrefix((string)criterion);
+				operators[0] = (string)parts[0];
+				criteria[0] = parts[1];
 			}
 			else
 			{
