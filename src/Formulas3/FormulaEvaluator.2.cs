@@ -609,7 +609,7 @@ namespace Formulas3
                             return bcm.ErrorValue.Value;
                         case TypeCode.Boolean:
                             if ((bool)result) return -1.0;
-                            return 0;
+                            return 0.0;
                         default:
                             // An array function result is handled element by element only when
                             // IsNestedInNamedScope holds. Otherwise it returns a Value error.
@@ -656,7 +656,7 @@ namespace Formulas3
                         case TypeCode.Double: return -1.0 * (double)result;
                         case TypeCode.Boolean:
                             if ((bool)result) return -1.0;
-                            return 0;
+                            return 0.0;
                     }
                     return bcm.ErrorValue.Value;
             }
