@@ -903,10 +903,14 @@ namespace Formulas3
             }
             // Negative digits truncate to the left of the point. For 1234.5 with -2: Floor(12.345)
             // / 0.01 = 1200. Math.Round accepts only 0 to 15 digits, so a negative count is
-            // clamped to 0 after a10 has been computed.
+            // clamped to 0 after a10 has been computed, and a count above 15 skips Math.Round. From
+            // 1e16 on val * a10 has no fraction left to drop (or overflows), so val comes back as is.
             double a10 = Math.Pow(10, digits);
             if (digits < 0)
-                digits = 0; if (val > 0)
+                digits = 0;
+            if (digits > 15)
+                return Math.Abs(val * a10) >= 1e16 ? val : (val > 0 ? Math.Floor(val * a10) : Math.Ceiling(val * a10)) / a10;
+            if (val > 0)
                 return Math.Round(Math.Floor(val * a10) / a10, digits); else return Math.Round(Math.Ceiling(val * a10) / a10, digits);
         }
         private object EvaluateChangeCase(FormulaNode node, Cell cell, bool upper)
