@@ -771,7 +771,7 @@ namespace Formulas3
 				return ErrorValue.Number;
 			// The quotient is truncated toward zero, so the result never exceeds the number in
 			// magnitude. For example, 7 and 2 give 6, and -7 and -2 give -6.
-			return (int)(number / multiple) * multiple;
+			return Math.Truncate(number / multiple) * multiple;
 		}
 
 		private object EvaluateAmortization(FormulaNode node, Cell cell)
