@@ -495,11 +495,13 @@ namespace Formulas5 {
 				// 1.5708.
 				return values[0] * 3.141592653589793 / 180d;
 			case 64:
-				System.Random random = new System.Random();
 				// The bound order is checked on the raw values. The bounds are truncated to int
 				// only when the number is drawn.
 				if (values[0] > values[1]) return bcm.ErrorValue.Num;
-				return (double)random.Next((int)values[0], (int)values[1] + 1);
+				lock (randomSource)
+				{
+					return (double)randomSource.Next((int)values[0], (int)values[1] + 1);
+				}
 			case 65:
 				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], values.Length > 4 ? (int)values[4] : 0);
 			case 66:
