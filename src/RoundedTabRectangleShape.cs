@@ -34,14 +34,14 @@ internal class RoundedTabRectangleShape : ShapeRenderer
         if (Format.extra != null && Format.extra.kcd.Count > 0)
         {
             shaftWidth = minSide * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-            headWidth = minSide * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
-            headLength = minSide * Convert.ToSingle(Format.extra.kcd[2]) / 100000f;
+            headWidth = minSide * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 25000f) / 100000f;
+            headLength = minSide * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 25000f) / 100000f;
             // A value of exactly 50000 makes the head as wide as the shorter side. Head length is
             // then zeroed, which flattens every head onto the bounding edge.
-            if (Convert.ToSingle(Format.extra.kcd[1]) == 50000f)
+            if (Format.extra.kcd.Count > 1 && Convert.ToSingle(Format.extra.kcd[1]) == 50000f)
                 headLength = 0f;
             // A zero head width also zeroes the shaft, so no shaft is drawn wider than its head.
-            if (Convert.ToSingle(Format.extra.kcd[1]) == 0f)
+            if (Format.extra.kcd.Count > 1 && Convert.ToSingle(Format.extra.kcd[1]) == 0f)
                 shaftWidth = 0f;
         }
         else
