@@ -33,8 +33,8 @@ internal class TabbedRectangleShape : ShapeRenderer
         if (Format.extra != null && Format.extra.kcd.Count > 0)
         {
             shaftWidth = minSide * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-            headWidth = minSide * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
-            headLength = minSide * Convert.ToSingle(Format.extra.kcd[2]) / 100000f;
+            headWidth = minSide * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 25000f) / 100000f;
+            headLength = minSide * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 25000f) / 100000f;
         }
         else
         {
