@@ -32,14 +32,14 @@ internal class NotchedPolygonShape : ShapeRenderer
 		float num2 = 0f;
 		float num3 = 0f;
 		float num4 = Math.Min(width, height);
-		// kcd values are 1/100000 of the shorter side, and three are read, so a non-empty list
-		// must hold at least three. num is the leg and shaft thickness, num2 is half the head
+		// kcd values are 1/100000 of the shorter side, and three are read; entries a shorter list
+		// lacks take the defaults below. num is the leg and shaft thickness, num2 is half the head
 		// width, and num3 is the head length.
 		if (Format.extra != null && Format.extra.kcd.Count > 0)
 		{
 			num = num4 * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-			num2 = num4 * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
-			num3 = num4 * Convert.ToSingle(Format.extra.kcd[2]) / 100000f;
+			num2 = num4 * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 25000f) / 100000f;
+			num3 = num4 * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 25000f) / 100000f;
 		}
 		else
 		{
