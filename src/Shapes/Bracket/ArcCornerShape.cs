@@ -34,14 +34,14 @@ internal class ArcCornerShape : ShapeRenderer
 		float num4 = 0f;
 		float num5 = Math.Min(width, height);
 		// Adjustments are in units of 1/100000 of the shorter side. On a 200x100 rect, a kcd[0] of
-		// 25000 gives num = 25. All four entries are read, so a non-empty list must hold at least
-		// four.
+		// 25000 gives num = 25. All four entries are read; entries a shorter list lacks take the
+		// defaults below.
 		if (Format.extra != null && Format.extra.kcd.Count > 0)
 		{
 			num = num5 * (Convert.ToSingle(Format.extra.kcd[0]) / 100000f);
-			num2 = num5 * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
-			num3 = num5 * Convert.ToSingle(Format.extra.kcd[2]) / 100000f;
-			num4 = num5 * Convert.ToSingle(Format.extra.kcd[3]) / 100000f;
+			num2 = num5 * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 25000f) / 100000f;
+			num3 = num5 * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 25000f) / 100000f;
+			num4 = num5 * (Format.extra.kcd.Count > 3 ? Convert.ToSingle(Format.extra.kcd[3]) : 43750f) / 100000f;
 		}
 		else
 		{
