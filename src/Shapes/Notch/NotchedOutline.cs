@@ -27,14 +27,14 @@ namespace Shapes.Notch
             float barHeight = 0f;
             float angleDegrees = 0f;
             float gap = 0f;
-            // When extra data exists, kcd must hold at least three entries. Entry 0 is the bar
-            // height, entry 1 is the angle and entry 2 is the gap. Dividing entry 1 by 60000 gives
+            // kcd entry 0 is the bar height, entry 1 is the angle and entry 2 is the gap; entries a
+            // shorter list lacks take the defaults below. Dividing entry 1 by 60000 gives
             // degrees, e.g. 5400000 gives 90.
             if (Format.extra != null && Format.extra.kcd.Count > 0)
             {
                 barHeight = (Format.Height() * Convert.ToSingle(Format.extra.kcd[0])) / 100000f;
-                angleDegrees = Convert.ToSingle(Format.extra.kcd[1]) / 60000f;
-                gap = (Format.Height() * Convert.ToSingle(Format.extra.kcd[2])) / 100000f;
+                angleDegrees = Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) / 60000f : 110f;
+                gap = (Format.Height() * (Format.extra.kcd.Count > 2 ? Convert.ToSingle(Format.extra.kcd[2]) : 11759f)) / 100000f;
             }
             else
             {
