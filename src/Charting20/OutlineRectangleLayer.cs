@@ -15,7 +15,7 @@ namespace Charting20
         internal override void Draw()
         {
 			// With no extra data or an empty kcd list, both values fall back to 50000. Otherwise
-			// the first two kcd entries are used, so a non-empty kcd needs at least two items.
+			// the first two kcd entries are used, and a missing second entry falls back to 50000.
 			Int64  FStart = 0;
 			Int64  FEnd = 0;
 			if (Format.extra != null)
@@ -23,7 +23,7 @@ namespace Charting20
 				if (Format.extra.kcd.Count > 0)
 				{
 					FStart = System.Convert.ToInt64(Format.extra.kcd[0]);
-					FEnd = System.Convert.ToInt64(Format.extra.kcd[1]);
+					FEnd = Format.extra.kcd.Count > 1 ? System.Convert.ToInt64(Format.extra.kcd[1]) : 50000;
 				}
 				else
 				{
