@@ -39,7 +39,7 @@ namespace RoundedShapes.Tertiary
                 {
                     // Example: 80×60 bounds with values 10000 and 20000 gives 6 and 12.
                     radius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.AdjustValues[0]) / 100000f;
-                    secondRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.AdjustValues[1]) / 100000f;
+                    secondRadius = Math.Min(bounds.Width, bounds.Height) * (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 0f) / 100000f;
                 }
                 else
                 {
