@@ -32,16 +32,16 @@ namespace Shapes.Polygon
             PointF[] pointF = new PointF[6];
             float heightWidthsss = 0, rightLeftPointY = 0, btLength = 0;
             float ResultcurveT4333640S3 = 0;
-            // Both adjustments scale the shorter side. Whenever kcd is non-empty, it must hold at
-            // least two entries because kcd[1] is also read.
+            // Both adjustments scale the shorter side. A non-empty kcd that lacks kcd[1] takes the
+            // default 33333 for it.
             if (this.Format.extra != null)
                 if (this.Format.extra.kcd.Count > 0)
                 {
                     heightWidthsss = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Format.extra.kcd[0]) / 100000f;
-                    btLength = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
+                    btLength = Math.Min(rect.Width, rect.Height) * (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 33333f) / 100000f;
                     // The raw sum stays on the 100000 scale. On the default path it remains 0, so
                     // the defaults never reach the triangle case.
-                    ResultcurveT4333640S3 = Convert.ToSingle(Format.extra.kcd[0]) + Convert.ToSingle(Format.extra.kcd[1]);
+                    ResultcurveT4333640S3 = Convert.ToSingle(Format.extra.kcd[0]) + (Format.extra.kcd.Count > 1 ? Convert.ToSingle(Format.extra.kcd[1]) : 33333f);
                 }
                 else
                 {
