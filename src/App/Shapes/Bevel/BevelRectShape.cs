@@ -27,11 +27,11 @@ namespace App.Shapes.Bevel
                 {
                     if (Format.extra.Adjustments.Count > 0)
                     {
-                        // Both adjustments are in hundred-thousandths of the shorter side, and
-                        // both are read, so a non-empty list must hold two values. On a 200 x 100
-                        // box, 25000 gives 25.
+                        // Both adjustments are in hundred-thousandths of the shorter side; a
+                        // missing second value falls back to 50000. On a 200 x 100 box, 25000
+                        // gives 25.
                         num = (float)Math.Min(rectangle_0.Width, rectangle_0.Height) * Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f;
-                        num2 = (float)Math.Min(rectangle_0.Width, rectangle_0.Height) * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f;
+                        num2 = (float)Math.Min(rectangle_0.Width, rectangle_0.Height) * (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 50000f) / 100000f;
                     }
                     else
                     {
