@@ -29,8 +29,8 @@ namespace App.Shapes.BlockArc
 					// shorter side. The defaults give the upper half band, a quarter of that side
 					// thick.
 					startAngle = Convert.ToSingle(this.Format.extra.kcd[0]) / 60000f;
-					endAngle = Convert.ToSingle(this.Format.extra.kcd[1]) / 60000f;
-					thickness = minSide * Convert.ToSingle(this.Format.extra.kcd[2]) / 100000f;
+					endAngle = this.Format.extra.kcd.Count > 1 ? Convert.ToSingle(this.Format.extra.kcd[1]) / 60000f : 0f;
+					thickness = minSide * (this.Format.extra.kcd.Count > 2 ? Convert.ToSingle(this.Format.extra.kcd[2]) : 25000f) / 100000f;
 				}
 				else
 				{
