@@ -46,9 +46,8 @@ namespace App.Shapes.Bracket
                         // num2 = 175 (half the height). An adjustment of 50000 for num2 also gives
                         // 175.
                         num = height * Convert.ToSingle(Format.extra.Adjustments[0]) / 209999.98f;
-                        // Adjustments[1] is read as well, so a non-empty list must hold at least
-                        // two values.
-                        num2 = height * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f;
+                        // A missing Adjustments[1] falls back to 50000, half the height.
+                        num2 = height * (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 50000f) / 100000f;
                     }
                     else
                     {
