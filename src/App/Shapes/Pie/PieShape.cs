@@ -29,7 +29,7 @@ namespace App.Shapes.Pie
 					// Angles are in 60000ths of a degree. The default runs from 38 to 270, a sweep
 					// of 232 degrees.
 					startAngle = Convert.ToSingle(this.Format.extra.kcd[0]) / 60000f;
-					endAngle = Convert.ToSingle(this.Format.extra.kcd[1]) / 60000f;
+					endAngle = this.Format.extra.kcd.Count > 1 ? Convert.ToSingle(this.Format.extra.kcd[1]) / 60000f : 270f;
 				}
 				else
 				{
