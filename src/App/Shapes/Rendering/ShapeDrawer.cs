@@ -32,12 +32,12 @@ namespace App.Shapes.Rendering
         {
           if (this.Format.extra.AdjustValues.Count > 0)
           {
-            // A non-empty list must hold at least three entries. Only the first three are read and
-            // any further ones are ignored. Convert.ToInt64 rounds a fractional stored value to
+            // Only the first three entries are read; missing ones take the defaults below and any
+            // further ones are ignored. Convert.ToInt64 rounds a fractional stored value to
             // the nearest whole number, ties going to the even one.
             num1 = System.Convert.ToInt64(this.Format.extra.AdjustValues[0]);
-            num2 = System.Convert.ToInt64(this.Format.extra.AdjustValues[1]);
-            num3 = System.Convert.ToInt64(this.Format.extra.AdjustValues[2]);
+            num2 = this.Format.extra.AdjustValues.Count > 1 ? System.Convert.ToInt64(this.Format.extra.AdjustValues[1]) : 50000L;
+            num3 = this.Format.extra.AdjustValues.Count > 2 ? System.Convert.ToInt64(this.Format.extra.AdjustValues[2]) : 25000L;
           }
           else
           {
