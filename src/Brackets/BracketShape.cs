@@ -52,10 +52,9 @@ namespace Brackets
                     if( Format.extra.AdjustValues.Count > 0 )
                     {
                         // Adjust values are in 1/100000 of the side. For example, 6520 on a height
-                        // of 200 gives m1 = 13.04. A non-empty list must hold at least two
-                        // entries, because index 1 is read whenever the count is above zero.
+                        // of 200 gives m1 = 13.04. A missing second entry falls back to 0.
                         m1 = Convert.ToSingle(Format.extra.AdjustValues[0])*newHeight/100000;
-                        n1 = Convert.ToSingle(Format.extra.AdjustValues[1])*newWidth/100000;
+                        n1 = (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 0)*newWidth/100000;
                     }
                     else
                     {
