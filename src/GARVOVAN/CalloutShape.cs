@@ -45,11 +45,11 @@ namespace GARVOVAN
                     // signs pick the pointer's quadrant and their sizes set how far the tip
                     // reaches.
                     yawangle = Convert.ToSingle(Format.extra.CompList[0]);
-                    trueArc = Convert.ToSingle(Format.extra.CompList[1]);
+                    trueArc = Format.extra.CompList.Count > 1 ? Convert.ToSingle(Format.extra.CompList[1]) : 61957.0f;
                     // The tip offset is always at least half the side. With width 100 and an
                     // adjustment of -60000, farwidth is 50 + 60 = 110.
                     farwidth = size.Width / 2f + size.Width * Math.Abs(Convert.ToSingle(Format.extra.CompList[0]) / 100000f);
-                    farheight = size.Height / 2f + size.Height * Math.Abs(Convert.ToSingle(Format.extra.CompList[1]) / 100000f);
+                    farheight = size.Height / 2f + size.Height * Math.Abs((Format.extra.CompList.Count > 1 ? Convert.ToSingle(Format.extra.CompList[1]) : 61957.0f) / 100000f);
                 }
 
                 else
@@ -451,9 +451,9 @@ namespace GARVOVAN
             if (Format.extra != null && Format.extra.CompList.Count > 0)
             {
                 yawangle = Convert.ToSingle(Format.extra.CompList[0]);
-                trueArc = Convert.ToSingle(Format.extra.CompList[1]);
+                trueArc = Format.extra.CompList.Count > 1 ? Convert.ToSingle(Format.extra.CompList[1]) : 61957.0f;
                 farwidth = Format.Width() / 2f + Format.Width() * Math.Abs(Convert.ToSingle(Format.extra.CompList[0]) / 100000f);
-                farheight = Format.Height() / 2f + Format.Height() * Math.Abs(Convert.ToSingle(Format.extra.CompList[1]) / 100000f);
+                farheight = Format.Height() / 2f + Format.Height() * Math.Abs((Format.extra.CompList.Count > 1 ? Convert.ToSingle(Format.extra.CompList[1]) : 61957.0f) / 100000f);
             }
             else
             {
