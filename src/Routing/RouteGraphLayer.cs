@@ -34,12 +34,12 @@ namespace Routing
             if (Format.extra != null)
                 if (Format.extra.kcd.Count > 0)
                 {
-                    // A non-empty list is read at indices 0, 1 and 2, so it has to hold at least
-                    // three entries. Convert.ToInt64 throws on text that is not a number and
+                    // A non-empty list is read at indices 0, 1 and 2; missing entries take the
+                    // defaults below. Convert.ToInt64 throws on text that is not a number and
                     // rounds fractional numbers to the nearest integer.
                     adjust1 = Convert.ToInt64(Format.extra.kcd[0]);
-                    adjust2 = Convert.ToInt64(Format.extra.kcd[1]);
-                    adjust3 = Convert.ToInt64(Format.extra.kcd[2]);
+                    adjust2 = Format.extra.kcd.Count > 1 ? Convert.ToInt64(Format.extra.kcd[1]) : 50000;
+                    adjust3 = Format.extra.kcd.Count > 2 ? Convert.ToInt64(Format.extra.kcd[2]) : 25000;
                 }
                 else
                 {
