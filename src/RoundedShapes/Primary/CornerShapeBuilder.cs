@@ -48,7 +48,7 @@ namespace RoundedShapes.Primary
                 // bounds with a value of 25000 gives 100 × 25000 / 100000 = 25. A zero here sends
                 // the shape to one of the branches below that leave that corner square.
                 radius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.AdjustValues[0]) / 100000f;
-                secondRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.AdjustValues[1]) / 100000f;
+                secondRadius = Math.Min(bounds.Width, bounds.Height) * (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 0f) / 100000f;
             }
             else
             {
