@@ -28,7 +28,7 @@ namespace Shapes
 					// Adjustment values are in 1/100000 of the shorter side, so a 200 x 100 bounds
 					// with a value of 16667 gives an inset of 100 * 16667 / 100000, about 16.67.
 					firstInset = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Format.extra.kcd[0]) / 100000f;
-					secondInset = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(Format.extra.kcd[1]) / 100000f;
+					secondInset = System.Math.Min(bounds.Width, bounds.Height) * (Format.extra.kcd.Count > 1 ? System.Convert.ToSingle(Format.extra.kcd[1]) : 0f) / 100000f;
 				}
 				else
 				{
