@@ -37,7 +37,7 @@ namespace Shapes.BezierTabs
 		// ofsX is the wave depth as a fraction of the height, and ofsY is a sideways shift as a
 		// fraction of the width. The defaults on h = 80 give ofsX = 10 and ofsY = 0.
 		ofsX = Convert.ToSingle(Format.extra.AdjustValues[0]) * h / 100000;
-		ofsY = Convert.ToSingle(Format.extra.AdjustValues[1]) * w / 100000;
+		ofsY = (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 0) * w / 100000;
 	    }
 	    else
 	    {
