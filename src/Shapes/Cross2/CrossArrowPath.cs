@@ -32,9 +32,9 @@ namespace Shapes.Cross2
             if (Format.extra != null && Format.extra.Adjustments.Count > 0)
             {
                 num = num5 * (Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f);
-                num2 = num5 * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f;
-                num3 = num5 * Convert.ToSingle(Format.extra.Adjustments[2]) / 100000f;
-                num4 = rect.Width * Convert.ToSingle(Format.extra.Adjustments[3]) / 100000f;
+                num2 = num5 * (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 25000f) / 100000f;
+                num3 = num5 * (Format.extra.Adjustments.Count > 2 ? Convert.ToSingle(Format.extra.Adjustments[2]) : 25000f) / 100000f;
+                num4 = rect.Width * (Format.extra.Adjustments.Count > 3 ? Convert.ToSingle(Format.extra.Adjustments[3]) : 48123f) / 100000f;
             }
             else
             {
