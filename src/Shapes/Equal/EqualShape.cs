@@ -29,7 +29,7 @@ namespace Shapes.Equal
             if (Format.extra != null && Format.extra.Adjustments.Count > 0)
             {
                 barHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.Adjustments[0]) / 100000f;
-                gap = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(Format.extra.Adjustments[1]) / 100000f;
+                gap = Math.Min(bounds.Width, bounds.Height) * (Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(Format.extra.Adjustments[1]) : 11760f) / 100000f;
             }
             else
             {
