@@ -73,7 +73,7 @@ namespace Shapes.FlatTabs
 		// scales half the width. With the defaults and w = 300, h = 120: slotHeight = 120 * 16667
 		// / 100000 ≈ 20 and slotHalfWidth = 150 * 50000 / 100000 = 75.
 		slotHeight = Format.Height() * Convert.ToSingle(Format.extra.AdjustValues[0]) / 100000;
-		slotHalfWidth = Format.Width() / 2 * Convert.ToSingle(Format.extra.AdjustValues[1]) / 100000;
+		slotHalfWidth = Format.Width() / 2 * (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 50000) / 100000;
 	    }
 	    else
 	    {
