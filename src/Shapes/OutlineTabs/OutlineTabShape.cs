@@ -83,7 +83,7 @@ namespace Shapes.OutlineTabs
 		// of 100000. The defaults on w = 300, h = 120 give outlineHeight ≈ 20 and outlineHalfWidth
 		// = 75, so fx = 75, fy = 100 and o = 20.
 		outlineHeight = Format.Height() * Convert.ToSingle(Format.extra.AdjustValues[0]) / 100000;
-		outlineHalfWidth = Format.Width() / 2 * Convert.ToSingle(Format.extra.AdjustValues[1]) / 100000;
+		outlineHalfWidth = Format.Width() / 2 * (Format.extra.AdjustValues.Count > 1 ? Convert.ToSingle(Format.extra.AdjustValues[1]) : 50000) / 100000;
 	    }
 	    else
 	    {
