@@ -34,15 +34,15 @@ namespace Shapes.StackedBar
             scale = 1f;
             // Adjustments are thousandths of a percent of the shorter side, so 100000 is the whole
             // side. Without them the bar, gap and radius default to 23.52%, 2.93% and 11.76%. When
-            // any adjustment exists, indexes 0 to 2 are read.
+            // any adjustment exists, indexes 0 to 2 are read, and missing ones take those defaults.
             if (this.Format.extra != null)
             {
                 if (this.Format.extra.Adjustments.Count > 0)
                 {
                     barHeight = Math.Min(this.Format.Width(), this.Format.Height()) * Convert.ToSingle(this.Format.extra.Adjustments[0]) / 100000f;
                     // scale is always 1 here, so it leaves the gap unchanged.
-                    gap = Math.Min(this.Format.Width(), this.Format.Height()) * Convert.ToSingle(this.Format.extra.Adjustments[1]) / 100000f * scale;
-                    radius = Math.Min(this.Format.Width(), this.Format.Height()) * Convert.ToSingle(this.Format.extra.Adjustments[2]) / 100000f;
+                    gap = Math.Min(this.Format.Width(), this.Format.Height()) * (this.Format.extra.Adjustments.Count > 1 ? Convert.ToSingle(this.Format.extra.Adjustments[1]) : 2930f) / 100000f * scale;
+                    radius = Math.Min(this.Format.Width(), this.Format.Height()) * (this.Format.extra.Adjustments.Count > 2 ? Convert.ToSingle(this.Format.extra.Adjustments[2]) : 11760f) / 100000f;
                 }
                 else
                 {
