@@ -1558,7 +1558,7 @@ namespace App.Diagrams.Rendering
                 // Each side becomes half the side plus the adjust value's share of it, read in
                 // 1/100000. kcd[0] 30000 on a width of 100 gives 50 + 30 = 80.
                 width = textObj.Width() / 2f + Math.Abs(textObj.Width() * (Convert.ToSingle(textObj.extra.kcd[0]) / 100000f));
-                height = textObj.Height() / 2f + Math.Abs(textObj.Height() * (Convert.ToSingle(textObj.extra.kcd[1]) / 100000f));
+                height = textObj.Height() / 2f + Math.Abs(textObj.Height() * ((textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : 61957f) / 100000f));
             }
             else
             {
@@ -1792,9 +1792,9 @@ namespace App.Diagrams.Rendering
                 // Adjust values are in 1/100000 of the side and may fall outside 0 to 100000,
                 // which places points beyond the box.
                 y1 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                x1 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
-                y2 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
-                x2 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
+                y2 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 112500f) / 100000f * textObj.Height();
+                x2 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -38333f) / 100000f * textObj.Width();
             }
             else
             {
@@ -1848,12 +1848,12 @@ namespace App.Diagrams.Rendering
             {
                 // Each x comes from an odd kcd index and each y from the even index before it:
                 // 5/4, 1/0 and 3/2.
-                x1 = Convert.ToSingle(textObj.extra.kcd[5]) / 100000f * textObj.Width();
-                y1 = Convert.ToSingle(textObj.extra.kcd[4]) / 100000f * textObj.Height();
-                x2 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 5 ? Convert.ToSingle(textObj.extra.kcd[5]) : -46667f) / 100000f * textObj.Width();
+                y1 = (textObj.extra.kcd.Count > 4 ? Convert.ToSingle(textObj.extra.kcd[4]) : 112500f) / 100000f * textObj.Height();
+                x2 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
                 y2 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                x3 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
-                y3 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
+                x3 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -16667f) / 100000f * textObj.Width();
+                y3 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 18750f) / 100000f * textObj.Height();
             }
             else
             {
@@ -1908,14 +1908,14 @@ namespace App.Diagrams.Rendering
             if (textObj.extra != null)
             {
                 // Four points are read, from kcd[0] through kcd[7], in the same odd/even pairing.
-                x1 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
                 y1 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                x2 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
-                y2 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
-                x3 = Convert.ToSingle(textObj.extra.kcd[5]) / 100000f * textObj.Width();
-                y3 = Convert.ToSingle(textObj.extra.kcd[4]) / 100000f * textObj.Height();
-                x4 = Convert.ToSingle(textObj.extra.kcd[7]) / 100000f * textObj.Width();
-                y4 = Convert.ToSingle(textObj.extra.kcd[6]) / 100000f * textObj.Height();
+                x2 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -16667f) / 100000f * textObj.Width();
+                y2 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 18750f) / 100000f * textObj.Height();
+                x3 = (textObj.extra.kcd.Count > 5 ? Convert.ToSingle(textObj.extra.kcd[5]) : -16667f) / 100000f * textObj.Width();
+                y3 = (textObj.extra.kcd.Count > 4 ? Convert.ToSingle(textObj.extra.kcd[4]) : 100000f) / 100000f * textObj.Height();
+                x4 = (textObj.extra.kcd.Count > 7 ? Convert.ToSingle(textObj.extra.kcd[7]) : -8333f) / 100000f * textObj.Width();
+                y4 = (textObj.extra.kcd.Count > 6 ? Convert.ToSingle(textObj.extra.kcd[6]) : 112963f) / 100000f * textObj.Height();
             }
             else
             {
@@ -1970,10 +1970,10 @@ namespace App.Diagrams.Rendering
             float y2 = 0f;
             if (textObj.extra != null)
             {
-                x1 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
-                x2 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
+                x2 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -38333f) / 100000f * textObj.Width();
                 y1 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                y2 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
+                y2 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 112500f) / 100000f * textObj.Height();
             }
             else
             {
@@ -2021,12 +2021,12 @@ namespace App.Diagrams.Rendering
             if (textObj.extra != null)
             {
                 // The same index pairing and defaults as ComputeRightBounds.
-                x1 = Convert.ToSingle(textObj.extra.kcd[5]) / 100000f * textObj.Width();
-                y1 = Convert.ToSingle(textObj.extra.kcd[4]) / 100000f * textObj.Height();
-                x2 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 5 ? Convert.ToSingle(textObj.extra.kcd[5]) : -46667f) / 100000f * textObj.Width();
+                y1 = (textObj.extra.kcd.Count > 4 ? Convert.ToSingle(textObj.extra.kcd[4]) : 112500f) / 100000f * textObj.Height();
+                x2 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
                 y2 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                x3 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
-                y3 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
+                x3 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -16667f) / 100000f * textObj.Width();
+                y3 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 18750f) / 100000f * textObj.Height();
             }
             else
             {
@@ -2077,14 +2077,14 @@ namespace App.Diagrams.Rendering
             float y4 = 0f;
             if (textObj.extra != null)
             {
-                x1 = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * textObj.Width();
+                x1 = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : -8333f) / 100000f * textObj.Width();
                 y1 = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * textObj.Height();
-                x2 = Convert.ToSingle(textObj.extra.kcd[3]) / 100000f * textObj.Width();
-                y2 = Convert.ToSingle(textObj.extra.kcd[2]) / 100000f * textObj.Height();
-                x3 = Convert.ToSingle(textObj.extra.kcd[5]) / 100000f * textObj.Width();
-                y3 = Convert.ToSingle(textObj.extra.kcd[4]) / 100000f * textObj.Height();
-                x4 = Convert.ToSingle(textObj.extra.kcd[7]) / 100000f * textObj.Width();
-                y4 = Convert.ToSingle(textObj.extra.kcd[6]) / 100000f * textObj.Height();
+                x2 = (textObj.extra.kcd.Count > 3 ? Convert.ToSingle(textObj.extra.kcd[3]) : -8333f) / 100000f * textObj.Width();
+                y2 = (textObj.extra.kcd.Count > 2 ? Convert.ToSingle(textObj.extra.kcd[2]) : 18750f) / 100000f * textObj.Height();
+                x3 = (textObj.extra.kcd.Count > 5 ? Convert.ToSingle(textObj.extra.kcd[5]) : -16667f) / 100000f * textObj.Width();
+                y3 = (textObj.extra.kcd.Count > 4 ? Convert.ToSingle(textObj.extra.kcd[4]) : 100000f) / 100000f * textObj.Height();
+                x4 = (textObj.extra.kcd.Count > 7 ? Convert.ToSingle(textObj.extra.kcd[7]) : -8918f) / 100000f * textObj.Width();
+                y4 = (textObj.extra.kcd.Count > 6 ? Convert.ToSingle(textObj.extra.kcd[6]) : 112963f) / 100000f * textObj.Height();
             }
             else
             {
@@ -2137,7 +2137,7 @@ namespace App.Diagrams.Rendering
             if (textObj.extra != null)
             {
                 offsetX = Convert.ToSingle(textObj.extra.kcd[0]) / 100000f * width;
-                offsetY = Convert.ToSingle(textObj.extra.kcd[1]) / 100000f * height;
+                offsetY = (textObj.extra.kcd.Count > 1 ? Convert.ToSingle(textObj.extra.kcd[1]) : 62500f) / 100000f * height;
             }
             else
             {
@@ -2375,10 +2375,10 @@ namespace App.Diagrams.Rendering
             long adjust2 = 0L;
             if (textObj.extra != null)
             {
-                // kcd[0] and kcd[1] are read whenever extra is set, so extra needs at least two
-                // entries here.
+                // kcd[0] and kcd[1] are read whenever extra is set; a missing kcd[1] falls back to
+                // 50000.
                 adjust1 = Convert.ToInt64(textObj.extra.kcd[0]);
-                adjust2 = Convert.ToInt64(textObj.extra.kcd[1]);
+                adjust2 = textObj.extra.kcd.Count > 1 ? Convert.ToInt64(textObj.extra.kcd[1]) : 50000L;
             }
             else
             {
