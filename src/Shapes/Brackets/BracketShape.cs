@@ -38,13 +38,13 @@ namespace Shapes.Brackets
                 {
                     // Indices 5/4 give the start, 3/2 the knee and 1/0 the end. In each pair the
                     // higher index is x (of Format.Width()) and the lower is y (of
-                    // Format.Height()), so the list must hold six entries.
-                    d1=Convert.ToSingle(Format.extra.Adjustments[5])/100000f*Format.Width();
-                    d2=Convert.ToSingle(Format.extra.Adjustments[4])/100000f*Format.Height();
-                    d3=Convert.ToSingle(Format.extra.Adjustments[1])/100000f*Format.Width();
+                    // Format.Height()); entries a shorter list lacks take the defaults below.
+                    d1=(Format.extra.Adjustments.Count>5?Convert.ToSingle(Format.extra.Adjustments[5]):-46667f)/100000f*Format.Width();
+                    d2=(Format.extra.Adjustments.Count>4?Convert.ToSingle(Format.extra.Adjustments[4]):112500f)/100000f*Format.Height();
+                    d3=(Format.extra.Adjustments.Count>1?Convert.ToSingle(Format.extra.Adjustments[1]):-8333f)/100000f*Format.Width();
                     d4=Convert.ToSingle(Format.extra.Adjustments[0])/100000f*Format.Height();
-                    d5=Convert.ToSingle(Format.extra.Adjustments[3])/100000f*Format.Width();
-                    d6=Convert.ToSingle(Format.extra.Adjustments[2])/100000f*Format.Height();
+                    d5=(Format.extra.Adjustments.Count>3?Convert.ToSingle(Format.extra.Adjustments[3]):-16667f)/100000f*Format.Width();
+                    d6=(Format.extra.Adjustments.Count>2?Convert.ToSingle(Format.extra.Adjustments[2]):18750f)/100000f*Format.Height();
                 }
                 else
                 {
@@ -124,15 +124,15 @@ namespace Shapes.Brackets
             float d4=0;
             float d5=0;
             float d6=0;
-            // Whenever extra is set, Adjustments must hold six entries.
+            // Entries Adjustments lacks take the defaults below.
             if(Format.extra!=null)
             {
-                d1=Convert.ToSingle(Format.extra.Adjustments[5])/100000f*Format.Width();
-                d2=Convert.ToSingle(Format.extra.Adjustments[4])/100000f*Format.Height();
-                d3=Convert.ToSingle(Format.extra.Adjustments[1])/100000f*Format.Width();
+                d1=(Format.extra.Adjustments.Count>5?Convert.ToSingle(Format.extra.Adjustments[5]):-46667f)/100000f*Format.Width();
+                d2=(Format.extra.Adjustments.Count>4?Convert.ToSingle(Format.extra.Adjustments[4]):112500f)/100000f*Format.Height();
+                d3=(Format.extra.Adjustments.Count>1?Convert.ToSingle(Format.extra.Adjustments[1]):-8333f)/100000f*Format.Width();
                 d4=Convert.ToSingle(Format.extra.Adjustments[0])/100000f*Format.Height();
-                d5=Convert.ToSingle(Format.extra.Adjustments[3])/100000f*Format.Width();
-                d6=Convert.ToSingle(Format.extra.Adjustments[2])/100000f*Format.Height();
+                d5=(Format.extra.Adjustments.Count>3?Convert.ToSingle(Format.extra.Adjustments[3]):-16667f)/100000f*Format.Width();
+                d6=(Format.extra.Adjustments.Count>2?Convert.ToSingle(Format.extra.Adjustments[2]):18750f)/100000f*Format.Height();
                
             }
             else
