@@ -38,10 +38,10 @@ namespace Shapes.Markers
             {
                 // Odd indices hold x fractions of Format.Width() and even ones y fractions of
                 // Format.Height(), in 1/100000 units.
-                d1=Convert.ToSingle(Format.extra.Adjustments[1])/100000f*Format.Width();
-                d2=Convert.ToSingle(Format.extra.Adjustments[3])/100000f*Format.Width();
+                d1=(Format.extra.Adjustments.Count>1?Convert.ToSingle(Format.extra.Adjustments[1]):-8333f)/100000f*Format.Width();
+                d2=(Format.extra.Adjustments.Count>3?Convert.ToSingle(Format.extra.Adjustments[3]):-38333f)/100000f*Format.Width();
                 d3=Convert.ToSingle(Format.extra.Adjustments[0])/100000f*Format.Height();
-                d5=Convert.ToSingle(Format.extra.Adjustments[2])/100000f*Format.Height();
+                d5=(Format.extra.Adjustments.Count>2?Convert.ToSingle(Format.extra.Adjustments[2]):112500f)/100000f*Format.Height();
             }
             else
             {
@@ -110,13 +110,13 @@ namespace Shapes.Markers
         float d2=0;
         float d3=0;
         float d5=0;
-        // Whenever extra is set, Adjustments must hold at least four entries.
+        // Entries Adjustments lacks take the defaults below.
         if(Format.extra!=null)
         {
-            d1=Convert.ToSingle(Format.extra.Adjustments[1])/100000f*Format.Width();
-            d2=Convert.ToSingle(Format.extra.Adjustments[3])/100000f*Format.Width();
+            d1=(Format.extra.Adjustments.Count>1?Convert.ToSingle(Format.extra.Adjustments[1]):-8333f)/100000f*Format.Width();
+            d2=(Format.extra.Adjustments.Count>3?Convert.ToSingle(Format.extra.Adjustments[3]):-38333f)/100000f*Format.Width();
             d3=Convert.ToSingle(Format.extra.Adjustments[0])/100000f*Format.Height();
-            d5=Convert.ToSingle(Format.extra.Adjustments[2])/100000f*Format.Height();
+            d5=(Format.extra.Adjustments.Count>2?Convert.ToSingle(Format.extra.Adjustments[2]):112500f)/100000f*Format.Height();
         }
         else
         {
