@@ -41,19 +41,19 @@ namespace Shapes.Frames
             if (Format.extra!=null)
                 if(Format.extra.Adjustments.Count>0)
                 {
-                    // Adjustments are fractions in 1/100000 units. Five entries are read, so a
-                    // non-empty list must hold at least five.
+                    // Adjustments are fractions in 1/100000 units. Five entries are read; entries a
+                    // shorter list lacks take the defaults below.
                     d1=Convert.ToSingle(Format.extra.Adjustments[0])/100000f;
-                    d2=Convert.ToSingle(Format.extra.Adjustments[1])/100000f;
-                    d3=Convert.ToSingle(Format.extra.Adjustments[2])/100000f;
-                    d4=Convert.ToSingle(Format.extra.Adjustments[3])/100000f;
+                    d2=(Format.extra.Adjustments.Count>1?Convert.ToSingle(Format.extra.Adjustments[1]):25000f)/100000f;
+                    d3=(Format.extra.Adjustments.Count>2?Convert.ToSingle(Format.extra.Adjustments[2]):25000f)/100000f;
+                    d4=(Format.extra.Adjustments.Count>3?Convert.ToSingle(Format.extra.Adjustments[3]):42665f)/100000f;
                     // d5 is measured against the height, not the shorter side. Dividing by
                     // width/height here cancels the later multiply by the width: for 100 x 200 and
                     // 75000, 0.75 / 0.5 = 1.5, and times 100 that gives 150 = 0.75 * 200.
                     if(height>width)
-                        d5=Convert.ToSingle(Format.extra.Adjustments[4])/(100000f*(width/height));
+                        d5=(Format.extra.Adjustments.Count>4?Convert.ToSingle(Format.extra.Adjustments[4]):75000f)/(100000f*(width/height));
                     else
-                        d5=Convert.ToSingle(Format.extra.Adjustments[4])/100000;
+                        d5=(Format.extra.Adjustments.Count>4?Convert.ToSingle(Format.extra.Adjustments[4]):75000f)/100000;
                     // Each value is scaled by the shorter side, so 25000 on a 100 x 200 box gives
                     // 25.
                     d1=Math.Min(width,height)*d1;
