@@ -91,9 +91,12 @@ namespace ResourceHandling
                             parser.GetBuilder().nsv(entry.nkr);
                             foreach (DictionaryEntry item in parser.GetBuilder().method_34().method_73())
                             {
-                                // Hashtable.Add throws if an earlier part already supplied the
-                                // same key.
-                                this.sharedEntries.Add(item.Key, item.Value);
+                                // If an earlier part already supplied the same key, its value
+                                // is kept.
+                                if (!this.sharedEntries.ContainsKey(item.Key))
+                                {
+                                    this.sharedEntries.Add(item.Key, item.Value);
+                                }
                             }
                         }
                     }
@@ -152,7 +155,8 @@ namespace ResourceHandling
                 char[] separator = new char[] { '/' };
                 if (str.Split(separator)[(str.Split(separator).Length - 1)].Equals(fileName))
                 {
-                    return (Stream) entry.Value;
+                    ResourceEntry resource = entry.Value as ResourceEntry;
+                    return (resource != null) ? resource.nkr : (entry.Value as Stream);
                 }
             }
             return null;
