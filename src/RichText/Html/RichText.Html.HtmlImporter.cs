@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
@@ -275,11 +276,11 @@ namespace RichText.Html
 						double value = 0;
 						if(unitStart == -1)
 						{
-							value = double.Parse(pair[1]);
+							value = double.Parse(pair[1], CultureInfo.InvariantCulture);
 						}
 						else
 						{
-							value = double.Parse(pair[1].Substring(0, unitStart).Trim());
+							value = double.Parse(pair[1].Substring(0, unitStart).Trim(), CultureInfo.InvariantCulture);
 							unit = pair[1].Substring(unitStart).Trim();
 						}
 						double points = 0;
@@ -589,6 +590,7 @@ namespace RichText.Html
 								case 5:
 								case 6:
 									format = new App.Formatting2.CellFormat(workbook, null, false);
+									format.CopyFrom(baseFormat);
 									break;
 								case 7:
 								case 8:
