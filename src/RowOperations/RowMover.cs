@@ -162,6 +162,7 @@ namespace RowOperations
 							// too. RowEnd shrinks to match.
 							this.worksheet.RemoveRow2(this.currentRow--);
 							extent.RowEnd--;
+							this.range.RowEnd--;
 						}
 					}
 				}
