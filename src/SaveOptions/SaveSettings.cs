@@ -227,6 +227,10 @@ namespace SaveOptions
 			subject = other.subject;
 			defaultFontName = other.defaultFontName;
 			complianceLevel = other.complianceLevel;
+			signed = other.signed;
+			locked = other.locked;
+			readOnly = other.readOnly;
+			encrypted = other.encrypted;
 			clearCacheAfterSave = other.clearCacheAfterSave;
 		}
 	}
