@@ -48,7 +48,7 @@ namespace ScriptEngine {
                     {
                         case 635:
                             buffer = loader.ReadLengthPrefixedBytes(reader);
-                            int authorIndex = BitConverter.ToInt32(buffer, 4);
+                            int authorIndex = BitConverter.ToInt32(buffer, 0);
                             Extent extent = RecordSerializer.ReadRect(buffer,
                                                                4);
                             int noteIndex = sheet.Drawings().vvb(
