@@ -182,7 +182,7 @@ namespace Segments
 			segments = new ArrayList();
 			runData = null;
 			ArrayList sourceSegments = source.GetSegments(cell.GetSheet().GetWorkbook(), cell);
-			for (int i = 0; i < sourceSegments.Count; i++)
+			for (int i = 0; sourceSegments != null && i < sourceSegments.Count; i++)
 			{
 				ColumnInfo original = (ColumnInfo)sourceSegments[i];
 				ColumnInfo copy = new ColumnInfo(original.GetStartIndex(), original.GetEndIndex(), target.GetSheet().GetWorkbook(), false);
