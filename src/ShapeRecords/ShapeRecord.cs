@@ -43,7 +43,7 @@ namespace ShapeRecords
             {
                 bounds.GetChart().Refresh(false, false);
             }
-            Array.Copy(BitConverter.GetBytes(bounds.X), 0, Payload, 4, 2);
+            Array.Copy(BitConverter.GetBytes(bounds.X), 0, Payload, 4, 4);
             Array.Copy(BitConverter.GetBytes(bounds.Y), 0, Payload, 8, 4);
             Array.Copy(BitConverter.GetBytes(bounds.Width), 0, Payload, 12, 4);
             Array.Copy(BitConverter.GetBytes(bounds.Height), 0, Payload, 0x10, 4);
