@@ -89,13 +89,14 @@ namespace Shapes.Arrows4
 					{
 						int index = this.ihl.index;
 						int num4 = index;
-						// Cases 1, 2 and 4 place the same points. Case 3 adds ihn only to the
-						// left-edge points and iho only to the top tip. Any other index leaves all
+						// Cases 1, 2, 3 and 4 place the same points, each offset by ihn and
+						// iho. Any other index leaves all
 						// ten points at (0,0).
 						switch (num4)
 						{
 						case 1:
 						case 2:
+						case 3:
 							array[0] = new PointF((float)this.ihn, rect.Height - num2 + (float)this.iho);
 							array[1] = new PointF(rect.Width / 2f + (float)this.ihn, (float)this.iho);
 							array[2] = new PointF(rect.Width + (float)this.ihn, rect.Height - num2 + (float)this.iho);
@@ -106,18 +107,6 @@ namespace Shapes.Arrows4
 							array[7] = new PointF((float)this.ihn, num2 + (float)this.iho);
 							array[8] = new PointF((rect.Width - num) / 2f + (float)this.ihn, num2 + (float)this.iho);
 							array[9] = new PointF((rect.Width - num) / 2f + (float)this.ihn, rect.Height - num2 + (float)this.iho);
-							break;
-						case 3:
-							array[0] = new PointF((float)this.ihn, rect.Height - num2);
-							array[1] = new PointF(rect.Width / 2f, (float)this.iho);
-							array[2] = new PointF(rect.Width, rect.Height - num2);
-							array[3] = new PointF((rect.Width - num) / 2f + num, rect.Height - num2);
-							array[4] = new PointF((rect.Width - num) / 2f + num, num2);
-							array[5] = new PointF(rect.Width, num2);
-							array[6] = new PointF(rect.Width / 2f, rect.Height);
-							array[7] = new PointF((float)this.ihn, num2);
-							array[8] = new PointF((rect.Width - num) / 2f, num2);
-							array[9] = new PointF((rect.Width - num) / 2f, rect.Height - num2);
 							break;
 						case 4:
 							array[0] = new PointF((float)this.ihn, rect.Height - num2 + (float)this.iho);
