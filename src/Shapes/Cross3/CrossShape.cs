@@ -68,11 +68,11 @@ namespace Shapes.Cross3
             // notch, lower-right end, bottom notch, lower-left end, left notch.
             points[0] = new PointF(TextInsetTop + offsetX + insetX, TextInsetRight + insetY - offsetY);
             points[1] = new PointF(TextInsetTop + bounds.Width / 2f, TextInsetRight + bounds.Height / 2f - verticalReach);
-            points[2] = new PointF(TextInsetTop + bounds.Width / 2f + insetX - offsetX, TextInsetRight + insetY - offsetY);
-            points[3] = new PointF(TextInsetTop + bounds.Width / 2f + insetX + offsetX, TextInsetRight + insetY + offsetY);
+            points[2] = new PointF(TextInsetTop + bounds.Width - insetX - offsetX, TextInsetRight + insetY - offsetY);
+            points[3] = new PointF(TextInsetTop + bounds.Width - insetX + offsetX, TextInsetRight + insetY + offsetY);
             points[4] = new PointF(TextInsetTop + bounds.Width / 2f + horizontalReach, TextInsetRight + bounds.Height / 2f);
-            points[5] = new PointF(TextInsetTop + bounds.Width / 2f + insetX + offsetX, TextInsetRight + bounds.Height - (insetY + offsetY));
-            points[6] = new PointF(TextInsetTop + bounds.Width / 2f + insetX - offsetX, TextInsetRight + bounds.Height - (insetY - offsetY));
+            points[5] = new PointF(TextInsetTop + bounds.Width - insetX + offsetX, TextInsetRight + bounds.Height - (insetY + offsetY));
+            points[6] = new PointF(TextInsetTop + bounds.Width - insetX - offsetX, TextInsetRight + bounds.Height - (insetY - offsetY));
             points[7] = new PointF(TextInsetTop + bounds.Width / 2f, TextInsetRight + bounds.Height / 2f + verticalReach);
             points[8] = new PointF(TextInsetTop + insetX + offsetX, TextInsetRight + bounds.Height - (insetY - offsetY));
             points[9] = new PointF(TextInsetTop + insetX - offsetX, TextInsetRight + bounds.Height - (insetY + offsetY));
