@@ -69,9 +69,9 @@ namespace Shapes.Flowchart
 			// Negative sweeps trace the inner edge back from right to left.
 			graphicsPath.AddArc(num9 - num10, y + num2, 2f * num10, 2f * num11, 0f, -90f);
 			graphicsPath.AddArc(x + num, y + num2, 2f * num10, 2f * num11, 270f, -90f);
-			graphicsPath.AddLine(x + num, y + num5, x + num, y + height);
+			graphicsPath.AddLine(x + num, y + num6, x + num, y + height);
 			graphicsPath.AddLine(x + num, y + height, x, y + height);
-			graphicsPath.AddLine(x, y + height, x, y + num5);
+			graphicsPath.AddLine(x, y + height, x, y + num6);
 			graphicsPath.CloseFigure();
 			return graphicsPath;
 		}
