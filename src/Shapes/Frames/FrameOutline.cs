@@ -240,7 +240,7 @@ namespace Shapes.Frames
                         // Mirrored both ways: the shaft runs down the right side and the bend lies
                         // along the bottom.
                         g.AddArc(x+width-2*d4,y+height-2*d4,d4*2,d4*2,0,90);
-                        g.AddLine(x+width-d4,y+height,x+width-cut,y+height);
+                        g.AddLine(x+width-d4,y+height,x+xpos+d4,y+height);
    	                    g.AddArc(x+xpos,y+height-2*d4,2*d4,2*d4,90,90);
                         g.AddLine(x+width-(width-xpos),y+height-d4,x+width-(width-xpos),y+height-(d5-d3));
                         g.AddLine(x+width-(width-xpos),y+height-(d5-d3),x,y+height-(d5-d3));
@@ -296,7 +296,7 @@ namespace Shapes.Frames
                             // Mirror of case 1 left to right: the shaft is on the right and the
                             // head sits near the left.
                             g.AddArc(x+width-2*d4,y,d4*2,d4*2,0,-90);
-                            g.AddLine (x+width-d4,y,x+width-cut,y);
+                            g.AddLine (x+width-d4,y,x+xpos+d4,y);
    	                        g.AddArc(x+xpos,y,2*d4,2*d4,270,-90);
                             g.AddLine(x+width-(width-xpos),y+d4,x+width-(width-xpos),y+(d5-d3));
                             g.AddLine(x+width-(width-xpos),y+(d5-d3),x,y+(d5-d3));
