@@ -85,7 +85,7 @@ namespace Shapes.Geometry
 				}
 				else if (offsetX > bounds.Width && offsetY < bounds.Height / 2f)
 				{
-					tipAngle = 360f - (float)(System.Math.Atan((double)((bounds.Height / 2f + offsetY) / (offsetX - bounds.Width / 2f))) * 180.0 / 3.1415926535897931);
+					tipAngle = 360f - (float)(System.Math.Atan((double)((bounds.Height / 2f - offsetY) / (offsetX - bounds.Width / 2f))) * 180.0 / 3.1415926535897931);
 				}
 				else
 				{
@@ -340,7 +340,7 @@ namespace Shapes.Geometry
 				}
 				else if (offsetX > ShapeData.GetWidth() && offsetY < ShapeData.GetHeight() / 2f)
 				{
-					tipAngle = 360f - (float)(System.Math.Atan((double)((ShapeData.GetHeight() / 2f + offsetY) / (offsetX - ShapeData.GetWidth() / 2f))) * 180.0 / 3.1415926535897931);
+					tipAngle = 360f - (float)(System.Math.Atan((double)((ShapeData.GetHeight() / 2f - offsetY) / (offsetX - ShapeData.GetWidth() / 2f))) * 180.0 / 3.1415926535897931);
 				}
 				else
 				{
