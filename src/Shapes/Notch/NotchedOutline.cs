@@ -141,7 +141,7 @@ namespace Shapes.Notch
                     points[11] = new PointF(this.TextInsetTop + rightX4 + topShift, this.TextInsetRight + topY + (2f * barHeight) + gap);
                     points[12] = new PointF(this.TextInsetTop + rightX5 + topShift, this.TextInsetRight + bounds.Height - slantDy);
                     points[13] = new PointF(this.TextInsetTop + bounds.Width - margin - slantDx + topShift, this.TextInsetRight + bounds.Height);
-                    points[14] = new PointF(this.TextInsetTop + leftX4, this.TextInsetRight + bottomY);
+                    points[14] = new PointF(this.TextInsetTop + leftX1, this.TextInsetRight + bottomY);
                     points[15] = new PointF(this.TextInsetTop + leftX, this.TextInsetRight + bottomY);
                     points[16] = new PointF(this.TextInsetTop + leftX, this.TextInsetRight + topY + barHeight + gap);
                     points[17] = new PointF(this.TextInsetTop + leftX2, this.TextInsetRight + topY + barHeight + gap);
