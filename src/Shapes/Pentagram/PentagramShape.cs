@@ -49,9 +49,9 @@ namespace Shapes.Pentagram
 			case 3:
 				for (int i = 0; i < 5; i++)
 				{
-					array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(18 + i * 72))) * (double)num3 / 2.0), (float)(int)(num2 + num4 - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(18 + i * 72))) * (double)num4 / 2.0)));
-					array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(54 + i * 72))) * (double)num8 / 2.0), (float)(int)(num2 + num4 - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(54 + i * 72))) * (double)num6 / 2.0)));
-					array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(18 + (i + 1) * 72))) * (double)num3 / 2.0), (float)(int)(num2 + num4 - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(18 + (i + 1) * 72))) * (double)num4 / 2.0)));
+					array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(18 + i * 72))) * (double)num3 / 2.0), (float)(int)(num2 + rec.Height - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(18 + i * 72))) * (double)num4 / 2.0)));
+					array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(54 + i * 72))) * (double)num8 / 2.0), (float)(int)(num2 + rec.Height - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(54 + i * 72))) * (double)num6 / 2.0)));
+					array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(18 + (i + 1) * 72))) * (double)num3 / 2.0), (float)(int)(num2 + rec.Height - (num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(18 + (i + 1) * 72))) * (double)num4 / 2.0)));
 					graphicsPath.AddLine(array[0], array[1]);
 					graphicsPath.AddLine(array[1], array[2]);
 				}
