@@ -42,7 +42,7 @@ namespace Shapes.Presets
 				int num9 = count;
 				switch (num9)
 				{
-				// A single option whose id is not 327, 328 or 329 is treated as 330.
+				// A single option with id 330 sets num8; any other id keeps all defaults.
 				case 1:
 				{
 					bool flag17 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327;
@@ -78,7 +78,7 @@ namespace Shapes.Presets
 								num5 = rect.Height * 0.25462964f;
 								num6 = rect.Width * (float)5200 / 21600f;
 								num7 = rect.Height * (float)2630 / 21600f;
-								num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
+								num8 = rect.Width * ((((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 330) ? Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) : (float)8193) / 21600f;
 							}
 						}
 					}
@@ -147,7 +147,11 @@ namespace Shapes.Presets
 						break;
 					}
 					// Reached when no pair matched, for example ids listed out of order; all four
-					// lengths then stay 0.
+					// lengths then take their defaults.
+					num5 = rect.Height * 0.25462964f;
+					num6 = rect.Width * (float)5200 / 21600f;
+					num7 = rect.Height * (float)2630 / 21600f;
+					num8 = rect.Width * (float)8193 / 21600f;
 					break;
 				}
 				case 3:
@@ -192,7 +196,11 @@ namespace Shapes.Presets
 						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
 						break;
 					}
-					// Reached when no triple matched; all four lengths stay 0.
+					// Reached when no triple matched; all four lengths take their defaults.
+					num5 = rect.Height * 0.25462964f;
+					num6 = rect.Width * (float)5200 / 21600f;
+					num7 = rect.Height * (float)2630 / 21600f;
+					num8 = rect.Width * (float)8193 / 21600f;
 					break;
 				}
 				// Four options are read by position only; their ids are not checked.
