@@ -1230,6 +1230,7 @@ namespace SheetProtocol
 				recordId = reader.ReadUInt16(idBuffer);
 				if (recordId != 2129)
 				{
+					reader.SeekRelative(-2);
 					break;
 				}
 				reader.SeekRelative(6);
