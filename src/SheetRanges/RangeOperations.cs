@@ -12,8 +12,9 @@ namespace SheetRanges {
 	/// </summary>
 	internal class RangeOperations {
 		/// <summary>
-		/// Adds range to ranges, or folds it into the first entry it overlaps or meets edge to
-		/// edge. When one of the two contains the other, the list keeps the larger. Changes are
+		/// Adds range to ranges, or folds it into the first entry that contains it, lies inside it,
+		/// or meets it edge to edge. When one of the two contains the other, the list keeps the
+		/// larger. A range that only partly overlaps its first overlapping entry is appended. Changes are
 		/// written back into the list slot.
 		/// </summary>
 		internal static void AddAndMerge(ArrayList ranges, Extent range)
@@ -31,6 +32,8 @@ namespace SheetRanges {
 						ranges[i] = dest;
 					else if (IsSameRange(isect, dest))
 						ranges[i] = range;
+					else
+						ranges.Add(range);
 
 					added = true;
 					break;
@@ -359,13 +362,13 @@ namespace SheetRanges {
 		}
 		/// <summary>
 		/// $ is stripped first, so absolute and relative references parse alike. A -1 marks a bound
-		/// with no limit, matching what FormatRanges expects. Text with no digits goes whole to
+		/// with no limit, matching what FormatRanges expects. Text with no colon goes whole to
 		/// ParseCellAddress as one cell.
 		/// </summary>
 		internal static Extent ParseRange(string text)
 		{
 			text = text.Replace("$", "");
-			System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"\d+");
+			System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@":");
 			System.Text.RegularExpressions.Match mtch = r.Match(text);
 			Extent result = new Extent();
 			if (mtch.Success)
@@ -447,7 +450,7 @@ namespace SheetRanges {
 				if (parts[i] == null) continue;
 				Extent c = new Extent();
 				c.RowStart = 0;
-				c.RowEnd = 16383;
+				c.RowEnd = 1048575;
 				if (parts[i].IndexOf(':') == -1)
 				{
 					c.ColumnStart = c.ColumnEnd = SpreadsheetUtils.ParseColumnLetters(parts[i]);
@@ -502,7 +505,7 @@ namespace SheetRanges {
 				if (parts[i] == null) continue;
 				c = new Extent();
 				c.ColumnStart = 0;
-				c.ColumnEnd = 1048575;
+				c.ColumnEnd = 16383;
 				if (parts[i].IndexOf(':') == -1)
 				{
 					c.RowStart = c.RowEnd = int.Parse(parts[i]) - 1;
