@@ -347,15 +347,16 @@ namespace SheetSearch {
 
 		bool MatchText(string text, bool fromValue) {
 			if (!options.CaseSensitive) text = text.ToUpper();
+			string find = options.UseRegex && !options.CaseSensitive ? searchText.ToUpper() : searchText;
 			switch (options.MatchMode) {
 				// Regex and wildcards apply only to EntireContent. The other modes treat
 				// searchText as plain text.
 				case MatchMode.Contains:
-					return (text.IndexOf(searchText) != -1);
+					return (text.IndexOf(find) != -1);
 				case MatchMode.StartsWith:
-					return text.StartsWith(searchText);
+					return text.StartsWith(find);
 				case MatchMode.EndsWith:
-					return text.EndsWith(searchText);
+					return text.EndsWith(find);
 				case MatchMode.EntireContent:
 					if (options.UseRegex) return regex.IsMatch(text);
 					if (hasWildcards) return TextComparer.aecj(searchText, text, !options.CaseSensitive) == 0;
