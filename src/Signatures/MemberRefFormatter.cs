@@ -42,6 +42,8 @@ namespace Signatures
                         // Two 16-bit sheet indices into names are at i+1 and i+3. Equal indices
                         // print one name; otherwise the form is "first:last".
                         Index1 = BitConverter.ToUInt16(p, i + 1);
+                        if (Index1 == 0xFFFF || Index1 == 0xFFFE)
+                            return "#REF!";
 
                         Index2 = BitConverter.ToUInt16(p, i + 3);
 
