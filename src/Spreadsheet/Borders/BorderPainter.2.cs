@@ -833,8 +833,8 @@ namespace Spreadsheet.Borders
 			// object.
 			Formatting3.CellStyle span3 = span2;
 			ApplyColumnSpans(span1, span2, span3);
-			App.Charts.ChartStyles.CreateChartStyle012(workbook);
-			ApplyTotalsRowStyles(grid);
+			Formatting3.CellStyle totals = App.Charts.ChartStyles.CreateChartStyle012(workbook);
+			ApplyTotalsRowStyles(totals);
 			Formatting3.CellStyle mergedRow = App.Charts.ChartStyles.CreateChartStyle015(workbook);
 			ApplyMergedRowBorders(mergedRow);
 			// This single value picks the variant of both group styles and decides whether the
