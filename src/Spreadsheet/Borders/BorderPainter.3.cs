@@ -841,10 +841,9 @@ namespace Spreadsheet.Borders
                     string rowValue = (string)cellValues[row - firstRow];
                     if (rowValue != null && rowValue.StartsWith(FeatureFlags.atbh(369572)))
                     {
-                        // This tail is parsed as one integer rather than a '+' list. int.Parse
-                        // throws FormatException if the text is anything other than a plain
-                        // integer, and the same holds for the column label below.
-                        int rowLevel = int.Parse(rowValue.Substring(FeatureFlags.atbh(369598).Length));
+                        // This tail is a '+' separated list, and its first level is the one
+                        // tested. The same holds for the column label below.
+                        int rowLevel = ParseIntArray(rowValue.Substring(FeatureFlags.atbh(369598).Length).Split(new char[] { '+' }))[0];
                         // Skips level-1 rows, and the check below skips level-1 columns. The cross
                         // style lands only where both row and column are deeper than level 1.
                         if (rowLevel != 1)
@@ -854,7 +853,7 @@ namespace Spreadsheet.Borders
                                 string label = (string)columnHeaderLabels[column - firstDataColumn];
                                 if (label != null && label.StartsWith(FeatureFlags.atbh(369624)))
                                 {
-                                    int columnLevel = int.Parse(label.Substring(FeatureFlags.atbh(369656).Length));
+                                    int columnLevel = ParseIntArray(label.Substring(FeatureFlags.atbh(369656).Length).Split(new char[] { '+' }))[0];
                                     if (columnLevel == 1)
                                         continue;
 
