@@ -219,7 +219,7 @@ namespace Spreadsheet.Borders
 										ant.PropertyMerger.ApplyPropertiesByIndex(aitf.ohy[2, column], levelTwoStyle, levelTwoOptions, DefaultStyle, cellBorderTables[2, column]);
 									}
 								if (aitf.Rows().Count() >= 4)
-									if (levels[2] == 3 || levels[1] == 3)
+									if (levels.Length > 2 && levels[2] == 3 || levels[1] == 3)
 									{
 										Options.DisplayOptions2 levelThreeOptions = new Options.DisplayOptions2();
 										levelThreeOptions.ShowRowHeaders = true;
