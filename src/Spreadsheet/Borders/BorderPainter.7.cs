@@ -271,7 +271,7 @@ namespace Spreadsheet.Borders
                             int prev = index - 1;
                             for (; prev >= 0; prev--)
                             {
-                                Fields2.FieldDescriptor candidate = (Fields2.FieldDescriptor)columnItems[index];
+                                Fields2.FieldDescriptor candidate = (Fields2.FieldDescriptor)columnItems[prev];
                                 if (candidate.IsVisibleMeasure() && candidate.ajat == 0)
                                 {
                                     Evaluation2.Cell cell = aitg.FindCell(row, column + prev);
@@ -288,7 +288,7 @@ namespace Spreadsheet.Borders
                             int prev = index - 1;
                             for (; prev >= 0; prev--)
                             {
-                                Fields2.FieldDescriptor candidate = (Fields2.FieldDescriptor)columnItems[index];
+                                Fields2.FieldDescriptor candidate = (Fields2.FieldDescriptor)columnItems[prev];
                                 if (!candidate.IsVisibleMeasure())
                                 {
                                     Evaluation2.Cell cell = aitg.FindCell(row, column + prev);
