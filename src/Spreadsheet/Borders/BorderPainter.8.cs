@@ -450,7 +450,7 @@ namespace Spreadsheet.Borders
 				cell.SetStoredStyleIndex(labelStyle);
 				cell = sheet.GetCell(firstRow + i, column + 1, false);
 				cell.SetStoredStyleIndex(valueStyle);
-				if (item.Weight() >= 0 && item.Weight() <= item.Children().Count())
+				if (item.Weight() >= 0 && item.Weight() < item.Children().Count())
 				{
 					object value = item.Children().ItemAt(item.Weight()).Value();
 					if (value == null)
@@ -476,7 +476,7 @@ namespace Spreadsheet.Borders
 			for (int i = 0; i < aitf.Footers().Count(); i++)
 			{
 				Sessions.TreeItem item = aitf.Footers().ItemAt(i);
-				if (item.Weight() >= 0 && item.Weight() <= item.Children().Count())
+				if (item.Weight() >= 0 && item.Weight() < item.Children().Count())
 					selectedCount++;
 			}
 			if (selectedCount == 0)
@@ -518,7 +518,7 @@ namespace Spreadsheet.Borders
 								filterCount++;
 							}
 							// Hashtable.Add throws on a duplicate key. A member index may
-							// therefore be excluded only once per field across all four passes.
+							// therefore be excluded only once per field across the three checked-member passes.
 							hidden.Add(member.Index(), true);
 						}
 					}
@@ -589,7 +589,7 @@ namespace Spreadsheet.Borders
 										excluded[item.Parent.ItemId()] = hidden;
 										filterCount++;
 									}
-									hidden.Add(member.Index(), true);
+									hidden[member.Index()] = true;
 								}
 							}
 						}
