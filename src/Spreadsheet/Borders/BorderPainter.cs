@@ -1102,6 +1102,8 @@ namespace Spreadsheet.Borders
 					++iShift;
 				}
 			}
+			if (shtContainer.rhd().Count > iShift)
+				shtContainer.rhd().siu(iShift, shtContainer.rhd().Count - iShift);
 		}
 		#endregion
 
