@@ -849,7 +849,7 @@ namespace Spreadsheet.Borders
                     System.Collections.ArrayList filtered = new System.Collections.ArrayList();
                     for (int i = 0; i < indices.Count; i++)
                     {
-                        Fields2.FieldDescriptor field = (Fields2.FieldDescriptor)leftGroups[(int)indices[i]];
+                        Fields2.FieldDescriptor field = axis == Axes2.AxisKind.Row ? (Fields2.FieldDescriptor)leftGroups[(int)indices[i]] : (Fields2.FieldDescriptor)aiur[(int)indices[i]];
                         if (hidden)
                         {
                             if (field.Kind != FieldKinds.ItemKind.Regular && field.Kind != FieldKinds.ItemKind.Total && field.Kind != FieldKinds.ItemKind.GrandTotal)
@@ -953,7 +953,7 @@ namespace Spreadsheet.Borders
         /// </summary>
         private System.Collections.ArrayList BuildIndexList(Axes2.AxisKind axis, byte mode)
         {
-            System.Collections.ArrayList result = null;
+            System.Collections.ArrayList result = new System.Collections.ArrayList();
             int index = 0;
             if (!Config2.FeatureFlags.IsSet(17004))
             {
