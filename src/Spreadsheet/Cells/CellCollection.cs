@@ -77,7 +77,7 @@ namespace Spreadsheet.Cells
 		/// </summary>
 		internal int InsertCell(Grid.Filters.ColumnFilter filter)
 		{
-			int i = 0;
+			int i = this.InnerList.Count - 1;
 			bool disabled = Config2.FeatureFlags.atbg(3832);
 			if (!disabled)
 			{
