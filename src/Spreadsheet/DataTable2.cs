@@ -1003,7 +1003,7 @@ namespace Spreadsheet
 						atij = new ushort[InputIndexes[@var].Length];
 						for (int atik = 0; atik < atij.Length; atik++)
 							if (InputIndexes[@var][atik] == -1)	// Boolean
-								atij[atik] = (ushort)(((zj.CellData) Headers[3 + @var]).mqv.Count - 1);
+								atij[atik] = (ushort)(((zj.CellData) Headers[3 + atik]).mqv.Count - 1);
 							else
 								atij[atik] = (ushort)InputIndexes[@var][atik];
 					}
@@ -1122,7 +1122,7 @@ namespace Spreadsheet
 								atiz[2] = @not.GetValueForFormat();
 
 							// Mark the shared items of these file fields
-							for (int atja = 0; atja < atij.Length; atja++)
+							for (int atja = 0; atij != null && atja < atij.Length; atja++)
 								atiz[3 + atja] = (int) atij[atja];
 
 							@new++;
@@ -1430,7 +1430,7 @@ namespace Spreadsheet
 			short by = 0;
 			if (!Config2.FeatureFlags.atbg(2472))
 			{
-				by = (short)(InputValues.Length | (TwoDimensional ? 0x8000 : 0));
+				by = (short)((InputValues == null ? 0 : InputValues.Length) | (TwoDimensional ? 0x8000 : 0));
 				@as[bg++] = 0xD0;
 				@as[bg++] = 0x00;
 				@as[bg++] = 0x06;
@@ -1438,7 +1438,7 @@ namespace Spreadsheet
 			}
 
 			Array.Copy(BitConverter.GetBytes((short) InputCells.Length), 0, @as, bg, 2);
-			Array.Copy(BitConverter.GetBytes((short) InputIndexes.Length), 0, @as, bg + 2, 2);
+			Array.Copy(BitConverter.GetBytes((short) (InputIndexes == null ? InputCells.Length : InputIndexes.Length)), 0, @as, bg + 2, 2);
 			Array.Copy(BitConverter.GetBytes((short) by), 0, @as, bg + 4, 2);
 
 			// Always 10: 4 record header bytes plus three 2-byte counts.
