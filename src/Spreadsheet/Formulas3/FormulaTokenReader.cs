@@ -40,7 +40,7 @@ namespace Spreadsheet.Formulas3
                 case 58:
                 case 90:
                 case 122:
-                    return length == 7;
+                    return length == 9;
                 case 59:
                 case 91:
                 case 123:
@@ -105,10 +105,20 @@ namespace Spreadsheet.Formulas3
                     // result keeps the row/column order used for single cells.
                     int[] area = new int[5];
                     area[0] = BitConverter.ToUInt16(data, offset + 1);
-                    area[1] = BitConverter.ToInt32(data, offset + 3);
-                    area[3] = BitConverter.ToInt32(data, offset + 7);
-                    area[2] = DebugHelpers.ReadUInt14Value(data, offset + 11);
-                    area[4] = DebugHelpers.ReadUInt14Value(data, offset + 13);
+                    if (relative)
+                    {
+                        area[1] = DebugHelpers.ReadRelativeOffset32(data, offset + 3, baseRow, data[offset + 12]);
+                        area[3] = DebugHelpers.ReadRelativeOffset32(data, offset + 7, baseRow, data[offset + 14]);
+                        area[2] = DebugHelpers.ReadCompactOffset(data, offset + 11, baseColumn, data[offset + 12]);
+                        area[4] = DebugHelpers.ReadCompactOffset(data, offset + 13, baseColumn, data[offset + 14]);
+                    }
+                    else
+                    {
+                        area[1] = BitConverter.ToInt32(data, offset + 3);
+                        area[3] = BitConverter.ToInt32(data, offset + 7);
+                        area[2] = DebugHelpers.ReadUInt14Value(data, offset + 11);
+                        area[4] = DebugHelpers.ReadUInt14Value(data, offset + 13);
+                    }
                     return area;
                 default:
                     return null;
