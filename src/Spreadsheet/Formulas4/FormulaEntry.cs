@@ -191,7 +191,8 @@ namespace Spreadsheet.Formulas4
 
         /// <summary>
         /// The shared definition's data is checked first. If the tokens pass HasRecordType(1, ...),
-        /// the cell at the address they hold decides the result when that cell exists; otherwise
+        /// the cell at the address they hold decides the result when that cell exists and carries
+        /// formula info; otherwise
         /// the entry's own tokens are checked.
         /// </summary>
         internal bool ContainsReference(Worksheet2 worksheet, Runtime2.Workbook2 workbook, Hashtable first, Hashtable second)
@@ -210,7 +211,7 @@ namespace Spreadsheet.Formulas4
                 int column = 0;
                 workbook.lfl().ReadCellAddress(formulaBytes, out row, out column);
                 Cell cell = worksheet.FindCell(row, column);
-                if (cell != null)
+                if (cell != null && cell.GetFormulaInfo() != null)
                 {
                     SurfaceBuffer info = cell.GetFormulaInfo();
                     byte[] data = info.GetData();
