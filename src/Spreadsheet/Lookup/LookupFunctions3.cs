@@ -75,7 +75,7 @@ namespace Spreadsheet.Lookup
 				{
 					return rangeLookup;
 				}
-				switch (Type.GetTypeCode(rangeLookup.GetType()))
+				switch (rangeLookup == null ? TypeCode.Empty : Type.GetTypeCode(rangeLookup.GetType()))
 				{
 				case TypeCode.Double:
 					if ((double)rangeLookup == 0.0)
