@@ -291,9 +291,9 @@ namespace Spreadsheet.Packaging {
                                     FillStyle fill = drawing.kua();
                                     if (fill.GetPatternData() != null) {
                                        this.WriteEntry(fill.GetTextureName(), fill.GetPatternData());
+                                       ExportHeader textureHeader = new ExportHeader(FeatureFlags.atbh(177100), fill.GetTextureName());
+                                       this.packageEntries.Add(textureHeader);
                                     }
-                                    ExportHeader textureHeader = new ExportHeader(FeatureFlags.atbh(177100), fill.GetTextureName());
-                                    this.packageEntries.Add(textureHeader);
                                     break;
                                  }
                               case ItemKind.Picture: {
