@@ -359,7 +359,7 @@ namespace Spreadsheet.Sorting
 						sheet = this.activeSheet.CellStore().FindOrInsertRun(i, true, false);
 						if (sheet == null || sheet.LayerIndex() == 0)
 						{
-							num4 = sheet.trackIndex;
+							num4 = i;
 							break;
 						}
 						num3 = i;
@@ -370,6 +370,7 @@ namespace Spreadsheet.Sorting
 					if (num3 == this.sortRange.RowEnd)
 					{
 						num2 = num3 = -1;
+						rowOrder.Clear();
 						i = num;
 						while (i < this.sortRange.RowEnd)
 						{
