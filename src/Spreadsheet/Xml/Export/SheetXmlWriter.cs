@@ -994,7 +994,7 @@ namespace Spreadsheet.Xml.Export
 				Spreadsheet8.CellValue validation2 = (Spreadsheet8.CellValue)arrayList[i];
 				if (validation2.Ranges().Count > num)
 				{
-					num2 += validation2.Ranges().Count / num;
+					num2 += (validation2.Ranges().Count - 1) / num;
 				}
 				num2++;
 			}
