@@ -29,7 +29,7 @@ namespace Spreadsheet.Xml
                 for (int childIndex = 0; childIndex < children.Count; childIndex++)
                 {
                     object child = children[childIndex];
-                    if (!(child is XmlText))
+                    if (child is XmlElement)
                     {
                         XmlElement element = (XmlElement)child;
                         string text = element.InnerText;
@@ -107,7 +107,7 @@ namespace Spreadsheet.Xml
                 for (int childIndex = 0; childIndex < children.Count; childIndex++)
                 {
                     object child = children[childIndex];
-                    if (!(child is XmlText))
+                    if (child is XmlElement)
                     {
                         XmlElement element = (XmlElement)child;
                         string name = element.LocalName;
@@ -199,7 +199,7 @@ namespace Spreadsheet.Xml
             for (int nodeIndex = 0; nodeIndex < nodes.Count; nodeIndex++)
             {
                 object node = nodes[nodeIndex];
-                if (!(node is XmlText))
+                if (node is XmlElement)
                 {
                     XmlElement element = (XmlElement)node;
                     string name = element.LocalName;
@@ -275,7 +275,7 @@ namespace Spreadsheet.Xml
             for (int nodeIndex = 0; nodeIndex < nodes.Count; nodeIndex++)
             {
                 object node = nodes[nodeIndex];
-                if (!(node is XmlText))
+                if (node is XmlElement)
                 {
                     XmlElement element = (XmlElement)node;
                     string name = element.LocalName;
@@ -504,7 +504,7 @@ namespace Spreadsheet.Xml
                 for (int childIndex = 0; childIndex < children.Count; childIndex++)
                 {
                     object child = children[childIndex];
-                    if (!(child is XmlText))
+                    if (child is XmlElement)
                     {
                         XmlElement element = (XmlElement)child;
                         // GetAttribute returns an empty string, not null, when the attribute is
