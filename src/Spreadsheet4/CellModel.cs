@@ -145,7 +145,7 @@ namespace Spreadsheet4
                 else if (kind == sb.EntryKind.TopN)
                 {
                     Spreadsheet.Sorting2.SortKey key = (Spreadsheet.Sorting2.SortKey)filter.GetPayload();
-                    key.SetThreshold(Converters2.EnumTextMapper.ParseInt(value));
+                    this.comment = value;
                 }
                 else this.comment = value;
             }
