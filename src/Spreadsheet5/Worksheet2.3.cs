@@ -36,6 +36,8 @@ namespace Spreadsheet5 {
                     // together.
                     firstRow++;
                     rowCount--;
+                } else {
+                    for (int column = 0; column < columnCount; column++) table.Columns.Add();
                 }
                 // A range that held only the header row returns a table with named columns and no
                 // rows.
@@ -250,10 +252,10 @@ namespace Spreadsheet5 {
             if (!Config2.FeatureFlags.IsSet(376)) {
                 GetPageSetup().GetWorkbook().MarkModified();
                 App.Spreadsheet.WorkbookUtilities.ValidateCellIndex(firstRow, firstColumn);
-                // Runs are built in bulk only when firstRow is at or past the value
+                // Runs are built in bulk only when firstRow is past the value
                 // GetLastRowIndexBefore(0) returns. Otherwise every value goes through
                 // GetOrCreateCell one at a time.
-                if (firstRow >= GetLastRowIndexBefore(0)) useRuns = false;
+                if (firstRow <= GetLastRowIndexBefore(0)) useRuns = false;
                 rowIndex = firstRow;
                 runs = null;
                 if (useRuns) runs = new CellRuns.RunCollection(this, DefaultRowHeight, 16);
