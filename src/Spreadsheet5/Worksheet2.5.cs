@@ -1269,7 +1269,7 @@ namespace Spreadsheet5
 			{
 				System.Web.UI.WebControls.DataGridItem item = dataGrid.Items[i];
 				Evaluation2.Cell cell = null;
-				for (int j = 0; j < item.Cells.Count; j++)
+				for (int j = 0; j < item.Cells.Count && j < totalColumns; j++)
 				{
 					System.Web.UI.WebControls.TableCell tableCell = item.Cells[j];
 					string text = tableCell.Text;
