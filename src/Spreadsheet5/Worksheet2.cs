@@ -1106,7 +1106,7 @@ namespace Spreadsheet5
                 EventList cells2 = CellStore().FindOrInsertRun(num, true, false);
                 if (cells2 != null)
                 {
-                    Cell cell2 = cells2.TryFindEvent(num);
+                    Cell cell2 = cells2.TryFindEvent(firstColumn);
                     if (cell2 != null)
                     {
                         SetColumnType(table, num - firstRow, cell2);
