@@ -1132,6 +1132,7 @@ namespace Spreadsheet6
                 for (int i = 0; i < declarations.Length; i++)
                 {
                     string[] pair = declarations[i].Split(':');
+                    if (pair.Length < 2) continue;
                     string name = pair[0].Trim();
                     string value = pair[1].Trim();
                     if (LookupCache2.LookupCache2.ill == null)
@@ -1261,6 +1262,11 @@ namespace Spreadsheet6
                     if (text != "")
                     {
                         currentRun.SetRow(text.Length);
+                        currentRun.SetColumn(value.Length);
+                    }
+                    else
+                    {
+                        currentRun.SetRow(0);
                         currentRun.SetColumn(value.Length);
                     }
                     text += value;
@@ -1435,6 +1441,7 @@ namespace Spreadsheet6
                 for (int i = 0; i < declarations.Length; i++)
                 {
                     string[] pair = declarations[i].Split(':');
+                    if (pair.Length < 2) continue;
                     string name = pair[0].Trim();
                     string value = pair[1].Trim();
                     if (LookupCache2.LookupCache2.ilo == null)
