@@ -545,6 +545,11 @@ namespace Spreadsheet8
 					{
 						extent.ColumnEnd += count;
 						this.ranges[i] = extent;
+						if (extent.RowStart < num3)
+						{
+							num3 = extent.RowStart;
+							num4 = extent.ColumnStart;
+						}
 					}
 					else
 					{
@@ -748,6 +753,10 @@ namespace Spreadsheet8
 				this.isLocked = source.isLocked;
 				this.isVisible = source.isVisible;
 				this.dataType = source.dataType;
+				this.displayText = source.displayText;
+				this.resultText = source.resultText;
+				this.displayBytes = null;
+				this.resultBytes = null;
 				this.ranges.Clear();
 				this.ranges.Add(area);
 				Runtime2.Workbook2 workbook = source.owner.Sheet().Book();
