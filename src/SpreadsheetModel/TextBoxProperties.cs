@@ -832,7 +832,7 @@ namespace Shapes2
                             {
                                 if (current.GetStartIndex() + current.GetEndIndex() < next.GetStartIndex() + next.GetEndIndex())
                                 {
-                                    current.SetEndIndex(next.GetStartIndex() + next.GetEndIndex() - current.GetEndIndex());
+                                    current.SetEndIndex(next.GetStartIndex() + next.GetEndIndex() - current.GetStartIndex());
                                 }
                                 // The post-decrement keeps j on the next unvisited run after the
                                 // removal.
@@ -886,7 +886,7 @@ namespace Shapes2
                     {
                         int lowEnd = current.GetStartIndex() + current.GetEndIndex();
                         int highEnd = next.GetStartIndex() + next.GetEndIndex();
-                        next.SetEndIndex(next.GetStartIndex() - current.GetStartIndex());
+                        next.SetEndIndex(current.GetStartIndex() - next.GetStartIndex());
                         CellFormat tailStyle = current.GetStyle();
                         CellFormat merged = new CellFormat(current.group, null, true);
                         merged.CopyFrom(current.GetStyle());
