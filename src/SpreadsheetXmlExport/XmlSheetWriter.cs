@@ -351,6 +351,7 @@ namespace SpreadsheetXmlExport
 						}
 					}
 					writer.WriteEndElement();
+				}
 					if (document.GetWorkbook().GetCustomProperties().GetCount() != 0)
 					{
 						writer.WriteStartElement(FeatureFlags.GetString(701642), null);
@@ -395,7 +396,6 @@ namespace SpreadsheetXmlExport
 							}
 						writer.WriteEndElement();
 					}
-				}
 				WritePalette(writer, document);
 				// The names element is opened lazily, so a workbook without qualifying names gets
 				// no empty element.
@@ -1686,7 +1686,7 @@ namespace SpreadsheetXmlExport
 								writer.WriteAttributeString(FeatureFlags.GetString(706736), EnumTextMapper.FormatInt(filter.GetIndex() + 1));
 								if (criteria.SecondaryKind == CriterionOperator.None)
 								{
-									if (criteria.PrimaryValue == null && (criteria.PrimaryKind == CriterionOperator.GreaterThan || criteria.SecondaryKind == CriterionOperator.LessThan))
+									if (criteria.PrimaryValue == null && (criteria.PrimaryKind == CriterionOperator.GreaterThan || criteria.PrimaryKind == CriterionOperator.LessThan))
 									{
 										if (criteria.PrimaryKind == CriterionOperator.GreaterThan)
 											writer.WriteAttributeString(FeatureFlags.GetString(706754), FeatureFlags.GetString(706770));
