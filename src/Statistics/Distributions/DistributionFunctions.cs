@@ -15,7 +15,7 @@ namespace Statistics.Distributions
         /// This is the relative stopping threshold shared by GammaSeries and
         /// GammaContinuedFraction.
         /// </summary>
-        private static double tolerance;
+        private static double tolerance = 1E-15;
 
         public static double BetaCdf(double tot, double si, double so, out bool error)
         {
@@ -64,7 +64,7 @@ namespace Statistics.Distributions
         {
             // Normalising constant Γ((ν+1)/2) / (√(νπ)·Γ(ν/2)), multiplied below by (1 +
             // x²/ν)^(−(ν+1)/2).
-            double res1 = SpecialFunctions.Gamma((ni + 1.0) / 2.0) / Math.Sqrt(ni * Math.PI) / SpecialFunctions.Gamma(ni / 2.0);
+            double res1 = Math.Exp(SpecialFunctions.LogGamma((ni + 1.0) / 2.0) - SpecialFunctions.LogGamma(ni / 2.0)) / Math.Sqrt(ni * Math.PI);
             double res2 = Math.Pow((1.0 + x * x / ni), -(ni + 1.0) / 2.0);
             return res1 * res2;
         }
@@ -204,10 +204,10 @@ namespace Statistics.Distributions
         public static double FDensity(double tot, double si, double so)
         {
             if (tot <= 0.0) return 0.0;
-            double res = Math.Pow(si * tot, si) * Math.Pow(so, so) / Math.Pow(si * tot + so, si + so);
+            double res = si * Math.Log(si * tot) + so * Math.Log(so) - (si + so) * Math.Log(si * tot + so);
             // sqrt((d1·x)^d1·d2^d2 / (d1·x + d2)^(d1+d2)) / (x·B(d1/2, d2/2)) is the F(d1, d2)
             // density.
-            return Math.Sqrt(res) / tot / SpecialFunctions.Beta(si / 2.0, so / 2.0);
+            return Math.Exp(res / 2.0) / tot / SpecialFunctions.Beta(si / 2.0, so / 2.0);
         }
 
         public static double FCdf(double tot, double si, double so, out bool error)
@@ -364,11 +364,11 @@ namespace Statistics.Distributions
             double an = 1.0 - A;
             double bn = x + 2.0 - A;
             double pCurrent = 0.0;
-            double pPrevious = A + 1.0;
+            double pPrevious = x + 1.0;
             double pOlder = 1.0;
             double qCurrent = 1.0;
-            double qPrevious = bn * A;
-            double qOlder = A;
+            double qPrevious = bn * x;
+            double qOlder = x;
             double result = pPrevious / qPrevious;
             bool converged = false;
             double next = 0.0;
@@ -1146,6 +1146,7 @@ namespace Statistics.Distributions
                     break;
                 }
             }
+            if (!exactMatch && (OBS < 0 || OBS >= N - 1)) return ErrorValue.NotAvailable;
             if (exactMatch)
                 p = (double)J / (double)(N - 1);
             else
