@@ -91,6 +91,7 @@ namespace Storage.Pages
                 Network.Packets.PacketBase current = this;
                 this.continuations = new ArrayList();
                 int position = 4;
+                int lastKey = ((Expressions.DynamicValue)cells[0]).Kind - 1;
                 // Bytes 0-3 hold the field count, the first key and the ushort record id, each
                 // truncated to its width.
                 this.Payload[0] = (byte)record.GetFieldCount();
@@ -99,6 +100,15 @@ namespace Storage.Pages
                 for (int j = 0; j < cells.Count; j++)
                 {
                     Expressions.DynamicValue cell = (Expressions.DynamicValue)cells[j];
+                    for (lastKey++; lastKey < cell.Kind; lastKey++)
+                    {
+                        if (position + 9 > block.Length)
+                        {
+                            current = this.StartContinuation(current, ref position);
+                            block = current.GetPayload();
+                        }
+                        position += 9;
+                    }
                     if (cell.GetDataType() == cle.DataKind.Text)
                     {
                         // The 4-byte start of a text entry (type, ushort count, flag) is never
@@ -115,6 +125,7 @@ namespace Storage.Pages
                         block[position + 3] = 0;
                         if (bytes == null)
                         {
+                            position += 4;
                             continue;
                         }
                         position += 3;
@@ -137,7 +148,7 @@ namespace Storage.Pages
                             block[position] = (byte)(compressed ? 0 : 1);
                             position++;
                             space--;
-                            if (compressed && space % 2 != 0)
+                            if (!compressed && space % 2 != 0)
                             {
                                 space--;
                             }
