@@ -370,7 +370,7 @@ namespace Storage.Records
         /// <summary>
         /// Inserts or replaces the cell for key while keeping key order. An existing cell is
         /// resized in place from its old length. A new cell is inserted with an old size of 0 at
-        /// the position TryFindCell returned, and only then is the field count set to key.
+        /// the position TryFindCell returned, and the field count is raised to key if key exceeds it.
         /// </summary>
         internal void WriteValue(int key, object value)
         {
@@ -381,7 +381,7 @@ namespace Storage.Records
             {
                 oldSize = this.GetCellHeaderSize(position);
             }
-            else
+            else if (key > this.GetFieldCount())
             {
                 this.SetFieldCount(key);
             }
