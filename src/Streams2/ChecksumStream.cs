@@ -67,7 +67,12 @@ namespace Streams2
 					toRead = (int)remaining;
 				}
 			}
-			return this.BaseStream.Read(buffer, offset, toRead);
+			int n = this.BaseStream.Read(buffer, offset, toRead);
+			if (n > 0)
+			{
+				this.crc.UpdateWithBytes(buffer, offset, n);
+			}
+			return n;
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
