@@ -629,12 +629,16 @@ namespace Styling5
         {
             style.Borders().ukd(BorderEdge.Left).uku(line);
             style.Borders().ukd(BorderEdge.Left).uko.kde(ValueKind.Rgb, rgb);
+            style.SetAttribute(FormatFlag.LeftBorder);
             style.Borders().ukd(BorderEdge.Top).uku(line);
             style.Borders().ukd(BorderEdge.Top).uko.kde(ValueKind.Rgb, rgb);
+            style.SetAttribute(FormatFlag.TopBorder);
             style.Borders().ukd(BorderEdge.Right).uku(line);
             style.Borders().ukd(BorderEdge.Right).uko.kde(ValueKind.Rgb, rgb);
+            style.SetAttribute(FormatFlag.RightBorder);
             style.Borders().ukd(BorderEdge.Bottom).uku(line);
             style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, rgb);
+            style.SetAttribute(FormatFlag.BottomBorder);
         }
     }
 }
