@@ -90,7 +90,7 @@ namespace SvgExport2
 		{
 			// An array's GetHashCode is per instance, so only the same array object hits this
 			// cache. Equal contents in another array are transcoded again.
-			int key = data.GetHashCode();
+			object key = data;
 			byte[] result = (byte[])transcoded[key];
 			if (result == null)
 			{
