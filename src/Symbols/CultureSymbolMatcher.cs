@@ -133,7 +133,7 @@ namespace Symbols
 		/// </summary>
 		public virtual int MatchMonthOrDayName(char[] pattern, int index)
 		{
-			if (index + 3 >= pattern.Length)
+			if (index + 3 > pattern.Length)
 			{
 				return 0;
 			}
