@@ -126,7 +126,6 @@ namespace TableLayout
 						{
 							// a group holds further drawings
 							CollectGroupChildren(metrics,(ShapeGroup)(object)drawing,0.0,0.0,metrics.Right,metrics.Bottom);
-							drawings.Add(metrics);
 						}
 						if(!drawing.IsDeleted())
 							drawings.Add(metrics);
@@ -148,8 +147,8 @@ namespace TableLayout
 					// Child bounds are in units of 1/4000 of the parent extent passed in. A bound
 					// of 1000 against an extent of 8 gives 2. Only Top and Left add the parent's
 					// base offset.
-					childMetrics.Top = baseTop+child.GetAnchor().GetBounds().GetTop()*horizontalExtent/4000;
-					childMetrics.Left = baseLeft+child.GetAnchor().GetBounds().GetLeft()*verticalExtent/4000;
+					childMetrics.Top = baseTop+child.GetAnchor().GetBounds().GetTop()*verticalExtent/4000;
+					childMetrics.Left = baseLeft+child.GetAnchor().GetBounds().GetLeft()*horizontalExtent/4000;
 					childMetrics.Right = child.GetAnchor().GetBounds().GetRight()*horizontalExtent/4000;
 					childMetrics.Bottom = child.GetAnchor().GetBounds().GetBottom()*verticalExtent/4000;
 					parent.Children.Add(childMetrics);
@@ -318,14 +317,14 @@ namespace TableLayout
 				for(int i=extent.ColumnStart;i<=extent.ColumnEnd;i++)
 					size+=worksheet.GetColumnWidthRatio(i);
 				contentWidth = size*72;
-				size+= leftMargin+rightMargin;
+				size+= (leftMargin+rightMargin)/2.54;
 				paperWidth=size;
 
 				size =0;
 				for(int i=extent.RowStart;i<=extent.RowEnd;i++)
 					size+=worksheet.GetColumnWidthInInchesOf(i);
 				contentHeight=size*72;
-				size+= topMargin+bottomMargin;
+				size+= (topMargin+bottomMargin)/2.54;
 				paperHeight=size;
 				return;
 			}
@@ -867,15 +866,19 @@ namespace TableLayout
 			{
 				if(printAreas!=null && printAreas.Count!= 0)
 				{
+					double baseContentWidth=contentWidth;
+					double baseContentHeight=contentHeight;
 					for(int i=0;i<printAreas.Count;i++)
 					{
 						Extent area = (Extent)printAreas[i];
+						contentWidth=baseContentWidth;
+						contentHeight=baseContentHeight;
 						// These row spans are clamped to lastRow. Other areas replace the used
 						// range bounds, which AddPage copies into each page.
 						if((area.RowStart==0 && area.RowEnd==65535)||(area.RowStart==-1 && area.RowEnd==-1)||(area.RowStart==0 && area.RowEnd==1048575))
 						{
 							area.RowEnd=lastRow;
-							area.ColumnStart = firstRow;
+							area.RowStart = firstRow;
 							firstColumn = area.ColumnStart==-1?firstColumn:area.ColumnStart;
 							lastColumn = area.ColumnEnd==-1?lastColumn:area.ColumnEnd;
 						}
@@ -1237,7 +1240,7 @@ namespace TableLayout
 
 			int row=(int)breaks[0];
 			for(int i=0;i<(int)breaks[0];i++)
-				offset+=(float)sheet.SheetData().GetColumnWidthInInchesOf(i)*(float)scale[0]*72f;
+				offset+=(float)sheet.SheetData().GetColumnWidthInInchesOf(i)*(float)scale[1]*72f;
 			offsets.Add(offset);
 			for(int i=1;i<breaks.Count;i++)
 			{
