@@ -59,9 +59,9 @@ namespace Tables3
 				int b3 = data[position++];
 				sum += b3 | b2 << 8 | b1 << 16 | b0 << 24;
 			}
-			int t0 = (position >= length) ? 0 : data[position++];
-			int t1 = (position >= length) ? 0 : data[position++];
-			int t2 = (position >= length) ? 0 : data[position++];
+			int t0 = (position >= offset + length) ? 0 : data[position++];
+			int t1 = (position >= offset + length) ? 0 : data[position++];
+			int t2 = (position >= offset + length) ? 0 : data[position++];
 			sum += 0 | t2 << 8 | t1 << 16 | t0 << 24;
 			return sum;
 		}
