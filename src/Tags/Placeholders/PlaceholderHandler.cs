@@ -88,7 +88,7 @@ namespace Tags.Placeholders
 				int num3 = 2;
 				// "&P++" or "&P--" appends the page number and one sign, then drops both signs.
 				// Page 4 gives "4+".
-				if (inputString.Length > 2 && ((inputString[num3] == '+' && inputString[num3 + 1] == '+') || (inputString[num3] == '-' && inputString[num3 + 1] == '-')))
+				if (inputString.Length > 3 && ((inputString[num3] == '+' && inputString[num3 + 1] == '+') || (inputString[num3] == '-' && inputString[num3 + 1] == '-')))
 				{
 					owner.buffer += (num2 + num);
 					owner.buffer += inputString[num3];
