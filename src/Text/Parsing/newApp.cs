@@ -41,7 +41,7 @@ namespace Text.Parsing
         {
             while (!this.IsAtEnd())
             {
-                if (!RuleParser.IsWhitespace(this.GetCurrent()))
+                if (!RuleParser.IsWhitespace(this.GetCurrent()) || this.GetCurrent() == '}')
                 {
                     return;
                 }
@@ -241,7 +241,7 @@ namespace Text.StyleSheets
                                     break;
                                 }
 
-                                this.Advance();
+                                continue;
                             }
                             else
                             {
@@ -255,8 +255,8 @@ namespace Text.StyleSheets
 
                 // '.' is dropped wherever it appears, so ".title" and "title" give the same
                 // selector, and "a.b" gives "ab". '\0' is skipped as well, which covers current
-                // before the first read.
-                if (this.GetCurrent() == '.' || this.GetCurrent() == '\0' || this.GetCurrent() == '\r' || this.GetCurrent() == '\n' || this.GetCurrent() == '\t')
+                // before the first read, and so is a '}' left by a rule that ended early.
+                if (this.GetCurrent() == '.' || this.GetCurrent() == '\0' || this.GetCurrent() == '}' || this.GetCurrent() == '\r' || this.GetCurrent() == '\n' || this.GetCurrent() == '\t')
                 {
                     this.Advance();
                     continue;
