@@ -644,7 +644,7 @@ namespace TextFormatting
         }
         else if ((firstChar == ' ') && (!lastChar))
         {
-          @out.Append("<br>");
+          @out.Append(' ');
           lastChar = true;
         }
         else
