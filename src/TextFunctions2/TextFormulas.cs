@@ -75,6 +75,7 @@ namespace TextFunctions2
                 {
                     continue;
                 }
+                if (count == 0) return result.ToString();
                 if (width == 2)
                 {
                     // Only the second byte of a wide character falls inside the range, so a space
@@ -361,11 +362,25 @@ namespace TextFunctions2
             if (!part.Equals((object)bcm.ErrorValue.Value))
             {
                 string oldText = (string)part;
-                // Every occurrence of the extracted text anywhere in text is replaced, including
-                // any padding space MidBytes inserted.
-                return text.Replace(oldText, replacement);
+                // Only the characters overlapping the requested byte range are replaced.
+                return ReplaceByteRange(text, start, count, replacement);
             }
             return bcm.ErrorValue.Value;
+        }
+
+        private static string ReplaceByteRange(string text, int start, int count, string replacement)
+        {
+            StringBuilder prefix = new StringBuilder();
+            StringBuilder suffix = new StringBuilder();
+            int bytePos = 0;
+            foreach (char value in text)
+            {
+                int begin = bytePos;
+                bytePos += CharByteWidth(value);
+                if (bytePos <= start - 1) prefix.Append(value);
+                else if (begin >= start - 1 + count) suffix.Append(value);
+            }
+            return prefix.ToString() + replacement + suffix.ToString();
         }
     }
 }
