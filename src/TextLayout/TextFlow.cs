@@ -174,7 +174,7 @@ namespace TextLayout {
 
                 //为了防止超出区域后被遮掉的行能显示出来，添加了一个区域矫正算法
                 //调整矩形左边的偏量
-                RectangleF rectcut=new RectangleF(rct.X-4,rct.Y,rct.Width,rct.Height);
+                RectangleF rectcut=new RectangleF(rct.X-4,rct.Y,rct.Width+4,rct.Height);
                 dc.SetClip(rectcut);
                 foreach(TextItem nd in arraylist)
                 {
@@ -466,7 +466,8 @@ namespace TextLayout {
                                 }
                                 i--;
                                 //更新坐标
-                                ptf.Y+=nnt.Width_Height.Height;
+                                ptf.X=rct.X;
+                                ptf.Y+=nHighest==float.MinValue?nRowHight:nHighest;
                                 nHighest=float.MinValue;
                             }
                             else if(ptf.X==rct.X)
@@ -497,6 +498,8 @@ namespace TextLayout {
                                         //修改原节点,数据，然后计算下一行宽度
                                         nnt.SetText(ss[1]);
                                         nnt.Width_Height=MeasureString(nnt.GetText(),nnt.GetFont());
+                                        nnt.Width_Height.Width*=wSpace;
+                                        nnt.Width_Height.Height*=sRowSpace;
                                         if(nHighest<nnt.Width_Height.Height)
                                         {
                                             nHighest=nnt.Width_Height.Height;
@@ -520,6 +523,7 @@ namespace TextLayout {
                                     ptf.Y+=nHighest==float.MinValue?nRowHight:nHighest;
                                     nHighest=float.MinValue;
                                 }
+                                i--;
                             }
                             else
                             {
@@ -586,7 +590,7 @@ namespace TextLayout {
                             {
                                 nHighest=d.Width_Height.Height;
                             }
-                            ptf.X+=d.Width_Height.Width;
+                            ptf.X=rct.X;
                             ptf.Y+=nHighest==float.MinValue?nRowHight:nHighest;
                             nHighest=float.MinValue;
                         }
@@ -608,6 +612,8 @@ namespace TextLayout {
                             //修改原节点,数据，然后计算下一行宽度
                             d.SetText(ss[1]);
                             d.Width_Height=MeasureString(d.GetText(),d.GetFont());
+                            d.Width_Height.Width*=wSpace;
+                            d.Width_Height.Height*=sRowSpace;
                             // The remainder's height joins the row maximum before the advance, so
                             // the row step is the larger of the current row and the wrapped
                             // remainder.
@@ -650,7 +656,7 @@ namespace TextLayout {
                     {
                         //高速右边，超出不进行迭代
                         strs[0]=strval.Substring(0,i-1);
-                        strs[1]=strval.Substring(i-2>0?i-2:i-1,strval.Length-(i-2>0?(i-2):(i-1)));
+                        strs[1]=strval.Substring(i-1,strval.Length-(i-1));
 
                         break;
                     }
