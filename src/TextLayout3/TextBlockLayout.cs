@@ -188,9 +188,9 @@ namespace TextLayout3
 		public void Draw(RenderContext dc)
 		{
 			if (RectSizeOk() == false) return;
-			// Drawing goes to _dc, the context captured by the last LayoutText, not necessarily to
-			// dc.
+			// Drawing goes to dc, which also becomes _dc for the measurements below.
 			if (_locate == false) LayoutText(dc);
+			_dc = dc;
 			foreach (LegendEntry bc in _styledTextPieces)
 			{
 				if (bc.GetKind() == LegendEntryKind.kText)
@@ -202,13 +202,13 @@ namespace TextLayout3
 					float lfDescentGDI = getEmHeight(font) * font.FontFamily.GetCellDescent(font.Style) / font.FontFamily.GetEmHeight(font.Style);
 					float lfAscentGDI = getEmHeight(font) * font.FontFamily.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(font.Style);
 					float lfLineSpaceGDI = getEmHeight(font) * font.FontFamily.GetLineSpacing(font.Style) / font.FontFamily.GetEmHeight(font.Style);
-					// bounds.X is changed in place, so each Draw call applies this shift again.
-					bc.bounds.X -= lfLineSpaceGDI - lfAscentGDI - lfDescentGDI;
+					// The shift is applied to a local X, so bounds keep their laid-out position.
+					float lfDrawX = bc.bounds.X - (lfLineSpaceGDI - lfAscentGDI - lfDescentGDI);
 
 					// GenericTypographic matches the format EvalString measures with, so drawn
 					// widths line up with measured ones.
 					StringFormat strFormat = new StringFormat(StringFormat.GenericTypographic);
-					_dc.DrawString(bc.Text, bc.Font, new SolidBrush(bc.FontColor), bc.bounds.Location, strFormat);
+					_dc.DrawString(bc.Text, bc.Font, new SolidBrush(bc.FontColor), new PointF(lfDrawX, bc.bounds.Y), strFormat);
 				}
 			}
 		}
@@ -326,14 +326,15 @@ namespace TextLayout3
 		}
 		/// <summary>添换行符
 		/// </summary>
-		private string[] SplitNewLine(string str, float width, Font font)
+		private string[] SplitNewLine(string str, float width, Font font, bool bLineStart)
 		{
 			// Returns the longest prefix that fits in width, then the rest. If the first character
-			// alone is too wide, the result is "" and str. If the whole string fits, the loop
-			// never breaks and both elements stay null.
+			// alone is too wide, the result is "" and str, or at a line start that character and
+			// the rest. If the whole string fits, the loop never breaks and the result is str and
+			// "".
 			if (str != null && str.Length >= 1)
 			{
-				string[] strRet = new string[2];
+				string[] strRet = new string[] { str, "" };
 
 				if (str.Length == 1)
 				{
@@ -344,8 +345,9 @@ namespace TextLayout3
 					string s = str.Substring(0, j);
 					if (EvalString(s, font).Width > width)
 					{
-						strRet[0] = str.Substring(0, j - 1);
-						strRet[1] = str.Substring(j - 2 > 0 ? j - 2 : j - 1);
+						int nFit = j == 1 && bLineStart ? 1 : j - 1;
+						strRet[0] = str.Substring(0, nFit);
+						strRet[1] = str.Substring(nFit);
 						break;
 					}
 				}
@@ -601,9 +603,9 @@ namespace TextLayout3
 										{
 											if (currentPosition.X == _rect.X)  //左边界
 											{
-												string[] aftSplitStrings = SplitNewLine(next.Text, _rect.Width, next.Font);
+												string[] aftSplitStrings = SplitNewLine(next.Text, _rect.Width, next.Font, true);
 												LegendEntry nextnext = new LegendEntry(aftSplitStrings[0], next.Font, next.FontColor, LegendEntryKind.kText);
-												nextnext.bounds = new RectangleF(currentPosition, new SizeF(maxWidth, next.size.Height));
+												nextnext.bounds = new RectangleF(currentPosition, new SizeF(_rect.Width, next.size.Height));
 												nextnext.size = nextnext.bounds.Size;
 												styledText.Insert(i, nextnext);
 												next.Text = aftSplitStrings[1];
@@ -627,6 +629,7 @@ namespace TextLayout3
 										currentPosition.X += next.size.Width;
 										i++;
 									}
+									i--;
 								}
 								else //折行常态 
 								{
@@ -659,7 +662,7 @@ namespace TextLayout3
 							}
 							else
 							{
-								string[] aftSplitStrings = SplitNewLine(bc.Text, maxWidth, bc.Font);
+								string[] aftSplitStrings = SplitNewLine(bc.Text, maxWidth, bc.Font, true);
 								LegendEntry nextnext = new LegendEntry(aftSplitStrings[0], bc.Font, bc.FontColor, LegendEntryKind.kText);
 								nextnext.bounds = new RectangleF(currentPosition, new SizeF(maxWidth, bc.size.Height));
 								nextnext.size = nextnext.bounds.Size;
@@ -698,7 +701,7 @@ namespace TextLayout3
 							// The prefix is inserted before bc with the remaining width as its
 							// size. bc keeps the rest, re-measured, and the loop reaches it again
 							// on the new line, where it may be split further.
-							string[] aftSplitStrings = SplitNewLine(bc.Text, maxWidth, bc.Font);
+							string[] aftSplitStrings = SplitNewLine(bc.Text, maxWidth, bc.Font, currentPosition.X == _rect.X);
 							LegendEntry nextnext = new LegendEntry(aftSplitStrings[0], bc.Font, bc.FontColor, LegendEntryKind.kText);
 							nextnext.bounds = new RectangleF(currentPosition, new SizeF(maxWidth, bc.size.Height));
 							nextnext.size = nextnext.bounds.Size;
