@@ -218,7 +218,7 @@ namespace TiffDecoding
 		[System.Runtime.CompilerServices.SpecialName]
         private bool IsBilevel()
 		{
-			return (this.photometric == jw.ffa.WhiteIsZero || this.photometric == jw.ffa.BlackIsZero) && this.bitsPerSample[0] == 0 && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.Ccitt3 || this.compression == bcw.ImageCodec.Ccitt4 || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
+			return (this.photometric == jw.ffa.WhiteIsZero || this.photometric == jw.ffa.BlackIsZero) && (this.bitsPerSample[0] == 0 || this.bitsPerSample[0] == 1) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.Ccitt3 || this.compression == bcw.ImageCodec.Ccitt4 || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool IsGrayscale()
