@@ -95,6 +95,7 @@ namespace TypeNameParsing
 						isSimple = false;
 						builder.Append( chars[ pos ] );
 						pos++;
+						if ( pos >= chars.Length ) continue;
 						break;
 					case '%':
 						isSimple = false;
@@ -340,7 +341,7 @@ namespace TypeNameParsing
 						// character.
 						if ( decimalPosition > -1 ) break;
 						kind = FormatKind.Date;
-						builder.Append( "0.00E+00" );
+						builder.Append( "yyyy" );
 						pos++;
 						while ( pos < chars.Length && ( chars[ pos ] == 'E' || chars[ pos ] == 'e' ) ) pos++;
 						continue;
