@@ -160,8 +160,8 @@ namespace Web.Build
 				{
 					continue;
 				}
-				// Only the final ".xml" is cut off before the trailing number is read.
-				fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
+				// The whole ".mpc.xml" ending is cut off before the trailing number is read.
+				fileName = fileName.Substring(0, fileName.Length - ".mpc.xml".Length);
 				int number = Converters2.EnumTextMapper.ParseTrailingInt(fileName);
 				if (number >= ret)
 				{
@@ -541,7 +541,7 @@ namespace Web.Build
 				App.Parsing.SourceToken token = new App.Parsing.SourceToken();
 				token.Label = table.Caption;
 				token.Position = position;
-				if (token.Label != null)
+				if (token.Label != null && token.Label.LastIndexOf('.') != -1)
 				{
 					int dot = token.Label.LastIndexOf('.');
 					string prefix = token.Label.Substring(0, dot);
