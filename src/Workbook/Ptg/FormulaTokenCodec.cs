@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Geometry3;
 using Workbook.Tokens;
 
@@ -146,6 +147,24 @@ namespace Workbook.Ptg
 			return file_sheet;
 		}
 
+		[ThreadStatic]
+		private static HashSet<int> namesInProgress;
+
+		// Parses a name's data, returning false when that name is already being resolved.
+		private static bool ParseNamedRef(Runtime2.Workbook2 ap, RefToken token, int nameIndex, byte[] nameData)
+		{
+			if (namesInProgress == null) namesInProgress = new HashSet<int>();
+			if (!namesInProgress.Add(nameIndex)) return false;
+			try
+			{
+				return ParseRefToken(ap, token, nameData, -1);
+			}
+			finally
+			{
+				namesInProgress.Remove(nameIndex);
+			}
+		}
+
 		/// <summary>
 		/// Fills token from one reference token and returns whether it resolved. Sheet names are
 		/// written before the checks, so the token holds them even when this returns false.
@@ -173,7 +192,7 @@ namespace Workbook.Ptg
 						{
 							if (length != 3 + 2) break;
 							App.Records2.PokemonRecord record = ap.lcx().mpo(BitConverter.ToUInt16(rawValidationData, offset + 1) - 1);
-							return ParseRefToken(ap, token, record.GetRawData(), -1);
+							return ParseNamedRef(ap, token, BitConverter.ToUInt16(rawValidationData, offset + 1) - 1, record.GetRawData());
 						}
 					case 57:
 					case 89:
@@ -191,7 +210,7 @@ namespace Workbook.Ptg
 								return false;
 							}
 							App.Records2.PokemonRecord name = ap.lcx().mpo(index);
-							return ParseRefToken(ap, token, name.GetRawData(), -1);
+							return ParseNamedRef(ap, token, index, name.GetRawData());
 						}
 					case 58:
 					case 90:
