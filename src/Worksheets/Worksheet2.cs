@@ -835,23 +835,25 @@ namespace CellEntries
                 return;
             }
             Sheet sheet = this.cells.GetSheet().GetOwner().GetWorkbook();
-            this.reference = new RefToken(sheet);
-            this.reference.SetFormula(value);
-            this.reference.ResolveFormula();
+            RefToken token = new RefToken(sheet);
+            token.SetFormula(value);
+            token.ResolveFormula();
             // Same shape rule as Worksheet2.SetSelection: one column or one row, with matching
             // relative flags at its two ends.
-            if (this.reference.FirstCol == this.reference.LastCol)
+            if (token.FirstCol == token.LastCol)
             {
-                if (this.reference.ColRelative == this.reference.ColRelativeEnd)
+                if (token.ColRelative == token.ColRelativeEnd)
                 {
+                    this.reference = token;
                     return;
                 }
                 throw new FormulaException(ErrorCode.InvalidReference, FeatureFlags.atbh(389902));
             }
-            if (this.reference.FirstRow == this.reference.LastRow)
+            if (token.FirstRow == token.LastRow)
             {
-                if (this.reference.RowRelative == this.reference.RowRelativeEnd)
+                if (token.RowRelative == token.RowRelativeEnd)
                 {
+                    this.reference = token;
                     return;
                 }
                 throw new FormulaException(ErrorCode.InvalidReference, FeatureFlags.atbh(389992));
@@ -961,8 +963,11 @@ namespace CellEntries
                 {
                     return true;
                 }
-                this.reference.FirstRow += count;
-                this.reference.LastRow += count;
+                if (this.reference.LastRow >= start)
+                {
+                    this.reference.FirstRow += count;
+                    this.reference.LastRow += count;
+                }
                 if (this.reference.FormulaBytes != null)
                 {
                     PayloadCodec.WriteRangeA(worksheet.Sheet(), shiftOwn, start, count, oldRow, newRow, -1, -1, this.reference.FormulaBytes);
@@ -995,8 +1000,11 @@ namespace CellEntries
                 {
                     return true;
                 }
-                this.reference.FirstCol += count;
-                this.reference.LastCol += count;
+                if (this.reference.LastCol >= start)
+                {
+                    this.reference.FirstCol += count;
+                    this.reference.LastCol += count;
+                }
                 if (this.reference.FormulaBytes != null)
                 {
                     PayloadCodec.WriteRangeB(worksheet.Sheet(), shiftOwn, start, count, oldColumn, newColumn, -1, -1, this.reference.FormulaBytes);
