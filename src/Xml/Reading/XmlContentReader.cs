@@ -791,7 +791,7 @@ namespace Xml.Reading
                         size.agmg = LineStyle.General;
                         ReadAlignment(size);
                         style.SetHorizontalAlignment(size.agmg);
-                        if (style.HorizontalAlignment() == LineStyle.Left || style.TextAlignment() == LineStyle.Right)
+                        if (style.HorizontalAlignment() == LineStyle.Left || style.HorizontalAlignment() == LineStyle.Right)
                         {
                             style.SetIndentLevel(size.agmh);
                         }
