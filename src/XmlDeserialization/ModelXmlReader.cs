@@ -705,6 +705,10 @@ namespace XmlDeserialization
 						}
 						reader.Skip();
 					}
+					else
+					{
+						reader.Skip();
+					}
 				}
 				reader.ReadEndElement();
 			}
@@ -804,6 +808,10 @@ namespace XmlDeserialization
 						reader.MoveToElement();
 						position++;
 					}
+					reader.Skip();
+				}
+				else
+				{
 					reader.Skip();
 				}
 			}
@@ -993,6 +1001,10 @@ namespace XmlDeserialization
 							record.Metadata.aorf = targetValue;
 							record.Metadata.aorg = sourceValue;
 						}
+					}
+					else
+					{
+						reader.Skip();
 					}
 				}
 				workbook.lcx().mpn(b_: false);
