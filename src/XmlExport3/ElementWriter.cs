@@ -630,9 +630,9 @@ namespace XmlExport3
 			if (metrics.GetHeight() != 0d)
 				writer.WriteAttributeString(FeatureFlags.atbh(463848), EnumTextMapper.FormatInt((int)metrics.GetHeight()));
 			if (metrics.GetThickness() != 0d)
-				writer.WriteAttributeString(FeatureFlags.atbh(463856), EnumTextMapper.FormatInt((int)metrics.GetThickness() * 1000));
+				writer.WriteAttributeString(FeatureFlags.atbh(463856), EnumTextMapper.FormatInt((int)System.Math.Round(metrics.GetThickness() * 1000)));
 			if (metrics.GetDepth() != 0d)
-				writer.WriteAttributeString(FeatureFlags.atbh(463864), EnumTextMapper.FormatInt((int)metrics.GetDepth() * 1000));
+				writer.WriteAttributeString(FeatureFlags.atbh(463864), EnumTextMapper.FormatInt((int)System.Math.Round(metrics.GetDepth() * 1000)));
 			writer.WriteAttributeString(FeatureFlags.atbh(463872), EnumTextMapper.FormatScopeText(metrics.GetBrushStyle()));
 			writer.WriteAttributeString(FeatureFlags.atbh(463884), EnumTextMapper.FormatPhaseText(metrics.GetAnchorPosition()));
 			writer.WriteEndElement();
