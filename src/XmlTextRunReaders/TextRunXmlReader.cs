@@ -281,9 +281,9 @@ namespace XmlTextRunReaders
             }
             if (reader.NodeType != System.Xml.XmlNodeType.Element || reader.LocalName != "DocumentInformation")
             {
-                // This raises ApplicationException, not FormulaException, so a caller catching
-                // only FormulaException does not see it as a format error.
-                throw new System.ApplicationException("参照元ファイルのエレメント名(DocumentInformation)が正しくありません。");
+                // This raises FormulaException, so a caller catching FormulaException sees it as a
+                // format error.
+                throw new Errors2.FormulaException(Codes3.ErrorCode.referencedFileFormatIsInvalid, "参照元ファイルのエレメント名(DocumentInformation)が正しくありません。");
             }
             System.Xml.XmlNameTable nameTable = reader.NameTable;
             this.nspURI = nameTable.Add(nspURI);
