@@ -1092,7 +1092,7 @@ namespace ant
 				case mt.DataType.GreaterOrEqual: op = Config2.FeatureFlags.atbh(266626); x3 = true; break;
 				case mt.DataType.LessThan: op = Config2.FeatureFlags.atbh(266634); x3 = true; break;
 				case mt.DataType.LessOrEqual: op = Config2.FeatureFlags.atbh(266640); x3 = true; break;
-				default: return false;
+				default: return null;
 				case mt.DataType.NotBetween: op = Config2.FeatureFlags.atbh(266648); x3 = false; break;
 				case mt.DataType.NotEqual: op = Config2.FeatureFlags.atbh(266672); x3 = true; break;
 			}
