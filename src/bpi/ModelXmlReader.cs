@@ -220,7 +220,12 @@ namespace bpi
                             // A registry key is turned into the sheet's index. -1 is passed on
                             // unchanged as workbook scope.
                             if (localSheetId != -1)
+                            {
+                                // A name scoped to a sheet that was not registered is not loaded.
+                                if (!m_registry.GetEntries().ContainsKey(localSheetId))
+                                    continue;
                                 localSheetId = m_registry.GetEntry(localSheetId).SheetIndex();
+                            }
                             int index = workbook.lcx().mpk(localSheetId, name);
                             PokemonRecord record = workbook.lcx().mpo(index);
                             if (builtIn)
