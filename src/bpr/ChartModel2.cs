@@ -1576,7 +1576,7 @@ namespace bpr
 			get{return this.depth;}
 			set
 			{
-				if(this.depth < 0 || this.depth > 100)
+				if(value < 0 || value > 100)
 					throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 						Config2.FeatureFlags.atbh(172502));
 				this.depth = value;
