@@ -290,6 +290,7 @@ namespace cap
                     reader.MoveToElement();
                     reader.Skip();
                 }
+                else reader.Skip();
             }
             reader.ReadEndElement();
         }
@@ -960,7 +961,7 @@ namespace cap
                 string format;
                 // A bracketed prefix of exactly three characters is removed. Example: "[Red]0.00"
                 // becomes "0.00".
-                if (value[0] == '[' && value[4] == ']') format = value.Substring(5);
+                if (value.Length > 4 && value[0] == '[' && value[4] == ']') format = value.Substring(5);
                 else format = value;
                 style.SetNumberFormat(format);
             }
@@ -1862,6 +1863,7 @@ namespace cap
                 reader.MoveToContent();
                 if (reader.NodeType != XmlNodeType.Element) reader.Skip();
                 else if (reader.LocalName == FeatureFlags.GetText(309066)) column = ReadAutoFilterColumn(reader, sheet.EnsureGrouping(), column);
+                else reader.Skip();
             }
             sheet.EnsureGrouping().Modified = false;
             reader.ReadEndElement();
@@ -1976,10 +1978,13 @@ namespace cap
                             if (first == null) first = ReadAutoFilterCondition(reader);
                             else second = ReadAutoFilterCondition(reader);
                         }
+                        else reader.Skip();
                     }
-                    filter.SetCellValidation(column, (blv.CriterionOperator)first[0], first[1], isAnd, (blv.CriterionOperator)second[0], second[1]);
+                    if (second == null) filter.SetCellValueType(column, (blv.CriterionOperator)first[0], first[1]);
+                    else filter.SetCellValidation(column, (blv.CriterionOperator)first[0], first[1], isAnd, (blv.CriterionOperator)second[0], second[1]);
                     reader.ReadEndElement();
                 }
+                else reader.Skip();
             }
             reader.ReadEndElement();
             return column;
@@ -2222,6 +2227,7 @@ namespace cap
                     }
                     reader.Skip();
                 }
+                else reader.Skip();
             }
             reader.ReadEndElement();
         }
