@@ -69,7 +69,9 @@ namespace cow
                         DateTime endDate = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(endSerial, date1904);
                         int adjust = endDate.Day < startDate.Day ? -1 : 0; //「日」については日の大きいから小さいの場合は-1
                         // Years are ignored here, so Jan 20 to Mar 10 gives 3 - 1 - 1 = 1.
-                        result = (double)(endDate.Month - startDate.Month + adjust);
+                        int months = endDate.Month - startDate.Month + adjust;
+                        if (months < 0) months += 12;
+                        result = (double)months;
                     }
                     catch
                     {
@@ -339,7 +341,7 @@ namespace cow
 
             dayOfYear = dayOfYear - offset;
             int week = (int)(dayOfYear / 7) + 1;
-            if (dayOfYear % 7 != 0) week++;
+            if (dayOfYear > 0 && dayOfYear % 7 != 0) week++;
             return week;
         }
 
@@ -378,7 +380,7 @@ namespace cow
                     int daysToSaturday = 6 - (int)date.DayOfWeek;
                     if (daysToSaturday <= days)
                     {
-                        date= date.AddDays(days + 1);
+                        date= date.AddDays(days + 2);
                     }
                     else
                     {
