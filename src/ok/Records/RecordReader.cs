@@ -376,6 +376,8 @@ namespace ok.Records {
                         (ushort)third);
                 }
             }
+            else
+                loader.ReadLengthPrefixedBytes(reader);
         }
 
         internal void ReadDocumentSettings()
@@ -402,6 +404,8 @@ namespace ok.Records {
                     workbook.kgg().method_17(
                         text);
             }
+            else
+                loader.ReadLengthPrefixedBytes(reader);
         }
 
         internal void ReadStyleRecord()
