@@ -161,6 +161,7 @@ namespace GroupedReports
                                 // examined on the next pass. RowEnd shrinks to match.
                                 this.sheet.RemoveRow2(this.currentRow--);
                                 extent.RowEnd--;
+                                this.extent.RowEnd--;
                                 break;
                             }
                         }
