@@ -41,13 +41,13 @@ namespace Shapes.Arrows3
 			float headStart = 0f;
 			float headTop = 0f;
 			float shaftTop = 0f;
-			float boxEdge = 0f;
-			float headInset = 0f;
-			float headEdge = 0f;
-			float shaftInset = 0f;
+			float boxEdge = width * 14294f / 21600f;
+			float headInset = height * 5233f / 21600f;
+			float headEdge = width * 18106f / 21600f;
+			float shaftInset = height * 7905f / 21600f;
 			// Each option present is matched by id to its slot, in ascending id order, and the
-			// slots left over take the defaults. A combination not listed here leaves all four
-			// values at zero. A count of 0 or above 4 uses the defaults only.
+			// slots left over take the defaults. A combination not listed here keeps all four
+			// defaults. A count of 0 or above 4 uses the defaults only.
 			switch (ihl.selection.iil.Count)
 			{
 			case 3:
