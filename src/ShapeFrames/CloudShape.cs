@@ -44,8 +44,8 @@ namespace ShapeFrames
 			this.GraphicsCanvas.imethod_54();
 			// Anti-aliasing is set on the canvas before anything is drawn.
 			this.GraphicsCanvas.imethod_55(SmoothingMode.AntiAlias);
-			int adjust1 = 0;
-			int adjust2 = 0;
+			int adjust1 = 1350;
+			int adjust2 = 25920;
 			// With no options, adjustValues keeps whatever the last Draw stored, which is not
 			// necessarily the defaults.
 			if (this.ShapeData.selection.iil.Count > 0)
@@ -59,7 +59,7 @@ namespace ShapeFrames
 					adjust2 = 25920;
 					break;
 				// A single option overrides only the value its id selects: 327 sets the first
-				// value and 328 sets the second.
+				// value and 328 sets the second. Any other id keeps both defaults.
 				case 1:
 					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
 					{
@@ -76,7 +76,7 @@ namespace ShapeFrames
 					break;
 				// Pairs are matched by position. 327 then 328 sets both values. 327 then 329 keeps
 				// the second default. 328 then 329 takes the second value from slot 0. The same
-				// ids in reverse order match none of these.
+				// ids in reverse order match none of these and keep both defaults.
 				case 2:
 					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
 					{
