@@ -43,16 +43,16 @@ namespace ArrowShapes3
 			RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
 			ihh.imethod_54();
 			ihh.imethod_55(SmoothingMode.AntiAlias);
-			int adjust1 = 0;
-			int adjust2 = 0;
-			int adjust3 = 0;
+			int adjust1 = 5400;
+			int adjust2 = 5400;
+			int adjust3 = 18900;
 			// Option ids 327, 328 and 329 feed the first, second and third adjust value. Any slot
 			// without a matching option takes its default.
 			if (ihl.selection.iil.Count > 0)
 			{
 				int count = ihl.selection.iil.Count;
-				// A single option is matched by id alone. 327 and 328 go to their own slots, and
-				// any other id, not only 329, is taken as the third value.
+				// A single option is matched by id alone. 327, 328 and 329 go to their own slots,
+				// and any other id keeps all three defaults.
 				if (count != 1)
 				{
 					// Two options are recognised only in ascending id order, such as 327 then 329.
@@ -108,7 +108,7 @@ namespace ArrowShapes3
 					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
 					adjust3 = 18900;
 				}
-				else
+				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
 				{
 					adjust1 = 5400;
 					adjust2 = 5400;
