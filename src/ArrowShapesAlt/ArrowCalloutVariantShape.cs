@@ -43,16 +43,16 @@ namespace ArrowShapesAlt
 			RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
 			ihh.imethod_54();
 			ihh.imethod_55(SmoothingMode.AntiAlias);
-			int adjust1 = 0;
-			int adjust2 = 0;
-			int adjust3 = 0;
+			int adjust1 = 5400;
+			int adjust2 = 16200;
+			int adjust3 = 2700;
 			// Ids 327, 328 and 329 target the first, second and third value. Slots without a
 			// matching option keep 5400, 16200 and 2700.
 			if (ihl.selection.iil.Count > 0)
 			{
 				int count = ihl.selection.iil.Count;
-				// With one option, 327 and 328 are matched to their slots and every other id lands
-				// in the third slot.
+				// With one option, 327, 328 and 329 are matched to their slots and every other id
+				// keeps all three defaults.
 				if (count != 1)
 				{
 					// Two options are recognised only as 327 with 328, 327 with 329, or 328 with
@@ -107,7 +107,7 @@ namespace ArrowShapesAlt
 					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
 					adjust3 = 2700;
 				}
-				else
+				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
 				{
 					adjust1 = 5400;
 					adjust2 = 16200;
