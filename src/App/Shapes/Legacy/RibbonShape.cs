@@ -128,7 +128,7 @@ namespace App.Shapes.Legacy
                 switch (this.ShapeData.selection.iil.Count)
                 {
                     // A lone option is sorted by id. 327 goes to the first value, 328 to the
-                    // second, and every other id to the third. The rest use their defaults.
+                    // second, and 329 to the third. The rest use their defaults.
                     case 1:
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
                         {
@@ -149,7 +149,7 @@ namespace App.Shapes.Legacy
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) : 7200;
                         break;
                     // Pairs are recognised by position, lower id first: 327 then 328, 327 then
                     // 329, or 328 then 329. The absent value takes its default.
