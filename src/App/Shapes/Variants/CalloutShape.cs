@@ -128,7 +128,7 @@ namespace App.Shapes.Variants
                 switch (this.ShapeData.selection.iil.Count)
                 {
                     // One option is routed by id. 327 sets the first value, 328 the second, and
-                    // any other id the third. The other two take their defaults.
+                    // 329 the third. The others take their defaults.
                     case 1:
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
                         {
@@ -148,7 +148,7 @@ namespace App.Shapes.Variants
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) : 7200;
                         break;
                     // Two options are matched by position with the lower id first: 327 then 328,
                     // 327 then 329, or 328 then 329. The missing value gets its default.
