@@ -125,8 +125,7 @@ namespace App.Shapes7
                 switch (this.ShapeData.selection.iil.Count)
                 {
                     // A single option is routed by its id. 327 sets the first value, 328 the
-                    // second, and any other id the third. The two unset values take their
-                    // defaults.
+                    // second, and 329 the third. The unset values take their defaults.
                     case 1:
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
                         {
@@ -147,7 +146,7 @@ namespace App.Shapes7
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) : 14400;
                         break;
                     case 2:
                         // Two options are matched by position, lower id first: 327 then 328, 327
