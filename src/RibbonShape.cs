@@ -20,21 +20,21 @@ internal class RibbonShape : ShapeBase {
 	/// </summary>
 	internal override GraphicsPath GetPath (RectangleF rDec1) {
 		GraphicsPath graphicsPath = new GraphicsPath();
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 0f;
-		float num6 = 0f;
-		float num7 = 0f;
-		float num8 = 0f;
+		float num = rDec1.Width * 5368f / 21600f;
+		float num2 = rDec1.Height * 0.24851851f;
+		float num3 = rDec1.Width * 8048f / 21600f;
+		float num4 = rDec1.Height * 8048f / 21600f;
+		float num5 = rDec1.Width * 2716f / 21600f;
+		float num6 = rDec1.Height * 2716f / 21600f;
+		float num7 = rDec1.Width * 9468f / 21600f;
+		float num8 = rDec1.Height * 9468f / 21600f;
 		// There are eight corners per arrow. AddPolygon closes the figure, so the first point is
 		// not repeated at the end.
 		PointF[] array = new PointF[32];
 		// Zero adjustments, or more than four, fall through to the default proportions.
 		switch (ShapeData.selection.Adjustments.Count) {
 		// A single adjustment replaces only the pair its id names, and the other pairs keep their
-		// defaults. Any id other than 327, 328 or 329 is taken as 330.
+		// defaults. Any id other than 327 to 330 keeps all defaults.
 		case 1: {
 			// The cast throws InvalidCastException if an adjustment is not a ShapeOption, and
 			// Convert.ToSingle throws if the value cannot be converted.
@@ -58,14 +58,14 @@ internal class RibbonShape : ShapeBase {
 			} else if (first.GetId() == 329) {
 				num6 = rDec1.Height * Convert.ToSingle(first.GetValue()) / 21600f;
 				num5 = rDec1.Width * Convert.ToSingle(first.GetValue()) / 21600f;
-			} else {
+			} else if (first.GetId() == 330) {
 				num8 = rDec1.Height * Convert.ToSingle(first.GetValue()) / 21600f;
 				num7 = rDec1.Width * Convert.ToSingle(first.GetValue()) / 21600f;
 			}
 			break;
 		}
 		// Pairs are matched only with the lower id first. Any other pair, including reversed ids,
-		// leaves all eight values at 0.
+		// keeps all eight defaults.
 		case 2: {
 			ShapeOption first = (ShapeOption)ShapeData.selection.Adjustments[0];
 			ShapeOption second = (ShapeOption)ShapeData.selection.Adjustments[1];
@@ -127,7 +127,7 @@ internal class RibbonShape : ShapeBase {
 			break;
 		}
 		// Only these four ascending triples are matched, and the id that is not stored keeps its
-		// default. Any other order leaves every value at 0.
+		// default. Any other order keeps every default.
 		case 3: {
 			ShapeOption first = (ShapeOption)ShapeData.selection.Adjustments[0];
 			ShapeOption second = (ShapeOption)ShapeData.selection.Adjustments[1];
