@@ -37,14 +37,14 @@ namespace Shapes.Arrows2
             float headInset = 0;
             float stemInset = 0;
             float neckOffset = 0;
-            float adjust1 = 0;
-            float adjust2 = 0;
-            float adjust3 = 0;
-            float adjust4 = 0;
+            float adjust1 = height * 14294f / 21600f;
+            float adjust2 = width * 5233f / 21600f;
+            float adjust3 = height * 18106f / 21600f;
+            float adjust4 = width * 7905f / 21600f;
             // Adjustments holds only the values that were set, so the count and the property ids
             // 327 to 330 decide which of the four come from the shape and which use defaults. For
             // one to three entries, combinations are matched only with ids in ascending order. Any
-            // other order or set of ids leaves all four at zero.
+            // other order or set of ids keeps all four defaults.
             switch (ShapeData.selection.Adjustments.Count)
             {
                 case 3:
