@@ -25,12 +25,12 @@ internal class CrossShape : ShapeBase {
 		float num = 0f;
 		float num2 = 0f;
 		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 0f;
-		float num6 = 0f;
+		float num4 = width * 0.30203703f;
+		float num5 = width * 0.40814814f;
+		float num6 = height * 0.20166667f;
 		switch (ShapeData.selection.Adjustments.Count) {
-		// A single adjustment replaces only the value its id names. Any id other than 327 or 328
-		// is taken as 329.
+		// A single adjustment replaces only the value its id names. Any id other than 327 to 329
+		// keeps all defaults.
 		case 1: {
 			ShapeOption first = (ShapeOption)ShapeData.selection.Adjustments[0];
 			if (first.GetId() == 327) {
@@ -41,15 +41,15 @@ internal class CrossShape : ShapeBase {
 				num4 = width * 0.29833335f;
 				num5 = width * Convert.ToSingle(first.GetValue()) / 21600f;
 				num6 = height * 0.20166667f;
-			} else {
+			} else if (first.GetId() == 329) {
 				num4 = width * 0.29833335f;
 				num5 = width * 0.40097222f;
 				num6 = height * Convert.ToSingle(first.GetValue()) / 21600f;
 			}
 			break;
 		}
-		// Pairs are matched only with the lower id first. Any other pair leaves all three values
-		// at 0.
+		// Pairs are matched only with the lower id first. Any other pair keeps all three
+		// defaults.
 		case 2: {
 			ShapeOption first = (ShapeOption)ShapeData.selection.Adjustments[0];
 			ShapeOption second = (ShapeOption)ShapeData.selection.Adjustments[1];
