@@ -50,7 +50,7 @@ namespace ShapeRendering.Fills
 			System.Drawing.RectangleF r = new System.Drawing.RectangleF(left, top, width, height);
 			GraphicsCanvas.GetSmoothingMode();
 			GraphicsCanvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-			int bgcolor = 0, partcolor = 0;
+			int bgcolor = 17694720, partcolor = 0;
 			System.Collections.ArrayList l = ShapeData.selection.Options;
 			// Picks the two adjust values from the options by count and id. No options, or three
 			// or more, fall to default: 17694720 and 0.
@@ -63,7 +63,7 @@ namespace ShapeRendering.Fills
 					break;
 				
 				// One option with id 327 sets the first value and 328 sets the second. Any other
-				// id leaves both at 0.
+				// id keeps both defaults.
 				case 1: 
 					if (((ayg.ShapeOption) l[0]).GetId() == 327)
 					{
@@ -78,7 +78,7 @@ namespace ShapeRendering.Fills
 					break;
 				
 				// Pairs match only in the order shown. For a 328/329 pair the second value comes
-				// from the first option. Any other pair leaves both at 0.
+				// from the first option. Any other pair keeps both defaults.
 				case 2: 
 					if (((ayg.ShapeOption) l[0]).GetId() == 327 && ((ayg.ShapeOption) l[1]).GetId() == 328)
 					{
