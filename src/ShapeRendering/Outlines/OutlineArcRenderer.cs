@@ -48,7 +48,7 @@ namespace ShapeRendering.Outlines
 			System.Drawing.RectangleF r = new System.Drawing.RectangleF(left, top, width, height);
 			GraphicsCanvas.GetSmoothingMode();
 			GraphicsCanvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
-			int angle = 0, thickness = 0;
+			int angle = 11796480, thickness = 5400;
 			System.Collections.ArrayList l = ShapeData.selection.Options;
 			// With no options, the values from the last render that had options are reused.
 			if (l.Count > 0)
@@ -63,7 +63,7 @@ namespace ShapeRendering.Outlines
 						break;
 					
 					// One option with id 327 sets the first value and 328 sets the second. Any
-					// other id leaves both at 0.
+					// other id keeps both defaults.
 					case 1: 
 						if (((ayg.ShapeOption) l[0]).GetId() == 327)
 						{
@@ -78,7 +78,7 @@ namespace ShapeRendering.Outlines
 						break;
 					
 					// Pairs match only in the order shown. For a 328/329 pair the second value
-					// comes from the first option. Any other pair leaves both at 0.
+					// comes from the first option. Any other pair keeps both defaults.
 					case 2: 
 						if (((ayg.ShapeOption) l[0]).GetId() == 327 && ((ayg.ShapeOption) l[1]).GetId() == 328)
 						{
