@@ -810,7 +810,7 @@ namespace Collectors {
                 for (int i = 0; i < rows.Count; i++) {
                     Records.RecordRow row = (Records.RecordRow)rows[i];
                     object value = row.Values[fieldIndex];
-                    if (value == null)
+                    if (skipMarked && row.IsMarked || value == null)
                         continue;
                     switch (function) {
                     case Values2.Alignment.DECIMAL:
@@ -866,7 +866,7 @@ namespace Aggregates {
             case Values2.Alignment.SCIENTIFIC:
                 return Product(values);
             case Values2.Alignment.DECIMAL:
-                return values.Count;
+                return count;
             case Values2.Alignment.FRACTION:
                 return StandardDeviation(values);
             case Values2.Alignment.FORMULA:
@@ -890,7 +890,9 @@ namespace Aggregates {
 
         private static double Max(System.Collections.ArrayList values)
         {
-            // values[0] requires at least one entry; callers must not pass an empty list.
+            // An empty list, as from a text-only group, gives 0.
+            if (values.Count == 0)
+                return 0;
             double result = (double)values[0];
             for (int i = 1; i < values.Count; i++) {
                 if ((double)values[i] > result)
@@ -901,7 +903,9 @@ namespace Aggregates {
 
         private static double Min(System.Collections.ArrayList values)
         {
-            // values[0] requires at least one entry.
+            // An empty list, as from a text-only group, gives 0.
+            if (values.Count == 0)
+                return 0;
             double result = (double)values[0];
             for (int i = 1; i < values.Count; i++) {
                 if ((double)values[i] < result)
