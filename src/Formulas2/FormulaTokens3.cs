@@ -2130,7 +2130,7 @@ namespace Formulas2
 						row = BitConverter.ToInt32(data, pos + 1);
 						column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 5);
 						Evaluation2.Cell cell = worksheet.FindCell(row, column);
-						if (cell != null)
+						if (cell != null && cell.GetFormulaInfo() != null)
 						{
 							Drawing2.SurfaceBuffer info = cell.GetFormulaInfo();
 							data = info.GetData();
