@@ -1977,7 +1977,7 @@ namespace FormulaTokens
 							row = BitConverter.ToUInt16(tokens, pos + 1);
 							column = tokens[pos + 3];
 							Cell cell = worksheet.FindCell(row, column);
-							if (cell != null)
+							if (cell != null && cell.GetFormulaInfo() != null)
 							{
 								SurfaceBuffer formula = cell.GetFormulaInfo();
 								tokens = formula.GetData();
