@@ -720,7 +720,7 @@ namespace App.Documents
                     for (int iii = 0; iii < RelationChilds.Count; iii++)
                     {
                         Object item = RelationChilds[iii];
-                        if (item is XmlText)
+                        if (!(item is XmlElement))
                             continue;
                         XmlElement E = (XmlElement)item;
                         string localName = E.LocalName;
@@ -907,7 +907,7 @@ namespace App.Documents
                     for (int ii = 0; ii < BChilds.Count; ii++)
                     {
                         Object o = BChilds[ii];
-                        if (o is XmlText)
+                        if (!(o is XmlElement))
                             continue;
                         XmlElement BE = (XmlElement)o;
                         string BInnerText = BE.InnerText;
@@ -977,7 +977,7 @@ namespace App.Documents
             for (int ii = 0; ii < BChilds.Count; ii++)
             {
                 Object o = BChilds[ii];
-                if (o is XmlText)
+                if (!(o is XmlElement))
                     continue;
                 XmlElement Table = (XmlElement)o;
                 string localName = Table.LocalName;
@@ -993,7 +993,7 @@ namespace App.Documents
             for (int ii = 0; ii < TableChilds.Count; ii++)
             {
                 Object o = TableChilds[ii];
-                if (o is XmlText)
+                if (!(o is XmlElement))
                     continue;
                 XmlElement Image = (XmlElement)o;
                 string localName = Image.LocalName;
@@ -1013,7 +1013,7 @@ namespace App.Documents
                 for (int i = 0; i < PS.Count; i++)
                 {
                     Object CS = PS[i];
-                    if (!(CS is XmlText))
+                    if (CS is XmlElement)
                     {
                         XmlElement Element = (XmlElement)CS;
                         string cmdValue = Element.InnerText;
@@ -1039,7 +1039,7 @@ namespace App.Documents
             for (int i = 0; i < PS.Count; i++)
             {
                 Object CS = PS[i];
-                if (!(CS is XmlText))
+                if (CS is XmlElement)
                 {
                     XmlElement Element = (XmlElement)CS;
                     string cmdValue = Element.InnerText;
@@ -1094,7 +1094,7 @@ namespace App.Documents
             for (int i = 0; i < RPS.Count; i++)
             {
                 Object CS = RPS[i];
-                if (!(CS is XmlText))
+                if (CS is XmlElement)
                 {
                     XmlElement Element = (XmlElement)CS;
                     string cmdValue = Element.InnerText;
