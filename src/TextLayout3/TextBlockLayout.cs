@@ -586,9 +586,10 @@ namespace TextLayout3
 									i++;
 								}
 								i--;
-								// An exact fit ends the line, advancing by the last piece's
+								// An exact fit ends the line, advancing by the tallest piece's
 								// height.
-								currentPosition.Y += next.size.Height;
+								currentPosition.X = _rect.X;
+								currentPosition.Y += lineHeight == float.MinValue ? _lineHeight : lineHeight;
 								lineHeight = float.MinValue;
 							}
 							else //常态
@@ -610,6 +611,8 @@ namespace TextLayout3
 												styledText.Insert(i, nextnext);
 												next.Text = aftSplitStrings[1];
 												next.size = EvalString(next.Text, next.Font);
+												next.size.Width *= _w;
+												next.size.Height *= _h;
 												if (lineHeight < next.size.Height) lineHeight = next.size.Height;
 												currentPosition.X = _rect.X;
 												currentPosition.Y += lineHeight == float.MinValue ? _lineHeight : lineHeight;
@@ -669,6 +672,8 @@ namespace TextLayout3
 								styledText.Insert(i, nextnext);
 								bc.Text = aftSplitStrings[1];
 								bc.size = EvalString(bc.Text, bc.Font);
+								bc.size.Width *= _w;
+								bc.size.Height *= _h;
 								if (lineHeight < bc.size.Height) lineHeight = bc.size.Height;
 								currentPosition.X = _rect.X;
 								currentPosition.Y += lineHeight == float.MinValue ? _lineHeight : lineHeight;
@@ -678,8 +683,8 @@ namespace TextLayout3
 					}
 					else //常规排放
 					{
-						// Exactly filling the line leaves X at the right edge and advances Y. The
-						// next piece then sees zero width left.
+						// Exactly filling the line ends it, so X returns to the line start and Y
+						// advances.
 						if (bc.size.Width < maxWidth)
 						{
 							bc.bounds.Location = currentPosition;
@@ -692,7 +697,7 @@ namespace TextLayout3
 							bc.bounds.Location = currentPosition;
 							bc.bounds.Size = bc.size;
 							if (lineHeight < bc.size.Height) lineHeight = bc.size.Height;
-							currentPosition.X += bc.size.Width;
+							currentPosition.X = _rect.X;
 							currentPosition.Y += lineHeight == float.MinValue ? _lineHeight : lineHeight;
 							lineHeight = float.MinValue;
 						}
@@ -708,6 +713,8 @@ namespace TextLayout3
 							styledText.Insert(i, nextnext);
 							bc.Text = aftSplitStrings[1];
 							bc.size = EvalString(bc.Text, bc.Font);
+							bc.size.Width *= _w;
+							bc.size.Height *= _h;
 							if (lineHeight < bc.size.Height) lineHeight = bc.size.Height;
 							currentPosition.X = _rect.X;
 							currentPosition.Y += lineHeight == float.MinValue ? _lineHeight : lineHeight;
