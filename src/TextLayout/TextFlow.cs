@@ -488,11 +488,11 @@ namespace TextLayout {
                                             break;
                                         }
                                         //匹配字符
-                                        string[] ss=SplitText(nnt.GetText(),rct.Width,nnt.GetFont());
+                                        string[] ss=SplitText(nnt.GetText(),rct.Width,nnt.GetFont(),true);
 
                                         //最后添加节点
                                         TextItem datatetx=new TextItem(ss[0],nnt.GetFont(),nnt.GetColor(),RunKind.txt);
-                                        datatetx.bounds=new RectangleF(ptf,new SizeF(limit,nnt.Width_Height.Height));
+                                        datatetx.bounds=new RectangleF(ptf,new SizeF(rct.Width,nnt.Width_Height.Height));
                                         datatetx.Width_Height=datatetx.bounds.Size;
                                         list.Insert(i,datatetx);
                                         //修改原节点,数据，然后计算下一行宽度
@@ -599,7 +599,7 @@ namespace TextLayout {
 
                             //数据分割
                             //匹配字符
-                            string[] ss=SplitText(d.GetText(),limit,d.GetFont());
+                            string[] ss=SplitText(d.GetText(),limit,d.GetFont(),ptf.X==rct.X);
 
                             //最后添加节点
                             TextItem datatetx=new TextItem(ss[0],d.GetFont(),d.GetColor(),RunKind.txt);
@@ -633,11 +633,11 @@ namespace TextLayout {
 
 
 
-        string[] SplitText(string strval,float limit,Font font)
+        string[] SplitText(string strval,float limit,Font font,bool rowStart)
         {
             string[] strs=null;
             // A null or empty string gives two empty strings. A single character is kept whole
-            // even if it is wider than limit.
+            // even if it is wider than limit, and so is the first character at a row start.
             if (null!=strval && strval.Length>=1)
             {
                 strs=new string[2];
@@ -655,8 +655,9 @@ namespace TextLayout {
                     if(MeasureString(str,font).Width>limit)
                     {
                         //高速右边，超出不进行迭代
-                        strs[0]=strval.Substring(0,i-1);
-                        strs[1]=strval.Substring(i-1,strval.Length-(i-1));
+                        int fit=(i==1&&rowStart)?1:i-1;
+                        strs[0]=strval.Substring(0,fit);
+                        strs[1]=strval.Substring(fit,strval.Length-fit);
 
                         break;
                     }
