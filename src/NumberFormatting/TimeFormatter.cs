@@ -112,6 +112,7 @@ namespace NumberFormatting
 						lastIsB=true;
 						sb.Append (q[first]);
 						first++;
+						if (first>=last) break;
 						sb.Append (q[first]);
 						first++;
 						break;
