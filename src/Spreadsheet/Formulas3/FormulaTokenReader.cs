@@ -153,6 +153,26 @@ namespace Spreadsheet.Formulas3
             return names;
         }
 
+        [ThreadStatic]
+        private static System.Collections.Generic.HashSet<int> namesInProgress;
+
+        // Reads a name's data, returning false when that name is already being followed.
+        private static bool TryReadNamedReference(Workbook2 workbook, RefToken target, int nameIndex, byte[] data)
+        {
+            if (namesInProgress == null)
+                namesInProgress = new System.Collections.Generic.HashSet<int>();
+            if (!namesInProgress.Add(nameIndex))
+                return false;
+            try
+            {
+                return TryReadReference(workbook, target, data, -1);
+            }
+            finally
+            {
+                namesInProgress.Remove(nameIndex);
+            }
+        }
+
         /// <summary>
         /// Fills target from a token and, for name tokens, follows the definition. The return value
         /// only compares the sheet name with a fixed text; target's fields are set either way.
@@ -213,7 +233,7 @@ namespace Spreadsheet.Formulas3
                     if (length != 5)
                         return false;
                     PokemonRecord record = workbook.lcx().mpo(BitConverter.ToUInt16(data, offset + 1) - 1);
-                    return TryReadReference(workbook, target, record.GetRawData(), -1);
+                    return TryReadNamedReference(workbook, target, BitConverter.ToUInt16(data, offset + 1) - 1, record.GetRawData());
                 // External-name token: sheet ref followed by a 1-based name index. Only names in
                 // the current workbook are followed; target still receives the sheet names.
                 case 57:
@@ -230,7 +250,7 @@ namespace Spreadsheet.Formulas3
                     if (bookIndex != workbook.method_36())
                         return false;
                     PokemonRecord named = workbook.lcx().mpo(nameIndex);
-                    return TryReadReference(workbook, target, named.GetRawData(), -1);
+                    return TryReadNamedReference(workbook, target, nameIndex, named.GetRawData());
                 default:
                     return false;
             }
