@@ -983,6 +983,11 @@ namespace XmlDeserialization
 						// values are file positions, mapped here to the sheet's index.
 						if (entryIndex != -1)
 						{
+							// A name scoped to a sheet that was not registered is not loaded.
+							if (!registry.GetEntries().ContainsKey(entryIndex))
+							{
+								continue;
+							}
 							entryIndex = registry.GetEntry(entryIndex).SheetIndex();
 						}
 						int recordIndex = workbook.lcx().mpk(entryIndex, name);
