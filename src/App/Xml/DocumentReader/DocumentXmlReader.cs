@@ -2377,7 +2377,7 @@ namespace App.Xml.DocumentReader
 			// The namespace is checked before the root name, so a file failing both reports the
 			// namespace. The message ends with the rejected URI.
 			if (!Converters2.EnumTextMapper.AcceptAnyName(uri)) throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidNamespace, Config2.FeatureFlags.Text(698292) + uri);
-			if (reader.NodeType != System.Xml.XmlNodeType.Element || reader.LocalName != Config2.FeatureFlags.Text(698336)) throw new System.ApplicationException(Config2.FeatureFlags.Text(698380));
+			if (reader.NodeType != System.Xml.XmlNodeType.Element || reader.LocalName != Config2.FeatureFlags.Text(698336)) throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidFormat, Config2.FeatureFlags.Text(698380));
 			System.Xml.XmlNameTable nameTable = reader.NameTable;
 			// The name table hands back its single shared instance of this string. Every child
 			// reader compares reader.NamespaceURI with namespaceUri through
