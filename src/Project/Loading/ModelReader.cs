@@ -1280,12 +1280,11 @@ namespace Project.Loading
             xnx.WhitespaceHandling = WhitespaceHandling.Significant;
             xnx.MoveToContent();
             string ns = xnx.NamespaceURI;
-            // The namespace is checked before the root name. A foreign namespace throws
-            // FormulaException and a wrong root element throws ApplicationException.
+            // The namespace is checked before the root name. Both failures throw FormulaException.
             if (!EnumTextMapper.AcceptAnyName(ns))
                 throw new FormulaException(ErrorCode.InvalidFormat, FeatureFlags.atbh(301696) + ns);
             if (xnx.NodeType != XmlNodeType.Element || xnx.LocalName != FeatureFlags.atbh(301740))
-                throw new ApplicationException(FeatureFlags.atbh(301784));
+                throw new FormulaException(ErrorCode.InvalidFormat, FeatureFlags.atbh(301784));
             XmlNameTable nameTable = xnx.NameTable;
             // Atomizing the namespace in the reader's name table lets IsOwnElement compare by
             // reference, because the reader returns atomized strings for namespace names. ReadRoot
