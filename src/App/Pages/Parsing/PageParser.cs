@@ -205,7 +205,7 @@ namespace App.Pages.Parsing
 			}
 			if (reader.NodeType != XmlNodeType.Element || reader.LocalName != "presentation")
 			{
-				throw new ApplicationException("Expected, and cannot find, <presentation> element");
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidFormat, "Expected, and cannot find, <presentation> element");
 			}
 			XmlNameTable nameTable = reader.NameTable;
 			// Atomized so ReadPage can compare namespaces by reference.
