@@ -90,12 +90,12 @@ namespace af
                 else if (lastRow > lastUsedRow)
                 {
                     // For a whole-column approximate match, the end is rounded up to a power of
-                    // two minus one. With a last used row of 1000: log2 is about 9.97, the ceiling
-                    // is 10, 2^10 is 1024, giving 1023. A last used row of 0 gives -1, which the
-                    // check below raises to firstRow.
+                    // two minus one. With a last used row of 1000: log2 of 1001 is about 9.97, the ceiling
+                    // is 10, 2^10 is 1024, giving 1023. A last used row of 0 gives 0, and the
+                    // check below keeps the end at or above firstRow.
                     if (firstRow == 0 && lastRow == 1048575 && matchType != 0)
                     {
-                        double rounded = Math.Pow(2.0, Math.Ceiling(Math.Log((double)lastUsedRow, 2.0)));
+                        double rounded = Math.Pow(2.0, Math.Ceiling(Math.Log((double)lastUsedRow + 1.0, 2.0)));
                         lastUsedRow = (int)rounded - 1;
                     }
                     lastRow = lastUsedRow;
@@ -397,6 +397,8 @@ namespace af
                     for (index++; index <= end; index++)
                     {
                         item = ReadValue(values, index, line, byRows);
+                        if (item is DateTime)
+                            item = SpreadsheetUtils.DateToDouble((DateTime)item, workbook.kep().qqa());
                         if (item != null && item is double)
                         {
                             if (!(Math.Abs(lookupNumber - (double)item) < double.Epsilon))
