@@ -154,12 +154,11 @@ namespace LookupFunctions2
 								{
 									// For a whole column under approximate matching, the limit
 									// becomes a power of two minus one. For example, lastRow 1000
-									// gives ceil(log2 1000) = 10, so 1023. lastRow 0 gives log
-									// -Infinity, size 0 and -1, which the check below turns into a
-									// one-row range.
+									// gives ceil(log2 1001) = 10, so 1023. lastRow 0 gives log2 1
+									// = 0, size 1 and 0, a one-row range.
 									if (approximate)
 									{
-										size = Math.Pow( 2.0, Math.Ceiling( Math.Log( (double)lastRow, 2.0 ) ) );
+										size = Math.Pow( 2.0, Math.Ceiling( Math.Log( (double)lastRow + 1.0, 2.0 ) ) );
 										lastRow = (int)size - 1;
 									}
 								}
