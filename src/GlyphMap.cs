@@ -35,7 +35,7 @@ internal class GlyphMap
 		object cached = null;
 		if (!FeatureFlags.atbg(13892))
 		{
-			cached = this.charToIndex.agey(c);
+			cached = this.charToIndex.GetValue(c);
 			if (cached != null)
 			{
 				return (int)cached;
@@ -47,7 +47,7 @@ internal class GlyphMap
 			{
 				return -1;
 			}
-			cached = this.glyphToIndex.agey(glyph.GlyphId());
+			cached = this.glyphToIndex.GetValue(glyph.GlyphId());
 			if (cached == null)
 			{
 				// The next index equals the current count, so indices run 0, 1, 2… without gaps.

@@ -17,9 +17,9 @@ internal class MappingEntry
 	public MappingEntry(string id, string target, string source, bool isExternal)
 	{
 		// Each of id, target and source goes through ConversionHelper.ydh before being stored.
-		ConversionHelper.ydh(id, FeatureFlags.atbh(285312));
-		ConversionHelper.ydh(target, FeatureFlags.atbh(285320));
-		ConversionHelper.ydh(source, FeatureFlags.atbh(285332));
+		ConversionHelper.RequireNonEmpty(id, FeatureFlags.atbh(285312));
+		ConversionHelper.RequireNonEmpty(target, FeatureFlags.atbh(285320));
+		ConversionHelper.RequireNonEmpty(source, FeatureFlags.atbh(285332));
 		this.id = id;
 		this.source = source;
 		this.target = target;

@@ -243,15 +243,6 @@ namespace Adjustments
 
         // The colour writer's names: aguf adds an adjustment (AddOperation), agul finds the
         // first of a kind (FindItem).
-        internal int aguf(bar.AdjustmentKind kind, int amount)
-        {
-            return this.AddOperation(kind, amount);
-        }
-
-        internal AdjustmentItems.AdjustmentItem agul(bar.AdjustmentKind kind)
-        {
-            return this.FindItem(kind);
-        }
     }
 }
 

@@ -30,10 +30,6 @@ namespace Analysis {
 		/// </summary>
 		internal xd.ChartKind[] aqye { get { return linkTypes; } }
 
-		internal String aqyk(Evaluation2.Cell cell) {
-			return ResolveName(cell);
-		}
-
 		internal ReportBuilder(Metadata7.Workbook2 document) {
 				this.document = document;
 				this.groups = new System.Collections.ArrayList();

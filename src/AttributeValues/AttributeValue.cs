@@ -23,7 +23,7 @@ namespace AttributeValues
         internal static AttributeValue FromRecord(Formatting3.CellStyle style, atl.BorderEdge side)
         {
             AttributeValue value = new AttributeValue();
-            value.bitSet.CopyFrom(style.Borders().ukd(side).borderModel);
+            value.bitSet.CopyFrom(style.Borders().GetSlot(side).borderModel);
             // An automatic colour is replaced by an explicit colour of kind 1 with value 64 before
             // storing. The stored value is therefore never automatic.
             bool flag = value.bitSet.IsAutomatic();
@@ -34,8 +34,8 @@ namespace AttributeValues
 
             // Both the text form and the enum are stored. The text feeds comparison and ApplyEdge;
             // the enum feeds the record code.
-            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(style.Borders().ukd(side).LineStyle);
-            value.code = style.Borders().ukd(side).LineStyle;
+            value.lineStyleText = Converters2.EnumTextMapper.FormatChartType(style.Borders().GetSlot(side).LineStyle);
+            value.code = style.Borders().GetSlot(side).LineStyle;
             return value;
         }
 

@@ -26,12 +26,12 @@ namespace Binary
 
 		public void WriteInt32(int value)
 		{
-			this.writer.Write(crq.ConversionHelper.ycv(value));
+			this.writer.Write(crq.ConversionHelper.SwapInt32(value));
 		}
 
 		public void WriteUInt32(uint value)
 		{
-			this.writer.Write(crq.ConversionHelper.ycw(value));
+			this.writer.Write(crq.ConversionHelper.SwapUInt32(value));
 		}
 
 		/// <summary>
@@ -45,7 +45,7 @@ namespace Binary
 
 		public void WriteUInt16(ushort value)
 		{
-			this.writer.Write(crq.ConversionHelper.ycy(value));
+			this.writer.Write(crq.ConversionHelper.SwapUInt16(value));
 		}
 
 		public void WriteByte(byte value)

@@ -190,18 +190,5 @@ namespace BinaryData
         }
 
         // The metafile player calls these readers by their short names.
-        internal string afuh(int length) { return this.ReadUnicodeString(length); }
-        internal PointF afui() { return this.ReadPointF(); }
-        internal SizeF afuj() { return this.ReadSizeF(); }
-        internal RectangleF afuk() { return this.ReadRectangleF(); }
-        internal Color aful() { return this.ReadColor(); }
-        internal PointF[] afum() { return this.ReadPrefixedPointFArray(); }
-        internal PointF[] afun(int count) { return this.ReadPointFArray(count); }
-        internal PointF[] afuo() { return this.ReadPrefixedInt16PointArray(); }
-        internal PointF[] afup(int count) { return this.ReadInt16PointArray(count); }
-        internal PointF[][] afuq() { return this.ReadPointFJaggedArray(); }
-        internal PointF[][] afur() { return this.ReadInt16PointFJaggedArray(); }
-        internal Matrix afus() { return this.ReadMatrix(); }
-        internal PointFlags[] afut(int count) { return this.ReadPointTypes(count); }
     }
 }

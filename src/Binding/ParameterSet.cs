@@ -20,8 +20,6 @@ namespace Binding
 
     internal int GetCount() { return this.Count(); }
 
-    internal int ygb() { return this.Count(); }
-
     // создаем свойство документа
     internal Documents.Properties.CustomProperty SetParameter(string name, object val) 
     {

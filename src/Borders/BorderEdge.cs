@@ -222,16 +222,6 @@ namespace Borders
         /// </summary>
         // The style code reaches the edge by these names as well; each one only forwards.
 
-        internal BorderLineStyle ukt()
-        {
-            return this.LineStyle;
-        }
-
-        internal void uku(BorderLineStyle value)
-        {
-            this.LineStyle = value;
-        }
-
         internal BorderLineStyle GetLineStyle()
         {
             return this.LineStyle;
@@ -240,11 +230,6 @@ namespace Borders
         internal void SetLineStyle(BorderLineStyle value)
         {
             this.LineStyle = value;
-        }
-
-        internal void uks(Color value)
-        {
-            this.Color = value;
         }
 
         internal Color GetColor()
@@ -263,11 +248,6 @@ namespace Borders
         internal ColorChoice uko
         {
             get { return this.borderModel; }
-        }
-
-        internal void ukw(BorderEdge source)
-        {
-            this.CopyFrom(source);
         }
 
         internal void AssignLineStyle(BorderLineStyle style)

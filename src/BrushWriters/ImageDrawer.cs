@@ -48,11 +48,6 @@ namespace BrushWriters
 		}
 
 		/// <summary>
-		/// WriteImageFill under the name the page content writer calls it by.
-		/// </summary>
-		internal static void ydo(ContentStreamWriter writer, ReportSource source, byte[] data, RectangleF area, WrapMode wrapMode, Matrix transform) => WriteImageFill(writer, source, data, area, wrapMode, transform);
-
-		/// <summary>
 		/// The view box spans the image's scaled size. A zero or negative area width or height
 		/// falls back to that size, as hatch fills do with RectangleF.Empty.
 		/// </summary>

@@ -78,15 +78,6 @@ namespace Brushes2 {
             brushKind = bht.BrushKind.Texture;
             textureBrush = (TextureBrush)this.textureFill.CreateBrush(image, path);
         }
-        internal Brush adnt(RectangleF bounds)
-        {
-            return GetBrush(bounds);
-        }
-
-        internal Brush adnu(GraphicsPath path, Pen pen, bool doubleLine, float shortenBy)
-        {
-            return GetStrokeBrush(path, pen, doubleLine, shortenBy);
-        }
 
         /// <summary>
         /// 返回画笔

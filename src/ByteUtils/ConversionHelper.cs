@@ -179,16 +179,5 @@ namespace ByteUtils
 		}
 
 		// The same helpers under the short names other classes call them by.
-		public static int ycv(int value) { return SwapInt32(value); }
-		public static uint ycw(uint value) { return SwapUInt32(value); }
-		public static ushort ycy(ushort value) { return SwapUInt16(value); }
-		public static void ydd(Stream stream, int alignment) { AlignStream(stream, alignment); }
-		public static void ydf(string path, Stream destination) { CopyFileTo(path, destination); }
-		public static bool ydg(string value) { return IsNonEmpty(value); }
-		public static void ydh(string value, string parameterName) { RequireNonEmpty(value, parameterName); }
-		public static int ydj(char character) { return HexValue(character); }
-		public static bool ydk(char character) { return IsHexDigit(character); }
-		public static bool ydl(string first, string second) { return EqualsIgnoreCase(first, second); }
-		public static bool ydm(SizeF first, SizeF second, double tolerance) { return SizesApproxEqual(first, second, tolerance); }
 	}
 }

@@ -532,11 +532,6 @@ namespace Canvas
             return new SizeF(fWidth, fHeight);
         }
 
-        internal void afwp()
-        {
-            ComputePageTransform();
-        }
-
         internal Color afwl()
         {
             return DisplayColor;
@@ -562,21 +557,6 @@ namespace Canvas
             ApplyResource(id);
         }
 
-        internal void afwc(PointF location)
-        {
-            SetLocation(location);
-        }
-
-        internal void afwd(SizeF size)
-        {
-            SetSize(size);
-        }
-
-        internal void afwe(SizeF size)
-        {
-            SetNormalizedPageSize(size);
-        }
-
         internal void afwm(Color color)
         {
             BaseColor = color;
@@ -585,16 +565,6 @@ namespace Canvas
         internal void afwo(SmoothingKind mode)
         {
             Visibility = mode;
-        }
-
-        internal void afwr(Matrix matrix)
-        {
-            SetUserTransform(matrix);
-        }
-
-        internal void afws(Matrix matrix, TransformOperation operation)
-        {
-            ApplyTransform(matrix, operation);
         }
 
         internal void method_14(Color color)

@@ -37,11 +37,6 @@ namespace Canvas2
 			return area;
 		}
 
-		internal ChartModel2.ChartArea aaso()
-		{
-			return area;
-		}
-
 		public cit.TextFormatting2 Formatting
 		{
 			get { return formatting; }
@@ -103,14 +98,9 @@ namespace Canvas2
 		/// <summary>
 		/// A line is drawn unless it is formatted as None.
 		/// </summary>
-		internal bool aasp()
-		{
-			return formatting != cit.TextFormatting2.None;
-		}
-
 		internal bool IsVisible()
 		{
-			return aasp();
+			return formatting != cit.TextFormatting2.None;
 		}
 
 		/// <summary>
@@ -142,7 +132,7 @@ namespace Canvas2
 		{
 			if (other == null)
 				return false;
-			if (!aasp() && !other.aasp())
+			if (!IsVisible() && !other.IsVisible())
 				return true;
 			return formatting == other.formatting && color.ToArgb() == other.color.ToArgb() &&
 				settings.Width == other.settings.Width && settings.DashStyle == other.settings.DashStyle;
@@ -191,11 +181,6 @@ namespace Canvas2
 			return pen;
 		}
 
-		internal Pen aasz(GraphicsPath path)
-		{
-			return CreatePen(path);
-		}
-
 		/// <summary>
 		/// The colour the line is drawn in: the gray dash styles lighten it.
 		/// </summary>
@@ -226,11 +211,6 @@ namespace Canvas2
 			return area == null ? null : area.imethod_0();
 		}
 
-		internal void aasu(float x1, float y1, float x2, float y2)
-		{
-			DrawLine(x1, y1, x2, y2);
-		}
-
 		internal void aasv(PointF start, PointF end)
 		{
 			DrawLine(start.X, start.Y, end.X, end.Y);
@@ -244,7 +224,7 @@ namespace Canvas2
 		internal void DrawLine(float x1, float y1, float x2, float y2)
 		{
 			Graphics2.RenderContext context = GetContext();
-			if (!aasp() || context == null)
+			if (!IsVisible() || context == null)
 				return;
 			using (GraphicsPath path = new GraphicsPath())
 			{
@@ -254,28 +234,13 @@ namespace Canvas2
 			}
 		}
 
-		internal void aasy(GraphicsPath path)
-		{
-			DrawPath(path);
-		}
-
 		internal void DrawPath(GraphicsPath path)
 		{
 			Graphics2.RenderContext context = GetContext();
-			if (!aasp() || context == null || path == null)
+			if (!IsVisible() || context == null || path == null)
 				return;
 			using (Pen pen = CreatePen(path))
 				context.DrawPath(pen, path);
-		}
-
-		internal void aasx(RectangleF rect)
-		{
-			DrawRectangle(rect);
-		}
-
-		internal void aasw(Rectangle rect)
-		{
-			DrawRectangle(rect);
 		}
 
 		internal void Draw(Rectangle rect)
@@ -286,7 +251,7 @@ namespace Canvas2
 		internal void DrawRectangle(RectangleF rect)
 		{
 			Graphics2.RenderContext context = GetContext();
-			if (!aasp() || context == null || rect.Width <= 0f || rect.Height <= 0f)
+			if (!IsVisible() || context == null || rect.Width <= 0f || rect.Height <= 0f)
 				return;
 			using (GraphicsPath path = new GraphicsPath())
 			{

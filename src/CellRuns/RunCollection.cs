@@ -1910,24 +1910,9 @@ namespace CellRuns
             return result;
         }
 
-        internal App.Sequencing.EventList hwl(int index)
-        {
-            return this.RunAt(index);
-        }
-
         internal App.Sequencing.EventList GetBlock(int index)
         {
             return this.RunAt(index);
-        }
-
-        internal int hws(int key)
-        {
-            return this.FindRunIndex(key);
-        }
-
-        internal App.Sequencing.EventList hwp(int key)
-        {
-            return this.FindRun(key);
         }
 
         internal App.Sequencing.EventList GetRow(int key)
@@ -1940,19 +1925,9 @@ namespace CellRuns
             return this.FindOrInsertRun(key, findOnly, adjustCursor);
         }
 
-        internal App.Sequencing.EventList hwr(int key, bool findOnly, bool adjustCursor)
-        {
-            return this.FindOrInsertRun(key, findOnly, adjustCursor);
-        }
-
         internal App.Sequencing.EventList GetOrCreateRow(int key, bool findOnly, bool adjustCursor)
         {
             return this.FindOrInsertRun(key, findOnly, adjustCursor);
-        }
-
-        internal Evaluation2.Cell hwz(int row, int column, bool findOnly, bool applyStyle, bool adjustCursor)
-        {
-            return this.GetOrCreateEntry(row, column, findOnly, applyStyle, adjustCursor);
         }
 
         internal Evaluation2.Cell GetOrCreateCell(int row, int column, bool findOnly, bool applyStyle, bool adjustCursor)
@@ -1967,11 +1942,6 @@ namespace CellRuns
         internal void hxd(int row, int column, out int runIndex, out int entryIndex)
         {
             this.TryFindEntry(row, column, out runIndex, out entryIndex);
-        }
-
-        internal void hxq(int column, int count)
-        {
-            this.InsertSpace(column, count);
         }
     }
 }

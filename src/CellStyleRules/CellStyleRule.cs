@@ -72,7 +72,7 @@ namespace CellStyleRules
                 {
                     // The mask 16777215 (0xFFFFFF) keeps the RGB bits and drops alpha, so the cell
                     // passes only when its RGB value is 0.
-                    return (cellStyle.Properties().ngd().ToArgb() & 16777215) == 0;
+                    return (cellStyle.Properties().GetColor().ToArgb() & 16777215) == 0;
                 }
 
                 return cellStyle.Properties().nek.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
@@ -128,11 +128,6 @@ namespace CellStyleRules
         internal void SetRuleIndex(int value)
         {
             this.RuleIndex = value;
-        }
-
-        internal void peh(bool value)
-        {
-            this.Enabled = value;
         }
 
         internal void SetInverted(bool value)

@@ -143,7 +143,7 @@ namespace ChartExport2
                     this.horizontalBreaks = new ArrayList();
                     for (int i = 0; i < count; i++)
                     {
-                        RangeLimit limit = this.sheet.HorizontalPageBreaks().wfo(i);
+                        RangeLimit limit = this.sheet.HorizontalPageBreaks().BreakAt(i);
                         if (limit != null)
                         {
                             this.horizontalBreaks.Add(limit.BaseValue());
@@ -303,8 +303,8 @@ namespace ChartExport2
                         {
                             CellStyle merged = new CellStyle(workbook);
                             merged.CopyFrom(firstStyle);
-                            merged.Borders().ukd(BorderEdge.Right).ukw(lastStyle.Borders().ukd(BorderEdge.Right));
-                            merged.Borders().ukd(BorderEdge.Bottom).ukw(lastStyle.Borders().ukd(BorderEdge.Bottom));
+                            merged.Borders().GetSlot(BorderEdge.Right).CopyFrom(lastStyle.Borders().GetSlot(BorderEdge.Right));
+                            merged.Borders().GetSlot(BorderEdge.Bottom).CopyFrom(lastStyle.Borders().GetSlot(BorderEdge.Bottom));
                             cellFormat.aqxf = workbook.lga(merged);
                         }
                         else if (firstStyle.HasBorders())

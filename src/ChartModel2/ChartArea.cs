@@ -885,7 +885,7 @@ namespace ChartModel2
 		/// The first count series colours of the style. A workbook palette set on the chart takes
 		/// the place of the accent colours.
 		/// </summary>
-		internal Color[] aary(int style, int count)
+		internal Color[] GetColors(int style, int count)
 		{
 			if (count < 0)
 				count = 0;
@@ -908,11 +908,6 @@ namespace ChartModel2
 				colors[i] = color;
 			}
 			return colors;
-		}
-
-		internal Color[] GetColors(int style, int count)
-		{
-			return aary(style, count);
 		}
 
 		private Color[] GetAccents()

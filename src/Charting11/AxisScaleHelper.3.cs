@@ -138,7 +138,7 @@ namespace Charting11
 					}
 					for(int j = 0; j < seriesList.SeriesAt(i).method_11().Count; j++)
 					{
-						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).method_11().zma(j);
+						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).method_11().GetItem(j);
 						errorBar.method_3().method_0().yqv(chartArea.method_8().yqa.Width);
 						errorBar.method_3().method_0().yqw(chartArea.method_8().yqa.Height);
 					}

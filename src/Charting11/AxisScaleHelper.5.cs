@@ -1255,7 +1255,7 @@ namespace Charting11
 				double backward = 0.0;
 				for (int k = 0; k < series.method_11().Count; k++)
 				{
-					ccs.ErrorBar errorBar = series.method_11().zma(k);
+					ccs.ErrorBar errorBar = series.method_11().GetItem(k);
 					if (errorBar.method_0().ytv())
 					{
 						if (errorBar.Forward > forward)

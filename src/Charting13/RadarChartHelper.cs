@@ -68,7 +68,7 @@ namespace Charting13
                     // Store the PointF for tooltip.
                     arrPtFirst.Add(calculatedPoint);
 
-                    cpv.method_7().abdw((float)ptx, (float)pty, cpv.method_7().MarkerSize);
+                    cpv.method_7().DrawMarkerShape((float)ptx, (float)pty, cpv.method_7().MarkerSize);
 
                     // Labels sit 20% further out than their point, so radius 40 puts the label at
                     // 48.
@@ -155,7 +155,7 @@ namespace Charting13
             // AddPolygon closes the shape itself, so the hit area needs no repeated first point.
             axisPath.AddPolygon(path);
             cpv.method_6().aatw(axisPath);
-            cpv.method_5().aasy(axisPath);
+            cpv.method_5().DrawPath(axisPath);
         }
     }
 }

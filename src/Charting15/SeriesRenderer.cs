@@ -540,10 +540,10 @@ namespace Charting15
           var path = new GraphicsPath();
           path.AddPolygon( polygon );
           series.method_6().aatw( path );
-          series.method_5().aasy( path );
+          series.method_5().DrawPath( path );
           var first = polygon[0];
           // Closes the left end of the run with a vertical line down to the baseline.
-          series.method_5().aasu( first.X, first.Y, first.X, baseline );
+          series.method_5().DrawLine( first.X, first.Y, first.X, baseline );
         }
         segment = new ArrayList();
       }
@@ -555,7 +555,7 @@ namespace Charting15
         {
           var point = ( PointF )points[ix];
           if ( !IsEmptyIndex( ix, emptyIndexes ) )
-            dropLineFormat.aasu( point.X, point.Y, point.X, baseline );
+            dropLineFormat.DrawLine( point.X, point.Y, point.X, baseline );
         }
       }
       context.ibj( state );
@@ -591,7 +591,7 @@ namespace Charting15
         if ( band.Count < 2 ) continue;
 
         var first = ( PointF )band[0];
-        bandSeries.method_5().aasu( first.X, first.Y, first.X, baseline );
+        bandSeries.method_5().DrawLine( first.X, first.Y, first.X, baseline );
 
         // The upper edge is traced forward and the lower band backward, so the lower band must
         // hold at least as many points as this one.
@@ -652,7 +652,7 @@ namespace Charting15
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
         bandSeries.method_6().aatw( path );
-        bandSeries.method_5().aasy( path );
+        bandSeries.method_5().DrawPath( path );
       }
 
       // Drop lines are drawn for every band held, including the lower one, and empty points are
@@ -665,7 +665,7 @@ namespace Charting15
           for ( var p = 1; p < band.Count - 1; p++ )
           {
             var point = ( PointF )band[p];
-            dropLineFormat.aasu( point.X, point.Y, point.X, baseline );
+            dropLineFormat.DrawLine( point.X, point.Y, point.X, baseline );
           }
         }
       }
@@ -1074,7 +1074,7 @@ namespace Charting15
       var path = new GraphicsPath();
       path.AddPolygon( face );
       fill.aatx( path, shade );
-      dataPoint.method_4().aasy( path );
+      dataPoint.method_4().DrawPath( path );
     }
 
     private static void DrawRibbonFaces( ChartModel2.ChartArea area, DataPoints2.DataPoint dataPoint, PointF[] baseFront, PointF[] baseBack, PointF[] valueFront, PointF[] valueBack )
@@ -1104,7 +1104,7 @@ namespace Charting15
       var path = new GraphicsPath();
       path.AddPolygon( polygon );
       fill.aatw( path );
-      dataPoint.method_4().aasy( path );
+      dataPoint.method_4().DrawPath( path );
     }
 
     private static PointF[] GetDepthPoints( ChartModel2.ChartArea area, Single center, Single seriesDepth, Single y )
@@ -1231,7 +1231,7 @@ namespace Charting15
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
         fill.aatw( path );
-        dataPoint.method_4().aasy( path );
+        dataPoint.method_4().DrawPath( path );
       }
     }
 

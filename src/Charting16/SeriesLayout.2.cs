@@ -184,7 +184,7 @@ namespace Charting16
                     if (hasDropLines)
                     {
                         // The drop line runs vertically from the point down to baseY.
-                        dropLineFormat.aasu((float)x, (float)y, (float)x, baseY);
+                        dropLineFormat.DrawLine((float)x, (float)y, (float)x, baseY);
                     }
                     // visiblePoints keeps nulls for gaps, so it stays aligned with the data index
                     // when passed to MarkVisiblePoints.
@@ -280,7 +280,7 @@ namespace Charting16
                         {
                             if (hasLow)
                             {
-                                highLowLineFormat.aasu(pointX, highY, pointX, lowY);
+                                highLowLineFormat.DrawLine(pointX, highY, pointX, lowY);
                             }
                         }
                     }
@@ -596,7 +596,7 @@ namespace Charting16
                     }
                     if (hasDropLines)
                     {
-                        dropLineFormat.aasu(x, y, x, baseY);
+                        dropLineFormat.DrawLine(x, y, x, baseY);
                     }
                     visiblePoints.Add(location);
                     object[] labelInfo = new object[]
@@ -681,7 +681,7 @@ namespace Charting16
                             {
                                 if (hasLow)
                                 {
-                                    highLowLineFormat.aasu(pointX, highY, pointX, lowY);
+                                    highLowLineFormat.DrawLine(pointX, highY, pointX, lowY);
                                 }
                             }
                         }
@@ -1007,7 +1007,7 @@ namespace Charting16
                     }
                     // When point.method_4().aasp() holds, this cancels the extra pixel added
                     // below, so the rectangle keeps the exact column height.
-                    if (point.method_4().aasp())
+                    if (point.method_4().IsVisible())
                     {
                         columnHeight -= 1f;
                     }

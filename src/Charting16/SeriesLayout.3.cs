@@ -255,7 +255,7 @@ namespace Charting16
                     {
                         top = (baseline + top) - barHeight;
                     }
-                    if (datapointAt.method_4().aasp())
+                    if (datapointAt.method_4().IsVisible())
                     {
                         barHeight--;
                     }
@@ -562,7 +562,7 @@ namespace Charting16
                         if (hasDropLines)
                         {
                             // Drop lines run from each own point to maxHeight.
-                            dropLines.aasu((float) x, y, (float) x, maxHeight);
+                            dropLines.DrawLine((float) x, y, (float) x, maxHeight);
                         }
                         ownPoints.Add(item);
                         list.Add(new object[] { seriesIndex, index, item, xAxis });
@@ -651,7 +651,7 @@ namespace Charting16
                     }
                     if (series.vmethod_0() && (hasHigh && hasLow))
                     {
-                        hiLoLines.aasu(pointX, high, pointX, low);
+                        hiLoLines.DrawLine(pointX, high, pointX, low);
                     }
                     if (!series.HasUpDownBars || !hasFirst)
                     {
@@ -918,7 +918,7 @@ namespace Charting16
                     {
                         if (hasDropLines)
                         {
-                            dropLines.aasu(x, y, x, maxHeight);
+                            dropLines.DrawLine(x, y, x, maxHeight);
                         }
                         ownPoints.Add(item);
                         list.Add(new object[] { seriesIndex, index, item, xAxis });
@@ -1000,7 +1000,7 @@ namespace Charting16
                     }
                     if (series.vmethod_0() && (hasHigh && hasLow))
                     {
-                        hiLoLines.aasu(pointX, high, pointX, low);
+                        hiLoLines.DrawLine(pointX, high, pointX, low);
                     }
                     if (!series.HasUpDownBars || !hasFirst)
                     {

@@ -260,7 +260,7 @@ namespace Charting16
                     else columnTop = baseline + columnTop - columnHeight;
 
                     // Takes back the extra pixel of height added to bounds below.
-                    if (point.method_4().aasp()) columnHeight--;
+                    if (point.method_4().IsVisible()) columnHeight--;
                     // fullBounds keeps the unclipped rectangle for the returned info. bounds is
                     // clipped to the plot area for labels and series lines.
                     RectangleF bounds = new RectangleF(columnX, columnTop, columnWidth, columnHeight + 1);
@@ -590,7 +590,7 @@ namespace Charting16
                         if (value < 0) columnTop = baseline - columnTop;
                     else columnTop = baseline + columnTop - columnHeight;
 
-                    if (point.method_4().aasp()) columnHeight--;
+                    if (point.method_4().IsVisible()) columnHeight--;
                     RectangleF bounds = new RectangleF(columnX, columnTop, columnWidth, columnHeight + 1);
                     RectangleF fullBounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
@@ -869,7 +869,7 @@ namespace Charting16
                     if (!other.Equals(series)) continue;
 
                     // The drop line runs from the point to dropLineEnd at the same x.
-                    if (hasDropLines) dropLines.aasu((float)x, y, (float)x, dropLineEnd);
+                    if (hasDropLines) dropLines.DrawLine((float)x, y, (float)x, dropLineEnd);
                     linePoints.Add(location);
 
                     object[]
@@ -963,7 +963,7 @@ namespace Charting16
                     {
                         if (hasMaxY)
                         {
-                            if (hasMinY) highLowLines.aasu(pointX, maxY, pointX, minY);
+                            if (hasMinY) highLowLines.DrawLine(pointX, maxY, pointX, minY);
                         }
                     }
 

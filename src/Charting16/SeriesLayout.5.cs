@@ -288,7 +288,7 @@ namespace Charting16
 					{
 						// Drop lines run to the yZero argument, not to the zeroY computed here.
 						if(hasDropLines)
-							dropLineFormat.aasu(x,barHeight, x,yZero);
+							dropLineFormat.DrawLine(x,barHeight, x,yZero);
 						visiblePoints.Add(barPoint);
 	
 						// Entry layout: series index, point index, bar end point, category axis.
@@ -377,7 +377,7 @@ namespace Charting16
 						if(hasHigh)
 						{
 							if(hasLow)
-								highLowLineFormat.aasu(lineX,high,lineX,low);
+								highLowLineFormat.DrawLine(lineX,high,lineX,low);
 						}
 					}
 					if(barGroup.HasUpDownBars)

@@ -925,7 +925,7 @@ namespace Charting16
 
 				#region Only Front
 				graph.iaw( Fbrush, path );
-				Pen lPen = value.method_4( ).aasz( path );
+				Pen lPen = value.method_4( ).CreatePen( path );
 				graph.imethod_15( lPen, pt1[ 0 ], pt2[ 0 ] );
 				graph.imethod_15( lPen, pt2[ 0 ], pt2[ 1 ] );
 				graph.imethod_15( lPen, pt2[ 1 ], pt1[ 1 ] );

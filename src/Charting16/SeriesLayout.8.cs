@@ -93,7 +93,7 @@ namespace Charting16
 			Shading2.AreaFill fill = point.method_3();
 			GraphicsPath graphicsPath = new GraphicsPath();
 			graphicsPath.AddPolygon(corners);
-			Pen pen = point.method_4().aasz(graphicsPath);
+			Pen pen = point.method_4().CreatePen(graphicsPath);
 			context.imethod_15(pen, corners[0], corners[1]);
 			context.imethod_15(pen, corners[1], corners[2]);
 			context.imethod_15(pen, corners[2], corners[3]);
@@ -424,7 +424,7 @@ namespace Charting16
 							corners[3]
 						});
 						fill.aatx(graphicsPath18, 0.6666667f);
-						point.method_4().aasy(graphicsPath18);
+						point.method_4().DrawPath(graphicsPath18);
 					}
 					else
 					{
@@ -437,7 +437,7 @@ namespace Charting16
 							corners[7]
 						});
 						fill.aatx(graphicsPath19, 0.6666667f);
-						point.method_4().aasy(graphicsPath19);
+						point.method_4().DrawPath(graphicsPath19);
 					}
 				}
 				else if (area.Elevation < 0)
@@ -453,7 +453,7 @@ namespace Charting16
 							corners[7]
 						});
 						fill.aatx(graphicsPath20, 0.33333334f);
-						point.method_4().aasy(graphicsPath20);
+						point.method_4().DrawPath(graphicsPath20);
 					}
 					else
 					{
@@ -466,7 +466,7 @@ namespace Charting16
 							corners[3]
 						});
 						fill.aatx(graphicsPath21, 0.33333334f);
-						point.method_4().aasy(graphicsPath21);
+						point.method_4().DrawPath(graphicsPath21);
 					}
 				}
 			}
@@ -490,7 +490,7 @@ namespace Charting16
 				{
 					fill.aatx(graphicsPath22, 0.33333334f);
 				}
-				point.method_4().aasy(graphicsPath22);
+				point.method_4().DrawPath(graphicsPath22);
 			}
 			// pen was made by aasz above and is released here. The brushes made inside the
 			// branches are disposed right after their fills.

@@ -154,37 +154,37 @@ namespace Charting16
 				if(depth < 0)
 				{
 					fill.aatx(bottomCurve, 0.7f);
-					point.method_4().aasy(bottomCurve);
+					point.method_4().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else if(depth > 0)
 				{
 					fill.aatx(topCurve, 0.7f);
-					point.method_4().aasy(topCurve);
+					point.method_4().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else
 				{
 					fill.aatx(topCurve, 0.7f);
-					point.method_4().aasy(topCurve);
+					point.method_4().DrawPath(topCurve);
 				}
 			else if(area.Elevation < 0)
 				if(depth < 0)
 				{
 					fill.aatx(topCurve, 0.333333343f);
-					point.method_4().aasy(topCurve);
+					point.method_4().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else if(depth > 0)
 				{
 					fill.aatx(bottomCurve, 0.333333343f);
-					point.method_4().aasy(bottomCurve);
+					point.method_4().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else
 				{
 					fill.aatx(topCurve, 0.333333343f);
-					point.method_4().aasy(topCurve);
+					point.method_4().DrawPath(topCurve);
 				}
 			else
 			{
@@ -193,7 +193,7 @@ namespace Charting16
 				GraphicsPath edgePath = new GraphicsPath();
 				edgePath.AddLine((float) topLeft.X, (float) topLeft.Y, (float) topRight.X, (float) topRight.Y);
 				edgePath.AddLine((float) bottomLeft.X, (float) bottomLeft.Y, (float) bottomRight.X, (float) bottomRight.Y);
-				point.method_4().aasy(edgePath);
+				point.method_4().DrawPath(edgePath);
 			}
 			if(depth != 0)
 			{
@@ -203,7 +203,7 @@ namespace Charting16
 				sidePath.AddLine((float) topLeft.X, (float) topLeft.Y, (float) bottomLeft.X, (float) bottomLeft.Y);
 				sidePath.StartFigure();
 				sidePath.AddLine((float) topRight.X, (float) topRight.Y, (float) bottomRight.X, (float) bottomRight.Y);
-				point.method_4().aasy(sidePath);
+				point.method_4().DrawPath(sidePath);
 			}
 		}
 		
@@ -255,7 +255,7 @@ namespace Charting16
 			}
 			GraphicsPath path = new GraphicsPath();
 			path.AddCurve(curve);
-			point.method_4().aasy(path);
+			point.method_4().DrawPath(path);
 		}
 	}
 }

@@ -223,13 +223,13 @@ namespace Charting16
         private static void ApplyPlotBounds(RenderContext context, BarFillStyle style, RectangleF rect)
         {
             style.method_1().aatv(rect);
-            if (style.method_2().aasp())
+            if (style.method_2().IsVisible())
             {
                 // The border inset is skipped for a bar too narrow to absorb it, and the border
                 // height never goes below one pixel.
                 if (rect.Width > style.method_2().aasq() / 2f) rect.Width -= style.method_2().aasq() / 2f;
                 if (rect.Height < 1f) rect.Height = 1f;
-                style.method_2().aasx(rect);
+                style.method_2().DrawRectangle(rect);
             }
         }
 
@@ -390,7 +390,7 @@ namespace Charting16
 
         private static void ApplyLabelBounds(RenderContext context, DataPoint point, RectangleF rect, float lowPlotValue, Axis yAxis, Rectangle bounds)
         {
-            if (point.method_3().Formatting != 0 || point.method_4().aasp())
+            if (point.method_3().Formatting != 0 || point.method_4().IsVisible())
                 point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
             ApplyBackgroundDefaults(point);
             if (point.method_3().Formatting != 0)
@@ -404,7 +404,7 @@ namespace Charting16
             // The border rectangle is inset by half of aasq() on width and height.
             rect.Width -= point.method_4().aasq() / 2f;
             rect.Height -= point.method_4().aasq() / 2f;
-            point.method_4().aasx(rect);
+            point.method_4().DrawRectangle(rect);
         }
 
         internal static void ApplyBackgroundDefaults(DataPoint point)
@@ -689,7 +689,7 @@ namespace Charting16
             GraphicsPath path = new GraphicsPath();
             PointF[] pointArray = ToPointArray(points);
             path.AddLines(pointArray);
-            Pen pen = point.method_4().aasz(path);
+            Pen pen = point.method_4().CreatePen(path);
             context.imethod_18(pen, path);
             pen.Dispose();
         }
@@ -740,7 +740,7 @@ namespace Charting16
             if (curvePoints.Length > 1)
             {
                 path.AddCurve(curvePoints);
-                pen = series.method_5().aasz(path);
+                pen = series.method_5().CreatePen(path);
                 // Runs that touch outside chartRect are drawn with the lower tension, which
                 // DrawScaledPolyline reduces further. Runs wholly inside use 0.5.
                 float straightTension = 0.3f;

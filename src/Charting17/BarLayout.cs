@@ -250,7 +250,7 @@ namespace Charting17
         {
             // The point records its bounds only when it has non-default fill formatting or aasp
             // returns true.
-            if (point.method_3().Formatting != 0 || point.method_4().aasp())
+            if (point.method_3().Formatting != 0 || point.method_4().IsVisible())
                 point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
 
             // Background defaults are applied before the formatting is read, so the Formatting
@@ -264,7 +264,7 @@ namespace Charting17
             rect.Width -= point.method_4().aasq() / 2f;
             rect.Height -= point.method_4().aasq() / 2f;
 
-            point.method_4().aasx(rect);
+            point.method_4().DrawRectangle(rect);
         }
 
         /// <summary>
@@ -2791,8 +2791,8 @@ namespace Charting17
 
                 fill.aatx(topFace, 0.6666667f);
 
-                line.aasy(front);
-                line.aasy(topFace);
+                line.DrawPath(front);
+                line.DrawPath(topFace);
             }
 
             // Positive bars show the far-end face through corners 1 and 2. Negative bars show the
@@ -2812,7 +2812,7 @@ namespace Charting17
 
                 fill.aatx(side, 0.5f);
 
-                line.aasy(side);
+                line.DrawPath(side);
             }
             else if (length < 0)
             {
@@ -2828,7 +2828,7 @@ namespace Charting17
 
                 fill.aatx(side, 0);
 
-                line.aasy(side);
+                line.DrawPath(side);
             }
             else
             {
@@ -2844,7 +2844,7 @@ namespace Charting17
 
                 fill.aatx(side, 0.5f);
 
-                line.aasy(side);
+                line.DrawPath(side);
             }
         }
 
@@ -3099,33 +3099,33 @@ namespace Charting17
                 {
                     fill.aatx(tipCurve, 0.7f);
 
-                    line.aasy(tipCurve);
+                    line.DrawPath(tipCurve);
                     Charting16.SeriesLayout.DrawAngleCurve(context, point, bottomKey, topKey, baseOutline);
                 }
                 else if (length < 0)
                 {
                     fill.aatx(baseCurve, 0);
 
-                    line.aasy(baseCurve);
+                    line.DrawPath(baseCurve);
                     Charting16.SeriesLayout.DrawAngleCurve(context, point, bottomKey, topKey, tipOutline);
                 }
                 else
                 {
                     fill.aatx(baseCurve, 0.7f);
 
-                    line.aasy(baseCurve);
+                    line.DrawPath(baseCurve);
                 }
             else
             {
-                line.aasu(baseTop.X, baseTop.Y, baseBottom.X, baseBottom.Y);
-                line.aasu(tipTop.X, tipTop.Y, tipBottom.X, tipBottom.Y);
+                line.DrawLine(baseTop.X, baseTop.Y, baseBottom.X, baseBottom.Y);
+                line.DrawLine(tipTop.X, tipTop.Y, tipBottom.X, tipBottom.Y);
             }
 
             // Silhouette edges join the two ends only when the bar has length.
             if (length != 0)
             {
-                line.aasu(baseTop.X, baseTop.Y, tipTop.X, tipTop.Y);
-                line.aasu(baseBottom.X, baseBottom.Y, tipBottom.X, tipBottom.Y);
+                line.DrawLine(baseTop.X, baseTop.Y, tipTop.X, tipTop.Y);
+                line.DrawLine(baseBottom.X, baseBottom.Y, tipBottom.X, tipBottom.Y);
             }
         }
 

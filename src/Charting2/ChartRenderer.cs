@@ -1435,7 +1435,7 @@ namespace Charting2
                 if (MIsBlackPrinting)
                 {
                     // In monochrome mode every run is recolored black before layout.
-                    foreach (aya.EntryItem item in Entries) item.pqh.nge(Color.Black);
+                    foreach (aya.EntryItem item in Entries) item.pqh.SetColor(Color.Black);
                 }
 
                 MLayout = new App.Pages.Layout.LineLayout(Entries, Series, StartIndex, EndIndex, Scales, flag);

@@ -120,7 +120,7 @@ namespace Charting21
 
             Color[] colors = new Color[points.Count];
             // The varied colors come back one per point and are indexed in step with the points.
-            Color[] variedColors = area.method_16().method_0().aary(area.imethod_7(), points.Count);
+            Color[] variedColors = area.method_16().method_0().GetColors(area.imethod_7(), points.Count);
 
             int colorIndex;
             DataPoints2.DataPoint colorPoint;

@@ -50,7 +50,7 @@ namespace Charting22
                         DrawRotatedText(context, Rectangle.Round(textBounds), text, 90, labelStyle.Font, labelStyle.FontColor, alf.TextAlignment.Center, alf.TextAlignment.Top);
                         // This is a separator at each item's start edge, running from lineStartX
                         // to the current level column.
-                        axis.GetAxisLine().aasu(lineStartX, currentY, levelX, currentY);
+                        axis.GetAxisLine().DrawLine(lineStartX, currentY, levelX, currentY);
                         if (axis.MajorTickMark != bpl.TickMarkType.None)
                         {
                             // Child tick lines extend past this level's text by gap.
@@ -67,7 +67,7 @@ namespace Charting22
                         }
                     }
                     // This closes the level with a line after its last item.
-                    axis.GetAxisLine().aasu(lineStartX, currentY, levelX, currentY);
+                    axis.GetAxisLine().DrawLine(lineStartX, currentY, levelX, currentY);
                     // Every level restarts at the same start position. The next column is offset
                     // by the last measured label width plus gap, not by the widest label.
                     currentY = startY;
@@ -100,7 +100,7 @@ namespace Charting22
                 {
                     tickY = tickY + itemHeight;
                 }
-                axis.GetAxisLine().aasu(startX, tickY, endX, tickY);
+                axis.GetAxisLine().DrawLine(startX, tickY, endX, tickY);
             }
         }
         /// <summary>
@@ -166,11 +166,11 @@ namespace Charting22
             }
             if (drawForward)
             {
-                axis.GetAxisLine().aasu(x, y, x + axis.GetMaxTickIndex(), y);
+                axis.GetAxisLine().DrawLine(x, y, x + axis.GetMaxTickIndex(), y);
             }
             if (drawBackward)
             {
-                axis.GetAxisLine().aasu(x - axis.GetMaxTickIndex(), y, x, y);
+                axis.GetAxisLine().DrawLine(x - axis.GetMaxTickIndex(), y, x, y);
             }
         }
         /// <summary>
@@ -199,7 +199,7 @@ namespace Charting22
                 int tickOffset;
                 tickValues = axis.gridLines;
                 chartArea = axis.GetScaleInfo();
-                axis.GetAxisLine().aasu(axisX, bounds.Y, axisX, bounds.Bottom);
+                axis.GetAxisLine().DrawLine(axisX, bounds.Y, axisX, bounds.Bottom);
                 labelX = 0f;
                 labelGap = axis.GetTickLabels().method_1();
                 alignment = alf.TextAlignment.Right;
@@ -410,7 +410,7 @@ namespace Charting22
             if (Config2.FeatureFlags.atbg(10256))
             {
                 if (cok.MathHelper.aazg(bounds)) return;
-                axis.GetAxisLine().aasu(bounds.X, axisY, bounds.Right, axisY);
+                axis.GetAxisLine().DrawLine(bounds.X, axisY, bounds.Right, axisY);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 aox.LabelLayout displayUnitLabel = axis.GetDisplayUnit();
                 float labelY = 0;
@@ -799,7 +799,7 @@ namespace Charting22
                             {
                                 // Major ticks are drawn only when aasp() is false for both the
                                 // major and the minor grid lines.
-                                if (!valueAxis.GetMajorGridLines().aasp() && (valueAxis.MajorTickMark != bpl.TickMarkType.None) && !valueAxis.GetMinorGridLines().aasp() && valueAxis.IsVisible)
+                                if (!valueAxis.GetMajorGridLines().IsVisible() && (valueAxis.MajorTickMark != bpl.TickMarkType.None) && !valueAxis.GetMinorGridLines().IsVisible() && valueAxis.IsVisible)
                                 {
                                     // This draws a short chord across the spoke at tickRadius.
                                     // Rotating by atan(len/r) at distance sqrt(r² + len²) puts
@@ -835,7 +835,7 @@ namespace Charting22
                         angle = Math.PI/2;
                         for (int spoke = 0; spoke < pointCount; spoke++)
                         {
-                            if (!valueAxis.GetMinorGridLines().aasp() && (valueAxis.MinorTickMark != bpl.TickMarkType.None) && valueAxis.IsVisible)
+                            if (!valueAxis.GetMinorGridLines().IsVisible() && (valueAxis.MinorTickMark != bpl.TickMarkType.None) && valueAxis.IsVisible)
                             {
                                 double halfAngle = Math.Atan(valueAxis.GetMaxTickIndex()/tickRadius);
                                 double tickLength = Math.Sqrt(Math.Pow(tickRadius, 2) + Math.Pow(valueAxis.GetMaxTickIndex(), 2));
@@ -868,7 +868,7 @@ namespace Charting22
                         angle = Math.PI/2;
                         for (int spoke = 0; spoke < pointCount; spoke++)
                         {
-                            if (!valueAxis.GetMajorGridLines().aasp() && (valueAxis.MajorTickMark != bpl.TickMarkType.None) && !valueAxis.GetMinorGridLines().aasp() && valueAxis.IsVisible)
+                            if (!valueAxis.GetMajorGridLines().IsVisible() && (valueAxis.MajorTickMark != bpl.TickMarkType.None) && !valueAxis.GetMinorGridLines().IsVisible() && valueAxis.IsVisible)
                             {
                                 double halfAngle = Math.Atan(valueAxis.GetMinTickIndex()/tickRadius);
                                 double tickLength = Math.Sqrt(Math.Pow(tickRadius, 2) + Math.Pow(valueAxis.GetMinTickIndex(), 2));
@@ -897,7 +897,7 @@ namespace Charting22
                     angle = Math.PI/2;
                     for (int spoke = 0; spoke < pointCount; spoke++)
                     {
-                        if (!valueAxis.GetMinorGridLines().aasp() && (valueAxis.MinorTickMark != bpl.TickMarkType.None) && valueAxis.IsVisible)
+                        if (!valueAxis.GetMinorGridLines().IsVisible() && (valueAxis.MinorTickMark != bpl.TickMarkType.None) && valueAxis.IsVisible)
                         {
                             double halfAngle = Math.Atan(valueAxis.GetMaxTickIndex()/tickRadius);
                             double tickLength = Math.Sqrt(Math.Pow(tickRadius, 2) + Math.Pow(valueAxis.GetMaxTickIndex(), 2));

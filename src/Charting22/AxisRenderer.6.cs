@@ -49,11 +49,11 @@ namespace Charting22
 			// reversed, in aapa() units. With min 0, max 100, cross 25 and aapa() 200 it is 50, or
 			// 150 when reversed. The int cast truncates toward zero.
 			if (crossOffset != 0)
-				axis.GetAxisLine().aasu(axisPoints[0].X, axisPoints[0].Y - crossOffset, axisPoints[1].X, axisPoints[1].Y - crossOffset);
+				axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y - crossOffset, axisPoints[1].X, axisPoints[1].Y - crossOffset);
             // With elevation ≥ 0 the unshifted corners are passed as well, so both the shifted and
             // base lines may be given to aasu.
             if (chartArea.Elevation >= 0)
-				axis.GetAxisLine().aasu(axisPoints[0].X, axisPoints[0].Y, axisPoints[1].X, axisPoints[1].Y);
+				axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y, axisPoints[1].X, axisPoints[1].Y);
             // Only NextToAxis labels follow the crossing; other positions keep the base corners.
             if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 			{
@@ -334,10 +334,10 @@ namespace Charting22
         int crossOffset=(int)(crossDistance/(chartArea.method_9().MaxValue - chartArea.method_9().MinValue)*chartArea.method_13().aapa());
         
         if( crossOffset!=0) 
-            axis.GetAxisLine().aasu(axisPoints[0].X, axisPoints[0].Y-crossOffset, axisPoints[1].X, axisPoints[1].Y-crossOffset);
+            axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y-crossOffset, axisPoints[1].X, axisPoints[1].Y-crossOffset);
 
         if(chartArea.Elevation>=0) 
-            axis.GetAxisLine().aasu(axisPoints[0].X, axisPoints[0].Y, axisPoints[1].X, axisPoints[1].Y); 
+            axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y, axisPoints[1].X, axisPoints[1].Y); 
         if(axis.TickLabelPosition==boz.TickLabelPosition.NextToAxis) 
         {
             axisPoints[0].Y-=crossOffset;
@@ -574,7 +574,7 @@ namespace Charting22
 		chartArea.method_13();
 		// Nothing is drawn when both tick types are None or aasp() is false.
 		if( axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark== bpl.TickMarkType.None 
-			||!axis.GetAxisLine().aasp())
+			||!axis.GetAxisLine().IsVisible())
 			return;
 		bool betweenCategories =axis.AxisBetweenCategories || axis.GetScaleInfo().IsDataTableShown;
 
@@ -670,10 +670,10 @@ namespace Charting22
 				    System.Math.Round(y) == System.Math.Round(endPoint.Y)) 
 				{
 					if(drawRight)
-						axis.GetAxisLine().aasu(x,y,
+						axis.GetAxisLine().DrawLine(x,y,
 							x+axis.GetMinTickIndex(),y);
 					if(drawLeft)
-						axis.GetAxisLine().aasu(x-axis.GetMinTickIndex(),y,
+						axis.GetAxisLine().DrawLine(x-axis.GetMinTickIndex(),y,
 							x,y);
 					// TickMarkSpacing must be non-zero, or x and y stay put and the loop never
 					// ends. With spacing 2 and 4 intervals, major ticks fall at intervals 0, 2 and
@@ -711,10 +711,10 @@ namespace Charting22
                     System.Math.Round(y) == System.Math.Round(endPoint.Y)) 
 				{
 					if(minorRight)
-						axis.GetAxisLine().aasu(x,y,
+						axis.GetAxisLine().DrawLine(x,y,
 						x+axis.GetMaxTickIndex(),y);
 					if(minorLeft)
-						axis.GetAxisLine().aasu(x-axis.GetMaxTickIndex(),y,
+						axis.GetAxisLine().DrawLine(x-axis.GetMaxTickIndex(),y,
 						x,y);
 					// With no major marks, each pass also draws a minor mark at the next major
 					// position, then steps back, so minor marks fill every half spacing. With
@@ -727,10 +727,10 @@ namespace Charting22
                         if (startPoint.Y <= y && y <= endPoint.Y || startPoint.Y >= y && y >= endPoint.Y || System.Math.Round(y) == System.Math.Round(startPoint.Y) || System.Math.Round(y) ==System.Math.Round(endPoint.Y))	
 						{
 							if(minorRight)
-								axis.GetAxisLine().aasu(x,y,
+								axis.GetAxisLine().DrawLine(x,y,
 									x+axis.GetMaxTickIndex(),y);
 							if(minorLeft)
-								axis.GetAxisLine().aasu(x-axis.GetMaxTickIndex(),y,
+								axis.GetAxisLine().DrawLine(x-axis.GetMaxTickIndex(),y,
 									x,y);
 						}
 						x-=axis.TickMarkSpacing*stepX/2;
@@ -789,9 +789,9 @@ namespace Charting22
                     System.Math.Round(x) == System.Math.Round(endPoint.X)) 
 				{
 					if (drawUp)
-						axis.GetAxisLine().aasu(x, y - axis.GetMinTickIndex(), x, y);
+						axis.GetAxisLine().DrawLine(x, y - axis.GetMinTickIndex(), x, y);
 					if(drawDown)
-						axis.GetAxisLine().aasu(x,y,x,y+axis.GetMinTickIndex());
+						axis.GetAxisLine().DrawLine(x,y,x,y+axis.GetMinTickIndex());
 					x+=axis.TickMarkSpacing*stepX;
 					y+=axis.TickMarkSpacing*stepY;
 				}
@@ -826,9 +826,9 @@ namespace Charting22
                     System.Math.Round(x) == System.Math.Round(endPoint.X)) 
 				{
                     if(minorUp)
-						axis.GetAxisLine().aasu(x,y-axis.GetMaxTickIndex(),x,y);
+						axis.GetAxisLine().DrawLine(x,y-axis.GetMaxTickIndex(),x,y);
                     if(minorDown)
-						axis.GetAxisLine().aasu(x,y,x,y+axis.GetMaxTickIndex());
+						axis.GetAxisLine().DrawLine(x,y,x,y+axis.GetMaxTickIndex());
 					if(axis.MajorTickMark == bpl.TickMarkType.None)
 					{
 						x+=axis.TickMarkSpacing*stepX/2;
@@ -837,9 +837,9 @@ namespace Charting22
                             System.Math.Round(y) == System.Math.Round(startPoint.Y) || System.Math.Round(y) == System.Math.Round(endPoint.Y))	
 						{
 							if(minorUp)
-								axis.GetAxisLine().aasu(x,y-axis.GetMaxTickIndex(),x,y);
+								axis.GetAxisLine().DrawLine(x,y-axis.GetMaxTickIndex(),x,y);
 							if(minorDown)
-								axis.GetAxisLine().aasu(x,y,x,y+axis.GetMaxTickIndex());
+								axis.GetAxisLine().DrawLine(x,y,x,y+axis.GetMaxTickIndex());
 						}
 						x-=axis.TickMarkSpacing*stepX/2;
 						y-=axis.TickMarkSpacing*stepY/2;

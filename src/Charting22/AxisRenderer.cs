@@ -29,7 +29,7 @@ namespace Charting22
 					return;
 				}
 
-				if (!axis.GetMajorGridLines().aasp() && !axis.GetMinorGridLines().aasp())
+				if (!axis.GetMajorGridLines().IsVisible() && !axis.GetMinorGridLines().IsVisible())
 				{
 					return;
 				}
@@ -125,7 +125,7 @@ namespace Charting22
 
 				// A non-positive unit would never advance the loop, so major lines need majorUnit
 				// > 0.
-				if (axis.GetMajorGridLines().aasp() && majorUnit > 0)
+				if (axis.GetMajorGridLines().IsVisible() && majorUnit > 0)
 				{
 					double position = minValue;
 					for (; position <= maxValue; )
@@ -158,22 +158,22 @@ namespace Charting22
 								{
 									if (axis.IsPlotOrderReversed)
 									{
-										axis.GetMajorGridLines().aasu((float)(plotArea.Right - offset), plotArea.Y, (float)(plotArea.Right - offset), plotArea.Bottom);
+										axis.GetMajorGridLines().DrawLine((float)(plotArea.Right - offset), plotArea.Y, (float)(plotArea.Right - offset), plotArea.Bottom);
 									}
 									else
 									{
-										axis.GetMajorGridLines().aasu((float)(plotArea.X + offset), plotArea.Y, (float)(plotArea.X + offset), plotArea.Bottom);
+										axis.GetMajorGridLines().DrawLine((float)(plotArea.X + offset), plotArea.Y, (float)(plotArea.X + offset), plotArea.Bottom);
 									}
 								}
 								else
 								{
 									if (axis.IsPlotOrderReversed)
 									{
-										axis.GetMajorGridLines().aasu(plotArea.X, (float)(plotArea.Y + offset), plotArea.Right, (float)(plotArea.Y + offset));
+										axis.GetMajorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + offset), plotArea.Right, (float)(plotArea.Y + offset));
 									}
 									else
 									{
-										axis.GetMajorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - offset), plotArea.Right, (float)(plotArea.Bottom - offset));
+										axis.GetMajorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - offset), plotArea.Right, (float)(plotArea.Bottom - offset));
 									}
 								}
 							}
@@ -183,22 +183,22 @@ namespace Charting22
 								{
 									if (axis.IsPlotOrderReversed)
 									{
-										axis.GetMajorGridLines().aasu(plotArea.X, (float)(plotArea.Y + offset), plotArea.Right, (float)(plotArea.Y + offset));
+										axis.GetMajorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + offset), plotArea.Right, (float)(plotArea.Y + offset));
 									}
 									else
 									{
-										axis.GetMajorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - offset), plotArea.Right, (float)(plotArea.Bottom - offset));
+										axis.GetMajorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - offset), plotArea.Right, (float)(plotArea.Bottom - offset));
 									}
 								}
 								else
 								{
 									if (axis.IsPlotOrderReversed)
 									{
-										axis.GetMajorGridLines().aasu((float)(plotArea.Right - offset), plotArea.Y, (float)(plotArea.Right - offset), plotArea.Bottom);
+										axis.GetMajorGridLines().DrawLine((float)(plotArea.Right - offset), plotArea.Y, (float)(plotArea.Right - offset), plotArea.Bottom);
 									}
 									else
 									{
-										axis.GetMajorGridLines().aasu((float)(plotArea.X + offset), plotArea.Y, (float)(plotArea.X + offset), plotArea.Bottom);
+										axis.GetMajorGridLines().DrawLine((float)(plotArea.X + offset), plotArea.Y, (float)(plotArea.X + offset), plotArea.Bottom);
 									}
 								}
 							}
@@ -229,7 +229,7 @@ namespace Charting22
 				if (!axis.IsLogarithmic)
 				{
 					double minorUnit = axis.MinorUnit;
-					if (!axis.GetMinorGridLines().aasp() || !(minorUnit > 0))
+					if (!axis.GetMinorGridLines().IsVisible() || !(minorUnit > 0))
 					{
 						return;
 					}
@@ -253,7 +253,7 @@ namespace Charting22
 						{
 							int minorIndex = CountUnitsBetween(axis.BaseUnitScale, (int)minorPosition, (int)minValue, axis.GetScaleInfo().vmethod_0());
 							minorOffset = unitLength * minorIndex;
-							if (majorStep != 0 && minorIndex % majorStep == 0 && axis.GetMajorGridLines().aasp())
+							if (majorStep != 0 && minorIndex % majorStep == 0 && axis.GetMajorGridLines().IsVisible())
 							{
 								skip = true;
 							}
@@ -264,13 +264,13 @@ namespace Charting22
 							// A numeric minor position whose distance from minValue is a whole
 							// multiple of majorUnit lies on a major line, so it is skipped when
 							// major gridlines are drawn.
-							if (MathHelper.aayx(minorPosition, minValue) % majorUnit == 0 && axis.GetMajorGridLines().aasp())
+							if (MathHelper.aayx(minorPosition, minValue) % majorUnit == 0 && axis.GetMajorGridLines().IsVisible())
 							{
 								skip = true;
 							}
 						}
 
-						if (!axis.GetScaleInfo().method_8().method_2().aasp() || (minorPosition != minValue && minorPosition != maxValue))
+						if (!axis.GetScaleInfo().method_8().method_2().IsVisible() || (minorPosition != minValue && minorPosition != maxValue))
 						{
 							if (!skip)
 							{
@@ -280,22 +280,22 @@ namespace Charting22
 									{
 										if (axis.IsPlotOrderReversed)
 										{
-											axis.GetMinorGridLines().aasu((float)(plotArea.Right - minorOffset), plotArea.Y, (float)(plotArea.Right - minorOffset), plotArea.Bottom);
+											axis.GetMinorGridLines().DrawLine((float)(plotArea.Right - minorOffset), plotArea.Y, (float)(plotArea.Right - minorOffset), plotArea.Bottom);
 										}
 										else
 										{
-											axis.GetMinorGridLines().aasu((float)(plotArea.X + minorOffset), plotArea.Y, (float)(plotArea.X + minorOffset), plotArea.Bottom);
+											axis.GetMinorGridLines().DrawLine((float)(plotArea.X + minorOffset), plotArea.Y, (float)(plotArea.X + minorOffset), plotArea.Bottom);
 										}
 									}
 									else
 									{
 										if (axis.IsPlotOrderReversed)
 										{
-											axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Y + minorOffset), plotArea.Right, (float)(plotArea.Y + minorOffset));
+											axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + minorOffset), plotArea.Right, (float)(plotArea.Y + minorOffset));
 										}
 										else
 										{
-											axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - minorOffset), plotArea.Right, (float)(plotArea.Bottom - minorOffset));
+											axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - minorOffset), plotArea.Right, (float)(plotArea.Bottom - minorOffset));
 										}
 									}
 								}
@@ -305,22 +305,22 @@ namespace Charting22
 									{
 										if (axis.IsPlotOrderReversed)
 										{
-											axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Y + minorOffset), plotArea.Right, (float)(plotArea.Y + minorOffset));
+											axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + minorOffset), plotArea.Right, (float)(plotArea.Y + minorOffset));
 										}
 										else
 										{
-											axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - minorOffset), plotArea.Right, (float)(plotArea.Bottom - minorOffset));
+											axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - minorOffset), plotArea.Right, (float)(plotArea.Bottom - minorOffset));
 										}
 									}
 									else
 									{
 										if (axis.IsPlotOrderReversed)
 										{
-											axis.GetMinorGridLines().aasu((float)(plotArea.Right - minorOffset), plotArea.Y, (float)(plotArea.Right - minorOffset), plotArea.Bottom);
+											axis.GetMinorGridLines().DrawLine((float)(plotArea.Right - minorOffset), plotArea.Y, (float)(plotArea.Right - minorOffset), plotArea.Bottom);
 										}
 										else
 										{
-											axis.GetMinorGridLines().aasu((float)(plotArea.X + minorOffset), plotArea.Y, (float)(plotArea.X + minorOffset), plotArea.Bottom);
+											axis.GetMinorGridLines().DrawLine((float)(plotArea.X + minorOffset), plotArea.Y, (float)(plotArea.X + minorOffset), plotArea.Bottom);
 										}
 									}
 								}
@@ -350,7 +350,7 @@ namespace Charting22
 				double rawMinorUnit = axis.MinorUnit;
 				int exponent = MathHelper.aaza(rawMinorUnit);
 				double scaledMinorUnit = axis.IsLogarithmic ? axis.ToLogScale(rawMinorUnit) : rawMinorUnit;
-				if (axis.GetMinorGridLines().aasp() && rawMinorUnit > 0)
+				if (axis.GetMinorGridLines().IsVisible() && rawMinorUnit > 0)
 				{
 					// Log minor lines step through log space by scaledMinorUnit and draw
 					// multiplier^exponent * 10^decade for multipliers 1 to 10. With exponent 1 and
@@ -376,22 +376,22 @@ namespace Charting22
 										{
 											if (axis.IsPlotOrderReversed)
 											{
-												axis.GetMinorGridLines().aasu((float)(plotArea.Right - logOffset), plotArea.Y, (float)(plotArea.Right - logOffset), plotArea.Bottom);
+												axis.GetMinorGridLines().DrawLine((float)(plotArea.Right - logOffset), plotArea.Y, (float)(plotArea.Right - logOffset), plotArea.Bottom);
 											}
 											else
 											{
-												axis.GetMinorGridLines().aasu((float)(plotArea.X + logOffset), plotArea.Y, (float)(plotArea.X + logOffset), plotArea.Bottom);
+												axis.GetMinorGridLines().DrawLine((float)(plotArea.X + logOffset), plotArea.Y, (float)(plotArea.X + logOffset), plotArea.Bottom);
 											}
 										}
 										else
 										{
 											if (axis.IsPlotOrderReversed)
 											{
-												axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Y + logOffset), plotArea.Right, (float)(plotArea.Y + logOffset));
+												axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + logOffset), plotArea.Right, (float)(plotArea.Y + logOffset));
 											}
 											else
 											{
-												axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - logOffset), plotArea.Right, (float)(plotArea.Bottom - logOffset));
+												axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - logOffset), plotArea.Right, (float)(plotArea.Bottom - logOffset));
 											}
 										}
 									}
@@ -401,22 +401,22 @@ namespace Charting22
 										{
 											if (axis.IsPlotOrderReversed)
 											{
-												axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Y + logOffset), plotArea.Right, (float)(plotArea.Y + logOffset));
+												axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Y + logOffset), plotArea.Right, (float)(plotArea.Y + logOffset));
 											}
 											else
 											{
-												axis.GetMinorGridLines().aasu(plotArea.X, (float)(plotArea.Bottom - logOffset), plotArea.Right, (float)(plotArea.Bottom - logOffset));
+												axis.GetMinorGridLines().DrawLine(plotArea.X, (float)(plotArea.Bottom - logOffset), plotArea.Right, (float)(plotArea.Bottom - logOffset));
 											}
 										}
 										else
 										{
 											if (axis.IsPlotOrderReversed)
 											{
-												axis.GetMinorGridLines().aasu((float)(plotArea.Right - logOffset), plotArea.Y, (float)(plotArea.Right - logOffset), plotArea.Bottom);
+												axis.GetMinorGridLines().DrawLine((float)(plotArea.Right - logOffset), plotArea.Y, (float)(plotArea.Right - logOffset), plotArea.Bottom);
 											}
 											else
 											{
-												axis.GetMinorGridLines().aasu((float)(plotArea.X + logOffset), plotArea.Y, (float)(plotArea.X + logOffset), plotArea.Bottom);
+												axis.GetMinorGridLines().DrawLine((float)(plotArea.X + logOffset), plotArea.Y, (float)(plotArea.X + logOffset), plotArea.Bottom);
 											}
 										}
 									}
@@ -471,7 +471,7 @@ namespace Charting22
 						var previousPoint = PointF.Empty;
 						for (int spoke = 0; spoke < spokeCount; spoke++)
 						{
-							if (axis.GetMajorGridLines().aasp())
+							if (axis.GetMajorGridLines().IsVisible())
 							{
 								double x = centerX + ringRadius * Math.Cos(angle);
 								double y = centerY - ringRadius * Math.Sin(angle);
@@ -516,7 +516,7 @@ namespace Charting22
 					var previousPoint = PointF.Empty;
 					for (int spoke = 0; spoke < spokeCount; spoke++)
 					{
-						if (axis.GetMinorGridLines().aasp())
+						if (axis.GetMinorGridLines().IsVisible())
 						{
 							double x = centerX + ringRadius * Math.Cos(angle);
 							double y = centerY - ringRadius * Math.Sin(angle);
@@ -560,7 +560,7 @@ namespace Charting22
 					var previousPoint = PointF.Empty;
 					for (int spoke = 0; spoke < spokeCount; spoke++)
 					{
-						if (axis.GetMajorGridLines().aasp())
+						if (axis.GetMajorGridLines().IsVisible())
 						{
 							double x = centerX + ringRadius * Math.Cos(angle);
 							double y = centerY - ringRadius * Math.Sin(angle);
@@ -600,7 +600,7 @@ namespace Charting22
 				var previousPoint = PointF.Empty;
 				for (int spoke = 0; spoke < spokeCount; spoke++)
 				{
-					if (axis.GetMinorGridLines().aasp())
+					if (axis.GetMinorGridLines().IsVisible())
 					{
 						double x = centerX + ringRadius * Math.Cos(angle);
 						double y = centerY - ringRadius * Math.Sin(angle);
@@ -647,7 +647,7 @@ namespace Charting22
 					useSourceFormat = true;
 				}
 
-				axis.GetAxisLine().aasu(axisX, plotArea.Y, axisX, plotArea.Bottom);
+				axis.GetAxisLine().DrawLine(axisX, plotArea.Y, axisX, plotArea.Bottom);
 				var displayUnit = axis.GetDisplayUnit();
 				var alignment = TextAlignment.Right;
 				float labelX = 0;
@@ -886,12 +886,12 @@ namespace Charting22
 
 			if (drawRight)
 			{
-				axis.GetAxisLine().aasu(axisX, y, axisX + axis.GetMinTickIndex(), y);
+				axis.GetAxisLine().DrawLine(axisX, y, axisX + axis.GetMinTickIndex(), y);
 			}
 
 			if (drawLeft)
 			{
-				axis.GetAxisLine().aasu(axisX - axis.GetMinTickIndex(), y, axisX, y);
+				axis.GetAxisLine().DrawLine(axisX - axis.GetMinTickIndex(), y, axisX, y);
 			}
         }
 
@@ -986,12 +986,12 @@ namespace Charting22
 				{
 					// Minor ticks use GetMaxTickIndex as their length, major ticks
 					// GetMinTickIndex.
-					axis.GetAxisLine().aasu(axisX, y, axisX + axis.GetMaxTickIndex(), y);
+					axis.GetAxisLine().DrawLine(axisX, y, axisX + axis.GetMaxTickIndex(), y);
 				}
 
 				if (drawLeft)
 				{
-					axis.GetAxisLine().aasu(axisX - axis.GetMaxTickIndex(), y, axisX, y);
+					axis.GetAxisLine().DrawLine(axisX - axis.GetMaxTickIndex(), y, axisX, y);
 				}
 
 				y = y + step;

@@ -16,7 +16,7 @@ namespace Charting22
 			{
 				ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 				chartArea.method_13();
-				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().aasp())
+				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 				{
 					return;
 				}
@@ -126,11 +126,11 @@ namespace Charting22
 						{
 							if (drawRight)
 							{
-								axis.GetAxisLine().aasu(x, y, x + axis.GetMinTickIndex(), y);
+								axis.GetAxisLine().DrawLine(x, y, x + axis.GetMinTickIndex(), y);
 							}
 							if (drawLeft)
 							{
-								axis.GetAxisLine().aasu(x - axis.GetMinTickIndex(), y, x, y);
+								axis.GetAxisLine().DrawLine(x - axis.GetMinTickIndex(), y, x, y);
 							}
 							// One major step is the number of base units from MinValue to MinValue
 							// plus one MajorUnit in MajorUnitScale, times the per-unit distance.
@@ -174,11 +174,11 @@ namespace Charting22
 						{
 							if (drawMinorRight)
 							{
-								axis.GetAxisLine().aasu(x, y, x + axis.GetMaxTickIndex(), y);
+								axis.GetAxisLine().DrawLine(x, y, x + axis.GetMaxTickIndex(), y);
 							}
 							if (drawMinorLeft)
 							{
-								axis.GetAxisLine().aasu(x - axis.GetMaxTickIndex(), y, x, y);
+								axis.GetAxisLine().DrawLine(x - axis.GetMaxTickIndex(), y, x, y);
 							}
 							bool flag5 = axis.GetScaleInfo().vmethod_0();
 							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, flag5), (int)axis.MinValue, flag5);
@@ -222,11 +222,11 @@ namespace Charting22
 						{
 							if (drawAbove)
 							{
-								axis.GetAxisLine().aasu(x, y - axis.GetMinTickIndex(), x, y);
+								axis.GetAxisLine().DrawLine(x, y - axis.GetMinTickIndex(), x, y);
 							}
 							if (drawBelow)
 							{
-								axis.GetAxisLine().aasu(x, y, x, y + axis.GetMinTickIndex());
+								axis.GetAxisLine().DrawLine(x, y, x, y + axis.GetMinTickIndex());
 							}
 							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
 							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
@@ -266,11 +266,11 @@ namespace Charting22
 						{
 							if (drawMinorAbove)
 							{
-								axis.GetAxisLine().aasu(x, y - axis.GetMaxTickIndex(), x, y);
+								axis.GetAxisLine().DrawLine(x, y - axis.GetMaxTickIndex(), x, y);
 							}
 							if (drawMinorBelow)
 							{
-								axis.GetAxisLine().aasu(x, y, x, y + axis.GetMaxTickIndex());
+								axis.GetAxisLine().DrawLine(x, y, x, y + axis.GetMaxTickIndex());
 							}
 							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
 							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
@@ -390,7 +390,7 @@ namespace Charting22
 			{
 				ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 				chartArea.method_13();
-				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().aasp())
+				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 				{
 					return;
 				}
@@ -432,11 +432,11 @@ namespace Charting22
 				{
 					if (flag)
 					{
-						axis.GetAxisLine().aasu(num2, num3 - axis.GetMinTickIndex(), num2, num3);
+						axis.GetAxisLine().DrawLine(num2, num3 - axis.GetMinTickIndex(), num2, num3);
 					}
 					if (flag2)
 					{
-						axis.GetAxisLine().aasu(num2, num3, num2, num3 + axis.GetMinTickIndex());
+						axis.GetAxisLine().DrawLine(num2, num3, num2, num3 + axis.GetMinTickIndex());
 					}
 					num2 += num * (float)axis.MajorUnit;
 				}
@@ -461,11 +461,11 @@ namespace Charting22
 				{
 					if (flag)
 					{
-						axis.GetAxisLine().aasu(num2, num3 - axis.GetMaxTickIndex(), num2, num3);
+						axis.GetAxisLine().DrawLine(num2, num3 - axis.GetMaxTickIndex(), num2, num3);
 					}
 					if (flag2)
 					{
-						axis.GetAxisLine().aasu(num2, num3, num2, num3 + axis.GetMaxTickIndex());
+						axis.GetAxisLine().DrawLine(num2, num3, num2, num3 + axis.GetMaxTickIndex());
 					}
 					num2 += num * (float)axis.MinorUnit;
 				}
@@ -509,12 +509,12 @@ namespace Charting22
 			int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().aaow());
 			if (num != 0)
 			{
-				axis.GetAxisLine().aasu(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
+				axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
 			}
 			// The axis line at the base corner is drawn only when elevation is zero or positive.
 			if (chartArea.Elevation >= 0)
 			{
-				axis.GetAxisLine().aasu(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
+				axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
 			}
 			if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 			{
@@ -632,11 +632,11 @@ namespace Charting22
 				int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().aaow());
 				if (num != 0)
 				{
-					axis.GetAxisLine().aasu(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
+					axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
 				}
 				if (chartArea.Elevation >= 0)
 				{
-					axis.GetAxisLine().aasu(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
+					axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
 				}
 				if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 				{
@@ -718,7 +718,7 @@ namespace Charting22
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 			ayc.AxisLayout layout = chartArea.method_13();
-			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().aasp())
+			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 			{
 				return;
 			}
@@ -780,11 +780,11 @@ namespace Charting22
 				{
 					if (drawRight)
 					{
-						axis.GetAxisLine().aasu(x, y, x + axis.GetMinTickIndex(), y);
+						axis.GetAxisLine().DrawLine(x, y, x + axis.GetMinTickIndex(), y);
 					}
 					if (drawLeft)
 					{
-						axis.GetAxisLine().aasu(x - axis.GetMinTickIndex(), y, x, y);
+						axis.GetAxisLine().DrawLine(x - axis.GetMinTickIndex(), y, x, y);
 					}
 					// Minor ticks sit halfway back towards the previous major tick. The first
 					// candidate falls outside the span and is skipped by the range test.
@@ -793,11 +793,11 @@ namespace Charting22
 					{
 						if (drawMinorRight)
 						{
-							axis.GetAxisLine().aasu(x, middle, x + axis.GetMinTickIndex(), middle);
+							axis.GetAxisLine().DrawLine(x, middle, x + axis.GetMinTickIndex(), middle);
 						}
 						if (drawMinorLeft)
 						{
-							axis.GetAxisLine().aasu(x - axis.GetMinTickIndex(), middle, x, middle);
+							axis.GetAxisLine().DrawLine(x - axis.GetMinTickIndex(), middle, x, middle);
 						}
 					}
 					y += axis.TickMarkSpacing * step;
@@ -812,11 +812,11 @@ namespace Charting22
 					{
 						if (drawMinorRight)
 						{
-							axis.GetAxisLine().aasu(x, last, x + axis.GetMinTickIndex(), last);
+							axis.GetAxisLine().DrawLine(x, last, x + axis.GetMinTickIndex(), last);
 						}
 						if (drawMinorLeft)
 						{
-							axis.GetAxisLine().aasu(x - axis.GetMinTickIndex(), last, x, last);
+							axis.GetAxisLine().DrawLine(x - axis.GetMinTickIndex(), last, x, last);
 						}
 					}
 				}
@@ -842,7 +842,7 @@ namespace Charting22
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 			ayc.AxisLayout layout = chartArea.method_13();
-			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().aasp())
+			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 			{
 				return;
 			}
@@ -902,11 +902,11 @@ namespace Charting22
 				{
 					if (drawRight)
 					{
-						axis.GetAxisLine().aasu(num4, num5, num4 + axis.GetMinTickIndex(), num5);
+						axis.GetAxisLine().DrawLine(num4, num5, num4 + axis.GetMinTickIndex(), num5);
 					}
 					if (drawLeft)
 					{
-						axis.GetAxisLine().aasu(num4 - axis.GetMinTickIndex(), num5, num4, num5);
+						axis.GetAxisLine().DrawLine(num4 - axis.GetMinTickIndex(), num5, num4, num5);
 					}
 					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
 				}
@@ -931,11 +931,11 @@ namespace Charting22
 				{
 					if (drawMinorRight)
 					{
-						axis.GetAxisLine().aasu(num4, num5, num4 + axis.GetMaxTickIndex(), num5);
+						axis.GetAxisLine().DrawLine(num4, num5, num4 + axis.GetMaxTickIndex(), num5);
 					}
 					if (drawMinorLeft)
 					{
-						axis.GetAxisLine().aasu(num4 - axis.GetMaxTickIndex(), num5, num4, num5);
+						axis.GetAxisLine().DrawLine(num4 - axis.GetMaxTickIndex(), num5, num4, num5);
 					}
 					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
 				}

@@ -11,7 +11,7 @@ namespace Charting6
             if (Config2.FeatureFlags.atbg(9820)) return;
             SeriesList.SeriesCollection seriesCollection = chart.method_7();
             int seriesCount = seriesCollection.Count;
-            System.Drawing.Color[] seriesColors = chart.method_16().method_0().aary(chart.imethod_7(), seriesCollection.method_22());
+            System.Drawing.Color[] seriesColors = chart.method_16().method_0().GetColors(chart.imethod_7(), seriesCollection.method_22());
             System.Drawing.Color baseColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243946));
             System.Drawing.Color lightColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243956));
             for (int i = 0; i < seriesCount; i++)
@@ -91,14 +91,14 @@ namespace Charting6
                     // Marker sizes follow the same style bands as the widths: 7, 9, 13 and 9.
                     // Above 48 the size is left as it is.
                     if (chart.imethod_7() <= 8)
-                        series.method_7().abdu(7);
+                        series.method_7().SetSizeIfDefault(7);
                     else if (chart.imethod_7() <= 24)
-                        series.method_7().abdu(9);
+                        series.method_7().SetSizeIfDefault(9);
                     else if (chart.imethod_7() <= 32)
-                        series.method_7().abdu(13);
+                        series.method_7().SetSizeIfDefault(13);
                     else if (chart.imethod_7() <= 48)
-                        series.method_7().abdu(9);
-                    series.method_7().abdt(dy.LegendItemRenderer.abpg(series, colorIndex));
+                        series.method_7().SetSizeIfDefault(9);
+                    series.method_7().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, colorIndex));
                     int markerStyle = (int)series.method_7().MarkerStyle;
                     // Marker styles 5, 6 and 8 get Color.Empty for method_1; every other style
                     // gets markerColor.
@@ -118,7 +118,7 @@ namespace Charting6
                 int pointCount = points.Count;
                 // There is one colour per point. pointColors[j] stays in range only while the
                 // point count does not change during the loop.
-                System.Drawing.Color[] pointColors = chart.method_16().method_0().aary(chart.imethod_7(), pointCount);
+                System.Drawing.Color[] pointColors = chart.method_16().method_0().GetColors(chart.imethod_7(), pointCount);
                 bool isVariedType = false;
                 // These eight chart types are the ones where IsColorVaried alone turns on
                 // per-point colours.
@@ -189,17 +189,17 @@ namespace Charting6
                             {
                                 point.method_5().method_2().aass(pointMarkerColor);
                                 if (chart.imethod_7() <= 8)
-                                    point.method_5().abdu(7);
+                                    point.method_5().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
-                                    point.method_5().abdu(9);
+                                    point.method_5().SetSizeIfDefault(9);
                                 else if (chart.imethod_7() <= 32)
-                                    point.method_5().abdu(13);
+                                    point.method_5().SetSizeIfDefault(13);
                                 else if (chart.imethod_7() <= 48)
-                                    point.method_5().abdu(9);
+                                    point.method_5().SetSizeIfDefault(9);
 
                                 // Varied points pass their own index j here, whereas the shared
                                 // branch below passes the series colorIndex.
-                                point.method_5().abdt(dy.LegendItemRenderer.abpg(series, j));
+                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, j));
                                 int markerStyle = (int)point.method_5().MarkerStyle;
                                 switch (markerStyle)
                                 {
@@ -264,15 +264,15 @@ namespace Charting6
                             {
                                 point.method_5().method_2().aass(markerColor);
                                 if (chart.imethod_7() <= 8)
-                                    point.method_5().abdu(7);
+                                    point.method_5().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
-                                    point.method_5().abdu(9);
+                                    point.method_5().SetSizeIfDefault(9);
                                 else if (chart.imethod_7() <= 32)
-                                    point.method_5().abdu(13);
+                                    point.method_5().SetSizeIfDefault(13);
                                 else if (chart.imethod_7() <= 48)
-                                    point.method_5().abdu(9);
+                                    point.method_5().SetSizeIfDefault(9);
 
-                                point.method_5().abdt(dy.LegendItemRenderer.abpg(series, colorIndex));
+                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, colorIndex));
 
                                 int markerStyle = (int)point.method_5().MarkerStyle;
                                 switch (markerStyle)

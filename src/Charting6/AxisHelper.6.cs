@@ -62,7 +62,7 @@ namespace Charting6 {
 				// this series' range.
 				for(int ib=0;ib<((SeriesModel.Series2)seriesList[ia]).method_10().Count;ib++) {
 					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).method_10().abhr(ib);
-					if(iev.method_1().aasp()) {
+					if(iev.method_1().IsVisible()) {
 						if(iev.Forward>forwardshift)forwardshift=iev.Forward;
 						if(iev.Backward>backwardshift)backwardshift=iev.Backward;
 					}

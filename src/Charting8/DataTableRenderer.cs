@@ -42,7 +42,7 @@ namespace Charting8
 
 					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.aanx().method_6());
 
-					ArrayList categories = Container.aany().abco(true ,includeAll);
+					ArrayList categories = Container.aany().BuildOrderedSeries(true ,includeAll);
 
 					Rectangle Rect1 = new Rectangle(X, Y, ChartAreaWidth, ChartDataTableHeight);
 					// Rect1 covers the header band plus the rows, starting at X. Rect covers only
@@ -54,8 +54,8 @@ namespace Charting8
 
 					if (Container.IsOutlineShown)
 					{
-						Container.method_0().aasw(Rect1);
-						Container.method_0().aasw(Rect);
+						Container.method_0().Draw(Rect1);
+						Container.method_0().Draw(Rect);
 					}	
 
 					// This uses float division, so an empty category list gives no exception, and
@@ -72,7 +72,7 @@ namespace Charting8
 							float x2 = Rect.Right;
 							float y2 = y1;
 
-							Container.method_0().aasu(x1, y1, x2, y2);
+							Container.method_0().DrawLine(x1, y1, x2, y2);
 						}
 
 
@@ -97,7 +97,7 @@ namespace Charting8
 							float y1 = Rect1.Top;
 							float x2 = x1;
 							float y2 = (y1 + Container.method_5());
-							Container.method_0().aasu(x1, y1, x2, y2);
+							Container.method_0().DrawLine(x1, y1, x2, y2);
 						}
 
 						// With reversed plot order, column j shows label NSeries-1-j. For example,
@@ -206,7 +206,7 @@ namespace Charting8
 								float x2 = x1;
 								float y2 = (y1 + distanceBetweenTwoCategories);
 								
-								Container.method_0().aasu(x1, y1, x2, y2);
+								Container.method_0().DrawLine(x1, y1, x2, y2);
 							}
 
 
@@ -299,7 +299,7 @@ namespace Charting8
 
 						Charting22.AxisRenderer.DrawRotatedTextTrimmed(g, System.Drawing.Rectangle.Round(rXz), whatToShow, indexOf_ArrayListOfXValues_From_YZSeries, Container.Font, Container.FontColor, (alf.TextAlignment)1, Mod);
 						if(ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
-							Container.method_0().aasu(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
+							Container.method_0().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
 
 						if (ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
 						{
@@ -320,7 +320,7 @@ namespace Charting8
 
 					// This draws the closing boundary after the last group of the level.
 					if (ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
-						Container.method_0().aasu(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
+						Container.method_0().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
 
 					// The next level moves by the gap plus the tallest label of this level.
 					if (ShowXValues)
@@ -380,7 +380,7 @@ namespace Charting8
 					XForSetPlotting += columnHeight;
 				else
 					XForSetPlotting -= columnHeight;
-				ChartDataTable.GetScaleInfo().method_4().method_0().aasu(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
+				ChartDataTable.GetScaleInfo().method_4().method_0().DrawLine(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
 			}
 		}
 

@@ -321,8 +321,6 @@ namespace Clipping
         /// </summary>
         internal RowCollection wie => Host;
 
-        internal int wiy() => Rects.Count;
-
         public CellValue GetItem(int index)
         {
             if (index < 0 || index >= ItemCount()) throw new System.ArgumentException(Config2.FeatureFlags.atbh(220950) + index);
@@ -517,14 +515,6 @@ namespace Clipping
                     }
             }
             return false;
-        }
-
-        /// <summary>
-        /// The region's first cell as {row, column} (= GetBounds()); null without rectangles.
-        /// </summary>
-        internal int[] wjg()
-        {
-            return GetBounds();
         }
 
         /// <summary>

@@ -83,25 +83,9 @@ namespace Collections
             return series;
         }
 
-        /// <summary>
-        /// The trendline at an index (same as GetItem).
-        /// </summary>
-        internal ccs.ErrorBar zma(int index)
-        {
-            return GetItem(index);
-        }
-
         internal ccs.ErrorBar GetTrendline(int index)
         {
             return GetItem(index);
-        }
-
-        /// <summary>
-        /// The trendlines sorted (same as GetSortedItems).
-        /// </summary>
-        internal System.Collections.ArrayList zmb()
-        {
-            return GetSortedItems();
         }
 	}
 }

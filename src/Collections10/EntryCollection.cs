@@ -62,9 +62,6 @@ namespace Collections10
 			(Packaging3.PackageEntry)this.entriesByName[name];
 
 		// The same operations under the names the report builder uses.
-		internal void afxj(Packaging3.PackageEntry entry) { this.AddEntry(entry); }
-		internal void afxk(Packaging3.PackageEntry entry) { this.QueueEntry(entry); }
-		internal Packaging3.PackageEntry afxm(string name) { return this.GetEntry(name); }
 
 		/// <summary>
 		/// Enumerates in hash order, not insertion order.

@@ -48,10 +48,6 @@ namespace Collections4
     // The savers and readers reach the list under these names as well.
     internal bool method_0() { return AllItemsValid(); }
 
-    internal Media.MediaItem uxt(int index) { return GetItem(index); }
-
-    internal int uxs(int doc_section_template, int doc_subject_type, int control_type, int content_size, byte[] content) { return WriteRow(doc_section_template, doc_subject_type, control_type, content_size, content); }
-
     internal void AddItem(Media.MediaItem control) 
     {
       // Writing through InnerList bypasses the CollectionBase OnInsert and OnRemove hooks.

@@ -133,11 +133,6 @@ namespace Collections5
 			}
 		}
 
-		/// <summary>
-		/// The indexer's getter and setter under the names the font writers call them by.
-		/// </summary>
-		internal object agey(int key) => this[key];
-
 		internal void agez(int key, object value) => this[key] = value;
 
 		internal object GetValue(int key) => this[key];

@@ -24,11 +24,6 @@ namespace Collections7
             return this.owner;
         }
 
-        internal ChartModel2 szh()
-        {
-            return this.owner;
-        }
-
         public ShapeModel this[int index]
         {
             get
@@ -37,11 +32,6 @@ namespace Collections7
                 // a non-ShapeModel was stored.
                 return (ShapeModel) base.InnerList[index];
             }
-        }
-
-        internal ShapeModel szi(int index)
-        {
-            return this[index];
         }
 
         /// <summary>
@@ -129,11 +119,6 @@ namespace Collections7
         internal ShapeModel GetAt(int index)
         {
             return this[index];
-        }
-
-        internal int szk(ShapeModel item)
-        {
-            return this.AddSorted(item);
         }
     }
 }

@@ -369,20 +369,11 @@ namespace Colors3{
         }
 
         // the colour of a code, as GetColorByCode gives it
-        internal Color qjz(int code)
-        {
-            return GetColorByCode(code);
-        }
 
         // the colour of an index as a packed ARGB value
         internal int qjv(byte index)
         {
             return GetColorAt(index).ToArgb();
-        }
-
-        internal bool qkb(Color color)
-        {
-            return Contains(color);
         }
 
         // indicates if a colour is in the palette

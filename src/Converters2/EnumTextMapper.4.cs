@@ -37,7 +37,7 @@ namespace Converters2
             Collections7.ItemList items = model.method_18();
             for (int index = 0; index < items.Count; index++)
             {
-                App.Shapes3.ShapeModel shape = items.szi(index);
+                App.Shapes3.ShapeModel shape = items.GetAt(index);
                 ckw.ActionCode code = shape.Kind;
                 if (!AcceptAllDma(code)) return false;
             }

@@ -697,7 +697,7 @@ namespace DataBinding
             // because that row already carries them.
             if (hasSubtotal && extendRow && templateRow != null && row != templateRow.TrackIndex())
             {
-                EventList newRow = sheet.CellStore().hwr(row, false, true);
+                EventList newRow = sheet.CellStore().FindOrInsertRun(row, false, true);
                 newRow.CopyFrom(templateRow);
                 for (int i = 0; i < templateRow.EventCount(); i++)
                 {
@@ -1764,7 +1764,7 @@ namespace DataBinding
             // markers by row.
             for (int r = data.CellStore().Count - 1; r >= 0; r--)
             {
-                EventList cells = data.CellStore().hwl(r);
+                EventList cells = data.CellStore().RunAt(r);
                 bool hasFormulaMarker = false;
                 for (int c = cells.EventCount() - 1; c >= 0; c--)
                 {
@@ -1822,7 +1822,7 @@ namespace DataBinding
             {
                 ArrayList mergedRanges = new ArrayList(data.GetShapeSet().Count);
                 for (int i = 0; i < data.GetShapeSet().Count; i++)
-                    mergedRanges.Add(data.GetShapeSet().wgn(i));
+                    mergedRanges.Add(data.GetShapeSet().GetRegion(i));
 
                 for (int i = 0; i < this.insertedRanges.Count; i++)
                 {
@@ -2061,7 +2061,7 @@ namespace DataBinding
             int column = cell.GetColumn() + 1;
             for (int i = 0; i < sheet.GetShapeSet().Count; i++)
             {
-                Extent range = sheet.GetShapeSet().wgn(i);
+                Extent range = sheet.GetShapeSet().GetRegion(i);
                 if (range.RowStart <= cell.GetRow() && range.RowEnd >= cell.GetRow() && range.ColumnStart <= cell.GetColumn() && range.ColumnEnd >= cell.GetColumn())
                 {
                     column = range.ColumnEnd + 1;
@@ -2071,7 +2071,7 @@ namespace DataBinding
 
             if (marker.afhw)
             {
-                sheet.CellStore().hxq(column, count);
+                sheet.CellStore().InsertSpace(column, count);
                 if (column <= sheet.GetDefaultRowHeight())
                     sheet.SetDefaultRowHeight((short)(sheet.GetDefaultRowHeight() + count));
                 sheet.GetCellStore().qve(column, count);
@@ -2093,7 +2093,7 @@ namespace DataBinding
         {
             for (int r = 0; r < sheet.CellStore().Count; r++)
             {
-                EventList cells = sheet.CellStore().hwl(r);
+                EventList cells = sheet.CellStore().RunAt(r);
                 for (int c = 0; c < cells.EventCount(); c++)
                 {
                     Cell cell = cells.GetEventAt(c);

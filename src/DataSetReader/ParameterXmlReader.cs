@@ -357,8 +357,6 @@ namespace Collections9
 
 		internal SheetItem agqg(int index) { return GetItem(index); }
 		internal SheetItem agqh(string name) { return FindByName(name); }
-		internal int agqi(string name) { return IndexOfName(name); }
-		internal void agqj(SheetItem item) { AddEntry(item); }
 	}    
 }
 

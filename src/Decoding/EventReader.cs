@@ -356,7 +356,7 @@ namespace Decoding
 						filter.SetKind(sb.EntryKind.Style);
 						CellStyleRules.CellStyleRule rule=new CellStyleRules.CellStyleRule(filter);
 						filter.SetPayload(rule);
-						rule.peh(this.buffer[4]==1);
+						rule.SetInverted(this.buffer[4]==1);
 						rule.method_2(System.BitConverter.ToInt32(this.buffer,0));
 						break;
 					}
@@ -1433,7 +1433,7 @@ namespace Decoding
 		private Evaluation2.Cell NextCell(byte[] data,int offset,Evaluation2.Cell previous)
 		{
 			int style=(int) this.headers.Tables[System.BitConverter.ToInt32(data,offset)&0xffffff];
-			Evaluation2.Cell cell=this.sheetData.CellStore().hwz(previous.GetRow(),previous.GetColumn()+1,false,false,false);
+			Evaluation2.Cell cell=this.sheetData.CellStore().GetOrCreateEntry(previous.GetRow(),previous.GetColumn()+1,false,false,false);
 			cell.SetStoredStyleIndex(style);
 			return cell;
 		}
@@ -1442,7 +1442,7 @@ namespace Decoding
 		{
 			int column=System.BitConverter.ToInt32(data,offset);
 			int style=(int) this.headers.Tables[System.BitConverter.ToInt32(data,offset+4)&0xffffff];
-			Evaluation2.Cell cell=this.sheetData.CellStore().hwz(row,column,false,false,false);
+			Evaluation2.Cell cell=this.sheetData.CellStore().GetOrCreateEntry(row,column,false,false,false);
 			cell.SetStoredStyleIndex(style);
 			return cell;
 		}
@@ -1451,7 +1451,7 @@ namespace Decoding
 		{
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			int row=System.BitConverter.ToInt32(this.buffer,0);
-			App.Sequencing.EventList events=this.sheetData.CellStore().hwr(row,false,false);
+			App.Sequencing.EventList events=this.sheetData.CellStore().FindOrInsertRun(row,false,false);
 			events.Duration(System.BitConverter.ToUInt16(this.buffer,8));
 			events.SetLayerIndex((byte) (this.buffer[11]&0x7));
 			events.IsSelected(!((this.buffer[11]&0x8)==0));

@@ -1155,7 +1155,7 @@ namespace Designer{
 				if(text.IndexOf(Config2.FeatureFlags.atbh(126454)) != -1 && text.IndexOf
 					(Config2.FeatureFlags.atbh(126460)) == -1){
 					if(descriptor.miu != null) 
-						descriptor.miu = this.Host.opd.BookName().kgg().lcx().mpp(text.Substring(1)).mnd();
+						descriptor.miu = this.Host.opd.BookName().kgg().lcx().mpp(text.Substring(1)).GetLocationRecord();
 					descriptor.miw = text.Substring(1); 
 					descriptor.miv = descriptor.miu; 
 					descriptor.mit = descriptor.miu.Worksheet;
@@ -1283,7 +1283,7 @@ namespace Designer{
 				// removed afterwards, so indices stay valid while scanning. A status code of 65534
 				// is ignored.
 				for(int c=0; c < count; c++){ 
-					App.Selection.SelectionItem selection = this.Cells.phb(c); 
+					App.Selection.SelectionItem selection = this.Cells.GetAt(c); 
 					if(selection.items.Items.Count>0){ 
 						bool found = false;
 						for(int k=0; k < selection.items.Items.Count; k++) {
@@ -1299,7 +1299,7 @@ namespace Designer{
 							} 
 						}
 						if(found)
-							invalid.Add(this.Cells.phb(c)); 
+							invalid.Add(this.Cells.GetAt(c)); 
 					} 
 				} 
 				foreach(App.Selection.SelectionItem selection in invalid)
@@ -1786,7 +1786,7 @@ namespace Designer{
 			if (this.Attributes.Blocks != null) 
 				this.WriteRecords(this.Attributes.Blocks, writer); 
 			for(int i=0; i< this.Cells.Count; i++) { 
-				App.Selection.SelectionItem selection = this.Cells.phb(i); 
+				App.Selection.SelectionItem selection = this.Cells.GetAt(i); 
 
 				// Selections in mode 1 with nothing selected produce no records.
 				if(selection.mode != 1 || selection.selectedIndex != -1)  {

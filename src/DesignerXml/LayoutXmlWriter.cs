@@ -109,7 +109,7 @@ namespace DesignerXml
                     // The map becomes 0→0, 2→1, 1→2.
                     for (int shapeIndex = 0; shapeIndex < shapes.Count; shapeIndex++)
                     {
-                        ShapeModel shape = shapes.szi(shapeIndex);
+                        ShapeModel shape = shapes.GetAt(shapeIndex);
                         for (int cellIndex = 0; cellIndex < chart.rhd().Count; cellIndex++)
                         {
                             Cell cell = chart.rhd().sis(cellIndex);
@@ -321,7 +321,7 @@ namespace DesignerXml
             ItemList shapes = chart.method_18();
             for (int i = 0; i < shapes.Count; i++)
             {
-                ShapeModel shape = shapes.szi(i);
+                ShapeModel shape = shapes.GetAt(i);
                 ActionCode kind = shape.Kind;
                 if (WindowCollection.IsSpecialKind(kind) && kind != (ActionCode)13)
                     return true;
@@ -395,7 +395,7 @@ namespace DesignerXml
                 ItemList shapes = chart.method_18();
                 for (int i = 0; i < shapes.Count; i++)
                 {
-                    ShapeModel shape = shapes.szi(i);
+                    ShapeModel shape = shapes.GetAt(i);
                     ActionCode kind = shape.Kind;
                     // The first matching test wins. A kind that matches none still reaches
                     // axisGroups below.
@@ -1632,7 +1632,7 @@ namespace DesignerXml
             string labelPosition = EnumTextMapper.FormatUnitKind(axis.Reference);
             // For those charts, a fixed label position replaces the mapped one when the axis type
             // is 0 and the first chart group is not Enabled().
-            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.szi(0).Enabled)
+            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.GetAt(0).Enabled)
                 labelPosition = FeatureFlags.atbh(439646);
             WriteValueElement(writer, FeatureFlags.atbh(439658), labelPosition);
             WriteShapeFormat(writer, axis.PrimaryArea);

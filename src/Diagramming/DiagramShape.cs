@@ -302,499 +302,499 @@ namespace Diagramming
 					// 176. Sub-kind 120 uses the same frame painter as kind 3.
 					switch (SubKind()) {
 						case (xm.ControlSize)2049: 
-							ElementPainter.adsv(renderContext, this);
+							ElementPainter.DrawHexagonPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2050: 
-							ElementPainter.adsw(renderContext, this);
+							ElementPainter.DrawDecagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2051: 
-							ElementPainter.adsx(renderContext, this);
+							ElementPainter.DrawDodecagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2052: 
-							ElementPainter.adut(renderContext, this);
+							ElementPainter.DrawHexagonShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)2053: 
-							ElementPainter.aduu(renderContext, this);
+							ElementPainter.DrawHeptagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2054: 
-							ElementPainter.aduw(renderContext, this);
+							ElementPainter.DrawStar10Shape(renderContext, this);
 							break;
 						case (xm.ControlSize)2055: 
-							ElementPainter.adux(renderContext, this);
+							ElementPainter.DrawStar12Shape(renderContext, this);
 							break;
 						case (xm.ControlSize)2056: 
-							ElementPainter.adrm(renderContext, this);
+							ElementPainter.DrawSimpleCornerShapeBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2057: 
-							ElementPainter.adrn(renderContext, this);
+							ElementPainter.DrawCutCornerShapeBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2058: 
-							ElementPainter.adro(renderContext, this);
+							ElementPainter.DrawRoundedRectangleShape3(renderContext, this);
 							break;
 						case (xm.ControlSize)2059: 
-							ElementPainter.adrl(renderContext, this);
+							ElementPainter.DrawCornerShapeBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2060: 
-							ElementPainter.adra(renderContext, this);
+							ElementPainter.DrawCutCornerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2061: 
-							ElementPainter.adrj(renderContext, this);
+							ElementPainter.DrawMultiCornerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2062: 
-							ElementPainter.adrk(renderContext, this);
+							ElementPainter.DrawBevelShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2063: 
-							ElementPainter.adta(renderContext, this);
+							ElementPainter.DrawLabelOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)2064: 
-							ElementPainter.adsy(renderContext, this);
+							ElementPainter.DrawPieSliceShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2065: 
-							ElementPainter.adsd(renderContext, this);
+							ElementPainter.DrawFramePathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2066: 
-							ElementPainter.adsh(renderContext, this);
+							ElementPainter.DrawPolygonPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)2067: 
-							ElementPainter.adsg(renderContext, this);
+							ElementPainter.DrawBevelRectShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2068: 
-							ElementPainter.adsc(renderContext, this);
+							ElementPainter.DrawCutCornerShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)2069: 
-							ElementPainter.adsz(renderContext, this);
+							ElementPainter.DrawPieShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)2070: 
-							ElementPainter.adud(renderContext, this);
+							ElementPainter.DrawCloudShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2071: 
-							ElementPainter.adso(renderContext, this);
+							ElementPainter.DrawCrossOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)2072: 
-							ElementPainter.adsp(renderContext, this);
+							ElementPainter.DrawMathMinusShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2073: 
-							ElementPainter.adsq(renderContext, this);
+							ElementPainter.DrawCrossShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2074: 
-							ElementPainter.adss(renderContext, this);
+							ElementPainter.DrawStackedBarShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2075: 
-							ElementPainter.adsr(renderContext, this);
+							ElementPainter.DrawEqualShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2076: 
-							ElementPainter.advg(renderContext, this);
+							ElementPainter.DrawNotchedOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)0: 
-							ElementPainter.adwj(renderContext, this);
+							ElementPainter.DrawPathShape(renderContext, this);
 							break;
 						case (xm.ControlSize)1: 
-							ElementPainter.adth(renderContext, this);
+							ElementPainter.DrawRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)2: 
-							ElementPainter.adqz(renderContext, this);
+							ElementPainter.DrawRoundedRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)3: 
 							break;
 						case (xm.ControlSize)4: 
-							ElementPainter.adrf(renderContext, this);
+							ElementPainter.DrawDiamondShape(renderContext, this);
 							break;
 						case (xm.ControlSize)5: 
-							ElementPainter.adrb(renderContext, this);
+							ElementPainter.DrawTriangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)6: 
-							ElementPainter.adrc(renderContext, this);
+							ElementPainter.DrawTriangleShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)7: 
-							ElementPainter.adrd(renderContext, this);
+							ElementPainter.DrawTabShape(renderContext, this);
 							break;
 						case (xm.ControlSize)8: 
-							ElementPainter.adre(renderContext, this);
+							ElementPainter.DrawRoundedRectangleShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)9: 
-							ElementPainter.adrh(renderContext, this);
+							ElementPainter.DrawNotchedBannerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)10: 
-							ElementPainter.adri(renderContext, this);
+							ElementPainter.DrawChamferedRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)11: 
-							ElementPainter.adsb(renderContext, this);
+							ElementPainter.DrawCornerCutFrameShape(renderContext, this);
 							break;
 						case (xm.ControlSize)12: 
-							ElementPainter.adus(renderContext, this);
+							ElementPainter.DrawPolygonStarShape(renderContext, this);
 							break;
 						case (xm.ControlSize)13: 
-							ElementPainter.adrs(renderContext, this);
+							ElementPainter.DrawTabShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)14: 
 							break;
 						case (xm.ControlSize)15: 
-							ElementPainter.adum(renderContext, this);
+							ElementPainter.DrawPentagonShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)16: 
-							ElementPainter.adry(renderContext, this);
+							ElementPainter.DrawBevelShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)17: 
 							break;
 						case (xm.ControlSize)18: 
 							break;
 						case (xm.ControlSize)19: 
-							ElementPainter.adsf(renderContext, this);
+							ElementPainter.DrawPieShape(renderContext, this);
 							break;
 						case (xm.ControlSize)20: 
-							ElementPainter.adrp(renderContext, this);
+							ElementPainter.DrawArrowCap(renderContext, this);
 							break;
 						case (xm.ControlSize)21: 
-							ElementPainter.adse(renderContext, this);
+							ElementPainter.DrawRoundedRectangleShape4(renderContext, this);
 							break;
 						case (xm.ControlSize)22: 
-							ElementPainter.adrz(renderContext, this);
+							ElementPainter.DrawCylinderShape(renderContext, this);
 							break;
 						case (xm.ControlSize)23: 
-							ElementPainter.adte(renderContext, this);
+							ElementPainter.DrawEllipseRingShape(renderContext, this);
 							break;
 						case (xm.ControlSize)27: 
 							break;
 						case (xm.ControlSize)28: 
 							break;
 						case (xm.ControlSize)32: 
-							ElementPainter.adrp(renderContext, this);
+							ElementPainter.DrawArrowCap(renderContext, this);
 							break;
 						case (xm.ControlSize)33: 
-							ElementPainter.adsj(renderContext, this);
+							ElementPainter.DrawRectangleRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)34: 
-							ElementPainter.adsi(renderContext, this);
+							ElementPainter.DrawOverlayRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)35: 
-							ElementPainter.adsk(renderContext, this);
+							ElementPainter.DrawTwoValueShapeOverlay(renderContext, this);
 							break;
 						case (xm.ControlSize)36: 
-							ElementPainter.adsl(renderContext, this);
+							ElementPainter.DrawThreeValueShapeOverlay(renderContext, this);
 							break;
 						case (xm.ControlSize)37: 
 							break;
 						case (xm.ControlSize)38: 
-							ElementPainter.adwf(renderContext, this);
+							ElementPainter.DrawDashedOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)39: 
-							ElementPainter.adwn(renderContext, this);
+							ElementPainter.DrawOutlineRectangleLayer(renderContext, this);
 							break;
 						case (xm.ControlSize)40: 
 							break;
 						case (xm.ControlSize)41: 
 							break;
 						case (xm.ControlSize)42: 
-							ElementPainter.advp(renderContext, this);
+							ElementPainter.DrawWedgeRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)43: 
-							ElementPainter.advr(renderContext, this);
+							ElementPainter.DrawLinearBevelShape(renderContext, this);
 							break;
 						case (xm.ControlSize)44: 
-							ElementPainter.advt(renderContext, this);
+							ElementPainter.DrawFilledBoxRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)45: 
-							ElementPainter.advv(renderContext, this);
+							ElementPainter.DrawChevronRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)46: 
-							ElementPainter.advx(renderContext, this);
+							ElementPainter.DrawFilledFrameRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)47: 
 							break;
 						case (xm.ControlSize)48: 
-							ElementPainter.advo(renderContext, this);
+							ElementPainter.DrawZigzagShape(renderContext, this);
 							break;
 						case (xm.ControlSize)49: 
-							ElementPainter.advq(renderContext, this);
+							ElementPainter.DrawMultiZigzagShape(renderContext, this);
 							break;
 						case (xm.ControlSize)50: 
-							ElementPainter.advs(renderContext, this);
+							ElementPainter.DrawMarkerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)51: 
-							ElementPainter.advu(renderContext, this);
+							ElementPainter.DrawBracketShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)52: 
-							ElementPainter.advw(renderContext, this);
+							ElementPainter.DrawOutlineRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)53: 
-							ElementPainter.adwc(renderContext, this);
+							ElementPainter.DrawOutlineTabShape(renderContext, this);
 							break;
 						case (xm.ControlSize)54: 
-							ElementPainter.adwb(renderContext, this);
+							ElementPainter.DrawFlatTabShape(renderContext, this);
 							break;
 						case (xm.ControlSize)55: 
-							ElementPainter.adun(renderContext, this);
+							ElementPainter.DrawHexagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)56: 
-							ElementPainter.adrg(renderContext, this);
+							ElementPainter.DrawPentagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)57: 
-							ElementPainter.advf(renderContext, this);
+							ElementPainter.DrawOverlayRenderer2(renderContext, this);
 							break;
 						case (xm.ControlSize)58: 
-							ElementPainter.aduv(renderContext, this);
+							ElementPainter.DrawOctagonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)59: 
-							ElementPainter.aduy(renderContext, this);
+							ElementPainter.DrawStar16Shape(renderContext, this);
 							break;
 						case (xm.ControlSize)60: 
-							ElementPainter.adva(renderContext, this);
+							ElementPainter.DrawStar32Shape(renderContext, this);
 							break;
 						case (xm.ControlSize)61: 
-							ElementPainter.adrq(renderContext, this);
+							ElementPainter.DrawCalloutShape(renderContext, this);
 							break;
 						case (xm.ControlSize)62: 
-							ElementPainter.advb(renderContext, this);
+							ElementPainter.DrawCalloutShape4(renderContext, this);
 							break;
 						case (xm.ControlSize)63: 
-							ElementPainter.adrr(renderContext, this);
+							ElementPainter.DrawShapePainter2(renderContext, this);
 							break;
 						case (xm.ControlSize)64: 
-							ElementPainter.adwd(renderContext, this);
+							ElementPainter.DrawBezierTabShape(renderContext, this);
 							break;
 						case (xm.ControlSize)65: 
-							ElementPainter.adtg(renderContext, this);
+							ElementPainter.DrawArrowShapePainter(renderContext, this);
 							break;
 						case (xm.ControlSize)66: 
-							ElementPainter.adrt(renderContext, this);
+							ElementPainter.DrawCalloutArrowPath(renderContext, this);
 							break;
 						case (xm.ControlSize)67: 
-							ElementPainter.adrv(renderContext, this);
+							ElementPainter.DrawCalloutShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)68: 
-							ElementPainter.adru(renderContext, this);
+							ElementPainter.DrawSevenPointShapePath(renderContext, this);
 							break;
 						case (xm.ControlSize)69: 
-							ElementPainter.adrw(renderContext, this);
+							ElementPainter.DrawThickArrowPath(renderContext, this);
 							break;
 						case (xm.ControlSize)70: 
-							ElementPainter.adrx(renderContext, this);
+							ElementPainter.DrawTenPointShapePath(renderContext, this);
 							break;
 						case (xm.ControlSize)71: 
-							ElementPainter.adua(renderContext, this);
+							ElementPainter.DrawCalloutShape3(renderContext, this);
 							break;
 						case (xm.ControlSize)72: 
-							ElementPainter.adub(renderContext, this);
+							ElementPainter.DrawBadgeShape(renderContext, this);
 							break;
 						case (xm.ControlSize)73: 
-							ElementPainter.adtc(renderContext, this);
+							ElementPainter.DrawLightningShape(renderContext, this);
 							break;
 						case (xm.ControlSize)74: 
-							ElementPainter.adtb(renderContext, this);
+							ElementPainter.DrawSegmentPathPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)75: 
 							break;
 						case (xm.ControlSize)76: 
-							ElementPainter.aduc(renderContext, this);
+							ElementPainter.DrawCrossArrowShape(renderContext, this);
 							break;
 						case (xm.ControlSize)77: 
-							ElementPainter.advh(renderContext, this);
+							ElementPainter.DrawNotchedArrowPath(renderContext, this);
 							break;
 						case (xm.ControlSize)78: 
-							ElementPainter.aduo(renderContext, this);
+							ElementPainter.DrawPentagonArrowShape(renderContext, this);
 							break;
 						case (xm.ControlSize)79: 
-							ElementPainter.advi(renderContext, this);
+							ElementPainter.DrawNotchedArrowShape(renderContext, this);
 							break;
 						case (xm.ControlSize)80: 
-							ElementPainter.adup(renderContext, this);
+							ElementPainter.DrawArrowShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)81: 
-							ElementPainter.advj(renderContext, this);
+							ElementPainter.DrawCrossArrowPath(renderContext, this);
 							break;
 						case (xm.ControlSize)82: 
 							break;
 						case (xm.ControlSize)83: 
-							ElementPainter.advk(renderContext, this);
+							ElementPainter.DrawCrossShape3(renderContext, this);
 							break;
 						case (xm.ControlSize)84: 
-							ElementPainter.adtd(renderContext, this);
+							ElementPainter.DrawBevelFrame(renderContext, this);
 							break;
 						case (xm.ControlSize)85: 
-							ElementPainter.adwk(renderContext, this);
+							ElementPainter.DrawGradientShape(renderContext, this);
 							break;
 						case (xm.ControlSize)86: 
-							ElementPainter.adwl(renderContext, this);
+							ElementPainter.DrawGaugeShape(renderContext, this);
 							break;
 						case (xm.ControlSize)87: 
-							ElementPainter.adst(renderContext, this);
+							ElementPainter.DrawBracketShape(renderContext, this);
 							break;
 						case (xm.ControlSize)88: 
-							ElementPainter.adsu(renderContext, this);
+							ElementPainter.DrawCylinderShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)89: 
-							ElementPainter.adui(renderContext, this);
+							ElementPainter.DrawTabbedRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)90: 
-							ElementPainter.aduj(renderContext, this);
+							ElementPainter.DrawNotchedPolygonShape(renderContext, this);
 							break;
 						case (xm.ControlSize)91: 
-							ElementPainter.adug(renderContext, this);
+							ElementPainter.DrawArcCornerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)92: 
-							ElementPainter.aduz(renderContext, this);
+							ElementPainter.DrawStar24Shape(renderContext, this);
 							break;
 						case (xm.ControlSize)93: 
-							ElementPainter.advl(renderContext, this);
+							ElementPainter.DrawBatteryIcon(renderContext, this);
 							break;
 						case (xm.ControlSize)94: 
-							ElementPainter.adul(renderContext, this);
+							ElementPainter.DrawArrowShape(renderContext, this);
 							break;
 						case (xm.ControlSize)95: 
-							ElementPainter.adtf(renderContext, this);
+							ElementPainter.DrawBlockArcShape(renderContext, this);
 							break;
 						case (xm.ControlSize)96: 
-							ElementPainter.adqy(renderContext, this);
+							ElementPainter.DrawDialGauge(renderContext, this);
 							break;
 						case (xm.ControlSize)97: 
-							ElementPainter.advz(renderContext, this);
+							ElementPainter.DrawRoundedCornerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)98: 
-							ElementPainter.adwa(renderContext, this);
+							ElementPainter.DrawRoundedTabShape(renderContext, this);
 							break;
 						case (xm.ControlSize)99: 
-							ElementPainter.adwm(renderContext, this);
+							ElementPainter.DrawPathOverlayPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)100: 
 							break;
 						case (xm.ControlSize)101: 
-							ElementPainter.aduh(renderContext, this);
+							ElementPainter.DrawFrameOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)102: 
-							ElementPainter.aduk(renderContext, this);
+							ElementPainter.DrawRouteGraphLayer(renderContext, this);
 							break;
 						case (xm.ControlSize)103: 
-							ElementPainter.adwi(renderContext, this);
+							ElementPainter.DrawGraphPathLayer(renderContext, this);
 							break;
 						case (xm.ControlSize)104: 
-							ElementPainter.adwg(renderContext, this);
+							ElementPainter.DrawShapeDrawer(renderContext, this);
 							break;
 						case (xm.ControlSize)105: 
-							ElementPainter.adwh(renderContext, this);
+							ElementPainter.DrawChartSeriesPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)106: 
-							ElementPainter.advy(renderContext, this);
+							ElementPainter.DrawZoneOverlayRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)107: 
 							break;
 						case (xm.ControlSize)108: 
 							break;
 						case (xm.ControlSize)109: 
-							ElementPainter.adth(renderContext, this);
+							ElementPainter.DrawRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)110: 
-							ElementPainter.adrf(renderContext, this);
+							ElementPainter.DrawDiamondShape(renderContext, this);
 							break;
 						case (xm.ControlSize)111: 
-							ElementPainter.adve(renderContext, this);
+							ElementPainter.DrawSlantShape(renderContext, this);
 							break;
 						case (xm.ControlSize)112: 
-							ElementPainter.adti(renderContext, this);
+							ElementPainter.DrawDividedRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)113: 
-							ElementPainter.adtj(renderContext, this);
+							ElementPainter.DrawGridBoxPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)114: 
-							ElementPainter.advc(renderContext, this);
+							ElementPainter.DrawCurvedFlagPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)115: 
-							ElementPainter.advd(renderContext, this);
+							ElementPainter.DrawButtonPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)116: 
-							ElementPainter.adtk(renderContext, this);
+							ElementPainter.DrawWaveShape(renderContext, this);
 							break;
 						case (xm.ControlSize)117: 
-							ElementPainter.adrh(renderContext, this);
+							ElementPainter.DrawNotchedBannerShape(renderContext, this);
 							break;
 						case (xm.ControlSize)118: 
-							ElementPainter.adtl(renderContext, this);
+							ElementPainter.DrawQuadPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)119: 
-							ElementPainter.adtm(renderContext, this);
+							ElementPainter.DrawTrapezoidPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)120: 
 							ElementPainter.DrawFieldFrame(renderContext, this);
 							break;
 						case (xm.ControlSize)121: 
-							ElementPainter.adto(renderContext, this);
+							ElementPainter.DrawTagShape(renderContext, this);
 							break;
 						case (xm.ControlSize)122: 
-							ElementPainter.adtp(renderContext, this);
+							ElementPainter.DrawCanShape(renderContext, this);
 							break;
 						case (xm.ControlSize)123: 
-							ElementPainter.adtq(renderContext, this);
+							ElementPainter.DrawAsteriskShape(renderContext, this);
 							break;
 						case (xm.ControlSize)124: 
-							ElementPainter.adsa(renderContext, this);
+							ElementPainter.DrawDiamondWithCrossShape(renderContext, this);
 							break;
 						case (xm.ControlSize)125: 
-							ElementPainter.adtr(renderContext, this);
+							ElementPainter.DrawQuadShape(renderContext, this);
 							break;
 						case (xm.ControlSize)126: 
-							ElementPainter.adts(renderContext, this);
+							ElementPainter.DrawDiamondShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)127: 
-							ElementPainter.adrb(renderContext, this);
+							ElementPainter.DrawTriangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)128: 
-							ElementPainter.adtt(renderContext, this);
+							ElementPainter.DrawTrianglePathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)129: 
 							break;
 						case (xm.ControlSize)130: 
-							ElementPainter.adtu(renderContext, this);
+							ElementPainter.DrawScrollShape(renderContext, this);
 							break;
 						case (xm.ControlSize)131: 
-							ElementPainter.adtw(renderContext, this);
+							ElementPainter.DrawCurvedArrowShape(renderContext, this);
 							break;
 						case (xm.ControlSize)132: 
-							ElementPainter.adtx(renderContext, this);
+							ElementPainter.DrawScrollPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)133: 
-							ElementPainter.adty(renderContext, this);
+							ElementPainter.DrawRoundedTabPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)134: 
-							ElementPainter.adtz(renderContext, this);
+							ElementPainter.DrawNotchedTabPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)135: 
-							ElementPainter.adtv(renderContext, this);
+							ElementPainter.DrawTabShape3(renderContext, this);
 							break;
 						case (xm.ControlSize)176: 
-							ElementPainter.adqz(renderContext, this);
+							ElementPainter.DrawRoundedRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)177: 
-							ElementPainter.adtn(renderContext, this);
+							ElementPainter.DrawPentagonPathBuilder(renderContext, this);
 							break;
 						case (xm.ControlSize)178: 
-							ElementPainter.advn(renderContext, this);
+							ElementPainter.DrawBarRenderer(renderContext, this);
 							break;
 						case (xm.ControlSize)179: 
 							break;
 						case (xm.ControlSize)180: 
-							ElementPainter.advm(renderContext, this);
+							ElementPainter.DrawTwoEdgeShape(renderContext, this);
 							break;
 						case (xm.ControlSize)181: 
 							break;
 						case (xm.ControlSize)182: 
-							ElementPainter.aduf(renderContext, this);
+							ElementPainter.DrawRoundedTabRectangleShape(renderContext, this);
 							break;
 						case (xm.ControlSize)183: 
-							ElementPainter.adue(renderContext, this);
+							ElementPainter.DrawTextOutline(renderContext, this);
 							break;
 						case (xm.ControlSize)184: 
-							ElementPainter.aduq(renderContext, this);
+							ElementPainter.DrawWarpedTextShape(renderContext, this);
 							break;
 						case (xm.ControlSize)185: 
-							ElementPainter.adsm(renderContext, this);
+							ElementPainter.DrawCornerRoundPainter(renderContext, this);
 							break;
 						case (xm.ControlSize)186: 
-							ElementPainter.adsn(renderContext, this);
+							ElementPainter.DrawScallopFramePainter(renderContext, this);
 							break;
 						case (xm.ControlSize)187: 
-							ElementPainter.adur(renderContext, this);
+							ElementPainter.DrawCrossShape2(renderContext, this);
 							break;
 						case (xm.ControlSize)188: 
-							ElementPainter.adwe(renderContext, this);
+							ElementPainter.DrawBracketShape3(renderContext, this);
 							break;
 						default:
 							break;
@@ -836,13 +836,13 @@ namespace Diagramming
 					ElementPainter.DrawConnectorEnds(renderContext, this);
 					break;
 				case (caw.ShapeType)2: 
-					ElementPainter.adqw(renderContext, this);
+					ElementPainter.DrawShapePainter(renderContext, this);
 					break;
 				case (caw.ShapeType)3: 
 					ElementPainter.DrawFieldFrame(renderContext, this);
 					break;
 				case (caw.ShapeType)6: 
-					ElementPainter.adqx(renderContext, this);
+					ElementPainter.DrawGuardedShapePainter(renderContext, this);
 					break;
 				case (caw.ShapeType)7: 
 					ElementPainter.DrawRaisedBorder(renderContext, this);

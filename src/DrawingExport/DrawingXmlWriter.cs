@@ -367,12 +367,12 @@ namespace DrawingExport
 				{
 					if (style.HasBorders())
 					{
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.Left), FeatureFlags.atbh(636538), FeatureFlags.atbh(636546));
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.Right), FeatureFlags.atbh(636572), FeatureFlags.atbh(636580));
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.Top), FeatureFlags.atbh(636608), FeatureFlags.atbh(636616));
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.Bottom), FeatureFlags.atbh(636640), FeatureFlags.atbh(636648));
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.DiagonalUp), FeatureFlags.atbh(636678), FeatureFlags.atbh(636692));
-						this.WriteValueAttribute(style.Borders().ukd(atl.BorderEdge.DiagonalDown), FeatureFlags.atbh(636724), FeatureFlags.atbh(636738));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.Left), FeatureFlags.atbh(636538), FeatureFlags.atbh(636546));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.Right), FeatureFlags.atbh(636572), FeatureFlags.atbh(636580));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.Top), FeatureFlags.atbh(636608), FeatureFlags.atbh(636616));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.Bottom), FeatureFlags.atbh(636640), FeatureFlags.atbh(636648));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.DiagonalUp), FeatureFlags.atbh(636678), FeatureFlags.atbh(636692));
+						this.WriteValueAttribute(style.Borders().GetSlot(atl.BorderEdge.DiagonalDown), FeatureFlags.atbh(636724), FeatureFlags.atbh(636738));
 					}
 					else
 					{

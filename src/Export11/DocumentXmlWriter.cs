@@ -240,7 +240,7 @@ namespace Export11
 
 			for (int i = start; i < end; i++)
 			{
-				c = _entity.kgg().method_24().qjz(i);
+				c = _entity.kgg().method_24().GetColorByCode(i);
 				a = c.ToArgb();
 				// Substring(2) drops the first two characters of the formatted ARGB value, so that
 				// string must be at least two characters long.

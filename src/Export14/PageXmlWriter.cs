@@ -62,7 +62,7 @@ namespace Export14
 
             for (int i = 0; i < this.drxView.GetShapeSet().Count; i++)
             {
-                Geometry3.Extent obj = this.drxView.GetShapeSet().wgn(i);
+                Geometry3.Extent obj = this.drxView.GetShapeSet().GetRegion(i);
                 if (obj.ColumnEnd > this.maxCol)
                     this.maxCol = obj.ColumnEnd;
                 if (obj.RowEnd > this.maxRow)
@@ -684,7 +684,7 @@ namespace Export14
                         // region columns 2..4 give 3 across.
                         if (cell.IsShared())
                         {
-                            this.writer.WriteAttributeString(FeatureFlags.atbh(644822), FeatureFlags.atbh(644836), null, FeatureFlags.atbh(644854) + this.exportVars.arat.aqyk(cell));
+                            this.writer.WriteAttributeString(FeatureFlags.atbh(644822), FeatureFlags.atbh(644836), null, FeatureFlags.atbh(644854) + this.exportVars.arat.ResolveName(cell));
                             Drawing2.SurfaceBuffer formula = cell.GetFormulaInfo();
                             int across = formula.GetRegion().ColumnEnd - formula.GetRegion().ColumnStart + 1;
                             int down = formula.GetRegion().RowEnd - formula.GetRegion().RowStart + 1;
@@ -693,7 +693,7 @@ namespace Export14
                         }
                     }
                     else
-                        this.writer.WriteAttributeString(FeatureFlags.atbh(645014), FeatureFlags.atbh(645028), null, FeatureFlags.atbh(645046) + this.exportVars.arat.aqyk(cell));
+                        this.writer.WriteAttributeString(FeatureFlags.atbh(645014), FeatureFlags.atbh(645028), null, FeatureFlags.atbh(645046) + this.exportVars.arat.ResolveName(cell));
                 }
 
                 if (info.aqwu != null)

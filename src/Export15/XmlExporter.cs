@@ -41,7 +41,7 @@ namespace Export15
 			XmlTextWriter xmlWriter = writer;
 			for (int index = 0; index < sheet.EnsureCharts().Count; index++)
 			{
-				ClipRegion region = sheet.EnsureCharts().whm(index);
+				ClipRegion region = sheet.EnsureCharts().GetEntry(index);
 				xmlWriter.WriteStartElement(FeatureFlags.atbh(698630));
 				if (region.Rects != null || region.ItemCount() != 0)
 				{

@@ -74,7 +74,7 @@ internal class ContentWriter
 		writer.yby("DpiY", SvgFormat.FormatLength(dpiY));
 		writer.yby("PointCount", $"{count}");
 		// The comment is written only in extended mode, and only when ydg accepts the map name.
-		if (ConversionHelper.ydg(source.method_8().method_0()) && extendedData)
+		if (ConversionHelper.IsNonEmpty(source.method_8().method_0()) && extendedData)
 		{
 			writer.method_0().WriteComment($"Imported Map Name: {source.method_8().method_0()}");
 		}
@@ -172,7 +172,7 @@ internal class ContentWriter
 		PathDataWriter pathWriter = new PathDataWriter();
 		writer.yby("Rectangle", pathWriter.ConvertPath(value, false));
 		writer.ybs("Content");
-		ImageDrawer.ydo(writer, source, areaNode.Data(), areaNode.Bounds(), WrapMode.Clamp, null);
+		ImageDrawer.WriteImageFill(writer, source, areaNode.Data(), areaNode.Bounds(), WrapMode.Clamp, null);
 		// Closes Content and then Node, so an image needs no EndGroup.
 		writer.ybt();
 		writer.ybt();
@@ -188,7 +188,7 @@ internal class ContentWriter
 		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
 		text = source.yco(font, text);
 		// If ydg rejects the converted text, no T element is written.
-		if (!ConversionHelper.ydg(text))
+		if (!ConversionHelper.IsNonEmpty(text))
 		{
 			return;
 		}
@@ -206,7 +206,7 @@ internal class ContentWriter
 		string value = source.ResolveFontName(font);
 		writer.yby("Font", value);
 		string value2 = GetFormatFlags(textBoxObject.method_1());
-		if (ConversionHelper.ydg(value2))
+		if (ConversionHelper.IsNonEmpty(value2))
 		{
 			writer.yby("Format", value2);
 		}

@@ -272,7 +272,7 @@ namespace Fonts2
 					}
 					WriteFont(includeMetrics, output);
 				}
-				else crq.ConversionHelper.ydf(face.Comment(), output);
+				else crq.ConversionHelper.CopyFileTo(face.Comment(), output);
 			}
 		}
 
@@ -416,7 +416,7 @@ namespace Fonts2
 				{
 					string file = (string)fontFileMap[key];
 					string extension = Path.GetExtension(file);
-					if (crq.ConversionHelper.ydl(extension, ".ttf") || crq.ConversionHelper.ydl(extension, ".ttc") || crq.ConversionHelper.ydl(extension, ".otf"))
+					if (crq.ConversionHelper.EqualsIgnoreCase(extension, ".ttf") || crq.ConversionHelper.EqualsIgnoreCase(extension, ".ttc") || crq.ConversionHelper.EqualsIgnoreCase(extension, ".otf"))
 					{
 						FontManager manager = new FontManager(false);
 						try
@@ -719,7 +719,7 @@ namespace Fonts2
 
 		internal void PadStream()
 		{
-			crq.ConversionHelper.ydd(writer.Output(), 4);
+			crq.ConversionHelper.AlignStream(writer.Output(), 4);
 		}
 
 		internal uint ReadTableCount(cmd.ByteReader reader)

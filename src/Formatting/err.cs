@@ -322,7 +322,7 @@ namespace Formatting
 			{
 				if (_innerobject.ktq() != null)
 				{
-					num = _innerobject.ktq().adzq(_innerobject);
+					num = _innerobject.ktq().ComputeLineWidth(_innerobject);
 				}
 			}
 			// Width is stored as an integer count of 1/12700 point, so the default 0x254d reads as

@@ -129,21 +129,21 @@ namespace Formatting12
                     // This format name sets all four outer edges to the same color and style.
                     if (strFormat.Equals(FeatureFlags.atbh(222520))) // 外边框边框色
                     {
-                        objCellFormat.Borders().ukd(BorderEdge.Left).uks(CssValues.ParseColor(strFormatValue2));
-                        objCellFormat.Borders().ukd(BorderEdge.Left).uku(eBorderEdgeType);
-                        objCellFormat.Borders().ukd(BorderEdge.Top).uks(CssValues.ParseColor(strFormatValue2));
-                        objCellFormat.Borders().ukd(BorderEdge.Top).uku(eBorderEdgeType);
-                        objCellFormat.Borders().ukd(BorderEdge.Right).uks(CssValues.ParseColor(strFormatValue2));
-                        objCellFormat.Borders().ukd(BorderEdge.Right).uku(eBorderEdgeType);
-                        objCellFormat.Borders().ukd(BorderEdge.Bottom).uks(CssValues.ParseColor(strFormatValue2));
-                        objCellFormat.Borders().ukd(BorderEdge.Bottom).uku(eBorderEdgeType);
+                        objCellFormat.Borders().GetSlot(BorderEdge.Left).SetColor(CssValues.ParseColor(strFormatValue2));
+                        objCellFormat.Borders().GetSlot(BorderEdge.Left).SetLineStyle(eBorderEdgeType);
+                        objCellFormat.Borders().GetSlot(BorderEdge.Top).SetColor(CssValues.ParseColor(strFormatValue2));
+                        objCellFormat.Borders().GetSlot(BorderEdge.Top).SetLineStyle(eBorderEdgeType);
+                        objCellFormat.Borders().GetSlot(BorderEdge.Right).SetColor(CssValues.ParseColor(strFormatValue2));
+                        objCellFormat.Borders().GetSlot(BorderEdge.Right).SetLineStyle(eBorderEdgeType);
+                        objCellFormat.Borders().GetSlot(BorderEdge.Bottom).SetColor(CssValues.ParseColor(strFormatValue2));
+                        objCellFormat.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(eBorderEdgeType);
                         return;
                     }
                     BorderEdge eBorder;
                     // Any other name picks a single edge; an unknown name yields BorderEdge.Miss.
                     eBorder = GetBorderEdge(strFormat);
-                    objCellFormat.Borders().ukd(eBorder).uks(CssValues.ParseColor(strFormatValue2));
-                    objCellFormat.Borders().ukd(eBorder).uku(eBorderEdgeType);
+                    objCellFormat.Borders().GetSlot(eBorder).SetColor(CssValues.ParseColor(strFormatValue2));
+                    objCellFormat.Borders().GetSlot(eBorder).SetLineStyle(eBorderEdgeType);
                 }
             }
         }
@@ -194,14 +194,14 @@ namespace Formatting12
                     // and only two tokens also set a line style, VeryBold or Thin.
                     if (arrBorderEdge[i] != FeatureFlags.atbh(222548))
                     {
-                        objCellFormat.Borders().ukd(eBorder).uks(CssValues.ParseColor(strBorderColor));	// 设置边框色
+                        objCellFormat.Borders().GetSlot(eBorder).SetColor(CssValues.ParseColor(strBorderColor));	// 设置边框色
                         if (arrBorderEdge[i] == FeatureFlags.atbh(222554))
                         {
-                            objCellFormat.Borders().ukd(eBorder).uku(BorderLineStyle.VeryBold);
+                            objCellFormat.Borders().GetSlot(eBorder).SetLineStyle(BorderLineStyle.VeryBold);
                         }
                         else if (arrBorderEdge[i] == FeatureFlags.atbh(222564))
                         {
-                            objCellFormat.Borders().ukd(eBorder).uku(BorderLineStyle.Thin);
+                            objCellFormat.Borders().GetSlot(eBorder).SetLineStyle(BorderLineStyle.Thin);
                         }
                     }
                 }

@@ -724,7 +724,7 @@ namespace Formulas5 {
                 Spreadsheet5.Worksheet2 worksheet = sheet.SheetData();
                 Cell cell = null;
                 for (int row = firstRow; row <= lastRow; row++) {
-                    App.Sequencing.EventList rowInfo = worksheet.CellStore().hwp(row);
+                    App.Sequencing.EventList rowInfo = worksheet.CellStore().FindRun(row);
                     // Rows for which the cell store returns no row info are skipped before any
                     // cell in them is looked up, whatever the function number.
                     if (rowInfo == null) continue;

@@ -27,7 +27,7 @@ namespace Formulas5
                     }
                     values.Add(item);
                     StringBuilder builder = new StringBuilder();
-                    this.Context.kgg().method_4().aeyn(builder, child, cell.GetRow(), cell.GetColumn(), false);
+                    this.Context.kgg().method_4().Render(builder, child, cell.GetRow(), cell.GetColumn(), false);
                     texts.Add(builder.ToString());
                     if (child.GetData() != null)
                     {

@@ -398,7 +398,7 @@ namespace GridRendering
 			// fitted.
 			for (int i=0; i<sheet.GetShapeSet().Count; i++)
 			{
-				Geometry3.Extent extent=sheet.GetShapeSet().wgn(i);
+				Geometry3.Extent extent=sheet.GetShapeSet().GetRegion(i);
 				if (extent.RowStart <= row && extent.RowEnd>=row && extent.ColumnStart <= column && extent.ColumnEnd>=column)
 				{
 					return extent.ColumnStart != extent.ColumnEnd;

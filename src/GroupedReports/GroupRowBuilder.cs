@@ -129,10 +129,10 @@ namespace GroupedReports
             // sets later for each summary.
             for (this.currentRow = extent.RowStart; this.currentRow <= extent.RowEnd; this.currentRow++)
             {
-                int index = this.sheet.ColumnInfos().wfx(this.currentRow + 1);
+                int index = this.sheet.ColumnInfos().IndexOfColumn(this.currentRow + 1);
                 if (index != -1)
                 {
-                    this.sheet.ColumnInfos().wfw(index);
+                    this.sheet.ColumnInfos().RemoveAt3(index);
                 }
             }
             // Made absolute only after the possible column insert above.
@@ -413,7 +413,7 @@ namespace GroupedReports
                             // trailing total rows.
                             if (this.pageBreaks && !flag)
                             {
-                                this.sheet.ColumnInfos().wft(this.currentRow + 1, 0);
+                                this.sheet.ColumnInfos().AddBreak(this.currentRow + 1, 0);
                             }
                             str = str3;
                             // Skips the inserted row. The changed row is now at currentRow, and
@@ -515,7 +515,7 @@ namespace GroupedReports
                 this.sheet.GroupRange(this.extent.RowStart, this.currentRow - 1, false);
             }
             // Break after the grand total, whatever pageBreaks is.
-            this.sheet.ColumnInfos().wft(this.currentRow + 1, 0);
+            this.sheet.ColumnInfos().AddBreak(this.currentRow + 1, 0);
         }
 
         /// <summary>
@@ -620,7 +620,7 @@ namespace GroupedReports
                         num = -1;
                         if (this.pageBreaks && !flag)
                         {
-                            this.sheet.ColumnInfos().wft(index + 1, 0);
+                            this.sheet.ColumnInfos().AddBreak(index + 1, 0);
                         }
                         str = str3;
                         index = this.currentRow;
@@ -683,7 +683,7 @@ namespace GroupedReports
             {
                 this.sheet.GroupRange(this.extent.RowStart + 1, this.extent.RowEnd, false);
             }
-            this.sheet.ColumnInfos().wft(index + 1, 0);
+            this.sheet.ColumnInfos().AddBreak(index + 1, 0);
         }
 
         /// <summary>

@@ -231,11 +231,11 @@ namespace ImageIO
                 reader.ReadUInt16();
                 // Five words (10 bytes) are skipped. The second word is read only when the first
                 // equals 17.
-                var version = ConversionHelper.ycy(reader.ReadUInt16());
+                var version = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 if (version == 273) return true;
                 if (version == 17)
                 {
-                    var versionExtension = ConversionHelper.ycy(reader.ReadUInt16());
+                    var versionExtension = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                     if (versionExtension == 767) return true;
                 }
 
@@ -670,14 +670,14 @@ namespace ImageIO
         private static ushort ReadUInt16Ordered(ByteReader reader, bool bigEndian)
         {
             var value = reader.afps();
-            if (!bigEndian) value = ConversionHelper.ycy(value);
+            if (!bigEndian) value = ConversionHelper.SwapUInt16(value);
             return value;
         }
 
         private static uint ReadUInt32Ordered(ByteReader reader, bool bigEndian)
         {
             var value = reader.afpq();
-            if (!bigEndian) value = ConversionHelper.ycw(value);
+            if (!bigEndian) value = ConversionHelper.SwapUInt32(value);
             return value;
         }
 
@@ -732,10 +732,10 @@ namespace ImageIO
                 var reader = new BinaryReader(stream);
                 reader.ReadUInt16();
                 // The fields come in the order top, left, bottom, right, each passed through ycy.
-                int top = ConversionHelper.ycy(reader.ReadUInt16());
-                int left = ConversionHelper.ycy(reader.ReadUInt16());
-                int bottom = ConversionHelper.ycy(reader.ReadUInt16());
-                int right = ConversionHelper.ycy(reader.ReadUInt16());
+                int top = ConversionHelper.SwapUInt16(reader.ReadUInt16());
+                int left = ConversionHelper.SwapUInt16(reader.ReadUInt16());
+                int bottom = ConversionHelper.SwapUInt16(reader.ReadUInt16());
+                int right = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 var width = UnitConverter.afrt(right - left);
                 var height = UnitConverter.afrt(bottom - top);
                 return Metrics.ScaledRect.CreateFromBoundsScaled(left, top, right, bottom, width, height);
@@ -933,7 +933,7 @@ namespace UriPaths
         public static string CombinePath(string basePath, string relativePath)
         {
             // When basePath fails ydg, relativePath is returned unchanged.
-            if (!ConversionHelper.ydg(basePath)) return relativePath;
+            if (!ConversionHelper.IsNonEmpty(basePath)) return relativePath;
             string separator;
             if (basePath.IndexOf(Config2.FeatureFlags.atbh(232374)) != -1) separator = Config2.FeatureFlags.atbh(232380);
             else separator = Config2.FeatureFlags.atbh(232386);
@@ -979,7 +979,7 @@ namespace UriPaths
             }
             else
             {
-                if (!ConversionHelper.ydg(path)) return false;
+                if (!ConversionHelper.IsNonEmpty(path)) return false;
                 // Drive and UNC paths are never escaped in this mode.
                 if (IsDrivePath(path) || IsUncPath(path)) return false;
                 if (path.IndexOfAny(Config2.FeatureFlags.atbh(232426).ToCharArray()) >= 0) return true;
@@ -999,7 +999,7 @@ namespace UriPaths
         {
             // Only an exact three-character "%xx" whose decoded character is in the allowed set
             // counts as known.
-            if (sequence.Length == 3 && sequence[0] == '%' && ConversionHelper.ydk(sequence[1]) && ConversionHelper.ydk(sequence[2]))
+            if (sequence.Length == 3 && sequence[0] == '%' && ConversionHelper.IsHexDigit(sequence[1]) && ConversionHelper.IsHexDigit(sequence[2]))
             {
                 if (Config2.FeatureFlags.atbh(232452).IndexOf(DecodeEscape(sequence)) < 0) return false;
                 return true;
@@ -1011,7 +1011,7 @@ namespace UriPaths
         /// <summary>
         /// Combines the two digit values as first × 16 + second.
         /// </summary>
-        private static char DecodeEscape(string sequence) => (char)(ConversionHelper.ydj(sequence[1]) * 16 + ConversionHelper.ydj(sequence[2]));
+        private static char DecodeEscape(string sequence) => (char)(ConversionHelper.HexValue(sequence[1]) * 16 + ConversionHelper.HexValue(sequence[2]));
 
         /// <summary>
         /// Only the low eight bits are encoded. For example, 32 becomes "%20".

@@ -53,7 +53,7 @@ namespace Import{
 						item.SetName(path.Substring(path.LastIndexOf(FeatureFlags.atbh(742218)) + 1));
 						item.akbl.aogo = path ;
 					}
-					action.wat().agqj(item) ;
+					action.wat().AddEntry(item) ;
 				}
 		}
 

@@ -83,14 +83,14 @@ namespace LayoutReport
                 for (int i = 0; i < data.CellStore().Count; i++)
                 {
                     this.workbook.kjb();
-                    int num3 = data.CellStore().hwl(i).trackIndex;
+                    int num3 = data.CellStore().RunAt(i).trackIndex;
                     // Rows missing from the store are written as blank rows. For example, previous
                     // 0 and current 3 writes rows 1 and 2.
                     if (num3 > (num + 1))
                     {
                         this.WriteEmptyRows(num, num3);
                     }
-                    this.WriteRow(data.CellStore().hwl(i));
+                    this.WriteRow(data.CellStore().RunAt(i));
                     num = num3;
                 }
                 // Pads blank rows through GetFirstIndex itself, because WriteEmptyRows excludes

@@ -60,15 +60,15 @@ namespace MapXmlImport
 			int nidx = -1;
 			if(strSouperHref == null)
 			{
-				nidx = sheet.Windows ().tfp(style.method_2 (), nTop, nBottom, nLeft2, nRight2);
-				bpr.ChartModel2 shape = sheet.Windows ().tfr(nidx);
+				nidx = sheet.Windows ().AddWindow(style.method_2 (), nTop, nBottom, nLeft2, nRight2);
+				bpr.ChartModel2 shape = sheet.Windows ().GetWindowAt(nidx);
 				shape.rfy ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
 				return shape;
 			}
 			
 			App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(strSouperHref,out nLeft,out nRight);
-			nidx = sheet.Windows ().tfq(style.method_2 (), width, height,nLeft, nRight);
-			bpr.ChartModel2 mcShape =sheet.Windows ().tfr(nidx);
+			nidx = sheet.Windows ().AddCustomWindow(style.method_2 (), width, height,nLeft, nRight);
+			bpr.ChartModel2 mcShape =sheet.Windows ().GetWindowAt(nidx);
 			mcShape.rfy ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
 			return mcShape;
 		}
@@ -142,7 +142,7 @@ namespace MapXmlImport
 						{
 							biz.StyleDefinition textStyle = (biz.StyleDefinition)this.styles[strTextStyle];
 							if(textStyle != null)
-								mcShape.rhe ().Font.ngj (textStyle.qxk ());
+								mcShape.rhe ().Font.CopyFrom (textStyle.qxk ());
 							if((textStyle != null) && (IsBlank (textStyle.qxh ()) == false))
 								mcShape.rhe ().rvl (this.NormalizeAngle (textStyle.qxh ()));
 
@@ -275,7 +275,7 @@ namespace MapXmlImport
 									case "Middle":
 										mcShape.rhj ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
 										mcShape.rhj ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhj ().rrt ().rts ().nfz (lineSty.qxk ().nfy ());
+										mcShape.rhj ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.rhj ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
 											mcShape.rhj ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
@@ -283,7 +283,7 @@ namespace MapXmlImport
 									case "Ends":
 										mcShape.rhk ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
 										mcShape.rhk ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhk ().rrt ().rts ().nfz (lineSty.qxk ().nfy ());
+										mcShape.rhk ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.rhk ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
 											mcShape.rhk ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
@@ -291,7 +291,7 @@ namespace MapXmlImport
 									case "Start":
 										mcShape.rhm ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
 										mcShape.rhm ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhm ().rrt ().rts ().nfz (lineSty.qxk ().nfy ());
+										mcShape.rhm ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.rhm ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
 											mcShape.rhm ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
@@ -299,7 +299,7 @@ namespace MapXmlImport
 									case "Both":
 										mcShape.rhl ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
 										mcShape.rhl ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhl ().rrt ().rts ().nfz (lineSty.qxk ().nfy ());
+										mcShape.rhl ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.rhl ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
 											mcShape.rhl ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
@@ -331,14 +331,14 @@ namespace MapXmlImport
 						bool visible = strVisible == "true";
 						for(int i2 = 0;i2<mcShape.method_18 ().Count ; i2++)
 						{
-							if( (mcShape.method_18 ().szi (i2).Kind == uType)
-								&& (visible == mcShape.method_18 ().szi (i2).Visible))
-								u.method_29 (mcShape.method_18 ().szi (i2));
+							if( (mcShape.method_18 ().GetAt (i2).Kind == uType)
+								&& (visible == mcShape.method_18 ().GetAt (i2).Visible))
+								u.method_29 (mcShape.method_18 ().GetAt (i2));
 						}
 						if(u.method_28 () == null)
 						{
 							App.Shapes3.ShapeModel nh = new App.Shapes3.ShapeModel(mcShape.method_18 (),uType, visible);
-							mcShape.method_18 ().szk (nh);
+							mcShape.method_18 ().AddSorted (nh);
 							u.method_29 (nh);
 
 						}
@@ -527,7 +527,7 @@ namespace MapXmlImport
 						string top = Converters2.EnumTextMapper.GetAttributeValue (loc,"Y");
 						string side = res.method_15 ();
 						if(side == "Left")
-							u.see ().sux (re).svx ().rxd (false);
+							u.see ().GetItem (re).svx ().rxd (false);
 						if((IsBlank (top) == true) && (IsBlank (left) == true))
 						{
 							if((mcShape.rgz () != (ckw.ActionCode)60) 
@@ -536,7 +536,7 @@ namespace MapXmlImport
 								&& (mcShape.rgz () != (ckw.ActionCode)39))
 							{
 								if(res.method_3 ().IsEmpty == false)
-									u.see ().sux (re).svz ().kjw (res.method_3 ());
+									u.see ().GetItem (re).svz ().kjw (res.method_3 ());
 							}
 							else
 							{
@@ -567,7 +567,7 @@ namespace MapXmlImport
 									if(res != null)
 									{
 										if(res.method_3 ().IsEmpty == false)
-											u.see ().sux (re).svz ().kjw (res.method_3 ());
+											u.see ().GetItem (re).svz ().kjw (res.method_3 ());
 									}
 									re++;
 								}
@@ -603,9 +603,9 @@ namespace MapXmlImport
 								if(res.method_3 ().IsEmpty == false)
 								{
 									if(pointStyle.method_3 ().IsEmpty == true)
-										u.see ().sux (re).svz ().kjw (res.method_3 ());
+										u.see ().GetItem (re).svz ().kjw (res.method_3 ());
 									else
-										u.see ().sux (re).svz ().kjw (pointStyle.method_3 ());
+										u.see ().GetItem (re).svz ().kjw (pointStyle.method_3 ());
 								}
 							}
 							else
@@ -622,7 +622,7 @@ namespace MapXmlImport
 									u.sfz ().ska ().kkd (1.0 - res.method_34 ());
 							}
 							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.see ().sux (re).svt (int.Parse (pointStyle.method_11 ()));
+								u.see ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
 							re++;
 							continue;
 						}
@@ -639,7 +639,7 @@ namespace MapXmlImport
 								for(int j =0;j<int.Parse (top);j++)
 								{
 									if(res.method_3 ().IsEmpty == false)
-										u.see ().sux (re).svz ().kjw (pointStyle.method_3 ());
+										u.see ().GetItem (re).svz ().kjw (pointStyle.method_3 ());
 									re++;
 								}
 							}
@@ -662,7 +662,7 @@ namespace MapXmlImport
 								}
 							}
 							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.see ().sux (re).svt (int.Parse (pointStyle.method_11 ()));
+								u.see ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
 						}
 						break;
 					default:
@@ -776,16 +776,16 @@ namespace MapXmlImport
 					case "FillStyle":
 						res.method_22 (this.workbook.Context.kgg ());
 						string fofillColor = Converters2.EnumTextMapper.GetAttributeValue (attri,"color");
-						if(IsBlank (fofillColor) == false)res.qxk ().nfz ((int)this.ParseLength (fofillColor));
+						if(IsBlank (fofillColor) == false)res.qxk ().SetFontSize ((int)this.ParseLength (fofillColor));
 
 						string fofillImageLink = Converters2.EnumTextMapper.GetAttributeValue (attri,"imageLink");
-						if(IsBlank (fofillImageLink) == false)res.qxk ().nge (Styling2.CssValues.ParseColor (fofillImageLink));
+						if(IsBlank (fofillImageLink) == false)res.qxk ().SetColor (Styling2.CssValues.ParseColor (fofillImageLink));
 
 						string fofillImageMappingMode = Converters2.EnumTextMapper.GetAttributeValue (attri,"imageMappingMode");
-						if(IsBlank (fofillImageMappingMode) == false)res.qxk ().nft (fofillImageMappingMode);
+						if(IsBlank (fofillImageMappingMode) == false)res.qxk ().SetFontName (fofillImageMappingMode);
 
 						string fotranslucent = Converters2.EnumTextMapper.GetAttributeValue (attri,"translucent");
-						if(IsBlank (fotranslucent) == false)res.qxk ().nfa(fotranslucent.ToLower () == "true");
+						if(IsBlank (fotranslucent) == false)res.qxk ().SetBold(fotranslucent.ToLower () == "true");
 
 						break;
 					case "Image":

@@ -258,7 +258,7 @@ namespace Packaging2
 
                             for (int itemIndex = 0; itemIndex < sheet.EnsurePivots().Count; itemIndex++)
                             {
-                                Media.MediaItem item = sheet.EnsurePivots().uxt(itemIndex);
+                                Media.MediaItem item = sheet.EnsurePivots().GetItem(itemIndex);
 
                                 // Modified items are skipped. RestoreState removes the same
                                 // prefix-plus-entry-id folder names for unmodified items, so the
@@ -404,7 +404,7 @@ namespace Packaging2
                     {
                         App.Layout.TemplateWriter templateWriter = new App.Layout.TemplateWriter(this.workbook, index, sheet.Windows(), writer);
 
-                        templateWriter.WriteDialogItem(sheet.Windows().tfr(0));
+                        templateWriter.WriteDialogItem(sheet.Windows().GetWindowAt(0));
                     }
                     else
                     {

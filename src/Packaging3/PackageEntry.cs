@@ -20,7 +20,7 @@ namespace Packaging3
 
 		public PackageEntry(string name, string contentType)
 		{
-			ConversionHelper.ydh(name, FeatureFlags.atbh(284300));
+			ConversionHelper.RequireNonEmpty(name, FeatureFlags.atbh(284300));
 			this.name = name;
 			this.contentType = contentType;
 			this.buffer = new MemoryStream(2048);

@@ -626,7 +626,7 @@ namespace Measurement
 			int num = sheet.GetShapeSet().Count - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().wgn(i);
+				Extent extent = sheet.GetShapeSet().GetRegion(i);
 				// The first region that contains the cell wins.
 				if (extent.RowStart <= row && extent.RowEnd >= row && extent.ColumnStart <= column && extent.ColumnEnd >= column)
 				{
@@ -649,7 +649,7 @@ namespace Measurement
 			int num = stack.Size() - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().wgn(stack.ItemAt(i));
+				Extent extent = sheet.GetShapeSet().GetRegion(stack.ItemAt(i));
 				if (extent.ColumnStart <= column && extent.ColumnEnd >= column)
 				{
 					return extent;
@@ -664,7 +664,7 @@ namespace Measurement
 			int num = sheet.GetShapeSet().Count - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().wgn(i);
+				Extent extent = sheet.GetShapeSet().GetRegion(i);
 				if (extent.RowStart > lastRow || extent.RowEnd < firstRow)
 				{
 					continue;

@@ -184,7 +184,7 @@ namespace Paper
 				SizeF size = (SizeF)sizes[key];
 				// The table entry goes first and the page size second. The tolerance applies to
 				// the comparison as a whole.
-				if (crq.ConversionHelper.ydm(size, target, tolerance))
+				if (crq.ConversionHelper.SizesApproxEqual(size, target, tolerance))
 				{
 					return (string)key;
 				}

@@ -1180,7 +1180,7 @@ namespace ProjectXmlLoader
                     part.SetKind((Kinds.EntryKind) 0);
                     CellStyleRules.CellStyleRule dhd2 = new CellStyleRules.CellStyleRule(part);
                     part.SetPayload(dhd2);
-                    dhd2.peh((str10 == null) || (str10 == FeatureFlags.atbh(485888)));
+                    dhd2.SetInverted((str10 == null) || (str10 == FeatureFlags.atbh(485888)));
                     dhd2.method_2(EnumTextMapper.ParseInt(str11));
                     reader.Skip();
                 }
@@ -1908,7 +1908,7 @@ namespace ProjectXmlLoader
                             {
                                 if ((col == -1) && (xf == -1))
                                 {
-                                    this.sheet.HorizontalPageBreaks().wft(row, 0);
+                                    this.sheet.HorizontalPageBreaks().AddBreak(row, 0);
                                 }
                                 else
                                 {
@@ -1920,7 +1920,7 @@ namespace ProjectXmlLoader
                                     {
                                         xf = 0xff;
                                     }
-                                    this.sheet.HorizontalPageBreaks().wfq(row, col, xf);
+                                    this.sheet.HorizontalPageBreaks().AddRangeBreak(row, col, xf);
                                 }
                             }
                         }
@@ -2424,7 +2424,7 @@ namespace ProjectXmlLoader
                             mergedRange.RowEnd = mergedRange.RowStart;
                             mergedRange.ColumnEnd = mergedRange.ColumnStart;
                         }
-                        this.sheet.SheetData().method_18().wgo(mergedRange);
+                        this.sheet.SheetData().method_18().AddRegion(mergedRange);
                     }
                     else
                     {
@@ -2524,7 +2524,7 @@ namespace ProjectXmlLoader
                 }
                 reader.MoveToElement();
             }
-            App.Sequencing.EventList row = this.sheet.SheetData().hmk().hwr(rowIndex, false, false);
+            App.Sequencing.EventList row = this.sheet.SheetData().hmk().FindOrInsertRun(rowIndex, false, false);
             if (styleId != -1 && customFormat)
             {
                 object styleIndex = this.registry.Tables[styleId];
@@ -3283,7 +3283,7 @@ namespace ProjectXmlLoader
                 else
                 {
                     region.Rects.AddRange(list);
-                    regionIndex = this.sheet.EnsureCharts().who(region);
+                    regionIndex = this.sheet.EnsureCharts().AddExistingEntry(region);
                     region.Host = this.sheet.EnsureCharts();
                 }
                 reader.Read();
@@ -3343,7 +3343,7 @@ namespace ProjectXmlLoader
                             region.Rects.AddRange(list);
                             if (region.ItemCount() > 0)
                             {
-                                regionIndex = this.sheet.EnsureCharts().who(region);
+                                regionIndex = this.sheet.EnsureCharts().AddExistingEntry(region);
                                 region.Host = this.sheet.EnsureCharts();
                             }
                         }
@@ -3618,7 +3618,7 @@ namespace ProjectXmlLoader
                             int count = this.sheet.EnsureCharts().Count;
                             for (int i = 0; i < count; i++)
                             {
-                                Clipping.ClipRegion candidates = this.sheet.EnsureCharts().whm(i);
+                                Clipping.ClipRegion candidates = this.sheet.EnsureCharts().GetEntry(i);
                                 for (int k = 0; k < candidates.ItemCount(); k++)
                                 {
                                     App.Spreadsheet2.CellValue candidate = candidates.GetItem(k);
@@ -4087,11 +4087,11 @@ namespace ProjectXmlLoader
             }
             if (format.armo != null)
             {
-                format.armo.akko(style, true);
+                format.armo.WriteTo(style, true);
             }
             if (format.armp != null)
             {
-                format.armp.akkt(style);
+                format.armp.WriteTo(style);
             }
         }
 

@@ -17,9 +17,9 @@ namespace ProjectXmlReaders
             this.airDoc = xmlTranslator.mxd;
             // The window is set up before window 0's page setup is cached. Every later handler
             // writes into that cached object instead of looking it up again.
-            this.airDoc.Windows().tgc(new bpr.ChartModel2(this.airDoc));
+            this.airDoc.Windows().AppendWindow(new bpr.ChartModel2(this.airDoc));
             this.airDoc.SetKind(agc.ChunkKind.Worksheet);
-            this.airSection = this.airDoc.Windows().tfr(0).rko();
+            this.airSection = this.airDoc.Windows().GetWindowAt(0).rko();
         }
 
         [Markup2.Flag(true)]
@@ -628,7 +628,7 @@ namespace ProjectXmlReaders
                         }
                         else if (reader.LocalName == "BaseSheetNameOption")
                         {
-                            this.airDoc.Windows().tfr(0).rgr(Converters2.EnumTextMapper.IsFlagToken(reader.Value));
+                            this.airDoc.Windows().GetWindowAt(0).rgr(Converters2.EnumTextMapper.IsFlagToken(reader.Value));
                             baseSheetOptionSet = true;
                         }
                     }
@@ -638,7 +638,7 @@ namespace ProjectXmlReaders
                 // leaves window 0's option untouched.
                 if (!baseSheetOptionSet)
                 {
-                    this.airDoc.Windows().tfr(0).rgr(false);
+                    this.airDoc.Windows().GetWindowAt(0).rgr(false);
                 }
             }
             reader.Skip();

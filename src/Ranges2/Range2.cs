@@ -1006,7 +1006,7 @@ namespace Ranges2
                             style = cell.CloneStyle();
                             // The border edge of the cloned style is edited in place before the
                             // clone is assigned.
-                            border = style.Borders().ukd(atl.BorderEdge.Bottom);
+                            border = style.Borders().GetSlot(atl.BorderEdge.Bottom);
                             border.LineStyle = lineStyle;
                             border.Color = color;
                             cell.SetStyleIndex(style);
@@ -1024,7 +1024,7 @@ namespace Ranges2
                         else
                         {
                             style = cell.CloneStyle();
-                            border = style.Borders().ukd(atl.BorderEdge.Left);
+                            border = style.Borders().GetSlot(atl.BorderEdge.Left);
                             border.LineStyle = lineStyle;
                             border.Color = color;
                             cell.SetStyleIndex(style);
@@ -1042,7 +1042,7 @@ namespace Ranges2
                         else
                         {
                             style = cell.CloneStyle();
-                            border = style.Borders().ukd(atl.BorderEdge.Right);
+                            border = style.Borders().GetSlot(atl.BorderEdge.Right);
                             border.LineStyle = lineStyle;
                             border.Color = color;
                             cell.SetStyleIndex(style);
@@ -1060,7 +1060,7 @@ namespace Ranges2
                         else
                         {
                             style = cell.CloneStyle();
-                            border = style.Borders().ukd(atl.BorderEdge.Top);
+                            border = style.Borders().GetSlot(atl.BorderEdge.Top);
                             border.LineStyle = lineStyle;
                             border.Color = color;
                             cell.SetStyleIndex(style);
@@ -1314,7 +1314,7 @@ namespace Ranges2
             // Every step up to here needs the old bounds in rangeInternal: MoveCell offsets,
             // formula and name rewriting, and note matching. The extent is replaced only after
             // this call, so the replacement must stay last.
-            sheetData.GetShapeSet().whg(rangeInternal, rows, columns, row, column);
+            sheetData.GetShapeSet().OffsetRegions(rangeInternal, rows, columns, row, column);
             rangeInternal = default(bqf.Extent);
             rangeInternal.RowStart = row;
             rangeInternal.ColumnStart = column;
@@ -1553,7 +1553,7 @@ namespace Ranges2
             // Merged areas are copied after the styles and never transposed here.
             CopyMergedAreas(source, false);
             if (source.sheetData.Sheet().EnsureCharts().Count != 0)
-                sheetData.Sheet().EnsureCharts().whl(source.sheetData.Sheet().EnsureCharts(), source.rangeInternal, rangeInternal, state, false);
+                sheetData.Sheet().EnsureCharts().CopyRegion(source.sheetData.Sheet().EnsureCharts(), source.rangeInternal, rangeInternal, state, false);
         }
 
         private int GetAdjustedStyleIndex(int row, int column)
@@ -1566,22 +1566,22 @@ namespace Ranges2
             if (index != -1 && index != 15) style = workbook.method_58().ngu(index);
 
             // a top cell without a top border takes over the bottom border of the cell above
-            if (row == rangeInternal.RowStart && row != 0 && style.Borders().ukd(atl.BorderEdge.Top).LineStyle == ajs.BorderLineStyle.None)
+            if (row == rangeInternal.RowStart && row != 0 && style.Borders().GetSlot(atl.BorderEdge.Top).LineStyle == ajs.BorderLineStyle.None)
             {
                 Evaluation2.Cell above = sheetData.FindCell(row - 1, column);
                 if (above != null && above.HasStyle())
                 {
                     Formatting3.CellStyle aboveStyle = above.CloneStyle();
-                    if (aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
+                    if (aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
                     {
                         if (adjusted == null)
                         {
                             adjusted = new Formatting3.CellStyle(workbook);
                             adjusted.CopyFrom(style);
                         }
-                        Borders.BorderEdge top = adjusted.Borders().ukd(atl.BorderEdge.Top);
-                        top.LineStyle = aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).LineStyle;
-                        top.borderModel.kdq(aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).borderModel);
+                        Borders.BorderEdge top = adjusted.Borders().GetSlot(atl.BorderEdge.Top);
+                        top.LineStyle = aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle;
+                        top.borderModel.kdq(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).borderModel);
                     }
                 }
             }
@@ -1601,7 +1601,7 @@ namespace Ranges2
             // The index steps back after each removal so the next area is not skipped.
             for (int i = 0; i < sheetData.GetShapeSet().Count; i++)
             {
-                bqf.Extent area = sheetData.GetShapeSet().wgn(i);
+                bqf.Extent area = sheetData.GetShapeSet().GetRegion(i);
                 if (area.RowStart >= target.RowStart && area.RowEnd <= target.RowEnd && area.ColumnStart >= target.ColumnStart && area.ColumnEnd <= target.ColumnEnd)
                 {
                     sheetData.GetShapeSet().RemoveAt(i);
@@ -1614,7 +1614,7 @@ namespace Ranges2
             int count = source.sheetData.GetShapeSet().Count;
             for (int i = 0; i < count; i++)
             {
-                bqf.Extent area = source.sheetData.GetShapeSet().wgn(i);
+                bqf.Extent area = source.sheetData.GetShapeSet().GetRegion(i);
                 // Only areas wholly inside the source are copied, keeping their offset from the
                 // source's top-left.
                 if (area.RowStart >= origin.RowStart && area.RowEnd <= origin.RowEnd && area.ColumnStart >= origin.ColumnStart && area.ColumnEnd <= origin.ColumnEnd)
@@ -1632,7 +1632,7 @@ namespace Ranges2
                         moved.RowEnd = moved.RowStart + columns - 1;
                         moved.ColumnStart = target.ColumnStart + rowOffset;
                         moved.ColumnEnd = moved.ColumnStart + rows - 1;
-                        sheetData.GetShapeSet().wgo(moved);
+                        sheetData.GetShapeSet().AddRegion(moved);
                     }
                     else
                     {
@@ -1641,7 +1641,7 @@ namespace Ranges2
                         moved.RowEnd = moved.RowStart + rows - 1;
                         moved.ColumnStart = target.ColumnStart + columnOffset;
                         moved.ColumnEnd = moved.ColumnStart + columns - 1;
-                        sheetData.GetShapeSet().wgo(moved);
+                        sheetData.GetShapeSet().AddRegion(moved);
                     }
                 }
             }
@@ -1896,7 +1896,7 @@ namespace Ranges2
                 case wf.PasteKind.AllExceptBorders:
                 case wf.PasteKind.Formats:
                     CopyMergedAreas(source, options.IsReady);
-                    sheetData.Sheet().EnsureCharts().whl(source.sheetData.Sheet().EnsureCharts(), source.Bounds, Bounds, state, options.IsReady);
+                    sheetData.Sheet().EnsureCharts().CopyRegion(source.sheetData.Sheet().EnsureCharts(), source.Bounds, Bounds, state, options.IsReady);
                     break;
             }
 
@@ -2082,7 +2082,7 @@ namespace Ranges2
             if (source.sheetData.Sheet().PageBreaksList().Count != 0)
                 sheetData.Sheet().PageBreaksList().vdb(source.sheetData.Sheet().PageBreaksList(), source.rangeInternal, rangeInternal, state, false);
             if (source.sheetData.Sheet().EnsureCharts().Count != 0)
-                sheetData.Sheet().EnsureCharts().whl(source.sheetData.Sheet().EnsureCharts(), source.rangeInternal, rangeInternal, state, false);
+                sheetData.Sheet().EnsureCharts().CopyRegion(source.sheetData.Sheet().EnsureCharts(), source.rangeInternal, rangeInternal, state, false);
         }
 
         /// <summary>

@@ -236,7 +236,7 @@ namespace Records3
 				case bwq.ItemKind.Chart:
 					bpr.ChartModel2 chart = new bpr.ChartModel2(_workbook.ldh(_sheet.Position()), _items);
 					if (!IsDirectContainer())
-						_sheet.Windows().tgc(chart);
+						_sheet.Windows().AppendWindow(chart);
 					ret = chart.rfy();
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					SheetProtocol.RecordDecoder decoder = new SheetProtocol.RecordDecoder(_dataReader, _stream, _workbook, _sheet);
@@ -850,7 +850,7 @@ namespace Records3
 					if (nameLength != 0)
 					{
 						int nameOffset = BitConverter.ToUInt16(data, 6);
-						worldObject.method_66(_workbook.method_4().aeym(12, nameOffset, data, 0, 0, false));
+						worldObject.method_66(_workbook.method_4().DecodeBlock(12, nameOffset, data, 0, 0, false));
 
 						if (worldObject.method_65() != null && worldObject.method_65().StartsWith("!"))
 							worldObject.method_66(worldObject.method_65().Substring(1));

@@ -47,7 +47,7 @@ namespace Records9
 					if (charIndex < SFG.Count)
 					{
 						charIndex = (int)SFG[charIndex];
-						TextRange.GetStyle().ngj(WTL.lfy(charIndex));
+						TextRange.GetStyle().CopyFrom(WTL.lfy(charIndex));
 					}
 					ptr += 4;
 				}

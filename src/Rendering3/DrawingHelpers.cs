@@ -373,10 +373,10 @@ namespace Rendering3
                 return fmtCond.CloneWithStyle(clRangeIndex.Line, clRangeIndex.Column, clRangeIndex.Width, clRangeIndex.Height);
             }
 
-            int nCondCnfIndex = clDoc.CellStore().hws(nIndex);
+            int nCondCnfIndex = clDoc.CellStore().FindRunIndex(nIndex);
             if (nCondCnfIndex != -1)
             {
-                EventList events = clDoc.CellStore().hwl(nCondCnfIndex);
+                EventList events = clDoc.CellStore().RunAt(nCondCnfIndex);
                 if (events.HasReference())
                 {
                     return events.GetReference();
@@ -407,10 +407,10 @@ namespace Rendering3
             CellStyle item = ResolveCellStyle(clDoc, fmtCondition, rcAppearRange.Line, rcAppearRange.Height, clDoc.GetPageSetup().lgp(), headerRange);
             fmtCondition = clDoc.FindCell(rcAppearRange.Width, rcAppearRange.Height);
             b.CopyFrom(item);
-            b.Borders().ukd(atl.BorderEdge.Top).uku(ajs.BorderLineStyle.None);
-            b.Borders().ukd(atl.BorderEdge.Bottom).uku(ajs.BorderLineStyle.None);
-            b.Borders().ukd(atl.BorderEdge.Left).uku(ajs.BorderLineStyle.None);
-            b.Borders().ukd(atl.BorderEdge.Right).uku(ajs.BorderLineStyle.None);
+            b.Borders().GetSlot(atl.BorderEdge.Top).SetLineStyle(ajs.BorderLineStyle.None);
+            b.Borders().GetSlot(atl.BorderEdge.Bottom).SetLineStyle(ajs.BorderLineStyle.None);
+            b.Borders().GetSlot(atl.BorderEdge.Left).SetLineStyle(ajs.BorderLineStyle.None);
+            b.Borders().GetSlot(atl.BorderEdge.Right).SetLineStyle(ajs.BorderLineStyle.None);
             return b;
         }
 
@@ -1225,9 +1225,9 @@ namespace Rendering3
             {
                 return false;
             }
-            if ((_fmt.Borders().ukd(atl.BorderEdge.Bottom).ukt() == ajs.BorderLineStyle.None) && (_fmt.Borders().ukd(atl.BorderEdge.Right).ukt() == ajs.BorderLineStyle.None) && (_fmt.Borders().ukd(atl.BorderEdge.Top).ukt() == ajs.BorderLineStyle.None))
+            if ((_fmt.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle() == ajs.BorderLineStyle.None) && (_fmt.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle() == ajs.BorderLineStyle.None) && (_fmt.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle() == ajs.BorderLineStyle.None))
             {
-                return _fmt.Borders().ukd(atl.BorderEdge.Left).ukt() != ajs.BorderLineStyle.None;
+                return _fmt.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle() != ajs.BorderLineStyle.None;
             }
             return true;
         }

@@ -977,8 +977,8 @@ namespace ReportLayout
 			}
 			// Border edges 32 and 16 are read only when the style has borders, and are null
 			// otherwise.
-			layout.prb = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().ukd((atl.BorderEdge)32);
-			layout.prc = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().ukd((atl.BorderEdge)16);
+			layout.prb = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().GetSlot((atl.BorderEdge)32);
+			layout.prc = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().GetSlot((atl.BorderEdge)16);
 			if (layout.method_7().WrapText() && layout.method_35())
 			{
 				// Wrapped text is never shrunk to fit.
@@ -1791,8 +1791,8 @@ namespace ReportLayout
 		private void RenderChartSheet(Spreadsheet3.Sheet sheet)
 		{
 			cellRenderer.OutputGroup = new zw.DrawingGroup();
-			bpr.ChartModel2 chart = reportSource.Windows().tfr(0);
-			App.Printing.PageSetup setup = reportSource.Windows().tfr(0).rko();
+			bpr.ChartModel2 chart = reportSource.Windows().GetWindowAt(0);
+			App.Printing.PageSetup setup = reportSource.Windows().GetWindowAt(0).rko();
 			cellRenderer.DataSource = reportSource.SheetData();
 			cellRenderer.ResetGroups();
 			cellRenderer.InitializeOverlay();

@@ -201,7 +201,7 @@ namespace Reporting2
 			if ( sheet.Windows().Count == 0 )
 				return;
 
-			bpr.ChartModel2 chart = sheet.Windows().tfr( 0 );
+			bpr.ChartModel2 chart = sheet.Windows().GetWindowAt( 0 );
 			if ( chart == null )
 				return;
 
@@ -840,15 +840,15 @@ namespace Documentation2
 			writer.nlm( Text( 606222 ) + FormatBorder( style, atl.BorderEdge.Bottom ) + Text( 606256 ) );
 			writer.nlm( Text( 606262 ) + FormatBorder( style, atl.BorderEdge.Left ) + Text( 606292 ) );
 
-			if ( style.Borders().ukd( atl.BorderEdge.DiagonalDown ) != null )
+			if ( style.Borders().GetSlot( atl.BorderEdge.DiagonalDown ) != null )
 				writer.nlm( Text( 606298 ) + FormatBorder( style, atl.BorderEdge.DiagonalDown ) + Text( 606340 ) );
-			if ( style.Borders().ukd( atl.BorderEdge.DiagonalUp ) != null )
+			if ( style.Borders().GetSlot( atl.BorderEdge.DiagonalUp ) != null )
 				writer.nlm( Text( 606346 ) + FormatBorder( style, atl.BorderEdge.DiagonalUp ) + Text( 606384 ) );
 		}
 
 		private string FormatBorder( Formatting3.CellStyle style, atl.BorderEdge edge )
 		{
-			global::Borders.BorderEdge border = style.Borders().ukd( edge );
+			global::Borders.BorderEdge border = style.Borders().GetSlot( edge );
 			ajs.BorderLineStyle line = border.LineStyle;
 			// Line style 0 returns a fixed text with no color.
 			if ( line == 0 )

@@ -49,7 +49,7 @@ internal class ReportBuilder
 		{
 			return;
 		}
-		PackageEntry postData = document.Entries().afxm("./maplist.xml");
+		PackageEntry postData = document.Entries().GetEntry("./maplist.xml");
 		// Keys are cast to string. Only fonts whose IsLocked is true get a relation on
 		// maplist.xml.
 		foreach (object key in fontWriter.method_9().Keys)
@@ -132,7 +132,7 @@ internal class ReportBuilder
 			pageSizeParts[text] = text2;
 			PackageEntry entry = new PackageEntry(text2, "application/xml");
 			PackageHelper.WriteSizedPage(new ContentStreamWriter(entry.Buffer(), true), pageSize, true);
-			document.Entries().afxj(entry);
+			document.Entries().AddEntry(entry);
 		}
 		// Every page gets the relation, including pages that reuse an existing size part.
 		fontWriter.CurrentEntry().Relations().GetOrAddId("m:pagesetup", text2, false);
@@ -143,7 +143,7 @@ internal class ReportBuilder
 		PackageEntry entry = new PackageEntry("./images/Content_Types.xml", "");
 		PackageHelper.WriteEmptyPackage(new ContentStreamWriter(entry.Buffer(), true));
 		iteratorIndex.Relations().GetOrAddId("/_rels/.rels", entry.EntryName(), false);
-		document.Entries().afxj(entry);
+		document.Entries().AddEntry(entry);
 	}
 
 	private void WriteDocumentPart(PackageEntry iteratorIndex)
@@ -152,7 +152,7 @@ internal class ReportBuilder
 		// If AddPage was never called on page 1, firstPageSize is still 0×0.
 		PackageHelper.WriteSizedPage(new ContentStreamWriter(entry.Buffer(), true), firstPageSize, false);
 		iteratorIndex.Relations().GetOrAddId("/_rels/.rels", entry.EntryName(), false);
-		document.Entries().afxj(entry);
+		document.Entries().AddEntry(entry);
 	}
 
 	private void Initialize()
@@ -164,7 +164,7 @@ internal class ReportBuilder
 		indexWriter.ybq("MapList");
 		indexWriter.yby("Version", "3.0");
 		WriteContentTypes(entry);
-		document.Entries().afxk(entry);
+		document.Entries().QueueEntry(entry);
 	}
 
 	private void WriteMapData()
@@ -184,7 +184,7 @@ internal class ReportBuilder
 		document.RelationIds().GetOrAddId("/map_data.xml", "maps/0000.xml", false);
 		// The document.xml relation hangs off the map-data entry, which is added afterwards.
 		WriteDocumentPart(entry);
-		document.Entries().afxj(entry);
+		document.Entries().AddEntry(entry);
 	}
 
 	private void WriteProperties()
@@ -201,7 +201,7 @@ internal class ReportBuilder
 		Metadata.FileMetadata metadata = fontWriter.method_8();
 		CoreProperties.WriteCoreProperties(writer, metadata.Title(), metadata.Product(), metadata.Vendor(), metadata.Trademark(), metadata.Comments(), metadata.Company(), metadata.Version(), metadata.CreatedAt(), metadata.ModifiedAt(), metadata.AccessedAt(), metadata.Language());
 		document.RelationIds().GetOrAddId("/legend.xml", "maps/map_700.xml", false);
-		document.Entries().afxj(entry);
+		document.Entries().AddEntry(entry);
 	}
 
 	/// <summary>

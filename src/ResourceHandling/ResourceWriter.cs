@@ -88,7 +88,7 @@ namespace ResourceHandling
                         {
                             MarkupParser parser = new MarkupParser(entry.nkr, presentation, new ParserOptions(), Encoding.UTF8);
                             parser.SetCurrentElement(this.loadingOptions);
-                            parser.GetBuilder().nsv(entry.nkr);
+                            parser.GetBuilder().LoadStream(entry.nkr);
                             foreach (DictionaryEntry item in parser.GetBuilder().method_34().method_73())
                             {
                                 // If an earlier part already supplied the same key, its value

@@ -124,10 +124,10 @@ namespace RowOperations
 			// of the range is cleared, including the last.
 			while (this.currentRow <= extent.RowEnd)
 			{
-				int infoIndex = this.worksheet.ColumnInfos().wfx(this.currentRow + 1);
+				int infoIndex = this.worksheet.ColumnInfos().IndexOfColumn(this.currentRow + 1);
 				if (infoIndex != -1)
 				{
-					this.worksheet.ColumnInfos().wfw(infoIndex);
+					this.worksheet.ColumnInfos().RemoveAt3(infoIndex);
 				}
 				this.currentRow++;
 			}
@@ -280,7 +280,7 @@ namespace RowOperations
 			string formulaPrefix = Config2.FeatureFlags.atbh(538636) + sortRank + Config2.FeatureFlags.atbh(538660);
 			Evaluation2.Cell labelCell = null;
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.worksheet.GetPageSetup());
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetWrapText(true);
 			int styleIndex = this.worksheet.GetPageSetup().lga(style);
 			int valueColumn = -1;
@@ -391,7 +391,7 @@ namespace RowOperations
 				}
 				if (this.insertBreaks && !done)
 				{
-					this.worksheet.ColumnInfos().wft(this.currentRow + 1, 0);
+					this.worksheet.ColumnInfos().AddBreak(this.currentRow + 1, 0);
 				}
 				groupKey = keyCell.GetFormattedText();
 				if (groupEnd != -1)
@@ -481,7 +481,7 @@ namespace RowOperations
 			{
 				this.worksheet.GroupRange(this.range.RowStart, this.currentRow - 1, false);
 			}
-			this.worksheet.ColumnInfos().wft(this.currentRow + 1, 0);
+			this.worksheet.ColumnInfos().AddBreak(this.currentRow + 1, 0);
 		}
 
 		private void InsertSubtotalsBottomUp()
@@ -498,7 +498,7 @@ namespace RowOperations
 			string formulaPrefix = Config2.FeatureFlags.atbh(538678) + sortRank + Config2.FeatureFlags.atbh(538702);
 			Evaluation2.Cell labelCell = null;
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.worksheet.GetPageSetup());
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetWrapText(true);
 			int styleIndex = this.worksheet.GetPageSetup().lga(style);
 			// Walks up the range, so inserts below currentRow do not move rows still to be read.
@@ -587,7 +587,7 @@ namespace RowOperations
 					groupEnd = -1;
 					if (this.insertBreaks && !done)
 					{
-						this.worksheet.ColumnInfos().wft(groupStart + 1, 0);
+						this.worksheet.ColumnInfos().AddBreak(groupStart + 1, 0);
 					}
 					groupKey = text;
 					// The next group ends at the current row, which sits above the insert and has
@@ -653,7 +653,7 @@ namespace RowOperations
 			{
 				this.worksheet.GroupRange(this.range.RowStart + 1, this.range.RowEnd, false);
 			}
-			this.worksheet.ColumnInfos().wft(groupStart + 1, 0);
+			this.worksheet.ColumnInfos().AddBreak(groupStart + 1, 0);
 		}
 	}
 }

@@ -74,14 +74,14 @@ namespace SheetProtocol
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vpn(payload);
+						model.rko().LoadHeaderSections(payload);
 					}
 					break;
 				case 21:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vpo(payload);
+						model.rko().LoadFooterSections(payload);
 					}
 					break;
 				case 38:
@@ -144,7 +144,7 @@ namespace SheetProtocol
 					{
 						break;
 					}
-					model.rko().voe(payload);
+					model.rko().LoadFromBytes(payload);
 					model.rko().method_1(true);
 					break;
 				case 233:
@@ -766,7 +766,7 @@ namespace SheetProtocol
 			int shapeCount = chart.method_18().Count;
 			if (chart.rhd().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
 			{
-				if (chart.rel.szi(0).HasShadow)
+				if (chart.rel.GetAt(0).HasShadow)
 				{
 					kind = (ckw.ActionCode)65;
 				}
@@ -775,17 +775,17 @@ namespace SheetProtocol
 			{
 				if (shapeCount == 1)
 				{
-					if (kind == (ckw.ActionCode)37 && chart.method_18().szi(0).HasGradient)
+					if (kind == (ckw.ActionCode)37 && chart.method_18().GetAt(0).HasGradient)
 					{
 						kind = (ckw.ActionCode)66;
 					}
 				}
-				else if (shapeCount == 2 && !chart.method_18().szi(0).Visible && chart.method_18().szi(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind == (ckw.ActionCode)37)
+				else if (shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37)
 				{
 					kind = (ckw.ActionCode)67;
 				}
 			}
-			else if (chart.rhd().Count == 5 && shapeCount == 2 && !chart.method_18().szi(0).Visible && chart.method_18().szi(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().szi(1).Kind == (ckw.ActionCode)37 && chart.method_18().szi(1).HasGradient)
+			else if (chart.rhd().Count == 5 && shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37 && chart.method_18().GetAt(1).HasGradient)
 			{
 				kind = (ckw.ActionCode)68;
 			}
@@ -3648,7 +3648,7 @@ namespace SheetProtocol
 					chart.method_18().AddSorted(shape);
 				}
 			}
-			return chart.method_18().szi(index);
+			return chart.method_18().GetAt(index);
 		}
 
 		private string FindFormatString(int id)

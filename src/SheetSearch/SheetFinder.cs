@@ -120,7 +120,7 @@ namespace SheetSearch {
 				if (startCell == null) {
 					rowIndex = 0;
 					for (; rowIndex < sheet.CellStore().Count; rowIndex++) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						for (cellIndex = 0; cellIndex < list.EventCount(); cellIndex++) {
 							cell = list.GetEventAt(cellIndex);
 							if (IsMatch(cell)) return cell;
@@ -133,7 +133,7 @@ namespace SheetSearch {
 					// row. The scan starts one cell past that position.
 					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out startRow, out startColumn);
 					for (rowIndex = startRow; rowIndex < sheet.CellStore().Count; rowIndex++) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						for (cellIndex = (rowIndex == startRow ? startColumn + 1 : 0); cellIndex < list.EventCount(); cellIndex++) {
 							cell = list.GetEventAt(cellIndex);
 							if (IsMatch(cell)) return cell;
@@ -144,7 +144,7 @@ namespace SheetSearch {
 			} else {
 				if (startCell == null) {
 					for (rowIndex = sheet.CellStore().Count - 1; rowIndex >= 0; rowIndex--) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						for (cellIndex = list.EventCount() - 1; cellIndex >= 0; cellIndex--) {
 							cell = list.GetEventAt(cellIndex);
 							if (IsMatch(cell)) return cell;
@@ -155,7 +155,7 @@ namespace SheetSearch {
 					int row = -1, col = -1;
 					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex >= 0; rowIndex--) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						// Starts one cell before the start position, then takes earlier rows from
 						// their last cell.
 						for (cellIndex = rowIndex == row ? col - 1 : list.EventCount() - 1; cellIndex >= 0; cellIndex--) {
@@ -179,7 +179,7 @@ namespace SheetSearch {
 			if (options.SearchForward) {
 				if (startCell == null) {
 					for (rowIndex = 0; rowIndex < sheet.CellStore().Count; rowIndex++) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						if (list.trackIndex < range.RowStart)
 							continue;
 						if (list.trackIndex > range.RowEnd)
@@ -198,7 +198,7 @@ namespace SheetSearch {
 					int row = -1, col = -1;
 					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex < sheet.CellStore().Count; rowIndex++) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						if (list.trackIndex < range.RowStart)
 							continue;
 						if (list.trackIndex > range.RowEnd)
@@ -217,7 +217,7 @@ namespace SheetSearch {
 			} else {
 				if (startCell == null) {
 					for (rowIndex = sheet.CellStore().Count - 1; rowIndex >= 0; rowIndex--) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						// Backward, rows after the range are skipped and the first row before it
 						// ends the scan.
 						if (list.trackIndex > range.RowEnd)
@@ -238,7 +238,7 @@ namespace SheetSearch {
 					int row = -1, col = -1;
 					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex >= 0; rowIndex--) {
-						list = sheet.CellStore().hwl(rowIndex);
+						list = sheet.CellStore().RunAt(rowIndex);
 						if (list.trackIndex > range.RowEnd)
 							continue;
 						if (list.trackIndex < range.RowStart)

@@ -47,25 +47,25 @@ namespace Snapshots
             bool flag2 = this.topValue != null;
             if (flag2)
             {
-                this.ApplyEdge(this.topValue, style.Borders().ukd((atl.BorderEdge)4));
+                this.ApplyEdge(this.topValue, style.Borders().GetSlot((atl.BorderEdge)4));
             }
 
             bool flag3 = this.leftValue != null;
             if (flag3)
             {
-                this.ApplyEdge(this.leftValue, style.Borders().ukd((atl.BorderEdge)8));
+                this.ApplyEdge(this.leftValue, style.Borders().GetSlot((atl.BorderEdge)8));
             }
 
             bool flag4 = this.rightValue != null;
             if (flag4)
             {
-                this.ApplyEdge(this.rightValue, style.Borders().ukd((atl.BorderEdge)1));
+                this.ApplyEdge(this.rightValue, style.Borders().GetSlot((atl.BorderEdge)1));
             }
 
             bool flag5 = this.bottomValue != null;
             if (flag5)
             {
-                this.ApplyEdge(this.bottomValue, style.Borders().ukd((atl.BorderEdge)2));
+                this.ApplyEdge(this.bottomValue, style.Borders().GetSlot((atl.BorderEdge)2));
             }
 
             bool flag6 = this.outerValue != null || this.innerValue != null;
@@ -96,13 +96,13 @@ namespace Snapshots
                 bool primary = this.hasPrimaryFlag;
                 if (primary)
                 {
-                    this.ApplyEdge(this.extraValue, style.Borders().ukd((atl.BorderEdge)16));
+                    this.ApplyEdge(this.extraValue, style.Borders().GetSlot((atl.BorderEdge)16));
                 }
 
                 bool secondary = this.hasSecondaryFlag;
                 if (secondary)
                 {
-                    this.ApplyEdge(this.extraValue, style.Borders().ukd((atl.BorderEdge)32));
+                    this.ApplyEdge(this.extraValue, style.Borders().GetSlot((atl.BorderEdge)32));
                 }
             }
         }

@@ -337,7 +337,7 @@ namespace Spreadsheet2
 			Spreadsheet5.Worksheet2 worksheet = this.sheet.SheetData();
 			for (int i = 0; i < worksheet.CellStore().Count; i++)
 			{
-				App.Sequencing.EventList rowInfo = worksheet.CellStore().hwl(i);
+				App.Sequencing.EventList rowInfo = worksheet.CellStore().RunAt(i);
 				bool disabled = rowInfo.IsDisabled();
 				if (disabled)
 				{
@@ -412,7 +412,7 @@ namespace Spreadsheet2
 					bool multiRow = this.extent.RowEnd != this.extent.RowStart;
 					for (int i = 0; i < worksheet.CellStore().Count; i++)
 					{
-						App.Sequencing.EventList rowInfo = worksheet.CellStore().hwl(i);
+						App.Sequencing.EventList rowInfo = worksheet.CellStore().RunAt(i);
 						bool inRange = rowInfo.TrackIndex() >= row;
 						if (inRange)
 						{
@@ -575,11 +575,11 @@ namespace Spreadsheet2
 					// filter that rejects it.
 					for (row = this.extent.RowStart + 1; row <= lastRow; row++)
 					{
-						int storeIndex = worksheet.CellStore().hws(row);
+						int storeIndex = worksheet.CellStore().FindRunIndex(row);
 						bool hasRowInfo = storeIndex != -1;
 						if (hasRowInfo)
 						{
-							App.Sequencing.EventList rowInfo = worksheet.CellStore().hwl(storeIndex);
+							App.Sequencing.EventList rowInfo = worksheet.CellStore().RunAt(storeIndex);
 							bool alreadyHidden = rowInfo.IsDisabled() || rowInfo.GetDurationBeats() == 0.0;
 							if (alreadyHidden)
 							{

@@ -403,55 +403,55 @@ namespace Spreadsheet5
 		/// </summary>
 		private void SyncBorderEdges(Formatting3.CellStyle style, int row, int column)
 		{
-			if ((style.GetBordersIfPresent() == null || (int)style.Borders().ukd(atl.BorderEdge.Top).ukt() == 0) && !this.RowHasCells(row - 1))
+			if ((style.GetBordersIfPresent() == null || (int)style.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle() == 0) && !this.RowHasCells(row - 1))
 			{
 				Evaluation2.Cell above = this.FindCell(row - 1, column);
 				if (above != null)
 				{
 					Formatting3.CellStyle aboveStyle = above.CloneStyle();
-					if (aboveStyle.GetBordersIfPresent() != null && (int)aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).ukt() != 0)
+					if (aboveStyle.GetBordersIfPresent() != null && (int)aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle() != 0)
 					{
-						style.Borders().ukd(atl.BorderEdge.Top).uku(aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).ukt());
-						style.Borders().ukd(atl.BorderEdge.Top).uko.kdq(aboveStyle.Borders().ukd(atl.BorderEdge.Bottom).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Top).SetLineStyle(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle());
+						style.Borders().GetSlot(atl.BorderEdge.Top).uko.kdq(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).uko);
 					}
 				}
 			}
-			if ((style.GetBordersIfPresent() == null || (int)style.Borders().ukd(atl.BorderEdge.Bottom).ukt() == 0) && !this.RowHasCells(row + 1))
+			if ((style.GetBordersIfPresent() == null || (int)style.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle() == 0) && !this.RowHasCells(row + 1))
 			{
 				Evaluation2.Cell below = this.FindCell(row + 1, column);
 				if (below != null)
 				{
 					Formatting3.CellStyle belowStyle = below.CloneStyle();
-					if (belowStyle.GetBordersIfPresent() != null && (int)belowStyle.Borders().ukd(atl.BorderEdge.Top).ukt() != 0)
+					if (belowStyle.GetBordersIfPresent() != null && (int)belowStyle.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle() != 0)
 					{
-						style.Borders().ukd(atl.BorderEdge.Bottom).uku(belowStyle.Borders().ukd(atl.BorderEdge.Top).ukt());
-						style.Borders().ukd(atl.BorderEdge.Bottom).uko.kdq(belowStyle.Borders().ukd(atl.BorderEdge.Top).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Bottom).SetLineStyle(belowStyle.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle());
+						style.Borders().GetSlot(atl.BorderEdge.Bottom).uko.kdq(belowStyle.Borders().GetSlot(atl.BorderEdge.Top).uko);
 					}
 				}
 			}
-			if (style.GetBordersIfPresent() == null || (int)style.Borders().ukd(atl.BorderEdge.Left).ukt() == 0)
+			if (style.GetBordersIfPresent() == null || (int)style.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle() == 0)
 			{
 				Evaluation2.Cell left = this.FindCell(row, column - 1);
 				if (left != null)
 				{
 					Formatting3.CellStyle leftStyle = left.CloneStyle();
-					if (leftStyle.GetBordersIfPresent() != null && (int)leftStyle.Borders().ukd(atl.BorderEdge.Right).ukt() != 0)
+					if (leftStyle.GetBordersIfPresent() != null && (int)leftStyle.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle() != 0)
 					{
-						style.Borders().ukd(atl.BorderEdge.Left).uku(leftStyle.Borders().ukd(atl.BorderEdge.Right).ukt());
-						style.Borders().ukd(atl.BorderEdge.Left).uko.kdq(leftStyle.Borders().ukd(atl.BorderEdge.Right).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Left).SetLineStyle(leftStyle.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle());
+						style.Borders().GetSlot(atl.BorderEdge.Left).uko.kdq(leftStyle.Borders().GetSlot(atl.BorderEdge.Right).uko);
 					}
 				}
 			}
-			if (style.GetBordersIfPresent() == null || (int)style.Borders().ukd(atl.BorderEdge.Right).ukt() == 0)
+			if (style.GetBordersIfPresent() == null || (int)style.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle() == 0)
 			{
 				Evaluation2.Cell right = this.FindCell(row, column + 1);
 				if (right != null)
 				{
 					Formatting3.CellStyle rightStyle = right.CloneStyle();
-					if (rightStyle.GetBordersIfPresent() != null && (int)rightStyle.Borders().ukd(atl.BorderEdge.Left).ukt() != 0)
+					if (rightStyle.GetBordersIfPresent() != null && (int)rightStyle.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle() != 0)
 					{
-						style.Borders().ukd(atl.BorderEdge.Right).uku(rightStyle.Borders().ukd(atl.BorderEdge.Left).ukt());
-						style.Borders().ukd(atl.BorderEdge.Right).uko.kdq(rightStyle.Borders().ukd(atl.BorderEdge.Left).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Right).SetLineStyle(rightStyle.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle());
+						style.Borders().GetSlot(atl.BorderEdge.Right).uko.kdq(rightStyle.Borders().GetSlot(atl.BorderEdge.Left).uko);
 					}
 				}
 			}

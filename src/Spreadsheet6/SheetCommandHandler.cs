@@ -439,7 +439,7 @@ namespace Spreadsheet6
                                 string[] rightParts = item.GetValue()
                                     .Split(' ');
                                 Borders.BorderEdge rightEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Right);
+                                    .GetSlot(atl.BorderEdge.Right);
                                 if (rightParts.Length == 3)
                                 {
                                     rightEdge.Color = CssValues.ParseColor(rightParts[2]);
@@ -460,7 +460,7 @@ namespace Spreadsheet6
                                 string[] bottomParts = item.GetValue()
                                     .Split(' ');
                                 Borders.BorderEdge bottomEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Bottom);
+                                    .GetSlot(atl.BorderEdge.Bottom);
                                 if (bottomParts.Length == 3)
                                 {
                                     ajs.BorderLineStyle bottomLine;
@@ -490,7 +490,7 @@ namespace Spreadsheet6
                                 break;
                             case 5:
                                 style.Borders()
-                                    .ukd(atl.BorderEdge.Bottom)
+                                    .GetSlot(atl.BorderEdge.Bottom)
                                     .Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 6:
@@ -506,16 +506,16 @@ namespace Spreadsheet6
                                     ajs.BorderLineStyle allLine = FormatParser.ParseDataType(string.Concat(allParts[0], FeatureFlags.atbh(119246),
                                                                             allParts[1]));
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Bottom)
+                                        .GetSlot(atl.BorderEdge.Bottom)
                                         .LineStyle = allLine;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Top)
+                                        .GetSlot(atl.BorderEdge.Top)
                                         .LineStyle = allLine;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Left)
+                                        .GetSlot(atl.BorderEdge.Left)
                                         .LineStyle = allLine;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Right)
+                                        .GetSlot(atl.BorderEdge.Right)
                                         .LineStyle = allLine;
                                     string colorText = allParts[2];
                                     Color borderColor;
@@ -528,16 +528,16 @@ namespace Spreadsheet6
                                         borderColor = CssValues.ParseColor(colorText);
                                     }
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Bottom)
+                                        .GetSlot(atl.BorderEdge.Bottom)
                                         .Color = borderColor;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Top)
+                                        .GetSlot(atl.BorderEdge.Top)
                                         .Color = borderColor;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Left)
+                                        .GetSlot(atl.BorderEdge.Left)
                                         .Color = borderColor;
                                     style.Borders()
-                                        .ukd(atl.BorderEdge.Right)
+                                        .GetSlot(atl.BorderEdge.Right)
                                         .Color = borderColor;
                                 }
                                 break;
@@ -590,7 +590,7 @@ namespace Spreadsheet6
                                 string[] topParts = item.GetValue()
                                     .Split(' ');
                                 Borders.BorderEdge topEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Top);
+                                    .GetSlot(atl.BorderEdge.Top);
                                 if (topParts.Length == 3)
                                 {
                                     topEdge.Color = CssValues.ParseColor(topParts[2]);
@@ -608,14 +608,14 @@ namespace Spreadsheet6
                                 break;
                             case 19:
                                 Borders.BorderEdge topColorEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Top);
+                                    .GetSlot(atl.BorderEdge.Top);
                                 topColorEdge.Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 20:
                                 string[] leftParts = item.GetValue()
                                     .Split(' ');
                                 Borders.BorderEdge leftEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Left);
+                                    .GetSlot(atl.BorderEdge.Left);
                                 if (leftParts.Length == 3)
                                 {
                                     leftEdge.Color = CssValues.ParseColor(leftParts[2]);
@@ -633,7 +633,7 @@ namespace Spreadsheet6
                                 break;
                             case 21:
                                 Borders.BorderEdge leftColorEdge = style.Borders()
-                                    .ukd(atl.BorderEdge.Left);
+                                    .GetSlot(atl.BorderEdge.Left);
                                 leftColorEdge.Color = CssValues.ParseColor(item.GetValue());
                                 break;
                             case 22:
@@ -652,7 +652,7 @@ namespace Spreadsheet6
             }
             if (edgeStyle != null && edgeWidth != null)
                 style.Borders()
-                    .ukd(atl.BorderEdge.Bottom)
+                    .GetSlot(atl.BorderEdge.Bottom)
                     .LineStyle = FormatParser.ParseDataType(string.Concat(edgeWidth, FeatureFlags.atbh(119368), edgeStyle));
             if (backgroundColor != null || fillColor != null)
                 if (borderSpec == null)
@@ -733,7 +733,7 @@ namespace Spreadsheet6
                 }
                 else if (rowSpan == 0)
                 {
-                    if (mergeMode == 0 && !grid.GetShapeSet().wgs(row, column))
+                    if (mergeMode == 0 && !grid.GetShapeSet().Contains(row, column))
                         grid.ApplyStyle(row, column, 1, columnSpan);
                     Extent region = default(Extent);
                     SetExtent(row, column, row, column + rowSpan - 1, ref region);
@@ -768,7 +768,7 @@ namespace Spreadsheet6
                 }
                 else if (rowSpan == 0)
                 {
-                    if (mergeMode == 0 && !grid.GetShapeSet().wgs(row, column))
+                    if (mergeMode == 0 && !grid.GetShapeSet().Contains(row, column))
                         grid.ApplyStyle(row, column, 1, columnSpan);
                     Extent region = default(Extent);
                     SetExtent(row, column, row, column + rowSpan - 1, ref region);

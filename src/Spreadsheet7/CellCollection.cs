@@ -156,21 +156,21 @@ namespace Spreadsheet7
                     // method_1(2). From index 4 on, only the two settings above apply.
                     if (InnerList.Count == 0)
                     {
-                        s.method_29(owner.rel.szi(0));
+                        s.method_29(owner.rel.GetAt(0));
                         s.method_1(3);
                     }
                     else
                     {
                         if (InnerList.Count < 3)
                         {
-                            s.method_29(owner.rel.szi(1));
+                            s.method_29(owner.rel.GetAt(1));
                             s.method_1(InnerList.Count - 1);
                         }
                         else
                         {
                             if (InnerList.Count == 3)
                             {
-                                s.method_29(owner.rel.szi(1));
+                                s.method_29(owner.rel.GetAt(1));
                                 s.atgd = fr.BorderStyle2.Style4;
                                 s.atgf = Color.Black;
                                 s.atgh = Color.Black;
@@ -188,7 +188,7 @@ namespace Spreadsheet7
                     // index 5 on, nothing is set.
                     if (InnerList.Count == 0)
                     {
-                        s.method_29(owner.rel.szi(0));
+                        s.method_29(owner.rel.GetAt(0));
                         s.method_1(4);
                     }
                     else
@@ -196,7 +196,7 @@ namespace Spreadsheet7
                         if (InnerList.Count >= 5) break;
                         s.atgb.rxd(false);
                         s.atgd = fr.BorderStyle2.None;
-                        s.method_29(owner.rel.szi(1));
+                        s.method_29(owner.rel.GetAt(1));
                         s.shk(100);
                         s.method_1(InnerList.Count - 1);
                     }
@@ -464,7 +464,7 @@ namespace Spreadsheet7
 
         public bool GetFirstCellFlag()
         {
-            return owner.rel.szi(0).IsLocked;
+            return owner.rel.GetAt(0).IsLocked;
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace Spreadsheet7
                 {
                     if (Count == 1)
                         {
-                            owner.rel.szi(0).IsLocked = bFlag;
+                            owner.rel.GetAt(0).IsLocked = bFlag;
                         }
                     break;
                 }
@@ -491,7 +491,7 @@ namespace Spreadsheet7
                 case ckw.ActionCode.SharedFlag5:
                 case ckw.ActionCode.SharedFlag6:
                 {
-                    owner.rel.szi(0).IsLocked = bFlag;
+                    owner.rel.GetAt(0).IsLocked = bFlag;
                     break;
                 }
 

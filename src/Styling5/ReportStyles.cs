@@ -188,22 +188,22 @@ namespace Styling5
                 // Both hyperlink styles get the same font settings and differ only in name.
                 case PageSource.Hyperlink:
                     style.SetStyleNameValue(FeatureFlags.atbh(185258));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.kde(ValueKind.Rgb, Color.Blue.ToArgb());
                     // Each group of settings (font, fill, bottom or top border) is followed by its
                     // SetAttribute flag. Keep the pair together when adding or moving a group.
                     style.SetAttribute(FormatFlag.Font);
-                    style.Properties().nfr(UnderlineStyle.Single);
+                    style.Properties().SetNumberFormat(UnderlineStyle.Single);
                     return style;
 
                 case PageSource.FollowedHyperlink:
                     style.SetStyleNameValue(FeatureFlags.atbh(185280));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.kde(ValueKind.Rgb, Color.Blue.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
-                    style.Properties().nfr(UnderlineStyle.Single);
+                    style.Properties().SetNumberFormat(UnderlineStyle.Single);
                     return style;
 
                 // Note is the only style with a solid RGB fill and a thin outline whose font color
@@ -212,8 +212,8 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185320));
                     // Alignment.Minor replaces the workbook style's own second value here and in
                     // every case that passes it below.
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 1);
                     style.SetAttribute(FormatFlag.Font);
@@ -226,8 +226,8 @@ namespace Styling5
                 // Warning text changes only the font, to red. There is no fill or border.
                 case PageSource.WarningText:
                     style.SetStyleNameValue(FeatureFlags.atbh(185332));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, Color.Red.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
@@ -237,9 +237,9 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185360));
                     // Title is the only case that uses a fixed font name instead of the workbook
                     // style's.
-                    style.Properties().nfv(FeatureFlags.atbh(185374), Alignment.Major);
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(18);
+                    style.Properties().ApplyFontNameWithUnderline(FeatureFlags.atbh(185374), Alignment.Major);
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(18);
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
@@ -249,54 +249,54 @@ namespace Styling5
                 // the workbook size. All of them use theme font color 3.
                 case PageSource.Heading1:
                     style.SetStyleNameValue(FeatureFlags.atbh(185392));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(15);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(15);
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     // Heading1 has a thick bottom border in theme color 4 with no tint. Heading2
                     // adds a tint to the same border, and Heading3 switches to medium with a
                     // different tint.
-                    style.Borders().ukd(BorderEdge.Bottom).uku(BorderLineStyle.Thick);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Thick);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
                 case PageSource.Heading2:
                     style.SetStyleNameValue(FeatureFlags.atbh(185412));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(13);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(13);
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
-                    style.Borders().ukd(BorderEdge.Bottom).uku(BorderLineStyle.Thick);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kdm(0.499984740745262);
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Thick);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kdm(0.499984740745262);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
                 case PageSource.Heading3:
                     style.SetStyleNameValue(FeatureFlags.atbh(185432));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(11);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(11);
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
-                    style.Borders().ukd(BorderEdge.Bottom).uku(BorderLineStyle.Medium);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Medium);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
                     // This tint equals the one used for the Percent60 accent fills.
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kdm(0.3999755851924192);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kdm(0.3999755851924192);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
                 case PageSource.Heading4:
                     style.SetStyleNameValue(FeatureFlags.atbh(185452));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
@@ -307,9 +307,9 @@ namespace Styling5
                 // and line style.
                 case PageSource.Input:
                     style.SetStyleNameValue(FeatureFlags.atbh(185472));
-                    style.Properties().nfa(true);
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().SetBold(true);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, 4145014);
                     style.SetAttribute(FormatFlag.Font);
@@ -321,9 +321,9 @@ namespace Styling5
 
                 case PageSource.Output:
                     style.SetStyleNameValue(FeatureFlags.atbh(185486));
-                    style.Properties().nfa(true);
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().SetBold(true);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, 4144959);
                     style.SetAttribute(FormatFlag.Font);
@@ -335,9 +335,9 @@ namespace Styling5
 
                 case PageSource.Calculation:
                     style.SetStyleNameValue(FeatureFlags.atbh(185502));
-                    style.Properties().nfa(true);
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().SetBold(true);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
@@ -351,9 +351,9 @@ namespace Styling5
                 // theme 0.
                 case PageSource.CheckCell:
                     style.SetStyleNameValue(FeatureFlags.atbh(185528));
-                    style.Properties().nfa(true);
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().SetBold(true);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 0);
                     style.SetAttribute(FormatFlag.Font);
@@ -366,13 +366,13 @@ namespace Styling5
                 // LinkedCell has no fill. Its only border is a double bottom line in an RGB color.
                 case PageSource.LinkedCell:
                     style.SetStyleNameValue(FeatureFlags.atbh(185552));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
-                    style.Borders().ukd(BorderEdge.Bottom).uku(BorderLineStyle.Double);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, 16744449);
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, 16744449);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
@@ -380,17 +380,17 @@ namespace Styling5
                 // both in theme color 4.
                 case PageSource.Total:
                     style.SetStyleNameValue(FeatureFlags.atbh(185578));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfa(true);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetBold(true);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
-                    style.Borders().ukd(BorderEdge.Bottom).uku(BorderLineStyle.Double);
-                    style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.BottomBorder);
-                    style.Borders().ukd(BorderEdge.Top).uku(BorderLineStyle.Thin);
-                    style.Borders().ukd(BorderEdge.Top).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Top).SetLineStyle(BorderLineStyle.Thin);
+                    style.Borders().GetSlot(BorderEdge.Top).uko.kde(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.TopBorder);
                     return style;
 
@@ -398,8 +398,8 @@ namespace Styling5
                 // workbook font, with no borders.
                 case PageSource.Neutral:
                     style.SetStyleNameValue(FeatureFlags.atbh(185592));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.kde(ValueKind.Rgb, 10249472);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -409,8 +409,8 @@ namespace Styling5
 
                 case PageSource.Bad:
                     style.SetStyleNameValue(FeatureFlags.atbh(185604));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.kde(ValueKind.Rgb, 10223622);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -420,8 +420,8 @@ namespace Styling5
 
                 case PageSource.Good:
                     style.SetStyleNameValue(FeatureFlags.atbh(185614));
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), defaultStyle.Properties().method_23());
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.kde(ValueKind.Rgb, 24832);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -583,9 +583,9 @@ namespace Styling5
                 // fill or border.
                 case PageSource.ExplanatoryText:
                     style.SetStyleNameValue(FeatureFlags.atbh(186280));
-                    style.Properties().ney(true);
-                    style.Properties().nfv(defaultStyle.Properties().nfs(), Alignment.Minor);
-                    style.Properties().nfz(defaultStyle.Properties().nfy());
+                    style.Properties().SetItalic(true);
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
+                    style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
                     style.Properties().nek.kde(ValueKind.Rgb, 8355711);
                     style.SetAttribute(FormatFlag.Font);
@@ -614,8 +614,8 @@ namespace Styling5
         /// </summary>
         internal static void CopyCellFormat(CellStyle target, CellStyle source, int fontTheme)
         {
-            target.Properties().nfz(source.Properties().nfy());
-            target.Properties().nfv(source.Properties().nfs(), Alignment.Minor);
+            target.Properties().SetFontSize(source.Properties().GetFontSizeRounded());
+            target.Properties().ApplyFontNameWithUnderline(source.Properties().GetFontName(), Alignment.Minor);
             target.Properties().method_12(source.Properties().method_11());
             target.Properties().nek.kde(ValueKind.Theme, fontTheme);
             target.SetAttribute(FormatFlag.Font);
@@ -627,17 +627,17 @@ namespace Styling5
         /// </summary>
         private static void ApplyOutline(CellStyle style, BorderLineStyle line, int rgb)
         {
-            style.Borders().ukd(BorderEdge.Left).uku(line);
-            style.Borders().ukd(BorderEdge.Left).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Left).SetLineStyle(line);
+            style.Borders().GetSlot(BorderEdge.Left).uko.kde(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.LeftBorder);
-            style.Borders().ukd(BorderEdge.Top).uku(line);
-            style.Borders().ukd(BorderEdge.Top).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Top).SetLineStyle(line);
+            style.Borders().GetSlot(BorderEdge.Top).uko.kde(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.TopBorder);
-            style.Borders().ukd(BorderEdge.Right).uku(line);
-            style.Borders().ukd(BorderEdge.Right).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Right).SetLineStyle(line);
+            style.Borders().GetSlot(BorderEdge.Right).uko.kde(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.RightBorder);
-            style.Borders().ukd(BorderEdge.Bottom).uku(line);
-            style.Borders().ukd(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(line);
+            style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.BottomBorder);
         }
     }

@@ -53,10 +53,10 @@ namespace TextFormatting
       if (((style.BackgroundColor().ToArgb() & 0xFFFFFF) != (other.BackgroundColor().ToArgb() & 0xFFFFFF)) || style.FillPattern() != 0) return true;
       // A style with no border collection has no visible border, so the edge checks are skipped.
       if (style.GetBordersIfPresent() == null) return false;
-      return style.Borders().ukd(BorderEdge.Top).ukt() != BorderLineStyle.None
-        || style.Borders().ukd(BorderEdge.Bottom).ukt() != BorderLineStyle.None
-        || style.Borders().ukd(BorderEdge.Left).ukt() != BorderLineStyle.None
-        || style.Borders().ukd(BorderEdge.Right).ukt() != BorderLineStyle.None;
+      return style.Borders().GetSlot(BorderEdge.Top).GetLineStyle() != BorderLineStyle.None
+        || style.Borders().GetSlot(BorderEdge.Bottom).GetLineStyle() != BorderLineStyle.None
+        || style.Borders().GetSlot(BorderEdge.Left).GetLineStyle() != BorderLineStyle.None
+        || style.Borders().GetSlot(BorderEdge.Right).GetLineStyle() != BorderLineStyle.None;
     }
 
     /// <summary>

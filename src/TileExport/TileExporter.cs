@@ -396,7 +396,7 @@ namespace TileExport
             int lastRow = data.GetLastRowIndexBefore(0);
             if (data.CellStore().Count > 0)
             {
-                int lastTrack = data.CellStore().hwl(data.CellStore().Count - 1).trackIndex;
+                int lastTrack = data.CellStore().RunAt(data.CellStore().Count - 1).trackIndex;
                 if (lastTrack > lastRow)
                 {
                     lastRow = lastTrack;
@@ -435,7 +435,7 @@ namespace TileExport
             int lastColumn = data.ResolveDefaultRowHeight(0);
             for (int rowIndex = 0; rowIndex < data.CellStore().Count; rowIndex++)
             {
-                App.Sequencing.EventList row = data.CellStore().hwl(rowIndex);
+                App.Sequencing.EventList row = data.CellStore().RunAt(rowIndex);
                 // Cells are scanned from the right. The first cell that counts sets this row's
                 // right edge, and the scan moves on to the next row.
                 for (int cellIndex = row.EventCount() - 1; cellIndex >= 0; cellIndex--)

@@ -158,7 +158,7 @@ namespace Tiling
             Borders.BorderEdge tempDirection = null;
 
             if (nxtID != null) nxtPiece = nxtID.CreateStyle();
-            if(nxtPiece != null) tempDirection = (nxtPiece.HasBorders()) ? nxtPiece.GetBordersIfPresent().ukd(side) : null; 
+            if(nxtPiece != null) tempDirection = (nxtPiece.HasBorders()) ? nxtPiece.GetBordersIfPresent().GetSlot(side) : null; 
             return tempDirection;
         }
         

@@ -315,7 +315,7 @@ namespace ui
                 }
             if (parent is App.Shapes3.ShapeModel)
                 {
-                    return ((App.Shapes3.ShapeModel)parent).Owner.szh();
+                    return ((App.Shapes3.ShapeModel)parent).Owner.GetOwner();
                 }
             return null;
         }

@@ -103,7 +103,7 @@ namespace XmlExport3
 			{
 				Cell cell = (Cell)shapeFormat.alpm;
 				if (cell.sfu() == ActionCode.LinkedFormat)
-					area = cell.method_28().ssl();
+					area = cell.method_28().GetShadowOrNull();
 			}
 			shapeFormat.PullVisible();
 			bool writeStyle = ShouldWriteStyle(style);
@@ -963,13 +963,13 @@ namespace XmlExport3
 			{
 				// Reuse the first alpha adjustment if there is one, so repeated exports of the
 				// same color keep a single alpha entry. Otherwise append a new one.
-				AdjustmentItem item = color.EffectList().agul(AdjustmentKind.Alpha);
+				AdjustmentItem item = color.EffectList().FindItem(AdjustmentKind.Alpha);
 				if (item != null)
 				{
 					item.agun = alpha;
 					return;
 				}
-				color.EffectList().aguf(AdjustmentKind.Alpha, alpha);
+				color.EffectList().AddOperation(AdjustmentKind.Alpha, alpha);
 			}
 		}
 

@@ -37,8 +37,8 @@ namespace aes
 		{
 			if (string.IsNullOrEmpty(item.pqg))
 				return;
-			bls.TextBlock block = new bls.TextBlock(font, Color.FromArgb(255, item.pqh.ngd()), new PointF(x, baseline), item.pqg.Replace('\r', ' '), item.pqh.nfk(), item.pqh.nfm());
-			block.por = item.pqh.nfq();
+			bls.TextBlock block = new bls.TextBlock(font, Color.FromArgb(255, item.pqh.GetColor()), new PointF(x, baseline), item.pqg.Replace('\r', ' '), item.pqh.nfk(), item.pqh.nfm());
+			block.por = item.pqh.GetNumberFormat();
 			group.pqp(block);
 		}
 	}

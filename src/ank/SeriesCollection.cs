@@ -85,7 +85,7 @@ namespace ank
 			bool firstAxisReversed = area.method_1().IsPlotOrderReversed;
 			bool secondAxisReversed = area.method_9().IsPlotOrderReversed;
 			bool primaryFirst = true;
-			ArrayList chartSeries = area.method_7().ypk();
+			ArrayList chartSeries = area.method_7().GetInnerList();
 			// Only the first entry decides; an empty list keeps primary first.
 			if (chartSeries.Count > 0 && ((ChartSeries)chartSeries[0]).PlotOnSecondAxis)
 			{

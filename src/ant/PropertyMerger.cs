@@ -48,56 +48,56 @@ namespace ant
 			if ((second.IsAttributeSet(aui.FormatFlag.Font))&&(second.IsPropertiesSet()))
 			{
 				if(second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().nfv(second.Properties().nfs(),second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(),second.Properties().method_23());
 				if(second.IsAttributeSet(aui.FormatFlag.FontSize))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if(second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
 					first.Properties().nek.kdq(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if(second.IsAttributeSet(aui.FormatFlag.FontItalic))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if(second.IsAttributeSet(aui.FormatFlag.FontUnderline))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if(second.IsAttributeSet(aui.FormatFlag.FontScript))
 					first.Properties().method_10(second.Properties().method_9());
 				if(second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if((second.IsAttributeSet(aui.FormatFlag.Borders))&&(second.IsBordersSet()))
 			{
 				if(second.IsAttributeSet(aui.FormatFlag.LeftBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.RightBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.TopBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.BottomBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.DiagonalUpBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalUp).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalUp));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalUp).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalUp));
 					first.SetAttribute(aui.FormatFlag.DiagonalUpBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.DiagonalDownBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalDown).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalDown));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalDown).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalDown));
 					first.SetAttribute(aui.FormatFlag.DiagonalDownBorder);
 				}
 			}
@@ -149,56 +149,56 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().nfv(second.Properties().nfs(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
 					first.Properties().nek.kdq(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
 					first.Properties().method_10(second.Properties().method_9());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if(second.IsAttributeSet(aui.FormatFlag.Borders))
 			{
 				if(second.IsAttributeSet(aui.FormatFlag.LeftBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.RightBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.TopBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.BottomBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.DiagonalUpBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalUp).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalUp));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalUp).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalUp));
 					first.SetAttribute(aui.FormatFlag.DiagonalUpBorder);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.DiagonalDownBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalDown).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalDown));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalDown).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalDown));
 					first.SetAttribute(aui.FormatFlag.DiagonalDownBorder);
 				}
 			}
@@ -268,56 +268,56 @@ namespace ant
 			if(second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if ((second.IsAttributeSet(aui.FormatFlag.FontName))&&(!first.IsAttributeSet(aui.FormatFlag.FontName)))
-					first.Properties().nfv(second.Properties().nfs(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontSize)) && (!first.IsAttributeSet(aui.FormatFlag.FontSize)))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontColor)) && (!first.IsAttributeSet(aui.FormatFlag.FontColor)))
 				{
 					first.Properties().nek.kdq(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
 					first.Properties().method_10(second.Properties().method_9());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontStrikeout)) && (!first.IsAttributeSet(aui.FormatFlag.FontStrikeout)))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if(second.IsAttributeSet(aui.FormatFlag.Borders))
 			{
 				if ((second.IsAttributeSet(aui.FormatFlag.LeftBorder)) && (!first.IsAttributeSet(aui.FormatFlag.LeftBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.RightBorder)) && (!first.IsAttributeSet(aui.FormatFlag.RightBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.TopBorder)) && (!first.IsAttributeSet(aui.FormatFlag.TopBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.BottomBorder)) && (!first.IsAttributeSet(aui.FormatFlag.BottomBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.DiagonalUpBorder)) && (!first.IsAttributeSet(aui.FormatFlag.DiagonalUpBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalUp).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalUp));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalUp).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalUp));
 					first.SetAttribute(aui.FormatFlag.DiagonalUpBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.DiagonalDownBorder)) && (!first.IsAttributeSet(aui.FormatFlag.DiagonalDownBorder)))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalDown).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalDown));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalDown).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalDown));
 					first.SetAttribute(aui.FormatFlag.DiagonalDownBorder);
 				}
 			}
@@ -389,9 +389,9 @@ namespace ant
 				// Borders, fill pattern, foreground, alignment, rotation, indent and number format
 				// below always overwrite.
 				if ((second.IsAttributeSet(aui.FormatFlag.FontName)) && (!first.IsAttributeSet(aui.FormatFlag.FontName)))
-					first.Properties().nfv(second.Properties().nfs(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontSize)) && (!first.IsAttributeSet(aui.FormatFlag.FontSize)))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				// Font color is not guarded by first's FontColor flag. It is written when first
 				// has no raw properties, or when kdf holds between first's color and the color of
 				// highestPriorityConditionKeyframe. In that second case
@@ -403,47 +403,47 @@ namespace ant
 						first.SetAttribute(aui.FormatFlag.FontColor);
 						}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontItalic)) && (!first.IsAttributeSet(aui.FormatFlag.FontItalic)))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
 					first.Properties().method_10(second.Properties().method_9());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontStrikeout)) && (!first.IsAttributeSet(aui.FormatFlag.FontStrikeout)))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if(second.IsAttributeSet(aui.FormatFlag.Borders))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.LeftBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.RightBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.TopBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.BottomBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.DiagonalUpBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalUp).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalUp));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalUp).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalUp));
 					first.SetAttribute(aui.FormatFlag.DiagonalUpBorder);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.DiagonalDownBorder))
 				{
-					first.Borders().ukd(atl.BorderEdge.DiagonalDown).ukw(second.Borders().ukd(atl.BorderEdge.DiagonalDown));
+					first.Borders().GetSlot(atl.BorderEdge.DiagonalDown).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.DiagonalDown));
 					first.SetAttribute(aui.FormatFlag.DiagonalDownBorder);
 				}
 			}
@@ -502,24 +502,24 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().nfv(second.Properties().nfs(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
 					first.Properties().nek.kdq(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
 					first.Properties().method_10(second.Properties().method_9());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if(second.IsAttributeSet(aui.FormatFlag.Borders))
@@ -529,25 +529,25 @@ namespace ant
 				// BorderEdge key, so a later write to the same edge replaces the entry.
 				if ((second.IsAttributeSet(aui.FormatFlag.LeftBorder)) && (masterSimulationFlags.ShowRowHeaders))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					keyframesToBeTeleported[atl.BorderEdge.Left] = (int)forceTeleport;
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.RightBorder)) && (masterSimulationFlags.ShowColumnHeaders))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					keyframesToBeTeleported[atl.BorderEdge.Right] = (int)forceTeleport;
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.TopBorder)) && (masterSimulationFlags.ShowRowTotals))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					keyframesToBeTeleported[atl.BorderEdge.Top] = (int)forceTeleport;
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.BottomBorder)) && (masterSimulationFlags.ShowColumnTotals))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					keyframesToBeTeleported[atl.BorderEdge.Bottom] = (int)forceTeleport;
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
@@ -558,13 +558,13 @@ namespace ant
 				{
 					if ((masterSimulationFlags.AutoFit) && (!masterSimulationFlags.ShowRowTotals))
 					{
-						first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().method_0());
 						keyframesToBeTeleported[atl.BorderEdge.Top] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.TopBorder);
 					}
 					if ((masterSimulationFlags.Compact) && (!masterSimulationFlags.ShowColumnTotals))
 					{
-						first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().method_0());
 						keyframesToBeTeleported[atl.BorderEdge.Bottom] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.BottomBorder);
 					}
@@ -575,13 +575,13 @@ namespace ant
 				{
 					if ((masterSimulationFlags.Outline) && (!masterSimulationFlags.ShowRowHeaders))
 					{
-						first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().method_2());
 						keyframesToBeTeleported[atl.BorderEdge.Left] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.LeftBorder);
 					}
 					if ((masterSimulationFlags.ShowEmpty) && (!masterSimulationFlags.ShowColumnHeaders))
 					{
-						first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().method_2());
 						keyframesToBeTeleported[atl.BorderEdge.Right] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.RightBorder);
 					}
@@ -619,24 +619,24 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().nfv(second.Properties().nfs(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
-					first.Properties().nfz(second.Properties().nfy());
+					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
 					first.Properties().nek.kdq(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
-					first.Properties().nfa(second.Properties().nez());
+					first.Properties().SetBold(second.Properties().IsBold());
 				if (second.IsAttributeSet(aui.FormatFlag.FontItalic))
-					first.Properties().ney(second.Properties().nex());
+					first.Properties().SetItalic(second.Properties().IsItalic());
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
-					first.Properties().nfr(second.Properties().nfq());
+					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
 					first.Properties().method_10(second.Properties().method_9());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
-					first.Properties().nfh(second.Properties().nfg());
+					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
 			//border properties
 			if(second.IsAttributeSet(aui.FormatFlag.Borders))
@@ -646,25 +646,25 @@ namespace ant
 				// values.
 				if ((second.IsAttributeSet(aui.FormatFlag.LeftBorder)) && (masterSimulationFlags.ShowRowHeaders))
 				{
-					first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().ukd(atl.BorderEdge.Left));
+					first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Left));
 					keyframesToBeTeleported[atl.BorderEdge.Left] = forceTeleport;
 					first.SetAttribute(aui.FormatFlag.LeftBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.RightBorder)) && (masterSimulationFlags.ShowColumnHeaders))
 				{
-					first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().ukd(atl.BorderEdge.Right));
+					first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Right));
 					keyframesToBeTeleported[atl.BorderEdge.Right] = forceTeleport;
 					first.SetAttribute(aui.FormatFlag.RightBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.TopBorder)) && (masterSimulationFlags.ShowRowTotals))
 				{
-					first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().ukd(atl.BorderEdge.Top));
+					first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Top));
 					keyframesToBeTeleported[atl.BorderEdge.Top] = forceTeleport;
 					first.SetAttribute(aui.FormatFlag.TopBorder);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.BottomBorder)) && (masterSimulationFlags.ShowColumnTotals))
 				{
-					first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().ukd(atl.BorderEdge.Bottom));
+					first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetSlot(atl.BorderEdge.Bottom));
 					keyframesToBeTeleported[atl.BorderEdge.Bottom] = forceTeleport;
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
@@ -672,13 +672,13 @@ namespace ant
 				{
 					if ((masterSimulationFlags.AutoFit) && (!masterSimulationFlags.ShowRowTotals))
 					{
-						first.Borders().ukd(atl.BorderEdge.Top).ukw(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().method_0());
 						keyframesToBeTeleported[atl.BorderEdge.Top] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.TopBorder);
 					}
 					if ((masterSimulationFlags.Compact) && (!masterSimulationFlags.ShowColumnTotals))
 					{
-						first.Borders().ukd(atl.BorderEdge.Bottom).ukw(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().method_0());
 						keyframesToBeTeleported[atl.BorderEdge.Bottom] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.BottomBorder);
 					}
@@ -687,13 +687,13 @@ namespace ant
 				{
 					if ((masterSimulationFlags.Outline) && (!masterSimulationFlags.ShowRowHeaders))
 					{
-						first.Borders().ukd(atl.BorderEdge.Left).ukw(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().method_2());
 						keyframesToBeTeleported[atl.BorderEdge.Left] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.LeftBorder);
 					}
 					if ((masterSimulationFlags.ShowEmpty) && (!masterSimulationFlags.ShowColumnHeaders))
 					{   
-						first.Borders().ukd(atl.BorderEdge.Right).ukw(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().method_2());
 						keyframesToBeTeleported[atl.BorderEdge.Right] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.RightBorder);
 					}

@@ -150,7 +150,7 @@ namespace aox
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
 			frame.method_1().aatu(rect);
-			frame.method_2().aasw(rect);
+			frame.method_2().Draw(rect);
 			ChartModel2.ChartArea.DrawText(context, GetText(), frame.Font, frame.FontColor, rect, rotation, horizontalAlignment, verticalAlignment);
 		}
 

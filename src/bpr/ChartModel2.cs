@@ -772,7 +772,7 @@ namespace bpr
 							for( int i = 0; i < 3; i++)
 							{
 								this.seriesCells.sis(i).atgb.rxd( false);
-								this.seriesCells.sis(i).method_29( this.chartGroups.szi(0));
+								this.seriesCells.sis(i).method_29( this.chartGroups.GetAt(0));
 							}
 							seriesCells.sis(2).atgd = fr.BorderStyle2.None;
 							seriesCells.sis(2).atgf = System.Drawing.Color.Black;
@@ -785,18 +785,18 @@ namespace bpr
 							for( int i = 0; i < 4; i++)
 							{
 								this.seriesCells.sis(i).atgb.rxd( false);
-								this.seriesCells.sis(i).method_29( this.chartGroups.szi(0));
+								this.seriesCells.sis(i).method_29( this.chartGroups.GetAt(0));
 							}
 							break;
 						case ckw.ActionCode.StockVolumeHighLowClose:
 							if( this.seriesCells.Count != 4)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171608));
-							seriesCells.sis(0).method_29( this.chartGroups.szi(0));
+							seriesCells.sis(0).method_29( this.chartGroups.GetAt(0));
 							for( int k = 1; k < 4; k++)
 							{
 								this.seriesCells.sis(k).atgb.rxd( false);
-								this.seriesCells.sis(k).method_29( this.chartGroups.szi(1));
+								this.seriesCells.sis(k).method_29( this.chartGroups.GetAt(1));
 							}
 							seriesCells.sis(3).atgd = fr.BorderStyle2.None;
 							seriesCells.sis(3).atgf = System.Drawing.Color.Black;
@@ -806,18 +806,18 @@ namespace bpr
 							if( this.seriesCells.Count != 5)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171846));
-							seriesCells.sis(0).method_29( this.chartGroups.szi(0));
+							seriesCells.sis(0).method_29( this.chartGroups.GetAt(0));
 							for( int j = 1; j < 5; j++)
 							{
 								this.seriesCells.sis(j).atgb.rxd(false);
-								this.seriesCells.sis(j).method_29( this.chartGroups.szi(1));
+								this.seriesCells.sis(j).method_29( this.chartGroups.GetAt(1));
 							}
 							break;
 						default:
 							// Non-stock types move every series into the single group 0.
 							foreach( ae.Cell series in seriesCells)
 							{
-								series.method_29( this.chartGroups.szi(0));
+								series.method_29( this.chartGroups.GetAt(0));
 								series.sft();
 								series.seg();
 							}
@@ -1097,13 +1097,13 @@ namespace bpr
 		/// </summary>
 		public int RotationAngle
 		{
-			get{ return this.chartGroups.szi(0).Angle;}
+			get{ return this.chartGroups.GetAt(0).Angle;}
 			set{
 				// The range is 0..360 inclusive and is stored on chart group 0 only, so
 				// chartGroups must already be built.
 				if( value < 0 || value > 360)
 					throw new System.ArgumentException(Config2.FeatureFlags.atbh(172152));
-				this.chartGroups.szi(0).Angle = value;}
+				this.chartGroups.GetAt(0).Angle = value;}
 		}
 	
 		/// <summary>
@@ -1112,13 +1112,13 @@ namespace bpr
 		/// </summary>
 		public int Overlap
 		{
-			get{ return this.chartGroups.szi(0).Thickness;}
+			get{ return this.chartGroups.GetAt(0).Thickness;}
 			set
 			{
 				// The range is 0..500 inclusive, stored as group 0's Thickness.
 				if( value < 0 || value > 500)
 					throw new System.ArgumentException(Config2.FeatureFlags.atbh(172244));
-				this.chartGroups.szi(0).Thickness = value;
+				this.chartGroups.GetAt(0).Thickness = value;
 			}
 		}
 
@@ -3294,7 +3294,7 @@ namespace bpr
 		{
 			if (this.chartGroups == null || this.chartGroups.Count == 0)
 				return 150;
-			return this.chartGroups.szi(0).Spacing;
+			return this.chartGroups.GetAt(0).Spacing;
 		}
 
 		/// <summary>

@@ -532,7 +532,7 @@ namespace bwf {
 			get {
 				if (kti == null)
 					return null;
-				string text = method_25().method_4().aeym(0, kti.Length, kti, 0, 0, false);
+				string text = method_25().method_4().DecodeBlock(0, kti.Length, kti, 0, 0, false);
 				if (text != null && text != "" && text[0] == '=')
 					return text.Substring(1);
 				return text;

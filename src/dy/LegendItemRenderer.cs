@@ -354,7 +354,7 @@ namespace dy
 			if (context == null || entries.Count == 0 || bounds.Width <= 0 || bounds.Height <= 0)
 				return;
 			frame.method_1().aatu(bounds);
-			frame.method_2().aasw(bounds);
+			frame.method_2().Draw(bounds);
 			SizeF key = abpd(context, legend);
 			bool horizontal = legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom;
 			float x = bounds.X + aboz;

@@ -124,7 +124,7 @@ namespace gf
 				return;
 			frame.aana();
 			frame.method_1().aatu(frame.aamf);
-			frame.method_2().aasw(frame.aamf);
+			frame.method_2().Draw(frame.aamf);
 			ChartModel2.ChartArea.DrawText(context, text, frame.Font, frame.FontColor, frame.aamf, rotation, horizontalAlignment, verticalAlignment);
 		}
 

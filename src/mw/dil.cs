@@ -38,11 +38,11 @@ namespace mw
 		/// </summary>
 		internal static wc.FontDescriptor Font(App.Formatting2.CellFormat format)
 		{
-			float size = System.Math.Max(0.1f, (float)format.nfy());
+			float size = System.Math.Max(0.1f, (float)format.GetFontSizeRounded());
 			if (format.nfm() || format.nfk())
 				size *= 0.6f;
-			FontStyle style = (FontStyle)((format.nez() ? 1 : 0) | (format.nex() ? 2 : 0) | (format.nfg() ? 8 : 0) | (format.nfq() != 0 ? 4 : 0));
-			return wc.FontDescriptor.ppp(format.nfs(), size, style);
+			FontStyle style = (FontStyle)((format.IsBold() ? 1 : 0) | (format.IsItalic() ? 2 : 0) | (format.IsDefaultWrap() ? 8 : 0) | (format.GetNumberFormat() != 0 ? 4 : 0));
+			return wc.FontDescriptor.ppp(format.GetFontName(), size, style);
 		}
 
 		/// <summary>

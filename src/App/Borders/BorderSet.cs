@@ -32,7 +32,7 @@ namespace App.Borders {
 		/// <summary>
 		/// The edge of the given side, created when first asked for.
 		/// </summary>
-		internal global::Borders.BorderEdge ukd(atl.BorderEdge side) {
+		internal global::Borders.BorderEdge GetSlot(atl.BorderEdge side) {
 			switch (side) {
 				case atl.BorderEdge.Left:
 					return left ?? (left = new global::Borders.BorderEdge(this, side));
@@ -55,13 +55,11 @@ namespace App.Borders {
 			}
 		}
 
-		internal global::Borders.BorderEdge GetSlot(atl.BorderEdge side) => ukd(side);
+		internal global::Borders.BorderEdge GetBorder(atl.BorderEdge side) => GetSlot(side);
 
-		internal global::Borders.BorderEdge GetBorder(atl.BorderEdge side) => ukd(side);
+		internal global::Borders.BorderEdge GetEdge(atl.BorderEdge side) => GetSlot(side);
 
-		internal global::Borders.BorderEdge GetEdge(atl.BorderEdge side) => ukd(side);
-
-		internal global::Borders.BorderEdge Get(atl.BorderEdge side) => ukd(side);
+		internal global::Borders.BorderEdge Get(atl.BorderEdge side) => GetSlot(side);
 
 		/// <summary>
 		/// The edge a range format puts around the range, or null.
@@ -90,7 +88,7 @@ namespace App.Borders {
 
 		internal int method_8() => GetBorderKind();
 
-		private global::Borders.BorderEdge Diagonal() => IsSet(diagonalDown) || !IsSet(diagonalUp) ? ukd(atl.BorderEdge.DiagonalDown) : diagonalUp;
+		private global::Borders.BorderEdge Diagonal() => IsSet(diagonalDown) || !IsSet(diagonalUp) ? GetSlot(atl.BorderEdge.DiagonalDown) : diagonalUp;
 
 		/// <summary>
 		/// Line style of the diagonals.
@@ -109,7 +107,7 @@ namespace App.Borders {
 		/// </summary>
 		internal void SetStyle(ajs.BorderLineStyle style, Color color) {
 			foreach (atl.BorderEdge side in new[] { atl.BorderEdge.Left, atl.BorderEdge.Right, atl.BorderEdge.Top, atl.BorderEdge.Bottom }) {
-				global::Borders.BorderEdge edge = ukd(side);
+				global::Borders.BorderEdge edge = GetSlot(side);
 				edge.LineStyle = style;
 				edge.Color = color;
 			}
@@ -120,7 +118,7 @@ namespace App.Borders {
 		/// </summary>
 		internal void SetAllLineStyles(ajs.BorderLineStyle style) {
 			foreach (atl.BorderEdge side in new[] { atl.BorderEdge.Left, atl.BorderEdge.Right, atl.BorderEdge.Top, atl.BorderEdge.Bottom, atl.BorderEdge.DiagonalDown, atl.BorderEdge.DiagonalUp })
-				ukd(side).LineStyle = style;
+				GetSlot(side).LineStyle = style;
 		}
 
 		/// <summary>

@@ -22,11 +22,6 @@ namespace App.Channels
             set { Code = value; }
         }
 
-        internal void akko(Formatting3.CellStyle style, bool raw)
-        {
-            WriteTo(style, raw);
-        }
-
         /// <summary>
         /// Offset, Start and End are not compared, so two infos that differ only in indent still
         /// match.

@@ -354,7 +354,7 @@ namespace App.Charting
 				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.ytf(), axis.method_6());
 				LabelStyle style = axis.method_9();
 				// The number format comes from the first point of the first series.
-				ChartSeries series = area.method_7().ypd(0);
+				ChartSeries series = area.method_7().SeriesAt(0);
 				DataPoint point = series.method_10().zic(0);
 				string format = (point != null) ? point.vmethod_6() : null;
 				bool formatVisible = (point != null) ? point.vmethod_7() : false;

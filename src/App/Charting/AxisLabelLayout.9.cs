@@ -622,7 +622,7 @@ namespace App.Charting
             LineHelper.DrawLinePoints(xl, r[0], r[1], axis.method_6());
 
             LabelStyle fd = axis.method_9();
-            ChartSeries series = cg.method_7().ypd(0);
+            ChartSeries series = cg.method_7().SeriesAt(0);
             DataPoint point = series.method_10().zic(0);
             string format = (point != null) ? point.vmethod_6() : null;
             bool formatFlag = (point != null) && point.vmethod_7();

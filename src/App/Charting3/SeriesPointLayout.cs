@@ -245,7 +245,7 @@ namespace App.Charting3
                         PointF position = (PointF) value;
                         if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.method_5().abdr())
                         {
-                            point.method_5().abdv(position.X, position.Y);
+                            point.method_5().DrawMarkerAt(position.X, position.Y);
                         }
                     }
                 }

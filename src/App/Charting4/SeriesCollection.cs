@@ -248,7 +248,7 @@ namespace App.Charting4
 			{
 				age.ChartSeries series = (age.ChartSeries)sorted[i];
 				// Values are joined series after series in the sorted order.
-				arrayList.AddRange(series.method_11().zmb());
+				arrayList.AddRange(series.method_11().GetSortedItems());
 			}
 			return arrayList;
 		}
@@ -362,30 +362,6 @@ namespace App.Charting4
 			{
 				return isSecondaryEnabled;
 			}
-		}
-
-		/// <summary>
-		/// SeriesAt.
-		/// </summary>
-		internal age.ChartSeries ypd(int index)
-		{
-			return SeriesAt(index);
-		}
-
-		/// <summary>
-		/// MaxPointCount.
-		/// </summary>
-		internal int ypf()
-		{
-			return MaxPointCount();
-		}
-
-		/// <summary>
-		/// GetInnerList.
-		/// </summary>
-		internal ArrayList ypk()
-		{
-			return base.InnerList;
 		}
 
 		public aoc.DataPointList imethod_0()

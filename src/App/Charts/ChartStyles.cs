@@ -28,7 +28,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle001(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().ney(true);
+      style.Properties().SetItalic(true);
       return style;
     }
 
@@ -113,8 +113,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle009(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
-      style.Properties().nfa(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
       // In every preset here that sets both, the Solid fill pattern is set just before the
       // background colour. Keep the pair together when copying a preset.
       style.SetFillPattern(bty.BorderStyle2.Solid);
@@ -145,7 +145,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16124))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349270), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349282), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -162,8 +162,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle012(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfz(9);
-      style.Properties().nfa(true);
+      style.Properties().SetFontSize(9);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       return style;
     }
@@ -234,7 +234,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16132))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         if (!detailed)
         {
           return style;
@@ -257,7 +257,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16136))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349510), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349522), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -274,7 +274,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle019(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -306,8 +306,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16140))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nge(System.Drawing.Color.White);
-        style.Properties().nfa(true);
+        style.Properties().SetColor(System.Drawing.Color.White);
+        style.Properties().SetBold(true);
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.Black);
       }
@@ -323,7 +323,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle023(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(349630), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(349642), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
 
@@ -372,7 +372,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16144))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349762), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349774), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -425,7 +425,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16148))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349918), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349930), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -444,7 +444,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16152))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(349966), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(349978), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -473,8 +473,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle034(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 153));
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       return style;
@@ -500,7 +500,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16156))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350110), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350122), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -525,9 +525,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle038(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 153));
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 153));
+      style.Properties().SetFontSize(11);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350182), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -565,7 +565,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16164))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         if (!detailed)
         {
           return style;
@@ -585,9 +585,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle041(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
+      style.Properties().SetFontSize(11);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350292), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -600,7 +600,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle042(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350318), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -627,8 +627,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16168))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.FromArgb(102, 102, 153));
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(102, 102, 153));
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       }
@@ -690,7 +690,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle049(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350560), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350572), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -707,7 +707,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16172))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetHorizontalAlignment(rv.LineStyle.Single);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350596), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350608), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -726,7 +726,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle051(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350668), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350680), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -743,7 +743,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16176))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetHorizontalAlignment(rv.LineStyle.Single);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350704), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -760,8 +760,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle053(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       return style;
     }
 
@@ -770,7 +770,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle054(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350752), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -790,8 +790,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle056(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
@@ -802,8 +802,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle057(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
-      style.Properties().ney(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
+      style.Properties().SetItalic(true);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
@@ -815,8 +815,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle058(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
-      style.Properties().ney(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
+      style.Properties().SetItalic(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
@@ -836,7 +836,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle060(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(350798), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(350814), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -875,7 +875,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle064(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350882), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -918,7 +918,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16180))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(350966), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(350978), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -937,7 +937,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16184))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351014), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351026), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351038), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -954,7 +954,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle070(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351086), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351098), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351110), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -970,7 +970,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16188))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetHorizontalAlignment(rv.LineStyle.Single);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351122), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -990,7 +990,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16192))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351170), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1007,8 +1007,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle073(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().ney(true);
+      style.Properties().SetBold(true);
+      style.Properties().SetItalic(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351218), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1021,7 +1021,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle074(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351244), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351256), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -1045,7 +1045,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16196))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetFillPattern(bty.BorderStyle2.Solid);
         style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
       }
@@ -1058,7 +1058,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle077(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1073,7 +1073,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle079(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1146,7 +1146,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle086(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1167,8 +1167,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle088(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(12);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(12);
       style.SetRotationAngle(90); // szövegirány: 90°
       return style;
     }
@@ -1191,7 +1191,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16204))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351498), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(351510), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -1206,8 +1206,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle091(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
-      style.Properties().nfa(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -1218,20 +1218,20 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle092(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351546), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle093(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle094(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1240,7 +1240,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle095(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351562), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351574), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -1281,7 +1281,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle099(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(351642), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351654), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(351668), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1367,7 +1367,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle106(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(351896), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 0));
@@ -1379,8 +1379,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle107(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 0));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 0));
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 0));
       return style;
@@ -1419,7 +1419,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle111(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 0));
       return style;
@@ -1452,7 +1452,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle114(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352028), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352042), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       return style;
@@ -1507,7 +1507,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle119(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1520,8 +1520,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16220))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.White);
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.White);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352162), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352178), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -1535,7 +1535,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle121(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1554,7 +1554,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle123(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352214), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -1564,8 +1564,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle124(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -1576,7 +1576,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle125(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352226), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
@@ -1588,7 +1588,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle126(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352238), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352250), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352262), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1612,7 +1612,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle128(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       if (detailed)
       {
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352310), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1642,7 +1642,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle130(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352382), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -1674,7 +1674,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle133(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352454), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352470), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352486), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1749,8 +1749,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16224))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.FromArgb(128, 0, 0));
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 0, 0));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352646), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352658), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       }
@@ -1771,9 +1771,9 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16228))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 0));
-        style.Properties().nfz(12);
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 0));
+        style.Properties().SetFontSize(12);
         style.SetRotationAngle(90); // szövegirány: 90°
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       }
@@ -1795,9 +1795,9 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16232))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 0));
-        style.Properties().nfz(12);
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 0));
+        style.Properties().SetFontSize(12);
         style.SetRotationAngle(90); // szövegirány: 90°
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       }
@@ -1826,7 +1826,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle144(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.Black);
+      style.Properties().SetColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -1850,7 +1850,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16236))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352874), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352886), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -1866,7 +1866,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle147(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(352910), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(352922), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(352934), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -1896,8 +1896,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16240))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nfz(11);
+        style.Properties().SetBold(true);
+        style.Properties().SetFontSize(11);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(352982), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       }
       if (style == null) style = new Formatting3.CellStyle(workbook);
@@ -1911,8 +1911,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle150(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(12);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(12);
       style.SetRotationAngle(90); // szövegirány: 90°
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353020), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353032), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 0, 0).ToArgb(), 0);
@@ -1990,7 +1990,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle158(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -1999,7 +1999,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle159(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353192), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353204), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353216), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2011,7 +2011,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle160(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353228), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -2035,7 +2035,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16244))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.SetRotationAngle(90); // szövegirány: 90°
         style.SetHorizontalAlignment(rv.LineStyle.Vertical);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353240), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2055,7 +2055,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16248))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353288), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353300), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -2098,8 +2098,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle167(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353372), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyExtra, Config2.FeatureFlags.atbh(353384), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.SetFillPattern(bty.BorderStyle2.Solid);
@@ -2112,7 +2112,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle168(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353396), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353408), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353420), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2135,7 +2135,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle170(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       if (detailed)
       {
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353468), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2164,7 +2164,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle172(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetRotationAngle(90); // szövegirány: 90°
       return style;
     }
@@ -2193,7 +2193,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle174(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353596), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(353608), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353620), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2233,7 +2233,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle178(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -2245,7 +2245,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16256))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353720), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(353732), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -2260,7 +2260,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle180(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353768), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -2270,8 +2270,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle181(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(255, 204, 0));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(255, 204, 0));
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -2304,8 +2304,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle184(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(9);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(9);
       style.SetHorizontalAlignment(rv.LineStyle.Single);
       return style;
     }
@@ -2338,7 +2338,7 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16260))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
+        style.Properties().SetBold(true);
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353888), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(353900), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -2383,8 +2383,8 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16264))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nge(System.Drawing.Color.FromArgb(255, 204, 0));
+        style.Properties().SetBold(true);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(255, 204, 0));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(353996), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
         style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354008), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       }
@@ -2612,8 +2612,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle209(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -2624,8 +2624,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle210(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -2637,8 +2637,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle211(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354660), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -2662,7 +2662,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle214(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfz(11);
+      style.Properties().SetFontSize(11);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -2672,7 +2672,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle215(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfz(11);
+      style.Properties().SetFontSize(11);
       return style;
     }
 
@@ -2681,7 +2681,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle216(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().ney(true);
+      style.Properties().SetItalic(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
@@ -2704,7 +2704,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle218(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Fill);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
@@ -2716,8 +2716,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle219(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354672), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -2727,7 +2727,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle220(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -2743,9 +2743,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle222(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -2757,9 +2757,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle223(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -2771,8 +2771,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle224(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
@@ -2784,14 +2784,14 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle225(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle226(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -2800,8 +2800,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle227(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -2811,8 +2811,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle228(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
     }
 
@@ -2821,7 +2821,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle229(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -2831,14 +2831,14 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle230(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle231(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354684), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -2858,8 +2858,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle233(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(255, 255, 204));
       return style;
@@ -2867,7 +2867,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle234(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -2876,8 +2876,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle235(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354722), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(51, 51, 51).ToArgb(), 0);
       return style;
     }
@@ -2891,9 +2891,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle237(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354734), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2905,9 +2905,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle238(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -2920,8 +2920,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle239(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354762), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2939,7 +2939,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle241(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -2948,7 +2948,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle242(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354786), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -2969,7 +2969,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle244(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354810), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -2979,9 +2979,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle245(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
@@ -2997,9 +2997,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle247(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
       return style;
@@ -3010,9 +3010,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle248(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -3024,8 +3024,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle249(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(204, 204, 255));
       return style;
@@ -3036,7 +3036,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle250(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354822), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(51, 51, 153).ToArgb(), 0);
       return style;
     }
@@ -3046,8 +3046,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle251(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 153));
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354836), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(51, 51, 153).ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354848), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(51, 51, 153).ToArgb(), 0);
       return style;
@@ -3058,8 +3058,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle252(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(204, 204, 255));
@@ -3071,7 +3071,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle253(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354862), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(102, 102, 153).ToArgb(), 0);
       return style;
@@ -3082,8 +3082,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle254(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 153));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3093,8 +3093,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle255(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 153));
       return style;
     }
 
@@ -3103,8 +3103,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle256(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(102, 102, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(102, 102, 153));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3114,16 +3114,16 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle257(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(102, 102, 153));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(102, 102, 153));
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle258(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
       return style;
@@ -3146,7 +3146,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle262(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       return style;
@@ -3157,7 +3157,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle263(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354876), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
     }
@@ -3167,8 +3167,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle264(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(354888), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       return style;
     }
@@ -3186,7 +3186,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle266(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354904), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3194,7 +3194,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle267(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -3203,8 +3203,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle268(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3214,8 +3214,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle269(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       return style;
     }
 
@@ -3224,7 +3224,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle270(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3234,7 +3234,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle271(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(51, 51, 51));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
     }
 
@@ -3243,8 +3243,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle272(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -3269,9 +3269,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle275(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.FromArgb(153, 51, 0));
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(153, 51, 0));
       return style;
     }
 
@@ -3280,9 +3280,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle276(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.FromArgb(153, 51, 0));
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(153, 51, 0));
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
       return style;
     }
@@ -3293,8 +3293,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle277(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(0, 0, 128));
@@ -3303,8 +3303,8 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle278(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(0, 0, 128));
@@ -3316,8 +3316,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle279(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Fill);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(0, 0, 128));
@@ -3330,7 +3330,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle280(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354944), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(153, 51, 0).ToArgb(), 0);
       return style;
@@ -3338,7 +3338,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle281(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354956), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(153, 51, 0).ToArgb(), 0);
       return style;
@@ -3349,8 +3349,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle282(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Fill);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 128));
@@ -3363,8 +3363,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle283(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 128));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(354980), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(51, 51, 153).ToArgb(), 0);
       return style;
@@ -3375,8 +3375,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle284(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 128));
       return style;
     }
 
@@ -3385,7 +3385,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle285(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 128));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(354994), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(0, 0, 128).ToArgb(), 0);
       return style;
@@ -3396,7 +3396,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle286(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 128));
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(355010), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(0, 0, 128).ToArgb(), 0);
       return style;
     }
@@ -3410,9 +3410,9 @@ namespace App.Charts
       if (!Config2.FeatureFlags.atbg(16276))
       {
         style = new Formatting3.CellStyle(workbook);
-        style.Properties().nfa(true);
-        style.Properties().nfz(11);
-        style.Properties().nge(System.Drawing.Color.FromArgb(0, 0, 128));
+        style.Properties().SetBold(true);
+        style.Properties().SetFontSize(11);
+        style.Properties().SetColor(System.Drawing.Color.FromArgb(0, 0, 128));
         style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355026), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 128).ToArgb(), 0);
       }
       if (style == null) style = new Formatting3.CellStyle(workbook);
@@ -3449,9 +3449,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle292(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(12);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(12);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -3469,15 +3469,15 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle294(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle295(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(12);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(12);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -3500,7 +3500,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle297(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355130), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355142), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3508,7 +3508,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle298(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       return style;
     }
 
@@ -3536,8 +3536,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle301(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(12);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(12);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(355194), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355208), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3552,8 +3552,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle303(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       return style;
@@ -3564,8 +3564,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle304(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(51, 51, 51));
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -3577,8 +3577,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle305(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
       return style;
@@ -3589,7 +3589,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle306(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(355222), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355234), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3600,8 +3600,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle307(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(355246), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355262), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3612,8 +3612,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle308(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(102, 102, 153));
@@ -3625,7 +3625,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle309(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3635,8 +3635,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle310(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3646,8 +3646,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle311(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       return style;
     }
 
@@ -3656,7 +3656,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle312(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3666,7 +3666,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle313(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 128));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 128));
       return style;
     }
 
@@ -3675,7 +3675,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle314(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.ApplyBorderEdgeValue(KeyTertiary, Config2.FeatureFlags.atbh(355278), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355294), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3687,9 +3687,9 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle316(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -3697,9 +3697,9 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle317(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -3711,9 +3711,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle318(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 128));
       return style;
@@ -3724,7 +3724,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle319(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355306), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -3733,7 +3733,7 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle320(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
       return style;
@@ -3745,7 +3745,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle321(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355320), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(150, 150, 150).ToArgb(), 0);
@@ -3765,15 +3765,15 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle323(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().ney(true);
+      style.Properties().SetItalic(true);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle324(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       return style;
@@ -3788,9 +3788,9 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle326(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355370), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
@@ -3799,9 +3799,9 @@ namespace App.Charts
 
     internal static Formatting3.CellStyle CreateChartStyle327(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.SetHorizontalAlignment(rv.LineStyle.Wrap);
@@ -3813,8 +3813,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle328(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(16);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(16);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3824,8 +3824,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle329(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(16);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(16);
       return style;
     }
 
@@ -3834,8 +3834,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle330(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 0));
@@ -3858,8 +3858,8 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle332(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetHorizontalAlignment(rv.LineStyle.Fill);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.FromArgb(128, 128, 0));
@@ -3872,7 +3872,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle333(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355418), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3883,7 +3883,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle334(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
+      style.Properties().SetBold(true);
       style.SetHorizontalAlignment(rv.LineStyle.Fill);
       style.ApplyBorderEdgeValue(KeyDefault, Config2.FeatureFlags.atbh(355434), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);
       return style;
@@ -3894,7 +3894,7 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle335(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 0));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 0));
       style.SetHorizontalAlignment(rv.LineStyle.Vertical);
       return style;
     }
@@ -3904,16 +3904,16 @@ namespace App.Charts
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle336(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nge(System.Drawing.Color.FromArgb(128, 128, 0));
+      style.Properties().SetColor(System.Drawing.Color.FromArgb(128, 128, 0));
       style.ApplyBorderEdgeValue(KeySecondary, Config2.FeatureFlags.atbh(355450), ahc.ValueKind.Text, System.Drawing.Color.FromArgb(128, 128, 0).ToArgb(), 0);
       return style;
     }
 
     internal static Formatting3.CellStyle CreateChartStyle337(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
-      style.Properties().nfa(true);
-      style.Properties().nfz(11);
-      style.Properties().nge(System.Drawing.Color.White);
+      style.Properties().SetBold(true);
+      style.Properties().SetFontSize(11);
+      style.Properties().SetColor(System.Drawing.Color.White);
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.SetBackgroundColor(System.Drawing.Color.Black);
       style.ApplyBorderEdgeValue(KeyPrimary, Config2.FeatureFlags.atbh(355462), ahc.ValueKind.Text, System.Drawing.Color.Black.ToArgb(), 0);

@@ -294,11 +294,6 @@ namespace App.Collections3
 			return Count;
 		}
 
-		internal ConnectorHost sux(int key)
-		{
-			return GetItem(key);
-		}
-
 		/// <summary>
 		/// Same search as FindOrInsert, but it returns null on a miss and never inserts.
 		/// </summary>

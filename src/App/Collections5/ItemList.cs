@@ -47,9 +47,7 @@ namespace App.Collections5
         }
 
         // The readers, writers and painters reach the list under these names as well.
-        internal App.Selection.SelectionItem phb(int index) { return Item(index); }
         internal App.Selection.SelectionItem GetAt(int index) { return Item(index); }
         internal App.Selection.SelectionItem GetItem(int index) { return Item(index); }
-        internal void phc(App.Selection.SelectionItem item) { Add(item); }
     }
 }

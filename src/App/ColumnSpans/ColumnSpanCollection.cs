@@ -90,14 +90,9 @@ namespace App.ColumnSpans {
 		}
 
 		// The readers, writers and report builders reach the list under these names as well.
-		internal Limits.RangeLimit wfo(int index) => this[index];
 		internal Limits.RangeLimit BreakAt(int index) => this[index];
-		internal void wft(int col, int firstRow) => Add(col, firstRow);
 		internal void AddBreak(int col, int firstRow) => Add(col, firstRow);
 		internal void AddRangeBreak(int col, int firstRow, int endRow) => Add(col, firstRow, endRow);
-		internal void wfq(int col, int firstRow, int endRow) => Add(col, firstRow, endRow);
-		internal int wfx(int column) => IndexOfColumn(column);
-		internal void wfw(int index) => RemoveAt3(index);
 		internal void ShiftRows(int index, int delta) => ShiftColumns(index, delta);
 
 		internal int IndexOfColumn(int column) {

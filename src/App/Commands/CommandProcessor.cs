@@ -33,7 +33,7 @@ namespace App.Commands
             sheet = book.mxd;
             worksheet = sheet.SheetData();
             sheet.SetKind(agc.ChunkKind.Chart);
-            sheet.Windows().tgc(new bpr.ChartModel2(sheet));
+            sheet.Windows().AppendWindow(new bpr.ChartModel2(sheet));
 
             this.reader = reader;
         // Every record id is a compact int, and ids above 479 go to the first switch. Any id not

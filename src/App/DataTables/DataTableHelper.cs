@@ -110,10 +110,10 @@ namespace App.DataTables
 		{
 			int index;
 			EventList entry;
-			index = sheet.CellStore().hws(column);
+			index = sheet.CellStore().FindRunIndex(column);
 			if (index != -1)
 			{
-				entry = sheet.CellStore().hwl(index);
+				entry = sheet.CellStore().RunAt(index);
 				if (entry.HasReference())
 				{
 					return entry.GetReference();

@@ -1058,8 +1058,8 @@ namespace App.Documents
             }
 
 
-            int lastPageIndex = item.EnsureCharts().whn();
-            Clipping.ClipRegion page = item.EnsureCharts().whm(lastPageIndex);
+            int lastPageIndex = item.EnsureCharts().AddEntry();
+            Clipping.ClipRegion page = item.EnsureCharts().GetEntry(lastPageIndex);
 
             AddExtents(controlName, page);
             App.Spreadsheet2.CellValue uGrid = new App.Spreadsheet2.CellValue(page);
@@ -1168,10 +1168,6 @@ namespace App.Documents
         }
 
         // The same members under the names the web archive reader uses.
-        internal void nsv(Stream stream)
-        {
-            LoadStream(stream);
-        }
 
         internal Hashtable method_33()
         {

@@ -122,13 +122,6 @@ namespace App.Entries {
             base.InnerList.Add(entry);
         }
 
-        /// <summary>
-        /// FindById by the name the project loader calls it by.
-        /// </summary>
-        internal DataTable2 mfh(int id) {
-            return this.FindById(id);
-        }
-
         internal DataTable2 FindById(int id) {
             for (int i = 0; i < base.InnerList.Count; i++) {
                 DataTable2 ex = (DataTable2)base.InnerList[i];

@@ -234,10 +234,10 @@ namespace App.Flags2
 			global::App.Borders.BorderSet borders = style.Borders();
 			uint first = 0;
 			uint second = 0;
-			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Left).ukt() & 15);
-			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Right).ukt() & 15) << 4;
-			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Top).ukt() & 15) << 8;
-			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Bottom).ukt() & 15) << 12;
+			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Left).GetLineStyle() & 15);
+			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Right).GetLineStyle() & 15) << 4;
+			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Top).GetLineStyle() & 15) << 8;
+			first |= (uint)((int)borders.GetSlot(atl.BorderEdge.Bottom).GetLineStyle() & 15) << 12;
 			first |= (uint)(ColorCode(style, borders.GetSlot(atl.BorderEdge.Left).uko, 64) & 127) << 16;
 			first |= (uint)(ColorCode(style, borders.GetSlot(atl.BorderEdge.Right).uko, 64) & 127) << 23;
 			int diagonalKind = borders.GetBorderKind();

@@ -114,13 +114,13 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontName))
 				{
-					int nameLength = aon.StringEncoder.aeia(Payload, offset + 1, style.Properties().nfs());
+					int nameLength = aon.StringEncoder.aeia(Payload, offset + 1, style.Properties().GetFontName());
 					Payload[offset] = (byte)nameLength;
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontHeight))
 				{
 					// Height is stored times 20, so 11 becomes 220. The value -1 means unset.
-					Array.Copy(BitConverter.GetBytes(style.Properties().nfy() * 20), 0, Payload, offset + 64, 4);
+					Array.Copy(BitConverter.GetBytes(style.Properties().GetFontSizeRounded() * 20), 0, Payload, offset + 64, 4);
 				}
 				else
 				{
@@ -128,7 +128,7 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontItalic))
 				{
-					if (style.Properties().nex())
+					if (style.Properties().IsItalic())
 					{
 						Payload[offset + 68] |= 2;
 					}
@@ -139,7 +139,7 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontWeight))
 				{
-					Array.Copy(BitConverter.GetBytes((ushort)style.Properties().nfo()), 0, Payload, offset + 72, 2);
+					Array.Copy(BitConverter.GetBytes((ushort)style.Properties().GetFontWeight()), 0, Payload, offset + 72, 2);
 				}
 				else
 				{
@@ -147,7 +147,7 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontStrikeout))
 				{
-					if (style.Properties().nfg())
+					if (style.Properties().IsDefaultWrap())
 					{
 						Payload[offset + 68] |= 128;
 					}
@@ -173,7 +173,7 @@ namespace App.Formatting
 				{
 					byte underline = 0;
 					// Underline styles not listed leave 0.
-					switch (style.Properties().nfq())
+					switch (style.Properties().GetNumberFormat())
 					{
 					case k.UnderlineStyle.Single:
 						underline = 1;
@@ -311,8 +311,8 @@ namespace App.Formatting
 				int borderColor = 64;
 				if (style.IsAttributeSet(aui.FormatFlag.BorderLeft))
 				{
-					lineStyles |= (ushort)(int)style.Borders().ukd(atl.BorderEdge.Left).ukt();
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.Left).uko, 64);
+					lineStyles |= (ushort)(int)style.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle();
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.Left).uko, 64);
 					colors |= (ushort)borderColor;
 				}
 				else
@@ -321,8 +321,8 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.BorderRight))
 				{
-					lineStyles |= (ushort)((int)style.Borders().ukd(atl.BorderEdge.Right).ukt() << 4);
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.Right).uko, 64);
+					lineStyles |= (ushort)((int)style.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle() << 4);
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.Right).uko, 64);
 					colors |= (ushort)(borderColor << 7);
 				}
 				else
@@ -331,8 +331,8 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.BorderTop))
 				{
-					lineStyles |= (ushort)((int)style.Borders().ukd(atl.BorderEdge.Top).ukt() << 8);
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.Top).uko, 64);
+					lineStyles |= (ushort)((int)style.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle() << 8);
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.Top).uko, 64);
 					diagonal |= (uint)borderColor;
 				}
 				else
@@ -341,8 +341,8 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.BorderBottom))
 				{
-					lineStyles |= (ushort)((int)style.Borders().ukd(atl.BorderEdge.Bottom).ukt() << 12);
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.Bottom).uko, 64);
+					lineStyles |= (ushort)((int)style.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle() << 12);
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.Bottom).uko, 64);
 					diagonal |= (uint)(borderColor << 7);
 				}
 				else
@@ -352,8 +352,8 @@ namespace App.Formatting
 				if (style.IsAttributeSet(aui.FormatFlag.BorderDiagonalDown))
 				{
 					colors |= 0x4000;
-					diagonal |= (uint)((int)style.Borders().ukd(atl.BorderEdge.DiagonalDown).ukt() << 21);
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.DiagonalDown).uko, 64);
+					diagonal |= (uint)((int)style.Borders().GetSlot(atl.BorderEdge.DiagonalDown).GetLineStyle() << 21);
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.DiagonalDown).uko, 64);
 					diagonal |= (uint)(borderColor << 14);
 				}
 				else
@@ -365,8 +365,8 @@ namespace App.Formatting
 					colors |= 0x8000;
 					// When both diagonals are set, their styles and colors are ORed into the same
 					// bits.
-					diagonal |= (uint)((int)style.Borders().ukd(atl.BorderEdge.DiagonalUp).ukt() << 21);
-					borderColor = style.ResolveColorIndex(style.Borders().ukd(atl.BorderEdge.DiagonalUp).uko, 64);
+					diagonal |= (uint)((int)style.Borders().GetSlot(atl.BorderEdge.DiagonalUp).GetLineStyle() << 21);
+					borderColor = style.ResolveColorIndex(style.Borders().GetSlot(atl.BorderEdge.DiagonalUp).uko, 64);
 					diagonal |= (uint)(borderColor << 14);
 				}
 				else

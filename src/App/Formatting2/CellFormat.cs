@@ -1214,28 +1214,9 @@ namespace App.Formatting2
         // The style code calls the font settings above by other names as well; each one below
         // only forwards.
 
-        internal void nfa(bool value) { this.SetBold(value); }
-
-        internal bool nez() { return this.IsBold(); }
-
         internal void SetEnabled(bool value) { this.SetBold(value); }
 
-        internal void ney(bool value) { this.SetItalic(value); }
-
-        internal bool nex() { return this.IsItalic(); }
-
-        /// <summary>
-        /// Strikeout, which is held in the Wrap state (see GetFontStyle).
-        /// </summary>
-        internal void nfh(bool value) { this.SetDefaultWrap(value); }
-
-        internal bool nfg() { return this.IsDefaultWrap(); }
-
         internal void SetStrikeout(bool value) { this.SetDefaultWrap(value); }
-
-        internal void nfr(k.UnderlineStyle value) { this.SetNumberFormat(value); }
-
-        internal k.UnderlineStyle nfq() { return this.GetNumberFormat(); }
 
         internal void SetUnderline(k.UnderlineStyle value) { this.SetNumberFormat(value); }
 
@@ -1273,23 +1254,9 @@ namespace App.Formatting2
 
         internal bool nfm() { return this.GetUnderlineKind() == fv.Alignment.Subscript; }
 
-        internal void nfv(string name, fv.Alignment underlineKind) { this.ApplyFontNameWithUnderline(name, underlineKind); }
-
-        internal string nfs() { return this.GetFontName(); }
-
-        internal void nft(string value) { this.SetFontName(value); }
-
         internal void SetName(string value) { this.SetFontName(value); }
 
-        internal void nfz(double value) { this.SetFontSize(value); }
-
-        internal int nfy() { return this.GetFontSizeRounded(); }
-
         internal void SetSize(double value) { this.SetFontSize(value); }
-
-        internal void nfp(int value) { this.SetFontWeight(value); }
-
-        internal int nfo() { return this.GetFontWeight(); }
 
         /// <summary>
         /// The font family, which is kept as the pattern kind.
@@ -1303,10 +1270,6 @@ namespace App.Formatting2
         /// </summary>
         internal int method_21() { return this.GetSourceIndex(); }
 
-        internal void nge(Color value) { this.SetColor(value); }
-
-        internal Color ngd() { return this.GetColor(); }
-
         /// <summary>
         /// The font color, the same object as Appearance.
         /// </summary>
@@ -1314,8 +1277,6 @@ namespace App.Formatting2
 
         // The drawing importer assigns a read colour choice here as a whole.
         internal Fills.ColorChoice Color { get { return this.Appearance; } set { this.Appearance = value; } }
-
-        internal void ngj(CellFormat other) { this.CopyFrom(other); }
 
         internal bool IsSet(aui.FormatFlag flag) { return this.HasChanged(flag); }
 

@@ -159,7 +159,7 @@ namespace App.StyleConversion
         /// </summary>
         public static string DescribeSlot(CellStyle format, atl.BorderEdge location)
         {
-            global::Borders.BorderEdge side = format.Borders().ukd(location);
+            global::Borders.BorderEdge side = format.Borders().GetSlot(location);
 
             ajs.BorderLineStyle values = side.LineStyle;
             if (values == ajs.BorderLineStyle.None)

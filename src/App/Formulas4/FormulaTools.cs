@@ -86,12 +86,12 @@ namespace App.Formulas4
 			// Called before any of the byte getters below are read.
 			value.EnsureEncoded();
 			Rendering11.TextRenderer renderer = new Rendering11.TextRenderer(value.Location.wie.whh.method_2());
-			int count = value.Location.wiy();
+			int count = value.Location.RectCount();
 			if (count == 0)
 			{
 				return null;
 			}
-			int[] bounds = value.Location.wjg();
+			int[] bounds = value.Location.GetBounds();
 			int rowIndex = bounds[0];
 			int columnIndex = bounds[1];
 			string[] result = new string[2];

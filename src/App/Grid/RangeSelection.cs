@@ -554,10 +554,10 @@ namespace App.Grid {
 			{
 				for (int i = num; i < usedLeft; i++)
 				{
-					int num3 = heightCollection.CellStore().hws(i);
+					int num3 = heightCollection.CellStore().FindRunIndex(i);
 					if (num3 != -1)
 					{
-						App.Sequencing.EventList val = heightCollection.CellStore().hwl(num3);
+						App.Sequencing.EventList val = heightCollection.CellStore().RunAt(num3);
 						if (val.IsDisabled())
 						{
 							num--;

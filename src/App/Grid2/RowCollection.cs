@@ -159,12 +159,8 @@ namespace App.Grid2
 
 		// The readers, writers and sheet code reach this collection under these names as well.
 		internal Sheet whh { get { return Owner; } }
-		internal ClipRegion whm(int index) { return GetEntry(index); }
 		internal ClipRegion GetAt(int index) { return GetEntry(index); }
 		internal ClipRegion GetItem(int index) { return GetEntry(index); }
-		internal int whn() { return AddEntry(); }
-		internal int who(ClipRegion region) { return AddExistingEntry(region); }
-		internal void whl(RowCollection source, Extent from, Extent to, DisplayState state, bool skip) { CopyRegion(source, from, to, state, skip); }
 		internal void CopyRowsFrom(RowCollection source, int start, int target, int count) { ShiftRegion(source, start, target, count); }
 		internal void ShiftRows(int start, int count) { DeleteRowRange(start, count); }
 		internal void ShiftColumns(int start, int count) { DeleteColumnRange(start, count); }

@@ -42,8 +42,8 @@ namespace App.Import
             
             // The region is obtained before the children are read, so a non-empty style without
             // range children still gets one.
-            int cutoffIndex = sheet.EnsureCharts().whn();
-            ClipRegion region = sheet.EnsureCharts().whm(cutoffIndex);
+            int cutoffIndex = sheet.EnsureCharts().AddEntry();
+            ClipRegion region = sheet.EnsureCharts().GetEntry(cutoffIndex);
 
 			// Moves onto the first child. MoveToContent below skips whitespace, and any other
 			// non-element node is skipped.
@@ -290,7 +290,7 @@ namespace App.Import
         /// </summary>
         private void ApplyBorder(CellStyle style, atl.BorderEdge location, string value)
         {
-            global::Borders.BorderEdge border = style.Borders().ukd(location);
+            global::Borders.BorderEdge border = style.Borders().GetSlot(location);
             if (value == FeatureFlags.atbh(315038)) {
                 border.LineStyle = ajs.BorderLineStyle.None;
                 return;

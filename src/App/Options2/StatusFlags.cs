@@ -14,11 +14,6 @@ namespace App.Options2
             style.SetLocked(IsEnabled);
             style.SetHidden(IsActive);
         }
-
-        internal void akkt(Formatting3.CellStyle style)
-        {
-            WriteTo(style);
-        }
         /// <summary>
         /// Falls back to the parent's protection flag when the style has none of its own, and
         /// returns null if neither sets it. The values themselves are read from the style.

@@ -75,10 +75,5 @@ namespace App.Outline
 		{
 			get { return ValueThree; }
 		}
-
-		internal int adzq(bwf.DrawingObject owner)
-		{
-			return ComputeLineWidth(owner);
-		}
 	}
 }

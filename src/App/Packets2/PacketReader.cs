@@ -395,7 +395,7 @@ namespace App.Packets2
 					filter.SetKind(Kinds.EntryKind.ColorFilter);
 					CellStyleRules.CellStyleRule styleRule = new CellStyleRules.CellStyleRule(filter);
 					filter.SetPayload(styleRule);
-					styleRule.peh(buffer[4] == 1);
+					styleRule.SetInverted(buffer[4] == 1);
 					styleRule.method_2(BitConverter.ToInt32(buffer, 0));
 				}
 				else if (recordType == 165)

@@ -200,10 +200,6 @@ public class PageSetup
     internal void method_1(bool value) { this.SetIsInitialized(value); }
     internal byte[] method_4() { return this.GetPreservedData(); }
     internal void method_5(byte[] value) { this.SetPreservedData(value); }
-    internal void voe(byte[] data) { this.LoadFromBytes(data); }
-    internal void vpn(byte[] data) { this.LoadHeaderSections(data); }
-    internal void vpo(byte[] data) { this.LoadFooterSections(data); }
-    internal PictureElement vpy(string name, byte[] imageData) { return this.CreatePictureObject(name, imageData); }
     internal bool vnx() { return this.GetPrintGridlines(); }
     internal void SetBlackAndWhite(bool value) { this.SetPrintBlackAndWhite(value); }
     internal void SetDraft(bool value) { this.SetPrintDraft(value); }

@@ -217,7 +217,7 @@ namespace App.Project
 							Designer.ProjectDocument document = sheet.validation.opw(j);
 							// Models are looked up by ohw from the host workbook, so this runs
 							// after LoadModels.
-							document.Model = registry.Host.kgg().method_89().mfh(document.ohw);
+							document.Model = registry.Host.kgg().method_89().FindById(document.ohw);
 							if (document.Model != null && document.Model.mcw != null)
 							{
 								// Assumes the document has at least as many items as the model has
@@ -855,7 +855,7 @@ namespace App.Project
 									Stream stream = archive.lzg(archiveEntry);
 									byte[] array = new byte[archiveEntry.obw()];
 									ReadFully(stream, array);
-									global::Imaging.PictureElement picture = book.mxd.ActiveRows().vpy(entry.GetName(), array);
+									global::Imaging.PictureElement picture = book.mxd.ActiveRows().CreatePictureObject(entry.GetName(), array);
 									entry.ApplyTo(picture, workbook.kgg().method_75());
 									workbook.kdy.mhk.Add(Path.GetFileName(text2));
 								}

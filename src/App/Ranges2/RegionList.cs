@@ -26,10 +26,6 @@ namespace App.Ranges2
 		}
 
 		// The sheet, range and reader code reach the list under these names as well.
-		internal Geometry3.Extent wgn(int index) { return GetRegion(index); }
-		internal void wgo(Geometry3.Extent region) { AddRegion(region); }
-		internal bool wgs(int row, int column) { return Contains(row, column); }
-		internal void whg(Geometry3.Extent source, int rowCount, int columnCount, int targetRow, int targetColumn) { OffsetRegions(source, rowCount, columnCount, targetRow, targetColumn); }
 
 		/// <summary>
 		/// Each block's rows go through ShiftRows. Blocks it reports as removed are dropped, and i
@@ -194,7 +190,7 @@ namespace App.Ranges2
 				Evaluation2.Cell target = sheet.hni(row, column, false);
 				for (int r = row; r < row + rowCount; r++)
 				{
-					App.Sequencing.EventList cells = sheet.CellStore().hwr(r, true, false);
+					App.Sequencing.EventList cells = sheet.CellStore().FindOrInsertRun(r, true, false);
 					if (cells == null)
 					{
 						continue;
@@ -322,7 +318,7 @@ namespace App.Ranges2
 				bool valueTaken = false;
 				for (int r = row; r < row + rowCount; r++)
 				{
-					App.Sequencing.EventList cells = sheet.CellStore().hwr(r, true, false);
+					App.Sequencing.EventList cells = sheet.CellStore().FindOrInsertRun(r, true, false);
 					if (cells == null)
 					{
 						continue;

@@ -211,7 +211,7 @@ namespace App.Records2
 		public string GetDecodedText()
 		{
 			if ((System.Object) DecodedText == null && rawData != null)
-				DecodedText = container.method_4().aeym(- 1, - 1, rawData, 0, 0, true);
+				DecodedText = container.method_4().DecodeBlock(- 1, - 1, rawData, 0, 0, true);
 			return DecodedText;
 		}
 		
@@ -267,7 +267,7 @@ namespace App.Records2
 				Spreadsheet5.Worksheet2 worksheet = container.ldh(num2).SheetData();
 				for (int i = 0; i < worksheet.CellStore().Count; i++)
 				{
-					App.Sequencing.EventList row = worksheet.CellStore().hwl(i);
+					App.Sequencing.EventList row = worksheet.CellStore().RunAt(i);
 					for (int j = 0; j < row.EventCount(); j++)
 					{
 						Evaluation2.Cell cell = row.GetEventAt(j);
@@ -291,7 +291,7 @@ namespace App.Records2
 					}
 				}
 				global::Spreadsheet3.Sheet sheet = container.ldh(num2);
-				if (sheet.LinksOrNull() != null && sheet.Windows().Count > 0 && sheet.Windows().tfz(num))
+				if (sheet.LinksOrNull() != null && sheet.Windows().Count > 0 && sheet.Windows().ContainsMatch(num))
 				{
 					return true;
 				}
@@ -850,11 +850,6 @@ namespace App.Records2
 			}
 			
 			return array;
-		}
-		
-		internal global::Ranges2.Range2 mnd()
-		{
-			return GetLocationRecord();
 		}
 
 		internal global::Ranges2.Range2 GetLocationRecord()

@@ -374,8 +374,6 @@ namespace App.Shapes3
 
 		internal ActionCode method_11() => kind;
 
-		internal AreaFormatSource ssl() => GetShadowOrNull();
-
 		internal ActionCode Kind
 		{
 			get { return kind; }
@@ -410,7 +408,7 @@ namespace App.Shapes3
 			{
 				for (int index = 0; index < owner.Count; index++)
 				{
-					if (ReferenceEquals(this, owner.szi(index)))
+					if (ReferenceEquals(this, owner.GetAt(index)))
 					{
 						return index;
 					}

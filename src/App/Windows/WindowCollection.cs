@@ -107,12 +107,7 @@ namespace App.Windows
 
 		// The readers, painters and sheet code reach the methods of this list under these names
 		// as well.
-		internal bpr.ChartModel2 tfr(int index) { return GetWindowAt(index); }
-		internal void tgc(bpr.ChartModel2 window) { AppendWindow(window); }
 		internal void Add(bpr.ChartModel2 window) { AppendWindow(window); }
-		internal int tfp(ckw.ActionCode kind, int top, int left, int bottom, int right) { return AddWindow(kind, top, left, bottom, right); }
-		internal int tfq(ckw.ActionCode kind, int top, int left, int bottom, int right) { return AddCustomWindow(kind, top, left, bottom, right); }
-		internal bool tfz(int value) { return ContainsMatch(value); }
 		internal void CollectReferences(System.Collections.SortedList list) { FillSortedList(list); }
 		internal void MarkUsed(bool[] flags) { FillFlagArray(flags); }
 		internal void ShiftRows(int start, int end, global::Spreadsheet3.Sheet target, bool option) { ExportPageSet(start, end, target, option); }

@@ -77,7 +77,7 @@ namespace Charting.DataTables
 				//--------------------------------------------------------------
 				// Prepare the font
 				//--------------------------------------------------------------
-				int categoryCount = area.method_7().ypf();
+				int categoryCount = area.method_7().MaxPointCount();
 				System.Drawing.Font font = table.Font;
 				using (System.Drawing.Brush brush = new SolidBrush(table.FontColor))
 				{

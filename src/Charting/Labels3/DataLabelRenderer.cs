@@ -291,7 +291,7 @@ namespace Charting.Labels3
 			if(label.GetPoint().aamf.Width > 0 && label.GetPoint().aamf.Height > 0)
 			{
 				label.GetPoint().method_1().aatu(label.GetPoint().aamf);
-				label.GetPoint().method_2().aasw(label.GetPoint().aamf);
+				label.GetPoint().method_2().Draw(label.GetPoint().aamf);
 			}
 			// Any shift between the stored frame and the one computed here is carried over to the
 			// text origin.

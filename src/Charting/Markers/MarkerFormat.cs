@@ -133,14 +133,14 @@ namespace Charting.Markers
 					diamond[3].Y = y + half;
 					path.AddPolygon(diamond);
 					GetAreaFill().aatw(path);
-					_border.aasy(path);
+					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Square:
 					x -= half;
 					y -= half;
 					path.AddRectangle(new RectangleF(x, y, 2 * half, 2 * half));
 					GetAreaFill().aatw(path);
-					_border.aasy(path);
+					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Triangle:
 					triangle = new PointF[3];
@@ -152,7 +152,7 @@ namespace Charting.Markers
 					triangle[2].Y = y + half;
 					path.AddPolygon(triangle);
 					GetAreaFill().aatw(path);
-					_border.aasy(path);
+					_border.DrawPath(path);
 					return;
 				// X, Star and Plus fill their bounding square, then draw their strokes as separate
 				// lines across it.
@@ -167,23 +167,23 @@ namespace Charting.Markers
 					x -= half;
 					y -= half;
 					GetAreaFill().aatv(new RectangleF(x, y, half * 2, half * 2));
-					_border.aasu(x, y, x + half * 2, y + half * 2);
-					_border.aasu(x, y + half * 2, x + half * 2, y);
-					_border.aasu(x + half, y, x + half, y + half * 2);
+					_border.DrawLine(x, y, x + half * 2, y + half * 2);
+					_border.DrawLine(x, y + half * 2, x + half * 2, y);
+					_border.DrawLine(x + half, y, x + half, y + half * 2);
 					return;
 				case nc.MarkerStyle.Circle:
 					x -= half;
 					y -= half;
 					path.AddEllipse(x, y, half * 2, half * 2);
 					GetAreaFill().aatw(path);
-					_border.aasy(path);
+					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Plus:
 					x -= half;
 					y -= half;
 					GetAreaFill().aatv(new RectangleF(x, y, half * 2, half * 2));
-					_border.aasu(x, y + half, x + half * 2, y + half);
-					_border.aasu(x + half, y, x + half, y + half * 2);
+					_border.DrawLine(x, y + half, x + half * 2, y + half);
+					_border.DrawLine(x + half, y, x + half, y + half * 2);
 					return;
 				// ShortDash starts at x instead of centering on it. It is half the size wide and a
 				// quarter tall.
@@ -194,7 +194,7 @@ namespace Charting.Markers
 					// rounded to a whole pixel.
 					if (height < 2) y = (int)(y - height / 2 + 0.5); else y -= height / 2;
 					GetAreaFill().aatv(new RectangleF(x, y, width, height));
-					_border.aasx(new RectangleF(x, y, width, height));
+					_border.DrawRectangle(new RectangleF(x, y, width, height));
 					return;
 				// Dash is centered on both axes, full size wide and a quarter tall. width / 2 and
 				// height / 2 are integer divisions.
@@ -204,7 +204,7 @@ namespace Charting.Markers
 					x -= width / 2;
 					y -= height / 2;
 					GetAreaFill().aatv(new RectangleF(x, y, width, height));
-					_border.aasx(new RectangleF(x, y, width, height));
+					_border.DrawRectangle(new RectangleF(x, y, width, height));
 					return;
 				default:
 					return;
@@ -219,10 +219,6 @@ namespace Charting.Markers
 		// The renderers call these by their short names; each does what the member named in its
 		// body does.
 		internal bool abdr() { return IsVisible(); }
-		internal void abdt(nc.MarkerStyle style) { SetStyleIfDefault(style); }
-		internal void abdu(int size) { SetSizeIfDefault(size); }
-		internal void abdv(float x, float y) { DrawMarkerAt(x, y); }
-		internal void abdw(float x, float y, float size) { DrawMarkerShape(x, y, size); }
 		internal Shading2.AreaFill method_1() { return GetAreaFill(); }
 		internal Canvas2.LineFormat method_2() { return GetBorderLine(); }
 

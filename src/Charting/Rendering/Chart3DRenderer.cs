@@ -35,7 +35,7 @@ namespace Charting.Rendering
 			double gapdepthfactor = that.GapDepth / 100.0d;
 			double gapwidthfactor = that.GapWidth / 100.0d;
 			int widthcategories = 0;
-			int count=that.method_7().ypf();
+			int count=that.method_7().MaxPointCount();
 
 			int Numberofcategories=that.method_7().Count;
 			bool istype1;

@@ -174,13 +174,6 @@ namespace Charting.Series
 			}
 			return rtn;
 		}
-		/// <summary>
-		/// The series in drawing order, as the data table painter lists its rows.
-		/// </summary>
-		internal ArrayList abco(bool RightAxis, bool reverse)
-		{
-			return BuildOrderedSeries(RightAxis, reverse);
-		}
 
 		private ArrayList FilterSeries(brp.SeriesKind type, bool secondaryAxis)
 		{

@@ -30,7 +30,7 @@ namespace Charting.Trendlines
 					byx.StackItem trendline = series.method_10().abhr(i);
 					// A fit needs at least two usable points. Otherwise the stored coefficients
 					// and R² are left unchanged.
-					if (trendline.method_1().aasp() && xValues.Length >= 2 && yValues.Length >= 2) {
+					if (trendline.method_1().IsVisible() && xValues.Length >= 2 && yValues.Length >= 2) {
 						switch (trendline.Type) {
 							case bjp.TrendlineType.Exponential:
 								trendline.method_5(FitExponential(yValues, xValues, trendline.method_2(), trendline.Intercept, out rSquared)); break;
@@ -61,7 +61,7 @@ namespace Charting.Trendlines
 			if (cok.MathHelper.aazg(plotArea)) return;
 			for (int i = 0; i < series.method_10().Count; i++) {
 				byx.StackItem trendline = series.method_10().abhr(i);
-				if (trendline.method_1().aasp() && IsValid(trendline.method_4())) {
+				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendline(context, series, plotArea, originPixel, originValue, trendline); break;
 						case bjp.TrendlineType.MovingAverage: DrawMovingAverage(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -73,7 +73,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawLinearTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp()) return;
+			if (!trendline.method_1().IsVisible()) return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
@@ -132,14 +132,14 @@ namespace Charting.Trendlines
 			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endHeight = (endValue - originValue) / (valueMax - valueMin) * plotArea.Height;
 			if (!valueAxis.IsPlotOrderReversed) endY -= endHeight; else endY += endHeight;
-			trendline.method_1().aasu((float)startX, (float)startY, (float)endX, (float)endY);
+			trendline.method_1().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
 			// The end point is stored for DrawTrendlineLabels, which places the label next to it,
 			// so the line has to be drawn before the labels.
 			trendline.abhf = new System.Drawing.PointF((float)endX, (float)endY);
 		}
 		private static void DrawCurveTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp()) return;
+			if (!trendline.method_1().IsVisible()) return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
@@ -190,7 +190,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawMovingAverage(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp())
+			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
@@ -261,7 +261,7 @@ namespace Charting.Trendlines
 			if (cok.MathHelper.aazg(plotArea)) return;
 			for (int i = 0; i < series.method_10().Count; i++) {
 				byx.StackItem trendline = series.method_10().abhr(i);
-				if (trendline.method_1().aasp() && IsValid(trendline.method_4())) {
+				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendlineVertical(context, series, plotArea, originPixel, originValue, trendline); break;
 						case bjp.TrendlineType.MovingAverage: DrawMovingAverageVertical(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -273,7 +273,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawLinearTrendlineVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp())
+			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
@@ -325,12 +325,12 @@ namespace Charting.Trendlines
 			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endWidth = (endValue - originValue) / (valueMax - valueMin) * plotArea.Width;
 			if (!valueAxis.IsPlotOrderReversed) endX += endWidth; else endX -= endWidth;
-			trendline.method_1().aasu((float)startX, (float)startY, (float)endX, (float)endY);
+			trendline.method_1().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
 			trendline.abhf = new System.Drawing.PointF((float)endX, (float)endY);
 		}
 		private static void DrawCurveTrendlineVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp())
+			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
@@ -388,7 +388,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawMovingAverageVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().aasp())
+			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.aarl();
 			AxisRoles.AxisGroup group = series.method_20();
@@ -510,7 +510,7 @@ namespace Charting.Trendlines
 				// Smooth curves go through the points as a cardinal spline, while moving averages
 				// use straight segments between the points.
 				if (smooth) path.AddCurve(pointArray); else path.AddLines(pointArray);
-				trendline.method_1().aasy(path);
+				trendline.method_1().DrawPath(path);
 			}
 		}
 		private static void GetSeriesValues(SeriesModel.Series2 series, Charting18.Axis axis, out double[] yValues, out double[] xValues)
@@ -722,7 +722,7 @@ namespace Charting.Trendlines
 			if (series.method_22() == Stacking.ChartType.PolarArea || series.method_22() == Stacking.ChartType.PolarLine || series.method_22() == Stacking.ChartType.PolarSpline) isPolar = true;
 			for (int i = 0; i < series.method_10().Count; i++) {
 				byx.StackItem trendline = series.method_10().abhr(i);
-				if (trendline.method_1().aasp() && IsValid(trendline.method_4())) {
+				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					string text = null;
 					// A null label text means the label is generated from the equation and R². Any
 					// non-null text, even an empty one, is used as given.
@@ -929,14 +929,14 @@ namespace Charting.Trendlines
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(label.GetPoint().aamf.X, label.GetPoint().aamf.Y,
 							   label.GetPoint().aamf.Width, label.GetPoint().aamf.Height);
-							trendline.method_1().aaso().aahw(ref box);
+							trendline.method_1().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// The background extends 2 px beyond the box on each side and 4 px
 							// above and below.
 							background.Inflate(2, 4);
 							label.GetPoint().method_1().aatv(background);
-							label.GetPoint().method_2().aasx(background);
+							label.GetPoint().method_2().DrawRectangle(background);
 							// write text
 							System.Drawing.PointF location = box.Location;
 							float equationIndent = 0, rSquaredIndent = 0;
@@ -1014,7 +1014,7 @@ namespace Charting.Trendlines
 							DrawTextFragments(context, textBounds, fragmentLabel);
 						} else if (text != "") {
 							Charting.DataLabels.DataLabel textLabel = trendline.method_3();
-							System.Drawing.SizeF available = new SizeF(trendline.method_1().aaso().Width, trendline.method_1().aaso().Height);
+							System.Drawing.SizeF available = new SizeF(trendline.method_1().GetChartArea().Width, trendline.method_1().GetChartArea().Height);
 							System.Drawing.Size textSize = ced.TextMeasurer.abfm(context, text, textLabel.Rotation, textLabel.GetPoint().Font,
 							   available, textLabel.TextHorizontalAlignment, textLabel.TextVerticalAlignment);
 							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.abhf.X - textSize.Width - 8, (int)trendline.abhf.Y - textSize.Height / 2, textSize.Width, textSize.Height);
@@ -1025,14 +1025,14 @@ namespace Charting.Trendlines
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(textLabel.GetPoint().aamf.X, textLabel.GetPoint().aamf.Y,
 							   textLabel.GetPoint().aamf.Width, textLabel.GetPoint().aamf.Height);
-							trendline.method_1().aaso().aahw(ref box);
+							trendline.method_1().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// Plain custom text gets no horizontal padding, only 4 px above and
 							// below.
 							background.Inflate(0, 4);
 							textLabel.GetPoint().method_1().aatv(background);
-							textLabel.GetPoint().method_2().aasx(background);
+							textLabel.GetPoint().method_2().DrawRectangle(background);
 							// write text
 							Charting.Labels3.DataLabelRenderer.DrawRotatedText(context, textLabel, Rectangle.Round(box), text, textLabel.Rotation, textLabel.GetPoint().Font,
 							   textLabel.GetPoint().FontColor, textLabel.TextHorizontalAlignment, textLabel.TextVerticalAlignment);

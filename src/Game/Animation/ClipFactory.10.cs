@@ -32,23 +32,23 @@ namespace Game.Animation
             // Slots 2 to 6 each start with Properties().nfa(true) and edge 0 at theme value 1.
             // Slots 2 and 4 end up identical, and so do slots 3 and 5, which use 0.499984740745262
             // in place of 0.
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             // Slot 6 is the only one of slots 2 to 6 with a border call. It is also where the
             // preset's own theme value first appears, here 0 with -0.249977111117893.
@@ -156,23 +156,23 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(724252), ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             // Theme value 4 first appears here. To recolour this preset, change every 4 from here
             // through slot 12. The 0 and 1 values in slots 0 to 5, 10 and 11 are shared by all
@@ -265,23 +265,23 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(724544), ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             // Theme value 5 first appears here. Every area-specific call from here on must carry
             // the same value to keep the preset consistent.
@@ -369,23 +369,23 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(724836), ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             // Theme value 6 first appears here and is repeated in every area-specific call below.
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(724848), ahc.ValueKind.Theme, 6, 0.5999938962981048);
@@ -472,23 +472,23 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(725128), ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0);
             // Theme value 7 first appears here and is repeated in every area-specific call below.
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(725140), ahc.ValueKind.Theme, 7, 0.5999938962981048);

@@ -14,7 +14,7 @@ namespace Game.Animation
 			Formatting3.CellStyle[] styles = new Formatting3.CellStyle[10];
 			style = new Formatting3.CellStyle(workbook);
 			styles[0] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			// Edge 0 and the fill edges of one style take different values from the same entry.
 			// Here edge 0 gets -0.249977111117893 and edges 1 and 2 get 0.5999938962981048.
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 6, -0.249977111117893);
@@ -25,17 +25,17 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 6, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[1] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			// Styles 1 to 3 use fixed entry 1 with value 0 for edge 0, so they stay the same
 			// whatever the level number.
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[2] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[3] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			// Styles 4 and 5 carry the same settings but are separate objects, so editing one
 			// leaves the other unchanged.
@@ -52,18 +52,18 @@ namespace Game.Animation
 			// Style 6 repeats the settings of style 0 as a separate instance.
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 6, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 6, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 6, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 6, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 6, -0.249977111117893);
 			// In this level the captions come from atbh lookups with numeric keys, while levels 7
 			// to 9 pass literal strings.
@@ -107,22 +107,22 @@ namespace Game.Animation
 			Formatting3.CellStyle[] styles = new Formatting3.CellStyle[10];
 			style = new Formatting3.CellStyle(workbook);
 			styles[0] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 7, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[1] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[2] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[3] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[4] = style;
@@ -136,18 +136,18 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 7, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 7, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 7, -0.249977111117893);
 			// The caption goes on style 8 at position 0, matching the layout of level 6.
 			style.ApplyBorderEdgeValue(0, "Tel Number 2:", ahc.ValueKind.maximum, 0, 0);
@@ -183,22 +183,22 @@ namespace Game.Animation
 			Formatting3.CellStyle[] styles = new Formatting3.CellStyle[10];
 			style = new Formatting3.CellStyle(workbook);
 			styles[0] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 8, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 8, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 8, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[1] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[2] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[3] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[4] = style;
@@ -212,18 +212,18 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 8, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 8, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 8, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 8, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 8, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 8, -0.249977111117893);
 			style.ApplyBorderEdgeValue(0, "Geografical Coordinates:", ahc.ValueKind.maximum, 0, 0);
 			style = new Formatting3.CellStyle(workbook);
@@ -258,22 +258,22 @@ namespace Game.Animation
 			Formatting3.CellStyle[] styles = new Formatting3.CellStyle[10];
 			style = new Formatting3.CellStyle(workbook);
 			styles[0] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 9, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 9, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 9, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[1] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[2] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[3] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[4] = style;
@@ -287,18 +287,18 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 9, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 9, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 9, 0.5999938962981048);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 9, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 9, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 9, -0.249977111117893);
 			style.ApplyBorderEdgeValue(0, "XBAND Registerd:", ahc.ValueKind.maximum, 0, 0);
 			style = new Formatting3.CellStyle(workbook);
@@ -365,7 +365,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(0, "Capacity: ", ahc.ValueKind.maximum, 5, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[5] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			// Style 5's fill uses fixed entry 0 with -0.1499984740745262 in every torso level, so
@@ -374,14 +374,14 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 0, -0.1499984740745262);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 5, 0.3999755851924192);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 5, 0.3999755851924192);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
@@ -397,7 +397,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(7, "Bytes", ahc.ValueKind.maximum, 5, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[10] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			// Style 10 combines a fixed edge 0 on entry 1 with a caption shaded from the level
 			// entry.
@@ -473,7 +473,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(0, "Capacity2: ", ahc.ValueKind.maximum, 6, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[5] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			// Style 5 keeps fixed entries 1 and 0 here as in level 5, so its look matches across
 			// levels.
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
@@ -482,14 +482,14 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 0, -0.1499984740745262);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 6, 0.3999755851924192);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 6, 0.3999755851924192);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
@@ -502,7 +502,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(7, "Bytes2", ahc.ValueKind.maximum, 6, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[10] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.ApplyBorderEdgeValue(5, "Free Space2: ", ahc.ValueKind.maximum, 6, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
@@ -569,7 +569,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(0, "Capacity3: ", ahc.ValueKind.maximum, 7, 0.5999938962981048);
 			style = new Formatting3.CellStyle(workbook);
 			styles[5] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			// Style 5 keeps fixed entries 1 and 0 as in the other torso levels.
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
@@ -577,14 +577,14 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 0, -0.1499984740745262);
 			style = new Formatting3.CellStyle(workbook);
 			styles[6] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 7, 0.3999755851924192);
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 7, 0.3999755851924192);
 			style = new Formatting3.CellStyle(workbook);
 			styles[7] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 0, 0);
 			style = new Formatting3.CellStyle(workbook);
 			styles[8] = style;
@@ -597,7 +597,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(7, "Bytes3", ahc.ValueKind.maximum, 7, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);
 			styles[10] = style;
-			style.Properties().nfa(true);
+			style.Properties().SetBold(true);
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.ApplyBorderEdgeValue(5, "Free Space3: ", ahc.ValueKind.maximum, 7, -0.249977111117893);
 			style = new Formatting3.CellStyle(workbook);

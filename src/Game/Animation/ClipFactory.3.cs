@@ -35,17 +35,17 @@ namespace Game.Animation
 			// @base[1], [2], [3] and [5] get identical settings: nfa plus theme 0 at tint 0.0 in
 			// slot 0. They are still separate objects, so editing one part's style leaves the
 			// others as they are.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
@@ -55,7 +55,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[5] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[6] = anchorBase;
@@ -81,7 +81,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[9] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			// Subheading extends the plain nfa style with a border on edge 5, whose style name
 			// comes from atbh. The border colour is theme 0 at tint 0.0, not the scheme colour.
@@ -145,17 +145,17 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
@@ -164,7 +164,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[5] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[6] = anchorBase;
@@ -187,7 +187,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[9] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(714854), ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -240,17 +240,17 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
@@ -259,7 +259,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[5] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[6] = anchorBase;
@@ -282,7 +282,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[9] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(714934), ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -338,7 +338,7 @@ namespace Game.Animation
 			@base[1] = anchorBase;
 
 			// Header is the Footer style plus nfa, so keep the two in step.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, -0.499984740745262);
@@ -348,13 +348,13 @@ namespace Game.Animation
 			@base[2] = anchorBase;
 
 			// LastFooterCell gets only nfa and theme 1 in slot 0, with no fill and no border.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
 			// FirstFooterCell has a fill at about 0.8, with borders on edges 5 and 0 at about 0.4.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, 0.7999816888943144);
@@ -365,7 +365,7 @@ namespace Game.Animation
 			@base[4] = anchorBase;
 
 			// FirstHeaderCell has no fill. Its edge 0 border uses about 0.8.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(715062), ahc.ValueKind.Theme, 5, 0.7999816888943144);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -386,7 +386,7 @@ namespace Game.Animation
 			@base[7] = anchorBase;
 
 			// Subheading has the same fill as Footer and Header but lacks their edge 7 border.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, -0.499984740745262);
@@ -396,7 +396,7 @@ namespace Game.Animation
 
 			// SecondStripe is the Subheading style plus two borders: edge 0 at tint 0.0 and edge 7
 			// matching the fill at about -0.5.
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, -0.499984740745262);
@@ -450,7 +450,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 6, -0.499984740745262);
@@ -459,12 +459,12 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 6, 0.7999816888943144);
@@ -474,7 +474,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(715216), ahc.ValueKind.Theme, 6, 0.7999816888943144);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -491,7 +491,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[7] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 6, -0.499984740745262);
@@ -499,7 +499,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[8] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 6, -0.499984740745262);
@@ -550,7 +550,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 7, -0.499984740745262);
@@ -559,12 +559,12 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 7, 0.7999816888943144);
@@ -574,7 +574,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(715370), ahc.ValueKind.Theme, 7, 0.7999816888943144);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -591,7 +591,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[7] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 7, -0.499984740745262);
@@ -599,7 +599,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[8] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 7, -0.499984740745262);
@@ -650,7 +650,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, -0.499984740745262);
@@ -659,12 +659,12 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[3] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, 0.7999816888943144);
@@ -674,7 +674,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[4] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(715524), ahc.ValueKind.Theme, 8, 0.7999816888943144);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -691,7 +691,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[7] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, -0.499984740745262);
@@ -699,7 +699,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[8] = anchorBase;
 
-			anchorBase.Properties().nfa(true);
+			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, -0.499984740745262);

@@ -43,7 +43,7 @@ control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(715630), ValueKind.Theme, 9, -
 // Differs from controls[0] only by the nfa call and the atbh argument of its border.
 control = new CellStyle(form);
 controls[1] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 9, -0.499984740745262);
@@ -52,12 +52,12 @@ control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(715642), ValueKind.Theme, 9, -
 
 control = new CellStyle(form);
 controls[2] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[3] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 9, 0.7999816888943144);
@@ -67,7 +67,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(715666), ValueKind.Theme, 9, 0
 
 control = new CellStyle(form);
 controls[4] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(715678), ValueKind.Theme, 9, 0.7999816888943144);
 
@@ -86,7 +86,7 @@ control.SetEdgeValue(2, ValueKind.Theme, 9, 0.3999755851924192);
 // added and without controls[0]'s border.
 control = new CellStyle(form);
 controls[7] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 9, -0.499984740745262);
@@ -94,7 +94,7 @@ control.SetEdgeValue(2, ValueKind.Theme, 9, -0.499984740745262);
 
 control = new CellStyle(form);
 controls[8] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 9, -0.499984740745262);
@@ -151,12 +151,12 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(715864), ValueKind.Theme, 1, 0
 
 control = new CellStyle(form);
 controls[2] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[3] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 0, -0.249977111117893);
@@ -174,7 +174,7 @@ control.ApplyBorderEdgeValue(5, FeatureFlags.atbh(715912), ValueKind.Theme, 0, -
 
 control = new CellStyle(form);
 controls[6] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 0, -0.249977111117893);
@@ -199,7 +199,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(715988), ValueKind.Theme, 0, -
 // per region. The same holds in the third preset.
 control = new CellStyle(form);
 controls[10] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 1, 0.249977111117893);
@@ -207,7 +207,7 @@ control.SetEdgeValue(2, ValueKind.Theme, 1, 0.249977111117893);
 
 control = new CellStyle(form);
 controls[11] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 1, 0.249977111117893);
@@ -269,12 +269,12 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716178), ValueKind.Theme, 1, 0
 
 control = new CellStyle(form);
 controls[2] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[3] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 4, 0.5999938962981048);
@@ -292,7 +292,7 @@ control.ApplyBorderEdgeValue(5, FeatureFlags.atbh(716226), ValueKind.Theme, 4, 0
 
 control = new CellStyle(form);
 controls[6] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 4, 0.5999938962981048);
@@ -315,7 +315,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716302), ValueKind.Theme, 4, 0
 
 control = new CellStyle(form);
 controls[10] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 1, 0.249977111117893);
@@ -323,7 +323,7 @@ control.SetEdgeValue(2, ValueKind.Theme, 1, 0.249977111117893);
 
 control = new CellStyle(form);
 controls[11] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 0, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 1, 0.249977111117893);
@@ -380,24 +380,24 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716448), ValueKind.Theme, 1, 0
 
 control = new CellStyle(form);
 controls[2] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 // Here slot 0 carries a 0.5 tint, unlike the untinted variant in controls[3]. controls[2] and
 // controls[4] are identical.
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.499984740745262);
 
 control = new CellStyle(form);
 controls[3] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[4] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.499984740745262);
 
 control = new CellStyle(form);
 controls[5] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
@@ -424,7 +424,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716544), ValueKind.Theme, 0, -
 
 control = new CellStyle(form);
 controls[8] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 // A tint of 0.0 fills with theme colour 0 unchanged, while slot 0 uses theme colour 1.
@@ -436,7 +436,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716568), ValueKind.Theme, 1, 0
 // Same as controls[8] without the solid fill.
 control = new CellStyle(form);
 controls[9] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.ApplyBorderEdgeValue(5, FeatureFlags.atbh(716580), ValueKind.Theme, 1, 0.499984740745262);
 control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716592), ValueKind.Theme, 1, 0.499984740745262);
@@ -476,12 +476,12 @@ CellStyle[] controls = new CellStyle[12];
 // controls[0] and controls[4] have identical settings but go to different regions.
 control = new CellStyle(form);
 controls[0] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[1] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 5, 0.7999816888943144);
@@ -500,12 +500,12 @@ control.ApplyBorderEdgeValue(5, FeatureFlags.atbh(716676), ValueKind.Theme, 5, 0
 
 control = new CellStyle(form);
 controls[4] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 
 control = new CellStyle(form);
 controls[5] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 5, 0.7999816888943144);
@@ -536,7 +536,7 @@ control.ApplyBorderEdgeValue(4, FeatureFlags.atbh(716808), ValueKind.Theme, 5, 0
 
 control = new CellStyle(form);
 controls[9] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.ApplyBorderEdgeValue(3, FeatureFlags.atbh(716820), ValueKind.Theme, 5, 0.0);
 control.ApplyBorderEdgeValue(4, FeatureFlags.atbh(716836), ValueKind.Theme, 5, 0.0);
@@ -546,7 +546,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716868), ValueKind.Theme, 5, 0
 // Same as controls[9] plus a border on index 7 in theme colour 0.
 control = new CellStyle(form);
 controls[10] = control;
-control.Properties().nfa(true);
+control.Properties().SetBold(true);
 control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.ApplyBorderEdgeValue(3, FeatureFlags.atbh(716884), ValueKind.Theme, 5, 0.0);
 control.ApplyBorderEdgeValue(4, FeatureFlags.atbh(716900), ValueKind.Theme, 5, 0.0);

@@ -23,11 +23,11 @@ namespace Game.Animation
             styles[0] = style;
             // Wherever nfa(true) is called in this file, SetEdgeValue(0, Theme, 1, 0d) follows it
             // directly. The two calls appear together as one unit in every style that has them.
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[1] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             // In every style that sets edges 1 and 2, SetFillPattern(Solid) comes first. Those two
             // edges always get the same index and the same value as each other.
@@ -54,11 +54,11 @@ namespace Game.Animation
             // FirstColumnSubheading and PageFieldLabels respectively.
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 6, 0.7999816888943144d);
@@ -90,7 +90,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717166), ahc.ValueKind.Theme, 6, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             // Here the 0d border set from styles[6] is added to the text-edge pair. The atbh
             // arguments now step by 16 rather than 12.
@@ -100,7 +100,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(717226), ahc.ValueKind.Theme, 6, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(717242), ahc.ValueKind.Theme, 6, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717258), ahc.ValueKind.Theme, 6, 0d);
@@ -148,11 +148,11 @@ namespace Game.Animation
             Formatting3.CellStyle[] styles = new Formatting3.CellStyle[12];
             style = new Formatting3.CellStyle(workbook);
             styles[0] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[1] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 7, 0.7999816888943144d);
@@ -167,11 +167,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(717392), ahc.ValueKind.Theme, 7, 0.7999816888943144d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 7, 0.7999816888943144d);
@@ -197,7 +197,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717524), ahc.ValueKind.Theme, 7, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(717536), ahc.ValueKind.Theme, 7, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717552), ahc.ValueKind.Theme, 7, 0d);
@@ -205,7 +205,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(717584), ahc.ValueKind.Theme, 7, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(717600), ahc.ValueKind.Theme, 7, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717616), ahc.ValueKind.Theme, 7, 0d);
@@ -246,11 +246,11 @@ namespace Game.Animation
             Formatting3.CellStyle[] styles = new Formatting3.CellStyle[12];
             style = new Formatting3.CellStyle(workbook);
             styles[0] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[1] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 8, 0.7999816888943144d);
@@ -265,11 +265,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(717750), ahc.ValueKind.Theme, 8, 0.7999816888943144d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 8, 0.7999816888943144d);
@@ -293,7 +293,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717882), ahc.ValueKind.Theme, 8, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(717894), ahc.ValueKind.Theme, 8, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717910), ahc.ValueKind.Theme, 8, 0d);
@@ -301,7 +301,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(717942), ahc.ValueKind.Theme, 8, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(717958), ahc.ValueKind.Theme, 8, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(717974), ahc.ValueKind.Theme, 8, 0d);
@@ -342,11 +342,11 @@ namespace Game.Animation
             Formatting3.CellStyle[] styles = new Formatting3.CellStyle[12];
             style = new Formatting3.CellStyle(workbook);
             styles[0] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[1] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 9, 0.7999816888943144d);
@@ -361,11 +361,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718108), ahc.ValueKind.Theme, 9, 0.7999816888943144d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 9, 0.7999816888943144d);
@@ -389,7 +389,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(718240), ahc.ValueKind.Theme, 9, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(718252), ahc.ValueKind.Theme, 9, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(718268), ahc.ValueKind.Theme, 9, 0d);
@@ -397,7 +397,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718300), ahc.ValueKind.Theme, 9, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(718316), ahc.ValueKind.Theme, 9, 0d);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(718332), ahc.ValueKind.Theme, 9, 0d);
@@ -459,20 +459,20 @@ namespace Game.Animation
             // FirstColumnSubheading.
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718466), ahc.ValueKind.Theme, 0, -0.3499862666707358d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             // styles[5] is the only style in this group with a positive value, 0.499984740745262.
             // It is also the only one whose borders use index 1.
@@ -501,7 +501,7 @@ namespace Game.Animation
             // the border edge, 5 for GrandTotalRow and 0 for FirstHeaderCell.
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 0, -0.1499984740745262d);
@@ -509,7 +509,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718526), ahc.ValueKind.Theme, 0, -0.3499862666707358d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 0, -0.1499984740745262d);
@@ -560,20 +560,20 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718600), ahc.ValueKind.Theme, 4, 0.3999755851924192d);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718612), ahc.ValueKind.Theme, 4, 0.3999755851924192d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             // Where E gave this blank-row style index 1 borders at 0.499984740745262, this method
             // uses index 4 at 0d.
@@ -600,7 +600,7 @@ namespace Game.Animation
             style.SetEdgeValue(2, ahc.ValueKind.Theme, 0, -0.1499984740745262d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 4, 0.7999816888943144d);
@@ -608,7 +608,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718672), ahc.ValueKind.Theme, 4, 0.3999755851924192d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
             style.SetFillPattern(bty.BorderStyle2.Solid);
             style.SetEdgeValue(1, ahc.ValueKind.Theme, 4, 0.7999816888943144d);

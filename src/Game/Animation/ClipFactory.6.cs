@@ -45,20 +45,20 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             // Styles 2 through 5 all combine nfa(true) with theme colour 1 at tint 0 in slot 0.
             // Style 2 has no border, style 3 adds edge 0, style 4 has none and style 5 adds edges
             // 5 and 0.
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718758), ( ahc.ValueKind )( 4 ), 5, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             // A tint of 0 leaves the theme colour as defined. These two borders are therefore
             // stronger than the 0.4-tinted borders on styles 0, 1 and 3.
@@ -91,7 +91,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 0, -0.1499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             // Styles 9 and 10 each combine the nfa(true) setting with the 0.8 fill and a 0.4
             // border. They differ only in the border edge: 5 for style 9 and 0 for style 10.
@@ -101,7 +101,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718818), ( ahc.ValueKind )( 4 ), 5, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 5, 0.7999816888943144);
@@ -151,20 +151,20 @@ if( Config2.FeatureFlags.atbg(25132) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718892), ( ahc.ValueKind )( 4 ), 6, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718904), ( ahc.ValueKind )( 4 ), 6, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718916), ( ahc.ValueKind )( 4 ), 6, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718928), ( ahc.ValueKind )( 4 ), 6, 0d);
@@ -191,7 +191,7 @@ if( Config2.FeatureFlags.atbg(25132) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 0, -0.1499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 6, 0.7999816888943144);
@@ -199,7 +199,7 @@ if( Config2.FeatureFlags.atbg(25132) ) ; else {
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(718964), ( ahc.ValueKind )( 4 ), 6, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 6, 0.7999816888943144);
@@ -245,20 +245,20 @@ if( Config2.FeatureFlags.atbg(25136) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719038), ( ahc.ValueKind )( 4 ), 7, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719050), ( ahc.ValueKind )( 4 ), 7, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719062), ( ahc.ValueKind )( 4 ), 7, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719074), ( ahc.ValueKind )( 4 ), 7, 0d);
@@ -284,7 +284,7 @@ if( Config2.FeatureFlags.atbg(25136) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 0, -0.1499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 7, 0.7999816888943144);
@@ -292,7 +292,7 @@ if( Config2.FeatureFlags.atbg(25136) ) ; else {
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719110), ( ahc.ValueKind )( 4 ), 7, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 7, 0.7999816888943144);
@@ -342,14 +342,14 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
@@ -377,7 +377,7 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719304), ( ahc.ValueKind )( 4 ), 4, 0.5999938962981048);
             style = new Formatting3.CellStyle(workbook);
             styles[8] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             // The fill is theme colour 0 at tint 0, which is the colour unchanged. It is edged by
             // theme 4 borders at full strength.
@@ -388,7 +388,7 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719328), ( ahc.ValueKind )( 4 ), 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719340), ( ahc.ValueKind )( 4 ), 4, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719352), ( ahc.ValueKind )( 4 ), 4, 0d);
@@ -440,20 +440,20 @@ if( Config2.FeatureFlags.atbg(25144) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719424), ( ahc.ValueKind )( 4 ), 8, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719436), ( ahc.ValueKind )( 4 ), 8, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719448), ( ahc.ValueKind )( 4 ), 8, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719460), ( ahc.ValueKind )( 4 ), 8, 0d);
@@ -480,7 +480,7 @@ if( Config2.FeatureFlags.atbg(25144) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 0, -0.1499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 8, 0.7999816888943144);
@@ -488,7 +488,7 @@ if( Config2.FeatureFlags.atbg(25144) ) ; else {
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719496), ( ahc.ValueKind )( 4 ), 8, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 8, 0.7999816888943144);
@@ -533,20 +533,20 @@ if( Config2.FeatureFlags.atbg(25148) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719570), ( ahc.ValueKind )( 4 ), 9, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719582), ( ahc.ValueKind )( 4 ), 9, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[5] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719594), ( ahc.ValueKind )( 4 ), 9, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719606), ( ahc.ValueKind )( 4 ), 9, 0d);
@@ -573,7 +573,7 @@ if( Config2.FeatureFlags.atbg(25148) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 0, -0.1499984740745262);
             style = new Formatting3.CellStyle(workbook);
             styles[9] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 9, 0.7999816888943144);
@@ -581,7 +581,7 @@ if( Config2.FeatureFlags.atbg(25148) ) ; else {
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(719642), ( ahc.ValueKind )( 4 ), 9, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 9, 0.7999816888943144);

@@ -88,7 +88,7 @@ namespace Game.Animation
             // Of the ten styles, nfa(true) is set on 1, 2, 3, 4, 7 and 8 only. styles[7] repeats
             // styles[1] without the side-7 border, and styles[8] is styles[7] plus borders on
             // sides 0 and 7.
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.499984740745262D);
@@ -96,11 +96,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(711558), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 0, -0.1499984740745262D);
@@ -112,7 +112,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(711582), (ahc.ValueKind)4, 0, -0.3499862666707358D);
             style = new Formatting3.CellStyle(workbook);
             styles[4] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(711594), (ahc.ValueKind)4, 0, -0.3499862666707358D);
             style = new Formatting3.CellStyle(workbook);
@@ -126,14 +126,14 @@ namespace Game.Animation
             style.SetEdgeValue(2, (ahc.ValueKind)4, 0, -0.3499862666707358D);
             style = new Formatting3.CellStyle(workbook);
             styles[7] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[8] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.499984740745262D);
@@ -195,11 +195,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(711780), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             // The positive fractions form a ladder about 0.2 apart. 0.7999816888943144 is used for
@@ -222,7 +222,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(711828), (ahc.ValueKind)4, 5, 0.7999816888943144D);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 5, 0.5999938962981048D);
@@ -246,14 +246,14 @@ namespace Game.Animation
             // styles[10] and styles[11] are identical fills with integer 1 at 0.249977111117893,
             // one of the few values that does not change across the four template presets. They go
             // to BoneId 29 and 9.
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style = new Formatting3.CellStyle(workbook);
             styles[11] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
@@ -314,11 +314,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712096), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 6, 0.5999938962981048D);
@@ -332,7 +332,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712144), (ahc.ValueKind)4, 6, 0.7999816888943144D);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 6, 0.5999938962981048D);
@@ -351,14 +351,14 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712220), (ahc.ValueKind)4, 6, 0.5999938962981048D);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style = new Formatting3.CellStyle(workbook);
             styles[11] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
@@ -410,11 +410,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712412), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 7, 0.5999938962981048D);
@@ -428,7 +428,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712460), (ahc.ValueKind)4, 7, 0.7999816888943144D);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 7, 0.5999938962981048D);
@@ -447,14 +447,14 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712536), (ahc.ValueKind)4, 7, 0.5999938962981048D);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style = new Formatting3.CellStyle(workbook);
             styles[11] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
@@ -506,11 +506,11 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712728), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 8, 0.5999938962981048D);
@@ -524,7 +524,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712776), (ahc.ValueKind)4, 8, 0.7999816888943144D);
             style = new Formatting3.CellStyle(workbook);
             styles[6] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 1, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 8, 0.5999938962981048D);
@@ -543,14 +543,14 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712852), (ahc.ValueKind)4, 8, 0.5999938962981048D);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 1, 0.249977111117893D);
             style = new Formatting3.CellStyle(workbook);
             styles[11] = style;
-            style.Properties().nfa(true);
+            style.Properties().SetBold(true);
             style.SetEdgeValue(0, (ahc.ValueKind)4, 0, 0d);
             style.SetFillPattern((bty.BorderStyle2)1);
             style.SetEdgeValue(1, (ahc.ValueKind)4, 1, 0.249977111117893D);

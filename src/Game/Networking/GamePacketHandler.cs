@@ -188,7 +188,7 @@ namespace Game.Networking {
                         ReadDifferentialFormat(payload, ref offset, style);
                         selection.SetSelected(style);
                     }
-                    document.Cells.phc(selection);
+                    document.Cells.Add(selection);
                 }
                 else
                 {
@@ -258,7 +258,7 @@ namespace Game.Networking {
                 if (nameLength > 0)
                 {
                     int position = offset + 1;
-                    style.Properties().nft(ReadString(ref position, nameLength));
+                    style.Properties().SetFontName(ReadString(ref position, nameLength));
                 }
                 bool scriptSet = BitConverter.ToInt32(data, offset + 92) == 0;
                 bool underlineSet = BitConverter.ToInt32(data, offset + 96) == 0;
@@ -268,19 +268,19 @@ namespace Game.Networking {
                 int height = BitConverter.ToInt32(data, offset + 64);
                 if (height != -1)
                 {
-                    style.Properties().nfz((short)(height / 20));
+                    style.Properties().SetFontSize((short)(height / 20));
                 }
                 if (italicSet)
                 {
-                    style.Properties().ney((data[offset + 68] & 2) != 0);
+                    style.Properties().SetItalic((data[offset + 68] & 2) != 0);
                 }
                 if (weightSet)
                 {
-                    style.Properties().nfp(BitConverter.ToUInt16(data, offset + 72));
+                    style.Properties().SetFontWeight(BitConverter.ToUInt16(data, offset + 72));
                 }
                 if (strikeoutSet)
                 {
-                    style.Properties().nfh((data[offset + 68] & 128) != 0);
+                    style.Properties().SetDefaultWrap((data[offset + 68] & 128) != 0);
                 }
                 if (scriptSet)
                 {
@@ -299,26 +299,26 @@ namespace Game.Networking {
                     switch (data[offset + 76])
                     {
                         case 33:
-                            style.Properties().nfr(UnderlineStyle.SingleAccounting);
+                            style.Properties().SetNumberFormat(UnderlineStyle.SingleAccounting);
                             break;
                         case 34:
-                            style.Properties().nfr(UnderlineStyle.DoubleAccounting);
+                            style.Properties().SetNumberFormat(UnderlineStyle.DoubleAccounting);
                             break;
                         case 0:
-                            style.Properties().nfr(UnderlineStyle.None);
+                            style.Properties().SetNumberFormat(UnderlineStyle.None);
                             break;
                         case 1:
-                            style.Properties().nfr(UnderlineStyle.Single);
+                            style.Properties().SetNumberFormat(UnderlineStyle.Single);
                             break;
                         case 2:
-                            style.Properties().nfr(UnderlineStyle.Double);
+                            style.Properties().SetNumberFormat(UnderlineStyle.Double);
                             break;
                     }
                 }
                 int colorIndex = BitConverter.ToInt32(data, offset + 80);
                 if (colorIndex != -1)
                 {
-                    style.Properties().nge(workbook.method_24().qjz(colorIndex));
+                    style.Properties().SetColor(workbook.method_24().GetColorByCode(colorIndex));
                 }
                 offset = offset + 118;
             }
@@ -387,47 +387,47 @@ namespace Game.Networking {
                 bool diagonalUp = false;
                 if ((changes & 1024) == 0)
                 {
-                    style.Borders().ukd(BorderEdge.Left).uku((BorderLineStyle)(lineStyles & 15));
+                    style.Borders().GetSlot(BorderEdge.Left).SetLineStyle((BorderLineStyle)(lineStyles & 15));
                     borderColor = (int)colors & 127;
-                    style.Borders().ukd(BorderEdge.Left).uks(workbook.method_24().qjz(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Left).SetColor(workbook.method_24().GetColorByCode(borderColor));
                 }
                 if ((changes & 2048) == 0)
                 {
-                    style.Borders().ukd(BorderEdge.Right).uku((BorderLineStyle)((lineStyles & 240) >> 4));
+                    style.Borders().GetSlot(BorderEdge.Right).SetLineStyle((BorderLineStyle)((lineStyles & 240) >> 4));
                     borderColor = ((int)colors & 16256) >> 7;
-                    style.Borders().ukd(BorderEdge.Right).uks(workbook.method_24().qjz(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Right).SetColor(workbook.method_24().GetColorByCode(borderColor));
                 }
                 diagonalDown = (colors & 16384) != 0;
                 diagonalUp = (colors & 32768) != 0;
                 colors = BitConverter.ToUInt32(data, offset + 4);
                 if ((changes & 4096) == 0)
                 {
-                    style.Borders().ukd(BorderEdge.Top).uku((BorderLineStyle)((lineStyles & 3840) >> 8));
+                    style.Borders().GetSlot(BorderEdge.Top).SetLineStyle((BorderLineStyle)((lineStyles & 3840) >> 8));
                     borderColor = (int)colors & 127;
-                    style.Borders().ukd(BorderEdge.Top).uks(workbook.method_24().qjz(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Top).SetColor(workbook.method_24().GetColorByCode(borderColor));
                 }
                 if ((changes & 8192) == 0)
                 {
-                    style.Borders().ukd(BorderEdge.Bottom).uku((BorderLineStyle)((lineStyles & 61440) >> 12));
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle((BorderLineStyle)((lineStyles & 61440) >> 12));
                     borderColor = ((int)colors & 16256) >> 7;
-                    style.Borders().ukd(BorderEdge.Bottom).uks(workbook.method_24().qjz(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetColor(workbook.method_24().GetColorByCode(borderColor));
                 }
                 if ((changes & 16384) == 0)
                 {
                     if (diagonalDown)
                     {
-                        style.Borders().ukd(BorderEdge.DiagonalDown).uku((BorderLineStyle)((colors & 31457280) >> 21));
+                        style.Borders().GetSlot(BorderEdge.DiagonalDown).SetLineStyle((BorderLineStyle)((colors & 31457280) >> 21));
                         borderColor = ((int)colors & 2080768) >> 14;
-                        style.Borders().ukd(BorderEdge.DiagonalDown).uks(workbook.method_24().qjz(borderColor));
+                        style.Borders().GetSlot(BorderEdge.DiagonalDown).SetColor(workbook.method_24().GetColorByCode(borderColor));
                     }
                 }
                 if ((changes & 32768) == 0)
                 {
                     if (diagonalUp)
                     {
-                        style.Borders().ukd(BorderEdge.DiagonalUp).uku((BorderLineStyle)((colors & 31457280) >> 21));
+                        style.Borders().GetSlot(BorderEdge.DiagonalUp).SetLineStyle((BorderLineStyle)((colors & 31457280) >> 21));
                         borderColor = ((int)colors & 2080768) >> 14;
-                        style.Borders().ukd(BorderEdge.DiagonalUp).uks(workbook.method_24().qjz(borderColor));
+                        style.Borders().GetSlot(BorderEdge.DiagonalUp).SetColor(workbook.method_24().GetColorByCode(borderColor));
                     }
                 }
                 offset = offset + 8;
@@ -442,12 +442,12 @@ namespace Game.Networking {
                 if ((changes & 131072) == 0)
                 {
                     fillColor = data[offset + 2] & 127;
-                    style.SetBackgroundColor(workbook.method_24().qjz(fillColor));
+                    style.SetBackgroundColor(workbook.method_24().GetColorByCode(fillColor));
                 }
                 if ((changes & 262144) == 0)
                 {
                     fillColor = (BitConverter.ToUInt16(data, offset + 2) & 16256) >> 7;
-                    style.SetForegroundColor(workbook.method_24().qjz(fillColor));
+                    style.SetForegroundColor(workbook.method_24().GetColorByCode(fillColor));
                 }
                 offset = offset + 4;
             }

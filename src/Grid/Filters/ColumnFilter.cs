@@ -233,7 +233,7 @@ namespace Grid.Filters
       CellStyleRules.CellStyleRule rule = new CellStyleRules.CellStyleRule(this);
       this.payload = rule;
       this.kind = Kinds.EntryKind.StyleRule;
-      rule.peh(false);
+      rule.SetInverted(false);
       Formatting3.CellStyle style = new Formatting3.CellStyle(sheet.Book());
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.BackgroundValue = bounds.kkh;
@@ -247,7 +247,7 @@ namespace Grid.Filters
       if (!Config2.FeatureFlags.atbg(3796))
         return;
       CellStyleRules.CellStyleRule rule = new CellStyleRules.CellStyleRule(this);
-      rule.peh(true);
+      rule.SetInverted(true);
       this.payload = rule;
       this.kind = Kinds.EntryKind.StyleRule;
       Spreadsheet2.Range2 range = this.source.GetOwner();

@@ -278,7 +278,7 @@ namespace Metafile.Playback
 
 		private void ProcessStretchDib()
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			int destX = this.GetReader().ReadInt32();
 			int destY = this.GetReader().ReadInt32();
 			int srcX = this.GetReader().ReadInt32();
@@ -306,7 +306,7 @@ namespace Metafile.Playback
 
 		private void ProcessStretchBlt(bool stretch)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			int destX = this.GetReader().ReadInt32();
 			int destY = this.GetReader().ReadInt32();
 			int destWidth = this.GetReader().ReadInt32();
@@ -314,8 +314,8 @@ namespace Metafile.Playback
 			RasterOperation operation = (RasterOperation)this.GetReader().ReadUInt32();
 			int srcX = this.GetReader().ReadInt32();
 			int srcY = this.GetReader().ReadInt32();
-			Matrix matrix = this.GetReader().afus();
-			Color color = this.GetReader().aful();
+			Matrix matrix = this.GetReader().ReadMatrix();
+			Color color = this.GetReader().ReadColor();
 			this.GetReader().ReadUInt32();
 			this.GetReader().ReadUInt32();
 			int headerSize = this.GetReader().ReadInt32();
@@ -350,15 +350,15 @@ namespace Metafile.Playback
 
 		private void ModifyWorldTransform()
 		{
-			Matrix matrix = this.GetReader().afus();
+			Matrix matrix = this.GetReader().ReadMatrix();
 			TransformOperation order = (TransformOperation)this.GetReader().ReadInt32();
-			this.GetDrawingContext().afws(matrix, order);
+			this.GetDrawingContext().ApplyTransform(matrix, order);
 		}
 
 		private void SetWorldTransform()
 		{
-			Matrix matrix = this.GetReader().afus();
-			this.GetDrawingContext().afwr(matrix);
+			Matrix matrix = this.GetReader().ReadMatrix();
+			this.GetDrawingContext().SetUserTransform(matrix);
 		}
 
 		private void BeginPath()
@@ -410,7 +410,7 @@ namespace Metafile.Playback
 
 		private void IntersectClipRect()
 		{
-			RectangleF clip = this.GetReader().afuk();
+			RectangleF clip = this.GetReader().ReadRectangleF();
 			PointF[] corners = new PointF[2];
 			corners[0] = clip.Location;
 			corners[1] = clip.Location;
@@ -442,7 +442,7 @@ namespace Metafile.Playback
 		private void SetMapMode()
 		{
 			this.GetDrawingContext().method_17((lx.PageUnit)this.GetReader().ReadInt32());
-			this.GetDrawingContext().afwp();
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private void ReadArcDirection()
@@ -457,15 +457,15 @@ namespace Metafile.Playback
 
 		private void SetWindowOrigin()
 		{
-			this.GetDrawingContext().afwc(this.GetReader().afui());
-			this.GetDrawingContext().afwp();
+			this.GetDrawingContext().SetLocation(this.GetReader().ReadPointF());
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private void SetWindowExtent()
 		{
-			SizeF extent = this.GetReader().afuj();
-			this.GetDrawingContext().afwd(extent);
-			this.GetDrawingContext().afwp();
+			SizeF extent = this.GetReader().ReadSizeF();
+			this.GetDrawingContext().SetSize(extent);
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private SizeF ReadScaledSize(SizeF size)
@@ -490,27 +490,27 @@ namespace Metafile.Playback
 
 		private void ReadBrushOrigin()
 		{
-			this.GetReader().afui();
+			this.GetReader().ReadPointF();
 		}
 
 		private void SetViewportOrigin()
 		{
-			this.SetCanvasOrigin(this.GetReader().afui());
-			this.GetDrawingContext().afwp();
+			this.SetCanvasOrigin(this.GetReader().ReadPointF());
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private void SetViewportExtent()
 		{
-			SizeF extent = this.GetReader().afuj();
+			SizeF extent = this.GetReader().ReadSizeF();
 			this.SetCanvasSize(extent);
-			this.GetDrawingContext().afwe(extent);
-			this.GetDrawingContext().afwp();
+			this.GetDrawingContext().SetNormalizedPageSize(extent);
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private void ScaleViewportExtent()
 		{
 			this.SetCanvasSize(this.ReadScaledSize(this.GetCanvasRectangle().Size));
-			this.GetDrawingContext().afwp();
+			this.GetDrawingContext().ComputePageTransform();
 		}
 
 		private void SetTextAlign()
@@ -520,7 +520,7 @@ namespace Metafile.Playback
 
 		private void SetTextColor()
 		{
-			this.GetDrawingContext().method_14(this.GetReader().aful());
+			this.GetDrawingContext().method_14(this.GetReader().ReadColor());
 		}
 
 		private void SetBackgroundMode()
@@ -530,7 +530,7 @@ namespace Metafile.Playback
 
 		private void SetBackgroundColor()
 		{
-			this.GetDrawingContext().afwm(this.GetReader().aful());
+			this.GetDrawingContext().afwm(this.GetReader().ReadColor());
 		}
 
 		private void SetRop2()
@@ -545,11 +545,11 @@ namespace Metafile.Playback
 
 		private void ProcessTextEntry()
 		{
-			PointF drawPoint = this.GetReader().afui();
+			PointF drawPoint = this.GetReader().ReadPointF();
 			int length = this.GetReader().ReadInt32();
 			this.GetReader().ReadInt32();
 			int options = this.GetReader().ReadInt32();
-			RectangleF clip = this.GetReader().afuk();
+			RectangleF clip = this.GetReader().ReadRectangleF();
 			if (options == 2)
 			{
 				int alpha = 255;
@@ -562,7 +562,7 @@ namespace Metafile.Playback
 				}
 			}
 			this.GetReader().ReadInt32();
-			string str = this.GetReader().afuh(length);
+			string str = this.GetReader().ReadUnicodeString(length);
 			if (length == 0)
 			{
 				return;
@@ -572,7 +572,7 @@ namespace Metafile.Playback
 
 		private void ProcessExtTextOut()
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			this.GetReader().ReadInt32();
 			this.GetReader().ReadSingle();
 			this.GetReader().ReadSingle();
@@ -586,7 +586,7 @@ namespace Metafile.Playback
 
 		private void ProcessPolyTextOut()
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			this.GetReader().ReadInt32();
 			this.GetReader().ReadSingle();
 			this.GetReader().ReadSingle();
@@ -599,33 +599,33 @@ namespace Metafile.Playback
 
 		private void DrawRectangle()
 		{
-			RectangleF rect = this.GetReader().afuk();
+			RectangleF rect = this.GetReader().ReadRectangleF();
 			this.GetTarget().FillRectangle(rect);
 		}
 
 		private void DrawRoundRect()
 		{
-			RectangleF rect = this.GetReader().afuk();
-			SizeF ellipseSize = this.GetReader().afuj();
+			RectangleF rect = this.GetReader().ReadRectangleF();
+			SizeF ellipseSize = this.GetReader().ReadSizeF();
 			this.GetTarget().DrawImageBox(rect, ellipseSize);
 		}
 
 		private void MoveTo()
 		{
-			this.SetCurrentPoint(this.GetReader().afui());
+			this.SetCurrentPoint(this.GetReader().ReadPointF());
 		}
 
 		private void LineTo()
 		{
-			PointF point = this.GetReader().afui();
+			PointF point = this.GetReader().ReadPointF();
 			this.GetTarget().MoveTo(point);
 			this.SetCurrentPoint(point);
 		}
 
 		private void SetPixel()
 		{
-			PointF point = this.GetReader().afui();
-			Color color = this.GetReader().aful();
+			PointF point = this.GetReader().ReadPointF();
+			Color color = this.GetReader().ReadColor();
 			this.GetTarget().SetColorAt(point, color);
 		}
 
@@ -639,15 +639,15 @@ namespace Metafile.Playback
 
 		private void ProcessPolyline(PathFlags flags)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			PointF[] points;
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				points = this.GetReader().afuo();
+				points = this.GetReader().ReadPrefixedInt16PointArray();
 			}
 			else
 			{
-				points = this.GetReader().afum();
+				points = this.GetReader().ReadPrefixedPointFArray();
 			}
 			if (points.Length < 1)
 			{
@@ -665,15 +665,15 @@ namespace Metafile.Playback
 
 		private void ProcessPolyBezier(PathFlags flags)
 		{
-			this.GetTarget().afti = this.GetReader().afuk();
+			this.GetTarget().afti = this.GetReader().ReadRectangleF();
 			PointF[] points;
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				points = this.GetReader().afuo();
+				points = this.GetReader().ReadPrefixedInt16PointArray();
 			}
 			else
 			{
-				points = this.GetReader().afum();
+				points = this.GetReader().ReadPrefixedPointFArray();
 			}
 			if (points.Length < 1)
 			{
@@ -691,51 +691,51 @@ namespace Metafile.Playback
 
 		private void ProcessPolyPolyline(PathFlags flags)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				this.GetTarget().FillPaths(this.GetReader().afur());
+				this.GetTarget().FillPaths(this.GetReader().ReadInt16PointFJaggedArray());
 				return;
 			}
-			this.GetTarget().FillPaths(this.GetReader().afuq());
+			this.GetTarget().FillPaths(this.GetReader().ReadPointFJaggedArray());
 		}
 
 		private void ProcessPolygon(PathFlags flags)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				this.GetTarget().ClipPolygon(this.GetReader().afuo());
+				this.GetTarget().ClipPolygon(this.GetReader().ReadPrefixedInt16PointArray());
 				return;
 			}
-			this.GetTarget().ClipPolygon(this.GetReader().afum());
+			this.GetTarget().ClipPolygon(this.GetReader().ReadPrefixedPointFArray());
 		}
 
 		private void ProcessPolyPolygon(PathFlags flags)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				this.GetTarget().ClipPaths(this.GetReader().afur());
+				this.GetTarget().ClipPaths(this.GetReader().ReadInt16PointFJaggedArray());
 				return;
 			}
-			this.GetTarget().ClipPaths(this.GetReader().afuq());
+			this.GetTarget().ClipPaths(this.GetReader().ReadPointFJaggedArray());
 		}
 
 		private void ProcessPolyDraw(PathFlags flags)
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			int count = this.GetReader().ReadInt32();
 			PointF[] points;
 			if (MetafileRecordPlayer.HasShortPoints(flags))
 			{
-				points = this.GetReader().afup(count);
+				points = this.GetReader().ReadInt16PointArray(count);
 			}
 			else
 			{
-				points = this.GetReader().afun(count);
+				points = this.GetReader().ReadPointFArray(count);
 			}
-			PointFlags[] types = this.GetReader().afut(count);
+			PointFlags[] types = this.GetReader().ReadPointTypes(count);
 			int i = 0;
 			while (i < count)
 			{
@@ -785,9 +785,9 @@ namespace Metafile.Playback
 
 		private void ProcessArc(PathFlags flags)
 		{
-			RectangleF clip = this.GetReader().afuk();
-			PointF start = this.GetReader().afui();
-			PointF end = this.GetReader().afui();
+			RectangleF clip = this.GetReader().ReadRectangleF();
+			PointF start = this.GetReader().ReadPointF();
+			PointF end = this.GetReader().ReadPointF();
 			this.GetTarget().DrawArc(clip, start, end);
 			if ((flags & PathFlags.Relative) == PathFlags.Relative)
 			{
@@ -797,24 +797,24 @@ namespace Metafile.Playback
 
 		private void ProcessEllipse()
 		{
-			RectangleF clipRect = this.GetReader().afuk();
+			RectangleF clipRect = this.GetReader().ReadRectangleF();
 			clipRect = new RectangleF(clipRect.X, clipRect.Y, Math.Abs(clipRect.Width), Math.Abs(clipRect.Height));
 			this.GetTarget().BeginRegion(clipRect);
 		}
 
 		private void ProcessChord()
 		{
-			RectangleF rect = this.GetReader().afuk();
-			PointF start = this.GetReader().afui();
-			PointF end = this.GetReader().afui();
+			RectangleF rect = this.GetReader().ReadRectangleF();
+			PointF start = this.GetReader().ReadPointF();
+			PointF end = this.GetReader().ReadPointF();
 			this.GetTarget().DrawBezier(rect, start, end);
 		}
 
 		private void ProcessPie()
 		{
-			RectangleF rect = this.GetReader().afuk();
-			PointF start = this.GetReader().afui();
-			PointF end = this.GetReader().afui();
+			RectangleF rect = this.GetReader().ReadRectangleF();
+			PointF start = this.GetReader().ReadPointF();
+			PointF end = this.GetReader().ReadPointF();
 			this.GetTarget().DrawCurve(rect, start, end);
 		}
 
@@ -877,7 +877,7 @@ namespace Metafile.Playback
 
 		private void ProcessGradientFill()
 		{
-			this.GetReader().afuk();
+			this.GetReader().ReadRectangleF();
 			int vertexCount = this.GetReader().ReadInt32();
 			int recordCount = this.GetReader().ReadInt32();
 			int mode = this.GetReader().ReadInt32();

@@ -57,7 +57,7 @@ namespace Network.Collections
 			switch (color.ColorKind())
 			{
 			case ahc.ValueKind.Rgb:
-				return !workbook.method_24().qkb(color.ToColor(workbook.ldg()));
+				return !workbook.method_24().Contains(color.ToColor(workbook.ldg()));
 			case ahc.ValueKind.Indexed:
 			case ahc.ValueKind.Theme:
 				return false;
@@ -95,21 +95,21 @@ namespace Network.Collections
 			}
 			if (style.IsAttributeSet(aui.FormatFlag.Borders))
 			{
-				if (style.IsAttributeSet(aui.FormatFlag.LeftBorder) && this.IsAllowed(workbook, style.Borders().ukd(atl.BorderEdge.Left).uko))
+				if (style.IsAttributeSet(aui.FormatFlag.LeftBorder) && this.IsAllowed(workbook, style.Borders().GetSlot(atl.BorderEdge.Left).uko))
 				{
-					this.AddAction(uh.ActionKind.LeftBorderColor, style.Borders().ukd(atl.BorderEdge.Left).uko);
+					this.AddAction(uh.ActionKind.LeftBorderColor, style.Borders().GetSlot(atl.BorderEdge.Left).uko);
 				}
-				if (style.IsAttributeSet(aui.FormatFlag.RightBorder) && this.IsAllowed(workbook, style.Borders().ukd(atl.BorderEdge.Right).uko))
+				if (style.IsAttributeSet(aui.FormatFlag.RightBorder) && this.IsAllowed(workbook, style.Borders().GetSlot(atl.BorderEdge.Right).uko))
 				{
-					this.AddAction(uh.ActionKind.RightBorderColor, style.Borders().ukd(atl.BorderEdge.Right).uko);
+					this.AddAction(uh.ActionKind.RightBorderColor, style.Borders().GetSlot(atl.BorderEdge.Right).uko);
 				}
-				if (style.IsAttributeSet(aui.FormatFlag.TopBorder) && this.IsAllowed(workbook, style.Borders().ukd(atl.BorderEdge.Top).uko))
+				if (style.IsAttributeSet(aui.FormatFlag.TopBorder) && this.IsAllowed(workbook, style.Borders().GetSlot(atl.BorderEdge.Top).uko))
 				{
-					this.AddAction(uh.ActionKind.TopBorderColor, style.Borders().ukd(atl.BorderEdge.Top).uko);
+					this.AddAction(uh.ActionKind.TopBorderColor, style.Borders().GetSlot(atl.BorderEdge.Top).uko);
 				}
-				if (style.IsAttributeSet(aui.FormatFlag.BottomBorder) && this.IsAllowed(workbook, style.Borders().ukd(atl.BorderEdge.Bottom).uko))
+				if (style.IsAttributeSet(aui.FormatFlag.BottomBorder) && this.IsAllowed(workbook, style.Borders().GetSlot(atl.BorderEdge.Bottom).uko))
 				{
-					this.AddAction(uh.ActionKind.BottomBorderColor, style.Borders().ukd(atl.BorderEdge.Bottom).uko);
+					this.AddAction(uh.ActionKind.BottomBorderColor, style.Borders().GetSlot(atl.BorderEdge.Bottom).uko);
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.DiagonalBorder) && this.IsAllowed(workbook, style.Borders().method_7()))
 				{
@@ -139,20 +139,20 @@ namespace Network.Collections
 					break;
 				}
 				case uh.ActionKind.TopBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Top).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.Top).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.BottomBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Bottom).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.Bottom).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.LeftBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Left).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.Left).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.RightBorderColor:
-					style.Borders().ukd(atl.BorderEdge.Right).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.Right).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.DiagonalBorderColor:
-					style.Borders().ukd(atl.BorderEdge.DiagonalDown).borderModel = (ColorChoice)entry.aojp;
-					style.Borders().ukd(atl.BorderEdge.DiagonalUp).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.DiagonalDown).borderModel = (ColorChoice)entry.aojp;
+					style.Borders().GetSlot(atl.BorderEdge.DiagonalUp).borderModel = (ColorChoice)entry.aojp;
 					break;
 				case uh.ActionKind.FontColor:
 					result = true;

@@ -1236,8 +1236,8 @@ namespace Project.Loading
                                         // final two characters.
                                         string firstName = normalized.Substring(head.Length + 2, colon - head.Length - 3);
                                         string lastName = normalized.Substring(colon + 2, normalized.Length - colon - 4);
-                                        int firstColumn = key.wat().agqi(firstName);
-                                        int lastColumn = key.wat().agqi(lastName);
+                                        int firstColumn = key.wat().IndexOfName(firstName);
+                                        int lastColumn = key.wat().IndexOfName(lastName);
                                         // Both column names must resolve; a result of -1 means the
                                         // name was not found.
                                         if (firstColumn != -1 && lastColumn != -1)

@@ -312,7 +312,7 @@ namespace Reporting.Export
 			}
 			for (int num = 0; num < this.sheet.Windows().Count; num++)
 			{
-				ChartModel2 model = this.sheet.Windows().tfr(num);
+				ChartModel2 model = this.sheet.Windows().GetWindowAt(num);
 				if (model.rgv() != null)
 				{
 					this.workbook.kdy.mhv(model.rgv().veh());

@@ -508,7 +508,7 @@ namespace Spreadsheet.Borders
 					// cell's ujk edge, it copies its border up and marks the upper cell ufx.
 					if (styles[row, column].IsAttributeSet(aui.FormatFlag.ufw) && (int)borderWidths[row, column][atl.BorderEdge.uim] > (int)borderWidths[row - 1, column][atl.BorderEdge.ujk])
 					{
-						styles[row - 1, column].Borders().ukd(atl.BorderEdge.ujk).ukw(styles[row, column].Borders().ukd(atl.BorderEdge.uim));
+						styles[row - 1, column].Borders().GetSlot(atl.BorderEdge.ujk).CopyFrom(styles[row, column].Borders().GetSlot(atl.BorderEdge.uim));
 						styles[row - 1, column].SetAttribute(aui.FormatFlag.ufx);
 					}
 					// borderWidths is never updated here, so this test still sees the original
@@ -516,7 +516,7 @@ namespace Spreadsheet.Borders
 					// happens per pair, and equal widths copy nothing.
 					if (styles[row - 1, column].IsAttributeSet(aui.FormatFlag.ufx) && (int)borderWidths[row - 1, column][atl.BorderEdge.ujk] > (int)borderWidths[row, column][atl.BorderEdge.uim])
 					{
-						styles[row, column].Borders().ukd(atl.BorderEdge.uim).ukw(styles[row - 1, column].Borders().ukd(atl.BorderEdge.ujk));
+						styles[row, column].Borders().GetSlot(atl.BorderEdge.uim).CopyFrom(styles[row - 1, column].Borders().GetSlot(atl.BorderEdge.ujk));
 						styles[row, column].SetAttribute(aui.FormatFlag.ufw);
 					}
 				}
@@ -529,12 +529,12 @@ namespace Spreadsheet.Borders
 				{
 					if (styles[row, column].IsAttributeSet(aui.FormatFlag.ufs) && (int)borderWidths[row, column][atl.BorderEdge.ujb] > (int)borderWidths[row, column - 1][atl.BorderEdge.ujc])
 					{
-						styles[row, column - 1].Borders().ukd(atl.BorderEdge.ujc).ukw(styles[row, column].Borders().ukd(atl.BorderEdge.ujb));
+						styles[row, column - 1].Borders().GetSlot(atl.BorderEdge.ujc).CopyFrom(styles[row, column].Borders().GetSlot(atl.BorderEdge.ujb));
 						styles[row, column - 1].SetAttribute(aui.FormatFlag.ufu);
 					}
 					if (styles[row, column - 1].IsAttributeSet(aui.FormatFlag.ufu) && (int)borderWidths[row, column - 1][atl.BorderEdge.ujc] > (int)borderWidths[row, column][atl.BorderEdge.ujb])
 					{
-						styles[row, column].Borders().ukd(atl.BorderEdge.ujb).ukw(styles[row, column - 1].Borders().ukd(atl.BorderEdge.ujc));
+						styles[row, column].Borders().GetSlot(atl.BorderEdge.ujb).CopyFrom(styles[row, column - 1].Borders().GetSlot(atl.BorderEdge.ujc));
 						styles[row, column].SetAttribute(aui.FormatFlag.ufs);
 					}
 				}

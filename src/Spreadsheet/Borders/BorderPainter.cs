@@ -198,7 +198,7 @@ namespace Spreadsheet.Borders
 		internal void AddBlankSymbol(Formatting3.CellStyle args)
 		{ 
 			App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-			document.Cells.phc(msgCant);
+			document.Cells.Add(msgCant);
 			msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 			
 			App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -261,7 +261,7 @@ namespace Spreadsheet.Borders
 				{
 					#region 7.3.4.1 Choix d'une question facultative
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);	
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -283,7 +283,7 @@ namespace Spreadsheet.Borders
 				else
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -313,7 +313,7 @@ namespace Spreadsheet.Borders
 				if(iCol >= document.OriginX && iCol <= lastColumnIndex && iLigne >= document.OriginY && iLigne <= document.ogs - 1)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -341,7 +341,7 @@ namespace Spreadsheet.Borders
 				if (iCol == document.OriginX && iLigne >= document.ogs && iLigne <= document.ogs + document.Rows().ovp() - 1)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -364,7 +364,7 @@ namespace Spreadsheet.Borders
 				if (iCol == document.OriginX && iLigne >= document.ogs + document.Rows().ovp() && iLigne <= document.EndY)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -393,7 +393,7 @@ namespace Spreadsheet.Borders
 					if (indice < rowGroups.Count) 
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-						document.Cells.phc(msgCant);
+						document.Cells.Add(msgCant);
 						msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 						msgCant.items = GMT;
@@ -507,7 +507,7 @@ namespace Spreadsheet.Borders
 			if (document.Rows().ovp() == 0 && document.Columns().ovp() > 0 && currentAxis != Axes2.AxisKind.unj && iCol == document.BaseIndex - 1 && iLigne >= document.ogs)
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-				document.Cells.phc(msgCant);
+				document.Cells.Add(msgCant);
 				msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -529,7 +529,7 @@ namespace Spreadsheet.Borders
 				if (iCol == document.BaseIndex - 1 && iLigne < document.ogs)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -555,7 +555,7 @@ namespace Spreadsheet.Borders
 					if (indice < leftGroups.Count) 
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-						document.Cells.phc(msgCant);
+						document.Cells.Add(msgCant);
 						msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 						
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -670,7 +670,7 @@ namespace Spreadsheet.Borders
 			if (document.Columns().ovp()==0 && document.Rows().ovp() > 0 && currentAxis != Axes2.AxisKind.unk && iCol == document.BaseIndex && iLigne == document.ogs - 1)
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-				document.Cells.phc(msgCant);
+				document.Cells.Add(msgCant);
 				msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
@@ -695,7 +695,7 @@ namespace Spreadsheet.Borders
 					int iCQ = iCol - document.BaseIndex;
 					int iQD = iLigne - document.ogs;
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
-					document.Cells.phc(msgCant);
+					document.Cells.Add(msgCant);
 					msgCant.selectedIndex = document.Host.opd.method_2().method_56().ucf(args);
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();

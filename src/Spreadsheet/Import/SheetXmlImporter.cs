@@ -584,8 +584,8 @@ namespace Spreadsheet.Import
 					stream.Read(data, 0, (int)entry.obw());
 				}
 			}
-			int index = book.mxd.hht().uxs(1, 1, 1, 1, data);
-			MediaItem item = book.mxd.hht().uxt(index);
+			int index = book.mxd.hht().WriteRow(1, 1, 1, 1, data);
+			MediaItem item = book.mxd.hht().GetItem(index);
 			// The embedded source is read from the archive and its file name is registered with
 			// the host. A missing source entry makes this method return null.
 			if (record.alco != null)
@@ -1058,7 +1058,7 @@ namespace Spreadsheet.Import
 					{
 						int paletteIndex = EnumTextMapper.ParseInt(color);
 						ColorChoice choice = new ColorChoice(false);
-						choice.SetColor(ValueKind.Rgb, registry.Host.kgg().method_24().qjz(paletteIndex).ToArgb());
+						choice.SetColor(ValueKind.Rgb, registry.Host.kgg().method_24().GetColorByCode(paletteIndex).ToArgb());
 						run.arph.method_11(choice);
 					}
 				}
@@ -1829,7 +1829,7 @@ namespace Spreadsheet.Import
 				if (openIndex != -1 && closeIndex != -1 && workbook != null)
 				{
 					int paletteIndex = EnumTextMapper.ParseInt(s.Substring(openIndex + 1, closeIndex - openIndex - 1));
-					result = workbook.method_24().qjz(paletteIndex);
+					result = workbook.method_24().GetColorByCode(paletteIndex);
 					return result;
 				}
 				if (s[0] == '#')

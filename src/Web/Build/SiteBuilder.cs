@@ -244,7 +244,7 @@ namespace Web.Build
 				{
 					// A subprogram is skipped when the check on its first window fails and it has
 					// no tables.
-					if ((!Converters2.EnumTextMapper.AllDmaAccepted(sheet.Windows().tfr(0)))
+					if ((!Converters2.EnumTextMapper.AllDmaAccepted(sheet.Windows().GetWindowAt(0)))
 						&& (sheet.tables == null))
 					{
 						continue;
@@ -1132,7 +1132,7 @@ namespace Web.Build
 
 		internal bool HasResources()
 		{
-			if (project.kgg().lgw().ygb() <= 0)
+			if (project.kgg().lgw().GetCount() <= 0)
 			{
 				return false;
 			}

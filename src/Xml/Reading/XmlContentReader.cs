@@ -1300,19 +1300,19 @@ namespace Xml.Reading
                                 {
                                     continue;
                                 }
-                                style.Borders().ukd(atl.BorderEdge.Top).LineStyle = BorderLineStyle.None;
-                                style.Borders().ukd(atl.BorderEdge.Left).LineStyle = BorderLineStyle.None;
-                                style.Borders().ukd(atl.BorderEdge.Bottom).LineStyle = BorderLineStyle.None;
-                                style.Borders().ukd(atl.BorderEdge.Right).LineStyle = BorderLineStyle.None;
+                                style.Borders().GetSlot(atl.BorderEdge.Top).LineStyle = BorderLineStyle.None;
+                                style.Borders().GetSlot(atl.BorderEdge.Left).LineStyle = BorderLineStyle.None;
+                                style.Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle = BorderLineStyle.None;
+                                style.Borders().GetSlot(atl.BorderEdge.Right).LineStyle = BorderLineStyle.None;
                                 continue;
                             }
                             // The all-edges attribute sets the four edges, and a later per-edge
                             // attribute overrides one of them. If the per-edge attribute comes
                             // earlier, the all-edges attribute overwrites it.
-                            ParseBorder(style.Borders().ukd(atl.BorderEdge.Top), reader.Value);
-                            style.Borders().ukd(atl.BorderEdge.Left).CopyFrom(style.Borders().ukd(atl.BorderEdge.Top));
-                            style.Borders().ukd(atl.BorderEdge.Bottom).CopyFrom(style.Borders().ukd(atl.BorderEdge.Top));
-                            style.Borders().ukd(atl.BorderEdge.Right).CopyFrom(style.Borders().ukd(atl.BorderEdge.Top));
+                            ParseBorder(style.Borders().GetSlot(atl.BorderEdge.Top), reader.Value);
+                            style.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(style.Borders().GetSlot(atl.BorderEdge.Top));
+                            style.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(style.Borders().GetSlot(atl.BorderEdge.Top));
+                            style.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(style.Borders().GetSlot(atl.BorderEdge.Top));
                         }
                         else if (name == FeatureFlags.atbh(627424))
                         {
@@ -1449,14 +1449,14 @@ namespace Xml.Reading
         {
             if (reader.Value != noneValue)
             {
-                ParseBorder(style.Borders().ukd(side), reader.Value);
+                ParseBorder(style.Borders().GetSlot(side), reader.Value);
                 return;
             }
             if (!style.HasBorders())
             {
                 return;
             }
-            style.Borders().ukd(side).LineStyle = BorderLineStyle.None;
+            style.Borders().GetSlot(side).LineStyle = BorderLineStyle.None;
         }
 
         /// <summary>

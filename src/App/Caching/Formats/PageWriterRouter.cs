@@ -73,14 +73,6 @@ namespace App.Caching.Formats
 		/// <summary>
 		/// DecodeBlock.
 		/// </summary>
-		internal string aeym(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
-		{
-			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
-		}
-
-		/// <summary>
-		/// DecodeBlock.
-		/// </summary>
 		internal string DecodeFormula(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
 		{
 			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
@@ -92,22 +84,6 @@ namespace App.Caching.Formats
 		internal string ReadText(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
 		{
 			return DecodeBlock(index, secondIndex, data, row, column, isFormula);
-		}
-
-		/// <summary>
-		/// Decode.
-		/// </summary>
-		internal string aeyl(int index, byte[] data, int row, int column, bool isFormula)
-		{
-			return Decode(index, data, row, column, isFormula);
-		}
-
-		/// <summary>
-		/// Render.
-		/// </summary>
-		internal void aeyn(StringBuilder builder, App.Charting.Expressions.FormulaNode node, int row, int column, bool isFormula)
-		{
-			Render(builder, node, row, column, isFormula);
 		}
 
 		/// <summary>

@@ -99,7 +99,7 @@ namespace App.Charting.Data
                 if (this.value is string && ((string)this.value).StartsWith(Config2.FeatureFlags.atbh(272198)))
                 {
                     string formula = (string)this.value;
-                    int[] position = this.owner.Location.wjg();
+                    int[] position = this.owner.Location.GetBounds();
                     if (position == null)
                     {
                         return;
@@ -141,14 +141,14 @@ namespace App.Charting.Data
                 // owner's cell instead.
                 if (this.value == null)
                 {
-                    int[] position = this.owner.Location.wjg();
+                    int[] position = this.owner.Location.GetBounds();
                     if (position == null)
                     {
                         return;
                     }
                     int row = position[0];
                     int column = position[1];
-                    this.value = this.owner.GetFormulaContext().method_4().aeyl((int)-1, this.valueBytes, row, column, true);
+                    this.value = this.owner.GetFormulaContext().method_4().Decode((int)-1, this.valueBytes, row, column, true);
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace App.Charting.Data
                     }
                     return this.value.ToString();
                 }
-                position = this.owner.Location.wjg();
+                position = this.owner.Location.GetBounds();
             }
             // Without a position, the formula is rendered relative to row 0, column 0.
             if (position == null)
@@ -189,7 +189,7 @@ namespace App.Charting.Data
             }
             int row = position[0];
             int column = position[1];
-            string formula = this.owner.GetFormulaContext().method_4().aeyl((int)-1, this.valueBytes, row, column, true);
+            string formula = this.owner.GetFormulaContext().method_4().Decode((int)-1, this.valueBytes, row, column, true);
             return formula.Substring((int)1);
         }
         internal void SetText(string text)
@@ -197,7 +197,7 @@ namespace App.Charting.Data
             // The prefix is added before parsing, and GetText drops the first character again.
             // Without a position, row 0 and column 0 are used.
             string formula = Config2.FeatureFlags.atbh(272210) + text;
-            int[] position = this.owner.Location.wjg();
+            int[] position = this.owner.Location.GetBounds();
             if (position == null)
             {
                 position = new int[2];

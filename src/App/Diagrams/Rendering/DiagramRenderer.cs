@@ -1729,7 +1729,7 @@ namespace App.Diagrams.Rendering
                 return new SolidBrush(Color.Empty);
             Brush brush = null;
             // When a paint is present, factor and brightness play no part.
-            brush = (graphic.HasPaint() ? graphic.GetPaint().adnt(rectF) : new SolidBrush(AdjustColor(graphic, factor, brightness)));
+            brush = (graphic.HasPaint() ? graphic.GetPaint().GetBrush(rectF) : new SolidBrush(AdjustColor(graphic, factor, brightness)));
             return brush;
         }
 
@@ -1748,7 +1748,7 @@ namespace App.Diagrams.Rendering
             if (brush.GetIsNone())
                 return new SolidBrush(Color.Empty);
             Brush result = null;
-            result = (brush.HasPaint() ? brush.GetPaint().adnt(rectF) : new SolidBrush(brush.GetFillColor()));
+            result = (brush.HasPaint() ? brush.GetPaint().GetBrush(rectF) : new SolidBrush(brush.GetFillColor()));
             return result;
         }
 
@@ -1768,7 +1768,7 @@ namespace App.Diagrams.Rendering
                 return new SolidBrush(Color.Empty);
             Brush result = null;
             // The paint is built from the path rather than from a rectangle.
-            result = (brush.HasPaint() ? brush.GetPaint().adnu(path, null, false, 1f) : new SolidBrush(brush.GetFillColor()));
+            result = (brush.HasPaint() ? brush.GetPaint().GetStrokeBrush(path, null, false, 1f) : new SolidBrush(brush.GetFillColor()));
             return result;
         }
 

@@ -166,14 +166,14 @@ namespace App.Packets.Status {
 			int code = -1;
 			bool found = false;
 			Fills.ColorChoice color = style.Borders().GetSlot(atl.BorderEdge.Left).uko;
-			ajs.BorderLineStyle lineStyle = style.Borders().GetSlot(atl.BorderEdge.Left).ukt();
+			ajs.BorderLineStyle lineStyle = style.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle();
 			if (lineStyle != ajs.BorderLineStyle.None) {
 				code = GetCodeFor(style, color, out found);
 				if (!found) actions.AddAction(uh.ActionKind.LeftBorderColor, color);
 				Payload[12] |= (byte)code;
 			}
 			color = style.Borders().GetSlot(atl.BorderEdge.Right).uko;
-			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Right).ukt();
+			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle();
 			if (lineStyle != ajs.BorderLineStyle.None) {
 				code = GetCodeFor(style, color, out found);
 				if (!found) actions.AddAction(uh.ActionKind.RightBorderColor, color);
@@ -183,14 +183,14 @@ namespace App.Packets.Status {
 				Payload[13] |= (byte)code;
 			}
 			color = style.Borders().GetSlot(atl.BorderEdge.Top).uko;
-			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Top).ukt();
+			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle();
 			if (lineStyle != ajs.BorderLineStyle.None) {
 				code = GetCodeFor(style, color, out found);
 				if (!found) actions.AddAction(uh.ActionKind.TopBorderColor, color);
 				Payload[14] |= (byte)code;
 			}
 			color = style.Borders().GetSlot(atl.BorderEdge.Bottom).uko;
-			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Bottom).ukt();
+			lineStyle = style.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle();
 			if (lineStyle != ajs.BorderLineStyle.None) {
 				code = GetCodeFor(style, color, out found);
 				if (!found) actions.AddAction(uh.ActionKind.BottomBorderColor, color);
@@ -219,13 +219,13 @@ namespace App.Packets.Status {
 		void WriteBorderStyles(Formatting3.CellStyle style) {
 			if (Config2.FeatureFlags.atbg(5676)) {
 				App.Borders.BorderSet borders = style.Borders();
-				ajs.BorderLineStyle lineStyle = borders.GetSlot(atl.BorderEdge.Left).ukt();
+				ajs.BorderLineStyle lineStyle = borders.GetSlot(atl.BorderEdge.Left).GetLineStyle();
 				if (lineStyle != ajs.BorderLineStyle.None) Payload[10] |= (byte) lineStyle;
-				lineStyle = borders.GetSlot(atl.BorderEdge.Right).ukt();
+				lineStyle = borders.GetSlot(atl.BorderEdge.Right).GetLineStyle();
 				if (lineStyle != ajs.BorderLineStyle.None) Payload[10] |= (byte) ((byte) lineStyle << 4);
-				lineStyle = borders.GetSlot(atl.BorderEdge.Top).ukt();
+				lineStyle = borders.GetSlot(atl.BorderEdge.Top).GetLineStyle();
 				if (lineStyle != ajs.BorderLineStyle.None) Payload[11] |= (byte) lineStyle;
-				lineStyle = borders.GetSlot(atl.BorderEdge.Bottom).ukt();
+				lineStyle = borders.GetSlot(atl.BorderEdge.Bottom).GetLineStyle();
 				if (lineStyle != ajs.BorderLineStyle.None) Payload[11] |= (byte) ((byte) lineStyle << 4);
 				lineStyle = style.Borders().GetStyle();
 				if (lineStyle != ajs.BorderLineStyle.None) {

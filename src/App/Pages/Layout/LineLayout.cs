@@ -267,10 +267,10 @@ namespace App.Pages.Layout
 					{
 						continue;
 					}
-					System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.pqc.pqh.ngd());
+					System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.pqc.pqh.GetColor());
 					// Values follow System.Drawing.FontStyle: Bold 1, Italic 2, Underline 4,
 					// Strikeout 8. For example, bold plus underline gives 5.
-					System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)((run.pqc.pqh.nez() ? 1 : 0) | (run.pqc.pqh.nex() ? 2 : 0) | (run.pqc.pqh.nfg() ? 8 : 0) | (run.pqc.pqh.nfq() != 0 ? 4 : 0));
+					System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)((run.pqc.pqh.IsBold() ? 1 : 0) | (run.pqc.pqh.IsItalic() ? 2 : 0) | (run.pqc.pqh.IsDefaultWrap() ? 8 : 0) | (run.pqc.pqh.GetNumberFormat() != 0 ? 4 : 0));
 					// Writes back into the run, so the carriage return replacement persists after
 					// layout.
 					run.pqc.pqg = run.pqc.pqg.Replace('\r', ' ');
@@ -288,12 +288,12 @@ namespace App.Pages.Layout
 						// The 0.1 floor keeps font creation valid for zero or negative sizes. For
 						// example, 10 × 0.75 = 7.5, and the 0.6 factor for either flag makes it
 						// 4.5.
-						size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[1]);
+						size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[1]);
 						if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
 						{
 							size *= 0.6f;
 						}
-						font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+						font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
 						// Vertical runs are placed from the right edge, each later run ppy further
 						// left, with a fixed 2-unit inset.
 						left = lineWidth - (run.pqd + run.pqe) * (float)scales[1] - (float)index * line.ppy - 2f;
@@ -306,12 +306,12 @@ namespace App.Pages.Layout
 						// scales[1]. Other alignments accumulate x and use scales[0].
 						if (verticalAlignment == rv.LineStyle.Distributed || verticalAlignment == rv.LineStyle.Right)
 						{
-							size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[1]);
+							size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[1]);
 							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
 							{
 								size *= 0.6f;
 							}
-							font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+							font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
 							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
 							if (!(renderer is db.DocumentRenderer))
 							{
@@ -324,12 +324,12 @@ namespace App.Pages.Layout
 						}
 						else
 						{
-							size = System.Math.Max(0.1f, run.pqc.pqh.nfy() * (float)scales[0]);
+							size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[0]);
 							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
 							{
 								size *= 0.6f;
 							}
-							font = wc.FontDescriptor.ppp(run.pqc.pqh.nfs(), size, fontStyle);
+							font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
 							block = new bls.TextBlock(font, color, new System.Drawing.PointF(x, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
 							// The next run starts where this one ends. For example, width 40 at
 							// scale 0.5 moves x by 20.
@@ -349,7 +349,7 @@ namespace App.Pages.Layout
 							}
 						}
 					}
-					block.por = run.pqc.pqh.nfq();
+					block.por = run.pqc.pqh.GetNumberFormat();
 					// Hidden runs create no block but still count in index, so they keep their
 					// spacing slot.
 					if (run.pqc.pqj != civ.dip.Hidden)

@@ -52,14 +52,14 @@ namespace App.Pdf.TrueTypeFonts
             {
                 char c = text[i];
 
-                object mapped = this.charMap.agey(c);
+                object mapped = this.charMap.GetValue(c);
                 int code;
                 if (mapped != null)
                     code = (int)mapped;
                 else
                 {
                     int glyph = this.fontData.MeasureChar(c); //map the character to a value
-                    mapped = this.glyphMap.agey(glyph);
+                    mapped = this.glyphMap.GetValue(glyph);
                     if (mapped != null)
                         code = (int)mapped;
                     else

@@ -1430,7 +1430,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteAttributeString(FeatureFlags.atbh(473222), EnumTextMapper.FormatInt(count));
 				for (int i = 0; i < count; i++)
 				{
-					Limits.RangeLimit rowBreak = this.sheet.HorizontalPageBreaks().wfo(i);
+					Limits.RangeLimit rowBreak = this.sheet.HorizontalPageBreaks().BreakAt(i);
 					if (rowBreak != null)
 					{
 						writer.WriteStartElement(FeatureFlags.atbh(473258));

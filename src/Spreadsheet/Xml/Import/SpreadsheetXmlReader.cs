@@ -529,7 +529,7 @@ namespace Spreadsheet.Xml.Import
 			{
 				for (int i = 0; i < cellCount; i++)
 				{
-					App.Sequencing.EventList ctf = this.worksheet.CellStore().hwr(this.row + i + 1, false, false);
+					App.Sequencing.EventList ctf = this.worksheet.CellStore().FindOrInsertRun(this.row + i + 1, false, false);
 					ctf.SetLayerIndex((byte)this.outlineLevel);
 					ctf.Channel(styleIndex);
 					ctf.Duration((ushort)(num * 20.0 + 0.5));
@@ -1021,7 +1021,7 @@ namespace Spreadsheet.Xml.Import
 				Evaluation2.Cell source = ctg;
 				for (int j = 1; j < cellCount2; j++)
 				{
-					ctg = this.worksheet.CellStore().hwz(this.row, this.column + j, false, false, false);
+					ctg = this.worksheet.CellStore().GetOrCreateEntry(this.row, this.column + j, false, false, false);
 					ctg.CopyValue(source);
 				}
 			}
