@@ -95,7 +95,7 @@ namespace BiffCellEncoding
 				}
 				else if (value.DataType() != DataType.List && value.DisplayText()[0] == '=')
 				{
-					displayBytes = this.sheet.Book().lfl().aeue(value.DisplayText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					displayBytes = this.sheet.Book().lfl().EvaluateToBytes(value.DisplayText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				else
 				{
@@ -116,7 +116,7 @@ namespace BiffCellEncoding
 				{
 					if (value.ResultText()[0] == '=')
 					{
-						resultBytes = this.sheet.Book().lfl().aeue(value.ResultText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+						resultBytes = this.sheet.Book().lfl().EvaluateToBytes(value.ResultText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 					}
 					else
 					{
@@ -172,7 +172,7 @@ namespace BiffCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				encoded = this.sheet.Book().lfl().aeue(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+				encoded = this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 			}
 			else
 			{
@@ -197,7 +197,7 @@ namespace BiffCellEncoding
 				{
 					// The '=' is stripped, and the rest is trimmed and upper-cased before parsing.
 					text = text.Substring(1).Trim().ToUpper();
-					return this.sheet.Book().lfl().aeue(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					return this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				try
 				{
@@ -255,7 +255,7 @@ namespace BiffCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				return this.sheet.Book().lfl().aeue(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+				return this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 			}
 			if (!WorkbookUtilities.IsLocalizedNumber(text))
 			{

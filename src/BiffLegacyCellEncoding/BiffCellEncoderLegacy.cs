@@ -92,7 +92,7 @@ namespace BiffLegacyCellEncoding
 					}
 					else if (value.DataType() != DataType.List && value.DisplayText()[0] == '=')
 					{
-						displayBytes = this.sheet.Book().lfl().aeue(value.DisplayText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+						displayBytes = this.sheet.Book().lfl().EvaluateToBytes(value.DisplayText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 					}
 					else
 					{
@@ -113,7 +113,7 @@ namespace BiffLegacyCellEncoding
 					{
 						if (value.ResultText()[0] == '=')
 						{
-							resultBytes = this.sheet.Book().lfl().aeue(value.ResultText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+							resultBytes = this.sheet.Book().lfl().EvaluateToBytes(value.ResultText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 						}
 						else
 						{
@@ -170,7 +170,7 @@ namespace BiffLegacyCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				encoded = this.sheet.Book().lfl().aeue(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+				encoded = this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 			}
 			else
 			{
@@ -198,7 +198,7 @@ namespace BiffLegacyCellEncoding
 				// neither trimmed nor upper-cased.
 				if (text[0] == '=')
 				{
-					return this.sheet.Book().lfl().aeue(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					return this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				try
 				{
@@ -254,7 +254,7 @@ namespace BiffLegacyCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				return this.sheet.Book().lfl().aeue(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+				return this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 			}
 			// The text must pass IsLocalizedNumber before the invariant-culture parse. "65535"
 			// gives the 3-byte form and "65536" the 9-byte one.

@@ -38,7 +38,7 @@ namespace BinaryParsing
 			{
 				DataPoint point = new DataPoint(points);
 				// Packs the three colour bytes as R<<16 | G<<8 | B.
-				point.color.kde(ValueKind.Rgb, (int)(data[offset]) << 16 | (int)(data[offset + 1]) << 8 | (int)(data[offset + 2]));
+				point.color.SetColor(ValueKind.Rgb, (int)(data[offset]) << 16 | (int)(data[offset + 1]) << 8 | (int)(data[offset + 2]));
 				offset += 4;
 				// Position in percent is (fraction / 65536 + whole byte) * 100. For example,
 				// fraction 32768 with whole byte 0 gives 0.5 * 100 = 50.
@@ -63,7 +63,7 @@ namespace BinaryParsing
 				// so the mirrored half comes out in reverse order.
 				for (int j = 0; j < count; j++)
 				{
-					DataPoint current = points.aclv(j);
+					DataPoint current = points.GetItem(j);
 					current.SetValue(current.GetValue() / 2.0);
 					// Halves each stop and adds its mirror at 100 - p. For example, a stop at 30
 					// becomes 15 plus a copy at 85. A stop that halves to exactly 50 gets no
@@ -72,7 +72,7 @@ namespace BinaryParsing
 					{
 						DataPoint mirrored = new DataPoint(points);
 						mirrored.SetValue(100.0 - current.GetValue());
-						mirrored.color.kdq(current.color);
+						mirrored.color.CopyFrom(current.color);
 						points.InsertItem(count, mirrored);
 					}
 				}

@@ -1688,7 +1688,7 @@ namespace CellRuns
                                                 if (cell != null && cell.IsFormula())
                                                 {
                                                     data = cell.GetFormulaBytes();
-                                                    if (workbook.lfl().aeun(1, data))
+                                                    if (workbook.lfl().HasRecordType(1, data))
                                                     {
                                                         int foundRow;
                                                         int foundColumn;

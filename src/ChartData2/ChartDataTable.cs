@@ -110,7 +110,7 @@ namespace ChartData2
 
                     _texts.CopyFrom(value);
                     // Unlike LegendEntry, the copied series style also gets this Appearance call.
-                    _texts.Appearance.kcz(true);
+                    _texts.Appearance.SetOpaque(true);
 
                     Packets.Placement.PlacementInfo charFormat = _mainGraphics.rke(_index);
 

@@ -579,7 +579,7 @@ namespace ChartExport2
                 int index = 0;
                 while (index < this.sheet.Drawings().Count)
                 {
-                    Note note = this.sheet.Drawings().vve(index);
+                    Note note = this.sheet.Drawings().Item(index);
                     if ((note.Row() == row) && (note.Column() == column))
                     {
                         return note;

@@ -1038,10 +1038,10 @@ namespace Charting16
 		{
 			double minvalue = 0;
 			double maxvalue = 0;
-			Charting18.Axis csp = value.abau().method_9();
+			Charting18.Axis csp = value.GetChartArea().method_9();
 
 			double pos0 = csp.GetScaledCrossAt();
-			SeriesList.SeriesCollection clu = value.abau().method_7();
+			SeriesList.SeriesCollection clu = value.GetChartArea().method_7();
 			clu.aalk();
 			for (int i = 0; i < value.method_1().Count; i++)
 			{

@@ -20,7 +20,7 @@ namespace Charting16
 		private static void DrawPieSurface(RenderContext context, DataPoint point, Hashtable topPoints, Hashtable bottomPoints, float depth)
 		{
 			point.method_1().method_0();
-			ChartArea area = point.abau();
+			ChartArea area = point.GetChartArea();
 			AreaFill fill = point.method_3();
 			int rotation = area.Rotation;
 			PointF topRight;

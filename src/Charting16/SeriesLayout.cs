@@ -416,7 +416,7 @@ namespace Charting16
                 // At 16 or below, an empty background becomes white, and a border is recoloured
                 // black unless its formatting is None. Above 16, the background copies the
                 // foreground.
-                if (point.abau().imethod_7() <= 16)
+                if (point.GetChartArea().imethod_7() <= 16)
                 {
                     if (fill.BackgroundColor.IsEmpty) fill.BackgroundColor = Color.White;
                     if (border.Formatting == TextFormatting2.None) return;

@@ -1359,15 +1359,15 @@ namespace Charting2
                 xValue = 0F;
                 yValue = 0F;
                 if (num <= 0F) return;
-                int column = Series.prz().han();
-                int row = Series.prz().hal();
+                int column = Series.prz().GetColumn();
+                int row = Series.prz().GetRow();
                 int num3 = column - 1;
 
                 // The left walk stops at the first non-empty cell or at column 0. A neighbour
                 // wider than the remaining overflow takes only what is left.
                 while (num3 >= 0)
                 {
-                    if (DataSource.hni(row, num3, false).hbe().Length != 0)
+                    if (DataSource.hni(row, num3, false).GetFormattedText().Length != 0)
                     {
                         break;
                     }
@@ -1392,7 +1392,7 @@ namespace Charting2
                 num = (x - y) / 2F + 1F;
                 while (num3 <= DataSource.ResolveDefaultRowHeight(0))
                 {
-                    if (DataSource.hni(row, num3, false).hbe().Length != 0)
+                    if (DataSource.hni(row, num3, false).GetFormattedText().Length != 0)
                     {
                         return;
                     }

@@ -481,21 +481,21 @@ namespace Charting4
                             break;
                         case 1:
                         case 3:
-                            on = this.points.aclv(0).color;
-                            on2 = this.points.aclv(1).color;
+                            on = this.points.GetItem(0).color;
+                            on2 = this.points.GetItem(1).color;
                             break;
                         case 2:
                         case 4:
-                            on = this.points.aclv(1).color;
-                            on2 = this.points.aclv(0).color;
+                            on = this.points.GetItem(1).color;
+                            on2 = this.points.GetItem(0).color;
                             break;
                     }
                 }
                 else
                 {
                     // Center fades always use stop 0 and then stop 1, whatever the variant.
-                    on = this.points.aclv(0).color;
-                    on2 = this.points.aclv(1).color;
+                    on = this.points.GetItem(0).color;
+                    on2 = this.points.GetItem(1).color;
                 }
                 image.ApplyThemeValues(on, on2, this.fillSettings.aecs, this.fillSettings.aecu);
             }
@@ -618,12 +618,12 @@ namespace Charting4
                                 // blue, red. Colors are compared as resolved RGB, so a theme color
                                 // matches the same explicit color. Variant 4 needs the order 50,
                                 // 0, 100, with stops 1 and 2 sharing a color.
-                                if (this.points.aclv(0).GetValue() == 0 && this.points.aclv(1).GetValue() == 50 && this.points.aclv(2).GetValue() == 100 && this.points.aclv(0).color.ToRgb(book) == this.points.aclv(2).color.ToRgb(book))
+                                if (this.points.GetItem(0).GetValue() == 0 && this.points.GetItem(1).GetValue() == 50 && this.points.GetItem(2).GetValue() == 100 && this.points.GetItem(0).color.ToRgb(book) == this.points.GetItem(2).color.ToRgb(book))
                                 {
                                     this.fillSettings.aect = aao.FillMode2.TwoColors;
                                     this.fillSettings.aecu = 3;
                                 }
-                                else if (this.points.aclv(0).GetValue() == 50 && this.points.aclv(1).GetValue() == 0 && this.points.aclv(2).GetValue() == 100 && this.points.aclv(1).color.ToRgb(book) == this.points.aclv(2).color.ToRgb(book))
+                                else if (this.points.GetItem(0).GetValue() == 50 && this.points.GetItem(1).GetValue() == 0 && this.points.GetItem(2).GetValue() == 100 && this.points.GetItem(1).color.ToRgb(book) == this.points.GetItem(2).color.ToRgb(book))
                                 {
                                     this.fillSettings.aect = aao.FillMode2.TwoColors;
                                     this.fillSettings.aecu = 4;
@@ -748,7 +748,7 @@ namespace Charting4
 					return Color.Empty;
 				this.EnsureFillSettings(this.workbook);
 				if (this.fillSettings.aecs == kp.GradientKind.CenterFade)
-					return this.points.aclv(0).color.ToColor(this.workbook);
+					return this.points.GetItem(0).color.ToColor(this.workbook);
 			}
 			switch(this.fillSettings.aecu)
 			{
@@ -756,10 +756,10 @@ namespace Charting4
 					return Color.Empty;
 				case 1:
 				case 3:
-					return this.points.aclv(0).color.ToColor(this.workbook);
+					return this.points.GetItem(0).color.ToColor(this.workbook);
 				case 2:
 				case 4:
-					return this.points.aclv(1).color.ToColor(this.workbook);
+					return this.points.GetItem(1).color.ToColor(this.workbook);
 			}
 		}
 		#endregion //Color GetStartColor()
@@ -777,7 +777,7 @@ namespace Charting4
 					return Color.Empty;
 				this.EnsureFillSettings(this.workbook);
 				if (this.fillSettings.aecs == kp.GradientKind.CenterFade)
-					return this.points.aclv(1).color.ToColor(this.workbook);
+					return this.points.GetItem(1).color.ToColor(this.workbook);
 			}
 			switch(this.fillSettings.aecu)
 			{
@@ -785,10 +785,10 @@ namespace Charting4
 					return Color.Empty;
 				case 1:
 				case 3:
-					return this.points.aclv(1).color.ToColor(this.workbook);
+					return this.points.GetItem(1).color.ToColor(this.workbook);
 				case 2:
 				case 4:
-					return this.points.aclv(0).color.ToColor(this.workbook);
+					return this.points.GetItem(0).color.ToColor(this.workbook);
 			}
 		}
 		#endregion //Color GetEndColor()

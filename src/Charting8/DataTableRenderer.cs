@@ -137,7 +137,7 @@ namespace Charting8
 						stringFormat.LineAlignment = StringAlignment.Near;
 						stringFormat.Alignment = StringAlignment.Center;
 
-						g.iaq(s, font, FontColorBrush, rectColumnHeader, stringFormat);
+						g.DrawStringF(s, font, FontColorBrush, rectColumnHeader, stringFormat);
 
 					}
 					
@@ -194,7 +194,7 @@ namespace Charting8
 							(topPoint + (distanceBetweenTwoCategories/2) - (stringSize.Height / 2))
 							);
 
-						g.ian(catName, font, FontColorBrush, point);
+						g.DrawText(catName, font, FontColorBrush, point);
 						for (int j = 0; j < NSeries; j++)
 						{
 							// The separator after the last column is skipped because the right

@@ -37,7 +37,7 @@ namespace Configuration
 
 		public static Masking.MaskBuffer ReadStoredValue(object obj, string intType, apt.CalcContext dataset)
 		{
-			return dataset.method_3().qbn(intType, obj, false);
+			return dataset.method_3().FormatWithPattern(intType, obj, false);
 		}
 
 		internal static string NormalizeDecimalSeparator(string str, apt.CalcContext cprov)

@@ -826,8 +826,8 @@ namespace DataBinding
             else
             {
                 //Inserts a picture in its original size
-                int index = sheet.Sheet().EnsurePrintSettings().wtm(row, column, imageStream);
-                PictureElement picture = sheet.Sheet().EnsurePrintSettings().wtq(index);
+                int index = sheet.Sheet().EnsurePrintSettings().AddStream(row, column, imageStream);
+                PictureElement picture = sheet.Sheet().EnsurePrintSettings().GetPicture(index);
                 if (marker.afjb)
                     picture.kxd(marker.afjc);
                 if (marker.afjd)
@@ -1712,7 +1712,7 @@ namespace DataBinding
                     }
 
                     changes.opw(j).onk(true);
-                    changes.opw(j).onq();
+                    changes.opw(j).Refresh();
                 }
             }
         }

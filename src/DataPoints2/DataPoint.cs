@@ -82,11 +82,6 @@ namespace DataPoints2
 			dataLabel = new Charting.DataLabels.DataLabel(new nf.BarFillStyle(area, this));
 		}
 
-		internal ChartModel2.ChartArea abau()
-		{
-			return area;
-		}
-
 		internal ChartModel2.ChartArea GetChartArea()
 		{
 			return area;

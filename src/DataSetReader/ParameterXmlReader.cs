@@ -47,7 +47,7 @@ namespace DataSetReader
 		{
 			int iTableIndex = 0;
 			if (ds.Results != null)
-				ds.Results.mpd();
+				ds.Results.LoadFromSource();
 			//
 			// check the start tag and its namespace
 			FindPrefix (stream_);

@@ -36,29 +36,15 @@ namespace DateFilters
         }
 
         // The record readers set the kind and the two stored values by these names.
-        internal void pds(bvj.Alignment value)
-        {
-            this.Kind = value;
-        }
 
         internal void SetOperator(bvj.Alignment value)
         {
             this.Kind = value;
         }
 
-        internal void pdu(object value)
-        {
-            this.LowerBound = value;
-        }
-
         internal void SetValue(object value)
         {
             this.LowerBound = value;
-        }
-
-        internal void pdw(object value)
-        {
-            this.UpperBound = value;
         }
 
         internal void SetSecondValue(object value)

@@ -304,13 +304,13 @@ namespace Decoding
 						DateFilters.DateFilter dateFilter=new DateFilters.DateFilter();
 						filter.SetPayload(dateFilter);
 						int index=System.BitConverter.ToInt32(this.buffer,0);
-						dateFilter.pds(atu.Codec.mge(index));
+						dateFilter.SetOperator(atu.Codec.mge(index));
 						bool useSecondValue=this.buffer[4]==1;
 						double firstValue=System.BitConverter.ToDouble(this.buffer,5);
 						double secondValue=System.BitConverter.ToDouble(this.buffer,13);
 						if (useSecondValue)
-							dateFilter.pdw((object) secondValue);
-						dateFilter.pdu((object) firstValue);
+							dateFilter.SetSecondValue((object) secondValue);
+						dateFilter.SetValue((object) firstValue);
 						break;
 					}
 					case 170:

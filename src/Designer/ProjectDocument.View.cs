@@ -68,11 +68,8 @@ namespace Designer{
 		internal bool onh() { return this.IsAutoRefresh(); }
 		internal void oni(bool value) { this.SetAutoRefresh(value); }
 		internal void onk(bool value) { this.SetDirty(value); }
-		internal void onq() { this.Refresh(); }
 
 		// Flags the painter tests under other names.
-		internal bool oke() { return this.IsExpanded(); }
-		internal bool okk() { return this.IsSubtitleVisible(); }
 		internal bool oko() { return this.IsAutoFormat(); }
 		internal bool omu() { return this.IsHeaderShown(); }
 		internal bool IsColumnReadOnly() { return this.IsExpanded(); }
@@ -201,7 +198,6 @@ namespace Designer{
 		internal void SetShowTotals(bool value) { this.ShowTotals = value; }
 		internal void SetUseAutoFormat(bool value) { this.useAutoFormat = value; }
 		internal void SetFieldList(bool value) { this.fieldList = value; }
-		internal void olf(bool value) { this.fieldList = value; }
 		internal void SetShowHeaders(bool value) { this.showHeaders = value; }
 		internal void SetShowFieldHeaders(bool value) { this.showHeaders = value; }
 		internal bool HasRowCaptions { get { return this.showHeaders; } }

@@ -175,7 +175,7 @@ namespace Designer{
 						if(item.Kind==Axes2.AxisKind.xlStyle){
 							cursor=item.Weight(); 
 							if(cursor >=0 && cursor < item.Children().CellCount()){
-								cursorValue= item.Children().oxt(cursor).Value(); 
+								cursorValue= item.Children().ItemAt(cursor).Value(); 
 								hasCursor = true; 
 							}
 						}
@@ -199,7 +199,7 @@ namespace Designer{
 								} 
 								ArrayList visibleCells = new ArrayList();
 								for(int c=0; c < item.ChildItems.CellCount(); c++){ 
-									Cells.Cell cell=item.ChildItems.oxt(c); 
+									Cells.Cell cell=item.ChildItems.ItemAt(c); 
 									if (cell.Visible()){ 
 										// Every branch removes the cell, and c-- keeps the loop on
 										// the element that moved into slot c. A null cell is kept
@@ -275,7 +275,7 @@ namespace Designer{
 								if(hasCursor){ 
 									int position =0; 
 									for (; position< item.ChildItems.CellCount(); position++){ 
-										Cells.Cell cell = item.ChildItems.oxt(position); 
+										Cells.Cell cell = item.ChildItems.ItemAt(position); 
 										if(object.Equals(cursorValue, cell.Value())) 
 											break; 
 									}

@@ -2068,7 +2068,7 @@ namespace DesignerXml
             if (count == 0) return;
             for (int i = 0; i < count; i++)
             {
-                LegendEntry entry = legend.GetChildCollection().acdk(i);
+                LegendEntry entry = legend.GetChildCollection().GetAt(i);
                 chart.rhd().sis(i);
                 bool sameFormat = FormatsEqual(legend.ryz(), entry.ResolveTextStyle());
                 if (entry.GetEnabled() || !sameFormat)

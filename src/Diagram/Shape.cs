@@ -324,7 +324,7 @@ namespace Diagram
             if (!this.boundsReady) ComputeHitBounds();
             if (bg)
                 this.AdjustAnchors();
-            ge.ibi();
+            ge.Reset();
             switch (GetKind())
             {
                 #region Group

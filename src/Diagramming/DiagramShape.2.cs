@@ -46,18 +46,11 @@ namespace Diagramming
 		public Collections8.ArgumentList Adjustments {
 			get { return this.extra; }
 		}
-
-		public float jun() {
-			return this.Width();
-		}
 		public float GetWidth() {
 			return this.Width();
 		}
 		public float getDrawWidth() {
 			return this.Width();
-		}
-		public float jup() {
-			return this.Height();
 		}
 		public float GetHeight() {
 			return this.Height();
@@ -65,17 +58,11 @@ namespace Diagramming
 		public float getDrawHeight() {
 			return this.Height();
 		}
-		public float jur() {
-			return this.Left();
-		}
 		public float GetLeft() {
 			return this.Left();
 		}
 		public float getDrawX() {
 			return this.Left();
-		}
-		public float jut() {
-			return this.Top();
 		}
 		public float GetTop() {
 			return this.Top();
@@ -92,17 +79,11 @@ namespace Diagramming
 		public RectangleF getDrawRectangle() {
 			return this.Bounds();
 		}
-		public Shapes8.TextAlignment jvd() {
-			return this.StartArrow();
-		}
 		public Shapes8.TextAlignment GetHorizontalAlignment() {
 			return this.StartArrow();
 		}
 		public Shapes8.TextAlignment getHorizontalAlignment() {
 			return this.StartArrow();
-		}
-		public Shapes8.TextAlignment jvf() {
-			return this.EndArrow();
 		}
 		public Shapes8.TextAlignment GetVerticalAlignment() {
 			return this.EndArrow();
@@ -110,32 +91,20 @@ namespace Diagramming
 		public Shapes8.TextAlignment getVerticalAlignment() {
 			return this.EndArrow();
 		}
-		public ape.ConnectorStyle juy() {
-			return this.Stroke();
-		}
 		public ape.ConnectorStyle GetLine() {
 			return this.Stroke();
 		}
 		public ape.ConnectorStyle getLine() {
 			return this.Stroke();
 		}
-		public Fill.FillStyle jux() {
-			return this.Style();
-		}
 		public Fill.FillStyle GetFill() {
 			return this.Style();
-		}
-		public System.Drawing.Font juz() {
-			return this.Font();
 		}
 		public System.Drawing.Font GetFont() {
 			return this.Font();
 		}
 		public System.Drawing.Font getFont() {
 			return this.Font();
-		}
-		public string jvi() {
-			return this.Text();
 		}
 		public string GetText() {
 			return this.Text();
@@ -152,9 +121,6 @@ namespace Diagramming
 		public Fills4.BorderStyle2 getTextStyle() {
 			return this.Shadow();
 		}
-		public System.Drawing.Color jvb() {
-			return this.Color();
-		}
 		public System.Drawing.Color GetFontColor() {
 			return this.Color();
 		}
@@ -168,9 +134,6 @@ namespace Diagramming
 		/// <summary>Whether the shape is mirrored left to right.</summary>
 		public bool method_23() {
 			return this.IsFlipped();
-		}
-		internal Layout4.Margins2 juj() {
-			return this.GetMatrix();
 		}
 		internal Layout4.Margins2 GetTextOffset() {
 			return this.GetMatrix();

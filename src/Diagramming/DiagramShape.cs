@@ -293,7 +293,7 @@ namespace Diagramming
 			if (align) {
 				AlignToLayoutBounds();
 			}
-			renderContext.ibi();
+			renderContext.Reset();
 			switch (ShapeKind()) {
 				case (caw.ShapeType)30: 
 					// Sub-kinds with an empty case, and values not listed, draw nothing. Some

@@ -80,8 +80,8 @@ namespace DiamondShapes
 
                 // The matrix offsets are added last, so they move the box after insetting and
                 // alignment.
-                tempRect.X += (float)this.Format.GetMatrix().jyg();
-                tempRect.Y += (float)this.Format.GetMatrix().jyi();
+                tempRect.X += (float)this.Format.GetMatrix().GetLeft();
+                tempRect.Y += (float)this.Format.GetMatrix().GetTop();
                 App.Diagrams.Rendering.DiagramRenderer.DrawLabel(this.Graphics, this.Format, tempRect, this.Format.Text(), this.Format.Shadow(),
                 this.Format.Font(), this.Format.Color(), this.Format.StartArrow(), this.Format.EndArrow());
             }

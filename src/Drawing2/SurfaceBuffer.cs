@@ -111,10 +111,8 @@ namespace Drawing2
 
 		// The same accessors under the names other classes call them by.
 		internal bqf.Extent GetRange() { return this.GetRegion(); }
-		internal bqf.Extent uqt() { return this.GetRegion(); }
 		internal byte[] GetBytes() { return this.GetData(); }
 		internal byte[] GetKey() { return this.GetData(); }
-		internal byte[] uqu() { return this.GetData(); }
 		internal bool IsAbsolute() { return this.IsLocked(); }
 
 		internal void PaintSpan(Spreadsheet3.Sheet sheet, bool adjust, int rangeStart, int rangeEnd, int count, int position)

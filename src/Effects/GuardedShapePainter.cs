@@ -58,7 +58,7 @@ namespace Effects
             // layer 1.
             if (this.Format.Layer() == 1)
             {
-                this.Graphics.ibi();
+                this.Graphics.Reset();
             }
             RectangleF bounds = this.Format.Bounds();
             if (!this.Format.Stroke().method_0())

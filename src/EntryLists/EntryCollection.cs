@@ -15,7 +15,6 @@ namespace EntryLists
 		}
 
 		// The XML reader and writer reach the entries under these names as well.
-		internal NameValues.NameValueEntry anlg(int index) { return EntryAt(index); }
 
 		internal void anli(string name, string value) { AddOrUpdate(name, value); }
 

@@ -66,22 +66,12 @@ namespace Evaluation2
             return this.row;
         }
 
-        internal int hal()
-        {
-            return this.row;
-        }
-
         internal void SetRow(int value)
         {
             this.row = value;
         }
 
         public int GetColumn()
-        {
-            return this.column;
-        }
-
-        internal int han()
         {
             return this.column;
         }
@@ -682,11 +672,6 @@ namespace Evaluation2
             return this.FormatWith(Formatter().FormatContext()).FormatText(count, blank);
         }
 
-        internal string hbe()
-        {
-            return this.GetFormattedText();
-        }
-
         /// <summary>
         /// The text the cell shows: its formatted value.
         /// </summary>
@@ -759,39 +744,9 @@ namespace Evaluation2
             this.SetText(value.ToString());
         }
 
-        public void hak(object value)
-        {
-            this.SetValue(value);
-        }
-
         public void hdp(object value)
         {
             this.SetValue(value);
-        }
-
-        public object hdo()
-        {
-            return this.GetValueForFormat();
-        }
-
-        public CellKind hba()
-        {
-            return this.GetValueKind();
-        }
-
-        public CellStyle hbx()
-        {
-            return this.GetStyle();
-        }
-
-        public void hbz(CellStyle style)
-        {
-            this.SetStyleIndex(style);
-        }
-
-        public bool hax()
-        {
-            return this.IsFormula();
         }
 
         /// <summary>
@@ -814,12 +769,7 @@ namespace Evaluation2
             this.gzo = entry;
         }
 
-        internal void SetStringValue(string value)
-        {
-            this.SetText(value);
-        }
-
-        public void haf(string value)
+        public void SetStringValue(string value)
         {
             this.SetText(value);
         }

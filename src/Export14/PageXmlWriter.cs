@@ -1424,9 +1424,9 @@ namespace Export14
                 shape.kvs(yg.Direction.None);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achx()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetBottom()));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achv()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().acht()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetScaleX()));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achr()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
                 shape.kvs(saved);

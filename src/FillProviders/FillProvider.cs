@@ -123,12 +123,6 @@ namespace FillProviders
 
         // The shape renderer asks for the three brushes by other names.
 
-        public Brush jos(GraphicsPath path, Pen pen, bool DrawPen, float opacity) => GetBrush(path, pen, DrawPen, opacity);
-
-        public Brush jot(FillStyle fillStyle, GraphicsPath path, float opacity, float lightnessMod) => GetShapeBrush(fillStyle, path, opacity, lightnessMod);
-
-        public Brush jou(RectangleF rect) => GetRectBrush(rect);
-
         // The second lazy getter in declaration order; the text shape calls it only to make sure
         // the picture fill builder exists.
         internal PictureFillStyle method_1() => GetTextureBuilder();

@@ -585,23 +585,11 @@ namespace Fills
 
 		// Other code calls several members above by other names; each one below only forwards.
 
-		internal void kdq(ColorChoice pSource) { CopyFrom(pSource); }
-
-		internal void kde(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
-
 		internal void Set(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
 
 		// kdf follows kde (SetColor) as IsEquivalentTo follows SetColor in this class.
-		internal bool kdf(ColorChoice pColor) { return IsEquivalentTo(pColor); }
-
-		/// <summary>
-		/// Sets the tint (see ApplyTransparency).
-		/// </summary>
-		internal void kdm(double pValue) { ApplyTransparency(pValue); }
 
 		internal ahc.ValueKind Kind() { return ColorKind(); }
-
-		internal ahc.ValueKind kcx() { return ColorKind(); }
 
 		internal int method_4() { return RgbValue(); }
 
@@ -615,14 +603,10 @@ namespace Fills
 		/// </summary>
 		internal void method_3(bool bEmpty) { SetOpaque(bEmpty); }
 
-		internal void kcz(bool bEmpty) { SetOpaque(bEmpty); }
-
 		/// <summary>
 		/// True while no color is set at all (kind None).
 		/// </summary>
 		internal bool IsEmpty() { return ColorKind() == ahc.ValueKind.None; }
-
-		internal Color kdb(Metadata7.Workbook2 pWorkBook) { return ToColor(pWorkBook); }
 
 		/// <summary>
 		/// ToBgrInt by the name the element renderer calls it by (red in the low byte).

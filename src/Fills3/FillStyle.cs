@@ -207,26 +207,6 @@ namespace Fills3
 
         // The drawing readers reach the fill by these names as well; each one only forwards.
 
-        internal bool adjn()
-        {
-            return this.IsVisible();
-        }
-
-        internal void adjo(bool value)
-        {
-            this.SetVisible(value);
-        }
-
-        internal byte[] adjj()
-        {
-            return this.GetPatternData();
-        }
-
-        internal void adjk(byte[] value)
-        {
-            this.SetPatternData(value);
-        }
-
         internal void method_1(double value)
         {
             this.SetOpacity(value);

@@ -276,36 +276,6 @@ namespace Formatting
 
 		// The picture element and the report renderer use these names as well.
 
-		internal Color adju()
-		{
-			return GetFillColor();
-		}
-
-		internal void adjv(Color Value)
-		{
-			SetFillColor(Value);
-		}
-
-		internal double adke()
-		{
-			return ReadOpacity();
-		}
-
-		internal void adkf(double Value)
-		{
-			WriteOpacity(Value);
-		}
-
-		internal ColorRef adkg()
-		{
-			return GetLineStyle();
-		}
-
-		internal CapStyle adkm()
-		{
-			return GetCapStyle();
-		}
-
 		internal bool HasProperty(PropertyKey A_1)
 		{
 			return Props().Contains((ushort)A_1);

@@ -854,7 +854,7 @@ namespace Formatting3
                     throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, "unknown colour key: " + key);
             }
             color.SetColor(kind, value);
-            color.kdm(tint);
+            color.ApplyTransparency(tint);
         }
 
         /// <summary>
@@ -903,7 +903,7 @@ namespace Formatting3
             global::Borders.BorderEdge edge = this.Borders().GetSlot(PresetSide(key));
             edge.LineStyle = App.StyleConversion.Converters4.ParseLineStyle(lineStyle);
             edge.borderModel.SetColor(kind, value);
-            edge.borderModel.kdm(tint);
+            edge.borderModel.ApplyTransparency(tint);
         }
 
         internal void SetBorderEdge(atl.BorderEdge side, ajs.BorderLineStyle lineStyle, Color color)

@@ -501,11 +501,6 @@ namespace Formatting4
             return this.CultureId();
         }
 
-        internal CultureInfo qbf()
-        {
-            return this.Culture();
-        }
-
         internal Formatting10.FormatSettings2 method_4()
         {
             return this.LocaleData();
@@ -524,21 +519,6 @@ namespace Formatting4
         internal Options5.PlaceholderOptions method_9()
         {
             return this.FormatContext();
-        }
-
-        internal string qbl(int index)
-        {
-            return this.GetFormatString(index);
-        }
-
-        internal Masking.MaskBuffer qbm(int index, object value)
-        {
-            return this.FormatValue(index, value);
-        }
-
-        internal Masking.MaskBuffer qbn(string pattern, object value, bool useCache)
-        {
-            return this.FormatWithPattern(pattern, value, useCache);
         }
 
         /// <summary>

@@ -294,43 +294,6 @@ namespace FormulaEvaluation
 
 
 		/// <summary>
-		/// Same as EvaluateToBytes.
-		/// </summary>
-		internal byte[] aeue(string formula, int row, int column, ArgumentClass argumentClass, BorderStyle2 style, bool first, bool relative)
-		{
-			return EvaluateToBytes(formula, row, column, argumentClass, style, first, relative);
-		}
-
-
-		/// <summary>
-		/// Same as ResolveSharedFormula: the formula tree of a name's definition.
-		/// </summary>
-		internal FormulaNode aeuk(PokemonRecord record, Cell cell)
-		{
-			return ResolveSharedFormula(record, cell);
-		}
-
-
-		/// <summary>
-		/// Same as BuildFormula.
-		/// </summary>
-		internal FormulaNode aeum(Cell cell, byte[] data, int length)
-		{
-			return BuildFormula(cell, data, length);
-		}
-
-
-		/// <summary>
-		/// Same as HasRecordType: whether the formula bytes start with the header token of that
-		/// type (1 a shared or array formula's anchor reference).
-		/// </summary>
-		internal bool aeun(byte recordType, byte[] buffer)
-		{
-			return HasRecordType(recordType, buffer);
-		}
-
-
-		/// <summary>
 		/// Same as ReadCellAddress: the anchor row and column a shared or array formula's header
 		/// points at.
 		/// </summary>

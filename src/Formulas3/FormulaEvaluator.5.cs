@@ -164,7 +164,7 @@ namespace Formulas3
 							{
 								// The entry's text is parsed relative to contextCell and evaluated
 								// as an operand.
-								App.Charting.Expressions.FormulaNode gf = Context.kgg().lfl().aeuk(_cppArray, contextCell);
+								App.Charting.Expressions.FormulaNode gf = Context.kgg().lfl().ResolveSharedFormula(_cppArray, contextCell);
 								return EvaluateOperand(gf, contextCell);
 							}
 							catch	(Exception e)
@@ -373,7 +373,7 @@ namespace Formulas3
 					return EvaluateReference(cppArray, tokenArray, contextCell, iRefTabIndex);
 				try
 				{
-					App.Charting.Expressions.FormulaNode gd = Context.kgg().lfl().aeuk(cppArray, contextCell);
+					App.Charting.Expressions.FormulaNode gd = Context.kgg().lfl().ResolveSharedFormula(cppArray, contextCell);
 					// The text is evaluated with no context cell. A RangeReference result gets the
 					// same single-cell and one-row/one-column rules as above, and any other result
 					// is returned unchanged.

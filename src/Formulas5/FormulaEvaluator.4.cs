@@ -167,7 +167,7 @@ namespace Formulas5
                     {
                         try
                         {
-                            cont = Context.kgg().lfl().aeuk(srbba, bg);
+                            cont = Context.kgg().lfl().ResolveSharedFormula(srbba, bg);
                             object x = EvaluateNode(cont, bg);
                             m = x;
                             return m;
@@ -370,7 +370,7 @@ namespace Formulas5
                     // no current cell. Null, empty or the tested text gives ajjd.
                     if(srh.GetDecodedText()!=null && srh.GetDecodedText()!="" && srh.GetDecodedText()!=Config2.FeatureFlags.atbh(334850))
                     {
-                        cont = Context.kgg().lfl().aeuk(srh, bg);
+                        cont = Context.kgg().lfl().ResolveSharedFormula(srh, bg);
                        m = EvaluateNode(cont, null);
                         // A RangeReference result goes through the same single-cell and line-up
                         // rules as above. Any other result is returned unchanged.

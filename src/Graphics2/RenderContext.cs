@@ -170,8 +170,6 @@ namespace Graphics2 {
 			afsu.ResetTransform();
 		}
 
-		public void ibi() => ResetTransform();
-
 		public void Reset() => ResetTransform();
 
 		public void ResetState() => ResetTransform();
@@ -334,13 +332,9 @@ namespace Graphics2 {
 
 		public void DrawText(string text, Font font, Brush brush, PointF point) => DrawString(text, font, brush, point, null);
 
-		public void ian(string text, Font font, Brush brush, PointF point) => DrawString(text, font, brush, point, null);
-
 		public void iao(string text, Font font, Brush brush, RectangleF layout) => DrawString(text, font, brush, layout, null);
 
 		public void iap(string text, Font font, Brush brush, PointF point, StringFormat format) => DrawString(text, font, brush, point, format);
-
-		public void iaq(string text, Font font, Brush brush, RectangleF layout, StringFormat format) => DrawString(text, font, brush, layout, format);
 
 		public void iar(string text, Font font, Brush brush, Rectangle layout, StringFormat format) =>
 			DrawString(text, font, brush, (RectangleF)layout, format);
@@ -392,8 +386,6 @@ namespace Graphics2 {
 		public SizeF ibc(string text, Font font) => MeasureString(text, font);
 
 		public SizeF ibd(string text, Font font, SizeF layoutArea) => MeasureString(text, font, layoutArea);
-
-		public SizeF ibe(string text, Font font, PointF origin, StringFormat format) => MeasureString(text, font, origin, format);
 
 		public SizeF GetTextExtentPointW_Ex(string text, Font font, PointF origin, StringFormat format) => MeasureString(text, font, origin, format);
 

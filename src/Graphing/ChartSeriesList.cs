@@ -62,11 +62,6 @@ namespace Graphing
             return (DataPoint)this.InnerList[nIndex];
         }
 
-        internal DataPoint aclv(int nIndex)
-        {
-            return this.GetItem(nIndex);
-        }
-
         internal DataPoint GetAt(int nIndex)
         {
             return this.GetItem(nIndex);

@@ -63,14 +63,11 @@ namespace Grouping2
         public int CellCount() { return this.cells.Count; }
 
         // The painter, the item code and the readers use these names for the members above.
-        internal int oxs(Cells.Cell cell) { return this.AddCell(cell); }
         internal int Add(Cells.Cell cell) { return this.AddCell(cell); }
-        internal Cells.Cell oxt(int index) { return this.Item(index); }
         internal Cells.Cell ItemAt(int index) { return this.Item(index); }
         internal Cells.Cell GetAt(int index) { return this.Item(index); }
         internal Cells.Cell CellAt(int index) { return this.Item(index); }
         internal Cells.Cell GetCell(int index) { return this.Item(index); }
-        internal int oxv() { return this.CellCount(); }
         internal int Count() { return this.CellCount(); }
 
         internal void RemoveCellAt(int index) { this.cells.RemoveAt(index); }

@@ -57,14 +57,6 @@ namespace Groups2
 			return this.placements;
 		}
 
-		/// <summary>
-		/// The same list as GetPlacements.
-		/// </summary>
-		public PlacementLists.PlacementList uda()
-		{
-			return this.placements;
-		}
-
 		public void SetPlacements(PlacementLists.PlacementList list)
 		{
 			this.placements = list;

@@ -71,14 +71,6 @@ namespace Handles3
 		{
 			return this.GetObject(id);
 		}
-		internal void appk(IGraphicObject graphicObject)
-		{
-			this.Add(graphicObject);
-		}
-		internal void appl(uint id)
-		{
-			this.Remove(id);
-		}
 		[Markup2.Flag(true)]
 		private uint FindFreeSlot()
 		{

@@ -381,7 +381,7 @@ namespace Hud
 				Graphics.imethod_55(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 				// One pen built from the outline format serves every path. It is created even when
 				// the outline is later skipped.
-				Pen pen = DiagramRenderer.CreateLinePen(Format.juy());
+				Pen pen = DiagramRenderer.CreateLinePen(Format.Stroke());
 				System.Drawing.Drawing2D.GraphicsPath[] paths = builder.BuildPaths(rect.X, rect.Y, rect.Width, rect.Height);
 				int pathCount = paths.Length;
 				// With no paths, the method returns before the text is drawn.
@@ -395,14 +395,14 @@ namespace Hud
 				{
 					// A true result from method_0 on the fill format skips the fill. A new brush
 					// is made for each path because CreatePathBrush is given that path.
-					if (!Format.jux().method_0())
+					if (!Format.Style().method_0())
 					{
-						Brush brush = DiagramRenderer.CreatePathBrush(Format.jux(), paths[i]);
+						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 						Graphics.iaw(brush, paths[i]);
 					}
 					// The outline follows the fill so it lies on top of it. The same method_0
 					// check on the outline format skips the outline.
-					if (!Format.juy().method_0())
+					if (!Format.Stroke().method_0())
 					{
 						Graphics.imethod_18(pen, paths[i]);
 					}

@@ -96,7 +96,7 @@ namespace Imaging7
 
         private void CollectImage(DrawingObject item)
         {
-            byte[] data = item.kua().adjj();
+            byte[] data = item.kua().GetPatternData();
             if (data == null)
                 return;
 

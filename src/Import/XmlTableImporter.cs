@@ -478,7 +478,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < values.Count));m ++)
 									{
-										sheet.SheetData().hne(row, column).hak(values[m]);
+										sheet.SheetData().hne(row, column).SetValue(values[m]);
 										row++;
 									}
 								}
@@ -487,7 +487,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < entry.RepeatCount));m ++)
 									{
-										sheet.SheetData().hne(row, column).hak(values[0]);
+										sheet.SheetData().hne(row, column).SetValue(values[0]);
 										row++;
 									}
 								}
@@ -495,7 +495,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < rowCount));m ++)
 									{
-										sheet.SheetData().hne(row, column).hak(values[0]);
+										sheet.SheetData().hne(row, column).SetValue(values[0]);
 										row++;
 									}
 								}
@@ -513,7 +513,7 @@ namespace Import{
 							}
 						}
 						for (int i = 0;((i < action.wat().Count));i ++)
-							sheet.SheetData().hne(startRow, startColumn + i).haf(action.wat().agqg(i).Name());
+							sheet.SheetData().hne(startRow, startColumn + i).SetStringValue(action.wat().agqg(i).Name());
 						sheet.ApplyWholeSheet();
 						action.wam(startRow);
 						action.wao(startColumn);

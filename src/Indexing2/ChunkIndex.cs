@@ -191,11 +191,6 @@ namespace Indexing2
 			return this.GetUsageMap().asun;
 		}
 
-		internal int usl(int shapeId, int count)
-		{
-			return this.ExtendBlock(shapeId, count);
-		}
-
 		internal int ExtendBlock(int shapeId, int count)
 		{
 			cga.BlockEntry entry = null;

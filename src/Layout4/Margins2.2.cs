@@ -4,10 +4,6 @@ namespace Layout4
     {
         // The shape renderers read the left and top insets under these names.
 
-        internal double jyg() => this.GetLeft();
-
-        internal double jyi() => this.GetTop();
-
         internal double OffsetX() => this.GetLeft();
 
         internal double OffsetY() => this.GetTop();

@@ -228,11 +228,9 @@ namespace Layout6
         internal void method_8(int value) { SetTopMargin(value); }
         internal int achr() { return GetSpacing(); }
         internal void achs(int value) { SetSpacing(value); }
-        internal int acht() { return GetLeftMargin(); }
         internal void achu(int value) { SetLeftMargin(value); }
         internal int achv() { return GetOffset(); }
         internal void achw(int value) { SetOffset(value); }
-        internal int achx() { return GetRightMargin(); }
         internal void achy(int value) { SetRightMargin(value); }
 
         // The anchor of a shape inside a group or chart (xLeft, yTop, xRight, yBottom in the left,

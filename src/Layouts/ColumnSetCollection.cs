@@ -50,9 +50,6 @@ namespace Layouts
 		}
 
 		// The XML reader and writer reach the sections under these names as well.
-		internal int anll(string address) { return FindOrAddSectionByName(address); }
-
-		internal ColumnSets.ColumnSet anlm(int index) { return SectionAt(index); }
 
 		public ColumnSets.ColumnSet SectionAt(int index)
 		{

@@ -49,14 +49,6 @@ namespace LegendCollections
 		}
 
 		/// <summary>
-		/// The entry at a position in the list (GetAt).
-		/// </summary>
-		internal Legends.LegendEntry acdk( int index )
-		{
-			return GetAt( index );
-		}
-
-		/// <summary>
 		/// Replaces the contents with copies bound to this collection's chart. Copying a collection
 		/// into itself clears the source first and leaves it empty.
 		/// </summary>

@@ -114,13 +114,9 @@ using Spreadsheet5;
     internal string wky(){return TextToDisplay;}
     internal void wkz(string value){TextToDisplay=value;}
     internal string wle(){return ScreenTip;}
-    internal void wlf(string value){ScreenTip=value;}
     internal void SetScreenTip(string value){ScreenTip=value;}
-    internal Extent wlc(){return target;}
     internal Extent GetExtent(){return target;}
-    internal void wld(Extent value){SetTarget(value);}
     internal void SetExtent(Extent value){SetTarget(value);}
-    internal int wli(Workbook2 workspace){return Classify(workspace);}
 
     public string ScreenTip{get{return screenTip;}set{screenTip=value;}}
 

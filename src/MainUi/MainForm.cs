@@ -213,7 +213,7 @@ namespace MainUi {
         int column;
         if (hasHeader) {
           for (column = 0; column < columnCount; column++) {
-            targetData.hne(0, column).hdp(sourceSheet.SheetData().hne(0, column).hdo());
+            targetData.hne(0, column).hdp(sourceSheet.SheetData().hne(0, column).GetValueForFormat());
           }
         }
         // Source rows run to the end of this file's chunk, capped at the data row count and
@@ -225,16 +225,16 @@ namespace MainUi {
           processed++;
           for (column = 0; column < columnCount; column++) {
             CellStyle style = new CellStyle();
-            if (sourceSheet.SheetData().hne(sourceRow, column).hba() == CellKind.IsDateTime) {
-              targetData.hne(targetRow, column).hak(sourceSheet.SheetData().hne(sourceRow, column).hdo());
-              style.SetNumberFormatIndex(sourceSheet.SheetData().hne(sourceRow, column).hbx().NumberFormatIndex());
+            if (sourceSheet.SheetData().hne(sourceRow, column).GetValueKind() == CellKind.IsDateTime) {
+              targetData.hne(targetRow, column).SetValue(sourceSheet.SheetData().hne(sourceRow, column).GetValueForFormat());
+              style.SetNumberFormatIndex(sourceSheet.SheetData().hne(sourceRow, column).GetStyle().NumberFormatIndex());
             } else {
-              targetData.hne(targetRow, column).hak(sourceSheet.SheetData().hne(sourceRow, column).hdo());
+              targetData.hne(targetRow, column).SetValue(sourceSheet.SheetData().hne(sourceRow, column).GetValueForFormat());
             }
-            if (sourceSheet.SheetData().hne(sourceRow, column).hax()) {
+            if (sourceSheet.SheetData().hne(sourceRow, column).IsFormula()) {
               style.SetNumberFormatIndex(1);
             }
-            targetData.hne(targetRow, column).hbz(style);
+            targetData.hne(targetRow, column).SetStyleIndex(style);
           }
           // processed ends equal to totalRowCount with or without a header, so the bar finishes at
           // 100.

@@ -33,12 +33,12 @@ namespace Pages2
 			CellStyle style = new CellStyle(workbook);
 			style.Properties().ApplyFontNameWithUnderline(workbook.lgx().GetFontName(), workbook.lgx().GetUnderlineKind());
 			style.Properties().SetWholeFontSize(workbook.lgx().GetFontSizeRounded());
-			style.Properties().Appearance.kdq(workbook.lgx().Appearance);
+			style.Properties().Appearance.CopyFrom(workbook.lgx().Appearance);
 			style.SetAttribute((aui.FormatFlag) 16);
 			style.SetFillPattern((bty.BorderStyle2) 1);
 			style.SetAttribute((aui.FormatFlag) 34);
-			style.BackgroundValue.kde((ahc.ValueKind) 4, (int) color);
-			style.BackgroundValue.kdm(tint);
+			style.BackgroundValue.SetColor((ahc.ValueKind) 4, (int) color);
+			style.BackgroundValue.ApplyTransparency(tint);
 			return style;
 		}
 

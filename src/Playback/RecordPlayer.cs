@@ -584,12 +584,12 @@ namespace Playback
 
 		private void AddObject(IGraphicObject graphicObject)
 		{
-			this.host.method_10().appk(graphicObject);
+			this.host.method_10().Add(graphicObject);
 		}
 
 		private void RemoveObject(uint index)
 		{
-			this.host.method_10().appl(index);
+			this.host.method_10().Remove(index);
 		}
 
 		private CanvasState GetCanvasState()

@@ -339,8 +339,8 @@ namespace ProjectXmlLoader
                 return;
             }
             string name = reader.GetAttribute(FeatureFlags.atbh(483696));
-            int index = this.sheet.EnsureShapes().anll(name);
-            ColumnSets.ColumnSet set = this.sheet.EnsureShapes().anlm(index);
+            int index = this.sheet.EnsureShapes().FindOrAddSectionByName(name);
+            ColumnSets.ColumnSet set = this.sheet.EnsureShapes().SectionAt(index);
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
@@ -1161,14 +1161,14 @@ namespace ProjectXmlLoader
                     part.SetKind((Kinds.EntryKind) 2);
                     DateFilters.DateFilter dhc2 = new DateFilters.DateFilter();
                     part.SetPayload(dhc2);
-                    dhc2.pds(EnumTextMapper.ParseCodeName(str7));
+                    dhc2.SetOperator(EnumTextMapper.ParseCodeName(str7));
                     if ((str8 != null) && App.Spreadsheet.WorkbookUtilities.IsLocalizedNumber(str8))
                     {
-                        dhc2.pdu(EnumTextMapper.ParseDouble(str8));
+                        dhc2.SetValue(EnumTextMapper.ParseDouble(str8));
                     }
                     if ((str9 != null) && App.Spreadsheet.WorkbookUtilities.IsLocalizedNumber(str9))
                     {
-                        dhc2.pdw(EnumTextMapper.ParseDouble(str9));
+                        dhc2.SetSecondValue(EnumTextMapper.ParseDouble(str9));
                     }
                     reader.Skip();
                 }
@@ -1650,7 +1650,7 @@ namespace ProjectXmlLoader
             }
             if (str5 != null)
             {
-                link.wlf(str5);
+                link.SetScreenTip(str5);
             }
         }
 

@@ -337,7 +337,7 @@ namespace PropertyBags
 
 					if (text != null && text != "")
 					{
-						ranges.GetRangeAt(0).wlf(text);
+						ranges.GetRangeAt(0).SetScreenTip(text);
 
 						graphicsObject.EnsureSecondaryBlock().Remove(50061);
 					}

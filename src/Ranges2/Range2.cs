@@ -1295,7 +1295,7 @@ namespace Ranges2
             // with its anchor at row 2, moved to row 10, gets its anchor at row 8.
             for (int i = 0; i < sheet.Drawings().Count; i++)
             {
-                Excel.Comments.Model.Note note = sheet.Drawings().vve(i);
+                Excel.Comments.Model.Note note = sheet.Drawings().Item(i);
                 if (note.Row() >= Bounds.RowStart && note.Row() <= Bounds.RowEnd && note.Column() >= Bounds.ColumnStart && note.Column() <= Bounds.ColumnEnd)
                 {
                     int rowOffset = note.Row() - Bounds.RowStart;
@@ -1581,7 +1581,7 @@ namespace Ranges2
                         }
                         Borders.BorderEdge top = adjusted.Borders().GetSlot(atl.BorderEdge.Top);
                         top.LineStyle = aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle;
-                        top.borderModel.kdq(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).borderModel);
+                        top.borderModel.CopyFrom(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).borderModel);
                     }
                 }
             }
@@ -1905,7 +1905,7 @@ namespace Ranges2
                 case wf.PasteKind.All:
                 case wf.PasteKind.AllExceptBorders:
                 case wf.PasteKind.Comments:
-                    sheetData.Sheet().Drawings().vvm(source, this, options.IsReady);
+                    sheetData.Sheet().Drawings().RelocateRange(source, this, options.IsReady);
                     break;
             }
 
@@ -2070,7 +2070,7 @@ namespace Ranges2
                 RefreshDependents(to);
             }
 
-            sheetData.Sheet().Drawings().vvm(source, this, false);
+            sheetData.Sheet().Drawings().RelocateRange(source, this, false);
             // The name is copied into the field only and is not registered with the workbook for
             // the new bounds.
             definedNameInternal = source.definedNameInternal;

@@ -118,12 +118,12 @@ namespace RecordProcessing
 
 		internal void SelectObject(IGraphicObject graphicObject)
 		{
-			this.host.method_10().appk(graphicObject);
+			this.host.method_10().Add(graphicObject);
 		}
 
 		internal void DeleteObject(uint index)
 		{
-			this.host.method_10().appl(index);
+			this.host.method_10().Remove(index);
 		}
 
 		internal void SetCanvasSize(SizeF size)

@@ -27,7 +27,7 @@ namespace RecordWriting2 {
                 authorIndexes = new Hashtable();
                 for (int i = 0; i < reportExporter.akes.Drawings().Count; i++)
                 {
-                    Note note = reportExporter.akes.Drawings().vve(i);
+                    Note note = reportExporter.akes.Drawings().Item(i);
                     if (authorIndexes[note.Author()] == null)
                         authorIndexes.Add(note.Author(), i);
                 }
@@ -58,7 +58,7 @@ namespace RecordWriting2 {
                 PacketBase open = new PacketBase(630);
                 open.lhu(stream);
 
-                Note firstNote = exporter.akes.Drawings().vve(0);
+                Note firstNote = exporter.akes.Drawings().Item(0);
                 string author = firstNote.Author();
                 TextRecord textRecord = new TextRecord(author);
                 textRecord.lhu(stream);
@@ -74,7 +74,7 @@ namespace RecordWriting2 {
 
                 for (int i = 0; i < exporter.akes.Drawings().Count; i++)
                 {
-                    Note note = exporter.akes.Drawings().vve(i);
+                    Note note = exporter.akes.Drawings().Item(i);
                     WriteNote(note);
                 }
 

@@ -362,7 +362,7 @@ namespace Records3
 					break;
 				case bwq.ItemKind.Comment:
 					Excel.Comments.Model.Note note = new Excel.Comments.Model.Note(_sheet.Drawings());
-					_sheet.Drawings().vvh(note);
+					_sheet.Drawings().AddNote(note);
 					ret = note.Shape();
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					ReadTextObject(ret, note.TextData(), true);

@@ -825,7 +825,7 @@ namespace ReportLayout
 			}
 			for (int i = 0; i < reportSource.PageBreakSource().Count; i++)
 			{
-				Geometry3.Extent extent = reportSource.PageBreakSource().wls(i).wlc();
+				Geometry3.Extent extent = reportSource.PageBreakSource().wls(i).GetExtent();
 				if (row >= extent.RowStart && row <= extent.RowEnd && column >= extent.ColumnStart && column <= extent.ColumnEnd)
 				{
 					layout.method_32(reportSource.PageBreakSource().wls(i));
@@ -1409,7 +1409,7 @@ namespace ReportLayout
 				{
 					RectangleF bounds = new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, (float)(shape.method_57().Width * scale[0] * 72d / 96d), (float)(shape.method_57().Height * scale[1] * 72d / 96d));
 					zw.DrawingGroup group = null;
-					if (shape.kvp() == (xm.ControlSize)20 && (int)shape.ktz().adkg() == 0 && (int)shape.ktz().adkm() == 0)
+					if (shape.kvp() == (xm.ControlSize)20 && (int)shape.ktz().GetLineStyle() == 0 && (int)shape.ktz().GetCapStyle() == 0)
 					{
 						group = new zw.DrawingGroup();
 						zw.DrawingGroup image = ImageExport2.ImageBuilder.BuildImage(shape);
@@ -1770,7 +1770,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					switch (cell.psb().wli(workbook.kgg()))
+					switch (cell.psb().Classify(workbook.kgg()))
 					{
 					case 0:
 					case 1:

@@ -158,7 +158,7 @@ namespace Rows
                         if (data.method_27())
                             throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(128896));
                         if (data.method_0().Results != null)
-                            data.method_0().Results.mpe(data);
+                            data.method_0().Results.BuildColumnIndex(data);
                         if (data.method_27())
                             throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129046));
                         if (data.mqv == null || data.mqv.Count <= limit)

@@ -51,9 +51,9 @@ namespace ScriptEngine {
                             int authorIndex = BitConverter.ToInt32(buffer, 0);
                             Extent extent = RecordSerializer.ReadRect(buffer,
                                                                4);
-                            int noteIndex = sheet.Drawings().vvb(
+                            int noteIndex = sheet.Drawings().FindOrAdd(
                                 extent.RowStart, extent.ColumnStart);
-                            note = sheet.Drawings().vve(noteIndex);
+                            note = sheet.Drawings().Item(noteIndex);
                             if (authorIndex < authors.Count && authorIndex >= 0)
                                 note.SetAuthor((string)authors[authorIndex]);
                             break;

@@ -73,7 +73,7 @@ namespace Sessions
 			// this item's Index and whose style matches, or null.
 			for (int i = 0; i < Container.GetTag().Count; i++)
 			{
-				Spreadsheet4.CellModel model = Container.GetTag().pbc(i);
+				Spreadsheet4.CellModel model = Container.GetTag().ItemAt(i);
 				if (model.style == options && Index == model.ordinal)
 				{
 					return model;
@@ -87,7 +87,7 @@ namespace Sessions
 			ArrayList arrayList = new ArrayList();
 			for (int i = 0; i < Container.GetTag().Count; i++)
 			{
-				Spreadsheet4.CellModel model = Container.GetTag().pbc(i);
+				Spreadsheet4.CellModel model = Container.GetTag().ItemAt(i);
 				if (Index == model.ordinal)
 				{
 					arrayList.Add(model);
@@ -172,7 +172,7 @@ namespace Sessions
 					ChildItems.cells = new ArrayList(other.ChildItems.CellCount());
 					for (int i = 0; i < other.ChildItems.CellCount(); i++)
 					{
-						ChildItems.AddCell(other.ChildItems.oxt(i));
+						ChildItems.AddCell(other.ChildItems.ItemAt(i));
 					}
 				}
 			}
@@ -231,7 +231,7 @@ namespace Sessions
 			{
 				for (int i = 0; i < ChildItems.CellCount(); i++)
 				{
-					Cells.Cell cell = ChildItems.oxt(i);
+					Cells.Cell cell = ChildItems.ItemAt(i);
 					// Snapshots each child's current value into payload.
 					cell.payload = cell.Value();
 				}
@@ -1047,7 +1047,7 @@ namespace Sessions
 					// The base field is found from the stored width and the item from the new
 					// value before height is written. Running total is not accepted here, unlike
 					// in Column.
-					Host.owner.Items().ovq(Display.width).ChildItems.oxt(value);
+					Host.owner.Items().ovq(Display.width).ChildItems.ItemAt(value);
 					Display.height = (short)value;
 					break;
 				}
@@ -1246,7 +1246,7 @@ namespace Sessions
 			{
 				return false;
 			}
-			return ChildItems.oxt(index).Checked();
+			return ChildItems.ItemAt(index).Checked();
 		}
 
 		public void SetChildChecked(int index, bool value)
@@ -1255,7 +1255,7 @@ namespace Sessions
 			{
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(128482));
 			}
-			ChildItems.oxt(index).Checked(value);
+			ChildItems.ItemAt(index).Checked(value);
 		}
 
 		public bool IsChildFlagged(int index)
@@ -1268,7 +1268,7 @@ namespace Sessions
 			{
 				return false;
 			}
-			return ChildItems.oxt(index).Enabled();
+			return ChildItems.ItemAt(index).Enabled();
 		}
 
 		public void SetChildFlagged(int index, bool value)
@@ -1277,7 +1277,7 @@ namespace Sessions
 			{
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(128552));
 			}
-			ChildItems.oxt(index).Enabled(value);
+			ChildItems.ItemAt(index).Enabled(value);
 		}
 
 		public void SetAllChildrenFlagged(bool value)
@@ -1288,7 +1288,7 @@ namespace Sessions
 			}
 			for (int i = 0; i < ChildItems.CellCount(); i++)
 			{
-				ChildItems.oxt(i).Enabled(value);
+				ChildItems.ItemAt(i).Enabled(value);
 			}
 		}
 
@@ -1310,7 +1310,7 @@ namespace Sessions
 			string[] array = new string[num];
 			for (int i = 0; i < num; i++)
 			{
-				array[i] = ChildItems.oxt(i).DisplayText();
+				array[i] = ChildItems.ItemAt(i).DisplayText();
 				// Children without display text get a fixed substitute, so the array never holds
 				// null.
 				if (array[i] == null)
@@ -1342,7 +1342,7 @@ namespace Sessions
 				}
 				if (Source.method_0().Results != null)
 				{
-					Source.method_0().Results.mpe(Source);
+					Source.method_0().Results.BuildColumnIndex(Source);
 				}
 				if (Source.method_27())
 				{
@@ -1425,7 +1425,7 @@ namespace Sessions
 			{
 				for (int i = 0; i < ChildItems.CellCount(); i++)
 				{
-					Cells.Cell cell = ChildItems.oxt(i);
+					Cells.Cell cell = ChildItems.ItemAt(i);
 					// True as soon as any child cell is visible.
 					if (cell.Visible())
 					{

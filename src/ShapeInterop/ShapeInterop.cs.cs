@@ -51,7 +51,7 @@ namespace ShapeInterop
 				// A link is reported only when both ends exist and agree on both kcx() and
 				// method_4(); anything else reads as null.
 				if (connectionLink.FirstBound == null || connectionLink.agub == null
-					|| connectionLink.FirstBound.kkh.kcx() != connectionLink.agub.kkh.kcx()
+					|| connectionLink.FirstBound.kkh.ColorKind() != connectionLink.agub.kkh.ColorKind()
 					|| connectionLink.FirstBound.kkh.method_4() != connectionLink.agub.kkh.method_4())
 					return null;
 				// Even a matching link is reported only when agua is -1 and aguc is 0. The caller

@@ -171,7 +171,7 @@ namespace ShapeRendering3
 		/// </summary>
 		internal override void RenderLabel()
 		{
-			GraphicsCanvas.ibi();
+			GraphicsCanvas.Reset();
 			// The label box starts a quarter of the width and height in from the top-left but
 			// keeps the full size, so it reaches past the right and bottom edges. Example: bounds
 			// 0,0,200,100 give 50,25,200,100.

@@ -103,12 +103,12 @@ namespace Shapes4
             if (other.firstBounds != null)
             {
                 this.firstBounds = new cgx.BoundsData(this.GetGeometry().Book().ldg());
-                this.firstBounds.kkh.kdq(other.firstBounds.kkh);
+                this.firstBounds.kkh.CopyFrom(other.firstBounds.kkh);
             }
             if (other.secondBounds != null)
             {
                 this.secondBounds = new cgx.BoundsData(this.GetGeometry().Book().ldg());
-                this.secondBounds.kkh.kdq(other.secondBounds.kkh);
+                this.secondBounds.kkh.CopyFrom(other.secondBounds.kkh);
             }
             this.mode = other.mode;
             if (other.secondaryMeasure != null)

@@ -3522,21 +3522,21 @@ namespace SheetProtocol
 				int colorIndex = BitConverter.ToUInt16(payload, 12);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.kkb().sau().kce.kde((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
+					area.kkb().sau().kce.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
 				}
 				else
 				{
-					area.kkb().sau().kce.kde((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
+					area.kkb().sau().kce.SetColor((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
 				}
 				rgb = BitConverter.ToInt32(payload, 4);
 				colorIndex = BitConverter.ToUInt16(payload, 14);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.kkb().sau().kcf.kde((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
+					area.kkb().sau().kcf.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
 				}
 				else
 				{
-					area.kkb().sau().kcf.kde((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
+					area.kkb().sau().kcf.SetColor((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
 				}
 			}
 		}

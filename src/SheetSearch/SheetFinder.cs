@@ -81,7 +81,7 @@ namespace SheetSearch {
 			if (options.LookIn == LookInMode.Comments) {
 				var notes = sheet.Sheet().hgj();
 				for (var index = 0; index < notes.Count; index++) {
-					var note = notes.vve(index);
+					var note = notes.Item(index);
 					sheet.hni(note.Row(), note.Column(), false);
 				}
 			}

@@ -275,7 +275,7 @@ namespace Spreadsheet
 				// The formula is parsed with this cache set as context, and the context is cleared
 				// afterwards.
 				@if.method_3(this);
-				ie.mqx = @if.lfl().aeue(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
+				ie.mqx = @if.lfl().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
 				@if.method_3(null);
 
 				foreach (Spreadsheet3.Sheet doh in Host.Owner)

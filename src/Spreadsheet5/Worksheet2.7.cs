@@ -412,7 +412,7 @@ namespace Spreadsheet5
 					if (aboveStyle.GetBordersIfPresent() != null && (int)aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle() != 0)
 					{
 						style.Borders().GetSlot(atl.BorderEdge.Top).SetLineStyle(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).GetLineStyle());
-						style.Borders().GetSlot(atl.BorderEdge.Top).uko.kdq(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Top).uko.CopyFrom(aboveStyle.Borders().GetSlot(atl.BorderEdge.Bottom).uko);
 					}
 				}
 			}
@@ -425,7 +425,7 @@ namespace Spreadsheet5
 					if (belowStyle.GetBordersIfPresent() != null && (int)belowStyle.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle() != 0)
 					{
 						style.Borders().GetSlot(atl.BorderEdge.Bottom).SetLineStyle(belowStyle.Borders().GetSlot(atl.BorderEdge.Top).GetLineStyle());
-						style.Borders().GetSlot(atl.BorderEdge.Bottom).uko.kdq(belowStyle.Borders().GetSlot(atl.BorderEdge.Top).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Bottom).uko.CopyFrom(belowStyle.Borders().GetSlot(atl.BorderEdge.Top).uko);
 					}
 				}
 			}
@@ -438,7 +438,7 @@ namespace Spreadsheet5
 					if (leftStyle.GetBordersIfPresent() != null && (int)leftStyle.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle() != 0)
 					{
 						style.Borders().GetSlot(atl.BorderEdge.Left).SetLineStyle(leftStyle.Borders().GetSlot(atl.BorderEdge.Right).GetLineStyle());
-						style.Borders().GetSlot(atl.BorderEdge.Left).uko.kdq(leftStyle.Borders().GetSlot(atl.BorderEdge.Right).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Left).uko.CopyFrom(leftStyle.Borders().GetSlot(atl.BorderEdge.Right).uko);
 					}
 				}
 			}
@@ -451,7 +451,7 @@ namespace Spreadsheet5
 					if (rightStyle.GetBordersIfPresent() != null && (int)rightStyle.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle() != 0)
 					{
 						style.Borders().GetSlot(atl.BorderEdge.Right).SetLineStyle(rightStyle.Borders().GetSlot(atl.BorderEdge.Left).GetLineStyle());
-						style.Borders().GetSlot(atl.BorderEdge.Right).uko.kdq(rightStyle.Borders().GetSlot(atl.BorderEdge.Left).uko);
+						style.Borders().GetSlot(atl.BorderEdge.Right).uko.CopyFrom(rightStyle.Borders().GetSlot(atl.BorderEdge.Left).uko);
 					}
 				}
 			}

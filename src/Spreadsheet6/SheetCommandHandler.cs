@@ -881,10 +881,10 @@ namespace Spreadsheet6
                     {
                         Stream stream = fileResolver.nkl(ref source, descriptor.GetExtension() + source);
                         if (stream == null) return;
-                        pictureIndex = sheet.EnsurePrintSettings().wtm(row, column, stream);
+                        pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, stream);
                     }
-                    else pictureIndex = sheet.EnsurePrintSettings().wtm(row, column, descriptor.GetData());
-                    PictureElement picture = sheet.EnsurePrintSettings().wtq(pictureIndex);
+                    else pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, descriptor.GetData());
+                    PictureElement picture = sheet.EnsurePrintSettings().GetPicture(pictureIndex);
                     int width = descriptor.GetWidth();
                     int height = descriptor.GetHeight();
                     int top = descriptor.GetTop();
@@ -933,9 +933,9 @@ namespace Spreadsheet6
                         if (descriptor == null) continue;
                         int pictureIndex = -1;
                         if (descriptor.GetData() == null)
-                            pictureIndex = sheet.EnsurePrintSettings().wtm(row, column, fileResolver.nkl(ref source, descriptor.GetExtension() + source));
-                        else pictureIndex = sheet.EnsurePrintSettings().wtm(row, column, descriptor.GetData());
-                        PictureElement picture = sheet.EnsurePrintSettings().wtq(pictureIndex);
+                            pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, fileResolver.nkl(ref source, descriptor.GetExtension() + source));
+                        else pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, descriptor.GetData());
+                        PictureElement picture = sheet.EnsurePrintSettings().GetPicture(pictureIndex);
                         int width = descriptor.GetWidth();
                         int height = descriptor.GetHeight();
                         int top = descriptor.GetTop();
@@ -963,12 +963,12 @@ namespace Spreadsheet6
             {
                 byte[] data = Convert.FromBase64String(source.Substring(source.IndexOf(',') + 1));
                 Stream stream = new MemoryStream(data);
-                sheet.EnsurePrintSettings().wtm(row, column, stream);
+                sheet.EnsurePrintSettings().AddStream(row, column, stream);
             }
             if (IsRemoteUrl(source))
             {
                 Stream stream = ResourceLoader.DownloadStream(source);
-                if (stream != null) sheet.EnsurePrintSettings().wtm(row, column, stream);
+                if (stream != null) sheet.EnsurePrintSettings().AddStream(row, column, stream);
             }
         }
         private bool IsDataUri(string source)

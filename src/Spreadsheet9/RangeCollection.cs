@@ -169,7 +169,7 @@ namespace Spreadsheet9
 			}
 			if (CellID != null && CellID != "")
 			{
-				dwdRow.wlf(CellID);
+				dwdRow.SetScreenTip(CellID);
 			}
 			return nInsertLocation;
 		}
@@ -312,7 +312,7 @@ namespace Spreadsheet9
 				}
 				else
 				{
-					dwdRow.wld(selection5);
+					dwdRow.SetTarget(selection5);
 				}
 			}
 		}
@@ -334,7 +334,7 @@ namespace Spreadsheet9
 				}
 				else
 				{
-					dwdRow.wld(selection5);
+					dwdRow.SetTarget(selection5);
 				}
 			}
 		}
@@ -381,7 +381,7 @@ namespace Spreadsheet9
 						{
 							selection.RowEnd = (selection.RowEnd + nos);
 						}
-						dwdRow.wld(selection);
+						dwdRow.SetTarget(selection);
 					}
 				}
 			}
@@ -411,7 +411,7 @@ namespace Spreadsheet9
 					{
 						selection.ColumnEnd = (selection.ColumnEnd + nos);
 					}
-					dwdRow.wld(selection);
+					dwdRow.SetTarget(selection);
 				}
 			}
 		}
@@ -448,7 +448,7 @@ namespace Spreadsheet9
 						}
 						if (dwdRow.ScreenTip != null)
 						{
-							GetRangeAt(num6).wlf(dwdRow.ScreenTip);
+							GetRangeAt(num6).SetScreenTip(dwdRow.ScreenTip);
 						}
 					}
 				}

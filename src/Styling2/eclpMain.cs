@@ -551,7 +551,7 @@ namespace Imaging
 					this.ksr.aokd = @as.ksr.aokd;
 				}
 				this.method_66(@as.method_65());
-				this.method_27().pzb(@as.method_27());
+				this.method_27().CopyFrom(@as.method_27());
 				if (@as.method_28() != null)
 				{
 					this.method_28().aokv(@as.method_28());
@@ -585,7 +585,7 @@ namespace Imaging
 			this.kvs(yg.Direction.Horizontal);
 			this.method_27().method_7().achs(0);
 			this.method_27().method_7().method_6(@as);
-			int num = this.method_27().method_7().achx();
+			int num = this.method_27().method_7().GetBottom();
 			int[] array = this.kyv(bg + 1, 0, num);
 			this.method_27().method_7().method_8(array[0]);
 			this.method_27().method_7().achu(array[1]);
@@ -625,22 +625,22 @@ namespace Imaging
 
 		public Color GetFillColor()
 		{
-			return this.ktz().adju();
+			return this.ktz().GetFillColor();
 		}
 
 		public void SetFillColor(Color @as)
 		{
-			this.ktz().adjv(@as);
+			this.ktz().SetFillColor(@as);
 		}
 
 		public double GetOpacity()
 		{
-			return this.ktz().adke();
+			return this.ktz().ReadOpacity();
 		}
 
 		public void SetOpacity(double @as)
 		{
-			this.ktz().adkf(@as);
+			this.ktz().WriteOpacity(@as);
 		}
 
 		public byte[] GetImageBytes()

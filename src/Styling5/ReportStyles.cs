@@ -190,7 +190,7 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185258));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().nek.kde(ValueKind.Rgb, Color.Blue.ToArgb());
+                    style.Properties().nek.SetColor(ValueKind.Rgb, Color.Blue.ToArgb());
                     // Each group of settings (font, fill, bottom or top border) is followed by its
                     // SetAttribute flag. Keep the pair together when adding or moving a group.
                     style.SetAttribute(FormatFlag.Font);
@@ -201,7 +201,7 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185280));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().nek.kde(ValueKind.Rgb, Color.Blue.ToArgb());
+                    style.Properties().nek.SetColor(ValueKind.Rgb, Color.Blue.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
                     style.Properties().SetNumberFormat(UnderlineStyle.Single);
                     return style;
@@ -215,10 +215,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 1);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 1);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 16777164);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 16777164);
                     style.SetAttribute(FormatFlag.Fill);
                     ApplyOutline(style, BorderLineStyle.Thin, 11711154);
                     return style;
@@ -229,7 +229,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, Color.Red.ToArgb());
+                    style.Properties().nek.SetColor(ValueKind.Rgb, Color.Red.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
                     return style;
 
@@ -241,7 +241,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(18);
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
 
@@ -253,13 +253,13 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(15);
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     // Heading1 has a thick bottom border in theme color 4 with no tint. Heading2
                     // adds a tint to the same border, and Heading3 switches to medium with a
                     // different tint.
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Thick);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
@@ -269,11 +269,11 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(13);
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Thick);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kdm(0.499984740745262);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.ApplyTransparency(0.499984740745262);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
@@ -283,12 +283,12 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(11);
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Medium);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Theme, 4);
                     // This tint equals the one used for the Percent60 accent fills.
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kdm(0.3999755851924192);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.ApplyTransparency(0.3999755851924192);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
@@ -298,7 +298,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
 
@@ -311,10 +311,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, 4145014);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 4145014);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 16764057);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 16764057);
                     style.SetAttribute(FormatFlag.Fill);
                     ApplyOutline(style, BorderLineStyle.Thin, 8355711);
                     return style;
@@ -325,10 +325,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, 4144959);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 4144959);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 15921906);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 15921906);
                     style.SetAttribute(FormatFlag.Fill);
                     ApplyOutline(style, BorderLineStyle.Thin, 4144959);
                     return style;
@@ -339,10 +339,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, 16416000);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 15921906);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 15921906);
                     style.SetAttribute(FormatFlag.Fill);
                     ApplyOutline(style, BorderLineStyle.Thin, 4144959);
                     return style;
@@ -355,10 +355,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 0);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 0);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 10855845);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 10855845);
                     style.SetAttribute(FormatFlag.Fill);
                     ApplyOutline(style, BorderLineStyle.Double, 4144959);
                     return style;
@@ -369,10 +369,10 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, 16416000);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, 16744449);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Rgb, 16744449);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     return style;
 
@@ -384,13 +384,13 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Theme, 3);
+                    style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
-                    style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.BottomBorder);
                     style.Borders().GetSlot(BorderEdge.Top).SetLineStyle(BorderLineStyle.Thin);
-                    style.Borders().GetSlot(BorderEdge.Top).uko.kde(ValueKind.Theme, 4);
+                    style.Borders().GetSlot(BorderEdge.Top).uko.SetColor(ValueKind.Theme, 4);
                     style.SetAttribute(FormatFlag.TopBorder);
                     return style;
 
@@ -400,10 +400,10 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185592));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().nek.kde(ValueKind.Rgb, 10249472);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 10249472);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 16771996);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 16771996);
                     style.SetAttribute(FormatFlag.Fill);
                     return style;
 
@@ -411,10 +411,10 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185604));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().nek.kde(ValueKind.Rgb, 10223622);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 10223622);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 16762830);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 16762830);
                     style.SetAttribute(FormatFlag.Fill);
                     return style;
 
@@ -422,10 +422,10 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185614));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().nek.kde(ValueKind.Rgb, 24832);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 24832);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
-                    style.BackgroundValue.kde(ValueKind.Rgb, 13037518);
+                    style.BackgroundValue.SetColor(ValueKind.Rgb, 13037518);
                     style.SetAttribute(FormatFlag.Fill);
                     return style;
 
@@ -587,7 +587,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
-                    style.Properties().nek.kde(ValueKind.Rgb, 8355711);
+                    style.Properties().nek.SetColor(ValueKind.Rgb, 8355711);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
             }
@@ -603,9 +603,9 @@ namespace Styling5
         {
             style.SetFillPattern(BorderStyle2.Solid);
             style.SetAttribute(FormatFlag.Fill);
-            style.BackgroundValue.kde(ValueKind.Theme, themeIndex);
+            style.BackgroundValue.SetColor(ValueKind.Theme, themeIndex);
             // The tint is set after the theme color. Tint 0 leaves the theme color as is.
-            style.BackgroundValue.kdm(tint);
+            style.BackgroundValue.ApplyTransparency(tint);
         }
 
         /// <summary>
@@ -617,7 +617,7 @@ namespace Styling5
             target.Properties().SetFontSize(source.Properties().GetFontSizeRounded());
             target.Properties().ApplyFontNameWithUnderline(source.Properties().GetFontName(), Alignment.Minor);
             target.Properties().method_12(source.Properties().method_11());
-            target.Properties().nek.kde(ValueKind.Theme, fontTheme);
+            target.Properties().nek.SetColor(ValueKind.Theme, fontTheme);
             target.SetAttribute(FormatFlag.Font);
         }
 
@@ -628,16 +628,16 @@ namespace Styling5
         private static void ApplyOutline(CellStyle style, BorderLineStyle line, int rgb)
         {
             style.Borders().GetSlot(BorderEdge.Left).SetLineStyle(line);
-            style.Borders().GetSlot(BorderEdge.Left).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Left).uko.SetColor(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.LeftBorder);
             style.Borders().GetSlot(BorderEdge.Top).SetLineStyle(line);
-            style.Borders().GetSlot(BorderEdge.Top).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Top).uko.SetColor(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.TopBorder);
             style.Borders().GetSlot(BorderEdge.Right).SetLineStyle(line);
-            style.Borders().GetSlot(BorderEdge.Right).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Right).uko.SetColor(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.RightBorder);
             style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(line);
-            style.Borders().GetSlot(BorderEdge.Bottom).uko.kde(ValueKind.Rgb, rgb);
+            style.Borders().GetSlot(BorderEdge.Bottom).uko.SetColor(ValueKind.Rgb, rgb);
             style.SetAttribute(FormatFlag.BottomBorder);
         }
     }

@@ -38,7 +38,7 @@ namespace TextMeasurement
 
                     return @add;
                 default:
-                    SizeF @and = @as.ibe(bg, @do, new PointF(0F, 0F),
+                    SizeF @and = @as.GetTextExtentPointW_Ex(bg, @do, new PointF(0F, 0F),
                         new StringFormat(StringFormat.GenericTypographic));
 
                     // Any other angle measures the text unconstrained, then fits the rotated box
@@ -118,7 +118,7 @@ namespace TextMeasurement
                     return new Size(on.Height, on.Width);
             }
 
-            @is = @as.ibe(bg, @do, new PointF(0F, 0F), // 获取文本宽高
+            @is = @as.GetTextExtentPointW_Ex(bg, @do, new PointF(0F, 0F), // 获取文本宽高
                 new StringFormat(StringFormat.GenericTypographic));
 
             return FitRotatedSize(@is, ie, Math.Abs(by));
@@ -177,7 +177,7 @@ namespace TextMeasurement
 
                 if (!@if.IsMatch(bg) && @in.IsMatch(bg))
                 {
-                    SizeF @is = @as.ibe(bg, by, new PointF(0F, 0F), // 获取文本宽高
+                    SizeF @is = @as.GetTextExtentPointW_Ex(bg, by, new PointF(0F, 0F), // 获取文本宽高
                      new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
 
                     if (@is.Height > ie * 1.5F)

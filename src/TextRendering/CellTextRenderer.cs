@@ -155,7 +155,7 @@ namespace TextRendering
                     @as.iar(by, ie, new SolidBrush(@if), bg, on);
 
                     // Runs after drawing, paired with the translate and rotate above.
-                    @as.ibi();
+                    @as.Reset();
 
                     break;
                 case 0:
@@ -181,9 +181,9 @@ namespace TextRendering
                     RectangleF @and = new RectangleF(-@add.Width / 2, -@add.Height / 2,
                         @add.Width, @add.Height);
 
-                    @as.iaq(by, ie, new SolidBrush(@if), @and, on);
+                    @as.DrawStringF(by, ie, new SolidBrush(@if), @and, on);
 
-                    @as.ibi();
+                    @as.Reset();
 
                     break;
             }

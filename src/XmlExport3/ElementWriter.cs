@@ -670,7 +670,7 @@ namespace XmlExport3
 				writer.WriteStartElement(FeatureFlags.atbh(464030), null);
 				for (int i = 0; i < series.GetPoints().Count; i++)
 				{
-					DataPoint point = series.GetPoints().aclv(i);
+					DataPoint point = series.GetPoints().GetItem(i);
 					writer.WriteStartElement(FeatureFlags.atbh(464048), null);
 					// Stop positions are scaled by 1000 and written as doubles. For example, 25
 					// becomes 25000 and 12.5 becomes 12500.

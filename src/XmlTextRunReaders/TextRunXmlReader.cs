@@ -130,8 +130,8 @@ namespace XmlTextRunReaders
                     reader.Skip();
                     return;
                 }
-                int sheetID = this.xmlTrans.mxd.Drawings().vvd(attribute);
-                Excel.Comments.Model.Note sheetData = this.xmlTrans.mxd.Drawings().vve(sheetID);
+                int sheetID = this.xmlTrans.mxd.Drawings().AddFromReference(attribute);
+                Excel.Comments.Model.Note sheetData = this.xmlTrans.mxd.Drawings().Item(sheetID);
                 // An index that is negative or past the end leaves the author unset instead of
                 // throwing.
                 if (num < this.celStrL.Count && num >= 0)

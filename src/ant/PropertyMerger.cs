@@ -53,7 +53,7 @@ namespace ant
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if(second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
-					first.Properties().nek.kdq(second.Properties().nek);
+					first.Properties().nek.CopyFrom(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.FontBold))
@@ -108,7 +108,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if(second.IsAttributeSet(aui.FormatFlag.BackgroundColor))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -120,12 +120,12 @@ namespace ant
 					if((first.FillPattern() == bty.BorderStyle2.None) || (first.FillPattern() == bty.BorderStyle2.Solid))
 					{
 						first.SetFillPattern(bty.BorderStyle2.Solid);
-						first.BackgroundValue.kdq(second.ForegroundValue);
+						first.BackgroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.BackgroundColor);
 					}
 					else
 					{
-						first.ForegroundValue.kdq(second.ForegroundValue);
+						first.ForegroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.ForegroundColor);
 					}
 				}
@@ -154,7 +154,7 @@ namespace ant
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
-					first.Properties().nek.kdq(second.Properties().nek);
+					first.Properties().nek.CopyFrom(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
@@ -213,7 +213,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if(second.IsAttributeSet(aui.FormatFlag.BackgroundColor))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if(second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -222,12 +222,12 @@ namespace ant
 					{
 						first.SetUsesThemeColors(false);
 						first.SetFillPattern(bty.BorderStyle2.Solid);
-						first.BackgroundValue.kdq(second.ForegroundValue);
+						first.BackgroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.BackgroundColor);
 					}
 					else
 					{
-						first.ForegroundValue.kdq(second.ForegroundValue);
+						first.ForegroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.ForegroundColor);
 					}
 				}
@@ -273,7 +273,7 @@ namespace ant
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontColor)) && (!first.IsAttributeSet(aui.FormatFlag.FontColor)))
 				{
-					first.Properties().nek.kdq(second.Properties().nek);
+					first.Properties().nek.CopyFrom(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
@@ -328,7 +328,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if ((second.IsAttributeSet(aui.FormatFlag.BackgroundColor)) && (!first.IsAttributeSet(aui.FormatFlag.BackgroundColor)))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -341,7 +341,7 @@ namespace ant
 						{
 							first.SetUsesThemeColors(false);
 							first.SetFillPattern(bty.BorderStyle2.Solid);
-							first.BackgroundValue.kdq(second.ForegroundValue);
+							first.BackgroundValue.CopyFrom(second.ForegroundValue);
 							first.SetAttribute(aui.FormatFlag.BackgroundColor);
 						}
 					}
@@ -349,7 +349,7 @@ namespace ant
 					{
 						if (!first.IsAttributeSet(aui.FormatFlag.ForegroundColor))
 						{
-							first.ForegroundValue.kdq(second.ForegroundValue);
+							first.ForegroundValue.CopyFrom(second.ForegroundValue);
 							first.SetAttribute(aui.FormatFlag.ForegroundColor);
 						}
 					}
@@ -397,9 +397,9 @@ namespace ant
 				// highestPriorityConditionKeyframe. In that second case
 				// highestPriorityConditionKeyframe must not be null.
 				if ((second.IsAttributeSet(aui.FormatFlag.FontColor)))
-					if ((first.GetPropertiesRaw() == null) || (first.GetPropertiesRaw().nek.kdf(highestPriorityConditionKeyframe.Properties().nek)))
+					if ((first.GetPropertiesRaw() == null) || (first.GetPropertiesRaw().nek.IsEquivalentTo(highestPriorityConditionKeyframe.Properties().nek)))
 						{
-						first.Properties().nek.kdq(second.Properties().nek);
+						first.Properties().nek.CopyFrom(second.Properties().nek);
 						first.SetAttribute(aui.FormatFlag.FontColor);
 						}
 				if ((second.IsAttributeSet(aui.FormatFlag.FontBold)) && (!first.IsAttributeSet(aui.FormatFlag.FontBold)))
@@ -454,7 +454,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if ((second.IsAttributeSet(aui.FormatFlag.BackgroundColor)) && (!first.IsAttributeSet(aui.FormatFlag.BackgroundColor)))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -463,12 +463,12 @@ namespace ant
 					{
 						first.SetUsesThemeColors(false);
 						first.SetFillPattern(bty.BorderStyle2.Solid);
-						first.BackgroundValue.kdq(second.ForegroundValue);
+						first.BackgroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.BackgroundColor);
 					}
 					else
 					{
-						first.ForegroundValue.kdq(second.ForegroundValue);
+						first.ForegroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.ForegroundColor);
 					}
 				}
@@ -507,7 +507,7 @@ namespace ant
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
-					first.Properties().nek.kdq(second.Properties().nek);
+					first.Properties().nek.CopyFrom(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
@@ -594,7 +594,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if (second.IsAttributeSet(aui.FormatFlag.BackgroundColor))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -602,12 +602,12 @@ namespace ant
 					if ((first.FillPattern() == bty.BorderStyle2.None) || (first.FillPattern() == bty.BorderStyle2.Solid))
 					{
 						first.SetFillPattern(bty.BorderStyle2.Solid);
-						first.BackgroundValue.kdq(second.ForegroundValue);
+						first.BackgroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.BackgroundColor);
 					}
 					else
 					{
-						first.ForegroundValue.kdq(second.ForegroundValue);
+						first.ForegroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.ForegroundColor);
 					}
 				}
@@ -624,7 +624,7 @@ namespace ant
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
 				{
-					first.Properties().nek.kdq(second.Properties().nek);
+					first.Properties().nek.CopyFrom(second.Properties().nek);
 					first.SetAttribute(aui.FormatFlag.FontColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.FontBold))
@@ -706,7 +706,7 @@ namespace ant
 					first.SetFillPattern(second.FillPattern());
 				if (second.IsAttributeSet(aui.FormatFlag.BackgroundColor))
 				{
-					first.BackgroundValue.kdq(second.BackgroundValue);
+					first.BackgroundValue.CopyFrom(second.BackgroundValue);
 					first.SetAttribute(aui.FormatFlag.BackgroundColor);
 				}
 				if (second.IsAttributeSet(aui.FormatFlag.ForegroundColor))
@@ -714,12 +714,12 @@ namespace ant
 					if ((first.FillPattern() == bty.BorderStyle2.None) || (first.FillPattern() == bty.BorderStyle2.Solid))
 					{
 						first.SetFillPattern(bty.BorderStyle2.Solid);
-						first.BackgroundValue.kdq(second.ForegroundValue);
+						first.BackgroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.BackgroundColor);
 					}
 					else
 					{
-						first.ForegroundValue.kdq(second.ForegroundValue);
+						first.ForegroundValue.CopyFrom(second.ForegroundValue);
 						first.SetAttribute(aui.FormatFlag.ForegroundColor);
 					}
 				}
@@ -1042,7 +1042,7 @@ namespace ant
 					return null;
 				App.Charting.Expressions.FormulaNode firstStretchedDQ;
 				firstStretchedDQ = amiAnimatedTemplate.Book().lfl().
-					aeum(monitorCondition, condBranch.GetFormulaBytes(), -1);
+					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 
 				if (firstStretchedDQ != null)
 				{
@@ -1100,7 +1100,7 @@ namespace ant
 			if(x3 == true)
 			{ 
 				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().lfl().
-					aeum(monitorCondition, condBranch.GetFormulaBytes(), -1);
+					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 				
 				testVarDepQua = frameLink.EvaluateFormula(firstVarDependentQty, monitorCondition);
 				
@@ -1110,12 +1110,12 @@ namespace ant
 			else
 			{
 				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().lfl().
-					aeum(monitorCondition, condBranch.GetFormulaBytes(), -1);
+					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 				testVarDepQua = frameLink.EvaluateFormula(firstVarDependentQty, monitorCondition);
 				// The second bound comes from GetValueBytes, which is not null-checked the way the
 				// formula bytes are.
 				App.Charting.Expressions.FormulaNode firstLimConstant = amiAnimatedTemplate.Book().lfl().
-					aeum(monitorCondition, condBranch.GetValueBytes(), -1);
+					BuildFormula(monitorCondition, condBranch.GetValueBytes(), -1);
 				testLimConst = frameLink.EvaluateFormula(firstLimConstant, monitorCondition);
 				
 				if (EvaluateBetween(op, testVarDepQua, testLimConst, monitorCondition, amiAnimatedTemplate.Book().ldg().kep().qqa()))

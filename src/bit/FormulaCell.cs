@@ -168,7 +168,7 @@ namespace bit {
                             // bytes are read.
                             if (fa.GetFormulaInfo() != null)
                             {
-                                if (Serialization2.PayloadCodec.ReadHashtable(fa.GetFormulaInfo().uqu(), -1, -1, shts, sheetIndexMap, adds))
+                                if (Serialization2.PayloadCodec.ReadHashtable(fa.GetFormulaInfo().GetData(), -1, -1, shts, sheetIndexMap, adds))
                                 {
                                     return true;
                                 }

@@ -352,7 +352,7 @@ namespace bjf
         /// </summary>
         internal virtual void LayoutContent()
         {
-            this.GraphicsCanvas.ibi();
+            this.GraphicsCanvas.Reset();
             RectangleF r = this.ShapeData.GetBounds();
             if (!this.ShapeData.GetOutlineStyle().method_0())
                 r.Inflate(-(this.ShapeData.GetOutlineStyle().igx() / 2f), -(this.ShapeData.GetOutlineStyle().igx() / 2f));

@@ -640,7 +640,7 @@ namespace cje
                 // used to get italics showing...
                 rectActLabel.Height += 1;
 
-                context.iaq(text, legend.method_0().Font,
+                context.DrawStringF(text, legend.method_0().Font,
                     new SolidBrush(legend.method_0().FontColor), rectActLabel, sf);
                 // The same test as above picks the advance: the measured label width in single-row
                 // mode, or the fixed entryWidth with a wrap every columns entries in grid mode.
@@ -819,7 +819,7 @@ namespace cje
                     float width = ato.ChartMath.zcs(maxLabelSize.Width);
                     float height = ato.ChartMath.zcs(maxLabelSize.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
-                    context.iaq(text, legend.method_0().Font,
+                    context.DrawStringF(text, legend.method_0().Font,
                         new SolidBrush(legend.method_0().FontColor), r, sf);
                     x += labelSpacing;
                     x += spacingLine;
@@ -1755,7 +1755,7 @@ namespace cje
                     float width = ato.ChartMath.zcs(szLabel.Width);
                     float height = ato.ChartMath.zcs(szLabel.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
-                    context.iaq(text, legend.method_0().Font,
+                    context.DrawStringF(text, legend.method_0().Font,
                         new SolidBrush(legend.method_0().FontColor), r, sf);
                     x += labelSpacing;
                     x += spacingLine;

@@ -537,7 +537,7 @@ namespace App.Charting
 					// because the drawing is rotated around the box centre.
 					rect =new Rectangle(-rect.Height/2,-rect.Width/2,rect.Height,rect.Width);
 					o.iar(data,fnt,new SolidBrush(clr),rect,strDraw);
-					o.ibi();
+					o.Reset();
 					break;
 
 				case 0:
@@ -554,8 +554,8 @@ namespace App.Charting
 					o.ibp(rect.Left + rect.Width/2,rect.Top + rect.Height/2);
 					o.ibk(-rotation);
 					RectangleF newrect = new RectangleF (-sz.Width/2,-sz.Height/2,sz.Width,sz.Height);
-					o.iaq(data,fnt,new SolidBrush(clr),newrect,strDraw);
-					o.ibi();
+					o.DrawStringF(data,fnt,new SolidBrush(clr),newrect,strDraw);
+					o.Reset();
 					break;
 				}
 
@@ -567,7 +567,7 @@ namespace App.Charting
 			{
 				StringFormat strDraw = new StringFormat(StringFormat.GenericTypographic);
 				strDraw.Trimming = StringTrimming.EllipsisCharacter;
-				SizeF strDim = oGrap.ibe(data, font, pt, new StringFormat(StringFormat.GenericTypographic));
+				SizeF strDim = oGrap.GetTextExtentPointW_Ex(data, font, pt, new StringFormat(StringFormat.GenericTypographic));
 				double theta = Math.Abs(rotation) / 180.0 * 3.141592653589793;
 				// Horizontal footprint of text rotated by theta is w·cos + h·sin. For example, w
 				// 100, h 10 at 30° gives 86.6 + 5 = 91.6.
@@ -638,8 +638,8 @@ namespace App.Charting
 				}
 				newrect.Height+=3;
 
-				oGrap.iaq(data, font, brush, newrect, strDraw);
-				oGrap.ibi();
+				oGrap.DrawStringF(data, font, brush, newrect, strDraw);
+				oGrap.Reset();
 			}
 		}
 

@@ -401,7 +401,7 @@ namespace App.Documents
             if (engine.GetRunCount() > 0)
             {
                 engine.WriteRawText();
-                if (engine.GetCurrentCell() != null && engine.GetCurrentCell().hdo() != null)
+                if (engine.GetCurrentCell() != null && engine.GetCurrentCell().GetValueForFormat() != null)
                     engine.ApplyRunText();
                 engine.ResetRuns();
             }

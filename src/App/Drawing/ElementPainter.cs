@@ -247,7 +247,7 @@ namespace App.Drawing {
                 GraphicsState state = ctx.ibl();
                 ctx.imethod_50();
                 ctx.ibo(textRect);
-                ctx.ian(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
+                ctx.DrawText(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
                 ctx.ibj(state);
             }
         }
@@ -271,7 +271,7 @@ namespace App.Drawing {
                 GraphicsState state = ctx.ibl();
                 ctx.imethod_50();
                 ctx.ibo(textRect);
-                ctx.ian(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
+                ctx.DrawText(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
                 ctx.ibj(state);
             }
         }

@@ -35,7 +35,7 @@ namespace App.Export
             this.authorLookup = new Hashtable();
             for (int i = 0; i < exporter.akes.hgj().Count; i++)
             {
-                string author = exporter.akes.hgj().vve(i).Author();
+                string author = exporter.akes.hgj().Item(i).Author();
                 if (author != null && !this.authorLookup.ContainsKey(author))
                 {
                     this.authorLookup.Add(author, EnumTextMapper.FormatInt(this.authors.Count));
@@ -80,7 +80,7 @@ namespace App.Export
             // this loop runs.
             for (int j = 0; j < this.exporter.akes.hgj().Count; j++)
             {
-                Note note = this.exporter.akes.hgj().vve(j);
+                Note note = this.exporter.akes.hgj().Item(j);
                 this.WriteNote(writer, note);
             }
             writer.WriteEndElement();

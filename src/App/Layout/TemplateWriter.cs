@@ -110,9 +110,9 @@ namespace App.Layout
 				if (chartSheet)
 				{
 					Layout6.PanelState anchor = frame.method_27().method_7();
-					x = anchor.acht() * 72.0 / dpi;
+					x = anchor.GetScaleX() * 72.0 / dpi;
 					y = anchor.achr() * 72.0 / dpi;
-					width = anchor.achx() * 72.0 / dpi;
+					width = anchor.GetBottom() * 72.0 / dpi;
 					height = anchor.achv() * 72.0 / dpi;
 				}
 				else

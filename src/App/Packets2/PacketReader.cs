@@ -332,7 +332,7 @@ namespace App.Packets2
 					DateFilters.DateFilter dateFilter = new DateFilters.DateFilter();
 					filter.SetPayload(dateFilter);
 					int num2 = BitConverter.ToInt32(buffer, 0);
-					dateFilter.pds(atu.Codec.mge(num2));
+					dateFilter.SetOperator(atu.Codec.mge(num2));
 					bool flag2 = buffer[4] == 1;
 					double num3 = BitConverter.ToDouble(buffer, 5);
 					double num4 = BitConverter.ToDouble(buffer, 13);
@@ -342,9 +342,9 @@ namespace App.Packets2
 					// offset 5 is always set.
 					if (flag2)
 					{
-						dateFilter.pdw(num4);
+						dateFilter.SetSecondValue(num4);
 					}
-					dateFilter.pdu(num3);
+					dateFilter.SetValue(num3);
 				}
 				else if (recordType == 170)
 				{

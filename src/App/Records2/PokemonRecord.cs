@@ -282,7 +282,7 @@ namespace App.Records2
 							}
 							else
 							{
-								if (global::Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaInfo().uqu(), - 1, - 1, num, container))
+								if (global::Serialization2.PayloadCodec.ReadBytesInto(cell.GetFormulaInfo().GetData(), - 1, - 1, num, container))
 								{
 									return true;
 								}

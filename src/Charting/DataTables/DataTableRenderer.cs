@@ -110,7 +110,7 @@ namespace Charting.DataTables
 						System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
 						format.LineAlignment = System.Drawing.StringAlignment.Near;
 						format.Alignment = System.Drawing.StringAlignment.Center;
-						g.iaq(text, font, brush, cellRect, format);
+						g.DrawStringF(text, font, brush, cellRect, format);
 					}
 
 					//--------------------------------------------------------------
@@ -167,7 +167,7 @@ namespace Charting.DataTables
 						string text = rowSeries.Name;
 						System.Drawing.RectangleF headerRect = new System.Drawing.RectangleF(textPos.X, textPos.Y, textWidth, textHeight);
 						System.Drawing.StringFormat headerFormat = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
-						g.iaq(text, font, brush, headerRect, headerFormat);
+						g.DrawStringF(text, font, brush, headerRect, headerFormat);
 
 						for (int col = 0; col < rowSeries.method_10().Count; col++)
 						{
@@ -201,7 +201,7 @@ namespace Charting.DataTables
 								System.Drawing.StringFormat valueStringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
 								valueStringFormat.Alignment = System.Drawing.StringAlignment.Center;
 								valueStringFormat.LineAlignment = System.Drawing.StringAlignment.Near;
-								g.iaq(text, font, brush, valueRect, valueStringFormat);
+								g.DrawStringF(text, font, brush, valueRect, valueStringFormat);
 							}
 						}
 						rowY += rowSeries.yvp.Height;

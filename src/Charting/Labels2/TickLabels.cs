@@ -52,7 +52,7 @@ namespace Charting.Labels2 {
                     return labelFont;
                 }
                 labelFont.CopyFrom(owner.ChartModel.method_14().lfy(styleIndex));
-                labelFont.Appearance.kcz(true);
+                labelFont.Appearance.SetOpaque(true);
                 // The style's placement is copied into a new object so that this font does not
                 // share the tag with the style.
                 Packets.Placement.PlacementInfo placement = owner.ChartModel.rke(styleIndex);

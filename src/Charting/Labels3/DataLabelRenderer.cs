@@ -672,7 +672,7 @@ namespace Charting.Labels3
 					// lines above.
 					bounds = new Rectangle(-bounds.Height/2, -bounds.Width/2, bounds.Height, bounds.Width);
 					context.iar(text, font, new SolidBrush(color), bounds, stringFormat);
-					context.ibi();
+					context.Reset();
 					break;
 				case 0:
 					context.iar(text, font, new SolidBrush(color), bounds, stringFormat);
@@ -687,8 +687,8 @@ namespace Charting.Labels3
 					context.ibp(bounds.Left + bounds.Width/2, bounds.Top + bounds.Height/2);
 					context.ibk(-rotation);
 					RectangleF textBounds = new RectangleF(-textSize.Width/2, -textSize.Height/2, textSize.Width, textSize.Height);
-					context.iaq(text, font, new SolidBrush(color), textBounds, stringFormat);
-					context.ibi();
+					context.DrawStringF(text, font, new SolidBrush(color), textBounds, stringFormat);
+					context.Reset();
 					break;
 			}
 			if(hintChanged)

@@ -945,7 +945,7 @@ namespace Charting.Trendlines
 							if (equationSize.Width > rSquaredSize.Width) rSquaredIndent = (equationSize.Width - rSquaredSize.Width) / 2; else equationIndent = (rSquaredSize.Width - equationSize.Width) / 2;
 							if (equationParts.Count > 0) {
 								if (equationParts.Count == 1) {
-									context.ian(equation, label.GetPoint().Font,
+									context.DrawText(equation, label.GetPoint().Font,
 									   new SolidBrush(label.GetPoint().FontColor), location);
 								} else {
 									location.X += equationIndent;
@@ -954,20 +954,20 @@ namespace Charting.Trendlines
 									// quarter line higher.
 									location.Y += equationOffset;
 									string firstPart = (string)equationParts[0];
-									context.ian(firstPart, label.GetPoint().Font,
+									context.DrawText(firstPart, label.GetPoint().Font,
 									   new SolidBrush(label.GetPoint().FontColor), location);
 									System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
 									location.X += firstSize.Width;
 									location.Y -= equationOffset;
 									string secondPart = (string)equationParts[1];
-									context.ian(secondPart, smallFont,
+									context.DrawText(secondPart, smallFont,
 									   new SolidBrush(label.GetPoint().FontColor), location);
 									if (equationParts.Count > 2) {
 										System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
 										location.X += secondSize.Width;
 										location.Y += equationOffset;
 										string thirdPart = (string)equationParts[2];
-										context.ian(thirdPart, label.GetPoint().Font,
+										context.DrawText(thirdPart, label.GetPoint().Font,
 										   new SolidBrush(label.GetPoint().FontColor), location);
 									}
 								}
@@ -978,19 +978,19 @@ namespace Charting.Trendlines
 								location.X += rSquaredIndent;
 								location.Y += rSquaredOffset;
 								string firstPart = (string)rSquaredParts[0];
-								context.ian(firstPart, label.GetPoint().Font,
+								context.DrawText(firstPart, label.GetPoint().Font,
 								   new SolidBrush(label.GetPoint().FontColor), location);
 								System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
 								location.X += firstSize.Width;
 								location.Y -= rSquaredOffset;
 								string secondPart = (string)rSquaredParts[1];
-								context.ian(secondPart, smallFont, new SolidBrush(label.GetPoint().FontColor), location);
+								context.DrawText(secondPart, smallFont, new SolidBrush(label.GetPoint().FontColor), location);
 								if (rSquaredParts.Count > 2) {
 									System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
 									location.X += secondSize.Width;
 									location.Y += rSquaredOffset;
 									string thirdPart = (string)rSquaredParts[2];
-									context.ian(thirdPart, label.GetPoint().Font,
+									context.DrawText(thirdPart, label.GetPoint().Font,
 									   new SolidBrush(label.GetPoint().FontColor), location);
 								}
 							}

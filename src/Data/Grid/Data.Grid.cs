@@ -18,8 +18,6 @@ namespace Data.Grid
 		internal ArrayList Rows { get { return rows; } }
 		internal ArrayList Records { get { return rows; } }
 		internal bool[] FieldFlags { get { return keyColumns; } }
-		internal void mpd() { LoadFromSource(); }
-		internal void mpe(Metadata9.CellData column) { BuildColumnIndex(column); }
 
 		internal RecordGrid(Spreadsheet.DataTable2 table)
 		{

@@ -78,7 +78,7 @@ namespace Diagram.Bookmark
         }
         internal override void DrawLabel()
         {
-            ihh.ibi();
+            ihh.Reset();
             RectangleF r = ihl.GetBounds();
             // Shrinks by half of igx() on each side when an outline is drawn.
             if (!ihl.GetOutlineStyle().method_0())

@@ -40,7 +40,7 @@ namespace Diagram.PredefinedProcess
         }
         internal override void DrawLabel()
         {
-            ihh.ibi();
+            ihh.Reset();
             // The label area is 3/4 of the width and is shifted right by 1/8 below. When
             // GetWidth() matches the bounds width, it spans exactly the band between the bars; for
             // width 160 that is 20 to 140.

@@ -356,7 +356,7 @@ namespace Diagram.Rendering {
                 System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
                 System.Drawing.RectangleF previousClip = context.imethod_50();
                 context.ibo(textBounds);
-                context.ian(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
+                context.DrawText(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
                 context.ibo(previousClip);
             }
         }
@@ -381,7 +381,7 @@ namespace Diagram.Rendering {
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
             System.Drawing.RectangleF previousClip = context.imethod_50();
             context.ibo(textBounds);
-            context.ian(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
+            context.DrawText(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
             context.ibo(previousClip);
         }
         /// <summary>

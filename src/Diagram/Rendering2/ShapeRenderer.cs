@@ -34,7 +34,7 @@ namespace Diagram.Rendering2
             // With an effect, the brush is built by the effect for this exact path. Otherwise it
             // is a solid brush in the style's BorderColor.
             if (style.HasEffect())
-                brush = style.GetEffect().jos(Region, null, false, 1f);
+                brush = style.GetEffect().GetBrush(Region, null, false, 1f);
             else
                 brush = new SolidBrush(style.BorderColor);
             return brush;
@@ -59,7 +59,7 @@ namespace Diagram.Rendering2
             // BorderColor unchanged.
             if (style.HasEffect())
             {
-                brush = style.GetEffect().jot(style, Region, ratio, rightOffset);
+                brush = style.GetEffect().GetShapeBrush(style, Region, ratio, rightOffset);
             }
             else
             {
@@ -82,7 +82,7 @@ namespace Diagram.Rendering2
                 return new SolidBrush(Color.Empty);
             Brush brush = null;
             if (style.HasEffect())
-                brush = style.GetEffect().jou(Region);
+                brush = style.GetEffect().GetRectBrush(Region);
             else
                 brush = new SolidBrush(style.BorderColor);
             return brush;
@@ -104,7 +104,7 @@ namespace Diagram.Rendering2
             Brush brush = null;
             if (style.HasEffect())
             {
-                brush = style.GetEffect().jou(Region);
+                brush = style.GetEffect().GetRectBrush(Region);
             }
             else
             {
@@ -503,8 +503,8 @@ namespace Diagram.Rendering2
                     // The rectangle is centred on the origin, so the text sits at the centre of lr
                     // after the preceding ibp and ibk calls.
                     RectangleF rectangleF = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
-                    g.iaq(ln, lt, new SolidBrush(lu), rectangleF, lx);
-                    g.ibi();
+                    g.DrawStringF(ln, lt, new SolidBrush(lu), rectangleF, lx);
+                    g.Reset();
                 }
                 else
                 {
@@ -525,14 +525,14 @@ namespace Diagram.Rendering2
                     // Width and height swap so the line runs along the box's height once turned.
                     // The box is centred on the origin.
                     lr = new RectangleF(-(lr.Height / 2f), -(lr.Width / 2f), lr.Height, lr.Width);
-                    g.iaq(ln, lt, new SolidBrush(lu), lr, lx);
-                    g.ibi();
+                    g.DrawStringF(ln, lt, new SolidBrush(lu), lr, lx);
+                    g.Reset();
                 }
             }
             else
             {
                 // A zero angle draws straight into lr with the alignment set above.
-                g.iaq(ln, lt, new SolidBrush(lu), lr, lx);
+                g.DrawStringF(ln, lt, new SolidBrush(lu), lr, lx);
             }
         }
 
@@ -684,7 +684,7 @@ namespace Diagram.Rendering2
                 {
                     // Measured from a point with trailing spaces counted. Results over 1.5 × lwq
                     // high are multi-line and are returned directly.
-                    SizeF sizeF2 = graph.ibe(text, font, new PointF(0f, 0f), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
+                    SizeF sizeF2 = graph.GetTextExtentPointW_Ex(text, font, new PointF(0f, 0f), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
                     if (sizeF2.Height > (float)lwq * 1.5f)
                         return sizeF2;
                     string @string = Config2.FeatureFlags.atbh(16828);

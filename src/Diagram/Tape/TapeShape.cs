@@ -51,7 +51,7 @@ namespace Diagram.Tape
         }
         internal override void DrawLabel()
         {
-            ihh.ibi();
+            ihh.Reset();
             RectangleF r = ihl.GetBounds();
             if (!ihl.GetOutlineStyle().method_0())
                 r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));

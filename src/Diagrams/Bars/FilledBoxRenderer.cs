@@ -22,36 +22,36 @@ namespace Diagrams.Bars
 			System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
 			float x, Y, w, h;
 			float x1 = 0, x2 = 0, y1 = 0, y2 = 0;
-			x = Format.jur();
-			Y = Format.jut();
-			w = Format.jun();
-			h = Format.jup();
+			x = Format.Left();
+			Y = Format.Top();
+			w = Format.Width();
+			h = Format.Height();
 			
 			if (Format.juh != null)
 				if (Format.juh.kcd.Count > 0)
 				{
 					// Only kcd[0] to kcd[3] are read: x from odd indices, y from even, each over
 					// 100000 and scaled by width or height.
-					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
+					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
 				}
 				else
 				{
-					x1 = (float) - 0.08333 * Format.jun();
-					x2 = (float) - 0.38333 * Format.jun();
-					y1 = (float) 0.1875 * Format.jup();
+					x1 = (float) - 0.08333 * Format.Width();
+					x2 = (float) - 0.38333 * Format.Width();
+					y1 = (float) 0.1875 * Format.Height();
 					// The default y2 = 1.125 × h lies below the box, so with h = 80 heightExpanse
 					// is 10 and becomes the top offset when y is mirrored.
-					y2 = (float) 1.125 * Format.jup();
+					y2 = (float) 1.125 * Format.Height();
 				}
 			else
 			{
-				x1 = (float) - 0.08333 * Format.jun();
-				x2 = (float) - 0.38333 * Format.jun();
-				y1 = (float) 0.1875 * Format.jup();
-				y2 = (float) 1.125 * Format.jup();
+				x1 = (float) - 0.08333 * Format.Width();
+				x2 = (float) - 0.38333 * Format.Width();
+				y1 = (float) 0.1875 * Format.Height();
+				y2 = (float) 1.125 * Format.Height();
 			}
 			// Extents are taken before mirroring, since the mirror blocks swap in the
 			// opposite-edge overhang.
@@ -88,10 +88,10 @@ namespace Diagrams.Bars
 			System.Drawing.Drawing2D.GraphicsPath brushPath = new System.Drawing.Drawing2D.GraphicsPath();
 			brushPath.AddRectangle(tmpr);
 			
-			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.jux(), brushPath);
-			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.juy());
+			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
+			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 			// Fill only when jux().method_0() is false; the lines below are stroked either way.
-			if (!Format.jux().method_0())
+			if (!Format.Style().method_0())
 			{
 				gp.AddRectangle(tmpr);
 				Graphics.iaw(tmpb, gp);
@@ -109,24 +109,24 @@ namespace Diagrams.Bars
 			{
 				float x, Y, w, h;
 				float x1 = 0, x2 = 0, y1 = 0, y2 = 0;
-				x = Format.jur();
-				Y = Format.jut();
-				w = Format.jun();
-				h = Format.jup();
+				x = Format.Left();
+				Y = Format.Top();
+				w = Format.Width();
+				h = Format.Height();
 				
 				if (Format.juh != null && Format.juh.kcd.Count > 0)
 				{
-					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
+					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
 				}
 				else
 				{
-					x1 = ((float) - 0.08333) * Format.jun();
-					x2 = ((float) - 0.38333) * Format.jun();
-					y1 = ((float) 0.1875) * Format.jup();
-					y2 = ((float) 1.125) * Format.jup();
+					x1 = ((float) - 0.08333) * Format.Width();
+					x2 = ((float) - 0.38333) * Format.Width();
+					y1 = ((float) 0.1875) * Format.Height();
+					y2 = ((float) 1.125) * Format.Height();
 				}
 				float outx1 = System.Math.Min(x1, x2);
 				float outx2 = System.Math.Max(x1, x2);
@@ -157,21 +157,21 @@ namespace Diagrams.Bars
                 System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 
 				// Each edge moves in by half of jwl() unless method_0() is true.
-				if (!Format.juy().method_0())
-				    rectf.Inflate(- Format.juy().jwl()/ 2, - Format.juy().jwl()/ 2);
+				if (!Format.Stroke().method_0())
+				    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
 
-                float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+                float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 
-				if (Format.jvd() == Shapes8.TextAlignment.const_7 || Format.jvd() == Shapes8.TextAlignment.const_9)
+				if (Format.StartArrow() == Shapes8.TextAlignment.const_7 || Format.StartArrow() == Shapes8.TextAlignment.const_9)
 				{
 					rectf.X = rectf.X + delta;
 				}
-				else if (Format.jvd() == Shapes8.TextAlignment.const_0 || Format.jvd() == Shapes8.TextAlignment.const_8)
+				else if (Format.StartArrow() == Shapes8.TextAlignment.const_0 || Format.StartArrow() == Shapes8.TextAlignment.const_8)
 				{
 					rectf.Width = rectf.Width - delta;
 				}
 
-				App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+				App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 			}
 		}
 	}

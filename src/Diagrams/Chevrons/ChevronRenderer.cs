@@ -23,42 +23,42 @@ namespace Diagrams.Chevrons
 				System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
 				float x, Y, w, h;
 				float x1 = 0, x2 = 0, x3 = 0, y1 = 0, y2 = 0, y3 = 0;
-				x = Format.jur();
-				Y = Format.jut();
-				w = Format.jun();
-				h = Format.jup();
+				x = Format.Left();
+				Y = Format.Top();
+				w = Format.Width();
+				h = Format.Height();
 				
 				if (Format.juh != null)
 					if (Format.juh.kcd.Count > 0)
 					{
 						// Here x1 and y1 come from kcd[5] and kcd[4], and x3 and y3 from kcd[1]
 						// and kcd[0]. The x3 point also places the bar.
-						x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.jun();
-						x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-						x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-						y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.jup();
-						y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
-						y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
+						x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.Width();
+						x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+						x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+						y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.Height();
+						y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
+						y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
 					}
 					else
 					{
 						// By default the pointer ends at (-0.46667w, 1.125h). With w = 150 and h =
 						// 80 that is (-70, 90), giving widthExpanse 70 and heightExpanse 10.
-						x1 = (float) - 0.46667 * Format.jun();
-						x2 = (float) - 0.16667 * Format.jun();
-						x3 = (float) - 0.08333 * Format.jun();
-						y1 = (float) 1.125 * Format.jup();
-						y2 = (float) 0.1875 * Format.jup();
-						y3 = (float) 0.1875 * Format.jup();
+						x1 = (float) - 0.46667 * Format.Width();
+						x2 = (float) - 0.16667 * Format.Width();
+						x3 = (float) - 0.08333 * Format.Width();
+						y1 = (float) 1.125 * Format.Height();
+						y2 = (float) 0.1875 * Format.Height();
+						y3 = (float) 0.1875 * Format.Height();
 					}
 				else
 				{
-					x1 = (float) - 0.46667 * Format.jun();
-					x2 = (float) - 0.16667 * Format.jun();
-					x3 = (float) - 0.08333 * Format.jun();
-					y1 = (float) 1.125 * Format.jup();
-					y2 = (float) 0.1875 * Format.jup();
-					y3 = (float) 0.1875 * Format.jup();
+					x1 = (float) - 0.46667 * Format.Width();
+					x2 = (float) - 0.16667 * Format.Width();
+					x3 = (float) - 0.08333 * Format.Width();
+					y1 = (float) 1.125 * Format.Height();
+					y2 = (float) 0.1875 * Format.Height();
+					y3 = (float) 0.1875 * Format.Height();
 				}
 				// Extents are taken before mirroring, so the mirror blocks can swap in the
 				// opposite-edge overhang.
@@ -97,12 +97,12 @@ namespace Diagrams.Chevrons
 				System.Drawing.Drawing2D.GraphicsPath brushPath = new System.Drawing.Drawing2D.GraphicsPath();
 				brushPath.AddRectangle(tmpr);
 				
-				System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.jux(), brushPath);
-				System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.juy());
+				System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
+				System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 
 				// The fill is skipped when jux().method_0() is true; the pointer and bar are drawn
 				// regardless.
-				if (!Format.jux().method_0())
+				if (!Format.Style().method_0())
 				{
 					gp.AddRectangle(tmpr);
 					Graphics.iaw(tmpb, gp);
@@ -124,29 +124,29 @@ namespace Diagrams.Chevrons
 				return ;
 			float x, Y, w, h;
 			float x1 = 0, x2 = 0, x3 = 0, y1 = 0, y2 = 0, y3 = 0;
-			x = Format.jur();
-			Y = Format.jut();
-			w = Format.jun();
-			h = Format.jup();
+			x = Format.Left();
+			Y = Format.Top();
+			w = Format.Width();
+			h = Format.Height();
 			if (Format.juh != null && Format.juh.kcd.Count > 0)
 			{
 				// Only the minimum and maximum of these points are used here, so which index feeds
 				// which point does not change the label rect.
-				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.jun();
-				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
-				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.jup();
+				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.Width();
+				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
+				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.Height();
 			}
 			else
 			{
-				x1 = ((float) - 0.46667) * Format.jun();
-				x2 = ((float) - 0.16667) * Format.jun();
-				x3 = ((float) - 0.08333) * Format.jun();
-				y1 = ((float) 1.125) * Format.jup();
-				y2 = ((float) 0.1875) * Format.jup();
-				y3 = ((float) 0.1875) * Format.jup();
+				x1 = ((float) - 0.46667) * Format.Width();
+				x2 = ((float) - 0.16667) * Format.Width();
+				x3 = ((float) - 0.08333) * Format.Width();
+				y1 = ((float) 1.125) * Format.Height();
+				y2 = ((float) 0.1875) * Format.Height();
+				y3 = ((float) 0.1875) * Format.Height();
 			}
 			float outx1 = System.Math.Min(x1, System.Math.Min(x2, x3));
 			float outx2 = System.Math.Max(x1, System.Math.Max(x2, x3));
@@ -175,23 +175,23 @@ namespace Diagrams.Chevrons
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 			// Each edge moves in by half of jwl() unless method_0() is true; jwl() of 2 takes 2
 			// off width and height.
-			if (!Format.juy().method_0())
-			    rectf.Inflate(- Format.juy().jwl()/ 2, - Format.juy().jwl()/ 2);
+			if (!Format.Stroke().method_0())
+			    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
 
-            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 
 			// The rect shifts right for const_7 and const_9 and narrows for const_0 and const_8;
 			// other alignments leave it unchanged.
-			if (Format.jvd() == Shapes8.TextAlignment.const_7 || Format.jvd() == Shapes8.TextAlignment.const_9)
+			if (Format.StartArrow() == Shapes8.TextAlignment.const_7 || Format.StartArrow() == Shapes8.TextAlignment.const_9)
 			{
 				rectf.X = rectf.X + delta;
 			}
-			else if (Format.jvd() == Shapes8.TextAlignment.const_0 || Format.jvd() == Shapes8.TextAlignment.const_8)
+			else if (Format.StartArrow() == Shapes8.TextAlignment.const_0 || Format.StartArrow() == Shapes8.TextAlignment.const_8)
 			{
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

@@ -23,47 +23,47 @@ namespace Diagrams.Frames
 			System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
 			float x, y, w, h;
 			float x1 = 0, x2 = 0, x3 = 0, x4 = 0, y1 = 0, y2 = 0, y3 = 0, y4 = 0;
-			x = Format.jur();
-			y = Format.jut();
-			w = Format.jun();
-			h = Format.jup();
+			x = Format.Left();
+			y = Format.Top();
+			w = Format.Width();
+			h = Format.Height();
 			
 			if (Format.juh != null)
 				if (Format.juh.kcd.Count > 0)
 				{
 					// Reads kcd[0] to kcd[7]; odd indices scale the width and even the height,
 					// each over 100000. kcd[6] = 112963 with h = 80 gives y4 ≈ 90.37.
-					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-					x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.jun();
-					x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.jun();
-					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
-					y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.jup();
-					y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.jup();
+					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+					x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.Width();
+					x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.Width();
+					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
+					y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.Height();
+					y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.Height();
 				}
 				else
 				{
 					// Default x4 equals x1, so the last segment ends on the same x as the bar.
-					x1 = (float) - 0.08333 * Format.jun();
-					x2 = (float) - 0.16667 * Format.jun();
-					x3 = (float) - 0.16667 * Format.jun();
-					x4 = (float) - 0.08333 * Format.jun();
-					y1 = (float) 0.1875 * Format.jup();
-					y2 = (float) 0.1875 * Format.jup();
-					y3 = (float) 1 * Format.jup();
-					y4 = (float) 1.12963 * Format.jup();
+					x1 = (float) - 0.08333 * Format.Width();
+					x2 = (float) - 0.16667 * Format.Width();
+					x3 = (float) - 0.16667 * Format.Width();
+					x4 = (float) - 0.08333 * Format.Width();
+					y1 = (float) 0.1875 * Format.Height();
+					y2 = (float) 0.1875 * Format.Height();
+					y3 = (float) 1 * Format.Height();
+					y4 = (float) 1.12963 * Format.Height();
 				}
 			else
 			{
-				x1 = (float) - 0.08333 * Format.jun();
-				x2 = (float) - 0.16667 * Format.jun();
-				x3 = (float) - 0.16667 * Format.jun();
-				x4 = (float) - 0.08333 * Format.jun();
-				y1 = (float) 0.1875 * Format.jup();
-				y2 = (float) 0.1875 * Format.jup();
-				y3 = (float) 1 * Format.jup();
-				y4 = (float) 1.12963 * Format.jup();
+				x1 = (float) - 0.08333 * Format.Width();
+				x2 = (float) - 0.16667 * Format.Width();
+				x3 = (float) - 0.16667 * Format.Width();
+				x4 = (float) - 0.08333 * Format.Width();
+				y1 = (float) 0.1875 * Format.Height();
+				y2 = (float) 0.1875 * Format.Height();
+				y3 = (float) 1 * Format.Height();
+				y4 = (float) 1.12963 * Format.Height();
 			}
 
 
@@ -112,11 +112,11 @@ namespace Diagrams.Frames
 			System.Drawing.Drawing2D.GraphicsPath brushPath = new System.Drawing.Drawing2D.GraphicsPath();
 			brushPath.AddRectangle(tmpr);
 			
-			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.jux(), brushPath);
-			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.juy());
+			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
+			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 			// Fill only when jux().method_0() is false; the pointer and bar are stroked either
 			// way.
-			if (!Format.jux().method_0())
+			if (!Format.Style().method_0())
 			{
 				gp.AddRectangle(tmpr);
 				Graphics.iaw(tmpb, gp);
@@ -140,31 +140,31 @@ namespace Diagrams.Frames
 				return ;
 			float x, Y, w, h;
 			float x1 = 0, x2 = 0, x3 = 0, x4 = 0, y1 = 0, y2 = 0, y3 = 0, y4 = 0;
-			x = Format.jur();
-			Y = Format.jut();
-			w = Format.jun();
-			h = Format.jup();
+			x = Format.Left();
+			Y = Format.Top();
+			w = Format.Width();
+			h = Format.Height();
 			if (Format.juh != null && Format.juh.kcd.Count > 0)
 			{
-				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.jun();
-				x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.jun();
-				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
-				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.jup();
-				y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.jup();
+				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.Width();
+				x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.Width();
+				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
+				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.Height();
+				y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.Height();
 			}
 			else
 			{
-				x1 = ((float) - 0.08333) * Format.jun();
-				x2 = ((float) - 0.16667) * Format.jun();
-				x3 = ((float) - 0.16667) * Format.jun();
-				x4 = ((float) - 0.08333) * Format.jun();
-				y1 = ((float) 0.1875) * Format.jup();
-				y2 = ((float) 0.1875) * Format.jup();
-				y3 = ((float) 1) * Format.jup();
-				y4 = ((float) 1.12963) * Format.jup();
+				x1 = ((float) - 0.08333) * Format.Width();
+				x2 = ((float) - 0.16667) * Format.Width();
+				x3 = ((float) - 0.16667) * Format.Width();
+				x4 = ((float) - 0.08333) * Format.Width();
+				y1 = ((float) 0.1875) * Format.Height();
+				y2 = ((float) 0.1875) * Format.Height();
+				y3 = ((float) 1) * Format.Height();
+				y4 = ((float) 1.12963) * Format.Height();
 			}
 			float outx1 = System.Math.Min(x1, System.Math.Min(x2, x3));
 			float outx2 = System.Math.Max(x1, System.Math.Max(x2, x3));
@@ -199,23 +199,23 @@ namespace Diagrams.Frames
             // Same offsets as Draw, so the label rect matches the painted box.
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 			// Each edge moves in by half of jwl(); a jwl() of 3 takes 3 off width and height.
-			if (!Format.juy().method_0())
-			    rectf.Inflate(- Format.juy().jwl()/ 2, - Format.juy().jwl()/ 2);
+			if (!Format.Stroke().method_0())
+			    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
 
-            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 
 			// const_7 and const_9 move the rect right by the font spacing, and const_0 and const_8
 			// narrow it by the same amount; others leave it as is.
-			if (Format.jvd() == Shapes8.TextAlignment.const_7 || Format.jvd() == Shapes8.TextAlignment.const_9)
+			if (Format.StartArrow() == Shapes8.TextAlignment.const_7 || Format.StartArrow() == Shapes8.TextAlignment.const_9)
 			{
 				rectf.X = rectf.X + delta;
 			}
-			else if (Format.jvd() == Shapes8.TextAlignment.const_0 || Format.jvd() == Shapes8.TextAlignment.const_8)
+			else if (Format.StartArrow() == Shapes8.TextAlignment.const_0 || Format.StartArrow() == Shapes8.TextAlignment.const_8)
 			{
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

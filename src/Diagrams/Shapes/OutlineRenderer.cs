@@ -49,37 +49,37 @@ namespace Diagrams.Shapes
 					// Odd indices scale the width and even indices scale the height, each over
 					// 100000. For example, kcd[1] = -8333 with width 120 gives x1 ≈ -10. Indices 0
 					// to 7 are read, so the list needs at least eight entries.
-					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * Format.jun();
-					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * Format.jun();
-					x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * Format.jun();
-					x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * Format.jun();
-					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * Format.jup();
-					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * Format.jup();
-					y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * Format.jup();
-					y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * Format.jup();
+					x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * Format.Width();
+					x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * Format.Width();
+					x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * Format.Width();
+					x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * Format.Width();
+					y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * Format.Height();
+					y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * Format.Height();
+					y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * Format.Height();
+					y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * Format.Height();
 				}
 				else
 				{
-					x1 = (float) - 0.08333 * Format.jun();
-					x2 = (float) - 0.16667 * Format.jun();
-					x3 = (float) - 0.16667 * Format.jun();
-					x4 = (float) - 0.08918 * Format.jun();
-					y1 = (float) 0.1875 * Format.jup();
-					y2 = (float) 0.1875 * Format.jup();
-					y3 = (float) 1 * Format.jup();
-					y4 = (float) 1.12963 * Format.jup();
+					x1 = (float) - 0.08333 * Format.Width();
+					x2 = (float) - 0.16667 * Format.Width();
+					x3 = (float) - 0.16667 * Format.Width();
+					x4 = (float) - 0.08918 * Format.Width();
+					y1 = (float) 0.1875 * Format.Height();
+					y2 = (float) 0.1875 * Format.Height();
+					y3 = (float) 1 * Format.Height();
+					y4 = (float) 1.12963 * Format.Height();
 				}
 			else
 			{
 				// Same defaults as the empty-list branch above; keep the two in step.
-				x1 = (float) - 0.08333 * Format.jun();
-				x2 = (float) - 0.16667 * Format.jun();
-				x3 = (float) - 0.16667 * Format.jun();
-				x4 = (float) - 0.08918 * Format.jun();
-				y1 = (float) 0.1875 * Format.jup();
-				y2 = (float) 0.1875 * Format.jup();
-				y3 = (float) 1 * Format.jup();
-				y4 = (float) 1.12963 * Format.jup();
+				x1 = (float) - 0.08333 * Format.Width();
+				x2 = (float) - 0.16667 * Format.Width();
+				x3 = (float) - 0.16667 * Format.Width();
+				x4 = (float) - 0.08918 * Format.Width();
+				y1 = (float) 0.1875 * Format.Height();
+				y2 = (float) 0.1875 * Format.Height();
+				y3 = (float) 1 * Format.Height();
+				y4 = (float) 1.12963 * Format.Height();
 			}
 
 			// Extents are taken before any mirroring, so the overhangs below describe the
@@ -152,31 +152,31 @@ namespace Diagrams.Shapes
 				return ;
 			float x, Y, w, h;
 			float x1 = 0, x2 = 0, x3 = 0, x4 = 0, y1 = 0, y2 = 0, y3 = 0, y4 = 0;
-			x = Format.jur();
-			Y = Format.jut();
-			w = Format.jun();
-			h = Format.jup();
+			x = Format.Left();
+			Y = Format.Top();
+			w = Format.Width();
+			h = Format.Height();
 			if (Format.juh != null && Format.juh.kcd.Count > 0)
 			{
-				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.jun();
-				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.jun();
-				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.jun();
-				x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.jun();
-				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.jup();
-				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.jup();
-				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.jup();
-				y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.jup();
+				x1 = (float) (System.Convert.ToSingle(Format.juh.kcd[1]) / 100000.0) * (float) Format.Width();
+				x2 = (float) (System.Convert.ToSingle(Format.juh.kcd[3]) / 100000.0) * (float) Format.Width();
+				x3 = (float) (System.Convert.ToSingle(Format.juh.kcd[5]) / 100000.0) * (float) Format.Width();
+				x4 = (float) (System.Convert.ToSingle(Format.juh.kcd[7]) / 100000.0) * (float) Format.Width();
+				y1 = (float) (System.Convert.ToSingle(Format.juh.kcd[0]) / 100000.0) * (float) Format.Height();
+				y2 = (float) (System.Convert.ToSingle(Format.juh.kcd[2]) / 100000.0) * (float) Format.Height();
+				y3 = (float) (System.Convert.ToSingle(Format.juh.kcd[4]) / 100000.0) * (float) Format.Height();
+				y4 = (float) (System.Convert.ToSingle(Format.juh.kcd[6]) / 100000.0) * (float) Format.Height();
 			}
 			else
 			{
-				x1 = ((float) - 0.08333) * Format.jun();
-				x2 = ((float) - 0.16667) * Format.jun();
-				x3 = ((float) - 0.16667) * Format.jun();
-				x4 = ((float) - 0.08918) * Format.jun();
-				y1 = ((float) 0.1875) * Format.jup();
-				y2 = ((float) 0.1875) * Format.jup();
-				y3 = ((float) 1) * Format.jup();
-				y4 = ((float) 1.12963) * Format.jup();
+				x1 = ((float) - 0.08333) * Format.Width();
+				x2 = ((float) - 0.16667) * Format.Width();
+				x3 = ((float) - 0.16667) * Format.Width();
+				x4 = ((float) - 0.08918) * Format.Width();
+				y1 = ((float) 0.1875) * Format.Height();
+				y2 = ((float) 0.1875) * Format.Height();
+				y3 = ((float) 1) * Format.Height();
+				y4 = ((float) 1.12963) * Format.Height();
 			}
 			float outx1 = System.Math.Min(x1, System.Math.Min(x2, x3));
 			outx1 = System.Math.Min(x4, outx1);
@@ -211,23 +211,23 @@ namespace Diagrams.Shapes
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 			// Unless method_0() is true, each edge moves in by half of jwl(); a jwl() of 4 takes 4
 			// off both width and height.
-			if (!Format.juy().method_0())
-			    rectf.Inflate(- Format.juy().jwl()/ 2, - Format.juy().jwl()/ 2);
+			if (!Format.Stroke().method_0())
+			    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
 
-            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 
 			// For const_7 and const_9 the rect shifts right and keeps its width. For const_0 and
 			// const_8 only the width shrinks.
-			if (Format.jvd() == Shapes8.TextAlignment.const_7 || Format.jvd() == Shapes8.TextAlignment.const_9)
+			if (Format.StartArrow() == Shapes8.TextAlignment.const_7 || Format.StartArrow() == Shapes8.TextAlignment.const_9)
 			{
 				rectf.X = rectf.X + delta;
 			}
-			else if (Format.jvd() == Shapes8.TextAlignment.const_0 || Format.jvd() == Shapes8.TextAlignment.const_8)
+			else if (Format.StartArrow() == Shapes8.TextAlignment.const_0 || Format.StartArrow() == Shapes8.TextAlignment.const_8)
 			{
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

@@ -311,7 +311,7 @@ namespace Drawing.Callouts
 		/// </summary>
 		internal override void Render()
 		{
-			GraphicsCanvas.ibi();
+			GraphicsCanvas.Reset();
 			float tipX = 0f;
 			float tipY = 0f;
 			float adjustX = 1111f;

@@ -542,11 +542,11 @@ namespace Game.Networking {
                 {
                     if ((payload[7] & 4) == 0)
                     {
-                        document.olf(true);
+                        document.SetFieldList(true);
                     }
                     else
                     {
-                        document.olf(false);
+                        document.SetFieldList(false);
                     }
                 }
             }
@@ -1012,7 +1012,7 @@ namespace Game.Networking {
             if (dataItem != null)
             {
                 Cell cell = new Cell(dataItem.ChildItems);
-                dataItem.ChildItems.oxs(cell);
+                dataItem.ChildItems.AddCell(cell);
                 cell.Index(item.ItemId());
                 cell.rowItem = item;
             }
@@ -1078,7 +1078,7 @@ namespace Game.Networking {
                 if (payload[0] == 0)
                 {
                     Cell cell = new Cell(field.Children());
-                    field.Children().oxs(cell);
+                    field.Children().AddCell(cell);
                     cell.flags = BitConverter.ToUInt16(payload, 2);
                     cell.Index(BitConverter.ToUInt16(payload, 4));
                     ushort0 = BitConverter.ToUInt16(payload, 6);

@@ -38,27 +38,27 @@ namespace Gauges.Pointers
             {
                 if (Format.juh.kcd.Count > 0)
                 {
-                    y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                    x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                    y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
-                    x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
+                    y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                    x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                    y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
+                    x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
                 }
                 else
                 {
                     // For width 120 and height 160 the default line runs from (-10, 30) to about
                     // (-46, 180).
-                    y1 = 0.1875f * Format.jup();
-                    x1 = -0.08333f * Format.jun();
-                    y2 = 1.125f * Format.jup();
-                    x2 = -0.38333f * Format.jun();
+                    y1 = 0.1875f * Format.Height();
+                    x1 = -0.08333f * Format.Width();
+                    y2 = 1.125f * Format.Height();
+                    x2 = -0.38333f * Format.Width();
                 }
             }
             else
             {
-                y1 = 0.1875f * Format.jup();
-                x1 = -0.08333f * Format.jun();
-                y2 = 1.125f * Format.jup();
-                x2 = -0.38333f * Format.jun();
+                y1 = 0.1875f * Format.Height();
+                x1 = -0.08333f * Format.Width();
+                y2 = 1.125f * Format.Height();
+                x2 = -0.38333f * Format.Width();
             }
             // Point positions scale by Format.jun() and Format.jup(), while the frame takes its
             // size from bounds.
@@ -132,27 +132,27 @@ namespace Gauges.Pointers
             }
             // Takes position and size from Format and repeats CreatePath's offset steps so the
             // label sits on the frame. Keep both in step.
-            float left = Format.jur();
-            float top = Format.jut();
-            float width = Format.jun();
-            float height = Format.jup();
+            float left = Format.Left();
+            float top = Format.Top();
+            float width = Format.Width();
+            float height = Format.Height();
             float y1 = 0f;
             float x1 = 0f;
             float y2 = 0f;
             float x2 = 0f;
             if (Format.juh != null && Format.juh.kcd.Count > 0)
             {
-                y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
-                x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
+                y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
+                x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
             }
             else
             {
-                y1 = 0.1875f * Format.jup();
-                x1 = -0.08333f * Format.jun();
-                y2 = 1.125f * Format.jup();
-                x2 = -0.38333f * Format.jun();
+                y1 = 0.1875f * Format.Height();
+                x1 = -0.08333f * Format.Width();
+                y2 = 1.125f * Format.Height();
+                x2 = -0.38333f * Format.Width();
             }
             float startX = x1;
             float endX = x2;
@@ -198,22 +198,22 @@ namespace Gauges.Pointers
             float originY = top + offsetY;
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(originX, originY, width, height);
             // Insets each side by half of Format.juy().jwl().
-            if (!Format.juy().method_0())
+            if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.juy().jwl()) / 2f, (-Format.juy().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
             }
-            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments shift the box right by the spacing, while right alignments narrow it
             // instead.
-            if (Format.jvd() == Shapes8.TextAlignment.Left || Format.jvd() == Shapes8.TextAlignment.TopLeft)
+            if (Format.StartArrow() == Shapes8.TextAlignment.Left || Format.StartArrow() == Shapes8.TextAlignment.TopLeft)
             {
                 textBounds.X += spacing;
             }
-            else if (Format.jvd() == Shapes8.TextAlignment.Right || Format.jvd() == Shapes8.TextAlignment.TopRight)
+            else if (Format.StartArrow() == Shapes8.TextAlignment.Right || Format.StartArrow() == Shapes8.TextAlignment.TopRight)
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

@@ -44,39 +44,39 @@ namespace Gauges.Ribbons
             {
                 if (Format.juh.kcd.Count > 0)
                 {
-                    x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                    y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                    x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
-                    y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
-                    x3 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.jun();
-                    y3 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.jup();
-                    x4 = System.Convert.ToSingle(Format.juh.kcd[7]) / 100000f * Format.jun();
-                    y4 = System.Convert.ToSingle(Format.juh.kcd[6]) / 100000f * Format.jup();
+                    x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                    y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                    x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
+                    y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
+                    x3 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.Width();
+                    y3 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.Height();
+                    x4 = System.Convert.ToSingle(Format.juh.kcd[7]) / 100000f * Format.Width();
+                    y4 = System.Convert.ToSingle(Format.juh.kcd[6]) / 100000f * Format.Height();
                 }
                 else
                 {
                     // For width 120 and height 160 the defaults are about (-10, 30), (-20, 30),
                     // (-20, 160) and (-10, 180.7).
-                    x1 = -0.08333f * Format.jun();
-                    y1 = 0.1875f * Format.jup();
-                    x2 = -0.16667f * Format.jun();
-                    y2 = 0.1875f * Format.jup();
-                    x3 = -0.16667f * Format.jun();
-                    y3 = 1f * Format.jup();
-                    x4 = -0.08333f * Format.jun();
-                    y4 = 1.12963f * Format.jup();
+                    x1 = -0.08333f * Format.Width();
+                    y1 = 0.1875f * Format.Height();
+                    x2 = -0.16667f * Format.Width();
+                    y2 = 0.1875f * Format.Height();
+                    x3 = -0.16667f * Format.Width();
+                    y3 = 1f * Format.Height();
+                    x4 = -0.08333f * Format.Width();
+                    y4 = 1.12963f * Format.Height();
                 }
             }
             else
             {
-                x1 = -0.08333f * Format.jun();
-                y1 = 0.1875f * Format.jup();
-                x2 = -0.16667f * Format.jun();
-                y2 = 0.1875f * Format.jup();
-                x3 = -0.16667f * Format.jun();
-                y3 = 1f * Format.jup();
-                x4 = -0.08333f * Format.jun();
-                y4 = 1.12963f * Format.jup();
+                x1 = -0.08333f * Format.Width();
+                y1 = 0.1875f * Format.Height();
+                x2 = -0.16667f * Format.Width();
+                y2 = 0.1875f * Format.Height();
+                x3 = -0.16667f * Format.Width();
+                y3 = 1f * Format.Height();
+                x4 = -0.08333f * Format.Width();
+                y4 = 1.12963f * Format.Height();
             }
             // Takes the min or max of the first three points, and the next line folds in point 4.
             float minX = ((x3 > ((x1 > x2) ? x2 : x1)) ? ((x1 > x2) ? x2 : x1) : x3);
@@ -165,10 +165,10 @@ namespace Gauges.Ribbons
             }
             // Uses Format's position and size and repeats CreatePath's point and offset steps.
             // Keep both in step so the label sits on the frame.
-            float left = Format.jur();
-            float top = Format.jut();
-            float width = Format.jun();
-            float height = Format.jup();
+            float left = Format.Left();
+            float top = Format.Top();
+            float width = Format.Width();
+            float height = Format.Height();
             float x1 = 0f;
             float y1 = 0f;
             float x2 = 0f;
@@ -179,25 +179,25 @@ namespace Gauges.Ribbons
             float y4 = 0f;
             if (Format.juh != null && Format.juh.kcd.Count > 0)
             {
-                x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
-                y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
-                x3 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.jun();
-                y3 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.jup();
-                x4 = System.Convert.ToSingle(Format.juh.kcd[7]) / 100000f * Format.jun();
-                y4 = System.Convert.ToSingle(Format.juh.kcd[6]) / 100000f * Format.jup();
+                x1 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                y1 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                x2 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
+                y2 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
+                x3 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.Width();
+                y3 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.Height();
+                x4 = System.Convert.ToSingle(Format.juh.kcd[7]) / 100000f * Format.Width();
+                y4 = System.Convert.ToSingle(Format.juh.kcd[6]) / 100000f * Format.Height();
             }
             else
             {
-                x1 = -0.08333f * Format.jun();
-                y1 = 0.1875f * Format.jup();
-                x2 = -0.16667f * Format.jun();
-                y2 = 0.1875f * Format.jup();
-                x3 = -0.16667f * Format.jun();
-                y3 = 1f * Format.jup();
-                x4 = -0.08333f * Format.jun();
-                y4 = 1.12963f * Format.jup();
+                x1 = -0.08333f * Format.Width();
+                y1 = 0.1875f * Format.Height();
+                x2 = -0.16667f * Format.Width();
+                y2 = 0.1875f * Format.Height();
+                x3 = -0.16667f * Format.Width();
+                y3 = 1f * Format.Height();
+                x4 = -0.08333f * Format.Width();
+                y4 = 1.12963f * Format.Height();
             }
             float minX = ((x3 > ((x1 > x2) ? x2 : x1)) ? ((x1 > x2) ? x2 : x1) : x3);
             minX = ((x4 > minX) ? minX : x4);
@@ -248,22 +248,22 @@ namespace Gauges.Ribbons
             // The label box is the frame only; the leader lines lie outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(originX, originY, width, height);
             // Insets each side by half of Format.juy().jwl().
-            if (!Format.juy().method_0())
+            if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.juy().jwl()) / 2f, (-Format.juy().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
             }
-            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments move the box right by the spacing, right alignments narrow it
             // instead, and other alignments are left unpadded.
-            if (Format.jvd() == Shapes8.TextAlignment.Left || Format.jvd() == Shapes8.TextAlignment.TopLeft)
+            if (Format.StartArrow() == Shapes8.TextAlignment.Left || Format.StartArrow() == Shapes8.TextAlignment.TopLeft)
             {
                 textBounds.X += spacing;
             }
-            else if (Format.jvd() == Shapes8.TextAlignment.Right || Format.jvd() == Shapes8.TextAlignment.TopRight)
+            else if (Format.StartArrow() == Shapes8.TextAlignment.Right || Format.StartArrow() == Shapes8.TextAlignment.TopRight)
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

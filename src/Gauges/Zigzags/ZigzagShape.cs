@@ -41,33 +41,33 @@ namespace Gauges.Zigzags
                 // six entries, each in hundred-thousandths of the size.
                 if (Format.juh.kcd.Count > 0)
                 {
-                    x1 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.jun();
-                    y1 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.jup();
-                    x2 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                    y2 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                    x3 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
-                    y3 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
+                    x1 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.Width();
+                    y1 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.Height();
+                    x2 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                    y2 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                    x3 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
+                    y3 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
                 }
                 else
                 {
                     // For width 120 and height 160 the defaults are about (-56, 180) for point 1,
                     // (-10, 30) for point 2 and (-20, 30) for point 3.
-                    x1 = -0.46667f * Format.jun();
-                    y1 = 1.125f * Format.jup();
-                    x2 = -0.08333f * Format.jun();
-                    y2 = 0.1875f * Format.jup();
-                    x3 = -0.16667f * Format.jun();
-                    y3 = 0.1875f * Format.jup();
+                    x1 = -0.46667f * Format.Width();
+                    y1 = 1.125f * Format.Height();
+                    x2 = -0.08333f * Format.Width();
+                    y2 = 0.1875f * Format.Height();
+                    x3 = -0.16667f * Format.Width();
+                    y3 = 0.1875f * Format.Height();
                 }
             }
             else
             {
-                x1 = -0.46667f * Format.jun();
-                y1 = 1.125f * Format.jup();
-                x2 = -0.08333f * Format.jun();
-                y2 = 0.1875f * Format.jup();
-                x3 = -0.16667f * Format.jun();
-                y3 = 0.1875f * Format.jup();
+                x1 = -0.46667f * Format.Width();
+                y1 = 1.125f * Format.Height();
+                x2 = -0.08333f * Format.Width();
+                y2 = 0.1875f * Format.Height();
+                x3 = -0.16667f * Format.Width();
+                y3 = 0.1875f * Format.Height();
             }
             // With the defaults, minX = -56 gives offsetX = 56, and maxY = 180 leaves overflowY =
             // 20 for a height of 160.
@@ -146,10 +146,10 @@ namespace Gauges.Zigzags
             {
                 return;
             }
-            float left = Format.jur();
-            float top = Format.jut();
-            float width = Format.jun();
-            float height = Format.jup();
+            float left = Format.Left();
+            float top = Format.Top();
+            float width = Format.Width();
+            float height = Format.Height();
             float x1 = 0f;
             float y1 = 0f;
             float x2 = 0f;
@@ -158,21 +158,21 @@ namespace Gauges.Zigzags
             float y3 = 0f;
             if (Format.juh != null && Format.juh.kcd.Count > 0)
             {
-                x1 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.jun();
-                y1 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.jup();
-                x2 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.jun();
-                y2 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.jup();
-                x3 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.jun();
-                y3 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.jup();
+                x1 = System.Convert.ToSingle(Format.juh.kcd[5]) / 100000f * Format.Width();
+                y1 = System.Convert.ToSingle(Format.juh.kcd[4]) / 100000f * Format.Height();
+                x2 = System.Convert.ToSingle(Format.juh.kcd[1]) / 100000f * Format.Width();
+                y2 = System.Convert.ToSingle(Format.juh.kcd[0]) / 100000f * Format.Height();
+                x3 = System.Convert.ToSingle(Format.juh.kcd[3]) / 100000f * Format.Width();
+                y3 = System.Convert.ToSingle(Format.juh.kcd[2]) / 100000f * Format.Height();
             }
             else
             {
-                x1 = -0.46667f * Format.jun();
-                y1 = 1.125f * Format.jup();
-                x2 = -0.08333f * Format.jun();
-                y2 = 0.1875f * Format.jup();
-                x3 = -0.16667f * Format.jun();
-                y3 = 0.1875f * Format.jup();
+                x1 = -0.46667f * Format.Width();
+                y1 = 1.125f * Format.Height();
+                x2 = -0.08333f * Format.Width();
+                y2 = 0.1875f * Format.Height();
+                x3 = -0.16667f * Format.Width();
+                y3 = 0.1875f * Format.Height();
             }
             float minX = ((x3 > ((x1 > x2) ? x2 : x1)) ? ((x1 > x2) ? x2 : x1) : x3);
             float maxX = ((x3 < ((x1 < x2) ? x2 : x1)) ? ((x1 < x2) ? x2 : x1) : x3);
@@ -215,22 +215,22 @@ namespace Gauges.Zigzags
             // The label box is the frame only; the leader line lies outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + offsetX, top + offsetY, width, height);
             // Insets each side by half of Format.juy().jwl(). With 4, a width of 120 becomes 116.
-            if (!Format.juy().method_0())
+            if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.juy().jwl()) / 2f, (-Format.juy().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
             }
-            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.juz());
+            float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments shift X by the font spacing without narrowing the box, while right
             // alignments cut the width by it.
-            if (Format.jvd() == Shapes8.TextAlignment.Left || Format.jvd() == Shapes8.TextAlignment.TopLeft)
+            if (Format.StartArrow() == Shapes8.TextAlignment.Left || Format.StartArrow() == Shapes8.TextAlignment.TopLeft)
             {
                 textBounds.X += spacing;
             }
-            else if (Format.jvd() == Shapes8.TextAlignment.Right || Format.jvd() == Shapes8.TextAlignment.TopRight)
+            else if (Format.StartArrow() == Shapes8.TextAlignment.Right || Format.StartArrow() == Shapes8.TextAlignment.TopRight)
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.jvi(), Format.method_9(), Format.juz(), Format.jvb(), Format.jvd(), Format.jvf());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

@@ -162,7 +162,7 @@ namespace Geometry.Polygons
         {
             if (!Config2.FeatureFlags.atbg(11660))
             {
-                GraphicsCanvas.ibi();
+                GraphicsCanvas.Reset();
                 RectangleF _rect = ShapeData.GetBounds();
                 // The bounds shrink by half the outline width on every side, so text stays inside
                 // the stroke. A width of 4 trims 2 from each edge.

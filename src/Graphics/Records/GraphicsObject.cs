@@ -162,7 +162,6 @@ namespace Graphics.Records
         internal CellFormatting.CellFormat GetFlip() { return GetPageLayout(); }
         internal CellFormatting.CellFormat GetFlags() { return GetPageLayout(); }
         internal System.Collections.ArrayList ReadSheets() { return ParsePaths(); }
-        internal void pzb(GraphicsObject source) { CopyFrom(source); }
 
         internal void SetExtents(Layout6.PanelState value)
         {
@@ -559,7 +558,7 @@ namespace Graphics.Records
                     return;
                 }
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(drawingObject.ktq().adzo.adzt.kdb(drawingObject.method_25().ldg()));
+                SimplifiedBuilder.wva(drawingObject.ktq().adzo.adzt.ToColor(drawingObject.method_25().ldg()));
                 return;
             }
             if (Fill.sao() == cox.FillKind.NoFill)
@@ -617,8 +616,8 @@ namespace Graphics.Records
                         int index = 6;
                         for (int i = 0; i < stops.Count; i++)
                         {
-                            ChartData.DataPoint stop = stops.aclv(i);
-                            System.Drawing.Color color = stop.acli.kdb(drawingObject.method_25().ldg());
+                            ChartData.DataPoint stop = stops.GetItem(i);
+                            System.Drawing.Color color = stop.acli.ToColor(drawingObject.method_25().ldg());
                             colorStops[index] = color.R;
                             colorStops[index + 1] = color.G;
                             colorStops[index + 2] = color.B;

@@ -30,8 +30,6 @@ namespace Grid.Collections
     // The readers and the pivot code use these names for AddItem and GetItem.
     internal void Add(Spreadsheet4.CellModel item) { this.AddItem(item); }
 
-    internal Spreadsheet4.CellModel pbc(int index) { return this.GetItem(index); }
-
     internal Spreadsheet4.CellModel ItemAt(int index) { return this.GetItem(index); }
 
     public int AddEntry(int index, Types.EntryOptions options)

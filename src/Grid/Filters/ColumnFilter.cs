@@ -259,15 +259,15 @@ namespace Grid.Filters
       if (pattern == bty.BorderStyle2.None)
       {
         style.SetFillPattern(pattern);
-        style.BackgroundValue.kde(ahc.ValueKind.Indexed, 100);
-        style.ForegroundValue.kde(ahc.ValueKind.Indexed, 101);
+        style.BackgroundValue.SetColor(ahc.ValueKind.Indexed, 100);
+        style.ForegroundValue.SetColor(ahc.ValueKind.Indexed, 101);
       }
       else if (pattern == bty.BorderStyle2.Solid)
       {
         style.SetFillPattern(pattern);
         style.BackgroundValue = background.kkh;
         style.SetAttribute(aui.FormatFlag.BackgroundColor);
-        style.ForegroundValue.kde(ahc.ValueKind.Automatic, 0);
+        style.ForegroundValue.SetColor(ahc.ValueKind.Automatic, 0);
       }
       else
       {
@@ -361,7 +361,7 @@ namespace Grid.Filters
     internal void SetPagedSource(bvj.Alignment alignment)
     {
       DateFilters.DateFilter dates = new DateFilters.DateFilter();
-      dates.pds(alignment);
+      dates.SetOperator(alignment);
       this.kind = Kinds.EntryKind.Dates;
       this.payload = dates;
     }

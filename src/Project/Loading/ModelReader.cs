@@ -404,7 +404,7 @@ namespace Project.Loading
                             // The table is set on the workbook before the parse and cleared after
                             // a successful parse.
                             workbook.method_3(m_dtTableSchema);
-                            cell.mqx = workbook.lfl().aeue(cell.mqw, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
+                            cell.mqx = workbook.lfl().EvaluateToBytes(cell.mqw, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
                             workbook.method_3(null);
                         }
                         catch (Exception)

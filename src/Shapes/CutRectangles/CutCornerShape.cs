@@ -74,7 +74,7 @@ namespace Shapes.CutRectangles
 
 		internal override void DrawLabel()
 		{
-            this.GraphicsCanvas.ibi();
+            this.GraphicsCanvas.Reset();
 
             // Get the local coordinates
 			System.Drawing.RectangleF r = this.ShapeData.GetBounds();

@@ -31,7 +31,7 @@ namespace Shapes.Diamond2
 
 		internal override void DrawGlyph()
 		{
-			this.GraphicsCanvas.ibi();
+			this.GraphicsCanvas.Reset();
 			// The label box starts at 47% of the width and 60% of the height of the shape bounds.
 			RectangleF rect = new RectangleF(this.ShapeData.GetBounds().X, this.ShapeData.GetBounds().Y, this.ShapeData.GetBounds().Width * 0.47f, this.ShapeData.GetBounds().Height * 0.6f);
 			if (!this.ShapeData.GetOutlineStyle().method_0())

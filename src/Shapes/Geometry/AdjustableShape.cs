@@ -301,7 +301,7 @@ namespace Shapes.Geometry
 			{
 				return;
 			}
-			GraphicsCanvas.ibi();
+			GraphicsCanvas.Reset();
 			float offsetX = 0f;
 			float offsetY = 0f;
 			float adjustX = 1111f;

@@ -125,8 +125,8 @@ namespace Shapes.Star12
             }
             // The matrix offsets are added after the inset and the spacing, so they move the
             // finished box without resizing it.
-            rec.X += (float)Format.GetMatrix().jyg();
-            rec.Y += (float)Format.GetMatrix().jyi();
+            rec.X += (float)Format.GetMatrix().GetLeft();
+            rec.Y += (float)Format.GetMatrix().GetTop();
             App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rec, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }

@@ -45,7 +45,7 @@ namespace Shapes.Sunburst24
 		}
 		internal override void LayoutContent()
 		{
-			GraphicsCanvas.ibi();
+			GraphicsCanvas.Reset();
 			System.Drawing.RectangleF rectangleF = ShapeData.GetBounds();
 			// Trimming starInset here and shifting by half of it below centres the label box
 			// inside the star. With h = 100, each side loses 19.27.

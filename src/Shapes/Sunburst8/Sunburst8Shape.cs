@@ -46,7 +46,7 @@ namespace Shapes.Sunburst8
 		}
 		internal override void LayoutContent()
 		{
-			GraphicsCanvas.ibi();
+			GraphicsCanvas.Reset();
 			System.Drawing.RectangleF rectangleF = ShapeData.GetBounds();
 			// Trimming starInset here and shifting by half of it below centres the label box
 			// inside the star. The width is trimmed by an amount derived from the height.

@@ -25,7 +25,7 @@ namespace Spreadsheet.Borders
                     if (field.IsCollapsed())
                         if (field.IsVisibleMeasure())
                         {
-                            Cells.Cell item = aitf.Columns().ovq(level).Children().oxt(field.ajax[level]);
+                            Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(field.ajax[level]);
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
@@ -52,14 +52,14 @@ namespace Spreadsheet.Borders
                                 else
                                 {
                                     int childIndex = field.ajax[level];
-                                    Cells.Cell item = aitf.Columns().ovq(level).Children().oxt(childIndex);
+                                    Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(childIndex);
                                     aitg.hni(row + i, column + level, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
-                        Cells.Cell item = aitf.Columns().ovq(level).Children().oxt(field.ajax[level]);
+                        Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(field.ajax[level]);
                         aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
                     else if (field.IsHidden()) aitg.hni(row + i, column + level, false).SetText(aitf.FormatName());
@@ -69,7 +69,7 @@ namespace Spreadsheet.Borders
                         for (; level < field.Level; level++)
                         {
                             int childIndex = field.ajax[level];
-                            Cells.Cell item = aitf.Columns().ovq(level).Children().oxt(childIndex);
+                            Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(childIndex);
                             object value = NormalizeValue(item.Value());
                             // When the previous level's axis entry is both Bold and Refreshing,
                             // the value moves one column left into that level's column. The level
@@ -124,7 +124,7 @@ namespace Spreadsheet.Borders
                     if (field.IsCollapsed())
                         if (field.IsVisibleMeasure())
                         {
-                            Cells.Cell item = aitf.Rows().ovq(level).Children().oxt(field.ajax[level]);
+                            Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(field.ajax[level]);
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
@@ -148,14 +148,14 @@ namespace Spreadsheet.Borders
                                 else
                                 {
                                     int childIndex = field.ajax[level];
-                                    Cells.Cell item = aitf.Rows().ovq(level).Children().oxt(childIndex);
+                                    Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(childIndex);
                                     aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
-                        Cells.Cell item = aitf.Rows().ovq(level).Children().oxt(field.ajax[level]);
+                        Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(field.ajax[level]);
                         aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
                     else if (field.IsHidden()) aitg.hni(row + level, column + i, false).SetText(aitf.FormatName());
@@ -165,7 +165,7 @@ namespace Spreadsheet.Borders
                         for (; level < field.Level; level++)
                         {
                             int childIndex = field.ajax[level];
-                            Cells.Cell item = aitf.Rows().ovq(level).Children().oxt(childIndex);
+                            Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(childIndex);
                             aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                         }
                     }
@@ -186,7 +186,7 @@ namespace Spreadsheet.Borders
                 Cells.Cell cell = null;
                 for (int level = field.ajat; level < field.Level; level++)
                 {
-                    cell = rows.ovq(level).Children().oxt(field.ajax[level]);
+                    cell = rows.ovq(level).Children().ItemAt(field.ajax[level]);
                     if (cell.Visible())
                     {
                         return true;
@@ -409,7 +409,7 @@ namespace Spreadsheet.Borders
         private object NormalizeCellValue(object value)
         {
             if (value != null && value.Equals(Config2.FeatureFlags.atbh(372072)))
-                if (aitf.okk())
+                if (aitf.GetFlagB())
                     if (aitf.Subtitle().Equals(Config2.FeatureFlags.atbh(372090)))
                         value = 0;
                     else
@@ -873,7 +873,7 @@ namespace Spreadsheet.Borders
                     if (depth == 0)
                     {
                         // Grand-total slots here depend on oke() rather than IsReadOnly().
-                        if (!aitf.oke()) return;
+                        if (!aitf.IsColumnReadOnly()) return;
                         if (aitm == (awt.AxisKind)2)
                         {
                             if (aitf.Rows().Count() <= 1) return;

@@ -130,9 +130,9 @@ namespace Spreadsheet.Borders
 				for(int i =0; i< document.Columns().ovp(); i++)
 				{
 					Sessions.TreeItem question = document.Columns().ovq(i);
-					for (int j = 0; j < question.Children().oxv(); j++)
+					for (int j = 0; j < question.Children().Count(); j++)
 					{
-						Cells.Cell reponse = question.Children().oxt(j);
+						Cells.Cell reponse = question.Children().ItemAt(j);
 						if (reponse.Visible())
 						{
 							hasFilter = true;
@@ -145,9 +145,9 @@ namespace Spreadsheet.Borders
 				for(int i =0; i< document.Rows().ovp(); i++)
 				{
 					Sessions.TreeItem question = document.Rows().ovq(i);
-					for (int j = 0; j < question.Children().oxv(); j++)
+					for (int j = 0; j < question.Children().Count(); j++)
 					{
-						Cells.Cell reponse = question.Children().oxt(j);
+						Cells.Cell reponse = question.Children().ItemAt(j);
 						if (reponse.Visible())
 						{
 							hasFilter = true;
@@ -945,7 +945,7 @@ namespace Spreadsheet.Borders
 							for (int l3 = cstTemoin.ajat; l3 < cstTemoin.Level; l3++)
 							{
 								int iCbmp = cstTemoin.ajax[l3];
-								Cells.Cell cbmTemoin = document.Columns().ovq(l3).Children().oxt(iCbmp);
+								Cells.Cell cbmTemoin = document.Columns().ovq(l3).Children().ItemAt(iCbmp);
 								if (cbmTemoin.Value() != null)
 								{
 									// Each value of a segment whose ajat is the last column closes
@@ -1036,7 +1036,7 @@ namespace Spreadsheet.Borders
 					for (int l1 = 0; l1 < cstTemoin2.Level; l1++)
 					{
 						l3 = cstTemoin2.ajax[l1];
-						Cells.Cell cbmTemoin1 = document.Rows().ovq(l1).Children().oxt(l3);
+						Cells.Cell cbmTemoin1 = document.Rows().ovq(l1).Children().ItemAt(l3);
 						if (cbmTemoin1.Value() != null)
 						{
 							msData.Append(cbmTemoin1.Value().ToString());
@@ -1060,7 +1060,7 @@ namespace Spreadsheet.Borders
 							for (int l4 = cstTemoin3.ajat; l4 < cstTemoin3.Level; l4++)
 							{
 								int iCbmp = cstTemoin3.ajax[l4];
-								Cells.Cell cbmTemoin1 = document.Columns().ovq(l4).Children().oxt(iCbmp);
+								Cells.Cell cbmTemoin1 = document.Columns().ovq(l4).Children().ItemAt(iCbmp);
 								if (cbmTemoin1.Value() != null)
 								{
 									if (cstTemoin3.ajat + 1 == document.Columns().ovp())

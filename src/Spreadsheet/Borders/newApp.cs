@@ -27,9 +27,9 @@ namespace Spreadsheet.Borders {
             for (int i = 0; i < cells.CellCount(); i++) {
                 global::Cells.Cell cell = null;
                 if (order != null)
-                    cell = cells.oxt(order[i]);
+                    cell = cells.ItemAt(order[i]);
                 else
-                    cell = cells.oxt(i);
+                    cell = cells.ItemAt(i);
                 if (!placeholder && !cell.Visible())
                     if (cell.Visible()) {
                         PivotNodes.PivotNode node = new PivotNodes.PivotNode();
@@ -113,7 +113,7 @@ namespace Spreadsheet.Borders {
             }
             if (aitf.GetTag() != null && aitf.GetTag().Count > 0) {
                 for (int t = 0; t < aitf.GetTag().Count; t++) {
-                    Spreadsheet4.CellModel model = aitf.GetTag().pbc(t);
+                    Spreadsheet4.CellModel model = aitf.GetTag().ItemAt(t);
                     int ordinal = model.ordinal;
                     int rowIndex = model.RowIndex();
                     if (aitf.Headers().Count() != 0) {
@@ -188,7 +188,7 @@ namespace Spreadsheet.Borders {
                         // multiple-values caption is written.
                         if ((item.Selected() && item.Children().CellCount() - item.Children().CountSelected() == 1) || !item.Selected()) {
                             cell = aitg.FindCell(firstRow + i, aitf.OriginY + 1);
-                            cell.SetValue(item.Children().oxt(item.Weight()).Value());
+                            cell.SetValue(item.Children().ItemAt(item.Weight()).Value());
                         }
                         else if (item.Selected()) {
                             cell = aitg.FindCell(firstRow + i, aitf.OriginY + 1);
@@ -265,9 +265,9 @@ namespace Spreadsheet.Borders {
                 for (int i = 0; i < cells.CellCount(); i++) {
                     // SortedList.Add throws ArgumentException when the comparer reports a key
                     // equal to one already present.
-                    if (cells.oxt(i).Value() != null)
-                        sorted.Add(cells.oxt(i).Value(), i);
-                    else if (cells.oxt(i).rowItem == null)
+                    if (cells.ItemAt(i).Value() != null)
+                        sorted.Add(cells.ItemAt(i).Value(), i);
+                    else if (cells.ItemAt(i).rowItem == null)
                         emptyIndex = i;
                 }
                 int position = 0;
@@ -371,7 +371,7 @@ namespace Spreadsheet.Borders {
             for (int i = 0; i < aitf.Footers().Count(); i++) {
                 Sessions.TreeItem item = aitf.Footers().ovq(i);
                 if (item.Weight() >= 0 && item.Weight() < item.Children().CellCount()) {
-                    global::Cells.Cell cell = item.Children().oxt(item.Weight());
+                    global::Cells.Cell cell = item.Children().ItemAt(item.Weight());
                     // Each entry is a pair: [0] is the field id and [1] is the index of the chosen
                     // item.
                     indexes[count] = new int[2];
@@ -415,7 +415,7 @@ namespace Spreadsheet.Borders {
         {
             if (data == null)
                 return null;
-            App.Charting.Expressions.FormulaNode formula = aitg.GetPageSetup().lfl().aeum(null, data, 0);
+            App.Charting.Expressions.FormulaNode formula = aitg.GetPageSetup().lfl().BuildFormula(null, data, 0);
             if (formula != null) {
                 EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(aitg.GetPageSetup().ldg());
                 return engine.EvaluateFormula(formula, null);

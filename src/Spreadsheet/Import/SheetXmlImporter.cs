@@ -259,11 +259,11 @@ namespace Spreadsheet.Import
 				{
 					if (value.Equals(FeatureFlags.atbh(411878)))
 					{
-						writer.kua().adjo(false);
+						writer.kua().SetVisible(false);
 					}
 					else if (value.Equals(FeatureFlags.atbh(411884)))
 					{
-						writer.kua().adjo(true);
+						writer.kua().SetVisible(true);
 					}
 					filled = value;
 				}
@@ -312,7 +312,7 @@ namespace Spreadsheet.Import
 			{
 				if (filled == null)
 				{
-					writer.kua().adjo(true);
+					writer.kua().SetVisible(true);
 				}
 				if (stroked == null)
 				{
@@ -327,7 +327,7 @@ namespace Spreadsheet.Import
 			// attribute order. A fill colour only takes effect when the fill is on, and stroke
 			// colour and weight only when the line is visible. An empty colour leaves the current
 			// value.
-			if (writer.kua().adjn() && fillColor != null && fillColor.IndexOf(FeatureFlags.atbh(412030)) == -1)
+			if (writer.kua().IsVisible() && fillColor != null && fillColor.IndexOf(FeatureFlags.atbh(412030)) == -1)
 			{
 				Color color = convertStringToColor(fillColor, registry.Host.kgg());
 				if (!color.IsEmpty)
@@ -384,7 +384,7 @@ namespace Spreadsheet.Import
 							// counts as a resource reference only.
 							for (int i = 0; i < count; i++)
 							{
-								Note note = notes.vve(i);
+								Note note = notes.Item(i);
 								if (note.Row() == row && note.Column() == column)
 								{
 									result = note.Shape();
@@ -806,7 +806,7 @@ namespace Spreadsheet.Import
 				string text = EnumTextMapper.DecodeName(attribute.Value);
 				if (localName.Equals(FeatureFlags.atbh(412808)))
 				{
-					if (writer.kua().adjn())
+					if (writer.kua().IsVisible())
 					{
 						// Opacity applies only when the fill is on. A fill kind of None is
 						// switched to Solid first so the opacity has a fill to act on. A parse
@@ -827,7 +827,7 @@ namespace Spreadsheet.Import
 					byte[] array = readImageData(text);
 					if (array != null)
 					{
-						writer.kua().adjk(array);
+						writer.kua().SetPatternData(array);
 					}
 				}
 			}

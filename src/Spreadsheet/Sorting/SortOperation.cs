@@ -462,7 +462,7 @@ namespace Spreadsheet.Sorting
 
             for (int l = 0; l < range.Length; l++)
 			{
-				cells.GetRangeAt(l).wld(range[l]);
+				cells.GetRangeAt(l).SetTarget(range[l]);
 			}
 		}
 		/// <summary>

@@ -1403,10 +1403,8 @@ namespace Drawing.Pictures
         }
 
         // The binders, readers and exporters reach the methods above under these names as well.
-        internal int wtm(int row, int column, Stream stream) { return this.AddStream(row, column, stream); }
         internal void wtn(int row, int column, string fileName) { this.AddFile(row, column, fileName); }
         internal void wto(int row, int column, Stream stream, int widthScale, int heightScale) { this.AddStreamSized(row, column, stream, widthScale, heightScale); }
-        internal PictureElement wtq(int index) { return this.GetPicture(index); }
         internal void wtt(PictureElement picture) { this.AppendPicture(picture); }
     }
 }

@@ -127,7 +127,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
                 // The previous smoothing mode is kept so it can be restored after the text is
                 // drawn.
                 SmoothingMode oldSmoothing=Graphics.imethod_54();Graphics.imethod_55(SmoothingMode.AntiAlias);
-                Pen p=DiagramRenderer.CreateLinePen(Format.juy());
+                Pen p=DiagramRenderer.CreateLinePen(Format.Stroke());
                 GraphicsPath[] polygons=drawing.BuildPaths(rectangle.X,rectangle.Y,rectangle.Width,rectangle.Height);
             // If no paths are built, drawing ends here, before DrawText and before smoothing is
             // restored.
@@ -136,9 +136,9 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
             for(int i=0;i<count;i++){
                 // Fill and stroke are skipped independently by their own method_0 checks. Filling
                 // comes first so the outline is painted over the fill.
-                if(!Format.jux().method_0()){
-                    Brush b=DiagramRenderer.CreatePathBrush(Format.jux(),polygons[i]);Graphics.iaw(b,polygons[i]);}
-                    if(!Format.juy().method_0())Graphics.imethod_18(p,polygons[i]);}
+                if(!Format.Style().method_0()){
+                    Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),polygons[i]);Graphics.iaw(b,polygons[i]);}
+                    if(!Format.Stroke().method_0())Graphics.imethod_18(p,polygons[i]);}
                     // Text is drawn on top of the paths and before smoothing is restored, so it is
                     // also drawn with antialiasing.
                     DrawText();Graphics.imethod_55(oldSmoothing);
@@ -151,13 +151,13 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
         RectangleF rect_small=new RectangleF(Format.method_8().X+Format.method_8().Width*0.16f,Format.method_8().Y+Format.method_8().Height*0.23f,Format.method_8().Width*0.6f,Format.method_8().Height*0.6f);
             // This insets each side by half the line width. With a 4-unit line, the box from the
             // example becomes (34,25,116,56).
-            if(!Format.juy().method_0())rect_small.Inflate(-(Format.juy().jwl()/2f),-(Format.juy().jwl()/2f));
-                float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.juz());
+            if(!Format.Stroke().method_0())rect_small.Inflate(-(Format.Stroke().jwl()/2f),-(Format.Stroke().jwl()/2f));
+                float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 // Alignments 7 and 9 shift the box right by the font spacing, 0 and 8 narrow it by
                 // that amount, and all others leave it unchanged. The juj offsets are added last
                 // in every case.
-                if(Format.jvd()==(Shapes8.TextAlignment)7||Format.jvd()==(Shapes8.TextAlignment)9){rect_small.X+=RotationByAdj;} else{ if(Format.jvd()== (Shapes8.TextAlignment)0||Format.jvd()== (Shapes8.TextAlignment)8){rect_small.Width-=RotationByAdj;}}rect_small.X+=( float)Format.juj().jyg();rect_small.Y+=( float)Format.juj().jyi();
-                DiagramRenderer.DrawLabel(Graphics,Format,rect_small,Format.jvi(),Format.method_9(),Format.juz(),Format.jvb(),Format.jvd(),Format.jvf());
+                if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect_small.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect_small.Width-=RotationByAdj;}}rect_small.X+=( float)Format.GetMatrix().GetLeft();rect_small.Y+=( float)Format.GetMatrix().GetTop();
+                DiagramRenderer.DrawLabel(Graphics,Format,rect_small,Format.Text(),Format.method_9(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
     }
 }
 }

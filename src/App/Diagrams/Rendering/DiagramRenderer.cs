@@ -673,11 +673,11 @@ namespace App.Diagrams.Rendering
                     // For ±90 the rectangle is centred on the origin with width and height
                     // swapped, so 80 by 20 becomes (−10, −40, 20, 80).
                     rect = new RectangleF(-rect.Height / 2f, -rect.Width / 2f, rect.Height, rect.Width);
-                    g.iaq(text, textFont, new SolidBrush(foreColor), rect, format);
-                    g.ibi();
+                    g.DrawStringF(text, textFont, new SolidBrush(foreColor), rect, format);
+                    g.Reset();
                     return;
                 case 0:
-                    g.iaq(text, textFont, new SolidBrush(foreColor), rect, format);
+                    g.DrawStringF(text, textFont, new SolidBrush(foreColor), rect, format);
                     return;
             }
             // Other angles measure against the rectangle's diagonal as the width, which is 50 for
@@ -689,8 +689,8 @@ namespace App.Diagrams.Rendering
             g.ibk(-angle);
             // The measured size is centred on the origin, so the text sits around its own middle.
             RectangleF textRect = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-            g.iaq(text, textFont, new SolidBrush(foreColor), textRect, format);
-            g.ibi();
+            g.DrawStringF(text, textFont, new SolidBrush(foreColor), textRect, format);
+            g.Reset();
         }
 
         #endregion
@@ -751,7 +751,7 @@ namespace App.Diagrams.Rendering
                 {
                     // MeasureTrailingSpaces keeps trailing blanks in the width; the default format
                     // leaves them out.
-                    SizeF measured = g.ibe(s, f, new PointF(0f, 0f), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
+                    SizeF measured = g.GetTextExtentPointW_Ex(s, f, new PointF(0f, 0f), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
                     // A height over 1.5 line heights is treated as wrapped or multi-line text, and
                     // the measured size comes back unchanged. Only single-line text is refined
                     // further.

@@ -74,7 +74,7 @@ namespace App.Effects.Perspective
 			{
 				graphics.iaw(FillBrush, gp);
 			}
-			graphics.ibi();
+			graphics.Reset();
 			// A LineWidth of 0 skips the outline.
 			for (int index = 1; index <= LineWidth; index++)
 			{

@@ -163,7 +163,7 @@ namespace App.Packets.Fields {
 			// always start 4 bytes later.
 			offset += 4;
 			for (int position = 0; position < series.GetPoints().Count; position++) {
-				ChartData.DataPoint point = series.GetPoints().aclv(position);
+				ChartData.DataPoint point = series.GetPoints().GetItem(position);
 				int color = point.color.RgbValue();
 				switch (point.color.ColorKind()) {
 					case ahc.ValueKind.Automatic: buffer[offset] = 0; break;

@@ -68,8 +68,8 @@ namespace Drawing.Shapes.Badge
                     break;
             }
             // The matrix offset is added last, so it moves the area after it has been trimmed.
-            textBounds.X += (float)Format.GetMatrix().jyg();
-            textBounds.Y += (float)Format.GetMatrix().jyi();
+            textBounds.X += (float)Format.GetMatrix().GetLeft();
+            textBounds.Y += (float)Format.GetMatrix().GetTop();
             DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }

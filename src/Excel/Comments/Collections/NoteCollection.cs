@@ -77,11 +77,6 @@ namespace Excel.Comments.Collections
 		internal Note Get(int index) { return this.Item(index); }
 		internal Note GetAt(int index) { return this.Item(index); }
 		internal Note GetNote(int index) { return this.Item(index); }
-		internal int vvb(int row, int column) { return this.FindOrAdd(row, column); }
-		internal int vvd(string cellReference) { return this.AddFromReference(cellReference); }
-		internal Note vve(int index) { return this.Item(index); }
-		internal void vvh(Note note) { this.AddNote(note); }
-		internal void vvm(Ranges2.Range2 source, Ranges2.Range2 destination, bool transpose) { this.RelocateRange(source, destination, transpose); }
 
 		public Note Item(int index)
 		{

@@ -62,8 +62,6 @@ namespace Excel.Comments.Model
 
 		internal Shapes2.TextContent GetTextContent() => this.TextData();
 
-		internal Shapes2.TextContent vwe() => this.TextData();
-
 		internal void CreateShape()
 		{
 			// Runs only when flag 6924 is set; otherwise the shape keeps its default margins.

@@ -206,7 +206,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteStartElement(FeatureFlags.atbh(467872));
 				for (int i = 0; i < columnSets.Count; i++)
 				{
-					ColumnSets.ColumnSet columnSet = columnSets.anlm(i);
+					ColumnSets.ColumnSet columnSet = columnSets.SectionAt(i);
 					writer.WriteStartElement(FeatureFlags.atbh(467894));
 					writer.WriteAttributeString(FeatureFlags.atbh(467924), SpreadsheetUtils.FormatCellAddress(columnSet.Start(), columnSet.End()));
 					for (int j = 0; j < columnSet.Count; j++)
@@ -233,7 +233,7 @@ namespace Spreadsheet.Xml.Export
 								}
 								for (int k = 0; k < binding.Values().Count; k++)
 								{
-									NameValues.NameValueEntry entry = binding.Values().anlg(k);
+									NameValues.NameValueEntry entry = binding.Values().EntryAt(k);
 									writer.WriteStartElement(FeatureFlags.atbh(468020));
 									writer.WriteAttributeString(FeatureFlags.atbh(468052), entry.Name());
 									writer.WriteAttributeString(FeatureFlags.atbh(468062), entry.Value());
@@ -2037,7 +2037,7 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(475110), FeatureFlags.atbh(475116));
 				}
-				string value = EnumTextMapper.FormatRangeA1(cell.GetFormulaInfo().uqt());
+				string value = EnumTextMapper.FormatRangeA1(cell.GetFormulaInfo().GetRegion());
 				writer.WriteAttributeString(FeatureFlags.atbh(475130), value);
 				string value2 = EnumTextMapper.TrimLeadingEquals(text);
 				writer.WriteString(value2);
@@ -2277,7 +2277,7 @@ namespace Spreadsheet.Xml.Export
 				{
 					Records11.RecordEntry record = (Records11.RecordEntry)this.exporter.akex[i];
 					writer.WriteStartElement(FeatureFlags.atbh(475600));
-					writer.WriteAttributeString(FeatureFlags.atbh(475622), EnumTextMapper.FormatRangeA1(record.Data.wlc()));
+					writer.WriteAttributeString(FeatureFlags.atbh(475622), EnumTextMapper.FormatRangeA1(record.Data.GetExtent()));
 					if (record.Name != null && record.Name.Length > 0)
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(475632), null, record.Name);

@@ -986,8 +986,8 @@ namespace Spreadsheet.Xml.Import
 							continue;
 						case 6:
 						{
-							int cellIndex = this.sheet.Drawings().vvb(this.row, this.column);
-							this.drawingReader.agod(this.sheet.Drawings().vve(cellIndex).vwe(), this.reader);
+							int cellIndex = this.sheet.Drawings().FindOrAdd(this.row, this.column);
+							this.drawingReader.agod(this.sheet.Drawings().Item(cellIndex).GetTextContent(), this.reader);
 							continue;
 						}
 						default:
