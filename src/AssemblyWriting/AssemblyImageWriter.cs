@@ -19,7 +19,7 @@ namespace AssemblyWriting
 		public AssemblyImageWriter(Metadata7.Workbook2 xlsx, Tables5.PackageOptions doc)
 		{
 			this.xlsx=xlsx;
-			sh=xlsx.kgg();
+			sh=xlsx.Worksheets();
 			cellCount=sh.Count;
 			this.doc=doc;
 		}
@@ -32,7 +32,7 @@ namespace AssemblyWriting
 		{
 			Crypto2.CryptoHeaderRecord outerStack=new Crypto2.CryptoHeaderRecord(sh.method_23());
 			outerStack.WriteTo(stream);
-			if(xlsx.kep().qsd())stream.WriteInt32(134);
+			if(xlsx.GetSettings().qsd())stream.WriteInt32(134);
 			// Existing key data wins over a password. A password with method_12 zero gets the
 			// short hash form; otherwise the cipher record is written and the same cipher object
 			// is handed to sh.
@@ -42,23 +42,23 @@ namespace AssemblyWriting
 				wset.SetKeyData(sh.method_28());
 				wset.WriteTo(stream);
 			}
-			else if((xlsx.kep().qrx()!=null) && (xlsx.kep().qrx()!="")){
+			else if((xlsx.GetSettings().qrx()!=null) && (xlsx.GetSettings().qrx()!="")){
 				if((int)xlsx.method_12()==0)
 				{
 					Records4.DataRecord wset2=new Records4.DataRecord();
-					wset2.SetNameHash(xlsx.kep().qrx());
+					wset2.SetNameHash(xlsx.GetSettings().qrx());
 					wset2.WriteTo(stream);
 				}
 				else
 				{
-					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.kep().qrx(), xlsx.method_12(), xlsx.method_14());
+					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.GetSettings().qrx(), xlsx.method_12(), xlsx.method_14());
 					Records4.DataRecord wset2=new Records4.DataRecord();
 					wset2.SetTableEntry(pst);
 					wset2.WriteTo(stream);
 					sh.method_31(pst);
 				}
 			}
-			if(xlsx.kep().qsd())
+			if(xlsx.GetSettings().qsd())
 			{
 				azu.ConfigRecord rulor=new azu.ConfigRecord(xlsx);
 				rulor.WriteTo(stream);
@@ -74,7 +74,7 @@ namespace AssemblyWriting
 			}
 			// Bytes 4–5 are overwritten with the first two bytes of qob's BitConverter form.
 			byte[] version=new byte[]{66, 0, 2, 0, 176, 4};
-			Array.Copy(System.BitConverter.GetBytes(xlsx.kep().qob), 0, version, 4, 2);
+			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().qob), 0, version, 4, 2);
 			stream.WriteBuffer(version);
 			if(sh.ldc())
 			{
@@ -287,7 +287,7 @@ namespace AssemblyWriting
 				//座標記録
 				cellPos[i] = (int)(stream.GetPosition() + 4);
 
-				Spreadsheet3.Sheet cel=sh.ldh(i);
+				Spreadsheet3.Sheet cel=sh.GetSheet(i);
 				string valString = cel.Name();
 				short index=cel.Visibility();
 				if(cel.Kind()==0)
@@ -305,7 +305,7 @@ namespace AssemblyWriting
 				App.Packets.Heartbeat.Heartbeat2 pglb=new App.Packets.Heartbeat.Heartbeat2(index, valString, cnu.AlgorithmKind.xls2007);
 				pglb.WriteTo(stream);
 			}
-			App.Locale.LocaleMapper po=new App.Locale.LocaleMapper(xlsx.kep().qrp(), xlsx.kep().qrr());
+			App.Locale.LocaleMapper po=new App.Locale.LocaleMapper(xlsx.GetSettings().qrp(), xlsx.GetSettings().qrr());
 			po.WriteTo(stream);
 
 			int rowCount=-1;
@@ -350,10 +350,10 @@ namespace AssemblyWriting
 				outlineStream.Prepare(sh, sh.lhk());
 				outlineStream.WritePayload(stream);
 			}
-			if(sh.lhi()!=null)
+			if(sh.DrawingGroup()!=null)
 			{
 				PageStorage.PageWriter sp=new PageStorage.PageWriter(sh,0);
-				sp.WriteRecord(sh.lhi());
+				sp.WriteRecord(sh.DrawingGroup());
 				sp.WriteTo(stream);
 			}
 
@@ -377,7 +377,7 @@ namespace AssemblyWriting
 			}
 
 			// These two records always close the stream, with the empty record last.
-			ckh.FileHeaderRecord colInfo=new ckh.FileHeaderRecord(0,sh.ldg().kep().qtt());
+			ckh.FileHeaderRecord colInfo=new ckh.FileHeaderRecord(0,sh.GetWorkbook().GetSettings().qtt());
 			colInfo.WriteTo(stream);
 			EmptyRecords.EmptyRecord select=new EmptyRecords.EmptyRecord();
 			select.WriteTo(stream);
@@ -388,10 +388,10 @@ namespace AssemblyWriting
 		/// </summary>
 		private void writeCStyles(BinaryIo.ByteStreamWriter stream)
 		{
-			zp.AttributeList namedlist=xlsx.kgg().lhm();
+			zp.AttributeList namedlist=xlsx.Worksheets().GetAttributes();
 			if(namedlist==null || namedlist.Count==0)return;
 
-			ata.CellFormatList headerlist=xlsx.kgg().method_56();
+			ata.CellFormatList headerlist=xlsx.Worksheets().method_56();
 			int columnCount=headerlist.Count;
 			if(columnCount==0)return;
 
@@ -410,7 +410,7 @@ namespace AssemblyWriting
 		/// </summary>
 		private void writeFOs(BinaryIo.ByteStreamWriter stream)
 		{
-			zp.AttributeList nlist = xlsx.kgg().lhm();
+			zp.AttributeList nlist = xlsx.Worksheets().GetAttributes();
 			if(nlist == null)return;
 			int nCount = nlist.Count;
 			if(nCount==0)return;
@@ -445,10 +445,10 @@ namespace AssemblyWriting
 		/// </summary>
 		private void writeExtendedFormats(BinaryIo.ByteStreamWriter stream)
 		{
-			apt.CalcContext xlsxV=xlsx.kep();
-			if(sh.ldt() - sh.lgn()> 10)
+			apt.CalcContext xlsxV=xlsx.GetSettings();
+			if(sh.ActiveIndex() - sh.FirstVisibleIndex()> 10)
 			{
-				sh.lgo(sh.ldt() - 10);
+				sh.SetFirstVisibleIndex(sh.ActiveIndex() - 10);
 			}
 			zq.CustomAttrHeader xfsReq=new zq.CustomAttrHeader(sh);
 			xfsReq.WriteTo(stream);
@@ -524,7 +524,7 @@ namespace AssemblyWriting
 
 		private void writeCharts(BinaryIo.ByteStreamWriter stream, int charOffset)
 		{
-			Sheets.Names.NamedItemCollection cs = sh.lcx();
+			Sheets.Names.NamedItemCollection cs = sh.GetNamedItems();
 			for(int i=0 ; i < cs.Count ; i++)
 			{
 				App.Records2.PokemonRecord boc = cs.GetItemAt(i);
@@ -555,7 +555,7 @@ namespace AssemblyWriting
 				}
 			}
 			Storage.Indexes.IndexWriter tmp= new Storage.Indexes.IndexWriter(sh.method_23());
-			sh.method_32().ufb(tmp.Indices);
+			sh.method_32().ExportValues(tmp.Indices);
 			tmp.WriteTo(stream);
 		}
 

@@ -95,7 +95,7 @@ namespace BiffCellEncoding
 				}
 				else if (value.DataType() != DataType.List && value.DisplayText()[0] == '=')
 				{
-					displayBytes = this.sheet.Book().lfl().EvaluateToBytes(value.DisplayText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					displayBytes = this.sheet.Book().GetFormulaService().EvaluateToBytes(value.DisplayText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				else
 				{
@@ -116,7 +116,7 @@ namespace BiffCellEncoding
 				{
 					if (value.ResultText()[0] == '=')
 					{
-						resultBytes = this.sheet.Book().lfl().EvaluateToBytes(value.ResultText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+						resultBytes = this.sheet.Book().GetFormulaService().EvaluateToBytes(value.ResultText(), this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 					}
 					else
 					{
@@ -172,7 +172,7 @@ namespace BiffCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				encoded = this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+				encoded = this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 			}
 			else
 			{
@@ -197,7 +197,7 @@ namespace BiffCellEncoding
 				{
 					// The '=' is stripped, and the rest is trimmed and upper-cased before parsing.
 					text = text.Substring(1).Trim().ToUpper();
-					return this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					return this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				try
 				{
@@ -213,7 +213,7 @@ namespace BiffCellEncoding
 					}
 					else
 					{
-						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().ldg().kep().qqa());
+						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().qqa());
 					}
 					// A whole value from 0 to 65535 fits a 3-byte token, a tag then a 2-byte
 					// unsigned value. Anything else, such as 0.5, takes a 9-byte token holding the
@@ -255,7 +255,7 @@ namespace BiffCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				return this.sheet.Book().lfl().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+				return this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.MaxRowIndex(), this.MaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 			}
 			if (!WorkbookUtilities.IsLocalizedNumber(text))
 			{

@@ -92,7 +92,7 @@ namespace BiffLegacyCellEncoding
 					}
 					else if (value.DataType() != DataType.List && value.DisplayText()[0] == '=')
 					{
-						displayBytes = this.sheet.Book().lfl().EvaluateToBytes(value.DisplayText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+						displayBytes = this.sheet.Book().GetFormulaService().EvaluateToBytes(value.DisplayText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 					}
 					else
 					{
@@ -113,7 +113,7 @@ namespace BiffLegacyCellEncoding
 					{
 						if (value.ResultText()[0] == '=')
 						{
-							resultBytes = this.sheet.Book().lfl().EvaluateToBytes(value.ResultText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+							resultBytes = this.sheet.Book().GetFormulaService().EvaluateToBytes(value.ResultText(), this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 						}
 						else
 						{
@@ -170,7 +170,7 @@ namespace BiffLegacyCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				encoded = this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+				encoded = this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 			}
 			else
 			{
@@ -198,7 +198,7 @@ namespace BiffLegacyCellEncoding
 				// neither trimmed nor upper-cased.
 				if (text[0] == '=')
 				{
-					return this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
+					return this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.None, true, false);
 				}
 				try
 				{
@@ -213,7 +213,7 @@ namespace BiffLegacyCellEncoding
 					}
 					else
 					{
-						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().ldg().kep().qqa());
+						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().qqa());
 					}
 					// A whole serial from 0 to 65535 takes 3 bytes, 30 and a 2-byte value. A
 					// fraction, a negative or a larger value takes 9 bytes, 31 and the double.
@@ -254,7 +254,7 @@ namespace BiffLegacyCellEncoding
 			byte[] encoded = null;
 			if (text[0] == '=')
 			{
-				return this.sheet.Book().lfl().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
+				return this.sheet.Book().GetFormulaService().EvaluateToBytes(text, this.LegacyMaxRowIndex(), this.LegacyMaxColumnIndex(), ArgumentClass.Value, BorderStyle2.Thin, true, false);
 			}
 			// The text must pass IsLocalizedNumber before the invariant-culture parse. "65535"
 			// gives the 3-byte form and "65536" the 9-byte one.

@@ -52,7 +52,7 @@ namespace Borders
             {
                 // An automatic colour always reads back as black, without consulting the sheet.
                 if (this.borderModel.IsAutomatic()) return Color.Black;
-                return this.borderModel.ToColor(this.owner.GetOwner().OwnerSheet().ldg());
+                return this.borderModel.ToColor(this.owner.GetOwner().OwnerSheet().GetWorkbook());
             }
             set
             {
@@ -260,7 +260,7 @@ namespace Borders
             // An indexed colour resolves through its own sheet's ldg(). When copying between
             // different sheets it is turned into RGB using the source sheet, so the edge keeps the
             // same visible colour. The side is not copied and no flags are set.
-            if (source.borderModel.ColorKind() == ValueKind.Indexed && (object)source.owner.GetOwner().OwnerSheet() != (object)this.owner.GetOwner().OwnerSheet()) this.borderModel.SetColor(ValueKind.Rgb, source.borderModel.ToRgb(source.owner.GetOwner().OwnerSheet().ldg())); else this.borderModel.CopyFrom(source.borderModel);
+            if (source.borderModel.ColorKind() == ValueKind.Indexed && (object)source.owner.GetOwner().OwnerSheet() != (object)this.owner.GetOwner().OwnerSheet()) this.borderModel.SetColor(ValueKind.Rgb, source.borderModel.ToRgb(source.owner.GetOwner().OwnerSheet().GetWorkbook())); else this.borderModel.CopyFrom(source.borderModel);
             this.lineStyle = source.lineStyle;
         }
 

@@ -33,7 +33,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -63,7 +63,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -97,7 +97,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -183,7 +183,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -212,7 +212,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -246,8 +246,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.ldh(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -320,8 +320,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.ldh(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -390,8 +390,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.ldh(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -466,7 +466,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.ldh(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {

@@ -290,7 +290,7 @@ namespace CellRuns
 
         internal void ClearRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
         {
-            this.document.Sheet().BookName().keu();
+            this.document.Sheet().BookName().MarkModified();
             for (int i = 0; i < this.InnerList.Count; i++)
             {
                 App.Sequencing.EventList run = (App.Sequencing.EventList)this.InnerList[i];
@@ -341,7 +341,7 @@ namespace CellRuns
                 Owners.ActionKey key = conditions.vyn(i);
                 // Only conditions lying wholly inside the cleared range are removed. i-- keeps the
                 // index on the next item.
-                if (key.wal() >= firstRow && key.wap() <= lastRow && key.wan() >= firstColumn && key.war() <= lastColumn)
+                if (key.FirstRow() >= firstRow && key.LastRow() <= lastRow && key.FirstColumn() >= firstColumn && key.LastColumn() <= lastColumn)
                 {
                     conditions.RemoveAt(i--);
                 }
@@ -350,7 +350,7 @@ namespace CellRuns
 
         public void ClearAll()
         {
-            this.document.GetPageSetup().ldg().keu();
+            this.document.GetPageSetup().GetWorkbook().MarkModified();
             this.InnerList.Clear();
             this.totalLength = 0;
             this.currentIndex = this.currentRun = this.currentOffset = -1;
@@ -752,7 +752,7 @@ namespace CellRuns
                     {
                         int anchorRow;
                         int anchorColumn;
-                        this.document.GetPageSetup().lfl().aeuo(cell.GetFormulaBytes(), out anchorRow, out anchorColumn);
+                        this.document.GetPageSetup().GetFormulaService().aeuo(cell.GetFormulaBytes(), out anchorRow, out anchorColumn);
                         // The anchor column goes into the high 32 bits and the row into the low
                         // bits. This gives one key per array, so each array's region is checked
                         // only once however many of its cells are seen.
@@ -1688,11 +1688,11 @@ namespace CellRuns
                                                 if (cell != null && cell.IsFormula())
                                                 {
                                                     data = cell.GetFormulaBytes();
-                                                    if (workbook.lfl().HasRecordType(1, data))
+                                                    if (workbook.GetFormulaService().HasRecordType(1, data))
                                                     {
                                                         int foundRow;
                                                         int foundColumn;
-                                                        workbook.lfl().aeuo(data, out foundRow, out foundColumn);
+                                                        workbook.GetFormulaService().aeuo(data, out foundRow, out foundColumn);
                                                         if (foundRow == anchorRow && foundColumn == anchorColumn)
                                                         {
                                                             cell.SetValue(cell.GetValueForFormat());

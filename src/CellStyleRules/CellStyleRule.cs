@@ -39,7 +39,7 @@ namespace CellStyleRules
                 }
                 else
                 {
-                    cellStyle = workbook.lfq(styleIndex);
+                    cellStyle = workbook.GetStyle(styleIndex);
                 }
 
                 if (this.enabled)
@@ -54,14 +54,14 @@ namespace CellStyleRules
                         case bty.BorderStyle2.Solid:
                             if (cellStyle.FillPattern() == bty.BorderStyle2.Solid)
                             {
-                                return cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
+                                return cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.GetWorkbook(), workbook.GetWorkbook());
                             }
 
                             return false;
                         default:
-                            if (cellStyle.FillPattern() == ruleStyle.FillPattern() && cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg()))
+                            if (cellStyle.FillPattern() == ruleStyle.FillPattern() && cellStyle.BackgroundValue.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.GetWorkbook(), workbook.GetWorkbook()))
                             {
-                                return cellStyle.ForegroundValue.IsEquivalentWithin(ruleStyle.ForegroundValue, workbook.ldg(), workbook.ldg());
+                                return cellStyle.ForegroundValue.IsEquivalentWithin(ruleStyle.ForegroundValue, workbook.GetWorkbook(), workbook.GetWorkbook());
                             }
 
                             return false;
@@ -75,7 +75,7 @@ namespace CellStyleRules
                     return (cellStyle.Properties().GetColor().ToArgb() & 16777215) == 0;
                 }
 
-                return cellStyle.Properties().nek.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.ldg(), workbook.ldg());
+                return cellStyle.Properties().nek.IsEquivalentWithin(ruleStyle.BackgroundValue, workbook.GetWorkbook(), workbook.GetWorkbook());
             }
 
             return true;
@@ -137,7 +137,7 @@ namespace CellStyleRules
 
         public System.Drawing.Color ColorFor(afe.Workbook2 workbook)
         {
-            return this.color.ToColor(workbook.ldg());
+            return this.color.ToColor(workbook.GetWorkbook());
         }
     }
 }

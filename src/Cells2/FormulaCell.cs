@@ -100,7 +100,7 @@ namespace Cells2
                     {
                         // Text that does not parse is looked up as a name. An index of -1 means no
                         // match and leaves no formula.
-                        int[] lookup = base.method_25().lcx().mqd(base.method_26().SheetIndex(), formula, false, false);
+                        int[] lookup = base.method_25().GetNamedItems().mqd(base.method_26().SheetIndex(), formula, false, false);
                         int nameIndex = lookup[1];
                         if (nameIndex != -1)
                         {
@@ -120,7 +120,7 @@ namespace Cells2
                 catch
                 {
                     // If parsing or lookup throws, the text is evaluated with a prefix instead.
-                    this.formulaBytes = base.method_25().lfl().EvaluateToBytes(FeatureFlags.atbh(216728) + formula, 0, 0, 0, 0, false,
+                    this.formulaBytes = base.method_25().GetFormulaService().EvaluateToBytes(FeatureFlags.atbh(216728) + formula, 0, 0, 0, 0, false,
                         false);
                 }
                 this.cachedValues = null;
@@ -282,10 +282,10 @@ namespace Cells2
             }
             if (typeCode != -1)
             {
-                int sheetPosition = base.method_25().method_32().ufp(typeCode);
+                int sheetPosition = base.method_25().method_32().GetFirstAt(typeCode);
                 if ((sheetPosition >= 0) && (sheetPosition < base.method_25().Count))
                 {
-                    data = base.method_25().ldh(sheetPosition).SheetData();
+                    data = base.method_25().GetSheet(sheetPosition).SheetData();
                 }
                 else
                 {

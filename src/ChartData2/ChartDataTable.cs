@@ -133,7 +133,7 @@ namespace ChartData2
             // Reads a series style from the chart without creating a font. Otherwise returns
             // _texts, which may be null.
             if (_texts == null && _index != -1)
-                return _mainGraphics.method_14().lfy(_index);
+                return _mainGraphics.method_14().GetFormat(_index);
 
             return _texts;
         }

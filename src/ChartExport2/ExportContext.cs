@@ -266,7 +266,7 @@ namespace ChartExport2
             {
                 ArrayList list = this.worksheet.MergedAreas();
                 this.mergedFormats = new ArrayList(list.Count);
-                Workbook2 workbook = this.builder.document.kgg();
+                Workbook2 workbook = this.builder.document.Worksheets();
                 for (int i = 0; i < list.Count; i++)
                 {
                     Extent extent = (Extent) list[i];
@@ -293,8 +293,8 @@ namespace ChartExport2
                     }
                     else
                     {
-                        CellStyle firstStyle = this.builder.document.kgg().lfq(firstIndex);
-                        CellStyle lastStyle = this.builder.document.kgg().lfq(lastIndex);
+                        CellStyle firstStyle = this.builder.document.Worksheets().GetStyle(firstIndex);
+                        CellStyle lastStyle = this.builder.document.Worksheets().GetStyle(lastIndex);
                         // When both corners have borders, a new style copies the top-left cell and
                         // then takes its right and bottom edges from the bottom-right cell. A
                         // merge of B2:D4 therefore shows D4's right and bottom borders. lga
@@ -305,7 +305,7 @@ namespace ChartExport2
                             merged.CopyFrom(firstStyle);
                             merged.Borders().GetSlot(BorderEdge.Right).CopyFrom(lastStyle.Borders().GetSlot(BorderEdge.Right));
                             merged.Borders().GetSlot(BorderEdge.Bottom).CopyFrom(lastStyle.Borders().GetSlot(BorderEdge.Bottom));
-                            cellFormat.aqxf = workbook.lga(merged);
+                            cellFormat.aqxf = workbook.AddStyle(merged);
                         }
                         else if (firstStyle.HasBorders())
                         {

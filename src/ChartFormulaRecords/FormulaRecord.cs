@@ -124,10 +124,10 @@ namespace ChartFormulaRecords
 					// The tokens are read from offset 2: the extern index at bytes 3-4, the row at
 					// 5-6 and the column at 7. sheetIndex is replaced by the resolved index.
 					int externIndex = BitConverter.ToUInt16(tokens, offset + 1);
-					sheetIndex = book.method_32().ufp(externIndex);
+					sheetIndex = book.method_32().GetFirstAt(externIndex);
 					if (sheetIndex >= 0 && sheetIndex < book.Count)
 					{
-						Spreadsheet3.Sheet sheet = book.ldh(sheetIndex);
+						Spreadsheet3.Sheet sheet = book.GetSheet(sheetIndex);
 						Spreadsheet5.Worksheet2 data = sheet.SheetData();
 						int row = BitConverter.ToUInt16(tokens, offset + 3);
 						byte column = tokens[offset + 5];

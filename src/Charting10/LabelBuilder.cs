@@ -271,7 +271,7 @@ namespace Charting10
 				{
 					if (i == 1 && widths == null)
 					{
-						this.renderContext = new Rendering6.RenderContext(this.lineLayout, this.workbook.kgg().ldh(pageItem.agkj), this.renderCache, pageNumber, pageCount);
+						this.renderContext = new Rendering6.RenderContext(this.lineLayout, this.workbook.Worksheets().GetSheet(pageItem.agkj), this.renderCache, pageNumber, pageCount);
 						// Process takes the text by ref and may rewrite it. A Failed placement
 						// aborts the whole page with a HeaderFooter error.
 						if (this.renderContext.Process(ref text) == cka.PlacementResult.Failed)
@@ -281,7 +281,7 @@ namespace Charting10
 					}
 					else
 					{
-						this.renderContext = new Rendering6.RenderContext(this.lineLayout, this.workbook.kgg().ldh(pageItem.agkj), this.renderCache, pageNumber, pageCount);
+						this.renderContext = new Rendering6.RenderContext(this.lineLayout, this.workbook.Worksheets().GetSheet(pageItem.agkj), this.renderCache, pageNumber, pageCount);
 						if (this.renderContext.Process(ref text) == cka.PlacementResult.Failed)
 						{
 							throw new Errors2.FormulaException(Codes3.ErrorCode.HeaderFooter, Config2.FeatureFlags.atbh(388604));

@@ -53,7 +53,7 @@ namespace Charting13
             int nPointNow = 0;
             for (; nPointNow < divisions; nPointNow++, angle -= divisionAngle)
             {
-                DataPoints2.DataPoint itemNow = lstPointPairs.abay(nPointNow);
+                DataPoints2.DataPoint itemNow = lstPointPairs.GetAt(nPointNow);
                 if (itemNow != null)
                 {
                     double ratio = Math.Abs(itemNow.YValue - pPL.MinValue);
@@ -96,7 +96,7 @@ namespace Charting13
                 // Close the outline with the first point.
                 if (nPointNow == divisions - 1)
                 {
-                    DataPoints2.DataPoint firstItem = lstPointPairs.abay(0);
+                    DataPoints2.DataPoint firstItem = lstPointPairs.GetAt(0);
                     if (firstItem != null)
                     {
                         double ratio = Math.Abs(firstItem.YValue - pPL.MinValue);

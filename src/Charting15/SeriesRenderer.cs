@@ -38,7 +38,7 @@ namespace Charting15
       var dataPoints = series.method_9();
       for ( var ix = 0; ix < pointCount; ix++ )
       {
-        var dataPoint = dataPoints.abay( ix );
+        var dataPoint = dataPoints.GetAt( ix );
         var x = GetCategoryX( area, categoryAxis, ix, step, plotArea );
         // Null points and points whose imethod_0() is true sit on the baseline and are listed as
         // empty, which breaks the filled area there.
@@ -86,7 +86,7 @@ namespace Charting15
       var emptyIndexes = new ArrayList();
       for ( var ix = 0; ix < categories.Count; ix++ )
       {
-        var dataPoint = series.method_9().abay( ix );
+        var dataPoint = series.method_9().GetAt( ix );
         var x = GetDateCategoryX( area, categoryAxis, categories, ix, step, plotArea );
         if ( dataPoint != null && !dataPoint.imethod_0() )
         {
@@ -159,7 +159,7 @@ namespace Charting15
         var dataPoints = seriesCollection.aali( current.aarq() ).method_9();
         for ( var ix = 0; ix < pointCount; ix++ )
         {
-          var dataPoint = dataPoints.abay( ix );
+          var dataPoint = dataPoints.GetAt( ix );
           var x = GetCategoryX( area, categoryAxis, ix, step, plotArea );
           if ( dataPoint != null )
           {
@@ -249,7 +249,7 @@ namespace Charting15
         var dataPoints = seriesCollection.aali( current.aarq() ).method_9();
         for ( var ix = 0; ix < categories.Count; ix++ )
         {
-          var dataPoint = dataPoints.abay( ix );
+          var dataPoint = dataPoints.GetAt( ix );
           var x = GetDateCategoryX( area, categoryAxis, categories, ix, step, plotArea );
           if ( dataPoint != null )
           {
@@ -388,7 +388,7 @@ namespace Charting15
       // Only series before stackIndex are added, and null points are skipped.
       for ( var s = 0; s < stackIndex; s++ )
       {
-        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().abay( pointIndex );
+        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().GetAt( pointIndex );
         if ( dataPoint != null )
           value += dataPoint.YValue;
       }
@@ -400,7 +400,7 @@ namespace Charting15
       var total = 0.0;
       for ( var s = 0; s < stackedSeries.Count; s++ )
       {
-        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().abay( pointIndex );
+        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().GetAt( pointIndex );
         // With skipEmpty set, points whose imethod_0() is true drop out of the total; otherwise
         // only null points do.
         if ( dataPoint != null && ( !skipEmpty || !dataPoint.imethod_0() ) )
@@ -773,7 +773,7 @@ namespace Charting15
           // data index is mirrored, while centers stay indexed by the walk position.
           var category = flipped ? count - 1 - c : c;
           var pointIndex = categoryAxis.IsPlotOrderReversed ? count - 1 - category : category;
-          var dataPoint = dataPoints.abay( pointIndex );
+          var dataPoint = dataPoints.GetAt( pointIndex );
           var hasValue = dataPoint != null && !dataPoint.imethod_0();
           var value = 0.0;
           if ( hasValue )
@@ -826,9 +826,9 @@ namespace Charting15
       Double middleValue;
       // An even count averages the two central values; for example, 4 points use indexes 1 and 2.
       if ( count % 2 == 0 )
-        middleValue = ( dataPoints.abay( count / 2 ).YValue + dataPoints.abay( count / 2 - 1 ).YValue ) / 2;
+        middleValue = ( dataPoints.GetAt( count / 2 ).YValue + dataPoints.GetAt( count / 2 - 1 ).YValue ) / 2;
       else
-        middleValue = dataPoints.abay( count / 2 ).YValue;
+        middleValue = dataPoints.GetAt( count / 2 ).YValue;
       Single height = ( Single )( crossValue - middleValue ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
       if ( valueAxis.IsPlotOrderReversed )
         height = -height;
@@ -910,7 +910,7 @@ namespace Charting15
         for ( var c = 0; c < pointCount; c++ )
         {
           var pointIndex = categoryAxis.IsPlotOrderReversed ? pointCount - 1 - c : c;
-          var dataPoint = dataPoints.abay( pointIndex );
+          var dataPoint = dataPoints.GetAt( pointIndex );
           var hasValue = dataPoint != null && !dataPoint.imethod_0();
           var total = 0.0;
           if ( hasValue )

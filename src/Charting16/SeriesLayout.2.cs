@@ -90,7 +90,7 @@ namespace Charting16
                 PointStore.DataPointCollection dataPoints = current.method_9();
                 for (int j = 0; j < pointCount; j++)
                 {
-                    DataPoints2.DataPoint point = dataPoints.abay(j);
+                    DataPoints2.DataPoint point = dataPoints.GetAt(j);
                     if (point == null || point.imethod_0())
                     {
                         // Nulls keep each list's index equal to the data index, so the
@@ -330,7 +330,7 @@ namespace Charting16
         {
             SeriesList.SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
             SeriesModel.Series2 labelSeries = seriesCollection.aali(seriesIndex);
-            DataPoints2.DataPoint point = labelSeries.method_9().abay(pointIndex);
+            DataPoints2.DataPoint point = labelSeries.method_9().GetAt(pointIndex);
             Charting.DataLabels.DataLabel dataLabel = point.method_6();
             SizeF labelSize = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
             float x = 0f;
@@ -491,7 +491,7 @@ namespace Charting16
                 ArrayList points = new ArrayList();
                 for (int j = 0; j < count; j++)
                 {
-                    DataPoints2.DataPoint point = current.method_9().abay(j);
+                    DataPoints2.DataPoint point = current.method_9().GetAt(j);
                     if (point == null || point.imethod_0())
                     {
                         points.Add(null);
@@ -867,7 +867,7 @@ namespace Charting16
             int pointIndex = 0;
             while (pointIndex < dataPoints.Count)
             {
-                DataPoints2.DataPoint point = dataPoints.abay(pointIndex);
+                DataPoints2.DataPoint point = dataPoints.GetAt(pointIndex);
                 // The slot count is n columns minus the shared overlap plus one gap. For example,
                 // with a category width of 120, two stacked series, Overlap 0 and GapWidth 150,
                 // the divisor is 2 + 1.5 and each column is about 34.3 px wide. The gap is then
@@ -908,7 +908,7 @@ namespace Charting16
                     {
                         for (int k = 0; k < stackIndex; k++)
                         {
-                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().abay(pointIndex);
+                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().GetAt(pointIndex);
                             if (other != null)
                             {
                                 double otherValue = other.YValue;
@@ -923,7 +923,7 @@ namespace Charting16
                     {
                         for (int k = 0; k < stackIndex; k++)
                         {
-                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().abay(pointIndex);
+                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().GetAt(pointIndex);
                             if (other != null)
                             {
                                 double otherValue = other.YValue;

@@ -77,7 +77,7 @@ namespace Charting16
             ArrayList seriesLines = new ArrayList();
             for (int index = 0; index < pointCount; index++)
             {
-                DataPoints2.DataPoint datapointAt = series.method_9().abay(index);
+                DataPoints2.DataPoint datapointAt = series.method_9().GetAt(index);
                 // Bar width comes from fitting n bars, each overlapping the next by a fraction of
                 // its width, plus one gap into a unit: unitWidth / (n - overlap*(n-1) + gap).
                 // Example: unitWidth 100, three series, overlap 0.25 and gap 1.5 give 100 / 4 =
@@ -143,7 +143,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackIndex; i++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -158,7 +158,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackIndex; i++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -424,7 +424,7 @@ namespace Charting16
                 PointStore.DataPointCollection dataPoints = current.method_9();
                 for (int index = 0; index < seriesPointCount; index++)
                 {
-                    DataPoints2.DataPoint datapointAt = dataPoints.abay(index);
+                    DataPoints2.DataPoint datapointAt = dataPoints.GetAt(index);
                     if ((datapointAt == null) || datapointAt.imethod_0())
                     {
                         // A null placeholder keeps each list indexed by category, which the
@@ -456,7 +456,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -471,7 +471,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -768,7 +768,7 @@ namespace Charting16
                 ArrayList points = new ArrayList();
                 for (int index = 0; index < pointCount; index++)
                 {
-                    DataPoints2.DataPoint datapointAt = current.method_9().abay(index);
+                    DataPoints2.DataPoint datapointAt = current.method_9().GetAt(index);
                     if ((datapointAt == null) || datapointAt.imethod_0())
                     {
                         points.Add(null);
@@ -806,7 +806,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -821,7 +821,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().abay(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;

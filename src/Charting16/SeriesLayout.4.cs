@@ -99,7 +99,7 @@ namespace Charting16
 
             for (pointIndex = 0; pointIndex < points.Count; pointIndex++)
             {
-                point = points.abay(pointIndex);
+                point = points.GetAt(pointIndex);
                 // Each slot holds columnSeriesCount columns, each overlapping the previous by
                 // overlap of its width, plus one gap. Example: slotWidth 80, 3 series, overlap 0
                 // and gap 1.5 give 80 / 4.5 = 17.8. With overlap 1 the divisor is 1 + gap and the
@@ -132,7 +132,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -144,7 +144,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -159,7 +159,7 @@ namespace Charting16
                     // spans 10% below the baseline.
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;
@@ -446,7 +446,7 @@ namespace Charting16
 
             for (int pointIndex = 0; pointIndex < labelCount; pointIndex++)
             {
-                point = series.method_9().abay(pointIndex);
+                point = series.method_9().GetAt(pointIndex);
                 columnWidth = (float)(slotWidth / (columnSeriesCount - overlap * (columnSeriesCount - 1) + gapWidth));
                 float overlapWidth = columnWidth * overlap;
                 float gapSpace = columnWidth * gapWidth;
@@ -485,7 +485,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -497,7 +497,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -508,7 +508,7 @@ namespace Charting16
 
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;
@@ -730,7 +730,7 @@ namespace Charting16
                 // category.
                 for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
                 {
-                    DataPoint point = points.abay(pointIndex);
+                    DataPoint point = points.GetAt(pointIndex);
                     // Null placeholders keep otherLine and linePoints indexed by category, so the
                     // scan below can read line[categoryIndex].
                     if (point == null || point.imethod_0())
@@ -756,7 +756,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -768,7 +768,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -779,7 +779,7 @@ namespace Charting16
 
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().abay(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;

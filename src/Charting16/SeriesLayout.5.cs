@@ -112,7 +112,7 @@ namespace Charting16
 				// the up/down pass reads entries by category index and skips nulls.
 				for(int pointIndex = 0 ; pointIndex < categoryCount ; pointIndex ++)
 				{
-					DataPoints2.DataPoint dataPoint = series.method_9().abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = series.method_9().GetAt(pointIndex);
 
 					if(dataPoint == null || dataPoint.imethod_0()) //If There is no DataPoint
 					{
@@ -156,7 +156,7 @@ namespace Charting16
 					{
 						for(int below=0;below<stackIndex;below++)
 						{
-							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().abay(pointIndex);
+							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().GetAt(pointIndex);
 							if(belowPoint!=null)
 							{
 								double belowValue = belowPoint.YValue;
@@ -170,7 +170,7 @@ namespace Charting16
 					{
 						for(int below = 0 ; below < stackIndex ; below++)
 						{
-							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().abay(pointIndex);
+							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().GetAt(pointIndex);
 							if(belowPoint!=null)
 							{
 								double belowValue = belowPoint.YValue;
@@ -185,7 +185,7 @@ namespace Charting16
 					// later ones. Example: 30, -10 and 60 give 100.
 					for(int other = 0 ; other < groupSeries.Count;other++)
 					{
-						DataPoints2.DataPoint otherPoint=((SeriesModel.Series2)groupSeries[other]).method_9().abay(pointIndex);
+						DataPoints2.DataPoint otherPoint=((SeriesModel.Series2)groupSeries[other]).method_9().GetAt(pointIndex);
 						if(otherPoint!=null)
 						{
 							double otherValue = otherPoint.YValue;
@@ -482,7 +482,7 @@ namespace Charting16
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
 
-					DataPoints2.DataPoint dataPoint = points.abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = points.GetAt(pointIndex);
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
@@ -576,7 +576,7 @@ namespace Charting16
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
 
-					DataPoints2.DataPoint dataPoint = points.abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = points.GetAt(pointIndex);
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
@@ -666,7 +666,7 @@ namespace Charting16
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
 
-					DataPoints2.DataPoint dataPoint = points.abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = points.GetAt(pointIndex);
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double segmentValue = dataPoint.YValue;
@@ -795,7 +795,7 @@ namespace Charting16
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
 
-					DataPoints2.DataPoint dataPoint = points.abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = points.GetAt(pointIndex);
 					int stackIndex= seriesPosition;
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
@@ -912,7 +912,7 @@ namespace Charting16
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
 
-					DataPoints2.DataPoint dataPoint = points.abay(pointIndex);
+					DataPoints2.DataPoint dataPoint = points.GetAt(pointIndex);
 					int stackIndex =seriesPosition;
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{

@@ -1047,7 +1047,7 @@ namespace Charting16
 			{
 				for (int j = 0; j < clu.Count; j++)
 				{
-					DataPoints2.DataPoint val1 = clu.aali(j).method_9().abay(i);
+					DataPoints2.DataPoint val1 = clu.aali(j).method_9().GetAt(i);
 					if (val1 == null) continue;
 
 					double y1 = val1.YValue;

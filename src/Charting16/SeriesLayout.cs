@@ -90,7 +90,7 @@ namespace Charting16
             DataPointCollection points = series.method_9();
             for (int p = 0; p < points.Count; p++)
             {
-                DataPoint point = points.abay(p);
+                DataPoint point = points.GetAt(p);
                 // Overlap and gap width arrive as percentages divided by 100, and the gap defaults
                 // to 1.5 when the group has no series. The category holds n bars, less the
                 // overlapped parts, plus one gap. For example, width 100 with 3 series, overlap 0
@@ -287,7 +287,7 @@ namespace Charting16
             double categoryWidth = (double)bounds.Width / (double)steps;
             for (int p = 0; p < pointCount; p++)
             {
-                DataPoint point = series.method_9().abay(p);
+                DataPoint point = series.method_9().GetAt(p);
                 float barWidth = (float)(categoryWidth / (barSeriesCount - seriesOverlap * (barSeriesCount - 1) + seriesGapPercs));
                 float overlapSeriesWidth = barWidth * seriesOverlap;
                 float gapBarWidth = barWidth * seriesGapPercs;
@@ -447,7 +447,7 @@ namespace Charting16
         {
             SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
             seriesCollection.aali(seriesIndex);
-            DataLabel label = seriesCollection.aali(seriesIndex).method_9().abay(pointIndex).method_6();
+            DataLabel label = seriesCollection.aali(seriesIndex).method_9().GetAt(pointIndex).method_6();
             SizeF labelSize = DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
             float xPos = rect.X + rect.Width / 2f - labelSize.Width / 2f;
             float yPos = 0f;
@@ -540,11 +540,11 @@ namespace Charting16
                     ArrayList pointsClone = new ArrayList();
                     for (pointCount = 0; pointCount < areaPoints.Count; pointCount++)
                     {
-                        DataPoint currentPoint = series.method_9().abay(pointCount);
+                        DataPoint currentPoint = series.method_9().GetAt(pointCount);
                         // Radar series close the loop, so the last entry is judged by the first
                         // data point's flags.
                         if (pointCount == areaPoints.Count - 1)
-                            if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().abay(0);
+                            if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().GetAt(0);
                         if (currentPoint == null)
                         {
                             // Runs of fewer than two points are discarded, not drawn.
@@ -574,7 +574,7 @@ namespace Charting16
                 DataPoint segmentPoint = null;
                 for (int first = 0; first < areaPoints.Count; first++)
                 {
-                    DataPoint candidate = series.method_9().abay(first);
+                    DataPoint candidate = series.method_9().GetAt(first);
                     // This finds the first usable point to seed the segment's format owner. A
                     // clipped first entry seeds the format but adds no point.
                     if (candidate == null || !candidate.vmethod_1() && !candidate.imethod_6() && !candidate.vmethod_0())
@@ -588,9 +588,9 @@ namespace Charting16
                 for (int index = 1; index < areaPoints.Count; index++)
                 {
                     object entry = areaPoints[index];
-                    DataPoint currentPoint = series.method_9().abay(index);
+                    DataPoint currentPoint = series.method_9().GetAt(index);
                     if (index == areaPoints.Count - 1)
-                        if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().abay(0);
+                        if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().GetAt(0);
                     if (currentPoint == null || !currentPoint.vmethod_1() && !currentPoint.imethod_6() && !currentPoint.vmethod_0())
                     {
                         if (currentPoint != null && entry != null)

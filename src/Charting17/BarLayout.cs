@@ -90,7 +90,7 @@ namespace Charting17
 
             for (int i = 0; i < points.Count; i++)
             {
-                var point = points.abay(i);
+                var point = points.GetAt(i);
 
                 // A slot holds clusterCount bars that overlap by the overlap fraction, plus one
                 // gap of gapWidth bar heights. Example: slot 100, 2 series, overlap 0, gap 1.5
@@ -314,7 +314,7 @@ namespace Charting17
             allSeries.aali(seriesIndex);
 
             Charting.DataLabels.DataLabel label =
-                allSeries.aali(seriesIndex).method_9().abay(pointIndex).method_6();
+                allSeries.aali(seriesIndex).method_9().GetAt(pointIndex).method_6();
 
             var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, allSeries, seriesIndex,
                 pointIndex, maxWidth);
@@ -467,7 +467,7 @@ namespace Charting17
             // category i.
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().abay(i);
+                var point = series.method_9().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth));
 
@@ -686,7 +686,7 @@ namespace Charting17
 
             for (int i = 0; i < points.Count; i++)
             {
-                var point = points.abay(i);
+                var point = points.GetAt(i);
 
                 float barHeight = (float) slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth),
                     overlapHeight = barHeight * overlap,
@@ -713,7 +713,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -725,7 +725,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -963,7 +963,7 @@ namespace Charting17
             var previousBar = new ArrayList();
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().abay(i);
+                var point = series.method_9().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth)),
                     overlapHeight = barHeight * overlap,
@@ -1010,7 +1010,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1022,7 +1022,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1209,7 +1209,7 @@ namespace Charting17
 
             for (int i = 0; i < points.Count; i++)
             {
-                var point = points.abay(i);
+                var point = points.GetAt(i);
 
                 float barHeight = (float) slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth),
                     overlapHeight = barHeight * overlap,
@@ -1234,7 +1234,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1246,7 +1246,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1259,7 +1259,7 @@ namespace Charting17
                     // positive and negative parts together make up 100.
                     for (int j = 0; j < stackedSeries.Count; j++)
                     {
-                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                         if (other != null)
                         {
                             double otherValue = other.YValue;
@@ -1442,7 +1442,7 @@ namespace Charting17
 
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().abay(i);
+                var point = series.method_9().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth)),
                     overlapHeight = barHeight * overlap,
@@ -1486,7 +1486,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1498,7 +1498,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1509,7 +1509,7 @@ namespace Charting17
 
                     for (int j = 0; j < stackedSeries.Count; j++)
                     {
-                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().abay(i);
+                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
                         if (other != null)
                         {
                             double otherValue = other.YValue;
@@ -1688,7 +1688,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     if (point != null && !point.imethod_0())
                     {
@@ -1786,7 +1786,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     if (point != null && !point.imethod_0())
                     {
@@ -1871,7 +1871,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     int orderIndex = s;
 
@@ -2010,7 +2010,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     int orderIndex = s;
 
@@ -2138,7 +2138,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     int orderIndex = s;
 
@@ -2280,7 +2280,7 @@ namespace Charting17
                     if (categoryAxis.IsPlotOrderReversed)
                         pointIndex = categoryCount - 1 - pointIndex;
 
-                    var point = points.abay(pointIndex);
+                    var point = points.GetAt(pointIndex);
 
                     int orderIndex = s;
 

@@ -127,7 +127,7 @@ namespace Charting21
 
             for (colorIndex = 0; colorIndex < points.Count; colorIndex++)
             {
-                colorPoint = points.abay(colorIndex);
+                colorPoint = points.GetAt(colorIndex);
 
                 // The point's foreground is set before it is read back, so colors holds either the
                 // varied color or the series color.
@@ -145,7 +145,7 @@ namespace Charting21
 
             for (valueIndex = 0; valueIndex < points.Count; valueIndex++)
             {
-                valuePoint = points.abay(valueIndex);
+                valuePoint = points.GetAt(valueIndex);
                 values[valueIndex] = (double)valuePoint.YValue;
             }
 
@@ -167,7 +167,7 @@ namespace Charting21
 
             for (labelIndex = 0; labelIndex < points.Count; labelIndex++)
             {
-                labelPoint = points.abay(labelIndex);
+                labelPoint = points.GetAt(labelIndex);
                 value = labelPoint.YValue;
 
                 percentage = 0d;
@@ -204,7 +204,7 @@ namespace Charting21
             if (!Config2.FeatureFlags.atbg(11012))
             {
                 ChartModel2.ChartArea area = series.aarl();
-                DataPoints2.DataPoint point = series.method_9().abay(index);
+                DataPoints2.DataPoint point = series.method_9().GetAt(index);
 
                 System.Collections.ArrayList labelItems = area.method_7().method_0();
                 Charting18.Axis axis = area.method_1();

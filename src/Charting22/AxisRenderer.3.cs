@@ -443,7 +443,7 @@ namespace Charting22
                 }
                 displayUnitLabel.method_2().aamg.X = bounds.Right - displayUnitLabel.method_2().aamg.Width;
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
-                DataPoints2.DataPoint firstPoint = series.method_9().abay(0);
+                DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
                 string numberFormat = firstPoint != null ? firstPoint.imethod_10() : "";
                 bool isSourceLinked = firstPoint != null ? firstPoint.imethod_12() : false;
                 bool useLinkedFormat = false;
@@ -696,7 +696,7 @@ namespace Charting22
                 SeriesModel.Series2 series = seriesCollection.aali(0);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
-                DataPoints2.DataPoint firstPoint = series.method_9().abay(0);
+                DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
                 bool useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null)
                 {
@@ -928,7 +928,7 @@ namespace Charting22
                 return new Size(0, 0);
             }
             ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-            DataPoints2.DataPoint firstPoint = series.method_9().abay(0);
+            DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
             Stacking.ChartType chartType = series.method_22();
             bpo.LabelStyle labelStyle = axis.GetTickLabels();
             string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : "";

@@ -638,7 +638,7 @@ namespace Charting22
 				ChartArea chartArea = axis.GetScaleInfo();
 				ChartType chartType = series.method_22();
 				LabelStyle tickLabels = axis.GetTickLabels();
-				DataPoint firstPoint = series.method_9().abay(0);
+				DataPoint firstPoint = series.method_9().GetAt(0);
 				string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
 				bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
 				bool useSourceFormat = false;

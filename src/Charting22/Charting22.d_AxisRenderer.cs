@@ -307,7 +307,7 @@ namespace Charting22
 			axis.GetAxisLine().aasv(array[0], array[1]);
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
 			SeriesModel.Series2 series = chartArea.method_7().aali(0);
-			DataPoints2.DataPoint dataPoint = series.method_9().abay(0);
+			DataPoints2.DataPoint dataPoint = series.method_9().GetAt(0);
 			string text = (dataPoint != null) ? dataPoint.vmethod_6() : null;
 			bool flag = dataPoint != null && dataPoint.vmethod_7();
 			bool flag2 = false;

@@ -129,7 +129,7 @@ namespace Charting6
                 int pointTotal = points.Count;
                 for (int j = 0; j < pointTotal; j++)
                 {
-                    DataPoints2.DataPoint point = points.abay(j);
+                    DataPoints2.DataPoint point = points.GetAt(j);
                     // Null entries are skipped and keep whatever formatting they already had.
                     if (point != null)
                     {

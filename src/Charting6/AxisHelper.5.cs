@@ -525,7 +525,7 @@ namespace Charting6
 				{
 					for (int pointIndex = 0; pointIndex < series.method_9().Count; pointIndex++)
 					{
-						DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+						DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 						double value = 0.0;
 						if (isValueAxis)
 						{
@@ -564,7 +564,7 @@ namespace Charting6
 								double stackedValue = value;
 								for (int i = 0; i < index; i++)
 								{
-									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().abay(pointIndex);
+									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
 									if (previous != null)
 									{
 										double previousValue = previous.YValue;
@@ -589,7 +589,7 @@ namespace Charting6
 								double total = 0.0;
 								for (int i = 0; i < index; i++)
 								{
-									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().abay(pointIndex);
+									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
 									if(previous != null)
 									{
 										double previousValue = previous.YValue;
@@ -605,7 +605,7 @@ namespace Charting6
 								}
 								for (int i = 0; i < list.Count; i++)
 								{
-									DataPoints2.DataPoint other = ((SeriesModel.Series2)list[i]).method_9().abay(pointIndex);
+									DataPoints2.DataPoint other = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
 									if(other != null)
 									{
 										double otherValue = other.YValue;
@@ -1101,7 +1101,7 @@ namespace Charting6
 								// later series in the sorted list are not read.
 								break;
 							}
-							DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+							DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 							if (point == null || point.imethod_0())
 							{
 								continue;
@@ -1152,7 +1152,7 @@ namespace Charting6
 							{
 								break;
 							}
-							DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+							DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 							if (point != null && !point.imethod_0())
 							{						
 								double y = point.YValue;
@@ -1238,7 +1238,7 @@ namespace Charting6
 								{
 									break;
 								}
-								DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+								DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 								if (point != null)
 								{
 									double y = point.YValue;
@@ -1289,7 +1289,7 @@ namespace Charting6
 								{
 									break;
 								}
-								DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+								DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 								if (point != null)
 								{
 									double y = point.YValue;

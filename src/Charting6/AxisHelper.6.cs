@@ -674,7 +674,7 @@ namespace Charting6 {
 			enum2=@do.method_22();
 			ChartModel2.ChartArea ehb3=bg.GetScaleInfo();
 			bpo.LabelStyle yf2=bg.GetTickLabels();
-			DataPoints2.DataPoint sad=@do.method_9().abay(0);
+			DataPoints2.DataPoint sad=@do.method_9().GetAt(0);
 			if(sad!=null) format=sad.vmethod_6();
 			bool uOXSlash=sad!=null&&sad.vmethod_7();
 			if(yf2.LinkedSource && sad!=null) usingSpecialW=true;

@@ -218,7 +218,7 @@ namespace Charting8
 								// Reversal uses the series' own point count, not NSeries.
 								if(plotOrderReversed)
 									actualJ = series.method_9().Count - j - 1;
-								chq.DataPoint csr = series.method_9().abay(actualJ);
+								chq.DataPoint csr = series.method_9().GetAt(actualJ);
 							
 								// Points where imethod_0() is true, or whose vmethod_5 text equals
 								// the atbh(245610) string, get no value.

@@ -24,7 +24,7 @@ namespace CsvExport
 			// writer is flushed but not disposed, so the caller's stream stays open.
 			StreamWriter writer = options.isDefaultEncoding ? new StreamWriter(stream) : new StreamWriter(stream, options.GetEncoding());
 			CsvOptions csvOptions = options;
-			WriteSheet(writer, workbook.kgg(), csvOptions);
+			WriteSheet(writer, workbook.Worksheets(), csvOptions);
 			writer.Flush();
 			if (options.GetCompressed())
 			{
@@ -36,7 +36,7 @@ namespace CsvExport
 
 		private static void WriteSheet(StreamWriter writer, Runtime2.Workbook2 workbook, CsvOptions options)
 		{
-			PlaceholderOptions placeholderOptions = workbook.ldg().kep().method_3().method_9();
+			PlaceholderOptions placeholderOptions = workbook.GetWorkbook().GetSettings().method_3().method_9();
 			string delimiter = options.GetDelimiterText();
 			string emptyField;
 			if (options.GetQuoteKind() == QuoteKind.Always)
@@ -51,11 +51,11 @@ namespace CsvExport
 			// In evaluation mode the first sheet is always exported, whatever ldt() returns.
 			if (LicenseLoader.GetStatus() == LicenseStatus.Evaluation)
 			{
-				worksheet = workbook.ldh(0).SheetData();
+				worksheet = workbook.GetSheet(0).SheetData();
 			}
 			else
 			{
-				worksheet = workbook.ldh(workbook.ldt()).SheetData();
+				worksheet = workbook.GetSheet(workbook.ActiveIndex()).SheetData();
 			}
 			int column = 0;
 			int previousRow = -1;

@@ -1171,22 +1171,22 @@ namespace DataBinding
                                 if (positions[j].StartsWith(FeatureFlags.atbh(238826)))
                                 {
                                     marker.afjb = true;
-                                    marker.afjc = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.kgg().method_76());
+                                    marker.afjc = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238854)))
                                 {
                                     marker.afjd = true;
-                                    marker.afje = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.kgg().method_76());
+                                    marker.afje = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238878)))
                                 {
                                     marker.afjf = true;
-                                    marker.afjg = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.kgg().method_76());
+                                    marker.afjg = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238910)))
                                 {
                                     marker.afjh = true;
-                                    marker.afji = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.kgg().method_76());
+                                    marker.afji = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                             }
                         }
@@ -1664,7 +1664,7 @@ namespace DataBinding
             // All sheets are collected, which inserts their rows and columns, before any sheet is
             // filled.
             ArrayList rowSets = new ArrayList();
-            for (int i = 0; i < this.workbook.kgg().Count; i++)
+            for (int i = 0; i < this.workbook.Worksheets().Count; i++)
             {
                 MarkerRowSet rowSet = this.CollectMarkers(i, keepMarkerText);
                 if (rowSet != null && rowSet.Count > 0)
@@ -1692,13 +1692,13 @@ namespace DataBinding
             if (this.autoRecalculate)
             {
                 recalculated = true;
-                this.workbook.kep().qqi(false);
+                this.workbook.GetSettings().qqi(false);
                 this.workbook.kha();
             }
 
-            for (int i = 0; i < this.workbook.kgg().Count; i++)
+            for (int i = 0; i < this.workbook.Worksheets().Count; i++)
             {
-                ChangeList changes = this.workbook.kgg().ldh(i).EnsureValidation();
+                ChangeList changes = this.workbook.Worksheets().GetSheet(i).EnsureValidation();
                 for (int j = 0; j < changes.Count; j++)
                 {
                     if (!changes.opw(j).onh())
@@ -1707,7 +1707,7 @@ namespace DataBinding
                     if (!recalculated)
                     {
                         recalculated = true;
-                        this.workbook.kep().qqi(false);
+                        this.workbook.GetSettings().qqi(false);
                         this.workbook.kha();
                     }
 
@@ -1750,7 +1750,7 @@ namespace DataBinding
         /// </summary>
         private MarkerRowSet CollectMarkers(int sheetIndex, bool keepMarkerText)
         {
-            Sheet sheet = this.workbook.kgg().ldh(sheetIndex);
+            Sheet sheet = this.workbook.Worksheets().GetSheet(sheetIndex);
             MarkerRowSet result = new MarkerRowSet(sheet);
             MarkerInfo marker = null;
             ArrayList rowMarkers = new ArrayList();
@@ -2104,7 +2104,7 @@ namespace DataBinding
 
             for (int s = 0; s < sheet.GetPageSetup().Count; s++)
             {
-                Sheet other = sheet.GetPageSetup().ldh(s);
+                Sheet other = sheet.GetPageSetup().GetSheet(s);
                 WindowCollection windows = other.Windows();
                 for (int w = 0; w < windows.Count; w++)
                 {
@@ -2120,7 +2120,7 @@ namespace DataBinding
                 }
             }
 
-            NamedItemCollection names = sheet.GetPageSetup().lcx();
+            NamedItemCollection names = sheet.GetPageSetup().GetNamedItems();
             for (int k = 0; k < names.Count; k++)
             {
                 PokemonRecord name = names.GetItemAt(k);
@@ -2168,8 +2168,8 @@ namespace DataBinding
                 {
                     ActionKey condition = conditions.vyn(l);
                     // Only entries whose wap() equals row itself move down by count.
-                    if (condition.wap() == row)
-                        condition.waq(condition.wap() + count);
+                    if (condition.LastRow() == row)
+                        condition.waq(condition.LastRow() + count);
                 }
             }
 
@@ -2185,7 +2185,7 @@ namespace DataBinding
         /// </summary>
         public string[] GetDataSourceNames()
         {
-            return this.workbook.kgg().lbd.ubj();
+            return this.workbook.Worksheets().lbd.ubj();
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Debugging
 			px.SheetRange range;
 			int bookIndex;
 
-			range = workbook.method_32().ufc(refIndex);
+			range = workbook.method_32().GetAt(refIndex);
 			bookIndex = range.aehh;
 			firstSheet = range.aehi;
 			lastSheet = range.aehj;
@@ -27,10 +27,10 @@ namespace Debugging
 				if (firstSheet >= 0 && firstSheet < workbook.Count)
 				{
 					string name;
-					name = workbook.ldh(firstSheet).hgq();
+					name = workbook.GetSheet(firstSheet).hgq();
 					if (firstSheet != lastSheet)
 					{
-						name = name + Config2.FeatureFlags.atbh(383542) + workbook.ldh(lastSheet).hgq();
+						name = name + Config2.FeatureFlags.atbh(383542) + workbook.GetSheet(lastSheet).hgq();
 					}
 
 					//single quote check
@@ -77,7 +77,7 @@ namespace Debugging
 				{
 					string file;
 					int slash;
-					file = link.ExpandMacros(workbook.ldg());
+					file = link.ExpandMacros(workbook.GetWorkbook());
 					// Slashes are normalized so the last separator splits the folder from the
 					// bracketed file name.
 					file = file.Replace('/', '\\');

@@ -244,7 +244,7 @@ namespace Decoding
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 
 			Spreadsheet2.Range2 range=this.sheet.EnsureGrouping();
-			App.Records2.PokemonRecord record=this.workbook.kgg().lcx().mqb(Config2.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
+			App.Records2.PokemonRecord record=this.workbook.Worksheets().GetNamedItems().mqb(Config2.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
 			if (record!=null)
 				range.LoadSelection(record);
 			int row=System.BitConverter.ToInt32(this.buffer,0);
@@ -498,8 +498,8 @@ namespace Decoding
 						atu.Codec.mgk(this.buffer,type,id1,id2,value);
 						value.SetValueKind(atu.Codec.mfn(System.BitConverter.ToInt32(this.buffer,16)));
 						int ci=System.BitConverter.ToInt32(this.buffer,8);
-						if ((ci!=-1)&&(ci<this.workbook.kgg().method_56().Count))
-							value.GetTokens().kpb(this.workbook.kgg().method_56().uch(ci));
+						if ((ci!=-1)&&(ci<this.workbook.Worksheets().method_56().Count))
+							value.GetTokens().kpb(this.workbook.Worksheets().method_56().uch(ci));
 						value.SetIsEnabled(!((this.buffer[28]&2)==0));
 						value.SetStyleIndex(System.BitConverter.ToInt16(this.buffer,12));
 						int v1=System.BitConverter.ToInt32(this.buffer,30);
@@ -852,8 +852,8 @@ namespace Decoding
 							minId=blk.ColumnStart;
 						}
 					}
-					string s=byp.CellValue.FormatText(this.workbook.kgg(),item.DisplayBytes(),0,item.DataType(),minRow,minId);
-					string h=byp.CellValue.FormatText(this.workbook.kgg(),item.ResultBytes(),0,item.DataType(),minRow,minId);
+					string s=byp.CellValue.FormatText(this.workbook.Worksheets(),item.DisplayBytes(),0,item.DataType(),minRow,minId);
+					string h=byp.CellValue.FormatText(this.workbook.Worksheets(),item.ResultBytes(),0,item.DataType(),minRow,minId);
 					item.SetDisplayText(s);
 					item.SetResultText(h);
 					continue;
@@ -919,8 +919,8 @@ namespace Decoding
 								minId=blk.ColumnStart;
 							}
 						}
-						string s=byp.CellValue.FormatText(this.workbook.kgg(),item.DisplayBytes(),0,item.DataType(),minRow,minId);
-						string h=byp.CellValue.FormatText(this.workbook.kgg(),item.ResultBytes(),0,item.DataType(),minRow,minId);
+						string s=byp.CellValue.FormatText(this.workbook.Worksheets(),item.DisplayBytes(),0,item.DataType(),minRow,minId);
+						string h=byp.CellValue.FormatText(this.workbook.Worksheets(),item.ResultBytes(),0,item.DataType(),minRow,minId);
 						item.SetDisplayText(s);
 						item.SetResultText(h);
 					}
@@ -1490,8 +1490,8 @@ namespace Decoding
 				else
 					info=columns.quy(j);
 				info.method_6(v);
-				int j1=this.workbook.kgg().method_71();
-				this.workbook.kgg().method_73();
+				int j1=this.workbook.Worksheets().method_71();
+				this.workbook.Worksheets().method_73();
 				info.qvp(((double) (i-j1))/256);
 				if (b) 
 					info.qvs(true);
@@ -1590,8 +1590,8 @@ namespace Decoding
 					w=pixels/12.0;
 				this.sheet.SheetData().ApplyColumnWidth(w);
 			}
-			int cc=((this.workbook.kgg().method_72()*8+this.workbook.kgg().method_73())/8+1)*8;
-			double zoom_level=((double) cc-(double) this.workbook.kgg().method_73())/this.workbook.kgg().method_72();
+			int cc=((this.workbook.Worksheets().method_72()*8+this.workbook.Worksheets().method_73())/8+1)*8;
+			double zoom_level=((double) cc-(double) this.workbook.Worksheets().method_73())/this.workbook.Worksheets().method_72();
 			this.sheet.SheetData().GetCellStore().quq(zoom_level);
 			int i1=System.BitConverter.ToUInt16(this.buffer,6);
 			if ((this.buffer[8]&0x02)!=0)
@@ -1615,7 +1615,7 @@ namespace Decoding
 				case 0x1:
 					if (data[offset+1]<64)
 					{
-						color.SetColor(ft,this.workbook.kgg().method_24().qjv(data[offset+1]));
+						color.SetColor(ft,this.workbook.Worksheets().method_24().qjv(data[offset+1]));
 					}
 					else
 						color.SetOpaque(true);

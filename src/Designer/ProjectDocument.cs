@@ -107,13 +107,13 @@ namespace Designer{
 			// out, so what remains at the end is only the new ones.
 			ArrayList added=new ArrayList(); 
 			for(int i=0; i<fresh.Count(); i++)
-				added.Add(fresh.ovq(i).DefaultCaption()); 
+				added.Add(fresh.GetAt(i).DefaultCaption()); 
 			for(int i=0; i<existingCount; i++){
 				bool keep=false;
 				for(int j=0; j<fresh.Count(); j++)
-					if(fresh.ovq(j).DefaultCaption().Equals(((Sessions.TreeItem)existing[i]).DefaultCaption())){
+					if(fresh.GetAt(j).DefaultCaption().Equals(((Sessions.TreeItem)existing[i]).DefaultCaption())){
 					keep=true;
-					added.Remove(fresh.ovq(j).DefaultCaption());
+					added.Remove(fresh.GetAt(j).DefaultCaption());
 					break;
 				}
 				Sessions.TreeItem candidate=(Sessions.TreeItem) existing[i];
@@ -164,7 +164,7 @@ namespace Designer{
 				for(int i=0; i < this.Model.Headers.Count; i++){
 					object cursorValue = null; 
 					bool hasCursor = false; 
-					Sessions.TreeItem item=this.Items().ovq(i); 
+					Sessions.TreeItem item=this.Items().GetAt(i); 
 					if(!item.IsSourceEnabled() && item.Schema()==null){
 						int cursor=0; 
 						int nullIndex = -1; 
@@ -311,7 +311,7 @@ namespace Designer{
 			if(item.Kind == Axes2.AxisKind.any){ 
 				for(int i = 0; i < this.Rows().Count(); i++) 
 				{
-					Sessions.TreeItem row = this.Rows().ovq(i); 
+					Sessions.TreeItem row = this.Rows().GetAt(i); 
 					if(row.Equals(item)) 
 						return i + OriginX + 1;	
 				} 
@@ -319,7 +319,7 @@ namespace Designer{
 			else if (item.Kind == Axes2.AxisKind.xlNumFmt) { 
 				for(int i=0; i < this.Columns().Count(); i++)
 				{
-					Sessions.TreeItem column = this.Columns().ovq(i); 
+					Sessions.TreeItem column = this.Columns().GetAt(i); 
 					if(column.Equals(item))  
 						return i;  
 				}
@@ -328,7 +328,7 @@ namespace Designer{
 			{ 
 				for(int i=0; i < this.Headers().Count(); i++)
 				{
-					Sessions.TreeItem header = this.Headers().ovq(i); 
+					Sessions.TreeItem header = this.Headers().GetAt(i); 
 					if(header.Equals(item))  
 						return i;  
 				}
@@ -395,16 +395,16 @@ namespace Designer{
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Groups2.Group ValueItem() {
 			if( this.valueSource == null)
-				return this.Host.opd.Book().lhn().ucc(ami.foh.DEFAULT); 
+				return this.Host.opd.Book().GetOwner().ucc(ami.foh.DEFAULT); 
 			if( this.valueSource is string)
-				return this.Host.opd.Book().lhn().uca((string) this.valueSource); 
+				return this.Host.opd.Book().GetOwner().uca((string) this.valueSource); 
 			if(this.valueSource is ami.foh)
 			{
-				return this.Host.opd.Book().lhn().ucc((ami.foh) this.valueSource); 
+				return this.Host.opd.Book().GetOwner().ucc((ami.foh) this.valueSource); 
 			}
 			else if (this.valueSource is Groups2.Group)
 				return (Groups2.Group) this.valueSource; 
-			return this.Host.opd.Book().lhn().ucc(ami.foh.xlSheetHidden); 
+			return this.Host.opd.Book().GetOwner().ucc(ami.foh.xlSheetHidden); 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -452,11 +452,11 @@ namespace Designer{
 		/// name.
 		/// </summary>
 		public void CopyValueFrom(ProjectDocument source) { 
-			Runtime2.Workbook2 book=this.Host.opd.BookName().kgg();
+			Runtime2.Workbook2 book=this.Host.opd.BookName().Worksheets();
 			if((source.Cells.Count ==0) || (source.valueSource != null))
 			{
-				int location = book.lhn().uby( source.ValueItem().GetName()); 
-				Groups2.Group group = book.lhn().ubz(location);	
+				int location = book.GetOwner().uby( source.ValueItem().GetName()); 
+				Groups2.Group group = book.GetOwner().ubz(location);	
 				group.CopyFrom(source.ValueItem()); 
 				this.SetText( group.GetName()); 
 				this.valueSource = group; 
@@ -563,14 +563,14 @@ namespace Designer{
 			}
 
 			for(int i=0; i < this.Items().Count(); i++)
-				if( this.Items().ovq(i).DefaultCaption() == name) {
-					this.SelectItem(kind, this.Items().ovq(i)); 
+				if( this.Items().GetAt(i).DefaultCaption() == name) {
+					this.SelectItem(kind, this.Items().GetAt(i)); 
 					return;
 				}
 		}
 		
 		public void SelectAt(Axes2.AxisKind kind, int index) { 
-			this.SelectItem(kind, this.Items().ovq(index));
+			this.SelectItem(kind, this.Items().GetAt(index));
 				
 		}
 
@@ -584,13 +584,13 @@ namespace Designer{
 
 		public int IndexByName(Axes2.AxisKind kind, string name) { 
 			for(int i=0; i < this.Items().Count(); i++)
-				if( this.Items().ovq(i).DefaultCaption() == name)
-					return this.IndexOf(kind, this.Items().ovq(i)); 
+				if( this.Items().GetAt(i).DefaultCaption() == name)
+					return this.IndexOf(kind, this.Items().GetAt(i)); 
 			return -1;
 		}
 
 		public int IndexAt(Axes2.AxisKind kind, int index) { 
-			return this.IndexOf(kind, this.Items().ovq(index)); 
+			return this.IndexOf(kind, this.Items().GetAt(index)); 
 		}
 
 		public int IndexOf(Axes2.AxisKind kind, Sessions.TreeItem item){
@@ -840,7 +840,7 @@ namespace Designer{
 			this.IsLoaded = false; 
 			this.Properties.SetState (style); 
 			for(int i=0; i<this.Items().Count(); i++){ 
-				Styling4.CellStyle cellStyle = this.Items().ovq(i).ExtendedFlags; 
+				Styling4.CellStyle cellStyle = this.Items().GetAt(i).ExtendedFlags; 
 				switch (style) {
 					case States.AssemblyKind.fileMMyy:
 					case States.AssemblyKind.fileddMMM:
@@ -848,27 +848,27 @@ namespace Designer{
 						cellStyle.alignment=32; 
 						if(this.Columns().Count() >1) 
 							for(int j=0; j< this.Columns().Count()-1; j++) 
-								this.Columns().ovq(j).Underlined(true); 
+								this.Columns().GetAt(j).Underlined(true); 
 						break;
 					case States.AssemblyKind.fileMMdd:
 					case States.AssemblyKind.fileMMMYY:
 						cellStyle.alignment=32;
 						if(this.Columns().Count() >1) 
-							this.Columns().ovq(0).Underlined(true); 
+							this.Columns().GetAt(0).Underlined(true); 
 						break; 
 					case States.AssemblyKind.fileHHmmss:
 					case States.AssemblyKind.filedMYYHmm:
 					case States.AssemblyKind.filehhmm:
 						cellStyle.alignment=160;
 						if(this.Columns().Count() >1) 
-							this.Columns().ovq(0).Underlined(true); 
+							this.Columns().GetAt(0).Underlined(true); 
 						break;
 					case States.AssemblyKind.fileYYYYMd:
 					case States.AssemblyKind.fileYYdd:
 						cellStyle.alignment=160;
 						if(this.Columns().Count() >1) 
 							for(int j=0; j < this.Columns().Count()-1; j++) 
-								this.Columns().ovq(j).Underlined(true); 
+								this.Columns().GetAt(j).Underlined(true); 
 						break;
 					case States.AssemblyKind.fileNumber:
 					case States.AssemblyKind.fileCurrency:
@@ -878,7 +878,7 @@ namespace Designer{
 					case States.AssemblyKind.fileCustom:
 						cellStyle.alignment = 0;
 						if(this.Columns().Count() >1) 
-							this.Columns().ovq(0).Underlined(true); 
+							this.Columns().GetAt(0).Underlined(true); 
 						break;
 				} 
 			} 
@@ -890,7 +890,7 @@ namespace Designer{
 			public void SetHidden(bool value) { 
 			this.hidden = value; 
 			for(int i=0; i < this.Columns().Count(); i++) 
-				this.Columns().ovq(i).Underlined(value); 
+				this.Columns().GetAt(i).Underlined(value); 
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
@@ -1155,7 +1155,7 @@ namespace Designer{
 				if(text.IndexOf(Config2.FeatureFlags.atbh(126454)) != -1 && text.IndexOf
 					(Config2.FeatureFlags.atbh(126460)) == -1){
 					if(descriptor.miu != null) 
-						descriptor.miu = this.Host.opd.BookName().kgg().lcx().mpp(text.Substring(1)).GetLocationRecord();
+						descriptor.miu = this.Host.opd.BookName().Worksheets().GetNamedItems().mpp(text.Substring(1)).GetLocationRecord();
 					descriptor.miw = text.Substring(1); 
 					descriptor.miv = descriptor.miu; 
 					descriptor.mit = descriptor.miu.Worksheet;
@@ -1170,7 +1170,7 @@ namespace Designer{
 							sheetName=text.Substring(0, firstMarker); 
 					}
 
-					Spreadsheet3.Sheet sheet=this.Host.opd.BookName().kgg().ldj(sheetName); 
+					Spreadsheet3.Sheet sheet=this.Host.opd.BookName().Worksheets().FindSheet(sheetName); 
 					if(sheet != null) { 
 						Ranges2.Range2 range=sheet.SheetData().hnb(text); 
 						descriptor.miu = range; 
@@ -1192,10 +1192,10 @@ namespace Designer{
 			for(int i=0; i < names.Length; i++) { 
 				string name=names[i]; 
 				if(name != null){ 
-					Runtime2.Workbook2 book=this.Host.opd.BookName().kgg(); 
+					Runtime2.Workbook2 book=this.Host.opd.BookName().Worksheets(); 
 
 					for(int s=0; s < book.Count; s++) { 
-						Spreadsheet3.Sheet sheet=book.ldh(s); 
+						Spreadsheet3.Sheet sheet=book.GetSheet(s); 
 						for(int d=0; d < sheet.EnsureValidation().Count; d++) { 
 							ProjectDocument other=sheet.EnsureValidation().opw(d); 
 							if(!object.ReferenceEquals(other, this) && object.ReferenceEquals(other.Model, this.Model)) { 
@@ -1292,7 +1292,7 @@ namespace Designer{
 								ushort index=state.GetStatusCode(); 
 								if(index != 65534 && 
 									selection.items.Items.Count > 0 && state.Items.Count >0 &&
-									this.Items().ovq(index).Source != null && this.Items().ovq(index).Source.mqv != null && this.Items().ovq(index).Source.mqv.Count>1) {
+									this.Items().GetAt(index).Source != null && this.Items().GetAt(index).Source.mqv != null && this.Items().GetAt(index).Source.mqv.Count>1) {
 									found = true;
 									break;
 								}
@@ -1510,7 +1510,7 @@ namespace Designer{
 		}
 
 		public void RemoveItemAt(int index) { 
-			Sessions.TreeItem item = this.Items().ovq(index); 
+			Sessions.TreeItem item = this.Items().GetAt(index); 
 			if(item == null || (item.Kind != Axes2.AxisKind.any 
 				&& item.Kind != Axes2.AxisKind.xlNumFmt) )
 				throw new ArgumentException(Config2.FeatureFlags.atbh(126988)); 
@@ -1576,7 +1576,7 @@ namespace Designer{
 		}
 
 		public void SetValueAt(int index, double start, double end, ArrayList kinds, double step) { 
-			Sessions.TreeItem item  = this.Items().ovq(index);
+			Sessions.TreeItem item  = this.Items().GetAt(index);
 			if(item == null || (item.Kind != Axes2.AxisKind.any && item.Kind != Axes2.AxisKind.xlNumFmt) ) 
 				throw new ArgumentException(Config2.FeatureFlags.atbh(127086)); 
 			this.SetValue(item, start, end, kinds, step); 
@@ -1620,7 +1620,7 @@ namespace Designer{
 		}
 
 		public void SetDateAt(int index, System.DateTime start, System.DateTime end, ArrayList kinds, int step) { 
-			Sessions.TreeItem item  = this.Items().ovq(index);
+			Sessions.TreeItem item  = this.Items().GetAt(index);
 			if(item == null || (item.Kind != Axes2.AxisKind.any && item.Kind != Axes2.AxisKind.xlNumFmt)) 
 				throw new ArgumentException(Config2.FeatureFlags.atbh(127384)); 
 			this.SetDate(item, start, end, kinds, step); 
@@ -1734,7 +1734,7 @@ namespace Designer{
 		}
 
 		public void ClearItemAt(int index) { 
-			Sessions.TreeItem item  = this.Items().ovq(index);
+			Sessions.TreeItem item  = this.Items().GetAt(index);
 			if(item == null || (item.Kind != Axes2.AxisKind.any && item.Kind != Axes2.AxisKind.xlNumFmt) ) 
 				throw new ArgumentException(Config2.FeatureFlags.atbh(127858)); 
 			this.ClearItem(item); 
@@ -1917,7 +1917,7 @@ namespace Designer{
 			if(headers.Count() != 0) { 
 				Packets.Record.RecordPacket record = new Packets.Record.RecordPacket();
 				for(int i=0; i < headers.Count(); i++) { 
-					record.SerializeRecord(headers.ovq(i).Display);
+					record.SerializeRecord(headers.GetAt(i).Display);
 					record.WriteTo(writer);
 				}
 			}

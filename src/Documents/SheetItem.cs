@@ -130,7 +130,7 @@ namespace Documents
             if (active)
             {
                 Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
-                worksheet.hni(key.wal(), this.AbsoluteIndex(), false).SetText(value);
+                worksheet.hni(key.FirstRow(), this.AbsoluteIndex(), false).SetText(value);
             }
         }
 
@@ -160,7 +160,7 @@ namespace Documents
         /// </summary>
         internal int AbsoluteIndex()
         {
-            return this.owner.Owner().wan() + this.Index();
+            return this.owner.Owner().FirstColumn() + this.Index();
         }
 
         internal int method_5()
@@ -196,7 +196,7 @@ namespace Documents
                 if (active)
                 {
                     Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
-                    Evaluation2.Cell cell = worksheet.hni(key.wap(), this.AbsoluteIndex(), false);
+                    Evaluation2.Cell cell = worksheet.hni(key.LastRow(), this.AbsoluteIndex(), false);
                     // abg clears the cell. Every other style writes a formula built from its
                     // function code.
                     bool flag2 = value == abf.StyleKind.abg;
@@ -273,10 +273,10 @@ namespace Documents
         public Ranges2.Range2 Validate()
         {
             Owners.ActionKey key = this.owner.Owner();
-            key.wan();
+            key.FirstColumn();
             this.Index();
-            key.wal();
-            key.wap();
+            key.FirstRow();
+            key.LastRow();
             return null;
         }
 

@@ -340,18 +340,18 @@ namespace Documents2
             {
                 if (text2 != null && text2 != "")
                 {
-                    PokemonRecord record = new PokemonRecord(workbook.kgg(), text);
+                    PokemonRecord record = new PokemonRecord(workbook.Worksheets(), text);
                     record.SetDecodedText(SpreadsheetXmlReader.ConvertFormula(text2, null));
-                    workbook.kgg().lcx().mpm(record, false);
+                    workbook.Worksheets().GetNamedItems().mpm(record, false);
                 }
                 else
                 {
                     if (text3 != null && text3 != "")
                     {
-                        PokemonRecord record2 = new PokemonRecord(workbook.kgg(), text);
+                        PokemonRecord record2 = new PokemonRecord(workbook.Worksheets(), text);
                         string text4 = ValueConverter.NormalizeQualifiedName(text3);
                         record2.SetDecodedText('=' + text4);
-                        workbook.kgg().lcx().mpm(record2, false);
+                        workbook.Worksheets().GetNamedItems().mpm(record2, false);
                     }
                 }
             }

@@ -100,7 +100,7 @@ namespace DrawingExport
 
 		private void WriteSheets()
 		{
-			foreach (Sheet current in this.builder.document.kgg())
+			foreach (Sheet current in this.builder.document.Worksheets())
 			{
 				this.WriteSheet(current);
 			}
@@ -124,7 +124,7 @@ namespace DrawingExport
 		{
 			// The element name uses the format's own source index, not its position in this list,
 			// so gaps or reordering in the list do not renumber styles.
-			ArrayList formats = this.builder.document.kgg().method_52();
+			ArrayList formats = this.builder.document.Worksheets().method_52();
 			for (int i = 0; i < formats.Count; i++)
 			{
 				CellFormat format = (CellFormat)formats[i];

@@ -101,7 +101,7 @@ namespace Evaluation2
 
         private bool Is1904()
         {
-            return this.Book().ldg().kep().qqa();
+            return this.Book().GetWorkbook().GetSettings().qqa();
         }
 
         // ---- style ----
@@ -1246,7 +1246,7 @@ namespace Evaluation2
             {
                 return null;
             }
-            return this.Book().lfl().aeyl(-1, entry.formulaBytes, this.row, this.column, true);
+            return this.Book().GetFormulaService().aeyl(-1, entry.formulaBytes, this.row, this.column, true);
         }
 
         /// <summary>
@@ -1287,7 +1287,7 @@ namespace Evaluation2
                 this.ClearContent();
                 return;
             }
-            this.Book().lfl().SetFormula(this, formula, 0, keepText);
+            this.Book().GetFormulaService().SetFormula(this, formula, 0, keepText);
             if (calculate)
             {
                 this.SetDirty(true);
@@ -1313,7 +1313,7 @@ namespace Evaluation2
         /// </summary>
         internal void FillRangeFormula(string formula, int rows, int columns)
         {
-            this.Book().lfl().SetSharedFormula(this, formula, rows, columns);
+            this.Book().GetFormulaService().SetSharedFormula(this, formula, rows, columns);
         }
 
         /// <summary>
@@ -1321,7 +1321,7 @@ namespace Evaluation2
         /// </summary>
         internal byte[] BuildArrayFormula(string formula, Geometry3.Extent area)
         {
-            this.Book().lfl().SetArrayFormula(this, formula, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
+            this.Book().GetFormulaService().SetArrayFormula(this, formula, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
             return this.GetFormulaBytes();
         }
 
@@ -1420,7 +1420,7 @@ namespace Evaluation2
             }
             FormulaEntry entry = this.gzo as FormulaEntry;
             object result = entry == null ? null : entry.cachedValue;
-            byte[] tokens = this.Book().lfl().ComputeFormulaBytes(this, text, 0);
+            byte[] tokens = this.Book().GetFormulaService().ComputeFormulaBytes(this, text, 0);
             FormulaEntry own = new FormulaEntry(null, tokens, result);
             this.gzo = own;
         }
@@ -1439,11 +1439,11 @@ namespace Evaluation2
             Geometry3.Extent area = definition.GetRegion();
             if (definition.IsLocked())
             {
-                this.Book().lfl().SetArrayFormula(this, entry.sourceName, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
+                this.Book().GetFormulaService().SetArrayFormula(this, entry.sourceName, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
             }
             else
             {
-                this.Book().lfl().SetSharedFormula(this, entry.sourceName, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
+                this.Book().GetFormulaService().SetSharedFormula(this, entry.sourceName, area.RowEnd - area.RowStart + 1, area.ColumnEnd - area.ColumnStart + 1);
             }
         }
 

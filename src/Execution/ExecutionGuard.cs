@@ -7,7 +7,7 @@ namespace Execution
 	{
 		internal static void RunWithFlag(Workbook2 workbook)
 		{
-			workbook.kep().qoc = true;
+			workbook.GetSettings().qoc = true;
 			// The finally block clears qoc and calls aiky even when loading throws.
 			try
 			{
@@ -16,7 +16,7 @@ namespace Execution
 			}
 			finally
 			{
-				workbook.kep().qoc = false;
+				workbook.GetSettings().qoc = false;
 				workbook.kdy.mhc.Close();
 			}
 		}

@@ -288,7 +288,7 @@ namespace Export {
                 if (link == null)
                     return;
                 string s = null;
-                int i = link.Classify(Document.project.kgg());
+                int i = link.Classify(Document.project.Worksheets());
                 if (i == 0 || i == 1)
                 {
                     string address = link.Address.Replace(FeatureFlags.atbh(401620), FeatureFlags.atbh(401626));

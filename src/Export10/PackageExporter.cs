@@ -76,7 +76,7 @@ namespace Export10
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
         // The module body part is written only when lbd.method_2 returns non-zero.
-        if (this.workbook.kgg().lbd.method_2() != 0)
+        if (this.workbook.Worksheets().lbd.method_2() != 0)
         {
           string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
           ModuleBodies.ModuleBodyWriter bodyWriter = new ModuleBodies.ModuleBodyWriter(this, this.workbook);
@@ -123,7 +123,7 @@ namespace Export10
         {
           return;
         }
-        if (!this.workbook.khs())
+        if (!this.workbook.HasStorage())
         {
           return;
         }
@@ -132,7 +132,7 @@ namespace Export10
           this.CopyProjectFiles();
           return;
         }
-        Stream sourceStream = this.workbook.kgg().lcz();
+        Stream sourceStream = this.workbook.Worksheets().lcz();
         // The whole source is held in one in-memory buffer before it is stored.
         int length = (int) sourceStream.Length;
         byte[] buffer = new byte[length];
@@ -164,7 +164,7 @@ namespace Export10
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60044));
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x6006E));
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60086));
-        if (this.workbook.kep().method_7())
+        if (this.workbook.GetSettings().method_7())
         {
           this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600A6));
         }
@@ -258,7 +258,7 @@ namespace Export10
         {
           return;
         }
-        bme.EntryList2 niData = this.workbook.kgg().method_39();
+        bme.EntryList2 niData = this.workbook.Worksheets().method_39();
         int num = 0;
         for (int i = 0; i < niData.Count; i++)
         {
@@ -716,8 +716,8 @@ namespace Export10
       {
         if (!Config2.FeatureFlags.atbg(0x4564))
         {
-          PrepareSheets(this.workbook.kgg());
-          this.workbook.kgg().ldl();
+          PrepareSheets(this.workbook.Worksheets());
+          this.workbook.Worksheets().ldl();
           if (this.workbook.kdy != null)
           {
             this.workbook.kdy.mhc.Open();
@@ -791,9 +791,9 @@ namespace Export10
         }
         for (int i = 0; i < book.Count; i++)
         {
-          book.ldh(i).SetBits9And10(false);
+          book.GetSheet(i).SetBits9And10(false);
         }
-        Spreadsheet3.Sheet pages = book.ldh(book.led());
+        Spreadsheet3.Sheet pages = book.GetSheet(book.GetActiveSheetIndex());
         App.Spreadsheet.WorkbookUtilities.BuildSummarySheet(pages);
       }
     }

@@ -137,7 +137,7 @@ namespace Export11
 			if (FeatureFlags.atbg(23928)) {
 				int colors, i;
         
-				AttributeList colormods = _entity.kgg().lhm();
+				AttributeList colormods = _entity.Worksheets().GetAttributes();
 
 				// A null list writes no element. An empty list still writes the element with a
 				// count of 0.
@@ -240,7 +240,7 @@ namespace Export11
 
 			for (int i = start; i < end; i++)
 			{
-				c = _entity.kgg().method_24().GetColorByCode(i);
+				c = _entity.Worksheets().method_24().GetColorByCode(i);
 				a = c.ToArgb();
 				// Substring(2) drops the first two characters of the formatted ARGB value, so that
 				// string must be at least two characters long.
@@ -259,7 +259,7 @@ namespace Export11
 				ArrayList images;
 				int count;
 
-				images = _entity.kgg().method_55();
+				images = _entity.Worksheets().method_55();
         
 				count = images.Count;
 				// An empty list writes no element at all. Section headers differ: they are written
@@ -759,7 +759,7 @@ namespace Export11
 
 		private void WriteTagStyles(XmlTextWriter xmlWriter) 
 		{
-			CellFormatList tagList = _entity.kgg().method_56();
+			CellFormatList tagList = _entity.Worksheets().method_56();
 			int count = tagList.Count;
 			// An empty list writes no element.
 			if (count == 0)

@@ -488,7 +488,7 @@ namespace Export14
                 return;
 
             int lastWritten = -1;
-            Metadata7.Workbook2 book = this.drxView.GetPageSetup().ldg();
+            Metadata7.Workbook2 book = this.drxView.GetPageSetup().GetWorkbook();
             for (int row = 0; row <= this.lastRow; row++)
             {
                 book.kjb();

@@ -42,7 +42,7 @@ namespace Export2
             // an exporter that is already built between single-file and multi-file output.
             this.outputKind = options.GetExportSettings();
             this.saveOptions = options;
-            Runtime2.Workbook2 sheets = workbook.kgg();
+            Runtime2.Workbook2 sheets = workbook.Worksheets();
             // The notice is applied before ldl and before the context exists, so both see the
             // sheets with the notice already added.
             ApplyEvaluationNotice(sheets);
@@ -59,7 +59,7 @@ namespace Export2
             this.outputKind = options.GetExportSettings();
             this.saveOptions = options;
             this.outputPath = path;
-            Runtime2.Workbook2 sheets = workbook.kgg();
+            Runtime2.Workbook2 sheets = workbook.Worksheets();
             ApplyEvaluationNotice(sheets);
             sheets.ldl();
             this.context = new FontSourceContext(workbook, path, folderName, null, options);
@@ -78,9 +78,9 @@ namespace Export2
             }
             for (int i = 0; i < workbook.Count; i++)
             {
-                workbook.ldh(i).SetBits9And10(false);
+                workbook.GetSheet(i).SetBits9And10(false);
             }
-            Sheet sheet = workbook.ldh(workbook.led());
+            Sheet sheet = workbook.GetSheet(workbook.GetActiveSheetIndex());
             WorkbookUtilities.BuildSummarySheet(sheet);
             sheet.SheetData().hqi(3, 2, 1, 7);
             sheet.SheetData().hqi(6, 1, 1, 8);
@@ -122,7 +122,7 @@ namespace Export2
             // Either case falls back to the font set's file name, then to a fixed default.
             // Example: "C:\out\report.mht" gives "report".
             string htmlName = Path.GetFileNameWithoutExtension(this.outputPath);
-            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.khv())) ? FeatureFlags.atbh(112354) : Path.GetFileNameWithoutExtension(this.context.FontSet.khv());
+            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.GetFilePath())) ? FeatureFlags.atbh(112354) : Path.GetFileNameWithoutExtension(this.context.FontSet.GetFilePath());
 
             if (this.outputKind == OutputKind.Mhtml)
             {
@@ -328,7 +328,7 @@ namespace Export2
             // outputPath is always null for an exporter built from a stream, so the name comes
             // from the font set or the fixed default.
             string htmlName = Path.GetFileNameWithoutExtension(this.outputPath);
-            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.khv())) ? FeatureFlags.atbh(112834) : Path.GetFileNameWithoutExtension(this.context.FontSet.khv());
+            if ((htmlName == null) || ((htmlName == ""))) htmlName = (String.IsNullOrEmpty(this.context.FontSet.GetFilePath())) ? FeatureFlags.atbh(112834) : Path.GetFileNameWithoutExtension(this.context.FontSet.GetFilePath());
 
             if (this.outputKind == OutputKind.Mhtml)
             {

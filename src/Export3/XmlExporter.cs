@@ -14,7 +14,7 @@ namespace Export3
 			// Shape numbering starts at 1 and rises by one for each style that is built.
 			this.shapeIndex = 1;
 			this.exporter = exporter;
-			this.stateFlags = exporter.aket.kgg().GetStateFlags();
+			this.stateFlags = exporter.aket.Worksheets().GetStateFlags();
 		}
 
 		internal void WriteDocument(XmlTextWriter writer)

@@ -93,7 +93,7 @@ namespace Export5
                 WriteItems();
                 // The settings below come from the sheet at the index that the collection returns,
                 // not from each sheet.
-                Sheet sheet = this.workbook.kgg().ldh(this.workbook.kgg().ldt());
+                Sheet sheet = this.workbook.Worksheets().GetSheet(this.workbook.Worksheets().ActiveIndex());
                 WriteElement(FeatureFlags.atbh(631034), FeatureFlags.atbh(631060), sheet.Name());
                 WriteElement(FeatureFlags.atbh(631076), FeatureFlags.atbh(631120), sheet.IsLandscape() ? FeatureFlags.atbh(631152) : FeatureFlags.atbh(631138));
                 WriteElement(FeatureFlags.atbh(631164), FeatureFlags.atbh(631196), sheet.Bit4Set() ? FeatureFlags.atbh(631228) : FeatureFlags.atbh(631214));
@@ -102,8 +102,8 @@ namespace Export5
                 // Masking with 16777215 (0xFFFFFF) drops the alpha byte and keeps only red, green
                 // and blue. For example, 0xFF00FF00 becomes 0x00FF00, which is 65280.
                 if (sheet.TabColorFromIndex().IsEmpty) WriteElement(FeatureFlags.atbh(631390), FeatureFlags.atbh(631412), FeatureFlags.atbh(631424)); else WriteElement(FeatureFlags.atbh(631444), FeatureFlags.atbh(631466), ValueConverter.FormatInt(sheet.TabColorFromIndex().ToArgb() & 16777215));
-                WriteElement(FeatureFlags.atbh(631478), FeatureFlags.atbh(631506), this.workbook.kep().qrd() ? FeatureFlags.atbh(631538) : FeatureFlags.atbh(631524));
-                WriteElement(FeatureFlags.atbh(631550), FeatureFlags.atbh(631602), ValueConverter.FormatInt(this.workbook.kep().qrb()));
+                WriteElement(FeatureFlags.atbh(631478), FeatureFlags.atbh(631506), this.workbook.GetSettings().qrd() ? FeatureFlags.atbh(631538) : FeatureFlags.atbh(631524));
+                WriteElement(FeatureFlags.atbh(631550), FeatureFlags.atbh(631602), ValueConverter.FormatInt(this.workbook.GetSettings().qrb()));
                 // The extra zoom values are written only when IsLandscape is set, and they repeat
                 // the same ReferenceSize twice.
                 if (sheet.IsLandscape())
@@ -124,7 +124,7 @@ namespace Export5
             this.writer.WriteAttributeString(FeatureFlags.atbh(631888), FeatureFlags.atbh(631904), null, FeatureFlags.atbh(631916));
             // Writes one entry per sheet, in collection order, using the same sheet lookup as the
             // selected item.
-            for (int index = 0; index < this.workbook.kgg().Count; index++) WriteItem(this.workbook.kgg().ldh(index));
+            for (int index = 0; index < this.workbook.Worksheets().Count; index++) WriteItem(this.workbook.Worksheets().GetSheet(index));
             this.writer.WriteEndElement();
         }
 

@@ -93,7 +93,7 @@ namespace Export9
 		{
 			this.site = site;
 			this.workbook = site.project;
-			this.book = this.workbook.kgg();
+			this.book = this.workbook.Worksheets();
 		}
 
 		internal void WriteDocument(XmlTextWriter writer)
@@ -137,7 +137,7 @@ namespace Export9
 		/// </summary>
 		private void WriteFileSharing(XmlTextWriter writer)
 		{
-			apt.CalcContext settings = this.workbook.kep();
+			apt.CalcContext settings = this.workbook.GetSettings();
 			if (!settings.qsd() && settings.GetReservationHash() == 0)
 			{
 				return;
@@ -177,7 +177,7 @@ namespace Export9
 			{
 				writer.WriteAttributeString(_HIDEPIVOTLISTATTRIBUTE, _TRUEVALUE);
 			}
-			if (this.workbook.kep().qqa())
+			if (this.workbook.GetSettings().qqa())
 			{
 				writer.WriteAttributeString(_DATE1904ATTRIBUTE, _TRUEVALUE);
 			}
@@ -223,13 +223,13 @@ namespace Export9
 		/// </summary>
 		private void WriteViews(XmlTextWriter writer)
 		{
-			apt.CalcContext settings = this.workbook.kep();
+			apt.CalcContext settings = this.workbook.GetSettings();
 			writer.WriteStartElement(_VIEWSELEMENT, _NAMESPACE);
 			writer.WriteStartElement(_VIEWELEMENT, _NAMESPACE);
-			writer.WriteAttributeString(_ACTIVETABATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.book.led()));
-			if (this.book.lgn() != 0)
+			writer.WriteAttributeString(_ACTIVETABATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.book.GetActiveSheetIndex()));
+			if (this.book.FirstVisibleIndex() != 0)
 			{
-				writer.WriteAttributeString(_FIRSTSHEETATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.book.lgn()));
+				writer.WriteAttributeString(_FIRSTSHEETATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.book.FirstVisibleIndex()));
 			}
 			if (!settings.qrh())
 			{
@@ -322,7 +322,7 @@ namespace Export9
 		/// </summary>
 		private void WriteNames(XmlTextWriter writer)
 		{
-			Sheets.Names.NamedItemCollection names = this.book.lcx();
+			Sheets.Names.NamedItemCollection names = this.book.GetNamedItems();
 			if (names.Count == 0)
 			{
 				return;
@@ -362,7 +362,7 @@ namespace Export9
 
 		private void WriteCalculation(XmlTextWriter writer)
 		{
-			apt.CalcContext settings = this.workbook.kep();
+			apt.CalcContext settings = this.workbook.GetSettings();
 			writer.WriteStartElement(_CALCULATIONELEMENT, _NAMESPACE);
 			if (settings.GetCalcId() != null)
 			{

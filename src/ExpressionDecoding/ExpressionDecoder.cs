@@ -1382,7 +1382,7 @@ namespace ExpressionDecoding
 						ushort	RefSheet	= BitConverter.ToUInt16( bArr, 1 );
 						int	iXti	= BitConverter.ToUInt16( bArr, 3 );
 
-						Int32	iSupbook = _host.method_32().ufo( RefSheet );
+						Int32	iSupbook = _host.method_32().GetSheetAt( RefSheet );
 
 						EntryList2	Doc	= _host.method_39();
 						if( Doc != null && Doc.Count != 0 )
@@ -1401,7 +1401,7 @@ namespace ExpressionDecoding
 				
 					int	iName	= BitConverter.ToUInt16( bArr, 1 ) - 1;
 
-					PokemonRecord	NameRecord	= _host.lcx().mpo( iName );
+					PokemonRecord	NameRecord	= _host.GetNamedItems().mpo( iName );
 
 					if( !HasSpecialFunction )
 					{					

@@ -46,7 +46,7 @@ namespace Fills
 					return RgbValue();
 			}
 
-			int nColor = ToBgrInt(pColorList.ldg());
+			int nColor = ToBgrInt(pColorList.GetWorkbook());
 			Colors3.ColorPalette pPalette = pColorList.method_24();
 
 			for (int i = 8; i <= 63; i++)
@@ -84,7 +84,7 @@ namespace Fills
 					return RgbValue();
 			}
 
-			int nColor = ToBgrInt(pColorList.ldg());
+			int nColor = ToBgrInt(pColorList.GetWorkbook());
 
 			Colors3.ColorPalette pPalette = pColorList.method_24();
 
@@ -207,7 +207,7 @@ namespace Fills
   				  case 2:
 					  pColor = pWorkBook.kec.ubp(i);break;
   				  case 3:
-					  pColor = pWorkBook.kgg().method_24().GetColorAt(i);break;
+					  pColor = pWorkBook.Worksheets().method_24().GetColorAt(i);break;
   				  case 4:
 					  return Color.Empty;
    			}

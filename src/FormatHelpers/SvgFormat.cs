@@ -16,7 +16,7 @@ namespace FormatHelpers
         internal static double ToPixels(double value)
         {
             // Multiplies by 96 before calling afrr, so 1.5 becomes 144 before that call.
-            return UnitConverter.afrr(value * 96.0);
+            return UnitConverter.PointsToInches(value * 96.0);
         }
 
         internal static string FormatLength(double value)

@@ -288,7 +288,7 @@ namespace Formatting
 		public double GetWidth()
 		{
 			int num = 0x254d;
-			if (_innerobject.method_25().ldg().method_24())
+			if (_innerobject.method_25().GetWorkbook().method_24())
 			{
 				if (_innerobject.ktq() != null)
 				{

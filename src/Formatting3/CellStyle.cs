@@ -715,7 +715,7 @@ namespace Formatting3
             {
                 return null;
             }
-            return this.workbook.ldg();
+            return this.workbook.GetWorkbook();
         }
 
         /// <summary>

@@ -1192,7 +1192,7 @@ namespace FormulaEncoding
                         return;
                     }
 
-                    if (workbook.ldg().kep().qoc)
+                    if (workbook.GetWorkbook().GetSettings().qoc)
                     {
                         // The length is recomputed from the converted text, which is still
                         // expected to start and end with a quote.
@@ -1763,7 +1763,7 @@ namespace FormulaEncoding
                 int S1 = PP[0];
 
                 if (S1 == -1)
-                    S1 = workbook.method_32().ufk(arrayIdx, -1);
+                    S1 = workbook.method_32().FindOrAddSingle(arrayIdx, -1);
 
                 byte[] pBytes = new byte[15];
                 Array.Copy(BitConverter.GetBytes((ushort)S1), 0, pBytes, 1, 2);
@@ -2013,11 +2013,11 @@ namespace FormulaEncoding
 
                 // The entry is added first, so Count - 1 below is its own position.
                 workbook.method_39().tze(CRgObj);
-                refIndex = workbook.method_32().uff((ushort)(workbook.method_39().Count - 1), 0xFFFE, 0xFFFE);
+                refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 0xFFFE, 0xFFFE);
             }
             else
             {
-                refIndex = workbook.method_32().ufm(idxL, 0xFFFE, 0xFFFE);
+                refIndex = workbook.method_32().IndexOfSpan(idxL, 0xFFFE, 0xFFFE);
 
                 for (int x = 0; x < CRgObj.Items.Count; x++)
                 {
@@ -2228,7 +2228,7 @@ namespace FormulaEncoding
                 if (fg.GetNodeKind() == NodeKind.Function)
                     fg.SetNodeKind(NodeKind.Name);
 
-                int[] PP = workbook.lcx().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, fg.GetNodeKind() == NodeKind.Name, true);
+                int[] PP = workbook.GetNamedItems().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, fg.GetNodeKind() == NodeKind.Name, true);
                 int FuncIndex = PP[0];
                 int FuncAddress = PP[1];
 
@@ -2267,7 +2267,7 @@ namespace FormulaEncoding
                     // That is where EncodeFormula puts the prefix in a name part, right after the
                     // 4-byte length. If it is there, this formula gets the prefix too. The check
                     // is skipped once the flag is already set.
-                    PokemonRecord RR = workbook.lcx().mpo(FuncAddress);
+                    PokemonRecord RR = workbook.GetNamedItems().mpo(FuncAddress);
                     byte[] RsD = RR.GetRawData();
 
                     if (RsD != null && RsD.Length > 8 && RsD[4] == 0x19 && RsD[5] == 0x01)
@@ -2298,7 +2298,7 @@ namespace FormulaEncoding
 
             try
             {
-                int[] found = workbook.lcx().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, true, true);
+                int[] found = workbook.GetNamedItems().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, true, true);
                 int tableIndex = found[0];
                 int nameIndex = found[1];
 
@@ -2411,7 +2411,7 @@ namespace FormulaEncoding
         {
             int S = -1;
 
-            if (BooknameIndex == wb.method_36()) S = wb.lcx().mpl(IndexToDef, N);
+            if (BooknameIndex == wb.method_36()) S = wb.GetNamedItems().mpl(IndexToDef, N);
             else
             {
                 // Only the first and last characters are dropped, for names that start with a

@@ -46,22 +46,22 @@ namespace FormulaEvaluation
 			if (FeatureFlags.atbg(13420)) return array;
 			if (data == null) return null;
 			array = null;
-			if (source.ldg().method_21() == target.ldg().method_21())
+			if (source.GetWorkbook().method_21() == target.GetWorkbook().method_21())
 			{
 				array = new byte[data.Length];
 				Array.Copy(data, 0, array, 0, data.Length);
 				return array;
 			}
-			switch (source.ldg().method_21())
+			switch (source.GetWorkbook().method_21())
 			{
 			case ValueKind.Legacy:
-				if (target.ldg().method_21() == ValueKind.Current)
+				if (target.GetWorkbook().method_21() == ValueKind.Current)
 				{
 					array = Transcoder.Encode(data, offset, length, flags, false);
 				}
 				break;
 			case ValueKind.Current:
-				switch (target.ldg().method_21())
+				switch (target.GetWorkbook().method_21())
 				{
 				case ValueKind.Legacy:
 					array = BlockTranscoder.Decode(data, offset);
@@ -311,7 +311,7 @@ namespace FormulaEvaluation
 		{
 			if (writer == null)
 			{
-				writer = workbook.ldg().method_24() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
+				writer = workbook.GetWorkbook().method_24() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
 			}
 			return writer.amsa(index, -1, data, row, column, withEquals);
 		}
@@ -336,7 +336,7 @@ namespace FormulaEvaluation
 
 		internal FormulaNode BuildFormula(Cell cell, byte[] data, int length)
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 			{
 				return tokenParser.ParseTokens(cell, data, length);
 			}
@@ -346,7 +346,7 @@ namespace FormulaEvaluation
 
 		internal bool HasValue()
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 			{
 				return tokenParser.HasSpecialFunction;
 			}
@@ -360,7 +360,7 @@ namespace FormulaEvaluation
 		/// </summary>
 		internal bool HasRecordType(byte recordType, byte[] buffer)
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 			{
 				int num = BitConverter.ToInt32(buffer, 0);
 				return num == 7 && buffer[4] == recordType;
@@ -375,7 +375,7 @@ namespace FormulaEvaluation
 		/// </summary>
 		internal void ReadCellAddress(byte[] buffer, out int index, out int length)
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 			{
 				index = (int)BitConverter.ToUInt32(buffer, 5);
 				length = (int)DebugHelpers.ReadUInt14Value(buffer, 9);

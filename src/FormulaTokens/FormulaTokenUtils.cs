@@ -257,12 +257,12 @@ namespace FormulaTokens
 						else
 						{
 							int refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							if (sourceBook.method_32().ufo(refIndex) != bookIndex)
+							if (sourceBook.method_32().GetSheetAt(refIndex) != bookIndex)
 							{
 								pos += 7;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().ufp(refIndex);
+							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 7;
@@ -271,7 +271,7 @@ namespace FormulaTokens
 							row = BitConverter.ToUInt16(tokens, pos + 3);
 							column = tokens[pos + 5];
 						}
-						worksheet = targetBook.ldh(sheetIndex).SheetData();
+						worksheet = targetBook.GetSheet(sheetIndex).SheetData();
 						cell = worksheet.FindCell(row, column);
 						if (cell != null)
 						{
@@ -292,12 +292,12 @@ namespace FormulaTokens
 						else
 						{
 							int refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							if (sourceBook.method_32().ufo(refIndex) != bookIndex)
+							if (sourceBook.method_32().GetSheetAt(refIndex) != bookIndex)
 							{
 								pos += 11;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().ufp(refIndex);
+							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 11;
@@ -308,7 +308,7 @@ namespace FormulaTokens
 							column = tokens[pos + 7];
 							lastColumn = tokens[pos + 9];
 						}
-						worksheet = targetBook.ldh(sheetIndex).SheetData();
+						worksheet = targetBook.GetSheet(sheetIndex).SheetData();
 						for (int currentRow = row; currentRow <= lastRow; currentRow++)
 						{
 							EventList cells = worksheet.FindRow(currentRow);
@@ -455,7 +455,7 @@ namespace FormulaTokens
 					Array.Copy(tokens, end, result, value + 2, tokens.Length - end);
 				}
 			}
-			int externSheet = sheet.Book().method_32().ufk(sheet.Book().method_36(), sheet.SheetIndex());
+			int externSheet = sheet.Book().method_32().FindOrAddSingle(sheet.Book().method_36(), sheet.SheetIndex());
 			byte[] referenceHeader = new byte[3];
 			referenceHeader[0] = 91;
 			Array.Copy(BitConverter.GetBytes((ushort)externSheet), 0, referenceHeader, 1, 2);
@@ -481,7 +481,7 @@ namespace FormulaTokens
 							int tableId = BitConverter.ToInt32(tokens, pos + 6);
 							int rowOffset = BitConverter.ToUInt16(tokens, pos + 10);
 							ActionKey table = sheet.EnsureOutline().vyx(tableId);
-							if (table != null && rowOffset < table.wat().Count)
+							if (table != null && rowOffset < table.GetItems().Count)
 							{
 								Array.Copy(referenceHeader, 0, result, outPos, 3);
 								if ((tokens[pos + 5] & 8) != 0)
@@ -496,13 +496,13 @@ namespace FormulaTokens
 								{
 									result[outPos] = 59;
 								}
-								int column = table.wan() + rowOffset;
-								int firstRow = table.wal();
+								int column = table.FirstColumn() + rowOffset;
+								int firstRow = table.FirstRow();
 								if (table.method_48() > 0)
 								{
 									firstRow++;
 								}
-								int lastRow = table.wap();
+								int lastRow = table.LastRow();
 								if (table.method_19())
 								{
 									lastRow--;
@@ -619,9 +619,9 @@ namespace FormulaTokens
 						break;
 					case 35: case 67: case 99:
 						index = BitConverter.ToUInt16(tokens, pos + 1) - 1;
-						if (index < book.lcx().Count && index >= 0)
+						if (index < book.GetNamedItems().Count && index >= 0)
 						{
-							PokemonRecord name = book.lcx().mpo(index);
+							PokemonRecord name = book.GetNamedItems().mpo(index);
 							if (name.GetRawData() != null)
 							{
 								VisitReferencedNames(name.GetRawData(), -1, -1, cell);
@@ -656,12 +656,12 @@ namespace FormulaTokens
 						break;
 					case 57: case 89: case 121:
 						index = BitConverter.ToUInt16(tokens, pos + 1);
-						if (book.method_32().ufo(index) == book.method_36())
+						if (book.method_32().GetSheetAt(index) == book.method_36())
 						{
 							index = BitConverter.ToUInt16(tokens, pos + 3) - 1;
-							if (index < book.lcx().Count && index >= 0)
+							if (index < book.GetNamedItems().Count && index >= 0)
 							{
-								PokemonRecord name = book.lcx().mpo(index);
+								PokemonRecord name = book.GetNamedItems().mpo(index);
 								if (name.GetRawData() != null)
 								{
 									VisitReferencedNames(name.GetRawData(), -1, -1, cell);
@@ -672,12 +672,12 @@ namespace FormulaTokens
 						break;
 					case 58: case 90: case 122:
 						index = BitConverter.ToUInt16(tokens, pos + 1);
-						index = book.method_32().ufp(index);
+						index = book.method_32().GetFirstAt(index);
 						if (index >= 0 && index < book.Count)
 						{
 							int row = BitConverter.ToUInt16(tokens, pos + 3);
 							int column = tokens[pos + 5];
-							referenced = book.ldh(index).SheetData().FindCell(row, column);
+							referenced = book.GetSheet(index).SheetData().FindCell(row, column);
 							if (referenced != null)
 							{
 								referenced.RemoveDependent(cell);
@@ -1055,18 +1055,18 @@ namespace FormulaTokens
 							}
 							else if (crossBook)
 							{
-								PokemonRecord name = sourceBook.lcx().mpo(nameIndex);
+								PokemonRecord name = sourceBook.GetNamedItems().mpo(nameIndex);
 								if (name.GetPosition() != -1)
 								{
 									return false;
 								}
 								int scope = targetSheet.SheetIndex();
-								if (targetBook.lcx().mqa(name.GetSpeciesName(), -1, false) == -1)
+								if (targetBook.GetNamedItems().mqa(name.GetSpeciesName(), -1, false) == -1)
 								{
 									scope = -1;
 								}
-								int added = targetBook.lcx().mpk(scope, name.GetSpeciesNameRaw());
-								PokemonRecord copy = targetBook.lcx().mpo(added);
+								int added = targetBook.GetNamedItems().mpk(scope, name.GetSpeciesNameRaw());
+								PokemonRecord copy = targetBook.GetNamedItems().mpo(added);
 								copy.CopyStateFrom(name);
 								nameMap.Add(nameIndex, added);
 								newIndex = added + 1;
@@ -1094,7 +1094,7 @@ namespace FormulaTokens
 						{
 							if (crossBook)
 							{
-								int bookIndex = sourceBook.method_32().ufo(index);
+								int bookIndex = sourceBook.method_32().GetSheetAt(index);
 								if (sourceBook.method_36() == bookIndex)
 								{
 									return false;
@@ -1425,7 +1425,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -1444,7 +1444,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -1635,7 +1635,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) == sheet.SheetIndex() && IsRowRelative(tokens[start + 6]))
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) == sheet.SheetIndex() && IsRowRelative(tokens[start + 6]))
 						{
 							int row = BitConverter.ToUInt16(tokens, start + 3);
 							if (ShiftCoordinateClamped(firstRow, delta, ref row, 65535))
@@ -1650,7 +1650,7 @@ namespace FormulaTokens
 						start += 7;
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -1893,7 +1893,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -1912,7 +1912,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -2030,9 +2030,9 @@ namespace FormulaTokens
 						if (!external)
 						{
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 1) - 1;
-							if (nameIndex >= 0 && nameIndex < book.lcx().Count)
+							if (nameIndex >= 0 && nameIndex < book.GetNamedItems().Count)
 							{
-								PokemonRecord name = book.lcx().mpo(nameIndex);
+								PokemonRecord name = book.GetNamedItems().mpo(nameIndex);
 								byte[] formula = name.GetRawData();
 								if (formula != null)
 								{
@@ -2144,8 +2144,8 @@ namespace FormulaTokens
 								break;
 							}
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().ufo(refIndex);
-							sheetIndex = book.method_32().ufp(refIndex);
+							bookIndex = book.method_32().GetSheetAt(refIndex);
+							sheetIndex = book.method_32().GetFirstAt(refIndex);
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 3) - 1;
 							LinkTarget link = book.method_39().tzc(bookIndex);
 							NameEntry entry = (NameEntry)link.Items[nameIndex];
@@ -2156,15 +2156,15 @@ namespace FormulaTokens
 					case 58: case 90: case 122:
 						{
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().ufo(refIndex);
-							sheetIndex = book.method_32().ufp(refIndex);
+							bookIndex = book.method_32().GetSheetAt(refIndex);
+							sheetIndex = book.method_32().GetFirstAt(refIndex);
 							row = BitConverter.ToUInt16(tokens, pos + 3);
 							column = tokens[pos + 5];
 							if (!external && bookIndex == book.method_36())
 							{
 								if (sheetIndex >= 0 && sheetIndex <= book.Count)
 								{
-									string name = book.ldh(sheetIndex).Name();
+									string name = book.GetSheet(sheetIndex).Name();
 									range = new NamedRange(false, bookName, name, row, column);
 									references.AddUnique(range);
 								}
@@ -2184,8 +2184,8 @@ namespace FormulaTokens
 					case 59: case 91: case 123:
 						{
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().ufo(refIndex);
-							sheetIndex = book.method_32().ufp(refIndex);
+							bookIndex = book.method_32().GetSheetAt(refIndex);
+							sheetIndex = book.method_32().GetFirstAt(refIndex);
 							row = BitConverter.ToUInt16(tokens, pos + 3);
 							lastRow = BitConverter.ToUInt16(tokens, pos + 5);
 							column = tokens[pos + 7];
@@ -2194,7 +2194,7 @@ namespace FormulaTokens
 							{
 								if (sheetIndex >= 0 && sheetIndex <= book.Count)
 								{
-									string name = book.ldh(sheetIndex).Name();
+									string name = book.GetSheet(sheetIndex).Name();
 									range = new NamedRange(false, bookName, name, row, column, lastRow, lastColumn);
 									references.AddUnique(range);
 								}
@@ -2467,7 +2467,7 @@ namespace FormulaTokens
 					case 57: case 89: case 121:
 					case 58: case 90: case 122:
 					case 60: case 92: case 124:
-						if (book.method_32().ufo(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
+						if (book.method_32().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
 						{
 							return true;
 						}
@@ -2475,7 +2475,7 @@ namespace FormulaTokens
 						break;
 					case 59: case 91: case 123:
 					case 61: case 93: case 125:
-						if (book.method_32().ufo(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
+						if (book.method_32().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
 						{
 							return true;
 						}
@@ -2898,12 +2898,12 @@ namespace FormulaTokens
 					case 58: case 90: case 122:
 						{
 							int sheetReference = BitConverter.ToUInt16(tokens, start + 1);
-							int sheetIndex = book.method_32().ufr(book, sheetReference);
+							int sheetIndex = book.method_32().FindSingleCellIndex(book, sheetReference);
 							if (sheetIndex >= 0 && sheetIndex < book.Count)
 							{
 								int row = BitConverter.ToUInt16(tokens, start + 3);
 								int column = tokens[start + 5];
-								range = new Range2(row, column, 1, 1, book.ldh(sheetIndex).SheetData());
+								range = new Range2(row, column, 1, 1, book.GetSheet(sheetIndex).SheetData());
 								ranges.Add(range);
 							}
 							start += 7;
@@ -2912,14 +2912,14 @@ namespace FormulaTokens
 					case 59: case 91: case 123:
 						{
 							int sheetReference = BitConverter.ToUInt16(tokens, start + 1);
-							int sheetIndex = book.method_32().ufr(book, sheetReference);
+							int sheetIndex = book.method_32().FindSingleCellIndex(book, sheetReference);
 							if (sheetIndex >= 0 && sheetIndex < book.Count)
 							{
 								int row = BitConverter.ToUInt16(tokens, start + 3);
 								int lastRow = BitConverter.ToUInt16(tokens, start + 5);
 								int column = tokens[start + 7];
 								int lastColumn = tokens[start + 9];
-								range = new Range2(row, column, lastRow - row + 1, lastColumn - column + 1, book.ldh(sheetIndex).SheetData());
+								range = new Range2(row, column, lastRow - row + 1, lastColumn - column + 1, book.GetSheet(sheetIndex).SheetData());
 								ranges.Add(range);
 							}
 							start += 11;
@@ -3012,7 +3012,7 @@ namespace FormulaTokens
 						{
 							int index = BitConverter.ToUInt16(tokens, start + 3) - 1;
 							int reference = BitConverter.ToUInt16(tokens, start + 1);
-							if (map[index] != null && book.method_32().ufo(reference) == book.method_36())
+							if (map[index] != null && book.method_32().GetSheetAt(reference) == book.method_36())
 							{
 								int newIndex = (int)map[index];
 								if (newIndex != index && newIndex >= 0)
@@ -3385,7 +3385,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3402,7 +3402,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -3552,7 +3552,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3576,7 +3576,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -3717,7 +3717,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3734,7 +3734,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4052,7 +4052,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -4076,7 +4076,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4222,7 +4222,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -4245,7 +4245,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4523,7 +4523,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().ufp(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}

@@ -3212,7 +3212,7 @@ namespace Formulas {
                 int firstIndex = 0;
                 int j;
                 for(j = 0; j < this.workbook.Count; j++)
-                    if(this.workbook.ldh(j).hgq().ToUpper() == text) {
+                    if(this.workbook.GetSheet(j).hgq().ToUpper() == text) {
                         found = true;
                         firstIndex = j;
                         break;
@@ -3224,15 +3224,15 @@ namespace Formulas {
                 found = false;
                 int lastIndex = 0;
                 for(j = 0; j < this.workbook.Count; j++)
-                    if(this.workbook.ldh(j).hgq().ToUpper() == text) {
+                    if(this.workbook.GetSheet(j).hgq().ToUpper() == text) {
                         lastIndex = j;
                         found = true;
                         break;
                     }
                 if(found && lastIndex >= firstIndex) {
-                    int referenceIndex = this.workbook.method_32().ufm(linkIndex, firstIndex, lastIndex);
+                    int referenceIndex = this.workbook.method_32().IndexOfSpan(linkIndex, firstIndex, lastIndex);
                     if(referenceIndex == -1)
-                        referenceIndex = this.workbook.method_32().uff((ushort)linkIndex, (ushort)firstIndex, (ushort)lastIndex);
+                        referenceIndex = this.workbook.method_32().AppendSpan((ushort)linkIndex, (ushort)firstIndex, (ushort)lastIndex);
                     byte[] array = new byte[11];
                     Array.Copy(BitConverter.GetBytes((ushort)referenceIndex), 0, array, 1, 2);
                     bool rowAbsolute = false;
@@ -3377,7 +3377,7 @@ namespace Formulas {
                 int[] resolved = FormulaHelpers.ResolveReference(this.workbook, sheetName);
                 int referenceIndex = resolved[0];
                 if(referenceIndex == -1)
-                    referenceIndex = this.workbook.method_32().ufk(linkIndex, -1);
+                    referenceIndex = this.workbook.method_32().FindOrAddSingle(linkIndex, -1);
                 byte[] array = new byte[11];
                 Array.Copy(BitConverter.GetBytes((ushort)referenceIndex), 0, array, 1, 2);
                 first = first.Substring(separator + 1);
@@ -3595,9 +3595,9 @@ namespace Formulas {
                 link.Items.Add(entry);
                 nameIndex = 1;
                 this.workbook.method_39().tze(link);
-                referenceIndex = this.workbook.method_32().uff((ushort)(this.workbook.method_39().Count - 1), 65534, 65534);
+                referenceIndex = this.workbook.method_32().AppendSpan((ushort)(this.workbook.method_39().Count - 1), 65534, 65534);
             } else {
-                referenceIndex = this.workbook.method_32().ufm(linkIndex, 65534, 65534);
+                referenceIndex = this.workbook.method_32().IndexOfSpan(linkIndex, 65534, 65534);
                 linkFound = true;
                 for(i = 0; i < link.Items.Count; i++) {
                     NameEntry existing = (NameEntry)link.Items[i];
@@ -3729,7 +3729,7 @@ namespace Formulas {
                 if(node.GetNodeKind() == NodeKind.Function)
                     node.SetNodeKind(NodeKind.NamedFunction);
 
-                int[] lookup = this.workbook.lcx().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
+                int[] lookup = this.workbook.GetNamedItems().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
 
@@ -3774,7 +3774,7 @@ namespace Formulas {
             this.workbook.method_36();
 
             try {
-                int[] lookup = this.workbook.lcx().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, true, true);
+                int[] lookup = this.workbook.GetNamedItems().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, true, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
                 byte[] array;
@@ -3845,7 +3845,7 @@ namespace Formulas {
             byte[] array = null;
             int nameIndex = -1;
             if(linkIndex == localLink) {
-                nameIndex = workbook.lcx().mpl(sheetIndex, name);
+                nameIndex = workbook.GetNamedItems().mpl(sheetIndex, name);
             } else {
                 if(name.Length > 2 && name[0] == '\'') {
                     name = name.Substring(1, name.Length - 2);

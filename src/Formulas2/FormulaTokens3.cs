@@ -268,13 +268,13 @@ namespace Formulas2
 						else
 						{
 							refIndex = BitConverter.ToUInt16(data, pos + 1);
-							bookRef = sourceBook.method_32().ufo(refIndex);
+							bookRef = sourceBook.method_32().GetSheetAt(refIndex);
 							if (bookRef != bookIndex)
 							{
 								pos += 9;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().ufp(refIndex);
+							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
 							// Sheet indexes outside targetBook are skipped, so ldh is only given
 							// positions the book has.
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
@@ -285,7 +285,7 @@ namespace Formulas2
 							firstRow = BitConverter.ToInt32(data, pos + 3);
 							firstColumn = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 7);
 						}
-						worksheet = targetBook.ldh(sheetIndex).SheetData();
+						worksheet = targetBook.GetSheet(sheetIndex).SheetData();
 						// The value is stored in target under the same row and column it has on
 						// the sheet.
 						cell = worksheet.FindCell(firstRow, firstColumn);
@@ -311,13 +311,13 @@ namespace Formulas2
 						else
 						{
 							refIndex = BitConverter.ToUInt16(data, pos + 1);
-							bookRef = sourceBook.method_32().ufo(refIndex);
+							bookRef = sourceBook.method_32().GetSheetAt(refIndex);
 							if (bookRef != bookIndex)
 							{
 								pos += 15;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().ufp(refIndex);
+							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 15;
@@ -328,7 +328,7 @@ namespace Formulas2
 							firstColumn = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11);
 							lastColumn = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 13);
 						}
-						worksheet = targetBook.ldh(sheetIndex).SheetData();
+						worksheet = targetBook.GetSheet(sheetIndex).SheetData();
 						// Rows absent from the sheet are skipped whole, and within a present row
 						// only existing cells are copied. Example: an area on rows 2..4 whose row
 						// 3 is missing visits rows 2 and 4 only.
@@ -516,7 +516,7 @@ namespace Formulas2
 					Array.Copy(data, end, result, newLength + outPos, data.Length - end);
 			}
 			// The same two-byte sheet reference goes into every replacement token at offset 1.
-			int sheetRef = sheet.Book().method_32().ufk(sheet.Book().method_36(), sheet.SheetIndex());
+			int sheetRef = sheet.Book().method_32().FindOrAddSingle(sheet.Book().method_36(), sheet.SheetIndex());
 			byte[] prefix = new byte[3];
 			prefix[0] = 91;
 			Array.Copy(BitConverter.GetBytes((ushort)sheetRef), 0, prefix, 1, 2);
@@ -555,7 +555,7 @@ namespace Formulas2
 						int rowIndex = BitConverter.ToInt32(data, pos + 6);
 						int itemIndex = BitConverter.ToUInt16(data, pos + 10);
 						Owners.ActionKey key = sheet.EnsureOutline().vyx(rowIndex);
-						if (key != null && itemIndex < key.wat().Count)
+						if (key != null && itemIndex < key.GetItems().Count)
 						{
 							Array.Copy(prefix, 0, result, outPos, 3);
 							// Bit 8 of byte +5 selects the 123 variant, bit 4 the 91 variant, and
@@ -568,13 +568,13 @@ namespace Formulas2
 								result[outPos] = 59;
 							// Both column ends get the same column, the item index added to wan().
 							// Example: wan() 3 and item 2 give column 5 at both ends.
-							int column = key.wan() + itemIndex;
-							int firstRow = key.wal();
+							int column = key.FirstColumn() + itemIndex;
+							int firstRow = key.FirstRow();
 							// The first row moves down by one when method_48() is positive, and
 							// the last row moves up by one when method_19() is true.
 							if (key.method_48() > 0)
 								firstRow++;
-							int lastRow = key.wap();
+							int lastRow = key.LastRow();
 							if (key.method_19())
 								lastRow--;
 							Debugging.DebugHelpers.WriteInt32Offset(result, outPos + 3, firstRow, 0, true, false);
@@ -732,9 +732,9 @@ namespace Formulas2
 						// Name indexes are stored one-based. A stored 0 gives -1 and, like an
 						// index past the list, is ignored.
 						index = BitConverter.ToUInt16(data, pos + 1) - 1;
-						if (index < book.lcx().Count && index >= 0)
+						if (index < book.GetNamedItems().Count && index >= 0)
 						{
-							App.Records2.PokemonRecord record = book.lcx().mpo(index);
+							App.Records2.PokemonRecord record = book.GetNamedItems().mpo(index);
 							if (record.GetRawData() != null)
 								MarkDependentCells(record.GetRawData(), -1, -1, dependent);
 						}
@@ -773,12 +773,12 @@ namespace Formulas2
 						index = BitConverter.ToUInt16(data, pos + 1);
 						// The name index sits at +3, after the two-byte reference, and is followed
 						// only when the reference maps to this same book.
-						if (book.method_32().ufo(index) == book.method_36())
+						if (book.method_32().GetSheetAt(index) == book.method_36())
 						{
 							index = BitConverter.ToUInt16(data, pos + 3) - 1;
-							if (index < book.lcx().Count && index >= 0)
+							if (index < book.GetNamedItems().Count && index >= 0)
 							{
-								App.Records2.PokemonRecord record = book.lcx().mpo(index);
+								App.Records2.PokemonRecord record = book.GetNamedItems().mpo(index);
 								if (record.GetRawData() != null)
 									MarkDependentCells(record.GetRawData(), -1, -1, dependent);
 							}
@@ -787,12 +787,12 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						index = BitConverter.ToUInt16(data, pos + 1);
-						index = book.method_32().ufp(index);
+						index = book.method_32().GetFirstAt(index);
 						if (index >= 0 && index < book.Count)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
 							column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 7);
-							found = book.ldh(index).SheetData().FindCell(row, column);
+							found = book.GetSheet(index).SheetData().FindCell(row, column);
 							if (found != null)
 								found.RemoveDependent(dependent);
 						}
@@ -1334,7 +1334,7 @@ namespace Formulas2
 							// An unmapped name from another book is copied into targetBook and
 							// recorded in nameMap, so later tokens naming it reuse that copy
 							// instead of adding another.
-							App.Records2.PokemonRecord record = sourceBook.lcx().mpo(nameIndex);
+							App.Records2.PokemonRecord record = sourceBook.GetNamedItems().mpo(nameIndex);
 							// A source record whose GetPosition() is not -1 stops the whole rebind
 							// with false.
 							if (record.GetPosition() != -1)
@@ -1343,10 +1343,10 @@ namespace Formulas2
 							// When mqa finds no name with this species name in targetBook, the
 							// copy is added with sheet index -1 instead of the target sheet's
 							// index.
-							if (targetBook.lcx().mqa(record.GetSpeciesName(), -1, false) == -1)
+							if (targetBook.GetNamedItems().mqa(record.GetSpeciesName(), -1, false) == -1)
 								sheetIndex = -1;
-							int added = targetBook.lcx().mpk(sheetIndex, record.GetSpeciesNameRaw());
-							App.Records2.PokemonRecord copy = targetBook.lcx().mpo(added);
+							int added = targetBook.GetNamedItems().mpk(sheetIndex, record.GetSpeciesNameRaw());
+							App.Records2.PokemonRecord copy = targetBook.GetNamedItems().mpo(added);
 							copy.CopyStateFrom(record);
 							// Add throws on a duplicate key. It is reached only after the lookup
 							// above found no entry for nameIndex.
@@ -1387,7 +1387,7 @@ namespace Formulas2
 						{
 							if (otherBook)
 							{
-								int bookRef = sourceBook.method_32().ufo(index);
+								int bookRef = sourceBook.method_32().GetSheetAt(index);
 								// A name token whose reference gives ufo equal to the source
 								// book's method_36() fails the rebind. Otherwise
 								// ResolveSheetReference is tried, and -1 from it also fails.
@@ -1607,7 +1607,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -1623,7 +1623,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -1795,7 +1795,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) == sheet.SheetIndex() && IsRowRelative(data[pos + 8]))
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) == sheet.SheetIndex() && IsRowRelative(data[pos + 8]))
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
 							if (TryShiftCoordinate(firstRow, offset, ref row, 1048575))
@@ -1809,7 +1809,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -1891,8 +1891,8 @@ namespace Formulas2
 						{
 							int refIndex = BitConverter.ToUInt16(data, pos + 2);
 							int rowIndex = BitConverter.ToInt32(data, pos + 6);
-							int bookRef = sheet.Book().method_32().ufo(refIndex);
-							int sheetIndex = sheet.Book().method_32().ufp(refIndex);
+							int bookRef = sheet.Book().method_32().GetSheetAt(refIndex);
+							int sheetIndex = sheet.Book().method_32().GetFirstAt(refIndex);
 							if (bookRef != sheet.Book().method_36())
 							{
 								pos += 14;
@@ -1900,7 +1900,7 @@ namespace Formulas2
 							}
 							if (sheetIndex >= 0 && sheetIndex <= sheet.Book().Count)
 							{
-								Owners.ActionKey key = sheet.Book().ldh(sheetIndex).EnsureOutline().vyx(rowIndex);
+								Owners.ActionKey key = sheet.Book().GetSheet(sheetIndex).EnsureOutline().vyx(rowIndex);
 								// A token with either bit of 48 set in byte +5 is not adjusted.
 								// That is also the state this branch writes when the item range is
 								// removed, so a token is changed at most once.
@@ -1908,7 +1908,7 @@ namespace Formulas2
 								{
 									int first = BitConverter.ToUInt16(data, pos + 10);
 									int last = BitConverter.ToUInt16(data, pos + 12);
-									if (first >= key.wat().Count)
+									if (first >= key.GetItems().Count)
 									{
 										pos += 14;
 										break;
@@ -1916,10 +1916,10 @@ namespace Formulas2
 									// An end index past the key's items collapses the range to its
 									// first item. A start index past them leaves the token as it
 									// is.
-									if (last >= key.wat().Count)
+									if (last >= key.GetItems().Count)
 										last = first;
-									first += key.wan();
-									last += key.wan();
+									first += key.FirstColumn();
+									last += key.FirstColumn();
 									// The item indexes become absolute columns for the shift and
 									// are made relative to wan() again before being stored.
 									// Example: wan() 4, items 1..2, firstColumn 5 and offset 2
@@ -1936,8 +1936,8 @@ namespace Formulas2
 									}
 									else
 									{
-										first -= key.wan();
-										last -= key.wan();
+										first -= key.FirstColumn();
+										last -= key.FirstColumn();
 										Array.Copy(BitConverter.GetBytes(first), 0, data, pos + 10, 2);
 										Array.Copy(BitConverter.GetBytes(last), 0, data, pos + 12, 2);
 									}
@@ -2049,7 +2049,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -2063,7 +2063,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -2187,7 +2187,7 @@ namespace Formulas2
 						if (!isExternal)
 						{
 							int nameIndex = BitConverter.ToUInt16(data, pos + 1) - 1;
-							App.Records2.PokemonRecord record = book.lcx().mpo(nameIndex);
+							App.Records2.PokemonRecord record = book.GetNamedItems().mpo(nameIndex);
 							byte[] raw = record.GetRawData();
 							if (raw != null)
 								CollectReferences(raw, -1, -1, formulaRow, formulaColumn, book, worksheet, collection, isExternal, bookName, sheetName);
@@ -2246,8 +2246,8 @@ namespace Formulas2
 							break;
 						}
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().ufo(refIndex);
-						sheetIndex = book.method_32().ufp(refIndex);
+						bookRef = book.method_32().GetSheetAt(refIndex);
+						sheetIndex = book.method_32().GetFirstAt(refIndex);
 						int nameIndex = BitConverter.ToUInt16(data, pos + 3) - 1;
 						// The linked book's name entry is followed with isExternal true, so
 						// anything nested in it is read with the external rules and labelled with
@@ -2261,8 +2261,8 @@ namespace Formulas2
 					case 58: case 90: case 122:
 					{
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().ufo(refIndex);
-						sheetIndex = book.method_32().ufp(refIndex);
+						bookRef = book.method_32().GetSheetAt(refIndex);
+						sheetIndex = book.method_32().GetFirstAt(refIndex);
 						row = BitConverter.ToInt32(data, pos + 3);
 						column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 7);
 						// A reference into this book outside external mode is labelled with the
@@ -2272,7 +2272,7 @@ namespace Formulas2
 						{
 							if (sheetIndex >= 0 && sheetIndex <= book.Count)
 							{
-								string localName = book.ldh(sheetIndex).Name();
+								string localName = book.GetSheet(sheetIndex).Name();
 								range = new Workbook.Formulas.NamedRange(false, bookName, localName, row, column);
 								collection.AddUnique(range);
 							}
@@ -2292,8 +2292,8 @@ namespace Formulas2
 					case 59: case 91: case 123:
 					{
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().ufo(refIndex);
-						sheetIndex = book.method_32().ufp(refIndex);
+						bookRef = book.method_32().GetSheetAt(refIndex);
+						sheetIndex = book.method_32().GetFirstAt(refIndex);
 						row = BitConverter.ToInt32(data, pos + 3);
 						lastRow = BitConverter.ToInt32(data, pos + 7);
 						column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11);
@@ -2302,7 +2302,7 @@ namespace Formulas2
 						{
 							if (sheetIndex >= 0 && sheetIndex <= book.Count)
 							{
-								string localName = book.ldh(sheetIndex).Name();
+								string localName = book.GetSheet(sheetIndex).Name();
 								range = new Workbook.Formulas.NamedRange(false, bookName, localName, row, column, lastRow, lastColumn);
 								collection.AddUnique(range);
 							}
@@ -2597,31 +2597,31 @@ namespace Formulas2
 						break;
 					case 57: case 89: case 121:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().ufo(refIndex) != book.method_36())
+						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
 							return true;
 						pos += 7;
 						break;
 					case 58: case 90: case 122:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().ufo(refIndex) != book.method_36())
+						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
 							return true;
 						pos += 9;
 						break;
 					case 59: case 91: case 123:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().ufo(refIndex) != book.method_36())
+						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
 							return true;
 						pos += 15;
 						break;
 					case 60: case 92: case 124:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().ufo(refIndex) != book.method_36())
+						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
 							return true;
 						pos += 9;
 						break;
 					case 61: case 93: case 125:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().ufo(refIndex) != book.method_36())
+						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
 							return true;
 						pos += 15;
 						break;
@@ -3129,26 +3129,26 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						sheetIndex = book.method_32().ufr(book, refIndex);
+						sheetIndex = book.method_32().FindSingleCellIndex(book, refIndex);
 						if (sheetIndex != -1)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
 							column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 7);
-							range = new Ranges2.Range2(row, column, 1, 1, book.ldh(sheetIndex).SheetData());
+							range = new Ranges2.Range2(row, column, 1, 1, book.GetSheet(sheetIndex).SheetData());
 							ranges.Add(range);
 						}
 						pos += 9;
 						break;
 					case 59: case 91: case 123:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						sheetIndex = book.method_32().ufr(book, refIndex);
+						sheetIndex = book.method_32().FindSingleCellIndex(book, refIndex);
 						if (sheetIndex != -1)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
 							lastRow = BitConverter.ToInt32(data, pos + 7);
 							column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11);
 							lastColumn = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 13);
-							range = new Ranges2.Range2(row, column, lastRow - row + 1, lastColumn - column + 1, book.ldh(sheetIndex).SheetData());
+							range = new Ranges2.Range2(row, column, lastRow - row + 1, lastColumn - column + 1, book.GetSheet(sheetIndex).SheetData());
 							ranges.Add(range);
 						}
 						pos += 15;
@@ -3249,7 +3249,7 @@ namespace Formulas2
 					{
 						oldIndex = BitConverter.ToUInt16(data, pos + 3) - 1;
 						int refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (map[oldIndex] != null && book.method_32().ufo(refIndex) == book.method_36())
+						if (map[oldIndex] != null && book.method_32().GetSheetAt(refIndex) == book.method_36())
 						{
 							newIndex = (int)map[oldIndex];
 							if (newIndex != oldIndex && newIndex >= 0)
@@ -3530,7 +3530,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3546,7 +3546,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -3706,7 +3706,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3727,7 +3727,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -3890,7 +3890,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3906,7 +3906,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4222,7 +4222,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -4243,7 +4243,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4399,7 +4399,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -4419,7 +4419,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4655,7 +4655,7 @@ namespace Formulas2
 					case 59: case 91: case 123:
 					{
 						int sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().ufp(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{

@@ -30,7 +30,7 @@ namespace Formulas3
                 if (!rowNode.IsSpecial())
                 {
                     rowValue = this.EvaluateOperand(rowNode, cell);
-                    rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, this.Context.kep().qqa());
+                    rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, this.Context.GetSettings().qqa());
                     // An error from converting the row argument is returned at once, before the
                     // column argument is evaluated.
                     if (rowValue != null)
@@ -49,7 +49,7 @@ namespace Formulas3
                 if (!columnNode.IsSpecial())
                 {
                     columnValue = this.EvaluateOperand(columnNode, cell);
-                    columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, this.Context.kep().qqa());
+                    columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, this.Context.GetSettings().qqa());
                     if (columnValue != null)
                     {
                         if (columnValue is bcm.ErrorValue)
@@ -158,7 +158,7 @@ namespace Formulas3
             ask.RangeReference reference = (ask.RangeReference)source;
             // For a range source, the offsets are resolved against its extent on the sheet given
             // by the reference's sheet index.
-            Spreadsheet5.Worksheet2 worksheet = this.Context.kgg().ldh(reference.ahki).SheetData();
+            Spreadsheet5.Worksheet2 worksheet = this.Context.Worksheets().GetSheet(reference.ahki).SheetData();
             Geometry3.Extent extent = reference.ahkk;
             int rowOffset = (int)Conversions2.ValueConverter.ToDouble(rowValue);
             int columnOffset = (int)Conversions2.ValueConverter.ToDouble(columnValue);
@@ -398,12 +398,12 @@ namespace Formulas3
                                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
                             }
                             // An unknown sheet name is reported as -1.
-                            int sheetIndex = this.Context.kgg().ldi(sheetName);
+                            int sheetIndex = this.Context.Worksheets().ldi(sheetName);
                             if (sheetIndex == -1)
                             {
                                 return (object)bcm.ErrorValue.Reference;
                             }
-                            Spreadsheet3.Sheet sheet = this.Context.kgg().ldh(sheetIndex);
+                            Spreadsheet3.Sheet sheet = this.Context.Worksheets().GetSheet(sheetIndex);
                             // The address or name part is upper-cased before parsing and before
                             // the name lookup.
                             parts[1] = parts[1].ToUpper();
@@ -544,11 +544,11 @@ namespace Formulas3
                                 {
                                     // The name is looked up within the sheet's scope. The second
                                     // element is the record index, and -1 means no match.
-                                    int[] nameInfo = this.Context.kgg().lcx().mqd(sheetIndex, parts[1], false, false);
+                                    int[] nameInfo = this.Context.Worksheets().GetNamedItems().mqd(sheetIndex, parts[1], false, false);
                                     int recordIndex = nameInfo[1];
                                     if (recordIndex != -1)
                                     {
-                                        App.Records2.PokemonRecord record = this.Context.kgg().lcx().mpo(recordIndex);
+                                        App.Records2.PokemonRecord record = this.Context.Worksheets().GetNamedItems().mpo(recordIndex);
                                         // Records that fail IsValidForExport fall through to a
                                         // reference error.
                                         if (record.IsValidForExport())
@@ -570,8 +570,8 @@ namespace Formulas3
                                             lastColumn = location[4];
                                             // The reference index determines both the workbook and
                                             // the sheet of the named area.
-                                            int workbookIndex = this.Context.kgg().method_32().ufo(referenceIndex);
-                                            int targetSheetIndex = this.Context.kgg().method_32().ufp(referenceIndex);
+                                            int workbookIndex = this.Context.Worksheets().method_32().GetSheetAt(referenceIndex);
+                                            int targetSheetIndex = this.Context.Worksheets().method_32().GetFirstAt(referenceIndex);
                                             if (node.GetParent() != null)
                                             {
                                                 string parentName = node.GetParent().GetName();
@@ -616,24 +616,24 @@ namespace Formulas3
                                                 // A name in the current workbook is evaluated
                                                 // locally. A name in another workbook is read
                                                 // through RangeEvaluator.
-                                                if (workbookIndex == this.Context.kgg().method_36())
+                                                if (workbookIndex == this.Context.Worksheets().method_36())
                                                 {
-                                                    return this.EvaluateReferenceFunction(node, this.Context.kgg().ldh(targetSheetIndex), cell, firstRow, firstColumn);
+                                                    return this.EvaluateReferenceFunction(node, this.Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, firstColumn);
                                                 }
                                                 else
                                                 {
-                                                    return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(this.Context.kgg(), workbookIndex, targetSheetIndex, firstRow, firstColumn);
+                                                    return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(this.Context.Worksheets(), workbookIndex, targetSheetIndex, firstRow, firstColumn);
                                                 }
                                             }
                                             else
                                             {
-                                                if (workbookIndex == this.Context.kgg().method_36())
+                                                if (workbookIndex == this.Context.Worksheets().method_36())
                                                 {
-                                                    return this.EvaluateFormula(node, this.Context.kgg().ldh(targetSheetIndex), cell, (ushort)firstRow, (ushort)lastRow, (byte)firstColumn, (byte)lastColumn, isArrayFormula, true);
+                                                    return this.EvaluateFormula(node, this.Context.Worksheets().GetSheet(targetSheetIndex), cell, (ushort)firstRow, (ushort)lastRow, (byte)firstColumn, (byte)lastColumn, isArrayFormula, true);
                                                 }
                                                 else
                                                 {
-                                                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(node, workbookIndex, this.Context.kgg(), targetSheetIndex, firstRow, firstColumn, lastRow, lastColumn, this.cache, null);
+                                                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(node, workbookIndex, this.Context.Worksheets(), targetSheetIndex, firstRow, firstColumn, lastRow, lastColumn, this.cache, null);
                                                 }
                                             }
                                         }
@@ -762,7 +762,7 @@ namespace Formulas3
             }
             // Text that is neither an address nor a range is looked up as a workbook name. When no
             // name matches, the result is a reference error.
-            Ranges2.Range2 namedRange = this.Context.kgg().lgk(text);
+            Ranges2.Range2 namedRange = this.Context.Worksheets().GetRange(text);
             if (namedRange != null)
             {
                 // This flag chooses between evaluating only the name's first cell and reading the
@@ -852,7 +852,7 @@ namespace Formulas3
         {
             App.Charting.Expressions.FormulaNode argumentNode = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
             object value = this.EvaluateOperand(argumentNode, cell);
-            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, this.Context.kep().qqa());
+            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, this.Context.GetSettings().qqa());
         }
 
         /// <summary>
@@ -862,19 +862,19 @@ namespace Formulas3
         private object EvaluateTriangularDistribution(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
             int count = node.GetChildren().Count;
-            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), this.Context.kep().qqa());
+            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(value is double))
             {
                 return value;
             }
             double first = (double)value;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), this.Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
             if (!(value is double))
             {
                 return value;
             }
             double lower = (double)value;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), this.Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
             if (!(value is double))
             {
                 return value;
@@ -885,7 +885,7 @@ namespace Formulas3
             // be an error.
             if (lower >= 1.0 && lower <= upper)
             {
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), this.Context.kep().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
                 if (!(value is double))
                 {
                     return value;
@@ -895,7 +895,7 @@ namespace Formulas3
                 double sixth = 0.0;
                 if (count > 4)
                 {
-                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), this.Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), this.Context.GetSettings().qqa());
                     if (!(value is double))
                     {
                         return value;
@@ -903,7 +903,7 @@ namespace Formulas3
                     fifth = (double)value;
                     if (count > 5)
                     {
-                        value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell), this.Context.kep().qqa());
+                        value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell), this.Context.GetSettings().qqa());
                         if (!(value is double))
                         {
                             return value;
@@ -937,7 +937,7 @@ namespace Formulas3
                 {
                     return bcm.ErrorValue.Number;
                 }
-                object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((System.Array)item).GetValue(0), this.Context.kep().qqa());
+                object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((System.Array)item).GetValue(0), this.Context.GetSettings().qqa());
                 if (!(converted is double))
                 {
                     return converted;
@@ -967,7 +967,7 @@ namespace Formulas3
                                         values.Add(entry);
                                         break;
                                     case System.TypeCode.DateTime:
-                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)entry, this.Context.kep().qqa()));
+                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)entry, this.Context.GetSettings().qqa()));
                                         break;
                                 }
                             }
@@ -984,7 +984,7 @@ namespace Formulas3
                         item = rows.GetValue(columnIndex);
                         if (item != null)
                         {
-                            item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.kep().qqa());
+                            item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().qqa());
                             if (!(item is double))
                             {
                                 return item;
@@ -1208,11 +1208,11 @@ namespace Formulas3
                 }
                 if (name == Config2.FeatureFlags.atbh(328484))
                 {
-                    return Analytics.Conversion.ValueConverter.IsEven(value, this.Context.kep().qqa());
+                    return Analytics.Conversion.ValueConverter.IsEven(value, this.Context.GetSettings().qqa());
                 }
                 if (name == Config2.FeatureFlags.atbh(328500))
                 {
-                    return Analytics.Conversion.ValueConverter.IsOdd(value, this.Context.kep().qqa());
+                    return Analytics.Conversion.ValueConverter.IsOdd(value, this.Context.GetSettings().qqa());
                 }
                 if (name == Config2.FeatureFlags.atbh(328514))
                 {
@@ -1220,7 +1220,7 @@ namespace Formulas3
                 }
                 if (name == Config2.FeatureFlags.atbh(328538))
                 {
-                    return Analytics.Conversion.ValueConverter.ToNumeric(value, this.Context.kep().qqa());
+                    return Analytics.Conversion.ValueConverter.ToNumeric(value, this.Context.GetSettings().qqa());
                 }
                 if (name == Config2.FeatureFlags.atbh(328544))
                 {

@@ -28,7 +28,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.kep().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
 			if (value is ErrorValue)
 			{
 				return (ErrorValue)value;
@@ -39,13 +39,13 @@ namespace Formulas3
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.kep().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
 			if (value is ErrorValue)
 			{
 				return (ErrorValue)value;
 			}
 			double[] secondSample = (double[])value;
-			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), this.Context.kep().qqa());
+			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
 			if (tailsValue is ErrorValue)
 			{
 				return (ErrorValue)tailsValue;
@@ -59,7 +59,7 @@ namespace Formulas3
 			case 1:
 			case 2:
 			{
-				object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), this.Context.kep().qqa());
+				object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
 				if (typeValue is ErrorValue)
 				{
 					return (ErrorValue)typeValue;
@@ -91,7 +91,7 @@ namespace Formulas3
 			for (int i = 0; i < count; i++)
 			{
 				object operand = this.EvaluateOperand((FormulaNode)node.GetChildren()[i], cell);
-				operand = FormulaHelpers.ToNumberArray(operand, this.Context.kep().qqa());
+				operand = FormulaHelpers.ToNumberArray(operand, this.Context.GetSettings().qqa());
 				if (operand != null && operand is ErrorValue)
 				{
 					return operand;
@@ -170,7 +170,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -207,7 +207,7 @@ namespace Formulas3
 			}
 			if (value != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			}
 			if (knownX != null && knownX.Length != 0)
 			{
@@ -296,7 +296,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -318,7 +318,7 @@ namespace Formulas3
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.kep().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
 			}
 			// The fourth argument defaults to true and replaces that default only when it
 			// evaluates to a boolean. Any other value is ignored.
@@ -341,7 +341,7 @@ namespace Formulas3
 				{
 					return knownXValue;
 				}
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.kep().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
 			}
 			double[] key;
 			if (knownX != null && knownX.Length != 0)
@@ -418,7 +418,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -450,7 +450,7 @@ namespace Formulas3
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.kep().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
 			}
 			bool cut = true;
 			if (node.GetChildren().Count > 3)
@@ -465,7 +465,7 @@ namespace Formulas3
 			double[][] knownX = null;
 			if (value != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			}
 			double[] key;
 			if (knownX != null && knownX.Length != 0)
@@ -603,7 +603,7 @@ namespace Formulas3
 									operands[i][r][c] = (double)item;
 									break;
 								case TypeCode.DateTime:
-									operands[i][r][c] = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.kep().qqa());
+									operands[i][r][c] = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.GetSettings().qqa());
 									break;
 								case TypeCode.Boolean:
 									if ((bool)item)
@@ -696,7 +696,7 @@ namespace Formulas3
 				if (value is Array)
 				{
 					ArrayList arrayList = new ArrayList();
-					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.kep().qqa(), false);
+					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().qqa(), false);
 					if (value is ErrorValue)
 					{
 						return value;
@@ -757,7 +757,7 @@ namespace Formulas3
 		{
 			FormulaNode argument = (FormulaNode)node.GetChildren()[0];
 			object value = this.EvaluateOperand(argument, cell);
-			object x = FormulaHelpers.ConvertToDouble(value, this.Context.kep().qqa());
+			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
 			// An empty x is treated as 0.
 			if (x == null)
 			{
@@ -776,7 +776,7 @@ namespace Formulas3
 			object knownY = this.EvaluateOperand(argument, cell);
 			argument = (FormulaNode)node.GetChildren()[2];
 			object knownX = this.EvaluateOperand(argument, cell);
-			object pairs = FormulaHelpers.CollectNumericPairs(knownY, knownX, this.Context.kep());
+			object pairs = FormulaHelpers.CollectNumericPairs(knownY, knownX, this.Context.GetSettings());
 			if (pairs is ErrorValue)
 			{
 				return pairs;
@@ -1062,7 +1062,7 @@ namespace Formulas3
 							}
 						}
 					}
-					return ArrayOps.AggregateArray(this, this.Context.kgg(), cell, sumRange, ranges, operatorTable, criteriaTable, mode);
+					return ArrayOps.AggregateArray(this, this.Context.Worksheets(), cell, sumRange, ranges, operatorTable, criteriaTable, mode);
 				}
 				// A numeric criterion gets a fixed operator and keeps its number as the operand
 				// instead of being parsed as text.
@@ -1095,16 +1095,16 @@ namespace Formulas3
 						{
 							return null;
 						}
-						return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, sumRange, ranges, operators, criteria, 2);
+						return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, sumRange, ranges, operators, criteria, 2);
 					}
 					else
 					{
-						return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, sumRange, ranges, operators, criteria, 1);
+						return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, sumRange, ranges, operators, criteria, 1);
 					}
 				}
 				else
 				{
-					return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, sumRange, ranges, operators, criteria, 0);
+					return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, sumRange, ranges, operators, criteria, 0);
 				}
 			}
 			return null;
@@ -1144,7 +1144,7 @@ namespace Formulas3
 				criteria[i] = parts[1];
 				i++;
 			}
-			return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, value, ranges, operators, criteria, 0);
+			return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, value, ranges, operators, criteria, 0);
 		}
 
 		private object InvokeWithNamedArgsAlt(FormulaNode node, Cell cell)
@@ -1173,7 +1173,7 @@ namespace Formulas3
 				criteria[i] = parts[1];
 				i++;
 			}
-			return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, ranges[0], ranges, operators, criteria, 2);
+			return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, ranges[0], ranges, operators, criteria, 2);
 		}
 
 		private object InvokeWithNamedArgsLegacy(FormulaNode node, Cell cell)
@@ -1207,7 +1207,7 @@ namespace Formulas3
 				i++;
 			}
 			// This is the same as the pair form above except for aggregate kind 1.
-			return ArrayOps.AggregateRange(node, this, this.Context.kgg(), cell, value, ranges, operators, criteria, 1);
+			return ArrayOps.AggregateRange(node, this, this.Context.Worksheets(), cell, value, ranges, operators, criteria, 1);
 		}
 
 		private object IsZeroValue(FormulaNode node, Cell cell)
@@ -1249,7 +1249,7 @@ namespace Formulas3
 								return false;
 							}
 						case TypeCode.DateTime:
-							number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.kep().qqa());
+							number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.GetSettings().qqa());
 							if (number == 0.0)
 							{
 								return true;

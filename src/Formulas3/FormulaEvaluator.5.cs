@@ -25,10 +25,10 @@ namespace Formulas3
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
 						// An index past the end of the sheet-range list yields #REF! instead of
 						// throwing.
-						if (restreamExternSheetIndex >= Context.kgg().method_32().Count)
+						if (restreamExternSheetIndex >= Context.Worksheets().method_32().Count)
 							// consider as #REF!
 							return bcm.ErrorValue.Reference;
-						px.SheetRange pExternSheet = Context.kgg().method_32().ufc(restreamExternSheetIndex);
+						px.SheetRange pExternSheet = Context.Worksheets().method_32().GetAt(restreamExternSheetIndex);
 						int iRefTabIndex = pExternSheet.aehh;
 						int iExternNameIndex = pExternSheet.aehi;
 
@@ -38,9 +38,9 @@ namespace Formulas3
 						Int32 iExcelNameIndex = tokenArray.GetData()[5];
 						// When aehh is not method_36(), the raw indices go straight to
 						// RangeEvaluator and the local sheet lookup is skipped.
-						if (iRefTabIndex != Context.kgg().method_36())
-							return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.kgg(), iRefTabIndex, iExternNameIndex, iExcelTabIndex, iExcelNameIndex);
-						if (iExternNameIndex != -1 && iExternNameIndex < Context.kgg().Count)
+						if (iRefTabIndex != Context.Worksheets().method_36())
+							return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), iRefTabIndex, iExternNameIndex, iExcelTabIndex, iExcelNameIndex);
+						if (iExternNameIndex != -1 && iExternNameIndex < Context.Worksheets().Count)
 						{
 							// A range spanning several sheets, under a parent with this name,
 							// gives one row holding one value per sheet. For example, aehi=2 and
@@ -54,12 +54,12 @@ namespace Formulas3
 								// cross-references detected!
 								for (int i = pExternSheet.aehi; i <= pExternSheet.aehj; i++)
 									result[0][i - pExternSheet.aehi] =
-										EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(i), contextCell,
+										EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(i), contextCell,
 										iExcelTabIndex, iExcelNameIndex);
 								return result;
 							}
 
-							return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+							return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 								contextCell, iExcelTabIndex, iExcelNameIndex);
 						}
 						else
@@ -71,10 +71,10 @@ namespace Formulas3
 				case 0x7b:
 					{
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
-						if (restreamExternSheetIndex >= Context.kgg().method_32().Count)
+						if (restreamExternSheetIndex >= Context.Worksheets().method_32().Count)
 							// consider as #REF!
 							return bcm.ErrorValue.Reference;
-						px.SheetRange pExternSheet = Context.kgg().method_32().ufc(restreamExternSheetIndex);
+						px.SheetRange pExternSheet = Context.Worksheets().method_32().GetAt(restreamExternSheetIndex);
 						int iRefTabIndex = pExternSheet.aehh;
 						int iExternNameIndex = pExternSheet.aehi;
 
@@ -85,9 +85,9 @@ namespace Formulas3
 						int iExcelStartCol = tokenArray.GetData()[1 + 6];
 						int iExcelEndCol = tokenArray.GetData()[1 + 8];
 
-						if (iRefTabIndex != Context.kgg().method_36())
-							return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(tokenArray, iRefTabIndex, Context.kgg(), iExternNameIndex, iExcelStartRow, iExcelStartCol, iExcelEndRow, iExcelEndCol, cache, null);
-						if (iExternNameIndex >= 0 && iExternNameIndex < Context.kgg().Count)
+						if (iRefTabIndex != Context.Worksheets().method_36())
+							return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(tokenArray, iRefTabIndex, Context.Worksheets(), iExternNameIndex, iExcelStartRow, iExcelStartCol, iExcelEndRow, iExcelEndCol, cache, null);
+						if (iExternNameIndex >= 0 && iExternNameIndex < Context.Worksheets().Count)
 						{
 							if (pExternSheet.aehi != pExternSheet.aehj &&
 								tokenArray.GetParent() != null && 
@@ -98,12 +98,12 @@ namespace Formulas3
 								// cross-references detected!
 								for (int i = pExternSheet.aehi; i <= pExternSheet.aehj; i++)
 									result[0][i - pExternSheet.aehi] =
-										ReadRange(tokenArray, Context.kgg().ldh(i), contextCell,
+										ReadRange(tokenArray, Context.Worksheets().GetSheet(i), contextCell,
 										iExcelStartRow, iExcelEndRow, iExcelStartCol, iExcelEndCol, false);
 								return result;
 							}
 
-							return ReadRange(tokenArray, Context.kgg().ldh(iExternNameIndex), contextCell,
+							return ReadRange(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex), contextCell,
 								iExcelStartRow, iExcelEndRow, iExcelStartCol, iExcelEndCol, false);
 						}
 						else
@@ -118,17 +118,17 @@ namespace Formulas3
 						// Bytes 3-4 hold a 1-based position in lcx(), so mpo is called with the
 						// value minus one.
 						UInt16 iCppArgumentCount = BitConverter.ToUInt16(tokenArray.GetData(), 3);
-						int iRefTabIndex = Context.kgg().method_32().ufo(restreamExternSheetIndex);		
-						int iExternNameIndex = Context.kgg().method_32().ufp(restreamExternSheetIndex);
-						if (iRefTabIndex != Context.kgg().method_36())
-							return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(tokenArray, Context.kgg(), iRefTabIndex, iExternNameIndex, iCppArgumentCount-1, false, cache);
+						int iRefTabIndex = Context.Worksheets().method_32().GetSheetAt(restreamExternSheetIndex);		
+						int iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(restreamExternSheetIndex);
+						if (iRefTabIndex != Context.Worksheets().method_36())
+							return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(tokenArray, Context.Worksheets(), iRefTabIndex, iExternNameIndex, iCppArgumentCount-1, false, cache);
 						else if (iExternNameIndex == -1)
 							return bcm.ErrorValue.Reference;
 
-						if (iExternNameIndex >= Context.kgg().Count)
+						if (iExternNameIndex >= Context.Worksheets().Count)
 							restreamExternSheetIndex = 0;
 						
-						App.Records2.PokemonRecord _cppArray = Context.kgg().lcx().mpo(iCppArgumentCount-1);
+						App.Records2.PokemonRecord _cppArray = Context.Worksheets().GetNamedItems().mpo(iCppArgumentCount-1);
 						int iExcelStartRow = 0, iExcelStartCol = 0, iExcelEndRow = 0, iExcelEndCol = 0; 
 						// GetLocationIndices returns {sheet-range index, startRow, startCol,
 						// endRow, endCol}, or null when the entry is no plain location. Here it is
@@ -143,14 +143,14 @@ namespace Formulas3
 							iExcelEndCol = _pa[4];
 							// The sheet is resolved again from the location's own sheet-range
 							// index, not from the token's.
-							iExternNameIndex = Context.kgg().method_32().ufp(restreamExternSheetIndex);
+							iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(restreamExternSheetIndex);
 
 							if (iExcelStartRow == iExcelEndRow && iExcelStartCol == iExcelEndCol)
 								// because it is a single-cell reference now
-								return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex), contextCell,
+								return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex), contextCell,
 											iExcelStartRow, iExcelStartCol);
 							else
-								return ReadRange(tokenArray, Context.kgg().ldh(iExternNameIndex),
+								return ReadRange(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 									contextCell,
 									iExcelStartRow, iExcelEndRow,
 									iExcelStartCol, iExcelEndCol, false);
@@ -164,7 +164,7 @@ namespace Formulas3
 							{
 								// The entry's text is parsed relative to contextCell and evaluated
 								// as an operand.
-								App.Charting.Expressions.FormulaNode gf = Context.kgg().lfl().ResolveSharedFormula(_cppArray, contextCell);
+								App.Charting.Expressions.FormulaNode gf = Context.Worksheets().GetFormulaService().ResolveSharedFormula(_cppArray, contextCell);
 								return EvaluateOperand(gf, contextCell);
 							}
 							catch	(Exception e)
@@ -203,32 +203,32 @@ namespace Formulas3
 							// Without a context cell the position defaults to row 0, column 0.
 							if (contextCell != null)
 								{_xrow = contextCell.GetRow(); _xcol = contextCell.GetColumn();}
-							int[] _r = bjd.ArrayFormulaReader.amsn(Context.kgg(), _ua, _pos, _xrow, _xcol);
+							int[] _r = bjd.ArrayFormulaReader.amsn(Context.Worksheets(), _ua, _pos, _xrow, _xcol);
 							if (_r == null)
 								return bcm.ErrorValue.Reference;
 
 							int _refTab = _r[0];
 							int _row = _r[1], _col = _r[2], _row1 = _r[3];
-							int _iTabIndex = Context.kgg().method_32().ufp(_refTab);
+							int _iTabIndex = Context.Worksheets().method_32().GetFirstAt(_refTab);
 							// Bit 3 of byte 5 sets the last ReadRange flag. Every branch reads one
 							// column, _col, from _row to _row1.
 							if ((_ua[_pos+5] & 8) != 0)
-								return ReadRange(tokenArray, Context.kgg().ldh(_iTabIndex), contextCell,
+								return ReadRange(tokenArray, Context.Worksheets().GetSheet(_iTabIndex), contextCell,
 											(UInt16)_row, (UInt16)_row1, (byte)_col, (byte)_col, true);
 							else if (App.Formulas3.FormulaHelpers.IsCellInSharedRange(tokenArray))
-									return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(_iTabIndex),
+									return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(_iTabIndex),
 											contextCell,
 											(UInt16)contextCell.GetRow(), _col);
 							else
-								return ReadRange(tokenArray, Context.kgg().ldh(_iTabIndex), contextCell,
+								return ReadRange(tokenArray, Context.Worksheets().GetSheet(_iTabIndex), contextCell,
 											(UInt16)_row, (UInt16)_row1, (byte)_col, (byte)_col, false);
 						}
 						else if (tokenArray.GetData()[1] == 0x1d)
 						{
 							// Bytes 2-5 are read as a signed 32-bit value.
 							int _dr = BitConverter.ToInt32(tokenArray.GetData(), 2);
-							if (Context.kgg().method_2() != null)
-								return ((Spreadsheet.Borders.BorderPainter)(Context.kgg().method_2())).EvaluateMeasure(_dr);
+							if (Context.Worksheets().method_2() != null)
+								return ((Spreadsheet.Borders.BorderPainter)(Context.Worksheets().method_2())).EvaluateMeasure(_dr);
 						}
 						else if (tokenArray.GetData()[1] == 0x07)
 						{
@@ -280,11 +280,11 @@ namespace Formulas3
 				case 0x23: case 0x43: case 0x63:
 					{
 					// An empty list gives null, not an error.
-					if (Context.kgg().lcx().Count == 0)
+					if (Context.Worksheets().GetNamedItems().Count == 0)
 						return null;
 					// Bytes 1-2 hold a 1-based position in lcx().
 					UInt16 cppArgumentNumber = BitConverter.ToUInt16(tokenArray.GetData(), 1);
-					App.Records2.PokemonRecord cppArray = Context.kgg().lcx().mpo(cppArgumentNumber-1);
+					App.Records2.PokemonRecord cppArray = Context.Worksheets().GetNamedItems().mpo(cppArgumentNumber-1);
 					int iRefTabIndex = 0;
 					int iExternNameIndex;
 					int jStartRow = 0, jStartCol = 0, jEndRow = 0, jEndCol = 0;
@@ -304,19 +304,19 @@ namespace Formulas3
 					jStartCol = _pa[2];
 					jEndRow = _pa[3];
 					jEndCol = _pa[4];
-					int _flag = Context.kgg().method_32().ufo(iRefTabIndex);
-					iExternNameIndex = Context.kgg().method_32().ufp(iRefTabIndex);
+					int _flag = Context.Worksheets().method_32().GetSheetAt(iRefTabIndex);
+					iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(iRefTabIndex);
 					// The index must lie in 0..0xfffe. Anything else gives #REF!.
 					if ((iExternNameIndex >= 0) && (iExternNameIndex < 0xffff))
 					{
 						// A _flag equal to method_36() is read from local sheets. Otherwise
 						// RangeEvaluator handles it.
-						if (_flag == Context.kgg().method_36())
+						if (_flag == Context.Worksheets().method_36())
 						{
 							// A single-cell location yields that cell's value, not a one-element
 							// range.
 							if (jStartRow == jEndRow && jStartCol == jEndCol)
-								return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+								return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 									contextCell, 
 									jStartRow, jStartCol);
 							// Only code 0x43 in a non-array cell reduces a range to one cell. A
@@ -332,7 +332,7 @@ namespace Formulas3
 									if (contextCell.GetColumn() > jEndCol || contextCell.GetColumn() < jStartCol)
 									{	}
 									else
-										return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+										return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 										contextCell, 
 										jStartRow, contextCell.GetColumn());
 								}
@@ -340,24 +340,24 @@ namespace Formulas3
 								{
 									if (contextCell.GetRow() <= jEndRow && contextCell.GetRow() >= jStartRow)
 									{	return
-										EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+										EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 										contextCell, 
 										(UInt16)(contextCell.GetRow()), jStartCol);
 									}
 								}
 							}
-							return ReadRange(tokenArray, Context.kgg().ldh(iExternNameIndex), contextCell,
+							return ReadRange(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex), contextCell,
 											jStartRow, jEndRow,
 											jStartCol, jEndCol, false);
 						}
 						else
 						{
 							if (jStartRow == jEndRow && jStartCol == jEndCol)
-								return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.kgg(),
+								return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(),
 									_flag, iExternNameIndex, 
 									jStartRow, jStartCol);
 							return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(tokenArray,
-									_flag, Context.kgg(), iExternNameIndex,
+									_flag, Context.Worksheets(), iExternNameIndex,
 										jStartRow, jStartCol,
 										jEndRow, jEndCol, cache, null);
 						}
@@ -373,7 +373,7 @@ namespace Formulas3
 					return EvaluateReference(cppArray, tokenArray, contextCell, iRefTabIndex);
 				try
 				{
-					App.Charting.Expressions.FormulaNode gd = Context.kgg().lfl().ResolveSharedFormula(cppArray, contextCell);
+					App.Charting.Expressions.FormulaNode gd = Context.Worksheets().GetFormulaService().ResolveSharedFormula(cppArray, contextCell);
 					// The text is evaluated with no context cell. A RangeReference result gets the
 					// same single-cell and one-row/one-column rules as above, and any other result
 					// is returned unchanged.
@@ -387,7 +387,7 @@ namespace Formulas3
 						jEndRow = _ref.ahkk.hyj;
 						jEndCol = _ref.ahkk.hyl;
 						if (jStartRow == jEndRow && jStartCol == jEndCol)
-							return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+							return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 								contextCell, 
 								jStartRow, jStartCol);
 						if (tokenArray.GetData()[0] == 0x43 && 
@@ -398,7 +398,7 @@ namespace Formulas3
 								if (contextCell.GetColumn() > jEndCol || contextCell.GetColumn() < jStartCol)
 								{	}
 								else
-									return EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+									return EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 									contextCell, 
 									jStartRow, contextCell.GetColumn());
 							}
@@ -406,14 +406,14 @@ namespace Formulas3
 							{
 								if (contextCell.GetRow() <= jEndRow && contextCell.GetRow() >= jStartRow)
 								{	return
-									EvaluateReferenceFunction(tokenArray, Context.kgg().ldh(iExternNameIndex),
+									EvaluateReferenceFunction(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex),
 									contextCell, 
 									contextCell.GetRow(), jStartCol);
 								}
 							}
 						}
 						
-						return ReadRange(tokenArray, Context.kgg().ldh(iExternNameIndex), contextCell, 
+						return ReadRange(tokenArray, Context.Worksheets().GetSheet(iExternNameIndex), contextCell, 
 								jStartRow, jEndRow,
 										jStartCol, jEndCol, false);
 					}

@@ -71,7 +71,7 @@ namespace Formulas3
 				}
 				case System.TypeCode.DateTime:
 				{
-					double number = (double)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.kep().qqa());
+					double number = (double)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa());
 					if (first)
 					{
 						result = number;
@@ -157,7 +157,7 @@ namespace Formulas3
 							object item = row.GetValue(columnIndex);
 							// Every array item goes through the conversion, so the first item that
 							// fails to convert ends the whole call with its error.
-							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.kep().qqa());
+							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
 							if (item is bcm.ErrorValue)
 								return item;
 
@@ -174,7 +174,7 @@ namespace Formulas3
 					continue;
 				}
 
-				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.kep().qqa());
+				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
 				if (value is bcm.ErrorValue)
 					return value;
 
@@ -230,7 +230,7 @@ namespace Formulas3
 							object item = row.GetValue(columnIndex);
 							// Every array item goes through the conversion, so the first item that
 							// fails to convert ends the whole call with its error.
-							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.kep().qqa());
+							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
 							if (item is bcm.ErrorValue)
 								return item;
 
@@ -247,7 +247,7 @@ namespace Formulas3
 					continue;
 				}
 
-				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.kep().qqa());
+				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
 				if (value is bcm.ErrorValue)
 					return value;
 
@@ -282,8 +282,8 @@ namespace Formulas3
 			if (dividend == null)
 				return 0.0;
 
-			dividend = App.Formulas3.FormulaHelpers.ConvertToDouble(dividend, Context.kep().qqa());
-			divisor = App.Formulas3.FormulaHelpers.ConvertToDouble(divisor, Context.kep().qqa());
+			dividend = App.Formulas3.FormulaHelpers.ConvertToDouble(dividend, Context.GetSettings().qqa());
+			divisor = App.Formulas3.FormulaHelpers.ConvertToDouble(divisor, Context.GetSettings().qqa());
 
 			if (!(dividend is double))
 				return dividend;
@@ -315,11 +315,11 @@ namespace Formulas3
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327150) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(327192) + cell.GetAddress());
 
 			object numberValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
-			numberValue = App.Formulas3.FormulaHelpers.ConvertToDouble(numberValue, Context.kep().qqa());
+			numberValue = App.Formulas3.FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().qqa());
 			if (numberValue is bcm.ErrorValue)
 				return numberValue;
 
-			object multipleValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.kep().qqa());
+			object multipleValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
 			if (multipleValue is bcm.ErrorValue)
 				return multipleValue;
 
@@ -389,7 +389,7 @@ namespace Formulas3
 
 			// A date is measured by the text of its serial number, not a displayed form.
 			if (value is System.DateTime)
-				value = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.kep().qqa());
+				value = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa());
 
 			string text = value.ToString();
 			if (countBytes)
@@ -428,7 +428,7 @@ namespace Formulas3
 				return textValue;
 
 			object countValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
-			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.kep().qqa());
+			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().qqa());
 			if (countValue is bcm.ErrorValue)
 				return countValue;
 
@@ -479,7 +479,7 @@ namespace Formulas3
 			// The text argument is cast to string here, where Left uses ToString.
 			string text = (string)textValue;
 			object countValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
-			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.kep().qqa());
+			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().qqa());
 			if (countValue is bcm.ErrorValue)
 				return countValue;
 
@@ -550,7 +550,7 @@ namespace Formulas3
 			else
 				text = textValue.ToString();
 
-			startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(startValue, Context.kep().qqa());
+			startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().qqa());
 			if (!(startValue is double))
 				return startValue;
 
@@ -560,7 +560,7 @@ namespace Formulas3
 			if (start < 0)
 				return bcm.ErrorValue.Value;
 
-			lengthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lengthValue, Context.kep().qqa());
+			lengthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
 			if (!(lengthValue is double))
 				return lengthValue;
 
@@ -712,9 +712,9 @@ namespace Formulas3
 
 			// An array of texts to find is matched item by item against the same text.
 			if (findValue is object[][])
-				return TextFunctions2.TextFormulas.LookupOverArray((object[][])findValue, withinText, start, countBytes, Context.kep());
+				return TextFunctions2.TextFormulas.LookupOverArray((object[][])findValue, withinText, start, countBytes, Context.GetSettings());
 
-			return TextFunctions2.TextFormulas.MatchPosition(findText, withinText, start, countBytes, Context.kep());
+			return TextFunctions2.TextFormulas.MatchPosition(findText, withinText, start, countBytes, Context.GetSettings());
 		}
 
 		private object Replace2(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
@@ -806,7 +806,7 @@ namespace Formulas3
 			object lookupValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object lookupVector = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
 			if (node.GetChildren().Count == 2)
-				return bzq.ConditionalFunctions.amlg(lookupValue, lookupVector, Context.kep().qqa());
+				return bzq.ConditionalFunctions.amlg(lookupValue, lookupVector, Context.GetSettings().qqa());
 
 			// The result vector is evaluated before an empty lookup value is rejected, so it is
 			// evaluated in every three-argument call.
@@ -839,7 +839,7 @@ namespace Formulas3
 					if (item == null)
 						continue;
 
-					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.kep().qqa(), true);
+					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().qqa(), true);
 					if (comparison is bcm.ErrorValue)
 						return comparison;
 
@@ -863,7 +863,7 @@ namespace Formulas3
 				// column scan.
 				if (item != null && !(item is bcm.ErrorValue))
 				{
-					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.kep().qqa(), true);
+					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().qqa(), true);
 					if (comparison is bcm.ErrorValue)
 						return comparison;
 
@@ -913,7 +913,7 @@ namespace Formulas3
 				ask.RangeReference range = (ask.RangeReference)source;
 				int targetRow = range.ahkk.hyi + row;
 				int targetColumn = range.ahkk.hyk + column;
-				Evaluation2.Cell target = Context.kgg().ldh(range.ahki).hgk().hni(targetRow, targetColumn, false);
+				Evaluation2.Cell target = Context.Worksheets().GetSheet(range.ahki).hgk().hni(targetRow, targetColumn, false);
 				return EvaluateCell(target);
 			}
 			if (row == 0 && column == 0)
@@ -963,7 +963,7 @@ namespace Formulas3
 					result[rowIndex] = new object[row.Length];
 					for (int columnIndex = 0; columnIndex < row.Length; columnIndex++)
 					{
-						object test = App.Formulas3.FormulaHelpers.ToBooleanValue(row[columnIndex], Context.kep().qqa());
+						object test = App.Formulas3.FormulaHelpers.ToBooleanValue(row[columnIndex], Context.GetSettings().qqa());
 						// The first condition item that is not a Boolean ends the call with that
 						// value, and the partial result is dropped.
 						if (!(test is bool))
@@ -988,7 +988,7 @@ namespace Formulas3
 				return result;
 			}
 
-			object outcome = App.Formulas3.FormulaHelpers.ToBooleanValue(condition, Context.kep().qqa());
+			object outcome = App.Formulas3.FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().qqa());
 			if (!(outcome is bool))
 				return outcome;
 			if ((bool)outcome)

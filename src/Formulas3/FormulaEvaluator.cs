@@ -39,7 +39,7 @@ namespace Formulas3 {
                 Context = workbook;
                 cachedRanges = new System.Collections.ArrayList();
                 cache = new System.Collections.Hashtable();
-                dateSystem = workbook.kep().qqx();
+                dateSystem = workbook.GetSettings().qqx();
         }
 
         internal void SetContext( bool arrayMode, btj.BorderStyle2 target ) {
@@ -75,7 +75,7 @@ namespace Formulas3 {
                 case 0:
                     break;
                 case 1:
-                    if ( Context.kep().qqn() ) {
+                    if ( Context.GetSettings().qqn() ) {
                         if ( cellCache == null )
                             cellCache = new System.Collections.Hashtable();
                         string key = cell.GetSheet().method_3().Name() + "!" + cell.GetAddress();
@@ -91,7 +91,7 @@ namespace Formulas3 {
                     return cell.GetTypedValue();
             }
             cell.SetFlags( 1 );
-            App.Charting.Expressions.FormulaNode formula = Context.kgg().lfl().GetCellFormula( cell );
+            App.Charting.Expressions.FormulaNode formula = Context.Worksheets().GetFormulaService().GetCellFormula( cell );
             if ( formula == null ) {
                 cell.SetFlags( 2 );
                 return cell.GetValueForFormat();
@@ -116,11 +116,11 @@ namespace Formulas3 {
                 return;
             isCalculating = true;
             try {
-                for ( int iteration = 0;iteration < Context.kep().qqp();iteration++ ) {
+                for ( int iteration = 0;iteration < Context.GetSettings().qqp();iteration++ ) {
                     bool converged = true;
                     for ( int index = 0;index < dirtyCells.Count;index++ ) {
                         Evaluation2.Cell cell = (Evaluation2.Cell)dirtyCells[ index ];
-                        App.Charting.Expressions.FormulaNode formula = Context.kgg().lfl().GetCellFormula( cell );
+                        App.Charting.Expressions.FormulaNode formula = Context.Worksheets().GetFormulaService().GetCellFormula( cell );
                         if ( formula == null )
                             continue;
                         object previous = cell.GetTypedValue();
@@ -147,11 +147,11 @@ namespace Formulas3 {
         /// then. Negative limits are stored as 0.
         /// </summary>
         internal int GetMaxRow( int sheetIndex ) {
-            int count = Context.kgg().Count;
+            int count = Context.Worksheets().Count;
             if ( ( columnMaxRows == null ) || ( count != columnMaxRows.Length ) ) {
                 columnMaxRows = new int[ count ];
                 for ( int index = 0;index < count;index++ ) {
-                    columnMaxRows[ index ] = Context.kgg().ldh( index ).hgk().hrq();
+                    columnMaxRows[ index ] = Context.Worksheets().GetSheet( index ).hgk().hrq();
                     if ( columnMaxRows[ index ] < 0 )
                         columnMaxRows[ index ] = 0;
                 }
@@ -177,7 +177,7 @@ namespace Formulas3 {
                 rowEnd = swap;
             }
             int maxRow;
-            if ( useMaxRow ) maxRow = GetMaxRow(sheetIndex); else maxRow = Context.kgg().ldh(sheetIndex).hgk().hrs(0);
+            if ( useMaxRow ) maxRow = GetMaxRow(sheetIndex); else maxRow = Context.Worksheets().GetSheet(sheetIndex).hgk().hrs(0);
             if ( ( rowEnd > maxRow ) && ( maxRow > rowStart ) )
                 rowEnd = maxRow;
             return LookupRangeCache(sheetIndex, rowStart, columnStart, rowEnd, columnEnd, create, load);
@@ -226,7 +226,7 @@ namespace Formulas3 {
                 object[][] values = new object[rowCount][];
                 values[0] = new object[columnCount];
                 entry.Values = values;
-                CellRuns.RunCollection runs = Context.kgg().ldh(sheetIndex).hgk().hmk();
+                CellRuns.RunCollection runs = Context.Worksheets().GetSheet(sheetIndex).hgk().hmk();
                 int runIndex = runs.FindFirstRunInRange(rowStart, rowEnd);
                 Evaluation2.Cell cell = null;
                 // The loop relies on runs being ordered by row. It stops at the first run past
@@ -273,7 +273,7 @@ namespace Formulas3 {
                     Evaluation2.Cell anchor = cell.GetSheet().hni(anchorRow, anchorColumn, false);
                     switch ( anchor.GetFlags() ) {
                         case 0:
-                            App.Charting.Expressions.FormulaNode anchorFormula = Context.kgg().lfl().GetCellFormula(anchor);
+                            App.Charting.Expressions.FormulaNode anchorFormula = Context.Worksheets().GetFormulaService().GetCellFormula(anchor);
                             if ( anchorFormula != null ) {
                                 // The anchor is evaluated and its results are written into the
                                 // array's cells before this cell's own value is read. Reversing
@@ -374,7 +374,7 @@ namespace Formulas3 {
                     value = EvaluateToken(operand, cell);
                     break;
             }
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
             if ( value == null ) return 0d;
             // Anything that does not convert to a double becomes #VALUE!, and this includes an
             // incoming error value.
@@ -473,7 +473,7 @@ namespace Formulas3 {
                 combined.ahkk.ColumnEnd = columnEnd;
                 return combined;
             }
-            return ReadRange(node, Context.kgg().ldh(first.ahki), cell, rowStart, rowEnd, columnStart, columnEnd, arrayMode);
+            return ReadRange(node, Context.Worksheets().GetSheet(first.ahki), cell, rowStart, rowEnd, columnStart, columnEnd, arrayMode);
         }
 
         /// <summary>
@@ -497,7 +497,7 @@ namespace Formulas3 {
             if ( overlap == null ) return bcm.ErrorValue.Null;
             if ( ( ( node.GetParent() != null ) && ( node.GetName() == Config2.FeatureFlags.atbh(317276) ) ) ) return 1d;
             Geometry3.Extent area = (Geometry3.Extent)overlap;
-            return ReadRange(node, Context.kgg().ldh(first.ahki), cell, area.RowStart, area.RowEnd, area.ColumnStart, area.ColumnEnd, false);
+            return ReadRange(node, Context.Worksheets().GetSheet(first.ahki), cell, area.RowStart, area.RowEnd, area.ColumnStart, area.ColumnEnd, false);
         }
 
         /// <summary>
@@ -618,7 +618,7 @@ namespace Formulas3 {
                             case System.TypeCode.Double:
                                 return !( ( double )right <= 0d );
                             case System.TypeCode.DateTime:
-                                return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) <= 0d );
+                                return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) <= 0d );
                             case System.TypeCode.Boolean:
                                 return (bool)right;
                             case System.TypeCode.Decimal:
@@ -633,14 +633,14 @@ namespace Formulas3 {
                             default:
                                 return true;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) >= 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) >= 0d;
                         }
                     case 11:
                         switch ( System.Type.GetTypeCode(right.GetType()) ) {
                             case System.TypeCode.Double:
                                 return ( double )right == 0d;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) == 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) == 0d;
                             // Against a blank, only the empty string counts as equal here. The
                             // right-blank branch has no string case and uses its default.
                             case System.TypeCode.String:
@@ -658,7 +658,7 @@ namespace Formulas3 {
                             default:
                                 return false;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) <= 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) <= 0d;
                             case System.TypeCode.Boolean:
                                 return !(bool)right;
                         }
@@ -670,14 +670,14 @@ namespace Formulas3 {
                             default:
                                 return false;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) < 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) < 0d;
                         }
                     case 14:
                         switch ( System.Type.GetTypeCode(right.GetType()) ) {
                             case System.TypeCode.Double:
                                 return ( double )right != 0d;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.kep().qqa()) != 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) != 0d;
                             case System.TypeCode.String:
                                 return (string)right != "";
                             default:
@@ -698,7 +698,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) < 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) < 0d;
                     }
                 case 10:
                     switch ( System.Type.GetTypeCode(left.GetType()) ) {
@@ -708,7 +708,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) <= 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) <= 0d;
                         case System.TypeCode.Boolean:
                             return !(bool)left;
                     }
@@ -720,7 +720,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) == 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) == 0d;
                         case System.TypeCode.Boolean:
                             return !(bool)left;
                     }
@@ -732,7 +732,7 @@ namespace Formulas3 {
                         case System.TypeCode.Decimal:
                             return true;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) >= 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) >= 0d;
                     }
                 case 13:
                     switch ( System.Type.GetTypeCode(left.GetType()) ) {
@@ -742,7 +742,7 @@ namespace Formulas3 {
                         case System.TypeCode.Decimal:
                             return true;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) > 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) > 0d;
                         case System.TypeCode.Boolean:
                             return (bool)left;
                     }
@@ -754,7 +754,7 @@ namespace Formulas3 {
                         default:
                             return true;
                         case System.TypeCode.DateTime:
-                            return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.kep().qqa()) == 0d );
+                            return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) == 0d );
                         case System.TypeCode.Boolean:
                             return (bool)left;
                     }
@@ -765,17 +765,17 @@ namespace Formulas3 {
                 default:
                     return null;
                 case 9:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317290), Context.kep().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317290), Context.GetSettings().qqa());
                 case 10:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317296), Context.kep().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317296), Context.GetSettings().qqa());
                 case 11:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparison(left, right, Config2.FeatureFlags.atbh(317304), Context.kep().qqa(), false);
+                    return Criteria2.CriteriaEvaluator.EvaluateComparison(left, right, Config2.FeatureFlags.atbh(317304), Context.GetSettings().qqa(), false);
                 case 12:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317310), Context.kep().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317310), Context.GetSettings().qqa());
                 case 13:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317318), Context.kep().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317318), Context.GetSettings().qqa());
                 case 14:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317324), Context.kep().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317324), Context.GetSettings().qqa());
             }
         }
 
@@ -786,12 +786,12 @@ namespace Formulas3 {
         /// </summary>
         private object EvaluateDateOffset( App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell ) {
             System.DateTime start;
-            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.kep().qqa());
+            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
             if ( !( startValue is double ) ) {
                 return startValue;
             }
-            start = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double)startValue, Context.kep().qqa());
-            object months = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.kep().qqa());
+            start = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double)startValue, Context.GetSettings().qqa());
+            object months = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
             if ( months is double ) {
                 int monthCount = (int)Conversions2.ValueConverter.ToDouble(months);
                 return Calc.Dates.DateFunctions.EndOfMonth(start, monthCount);
@@ -941,11 +941,11 @@ namespace Formulas3 {
             if ( value == null ) value = 0d;
             if ( mean == null ) mean = 0d;
             if ( deviation == null ) return bcm.ErrorValue.DivideByZero;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
             if ( value is bcm.ErrorValue ) return value;
-            mean = App.Formulas3.FormulaHelpers.ConvertToDouble(mean, Context.kep().qqa());
+            mean = App.Formulas3.FormulaHelpers.ConvertToDouble(mean, Context.GetSettings().qqa());
             if ( mean is bcm.ErrorValue ) return mean;
-            deviation = App.Formulas3.FormulaHelpers.ConvertToDouble(deviation, Context.kep().qqa());
+            deviation = App.Formulas3.FormulaHelpers.ConvertToDouble(deviation, Context.GetSettings().qqa());
             if ( deviation is bcm.ErrorValue ) return deviation;
             double x = (double)value;
             double average = (double)mean;
@@ -971,13 +971,13 @@ namespace Formulas3 {
             if ( costValue == null ) costValue = 0d;
             if ( salvageValue == null ) salvageValue = 0d;
             if ( lifeValue == null ) return bcm.ErrorValue.DivideByZero;
-            costValue = App.Formulas3.FormulaHelpers.ConvertToDouble(costValue, Context.kep().qqa());
+            costValue = App.Formulas3.FormulaHelpers.ConvertToDouble(costValue, Context.GetSettings().qqa());
             if ( costValue is bcm.ErrorValue ) return costValue;
-            salvageValue = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageValue, Context.kep().qqa());
+            salvageValue = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageValue, Context.GetSettings().qqa());
             if ( salvageValue is bcm.ErrorValue ) return salvageValue;
-            lifeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeValue, Context.kep().qqa());
+            lifeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeValue, Context.GetSettings().qqa());
             if ( lifeValue is bcm.ErrorValue ) return lifeValue;
-            periodValue = App.Formulas3.FormulaHelpers.ConvertToDouble(periodValue, Context.kep().qqa());
+            periodValue = App.Formulas3.FormulaHelpers.ConvertToDouble(periodValue, Context.GetSettings().qqa());
             if ( periodValue is bcm.ErrorValue ) return periodValue;
             double cost = (double)costValue;
             double salvage = (double)salvageValue;
@@ -1005,7 +1005,7 @@ namespace Formulas3 {
             if ( value is bcm.ErrorValue ) return value;
             double third = (double)value;
             object coefficients = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell);
-            coefficients = App.Formulas3.FormulaHelpers.FlattenToNumbers(coefficients, cell, Context.kep().qqa(), true);
+            coefficients = App.Formulas3.FormulaHelpers.FlattenToNumbers(coefficients, cell, Context.GetSettings().qqa(), true);
             if ( coefficients is bcm.ErrorValue ) return coefficients;
             double[] numbers = (double[])coefficients;
             return Calc.Math.MathFunctions.GeneralizedPowerSum(first, second, third, numbers);

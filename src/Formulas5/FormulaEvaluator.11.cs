@@ -52,7 +52,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.kep().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
 			if (value is ErrorValue)
 			{
 				return value;
@@ -63,13 +63,13 @@ namespace Formulas5
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.kep().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
 			if (value is ErrorValue)
 			{
 				return value;
 			}
 			double[] sample2 = (double[]) value;
-			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[2], cell), this.Context.kep().qqa());
+			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
 			if (tailsValue is ErrorValue)
 			{
 				return tailsValue;
@@ -81,7 +81,7 @@ namespace Formulas5
 			{
 				return ErrorValue.Num;
 			}
-			object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[3], cell), this.Context.kep().qqa());
+			object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
 			if (typeValue is ErrorValue)
 			{
 				return typeValue;
@@ -107,7 +107,7 @@ namespace Formulas5
 			{
 				FormulaNode child = (FormulaNode) node.GetChildren()[i];
 				object value = this.EvaluateNode(child, cell);
-				value = FormulaHelpers.ToNumberArray(value, this.Context.kep().qqa());
+				value = FormulaHelpers.ToNumberArray(value, this.Context.GetSettings().qqa());
 				if (value != null && value is ErrorValue)
 				{
 					return value;
@@ -174,7 +174,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -212,7 +212,7 @@ namespace Formulas5
 			}
 			if (knownXValue != null)
 			{
-				array = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.kep().qqa());
+				array = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
 			}
 			if (array != null && array.Length != 0)
 			{
@@ -301,7 +301,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -325,7 +325,7 @@ namespace Formulas5
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.kep().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
 			}
 			bool flag = true;
 			if (node.GetChildren().Count > 3)
@@ -346,7 +346,7 @@ namespace Formulas5
 				{
 					return knownXValue;
 				}
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.kep().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
 			}
 			double[] xs;
 			if (knownX != null && knownX.Length != 0)
@@ -424,7 +424,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -456,7 +456,7 @@ namespace Formulas5
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.kep().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
 			}
 			bool flag = true;
 			if (node.GetChildren().Count > 3)
@@ -471,7 +471,7 @@ namespace Formulas5
 			double[][] knownX = null;
 			if (knownXValue != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.kep().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
 			}
 			double[] xs;
 			if (knownX != null && knownX.Length != 0)
@@ -553,7 +553,7 @@ namespace Formulas5
 				{
 					return value;
 				}
-				double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.kep().qqa());
+				double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
 				if (matrix != null)
 				{
 					matrices[i] = matrix;
@@ -613,7 +613,7 @@ namespace Formulas5
 				if (value is Array)
 				{
 					ArrayList arrayList = new ArrayList();
-					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.kep().qqa(), false);
+					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().qqa(), false);
 					if (value is ErrorValue)
 					{
 						return value;
@@ -669,7 +669,7 @@ namespace Formulas5
 		private object EvaluateDistribution2(FormulaNode node, Cell cell)
 		{
 			object value = this.EvaluateNode((FormulaNode) node.GetChildren()[0], cell);
-			object x = FormulaHelpers.ConvertToDouble(value, this.Context.kep().qqa());
+			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
 			// An empty x is treated as 0.
 			if (x == null)
 			{
@@ -681,7 +681,7 @@ namespace Formulas5
 			}
 			object knownY = this.EvaluateNode((FormulaNode) node.GetChildren()[1], cell);
 			object knownX = this.EvaluateNode((FormulaNode) node.GetChildren()[2], cell);
-			object pairs = FormulaHelpers.CollectNumericPairs(knownY, knownX, this.Context.kep());
+			object pairs = FormulaHelpers.CollectNumericPairs(knownY, knownX, this.Context.GetSettings());
 			if (pairs is ErrorValue)
 			{
 				return pairs;
@@ -807,7 +807,7 @@ namespace Formulas5
 		{
 			// The referenced sheet is looked up through the context, and the four range fields are
 			// passed through unchanged.
-			return this.EvaluateRangeFallback(node, this.Context.kgg().ldh(reference.ahki), cell, reference.ahkk.hyi, reference.ahkk.hyj, reference.ahkk.hyk, reference.ahkk.hyl);
+			return this.EvaluateRangeFallback(node, this.Context.Worksheets().GetSheet(reference.ahki), cell, reference.ahkk.hyi, reference.ahkk.hyj, reference.ahkk.hyk, reference.ahkk.hyl);
 		}
 		
 		
@@ -1022,7 +1022,7 @@ namespace Formulas5
 						}
 					}
 				}
-				return RangeEvaluator.ComputeAggregateGrid(this, this.Context.kgg(), cell, valueRange, ranges, operatorGrid, criteriaGrid, num);
+				return RangeEvaluator.ComputeAggregateGrid(this, this.Context.Worksheets(), cell, valueRange, ranges, operatorGrid, criteriaGrid, num);
 			}
 			else
 			{
@@ -1045,17 +1045,17 @@ namespace Formulas5
 					{
 						if (functionName == FeatureFlags.atbh(344772))
 						{
-							return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, valueRange, ranges, operators, criteria, 2, false);
+							return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, valueRange, ranges, operators, criteria, 2, false);
 						}
 					}
 					else
 					{
-						return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, valueRange, ranges, operators, criteria, 1, false);
+						return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, valueRange, ranges, operators, criteria, 1, false);
 					}
 				}
 				else
 				{
-					return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, valueRange, ranges, operators, criteria, 0, false);
+					return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, valueRange, ranges, operators, criteria, 0, false);
 				}
 			}
 			return null;
@@ -1103,7 +1103,7 @@ namespace Formulas5
 					criteria[i] = obj;
 				}
 			}
-			return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, valueRange, ranges, operators, criteria, 0, true);
+			return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, valueRange, ranges, operators, criteria, 0, true);
 		}
 		
 		
@@ -1140,7 +1140,7 @@ namespace Formulas5
 			object[] ranges = new object[1];
 			// The single range serves both as the criteria range and as the range aggregated.
 			ranges[0] = value;
-			return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, value, ranges, array, array2, 2, false);
+			return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, value, ranges, array, array2, 2, false);
 		}
 		
 		
@@ -1169,7 +1169,7 @@ namespace Formulas5
 				operators[i] = (string) parts[0];
 				criteria[i] = parts[1];
 			}
-			return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, ranges[0], ranges, operators, criteria, 2, true);
+			return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, ranges[0], ranges, operators, criteria, 2, true);
 		}
 		
 		
@@ -1201,7 +1201,7 @@ namespace Formulas5
 			}
 			// Same pairing as EvaluateNamedArguments, but with mode 1 and every criterion forced
 			// to text.
-			return RangeEvaluator.AggregateCriteria(this, this.Context.kgg(), cell, valueRange, ranges, operators, criteria, 1, true);
+			return RangeEvaluator.AggregateCriteria(this, this.Context.Worksheets(), cell, valueRange, ranges, operators, criteria, 1, true);
 		}
 		
 		

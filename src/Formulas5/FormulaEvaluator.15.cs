@@ -36,7 +36,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348382 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348424 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.kep().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
 			double number;
 			if( value is double )
 			{
@@ -56,7 +56,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348430 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348472 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.kep().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
 			double number;
 			if( value is double )
 			{
@@ -83,13 +83,13 @@ namespace Formulas5
 			{
 				child = (FormulaNode)node.GetChildren()[0];
 				x = EvaluateNode(child, cell);
-				x = FormulaHelpers.ConvertToDouble( x, Context.kep().qqa() );
+				x = FormulaHelpers.ConvertToDouble( x, Context.GetSettings().qqa() );
 				if ( x is ErrorValue )
 					return x;
 				child = (FormulaNode)node.GetChildren()[1];
 				// Now get the Y value
 				y = EvaluateNode(child, cell);
-				y = FormulaHelpers.ConvertToDouble( y, Context.kep().qqa() );
+				y = FormulaHelpers.ConvertToDouble( y, Context.GetSettings().qqa() );
 				if ( y is ErrorValue)
 					return y;
 				// When both are zero there is no angle, so a divide-by-zero error is returned
@@ -107,7 +107,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348526 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348568 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.kep().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
 			if( value is double )
 			{
 				if ((double)value < 0)
@@ -124,7 +124,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348574 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348616 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
 			if( value is ErrorValue )
 			return value;
 			else
@@ -145,7 +145,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348622 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348664 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble( value, Context.kep().qqa() );
+			value = FormulaHelpers.ConvertToDouble( value, Context.GetSettings().qqa() );
 			if( value is ErrorValue )
 			return value;
 			else
@@ -166,7 +166,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348670 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348712 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
 			if( value is ErrorValue )
 			return value;
 			else
@@ -186,7 +186,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348718 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348760 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.kep().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
 			if (value is ErrorValue)
 				return value;
 			double number = (double)value;
@@ -219,7 +219,7 @@ namespace Formulas5
 			switch (typeCode)
 			{
 				case TypeCode.DateTime:
-					return Math.Abs( SpreadsheetUtils.DateToDouble( (DateTime)value, Context.kep().qqa() ) );
+					return Math.Abs( SpreadsheetUtils.DateToDouble( (DateTime)value, Context.GetSettings().qqa() ) );
 				case TypeCode.Double:
 					return Math.Abs( (double)value );
 				case TypeCode.String:
@@ -256,7 +256,7 @@ namespace Formulas5
 			// Base reference must be valid
 			FormulaNode rowNode = (FormulaNode)node.GetChildren()[0];
 			object rowValue = EvaluateNode(rowNode, cell);
-			rowValue = FormulaHelpers.ConvertToDouble( rowValue, Context.kep().qqa() );
+			rowValue = FormulaHelpers.ConvertToDouble( rowValue, Context.GetSettings().qqa() );
 			if ( rowValue is ErrorValue)
 				return rowValue;
 			row = (int)ValueConverter.ToDouble(rowValue);
@@ -265,7 +265,7 @@ namespace Formulas5
 			// Prepare parameters
 			columnNode = (FormulaNode)node.GetChildren()[1];
 			columnValue = EvaluateNode(columnNode, cell);
-			columnValue = FormulaHelpers.ConvertToDouble( columnValue, Context.kep().qqa() );
+			columnValue = FormulaHelpers.ConvertToDouble( columnValue, Context.GetSettings().qqa() );
 			if ( columnValue is ErrorValue)
 				return columnValue;
 			column = (int)ValueConverter.ToDouble(columnValue);
@@ -287,7 +287,7 @@ namespace Formulas5
 				if (mode == null && modeNode.GetData()[0] == 22)
 					mode = 1.0;
 				else
-					mode = FormulaHelpers.ConvertToDouble(mode, Context.kep().qqa());
+					mode = FormulaHelpers.ConvertToDouble(mode, Context.GetSettings().qqa());
 				if (mode is ErrorValue)
 					return mode;
 				if (mode != null)
@@ -413,10 +413,10 @@ namespace Formulas5
 
 					// Now Get the formula for this Cell and evaluate it
 
-					FormulaNode formula = Context.kgg().lfl().GetCellFormula( dependent );
+					FormulaNode formula = Context.Worksheets().GetFormulaService().GetCellFormula( dependent );
 					// In scoped mode, when lfl().HasValue() holds, the formula is skipped and the
 					// cell is only marked done.
-					if (isScoped && Context.kgg().lfl().HasValue())
+					if (isScoped && Context.Worksheets().GetFormulaService().HasValue())
 						formula = null;
 					if (formula != null)
 					{
@@ -453,7 +453,7 @@ namespace Formulas5
 			// their last value instead of starting another resolution.
 			isDirty = true;
 			int start = pendingEntries.Count;
-			for (int iteration = 0; iteration < Context.kep().qqp(); iteration++)
+			for (int iteration = 0; iteration < Context.GetSettings().qqp(); iteration++)
 			{
 				bool converged = true;
 				// Count is read on every step, so entries added by nested evaluation are included
@@ -462,7 +462,7 @@ namespace Formulas5
 				{
 					AnalysisState entry = (AnalysisState)pendingEntries[index];
 					object value = EvaluateNode( entry.Formula, entry.TargetCell );
-					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.Value, FeatureFlags.atbh( 348796 ), Context.kep().qqa() );
+					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.Value, FeatureFlags.atbh( 348796 ), Context.GetSettings().qqa() );
 					if (same == null || !(same is bool) || !(bool)same)
 						converged = false;
 					entry.Value = value;
@@ -512,7 +512,7 @@ namespace Formulas5
 					// the starting value, marks it dirty and evaluates once. A later revisit runs
 					// ResolveCircularRefs unless one is already running, then returns the last
 					// computed value.
-					if (Context.kep().qqn())
+					if (Context.GetSettings().qqn())
 					{
 						string key = cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348802 ) + cell.GetAddress();
 
@@ -529,7 +529,7 @@ namespace Formulas5
 						{
 							// We see this cell for the first time
 							AnalysisState state = new AnalysisState();
-							formula = Context.kgg().lfl().GetCellFormula( cell );
+							formula = Context.Worksheets().GetFormulaService().GetCellFormula( cell );
 							state.Formula = formula;
 							state.Depth = 1;
 							state.Value = cell.GetValueForFormat();
@@ -564,7 +564,7 @@ namespace Formulas5
 			}
 
 			// A shared formula is evaluated from its anchor cell first
-			if (cell.GetFormulaBytes() != null && Context.kgg().lfl().HasRecordType( 1, cell.GetFormulaBytes() ))
+			if (cell.GetFormulaBytes() != null && Context.Worksheets().GetFormulaService().HasRecordType( 1, cell.GetFormulaBytes() ))
 			{
 				// MarkDependents from the anchor may already evaluate this cell. Its flag is then
 				// no longer 0, and the stored value is returned below.
@@ -580,9 +580,9 @@ namespace Formulas5
 
 			// Next we read the formula of the input parameter
 
-			formula = Context.kgg().lfl().GetCellFormula( cell );
+			formula = Context.Worksheets().GetFormulaService().GetCellFormula( cell );
 
-			if (isScoped && Context.kgg().lfl().HasValue())
+			if (isScoped && Context.Worksheets().GetFormulaService().HasValue())
 				formula = null;
 
 			if (formula == null)

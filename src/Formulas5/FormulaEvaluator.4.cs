@@ -48,21 +48,21 @@ namespace Formulas5
                 // value at byte 7. An index past the end of the method_32() list gives ajja rather
                 // than an exception.
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
-                if (idx >= Context.kgg().method_32().Count)
+                if (idx >= Context.Worksheets().method_32().Count)
                     return bcm.ErrorValue.ajja;
 
-                fr = Context.kgg().method_32().ufc(idx);
+                fr = Context.Worksheets().method_32().GetAt(idx);
                 ss = fr.aehh; 
                 ee = fr.aehi;
                 clmn = System.BitConverter.ToInt32(@as.GetData(), 3);
                 rw = Debugging.DebugHelpers.ReadUInt14Value(@as.GetData(), 7);  
                 // A range whose aehh differs from method_36() is resolved through RangeEvaluator.
                 // Only the matching case reads sheets from Context.kgg() directly.
-                if (ss != Context.kgg().method_36())
-                    return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.kgg(), ss, ee, clmn, rw);
+                if (ss != Context.Worksheets().method_36())
+                    return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), ss, ee, clmn, rw);
                 else
                 {
-                    if (ee != -1 && ee < Context.kgg().Count)
+                    if (ee != -1 && ee < Context.Worksheets().Count)
                     {
                         // When aehi and aehj differ and the parent has the tested name, each index
                         // from aehi to aehj is evaluated into one row. For example, aehi=2 and
@@ -72,11 +72,11 @@ namespace Formulas5
                             ii = new object[1][];
                             ii[0] = new object[fr.aehj - fr.aehi + 1];
                             for (j = fr.aehi; j <= fr.aehj; j++)
-                                 ii[0][j - fr.aehi] = EvaluateReference(@as, Context.kgg().ldh(j), bg, clmn, rw);
+                                 ii[0][j - fr.aehi] = EvaluateReference(@as, Context.Worksheets().GetSheet(j), bg, clmn, rw);
                                  
                             return ii;
                         }
-                        return EvaluateReference(@as, Context.kgg().ldh(ee), bg, clmn, rw);
+                        return EvaluateReference(@as, Context.Worksheets().GetSheet(ee), bg, clmn, rw);
 
                     }
                     else
@@ -86,9 +86,9 @@ namespace Formulas5
             case 0x5B:
             case 0x7B:
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
-                if (idx >= Context.kgg().method_32().Count)
+                if (idx >= Context.Worksheets().method_32().Count)
                     return bcm.ErrorValue.ajja;
-                fr_x = Context.kgg().method_32().ufc(idx);
+                fr_x = Context.Worksheets().method_32().GetAt(idx);
                 ss = fr_x.aehh;
                 ee = fr_x.aehi;
                 clmn1 = System.BitConverter.ToInt32(@as.GetData(), 3);
@@ -97,22 +97,22 @@ namespace Formulas5
                 rw2 = Debugging.DebugHelpers.ReadUInt14Value(@as.GetData(), 13);
                 // Same routing as the single-cell case, but with two corners: bytes 3 and 7 hold
                 // the first pair, and bytes 11 and 13 hold the second.
-                if (ss != Context.kgg().method_36())
-                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(@as, ss, Context.kgg(), ee, clmn1, rw1, clmn2, rw2, cache, null);
+                if (ss != Context.Worksheets().method_36())
+                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(@as, ss, Context.Worksheets(), ee, clmn1, rw1, clmn2, rw2, cache, null);
                 else
                 {
-                    if (ee >= 0 && ee < Context.kgg().Count)
+                    if (ee >= 0 && ee < Context.Worksheets().Count)
                     {
                         if (fr_x.aehi != fr_x.aehj && @as.GetParent() != null && @as.GetParent().GetName() == Config2.FeatureFlags.atbh(334788))
                         {
                             ret = new object[1][];
                             ret[0] = new object[fr_x.aehj - fr_x.aehi + 1];
                             for (ai = fr_x.aehi; ai <= fr_x.aehj; ai++)
-                                 ret[0][ai - fr_x.aehi] = EvaluateRangeFallback(@as.GetParent(), Context.kgg().ldh(ai), bg, clmn1, clmn2, rw1, rw2);   
+                                 ret[0][ai - fr_x.aehi] = EvaluateRangeFallback(@as.GetParent(), Context.Worksheets().GetSheet(ai), bg, clmn1, clmn2, rw1, rw2);   
                                  
                             return ret;
                         }
-                        return EvaluateFunction(@as, Context.kgg().ldh(ee), bg, clmn1, clmn2, rw1, rw2, false);
+                        return EvaluateFunction(@as, Context.Worksheets().GetSheet(ee), bg, clmn1, clmn2, rw1, rw2, false);
                     }
                     else
                         return bcm.ErrorValue.ajja;
@@ -126,15 +126,15 @@ namespace Formulas5
                 // ei is one-based, so it is decremented before indexing lcx(). endd of -1 gives
                 // ajja.
                 ei = System.BitConverter.ToUInt16(@as.GetData(), 3);
-                srbb = Context.kgg().method_32().ufo(idx);
-                endd = Context.kgg().method_32().ufp(idx);
-                if (srbb != Context.kgg().method_36())
-                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(@as, Context.kgg(), srbb, endd, ei - 1, true, cache);
+                srbb = Context.Worksheets().method_32().GetSheetAt(idx);
+                endd = Context.Worksheets().method_32().GetFirstAt(idx);
+                if (srbb != Context.Worksheets().method_36())
+                    return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(@as, Context.Worksheets(), srbb, endd, ei - 1, true, cache);
                 else
                 {
                     if (endd == -1)
                         return bcm.ErrorValue.ajja;
-                    App.Records2.PokemonRecord srbba = Context.kgg().lcx().mpo(ei - 1);
+                    App.Records2.PokemonRecord srbba = Context.Worksheets().GetNamedItems().mpo(ei - 1);
 
                     clmnD = 0;
                     rwD = 0;
@@ -155,19 +155,19 @@ namespace Formulas5
                         rwD = act[2];
                         clmn2S = act[3];
                         rw2S = act[4];
-                        endd = Context.kgg().method_32().ufp(idx);
+                        endd = Context.Worksheets().method_32().GetFirstAt(idx);
                         // Equal pairs mean a single cell, which is read as a value. Otherwise the
                         // whole block is evaluated.
                         if (clmnD == clmn2S && rwD == rw2S)
-                            return EvaluateReference(@as, Context.kgg().ldh(endd), bg, clmnD, rwD);
-                        return EvaluateFunction(@as, Context.kgg().ldh(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
+                            return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, rwD);
+                        return EvaluateFunction(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
                     }
 
                     else if(srbba.GetDecodedText() != null && srbba.GetDecodedText()!="" && srbba.GetDecodedText()!=Config2.FeatureFlags.atbh(334798))
                     {
                         try
                         {
-                            cont = Context.kgg().lfl().ResolveSharedFormula(srbba, bg);
+                            cont = Context.Worksheets().GetFormulaService().ResolveSharedFormula(srbba, bg);
                             object x = EvaluateNode(cont, bg);
                             m = x;
                             return m;
@@ -210,7 +210,7 @@ namespace Formulas5
                         _bwriter = bg.GetRow();
                         _ss = bg.GetColumn();
                     }
-                    ik = bjd.ArrayFormulaReader.amsn(Context.kgg(), _x21, _p, _bwriter, _ss);
+                    ik = bjd.ArrayFormulaReader.amsn(Context.Worksheets(), _x21, _p, _bwriter, _ss);
                     if (ik == null)
                         return bcm.ErrorValue.ajja;
 
@@ -219,16 +219,16 @@ namespace Formulas5
                     _el = ik[2];
                     _elm = ik[3];
                     _elm2 = ik[4];
-                    ee = Context.kgg().method_32().ufp(o);
+                    ee = Context.Worksheets().method_32().GetFirstAt(o);
                     // Bit 0x08 of byte 5 selects the array form: a single row (_el used for both
                     // ends) with the last argument set to true.
                     if ((_x21[_p + 5] & 0x08) != 0)
-                        return EvaluateFunction(@as, Context.kgg().ldh(ee), bg, _elm1, _elm, _el, _el, true);
+                        return EvaluateFunction(@as, Context.Worksheets().GetSheet(ee), bg, _elm1, _elm, _el, _el, true);
                     else
                     {
                         if (App.Formulas3.FormulaHelpers.IsCellInSharedRange(@as))
-                            return EvaluateReference(@as, Context.kgg().ldh(ee), bg, bg.GetRow(), _el);
-                        return EvaluateFunction(@as, Context.kgg().ldh(ee), bg, _elm1, _elm, _el, _elm2, false);
+                            return EvaluateReference(@as, Context.Worksheets().GetSheet(ee), bg, bg.GetRow(), _el);
+                        return EvaluateFunction(@as, Context.Worksheets().GetSheet(ee), bg, _elm1, _elm, _el, _elm2, false);
                     }
                     
 
@@ -236,8 +236,8 @@ namespace Formulas5
                 else if (@as.GetData()[1] == 0x1D)
                 {
                     _el2 = System.BitConverter.ToInt32(@as.GetData(), 2);
-                    if(Context.kgg().method_2()!=null)
-                        return ((Spreadsheet.Borders.BorderPainter)Context.kgg().method_2()).EvaluateMeasure(_el2);
+                    if(Context.Worksheets().method_2()!=null)
+                        return ((Spreadsheet.Borders.BorderPainter)Context.Worksheets().method_2()).EvaluateMeasure(_el2);
 
                 }
                 return bcm.ErrorValue.ajja;
@@ -283,11 +283,11 @@ namespace Formulas5
             case 0x43:
             case 0x63:
                 // With no entries in lcx(), this evaluates to null rather than an error.
-                if (Context.kgg().lcx().Count == 0)
+                if (Context.Worksheets().GetNamedItems().Count == 0)
                     return null;
                 ms = System.BitConverter.ToUInt16(@as.GetData(), 1);
                 // ms is one-based, like ei above.
-                srh = Context.kgg().lcx().mpo(ms - 1);
+                srh = Context.Worksheets().GetNamedItems().mpo(ms - 1);
 
                 srbb = 0;
                 clmnD = 0;
@@ -306,18 +306,18 @@ namespace Formulas5
                     rwD = extr[2];
                     clmn2S = extr[3];
                     rw2S = extr[4];
-                    tot = Context.kgg().method_32().ufo(srbb);
-                    endd = Context.kgg().method_32().ufp(srbb);
+                    tot = Context.Worksheets().method_32().GetSheetAt(srbb);
+                    endd = Context.Worksheets().method_32().GetFirstAt(srbb);
                     // Only endd in 0..65534 is accepted. Anything else, including -1, gives ajja.
                     if (endd >= 0 && endd < 65535)
                     {
                     // Local range: it is read through ldh(endd). Otherwise it is delegated to
                     // RangeEvaluator with tot.
-                    if (tot == Context.kgg().method_36())
+                    if (tot == Context.Worksheets().method_36())
                     {
 
                         if (clmnD == clmn2S && rwD == rw2S)
-                            return EvaluateReference(@as, Context.kgg().ldh(endd), bg, clmnD, rwD);
+                            return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, rwD);
                         else if (@as.GetData()[0] == 0x43 && bg != null && !bg.IsArrayFormulaCell())
                         {
                             try
@@ -330,7 +330,7 @@ namespace Formulas5
                                     // the code falls through to the whole-block evaluation.
                                     if (bg.GetColumn() <= rw2S && bg.GetColumn() >= rwD)
                                     {
-                                        oXR1 = EvaluateReference(@as, Context.kgg().ldh(endd), bg, clmnD, bg.GetColumn());
+                                        oXR1 = EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, bg.GetColumn());
                                         return oXR1;
                                     }
                                 }
@@ -338,7 +338,7 @@ namespace Formulas5
                                 {
                                     if (bg.GetRow() <= clmn2S && bg.GetRow() >= clmnD)
                                     {
-                                        return EvaluateReference(@as, Context.kgg().ldh(endd), bg, bg.GetRow(), rwD);
+                                        return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, bg.GetRow(), rwD);
 
                                     }
                                 }
@@ -351,13 +351,13 @@ namespace Formulas5
                             }
                         }
                         
-                        return EvaluateFunction(@as, Context.kgg().ldh(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
+                        return EvaluateFunction(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
                     }
                     else
                     {
                         if (clmnD == clmn2S && rwD == rw2S)
-                            return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.kgg(), tot, endd, clmnD, rwD);
-                        return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(@as, tot, Context.kgg(), endd, clmnD, rwD, clmn2S, rw2S, cache, null);
+                            return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), tot, endd, clmnD, rwD);
+                        return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(@as, tot, Context.Worksheets(), endd, clmnD, rwD, clmn2S, rw2S, cache, null);
                     }
 
                     }
@@ -370,7 +370,7 @@ namespace Formulas5
                     // no current cell. Null, empty or the tested text gives ajjd.
                     if(srh.GetDecodedText()!=null && srh.GetDecodedText()!="" && srh.GetDecodedText()!=Config2.FeatureFlags.atbh(334850))
                     {
-                        cont = Context.kgg().lfl().ResolveSharedFormula(srh, bg);
+                        cont = Context.Worksheets().GetFormulaService().ResolveSharedFormula(srh, bg);
                        m = EvaluateNode(cont, null);
                         // A RangeReference result goes through the same single-cell and line-up
                         // rules as above. Any other result is returned unchanged.
@@ -379,22 +379,22 @@ namespace Formulas5
                             _mr3 = (ask.RangeReference)m;
                             endd = _mr3.ahki;  clmnD = _mr3.ahkk.hyi;  rwD = _mr3.ahkk.hyk;  clmn2S = _mr3.ahkk.hyj;  rw2S = _mr3.ahkk.hyl;
                             if (clmnD == clmn2S && rwD == rw2S)
-                                return EvaluateReference(@as, Context.kgg().ldh(endd), bg, clmnD, rwD);
+                                return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, rwD);
                             else if (@as.GetData()[0] == 0x43 && bg != null && !bg.IsArrayFormulaCell())
                             {
                                 if (clmnD == clmn2S)
                                 {
                                     if (bg.GetColumn() <= rw2S && bg.GetColumn() >= rwD)
-                                        return EvaluateReference(@as, Context.kgg().ldh(endd), bg, clmnD, bg.GetColumn());
+                                        return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, bg.GetColumn());
                                 }
                                 else if (rwD == rw2S)
                                 { 
                                     if (bg.GetRow() <= clmn2S && bg.GetRow() >= clmnD)
-                                        return EvaluateReference(@as, Context.kgg().ldh(endd), bg, bg.GetRow(), rwD);
+                                        return EvaluateReference(@as, Context.Worksheets().GetSheet(endd), bg, bg.GetRow(), rwD);
                                 }
                             }
 
-                            return EvaluateFunction(@as, Context.kgg().ldh(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
+                            return EvaluateFunction(@as, Context.Worksheets().GetSheet(endd), bg, clmnD, clmn2S, rwD, rw2S, false);
                         }
                         return  m;
                     }

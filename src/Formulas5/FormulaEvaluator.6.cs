@@ -27,12 +27,12 @@ namespace Formulas5
                     }
                     values.Add(item);
                     StringBuilder builder = new StringBuilder();
-                    this.Context.kgg().method_4().Render(builder, child, cell.GetRow(), cell.GetColumn(), false);
+                    this.Context.Worksheets().method_4().Render(builder, child, cell.GetRow(), cell.GetColumn(), false);
                     texts.Add(builder.ToString());
                     if (child.GetData() != null)
                     {
                         int count = rules.Count;
-                        Serialization2.PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), this.Context.kgg(), cell.GetSheet(), rules, false, null, cell.GetSheet().method_3().hgq());
+                        Serialization2.PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), this.Context.Worksheets(), cell.GetSheet(), rules, false, null, cell.GetSheet().method_3().hgq());
                         // ReadFieldValue may add nothing to rules. The null placeholder keeps
                         // rules index-aligned with values and texts, so entry i in each list
                         // always belongs to child i.
@@ -92,7 +92,7 @@ namespace Formulas5
                 case TypeCode.String:
                 {
                     string input = (string) value;
-                    Results.ParseResult parsed = Configuration.SettingsResolver.TryGetCachedValue(input, this.Context.kep());
+                    Results.ParseResult parsed = Configuration.SettingsResolver.TryGetCachedValue(input, this.Context.GetSettings());
                     if (parsed == null)
                     {
                         // Text that does not parse as a value is returned unchanged, and the
@@ -159,15 +159,15 @@ namespace Formulas5
                     }
                     // From here on the value is a DateTime, so the decimal-separator normalisation
                     // below is skipped for it.
-                    value = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.kep().qqa());
+                    value = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
                     isNumber = false;
                 }
             }
             if (isNumber)
             {
-                format = Configuration.SettingsResolver.NormalizeDecimalSeparator(format, this.Context.kep());
+                format = Configuration.SettingsResolver.NormalizeDecimalSeparator(format, this.Context.GetSettings());
             }
-            return Configuration.SettingsResolver.ReadStoredValue(value, format, this.Context.kep()).qgi();
+            return Configuration.SettingsResolver.ReadStoredValue(value, format, this.Context.GetSettings()).qgi();
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Formulas5
                             break;
 
                         case TypeCode.DateTime:
-                            valueArray[(i * columnCount) + j] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.kep().qqa());
+                            valueArray[(i * columnCount) + j] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().qqa());
                             break;
 
                         default:
@@ -285,7 +285,7 @@ namespace Formulas5
                             break;
 
                         case TypeCode.DateTime:
-                            dateArray[(k * columnCount) + m] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.kep().qqa());
+                            dateArray[(k * columnCount) + m] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().qqa());
                             break;
 
                         default:
@@ -303,7 +303,7 @@ namespace Formulas5
         /// </summary>
         private object EvaluateArrayPairs(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
-            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.kep().qqa());
+            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(rateValue is double))
             {
                 return rateValue;
@@ -356,7 +356,7 @@ namespace Formulas5
                             // yield path, which reads empty cells as zero.
                             return bcm.ErrorValue.Value;
                         }
-                        item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.kep().qqa());
+                        item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().qqa());
                         if (!(item is double))
                         {
                             return item;
@@ -367,7 +367,7 @@ namespace Formulas5
                         {
                             return bcm.ErrorValue.Value;
                         }
-                        date = App.Formulas3.FormulaHelpers.ConvertToDouble(date, this.Context.kep().qqa());
+                        date = App.Formulas3.FormulaHelpers.ConvertToDouble(date, this.Context.GetSettings().qqa());
                         if (!(date is double))
                         {
                             return date;
@@ -380,7 +380,7 @@ namespace Formulas5
             }
             else
             {
-                object date = App.Formulas3.FormulaHelpers.ConvertToDouble(dates, this.Context.kep().qqa());
+                object date = App.Formulas3.FormulaHelpers.ConvertToDouble(dates, this.Context.GetSettings().qqa());
                 if (!(date is double))
                 {
                     return date;
@@ -396,7 +396,7 @@ namespace Formulas5
                 // value. A wider row adds none, leaving one date and no values.
                 if (valueRow.Length == 1)
                 {
-                    object item = App.Formulas3.FormulaHelpers.ConvertToDouble(valueRow.GetValue(0), this.Context.kep().qqa());
+                    object item = App.Formulas3.FormulaHelpers.ConvertToDouble(valueRow.GetValue(0), this.Context.GetSettings().qqa());
                     if (!(item is double))
                     {
                         return item;
@@ -415,14 +415,14 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340950) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(340992) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.kep().qqa());
+            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double start = Math.Floor((double) startValue);
             child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[1];
-            object endValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.kep().qqa());
+            object endValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
             if (!(endValue is double))
             {
                 return endValue;
@@ -432,7 +432,7 @@ namespace Formulas5
             if (node.GetChildren().Count == 3)
             {
                 child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[2];
-                object basisValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.kep().qqa());
+                object basisValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
                 if (!(basisValue is double))
                 {
                     return basisValue;
@@ -448,22 +448,22 @@ namespace Formulas5
                     // passed first, and equal dates give 0.
                     if (start < end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(start, end, false, this.Context.kep().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(start, end, false, this.Context.GetSettings().qqa()) / 360.0);
                     }
                     if (start > end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(end, start, false, this.Context.kep().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(end, start, false, this.Context.GetSettings().qqa()) / 360.0);
                     }
                     return 0.0;
 
                 case 1:
                     if (start < end)
                     {
-                        return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, this.Context.kep().qqa());
+                        return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, this.Context.GetSettings().qqa());
                     }
                     if (start > end)
                     {
-                        return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, this.Context.kep().qqa());
+                        return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, this.Context.GetSettings().qqa());
                     }
                     return 0.0;
 
@@ -480,11 +480,11 @@ namespace Formulas5
                     {
                         // Basis 4 passes true to Days360 where basis 0 passes false. The results
                         // are otherwise built the same way.
-                        return (Calc.Dates.DateFunctions.Days360(start, end, true, this.Context.kep().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(start, end, true, this.Context.GetSettings().qqa()) / 360.0);
                     }
                     if (start > end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(end, start, true, this.Context.kep().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(end, start, true, this.Context.GetSettings().qqa()) / 360.0);
                     }
                     return 0.0;
 
@@ -506,7 +506,7 @@ namespace Formulas5
                 return value;
             }
             // DayOfWeek counts from Sunday as 0 to Saturday as 6.
-            int day = (int) App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.kep().qqa()).DayOfWeek;
+            int day = (int) App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa()).DayOfWeek;
             if (node.GetChildren().Count > 1)
             {
                 value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell);
@@ -564,7 +564,7 @@ namespace Formulas5
             {
                 // An empty argument counts as serial 0, converted with the same setting as the
                 // other serial-to-date conversions.
-                return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(0.0, this.Context.kep().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(0.0, this.Context.GetSettings().qqa());
             }
             if (value is bcm.ErrorValue)
             {
@@ -575,7 +575,7 @@ namespace Formulas5
             {
                 return value;
             }
-            return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.kep().qqa());
+            return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
         }
 
         private object EvaluateNumber(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
@@ -628,7 +628,7 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 3)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
@@ -664,7 +664,7 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 4)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
@@ -701,14 +701,14 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 3)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
                     }
                     holidays = (DateTime[]) value;
                 }
-                return cow.DateFunctions.Networkdays(start, end, holidays, this.Context.kep().qqa());
+                return cow.DateFunctions.Networkdays(start, end, holidays, this.Context.GetSettings().qqa());
             }
             if (name == Config2.FeatureFlags.atbh(341132))
             {
@@ -731,14 +731,14 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 4)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
                     }
                     holidays = (DateTime[]) value;
                 }
-                return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, this.Context.kep().qqa());
+                return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, this.Context.GetSettings().qqa());
             }
             return null;
         }
@@ -755,7 +755,7 @@ namespace Formulas5
             {
                 return value;
             }
-            DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.kep().qqa());
+            DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
             // The week numbering type defaults to 1 and is truncated toward zero when given.
             int type = 1;
             if (node.GetChildren().Count > 1)
@@ -782,7 +782,7 @@ namespace Formulas5
             // A non-range argument, including an empty one, is passed straight to DatePart.
             if ((value == null) || !(value is Array))
             {
-                return cow.DateFunctions.DatePart(part, value, this.Context.kep());
+                return cow.DateFunctions.DatePart(part, value, this.Context.GetSettings());
             }
             Array rows = (Array) value;
             object row = rows.GetValue(0);
@@ -805,12 +805,12 @@ namespace Formulas5
                         Array items = (Array) row;
                         for (int j = 0; j < items.Length; j++)
                         {
-                            result[i][j] = cow.DateFunctions.DatePart(part, items.GetValue(j), this.Context.kep());
+                            result[i][j] = cow.DateFunctions.DatePart(part, items.GetValue(j), this.Context.GetSettings());
                         }
                     }
                     else
                     {
-                        result[i][0] = cow.DateFunctions.DatePart(part, row, this.Context.kep());
+                        result[i][0] = cow.DateFunctions.DatePart(part, row, this.Context.GetSettings());
                     }
                 }
             }
@@ -825,7 +825,7 @@ namespace Formulas5
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
             if (value is bcm.ErrorValue)
             {
                 return value;
@@ -837,7 +837,7 @@ namespace Formulas5
                 decimalsValue = this.EvaluateNode(child, cell);
                 if (decimalsValue != null)
                 {
-                    decimalsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(decimalsValue, this.Context.kep().qqa());
+                    decimalsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(decimalsValue, this.Context.GetSettings().qqa());
                     if (decimalsValue is bcm.ErrorValue)
                     {
                         return decimalsValue;
@@ -917,7 +917,7 @@ namespace Formulas5
             {
                 return 0.0;
             }
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.kep().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
             if (value is bcm.ErrorValue)
             {
                 return value;
@@ -936,7 +936,7 @@ namespace Formulas5
                 // result as an explicit 0.
                 return bcm.ErrorValue.DivisionByZero;
             }
-            significanceValue = App.Formulas3.FormulaHelpers.ConvertToDouble(significanceValue, this.Context.kep().qqa());
+            significanceValue = App.Formulas3.FormulaHelpers.ConvertToDouble(significanceValue, this.Context.GetSettings().qqa());
             if (significanceValue is bcm.ErrorValue)
             {
                 return significanceValue;
@@ -968,19 +968,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341382) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(341424) + cell.GetAddress());
             }
-            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.kep().qqa());
+            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(rateValue is double))
             {
                 return rateValue;
             }
             double rate = (double) rateValue;
-            object periodsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.kep().qqa());
+            object periodsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
             if (!(periodsValue is double))
             {
                 return periodsValue;
             }
             double periods = (double) periodsValue;
-            object paymentValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.kep().qqa());
+            object paymentValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
             if (!(paymentValue is double))
             {
                 return paymentValue;
@@ -989,7 +989,7 @@ namespace Formulas5
             double presentValue = 0.0;
             if (count > 3)
             {
-                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.kep().qqa());
+                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
                 if (!(value is double))
                 {
                     return value;
@@ -999,7 +999,7 @@ namespace Formulas5
             double type = 0.0;
             if (count > 4)
             {
-                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[4], cell), this.Context.kep().qqa());
+                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[4], cell), this.Context.GetSettings().qqa());
                 if (value is double)
                 {
                     type = (double) value;
@@ -1025,19 +1025,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341430) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(341472) + cell.GetAddress());
             }
-            object firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.kep().qqa());
+            object firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(firstValue is double))
             {
                 return firstValue;
             }
             double first = (double) firstValue;
-            object secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.kep().qqa());
+            object secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
             if (!(secondValue is double))
             {
                 return secondValue;
             }
             double second = (double) secondValue;
-            object thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.kep().qqa());
+            object thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
             if (!(thirdValue is double))
             {
                 return thirdValue;
@@ -1046,7 +1046,7 @@ namespace Formulas5
             bool flag = false;
             if (count > 3)
             {
-                object flagValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.kep().qqa());
+                object flagValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
                 if (!(flagValue is double))
                 {
                     return flagValue;
@@ -1064,19 +1064,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341478) + cell.GetSheet().method_3().hgq() + Config2.FeatureFlags.atbh(341520) + cell.GetAddress());
             }
-            object probabilityValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.kep().qqa());
+            object probabilityValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(probabilityValue is double))
             {
                 return probabilityValue;
             }
             double probability = (double) probabilityValue;
-            object alphaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.kep().qqa());
+            object alphaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
             if (!(alphaValue is double))
             {
                 return alphaValue;
             }
             double alpha = (double) alphaValue;
-            object betaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.kep().qqa());
+            object betaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
             if (!(betaValue is double))
             {
                 return betaValue;

@@ -81,7 +81,7 @@ namespace Formulas5
                             if (scalar < result) result = scalar;
                             break;
                         case TypeCode.DateTime:
-                            scalar = (double)SpreadsheetUtils.DateToDouble((DateTime)value, Context.kep().qqa());
+                            scalar = (double)SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
                             if (isFirst)
                             {
                                 result = scalar;
@@ -171,7 +171,7 @@ namespace Formulas5
                                 object item = row.GetValue(c);
                                 // Every entry is converted, so a single entry that fails
                                 // conversion makes the whole call return that error.
-                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.kep().qqa());
+                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
                                 if (item is ErrorValue)
                                     return item;
                                 double number = (double)item;
@@ -186,7 +186,7 @@ namespace Formulas5
                         continue;
                     }
 
-                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.kep().qqa());
+                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
                     if (value is ErrorValue)
                         return value;
                     double scalar = (double)value;
@@ -232,7 +232,7 @@ namespace Formulas5
                             for (int c = 0; c < row.Length; c++)
                             {
                                 object item = row.GetValue(c);
-                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.kep().qqa());
+                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
                                 if (item is ErrorValue)
                                     return item;
                                 double number = (double)item;
@@ -247,7 +247,7 @@ namespace Formulas5
                         continue;
                     }
 
-                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.kep().qqa());
+                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
                     if (value is ErrorValue)
                         return value;
                     double scalar = (double)value;
@@ -278,8 +278,8 @@ namespace Formulas5
                     return ErrorValue.DivideByZero;
                 if (dividendValue == null)
                     return 0.0;
-                dividendValue = FormulaHelpers.ConvertToDouble(dividendValue, Context.kep().qqa());
-                divisorValue = FormulaHelpers.ConvertToDouble(divisorValue, Context.kep().qqa());
+                dividendValue = FormulaHelpers.ConvertToDouble(dividendValue, Context.GetSettings().qqa());
+                divisorValue = FormulaHelpers.ConvertToDouble(divisorValue, Context.GetSettings().qqa());
                 if (!(dividendValue is double))
                     return dividendValue;
                 if (!(divisorValue is double))
@@ -313,10 +313,10 @@ namespace Formulas5
             {
                 FormulaNode child = (FormulaNode)node.GetChildren()[0];
                 object numberValue = EvaluateNode(child, cell);
-                numberValue = FormulaHelpers.ConvertToDouble(numberValue, Context.kep().qqa());
+                numberValue = FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().qqa());
                 if (numberValue is ErrorValue) return numberValue;
                 child = (FormulaNode)node.GetChildren()[1];
-                object multipleValue = FormulaHelpers.ConvertToDouble(EvaluateNode(child, cell), Context.kep().qqa());
+                object multipleValue = FormulaHelpers.ConvertToDouble(EvaluateNode(child, cell), Context.GetSettings().qqa());
                 if (multipleValue is ErrorValue) return multipleValue;
 
                 double number = (double)numberValue;
@@ -382,7 +382,7 @@ namespace Formulas5
                     return lengths;
                 }
                 else if (value is DateTime)
-                    value = SpreadsheetUtils.DateToDouble((DateTime)value, Context.kep().qqa());
+                    value = SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
                 // A date has already become its serial number, so the length counts the digits of
                 // that number and not a formatted date.
                 string text = value.ToString();
@@ -428,7 +428,7 @@ namespace Formulas5
                         return textValue;
 
                     object lengthValue = EvaluateNode((FormulaNode)node.GetChildren()[1], cell);
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.kep().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
                     if (lengthValue is ErrorValue)
                         return lengthValue;
                     string text = textValue.ToString();
@@ -486,7 +486,7 @@ namespace Formulas5
                     string text = (string)textValue;
 
                     object lengthValue = EvaluateNode((FormulaNode)node.GetChildren()[1], cell);
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.kep().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
                     if (lengthValue is ErrorValue)
                         return lengthValue;
                     int length = (int)ValueConverter.ToDouble(lengthValue);
@@ -560,7 +560,7 @@ namespace Formulas5
                 int start = 0;
                 // Start is converted and validated before length, so a bad start is reported
                 // first; a value that fails conversion is returned as is.
-                startValue = FormulaHelpers.ConvertToDouble(startValue, Context.kep().qqa());
+                startValue = FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().qqa());
                 if (startValue is double)
                 {
                     // Start becomes zero-based here, so a start below 1 gives #VALUE!. Byte mode
@@ -569,7 +569,7 @@ namespace Formulas5
                     if (start < 0)
                         return ErrorValue.Value;
                     int length = 0;
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.kep().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
                     if (lengthValue is double)
                     {
                         length = (int)ValueConverter.ToDouble(lengthValue);
@@ -694,9 +694,9 @@ namespace Formulas5
                 // An array find value is matched element by element; a scalar find value yields a
                 // single position.
                 if (findValue is object[][])
-                    return TextFormulas.LookupOverArray((object[][])findValue, withinText, startValue, useBytes, Context.kep());
+                    return TextFormulas.LookupOverArray((object[][])findValue, withinText, startValue, useBytes, Context.GetSettings());
                 else
-                    return TextFormulas.MatchPosition(findText, withinText, startValue, useBytes, Context.kep());
+                    return TextFormulas.MatchPosition(findText, withinText, startValue, useBytes, Context.GetSettings());
             }
 
             throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343358) + cell.GetSheet().method_3().hgq() + FeatureFlags.atbh(343400) + cell.GetAddress());
@@ -786,7 +786,7 @@ namespace Formulas5
                 // With only two arguments the matching is delegated entirely, and the checks below
                 // apply only to the three-argument form.
                 if (node.GetChildren().Count == 2)
-                    return ConditionalFunctions.amlg(lookupValue, searchValue, Context.kep().qqa());
+                    return ConditionalFunctions.amlg(lookupValue, searchValue, Context.GetSettings().qqa());
                 // The result source is evaluated before the lookup value is checked, so it is
                 // evaluated even when the lookup ends at #N/A.
                 object resultSource = EvaluateNode((FormulaNode)node.GetChildren()[2], cell);
@@ -819,7 +819,7 @@ namespace Formulas5
                                 // The scan runs from the last entry backward, so the match
                                 // returned is the last position whose comparison with the lookup
                                 // value is non-negative, not the first.
-                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.kep().qqa(), true);
+                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().qqa(), true);
                                 if (back is ErrorValue)
                                     return back;
                                 double index = (double)back;
@@ -842,7 +842,7 @@ namespace Formulas5
                             // empty entries are skipped.
                             if (val != null && val is ErrorValue == false)
                             {
-                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.kep().qqa(), true);
+                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().qqa(), true);
                                 if (back is ErrorValue)
                                     return back;
                                 double index = (double)back;
@@ -895,7 +895,7 @@ namespace Formulas5
                 int row = rangeRef.ahkk.hyi + rowOffset;
                 int column = rangeRef.ahkk.hyk + columnOffset;
 
-                Cell target = Context.kgg().ldh(rangeRef.ahki).hgk().hni(row, column, false);
+                Cell target = Context.Worksheets().GetSheet(rangeRef.ahki).hgk().hni(row, column, false);
                 return EvaluateCell(target);
             }
             else if (rowOffset == 0 && columnOffset == 0)
@@ -944,7 +944,7 @@ namespace Formulas5
 
                                 // An element that does not convert to a boolean aborts the whole
                                 // array, and that value is returned.
-                                object flag = FormulaHelpers.ToBooleanValue(row[c], Context.kep().qqa());
+                                object flag = FormulaHelpers.ToBooleanValue(row[c], Context.GetSettings().qqa());
                                 if (flag is bool)
                                 {
                                     if ((bool)flag)
@@ -976,7 +976,7 @@ namespace Formulas5
                 else
                 {
                     // A scalar condition that does not convert to a boolean is returned as is.
-                    object flag = FormulaHelpers.ToBooleanValue(condition, Context.kep().qqa());
+                    object flag = FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().qqa());
                     if (flag is bool == false)
                         return flag;
                     if ((bool)flag)

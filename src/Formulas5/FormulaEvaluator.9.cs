@@ -29,7 +29,7 @@ namespace Formulas5
                     if (!rowNode.IsSpecial())
                     {
                         rowValue = EvaluateNode(rowNode, cell);
-                        rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, Context.kep().qqa());
+                        rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, Context.GetSettings().qqa());
                         if ((rowValue is bcm.ErrorValue))
                             return rowValue;
                     }
@@ -44,7 +44,7 @@ namespace Formulas5
                     if (!columnNode.IsSpecial())
                     {
                         columnValue = EvaluateNode(columnNode, cell);
-                        columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, Context.kep().qqa());
+                        columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, Context.GetSettings().qqa());
                         if ((columnValue is bcm.ErrorValue))
                             return columnValue;
                     }
@@ -57,7 +57,7 @@ namespace Formulas5
                 if ((reference is ask.RangeReference))
                 {
                     ask.RangeReference range = (ask.RangeReference)reference;
-                    Spreadsheet5.Worksheet2 worksheet = Context.kgg().ldh(range.ahki).SheetData();
+                    Spreadsheet5.Worksheet2 worksheet = Context.Worksheets().GetSheet(range.ahki).SheetData();
                     Geometry3.Extent extent = range.ahkk;
                     // The int cast truncates toward zero, so 2.9 becomes 2 and -0.5 becomes 0.
                     int rowOffset = (int)Conversions2.ValueConverter.ToDouble(rowValue);
@@ -374,10 +374,10 @@ namespace Formulas5
                                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
                             }
 
-                            int sheetIndex = Context.kgg().ldi(sheetName);
+                            int sheetIndex = Context.Worksheets().ldi(sheetName);
                             if (sheetIndex == -1)
                                 return bcm.ErrorValue.Referencevalue;
-                            Spreadsheet3.Sheet sheet = Context.kgg().ldh(sheetIndex);
+                            Spreadsheet3.Sheet sheet = Context.Worksheets().GetSheet(sheetIndex);
                             // Upper-casing makes both cell addresses and names match regardless of
                             // the case typed.
                             parts[1] = parts[1].ToUpper();
@@ -476,11 +476,11 @@ namespace Formulas5
                                 // Text that is not a cell address is looked up as a name scoped to
                                 // this sheet. Element 1 of the lookup is the record index, or -1
                                 // when the name is not found.
-                                int[] nameLookup = Context.kgg().lcx().mqd(sheetIndex, parts[1], false, false);
+                                int[] nameLookup = Context.Worksheets().GetNamedItems().mqd(sheetIndex, parts[1], false, false);
                                 int recordIndex = nameLookup[1];
                                 if (recordIndex != -1)
                                 {
-                                    App.Records2.PokemonRecord record = Context.kgg().lcx().mpo(recordIndex);
+                                    App.Records2.PokemonRecord record = Context.Worksheets().GetNamedItems().mpo(recordIndex);
                                     // A record that is not valid for export falls through to #REF.
                                     if (record.IsValidForExport())
                                     {
@@ -494,8 +494,8 @@ namespace Formulas5
                                         firstColumn = indices[2];
                                         lastRow = indices[3];
                                         lastColumn = indices[4];
-                                        int bookIndex = Context.kgg().method_32().ufo(location);
-                                        int targetSheetIndex = Context.kgg().method_32().ufp(location);
+                                        int bookIndex = Context.Worksheets().method_32().GetSheetAt(location);
+                                        int targetSheetIndex = Context.Worksheets().method_32().GetFirstAt(location);
                                         if (node.GetParent() != null)
                                         {
                                             string parentName;
@@ -543,21 +543,21 @@ namespace Formulas5
                                             // Names in this book are evaluated locally. Names in
                                             // another book are read through RangeEvaluator with
                                             // that book's index.
-                                            if (bookIndex == Context.kgg().method_36())
+                                            if (bookIndex == Context.Worksheets().method_36())
                                             {
-                                                return EvaluateReference(node, Context.kgg().ldh(targetSheetIndex), cell, firstRow, firstColumn);
+                                                return EvaluateReference(node, Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, firstColumn);
                                             }
                                             else
-                                                return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.kgg(), bookIndex, targetSheetIndex, firstRow, firstColumn);
+                                                return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), bookIndex, targetSheetIndex, firstRow, firstColumn);
                                         }
 
-                                        if (bookIndex == Context.kgg().method_36())
+                                        if (bookIndex == Context.Worksheets().method_36())
                                         {
-                                            return EvaluateFunctionCore(node, Context.kgg().ldh(targetSheetIndex), cell, firstRow, lastRow, firstColumn, lastColumn, isArrayFormula,
+                                            return EvaluateFunctionCore(node, Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, lastRow, firstColumn, lastColumn, isArrayFormula,
                                                         true);
                                         }
                                         else
-                                            return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(node, bookIndex, Context.kgg(), targetSheetIndex, firstRow, firstColumn, lastRow, lastColumn,
+                                            return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(node, bookIndex, Context.Worksheets(), targetSheetIndex, firstRow, firstColumn, lastRow, lastColumn,
                                                                 cache, null);
                                     }
                                 }
@@ -611,7 +611,7 @@ namespace Formulas5
                 }
                 else
                 {
-                    Ranges2.Range2 namedRange = Context.kgg().lgk(text);
+                    Ranges2.Range2 namedRange = Context.Worksheets().GetRange(text);
                     if (namedRange != null)
                     {
                         bool useFirstCell = false;
@@ -729,7 +729,7 @@ namespace Formulas5
         {
             App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
             object value = EvaluateNode(argument, cell);
-            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, Context.kep().qqa());
+            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, Context.GetSettings().qqa());
         }
 
         /// <summary>
@@ -740,15 +740,15 @@ namespace Formulas5
         private object EvaluateDistribution(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
             int count = node.GetChildren().Count;
-            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.kep().qqa());
+            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
             if ((value is double))
             {
                 double firstValue = (double)value;
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.kep().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
                 if ((value is double))
                 {
                     double startValue = (double)value;
-                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.kep().qqa());
+                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
                     if ((value is double))
                     {
                         double endValue = (double)value;
@@ -757,7 +757,7 @@ namespace Formulas5
                         // error in it is not seen when the periods are invalid.
                         if ((startValue >= 1d) && ((startValue <= endValue)))
                         {
-                            value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.kep().qqa());
+                            value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
                             if ((value is double))
                             {
                                 double fourthValue = (double)value;
@@ -766,14 +766,14 @@ namespace Formulas5
                                 if (count > 4)
                                 {
                                     value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell),
-                                                       Context.kep().qqa());
+                                                       Context.GetSettings().qqa());
                                     if ((value is double))
                                     {
                                         fifthValue = (double)value;
                                         if (count > 5)
                                         {
                                             value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell),
-                                                               Context.kep().qqa());
+                                                               Context.GetSettings().qqa());
                                             if ((value is double))
                                             {
                                                 sixthValue = (double)value;
@@ -825,7 +825,7 @@ namespace Formulas5
                 double target = 0d;
                 if ((element is Array))
                 {
-                    object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((Array)element).GetValue(0), Context.kep().qqa());
+                    object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((Array)element).GetValue(0), Context.GetSettings().qqa());
                     if ((converted is double))
                     {
                         target = (double)converted;
@@ -853,7 +853,7 @@ namespace Formulas5
                                                 values.Add(item);
                                                 break;
                                             case TypeCode.DateTime:
-                                                values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)item, Context.kep().qqa()));
+                                                values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().qqa()));
                                                 break;
                                         }
                                     }
@@ -868,7 +868,7 @@ namespace Formulas5
                                 element = rows.GetValue(i);
                                 if (element != null)
                                 {
-                                    element = App.Formulas3.FormulaHelpers.ConvertToDouble(element, Context.kep().qqa());
+                                    element = App.Formulas3.FormulaHelpers.ConvertToDouble(element, Context.GetSettings().qqa());
                                     if ((element is double))
                                         values.Add(element);
                                     else
@@ -1211,13 +1211,13 @@ namespace Formulas5
                         case 2:
                             return Analytics.Conversion.ValueConverter.NonTextMask(value);
                         case 3:
-                            return Analytics.Conversion.ValueConverter.IsEven(value, Context.kep().qqa());
+                            return Analytics.Conversion.ValueConverter.IsEven(value, Context.GetSettings().qqa());
                         case 4:
-                            return Analytics.Conversion.ValueConverter.IsOdd(value, Context.kep().qqa());
+                            return Analytics.Conversion.ValueConverter.IsOdd(value, Context.GetSettings().qqa());
                         case 5:
                             return Analytics.Conversion.ValueConverter.ErrorCodeToNumber(value);
                         case 6:
-                            return Analytics.Conversion.ValueConverter.ToNumeric(value, Context.kep().qqa());
+                            return Analytics.Conversion.ValueConverter.ToNumeric(value, Context.GetSettings().qqa());
                         case 7:
                             return Analytics.Conversion.ValueConverter.TypeWeight(value);
                     }

@@ -20,9 +20,9 @@ namespace GridRendering
 			using (Graphics graphics=GridRenderer.CreateMeasuringGraphics())
 			{
 				// The qog flag is held true only while the columns are fitted.
-				sheet.GetPageSetup().ldg().kep().qog=true;
+				sheet.GetPageSetup().GetWorkbook().GetSettings().qog=true;
 				GridRenderer.AutoFitColumns(graphics,sheet,startRow,endRow,startColumn,endColumn,flags);
-				sheet.GetPageSetup().ldg().kep().qog=false;
+				sheet.GetPageSetup().GetWorkbook().GetSettings().qog=false;
 				return;
 			}
 		}
@@ -52,7 +52,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Underline;
 				}
-				fontName=style.OwnerSheet().ldg().keo(format.GetFontName());
+				fontName=style.OwnerSheet().GetWorkbook().keo(format.GetFontName());
 				fontSize=format.GetFontSizeRounded();
 			}
 			FontMetrics.TextMetrics2 metrics=Fonts2.FontManager.GetFont(fontName,fontStyle,false);
@@ -325,7 +325,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Underline;
 				}
-				fontName=style.OwnerSheet().ldg().keo(format.GetFontName());
+				fontName=style.OwnerSheet().GetWorkbook().keo(format.GetFontName());
 				fontSize=format.GetFontSizeRounded();
 			}
 			// With wrapping, only the line with most characters is kept; the first wins a tie.

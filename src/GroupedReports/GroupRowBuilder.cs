@@ -66,7 +66,7 @@ namespace GroupedReports
             this.replaceExisting = replaceExisting;
             this.pageBreaks = pageBreaks;
             this.summaryBelowData = summaryBelowData;
-            this.functionName = EnumDescriptions.DescribeSortOption(summaryKind, this.sheet.GetPageSetup().ldg().kep());
+            this.functionName = EnumDescriptions.DescribeSortOption(summaryKind, this.sheet.GetPageSetup().GetWorkbook().GetSettings());
             this.grandTotalLabel = Config2.FeatureFlags.atbh(564724) + this.functionName;
             this.labelColumn = extent.ColumnStart + groupColumn;
             bool flag = false;
@@ -317,7 +317,7 @@ namespace GroupedReports
             CellStyle style = new CellStyle(this.sheet.GetPageSetup());
             style.Properties().SetBold(true);
             style.SetWrapText(true);
-            int num3 = this.sheet.GetPageSetup().lga(style);
+            int num3 = this.sheet.GetPageSetup().AddStyle(style);
             if (this.replaceExisting)
             {
                 this.RemoveTotalRows();
@@ -538,7 +538,7 @@ namespace GroupedReports
             CellStyle style = new CellStyle(this.sheet.GetPageSetup());
             style.Properties().SetBold(true);
             style.SetWrapText(true);
-            int num3 = this.sheet.GetPageSetup().lga(style);
+            int num3 = this.sheet.GetPageSetup().AddStyle(style);
             for (this.currentRow = this.extent.RowEnd; this.currentRow >= this.extent.RowStart; this.currentRow--)
             {
                 cell = this.sheet.CellStore().GetOrCreateEntry(this.currentRow, this.groupColumn, true, false, false);

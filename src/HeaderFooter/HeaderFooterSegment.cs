@@ -164,13 +164,13 @@ namespace HeaderFooter
                     {
                         if (format == null)
                         {
-                            format = new CellFormat(book.kgg(), null, false);
-                            format.CopyFrom(book.kgg().lgx());
+                            format = new CellFormat(book.Worksheets(), null, false);
+                            format.CopyFrom(book.Worksheets().lgx());
                         }
                         else if (!formatOpen)
                         {
-                            format = new CellFormat(book.kgg(), null, false);
-                            format.CopyFrom(book.kgg().lgx());
+                            format = new CellFormat(book.Worksheets(), null, false);
+                            format.CopyFrom(book.Worksheets().lgx());
                         }
                         formatOpen = true;
                     }

@@ -736,8 +736,8 @@ namespace ImageIO
                 int left = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 int bottom = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 int right = ConversionHelper.SwapUInt16(reader.ReadUInt16());
-                var width = UnitConverter.afrt(right - left);
-                var height = UnitConverter.afrt(bottom - top);
+                var width = UnitConverter.PointsToRoundedEmu(right - left);
+                var height = UnitConverter.PointsToRoundedEmu(bottom - top);
                 return Metrics.ScaledRect.CreateFromBoundsScaled(left, top, right, bottom, width, height);
             }
         }

@@ -125,7 +125,7 @@ namespace ImageRendering
 		    {
 		        case GraphicsUnit.Point: size = f.Size; break;
 		        case GraphicsUnit.Pixel:
-		        case GraphicsUnit.Display: size = (float)UnitConverter.afrq(f.Size, imethod_51()); break;
+		        case GraphicsUnit.Display: size = (float)UnitConverter.ToPointsAtResolution(f.Size, imethod_51()); break;
 		        default: throw new NotSupportedException();		
 		    }
 	        return size * acnu; 
@@ -182,8 +182,8 @@ namespace ImageRendering
 
         public override void WriteOutput()
         {
-            float width = (float)UnitConverter.afrq(acog, imethod_51());
-            float height = (float)UnitConverter.afrq(acoh, imethod_52());
+            float width = (float)UnitConverter.ToPointsAtResolution(acog, imethod_51());
+            float height = (float)UnitConverter.ToPointsAtResolution(acoh, imethod_52());
             var root = new SizeElement(new SizeF(width, height));
             root.pqp(acny);
          

@@ -40,7 +40,7 @@ namespace Import{
 				if (FeatureFlags.atbg(25816))
 				{
 					SheetItem item;
-					item = new Documents.SheetItem(action.wat(), name, columnIndex);
+					item = new Documents.SheetItem(action.GetItems(), name, columnIndex);
 					item.Comment(name);
 					item.akbl = new zv.LayoutInfo() ;
 					item.akbl.aogn = page.Index ;
@@ -53,7 +53,7 @@ namespace Import{
 						item.SetName(path.Substring(path.LastIndexOf(FeatureFlags.atbh(742218)) + 1));
 						item.akbl.aogo = path ;
 					}
-					action.wat().AddEntry(item) ;
+					action.GetItems().AddEntry(item) ;
 				}
 		}
 
@@ -360,14 +360,14 @@ namespace Import{
 		static string FormatExtent(ActionKey action)
 		{
 			Extent extent = default(Extent);
-			extent.RowStart = action.wal();
-			extent.ColumnStart = action.wan();
-			extent.RowEnd = action.wap();
+			extent.RowStart = action.FirstRow();
+			extent.ColumnStart = action.FirstColumn();
+			extent.RowEnd = action.LastRow();
 			// When the start and end rows are equal, the end is moved down by one, so the range
 			// spans at least two rows.
-			if (action.wap()-action.wal()==0)
+			if (action.LastRow()-action.FirstRow()==0)
 			extent.RowEnd ++;
-			extent.ColumnEnd = action.war();
+			extent.ColumnEnd = action.LastColumn();
 			return EnumTextMapper.FormatRangeA1(extent);
 		}
 
@@ -456,7 +456,7 @@ namespace Import{
 								ImportEntry entry;
 								entry = (ImportEntry)group[k];
 								SheetItem existing;
-								existing = action.wat().agqh(entry.Name);
+								existing = action.GetItems().agqh(entry.Name);
 								if (existing == null)
 								{
 									AddColumn(page, action, key, columnIndex, entry.Name);
@@ -512,16 +512,16 @@ namespace Import{
 									lastCount = entry.Values.Count;
 							}
 						}
-						for (int i = 0;((i < action.wat().Count));i ++)
-							sheet.SheetData().hne(startRow, startColumn + i).SetStringValue(action.wat().agqg(i).Name());
+						for (int i = 0;((i < action.GetItems().Count));i ++)
+							sheet.SheetData().hne(startRow, startColumn + i).SetStringValue(action.GetItems().agqg(i).Name());
 						sheet.ApplyWholeSheet();
 						action.wam(startRow);
 						action.wao(startColumn);
 						action.waq(rowCount);
-						action.was(action.wat().Count - 1);
+						action.was(action.GetItems().Count - 1);
 						sheet.Book().lcq++;
 						action.method_34(1);
-						action.wbm().pbr(FormatExtent(action));
+						action.GetFilterRange().pbr(FormatExtent(action));
 						action.wch(alr.ValueKind.Xml);
 						action.wcl(sheet.EnsureOutline().Count);
 						action.method_14(jp.MarkerKind.Imported);

@@ -91,7 +91,7 @@ namespace Legends
 			// Reads a series style from the chart without creating a font. Otherwise returns
 			// _font, which may be null.
 			if ( _font == null && _index != -1 )
-				return _mainChart.ryt().method_14().lfy( _index );
+				return _mainChart.ryt().method_14().GetFormat( _index );
 
 			return _font;
 		}

@@ -184,9 +184,9 @@ using Spreadsheet5;
             // This stores the address with single quotes trimmed from both ends. The name match
             // below is case-sensitive.
             this.address=this.address.Trim('\'');
-            for(int i=0;i<workspace.lcx().Count;i++)
+            for(int i=0;i<workspace.GetNamedItems().Count;i++)
             {
-                PokemonRecord record=workspace.lcx().mpo(i);
+                PokemonRecord record=workspace.GetNamedItems().mpo(i);
                 if(record.GetSpeciesName().Equals(this.address))
                     return 2;
             }

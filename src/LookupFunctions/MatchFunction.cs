@@ -45,7 +45,7 @@ namespace LookupFunctions {
       _ = (FormulaNode)node.GetChildren()[1];
       rowIndex = -1;
       rowArgument = FormulaHelpers.ConvertToDouble(evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell),
-        evaluator.Context.kep().qqa());
+        evaluator.Context.GetSettings().qqa());
       if (!(rowArgument is double)) return ErrorValue.Value;
       // The row number is 1-based and truncated, so 2.9 selects index 1. Anything below 1 is a
       // Value error.
@@ -60,7 +60,7 @@ namespace LookupFunctions {
       if (table is RangeReference) {
         range = (RangeReference)table;
         table = evaluator.ReadRangeValues(node,
-          evaluator.Context.kgg().ldh(range.ahki), cell,
+          evaluator.Context.Worksheets().GetSheet(range.ahki), cell,
           range.ahkk.hyi, range.ahkk.hyi, range.ahkk.hyk, range.ahkk.hyl);
         isRange = true;
         // A row number beyond hyj - hyi is a Ref error.
@@ -85,7 +85,7 @@ namespace LookupFunctions {
           break;
         case TypeCode.DateTime:
           dateValue = SpreadsheetUtils.DateToDouble((DateTime)matchType,
-            evaluator.Context.kep().qqa());
+            evaluator.Context.GetSettings().qqa());
           if (dateValue != 0d) break;
           approximate = false;
           break;
@@ -105,7 +105,7 @@ namespace LookupFunctions {
         if (isRange) {
           // For a range, the result cell is read from the sheet at the row and column offsets from
           // the range origin, not taken from the array.
-          target = evaluator.Context.kgg().ldh(range.ahki).hgk().
+          target = evaluator.Context.Worksheets().GetSheet(range.ahki).hgk().
             hmt(range.ahkk.hyi + rowIndex, range.ahkk.hyk + column);
           if (target == null) return null;
           return evaluator.EvaluateCell(target);
@@ -135,7 +135,7 @@ namespace LookupFunctions {
       case TypeCode.Double:
         return FindNumericMatch(evaluator, (double)lookupValue, (Array)table, approximate);
       case TypeCode.DateTime:
-        number = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.kep().qqa());
+        number = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().qqa());
         return FindNumericMatch(evaluator, number, (Array)table, approximate);
       case TypeCode.String:
         text = (string)lookupValue;
@@ -185,7 +185,7 @@ namespace LookupFunctions {
           item = row.GetValue(index);
           if (item == null) continue;
           item = FormulaHelpers.ConvertToDouble(item,
-            evaluator.Context.kep().qqa());
+            evaluator.Context.GetSettings().qqa());
           if (!(item is double)) continue;
           // Double.Epsilon is the smallest positive double, so for ordinary numbers this is an
           // exact-equality test.
@@ -195,7 +195,7 @@ namespace LookupFunctions {
             for (int next = index + 1; next != count; next++) {
               object following = row.GetValue(next);
               if (following == null) return (double)found;
-              following = FormulaHelpers.ConvertToDouble(following, evaluator.Context.kep().qqa());
+              following = FormulaHelpers.ConvertToDouble(following, evaluator.Context.GetSettings().qqa());
               if (!(following is double)) return (double)found;
               if (!(Math.Abs(lookupValue - (double)following) < Double.Epsilon)) return (double)found;
               found = next;
@@ -213,7 +213,7 @@ namespace LookupFunctions {
         item = row.GetValue(index);
         if (item != null) {
           item = FormulaHelpers.ConvertToDouble(item,
-            evaluator.Context.kep().qqa());
+            evaluator.Context.GetSettings().qqa());
           if (item is double && !(Math.Abs(lookupValue - (double)item) >= Double.Epsilon))
             return (double)index;
         }

@@ -54,7 +54,7 @@ namespace LookupFunctions2
 
 					columnIndex = -1;
 
-					columnValue = FormulaHelpers.ConvertToDouble( evaluator.EvaluateNode( (FormulaNode)node.GetChildren()[2], cell ), evaluator.Context.kep().qqa() );
+					columnValue = FormulaHelpers.ConvertToDouble( evaluator.EvaluateNode( (FormulaNode)node.GetChildren()[2], cell ), evaluator.Context.GetSettings().qqa() );
 					if ( columnValue is ErrorValue)
 						return columnValue;
 					if( columnValue is double )
@@ -95,7 +95,7 @@ namespace LookupFunctions2
 											approximate = false;
 										break;
 									case TypeCode.DateTime:
-										number = SpreadsheetUtils.DateToDouble( (DateTime)rangeLookup, evaluator.Context.kep().qqa() );
+										number = SpreadsheetUtils.DateToDouble( (DateTime)rangeLookup, evaluator.Context.GetSettings().qqa() );
 										if (number == 0.0)
 											approximate = false;
 										break;
@@ -137,7 +137,7 @@ namespace LookupFunctions2
 						if (table is RangeReference)
 						{
 							RangeReference reference = (RangeReference)table;
-							sheet = evaluator.Context.kgg().ldh( reference.ahki );
+							sheet = evaluator.Context.Worksheets().GetSheet( reference.ahki );
 							rowStart = reference.ahkk.RowStart;
 							column = reference.ahkk.ColumnStart;
 							rowEnd = reference.ahkk.RowEnd;
@@ -215,7 +215,7 @@ namespace LookupFunctions2
 			switch (Type.GetTypeCode( lookupValue.GetType() ))
 			{
 				case TypeCode.DateTime:
-					result = FindNumber( evaluator, SpreadsheetUtils.DateToDouble( (DateTime)lookupValue, evaluator.Context.kep().qqa() ), table, approximate );
+					result = FindNumber( evaluator, SpreadsheetUtils.DateToDouble( (DateTime)lookupValue, evaluator.Context.GetSettings().qqa() ), table, approximate );
 					break;
 				case TypeCode.Double:
 					result = FindNumber( evaluator, (double)lookupValue, table, approximate );

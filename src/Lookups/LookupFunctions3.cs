@@ -28,7 +28,7 @@ namespace Lookups
 			{
 				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().method_3().hgq() + FeatureFlags.atbh(333184) + cell.GetAddress());
 			}
-			bool date1904 = evaluator.Context.kep().qqa();
+			bool date1904 = evaluator.Context.GetSettings().qqa();
 			object lookupValue = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[0], cell) ?? 0.0;
 			if (lookupValue is ErrorValue)
 			{

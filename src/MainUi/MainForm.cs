@@ -128,7 +128,7 @@ namespace MainUi {
       try {
         ExportOptions options = new ExportOptions();
         options.SetCompressOutput(true);
-        Sheet sheet = new Workbook2(fileName, options).kgg().ldh(0);
+        Sheet sheet = new Workbook2(fileName, options).Worksheets().GetSheet(0);
         totalRowCount = sheet.SheetData().CellStore().Count;
         columnCount = sheet.SheetData().GetDefaultRowHeight() + 1;
         OnUi(delegate {
@@ -195,14 +195,14 @@ namespace MainUi {
     private void SplitWorkbook(object state) {
       try {
       Workbook2 source = new Workbook2(fileName);
-      Sheet sourceSheet = source.kgg().ldh(0);
+      Sheet sourceSheet = source.Worksheets().GetSheet(0);
       // processed counts source rows consumed across all output files; with a header it starts
       // past row 0.
       int processed = hasHeader ? 1 : 0;
       for (int fileIndex = 1; fileIndex <= fileCount; fileIndex++) {
         string outputPath = fileName.Replace(FeatureFlags.atbh(630), string.Format(FeatureFlags.atbh(636), fileIndex));
         Workbook2 target = new Workbook2();
-        Sheet targetSheet = target.kgg().ldh(0);
+        Sheet targetSheet = target.Worksheets().GetSheet(0);
         Worksheet2 targetData = targetSheet.SheetData();
         if (xlsRadioButton.Checked) {
           outputPath = outputPath.Replace(FeatureFlags.atbh(658), FeatureFlags.atbh(672));

@@ -318,7 +318,7 @@ namespace MapXmlImport
 						string strArrow = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Type2");
 						string strVisible = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Visible");
 
-						ae.Cell u = new ae.Cell(workbook.Context.kgg(), mcShape.rhd (), ++level);
+						ae.Cell u = new ae.Cell(workbook.Context.Worksheets(), mcShape.rhd (), ++level);
 
 						ckw.ActionCode uType =  mcShape.rgz ();
 
@@ -548,7 +548,7 @@ namespace MapXmlImport
 								if(res.method_13 () != (fr.BorderStyle2)5)
 									u.sfz ().skc (res.method_13 ());
 								if(res.method_32 () != 0.0)
-									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.kgg (),res.method_32 ()));
+									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
 									u.sfz ().ska ().kkd (1.0 - res.method_34 ());
 							}
@@ -584,7 +584,7 @@ namespace MapXmlImport
 									if(res.method_13 () != (fr.BorderStyle2)5)
 										u.sfz ().skc (res.method_13 ());
 									if(res.method_32 () != 0.0)
-										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.kgg (),res.method_32 ()));
+										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
 										u.sfz ().ska ().kkd (1.0 - res.method_34 ());
 									re++;
@@ -617,7 +617,7 @@ namespace MapXmlImport
 								if(res.method_13 () != (fr.BorderStyle2)5)
 									u.sfz ().skc (res.method_13 ());
 								if(res.method_32 () != 0.0)
-									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.kgg (),res.method_32 ()));
+									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
 									u.sfz ().ska ().kkd (1.0 - res.method_34 ());
 							}
@@ -655,7 +655,7 @@ namespace MapXmlImport
 									if(res.method_13 () != (fr.BorderStyle2)5)
 										u.sfz ().skc (res.method_13 ());
 									if(res.method_32 () != 0.0)
-										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.kgg (),res.method_32 ()));
+										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
 										u.sfz ().ska ().kkd (1.0 - res.method_34 ());
 									re++;
@@ -774,7 +774,7 @@ namespace MapXmlImport
 
 						break;
 					case "FillStyle":
-						res.method_22 (this.workbook.Context.kgg ());
+						res.method_22 (this.workbook.Context.Worksheets ());
 						string fofillColor = Converters2.EnumTextMapper.GetAttributeValue (attri,"color");
 						if(IsBlank (fofillColor) == false)res.qxk ().SetFontSize ((int)this.ParseLength (fofillColor));
 
@@ -808,7 +808,7 @@ namespace MapXmlImport
 						if(IsBlank (strSize) == false)
 						{
 							double dSize = double.Parse (strSize.Substring (0,strSize.Length-2));
-							res.method_29 ((int)App.Conversion.ValueConverter.ConvertCentimetersToPoints (workbook.Context.kgg (),dSize));
+							res.method_29 ((int)App.Conversion.ValueConverter.ConvertCentimetersToPoints (workbook.Context.Worksheets (),dSize));
 						}
 
 						string strWidth = Converters2.EnumTextMapper.GetAttributeValue (attri,"PathLength");
@@ -1120,9 +1120,9 @@ namespace MapXmlImport
 		private bool IsColorPath(string path)
 		{
 			bool iCon = false;
-			for(int i =0;i<workbook.Context.kgg () .Count ;i++)
+			for(int i =0;i<workbook.Context.Worksheets () .Count ;i++)
 			{
-				if(workbook.Context.kgg ().ldh (i).Name ().IndexOf ("NameRef")>-1)
+				if(workbook.Context.Worksheets ().GetSheet (i).Name ().IndexOf ("NameRef")>-1)
 				{
 					iCon = true;
 					break;

@@ -60,10 +60,10 @@ namespace Mapping
         {
             // Rows come from wal()/wap() and columns from wan()/war() of the key.
             Geometry3.Extent result = new Geometry3.Extent();
-            result.RowStart = key.wal();
-            result.ColumnStart = key.wan();
-            result.RowEnd = key.wap();
-            result.ColumnEnd = key.war();
+            result.RowStart = key.FirstRow();
+            result.ColumnStart = key.FirstColumn();
+            result.RowEnd = key.LastRow();
+            result.ColumnEnd = key.LastColumn();
             return result;
         }
     }

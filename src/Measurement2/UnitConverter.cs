@@ -61,39 +61,9 @@ namespace Measurement2
 
         // The same conversions by the names the exporters call them.
 
-        public static int afro(double value)
-        {
-            return PointsToRoundedHundredthsMm(value);
-        }
-
         public static double FromPixels(double value)
         {
             return ToPointsAtDefaultResolution(value);
-        }
-
-        public static double afrq(double value, double dpi)
-        {
-            return ToPointsAtResolution(value, dpi);
-        }
-
-        public static double afrr(double value)
-        {
-            return PointsToInches(value);
-        }
-
-        public static double afrs(double value)
-        {
-            return MillimetresToPoints(value);
-        }
-
-        public static int afrt(double value)
-        {
-            return PointsToRoundedEmu(value);
-        }
-
-        public static double afru(int value)
-        {
-            return EmuToInches(value);
         }
     }
 }

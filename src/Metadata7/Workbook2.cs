@@ -262,11 +262,6 @@ namespace Metadata7
 			return this.GetSaveSettings();
 		}
 
-		internal SaveOptions.SaveSettings kig()
-		{
-			return this.GetSaveSettings();
-		}
-
 		/// <summary>
 		/// The format the book was read in or is being written as.
 		/// </summary>
@@ -284,10 +279,6 @@ namespace Metadata7
 
 		#region the model
 
-		internal Runtime2.Workbook2 kgg()
-		{
-			return this.book;
-		}
 
 		internal Runtime2.Workbook2 Worksheets()
 		{
@@ -427,10 +418,6 @@ namespace Metadata7
 
 		#region settings
 
-		internal apt.CalcContext kep()
-		{
-			return this.settings;
-		}
 
 		internal apt.CalcContext GetSettings()
 		{
@@ -533,7 +520,7 @@ namespace Metadata7
 		{
 			for (int i = 0; i < this.book.Count; i++)
 			{
-				if (this.book.ldh(i).GroupingCount() != 0)
+				if (this.book.GetSheet(i).GroupingCount() != 0)
 				{
 					return true;
 				}
@@ -561,13 +548,6 @@ namespace Metadata7
 
 		#region file
 
-		/// <summary>
-		/// The full path of the file, or null for a book not read from or saved to a file.
-		/// </summary>
-		internal string khv()
-		{
-			return this.fileName;
-		}
 
 		internal string method_19()
 		{
@@ -611,11 +591,6 @@ namespace Metadata7
 		internal bool HasStorage()
 		{
 			return this.book.method_10() != null;
-		}
-
-		internal bool khs()
-		{
-			return this.HasStorage();
 		}
 
 		/// <summary>
@@ -682,14 +657,6 @@ namespace Metadata7
 		internal bool kdt
 		{
 			get { return this.modified; }
-		}
-
-		/// <summary>
-		/// A row or cell was added or removed: the book counts as changed.
-		/// </summary>
-		internal void keu()
-		{
-			this.MarkModified();
 		}
 
 		internal void kew()
@@ -766,14 +733,6 @@ namespace Metadata7
 			return this.theme;
 		}
 
-		/// <summary>
-		/// The default cell style.
-		/// </summary>
-		internal Formatting3.CellStyle khd()
-		{
-			return this.book.lgp();
-		}
-
 		internal Formatting3.CellStyle GetDefaultStyle()
 		{
 			return this.book.lgp();
@@ -805,11 +764,6 @@ namespace Metadata7
 		internal void SetPaletteColor(System.Drawing.Color color, int index)
 		{
 			this.book.method_24().SetColor(color, index);
-		}
-
-		internal void kgy(System.Drawing.Color color, int index)
-		{
-			this.SetPaletteColor(color, index);
 		}
 
 		internal bool IsColorInPalette(System.Drawing.Color color)
@@ -869,7 +823,7 @@ namespace Metadata7
 		/// </summary>
 		internal Evaluation2.Cell GetCurrentCell()
 		{
-			Spreadsheet3.Sheet sheet = this.book.ldh(this.book.ldt());
+			Spreadsheet3.Sheet sheet = this.book.GetSheet(this.book.ActiveIndex());
 			App.Grid.RangeSelection selection = sheet.Selection();
 			if (selection == null)
 			{

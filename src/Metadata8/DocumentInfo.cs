@@ -87,7 +87,7 @@ namespace Metadata8
 				// written below.
 				if (aeid.method_7() != null)
 				{
-					aeid.method_7().aemq(this);
+					aeid.method_7().PrepareObjectKey(this);
 					writer.SetEncryptor(aeid.method_7());
 				}
 				writer.WriteNameUnicodeValue(FeatureFlags.atbh(570070), title);

@@ -48,8 +48,8 @@ namespace Metrics
         {
             int width = right - left;
             int height = bottom - top;
-            double horizontalUnits = UnitConverter.afru(horizontalSize);
-            double verticalUnits = UnitConverter.afru(verticalSize);
+            double horizontalUnits = UnitConverter.EmuToInches(horizontalSize);
+            double verticalUnits = UnitConverter.EmuToInches(verticalSize);
             double horizontalDpi = ((double) width) / horizontalUnits;
             double verticalDpi = ((double) height) / verticalUnits;
             return new ScaledRect(left, top, width, height, horizontalDpi, verticalDpi);
@@ -112,17 +112,15 @@ namespace Metrics
         // The natural size in points under the names the page renderer uses.
         internal double method_0() { return ScaledWidth(); }
         internal double method_1() { return ScaledHeight(); }
-        internal double xzg() { return ScaledWidth(); }
-        internal double xzi() { return ScaledHeight(); }
 
         public double ScaledWidth()
         {
-            return UnitConverter.afrq(this.width, this.horizontalDpi);
+            return UnitConverter.ToPointsAtResolution(this.width, this.horizontalDpi);
         }
 
         public double ScaledHeight()
         {
-            return UnitConverter.afrq(this.height, this.verticalDpi);
+            return UnitConverter.ToPointsAtResolution(this.height, this.verticalDpi);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Operands
             this.valueKind = source.valueKind;
             if (source.formula != null)
             {
-                this.formula = new CellStyle(this.context.worksheet.kgg());
+                this.formula = new CellStyle(this.context.worksheet.Worksheets());
                 this.formula.CopyFrom(source.formula);
             }
             this.pattern = source.pattern;

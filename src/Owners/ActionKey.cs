@@ -59,25 +59,17 @@ namespace Owners {
 
 		// ---- area ----
 
-		internal int wal() => firstRow;
-
 		internal void wam(int value) {
 			firstRow = value;
 		}
-
-		internal int wan() => firstColumn;
 
 		internal void wao(int value) {
 			firstColumn = value;
 		}
 
-		internal int wap() => lastRow;
-
 		internal void waq(int value) {
 			lastRow = value;
 		}
-
-		internal int war() => lastColumn;
 
 		internal void was(int value) {
 			lastColumn = value;
@@ -122,8 +114,6 @@ namespace Owners {
 		}
 
 		// ---- columns ----
-
-		internal Collections9.NamedItemCollection wat() => columns;
 
 		internal Collections9.NamedItemCollection GetItems() => columns;
 
@@ -283,8 +273,6 @@ namespace Owners {
 				filterRange = new Spreadsheet2.Range2(owner.method_4(), this);
 			return filterRange;
 		}
-
-		internal Spreadsheet2.Range2 wbm() => GetFilterRange();
 
 		/// <summary>
 		/// Copies every setting of source, its columns too, into this table (kept in its own list).

@@ -31,7 +31,7 @@ namespace Packaging2
         internal DocumentSaver(Metadata7.Workbook2 document)
         {
             this.document = document;
-            this.workbook = document.kgg();
+            this.workbook = document.Worksheets();
             this.options = new Tables5.PackageOptions(document);
             this.sheetCount = this.workbook.Count;
             this.sheetWriters = new Spreadsheet.Biff.SheetWriter[this.sheetCount];
@@ -92,7 +92,7 @@ namespace Packaging2
             // Every sheet's cells are normalized before any record is written.
             for (int index = 0; index < this.sheetCount; index++)
             {
-                this.workbook.ldh(index).NormalizeCells();
+                this.workbook.GetSheet(index).NormalizeCells();
             }
 
             // On the first save a compound file is created. When the workbook came from a source
@@ -102,7 +102,7 @@ namespace Packaging2
             {
                 this.workbook.method_11(new Archive2.CompoundFile2(Runtime2.Workbook2.lbg));
 
-                System.IO.Stream source = this.workbook.lcy();
+                System.IO.Stream source = this.workbook.GetStream();
 
                 if (source != null)
                 {
@@ -121,16 +121,16 @@ namespace Packaging2
 
             // The XML part is built only when lgr has entries and no such stream exists yet, so a
             // part already present is kept as it is.
-            if (this.workbook.lgr().Count > 0 && this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(210990)) == null)
+            if (this.workbook.GetPages().Count > 0 && this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(210990)) == null)
             {
                 System.IO.MemoryStream xmlBuffer = new System.IO.MemoryStream();
 
                 System.Xml.XmlTextWriter xmlWriter = new System.Xml.XmlTextWriter(xmlBuffer, System.Text.Encoding.UTF8);
 
                 // pkz is reset to an empty string before serializing.
-                this.workbook.lgr().pkz = "";
+                this.workbook.GetPages().pkz = "";
 
-                App.Pages.Serialization.PageSerializer serializer = new App.Pages.Serialization.PageSerializer(this.workbook.ldg());
+                App.Pages.Serialization.PageSerializer serializer = new App.Pages.Serialization.PageSerializer(this.workbook.GetWorkbook());
 
                 serializer.WriteDocument(xmlWriter);
 
@@ -189,9 +189,9 @@ namespace Packaging2
                     // again.
                     this.workbook.method_31(null);
                 }
-                else if (this.document.kep().qrx() != null && this.document.kep().qrx() != "")
+                else if (this.document.GetSettings().qrx() != null && this.document.GetSettings().qrx() != "")
                 {
-                    Checksums2.RotatingCipher cipher = new Checksums2.RotatingCipher(this.document.kep().qrx());
+                    Checksums2.RotatingCipher cipher = new Checksums2.RotatingCipher(this.document.GetSettings().qrx());
 
                     this.ApplyRotatingCipher(stream, this.workbook.method_10(), cipher);
                 }
@@ -202,12 +202,12 @@ namespace Packaging2
             {
                 Metadata4.PropertySetWriter propertyWriter = new Metadata4.PropertySetWriter();
 
-                propertyWriter.WriteSummaryStreams(this.workbook.lgu(), this.workbook.lgw(), this.workbook.method_10().Root);
+                propertyWriter.WriteSummaryStreams(this.workbook.GetSummary(), this.workbook.GetCustomProperties(), this.workbook.method_10().Root);
             }
 
             // The schema parts are copied from the embedded resource only when the root lacks
             // them; with the option off the part is removed.
-            if (this.workbook.ldg().kep().qrl())
+            if (this.workbook.GetWorkbook().GetSettings().qrl())
             {
                 System.IO.MemoryStream schemaPart = this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(211134));
 
@@ -217,11 +217,11 @@ namespace Packaging2
 
                     Metadata7.Workbook2 schemaDocument = new Metadata7.Workbook2(schemaStream);
 
-                    schemaPart = schemaDocument.kgg().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211158));
+                    schemaPart = schemaDocument.Worksheets().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211158));
 
                     this.workbook.method_10().Root[Config2.FeatureFlags.atbh(211182)] = schemaPart;
 
-                    schemaPart = schemaDocument.kgg().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211206));
+                    schemaPart = schemaDocument.Worksheets().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211206));
 
                     this.workbook.method_10().Root[Config2.FeatureFlags.atbh(211234)] = schemaPart;
                 }
@@ -235,7 +235,7 @@ namespace Packaging2
             // by method_0, and has entries.
             for (int sheetIndex = 0; sheetIndex < this.sheetCount; sheetIndex++)
             {
-                Spreadsheet3.Sheet sheet = this.workbook.ldh(sheetIndex);
+                Spreadsheet3.Sheet sheet = this.workbook.GetSheet(sheetIndex);
 
                 if (sheet.PivotsOrNull() != null)
                 {
@@ -373,12 +373,12 @@ namespace Packaging2
                 imageWriter.WriteAssembly(writer, offsets);
 
                 // An out-of-range active sheet index is reset to 0 before ldh uses it.
-                if (this.workbook.ldt() >= this.sheetCount)
+                if (this.workbook.ActiveIndex() >= this.sheetCount)
                 {
-                    this.workbook.ldw(0);
+                    this.workbook.SetActiveIndex(0);
                 }
 
-                Spreadsheet3.Sheet activeSheet = this.workbook.ldh(this.workbook.ldt());
+                Spreadsheet3.Sheet activeSheet = this.workbook.GetSheet(this.workbook.ActiveIndex());
 
                 activeSheet.SetBits9And10(true);
 
@@ -399,7 +399,7 @@ namespace Packaging2
 
                     writer.SeekTo(position);
 
-                    Spreadsheet3.Sheet sheet = this.workbook.ldh(index);
+                    Spreadsheet3.Sheet sheet = this.workbook.GetSheet(index);
                     if (sheet.Kind() == agc.ChunkKind.Dialog)
                     {
                         App.Layout.TemplateWriter templateWriter = new App.Layout.TemplateWriter(this.workbook, index, sheet.Windows(), writer);
@@ -423,7 +423,7 @@ namespace Packaging2
         {
             for (int index = 0; index < this.sheetCount; index++)
             {
-                Spreadsheet3.Sheet sheet = this.workbook.ldh(index);
+                Spreadsheet3.Sheet sheet = this.workbook.GetSheet(index);
 
                 if (sheet.PageBreaksList() != null && sheet.PageBreaksList().Count != 0)
                 {
@@ -447,7 +447,7 @@ namespace Packaging2
         {
             if (Config2.FeatureFlags.atbg(6356))
             {
-                if (this.workbook.lhi() != null)
+                if (this.workbook.DrawingGroup() != null)
                 {
                     this.savedChunkIndex = new Indexing2.ChunkIndex(this.workbook.method_84());
 
@@ -458,7 +458,7 @@ namespace Packaging2
 
                 for (int index = 0; index < this.sheetCount; index++)
                 {
-                    Spreadsheet3.Sheet sheet = this.workbook.ldh(index);
+                    Spreadsheet3.Sheet sheet = this.workbook.GetSheet(index);
 
                     this.shapeRecords[index] = new Layout3.ShapeRecord();
 
@@ -617,7 +617,7 @@ namespace Packaging2
 
             for (int index = 0; index < this.sheetCount; index++)
             {
-                Spreadsheet3.Sheet sheet = this.workbook.ldh(index);
+                Spreadsheet3.Sheet sheet = this.workbook.GetSheet(index);
 
                 gl.ItemList links = sheet.LinksOrNull();
 

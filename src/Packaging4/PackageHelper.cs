@@ -55,8 +55,8 @@ internal class PackageHelper
 			bool flag;
 			// num is the shorter side and num2 the longer. 612×792 and 792×612 give the same pair;
 			// only flag differs. Square sizes count as not wide.
-			int num = (flag = relativeSize.Width > relativeSize.Height) ? UnitConverter.afro(relativeSize.Height) : UnitConverter.afro(relativeSize.Width);
-			int num2 = (flag ? UnitConverter.afro(relativeSize.Width) : UnitConverter.afro(relativeSize.Height));
+			int num = (flag = relativeSize.Width > relativeSize.Height) ? UnitConverter.PointsToRoundedHundredthsMm(relativeSize.Height) : UnitConverter.PointsToRoundedHundredthsMm(relativeSize.Width);
+			int num2 = (flag ? UnitConverter.PointsToRoundedHundredthsMm(relativeSize.Width) : UnitConverter.PointsToRoundedHundredthsMm(relativeSize.Height));
 			BeginRelationship(xmlFile, "Override");
 			WriteTypeValue(xmlFile, PaperSizes.FindPaperName(relativeSize));
 			BeginRelationships(xmlFile, "ns0:Relationship");

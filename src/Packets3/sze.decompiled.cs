@@ -253,7 +253,7 @@ namespace Indexing3
 		{
 			SortedList sortedList = new SortedList();
 			Hashtable hashtable = new Hashtable();
-			NamedItemCollection items = workbook.lcx();
+			NamedItemCollection items = workbook.GetNamedItems();
 			int num = items.Count;
 			for (int i = 0; i < num; i++)
 			{
@@ -267,7 +267,7 @@ namespace Indexing3
 				}
 				else
 				{
-					string text2 = workbook.ldh(item.GetPosition() - 1).Name().ToUpper();
+					string text2 = workbook.GetSheet(item.GetPosition() - 1).Name().ToUpper();
 					text = item.GetSpeciesName() + FeatureFlags.atbh(739466) + text2;
 				}
 				EntryHandle handle = new EntryHandle(item)
@@ -363,7 +363,7 @@ namespace Measurement
 
 		private static int MeasureRichTextHeight(Cell cell, CellStyle style, ArrayList runs, int width, int resolution)
 		{
-			ReportPageRenderer.ResolveFonts(runs, cell.GetSheet().GetPageSetup().ldg(), FeatureFlags.atbh(739472));
+			ReportPageRenderer.ResolveFonts(runs, cell.GetSheet().GetPageSetup().GetWorkbook(), FeatureFlags.atbh(739472));
 			foreach (EntryItem entry in runs)
 			{
 				entry.pqh.SetFontName(FontManager.ResolveFamilyName(entry.pqh.GetFontName()));

@@ -15,11 +15,8 @@ namespace PairLists2
 		}
 
 		// The XML readers and writer reach the pairs under these names as well.
-		internal NamePairs.NamePair anlq(int index) { return PairAt(index); }
 
 		internal void anls(string key, string value, string alias) { FindOrAddPairWithAlias(key, value, alias); }
-
-		internal int anlt(NamePairs.NamePair pair) { return IndexOfPair(pair); }
 
 		public NamePairs.NamePair PairAt(int index)
 		{

@@ -30,7 +30,7 @@ namespace Paper
 			sizes = new Hashtable();
 			// The conversion of 2 runs once here, so the tolerance is on the same scale as the
 			// SizeF values below.
-			tolerance = bke.UnitConverter.afrs(2d);
+			tolerance = bke.UnitConverter.MillimetresToPoints(2d);
 			// Each entry pairs a name with its width and height. Several sizes appear under more
 			// than one name, so a size alone does not pick a single entry.
 			sizes.Add(Config2.FeatureFlags.atbh(291706), new SizeF(841.85f, 1190.55f));

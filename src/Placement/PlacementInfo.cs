@@ -15,7 +15,6 @@ namespace Placement
 		internal Fills.ColorChoice akhz { get { return this.Primary; } set { this.Primary = value; } }
 		internal Fills.ColorChoice akia { get { return this.Secondary; } set { this.Secondary = value; } }
 		// akid comes after InfoEqual and FromActor in declaration order: ApplyTo.
-		internal void akid(Formatting3.CellStyle style) { this.ApplyTo(style); }
 		public PlacementInfo()
 		{
 			this.Primary = new Fills.ColorChoice(false);

@@ -33,31 +33,26 @@ namespace PointStore
 		/// <summary>
 		/// The point at an index, or null when the series has no point there.
 		/// </summary>
-		internal DataPoints2.DataPoint abay(int index)
+		internal DataPoints2.DataPoint GetAt(int index)
 		{
 			if (index < 0 || index >= InnerList.Count)
 				return null;
 			return (DataPoints2.DataPoint)InnerList[index];
 		}
 
-		internal DataPoints2.DataPoint GetAt(int index)
-		{
-			return abay(index);
-		}
-
 		internal DataPoints2.DataPoint GetPoint(int index)
 		{
-			return abay(index);
+			return GetAt(index);
 		}
 
 		internal DataPoints2.DataPoint this[int index]
 		{
-			get { return abay(index); }
+			get { return GetAt(index); }
 		}
 
 		ap.IPoint ap.IPointCollection.this[int index]
 		{
-			get { return abay(index); }
+			get { return GetAt(index); }
 		}
 
 		internal int IndexOf(DataPoints2.DataPoint point)

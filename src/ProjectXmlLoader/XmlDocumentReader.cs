@@ -28,9 +28,9 @@ namespace ProjectXmlLoader
             this.book = book;
             this.sheet = book.mxd;
             this.sharedFormulas = new Hashtable();
-            this.cellSink = this.registry.Host.kgg().lbd;
-            this.createEmptyCells = !this.registry.Host.kep().qpv;
-            this.checkStyleCache = registry.Host.kep().qpw;
+            this.cellSink = this.registry.Host.Worksheets().lbd;
+            this.createEmptyCells = !this.registry.Host.GetSettings().qpv;
+            this.checkStyleCache = registry.Host.GetSettings().qpw;
         }
 
         internal Tables2.TableReader ExtensionReader
@@ -380,7 +380,7 @@ namespace ProjectXmlLoader
                 return;
             }
             StateMapping.ParameterBinding binding = new StateMapping.ParameterBinding(set);
-            binding.method_3(this.sheet.Book().method_92().anlq(index));
+            binding.method_3(this.sheet.Book().method_92().PairAt(index));
             set.AddBinding(binding);
             string first = reader.GetAttribute(FeatureFlags.atbh(483742));
             if (first != null && first == FeatureFlags.atbh(483760))
@@ -939,8 +939,8 @@ namespace ProjectXmlLoader
                 else if (reader.LocalName == FeatureFlags.atbh(485174))
                 {
                     int index = EnumTextMapper.ParseInt(reader.Value);
-                    Formatting3.CellStyle style = new Formatting3.CellStyle(sort.worksheet.kgg());
-                    style.CopyFrom(sort.worksheet.kgg().method_56().uch(index));
+                    Formatting3.CellStyle style = new Formatting3.CellStyle(sort.worksheet.Worksheets());
+                    style.CopyFrom(sort.worksheet.Worksheets().method_56().uch(index));
                     operand.AssignFormula(style);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485188))
@@ -1452,7 +1452,7 @@ namespace ProjectXmlLoader
                 this.sheet.SheetData().hnq(0.0);
                 return;
             }
-            int num = this.registry.Host.kgg().method_72();
+            int num = this.registry.Host.Worksheets().method_72();
             double num2 = height * num;
             if (addPadding)
             {
@@ -1684,7 +1684,7 @@ namespace ProjectXmlLoader
 
         private void ReadStyle(XmlTextReader reader, bool nested)
         {
-            Spreadsheet8.CellValue style = this.sheet.PageBreaksList().vcs(this.sheet.PageBreaksList().vcq());
+            Spreadsheet8.CellValue style = this.sheet.PageBreaksList().GetAt(this.sheet.PageBreaksList().AppendNewGroup());
             style.IsWrapped(false);
             style.IsVisible(false);
             style.IsLocked(false);
@@ -2446,7 +2446,7 @@ namespace ProjectXmlLoader
                 reader.Skip();
                 return;
             }
-            Metadata7.Workbook2 sheetSet = this.sheet.Book().ldg();
+            Metadata7.Workbook2 sheetSet = this.sheet.Book().GetWorkbook();
             int rowIndex = -1;
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
@@ -2839,7 +2839,7 @@ namespace ProjectXmlLoader
                 {
                     return;
                 }
-                this.registry.Host.kgg().lbd.uaz(cell, code);
+                this.registry.Host.Worksheets().lbd.uaz(cell, code);
                 return;
             }
             if (valueType == FeatureFlags.atbh(489252))
@@ -3007,7 +3007,7 @@ namespace ProjectXmlLoader
 
         private double ConvertColumnWidth(double width)
         {
-            Runtime2.Workbook2 displayScaleInfo = this.registry.Host.kgg();
+            Runtime2.Workbook2 displayScaleInfo = this.registry.Host.Worksheets();
             int num2 = (int) ((width * displayScaleInfo.method_72()) + 0.5);
             int num3 = displayScaleInfo.method_72();
             int num4 = displayScaleInfo.method_71();
@@ -3866,7 +3866,7 @@ namespace ProjectXmlLoader
 
         private App.Charting.Styles.SeriesFormat ReadSeriesFormat(XmlTextReader reader, App.Spreadsheet2.CellValue item)
         {
-            App.Charting.Styles.SeriesFormat result = new App.Charting.Styles.SeriesFormat(this.sheet.Book().ldg(), item);
+            App.Charting.Styles.SeriesFormat result = new App.Charting.Styles.SeriesFormat(this.sheet.Book().GetWorkbook(), item);
             if (reader.IsEmptyElement)
             {
                 reader.Skip();
@@ -3927,7 +3927,7 @@ namespace ProjectXmlLoader
             awh.BarSettings dxf = null;
             if (!existing)
             {
-                dxf = new awh.BarSettings(this.sheet.Book().ldg(), item);
+                dxf = new awh.BarSettings(this.sheet.Book().GetWorkbook(), item);
             }
             else
             {
@@ -4062,7 +4062,7 @@ namespace ProjectXmlLoader
                 }
                 else if (format.arml.akhg != null)
                 {
-                    format.arml.akhg.akid(style);
+                    format.arml.akhg.ApplyTo(style);
                 }
             }
             if (format.armk != null)

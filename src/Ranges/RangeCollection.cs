@@ -437,17 +437,6 @@ namespace Ranges
         }
 
         // The formula, reader and sheet code call the methods above by these names.
-        internal void ufa(int sheetIndex) { MoveKeyToFront(sheetIndex); }
-        internal void ufb(ArrayList values) { ExportValues(values); }
-        internal px.SheetRange ufc(int index) { return this[index]; }
-        internal int uff(ushort sheetIndex, ushort first, ushort last) { return AppendSpan(sheetIndex, first, last); }
-        internal int ufk(int sheetIndex, int index) { return FindOrAddSingle(sheetIndex, index); }
-        internal int[] ufl(int sheetIndex, int index) { return FindIndexes(sheetIndex, index); }
-        internal int ufm(int sheetIndex, int first, int last) { return IndexOfSpan(sheetIndex, first, last); }
-        internal int ufn(int sheetIndex, int first, int last, bool create) { return FindOrCreateSpan(sheetIndex, first, last, create); }
-        internal int ufo(int index) { return GetSheetAt(index); }
-        internal int ufp(int index) { return GetFirstAt(index); }
-        internal int ufr(Runtime2.Workbook2 workbook, int index) { return FindSingleCellIndex(workbook, index); }
         internal px.SheetRange GetAt(int index) { return this[index]; }
         internal px.SheetRange getScriptName(int index) { return this[index]; }
         internal int GetBookIndex(int index) { return GetSheetAt(index); }

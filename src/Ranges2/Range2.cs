@@ -326,8 +326,8 @@ namespace Ranges2
                 definedNameInternal = trimmed;
                 // The name's entry is fetched by GetOrAddIndex and given this sheet's index and
                 // the current bounds. MoveTo reassigns Name so the entry follows the range.
-                int index = sheetData.GetPageSetup().lcx().GetOrAddIndex(definedNameInternal);
-                App.Records2.PokemonRecord item = sheetData.GetPageSetup().lcx().GetItemAt(index);
+                int index = sheetData.GetPageSetup().GetNamedItems().GetOrAddIndex(definedNameInternal);
+                App.Records2.PokemonRecord item = sheetData.GetPageSetup().GetNamedItems().GetItemAt(index);
                 item.SetDataFromSource(sheetData.Sheet().SheetIndex(), rangeInternal);
             }
         }
@@ -519,7 +519,7 @@ namespace Ranges2
             if (flags.GetOption01())
             {
                 int index = -1;
-                if (style != null) index = Worksheet.Book().lga(style);
+                if (style != null) index = Worksheet.Book().AddStyle(style);
                 for (int r = bounds.RowStart; r <= bounds.RowEnd; r++)
                 {
                     // The row run is fetched once per row, and cells are looked up within it.
@@ -561,7 +561,7 @@ namespace Ranges2
         public void SetStyle(Formatting3.CellStyle style)
         {
             int index = -1;
-            if (style != null) index = sheetData.GetPageSetup().lga(style);
+            if (style != null) index = sheetData.GetPageSetup().AddStyle(style);
             SetStyleIndex(index);
         }
 
@@ -1191,7 +1191,7 @@ namespace Ranges2
         {
             // A move to the current top-left does nothing.
             if (row == rangeInternal.RowStart && column == rangeInternal.ColumnStart) return;
-            sheetData.GetPageSetup().ldg().keu();
+            sheetData.GetPageSetup().GetWorkbook().MarkModified();
             Range2 target = new Range2(row, column, Width, Height, sheetData);
             bool overlapping = false;
             int rows = Width;
@@ -1278,7 +1278,7 @@ namespace Ranges2
             }
 
             Spreadsheet3.Sheet sheet = sheetData.Sheet();
-            Sheets.Names.NamedItemCollection names = sheet.Book().lcx();
+            Sheets.Names.NamedItemCollection names = sheet.Book().GetNamedItems();
             for (int i = 0; i < names.Count; i++)
             {
                 App.Records2.PokemonRecord item = names.GetItemAt(i);
@@ -1329,7 +1329,7 @@ namespace Ranges2
         /// </summary>
         public void CopyFrom(Range2 source)
         {
-            Worksheet.BookName().keu();
+            Worksheet.BookName().MarkModified();
             if (source.sheetData.Sheet().PageBreakSource().Count != 0)
                 sheetData.Sheet().PageBreakSource().wmc(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
 
@@ -1455,7 +1455,7 @@ namespace Ranges2
             {
                 // An entry is refreshed when waw() holds, its wal() row lies in the area, and its
                 // wan()..war() column span overlaps the area's columns.
-                if (key.waw() && key.wal() >= area.RowStart && key.wal() <= area.RowEnd && key.wan() <= area.ColumnEnd && key.war() >= area.ColumnStart)
+                if (key.waw() && key.FirstRow() >= area.RowStart && key.FirstRow() <= area.RowEnd && key.FirstColumn() <= area.ColumnEnd && key.LastColumn() >= area.ColumnStart)
                     key.wbf();
             }
         }
@@ -1539,7 +1539,7 @@ namespace Ranges2
                             // one workbook the index is copied directly.
                             if (!sameBook && fromIndex != -1 && fromIndex != 15)
                             {
-                                cell.SetStyleIndex(source.sheetData.GetPageSetup().lfq(fromIndex));
+                                cell.SetStyleIndex(source.sheetData.GetPageSetup().GetStyle(fromIndex));
                                 continue;
                             }
                             // This also copies -1 or 15, which resets the target cell to the
@@ -1912,7 +1912,7 @@ namespace Ranges2
             wf.PasteKind kind = options.Host;
             // Entries in PageBreaksList are carried for All, AllExceptBorders and Validation only.
             if (kind == wf.PasteKind.All || kind == wf.PasteKind.AllExceptBorders || kind == wf.PasteKind.Validation)
-                sheetData.Sheet().PageBreaksList().vdb(source.sheetData.Sheet().PageBreaksList(), source.Bounds, Bounds, state, options.IsReady);
+                sheetData.Sheet().PageBreaksList().CopyMovedRange(source.sheetData.Sheet().PageBreaksList(), source.Bounds, Bounds, state, options.IsReady);
 
             switch (options.Host)
             {
@@ -1932,7 +1932,7 @@ namespace Ranges2
         /// </summary>
         public void CopyFull(Range2 source)
         {
-            Worksheet.BookName().keu();
+            Worksheet.BookName().MarkModified();
             // With the same sheet, the same top-left and a source that fits inside the target,
             // there is nothing to copy.
             if (sheetData == source.sheetData && source.Column == Column && source.Row == Row && source.Width <= Width && source.Height <= Height)
@@ -2080,7 +2080,7 @@ namespace Ranges2
             if (source.sheetData.Sheet().EnsureLinks().Count != 0)
                 sheetData.Sheet().EnsureLinks().vgb(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
             if (source.sheetData.Sheet().PageBreaksList().Count != 0)
-                sheetData.Sheet().PageBreaksList().vdb(source.sheetData.Sheet().PageBreaksList(), source.rangeInternal, rangeInternal, state, false);
+                sheetData.Sheet().PageBreaksList().CopyMovedRange(source.sheetData.Sheet().PageBreaksList(), source.rangeInternal, rangeInternal, state, false);
             if (source.sheetData.Sheet().EnsureCharts().Count != 0)
                 sheetData.Sheet().EnsureCharts().CopyRegion(source.sheetData.Sheet().EnsureCharts(), source.rangeInternal, rangeInternal, state, false);
         }

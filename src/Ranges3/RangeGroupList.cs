@@ -80,10 +80,7 @@ namespace Ranges3
         // The readers, writers and sheet code reach this list under these names as well.
         internal CellValue GetAt(int index) { return this.GetItem(index); }
         internal CellValue Get(int index) { return this.GetItem(index); }
-        internal CellValue vcs(int index) { return this.GetItem(index); }
         internal int AddNew() { return this.AppendNewGroup(); }
-        internal int vcq() { return this.AppendNewGroup(); }
-        internal void vdb(RangeGroupList source, Extent from, Extent to, DisplayState state, bool skip) { this.CopyMovedRange(source, from, to, state, skip); }
         internal void CopyRowsFrom(RangeGroupList source, int firstRow, int targetRow, int rowCount, DisplayState state) { this.CopyShiftedColumns(source, firstRow, targetRow, rowCount, state); }
         internal void CopyColumnsFrom(RangeGroupList source, int firstColumn, int targetColumn, int columnCount, DisplayState state) { this.CopyShiftedRows(source, firstColumn, targetColumn, columnCount, state); }
         internal void ShiftRows(int start, int count) { this.OffsetRows(start, count); }
@@ -373,19 +370,19 @@ namespace Ranges3
                         switch (operation)
                         {
                             case acx.BoundsSource.dii:
-                                RangeOperations.ApplyRowShiftToList(group.Ranges(), book.ldg().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyRowShiftToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.dij:
-                                RangeOperations.ApplyColumnShiftWithSplitToList(group.Ranges(), book.ldg().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyColumnShiftWithSplitToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.dik:
-                                RangeOperations.ApplyColumnShiftToList(group.Ranges(), book.ldg().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyColumnShiftToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.ayt:
-                                RangeOperations.ApplyRowShiftWithSplitToList(group.Ranges(), book.ldg().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyRowShiftWithSplitToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
                                 break;
                         }
                         if (isReference)

@@ -11,8 +11,8 @@ namespace Records10
 
         internal void SerializeRecord(Metadata7.Workbook2 book)
         {
-            Runtime2.Workbook2 workbook = book.kgg();
-            apt.CalcContext context = book.kep();
+            Runtime2.Workbook2 workbook = book.Worksheets();
+            apt.CalcContext context = book.GetSettings();
             // 29 bytes: seven 32-bit values at offsets 0–24, then one flag byte at 28.
             lhs = new byte[29];
             Array.Copy(BitConverter.GetBytes(context.method_12()), 0, lhs, 0, 4);
@@ -20,8 +20,8 @@ namespace Records10
             Array.Copy(BitConverter.GetBytes(context.method_16()), 0, lhs, 8, 4);
             Array.Copy(BitConverter.GetBytes(context.method_18()), 0, lhs, 12, 4);
             Array.Copy(BitConverter.GetBytes(context.qrb()), 0, lhs, 16, 4);
-            Array.Copy(BitConverter.GetBytes(workbook.lgn()), 0, lhs, 20, 4);
-            Array.Copy(BitConverter.GetBytes(workbook.ldt()), 0, lhs, 24, 4);
+            Array.Copy(BitConverter.GetBytes(workbook.FirstVisibleIndex()), 0, lhs, 20, 4);
+            Array.Copy(BitConverter.GetBytes(workbook.ActiveIndex()), 0, lhs, 24, 4);
             // The flag byte starts at 64, so that bit is always set. Bit 2 is never set here.
             byte b = 64;
             bool flag2 = context.qsj();

@@ -95,11 +95,6 @@ namespace Records2
 			return Trailer();
 		}
 
-		internal TrailerBlock vhr()
-		{
-			return PeekTrailer();
-		}
-
 		/// <summary>
 		/// Created on first call only; until then GetBodySize adds nothing for the extension.
 		/// </summary>
@@ -135,7 +130,7 @@ namespace Records2
 						else if (source is ProjectDocument)
 						{
 							ProjectDocument document = (ProjectDocument)source;
-							size += document.Footers().ovp() * 90;
+							size += document.Footers().GetCount() * 90;
 						}
 						else
 						{

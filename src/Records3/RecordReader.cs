@@ -51,7 +51,7 @@ namespace Records3
 
 			if (!IsDirectContainer())
 			{
-				App.Records2.PokemonRecord filterName = _workbook.lcx().mqb("009116bc-ffd7-4429-8567-02e41f27ae3b",
+				App.Records2.PokemonRecord filterName = _workbook.GetNamedItems().mqb("009116bc-ffd7-4429-8567-02e41f27ae3b",
 					_sheet.SheetIndex());
 
 				if (filterName != null)
@@ -234,7 +234,7 @@ namespace Records3
 						ReadTextObject(ret, arc.method_63(), true);
 					break;
 				case bwq.ItemKind.Chart:
-					bpr.ChartModel2 chart = new bpr.ChartModel2(_workbook.ldh(_sheet.Position()), _items);
+					bpr.ChartModel2 chart = new bpr.ChartModel2(_workbook.GetSheet(_sheet.Position()), _items);
 					if (!IsDirectContainer())
 						_sheet.Windows().AppendWindow(chart);
 					ret = chart.rfy();

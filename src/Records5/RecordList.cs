@@ -17,11 +17,6 @@ namespace Records5
             InnerList.Add(record);
         }
 
-        internal void aikj(byte[] record)
-        {
-            AddBytes(record);
-        }
-
         public byte[] GetRecord(int index)
         {
             return (byte[])InnerList[index];

@@ -47,7 +47,7 @@ namespace Records9
 					if (charIndex < SFG.Count)
 					{
 						charIndex = (int)SFG[charIndex];
-						TextRange.GetStyle().CopyFrom(WTL.lfy(charIndex));
+						TextRange.GetStyle().CopyFrom(WTL.GetFormat(charIndex));
 					}
 					ptr += 4;
 				}

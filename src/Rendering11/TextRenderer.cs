@@ -24,7 +24,7 @@ namespace Rendering11
 		/// </summary>
 		internal string Render(Cell cell)
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 				return richRenderer.anil(cell);
 			return plainRenderer.amqw(cell);
 		}
@@ -34,11 +34,9 @@ namespace Rendering11
 		/// </summary>
 		internal string RenderBytes(int id, byte[] data, int offset, int length, bool option) => RenderBytesAt(id, -1, data, offset, length, option);
 
-		internal string asgh(int id, int position, byte[] data, int offset, int length, bool option) => RenderBytesAt(id, position, data, offset, length, option);
-
 		internal string RenderBytesAt(int id, int position, byte[] data, int offset, int length, bool option)
 		{
-			if (workbook.ldg().method_24())
+			if (workbook.GetWorkbook().method_24())
 				return richRenderer.anin(id, position, data, offset, length, option);
 			return plainRenderer.amqy(id, position, data, offset, length, option);
 		}

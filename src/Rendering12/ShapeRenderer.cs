@@ -326,7 +326,7 @@ namespace Rendering12
 				}
 				stringBuilder.Append(FeatureFlags.atbh(570406));
 			}
-			BrushResource resource = aeid.method_2().aeiz(currentShape.method_2());
+			BrushResource resource = aeid.method_2().GetOrCreateBrush(currentShape.method_2());
 			stringBuilder.Append(FeatureFlags.atbh(570422) + resource.method_3() + FeatureFlags.atbh(570428));
 			return stringBuilder.ToString();
 		}

@@ -422,7 +422,7 @@ namespace Rendering3
         /// </summary>
         internal static double[] GetScaleFactors(Sheet thisAppear)
         {
-            CellFormat appRange = thisAppear.BookName().kgg().lgx();
+            CellFormat appRange = thisAppear.BookName().Worksheets().lgx();
             double num = 1;
             double dblToDevice = 1;
             if (appRange.GetFontName() == FeatureFlags.atbh(298348))
@@ -1312,10 +1312,10 @@ namespace Rendering3
             {
                 if (text2.Length == 0)
                 {
-                    extent.ColumnStart = key.wan();
-                    extent.RowStart = key.wal();
-                    extent.ColumnEnd = key.war();
-                    extent.RowEnd = key.wap();
+                    extent.ColumnStart = key.FirstColumn();
+                    extent.RowStart = key.FirstRow();
+                    extent.ColumnEnd = key.LastColumn();
+                    extent.RowEnd = key.LastRow();
                 }
                 else
                 {
@@ -1330,7 +1330,7 @@ namespace Rendering3
                             return key.wbe().mjk();
                         }
                         string value = match2.Groups[1].Value;
-                        foreach (SheetItem item in key.wat())
+                        foreach (SheetItem item in key.GetItems())
                         {
                             if (item.Name() == value)
                             {
@@ -1342,19 +1342,19 @@ namespace Rendering3
                     string str3 = match.Groups[1].Value;
                     if (str3 == FeatureFlags.atbh(298708))
                     {
-                        extent.RowStart = key.wal();
+                        extent.RowStart = key.FirstRow();
                         // This span is method_48 rows long, starting at wal. Example: wal 4 with a
                         // count of 3 gives rows 4 to 6.
                         extent.RowEnd = (extent.RowStart + key.method_48()) - 1;
-                        extent.ColumnStart = key.wan();
-                        extent.ColumnEnd = key.war();
+                        extent.ColumnStart = key.FirstColumn();
+                        extent.ColumnEnd = key.LastColumn();
                     }
                     else if (str3 == FeatureFlags.atbh(298726))
                     {
-                        extent.RowStart = key.wal();
-                        extent.ColumnStart = key.wan();
-                        extent.ColumnEnd = key.war();
-                        extent.RowEnd = key.wap();
+                        extent.RowStart = key.FirstRow();
+                        extent.ColumnStart = key.FirstColumn();
+                        extent.ColumnEnd = key.LastColumn();
+                        extent.RowEnd = key.LastRow();
                     }
                     else if (str3 == FeatureFlags.atbh(298736))
                     {
@@ -1364,8 +1364,8 @@ namespace Rendering3
                         // ScenarioNameOrDefault, across the entry's columns.
                         SpreadsheetUtils.ParseCellAddress(thisAppear.ScenarioNameOrDefault(), out num2, out num3);
                         extent.RowStart = extent.RowEnd = num2;
-                        extent.ColumnStart = key.wan();
-                        extent.ColumnEnd = key.war();
+                        extent.ColumnStart = key.FirstColumn();
+                        extent.ColumnEnd = key.LastColumn();
                     }
                 }
             }

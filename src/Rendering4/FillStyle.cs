@@ -89,11 +89,6 @@ namespace Rendering4
 			return this.BorderColor;
 		}
 
-		public FillProvider ifa()
-		{
-			return this.GetEffect();
-		}
-
 		/// <summary>
 		/// True while no fill color is set; the renderers then give the style white.
 		/// </summary>

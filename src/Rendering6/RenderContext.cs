@@ -86,7 +86,7 @@ namespace Rendering6
 			currentState = startState;
 			buffer = "";
 			parameters = new CellFormat(document.Book(), null);
-			parameters.CopyFrom(document.BookName().khd().kpu());
+			parameters.CopyFrom(document.BookName().GetDefaultStyle().kpu());
 			pointToMmConversionRates = layout.pointToMmConversionRates;
 			maxWidth = layout.Bounds.Width;
 			pageSetup = document.ActiveRows();
@@ -112,7 +112,7 @@ namespace Rendering6
 			parameters.SetFontName(param.Substring(0, num));
 			if (parameters.GetFontName().StartsWith(FeatureFlags.atbh(298122)))
 			{
-				parameters.SetFontName(document.BookName().khd().kpu().GetFontName());
+				parameters.SetFontName(document.BookName().GetDefaultStyle().kpu().GetFontName());
 			}
 			param = param.Substring(num + 1);
 			// Unrecognised words are ignored. The third pair clears both bold and italic, so its
@@ -194,7 +194,7 @@ namespace Rendering6
 			// kih().vil, then DocumentDefaults.DefaultLabel. The style is kept throughout.
 			if (!FontManager.CanRender(item.pqh.GetFontName(), item.pqh.GetFontStyle(), item.pqg))
 			{
-				CellFormat fallback = document.BookName().khd().kpu();
+				CellFormat fallback = document.BookName().GetDefaultStyle().kpu();
 				if (FontManager.CanRender(fallback.GetFontName(), item.pqh.GetFontStyle(), item.pqg))
 				{
 					item.pqh.SetFontName(fallback.GetFontName());
@@ -227,11 +227,11 @@ namespace Rendering6
 					return stream;
 				}
 				// An out-of-range index or missing image data yields an uncached empty stream.
-				if (metaFileIndex >= document.BookName().kgg().method_87().method_0().Count)
+				if (metaFileIndex >= document.BookName().Worksheets().method_87().method_0().Count)
 				{
 					return new MemoryStream();
 				}
-				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().kgg().method_87().method_0().uap(metaFileIndex));
+				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().method_87().method_0().uap(metaFileIndex));
 				stream = new MemoryStream();
 				if (imageItem.agjr() == null)
 				{

@@ -43,7 +43,7 @@ namespace ReportHtml
 			{
 				return;
 			}
-			int active = this.workbook.kgg().GetActiveSheetIndex();
+			int active = this.workbook.Worksheets().GetActiveSheetIndex();
 			for (int i = 0; i < this.sheetCount; i++)
 			{
 				if (((Sheet)context.selectedFaces[i]).Position() == active)

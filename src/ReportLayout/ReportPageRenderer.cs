@@ -184,7 +184,7 @@ namespace ReportLayout
 				pageContext.Commands.Add(row);
 			}
 			zw.DrawingGroup group = new zw.DrawingGroup();
-			SizeF headingBox = Rendering3.DrawingHelpers.MeasureTextBox(sectionLayout.agkk.Width, workbook.kgg().lgx(), scale);
+			SizeF headingBox = Rendering3.DrawingHelpers.MeasureTextBox(sectionLayout.agkk.Width, workbook.Worksheets().lgx(), scale);
 			float width = headingBox.Width;
 			float height = headingBox.Height;
 			headingSize[0] = width;
@@ -195,7 +195,7 @@ namespace ReportLayout
 			float x = width;
 			// The font size is scaled vertically and never drops below 2, and the int cast
 			// truncates. Example: 11 × 0.75 gives 8, and 11 × 0.1 gives 2.
-			wc.FontDescriptor font = new wc.FontDescriptor(workbook.kgg().lgx().GetFontName(), (int)Math.Max(workbook.kgg().lgx().GetFontSizeRounded() * scale[1], 2d), workbook.kgg().lgx().GetFontStyle());
+			wc.FontDescriptor font = new wc.FontDescriptor(workbook.Worksheets().lgx().GetFontName(), (int)Math.Max(workbook.Worksheets().lgx().GetFontSizeRounded() * scale[1], 2d), workbook.Worksheets().lgx().GetFontStyle());
 			for (int index = 0; index < pageContext.Records.Count; index++)
 			{
 				int column = (int)pageContext.Records[index];
@@ -209,7 +209,7 @@ namespace ReportLayout
 				box = xe.BoundedShape.psy(new RectangleF(x, 0f, width, height));
 				box.psr = new Pens.PenSettings(Color.Black, 1f);
 				group.pqp(box);
-				float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.kgg().lgx(), scale[1], 0);
+				float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
 				// The label is centred horizontally and set to sit font.method_2 × scale[1] above
 				// the box bottom.
 				bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.method_2() * scale[1])), label);
@@ -230,7 +230,7 @@ namespace ReportLayout
 					box = xe.BoundedShape.psy(new RectangleF(0f, y, width, rowHeight));
 					box.psr = new Pens.PenSettings(Color.Black, 1f);
 					group.pqp(box);
-					float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.kgg().lgx(), scale[1], 0);
+					float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
 					bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.method_2() * scale[1])), label);
 					group.pqp(text);
 					y += rowHeight;
@@ -664,12 +664,12 @@ namespace ReportLayout
 			{
 				if (entry.pqh == null)
 				{
-					entry.pqh = new App.Formatting2.CellFormat(book.kgg(), (object)null);
+					entry.pqh = new App.Formatting2.CellFormat(book.Worksheets(), (object)null);
 				}
 				if (!Fonts2.FontManager.CanRender(entry.pqh.GetFontName(), entry.pqh.GetFontStyle(), entry.pqg))
 				{
-					App.Formatting2.CellFormat defaultFormat = book.khd().GetPropertiesRaw();
-					App.Formatting2.CellFormat replacement = new App.Formatting2.CellFormat(book.kgg(), (object)null);
+					App.Formatting2.CellFormat defaultFormat = book.GetDefaultStyle().GetPropertiesRaw();
+					App.Formatting2.CellFormat replacement = new App.Formatting2.CellFormat(book.Worksheets(), (object)null);
 					replacement.CopyFrom(entry.pqh);
 					if (Fonts2.FontManager.CanRender(defaultFormat.GetFontName(), entry.pqh.GetFontStyle(), entry.pqg))
 					{
@@ -697,13 +697,13 @@ namespace ReportLayout
 				cell.prt += entry.pqg;
 				if (entry.pqh == null)
 				{
-					entry.pqh = new App.Formatting2.CellFormat(workbook.kgg(), (object)null);
+					entry.pqh = new App.Formatting2.CellFormat(workbook.Worksheets(), (object)null);
 				}
 				// Font substitution happens only when settings.AutoSave is true.
 				if (settings.AutoSave && !Fonts2.FontManager.CanRender(entry.pqh.GetFontName(), entry.pqh.GetFontStyle(), entry.pqg))
 				{
-					App.Formatting2.CellFormat defaultFormat = workbook.khd().GetPropertiesRaw();
-					App.Formatting2.CellFormat replacement = new App.Formatting2.CellFormat(workbook.kgg(), (object)null);
+					App.Formatting2.CellFormat defaultFormat = workbook.GetDefaultStyle().GetPropertiesRaw();
+					App.Formatting2.CellFormat replacement = new App.Formatting2.CellFormat(workbook.Worksheets(), (object)null);
 					replacement.CopyFrom(entry.pqh);
 					if (Fonts2.FontManager.CanRender(defaultFormat.GetFontName(), entry.pqh.GetFontStyle(), entry.pqg))
 					{
@@ -843,10 +843,10 @@ namespace ReportLayout
 					Formatting3.CellStyle conditional = reportSource.EnsureOutline().vyk(row, column);
 					if (conditional != null)
 					{
-						Formatting3.CellStyle merged = new Formatting3.CellStyle(workbook.kgg());
+						Formatting3.CellStyle merged = new Formatting3.CellStyle(workbook.Worksheets());
 						merged.CopyFrom(layout.method_7());
 						layout.method_8(merged);
-						ant.PropertyMerger.ApplyGuardedProperties(layout.method_7(), conditional, workbook.kgg().lgp());
+						ant.PropertyMerger.ApplyGuardedProperties(layout.method_7(), conditional, workbook.Worksheets().lgp());
 					}
 				}
 				catch
@@ -1560,7 +1560,7 @@ namespace ReportLayout
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
 			zw.DrawingGroup group = new zw.DrawingGroup();
-			if (image.GetParsed().xzg() * image.GetParsed().xzi() < 0.0001)
+			if (image.GetParsed().ScaledWidth() * image.GetParsed().ScaledHeight() < 0.0001)
 			{
 				return group;
 			}
@@ -1604,7 +1604,7 @@ namespace ReportLayout
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
 			zw.DrawingGroup group = new zw.DrawingGroup();
-			if (image.GetParsed().xzg() * image.GetParsed().xzi() < 0.0001)
+			if (image.GetParsed().ScaledWidth() * image.GetParsed().ScaledHeight() < 0.0001)
 			{
 				return group;
 			}
@@ -1770,7 +1770,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					switch (cell.psb().Classify(workbook.kgg()))
+					switch (cell.psb().Classify(workbook.Worksheets()))
 					{
 					case 0:
 					case 1:
@@ -1829,7 +1829,7 @@ namespace ReportLayout
 			worksheet = reportSource.SheetData();
 			cks.PageItem layout = sectionLayout;
 			sheetIndex = layout.agkj;
-			reportSource = workbook.kgg().ldh(sheetIndex);
+			reportSource = workbook.Worksheets().GetSheet(sheetIndex);
 			scale = layout.agkl;
 			startRow = layout.agkk.Line;
 			endRow = layout.agkk.Width;
@@ -1868,7 +1868,7 @@ namespace ReportLayout
 			worksheet = reportSource.SheetData();
 			cks.PageItem layout = sectionLayout;
 			sheetIndex = layout.agkj;
-			reportSource = workbook.kgg().ldh(sheetIndex);
+			reportSource = workbook.Worksheets().GetSheet(sheetIndex);
 			scale = layout.agkl;
 			startRow = layout.agkk.Line;
 			endRow = layout.agkk.Width;

@@ -624,7 +624,7 @@ namespace Documentation2
 
 		private void WriteCellStyles( bnk.ReportWriter writer )
 		{
-			Workbook.CellList styles = context.fontCollection.kgg().method_58();
+			Workbook.CellList styles = context.fontCollection.Worksheets().method_58();
 			for ( int i = 0; i < styles.Count; i++ )
 			{
 				Formatting3.CellStyle style = styles.ngu( i );
@@ -694,7 +694,7 @@ namespace Documentation2
 			// An empty format string with an index above 0 is looked up by index. With index 0 it
 			// stays empty, and the default text is written only when writeDefault is set.
 			if ( ( format == null || format.Length == 0 ) && style.NumberFormatIndex() > 0 )
-				format = style.OwnerSheet().ldg().kep().method_3().GetFormatString( style.NumberFormatIndex() );
+				format = style.OwnerSheet().GetWorkbook().GetSettings().method_3().GetFormatString( style.NumberFormatIndex() );
 
 			if ( format != null && format.Length > 0 )
 			{
@@ -895,7 +895,7 @@ namespace Indexing
 		internal static MemberIndex FromProgram( Metadata7.Workbook2 workbook )
 		{
 			MemberIndex index = new MemberIndex();
-			ArrayList fonts = workbook.kgg().method_52();
+			ArrayList fonts = workbook.Worksheets().method_52();
 
 			foreach ( App.Formatting2.CellFormat font in fonts )
 			{

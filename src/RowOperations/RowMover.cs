@@ -67,7 +67,7 @@ namespace RowOperations
 			this.summaryBelow = summaryBelow;
 			// The suffix follows the chosen sortOption and replaces the one set in the
 			// constructor. Every label and the grand total label depend on it.
-			this.labelSuffix = Spreadsheet.Labels.EnumDescriptions.DescribeSortOption(sortOption, this.worksheet.GetPageSetup().ldg().kep());
+			this.labelSuffix = Spreadsheet.Labels.EnumDescriptions.DescribeSortOption(sortOption, this.worksheet.GetPageSetup().GetWorkbook().GetSettings());
 			this.grandTotalLabel = Config2.FeatureFlags.atbh(538524) + this.labelSuffix;
 			this.labelColumn = extent.ColumnStart + keyOffset;
 			// When the key column is also summarized, the label must go elsewhere. It goes in the
@@ -282,7 +282,7 @@ namespace RowOperations
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.worksheet.GetPageSetup());
 			style.Properties().SetBold(true);
 			style.SetWrapText(true);
-			int styleIndex = this.worksheet.GetPageSetup().lga(style);
+			int styleIndex = this.worksheet.GetPageSetup().AddStyle(style);
 			int valueColumn = -1;
 			// Walks down the range. Every inserted row pushes the rest down, so RowEnd grows with
 			// each insert.
@@ -500,7 +500,7 @@ namespace RowOperations
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.worksheet.GetPageSetup());
 			style.Properties().SetBold(true);
 			style.SetWrapText(true);
-			int styleIndex = this.worksheet.GetPageSetup().lga(style);
+			int styleIndex = this.worksheet.GetPageSetup().AddStyle(style);
 			// Walks up the range, so inserts below currentRow do not move rows still to be read.
 			for (this.currentRow = this.range.RowEnd; this.currentRow >= this.range.RowStart; this.currentRow--)
 			{

@@ -92,13 +92,10 @@ namespace Rows
         public Sessions.TreeItem Item(int index) { return (Sessions.TreeItem)this.items[index]; }
 
         // The painter, readers and writers use these names for Count and Item.
-        internal int ovp() { return this.Count(); }
         internal int GetCount() { return this.Count(); }
-        internal Sessions.TreeItem ovq(int index) { return this.Item(index); }
         internal Sessions.TreeItem GetAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem ItemAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem GetItem(int index) { return this.Item(index); }
-        internal void ovn(zj.CellData data) { this.AddSourceItem(data); }
         internal Sessions.TreeItem owd(string name) { return this.FindByName(name); }
 
         /// <summary>

@@ -113,29 +113,24 @@ namespace Runtime2
 			return this.sheets.GetEnumerator();
 		}
 
-		internal Spreadsheet3.Sheet ldh(int index)
+		internal Spreadsheet3.Sheet GetSheet(int index)
 		{
 			return (Spreadsheet3.Sheet)this.sheets[index];
 		}
 
-		internal Spreadsheet3.Sheet GetSheet(int index)
-		{
-			return this.ldh(index);
-		}
-
 		internal Spreadsheet3.Sheet GetSheetAt(int index)
 		{
-			return this.ldh(index);
+			return this.GetSheet(index);
 		}
 
 		internal Spreadsheet3.Sheet SheetAt(int index)
 		{
-			return this.ldh(index);
+			return this.GetSheet(index);
 		}
 
 		internal Spreadsheet3.Sheet GetAt(int index)
 		{
-			return this.ldh(index);
+			return this.GetSheet(index);
 		}
 
 		internal int GetSheetCount()
@@ -145,7 +140,7 @@ namespace Runtime2
 
 		internal Spreadsheet3.Sheet GetByIndex(int index)
 		{
-			return this.ldh(index);
+			return this.GetSheet(index);
 		}
 
 		/// <summary>
@@ -155,12 +150,12 @@ namespace Runtime2
 		{
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
-				if (this.ldh(i).CodeName() == id)
+				if (this.GetSheet(i).CodeName() == id)
 				{
-					return this.ldh(i);
+					return this.GetSheet(i);
 				}
 			}
-			return this.ldj(id);
+			return this.FindSheet(id);
 		}
 
 		/// <summary>
@@ -174,7 +169,7 @@ namespace Runtime2
 			}
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
-				if (string.Compare(this.ldh(i).Name(), name, StringComparison.OrdinalIgnoreCase) == 0)
+				if (string.Compare(this.GetSheet(i).Name(), name, StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					return i;
 				}
@@ -190,20 +185,15 @@ namespace Runtime2
 		/// <summary>
 		/// The sheet with this name, or null.
 		/// </summary>
-		internal Spreadsheet3.Sheet ldj(string name)
-		{
-			int index = this.lef(name);
-			return index == -1 ? null : this.ldh(index);
-		}
-
 		internal Spreadsheet3.Sheet FindSheet(string name)
 		{
-			return this.ldj(name);
+			int index = this.lef(name);
+			return index == -1 ? null : this.GetSheet(index);
 		}
 
 		internal Spreadsheet3.Sheet GetByName(string name)
 		{
-			return this.ldj(name);
+			return this.FindSheet(name);
 		}
 
 		/// <summary>
@@ -211,10 +201,10 @@ namespace Runtime2
 		/// </summary>
 		internal Spreadsheet3.Sheet lee(string name)
 		{
-			Spreadsheet3.Sheet sheet = this.ldj(name);
+			Spreadsheet3.Sheet sheet = this.FindSheet(name);
 			if (sheet == null)
 			{
-				sheet = this.ldh(this.AddSheet(name));
+				sheet = this.GetSheet(this.AddSheet(name));
 			}
 			return sheet;
 		}
@@ -240,7 +230,7 @@ namespace Runtime2
 		/// </summary>
 		internal Spreadsheet3.Sheet InsertSheet(int index)
 		{
-			return this.ldh(this.InsertSheetAt(index, null));
+			return this.GetSheet(this.InsertSheetAt(index, null));
 		}
 
 		private int InsertSheetAt(int index, string name)
@@ -274,14 +264,6 @@ namespace Runtime2
 			this.sheets.Clear();
 			this.activeSheet = 0;
 			this.firstVisibleSheet = 0;
-		}
-
-		/// <summary>
-		/// Removes every sheet before a reader fills the book again.
-		/// </summary>
-		internal void lfp()
-		{
-			this.ResetSheets();
 		}
 
 		internal void Clear()
@@ -318,7 +300,7 @@ namespace Runtime2
 		{
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
-				this.ldh(i).SetPosition(i);
+				this.GetSheet(i).SetPosition(i);
 			}
 		}
 
@@ -327,7 +309,7 @@ namespace Runtime2
 		/// </summary>
 		internal void AddLicenseSheet()
 		{
-			Spreadsheet3.Sheet sheet = this.ldh(this.AddSheet());
+			Spreadsheet3.Sheet sheet = this.GetSheet(this.AddSheet());
 			App.Spreadsheet.WorkbookUtilities.BuildSummarySheet(sheet);
 		}
 
@@ -335,12 +317,8 @@ namespace Runtime2
 
 		#region active and first visible sheet
 
-		internal int ldt()
-		{
-			return this.activeSheet;
-		}
 
-		internal int led()
+		internal int GetActiveSheetIndex()
 		{
 			return this.activeSheet;
 		}
@@ -351,11 +329,6 @@ namespace Runtime2
 		}
 
 		internal int GetActiveSheet()
-		{
-			return this.activeSheet;
-		}
-
-		internal int GetActiveSheetIndex()
 		{
 			return this.activeSheet;
 		}
@@ -373,19 +346,9 @@ namespace Runtime2
 			return this.activeSheet + 1;
 		}
 
-		internal void ldw(int index)
-		{
-			this.activeSheet = index;
-		}
-
 		internal void lds(int index)
 		{
 			this.activeSheet = index;
-		}
-
-		internal void ldu(int index)
-		{
-			this.SelectSheet(index);
 		}
 
 		internal void SetActiveIndex(int index)
@@ -411,23 +374,13 @@ namespace Runtime2
 			this.activeSheet = index;
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
-				this.ldh(i).SetBits9And10(i == index);
+				this.GetSheet(i).SetBits9And10(i == index);
 			}
-		}
-
-		internal int lgn()
-		{
-			return this.firstVisibleSheet;
 		}
 
 		internal int FirstVisibleIndex()
 		{
 			return this.firstVisibleSheet;
-		}
-
-		internal void lgo(int index)
-		{
-			this.firstVisibleSheet = index;
 		}
 
 		internal void SetFirstVisibleIndex(int index)
@@ -444,10 +397,6 @@ namespace Runtime2
 
 		#region owner
 
-		internal Metadata7.Workbook2 ldg()
-		{
-			return this.owner;
-		}
 
 		internal Metadata7.Workbook2 GetWorkbook()
 		{
@@ -473,10 +422,6 @@ namespace Runtime2
 
 		#region names and references
 
-		internal Sheets.Names.NamedItemCollection lcx()
-		{
-			return this.names;
-		}
 
 		internal Sheets.Names.NamedItemCollection GetNamedItems()
 		{
@@ -539,11 +484,6 @@ namespace Runtime2
 			return this.names.GetItemAt(index).GetSpeciesName();
 		}
 
-		internal string lfr(short index)
-		{
-			return this.GetName(index);
-		}
-
 		internal string Get(int index)
 		{
 			return this.GetName((short)index);
@@ -552,15 +492,10 @@ namespace Runtime2
 		/// <summary>
 		/// The range a workbook-level defined name refers to, or null.
 		/// </summary>
-		internal Ranges2.Range2 lgk(string name)
+		internal Ranges2.Range2 GetRange(string name)
 		{
 			App.Records2.PokemonRecord record = this.names.GetItemByName(name);
 			return record == null ? null : record.GetLocationRecord();
-		}
-
-		internal Ranges2.Range2 GetRange(string name)
-		{
-			return this.lgk(name);
 		}
 
 		/// <summary>
@@ -720,11 +655,6 @@ namespace Runtime2
 			return this.styles[index];
 		}
 
-		internal Formatting3.CellStyle lfq(int index)
-		{
-			return this.styles[index];
-		}
-
 		/// <summary>
 		/// The default cell style (index 15).
 		/// </summary>
@@ -741,7 +671,7 @@ namespace Runtime2
 		/// <summary>
 		/// The index of a cell style equal to this one; a copy is added when there is none.
 		/// </summary>
-		internal int lga(Formatting3.CellStyle style)
+		internal int AddStyle(Formatting3.CellStyle style)
 		{
 			int index = this.styles.LastIndexOfMatch(style);
 			if (index != -1)
@@ -751,11 +681,6 @@ namespace Runtime2
 			Formatting3.CellStyle copy = new Formatting3.CellStyle(this);
 			copy.CopyFrom(style);
 			return this.styles.Append(copy);
-		}
-
-		internal int AddStyle(Formatting3.CellStyle style)
-		{
-			return this.lga(style);
 		}
 
 		/// <summary>
@@ -782,14 +707,6 @@ namespace Runtime2
 			font.SetSourceIndex(this.AddFont(font));
 		}
 
-		/// <summary>
-		/// The registry of named styles; named styles are kept by name in the style table.
-		/// </summary>
-		internal Workbook2 ldr()
-		{
-			return this;
-		}
-
 		internal Workbook2 StyleNames()
 		{
 			return this;
@@ -811,11 +728,6 @@ namespace Runtime2
 			}
 		}
 
-		internal void asfl(Formatting3.CellStyle style)
-		{
-			this.Register(style);
-		}
-
 		internal void asfp(Formatting3.CellStyle style)
 		{
 			this.Register(style);
@@ -831,7 +743,7 @@ namespace Runtime2
 			for (int i = 0; i < this.styles.Count; i++)
 			{
 				Formatting3.CellStyle style = this.styles[i];
-				style.Properties().CopyFrom(this.lfy(style.Properties().GetSourceIndex()));
+				style.Properties().CopyFrom(this.GetFormat(style.Properties().GetSourceIndex()));
 				Network.Text.TextPacket format = this.lfs(style.NumberFormatIndex());
 				if (format != null)
 				{
@@ -913,7 +825,7 @@ namespace Runtime2
 		/// The font with this record index. Record index 4 is never used, so the fonts after
 		/// the fourth carry their list position plus one.
 		/// </summary>
-		internal App.Formatting2.CellFormat lfy(int index)
+		internal App.Formatting2.CellFormat GetFormat(int index)
 		{
 			for (int i = 0; i < this.fonts.Count; i++)
 			{
@@ -926,14 +838,9 @@ namespace Runtime2
 			return index < this.fonts.Count ? (App.Formatting2.CellFormat)this.fonts[index] : this.lgx();
 		}
 
-		internal App.Formatting2.CellFormat GetFormat(int index)
-		{
-			return this.lfy(index);
-		}
-
 		internal App.Formatting2.CellFormat GetFont(int index)
 		{
-			return this.lfy(index);
+			return this.GetFormat(index);
 		}
 
 		/// <summary>
@@ -1025,7 +932,7 @@ namespace Runtime2
 		internal int lgg(string format)
 		{
 			// The built-in formats come first: ids below 164 whose text the locale gives.
-			Formatting4.LocaleFormatter locale = this.owner.kep().GetNumberFormats();
+			Formatting4.LocaleFormatter locale = this.owner.GetSettings().GetNumberFormats();
 			for (int id = 0; id < 164; id++)
 			{
 				if (this.lfs(id) == null && locale.GetFormatString(id) == format)
@@ -1066,17 +973,9 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The table styles; null until one is added.
-		/// </summary>
-		internal zp.AttributeList lhm()
-		{
-			return this.tableStyles;
-		}
-
-		/// <summary>
 		/// The table styles, created on first use.
 		/// </summary>
-		internal zp.AttributeList lhn()
+		internal zp.AttributeList GetOwner()
 		{
 			if (this.tableStyles == null)
 			{
@@ -1090,24 +989,19 @@ namespace Runtime2
 			return this.tableStyles;
 		}
 
-		internal zp.AttributeList GetOwner()
-		{
-			return this.lhn();
-		}
-
 		internal zp.AttributeList GetContext()
 		{
-			return this.lhn();
+			return this.GetOwner();
 		}
 
 		internal zp.AttributeList GetStyleTable()
 		{
-			return this.lhn();
+			return this.GetOwner();
 		}
 
 		internal zp.AttributeList GetCommon()
 		{
-			return this.lhn();
+			return this.GetOwner();
 		}
 
 		internal Colors3.ColorPalette method_24()
@@ -1192,18 +1086,13 @@ namespace Runtime2
 			this.calculationSource = source;
 		}
 
-		internal App.Pages.Model.PageCollection lgr()
+		internal App.Pages.Model.PageCollection GetPages()
 		{
 			if (this.pages == null)
 			{
 				this.pages = new App.Pages.Model.PageCollection();
 			}
 			return this.pages;
-		}
-
-		internal App.Pages.Model.PageCollection GetPages()
-		{
-			return this.lgr();
 		}
 
 		/// <summary>
@@ -1222,7 +1111,7 @@ namespace Runtime2
 			return this.customProperties;
 		}
 
-		internal Metadata3.PropertyBag lgu()
+		internal Metadata3.PropertyBag GetSummary()
 		{
 			if (this.summaryProperties == null)
 			{
@@ -1233,20 +1122,15 @@ namespace Runtime2
 
 		internal Metadata3.PropertyBag GetProperties()
 		{
-			return this.lgu();
-		}
-
-		internal Metadata3.PropertyBag GetSummary()
-		{
-			return this.lgu();
+			return this.GetSummary();
 		}
 
 		internal Metadata3.PropertyBag BuiltInProperties()
 		{
-			return this.lgu();
+			return this.GetSummary();
 		}
 
-		internal Binding.ParameterSet lgw()
+		internal Binding.ParameterSet GetCustomProperties()
 		{
 			if (this.customProperties == null)
 			{
@@ -1255,19 +1139,14 @@ namespace Runtime2
 			return this.customProperties;
 		}
 
-		internal Binding.ParameterSet GetCustomProperties()
-		{
-			return this.lgw();
-		}
-
 		internal Binding.ParameterSet GetDocumentProperties()
 		{
-			return this.lgw();
+			return this.GetCustomProperties();
 		}
 
 		internal Binding.ParameterSet CustomProperties()
 		{
-			return this.lgw();
+			return this.GetCustomProperties();
 		}
 
 		/// <summary>
@@ -1354,7 +1233,7 @@ namespace Runtime2
 		{
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
-				cdj.ConditionList tables = this.ldh(i).EnsureOutline();
+				cdj.ConditionList tables = this.GetSheet(i).EnsureOutline();
 				for (int j = 0; j < tables.Count; j++)
 				{
 					Owners.ActionKey table = tables.vyn(j);
@@ -1388,7 +1267,7 @@ namespace Runtime2
 		/// </summary>
 		internal void GetIndices(string name, out int row, out int column)
 		{
-			Ranges2.Range2 range = this.lgk(name);
+			Ranges2.Range2 range = this.GetRange(name);
 			if (range == null)
 			{
 				row = -1;
@@ -1429,7 +1308,7 @@ namespace Runtime2
 
 		#region formulas and calculation
 
-		internal FormulaEvaluation.CellFormulaService lfl()
+		internal FormulaEvaluation.CellFormulaService GetFormulaService()
 		{
 			if (this.formulaService == null)
 			{
@@ -1440,12 +1319,7 @@ namespace Runtime2
 
 		internal FormulaEvaluation.CellFormulaService FormulaService()
 		{
-			return this.lfl();
-		}
-
-		internal FormulaEvaluation.CellFormulaService GetFormulaService()
-		{
-			return this.lfl();
+			return this.GetFormulaService();
 		}
 
 		internal App.Caching.Formats.PageWriterRouter GetFormulaParser()
@@ -1489,7 +1363,7 @@ namespace Runtime2
 
 		internal FormulaEvaluation.CellFormulaService GetParser()
 		{
-			return this.lfl();
+			return this.GetFormulaService();
 		}
 
 		/// <summary>
@@ -1577,7 +1451,7 @@ namespace Runtime2
 		/// </summary>
 		internal bool IsTextTreatedAsZero()
 		{
-			return this.owner.kep().IsTextTreatedAsZero();
+			return this.owner.GetSettings().IsTextTreatedAsZero();
 		}
 
 		#endregion
@@ -1587,11 +1461,6 @@ namespace Runtime2
 		// The readable parts of the sheet code ask the book for a guard, a change tracker, a
 		// calculation chain, a formula tracker, range listeners and an update tracker; the book
 		// plays each of these roles itself.
-
-		internal Workbook2 GetGuard()
-		{
-			return this;
-		}
 
 		internal Workbook2 GetChangeTracker()
 		{
@@ -1633,7 +1502,7 @@ namespace Runtime2
 			return this;
 		}
 
-		internal Workbook2 lhg()
+		internal Workbook2 GetGuard()
 		{
 			return this;
 		}
@@ -1643,7 +1512,7 @@ namespace Runtime2
 		/// </summary>
 		internal apt.CalcContext GetSettings()
 		{
-			return this.owner.kep();
+			return this.owner.GetSettings();
 		}
 
 		/// <summary>
@@ -1735,11 +1604,6 @@ namespace Runtime2
 		internal void BindExternalLinks(bme.EntryList2 links)
 		{
 			this.externalLinks = links;
-		}
-
-		internal void asgb(bme.EntryList2 links)
-		{
-			this.BindExternalLinks(links);
 		}
 
 		/// <summary>
@@ -2039,14 +1903,6 @@ namespace Runtime2
 			this.compoundFile = file;
 		}
 
-		/// <summary>
-		/// The stream the book was loaded from, or null.
-		/// </summary>
-		internal System.IO.Stream lcy()
-		{
-			return this.sourceStream;
-		}
-
 		internal System.IO.Stream lcz()
 		{
 			return this.sourceStream;
@@ -2088,11 +1944,6 @@ namespace Runtime2
 		#region drawings
 
 		internal bgk.BlockOwner method_84()
-		{
-			return this.drawingGroup;
-		}
-
-		internal bgk.BlockOwner lhi()
 		{
 			return this.drawingGroup;
 		}

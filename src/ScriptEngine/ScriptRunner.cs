@@ -64,7 +64,7 @@ namespace ScriptEngine {
 
                         case 637:
                             buffer = loader.ReadLengthPrefixedBytes(reader);
-                            RecordSerializer.ReadSegmentTable(workbook.kgg(), headers.GetIndexes(),
+                            RecordSerializer.ReadSegmentTable(workbook.Worksheets(), headers.GetIndexes(),
                                         note.TextData(), buffer, 0);
                             break;
                         case 632:

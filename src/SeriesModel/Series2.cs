@@ -596,8 +596,8 @@ namespace SeriesModel
 		{
 			shadowed = value;
 			for (int i = 0; i < points.Count; i++)
-				if (points.abay(i) != null)
-					points.abay(i).SetShadowed(value);
+				if (points.GetAt(i) != null)
+					points.GetAt(i).SetShadowed(value);
 		}
 
 		public int GapWidth
@@ -818,7 +818,7 @@ namespace SeriesModel
 		{
 			for (int i = 0; i < points.Count; i++)
 			{
-				DataPoints2.DataPoint point = points.abay(i);
+				DataPoints2.DataPoint point = points.GetAt(i);
 				if (point != null && !point.imethod_0() && point.YValue <= 0.0)
 					return false;
 			}
@@ -832,7 +832,7 @@ namespace SeriesModel
 		{
 			for (int i = 0; i < points.Count; i++)
 			{
-				DataPoints2.DataPoint point = points.abay(i);
+				DataPoints2.DataPoint point = points.GetAt(i);
 				if (point != null && !point.imethod_2() && point.XValue <= 0.0)
 					return false;
 			}

@@ -974,7 +974,7 @@ namespace Sessions
 				case xo.Alignment.RunningTotal:
 					// The base field is looked up before width is stored, so anything this call
 					// raises leaves the old width in place.
-					Host.owner.Items().ovq(value);
+					Host.owner.Items().GetAt(value);
 					Display.width = value;
 					break;
 				}
@@ -1047,7 +1047,7 @@ namespace Sessions
 					// The base field is found from the stored width and the item from the new
 					// value before height is written. Running total is not accepted here, unlike
 					// in Column.
-					Host.owner.Items().ovq(Display.width).ChildItems.ItemAt(value);
+					Host.owner.Items().GetAt(Display.width).ChildItems.ItemAt(value);
 					Display.height = (short)value;
 					break;
 				}

@@ -102,12 +102,12 @@ namespace Shapes4
             this.SecondPosition = other.SecondPosition;
             if (other.firstBounds != null)
             {
-                this.firstBounds = new cgx.BoundsData(this.GetGeometry().Book().ldg());
+                this.firstBounds = new cgx.BoundsData(this.GetGeometry().Book().GetWorkbook());
                 this.firstBounds.kkh.CopyFrom(other.firstBounds.kkh);
             }
             if (other.secondBounds != null)
             {
-                this.secondBounds = new cgx.BoundsData(this.GetGeometry().Book().ldg());
+                this.secondBounds = new cgx.BoundsData(this.GetGeometry().Book().GetWorkbook());
                 this.secondBounds.kkh.CopyFrom(other.secondBounds.kkh);
             }
             this.mode = other.mode;

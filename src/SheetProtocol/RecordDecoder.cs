@@ -171,7 +171,7 @@ namespace SheetProtocol
 						ReadPayload();
 						if ((payload[2] & 6) != 0)
 						{
-							workbook.ldu(sheet.Position());
+							workbook.SelectSheet(sheet.Position());
 						}
 					}
 					else
@@ -1098,7 +1098,7 @@ namespace SheetProtocol
 
 		private App.Formatting2.CellFormat GetFormat(int index)
 		{
-			return workbook.lfy(index);
+			return workbook.GetFormat(index);
 		}
 
 		private Packets.Placement.PlacementInfo FindPlacement(int index)
@@ -2141,7 +2141,7 @@ namespace SheetProtocol
 				}
 				return date;
 			}
-			return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.ldg().kep().qqa());
+			return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().qqa());
 		}
 
 		private void ReadDateAxis(Charting.Axes.Axis axis)
@@ -2439,7 +2439,7 @@ namespace SheetProtocol
 				start = end;
 				end = BitConverter.ToUInt16(payload, offset + 4);
 				Spreadsheet.Columns.ColumnInfo run = new Spreadsheet.Columns.ColumnInfo(start, end - start, workbook, true);
-				run.GetStyle().CopyFrom(workbook.lfy(BitConverter.ToUInt16(payload, offset + 2)));
+				run.GetStyle().CopyFrom(workbook.GetFormat(BitConverter.ToUInt16(payload, offset + 2)));
 				style.method_39().Add(run);
 			}
 		}

@@ -69,7 +69,7 @@ namespace SheetSearch {
 					isDate = true;
 					// Turned into a number so it can be compared with the double that date cells
 					// hold.
-					numericValue = SpreadsheetUtils.DateToDouble((DateTime)value, sheet.GetPageSetup().ldg().kep().qqa());
+					numericValue = SpreadsheetUtils.DateToDouble((DateTime)value, sheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
 					break;
 				case TypeCode.Int32:
 					isNumber = true;

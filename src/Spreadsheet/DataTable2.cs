@@ -156,14 +156,14 @@ namespace Spreadsheet
 					// before Headers and Results are copied.
 					if (@as.IsExternal)
 					{
-						if (Host.Owner.ldg().kdy == null)
+						if (Host.Owner.GetWorkbook().kdy == null)
 						{
-							Host.Owner.ldg().kdy = new cjq.ExtraData(Host.Owner.ldg());
-							Host.Owner.ldg().kdy.mhc = new Streams.StreamLoader();
+							Host.Owner.GetWorkbook().kdy = new cjq.ExtraData(Host.Owner.GetWorkbook());
+							Host.Owner.GetWorkbook().kdy.mhc = new Streams.StreamLoader();
 						}
-						Host.Owner.ldg().kdy.mhc.Buffer = @as.Host.Owner.ldg().kdy.mhc.Buffer;
-						Host.Owner.ldg().kdy.mhc.Document = @as.Host.Owner.ldg().kdy.mhc.Document;
-						Host.Owner.ldg().kdy.mhl.mih = @as.Host.Owner.ldg().kdy.mhl.mih;
+						Host.Owner.GetWorkbook().kdy.mhc.Buffer = @as.Host.Owner.GetWorkbook().kdy.mhc.Buffer;
+						Host.Owner.GetWorkbook().kdy.mhc.Document = @as.Host.Owner.GetWorkbook().kdy.mhc.Document;
+						Host.Owner.GetWorkbook().kdy.mhl.mih = @as.Host.Owner.GetWorkbook().kdy.mhl.mih;
 						Row = @as.Row;
 						IsExternal = true;
 						return;
@@ -275,7 +275,7 @@ namespace Spreadsheet
 				// The formula is parsed with this cache set as context, and the context is cleared
 				// afterwards.
 				@if.method_3(this);
-				ie.mqx = @if.lfl().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
+				ie.mqx = @if.GetFormulaService().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
 				@if.method_3(null);
 
 				foreach (Spreadsheet3.Sheet doh in Host.Owner)
@@ -288,13 +288,13 @@ namespace Spreadsheet
 							{
 								// Every validation entry bound to this cache gets the new field,
 								// plus any other method_18 field it does not yet hold.
-								doh.validation.opw(@is).ojr().ovn(ie);
+								doh.validation.opw(@is).ojr().AddSourceItem(ie);
 
 								for (int on = 0; on < Headers.Count; on++)
 								{
 									zj.CellData @or = (zj.CellData) Headers[on];
 									if (@or.method_18() && @or != ie && doh.validation.opw(@is).ojr().owd(@or.mqt) == null)
-										doh.validation.opw(@is).ojr().ovn(@or);
+										doh.validation.opw(@is).ojr().AddSourceItem(@or);
 								}
 							}
 						}
@@ -377,17 +377,17 @@ namespace Spreadsheet
 					// resolved names and the source text becomes the range name.
 					if (by.Length > 2)
 					{
-						@in.RowStart = @if.wal();
-						@in.RowEnd = @if.wap();
+						@in.RowStart = @if.FirstRow();
+						@in.RowEnd = @if.LastRow();
 						@in.ColumnStart = (int) by[2];
 						@in.ColumnEnd = (int) by[3];
 					}
 					else
 					{
-						@in.RowStart = @if.wal();
-						@in.RowEnd = @if.wap();
-						@in.ColumnStart = @if.wan();
-						@in.ColumnEnd = @if.war();
+						@in.RowStart = @if.FirstRow();
+						@in.RowEnd = @if.LastRow();
+						@in.ColumnStart = @if.FirstColumn();
+						@in.ColumnEnd = @if.LastColumn();
 					}
 
 					// Height is RowEnd - RowStart + 1, so rows 2 to 5 give 4.
@@ -429,9 +429,9 @@ namespace Spreadsheet
 						Ranges2.Range2 @if = ie.miu;
 						Geometry3.Extent @in = @if.Bounds;
 
-						for (int @is = 0; @is < by.Book().lcx().Count; @is++)
+						for (int @is = 0; @is < by.Book().GetNamedItems().Count; @is++)
 						{
-							App.Records2.PokemonRecord on = by.Book().lcx().mpo(@is);
+							App.Records2.PokemonRecord on = by.Book().GetNamedItems().mpo(@is);
 							if (@if.Name == on.GetSpeciesName())
 							{
 								ie.miu = on.GetLocationRecord();
@@ -479,9 +479,9 @@ namespace Spreadsheet
 						}
 						else
 						{
-							for (int @is = 0; @is < by.Book().lcx().Count; @is++)
+							for (int @is = 0; @is < by.Book().GetNamedItems().Count; @is++)
 							{
-								App.Records2.PokemonRecord on = by.Book().lcx().mpo(@is);
+								App.Records2.PokemonRecord on = by.Book().GetNamedItems().mpo(@is);
 								if (@if.Name == on.GetSpeciesName())
 								{
 									ie.miu = on.GetLocationRecord();
@@ -1549,7 +1549,7 @@ namespace Spreadsheet
 
 				Spreadsheet3.Sheet @if = null;
 				if (@do != null)
-					@if = @as.ldj(@do);
+					@if = @as.FindSheet(@do);
 
 				object @in = null;
 				object[] @is = new object[2];
@@ -1564,7 +1564,7 @@ namespace Spreadsheet
 				object[] @or = new object[4];
 				for (int qq = 0; qq < @as.Count; qq++)
 				{
-					Spreadsheet3.Sheet @add = @as.ldh(qq);
+					Spreadsheet3.Sheet @add = @as.GetSheet(qq);
 					if (@add.EnsureOutline().Count > 0)
 					{
 						for (int @and=0; @and < @add.EnsureOutline().Count; @and++)
@@ -1587,8 +1587,8 @@ namespace Spreadsheet
 								// at the end.
 								string @int = ie.Substring(@for.Length + 2, @get - @for.Length - 3);
 								string key = ie.Substring(@get + 2, ie.Length - @get - 4);
-								int let = cut.wat().IndexOfName(@int);
-								int @new = cut.wat().IndexOfName(key);
+								int let = cut.GetItems().IndexOfName(@int);
+								int @new = cut.GetItems().IndexOfName(key);
 
 								// Both names must resolve. A 4-element result carries the column
 								// bounds in [2] and [3], which CreateInputCell uses in place of

@@ -67,8 +67,8 @@ namespace Spreadsheet2
 				if (this.owner is Owners.ActionKey)
 				{
 					Owners.ActionKey actionKey = (Owners.ActionKey)this.owner;
-					result.RowStart = actionKey.wal() + 1;
-					result.RowEnd = actionKey.wap();
+					result.RowStart = actionKey.FirstRow() + 1;
+					result.RowEnd = actionKey.LastRow();
 				}
 				else if (this.owner is Designer.ProjectDocument)
 				{

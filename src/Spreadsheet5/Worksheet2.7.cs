@@ -162,7 +162,7 @@ namespace Spreadsheet5
 			// A null columns array leaves the sheet unchanged.
 			if (columns != null)
 			{
-				if (this.GetPageSetup().ldg().method_24())
+				if (this.GetPageSetup().GetWorkbook().method_24())
 				{
 					pm.RowMover mover = new pm.RowMover(this);
 					mover.MoveCells(area, groupColumn, alignment, columns, replaceExisting, insertBreaks, placeBelow);
@@ -342,13 +342,13 @@ namespace Spreadsheet5
 		}
 		public Evaluation2.Cell[] FindMatchingCells(bool includeOtherSheets, int row, int column)
 		{
-			int columnNumber = this.GetPageSetup().method_32().ufm(this.GetPageSetup().method_36(), this.sheet.SheetIndex(), this.sheet.SheetIndex());
+			int columnNumber = this.GetPageSetup().method_32().IndexOfSpan(this.GetPageSetup().method_36(), this.sheet.SheetIndex(), this.sheet.SheetIndex());
 			// Holds the indexes of records whose range covers the cell or whose data refers to it.
 			// It is handed to every later ReadRecordFields call.
 			Hashtable hashtable = new Hashtable();
-			for (int j = 0; j < this.GetPageSetup().lcx().Count; j++)
+			for (int j = 0; j < this.GetPageSetup().GetNamedItems().Count; j++)
 			{
-				App.Records2.PokemonRecord record = this.GetPageSetup().lcx().mpo(j);
+				App.Records2.PokemonRecord record = this.GetPageSetup().GetNamedItems().mpo(j);
 				if (record.GetRawData() != null)
 				{
 					Ranges2.Range2 range = record.GetRecordFromLink();
@@ -365,7 +365,7 @@ namespace Spreadsheet5
 			ArrayList arrayList = new ArrayList();
 			for (int i = 0; i < this.GetPageSetup().Count; i++)
 			{
-				Worksheet2 worksheet = this.GetPageSetup().ldh(i).SheetData();
+				Worksheet2 worksheet = this.GetPageSetup().GetSheet(i).SheetData();
 				bool isSelf = worksheet == this;
 				// Other sheets are scanned only when includeOtherSheets is set; isSelf tells the
 				// reader whether references without a sheet point at this sheet.

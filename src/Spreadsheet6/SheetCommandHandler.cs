@@ -97,7 +97,7 @@ namespace Spreadsheet6
         internal SheetCommandHandler(Metadata7.Workbook2 clock, DocumentLoader loader)
         {
             this.clock = clock;
-            this.workbook = clock.kgg();
+            this.workbook = clock.Worksheets();
             this.inlineLoader = loader;
             this.mergeRegions = new ArrayList();
             this.textRuns = new ArrayList();
@@ -105,7 +105,7 @@ namespace Spreadsheet6
             this.columnWidths = new Hashtable();
             this.defaultBorderColor = DefaultBorderColor;
             this.defaultWidth = DefaultWidth;
-            Formatting4.LocaleFormatter locale = clock.kep().method_3();
+            Formatting4.LocaleFormatter locale = clock.GetSettings().method_3();
             this.numberParser = locale.DateFormatter();
             this.dateParser = locale.TimeFormatter();
             this.row = -1;
@@ -174,7 +174,7 @@ namespace Spreadsheet6
                     }
                     else if (name != FeatureFlags.atbh(118082) && name == FeatureFlags.atbh(118120) && grid == null)
                     {
-                        clock.kgg().ldh(0).SheetData().SetColumnWidthInChars(row, width);
+                        clock.Worksheets().GetSheet(0).SheetData().SetColumnWidthInChars(row, width);
                     }
                 }
             }
@@ -689,7 +689,7 @@ namespace Spreadsheet6
         }
         public Cell GetCurrentCell()
         {
-            if (grid == null) grid = GetWorkbook().ldh(0)
+            if (grid == null) grid = GetWorkbook().GetSheet(0)
                 .SheetData();
             if ((grid != null) && (row != -1) && (column != -1))
             {
@@ -821,8 +821,8 @@ namespace Spreadsheet6
                 }
                 if (info[FeatureFlags.atbh(119502)] != null && row > -1 && column > -1)
                 {
-                    int recordIndex = workbook.lcx().mpj((string) info[FeatureFlags.atbh(119514)]);
-                    PokemonRecord record = workbook.lcx().mpo(recordIndex);
+                    int recordIndex = workbook.GetNamedItems().mpj((string) info[FeatureFlags.atbh(119514)]);
+                    PokemonRecord record = workbook.GetNamedItems().mpo(recordIndex);
                     Extent target = default(Extent);
                     target.ColumnStart = column;
                     target.ColumnEnd = column;
@@ -858,7 +858,7 @@ namespace Spreadsheet6
                 string[] addressParts = hashParts[1].Split('!');
                 if (addressParts.Length < 2) return target;
                 int sheetIndex = int.Parse(sheetParts[1]) - 1;
-                return FeatureFlags.atbh(119658) + workbook.ldh(sheetIndex).Name() + FeatureFlags.atbh(119664) + addressParts[1];
+                return FeatureFlags.atbh(119658) + workbook.GetSheet(sheetIndex).Name() + FeatureFlags.atbh(119664) + addressParts[1];
             }
             if (target.IndexOf(FeatureFlags.atbh(119672)) > -1) return target.Substring(3);
             if (target.StartsWith(FeatureFlags.atbh(119682))) return target;
@@ -896,7 +896,7 @@ namespace Spreadsheet6
                     rangeDefinitions.Remove(FeatureFlags.atbh(119808));
                     return;
                 }
-                if (sheet == null) sheet = workbook.ldh(0);
+                if (sheet == null) sheet = workbook.GetSheet(0);
                 if (Path.IsPathRooted(source))
                 {
                     if (!File.Exists(source)) return;
@@ -1362,7 +1362,7 @@ namespace Spreadsheet6
                             return;
                         }
                         object date = dateParser.qku(decoded.Trim());
-                        if (date != null && SpreadsheetUtils.DateToDouble((DateTime) date, clock.kep().qqa()) >= 0d)
+                        if (date != null && SpreadsheetUtils.DateToDouble((DateTime) date, clock.GetSettings().qqa()) >= 0d)
                         {
                             if (cell.IsFormula()) cell.SetValueWithType(date, 0);
                             else
@@ -1535,7 +1535,7 @@ namespace Spreadsheet6
         }
         private void SetDocumentAlias(string value)
         {
-            PropertyBag properties = workbook.lgu();
+            PropertyBag properties = workbook.GetSummary();
             try
             {
                 properties.SetAlias(value);

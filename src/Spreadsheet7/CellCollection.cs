@@ -330,14 +330,14 @@ namespace Spreadsheet7
                         reference.imethod_10(out startTable, out endTable);
                         if (endTable == GetContext().Position())
                             {
-                                if (GetColumnSet().ldh(GetContext().Position()).Kind() == agc.ChunkKind.Chart)
+                                if (GetColumnSet().GetSheet(GetContext().Position()).Kind() == agc.ChunkKind.Chart)
                                     {
                                         throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, Config2.FeatureFlags.atbh(179850));
                                     }
                             }
                         else
                         {
-                            category = GetColumnSet().ldh(endTable).Name();
+                            category = GetColumnSet().GetSheet(endTable).Name();
                         }
                         AddRangeCells(bFirstRowHasLabel, category, reference.StartRow, reference.StartColumn, reference.EndRow, reference.EndColumn, false);
                         break;

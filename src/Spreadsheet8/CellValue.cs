@@ -289,7 +289,7 @@ namespace Spreadsheet8
 			double num = 0.0;
 			if (!Config2.FeatureFlags.atbg(6524))
 			{
-				object obj = Conversions.ValueConverter.NormalizeValue(value, this.owner.Sheet().Book().ldg().kep().qqa());
+				object obj = Conversions.ValueConverter.NormalizeValue(value, this.owner.Sheet().Book().GetWorkbook().GetSettings().qqa());
 				if (obj == null)
 				{
 					return null;
@@ -825,7 +825,7 @@ namespace Spreadsheet8
 			Spreadsheet3.Sheet sheet = this.owner.Sheet();
 			// The encoder is chosen by the workbook. Both report the largest row and column index
 			// after encoding this rule.
-			if (sheet.Book().ldg().method_24())
+			if (sheet.Book().GetWorkbook().method_24())
 			{
 				BiffCellEncoding.BiffCellEncoder encoder = new BiffCellEncoding.BiffCellEncoder(sheet);
 				encoder.EncodeCellRecord(this);
@@ -911,7 +911,7 @@ namespace Spreadsheet8
 				return num;
 			case bph.DataType.timestamp:
 			case bph.DataType.smallPrecisionTimestamp:
-				return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(num, workbook.ldg().kep().qqa());
+				return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(num, workbook.GetWorkbook().GetSettings().qqa());
 			case bph.DataType.integer:
 			case bph.DataType.time:
 				return (int)num;
@@ -958,7 +958,7 @@ namespace Spreadsheet8
 					if (App.Spreadsheet.WorkbookUtilities.IsLocalizedNumber(text))
 					{
 						double value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
-						System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.ldg().kep().qqa());
+						System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().qqa());
 						text2 = string.Concat(new string[]
 						{
 							date.Year.ToString(),

@@ -99,7 +99,7 @@ namespace Tables4
 				{
 					return true;
 				}
-				CellStyle defaultStyle = cell.GetSheet().GetPageSetup().ldg().khd();
+				CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 				defaultFormat = defaultStyle.Properties();
 				CellStyle style = cell.GetSheet().GetPageSetup().method_58().ngu(num);
 				format = style.GetPropertiesRaw();
@@ -148,7 +148,7 @@ namespace Tables4
 		{
 			if (Config2.FeatureFlags.atbg(3076))
 			{
-				CellFormat format = cell.GetSheet().GetPageSetup().ldg().khd()
+				CellFormat format = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle()
 					.Properties();
 				// Reuses the secondary font if it is already the default font, or its metrics if
 				// only the size differs.
@@ -182,7 +182,7 @@ namespace Tables4
 				// primary font.
 				if (num != 15 && num >= 0 && num < cell.GetSheet().GetPageSetup().method_58().Count)
 				{
-					CellStyle defaultStyle = cell.GetSheet().GetPageSetup().ldg().khd();
+					CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 					CellFormat defaultFormat = defaultStyle.Properties();
 					CellStyle style = cell.GetSheet().GetPageSetup().method_58().ngu(num);
 					CellFormat format = style.GetPropertiesRaw();

@@ -364,9 +364,9 @@ namespace TextFormatting
           // matching record's text.
           if (address.IndexOf('!') == -1)
           {
-            for (int i = 0; i < workbook.lcx().Count; i++)
+            for (int i = 0; i < workbook.GetNamedItems().Count; i++)
             {
-              PokemonRecord record = workbook.lcx().mpo(i);
+              PokemonRecord record = workbook.GetNamedItems().mpo(i);
               // The loop does not stop at a match, so the last matching record wins. The
               // comparison is ordinal and case-sensitive.
               if (record.GetSpeciesName().Equals(link.Address)) address = record.GetDecodedText();

@@ -39,8 +39,8 @@ namespace TextMeasuring
             Bitmap image = new Bitmap(10, 10);
             this.graphics = Graphics.FromImage(image);
             // This font is used for any cell that has no usable format of its own.
-            this.defaultFont = this.CreateFont(workbook.kgg().lgx());
-            this.dpi = workbook.kgg().method_75();
+            this.defaultFont = this.CreateFont(workbook.Worksheets().lgx());
+            this.dpi = workbook.Worksheets().method_75();
         }
 
         internal int MeasureRunWidth(CellStyle cellStyle, string text)

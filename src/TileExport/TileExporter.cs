@@ -560,7 +560,7 @@ namespace TileExport
             chd.BlockInfo block = new chd.BlockInfo();
             block.aqtc = column;
             block.aqtg = 15;
-            block.aqth = this.sheet.BookName().khd();
+            block.aqth = this.sheet.BookName().GetDefaultStyle();
             block.aqte = this.sheet.SheetData().ColumnWidthPixels();
             block.aqti = true;
             return block;
@@ -665,7 +665,7 @@ namespace TileExport
                 string sheetName = null;
                 Links.HyperlinkModel link = (Links.HyperlinkModel)records[i];
                 Geometry3.Extent range;
-                if (TextFormatting.MarkupHelpers.TryGetLookupEntry(this.context.fontCollection.kgg(), link, out sheetName, out range) && sheetName == this.sheet.Name())
+                if (TextFormatting.MarkupHelpers.TryGetLookupEntry(this.context.fontCollection.Worksheets(), link, out sheetName, out range) && sheetName == this.sheet.Name())
                 {
                     ranges[found] = range;
                     found++;

@@ -133,7 +133,7 @@ namespace ui
             bpr.ChartModel2 sres = sir.GetSource();
             if (!(sres is null))
             {
-                if (sres.method_14().ldg().method_23())
+                if (sres.method_14().GetWorkbook().method_23())
                 {
                     fontSize = 7;
                 }

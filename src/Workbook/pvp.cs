@@ -458,7 +458,7 @@ namespace Workbook
                 style = (CellStyle) base.InnerList[i];
                 if ((style.StyleNameValue() != null) && (style.StyleNameValue() != ""))
                 {
-                    this.workbook.ldr().asfl(style);
+                    this.workbook.StyleNames().Register(style);
                 }
             }
         }

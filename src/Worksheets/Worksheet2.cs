@@ -662,7 +662,7 @@ namespace CellLists
 
         internal afe.Workbook2 GetModel()
         {
-            return this.sheet.GetOwner().GetWorkbook().BookName().kgg();
+            return this.sheet.GetOwner().GetWorkbook().BookName().Worksheets();
         }
 
         private int CountInToken(RefToken token, bool byColumn)

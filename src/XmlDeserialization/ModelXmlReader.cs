@@ -137,7 +137,7 @@ namespace XmlDeserialization
 			}
 			// Applied after every child has been read, so the index taken from the window settings
 			// is used only once the sheets exist. It stays 0 if no window element supplied one.
-			registry.Host.kgg().ldu(activeIndex);
+			registry.Host.Worksheets().SelectSheet(activeIndex);
 		}
 
 		[Flag(true)]
@@ -169,24 +169,24 @@ namespace XmlDeserialization
 										{
 											if (value == FeatureFlags.atbh(556790))
 											{
-												workbook.kep().method_9().anlz(DisplayMode.PageBreakPreview);
+												workbook.GetSettings().method_9().anlz(DisplayMode.PageBreakPreview);
 											}
 										}
 										else
 										{
-											workbook.kep().method_9().anlz(DisplayMode.PageLayout);
+											workbook.GetSettings().method_9().anlz(DisplayMode.PageLayout);
 										}
 									}
 									else
 									{
-										workbook.kep().method_9().anlz(DisplayMode.Normal);
+										workbook.GetSettings().method_9().anlz(DisplayMode.Normal);
 									}
 								}
 							}
 						}
 						else if (reader.Value == FeatureFlags.atbh(556816))
 						{
-							workbook.kep().method_9().anlx(b: true);
+							workbook.GetSettings().method_9().anlx(b: true);
 						}
 					}
 				}
@@ -248,7 +248,7 @@ namespace XmlDeserialization
 							// null.
 							if (propertyName != null && propertyValue != null)
 							{
-								registry.Host.kgg().method_92().anls(propertyName, propertyValue, comparison);
+								registry.Host.Worksheets().method_92().anls(propertyName, propertyValue, comparison);
 							}
 						}
 						reader.Skip();
@@ -271,46 +271,46 @@ namespace XmlDeserialization
 			}
 			if (reader.HasAttributes)
 			{
-				Runtime2.Workbook2 workbook = registry.Host.kgg();
+				Runtime2.Workbook2 workbook = registry.Host.Worksheets();
 				while (reader.MoveToNextAttribute())
 				{
 					if (reader.LocalName == FeatureFlags.atbh(556900))
 					{
-						registry.Host.kep().qqu(EnumTextMapper.ParseOrderKind(reader.Value));
+						registry.Host.GetSettings().qqu(EnumTextMapper.ParseOrderKind(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556920))
 					{
 						// This setter receives the negation of the parsed flag, unlike its
 						// siblings.
-						workbook.ldg().kep().qqe(!EnumTextMapper.IsFlagToken(reader.Value));
+						workbook.GetWorkbook().GetSettings().qqe(!EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556950))
 					{
-						registry.Host.kep().qra(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().qra(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556974))
 					{
-						registry.Host.kep().qqg(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().qqg(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557006))
 					{
-						registry.Host.kep().qqo(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().qqo(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557024))
 					{
-						registry.Host.kep().qqq(EnumTextMapper.ParseInt(reader.Value));
+						registry.Host.GetSettings().qqq(EnumTextMapper.ParseInt(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557052))
 					{
-						registry.Host.kep().qqs(EnumTextMapper.ParseDouble(reader.Value));
+						registry.Host.GetSettings().qqs(EnumTextMapper.ParseDouble(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557080))
 					{
-						registry.Host.kep().method_2(reader.Value == FeatureFlags.atbh(557098));
+						registry.Host.GetSettings().method_2(reader.Value == FeatureFlags.atbh(557098));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557110))
 					{
-						registry.Host.kep().qqw(reader.Value);
+						registry.Host.GetSettings().qqw(reader.Value);
 					}
 				}
 				reader.MoveToElement();
@@ -324,7 +324,7 @@ namespace XmlDeserialization
 			{
 				if (reader.HasAttributes)
 				{
-					Runtime2.Workbook2 workbook = registry.Host.kgg();
+					Runtime2.Workbook2 workbook = registry.Host.Worksheets();
 					while (reader.MoveToNextAttribute())
 					{
 						if (reader.LocalName == FeatureFlags.atbh(557126))
@@ -390,7 +390,7 @@ namespace XmlDeserialization
 					}
 				}
 				// Runs on the closing tag whether or not any child was read.
-				registry.Host.kgg().ldu(activeIndex);
+				registry.Host.Worksheets().SelectSheet(activeIndex);
 				break;
 			}
 		}
@@ -408,14 +408,14 @@ namespace XmlDeserialization
 						{
 							if (reader.Value == FeatureFlags.atbh(557312))
 							{
-								registry.Host.kep().qsc(b: true);
+								registry.Host.GetSettings().qsc(b: true);
 							}
 						}
 						else if (reader.LocalName == FeatureFlags.atbh(557318) && reader.Value != FeatureFlags.atbh(557360))
 						{
 							// Base-16 text to 16 bits, e.g. "83AF" gives 33711. Convert.ToUInt16
 							// throws on overflow or non-hex text.
-							registry.Host.kep().method_5(Convert.ToUInt16(reader.Value, 16));
+							registry.Host.GetSettings().method_5(Convert.ToUInt16(reader.Value, 16));
 						}
 					}
 					reader.MoveToElement();
@@ -460,7 +460,7 @@ namespace XmlDeserialization
 					}
 				}
 				reader.MoveToElement();
-				registry.Host.kep().method_22(relation);
+				registry.Host.GetSettings().method_22(relation);
 			}
 			reader.Skip();
 		}
@@ -557,7 +557,7 @@ namespace XmlDeserialization
 				{
 					if (reader.LocalName == FeatureFlags.atbh(557790))
 					{
-						registry.Host.kgg().method_17(reader.Value);
+						registry.Host.Worksheets().method_17(reader.Value);
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557810))
 					{
@@ -569,13 +569,13 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557882) && reader.Value == FeatureFlags.atbh(557922))
 					{
-						registry.Host.kgg().lct(b: true);
+						registry.Host.Worksheets().lct(b: true);
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557928))
 					{
 						if (reader.Value == FeatureFlags.atbh(557974))
 						{
-							registry.Host.kgg().lcv(b: true);
+							registry.Host.Worksheets().lcv(b: true);
 						}
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557980))
@@ -588,7 +588,7 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(558034) && reader.Value == FeatureFlags.atbh(558054))
 					{
-						registry.Host.kep().qqb(b: true);
+						registry.Host.GetSettings().qqb(b: true);
 					}
 				}
 				reader.MoveToElement();
@@ -635,7 +635,7 @@ namespace XmlDeserialization
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558110))
 									{
-										registry.Host.kgg().lgo(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.Worksheets().SetFirstVisibleIndex(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558134))
 									{
@@ -643,28 +643,28 @@ namespace XmlDeserialization
 										{
 											// Both this attribute and the next switch off the same
 											// setting.
-											registry.Host.kep().qrk(b: false);
+											registry.Host.GetSettings().qrk(b: false);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558184))
 									{
 										if (reader.Value == FeatureFlags.atbh(558224))
 										{
-											registry.Host.kep().qrk(b: false);
+											registry.Host.GetSettings().qrk(b: false);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558230))
 									{
 										if (reader.Value == FeatureFlags.atbh(558260))
 										{
-											registry.Host.kep().qre(b: false);
+											registry.Host.GetSettings().qre(b: false);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558266))
 									{
 										if (reader.Value == FeatureFlags.atbh(558288))
 										{
-											registry.Host.kep().qsi(b: true);
+											registry.Host.GetSettings().qsi(b: true);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558294))
@@ -672,32 +672,32 @@ namespace XmlDeserialization
 										// Either of two values turns this setting on.
 										if (reader.Value == FeatureFlags.atbh(558318))
 										{
-											registry.Host.kep().qsk(b: true);
+											registry.Host.GetSettings().qsk(b: true);
 										}
 										else if (reader.Value == FeatureFlags.atbh(558334))
 										{
-											registry.Host.kep().qsk(b: true);
+											registry.Host.GetSettings().qsk(b: true);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558358))
 									{
-										registry.Host.kep().qrc(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().qrc(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558378))
 									{
-										registry.Host.kep().method_19(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().method_19(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558406))
 									{
-										registry.Host.kep().method_17(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().method_17(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558432))
 									{
-										registry.Host.kep().method_13(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().method_13(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558450))
 									{
-										registry.Host.kep().method_15(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().method_15(EnumTextMapper.ParseInt(reader.Value));
 									}
 								}
 							}
@@ -723,7 +723,7 @@ namespace XmlDeserialization
 			}
 			// Called before the empty-element check, so it runs even for a workbook that lists no
 			// sheets.
-			registry.Host.kgg().lfp();
+			registry.Host.Worksheets().ResetSheets();
 			if (reader.IsEmptyElement)
 			{
 				reader.Skip();
@@ -786,7 +786,7 @@ namespace XmlDeserialization
 							{
 								throw new FormulaException(ErrorCode.InvalidFileFormat, FeatureFlags.atbh(558610));
 							}
-							Sheet sheet = registry.Host.kgg().ldh(registry.Host.kgg().led());
+							Sheet sheet = registry.Host.Worksheets().GetSheet(registry.Host.Worksheets().GetActiveSheetIndex());
 							sheet.SetNameRaw(name);
 							sheet.tables = new ClientSession(sheet);
 							sheet.tables.ModuleName = entryId;
@@ -815,7 +815,7 @@ namespace XmlDeserialization
 					reader.Skip();
 				}
 			}
-			registry.Host.kgg().method_32().ufa(registry.Host.kgg().method_36());
+			registry.Host.Worksheets().method_32().MoveKeyToFront(registry.Host.Worksheets().method_36());
 			reader.ReadEndElement();
 		}
 
@@ -865,7 +865,7 @@ namespace XmlDeserialization
 					return;
 				}
 				reader.Read();
-				Runtime2.Workbook2 workbook = registry.Host.kgg();
+				Runtime2.Workbook2 workbook = registry.Host.Worksheets();
 				while (reader.NodeType != XmlNodeType.EndElement)
 				{
 					reader.MoveToContent();
@@ -990,8 +990,8 @@ namespace XmlDeserialization
 							}
 							entryIndex = registry.GetEntry(entryIndex).SheetIndex();
 						}
-						int recordIndex = workbook.lcx().mpk(entryIndex, name);
-						PokemonRecord record = workbook.lcx().mpo(recordIndex);
+						int recordIndex = workbook.GetNamedItems().mpk(entryIndex, name);
+						PokemonRecord record = workbook.GetNamedItems().mpo(recordIndex);
 						record.SetOwnerName(ownerName);
 						if (hasPrefix)
 						{
@@ -1012,7 +1012,7 @@ namespace XmlDeserialization
 						reader.Skip();
 					}
 				}
-				workbook.lcx().mpn(b_: false);
+				workbook.GetNamedItems().mpn(b_: false);
 				reader.ReadEndElement();
 			}
 		}

@@ -40,7 +40,7 @@ namespace XmlExport
 					xt.WriteAttributeString(p.atbh(667998), Converters2.EnumTextMapper.FooterTemplate);
 				}
 
-				Streams3.CellSink rg = m_brand.kgg().lbd;
+				Streams3.CellSink rg = m_brand.Worksheets().lbd;
 				uj.CellVisitor ts = m_env.rules;
 				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.method_2() : ts.tyu));
 				// The count also includes the extra named entries written after the loop, so it

@@ -14,7 +14,7 @@ namespace XmlTextRunReaders
             Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
             this.contextInfo = contextInfo;
             this.xmlTrans = xmlTrans;
-            this.sheetN = this.contextInfo.Host.kgg().method_24();
+            this.sheetN = this.contextInfo.Host.Worksheets().method_24();
             this.celStrL = new System.Collections.ArrayList();
         }
 

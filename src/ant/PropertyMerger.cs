@@ -1041,7 +1041,7 @@ namespace ant
 				if (condBranch.GetFormulaBytes() == null)
 					return null;
 				App.Charting.Expressions.FormulaNode firstStretchedDQ;
-				firstStretchedDQ = amiAnimatedTemplate.Book().lfl().
+				firstStretchedDQ = amiAnimatedTemplate.Book().GetFormulaService().
 					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 
 				if (firstStretchedDQ != null)
@@ -1049,8 +1049,8 @@ namespace ant
 					isCondMet = frameLink.EvaluateFormula(firstStretchedDQ, monitorCondition);
 					if (isCondMet != null)
 					{
-						isCondMet = App.Formulas3.FormulaHelpers.ToBooleanValue(isCondMet, amiAnimatedTemplate.Book().ldg().
-							kep().qqa());
+						isCondMet = App.Formulas3.FormulaHelpers.ToBooleanValue(isCondMet, amiAnimatedTemplate.Book().GetWorkbook().
+							GetSettings().qqa());
 						if ((isCondMet != null) && (isCondMet is bool))
 							hitCurrentKey = (bool)isCondMet;
 					}
@@ -1099,26 +1099,26 @@ namespace ant
 			
 			if(x3 == true)
 			{ 
-				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().lfl().
+				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().GetFormulaService().
 					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 				
 				testVarDepQua = frameLink.EvaluateFormula(firstVarDependentQty, monitorCondition);
 				
-				if (EvaluateComparison(op, testVarDepQua, monitorCondition, amiAnimatedTemplate.Book().ldg().kep().qqa()))
+				if (EvaluateComparison(op, testVarDepQua, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().qqa()))
 					return condBranch.Tokens;
 			}
 			else
 			{
-				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().lfl().
+				App.Charting.Expressions.FormulaNode firstVarDependentQty = amiAnimatedTemplate.Book().GetFormulaService().
 					BuildFormula(monitorCondition, condBranch.GetFormulaBytes(), -1);
 				testVarDepQua = frameLink.EvaluateFormula(firstVarDependentQty, monitorCondition);
 				// The second bound comes from GetValueBytes, which is not null-checked the way the
 				// formula bytes are.
-				App.Charting.Expressions.FormulaNode firstLimConstant = amiAnimatedTemplate.Book().lfl().
+				App.Charting.Expressions.FormulaNode firstLimConstant = amiAnimatedTemplate.Book().GetFormulaService().
 					BuildFormula(monitorCondition, condBranch.GetValueBytes(), -1);
 				testLimConst = frameLink.EvaluateFormula(firstLimConstant, monitorCondition);
 				
-				if (EvaluateBetween(op, testVarDepQua, testLimConst, monitorCondition, amiAnimatedTemplate.Book().ldg().kep().qqa()))
+				if (EvaluateBetween(op, testVarDepQua, testLimConst, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().qqa()))
 					return condBranch.Tokens;
 			}
 			return null;

@@ -760,7 +760,7 @@ namespace apt
 
 		internal int GetDpi()
 		{
-			return this.owner.kgg().GetDpi();
+			return this.owner.Worksheets().GetDpi();
 		}
 
 		internal int GetHorizontalDpi()
@@ -778,7 +778,7 @@ namespace apt
 		/// </summary>
 		internal bgk.BlockOwner GetImages()
 		{
-			return this.owner.kgg().method_84();
+			return this.owner.Worksheets().method_84();
 		}
 
 		#endregion

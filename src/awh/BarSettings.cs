@@ -128,11 +128,11 @@ namespace awh {
 		internal void kmn(BarSettings source, Display2.DisplayState state, int rowOffset, int columnOffset) {
 			if (source.klp != null) {
 				klp = new App.Charting.Data.CellData(owner);
-				klp.CopyFrom(source.klp, source.workbook.kgg(), workbook.kgg(), state, rowOffset, columnOffset);
+				klp.CopyFrom(source.klp, source.workbook.Worksheets(), workbook.Worksheets(), state, rowOffset, columnOffset);
 			}
 			if (source.klq != null) {
 				klq = new App.Charting.Data.CellData(owner);
-				klq.CopyFrom(source.klq, source.workbook.kgg(), workbook.kgg(), state, rowOffset, columnOffset);
+				klq.CopyFrom(source.klq, source.workbook.Worksheets(), workbook.Worksheets(), state, rowOffset, columnOffset);
 			}
 			minLength = source.minLength;
 			maxLength = source.maxLength;

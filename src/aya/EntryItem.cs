@@ -53,7 +53,7 @@ namespace aya {
 			ArrayList items = new ArrayList();
 			string text = map.Name ?? "";
 			byte[] runs = map.RunData;
-			Runtime2.Workbook2 model = book.kgg();
+			Runtime2.Workbook2 model = book.Worksheets();
 			if (defaultFont == null)
 				defaultFont = model.lgx();
 			int first = runs != null && runs.Length >= 4 ? Math.Min(BitConverter.ToUInt16(runs, 0), text.Length) : text.Length;
@@ -72,7 +72,7 @@ namespace aya {
 					continue;
 				EntryItem item = new EntryItem();
 				item.pqg = text.Substring(start, end - start);
-				item.pqh = model.lfy(BitConverter.ToUInt16(runs, i + 2));
+				item.pqh = model.GetFormat(BitConverter.ToUInt16(runs, i + 2));
 				items.Add(item);
 			}
 			return items;

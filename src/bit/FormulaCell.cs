@@ -25,7 +25,7 @@ namespace bit {
 			get
 			{
 				// Reading needs both the target and the owner's session to be set.
-				return this.target.ExpandMacros(this.owner.Session().ldg());
+				return this.target.ExpandMacros(this.owner.Session().GetWorkbook());
 			}
 			set
 			{
@@ -125,7 +125,7 @@ namespace bit {
             // get all name records referring to our shape
             for (int i = 0; i < names.Count; i++)
             {
-                px.SheetRange nr = names.ufc(i);
+                px.SheetRange nr = names.GetAt(i);
                 // Key and value are both the name index, so the table serves as a set of matching
                 // records.
                 if (nr.aehh == index)
@@ -136,9 +136,9 @@ namespace bit {
             // adds is shared by every ReadHashtable call in this search.
             System.Collections.Hashtable adds = new System.Collections.Hashtable();
             int j;
-            for (j = 0; j < shts.lcx().Count; j++)
+            for (j = 0; j < shts.GetNamedItems().Count; j++)
             {
-                App.Records2.PokemonRecord addrTbl = shts.lcx().mpo(j);
+                App.Records2.PokemonRecord addrTbl = shts.GetNamedItems().mpo(j);
 
                 // Address tables are checked before any formula cell.
                 if (addrTbl.GetRawData() != null)
@@ -154,7 +154,7 @@ namespace bit {
             // search all formula cells
             for (int s = 0; s < shts.Count; s++)
             {
-                Spreadsheet5.Worksheet2 sheet = shts.ldh(s).hgk();
+                Spreadsheet5.Worksheet2 sheet = shts.GetSheet(s).hgk();
                 
                 for (int k = 0; k < sheet.CellStore().Count; k++)
                 {

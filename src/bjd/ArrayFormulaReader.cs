@@ -46,7 +46,7 @@ namespace bjd
 			{
 				if (sheetIndex >= 0 && sheetIndex < workbook.Count)
 				{
-					table = FindTableAt(workbook.ldh(sheetIndex).EnsureOutline(), baseRow, baseColumn);
+					table = FindTableAt(workbook.GetSheet(sheetIndex).EnsureOutline(), baseRow, baseColumn);
 					tableSheet = sheetIndex;
 				}
 			}
@@ -54,7 +54,7 @@ namespace bjd
 			{
 				for (int index = 0; index < workbook.Count && table == null; index++)
 				{
-					table = workbook.ldh(index).EnsureOutline().FindKey(tableName);
+					table = workbook.GetSheet(index).EnsureOutline().FindKey(tableName);
 					tableSheet = index;
 				}
 			}
@@ -62,12 +62,12 @@ namespace bjd
 			{
 				return token;
 			}
-			int column = table.wat().IndexOfName(columnName);
+			int column = table.GetItems().IndexOfName(columnName);
 			if (column == -1)
 			{
 				return token;
 			}
-			int externSheet = workbook.method_32().ufk(workbook.method_36(), tableSheet);
+			int externSheet = workbook.method_32().FindOrAddSingle(workbook.method_36(), tableSheet);
 			Array.Copy(BitConverter.GetBytes((ushort)externSheet), 0, token, 2, 2);
 			Array.Copy(BitConverter.GetBytes(table.GetId()), 0, token, 6, 4);
 			Array.Copy(BitConverter.GetBytes((ushort)column), 0, token, 10, 2);
@@ -80,7 +80,7 @@ namespace bjd
 			for (int index = 0; index < tables.Count; index++)
 			{
 				Owners.ActionKey table = tables.GetAt(index);
-				if (row >= table.wal() && row <= table.wap() && column >= table.wan() && column <= table.war())
+				if (row >= table.FirstRow() && row <= table.LastRow() && column >= table.FirstColumn() && column <= table.LastColumn())
 				{
 					return table;
 				}
@@ -98,27 +98,27 @@ namespace bjd
 			int position = BitConverter.ToUInt16(data, offset + 10);
 			for (int index = 0; index < workbook.Count; index++)
 			{
-				Owners.ActionKey table = workbook.ldh(index).EnsureOutline().vyx(tableId);
+				Owners.ActionKey table = workbook.GetSheet(index).EnsureOutline().vyx(tableId);
 				if (table == null)
 				{
 					continue;
 				}
-				if (position >= table.wat().Count)
+				if (position >= table.GetItems().Count)
 				{
 					return null;
 				}
-				int column = table.wan() + position;
-				int firstRow = table.wal();
+				int column = table.FirstColumn() + position;
+				int firstRow = table.FirstRow();
 				if (table.method_48() > 0)
 				{
 					firstRow++;
 				}
-				int lastRow = table.wap();
+				int lastRow = table.LastRow();
 				if (table.method_19())
 				{
 					lastRow--;
 				}
-				int externSheet = workbook.method_32().ufk(workbook.method_36(), index);
+				int externSheet = workbook.method_32().FindOrAddSingle(workbook.method_36(), index);
 				return new int[] { externSheet, firstRow, column, lastRow, column };
 			}
 			return null;

@@ -52,7 +52,7 @@ namespace bme {
 		/// </summary>
 		internal int[] tzd(Runtime2.Workbook2 workbook) {
 			int externIndex = workbook.method_36();
-			int refIndex = workbook.method_32().ufn(externIndex, 65534, 65534, true);
+			int refIndex = workbook.method_32().FindOrCreateSpan(externIndex, 65534, 65534, true);
 			return new int[] { refIndex, externIndex, -1, -1 };
 		}
 
@@ -101,7 +101,7 @@ namespace bme {
 			id.NameEntry entry = (id.NameEntry)target.Items[nameIndex - 1];
 			if (entry.tzu() == null || entry.tzu() == "")
 				entry.SetName(item);
-			int refIndex = workbook.method_32().ufn(linkIndex, 65534, 65534, true);
+			int refIndex = workbook.method_32().FindOrCreateSpan(linkIndex, 65534, 65534, true);
 			return new int[] { refIndex, nameIndex };
 		}
 
@@ -116,7 +116,7 @@ namespace bme {
 		/// rows are inserted (count above 0) or deleted (below 0) at row start.
 		/// </summary>
 		internal void ShiftRows(int start, int count, Spreadsheet3.Sheet sheet) {
-			string path = sheet.Book().ldg().khv();
+			string path = sheet.Book().GetWorkbook().GetFilePath();
 			if (path == null)
 				return;
 			for (int i = 0; i < InnerList.Count; i++) {

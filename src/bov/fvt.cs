@@ -28,7 +28,7 @@ namespace bov
 			this.exporter = exporter;
 			this.site = site;
 			this.workbook = site.project;
-			this.book = this.workbook.kgg();
+			this.book = this.workbook.Worksheets();
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace bov
 			bpa.PacketBase record = new bpa.PacketBase(153);
 			record.lhs = new byte[8 + 4 + (author == null ? 0 : author.Length * 2)];
 			int flags = 0;
-			if (this.workbook.kep().qqa())
+			if (this.workbook.GetSettings().qqa())
 			{
 				flags |= 1;
 			}
@@ -122,7 +122,7 @@ namespace bov
 		/// </summary>
 		private void WriteBookViews()
 		{
-			apt.CalcContext settings = this.workbook.kep();
+			apt.CalcContext settings = this.workbook.GetSettings();
 			new bpa.PacketBase(135).WriteTo(this.stream);
 			bpa.PacketBase view = new bpa.PacketBase(158);
 			view.lhs = new byte[29];
@@ -131,8 +131,8 @@ namespace bov
 			Array.Copy(BitConverter.GetBytes(settings.method_16()), 0, view.lhs, 8, 4);
 			Array.Copy(BitConverter.GetBytes(settings.method_18()), 0, view.lhs, 12, 4);
 			Array.Copy(BitConverter.GetBytes(settings.qrb()), 0, view.lhs, 16, 4);
-			Array.Copy(BitConverter.GetBytes(this.book.lgn()), 0, view.lhs, 20, 4);
-			Array.Copy(BitConverter.GetBytes(this.book.led()), 0, view.lhs, 24, 4);
+			Array.Copy(BitConverter.GetBytes(this.book.FirstVisibleIndex()), 0, view.lhs, 20, 4);
+			Array.Copy(BitConverter.GetBytes(this.book.GetActiveSheetIndex()), 0, view.lhs, 24, 4);
 			int flags = 0;
 			if (settings.qsj())
 			{
@@ -235,7 +235,7 @@ namespace bov
 		/// </summary>
 		private void WriteNames()
 		{
-			Sheets.Names.NamedItemCollection names = this.book.lcx();
+			Sheets.Names.NamedItemCollection names = this.book.GetNamedItems();
 			for (int i = 0; i < names.Count; i++)
 			{
 				App.Records2.PokemonRecord name = names.GetItemAt(i);

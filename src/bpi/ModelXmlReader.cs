@@ -49,13 +49,13 @@ namespace bpi
                     reader.Skip();
             }
             // Applied after the loop, so the sheets it may refer to already exist.
-            m_registry.Host.kgg().ldu(m_activeSheet);
+            m_registry.Host.Worksheets().SelectSheet(m_activeSheet);
         }
 
         private void ReadSheets(XmlTextReader reader)
         {
             // lfp runs even when the sheet list is empty.
-            m_registry.Host.kgg().lfp();
+            m_registry.Host.Worksheets().ResetSheets();
             if (reader.IsEmptyElement)
             {
                 reader.Skip();
@@ -101,7 +101,7 @@ namespace bpi
                         // load. An empty sheet id string is accepted.
                         if (name == null || name.Length == 0 || relationId == null || relationId.Length == 0 || sheetId == null)
                             throw new FormulaException(ErrorCode.InvalidFormat, FeatureFlags.atbh(560388));
-                        Sheet sheet = m_registry.Host.kgg().ldh(m_registry.Host.kgg().led());
+                        Sheet sheet = m_registry.Host.Worksheets().GetSheet(m_registry.Host.Worksheets().GetActiveSheetIndex());
                         sheet.SetNameRaw(name);
                         // Only two state values change visibility. Any other value leaves the
                         // sheet's default.
@@ -133,7 +133,7 @@ namespace bpi
                 return;
             }
             reader.Read();
-            Workbook2 workbook = m_registry.Host.kgg();
+            Workbook2 workbook = m_registry.Host.Worksheets();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
                 reader.MoveToContent();
@@ -226,8 +226,8 @@ namespace bpi
                                     continue;
                                 localSheetId = m_registry.GetEntry(localSheetId).SheetIndex();
                             }
-                            int index = workbook.lcx().mpk(localSheetId, name);
-                            PokemonRecord record = workbook.lcx().mpo(index);
+                            int index = workbook.GetNamedItems().mpk(localSheetId, name);
+                            PokemonRecord record = workbook.GetNamedItems().mpo(index);
                             if (builtIn)
                                 record.SetSpeciesByName(upperName);
                             record.SetDecodedText(FeatureFlags.atbh(560642) + formula);

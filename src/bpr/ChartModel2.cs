@@ -516,7 +516,7 @@ namespace bpr
 						// lookup.
 						if( sheetName[0] == '\'')
 							sheetName = sheetName.Substring(1, sheetName.Length - 2);
-						refersToSheet = this.workbook.ldj(sheetName);
+						refersToSheet = this.workbook.FindSheet(sheetName);
 						// Returns without change when the named sheet does not exist in this
 						// workbook.
 						if(refersToSheet == null) 
@@ -1180,16 +1180,16 @@ namespace bpr
 				// this sheet.
 				Hashtable gmcVal = new Hashtable();
 				Spreadsheet3.Sheet sourceSheet = sourceChart.Sheet;
-				int[] gmcArray1 = sourceSheet.Book().method_32().ufl(sourceSheet.Book().method_36() , 
+				int[] gmcArray1 = sourceSheet.Book().method_32().FindIndexes(sourceSheet.Book().method_36() , 
 					sourceSheet.SheetIndex());
-				int gmcVal2 = this.WorkbookContainer.method_32().ufk(this.WorkbookContainer.method_36() , this.Sheet.SheetIndex());
+				int gmcVal2 = this.WorkbookContainer.method_32().FindOrAddSingle(this.WorkbookContainer.method_36() , this.Sheet.SheetIndex());
 				for( int k = 0; k < gmcArray1.Length; k++)
 					gmcVal.Add( gmcArray1[k] , gmcVal2);
 
-				int gmcVal3 = this.WorkbookContainer.method_32().ufm(this.WorkbookContainer.method_36() ,
+				int gmcVal3 = this.WorkbookContainer.method_32().IndexOfSpan(this.WorkbookContainer.method_36() ,
 					ushort.MaxValue, ushort.MaxValue);
 				if(gmcVal3 == -1)
-					gmcVal3 = this.WorkbookContainer.method_32().uff((ushort)this.WorkbookContainer.method_36() , 
+					gmcVal3 = this.WorkbookContainer.method_32().AppendSpan((ushort)this.WorkbookContainer.method_36() , 
 						ushort.MaxValue, ushort.MaxValue);
 				Hashtable gmcVal4 = new Hashtable();
 				oCloner.Lookup = gmcVal;
@@ -1201,15 +1201,15 @@ namespace bpr
 				{
 					for( int j = 0; j < sourceSheet.Book().Count; j++)
 					{
-						Spreadsheet3.Sheet sheet1 = sourceSheet.Book().ldh(j);
+						Spreadsheet3.Sheet sheet1 = sourceSheet.Book().GetSheet(j);
 						if(!(object.ReferenceEquals(sheet1 , sourceSheet)))
 						{
-							Spreadsheet3.Sheet ssvfCloneStack = this.workbook.ldj(sheet1.Name());
+							Spreadsheet3.Sheet ssvfCloneStack = this.workbook.FindSheet(sheet1.Name());
 							if(ssvfCloneStack != null)
 							{
-								gmcArray1 = sourceSheet.Book().method_32().ufl(sourceSheet.Book().method_36() , 
+								gmcArray1 = sourceSheet.Book().method_32().FindIndexes(sourceSheet.Book().method_36() , 
 									sheet1.SheetIndex());
-								gmcVal2 = this.WorkbookContainer.method_32().ufk(this.WorkbookContainer.method_36() , ssvfCloneStack.SheetIndex());
+								gmcVal2 = this.WorkbookContainer.method_32().FindOrAddSingle(this.WorkbookContainer.method_36() , ssvfCloneStack.SheetIndex());
 								for( int k = 0; k < gmcArray1.Length; k++)
 									gmcVal[gmcArray1[k]] = gmcVal2;
 							}
@@ -1741,7 +1741,7 @@ namespace bpr
 		internal void UpdateChartFormats( ArrayList cpkList)
 		{
 			// No format indexes are assigned when the workbook's method_24 reports true.
-			if(this.workbook.ldg().method_24())
+			if(this.workbook.GetWorkbook().method_24())
 				return;
 			// pendingFormats lives only for this call. It is created before the sub-elements are
 			// visited and dropped afterwards.
@@ -1891,7 +1891,7 @@ namespace bpr
 			{
 				// Nothing to do when the workbook uses the default kind and the legend has no own
 				// font.
-				if( this.workbook.ldg().method_21() == bsf.ValueKind.Default && this.legend.ryz() == null)	
+				if( this.workbook.GetWorkbook().method_21() == bsf.ValueKind.Default && this.legend.ryz() == null)	
 					return;
 
 				if(this.legend.ryz() != null || this.legend.method_13() == -1 || this.legend.method_39() == -1)

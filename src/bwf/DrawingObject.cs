@@ -561,7 +561,7 @@ namespace bwf {
 			Spreadsheet3.Sheet sheet = method_26();
 			if (bang >= 0) {
 				string sheetName = reference.Substring(0, bang).Trim('\'');
-				Spreadsheet3.Sheet named = method_25().ldj(sheetName);
+				Spreadsheet3.Sheet named = method_25().FindSheet(sheetName);
 				if (named == null)
 					return null;
 				sheet = named;

@@ -36,9 +36,9 @@ namespace cae {
 		/// </summary>
 		private Metadata7.Workbook2 GetWorkbook() {
 			if (parent is chw.AxisLabelStyle)
-				return ((chw.AxisLabelStyle)parent).kjq().WorkbookContainer.ldg();
+				return ((chw.AxisLabelStyle)parent).kjq().WorkbookContainer.GetWorkbook();
 			if (parent is bwf.DrawingObject)
-				return ((bwf.DrawingObject)parent).method_25().ldg();
+				return ((bwf.DrawingObject)parent).method_25().GetWorkbook();
 			return null;
 		}
 

@@ -73,7 +73,7 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				if (row >= key.wal() && row <= key.wap() && column >= key.wan() && column <= key.war())
+				if (row >= key.FirstRow() && row <= key.LastRow() && column >= key.FirstColumn() && column <= key.LastColumn())
 					return key;
 			}
 			return null;
@@ -83,7 +83,7 @@ namespace cdj
 		internal bool vyy(int row, int column)
 		{
 			Owners.ActionKey key = FindAt(row, column);
-			return key != null && key.method_48() > 0 && row < key.wal() + key.method_48();
+			return key != null && key.method_48() > 0 && row < key.FirstRow() + key.method_48();
 		}
 
 		/// <summary>
@@ -95,14 +95,14 @@ namespace cdj
 			Owners.ActionKey key = FindAt(row, column);
 			if (key == null || key.GetStyleName() == null)
 				return null;
-			zp.AttributeList styles = this.sheet.Book().lhn();
+			zp.AttributeList styles = this.sheet.Book().GetOwner();
 			int index = styles.uby(key.GetStyleName());
 			if (index == -1)
 				return null;
 			jg.BoneId part = jg.BoneId.WholeTable;
-			if (key.method_48() > 0 && row < key.wal() + key.method_48())
+			if (key.method_48() > 0 && row < key.FirstRow() + key.method_48())
 				part = jg.BoneId.HeaderRow;
-			else if (key.method_19() && row == key.wap())
+			else if (key.method_19() && row == key.LastRow())
 				part = jg.BoneId.TotalRow;
 			Placements.Placement2 placement = styles.ubz(index).GetPlacements().uds(part);
 			if (placement == null)
@@ -121,8 +121,8 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				bool overlaps = firstRow <= key.wap() && lastRow >= key.wal() && firstColumn <= key.war() && lastColumn >= key.wan();
-				bool covers = firstRow <= key.wal() && lastRow >= key.wap() && firstColumn <= key.wan() && lastColumn >= key.war();
+				bool overlaps = firstRow <= key.LastRow() && lastRow >= key.FirstRow() && firstColumn <= key.LastColumn() && lastColumn >= key.FirstColumn();
+				bool covers = firstRow <= key.FirstRow() && lastRow >= key.LastRow() && firstColumn <= key.FirstColumn() && lastColumn >= key.LastColumn();
 				if (overlaps && !covers)
 					return false;
 			}
@@ -138,8 +138,8 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				key.wam(Shift(key.wal(), row, count));
-				key.waq(Shift(key.wap(), row, count));
+				key.wam(Shift(key.FirstRow(), row, count));
+				key.waq(Shift(key.LastRow(), row, count));
 			}
 		}
 
@@ -149,8 +149,8 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				key.wao(Shift(key.wan(), column, count));
-				key.was(Shift(key.war(), column, count));
+				key.wao(Shift(key.FirstColumn(), column, count));
+				key.was(Shift(key.LastColumn(), column, count));
 			}
 		}
 
@@ -176,20 +176,20 @@ namespace cdj
 				{
 					case acx.BoundsSource.Down:
 					case acx.BoundsSource.Up:
-						if (key.wan() >= range.ColumnStart && key.war() <= range.ColumnEnd && key.wal() >= range.RowStart)
+						if (key.FirstColumn() >= range.ColumnStart && key.LastColumn() <= range.ColumnEnd && key.FirstRow() >= range.RowStart)
 						{
 							int rows = shift == acx.BoundsSource.Down ? count : -count;
-							key.wam(key.wal() + rows);
-							key.waq(key.wap() + rows);
+							key.wam(key.FirstRow() + rows);
+							key.waq(key.LastRow() + rows);
 						}
 						break;
 					case acx.BoundsSource.Right:
 					case acx.BoundsSource.Left:
-						if (key.wal() >= range.RowStart && key.wap() <= range.RowEnd && key.wan() >= range.ColumnStart)
+						if (key.FirstRow() >= range.RowStart && key.LastRow() <= range.RowEnd && key.FirstColumn() >= range.ColumnStart)
 						{
 							int columns = shift == acx.BoundsSource.Right ? count : -count;
-							key.wao(key.wan() + columns);
-							key.was(key.war() + columns);
+							key.wao(key.FirstColumn() + columns);
+							key.was(key.LastColumn() + columns);
 						}
 						break;
 				}

@@ -306,7 +306,7 @@ namespace cok
 			double total = 0.0;
 			for (int i = 0; i < seriesOrder.Count; i++)
 			{
-				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().abay(pointIndex);
+				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().GetAt(pointIndex);
 				if (point != null && !point.imethod_0())
 					total += Math.Abs(point.YValue);
 			}
@@ -330,7 +330,7 @@ namespace cok
 			stacked = 0.0;
 			for (int i = 0; i <= stackIndex && i < seriesOrder.Count; i++)
 			{
-				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().abay(pointIndex);
+				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().GetAt(pointIndex);
 				if (point == null || point.imethod_0())
 					continue;
 				double y = i == stackIndex ? value : point.YValue;

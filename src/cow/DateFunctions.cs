@@ -986,7 +986,7 @@ namespace cow
                 // Zero or negative months or days can roll the date back before 1900, which is
                 // refused.
                 if (date.Year < 1900) return bcm.ErrorValue.DIV0;
-                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble(date, workbook.kep().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble(date, workbook.GetSettings().qqa());
             }
             catch
             {

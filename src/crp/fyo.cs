@@ -384,7 +384,7 @@ namespace crp
 			object text = nameTexts[index];
 			if (text == null)
 			{
-				text = workbook.lcx().mpo(index - 1).GetSpeciesName();
+				text = workbook.GetNamedItems().mpo(index - 1).GetSpeciesName();
 				nameTexts[index] = text;
 			}
 			return (string)text;
@@ -397,7 +397,7 @@ namespace crp
 		{
 			int reference = BitConverter.ToUInt16(data, 1);
 			int nameIndex = newerLayout ? BitConverter.ToInt32(data, 3) : BitConverter.ToUInt16(data, 3);
-			int bookIndex = workbook.method_32().ufo(reference);
+			int bookIndex = workbook.method_32().GetSheetAt(reference);
 			Links2.LinkTarget link = workbook.method_39().tzc(bookIndex);
 			if (bookIndex != workbook.method_36() && !link.IsKindTwo)
 			{

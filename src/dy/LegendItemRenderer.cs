@@ -153,7 +153,7 @@ namespace dy
 		/// </summary>
 		internal static void DrawLegendKey(Graphics2.RenderContext context, RectangleF rect, SeriesModel.Series2 series, int pointIndex)
 		{
-			DataPoints2.DataPoint point = series.method_9().abay(pointIndex);
+			DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
 			if (point == null)
 			{
 				abpf(context, rect, series);

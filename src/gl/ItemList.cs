@@ -27,7 +27,7 @@ namespace gl {
 
 		internal Runtime2.Workbook2 method_36() => workbook;
 
-		internal Metadata7.Workbook2 GetWorkbook() => workbook.ldg();
+		internal Metadata7.Workbook2 GetWorkbook() => workbook.GetWorkbook();
 
 		internal Spreadsheet3.Sheet GetSheet() => sheet;
 
@@ -52,7 +52,7 @@ namespace gl {
 		/// </summary>
 		internal int vhd(Imaging.PictureElement picture, System.IO.MemoryStream stream) => method_5().method_0().uas(stream) + 1;
 
-		internal apt.CalcContext GetSettings() => workbook.ldg().GetSettings();
+		internal apt.CalcContext GetSettings() => workbook.GetWorkbook().GetSettings();
 
 		internal float GetDpiX() => GetSettings().GetDpi();
 

@@ -226,7 +226,7 @@ namespace id
 		/// </summary>
 		internal void tzx(Runtime2.Workbook2 book, string formula)
 		{
-			this.definition = book.lfl().EvaluateToBytes(formula, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
+			this.definition = book.GetFormulaService().EvaluateToBytes(formula, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
 		}
 
 		/// <summary>

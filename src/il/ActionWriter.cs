@@ -51,10 +51,10 @@ namespace il
 			writer.WriteAttributeString(_NAMEATTRIBUTE, this.table.wbn());
 			writer.WriteAttributeString(_DISPLAYNAMEATTRIBUTE, this.table.wbk());
 			Geometry3.Extent extent = new Geometry3.Extent();
-			extent.RowStart = this.table.wal();
-			extent.ColumnStart = this.table.wan();
-			extent.RowEnd = this.table.wap();
-			extent.ColumnEnd = this.table.war();
+			extent.RowStart = this.table.FirstRow();
+			extent.ColumnStart = this.table.FirstColumn();
+			extent.RowEnd = this.table.LastRow();
+			extent.ColumnEnd = this.table.LastColumn();
 			writer.WriteAttributeString(_REFATTRIBUTE, Converters2.EnumTextMapper.FormatRangeA1(extent));
 			// A table has one header row unless it is told otherwise, so only 0 is written.
 			if (this.table.method_48() != 1)

@@ -94,8 +94,8 @@ namespace iw
 				slice.SweepAngle = (float)(Math.Abs(this.values[i]) / total * 360d);
 				angle += slice.SweepAngle;
 				float explosion = 0f;
-				if (this.points != null && i < this.points.Count && this.points.abay(i) != null)
-					explosion = this.points.abay(i).Explosion;
+				if (this.points != null && i < this.points.Count && this.points.GetAt(i) != null)
+					explosion = this.points.GetAt(i).Explosion;
 				if (explosion > 0f)
 				{
 					double radians = slice.MidAngle * Math.PI / 180d;
@@ -227,7 +227,7 @@ namespace iw
 					continue;
 				Font font = null;
 				Color color = Color.Black;
-				DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.abay(slice.Index);
+				DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
 				if (point != null && point.method_6() != null && point.method_6().GetPoint() != null)
 				{
 					font = point.method_6().GetPoint().Font;
@@ -277,7 +277,7 @@ namespace iw
 		/// </summary>
 		private Brush CreateFill(Slice slice, GraphicsPath path)
 		{
-			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.abay(slice.Index);
+			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
 			if (point != null && point.method_3() != null && point.method_3().Formatting != cit.TextFormatting2.None)
 				return point.method_3().aaua(path);
 			return new SolidBrush(this.ColorOf(slice));
@@ -288,7 +288,7 @@ namespace iw
 		/// </summary>
 		private Pen CreateOutline(Slice slice, GraphicsPath path)
 		{
-			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.abay(slice.Index);
+			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
 			if (point == null || point.method_4() == null || point.method_4().Formatting == cit.TextFormatting2.None)
 				return null;
 			return point.method_4().CreatePen(path);

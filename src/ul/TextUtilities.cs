@@ -285,7 +285,7 @@ namespace ul
 				// Without a sheet qualifier, the reference belongs to the current book and to the
 				// sheetIndex passed in.
 				bookIndex = workbook.method_36 ();
-				externSheet = workbook.method_32 ().ufk (workbook.method_36 (), sheetIndex);
+				externSheet = workbook.method_32 ().FindOrAddSingle (workbook.method_36 (), sheetIndex);
 			}
 			Regex rangePattern = new Regex (Config2.FeatureFlags.atbh (0x7D18C));
 			rangeMatch = rangePattern.Match (text);
@@ -378,12 +378,12 @@ namespace ul
 				// An unqualified name is looked up with sheet index -1, not with the caller's
 				// sheet.
 				sheetIndex = hasSheet ? sheetIndex : -1;
-				int nameIndex = workbook.lcx ().mqc (text, sheetIndex);
+				int nameIndex = workbook.GetNamedItems ().mqc (text, sheetIndex);
 				if (nameIndex == -1) {
 					success = false;
 					return null;
 				}
-				App.Records2.PokemonRecord nameRecord = workbook.lcx ().mpo (nameIndex);
+				App.Records2.PokemonRecord nameRecord = workbook.GetNamedItems ().mpo (nameIndex);
 				Ranges2.Range2 nameRange = nameRecord.GetLocationRecord ();
 				// A name without a location record cannot be encoded, so it counts as a failed
 				// lookup.

@@ -213,7 +213,7 @@ namespace wt
 			}
 			if (token.SheetRef == null)
 				return false;
-			target = this.workbook.ldj(token.SheetRef);
+			target = this.workbook.FindSheet(token.SheetRef);
 			if (target == null)
 				return false;
 			firstRow = Math.Min(token.FirstRow, token.LastRow);

@@ -24,7 +24,7 @@ namespace zd
 
 		internal void WriteTo(kq.WriteOptions output)
 		{
-			Runtime2.Workbook2 book = this.site.project.kgg();
+			Runtime2.Workbook2 book = this.site.project.Worksheets();
 			bgx.ItemList images = new bgx.ItemList();
 			images.agjx(book);
 			this.WriteImages(images, this.site.prefixes, output);

@@ -12,7 +12,7 @@ namespace zq
 		internal CustomAttrHeader(Runtime2.Workbook2 workbook)
 		{
 			SetPacketId(61);
-			apt.CalcContext context = workbook.ldg().kep();
+			apt.CalcContext context = workbook.GetWorkbook().GetSettings();
 			SetPayloadLength(18);
 			Payload = new byte[18];
 			Array.Copy(BitConverter.GetBytes((short)context.method_12()), 0, Payload, 0, 2);
@@ -41,8 +41,8 @@ namespace zq
 				flags |= 32;
 			}
 			Array.Copy(BitConverter.GetBytes(flags), 0, Payload, 8, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)workbook.ldt()), 0, Payload, 10, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)workbook.lgn()), 0, Payload, 12, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)workbook.ActiveIndex()), 0, Payload, 10, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)workbook.FirstVisibleIndex()), 0, Payload, 12, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)1), 0, Payload, 14, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)context.qrb()), 0, Payload, 16, 2);
 		}

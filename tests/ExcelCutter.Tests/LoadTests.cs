@@ -56,8 +56,8 @@ namespace ExcelCutter.Tests {
 		public void BiffReaderGivesTheRowsAndColumnsMainFormCounts() {
 			Metadata7.Workbook2 book = ReadBiff(Samples.WorkbookStream(12, 3));
 
-			Assert.Equal(1, book.kgg().Count);
-			Spreadsheet5.Worksheet2 sheet = book.kgg().ldh(0).SheetData();
+			Assert.Equal(1, book.Worksheets().Count);
+			Spreadsheet5.Worksheet2 sheet = book.Worksheets().GetSheet(0).SheetData();
 			Assert.Equal(12, sheet.CellStore().Count);
 			Assert.Equal(3, sheet.GetDefaultRowHeight() + 1);
 			Assert.Equal("H1", sheet.hne(0, 1).GetValueForFormat());
@@ -81,7 +81,7 @@ namespace ExcelCutter.Tests {
 				}));
 				Samples.Record(w, 0x0207, new byte[] { 4, 0, 0, 0x63, 0x61, 0x66, 0xE9 });
 			}));
-			Assert.Equal("caf\u00e9", book.kgg().ldh(0).SheetData().hne(0, 1).GetValueForFormat());
+			Assert.Equal("caf\u00e9", book.Worksheets().GetSheet(0).SheetData().hne(0, 1).GetValueForFormat());
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace ExcelCutter.Tests {
 		[Fact]
 		public void CopiedCellsKeepTheirValueKindAndDateFormat() {
 			Metadata7.Workbook2 source = new Metadata7.Workbook2();
-			Spreadsheet5.Worksheet2 from = source.kgg().ldh(0).SheetData();
+			Spreadsheet5.Worksheet2 from = source.Worksheets().GetSheet(0).SheetData();
 			from.hne(3, 0).SetValue(new DateTime(2026, 12, 14));
 			Formatting3.CellStyle dateStyle = new Formatting3.CellStyle();
 			dateStyle.SetNumberFormatIndex(14);
@@ -20,8 +20,8 @@ namespace ExcelCutter.Tests {
 			from.hne(3, 2).SetValue(2.5);
 
 			Metadata7.Workbook2 target = new Metadata7.Workbook2();
-			Assert.Equal(1, target.kgg().Count);
-			Spreadsheet5.Worksheet2 to = target.kgg().ldh(0).SheetData();
+			Assert.Equal(1, target.Worksheets().Count);
+			Spreadsheet5.Worksheet2 to = target.Worksheets().GetSheet(0).SheetData();
 			for (int column = 0; column < 3; column++) {
 				Formatting3.CellStyle style = new Formatting3.CellStyle();
 				if (from.hne(3, column).GetValueKind() == Cells4.CellKind.IsDateTime) {
@@ -46,10 +46,10 @@ namespace ExcelCutter.Tests {
 			// The evaluation sheet is filled at hidden (blank) cell addresses, so the save stops
 			// there, after the sheet was added.
 			Metadata7.Workbook2 book = new Metadata7.Workbook2();
-			book.kgg().ldh(0).SheetData().hne(0, 0).SetValue(1.0);
+			book.Worksheets().GetSheet(0).SheetData().hne(0, 0).SetValue(1.0);
 			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
 			Assert.Throws<Errors2.FormulaException>(() => book.kgb(path, bp.OutputKind.Excel97To2003));
-			Assert.Equal(2, book.kgg().Count);
+			Assert.Equal(2, book.Worksheets().Count);
 		}
 	}
 }

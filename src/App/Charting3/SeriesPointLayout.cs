@@ -78,7 +78,7 @@ namespace App.Charting3
                 for (int i = 0; i < pointCount; i++)
                 {
                     double x;
-                    DataPoint point = points.abay(i);
+                    DataPoint point = points.GetAt(i);
                     if ((point != null) && (!point.imethod_0() && !point.imethod_2()))
                     {
                         x = (((float) xScale) * (point.XValue - xMin));
@@ -241,7 +241,7 @@ namespace App.Charting3
                     if (value != null)
                     {
                         // The point is looked up by list index, so points must be in series order.
-                        DataPoint point = series.method_9().abay(i);
+                        DataPoint point = series.method_9().GetAt(i);
                         PointF position = (PointF) value;
                         if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.method_5().abdr())
                         {

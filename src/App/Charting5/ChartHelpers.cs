@@ -67,7 +67,7 @@ namespace App.Charting5
 
             for (int index = 0; index < pointCount; index++)
             {
-                DataPoints2.DataPoint point = points.abay(index);
+                DataPoints2.DataPoint point = points.GetAt(index);
                 if (point != null && !point.imethod_0())
                 {
                     // Points outside the current axis limits are skipped, not clipped, so a bubble
@@ -293,7 +293,7 @@ namespace App.Charting5
 
                     for (int index = 0; index < points.Count; index++)
                     {
-                        DataPoints2.DataPoint point = points.abay(index);
+                        DataPoints2.DataPoint point = points.GetAt(index);
                         if (point == null || point.imethod_0())
                             continue;
 
@@ -659,7 +659,7 @@ namespace App.Charting5
 
                 for (int index = 0; index < pointCount; index++)
                 {
-                    DataPoints2.DataPoint point = points.abay(index);
+                    DataPoints2.DataPoint point = points.GetAt(index);
 
                     if (point != null && !point.imethod_2())
                         if (!xFound)

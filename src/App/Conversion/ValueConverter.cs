@@ -538,11 +538,11 @@ namespace App.Conversion
 		{
 			// This runs before the reads below, which take their values from the same kgg()
 			// object.
-			workbook.kgg().ldl();
+			workbook.Worksheets().ldl();
 			object [] oo = new object [ 3 ];
-			oo [ 0 ] = workbook.kgg().method_52();
-			Workbook.CellList mcs = workbook.kgg().method_58();
-			oo [ 1 ] = workbook.kgg().method_58();
+			oo [ 0 ] = workbook.Worksheets().method_52();
+			Workbook.CellList mcs = workbook.Worksheets().method_58();
+			oo [ 1 ] = workbook.Worksheets().method_58();
 			ArrayList al = new ArrayList();
 			oo [ 2 ] = al;
 			for ( int i = 0; i < mcs.Count; i++ )

@@ -483,7 +483,7 @@ namespace App.Documents
                         Formatting3.CellStyle itempic;
                         if (itemfile.GetName2().Equals(Config2.FeatureFlags.atbh(115038)))
                         {
-                            itempic = GetEngine().GetClock().khd();
+                            itempic = GetEngine().GetClock().GetDefaultStyle();
                             clrupgravars = 0; ;
                         }
                         else
@@ -494,7 +494,7 @@ namespace App.Documents
 
                         ApplyStyleProperties(itemfile.method_0(), itempic);
                         if (clrupgravars < 0)
-                            clrupgravars = GetEngine().GetClock().kgg().method_58().nha(itempic);
+                            clrupgravars = GetEngine().GetClock().Worksheets().method_58().nha(itempic);
                         else
                             GetEngine().GetClock().khe(itempic);
 
@@ -679,7 +679,7 @@ namespace App.Documents
 
                 if (ATN.Count > 0)
                 {
-                    Metadata3.PropertyBag s = GetEngine().GetWorkbook().lgu();
+                    Metadata3.PropertyBag s = GetEngine().GetWorkbook().GetSummary();
                     global::Spreadsheet.Xml.XmlImporter.ApplyCellValues(ATN, s);
                 }
 
@@ -688,7 +688,7 @@ namespace App.Documents
 
                 if (SN.Count > 0)
                 {
-                    Binding.ParameterSet ss = GetEngine().GetWorkbook().lgw();
+                    Binding.ParameterSet ss = GetEngine().GetWorkbook().GetCustomProperties();
                     global::Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
                 }
 
@@ -766,7 +766,7 @@ namespace App.Documents
 
                 if (SN.Count > 0)
                 {
-                    Binding.ParameterSet ss = GetEngine().GetWorkbook().lgw();
+                    Binding.ParameterSet ss = GetEngine().GetWorkbook().GetCustomProperties();
                     global::Spreadsheet.Xml.XmlImporter.ReadCustomValues(SN, ss);
                 }
             }
@@ -891,14 +891,14 @@ namespace App.Documents
                 agc.ChunkKind OST = ( agc.ChunkKind.Windows );
                 XmlNodeList BRs = xd.GetElementsByTagName(Config2.FeatureFlags.atbh(117086));
                 if (BRs.Count > 0)
-                    GetEngine().GetWorkbook().lfp();
+                    GetEngine().GetWorkbook().ResetSheets();
                 for (int i = 0; i < BRs.Count; i++)
                 {
                     string Image = "";
                     System.IO.Stream stream = null;
                     string originimg = null;
-                    int pageid = GetEngine().GetWorkbook().led();
-                    global::Spreadsheet3.Sheet item = GetEngine().GetWorkbook().ldh(pageid);
+                    int pageid = GetEngine().GetWorkbook().GetActiveSheetIndex();
+                    global::Spreadsheet3.Sheet item = GetEngine().GetWorkbook().GetSheet(pageid);
 
                     XmlElement B = (XmlElement)BRs[i];
 
@@ -965,7 +965,7 @@ namespace App.Documents
                 }
                 if (BRs.Count == 1 || resourceStreams.Count == 0)
                 {
-                    GetEngine().SetSheet(GetEngine().GetWorkbook().ldh(0));
+                    GetEngine().SetSheet(GetEngine().GetWorkbook().GetSheet(0));
                     GetEngine().SetGrid(GetEngine().GetSheet().SheetData());
                 }
             }

@@ -667,7 +667,7 @@ namespace App.Formatting2
             if (this.Appearance.IsAutomatic())
                 return System.Drawing.Color.Black;
             else
-                return this.Appearance.ToColor(Sheet.ldg());
+                return this.Appearance.ToColor(Sheet.GetWorkbook());
         }
 
         /// <summary>
@@ -777,7 +777,7 @@ namespace App.Formatting2
             // therefore resolved to RGB through other.Sheet.ldg() before it is stored.
             if (!object.ReferenceEquals(this.Sheet, other.Sheet) && other.Appearance.ColorKind() == ahc.ValueKind.Indexed)
             {
-                this.Appearance.SetColor(ahc.ValueKind.Rgb, other.Appearance.ToRgb(other.Sheet.ldg()));
+                this.Appearance.SetColor(ahc.ValueKind.Rgb, other.Appearance.ToRgb(other.Sheet.GetWorkbook()));
             }
             else
             {

@@ -160,10 +160,10 @@ namespace App.Formulas3
 				firstSheet = (lastSheet = -1);
 				// ufm returns -1 when no entry exists, and uff then adds one. The same
 				// lookup-then-add pattern is used for sheet ranges.
-				refIndex = workbook.method_32().ufm(externIndex, 65535, 65535);
+				refIndex = workbook.method_32().IndexOfSpan(externIndex, 65535, 65535);
 				if (refIndex == -1)
 				{
-					refIndex = workbook.method_32().uff((ushort)externIndex, 65535, 65535);
+					refIndex = workbook.method_32().AppendSpan((ushort)externIndex, 65535, 65535);
 				}
 				return new int[]
 				{
@@ -237,7 +237,7 @@ namespace App.Formulas3
 				// exception below.
 				for (int i = 0; i < workbook.Count; i++)
 				{
-					string sheetName = workbook.ldh(i).hgq().ToUpper();
+					string sheetName = workbook.GetSheet(i).hgq().ToUpper();
 					if (sheetName == sheetNames[0])
 					{
 						foundFirst = true;
@@ -252,10 +252,10 @@ namespace App.Formulas3
 				}
 				if (foundFirst && foundLast && lastSheet >= firstSheet)
 				{
-					refIndex = workbook.method_32().ufm(externIndex, firstSheet, lastSheet);
+					refIndex = workbook.method_32().IndexOfSpan(externIndex, firstSheet, lastSheet);
 					if (refIndex == -1)
 					{
-						refIndex = workbook.method_32().uff((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
+						refIndex = workbook.method_32().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
 					}
 					return new int[]
 					{
@@ -288,10 +288,10 @@ namespace App.Formulas3
 			int externIndex = 0;
 			int refIndex = 0;
 			EntryList2 links = workbook.method_39();
-			if (workbook.ldg().khv() != null && workbook.ldg().khv().EndsWith(bookName))
+			if (workbook.GetWorkbook().GetFilePath() != null && workbook.GetWorkbook().GetFilePath().EndsWith(bookName))
 			{
 				externIndex = workbook.method_36();
-				refIndex = workbook.method_32().ufn(externIndex, 65534, 65534, true);
+				refIndex = workbook.method_32().FindOrCreateSpan(externIndex, 65534, 65534, true);
 				return new int[]
 				{
 					externIndex,
@@ -312,7 +312,7 @@ namespace App.Formulas3
 					found = range != null;
 					if (found)
 					{
-						refIndex = workbook.method_32().ufn(externIndex, range[0], range[1], true);
+						refIndex = workbook.method_32().FindOrCreateSpan(externIndex, range[0], range[1], true);
 					}
 				}
 				else
@@ -327,7 +327,7 @@ namespace App.Formulas3
 							if (found)
 							{
 								externIndex = i;
-								refIndex = workbook.method_32().ufn(i, range[0], range[1], true);
+								refIndex = workbook.method_32().FindOrCreateSpan(i, range[0], range[1], true);
 								break;
 							}
 						}
@@ -358,7 +358,7 @@ namespace App.Formulas3
 					{
 						sheetRange
 					};
-					refIndex = workbook.method_32().uff((ushort)(workbook.method_39().Count - 1), 0, 0);
+					refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 0, 0);
 				}
 				else
 				{
@@ -366,7 +366,7 @@ namespace App.Formulas3
 					{
 						FeatureFlags.atbh(316064)
 					};
-					refIndex = workbook.method_32().uff((ushort)(workbook.method_39().Count - 1), 65534, 65534);
+					refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 65534, 65534);
 				}
 			}
 			return new int[]
@@ -393,10 +393,10 @@ namespace App.Formulas3
 			// reports -1.
 			if (sheetRange == null || sheetRange == "")
 			{
-				int existing = workbook.method_32().ufk((ushort)externIndex, 65534);
+				int existing = workbook.method_32().FindOrAddSingle((ushort)externIndex, 65534);
 				if (existing == -1)
 				{
-					workbook.method_32().uff((ushort)externIndex, 65534, 65534);
+					workbook.method_32().AppendSpan((ushort)externIndex, 65534, 65534);
 				}
 				firstSheet = (lastSheet = 65534);
 				return new int[]
@@ -446,7 +446,7 @@ namespace App.Formulas3
 				// above.
 				target.AddName(sheetRange);
 				firstSheet = (lastSheet = target.Names.Length - 1);
-				workbook.method_32().uff((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
+				workbook.method_32().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
 			}
 			return new int[]
 			{
@@ -624,7 +624,7 @@ namespace App.Formulas3
 					try
 					{
 						DateTime dateTime = DateTime.Parse(text);
-						return SpreadsheetUtils.DateToDouble(dateTime, workbook.kep().qqa());
+						return SpreadsheetUtils.DateToDouble(dateTime, workbook.GetSettings().qqa());
 					}
 					catch
 					{
@@ -633,7 +633,7 @@ namespace App.Formulas3
 				return ErrorValue.Value;
 			}
 			case TypeCode.DateTime:
-				return SpreadsheetUtils.DateToDouble((DateTime)value, workbook.kep().qqa());
+				return SpreadsheetUtils.DateToDouble((DateTime)value, workbook.GetSettings().qqa());
 			case TypeCode.Int16:
 				return (double)((short)value);
 			case TypeCode.Boolean:

@@ -105,7 +105,7 @@ namespace App.Layout
 			br.ChartSeries frame = chart.rfy();
 			if (frame != null)
 			{
-				global::Spreadsheet3.Sheet sheet = workbook.ldh(sheetIndex);
+				global::Spreadsheet3.Sheet sheet = workbook.GetSheet(sheetIndex);
 				bool chartSheet = sheet != null && sheet.Kind() == agc.ChunkKind.Chart && windows != null && windows.Count > 0 && (object)windows.GetWindowAt(0) == (object)chart;
 				if (chartSheet)
 				{

@@ -100,7 +100,7 @@ namespace App.Markup
 				// the engine entry.
 				SplitKey((string)entry.Key, out name, out extra);
 
-				documentLoader.GetEngine().method_71(documentLoader.GetEngine().nyn().ldj(name));
+				documentLoader.GetEngine().method_71(documentLoader.GetEngine().nyn().FindSheet(name));
 				documentLoader.GetEngine().method_72(documentLoader.GetEngine().method_70().hgk());
 				Stream stream = (Stream)entry.Value;
 				MarkupParser parser = new MarkupParser(stream, workbook, documentLoader, (string)entry.Key, encoding);
@@ -340,9 +340,9 @@ namespace App.Markup
 		private void ResetItems(Workbook2 workbook)
 		{
 			int i = 0;
-			while ( i < workbook.kgg().Count )
+			while ( i < workbook.Worksheets().Count )
 			{
-				workbook.kgg().ldh(i).hgw( false );
+				workbook.Worksheets().GetSheet(i).hgw( false );
 				i++;
 			}
 		}

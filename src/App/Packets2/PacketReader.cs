@@ -196,8 +196,8 @@ namespace App.Packets2
 			text = Records9.RecordSerializer.ReadPrefixedString(buffer, ref num);
 			global::Documents.SheetItem item;
 			// The entry is added to the collection before its fields are filled in.
-			item = new global::Documents.SheetItem(table.wat(), text, index);
-			table.wat().AddEntry(item);
+			item = new global::Documents.SheetItem(table.GetItems(), text, index);
+			table.GetItems().AddEntry(item);
 			item.anchorColumn = BitConverter.ToInt32(buffer, 0);
 			abf.StyleKind styleKind;
 			styleKind = atu.Codec.mgp(BitConverter.ToInt32(buffer, 4));
@@ -276,7 +276,7 @@ namespace App.Packets2
 		{
 			buffer = loader.ReadLengthPrefixedBytes(reader);
 			global::Spreadsheet2.Range2 range;
-			range = table.wbm();
+			range = table.GetFilterRange();
 			int num;
 			num = BitConverter.ToInt32(buffer, 0);
 			BitConverter.ToInt32(buffer, 4);

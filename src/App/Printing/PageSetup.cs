@@ -1330,7 +1330,7 @@ public class PageSetup
         {
             return null;
         }
-        ArrayList arrayList = HeaderFooterSegment.ParseSegments(this.sheet.Book().ldg(), text);
+        ArrayList arrayList = HeaderFooterSegment.ParseSegments(this.sheet.Book().GetWorkbook(), text);
         HeaderFooterSegment[] array = new HeaderFooterSegment[arrayList.Count];
         CellFormat defaultFormat = new CellFormat(this.sheet.Book(), null, false);
         defaultFormat.CopyFrom(this.sheet.Book().lgx());

@@ -53,8 +53,8 @@ namespace App.Project
 				CollectFileRecords();
 				LoadBooks();
 				workbook.kdy.mhq();
-				workbook.kgg().lhg().asgb(workbook.kgg().method_39());
-				workbook.kgg().lcx().mpn(true);
+				workbook.Worksheets().GetGuard().BindExternalLinks(workbook.Worksheets().method_39());
+				workbook.Worksheets().GetNamedItems().mpn(true);
 				if (workbook.kht())
 				{
 					// The archive reader shares this builder's archive and is created only when
@@ -76,9 +76,9 @@ namespace App.Project
 			}
 			else
 			{
-				for (int i = 0; i < workbook.kgg().Count; i++)
+				for (int i = 0; i < workbook.Worksheets().Count; i++)
 				{
-					global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+					global::Spreadsheet3.Sheet sheet = workbook.Worksheets().GetSheet(i);
 					if (sheet.tables != null && sheet.tables.ajev.Count > 0)
 					{
 						// Walked from the end, so that when vgi takes out the entry at index, the
@@ -189,9 +189,9 @@ namespace App.Project
 
 		private void ApplyOutlines()
 		{
-			for (int i = 0; i < workbook.kgg().Count; i++)
+			for (int i = 0; i < workbook.Worksheets().Count; i++)
 			{
-				global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+				global::Spreadsheet3.Sheet sheet = workbook.Worksheets().GetSheet(i);
 				// vyz is called only on outlines that hold entries.
 				if (sheet.EnsureOutline() != null && sheet.EnsureOutline().Count > 0)
 				{
@@ -207,9 +207,9 @@ namespace App.Project
 			}
 			else
 			{
-				for (int i = 0; i < workbook.kgg().Count; i++)
+				for (int i = 0; i < workbook.Worksheets().Count; i++)
 				{
-					global::Spreadsheet3.Sheet sheet = workbook.kgg().ldh(i);
+					global::Spreadsheet3.Sheet sheet = workbook.Worksheets().GetSheet(i);
 					if (sheet.validation != null && sheet.validation.Count > 0)
 					{
 						for (int j = 0; j < sheet.validation.Count; j++)
@@ -217,14 +217,14 @@ namespace App.Project
 							Designer.ProjectDocument document = sheet.validation.opw(j);
 							// Models are looked up by ohw from the host workbook, so this runs
 							// after LoadModels.
-							document.Model = registry.Host.kgg().method_89().FindById(document.ohw);
+							document.Model = registry.Host.Worksheets().method_89().FindById(document.ohw);
 							if (document.Model != null && document.Model.mcw != null)
 							{
 								// Assumes the document has at least as many items as the model has
 								// entries in mcw; item k takes entry k.
 								for (int k = 0; k < document.Model.mcw.Count; k++)
 								{
-									document.Items().ovq(k).Source = (zj.CellData)document.Model.mcw[k];
+									document.Items().GetAt(k).Source = (zj.CellData)document.Model.mcw[k];
 								}
 								UpdateFormulaAxes(document);
 							}
@@ -240,9 +240,9 @@ namespace App.Project
 			{
 				return;
 			}
-			for (int i = 0; i < document.Items().ovp(); i++)
+			for (int i = 0; i < document.Items().GetCount(); i++)
 			{
-				global::Sessions.TreeItem item = document.Items().ovq(i);
+				global::Sessions.TreeItem item = document.Items().GetAt(i);
 				if (item.HasAnyChildFlag() && document.Model.mdc != null)
 				{
 					App.Collections4.FormulaList formulas = document.Model.mdc;
@@ -856,7 +856,7 @@ namespace App.Project
 									byte[] array = new byte[archiveEntry.obw()];
 									ReadFully(stream, array);
 									global::Imaging.PictureElement picture = book.mxd.ActiveRows().CreatePictureObject(entry.GetName(), array);
-									entry.ApplyTo(picture, workbook.kgg().method_75());
+									entry.ApplyTo(picture, workbook.Worksheets().method_75());
 									workbook.kdy.mhk.Add(Path.GetFileName(text2));
 								}
 							}
@@ -1205,7 +1205,7 @@ namespace App.Project
 				return null;
 			}
 			Settings4.PackageArchive package = null;
-			Metadata7.Workbook2 owner = drawing.method_25().ldg();
+			Metadata7.Workbook2 owner = drawing.method_25().GetWorkbook();
 			// Returns null when the owning workbook has no package holder.
 			if (owner.kdy == null || owner.kdy.mhc == null)
 			{

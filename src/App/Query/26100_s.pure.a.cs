@@ -264,7 +264,7 @@ namespace App.Query
                     {
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa02fa), EnumTextMapper.FormatInt(entry.tzs() - 1));
                     }
-                    string str = entry.tzw(this.siteBuilder.project.kgg());
+                    string str = entry.tzw(this.siteBuilder.project.Worksheets());
                     // A null or empty result leaves the attribute out.
                     if (((str != null) && !(str == "")))
                     {

@@ -176,7 +176,7 @@ namespace App.Records2
 		
 		public void SetSpeciesNameAndNotify(string value_Renamed)
 		{
-			container.lcx().mqp(this, value_Renamed);
+			container.GetNamedItems().mqp(this, value_Renamed);
 			speciesName = value_Renamed;
 		}
 
@@ -184,7 +184,7 @@ namespace App.Records2
 		{
 			if (GetPosition() != 0)
 			{
-				string text = container.ldh(position - 1).Name();
+				string text = container.GetSheet(position - 1).Name();
 				if (App.Spreadsheet.WorkbookUtilities.HasSpecialReferenceChars(text))
 				{
 					text = FeatureFlags.atbh(95606) + text + FeatureFlags.atbh(95612);
@@ -220,7 +220,7 @@ namespace App.Records2
 			DecodedText = value_Renamed;
 			if (value_Renamed != null && value_Renamed != "")
 			{
-				rawData = container.lfl().EvaluateToBytes(DecodedText, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
+				rawData = container.GetFormulaService().EvaluateToBytes(DecodedText, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
 			}
 		}
 
@@ -234,8 +234,8 @@ namespace App.Records2
 			DecodedText = set;
 			if ((set != null) && (set != ""))
 			{
-				rawData = container.lfl().EvaluateToBytes(DecodedText, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
-				if (container.lfl().IsReady())
+				rawData = container.GetFormulaService().EvaluateToBytes(DecodedText, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
+				if (container.GetFormulaService().IsReady())
 				{
 					rawData = null;
 					return;
@@ -246,7 +246,7 @@ namespace App.Records2
 
 		public string GetTextFromData()
 		{
-			return container.method_5().asgh(- 1, - 1, rawData, 0, 0, true);
+			return container.method_5().RenderBytesAt(- 1, - 1, rawData, 0, 0, true);
 		}
 		
 		public void SetTextFromInput(string value_Renamed)
@@ -257,14 +257,14 @@ namespace App.Records2
 
 		public bool MatchesSearchCriteria()
 		{
-			int num = container.lcx().mqc(speciesName, GetPosition() - 1);
+			int num = container.GetNamedItems().mqc(speciesName, GetPosition() - 1);
 			if (num == -1)
 			{
 				return false;
 			}
 			for (int num2 = 0; num2 < container.Count; num2++)
 			{
-				Spreadsheet5.Worksheet2 worksheet = container.ldh(num2).SheetData();
+				Spreadsheet5.Worksheet2 worksheet = container.GetSheet(num2).SheetData();
 				for (int i = 0; i < worksheet.CellStore().Count; i++)
 				{
 					App.Sequencing.EventList row = worksheet.CellStore().RunAt(i);
@@ -290,7 +290,7 @@ namespace App.Records2
 						}
 					}
 				}
-				global::Spreadsheet3.Sheet sheet = container.ldh(num2);
+				global::Spreadsheet3.Sheet sheet = container.GetSheet(num2);
 				if (sheet.LinksOrNull() != null && sheet.Windows().Count > 0 && sheet.Windows().ContainsMatch(num))
 				{
 					return true;
@@ -318,7 +318,7 @@ namespace App.Records2
 				global::Ranges3.RangeGroupList groups = sheet.PageBreaksList();
 				for (int m = 0; m < groups.Count; m++)
 				{
-					Spreadsheet8.CellValue group = groups.vcs(m);
+					Spreadsheet8.CellValue group = groups.GetAt(m);
 					if (group.DisplayBytes() != null)
 					{
 						byte[] array3 = group.DisplayBytes();
@@ -435,7 +435,7 @@ namespace App.Records2
 		internal int ResolveIndex()
 		{
 			int num = -1;
-			if (GetContainer().ldg().method_24())
+			if (GetContainer().GetWorkbook().method_24())
 			{
 				if (rawData != null && rawData.Length > 2)
 				{
@@ -448,10 +448,10 @@ namespace App.Records2
 						case 122:
 						case 123:
 							int num2 = BitConverter.ToUInt16(rawData, 5);
-							int num3 = container.method_32().ufo(num2);
+							int num3 = container.method_32().GetSheetAt(num2);
 							if (num3 == container.method_36())
 							{
-								num = container.method_32().ufp(num2);
+								num = container.method_32().GetFirstAt(num2);
 							}
 							break;
 					}
@@ -470,10 +470,10 @@ namespace App.Records2
 						case 122:
 						case 123:
 							int num4 = BitConverter.ToUInt16(rawData, 3);
-							int num5 = container.method_32().ufo(num4);
+							int num5 = container.method_32().GetSheetAt(num4);
 							if (num5 == container.method_36())
 							{
-								num = container.method_32().ufp(num4);
+								num = container.method_32().GetFirstAt(num4);
 							}
 							break;
 					}
@@ -735,7 +735,7 @@ namespace App.Records2
 
 			byte[] array;
 			
-			if (GetContainer().ldg().method_24())
+			if (GetContainer().GetWorkbook().method_24())
 			{
 				array = new byte[rawData.Length - 8];
 				System.Array.Copy(rawData, 4, array, 0, array.Length);
@@ -822,9 +822,9 @@ namespace App.Records2
 			{
 				if (includeTermination)
 				{
-					EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(container.ldg());
+					EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(container.GetWorkbook());
 					
-					App.Charting.Expressions.FormulaNode node = container.lfl().ResolveSharedFormula(this, null);
+					App.Charting.Expressions.FormulaNode node = container.GetFormulaService().ResolveSharedFormula(this, null);
 					
 					if (node != null && node.GetName() != null)
 					{
@@ -838,7 +838,7 @@ namespace App.Records2
 							{
 								ask.RangeReference reference = (ask.RangeReference) obj;
 								array = new int[5];
-								array[0] = container.method_32().ufk(reference.ahkh, reference.ahki);
+								array[0] = container.method_32().FindOrAddSingle(reference.ahkh, reference.ahki);
 								array[1] = reference.ahkk.RowStart;
 								array[2] = reference.ahkk.ColumnStart;
 								array[3] = reference.ahkk.RowEnd;
@@ -874,23 +874,23 @@ namespace App.Records2
 				num5 = num6;
 			}
 			
-			int book = container.method_32().ufo(num);
+			int book = container.method_32().GetSheetAt(num);
 			
 			if (book != container.method_36())
 			{
 				return null;
 			}
 			
-			int index = container.method_32().ufp(num);
+			int index = container.method_32().GetFirstAt(num);
 			
 			if (index >= 0 && index <= container.Count)
 			{
-				Spreadsheet5.Worksheet2 worksheet = container.ldh(index).SheetData();
+				Spreadsheet5.Worksheet2 worksheet = container.GetSheet(index).SheetData();
 				global::Ranges2.Range2 range = worksheet.CreateRange(num3, num4, num2 - num3 + 1, num5 - num4 + 1);
 				
 				if (position != 0)
 				{
-					range.SetNameInternal(container.ldh(position - 1).Name() + FeatureFlags.atbh(96466) + speciesName);
+					range.SetNameInternal(container.GetSheet(position - 1).Name() + FeatureFlags.atbh(96466) + speciesName);
 				}
 				else
 				{
@@ -905,13 +905,13 @@ namespace App.Records2
 		
 		internal void InsertAt(int scriptIndex, int sheetIndex, int segmentIndex)
 		{
-			global::Serialization2.PayloadCodec.WriteRangeA(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
+			global::Serialization2.PayloadCodec.WriteRangeA(container.GetSheet(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
 			DecodedText = null;
 		}
 		
 		internal void RemoveAt(int scriptIndex, int sheetIndex, int segmentIndex)
 		{
-			global::Serialization2.PayloadCodec.WriteRangeB(container.ldh(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
+			global::Serialization2.PayloadCodec.WriteRangeB(container.GetSheet(scriptIndex), false, sheetIndex, segmentIndex, sheetIndex, sheetIndex, - 1, - 1, rawData);
 			DecodedText = null;
 		}
 		
@@ -950,9 +950,9 @@ namespace App.Records2
 			string text = GetDecodedText();
 			if (text != null && text.StartsWith(FeatureFlags.atbh(96472)))
 			{
-				EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(container.ldg());
+				EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(container.GetWorkbook());
 				
-				App.Charting.Expressions.FormulaNode node = container.lfl().ResolveSharedFormula(this, null);
+				App.Charting.Expressions.FormulaNode node = container.GetFormulaService().ResolveSharedFormula(this, null);
 				
 				object obj = engine.EvaluateFormula(node, null);
 				
@@ -962,7 +962,7 @@ namespace App.Records2
 					
 					if (reference.ahki >= 0 && reference.ahki <= container.Count)
 					{
-						result = new global::Ranges2.Range2(reference.ahkk.RowStart, reference.ahkk.ColumnStart, reference.ahkk.RowEnd - reference.ahkk.RowStart + 1, reference.ahkk.ColumnEnd - reference.ahkk.ColumnStart + 1, container.ldh(reference.ahki).SheetData());
+						result = new global::Ranges2.Range2(reference.ahkk.RowStart, reference.ahkk.ColumnStart, reference.ahkk.RowEnd - reference.ahkk.RowStart + 1, reference.ahkk.ColumnEnd - reference.ahkk.ColumnStart + 1, container.GetSheet(reference.ahki).SheetData());
 					}
 					else
 					{

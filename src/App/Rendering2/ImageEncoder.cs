@@ -13,7 +13,7 @@ namespace App.Rendering2
 
 		internal ImageEncoder(Runtime2.Workbook2 workbook)
 		{
-			metadata = workbook.ldg();
+			metadata = workbook.GetWorkbook();
 			compiler = new global::Formulas.FormulaCompiler(workbook);
 			encoder = new FormulaEncoding.FormulaEncoder(workbook);
 		}

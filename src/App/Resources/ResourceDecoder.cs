@@ -54,7 +54,7 @@ namespace App.Resources
 			loader = huge ; 
 			config = cache ; 
 			m_sourceFile = sourceFile ;
-			fileLinks = cache.Host.kgg().method_89() ;
+			fileLinks = cache.Host.Worksheets().method_89() ;
 			engine = cache.Host ; 
 			m_member = member ; 
 			env = session ; 
@@ -276,7 +276,7 @@ namespace App.Resources
 
 			if( table == null && store != null )
 			{
-				workingSheet = engine.kgg().ldj( store ) ; 
+				workingSheet = engine.Worksheets().FindSheet( store ) ; 
 				if( workingSheet == null )
 				{
 					error = new SourceToken() ;
@@ -316,7 +316,7 @@ namespace App.Resources
 			bool noStore = store == null ;
 			if( !noStore )
 			{
-				workingSheet = engine.kgg().ldj( store ) ;
+				workingSheet = engine.Worksheets().FindSheet( store ) ;
 				if( workingSheet == null )
 				{
 					error = new SourceToken() ;
@@ -329,12 +329,12 @@ namespace App.Resources
 			}
 			bool parameter = false ;
 			int ruleBeingChecked = noStore ? -1 : workingSheet.SheetIndex( ) ;
-			PokemonRecord paletteInfo = engine.kgg().lcx().mqb( table, ruleBeingChecked ) ; 
+			PokemonRecord paletteInfo = engine.Worksheets().GetNamedItems().mqb( table, ruleBeingChecked ) ; 
 			Range2 location = null ;
 			if( paletteInfo == null )
 			{
 				parameter = true ;
-				paletteInfo = engine.kgg().lcx().mpp( table ) ;
+				paletteInfo = engine.Worksheets().GetNamedItems().mpp( table ) ;
 			}
 
 			if( paletteInfo != null )
@@ -902,7 +902,7 @@ namespace App.Resources
 				sheetName = RecordSerializer.ReadPrefixedString ( incomingBuff, ref DataType ) ;
 				Sheet at = workingSheet ; 
 				if( sheetName != null && sheetName != "" ) 
-					at = engine.kgg().ldj( sheetName ) ;
+					at = engine.Worksheets().FindSheet( sheetName ) ;
 				if ( at == null )
 					return ;
 				Extent type6 = RecordSerializer.ReadRect ( incomingBuff, DataType );
@@ -931,11 +931,11 @@ namespace App.Resources
 				bool flagRows = ((sheetName == null) || (sheetName == "")) ;
 				bool secondFlagRows = false ;
 				int index = flagRows ? -1 : workingSheet.SheetIndex() ;
-				PokemonRecord storeInfo = engine.kgg().lcx().mqb( shadowBlend, index ) ;
+				PokemonRecord storeInfo = engine.Worksheets().GetNamedItems().mqb( shadowBlend, index ) ;
 				if ( storeInfo == null ) 
 				{
 					secondFlagRows = true ;
-					storeInfo = engine.kgg().lcx().mpp( shadowBlend ) ;
+					storeInfo = engine.Worksheets().GetNamedItems().mpp( shadowBlend ) ;
 				}
 				if ( storeInfo == null )
 				{

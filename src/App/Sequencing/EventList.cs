@@ -55,7 +55,7 @@ namespace App.Sequencing {
 				}
 			}
 			if (firstIndex != -1) {
-				Container().BookName().keu();
+				Container().BookName().MarkModified();
 				this.events.RemoveRange(firstIndex, lastIndex - firstIndex + 1);
 				// owner.totalLength counts cells across rows and must drop by exactly the number
 				// removed.
@@ -64,7 +64,7 @@ namespace App.Sequencing {
 		}
 
 		internal void RemoveEventRange(int start, int count) {
-			Container().BookName().keu();
+			Container().BookName().MarkModified();
 			this.events.RemoveRange(start, count);
 			this.owner.totalLength -= count;
 		}
@@ -78,7 +78,7 @@ namespace App.Sequencing {
 		}
 
 		internal void ClearEvents() {
-			Container().BookName().keu();
+			Container().BookName().MarkModified();
 			// This is subtracted before Clear, because Count is zero afterwards.
 			this.owner.totalLength -= this.events.Count;
 			this.events.Clear();
@@ -590,7 +590,7 @@ namespace App.Sequencing {
 
 		internal void AssignReference(CellStyle style) {
 			this.SetHasChannel(true);
-			this.Channel(Container().Book().lga(style));
+			this.Channel(Container().Book().AddStyle(style));
 		}
 
 		internal CellStyle GetReference() {
@@ -616,7 +616,7 @@ namespace App.Sequencing {
 		internal void CopyFrom(EventList source) {
 			this.flags = source.flags;
 			if (source.HasReference() && (object)this.Container().Book() != (object)source.Container().Book()) {
-				this.Channel(this.Container().Book().lga(source.GetReference()));
+				this.Channel(this.Container().Book().AddStyle(source.GetReference()));
 			}
 			this.duration = source.duration;
 		}
@@ -643,7 +643,7 @@ namespace App.Sequencing {
 							// A null source style falls back to the no-channel value 15.
 							this.Channel(15);
 						} else {
-							this.Channel(this.Container().Book().lga(style));
+							this.Channel(this.Container().Book().AddStyle(style));
 						}
 						map.table.Add(num, this.Channel());
 					}

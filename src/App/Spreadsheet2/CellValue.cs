@@ -198,12 +198,12 @@ namespace App.Spreadsheet2
 			}
 			if (source.dataBinding != null)
 			{
-				dataBinding = new SeriesFormat(Location.Host.whh.method_2().ldg(), this);
+				dataBinding = new SeriesFormat(Location.Host.whh.method_2().GetWorkbook(), this);
 				dataBinding.CopyFrom(source.dataBinding, state, row, column);
 			}
 			if (source.chartData != null)
 			{
-				chartData = new BarSettings(Location.Host.whh.method_2().ldg(), this);
+				chartData = new BarSettings(Location.Host.whh.method_2().GetWorkbook(), this);
 				chartData.kmn(source.chartData, state, row, column);
 			}
 			if (source.validations != null)
@@ -511,7 +511,7 @@ namespace App.Spreadsheet2
 		{
 			if (!FeatureFlags.atbg(6088))
 			{
-				if (GetFormulaContext().ldg().method_23())
+				if (GetFormulaContext().GetWorkbook().method_23())
 				{
 					if (!WorkbookUtilities.IsLocalizedNumber(text))
 					{
@@ -579,13 +579,13 @@ namespace App.Spreadsheet2
 					int[] bounds = Location.GetBounds();
 					row = bounds[0];
 					column = bounds[1];
-					return GetFormulaContext().lfl().EvaluateToBytes(text, row, column, ArgumentClass.Reference, BorderStyle2.ConditionalFormat, true, true);
+					return GetFormulaContext().GetFormulaService().EvaluateToBytes(text, row, column, ArgumentClass.Reference, BorderStyle2.ConditionalFormat, true, true);
 				}
 				bytes = EncodeLiteral(text);
 				array = null;
 				// In this mode the prefix is 4 bytes and 4 zero bytes trail the tokens. Otherwise
 				// the prefix is 2 bytes: "5" gives 3,0,30,5,0.
-				if (GetFormulaContext().ldg().method_23())
+				if (GetFormulaContext().GetWorkbook().method_23())
 				{
 					array = new byte[bytes.Length + 8];
 					Array.Copy(BitConverter.GetBytes(bytes.Length), 0, array, 0, 4);
@@ -952,7 +952,7 @@ namespace App.Spreadsheet2
 		{
 			if (chartData == null)
 			{
-				chartData = BarSettings.kmo(GetFormulaContext().ldg(), this);
+				chartData = BarSettings.kmo(GetFormulaContext().GetWorkbook(), this);
 			}
 			return chartData;
 		}
@@ -966,7 +966,7 @@ namespace App.Spreadsheet2
 		{
 			if (dataBinding == null)
 			{
-				dataBinding = SeriesFormat.Create(GetFormulaContext().ldg(), this);
+				dataBinding = SeriesFormat.Create(GetFormulaContext().GetWorkbook(), this);
 			}
 			return dataBinding;
 		}

@@ -194,7 +194,7 @@ namespace App.Spreadsheet4
                                 byte[] payload = new byte[recordData.Length - 8];
 
                                 System.Array.Copy(recordData, 8, payload, 0, payload.Length);
-                                table.Writer.aikj(payload);
+                                table.Writer.AddBytes(payload);
                                 break;
                             }
                         case 208:
@@ -288,7 +288,7 @@ namespace App.Spreadsheet4
                             {
                                 string sheetName = this.ReadPrefixedString(recordData, 10);
 
-                                global::Spreadsheet3.Sheet targetSheet = (sheetName != null && sheetName != "") ? sheet.Book().ldj(sheetName) : sheet;
+                                global::Spreadsheet3.Sheet targetSheet = (sheetName != null && sheetName != "") ? sheet.Book().FindSheet(sheetName) : sheet;
 
                                 if (targetSheet == null)
                                     return;
@@ -339,7 +339,7 @@ namespace App.Spreadsheet4
 
                                 bool fromLink = false;
 
-                                global::Spreadsheet3.Sheet refSheet = sameSheet ? sheet : sheet.Book().ldj(refSheetName);
+                                global::Spreadsheet3.Sheet refSheet = sameSheet ? sheet : sheet.Book().FindSheet(refSheetName);
 
                                 if (refSheet == null)
                                     return;
@@ -347,14 +347,14 @@ namespace App.Spreadsheet4
 
                                 int sheetIndex = sameSheet ? -1 : refSheet.SheetIndex();
 
-                                App.Records2.PokemonRecord record = sheet.Book().lcx().mqb(name, sheetIndex);
+                                App.Records2.PokemonRecord record = sheet.Book().GetNamedItems().mqb(name, sheetIndex);
 
                                 global::Ranges2.Range2 refRange = null;
 
                                 if (record == null)
                                 {
                                     fromLink = true;
-                                    record = sheet.Book().lcx().mpp(name);
+                                    record = sheet.Book().GetNamedItems().mpp(name);
                                 }
 
                                 if (record != null)
@@ -471,7 +471,7 @@ namespace App.Spreadsheet4
 							ReadRecord();
 
 
-							table.Timestamp = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(System.BitConverter.ToDouble(recordData, 0), sheet.BookName().kep().qqa());
+							table.Timestamp = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(System.BitConverter.ToDouble(recordData, 0), sheet.BookName().GetSettings().qqa());
 
 							int formulaCount = System.BitConverter.ToUInt16(recordData, 8);
 

@@ -51,7 +51,7 @@ namespace Charting.Labels2 {
                     if (IsAutoScaleFont) labelFont.SetTag(new Packets.Placement.PlacementInfo(owner.ChartModel, labelFont.GetFontSizeRounded(), true));
                     return labelFont;
                 }
-                labelFont.CopyFrom(owner.ChartModel.method_14().lfy(styleIndex));
+                labelFont.CopyFrom(owner.ChartModel.method_14().GetFormat(styleIndex));
                 labelFont.Appearance.SetOpaque(true);
                 // The style's placement is copied into a new object so that this font does not
                 // share the tag with the style.
@@ -67,7 +67,7 @@ namespace Charting.Labels2 {
 
         internal App.Formatting2.CellFormat TextFormatterInternal() {
             // Falls back to the style's own format without creating or caching a font.
-            if (labelFont == null && styleIndex != -1) return owner.ChartModel.method_14().lfy(styleIndex);
+            if (labelFont == null && styleIndex != -1) return owner.ChartModel.method_14().GetFormat(styleIndex);
             return labelFont;
         }
 

@@ -36,7 +36,7 @@ namespace Charting.Labels3
 		{
 			Series2 series = seriesCollection.aali(seriesIndex);
 			ChartArea area = series.aarl();
-			DataPoint point = series.method_9().abay(pointIndex);
+			DataPoint point = series.method_9().GetAt(pointIndex);
 			DataLabel label = point.method_6();
 			if(!label.ShouldShowLabel())
 				return new SizeF(0, 0);
@@ -178,7 +178,7 @@ namespace Charting.Labels3
 		{
 			Series2 series = seriesCollection.aali(seriesIndex);
 			ChartArea area = series.aarl();
-			DataPoint point = series.method_9().abay(pointIndex);
+			DataPoint point = series.method_9().GetAt(pointIndex);
 			DataLabel label = point.method_6();
 			if(!label.ShouldShowLabel())
 				return;

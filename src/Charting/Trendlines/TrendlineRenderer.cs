@@ -519,13 +519,13 @@ namespace Charting.Trendlines
 			// imethod_2.
 			double minX = int.MaxValue;
 			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().abay(i);
+				DataPoints2.DataPoint point = series.method_9().GetAt(i);
 				if (point != null && !point.imethod_0() && !point.imethod_2() && point.XValue < minX)
 					minX = point.XValue;
 			}
 			int count = series.method_9().Count;
 			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().abay(i);
+				DataPoints2.DataPoint point = series.method_9().GetAt(i);
 				if (point == null || point.imethod_0() || point.imethod_2())
 					--count;
 			}
@@ -533,7 +533,7 @@ namespace Charting.Trendlines
 			xValues = new double[count];
 			int index = 0;
 			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().abay(i);
+				DataPoints2.DataPoint point = series.method_9().GetAt(i);
 				if (point != null && !point.imethod_0() && !point.imethod_2()) {
 					yValues[index] = point.YValue;
 					if (point.imethod_2()) xValues[index] = minX; else xValues[index] = point.XValue;

@@ -154,13 +154,13 @@ namespace Documents.Layout
                 }
                 if (SheetID != null)
                 {
-                    int iSheet = ItemPara.Context.kgg().lef(SheetID);
-                    ActSheet = ItemPara.Context.kgg().ldh(iSheet);
+                    int iSheet = ItemPara.Context.Worksheets().lef(SheetID);
+                    ActSheet = ItemPara.Context.Worksheets().GetSheet(iSheet);
                 }
                 else
                 {
-                    int SheetNum = ItemPara.Context.kgg().led();
-                    ActSheet = ItemPara.Context.kgg().ldh(SheetNum);
+                    int SheetNum = ItemPara.Context.Worksheets().GetActiveSheetIndex();
+                    ActSheet = ItemPara.Context.Worksheets().GetSheet(SheetNum);
                 }
                 Sheet.MoveToElement();
             }
@@ -380,10 +380,10 @@ namespace Documents.Layout
 
                 if (obj != null)
                 {
-                    CellStyle style = ItemPara.Context.kgg().method_58().ngu((int)obj);
+                    CellStyle style = ItemPara.Context.Worksheets().method_58().ngu((int)obj);
                     if (style.StyleName() != null && style.StyleName() != "")
                     {
-                        colSpan.aqvt = ItemPara.Context.kgg().method_58().ngy(style, (int)obj);
+                        colSpan.aqvt = ItemPara.Context.Worksheets().method_58().ngy(style, (int)obj);
                     }
                     else
                     {

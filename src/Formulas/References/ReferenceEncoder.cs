@@ -373,7 +373,7 @@ namespace Formulas.References
                 // Without a sheet prefix the operand belongs to this workbook, so names go through
                 // the defined-name branch below.
                 wIndex = workbook.method_36();
-                cIndex = workbook.method_32().ufk(
+                cIndex = workbook.method_32().FindOrAddSingle(
                     workbook.method_36(), dwsIndex);
             }
 
@@ -517,7 +517,7 @@ namespace Formulas.References
                 // is it local or global name?
                 dwsIndex = crossSheet ? dwsIndex : -1;
 
-                int nameIndex = workbook.lcx().mqc(fmlaop, dwsIndex);
+                int nameIndex = workbook.GetNamedItems().mqc(fmlaop, dwsIndex);
 
                 // An unknown name, or one whose location is null, fails with goodmodel false
                 // rather than throwing.
@@ -526,7 +526,7 @@ namespace Formulas.References
                     goodmodel = false;
                     return null;
                 }
-                PokemonRecord nameItem = workbook.lcx().mpo(nameIndex);
+                PokemonRecord nameItem = workbook.GetNamedItems().mpo(nameIndex);
                 Range2 nameRange = nameItem.GetLocationRecord();
                 if (nameRange is null)
                 {

@@ -117,7 +117,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(724164), ahc.ValueKind.Theme, 0, -0.1499984740745262);
             // The group is created for workbook.lhn() and named by the atbh result. Each preset
             // passes a different argument here, so the five groups are named apart.
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(724176));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(724176));
             // Placements run from the whole table down to the total row, the reverse of slot
             // order: slot 12 goes to WholeTable and slot 0 to TotalRow. The second argument is 1
             // for every placement. A swapped index compiles and runs but styles a different area.
@@ -231,7 +231,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(724432), ahc.ValueKind.Theme, 4, 0.5999938962981048);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(724444), ahc.ValueKind.Theme, 4, 0.5999938962981048);
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(724456), ahc.ValueKind.Theme, 4, 0.5999938962981048);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(724468));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(724468));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[12]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[11]);
             group.AddPlacement(jg.BoneId.PageFieldLabels, 1, styles[10]);
@@ -336,7 +336,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(724724), ahc.ValueKind.Theme, 5, 0.5999938962981048);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(724736), ahc.ValueKind.Theme, 5, 0.5999938962981048);
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(724748), ahc.ValueKind.Theme, 5, 0.5999938962981048);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(724760));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(724760));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[12]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[11]);
             group.AddPlacement(jg.BoneId.PageFieldLabels, 1, styles[10]);
@@ -439,7 +439,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(725016), ahc.ValueKind.Theme, 6, 0.5999938962981048);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(725028), ahc.ValueKind.Theme, 6, 0.5999938962981048);
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(725040), ahc.ValueKind.Theme, 6, 0.5999938962981048);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(725052));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(725052));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[12]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[11]);
             group.AddPlacement(jg.BoneId.PageFieldLabels, 1, styles[10]);
@@ -542,7 +542,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(725308), ahc.ValueKind.Theme, 7, 0.5999938962981048);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(725320), ahc.ValueKind.Theme, 7, 0.5999938962981048);
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(725332), ahc.ValueKind.Theme, 7, 0.5999938962981048);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(725344));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(725344));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[12]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[11]);
             group.AddPlacement(jg.BoneId.PageFieldLabels, 1, styles[10]);

@@ -107,7 +107,7 @@ namespace Game.Animation
 			// The group is created only after every slot is filled, so each placement below
 			// receives a configured style. The second argument to AddPlacement is 1 in every call
 			// in this class.
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(725580));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(725580));
 			// Placements run from styles[12] down to styles[0], so the array index, not the order
 			// in which styles are built, decides which table part gets each style. A style block
 			// moved above must keep its index here.
@@ -227,7 +227,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(3, FeatureFlags.atbh(725834), ValueKind.Theme, 8, 0.5999938962981048);
 			style.ApplyBorderEdgeValue(4, FeatureFlags.atbh(725846), ValueKind.Theme, 8, 0.5999938962981048);
 			style.ApplyBorderEdgeValue(8, FeatureFlags.atbh(725858), ValueKind.Theme, 8, 0.5999938962981048);
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(725870));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(725870));
 			group.AddPlacement(BoneId.WholeTable, 1, styles[12]);
 			group.AddPlacement(BoneId.FirstHeaderCell, 1, styles[11]);
 			group.AddPlacement(BoneId.GrandTotalColumn, 1, styles[10]);
@@ -331,7 +331,7 @@ namespace Game.Animation
 			style.ApplyBorderEdgeValue(3, FeatureFlags.atbh(726126), ValueKind.Theme, 9, 0.5999938962981048);
 			style.ApplyBorderEdgeValue(4, FeatureFlags.atbh(726138), ValueKind.Theme, 9, 0.5999938962981048);
 			style.ApplyBorderEdgeValue(8, FeatureFlags.atbh(726150), ValueKind.Theme, 9, 0.5999938962981048);
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(726162));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(726162));
 			group.AddPlacement(BoneId.WholeTable, 1, styles[12]);
 			group.AddPlacement(BoneId.FirstHeaderCell, 1, styles[11]);
 			group.AddPlacement(BoneId.GrandTotalColumn, 1, styles[10]);
@@ -416,7 +416,7 @@ namespace Game.Animation
 			style.SetEdgeValue(1, ValueKind.Theme, 0, -0.1499984740745262);
 			style.SetEdgeValue(2, ValueKind.Theme, 0, -0.1499984740745262);
 			style.ApplyBorderEdgeValue(8, FeatureFlags.atbh(726214), ValueKind.Theme, 0, 0d);
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(726226));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(726226));
 			// The ten-style groups place on SecondColumnStripe, SecondRowStripe and LastColumn.
 			// They have no TotalRow, PageFieldLabels or FirstRowStripe placement.
 			group.AddPlacement(BoneId.WholeTable, 1, styles[9]);
@@ -495,7 +495,7 @@ namespace Game.Animation
 			style.SetEdgeValue(1, ValueKind.Theme, 4, 0.7999816888943144);
 			style.SetEdgeValue(2, ValueKind.Theme, 4, 0.7999816888943144);
 			style.ApplyBorderEdgeValue(8, FeatureFlags.atbh(726278), ValueKind.Theme, 0, 0d);
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(726290));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(726290));
 			group.AddPlacement(BoneId.WholeTable, 1, styles[9]);
 			group.AddPlacement(BoneId.FirstHeaderCell, 1, styles[8]);
 			group.AddPlacement(BoneId.GrandTotalColumn, 1, styles[7]);
@@ -569,7 +569,7 @@ namespace Game.Animation
 			style.SetEdgeValue(1, ValueKind.Theme, 5, 0.7999816888943144);
 			style.SetEdgeValue(2, ValueKind.Theme, 5, 0.7999816888943144);
 			style.ApplyBorderEdgeValue(8, FeatureFlags.atbh(726342), ValueKind.Theme, 0, 0d);
-			Group group = new Group(workbook.lhn(), FeatureFlags.atbh(726354));
+			Group group = new Group(workbook.GetOwner(), FeatureFlags.atbh(726354));
 			group.AddPlacement(BoneId.WholeTable, 1, styles[9]);
 			group.AddPlacement(BoneId.FirstHeaderCell, 1, styles[8]);
 			group.AddPlacement(BoneId.GrandTotalColumn, 1, styles[7]);

@@ -79,7 +79,7 @@ namespace Game.Animation
 			// Style 9 places its caption at position 8; style 8 uses position 0.
 			style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(726406), ahc.ValueKind.maximum, 0, 0);
 			// The group name is also taken from an atbh lookup.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(726418));
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(726418));
 			// Placements run from style 9 down to style 0, each with 1 as the second argument. The
 			// bone-to-style pairing is identical in all four limb levels, so changing it here
 			// makes this level differ from levels 7 to 9.
@@ -159,7 +159,7 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 7, 0.7999816888943144);
 			style.ApplyBorderEdgeValue(8, "Opening Time 2:", ahc.ValueKind.maximum, 0, 0);
 			// The group name is a literal and does not follow the level number.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "tb9");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "tb9");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[9]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[8]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[7]);
@@ -234,7 +234,7 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 8, 0.7999816888943144);
 			style.ApplyBorderEdgeValue(8, "Closing Time:", ahc.ValueKind.maximum, 0, 0);
 			// The group name is a literal and does not follow the level number.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "tpb36");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "tpb36");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[9]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[8]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[7]);
@@ -309,7 +309,7 @@ namespace Game.Animation
 			style.SetEdgeValue(2, ahc.ValueKind.maximum, 9, 0.7999816888943144);
 			style.ApplyBorderEdgeValue(8, "Distribution:", ahc.ValueKind.maximum, 0, 0);
 			// The group name is a literal and does not follow the level number.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "Label11");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "Label11");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[9]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[8]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[7]);
@@ -418,7 +418,7 @@ namespace Game.Animation
 			// Styles 12 down to 0 map to bones in the same order in all three torso levels. This
 			// set includes Bone5, Bone3, Bone11, Bone22, Bone26 and Bone2, which the limb groups
 			// never use, and leaves out Bone8, Bone6 and Bone4.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "gpb3");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "gpb3");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[12]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[11]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[10]);
@@ -517,7 +517,7 @@ namespace Game.Animation
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.ApplyBorderEdgeValue(7, "Unused Mem2: ~8MB", ahc.ValueKind.maximum, 6, 0.7999816888943144);
 			// The group name is a literal and does not follow the level number.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "Group8");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "Group8");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[12]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[11]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[10]);
@@ -612,7 +612,7 @@ namespace Game.Animation
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 1, 0);
 			style.ApplyBorderEdgeValue(7, "Unused Mem3: ~8MB", ahc.ValueKind.maximum, 7, 0.7999816888943144);
 			// The group name is a literal and does not follow the level number.
-			Groups2.Group group = new Groups2.Group(workbook.lhn(), "Group7");
+			Groups2.Group group = new Groups2.Group(workbook.GetOwner(), "Group7");
 			group.AddPlacement(jg.BoneId.Bone0, 1, styles[12]);
 			group.AddPlacement(jg.BoneId.Bone9, 1, styles[11]);
 			group.AddPlacement(jg.BoneId.Bone29, 1, styles[10]);

@@ -107,7 +107,7 @@ namespace Game.Animation
 			anchorBase.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(714806), ahc.ValueKind.Theme, 0, 0.0);
 			// The group is created only after all twelve styles are configured. Its name comes
 			// from atbh with a code no other method here passes.
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(714818));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(714818));
 
 			// Registration runs from Whole down to Header, the reverse of array order. Every
 			// placement passes 1.
@@ -205,7 +205,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, 0.0);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 8, 0.0);
 			anchorBase.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(714886), ahc.ValueKind.Theme, 0, 0.0);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(714898));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(714898));
 
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[11]);
 			result.AddPlacement(jg.BoneId.SecondStripe, 1, @base[10]);
@@ -300,7 +300,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 9, 0.0);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 9, 0.0);
 			anchorBase.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(714966), ahc.ValueKind.Theme, 0, 0.0);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(714978));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(714978));
 
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[11]);
 			result.AddPlacement(jg.BoneId.SecondStripe, 1, @base[10]);
@@ -413,7 +413,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, 0.5999938962981048);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 5, 0.5999938962981048);
 			anchorBase.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(715122), ahc.ValueKind.Theme, 5, 0.7999816888943144);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(715134));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(715134));
 
 			// Whole through Footer are registered in descending array order, each with 1.
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[9]);
@@ -514,7 +514,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 6, 0.5999938962981048);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 6, 0.5999938962981048);
 			anchorBase.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(715276), ahc.ValueKind.Theme, 6, 0.7999816888943144);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(715288));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(715288));
 
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[9]);
 			result.AddPlacement(jg.BoneId.SecondStripe, 1, @base[8]);
@@ -614,7 +614,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 7, 0.5999938962981048);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 7, 0.5999938962981048);
 			anchorBase.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(715430), ahc.ValueKind.Theme, 7, 0.7999816888943144);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(715442));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(715442));
 
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[9]);
 			result.AddPlacement(jg.BoneId.SecondStripe, 1, @base[8]);
@@ -714,7 +714,7 @@ namespace Game.Animation
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 8, 0.5999938962981048);
 			anchorBase.SetEdgeValue(2, ahc.ValueKind.Theme, 8, 0.5999938962981048);
 			anchorBase.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(715584), ahc.ValueKind.Theme, 8, 0.7999816888943144);
-			Groups2.Group result = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(715596));
+			Groups2.Group result = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(715596));
 
 			result.AddPlacement(jg.BoneId.Whole, 1, @base[9]);
 			result.AddPlacement(jg.BoneId.SecondStripe, 1, @base[8]);

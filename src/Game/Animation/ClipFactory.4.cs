@@ -113,7 +113,7 @@ control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(715738), ValueKind.Theme, 9, 0
 // Placements run from the highest index down, so the last format built goes to WholeTable and
 // controls[0] goes to TotalRow. Each format is placed exactly once, and the middle argument is 1
 // for every placement in this file.
-Group types = new Group(form.lhn() , FeatureFlags.atbh(715750));
+Group types = new Group(form.GetOwner() , FeatureFlags.atbh(715750));
 types.AddPlacement(BoneId.WholeTable, 1, controls[9]);
 types.AddPlacement(BoneId.FirstHeaderCell, 1, controls[8]);
 types.AddPlacement(BoneId.PageFieldValues, 1, controls[7]);
@@ -228,7 +228,7 @@ control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716048), ValueKind.Theme, 1, 0
 
 // Same top-down placement order as the first preset. Here controls[12] is WholeTable and
 // controls[0] is TotalRow.
-Group types = new Group(form.lhn() , FeatureFlags.atbh(716064));
+Group types = new Group(form.GetOwner() , FeatureFlags.atbh(716064));
 types.AddPlacement(BoneId.WholeTable, 1, controls[12]);
 types.AddPlacement(BoneId.FirstHeaderCell, 1, controls[11]);
 types.AddPlacement(BoneId.PageFieldValues, 1, controls[10]);
@@ -342,7 +342,7 @@ control.ApplyBorderEdgeValue(4, FeatureFlags.atbh(716330), ValueKind.Theme, 1, 0
 control.ApplyBorderEdgeValue(5, FeatureFlags.atbh(716346), ValueKind.Theme, 1, 0.499984740745262);
 control.ApplyBorderEdgeValue(0, FeatureFlags.atbh(716362), ValueKind.Theme, 1, 0.499984740745262);
 
-Group types = new Group(form.lhn() , FeatureFlags.atbh(716378));
+Group types = new Group(form.GetOwner() , FeatureFlags.atbh(716378));
 types.AddPlacement(BoneId.WholeTable, 1, controls[12]);
 types.AddPlacement(BoneId.FirstHeaderCell, 1, controls[11]);
 types.AddPlacement(BoneId.PageFieldValues, 1, controls[10]);
@@ -448,7 +448,7 @@ control.SetEdgeValue(0, ValueKind.Theme, 1, 0.0);
 control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(716604), ValueKind.Theme, 0, -0.1499984740745262);
 
 // Top-down order again: controls[10] is WholeTable and controls[0] is TotalRow.
-Group types = new Group(form.lhn() , FeatureFlags.atbh(716616));
+Group types = new Group(form.GetOwner() , FeatureFlags.atbh(716616));
 types.AddPlacement(BoneId.WholeTable, 1, controls[10]);
 types.AddPlacement(BoneId.FirstHeaderCell, 1, controls[9]);
 types.AddPlacement(BoneId.PageFieldValues, 1, controls[8]);
@@ -563,7 +563,7 @@ control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(716960), ValueKind.Theme, 5, 0
 
 // Top-down order again, so the twelve formats map from WholeTable (controls[11]) down to
 // PageFieldLabels (controls[0]).
-Group types = new Group(form.lhn() , FeatureFlags.atbh(716972));
+Group types = new Group(form.GetOwner() , FeatureFlags.atbh(716972));
 types.AddPlacement(BoneId.WholeTable, 1, controls[11]);
 types.AddPlacement(BoneId.FirstHeaderCell, 1, controls[10]);
 types.AddPlacement(BoneId.PageFieldValues, 1, controls[9]);

@@ -118,7 +118,7 @@ namespace Game.Animation
 
             // Every style above was constructed with the same workbook that supplies lhn() here,
             // so the group and all its styles come from one workbook.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(717330));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(717330));
             // Placements run from styles[11] down to styles[0]. The second argument is 1 in every
             // placement in this file.
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[11]);
@@ -218,7 +218,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(717676), ahc.ValueKind.Theme, 7, 0.7999816888943144d);
 
             // The group-name argument follows the same offset: A's 717330 + 358 = 717688.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(717688));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(717688));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[11]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[10]);
             group.AddPlacement(jg.BoneId.GrandTotalRow, 1, styles[9]);
@@ -314,7 +314,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(718034), ahc.ValueKind.Theme, 8, 0.7999816888943144d);
 
             // Group-name argument: 717688 + 358 = 718046.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718046));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718046));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[11]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[10]);
             group.AddPlacement(jg.BoneId.GrandTotalRow, 1, styles[9]);
@@ -410,7 +410,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(718392), ahc.ValueKind.Theme, 9, 0.7999816888943144d);
 
             // Group-name argument: 718046 + 358 = 718404.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718404));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718404));
             group.AddPlacement(jg.BoneId.WholeTable, 1, styles[11]);
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[10]);
             group.AddPlacement(jg.BoneId.GrandTotalRow, 1, styles[9]);
@@ -518,7 +518,7 @@ namespace Game.Animation
 
             // Placement again runs from the highest slot to the lowest. HeaderRow and TotalRow
             // come last here, where A to D end on PageFieldLabels.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718550));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718550));
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[10]);
             group.AddPlacement(jg.BoneId.GrandTotalRow, 1, styles[9]);
             group.AddPlacement(jg.BoneId.FirstRowStripe, 1, styles[8]);
@@ -617,7 +617,7 @@ namespace Game.Animation
 
             // Placement order and parts are identical to E's. Only the style contents and the
             // group-name argument differ.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718696));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718696));
             group.AddPlacement(jg.BoneId.FirstHeaderCell, 1, styles[10]);
             group.AddPlacement(jg.BoneId.GrandTotalRow, 1, styles[9]);
             group.AddPlacement(jg.BoneId.FirstRowStripe, 1, styles[8]);

@@ -109,7 +109,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718830), ( ahc.ValueKind )( 4 ), 5, 0.3999755851924192);
             // The group is built against workbook.lhn(), and its name comes from the atbh lookup.
             // Each set uses its own name key, so a copied set needs a new key here.
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718842));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718842));
             // Each BoneId is paired with exactly one style, and each of the eleven styles is used
             // once. The slot numbers only matter through this pairing.
             group.AddPlacement(( jg.BoneId )( 9 ), 1, styles[10]);
@@ -206,7 +206,7 @@ if( Config2.FeatureFlags.atbg(25132) ) ; else {
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 6, 0.7999816888943144);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718976), ( ahc.ValueKind )( 4 ), 6, 0.3999755851924192);
             // The name key is distinct from those of the other sets.
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(718988));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718988));
             group.AddPlacement(( jg.BoneId )( 9 ), 1, styles[10]);
             group.AddPlacement(( jg.BoneId )( 29 ), 1, styles[9]);
             group.AddPlacement(( jg.BoneId )( 5 ), 1, styles[8]);
@@ -298,7 +298,7 @@ if( Config2.FeatureFlags.atbg(25136) ) ; else {
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 7, 0.7999816888943144);
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 7, 0.7999816888943144);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719122), ( ahc.ValueKind )( 4 ), 7, 0.3999755851924192);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(719134));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(719134));
             group.AddPlacement(( jg.BoneId )( 9 ), 1, styles[10]);
             group.AddPlacement(( jg.BoneId )( 29 ), 1, styles[9]);
             group.AddPlacement(( jg.BoneId )( 5 ), 1, styles[8]);
@@ -399,7 +399,7 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             // as light as the fills.
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(719364), ( ahc.ValueKind )( 4 ), 4, 0.7999816888943144);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(719376));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(719376));
             // These placement ids differ from the other sets. Keep this list matched to the
             // set-four slots above rather than copying it from set one.
             group.AddPlacement(( jg.BoneId )( 0 ), 1, styles[10]);
@@ -494,7 +494,7 @@ if( Config2.FeatureFlags.atbg(25144) ) ; else {
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 8, 0.7999816888943144);
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 8, 0.7999816888943144);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719508), ( ahc.ValueKind )( 4 ), 8, 0.3999755851924192);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(719520));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(719520));
             group.AddPlacement(( jg.BoneId )( 9 ), 1, styles[10]);
             group.AddPlacement(( jg.BoneId )( 29 ), 1, styles[9]);
             group.AddPlacement(( jg.BoneId )( 5 ), 1, styles[8]);
@@ -587,7 +587,7 @@ if( Config2.FeatureFlags.atbg(25148) ) ; else {
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 9, 0.7999816888943144);
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 9, 0.7999816888943144);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719654), ( ahc.ValueKind )( 4 ), 9, 0.3999755851924192);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(719666));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(719666));
             group.AddPlacement(( jg.BoneId )( 9 ), 1, styles[10]);
             group.AddPlacement(( jg.BoneId )( 29 ), 1, styles[9]);
             group.AddPlacement(( jg.BoneId )( 5 ), 1, styles[8]);

@@ -112,7 +112,7 @@ namespace Game.Animation
 
          // The group is built from workbook.lhn() and named by an atbh argument. A null workbook
          // throws NullReferenceException here at the latest, after any styles constructed above.
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 722846 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 722846 ) );
          // Placements go in from the highest slot down: styles[12] first, styles[0] last. Each
          // BoneId appears once per group. The slot-to-BoneId map differs from the variants. BoneId
          // 9 gets styles[11] here but styles[10] in every variant, so compare the base and a
@@ -238,7 +238,7 @@ namespace Game.Animation
          // group's 723052 becomes 723260, 723468, 723676 and 723884 in variants two to five. The
          // first border call of styles[6] goes 722884, 723092, 723300, 723508 and 723716. The base
          // group's 722846 sits 206 below 723052, so the step does not carry back to the base.
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 723052 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 723052 ) );
          // This is the base group's BoneId order with two changes: 15 takes the place that 11 has
          // in the base, and 22 is absent. A variant therefore places twelve styles where the base
          // places thirteen.
@@ -334,7 +334,7 @@ namespace Game.Animation
          styles[11] = style;
          style.SetEdgeValue ( 0 , (ahc.ValueKind) 4 , 1 , 0.0 );
 
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 723260 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 723260 ) );
          group.AddPlacement ( (jg.BoneId) 0 , 1 , styles[11] );
          group.AddPlacement ( (jg.BoneId) 9 , 1 , styles[10] );
          group.AddPlacement ( (jg.BoneId) 29 , 1 , styles[9] );
@@ -425,7 +425,7 @@ namespace Game.Animation
          styles[11] = style;
          style.SetEdgeValue ( 0 , (ahc.ValueKind) 4 , 1 , 0.0 );
 
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 723468 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 723468 ) );
          group.AddPlacement ( (jg.BoneId) 0 , 1 , styles[11] );
          group.AddPlacement ( (jg.BoneId) 9 , 1 , styles[10] );
          group.AddPlacement ( (jg.BoneId) 29 , 1 , styles[9] );
@@ -516,7 +516,7 @@ namespace Game.Animation
          styles[11] = style;
          style.SetEdgeValue ( 0 , (ahc.ValueKind) 4 , 1 , 0.0 );
 
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 723676 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 723676 ) );
          group.AddPlacement ( (jg.BoneId) 0 , 1 , styles[11] );
          group.AddPlacement ( (jg.BoneId) 9 , 1 , styles[10] );
          group.AddPlacement ( (jg.BoneId) 29 , 1 , styles[9] );
@@ -607,7 +607,7 @@ namespace Game.Animation
          styles[11] = style;
          style.SetEdgeValue ( 0 , (ahc.ValueKind) 4 , 1 , 0.0 );
 
-         Groups2.Group group = new Groups2.Group ( workbook.lhn (), Config2.FeatureFlags.atbh ( 723884 ) );
+         Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 723884 ) );
          group.AddPlacement ( (jg.BoneId) 0 , 1 , styles[11] );
          group.AddPlacement ( (jg.BoneId) 9 , 1 , styles[10] );
          group.AddPlacement ( (jg.BoneId) 29 , 1 , styles[9] );

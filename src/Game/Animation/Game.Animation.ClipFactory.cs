@@ -38,7 +38,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(711522), (ahc.ValueKind)2, System.Drawing.Color.Black.ToArgb(), 0d);
             // The group name comes from atbh like the border arguments. The second AddPlacement
             // argument is 1 in every call in this file.
-            group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(711534));
+            group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(711534));
             // styles[0] is passed for fourteen regions and styles[1] only for BoneId 1 and 2. The
             // two differ only in the extra border on side 7. To give one of these regions a
             // different look, build a separate CellStyle for it rather than editing a shared one.
@@ -152,7 +152,7 @@ namespace Game.Animation
             style.SetEdgeValue(1, (ahc.ValueKind)4, 0, -0.249977111117893D);
             style.SetEdgeValue(2, (ahc.ValueKind)4, 0, -0.249977111117893D);
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(711654), (ahc.ValueKind)4, 0, -0.1499984740745262D);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(711666));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(711666));
             // As in the four template presets, styles are consumed in descending index order:
             // styles[9] goes to BoneId 0 and styles[0] to BoneId 2. The array has exactly ten
             // slots, so a new style needs a larger array as well as a new placement.
@@ -272,7 +272,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(711932), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(711948), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(711964), (ahc.ValueKind)4, 1, 0.499984740745262D);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(711980));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(711980));
             // Placements take the styles in descending index order: styles[12] goes to the first
             // placement (BoneId 0) and styles[0] to the last (BoneId 2). When adding a style, keep
             // the array length, the indices and the placements in step. An index of 13 or more
@@ -373,7 +373,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(712248), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712264), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712280), (ahc.ValueKind)4, 1, 0.499984740745262D);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(712296));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(712296));
             group.AddPlacement((jg.BoneId)0, 1, styles[12]);
             group.AddPlacement((jg.BoneId)9, 1, styles[11]);
             group.AddPlacement((jg.BoneId)29, 1, styles[10]);
@@ -469,7 +469,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(712564), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712580), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712596), (ahc.ValueKind)4, 1, 0.499984740745262D);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(712612));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(712612));
             group.AddPlacement((jg.BoneId)0, 1, styles[12]);
             group.AddPlacement((jg.BoneId)9, 1, styles[11]);
             group.AddPlacement((jg.BoneId)29, 1, styles[10]);
@@ -565,7 +565,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(712880), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(712896), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(712912), (ahc.ValueKind)4, 1, 0.499984740745262D);
-            Groups2.Group group = new Groups2.Group(workbook.lhn(), Config2.FeatureFlags.atbh(712928));
+            Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(712928));
             group.AddPlacement((jg.BoneId)0, 1, styles[12]);
             group.AddPlacement((jg.BoneId)9, 1, styles[11]);
             group.AddPlacement((jg.BoneId)29, 1, styles[10]);

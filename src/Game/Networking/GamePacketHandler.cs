@@ -469,7 +469,7 @@ namespace Game.Networking {
             ReadRecord();
             byte[] numArray1 = new byte[payload.Length - 4];
             Array.Copy(payload, 4, numArray1, 0, numArray1.Length);
-            document.Styles.aikj(numArray1);
+            document.Styles.AddBytes(numArray1);
             if (payload[4] != 0)
             {
                 if (payload[4] == 23)
@@ -498,7 +498,7 @@ namespace Game.Networking {
                         ReadRecord();
                         numArray1 = new byte[payload.Length - 4];
                         Array.Copy(payload, 4, numArray1, 0, numArray1.Length);
-                        document.Styles.aikj(numArray1);
+                        document.Styles.AddBytes(numArray1);
                         if (payload[5] == 25 && item != null)
                         {
                             if ((payload[6] & 32) != 0)
@@ -524,7 +524,7 @@ namespace Game.Networking {
                 {
                     if (payload[5] == 56)
                     {
-                        document.oif = document.Items().ovq(BitConverter.ToInt32(payload, 6));
+                        document.oif = document.Items().GetAt(BitConverter.ToInt32(payload, 6));
                     }
                     else if (payload[5] == 60)
                     {
@@ -898,7 +898,7 @@ namespace Game.Networking {
                 int num = BitConverter.ToInt16(payload, position);
                 if (num >= 0)
                 {
-                    collection.AddRaw(document.Items().ovq(num));
+                    collection.AddRaw(document.Items().GetAt(num));
                 }
                 else
                 {
@@ -913,7 +913,7 @@ namespace Game.Networking {
             ReadRecord();
             for (int i = 0; i < payload.Length; i += 6)
             {
-                TreeItem item = document.Items().ovq(BitConverter.ToUInt16(payload, i));
+                TreeItem item = document.Items().GetAt(BitConverter.ToUInt16(payload, i));
                 document.Footers().AddRaw(item);
                 item.Extra = new CellAnchor(item);
                 item.Extra.priority = BitConverter.ToInt16(payload, i + 2);
@@ -930,7 +930,7 @@ namespace Game.Networking {
             item.ItemId(headers.Count());
             headers.AddRaw(item);
             int fieldIndex = BitConverter.ToUInt16(payload, 0);
-            item.org = document.Items().ovq(fieldIndex);
+            item.org = document.Items().GetAt(fieldIndex);
             FieldDefinition definition = new FieldDefinition();
             item.Display = definition;
             definition.item = item;
@@ -996,7 +996,7 @@ namespace Game.Networking {
             definition.width = BitConverter.ToInt16(payload, 6);
             definition.height = BitConverter.ToInt16(payload, 8);
             definition.order = BitConverter.ToInt16(payload, 10);
-            definition.title = workbook.lfr(definition.order);
+            definition.title = workbook.GetName(definition.order);
             ushort ushort1 = BitConverter.ToUInt16(payload, 12);
             if (ushort1 != ushort.MaxValue)
             {
@@ -1107,7 +1107,7 @@ namespace Game.Networking {
                 extended.rowIndex = BitConverter.ToInt16(payload, 4);
                 extended.columnIndex = BitConverter.ToInt16(payload, 6);
                 extended.indent = BitConverter.ToInt16(payload, 8);
-                extended.text = workbook.lfr(extended.indent);
+                extended.text = workbook.GetName(extended.indent);
                 if (payload.Length > 10)
                 {
                     short num3 = BitConverter.ToInt16(payload, 10);

@@ -558,7 +558,7 @@ namespace Graphics.Records
                     return;
                 }
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(drawingObject.ktq().adzo.adzt.ToColor(drawingObject.method_25().ldg()));
+                SimplifiedBuilder.wva(drawingObject.ktq().adzo.adzt.ToColor(drawingObject.method_25().GetWorkbook()));
                 return;
             }
             if (Fill.sao() == cox.FillKind.NoFill)
@@ -575,14 +575,14 @@ namespace Graphics.Records
             }
             if (Fill.sao() == cox.FillKind.Pattern)
             {
-                byte[] pattern = bel.EmbeddedData.wyu(Fill.sav().alwc());
+                byte[] pattern = bel.EmbeddedData.wyu(Fill.sav().FormatInfo());
                 // An unknown pattern returns after the reset, with no pattern fill set.
                 if (pattern == null) return;
                 SimplifiedBuilder.method_1(bpj.FillKind.Pattern);
                 SimplifiedBuilder.method_19(pattern);
-                SimplifiedBuilder.wva(Fill.sav().alwi());
+                SimplifiedBuilder.wva(Fill.sav().ForegroundColor());
                 SimplifiedBuilder.wvc(Fill.sav().method_2());
-                SimplifiedBuilder.wve(Fill.sav().alwe());
+                SimplifiedBuilder.wve(Fill.sav().BackgroundTransparency());
                 // The stored value is the complement of method_6: 0.25 is written as 0.75.
                 SimplifiedBuilder.method_6(1.0 - Fill.sav().method_6());
                 return;
@@ -617,7 +617,7 @@ namespace Graphics.Records
                         for (int i = 0; i < stops.Count; i++)
                         {
                             ChartData.DataPoint stop = stops.GetItem(i);
-                            System.Drawing.Color color = stop.acli.ToColor(drawingObject.method_25().ldg());
+                            System.Drawing.Color color = stop.acli.ToColor(drawingObject.method_25().GetWorkbook());
                             colorStops[index] = color.R;
                             colorStops[index + 1] = color.G;
                             colorStops[index + 2] = color.B;

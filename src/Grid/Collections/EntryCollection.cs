@@ -36,7 +36,7 @@ namespace Grid.Collections
     {
       // The index must fall inside the owner's item count. An out-of-range index throws and leaves
       // the collection unchanged.
-      if (index < 0 || index >= this.Owner.Items().ovp())
+      if (index < 0 || index >= this.Owner.Items().GetCount())
         throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidIndex, Config2.FeatureFlags.atbh(131244));
       Spreadsheet4.CellModel item = new Spreadsheet4.CellModel(this.Owner.Host.opd)
       {
@@ -48,7 +48,7 @@ namespace Grid.Collections
 
     public void RemoveEntriesFor(int index)
     {
-      if (index < 0 || index >= this.Owner.Items().ovp())
+      if (index < 0 || index >= this.Owner.Items().GetCount())
         throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidIndex, Config2.FeatureFlags.atbh(131324));
       // This walks backwards so that RemoveAt never shifts an entry still to be visited. Every
       // entry with this ordinal is removed, and finding none is not an error.

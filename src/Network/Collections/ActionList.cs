@@ -35,11 +35,6 @@ namespace Network.Collections
 			return (clp.ActionEntry)this.InnerList[index];
 		}
 
-		internal clp.ActionEntry trw(int index)
-		{
-			return this.GetEntry(index);
-		}
-
 		public clp.ActionEntry FindEntry(uh.ActionKind kind)
 		{
 			for (int num = 0; num < this.Count; num++)
@@ -57,7 +52,7 @@ namespace Network.Collections
 			switch (color.ColorKind())
 			{
 			case ahc.ValueKind.Rgb:
-				return !workbook.method_24().Contains(color.ToColor(workbook.ldg()));
+				return !workbook.method_24().Contains(color.ToColor(workbook.GetWorkbook()));
 			case ahc.ValueKind.Indexed:
 			case ahc.ValueKind.Theme:
 				return false;
@@ -135,7 +130,7 @@ namespace Network.Collections
 				case uh.ActionKind.GradientFill:
 				{
 					Series2 series = (Series2)entry.aojp;
-					series.Render(style, style.OwnerSheet().ldg());
+					series.Render(style, style.OwnerSheet().GetWorkbook());
 					break;
 				}
 				case uh.ActionKind.TopBorderColor:

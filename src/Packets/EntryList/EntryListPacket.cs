@@ -23,7 +23,7 @@ namespace Packets.EntryList
 			SetPayloadLength((short)Payload.Length);
 			for (int i = 0; i < count; i++)
 			{
-				Sessions.TreeItem item = pages.ovq(i);
+				Sessions.TreeItem item = pages.GetAt(i);
 				short selected = item.Extra != null ? item.Extra.priority : (short)0x7ffd;
 				Array.Copy(BitConverter.GetBytes((ushort)item.Index), 0, Payload, i * 6, 2);
 				Array.Copy(BitConverter.GetBytes(selected), 0, Payload, i * 6 + 2, 2);

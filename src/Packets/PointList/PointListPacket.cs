@@ -20,7 +20,7 @@ namespace Packets.PointList
 			SetPayloadLength((short)Payload.Length);
 			for (int i = 0; i < count; i++)
 			{
-				Array.Copy(BitConverter.GetBytes((short)fields.ovq(i).Index), 0, Payload, i * 2, 2);
+				Array.Copy(BitConverter.GetBytes((short)fields.GetAt(i).Index), 0, Payload, i * 2, 2);
 			}
 		}
 	}

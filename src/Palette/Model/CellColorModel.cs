@@ -38,24 +38,9 @@ namespace Palette.Model
 		// The drawing writers use these names as well.
 		internal ColorChoice alwa { get { return this.foregroundValue; } }
 
-		internal ChartTypeCode alwc()
-		{
-			return this.FormatInfo();
-		}
-
-		internal Color alwi()
-		{
-			return this.ForegroundColor();
-		}
-
 		internal Color method_2()
 		{
 			return this.BackgroundColor();
-		}
-
-		internal double alwe()
-		{
-			return this.BackgroundTransparency();
 		}
 
 		internal double method_6()

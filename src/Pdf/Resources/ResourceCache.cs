@@ -99,15 +99,6 @@ namespace Pdf.Resources
 				return null;
 			}
 
-			/// <summary>
-			/// Always creates a new painter, with no lookup first; a repeated method_3 key makes
-			/// Add throw.
-			/// </summary>
-			internal BrushResource aeiz(Brush brush)
-			{
-				return GetOrCreateBrush(brush);
-			}
-
 			internal BrushPainter GetOrCreatePattern(Brush brush)
 			{
 				BrushPainter painter = BrushPainter.Create(brush, document);
@@ -122,11 +113,6 @@ namespace Pdf.Resources
 				SortedList sortedList = GetList(RecordKind.Shading);
 				sortedList.Add(transform.method_3(), transform);
 				return transform;
-			}
-
-			internal ScaleTransform aejb()
-			{
-				return GetOrCreateGraphicsState();
 			}
 
 			internal ImageRecorder CreateImage(ImageBase image)

@@ -266,16 +266,6 @@ namespace Pdf.Security
             return null;
 		}
 
-		/// <summary>
-		/// The per-object key appends the low three bytes of method_0 (low byte first) and two zero
-		/// bytes to the document key. Its length is the key length plus 5, capped at 16: a 5-byte
-		/// key gives 10 and a 16-byte key gives 16.
-		/// </summary>
-		internal void aemq(NodeBase node)
-		{
-			PrepareObjectKey(node);
-		}
-
 		internal void PrepareObjectKey(NodeBase node)
 		{
             if (FeatureFlags.atbg(13328))

@@ -57,7 +57,7 @@ namespace Project.Loading
         {
             m_cnv = cnv;
             m_strDevPathPart = strDevPathPart;
-            m_dstSchema = cnv.Host.kgg().method_89();
+            m_dstSchema = cnv.Host.Worksheets().method_89();
             m_dbMetaDBDsgn = cnv.Host;
             m_strOwnerDC = strOwnerDC;
             m_cjg = cjg;
@@ -404,7 +404,7 @@ namespace Project.Loading
                             // The table is set on the workbook before the parse and cleared after
                             // a successful parse.
                             workbook.method_3(m_dtTableSchema);
-                            cell.mqx = workbook.lfl().EvaluateToBytes(cell.mqw, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
+                            cell.mqx = workbook.GetFormulaService().EvaluateToBytes(cell.mqw, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
                             workbook.method_3(null);
                         }
                         catch (Exception)
@@ -1022,7 +1022,7 @@ namespace Project.Loading
             // the table external.
             if (name == null && sheetName != null)
             {
-                m_efSet = m_dbMetaDBDsgn.kgg().ldj(sheetName);
+                m_efSet = m_dbMetaDBDsgn.Worksheets().FindSheet(sheetName);
                 if (m_efSet == null)
                 {
                     MarkExternal();
@@ -1045,7 +1045,7 @@ namespace Project.Loading
             bool noSheet = sheetName == null;
             if (!noSheet)
             {
-                m_efSet = m_dbMetaDBDsgn.kgg().ldj(sheetName);
+                m_efSet = m_dbMetaDBDsgn.Worksheets().FindSheet(sheetName);
                 if (m_efSet == null)
                 {
                     MarkExternal();
@@ -1054,11 +1054,11 @@ namespace Project.Loading
             }
             bool global = false;
             int sheetIndex = noSheet ? -1 : m_efSet.SheetIndex();
-            PokemonRecord record = m_dbMetaDBDsgn.kgg().lcx().mqb(name, sheetIndex);
+            PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mqb(name, sheetIndex);
             if (record == null)
             {
                 global = true;
-                record = m_dbMetaDBDsgn.kgg().lcx().mpp(name);
+                record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mpp(name);
             }
             if (record == null)
             {
@@ -1117,7 +1117,7 @@ namespace Project.Loading
                 xnx.Skip();
                 if (name == null && sheetName != null)
                 {
-                    m_efSet = m_dbMetaDBDsgn.kgg().ldj(sheetName);
+                    m_efSet = m_dbMetaDBDsgn.Worksheets().FindSheet(sheetName);
                     // A non-empty alias means the input lives in another workbook. It is recorded
                     // with no sheet and the table is marked external.
                     if (alias != null && alias.Length > 0)
@@ -1176,7 +1176,7 @@ namespace Project.Loading
                     bool noSheet = sheetName == null;
                     if (!noSheet)
                     {
-                        m_efSet = m_dbMetaDBDsgn.kgg().ldj(sheetName);
+                        m_efSet = m_dbMetaDBDsgn.Worksheets().FindSheet(sheetName);
                         if (m_efSet == null)
                         {
                             MarkExternal();
@@ -1185,12 +1185,12 @@ namespace Project.Loading
                     }
                     bool global = false;
                     int sheetIndex = noSheet ? -1 : m_efSet.SheetIndex();
-                    PokemonRecord record = m_dbMetaDBDsgn.kgg().lcx().mqb(name, sheetIndex);
+                    PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mqb(name, sheetIndex);
                     Range2 range = null;
                     if (record == null)
                     {
                         global = true;
-                        record = m_dbMetaDBDsgn.kgg().lcx().mpp(name);
+                        record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mpp(name);
                     }
                     if (record != null)
                     {
@@ -1208,9 +1208,9 @@ namespace Project.Loading
                         // As a last resort, every outline key of every sheet is scanned, stopping
                         // at the first match.
                         bool found = false;
-                        for (int i = 0; i < m_dbMetaDBDsgn.kgg().Count && !found; i++)
+                        for (int i = 0; i < m_dbMetaDBDsgn.Worksheets().Count && !found; i++)
                         {
-                            Sheet sheet = m_dbMetaDBDsgn.kgg().ldh(i);
+                            Sheet sheet = m_dbMetaDBDsgn.Worksheets().GetSheet(i);
                             for (int k = 0; k < sheet.EnsureOutline().Count && !found; k++)
                             {
                                 ActionKey key = sheet.EnsureOutline().vyn(k);
@@ -1218,7 +1218,7 @@ namespace Project.Loading
                                 {
                                     // Rows span wal to wap and columns span wan to war, both
                                     // inclusive. For example, wal 2 and wap 6 give 5 rows.
-                                    range = sheet.SheetData().hna(key.wal(), key.wan(), key.wap() - key.wal() + 1, key.war() - key.wan() + 1);
+                                    range = sheet.SheetData().hna(key.FirstRow(), key.FirstColumn(), key.LastRow() - key.FirstRow() + 1, key.LastColumn() - key.FirstColumn() + 1);
                                     range.SetNameInternal(key.wbk());
                                     m_efSet = key.wbe().Worksheet;
                                     found = true;
@@ -1236,13 +1236,13 @@ namespace Project.Loading
                                         // final two characters.
                                         string firstName = normalized.Substring(head.Length + 2, colon - head.Length - 3);
                                         string lastName = normalized.Substring(colon + 2, normalized.Length - colon - 4);
-                                        int firstColumn = key.wat().IndexOfName(firstName);
-                                        int lastColumn = key.wat().IndexOfName(lastName);
+                                        int firstColumn = key.GetItems().IndexOfName(firstName);
+                                        int lastColumn = key.GetItems().IndexOfName(lastName);
                                         // Both column names must resolve; a result of -1 means the
                                         // name was not found.
                                         if (firstColumn != -1 && lastColumn != -1)
                                         {
-                                            range = sheet.SheetData().hna(key.wal(), key.wan() + firstColumn, key.wap() - key.wal() + 1, lastColumn - firstColumn + 1);
+                                            range = sheet.SheetData().hna(key.FirstRow(), key.FirstColumn() + firstColumn, key.LastRow() - key.FirstRow() + 1, lastColumn - firstColumn + 1);
                                             range.SetNameInternal(name);
                                             m_efSet = key.wbe().Worksheet;
                                             found = true;

@@ -777,7 +777,7 @@ namespace Reporting.Export
 				HyperlinkModel link = this.sheet.PageBreakSource().wls(num);
 				RecordEntry entry = new RecordEntry();
 				entry.Data = link;
-				entry.Mode = link.Classify(this.workbook.kgg());
+				entry.Mode = link.Classify(this.workbook.Worksheets());
 				// Only modes 0 and 1 get an external relationship. Other entries are still listed
 				// but have no Name.
 				if (entry.Mode == 0 || entry.Mode == 1)

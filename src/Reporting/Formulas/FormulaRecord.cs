@@ -53,7 +53,7 @@ namespace Reporting.Formulas
 					int num3 = content.GetFontSize();
 					Array.Copy(BitConverter.GetBytes(0), 0, this.lhs, num2, 2);
 					num2 += 2;
-					int value = this.FindFormatIndex(num3, workbook.kgg());
+					int value = this.FindFormatIndex(num3, workbook.Worksheets());
 					Array.Copy(BitConverter.GetBytes(value), 0, this.lhs, num2, 2);
 					num2 += 2;
 					return;
@@ -63,7 +63,7 @@ namespace Reporting.Formulas
 					ColumnInfo column = (ColumnInfo)content.GetTextRuns()[i];
 					int num4 = column.GetStartIndex();
 					int num5 = column.GetStyle().GetSourceIndex();
-					int value2 = this.FindFormatIndex(num5, workbook.kgg());
+					int value2 = this.FindFormatIndex(num5, workbook.Worksheets());
 					Array.Copy(BitConverter.GetBytes(num4), 0, this.lhs, num2, 2);
 					num2 += 2;
 					Array.Copy(BitConverter.GetBytes(value2), 0, this.lhs, num2, 2);

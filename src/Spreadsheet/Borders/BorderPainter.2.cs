@@ -52,12 +52,12 @@ namespace Spreadsheet.Borders
 				}
 				// The footer area exists only when ovp is positive. With zero footers, no cells
 				// above the block are touched.
-				if (aitf.Footers().ovp() > 0) 
+				if (aitf.Footers().GetCount() > 0) 
 				{
 					// The footer area is the rows just above the block, from OriginX - ovp - 1
 					// through OriginX - 2, and only the first two columns from OriginY. For
 					// OriginX 10 and ovp 3 this resets rows 6 to 8, and row 9 is left alone.
-					int i = aitf.OriginX - aitf.Footers().ovp() - 1;
+					int i = aitf.OriginX - aitf.Footers().GetCount() - 1;
 					int j = aitf.OriginX - 2;
 					int k = aitf.OriginY;
 					int l = aitf.OriginY + 1;
@@ -148,14 +148,14 @@ namespace Spreadsheet.Borders
 						}
 					}
 				}
-				if (aitf.ohz != null && aitf.Footers().ovp() > 0)
+				if (aitf.ohz != null && aitf.Footers().GetCount() > 0)
 				{
-					for(int i = 0; i < aitf.Footers().ovp(); i++)
+					for(int i = 0; i < aitf.Footers().GetCount(); i++)
 					{
 						for(int j = 0; j < 2; j++)
 						{
 							//Get the cell.
-							Evaluation2.Cell cncell = aitf.Host.opd.hgk().hni(aitf.OriginX - 1 - aitf.Footers().ovp() + i, aitf.OriginY + j, false);
+							Evaluation2.Cell cncell = aitf.Host.opd.hgk().hni(aitf.OriginX - 1 - aitf.Footers().GetCount() + i, aitf.OriginY + j, false);
 							// Footer cells get the buffered style object itself, with no copy and
 							// no merge with the cell's current style, unlike the block cells
 							// above.
@@ -174,23 +174,23 @@ namespace Spreadsheet.Borders
 			if (Config2.FeatureFlags.atbg(16700))
 			{
 				// One workbook instance backs every buffered style created below.
-				Runtime2.Workbook2 kads = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 kads = aitf.Host.opd.hgi().Worksheets();
 
 				// Records whether the footer area exists. The conflict pass at the end of
 				// ApplyBorderStyle depends on this field to decide whether ohz and extraCellProps
 				// are resolved.
-				aiug = aitf.Footers().ovp() > 0;
+				aiug = aitf.Footers().GetCount() > 0;
 
 				if (aiug)
 				{
 					// This is the first footer row, the same row ResetBorders and RestoreBorders
 					// start from (OriginX - ovp - 1).
-					leftBoundary = aitf.OriginX - aitf.Footers().ovp() - 1;
+					leftBoundary = aitf.OriginX - aitf.Footers().GetCount() - 1;
 					// The second dimension is fixed at 2 because the footer area always spans
 					// exactly two columns, OriginY and OriginY + 1.
-					aitf.ohz = new Formatting3.CellStyle[aitf.Footers().ovp(), 2];
-					extraCellProps = new Hashtable[aitf.Footers().ovp(), 2];
-					for (int i = 0; i < aitf.Footers().ovp(); i++)
+					aitf.ohz = new Formatting3.CellStyle[aitf.Footers().GetCount(), 2];
+					extraCellProps = new Hashtable[aitf.Footers().GetCount(), 2];
+					for (int i = 0; i < aitf.Footers().GetCount(); i++)
 					{
 						for (int j = 0; j < 2; j++)
 						{
@@ -467,7 +467,7 @@ namespace Spreadsheet.Borders
 				// Conflicts are resolved only after every region has written its borders. The
 				// footer buffer is always two columns wide.
 				if (aiug)
-					ResolveBorderConflicts(aitf.ohz, extraCellProps, aitf.Footers().ovp(), 2);
+					ResolveBorderConflicts(aitf.ohz, extraCellProps, aitf.Footers().GetCount(), 2);
 				// The block buffers are resolved last, with the same dimensions they were
 				// allocated with.
 				ResolveBorderConflicts(aitf.ohy, cellBorderTables, rowCount, columnCount);
@@ -481,7 +481,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16708))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle208(workbook);
 			ApplyHeaderBand(band);
 			ApplyFooterBand(band);
@@ -511,7 +511,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16712))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle232(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle221(workbook);
@@ -544,7 +544,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16716))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle236(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -572,7 +572,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16720))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle246(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -603,7 +603,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16724))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle259(workbook);
 			ApplyHeaderBand(band);
 			ApplyFooterBand(band);
@@ -634,7 +634,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16728))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle273(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle274(workbook);
@@ -666,7 +666,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16732))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 				Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle288(workbook);
 				ApplyGridCellStyles(grid);
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle289(workbook);
@@ -699,7 +699,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16736))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle302(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -734,7 +734,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16740))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle315(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -762,7 +762,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16744))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle338(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle325(workbook);
@@ -794,7 +794,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16748))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle013(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle header = App.Charts.ChartStyles.CreateChartStyle008(workbook);
@@ -820,7 +820,7 @@ namespace Spreadsheet.Borders
 			int row = 0;
 			// The row style goes to buffer row 1 when Rows() has entries, otherwise to buffer row
 			// 0.
-			if (aitf.Rows().ovp() > 0) row = 1;
+			if (aitf.Rows().GetCount() > 0) row = 1;
 			for (int column = firstColumn; column < columnCount; column++)
 			{
 				// Each column gets its own DisplayOptions2 instance.
@@ -871,7 +871,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16752))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle030(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle bottomEdge = App.Charts.ChartStyles.CreateChartStyle029(workbook);
@@ -891,7 +891,7 @@ namespace Spreadsheet.Borders
 			// target row is 1 when Rows() has entries, otherwise 0.
 			int firstColumn = aitf.ogs - aitf.OriginY;
 			int row = 0;
-			if (aitf.Rows().ovp() > 0) row = 1;
+			if (aitf.Rows().GetCount() > 0) row = 1;
 			for (int column = firstColumn; column < columnCount; column++)
 			{
 				Options.DisplayOptions2 options = new Options.DisplayOptions2();

@@ -16,7 +16,7 @@ namespace Spreadsheet.Borders
         private void ApplyPrimaryRules()
         {
             if (FeatureFlags.atbg(16756)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
             CellStyle gridStyle = ChartStyles.CreateChartStyle046(workbook);
             ApplyGridCellStyles(gridStyle);
             CellStyle headerStyle = ChartStyles.CreateChartStyle047(workbook);
@@ -51,7 +51,7 @@ namespace Spreadsheet.Borders
             // Row offset into cellValues: with aitf.BaseIndex 3 and aitf.OriginX 0, cellValues[0]
             // describes grid row 3. columnHeaderLabels is offset the same way by firstColumn.
             int firstRow = aitf.BaseIndex - aitf.OriginX;
-            if (aitf.Rows().ovp() >= 2)
+            if (aitf.Rows().GetCount() >= 2)
             {
                 int firstColumn = aitf.ogs - aitf.OriginY;
                 int column = firstColumn;
@@ -184,7 +184,7 @@ namespace Spreadsheet.Borders
                     // This test does not depend on the level-1 test above. A row whose list both
                     // starts at 1 and ends at aitf.Columns().ovp() gets the row-total style first
                     // and then the column-total style.
-                    if (levels[levels.Length - 1] == aitf.Columns().ovp())
+                    if (levels[levels.Length - 1] == aitf.Columns().GetCount())
                     {
                         CellStyle columnTotalStyle = ChartStyles.CreateChartStyle062(workbook);
                         for (int column = aitf.ogs - aitf.OriginY; column < columnCount; column++)
@@ -205,7 +205,7 @@ namespace Spreadsheet.Borders
 
             // Level-2 groups exist only when there are at least three row levels. Unlike level-1
             // groups they are not alternated, so every level-2 group is styled.
-            if (aitf.Rows().ovp() >= 3)
+            if (aitf.Rows().GetCount() >= 3)
             {
                 int firstColumn = aitf.ogs - aitf.OriginY;
                 for (int column = firstColumn, groupEnd = firstColumn; column < columnCount; column = groupEnd)
@@ -271,12 +271,12 @@ namespace Spreadsheet.Borders
 
             // Column-level markers need at least three column levels. With fewer, oddLevels would
             // be empty and only level 1 would matter.
-            if (aitf.Columns().ovp() >= 3)
+            if (aitf.Columns().GetCount() >= 3)
             {
                 // Builds the odd numbers 1, 3, 5 and so on, with (n - 1) / 2 entries, where n is
                 // aitf.Columns().ovp(). For n = 3 this is {1}; for n = 5 it is {1, 3}; for n = 6
                 // it is still {1, 3}.
-                int oddLevelCount = (aitf.Columns().ovp() - 1) / 2;
+                int oddLevelCount = (aitf.Columns().GetCount() - 1) / 2;
                 ArrayList oddLevels =
                       new ArrayList();
                 // Starting at -1 makes the first value added 1 after the += 2 step.
@@ -337,7 +337,7 @@ namespace Spreadsheet.Borders
         private void ApplySecondaryRules()
         {
             if (FeatureFlags.atbg(16760)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
             CellStyle gridStyle = ChartStyles.CreateChartStyle066(workbook);
             ApplyGridCellStyles(gridStyle);
             CellStyle headerStyle = ChartStyles.CreateChartStyle067(workbook);
@@ -373,7 +373,7 @@ namespace Spreadsheet.Borders
             CellStyle leftColumnStyle = ChartStyles.CreateChartStyle077(workbook);
             ApplyLeftColumnBorders(leftColumnStyle, false);
             int firstRow = aitf.BaseIndex - aitf.OriginX;
-            if (aitf.Rows().ovp() >= 2)
+            if (aitf.Rows().GetCount() >= 2)
             {
                 int firstColumn = aitf.ogs - aitf.OriginY;
                 int column = firstColumn;
@@ -502,7 +502,7 @@ namespace Spreadsheet.Borders
         private void ApplyTertiaryRules()
         {
             if (FeatureFlags.atbg(16764)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
             CellStyle headerStyle = ChartStyles.CreateChartStyle084(workbook);
             ApplyHeaderBand(headerStyle);
             CellStyle footerStyle = ChartStyles.CreateChartStyle085(workbook);
@@ -519,7 +519,7 @@ namespace Spreadsheet.Borders
             int firstColumn = aitf.ogs - aitf.OriginY;
             // The header row is row 1 when any row level exists, otherwise row 0.
             int headerRow = 0;
-            if (aitf.Rows().ovp() > 0)
+            if (aitf.Rows().GetCount() > 0)
                 headerRow = 1;
 
             int column;
@@ -559,7 +559,7 @@ namespace Spreadsheet.Borders
             ApplyTotalsRowStyles(totalsStyle);
             CellStyle groupStyle = ChartStyles.CreateChartStyle094(workbook);
             ApplyGroupedBorders(groupStyle, null, null);
-            if (aitf.Columns().ovp() > 1)
+            if (aitf.Columns().GetCount() > 1)
             {
                 // Column totals go one row above the first data row and start one column left of
                 // the first data column. For example, aitf.BaseIndex 4, aitf.OriginX 1 and
@@ -596,7 +596,7 @@ namespace Spreadsheet.Borders
             CellStyle firstLevelStyle = ChartStyles.CreateChartStyle097(workbook, ajs.BorderLineStyle.Medium);
             CellStyle secondLevelStyle = ChartStyles.CreateChartStyle097(workbook, ajs.BorderLineStyle.Thick);
             ApplyRangeBorders(originStyle, firstRow, firstColumn, true);
-            if (aitf.Rows().ovp() > 1)
+            if (aitf.Rows().GetCount() > 1)
             {
                 for (column = firstColumn; column < columnCount; column++)
                 {
@@ -628,7 +628,7 @@ namespace Spreadsheet.Borders
             // early when their flag is set.
             if (FeatureFlags.atbg(16768))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
                 CellStyle gridStyle = ChartStyles.CreateChartStyle101(workbook);
                 ApplyGridCellStyles(gridStyle);
                 CellStyle bandStyle = ChartStyles.CreateChartStyle102(workbook);
@@ -645,7 +645,7 @@ namespace Spreadsheet.Borders
                 CellStyle markerStyle = ChartStyles.CreateChartStyle107(workbook);
                 int firstColumn = aitf.ogs - aitf.OriginY;
                 int headerRow = 0;
-                if (aitf.Rows().ovp() > 0)
+                if (aitf.Rows().GetCount() > 0)
                     headerRow = 1;
 
                 // Unlike the tertiary theme, every data column's header cell gets the marker,
@@ -679,7 +679,7 @@ namespace Spreadsheet.Borders
                 ApplyLeftEdge(leftEdgeStyle);
                 CellStyle bottomEdgeStyle = ChartStyles.CreateChartStyle113(workbook);
                 ApplyBottomEdge(bottomEdgeStyle);
-                if (aitf.Rows().ovp() > 1)
+                if (aitf.Rows().GetCount() > 1)
                 {
                     CellStyle levelStyle = ChartStyles.CreateChartStyle115(workbook);
                     CellStyle subtotalStyle = ChartStyles.CreateChartStyle116(workbook);
@@ -715,7 +715,7 @@ namespace Spreadsheet.Borders
             // Runs only when flag 16772 is set, like the extended theme.
             if (FeatureFlags.atbg(16772))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
                 CellStyle bandStyle = ChartStyles.CreateChartStyle118(workbook);
                 ApplyHeaderBand(bandStyle);
                 ApplyFooterBand(bandStyle);
@@ -725,7 +725,7 @@ namespace Spreadsheet.Borders
                 ApplyBottomBorders(bottomStyle);
                 CellStyle columnHeaderStyle = ChartStyles.CreateChartStyle121(workbook);
                 ApplyColumnHeaderBorders(columnHeaderStyle);
-                if (aitf.Rows().ovp() >= 2)
+                if (aitf.Rows().GetCount() >= 2)
                 {
                     CellStyle levelStyle = ChartStyles.CreateChartStyle122(workbook);
                     int firstColumn = aitf.ogs - aitf.OriginY;
@@ -768,11 +768,11 @@ namespace Spreadsheet.Borders
                 CellStyle separatorStyle = ChartStyles.CreateChartStyle134(workbook);
                 // The separator on the first data row at column 0 is drawn only when there is more
                 // than one column level.
-                if (aitf.Columns().ovp() > 1)
+                if (aitf.Columns().GetCount() > 1)
                     ApplyRangeBorders(separatorStyle, aitf.BaseIndex - aitf.OriginX,
                           0, true);
 
-                if (aitf.Rows().ovp() > 1)
+                if (aitf.Rows().GetCount() > 1)
                 {
                     int firstColumn = aitf.ogs - aitf.OriginY;
                     for (int column = firstColumn; column < columnCount; column++)
@@ -814,8 +814,8 @@ namespace Spreadsheet.Borders
                         // The total-header style goes only on rows that start at level 1 and end
                         // at the deepest column level, and only when there is more than one column
                         // level.
-                        if (levels[0] == 1 && aitf.Columns().ovp() > 1
-                            && levels[levels.Length - 1] == aitf.Columns().ovp())
+                        if (levels[0] == 1 && aitf.Columns().GetCount() > 1
+                            && levels[levels.Length - 1] == aitf.Columns().GetCount())
                         {
                             CellStyle totalHeaderStyle = ChartStyles.CreateChartStyle136(workbook);
                             // The row-header column is the one just left of the first data column.
@@ -830,7 +830,7 @@ namespace Spreadsheet.Borders
 
                 // The cross pass below needs more than two levels on both axes. Returning here
                 // skips only that pass, because every earlier step has already run.
-                if (aitf.Columns().ovp() <= 2 || aitf.Rows().ovp() <= 2)
+                if (aitf.Columns().GetCount() <= 2 || aitf.Rows().GetCount() <= 2)
                     return;
 
                 firstRow = aitf.BaseIndex - aitf.OriginX;
@@ -878,7 +878,7 @@ namespace Spreadsheet.Borders
             // Runs only when flag 16776 is set.
             if (FeatureFlags.atbg(16776))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().kgg();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
                 CellStyle bandStyle = ChartStyles.CreateChartStyle139(workbook);
                 ApplyHeaderBand(bandStyle);
                 ApplyFooterBand(bandStyle);
@@ -892,7 +892,7 @@ namespace Spreadsheet.Borders
                 ApplyBottomBorders(bottomStyle);
                 CellStyle spanStartStyle = ChartStyles.CreateChartStyle141(workbook);
                 // With exactly one row level, the first span uses a different style.
-                if (aitf.Rows().ovp() == 1)
+                if (aitf.Rows().GetCount() == 1)
                     spanStartStyle = ChartStyles.CreateChartStyle142(workbook);
                 CellStyle spanStyle = ChartStyles.CreateChartStyle143(workbook);
                 ApplyColumnSpans(spanStartStyle, spanStyle, spanStyle);
@@ -922,7 +922,7 @@ namespace Spreadsheet.Borders
                     ApplyOutlineBorders(outlineStyle);
                 }
 
-                if (aitf.Rows().ovp() > 1)
+                if (aitf.Rows().GetCount() > 1)
                 {
                     // separatorStyle is replaced here, so the style drawn above applies only to
                     // the two origin separators.
@@ -930,7 +930,7 @@ namespace Spreadsheet.Borders
                     CellStyle secondLevelStyle = ChartStyles.CreateChartStyle154(workbook);
                     CellStyle thirdLevelStyle = ChartStyles.CreateChartStyle155(workbook);
                     int dataRow = aitf.BaseIndex - aitf.OriginX;
-                    if (aitf.Rows().ovp() > 1)
+                    if (aitf.Rows().GetCount() > 1)
                     {
                         firstColumn = aitf.ogs - aitf.OriginY;
                         for (int column = firstColumn; column < columnCount; column++)
@@ -948,7 +948,7 @@ namespace Spreadsheet.Borders
                                     // Level 2 in the second slot marks row 2 only. Level 2 in the
                                     // first slot, below, also draws a separator from the first
                                     // data row down.
-                                    if (aitf.Rows().ovp() >= 3 && indices.Length >= 2 && indices[1] == 2)
+                                    if (aitf.Rows().GetCount() >= 3 && indices.Length >= 2 && indices[1] == 2)
                                     {
                                         DisplayOptions2 options = new DisplayOptions2();
                                         options.ShowRowHeaders = true;
@@ -958,7 +958,7 @@ namespace Spreadsheet.Borders
 
                                     // Level 3 counts in the third slot, or in the second slot when
                                     // the list has only two levels.
-                                    if (aitf.Rows().ovp() >= 4)
+                                    if (aitf.Rows().GetCount() >= 4)
                                         if ((indices.Length >= 3 && indices[2] == 3) || (indices.Length >= 2 && indices[1] == 3))
                                         {
                                             DisplayOptions2 options = new DisplayOptions2();
@@ -969,7 +969,7 @@ namespace Spreadsheet.Borders
 
                                     // A column that opens a level-2 group gets the header style on
                                     // row 2 and a separator through its data rows.
-                                    if (aitf.Rows().ovp() >= 3 && indices[0] == 2)
+                                    if (aitf.Rows().GetCount() >= 3 && indices[0] == 2)
                                     {
                                         DisplayOptions2 options = new DisplayOptions2();
                                         options.ShowRowHeaders = true;
@@ -980,7 +980,7 @@ namespace Spreadsheet.Borders
 
                                     // The same applies for level 3, on row 3, which needs at least
                                     // four row levels.
-                                    if (aitf.Rows().ovp() >= 4 && indices[0] == 3)
+                                    if (aitf.Rows().GetCount() >= 4 && indices[0] == 3)
                                     {
                                         DisplayOptions2 options = new DisplayOptions2();
                                         options.ShowRowHeaders = true;

@@ -25,14 +25,14 @@ namespace Spreadsheet.Borders
                     if (field.IsCollapsed())
                         if (field.IsVisibleMeasure())
                         {
-                            Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(field.ajax[level]);
+                            Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(field.ajax[level]);
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
                                 // A collapsed measure below aitn shows its axis value, the
                                 // atbh(372030) separator, and the header text for its display
                                 // index.
-                                aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372030) + aitf.Headers().ovq(headerIndex).Text());
+                                aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372030) + aitf.Headers().GetAt(headerIndex).Text());
                             }
                             else aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
@@ -47,19 +47,19 @@ namespace Spreadsheet.Borders
                                 if (level == aitn)
                                 {
                                     int headerIndex = field.GetDisplayIndex();
-                                    aitg.hni(row + i, column + level, false).SetText(aitf.Headers().ovq(headerIndex).Text());
+                                    aitg.hni(row + i, column + level, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
                                 }
                                 else
                                 {
                                     int childIndex = field.ajax[level];
-                                    Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(childIndex);
+                                    Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(childIndex);
                                     aitg.hni(row + i, column + level, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
-                        Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(field.ajax[level]);
+                        Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(field.ajax[level]);
                         aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
                     else if (field.IsHidden()) aitg.hni(row + i, column + level, false).SetText(aitf.FormatName());
@@ -69,12 +69,12 @@ namespace Spreadsheet.Borders
                         for (; level < field.Level; level++)
                         {
                             int childIndex = field.ajax[level];
-                            Cells.Cell item = aitf.Columns().ovq(level).Children().ItemAt(childIndex);
+                            Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(childIndex);
                             object value = NormalizeValue(item.Value());
                             // When the previous level's axis entry is both Bold and Refreshing,
                             // the value moves one column left into that level's column. The level
                             // > 0 test keeps ovq(level - 1) in range.
-                            if (level > 0 && aitf.Columns().ovq(level - 1).Bold() && aitf.Columns().ovq(level - 1).Refreshing())
+                            if (level > 0 && aitf.Columns().GetAt(level - 1).Bold() && aitf.Columns().GetAt(level - 1).Refreshing())
                             {
                                 Evaluation2.Cell target = aitg.hni(row + i, column + level - 1, false);
                                 target.SetValue(value);
@@ -114,7 +114,7 @@ namespace Spreadsheet.Borders
                         return;
                     }
                     count = aitf.Headers().Count();
-                    for (int k = 0; k < count; k++) aitg.hni(row, column + k, false).SetText(aitf.Headers().ovq(k).Text());
+                    for (int k = 0; k < count; k++) aitg.hni(row, column + k, false).SetText(aitf.Headers().GetAt(k).Text());
                     return;
                 }
                 for (int i = 0; i < columnItems.Count; i++)
@@ -124,17 +124,17 @@ namespace Spreadsheet.Borders
                     if (field.IsCollapsed())
                         if (field.IsVisibleMeasure())
                         {
-                            Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(field.ajax[level]);
+                            Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(field.ajax[level]);
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
-                                aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372050) + aitf.Headers().ovq(headerIndex).Text());
+                                aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372050) + aitf.Headers().GetAt(headerIndex).Text());
                             }
                             else aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
                         else if (field.IsHidden())
                             if (aitf.Item() == null) aitg.hni(row, column + i, false).SetText(aitf.FormatName());
-                            else aitg.hni(row, column + i, false).SetText(Config2.FeatureFlags.atbh(372056) + aitf.Headers().ovq(field.GetDisplayIndex()).Text());
+                            else aitg.hni(row, column + i, false).SetText(Config2.FeatureFlags.atbh(372056) + aitf.Headers().GetAt(field.GetDisplayIndex()).Text());
                         else
                         {
                             level = field.ajat;
@@ -143,19 +143,19 @@ namespace Spreadsheet.Borders
                                 if (level == aitn)
                                 {
                                     int headerIndex = field.GetDisplayIndex();
-                                    aitg.hni(row + level, column + i, false).SetText(aitf.Headers().ovq(headerIndex).Text());
+                                    aitg.hni(row + level, column + i, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
                                 }
                                 else
                                 {
                                     int childIndex = field.ajax[level];
-                                    Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(childIndex);
+                                    Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(childIndex);
                                     aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
-                        Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(field.ajax[level]);
+                        Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(field.ajax[level]);
                         aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
                     else if (field.IsHidden()) aitg.hni(row + level, column + i, false).SetText(aitf.FormatName());
@@ -165,7 +165,7 @@ namespace Spreadsheet.Borders
                         for (; level < field.Level; level++)
                         {
                             int childIndex = field.ajax[level];
-                            Cells.Cell item = aitf.Rows().ovq(level).Children().ItemAt(childIndex);
+                            Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(childIndex);
                             aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                         }
                     }
@@ -186,7 +186,7 @@ namespace Spreadsheet.Borders
                 Cells.Cell cell = null;
                 for (int level = field.ajat; level < field.Level; level++)
                 {
-                    cell = rows.ovq(level).Children().ItemAt(field.ajax[level]);
+                    cell = rows.GetAt(level).Children().ItemAt(field.ajax[level]);
                     if (cell.Visible())
                     {
                         return true;
@@ -228,10 +228,10 @@ namespace Spreadsheet.Borders
             if (aitf.Headers() != null && aitf.Headers().Count() != 0)
             {
                 if (rowField != null && rowField.IsCollapsed())
-                    return aitf.Headers().ovq(rowField.GetDisplayIndex());
+                    return aitf.Headers().GetAt(rowField.GetDisplayIndex());
                 if (columnField != null && columnField.IsCollapsed())
-                    return aitf.Headers().ovq(columnField.GetDisplayIndex());
-                return aitf.Headers().ovq(0);
+                    return aitf.Headers().GetAt(columnField.GetDisplayIndex());
+                return aitf.Headers().GetAt(0);
             }
             return null;
         }
@@ -266,7 +266,7 @@ namespace Spreadsheet.Borders
                         System.Collections.ArrayList values = new System.Collections.ArrayList();
                         string text = null;
                         int count = 0;
-                        if (columnAxis.Count() > 0 && columnAxis.ovq(0).IsChecked())
+                        if (columnAxis.Count() > 0 && columnAxis.GetAt(0).IsChecked())
                         {
                             int prev = index - 1;
                             for (; prev >= 0; prev--)
@@ -318,7 +318,7 @@ namespace Spreadsheet.Borders
                         // the scan walks back only over non-measure columns and stops at the first
                         // measure column. With level 1, keys starting {3,2} and {3,2} match, but
                         // {3,5} does not.
-                        if (level != columnAxis.Count() - 1 && columnAxis.ovq(level + 1).IsChecked())
+                        if (level != columnAxis.Count() - 1 && columnAxis.GetAt(level + 1).IsChecked())
                         {
                             int prev = index - 1;
                             for (; prev >= 0; prev--)
@@ -434,7 +434,7 @@ namespace Spreadsheet.Borders
                     // Strikethrough. Its rows then come from PendingWires, and any other such row
                     // field writes nothing.
                     if (sourceRows == null)
-                        if (!rowField.IsVisibleMeasure() && rowField.GetSortIndex() < aitf.Columns().Count() && aitf.Columns().ovq(rowField.GetSortIndex()).Strikethrough())
+                        if (!rowField.IsVisibleMeasure() && rowField.GetSortIndex() < aitf.Columns().Count() && aitf.Columns().GetAt(rowField.GetSortIndex()).Strikethrough())
                             sourceRows = FilterMatchingRows(PendingWires, rowField, aitm == (awt.AxisKind)1, aitf.Columns());
                         else
                             return;
@@ -508,7 +508,7 @@ namespace Spreadsheet.Borders
                     int[] rowKey = new int[4 + aitf.Columns().Count()];
                     for (int i = 0; i < aitf.Columns().Count(); i++)
                     {
-                        Sessions.TreeItem item = aitf.Columns().ovq(i);
+                        Sessions.TreeItem item = aitf.Columns().GetAt(i);
                         if (item.IsPlaceholder()) hasPlaceholder = true;
                         rowKey[4 + i] = 32767;
                     }
@@ -529,7 +529,7 @@ namespace Spreadsheet.Borders
                     int[] columnKey = new int[4 + aitf.Rows().Count()];
                     for (int i = 0; i < aitf.Rows().Count(); i++)
                     {
-                        Sessions.TreeItem item = aitf.Rows().ovq(i);
+                        Sessions.TreeItem item = aitf.Rows().GetAt(i);
                         // hasPlaceholder is not reset, so a placeholder among Columns() also
                         // reaches the Rows() walk.
                         if (item.IsPlaceholder()) hasPlaceholder = true;
@@ -596,7 +596,7 @@ namespace Spreadsheet.Borders
             int start = originX + 1;
             // start falls back to originX in three cases: layout variant 0, omu() false, or a
             // single Rows() entry with Index -2 while ohj is set and IsDirty() is false.
-            if (GetLayoutVariant() == 0 || !aitf.omu() || (aitf.Rows().Count() == 1 && aitf.Rows().ovq(0).Index == -2 && aitf.ohj && !aitf.IsDirty()))
+            if (GetLayoutVariant() == 0 || !aitf.omu() || (aitf.Rows().Count() == 1 && aitf.Rows().GetAt(0).Index == -2 && aitf.ohj && !aitf.IsDirty()))
                 start = originX;
             if (aitt)
             {
@@ -732,7 +732,7 @@ namespace Spreadsheet.Borders
                         // moves on.
                         routes.Add(aitx);
                         aitx++;
-                        Sessions.TreeItem item = rows.ovq(depth);
+                        Sessions.TreeItem item = rows.GetAt(depth);
                         if (item.Underlined())
                         {
                             cellValues[aitx] = Config2.FeatureFlags.atbh(372212);
@@ -741,7 +741,7 @@ namespace Spreadsheet.Borders
                     }
                     else
                     {
-                        Sessions.TreeItem item = rows.ovq(depth);
+                        Sessions.TreeItem item = rows.GetAt(depth);
                         string label = (string)cellValues[aitx];
                         if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372226)))
                             cellValues[aitx] = label + Config2.FeatureFlags.atbh(372252) + (depth + 1);
@@ -780,7 +780,7 @@ namespace Spreadsheet.Borders
                 if (depth + 1 <= rows.Count())
                 {
                     // depth is at least 1 here, so parent index depth - 1 is in range.
-                    Sessions.TreeItem parent = rows.ovq(depth - 1);
+                    Sessions.TreeItem parent = rows.GetAt(depth - 1);
                     if (!parent.IsFlagsClear())
                     {
                         if (aitm == (awt.AxisKind)1)
@@ -892,7 +892,7 @@ namespace Spreadsheet.Borders
                     }
                     if (depth + 1 <= rows.Count())
                     {
-                        Sessions.TreeItem parent = rows.ovq(depth - 1);
+                        Sessions.TreeItem parent = rows.GetAt(depth - 1);
                         if (!parent.IsFlagsClear())
                         {
                             if (aitm == (awt.AxisKind)2)

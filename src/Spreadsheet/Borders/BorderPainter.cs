@@ -88,7 +88,7 @@ namespace Spreadsheet.Borders
 			// When all three lists are empty, the method returns before currentAxis,
 			// currentImageIndex and columnSpan are touched. columnSpan therefore stays at the 1
 			// set by the constructor.
-			if (document.Rows().ovp() == 0 && document.Columns().ovp() == 0 && document.Headers().ovp() == 0)
+			if (document.Rows().GetCount() == 0 && document.Columns().GetCount() == 0 && document.Headers().GetCount() == 0)
 			{
 				isEmpty = true;
 				flatLayout = true;
@@ -98,17 +98,17 @@ namespace Spreadsheet.Borders
 			{
 				showHeaders = true;
 				// Headers are hidden only when there are none and GetUseStyle is false.
-				if(document.Headers().ovp() == 0 && !document.GetUseStyle())
+				if(document.Headers().GetCount() == 0 && !document.GetUseStyle())
 					showHeaders = false;
 				// flatLayout ends up false only when all of these hold: the border style is not
 				// ssa, there is exactly one row, there is more than one header, and Item() is that
 				// row. Every other case is flat.
 				if(document.GetBorderStyle() == States.AssemblyKind.ssa)
 					flatLayout = true;
-				else if (document.Rows().ovp() == 0)
+				else if (document.Rows().GetCount() == 0)
 					flatLayout = true;
-				else if (document.Rows().ovp() == 1)
-					if (document.Headers().ovp() > 1 && document.Item() == document.Rows().ovq(0))
+				else if (document.Rows().GetCount() == 1)
+					if (document.Headers().GetCount() > 1 && document.Item() == document.Rows().GetAt(0))
 						flatLayout = false;
 					else
 						flatLayout = true;
@@ -127,9 +127,9 @@ namespace Spreadsheet.Borders
 				
 				// The break leaves only the answer loop, so every column question is still
 				// visited. These flags are only ever set to true.
-				for(int i =0; i< document.Columns().ovp(); i++)
+				for(int i =0; i< document.Columns().GetCount(); i++)
 				{
-					Sessions.TreeItem question = document.Columns().ovq(i);
+					Sessions.TreeItem question = document.Columns().GetAt(i);
 					for (int j = 0; j < question.Children().Count(); j++)
 					{
 						Cells.Cell reponse = question.Children().ItemAt(j);
@@ -142,9 +142,9 @@ namespace Spreadsheet.Borders
 					}
 				}
 
-				for(int i =0; i< document.Rows().ovp(); i++)
+				for(int i =0; i< document.Rows().GetCount(); i++)
 				{
-					Sessions.TreeItem question = document.Rows().ovq(i);
+					Sessions.TreeItem question = document.Rows().GetAt(i);
 					for (int j = 0; j < question.Children().Count(); j++)
 					{
 						Cells.Cell reponse = question.Children().ItemAt(j);
@@ -161,16 +161,16 @@ namespace Spreadsheet.Borders
 
 			// columnSpan starts at 1 and grows by one for each column, except the last, that is
 			// not both Bold and Refreshing. Example: three columns with none Bold gives 3.
-			for (int i = 0; i < document.Columns().ovp(); i++)
+			for (int i = 0; i < document.Columns().GetCount(); i++)
 			{
-				Sessions.TreeItem question = document.Columns().ovq(i);
+				Sessions.TreeItem question = document.Columns().GetAt(i);
 				if (!question.Bold() || !question.Refreshing())
-					if (i != document.Columns().ovp() - 1)
+					if (i != document.Columns().GetCount() - 1)
 						columnSpan++;
 			}
 			// The span drops to 0 only when it is still 1 and there are no headers, in addition to
 			// the document and host checks.
-			if (!document.IsDirty() && document.Host.opd.hgi().kir() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().ovp() == 0)
+			if (!document.IsDirty() && document.Host.opd.hgi().kir() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().GetCount() == 0)
 				columnSpan = 0;
 		}
 		#endregion
@@ -223,12 +223,12 @@ namespace Spreadsheet.Borders
 			
 			if (iCol >= document.OriginX && iCol <= document.EndX && iLigne >= document.OriginY && iLigne <= document.EndY) 
 				nomZone = true;
-			if (document.Footers().ovp() > 0)
+			if (document.Footers().GetCount() > 0)
 			{
 				// The footer strip covers columns OriginX - count - 1 through OriginX - 2, on the
 				// two rows OriginY and OriginY + 1. Column OriginX - 1 stays outside it. Example:
 				// OriginX 10 with three footers gives columns 6 to 8.
-				int HIntermMin = document.OriginX - document.Footers().ovp() - 1;
+				int HIntermMin = document.OriginX - document.Footers().GetCount() - 1;
 				int HIntermMax = document.OriginX - 2;
 				int VIntermMin = document.OriginY; 
 				int VIntermMax = document.OriginY + 1;
@@ -268,11 +268,11 @@ namespace Spreadsheet.Borders
 					msgCant.items = GMT;
 					// Level is the footer index. With OriginX 10 and three footers, column 6 gives
 					// 0 and column 8 gives 2, so Level stays within 0..count-1.
-					GMT.Level = (byte) (iCol - (document.OriginX - 1 - document.Footers().ovp()));
+					GMT.Level = (byte) (iCol - (document.OriginX - 1 - document.Footers().GetCount()));
 					GMT.SetLowBits(4);
 					GMT.SetBit9(false);
 					GMT.SetBit10(true);
-					GMT.Priority = (byte) document.Footers().ovq(GMT.Level).RootItemId();
+					GMT.Priority = (byte) document.Footers().GetAt(GMT.Level).RootItemId();
 					GMT.SetHighNibble(5);
 
 					ApplyRegionStyle(msgCant);
@@ -294,7 +294,7 @@ namespace Spreadsheet.Borders
 					App.Control.ControlState msgCell = new App.Control.ControlState();
 					GMT.Items.Add(msgCell);
 					msgCell.SetOptions(1);
-					msgCell.SetStatusCode((ushort) document.Footers().ovq(iCol - (document.OriginX - 1 - document.Footers().ovp())).RootItemId());
+					msgCell.SetStatusCode((ushort) document.Footers().GetAt(iCol - (document.OriginX - 1 - document.Footers().GetCount())).RootItemId());
 
 					ApplyRegionStyle(msgCant);
 					#endregion
@@ -302,13 +302,13 @@ namespace Spreadsheet.Borders
 				return;
 			}
 
-			if (document.Rows().ovp() > 0)
+			if (document.Rows().GetCount() > 0)
 			{
 				#region 7.3.4.3 Choix d'une réponse de type caractère
 				// When columns exist, column BaseIndex - 1 is left out because the horizontal
 				// question handlers below claim it.
 				int lastColumnIndex = document.BaseIndex - 2;
-				if (document.Columns().ovp() == 0)
+				if (document.Columns().GetCount() == 0)
 					lastColumnIndex = document.BaseIndex - 1;
 				if(iCol >= document.OriginX && iCol <= lastColumnIndex && iLigne >= document.OriginY && iLigne <= document.ogs - 1)
 				{
@@ -338,7 +338,7 @@ namespace Spreadsheet.Borders
 
 				#region 7.3.4.4 Choix d'une question de type texte dans la première colonne
 				// With ogs 5 and three row questions, rows 5 to 7 map to Level 0 to 2.
-				if (iCol == document.OriginX && iLigne >= document.ogs && iLigne <= document.ogs + document.Rows().ovp() - 1)
+				if (iCol == document.OriginX && iLigne >= document.ogs && iLigne <= document.ogs + document.Rows().GetCount() - 1)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
@@ -351,7 +351,7 @@ namespace Spreadsheet.Borders
 					GMT.SetHighNibble(5);
 					GMT.Level = (byte) (iLigne - document.ogs);
 					GMT.SetLowBits(2);
-					GMT.Priority = (byte) document.Rows().ovq(GMT.Level).RootItemId();
+					GMT.Priority = (byte) document.Rows().GetAt(GMT.Level).RootItemId();
 
 					ApplyRegionStyle(msgCant);	
 					return;
@@ -361,7 +361,7 @@ namespace Spreadsheet.Borders
 				#region 7.3.4.5 Choix d'une réponse de type caractère dans la première colonne
 				// These are the rows after the row-question block, up to EndY. With ogs 5 and
 				// three row questions, row 8 gives Pattern 0.
-				if (iCol == document.OriginX && iLigne >= document.ogs + document.Rows().ovp() && iLigne <= document.EndY)
+				if (iCol == document.OriginX && iLigne >= document.ogs + document.Rows().GetCount() && iLigne <= document.EndY)
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
@@ -376,7 +376,7 @@ namespace Spreadsheet.Borders
 					byte tmp3;
 					GMT.Mode = 0;
 					GMT.Style = tmp3 = 0;
-					GMT.Pattern = tmp3 = (byte) (iLigne - document.ogs - document.Rows().ovp());
+					GMT.Pattern = tmp3 = (byte) (iLigne - document.ogs - document.Rows().GetCount());
 					GMT.Weight = tmp3;
 
 					ApplyRegionStyle(msgCant);
@@ -429,7 +429,7 @@ namespace Spreadsheet.Borders
 								{
 									App.Control.ControlState msgCell = new App.Control.ControlState();	
 									GMT.Items.Add(msgCell);
-									msgCell.SetStatusCode((ushort) document.Rows().ovq(l7).RootItemId());
+									msgCell.SetStatusCode((ushort) document.Rows().GetAt(l7).RootItemId());
 									msgCell.SetShiftedExtendedBits((byte) l7);
 									msgCell.SetExtendedBits(2);
 									msgCell.SetStatusFlag(true);
@@ -471,7 +471,7 @@ namespace Spreadsheet.Borders
 								{
 									App.Control.ControlState msgCell = new App.Control.ControlState();	
 									GMT.Items.Add(msgCell);
-									msgCell.SetStatusCode((ushort) document.Rows().ovq(l6).RootItemId());
+									msgCell.SetStatusCode((ushort) document.Rows().GetAt(l6).RootItemId());
 									msgCell.SetShiftedExtendedBits((byte) l6);
 									msgCell.SetExtendedBits(2);
 									msgCell.SetStatusFlag(true);		
@@ -504,7 +504,7 @@ namespace Spreadsheet.Borders
 			#region 7.3.4.7 Choix d'une question horizontale dans la dernière ligne
 			// This applies only when there are no rows, there are some columns, and the current
 			// axis is not unj. Level is the row offset from ogs.
-			if (document.Rows().ovp() == 0 && document.Columns().ovp() > 0 && currentAxis != Axes2.AxisKind.unj && iCol == document.BaseIndex - 1 && iLigne >= document.ogs)
+			if (document.Rows().GetCount() == 0 && document.Columns().GetCount() > 0 && currentAxis != Axes2.AxisKind.unj && iCol == document.BaseIndex - 1 && iLigne >= document.ogs)
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
@@ -521,7 +521,7 @@ namespace Spreadsheet.Borders
 			}
 			#endregion
 
-			if (document.Columns().ovp() > 0)
+			if (document.Columns().GetCount() > 0)
 			{
 				#region 7.3.4.8 Choix d'une question horizontale dans la première ligne
 				// Rows above ogs in column BaseIndex - 1 select a column question. Level is the
@@ -539,7 +539,7 @@ namespace Spreadsheet.Borders
 					GMT.SetHighNibble(5);
 					GMT.Level = (byte) (iLigne - document.OriginY);
 					GMT.SetLowBits(1);
-					GMT.Priority = (byte) document.Columns().ovq(GMT.Level).RootItemId();
+					GMT.Priority = (byte) document.Columns().GetAt(GMT.Level).RootItemId();
  
 					ApplyRegionStyle(msgCant);
 					return;
@@ -589,7 +589,7 @@ namespace Spreadsheet.Borders
 							{
 								App.Control.ControlState msgCell = new App.Control.ControlState();	
 								GMT.Items.Add(msgCell);
-								msgCell.SetStatusCode((ushort) document.Columns().ovq(l8).RootItemId());
+								msgCell.SetStatusCode((ushort) document.Columns().GetAt(l8).RootItemId());
 								msgCell.SetShiftedExtendedBits((byte) l8);
 								msgCell.SetExtendedBits(1);
 								msgCell.SetStatusFlag(true);
@@ -612,7 +612,7 @@ namespace Spreadsheet.Borders
 							}
 							// The extended bits are also set when the deepest emitted level is a
 							// Bold column other than the last column.
-							if (isCds || (iop < document.Columns().ovp() - 1 && document.Columns().ovq(iop).Bold()))
+							if (isCds || (iop < document.Columns().GetCount() - 1 && document.Columns().GetAt(iop).Bold()))
 							{
 								GMT.SetBit8(true);
 								byte tmp61;
@@ -638,7 +638,7 @@ namespace Spreadsheet.Borders
 							{
 								App.Control.ControlState msgCell = new App.Control.ControlState();	
 								GMT.Items.Add(msgCell);
-								msgCell.SetStatusCode((ushort) document.Columns().ovq(l7).RootItemId());
+								msgCell.SetStatusCode((ushort) document.Columns().GetAt(l7).RootItemId());
 								msgCell.SetShiftedExtendedBits((byte) l7);
 								msgCell.SetExtendedBits(1);
 								msgCell.SetStatusFlag(true);		
@@ -667,7 +667,7 @@ namespace Spreadsheet.Borders
 
 			// This is the counterpart for a table with rows and no columns: the single cell at
 			// BaseIndex on row ogs - 1. It is skipped when the current axis is unk.
-			if (document.Columns().ovp()==0 && document.Rows().ovp() > 0 && currentAxis != Axes2.AxisKind.unk && iCol == document.BaseIndex && iLigne == document.ogs - 1)
+			if (document.Columns().GetCount()==0 && document.Rows().GetCount() > 0 && currentAxis != Axes2.AxisKind.unk && iCol == document.BaseIndex && iLigne == document.ogs - 1)
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
@@ -684,7 +684,7 @@ namespace Spreadsheet.Borders
 				return;
 			}
 
-			if (document.Columns().ovp() > 0 || document.Rows().ovp() > 0)
+			if (document.Columns().GetCount() > 0 || document.Rows().GetCount() > 0)
 			{
 				#region 7.3.4.10 Choix d'une réponse numérique
 				if (iCol >= document.BaseIndex && iLigne >= document.ogs)
@@ -703,7 +703,7 @@ namespace Spreadsheet.Borders
 					GMT.SetBit9(true);
 					GMT.SetBit10(false);
 
-					if (iCQ < leftGroups.Count && document.Columns().ovp() > 0)
+					if (iCQ < leftGroups.Count && document.Columns().GetCount() > 0)
 					{
 						Fields2.FieldDescriptor cstTemoinQ = (Fields2.FieldDescriptor) leftGroups[iCQ];
 						if (cstTemoinQ.Kind == FieldKinds.ItemKind.skh)
@@ -714,7 +714,7 @@ namespace Spreadsheet.Borders
 							{
 								App.Control.ControlState msgCell = new App.Control.ControlState();	
 								GMT.Items.Add(msgCell);
-								msgCell.SetStatusCode((ushort) document.Columns().ovq(l6).RootItemId());
+								msgCell.SetStatusCode((ushort) document.Columns().GetAt(l6).RootItemId());
 								msgCell.SetShiftedExtendedBits((byte) l6);
 								msgCell.SetExtendedBits(1);
 								if (l6 == cstTemoinQ.Level - 1)
@@ -737,7 +737,7 @@ namespace Spreadsheet.Borders
 							}
 						}
 					}
-					if (iQD < rowGroups.Count && document.Rows().ovp() > 0) 
+					if (iQD < rowGroups.Count && document.Rows().GetCount() > 0) 
 					{
 						Fields2.FieldDescriptor cstTemoinC = (Fields2.FieldDescriptor) rowGroups[iQD];
 						if (cstTemoinC.Kind == FieldKinds.ItemKind.skh)
@@ -748,7 +748,7 @@ namespace Spreadsheet.Borders
 							{
 								App.Control.ControlState msgCell = new App.Control.ControlState();	
 								GMT.Items.Add(msgCell);
-								msgCell.SetStatusCode((ushort) document.Rows().ovq(l6).RootItemId());
+								msgCell.SetStatusCode((ushort) document.Rows().GetAt(l6).RootItemId());
 								msgCell.SetShiftedExtendedBits((byte) l6);
 								msgCell.SetExtendedBits(2);
 								if (l6 == cstTemoinC.Level - 1)
@@ -785,17 +785,17 @@ namespace Spreadsheet.Borders
 		{
 			int iTmp = 0;
 			int l9;
-			for (l9 = 0; l9 < document.Columns().ovp() - 1; l9++)
+			for (l9 = 0; l9 < document.Columns().GetCount() - 1; l9++)
 			{
-				if (!document.Columns().ovq(l9).Bold() || !document.Columns().ovq(l9).Refreshing())
+				if (!document.Columns().GetAt(l9).Bold() || !document.Columns().GetAt(l9).Refreshing())
 				{
 					iTmp++;
 					if (iTmp > iLigne)
 						break;
 				}
 			}
-			if (l9 >= document.Columns().ovp() - 1)
-				return document.Columns().ovp() - 1;
+			if (l9 >= document.Columns().GetCount() - 1)
+				return document.Columns().GetCount() - 1;
 			return l9;
 		}
 		#endregion
@@ -877,16 +877,16 @@ namespace Spreadsheet.Borders
 
 			// With no columns but some rows and headers, none of the branches below match, and
 			// execution continues to the link-based path after this block.
-			if (document.Rows().ovp() == 0 || document.Columns().ovp() == 0)
+			if (document.Rows().GetCount() == 0 || document.Columns().GetCount() == 0)
 			{
 				// le cas Bloc reponses seul a ete traite
-				if (document.Headers().ovp() == 0)
+				if (document.Headers().GetCount() == 0)
 				{
 					shtContainer.rhd().Clear();
 					return;
 				}
 				// Nom definis dans un bloc nom seul
-				if (document.Rows().ovp() == 0 && document.Columns().ovp() == 0)
+				if (document.Rows().GetCount() == 0 && document.Columns().GetCount() == 0)
 				{
 					// Entry 0 is reused when present and created otherwise. The same pattern
 					// repeats for every entry written below.
@@ -913,7 +913,7 @@ namespace Spreadsheet.Borders
 					return;
 				}
 				// Nom et réponses standard seul
-				if (document.Rows().ovp() == 0)
+				if (document.Rows().GetCount() == 0)
 				{
 					// le cas template de nom seul a ete traite
 					if (shtContainer.rhd().Count > 1)
@@ -945,7 +945,7 @@ namespace Spreadsheet.Borders
 							for (int l3 = cstTemoin.ajat; l3 < cstTemoin.Level; l3++)
 							{
 								int iCbmp = cstTemoin.ajax[l3];
-								Cells.Cell cbmTemoin = document.Columns().ovq(l3).Children().ItemAt(iCbmp);
+								Cells.Cell cbmTemoin = document.Columns().GetAt(l3).Children().ItemAt(iCbmp);
 								if (cbmTemoin.Value() != null)
 								{
 									// Each value of a segment whose ajat is the last column closes
@@ -953,7 +953,7 @@ namespace Spreadsheet.Borders
 									// [A, sep, B] becomes "B" + sep + "A". Values from other
 									// segments are queued with a separator and carried into the
 									// next group.
-									if (cstTemoin.ajat + 1 == document.Columns().ovp())
+									if (cstTemoin.ajat + 1 == document.Columns().GetCount())
 									{
 										// add up the rest
 										picl1ListTu.Add(cbmTemoin.Value().ToString());
@@ -976,7 +976,7 @@ namespace Spreadsheet.Borders
 					for (int k = 0; k < bottomGroups.Count; k++)
 					{
 						Fields2.FieldDescriptor msCST = (Fields2.FieldDescriptor) bottomGroups[k];
-						if (msCST.Kind != FieldKinds.ItemKind.skj && msCST.Level == document.Columns().ovp() && msCST.Kind != FieldKinds.ItemKind.skh)
+						if (msCST.Kind != FieldKinds.ItemKind.skj && msCST.Level == document.Columns().GetCount() && msCST.Kind != FieldKinds.ItemKind.skh)
 						{
 							Sessions.TreeItem qns2 = GetSummaryField(msCST, null);
 							System.Collections.ArrayList msGA = FilterMatchingRows(msCST.Members, msCST, currentAxis == Axes2.AxisKind.unj, document.Columns());
@@ -1026,7 +1026,7 @@ namespace Spreadsheet.Borders
 					}
 					// The name range skips its first row when columns exist, unless the only row
 					// has Index -2.
-					if (document.Columns().ovp() != 0 && !(document.Rows().ovp() == 1 && document.Rows().ovq(0).Index == -2))
+					if (document.Columns().GetCount() != 0 && !(document.Rows().GetCount() == 1 && document.Rows().GetAt(0).Index == -2))
 						msPropriete1.sfb(FormatLabelKey(true, forLang, QBNom2.RowStart + 1, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
 					else
 						msPropriete1.sfb(FormatLabelKey(true, forLang, QBNom2.RowStart, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
@@ -1036,7 +1036,7 @@ namespace Spreadsheet.Borders
 					for (int l1 = 0; l1 < cstTemoin2.Level; l1++)
 					{
 						l3 = cstTemoin2.ajax[l1];
-						Cells.Cell cbmTemoin1 = document.Rows().ovq(l1).Children().ItemAt(l3);
+						Cells.Cell cbmTemoin1 = document.Rows().GetAt(l1).Children().ItemAt(l3);
 						if (cbmTemoin1.Value() != null)
 						{
 							msData.Append(cbmTemoin1.Value().ToString());
@@ -1046,8 +1046,8 @@ namespace Spreadsheet.Borders
 							if (cstTemoin2.Level > 0 && l1 != cstTemoin2.Level - 1)
 								msData.Append(Config2.FeatureFlags.atbh(368242));
 						}
-						else if (cbmTemoin1.rowItem != null && cbmTemoin1.rowItem.Index < document.Headers().ovp())
-							msData.Append(document.Headers().ovq(cbmTemoin1.rowItem.Index).Text());
+						else if (cbmTemoin1.rowItem != null && cbmTemoin1.rowItem.Index < document.Headers().GetCount())
+							msData.Append(document.Headers().GetAt(cbmTemoin1.rowItem.Index).Text());
 					}
 					msPropriete1.sdl = msData.ToString();
 					System.Collections.ArrayList picl1ListTu1 = new System.Collections.ArrayList();
@@ -1060,10 +1060,10 @@ namespace Spreadsheet.Borders
 							for (int l4 = cstTemoin3.ajat; l4 < cstTemoin3.Level; l4++)
 							{
 								int iCbmp = cstTemoin3.ajax[l4];
-								Cells.Cell cbmTemoin1 = document.Columns().ovq(l4).Children().ItemAt(iCbmp);
+								Cells.Cell cbmTemoin1 = document.Columns().GetAt(l4).Children().ItemAt(iCbmp);
 								if (cbmTemoin1.Value() != null)
 								{
-									if (cstTemoin3.ajat + 1 == document.Columns().ovp())
+									if (cstTemoin3.ajat + 1 == document.Columns().GetCount())
 									{
 										// add up the rest
 										picl1ListTu1.Add(cbmTemoin1.Value().ToString());
@@ -1083,7 +1083,7 @@ namespace Spreadsheet.Borders
 					for (int k = 0; k < bottomGroups.Count; k++)
 					{
 						Fields2.FieldDescriptor msCST = (Fields2.FieldDescriptor) bottomGroups[k];
-						if (msCST.Kind != FieldKinds.ItemKind.skj && msCST.Level == document.Columns().ovp() && msCST.Kind != FieldKinds.ItemKind.skh)
+						if (msCST.Kind != FieldKinds.ItemKind.skj && msCST.Level == document.Columns().GetCount() && msCST.Kind != FieldKinds.ItemKind.skh)
 						{
 							// columnItems is indexed by the link position j, not by iShift, so it
 							// needs an entry at every qualifying link position.

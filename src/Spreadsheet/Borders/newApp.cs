@@ -8,7 +8,7 @@ namespace Spreadsheet.Borders {
 
         private void BuildNodes(PivotNodes.PivotNode parent, Rows.RowCollection axis, int level, bool releaseRecords)
         {
-            Sessions.TreeItem item = axis.ovq(level);
+            Sessions.TreeItem item = axis.GetAt(level);
             Grouping2.CellGroup cells = item.Children();
             bool placeholder = item.IsPlaceholder();
             int[] order = null;
@@ -108,7 +108,7 @@ namespace Spreadsheet.Borders {
             }
             if (item.Draggable()) {
                 int headerIndex = item.Padding();
-                Sessions.TreeItem header = aitf.Headers().ovq(headerIndex);
+                Sessions.TreeItem header = aitf.Headers().GetAt(headerIndex);
                 PrunePivotNodes(header, parent, item.Droppable(), item.Spacing());
             }
             if (aitf.GetTag() != null && aitf.GetTag().Count > 0) {
@@ -117,7 +117,7 @@ namespace Spreadsheet.Borders {
                     int ordinal = model.ordinal;
                     int rowIndex = model.RowIndex();
                     if (aitf.Headers().Count() != 0) {
-                        Sessions.TreeItem header = aitf.Headers().ovq(rowIndex);
+                        Sessions.TreeItem header = aitf.Headers().GetAt(rowIndex);
                         Spreadsheet2.Range2 range = model.Formula();
                         if (ordinal == item.ItemId()) {
                             // Styles other than CONSOLIDATE and SUBTOTAL are value filters applied
@@ -181,7 +181,7 @@ namespace Spreadsheet.Borders {
                 // go in rows 6, 7 and 8, with the value one column right of OriginY.
                 int firstRow = aitf.OriginX - aitf.oil - 1;
                 for (int i = 0; i < aitf.oil; i++) {
-                    Sessions.TreeItem item = aitf.Footers().ovq(i);
+                    Sessions.TreeItem item = aitf.Footers().GetAt(i);
                     if (item.Weight() != 32765) {
                         // A single item's value is written when the field is not selected or
                         // exactly one item lies outside the selected count; otherwise the
@@ -213,7 +213,7 @@ namespace Spreadsheet.Borders {
         private void ComputeOrders()
         {
             for (int i = 0; i < aitf.Rows().Count(); i++) {
-                Sessions.TreeItem item = aitf.Rows().ovq(i);
+                Sessions.TreeItem item = aitf.Rows().GetAt(i);
                 if (item.Collapsible() && item.IndentLevel() == -1) {
                     if (aius == null)
                         aius = new int[aitl.Length][];
@@ -223,7 +223,7 @@ namespace Spreadsheet.Borders {
                 }
             }
             for (int i = 0; i < aitf.Columns().Count(); i++) {
-                Sessions.TreeItem item = aitf.Columns().ovq(i);
+                Sessions.TreeItem item = aitf.Columns().GetAt(i);
                 if (item.Collapsible() && item.IndentLevel() == -1) {
                     if (aiut == null)
                         aiut = new int[aitl.Length][];
@@ -358,7 +358,7 @@ namespace Spreadsheet.Borders {
             if (count < 0) {
                 count = 0;
                 for (int i = 0; i < aitf.Footers().Count(); i++) {
-                    Sessions.TreeItem item = aitf.Footers().ovq(i);
+                    Sessions.TreeItem item = aitf.Footers().GetAt(i);
                     if (item.Weight() >= 0 && item.Weight() < item.Children().CellCount())
                         count++;
                 }
@@ -369,7 +369,7 @@ namespace Spreadsheet.Borders {
             int[][] indexes = new int[count][];
             count = 0;
             for (int i = 0; i < aitf.Footers().Count(); i++) {
-                Sessions.TreeItem item = aitf.Footers().ovq(i);
+                Sessions.TreeItem item = aitf.Footers().GetAt(i);
                 if (item.Weight() >= 0 && item.Weight() < item.Children().CellCount()) {
                     global::Cells.Cell cell = item.Children().ItemAt(item.Weight());
                     // Each entry is a pair: [0] is the field id and [1] is the index of the chosen
@@ -396,13 +396,13 @@ namespace Spreadsheet.Borders {
                     Fields2.FieldDescriptor rowField = (Fields2.FieldDescriptor)bottomGroups[aiue];
                     Fields2.FieldDescriptor columnField = (Fields2.FieldDescriptor)columnItems[data.mrb];
                     System.Collections.ArrayList rows = new System.Collections.ArrayList();
-                    if (aitf.Items().ovq(segment.ailb).Kind == Axes2.AxisKind.XLColumns)
+                    if (aitf.Items().GetAt(segment.ailb).Kind == Axes2.AxisKind.XLColumns)
                         rows = FilterMatchingRows(rowField.Members, rowField, aitm == Axes2.AxisKind.XLColumns, aitf.Columns());
                     else
                         rows = FilterMatchingRows(rowField.Members, columnField, aitm == Axes2.AxisKind.XLRows, aitf.Rows());
                     int count = 0;
                     bool hasText = false;
-                    Sessions.TreeItem item = aitf.Items().ovq(data.mrk());
+                    Sessions.TreeItem item = aitf.Items().GetAt(data.mrk());
                     System.Collections.ArrayList values = Collectors.ValueCollector.CollectValues(rows, false, item, aitl, item.Alignment(), aitf.Model, 0, null, out count, out hasText);
                     return Aggregates.Aggregator.Aggregate(item.Alignment(), count, values, hasText);
                 }
@@ -415,9 +415,9 @@ namespace Spreadsheet.Borders {
         {
             if (data == null)
                 return null;
-            App.Charting.Expressions.FormulaNode formula = aitg.GetPageSetup().lfl().BuildFormula(null, data, 0);
+            App.Charting.Expressions.FormulaNode formula = aitg.GetPageSetup().GetFormulaService().BuildFormula(null, data, 0);
             if (formula != null) {
-                EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(aitg.GetPageSetup().ldg());
+                EngineRouter.EngineWrapper engine = new EngineRouter.EngineWrapper(aitg.GetPageSetup().GetWorkbook());
                 return engine.EvaluateFormula(formula, null);
             }
             return null;
@@ -444,10 +444,10 @@ namespace Spreadsheet.Borders {
 
         private void ReorderNodes(PivotNodes.PivotNode parent, Rows.RowCollection axis, int level)
         {
-            Sessions.TreeItem item = axis.ovq(level);
+            Sessions.TreeItem item = axis.GetAt(level);
             int headerIndex = item.Padding();
             if (headerIndex < aitf.Headers().Count() && headerIndex >= 0) {
-                Sessions.TreeItem header = aitf.Headers().ovq(headerIndex);
+                Sessions.TreeItem header = aitf.Headers().GetAt(headerIndex);
                 // Children are ranked by their value under the header item; the Movable flag is
                 // passed as the direction.
                 Ranking2.ResultIndex ranking = new Ranking2.ResultIndex(true, item.Movable());
@@ -476,7 +476,7 @@ namespace Spreadsheet.Borders {
             // when there are several headers, and must not carry the SUBTOTAL or CONSOLIDATE
             // flags.
             if (axis.Count() > 1) {
-                Sessions.TreeItem last = axis.ovq(axis.Count() - 1);
+                Sessions.TreeItem last = axis.GetAt(axis.Count() - 1);
                 if (aitf.Headers().Count() > 1 && last == aitf.Item())
                     return false;
                 if (last.HasFlag(Flags3.AccessFlag.SUBTOTAL))

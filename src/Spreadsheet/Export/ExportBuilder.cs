@@ -44,7 +44,7 @@ namespace Spreadsheet.Export {
                 builder.siteBuilder = siteBuilder;
                 builder.AddDefaultFormats();
                 builder.AddDefaultBorders();
-                styles = siteBuilder.project.kgg().method_58();
+                styles = siteBuilder.project.Worksheets().method_58();
                 style = styles.ngu(0);
                 // AddCell chooses the record list from HasSheetIndex. Style 0 is marked false here
                 // and style 15 true below.

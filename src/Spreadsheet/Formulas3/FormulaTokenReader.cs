@@ -131,20 +131,20 @@ namespace Spreadsheet.Formulas3
         /// </summary>
         internal static string[] ReadSheetNames(Workbook2 workbook, int index, out int bookIndex)
         {
-            bookIndex = workbook.method_32().ufo(index);
-            int sheetIndex = workbook.method_32().ufp(index);
+            bookIndex = workbook.method_32().GetSheetAt(index);
+            int sheetIndex = workbook.method_32().GetFirstAt(index);
             string[] names = new string[2];
             if (bookIndex == workbook.method_36())
             {
                 if (sheetIndex >= 0 && sheetIndex < workbook.Count)
-                    names[1] = workbook.ldh(sheetIndex).Name();
+                    names[1] = workbook.GetSheet(sheetIndex).Name();
                 else
                     names[1] = FeatureFlags.atbh(521998);
             }
             else
             {
                 LinkTarget link = workbook.method_39().tzc(bookIndex);
-                names[0] = link.ExpandMacros(workbook.ldg());
+                names[0] = link.ExpandMacros(workbook.GetWorkbook());
                 if (link.Names != null && sheetIndex >= 0 && sheetIndex < link.Names.Length)
                     names[1] = link.Names[sheetIndex];
                 else
@@ -232,7 +232,7 @@ namespace Spreadsheet.Formulas3
                 case 99:
                     if (length != 5)
                         return false;
-                    PokemonRecord record = workbook.lcx().mpo(BitConverter.ToUInt16(data, offset + 1) - 1);
+                    PokemonRecord record = workbook.GetNamedItems().mpo(BitConverter.ToUInt16(data, offset + 1) - 1);
                     return TryReadNamedReference(workbook, target, BitConverter.ToUInt16(data, offset + 1) - 1, record.GetRawData());
                 // External-name token: sheet ref followed by a 1-based name index. Only names in
                 // the current workbook are followed; target still receives the sheet names.
@@ -249,7 +249,7 @@ namespace Spreadsheet.Formulas3
                     int nameIndex = BitConverter.ToUInt16(data, offset + 3) - 1;
                     if (bookIndex != workbook.method_36())
                         return false;
-                    PokemonRecord named = workbook.lcx().mpo(nameIndex);
+                    PokemonRecord named = workbook.GetNamedItems().mpo(nameIndex);
                     return TryReadNamedReference(workbook, target, nameIndex, named.GetRawData());
                 default:
                     return false;
@@ -437,7 +437,7 @@ namespace Spreadsheet.Formulas3
         internal static byte[] EncodeReference(Workbook2 workbook, int index, Extent area)
         {
             byte[] result = null;
-            int sheetRef = workbook.method_32().ufk(workbook.method_36(), index);
+            int sheetRef = workbook.method_32().FindOrAddSingle(workbook.method_36(), index);
             if (area.RowStart == area.RowEnd && area.ColumnStart == area.ColumnEnd)
             {
                 result = new byte[17];

@@ -156,7 +156,7 @@ namespace Spreadsheet.Formulas4
             {
                 return false;
             }
-            if (worksheet.GetPageSetup().lfl().HasRecordType(2, tokens))
+            if (worksheet.GetPageSetup().GetFormulaService().HasRecordType(2, tokens))
             {
                 return true;
             }
@@ -182,7 +182,7 @@ namespace Spreadsheet.Formulas4
             {
                 return false;
             }
-            if (worksheet.GetPageSetup().lfl().HasRecordType(1, tokens))
+            if (worksheet.GetPageSetup().GetFormulaService().HasRecordType(1, tokens))
             {
                 return true;
             }
@@ -205,11 +205,11 @@ namespace Spreadsheet.Formulas4
             {
                 return false;
             }
-            if (workbook.lfl().HasRecordType(1, formulaBytes))
+            if (workbook.GetFormulaService().HasRecordType(1, formulaBytes))
             {
                 int row = 0;
                 int column = 0;
-                workbook.lfl().ReadCellAddress(formulaBytes, out row, out column);
+                workbook.GetFormulaService().ReadCellAddress(formulaBytes, out row, out column);
                 Cell cell = worksheet.FindCell(row, column);
                 if (cell != null && cell.GetFormulaInfo() != null)
                 {
@@ -286,7 +286,7 @@ namespace Spreadsheet.Formulas4
                 {
                     // On another sheet the trimmed formula text is compiled again against the
                     // target cell.
-                    formulaBytes = target.GetSheet().GetPageSetup().lfl().ComputeFormulaBytes(target, source.GetFormulaText().Trim(), 0);
+                    formulaBytes = target.GetSheet().GetPageSetup().GetFormulaService().ComputeFormulaBytes(target, source.GetFormulaText().Trim(), 0);
                     cachedValue = source.GetValueForFormat();
                 }
             }

@@ -77,7 +77,7 @@ namespace Spreadsheet.Import
 			this.relationships = relationships;
 			this.archive = archive;
 			// Style lengths and stroke weights are converted with this resolution.
-			this.resolution = registry.Host.kgg().method_75();
+			this.resolution = registry.Host.Worksheets().method_75();
 			this.xmlDoc = LoadXmlDocument(archive, name);
 		}
 
@@ -329,7 +329,7 @@ namespace Spreadsheet.Import
 			// value.
 			if (writer.kua().IsVisible() && fillColor != null && fillColor.IndexOf(FeatureFlags.atbh(412030)) == -1)
 			{
-				Color color = convertStringToColor(fillColor, registry.Host.kgg());
+				Color color = convertStringToColor(fillColor, registry.Host.Worksheets());
 				if (!color.IsEmpty)
 				{
 					writer.kud().sap(FillKind.Solid);
@@ -340,7 +340,7 @@ namespace Spreadsheet.Import
 			{
 				if (strokeColor != null && strokeColor.IndexOf(FeatureFlags.atbh(412046)) == -1)
 				{
-					Color color2 = convertStringToColor(strokeColor, registry.Host.kgg());
+					Color color2 = convertStringToColor(strokeColor, registry.Host.Worksheets());
 					if (!color2.IsEmpty)
 					{
 						writer.ktz().SetFillColor(color2);
@@ -1058,7 +1058,7 @@ namespace Spreadsheet.Import
 					{
 						int paletteIndex = EnumTextMapper.ParseInt(color);
 						ColorChoice choice = new ColorChoice(false);
-						choice.SetColor(ValueKind.Rgb, registry.Host.kgg().method_24().GetColorByCode(paletteIndex).ToArgb());
+						choice.SetColor(ValueKind.Rgb, registry.Host.Worksheets().method_24().GetColorByCode(paletteIndex).ToArgb());
 						run.arph.method_11(choice);
 					}
 				}

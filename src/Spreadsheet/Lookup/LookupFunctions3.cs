@@ -25,7 +25,7 @@ namespace Spreadsheet.Lookup
 			object table = null;
 			bool isReference = false;
 			int columnIndex = -1;
-			object columnValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), evaluator.Context.kep().qqa());
+			object columnValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), evaluator.Context.GetSettings().qqa());
 			if (!(columnValue is double))
 			{
 				return ErrorValue.Value;
@@ -52,7 +52,7 @@ namespace Spreadsheet.Lookup
 				reference = (RangeReference)table;
 				// A range is evaluated into an array for matching, but the result is later read
 				// from the sheet cell itself.
-				table = evaluator.EvaluateRangeFallback(node, evaluator.Context.kgg().ldh(reference.ahki), cell, reference.ahkk.hyi, reference.ahkk.hyi, reference.ahkk.hyk, reference.ahkk.hyl);
+				table = evaluator.EvaluateRangeFallback(node, evaluator.Context.Worksheets().GetSheet(reference.ahki), cell, reference.ahkk.hyi, reference.ahkk.hyi, reference.ahkk.hyk, reference.ahkk.hyl);
 				isReference = true;
 				// A column index beyond hyj - hyi gives #REF! before any matching happens.
 				if (columnIndex > reference.ahkk.hyj - reference.ahkk.hyi)
@@ -84,7 +84,7 @@ namespace Spreadsheet.Lookup
 					}
 					break;
 				case TypeCode.DateTime:
-					if (SpreadsheetUtils.DateToDouble((DateTime)rangeLookup, evaluator.Context.kep().qqa()) == 0.0)
+					if (SpreadsheetUtils.DateToDouble((DateTime)rangeLookup, evaluator.Context.GetSettings().qqa()) == 0.0)
 					{
 						approximate = false;
 					}
@@ -109,7 +109,7 @@ namespace Spreadsheet.Lookup
 				if (isReference)
 				{
 					// Both offsets are relative to the range start, and an empty cell yields null.
-					target = evaluator.Context.kgg().ldh(reference.ahki).hgk().hmt(reference.ahkk.hyi + columnIndex, reference.ahkk.hyk + rowIndex);
+					target = evaluator.Context.Worksheets().GetSheet(reference.ahki).hgk().hmt(reference.ahkk.hyi + columnIndex, reference.ahkk.hyk + rowIndex);
 					if (target == null)
 					{
 						return null;
@@ -151,7 +151,7 @@ namespace Spreadsheet.Lookup
 				return FindNumber(evaluator, (double)lookupValue, (Array)table, approximate);
 			case TypeCode.DateTime:
 			{
-				double serial = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.kep().qqa());
+				double serial = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().qqa());
 				return FindNumber(evaluator, serial, (Array)table, approximate);
 			}
 			case TypeCode.String:
@@ -225,7 +225,7 @@ namespace Spreadsheet.Lookup
 					{
 						continue;
 					}
-					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.kep().qqa());
+					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().qqa());
 					if (!(value is double))
 					{
 						continue;
@@ -247,7 +247,7 @@ namespace Spreadsheet.Lookup
 							{
 								return (double)result;
 							}
-							nextValue = FormulaHelpers.ConvertToDouble(nextValue, evaluator.Context.kep().qqa());
+							nextValue = FormulaHelpers.ConvertToDouble(nextValue, evaluator.Context.GetSettings().qqa());
 							if (nextValue is double)
 							{
 								if (!(Math.Abs(lookupValue - (double)nextValue) < double.Epsilon))
@@ -281,7 +281,7 @@ namespace Spreadsheet.Lookup
 				object value = exactValues.GetValue(i);
 				if (value != null)
 				{
-					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.kep().qqa());
+					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().qqa());
 					if (value is double && !(Math.Abs(lookupValue - (double)value) >= double.Epsilon))
 					{
 						return (double)i;

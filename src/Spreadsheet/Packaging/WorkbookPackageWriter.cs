@@ -46,9 +46,9 @@ namespace Spreadsheet.Packaging {
 			}
 			else {
 				for (int index = 0; index < sheets.Count; index++) {
-					sheets.ldh(index).SetBits9And10(false);
+					sheets.GetSheet(index).SetBits9And10(false);
 				}
-				Sheet summarySheet = sheets.ldh(sheets.led());
+				Sheet summarySheet = sheets.GetSheet(sheets.GetActiveSheetIndex());
 				WorkbookUtilities.BuildSummarySheet(summarySheet);
 			}
 		}
@@ -56,7 +56,7 @@ namespace Spreadsheet.Packaging {
          Bootstrap.SLV0fFIsptsZtjvFft17();
          // Sheets are prepared before the ReportBuilder is created, so the builder is constructed
          // over the sheet list as already changed, including any summary sheet.
-         PrepareSheets(workbook.kgg());
+         PrepareSheets(workbook.Worksheets());
          this.workbook = workbook;
          exportContext = new ReportBuilder(this.workbook);
          packageEntries = new ArrayList();
@@ -155,7 +155,7 @@ namespace Spreadsheet.Packaging {
 		}
 		private void WriteDefinedNames() {
 			if (FeatureFlags.atbg(4984)) {
-				NamedItemCollection names = workbook.kgg().lcx();
+				NamedItemCollection names = workbook.Worksheets().GetNamedItems();
 				// With no defined names, the wrapping element is not written at all.
 				if (names.Count == 0) {
 					return;
@@ -185,15 +185,15 @@ namespace Spreadsheet.Packaging {
 					int sheetIndex = record.GetPosition() - 1;
 					if (sheetIndex < 0) {
 						sheetIndex = record.ResolveIndex();
-						if ((sheetIndex < 0) || (sheetIndex >= workbook.kgg().Count)) {
+						if ((sheetIndex < 0) || (sheetIndex >= workbook.Worksheets().Count)) {
 							sheetIndex = 0;
 						}
 					}
 					// Position is taken as one-based, so a position of 3 targets sheet index 2. A
 					// position of 0 or less falls back to ResolveIndex, and a result outside the
 					// sheet list is clamped to the first sheet.
-					workbookWriter.WriteAttributeString(FeatureFlags.atbh(175968), FeatureFlags.atbh(175982), null, FeatureFlags.atbh(176020) + workbook.kgg().ldh(sheetIndex).Name() + FeatureFlags.atbh(176026));
-					string formula = ValueConverter.DecodeStreamToText(workbook.kgg(), record);
+					workbookWriter.WriteAttributeString(FeatureFlags.atbh(175968), FeatureFlags.atbh(175982), null, FeatureFlags.atbh(176020) + workbook.Worksheets().GetSheet(sheetIndex).Name() + FeatureFlags.atbh(176026));
+					string formula = ValueConverter.DecodeStreamToText(workbook.Worksheets(), record);
 					// Only a single leading '=' is stripped, so "=A1+B1" becomes "A1+B1". A null
 					// or empty result is passed through unchanged.
 					if ((formula != null) && (formula != "") && (formula[0] == '=')) {
@@ -233,8 +233,8 @@ namespace Spreadsheet.Packaging {
             // and pictures. Each image index is written as an entry only once, however many
             // drawings refer to it.
             Hashtable written = new Hashtable();
-            if (exportContext.document.kgg() != null && exportContext.document.kgg().Count > 0) {
-               IEnumerator sheets = exportContext.document.kgg().GetEnumerator();
+            if (exportContext.document.Worksheets() != null && exportContext.document.Worksheets().Count > 0) {
+               IEnumerator sheets = exportContext.document.Worksheets().GetEnumerator();
                try {
                   while (sheets.MoveNext()) {
                      Sheet sheet = (Sheet)(sheets.Current);

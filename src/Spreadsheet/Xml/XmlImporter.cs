@@ -386,11 +386,11 @@ namespace Spreadsheet.Xml
         public static void ApplyDocumentFlags(XmlDocument document, Metadata7.Workbook2 workbook)
         {
             XmlNodeList firstNodes = document.GetElementsByTagName(FeatureFlags.atbh(192460));
-            workbook.kep().qre(firstNodes.Count <= 0);
+            workbook.GetSettings().qre(firstNodes.Count <= 0);
             XmlNodeList secondNodes = document.GetElementsByTagName(FeatureFlags.atbh(192500));
-            workbook.kep().qri(secondNodes.Count <= 0);
+            workbook.GetSettings().qri(secondNodes.Count <= 0);
             XmlNodeList thirdNodes = document.GetElementsByTagName(FeatureFlags.atbh(192554));
-            workbook.kep().qrk(thirdNodes.Count <= 0);
+            workbook.GetSettings().qrk(thirdNodes.Count <= 0);
         }
         /// <summary>
         /// GetElementsByTagName searches all descendants of each options element, and only the

@@ -34,7 +34,7 @@ namespace Tags.Placeholders
 			{
 				// Date and time use local time at the moment of rendering.
 				DateTime now = DateTime.Now;
-				owner.buffer += owner.document.BookName().kep().method_3().FormatValue(14, now).qgi();
+				owner.buffer += owner.document.BookName().GetSettings().method_3().FormatValue(14, now).qgi();
 				owner.currentState = owner.startState;
 				break;
 			}
@@ -42,7 +42,7 @@ namespace Tags.Placeholders
 				// A failing file path is ignored, and the code yields no text.
 				try
 				{
-					owner.buffer += Path.GetFileName(owner.document.BookName().khv());
+					owner.buffer += Path.GetFileName(owner.document.BookName().GetFilePath());
 				}
 				catch
 				{
@@ -63,7 +63,7 @@ namespace Tags.Placeholders
 			case 'Z':
 				try
 				{
-					owner.buffer += Path.GetDirectoryName(owner.document.BookName().khv());
+					owner.buffer += Path.GetDirectoryName(owner.document.BookName().GetFilePath());
 				}
 				catch
 				{

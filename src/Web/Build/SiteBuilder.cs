@@ -121,9 +121,9 @@ namespace Web.Build
 		{
 			parameterSets = new Hashtable();
 			int cursor = FindFirstFreeChainNumber();
-			for (int i = 0; i < project.kgg().Count; i++)
+			for (int i = 0; i < project.Worksheets().Count; i++)
 			{
-				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.kgg().ldh(i);
+				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.Worksheets().GetSheet(i);
 				agg.ChangeList sets = sheet.validation;
 				if ((sheet.Kind() == agc.ChunkKind.Program)
 					&& (sets != null) && (sets.Count > 0))
@@ -226,9 +226,9 @@ namespace Web.Build
 			int number = 1;
 			int mainNumber = 1;
 			int subNumber = 1;
-			for (int i = 0; i < project.kgg().Count; i ++)
+			for (int i = 0; i < project.Worksheets().Count; i ++)
 			{
-				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.kgg().ldh(i);
+				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.Worksheets().GetSheet(i);
 				if (sheet.Kind() == agc.ChunkKind.Program)
 				{
 					Reporting.Export.ReportExporter exporter = new Reporting.Export.ReportExporter(this, sheet
@@ -269,7 +269,7 @@ namespace Web.Build
 		private void RegisterReportLabels()
 		{
 			labels = new Hashtable();
-			bme.EntryList2 targets = project.kgg().method_39();
+			bme.EntryList2 targets = project.Worksheets().method_39();
 			int num = 0;
 			for (int i = 0; i < targets.Count; i++)
 			{
@@ -311,7 +311,7 @@ namespace Web.Build
 			project.kjl(this);
 			resolver = new bug.ProjectResolver(project);
 			host = Spreadsheet.Export.ExportBuilder.BuildFrom(this);
-			project.kgg().ldl();
+			project.Worksheets().ldl();
 			items = new ArrayList();
 			placeholders = new ArrayList();
 			hasCustomPages = HasDatabaseFile();
@@ -326,7 +326,7 @@ namespace Web.Build
 				RegisterScriptPrefixes();
 			}
 			RegisterChainLinks();
-			if (isWebSite && project.khs())
+			if (isWebSite && project.HasStorage())
 			{
 				AddPlaceholder("TEST_DATA", "out.html#TD");
 			}
@@ -339,8 +339,8 @@ namespace Web.Build
 			{
 				AddPlaceholder("DIALOG", "out.html#DL");
 			}
-			if ((project.kgg().lgr() != null)
-				&& (project.kgg().lgr().Count > 0))
+			if ((project.Worksheets().GetPages() != null)
+				&& (project.Worksheets().GetPages().Count > 0))
 			{
 				AddPlaceholder("SELECTION_LIST", "out.html#SL");
 			}
@@ -360,9 +360,9 @@ namespace Web.Build
 				AssignFileRecordPaths();
 				RegisterExporterLinks();
 			}
-			if (project.kig() is Converters.ExportConverter)
+			if (project.GetSaveSettings() is Converters.ExportConverter)
 			{
-				mn.ConfigSection section = ((Converters.ExportConverter) project.kig()).GetOptions();
+				mn.ConfigSection section = ((Converters.ExportConverter) project.GetSaveSettings()).GetOptions();
 				if (section != null)
 				{
 					rules = new Spreadsheet.Visitors.VisitForwarder(this, section);
@@ -527,7 +527,7 @@ namespace Web.Build
 		private void CollectFileRecords()
 		{
 			int first = 1;
-			App.Entries.EntryList2 entries = project.kgg().method_89();
+			App.Entries.EntryList2 entries = project.Worksheets().method_89();
 			int count = entries.Count;
 			if (count == 0)
 			{
@@ -697,7 +697,7 @@ namespace Web.Build
 				{
 					AddEntry("WIN_9?_SETUP", "WIN9X_BIN_EXE");
 				}
-				if (project.khs())
+				if (project.HasStorage())
 				{
 					AddEntry("SSS_SETUP", "SAM_EX6");
 				}
@@ -777,7 +777,7 @@ namespace Web.Build
 		/// </summary>
 		private void AddReportEntries()
 		{
-			bme.EntryList2 targets = project.kgg().method_39();
+			bme.EntryList2 targets = project.Worksheets().method_39();
 			int num = 0;
 			for (int i = 0; i < targets.Count; ++ i)
 			{
@@ -932,7 +932,7 @@ namespace Web.Build
 			AddScriptFiles();
 			AddEntry("ENQ_FILES", "ENQ_FILES");
 			AddEntry("PAN_BACKUP", "PAN_BACKUP");
-			if (isWebSite && project.khs())
+			if (isWebSite && project.HasStorage())
 			{
 				AddEntry("SSS_SETUP ($structure_loacigol)", "From Sample");
 			}
@@ -1025,7 +1025,7 @@ namespace Web.Build
 				// is listed yet.
 				if (!file.alcw || !ContainsFile(file.alcx))
 				{
-					if (!project.kep().method_7())
+					if (!project.GetSettings().method_7())
 					{
 						string target = file.alcz;
 						if (target != null
@@ -1051,7 +1051,7 @@ namespace Web.Build
 			for (int i = 0; i < connections.Count; ++ i)
 			{
 				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings) connections[i];
-				if (!project.kep().method_7())
+				if (!project.GetSettings().method_7())
 				{
 					string secret = settings.Secret;
 					if (secret != null
@@ -1072,7 +1072,7 @@ namespace Web.Build
 		{
 			prefixes.Clear();
 			bgx.ItemList images = new bgx.ItemList();
-			images.agjx(project.kgg());
+			images.agjx(project.Worksheets());
 			int num = images.Count;
 			prefixes = new Hashtable();
 			for (int i = 0; i < num; ++i)
@@ -1089,9 +1089,9 @@ namespace Web.Build
 					prefixes.Add(i + 1, fileName);
 				}
 			}
-			for (int i = 0; i < project.kgg().Count; ++ i)
+			for (int i = 0; i < project.Worksheets().Count; ++ i)
 			{
-				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.kgg().ldh(i);
+				Spreadsheet3.Sheet sheet = (Spreadsheet3.Sheet) project.Worksheets().GetSheet(i);
 				Drawing.Pictures.PictureCollection pictures = sheet.EnsurePrintSettings();
 				for (int u = 0; u < pictures.Count; ++ u)
 				{
@@ -1109,7 +1109,7 @@ namespace Web.Build
 		{
 			this.suffixes = null;
 			bgx.ItemList images = new bgx.ItemList();
-			images.agjy(project.kgg());
+			images.agjy(project.Worksheets());
 			int num = images.Count;
 			if (num == 0)
 			{
@@ -1132,7 +1132,7 @@ namespace Web.Build
 
 		internal bool HasResources()
 		{
-			if (project.kgg().lgw().GetCount() <= 0)
+			if (project.Worksheets().GetCustomProperties().GetCount() <= 0)
 			{
 				return false;
 			}
@@ -1170,7 +1170,7 @@ namespace Web.Build
 
 		internal bool HasDefaultItem()
 		{
-			bme.EntryList2 targets = project.kgg().method_39();
+			bme.EntryList2 targets = project.Worksheets().method_39();
 			// With fewer than two targets there is never a default item.
 			if ((targets == null) || (targets.Count <= 1))
 			{

@@ -41,7 +41,7 @@ namespace Workbook.ArrayCalc
 			{
 				int num = reference.ahkk.RowStart + i;
 				int num2 = reference.ahkk.ColumnStart + j;
-				Spreadsheet5.Worksheet2 worksheet = sheet.ldh(reference.ahki).SheetData();
+				Spreadsheet5.Worksheet2 worksheet = sheet.GetSheet(reference.ahki).SheetData();
 				Cell found = worksheet.FindCell(num, num2);
 				if (found == null)
 				{
@@ -61,7 +61,7 @@ namespace Workbook.ArrayCalc
 			for (int i = 0; i < arguments.Length; i++)
 			{
 				object value = ResolveElement(evaluator, sheet, ap, arguments[i], row, column);
-				object result = Criteria2.CriteriaEvaluator.EvaluateComparisonWithNulls(value, criterias[i], types[i], sheet.ldg().kep().qqa());
+				object result = Criteria2.CriteriaEvaluator.EvaluateComparisonWithNulls(value, criterias[i], types[i], sheet.GetWorkbook().GetSettings().qqa());
 				if (result is ErrorValue)
 				{
 					return result;
@@ -168,7 +168,7 @@ namespace Workbook.ArrayCalc
 									// An error in a matched main value aborts the whole call and
 									// becomes the result.
 									if (info != null && info is ErrorValue) return info;
-									info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.ldg().kep().qqa());
+									info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().qqa());
 									// Values that do not convert to a number are neither summed
 									// nor counted.
 									if (!(info is double)) continue;
@@ -240,7 +240,7 @@ namespace Workbook.ArrayCalc
 							// Empty cells are skipped before conversion, so they never count
 							// toward the average.
 							if (info == null) continue;
-							info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.ldg().kep().qqa());
+							info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().qqa());
 							if (!(info is double)) continue;
 						}
 						processed++;

@@ -48,7 +48,7 @@ namespace Workbook.CellText
             this.textOnlyValues = new Hashtable();
             this.valueCache = new Hashtable();
             this.columnParsers = options.GetColumnTypes();
-            Formatting4.LocaleFormatter locale = worksheet.GetPageSetup().ldg().kep().method_3();
+            Formatting4.LocaleFormatter locale = worksheet.GetPageSetup().GetWorkbook().GetSettings().method_3();
             this.numberParser = locale.DateFormatter();
             this.dateParser = locale.TimeFormatter();
         }
@@ -123,7 +123,7 @@ namespace Workbook.CellText
                     // A date becomes a serial number using a value from the worksheet's page
                     // setup. A negative serial rejects the date, and the text is stored as a
                     // string.
-                    double serial = SpreadsheetUtils.DateToDouble((DateTime) parsed.GetValue(), this.worksheet.GetPageSetup().ldg().kep().qqa());
+                    double serial = SpreadsheetUtils.DateToDouble((DateTime) parsed.GetValue(), this.worksheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
                     if (serial < 0.0)
                     {
                         return null;

@@ -115,14 +115,14 @@ namespace Workbook.Ptg
 		/// </summary>
 		internal static string[] GetSheetNames(Runtime2.Workbook2 ap, int ixti, out int sheetInternedIndex)
 		{
-			sheetInternedIndex = ap.method_32().ufo(ixti);
-			int sheetExternedIndex = ap.method_32().ufp(ixti);
+			sheetInternedIndex = ap.method_32().GetSheetAt(ixti);
+			int sheetExternedIndex = ap.method_32().GetFirstAt(ixti);
 			string[] file_sheet = new string[2];
 			if (sheetInternedIndex == ap.method_36())
 			{
 				if (sheetExternedIndex >= 0 && sheetExternedIndex < ap.Count)
 				{
-					file_sheet[1] = ap.ldh(sheetExternedIndex).Name();
+					file_sheet[1] = ap.GetSheet(sheetExternedIndex).Name();
 				}
 				else
 				{
@@ -134,7 +134,7 @@ namespace Workbook.Ptg
 				// External book: the sheet name comes from its name list, with a fallback string
 				// when the index falls outside that list.
 				Links2.LinkTarget theBook = ap.method_39().tzc(sheetInternedIndex);
-				file_sheet[0] = theBook.ExpandMacros(ap.ldg());
+				file_sheet[0] = theBook.ExpandMacros(ap.GetWorkbook());
 				if (theBook.Names != null && sheetExternedIndex >= 0 && sheetExternedIndex < theBook.Names.Length)
 				{
 					file_sheet[1] = theBook.Names[sheetExternedIndex];
@@ -191,7 +191,7 @@ namespace Workbook.Ptg
 					case 99:
 						{
 							if (length != 3 + 2) break;
-							App.Records2.PokemonRecord record = ap.lcx().mpo(BitConverter.ToUInt16(rawValidationData, offset + 1) - 1);
+							App.Records2.PokemonRecord record = ap.GetNamedItems().mpo(BitConverter.ToUInt16(rawValidationData, offset + 1) - 1);
 							return ParseNamedRef(ap, token, BitConverter.ToUInt16(rawValidationData, offset + 1) - 1, record.GetRawData());
 						}
 					case 57:
@@ -209,7 +209,7 @@ namespace Workbook.Ptg
 							{
 								return false;
 							}
-							App.Records2.PokemonRecord name = ap.lcx().mpo(index);
+							App.Records2.PokemonRecord name = ap.GetNamedItems().mpo(index);
 							return ParseNamedRef(ap, token, index, name.GetRawData());
 						}
 					case 58:
@@ -456,7 +456,7 @@ namespace Workbook.Ptg
 		internal static byte[] BuildRefToken(Runtime2.Workbook2 ap, int RangeIndex, Extent bounds)
 		{
 			byte[] rawData = null;
-			int refRawData = ap.method_32().ufk(ap.method_36(), RangeIndex);
+			int refRawData = ap.method_32().FindOrAddSingle(ap.method_36(), RangeIndex);
 			if (bounds.RowStart == bounds.RowEnd && bounds.ColumnStart == bounds.ColumnEnd)
 			{
 				rawData = new byte[4 + 5];

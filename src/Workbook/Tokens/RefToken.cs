@@ -35,7 +35,7 @@ namespace Workbook.Tokens
 			{
 				typeMin2 = Config2.FeatureFlags.atbh(520494) + Owner.Name() + ("!") + typeMin2;
 			}
-			FormulaBytes = Owner.Book().lfl().EvaluateToBytes("=" + typeMin2, 0, 0, default(ayp.ArgumentClass), default(cet.BorderStyle2), false, true);
+			FormulaBytes = Owner.Book().GetFormulaService().EvaluateToBytes("=" + typeMin2, 0, 0, default(ayp.ArgumentClass), default(cet.BorderStyle2), false, true);
 		}
 		/// <summary>
 		/// A single row yields one point per column. Any other shape yields one point per row, read
@@ -45,7 +45,7 @@ namespace Workbook.Tokens
 		internal DataPoints.DataPoint[] GetCellValues()
 		{
 			ResolveFormula();
-			Spreadsheet5.Worksheet2 sheet = Owner.Book().ldj(SheetRef).SheetData();
+			Spreadsheet5.Worksheet2 sheet = Owner.Book().FindSheet(SheetRef).SheetData();
 			DataPoints.DataPoint[] points;
 			if (FirstRow == LastRow)
 			{

@@ -66,9 +66,9 @@ namespace Xml.Reading
         {
             quoted = new Regex(FeatureFlags.atbh(624018));
             _doc = doc;
-            _palette = doc.Context.kgg().method_24();
+            _palette = doc.Context.Worksheets().method_24();
             _namedStyles = namedStyles;
-            _workbook = doc.Context.kgg();
+            _workbook = doc.Context.Worksheets();
         }
 
         /// <summary>
@@ -727,13 +727,13 @@ namespace Xml.Reading
             // so defaults flow from it.
             if (_entryName.ToLower() == FeatureFlags.atbh(625778))
             {
-                style = _doc.Context.kgg().lgp();
+                style = _doc.Context.Worksheets().lgp();
                 _doc.Title = _entryName;
             }
             else
             {
-                style = new CellStyle(_doc.Context.kgg());
-                style.CopyFrom(_doc.Context.kgg().lgp());
+                style = new CellStyle(_doc.Context.Worksheets());
+                style.CopyFrom(_doc.Context.Worksheets().lgp());
                 if (_namedStyles)
                 {
                     style.SetStyleName(_entryName);
@@ -946,7 +946,7 @@ namespace Xml.Reading
         {
             if (FeatureFlags.atbg(23592))
             {
-                CellFormat format = new CellFormat(_doc.Context.kgg(), null, false);
+                CellFormat format = new CellFormat(_doc.Context.Worksheets(), null, false);
                 _doc.Colors.Add(_entryName, format);
                 if (reader.IsEmptyElement)
                 {
@@ -988,7 +988,7 @@ namespace Xml.Reading
                     string name = reader.LocalName.ToLower();
                     if (name == FeatureFlags.atbh(626246))
                     {
-                        info.agoi = new CellFormat(_doc.Context.kgg(), null, false);
+                        info.agoi = new CellFormat(_doc.Context.Worksheets(), null, false);
                         ReadFont(info.agoi);
                     }
                     else if (name == FeatureFlags.atbh(626280))

@@ -48,7 +48,7 @@ namespace ok.Records {
 
             workbook = packageLoader.Host;
 
-            book = workbook.kgg();
+            book = workbook.Worksheets();
         }
 
         internal void ProcessRecords(ByteReader byteReader,
@@ -114,7 +114,7 @@ namespace ok.Records {
         {
             buffer = loader.ReadLengthPrefixedBytes(reader);
 
-            Runtime2.Workbook2 target = workbook.kgg();
+            Runtime2.Workbook2 target = workbook.Worksheets();
             target.method_82(BitConverter.ToUInt16(buffer, 0));
             ushort firstFlag;
             if ((buffer[4] & 1) == 0)
@@ -213,7 +213,7 @@ namespace ok.Records {
                     RecordSerializer.ReadPrefixedString(buffer, ref start));
             }
 
-            book.lcx().mpm(record, false);
+            book.GetNamedItems().mpm(record, false);
 
             if ((int)record.GetKind() == 0)
             {
@@ -227,7 +227,7 @@ namespace ok.Records {
                           !record.IsMarked())
                         {
                             PageSetup pageSetup =
-                                book.ldh(
+                                book.GetSheet(
                                     record.GetPosition() -
                                     1).ActiveRows();
 
@@ -247,7 +247,7 @@ namespace ok.Records {
                           !record.IsMarked())
                         {
                             PageSetup pageSetup =
-                                book.ldh(
+                                book.GetSheet(
                                     record.GetPosition() -
                                     1).ActiveRows();
 
@@ -272,7 +272,7 @@ namespace ok.Records {
 
             reader.Skip(1);
             EntryList2 targets = new EntryList2();
-            workbook.kgg().method_40(targets);
+            workbook.Worksheets().method_40(targets);
             LinkTarget target = null;
             bool hasWorkbookTarget = false;
             while (true)
@@ -371,7 +371,7 @@ namespace ok.Records {
                     int first = BitConverter.ToInt32(buffer, 4 + index * 12);
                     int second = BitConverter.ToInt32(buffer, 8 + index * 12);
                     int third = BitConverter.ToInt32(buffer, 12 + index * 12);
-                    book.method_32().uff(
+                    book.method_32().AppendSpan(
                         (ushort)first, (ushort)second,
                         (ushort)third);
                 }
@@ -388,7 +388,7 @@ namespace ok.Records {
                 buffer = loader.ReadLengthPrefixedBytes(reader);
 
                 if ((buffer[0] & 1) != 0)
-                    workbook.kep().qqb(true);
+                    workbook.GetSettings().qqb(true);
                 info.mic = ((buffer[0] & 8) >> 3).ToString();
                 info.mie = ((BitConverter.ToInt16(buffer, 0) & 384) >> 7).ToString();
 
@@ -401,7 +401,7 @@ namespace ok.Records {
                 string text = RecordSerializer.ReadPrefixedString(
                     buffer, ref position);
                 if (text.Length > 0)
-                    workbook.kgg().method_17(
+                    workbook.Worksheets().method_17(
                         text);
             }
             else
@@ -424,26 +424,26 @@ namespace ok.Records {
                     case 158:
                         buffer = loader.ReadLengthPrefixedBytes(
                             reader);
-                        book.ldg().kep().method_13(BitConverter.ToInt32(buffer, 0));
-                        book.ldg().kep().method_15(
+                        book.GetWorkbook().GetSettings().method_13(BitConverter.ToInt32(buffer, 0));
+                        book.GetWorkbook().GetSettings().method_15(
                             BitConverter.ToInt32(buffer, 4));
-                        book.ldg().kep().method_17(
+                        book.GetWorkbook().GetSettings().method_17(
                             BitConverter.ToInt32(buffer, 8));
-                        book.ldg().kep().method_19(
+                        book.GetWorkbook().GetSettings().method_19(
                             BitConverter.ToInt32(buffer, 12));
-                        book.ldg().kep().qrc(
+                        book.GetWorkbook().GetSettings().qrc(
                             BitConverter.ToInt32(buffer, 16));
-                        book.lgo(BitConverter.ToInt32(buffer, 20));
+                        book.SetFirstVisibleIndex(BitConverter.ToInt32(buffer, 20));
                         book.lds(BitConverter.ToInt32(buffer, 24));
-                        book.ldg().kep().qsk(
+                        book.GetWorkbook().GetSettings().qsk(
                             (buffer[28] & 1) != 0);
-                        book.ldg().kep().qsi(
+                        book.GetWorkbook().GetSettings().qsi(
                             (buffer[28] & 4) != 0);
-                        book.ldg().kep().qri(
+                        book.GetWorkbook().GetSettings().qri(
                             (buffer[28] & 8) != 0);
-                        book.ldg().kep().qrk(
+                        book.GetWorkbook().GetSettings().qrk(
                             (buffer[28] & 16) != 0);
-                        book.ldg().kep().qre(
+                        book.GetWorkbook().GetSettings().qre(
                             (buffer[28] & 32) != 0);
                         break;
                     default:
@@ -465,7 +465,7 @@ namespace ok.Records {
             reader.Skip(1);
             ProgressTracker.qub();
            
-            workbook.kgg().lfp();
+            workbook.Worksheets().ResetSheets();
 
             int index = 0;
             recordType = reader.ReadCompactInt();
@@ -486,7 +486,7 @@ namespace ok.Records {
                         string sheetName = RecordSerializer.ReadPrefixedString(
                             buffer, ref offset);
                         Sheet sheet =
-                            workbook.kgg().lee(sheetName);
+                            workbook.Worksheets().lee(sheetName);
                         sheet.tables = new ClientSession(
                             sheet);
 

@@ -36,7 +36,7 @@ namespace App.Caching.Formats
 
 		internal PageWriterRouter(Runtime2.Workbook2 workbook)
 		{
-			metadata = workbook.ldg();
+			metadata = workbook.GetWorkbook();
 			classicWriter = new crp.fyo(workbook);
 			modernWriter = new bmq.fzv(workbook);
 		}

@@ -106,7 +106,7 @@ namespace App.Charting.Data
                     }
                     int row = position[0];
                     int column = position[1];
-                    this.valueBytes = this.owner.GetFormulaContext().lfl().EvaluateToBytes(formula, row, column, (ayp.ArgumentClass)0, (cet.BorderStyle2)1, true, true);
+                    this.valueBytes = this.owner.GetFormulaContext().GetFormulaService().EvaluateToBytes(formula, row, column, (ayp.ArgumentClass)0, (cet.BorderStyle2)1, true, true);
                     return;
                 }
                 this.valueBytes = Serialization2.PayloadCodec.SerializeObject(this.owner.GetFormulaContext(), this.value);
@@ -125,7 +125,7 @@ namespace App.Charting.Data
                 }
                 // A payload of length 4 or 2, depending on the context check, is left undecoded,
                 // so value stays null.
-                if (this.owner.GetFormulaContext().ldg().method_24())
+                if (this.owner.GetFormulaContext().GetWorkbook().method_24())
                 {
                     if (this.valueBytes.Length == 4)
                     {
@@ -204,7 +204,7 @@ namespace App.Charting.Data
             }
             int row = position[0];
             int column = position[1];
-            this.SetBytes(this.owner.GetFormulaContext().lfl().EvaluateToBytes(formula, row, column, (ayp.ArgumentClass)0, (cet.BorderStyle2)1, true, true));
+            this.SetBytes(this.owner.GetFormulaContext().GetFormulaService().EvaluateToBytes(formula, row, column, (ayp.ArgumentClass)0, (cet.BorderStyle2)1, true, true));
         }
         internal double GetNumber()
         {
@@ -222,7 +222,7 @@ namespace App.Charting.Data
             }
             if (this.value is System.DateTime)
             {
-                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)this.value, this.owner.GetFormulaContext().ldg().kep().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)this.value, this.owner.GetFormulaContext().GetWorkbook().GetSettings().qqa());
             }
             return 0;
         }

@@ -29,17 +29,17 @@ namespace App.Charting.Styles
                 if (source.sourceCell != null)
                 {
                     this.sourceCell = new App.Charting.Data.CellData(this.owner);
-                    this.sourceCell.CopyFrom(source.sourceCell, source.workbook.kgg(), this.workbook.kgg(), state, rowOffset, columnOffset);
+                    this.sourceCell.CopyFrom(source.sourceCell, source.workbook.Worksheets(), this.workbook.Worksheets(), state, rowOffset, columnOffset);
                 }
                 if (source.percentCell != null)
                 {
                     this.percentCell = new App.Charting.Data.CellData(this.owner);
-                    this.percentCell.CopyFrom(source.percentCell, source.workbook.kgg(), this.workbook.kgg(), state, rowOffset, columnOffset);
+                    this.percentCell.CopyFrom(source.percentCell, source.workbook.Worksheets(), this.workbook.Worksheets(), state, rowOffset, columnOffset);
                 }
                 if (source.primaryCell != null)
                 {
                     this.primaryCell = new App.Charting.Data.CellData(this.owner);
-                    this.primaryCell.CopyFrom(source.primaryCell, source.workbook.kgg(), this.workbook.kgg(), state, rowOffset, columnOffset);
+                    this.primaryCell.CopyFrom(source.primaryCell, source.workbook.Worksheets(), this.workbook.Worksheets(), state, rowOffset, columnOffset);
                 }
                 // Colors are copied into the existing stores, not swapped for the source's
                 // objects.

@@ -24,7 +24,7 @@ namespace App.Content.Import
             // input.
             if (options != null && options is App.Options.ParserOptions)
             {
-                workbook.kep().qrw(((App.Options.ParserOptions)options).GetEncoding());
+                workbook.GetSettings().qrw(((App.Options.ParserOptions)options).GetEncoding());
                 parser = new App.Markup.MarkupParser(path, workbook, (App.Options.ParserOptions)options, System.Text.Encoding.UTF8);
             }
             else
@@ -33,7 +33,7 @@ namespace App.Content.Import
                 // Null means no declaration was found in the first lines, so the workbook's qrv
                 // encoding is used.
                 if (enc == null)
-                    parser = new App.Markup.MarkupParser(path, workbook, workbook.kep().qrv());
+                    parser = new App.Markup.MarkupParser(path, workbook, workbook.GetSettings().qrv());
                 else
                     parser = new App.Markup.MarkupParser(path, workbook, System.Text.Encoding.GetEncoding(enc));
             }
@@ -45,7 +45,7 @@ namespace App.Content.Import
             parser.GetBuilder().method_34().nyi();
             // Entries are loaded only when at least one stream from method_33 is non-null.
             if (HasStreams(parser))
-                parser.LoadEntries(parser.GetBuilder(), workbook, workbook.kep().qrv());
+                parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().qrv());
         }
         #endregion
 
@@ -59,7 +59,7 @@ namespace App.Content.Import
                 App.Markup.MarkupParser parser = null;
                 if (options != null && options is App.Options.ParserOptions)
                 {
-                    workbook.kep().qrw(((App.Options.ParserOptions)options).GetEncoding());
+                    workbook.GetSettings().qrw(((App.Options.ParserOptions)options).GetEncoding());
                     parser = new App.Markup.MarkupParser(stream, workbook, (App.Options.ParserOptions)options, System.Text.Encoding.UTF8);
                 }
                 else
@@ -74,7 +74,7 @@ namespace App.Content.Import
                 parser.Parse();
                 parser.GetBuilder().method_34().nyi();
                 if (HasStreams(parser))
-                    parser.LoadEntries(parser.GetBuilder(), workbook, workbook.kep().qrv());
+                    parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().qrv());
             }
             finally
             {

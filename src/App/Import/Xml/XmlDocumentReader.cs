@@ -392,7 +392,7 @@ namespace App.Import.Xml
 
 			if (previous == null && format != null)
 			{
-				if (format.GetFontName() != workbook.Context.kgg().lgx().GetFontName())
+				if (format.GetFontName() != workbook.Context.Worksheets().lgx().GetFontName())
 				{
 					t.Append(FeatureFlags.atbh(621978));
 					t.Append(format.GetFontName());

@@ -27,9 +27,9 @@ namespace App.Packets.Fields {
 			// When this flag is on, the first action is not counted.
 			int index = Config2.FeatureFlags.atbg(5696) ? 1 : 0;
 			for (; index < actions.Count; index++) {
-				switch (actions.trw(index).aojo) {
+				switch (actions.GetEntry(index).aojo) {
 					case uh.ActionKind.GradientFill:
-						size += 52 + 22 * ((global::Charting4.Series2) actions.trw(index).aojp).GetPoints().Count;
+						size += 52 + 22 * ((global::Charting4.Series2) actions.GetEntry(index).aojp).GetPoints().Count;
 						break;
 					case uh.ActionKind.FillForeground:
 					case uh.ActionKind.FillBackground:
@@ -62,11 +62,11 @@ namespace App.Packets.Fields {
 				index = 1;
 			}
 			for (; index < actions.Count; index++) {
-				clp.ActionEntry entry = actions.trw(index);
+				clp.ActionEntry entry = actions.GetEntry(index);
 				// Each entry starts with its kind byte, and each case writes its own length at
 				// offset + 2.
 				buffer[offset] = (byte) entry.aojo;
-				switch (actions.trw(index).aojo) {
+				switch (actions.GetEntry(index).aojo) {
 					case uh.ActionKind.GradientFill:
 						offset = WriteGradient(buffer, offset, (global::Charting4.Series2) entry.aojp);
 						break;

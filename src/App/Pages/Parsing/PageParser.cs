@@ -35,10 +35,10 @@ namespace App.Pages.Parsing
 					switch (localName = reader.LocalName)
 					{
 					case "schemaLocation":
-						registry.Host.kgg().lgr().Name = reader.Value;
+						registry.Host.Worksheets().GetPages().Name = reader.Value;
 						break;
 					case "xmlns":
-						registry.Host.kgg().lgr().Label = reader.Value;
+						registry.Host.Worksheets().GetPages().Label = reader.Value;
 						break;
 					}
 				}
@@ -58,7 +58,7 @@ namespace App.Pages.Parsing
 					else if (reader.LocalName == "defaultImageDpi" && object.ReferenceEquals(reader.NamespaceURI, namespaceUri))
 					{
 						// Kept as outer XML, and PageSerializer writes it back verbatim.
-						registry.Host.kgg().lgr().RawFragments.Add(reader.ReadOuterXml());
+						registry.Host.Worksheets().GetPages().RawFragments.Add(reader.ReadOuterXml());
 					}
 					else if (reader.LocalName == "sldIdLst")
 					{
@@ -84,7 +84,7 @@ namespace App.Pages.Parsing
 		internal void ReadEntry(XmlTextReader reader)
 		{
 			App.Pages.Items.PageItem item = new App.Pages.Items.PageItem();
-			registry.Host.kgg().lgr().AddItem(item);
+			registry.Host.Worksheets().GetPages().AddItem(item);
 			if (reader.HasAttributes)
 			{
 				while (reader.MoveToNextAttribute())

@@ -28,7 +28,7 @@ namespace App.Pages.Serialization
 		{
 			writer.WriteStartDocument(standalone: true);
 			writer.WriteStartElement("presentation");
-			App.Pages.Model.PageCollection pages = workbook.kgg().lgr();
+			App.Pages.Model.PageCollection pages = workbook.Worksheets().GetPages();
 			// Written only when non-empty. The collection constructor sets a default, so it is
 			// present unless it was cleared.
 			if (pages.Name != null && pages.Name.Length > 0)

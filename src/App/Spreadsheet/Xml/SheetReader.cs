@@ -52,7 +52,7 @@ namespace App.Spreadsheet.Xml
             fs.Bootstrap.SLV0fFIsptsZtjvFft17();
             this.registry = registry;
             // The workbook is fetched once here, while AdjustColumnWidths calls kgg() again.
-            this.workbook = this.registry.Host.kgg();
+            this.workbook = this.registry.Host.Worksheets();
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace App.Spreadsheet.Xml
             if (Config2.FeatureFlags.atbg(22096)) { }
             else
             {
-                zp.AttributeList groups = this.workbook.lhn();
+                zp.AttributeList groups = this.workbook.GetOwner();
                 // Both attributes are read before the reader moves on to the children.
                 groups.method_1(reader.GetAttribute(Config2.FeatureFlags.atbh(561204)));
                 groups.method_3(reader.GetAttribute(Config2.FeatureFlags.atbh(561242)));
@@ -256,8 +256,8 @@ namespace App.Spreadsheet.Xml
                 // placements included, is then skipped below.
                 if (id != null)
                 {
-                    int index = this.workbook.lhn().uby(id);
-                    group = this.workbook.lhn().ubz(index);
+                    int index = this.workbook.GetOwner().uby(id);
+                    group = this.workbook.GetOwner().ubz(index);
 
                     if (active != null)
                     {
@@ -381,7 +381,7 @@ namespace App.Spreadsheet.Xml
             if (Config2.FeatureFlags.atbg(22108)) { }
             else
             {
-                afe.Workbook2 book = this.registry.Host.kgg();
+                afe.Workbook2 book = this.registry.Host.Worksheets();
                 book.lgy();
 
                 // Integer division truncates before the +1, so the product is rounded up past the
@@ -396,7 +396,7 @@ namespace App.Spreadsheet.Xml
                 // Every sheet of the workbook returned by kgg() gets the same width.
                 for (int i = 0; i < book.Count; i++)
                 {
-                    Worksheet2 sheet = book.ldh(i).hgk();
+                    Worksheet2 sheet = book.GetSheet(i).hgk();
                     sheet.ApplyColumnWidth(width);
                 }
             }
@@ -530,7 +530,7 @@ namespace App.Spreadsheet.Xml
                             else
                             {
                                 indexMap[i] = this.workbook.method_58().AppendCell(style);
-                                this.workbook.ldr().asfp(style);
+                                this.workbook.StyleNames().asfp(style);
                             }
                         }
                     }
@@ -538,7 +538,7 @@ namespace App.Spreadsheet.Xml
                     {
                         // Style formats without a name still get an index, so that cell formats
                         // can use them as parents.
-                        indexMap[i] = this.workbook.lga(style);
+                        indexMap[i] = this.workbook.AddStyle(style);
                     }
                 }
 
@@ -827,7 +827,7 @@ namespace App.Spreadsheet.Xml
                             // more than eight digits throws an OverflowException.
                             int argb = Int32.Parse(rgb, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 
-                            this.registry.Host.kgy(Color.FromArgb(argb), index - 8);
+                            this.registry.Host.SetPaletteColor(Color.FromArgb(argb), index - 8);
                         }
                         index++;
 
@@ -1813,7 +1813,7 @@ namespace App.Spreadsheet.Xml
                     return null;
                 }
 
-                registry.Host.kgg().method_24();
+                registry.Host.Worksheets().method_24();
 
                 reader.Read();
 
@@ -1958,7 +1958,7 @@ namespace App.Spreadsheet.Xml
                         // When qrr() is non-zero, the scheme font replaces the name read so far. A
                         // name element that comes after this element sets the name again, so
                         // element order matters.
-                        if (host.kep().qrr() != 0)
+                        if (host.GetSettings().qrr() != 0)
                         {
                             bool isMajor = true;
                             // Only this lowercase token selects false. Any other scheme value
@@ -1968,7 +1968,7 @@ namespace App.Spreadsheet.Xml
                                 isMajor = false;
                             }
 
-                            string themeFont = host.kec.ubm.ajii(host.kep().qrr(), isMajor);
+                            string themeFont = host.kec.ubm.ajii(host.GetSettings().qrr(), isMajor);
 
                             // When ajii returns null, the name already read is kept.
                             if (themeFont != null)
@@ -1995,7 +1995,7 @@ namespace App.Spreadsheet.Xml
 
             if (Config2.FeatureFlags.atbg(22196) == false)
             {
-                registry.Host.kgg().method_24();
+                registry.Host.Worksheets().method_24();
 
                 color = new ColorChoice(false);
 

@@ -56,9 +56,9 @@ namespace Excel.Biff.Worksheet
 				}
 				// The trailing blob goes out after all items. A single record here carries at most
 				// 8224 bytes.
-				if (this.items.method_4().vhr() != null && this.items.method_4().vhr().asuj != null)
+				if (this.items.method_4().PeekTrailer() != null && this.items.method_4().PeekTrailer().asuj != null)
 				{
-					byte[] data = this.items.method_4().vhr().asuj;
+					byte[] data = this.items.method_4().PeekTrailer().asuj;
 					if (data.Length <= 8224)
 					{
 						// Record 236 with a 16-bit length. Any length up to 8224 fits in that

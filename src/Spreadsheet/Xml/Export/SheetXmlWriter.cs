@@ -218,7 +218,7 @@ namespace Spreadsheet.Xml.Export
 						// no children.
 						if (binding.Pair() != null)
 						{
-							num = this.workbook.kgg().method_92().anlt(binding.Pair());
+							num = this.workbook.Worksheets().method_92().IndexOfPair(binding.Pair());
 							if (num >= 0)
 							{
 								writer.WriteStartElement(FeatureFlags.atbh(467930));
@@ -1142,7 +1142,7 @@ namespace Spreadsheet.Xml.Export
 									}
 									else
 									{
-										text = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime, this.workbook.kep().qqa()));
+										text = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime, this.workbook.GetSettings().qqa()));
 									}
 								}
 								catch
@@ -1183,7 +1183,7 @@ namespace Spreadsheet.Xml.Export
 									}
 									else
 									{
-										text2 = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime2, this.workbook.kep().qqa()));
+										text2 = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime2, this.workbook.GetSettings().qqa()));
 									}
 								}
 								catch
@@ -1505,7 +1505,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			writer.WriteStartElement(FeatureFlags.atbh(473500));
 			writer.WriteStartElement(FeatureFlags.atbh(473524));
-			if (this.workbook.kgg().method_77())
+			if (this.workbook.Worksheets().method_77())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(473546), FeatureFlags.atbh(473582));
 			}
@@ -2073,7 +2073,7 @@ namespace Spreadsheet.Xml.Export
 			// base of 8.43 this gives about 9.144.
 			if (this.sheet.SheetData().hrz().qup() != 0.0)
 			{
-				num = this.sheet.SheetData().hrz().qup() + 5.0 / this.workbook.kgg().method_72();
+				num = this.sheet.SheetData().hrz().qup() + 5.0 / this.workbook.Worksheets().method_72();
 			}
 			writer.WriteAttributeString(FeatureFlags.atbh(475170), EnumTextMapper.FormatDouble(num));
 			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().hnr()));
@@ -2212,7 +2212,7 @@ namespace Spreadsheet.Xml.Export
 			writer.WriteAttributeString(FeatureFlags.atbh(475404), EnumTextMapper.FormatInt(value2));
 			// Pixel width is turned back into units of method_72. With method_72 = 7 and 77 pixels
 			// the result is 11.
-			double value3 = (double)this.GetColumnWidth(column) / (double)this.workbook.kgg().method_72();
+			double value3 = (double)this.GetColumnWidth(column) / (double)this.workbook.Worksheets().method_72();
 			writer.WriteAttributeString(FeatureFlags.atbh(475414), EnumTextMapper.FormatDouble(value3));
 			if (value != null)
 			{
@@ -2253,7 +2253,7 @@ namespace Spreadsheet.Xml.Export
 			int num2 = 0;
 			if (!FeatureFlags.atbg(19340))
 			{
-				book = this.workbook.kgg();
+				book = this.workbook.Worksheets();
 				double num = column.qvo();
 				if (num > 1.0)
 				{

@@ -202,7 +202,7 @@ namespace Spreadsheet.Xml.Import
 			if (!Config2.FeatureFlags.atbg(23408))
 			{
 				num = (int)(d * (double)this.workbook.Ratio / 72.0);
-				afe.Workbook2 cut = this.workbook.Context.kgg();
+				afe.Workbook2 cut = this.workbook.Context.Worksheets();
 				num2 = cut.method_72();
 				num3 = cut.method_71();
 				num4 = cut.method_73();
@@ -1360,7 +1360,7 @@ namespace Spreadsheet.Xml.Import
 			for (int i = 0; i < runs.Count; i++)
 			{
 				uz.TextSegment segment = (uz.TextSegment)runs[i];
-				Spreadsheet.Columns.ColumnInfo part = new Spreadsheet.Columns.ColumnInfo(text.Length, segment.agoj.Length, this.workbook.Context.kgg(), false);
+				Spreadsheet.Columns.ColumnInfo part = new Spreadsheet.Columns.ColumnInfo(text.Length, segment.agoj.Length, this.workbook.Context.Worksheets(), false);
 				parts.Add(part);
 				text.Append(segment.agoj);
 				if (segment.agok == null)
@@ -1531,9 +1531,9 @@ namespace Spreadsheet.Xml.Import
 					{
 						target = target.Replace('.', '!');
 					}
-					else if (this.workbook.Context.kgg().ldj(target) != null)
+					else if (this.workbook.Context.Worksheets().FindSheet(target) != null)
 					{
-						target = target + Config2.FeatureFlags.atbh(619272) + this.workbook.Context.kgg().ldj(target).ScenarioNameOrDefault();
+						target = target + Config2.FeatureFlags.atbh(619272) + this.workbook.Context.Worksheets().FindSheet(target).ScenarioNameOrDefault();
 					}
 				}
 				int index = ranges.InsertRange(this.row, this.column, rowCount, columnCount, target);
