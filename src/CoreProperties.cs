@@ -19,18 +19,18 @@ internal class CoreProperties
 			writer.yby(FeatureFlags.atbh(284634), FeatureFlags.atbh(284664));
 			writer.yby(FeatureFlags.atbh(284718), FeatureFlags.atbh(284750));
 			writer.yby(FeatureFlags.atbh(284810), FeatureFlags.atbh(284832));
-			writer.ybv(FeatureFlags.atbh(284918), title);
-			writer.ybv(FeatureFlags.atbh(284938), subject);
-			writer.ybv(FeatureFlags.atbh(284962), creator);
-			writer.ybv(FeatureFlags.atbh(284986), keywords);
-			writer.ybv(FeatureFlags.atbh(285012), description);
-			writer.ybv(FeatureFlags.atbh(285044), lastModifiedBy);
-			writer.ybu(FeatureFlags.atbh(285082), revision);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(284918), title);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(284938), subject);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(284962), creator);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(284986), keywords);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(285012), description);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(285044), lastModifiedBy);
+			writer.WriteElement(FeatureFlags.atbh(285082), revision);
 			// The creation date is always written. Modified and last-printed dates are optional.
-			writer.ybw(FeatureFlags.atbh(285108), created);
+			writer.WriteDateElement(FeatureFlags.atbh(285108), created);
 			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285140), modified);
 			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285158), lastPrinted);
-			writer.ybv(FeatureFlags.atbh(285178), category);
+			writer.WriteElementIfPresent(FeatureFlags.atbh(285178), category);
 			writer.ybr();
 		}
 	}

@@ -40,7 +40,7 @@ internal class GlyphMap
 			{
 				return (int)cached;
 			}
-			CharacterGlyph glyph = this.font.GlyphMap().agfk(c);
+			CharacterGlyph glyph = this.font.GlyphMap().GetEntryOrDefault(c);
 			// Zero-advance glyphs return -1 and are not cached, so each later call looks them up
 			// again.
 			if (glyph.Advance() == 0)
@@ -95,7 +95,7 @@ internal class GlyphMap
 				for (int j = num2; j <= num3; j++)
 				{
 					char c = (char)j;
-					CharacterGlyph glyph = this.font.GlyphMap().agfk(c);
+					CharacterGlyph glyph = this.font.GlyphMap().GetEntryOrDefault(c);
 					this.charToIndex.Add(c, glyph.GlyphId());
 				}
 			}

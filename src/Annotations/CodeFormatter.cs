@@ -272,7 +272,7 @@ namespace Annotations
 			{
 				return 8.0;
 			}
-			return (double)((int)(cell.GetSheet().hrj(cell.GetColumn()) + 0.5));
+			return (double)((int)(cell.GetSheet().GetColumnRawWidth(cell.GetColumn()) + 0.5));
 		}
 
 		/// <summary>

@@ -163,7 +163,7 @@ namespace AssemblyWriting
 			{
 				for(int i=0 ; i < doc.tpy.tyq; i++)
 				{
-					Formatting3.CellStyle xf=sh.method_58().ngu(i);
+					Formatting3.CellStyle xf=sh.method_58().GetStyle(i);
 					DoCellFormat(xf, i, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
@@ -178,7 +178,7 @@ namespace AssemblyWriting
 			{
 				for(int i=0 ; i < sh.method_58().Count; i++)
 				{
-					Formatting3.CellStyle xf=sh.method_58().ngu(i);
+					Formatting3.CellStyle xf=sh.method_58().GetStyle(i);
 					DoCellFormat(xf, i, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
@@ -208,7 +208,7 @@ namespace AssemblyWriting
 			// its text. Unnamed styles get no record.
 			for (int i = 0; i < sh.method_58().Count; i++)
 			{
-				Formatting3.CellStyle xf = sh.method_58().ngu(i);
+				Formatting3.CellStyle xf = sh.method_58().GetStyle(i);
 				if(xf.StyleName()!=null && xf.StyleName()!="")
 				{
 					App.Packets.Commands.CommandPacket cstyle_st=new App.Packets.Commands.CommandPacket();

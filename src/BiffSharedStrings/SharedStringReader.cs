@@ -61,7 +61,7 @@ namespace BiffSharedStrings
 					if (charCount == 0)
 					{
 						ScopedName value = new ScopedName("", 0);
-						sink.uba(value, index);
+						sink.Add(value, index);
 						offset += extSize + richSize;
 					}
 					else
@@ -148,12 +148,12 @@ namespace BiffSharedStrings
 									offset = 0;
 								}
 							}
-							sink.ubb(text, index, richData);
+							sink.AddRich(text, index, richData);
 						}
 						else
 						{
 							ScopedName value2 = new ScopedName(text, 0);
-							sink.uba(value2, index);
+							sink.Add(value2, index);
 						}
 						if (extSize > 0)
 						{

@@ -33,7 +33,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -63,7 +63,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -97,7 +97,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -183,7 +183,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -212,7 +212,7 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -246,8 +246,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).GetActiveSheet();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -279,7 +279,7 @@ namespace CellEditing {
                             {
                                 if (i > 16384)
                                     continue;
-                                addr = cur.hni(i, col, false);
+                                addr = cur.ResolveCell(i, col, false);
                                 addr.SetDoubleValue(name[i - row + 1]);
                                 if (addr.GetStoredStyleIndex() == - 1)
                                     addr.SetStoredStyleIndex(oldFlags);
@@ -297,7 +297,7 @@ namespace CellEditing {
                                 {
                                     if (k1 <= 0xFF)
                                     {
-                                        addr = cur.hni(row, k1, false);
+                                        addr = cur.ResolveCell(row, k1, false);
                                         addr.SetDoubleValue(name[k1 - i + 1]);
                                         if (addr.GetStoredStyleIndex() == - 1)
                                             addr.SetStoredStyleIndex(oldFlags);
@@ -320,8 +320,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).GetActiveSheet();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -350,7 +350,7 @@ namespace CellEditing {
                             {
                                 if (i > 16384)
                                     continue;
-                                addr = cur.hni(i, col, false);
+                                addr = cur.ResolveCell(i, col, false);
                                 addr.SetIntValue(name[i - row + 1]);
                                 if (addr.GetStoredStyleIndex() == - 1)
                                     addr.SetStoredStyleIndex(oldFlags);
@@ -367,7 +367,7 @@ namespace CellEditing {
                                 {
                                     if (k1 <= 0xFF)
                                     {
-                                        addr = cur.hni(row, k1, false);
+                                        addr = cur.ResolveCell(row, k1, false);
                                         addr.SetIntValue(name[k1 - i + 1]);
                                         if (addr.GetStoredStyleIndex() == - 1)
                                             addr.SetStoredStyleIndex(oldFlags);
@@ -390,8 +390,8 @@ namespace CellEditing {
             
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
-                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).hgk();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
+                Spreadsheet5.Worksheet2 cur = workbook.GetSheet(j).GetActiveSheet();
                 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -422,7 +422,7 @@ namespace CellEditing {
                             {
                                 if (i > 16384)
                                     continue;
-                                addr = cur.hni(i, col, false);
+                                addr = cur.ResolveCell(i, col, false);
                                 if (name[i - row + 1] == null)
                                     return 0;
                                 addr.SetText(name[i - row + 1]);
@@ -440,7 +440,7 @@ namespace CellEditing {
                                 {
                                     if (k1 <= 0xFF)
                                     {
-                                        addr = cur.hni(row, k1, false);
+                                        addr = cur.ResolveCell(row, k1, false);
                                         if (name[k1 - i + 1] == null)
                                             return 0;
                                         addr.SetText(name[k1 - i + 1]);
@@ -466,7 +466,7 @@ namespace CellEditing {
 
             for (int j = 0; j < workbook.Count; j++)
             {
-                CellRuns.RunCollection it = workbook.GetSheet(j).hgk().CellStore();
+                CellRuns.RunCollection it = workbook.GetSheet(j).GetActiveSheet().CellStore();
 
                 for (int k = 0; k < it.Count; k++)
                 {
@@ -518,7 +518,7 @@ namespace CellEditing {
                     // Null table values leave the existing cell untouched.
                     if (!dataRow.IsNull(dataColumn))
                     {
-                        Evaluation2.Cell addr = ct.hni(lin + i, coln + j, false);
+                        Evaluation2.Cell addr = ct.ResolveCell(lin + i, coln + j, false);
                         
                         object obj = dataRow[dataColumn];
                         

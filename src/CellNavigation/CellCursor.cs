@@ -30,9 +30,9 @@ namespace CellNavigation
 			this.maxColumn = 16383;
 			this.visitor = visitor;
 			this.reader = visitor.tyj;
-			this.rowEnumerator = worksheet.hmk().GetEnumerator();
+			this.rowEnumerator = worksheet.CellStore().GetEnumerator();
 			this.nextRow = this.rowEnumerator.MoveNext() ? (EventList)this.rowEnumerator.Current : null;
-			this.emptyRow = new ExportFilter(worksheet.hmk(), visitor);
+			this.emptyRow = new ExportFilter(worksheet.CellStore(), visitor);
 			this.emptyCell = new ExtendedCell(worksheet, visitor);
 			this.nextColumn = -1;
 			this.lastRow = -1;

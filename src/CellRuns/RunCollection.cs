@@ -759,7 +759,7 @@ namespace CellRuns
                         long key = (long)anchorColumn << 32 | anchorRow;
                         if (checkedArrays[key] == null)
                         {
-                            Evaluation2.Cell anchor = this.document.hne(anchorRow, anchorColumn);
+                            Evaluation2.Cell anchor = this.document.GetItem(anchorRow, anchorColumn);
                             Geometry3.Extent area = anchor.GetFormulaInfo().GetRegion();
                             // Inserting at a row after the array's first row and up to its last
                             // row would split the array, so the insertion is rejected before any
@@ -986,7 +986,7 @@ namespace CellRuns
                         {
                             for (int k = 0; k < count; k++)
                             {
-                                sourceSheet.hni(sourceRow + k, format.qvm(), false);
+                                sourceSheet.ResolveCell(sourceRow + k, format.qvm(), false);
                             }
                         }
                     }

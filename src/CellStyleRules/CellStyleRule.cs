@@ -25,7 +25,7 @@ namespace CellStyleRules
         /// </summary>
         internal bool Matches(Evaluation2.Cell cell, int row, int column)
         {
-            Spreadsheet3.Sheet sheet = this.filter.GetSource().pcu().method_0();
+            Spreadsheet3.Sheet sheet = this.filter.GetSource().GetOwner().method_0();
             afe.Workbook2 workbook = sheet.Book();
             if (this.ruleIndex >= 0 && this.ruleIndex < workbook.method_56().Count)
             {

@@ -100,7 +100,7 @@ namespace Cells2
                     {
                         // Text that does not parse is looked up as a name. An index of -1 means no
                         // match and leaves no formula.
-                        int[] lookup = base.method_25().GetNamedItems().mqd(base.method_26().SheetIndex(), formula, false, false);
+                        int[] lookup = base.method_25().GetNamedItems().ResolveReference(base.method_26().SheetIndex(), formula, false, false);
                         int nameIndex = lookup[1];
                         if (nameIndex != -1)
                         {
@@ -200,11 +200,11 @@ namespace Cells2
                     {
                         // The linked cell holds a 1-based position, so index 0 is written as 1. A
                         // negative index clears it.
-                        base.method_26().SheetData().hni(reference.RowStart, reference.ColumnStart, false).SetIntValue(index + 1);
+                        base.method_26().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetIntValue(index + 1);
                     }
                     else
                     {
-                        base.method_26().SheetData().hni(reference.RowStart, reference.ColumnStart, false).SetText(null);
+                        base.method_26().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetText(null);
                     }
                 }
             }
@@ -292,7 +292,7 @@ namespace Cells2
                     return null;
                 }
             }
-            return data.hni(reference.RowStart + this.valueIndex, reference.ColumnStart, false);
+            return data.ResolveCell(reference.RowStart + this.valueIndex, reference.ColumnStart, false);
         }
 
         [SpecialName]

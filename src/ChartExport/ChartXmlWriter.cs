@@ -281,7 +281,7 @@ namespace ChartExport {
 			int seriesCount = canvas.NSeries.Count;
 			for (int seriesIndex = 0; seriesIndex < seriesCount; seriesIndex++)
 			{
-				ae.Cell series = chart.rhd().sis(seriesIndex);
+				ae.Cell series = chart.rhd().Get(seriesIndex);
 				writer.WriteStartElement(Strings.atbh(160680));
 				writer.WriteAttributeString(Strings.atbh(160706), Strings.atbh(160720), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160732), Strings.atbh(160746), null, Strings.atbh(160762));
@@ -1008,7 +1008,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(167534), Strings.atbh(167548), null, (string)shapeIds[categoryAxisKey]);
 			if (chart.rhd().Count > 0)
 			{
-				string formula = chart.rhd().sis(0).sfa();
+				string formula = chart.rhd().Get(0).sfa();
 				if (formula != null && formula != "")
 				{
 					writer.WriteStartElement(Strings.atbh(167572));
@@ -1045,7 +1045,7 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(168024), Strings.atbh(168038), null, (string)shapeIds[categoryAxisKey]);
 				if (chart.rhd().Count > 0)
 				{
-					string formula = chart.rhd().sis(0).sfa();
+					string formula = chart.rhd().Get(0).sfa();
 					if (formula != null && formula != "")
 					{
 						writer.WriteStartElement(Strings.atbh(168062));
@@ -1087,7 +1087,7 @@ namespace ChartExport {
 			int seriesCount = seriesList.Count;
 			for (int i = 0; i < seriesCount; i++)
 			{
-				ae.Cell series = seriesList.sis(i);
+				ae.Cell series = seriesList.Get(i);
 				WriteSingleSeries(series, string.Concat(seriesKeyPrefix, i));
 			}
 		}

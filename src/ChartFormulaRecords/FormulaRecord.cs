@@ -131,7 +131,7 @@ namespace ChartFormulaRecords
 						Spreadsheet5.Worksheet2 data = sheet.SheetData();
 						int row = BitConverter.ToUInt16(tokens, offset + 3);
 						byte column = tokens[offset + 5];
-						Evaluation2.Cell target = data.hni(row, column, false);
+						Evaluation2.Cell target = data.ResolveCell(row, column, false);
 						string text = target.GetFormattedText();
 						WriteName(book.method_23(), text, os);
 					}

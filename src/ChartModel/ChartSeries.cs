@@ -69,7 +69,7 @@ namespace ChartModel
 
 				private void InitializeDefaults (Cell sheet)
 				{
-						if(sheet.sen ().sjn ().method_56 () == bex.dbi.rwn)
+						if(sheet.sen ().GetWorksheet ().method_56 () == bex.dbi.rwn)
 								rwy (ajo.AutomaticColorIndex.rqz);
 						else
 								rxa (0.75);
@@ -228,7 +228,7 @@ namespace ChartModel
 						// The label object is created on the first true and kept when the flag is
 						// later turned off.
 						if(lbl && dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().sjn ());
+								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
 				}
 
 				/// <summary>
@@ -245,7 +245,7 @@ namespace ChartModel
 						hasErrorBars = lbl;
 
 						if(lbl && dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().sjn ());
+								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
 				}
 
 				/// <summary>
@@ -269,7 +269,7 @@ namespace ChartModel
 				public ConditionalRule GetDataLabels ()
 				{
 						if(dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().sjn ());
+								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
 						return dataLabels;
 				}
 				/// <summary>
@@ -301,7 +301,7 @@ namespace ChartModel
 				[SpecialName]
 				public LegendEntry GetAnchorCell ()
 				{
-						LegendEntryCollection frame = cell.sen ().sjn ().rhr ().GetChildCollection ();
+						LegendEntryCollection frame = cell.sen ().GetWorksheet ().rhr ().GetChildCollection ();
 						// Series entries are offset by cell.sen().Count. With seriesIndex 2 and a
 						// Count of 3, entry 5 is used.
 						return frame.GetOrCreate (seriesIndex + cell.sen().Count);

@@ -17,7 +17,7 @@ namespace Charting13
         /// </summary>
         internal static ArrayList BuildRadarPoints(Graphics2.RenderContext pane, SeriesModel.Series2 cpv, Rectangle radarRect, int divisions)
         {
-            ChartModel2.ChartArea chartArea = cpv.aarl();
+            ChartModel2.ChartArea chartArea = cpv.GetChartArea();
             Charting18.Axis lFPL = null;
             Charting18.Axis pPL = null;
 
@@ -154,7 +154,7 @@ namespace Charting13
             System.Drawing.Drawing2D.GraphicsPath axisPath = new System.Drawing.Drawing2D.GraphicsPath();
             // AddPolygon closes the shape itself, so the hit area needs no repeated first point.
             axisPath.AddPolygon(path);
-            cpv.method_6().aatw(axisPath);
+            cpv.method_6().FillPath(axisPath);
             cpv.method_5().DrawPath(axisPath);
         }
     }

@@ -154,9 +154,9 @@ namespace Charting15
         var current = ( SeriesModel.Series2 )drawnSeries[s];
         // Position among series of the same stacked type in this group; only series ahead of it
         // add to its total.
-        var stackIndex = seriesCollection.aals( current, group, new[] { chartType } );
+        var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.aali( current.aarq() ).method_9();
+        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).method_9();
         for ( var ix = 0; ix < pointCount; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -244,9 +244,9 @@ namespace Charting15
       for ( var s = 0; s < drawnSeries.Count; s++ )
       {
         var current = ( SeriesModel.Series2 )drawnSeries[s];
-        var stackIndex = seriesCollection.aals( current, group, new[] { chartType } );
+        var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.aali( current.aarq() ).method_9();
+        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).method_9();
         for ( var ix = 0; ix < categories.Count; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -373,7 +373,7 @@ namespace Charting15
     private static ArrayList GetDrawnSeries( SeriesList.SeriesCollection seriesCollection, SeriesModel.Series2 series, AxisRoles.AxisGroup group, Stacking.ChartType chartType )
     {
       var drawnSeries = new ArrayList();
-      var position = seriesCollection.aals( series, group, new[] { chartType } );
+      var position = seriesCollection.IndexOf( series, group, new[] { chartType } );
       SeriesModel.Series2 previous = null;
       if ( position > 0 )
         previous = seriesCollection.aalr( position - 1, group, new[] { chartType } );
@@ -539,7 +539,7 @@ namespace Charting15
           }
           var path = new GraphicsPath();
           path.AddPolygon( polygon );
-          series.method_6().aatw( path );
+          series.method_6().FillPath( path );
           series.method_5().DrawPath( path );
           var first = polygon[0];
           // Closes the left end of the run with a vertical line down to the baseline.
@@ -651,7 +651,7 @@ namespace Charting15
 
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
-        bandSeries.method_6().aatw( path );
+        bandSeries.method_6().FillPath( path );
         bandSeries.method_5().DrawPath( path );
       }
 
@@ -1073,7 +1073,7 @@ namespace Charting15
     {
       var path = new GraphicsPath();
       path.AddPolygon( face );
-      fill.aatx( path, shade );
+      fill.FillPathShaded( path, shade );
       dataPoint.method_4().DrawPath( path );
     }
 
@@ -1103,7 +1103,7 @@ namespace Charting15
       }
       var path = new GraphicsPath();
       path.AddPolygon( polygon );
-      fill.aatw( path );
+      fill.FillPath( path );
       dataPoint.method_4().DrawPath( path );
     }
 
@@ -1230,7 +1230,7 @@ namespace Charting15
         }
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
-        fill.aatw( path );
+        fill.FillPath( path );
         dataPoint.method_4().DrawPath( path );
       }
     }

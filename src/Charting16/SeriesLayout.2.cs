@@ -8,7 +8,7 @@ namespace Charting16
     {
         internal static ArrayList CalculateColumnPoints(Graphics2.RenderContext context, SeriesModel.Series2 series, Rectangle plotArea, float baseY, double crossValue, int pointCount)
         {
-            ChartModel2.ChartArea chartArea = series.aarl();
+            ChartModel2.ChartArea chartArea = series.GetChartArea();
             Stacking.ChartType[] lineTypes = new Stacking.ChartType[]
             {
                 Stacking.ChartType.Line, Stacking.ChartType.LineWithMarkers
@@ -84,7 +84,7 @@ namespace Charting16
                 {
                     continue;
                 }
-                seriesCollection.aals(current, axisGroup, lineTypes);
+                seriesCollection.IndexOf(current, axisGroup, lineTypes);
                 int seriesIndex = current.aarq();
                 ArrayList points = new ArrayList();
                 PointStore.DataPointCollection dataPoints = current.method_9();
@@ -329,7 +329,7 @@ namespace Charting16
         internal static void PositionDataLabel(Graphics2.RenderContext context, Charting18.Axis axis, int seriesIndex, int pointIndex, PointF anchor, int maxLabelWidth)
         {
             SeriesList.SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
-            SeriesModel.Series2 labelSeries = seriesCollection.aali(seriesIndex);
+            SeriesModel.Series2 labelSeries = seriesCollection.GetSeriesAt(seriesIndex);
             DataPoints2.DataPoint point = labelSeries.method_9().GetAt(pointIndex);
             Charting.DataLabels.DataLabel dataLabel = point.method_6();
             SizeF labelSize = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
@@ -350,7 +350,7 @@ namespace Charting16
             // A Default position is resolved from the series chart type before placement.
             if (position == cie.LabelPosition.Default)
             {
-                position = Charting.Labels3.DataLabelRenderer.GetFunctionCategory(seriesCollection.aali(seriesIndex).Type);
+                position = Charting.Labels3.DataLabelRenderer.GetFunctionCategory(seriesCollection.GetSeriesAt(seriesIndex).Type);
             }
             switch (position)
             {
@@ -411,7 +411,7 @@ namespace Charting16
 
         private static ArrayList CalculateDateColumnPoints(Graphics2.RenderContext context, SeriesModel.Series2 series, Rectangle plotArea, float baseY, double crossValue)
         {
-            ChartModel2.ChartArea chartArea = series.aarl();
+            ChartModel2.ChartArea chartArea = series.GetChartArea();
             Stacking.ChartType[] lineTypes = new Stacking.ChartType[]
             {
                 Stacking.ChartType.Line, Stacking.ChartType.LineWithMarkers
@@ -482,7 +482,7 @@ namespace Charting16
             for (int i = 0; i < seriesToDraw.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2)seriesToDraw[i];
-                seriesCollection.aals(current, axisGroup, lineTypes);
+                seriesCollection.IndexOf(current, axisGroup, lineTypes);
                 int seriesIndex = current.aarq();
                 if ((chartArea.method_30() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
                 {
@@ -789,7 +789,7 @@ namespace Charting16
 
         internal static ArrayList CalculateStackedColumnPoints(Graphics2.RenderContext context, SeriesModel.Series2 series, Rectangle plotArea, int pointCount)
         {
-            ChartModel2.ChartArea chartArea = series.aarl();
+            ChartModel2.ChartArea chartArea = series.GetChartArea();
             Stacking.ChartType stackedType = Stacking.ChartType.ColumnStacked;
             SeriesList.SeriesCollection seriesCollection = chartArea.method_7();
             AxisRoles.AxisGroup axisGroup = series.method_20();
@@ -852,7 +852,7 @@ namespace Charting16
             {
                 stackedType
             });
-            int stackIndex = seriesCollection.aals(series, axisGroup, new Stacking.ChartType[]
+            int stackIndex = seriesCollection.IndexOf(series, axisGroup, new Stacking.ChartType[]
             {
                 stackedType
             });

@@ -13,7 +13,7 @@ namespace Charting16
         /// </summary>
         private static ArrayList LayoutColumns(Graphics2.RenderContext ctx, SeriesModel.Series2 series, Rectangle rect)
         {
-            ChartModel2.ChartArea chart = series.aarl();
+            ChartModel2.ChartArea chart = series.GetChartArea();
             AxisRoles.AxisGroup axisType = series.method_20();
             Stacking.ChartType objId = Stacking.ChartType.ColumnClustered;
             int seriesCount = chart.method_7().Count;
@@ -111,7 +111,7 @@ namespace Charting16
                     x = ((rect.X + position) + (gapSize / 2f)) + 1f;
                 }
                 IList seriesOfType = collection.aalq(axisType, new Stacking.ChartType[] { objId });
-                int stackIndex = collection.aals(series, axisType, new Stacking.ChartType[] { objId });
+                int stackIndex = collection.IndexOf(series, axisType, new Stacking.ChartType[] { objId });
                 // stackIndex does not depend on the category. When the series is not among the
                 // clustered column series of its axis group, this returns on the first pass with
                 // an empty list and draws no series lines.
@@ -345,7 +345,7 @@ namespace Charting16
         /// </summary>
         internal static ArrayList LayoutLines(Graphics2.RenderContext ctx, SeriesModel.Series2 series, Rectangle rect, float maxHeight, int seriesPointCount)
         {
-            ChartModel2.ChartArea chart = series.aarl();
+            ChartModel2.ChartArea chart = series.GetChartArea();
             Stacking.ChartType[] paths = new Stacking.ChartType[] { Stacking.ChartType.Line, Stacking.ChartType.LineMarkers };
             AxisRoles.AxisGroup axisType = series.method_20();
             Charting18.Axis xAxis = null;
@@ -411,7 +411,7 @@ namespace Charting16
             for (int i = 0; i < seriesOfType.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2) seriesOfType[i];
-                int stackIndex = collection.aals(current, axisType, paths);
+                int stackIndex = collection.IndexOf(current, axisType, paths);
                 int seriesIndex = current.aarq();
                 // Other line series are laid out only when up/down bars or vmethod_0() need them
                 // and chart.method_30() is false. Their points go only to allPoints, never to the
@@ -697,7 +697,7 @@ namespace Charting16
         /// </summary>
         private static ArrayList LayoutDateLines(Graphics2.RenderContext ctx, SeriesModel.Series2 series, Rectangle rect, float maxHeight)
         {
-            ChartModel2.ChartArea chart = series.aarl();
+            ChartModel2.ChartArea chart = series.GetChartArea();
             Stacking.ChartType[] paths = new Stacking.ChartType[] { Stacking.ChartType.Line, Stacking.ChartType.LineMarkers };
             AxisRoles.AxisGroup axisType = series.method_20();
             SeriesList.SeriesCollection collection = chart.method_7();
@@ -763,7 +763,7 @@ namespace Charting16
                 {
                     continue;
                 }
-                int stackIndex = collection.aals(current, axisType, paths);
+                int stackIndex = collection.IndexOf(current, axisType, paths);
                 int seriesIndex = current.aarq();
                 ArrayList points = new ArrayList();
                 for (int index = 0; index < pointCount; index++)

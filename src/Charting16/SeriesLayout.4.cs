@@ -44,7 +44,7 @@ namespace Charting16
             double value, cumulative, total;
             float columnHeight;
 
-            chartArea = series.aarl();
+            chartArea = series.GetChartArea();
             AxisGroup axisGroup = series.method_20();
             ChartType chartType = ChartType.Column100PercentStacked;
             SeriesCollection seriesCollection = chartArea.method_7();
@@ -90,7 +90,7 @@ namespace Charting16
 
             float offset = 0;
             stackedSeries = seriesCollection.aalq(axisGroup, chartType);
-            stackPosition = seriesCollection.aals(series, axisGroup, chartType);
+            stackPosition = seriesCollection.IndexOf(series, axisGroup, chartType);
             // A series with stackPosition -1 produces no layout.
             if (stackPosition == -1) return result;
             seriesIndex = series.aarq();
@@ -395,7 +395,7 @@ namespace Charting16
             ArrayList currentLine;
             double value, cumulative, total;
 
-            chartArea = series.aarl();
+            chartArea = series.GetChartArea();
             axisGroup = series.method_20();
             chartType = ChartType.Column100PercentStacked;
 
@@ -467,7 +467,7 @@ namespace Charting16
                 // stackPosition does not depend on pointIndex, so a -1 returns on the first pass
                 // with an empty list.
                 stackedSeries = seriesCollection.aalq(axisGroup, chartType);
-                int stackPosition = seriesCollection.aals(series, axisGroup, chartType);
+                int stackPosition = seriesCollection.IndexOf(series, axisGroup, chartType);
                 if (stackPosition == -1) return result;
                 seriesIndex = series.aarq();
 
@@ -662,7 +662,7 @@ namespace Charting16
             ArrayList seriesPoints, linePoints;
             IList stackedSeries;
 
-            chartArea = series.aarl();
+            chartArea = series.GetChartArea();
             chartTypes = new ChartType[2] { ChartType.Line100PercentStacked, ChartType.Line100PercentStackedWithDataMarkers };
             axisGroup = series.method_20();
             if (axisGroup == AxisGroup.Primary)
@@ -721,7 +721,7 @@ namespace Charting16
                     continue;
                 }
 
-                int stackPosition = seriesCollection.aals(other, axisGroup, chartTypes);
+                int stackPosition = seriesCollection.IndexOf(other, axisGroup, chartTypes);
                 int otherIndex = other.aarq();
                 ArrayList otherLine = new ArrayList();
                 DataPointCollection points = other.method_9();

@@ -17,7 +17,7 @@ namespace Charting16
 		/// <returns>Arraylist with series index, point index, position and category axis of each drawn point.</returns>
 		private static ArrayList BuildBarLayout(Graphics2.RenderContext context, SeriesModel.Series2 barGroup, Rectangle plotRect, float yZero)
 		{
-			ChartModel2.ChartArea area = barGroup.aarl();
+			ChartModel2.ChartArea area = barGroup.GetChartArea();
 
 			Stacking.ChartType[] chartTypes = new Stacking.ChartType[]{ Stacking.ChartType.Column, Stacking.ChartType.Square};
 			AxisRoles.AxisGroup axisGroup = barGroup.method_20();
@@ -104,7 +104,7 @@ namespace Charting16
 					
 				// stackIndex is used as a position in groupSeries by the stacking loops, so series
 				// before it in that list count as lying below this one.
-				int stackIndex = seriesList.aals(series,axisGroup,chartTypes);//GetIndex of Bar to be drawn
+				int stackIndex = seriesList.IndexOf(series,axisGroup,chartTypes);//GetIndex of Bar to be drawn
 				int seriesIndex = series.aarq();
 
 				ArrayList seriesPoints = new ArrayList();

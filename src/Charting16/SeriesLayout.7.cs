@@ -1042,12 +1042,12 @@ namespace Charting16
 
 			double pos0 = csp.GetScaledCrossAt();
 			SeriesList.SeriesCollection clu = value.GetChartArea().method_7();
-			clu.aalk();
+			clu.GetMaxPointCount();
 			for (int i = 0; i < value.method_1().Count; i++)
 			{
 				for (int j = 0; j < clu.Count; j++)
 				{
-					DataPoints2.DataPoint val1 = clu.aali(j).method_9().GetAt(i);
+					DataPoints2.DataPoint val1 = clu.GetSeriesAt(j).method_9().GetAt(i);
 					if (val1 == null) continue;
 
 					double y1 = val1.YValue;
@@ -1089,7 +1089,7 @@ namespace Charting16
 
 			for( int i = 0; i < ser.Count; i++ )
 			{
-				SeriesModel.Series2 ser1 = ser.aali( i );
+				SeriesModel.Series2 ser1 = ser.GetSeriesAt( i );
 				DataPoints2.DataPoint point = ser1.method_9( )[ j ];
 				if( point == null ) continue;
 				double temp = point.YValue;
@@ -1108,7 +1108,7 @@ namespace Charting16
 			positive = 0;
 			negative = 0;
 
-			int ptCount = ser.aalk( );
+			int ptCount = ser.GetMaxPointCount( );
 			for( int i = 0; i < ptCount; i++ )
 			{
 				double temp = 0, temp1 = 0;

@@ -423,7 +423,7 @@ namespace Charting16
 							corners[2],
 							corners[3]
 						});
-						fill.aatx(graphicsPath18, 0.6666667f);
+						fill.FillPathShaded(graphicsPath18, 0.6666667f);
 						point.method_4().DrawPath(graphicsPath18);
 					}
 					else
@@ -436,7 +436,7 @@ namespace Charting16
 							corners[6],
 							corners[7]
 						});
-						fill.aatx(graphicsPath19, 0.6666667f);
+						fill.FillPathShaded(graphicsPath19, 0.6666667f);
 						point.method_4().DrawPath(graphicsPath19);
 					}
 				}
@@ -452,7 +452,7 @@ namespace Charting16
 							corners[6],
 							corners[7]
 						});
-						fill.aatx(graphicsPath20, 0.33333334f);
+						fill.FillPathShaded(graphicsPath20, 0.33333334f);
 						point.method_4().DrawPath(graphicsPath20);
 					}
 					else
@@ -465,7 +465,7 @@ namespace Charting16
 							corners[2],
 							corners[3]
 						});
-						fill.aatx(graphicsPath21, 0.33333334f);
+						fill.FillPathShaded(graphicsPath21, 0.33333334f);
 						point.method_4().DrawPath(graphicsPath21);
 					}
 				}
@@ -484,11 +484,11 @@ namespace Charting16
 				});
 				if (area.Elevation > 0)
 				{
-					fill.aatx(graphicsPath22, 0.6666667f);
+					fill.FillPathShaded(graphicsPath22, 0.6666667f);
 				}
 				else
 				{
-					fill.aatx(graphicsPath22, 0.33333334f);
+					fill.FillPathShaded(graphicsPath22, 0.33333334f);
 				}
 				point.method_4().DrawPath(graphicsPath22);
 			}

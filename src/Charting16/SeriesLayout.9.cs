@@ -128,7 +128,7 @@ namespace Charting16
 					// fill.aatx.
 					if(shade == 1)
                         shade -= 0.011111111f;
-					fill.aatx(path, shade);
+					fill.FillPathShaded(path, shade);
 					angle += (span - step);
 					angle += step;
 				}
@@ -153,37 +153,37 @@ namespace Charting16
 			if(area.Elevation > 0)
 				if(depth < 0)
 				{
-					fill.aatx(bottomCurve, 0.7f);
+					fill.FillPathShaded(bottomCurve, 0.7f);
 					point.method_4().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else if(depth > 0)
 				{
-					fill.aatx(topCurve, 0.7f);
+					fill.FillPathShaded(topCurve, 0.7f);
 					point.method_4().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else
 				{
-					fill.aatx(topCurve, 0.7f);
+					fill.FillPathShaded(topCurve, 0.7f);
 					point.method_4().DrawPath(topCurve);
 				}
 			else if(area.Elevation < 0)
 				if(depth < 0)
 				{
-					fill.aatx(topCurve, 0.333333343f);
+					fill.FillPathShaded(topCurve, 0.333333343f);
 					point.method_4().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else if(depth > 0)
 				{
-					fill.aatx(bottomCurve, 0.333333343f);
+					fill.FillPathShaded(bottomCurve, 0.333333343f);
 					point.method_4().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else
 				{
-					fill.aatx(topCurve, 0.333333343f);
+					fill.FillPathShaded(topCurve, 0.333333343f);
 					point.method_4().DrawPath(topCurve);
 				}
 			else

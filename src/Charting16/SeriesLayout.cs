@@ -33,7 +33,7 @@ namespace Charting16
     {
         internal static ArrayList ComputeBarEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue, int categoryCount)
         {
-            ChartArea area = series.aarl();
+            ChartArea area = series.GetChartArea();
             SeriesCollection seriesCollection = area.method_7();
             AxisGroup group = series.method_20();
             Axis axis;
@@ -83,7 +83,7 @@ namespace Charting16
             }
             else steps = categories;
             double categoryWidth = (double)bounds.Width / (double)steps;
-            int clusterIndex = seriesCollection.aals(series, group, new ChartType[] { ChartType.ColumnClustered });
+            int clusterIndex = seriesCollection.IndexOf(series, group, new ChartType[] { ChartType.ColumnClustered });
             // Only clustered-column series get entries. Any other series gets an empty list.
             if (clusterIndex == -1) return areaPoints;
             int barSeriesIndex = series.aarq();
@@ -222,7 +222,7 @@ namespace Charting16
 
         private static void ApplyPlotBounds(RenderContext context, BarFillStyle style, RectangleF rect)
         {
-            style.method_1().aatv(rect);
+            style.method_1().FillRectangle(rect);
             if (style.method_2().IsVisible())
             {
                 // The border inset is skipped for a bar too narrow to absorb it, and the border
@@ -235,7 +235,7 @@ namespace Charting16
 
         private static ArrayList ComputeDataTableEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue)
         {
-            ChartArea area = series.aarl();
+            ChartArea area = series.GetChartArea();
             SeriesCollection seriesCollection = area.method_7();
             AxisGroup group = series.method_20();
             float seriesOverlap = 0f;
@@ -304,7 +304,7 @@ namespace Charting16
                 if (axis.IsPlotOrderReversed) xValue = bounds.X + bounds.Width - offset - gapBarWidth / 2f - barWidth - 1f; else xValue = bounds.X + offset + gapBarWidth / 2f + 1f;
                 // The cluster index does not depend on p, so -1 ends the method on the first pass
                 // with an empty list.
-                int clusterIndex = seriesCollection.aals(series, group, new ChartType[] { ChartType.ColumnClustered });
+                int clusterIndex = seriesCollection.IndexOf(series, group, new ChartType[] { ChartType.ColumnClustered });
                 if (clusterIndex == -1) return areaPoints;
                 int barSeriesIndex = series.aarq();
                 // On a reversed axis later cluster members move left instead of right.
@@ -399,7 +399,7 @@ namespace Charting16
                 // caller's rectangle is unchanged.
                 if (rect.Bottom > bounds.Bottom && !point.method_4().aate())
                     rect.Height -= rect.Bottom - bounds.Bottom;
-                point.method_3().aatv(rect);
+                point.method_3().FillRectangle(rect);
             }
             // The border rectangle is inset by half of aasq() on width and height.
             rect.Width -= point.method_4().aasq() / 2f;
@@ -446,13 +446,13 @@ namespace Charting16
         private static void DrawDataLabel(RenderContext context, Axis axis, int seriesIndex, int pointIndex, RectangleF rect, bool direction, int maxLabelWidth)
         {
             SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
-            seriesCollection.aali(seriesIndex);
-            DataLabel label = seriesCollection.aali(seriesIndex).method_9().GetAt(pointIndex).method_6();
+            seriesCollection.GetSeriesAt(seriesIndex);
+            DataLabel label = seriesCollection.GetSeriesAt(seriesIndex).method_9().GetAt(pointIndex).method_6();
             SizeF labelSize = DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
             float xPos = rect.X + rect.Width / 2f - labelSize.Width / 2f;
             float yPos = 0f;
             LabelPosition position = label.GetPosition();
-            if (position == LabelPosition.Default) position = DataLabelRenderer.GetFunctionCategory(seriesCollection.aali(seriesIndex).Type);
+            if (position == LabelPosition.Default) position = DataLabelRenderer.GetFunctionCategory(seriesCollection.GetSeriesAt(seriesIndex).Type);
             switch (position)
             {
                 case LabelPosition.Center:
@@ -499,7 +499,7 @@ namespace Charting16
                     }
                     break;
             }
-            Series2 series = seriesCollection.aali(seriesIndex);
+            Series2 series = seriesCollection.GetSeriesAt(seriesIndex);
             // Clustered-column labels are kept from running past the bar. For a rising bar the
             // label plus padding must end by rect.Bottom. For a hanging bar the label must start
             // no higher than rect.Y.

@@ -82,7 +82,7 @@ namespace Charting17
 
             float offset = 0;
             // Returning here abandons the whole series, and callers get an empty list.
-            int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+            int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
@@ -257,7 +257,7 @@ namespace Charting17
             // check below sees the defaulted values.
             Charting16.SeriesLayout.ApplyBackgroundDefaults(point);
 
-            if (point.method_3().Formatting != 0) point.method_3().aatv(rect);
+            if (point.method_3().Formatting != 0) point.method_3().FillRectangle(rect);
 
             // Only the outline rectangle is narrowed by half of aasq. The fill above used the
             // unreduced rectangle.
@@ -288,7 +288,7 @@ namespace Charting17
 
                 bool outward = (bool) entry[3];
 
-                SeriesModel.Series2 current = allSeries.aali(seriesIndex);
+                SeriesModel.Series2 current = allSeries.GetSeriesAt(seriesIndex);
 
                 var group = current.method_20();
                 Charting18.Axis axis;
@@ -311,10 +311,10 @@ namespace Charting17
             SeriesList.SeriesCollection allSeries, int seriesIndex, int pointIndex, RectangleF rect,
             bool outward, int maxWidth)
         {
-            allSeries.aali(seriesIndex);
+            allSeries.GetSeriesAt(seriesIndex);
 
             Charting.DataLabels.DataLabel label =
-                allSeries.aali(seriesIndex).method_9().GetAt(pointIndex).method_6();
+                allSeries.GetSeriesAt(seriesIndex).method_9().GetAt(pointIndex).method_6();
 
             var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, allSeries, seriesIndex,
                 pointIndex, maxWidth);
@@ -327,7 +327,7 @@ namespace Charting17
 
             // BestFit is resolved to a concrete position from the series type before the switch.
             if (position == cie.LabelPosition.BestFit)
-                position = Charting.Labels3.DataLabelRenderer.GetFunctionCategory(allSeries.aali(seriesIndex).Type);
+                position = Charting.Labels3.DataLabelRenderer.GetFunctionCategory(allSeries.GetSeriesAt(seriesIndex).Type);
 
             switch (position)
             {
@@ -495,7 +495,7 @@ namespace Charting17
 
                 // This is looked up for every category. When the series has no position, bars
                 // already collected for earlier categories are discarded with the empty list.
-                int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+                int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
 
                 if (seriesPosition == -1) return new ArrayList();
 
@@ -674,7 +674,7 @@ namespace Charting17
             // seriesPosition must count in the same order as this list.
             var stackedSeries = allSeries.aalq(group, new[] {chartType});
 
-            int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+            int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
@@ -989,7 +989,7 @@ namespace Charting17
                 // collected.
                 var stackedSeries = allSeries.aalq(group, new[] {chartType});
 
-                int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+                int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
                 if (seriesPosition == -1) return new ArrayList();
 
                 int seriesIndex = series.aarq();
@@ -1199,7 +1199,7 @@ namespace Charting17
 
             var stackedSeries = allSeries.aalq(group, new[] {chartType});
 
-            int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+            int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
@@ -1465,7 +1465,7 @@ namespace Charting17
 
                 var stackedSeries = allSeries.aalq(group, new[] {chartType});
 
-                int seriesPosition = allSeries.aals(series, group, new[] {chartType});
+                int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
                 if (seriesPosition == -1) return new ArrayList();
 
                 int seriesIndex = series.aarq();
@@ -2493,7 +2493,7 @@ namespace Charting17
                 int pointIndex = (int) entry[1];
                 PointF anchor = (PointF) entry[2];
 
-                allSeries.aali(seriesIndex).method_2();
+                allSeries.GetSeriesAt(seriesIndex).method_2();
                 var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, area.method_1(), allSeries,
                     seriesIndex, pointIndex, (int) area.method_13().aaow());
 
@@ -2777,7 +2777,7 @@ namespace Charting17
                     corners[4]
                 });
 
-                fill.aatw(front);
+                fill.FillPath(front);
 
                 var topFace = new GraphicsPath();
 
@@ -2789,7 +2789,7 @@ namespace Charting17
                     corners[7]
                 });
 
-                fill.aatx(topFace, 0.6666667f);
+                fill.FillPathShaded(topFace, 0.6666667f);
 
                 line.DrawPath(front);
                 line.DrawPath(topFace);
@@ -2810,7 +2810,7 @@ namespace Charting17
                     corners[5]
                 });
 
-                fill.aatx(side, 0.5f);
+                fill.FillPathShaded(side, 0.5f);
 
                 line.DrawPath(side);
             }
@@ -2826,7 +2826,7 @@ namespace Charting17
                     corners[4]
                 });
 
-                fill.aatx(side, 0);
+                fill.FillPathShaded(side, 0);
 
                 line.DrawPath(side);
             }
@@ -2842,7 +2842,7 @@ namespace Charting17
                     corners[4]
                 });
 
-                fill.aatx(side, 0.5f);
+                fill.FillPathShaded(side, 0.5f);
 
                 line.DrawPath(side);
             }
@@ -3063,7 +3063,7 @@ namespace Charting17
 
                     // The shade passed to aatx here is never exactly 1.
                     if (shade == 1) shade -= 0.011111111f;
-                    fill.aatx(facet, shade);
+                    fill.FillPathShaded(facet, shade);
 
                     // Together these two lines advance angle by span.
                     angle += span - step;
@@ -3097,21 +3097,21 @@ namespace Charting17
             if (area.Rotation != 0)
                 if (length > 0)
                 {
-                    fill.aatx(tipCurve, 0.7f);
+                    fill.FillPathShaded(tipCurve, 0.7f);
 
                     line.DrawPath(tipCurve);
                     Charting16.SeriesLayout.DrawAngleCurve(context, point, bottomKey, topKey, baseOutline);
                 }
                 else if (length < 0)
                 {
-                    fill.aatx(baseCurve, 0);
+                    fill.FillPathShaded(baseCurve, 0);
 
                     line.DrawPath(baseCurve);
                     Charting16.SeriesLayout.DrawAngleCurve(context, point, bottomKey, topKey, tipOutline);
                 }
                 else
                 {
-                    fill.aatx(baseCurve, 0.7f);
+                    fill.FillPathShaded(baseCurve, 0.7f);
 
                     line.DrawPath(baseCurve);
                 }

@@ -1025,7 +1025,7 @@ namespace Charting2
                     pos = new Lines2.LineSegment(new PointF((float)Math.Round(x, 3), y + startTrim), new PointF((float)Math.Round(x, 3), y + height - endTrim));
 
                     if (immediate) EdgeMap[expandor] = MPlaceholder;
-                    else if (!EdgeMap.Contains(expandor) || DataSource.Sheet().hhb()) EdgeMap[expandor] = pos;
+                    else if (!EdgeMap.Contains(expandor) || DataSource.Sheet().Bit6Set()) EdgeMap[expandor] = pos;
                    
                     break;
                 case 1:
@@ -1367,7 +1367,7 @@ namespace Charting2
                 // wider than the remaining overflow takes only what is left.
                 while (num3 >= 0)
                 {
-                    if (DataSource.hni(row, num3, false).GetFormattedText().Length != 0)
+                    if (DataSource.ResolveCell(row, num3, false).GetFormattedText().Length != 0)
                     {
                         break;
                     }
@@ -1392,7 +1392,7 @@ namespace Charting2
                 num = (x - y) / 2F + 1F;
                 while (num3 <= DataSource.ResolveDefaultRowHeight(0))
                 {
-                    if (DataSource.hni(row, num3, false).GetFormattedText().Length != 0)
+                    if (DataSource.ResolveCell(row, num3, false).GetFormattedText().Length != 0)
                     {
                         return;
                     }

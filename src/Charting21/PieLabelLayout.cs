@@ -203,7 +203,7 @@ namespace Charting21
 
             if (!Config2.FeatureFlags.atbg(11012))
             {
-                ChartModel2.ChartArea area = series.aarl();
+                ChartModel2.ChartArea area = series.GetChartArea();
                 DataPoints2.DataPoint point = series.method_9().GetAt(index);
 
                 System.Collections.ArrayList labelItems = area.method_7().method_0();

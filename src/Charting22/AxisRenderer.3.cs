@@ -571,7 +571,7 @@ namespace Charting22
             ArrayList categoryLabels;
             chartArea = axis.GetScaleInfo();
             labelStyle = axis.GetTickLabels();
-            seriesCollection.aali(0);
+            seriesCollection.GetSeriesAt(0);
             if ((int)axis.GetAxisType() == 0)
             {
                 categoryLabels = chartArea.method_7().method_0();
@@ -693,7 +693,7 @@ namespace Charting22
             {
                 if (cok.MathHelper.aazg(bounds)) return;
                 if (!axis.IsVisible) return;
-                SeriesModel.Series2 series = seriesCollection.aali(0);
+                SeriesModel.Series2 series = seriesCollection.GetSeriesAt(0);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
                 DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);

@@ -306,7 +306,7 @@ namespace Charting22
 			PointF[] array = Charting23.ChartRenderer.GetBaseCorners(chartArea);
 			axis.GetAxisLine().aasv(array[0], array[1]);
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
-			SeriesModel.Series2 series = chartArea.method_7().aali(0);
+			SeriesModel.Series2 series = chartArea.method_7().GetSeriesAt(0);
 			DataPoints2.DataPoint dataPoint = series.method_9().GetAt(0);
 			string text = (dataPoint != null) ? dataPoint.vmethod_6() : null;
 			bool flag = dataPoint != null && dataPoint.vmethod_7();

@@ -65,7 +65,7 @@ namespace Charting23
 
                     ApplyDefaultGapWidth(area);
 
-                    cok.MathHelper.aayu(area.method_1(), area.method_9(), area.method_7(), area.method_7().aali(0));
+                    cok.MathHelper.aayu(area.method_1(), area.method_9(), area.method_7(), area.method_7().GetSeriesAt(0));
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
 
@@ -195,7 +195,7 @@ namespace Charting23
                     bool isLinearFormatted = area.method_9().IsMaxAuto();
                     bool isFormattedAsImportedText = area.method_9().IsTitleShown();
 
-                    Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.Type, r, is3D, group.aali(0));
+                    Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.Type, r, is3D, group.GetSeriesAt(0));
 
                     Charting6.AxisHelper.PopulateCategoryLabels(graphics, area.method_1(), area.method_1().gridLines, r, area.Type, group, is3D);
 
@@ -344,7 +344,7 @@ namespace Charting23
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                     }
 
-                    int labelsCount = area.method_7().aalk();
+                    int labelsCount = area.method_7().GetMaxPointCount();
 
                     System.Drawing.Size axisTitleSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.method_11(), area.method_11().gridLines, r);
                     // The tick label offset is scaled from a 4000-unit height to pixels.
@@ -473,7 +473,7 @@ namespace Charting23
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, false);
                     }
 
-                    System.Drawing.Size zSize = Charting22.AxisRenderer.MeasureLabelSize(graphics, area.method_9(), group.aali(0), is3D);
+                    System.Drawing.Size zSize = Charting22.AxisRenderer.MeasureLabelSize(graphics, area.method_9(), group.GetSeriesAt(0), is3D);
 
                     if ((!cok.MathHelper.aazg(r)) && (area.method_9().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_9().IsVisible))
                     {
@@ -580,7 +580,7 @@ namespace Charting23
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                     }
 
-                    System.Drawing.Size valueSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.method_1(), r, r, labelsCount, is3D, group.aali(0));
+                    System.Drawing.Size valueSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.method_1(), r, r, labelsCount, is3D, group.GetSeriesAt(0));
                     // Adding 0.5 before the cast rounds to the nearest pixel. Each entry of
                     // group.method_4() adds one more copy. Example: spacing 6 with three entries
                     // gives 24.
@@ -772,7 +772,7 @@ namespace Charting23
 
                     if (area.method_9().IsVisible)
                     {
-                        int tickLabelWidth = Charting6.AxisHelper.MeasureLabelExtent(graphics, area.method_9(), is3D, group.aali(0), r);
+                        int tickLabelWidth = Charting6.AxisHelper.MeasureLabelExtent(graphics, area.method_9(), is3D, group.GetSeriesAt(0), r);
                         int remainSize = 0;
                         if (is3D)
                             remainSize = cok.MathHelper.aayr(area.method_13().aaow());
@@ -791,7 +791,7 @@ namespace Charting23
                             area.method_9().SetMaxAuto(isLinearFormatted);
                             area.method_9().SetTitleShown(isFormattedAsImportedText);
 
-                            Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.method_7().aali(0).method_22(), r, is3D, area.method_7().aali(0));
+                            Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.method_7().GetSeriesAt(0).method_22(), r, is3D, area.method_7().GetSeriesAt(0));
                         }
                     }
 
@@ -902,7 +902,7 @@ namespace Charting23
 
                     bool isLineScatter = area.method_8().aang();
 
-                    int labelsCount = area.method_7().aalk();
+                    int labelsCount = area.method_7().GetMaxPointCount();
                     float minValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)area.method_13().aaos(), (int)area.method_13().aaow(), is3D);
 
                     double crossAt = area.method_9().CrossAt;

@@ -33,11 +33,11 @@ namespace Charting6
 			{
 				if (series.method_20() == AxisRoles.AxisGroup.Primary)
 				{
-					primarySeries.aalj(series);
+					primarySeries.AddSeries(series);
 				}
 				else
 				{
-					secondarySeries.aalj(series);
+					secondarySeries.AddSeries(series);
 				}
 			}
 			if (!chartArea.imethod_3().IsVisible && AxisHelper.HasSecondAxisSeries(chartArea))
@@ -66,7 +66,7 @@ namespace Charting6
 			}
 			cok.MathHelper.aayp(chartArea.method_1(), chartArea.method_7().method_0(), primarySeries);
 			cok.MathHelper.aayp(chartArea.method_2(), chartArea.method_7().method_2(), secondarySeries);
-			SeriesModel.Series2 firstPrimary = primarySeries.aali(0);
+			SeriesModel.Series2 firstPrimary = primarySeries.GetSeriesAt(0);
 			// firstSecondary is never null. With no secondary series it is a new Line series with
 			// no data, so later type checks on it see Line.
 			SeriesModel.Series2 firstSecondary = new SeriesModel.Series2(chartArea, null, Stacking.ChartType.Line);
@@ -119,7 +119,7 @@ namespace Charting6
 						{
 							if (chartArea.method_7()[i].Points != null && legendSeries.method_9() != null && chartArea.method_7()[i].Points.Count > legendSeries.method_9().Count)
 							{
-								legendSeries = chartArea.method_7().aali(i);
+								legendSeries = chartArea.method_7().GetSeriesAt(i);
 							}
 						}
 					}
@@ -377,11 +377,11 @@ namespace Charting6
 				{
 					// LayoutValueAxis takes rangeValue2 before rangeValue1, the reverse of the out
 					// parameter order. Every call here keeps that order.
-					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
 				}
 				else
 				{
-					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), rangeValue2, rangeValue1, rangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), rangeValue2, rangeValue1, rangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.GetSeriesAt(0));
 				}
 				// When both first series report method_34, each value axis is laid out again from
 				// its own group's range, and the resulting scale states are backed up.
@@ -390,9 +390,9 @@ namespace Charting6
 					double ownRange1;
 					double ownRange2;
 					bool ownRangeResult = AxisHelper.CalculateValueRange(primarySeries.method_15(), out ownRange1, out ownRange2, chartArea.method_9());
-					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), ownRange2, ownRange1, ownRangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), ownRange2, ownRange1, ownRangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
 					ownRangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out ownRange1, out ownRange2, chartArea.method_10());
-					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), ownRange2, ownRange1, ownRangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), ownRange2, ownRange1, ownRangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.GetSeriesAt(0));
 					AxisHelper.BackupScaleState(chartArea.method_9());
 					AxisHelper.BackupScaleState(chartArea.method_10());
 				}
@@ -402,7 +402,7 @@ namespace Charting6
 			}
 			else
 			{
-				AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
+				AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
 			}
 			bool categoryMajorAuto = chartArea.method_1().IsMajorUnitAuto();
 			bool categoryMinorAuto = chartArea.method_1().IsMinorUnitAuto();
@@ -489,7 +489,7 @@ namespace Charting6
 						chartArea.method_9().SetMinorUnitAuto(valueMinorAuto);
 						chartArea.method_9().SetMaxAuto(valueMaxAuto);
 						chartArea.method_9().SetTitleShown(valueTitleShown);
-						AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
+						AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
 						// The labels are measured again only when the re-layout raised the
 						// maximum, which can make the labels wider.
 						if (chartArea.method_9().MaxValue > previousMax)
@@ -513,7 +513,7 @@ namespace Charting6
 				else
 				{
 					bool secondRangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out secondRange1, out secondRange2, chartArea.method_10());
-					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), secondRange2, secondRange1, secondRangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_10(), secondRange2, secondRange1, secondRangeResult, chartArea.method_10().gridLines, firstSecondary.method_22(), plotRect, secondaryHorizontal, secondarySeries.GetSeriesAt(0));
 				}
 				AxisHelper.ExpandAxisForErrorBars(chartArea.method_10(), secondarySeries);
 				// A dirty primary category axis hands its gridlines, limits and units straight to
@@ -883,7 +883,7 @@ namespace Charting6
 					chartArea.method_9().SetMinorUnitAuto(valueMinorAuto);
 					chartArea.method_9().SetMaxAuto(valueMaxAuto);
 					chartArea.method_9().SetTitleShown(valueTitleShown);
-					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.aali(0));
+					AxisHelper.LayoutValueAxis(context, chartArea.method_9(), rangeValue2, rangeValue1, rangeResult, chartArea.method_9().gridLines, firstPrimary.method_22(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
 					if (chartArea.method_9().MaxValue > previousMax)
 					{
 						Charting22.AxisRenderer.MeasureLabelSize(context, chartArea.method_9(), firstPrimary, primaryHorizontal);
@@ -917,11 +917,11 @@ namespace Charting6
 			}
 			if (primaryHorizontal && valueMajorAuto)
 			{
-				AxisHelper.ApplyAutoScale(chartArea.method_9(), savedRange2, savedRange1, chartArea.Type, plotRect.Width, primaryHorizontal, allSeries.aali(0), valueMaxAuto, valueTitleShown, valueMajorAuto);
+				AxisHelper.ApplyAutoScale(chartArea.method_9(), savedRange2, savedRange1, chartArea.Type, plotRect.Width, primaryHorizontal, allSeries.GetSeriesAt(0), valueMaxAuto, valueTitleShown, valueMajorAuto);
 			}
 			if (AxisHelper.IsColumnType(chartArea.Type))
 			{
-				App.Charting5.ChartHelpers.AutoScaleAxes(context, allSeries, plotRect, allSeries.aalk(), categoryMajorAuto, categoryMinorAuto, categoryMaxAuto, categoryTitleShown, valueMajorAuto, valueMinorAuto, valueMaxAuto, valueTitleShown);
+				App.Charting5.ChartHelpers.AutoScaleAxes(context, allSeries, plotRect, allSeries.GetMaxPointCount(), categoryMajorAuto, categoryMinorAuto, categoryMaxAuto, categoryTitleShown, valueMajorAuto, valueMinorAuto, valueMaxAuto, valueTitleShown);
 			}
 			// The cross positions below use the rectangle produced by this final aana(), not the
 			// plotRect built above.

@@ -16,7 +16,7 @@ namespace Charting6
             System.Drawing.Color lightColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243956));
             for (int i = 0; i < seriesCount; i++)
             {
-                SeriesModel.Series2 series = seriesCollection.aali(i);
+                SeriesModel.Series2 series = seriesCollection.GetSeriesAt(i);
                 int colorIndex = series.vmethod_4();
                 // The colour is picked by vmethod_4, not by loop position, so colorIndex must be
                 // below the length of the array aary returned.
@@ -819,7 +819,7 @@ namespace Charting6
                     categoryCross = minCategory;
                 // If the first series' method_36 is false, the category scale is used. Otherwise
                 // the axis falls through to the value path with log handling.
-                if (!series.aali(0).method_36())
+                if (!series.GetSeriesAt(0).method_36())
                 {
                     axis.CrossAt = categoryCross;
                     // For example, categories 1–6 with a crossing of 1, top 0 and h 100 give 100
@@ -856,7 +856,7 @@ namespace Charting6
             // x axis with a data table.
             if (Config2.FeatureFlags.atbg(9848))
             {
-                Stacking.ChartType chartType = series.aali(0).method_22();
+                Stacking.ChartType chartType = series.GetSeriesAt(0).method_22();
                 switch (axis.TickLabelPosition)
                 {
                     // Positions 0 and 1 map to opposite offsets, and the pair swaps when the
@@ -910,7 +910,7 @@ namespace Charting6
                             {
                                 if (crossAxis.GetAxisType() == (aci.AxisOrientation)0 || crossAxis.GetAxisType() == (aci.AxisOrientation)2)
                                 {
-                                    if (series.aali(0).method_22() != (Stacking.ChartType)12 && series.aali(0).method_22() != (Stacking.ChartType)60)
+                                    if (series.GetSeriesAt(0).method_22() != (Stacking.ChartType)12 && series.GetSeriesAt(0).method_22() != (Stacking.ChartType)60)
                                     {
                                         // This uses the same category range and clamping as
                                         // CalculateCategoryCrossPosition, and the two must stay in

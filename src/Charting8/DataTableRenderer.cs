@@ -76,7 +76,7 @@ namespace Charting8
 						}
 
 
-					int NSeries = chart.method_7().aalk();
+					int NSeries = chart.method_7().GetMaxPointCount();
 					Font font = Container.Font;
 					Brush FontColorBrush = new SolidBrush(Container.FontColor);
 					// Each column is an equal share of the plot width. For example, 400 / 4 series
@@ -446,7 +446,7 @@ namespace Charting8
 			SizeF maxSize = new SizeF(0.0f, 0.0f);
 			for (int i = 0; i < S.Count; i++)
 			{
-				bna.Series2 tempSeries = S.aali(i);
+				bna.Series2 tempSeries = S.GetSeriesAt(i);
 				SizeF stringSize = g.ibc((string) tempSeries.Name, Container.Font);
 				if (maxSize.Width < stringSize.Width)
 				{

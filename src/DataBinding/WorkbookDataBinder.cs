@@ -624,7 +624,7 @@ namespace DataBinding
                     int column = marker.afhr.GetColumn();
                     if (marker.afhq == MarkerKind.RowFormula)
                     {
-                        sheet.hni(row, column, false).SetFormulaText(MarkerUtils.afjt(marker.afib, row, column));
+                        sheet.ResolveCell(row, column, false).SetFormulaText(MarkerUtils.afjt(marker.afib, row, column));
                     }
                     else
                     {
@@ -637,17 +637,17 @@ namespace DataBinding
                             if (marker.afik == MarkerMode.Repeat)
                             {
                                 if (value is string)
-                                    sheet.hni(row, column, false).SetFormulaValue((string)value, marker.afif);
+                                    sheet.ResolveCell(row, column, false).SetFormulaValue((string)value, marker.afif);
                                 else
-                                    sheet.hni(row, column, false).SetValue(value);
+                                    sheet.ResolveCell(row, column, false).SetValue(value);
                             }
                         }
                         else if (marker.afhq == MarkerKind.Field)
                         {
                             if (value is string)
-                                sheet.hni(row, column, false).SetFormulaValue((string)value, marker.afif);
+                                sheet.ResolveCell(row, column, false).SetFormulaValue((string)value, marker.afif);
                             else
-                                sheet.hni(row, column, false).SetValue(value);
+                                sheet.ResolveCell(row, column, false).SetValue(value);
                         }
                     }
                 }
@@ -723,7 +723,7 @@ namespace DataBinding
                         {
                             MarkerInfo subtotal = (MarkerInfo)subtotalMarkers[j];
                             int column = subtotal.afhr.GetColumn();
-                            Cell cell = sheet.hni(row, column, false);
+                            Cell cell = sheet.ResolveCell(row, column, false);
                             if (subtotal.afim != null)
                             {
                                 // Example: a group opened at row 4 and closed with row at 9 gets a
@@ -751,7 +751,7 @@ namespace DataBinding
                             if (subtotal.afio != null && subtotal.afio[marker.afic] != null)
                             {
                                 FormatInfo label = (FormatInfo)subtotal.afio[marker.afic];
-                                cell = sheet.hni(row, column + label.afjz, false);
+                                cell = sheet.ResolveCell(row, column + label.afjz, false);
                                 cell.SetText(string.Format(label.afjy, groupValues[marker.afid]));
                             }
                         }
@@ -764,7 +764,7 @@ namespace DataBinding
                         MarkerInfo other = (MarkerInfo)markers[j];
                         if (other.afis != null)
                         {
-                            Cell cell = sheet.hni(row, other.afhr.GetColumn(), false);
+                            Cell cell = sheet.ResolveCell(row, other.afhr.GetColumn(), false);
                             cell.SetStoredStyleIndex(other.afiq);
                             if (other.afit)
                                 cell.SetFormulaText(MarkerUtils.afjt(other.afis, cell.GetRow(), cell.GetColumn()));
@@ -773,7 +773,7 @@ namespace DataBinding
                         }
                         else if (other.afiq != -1)
                         {
-                            Cell cell = sheet.hni(row, other.afhr.GetColumn(), false);
+                            Cell cell = sheet.ResolveCell(row, other.afhr.GetColumn(), false);
                             cell.SetStoredStyleIndex(other.afiq);
                         }
                     }
@@ -1957,11 +1957,11 @@ namespace DataBinding
 
             if (marker.afix)
             {
-                sheet.hni(row, column, false).SetComment(value.ToString());
+                sheet.ResolveCell(row, column, false).SetComment(value.ToString());
                 return;
             }
 
-            Cell cell = sheet.hni(row, column, false);
+            Cell cell = sheet.ResolveCell(row, column, false);
             // The property path is resolved only for non-null values.
             if (value != null && marker.afjl != null)
                 value = PropertyPathResolver.ResolvePath(marker.afjl, value);
@@ -1978,7 +1978,7 @@ namespace DataBinding
         private void WriteFormula(MarkerInfo marker, Worksheet2 sheet, int row, int column)
         {
             string formula = marker.afib;
-            Cell cell = sheet.hni(marker.afhs, marker.afht, false);
+            Cell cell = sheet.ResolveCell(marker.afhs, marker.afht, false);
             cell.SetFormulaText(MarkerUtils.afjt(formula, marker.afhs, marker.afht));
             if (marker.afhw)
                 cell.styleIndex = marker.afhx;
@@ -2111,7 +2111,7 @@ namespace DataBinding
                     ChartModel2 chart = windows.GetWindowAt(w);
                     for (int k = 0; k < chart.rhd().Count; k++)
                     {
-                        ae.Cell series = chart.rhd().sis(k);
+                        ae.Cell series = chart.rhd().Get(k);
                         if (series.method_18() != null && series.method_18().imethod_4() != null)
                             PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.method_18().imethod_4());
                         if (series.method_16() != null && series.method_16().imethod_4() != null)
@@ -2176,7 +2176,7 @@ namespace DataBinding
             if (sheet.GetPageSetup().method_89().Count != 0)
             {
                 for (int m = 0; m < sheet.GetPageSetup().method_89().Count; m++)
-                    sheet.GetPageSetup().method_89().GetEntry(m).mdx(row, count, sheet.Sheet());
+                    sheet.GetPageSetup().method_89().GetEntry(m).AdjustRangesForInsert(row, count, sheet.Sheet());
             }
         }
 

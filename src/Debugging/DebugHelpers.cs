@@ -27,10 +27,10 @@ namespace Debugging
 				if (firstSheet >= 0 && firstSheet < workbook.Count)
 				{
 					string name;
-					name = workbook.GetSheet(firstSheet).hgq();
+					name = workbook.GetSheet(firstSheet).Name();
 					if (firstSheet != lastSheet)
 					{
-						name = name + Config2.FeatureFlags.atbh(383542) + workbook.GetSheet(lastSheet).hgq();
+						name = name + Config2.FeatureFlags.atbh(383542) + workbook.GetSheet(lastSheet).Name();
 					}
 
 					//single quote check

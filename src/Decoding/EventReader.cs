@@ -244,7 +244,7 @@ namespace Decoding
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 
 			Spreadsheet2.Range2 range=this.sheet.EnsureGrouping();
-			App.Records2.PokemonRecord record=this.workbook.Worksheets().GetNamedItems().mqb(Config2.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
+			App.Records2.PokemonRecord record=this.workbook.Worksheets().GetNamedItems().Find(Config2.FeatureFlags.atbh(411602),this.sheet.SheetIndex());
 			if (record!=null)
 				range.LoadSelection(record);
 			int row=System.BitConverter.ToInt32(this.buffer,0);
@@ -345,8 +345,8 @@ namespace Decoding
 						filter.SetKind(sb.EntryKind.Scope);
 						ScopeSelectors.ScopeSelector selector=new ScopeSelectors.ScopeSelector(filter);
 						filter.SetPayload(selector);
-						selector.peo(atu.Codec.mgb(index));
-						selector.peq(length);
+						selector.SetScope(atu.Codec.mgb(index));
+						selector.SetCount(length);
 						break;
 					}
 					case 168:
@@ -429,7 +429,7 @@ namespace Decoding
 		{
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			if (this.buffer[0]==1)
-				list.pey(true);
+				list.SetExclude(true);
 			int axis=System.BitConverter.ToInt32(this.buffer,4);
 			list.label=atu.Codec.mgd(axis);
 			while(true)
@@ -1301,7 +1301,7 @@ namespace Decoding
 						int index=System.BitConverter.ToInt32(this.buffer,8);
 						if (index>=this.sheetData.Workbook().method_3())
 							continue;
-						this.sheetData.Workbook().uaz(cell,index);
+						this.sheetData.Workbook().SetSharedString(cell,index);
 						break;
 					case 8:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
@@ -1379,7 +1379,7 @@ namespace Decoding
 						index=System.BitConverter.ToInt32(this.buffer,4);
 						if (index>=this.sheetData.Workbook().method_3())
 							continue;
-						this.sheetData.Workbook().uaz(cell,index);
+						this.sheetData.Workbook().SetSharedString(cell,index);
 						break;
 					case 426:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);

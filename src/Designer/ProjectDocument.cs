@@ -350,7 +350,7 @@ namespace Designer{
 			for(int row=range.RowStart; row<=range.RowEnd; row++)
 				for(int column=range.ColumnStart;column <=range.ColumnEnd; column++){ 
 					Evaluation2.Cell cell;
-					cell=this.Host.opd.SheetData().hne(row , column);
+					cell=this.Host.opd.SheetData().GetItem(row , column);
 					object result=Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(cell.GetTypedValue(), criterion, Config2.FeatureFlags.atbh(126114), false); 
 					if(result is bool && (bool) result) { 
 						matches.Add(new int[] { row, column }); 
@@ -1155,7 +1155,7 @@ namespace Designer{
 				if(text.IndexOf(Config2.FeatureFlags.atbh(126454)) != -1 && text.IndexOf
 					(Config2.FeatureFlags.atbh(126460)) == -1){
 					if(descriptor.miu != null) 
-						descriptor.miu = this.Host.opd.BookName().Worksheets().GetNamedItems().mpp(text.Substring(1)).GetLocationRecord();
+						descriptor.miu = this.Host.opd.BookName().Worksheets().GetNamedItems().FindByName(text.Substring(1)).GetLocationRecord();
 					descriptor.miw = text.Substring(1); 
 					descriptor.miv = descriptor.miu; 
 					descriptor.mit = descriptor.miu.Worksheet;
@@ -1172,7 +1172,7 @@ namespace Designer{
 
 					Spreadsheet3.Sheet sheet=this.Host.opd.BookName().Worksheets().FindSheet(sheetName); 
 					if(sheet != null) { 
-						Ranges2.Range2 range=sheet.SheetData().hnb(text); 
+						Ranges2.Range2 range=sheet.SheetData().ParseRange(text); 
 						descriptor.miu = range; 
 						descriptor.miv = range; 
 						descriptor.mit = range.Worksheet; 

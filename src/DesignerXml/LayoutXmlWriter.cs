@@ -112,7 +112,7 @@ namespace DesignerXml
                         ShapeModel shape = shapes.GetAt(shapeIndex);
                         for (int cellIndex = 0; cellIndex < chart.rhd().Count; cellIndex++)
                         {
-                            Cell cell = chart.rhd().sis(cellIndex);
+                            Cell cell = chart.rhd().Get(cellIndex);
                             // A cell counts only if it points to this group by reference and its
                             // kind still matches the group's kind.
                             if (ReferenceEquals(cell.method_28(), shape) && cell.sfu() == shape.Kind)
@@ -476,7 +476,7 @@ namespace DesignerXml
                 // writer.
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.HasShadow)
@@ -516,7 +516,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 // A Spacing of 100 is left out.
@@ -543,7 +543,7 @@ namespace DesignerXml
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
             {
-                Cell cell = cells.sis(i);
+                Cell cell = cells.Get(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
             WriteAxisIds(writer, shape);
@@ -564,7 +564,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 WriteAxisIds(writer, shape);
@@ -584,7 +584,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 WriteAxisIds(writer, shape);
@@ -610,7 +610,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.HasBorder)
@@ -636,7 +636,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 // An Angle of 0 is left out. Radius() is always written.
@@ -658,7 +658,7 @@ namespace DesignerXml
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
             {
-                Cell cell = cells.sis(i);
+                Cell cell = cells.Get(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
             if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(436362), EnumTextMapper.FormatInt(shape.Thickness));
@@ -694,7 +694,7 @@ namespace DesignerXml
                 CellCollection cells = chart.rhd();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Cell cell = cells.sis(i);
+                    Cell cell = cells.Get(i);
                     if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.Angle != 0) WriteValueElement(writer, FeatureFlags.atbh(436566), EnumTextMapper.FormatInt(shape.Angle));
@@ -717,7 +717,7 @@ namespace DesignerXml
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
             {
-                Cell cell = cells.sis(i);
+                Cell cell = cells.Get(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
             if (shape.HasBorder)
@@ -772,7 +772,7 @@ namespace DesignerXml
             CellCollection cells = chart.rhd();
             for (int i = 0; i < cells.Count; i++)
             {
-                Cell cell = cells.sis(i);
+                Cell cell = cells.Get(i);
                 if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
             }
             // An Offset of 0 is left out.
@@ -2069,7 +2069,7 @@ namespace DesignerXml
             for (int i = 0; i < count; i++)
             {
                 LegendEntry entry = legend.GetChildCollection().GetAt(i);
-                chart.rhd().sis(i);
+                chart.rhd().Get(i);
                 bool sameFormat = FormatsEqual(legend.ryz(), entry.ResolveTextStyle());
                 if (entry.GetEnabled() || !sameFormat)
                 {

@@ -130,7 +130,7 @@ namespace Documents
             if (active)
             {
                 Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
-                worksheet.hni(key.FirstRow(), this.AbsoluteIndex(), false).SetText(value);
+                worksheet.ResolveCell(key.FirstRow(), this.AbsoluteIndex(), false).SetText(value);
             }
         }
 
@@ -196,7 +196,7 @@ namespace Documents
                 if (active)
                 {
                     Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
-                    Evaluation2.Cell cell = worksheet.hni(key.LastRow(), this.AbsoluteIndex(), false);
+                    Evaluation2.Cell cell = worksheet.ResolveCell(key.LastRow(), this.AbsoluteIndex(), false);
                     // abg clears the cell. Every other style writes a formula built from its
                     // function code.
                     bool flag2 = value == abf.StyleKind.abg;

@@ -74,8 +74,8 @@ namespace Documents2
 
         internal void LoadDocument(PackageArchive archive)
         {
-            ArchiveEntry entry = archive.lzf(FeatureFlags.atbh(628378));
-            Stream stream = archive.lzg(entry);
+            ArchiveEntry entry = archive.GetEntry(FeatureFlags.atbh(628378));
+            Stream stream = archive.OpenEntry(entry);
             reader = XmlStreamFactory.CreateStreamReader(stream);
             ReadHeaderSection();
             stream.Seek(0L, SeekOrigin.Begin);
@@ -342,7 +342,7 @@ namespace Documents2
                 {
                     PokemonRecord record = new PokemonRecord(workbook.Worksheets(), text);
                     record.SetDecodedText(SpreadsheetXmlReader.ConvertFormula(text2, null));
-                    workbook.Worksheets().GetNamedItems().mpm(record, false);
+                    workbook.Worksheets().GetNamedItems().AppendItem(record, false);
                 }
                 else
                 {
@@ -351,7 +351,7 @@ namespace Documents2
                         PokemonRecord record2 = new PokemonRecord(workbook.Worksheets(), text);
                         string text4 = ValueConverter.NormalizeQualifiedName(text3);
                         record2.SetDecodedText('=' + text4);
-                        workbook.Worksheets().GetNamedItems().mpm(record2, false);
+                        workbook.Worksheets().GetNamedItems().AppendItem(record2, false);
                     }
                 }
             }

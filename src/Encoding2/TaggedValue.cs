@@ -59,12 +59,12 @@ namespace Encoding2
             break;
           }
           PrimaryKind = CriterionOperator.Equal;
-          PrimaryValue = values.pez( 0 );
+          PrimaryValue = values.GetValue( 0 );
           Flags |= 4;
           if ( values.Count > 1 )
           {
             SecondaryKind = CriterionOperator.Equal;
-            SecondaryValue = values.pez( 1 );
+            SecondaryValue = values.GetValue( 1 );
             Flags |= 8 | 1;
           }
           break;

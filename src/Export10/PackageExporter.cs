@@ -235,7 +235,7 @@ namespace Export10
       /// </summary>
       private void CopyLinkedItems(string sourceName, string targetName)
       {
-        if (this.archive.lzh(sourceName, true) != -1)
+        if (this.archive.FindEntry(sourceName, true) != -1)
         {
           System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(this.archive, sourceName);
           System.Collections.ArrayList itemXml = btw.HeaderWriter.akrb(reader);
@@ -681,7 +681,7 @@ namespace Export10
           entry.method_5(DateTime.Now);
           byte[] buffer = new byte[0x400];
           int count = 0;
-          Stream sourceStream = this.archive.lzg(current);
+          Stream sourceStream = this.archive.OpenEntry(current);
           do
           {
             count = sourceStream.Read(buffer, 0, buffer.Length);
@@ -698,7 +698,7 @@ namespace Export10
         entry.method_5(DateTime.Now);
         byte[] buffer = new byte[0x400];
         int count = 0;
-        Stream sourceStream = this.archive.lzg(source);
+        Stream sourceStream = this.archive.OpenEntry(source);
         do
         {
           count = sourceStream.Read(buffer, 0, buffer.Length);

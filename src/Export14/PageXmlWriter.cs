@@ -300,7 +300,7 @@ namespace Export14
             {
                 if (this.nextDGeom < this.drxView.Count())
                 {
-                    his = this.drxView.hng(this.nextDGeom);
+                    his = this.drxView.GetCellByOffset(this.nextDGeom);
                     // The cursor steps over a stored cell that a merge covers, even though its
                     // value is not used, so later lookups stay in step.
                     if (his.GetColumn() == c && his.GetRow() == r) this.nextDGeom++;
@@ -336,7 +336,7 @@ namespace Export14
             {
                 if (this.nextDGeom < this.drxView.Count())
                 {
-                    serv = this.drxView.hng(this.nextDGeom);
+                    serv = this.drxView.GetCellByOffset(this.nextDGeom);
                     if (serv.GetColumn() != j || serv.GetRow() != i)
                         serv = null;
                 }
@@ -415,7 +415,7 @@ namespace Export14
             Evaluation2.Cell cell = null;
             if (this.nextDGeom < this.drxView.Count())
             {
-                cell = this.drxView.hng(this.nextDGeom);
+                cell = this.drxView.GetCellByOffset(this.nextDGeom);
                 if (cell.GetColumn() == col && cell.GetRow() == row) this.nextDGeom++;
                 else cell = null;
             }
@@ -1289,15 +1289,15 @@ namespace Export14
             for (int k = 0; k < ranges.Count; k++)
             {
                 // References without the marker are copied unchanged.
-                if (ranges.sis(k).sex().IndexOf(FeatureFlags.atbh(648730)) < 0)
+                if (ranges.Get(k).sex().IndexOf(FeatureFlags.atbh(648730)) < 0)
                 {
-                    result += ranges.sis(k).sex();
+                    result += ranges.Get(k).sex();
                     continue;
                 }
                 // The first character and every occurrence of one substring are dropped, and the
                 // rest is split into sheet and cells at '!'. A single cell is written as both
                 // start and end. Entries are joined with nothing between them.
-                string[] refParts = ranges.sis(k).sex().Substring(1).Replace(FeatureFlags.atbh(648754), "").Split('!');
+                string[] refParts = ranges.Get(k).sex().Substring(1).Replace(FeatureFlags.atbh(648754), "").Split('!');
                 string sheet = refParts[0];
                 string[] cells = refParts[1].Split(':');
                 if (cells.Length == 1)

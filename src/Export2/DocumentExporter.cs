@@ -82,13 +82,13 @@ namespace Export2
             }
             Sheet sheet = workbook.GetSheet(workbook.GetActiveSheetIndex());
             WorkbookUtilities.BuildSummarySheet(sheet);
-            sheet.SheetData().hqi(3, 2, 1, 7);
-            sheet.SheetData().hqi(6, 1, 1, 8);
-            sheet.SheetData().hqi(8, 1, 1, 3);
-            sheet.SheetData().hqi(10, 1, 1, 12);
-            sheet.SheetData().hqi(12, 1, 1, 12);
-            sheet.SheetData().hqi(14, 1, 1, 12);
-            sheet.SheetData().hqi(15, 1, 1, 12);
+            sheet.SheetData().Merge(3, 2, 1, 7);
+            sheet.SheetData().Merge(6, 1, 1, 8);
+            sheet.SheetData().Merge(8, 1, 1, 3);
+            sheet.SheetData().Merge(10, 1, 1, 12);
+            sheet.SheetData().Merge(12, 1, 1, 12);
+            sheet.SheetData().Merge(14, 1, 1, 12);
+            sheet.SheetData().Merge(15, 1, 1, 12);
         }
 
         /// <summary>

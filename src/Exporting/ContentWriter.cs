@@ -143,7 +143,7 @@ internal class ContentWriter
 
 	internal void BeginClipping(BoundedShape bounds)
 	{
-		clipping = ClipHelper.ybk(writer, source, bounds);
+		clipping = ClipHelper.WriteShape(writer, source, bounds);
 	}
 
 	/// <summary>
@@ -153,7 +153,7 @@ internal class ContentWriter
 	{
 		if (clipping)
 		{
-			ClipHelper.ybl(writer);
+			ClipHelper.CloseShape(writer);
 		}
 	}
 
@@ -184,9 +184,9 @@ internal class ContentWriter
 		{
 			return;
 		}
-		string text = writer.ybz(textBoxObject.Text);
+		string text = writer.SanitizeText(textBoxObject.Text);
 		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
-		text = source.yco(font, text);
+		text = source.FilterCharacters(font, text);
 		// If ydg rejects the converted text, no T element is written.
 		if (!ConversionHelper.IsNonEmpty(text))
 		{
@@ -259,7 +259,7 @@ internal class ContentWriter
 		{
 			return hyperlink.Label();
 		}
-		return string.Format(extendedData ? "[Global]:[External]:{0}" : "[FileLoc]:{0}", source.ycm(hyperlink.Label()));
+		return string.Format(extendedData ? "[Global]:[External]:{0}" : "[FileLoc]:{0}", source.GetNamedId(hyperlink.Label()));
 	}
 }
 

@@ -993,7 +993,7 @@ namespace ExpressionDecoding
 						}
 						else
 						{
-							Sheet	= cell.GetSheet().hni( expRow, expCol, false );
+							Sheet	= cell.GetSheet().ResolveCell( expRow, expCol, false );
 						}
 
 
@@ -1401,7 +1401,7 @@ namespace ExpressionDecoding
 				
 					int	iName	= BitConverter.ToUInt16( bArr, 1 ) - 1;
 
-					PokemonRecord	NameRecord	= _host.GetNamedItems().mpo( iName );
+					PokemonRecord	NameRecord	= _host.GetNamedItems().GetAt( iName );
 
 					if( !HasSpecialFunction )
 					{					

@@ -121,7 +121,7 @@ namespace Fonts4
 				{
 					if (usedChars[c])
 					{
-						CharacterGlyph glyph = fontData.method_7().agfk(c);
+						CharacterGlyph glyph = fontData.method_7().GetEntryOrDefault(c);
 						stringBuilder.Append(ScaleToEm(glyph.Advance()));
 					}
 					else

@@ -124,14 +124,14 @@ namespace Formula
                             this.BuildStyleRecord(new TaggedValue(cellFormat));
                             return;
                         case 1:
-                            if ((!values.AllowBlanks() && (values.pez(0) is string)))
+                            if ((!values.AllowBlanks() && (values.GetValue(0) is string)))
                             {
                                 this.BuildStyleRecord(new TaggedValue(cellFormat));
                                 return;
                             }
                             break;
                         case 2:
-                            if (((!values.AllowBlanks() && (values.pez(0) is string)) && (values.pez(1) is string)))
+                            if (((!values.AllowBlanks() && (values.GetValue(0) is string)) && (values.GetValue(1) is string)))
                             {
                                 this.BuildStyleRecord(new TaggedValue(cellFormat));
                                 return;

@@ -1271,7 +1271,7 @@ namespace FormulaEncoding
             if (workbook.method_2() == null && IsArrayReference(fg.GetName()))
             {
                 bool ErrorFound;
-                fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
+                fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
 
                 // A reading error does not throw. It sets the skip flag, and the returned bytes
                 // are used as they are.
@@ -2228,7 +2228,7 @@ namespace FormulaEncoding
                 if (fg.GetNodeKind() == NodeKind.Function)
                     fg.SetNodeKind(NodeKind.Name);
 
-                int[] PP = workbook.GetNamedItems().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, fg.GetNodeKind() == NodeKind.Name, true);
+                int[] PP = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), A, fg.GetNodeKind() == NodeKind.Name, true);
                 int FuncIndex = PP[0];
                 int FuncAddress = PP[1];
 
@@ -2267,7 +2267,7 @@ namespace FormulaEncoding
                     // That is where EncodeFormula puts the prefix in a name part, right after the
                     // 4-byte length. If it is there, this formula gets the prefix too. The check
                     // is skipped once the flag is already set.
-                    PokemonRecord RR = workbook.GetNamedItems().mpo(FuncAddress);
+                    PokemonRecord RR = workbook.GetNamedItems().GetAt(FuncAddress);
                     byte[] RsD = RR.GetRawData();
 
                     if (RsD != null && RsD.Length > 8 && RsD[4] == 0x19 && RsD[5] == 0x01)
@@ -2298,7 +2298,7 @@ namespace FormulaEncoding
 
             try
             {
-                int[] found = workbook.GetNamedItems().mqd(currentCell == null ? -1 : currentCell.GetSheet().method_3().hjw(), A, true, true);
+                int[] found = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), A, true, true);
                 int tableIndex = found[0];
                 int nameIndex = found[1];
 
@@ -2411,7 +2411,7 @@ namespace FormulaEncoding
         {
             int S = -1;
 
-            if (BooknameIndex == wb.method_36()) S = wb.GetNamedItems().mpl(IndexToDef, N);
+            if (BooknameIndex == wb.method_36()) S = wb.GetNamedItems().AddOrFindItemExact(IndexToDef, N);
             else
             {
                 // Only the first and last characters are dropped, for names that start with a

@@ -404,7 +404,7 @@ namespace FormulaEvaluation
 				{
 					for (int column = extent.ColumnStart; column <= extent.ColumnEnd; column++)
 					{
-						target = sheet.hni(row, column, false);
+						target = sheet.ResolveCell(row, column, false);
 						target.SetValueWithType(ErrorValue.NotAvailable, 2);
 					}
 				}
@@ -416,7 +416,7 @@ namespace FormulaEvaluation
 				{
 					for (int column = extent.ColumnStart; column <= extent.ColumnEnd; column++)
 					{
-						target = sheet.hni(row, column, false);
+						target = sheet.ResolveCell(row, column, false);
 						target.SetValueWithType(values, 2);
 					}
 				}
@@ -436,7 +436,7 @@ namespace FormulaEvaluation
 				{
 					for (int column = extent.ColumnStart; column <= extent.ColumnEnd; column++)
 					{
-						target = sheet.hni(rowIndex, column, false);
+						target = sheet.ResolveCell(rowIndex, column, false);
 						target.SetValueWithType(ErrorValue.NotAvailable, 2);
 					}
 				}
@@ -449,7 +449,7 @@ namespace FormulaEvaluation
 						{
 							break;
 						}
-						target = sheet.hni(rowIndex, extent.ColumnStart + n, false);
+						target = sheet.ResolveCell(rowIndex, extent.ColumnStart + n, false);
 						object value = columns.GetValue(n);
 						target.SetValueWithType(value, 2);
 					}
@@ -457,7 +457,7 @@ namespace FormulaEvaluation
 					{
 						for (int column = extent.ColumnStart + columns.Length; column <= extent.ColumnEnd; column++)
 						{
-							target = sheet.hni(rowIndex, column, false);
+							target = sheet.ResolveCell(rowIndex, column, false);
 							target.SetValueWithType(ErrorValue.NotAvailable, 2);
 						}
 					}
@@ -469,7 +469,7 @@ namespace FormulaEvaluation
 				{
 					for (int column = extent.ColumnStart; column <= extent.ColumnEnd; column++)
 					{
-						target = sheet.hni(row, column, false);
+						target = sheet.ResolveCell(row, column, false);
 						target.SetValueWithType(ErrorValue.NotAvailable, 2);
 					}
 				}

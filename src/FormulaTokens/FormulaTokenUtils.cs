@@ -621,7 +621,7 @@ namespace FormulaTokens
 						index = BitConverter.ToUInt16(tokens, pos + 1) - 1;
 						if (index < book.GetNamedItems().Count && index >= 0)
 						{
-							PokemonRecord name = book.GetNamedItems().mpo(index);
+							PokemonRecord name = book.GetNamedItems().GetAt(index);
 							if (name.GetRawData() != null)
 							{
 								VisitReferencedNames(name.GetRawData(), -1, -1, cell);
@@ -661,7 +661,7 @@ namespace FormulaTokens
 							index = BitConverter.ToUInt16(tokens, pos + 3) - 1;
 							if (index < book.GetNamedItems().Count && index >= 0)
 							{
-								PokemonRecord name = book.GetNamedItems().mpo(index);
+								PokemonRecord name = book.GetNamedItems().GetAt(index);
 								if (name.GetRawData() != null)
 								{
 									VisitReferencedNames(name.GetRawData(), -1, -1, cell);
@@ -1055,18 +1055,18 @@ namespace FormulaTokens
 							}
 							else if (crossBook)
 							{
-								PokemonRecord name = sourceBook.GetNamedItems().mpo(nameIndex);
+								PokemonRecord name = sourceBook.GetNamedItems().GetAt(nameIndex);
 								if (name.GetPosition() != -1)
 								{
 									return false;
 								}
 								int scope = targetSheet.SheetIndex();
-								if (targetBook.GetNamedItems().mqa(name.GetSpeciesName(), -1, false) == -1)
+								if (targetBook.GetNamedItems().FindIndex(name.GetSpeciesName(), -1, false) == -1)
 								{
 									scope = -1;
 								}
-								int added = targetBook.GetNamedItems().mpk(scope, name.GetSpeciesNameRaw());
-								PokemonRecord copy = targetBook.GetNamedItems().mpo(added);
+								int added = targetBook.GetNamedItems().AddOrFindItem(scope, name.GetSpeciesNameRaw());
+								PokemonRecord copy = targetBook.GetNamedItems().GetAt(added);
 								copy.CopyStateFrom(name);
 								nameMap.Add(nameIndex, added);
 								newIndex = added + 1;
@@ -2032,7 +2032,7 @@ namespace FormulaTokens
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 1) - 1;
 							if (nameIndex >= 0 && nameIndex < book.GetNamedItems().Count)
 							{
-								PokemonRecord name = book.GetNamedItems().mpo(nameIndex);
+								PokemonRecord name = book.GetNamedItems().GetAt(nameIndex);
 								byte[] formula = name.GetRawData();
 								if (formula != null)
 								{

@@ -2780,7 +2780,7 @@ namespace Formulas {
                 }
                 bool needsRecalc;
                 if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
+                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
                     if(needsRecalc)
                         this.SetNeedsRecalc(true);
                     return;
@@ -2843,7 +2843,7 @@ namespace Formulas {
                 }
                 bool needsRecalc2;
                 if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
+                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
                     if(needsRecalc2)
                         this.SetNeedsRecalc(true);
                     return;
@@ -3212,7 +3212,7 @@ namespace Formulas {
                 int firstIndex = 0;
                 int j;
                 for(j = 0; j < this.workbook.Count; j++)
-                    if(this.workbook.GetSheet(j).hgq().ToUpper() == text) {
+                    if(this.workbook.GetSheet(j).Name().ToUpper() == text) {
                         found = true;
                         firstIndex = j;
                         break;
@@ -3224,7 +3224,7 @@ namespace Formulas {
                 found = false;
                 int lastIndex = 0;
                 for(j = 0; j < this.workbook.Count; j++)
-                    if(this.workbook.GetSheet(j).hgq().ToUpper() == text) {
+                    if(this.workbook.GetSheet(j).Name().ToUpper() == text) {
                         lastIndex = j;
                         found = true;
                         break;
@@ -3729,7 +3729,7 @@ namespace Formulas {
                 if(node.GetNodeKind() == NodeKind.Function)
                     node.SetNodeKind(NodeKind.NamedFunction);
 
-                int[] lookup = this.workbook.GetNamedItems().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
+                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
 
@@ -3774,7 +3774,7 @@ namespace Formulas {
             this.workbook.method_36();
 
             try {
-                int[] lookup = this.workbook.GetNamedItems().mqd((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().hjw(), name, true, true);
+                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), name, true, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
                 byte[] array;
@@ -3845,7 +3845,7 @@ namespace Formulas {
             byte[] array = null;
             int nameIndex = -1;
             if(linkIndex == localLink) {
-                nameIndex = workbook.GetNamedItems().mpl(sheetIndex, name);
+                nameIndex = workbook.GetNamedItems().AddOrFindItemExact(sheetIndex, name);
             } else {
                 if(name.Length > 2 && name[0] == '\'') {
                     name = name.Substring(1, name.Length - 2);

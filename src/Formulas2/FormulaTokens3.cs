@@ -734,7 +734,7 @@ namespace Formulas2
 						index = BitConverter.ToUInt16(data, pos + 1) - 1;
 						if (index < book.GetNamedItems().Count && index >= 0)
 						{
-							App.Records2.PokemonRecord record = book.GetNamedItems().mpo(index);
+							App.Records2.PokemonRecord record = book.GetNamedItems().GetAt(index);
 							if (record.GetRawData() != null)
 								MarkDependentCells(record.GetRawData(), -1, -1, dependent);
 						}
@@ -778,7 +778,7 @@ namespace Formulas2
 							index = BitConverter.ToUInt16(data, pos + 3) - 1;
 							if (index < book.GetNamedItems().Count && index >= 0)
 							{
-								App.Records2.PokemonRecord record = book.GetNamedItems().mpo(index);
+								App.Records2.PokemonRecord record = book.GetNamedItems().GetAt(index);
 								if (record.GetRawData() != null)
 									MarkDependentCells(record.GetRawData(), -1, -1, dependent);
 							}
@@ -1334,7 +1334,7 @@ namespace Formulas2
 							// An unmapped name from another book is copied into targetBook and
 							// recorded in nameMap, so later tokens naming it reuse that copy
 							// instead of adding another.
-							App.Records2.PokemonRecord record = sourceBook.GetNamedItems().mpo(nameIndex);
+							App.Records2.PokemonRecord record = sourceBook.GetNamedItems().GetAt(nameIndex);
 							// A source record whose GetPosition() is not -1 stops the whole rebind
 							// with false.
 							if (record.GetPosition() != -1)
@@ -1343,10 +1343,10 @@ namespace Formulas2
 							// When mqa finds no name with this species name in targetBook, the
 							// copy is added with sheet index -1 instead of the target sheet's
 							// index.
-							if (targetBook.GetNamedItems().mqa(record.GetSpeciesName(), -1, false) == -1)
+							if (targetBook.GetNamedItems().FindIndex(record.GetSpeciesName(), -1, false) == -1)
 								sheetIndex = -1;
-							int added = targetBook.GetNamedItems().mpk(sheetIndex, record.GetSpeciesNameRaw());
-							App.Records2.PokemonRecord copy = targetBook.GetNamedItems().mpo(added);
+							int added = targetBook.GetNamedItems().AddOrFindItem(sheetIndex, record.GetSpeciesNameRaw());
+							App.Records2.PokemonRecord copy = targetBook.GetNamedItems().GetAt(added);
 							copy.CopyStateFrom(record);
 							// Add throws on a duplicate key. It is reached only after the lookup
 							// above found no entry for nameIndex.
@@ -2187,7 +2187,7 @@ namespace Formulas2
 						if (!isExternal)
 						{
 							int nameIndex = BitConverter.ToUInt16(data, pos + 1) - 1;
-							App.Records2.PokemonRecord record = book.GetNamedItems().mpo(nameIndex);
+							App.Records2.PokemonRecord record = book.GetNamedItems().GetAt(nameIndex);
 							byte[] raw = record.GetRawData();
 							if (raw != null)
 								CollectReferences(raw, -1, -1, formulaRow, formulaColumn, book, worksheet, collection, isExternal, bookName, sheetName);

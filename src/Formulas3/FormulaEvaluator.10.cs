@@ -544,11 +544,11 @@ namespace Formulas3
                                 {
                                     // The name is looked up within the sheet's scope. The second
                                     // element is the record index, and -1 means no match.
-                                    int[] nameInfo = this.Context.Worksheets().GetNamedItems().mqd(sheetIndex, parts[1], false, false);
+                                    int[] nameInfo = this.Context.Worksheets().GetNamedItems().ResolveReference(sheetIndex, parts[1], false, false);
                                     int recordIndex = nameInfo[1];
                                     if (recordIndex != -1)
                                     {
-                                        App.Records2.PokemonRecord record = this.Context.Worksheets().GetNamedItems().mpo(recordIndex);
+                                        App.Records2.PokemonRecord record = this.Context.Worksheets().GetNamedItems().GetAt(recordIndex);
                                         // Records that fail IsValidForExport fall through to a
                                         // reference error.
                                         if (record.IsValidForExport())

@@ -81,7 +81,7 @@ namespace Formulas3
                         // uses machine byte order), so data must hold at least three bytes here. A
                         // stored index of 0 becomes -1 once one is subtracted.
                         ushort index = BitConverter.ToUInt16(data, 1);
-                        PokemonRecord record = this.Context.Worksheets().GetNamedItems().mpo(index - 1);
+                        PokemonRecord record = this.Context.Worksheets().GetNamedItems().GetAt(index - 1);
                         return record.GetLocationIndices(0, 0, false) != null;
                     }
                 case 36:
@@ -772,7 +772,7 @@ namespace Formulas3
             // error value.
             if (formula.GetChildren() == null || (formula.GetChildren().Count != 2 && formula.GetChildren().Count != 3))
             {
-                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328690) + cell.GetSheet().method_3().hgq() + FeatureFlags.atbh(328732) + cell.GetAddress());
+                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328690) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(328732) + cell.GetAddress());
             }
             FormulaNode numberNode = (FormulaNode)formula.GetChildren()[0];
             object number = this.EvaluateOperand(numberNode, cell);
@@ -855,7 +855,7 @@ namespace Formulas3
             // optional future value, type and guess.
             if (formula.GetChildren() == null || count < 3 || count > 6)
             {
-                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328738) + cell.GetSheet().method_3().hgq() + FeatureFlags.atbh(328780) + cell.GetAddress());
+                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328738) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(328780) + cell.GetAddress());
             }
             object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
             if (!(value is double))

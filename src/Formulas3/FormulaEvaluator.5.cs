@@ -128,7 +128,7 @@ namespace Formulas3
 						if (iExternNameIndex >= Context.Worksheets().Count)
 							restreamExternSheetIndex = 0;
 						
-						App.Records2.PokemonRecord _cppArray = Context.Worksheets().GetNamedItems().mpo(iCppArgumentCount-1);
+						App.Records2.PokemonRecord _cppArray = Context.Worksheets().GetNamedItems().GetAt(iCppArgumentCount-1);
 						int iExcelStartRow = 0, iExcelStartCol = 0, iExcelEndRow = 0, iExcelEndCol = 0; 
 						// GetLocationIndices returns {sheet-range index, startRow, startCol,
 						// endRow, endCol}, or null when the entry is no plain location. Here it is
@@ -284,7 +284,7 @@ namespace Formulas3
 						return null;
 					// Bytes 1-2 hold a 1-based position in lcx().
 					UInt16 cppArgumentNumber = BitConverter.ToUInt16(tokenArray.GetData(), 1);
-					App.Records2.PokemonRecord cppArray = Context.Worksheets().GetNamedItems().mpo(cppArgumentNumber-1);
+					App.Records2.PokemonRecord cppArray = Context.Worksheets().GetNamedItems().GetAt(cppArgumentNumber-1);
 					int iRefTabIndex = 0;
 					int iExternNameIndex;
 					int jStartRow = 0, jStartCol = 0, jEndRow = 0, jEndCol = 0;

@@ -151,7 +151,7 @@ namespace Formulas3 {
             if ( ( columnMaxRows == null ) || ( count != columnMaxRows.Length ) ) {
                 columnMaxRows = new int[ count ];
                 for ( int index = 0;index < count;index++ ) {
-                    columnMaxRows[ index ] = Context.Worksheets().GetSheet( index ).hgk().hrq();
+                    columnMaxRows[ index ] = Context.Worksheets().GetSheet( index ).GetActiveSheet().hrq();
                     if ( columnMaxRows[ index ] < 0 )
                         columnMaxRows[ index ] = 0;
                 }
@@ -177,7 +177,7 @@ namespace Formulas3 {
                 rowEnd = swap;
             }
             int maxRow;
-            if ( useMaxRow ) maxRow = GetMaxRow(sheetIndex); else maxRow = Context.Worksheets().GetSheet(sheetIndex).hgk().hrs(0);
+            if ( useMaxRow ) maxRow = GetMaxRow(sheetIndex); else maxRow = Context.Worksheets().GetSheet(sheetIndex).GetActiveSheet().GetLastRowIndexBefore(0);
             if ( ( rowEnd > maxRow ) && ( maxRow > rowStart ) )
                 rowEnd = maxRow;
             return LookupRangeCache(sheetIndex, rowStart, columnStart, rowEnd, columnEnd, create, load);
@@ -226,7 +226,7 @@ namespace Formulas3 {
                 object[][] values = new object[rowCount][];
                 values[0] = new object[columnCount];
                 entry.Values = values;
-                CellRuns.RunCollection runs = Context.Worksheets().GetSheet(sheetIndex).hgk().hmk();
+                CellRuns.RunCollection runs = Context.Worksheets().GetSheet(sheetIndex).GetActiveSheet().CellStore();
                 int runIndex = runs.FindFirstRunInRange(rowStart, rowEnd);
                 Evaluation2.Cell cell = null;
                 // The loop relies on runs being ordered by row. It stops at the first run past
@@ -270,7 +270,7 @@ namespace Formulas3 {
                 ushort anchorRow = System.BitConverter.ToUInt16(formula, 3);
                 byte anchorColumn = formula[5];
                 if ( !( ( anchorRow == cell.GetRow() ) && ( anchorColumn == cell.GetColumn() ) ) ) {
-                    Evaluation2.Cell anchor = cell.GetSheet().hni(anchorRow, anchorColumn, false);
+                    Evaluation2.Cell anchor = cell.GetSheet().ResolveCell(anchorRow, anchorColumn, false);
                     switch ( anchor.GetFlags() ) {
                         case 0:
                             App.Charting.Expressions.FormulaNode anchorFormula = Context.Worksheets().GetFormulaService().GetCellFormula(anchor);

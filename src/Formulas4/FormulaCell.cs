@@ -87,7 +87,7 @@ namespace Formulas4
 						bool isFormula;
 						// isFormula tells whether the text converted to a formula; if not, every
 						// affected sibling's link is cleared rather than set.
-						byte[] bArr = agl.BinaryChecker.aolc(method_25(), method_26().hjw(), value, false, true, false, out isFormula);
+						byte[] bArr = agl.BinaryChecker.aolc(method_25(), method_26().Position(), value, false, true, false, out isFormula);
 
 						// When method_38() is true the link is shared within the group, or among
 						// ungrouped siblings; otherwise every sibling of this kind in kst gets it.
@@ -240,7 +240,7 @@ namespace Formulas4
 
 						if (isFormula)
 						{
-							Evaluation2.Cell strObj = method_26().hgk().hni(obj.RowStart, obj.ColumnStart, false);
+							Evaluation2.Cell strObj = method_26().GetActiveSheet().ResolveCell(obj.RowStart, obj.ColumnStart, false);
 							// The cell gets a 1-based position: the third cell in the set writes
 							// 3, and deselecting writes 0.
 							if (value)

@@ -388,7 +388,7 @@ namespace Formulas5
 
 			for (int row = range.RowStart; row <= range.RowEnd; row++)
 			{
-				EventList rowCells = cell.GetSheet().hmk().FindRun( row );
+				EventList rowCells = cell.GetSheet().CellStore().FindRun( row );
 				if (rowCells == null)
 					continue;
 				for (int column = range.ColumnStart; column <= range.ColumnEnd; column++)

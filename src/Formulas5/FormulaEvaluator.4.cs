@@ -134,7 +134,7 @@ namespace Formulas5
                 {
                     if (endd == -1)
                         return bcm.ErrorValue.ajja;
-                    App.Records2.PokemonRecord srbba = Context.Worksheets().GetNamedItems().mpo(ei - 1);
+                    App.Records2.PokemonRecord srbba = Context.Worksheets().GetNamedItems().GetAt(ei - 1);
 
                     clmnD = 0;
                     rwD = 0;
@@ -287,7 +287,7 @@ namespace Formulas5
                     return null;
                 ms = System.BitConverter.ToUInt16(@as.GetData(), 1);
                 // ms is one-based, like ei above.
-                srh = Context.Worksheets().GetNamedItems().mpo(ms - 1);
+                srh = Context.Worksheets().GetNamedItems().GetAt(ms - 1);
 
                 srbb = 0;
                 clmnD = 0;
@@ -568,7 +568,7 @@ namespace Formulas5
             }
             ask.RangeReference fr = (ask.RangeReference)obje;
             // Only the top-left corner of the range (hyi, hyk) is passed along.
-            return fr.ahkj.hgm().opi(fr.ahkk.hyi, fr.ahkk.hyk, obja.ToString(), o);
+            return fr.ahkj.EnsureValidation().opi(fr.ahkk.hyi, fr.ahkk.hyk, obja.ToString(), o);
         }
     }
 }

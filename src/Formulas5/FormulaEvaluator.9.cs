@@ -476,11 +476,11 @@ namespace Formulas5
                                 // Text that is not a cell address is looked up as a name scoped to
                                 // this sheet. Element 1 of the lookup is the record index, or -1
                                 // when the name is not found.
-                                int[] nameLookup = Context.Worksheets().GetNamedItems().mqd(sheetIndex, parts[1], false, false);
+                                int[] nameLookup = Context.Worksheets().GetNamedItems().ResolveReference(sheetIndex, parts[1], false, false);
                                 int recordIndex = nameLookup[1];
                                 if (recordIndex != -1)
                                 {
-                                    App.Records2.PokemonRecord record = Context.Worksheets().GetNamedItems().mpo(recordIndex);
+                                    App.Records2.PokemonRecord record = Context.Worksheets().GetNamedItems().GetAt(recordIndex);
                                     // A record that is not valid for export falls through to #REF.
                                     if (record.IsValidForExport())
                                     {

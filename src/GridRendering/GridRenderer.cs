@@ -116,13 +116,13 @@ namespace GridRendering
 			// count.
 			if (sheet.Sheet().method_24()>0)
 			{
-				Geometry3.Extent extent=sheet.Sheet().hja().method_7();
+				Geometry3.Extent extent=sheet.Sheet().EnsureGrouping().method_7();
 				if (row == extent.RowStart && column>=extent.ColumnStart && column<=extent.ColumnEnd)
 				{
 					return true;
 				}
 			}
-			return sheet.Sheet().hhp().Count>0 && sheet.Sheet().hhp().vyy(row,column);
+			return sheet.Sheet().EnsureOutline().Count>0 && sheet.Sheet().EnsureOutline().vyy(row,column);
 		}
 
 		private static void AutoFitColumns(Graphics graphics,Spreadsheet5.Worksheet2 sheet,int startRow,int endRow,int startColumn,int endColumn,RenderOptions.RenderFlags flags)
@@ -244,7 +244,7 @@ namespace GridRendering
 													}
 													if (styleIndex>=0 && styleIndex != 15)
 													{
-														nextStyle=sheet.GetPageSetup().method_58().ngu(styleIndex);
+														nextStyle=sheet.GetPageSetup().method_58().GetStyle(styleIndex);
 													}
 													else
 													{

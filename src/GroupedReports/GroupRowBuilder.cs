@@ -390,11 +390,11 @@ namespace GroupedReports
                                 builder.Append(this.columnLetters[i]);
                                 builder.Append(this.currentRow);
                                 builder.Append(')');
-                                Cell valueCell = this.sheet.hni(this.currentRow, this.valueColumns[i], false);
+                                Cell valueCell = this.sheet.ResolveCell(this.currentRow, this.valueColumns[i], false);
                                 valueCell.SetFormulaText(builder.ToString());
                                 this.ClearNumberFormat(flag2, valueCell);
                             }
-                            cell = this.sheet.hni(this.currentRow, this.labelColumn, false);
+                            cell = this.sheet.ResolveCell(this.currentRow, this.labelColumn, false);
                             cell.SetText(str + Config2.FeatureFlags.atbh(564866) + this.functionName);
                             cell.SetStoredStyleIndex(num3);
                             if (this.groupRows)
@@ -465,7 +465,7 @@ namespace GroupedReports
             if (!flag && (index != -1))
             {
                 this.sheet.InsertColumns(this.currentRow, 1);
-                cell = this.sheet.hni(this.currentRow, this.labelColumn, false);
+                cell = this.sheet.ResolveCell(this.currentRow, this.labelColumn, false);
                 cell.SetText(str + Config2.FeatureFlags.atbh(564872) + this.functionName);
                 cell.SetStoredStyleIndex(num3);
                 if (this.groupRows)
@@ -481,7 +481,7 @@ namespace GroupedReports
                     builder2.Append(this.columnLetters[k]);
                     builder2.Append(this.currentRow);
                     builder2.Append(')');
-                    Cell valueCell = this.sheet.hni(this.currentRow, this.valueColumns[k], false);
+                    Cell valueCell = this.sheet.ResolveCell(this.currentRow, this.valueColumns[k], false);
                     valueCell.SetFormulaText(builder2.ToString());
                     this.ClearNumberFormat(flag2, valueCell);
                 }
@@ -490,7 +490,7 @@ namespace GroupedReports
             // A grand total row is always added. With RowStart 4, currentRow 20 and num4 0, the
             // range is C5:C19.
             this.sheet.InsertColumns(this.currentRow, 1);
-            cell = this.sheet.hni(this.currentRow, this.labelColumn, false);
+            cell = this.sheet.ResolveCell(this.currentRow, this.labelColumn, false);
             cell.SetText(this.grandTotalLabel);
             cell.SetStoredStyleIndex(num3);
             for (int l = 0; l < this.valueColumns.Length; l++)
@@ -502,7 +502,7 @@ namespace GroupedReports
                 builder3.Append(this.columnLetters[l]);
                 builder3.Append((this.currentRow - (num4 / 2)) - 1);
                 builder3.Append(')');
-                Cell totalCell = this.sheet.hni(this.currentRow, this.valueColumns[l], false);
+                Cell totalCell = this.sheet.ResolveCell(this.currentRow, this.valueColumns[l], false);
                 totalCell.SetFormulaText(builder3.ToString());
                 this.ClearNumberFormat(flag2, totalCell);
                 if (numArray != null)
@@ -601,9 +601,9 @@ namespace GroupedReports
                             builder.Append(this.columnLetters[j]);
                             builder.Append(index + 1);
                             builder.Append(')');
-                            this.sheet.hni(num5, this.valueColumns[j], false).SetFormulaText(builder.ToString());
+                            this.sheet.ResolveCell(num5, this.valueColumns[j], false).SetFormulaText(builder.ToString());
                         }
-                        cell = this.sheet.hni(num5, this.labelColumn, false);
+                        cell = this.sheet.ResolveCell(num5, this.labelColumn, false);
                         cell.SetText(str + Config2.FeatureFlags.atbh(564932) + this.functionName);
                         cell.SetStoredStyleIndex(num3);
                         if (this.groupRows)
@@ -639,7 +639,7 @@ namespace GroupedReports
                 index++;
                 this.sheet.InsertColumns(this.currentRow, 1);
                 this.extent.RowEnd++;
-                cell = this.sheet.hni(this.currentRow, this.labelColumn, false);
+                cell = this.sheet.ResolveCell(this.currentRow, this.labelColumn, false);
                 cell.SetText(str + Config2.FeatureFlags.atbh(564938) + this.functionName);
                 cell.SetStoredStyleIndex(num3);
                 if (this.groupRows)
@@ -655,7 +655,7 @@ namespace GroupedReports
                     builder2.Append(this.columnLetters[k]);
                     builder2.Append(index + 1);
                     builder2.Append(')');
-                    this.sheet.hni(this.currentRow, this.valueColumns[k], false).SetFormulaText(builder2.ToString());
+                    this.sheet.ResolveCell(this.currentRow, this.valueColumns[k], false).SetFormulaText(builder2.ToString());
                 }
                 // A grand total is added only when replacing. It sits above the topmost summary,
                 // and its range starts at the row below it.
@@ -663,7 +663,7 @@ namespace GroupedReports
                 {
                     this.sheet.InsertColumns(this.currentRow, 1);
                     this.extent.RowEnd++;
-                    cell = this.sheet.hni(this.currentRow, this.labelColumn, false);
+                    cell = this.sheet.ResolveCell(this.currentRow, this.labelColumn, false);
                     cell.SetText(this.grandTotalLabel);
                     cell.SetStoredStyleIndex(num3);
                     for (int l = 0; l < this.valueColumns.Length; l++)
@@ -675,7 +675,7 @@ namespace GroupedReports
                         builder3.Append(this.columnLetters[l]);
                         builder3.Append(this.extent.RowEnd + 1);
                         builder3.Append(')');
-                        this.sheet.hni(this.currentRow, this.valueColumns[l], false).SetFormulaText(builder3.ToString());
+                        this.sheet.ResolveCell(this.currentRow, this.valueColumns[l], false).SetFormulaText(builder3.ToString());
                     }
                 }
             }

@@ -478,7 +478,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < values.Count));m ++)
 									{
-										sheet.SheetData().hne(row, column).SetValue(values[m]);
+										sheet.SheetData().GetItem(row, column).SetValue(values[m]);
 										row++;
 									}
 								}
@@ -487,7 +487,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < entry.RepeatCount));m ++)
 									{
-										sheet.SheetData().hne(row, column).SetValue(values[0]);
+										sheet.SheetData().GetItem(row, column).SetValue(values[0]);
 										row++;
 									}
 								}
@@ -495,7 +495,7 @@ namespace Import{
 								{
 									for (int m = 0;((m < rowCount));m ++)
 									{
-										sheet.SheetData().hne(row, column).SetValue(values[0]);
+										sheet.SheetData().GetItem(row, column).SetValue(values[0]);
 										row++;
 									}
 								}
@@ -513,7 +513,7 @@ namespace Import{
 							}
 						}
 						for (int i = 0;((i < action.GetItems().Count));i ++)
-							sheet.SheetData().hne(startRow, startColumn + i).SetStringValue(action.GetItems().agqg(i).Name());
+							sheet.SheetData().GetItem(startRow, startColumn + i).SetStringValue(action.GetItems().agqg(i).Name());
 						sheet.ApplyWholeSheet();
 						action.wam(startRow);
 						action.wao(startColumn);
@@ -521,7 +521,7 @@ namespace Import{
 						action.was(action.GetItems().Count - 1);
 						sheet.Book().lcq++;
 						action.method_34(1);
-						action.GetFilterRange().pbr(FormatExtent(action));
+						action.GetFilterRange().SetAddressText(FormatExtent(action));
 						action.wch(alr.ValueKind.Xml);
 						action.wcl(sheet.EnsureOutline().Count);
 						action.method_14(jp.MarkerKind.Imported);

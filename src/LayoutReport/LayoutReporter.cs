@@ -177,7 +177,7 @@ namespace LayoutReport
             // The loop bound includes GetDefaultRowHeight.
             for (int i = 0; i <= this.sheet.SheetData().GetDefaultRowHeight(); i++)
             {
-                Cell tempCell = this.sheet.SheetData().hne(row.TrackIndex(), i);
+                Cell tempCell = this.sheet.SheetData().GetItem(row.TrackIndex(), i);
                 if (num != tempCell.GetColumn())
                 {
                     currRow.ProcessCell(tempCell);

@@ -49,7 +49,7 @@ using Spreadsheet5;
         if(sheet!=null)
         {
           Worksheet2 data=sheet.SheetData();
-          Cell cell=data.hni(target.RowStart,target.ColumnStart,false);
+          Cell cell=data.ResolveCell(target.RowStart,target.ColumnStart,false);
           CellType kind=cell.GetKind();
           if(kind==CellType.Blank||kind==CellType.Text)
               cell.SetText(value);
@@ -68,7 +68,7 @@ using Spreadsheet5;
       if(sheet!=null)
       {
         Worksheet2 data=sheet.SheetData();
-        Cell cell=data.hni(target.RowStart,target.ColumnStart,false);
+        Cell cell=data.ResolveCell(target.RowStart,target.ColumnStart,false);
         CellType kind=cell.GetKind();
         if(kind==CellType.Blank)
         {
@@ -186,7 +186,7 @@ using Spreadsheet5;
             this.address=this.address.Trim('\'');
             for(int i=0;i<workspace.GetNamedItems().Count;i++)
             {
-                PokemonRecord record=workspace.GetNamedItems().mpo(i);
+                PokemonRecord record=workspace.GetNamedItems().GetAt(i);
                 if(record.GetSpeciesName().Equals(this.address))
                     return 2;
             }

@@ -36,7 +36,7 @@ namespace LookupFunctions {
           (node.GetChildren().Count != 4 && node.GetChildren().Count != 3))
         throw new FormulaException(ErrorCode.InvalidArgumentCount,
           FeatureFlags.atbh(317214)
-          + cell.GetSheet().method_3().hgq() +
+          + cell.GetSheet().method_3().Name() +
           FeatureFlags.atbh(317256) + cell.GetAddress());
       lookupValue = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
       if (lookupValue == null) return ErrorValue.NA;
@@ -105,8 +105,8 @@ namespace LookupFunctions {
         if (isRange) {
           // For a range, the result cell is read from the sheet at the row and column offsets from
           // the range origin, not taken from the array.
-          target = evaluator.Context.Worksheets().GetSheet(range.ahki).hgk().
-            hmt(range.ahkk.hyi + rowIndex, range.ahkk.hyk + column);
+          target = evaluator.Context.Worksheets().GetSheet(range.ahki).GetActiveSheet().
+            FindCell(range.ahkk.hyi + rowIndex, range.ahkk.hyk + column);
           if (target == null) return null;
           return evaluator.EvaluateCell(target);
         }

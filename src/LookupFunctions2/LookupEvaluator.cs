@@ -177,7 +177,7 @@ namespace LookupFunctions2
 								object match = FindMatch( evaluator, lookupValue, values, approximate );
 								if (match is double)
 								{
-									Cell target = sheet.SheetData().hmt( (int)ValueConverter.ToDouble( match ) + rowStart, column + columnIndex );
+									Cell target = sheet.SheetData().FindCell( (int)ValueConverter.ToDouble( match ) + rowStart, column + columnIndex );
 									if (target == null)
 										return null;
 									return evaluator.EvaluateCell( target );

@@ -213,7 +213,7 @@ namespace MainUi {
         int column;
         if (hasHeader) {
           for (column = 0; column < columnCount; column++) {
-            targetData.hne(0, column).hdp(sourceSheet.SheetData().hne(0, column).GetValueForFormat());
+            targetData.GetItem(0, column).hdp(sourceSheet.SheetData().GetItem(0, column).GetValueForFormat());
           }
         }
         // Source rows run to the end of this file's chunk, capped at the data row count and
@@ -225,16 +225,16 @@ namespace MainUi {
           processed++;
           for (column = 0; column < columnCount; column++) {
             CellStyle style = new CellStyle();
-            if (sourceSheet.SheetData().hne(sourceRow, column).GetValueKind() == CellKind.IsDateTime) {
-              targetData.hne(targetRow, column).SetValue(sourceSheet.SheetData().hne(sourceRow, column).GetValueForFormat());
-              style.SetNumberFormatIndex(sourceSheet.SheetData().hne(sourceRow, column).GetStyle().NumberFormatIndex());
+            if (sourceSheet.SheetData().GetItem(sourceRow, column).GetValueKind() == CellKind.IsDateTime) {
+              targetData.GetItem(targetRow, column).SetValue(sourceSheet.SheetData().GetItem(sourceRow, column).GetValueForFormat());
+              style.SetNumberFormatIndex(sourceSheet.SheetData().GetItem(sourceRow, column).GetStyle().NumberFormatIndex());
             } else {
-              targetData.hne(targetRow, column).SetValue(sourceSheet.SheetData().hne(sourceRow, column).GetValueForFormat());
+              targetData.GetItem(targetRow, column).SetValue(sourceSheet.SheetData().GetItem(sourceRow, column).GetValueForFormat());
             }
-            if (sourceSheet.SheetData().hne(sourceRow, column).IsFormula()) {
+            if (sourceSheet.SheetData().GetItem(sourceRow, column).IsFormula()) {
               style.SetNumberFormatIndex(1);
             }
-            targetData.hne(targetRow, column).SetStyleIndex(style);
+            targetData.GetItem(targetRow, column).SetStyleIndex(style);
           }
           // processed ends equal to totalRowCount with or without a header, so the bar finishes at
           // 100.

@@ -56,7 +56,7 @@ namespace Manifests
 			entry.method_5(DateTime.Now);
 			byte[] chunk = new byte[1024];
 			int read = 0;
-			Stream input = source.lzg(sourceEntry);
+			Stream input = source.OpenEntry(sourceEntry);
             // The loop ends when Read returns 0, and that last pass writes zero bytes.
             do
             {

@@ -367,7 +367,7 @@ namespace MapXmlImport
 								u.sey (arrPointStrs[level]);
 							}
 						}
-						mcShape.rhd ().sjg (u);
+						mcShape.rhd ().AddCell (u);
 
 						if(arrowStyle != null)
 						{
@@ -431,7 +431,7 @@ namespace MapXmlImport
 				}
 			}
 
-			if((IsBlank (lp)==false) && (IsColorPath (lp) == false))mcShape.rhd ().siw (this.ConvertPath (lp));
+			if((IsBlank (lp)==false) && (IsColorPath (lp) == false))mcShape.rhd ().SetPlainValue (this.ConvertPath (lp));
 				mcShape.rgn (false);
 		}
 
@@ -1203,9 +1203,9 @@ namespace MapXmlImport
 		private System.IO.Stream OpenEntry(string filePath)
 		{
 			Settings4.PackageArchive archive = workbook.Layout;
-			ld.ArchiveEntry entry = archive.lzf(filePath);
+			ld.ArchiveEntry entry = archive.GetEntry(filePath);
 			if(entry == null) return null;
-			return archive.lzg(entry);
+			return archive.OpenEntry(entry);
 		}
 
 		private int NormalizeAngle(string value)

@@ -827,9 +827,9 @@ namespace Metadata7
 			App.Grid.RangeSelection selection = sheet.Selection();
 			if (selection == null)
 			{
-				return sheet.SheetData().hni(0, 0, true);
+				return sheet.SheetData().ResolveCell(0, 0, true);
 			}
-			return sheet.SheetData().hni(selection.FirstRow, selection.FirstColumn, true);
+			return sheet.SheetData().ResolveCell(selection.FirstRow, selection.FirstColumn, true);
 		}
 	}
 }

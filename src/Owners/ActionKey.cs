@@ -95,7 +95,7 @@ namespace Owners {
 		/// The table's cells as a range of its sheet.
 		/// </summary>
 		internal Ranges2.Range2 wbe() =>
-			owner.method_4().SheetData().hna(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
+			owner.method_4().SheetData().CreateRange(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
 
 		/// <summary>
 		/// Recomputes the column names from the header row when the table has one.
@@ -106,7 +106,7 @@ namespace Owners {
 			Spreadsheet5.Worksheet2 cells = owner.method_4().SheetData();
 			for (int i = 0; i < columns.Count; i++) {
 				Documents.SheetItem item = columns.GetItem(i);
-				Evaluation2.Cell cell = cells.hni(firstRow, firstColumn + i, false);
+				Evaluation2.Cell cell = cells.ResolveCell(firstRow, firstColumn + i, false);
 				string text = cell.GetFormattedText();
 				if (text != null && text != "")
 					item.SetName(text);

@@ -75,10 +75,10 @@ namespace Packaging
     {
       if (partName == null || partName.Length <= 0)
         return null;
-      ArchiveEntry entry = archive.lzf(partName);
+      ArchiveEntry entry = archive.GetEntry(partName);
       if (entry.obw() <= 0L)
         return null;
-      Stream partStream = archive.lzg(entry);
+      Stream partStream = archive.OpenEntry(entry);
       byte[] digest = this.sha1.ComputeHash(partStream);
       NamedElement reference = new NamedElement(Config2.FeatureFlags.atbh(275908), "");
       reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(275930), uri));
@@ -103,7 +103,7 @@ namespace Packaging
     private NamedElement BuildRelationshipsReference(PackageArchive archive, ArchiveEntry entry)
     {
       XmlDocument relationships = new XmlDocument();
-      relationships.Load(archive.lzg(entry));
+      relationships.Load(archive.OpenEntry(entry));
       NamedElement reference = new NamedElement(Config2.FeatureFlags.atbh(276480), "");
       reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(276502), "/" + entry.obz() + Config2.FeatureFlags.atbh(276512)));
       NamedElement transforms = new NamedElement(Config2.FeatureFlags.atbh(276654), "");
@@ -193,9 +193,9 @@ namespace Packaging
         if (entry.obz().Contains(Config2.FeatureFlags.atbh(277564)) && entry.method_19())
           manifest.AddChild(this.BuildRelationshipsReference(archive, entry));
       }
-      ArchiveEntry contentTypesEntry = archive.lzf(Config2.FeatureFlags.atbh(277580));
+      ArchiveEntry contentTypesEntry = archive.GetEntry(Config2.FeatureFlags.atbh(277580));
       XmlDocument contentTypes = new XmlDocument();
-      contentTypes.Load(archive.lzg(contentTypesEntry));
+      contentTypes.Load(archive.OpenEntry(contentTypesEntry));
       XmlNode typesNode = contentTypes.ChildNodes[1];
       Hashtable overrides = new Hashtable();
       Hashtable defaults = new Hashtable();
@@ -446,7 +446,7 @@ namespace Packaging
       PackageArchive written = PackageArchive.mab(buffer);
       foreach (ArchiveEntry entry in written)
       {
-        if (archive.lzh(entry.obz(), false) >= 0)
+        if (archive.FindEntry(entry.obz(), false) >= 0)
         {
           archive.lyr();
           archive.lzl(entry.obz());

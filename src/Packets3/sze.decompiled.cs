@@ -756,7 +756,7 @@ namespace Measurement
 					}
 					else
 					{
-						CellStyle rowStyle = sheet.GetPageSetup().method_58().ngu(num6);
+						CellStyle rowStyle = sheet.GetPageSetup().method_58().GetStyle(num6);
 						num5 = MeasureLineHeight(graphics, row.GetReference().Properties());
 						if (!rowStyle.WrapText())
 						{
@@ -807,7 +807,7 @@ namespace Measurement
 					}
 					int styleIndex = cell.ComputeStyleIndex();
 					cell.IsRichText();
-					CellStyle cellStyle = sheet.GetPageSetup().method_58().ngu(styleIndex);
+					CellStyle cellStyle = sheet.GetPageSetup().method_58().GetStyle(styleIndex);
 					if (cell.GetValueKind() == CellKind.Text && (cellStyle.WrapText() || cellStyle.RotationAngle() != 0))
 					{
 						string text = cell.GetFormattedText();

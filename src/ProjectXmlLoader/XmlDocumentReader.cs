@@ -385,7 +385,7 @@ namespace ProjectXmlLoader
             string first = reader.GetAttribute(FeatureFlags.atbh(483742));
             if (first != null && first == FeatureFlags.atbh(483760))
             {
-                binding.ankn(true);
+                binding.SetEnabled(true);
             }
             string second = reader.GetAttribute(FeatureFlags.atbh(483766));
             if (second != null && second == FeatureFlags.atbh(483786))
@@ -1194,11 +1194,11 @@ namespace ProjectXmlLoader
                     part.SetPayload(dhe2);
                     if (str13 != null)
                     {
-                        dhe2.peo(EnumTextMapper.ParseBdjKind(str13));
+                        dhe2.SetScope(EnumTextMapper.ParseBdjKind(str13));
                     }
                     if (str12 != null)
                     {
-                        dhe2.peq(EnumTextMapper.ParseInt(str12));
+                        dhe2.SetCount(EnumTextMapper.ParseInt(str12));
                     }
                     reader.Skip();
                 }
@@ -1210,7 +1210,7 @@ namespace ProjectXmlLoader
             reader.ReadEndElement();
             if (part != null)
             {
-                range.GetCellList().pcy(part);
+                range.GetCellList().InsertCell(part);
             }
         }
 
@@ -1219,7 +1219,7 @@ namespace ProjectXmlLoader
             string str = reader.GetAttribute(FeatureFlags.atbh(485928), "");
             if (str == FeatureFlags.atbh(485942))
             {
-                filters.pey(true);
+                filters.SetExclude(true);
             }
             filters.label = reader.GetAttribute(FeatureFlags.atbh(485948));
             if (reader.IsEmptyElement)
@@ -1464,7 +1464,7 @@ namespace ProjectXmlLoader
                 return;
             }
             this.sheet.SheetData().hnq(0.0);
-            pk.ColumnCollection rowHeightInfo = this.sheet.SheetData().hrz();
+            pk.ColumnCollection rowHeightInfo = this.sheet.SheetData().GetColumns();
             if (rowHeightInfo.qum == null)
             {
                 rowHeightInfo.method_0().method_2((int) (num2 + 0.5));
@@ -1483,7 +1483,7 @@ namespace ProjectXmlLoader
                     {
                         if (reader.LocalName == FeatureFlags.atbh(486674))
                         {
-                            this.sheet.SheetData().hns(EnumTextMapper.ParseDouble(reader.Value));
+                            this.sheet.SheetData().RowHeight(EnumTextMapper.ParseDouble(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(486710))
                         {
@@ -1642,8 +1642,8 @@ namespace ProjectXmlLoader
             {
                 return;
             }
-            int linkIndex = this.sheet.PageBreakSource().wlo(ctm.RowStart, ctm.ColumnStart, (ctm.RowEnd - ctm.RowStart) + 1, (ctm.ColumnEnd - ctm.ColumnStart) + 1, name);
-            Links.HyperlinkModel link = this.sheet.PageBreakSource().wls(linkIndex);
+            int linkIndex = this.sheet.PageBreakSource().InsertRange(ctm.RowStart, ctm.ColumnStart, (ctm.RowEnd - ctm.RowStart) + 1, (ctm.ColumnEnd - ctm.ColumnStart) + 1, name);
+            Links.HyperlinkModel link = this.sheet.PageBreakSource().GetRangeAt(linkIndex);
             if (str4 != null)
             {
                 link.AssignDisplayText(str4);
@@ -2524,7 +2524,7 @@ namespace ProjectXmlLoader
                 }
                 reader.MoveToElement();
             }
-            App.Sequencing.EventList row = this.sheet.SheetData().hmk().FindOrInsertRun(rowIndex, false, false);
+            App.Sequencing.EventList row = this.sheet.SheetData().CellStore().FindOrInsertRun(rowIndex, false, false);
             if (styleId != -1 && customFormat)
             {
                 object styleIndex = this.registry.Tables[styleId];
@@ -2664,18 +2664,18 @@ namespace ProjectXmlLoader
                 {
                     if (!hasStyle)
                     {
-                        cell = row.FindOrInsertEventIn(this.sheet.SheetData().hmk(), column, false, false, false, 0);
+                        cell = row.FindOrInsertEventIn(this.sheet.SheetData().CellStore(), column, false, false, false, 0);
                         cell.SetStoredStyleIndex(xfIndex);
                     }
                     else if (xfIndex != 15)
                     {
-                        cell = row.FindOrInsertEventIn(this.sheet.SheetData().hmk(), column, false, false, false, 0);
+                        cell = row.FindOrInsertEventIn(this.sheet.SheetData().CellStore(), column, false, false, false, 0);
                         cell.SetStoredStyleIndex(xfIndex);
                     }
                 }
                 return column;
             }
-            cell = row.FindOrInsertEventIn(this.sheet.SheetData().hmk(), column, false, false, false, 0);
+            cell = row.FindOrInsertEventIn(this.sheet.SheetData().CellStore(), column, false, false, false, 0);
             cell.SetStoredStyleIndex(xfIndex);
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
@@ -2803,7 +2803,7 @@ namespace ProjectXmlLoader
                     if (valueType == FeatureFlags.atbh(489218) && this.tableReader != null)
                     {
                         int entry = this.tableReader.ReadEntry(reader);
-                        this.cellSink.uaz(cell, entry);
+                        this.cellSink.SetSharedString(cell, entry);
                         continue;
                     }
                     reader.Skip();
@@ -2839,7 +2839,7 @@ namespace ProjectXmlLoader
                 {
                     return;
                 }
-                this.registry.Host.Worksheets().lbd.uaz(cell, code);
+                this.registry.Host.Worksheets().lbd.SetSharedString(cell, code);
                 return;
             }
             if (valueType == FeatureFlags.atbh(489252))
@@ -2953,7 +2953,7 @@ namespace ProjectXmlLoader
             }
             reader.MoveToElement();
             reader.Skip();
-            pk.ColumnCollection columnWidthInfo = this.sheet.SheetData().hrz();
+            pk.ColumnCollection columnWidthInfo = this.sheet.SheetData().GetColumns();
             double colDftWidth = columnWidthInfo.qup();
             double columnWidth = hasWidth ? this.ConvertColumnWidth(width) : colDftWidth;
             int xfIndex = 15;
@@ -4071,7 +4071,7 @@ namespace ProjectXmlLoader
             }
             if (format.armm != null)
             {
-                format.armm.akdp(style);
+                format.armm.ApplyTo(style);
             }
             if (format.armn != null)
             {

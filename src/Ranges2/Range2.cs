@@ -411,7 +411,7 @@ namespace Ranges2
             {
                 for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                 {
-                    Evaluation2.Cell cell = sheetData.hni(r, c, false);
+                    Evaluation2.Cell cell = sheetData.ResolveCell(r, c, false);
                     // Each cell is fetched through hni and given SetFormula with the value and
                     // both options.
                     cell.SetFormula(value, firstOption, secondOption);
@@ -463,7 +463,7 @@ namespace Ranges2
                                     Array rowValues = (Array)values.GetValue(i);
                                     for (int j = 0; j < columns; j++)
                                     {
-                                        Evaluation2.Cell cell = sheetData.hni(i + bounds.RowStart, j + bounds.ColumnStart, false);
+                                        Evaluation2.Cell cell = sheetData.ResolveCell(i + bounds.RowStart, j + bounds.ColumnStart, false);
                                         cell.SetValue(rowValues.GetValue(j));
                                     }
                                 }
@@ -473,7 +473,7 @@ namespace Ranges2
                             // Example: {1,2,3} goes to offsets 0, 1 and 2 of that row.
                             for (int i = 0; i < values.Length; i++)
                             {
-                                Evaluation2.Cell cell = sheetData.hni(bounds.RowStart, i + bounds.ColumnStart, false);
+                                Evaluation2.Cell cell = sheetData.ResolveCell(bounds.RowStart, i + bounds.ColumnStart, false);
                                 cell.SetValue(values.GetValue(i));
                             }
                             return;
@@ -484,7 +484,7 @@ namespace Ranges2
                             {
                                 for (int j = 0; j < columnCount; j++)
                                 {
-                                    Evaluation2.Cell cell = sheetData.hni(i + bounds.RowStart, j + bounds.ColumnStart, false);
+                                    Evaluation2.Cell cell = sheetData.ResolveCell(i + bounds.RowStart, j + bounds.ColumnStart, false);
                                     cell.SetValue(values.GetValue(i, j));
                                 }
                             }
@@ -499,7 +499,7 @@ namespace Ranges2
                 {
                     for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                     {
-                        Evaluation2.Cell cell = sheetData.hni(r, c, false);
+                        Evaluation2.Cell cell = sheetData.ResolveCell(r, c, false);
                         cell.SetValue(value);
                     }
                 }
@@ -572,7 +572,7 @@ namespace Ranges2
             {
                 for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                 {
-                    Evaluation2.Cell cell = sheetData.hni(r, c, false);
+                    Evaluation2.Cell cell = sheetData.ResolveCell(r, c, false);
                     cell.SetStoredStyleIndex(index);
                 }
             }
@@ -595,7 +595,7 @@ namespace Ranges2
             {
                 if (rangeInternal.ColumnStart == rangeInternal.ColumnEnd)
                 {
-                    cell = sheetData.hni(row, rangeInternal.ColumnStart, false);
+                    cell = sheetData.ResolveCell(row, rangeInternal.ColumnStart, false);
                     style = cell.CloneStyle();
                     style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
                     style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
@@ -605,7 +605,7 @@ namespace Ranges2
                     return;
                 }
 
-                cell = sheetData.hni(row, rangeInternal.ColumnStart, false);
+                cell = sheetData.ResolveCell(row, rangeInternal.ColumnStart, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
                 style.SetBorderEdge(atl.BorderEdge.Top, lineStyle, color);
@@ -617,7 +617,7 @@ namespace Ranges2
                 Hashtable rowCache = new Hashtable();
                 for (column = rangeInternal.ColumnStart + 1; column < rangeInternal.ColumnEnd; column++)
                 {
-                    cell = sheetData.hni(row, column, false);
+                    cell = sheetData.ResolveCell(row, column, false);
                     int key = cell.ComputeStyleIndex();
                     if (rowCache[key] != null)
                         cell.SetStoredStyleIndex((int)rowCache[key]);
@@ -633,7 +633,7 @@ namespace Ranges2
 
                 // With exactly two columns the loop above does not run, and this cell is still
                 // styled.
-                cell = sheetData.hni(rangeInternal.RowStart, rangeInternal.ColumnEnd, false);
+                cell = sheetData.ResolveCell(rangeInternal.RowStart, rangeInternal.ColumnEnd, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
                 style.SetBorderEdge(atl.BorderEdge.Top, lineStyle, color);
@@ -644,7 +644,7 @@ namespace Ranges2
 
             if (rangeInternal.ColumnStart == rangeInternal.ColumnEnd)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
@@ -655,7 +655,7 @@ namespace Ranges2
                 // After this loop row equals RowEnd, and the bottom cell below relies on that.
                 for (row = rangeInternal.RowStart + 1; row < rangeInternal.RowEnd; row++)
                 {
-                    cell = sheetData.hni(row, column, false);
+                    cell = sheetData.ResolveCell(row, column, false);
                     int key = cell.ComputeStyleIndex();
                     if (columnCache[key] != null)
                         cell.SetStoredStyleIndex((int)columnCache[key]);
@@ -669,7 +669,7 @@ namespace Ranges2
                     }
                 }
 
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
@@ -680,7 +680,7 @@ namespace Ranges2
 
             // top row
             Hashtable edgeCache = null;
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
             style.SetBorderEdge(atl.BorderEdge.Top, lineStyle, color);
@@ -690,7 +690,7 @@ namespace Ranges2
             column++;
             for (; column < rangeInternal.ColumnEnd; column++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -703,7 +703,7 @@ namespace Ranges2
                 }
             }
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
             style.SetBorderEdge(atl.BorderEdge.Top, lineStyle, color);
@@ -713,7 +713,7 @@ namespace Ranges2
             row = rangeInternal.RowEnd;
             column = rangeInternal.ColumnStart;
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Left, lineStyle, color);
             style.SetBorderEdge(atl.BorderEdge.Bottom, lineStyle, color);
@@ -723,7 +723,7 @@ namespace Ranges2
             column++;
             for (; column < rangeInternal.ColumnEnd; column++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -736,7 +736,7 @@ namespace Ranges2
                 }
             }
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Right, lineStyle, color);
             style.SetBorderEdge(atl.BorderEdge.Bottom, lineStyle, color);
@@ -750,7 +750,7 @@ namespace Ranges2
             edgeCache = new Hashtable();
             for (; row < rangeInternal.RowEnd; row++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -769,7 +769,7 @@ namespace Ranges2
             edgeCache = new Hashtable();
             for (; row < rangeInternal.RowEnd; row++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -800,7 +800,7 @@ namespace Ranges2
             {
                 if (rangeInternal.ColumnStart == rangeInternal.ColumnEnd)
                 {
-                    cell = sheetData.hni(row, rangeInternal.ColumnStart, false);
+                    cell = sheetData.ResolveCell(row, rangeInternal.ColumnStart, false);
                     style = cell.CloneStyle();
                     style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
                     style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
@@ -810,7 +810,7 @@ namespace Ranges2
                     return;
                 }
 
-                cell = sheetData.hni(row, rangeInternal.ColumnStart, false);
+                cell = sheetData.ResolveCell(row, rangeInternal.ColumnStart, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
                 style.SetBorderEdge(atl.BorderEdge.Top, lineStyles[0], colors[0]);
@@ -820,7 +820,7 @@ namespace Ranges2
                 Hashtable rowCache = new Hashtable();
                 for (column = rangeInternal.ColumnStart + 1; column < rangeInternal.ColumnEnd; column++)
                 {
-                    cell = sheetData.hni(row, column, false);
+                    cell = sheetData.ResolveCell(row, column, false);
                     int key = cell.ComputeStyleIndex();
                     if (rowCache[key] != null)
                         cell.SetStoredStyleIndex((int)rowCache[key]);
@@ -834,7 +834,7 @@ namespace Ranges2
                     }
                 }
 
-                cell = sheetData.hni(rangeInternal.RowStart, rangeInternal.ColumnEnd, false);
+                cell = sheetData.ResolveCell(rangeInternal.RowStart, rangeInternal.ColumnEnd, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
                 style.SetBorderEdge(atl.BorderEdge.Top, lineStyles[0], colors[0]);
@@ -845,7 +845,7 @@ namespace Ranges2
 
             if (rangeInternal.ColumnStart == rangeInternal.ColumnEnd)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
@@ -855,7 +855,7 @@ namespace Ranges2
                 Hashtable columnCache = new Hashtable();
                 for (row = rangeInternal.RowStart + 1; row < rangeInternal.RowEnd; row++)
                 {
-                    cell = sheetData.hni(row, column, false);
+                    cell = sheetData.ResolveCell(row, column, false);
                     int key = cell.ComputeStyleIndex();
                     if (columnCache[key] != null)
                         cell.SetStoredStyleIndex((int)columnCache[key]);
@@ -869,7 +869,7 @@ namespace Ranges2
                     }
                 }
 
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 style = cell.CloneStyle();
                 style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
                 style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
@@ -880,7 +880,7 @@ namespace Ranges2
 
             // top row
             Hashtable edgeCache = null;
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
             style.SetBorderEdge(atl.BorderEdge.Top, lineStyles[0], colors[0]);
@@ -890,7 +890,7 @@ namespace Ranges2
             column++;
             for (; column < rangeInternal.ColumnEnd; column++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -903,7 +903,7 @@ namespace Ranges2
                 }
             }
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
             style.SetBorderEdge(atl.BorderEdge.Top, lineStyles[0], colors[0]);
@@ -913,7 +913,7 @@ namespace Ranges2
             row = rangeInternal.RowEnd;
             column = rangeInternal.ColumnStart;
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Left, lineStyles[2], colors[2]);
             style.SetBorderEdge(atl.BorderEdge.Bottom, lineStyles[1], colors[1]);
@@ -923,7 +923,7 @@ namespace Ranges2
             column++;
             for (; column < rangeInternal.ColumnEnd; column++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -936,7 +936,7 @@ namespace Ranges2
                 }
             }
 
-            cell = sheetData.hni(row, column, false);
+            cell = sheetData.ResolveCell(row, column, false);
             style = cell.CloneStyle();
             style.SetBorderEdge(atl.BorderEdge.Right, lineStyles[3], colors[3]);
             style.SetBorderEdge(atl.BorderEdge.Bottom, lineStyles[1], colors[1]);
@@ -948,7 +948,7 @@ namespace Ranges2
             edgeCache = new Hashtable();
             for (; row < rangeInternal.RowEnd; row++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -967,7 +967,7 @@ namespace Ranges2
             edgeCache = new Hashtable();
             for (; row < rangeInternal.RowEnd; row++)
             {
-                cell = sheetData.hni(row, column, false);
+                cell = sheetData.ResolveCell(row, column, false);
                 int key = cell.ComputeStyleIndex();
                 if (edgeCache[key] != null)
                     cell.SetStoredStyleIndex((int)edgeCache[key]);
@@ -997,7 +997,7 @@ namespace Ranges2
                 case atl.BorderEdge.Bottom:
                     for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                     {
-                        Evaluation2.Cell cell = sheetData.hni(bounds.RowEnd, c, false);
+                        Evaluation2.Cell cell = sheetData.ResolveCell(bounds.RowEnd, c, false);
                         int key = cell.ComputeStyleIndex();
                         if (styleCache[key] != null)
                             cell.SetStoredStyleIndex((int)styleCache[key]);
@@ -1017,7 +1017,7 @@ namespace Ranges2
                 case atl.BorderEdge.Left:
                     for (int r = bounds.RowStart; r <= bounds.RowEnd; r++)
                     {
-                        Evaluation2.Cell cell = sheetData.hni(r, bounds.ColumnStart, false);
+                        Evaluation2.Cell cell = sheetData.ResolveCell(r, bounds.ColumnStart, false);
                         int key = cell.ComputeStyleIndex();
                         if (styleCache[key] != null)
                             cell.SetStoredStyleIndex((int)styleCache[key]);
@@ -1035,7 +1035,7 @@ namespace Ranges2
                 case atl.BorderEdge.Right:
                     for (int r = bounds.RowStart; r <= bounds.RowEnd; r++)
                     {
-                        Evaluation2.Cell cell = sheetData.hni(r, bounds.ColumnEnd, false);
+                        Evaluation2.Cell cell = sheetData.ResolveCell(r, bounds.ColumnEnd, false);
                         int key = cell.ComputeStyleIndex();
                         if (styleCache[key] != null)
                             cell.SetStoredStyleIndex((int)styleCache[key]);
@@ -1053,7 +1053,7 @@ namespace Ranges2
                 case atl.BorderEdge.Top:
                     for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                     {
-                        Evaluation2.Cell cell = sheetData.hni(bounds.RowStart, c, false);
+                        Evaluation2.Cell cell = sheetData.ResolveCell(bounds.RowStart, c, false);
                         int key = cell.ComputeStyleIndex();
                         if (styleCache[key] != null)
                             cell.SetStoredStyleIndex((int)styleCache[key]);
@@ -1169,7 +1169,7 @@ namespace Ranges2
                 // The entry is removed before the target is fetched. The removed object still
                 // holds its data for CopyCellFrom.
                 sheetData.CellStore().RemoveEntry(source.GetRow(), source.GetColumn());
-                Evaluation2.Cell target = sheetData.hni(targetRow + rowOffset, (short)(targetColumn + columnOffset), false);
+                Evaluation2.Cell target = sheetData.ResolveCell(targetRow + rowOffset, (short)(targetColumn + columnOffset), false);
                 target.CopyCellFrom(source);
                 if (!target.IsFormula())
                     return;
@@ -1331,7 +1331,7 @@ namespace Ranges2
         {
             Worksheet.BookName().MarkModified();
             if (source.sheetData.Sheet().PageBreakSource().Count != 0)
-                sheetData.Sheet().PageBreakSource().wmc(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
+                sheetData.Sheet().PageBreakSource().PasteRanges(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
 
             bqf.Extent from = source.rangeInternal;
             bqf.Extent to = rangeInternal;
@@ -1365,7 +1365,7 @@ namespace Ranges2
                             if (targetCell != null) targetCell.ClearContent();
                         }
                         else
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).CopyValueFrom(sourceCell);
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).CopyValueFrom(sourceCell);
                     }
                 }
             }
@@ -1383,7 +1383,7 @@ namespace Ranges2
                             if (targetCell != null) targetCell.ClearContent();
                         }
                         else
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).CopyValueFrom(sourceCell);
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).CopyValueFrom(sourceCell);
                     }
                 }
                 RefreshDependents(to);
@@ -1420,9 +1420,9 @@ namespace Ranges2
                             if (targetCell != null) targetCell.ClearContent();
                         }
                         else if (sourceCell.GetValueKind() == Cells4.CellKind.Text)
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).SetText(sourceCell.GetFormattedText());
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).SetText(sourceCell.GetFormattedText());
                         else
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).SetValue(sourceCell.GetDisplayValue());
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).SetValue(sourceCell.GetDisplayValue());
                     }
                 }
             }
@@ -1440,9 +1440,9 @@ namespace Ranges2
                             if (targetCell != null) targetCell.ClearContent();
                         }
                         else if (sourceCell.GetValueKind() == Cells4.CellKind.Text)
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).SetText(sourceCell.GetFormattedText());
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).SetText(sourceCell.GetFormattedText());
                         else
-                            sheetData.hni(to.RowStart + r, to.ColumnStart + c, false).SetValue(sourceCell.GetDisplayValue());
+                            sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false).SetValue(sourceCell.GetDisplayValue());
                     }
                 }
                 RefreshDependents(to);
@@ -1533,7 +1533,7 @@ namespace Ranges2
                         // index 15 is the default style and is not part of the style list
                         if (fromIndex != -1 && fromIndex != 15 || toIndex != -1 && toIndex != 15)
                         {
-                            Evaluation2.Cell cell = sheetData.hni(to.RowStart + r, to.ColumnStart + c, false);
+                            Evaluation2.Cell cell = sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false);
                             // Across workbooks the source style object is resolved and registered
                             // anew, because its index is not valid in the target workbook. Within
                             // one workbook the index is copied directly.
@@ -1563,7 +1563,7 @@ namespace Ranges2
             Formatting3.CellStyle style = workbook.lgp();
             Formatting3.CellStyle adjusted = null;
             // Index -1 and index 15 both keep the workbook's default style.
-            if (index != -1 && index != 15) style = workbook.method_58().ngu(index);
+            if (index != -1 && index != 15) style = workbook.method_58().GetStyle(index);
 
             // a top cell without a top border takes over the bottom border of the cell above
             if (row == rangeInternal.RowStart && row != 0 && style.Borders().GetSlot(atl.BorderEdge.Top).LineStyle == ajs.BorderLineStyle.None)
@@ -1588,7 +1588,7 @@ namespace Ranges2
 
             // Only an adjusted style is registered, and its new index is returned. Otherwise the
             // original index, including -1, is returned unchanged.
-            if (adjusted != null) index = workbook.method_58().nha(adjusted);
+            if (adjusted != null) index = workbook.method_58().AddOrMerge(adjusted);
             return index;
         }
 
@@ -1743,7 +1743,7 @@ namespace Ranges2
                                         }
                                         else
                                         {
-                                            Evaluation2.Cell targetCell = sheetData.hni(c + Bounds.RowStart, r + Bounds.ColumnStart, false);
+                                            Evaluation2.Cell targetCell = sheetData.ResolveCell(c + Bounds.RowStart, r + Bounds.ColumnStart, false);
                                             targetCell.CopyFrom(sourceCell, options.Host);
                                         }
                                     }
@@ -1836,7 +1836,7 @@ namespace Ranges2
                                         }
                                         else
                                         {
-                                            Evaluation2.Cell targetCell = sheetData.hni(r + Bounds.RowStart, c + Bounds.ColumnStart, false);
+                                            Evaluation2.Cell targetCell = sheetData.ResolveCell(r + Bounds.RowStart, c + Bounds.ColumnStart, false);
                                             targetCell.CopyFrom(snapshot[r][c], options.Host);
                                         }
                                     }
@@ -1878,7 +1878,7 @@ namespace Ranges2
                                         }
                                         else
                                         {
-                                            Evaluation2.Cell targetCell = sheetData.hni(r + Bounds.RowStart, c + Bounds.ColumnStart, false);
+                                            Evaluation2.Cell targetCell = sheetData.ResolveCell(r + Bounds.RowStart, c + Bounds.ColumnStart, false);
                                             targetCell.CopyFrom(sourceCell, options.Host);
                                         }
                                     }
@@ -2017,7 +2017,7 @@ namespace Ranges2
                         Evaluation2.Cell sourceCell = source.sheetData.FindCell(from.RowStart + r, from.ColumnStart + c);
                         if (sourceCell != null)
                         {
-                            Evaluation2.Cell targetCell = sheetData.hni(to.RowStart + r, to.ColumnStart + c, false);
+                            Evaluation2.Cell targetCell = sheetData.ResolveCell(to.RowStart + r, to.ColumnStart + c, false);
                             targetCell.CopyValue(sourceCell);
                         }
                         else
@@ -2076,7 +2076,7 @@ namespace Ranges2
             definedNameInternal = source.definedNameInternal;
             CopyMergedAreas(source, false);
             if (source.sheetData.Sheet().PageBreakSource().Count != 0)
-                sheetData.Sheet().PageBreakSource().wmc(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
+                sheetData.Sheet().PageBreakSource().PasteRanges(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
             if (source.sheetData.Sheet().EnsureLinks().Count != 0)
                 sheetData.Sheet().EnsureLinks().vgb(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
             if (source.sheetData.Sheet().PageBreaksList().Count != 0)
@@ -2096,7 +2096,7 @@ namespace Ranges2
                 // the row count. The second offsets columns and is checked against Height.
                 if (column < 0 || column >= Width || row < 0 || row >= Height)
                     throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgument, Config2.FeatureFlags.atbh(94968));
-                return sheetData.hni(Column + column, Row + row, false);
+                return sheetData.ResolveCell(Column + column, Row + row, false);
             }
         }
 

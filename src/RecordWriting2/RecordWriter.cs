@@ -87,7 +87,7 @@ namespace RecordWriting2 {
                 RectanglePayloadWriter payload = new RectanglePayloadWriter(0, note);
                 payload.lhu(stream);
 
-                if (note.TextData().adij() != null)
+                if (note.TextData().GetText() != null)
                 {
                     FormulaRecord dotResourceDetail = new FormulaRecord();
                     dotResourceDetail.WriteFormula(note.TextData(),

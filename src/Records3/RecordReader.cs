@@ -51,7 +51,7 @@ namespace Records3
 
 			if (!IsDirectContainer())
 			{
-				App.Records2.PokemonRecord filterName = _workbook.GetNamedItems().mqb("009116bc-ffd7-4429-8567-02e41f27ae3b",
+				App.Records2.PokemonRecord filterName = _workbook.GetNamedItems().Find("009116bc-ffd7-4429-8567-02e41f27ae3b",
 					_sheet.SheetIndex());
 
 				if (filterName != null)

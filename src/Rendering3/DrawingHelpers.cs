@@ -111,7 +111,7 @@ namespace Rendering3
         /// </summary>
         internal static bool RangeIntersectsClip(PageMetrics aijRange, Region2 thisCell, int nSheetIndex)
         {
-            if (nSheetIndex != aijRange.GetPageObject().method_26().hjw())
+            if (nSheetIndex != aijRange.GetPageObject().method_26().Position())
             {
                 return false;
             }

@@ -506,7 +506,7 @@ namespace ReportLayout
 			{
 				for (int index = 0; index < connections.Count; index++)
 				{
-					Worksheets.Worksheet2 connection = connections.ajvc(index);
+					Worksheets.Worksheet2 connection = connections.GetSheet(index);
 					CellLists.CellCollection cells = connection.GetCells();
 					// Only connection cells on this sheet and inside range are drawn, each as an
 					// EMF image sized to its cell.
@@ -825,10 +825,10 @@ namespace ReportLayout
 			}
 			for (int i = 0; i < reportSource.PageBreakSource().Count; i++)
 			{
-				Geometry3.Extent extent = reportSource.PageBreakSource().wls(i).GetExtent();
+				Geometry3.Extent extent = reportSource.PageBreakSource().GetRangeAt(i).GetExtent();
 				if (row >= extent.RowStart && row <= extent.RowEnd && column >= extent.ColumnStart && column <= extent.ColumnEnd)
 				{
-					layout.method_32(reportSource.PageBreakSource().wls(i));
+					layout.method_32(reportSource.PageBreakSource().GetRangeAt(i));
 					break;
 				}
 			}
@@ -1752,7 +1752,7 @@ namespace ReportLayout
 					{
 						// A cell is created when missing so it can key objectSources and
 						// linkTargets.
-						cell.method_18(worksheet.hni(cell.method_23(), cell.method_24(), false));
+						cell.method_18(worksheet.ResolveCell(cell.method_23(), cell.method_24(), false));
 					}
 					objectSources[cell.prz()] = source;
 					RectangleF area = new RectangleF(cellRenderer.BoxLeft, cellRenderer.BoxTop, cellRenderer.BoxWidth, cellRenderer.BoxHeight);

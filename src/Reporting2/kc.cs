@@ -627,7 +627,7 @@ namespace Documentation2
 			Workbook.CellList styles = context.fontCollection.Worksheets().method_58();
 			for ( int i = 0; i < styles.Count; i++ )
 			{
-				Formatting3.CellStyle style = styles.ngu( i );
+				Formatting3.CellStyle style = styles.GetStyle( i );
 				WriteCellStyle( writer, style, i );
 			}
 		}
@@ -748,7 +748,7 @@ namespace Documentation2
 
 		private int GetIndentWidth( Formatting3.CellStyle style )
 		{
-			int unit = context.Options.aqoy( style, Text( 605674 ) );
+			int unit = context.Options.MeasureRunWidth( style, Text( 605674 ) );
 			// The indent width is unit times level: a unit of 9 with level 2 gives 18.
 			return unit * style.IndentLevel();
 		}

@@ -127,7 +127,7 @@ namespace ResourceHandling
                     parser.GetBuilder().method_34().method_74(this.sharedEntries);
                 }
                 parser.Parse();
-                parser.GetBuilder().method_34().nyi();
+                parser.GetBuilder().method_34().FlushPendingValues();
                 if (this.HasStreams(parser))
                 {
                     parser.LoadEntries(parser.GetBuilder(), presentation, Encoding.UTF8);

@@ -371,9 +371,9 @@ namespace RowOperations
 					stringBuilder.Append(this.columnLetters[i]);
 					stringBuilder.Append(this.currentRow);
 					stringBuilder.Append(')');
-					this.worksheet.hni(this.currentRow, this.columns[i], false).SetFormulaText(stringBuilder.ToString());
+					this.worksheet.ResolveCell(this.currentRow, this.columns[i], false).SetFormulaText(stringBuilder.ToString());
 				}
-				labelCell = this.worksheet.hni(this.currentRow, this.labelColumn, false);
+				labelCell = this.worksheet.ResolveCell(this.currentRow, this.labelColumn, false);
 				labelCell.SetText(groupKey + Config2.FeatureFlags.atbh(538666) + this.labelSuffix);
 				labelCell.SetStoredStyleIndex(styleIndex);
 				if (this.groupRows)
@@ -437,7 +437,7 @@ namespace RowOperations
 			if (!done && groupStart != -1)
 			{
 				this.worksheet.InsertColumns(this.currentRow, 1);
-				labelCell = this.worksheet.hni(this.currentRow, this.labelColumn, false);
+				labelCell = this.worksheet.ResolveCell(this.currentRow, this.labelColumn, false);
 				labelCell.SetText(groupKey + Config2.FeatureFlags.atbh(538672) + this.labelSuffix);
 				labelCell.SetStoredStyleIndex(styleIndex);
 				if (this.groupRows)
@@ -453,7 +453,7 @@ namespace RowOperations
 					stringBuilder2.Append(this.columnLetters[j]);
 					stringBuilder2.Append(this.currentRow);
 					stringBuilder2.Append(')');
-					this.worksheet.hni(this.currentRow, this.columns[j], false).SetFormulaText(stringBuilder2.ToString());
+					this.worksheet.ResolveCell(this.currentRow, this.columns[j], false).SetFormulaText(stringBuilder2.ToString());
 				}
 				this.currentRow++;
 				// The grand total is added only with replaceExisting. It spans RowStart+1 to
@@ -461,7 +461,7 @@ namespace RowOperations
 				if (this.replaceExisting)
 				{
 					this.worksheet.InsertColumns(this.currentRow, 1);
-					labelCell = this.worksheet.hni(this.currentRow, this.labelColumn, false);
+					labelCell = this.worksheet.ResolveCell(this.currentRow, this.labelColumn, false);
 					labelCell.SetText(this.grandTotalLabel);
 					labelCell.SetStoredStyleIndex(styleIndex);
 					for (int k = 0; k < this.columns.Length; k++)
@@ -473,7 +473,7 @@ namespace RowOperations
 						stringBuilder3.Append(this.columnLetters[k]);
 						stringBuilder3.Append(this.range.RowEnd + 1);
 						stringBuilder3.Append(')');
-						this.worksheet.hni(this.currentRow, this.columns[k], false).SetFormulaText(stringBuilder3.ToString());
+						this.worksheet.ResolveCell(this.currentRow, this.columns[k], false).SetFormulaText(stringBuilder3.ToString());
 					}
 				}
 			}
@@ -568,9 +568,9 @@ namespace RowOperations
 						stringBuilder.Append(this.columnLetters[j]);
 						stringBuilder.Append(groupStart + 1);
 						stringBuilder.Append(')');
-						this.worksheet.hni(insertRow, this.columns[j], false).SetFormulaText(stringBuilder.ToString());
+						this.worksheet.ResolveCell(insertRow, this.columns[j], false).SetFormulaText(stringBuilder.ToString());
 					}
-					labelCell = this.worksheet.hni(insertRow, this.labelColumn, false);
+					labelCell = this.worksheet.ResolveCell(insertRow, this.labelColumn, false);
 					labelCell.SetText(groupKey + Config2.FeatureFlags.atbh(538732) + this.labelSuffix);
 					labelCell.SetStoredStyleIndex(styleIndex);
 					if (this.groupRows)
@@ -608,7 +608,7 @@ namespace RowOperations
 				this.worksheet.InsertColumns(this.currentRow, 1);
 				ref Geometry3.Extent ptr2 = ref this.range;
 				ptr2.RowEnd++;
-				labelCell = this.worksheet.hni(this.currentRow, this.labelColumn, false);
+				labelCell = this.worksheet.ResolveCell(this.currentRow, this.labelColumn, false);
 				labelCell.SetText(groupKey + Config2.FeatureFlags.atbh(538738) + this.labelSuffix);
 				labelCell.SetStoredStyleIndex(styleIndex);
 				if (this.groupRows)
@@ -624,7 +624,7 @@ namespace RowOperations
 					stringBuilder2.Append(this.columnLetters[k]);
 					stringBuilder2.Append(groupStart + 1);
 					stringBuilder2.Append(')');
-					this.worksheet.hni(this.currentRow, this.columns[k], false).SetFormulaText(stringBuilder2.ToString());
+					this.worksheet.ResolveCell(this.currentRow, this.columns[k], false).SetFormulaText(stringBuilder2.ToString());
 				}
 				if (this.replaceExisting)
 				{
@@ -633,7 +633,7 @@ namespace RowOperations
 					this.worksheet.InsertColumns(this.currentRow, 1);
 					ref Geometry3.Extent ptr3 = ref this.range;
 					ptr3.RowEnd++;
-					labelCell = this.worksheet.hni(this.currentRow, this.labelColumn, false);
+					labelCell = this.worksheet.ResolveCell(this.currentRow, this.labelColumn, false);
 					labelCell.SetText(this.grandTotalLabel);
 					labelCell.SetStoredStyleIndex(styleIndex);
 					for (int l = 0; l < this.columns.Length; l++)
@@ -645,7 +645,7 @@ namespace RowOperations
 						stringBuilder3.Append(this.columnLetters[l]);
 						stringBuilder3.Append(this.range.RowEnd + 1);
 						stringBuilder3.Append(')');
-						this.worksheet.hni(this.currentRow, this.columns[l], false).SetFormulaText(stringBuilder3.ToString());
+						this.worksheet.ResolveCell(this.currentRow, this.columns[l], false).SetFormulaText(stringBuilder3.ToString());
 					}
 				}
 			}

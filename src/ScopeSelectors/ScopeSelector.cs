@@ -29,7 +29,6 @@ namespace ScopeSelectors
         }
 
         // The readers set the target under these names.
-        internal void peo(bdj.BdjKind value) { this.target = value; }
         internal void SetScope(bdj.BdjKind value) { this.target = value; }
 
         public int Index()
@@ -38,7 +37,6 @@ namespace ScopeSelectors
         }
 
         // The readers set the index under these names.
-        internal void peq(int value) { this.index = value; }
         internal void SetCount(int value) { this.index = value; }
 
         internal bool Accepts(Evaluation2.Cell cell)

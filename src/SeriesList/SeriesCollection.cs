@@ -201,14 +201,14 @@ namespace SeriesList
 			get { return (SeriesModel.Series2)InnerList[index]; }
 		}
 
-		internal SeriesModel.Series2 aali(int index)
+		internal SeriesModel.Series2 GetSeriesAt(int index)
 		{
 			return (SeriesModel.Series2)InnerList[index];
 		}
 
 		internal SeriesModel.Series2 GetSeries(int index)
 		{
-			return aali(index);
+			return GetSeriesAt(index);
 		}
 
 		/// <summary>
@@ -217,11 +217,6 @@ namespace SeriesList
 		internal IList GetSeries(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			return aalq(group, types);
-		}
-
-		internal SeriesModel.Series2 GetSeriesAt(int index)
-		{
-			return aali(index);
 		}
 
 		/// <summary>
@@ -250,7 +245,7 @@ namespace SeriesList
 		/// Adds a series; one without a collection of its own takes this one, and every series
 		/// takes this collection's chart area.
 		/// </summary>
-		internal void aalj(SeriesModel.Series2 series)
+		internal void AddSeries(SeriesModel.Series2 series)
 		{
 			if (series.aarp() == null)
 				series.SetOwner(this);
@@ -258,26 +253,16 @@ namespace SeriesList
 			InnerList.Add(series);
 		}
 
-		internal void AddSeries(SeriesModel.Series2 series)
-		{
-			aalj(series);
-		}
-
 		/// <summary>
 		/// The largest number of points of any series; 0 without series.
 		/// </summary>
-		internal int aalk()
+		internal int GetMaxPointCount()
 		{
 			int max = 0;
 			for (int i = 0; i < Count; i++)
-				if (aali(i).method_9().Count > max)
-					max = aali(i).method_9().Count;
+				if (GetSeriesAt(i).method_9().Count > max)
+					max = GetSeriesAt(i).method_9().Count;
 			return max;
-		}
-
-		internal int GetMaxPointCount()
-		{
-			return aalk();
 		}
 
 		/// <summary>
@@ -380,14 +365,9 @@ namespace SeriesList
 		/// Position of the series among the series of the types on the axis group, in plot order;
 		/// -1 when it is not among them.
 		/// </summary>
-		internal int aals(SeriesModel.Series2 target, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
-		{
-			return aalq(group, types).IndexOf(target);
-		}
-
 		internal int IndexOf(SeriesModel.Series2 target, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
-			return aals(target, group, types);
+			return aalq(group, types).IndexOf(target);
 		}
 
 		/// <summary>

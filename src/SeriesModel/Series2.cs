@@ -133,11 +133,6 @@ namespace SeriesModel
 			downBars = new nf.BarFillStyle(area, this);
 		}
 
-		internal ChartModel2.ChartArea aarl()
-		{
-			return chartArea;
-		}
-
 		internal ChartModel2.ChartArea GetChartArea()
 		{
 			return chartArea;

@@ -67,11 +67,6 @@ namespace Settings4
 			return -1;
 		}
 
-		internal int lzh(string name, bool ignoreCase)
-		{
-			return this.FindEntry(name, ignoreCase);
-		}
-
 		internal int IndexOf(string name, bool ignoreCase)
 		{
 			return this.FindEntry(name, ignoreCase);
@@ -91,11 +86,6 @@ namespace Settings4
 		}
 
 		internal ArchiveEntry FindEntry(string name)
-		{
-			return this.GetEntry(name);
-		}
-
-		internal ArchiveEntry lzf(string name)
 		{
 			return this.GetEntry(name);
 		}
@@ -147,11 +137,6 @@ namespace Settings4
 			return result;
 		}
 
-		internal Stream lzg(ArchiveEntry entry)
-		{
-			return this.OpenEntry(entry);
-		}
-
 		internal Stream GetEntryStream(ArchiveEntry entry)
 		{
 			return this.OpenEntry(entry);
@@ -169,11 +154,6 @@ namespace Settings4
 				this.stream.Close();
 				this.stream = null;
 			}
-		}
-
-		internal void lzm()
-		{
-			this.Close();
 		}
 
 		/// <summary>

@@ -197,7 +197,7 @@ namespace Shading2
 			return area == null ? null : area.imethod_0();
 		}
 
-		internal void aatx(GraphicsPath path, float shade)
+		internal void FillPathShaded(GraphicsPath path, float shade)
 		{
 			Graphics2.RenderContext context = GetContext();
 			if (IsTransparent() || context == null || path == null)
@@ -206,40 +206,25 @@ namespace Shading2
 				context.FillPath(brush, path);
 		}
 
-		internal void FillPathShaded(GraphicsPath path, float shade)
-		{
-			aatx(path, shade);
-		}
-
-		internal void aatw(GraphicsPath path)
-		{
-			aatx(path, 1f);
-		}
-
 		internal void FillPath(GraphicsPath path)
 		{
-			aatx(path, 1f);
+			FillPathShaded(path, 1f);
 		}
 
-		internal void aatv(RectangleF rect)
+		internal void FillRectangle(RectangleF rect)
 		{
 			if (rect.Width <= 0f || rect.Height <= 0f)
 				return;
 			using (GraphicsPath path = new GraphicsPath())
 			{
 				path.AddRectangle(rect);
-				aatx(path, 1f);
+				FillPathShaded(path, 1f);
 			}
 		}
 
 		internal void aatu(Rectangle rect)
 		{
-			aatv(rect);
-		}
-
-		internal void FillRectangle(RectangleF rect)
-		{
-			aatv(rect);
+			FillRectangle(rect);
 		}
 
 		public void Dispose()

@@ -3964,7 +3964,7 @@ namespace SheetProtocol
 			Entities.State.EntityState state = shape.GetEffect();
 			if (state == null && chart.rhd().Count == 1)
 			{
-				state = chart.rhd().sis(0).sem();
+				state = chart.rhd().Get(0).sem();
 			}
 			if (state == null)
 			{

@@ -79,10 +79,10 @@ namespace SheetSearch {
 					break;
 			}
 			if (options.LookIn == LookInMode.Comments) {
-				var notes = sheet.Sheet().hgj();
+				var notes = sheet.Sheet().Drawings();
 				for (var index = 0; index < notes.Count; index++) {
 					var note = notes.Item(index);
-					sheet.hni(note.Row(), note.Column(), false);
+					sheet.ResolveCell(note.Row(), note.Column(), false);
 				}
 			}
 			// 按列检索

@@ -22,8 +22,6 @@ namespace Snapshots
         // border with akdp.
         internal int akde { get { return this.kind; } set { this.kind = value; } }
 
-        internal void akdp(Formatting3.CellStyle style) { this.ApplyTo(style); }
-
         /// <summary>
         /// A null or empty line style text leaves the edge's line style unchanged. The colour is
         /// always copied.

@@ -431,7 +431,7 @@ namespace Spreadsheet
 
 						for (int @is = 0; @is < by.Book().GetNamedItems().Count; @is++)
 						{
-							App.Records2.PokemonRecord on = by.Book().GetNamedItems().mpo(@is);
+							App.Records2.PokemonRecord on = by.Book().GetNamedItems().GetAt(@is);
 							if (@if.Name == on.GetSpeciesName())
 							{
 								ie.miu = on.GetLocationRecord();
@@ -456,8 +456,6 @@ namespace Spreadsheet
 			}
 		}
 
-		internal void mdx(int row, int count, Spreadsheet3.Sheet sheet) { AdjustRangesForInsert(row, count, sheet); }
-
 		internal void AdjustRangesForMove(int @as, int bg, Spreadsheet3.Sheet by)
 		{
 			if (!Config2.FeatureFlags.atbg(2424))
@@ -481,7 +479,7 @@ namespace Spreadsheet
 						{
 							for (int @is = 0; @is < by.Book().GetNamedItems().Count; @is++)
 							{
-								App.Records2.PokemonRecord on = by.Book().GetNamedItems().mpo(@is);
+								App.Records2.PokemonRecord on = by.Book().GetNamedItems().GetAt(@is);
 								if (@if.Name == on.GetSpeciesName())
 								{
 									ie.miu = on.GetLocationRecord();
@@ -623,7 +621,7 @@ namespace Spreadsheet
 				for (int @for = 0; @for < @do.Height; @for++)
 				{
 					string dup;
-					@or = ie.hni(@if, @for + @in, false);
+					@or = ie.ResolveCell(@if, @for + @in, false);
 					if(!@and.Contains(@or.GetFormattedText()))
 					{
 						@and.Add(@or.GetFormattedText(), @for);
@@ -1012,7 +1010,7 @@ namespace Spreadsheet
 					int[] atil = new int[atii];
 					for (int atim = 1; atim <= atii; atim++)
 					{
-						@not = args.hni(atif, atih + atim, false);
+						@not = args.ResolveCell(atif, atih + atim, false);
 						if (@not.GetValueKind() == bk.CellKind.Blank)
 						{
 							if (@ref == -1)
@@ -1059,7 +1057,7 @@ namespace Spreadsheet
 					// Next, get the row headers, then iterate through the values
 					for (int atis = 1; atis <= atig; atis++)
 					{
-						@not = args.hni(atis + atif, atih, false);
+						@not = args.ResolveCell(atis + atif, atih, false);
 						if (@not.GetValueKind() == bk.CellKind.Blank)
 						{
 							if (@set == -1)

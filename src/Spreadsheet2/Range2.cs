@@ -523,7 +523,7 @@ namespace Spreadsheet2
 										position++;
 										// Stores the cutoff value on the key, read from the first
 										// row of the boundary bucket.
-										key.SetValue(worksheet.hni((int)rows[0], column, false).GetDoubleValue());
+										key.SetValue(worksheet.ResolveCell((int)rows[0], column, false).GetDoubleValue());
 										while (position < valueList.Count)
 										{
 											ArrayList hiddenRows = (ArrayList)valueList[position];
@@ -553,7 +553,7 @@ namespace Spreadsheet2
 									if (reached)
 									{
 										position--;
-										key.SetValue(worksheet.hni((int)rows[0], column, false).GetDoubleValue());
+										key.SetValue(worksheet.ResolveCell((int)rows[0], column, false).GetDoubleValue());
 										while (position >= 0)
 										{
 											ArrayList hiddenRows = (ArrayList)valueList[position];
@@ -640,7 +640,6 @@ namespace Spreadsheet2
 		internal bool NeedsRefresh { get { return this.Modified; } }
 		internal void Refresh() { this.RecalculateRange(); }
 		internal Spreadsheet.Sorting.SortOperation Sort { get { return this.GetFormat(); } }
-		internal void pbr(string text) { this.SetAddressText(text); }
 		internal Spreadsheet3.Sheet method_0() { return this.GetWorksheet(); }
 		internal Geometry3.Extent GetExtent() { return this.GetAddress(); }
 		internal void ShiftRows(int position, int count) { this.ShiftAddress(position, count); }

@@ -195,15 +195,6 @@ namespace Spreadsheet3
 			return validation;
 		}
 
-		/// <summary>
-		/// The pivot tables of the sheet (created on first use): they answer the GETPIVOTDATA
-		/// lookups of formulas whose table reference points at this sheet.
-		/// </summary>
-		internal agg.ChangeList hgm ()
-		{
-			return EnsureValidation();
-		}
-
 		internal agg.ChangeList Settings
 		{
 			get { return EnsureValidation(); }
@@ -976,14 +967,6 @@ namespace Spreadsheet3
         }
 
         public Spreadsheet9.RangeCollection PageBreakSource()
-		{
-			return sheetData.HyperlinkAreas();
-		}
-
-		/// <summary>
-		/// The ranges of the sheet's hyperlinks (the same collection as PageBreakSource).
-		/// </summary>
-		internal Spreadsheet9.RangeCollection hid ()
 		{
 			return sheetData.HyperlinkAreas();
 		}
@@ -2562,11 +2545,6 @@ namespace Spreadsheet3
 			}
 		}
 
-		internal string hgq ()
-		{
-			return Name();
-		}
-
 		internal string GetName ()
 		{
 			return Name();
@@ -2595,11 +2573,6 @@ namespace Spreadsheet3
 			return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(selection.FirstRow, selection.FirstColumn);
 		}
 
-		internal Spreadsheet5.Worksheet2 hgk ()
-		{
-			return sheetData;
-		}
-
 		internal Spreadsheet5.Worksheet2 GetCells ()
 		{
 			return sheetData;
@@ -2610,16 +2583,6 @@ namespace Spreadsheet3
 			return book;
 		}
 
-		internal Metadata7.Workbook2 hgi ()
-		{
-			return BookName();
-		}
-
-		internal int hjw ()
-		{
-			return position;
-		}
-
 		internal int hhv ()
 		{
 			return position;
@@ -2628,39 +2591,6 @@ namespace Spreadsheet3
 		internal int GetIndex ()
 		{
 			return position;
-		}
-
-		internal Excel.Comments.Collections.NoteCollection hgj ()
-		{
-			return drawings;
-		}
-
-		internal gl.ItemList hjn ()
-		{
-			return EnsureLinks();
-		}
-
-		internal Collections4.ItemList hht ()
-		{
-			return EnsurePivots();
-		}
-
-		internal cdj.ConditionList hhp ()
-		{
-			return EnsureOutline();
-		}
-
-		internal App.Printing.PageSetup hiz ()
-		{
-			return ActiveRows();
-		}
-
-		/// <summary>
-		/// The autofilter range and the number of its columns.
-		/// </summary>
-		internal Spreadsheet2.Range2 hja ()
-		{
-			return EnsureGrouping();
 		}
 
 		internal int method_24 ()
@@ -2674,24 +2604,6 @@ namespace Spreadsheet3
 		internal bool method_25 ()
 		{
 			return book.IsTextTreatedAsZero();
-		}
-
-		internal void hgw (bool value)
-		{
-			SetBits9And10(value);
-		}
-
-		/// <summary>
-		/// The sheet is laid out right to left.
-		/// </summary>
-		internal bool hhb ()
-		{
-			return Bit6Set();
-		}
-
-		internal void hik (int row, int firstColumn, int lastColumn)
-		{
-			ApplyRowStyle(row, firstColumn, lastColumn);
 		}
 	}
 }

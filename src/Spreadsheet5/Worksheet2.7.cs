@@ -104,7 +104,7 @@ namespace Spreadsheet5
 				{
 					for (int i = 0; i < columnNames.Length; i++)
 					{
-						this.hne(firstRow, firstColumn + i).SetText(columnNames[i]);
+						this.GetItem(firstRow, firstColumn + i).SetText(columnNames[i]);
 					}
 					result = 1;
 				}
@@ -348,7 +348,7 @@ namespace Spreadsheet5
 			Hashtable hashtable = new Hashtable();
 			for (int j = 0; j < this.GetPageSetup().GetNamedItems().Count; j++)
 			{
-				App.Records2.PokemonRecord record = this.GetPageSetup().GetNamedItems().mpo(j);
+				App.Records2.PokemonRecord record = this.GetPageSetup().GetNamedItems().GetAt(j);
 				if (record.GetRawData() != null)
 				{
 					Ranges2.Range2 range = record.GetRecordFromLink();

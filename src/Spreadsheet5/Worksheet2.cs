@@ -1337,16 +1337,6 @@ namespace Spreadsheet5
             throw new ArgumentException(FeatureFlags.GetString(9276));
         }
 
-        public Cell hne(int row, int column)
-        {
-            return GetItem(row, column);
-        }
-
-        internal Cell hni(int row, int column, bool lookupOnly)
-        {
-            return ResolveCell(row, column, lookupOnly);
-        }
-
         internal Cell GetCell(int row, int column, bool lookupOnly)
         {
             return ResolveCell(row, column, lookupOnly);
@@ -1362,29 +1352,9 @@ namespace Spreadsheet5
             return ResolveCell(row, column, lookupOnly);
         }
 
-        internal Cell hmt(int row, int column)
-        {
-            return FindCell(row, column);
-        }
-
-        internal Cell hng(int offset)
-        {
-            return GetCellByOffset(offset);
-        }
-
         internal Cell GetCellAt(int offset)
         {
             return GetCellByOffset(offset);
-        }
-
-        internal Range2 hnb(string address)
-        {
-            return ParseRange(address);
-        }
-
-        internal Range2 hna(int firstRow, int firstColumn, int rowCount, int columnCount)
-        {
-            return CreateRange(firstRow, firstColumn, rowCount, columnCount);
         }
 
         internal Sheet method_3()
@@ -1417,11 +1387,6 @@ namespace Spreadsheet5
             return sheet.Book();
         }
 
-        internal RunCollection hmk()
-        {
-            return cellStore;
-        }
-
         internal RunCollection GetRuns()
         {
             return cellStore;
@@ -1435,11 +1400,6 @@ namespace Spreadsheet5
         internal RunCollection Rows()
         {
             return cellStore;
-        }
-
-        internal pk.ColumnCollection hrz()
-        {
-            return Columns;
         }
 
         internal pk.ColumnCollection GetColumns()
@@ -1473,11 +1433,6 @@ namespace Spreadsheet5
             Shapes.InsertRegion(this, row, column, rowCount, columnCount);
         }
 
-        internal void hqi(int row, int column, int rowCount, int columnCount)
-        {
-            Merge(row, column, rowCount, columnCount);
-        }
-
         /// <summary>
         /// The last row holding cells, or fallback when there is none.
         /// </summary>
@@ -1491,11 +1446,6 @@ namespace Spreadsheet5
             return GetLastRowIndexBefore(fallback);
         }
 
-        internal int hrs(int fallback)
-        {
-            return GetLastRowIndexBefore(fallback);
-        }
-
         /// <summary>
         /// The last column holding a value, or fallback when there is none.
         /// </summary>
@@ -1505,27 +1455,12 @@ namespace Spreadsheet5
             return column < 0 ? fallback : column;
         }
 
-        internal int hrw(int fallback)
-        {
-            return LastColumn(fallback);
-        }
-
         internal int FirstRow()
         {
             return GetFirstUsedRow();
         }
 
-        internal int hrk()
-        {
-            return GetFirstUsedRow();
-        }
-
         internal int FirstColumn()
-        {
-            return GetMinColumnIndex();
-        }
-
-        internal int hrn()
         {
             return GetMinColumnIndex();
         }
@@ -1543,29 +1478,9 @@ namespace Spreadsheet5
             return GetLastRowIndex();
         }
 
-        internal double hrj(int column)
-        {
-            return GetColumnRawWidth(column);
-        }
-
-        internal void hnl(double inches)
-        {
-            ColumnWidth(inches);
-        }
-
-        internal void hns(double points)
-        {
-            RowHeight(points);
-        }
-
         internal void SetStandardHeight(double points)
         {
             RowHeight(points);
-        }
-
-        internal double hnr()
-        {
-            return RowHeight();
         }
 
         /// <summary>

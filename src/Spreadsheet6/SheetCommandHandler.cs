@@ -120,11 +120,6 @@ namespace Spreadsheet6
         internal void method_72(Worksheet2 value) => SetGrid(value);
         internal Hashtable method_73() => GetStyleIndexes();
         internal void method_74(Hashtable value) => SetStyleIndexes(value);
-
-        /// <summary>
-        /// Ends a parse: the column widths gathered while reading are applied.
-        /// </summary>
-        internal void nyi() => FlushPendingValues();
         [System.Runtime.CompilerServices.SpecialName]
         public void SetFileResolver(aty.DocumentModel resolver) => fileResolver = resolver;
         public void StartRow(Hashtable info)
@@ -249,7 +244,7 @@ namespace Spreadsheet6
                     styleId = (int) styleIndexes[(string) styleName];
                 currentStyle = GetWorkbook()
                     .method_58()
-                    .ngu(styleId);
+                    .GetStyle(styleId);
             }
             cell.SetStyleIndex(currentStyle);
             RegisterSpan();
@@ -285,7 +280,7 @@ namespace Spreadsheet6
                     styleId = (int) styleIndexes[FeatureFlags.atbh(118302)];
                 currentStyle = GetWorkbook()
                                .method_58()
-                               .ngu(styleId);
+                               .GetStyle(styleId);
                 if (currentStyle == null) currentStyle = new CellStyle();
                 Cell cell = GetCurrentCell();
                 if (cell == null) return;
@@ -356,7 +351,7 @@ namespace Spreadsheet6
                     styleId = (int) styleIndexes[styleName];
                     defaultStyle = GetWorkbook()
                         .method_58()
-                        .ngu(styleId);
+                        .GetStyle(styleId);
                 }
             }
         }
@@ -693,7 +688,7 @@ namespace Spreadsheet6
                 .SheetData();
             if ((grid != null) && (row != -1) && (column != -1))
             {
-                return grid.hne(row, column);
+                return grid.GetItem(row, column);
             }
             return null;
         }
@@ -821,8 +816,8 @@ namespace Spreadsheet6
                 }
                 if (info[FeatureFlags.atbh(119502)] != null && row > -1 && column > -1)
                 {
-                    int recordIndex = workbook.GetNamedItems().mpj((string) info[FeatureFlags.atbh(119514)]);
-                    PokemonRecord record = workbook.GetNamedItems().mpo(recordIndex);
+                    int recordIndex = workbook.GetNamedItems().GetOrAddIndex((string) info[FeatureFlags.atbh(119514)]);
+                    PokemonRecord record = workbook.GetNamedItems().GetAt(recordIndex);
                     Extent target = default(Extent);
                     target.ColumnStart = column;
                     target.ColumnEnd = column;
@@ -1290,7 +1285,7 @@ namespace Spreadsheet6
         {
             if (grid != null && grid.HyperlinkAreas().Count > 0)
             {
-                grid.HyperlinkAreas().wls(grid.HyperlinkAreas().Count - 1).wkz(DecodeEntities(text));
+                grid.HyperlinkAreas().GetRangeAt(grid.HyperlinkAreas().Count - 1).wkz(DecodeEntities(text));
                 text = "";
             }
         }
@@ -1416,7 +1411,7 @@ namespace Spreadsheet6
             {
                 string styleName = (string) info[FeatureFlags.atbh(120746)];
                 if (styleIndexes[styleName] == null) return;
-                CellStyle namedStyle = workbook.method_58().ngu((int) styleIndexes[styleName]);
+                CellStyle namedStyle = workbook.method_58().GetStyle((int) styleIndexes[styleName]);
                 CellFormat format = namedStyle.Properties();
                 if (pendingWrap)
                 {

@@ -46,15 +46,7 @@ namespace Spreadsheet7
             InnerList.RemoveRange(nStartIndex, nCount);
         }
 
-        internal void siu(int nStartIndex, int nCount) { this.RemoveCellRange(nStartIndex, nCount); }
-
         internal ae.Cell Get(int nIndex) { return this[nIndex]; }
-
-        internal void siw(string strValue) { this.SetPlainValue(strValue); }
-
-        internal void sjg(ae.Cell s) { this.AddCell(s); }
-
-        internal int sji(string strRange, bool bFirstRowHasLabel) { return this.ParseAndAdd(strRange, bFirstRowHasLabel); }
 
         /// <summary>
         /// Returns the sfa() of the first entry whose sgo() is false, or an empty string when there
@@ -502,10 +494,6 @@ namespace Spreadsheet7
         {
             return owner;
         }
-
-        internal bpr.ChartModel2 sjn() { return this.GetWorksheet(); }
-
-        internal ae.Cell sis(int nIndex) { return this[nIndex]; }
 
         /// <summary>
         /// Counts entries whose method_28().Visible() equals the argument.

@@ -175,14 +175,11 @@ namespace Spreadsheet9
 		}
 
 		// The readers, writers and renderers reach the list under these names as well.
-		internal HyperlinkModel wls(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal HyperlinkModel Get(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal HyperlinkModel GetAt(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal HyperlinkModel GetLink(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal int Add(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { return this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
-		internal int wlo(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { return this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
 		internal void wlm(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
-		internal void wmc(RangeCollection dwdRows, Extent location5b, Extent location5a) { this.PasteRanges(dwdRows, location5b, location5a); }
 
 		internal int AddExisting(HyperlinkModel dwdCell)
 		{
@@ -221,7 +218,7 @@ namespace Spreadsheet9
 				return;
 			}
 			Extent selection8 = dwdRow.Target;
-			RunCollection area7 = report8.SheetData().hmk();
+			RunCollection area7 = report8.SheetData().CellStore();
 			for (int i = selection8.RowStart; i <= selection8.RowEnd; i++)
 			{
 				EventList row7 = area7.FindOrInsertRun(i, true, false);
@@ -256,7 +253,7 @@ namespace Spreadsheet9
 						return;
 					}
 					Extent selection8 = dwdRow.Target;
-					RunCollection area7 = report8.SheetData().hmk();
+					RunCollection area7 = report8.SheetData().CellStore();
 					for (int j = selection8.RowStart; j <= selection8.RowEnd; j++)
 					{
 						EventList row7 = area7.FindOrInsertRun(j, true, false);

@@ -25,7 +25,6 @@ namespace StateMapping
 		}
 
 		// The XML reader sets the binding under these names as well.
-		internal void ankn(bool value) { SetEnabled(value); }
 
 		internal void method_1(bool value) { SetLocked(value); }
 

@@ -103,22 +103,12 @@ namespace Streams3
 			}
 		}
 
-		internal void uba(ScopedName item, int index)
-		{
-			this.Add(item, index);
-		}
-
 		/// <summary>
 		/// Puts text with its formatting runs (4 bytes each: first character, font) at the index.
 		/// </summary>
 		internal void AddRich(string text, int index, byte[] runs)
 		{
 			this.Add(new Segments.SegmentMap(text, runs), index);
-		}
-
-		internal void ubb(string text, int index, byte[] runs)
-		{
-			this.AddRich(text, index, runs);
 		}
 
 		/// <summary>
@@ -153,11 +143,6 @@ namespace Streams3
 			ScopedName entry = this.items[index];
 			entry.Order++;
 			cell.gzo = entry;
-		}
-
-		internal void uaz(Evaluation2.Cell cell, int index)
-		{
-			this.SetSharedString(cell, index);
 		}
 
 		/// <summary>

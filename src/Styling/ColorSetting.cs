@@ -113,10 +113,6 @@ namespace Styling
 
         internal Fills.ColorChoice kcf { get { return this.secondColor; } }
 
-        internal System.Drawing.Color kcj() { return this.Color; }
-
-        internal void kck(System.Drawing.Color value) { this.Color = value; }
-
         internal System.Drawing.Color kcp() { return this.SecondaryColor; }
 
         internal int method_0() { return this.OpacityScaled; }

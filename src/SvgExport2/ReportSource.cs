@@ -220,16 +220,6 @@ namespace SvgExport2
 			OnExporting();
 		}
 
-		internal string ycm(string key)
-		{
-			return GetNamedId(key);
-		}
-
-		internal string yco(TextMetrics2 font, string text)
-		{
-			return FilterCharacters(font, text);
-		}
-
 		internal FileMetadata method_8()
 		{
 			return ResourceTable();

@@ -69,13 +69,6 @@ namespace SvgWriters
 			writer.EndElement();
 		}
 
-		/// <summary>
-		/// WriteShape and CloseShape under the names the page content writer calls them by.
-		/// </summary>
-		internal static bool ybk(ContentStreamWriter writer, ReportSource source, xe.BoundedShape shape) => WriteShape(writer, source, shape);
-
-		internal static void ybl(ContentStreamWriter writer) => CloseShape(writer);
-
 		internal static void WriteStroke(ContentStreamWriter writer, ReportSource source, Pens.PenSettings pen)
 		{
 			// Only the pen color is written inside the stroke element.

@@ -101,7 +101,7 @@ namespace Tables4
 				}
 				CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 				defaultFormat = defaultStyle.Properties();
-				CellStyle style = cell.GetSheet().GetPageSetup().method_58().ngu(num);
+				CellStyle style = cell.GetSheet().GetPageSetup().method_58().GetStyle(num);
 				format = style.GetPropertiesRaw();
 				// Falls back to the parent style once; a missing parent or the default style means
 				// the default font.
@@ -184,7 +184,7 @@ namespace Tables4
 				{
 					CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 					CellFormat defaultFormat = defaultStyle.Properties();
-					CellStyle style = cell.GetSheet().GetPageSetup().method_58().ngu(num);
+					CellStyle style = cell.GetSheet().GetPageSetup().method_58().GetStyle(num);
 					CellFormat format = style.GetPropertiesRaw();
 					if (format == null)
 					{

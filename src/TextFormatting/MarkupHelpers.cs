@@ -366,7 +366,7 @@ namespace TextFormatting
           {
             for (int i = 0; i < workbook.GetNamedItems().Count; i++)
             {
-              PokemonRecord record = workbook.GetNamedItems().mpo(i);
+              PokemonRecord record = workbook.GetNamedItems().GetAt(i);
               // The loop does not stop at a match, so the last matching record wins. The
               // comparison is ordinal and case-sensitive.
               if (record.GetSpeciesName().Equals(link.Address)) address = record.GetDecodedText();

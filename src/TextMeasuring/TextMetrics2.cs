@@ -91,13 +91,6 @@ namespace TextMeasuring
             return 0;
         }
 
-        /// <summary>
-        /// MeasureRunWidth and MeasureTextWidth under the names the web exporters call them by.
-        /// </summary>
-        internal int aqoy(CellStyle cellStyle, string text) => MeasureRunWidth(cellStyle, text);
-
-        internal int aqoz(CellFormat dataCellStyle, string text) => MeasureTextWidth(dataCellStyle, text);
-
         internal int FitCharCount(CellStyle cellStyle, string text, int width)
         {
             CellFormat cellFormat = null;

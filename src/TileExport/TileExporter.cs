@@ -472,13 +472,13 @@ namespace TileExport
                                 aya.EntryItem run = (aya.EntryItem)runs[i];
                                 // Each run's measured width is stored back on the run before it is
                                 // added.
-                                run.pqi = this.context.Options.aqoz(run.pqh, run.pqg);
+                                run.pqi = this.context.Options.MeasureTextWidth(run.pqh, run.pqg);
                                 textWidth += run.pqi;
                             }
                         }
                         else
                         {
-                            textWidth = this.context.Options.aqoy(cell.GetStyle(), text);
+                            textWidth = this.context.Options.MeasureRunWidth(cell.GetStyle(), text);
                         }
                         int covered = 0;
                         // For example, 100-pixel text in a 64-pixel column followed by another

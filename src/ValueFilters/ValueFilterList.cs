@@ -116,10 +116,7 @@ namespace ValueFilters
         }
 
         // The readers set the blank entry under these names.
-        internal void pey(bool value) { this.allowBlanks = value; }
         internal void SetExclude(bool value) { this.allowBlanks = value; }
-
-        internal object pez(int index) { return this[index]; }
         internal object GetValue(int index) { return this[index]; }
 
         public object this[int index]

@@ -31,8 +31,6 @@ namespace Workbook
         // The readers and writers reach the list under other names as well; each one below only
         // forwards.
 
-        internal CellStyle ngu(int index) { return this[index]; }
-
         internal CellStyle GetStyle(int index) { return this[index]; }
 
         internal CellStyle GetStyleAt(int index) { return this[index]; }
@@ -41,19 +39,11 @@ namespace Workbook
 
         internal CellStyle GetItem(int index) { return this[index]; }
 
-        internal void ngv(int index, CellStyle style) { this[index] = style; }
-
         internal void SetAt(int index, CellStyle style) { this[index] = style; }
 
         internal int AddStyle(CellStyle style) { return this.Append(style); }
 
         internal void ngw(CellStyle style) { this.Append(style); }
-
-        internal int ngy(CellStyle style, int parentIndex) { return this.FindOrAddAfter(style, parentIndex); }
-
-        internal int nha(CellStyle style) { return this.AddOrMerge(style); }
-
-        internal int nhc(CellStyle style) { return this.InsertOrReplace(style); }
 
         internal CellStyle FindByKey(string key)
         {
@@ -1080,7 +1070,7 @@ namespace FontMetrics
                     object cached = advanceCache[key];
                     if (cached == null)
                     {
-                        ArchiveEntry entry = FontManager.FontResourceStore.lzf(fontName + FeatureFlags.atbh(0x1a07c));
+                        ArchiveEntry entry = FontManager.FontResourceStore.GetEntry(fontName + FeatureFlags.atbh(0x1a07c));
                         if (entry == null)
                         {
                             // A -1 is cached for a missing resource so the archive is searched
@@ -1088,7 +1078,7 @@ namespace FontMetrics
                             advanceCache[key] = -1;
                             return false;
                         }
-                        BinaryReader reader = new BinaryReader(FontManager.FontResourceStore.lzg(entry));
+                        BinaryReader reader = new BinaryReader(FontManager.FontResourceStore.OpenEntry(entry));
                         int offsetIndex = 0;
                         if ((style & FontStyle.Bold) != 0)
                         {
@@ -1145,7 +1135,7 @@ namespace FontMetrics
                 {
                     if (adjustmentCache[fontName] == null)
                     {
-                        ArchiveEntry entry = FontManager.FontResourceStore.lzf(fontName);
+                        ArchiveEntry entry = FontManager.FontResourceStore.GetEntry(fontName);
                         if (entry == null)
                         {
                             // An empty array is cached for a missing resource. GetGlyphInfo skips
@@ -1154,7 +1144,7 @@ namespace FontMetrics
                             adjustmentCache[fontName] = buffer;
                             return buffer;
                         }
-                        BinaryReader reader = new BinaryReader(FontManager.FontResourceStore.lzg(entry));
+                        BinaryReader reader = new BinaryReader(FontManager.FontResourceStore.OpenEntry(entry));
                         buffer = new byte[(int) entry.obw()];
                         reader.Read(buffer, 0, buffer.Length);
                         adjustmentCache[fontName] = buffer;

@@ -990,8 +990,8 @@ namespace XmlDeserialization
 							}
 							entryIndex = registry.GetEntry(entryIndex).SheetIndex();
 						}
-						int recordIndex = workbook.GetNamedItems().mpk(entryIndex, name);
-						PokemonRecord record = workbook.GetNamedItems().mpo(recordIndex);
+						int recordIndex = workbook.GetNamedItems().AddOrFindItem(entryIndex, name);
+						PokemonRecord record = workbook.GetNamedItems().GetAt(recordIndex);
 						record.SetOwnerName(ownerName);
 						if (hasPrefix)
 						{

@@ -33,10 +33,10 @@ namespace XmlIo
 
 		internal static XmlTextReader OpenPackageReader(Settings4.PackageArchive srcXlsx, string targetName)
 		{
-			ld.ArchiveEntry part= srcXlsx.lzf(targetName);
+			ld.ArchiveEntry part= srcXlsx.GetEntry(targetName);
 			// Returns null when the part is absent, so callers must check.
 			if(part==null)return null;
-			Stream istream=srcXlsx.lzg(part);
+			Stream istream=srcXlsx.OpenEntry(part);
 			return new XmlTextReader(istream) { XmlResolver = null };
 		}
 		internal static XmlTextWriter CreateEntryWriter(string targetName, kq.WriteOptions xlsx)

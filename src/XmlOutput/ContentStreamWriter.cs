@@ -156,8 +156,6 @@ namespace XmlOutput
 
 		internal XmlTextWriter method_0() { return this.Writer(); }
 
-		internal string ybz(string text) { return this.SanitizeText(text); }
-
 		internal void ybq(string rootName) { this.StartDocument(rootName); }
 
 		internal void ybr() { this.EndDocument(); }
@@ -165,12 +163,6 @@ namespace XmlOutput
 		internal void ybs(string name) { this.StartElement(name); }
 
 		internal void ybt() { this.EndElement(); }
-
-		internal void ybu(string name, string value) { this.WriteElement(name, value); }
-
-		internal void ybv(string name, string value) { this.WriteElementIfPresent(name, value); }
-
-		internal void ybw(string name, DateTime value) { this.WriteDateElement(name, value); }
 
 		internal void ybx(string text) { this.WriteText(text); }
 

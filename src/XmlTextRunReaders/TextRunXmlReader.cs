@@ -236,7 +236,7 @@ namespace XmlTextRunReaders
                     sheetData.TextData().method_12().Add(item2);
                 }
             }
-            sheetData.TextData().adin(stringBuilder.ToString());
+            sheetData.TextData().SetTextDirect(stringBuilder.ToString());
         }
 
         private ccv.TextRun readString(System.Xml.XmlTextReader reader)

@@ -69,7 +69,7 @@ namespace bam
 			}
 			Settings4.PackageArchive archive = extra.mhc.Document;
 			string linksPath = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(this.path);
-			if (archive.lzh(linksPath, true) == -1)
+			if (archive.FindEntry(linksPath, true) == -1)
 			{
 				return null;
 			}

@@ -138,7 +138,7 @@ namespace bit {
             int j;
             for (j = 0; j < shts.GetNamedItems().Count; j++)
             {
-                App.Records2.PokemonRecord addrTbl = shts.GetNamedItems().mpo(j);
+                App.Records2.PokemonRecord addrTbl = shts.GetNamedItems().GetAt(j);
 
                 // Address tables are checked before any formula cell.
                 if (addrTbl.GetRawData() != null)
@@ -154,7 +154,7 @@ namespace bit {
             // search all formula cells
             for (int s = 0; s < shts.Count; s++)
             {
-                Spreadsheet5.Worksheet2 sheet = shts.GetSheet(s).hgk();
+                Spreadsheet5.Worksheet2 sheet = shts.GetSheet(s).GetActiveSheet();
                 
                 for (int k = 0; k < sheet.CellStore().Count; k++)
                 {

@@ -226,8 +226,8 @@ namespace bpi
                                     continue;
                                 localSheetId = m_registry.GetEntry(localSheetId).SheetIndex();
                             }
-                            int index = workbook.GetNamedItems().mpk(localSheetId, name);
-                            PokemonRecord record = workbook.GetNamedItems().mpo(index);
+                            int index = workbook.GetNamedItems().AddOrFindItem(localSheetId, name);
+                            PokemonRecord record = workbook.GetNamedItems().GetAt(index);
                             if (builtIn)
                                 record.SetSpeciesByName(upperName);
                             record.SetDecodedText(FeatureFlags.atbh(560642) + formula);

@@ -268,7 +268,7 @@ namespace bpr
 				bool hasOnlyNumber = this.HasOnlyNumberValues;
 				for( int i = 0; i < this.Series.Count; i++)
 				{
-					ae.Cell series = this.Series.sis(i);
+					ae.Cell series = this.Series.Get(i);
 					if( series.method_18() != null && series.method_18().imethod_4() != null && 
 						series.method_18().imethod_4().Length > 0)
 						updateRefersToInValues( hasOnlyNumber, series.method_18());
@@ -473,7 +473,7 @@ namespace bpr
 				bool result = false;
 				for( int i = 0; i < this.Series.Count; i++)
 				{
-					wt.ControlEntry categoryValues = this.Series.sis(i).method_16();
+					wt.ControlEntry categoryValues = this.Series.Get(i).method_16();
 					if( categoryValues != null && categoryValues.imethod_1())
 					{
 						result = true;
@@ -771,12 +771,12 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171160));
 							for( int i = 0; i < 3; i++)
 							{
-								this.seriesCells.sis(i).atgb.rxd( false);
-								this.seriesCells.sis(i).method_29( this.chartGroups.GetAt(0));
+								this.seriesCells.Get(i).atgb.rxd( false);
+								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
 							}
-							seriesCells.sis(2).atgd = fr.BorderStyle2.None;
-							seriesCells.sis(2).atgf = System.Drawing.Color.Black;
-							seriesCells.sis(2).atgh = System.Drawing.Color.Black;
+							seriesCells.Get(2).atgd = fr.BorderStyle2.None;
+							seriesCells.Get(2).atgf = System.Drawing.Color.Black;
+							seriesCells.Get(2).atgh = System.Drawing.Color.Black;
 							break;
 						case ckw.ActionCode.StockOpenHighLowClose:
 							if( this.seriesCells.Count != 4)
@@ -784,33 +784,33 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171370));
 							for( int i = 0; i < 4; i++)
 							{
-								this.seriesCells.sis(i).atgb.rxd( false);
-								this.seriesCells.sis(i).method_29( this.chartGroups.GetAt(0));
+								this.seriesCells.Get(i).atgb.rxd( false);
+								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
 							}
 							break;
 						case ckw.ActionCode.StockVolumeHighLowClose:
 							if( this.seriesCells.Count != 4)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171608));
-							seriesCells.sis(0).method_29( this.chartGroups.GetAt(0));
+							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
 							for( int k = 1; k < 4; k++)
 							{
-								this.seriesCells.sis(k).atgb.rxd( false);
-								this.seriesCells.sis(k).method_29( this.chartGroups.GetAt(1));
+								this.seriesCells.Get(k).atgb.rxd( false);
+								this.seriesCells.Get(k).method_29( this.chartGroups.GetAt(1));
 							}
-							seriesCells.sis(3).atgd = fr.BorderStyle2.None;
-							seriesCells.sis(3).atgf = System.Drawing.Color.Black;
-							seriesCells.sis(3).atgh = System.Drawing.Color.Black;
+							seriesCells.Get(3).atgd = fr.BorderStyle2.None;
+							seriesCells.Get(3).atgf = System.Drawing.Color.Black;
+							seriesCells.Get(3).atgh = System.Drawing.Color.Black;
 							break;
 						case ckw.ActionCode.StockVolumeOpenHighLowClose:
 							if( this.seriesCells.Count != 5)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171846));
-							seriesCells.sis(0).method_29( this.chartGroups.GetAt(0));
+							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
 							for( int j = 1; j < 5; j++)
 							{
-								this.seriesCells.sis(j).atgb.rxd(false);
-								this.seriesCells.sis(j).method_29( this.chartGroups.GetAt(1));
+								this.seriesCells.Get(j).atgb.rxd(false);
+								this.seriesCells.Get(j).method_29( this.chartGroups.GetAt(1));
 							}
 							break;
 						default:
@@ -1966,7 +1966,7 @@ namespace bpr
 			    this.UpdateChartFormatInWorkbook(PeekZAxisTitle() , cpkList);
 			for(int i = 0;i<this.seriesCells.Count; i++)
 			{
-				ae.Cell series = this.seriesCells.sis( i);
+				ae.Cell series = this.seriesCells.Get( i);
 				this.UpdateChartFormatInWorkbook(series.sft() , cpkList);
 				if(series.sef() != null)
 				{
@@ -2176,7 +2176,7 @@ namespace bpr
 
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
-				ae.Cell series = this.seriesCells.sis(i);
+				ae.Cell series = this.seriesCells.Get(i);
 				object valueRecords = series.ser();
 				if( valueRecords != null && valueRecords is byte[])
 				{
@@ -2240,7 +2240,7 @@ namespace bpr
 				lv.rvc = App.Recoding.BlockTranscoder.Decode(lv.rvc, -1);
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
-				ae.Cell series = this.seriesCells.sis(i);
+				ae.Cell series = this.seriesCells.Get(i);
 				object valueRecords = series.ser();
 				if( valueRecords != null && valueRecords is byte[])
 				{

@@ -283,7 +283,7 @@ namespace buu
                     {
                         continue;
                     }
-                    cell = this.sheet.SheetData().hni(row.trackIndex, this.index, false);
+                    cell = this.sheet.SheetData().ResolveCell(row.trackIndex, this.index, false);
                 }
                 int key = cell.ComputeStyleIndex();
                 if (done[key] != null)

@@ -543,7 +543,7 @@ namespace bwf {
 					return;
 				}
 				bool isFormula;
-				byte[] bytes = agl.BinaryChecker.aolc(method_25(), method_26().hjw(), value, false, true, false, out isFormula);
+				byte[] bytes = agl.BinaryChecker.aolc(method_25(), method_26().Position(), value, false, true, false, out isFormula);
 				kti = isFormula ? bytes : null;
 			}
 		}
@@ -571,7 +571,7 @@ namespace bwf {
 			int column;
 			if (!ParseCellName(reference.Replace("$", ""), out row, out column))
 				return null;
-			return sheet.SheetData().hni(row, column, false);
+			return sheet.SheetData().ResolveCell(row, column, false);
 		}
 
 		/// <summary>

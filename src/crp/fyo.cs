@@ -384,7 +384,7 @@ namespace crp
 			object text = nameTexts[index];
 			if (text == null)
 			{
-				text = workbook.GetNamedItems().mpo(index - 1).GetSpeciesName();
+				text = workbook.GetNamedItems().GetAt(index - 1).GetSpeciesName();
 				nameTexts[index] = text;
 			}
 			return (string)text;

@@ -47,7 +47,7 @@ namespace dy
 			SeriesList.SeriesCollection series = area.method_7();
 			if (series.Count == 0)
 				return false;
-			SeriesModel.Series2 first = series.aali(0);
+			SeriesModel.Series2 first = series.GetSeriesAt(0);
 			if (first.method_33())
 				return true;
 			return series.Count == 1 && first.IsColorVaried;
@@ -144,7 +144,7 @@ namespace dy
 					marker.DrawMarkerShape(rect.X + rect.Width / 2f, middle, Math.Min(marker.MarkerSize, rect.Height));
 				return;
 			}
-			series.method_6().aatv(rect);
+			series.method_6().FillRectangle(rect);
 			series.method_5().DrawRectangle(rect);
 		}
 
@@ -159,7 +159,7 @@ namespace dy
 				abpf(context, rect, series);
 				return;
 			}
-			point.method_3().aatv(rect);
+			point.method_3().FillRectangle(rect);
 			point.method_4().DrawRectangle(rect);
 		}
 
@@ -211,7 +211,7 @@ namespace dy
 			ArrayList result = new ArrayList();
 			if (series == null)
 				return result;
-			ArrayList labels = series.aarl().method_7().method_0();
+			ArrayList labels = series.GetChartArea().method_7().method_0();
 			nf.BarFillStyle frame = legend.method_0();
 			for (int i = 0; i < series.method_9().Count; i++)
 			{

@@ -234,8 +234,8 @@ namespace iw
 					if (!point.method_6().GetPoint().FontColor.IsEmpty)
 						color = point.method_6().GetPoint().FontColor;
 				}
-				if (font == null && this.series != null && this.series.aarl() != null)
-					font = this.series.aarl().Font;
+				if (font == null && this.series != null && this.series.GetChartArea() != null)
+					font = this.series.GetChartArea().Font;
 				if (font == null)
 					continue;
 				RectangleF top = this.SliceBounds(slice, 0f);

@@ -102,7 +102,7 @@ namespace uj
 		{
 			if (index < this.tyq)
 			{
-				return this.tyi.method_58().ngu(index);
+				return this.tyi.method_58().GetStyle(index);
 			}
 			return (Formatting3.CellStyle)this.tyt[index - this.tyq];
 		}
@@ -116,7 +116,7 @@ namespace uj
 			Workbook.CellList styles = this.tyi.method_58();
 			for (int i = 0; i < this.tyq; i++)
 			{
-				Formatting3.CellStyle existing = styles.ngu(i);
+				Formatting3.CellStyle existing = styles.GetStyle(i);
 				if ((object)existing == (object)style || style.IsEquivalentTo(existing))
 				{
 					return i;
@@ -147,7 +147,7 @@ namespace uj
 			{
 				return index;
 			}
-			return this.tyx(this.tyi.method_58().ngu(index));
+			return this.tyx(this.tyi.method_58().GetStyle(index));
 		}
 
 		/// <summary>

@@ -378,12 +378,12 @@ namespace ul
 				// An unqualified name is looked up with sheet index -1, not with the caller's
 				// sheet.
 				sheetIndex = hasSheet ? sheetIndex : -1;
-				int nameIndex = workbook.GetNamedItems ().mqc (text, sheetIndex);
+				int nameIndex = workbook.GetNamedItems ().FindIndexByName (text, sheetIndex);
 				if (nameIndex == -1) {
 					success = false;
 					return null;
 				}
-				App.Records2.PokemonRecord nameRecord = workbook.GetNamedItems ().mpo (nameIndex);
+				App.Records2.PokemonRecord nameRecord = workbook.GetNamedItems ().GetAt (nameIndex);
 				Ranges2.Range2 nameRange = nameRecord.GetLocationRecord ();
 				// A name without a location record cannot be encoded, so it counts as a failed
 				// lookup.

@@ -60,9 +60,9 @@ namespace ExcelCutter.Tests {
 			Spreadsheet5.Worksheet2 sheet = book.Worksheets().GetSheet(0).SheetData();
 			Assert.Equal(12, sheet.CellStore().Count);
 			Assert.Equal(3, sheet.GetDefaultRowHeight() + 1);
-			Assert.Equal("H1", sheet.hne(0, 1).GetValueForFormat());
-			Assert.Equal(52.0, sheet.hne(5, 2).GetValueForFormat());
-			Assert.Equal(Cells4.CellKind.Number, sheet.hne(5, 2).GetValueKind());
+			Assert.Equal("H1", sheet.GetItem(0, 1).GetValueForFormat());
+			Assert.Equal(52.0, sheet.GetItem(5, 2).GetValueForFormat());
+			Assert.Equal(Cells4.CellKind.Number, sheet.GetItem(5, 2).GetValueKind());
 		}
 
 		[Fact]
@@ -81,7 +81,7 @@ namespace ExcelCutter.Tests {
 				}));
 				Samples.Record(w, 0x0207, new byte[] { 4, 0, 0, 0x63, 0x61, 0x66, 0xE9 });
 			}));
-			Assert.Equal("caf\u00e9", book.Worksheets().GetSheet(0).SheetData().hne(0, 1).GetValueForFormat());
+			Assert.Equal("caf\u00e9", book.Worksheets().GetSheet(0).SheetData().GetItem(0, 1).GetValueForFormat());
 		}
 	}
 }

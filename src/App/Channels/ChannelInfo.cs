@@ -86,7 +86,7 @@ namespace App.Channels
                     style.ParentIndex() > 0 &&
                     style.ParentIndex() < style.OwnerSheet().method_58().Count)
                 {
-                    parent = style.OwnerSheet().method_58().ngu(style.ParentIndex());
+                    parent = style.OwnerSheet().method_58().GetStyle(style.ParentIndex());
                     isSet = parent.IsAlignmentSet();
                 }
                 if (!isSet)

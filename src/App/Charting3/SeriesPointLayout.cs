@@ -37,7 +37,7 @@ namespace App.Charting3
             ArrayList plotPoints = new ArrayList();
             if (!FeatureFlags.atbg(10884))
             {
-                ChartArea chartArea = series.aarl();
+                ChartArea chartArea = series.GetChartArea();
                 if (series.method_20() == AxisGroup.Secondary)
                 {
                     axis1 = chartArea.method_1();

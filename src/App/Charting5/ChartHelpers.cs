@@ -32,7 +32,7 @@ namespace App.Charting5
             GraphicsState state = context.ibl();
             context.imethod_50();
             context.ibn(bounds);
-            ChartModel2.ChartArea area = series.aarl();
+            ChartModel2.ChartArea area = series.GetChartArea();
             AxisGroup axisGroup = series.GetAxisGroup();
             Charting18.Axis xAxis;
             Charting18.Axis yAxis;
@@ -283,7 +283,7 @@ namespace App.Charting5
 
             for (long seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
             {
-                SeriesModel.Series2 series = seriesCollection.aali((int)seriesIndex);
+                SeriesModel.Series2 series = seriesCollection.GetSeriesAt((int)seriesIndex);
 
                 if (series.Type == ChartType.Bubble || series.Type == ChartType.Bubble3D)
                 {
@@ -339,7 +339,7 @@ namespace App.Charting5
         /// </summary>
         internal static void AutoScaleAxes(RenderContext context, SeriesList.SeriesCollection seriesCollection, Rectangle bounds, int pointCount, bool autoXMajor, bool autoXMinor, bool autoXMax, bool autoXMin, bool autoYMajor, bool autoYMinor, bool autoYMax, bool autoYMin)
         {
-            ChartModel2.ChartArea area = seriesCollection.aali(0).aarl();
+            ChartModel2.ChartArea area = seriesCollection.GetSeriesAt(0).GetChartArea();
 
             Charting18.Axis xAxis = area.method_1();
             Charting18.Axis yAxis = area.method_9();
@@ -481,7 +481,7 @@ namespace App.Charting5
                     }
 
                     // The labels are measured again because their values have changed.
-                    Charting22.AxisRenderer.MeasureLabelSize(context, yAxis, seriesCollection.aali(0), false);
+                    Charting22.AxisRenderer.MeasureLabelSize(context, yAxis, seriesCollection.GetSeriesAt(0), false);
                 }
             }
 
@@ -613,7 +613,7 @@ namespace App.Charting5
                             xAxis.MinorUnit = xMajor / 5;
                     }
 
-                    Charting22.AxisRenderer.MeasureTickLabels(context, xAxis, bounds, bounds, pointCount, false, seriesCollection.aali(0));
+                    Charting22.AxisRenderer.MeasureTickLabels(context, xAxis, bounds, bounds, pointCount, false, seriesCollection.GetSeriesAt(0));
                 }
             }
         }
@@ -655,7 +655,7 @@ namespace App.Charting5
 
             for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
             {
-                PointStore.DataPointCollection points = seriesCollection.aali(seriesIndex).method_9();
+                PointStore.DataPointCollection points = seriesCollection.GetSeriesAt(seriesIndex).method_9();
 
                 for (int index = 0; index < pointCount; index++)
                 {

@@ -67,9 +67,9 @@ namespace App.Collections3
 					return count;
 				}
 				bool found = false;
-				ArrayList values = cell.method_16().imethod_8(true, cell.sen().sjn().method_5(), ref found);
+				ArrayList values = cell.method_16().imethod_8(true, cell.sen().GetWorksheet().method_5(), ref found);
 				count += values.Count;
-				if (cell.sen().sjn().rgm())
+				if (cell.sen().GetWorksheet().rgm())
 				{
 					for (int index = 0; index < values.Count; index++)
 					{

@@ -11,7 +11,7 @@ namespace App.Collections7
 
         internal GroupedCursor(global::Spreadsheet3.Sheet sheet)
         {
-            this.groupEnumerator = sheet.SheetData().hmk().GetEnumerator();
+            this.groupEnumerator = sheet.SheetData().CellStore().GetEnumerator();
         }
 
         public App.Sequencing.EventList NextGroup()

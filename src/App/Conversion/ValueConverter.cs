@@ -547,7 +547,7 @@ namespace App.Conversion
 			oo [ 2 ] = al;
 			for ( int i = 0; i < mcs.Count; i++ )
 			{
-				Formatting3.CellStyle r = mcs.ngu( i );
+				Formatting3.CellStyle r = mcs.GetStyle( i );
 				r.GetNumberFormat( out int formatId, out string formatCode );
 				if ( formatId > 0 )
 				{
@@ -874,7 +874,7 @@ namespace App.Conversion
 		/// the current culture.
 		/// </summary>
 		public static string FormatRoundedTwoDecimals( double value ) { return ( ( int ) ( ( value + 0.005 ) * 100 ) / 100.0 ).ToString(); }
-		public static string FormatPositionPair( br.ChartSeries series ) { return series.method_26().hjw().ToString() + "," + series.kto().ToString(); }
+		public static string FormatPositionPair( br.ChartSeries series ) { return series.method_26().Position().ToString() + "," + series.kto().ToString(); }
 
 		public static string DescribeDnrKind( xd.ChartKind kind )
 		{

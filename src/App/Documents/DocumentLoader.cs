@@ -494,7 +494,7 @@ namespace App.Documents
 
                         ApplyStyleProperties(itemfile.method_0(), itempic);
                         if (clrupgravars < 0)
-                            clrupgravars = GetEngine().GetClock().Worksheets().method_58().nha(itempic);
+                            clrupgravars = GetEngine().GetClock().Worksheets().method_58().AddOrMerge(itempic);
                         else
                             GetEngine().GetClock().khe(itempic);
 
@@ -876,7 +876,7 @@ namespace App.Documents
                     ArrayList Files = new ArrayList();
                     global::Text.StyleSheets.StyleSheetParser adfid = new global::Text.StyleSheets.StyleSheetParser();
                     adfid.method_8(source.nkl(ref package, include));
-                    if (adfid.wnk() != null)
+                    if (adfid.GetSource() != null)
                     {
                         Files = adfid.ReadRules();
                         RegisterStyles(Files);

@@ -33,9 +33,9 @@ namespace App.Export
             this.exporter = exporter;
             this.authors = new ArrayList();
             this.authorLookup = new Hashtable();
-            for (int i = 0; i < exporter.akes.hgj().Count; i++)
+            for (int i = 0; i < exporter.akes.Drawings().Count; i++)
             {
-                string author = exporter.akes.hgj().Item(i).Author();
+                string author = exporter.akes.Drawings().Item(i).Author();
                 if (author != null && !this.authorLookup.ContainsKey(author))
                 {
                     this.authorLookup.Add(author, EnumTextMapper.FormatInt(this.authors.Count));
@@ -78,9 +78,9 @@ namespace App.Export
             writer.WriteStartElement(FeatureFlags.atbh(0x9ffec));
             // The count is read again on every pass, so the note collection must not change while
             // this loop runs.
-            for (int j = 0; j < this.exporter.akes.hgj().Count; j++)
+            for (int j = 0; j < this.exporter.akes.Drawings().Count; j++)
             {
-                Note note = this.exporter.akes.hgj().Item(j);
+                Note note = this.exporter.akes.Drawings().Item(j);
                 this.WriteNote(writer, note);
             }
             writer.WriteEndElement();
@@ -121,14 +121,14 @@ namespace App.Export
                     {
                         format = defaultFormat;
                     }
-                    string noteText = note.TextData().adij();
+                    string noteText = note.TextData().GetText();
                     string text = noteText.Substring(run.GetStartIndex(), Math.Min(run.GetEndIndex(), noteText.Length - run.GetStartIndex()));
                     this.WriteRun(writer, format, text);
                 }
             }
             else
             {
-                this.WriteRun(writer, defaultFormat, note.TextData().adij());
+                this.WriteRun(writer, defaultFormat, note.TextData().GetText());
             }
             writer.WriteEndElement();
             writer.WriteEndElement();

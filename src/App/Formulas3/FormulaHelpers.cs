@@ -237,7 +237,7 @@ namespace App.Formulas3
 				// exception below.
 				for (int i = 0; i < workbook.Count; i++)
 				{
-					string sheetName = workbook.GetSheet(i).hgq().ToUpper();
+					string sheetName = workbook.GetSheet(i).Name().ToUpper();
 					if (sheetName == sheetNames[0])
 					{
 						foundFirst = true;

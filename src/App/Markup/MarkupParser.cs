@@ -101,11 +101,11 @@ namespace App.Markup
 				SplitKey((string)entry.Key, out name, out extra);
 
 				documentLoader.GetEngine().method_71(documentLoader.GetEngine().nyn().FindSheet(name));
-				documentLoader.GetEngine().method_72(documentLoader.GetEngine().method_70().hgk());
+				documentLoader.GetEngine().method_72(documentLoader.GetEngine().method_70().GetActiveSheet());
 				Stream stream = (Stream)entry.Value;
 				MarkupParser parser = new MarkupParser(stream, workbook, documentLoader, (string)entry.Key, encoding);
 				parser.Parse();
-				parser.GetBuilder().GetEngine().nyi();
+				parser.GetBuilder().GetEngine().FlushPendingValues();
 				// Each resource stream is closed here once its nested parse has finished.
 				stream.Close();
 			}
@@ -342,7 +342,7 @@ namespace App.Markup
 			int i = 0;
 			while ( i < workbook.Worksheets().Count )
 			{
-				workbook.Worksheets().GetSheet(i).hgw( false );
+				workbook.Worksheets().GetSheet(i).SetBits9And10( false );
 				i++;
 			}
 		}

@@ -385,8 +385,8 @@ namespace App.Packets2
 					filter.SetKind(Kinds.EntryKind.IconFilter);
 					var selector = new ScopeSelectors.ScopeSelector(filter);
 					filter.SetPayload(selector);
-					selector.peo(atu.Codec.mgb(num8));
-					selector.peq(num9);
+					selector.SetScope(atu.Codec.mgb(num8));
+					selector.SetCount(num9);
 				}
 				else if (recordType == 168)
 				{
@@ -414,7 +414,7 @@ namespace App.Packets2
 					// filter record, nothing is added.
 					if (filter != null)
 					{
-						range.GetCellList().pcy(filter);
+						range.GetCellList().InsertCell(filter);
 					}
 					return;
 				}
@@ -474,7 +474,7 @@ namespace App.Packets2
 			// The flag is only ever set, never cleared, here.
 			if (buffer[0] == (byte)1)
 			{
-				values.pey(true);
+				values.SetExclude(true);
 			}
 			int calendarType = BitConverter.ToInt32(buffer, 4);
 			values.label = atu.Codec.mgd(calendarType);

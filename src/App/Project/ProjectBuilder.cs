@@ -302,7 +302,7 @@ namespace App.Project
 						string text3 = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(text);
 						// The companion part's headers are attached when present; the record is
 						// added either way.
-						if (archive.lzh(text3, true) != -1)
+						if (archive.FindEntry(text3, true) != -1)
 						{
 							XmlTextReader xmlTextReader = OpenXml(archive, text3);
 							record.akry = btw.HeaderWriter.akrb(xmlTextReader);
@@ -317,7 +317,7 @@ namespace App.Project
 		private void ReadRootHeaders()
 		{
 			string text = Config2.FeatureFlags.atbh(256412);
-			if (archive.lzh(text, true) == -1)
+			if (archive.FindEntry(text, true) == -1)
 			{
 				return;
 			}
@@ -340,7 +340,7 @@ namespace App.Project
 			{
 				// lzh returns -1 for a missing part. Loading stops only when neither the labelled
 				// or default part nor the fallback part exists.
-				if (archive.lzh(text, true) == -1 && archive.lzh(text2, true) == -1)
+				if (archive.FindEntry(text, true) == -1 && archive.FindEntry(text2, true) == -1)
 				{
 					throw new Errors2.FormulaException(Codes3.ErrorCode.FileNotFound, Config2.FeatureFlags.atbh(256836));
 				}
@@ -424,7 +424,7 @@ namespace App.Project
 						Config2.FeatureFlags.atbh(257166)
 					});
 					Hashtable hashtable = null;
-					if (archive.lzh(text2, true) != -1)
+					if (archive.FindEntry(text2, true) != -1)
 					{
 						XmlTextReader xmlTextReader = OpenXml(archive, text2);
 						hashtable = btw.HeaderWriter.akrc(xmlTextReader);
@@ -498,11 +498,11 @@ namespace App.Project
 				}
 				string text = Config2.FeatureFlags.atbh(257666) + Path.GetFileName(settings.Location);
 				workbook.kdy.MainFileName = text;
-				if (archive.lzh(text, true) != -1)
+				if (archive.FindEntry(text, true) != -1)
 				{
 					workbook.kdy.mhg = true;
-					ld.ArchiveEntry entry = archive.lzf(text);
-					Stream stream = archive.lzg(entry);
+					ld.ArchiveEntry entry = archive.GetEntry(text);
+					Stream stream = archive.OpenEntry(entry);
 					XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlFromStream(stream);
 					stream.Close();
 					bam.DocumentPatcher patcher = new bam.DocumentPatcher(registry, text);
@@ -514,7 +514,7 @@ namespace App.Project
 		private void ReadOuterPart()
 		{
 			string text = Config2.FeatureFlags.atbh(257688);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
 				// Skips the declaration and leading whitespace so ReadOuterXml returns the root
@@ -528,7 +528,7 @@ namespace App.Project
 		private void ReadPages()
 		{
 			string text = Config2.FeatureFlags.atbh(257734);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				App.Pages.Parsing.PageParser pageParser = new App.Pages.Parsing.PageParser(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -540,7 +540,7 @@ namespace App.Project
 		private void ReadSettings()
 		{
 			string text = Config2.FeatureFlags.atbh(257766);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				cmw.SettingsLoader settingsLoader = new cmw.SettingsLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -552,7 +552,7 @@ namespace App.Project
 		private void ReadGraphics()
 		{
 			string text = Config2.FeatureFlags.atbh(257804);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				bux.GraphicsLoader graphicsLoader = new bux.GraphicsLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -564,7 +564,7 @@ namespace App.Project
 		private void ReadLayout()
 		{
 			string text = Config2.FeatureFlags.atbh(257840);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				be.LayoutLoader layoutLoader = new be.LayoutLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -576,7 +576,7 @@ namespace App.Project
 		private void ReadSheets()
 		{
 			string text = Config2.FeatureFlags.atbh(257882);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				App.Spreadsheet.Xml.SheetReader sheetReader = new App.Spreadsheet.Xml.SheetReader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -593,7 +593,7 @@ namespace App.Project
 		private void ReadTables()
 		{
 			string text = Config2.FeatureFlags.atbh(257912);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				// Kept in a field for LoadBooks and ReadBookXml.
 				tableReader = new Tables2.TableReader(registry);
@@ -668,10 +668,10 @@ namespace App.Project
 				{
 					App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)arrayList[i];
 					string path = Config2.FeatureFlags.atbh(258196) + Path.GetFileName(settings.Location);
-					if (archive.lzh(path, true) != -1)
+					if (archive.FindEntry(path, true) != -1)
 					{
-						ld.ArchiveEntry entry = archive.lzf(path);
-						Stream stream = archive.lzg(entry);
+						ld.ArchiveEntry entry = archive.GetEntry(path);
+						Stream stream = archive.OpenEntry(entry);
 						XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlFromStream(stream);
 						stream.Close();
 						App.Pages.Storage.PageStorageLoader storageLoader = new App.Pages.Storage.PageStorageLoader(book, path);
@@ -724,8 +724,8 @@ namespace App.Project
 				if (text != null)
 				{
 					string text2 = Converters2.EnumTextMapper.NormalizeRoutePath(text);
-					ld.ArchiveEntry entry = archive.lzf(text2);
-					Stream stream = archive.lzg(entry);
+					ld.ArchiveEntry entry = archive.GetEntry(text2);
+					Stream stream = archive.OpenEntry(entry);
 					byte[] array = aqh.StreamHelper.aehv(stream, false);
 					book.mxd.ActiveRows().method_5(array);
 				}
@@ -740,8 +740,8 @@ namespace App.Project
 					if (!(settings.Account == book.mxj))
 					{
 						string text3 = Converters2.EnumTextMapper.NormalizeRoutePath(settings.Location);
-						ld.ArchiveEntry entry2 = archive.lzf(text3);
-						Stream stream2 = archive.lzg(entry2);
+						ld.ArchiveEntry entry2 = archive.GetEntry(text3);
+						Stream stream2 = archive.OpenEntry(entry2);
 						byte[] value = aqh.StreamHelper.aehv(stream2, false);
 						book.mxd.tables.ajfa.Add(settings.Account, value);
 					}
@@ -766,7 +766,7 @@ namespace App.Project
 				xmlTextReader.Close();
 				// The template's own header part is optional.
 				string text = Config2.FeatureFlags.atbh(258404) + Path.GetFileName(settings.Location) + Config2.FeatureFlags.atbh(258440);
-				if (archive.lzh(text, false) != -1)
+				if (archive.FindEntry(text, false) != -1)
 				{
 					xmlTextReader = OpenXml(archive, text);
 					templateLoader.method_0().vzl = btw.HeaderWriter.akrc(xmlTextReader);
@@ -790,8 +790,8 @@ namespace App.Project
 				if (text3 != null)
 				{
 					text3 = Converters2.EnumTextMapper.NormalizeRoutePath(text3);
-					ld.ArchiveEntry entry = archive.lzf(text3);
-					Stream stream = archive.lzg(entry);
+					ld.ArchiveEntry entry = archive.GetEntry(text3);
+					Stream stream = archive.OpenEntry(entry);
 					// Sized from the entry's length and decoded as UTF-16 little-endian text.
 					byte[] array = new byte[entry.obw()];
 					ReadFully(stream, array);
@@ -804,8 +804,8 @@ namespace App.Project
 		private void LoadBookImage(apc.Book book)
 		{
 			string text = Converters2.EnumTextMapper.NormalizeRoutePath(book.mxr(book.mxi));
-			ld.ArchiveEntry entry = archive.lzf(text);
-			Stream stream = archive.lzg(entry);
+			ld.ArchiveEntry entry = archive.GetEntry(text);
+			Stream stream = archive.OpenEntry(entry);
 			byte[] array = new byte[entry.obw()];
 			ReadFully(stream, array);
 			book.mxd.SetImageBytes(array);
@@ -830,7 +830,7 @@ namespace App.Project
 				if (arrayList != null)
 				{
 					// When the header part is absent the entries are read but none are applied.
-					if (archive.lzh(headerPath, true) != -1)
+					if (archive.FindEntry(headerPath, true) != -1)
 					{
 						xmlTextReader = OpenXml(archive, headerPath);
 						Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
@@ -851,8 +851,8 @@ namespace App.Project
 									}
 									App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)hashtable[entry.source];
 									string text2 = Converters2.EnumTextMapper.NormalizeRoutePath(settings.Location);
-									ld.ArchiveEntry archiveEntry = archive.lzf(text2);
-									Stream stream = archive.lzg(archiveEntry);
+									ld.ArchiveEntry archiveEntry = archive.GetEntry(text2);
+									Stream stream = archive.OpenEntry(archiveEntry);
 									byte[] array = new byte[archiveEntry.obw()];
 									ReadFully(stream, array);
 									global::Imaging.PictureElement picture = book.mxd.ActiveRows().CreatePictureObject(entry.GetName(), array);
@@ -923,7 +923,7 @@ namespace App.Project
 				throw new Errors2.FormulaException(Codes3.ErrorCode.UnsupportedFormat, Config2.FeatureFlags.atbh(258770));
 			}
 			// A missing header part leaves book.mxe as it was.
-			if (archive.lzh(text, true) == -1)
+			if (archive.FindEntry(text, true) == -1)
 			{
 				return;
 			}
@@ -942,10 +942,10 @@ namespace App.Project
 				return;
 			}
 			string text = Config2.FeatureFlags.atbh(259024) + Path.GetFileName(settings.Location);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
-				ld.ArchiveEntry entry = archive.lzf(text);
-				Stream stream = archive.lzg(entry);
+				ld.ArchiveEntry entry = archive.GetEntry(text);
+				Stream stream = archive.OpenEntry(entry);
 				XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlFromStream(stream);
 				stream.Close();
 				App.Pages.Loading.PageDocumentLoader documentLoader = new App.Pages.Loading.PageDocumentLoader(registry, text);
@@ -983,7 +983,7 @@ namespace App.Project
 							record.akrw = text;
 							record.akrv = text2;
 							string text3 = Converters2.EnumTextMapper.InsertSuffixBeforeExtension(text);
-							if (archive.lzh(text3, true) != -1)
+							if (archive.FindEntry(text3, true) != -1)
 							{
 								XmlTextReader xmlTextReader = OpenXml(archive, text3);
 								record.akry = btw.HeaderWriter.akrb(xmlTextReader);
@@ -1019,7 +1019,7 @@ namespace App.Project
 			{
 				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)arrayList[i];
 				string text = Config2.FeatureFlags.atbh(259398) + Path.GetFileName(settings.Location);
-				if (archive.lzh(text, true) != -1)
+				if (archive.FindEntry(text, true) != -1)
 				{
 					xmlTextReader = OpenXml(archive, text);
 					XmlImport.ReportReader reportReader = new XmlImport.ReportReader(registry);
@@ -1074,7 +1074,7 @@ namespace App.Project
 		private Hashtable ReadAliases(string fileName)
 		{
 			string text = Config2.FeatureFlags.atbh(259556) + fileName + Config2.FeatureFlags.atbh(259600);
-			if (archive.lzh(text, true) != -1)
+			if (archive.FindEntry(text, true) != -1)
 			{
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
 				Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
@@ -1129,7 +1129,7 @@ namespace App.Project
 			string text2 = Config2.FeatureFlags.atbh(259808) + Path.GetFileName(text) + Config2.FeatureFlags.atbh(259848);
 			text = Converters2.EnumTextMapper.NormalizeRoutePath(text);
 			Hashtable hashtable = null;
-			if (archive.lzh(text2, true) != -1)
+			if (archive.FindEntry(text2, true) != -1)
 			{
 				xmlTextReader = OpenXml(archive, text2);
 				hashtable = btw.HeaderWriter.akrc(xmlTextReader);
@@ -1176,14 +1176,14 @@ namespace App.Project
 				string text2 = Config2.FeatureFlags.atbh(259896) + Path.GetFileName(text) + Config2.FeatureFlags.atbh(259936);
 				text = Converters2.EnumTextMapper.NormalizeRoutePath(text);
 				Hashtable hashtable = null;
-				if (archive.lzh(text2, false) != -1)
+				if (archive.FindEntry(text2, false) != -1)
 				{
 					xmlTextReader = OpenXml(archive, text2);
 					hashtable = btw.HeaderWriter.akrc(xmlTextReader);
 					xmlTextReader.Close();
 				}
-				ld.ArchiveEntry entry = archive.lzf(text);
-				Stream stream = archive.lzg(entry);
+				ld.ArchiveEntry entry = archive.GetEntry(text);
+				Stream stream = archive.OpenEntry(entry);
 				// Whitespace is kept while loading.
 				XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlPreserveWhitespace(stream);
 				stream.Close();
@@ -1220,14 +1220,14 @@ namespace App.Project
 			string text2 = Config2.FeatureFlags.atbh(259950) + Path.GetFileName(text) + Config2.FeatureFlags.atbh(259990);
 			text = Converters2.EnumTextMapper.NormalizeRoutePath(text);
 			Hashtable hashtable = null;
-			if (package.lzh(text2, false) != -1)
+			if (package.FindEntry(text2, false) != -1)
 			{
 				xmlTextReader = OpenXml(package, text2);
 				hashtable = btw.HeaderWriter.akrc(xmlTextReader);
 				xmlTextReader.Close();
 			}
-			ld.ArchiveEntry entry = package.lzf(text);
-			Stream stream = package.lzg(entry);
+			ld.ArchiveEntry entry = package.GetEntry(text);
+			Stream stream = package.OpenEntry(entry);
 			XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlPreserveWhitespace(stream);
 			stream.Close();
 			global::Spreadsheet3.Sheet sheet = drawing.method_26();

@@ -187,7 +187,7 @@ namespace App.Ranges2
 				// for the top-left cell. Every other non-blank cell except the top-left is then
 				// cleared with SetText(null). Rows with no cell list are skipped.
 				bool valueTaken = false;
-				Evaluation2.Cell target = sheet.hni(row, column, false);
+				Evaluation2.Cell target = sheet.ResolveCell(row, column, false);
 				for (int r = row; r < row + rowCount; r++)
 				{
 					App.Sequencing.EventList cells = sheet.CellStore().FindOrInsertRun(r, true, false);
@@ -334,7 +334,7 @@ namespace App.Ranges2
 						{
 							if (r != row || c != column)
 							{
-								Evaluation2.Cell target = sheet.hni(row, column, false);
+								Evaluation2.Cell target = sheet.ResolveCell(row, column, false);
 								switch (cell.GetKind())
 								{
 								case atb.CellType.Integer:

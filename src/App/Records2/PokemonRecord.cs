@@ -176,7 +176,7 @@ namespace App.Records2
 		
 		public void SetSpeciesNameAndNotify(string value_Renamed)
 		{
-			container.GetNamedItems().mqp(this, value_Renamed);
+			container.GetNamedItems().RenameIndexKey(this, value_Renamed);
 			speciesName = value_Renamed;
 		}
 
@@ -257,7 +257,7 @@ namespace App.Records2
 
 		public bool MatchesSearchCriteria()
 		{
-			int num = container.GetNamedItems().mqc(speciesName, GetPosition() - 1);
+			int num = container.GetNamedItems().FindIndexByName(speciesName, GetPosition() - 1);
 			if (num == -1)
 			{
 				return false;

@@ -329,12 +329,12 @@ namespace App.Resources
 			}
 			bool parameter = false ;
 			int ruleBeingChecked = noStore ? -1 : workingSheet.SheetIndex( ) ;
-			PokemonRecord paletteInfo = engine.Worksheets().GetNamedItems().mqb( table, ruleBeingChecked ) ; 
+			PokemonRecord paletteInfo = engine.Worksheets().GetNamedItems().Find( table, ruleBeingChecked ) ; 
 			Range2 location = null ;
 			if( paletteInfo == null )
 			{
 				parameter = true ;
-				paletteInfo = engine.Worksheets().GetNamedItems().mpp( table ) ;
+				paletteInfo = engine.Worksheets().GetNamedItems().FindByName( table ) ;
 			}
 
 			if( paletteInfo != null )
@@ -931,11 +931,11 @@ namespace App.Resources
 				bool flagRows = ((sheetName == null) || (sheetName == "")) ;
 				bool secondFlagRows = false ;
 				int index = flagRows ? -1 : workingSheet.SheetIndex() ;
-				PokemonRecord storeInfo = engine.Worksheets().GetNamedItems().mqb( shadowBlend, index ) ;
+				PokemonRecord storeInfo = engine.Worksheets().GetNamedItems().Find( shadowBlend, index ) ;
 				if ( storeInfo == null ) 
 				{
 					secondFlagRows = true ;
-					storeInfo = engine.Worksheets().GetNamedItems().mpp( shadowBlend ) ;
+					storeInfo = engine.Worksheets().GetNamedItems().FindByName( shadowBlend ) ;
 				}
 				if ( storeInfo == null )
 				{

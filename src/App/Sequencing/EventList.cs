@@ -599,7 +599,7 @@ namespace App.Sequencing {
 			}
 			int num = this.Channel();
 			if (num < this.Container().Book().method_58().Count) {
-				return this.Container().Book().method_58().ngu(num);
+				return this.Container().Book().method_58().GetStyle(num);
 			}
 			return this.Container().Book().lgp();
 		}
@@ -736,7 +736,7 @@ namespace App.Sequencing {
 					if (column.method_10()) {
 						Cell cell = worksheet.FindCell(this.trackIndex, column.qvm());
 						if (cell == null) {
-							cell = worksheet.hni(this.trackIndex, column.qvm(), false);
+							cell = worksheet.ResolveCell(this.trackIndex, column.qvm(), false);
 							key = cell.ComputeStyleIndex();
 							if (hashtable[key] != null) {
 								cell.SetStoredStyleIndex((int)hashtable[key]);

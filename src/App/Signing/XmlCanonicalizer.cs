@@ -217,7 +217,7 @@ namespace App.Signing
 				}
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.XmlResolver = null;
-				xmlDocument.Load(archive.lzg(entry));
+				xmlDocument.Load(archive.OpenEntry(entry));
 				// Output order follows the sorted values. A value matching several elements adds
 				// several references, and a value matching none adds nothing.
 				foreach (object obj2 in arrayList)

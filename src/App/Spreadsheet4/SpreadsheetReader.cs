@@ -347,14 +347,14 @@ namespace App.Spreadsheet4
 
                                 int sheetIndex = sameSheet ? -1 : refSheet.SheetIndex();
 
-                                App.Records2.PokemonRecord record = sheet.Book().GetNamedItems().mqb(name, sheetIndex);
+                                App.Records2.PokemonRecord record = sheet.Book().GetNamedItems().Find(name, sheetIndex);
 
                                 global::Ranges2.Range2 refRange = null;
 
                                 if (record == null)
                                 {
                                     fromLink = true;
-                                    record = sheet.Book().GetNamedItems().mpp(name);
+                                    record = sheet.Book().GetNamedItems().FindByName(name);
                                 }
 
                                 if (record != null)

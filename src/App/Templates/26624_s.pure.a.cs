@@ -32,8 +32,8 @@ namespace App.Templates
         internal void UpdateTemplate(WriteOptions output, string entryName)
         {
             PackageArchive archive = this.exporter.akew.resources;
-            ArchiveEntry entry = archive.lzf(entryName);
-            Stream stream = archive.lzg(entry);
+            ArchiveEntry entry = archive.GetEntry(entryName);
+            Stream stream = archive.OpenEntry(entry);
             this.document = XmlHelper.LoadXmlFromStream(stream);
             stream.Close();
             // The attribute must be set after loading and before saving.

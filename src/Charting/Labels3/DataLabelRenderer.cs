@@ -34,8 +34,8 @@ namespace Charting.Labels3
 		/// </summary>
 		internal static SizeF MeasureLabelSize(RenderContext context, Axis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
 		{
-			Series2 series = seriesCollection.aali(seriesIndex);
-			ChartArea area = series.aarl();
+			Series2 series = seriesCollection.GetSeriesAt(seriesIndex);
+			ChartArea area = series.GetChartArea();
 			DataPoint point = series.method_9().GetAt(pointIndex);
 			DataLabel label = point.method_6();
 			if(!label.ShouldShowLabel())
@@ -176,8 +176,8 @@ namespace Charting.Labels3
 		
 		internal static void DrawLabelInBounds(RenderContext context, Axis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
 		{
-			Series2 series = seriesCollection.aali(seriesIndex);
-			ChartArea area = series.aarl();
+			Series2 series = seriesCollection.GetSeriesAt(seriesIndex);
+			ChartArea area = series.GetChartArea();
 			DataPoint point = series.method_9().GetAt(pointIndex);
 			DataLabel label = point.method_6();
 			if(!label.ShouldShowLabel())

@@ -132,14 +132,14 @@ namespace Charting.Markers
 					diamond[3].X = x;
 					diamond[3].Y = y + half;
 					path.AddPolygon(diamond);
-					GetAreaFill().aatw(path);
+					GetAreaFill().FillPath(path);
 					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Square:
 					x -= half;
 					y -= half;
 					path.AddRectangle(new RectangleF(x, y, 2 * half, 2 * half));
-					GetAreaFill().aatw(path);
+					GetAreaFill().FillPath(path);
 					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Triangle:
@@ -151,7 +151,7 @@ namespace Charting.Markers
 					triangle[2].X = x + half;
 					triangle[2].Y = y + half;
 					path.AddPolygon(triangle);
-					GetAreaFill().aatw(path);
+					GetAreaFill().FillPath(path);
 					_border.DrawPath(path);
 					return;
 				// X, Star and Plus fill their bounding square, then draw their strokes as separate
@@ -159,14 +159,14 @@ namespace Charting.Markers
 				case nc.MarkerStyle.X:
 					x -= half;
 					y -= half;
-					GetAreaFill().aatv(new RectangleF(x, y, half * 2, half * 2));
+					GetAreaFill().FillRectangle(new RectangleF(x, y, half * 2, half * 2));
 					_border.aasv(new PointF(x, y), new PointF(x + half * 2, y + half * 2));
 					_border.aasv(new PointF(x, y + half * 2), new PointF(x + half * 2, y));
 					return;
 				case nc.MarkerStyle.Star:
 					x -= half;
 					y -= half;
-					GetAreaFill().aatv(new RectangleF(x, y, half * 2, half * 2));
+					GetAreaFill().FillRectangle(new RectangleF(x, y, half * 2, half * 2));
 					_border.DrawLine(x, y, x + half * 2, y + half * 2);
 					_border.DrawLine(x, y + half * 2, x + half * 2, y);
 					_border.DrawLine(x + half, y, x + half, y + half * 2);
@@ -175,13 +175,13 @@ namespace Charting.Markers
 					x -= half;
 					y -= half;
 					path.AddEllipse(x, y, half * 2, half * 2);
-					GetAreaFill().aatw(path);
+					GetAreaFill().FillPath(path);
 					_border.DrawPath(path);
 					return;
 				case nc.MarkerStyle.Plus:
 					x -= half;
 					y -= half;
-					GetAreaFill().aatv(new RectangleF(x, y, half * 2, half * 2));
+					GetAreaFill().FillRectangle(new RectangleF(x, y, half * 2, half * 2));
 					_border.DrawLine(x, y + half, x + half * 2, y + half);
 					_border.DrawLine(x + half, y, x + half, y + half * 2);
 					return;
@@ -193,7 +193,7 @@ namespace Charting.Markers
 					// For heights 0 and 1, height / 2 is 0 in integer division, so y is only
 					// rounded to a whole pixel.
 					if (height < 2) y = (int)(y - height / 2 + 0.5); else y -= height / 2;
-					GetAreaFill().aatv(new RectangleF(x, y, width, height));
+					GetAreaFill().FillRectangle(new RectangleF(x, y, width, height));
 					_border.DrawRectangle(new RectangleF(x, y, width, height));
 					return;
 				// Dash is centered on both axes, full size wide and a quarter tall. width / 2 and
@@ -203,7 +203,7 @@ namespace Charting.Markers
 					height = cok.MathHelper.aayt(markerSize / 4f);
 					x -= width / 2;
 					y -= height / 2;
-					GetAreaFill().aatv(new RectangleF(x, y, width, height));
+					GetAreaFill().FillRectangle(new RectangleF(x, y, width, height));
 					_border.DrawRectangle(new RectangleF(x, y, width, height));
 					return;
 				default:

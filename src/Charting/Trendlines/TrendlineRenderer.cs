@@ -74,7 +74,7 @@ namespace Charting.Trendlines
 		private static void DrawLinearTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
 			if (!trendline.method_1().IsVisible()) return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -98,7 +98,7 @@ namespace Charting.Trendlines
 			// On a time category axis the major unit is replaced by the result of AddUnits for
 			// months, so spacing follows that result and not the raw MajorUnit.
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			double startOffset, endOffset;
 			// When points sit between categories, the span grows by one major unit and every x
 			// moves by half a unit, which puts points in the centre of their category slot.
@@ -140,7 +140,7 @@ namespace Charting.Trendlines
 		private static void DrawCurveTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
 			if (!trendline.method_1().IsVisible()) return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -160,7 +160,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) span = axisMax - axisMin; else span = axisMax - axisMin + majorUnit;
 			System.Collections.IList points = new System.Collections.ArrayList();
 			// One sample for each pixel column. Example: span 5 over 400 px gives a step of
@@ -192,7 +192,7 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible())
 				return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -212,7 +212,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time)
-				majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+				majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
 				span = axisMax - axisMin;
 			else
@@ -275,7 +275,7 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible())
 				return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -295,7 +295,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-				(int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			double startOffset, endOffset;
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) {
 				span = axisMax - axisMin;
@@ -332,7 +332,7 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible())
 				return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -352,7 +352,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-				(int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
 				span = axisMax - axisMin;
 			else span = axisMax - axisMin + majorUnit;
@@ -390,7 +390,7 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible())
 				return;
-			ChartModel2.ChartArea area = series.aarl();
+			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.method_20();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
@@ -410,7 +410,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.aarl().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) span = axisMax - axisMin; else span = axisMax - axisMin + majorUnit;
 			double scale = plotArea.Height / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
@@ -732,7 +732,7 @@ namespace Charting.Trendlines
 						// to get the equation
 						if (trendline.DisplayEquation) {
 							double[] coefficients = trendline.method_4();
-							string[] formatted = abrc(series.aarl(), trendline.method_4(), trendline);
+							string[] formatted = abrc(series.GetChartArea(), trendline.method_4(), trendline);
 							switch (trendline.Type) {
 								case bjp.TrendlineType.Exponential:
 									text = Config2.FeatureFlags.atbh(245644);
@@ -845,7 +845,7 @@ namespace Charting.Trendlines
 								}
 							}
 							text = Config2.FeatureFlags.atbh(246004);
-							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.aarl().vmethod_2(), trendline.method_6(), format);
+							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.GetChartArea().vmethod_2(), trendline.method_6(), format);
 							// trailing zeros are removed to have a better appearance
 							if (trimZeros)
 								if (double.Parse(value) == 0) {
@@ -935,7 +935,7 @@ namespace Charting.Trendlines
 							// The background extends 2 px beyond the box on each side and 4 px
 							// above and below.
 							background.Inflate(2, 4);
-							label.GetPoint().method_1().aatv(background);
+							label.GetPoint().method_1().FillRectangle(background);
 							label.GetPoint().method_2().DrawRectangle(background);
 							// write text
 							System.Drawing.PointF location = box.Location;
@@ -1031,7 +1031,7 @@ namespace Charting.Trendlines
 							// Plain custom text gets no horizontal padding, only 4 px above and
 							// below.
 							background.Inflate(0, 4);
-							textLabel.GetPoint().method_1().aatv(background);
+							textLabel.GetPoint().method_1().FillRectangle(background);
 							textLabel.GetPoint().method_2().DrawRectangle(background);
 							// write text
 							Charting.Labels3.DataLabelRenderer.DrawRotatedText(context, textLabel, Rectangle.Round(box), text, textLabel.Rotation, textLabel.GetPoint().Font,

@@ -1264,18 +1264,7 @@ namespace Sheets.Names
 		}		
 
 		// The formula, reader and sheet code call the methods above by these names.
-		internal int mpj(string name) { return GetOrAddIndex(name); }
-		internal int mpk(int sheetIndex, string name) { return AddOrFindItem(sheetIndex, name); }
-		internal int mpl(int sheetIndex, string name) { return AddOrFindItemExact(sheetIndex, name); }
-		internal int mpm(App.Records2.PokemonRecord record, bool addToIndex) { return AppendItem(record, addToIndex); }
 		internal void mpn(bool b_) { RefreshItemNames(b_); }
-		internal App.Records2.PokemonRecord mpo(int index) { return GetItemAt(index); }
-		internal App.Records2.PokemonRecord mpp(string name) { return GetItemByName(name); }
-		internal int mqa(string name, int sheetIndex, bool allowGlobal) { return FindIndex(name, sheetIndex, allowGlobal); }
-		internal App.Records2.PokemonRecord mqb(string name, int sheetIndex) { return FindItem(name, sheetIndex); }
-		internal int mqc(string name, int sheetIndex) { return FindIndexByName(name, sheetIndex); }
-		internal int[] mqd(int sheetIndex, string reference, bool flagged, bool create) { return ResolveReference(sheetIndex, reference, flagged, create); }
-		internal void mqp(App.Records2.PokemonRecord record, string newName) { RenameIndexKey(record, newName); }
 		internal int Add(App.Records2.PokemonRecord record, bool addToIndex) { return AppendItem(record, addToIndex); }
 		internal int Add(int sheetIndex, string name) { return AddOrFindItem(sheetIndex, name); }
 		internal App.Records2.PokemonRecord GetAt(int index) { return GetItemAt(index); }

@@ -92,7 +92,7 @@ namespace Documents.Layout
                 }
             }
             ActSheetProp.aqwe = num2;
-            ActSheetProp.aqvz.SheetData().hnl(num2 / 72.0);
+            ActSheetProp.aqvz.SheetData().ColumnWidth(num2 / 72.0);
             ActSheetProp.aqwf(iCurrentRow);
             double num5 = 13.68;
             num = iDefaultRowCount;
@@ -380,10 +380,10 @@ namespace Documents.Layout
 
                 if (obj != null)
                 {
-                    CellStyle style = ItemPara.Context.Worksheets().method_58().ngu((int)obj);
+                    CellStyle style = ItemPara.Context.Worksheets().method_58().GetStyle((int)obj);
                     if (style.StyleName() != null && style.StyleName() != "")
                     {
-                        colSpan.aqvt = ItemPara.Context.Worksheets().method_58().ngy(style, (int)obj);
+                        colSpan.aqvt = ItemPara.Context.Worksheets().method_58().FindOrAddAfter(style, (int)obj);
                     }
                     else
                     {

@@ -51,7 +51,7 @@ namespace Formulas.Evaluation
                 // column.
                 int row = iop.ahkk.hyi + stridx;
                 int col = iop.ahkk.hyk + arridx;
-                Worksheet2 srr = wb.GetSheet(iop.ahki).hgk();
+                Worksheet2 srr = wb.GetSheet(iop.ahki).GetActiveSheet();
                 Cell addr = srr.FindCell(row, col);
                 // An empty cell reads as null.
                 if (addr == null) return null;

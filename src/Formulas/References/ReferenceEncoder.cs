@@ -517,7 +517,7 @@ namespace Formulas.References
                 // is it local or global name?
                 dwsIndex = crossSheet ? dwsIndex : -1;
 
-                int nameIndex = workbook.GetNamedItems().mqc(fmlaop, dwsIndex);
+                int nameIndex = workbook.GetNamedItems().FindIndexByName(fmlaop, dwsIndex);
 
                 // An unknown name, or one whose location is null, fails with goodmodel false
                 // rather than throwing.
@@ -526,7 +526,7 @@ namespace Formulas.References
                     goodmodel = false;
                     return null;
                 }
-                PokemonRecord nameItem = workbook.GetNamedItems().mpo(nameIndex);
+                PokemonRecord nameItem = workbook.GetNamedItems().GetAt(nameIndex);
                 Range2 nameRange = nameItem.GetLocationRecord();
                 if (nameRange is null)
                 {

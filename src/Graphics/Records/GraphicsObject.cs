@@ -569,7 +569,7 @@ namespace Graphics.Records
             if (Fill.sao() == cox.FillKind.Automatic)
             {
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(Fill.sau().kcj());
+                SimplifiedBuilder.wva(Fill.sau().GetColor());
                 SimplifiedBuilder.wvc(Fill.sau().kcp());
                 return;
             }

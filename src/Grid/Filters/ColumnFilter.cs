@@ -185,7 +185,7 @@ namespace Grid.Filters
       // A null text goes to pey(true) instead of RemoveValue.
       if ((object) text == null)
       {
-        values.pey(true);
+        values.SetExclude(true);
         return;
       }
       values.RemoveValue(text);
@@ -218,8 +218,8 @@ namespace Grid.Filters
     internal void SetLookup(bdj.BdjKind lookupKind, int value)
     {
       ScopeSelectors.ScopeSelector scope = new ScopeSelectors.ScopeSelector(this);
-      scope.peo(lookupKind);
-      scope.peq(value);
+      scope.SetScope(lookupKind);
+      scope.SetCount(value);
       this.payload = scope;
       this.kind = Kinds.EntryKind.Scope;
     }
@@ -290,7 +290,7 @@ namespace Grid.Filters
       ValueFilters.ValueFilterList values = (ValueFilters.ValueFilterList) this.payload;
       if ((object) text == null)
       {
-        values.pey(true);
+        values.SetExclude(true);
         return;
       }
       values.AddText(text);
@@ -320,7 +320,7 @@ namespace Grid.Filters
         this.payload = new ValueFilters.ValueFilterList();
       }
       ValueFilters.ValueFilterList values = (ValueFilters.ValueFilterList) this.payload;
-      values.pey(true);
+      values.SetExclude(true);
     }
 
     internal void SetDefaultSort()

@@ -1029,7 +1029,7 @@ namespace Project.Loading
                     return;
                 }
                 ColumnDescriptor column = new ColumnDescriptor(m_dtTableSchema, m_efSet, address);
-                Range2 range = m_efSet.SheetData().hnb(address);
+                Range2 range = m_efSet.SheetData().ParseRange(address);
                 column.miu = range;
                 column.miv = range;
                 arrLinkConstraints.Add(column);
@@ -1054,11 +1054,11 @@ namespace Project.Loading
             }
             bool global = false;
             int sheetIndex = noSheet ? -1 : m_efSet.SheetIndex();
-            PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mqb(name, sheetIndex);
+            PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().Find(name, sheetIndex);
             if (record == null)
             {
                 global = true;
-                record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mpp(name);
+                record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().FindByName(name);
             }
             if (record == null)
             {
@@ -1162,7 +1162,7 @@ namespace Project.Loading
                     if (address != null)
                     {
                         ColumnDescriptor column = new ColumnDescriptor(m_dtTableSchema, m_efSet, address);
-                        Range2 range = m_efSet.SheetData().hnb(address);
+                        Range2 range = m_efSet.SheetData().ParseRange(address);
                         column.miu = range;
                         column.miv = range;
                         column.miy = alias;
@@ -1185,12 +1185,12 @@ namespace Project.Loading
                     }
                     bool global = false;
                     int sheetIndex = noSheet ? -1 : m_efSet.SheetIndex();
-                    PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mqb(name, sheetIndex);
+                    PokemonRecord record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().Find(name, sheetIndex);
                     Range2 range = null;
                     if (record == null)
                     {
                         global = true;
-                        record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().mpp(name);
+                        record = m_dbMetaDBDsgn.Worksheets().GetNamedItems().FindByName(name);
                     }
                     if (record != null)
                     {
@@ -1218,7 +1218,7 @@ namespace Project.Loading
                                 {
                                     // Rows span wal to wap and columns span wan to war, both
                                     // inclusive. For example, wal 2 and wap 6 give 5 rows.
-                                    range = sheet.SheetData().hna(key.FirstRow(), key.FirstColumn(), key.LastRow() - key.FirstRow() + 1, key.LastColumn() - key.FirstColumn() + 1);
+                                    range = sheet.SheetData().CreateRange(key.FirstRow(), key.FirstColumn(), key.LastRow() - key.FirstRow() + 1, key.LastColumn() - key.FirstColumn() + 1);
                                     range.SetNameInternal(key.wbk());
                                     m_efSet = key.wbe().Worksheet;
                                     found = true;
@@ -1242,7 +1242,7 @@ namespace Project.Loading
                                         // name was not found.
                                         if (firstColumn != -1 && lastColumn != -1)
                                         {
-                                            range = sheet.SheetData().hna(key.FirstRow(), key.FirstColumn() + firstColumn, key.LastRow() - key.FirstRow() + 1, lastColumn - firstColumn + 1);
+                                            range = sheet.SheetData().CreateRange(key.FirstRow(), key.FirstColumn() + firstColumn, key.LastRow() - key.FirstRow() + 1, lastColumn - firstColumn + 1);
                                             range.SetNameInternal(name);
                                             m_efSet = key.wbe().Worksheet;
                                             found = true;

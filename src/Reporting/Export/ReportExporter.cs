@@ -774,7 +774,7 @@ namespace Reporting.Export
 			this.linkEntries = new ArrayList(count);
 			for (int num = 0; num < count; num++)
 			{
-				HyperlinkModel link = this.sheet.PageBreakSource().wls(num);
+				HyperlinkModel link = this.sheet.PageBreakSource().GetRangeAt(num);
 				RecordEntry entry = new RecordEntry();
 				entry.Data = link;
 				entry.Mode = link.Classify(this.workbook.Worksheets());

@@ -43,7 +43,7 @@ namespace Spreadsheet.Borders
 					for (int j = aitf.OriginY; j <= aitf.EndY; j++)
 					{
 						//Get the cell.
-						Evaluation2.Cell cncell = aitf.Host.opd.hgk().hni(i, j, false);
+						Evaluation2.Cell cncell = aitf.Host.opd.GetActiveSheet().ResolveCell(i, j, false);
 
 						//Give it a fresh style.
 						if (cncell != null) 
@@ -66,7 +66,7 @@ namespace Spreadsheet.Borders
 						for (int j1 = k; j1 <= l; j1++)
 						{
 							//Get the cell.
-							Evaluation2.Cell cncell = aitf.Host.opd.hgk().hni(i1, j1, false);
+							Evaluation2.Cell cncell = aitf.Host.opd.GetActiveSheet().ResolveCell(i1, j1, false);
 
 							//Give it a fresh style.
 							if (cncell != null) 
@@ -130,7 +130,7 @@ namespace Spreadsheet.Borders
 						for (int j = aitf.OriginY; j <= aitf.EndY; j++)
 						{
 							//Get the cell.
-							Evaluation2.Cell cell = aitf.Host.opd.hgk().hni(i, j, false);
+							Evaluation2.Cell cell = aitf.Host.opd.GetActiveSheet().ResolveCell(i, j, false);
 
 							//Set the cached values.
 							Formatting3.CellStyle style = new Formatting3.CellStyle(aitf.Host.opd.method_2());
@@ -155,7 +155,7 @@ namespace Spreadsheet.Borders
 						for(int j = 0; j < 2; j++)
 						{
 							//Get the cell.
-							Evaluation2.Cell cncell = aitf.Host.opd.hgk().hni(aitf.OriginX - 1 - aitf.Footers().GetCount() + i, aitf.OriginY + j, false);
+							Evaluation2.Cell cncell = aitf.Host.opd.GetActiveSheet().ResolveCell(aitf.OriginX - 1 - aitf.Footers().GetCount() + i, aitf.OriginY + j, false);
 							// Footer cells get the buffered style object itself, with no copy and
 							// no merge with the cell's current style, unlike the block cells
 							// above.
@@ -174,7 +174,7 @@ namespace Spreadsheet.Borders
 			if (Config2.FeatureFlags.atbg(16700))
 			{
 				// One workbook instance backs every buffered style created below.
-				Runtime2.Workbook2 kads = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 kads = aitf.Host.opd.BookName().Worksheets();
 
 				// Records whether the footer area exists. The conflict pass at the end of
 				// ApplyBorderStyle depends on this field to decide whether ohz and extraCellProps
@@ -394,7 +394,7 @@ namespace Spreadsheet.Borders
 				else
 				{
 					//predefined styles
-					switch (aitf.Properties.ajbg())
+					switch (aitf.Properties.GetState())
 					{
 						case States.AssemblyKind.HEADER_STYLE:
 							ApplyHeaderStyles();
@@ -481,7 +481,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16708))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle208(workbook);
 			ApplyHeaderBand(band);
 			ApplyFooterBand(band);
@@ -511,7 +511,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16712))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle232(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle221(workbook);
@@ -544,7 +544,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16716))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle236(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -572,7 +572,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16720))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle246(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -603,7 +603,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16724))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle259(workbook);
 			ApplyHeaderBand(band);
 			ApplyFooterBand(band);
@@ -634,7 +634,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16728))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle273(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle274(workbook);
@@ -666,7 +666,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16732))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle288(workbook);
 				ApplyGridCellStyles(grid);
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle289(workbook);
@@ -699,7 +699,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16736))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle302(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -734,7 +734,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16740))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle315(workbook);
 				ApplyHeaderBand(band);
 				ApplyFooterBand(band);
@@ -762,7 +762,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16744))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle338(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle band = App.Charts.ChartStyles.CreateChartStyle325(workbook);
@@ -794,7 +794,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16748))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle013(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle header = App.Charts.ChartStyles.CreateChartStyle008(workbook);
@@ -871,7 +871,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16752))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle grid = App.Charts.ChartStyles.CreateChartStyle030(workbook);
 			ApplyGridCellStyles(grid);
 			Formatting3.CellStyle bottomEdge = App.Charts.ChartStyles.CreateChartStyle029(workbook);

@@ -16,7 +16,7 @@ namespace Spreadsheet.Borders
         private void ApplyPrimaryRules()
         {
             if (FeatureFlags.atbg(16756)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
             CellStyle gridStyle = ChartStyles.CreateChartStyle046(workbook);
             ApplyGridCellStyles(gridStyle);
             CellStyle headerStyle = ChartStyles.CreateChartStyle047(workbook);
@@ -337,7 +337,7 @@ namespace Spreadsheet.Borders
         private void ApplySecondaryRules()
         {
             if (FeatureFlags.atbg(16760)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
             CellStyle gridStyle = ChartStyles.CreateChartStyle066(workbook);
             ApplyGridCellStyles(gridStyle);
             CellStyle headerStyle = ChartStyles.CreateChartStyle067(workbook);
@@ -502,7 +502,7 @@ namespace Spreadsheet.Borders
         private void ApplyTertiaryRules()
         {
             if (FeatureFlags.atbg(16764)) return;
-            Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+            Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
             CellStyle headerStyle = ChartStyles.CreateChartStyle084(workbook);
             ApplyHeaderBand(headerStyle);
             CellStyle footerStyle = ChartStyles.CreateChartStyle085(workbook);
@@ -628,7 +628,7 @@ namespace Spreadsheet.Borders
             // early when their flag is set.
             if (FeatureFlags.atbg(16768))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
                 CellStyle gridStyle = ChartStyles.CreateChartStyle101(workbook);
                 ApplyGridCellStyles(gridStyle);
                 CellStyle bandStyle = ChartStyles.CreateChartStyle102(workbook);
@@ -715,7 +715,7 @@ namespace Spreadsheet.Borders
             // Runs only when flag 16772 is set, like the extended theme.
             if (FeatureFlags.atbg(16772))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
                 CellStyle bandStyle = ChartStyles.CreateChartStyle118(workbook);
                 ApplyHeaderBand(bandStyle);
                 ApplyFooterBand(bandStyle);
@@ -878,7 +878,7 @@ namespace Spreadsheet.Borders
             // Runs only when flag 16776 is set.
             if (FeatureFlags.atbg(16776))
             {
-                Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+                Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
                 CellStyle bandStyle = ChartStyles.CreateChartStyle139(workbook);
                 ApplyHeaderBand(bandStyle);
                 ApplyFooterBand(bandStyle);

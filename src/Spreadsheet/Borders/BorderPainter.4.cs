@@ -13,7 +13,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16780))
 			{
-				Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+				Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 				Formatting3.CellStyle bandStyle = App.Charts.ChartStyles.CreateChartStyle157(workbook);
 				ApplyHeaderBand(bandStyle);
 				ApplyFooterBand(bandStyle);
@@ -132,7 +132,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16784))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle bandStyle = App.Charts.ChartStyles.CreateChartStyle177(workbook);
 			ApplyHeaderBand(bandStyle);
 			ApplyFooterBand(bandStyle);
@@ -260,7 +260,7 @@ namespace Spreadsheet.Borders
 		{
 			if (Config2.FeatureFlags.atbg(16788))
 				return;
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle gridStyle = App.Charts.ChartStyles.CreateChartStyle194(workbook);
 			ApplyGridCellStyles(gridStyle);
 			Formatting3.CellStyle headerBandStyle = App.Charts.ChartStyles.CreateChartStyle195(workbook);
@@ -304,7 +304,7 @@ namespace Spreadsheet.Borders
 		/// </summary>
 		private void ApplyHeaderStyles()
 		{
-			Runtime2.Workbook2 workbook = aitf.Host.opd.hgi().Worksheets();
+			Runtime2.Workbook2 workbook = aitf.Host.opd.BookName().Worksheets();
 			Formatting3.CellStyle bandStyle = App.Charts.ChartStyles.CreateChartStyle207(workbook);
 			ApplyHeaderBand(bandStyle);
 			ApplyFooterBand(bandStyle);

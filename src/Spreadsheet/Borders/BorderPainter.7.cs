@@ -32,11 +32,11 @@ namespace Spreadsheet.Borders
                                 // A collapsed measure below aitn shows its axis value, the
                                 // atbh(372030) separator, and the header text for its display
                                 // index.
-                                aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372030) + aitf.Headers().GetAt(headerIndex).Text());
+                                aitg.ResolveCell(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372030) + aitf.Headers().GetAt(headerIndex).Text());
                             }
-                            else aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
+                            else aitg.ResolveCell(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
-                        else if (field.IsHidden()) aitg.hni(row + i, column, false).SetText(aitf.FormatName());
+                        else if (field.IsHidden()) aitg.ResolveCell(row + i, column, false).SetText(aitf.FormatName());
                         else
                         {
                             level = field.ajat;
@@ -47,22 +47,22 @@ namespace Spreadsheet.Borders
                                 if (level == aitn)
                                 {
                                     int headerIndex = field.GetDisplayIndex();
-                                    aitg.hni(row + i, column + level, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
+                                    aitg.ResolveCell(row + i, column + level, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
                                 }
                                 else
                                 {
                                     int childIndex = field.ajax[level];
                                     Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(childIndex);
-                                    aitg.hni(row + i, column + level, false).SetValue(NormalizeValue(item.Value()));
+                                    aitg.ResolveCell(row + i, column + level, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
                         Cells.Cell item = aitf.Columns().GetAt(level).Children().ItemAt(field.ajax[level]);
-                        aitg.hni(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
+                        aitg.ResolveCell(row + i, column + level, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
-                    else if (field.IsHidden()) aitg.hni(row + i, column + level, false).SetText(aitf.FormatName());
+                    else if (field.IsHidden()) aitg.ResolveCell(row + i, column + level, false).SetText(aitf.FormatName());
                     else
                     {
                         level = field.ajat;
@@ -76,7 +76,7 @@ namespace Spreadsheet.Borders
                             // > 0 test keeps ovq(level - 1) in range.
                             if (level > 0 && aitf.Columns().GetAt(level - 1).Bold() && aitf.Columns().GetAt(level - 1).Refreshing())
                             {
-                                Evaluation2.Cell target = aitg.hni(row + i, column + level - 1, false);
+                                Evaluation2.Cell target = aitg.ResolveCell(row + i, column + level - 1, false);
                                 target.SetValue(value);
                                 // Number format 14 is applied only to DateTime values that are
                                 // moved this way.
@@ -87,7 +87,7 @@ namespace Spreadsheet.Borders
                                     target.ApplyStyle(style);
                                 }
                             }
-                            else aitg.hni(row + i, column + level, false).SetValue(value);
+                            else aitg.ResolveCell(row + i, column + level, false).SetValue(value);
                         }
                     }
                 }
@@ -110,11 +110,11 @@ namespace Spreadsheet.Borders
                     int count = 1;
                     if (aitf.Headers().Count() == 0)
                     {
-                        aitg.hni(row, column, false).SetText(Config2.FeatureFlags.atbh(372036));
+                        aitg.ResolveCell(row, column, false).SetText(Config2.FeatureFlags.atbh(372036));
                         return;
                     }
                     count = aitf.Headers().Count();
-                    for (int k = 0; k < count; k++) aitg.hni(row, column + k, false).SetText(aitf.Headers().GetAt(k).Text());
+                    for (int k = 0; k < count; k++) aitg.ResolveCell(row, column + k, false).SetText(aitf.Headers().GetAt(k).Text());
                     return;
                 }
                 for (int i = 0; i < columnItems.Count; i++)
@@ -128,13 +128,13 @@ namespace Spreadsheet.Borders
                             if (field.ajat < aitn)
                             {
                                 int headerIndex = field.GetDisplayIndex();
-                                aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372050) + aitf.Headers().GetAt(headerIndex).Text());
+                                aitg.ResolveCell(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + Config2.FeatureFlags.atbh(372050) + aitf.Headers().GetAt(headerIndex).Text());
                             }
-                            else aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
+                            else aitg.ResolveCell(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                         }
                         else if (field.IsHidden())
-                            if (aitf.Item() == null) aitg.hni(row, column + i, false).SetText(aitf.FormatName());
-                            else aitg.hni(row, column + i, false).SetText(Config2.FeatureFlags.atbh(372056) + aitf.Headers().GetAt(field.GetDisplayIndex()).Text());
+                            if (aitf.Item() == null) aitg.ResolveCell(row, column + i, false).SetText(aitf.FormatName());
+                            else aitg.ResolveCell(row, column + i, false).SetText(Config2.FeatureFlags.atbh(372056) + aitf.Headers().GetAt(field.GetDisplayIndex()).Text());
                         else
                         {
                             level = field.ajat;
@@ -143,22 +143,22 @@ namespace Spreadsheet.Borders
                                 if (level == aitn)
                                 {
                                     int headerIndex = field.GetDisplayIndex();
-                                    aitg.hni(row + level, column + i, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
+                                    aitg.ResolveCell(row + level, column + i, false).SetText(aitf.Headers().GetAt(headerIndex).Text());
                                 }
                                 else
                                 {
                                     int childIndex = field.ajax[level];
                                     Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(childIndex);
-                                    aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
+                                    aitg.ResolveCell(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                                 }
                             }
                         }
                     else if (field.IsVisibleMeasure())
                     {
                         Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(field.ajax[level]);
-                        aitg.hni(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
+                        aitg.ResolveCell(row + level, column + i, false).SetText(NormalizeValue(item.Value()) + field.GetKindName());
                     }
-                    else if (field.IsHidden()) aitg.hni(row + level, column + i, false).SetText(aitf.FormatName());
+                    else if (field.IsHidden()) aitg.ResolveCell(row + level, column + i, false).SetText(aitf.FormatName());
                     else
                     {
                         level = field.ajat;
@@ -166,7 +166,7 @@ namespace Spreadsheet.Borders
                         {
                             int childIndex = field.ajax[level];
                             Cells.Cell item = aitf.Rows().GetAt(level).Children().ItemAt(childIndex);
-                            aitg.hni(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
+                            aitg.ResolveCell(row + level, column + i, false).SetValue(NormalizeValue(item.Value()));
                         }
                     }
                 }
@@ -302,8 +302,8 @@ namespace Spreadsheet.Borders
                         }
                         // Text from a rejected cell wins over the aggregate. count and values then
                         // hold only the cells accepted before it.
-                        if ((object)text != null) aitg.hni(row, column + index, false).SetText(text);
-                        else aitg.hni(row, column + index, false).SetValue(
+                        if ((object)text != null) aitg.ResolveCell(row, column + index, false).SetText(text);
+                        else aitg.ResolveCell(row, column + index, false).SetValue(
                             Aggregates.Aggregator.Aggregate(GetSummaryField(rowField, field).Alignment(), count, values, false));
                     }
                     else if (field.IsVisibleMeasure())
@@ -376,21 +376,21 @@ namespace Spreadsheet.Borders
                                 }
                             }
                         }
-                        if ((object)text != null) aitg.hni(row, column + index, false).SetText(text);
-                        else aitg.hni(row, column + index, false).SetValue(
+                        if ((object)text != null) aitg.ResolveCell(row, column + index, false).SetText(text);
+                        else aitg.ResolveCell(row, column + index, false).SetValue(
                             Aggregates.Aggregator.Aggregate(GetSummaryField(rowField, field).Alignment(), count, values, false));
                     }
                     else if (IsSpanHidden(field, aitf.Rows()))
                     {
                         System.Collections.ArrayList filtered = FilterRowsNoOp(sourceRows, field, aitm == (awt.AxisKind)2, aitf.Rows());
-                        aitg.hni(row, column + index, false).SetValue(BuildEmptyResult(filtered, true, rowField, field));
+                        aitg.ResolveCell(row, column + index, false).SetValue(BuildEmptyResult(filtered, true, rowField, field));
                     }
                     else
                     {
                         System.Collections.ArrayList filtered = FilterMatchingRows(sourceRows, field, aitm == (awt.AxisKind)2, aitf.Rows());
                         object value = ComputeCellValue(null, null, filtered, true, GetSummaryField(rowField, field), 0, null);
                         value = NormalizeCellValue(value);
-                        aitg.hni(row, column + index, false).SetValue(value);
+                        aitg.ResolveCell(row, column + index, false).SetValue(value);
                     }
                 }
                 return;
@@ -398,7 +398,7 @@ namespace Spreadsheet.Borders
             // With no column items, the row gets one total in its first value cell.
             object total = ComputeCellValue(null, null, sourceRows, true, GetSummaryField(rowField, null), 0, null);
             total = NormalizeCellValue(total);
-            aitg.hni(row, column, false).SetValue(total);
+            aitg.ResolveCell(row, column, false).SetValue(total);
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace Spreadsheet.Borders
                                 filtered = FilterMatchingRows(sourceRows, field, aitm == (awt.AxisKind)2, aitf.Rows());
                             object value = ComputeCellValue(null, null, filtered, true, summary, i, field);
                             value = NormalizeCellValue(value);
-                            aitg.hni(row, column + i, false).SetValue(value);
+                            aitg.ResolveCell(row, column + i, false).SetValue(value);
                         }
                     }
                     return;
@@ -465,7 +465,7 @@ namespace Spreadsheet.Borders
                 {
                     object value = ComputeCellValue(null, null, sourceRows, true, summary, 0, null);
                     value = NormalizeCellValue(value);
-                    aitg.hni(row, column, false).SetValue(value);
+                    aitg.ResolveCell(row, column, false).SetValue(value);
                 }
             }
         }
@@ -613,7 +613,7 @@ namespace Spreadsheet.Borders
                 }
                 aitf.ogs = originY + aitw;
                 if (aitf.Rows().Count() == 0
-                    && (aitf.IsDirty() || aitf.Host.opd.hgi().kir() == (cnu.AlgorithmKind)5)
+                    && (aitf.IsDirty() || aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)5)
                     && (aitf.Item() == null || aitf.Item().Kind != (awt.AxisKind)1))
                     aitf.ogq = start + 1;
                 else
@@ -638,7 +638,7 @@ namespace Spreadsheet.Borders
                         aitf.EndY = aitf.ogs + 6;
                     else
                         aitf.EndY = aitf.ogs;
-                    if (!aitf.IsDirty() && (aitf.Host.opd.hgi().kir() == (cnu.AlgorithmKind)6 || aitf.Host.opd.hgi().kir() == (cnu.AlgorithmKind)8) || aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)1)
+                    if (!aitf.IsDirty() && (aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)6 || aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)8) || aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)1)
                         aitf.BaseIndex = start;
                     else
                         aitf.BaseIndex = start + 1;

@@ -170,7 +170,7 @@ namespace Spreadsheet.Borders
 			}
 			// The span drops to 0 only when it is still 1 and there are no headers, in addition to
 			// the document and host checks.
-			if (!document.IsDirty() && document.Host.opd.hgi().kir() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().GetCount() == 0)
+			if (!document.IsDirty() && document.Host.opd.BookName().kir() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().GetCount() == 0)
 				columnSpan = 0;
 		}
 		#endregion
@@ -185,7 +185,7 @@ namespace Spreadsheet.Borders
 			this.routes = new ArrayList();
 			this.columnHeaderLabels = new Hashtable();
 			document = conf;
-			worksheet = conf.Host.opd.hgk();
+			worksheet = conf.Host.opd.GetActiveSheet();
 			ClassifyWires(); 
 		}
 
@@ -891,18 +891,18 @@ namespace Spreadsheet.Borders
 					// Entry 0 is reused when present and created otherwise. The same pattern
 					// repeats for every entry written below.
 					if (shtContainer.rhd().Count > 1)
-						shtContainer.rhd().siu(1, shtContainer.rhd().Count - 1);
+						shtContainer.rhd().RemoveCellRange(1, shtContainer.rhd().Count - 1);
 					ae.Cell msPropriete = null;
 					Geometry3.Extent QBCourant = document.CombinedRange();
 					string msl = FormatLabelKey(true, forLang, QBCourant.RowStart, QBCourant.ColumnStart, QBCourant.RowEnd, QBCourant.ColumnEnd);
 					if (shtContainer.rhd().Count < 1)
 					{
-						shtContainer.rhd().sji(msl, true);
-						msPropriete = shtContainer.rhd().sis(0);
+						shtContainer.rhd().ParseAndAdd(msl, true);
+						msPropriete = shtContainer.rhd().Get(0);
 					}
 					else
 					{
-						msPropriete = shtContainer.rhd().sis(0);
+						msPropriete = shtContainer.rhd().Get(0);
 						msPropriete.sey(msl);
 					}
 					// The label range is the single row just above the combined range. sep gets
@@ -917,19 +917,19 @@ namespace Spreadsheet.Borders
 				{
 					// le cas template de nom seul a ete traite
 					if (shtContainer.rhd().Count > 1)
-						shtContainer.rhd().siu(1, shtContainer.rhd().Count - 1);
+						shtContainer.rhd().RemoveCellRange(1, shtContainer.rhd().Count - 1);
 					Geometry3.Extent QBCourant = document.CombinedRange();
 					Geometry3.Extent QBNom = document.SecondaryRange();
 					string msl = FormatLabelKey(true, forLang, QBCourant.RowStart, QBCourant.ColumnStart, QBCourant.RowEnd, QBCourant.ColumnEnd);
 					ae.Cell msPropriete = null;
 					if (shtContainer.rhd().Count < 1)
 					{
-						shtContainer.rhd().sji(msl, true);
-						msPropriete = shtContainer.rhd().sis(0);
+						shtContainer.rhd().ParseAndAdd(msl, true);
+						msPropriete = shtContainer.rhd().Get(0);
 					}
 					else
 					{
-						msPropriete = shtContainer.rhd().sis(0);
+						msPropriete = shtContainer.rhd().Get(0);
 						msPropriete.sey(msl);
 					}
 					msPropriete.sfb(FormatLabelKey(true, forLang, QBCourant.RowStart, QBNom.ColumnStart, QBCourant.RowEnd, QBNom.ColumnEnd));
@@ -1016,12 +1016,12 @@ namespace Spreadsheet.Borders
 					string msl2 = FormatLabelKey(true, forLang, QBCourant2.RowStart, QBCourant2.ColumnStart + j, QBCourant2.RowEnd, QBCourant2.ColumnStart + j);
 					if (iShift >= shtContainer.rhd().Count)
 					{
-						shtContainer.rhd().sji(msl2, true);
-						msPropriete1 = shtContainer.rhd().sis(iShift);
+						shtContainer.rhd().ParseAndAdd(msl2, true);
+						msPropriete1 = shtContainer.rhd().Get(iShift);
 					}
 					else
 					{
-						msPropriete1 = shtContainer.rhd().sis(iShift);
+						msPropriete1 = shtContainer.rhd().Get(iShift);
 						msPropriete1.sey(msl2);
 					}
 					// The name range skips its first row when columns exist, unless the only row
@@ -1103,7 +1103,7 @@ namespace Spreadsheet.Borders
 				}
 			}
 			if (shtContainer.rhd().Count > iShift)
-				shtContainer.rhd().siu(iShift, shtContainer.rhd().Count - iShift);
+				shtContainer.rhd().RemoveCellRange(iShift, shtContainer.rhd().Count - iShift);
 		}
 		#endregion
 
@@ -1175,7 +1175,7 @@ namespace Spreadsheet.Borders
 				{
 					// The row loop includes EndY, so it covers OriginY..EndY across OriginX..EndX.
 					for (int l1 = document.OriginY; l1 <= document.EndY; l1++)
-						document.Host.opd.hik(l1, document.OriginX, document.EndX);
+						document.Host.opd.ApplyRowStyle(l1, document.OriginX, document.EndX);
 				}
 			}
 		}

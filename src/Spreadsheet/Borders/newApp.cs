@@ -661,8 +661,6 @@ namespace Styles2 {
 
         internal States.AssemblyKind GetState() => state;
 
-        internal States.AssemblyKind ajbg() => state;
-
         /// <summary>
         /// The name of the table style (label), under the names the XML reader and writer use.
         /// </summary>

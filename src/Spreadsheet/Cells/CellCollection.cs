@@ -36,9 +36,7 @@ namespace Spreadsheet.Cells
 		internal Grid.Filters.ColumnFilter Get(int index) { return this.GetCell(index); }
 		internal Grid.Filters.ColumnFilter FilterAt(int index) { return this.GetCell(index); }
 		internal int Add(Grid.Filters.ColumnFilter filter) { return this.InsertCell(filter); }
-		internal int pcy(Grid.Filters.ColumnFilter filter) { return this.InsertCell(filter); }
 		internal Spreadsheet2.Range2 GetRange() { return this.GetOwner(); }
-		internal Spreadsheet2.Range2 pcu() { return this.GetOwner(); }
 
 		/// <summary>
 		/// Inserts before the first larger offset so the order holds. When the flag check skips the

@@ -45,12 +45,12 @@ namespace Spreadsheet.Export {
                 builder.AddDefaultFormats();
                 builder.AddDefaultBorders();
                 styles = siteBuilder.project.Worksheets().method_58();
-                style = styles.ngu(0);
+                style = styles.GetStyle(0);
                 // AddCell chooses the record list from HasSheetIndex. Style 0 is marked false here
                 // and style 15 true below.
                 style.SetSheetIndexFlag(false);
                 builder.AddCell(style, 0);
-                style = styles.ngu(15);
+                style = styles.GetStyle(15);
             }
             
             style.SetSheetIndexFlag(true);
@@ -59,7 +59,7 @@ namespace Spreadsheet.Export {
                 // Style 15 was already added above. Adding it again would make Hashtable.Add throw
                 // on the duplicate key.
                 if (i == 15) continue;
-                style = styles.ngu(i);
+                style = styles.GetStyle(i);
                 builder.AddCell(style, i);
             }
             

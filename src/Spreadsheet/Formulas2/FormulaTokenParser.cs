@@ -348,7 +348,7 @@ namespace Spreadsheet.Formulas2
 			}
 			else
 			{
-				anchor = cell.GetSheet().hni(row, column, false);
+				anchor = cell.GetSheet().ResolveCell(row, column, false);
 			}
 			if (anchor.GetFormulaInfo() == null || decodingSharedFormula)
 			{

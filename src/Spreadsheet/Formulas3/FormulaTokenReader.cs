@@ -232,7 +232,7 @@ namespace Spreadsheet.Formulas3
                 case 99:
                     if (length != 5)
                         return false;
-                    PokemonRecord record = workbook.GetNamedItems().mpo(BitConverter.ToUInt16(data, offset + 1) - 1);
+                    PokemonRecord record = workbook.GetNamedItems().GetAt(BitConverter.ToUInt16(data, offset + 1) - 1);
                     return TryReadNamedReference(workbook, target, BitConverter.ToUInt16(data, offset + 1) - 1, record.GetRawData());
                 // External-name token: sheet ref followed by a 1-based name index. Only names in
                 // the current workbook are followed; target still receives the sheet names.
@@ -249,7 +249,7 @@ namespace Spreadsheet.Formulas3
                     int nameIndex = BitConverter.ToUInt16(data, offset + 3) - 1;
                     if (bookIndex != workbook.method_36())
                         return false;
-                    PokemonRecord named = workbook.GetNamedItems().mpo(nameIndex);
+                    PokemonRecord named = workbook.GetNamedItems().GetAt(nameIndex);
                     return TryReadNamedReference(workbook, target, nameIndex, named.GetRawData());
                 default:
                     return false;

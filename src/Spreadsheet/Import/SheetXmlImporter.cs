@@ -83,9 +83,9 @@ namespace Spreadsheet.Import
 
 		internal static XmlDocument LoadXmlDocument(PackageArchive archive, string name)
 		{
-			ArchiveEntry entry = archive.lzf(name);
+			ArchiveEntry entry = archive.GetEntry(name);
 			int size = (int)entry.obw();
-			Stream inputStream = archive.lzg(entry);
+			Stream inputStream = archive.OpenEntry(entry);
 			byte[] array = new byte[size];
 			inputStream.Read(array, 0, size);
 			int offset = 0;
@@ -333,7 +333,7 @@ namespace Spreadsheet.Import
 				if (!color.IsEmpty)
 				{
 					writer.kud().sap(FillKind.Solid);
-					writer.kud().sau().kck(color);
+					writer.kud().sau().SetColor(color);
 				}
 			}
 			if (writer.ktz().GetVisible())
@@ -360,7 +360,7 @@ namespace Spreadsheet.Import
 				return null;
 			}
 			DrawingObject result = null;
-			ItemList items = book.mxd.hjn();
+			ItemList items = book.mxd.EnsureLinks();
 			XmlElement clientData = EnumTextMapper.FindChildElement(element, FeatureFlags.atbh(412070));
 			if (clientData != null)
 			{
@@ -377,7 +377,7 @@ namespace Spreadsheet.Import
 						{
 							int row = EnumTextMapper.ParseInt(rowText);
 							int column = EnumTextMapper.ParseInt(columnText);
-							NoteCollection notes = book.mxd.hgj();
+							NoteCollection notes = book.mxd.Drawings();
 							int count = notes.Count;
 							// A comment only binds to a note already present at the same row and
 							// column. With no such note the result stays null, and the element
@@ -488,7 +488,7 @@ namespace Spreadsheet.Import
 			byte[] data = readImageData(imageId);
 			if (data != null)
 			{
-				DrawingObject picture = book.mxd.hjn().vfg(ItemKind.Picture, Direction.FreeFloating, 0, 0, 0, 0, 0, 0, 0, 0, data);
+				DrawingObject picture = book.mxd.EnsureLinks().vfg(ItemKind.Picture, Direction.FreeFloating, 0, 0, 0, 0, 0, 0, 0, 0, data);
 				// The name joins both attribute values with a fixed separator. An absent attribute
 				// contributes an empty string, since C# concatenates null as empty.
 				book.mxd.hfj.ajew.Add(firstName + FeatureFlags.atbh(412352) + secondName);
@@ -508,12 +508,12 @@ namespace Spreadsheet.Import
 					// Relationship locations drop their first two characters and are placed under
 					// a fixed prefix. An unknown id or an absent archive entry gives null.
 					string path = FeatureFlags.atbh(412358) + relationship.Location.Substring(2);
-					ArchiveEntry entry = archive.lzf(path);
+					ArchiveEntry entry = archive.GetEntry(path);
 					if (entry == null)
 					{
 						return null;
 					}
-					Stream stream = archive.lzg(entry);
+					Stream stream = archive.OpenEntry(entry);
 					data = new byte[(int)entry.obw()];
 					stream.Read(data, 0, (int)entry.obw());
 				}
@@ -574,30 +574,30 @@ namespace Spreadsheet.Import
 				if (relationship != null)
 				{
 					dataPath = FeatureFlags.atbh(412422) + relationship.Location.Substring(2);
-					ArchiveEntry entry = archive.lzf(dataPath);
+					ArchiveEntry entry = archive.GetEntry(dataPath);
 					if (entry == null)
 					{
 						return null;
 					}
-					Stream stream = archive.lzg(entry);
+					Stream stream = archive.OpenEntry(entry);
 					data = new byte[(int)entry.obw()];
 					stream.Read(data, 0, (int)entry.obw());
 				}
 			}
-			int index = book.mxd.hht().WriteRow(1, 1, 1, 1, data);
-			MediaItem item = book.mxd.hht().GetItem(index);
+			int index = book.mxd.EnsurePivots().WriteRow(1, 1, 1, 1, data);
+			MediaItem item = book.mxd.EnsurePivots().GetItem(index);
 			// The embedded source is read from the archive and its file name is registered with
 			// the host. A missing source entry makes this method return null.
 			if (record.alco != null)
 			{
 				string sourcePath = record.alco;
 				sourcePath = FeatureFlags.atbh(412430) + sourcePath.Substring(2);
-				ArchiveEntry sourceEntry = archive.lzf(sourcePath);
+				ArchiveEntry sourceEntry = archive.GetEntry(sourcePath);
 				if (sourceEntry == null)
 				{
 					return null;
 				}
-				Stream sourceStream = archive.lzg(sourceEntry);
+				Stream sourceStream = archive.OpenEntry(sourceEntry);
 				byte[] sourceData = new byte[(int)sourceEntry.obw()];
 				sourceStream.Read(sourceData, 0, (int)sourceEntry.obw());
 				item.ParseData(sourceData);

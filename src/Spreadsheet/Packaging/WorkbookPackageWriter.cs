@@ -346,7 +346,7 @@ namespace Spreadsheet.Packaging {
 			foreach (ArchiveEntry entry in archive)
 			{
 				if ((entry.method_18()) || (entry.obz() == FeatureFlags.atbh(177204))) continue;
-				Stream entryStream = archive.lzg(entry);
+				Stream entryStream = archive.OpenEntry(entry);
 				byte[] buffer;
 				buffer = new byte[(int) (entry.obw())];
 				entryStream.Read(buffer, 0, (int) (entry.obw()));
@@ -360,7 +360,7 @@ namespace Spreadsheet.Packaging {
 				packageEntries.Add(new ExportHeader(FeatureFlags.atbh(177256), prefix + FeatureFlags.atbh(177276) + entry.obz()));
 			}
 			dataStream.Close();
-			archive.lzm();
+			archive.Close();
 			return true;
 		}
 		/// <summary>

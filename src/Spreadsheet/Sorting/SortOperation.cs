@@ -74,8 +74,8 @@ namespace Spreadsheet.Sorting
 			Range2 range = source as Range2;
 			if (range != null)
 			{
-				this.activeSheet = range.GetWorksheet().hgk();
-				this.worksheet = range.GetWorksheet().hgi();
+				this.activeSheet = range.GetWorksheet().GetActiveSheet();
+				this.worksheet = range.GetWorksheet().BookName();
 				return;
 			}
 			return;
@@ -391,7 +391,7 @@ namespace Spreadsheet.Sorting
 			// Otherwise a link already moved onto row R would match again and move a second time
 			// when R's own contents are written. The live ranges are updated only after every row
 			// is placed.
-			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().hid();
+			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().PageBreakSource();
 			Extent[] range = new Extent[cells.Count];
 			for (int k = 0; k < range.Length; k++)
 			{
@@ -475,7 +475,7 @@ namespace Spreadsheet.Sorting
 			{
 				return;
 			}
-			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().hid();
+			Spreadsheet9.RangeCollection cells = this.activeSheet.Sheet().PageBreakSource();
 			for (int i = 0; i < cells.Count; i++)
 			{
 				HyperlinkModel workingRange = cells.GetRangeAt(i);
@@ -961,7 +961,7 @@ namespace Spreadsheet.Sorting
 			}
 
             foreach (Cell sourceCell in cells)
-				this.CopyCellAdjustingColumns(sourceCell, this.activeSheet.hni(sourceCell.GetRow(), column, false));
+				this.CopyCellAdjustingColumns(sourceCell, this.activeSheet.ResolveCell(sourceCell.GetRow(), column, false));
 
 			return arrayList;
 		}

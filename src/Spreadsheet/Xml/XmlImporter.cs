@@ -428,7 +428,7 @@ namespace Spreadsheet.Xml
                         // The stored value is divided by 15, then scaled by PointsPerInch /
                         // PixelsPerInch before it is passed on.
                         height = (System.Convert.ToDouble(App.Xml.XmlHelper.GetInnerText(heightNodes[0])) / 15.0);
-                        handler.GetSheet().SheetData().hns(height * Styling2.CssValues.PointsPerInch / Styling2.CssValues.PixelsPerInch);
+                        handler.GetSheet().SheetData().RowHeight(height * Styling2.CssValues.PointsPerInch / Styling2.CssValues.PixelsPerInch);
                     }
                     XmlNodeList sizeNodes = option.GetElementsByTagName(FeatureFlags.atbh(192874));
                     // Convert.ToInt16 throws OverflowException above 32767.

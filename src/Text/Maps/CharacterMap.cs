@@ -35,14 +35,6 @@ namespace Text.Maps
 			base[charInfo.Character()] = charInfo;
 		}
 
-		/// <summary>
-		/// The glyph of a character, or the default entry when the font has none (GetEntryOrDefault).
-		/// </summary>
-		internal CharacterGlyph agfk(char ch)
-		{
-			return GetEntryOrDefault(ch);
-		}
-
 		public CharacterGlyph GetEntryOrDefault(char ch)
 		{
 			// A missing character falls back to the default entry. If no default was set, this

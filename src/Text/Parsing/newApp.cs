@@ -180,8 +180,6 @@ namespace Text.Parsing
         // well.
         internal void method_8(Stream value) { this.SetSource(value); }
 
-        internal Stream wnk() { return this.GetSource(); }
-
         internal ArrayList method_0() { return this.GetItems(); }
 
         public string GetName2()

@@ -381,8 +381,8 @@ namespace Web.Build
 
 		private bool IsExpressionFile(qr.FileRecord record)
 		{
-			ld.ArchiveEntry entry = resources.lzf(record.akrw);
-			Stream isStream = resources.lzg(entry);
+			ld.ArchiveEntry entry = resources.GetEntry(record.akrw);
+			Stream isStream = resources.OpenEntry(entry);
 			XmlDocument document = App.Xml.XmlHelper.LoadXmlFromStream(isStream);
 			isStream.Close();
 			if ((document.DocumentElement.LocalName == "TinyExpressions"))

@@ -25,8 +25,8 @@ namespace Web.Config
 		internal void WriteTo(XmlTextWriter ostream)
 		{
 			Settings4.PackageArchive archive = siteBuilder.resources;
-			ld.ArchiveEntry node = archive.lzf(options.mxt);
-			Stream isStream = archive.lzg(node);
+			ld.ArchiveEntry node = archive.GetEntry(options.mxt);
+			Stream isStream = archive.OpenEntry(node);
 			document = App.Xml.XmlHelper.LoadXmlFromStream(isStream);
 			isStream.Close();
 			UpdateRootAttributes();

@@ -191,7 +191,7 @@ namespace Workbook.Ptg
 					case 99:
 						{
 							if (length != 3 + 2) break;
-							App.Records2.PokemonRecord record = ap.GetNamedItems().mpo(BitConverter.ToUInt16(rawValidationData, offset + 1) - 1);
+							App.Records2.PokemonRecord record = ap.GetNamedItems().GetAt(BitConverter.ToUInt16(rawValidationData, offset + 1) - 1);
 							return ParseNamedRef(ap, token, BitConverter.ToUInt16(rawValidationData, offset + 1) - 1, record.GetRawData());
 						}
 					case 57:
@@ -209,7 +209,7 @@ namespace Workbook.Ptg
 							{
 								return false;
 							}
-							App.Records2.PokemonRecord name = ap.GetNamedItems().mpo(index);
+							App.Records2.PokemonRecord name = ap.GetNamedItems().GetAt(index);
 							return ParseNamedRef(ap, token, index, name.GetRawData());
 						}
 					case 58:

@@ -749,7 +749,7 @@ namespace Xml.Reading
                 parentIndex = (int)_doc.Styles[_parentName];
                 if (parentIndex < _workbook.method_58().Count)
                 {
-                    CellStyle parent = _workbook.method_58().ngu(parentIndex);
+                    CellStyle parent = _workbook.method_58().GetStyle(parentIndex);
                     style.CopyFrom(parent);
                     style.WriteStateFlags(0);
                     if (!_namedStyles)
@@ -820,7 +820,7 @@ namespace Xml.Reading
                 // last position.
                 if (style.StyleName() != null)
                 {
-                    index = _workbook.method_58().nhc(style);
+                    index = _workbook.method_58().InsertOrReplace(style);
                 }
                 else
                 {
@@ -830,7 +830,7 @@ namespace Xml.Reading
             }
             else
             {
-                index = _workbook.method_58().ngy(style, parentIndex);
+                index = _workbook.method_58().FindOrAddAfter(style, parentIndex);
             }
             // A later style with the same name overwrites the earlier index, so children read
             // after that point resolve to the newer style.

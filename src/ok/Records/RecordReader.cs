@@ -213,7 +213,7 @@ namespace ok.Records {
                     RecordSerializer.ReadPrefixedString(buffer, ref start));
             }
 
-            book.GetNamedItems().mpm(record, false);
+            book.GetNamedItems().AppendItem(record, false);
 
             if ((int)record.GetKind() == 0)
             {
@@ -315,7 +315,7 @@ namespace ok.Records {
                         Hashtable idMap = null;
                         string fileName = Path.GetFileName(settings.Location);
                         string idEntryName = FeatureFlags.atbh(402950) + fileName + FeatureFlags.atbh(403000);
-                        if (archive.lzh(idEntryName, false) != -1)
+                        if (archive.FindEntry(idEntryName, false) != -1)
                         {
                             XmlTextReader xmlReader;
 

@@ -63,7 +63,7 @@ namespace App.Export.Xml
 				xmlWriter.WriteAttributeString(FeatureFlags.atbh(619482),
 								FeatureFlags.atbh(619496),
 								null,
-								FeatureFlags.atbh(619532) + (entry.arar.hjw() + 1));
+								FeatureFlags.atbh(619532) + (entry.arar.Position() + 1));
 
 				WriteHeaders(entry);
 				WriteFooters(entry);

@@ -99,7 +99,7 @@ namespace App.Pdf.TrueTypeFonts
 
                 int code = (int)this.charMap.GetValueAt(i);
 
-                CharacterGlyph glyph = this.fontData.GlyphMap().agfk(c);
+                CharacterGlyph glyph = this.fontData.GlyphMap().GetEntryOrDefault(c);
 
                 // Advance is scaled to 1000 units per em, and invariant formatting keeps the
                 // output independent of the current culture.

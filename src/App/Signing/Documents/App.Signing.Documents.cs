@@ -51,7 +51,7 @@ namespace App.Signing.Documents
                 return;
             // Added before BuildTree so an XML declaration can set its Content.
             RawNode rawNode = new RawNode();
-            xmlDocument.Load(archive.lzg(entry));
+            xmlDocument.Load(archive.OpenEntry(entry));
             AddChild(rawNode);
             BuildTree(xmlDocument, rawNode);
         }

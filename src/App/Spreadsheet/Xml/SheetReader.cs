@@ -396,7 +396,7 @@ namespace App.Spreadsheet.Xml
                 // Every sheet of the workbook returned by kgg() gets the same width.
                 for (int i = 0; i < book.Count; i++)
                 {
-                    Worksheet2 sheet = book.GetSheet(i).hgk();
+                    Worksheet2 sheet = book.GetSheet(i).GetActiveSheet();
                     sheet.ApplyColumnWidth(width);
                 }
             }
@@ -414,7 +414,7 @@ namespace App.Spreadsheet.Xml
                 ArrayList names = new ArrayList();
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Formatting3.CellStyle style = cells.ngu(i);
+                    Formatting3.CellStyle style = cells.GetStyle(i);
                     if (style.StyleNameValue() != null)
                     {
                         names.Add(style.StyleNameValue());
@@ -498,7 +498,7 @@ namespace App.Spreadsheet.Xml
                         // method_52.
                         if (name.Equals(Config2.FeatureFlags.atbh(561482)))
                         {
-                            cells.ngv(0, style);
+                            cells.SetAt(0, style);
                             indexMap[i] = 0;
 
                             if (style.IsPropertiesSet() == false)
@@ -549,7 +549,7 @@ namespace App.Spreadsheet.Xml
                     Formatting3.CellStyle defaultStyle = new Formatting3.CellStyle(this.workbook);
                     defaultStyle.SetSheetIndexFlag(true);
                     defaultStyle.SetParentIndex(0);
-                    cells.ngv(15, defaultStyle);
+                    cells.SetAt(15, defaultStyle);
                 }
 
                 // Both tables are replaced on every build, so entries from an earlier read do not
@@ -583,7 +583,7 @@ namespace App.Spreadsheet.Xml
                     {
                         firstIndex = 0;
 
-                        cells.ngv(15, style);
+                        cells.SetAt(15, style);
                         // Reset after ApplyFormat, so it replaces the parent computed from
                         // Address0.
                         style.SetParentIndex(0);

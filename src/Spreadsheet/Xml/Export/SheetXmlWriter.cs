@@ -24,9 +24,9 @@ namespace Spreadsheet.Xml.Export
 			this.builder = exportBuilder;
 			// This is a capacity hint only. Hashtable rejects a negative capacity, so zero or less
 			// falls back to the default size.
-			if (this.sheet.SheetData().hrw(0) > 0)
+			if (this.sheet.SheetData().LastColumn(0) > 0)
 			{
-				this.columnLetters = new Hashtable(this.sheet.SheetData().hrw(0));
+				this.columnLetters = new Hashtable(this.sheet.SheetData().LastColumn(0));
 			}
 			else
 			{
@@ -785,7 +785,7 @@ namespace Spreadsheet.Xml.Export
 						}
 						for (int j = 0; j < valueFilters.Count; j++)
 						{
-							object obj = valueFilters.pez(j);
+							object obj = valueFilters.GetValue(j);
 							if (obj is App.Dates.DateSpec)
 							{
 								App.Dates.DateSpec dateSpec = (App.Dates.DateSpec)obj;
@@ -1485,9 +1485,9 @@ namespace Spreadsheet.Xml.Export
 			// and row 0 with last column 2 and row 9 give the letters for column 0 and "1", then
 			// the separator, then the letters for column 2 and "10". Otherwise a fixed placeholder
 			// reference is written.
-			if (this.sheet.SheetData().hrw(0) >= 0 && this.sheet.SheetData().hrs(0) >= 0)
+			if (this.sheet.SheetData().LastColumn(0) >= 0 && this.sheet.SheetData().GetLastRowIndexBefore(0) >= 0)
 			{
-				string text = SpreadsheetUtils.ToColumnLetters(this.sheet.SheetData().hrn()) + (this.sheet.SheetData().hrk() + 1) + FeatureFlags.atbh(473460) + SpreadsheetUtils.ToColumnLetters(this.sheet.SheetData().hrw(0)) + (this.sheet.SheetData().hrs(0) + 1);
+				string text = SpreadsheetUtils.ToColumnLetters(this.sheet.SheetData().FirstColumn()) + (this.sheet.SheetData().FirstRow() + 1) + FeatureFlags.atbh(473460) + SpreadsheetUtils.ToColumnLetters(this.sheet.SheetData().LastColumn(0)) + (this.sheet.SheetData().GetLastRowIndexBefore(0) + 1);
 				writer.WriteAttributeString(FeatureFlags.atbh(473466), text);
 			}
 			else
@@ -2071,12 +2071,12 @@ namespace Spreadsheet.Xml.Export
 			double num = 0.0;
 			// A zero width stays 0. Otherwise 5 / method_72 is added; with method_72 = 7 and a
 			// base of 8.43 this gives about 9.144.
-			if (this.sheet.SheetData().hrz().qup() != 0.0)
+			if (this.sheet.SheetData().GetColumns().qup() != 0.0)
 			{
-				num = this.sheet.SheetData().hrz().qup() + 5.0 / this.workbook.Worksheets().method_72();
+				num = this.sheet.SheetData().GetColumns().qup() + 5.0 / this.workbook.Worksheets().method_72();
 			}
 			writer.WriteAttributeString(FeatureFlags.atbh(475170), EnumTextMapper.FormatDouble(num));
-			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().hnr()));
+			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().RowHeight()));
 			if (!this.sheet.SheetData().hrx())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475240), FeatureFlags.atbh(475268));
@@ -2103,7 +2103,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			// A sheet with no columns writes nothing unless its default column (qum) passes
 			// method_18.
-			pk.ColumnCollection columns = this.sheet.SheetData().hrz();
+			pk.ColumnCollection columns = this.sheet.SheetData().GetColumns();
 			if (columns.Count == 0)
 			{
 				if (columns.qum == null || !columns.qum.method_18())

@@ -710,7 +710,7 @@ namespace Spreadsheet.Xml.Import
 							{
 								if (array[k] != -1)
 								{
-									Evaluation2.Cell ctg2 = this.worksheet.hni(this.row + j, this.column + k, false);
+									Evaluation2.Cell ctg2 = this.worksheet.ResolveCell(this.row + j, this.column + k, false);
 									ctg2.SetStoredStyleIndex(num2);
 									if (k == 0 && j == 0)
 									{
@@ -737,7 +737,7 @@ namespace Spreadsheet.Xml.Import
 						num3 = (int)obj;
 					}
 				}
-				ctg = this.worksheet.hni(this.row, this.column, false);
+				ctg = this.worksheet.ResolveCell(this.row, this.column, false);
 				ctg.SetStoredStyleIndex(num3);
 				bool flag2 = false;
 				try
@@ -902,7 +902,7 @@ namespace Spreadsheet.Xml.Import
 							{
 								if (l + m != 0)
 								{
-									this.worksheet.hni(this.row + l, this.column + m, false).SetStoredStyleIndex(ctg.GetStoredStyleIndex());
+									this.worksheet.ResolveCell(this.row + l, this.column + m, false).SetStoredStyleIndex(ctg.GetStoredStyleIndex());
 								}
 							}
 						}
@@ -1001,7 +1001,7 @@ namespace Spreadsheet.Xml.Import
 			{
 				if (ctg == null)
 				{
-					ctg = this.worksheet.hni(this.row, this.column, false);
+					ctg = this.worksheet.ResolveCell(this.row, this.column, false);
 				}
 				this.ApplyRichText(ctg, arrayList);
 			}
