@@ -667,48 +667,16 @@ namespace pi {
 	// The chart records, writers and readers call the members above by other names as well;
 	// each one below only forwards.
 
-	internal Color rwo() {
-		return this.GetForegroundColor();
-	}
-
 	public Color GetColor() {
 		return this.GetForegroundColor();
-	}
-
-	internal void rwp(Color value) {
-		this.SetForegroundColor(value);
-	}
-
-	internal void rwq(Color value) {
-		this.SetForegroundColorInternal(value);
 	}
 
 	internal Fills.ColorChoice rwi {
 		get { return this.color; }
 	}
 
-	internal PropertyBag rwn() {
-		return this.GetOrCreateProperties();
-	}
-
-	internal bool rxc() {
-		return this.IsVisible();
-	}
-
-	internal void rxd(bool value) {
-		this.SetVisible(value);
-	}
-
-	internal bool rxe() {
-		return this.IsAutomatic();
-	}
-
 	// The chart text records switch the automatic line on and off by this name.
 	internal void SetAuto(bool value) {
-		this.SetAutomatic(value);
-	}
-
-	internal void rxf(bool value) {
 		this.SetAutomatic(value);
 	}
 
@@ -724,41 +692,15 @@ namespace pi {
 		this.SetColorMode(value);
 	}
 
-	internal GradientSourceKind rwu() {
-		return this.GetGradientSourceKind();
-	}
-
 	internal GradientSourceKind GetLegacyDashStyle() {
 		return this.GetGradientSourceKind();
-	}
-
-	/// <summary>
-	/// The record readers set the legacy pattern without the side effects of the public setter.
-	/// </summary>
-	internal void rww(GradientSourceKind value) {
-		this.SetGradientSourceKindInternal(value);
-	}
-
-	internal AutomaticColorIndex rwx() {
-		return this.GetWeight();
 	}
 
 	internal AutomaticColorIndex GetLegacyWeight() {
 		return this.GetWeight();
 	}
 
-	internal void rwy(AutomaticColorIndex value) {
-		this.SetWeight(value);
-	}
-
-	internal double rwz() {
-		return this.GetWeightInPoints();
-	}
-
 	// rxa follows rwz: the map importer sets an arrow line's width in points with it.
-	internal void rxa(double value) {
-		this.SetWeightInPoints(value);
-	}
 
 	internal bool method_28() {
 		return this.IsWeightSet();
@@ -772,16 +714,8 @@ namespace pi {
 		return this.IsColorSet();
 	}
 
-	internal double rwr() {
-		return this.GetTransparency();
-	}
-
 	internal int GetAlphaPercent() {
 		return this.GetOpacityPercent();
-	}
-
-	internal Series2 rxg() {
-		return this.GetGradient();
 	}
 
 	internal void rxh(AreaFormatSource source) {

@@ -591,16 +591,6 @@ using ChartModel2 = bpr.ChartModel2;
 	// The chart record reader and writers (SheetProtocol/RecordDecoder, ChartExport, DesignerXml)
 	// use these short names; each is the member named in its comment.
 
-	/// <summary>GetText.</summary>
-	internal string rvq() {
-		return this.GetText();
-	}
-
-	/// <summary>SetText.</summary>
-	internal void rvs(string value) {
-		this.SetText(value);
-	}
-
 	/// <summary>
 	/// The position the chart layout gives the title before any manual move; X and Y less these
 	/// are the offsets the chart records store. Set by SetOrigin.
@@ -628,54 +618,9 @@ using ChartModel2 = bpr.ChartModel2;
 		}
 	}
 
-	/// <summary>IsHidden: the text is deleted.</summary>
-	internal bool rvy() {
-		return this.IsHidden();
-	}
-
 	/// <summary>IsHidden: a deleted title is not laid out.</summary>
 	internal bool GetScaleChanged() {
 		return this.IsHidden();
-	}
-
-	/// <summary>GetHorizontalAlignment.</summary>
-	internal LineStyle rvg() {
-		return this.GetHorizontalAlignment();
-	}
-
-	/// <summary>SetHorizontalAlignment.</summary>
-	internal void rvh(LineStyle value) {
-		this.SetHorizontalAlignment(value);
-	}
-
-	/// <summary>GetVerticalAlignment.</summary>
-	internal LineStyle rvi() {
-		return this.GetVerticalAlignment();
-	}
-
-	/// <summary>SetVerticalAlignment.</summary>
-	internal void rvj(LineStyle value) {
-		this.SetVerticalAlignment(value);
-	}
-
-	/// <summary>GetRotationAngle.</summary>
-	internal int rvk() {
-		return this.GetRotationAngle();
-	}
-
-	/// <summary>SetRotationAngle.</summary>
-	internal void rvl(int value) {
-		this.SetRotationAngle(value);
-	}
-
-	/// <summary>SetAlignmentKind.</summary>
-	internal void rwb(AlignmentKind value) {
-		this.SetAlignmentKind(value);
-	}
-
-	/// <summary>GetLinkedSource.</summary>
-	internal string rwd() {
-		return this.GetLinkedSource();
 	}
 
 	/// <summary>The linked source as compiled bytes (the linkedSource field).</summary>
@@ -701,11 +646,6 @@ using ChartModel2 = bpr.ChartModel2;
 	/// <summary>GetCharacterRuns.</summary>
 	internal ArrayList GetRichTextRuns() {
 		return this.GetCharacterRuns();
-	}
-
-	/// <summary>CopyFrom.</summary>
-	internal void rwc(AxisTitle source, DisplayState state) {
-		this.CopyFrom(source, state);
 	}
 
 	/// <summary>True when the overlay was given explicitly (the overlaySet field).</summary>

@@ -138,10 +138,5 @@ namespace bmg {
 	internal int method_39() {
 		return this.GetStyleIndex();
 	}
-
-	internal void rxj(CurrentControl source)
-	{
-		this.CopyFrom(source);
-	}
 }
 }

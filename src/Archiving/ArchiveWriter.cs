@@ -15,7 +15,7 @@ namespace Archiving
 		}
 		internal void AddEntry(string name, System.IO.Stream source)
 		{
-			ld.ArchiveEntry entry = this.zipStream.rdm(name);
+			ld.ArchiveEntry entry = this.zipStream.PutNextEntry(name);
 			// Entries are stamped with local time.
 			entry.method_5(System.DateTime.Now);
 			byte[] array = new byte[1024];
@@ -34,7 +34,7 @@ namespace Archiving
 		public void Finish()
 		{
 			this.zipStream.Flush();
-			this.zipStream.rdq();
+			this.zipStream.Finish();
 		}
 		public void SetCompressionLevel(int level)
 		{

@@ -521,7 +521,7 @@ namespace Arrays
 										break;
 									case System.TypeCode.DateTime:
 										list1.Add(o1);
-										list2.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o2, book.GetSettings().qqa()));
+										list2.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o2, book.GetSettings().Is1904DateSystem()));
 										break;
 								}
 								break;
@@ -529,12 +529,12 @@ namespace Arrays
 								switch (System.Type.GetTypeCode(o2.GetType()))
 								{
 									case System.TypeCode.Double:
-										list1.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o1, book.GetSettings().qqa()));
+										list1.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o1, book.GetSettings().Is1904DateSystem()));
 										list2.Add(o2);
 										break;
 									case System.TypeCode.DateTime:
-										list1.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o1, book.GetSettings().qqa()));
-										list2.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o2, book.GetSettings().qqa()));
+										list1.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o1, book.GetSettings().Is1904DateSystem()));
+										list2.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) o2, book.GetSettings().Is1904DateSystem()));
 										break;
 								}
 								break;
@@ -710,7 +710,7 @@ namespace Arrays
 					av3[i] = new object[o2.Length];
 					for (int j = 0; j < o2.Length; j++)
 					{
-						object o3 = Calc.MathOps.AbsoluteValue(o2.GetValue(j), book.GetSettings().qqa());
+						object o3 = Calc.MathOps.AbsoluteValue(o2.GetValue(j), book.GetSettings().Is1904DateSystem());
 						// The first error aborts the whole range and is returned alone.
 						if (o3 is bcm.ErrorValue)
 							return o3;

@@ -62,27 +62,27 @@ namespace ArrowShapes2
 					{
 						// Convert.ToInt32 throws for values out of Int32 range or not convertible,
 						// ending the draw.
-						adjust1 = Convert.ToInt32(option.iio());
+						adjust1 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjust2 = Convert.ToInt32(option.iio());
+						adjust2 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 329)
 					{
-						adjust3 = Convert.ToInt32(option.iio());
+						adjust3 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 330)
 					{
-						adjust4 = Convert.ToInt32(option.iio());
+						adjust4 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 331)
 					{
-						adjust5 = Convert.ToInt32(option.iio());
+						adjust5 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 332)
 					{
-						adjust6 = Convert.ToInt32(option.iio());
+						adjust6 = Convert.ToInt32(option.GetValue());
 					}
 				}
 				// A fresh array is built, so earlier definitions keep their own values.
@@ -103,7 +103,7 @@ namespace ArrowShapes2
 			{
 				this.ShapeData.GetLineStyle().method_3(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)51, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)51, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
 			base.vmethod_4();

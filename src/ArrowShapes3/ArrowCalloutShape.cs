@@ -72,47 +72,47 @@ namespace ArrowShapes3
 						{
 							// Convert.ToInt32 throws on a value outside the int range or on text
 							// that is not a number, which ends the draw.
-							adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-							adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
-							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).iio());
+							adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+							adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
+							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).GetValue());
 						}
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
 					{
-						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 						adjust3 = 18900;
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 					{
-						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 						adjust2 = 5400;
-						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 					{
 						adjust1 = 5400;
-						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
 				{
-					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust2 = 5400;
 					adjust3 = 18900;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
 				{
 					adjust1 = 5400;
-					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust3 = 18900;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
 				{
 					adjust1 = 5400;
 					adjust2 = 5400;
-					adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 				}
 				// The values are written back to the instance, so later draws with no options
 				// reuse them (see the constructor).
@@ -131,7 +131,7 @@ namespace ArrowShapes3
 				ihl.GetLineStyle().method_3(Color.White);
 			}
 			ShapeRenderer renderer;
-			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().igs(), ihl.GetOutlineStyle().igx(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
+			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
 			base.vmethod_4();
 		}

@@ -71,47 +71,47 @@ namespace ArrowShapesAlt
 						{
 							// Convert.ToInt32 throws when a value is out of the int range or is
 							// text that is not numeric.
-							adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-							adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
-							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).iio());
+							adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+							adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
+							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).GetValue());
 						}
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
 					{
-						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 						adjust3 = 2700;
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 					{
-						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 						adjust2 = 16200;
-						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
 					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 					{
 						adjust1 = 5400;
-						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
-						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).iio());
+						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
+						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
 				{
-					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust2 = 16200;
 					adjust3 = 2700;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
 				{
 					adjust1 = 5400;
-					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust3 = 2700;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
 				{
 					adjust1 = 5400;
 					adjust2 = 16200;
-					adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).iio());
+					adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 				}
 				ArrowCalloutVariantShape shape = this;
 				int[] values = new int[3];
@@ -128,7 +128,7 @@ namespace ArrowShapesAlt
 				ihl.GetLineStyle().method_3(Color.White);
 			}
 			ShapeRenderer renderer;
-			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon2, left, top, width, height, ihl.GetOutlineStyle().igs(), ihl.GetOutlineStyle().igx(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
+			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon2, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
 			base.vmethod_4();
 		}

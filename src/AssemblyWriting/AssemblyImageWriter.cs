@@ -42,16 +42,16 @@ namespace AssemblyWriting
 				wset.SetKeyData(sh.method_28());
 				wset.WriteTo(stream);
 			}
-			else if((xlsx.GetSettings().qrx()!=null) && (xlsx.GetSettings().qrx()!="")){
+			else if((xlsx.GetSettings().Password()!=null) && (xlsx.GetSettings().Password()!="")){
 				if((int)xlsx.method_12()==0)
 				{
 					Records4.DataRecord wset2=new Records4.DataRecord();
-					wset2.SetNameHash(xlsx.GetSettings().qrx());
+					wset2.SetNameHash(xlsx.GetSettings().Password());
 					wset2.WriteTo(stream);
 				}
 				else
 				{
-					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.GetSettings().qrx(), xlsx.method_12(), xlsx.method_14());
+					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.GetSettings().Password(), xlsx.method_12(), xlsx.method_14());
 					Records4.DataRecord wset2=new Records4.DataRecord();
 					wset2.SetTableEntry(pst);
 					wset2.WriteTo(stream);
@@ -316,7 +316,7 @@ namespace AssemblyWriting
 			{
 				for(int i=0; i<sh.method_39().Count; i++)
 				{
-					Links2.LinkTarget ro=sh.method_39().tzc(i);
+					Links2.LinkTarget ro=sh.method_39().GetLink(i);
 					Packets4.EntryPacket gz=new Packets4.EntryPacket();
 					gz.WriteEntry(ro, cellCount);
 					gz.SendTo(stream);
@@ -397,7 +397,7 @@ namespace AssemblyWriting
 
 			for(int i=0 ; i < headerlist.Count; i++)
 			{
-				Formatting3.CellStyle xfpl = headerlist.uch(i);
+				Formatting3.CellStyle xfpl = headerlist.GetStyle(i);
 				Packets.PacketBuilder nums = new Packets.PacketBuilder();
 				nums.WritePacket(xfpl, false, xlsx);
 				nums.WriteTo(stream);
@@ -418,7 +418,7 @@ namespace AssemblyWriting
 			naho.WriteTo(stream);
 			for( int i=0 ; i < nCount ; i++)
 			{
-				Groups2.Group cell = nlist.ubz(i);
+				Groups2.Group cell = nlist.GetGroup(i);
 				writeFOplos(cell, stream);
 			}
 		}
@@ -459,7 +459,7 @@ namespace AssemblyWriting
 			stream.WriteInt16Cast(0x008d);
 			stream.WriteInt16Cast(2);
 			// Kinds 0, 1 and 2 pass through and any other kind is written as 0.
-			switch(xlsxV.qql())
+			switch(xlsxV.GetObjectDisplay())
 			{
 				case (byu.ModuleKind)0:
 					stream.WriteInt16Cast(0x0);
@@ -476,7 +476,7 @@ namespace AssemblyWriting
 			}
 			stream.WriteInt16Cast(0x0022);
 			stream.WriteInt16Cast(2);
-			if(xlsxV.qqa())stream.WriteInt16Cast(1);
+			if(xlsxV.Is1904DateSystem())stream.WriteInt16Cast(1);
 			else stream.WriteInt16Cast(0);
 
 			stream.WriteInt16Cast(0x000e);
@@ -547,7 +547,7 @@ namespace AssemblyWriting
 			{
 				for(int i=0 ; i < rows.Count ; i++)
 				{
-					Links2.LinkTarget row=rows.tzc(i);
+					Links2.LinkTarget row=rows.GetLink(i);
 					if(row.IsKindOne==true)
 					{
 						break;

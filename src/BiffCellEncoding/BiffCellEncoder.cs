@@ -213,7 +213,7 @@ namespace BiffCellEncoding
 					}
 					else
 					{
-						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().qqa());
+						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().Is1904DateSystem());
 					}
 					// A whole value from 0 to 65535 fits a 3-byte token, a tag then a 2-byte
 					// unsigned value. Anything else, such as 0.5, takes a 9-byte token holding the

@@ -213,7 +213,7 @@ namespace BiffLegacyCellEncoding
 					}
 					else
 					{
-						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().qqa());
+						serial = SpreadsheetUtils.DateToDouble(dateTime, this.sheet.Book().GetWorkbook().GetSettings().Is1904DateSystem());
 					}
 					// A whole serial from 0 to 65535 takes 3 bytes, 30 and a 2-byte value. A
 					// fraction, a negative or a larger value takes 9 bytes, 31 and the double.

@@ -64,7 +64,7 @@ namespace Binding2
         {
             if (source.dataBinding != null)
             {
-                this.GetDataBinding().kkf(source.dataBinding);
+                this.GetDataBinding().CopyFrom(source.dataBinding);
             }
             if (source.viewBinding != null)
             {

@@ -123,7 +123,7 @@ namespace Bindings
 				{
 					break;
 				}
-				LinkTarget target = entries.tzc(index);
+				LinkTarget target = entries.GetLink(index);
 				if (target.IsKindOne)
 				{
 					kindOneIndex = index;

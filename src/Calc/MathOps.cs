@@ -154,13 +154,13 @@ namespace Calc
             //value type conversions
             n1 = 0.0;
             n2 = 0.0;
-            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().qqa());
+            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().Is1904DateSystem());
             // A non-double conversion result is returned as-is. val1's is returned before val2 is
             // converted.
             if (val1 is double)
             {
                 n1 = (double)val1;
-                val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().qqa());
+                val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().Is1904DateSystem());
                 if (val2 is double)
                 {
                     n2 = (double)val2;
@@ -200,12 +200,12 @@ namespace Calc
             double n2 = 0.0;
 
             //value type conversions
-            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().qqa());
+            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().Is1904DateSystem());
             // ConvertToDouble must return either an error value or a double, because the casts
             // below rely on it.
             if (val1 is bcm.ErrorValue) return val1;
             n1 = (double)val1;
-            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().qqa());
+            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().Is1904DateSystem());
             if (val2 is bcm.ErrorValue) return val2;
             n2 = (double)val2;
 
@@ -215,9 +215,9 @@ namespace Calc
         internal static object Divide(Metadata7.Workbook2 ds, object val1, object val2)
         {
             //value type conversions
-            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().qqa());
+            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().Is1904DateSystem());
             if (val1 is bcm.ErrorValue) return val1;
-            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().qqa());
+            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().Is1904DateSystem());
             if (val2 is bcm.ErrorValue) return val2;
             double n1 = (double)val1;
             double n2 = (double)val2;
@@ -249,7 +249,7 @@ namespace Calc
                             double n2 = (double)v2;
                             return (n1 == n2) ? true : false;
                         case TypeCode.DateTime:
-                            n2 = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)v2, ds.GetSettings().qqa());
+                            n2 = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)v2, ds.GetSettings().Is1904DateSystem());
                             return (n1 == n2) ? true : false;
                         case TypeCode.String:
                             var s2 = (string)v2;
@@ -264,7 +264,7 @@ namespace Calc
                                 try
                                 {
                                     var d2 = DateTime.Parse(s2);
-                                    n2 = App.Spreadsheet3.SpreadsheetUtils.DateToDouble(d2, ds.GetSettings().qqa());
+                                    n2 = App.Spreadsheet3.SpreadsheetUtils.DateToDouble(d2, ds.GetSettings().Is1904DateSystem());
                                     return (n1 == n2) ? true : false;
                                 }
                                 catch
@@ -345,7 +345,7 @@ namespace Calc
                     n = (double)val;
                     break;
                 case TypeCode.DateTime:
-                    n = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)val, ds.GetSettings().qqa());
+                    n = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)val, ds.GetSettings().Is1904DateSystem());
                     break;
                 case TypeCode.String:
                     return bcm.ErrorValue.Text;
@@ -362,9 +362,9 @@ namespace Calc
             double left;
             double right;
 
-            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().qqa());
+            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().Is1904DateSystem());
             if (val1 is bcm.ErrorValue) return val1;
-            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().qqa());
+            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().Is1904DateSystem());
             if (val2 is bcm.ErrorValue) return val2;
 
             left = (double)val1;
@@ -409,12 +409,12 @@ namespace Calc
 
         internal static object Truncate(object v1, object v2, Metadata7.Workbook2 ds)
         {
-            v1 = App.Formulas3.FormulaHelpers.ConvertToDouble(v1, ds.GetSettings().qqa());
+            v1 = App.Formulas3.FormulaHelpers.ConvertToDouble(v1, ds.GetSettings().Is1904DateSystem());
             if (!(v1 is double)) return v1;
 
             double m = (double)v1;
 
-            v2 = App.Formulas3.FormulaHelpers.ConvertToDouble(v2, ds.GetSettings().qqa());
+            v2 = App.Formulas3.FormulaHelpers.ConvertToDouble(v2, ds.GetSettings().Is1904DateSystem());
             if (!(v2 is double)) return v2;
 
             //fix 12.7 = 12.699999999999999
@@ -444,10 +444,10 @@ namespace Calc
 
         internal static object Round(object val1, object val2, Metadata7.Workbook2 ds)
         {
-            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().qqa());
+            val1 = App.Formulas3.FormulaHelpers.ConvertToDouble(val1, ds.GetSettings().Is1904DateSystem());
             if (!(val1 is double)) return val1;
 
-            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().qqa());
+            val2 = App.Formulas3.FormulaHelpers.ConvertToDouble(val2, ds.GetSettings().Is1904DateSystem());
             if (!(val2 is double)) return val2;
 
             // Digits are cut toward zero, so 2.9 means two places.
@@ -457,12 +457,12 @@ namespace Calc
 
         internal static object RoundUp(object v1, object v2, Metadata7.Workbook2 ds)
         {
-            v1 = App.Formulas3.FormulaHelpers.ConvertToDouble(v1, ds.GetSettings().qqa());
+            v1 = App.Formulas3.FormulaHelpers.ConvertToDouble(v1, ds.GetSettings().Is1904DateSystem());
             if (!(v1 is double)) return v1;
 
             double m = (double)v1;
 
-            v2 = App.Formulas3.FormulaHelpers.ConvertToDouble(v2, ds.GetSettings().qqa());
+            v2 = App.Formulas3.FormulaHelpers.ConvertToDouble(v2, ds.GetSettings().Is1904DateSystem());
             if (!(v2 is double)) return v2;
 
             int digits = (int)Conversions2.ValueConverter.ToDouble(v2);

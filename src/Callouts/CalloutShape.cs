@@ -154,7 +154,7 @@ namespace Callouts
 
 		private float OptionValue(int position)
 		{
-			return Convert.ToSingle(((ShapeOption)ihl.selection.iil[position]).iio());
+			return Convert.ToSingle(((ShapeOption)ihl.selection.iil[position]).GetValue());
 		}
 	}
 }

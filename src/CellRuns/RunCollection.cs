@@ -338,7 +338,7 @@ namespace CellRuns
             }
             for (int i = 0; i < conditions.Count; i++)
             {
-                Owners.ActionKey key = conditions.vyn(i);
+                Owners.ActionKey key = conditions.GetAt(i);
                 // Only conditions lying wholly inside the cleared range are removed. i-- keeps the
                 // index on the next item.
                 if (key.FirstRow() >= firstRow && key.LastRow() <= lastRow && key.FirstColumn() >= firstColumn && key.LastColumn() <= lastColumn)
@@ -368,10 +368,10 @@ namespace CellRuns
             }
             pk.ColumnCollection columns = this.document.GetCellStore();
             int column = cell.GetColumn();
-            int index = columns.qva(column);
+            int index = columns.IndexOf(column);
             if (index != -1)
             {
-                buu.CellFormatBuilder format = columns.quw(index);
+                buu.CellFormatBuilder format = columns.GetAt(index);
                 if (!format.method_10())
                 {
                     return;
@@ -978,15 +978,15 @@ namespace CellRuns
                 // copied source row before the copy.
                 for (int i = 0; i < sourceSheet.GetCellStore().Count; i++)
                 {
-                    buu.CellFormatBuilder format = sourceSheet.GetCellStore().quw(i);
+                    buu.CellFormatBuilder format = sourceSheet.GetCellStore().GetAt(i);
                     if (format.method_10())
                     {
-                        buu.CellFormatBuilder targetFormat = this.document.GetCellStore().qux(format.qvm());
+                        buu.CellFormatBuilder targetFormat = this.document.GetCellStore().Find(format.Index());
                         if (!format.qvw(targetFormat))
                         {
                             for (int k = 0; k < count; k++)
                             {
-                                sourceSheet.ResolveCell(sourceRow + k, format.qvm(), false);
+                                sourceSheet.ResolveCell(sourceRow + k, format.Index(), false);
                             }
                         }
                     }
@@ -1177,16 +1177,16 @@ namespace CellRuns
                 {
                     for (int i = 0; i < columns.Count; i++)
                     {
-                        buu.CellFormatBuilder format = columns.quw(i);
-                        if (format.qvm() >= range.ColumnStart)
+                        buu.CellFormatBuilder format = columns.GetAt(i);
+                        if (format.Index() >= range.ColumnStart)
                         {
                             // The column that will shift into this one, qvm - count, lies inside
                             // the shifted area. If it has no column format, the range cells of
                             // that column are given style 15 so they do not pick up this column's
                             // format after the shift.
-                            if (format.method_10() && range.ColumnStart + count <= format.qvm())
+                            if (format.method_10() && range.ColumnStart + count <= format.Index())
                             {
-                                int sourceColumn = format.qvm() - count;
+                                int sourceColumn = format.Index() - count;
                                 // Column formats are sorted with unique columns, so column qvm -
                                 // count can be at most count indices before i. The search is
                                 // limited to that window.
@@ -1199,17 +1199,17 @@ namespace CellRuns
                             // Cells created here carry this column's style before
                             // InsertColumnsInRange moves them to qvm + count. This is done only
                             // when that column's format differs and qvm + count does not pass 255.
-                            if (format.qvm() + count <= 255)
+                            if (format.Index() + count <= 255)
                             {
-                                index = columns.qvc(format.qvm() + count, i + 1, (i + count >= columns.Count) ? (columns.Count - 1) : (i + count));
+                                index = columns.qvc(format.Index() + count, i + 1, (i + count >= columns.Count) ? (columns.Count - 1) : (i + count));
                                 buu.CellFormatBuilder next = null;
                                 if (index != -1)
                                 {
-                                    next = columns.quw(index);
+                                    next = columns.GetAt(index);
                                 }
                                 if (!format.qvw(next))
                                 {
-                                    this.FillColumnStyles(range, format, format.qvm());
+                                    this.FillColumnStyles(range, format, format.Index());
                                 }
                             }
                         }
@@ -1385,32 +1385,32 @@ namespace CellRuns
                             // firstColumn, since formats are sorted by column.
                             for (int i = columns.Count - 1; i >= 0; i--)
                             {
-                                buu.CellFormatBuilder format = columns.quw(i);
-                                if (format.qvm() < firstColumn)
+                                buu.CellFormatBuilder format = columns.GetAt(i);
+                                if (format.Index() < firstColumn)
                                 {
                                     break;
                                 }
                                 if (format.method_10())
                                 {
-                                    if (format.qvm() > lastColumn)
+                                    if (format.Index() > lastColumn)
                                     {
                                         // A styled column right of the range will receive cells
                                         // from qvm - shift. If that column's format differs or is
                                         // missing, this column's cells in the range first get this
                                         // column's style.
-                                        int sourceColumn = format.qvm() - shift;
+                                        int sourceColumn = format.Index() - shift;
                                         int found = columns.qvc(sourceColumn, 0, i);
                                         if (found != -1)
                                         {
-                                            buu.CellFormatBuilder other = columns.quw(found);
+                                            buu.CellFormatBuilder other = columns.GetAt(found);
                                             if (!format.qvw(other))
                                             {
-                                                this.FillColumnStyles(range, format, format.qvm());
+                                                this.FillColumnStyles(range, format, format.Index());
                                             }
                                         }
                                         else
                                         {
-                                            this.FillColumnStyles(range, format, format.qvm());
+                                            this.FillColumnStyles(range, format, format.Index());
                                         }
                                     }
                                     // Cells from qvm + shift will move into this column. If that
@@ -1418,7 +1418,7 @@ namespace CellRuns
                                     // take this column's format. The search window [i, i + shift]
                                     // is capped at the last index.
                                     int limit = (i + shift < columns.Count) ? (i + shift) : (columns.Count - 1);
-                                    int targetColumn = format.qvm() + shift;
+                                    int targetColumn = format.Index() + shift;
                                     if (targetColumn <= 16383)
                                     {
                                         int targetIndex = columns.qvc(targetColumn, i, limit);
@@ -1428,7 +1428,7 @@ namespace CellRuns
                                         }
                                         else
                                         {
-                                            buu.CellFormatBuilder next = columns.quw(targetIndex);
+                                            buu.CellFormatBuilder next = columns.GetAt(targetIndex);
                                             if (!next.method_10())
                                             {
                                                 this.FillColumnStyles(range, null, targetColumn);

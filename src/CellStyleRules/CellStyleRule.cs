@@ -29,7 +29,7 @@ namespace CellStyleRules
             afe.Workbook2 workbook = sheet.Book();
             if (this.ruleIndex >= 0 && this.ruleIndex < workbook.method_56().Count)
             {
-                Formatting3.CellStyle ruleStyle = workbook.method_56().uch(this.ruleIndex);
+                Formatting3.CellStyle ruleStyle = workbook.method_56().GetStyle(this.ruleIndex);
                 Formatting3.CellStyle cellStyle = null;
                 int styleIndex = sheet.SheetData().ResolveCellIndex(cell, 0, 0);
                 // A result of -1 takes the style from lgp instead of looking one up by index.

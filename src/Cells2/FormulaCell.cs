@@ -325,7 +325,7 @@ namespace Cells2
         /// </summary>
         internal void CopyFrom(FormulaCell source, DisplayState state)
         {
-            this.kut(source, state);
+            this.CopyBaseFrom(source, state);
             this.flagBits = source.flagBits;
             this.isArrayFormula = source.isArrayFormula;
             this.formulaBytes = CellFormulaService.ConvertValue(source.method_25(), this.method_25(), source.formulaBytes, 0, 0, 0);

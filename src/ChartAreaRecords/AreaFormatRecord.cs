@@ -49,7 +49,7 @@ namespace ChartAreaRecords
 
 			// When rxc is false the record falls back to the automatic default and returns before
 			// any color is read.
-			if (!_info.rxc())
+			if (!_info.IsVisible())
 			{
 				this.Payload[4] = 5;
 				this.Payload[6] = 255;
@@ -60,34 +60,34 @@ namespace ChartAreaRecords
 			}
 
 			// fill_color - foreground color
-			if (!Drawing.ColorHelper.IsEmpty(_info.rwo()))
+			if (!Drawing.ColorHelper.IsEmpty(_info.GetForegroundColor()))
 			{
 				// An exact palette match uses its own index. Otherwise the nearest entry's index
 				// is used, but the exact RGB is still written.
-				int pixel = _gtable.IndexOf(_info.rwo());
+				int pixel = _gtable.IndexOf(_info.GetForegroundColor());
 				if (pixel != -1)
 				{
 					//Exact color found	
-					this.Payload[0] = _info.rwo().R;
-					this.Payload[1] = _info.rwo().G;
-					this.Payload[2] = _info.rwo().B;
+					this.Payload[0] = _info.GetForegroundColor().R;
+					this.Payload[1] = _info.GetForegroundColor().G;
+					this.Payload[2] = _info.GetForegroundColor().B;
 					this.Payload[10] = (byte) pixel;
 					this.Payload[8] = 0;
 				} 
 				else 
 				{	//Nearest color used.	
-					Color c = _info.rwo();
+					Color c = _info.GetForegroundColor();
 					pixel = _gtable.FindNearestIndex(c.R, c.G, c.B);
-					this.Payload[0] = _info.rwo().R;
-					this.Payload[1] = _info.rwo().G;
-					this.Payload[2] = _info.rwo().B;
+					this.Payload[0] = _info.GetForegroundColor().R;
+					this.Payload[1] = _info.GetForegroundColor().G;
+					this.Payload[2] = _info.GetForegroundColor().B;
 					this.Payload[10] = (byte) pixel;
 					this.Payload[8] = 0;
 				}
 			} 
 			else 
 			{
-				if (info.rxe())
+				if (info.IsAutomatic())
 				{
 					this.Payload[0] = 0;
 					this.Payload[1] = 0;
@@ -104,20 +104,20 @@ namespace ChartAreaRecords
 				}
 			}
 			
-			this.Payload[4] = (byte)_info.rwu();
-			if (_info.rwx() == ajo.AutomaticColorIndex.Hairline)
+			this.Payload[4] = (byte)_info.GetGradientSourceKind();
+			if (_info.GetWeight() == ajo.AutomaticColorIndex.Hairline)
 			{
 				this.Payload[6] = 255;
 				this.Payload[7] = 255;
 			}
 			else 
 			{
-				this.Payload[6] = (byte)_info.rwx();
+				this.Payload[6] = (byte)_info.GetWeight();
 				this.Payload[7] = 0;
 			}
 
 			// Bit 0 of byte 8 always ends up mirroring rxe, whatever the color branches set.
-			if (_info.rxe())
+			if (_info.IsAutomatic())
 				this.Payload[8] |= 1;
 			else 
 				this.Payload[8] &= 255 - 1;
@@ -132,16 +132,16 @@ namespace ChartAreaRecords
 			this._info = info;
 
 			// fill_color - foreground color
-			if (!Drawing.ColorHelper.IsEmpty(_info.rwo()))
+			if (!Drawing.ColorHelper.IsEmpty(_info.GetForegroundColor()))
 			{	
-				Color col = _info.rwo();
+				Color col = _info.GetForegroundColor();
 				int pixel = _gtable.IndexOf(col);
 				if (pixel != -1)
 				{
 					//Exact color found	
-					this.Payload[0] = _info.rwo().R;
-					this.Payload[1] = _info.rwo().G;
-					this.Payload[2] = _info.rwo().B;
+					this.Payload[0] = _info.GetForegroundColor().R;
+					this.Payload[1] = _info.GetForegroundColor().G;
+					this.Payload[2] = _info.GetForegroundColor().B;
 					this.Payload[10] = (byte)pixel;
 					// Keeps only the low three flag bits before flag may replace the byte.
 					this.Payload[8] &= 7;
@@ -155,9 +155,9 @@ namespace ChartAreaRecords
 					// values.
 					if (pixel != -1)
 					{
-						this.Payload[0] = _info.rwo().R;
-						this.Payload[1] = _info.rwo().G;
-						this.Payload[2] = _info.rwo().B;
+						this.Payload[0] = _info.GetForegroundColor().R;
+						this.Payload[1] = _info.GetForegroundColor().G;
+						this.Payload[2] = _info.GetForegroundColor().B;
 						this.Payload[10] = (byte)pixel;
 						this.Payload[8] &= 7;
 						if (flag)
@@ -174,8 +174,8 @@ namespace ChartAreaRecords
 				this.Payload[8] = 9;
 			} 
 
-			this.Payload[4] = (byte)_info.rwu();
-			if (!_info.rxc()) 
+			this.Payload[4] = (byte)_info.GetGradientSourceKind();
+			if (!_info.IsVisible()) 
 			{
 				this.Payload[4] = 5;
 				if (flag)
@@ -190,17 +190,17 @@ namespace ChartAreaRecords
 					this.Payload[8] = 4;
 			}
 			
-			if(_info.rwx() == ajo.AutomaticColorIndex.Hairline)
+			if(_info.GetWeight() == ajo.AutomaticColorIndex.Hairline)
 			{
 				this.Payload[6] = 255;
 				this.Payload[7] = 255;
 			}
 			else 
 			{
-				this.Payload[6] = (byte)_info.rwx();
+				this.Payload[6] = (byte)_info.GetWeight();
 				this.Payload[7] = 0;
 			}
-			if (_info.rxe())
+			if (_info.IsAutomatic())
 				this.Payload[8] |= 1;
 			else 
 				this.Payload[8] &= 255 - 1;

@@ -112,7 +112,7 @@ namespace ChartData2
                     // Unlike LegendEntry, the copied series style also gets this Appearance call.
                     _texts.Appearance.SetOpaque(true);
 
-                    Packets.Placement.PlacementInfo charFormat = _mainGraphics.rke(_index);
+                    Packets.Placement.PlacementInfo charFormat = _mainGraphics.FindSeriesFormat(_index);
 
                     if (charFormat != null)
                     {

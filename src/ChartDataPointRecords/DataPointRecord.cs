@@ -51,50 +51,50 @@ namespace ChartDataPointRecords
 			// Keeps only the low three bits of byte 25 before the flags below are added.
 			this.Payload[25] &= 7;
 
-			if (info.sph())
+			if (info.ShowPercentage())
 				this.Payload[25] |= 16;
 
-			if (info.spb())
+			if (info.ShowValue())
 				this.Payload[24] |= 4;
 
 			// Bit 64 follows spt when rgz passes IsInRange0To5, and spn otherwise.
-			if (App.Windows.WindowCollection.IsInRange0To5(info.ryt().rgz()))
+			if (App.Windows.WindowCollection.IsInRange0To5(info.GetChart().GetChartType()))
 			{
-				if (info.spt())
+				if (info.ShowSeriesName())
 					this.Payload[25] |= 64;
 			}
-			else if (info.spn())
+			else if (info.ShowCategoryName())
 				this.Payload[25] |= 64;
 
-			if (info.spl())
+			if (info.ShowBubbleSize())
 				this.Payload[25] |= 32;
 
-			if (info.sph() && info.spn())
+			if (info.ShowPercentage() && info.ShowCategoryName())
 				this.Payload[25] |= 8;
 
 			// These masks remove bits set above, e.g. 19 keeps only 1, 2 and 16 of byte 25, and
 			// 251 clears bit 4 of byte 24.
 			if (info.method_62())
 			{
-				if (info.sph())
+				if (info.ShowPercentage())
 				{
 					this.Payload[25] &= 19;
 					this.Payload[24] &= 251;
 				}
-				else if (info.spl())
+				else if (info.ShowBubbleSize())
 				{
-					if (info.spb())
+					if (info.ShowValue())
 						this.Payload[25] &= 15;
-					else if (info.spn())
+					else if (info.ShowCategoryName())
 						this.Payload[25] &= 79;
 					else
 						this.Payload[25] &= 47;
 				}
-				else if (info.spb())
+				else if (info.ShowValue())
 					this.Payload[25] &= 15;
 			}
 
-			if (info.spx())
+			if (info.ShowLegendKey())
 				this.Payload[24] |= 2;
 
 			// Placement codes are ORed onto the 48 set by WriteSeriesText, e.g. Center gives 48 |
@@ -102,7 +102,7 @@ namespace ChartDataPointRecords
 			if (!info.sny)
 			{
 				// Label placement
-				switch (info.squ())
+				switch (info.GetPosition())
 				{
 					case bdb.DataKind.Center:
 						this.Payload[28] |= 3;
@@ -166,7 +166,7 @@ namespace ChartDataPointRecords
 			this.Payload[24] = 145;
 
 			// Horizontal alignment
-			switch (info.sod())
+			switch (info.GetAlignment())
 			{
 				case rv.LineStyle.Center:
 					this.Payload[0] = 2;
@@ -186,7 +186,7 @@ namespace ChartDataPointRecords
 			}
 
 			// Vertical alignment
-			switch (info.sof())
+			switch (info.GetAnchor())
 			{
 				case rv.LineStyle.Bottom:  
 					this.Payload[1] = 3;
@@ -211,7 +211,7 @@ namespace ChartDataPointRecords
 			{
 				this.Payload[24] &= 239;
 			}
-			else if (info.sob()) 
+			else if (info.IsDeleted()) 
 			{
 				this.Payload[24] |= 64;
 			}
@@ -225,17 +225,17 @@ namespace ChartDataPointRecords
 			
 			// Negative rotation is stored as 90 plus its size, e.g. -30 gives 120; 0..90 is stored
 			// as is.
-			if (info.soj() >= 0)
-				this.Payload[30] = (byte)info.soj();
+			if (info.GetRotation() >= 0)
+				this.Payload[30] = (byte)info.GetRotation();
 			else 
-				this.Payload[30] = (byte)((90) - info.soj());
+				this.Payload[30] = (byte)((90) - info.GetRotation());
 
 			// Bytes 28 and 29 are reset here, before the reading order bits are added.
 			this.Payload[28]= (48);
 			this.Payload[29]= (16);
 
 			// Reading order
-			switch (info.sor())
+			switch (info.GetReadingOrder())
 			{
 				case jf.AlignmentKind.LeftToRight:
 					this.Payload[29] |= 64;
@@ -273,7 +273,7 @@ namespace ChartDataPointRecords
 			}
 			
 			// Horizontal alignment
-			switch (info.rvg())
+			switch (info.GetHorizontalAlignment())
 			{
 				case rv.LineStyle.Center:
 					this.Payload[0] = 2;
@@ -293,7 +293,7 @@ namespace ChartDataPointRecords
 			}
 
 			// Vertical alignment
-			switch (info.rvi())
+			switch (info.GetVerticalAlignment())
 			{
 				case rv.LineStyle.Bottom:  
 					this.Payload[1] = 3;
@@ -314,11 +314,11 @@ namespace ChartDataPointRecords
 
 			BuildFormatArray(info);
 
-			if (info.rvq() != null && info.rvq() != "")
+			if (info.GetText() != null && info.GetText() != "")
 			{
 				this.Payload[24] &= 239;
 			}
-			else if (info.rvy()) 
+			else if (info.IsHidden()) 
 			{
 				this.Payload[24] |= 64;
 			}
@@ -327,15 +327,15 @@ namespace ChartDataPointRecords
 				this.Payload[24] |= 16;
 			}
 			
-			if (info.rvk() >= 0)
-				this.Payload[30] = (byte)info.rvk();
+			if (info.GetRotationAngle() >= 0)
+				this.Payload[30] = (byte)info.GetRotationAngle();
 			else 
-				this.Payload[30] = (byte)((90) - info.rvk());
+				this.Payload[30] = (byte)((90) - info.GetRotationAngle());
 
 			this.Payload[28]= (48);
 
 			// If either check is false, byte 28 becomes 48 | 10 = 58.
-			if (!info.method_17() || !info.rzg()) {
+			if (!info.method_17() || !info.IsAutoSize()) {
 				this.Payload[28] |= 10;
 			}
 
@@ -419,7 +419,7 @@ namespace ChartDataPointRecords
 
 			this.Payload[28]= (48);
 
-			if (!info.method_17() || !info.rzg()) {
+			if (!info.method_17() || !info.IsAutoSize()) {
 				this.Payload[28] |= 10;
 			}
 
@@ -444,7 +444,7 @@ namespace ChartDataPointRecords
 		internal int[] BuildFormatArray(bgt.FontInfo2 info)
 		{
 			WriteFillColor(info.ryz());
-			ApplyPlacement(info.rzb());
+			ApplyPlacement(info.GetBackgroundMode());
 
 			// result[0] is 525 when byte 2 is 1 and 269 otherwise. result[4] is the high nibble of
 			// byte 29, e.g. 16 | 64 = 80 gives 5.

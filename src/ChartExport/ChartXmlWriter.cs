@@ -75,7 +75,7 @@ namespace ChartExport {
 			this.writeOptions = writeOptions;
 			this.sheetChart = sheetChart;
 			this.documentName = documentName;
-			chart = sheetChart.rdt();
+			chart = sheetChart.GetChart();
 			shapeIds = new Hashtable();
 			axisOffsets = new double[4][];
 			canvas = ChartExport3.ChartImageExporter.BuildChart(chart);
@@ -116,12 +116,12 @@ namespace ChartExport {
 		{
 			chartWidth = sheetChart.kwo();
 			chartHeight = sheetChart.kww();
-			chartType = chart.rgz();
+			chartType = chart.GetChartType();
 			hasDepth = chart.rjn();
 			// The chart's dimensions and type are captured before the writer is created. The rin
 			// call comes before any shape is written, and Export calls rim(false) once everything
 			// has been written.
-			chart.rin(false, false);
+			chart.RefreshChart(false, false);
 		}
 		/// <summary>
 		/// Ordering matters here. Every shape must be written and registered in shapeIds before
@@ -190,13 +190,13 @@ namespace ChartExport {
 			// WriteCategoryAxisShape and WriteValueAxisShape emit categoryReference and
 			// valueReference. Each is null when the labels have no format text or produce no
 			// nodes.
-			categoryReference = WriteDataRanges(chart.rhj().TickLabels);
-			valueReference = WriteDataRanges(chart.rhk().TickLabels);
+			categoryReference = WriteDataRanges(chart.GetCategoryAxis().TickLabels);
+			valueReference = WriteDataRanges(chart.GetValueAxis().TickLabels);
 			// The series range is only written for charts with depth. seriesReference is left
 			// unchanged otherwise.
-			if (chart.rjn()) seriesReference = WriteDataRanges(chart.rhn().TickLabels);
+			if (chart.rjn()) seriesReference = WriteDataRanges(chart.GetSeriesAxis().TickLabels);
 			WriteChartAreaShape();
-			WriteTitleShape(chart.rhe(), titleKey);
+			WriteTitleShape(chart.GetTitle(), titleKey);
 			WriteLegendShape();
 			WritePlotAreaShape();
 			WriteAxisShapes();
@@ -207,16 +207,16 @@ namespace ChartExport {
 		}
 		private void WriteChartAreaShape()
 		{
-			System.Drawing.Color color = chart.rhi().ryx().kjv();
-			pi.AreaFormatSource border = chart.rhi().ryv();
-			chart.rhi().ryx().kkb().sao();
+			System.Drawing.Color color = chart.GetChartArea().GetArea().GetForegroundColor();
+			pi.AreaFormatSource border = chart.GetChartArea().GetLine();
+			chart.GetChartArea().GetArea().GetFill().GetFillKind();
 			writer.WriteStartElement(Strings.atbh(160192));
 			// Ids are the shared prefix plus a pre-incremented counter, so every shape gets a new
 			// number. The same expression without the increment is registered below. Hashtable.Add
 			// throws on a duplicate key, so each key can be registered only once per export.
 			writer.WriteAttributeString(Strings.atbh(160218), Strings.atbh(160232), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160244), Strings.atbh(160258), null, Strings.atbh(160274));
-			WriteFill(color, border, chart.rhi().ryx().kkb());
+			WriteFill(color, border, chart.GetChartArea().GetArea().GetFill());
 			writer.WriteEndElement();
 			shapeIds.Add(chartAreaKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -227,12 +227,12 @@ namespace ChartExport {
 			if (HasTitleText(title))
 			{
 				CellFormat font = title.Font;
-				pi.AreaFormatSource border = title.ryv();
-				System.Drawing.Color color = title.ryx().kjv();
+				pi.AreaFormatSource border = title.GetLine();
+				System.Drawing.Color color = title.GetArea().GetForegroundColor();
 				writer.WriteStartElement(Strings.atbh(160288));
 				writer.WriteAttributeString(Strings.atbh(160314), Strings.atbh(160328), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160340), Strings.atbh(160354), null, Strings.atbh(160370));
-				WriteFill(color, border, title.ryx().kkb());
+				WriteFill(color, border, title.GetArea().GetFill());
 				WriteFont(font);
 				writer.WriteEndElement();
 				shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
@@ -242,33 +242,33 @@ namespace ChartExport {
 		{
 			// Must agree with the check in WriteLegend, which looks up legendKey under the same
 			// condition.
-			if (!chart.rhx()) return;
-			ScalableForm legend = chart.rhr();
-			System.Drawing.Color color = legend.ryx().kjv();
-			pi.AreaFormatSource border = legend.ryv();
+			if (!chart.HasLegend()) return;
+			ScalableForm legend = chart.GetLegend();
+			System.Drawing.Color color = legend.GetArea().GetForegroundColor();
+			pi.AreaFormatSource border = legend.GetLine();
 			CellFormat font = legend.Font;
 			writer.WriteStartElement(Strings.atbh(160384));
 			writer.WriteAttributeString(Strings.atbh(160410), Strings.atbh(160424), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160436), Strings.atbh(160450), null, Strings.atbh(160466));
-			if (chart.rhr().method_17())
+			if (chart.GetLegend().method_17())
 			{
 				writer.WriteStartElement(Strings.atbh(160480));
 				writer.WriteAttributeString(Strings.atbh(160528), Strings.atbh(160542), null, Strings.atbh(160572));
 				writer.WriteEndElement();
 			}
-			WriteFill(color, border, legend.ryx().kkb());
+			WriteFill(color, border, legend.GetArea().GetFill());
 			WriteFont(font);
 			writer.WriteEndElement();
 			shapeIds.Add(legendKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
 		private void WritePlotAreaShape()
 		{
-			bgt.FontInfo2 plotArea = chart.rhh();
+			bgt.FontInfo2 plotArea = chart.GetPlotArea();
 			writer.WriteStartElement(Strings.atbh(160584));
 			writer.WriteAttributeString(Strings.atbh(160610), Strings.atbh(160624), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160636), Strings.atbh(160650), null, Strings.atbh(160666));
 			WritePlotOptions();
-			WriteFill(chart.rhh().ryx().kjv(), chart.rhh().ryv(), plotArea.ryx().kkb());
+			WriteFill(chart.GetPlotArea().GetArea().GetForegroundColor(), chart.GetPlotArea().GetLine(), plotArea.GetArea().GetFill());
 			writer.WriteEndElement();
 			shapeIds.Add(plotAreaKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -281,34 +281,34 @@ namespace ChartExport {
 			int seriesCount = canvas.NSeries.Count;
 			for (int seriesIndex = 0; seriesIndex < seriesCount; seriesIndex++)
 			{
-				ae.Cell series = chart.rhd().Get(seriesIndex);
+				ae.Cell series = chart.GetSeriesCollection().Get(seriesIndex);
 				writer.WriteStartElement(Strings.atbh(160680));
 				writer.WriteAttributeString(Strings.atbh(160706), Strings.atbh(160720), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160732), Strings.atbh(160746), null, Strings.atbh(160762));
 				writer.WriteStartElement(Strings.atbh(160776));
 				if (series.shl() != 0) writer.WriteAttributeString(Strings.atbh(160824), Strings.atbh(160838), null, series.shl().ToString());
 				if (series.sie() != 0) writer.WriteAttributeString(Strings.atbh(160866), Strings.atbh(160880), null, series.sie().ToString());
-				string categoryType = GetCategoryTypeName(series.sfm());
+				string categoryType = GetCategoryTypeName(series.GetDirectionFlags());
 				if (categoryType != null) writer.WriteAttributeString(Strings.atbh(160904), Strings.atbh(160918), null, categoryType);
-				string kindText = ValueConverter.DescribeKindWithIndex(series.sfz().skb(), series.sim());
+				string kindText = ValueConverter.DescribeKindWithIndex(series.GetMarker().GetStyleKind(), series.GetPlotOrder());
 				if (kindText != Strings.atbh(160942)) writer.WriteAttributeString(Strings.atbh(160964), Strings.atbh(160978), null, kindText);
 				// The border width is only written for a defined, non-zero border style. The same
 				// converted width goes to two attributes with their own suffixes.
-				if (series.sfz().skb() != fr.BorderStyle2.Undefined && series.sfz().skb() != 0)
+				if (series.GetMarker().GetStyleKind() != fr.BorderStyle2.Undefined && series.GetMarker().GetStyleKind() != 0)
 				{
 					writer.WriteAttributeString(Strings.atbh(161004), Strings.atbh(161018), null, Strings.atbh(161044));
-					writer.WriteAttributeString(Strings.atbh(161072), Strings.atbh(161086), null, ValueConverter.PixelsToCentimeters(series.sfz().ske()).ToString() + Strings.atbh(161114));
-					writer.WriteAttributeString(Strings.atbh(161122), Strings.atbh(161136), null, ValueConverter.PixelsToCentimeters(series.sfz().ske()).ToString() + Strings.atbh(161166));
+					writer.WriteAttributeString(Strings.atbh(161072), Strings.atbh(161086), null, ValueConverter.PixelsToCentimeters(series.GetMarker().GetFontSize()).ToString() + Strings.atbh(161114));
+					writer.WriteAttributeString(Strings.atbh(161122), Strings.atbh(161136), null, ValueConverter.PixelsToCentimeters(series.GetMarker().GetFontSize()).ToString() + Strings.atbh(161166));
 				}
-				if (series.sfs().spb() && series.sfs().sph()) writer.WriteAttributeString(Strings.atbh(161174), Strings.atbh(161188), null, Strings.atbh(161226)); else if (series.sfs().spb()) writer.WriteAttributeString(Strings.atbh(161270), Strings.atbh(161284), null, Strings.atbh(161322)); else if (series.sfs().sph()) writer.WriteAttributeString(Strings.atbh(161336), Strings.atbh(161350), null, Strings.atbh(161388));
-				if (!series.sfs().sny && series.sfs().squ() != bdb.DataKind.None)
+				if (series.GetDataLabels().ShowValue() && series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161174), Strings.atbh(161188), null, Strings.atbh(161226)); else if (series.GetDataLabels().ShowValue()) writer.WriteAttributeString(Strings.atbh(161270), Strings.atbh(161284), null, Strings.atbh(161322)); else if (series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161336), Strings.atbh(161350), null, Strings.atbh(161388));
+				if (!series.GetDataLabels().sny && series.GetDataLabels().GetPosition() != bdb.DataKind.None)
 				{
-					string modeSuffix = EnumTextMapper.GetModeSuffix(series.sfs().squ(), series.method_28().method_11());
+					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.method_28().method_11());
 					if (modeSuffix != null) writer.WriteAttributeString(Strings.atbh(161412), Strings.atbh(161426), null, modeSuffix);
 				}
-				if (series.sfs().method_58() && series.sfs().sqp() != 0)
+				if (series.GetDataLabels().method_58() && series.GetDataLabels().GetSeparator() != 0)
 				{
-					string toolText = EnumTextMapper.GetToolKindText(series.sfs().sqp());
+					string toolText = EnumTextMapper.GetToolKindText(series.GetDataLabels().GetSeparator());
 					writer.WriteStartElement(Strings.atbh(161458));
 					writer.WriteStartElement(Strings.atbh(161504));
 					writer.WriteString(toolText);
@@ -320,7 +320,7 @@ namespace ChartExport {
 				// When sfy() is set, the fill color comes from the matching canvas series. The
 				// border and the cell value still come from the series itself.
 				if (series.sfy()) canvasSeries = canvas.NSeries[seriesIndex];
-				if (canvasSeries == null) WriteFill(series.seh().kjv(), series.sek(), series.seh().kkb()); else WriteFill(canvasSeries.Area.ForegroundColor, series.sek(), series.seh().kkb());
+				if (canvasSeries == null) WriteFill(series.GetArea().GetForegroundColor(), series.GetLine(), series.GetArea().GetFill()); else WriteFill(canvasSeries.Area.ForegroundColor, series.GetLine(), series.GetArea().GetFill());
 				writer.WriteEndElement();
 				// This key must match the one WriteSeries builds from its loop index.
 				shapeIds.Add(string.Concat(seriesKeyPrefix, seriesIndex), string.Concat(bq.dmh.qxm, shapeCounter));
@@ -329,7 +329,7 @@ namespace ChartExport {
 		}
 		private void WritePointShapes(ae.Cell series, int seriesIndex)
 		{
-			IndexedEntryList points = series.see();
+			IndexedEntryList points = series.GetPoints();
 			// No point shapes are written for a missing or empty point list. WritePointRuns skips
 			// such series under the same test.
 			if (points == null || points.VisibleCount < 1) return;
@@ -344,7 +344,7 @@ namespace ChartExport {
 					writer.WriteAttributeString(Strings.atbh(161546), Strings.atbh(161560), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 					writer.WriteAttributeString(Strings.atbh(161572), Strings.atbh(161586), null, Strings.atbh(161602));
 					if (point.svs() != 0) WriteMarker(point);
-					WriteFill(point.svz().kjv(), point.svx(), point.svz().kkb());
+					WriteFill(point.GetLabelStyle().GetForegroundColor(), point.GetAreaFormat(), point.GetLabelStyle().GetFill());
 					writer.WriteEndElement();
 					shapeIds.Add(string.Concat(pointKeyPrefix, seriesIndex, "_", i), string.Concat(bq.dmh.qxm, shapeCounter));
 				}
@@ -375,11 +375,11 @@ namespace ChartExport {
 		}
 		private void WriteWallsShape()
 		{
-			if (chart.rir() == null) return;
+			if (chart.PeekYAxisArea() == null) return;
 			writer.WriteStartElement(Strings.atbh(161752));
 			writer.WriteAttributeString(Strings.atbh(161778), Strings.atbh(161792), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161804), Strings.atbh(161818), null, Strings.atbh(161834));
-			WriteFill(chart.rir().kjv(), chart.rir().sxw(), chart.rir().kkb());
+			WriteFill(chart.PeekYAxisArea().GetForegroundColor(), chart.PeekYAxisArea().GetLine(), chart.PeekYAxisArea().GetFill());
 			writer.WriteEndElement();
 			shapeIds.Add(wallsKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -389,17 +389,17 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(161848));
 			writer.WriteAttributeString(Strings.atbh(161874), Strings.atbh(161888), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161900), Strings.atbh(161914), null, Strings.atbh(161930));
-			WriteFill(chart.rip().kjv(), chart.rip().sxw(), chart.rip().kkb());
+			WriteFill(chart.rip().GetForegroundColor(), chart.rip().GetLine(), chart.rip().GetFill());
 			writer.WriteEndElement();
 			shapeIds.Add(floorKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
 		private void WriteAxisShapes()
 		{
-			Axis categoryAxis = chart.rhj();
-			Axis valueAxis = chart.rhk();
-			Axis seriesAxis = chart.rhn();
-			Axis secondaryCategoryAxis = chart.rhm();
-			Axis secondaryValueAxis = chart.rhl();
+			Axis categoryAxis = chart.GetCategoryAxis();
+			Axis valueAxis = chart.GetValueAxis();
+			Axis seriesAxis = chart.GetSeriesAxis();
+			Axis secondaryCategoryAxis = chart.GetSecondaryCategoryAxis();
+			Axis secondaryValueAxis = chart.GetSecondaryValueAxis();
 			if (categoryAxis.IsTextAxis)
 			{
 				WriteCategoryAxisShape(categoryAxis, categoryAxisKey);
@@ -445,7 +445,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(161996), Strings.atbh(162010), null, Strings.atbh(162026));
 			writer.WriteAttributeString(Strings.atbh(162040), Strings.atbh(162054), null, categoryReference);
 			WriteCategoryScaling(axis);
-			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
+			WriteFill(axis.LabelStyle.GetForegroundColor(), axis.Gridlines, axis.LabelStyle.GetFill());
 			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
@@ -457,7 +457,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(162140), Strings.atbh(162154), null, Strings.atbh(162170));
 			writer.WriteAttributeString(Strings.atbh(162184), Strings.atbh(162198), null, valueReference);
 			WriteValueScaling(axis);
-			WriteFill(axis.LabelStyle.kjv(), axis.Gridlines, axis.LabelStyle.kkb());
+			WriteFill(axis.LabelStyle.GetForegroundColor(), axis.Gridlines, axis.LabelStyle.GetFill());
 			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
@@ -467,7 +467,7 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(162232));
 			writer.WriteAttributeString(Strings.atbh(162258), Strings.atbh(162272), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(162284), Strings.atbh(162298), null, Strings.atbh(162314));
-			WriteLineFill(gridlines.rwo(), gridlines, null, forceFill);
+			WriteLineFill(gridlines.GetForegroundColor(), gridlines, null, forceFill);
 			writer.WriteEndElement();
 			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -586,25 +586,25 @@ namespace ChartExport {
 		{
 			writer.WriteStartElement(Strings.atbh(162560));
 			writer.WriteAttributeString(Strings.atbh(162612), Strings.atbh(162624), null, GetFillType(format, false));
-			double lineWidth = format.rwz();
+			double lineWidth = format.GetWeightInPoints();
 			// A zero line width writes no width attribute. Other widths are converted using
 			// chart.method_14() before the suffix is added.
 			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162640), Strings.atbh(162650), null, ValueConverter.PointsToCentimeters(chart.method_14(), lineWidth).ToString() + Strings.atbh(162678));
 			// The border color is only written when rxc() holds and the color is named and not
 			// empty.
-			if (format.rxc() && format.rwo().Name != null && !format.rwo().IsEmpty) writer.WriteAttributeString(Strings.atbh(162686), Strings.atbh(162696), null, ToHexColor(format.rwo()));
+			if (format.IsVisible() && format.GetForegroundColor().Name != null && !format.GetForegroundColor().IsEmpty) writer.WriteAttributeString(Strings.atbh(162686), Strings.atbh(162696), null, ToHexColor(format.GetForegroundColor()));
 			if (!color.IsEmpty) writer.WriteAttributeString(Strings.atbh(162724), Strings.atbh(162736), null, ToHexColor(color));
 			// When a cell value is given, a kind name is only written if both the kind is non-zero
 			// and a color exists. Otherwise a fixed value is written instead.
 			if (value != null)
 			{
-				if (value.sao() != 0 && !color.IsEmpty) writer.WriteAttributeString(Strings.atbh(162760), Strings.atbh(162772), null, EnumParsers.GetKindName(value.sao()));
+				if (value.GetFillKind() != 0 && !color.IsEmpty) writer.WriteAttributeString(Strings.atbh(162760), Strings.atbh(162772), null, EnumParsers.GetKindName(value.GetFillKind()));
 				else writer.WriteAttributeString(Strings.atbh(162784), Strings.atbh(162796), null, Strings.atbh(162808));
 			}
 			// Opacity is the complement of transparency as a percentage. For example, transparency
 			// 0.25 gives 75 followed by the suffix, written to two attributes. A transparency of
 			// zero writes neither.
-			double transparency = format.rwr();
+			double transparency = format.GetTransparency();
 			if (transparency != 0d)
 			{
 				string opacity = string.Concat((1d - transparency) * 100d, Strings.atbh(162820));
@@ -617,12 +617,12 @@ namespace ChartExport {
 		{
 			writer.WriteStartElement(Strings.atbh(162900));
 			writer.WriteAttributeString(Strings.atbh(162952), Strings.atbh(162964), null, GetFillType(format, forceFill));
-			double lineWidth = format.rwz();
+			double lineWidth = format.GetWeightInPoints();
 			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162980), Strings.atbh(162990), null, ValueConverter.PointsToCentimeters(chart.method_14(), lineWidth).ToString() + Strings.atbh(163018));
-			if (format.rxc() && format.rwo().Name != null && !format.rwo().IsEmpty) writer.WriteAttributeString(Strings.atbh(163026), Strings.atbh(163036), null, ToHexColor(format.rwo()));
+			if (format.IsVisible() && format.GetForegroundColor().Name != null && !format.GetForegroundColor().IsEmpty) writer.WriteAttributeString(Strings.atbh(163026), Strings.atbh(163036), null, ToHexColor(format.GetForegroundColor()));
 			if (!color.IsEmpty) writer.WriteAttributeString(Strings.atbh(163064), Strings.atbh(163076), null, ToHexColor(color));
-			if (value != null) writer.WriteAttributeString(Strings.atbh(163100), Strings.atbh(163112), null, EnumParsers.GetKindName(value.sao()));
-			double transparency = format.rwr();
+			if (value != null) writer.WriteAttributeString(Strings.atbh(163100), Strings.atbh(163112), null, EnumParsers.GetKindName(value.GetFillKind()));
+			double transparency = format.GetTransparency();
 			if (transparency != 0d)
 			{
 				string opacity = string.Concat((1d - transparency) * 100d, Strings.atbh(163124));
@@ -680,7 +680,7 @@ namespace ChartExport {
 		private void WritePlotOptions()
 		{
 			writer.WriteStartElement(Strings.atbh(163930));
-			if (chart.rgz() == ckw.ActionCode.CylinderColumn3D || chart.rgz() == ckw.ActionCode.ClusteredColumn3D || chart.rgz() == ckw.ActionCode.PyramidColumn3D) writer.WriteAttributeString(Strings.atbh(163978), Strings.atbh(163992), null, Strings.atbh(164004));
+			if (chart.GetChartType() == ckw.ActionCode.CylinderColumn3D || chart.GetChartType() == ckw.ActionCode.ClusteredColumn3D || chart.GetChartType() == ckw.ActionCode.PyramidColumn3D) writer.WriteAttributeString(Strings.atbh(163978), Strings.atbh(163992), null, Strings.atbh(164004));
 			if (ValueConverter.IsSpecialCategory(chartType)) writer.WriteAttributeString(Strings.atbh(164016), Strings.atbh(164030), null, Strings.atbh(164060));
 			if (ValueConverter.IsAdjustmentCategory(chartType)) writer.WriteAttributeString(Strings.atbh(164088), Strings.atbh(164102), null, Strings.atbh(164126));
 			if (ValueConverter.IsCategoryRestricted(chartType))
@@ -694,7 +694,7 @@ namespace ChartExport {
 			if (chart.rjn())
 			{
 				writer.WriteAttributeString(Strings.atbh(164488), Strings.atbh(164502), null, Strings.atbh(164540));
-				writer.WriteAttributeString(Strings.atbh(164552), Strings.atbh(164566), null, chart.rjf().ToString().ToLower());
+				writer.WriteAttributeString(Strings.atbh(164552), Strings.atbh(164566), null, chart.GetRightAngleAxes().ToString().ToLower());
 			}
 			writer.WriteEndElement();
 		}
@@ -703,11 +703,11 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(164604));
 			// The attribute and its values depend on whether the chart type is in the auxiliary
 			// category. The reversed flag picks between the two values in either case.
-			if (ValueConverter.IsAuxiliaryCategory(chart.rgz())) writer.WriteAttributeString(Strings.atbh(164652), Strings.atbh(164666), null, axis.IsReversed ? Strings.atbh(164716) : Strings.atbh(164704)); else writer.WriteAttributeString(Strings.atbh(164730), Strings.atbh(164744), null, axis.IsReversed ? Strings.atbh(164796) : Strings.atbh(164782));
+			if (ValueConverter.IsAuxiliaryCategory(chart.GetChartType())) writer.WriteAttributeString(Strings.atbh(164652), Strings.atbh(164666), null, axis.IsReversed ? Strings.atbh(164716) : Strings.atbh(164704)); else writer.WriteAttributeString(Strings.atbh(164730), Strings.atbh(164744), null, axis.IsReversed ? Strings.atbh(164796) : Strings.atbh(164782));
 			WriteScalingDetails(axis);
 			// Value-axis scaling takes its crossing from the category axis, and category scaling
 			// takes it from the value axis.
-			WriteCrossing(chart.rhj());
+			WriteCrossing(chart.GetCategoryAxis());
 			writer.WriteEndElement();
 		}
 		private void WriteCategoryScaling(Axis axis)
@@ -715,7 +715,7 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(164808));
 			writer.WriteAttributeString(Strings.atbh(164856), Strings.atbh(164870), null, axis.IsReversed ? Strings.atbh(164922) : Strings.atbh(164908));
 			WriteScalingDetails(axis);
-			WriteCrossing(chart.rhk());
+			WriteCrossing(chart.GetValueAxis());
 			writer.WriteEndElement();
 		}
 		private void WriteScalingDetails(Axis axis)
@@ -822,9 +822,9 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(166212));
 			writer.WriteAttributeString(Strings.atbh(166238), Strings.atbh(166248), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.kws()) + Strings.atbh(166262));
 			writer.WriteAttributeString(Strings.atbh(166270), Strings.atbh(166280), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.kxa()) + Strings.atbh(166296));
-			writer.WriteAttributeString(Strings.atbh(166304), Strings.atbh(166318), null, GetChartTypeName(sheetChart.rdt().rgz()));
+			writer.WriteAttributeString(Strings.atbh(166304), Strings.atbh(166318), null, GetChartTypeName(sheetChart.GetChart().GetChartType()));
 			writer.WriteAttributeString(Strings.atbh(166332), Strings.atbh(166346), null, (string)shapeIds[chartAreaKey]);
-			WriteTitle(chart.rhe(), titleKey);
+			WriteTitle(chart.GetTitle(), titleKey);
 			WriteLegend();
 			WritePlotArea();
 			writer.WriteEndElement();
@@ -838,7 +838,7 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(166420), Strings.atbh(166430), null, ValueConverter.FormatRoundedTwoDecimals(ScaleY(title.Y)) + Strings.atbh(166436));
 				writer.WriteAttributeString(Strings.atbh(166444), Strings.atbh(166458), null, (string)shapeIds[key]);
 				writer.WriteStartElement(Strings.atbh(166482));
-				writer.WriteString(title.rvq());
+				writer.WriteString(title.GetText());
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}
@@ -846,11 +846,11 @@ namespace ChartExport {
 		private bool HasTitleText(aq.AxisTitle title)
 		{
 			// A title counts only when it is non-null, has non-empty text, and rvy() is false.
-			return title != null && title.rvq() != null && !title.rvy() && !(title.rvq() == "");
+			return title != null && title.GetText() != null && !title.IsHidden() && !(title.GetText() == "");
 		}
 		private void WriteLegend()
 		{
-			if (!chart.rhx()) return;
+			if (!chart.HasLegend()) return;
 			writer.WriteStartElement(Strings.atbh(166498));
 			// Any exception while writing the legend attributes is discarded. Attributes written
 			// before the failure remain, and the legend element is still closed below, so the
@@ -859,16 +859,16 @@ namespace ChartExport {
 			{
 				try
 				{
-					if (chart.rhr() != null)
+					if (chart.GetLegend() != null)
 					{
-						if (chart.rhr().GetScaleMode() != cft.Category.NotDocked) writer.WriteAttributeString(Strings.atbh(166526), Strings.atbh(166540), null, GetLegendPosition(chart.rhr().GetScaleMode()));
-						writer.WriteAttributeString(Strings.atbh(166574), Strings.atbh(166584), null, ValueConverter.FormatRoundedTwoDecimals(ScaleX(chart.rhr().X)) + Strings.atbh(166590));
-						writer.WriteAttributeString(Strings.atbh(166598), Strings.atbh(166608), null, ValueConverter.FormatRoundedTwoDecimals(ScaleY(chart.rhr().Y)) + Strings.atbh(166614));
+						if (chart.GetLegend().GetScaleMode() != cft.Category.NotDocked) writer.WriteAttributeString(Strings.atbh(166526), Strings.atbh(166540), null, GetLegendPosition(chart.GetLegend().GetScaleMode()));
+						writer.WriteAttributeString(Strings.atbh(166574), Strings.atbh(166584), null, ValueConverter.FormatRoundedTwoDecimals(ScaleX(chart.GetLegend().X)) + Strings.atbh(166590));
+						writer.WriteAttributeString(Strings.atbh(166598), Strings.atbh(166608), null, ValueConverter.FormatRoundedTwoDecimals(ScaleY(chart.GetLegend().Y)) + Strings.atbh(166614));
 						writer.WriteAttributeString(Strings.atbh(166622), Strings.atbh(166636), null, (string)shapeIds[legendKey]);
 						// The legend size is scaled from chart.rfy() rather than the captured
 						// chartWidth/chartHeight. A zero or negative size writes no attribute.
-						if (chart.rhr().Width > 0) writer.WriteAttributeString(Strings.atbh(166660), Strings.atbh(166680), null, ValueConverter.FormatRoundedTwoDecimals(chart.rfy().kws() * chart.rhr().Width / 4000d) + Strings.atbh(166694));
-						if (chart.rhr().Height > 0) writer.WriteAttributeString(Strings.atbh(166702), Strings.atbh(166722), null, ValueConverter.FormatRoundedTwoDecimals(chart.rfy().kxa() * chart.rhr().Height / 4000d) + Strings.atbh(166738));
+						if (chart.GetLegend().Width > 0) writer.WriteAttributeString(Strings.atbh(166660), Strings.atbh(166680), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().kws() * chart.GetLegend().Width / 4000d) + Strings.atbh(166694));
+						if (chart.GetLegend().Height > 0) writer.WriteAttributeString(Strings.atbh(166702), Strings.atbh(166722), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().kxa() * chart.GetLegend().Height / 4000d) + Strings.atbh(166738));
 					}
 				}
 				catch (Exception)
@@ -888,12 +888,12 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(166746));
 			string formulas = BuildSeriesFormulaList(chart);
 			if (formulas != null) writer.WriteAttributeString(Strings.atbh(166780), Strings.atbh(166794), null, formulas);
-			if (chart.rhh() != null || chart.rhi() != null) WritePlotAreaLayout();
+			if (chart.GetPlotArea() != null || chart.GetChartArea() != null) WritePlotAreaLayout();
 			// The view attributes need depth and a non-null view. The three extra settings go only
 			// to auxiliary-category charts.
 			if (hasDepth)
 			{
-				string view = chart.rhh().method_43();
+				string view = chart.GetPlotArea().method_43();
 				if (view != null)
 				{
 					writer.WriteAttributeString(Strings.atbh(166834), Strings.atbh(166846), null, view);
@@ -938,10 +938,10 @@ namespace ChartExport {
 		/// </summary>
 		private void WritePlotAreaLayout()
 		{
-			if (chart.rhh() != null)
+			if (chart.GetPlotArea() != null)
 			{
-				double left = ScaleX(chart.rhh().X);
-				double width = ScaleWidth(chart.rhh().Width);
+				double left = ScaleX(chart.GetPlotArea().X);
+				double width = ScaleWidth(chart.GetPlotArea().Width);
 				double margin = 0d;
 				if (axisOffsets[1] != null)
 				{
@@ -956,8 +956,8 @@ namespace ChartExport {
 				width += margin;
 				if (width > chartWidth) width = chartWidth;
 				writer.WriteAttributeString(Strings.atbh(167212), Strings.atbh(167222), null, ValueConverter.FormatRoundedTwoDecimals(ValueConverter.InchesToCentimeters(width)) + Strings.atbh(167236));
-				double top = ScaleY(chart.rhh().Y);
-				double height = ScaleHeight(chart.rhh().Height);
+				double top = ScaleY(chart.GetPlotArea().Y);
+				double height = ScaleHeight(chart.GetPlotArea().Height);
 				margin = 0d;
 				if (axisOffsets[2] != null)
 				{
@@ -990,25 +990,25 @@ namespace ChartExport {
 				WriteValueAxisReference();
 				return;
 			}
-			WriteAxis(chart.rhj(), Strings.atbh(167302));
-			WriteAxis(chart.rhk(), Strings.atbh(167324));
-			WriteAxis(chart.rhn(), Strings.atbh(167346));
-			WriteAxis(chart.rhm(), Strings.atbh(167368));
-			WriteAxis(chart.rhl(), Strings.atbh(167394));
+			WriteAxis(chart.GetCategoryAxis(), Strings.atbh(167302));
+			WriteAxis(chart.GetValueAxis(), Strings.atbh(167324));
+			WriteAxis(chart.GetSeriesAxis(), Strings.atbh(167346));
+			WriteAxis(chart.GetSecondaryCategoryAxis(), Strings.atbh(167368));
+			WriteAxis(chart.GetSecondaryValueAxis(), Strings.atbh(167394));
 		}
 		private void WriteCategoryAxisReference()
 		{
 			// Requires at least one series, because categories are read from the first series'
 			// formula.
-			if (chart.rhd().Count < 1) return;
-			if (!chart.rhj().IsTextAxis) return;
+			if (chart.GetSeriesCollection().Count < 1) return;
+			if (!chart.GetCategoryAxis().IsTextAxis) return;
 			writer.WriteStartElement(Strings.atbh(167420));
 			writer.WriteAttributeString(Strings.atbh(167444), Strings.atbh(167458), null, Strings.atbh(167480));
 			writer.WriteAttributeString(Strings.atbh(167486), Strings.atbh(167500), null, Strings.atbh(167512));
 			writer.WriteAttributeString(Strings.atbh(167534), Strings.atbh(167548), null, (string)shapeIds[categoryAxisKey]);
-			if (chart.rhd().Count > 0)
+			if (chart.GetSeriesCollection().Count > 0)
 			{
-				string formula = chart.rhd().Get(0).sfa();
+				string formula = chart.GetSeriesCollection().Get(0).sfa();
 				if (formula != null && formula != "")
 				{
 					writer.WriteStartElement(Strings.atbh(167572));
@@ -1043,9 +1043,9 @@ namespace ChartExport {
 			{
 				writer.WriteAttributeString(Strings.atbh(167982), Strings.atbh(167996), null, Strings.atbh(168018));
 				writer.WriteAttributeString(Strings.atbh(168024), Strings.atbh(168038), null, (string)shapeIds[categoryAxisKey]);
-				if (chart.rhd().Count > 0)
+				if (chart.GetSeriesCollection().Count > 0)
 				{
-					string formula = chart.rhd().Get(0).sfa();
+					string formula = chart.GetSeriesCollection().Get(0).sfa();
 					if (formula != null && formula != "")
 					{
 						writer.WriteStartElement(Strings.atbh(168062));
@@ -1083,7 +1083,7 @@ namespace ChartExport {
 		}
 		private void WriteSeries()
 		{
-			Spreadsheet7.CellCollection seriesList = chart.rhd();
+			Spreadsheet7.CellCollection seriesList = chart.GetSeriesCollection();
 			int seriesCount = seriesList.Count;
 			for (int i = 0; i < seriesCount; i++)
 			{
@@ -1106,12 +1106,12 @@ namespace ChartExport {
 					writer.WriteAttributeString(Strings.atbh(168696), Strings.atbh(168710), null, Strings.atbh(168724));
 					break;
 				default:
-					writer.WriteAttributeString(Strings.atbh(168668), Strings.atbh(168682), null, ValueConverter.GetCategoryLabel(series.sfu()));
+					writer.WriteAttributeString(Strings.atbh(168668), Strings.atbh(168682), null, ValueConverter.GetCategoryLabel(series.GetChartType()));
 					break;
 				}
 			}
-			if (series.seo() != null && series.seo() != "") writer.WriteAttributeString(Strings.atbh(168740), Strings.atbh(168754), null, NormalizeReference(series.seo()));
-			if (series.sgo() && chart.rhl() != null && chart.rhl().IsTextAxis) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
+			if (series.GetName() != null && series.GetName() != "") writer.WriteAttributeString(Strings.atbh(168740), Strings.atbh(168754), null, NormalizeReference(series.GetName()));
+			if (series.IsSecondary() && chart.GetSecondaryValueAxis() != null && chart.GetSecondaryValueAxis().IsTextAxis) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
 			writer.WriteAttributeString(Strings.atbh(168864), Strings.atbh(168878), null, (string)shapeIds[key]);
 			// The extra formula is only written for bubble and scatter series that have one.
 			if ((IsBubbleChart(series.method_28().method_11()) || IsScatterChart(series.method_28().method_11())) && series.method_18() != null)
@@ -1121,9 +1121,9 @@ namespace ChartExport {
 				writer.WriteEndElement();
 			}
 			// Only the first data-label entry is used.
-			if (series.sfe() != null && series.sfe().Count > 0) WriteDataLabelOptions(series.sfe().tad(0));
+			if (series.GetSeries() != null && series.GetSeries().Count > 0) WriteDataLabelOptions(series.GetSeries().tad(0));
 			// The trendline from sgq() is only written when sgs() has no direction.
-			if (series.sgs().GetAxis() != ccb.Direction.None) WriteTrendline(series.sgs()); else if (series.sgq().GetAxis() != ccb.Direction.None) WriteTrendline(series.sgq());
+			if (series.GetPrimarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetPrimarySource()); else if (series.GetSecondarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetSecondarySource());
 			WritePointRuns(series);
 			writer.WriteEndElement();
 		}
@@ -1135,7 +1135,7 @@ namespace ChartExport {
 			// for both.
 			if (hasDepth)
 			{
-				if (chart.rir() != null)
+				if (chart.PeekYAxisArea() != null)
 				{
 					writer.WriteStartElement(Strings.atbh(168984));
 					writer.WriteAttributeString(Strings.atbh(169008), Strings.atbh(169022), null, (string)shapeIds[wallsKey]);
@@ -1180,7 +1180,7 @@ namespace ChartExport {
 		/// </summary>
 		private void WritePointRuns(ae.Cell series)
 		{
-			IndexedEntryList points = series.see();
+			IndexedEntryList points = series.GetPoints();
 			if (points == null || points.VisibleCount < 1) return;
 			bge.ConnectorHost previous = null;
 			int pointCount = points.VisibleCount;
@@ -1202,7 +1202,7 @@ namespace ChartExport {
 					// This key must be built exactly as in WritePointShapes. The lookup only finds
 					// the shape when sim() equals the loop index that WritePointShapes was given
 					// for this series. A missing key makes the Hashtable indexer return null.
-					writer.WriteAttributeString(Strings.atbh(169242), Strings.atbh(169256), null, (string)shapeIds[string.Concat(pointKeyPrefix, series.sim(), "_", i)]);
+					writer.WriteAttributeString(Strings.atbh(169242), Strings.atbh(169256), null, (string)shapeIds[string.Concat(pointKeyPrefix, series.GetPlotOrder(), "_", i)]);
 				}
 				else
 				{
@@ -1224,9 +1224,9 @@ namespace ChartExport {
 		private bool IsNewPointFormat(bge.ConnectorHost previous, bge.ConnectorHost current)
 		{
 			if (previous == null) return true;
-			if (!current.svz().kjv().Equals(previous.svz().kjv())) return true;
-			if (!current.svx().rwo().Equals(previous.svx().rwo())) return true;
-			return current.svx().rwz() != previous.svx().rwz();
+			if (!current.GetLabelStyle().GetForegroundColor().Equals(previous.GetLabelStyle().GetForegroundColor())) return true;
+			if (!current.GetAreaFormat().GetForegroundColor().Equals(previous.GetAreaFormat().GetForegroundColor())) return true;
+			return current.GetAreaFormat().GetWeightInPoints() != previous.GetAreaFormat().GetWeightInPoints();
 		}
 		private void WriteDataLabelOptions(ChartModel.ChartSeries labels)
 		{
@@ -1289,8 +1289,8 @@ namespace ChartExport {
 		/// </summary>
 		private string GetFillType(pi.AreaFormatSource format, bool forceFill)
 		{
-			if (!format.rxc() && !forceFill) return Strings.atbh(170054);
-			switch (format.rwu())
+			if (!format.IsVisible() && !forceFill) return Strings.atbh(170054);
+			switch (format.GetGradientSourceKind())
 			{
 			case bou.GradientSourceKind.Gradient:
 				return Strings.atbh(170066);
@@ -1352,7 +1352,7 @@ namespace ChartExport {
 			// The separator goes in before every series except the first, including series that
 			// add no formula. This keeps positions aligned: with three series and no formula on
 			// the middle one, the result is f1, sep, sep, f3.
-			foreach (ae.Cell series in model.rhd())
+			foreach (ae.Cell series in model.GetSeriesCollection())
 			{
 				formulas.Append(separator);
 				AppendFormula(series.method_16(), formulas);

@@ -160,7 +160,7 @@ namespace ChartExport2
                     this.verticalBreaks = new ArrayList();
                     for (int j = 0; j < verticalCount; j++)
                     {
-                        BoundLimit bound = this.sheet.VerticalPageBreaks().wga(j);
+                        BoundLimit bound = this.sheet.VerticalPageBreaks().BreakAt(j);
                         if (bound != null)
                         {
                             this.verticalBreaks.Add(bound.BaseValue());
@@ -230,26 +230,26 @@ namespace ChartExport2
                     {
                         this.hasFlaggedColumns = true;
                     }
-                    if (!this.defaultProfilePoint.MatchesPosition(column, this.worksheet.GetColumnWidthRatio(column.qvm())))
+                    if (!this.defaultProfilePoint.MatchesPosition(column, this.worksheet.GetColumnWidthRatio(column.Index())))
                     {
                         bool found = false;
                         for (int i = 0; i < this.builder.extraList.Count; i++)
                         {
                             ProfilePoint point = (ProfilePoint) this.builder.extraList[i];
-                            if (point.MatchesPosition(column, this.worksheet.GetColumnWidthRatio(column.qvm())))
+                            if (point.MatchesPosition(column, this.worksheet.GetColumnWidthRatio(column.Index())))
                             {
-                                this.profileNames.Add(column.qvm(), point.Text());
+                                this.profileNames.Add(column.Index(), point.Text());
                                 found = true;
                                 break;
                             }
                         }
                         if (!found)
                         {
-                            ProfilePoint added = new ProfilePoint(column, this.worksheet.GetColumnWidthRatio(column.qvm()));
+                            ProfilePoint added = new ProfilePoint(column, this.worksheet.GetColumnWidthRatio(column.Index()));
                             this.builder.extraList.Add(added);
                             // As with rows, the suffix is the new count of extraList.
                             added.SetText(FeatureFlags.atbh(615646) + this.builder.extraList.Count);
-                            this.profileNames.Add(column.qvm(), added.Text());
+                            this.profileNames.Add(column.Index(), added.Text());
                         }
                     }
                 }
@@ -332,8 +332,8 @@ namespace ChartExport2
                 this.cellSpans = new ArrayList();
                 for (int i = 0; i < this.sheet.EnsureLinks().Count; i++)
                 {
-                    DrawingObject drawing = this.sheet.EnsureLinks().vel(i);
-                    ItemKind kind = drawing.kvo();
+                    DrawingObject drawing = this.sheet.EnsureLinks().GetAt(i);
+                    ItemKind kind = drawing.GetKind();
                     if (kind != ItemKind.Comment)
                     {
                         this.cellSpans.Add(new CellSpan(drawing));

@@ -1957,7 +1957,7 @@ namespace ChartExport3
             // The weight is converted from points to pixels at the owner's DPI, so 1 point at 96
             // DPI gives 1.333.
             if (source.HasWeight())
-               line.LineStyle.Width = source.rwz() * chartModel.GetOwner().GetDpi() / 72d;
+               line.LineStyle.Width = source.GetWeightInPoints() * chartModel.GetOwner().GetDpi() / 72d;
             line.LineStyle.SetCapType(Converters3.EnumMapper.ToLayoutKind(source.GetCapType()));
 
             line.LineStyle.DashStyle = Converters3.EnumMapper.ToGradientShape(source.GetDashType());

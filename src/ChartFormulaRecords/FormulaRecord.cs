@@ -62,22 +62,22 @@ namespace ChartFormulaRecords
 
 			// The name id is written only when sqi is false or sph is true. Byte 2 = 1 marks that
 			// bytes 4-5 hold it.
-			if (!info.sqi() || info.sph())
+			if (!info.IsLinkedToSource() || info.ShowPercentage())
 			{
-				if (info.sqa() != null && info.sqa() != "")
+				if (info.GetFormatCode() != null && info.GetFormatCode() != "")
 				{
 					this.Payload[2] = 1;
-					ushort id = (ushort) info.sqg();
+					ushort id = (ushort) info.GetFormatIndex();
 					Array.Copy(BitConverter.GetBytes(id), 0, this.Payload, 4, 2);
 				}
-				else if (info.sqg() > 0)
+				else if (info.GetFormatIndex() > 0)
 				{
 					this.Payload[2] = 1;
 					Array.Copy(BitConverter.GetBytes(info.sqe()), 0, this.Payload, 4, 2);
 				}
 
 				// With sph set but no id found, byte 4 falls back to 9.
-				if (info.sph() && this.Payload[2] != 1)
+				if (info.ShowPercentage() && this.Payload[2] != 1)
 				{
 					this.Payload[2] = 1;
 					this.Payload[4] = 9;
@@ -98,7 +98,7 @@ namespace ChartFormulaRecords
 		/// </summary>
 		internal void WriteSeriesNameRecord(bpr.ChartModel2 chart, ae.Cell cell, afe.Workbook2 book, int sheetIndex, BinaryIo.ByteStreamWriter os)
 		{
-			object value = cell.ser();
+			object value = cell.GetNameData();
 			if (value != null && (!(value is string) || (string)value != ""))
 			{
 				if (value is string)
@@ -241,7 +241,7 @@ namespace ChartFormulaRecords
 			WriteSeriesNameRecord(chart, cell, book, sheetIndex, os);
 			WriteFormulaTokens(1, cell.method_16(), sheetIndex, os, cell.sdr);
 			WriteFormulaTokens(2, cell.method_18(), sheetIndex, os, 0);
-			if (App.Windows.WindowCollection.IsInRange12Or13(cell.sfu()))
+			if (App.Windows.WindowCollection.IsInRange12Or13(cell.GetChartType()))
 			{
 				WriteFormulaTokens(3, cell.method_20(), sheetIndex, os, 0);
 				return;

@@ -70,9 +70,9 @@ namespace ChartModel
 				private void InitializeDefaults (Cell sheet)
 				{
 						if(sheet.sen ().GetWorksheet ().method_56 () == bex.dbi.rwn)
-								rwy (ajo.AutomaticColorIndex.rqz);
+								SetWeight (ajo.AutomaticColorIndex.rqz);
 						else
-								rxa (0.75);
+								SetWeightInPoints (0.75);
 				}
 
 				/// <summary>
@@ -201,7 +201,7 @@ namespace ChartModel
 
 						// A value above 0.5 is accepted only when cell.sfu() passes
 						// IsInRange60To64 or IsInRange12Or13. Otherwise 0.6, for example, throws.
-						if(!WindowCollection.IsInRange60To64 (cell.sfu ()) && !WindowCollection.IsInRange12Or13 (cell.sfu ()) && lbl > 0.5)
+						if(!WindowCollection.IsInRange60To64 (cell.GetChartType ()) && !WindowCollection.IsInRange12Or13 (cell.GetChartType ()) && lbl > 0.5)
 								throw new ArgumentException(Config2.FeatureFlags.atbh(187314));
 
 						spacing = lbl;
@@ -301,7 +301,7 @@ namespace ChartModel
 				[SpecialName]
 				public LegendEntry GetAnchorCell ()
 				{
-						LegendEntryCollection frame = cell.sen ().GetWorksheet ().rhr ().GetChildCollection ();
+						LegendEntryCollection frame = cell.sen ().GetWorksheet ().GetLegend ().GetChildCollection ();
 						// Series entries are offset by cell.sen().Count. With seriesIndex 2 and a
 						// Count of 3, entry 5 is used.
 						return frame.GetOrCreate (seriesIndex + cell.sen().Count);

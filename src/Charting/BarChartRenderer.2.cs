@@ -106,7 +106,7 @@ namespace Charting {
 
         internal static ArrayList PlotLineSeries(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double baseValue, int pointCount) {
             ArrayList labelInfos = new ArrayList();
-            ChartArea area = series.yvw();
+            ChartArea area = series.GetChartArea();
             ChartType[] types = {ChartType.Column, ChartType.Bar};
             AxisGroup group = series.method_21();
             Axis categoryAxis;
@@ -124,9 +124,9 @@ namespace Charting {
             float gap = series.GapWidth / 100f;
             // Max, min and base all go through zcw together on a logarithmic axis, so the
             // subtractions below compare values on one scale.
-            double maxValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MaxValue) : valueAxis.MaxValue;
-            double minValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MinValue) : valueAxis.MinValue;
-            baseValue = valueAxis.IsLogarithmic ? ChartMath.zcw(baseValue) : baseValue;
+            double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
+            double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
+            baseValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
             bool hasDropLines = series.HasDropLines;
             LineStyle dropLineStyle = series.method_13();
             LineStyle highLowLineStyle = series.method_14();
@@ -158,7 +158,7 @@ namespace Charting {
                 // never when area.method_30() is set. Only this series gets its line, markers,
                 // drop lines and labels.
                 if (area.method_30() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
-                int seriesIndex = other.ywb();
+                int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
                 PointCollection dataPoints = other.method_10();
@@ -186,7 +186,7 @@ namespace Charting {
                         // Pixels per value unit are bounds.Height / (maxValue - minValue). With a
                         // range of 0..100, height 200, base 0 and value 25, delta is 50, so the
                         // point sits 50 px above the baseline.
-                        double delta = ((valueAxis.IsLogarithmic ? ChartMath.zcw(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height;
+                        double delta = ((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height;
                         ErrorBar errorBar = series.method_4();
                         // The error bar settings always come from this series, but zkp runs only
                         // for this series; the other series just reach this code.
@@ -199,9 +199,9 @@ namespace Charting {
                             if (errorBar != null) {
                                 switch (errorBar.Type) {
                                     case ErrorBarType.Value: {
-                                        double amount = errorBar.MinusValue.Count > i ? errorBar.zkq(errorBar.MinusValue[i]) : 0;
+                                        double amount = errorBar.MinusValue.Count > i ? errorBar.GetNumericValue(errorBar.MinusValue[i]) : 0;
                                         minus = amount;
-                                        amount = errorBar.PlusValue.Count > i ? errorBar.zkq(errorBar.PlusValue[i]) : 0;
+                                        amount = errorBar.PlusValue.Count > i ? errorBar.GetNumericValue(errorBar.PlusValue[i]) : 0;
                                         plus = amount;
                                         break;
                                     }
@@ -225,7 +225,7 @@ namespace Charting {
                                 if (!valueAxis.IsPlotOrderReversed) origin.Y -= (float)delta;
                                 else origin.Y += (float)delta;
                             }
-                            if (other.Equals(series)) errorBar.zkp(origin, minusLength, plusLength);
+                            if (other.Equals(series)) errorBar.SetPosition(origin, minusLength, plusLength);
                         }
                         if (!valueAxis.IsPlotOrderReversed) y -= delta;
                         else y += delta;
@@ -373,7 +373,7 @@ namespace Charting {
 
         internal static void PositionDataLabel(RenderContext context, Axis axis, int seriesIndex, int pointIndex, PointF location, int maxWidth) {
             if (FeatureFlags.atbg(8780)) return;
-            SeriesCollection collection = axis.yoi().method_7();
+            SeriesCollection collection = axis.GetChartArea().method_7();
             ChartSeries series = collection.SeriesAt(seriesIndex);
             DataPoint point = series.method_10().GetPoint(pointIndex);
             DataLabel label = point.method_6();
@@ -433,7 +433,7 @@ namespace Charting {
         /// </summary>
         private static ArrayList PlotValueAxisSeries(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double baseValue) {
             ArrayList labelInfos = new ArrayList();
-            ChartArea area = series.yvw();
+            ChartArea area = series.GetChartArea();
             ChartType[] types = {ChartType.Column, ChartType.Bar};
             AxisGroup group = series.method_21();
             SeriesCollection collection = area.method_7();
@@ -443,16 +443,16 @@ namespace Charting {
             if (group == AxisGroup.BottomLeft) {
                 categoryAxis = area.method_1();
                 valueAxis = area.method_9();
-                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetFirstGroup(), series.yvw().vmethod_0());
+                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetFirstGroup(), series.GetChartArea().vmethod_0());
             }
             else {
                 categoryAxis = area.method_2();
                 valueAxis = area.method_10();
-                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetSecondGroup(), series.yvw().vmethod_0());
+                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetSecondGroup(), series.GetChartArea().vmethod_0());
             }
-            double maxValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MaxValue) : valueAxis.MaxValue;
-            double minValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MinValue) : valueAxis.MinValue;
-            baseValue = valueAxis.IsLogarithmic ? ChartMath.zcw(baseValue) : baseValue;
+            double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
+            double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
+            baseValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
             bool hasDropLines = series.HasDropLines;
             LineStyle dropLineStyle = series.method_13();
             LineStyle highLowLineStyle = series.method_14();
@@ -466,11 +466,11 @@ namespace Charting {
             // If GetUnitDifference gives 30 between the min and max dates, there are 30 intervals
             // on ticks or 31 between categories; 0 is forced to 1.
             if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) {
-                intervals = AxisLabelLayout.GetUnitDifference(baseUnit, maxDate, minDate, series.yvw().vmethod_0());
+                intervals = AxisLabelLayout.GetUnitDifference(baseUnit, maxDate, minDate, series.GetChartArea().vmethod_0());
                 if (intervals == 0) intervals = 1;
             }
             else
-                intervals = AxisLabelLayout.GetUnitDifference(baseUnit, maxDate, minDate, series.yvw().vmethod_0()) + 1;
+                intervals = AxisLabelLayout.GetUnitDifference(baseUnit, maxDate, minDate, series.GetChartArea().vmethod_0()) + 1;
             double step = (double)bounds.Width / intervals;
             float barWidth = 0;
             ArrayList seriesPoints = new ArrayList();
@@ -479,7 +479,7 @@ namespace Charting {
             for (int s = 0; s < related.Count; s++) {
                 ChartSeries other = (ChartSeries)related[s];
                 if (area.method_30() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
-                int seriesIndex = other.ywb();
+                int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
                 for (int i = 0; i < categoryCount; i++) {
@@ -493,20 +493,20 @@ namespace Charting {
                         pen = LineHelper.CreateLinePen(point.method_4());
                         // Each category must print as an integer, or int.Parse throws.
                         int date = int.Parse(categories[i].ToString());
-                        date = AxisLabelLayout.GetPeriodStart(baseUnit, date, series.yvw().vmethod_0());
-                        int index = AxisLabelLayout.GetUnitDifference(baseUnit, date, minDate, series.yvw().vmethod_0());
+                        date = AxisLabelLayout.GetPeriodStart(baseUnit, date, series.GetChartArea().vmethod_0());
+                        int index = AxisLabelLayout.GetUnitDifference(baseUnit, date, minDate, series.GetChartArea().vmethod_0());
                         float offset = (float)(step * index);
                         // barWidth is the pixel span of one major unit from this date. It is
                         // overwritten for every valid point, so up/down bars use the last one
                         // computed.
-                        barWidth = (float)(step * AxisLabelLayout.GetUnitDifference(baseUnit, AxisLabelLayout.AddDateUnits(categoryAxis.BaseUnitScale, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, date, series.yvw().vmethod_0()), date, series.yvw().vmethod_0()));
+                        barWidth = (float)(step * AxisLabelLayout.GetUnitDifference(baseUnit, AxisLabelLayout.AddDateUnits(categoryAxis.BaseUnitScale, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, date, series.GetChartArea().vmethod_0()), date, series.GetChartArea().vmethod_0()));
                         if (categoryAxis.AxisBetweenCategories || area.IsDataTableShown) offset += (float)(step / 2);
                         float x;
                         if (categoryAxis.IsPlotOrderReversed) x = bounds.X + bounds.Width - offset;
                         else x = bounds.X + offset;
                         float y = baseline;
                         float value = (float)point.YValue;
-                        float delta = (float)(((valueAxis.IsLogarithmic ? ChartMath.zcw(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height);
+                        float delta = (float)(((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height);
                         ErrorBar errorBar = series.method_4();
                         if (errorBar != null && errorBar.DisplayType != DisplayMode.None) {
                             PointF origin = new PointF(x, baseline);
@@ -517,9 +517,9 @@ namespace Charting {
                             if (errorBar != null) {
                                 switch (errorBar.Type) {
                                     case ErrorBarType.Value: {
-                                        double amount = errorBar.MinusValue.Count > i ? errorBar.zkq(errorBar.MinusValue[i]) : 0;
+                                        double amount = errorBar.MinusValue.Count > i ? errorBar.GetNumericValue(errorBar.MinusValue[i]) : 0;
                                         minus = amount;
-                                        amount = errorBar.PlusValue.Count > i ? errorBar.zkq(errorBar.PlusValue[i]) : 0;
+                                        amount = errorBar.PlusValue.Count > i ? errorBar.GetNumericValue(errorBar.PlusValue[i]) : 0;
                                         plus = amount;
                                         break;
                                     }
@@ -537,7 +537,7 @@ namespace Charting {
                                 if (!valueAxis.IsPlotOrderReversed) origin.Y -= delta;
                                 else origin.Y += delta;
                             }
-                            if (other.Equals(series)) errorBar.zkp(origin, minusLength, plusLength);
+                            if (other.Equals(series)) errorBar.SetPosition(origin, minusLength, plusLength);
                         }
                         if (!valueAxis.IsPlotOrderReversed) y -= delta;
                         else y += delta;

@@ -8,7 +8,7 @@ namespace Charting
 	{
 		internal static ArrayList ComputeColumnLayout(Graphics2.RenderContext context, age.ChartSeries chartSeries, Rectangle plotRect, int count)
 		{
-			l.ChartArea chart = chartSeries.yvw();
+			l.ChartArea chart = chartSeries.GetChartArea();
 			Stacking.ChartType chartType = Stacking.ChartType.ColumnStacked;
 			App.Charting4.SeriesCollection series = chart.method_7();
 			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
@@ -34,8 +34,8 @@ namespace Charting
 
 			// On a logarithmic axis the bounds pass through ato.ChartMath.zcw, so every pixel span
 			// below divides by the transformed range.
-			double yAxisMaxValue = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.MaxValue) : yAxis.MaxValue;
-			double yAxisMinValue = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.MinValue) : yAxis.MinValue;
+			double yAxisMaxValue = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
+			double yAxisMinValue = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
 			//y 轴的位置
 			float axisPosition_Y = 0;
 			// axisPosition_Y is the pixel row of value zero, max / (max - min) of the height below
@@ -79,7 +79,7 @@ namespace Charting
 			if(seriesIndex == -1)
 				return new ArrayList();
 
-			int styleIndex = chartSeries.ywb();
+			int styleIndex = chartSeries.GetIndex();
 			buw.PointCollection points = chartSeries.method_10();
 			ArrayList previousOutlines = new ArrayList();
 
@@ -180,8 +180,8 @@ namespace Charting
 						switch(pd.Type)
 						{
 							case ErrorKinds.ErrorBarType.Custom:
-								outValue = pd.MinusValue.Count > i ? pd.zkq(pd.MinusValue[i]) : 0;
-								inValue = pd.PlusValue.Count > i ? pd.zkq(pd.PlusValue[i]) : 0;
+								outValue = pd.MinusValue.Count > i ? pd.GetNumericValue(pd.MinusValue[i]) : 0;
+								inValue = pd.PlusValue.Count > i ? pd.GetNumericValue(pd.PlusValue[i]) : 0;
 								break;
 							case ErrorKinds.ErrorBarType.FixedValue:
 								outValue = pd.Amount;
@@ -210,7 +210,7 @@ namespace Charting
 								point.Y += lastValuePixel;
 						}
 					}
-					pd.zkp(point, outPixel, inPixel);
+					pd.SetPosition(point, outPixel, inPixel);
 
 				}
 
@@ -233,7 +233,7 @@ namespace Charting
 						lastValuePixel = axisPosition_Y + lastValuePixel - valuePixel;
 				}
 				
-				if(dataPointValue.method_4().ytv())
+				if(dataPointValue.method_4().IsVisible())
 				{
 					valuePixel--;
 				}
@@ -271,7 +271,7 @@ namespace Charting
 					{
 						//记录阴影信息
 						if(!flag)
-							DrawBar(context, dataPointValue, recBar,chart.ylu(chartSeries.vmethod_7()).ysk(styleIndex),axisPosition_Y,yAxis);
+							DrawBar(context, dataPointValue, recBar,chart.GetPalette(chartSeries.vmethod_7()).GetColor(styleIndex),axisPosition_Y,yAxis);
 						//如果Height/2小于axisPosition的位置或者value>=0且不是yAxisReversed的时候  true
 						bool isFromHigh = (recBar.Y+recBar.Height/2 < axisPosition_Y)
 							|| ( value == 0 && yAxis.IsPlotOrderReversed == false);
@@ -368,7 +368,7 @@ namespace Charting
 
 		private static ArrayList ComputeDateAxisLayout(Graphics2.RenderContext context, age.ChartSeries chartSeries, Rectangle plotRect)
 		{
-			l.ChartArea chart = chartSeries.yvw();
+			l.ChartArea chart = chartSeries.GetChartArea();
 			bgq.Axis xAxis;
 			bgq.Axis yAxis;
 			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
@@ -391,14 +391,14 @@ namespace Charting
 				seriesCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, AxisID);
 				// Each category entry must print as integer text, because it goes through
 				// int.Parse, which throws otherwise.
-				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.yvw().vmethod_0());
+				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
 			}
 			else
 			{
 				xAxis = chart.method_2();
 				yAxis = chart.method_10();
 				seriesCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, AxisID);
-				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.yvw().vmethod_0());
+				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
 			}
 			
 			//y 轴的位置
@@ -421,12 +421,12 @@ namespace Charting
 			// between the axis minimum and maximum.
 			if(!xAxis.AxisBetweenCategories && !chart.IsDataTableShown)
 			{
-				tickCount = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,xMax,xMin,chartSeries.yvw().vmethod_0());
+				tickCount = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,xMax,xMin,chartSeries.GetChartArea().vmethod_0());
 				if(tickCount == 0)
 					tickCount = 1;
 			}
 			else
-				tickCount = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,xMax,xMin,chartSeries.yvw().vmethod_0())+1;
+				tickCount = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,xMax,xMin,chartSeries.GetChartArea().vmethod_0())+1;
 
 			double width = (double)plotRect.Width / tickCount;
 
@@ -444,8 +444,8 @@ namespace Charting
 				// The category is snapped to the start of its base-unit period, and its distance
 				// from xMin in units selects its slot. Example: 50 px per unit and 3 units from
 				// the minimum give x 150, or 125 when categories sit on ticks.
-				category = App.Charting.AxisLabelLayout.GetPeriodStart(xUnit, category, chartSeries.yvw().vmethod_0());
-				int cateTmp = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,category,xMin,chartSeries.yvw().vmethod_0());
+				category = App.Charting.AxisLabelLayout.GetPeriodStart(xUnit, category, chartSeries.GetChartArea().vmethod_0());
+				int cateTmp = App.Charting.AxisLabelLayout.GetUnitDifference(xUnit,category,xMin,chartSeries.GetChartArea().vmethod_0());
 				
 				float x = (float)(width*cateTmp);
 				if(!xAxis.AxisBetweenCategories && !chart.IsDataTableShown)
@@ -464,7 +464,7 @@ namespace Charting
 				if(seriesCategoriesCount == -1)
 					return bbols_atWholeSeries;
 
-				int seriesStandardBarWidth = chartSeries.ywb();
+				int seriesStandardBarWidth = chartSeries.GetIndex();
 				// x2 is measured from the right on a reversed axis, so the shift for the stack
 				// order moves left.
 				if(xAxis.IsPlotOrderReversed)
@@ -530,8 +530,8 @@ namespace Charting
 							switch(pd.Type)
 							{
 								case ErrorKinds.ErrorBarType.Custom:
-									outerValue = pd.MinusValue.Count > i ? pd.zkq(pd.MinusValue[i]) : 0;
-									innerValue = pd.PlusValue.Count > i ? pd.zkq(pd.PlusValue[i]) : 0;
+									outerValue = pd.MinusValue.Count > i ? pd.GetNumericValue(pd.MinusValue[i]) : 0;
+									innerValue = pd.PlusValue.Count > i ? pd.GetNumericValue(pd.PlusValue[i]) : 0;
 									break;
 								case ErrorKinds.ErrorBarType.FixedValue:
 									outerValue = pd.Amount;
@@ -561,7 +561,7 @@ namespace Charting
 							}
 						}
 
-						pd.zkp(point, outerPixelValue, innerPixelValue);
+						pd.SetPosition(point, outerPixelValue, innerPixelValue);
 					}
 
 					if(!yAxis.IsPlotOrderReversed)
@@ -579,7 +579,7 @@ namespace Charting
 							value_pixel_tmp = axisPosition_Y + value_pixel_tmp - value_pixel;
 					}
 					
-					if(series_dataPoint.method_4().ytv())
+					if(series_dataPoint.method_4().IsVisible())
 					{
 						value_pixel--;
 					}
@@ -611,7 +611,7 @@ namespace Charting
 							//显示shadow
 							if(!areaHeightOfZero)
 								DrawBar(context,series_dataPoint,recBar,
-									chart.ylu(chartSeries.vmethod_7()).ysk(seriesStandardBarWidth),axisPosition_Y,yAxis);
+									chart.GetPalette(chartSeries.vmethod_7()).GetColor(seriesStandardBarWidth),axisPosition_Y,yAxis);
 
 							bool isFromHigh = (recBar.Y+recBar.Height/2 < axisPosition_Y) || ( value == 0 && yAxis.IsPlotOrderReversed == false);
 
@@ -652,7 +652,7 @@ namespace Charting
 		{
             ArrayList bbols_atWholeSeries = new ArrayList();//四个参数
 
-			l.ChartArea chart = chartSeries.yvw();
+			l.ChartArea chart = chartSeries.GetChartArea();
 			Stacking.ChartType[] AxisType = new Stacking.ChartType[]{Stacking.ChartType.LineStacked,Stacking.ChartType.LineMarkersStacked};
 
 			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
@@ -734,7 +734,7 @@ namespace Charting
 
 
 				cat_ser_count = series.IndexOfFilteredSeries(series_V, yAxisType, AxisType);
-				bs_count = series_V.ywb();
+				bs_count = series_V.GetIndex();
 				ArrayList _bsh = new ArrayList();
 				buw.PointCollection cats = series_V.method_10();
 				
@@ -816,8 +816,8 @@ namespace Charting
 								switch(pd.Type)
 								{
 									case ErrorKinds.ErrorBarType.Custom:
-										outerValue = pd.MinusValue.Count > i ? pd.zkq(pd.MinusValue[i]) : 0;
-										innerValue = pd.PlusValue.Count > i ? pd.zkq(pd.PlusValue[i]) : 0;
+										outerValue = pd.MinusValue.Count > i ? pd.GetNumericValue(pd.MinusValue[i]) : 0;
+										innerValue = pd.PlusValue.Count > i ? pd.GetNumericValue(pd.PlusValue[i]) : 0;
 										break;
 									case ErrorKinds.ErrorBarType.FixedValue:
 										outerValue = pd.Amount;
@@ -851,7 +851,7 @@ namespace Charting
 							}
 
 							if(series_V.Equals(chartSeries) && !dataPointValue.imethod_0())
-								pd.zkp(point, outerPixelValue, innerPixelValue);
+								pd.SetPosition(point, outerPixelValue, innerPixelValue);
 						}
 						
 						if(!yAxis.IsPlotOrderReversed)

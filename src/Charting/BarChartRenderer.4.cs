@@ -17,7 +17,7 @@ namespace Charting
             unchecked
             {
                 var point = new ArrayList();
-                var category = Series.yvw();
+                var category = Series.GetChartArea();
                 var categoryScale = new[] { Stacking.ChartType.StockHighLowClose, Stacking.ChartType.StockOpenHighLowClose };
                 var barType = Series.method_21();
                 var spCol = category.method_7();
@@ -31,13 +31,13 @@ namespace Charting
                 {
                     categoryX = category.method_1();
                     valueY = category.method_9();
-                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.yvw().vmethod_0());
+                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.GetChartArea().vmethod_0());
                 }
                 else
                 {
                     categoryX = category.method_2();
                     valueY = category.method_10();
-                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.yvw().vmethod_0());
+                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.GetChartArea().vmethod_0());
                 }
                 if (!valueY.IsPlotOrderReversed)
                 {
@@ -66,13 +66,13 @@ namespace Charting
                 // categories, each category gets a whole slot.
                 if (!categoryX.AxisBetweenCategories && !category.IsDataTableShown)
                 {
-                    cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.yvw().vmethod_0()));
+                    cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.GetChartArea().vmethod_0()));
                     if (cateBarCount == 0)
                         cateBarCount = 1;
                 }
                 else
                 {
-                    cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.yvw().vmethod_0()) + 1);
+                    cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.GetChartArea().vmethod_0()) + 1);
                 }
                 // Pixel width of one base unit along the category axis.
                 var cateWidth = (double)chartRec.Width / cateBarCount;
@@ -93,7 +93,7 @@ namespace Charting
                         continue;
                     }
                     var SPCount = spCol.IndexOfFilteredSeries(SPTemp, barType, categoryScale);
-                    var seriesIndex = SPTemp.ywb();
+                    var seriesIndex = SPTemp.GetIndex();
                     Pen barPen = null;
                     var point2 = new ArrayList();
                     for (var pointIndex = 0; pointIndex < cateNum; pointIndex++)
@@ -116,13 +116,13 @@ namespace Charting
                         // Category entries are parsed as integers. Each is snapped to the start of
                         // its base-unit period, then counted in units from the axis minimum.
                         var gap = int.Parse(cateCol[pointIndex].ToString());
-                        gap = App.Charting.AxisLabelLayout.GetPeriodStart(unit, gap, Series.yvw().vmethod_0());
-                        var categoryGap = App.Charting.AxisLabelLayout.GetUnitDifference(unit, gap, min, Series.yvw().vmethod_0());
+                        gap = App.Charting.AxisLabelLayout.GetPeriodStart(unit, gap, Series.GetChartArea().vmethod_0());
+                        var categoryGap = App.Charting.AxisLabelLayout.GetUnitDifference(unit, gap, min, Series.GetChartArea().vmethod_0());
                         var gapWidthTemp = (float)(cateWidth * categoryGap);
                         // Width of one major-unit step starting at this category. It is
                         // overwritten for every point, so the up/down bar width uses the last
                         // non-null point processed.
-                        lastBarWidth = (float)(cateWidth * (App.Charting.AxisLabelLayout.GetUnitDifference(unit, App.Charting.AxisLabelLayout.AddDateUnits(categoryX.BaseUnitScale, categoryX.MajorUnitScale, (int)categoryX.MajorUnit, gap, Series.yvw().vmethod_0()), gap, Series.yvw().vmethod_0())));
+                        lastBarWidth = (float)(cateWidth * (App.Charting.AxisLabelLayout.GetUnitDifference(unit, App.Charting.AxisLabelLayout.AddDateUnits(categoryX.BaseUnitScale, categoryX.MajorUnitScale, (int)categoryX.MajorUnit, gap, Series.GetChartArea().vmethod_0()), gap, Series.GetChartArea().vmethod_0())));
                         // Between categories, the point sits at the middle of its slot.
                         if (categoryX.AxisBetweenCategories || category.IsDataTableShown)
                             gapWidthTemp += (float)(cateWidth / 2);
@@ -183,8 +183,8 @@ namespace Charting
                                     case ErrorKinds.ErrorBarType.Custom:
                                         // A custom list shorter than the point index gives 0 for
                                         // that side.
-                                        min3 = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.MinusValue[pointIndex]) : 0;
-                                        max6 = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.PlusValue[pointIndex]) : 0;
+                                        min3 = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.MinusValue[pointIndex]) : 0;
+                                        max6 = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.PlusValue[pointIndex]) : 0;
                                         break;
                                     case ErrorKinds.ErrorBarType.FixedValue:
                                         min3 = chartLabels.Amount;
@@ -213,7 +213,7 @@ namespace Charting
                                     pos.Y += recY;
                             }
                             if (SPTemp.Equals(Series) && !pVal.imethod_0())
-                                chartLabels.zkp(pos, heightMinus, heightPlus);
+                                chartLabels.SetPosition(pos, heightMinus, heightPlus);
                         }
                         // Screen y grows downward, so values at or above zero move up from the
                         // axis line unless the value axis is reversed.
@@ -367,7 +367,7 @@ namespace Charting
         {
             unchecked
             {
-                var category = Series.yvw();
+                var category = Series.GetChartArea();
                 var categoryX = default(bgq.Axis);
                 var valueY = default(bgq.Axis);
                 var dataCol = 0;
@@ -426,7 +426,7 @@ namespace Charting
                 // list.
                 if (SPCount == -1)
                     return array;
-                var seriesIndex = Series.ywb();
+                var seriesIndex = Series.GetIndex();
                 var axisCross2 = Series.method_10();
                 var pointArray = new ArrayList();
                 for (var pointIndex = 0; pointIndex < axisCross2.Count; pointIndex++)
@@ -523,8 +523,8 @@ namespace Charting
                                 switch (chartLabels.Type)
                                 {
                                     case ErrorKinds.ErrorBarType.Custom:
-                                        min = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.MinusValue[pointIndex]) : 0;
-                                        max = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.PlusValue[pointIndex]) : 0;
+                                        min = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.MinusValue[pointIndex]) : 0;
+                                        max = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.PlusValue[pointIndex]) : 0;
                                         break;
                                     case ErrorKinds.ErrorBarType.FixedValue:
                                         min = chartLabels.Amount;
@@ -554,7 +554,7 @@ namespace Charting
                                 else
                                     pos.Y += recY;
                             }
-                            chartLabels.zkp(pos, heightMinus, heightPlus);
+                            chartLabels.SetPosition(pos, heightMinus, heightPlus);
                         }
                         // Converts the cumulative length into the rectangle's top edge. A positive
                         // bar's top is the stacked end. A negative bar's stacked end is its
@@ -576,7 +576,7 @@ namespace Charting
                         }
                         // Together with the +1 below, the height is topY + 1, or exactly topY when
                         // ytv() holds on the point's format.
-                        if (pVal.method_4().ytv())
+                        if (pVal.method_4().IsVisible())
                             topY--;
                         var draw = new RectangleF(recX, recY, gapWidthTemp, topY + 1);
                         // Clips the top to the plot. The bottom is allowed a 1 px overhang before
@@ -604,7 +604,7 @@ namespace Charting
                             if ((draw.Width + 1) >= (gapWidthTemp - 1) / 3)
                             {
                                 if (!noValue)
-                                    DrawBar(chart, pVal, draw, category.ylu(Series.vmethod_7()).ysk(seriesIndex), axisCross, valueY);
+                                    DrawBar(chart, pVal, draw, category.GetPalette(Series.vmethod_7()).GetColor(seriesIndex), axisCross, valueY);
                                 // The last element is true when the bar's middle is above the axis
                                 // line on screen, or when the value is zero on a non-reversed
                                 // value axis.
@@ -639,7 +639,7 @@ namespace Charting
         /// </summary>
         private static ArrayList LayoutOverlappedBars(Graphics2.RenderContext chart, age.ChartSeries Series, Rectangle chartRec)
         {
-            var category = Series.yvw();
+            var category = Series.GetChartArea();
             var barType = Series.method_21();
             var match = Stacking.ChartType.Column100PercentStacked;
             var spCol = category.method_7();
@@ -654,14 +654,14 @@ namespace Charting
                 categoryX = category.method_1();
                 valueY = category.method_9();
                 dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, match);
-                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.yvw().vmethod_0());
+                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.GetChartArea().vmethod_0());
             }
             else
             {
                 categoryX = category.method_2();
                 valueY = category.method_10();
                 dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, match);
-                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.yvw().vmethod_0());
+                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.GetChartArea().vmethod_0());
             }
             var axisCross = 0f;
             if (!valueY.IsPlotOrderReversed)
@@ -680,13 +680,13 @@ namespace Charting
             var cateBarCount = 0;
             if (!categoryX.AxisBetweenCategories && !category.IsDataTableShown)
             {
-                cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.yvw().vmethod_0()));
+                cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.GetChartArea().vmethod_0()));
                 if (cateBarCount == 0)
                     cateBarCount = 1;
             }
             else
             {
-                cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.yvw().vmethod_0()) + 1);
+                cateBarCount = (App.Charting.AxisLabelLayout.GetUnitDifference(unit, max, min, Series.GetChartArea().vmethod_0()) + 1);
             }
             var cateWidth = (double)chartRec.Width / cateBarCount;
             var draw2 = new ArrayList();
@@ -700,8 +700,8 @@ namespace Charting
                 var gapBarWidth = barWidth * gapWidth;
                 var barGapText = labelCol[pointIndex].ToString();
                 var barGap = int.Parse(barGapText);
-                barGap = App.Charting.AxisLabelLayout.GetPeriodStart(unit, barGap, Series.yvw().vmethod_0());
-                var barGapCount = App.Charting.AxisLabelLayout.GetUnitDifference(unit, barGap, min, Series.yvw().vmethod_0());
+                barGap = App.Charting.AxisLabelLayout.GetPeriodStart(unit, barGap, Series.GetChartArea().vmethod_0());
+                var barGapCount = App.Charting.AxisLabelLayout.GetUnitDifference(unit, barGap, min, Series.GetChartArea().vmethod_0());
                 var barOfGap = (float)(cateWidth * barGapCount);
                 // On tick marks, the date slot is shifted half a unit left.
                 if (!categoryX.AxisBetweenCategories && !category.IsDataTableShown)
@@ -717,7 +717,7 @@ namespace Charting
                 // when the series is not a 100% stacked series of this axis group.
                 if (pointCol == -1)
                     return new ArrayList();
-                var seriesIdx = Series.ywb();
+                var seriesIdx = Series.GetIndex();
                 if (categoryX.IsPlotOrderReversed)
                     recX = recX - pointCol * (barWidth - overlaidBarWidth);
                 else
@@ -786,8 +786,8 @@ namespace Charting
                             switch (chartLabels.Type)
                             {
                                 case ErrorKinds.ErrorBarType.Custom:
-                                    min3 = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.MinusValue[pointIndex]) : 0;
-                                    max6 = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.zkq(chartLabels.PlusValue[pointIndex]) : 0;
+                                    min3 = (chartLabels.MinusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.MinusValue[pointIndex]) : 0;
+                                    max6 = (chartLabels.PlusValue.Count > pointIndex) ? chartLabels.GetNumericValue(chartLabels.PlusValue[pointIndex]) : 0;
                                     break;
                                 case ErrorKinds.ErrorBarType.FixedValue:
                                     min3 = chartLabels.Amount;
@@ -813,7 +813,7 @@ namespace Charting
                             else
                                 pos.Y += recY;
                         }
-                        chartLabels.zkp(pos, heightMinus, heightPlus);
+                        chartLabels.SetPosition(pos, heightMinus, heightPlus);
                     }
                     if (!valueY.IsPlotOrderReversed)
                     {
@@ -829,7 +829,7 @@ namespace Charting
                         else
                             recY = axisCross + recY - topY;
                     }
-                    if (pointValue2.method_4().ytv())
+                    if (pointValue2.method_4().IsVisible())
                         topY--;
                     var array2 = new RectangleF(recX, recY, barWidth, topY + 1);
                     if (array2.Y < chartRec.Y)
@@ -853,7 +853,7 @@ namespace Charting
                             // Zero-height bars and imethod_0() points are not drawn, though the
                             // former are still recorded.
                             if (!noValue && !pointValue2.imethod_0())
-                                DrawBar(chart, pointValue2, array2, category.ylu(Series.vmethod_7()).ysk(seriesIdx), axisCross, valueY);
+                                DrawBar(chart, pointValue2, array2, category.GetPalette(Series.vmethod_7()).GetColor(seriesIdx), axisCross, valueY);
                             var dropObj = new object[] { seriesIdx, pointIndex, array2, categoryX, !(array2.Y + array2.Height / 2 >= axisCross)
                                 || (pointValue == 0 && !valueY.IsPlotOrderReversed)
                                 };

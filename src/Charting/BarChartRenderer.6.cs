@@ -33,11 +33,11 @@ namespace Charting
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
 			//compute bar width (pixels), skip gap width (pixels) at current zoom
-			float columnWidthPixels = odpvChartArea.method_13().ytb() / (float)(totalBars);
+			float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
 			// GapWidth is a percentage of chartRowHeight, and half of the resulting gap offsets
 			// each bar into its slot. Example: chartRowHeight 40 and GapWidth 150 give a 60 px gap
 			// and a 30 px lead.
-			float chartRowHeight = odpvChartArea.method_13().yth(false, totalBars, 1);
+			float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
 			float pixelsPerUnit = odpvChartArea.method_13().yti();
 
 			//draw bars
@@ -71,7 +71,7 @@ namespace Charting
 
 				float yPos = (float)(columnWidthPixels * (base1));
 				//draw the lead at the top of the bars
-				float barPosition = odpvChartArea.method_13().ysx() + gap / 2 + yPos;
+				float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
 
 				//draw the bars and lines
 				
@@ -82,7 +82,7 @@ namespace Charting
 				{
 					age.ChartSeries serie = (age.ChartSeries)serieNames[k1];
 
-					int m = serie.ywb();
+					int m = serie.GetIndex();
 					buw.PointCollection points = serie.method_10();
 
 					//get the values that we need, using k here, not i
@@ -122,8 +122,8 @@ namespace Charting
 							// Value and base are scaled by the axis span. Example: yValue 25 on a
 							// 0..100 axis with ytf() 400 gives 100 px. MaxValue equal to MinValue
 							// makes the span zero and the pixel sizes non-finite.
-							float valPixels = (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
-							float origPixels = (float)(base2 - baseValue) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+							float valPixels = (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+							float origPixels = (float)(base2 - baseValue) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 							float pixelY;
 							// With the axis not reversed, valPixels is negated so that pixelY2 =
 							// pixelY - valPixels. Example: originPixel 300, origPixels 0,
@@ -142,21 +142,21 @@ namespace Charting
 							float pixelY2 = pixelY + valPixels;
 
 							//clip the bars within the ChartArea
-							if (pixelY > odpvChartArea.method_13().ysz())
+							if (pixelY > odpvChartArea.method_13().GetBottom())
 							{
-								pixelY = odpvChartArea.method_13().ysz();
+								pixelY = odpvChartArea.method_13().GetBottom();
 							}
-							if (pixelY < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+							if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 							{
-								pixelY = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+								pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 							}
-							if (pixelY2 > odpvChartArea.method_13().ysz())
+							if (pixelY2 > odpvChartArea.method_13().GetBottom())
 							{
-								pixelY2 = odpvChartArea.method_13().ysz();
+								pixelY2 = odpvChartArea.method_13().GetBottom();
 							}
-							if (pixelY2 < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+							if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 							{
-								pixelY2 = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+								pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 							}
 							// Both ends are clamped to the band from ysz() - ytf() to ysz(), and
 							// the length is taken again from the clamped ends. Example: ysz() 500
@@ -225,9 +225,9 @@ namespace Charting
 
 				float originPixel = 0;
 				if (odpvChartArea.method_9().IsPlotOrderReversed)
-					originPixel = odpvChartArea.method_13().ysz() - (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().ytf();
+					originPixel = odpvChartArea.method_13().GetBottom() - (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().GetPlotHeight();
 				else
-					originPixel = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf() + (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().ytf();
+					originPixel = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight() + (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().GetPlotHeight();
 
 				// Time category axes are drawn by date period, with the originPixel computed
 				// above.
@@ -244,8 +244,8 @@ namespace Charting
 				int totalBars = stackMode;
 
 				//compute bar width (pixels), skip gap width (pixels) at current zoom
-				float columnWidthPixels = odpvChartArea.method_13().ytb() / (float)(totalBars);
-				float chartRowHeight = odpvChartArea.method_13().yth(false, totalBars, 1);
+				float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
+				float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
 				float pixelsPerUnit = odpvChartArea.method_13().yti();
 				float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
@@ -262,7 +262,7 @@ namespace Charting
 
 					float yPos = (float)(columnWidthPixels * (k));
 					//draw the lead at the top of the bars
-					float barPosition = odpvChartArea.method_13().ysx() + gap / 2 + yPos;
+					float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
 
 					ArrayList arrList2 = new ArrayList();
 					IList serieNames = series.GetSortedSeries();
@@ -283,7 +283,7 @@ namespace Charting
 					for (j1 = 0; j1 < serieNames.Count; j1++)
 					{
 						serie = (age.ChartSeries)serieNames[j1];
-						i1 = serie.ywb();
+						i1 = serie.GetIndex();
 						pointCollection = serie.method_10();
 
 						//get the values that we need, use k here, not i
@@ -316,8 +316,8 @@ namespace Charting
 									// Each value becomes a percentage of the category total before
 									// axis scaling. Example: 30 of a total of 120 is 25, which on
 									// a 0..100 axis with ytf() 400 is 100 px.
-									valPixels = (float)minValue2 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
-									origPixels = (float)base1 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+									valPixels = (float)minValue2 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+									origPixels = (float)base1 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
            
 									if (yAxis.IsPlotOrderReversed)
 									{
@@ -332,21 +332,21 @@ namespace Charting
 									float pixelY2 = pixelY + valPixels;
 
 									//clip the bars within the ChartArea
-									if (pixelY > odpvChartArea.method_13().ysz())
+									if (pixelY > odpvChartArea.method_13().GetBottom())
 									{
-										pixelY = odpvChartArea.method_13().ysz();
+										pixelY = odpvChartArea.method_13().GetBottom();
 									}
-									if (pixelY < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+									if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 									{
-										pixelY = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+										pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 									}
-									if (pixelY2 > odpvChartArea.method_13().ysz())
+									if (pixelY2 > odpvChartArea.method_13().GetBottom())
 									{
-										pixelY2 = odpvChartArea.method_13().ysz();
+										pixelY2 = odpvChartArea.method_13().GetBottom();
 									}
-									if (pixelY2 < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+									if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 									{
-										pixelY2 = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+										pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 									}
 									valPixels = (pixelY2 - pixelY);
 
@@ -412,8 +412,8 @@ namespace Charting
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
 			//compute bar width (pixels), skip gap width (pixels) at current zoom
-			float columnWidthPixels = odpvChartArea.method_13().ytb() / (float)(totalBars);
-			float chartRowHeight = odpvChartArea.method_13().yth(false, totalBars, 1);
+			float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
+			float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
 			float pixelsPerUnit = odpvChartArea.method_13().yti();
 			float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
@@ -437,7 +437,7 @@ namespace Charting
 			
 				float yPos = (float)(columnWidthPixels * (base1));
 				//draw the lead at the top of the bars
-				float barPosition = odpvChartArea.method_13().ysx() + gap / 2 + yPos;
+				float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
 
 				//draw the bars and lines
 				
@@ -447,7 +447,7 @@ namespace Charting
 				for (int i1 = 0; i1 < serieNames.Count; i1++)
 				{
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
-					int j = serie.ywb();
+					int j = serie.GetIndex();
 					buw.PointCollection points = serie.method_10();
 
 					//get the values that we need, use k here, not i
@@ -476,8 +476,8 @@ namespace Charting
 							
 							if (flag)
 							{
-								float valPixels = (float)yValue * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
-								float origPixels = (float)base2 * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+								float valPixels = (float)yValue * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+								float origPixels = (float)base2 * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 								float pixelY;
 								if (yAxis.IsPlotOrderReversed)
 								{
@@ -492,21 +492,21 @@ namespace Charting
 								float pixelY2 = pixelY + valPixels;
 
 								//clip the bars within the ChartArea
-								if (pixelY > odpvChartArea.method_13().ysz())
+								if (pixelY > odpvChartArea.method_13().GetBottom())
 								{
-									pixelY = odpvChartArea.method_13().ysz();
+									pixelY = odpvChartArea.method_13().GetBottom();
 								}
-								if (pixelY < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+								if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 								{
-									pixelY = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+									pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 								}
-								if (pixelY2 > odpvChartArea.method_13().ysz())
+								if (pixelY2 > odpvChartArea.method_13().GetBottom())
 								{
-									pixelY2 = odpvChartArea.method_13().ysz();
+									pixelY2 = odpvChartArea.method_13().GetBottom();
 								}
-								if (pixelY2 < odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf())
+								if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
 								{
-									pixelY2 = odpvChartArea.method_13().ysz() - odpvChartArea.method_13().ytf();
+									pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
 								}
 								valPixels = (pixelY2 - pixelY);
 
@@ -574,7 +574,7 @@ namespace Charting
 			float gapWidthPercentage = (float)odpvChartArea.GapWidth / 100;
 			ArrayList metaVertices = new ArrayList();
 			
-			float barWidth = (float)(odpvChartArea.method_13().ytb() / (stackMode));
+			float barWidth = (float)(odpvChartArea.method_13().GetPlotWidth() / (stackMode));
 			// Each slot of barWidth holds a bar of pixelsPerUnitX and a gap of pixelOffsetX, with
 			// half the gap in front. Example: barWidth 60 and GapWidth 50 give a 40 px bar and a
 			// 10 px lead. DepthPercent 100 and GapDepth 150 give pixelOffsetZ 24.
@@ -600,7 +600,7 @@ namespace Charting
 					if (odpvChartArea.method_11().IsPlotOrderReversed) i1 = (serieNames.Count - 1) - i1;
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
-					int j1 = serie.ywb();
+					int j1 = serie.GetIndex();
 					buw.PointCollection points = serie.method_10();
 					for (int k = 0; k < stackMode; k++)
 					{
@@ -609,7 +609,7 @@ namespace Charting
 						if ((odpvChartArea.Rotation >= 180) && (odpvChartArea.Rotation < 270)) l = (stackMode - 1) - l;
 
 						float barPosition = (barWidth * l) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().ysx() + barPosition;
+						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 
 						int k1 = l;
 
@@ -622,8 +622,8 @@ namespace Charting
 						{
 							// The value goes through yoj before scaling against the axis span; the
 							// sign is flipped on a reversed axis.
-							double pointOffsetY = yAxis.yoj(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+							double pointOffsetY = yAxis.TransformValue(point.YValue);
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
@@ -663,9 +663,9 @@ namespace Charting
 							if (odpvChartArea.method_11().IsPlotOrderReversed) k2 = (serieNames.Count - 1) - k2;
 
 							age.ChartSeries serie = (age.ChartSeries)serieNames[k2];
-							int j2 = serie.ywb();
+							int j2 = serie.GetIndex();
 							float barPosition = (barWidth * k) + (pixelOffsetX / 2);
-							barPosition = odpvChartArea.method_13().ysx() + barPosition;
+							barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 							buw.PointCollection points = serie.method_10();
 							
 							int l1 = k;
@@ -676,8 +676,8 @@ namespace Charting
 							acj.DataPoint point = points.GetPoint(l1);
 							if (point != null && !point.imethod_0())
 							{
-								double pointOffsetY = yAxis.yoj(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+								double pointOffsetY = yAxis.TransformValue(point.YValue);
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 
@@ -723,7 +723,7 @@ namespace Charting
 			Units.DateUnit scale = xAxis.BaseUnitScale;
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
-			float barWidth = (float)(odpvChartArea.method_13().ytb() / (totalBars));
+			float barWidth = (float)(odpvChartArea.method_13().GetPlotWidth() / (totalBars));
 			float pixelsPerUnitX = barWidth / (1 + gapWidthPercentage);
 			float pixelOffsetX = pixelsPerUnitX * gapWidthPercentage;
 			float pixelOffsetZ = barWidth * depthPercentage / (1 + gapDepth);
@@ -748,7 +748,7 @@ namespace Charting
 					if (zAxis.IsPlotOrderReversed) i1 = (serieNames.Count - 1) - i1;
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
-					int j1 = serie.ywb();
+					int j1 = serie.GetIndex();
 					buw.PointCollection points = serie.method_10();
 					for (int k = 0; k < nRows; k++)
 					{
@@ -761,7 +761,7 @@ namespace Charting
 						int base1 = App.Charting.AxisLabelLayout.GetUnitDifference(scale, y, (int)xAxis.MinValue, odpvChartArea.vmethod_0());
 						float yPos = (float)(barWidth * (base1));
 						float barPosition = (yPos) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().ysx() + barPosition;
+						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 
 						int k1 = l;
 
@@ -771,8 +771,8 @@ namespace Charting
 						acj.DataPoint point = points.GetPoint(k1);
 						if (point != null && !point.imethod_0())
 						{
-							double pointOffsetY = yAxis.yoj(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+							double pointOffsetY = yAxis.TransformValue(point.YValue);
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
 
@@ -805,7 +805,7 @@ namespace Charting
 						int base1 = App.Charting.AxisLabelLayout.GetUnitDifference(scale, y, (int)xAxis.MinValue, odpvChartArea.vmethod_0());
 						float yPos = (float)(barWidth * (base1));
 						float barPosition = (yPos) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().ysx() + barPosition;
+						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 
 						for (int j = 0; j < serieNames.Count; j++)
 						{
@@ -813,7 +813,7 @@ namespace Charting
 							if ((odpvChartArea.Rotation >= 270) && (odpvChartArea.Rotation < 360)) k2 = (serieNames.Count - 1) - k2;
 							if (zAxis.IsPlotOrderReversed) k2 = (serieNames.Count - 1) - k2;
 							age.ChartSeries serie = (age.ChartSeries)serieNames[k2];
-							int j2 = serie.ywb();
+							int j2 = serie.GetIndex();
 							buw.PointCollection points = serie.method_10();
 
 							int l1 = k;
@@ -823,8 +823,8 @@ namespace Charting
 							acj.DataPoint point = points.GetPoint(l1);
 							if (point != null && !point.imethod_0())
 							{
-								double pointOffsetY = yAxis.yoj(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().ytf();
+								double pointOffsetY = yAxis.TransformValue(point.YValue);
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 
@@ -869,9 +869,9 @@ namespace Charting
 			
 			// On logarithmic axes the bounds and origin pass through zcw, so the pixel scale uses
 			// the transformed range; originValue is reassigned here for all later uses.
-			double maxValue = yAxis.IsLogarithmic? ato.ChartMath.zcw(yAxis.MaxValue): yAxis.MaxValue;
-			double minValue = yAxis.IsLogarithmic? ato.ChartMath.zcw( yAxis.MinValue): yAxis.MinValue;
-			originValue = yAxis.IsLogarithmic ? ato.ChartMath.zcw(originValue) : originValue;
+			double maxValue = yAxis.IsLogarithmic? ato.ChartMath.ToLogValue(yAxis.MaxValue): yAxis.MaxValue;
+			double minValue = yAxis.IsLogarithmic? ato.ChartMath.ToLogValue( yAxis.MinValue): yAxis.MinValue;
+			originValue = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(originValue) : originValue;
 
 			int chartRowCount = 0;
 			// fLast gives one slot per point with the point at the slot centre, otherwise
@@ -889,7 +889,7 @@ namespace Charting
 				if (chartRowCount == 0) chartRowCount = 1;
 			}
 			
-			float pixelsPerUnitX = odpvChartArea.method_13().ytb() / chartRowCount;
+			float pixelsPerUnitX = odpvChartArea.method_13().GetPlotWidth() / chartRowCount;
 			float pixelOffsetZ = pixelsPerUnitX * depthPercentage / (1 + gapDepth);
 
 			ArrayList preComputedPixels = new ArrayList();
@@ -906,7 +906,7 @@ namespace Charting
 					if (odpvChartArea.method_11().IsPlotOrderReversed) serieIndex = (serieNames.Count - 1) - serieIndex;
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[serieIndex];
-					int serieId = serie.ywb();
+					int serieId = serie.GetIndex();
 					buw.PointCollection points = serie.method_10();
 					for (int j = 0; j < stackMode; j++)
 					{
@@ -921,7 +921,7 @@ namespace Charting
 						if (fLast)
 							barPosition += pixelsPerUnitX / 2;
 
-						barPosition = odpvChartArea.method_13().ysx() + barPosition;
+						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 
 						//get the value to plot
 						int remappedRow = row;
@@ -932,8 +932,8 @@ namespace Charting
 						acj.DataPoint point = points.GetPoint(remappedRow);
 						if (point != null && !point.imethod_0())
 						{
-							double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.yoj(point.YValue)) : yAxis.yoj(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().ytf();
+							double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.TransformValue(point.YValue)) : yAxis.TransformValue(point.YValue);
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().GetPlotHeight();
 							
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
@@ -982,7 +982,7 @@ namespace Charting
 						if ((odpvChartArea.Rotation >= 270) && (odpvChartArea.Rotation < 360)) k = (serieNames.Count - 1) - k;
 						if (odpvChartArea.method_11().IsPlotOrderReversed) k = (serieNames.Count - 1) - k;
 						age.ChartSeries serie = (age.ChartSeries)serieNames[k];
-						int serieId = serie.ywb();
+						int serieId = serie.GetIndex();
 						buw.PointCollection points = serie.method_10();
 
 						for (int j3 = 0; j3 < stackMode; j3++)
@@ -993,7 +993,7 @@ namespace Charting
 							if (fLast)
 								barPosition += pixelsPerUnitX / 2;
 
-							barPosition = odpvChartArea.method_13().ysx() + barPosition;
+							barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
 							int l3 = k3;
 							if (xAxis.IsPlotOrderReversed)
 								l3 = stackMode - 1 - k3;
@@ -1001,8 +1001,8 @@ namespace Charting
 							acj.DataPoint point = points.GetPoint(l3);
 							if (point != null && !point.imethod_0())
 							{
-								double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.zcw(yAxis.yoj(point.YValue)) : yAxis.yoj(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().ytf();
+								double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.TransformValue(point.YValue)) : yAxis.TransformValue(point.YValue);
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 

@@ -59,7 +59,7 @@ namespace Charting
                         categoryCount = 1;
                     }
                 }
-                float categoryWidth = area.method_13().ytb() / categoryCount;
+                float categoryWidth = area.method_13().GetPlotWidth() / categoryCount;
                 // One bar's depth after sharing the slot with its gap. Width 80, DepthPercent 100
                 // and GapDepth 150 give 80 × 1 / 2.5 = 32.
                 float barDepth = categoryWidth * depthRatio / (1f + gapRatio);
@@ -85,7 +85,7 @@ namespace Charting
                             seriesIndex = sortedSeries.Count - 1 - seriesIndex;
                         }
                         ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
-                        int seriesNumber = series.ywb();
+                        int seriesNumber = series.GetIndex();
                         PointCollection points = series.method_10();
                         for (int pointPosition = 0; pointPosition < pointCount; pointPosition++)
                         {
@@ -103,7 +103,7 @@ namespace Charting
                             // With 3 steps of 40 the bar starts 120 past ysx(); centring adds
                             // another 20.
                             float offset = (float)(categoryWidth * steps);
-                            float x = area.method_13().ysx() + offset;
+                            float x = area.method_13().GetLeft() + offset;
                             if (centerInCategory)
                             {
                                 x += categoryWidth / 2f;
@@ -120,12 +120,12 @@ namespace Charting
                             // null slot here, so barEntries keeps one entry per visited category.
                             if (point != null && !point.imethod_0())
                             {
-                                double value = valueAxis.yoj(point.YValue);
+                                double value = valueAxis.TransformValue(point.YValue);
                                 // Screen height, negative when the value is above origin because
                                 // screen y grows downward. Origin 0, value 50, an axis from 0 to
                                 // 100 and ytf() of 200 give −100. An axis with MaxValue equal to
                                 // MinValue makes this float division give infinity or NaN.
-                                float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().ytf();
+                                float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     height = 0f - height;
@@ -179,7 +179,7 @@ namespace Charting
                         seriesIndex = sortedSeries.Count - 1 - seriesIndex;
                     }
                     ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
-                    int seriesNumber = series.ywb();
+                    int seriesNumber = series.GetIndex();
                     PointCollection points = series.method_10();
                     for (int pointPosition = 0; pointPosition < pointCount; pointPosition++)
                     {
@@ -192,7 +192,7 @@ namespace Charting
                         category = AxisLabelLayout.GetPeriodStart(unit, category, area.vmethod_0());
                         int steps = AxisLabelLayout.GetUnitDifference(unit, category, (int)categoryAxis.MinValue, area.vmethod_0());
                         float offset = (float)(categoryWidth * steps);
-                        float x = area.method_13().ysx() + offset;
+                        float x = area.method_13().GetLeft() + offset;
                         if (centerInCategory)
                         {
                             x += categoryWidth / 2f;
@@ -205,8 +205,8 @@ namespace Charting
                         DataPoint point = points.GetPoint(pointIndex);
                         if (point != null && !point.imethod_0())
                         {
-                            double value = valueAxis.yoj(point.YValue);
-                            float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().ytf();
+                            double value = valueAxis.TransformValue(point.YValue);
+                            float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().GetPlotHeight();
                             if (valueAxis.IsPlotOrderReversed)
                             {
                                 height = 0f - height;
@@ -244,7 +244,7 @@ namespace Charting
         {
             if (FeatureFlags.atbg(8868))
             {
-                ChartArea area = axis.yoi();
+                ChartArea area = axis.GetChartArea();
                 // Adding 0.5 before the int cast rounds halves up only for positive sums. 12.5
                 // gives 13, but −2.7 gives −2, because the cast truncates toward zero.
                 int depth = (int)((float)entry[2] + (float)entry[3] + 0.5);
@@ -488,7 +488,7 @@ namespace Charting
                 DataLabel label = seriesCollection.SeriesAt(seriesIndex).method_10().GetPoint(pointIndex)
                     .method_6();
                 // The width passed for measuring is ytb() truncated to int.
-                SizeF size = DataLabelLayout.MeasureLabel(context, area.method_1(), seriesCollection, seriesIndex, pointIndex, (int)area.method_13().ytb());
+                SizeF size = DataLabelLayout.MeasureLabel(context, area.method_1(), seriesCollection, seriesIndex, pointIndex, (int)area.method_13().GetPlotWidth());
                 // An anchor at (120, 80) with a 40 × 16 label gives a box starting at (100, 72).
                 float left = anchor.X - size.Width / 2f;
                 float top = anchor.Y - size.Height / 2f;
@@ -705,7 +705,7 @@ namespace Charting
         {
             if (!FeatureFlags.atbg(8888))
             {
-                PointF center = new PointF(area.method_13().ysx() + (float)area.method_13().ytb() / 2f, y);
+                PointF center = new PointF(area.method_13().GetLeft() + (float)area.method_13().GetPlotWidth() / 2f, y);
                 // Folds the rotation into 0 to 45, so the skew grows and then shrinks within each
                 // quadrant. Rotation 30 and 60 both give 30, and Rotation 135 gives 45.
                 int angle = area.Rotation % 90;
@@ -853,7 +853,7 @@ namespace Charting
                 float gap = barDepth * (float)area.GapDepth / 100f;
                 float center = area.method_13().method_2();
                 Axis seriesAxis = area.method_11();
-                float spacing = area.method_13().ytd() / (float)seriesCount;
+                float spacing = area.method_13().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {
@@ -952,7 +952,7 @@ namespace Charting
                 // The top is centred over the base. Width 40 and topRatio 0.5 put its left edge 10
                 // past position and make it 20 wide.
                 float topPosition = position + width * (1f - topRatio) / 2f;
-                float spacing = area.method_13().ytd() / (float)seriesCount;
+                float spacing = area.method_13().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {
@@ -1104,7 +1104,7 @@ namespace Charting
                 float middle = position + width / 2f;
                 float gap = barDepth * (float)area.GapDepth / 100f;
                 Axis seriesAxis = area.method_11();
-                float spacing = area.method_13().ytd() / (float)seriesCount;
+                float spacing = area.method_13().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {

@@ -250,7 +250,7 @@ namespace Charting
 
       // GapDepth is a percentage of the depth, so depthY 20 and GapDepth 50 give 10.
       float gap = depthY * area.GapDepth / 100f;
-      float step = area.method_13().ytd() / seriesCount;
+      float step = area.method_13().GetDepth() / seriesCount;
       float middle = seriesCount / 2f;
 
       // This mirrors the index, so with 4 series index 1 becomes 4. A reversed axis always takes
@@ -296,10 +296,10 @@ namespace Charting
       double max = 0;
       double min = 0;
 
-      bgq.Axis axis = dp.zhy().method_9();
+      bgq.Axis axis = dp.GetChartArea().method_9();
 
       double baseline = axis.method_14();
-      SeriesCollection collection = dp.zhy().method_7();
+      SeriesCollection collection = dp.GetChartArea().method_7();
 
       collection.MaxPointCount();
 
@@ -307,7 +307,7 @@ namespace Charting
       {
         for (int j = 0; j < collection.Count; j++)
         {
-          acj.DataPoint dataPoint = collection.SeriesAt(j).method_10().zic(i);
+          acj.DataPoint dataPoint = collection.SeriesAt(j).method_10().GetPoint(i);
 
           if (dataPoint == null)
             continue;
@@ -336,14 +336,14 @@ namespace Charting
           return 1;
 
         // For max 100 and a converted distance of 25 this gives 0.75.
-        return (max - (axis.yoj(dp.YValue) - baseline)) / max;
+        return (max - (axis.TransformValue(dp.YValue) - baseline)) / max;
       }
       else
       {
         if (min == 0)
           return 1;
 
-        return (min - (baseline - axis.yoj(dp.YValue))) / min;
+        return (min - (baseline - axis.TransformValue(dp.YValue))) / min;
       }
     }
 
@@ -355,7 +355,7 @@ namespace Charting
       for (int i = 0; i < collection.Count; i++)
       {
         age.ChartSeries series = collection.SeriesAt(i);
-        acj.DataPoint dataPoint = series.method_10().zic(ri);
+        acj.DataPoint dataPoint = series.method_10().GetPoint(ri);
 
         if (dataPoint == null)
           continue;

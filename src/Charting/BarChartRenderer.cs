@@ -15,7 +15,7 @@ namespace Charting
         internal static ArrayList CalculateBarLayout(Graphics2.RenderContext context, age.ChartSeries chartSeries, Rectangle plotArea, float baseLine, double originValue, int pointCount)
         {
             ArrayList barLayouts = new ArrayList();
-            l.ChartArea chart = chartSeries.yvw();
+            l.ChartArea chart = chartSeries.GetChartArea();
             AxisRoles.AxisGroup groupType = chartSeries.method_21();
             bgq.Axis xAxis;
             bgq.Axis yAxis;
@@ -37,15 +37,15 @@ namespace Charting
 
             //Get the scale of the y-axis
             double yMax = yAxis.IsLogarithmic
-                ? ato.ChartMath.zcw(yAxis.MaxValue)
+                ? ato.ChartMath.ToLogValue(yAxis.MaxValue)
                 : yAxis.MaxValue;
 
             double yMin = yAxis.IsLogarithmic
-                ? ato.ChartMath.zcw(yAxis.MinValue)
+                ? ato.ChartMath.ToLogValue(yAxis.MinValue)
                 : yAxis.MinValue;
 
             originValue = yAxis.IsLogarithmic
-                ? ato.ChartMath.zcw(originValue)
+                ? ato.ChartMath.ToLogValue(originValue)
                 : originValue;
 
             //Bar width
@@ -89,7 +89,7 @@ namespace Charting
                 return barLayouts;
 
             float barWidth, x, y;
-            int index = chartSeries.ywb();
+            int index = chartSeries.GetIndex();
             buw.PointCollection points = chartSeries.method_10();
             acj.DataPoint series;
             double yValue;
@@ -130,7 +130,7 @@ namespace Charting
                 // Signed height in pixels. It is positive when the value lies below the origin,
                 // because screen Y grows downward. Origin 0, value 50, an axis of 0 to 100 and a
                 // 200 px plot give -100, a bar rising 100 px from the baseline.
-                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
+                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
 
                 bool isupExtend = false;
                 // A zero-height bar is not drawn but is still recorded below, so its label is
@@ -154,8 +154,8 @@ namespace Charting
                         case ErrorKinds.ErrorBarType.Custom:
                             // Custom lists shorter than the point list give zero for the missing
                             // points.
-                            yAmount = _errorBars.MinusValue.Count > i ? _errorBars.zkq(_errorBars.MinusValue[i]) : 0;
-                            yAmount2 = _errorBars.PlusValue.Count > i ? _errorBars.zkq(_errorBars.PlusValue[i]) : 0;
+                            yAmount = _errorBars.MinusValue.Count > i ? _errorBars.GetNumericValue(_errorBars.MinusValue[i]) : 0;
+                            yAmount2 = _errorBars.PlusValue.Count > i ? _errorBars.GetNumericValue(_errorBars.PlusValue[i]) : 0;
                             break;
                         case ErrorKinds.ErrorBarType.Fixed:
                             yAmount = _errorBars.Amount;
@@ -182,7 +182,7 @@ namespace Charting
                         _centerPoint.Y -= barHeight;
                     }
 
-                    _errorBars.zkp(_centerPoint, _amount, _amount2);
+                    _errorBars.SetPosition(_centerPoint, _amount, _amount2);
                 }
 
                 //get the Y value to calc the strating point.
@@ -245,7 +245,7 @@ namespace Charting
                     {
                         //Draw the bar.
                         if (!isupExtend)
-                            DrawBar(context, series, _bar, chart.ylu(chartSeries.vmethod_7()).ysk(index), baseLine, yAxis);
+                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.vmethod_7()).GetColor(index), baseLine, yAxis);
                         // Entry layout read back by DrawLabels: [0] the ywb index, [1] point
                         // index, [2] bar rectangle, [3] category axis, [4] whether the label goes
                         // above. [4] is true when the bar top is above the baseline. For a zero
@@ -267,7 +267,7 @@ namespace Charting
         /// </summary>
         private static ArrayList CalculateDateBarLayout(Graphics2.RenderContext context, age.ChartSeries chartSeries, Rectangle plotArea, float baseLine, double originValue)
         {
-            l.ChartArea chart = chartSeries.yvw();
+            l.ChartArea chart = chartSeries.GetChartArea();
 
             //Axes properties.
             bgq.Axis xAxis;
@@ -284,7 +284,7 @@ namespace Charting
                 yAxis = chart.method_9();
                 grpCatCount = group.CountSeriesByAxis(AxisRoles.AxisGroup.Primary);
                 //Get the data range filer.
-                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.yvw().vmethod_0());
+                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
             }
             else
             {
@@ -292,7 +292,7 @@ namespace Charting
                 yAxis = chart.method_10();
                 grpCatCount = group.CountSeriesByAxis(AxisRoles.AxisGroup.Secondary);
                 //Get the data range filer.
-                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.yvw().vmethod_0());
+                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
             }
             //Bar width
             float overLap = 0, gapWidth = 1.5f;
@@ -305,15 +305,15 @@ namespace Charting
 
             //Scale value of the y-axis.
             double yMax = yAxis.IsLogarithmic
-                ? ato.ChartMath.zcw(yAxis.MaxValue)
+                ? ato.ChartMath.ToLogValue(yAxis.MaxValue)
                 : yAxis.MaxValue;
 
             double yMin = yAxis.IsLogarithmic
-                ? ato.ChartMath.zcw(yAxis.MinValue)
+                ? ato.ChartMath.ToLogValue(yAxis.MinValue)
                 : yAxis.MinValue;
 
             originValue = yAxis.IsLogarithmic
-                  ? ato.ChartMath.zcw(originValue)
+                  ? ato.ChartMath.ToLogValue(originValue)
                   : originValue;
 
             ArrayList arryclrwidth = new ArrayList();
@@ -328,13 +328,13 @@ namespace Charting
                 // Band count is the number of base units between axis minimum and maximum. If
                 // GetUnitDifference returns 11, there are 11 bands on tick marks and 12 between
                 // categories.
-                numOfPoints = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, catTpmEnd, catTpmStart, chartSeries.yvw().vmethod_0());
+                numOfPoints = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, catTpmEnd, catTpmStart, chartSeries.GetChartArea().vmethod_0());
                 if (numOfPoints == 0)
                     numOfPoints = 1;
             }
             else
             {
-                numOfPoints = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, catTpmEnd, catTpmStart, chartSeries.yvw().vmethod_0()) + 1;
+                numOfPoints = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, catTpmEnd, catTpmStart, chartSeries.GetChartArea().vmethod_0()) + 1;
             }
             //Space between the bars.
             double bandWidth = (double)plotArea.Width / (double)numOfPoints;
@@ -364,8 +364,8 @@ namespace Charting
                 int value = int.Parse(ranges[idx].ToString());
                 // The date is snapped to its period start before the offset from the axis minimum
                 // is taken, so dates inside one period share a band.
-                value = App.Charting.AxisLabelLayout.GetPeriodStart(catTpmInterval, value, chartSeries.yvw().vmethod_0());
-                int po = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, value, catTpmStart, chartSeries.yvw().vmethod_0());
+                value = App.Charting.AxisLabelLayout.GetPeriodStart(catTpmInterval, value, chartSeries.GetChartArea().vmethod_0());
+                int po = App.Charting.AxisLabelLayout.GetUnitDifference(catTpmInterval, value, catTpmStart, chartSeries.GetChartArea().vmethod_0());
                 //Get the start point
                 float grpWidth = (float)(bandWidth * po);
 
@@ -386,7 +386,7 @@ namespace Charting
                 if (seriesIndex == -1)
                     return arryclrwidth;
 
-                int index = chartSeries.ywb();
+                int index = chartSeries.GetIndex();
 
                 // On a reversed axis, later series step leftwards, mirroring the order.
                 if (xAxis.IsPlotOrderReversed)
@@ -399,7 +399,7 @@ namespace Charting
                     continue;
 
                 yValue = series.YValue;
-                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
+                barHeight = (float)(originValue - (yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yValue) : yValue)) / (float)(yMax - yMin) * plotArea.Height;
 
                 bool isupExtend = false;
                 if (barHeight == 0f)
@@ -417,8 +417,8 @@ namespace Charting
                     switch (_errorBars.Type)
                     {
                         case ErrorKinds.ErrorBarType.Custom:
-                            yAmount = _errorBars.MinusValue.Count > idx ? _errorBars.zkq(_errorBars.MinusValue[idx]) : .0;
-                            yAmount2 = _errorBars.PlusValue.Count > idx ? _errorBars.zkq(_errorBars.PlusValue[idx]) : .0;
+                            yAmount = _errorBars.MinusValue.Count > idx ? _errorBars.GetNumericValue(_errorBars.MinusValue[idx]) : .0;
+                            yAmount2 = _errorBars.PlusValue.Count > idx ? _errorBars.GetNumericValue(_errorBars.PlusValue[idx]) : .0;
                             break;
                         case ErrorKinds.ErrorBarType.Fixed:
                             yAmount = _errorBars.Amount;
@@ -440,7 +440,7 @@ namespace Charting
                     {
                         _centerPoint.Y -= barHeight;
                     }
-                    _errorBars.zkp(_centerPoint, _amount, _amount2);
+                    _errorBars.SetPosition(_centerPoint, _amount, _amount2);
                 }
 
                 //Draw  each Rectangle for the points 
@@ -490,7 +490,7 @@ namespace Charting
                     {
                         //Draw the rectangle
                         if (!isupExtend)
-                            DrawBar(context, series, _bar, chart.ylu(chartSeries.vmethod_7()).ysk(index), baseLine, yAxis);
+                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.vmethod_7()).GetColor(index), baseLine, yAxis);
                         object[] _properties = new object[] { index, idx, _bar, xAxis ,((_bar.Y < baseLine) ? true : ((yValue != 0) ? false : (!yAxis.IsPlotOrderReversed ? true : false)))};
                         arryclrwidth.Add(_properties);
                     }
@@ -508,7 +508,7 @@ namespace Charting
         {
             //Cache the chart bounds.
 
-            if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().ytv())
+            if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().IsVisible())
                 point.method_12(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 
             // Narrow bars have X truncated to a whole pixel; wider ones keep fractional placement.
@@ -598,7 +598,7 @@ namespace Charting
             }
 
             //Draw the border style
-            if (fill.method_2().ytv())
+            if (fill.method_2().IsVisible())
             {
                 if (bounds.Width > fill.method_2().Settings.Width / 2)
                     bounds.Width -= (float)fill.method_2().Settings.Width / 2;
@@ -638,7 +638,7 @@ namespace Charting
         /// </summary>
         private static void DrawLabel(Graphics2.RenderContext context, bgq.Axis axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isAbove, int offset)
         {
-            App.Charting4.SeriesCollection groups = axis.yoi().method_7();
+            App.Charting4.SeriesCollection groups = axis.GetChartArea().method_7();
 
             //Get the data label format
             Charting14.DataLabel lbl = groups.SeriesAt(seriesIndex).method_10().GetPoint(pointIndex).method_6();

@@ -30,7 +30,7 @@ namespace Charting10
 			// sheet's rows.
 			if (sheet.Kind() == agc.ChunkKind.Chart)
 			{
-				this.pageSetup = this.sheet.Windows().GetWindowAt(0).rko();
+				this.pageSetup = this.sheet.Windows().GetWindowAt(0).GetPageSetup();
 			}
 			this.isHeader = true;
 			this.BuildSection(pageNumber, pageCount, pageItem);

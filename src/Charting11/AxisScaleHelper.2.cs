@@ -262,8 +262,8 @@ namespace Charting11
 					if (area.method_8().Height + area.method_8().Y > 4000) area.method_8().Height = 4000 - area.method_8().Y;
 					rectangle.X = area.method_8().yqs();
 					rectangle.Y = area.method_8().yqt();
-					rectangle.Width = area.method_8().yqq();
-					rectangle.Height = area.method_8().yqr();
+					rectangle.Width = area.method_8().GetWidth();
+					rectangle.Height = area.method_8().GetHeight();
 					// The rectangle is moved inward by DefaultLabelPadding. Its width and height
 					// are then trimmed so the same padding remains before the area's right and
 					// bottom edges.
@@ -411,7 +411,7 @@ namespace Charting11
 				// the primary group only.
 				if (area.method_1().yoc) PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, rectangle, firstSeries.method_22(), allSeries, primaryRotated); else PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, rectangle, firstSeries.method_22(), primarySeries, primaryRotated);
 				// Every shrink step below runs only while ChartMath.zdi(rectangle) is false.
-				if (!ChartMath.zdi(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
 				{
 					ResolveTickLabelSide(area.method_9(), area.method_1(), primarySeries, area);
 					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_9(), firstSeries, primaryRotated);
@@ -428,7 +428,7 @@ namespace Charting11
 					Size valueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_9().method_11(), valueLabelTitleLimit, initialRect);
 					AdjustPlotRectForLabels(area, context, area.method_9(), valueLabelSize, valueLabelTitleSize, ref rectangle, primaryRotated);
 				}
-				if (!ChartMath.zdi(rectangle) && !ticksRemoved && area.method_1().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.method_1().IsVisible && !firstSeries.method_36())
 				{
 					ResolveTickLabelSide(area.method_1(), area.method_9(), primarySeries, area);
 					bool labelsTooTall = false;
@@ -500,7 +500,7 @@ namespace Charting11
 						PrepareAxisLabels(context, area.method_2(), area.method_2().ynv, rectangle, secondaryFirstSeries.method_22(), secondarySeries, secondaryRotated);
 					}
 					ExtendAxisScale(area.method_2(), secondarySeries);
-					if (!ChartMath.zdi(rectangle) && area.method_10().IsVisible && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_10().IsVisible && !secondaryFirstSeries.method_36())
 					{
 						ResolveTickLabelSide(area.method_10(), area.method_2(), secondarySeries, area);
 						Size secondaryValueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_10(), secondaryFirstSeries, secondaryRotated);
@@ -530,7 +530,7 @@ namespace Charting11
 						}
 						AdjustPlotRectForLabels(area, context, area.method_10(), secondaryValueLabelSize, secondaryValueLabelTitleSize, ref rectangle, secondaryRotated);
 					}
-					if (!ChartMath.zdi(rectangle) && !ticksRemoved && area.method_2().IsVisible && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.method_2().IsVisible && !secondaryFirstSeries.method_36())
 					{
 						ResolveTickLabelSide(area.method_2(), area.method_10(), secondarySeries, area);
 						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.method_2(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
@@ -564,7 +564,7 @@ namespace Charting11
 						AdjustPlotRectForLabelsWithGap(area, context, area.method_2(), secondaryCategoryLabelSize, secondaryCategoryGap, ref rectangle, secondaryRotated);
 					}
 				}
-				if (!ChartMath.zdi(rectangle) && area.method_9().IsVisible && area.method_9().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && area.method_9().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
 				{
 					bool valueLabelsTooTall = false;
 					if (rectangle.Height <= 15 || rectangle.Height <= area.method_9().TickLabels.Font.Height)
@@ -610,7 +610,7 @@ namespace Charting11
 						}
 					}
 				}
-				if (!ChartMath.zdi(rectangle) && area.method_1().IsVisible && area.method_1().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_1().IsVisible && area.method_1().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
 				{
 					if (area.method_1().ynt > 0f || area.method_1().ynu > 0f)
 					{
@@ -648,7 +648,7 @@ namespace Charting11
 				}
 				if (secondarySeries.Count > 0)
 				{
-					if (!ChartMath.zdi(rectangle) && area.method_10().IsVisible && area.method_10().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_10().IsVisible && area.method_10().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
 					{
 						if (secondaryRotated)
 						{
@@ -684,7 +684,7 @@ namespace Charting11
 							}
 						}
 					}
-					if (!ChartMath.zdi(rectangle) && area.method_2().IsVisible && area.method_2().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_2().IsVisible && area.method_2().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
 					{
 						if (area.method_2().ynt > 0f || area.method_2().ynu > 0f)
 						{
@@ -724,7 +724,7 @@ namespace Charting11
 				// method_24 receives the rectangle before ArrangeAxisLabels can change it.
 				// method_8().yqb receives the rectangle after that call.
 				area.method_24(new RectangleF((float)rectangle.X, (float)rectangle.Y, (float)rectangle.Width, (float)rectangle.Height));
-				if (!ChartMath.zdi(rectangle))
+				if (!ChartMath.IsEmptyRectangle(rectangle))
 				{
 					ArrangeAxisLabels(context, area, firstSeries, secondaryFirstSeries, ref rectangle);
 				}
@@ -746,7 +746,7 @@ namespace Charting11
 				{
 					CenterOnAxis(area.method_10(), secondaryRotated);
 				}
-				if (!ChartMath.zdi(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
 				{
 					// When the auto-maximum value axis has more labels than minLabelCount and they
 					// need more room than the plot offers along the axis, the labels are cleared.
@@ -816,7 +816,7 @@ namespace Charting11
 						}
 					}
 				}
-				if (!ChartMath.zdi(rectangle))
+				if (!ChartMath.IsEmptyRectangle(rectangle))
 				{
 					if (primaryRotated)
 					{
@@ -828,7 +828,7 @@ namespace Charting11
 						}
 					}
 				}
-				if (!ChartMath.zdi(rectangle) && IsHistogramType(area.Type))
+				if (!ChartMath.IsEmptyRectangle(rectangle) && IsHistogramType(area.Type))
 				{
 					BubbleChartRenderer.AutoScaleAxes(context, allSeries, rectangle, allSeries.MaxPointCount(), categoryAutoMax, categoryAutoMin, categoryAutoMajor, categoryAutoMinor, valueAutoMax, valueAutoMin, valueAutoMajor, valueAutoMinor);
 				}

@@ -132,7 +132,7 @@ namespace Charting11
 					label.GetSeries().yqw(chartArea.method_8().yqa.Height);
 					for(int j = 0; j < seriesList[i].Points.Count; j++)
 					{
-						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).method_10().zic(j).method_6();
+						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).method_10().GetPoint(j).method_6();
 						pointLabel.GetSeries().yqv(chartArea.method_8().yqa.Width);
 						pointLabel.GetSeries().yqw(chartArea.method_8().yqa.Height);
 					}

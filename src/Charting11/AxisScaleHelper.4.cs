@@ -23,7 +23,7 @@ namespace Charting11
 				int colorIndex = series.vmethod_5();
 				Stacking.ChartType type = series.Type;
 				bool hasMarkers = series.method_27();
-				Color fillColor = area.ylu(series.vmethod_7()).ysk(colorIndex);
+				Color fillColor = area.GetPalette(series.vmethod_7()).GetColor(colorIndex);
 				// Line colours come from the same palette as fills, eight entries further on when
 				// vmethod_7 is false. Example: index 2 fills with entry 2 and draws lines with
 				// entry 10.
@@ -33,7 +33,7 @@ namespace Charting11
 				{
 					lineIndex += 8;
 				}
-				Color lineColor = area.ylu(series.vmethod_7()).ysk(lineIndex);
+				Color lineColor = area.GetPalette(series.vmethod_7()).GetColor(lineIndex);
 				Color markerColor = lineColor;
 				// Fills are always overwritten; lines and markers only while their formatting is
 				// still automatic.
@@ -161,14 +161,14 @@ namespace Charting11
 						{
 							// pointIndex counts null slots too, so a missing point still uses up a
 							// palette entry and later points keep their colours.
-							Color pointFill = area.ylu(series.vmethod_7()).ysk(pointIndex);
+							Color pointFill = area.GetPalette(series.vmethod_7()).GetColor(pointIndex);
 							int pointLineIndex = pointIndex;
 							bool shiftPointIndex = !series.vmethod_7();
 							if (shiftPointIndex)
 							{
 								pointLineIndex += 8;
 							}
-							Color pointLine = area.ylu(series.vmethod_7()).ysk(pointLineIndex);
+							Color pointLine = area.GetPalette(series.vmethod_7()).GetColor(pointLineIndex);
 							Color pointMarker = pointLine;
 							point.method_3().zdy(pointFill);
 							bool plainPointPalette = series.vmethod_7();
@@ -426,7 +426,7 @@ namespace Charting11
 
 		private static void ApplyXAxisLabelRotation(bgq.Axis axis, bool vertical)
 		{
-			axis.yoi();
+			axis.GetChartArea();
 			// Left and right axes run vertically, so the requested direction is flipped for them;
 			// the placement methods below repeat this flip. Rotation is set to 90 only when the
 			// label allows it.
@@ -447,7 +447,7 @@ namespace Charting11
 
 		private static void ApplyYAxisLabelRotation(bgq.Axis axis, bool vertical)
 		{
-			axis.yoi();
+			axis.GetChartArea();
 			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
@@ -475,7 +475,7 @@ namespace Charting11
 			if (enabled)
 			{
 				Size size = new Size(elementSize.Width, elementSize.Height);
-				axis.yoi();
+				axis.GetChartArea();
 				bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
 				if (sideAxis)
 				{
@@ -529,7 +529,7 @@ namespace Charting11
 				return;
 			}
 			Size size = new Size(axis.method_10().method_0().yqb.Size.Width, axis.method_10().method_0().yqb.Size.Height);
-			l.ChartArea area = axis.yoi();
+			l.ChartArea area = axis.GetChartArea();
 			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
@@ -610,7 +610,7 @@ namespace Charting11
 			{
 				return;
 			}
-			l.ChartArea area = axis.yoi();
+			l.ChartArea area = axis.GetChartArea();
 			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
@@ -677,9 +677,9 @@ namespace Charting11
 				}
 				// Logarithmic axes are clamped and interpolated in zcw space and go back through
 				// zcx only when stored in CrossAt.
-				cross = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.CrossAt) : axis.CrossAt;
-				maximum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-				minimum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue;
+				cross = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.CrossAt) : axis.CrossAt;
+				maximum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+				minimum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
 			}
 			bool crossAtMaximum = axis.CrossType == mg.AxisCrossType.MaximumValue;
 			if (crossAtMaximum)
@@ -752,7 +752,7 @@ namespace Charting11
 						fromMaximum = false;
 					}
 				}
-				l.ChartArea area = axis.yoi();
+				l.ChartArea area = axis.GetChartArea();
 				bool dateAxis = axis.CategoryType == Categories.AxisCategoryType.Date;
 				if (dateAxis)
 				{
@@ -766,7 +766,7 @@ namespace Charting11
 					bool onTickMarks = !axis.AxisBetweenCategories && !area.IsDataTableShown;
 					if (onTickMarks)
 					{
-						unitSpan = App.Charting.AxisLabelLayout.GetUnitDifference(unit, maxUnit, minUnit, axis.yoi().vmethod_0());
+						unitSpan = App.Charting.AxisLabelLayout.GetUnitDifference(unit, maxUnit, minUnit, axis.GetChartArea().vmethod_0());
 						bool emptySpan = unitSpan == 0;
 						if (emptySpan)
 						{
@@ -776,7 +776,7 @@ namespace Charting11
 					else
 					{
 						maxUnit = App.Charting.AxisLabelLayout.AddDateUnits(unit, unit, 1, maxUnit, area.vmethod_0());
-						unitSpan = App.Charting.AxisLabelLayout.GetUnitDifference(unit, maxUnit, minUnit, axis.yoi().vmethod_0());
+						unitSpan = App.Charting.AxisLabelLayout.GetUnitDifference(unit, maxUnit, minUnit, axis.GetChartArea().vmethod_0());
 					}
 					// The stored cross is snapped with GetPeriodStart before clamping, and the
 					// clamped value is written back to CrossAt.
@@ -802,9 +802,9 @@ namespace Charting11
 					axis.CrossAt = (double)crossUnit;
 					if (fromMaximum)
 					{
-						return start + length - (float)App.Charting.AxisLabelLayout.GetUnitDifference(unit, crossUnit, minUnit, axis.yoi().vmethod_0()) / (float)unitSpan * length;
+						return start + length - (float)App.Charting.AxisLabelLayout.GetUnitDifference(unit, crossUnit, minUnit, axis.GetChartArea().vmethod_0()) / (float)unitSpan * length;
 					}
-					return start + (float)App.Charting.AxisLabelLayout.GetUnitDifference(unit, crossUnit, minUnit, axis.yoi().vmethod_0()) / (float)unitSpan * length;
+					return start + (float)App.Charting.AxisLabelLayout.GetUnitDifference(unit, crossUnit, minUnit, axis.GetChartArea().vmethod_0()) / (float)unitSpan * length;
 				}
 				// Category slots run from 1 to the largest point count of any series. One more
 				// slot is added when the axis sits between categories or a data table is shown.
@@ -856,9 +856,9 @@ namespace Charting11
 					}
 					return (float)(start + (cross - lower) / (upper - lower) * length);
 				}
-				cross = (axis.IsLogarithmic ? ato.ChartMath.zcw(axis.CrossAt) : axis.CrossAt);
-				maximum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-				minimum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue;
+				cross = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.CrossAt) : axis.CrossAt);
+				maximum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+				minimum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
 				bool crossAtMaximumValue = axis.CrossType == mg.AxisCrossType.MaximumValue;
 				if (crossAtMaximumValue)
 				{
@@ -1186,9 +1186,9 @@ namespace Charting11
 				{
 					extent = (float)plotRect.Width;
 				}
-				double cross = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.CrossAt) : axis.CrossAt;
-				double maximum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-				double minimum = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue;
+				double cross = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.CrossAt) : axis.CrossAt;
+				double maximum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+				double minimum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
 				bool crossAtMaximum = axis.CrossType == mg.AxisCrossType.MaximumValue;
 				if (crossAtMaximum)
 				{

@@ -293,7 +293,7 @@ namespace Charting11
 								// A custom value missing for this point counts as zero error.
 								if (errorBar.MinusValue.Count > j)
 								{
-									amount = errorBar.zkq(errorBar.MinusValue[j]);
+									amount = errorBar.GetNumericValue(errorBar.MinusValue[j]);
 								}
 								else
 								{
@@ -302,7 +302,7 @@ namespace Charting11
 								minusError = amount;
 								if (errorBar.PlusValue.Count > j)
 								{
-									amount = errorBar.zkq(errorBar.PlusValue[j]);
+									amount = errorBar.GetNumericValue(errorBar.PlusValue[j]);
 								}
 								else
 								{
@@ -810,11 +810,11 @@ namespace Charting11
 			// one, passing through zcw on logarithmic axes.
 			if (!axis.imethod_3())
 			{
-				min = (axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue);
+				min = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue);
 			}
 			if (!axis.imethod_5())
 			{
-				max = (axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue);
+				max = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue);
 			}
 			// The return value comes from the series' axis types, not from whether any value was
 			// found.
@@ -1008,8 +1008,8 @@ namespace Charting11
 				}
 				if (axis.IsLogarithmic)
 				{
-					max = ato.ChartMath.zcw(max);
-					min = ato.ChartMath.zcw(min);
+					max = ato.ChartMath.ToLogValue(max);
+					min = ato.ChartMath.ToLogValue(min);
 				}
 			}
 			else if (first.method_32())
@@ -1256,7 +1256,7 @@ namespace Charting11
 				for (int k = 0; k < series.method_11().Count; k++)
 				{
 					ccs.ErrorBar errorBar = series.method_11().GetItem(k);
-					if (errorBar.method_0().ytv())
+					if (errorBar.method_0().IsVisible())
 					{
 						if (errorBar.Forward > forward)
 						{
@@ -1281,11 +1281,11 @@ namespace Charting11
 			}
 			if (!axis.imethod_3())
 			{
-				min = (axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue);
+				min = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue);
 			}
 			if (!axis.imethod_5())
 			{
-				max = (axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue);
+				max = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue);
 			}
 			return AxisScaleHelper.AllSeriesHaveCategoryAxis(seriesList);
 		}

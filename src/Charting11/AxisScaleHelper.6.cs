@@ -26,8 +26,8 @@ namespace Charting11
 		{
 			double lower = min;
 			double upper = max;
-			bool isHistogram = IsHistogramType(axis.yoi().Type) && axis.method_2();
-			IsSpecialChartGroup(axis.yoi());
+			bool isHistogram = IsHistogramType(axis.GetChartArea().Type) && axis.method_2();
+			IsSpecialChartGroup(axis.GetChartArea());
 			double step = majorUnit;
 			int digits = ChartMath.zcy(step);
 			if (mode == 1)
@@ -47,7 +47,7 @@ namespace Charting11
 						lower = cursor;
 						cursor = ChartMath.zcz(cursor, step);
 					}
-					if (timeScale || IsSpecialChartGroup(axis.yoi()))
+					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
 						if (lower <= ChartMath.zcz(dataMin, step) && lower != 0.0)
 						{
@@ -82,7 +82,7 @@ namespace Charting11
 						upper = cursor;
 						cursor = ChartMath.zdb(cursor, step);
 					}
-					if (timeScale || IsSpecialChartGroup(axis.yoi()))
+					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
 						if (upper >= dataMax + majorUnit && upper != 0.0)
 						{
@@ -115,7 +115,7 @@ namespace Charting11
 						lower = cursor;
 						cursor = ChartMath.zcz(cursor, step);
 					}
-					if (timeScale || IsSpecialChartGroup(axis.yoi()))
+					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
 						if (lower <= ChartMath.zcz(dataMin, step) && lower != 0.0)
 						{
@@ -148,7 +148,7 @@ namespace Charting11
 						upper = cursor;
 						cursor = ChartMath.zdb(cursor, step);
 					}
-					if (timeScale || IsSpecialChartGroup(axis.yoi()))
+					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
 						if (upper >= dataMax + majorUnit && upper != 0.0)
 						{
@@ -170,7 +170,7 @@ namespace Charting11
 			double previousUnit = majorUnit;
 			double tickCount = (upper - lower) / majorUnit;
 			// Histogram axes allow one step fewer before the step is made coarser.
-			int limit = IsHistogramType(axis.yoi().Type) ? 10 : 11;
+			int limit = IsHistogramType(axis.GetChartArea().Type) ? 10 : 11;
 			if (tickCount >= limit)
 			{
 				ScaleToNiceStep(ref majorUnit);
@@ -187,7 +187,7 @@ namespace Charting11
 
 		internal static void ApplyAxisScale(Axis axis, double max, double min, ChartType chartType, float axisLength, bool autoScale, ChartSeries series, bool tightenMax, bool tightenMin, bool fitToLength)
 		{
-			axis.yoi();
+			axis.GetChartArea();
 			ArrayList ticks = axis.ynv;
 			if (axis.TickLabelPosition == TickLabelPosition.None)
 			{
@@ -281,7 +281,7 @@ namespace Charting11
 
 		private static void FitMajorUnit(ref double majorUnit, Axis axis, ChartSeries series, float axisLength, int mode, double lowestTick, double highestTick, double max, double min, bool tightenMax, bool tightenMin, bool timeScale)
 		{
-			ChartArea chartArea = axis.yoi();
+			ChartArea chartArea = axis.GetChartArea();
 			ArrayList ticks = axis.ynv;
 			if (axis.TickLabelPosition == TickLabelPosition.None)
 			{
@@ -322,8 +322,8 @@ namespace Charting11
 
 		private static void BuildTickValues(Axis axis, int mode, double majorUnit, double lowestTick, double highestTick, ArrayList ticks, double max, double min, bool tightenMax, bool tightenMin, bool timeScale)
 		{
-			ChartArea chartArea = axis.yoi();
-			IsSpecialChartGroup(axis.yoi());
+			ChartArea chartArea = axis.GetChartArea();
+			IsSpecialChartGroup(axis.GetChartArea());
 			Convert.ToChar(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 			ticks.Clear();
 			if (mode == 1)
@@ -504,7 +504,7 @@ namespace Charting11
 		internal static void PrepareAxisLabels(RenderContext context, Axis axis, ArrayList labels, Rectangle bounds, ChartType chartType, SeriesCollection series, bool flag2)
 		{
 			labels.Clear();
-			ChartArea chartArea = axis.yoi();
+			ChartArea chartArea = axis.GetChartArea();
 			int num = GetMaxPointCount(series.GetInnerList());
 			if (IsCategoryType(chartType) && !axis.yob)
 			{
@@ -572,7 +572,7 @@ namespace Charting11
 					for (int k = 0; k < series2.method_10().Count; k++)
 					{
 						// Points are numbered from 1 so each lines up with its category label.
-						series2.method_10().zic(k).XValue = k + 1;
+						series2.method_10().GetPoint(k).XValue = k + 1;
 					}
 				}
 			}
@@ -606,7 +606,7 @@ namespace Charting11
 					ChartSeries series3 = otherSeries.SeriesAt(num6);
 					for (int num7 = 0; num7 < series3.method_10().Count; num7++)
 					{
-						series3.method_10().zic(num7).XValue = (double)(num7 + 1);
+						series3.method_10().GetPoint(num7).XValue = (double)(num7 + 1);
 					}
 				}
 			}
@@ -632,7 +632,7 @@ namespace Charting11
 			{
 				return;
 			}
-			ChartArea chartArea = axis.yoi();
+			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = new ArrayList();
 			ArrayList[] groups;
 			if ((int)axis.method_3() == 0)
@@ -711,7 +711,7 @@ namespace Charting11
 			{
 				return axis.CategoryType == AxisCategoryType.TimeScale;
 			}
-			ChartArea chartArea = axis.yoi();
+			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = new ArrayList();
 			ArrayList[] groups;
 			if ((int)axis.method_3() == 0)
@@ -814,7 +814,7 @@ namespace Charting11
 
 		private static void BuildDateTickLabels(RenderContext context, Axis axis, Rectangle bounds, ChartType chartType, SeriesCollection series, bool flag2)
 		{
-			ChartArea chartArea = axis.yoi();
+			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = axis.ynv;
 			ArrayList arrayList2 = new ArrayList();
 			if ((int)axis.method_3() == 0)
@@ -844,7 +844,7 @@ namespace Charting11
 				for (int num2 = 0; num2 < arrayList4.Count; num2++)
 				{
 					ChartLabel label = (ChartLabel)arrayList4[num2];
-					int value = ToAxisOrdinal(label.Tag(), axis.yoi().vmethod_0());
+					int value = ToAxisOrdinal(label.Tag(), axis.GetChartArea().vmethod_0());
 					if (value >= 0)
 					{
 						arrayList3.Add(value);
@@ -887,11 +887,11 @@ namespace Charting11
 				ChartSeries item = series.SeriesAt(num4);
 				for (int num5 = 0; num5 < arrayList2.Count; num5++)
 				{
-					DataPoint point = item.method_10().zic(num5);
+					DataPoint point = item.method_10().GetPoint(num5);
 					if (point != null)
 					{
 						ChartLabel label3 = (ChartLabel)arrayList2[num5];
-						int num6 = ToAxisOrdinal(label3.Tag(), axis.yoi().vmethod_0());
+						int num6 = ToAxisOrdinal(label3.Tag(), axis.GetChartArea().vmethod_0());
 						point.XValue = num6;
 					}
 				}

@@ -58,9 +58,9 @@ namespace Charting11
 				dMaxValue = maxValue1;
 
 			if (!axis.imethod_3())
-				dMinValue = axis.IsLogarithmic ? ChartMath.zcw(axis.MinValue) : axis.MinValue;
+				dMinValue = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
 			if (!axis.imethod_5())
-				dMaxValue = axis.IsLogarithmic ? ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
+				dMaxValue = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
 
 			if (AllSeriesHaveValueAxis(valueList1))
 				return AllSeriesHaveValueAxis(valueList2);
@@ -150,14 +150,14 @@ namespace Charting11
 			}
 			double originalMax = maxValue;
 			double originalMin = minValue;
-			ChartArea area = axis.yoi();
+			ChartArea area = axis.GetChartArea();
 			bool isPercent = IsTimeScaleType(chartType);
 			// All-zero data gets a 0..1.2 axis, or 0..1 for stacked, Stacked100 or pie-like types,
 			// ylv areas, or when no headroom is asked for.
 			if (maxValue == minValue && maxValue == 0)
 			{
 				double upper = 1.2;
-				if (IsCountableType(chartType) || isPercent || axis.yoi().ylv() || IsPieLikeType(chartType) || !addHeadroom)
+				if (IsCountableType(chartType) || isPercent || axis.GetChartArea().ylv() || IsPieLikeType(chartType) || !addHeadroom)
 					upper = 1;
 				axis.MaxValue = upper;
 				maxValue = upper;
@@ -208,12 +208,12 @@ namespace Charting11
 			GenerateTickValues(axis, mode, step, niceMin, niceMax, ticks, originalMax, originalMin, autoMax, autoMin, isPercent);
 			int labelExtent = MeasureLabelExtent(context, axis, horizontal, series, bounds);
 			int available = 0;
-			if (axis.yoi().ylv())
+			if (axis.GetChartArea().ylv())
 			{
 				if (horizontal)
-					available = (int)axis.yoi().method_13().ytb();
+					available = (int)axis.GetChartArea().method_13().GetPlotWidth();
 				else
-					available = (int)axis.yoi().method_13().ytf();
+					available = (int)axis.GetChartArea().method_13().GetPlotHeight();
 			}
 			else if (horizontal)
 				available = bounds.Width;
@@ -397,7 +397,7 @@ namespace Charting11
 
 				// Horizontal axes skip ComputeAxisBounds unless the area type is Histogram or
 				// Pareto.
-				if (horizontal && !IsHistogramType(axis.yoi().Type))
+				if (horizontal && !IsHistogramType(axis.GetChartArea().Type))
 					return;
 				ComputeAxisBounds(axis, niceMin, niceMax, ref step, mode, originalMax, originalMin, autoMax, autoMin, isPercent);
 				return;
@@ -540,9 +540,9 @@ namespace Charting11
 		/// </summary>
 		private static void GenerateTickValues(Axis axis, int mode, double step, double niceMin, double niceMax, ArrayList ticks, double originalMax, double originalMin, bool autoMax, bool autoMin, bool isPercent)
 		{
-			ChartArea area = axis.yoi();
+			ChartArea area = axis.GetChartArea();
 			bool isHistogram = IsHistogramType(area.Type) && axis.method_2();
-			bool special = IsSpecialChartGroup(axis.yoi());
+			bool special = IsSpecialChartGroup(axis.GetChartArea());
 			ticks.Clear();
 			if (mode == 1)
 			{
@@ -706,7 +706,7 @@ namespace Charting11
 				return 0;
 			ChartType chartType = series.method_22();
 			LabelStyle labelStyle = axis.method_9();
-			DataPoint point = series.method_10().zic(0);
+			DataPoint point = series.method_10().GetPoint(0);
 			string format = point != null ? point.vmethod_6() : null;
 			bool linked = point != null && point.vmethod_7();
 			bool useSourceFormat = false;
@@ -727,7 +727,7 @@ namespace Charting11
 				string text = "";
 				value *= Math.Pow(10, (int)axis.method_11().vmethod_0());
 				if (useSourceFormat)
-					text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), value, format, linked);
+					text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linked);
 				else
 					text = AxisLabelLayout.FormatCategoryLabel(axis, value);
 				if (text.Length > longest.Length)
@@ -735,7 +735,7 @@ namespace Charting11
 			}
 
 			Size available = new Size(bounds.Width, bounds.Height);
-			Size size = TextMeasurer.MeasureRotatedWithSize(axis.yoi().imethod_0(), longest, labelStyle.Rotation, labelStyle.Font, available, TextAlignment.Center, TextAlignment.Center);
+			Size size = TextMeasurer.MeasureRotatedWithSize(axis.GetChartArea().imethod_0(), longest, labelStyle.Rotation, labelStyle.Font, available, TextAlignment.Center, TextAlignment.Center);
 			float extent = 0;
 			if (horizontal)
 				extent = size.Width * (axis.ynv.Count - 1);

@@ -44,9 +44,9 @@ namespace Charting12
             }
             // On a logarithmic value axis, the range ends and actualAxisMinimum go through
             // ChartMath.zcw before the ratios below.
-            double num2 = axis2.IsLogarithmic ? ato.ChartMath.zcw(axis2.MaxValue) : axis2.MaxValue;
-            double num3 = axis2.IsLogarithmic ? ato.ChartMath.zcw(axis2.MinValue) : axis2.MinValue;
-            actualAxisMinimum = axis2.IsLogarithmic ? ato.ChartMath.zcw(actualAxisMinimum) : actualAxisMinimum;
+            double num2 = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(axis2.MaxValue) : axis2.MaxValue;
+            double num3 = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(axis2.MinValue) : axis2.MinValue;
+            actualAxisMinimum = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(actualAxisMinimum) : actualAxisMinimum;
             bool hasDropLines = series.HasDropLines;
             cma.LineStyle legendItemMarker = series.method_13();
             int num4 = 0;
@@ -75,7 +75,7 @@ namespace Charting12
             // Example: width 400 and 5 categories give 100 px steps at x 0, 100, ..., 400 on
             // edges, or 80 px steps at 40, 120, ..., 360 between categories.
             double num8 = ((double)rectangle.Width) / ((double)num4);
-            series.ywb();
+            series.GetIndex();
             ArrayList list2 = new ArrayList();
             ArrayList nonePoints = new ArrayList();
             buw.PointCollection pointsDrawed = series.method_10();
@@ -120,7 +120,7 @@ namespace Charting12
                 double yValue = chartPoint.YValue;
                 // Example: range 0..100, height 300, minimum 0 and value 25 give 75 px, drawn
                 // above origin unless the value axis is reversed.
-                double num7 = (((axis2.IsLogarithmic ? ato.ChartMath.zcw(yValue) : yValue) - actualAxisMinimum) / (num2 - num3)) * rectangle.Height;
+                double num7 = (((axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(yValue) : yValue) - actualAxisMinimum) / (num2 - num3)) * rectangle.Height;
                 if (!axis2.IsPlotOrderReversed)
                 {
                     num9 -= num7;
@@ -132,7 +132,7 @@ namespace Charting12
                 PointF value = new PointF((float)x, (float)num9);
                 // When series.method_6().ytv() is false, a last point within 1 px of the right
                 // edge is moved 1 px right.
-                if (!series.method_6().ytv() && (num6 == (num5 - 1)) && ((rectangle.Right - value.X) <= 1f))
+                if (!series.method_6().IsVisible() && (num6 == (num5 - 1)) && ((rectangle.Right - value.X) <= 1f))
                 {
                     value.X += 1f;
                 }
@@ -151,9 +151,9 @@ namespace Charting12
                     {
                         case ErrorKinds.ErrorBarType.Custom:
                             {
-                                double num15 = (seriesErrorBars.MinusValue.Count <= num6) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[num6]);
+                                double num15 = (seriesErrorBars.MinusValue.Count <= num6) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[num6]);
                                 num10 = num15;
-                                num15 = (seriesErrorBars.PlusValue.Count <= num6) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[num6]);
+                                num15 = (seriesErrorBars.PlusValue.Count <= num6) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[num6]);
                                 num12 = num15;
                                 break;
                             }
@@ -174,7 +174,7 @@ namespace Charting12
                     // axis 300 px high is 12 px.
                     num13 = (((float)num10) / ((float)(num2 - num3))) * rectangle.Height;
                     num14 = (((float)num12) / ((float)(num2 - num3))) * rectangle.Height;
-                    seriesErrorBars.zkp(value, num13, num14);
+                    seriesErrorBars.SetPosition(value, num13, num14);
                 }
             }
             // positiveLine is 1 for only positives, 2 for only negatives, 3 for both, and 0 when
@@ -247,7 +247,7 @@ namespace Charting12
                 num5 = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, maximum, minimum, chartLayout.vmethod_0()) + 1;
             }
             double num8 = ((double)rectangle.Width) / ((double)num5);
-            series.ywb();
+            series.GetIndex();
             ArrayList points = new ArrayList();
             ArrayList nonePoints = new ArrayList();
             for (int i = 0; i < count; i++)
@@ -300,9 +300,9 @@ namespace Charting12
                         {
                             case ErrorKinds.ErrorBarType.Custom:
                                 {
-                                    double amount = (seriesErrorBars.MinusValue.Count <= i) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[i]);
+                                    double amount = (seriesErrorBars.MinusValue.Count <= i) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[i]);
                                     minus = amount;
-                                    amount = (seriesErrorBars.PlusValue.Count <= i) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[i]);
+                                    amount = (seriesErrorBars.PlusValue.Count <= i) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[i]);
                                     plus = amount;
                                     break;
                                 }
@@ -321,7 +321,7 @@ namespace Charting12
                         }
                         minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                         plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
-                        seriesErrorBars.zkp(value, minusHeight, plusHeight);
+                        seriesErrorBars.SetPosition(value, minusHeight, plusHeight);
                     }
                 }
                 else if (chartPoint == null)
@@ -424,7 +424,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)drawnSeries[i];
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
                 buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).method_10();
                 // The category loop uses seriesCount; categoryAxis.yob and num5 only change the
@@ -492,9 +492,9 @@ namespace Charting12
                                 {
                                     case ErrorKinds.ErrorBarType.Custom:
                                         {
-                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[j]);
+                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[j]);
                                             minus = amount;
-                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[j]);
+                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[j]);
                                             plus = amount;
                                             break;
                                         }
@@ -513,7 +513,7 @@ namespace Charting12
                                 }
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
-                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
+                                seriesErrorBars.SetPosition(value, minusHeight, plusHeight);
                             }
                         }
                     }
@@ -626,7 +626,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)drawnSeries[i];
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
                 // Point j is paired with collected category date j.
                 for (int j = 0; j < count; j++)
@@ -685,9 +685,9 @@ namespace Charting12
                                 {
                                     case ErrorKinds.ErrorBarType.Custom:
                                         {
-                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[j]);
+                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[j]);
                                             minus = amount;
-                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[j]);
+                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[j]);
                                             plus = amount;
                                             break;
                                         }
@@ -706,7 +706,7 @@ namespace Charting12
                                 }
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
-                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
+                                seriesErrorBars.SetPosition(value, minusHeight, plusHeight);
                             }
                         }
                     }
@@ -812,7 +812,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)drawnSeries[i];
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
                 buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).method_10();
                 for (int j = 0; j < seriesCount; j++)
@@ -887,9 +887,9 @@ namespace Charting12
                                 {
                                     case ErrorKinds.ErrorBarType.Custom:
                                         {
-                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[j]);
+                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[j]);
                                             minus = amount;
-                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[j]);
+                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[j]);
                                             plus = amount;
                                             break;
                                         }
@@ -912,7 +912,7 @@ namespace Charting12
                                 minus = (minus * 100.0) / sum;
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
-                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
+                                seriesErrorBars.SetPosition(value, minusHeight, plusHeight);
                             }
                         }
                     }
@@ -1016,7 +1016,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)drawnSeries[i];
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
                 for (int j = 0; j < count; j++)
                 {
@@ -1087,9 +1087,9 @@ namespace Charting12
                                 {
                                     case ErrorKinds.ErrorBarType.Custom:
                                         {
-                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.MinusValue[j]);
+                                            double amount = (seriesErrorBars.MinusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.MinusValue[j]);
                                             minus = amount;
-                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.zkq(seriesErrorBars.PlusValue[j]);
+                                            amount = (seriesErrorBars.PlusValue.Count <= j) ? 0.0 : seriesErrorBars.GetNumericValue(seriesErrorBars.PlusValue[j]);
                                             plus = amount;
                                             break;
                                         }
@@ -1110,7 +1110,7 @@ namespace Charting12
                                 minus = (minus * 100.0) / sum;
                                 minusHeight = (((float)minus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
                                 plusHeight = (((float)plus) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
-                                seriesErrorBars.zkp(value, minusHeight, plusHeight);
+                                seriesErrorBars.SetPosition(value, minusHeight, plusHeight);
                             }
                         }
                     }
@@ -1244,7 +1244,7 @@ namespace Charting12
                     PointF point = (PointF)points[num];
                     if (!ContainsIndex(num, nonePoints) && (series.Points[num] != null))
                     {
-                        object[] objArray2 = new object[] { series.ywb(), num, new PointF(point.X, (point.Y + origin) / 2f), categoryAxis };
+                        object[] objArray2 = new object[] { series.GetIndex(), num, new PointF(point.X, (point.Y + origin) / 2f), categoryAxis };
                         autoLabelPoints.Add(objArray2);
                     }
                 }
@@ -1269,7 +1269,7 @@ namespace Charting12
                 }
                 if (series.Points[0] != null)
                 {
-                    object[] args = new object[] { series.ywb(), 0, tf, categoryAxis };
+                    object[] args = new object[] { series.GetIndex(), 0, tf, categoryAxis };
                     autoLabelPoints.Add(args);
                 }
             }
@@ -1404,7 +1404,7 @@ namespace Charting12
                             PointF point = (PointF)current[k];
                             // polygon[(Length - 1) - k] is the lower-edge point under current[k],
                             // so each label sits halfway up the band.
-                            object[] label = new object[] { currentSeries.ywb(), k, new PointF(point.X, (point.Y + polygon[(polygon.Length - 1) - k].Y) / 2f), categoryAxis };
+                            object[] label = new object[] { currentSeries.GetIndex(), k, new PointF(point.X, (point.Y + polygon[(polygon.Length - 1) - k].Y) / 2f), categoryAxis };
                             autoLabelPoints.Add(label);
                         }
                     }
@@ -1447,7 +1447,7 @@ namespace Charting12
                     }
                     if (currentSeries.Points[0] != null)
                     {
-                        object[] label = new object[] { currentSeries.ywb(), 0, labelPoint, categoryAxis };
+                        object[] label = new object[] { currentSeries.GetIndex(), 0, labelPoint, categoryAxis };
                         autoLabelPoints.Add(label);
                     }
                 }
@@ -1513,7 +1513,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().ytb() / divisions;
+            float step = chartLayout.method_13().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList edges = new ArrayList();
             IList sortedSeries = seriesCollection.GetSortedSeries();
@@ -1536,7 +1536,7 @@ namespace Charting12
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
-                    int seriesNumber = current.ywb();
+                    int seriesNumber = current.GetIndex();
                     buw.PointCollection pointCollection = current.method_10();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < seriesCount; j++)
@@ -1549,7 +1549,7 @@ namespace Charting12
                             position = (seriesCount - 1) - position;
                         }
                         float x = step * position;
-                        x = chartLayout.method_13().ysx() + x;
+                        x = chartLayout.method_13().GetLeft() + x;
                         if (between)
                         {
                             x += step / 2f;
@@ -1574,7 +1574,7 @@ namespace Charting12
                         // Measured from actualAxisMinimum, so a value above the minimum gives a
                         // negative height. Example: minimum 0, value 50, range 100 and ytf 200
                         // give -100.
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1611,8 +1611,8 @@ namespace Charting12
                                 // visited. It sits at the plot's horizontal centre (ysx + ytb / 2)
                                 // at the height of the middle value: the mean of the two central
                                 // points for an even count, or the central point for an odd one.
-                                float center = chartLayout.method_13().ytb() / 2f;
-                                center = chartLayout.method_13().ysx() + center;
+                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
+                                center = chartLayout.method_13().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((seriesCount % 2) == 0)
                                 {
@@ -1625,7 +1625,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(seriesCount / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1672,7 +1672,7 @@ namespace Charting12
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
-                    int seriesNumber = current.ywb();
+                    int seriesNumber = current.GetIndex();
                     buw.PointCollection pointCollection = current.method_10();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < seriesCount; j++)
@@ -1683,7 +1683,7 @@ namespace Charting12
                             position = (seriesCount - 1) - position;
                         }
                         float x = step * position;
-                        x = chartLayout.method_13().ysx() + x;
+                        x = chartLayout.method_13().GetLeft() + x;
                         if (between)
                         {
                             x += step / 2f;
@@ -1700,7 +1700,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1728,8 +1728,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().ytb() / 2f;
-                                center = chartLayout.method_13().ysx() + center;
+                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
+                                center = chartLayout.method_13().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((seriesCount % 2) == 0)
                                 {
@@ -1742,7 +1742,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(seriesCount / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1803,7 +1803,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().ytb() / divisions;
+            float step = chartLayout.method_13().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList edges = new ArrayList();
             IList sortedSeries = seriesCollection.GetSortedSeries();
@@ -1823,7 +1823,7 @@ namespace Charting12
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
-                    int seriesNumber = current.ywb();
+                    int seriesNumber = current.GetIndex();
                     buw.PointCollection pointCollection = current.method_10();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < count; j++)
@@ -1839,7 +1839,7 @@ namespace Charting12
                         date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                         int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                         float shift = (float)(step * offset);
-                        float x = chartLayout.method_13().ysx() + shift;
+                        float x = chartLayout.method_13().GetLeft() + shift;
                         if (between)
                         {
                             x += step / 2f;
@@ -1856,7 +1856,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1884,8 +1884,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().ytb() / 2f;
-                                center = chartLayout.method_13().ysx() + center;
+                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
+                                center = chartLayout.method_13().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((count % 2) == 0)
                                 {
@@ -1898,7 +1898,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(count / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1941,7 +1941,7 @@ namespace Charting12
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
-                    int seriesNumber = current.ywb();
+                    int seriesNumber = current.GetIndex();
                     buw.PointCollection pointCollection = current.method_10();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < count; j++)
@@ -1955,7 +1955,7 @@ namespace Charting12
                         date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                         int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                         float shift = (float)(step * offset);
-                        float x = chartLayout.method_13().ysx() + shift;
+                        float x = chartLayout.method_13().GetLeft() + shift;
                         if (between)
                         {
                             x += step / 2f;
@@ -1972,7 +1972,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -2000,8 +2000,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().ytb() / 2f;
-                                center = chartLayout.method_13().ysx() + center;
+                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
+                                center = chartLayout.method_13().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((count % 2) == 0)
                                 {
@@ -2014,7 +2014,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(count / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -2070,11 +2070,11 @@ namespace Charting12
             // -100..300 give 100 + 300 / 400 * 400 = 400.
             if (!valueAxis.IsPlotOrderReversed)
             {
-                baseLine = (float)(chartLayout.method_13().ysz() - chartLayout.method_13().ytf()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                baseLine = (float)(chartLayout.method_13().GetBottom() - chartLayout.method_13().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
             }
             else
             {
-                baseLine = (float)chartLayout.method_13().ysz() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                baseLine = (float)chartLayout.method_13().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
             }
             ArrayList labels = new ArrayList();
             int divisions = 0;
@@ -2091,7 +2091,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().ytb() / divisions;
+            float step = chartLayout.method_13().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList layers = new ArrayList();
             ArrayList baseEdges = new ArrayList();
@@ -2099,7 +2099,7 @@ namespace Charting12
             // series.
             for (int i = 0; i < seriesCount; i++)
             {
-                float x = chartLayout.method_13().ysx() + (step * i);
+                float x = chartLayout.method_13().GetLeft() + (step * i);
                 if (between)
                 {
                     x += step / 2f;
@@ -2114,7 +2114,7 @@ namespace Charting12
             for (int s = 0; s < sortedSeries.Count; s++)
             {
                 age.ChartSeries current = (age.ChartSeries)sortedSeries[s];
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 buw.PointCollection pointCollection = current.method_10();
                 ArrayList currentEdges = new ArrayList();
                 if (s == 0)
@@ -2124,7 +2124,7 @@ namespace Charting12
                 for (int j = 0; j < seriesCount; j++)
                 {
                     float x = step * j;
-                    x = chartLayout.method_13().ysx() + x;
+                    x = chartLayout.method_13().GetLeft() + x;
                     if (between)
                     {
                         x += step / 2f;
@@ -2165,7 +2165,7 @@ namespace Charting12
                     float height;
                     if (!percent)
                     {
-                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                     }
                     else
                     {
@@ -2175,7 +2175,7 @@ namespace Charting12
                         {
                             continue;
                         }
-                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                     }
                     if (valueAxis.IsPlotOrderReversed)
                     {
@@ -2258,11 +2258,11 @@ namespace Charting12
             float baseLine = 0f;
             if (!valueAxis.IsPlotOrderReversed)
             {
-                baseLine = (float)(chartLayout.method_13().ysz() - chartLayout.method_13().ytf()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                baseLine = (float)(chartLayout.method_13().GetBottom() - chartLayout.method_13().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
             }
             else
             {
-                baseLine = (float)chartLayout.method_13().ysz() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                baseLine = (float)chartLayout.method_13().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
             }
             ArrayList labels = new ArrayList();
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
@@ -2282,7 +2282,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().ytb() / divisions;
+            float step = chartLayout.method_13().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
             int count = categories.Count;
@@ -2294,7 +2294,7 @@ namespace Charting12
                 date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                 int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                 float shift = (float)(step * offset);
-                float x = chartLayout.method_13().ysx() + shift;
+                float x = chartLayout.method_13().GetLeft() + shift;
                 if (between)
                 {
                     x += step / 2f;
@@ -2309,7 +2309,7 @@ namespace Charting12
             for (int s = 0; s < sortedSeries.Count; s++)
             {
                 age.ChartSeries current = (age.ChartSeries)sortedSeries[s];
-                int seriesNumber = current.ywb();
+                int seriesNumber = current.GetIndex();
                 buw.PointCollection pointCollection = current.method_10();
                 ArrayList currentEdges = new ArrayList();
                 if (s == 0)
@@ -2322,7 +2322,7 @@ namespace Charting12
                     date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                     int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                     float shift = (float)(step * offset);
-                    float x = chartLayout.method_13().ysx() + shift;
+                    float x = chartLayout.method_13().GetLeft() + shift;
                     if (between)
                     {
                         x += step / 2f;
@@ -2361,7 +2361,7 @@ namespace Charting12
                     float height;
                     if (!percent)
                     {
-                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                     }
                     else
                     {
@@ -2369,7 +2369,7 @@ namespace Charting12
                         {
                             continue;
                         }
-                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().ytf();
+                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
                     }
                     if (valueAxis.IsPlotOrderReversed)
                     {

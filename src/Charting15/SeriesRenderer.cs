@@ -693,7 +693,7 @@ namespace Charting15
         intervals = pointCount - 1;
         if ( intervals == 0 ) intervals = 1;
       }
-      var step = area.method_13().aaow() / intervals;
+      var step = area.method_13().GetWidth() / intervals;
       Draw3DRibbonSeries( context, area, depthBase, crossValue, GetCategoryCenters( area, pointCount, step, betweenCategories ), step );
     }
 
@@ -701,7 +701,7 @@ namespace Charting15
     {
       var categoryAxis = area.method_1();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
-      var step = area.method_13().aaow() / GetDateIntervals( area, categoryAxis );
+      var step = area.method_13().GetWidth() / GetDateIntervals( area, categoryAxis );
       var categories = Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_0(), area.vmethod_0() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
@@ -714,7 +714,7 @@ namespace Charting15
       var centers = new Single[count];
       for ( var c = 0; c < count; c++ )
       {
-        centers[c] = area.method_13().aaos() + step * c;
+        centers[c] = area.method_13().GetLeft() + step * c;
         if ( betweenCategories )
           centers[c] += step / 2f;
       }
@@ -726,7 +726,7 @@ namespace Charting15
       var unit = Int32.Parse( categories[index].ToString() );
       unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.vmethod_0() );
       var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.vmethod_0() );
-      var center = area.method_13().aaos() + ( Single )( step * units );
+      var center = area.method_13().GetLeft() + ( Single )( step * units );
       if ( betweenCategories )
         center += step / 2f;
       return center;
@@ -783,7 +783,7 @@ namespace Charting15
           }
           // The sign is cross minus value, so a value above the crossing gives a negative, upward
           // height. Example: cross 0, value 50, range 100, aapa() 200 gives -100.
-          Single height = ( Single )( crossValue - value ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+          Single height = ( Single )( crossValue - value ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
           if ( valueAxis.IsPlotOrderReversed )
             height = -height;
 
@@ -822,14 +822,14 @@ namespace Charting15
 
     private static PointF GetMiddleLabelPosition( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue, Charting18.Axis valueAxis, PointStore.DataPointCollection dataPoints, Int32 count, Single seriesDepth, Int32 seriesIndex, Int32 seriesCount )
     {
-      var middle = area.method_13().aaos() + area.method_13().aaow() / 2f;
+      var middle = area.method_13().GetLeft() + area.method_13().GetWidth() / 2f;
       Double middleValue;
       // An even count averages the two central values; for example, 4 points use indexes 1 and 2.
       if ( count % 2 == 0 )
         middleValue = ( dataPoints.GetAt( count / 2 ).YValue + dataPoints.GetAt( count / 2 - 1 ).YValue ) / 2;
       else
         middleValue = dataPoints.GetAt( count / 2 ).YValue;
-      Single height = ( Single )( crossValue - middleValue ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+      Single height = ( Single )( crossValue - middleValue ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
       if ( valueAxis.IsPlotOrderReversed )
         height = -height;
       var bottom = Charting16.SeriesLayout.GetRingSegmentPoints( context, area, depthBase, 0f, middle, seriesDepth, seriesIndex + 1, seriesCount );
@@ -857,7 +857,7 @@ namespace Charting15
         intervals = pointCount - 1;
         if ( intervals == 0 ) intervals = 1;
       }
-      var step = area.method_13().aaow() / intervals;
+      var step = area.method_13().GetWidth() / intervals;
       Draw3DStackedLayers( context, area, depthBase, GetCategoryCenters( area, pointCount, step, betweenCategories ), step, asPercent, false );
     }
 
@@ -865,7 +865,7 @@ namespace Charting15
     {
       var categoryAxis = area.method_1();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
-      var step = area.method_13().aaow() / GetDateIntervals( area, categoryAxis );
+      var step = area.method_13().GetWidth() / GetDateIntervals( area, categoryAxis );
       var categories = Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_0(), area.vmethod_0() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
@@ -884,9 +884,9 @@ namespace Charting15
 
       Single zeroLine;
       if ( !valueAxis.IsPlotOrderReversed )
-        zeroLine = ( Single )( area.method_13().aaou() - area.method_13().aapa() ) + ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+        zeroLine = ( Single )( area.method_13().GetBottom() - area.method_13().GetHeight() ) + ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
       else
-        zeroLine = ( Single )area.method_13().aaou() - ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+        zeroLine = ( Single )area.method_13().GetBottom() - ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
 
       var labels = new ArrayList();
       var seriesDepth = step * depth / ( 1f + gapDepth );
@@ -924,12 +924,12 @@ namespace Charting15
 
           Single height;
           if ( !asPercent )
-            height = ( Single )Math.Abs( total ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+            height = ( Single )Math.Abs( total ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
           else
           {
             // No edge is added for a category whose values are all zero.
             if ( absoluteTotal == 0 ) continue;
-            height = ( Single )Math.Abs( total ) * 100f / ( Single )absoluteTotal / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().aapa();
+            height = ( Single )Math.Abs( total ) * 100f / ( Single )absoluteTotal / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
           }
 
           var edge = GetDepthPoints( area, centers[c], seriesDepth, GetStackedY( valueAxis, zeroLine, total, height ) );

@@ -390,7 +390,7 @@ namespace Charting16
             }
             // The rectangle is stored in whole pixels before the label is drawn from the point's
             // stored bounds.
-            dataLabel.GetPoint().aamg = new Rectangle(cok.MathHelper.aayt(x), cok.MathHelper.aayt(y), cok.MathHelper.aayr(labelSize.Width), cok.MathHelper.aayr(labelSize.Height));
+            dataLabel.GetPoint().aamg = new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(labelSize.Width), cok.MathHelper.Ceiling(labelSize.Height));
             dataLabel.GetPoint().aana();
             Charting.Labels3.DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, dataLabel.GetPoint().aamf);
         }

@@ -442,9 +442,9 @@ namespace Charting16
 				return;
 			}
 			ArrayList labelPoints = new ArrayList();
-			float slotHeight = area.method_13().aaow()/categoryCount; // Height of marker
+			float slotHeight = area.method_13().GetWidth()/categoryCount; // Height of marker
 			
-			float barWidth = area.method_13().aapc(false, categoryCount, seriesCount);//barwidth
+			float barWidth = area.method_13().GetBarWidth(false, categoryCount, seriesCount);//barwidth
 			float barGap = area.method_13().aapd();
 
 			// Half of this gap goes before the first bar of each category. Example: barWidth 20
@@ -474,7 +474,7 @@ namespace Charting16
 					// barWidth 20 give 200 + 15 + 20 = 235 before the aaos() offset.
 					float barPosition = slotHeight * category + clusterGap/2+ barOffset;
 
-					barPosition = area.method_13().aaos()+barPosition;
+					barPosition = area.method_13().GetLeft()+barPosition;
 					PointStore.DataPointCollection points = series.method_9() ;
 					int pointIndex = category;
 					// Reversed plot order keeps the slot but reads the data point from the
@@ -486,7 +486,7 @@ namespace Charting16
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
-						float barLength = (float)cok.MathHelper.aayx(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();
+						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
 						if(valueAxis.IsPlotOrderReversed)
 							barLength = -barLength;
 						LayoutBarLabel(context,dataPoint,area,barPosition,barWidth,barGap,baseLine,barLength,double.NaN,ref labelScale);
@@ -494,7 +494,7 @@ namespace Charting16
 						bool isPositive =true;
 						// A result of exactly zero counts as true here, while the date-axis
 						// variant uses a strict comparison.
-						if(cok.MathHelper.aayx(barLength,0) <= 0)
+						if(cok.MathHelper.Subtract(barLength,0) <= 0)
 							isPositive = true;
 						else
 							isPositive = false;
@@ -535,8 +535,8 @@ namespace Charting16
 			// One slot is always added to the unit count here, so each date owns a full slot.
 			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0())+1 ; 		
 			
-			float slotHeight = area.method_13().aaow()/slotCount; // Height of marker
-			float barWidth = area.method_13().aapc(false, slotCount, seriesCount);//markerwidth
+			float slotHeight = area.method_13().GetWidth()/slotCount; // Height of marker
+			float barWidth = area.method_13().GetBarWidth(false, slotCount, seriesCount);//markerwidth
 			float barGap = area.method_13().aapd();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
@@ -555,7 +555,7 @@ namespace Charting16
 				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
 				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
 				float slotPosition = (float)(slotHeight*unitIndex);
-				slotPosition+=area.method_13().aaos()+clusterGap/2;
+				slotPosition+=area.method_13().GetLeft()+clusterGap/2;
 
 				IList seriesOrder=	seriesList.aalp();
 				double labelScale = 1;
@@ -580,13 +580,13 @@ namespace Charting16
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
-						float barLength = (float)cok.MathHelper.aayx(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();
+						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
 						if(valueAxis.IsPlotOrderReversed)
 							barLength = -barLength;
 						LayoutBarLabel(context,dataPoint,area,barPosition,barWidth,barGap,baseLine,barLength,double.NaN,ref labelScale);
 
 						bool isNegative =true;
-						if(cok.MathHelper.aayx(barLength,0) < 0)
+						if(cok.MathHelper.Subtract(barLength,0) < 0)
 							isNegative = true;
 						else
 							isNegative = false;
@@ -625,9 +625,9 @@ namespace Charting16
 			// Pixel position of the baseline. Example: Min -50, Max 50 and baseline 0 give aaou()
 			// minus half of aapa(); with Min 0 and baseline 0 it is aaou() itself.
 			if(area.method_9().IsPlotOrderReversed)
-				basePosition = ((area.method_13().aaou()) - (float) Math.Abs((valueAxis.MaxValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().aapa());
+				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs((valueAxis.MaxValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
 			else
-				basePosition = ((area.method_13().aaou()) - (float) Math.Abs((valueAxis.MinValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().aapa());
+				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs((valueAxis.MinValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
 
 
 			// basePosition is worked out first because the date-axis variant takes it as an
@@ -640,9 +640,9 @@ namespace Charting16
 			//List of points used for drawing data labels
 			ArrayList labelPoints = new ArrayList();
 
-			float slotHeight = area.method_13().aaow()/categoryCount; // Height of marker
+			float slotHeight = area.method_13().GetWidth()/categoryCount; // Height of marker
 			// One bar per category, since the series stack in it rather than sit side by side.
-			float barWidth = area.method_13().aapc(false, categoryCount, 1);
+			float barWidth = area.method_13().GetBarWidth(false, categoryCount, 1);
 			float barGap = area.method_13().aapd();
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together in a category
@@ -652,7 +652,7 @@ namespace Charting16
 				if(area.Rotation > 180)
 					category = categoryCount - 1 - slot;
 
-				float barPosition = area.method_13().aaos() + slotHeight * category + clusterGap/2;
+				float barPosition = area.method_13().GetLeft() + slotHeight * category + clusterGap/2;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -681,8 +681,8 @@ namespace Charting16
 								segmentValue = segmentValue - baseline;
 							else if(signCase == 2 && seriesPosition==0)
 								segmentValue = segmentValue - baseline;
-							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();
-							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();	
+							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
+							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
 			
 							float segmentStart ;
 							float segmentEnd ;
@@ -702,14 +702,14 @@ namespace Charting16
 				
 							// Both ends are clamped to the band from aaou() - aapa() to aaou(); a
 							// segment wholly outside collapses to zero height.
-							if(segmentStart > area.method_13().aaou())
-								segmentStart = area.method_13().aaou();
-							if(segmentStart < (area.method_13().aaou()-area.method_13().aapa()))
-								segmentStart = (area.method_13().aaou()-area.method_13().aapa());
-							if(segmentEnd > area.method_13().aaou())
-								segmentEnd = area.method_13().aaou();
-							if(segmentEnd < (area.method_13().aaou()-area.method_13().aapa()))
-								segmentEnd = (area.method_13().aaou()-area.method_13().aapa());
+							if(segmentStart > area.method_13().GetBottom())
+								segmentStart = area.method_13().GetBottom();
+							if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+								segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
+							if(segmentEnd > area.method_13().GetBottom())
+								segmentEnd = area.method_13().GetBottom();
+							if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+								segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
 							segmentHeight = segmentEnd-segmentStart;
 						
 							// The fields are unboxed in the drawing loop below as (float)
@@ -760,8 +760,8 @@ namespace Charting16
 			Units.DateUnit unitScale = categoryAxis.BaseUnitScale;
 			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0()) + 1; 
 
-			float slotHeight = area.method_13().aaow()/slotCount; // Height of marker
-			float barWidth = area.method_13().aapc(false, slotCount, 1);//markerwidth
+			float slotHeight = area.method_13().GetWidth()/slotCount; // Height of marker
+			float barWidth = area.method_13().GetBarWidth(false, slotCount, 1);//markerwidth
 			float barGap = area.method_13().aapd();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
@@ -779,7 +779,7 @@ namespace Charting16
 				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
 				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
 				float slotOffset = (float)(slotHeight*unitIndex);
-				float barPosition = area.method_13().aaos() + clusterGap/2 + slotOffset;
+				float barPosition = area.method_13().GetLeft() + clusterGap/2 + slotOffset;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -808,8 +808,8 @@ namespace Charting16
 							else if(signCase == 2 && seriesPosition==0)
 								segmentValue = segmentValue - baseline;
 
-							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();
-							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();	
+							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
+							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
 
 							float segmentStart ;
 							float segmentEnd;
@@ -824,14 +824,14 @@ namespace Charting16
 							}
 							segmentEnd = segmentStart +segmentHeight;
 				
-							if(segmentStart > area.method_13().aaou())
-								segmentStart = area.method_13().aaou();
-							if(segmentStart < (area.method_13().aaou()-area.method_13().aapa()))
-								segmentStart = (area.method_13().aaou()-area.method_13().aapa());
-							if(segmentEnd > area.method_13().aaou())
-								segmentEnd = area.method_13().aaou();
-							if(segmentEnd < (area.method_13().aaou()-area.method_13().aapa()))
-								segmentEnd = (area.method_13().aaou()-area.method_13().aapa());
+							if(segmentStart > area.method_13().GetBottom())
+								segmentStart = area.method_13().GetBottom();
+							if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+								segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
+							if(segmentEnd > area.method_13().GetBottom())
+								segmentEnd = area.method_13().GetBottom();
+							if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+								segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
 							segmentHeight = segmentEnd-segmentStart;
 						
 							// Same slot layout as the other stacked variants; the unboxing casts
@@ -874,9 +874,9 @@ namespace Charting16
 			// The baseline is zero here. Example: Min -100, Max 100, aapa() 200 and aaou() 300
 			// give 200 in both branches.
 			if(area.method_9().IsPlotOrderReversed)
-				basePosition = ((area.method_13().aaou()) - (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().aapa());
+				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
 			else
-				basePosition = ((area.method_13().aaou()) - area.method_13().aapa() + (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().aapa());
+				basePosition = ((area.method_13().GetBottom()) - area.method_13().GetHeight() + (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
 
 
 			if(categoryAxis.CategoryType == Categories.AxisCategoryType.Scatter)
@@ -886,8 +886,8 @@ namespace Charting16
 			}
 			ArrayList labelPoints = new ArrayList();
 
-			float slotHeight = area.method_13().aaow()/categoryCount;
-			float barWidth = area.method_13().aapc(false, categoryCount, 1);
+			float slotHeight = area.method_13().GetWidth()/categoryCount;
+			float barWidth = area.method_13().GetBarWidth(false, categoryCount, 1);
 			float barGap = area.method_13().aapd();
 
 			float clusterGap = barWidth * area.GapWidth / 100f;
@@ -898,7 +898,7 @@ namespace Charting16
 				int category = slot;
 				if(area.Rotation > 180)
 					category = categoryCount - 1 - slot;
-				float barPosition = area.method_13().aaos() + slotHeight * category + clusterGap/2;
+				float barPosition = area.method_13().GetLeft() + slotHeight * category + clusterGap/2;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -917,7 +917,7 @@ namespace Charting16
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						// A zero total skips the point, so it gets neither a segment nor a label.
-						double categoryTotal =cok.MathHelper.aazd(seriesOrder,pointIndex); //Sum of cat series value
+						double categoryTotal =cok.MathHelper.SumAtCategory(seriesOrder,pointIndex); //Sum of cat series value
 						if(categoryTotal != 0)
 						{
 							double segmentValue = dataPoint.YValue;
@@ -927,8 +927,8 @@ namespace Charting16
 								// Segment share in percent, scaled to the value range. Example: 25
 								// of a total of 200 is 12.5%; on an axis from 0 to 100 with aapa()
 								// 400 that is 50 pixels.
-								float segmentHeight = (float) segmentValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();
-								float stackHeight = (float)stackedValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().aapa();	
+								float segmentHeight = (float) segmentValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
+								float stackHeight = (float)stackedValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
 
 								float segmentStart ;
 								float segmentEnd;
@@ -943,14 +943,14 @@ namespace Charting16
 								}
 								segmentEnd = segmentStart +segmentHeight;
 				
-								if(segmentStart > area.method_13().aaou())
-									segmentStart = area.method_13().aaou();
-								if(segmentStart < (area.method_13().aaou()-area.method_13().aapa()))
-									segmentStart = (area.method_13().aaou()-area.method_13().aapa());
-								if(segmentEnd > area.method_13().aaou())
-									segmentEnd = area.method_13().aaou();
-								if(segmentEnd < (area.method_13().aaou()-area.method_13().aapa()))
-									segmentEnd = (area.method_13().aaou()-area.method_13().aapa());
+								if(segmentStart > area.method_13().GetBottom())
+									segmentStart = area.method_13().GetBottom();
+								if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+									segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
+								if(segmentEnd > area.method_13().GetBottom())
+									segmentEnd = area.method_13().GetBottom();
+								if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
+									segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
 								segmentHeight = segmentEnd-segmentStart;
 						
 								// Slot types must match the (float) and (double) unboxing casts in

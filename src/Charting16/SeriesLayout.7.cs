@@ -256,7 +256,7 @@ namespace Charting16
 		/// </summary>
 		internal static PointF GetBarCornerPoint( ChartModel2.ChartArea chart, float angle, float depth, float width, int pos )
 		{
-			PointF center = new PointF( chart.method_13( ).aaos( ) + chart.method_13( ).aaow( ) / 2, angle );
+			PointF center = new PointF( chart.method_13( ).GetLeft( ) + chart.method_13( ).GetWidth( ) / 2, angle );
 			float newWidth, newDepth, value;
 			PointF[] points = null;
 
@@ -414,7 +414,7 @@ namespace Charting16
 			points = new PointF[ 2 ];
 			float pos0 = chart.method_13( ).method_2( );
 			Charting18.Axis plotOrder = chart.method_11( );
-			float gap = chart.method_13( ).aaoy( ) / noOfPoints;
+			float gap = chart.method_13( ).GetDepth( ) / noOfPoints;
 			float zeroOffset = noOfPoints / 2F;
 
 			// Mirrors the slot under reversed plot order, so with 4 slots, slot 1 becomes 4. The
@@ -520,7 +520,7 @@ namespace Charting16
 			// near ring.
 			float tempHeight2 = width + height * ( 1 - per ) / 2;
 
-			float gap = chart.method_13( ).aaoy( ) / noOfSeries;
+			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 
 			// noOfPoints is used as this bar's 1-based slot among noOfSeries slots and is mirrored
@@ -650,7 +650,7 @@ namespace Charting16
 			float gapDepth = depth * chart.GapDepth / 100F;
 			Charting18.Axis plotOrder = chart.method_11( );
 
-			float gap = chart.method_13( ).aaoy( ) / noOfSeries;
+			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 			if( plotOrder.IsPlotOrderReversed )
 				noOfPoints = noOfSeries + 1 - noOfPoints;
@@ -977,7 +977,7 @@ namespace Charting16
 			Charting18.Axis plotOrder = chart.method_11( );
 			float gapDepth = width * chart.GapDepth / 100F;
 
-			float gap = chart.method_13( ).aaoy( ) / noOfSeries;
+			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 
 			if( plotOrder.IsPlotOrderReversed )

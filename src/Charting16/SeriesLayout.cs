@@ -509,7 +509,7 @@ namespace Charting16
                     if (yPos + DataLabelRenderer.LabelPadding + labelSize.Height > rect.Bottom) yPos -= yPos + DataLabelRenderer.LabelPadding + labelSize.Height - rect.Bottom;
                 }
                 else if (yPos < rect.Y) yPos += rect.Y - yPos;
-            label.GetPoint().aamg = new Rectangle(MathHelper.aayt(xPos), MathHelper.aayt(yPos), MathHelper.aayr(labelSize.Width), MathHelper.aayr(labelSize.Height));
+            label.GetPoint().aamg = new Rectangle(MathHelper.Round(xPos), MathHelper.Round(yPos), MathHelper.Ceiling(labelSize.Width), MathHelper.Ceiling(labelSize.Height));
             label.GetPoint().aana();
             DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, label.GetPoint().aamf);
         }

@@ -275,7 +275,7 @@ namespace Charting17
             ArrayList bars)
         {
             // No labels at all are drawn when aazg rejects the plot bounds.
-            if (cok.MathHelper.aazg(bounds)) return;
+            if (cok.MathHelper.IsEmpty(bounds)) return;
 
             SeriesList.SeriesCollection allSeries = area.method_7();
 
@@ -391,8 +391,8 @@ namespace Charting17
             // The label bounds are stored in whole pixels. They and the outward flag are set on
             // the point before aana and the draw call run.
             label.GetPoint().aamg =
-                new Rectangle(cok.MathHelper.aayt(x), cok.MathHelper.aayt(y), cok.MathHelper.aayr(size.Width),
-                    cok.MathHelper.aayr(size.Height));
+                new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(size.Width),
+                    cok.MathHelper.Ceiling(size.Height));
 
             label.GetPoint().method_18(outward);
 
@@ -1655,8 +1655,8 @@ namespace Charting17
 
             var labels = new ArrayList();
 
-            float slotWidth = area.method_13().aapa() / categoryCount,
-                barWidth = area.method_13().aapc(true, categoryCount, seriesCount),
+            float slotWidth = area.method_13().GetHeight() / categoryCount,
+                barWidth = area.method_13().GetBarWidth(true, categoryCount, seriesCount),
                 depth = area.method_13().aapd();
 
             // The gap is the area's GapWidth taken as a percentage of one bar width.
@@ -1679,7 +1679,7 @@ namespace Charting17
                     float shift = s * barWidth,
                         position = slotWidth * category + gap / 2 + shift;
 
-                    position = area.method_13().aaou() - position;
+                    position = area.method_13().GetBottom() - position;
 
                     PointStore.DataPointCollection points = current.method_9();
 
@@ -1697,7 +1697,7 @@ namespace Charting17
                         double value = valueAxis.ClampToRange(point.YValue);
 
                         float length = (float) (value - origin) / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                       area.method_13().aaow();
+                                       area.method_13().GetWidth();
                         // length is signed: positive grows right from baseline and negative grows
                         // left. A reversed value axis flips the sign.
                         if (valueAxis.IsPlotOrderReversed)
@@ -1741,8 +1741,8 @@ namespace Charting17
             // placement.
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
-            float slotWidth = layout.aapa() / slotCount,
-                barWidth = area.method_13().aapc(true, slotCount, seriesCount),
+            float slotWidth = layout.GetHeight() / slotCount,
+                barWidth = area.method_13().GetBarWidth(true, slotCount, seriesCount),
                 depth = area.method_13().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
@@ -1765,7 +1765,7 @@ namespace Charting17
                 // Starts one bar width past the slot edge because each series subtracts a bar
                 // width before it is drawn. The first series lands at aaou - slotStart - gap / 2,
                 // as on the category axis.
-                position = area.method_13().aaou() - position + barWidth;
+                position = area.method_13().GetBottom() - position + barWidth;
 
                 // Series order is used as aalp returns it; a reversed axis only mirrors the point
                 // index.
@@ -1793,7 +1793,7 @@ namespace Charting17
                         double value = valueAxis.ClampToRange(point.YValue);
 
                         float length = (float) (value - origin) / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                       area.method_13().aaow();
+                                       area.method_13().GetWidth();
                         if (valueAxis.IsPlotOrderReversed)
                             length = -length;
 
@@ -1828,13 +1828,13 @@ namespace Charting17
             // reversed.
             float baseline = 0;
             if (area.method_9().IsPlotOrderReversed)
-                baseline = area.method_13().aaos() +
+                baseline = area.method_13().GetLeft() +
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().aaow();
+                           area.method_13().GetWidth();
             else
-                baseline = area.method_13().aaos() +
+                baseline = area.method_13().GetLeft() +
                            (float) Math.Abs(valueAxis.MinValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().aaow();
+                           area.method_13().GetWidth();
 
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -1845,8 +1845,8 @@ namespace Charting17
             var labels = new ArrayList();
 
             // One bar width per slot, because all stacked series share the same bar.
-            float slotWidth = area.method_13().aapa() / categoryCount,
-                barWidth = area.method_13().aapc(true, categoryCount, 1),
+            float slotWidth = area.method_13().GetHeight() / categoryCount,
+                barWidth = area.method_13().GetBarWidth(true, categoryCount, 1),
                 depth = area.method_13().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
@@ -1863,7 +1863,7 @@ namespace Charting17
                     int seriesIndex = current.aarq();
                     // Every series in a category uses the same position, as segments of one bar.
                     float position = slotWidth * category + gap / 2;
-                    position = area.method_13().aaou() - position;
+                    position = area.method_13().GetBottom() - position;
 
                     PointStore.DataPointCollection points = current.method_9();
 
@@ -1885,9 +1885,9 @@ namespace Charting17
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().aaow();
+                                           area.method_13().GetWidth();
                             float end = (float) stackedEnd / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().aaow();
+                                        area.method_13().GetWidth();
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
                             {
@@ -1905,17 +1905,17 @@ namespace Charting17
                             // aaos + aaow. A segment partly outside is shortened, and one wholly
                             // outside collapses to zero length at the edge.
                             float finish = start + length;
-                            if (start < area.method_13().aaos())
-                                start = area.method_13().aaos();
+                            if (start < area.method_13().GetLeft())
+                                start = area.method_13().GetLeft();
 
-                            if (start > area.method_13().aaos() + area.method_13().aaow())
-                                start = area.method_13().aaos() + area.method_13().aaow();
+                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
 
-                            if (finish < area.method_13().aaos())
-                                finish = area.method_13().aaos();
+                            if (finish < area.method_13().GetLeft())
+                                finish = area.method_13().GetLeft();
 
-                            if (finish > area.method_13().aaos() + area.method_13().aaow())
-                                finish = area.method_13().aaos() + area.method_13().aaow();
+                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
 
                             length = finish - start;
 
@@ -1972,8 +1972,8 @@ namespace Charting17
 
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
-            float slotWidth = area.method_13().aapa() / slotCount,
-                barWidth = area.method_13().aapc(true, slotCount, 1),
+            float slotWidth = area.method_13().GetHeight() / slotCount,
+                barWidth = area.method_13().GetBarWidth(true, slotCount, 1),
                 depth = area.method_13().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
@@ -1996,7 +1996,7 @@ namespace Charting17
 
                 float position = slotStart + gap / 2;
 
-                position = area.method_13().aaou() - position;
+                position = area.method_13().GetBottom() - position;
 
                 var ordered = allSeries.aalp();
 
@@ -2023,9 +2023,9 @@ namespace Charting17
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().aaow();
+                                           area.method_13().GetWidth();
                             float end = (float) stackedEnd / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().aaow();
+                                        area.method_13().GetWidth();
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
                             {
@@ -2037,17 +2037,17 @@ namespace Charting17
 
                             float finish = start + length;
 
-                            if (start < area.method_13().aaos())
-                                start = area.method_13().aaos();
+                            if (start < area.method_13().GetLeft())
+                                start = area.method_13().GetLeft();
 
-                            if (start > area.method_13().aaos() + area.method_13().aaow())
-                                start = area.method_13().aaos() + area.method_13().aaow();
+                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
 
-                            if (finish < area.method_13().aaos())
-                                finish = area.method_13().aaos();
+                            if (finish < area.method_13().GetLeft())
+                                finish = area.method_13().GetLeft();
 
-                            if (finish > area.method_13().aaos() + area.method_13().aaow())
-                                finish = area.method_13().aaos() + area.method_13().aaow();
+                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
 
                             length = finish - start;
 
@@ -2097,13 +2097,13 @@ namespace Charting17
             // With an axis of 0 to 100 that is aaos.
             float baseline = 0;
             if (area.method_9().IsPlotOrderReversed)
-                baseline = area.method_13().aaos() +
+                baseline = area.method_13().GetLeft() +
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().aaow();
+                           area.method_13().GetWidth();
             else
-                baseline = area.method_13().aaos() + area.method_13().aaow() -
+                baseline = area.method_13().GetLeft() + area.method_13().GetWidth() -
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().aaow();
+                           area.method_13().GetWidth();
 
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -2113,8 +2113,8 @@ namespace Charting17
 
             var labels = new ArrayList();
 
-            float slotWidth = area.method_13().aapa() / categoryCount,
-                barWidth = area.method_13().aapc(true, categoryCount, 1),
+            float slotWidth = area.method_13().GetHeight() / categoryCount,
+                barWidth = area.method_13().GetBarWidth(true, categoryCount, 1),
                 depth = area.method_13().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
@@ -2130,7 +2130,7 @@ namespace Charting17
                     var current = (SeriesModel.Series2) ordered[s];
                     int seriesIndex = current.aarq();
                     float position = slotWidth * category + gap / 2;
-                    position = area.method_13().aaou() - position;
+                    position = area.method_13().GetBottom() - position;
 
                     PointStore.DataPointCollection points = current.method_9();
 
@@ -2144,7 +2144,7 @@ namespace Charting17
 
                     if (point != null && !point.imethod_0())
                     {
-                        double total = cok.MathHelper.aazd(ordered, pointIndex);
+                        double total = cok.MathHelper.SumAtCategory(ordered, pointIndex);
 
                         // A zero total gives no shape and no label for that point, which avoids a
                         // division by zero.
@@ -2160,10 +2160,10 @@ namespace Charting17
                                 // 25 * 100 / 50 = 50 units, or 200 px.
                                 float length = (float) value * 100 / (float) total /
                                                (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                               area.method_13().aaow();
+                                               area.method_13().GetWidth();
                                 float end = (float) stackedEnd * 100 / (float) total /
                                             (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                            area.method_13().aaow();
+                                            area.method_13().GetWidth();
 
                                 float start;
                                 if (valueAxis.IsPlotOrderReversed)
@@ -2176,17 +2176,17 @@ namespace Charting17
 
                                 float finish = start + length;
 
-                                if (start < area.method_13().aaos())
-                                    start = area.method_13().aaos();
+                                if (start < area.method_13().GetLeft())
+                                    start = area.method_13().GetLeft();
 
-                                if (start > area.method_13().aaos() + area.method_13().aaow())
-                                    start = area.method_13().aaos() + area.method_13().aaow();
+                                if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                    start = area.method_13().GetLeft() + area.method_13().GetWidth();
 
-                                if (finish < area.method_13().aaos())
-                                    finish = area.method_13().aaos();
+                                if (finish < area.method_13().GetLeft())
+                                    finish = area.method_13().GetLeft();
 
-                                if (finish > area.method_13().aaos() + area.method_13().aaow())
-                                    finish = area.method_13().aaos() + area.method_13().aaow();
+                                if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                    finish = area.method_13().GetLeft() + area.method_13().GetWidth();
 
                                 length = finish - start;
 
@@ -2241,8 +2241,8 @@ namespace Charting17
 
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
-            float slotWidth = area.method_13().aapa() / slotCount,
-                barWidth = area.method_13().aapc(true, slotCount, 1),
+            float slotWidth = area.method_13().GetHeight() / slotCount,
+                barWidth = area.method_13().GetBarWidth(true, slotCount, 1),
                 depth = area.method_13().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
@@ -2266,7 +2266,7 @@ namespace Charting17
 
                 float position = slotStart + gap / 2;
 
-                position = area.method_13().aaou() - position;
+                position = area.method_13().GetBottom() - position;
 
                 var ordered = allSeries.aalp();
 
@@ -2286,7 +2286,7 @@ namespace Charting17
 
                     if (point != null && !point.imethod_0())
                     {
-                        double total = cok.MathHelper.aazd(ordered, pointIndex);
+                        double total = cok.MathHelper.SumAtCategory(ordered, pointIndex);
 
                         // A zero total skips only this series' point, not the whole category.
                         if (total == 0) continue;
@@ -2299,10 +2299,10 @@ namespace Charting17
                         {
                             float length = (float) value * 100 / (float) total /
                                            (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().aaow();
+                                           area.method_13().GetWidth();
                             float end = (float) stackedEnd * 100 / (float) total /
                                         (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().aaow();
+                                        area.method_13().GetWidth();
 
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
@@ -2315,17 +2315,17 @@ namespace Charting17
 
                             float finish = start + length;
 
-                            if (start < area.method_13().aaos())
-                                start = area.method_13().aaos();
+                            if (start < area.method_13().GetLeft())
+                                start = area.method_13().GetLeft();
 
-                            if (start > area.method_13().aaos() + area.method_13().aaow())
-                                start = area.method_13().aaos() + area.method_13().aaow();
+                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
 
-                            if (finish < area.method_13().aaos())
-                                finish = area.method_13().aaos();
+                            if (finish < area.method_13().GetLeft())
+                                finish = area.method_13().GetLeft();
 
-                            if (finish > area.method_13().aaos() + area.method_13().aaow())
-                                finish = area.method_13().aaos() + area.method_13().aaow();
+                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
+                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
 
                             length = finish - start;
 
@@ -2495,7 +2495,7 @@ namespace Charting17
 
                 allSeries.GetSeriesAt(seriesIndex).method_2();
                 var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, area.method_1(), allSeries,
-                    seriesIndex, pointIndex, (int) area.method_13().aaow());
+                    seriesIndex, pointIndex, (int) area.method_13().GetWidth());
 
                 var labelBounds = new RectangleF(anchor.X - size.Width / 2, anchor.Y - size.Height / 2, size.Width,
                     size.Height);

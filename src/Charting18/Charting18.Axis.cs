@@ -402,7 +402,7 @@ namespace Charting18
 			{
 				if (value >= 2.0 && value <= 1000.0)
 				{
-					if (cok.MathHelper.aayv(value) > 1)
+					if (cok.MathHelper.GetDecimals(value) > 1)
 					{
 						double so = Math.Round(value, 2);
 						logBase = Convert.ToDouble(so.ToString().Substring(0, so.ToString().Length - 1));

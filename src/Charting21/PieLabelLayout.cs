@@ -42,8 +42,8 @@ namespace Charting21
                             // This extra inset is 6% of the chart area's size per side, not of the
                             // bounds. An area 500 wide gives 30f before aayr, so the width loses
                             // about 60 more.
-                            int marginX = cok.MathHelper.aayr(area.Width / 100f * 6f);
-                            int marginY = cok.MathHelper.aayr(area.Height / 100f * 6f);
+                            int marginX = cok.MathHelper.Ceiling(area.Width / 100f * 6f);
+                            int marginY = cok.MathHelper.Ceiling(area.Height / 100f * 6f);
 
                             bounds.X += marginX;
                             bounds.Y += marginY;
@@ -67,8 +67,8 @@ namespace Charting21
 
             // Inset by 3/400 of the size per side. A 400-wide rectangle gives 3f before aayr, so
             // it loses about 6 in width.
-            int marginX = cok.MathHelper.aayr(bounds.Width / 400f * 3f);
-            int marginY = cok.MathHelper.aayr(bounds.Height / 400f * 3f);
+            int marginX = cok.MathHelper.Ceiling(bounds.Width / 400f * 3f);
+            int marginY = cok.MathHelper.Ceiling(bounds.Height / 400f * 3f);
 
             bounds.X += marginX;
             bounds.Y += marginY;
@@ -90,13 +90,13 @@ namespace Charting21
             // the height is the limit, so the width shrinks and stays centered horizontally.
             if (projectedHeight <= bounds.Height)
             {
-                bounds.Y = cok.MathHelper.aayt(bounds.Y + bounds.Height / 2f - projectedHeight / 2d);
-                bounds.Height = cok.MathHelper.aayt(projectedHeight);
+                bounds.Y = cok.MathHelper.Round(bounds.Y + bounds.Height / 2f - projectedHeight / 2d);
+                bounds.Height = cok.MathHelper.Round(projectedHeight);
             }
             else
             {
-                bounds.X = cok.MathHelper.aayt(bounds.X + bounds.Width / 2f - projectedWidth / 2d);
-                bounds.Width = cok.MathHelper.aayt(projectedWidth);
+                bounds.X = cok.MathHelper.Round(bounds.X + bounds.Width / 2f - projectedWidth / 2d);
+                bounds.Width = cok.MathHelper.Round(projectedWidth);
             }
 
             // Store the ratio of the depth to the height.

@@ -35,7 +35,7 @@ namespace Charting22
                         leafCount = CountLeafNodes(item);
                         float itemHeight = (float)(leafCount * unitHeight);
                         text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), item.GetValue(), item.GetText(), item.GetVisible());
-                        size = ced.TextMeasurer.abfm(axis.GetScaleInfo().imethod_0(), text, 90, labelStyle.Font, new SizeF(bounds.Size.Width, bounds.Size.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
+                        size = ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), text, 90, labelStyle.Font, new SizeF(bounds.Size.Width, bounds.Size.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                         float textX = toRight ? levelX : levelX - size.Width;
                         float textY;
                         if (!axis.IsPlotOrderReversed)
@@ -409,7 +409,7 @@ namespace Charting22
         {
             if (Config2.FeatureFlags.atbg(10256))
             {
-                if (cok.MathHelper.aazg(bounds)) return;
+                if (cok.MathHelper.IsEmpty(bounds)) return;
                 axis.GetAxisLine().DrawLine(bounds.X, axisY, bounds.Right, axisY);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 aox.LabelLayout displayUnitLabel = axis.GetDisplayUnit();
@@ -470,12 +470,12 @@ namespace Charting22
                         // tick mark.
                         if (index - 1 > 0)
                         {
-                            if (Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
+                            if (Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
                             {
                                 continue;
                             }
                         }
-                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
+                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
                         {
                             continue;
                         }
@@ -518,12 +518,12 @@ namespace Charting22
                         labelValue = axis.IsLogarithmic ? axis.FromLogScale(tickValue) : tickValue;
                         if (index - 1 > 0)
                         {
-                            if (Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
+                            if (Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
                             {
                                 continue;
                             }
                         }
-                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
+                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
                         {
                             continue;
                         }
@@ -552,7 +552,7 @@ namespace Charting22
                     }
                 }
                 DrawMinorTickMarkRun(context, axis, isOpposite, axisY, bounds.X, bounds.Right, bounds);
-                displayUnitLabel.abby();
+                displayUnitLabel.Draw();
             }
         }
         /// <summary>
@@ -563,7 +563,7 @@ namespace Charting22
         internal static void DrawRadialLabels(Graphics2.RenderContext context, SeriesList.SeriesCollection seriesCollection, Charting18.Axis axis, Rectangle bounds)
         {
             if (Config2.FeatureFlags.atbg(10260)) return;
-            if (cok.MathHelper.aazg(bounds)) return;
+            if (cok.MathHelper.IsEmpty(bounds)) return;
             if (!axis.IsVisible) return;
             if (axis.TickLabelPosition == boz.TickLabelPosition.None) return;
             ChartModel2.ChartArea chartArea;
@@ -639,7 +639,7 @@ namespace Charting22
                 }
                 font = labelStyle.Font;
                 rotation = labelStyle.Rotation;
-                Size textSize = ced.TextMeasurer.abfm(axis.GetScaleInfo().imethod_0(), text, rotation, font, maxSize, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                Size textSize = ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), text, rotation, font, maxSize, alf.TextAlignment.Center, alf.TextAlignment.Center);
                 offsetX = (radius + labelGap)*Math.Cos(angle);
                 offsetY = (radius + labelGap)*Math.Sin(angle);
                 degrees = angle/Math.PI*180;
@@ -691,7 +691,7 @@ namespace Charting22
         {
             if (Config2.FeatureFlags.atbg(10264))
             {
-                if (cok.MathHelper.aazg(bounds)) return;
+                if (cok.MathHelper.IsEmpty(bounds)) return;
                 if (!axis.IsVisible) return;
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(0);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
@@ -736,12 +736,12 @@ namespace Charting22
                         double labelValue = axis.IsLogarithmic ? axis.FromLogScale(tickValue) : tickValue;
                         if (index - 1 > 0)
                         {
-                            if (Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
+                            if (Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))) != majorUnit)
                             {
                                 continue;
                             }
                         }
-                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
+                        else if (index + 1 < tickValues.Count && Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))) != majorUnit)
                         {
                             continue;
                         }
@@ -819,7 +819,7 @@ namespace Charting22
                                 }
                                 angle -= angleStep;
                             }
-                            tickValue = cok.MathHelper.aayz(tickValue, majorUnit);
+                            tickValue = cok.MathHelper.Add(tickValue, majorUnit);
                         }
                     }
                     // A non-positive minor unit ends the method with no minor ticks.
@@ -849,7 +849,7 @@ namespace Charting22
                             }
                             angle -= angleStep;
                         }
-                        minorValue = cok.MathHelper.aayz(minorValue, minorUnit);
+                        minorValue = cok.MathHelper.Add(minorValue, minorUnit);
                     }
                     return;
                 }
@@ -882,7 +882,7 @@ namespace Charting22
                             }
                             angle -= angleStep;
                         }
-                        tickValue = cok.MathHelper.aayz(tickValue, majorUnit);
+                        tickValue = cok.MathHelper.Add(tickValue, majorUnit);
                     }
                 }
                 if (minorUnit <= 0)
@@ -911,7 +911,7 @@ namespace Charting22
                         }
                         angle -= angleStep;
                     }
-                    minorTickValue = cok.MathHelper.aayz(minorTickValue, minorUnit);
+                    minorTickValue = cok.MathHelper.Add(minorTickValue, minorUnit);
                 }
             }
         }
@@ -923,7 +923,7 @@ namespace Charting22
         internal static Size MeasureLabelSize(Graphics2.RenderContext context, Charting18.Axis axis, SeriesModel.Series2 series, bool isHorizontal)
         {
             if (Config2.FeatureFlags.atbg(10268)) return new Size(0, 0);
-            if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || axis.GetScaleInfo().method_8().aang())
+            if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || axis.GetScaleInfo().method_8().IsHidden())
             {
                 return new Size(0, 0);
             }
@@ -953,12 +953,12 @@ namespace Charting22
                 {
                     // A tick is skipped only when the mismatch between its gap and majorUnit,
                     // divided by majorUnit, exceeds 1e10.
-                    if ((Math.Abs(cok.MathHelper.aayx(majorUnit, Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit) > 1e10)
+                    if ((Math.Abs(cok.MathHelper.Subtract(majorUnit, Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit) > 1e10)
                     {
                         continue;
                     }
                 }
-                else if (index + 1 < tickValues.Count && (Math.Abs(cok.MathHelper.aayx(majorUnit, Math.Abs(cok.MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / tolerance) > 1e10)
+                else if (index + 1 < tickValues.Count && (Math.Abs(cok.MathHelper.Subtract(majorUnit, Math.Abs(cok.MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / tolerance) > 1e10)
                 {
                     continue;
                 }

@@ -13,7 +13,7 @@ namespace Charting22
 		/// </summary>
 		internal static Size MeasureTickLabels(Graphics2.RenderContext context, Charting18.Axis axis, Rectangle bounds, Rectangle plotBounds, int categoryCount, bool isVertical, SeriesModel.Series2 series)
 		{
-			if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || cok.MathHelper.aazg(bounds))
+			if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || cok.MathHelper.IsEmpty(bounds))
 			{
 				return new Size(0, 0);
 			}
@@ -223,14 +223,14 @@ namespace Charting22
 						{
 							labelArea.Height = (float)bounds.Height / values.Count;
 							labelArea.Width = bounds.Width * areaRatio;
-							labelArea.Height += cok.MathHelper.aayr(padding.Height);
+							labelArea.Height += cok.MathHelper.Ceiling(padding.Height);
 							extent = labelArea.Height;
 						}
 						else
 						{
 							labelArea.Width = (float)bounds.Width / values.Count;
 							labelArea.Height = bounds.Height * areaRatio;
-							labelArea.Width += cok.MathHelper.aayr(padding.Width);
+							labelArea.Width += cok.MathHelper.Ceiling(padding.Width);
 							extent = labelArea.Width;
 						}
 					}
@@ -354,7 +354,7 @@ namespace Charting22
 						Size labelSize;
 						if (autoRotate)
 						{
-							labelSize = ced.TextMeasurer.abfm(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
+							labelSize = ced.TextMeasurer.MeasureRotated(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
 						}
 						else if (pass <= 0)
 						{
@@ -569,7 +569,7 @@ namespace Charting22
 					{
 						text = FormatAxisLabel(axis, values[i]);
 					}
-					Size labelSize = ced.TextMeasurer.abfm(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
+					Size labelSize = ced.TextMeasurer.MeasureRotated(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
 					if (labelSize.Width > maxWidth)
 					{
 						maxWidth = labelSize.Width;
@@ -721,13 +721,13 @@ namespace Charting22
 						{
 							labelArea.Height = (float)bounds.Height / values.Count;
 							labelArea.Width = bounds.Width * areaRatio;
-							labelArea.Height += cok.MathHelper.aayr(padding.Height);
+							labelArea.Height += cok.MathHelper.Ceiling(padding.Height);
 						}
 						else
 						{
 							labelArea.Width = (float)bounds.Width / values.Count;
 							labelArea.Height = bounds.Height * areaRatio;
-							labelArea.Width += cok.MathHelper.aayr(padding.Width);
+							labelArea.Width += cok.MathHelper.Ceiling(padding.Width);
 						}
 					}
 					// Only every TickLabelSpacing-th label is measured, so the set of visited
@@ -739,7 +739,7 @@ namespace Charting22
 					{
 						if (i == 0 && pass <= 0)
 						{
-							axis.GetTickLabels().method_2(cok.MathHelper.aayt(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase));
+							axis.GetTickLabels().method_2(cok.MathHelper.Round(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase));
 						}
 						string text;
 						if (pass <= 0 || labelTexts[i] == null)
@@ -768,7 +768,7 @@ namespace Charting22
 						{
 							text = labelTexts[i];
 						}
-						Size labelSize = ced.TextMeasurer.abfm(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
+						Size labelSize = ced.TextMeasurer.MeasureRotated(context, text, tickLabels.Rotation, tickLabels.Font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
 						if (labelSize.Width > maxWidth)
 						{
 							maxWidth = labelSize.Width;
@@ -969,7 +969,7 @@ namespace Charting22
 				// 100 versus 2/2 gives 1, so the span is 1 + 1 + 1 = 3 slots.
 				emptyAfter = emptyBefore < emptyAfter / 2f ? emptyBefore : emptyAfter / 2f;
 				emptyBefore = emptyAfter;
-				int spacing = cok.MathHelper.aayt(emptyBefore + 1f + emptyAfter);
+				int spacing = cok.MathHelper.Round(emptyBefore + 1f + emptyAfter);
 				if (spacing <= 1)
 				{
 					return 1;

@@ -9,7 +9,7 @@ namespace Charting22
 		internal static void DrawCategoryAxisLabels(Graphics2.RenderContext context,
             Charting18.Axis axis, int categoryCount, System.Drawing.Rectangle plotBounds, bool labelFlag)
 		{
-			if (axis.GetScaleInfo().method_8().aang())
+			if (axis.GetScaleInfo().method_8().IsHidden())
 				return ;
             // Time-scale axes take their own path and return, so nothing below runs for them.
             if (axis.CategoryType == Categories.AxisCategoryType.TimeScale)
@@ -44,7 +44,7 @@ namespace Charting22
 				crossAt = crossAt - valueMin;
 
 			// 使分类轴在值轴交点处			
-			int crossOffset=(int)(crossAt/(valueMax-valueMin)*chartArea.method_13().aapa());
+			int crossOffset=(int)(crossAt/(valueMax-valueMin)*chartArea.method_13().GetHeight());
 			// crossOffset is the crossing's distance from the low end, or from the high end when
 			// reversed, in aapa() units. With min 0, max 100, cross 25 and aapa() 200 it is 50, or
 			// 150 when reversed. The int cast truncates toward zero.
@@ -264,8 +264,8 @@ namespace Charting22
 					}
 					else
 					{
-						SizeF textSize = ced.TextMeasurer.abfm(context, labelText, axis.GetTickLabels().Rotation, axis.GetTickLabels().Font, labelRect.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
-                        ced.TextMeasurer.abfv(context, labelText, axis.GetTickLabels().Font,
+						SizeF textSize = ced.TextMeasurer.MeasureRotated(context, labelText, axis.GetTickLabels().Rotation, axis.GetTickLabels().Font, labelRect.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                        ced.TextMeasurer.MeasureString(context, labelText, axis.GetTickLabels().Font,
 							new System.Drawing.SizeF(labelRect.Height, labelRect.Width));
 						// Only the height becomes the measured text height; the width stays the
 						// slot width.
@@ -292,7 +292,7 @@ namespace Charting22
 				string firstText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), 
 					firstItem.GetValue(), 
 					firstItem.GetText(), firstItem.GetVisible());
-				ced.TextMeasurer.abfm(axis.GetScaleInfo().imethod_0(), 
+				ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), 
 					firstText, 0, axis.GetTickLabels().Font, 
 					new SizeF(plotBounds.Width, plotBounds.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
 				float startX;
@@ -331,7 +331,7 @@ namespace Charting22
         else 
             crossDistance = chartArea.method_9().CrossAt - chartArea.method_9().MinValue; 
 
-        int crossOffset=(int)(crossDistance/(chartArea.method_9().MaxValue - chartArea.method_9().MinValue)*chartArea.method_13().aapa());
+        int crossOffset=(int)(crossDistance/(chartArea.method_9().MaxValue - chartArea.method_9().MinValue)*chartArea.method_13().GetHeight());
         
         if( crossOffset!=0) 
             axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y-crossOffset, axisPoints[1].X, axisPoints[1].Y-crossOffset);

@@ -24,7 +24,7 @@ namespace Charting22
 		{
 			if (Config2.FeatureFlags.atbg(10196))
 			{
-				if (MathHelper.aazg(plotArea))
+				if (MathHelper.IsEmpty(plotArea))
 				{
 					return;
 				}
@@ -218,7 +218,7 @@ namespace Charting22
 							}
 							else
 							{
-								position = MathHelper.aayz(position, majorUnit);
+								position = MathHelper.Add(position, majorUnit);
 							}
 						}
 					}
@@ -264,7 +264,7 @@ namespace Charting22
 							// A numeric minor position whose distance from minValue is a whole
 							// multiple of majorUnit lies on a major line, so it is skipped when
 							// major gridlines are drawn.
-							if (MathHelper.aayx(minorPosition, minValue) % majorUnit == 0 && axis.GetMajorGridLines().IsVisible())
+							if (MathHelper.Subtract(minorPosition, minValue) % majorUnit == 0 && axis.GetMajorGridLines().IsVisible())
 							{
 								skip = true;
 							}
@@ -339,7 +339,7 @@ namespace Charting22
 							}
 							else
 							{
-								minorPosition = MathHelper.aayz(minorPosition, minorUnit);
+								minorPosition = MathHelper.Add(minorPosition, minorUnit);
 							}
 						}
 					}
@@ -357,7 +357,7 @@ namespace Charting22
 					// decade 2 this gives 100, 200 … 1000 before ToLogScale. The bound runs one
 					// step past maxValue so the last partial decade is reached, and logValue <=
 					// maxValue clips it.
-					for (double decade = minValue; decade <= maxValue + scaledMinorUnit; decade = MathHelper.aayz(decade, scaledMinorUnit))
+					for (double decade = minValue; decade <= maxValue + scaledMinorUnit; decade = MathHelper.Add(decade, scaledMinorUnit))
 					{
 						for (int multiplier = 1; multiplier <= 10; multiplier++)
 						{
@@ -439,7 +439,7 @@ namespace Charting22
 				return;
 			}
 
-			if (MathHelper.aazg(plotArea))
+			if (MathHelper.IsEmpty(plotArea))
 			{
 				return;
 			}
@@ -498,7 +498,7 @@ namespace Charting22
 							angle -= angleStep;
 						}
 
-						majorPosition = MathHelper.aayz(majorPosition, radialMajorUnit);
+						majorPosition = MathHelper.Add(majorPosition, radialMajorUnit);
 					}
 				}
 
@@ -538,7 +538,7 @@ namespace Charting22
 						angle -= angleStep;
 					}
 
-					minorPosition = MathHelper.aayz(minorPosition, radialMinorUnit);
+					minorPosition = MathHelper.Add(minorPosition, radialMinorUnit);
 				}
 
 				return;
@@ -582,7 +582,7 @@ namespace Charting22
 						angle -= angleStep;
 					}
 
-					scaledMajorPosition = MathHelper.aayz(scaledMajorPosition, scaledMajorUnit);
+					scaledMajorPosition = MathHelper.Add(scaledMajorPosition, scaledMajorUnit);
 				}
 			}
 
@@ -622,7 +622,7 @@ namespace Charting22
 					angle -= angleStep;
 				}
 
-				scaledMinorPosition = MathHelper.aayz(scaledMinorPosition, scaledMinorUnit);
+				scaledMinorPosition = MathHelper.Add(scaledMinorPosition, scaledMinorUnit);
 			}
 		}
 
@@ -630,7 +630,7 @@ namespace Charting22
         {
 			if (Config2.FeatureFlags.atbg(10204))
 			{
-				if (MathHelper.aazg(plotArea))
+				if (MathHelper.IsEmpty(plotArea))
 				{
 					return;
 				}
@@ -705,14 +705,14 @@ namespace Charting22
 							// within a relative 1e-10. Indexes 2 and up compare with the previous
 							// value, 0 and 1 with the next. With majorUnit 10 and ticks 0, 10, 20,
 							// 25, the 25 gives |10 - 5| / 10 = 0.5 and is skipped.
-							if (Math.Abs(MathHelper.aayx(majorUnit, Math.Abs(MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
+							if (Math.Abs(MathHelper.Subtract(majorUnit, Math.Abs(MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
 							{
 								continue;
 							}
 						}
 						else
 						{
-							if (index + 1 < tickValues.Count && Math.Abs(MathHelper.aayx(majorUnit, Math.Abs(MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
+							if (index + 1 < tickValues.Count && Math.Abs(MathHelper.Subtract(majorUnit, Math.Abs(MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
 							{
 								continue;
 							}
@@ -766,14 +766,14 @@ namespace Charting22
 						double labelValue = axis.IsLogarithmic ? axis.FromLogScale(tickValue) : tickValue;
 						if (index - 1 > 0)
 						{
-							if (Math.Abs(MathHelper.aayx(majorUnit, Math.Abs(MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
+							if (Math.Abs(MathHelper.Subtract(majorUnit, Math.Abs(MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
 							{
 								continue;
 							}
 						}
 						else
 						{
-							if (index + 1 < tickValues.Count && Math.Abs(MathHelper.aayx(majorUnit, Math.Abs(MathHelper.aayx(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
+							if (index + 1 < tickValues.Count && Math.Abs(MathHelper.Subtract(majorUnit, Math.Abs(MathHelper.Subtract(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
 							{
 								continue;
 							}
@@ -813,7 +813,7 @@ namespace Charting22
 
 				// Minor ticks follow MinorUnit along the plot height, not the tick-value list.
 				DrawMinorTicks(context, axis, isMirrored, axisX, plotArea.Y, plotArea.Bottom);
-				displayUnit.abby();
+				displayUnit.Draw();
             }
         }
 

@@ -296,7 +296,7 @@ namespace Charting22
 			{
 				return;
 			}
-			if (axis.GetScaleInfo().method_8().aang())
+			if (axis.GetScaleInfo().method_8().IsHidden())
 			{
 				return;
 			}
@@ -332,18 +332,18 @@ namespace Charting22
 				// previous entry. The comparison is exact on doubles.
 				if (i3 - 1 > 0)
 				{
-					if (Math.Abs(cok.MathHelper.aayx(num3, Convert.ToDouble(values[i3 - 1]))) != majorUnit)
+					if (Math.Abs(cok.MathHelper.Subtract(num3, Convert.ToDouble(values[i3 - 1]))) != majorUnit)
 					{
 						continue;
 					}
 				}
-				else if (i3 + 1 < values.Count && Math.Abs(cok.MathHelper.aayx(num3, Convert.ToDouble(values[i3 + 1]))) != majorUnit)
+				else if (i3 + 1 < values.Count && Math.Abs(cok.MathHelper.Subtract(num3, Convert.ToDouble(values[i3 + 1]))) != majorUnit)
 				{
 					continue;
 				}
 				// Linear position along the base edge. Example: min 0, max 100, value 25, width
 				// 400 gives 100 px.
-				float num5 = (float)((num3 - min) / (num2 - min) * (double)chartArea.method_13().aaow());
+				float num5 = (float)((num3 - min) / (num2 - min) * (double)chartArea.method_13().GetWidth());
 				// When the plot order is reversed, the position is measured leftwards from the far
 				// corner.
 				num5 = (axis.IsPlotOrderReversed ? (array[1].X - num5) : (array[0].X + num5));
@@ -481,7 +481,7 @@ namespace Charting22
 			{
 				return;
 			}
-			if (axis.GetScaleInfo().method_8().aang())
+			if (axis.GetScaleInfo().method_8().IsHidden())
 			{
 				return;
 			}
@@ -506,15 +506,15 @@ namespace Charting22
 			// Pixel distance from the near end of the other axis to its CrossAt point, truncated
 			// to int. Example: range 0..10, CrossAt 5, width 300 gives 150. A non-zero value draws
 			// a second axis line there.
-			int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().aaow());
+			int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().GetWidth());
 			if (num != 0)
 			{
-				axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
+				axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().GetHeight());
 			}
 			// The axis line at the base corner is drawn only when elevation is zero or positive.
 			if (chartArea.Elevation >= 0)
 			{
-				axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
+				axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().GetHeight());
 			}
 			if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 			{
@@ -532,7 +532,7 @@ namespace Charting22
 			num3 = array[0].X - axis.layoutHeight - num4;
 			// Height of one category band. Example: a 300 px axis with 4 categories gives 75 px
 			// bands. Labels sit at band centres, e.g. band 1 at 112.5 px.
-			float num5 = chartArea.method_13().aapa() / i;
+			float num5 = chartArea.method_13().GetHeight() / i;
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
 			ArrayList labelItems = axis.GetScaleInfo().method_7().method_0();
 			bool flag = false;
@@ -549,7 +549,7 @@ namespace Charting22
 				{
 					// With reversed order, bands are counted down from the top edge instead of up
 					// from the base.
-					num7 = (float)(array[0].Y - chartArea.method_13().aapa() + num6) - axis.layoutWidth / 2f;
+					num7 = (float)(array[0].Y - chartArea.method_13().GetHeight() + num6) - axis.layoutWidth / 2f;
 				}
 				else
 				{
@@ -591,7 +591,7 @@ namespace Charting22
 				IList list = arrayList[0];
 				Charting.LabelItems.LabelItem labelItem = (Charting.LabelItems.LabelItem)list[0];
 				string text3 = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelItem.GetValue(), labelItem.GetText(), labelItem.GetVisible());
-				ced.TextMeasurer.abfm(axis.GetScaleInfo().imethod_0(), text3, 0, labelStyle.Font, new SizeF((float)gr.Width, (float)gr.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
+				ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), text3, 0, labelStyle.Font, new SizeF((float)gr.Width, (float)gr.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
 				float num8 = 0f;
 				if (!axis.IsPlotOrderReversed)
 				{
@@ -599,7 +599,7 @@ namespace Charting22
 				}
 				else
 				{
-					num8 = array[0].Y - chartArea.method_13().aapa();
+					num8 = array[0].Y - chartArea.method_13().GetHeight();
 				}
 				// Multi-level labels sit one gap per level further out, plus one. Example: gap 10
 				// with 2 levels puts them 30 px plus layoutX left of the axis.
@@ -629,14 +629,14 @@ namespace Charting22
 				{
 					crossOffset = chartArea.method_9().CrossAt - chartArea.method_9().MinValue;
 				}
-				int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().aaow());
+				int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().GetWidth());
 				if (num != 0)
 				{
-					axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().aapa());
+					axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().GetHeight());
 				}
 				if (chartArea.Elevation >= 0)
 				{
-					axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().aapa());
+					axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().GetHeight());
 				}
 				if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 				{
@@ -661,7 +661,7 @@ namespace Charting22
 				int unitCount = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().vmethod_0()) + 1;
 				// Band per base unit. Example: 300 px over 10 units is 30 px, so a gridline 3
 				// units past min is centred 105 px from the base.
-				float num5 = layout.aapa() / unitCount;
+				float num5 = layout.GetHeight() / unitCount;
 				for (int j = 0; j < values.Count; j++)
 				{
 					int value = Convert.ToInt32(axis.gridLines[j]);
@@ -671,7 +671,7 @@ namespace Charting22
 					float num7;
 					if (axis.IsPlotOrderReversed)
 					{
-						num7 = (float)(array[0].Y - chartArea.method_13().aapa() + num6);
+						num7 = (float)(array[0].Y - chartArea.method_13().GetHeight() + num6);
 					}
 					else
 					{
@@ -759,13 +759,13 @@ namespace Charting22
 				PointF pointF2;
 				if (axis.IsPlotOrderReversed)
 				{
-					pointF = new PointF(array[0].X, array[0].Y - layout.aapa());
+					pointF = new PointF(array[0].X, array[0].Y - layout.GetHeight());
 					pointF2 = new PointF(array[0].X, array[0].Y);
 				}
 				else
 				{
 					pointF = new PointF(array[0].X, array[0].Y);
-					pointF2 = new PointF(array[0].X, array[0].Y - layout.aapa());
+					pointF2 = new PointF(array[0].X, array[0].Y - layout.GetHeight());
 				}
 				float step = (pointF2.Y - pointF.Y) / count;
 				// Coincident ends give a zero step, and the loop would never move, so nothing is
@@ -868,13 +868,13 @@ namespace Charting22
 				PointF pointF2;
 				if (axis.IsPlotOrderReversed)
 				{
-					pointF = new PointF(array[0].X, array[0].Y - layout.aapa());
+					pointF = new PointF(array[0].X, array[0].Y - layout.GetHeight());
 					pointF2 = new PointF(array[0].X, array[0].Y);
 				}
 				else
 				{
 					pointF = new PointF(array[0].X, array[0].Y);
-					pointF2 = new PointF(array[0].X, array[0].Y - layout.aapa());
+					pointF2 = new PointF(array[0].X, array[0].Y - layout.GetHeight());
 				}
 				Units.DateUnit baseUnitScale = axis.BaseUnitScale;
 				double num6;

@@ -205,7 +205,7 @@ namespace Charting23
                         ChartRenderer.FillSeriesAxisLabels(area);
 
                     //Updates the area plotted
-                    if (!cok.MathHelper.aazg(r))
+                    if (!cok.MathHelper.IsEmpty(r))
                     {
                         // Insets the plot by innerPadding on each side. Example: 13,41,374,246
                         // becomes 16,44,368,240.
@@ -233,7 +233,7 @@ namespace Charting23
                     // them.
                     int rotation = area.Rotation / 45;
                     //Measures data table
-                    if ((!cok.MathHelper.aazg(r)) && area.IsDataTableShown)
+                    if ((!cok.MathHelper.IsEmpty(r)) && area.IsDataTableShown)
                     {
                         Charting6.AxisHelper.AddSeriesLegendEntries(area);
 
@@ -352,7 +352,7 @@ namespace Charting23
                     // offset 100 and height 400 give 10.
                     int axisTitleSpacing = area.method_11().GetTickLabels().Offset * area.aahv().Height / 4000;
 
-                    if ((!cok.MathHelper.aazg(r)) && (area.method_11().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_11().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_11().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_11().IsVisible))
                     {
                         System.Drawing.Size xTitleSize = new System.Drawing.Size(0, 0);
 
@@ -475,7 +475,7 @@ namespace Charting23
 
                     System.Drawing.Size zSize = Charting22.AxisRenderer.MeasureLabelSize(graphics, area.method_9(), group.GetSeriesAt(0), is3D);
 
-                    if ((!cok.MathHelper.aazg(r)) && (area.method_9().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_9().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_9().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_9().IsVisible))
                     {
                         if (!is3D)
                         {
@@ -547,7 +547,7 @@ namespace Charting23
                                 // A negative elevation flips the box, so the top label needs half
                                 // a label height above the anchor. Height is adjusted by half a
                                 // label whether or not Y moved.
-                                if (bds.Y - area.method_13().aapa() - r.Y < (int)(zSize.Height / 2))
+                                if (bds.Y - area.method_13().GetHeight() - r.Y < (int)(zSize.Height / 2))
                                 {
                                     if ((!area.method_8().imethod_3()) && area.IsInnerMode)
                                         r.Y -= (int)(zSize.Height / 2);
@@ -588,7 +588,7 @@ namespace Charting23
                     if (group.method_4() != null)
                         valueSpacing += valueSpacing * group.method_4().Length;
 
-                    if ((!cok.MathHelper.aazg(r)) && (area.method_1().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_1().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_1().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_1().IsVisible))
                     {
                         int minIndex = 0;
 
@@ -700,7 +700,7 @@ namespace Charting23
 
                     // The table height is measured again against the final r. The table only moves
                     // or resizes when the new height exceeds the stored one.
-                    if ((!cok.MathHelper.aazg(r)) && area.IsDataTableShown)
+                    if ((!cok.MathHelper.IsEmpty(r)) && area.IsDataTableShown)
                     {
                         int newTableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.method_4(), r);
                         if (newTableHeight > area.method_4().method_3())
@@ -775,9 +775,9 @@ namespace Charting23
                         int tickLabelWidth = Charting6.AxisHelper.MeasureLabelExtent(graphics, area.method_9(), is3D, group.GetSeriesAt(0), r);
                         int remainSize = 0;
                         if (is3D)
-                            remainSize = cok.MathHelper.aayr(area.method_13().aaow());
+                            remainSize = cok.MathHelper.Ceiling(area.method_13().GetWidth());
                         else
-                            remainSize = cok.MathHelper.aayr(area.method_13().aapa());
+                            remainSize = cok.MathHelper.Ceiling(area.method_13().GetHeight());
 
                         // With an auto major unit and more than three gridlines, a value label
                         // wider than the nonzero room clears the gridlines and restores the saved
@@ -900,16 +900,16 @@ namespace Charting23
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
 
-                    bool isLineScatter = area.method_8().aang();
+                    bool isLineScatter = area.method_8().IsHidden();
 
                     int labelsCount = area.method_7().GetMaxPointCount();
-                    float minValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)area.method_13().aaos(), (int)area.method_13().aaow(), is3D);
+                    float minValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)area.method_13().GetLeft(), (int)area.method_13().GetWidth(), is3D);
 
                     double crossAt = area.method_9().CrossAt;
-                    float crossValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)(area.method_13().aaou() - area.method_13().aapa()), (int)area.method_13().aapa(), is3D);
+                    float crossValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)(area.method_13().GetBottom() - area.method_13().GetHeight()), (int)area.method_13().GetHeight(), is3D);
 
-                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)(area.method_13().aaou() - area.method_13().aapa()), (int)area.method_13().aapa(), is3D, area.method_7());
-                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)area.method_13().aaos(), (int)area.method_13().aaow(), is3D, area.method_7());
+                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)(area.method_13().GetBottom() - area.method_13().GetHeight()), (int)area.method_13().GetHeight(), is3D, area.method_7());
+                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)area.method_13().GetLeft(), (int)area.method_13().GetWidth(), is3D, area.method_7());
 
                     area.method_8().aanh();
                     System.Drawing.Rectangle drawingRect = area.method_8().aamf;
@@ -1024,7 +1024,7 @@ namespace Charting23
 
                     // The chart title is drawn after the axes and their titles.
                     if (area.method_12().aakv())
-                        area.method_12().aakw();
+                        area.method_12().Draw();
 
                     //Draws the data table
                     if (area.IsDataTableShown)
@@ -1041,9 +1041,9 @@ namespace Charting23
                         // This choice must match the one made during layout, which is why the
                         // stored aaoe is read instead of recomputed.
                         if (area.Type != Stacking.ChartType.Pie3DExploded && area.Type != Stacking.ChartType.Pie3D && !area.method_6().aaoe)
-                            dy.LegendItemRenderer.abpw(graphics, area.method_6(), is3D, scd);
+                            dy.LegendItemRenderer.DrawSeriesEntries(graphics, area.method_6(), is3D, scd);
                         else
-                            dy.LegendItemRenderer.abpj(graphics, area.method_6(), scd);
+                            dy.LegendItemRenderer.DrawPointEntries(graphics, area.method_6(), scd);
 
                         if ((area.method_3().method_1().method_2() && area.method_6().method_0().method_1().method_2()))
                             area.imethod_0().imethod_57(oldRenderingHint);
@@ -1116,7 +1116,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9776))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().aaou());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
 
                 // Folds the rotation into 0 to 45 degrees within its quadrant, so the sideways
                 // offset of the depth grows up to 45 degrees and then shrinks again. Example: 70
@@ -1138,16 +1138,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().aaow();
-                        depth = area.method_13().aaoy();
+                        width = area.method_13().GetWidth();
+                        depth = area.method_13().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().aaoy();
-                        depth = area.method_13().aaow();
+                        width = area.method_13().GetDepth();
+                        depth = area.method_13().GetWidth();
                         break;
                 }
 
@@ -1313,7 +1313,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9780))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().aaou());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1329,16 +1329,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().aaow();
-                        depth = area.method_13().aaoy();
+                        width = area.method_13().GetWidth();
+                        depth = area.method_13().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().aaoy();
-                        depth = area.method_13().aaow();
+                        width = area.method_13().GetDepth();
+                        depth = area.method_13().GetWidth();
                         break;
                 }
 
@@ -1480,7 +1480,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9784))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().aaou());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1496,16 +1496,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().aaow();
-                        depth = area.method_13().aaoy();
+                        width = area.method_13().GetWidth();
+                        depth = area.method_13().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().aaoy();
-                        depth = area.method_13().aaow();
+                        width = area.method_13().GetDepth();
+                        depth = area.method_13().GetWidth();
                         break;
                 }
 
@@ -1634,10 +1634,10 @@ namespace Charting23
 
         private static void DrawAxisTitle(ChartModel2.ChartArea area, Graphics2.RenderContext pd, Charting18.Axis ax)
         {
-            if (area.method_8().aang())
+            if (area.method_8().IsHidden())
                 return;
 
-            ax.GetTitle().aakw();
+            ax.GetTitle().Draw();
         }
 
         /// <summary>
@@ -1828,7 +1828,7 @@ namespace Charting23
                 return;
 
             // A rectangle for which aazg holds is left alone, and the title keeps its text.
-            if (cok.MathHelper.aazg(iR))
+            if (cok.MathHelper.IsEmpty(iR))
                 return;
 
             System.Drawing.Size zSize = System.Drawing.Size.Empty;
@@ -1994,7 +1994,7 @@ namespace Charting23
                 if (ptZ.X < area.method_13().method_2())
                 {
                     meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)(ptZ.X - szSpare.Width) : (int)(ptZ.X - labelSz.Width - szSpare.Width);
-                    meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().aapa() / 2 - szSpare.Height / 2);
+                    meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().GetHeight() / 2 - szSpare.Height / 2);
 
                     return;
                 }
@@ -2007,7 +2007,7 @@ namespace Charting23
                 }
 
                 meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)ptZ.X : (int)(ptZ.X + labelSz.Width);
-                meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().aapa() / 2 - szSpare.Height / 2);
+                meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().GetHeight() / 2 - szSpare.Height / 2);
 
                 return;
             }

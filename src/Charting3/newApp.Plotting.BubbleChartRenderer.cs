@@ -44,7 +44,7 @@ namespace Charting3
             GraphicsState state = context.ibl();
             context.imethod_50();
             context.ibn(bounds);
-            ChartArea area = series.yvw();
+            ChartArea area = series.GetChartArea();
             AxisGroup axisGroup = series.method_21();
             Axis xAxis;
             Axis yAxis;
@@ -63,16 +63,16 @@ namespace Charting3
             }
 
             SeriesCollection allSeries = area.method_7();
-            double yMin = yAxis.IsLogarithmic ? ChartMath.zcw(yAxis.MinValue) : yAxis.MinValue;
-            double yMax = yAxis.IsLogarithmic ? ChartMath.zcw(yAxis.MaxValue) : yAxis.MaxValue;
-            baseValue = yAxis.IsLogarithmic ? ChartMath.zcw(baseValue) : baseValue;
+            double yMin = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
+            double yMax = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
+            baseValue = yAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
 
-            double xMin = xAxis.IsLogarithmic ? ChartMath.zcw(xAxis.MinValue) : xAxis.MinValue;
-            double xMax = xAxis.IsLogarithmic ? ChartMath.zcw(xAxis.MaxValue) : xAxis.MaxValue;
+            double xMin = xAxis.IsLogarithmic ? ChartMath.ToLogValue(xAxis.MinValue) : xAxis.MinValue;
+            double xMax = xAxis.IsLogarithmic ? ChartMath.ToLogValue(xAxis.MaxValue) : xAxis.MaxValue;
 
             double xScale = bounds.Width / (xMax - xMin);
             double maxBubbleValue = GetMaxBubbleValue(allSeries);
-            int seriesIndex = series.ywb();
+            int seriesIndex = series.GetIndex();
             ArrayList result = new ArrayList();
 
             PointCollection points = series.method_10();
@@ -88,7 +88,7 @@ namespace Charting3
                     if (point.imethod_2() || point.YValue > yAxis.MaxValue || point.YValue < yAxis.MinValue || point.XValue > xAxis.MaxValue || point.XValue < xAxis.MinValue)
                         continue;
 
-                    double x = (float)xScale * ((xAxis.IsLogarithmic ? ChartMath.zcw(point.XValue) : point.XValue) - xMin);
+                    double x = (float)xScale * ((xAxis.IsLogarithmic ? ChartMath.ToLogValue(point.XValue) : point.XValue) - xMin);
                     // On a reversed X axis the offset is measured from the right edge. With X=10,
                     // Width=200, limits 0..100 and XValue 25, the offset is 50, so x is 60
                     // normally and 160 reversed.
@@ -101,7 +101,7 @@ namespace Charting3
                     // The offset is measured from baseValue, not from yMin, because the caller's
                     // baseY is the pixel row of that base value. With limits 0..50, Height 300 and
                     // YValue 20 above a base of 0, the offset is 120 pixels.
-                    double yOffset = ((yAxis.IsLogarithmic ? ChartMath.zcw(point.YValue) : (double)point.YValue) - baseValue) / (yMax - yMin) * bounds.Height;
+                    double yOffset = ((yAxis.IsLogarithmic ? ChartMath.ToLogValue(point.YValue) : (double)point.YValue) - baseValue) / (yMax - yMin) * bounds.Height;
                     ErrorBar xErrorBar = series.method_5();
                     PointF errorOrigin = new PointF((float)x, baseY);
                     // The origin is moved up or down to the bubble centre before any error bar is
@@ -118,10 +118,10 @@ namespace Charting3
                                 // A custom list shorter than the point index gives zero on that
                                 // side, so missing entries draw no bar rather than failing.
                                 minus = xErrorBar.MinusValue.Count > index
-                                    ? xErrorBar.zkq(xErrorBar.MinusValue[index])
+                                    ? xErrorBar.GetNumericValue(xErrorBar.MinusValue[index])
                                     : 0;
                                 plus = xErrorBar.PlusValue.Count > index
-                                    ? xErrorBar.zkq(xErrorBar.PlusValue[index])
+                                    ? xErrorBar.GetNumericValue(xErrorBar.PlusValue[index])
                                     : 0;
                                 break;
 
@@ -140,7 +140,7 @@ namespace Charting3
                         minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
                         plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
 
-                        xErrorBar.zkp(errorOrigin, minusLength, plusLength);
+                        xErrorBar.SetPosition(errorOrigin, minusLength, plusLength);
                     }
 
                     ErrorBar yErrorBar = series.method_4();
@@ -153,10 +153,10 @@ namespace Charting3
                         {
                             case ErrorBarType.Custom:
                                 minus = yErrorBar.MinusValue.Count > index
-                                    ? yErrorBar.zkq(yErrorBar.MinusValue[index])
+                                    ? yErrorBar.GetNumericValue(yErrorBar.MinusValue[index])
                                     : 0;
                                 plus = yErrorBar.PlusValue.Count > index
-                                    ? yErrorBar.zkq(yErrorBar.PlusValue[index])
+                                    ? yErrorBar.GetNumericValue(yErrorBar.PlusValue[index])
                                     : 0;
                                 break;
 
@@ -170,7 +170,7 @@ namespace Charting3
                         }
                         minusLength = (float)minus / (float)(yMax - yMin) * bounds.Height;
                         plusLength = (float)plus / (float)(yMax - yMin) * bounds.Height;
-                        yErrorBar.zkp(errorOrigin, minusLength, plusLength);
+                        yErrorBar.SetPosition(errorOrigin, minusLength, plusLength);
                     }
 
                     // Screen Y grows downward, so on a normal axis a value above the base moves
@@ -343,18 +343,18 @@ namespace Charting3
         /// </summary>
         internal static void AutoScaleAxes(RenderContext context, SeriesCollection seriesCollection, Rectangle bounds, int pointCount, bool autoXMajor, bool autoXMinor, bool autoXMax, bool autoXMin, bool autoYMajor, bool autoYMinor, bool autoYMax, bool autoYMin)
         {
-            ChartArea area = seriesCollection.SeriesAt(0).yvw();
+            ChartArea area = seriesCollection.SeriesAt(0).GetChartArea();
 
             Axis xAxis = area.method_1();
             Axis yAxis = area.method_9();
 
-            double yMin = yAxis.IsLogarithmic ? ChartMath.zcw(yAxis.MinValue) : yAxis.MinValue;
-            double yMax = yAxis.IsLogarithmic ? ChartMath.zcw(yAxis.MaxValue) : yAxis.MaxValue;
-            double yMajor = yAxis.IsLogarithmic ? ChartMath.zcw(yAxis.MajorUnit) : yAxis.MajorUnit;
+            double yMin = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
+            double yMax = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
+            double yMajor = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MajorUnit) : yAxis.MajorUnit;
 
-            double xMin = xAxis.IsLogarithmic ? ChartMath.zcw(xAxis.MinValue) : xAxis.MinValue;
-            double xMax = xAxis.IsLogarithmic ? ChartMath.zcw(xAxis.MaxValue) : xAxis.MaxValue;
-            double xMajor = xAxis.IsLogarithmic ? ChartMath.zcw(xAxis.MajorUnit) : xAxis.MajorUnit;
+            double xMin = xAxis.IsLogarithmic ? ChartMath.ToLogValue(xAxis.MinValue) : xAxis.MinValue;
+            double xMax = xAxis.IsLogarithmic ? ChartMath.ToLogValue(xAxis.MaxValue) : xAxis.MaxValue;
+            double xMajor = xAxis.IsLogarithmic ? ChartMath.ToLogValue(xAxis.MajorUnit) : xAxis.MajorUnit;
 
             // These starting values stay in place only when GetDataRange finds no usable points.
             double xHigh = (xMax - xMin) / 2;

@@ -280,7 +280,7 @@ namespace Charting6
 			bool tickMarksHidden = false;
 			bool isDateOrStock = AxisHelper.CanUseDateAxis(chartArea.method_1()) || AxisHelper.IsStockType(chartArea.Type);
 			int dataTableHeight = 0;
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.IsDataTableShown)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.IsDataTableShown)
 			{
 				AxisHelper.AddSeriesLegendEntries(chartArea);
 				if (!primaryHorizontal && !secondaryHorizontal && !isDateOrStock)
@@ -417,7 +417,7 @@ namespace Charting6
 			{
 				AxisHelper.PopulateCategoryLabels(context, chartArea.method_1(), chartArea.method_1().gridLines, plotRect, firstPrimary.method_22(), primarySeries, primaryHorizontal);
 			}
-			if (!cok.MathHelper.aazg(plotRect) && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
+			if (!cok.MathHelper.IsEmpty(plotRect) && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
 			{
 				AxisHelper.ResolveTickLabelAlignment(chartArea.method_9(), chartArea.method_1(), primarySeries, chartArea);
 				global::System.Drawing.Size valueLabelSize = Charting22.AxisRenderer.MeasureLabelSize(context, chartArea.method_9(), firstPrimary, primaryHorizontal);
@@ -434,7 +434,7 @@ namespace Charting6
 				global::System.Drawing.Size valueUnitSize = chartArea.method_9().GetDisplayUnit().abbz(valueUnitMax);
 				AxisHelper.ReserveAxisLabelSpace(chartArea, context, chartArea.method_9(), valueLabelSize, valueUnitSize, ref plotRect, primaryHorizontal);
 			}
-			if (!cok.MathHelper.aazg(plotRect) && !tickMarksHidden && chartArea.method_1().IsVisible && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
+			if (!cok.MathHelper.IsEmpty(plotRect) && !tickMarksHidden && chartArea.method_1().IsVisible && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
 			{
 				AxisHelper.ResolveTickLabelAlignment(chartArea.method_1(), chartArea.method_9(), primarySeries, chartArea);
 				global::System.Drawing.Size categoryLabelSize = Charting22.AxisRenderer.MeasureTickLabels(context, chartArea.method_1(), plotRect, chartBounds, primaryPointCount, primaryHorizontal, firstPrimary);
@@ -531,7 +531,7 @@ namespace Charting6
 					AxisHelper.PopulateCategoryLabels(context, chartArea.method_2(), chartArea.method_2().gridLines, plotRect, firstSecondary.method_22(), secondarySeries, secondaryHorizontal);
 				}
 				AxisHelper.ExpandAxisForErrorBars(chartArea.method_2(), secondarySeries);
-				if (!cok.MathHelper.aazg(plotRect) && chartArea.method_10().IsVisible && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
+				if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_10().IsVisible && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
 				{
 					AxisHelper.ResolveTickLabelAlignment(chartArea.method_10(), chartArea.method_2(), secondarySeries, chartArea);
 					global::System.Drawing.Size secondValueLabelSize = Charting22.AxisRenderer.MeasureLabelSize(context, chartArea.method_10(), firstSecondary, secondaryHorizontal);
@@ -561,7 +561,7 @@ namespace Charting6
 					}
 					AxisHelper.ReserveAxisLabelSpace(chartArea, context, chartArea.method_10(), secondValueLabelSize, secondValueUnitSize, ref plotRect, secondaryHorizontal);
 				}
-				if (!cok.MathHelper.aazg(plotRect) && !tickMarksHidden && chartArea.method_2().IsVisible && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
+				if (!cok.MathHelper.IsEmpty(plotRect) && !tickMarksHidden && chartArea.method_2().IsVisible && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
 				{
 					AxisHelper.ResolveTickLabelAlignment(chartArea.method_2(), chartArea.method_10(), secondarySeries, chartArea);
 					global::System.Drawing.Size secondCategoryLabelSize = Charting22.AxisRenderer.MeasureTickLabels(context, chartArea.method_2(), plotRect, chartBounds, secondaryPointCount, secondaryHorizontal, firstSecondary);
@@ -595,7 +595,7 @@ namespace Charting6
 					AxisHelper.AdjustPlotAreaForAxis(chartArea, context, chartArea.method_2(), secondCategoryLabelSize, secondCategoryExtent, ref plotRect, secondaryHorizontal, isDateOrStock);
 				}
 			}
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_9().IsVisible && chartArea.method_9().TickLabelPosition != boz.TickLabelPosition.None && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_9().IsVisible && chartArea.method_9().TickLabelPosition != boz.TickLabelPosition.None && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie)
 			{
 				Charting22.AxisRenderer.ComputeLabelOffsets(context, chartArea.method_9(), firstPrimary, primaryHorizontal);
 				float valueMargin = chartArea.method_9().layoutMargin;
@@ -666,7 +666,7 @@ namespace Charting6
 				}
 			}
 			// Category margin and padding are applied only when at least one of them is positive.
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_1().IsVisible && chartArea.method_1().TickLabelPosition != boz.TickLabelPosition.None && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie && (chartArea.method_1().layoutMargin > 0f || chartArea.method_1().layoutPadding > 0f))
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_1().IsVisible && chartArea.method_1().TickLabelPosition != boz.TickLabelPosition.None && firstPrimary.method_22() != Stacking.ChartType.PieOfPie && firstPrimary.method_22() != Stacking.ChartType.BarOfPie && (chartArea.method_1().layoutMargin > 0f || chartArea.method_1().layoutPadding > 0f))
 			{
 				float categoryMargin = chartArea.method_1().layoutMargin;
 				float categoryPadding = chartArea.method_1().layoutPadding;
@@ -735,7 +735,7 @@ namespace Charting6
 				// Secondary axes are applied only when plotRect is computed here. Each side needs
 				// half of layoutY, or half of layoutX: a layoutY of 30 needs 15 above and 15
 				// below.
-				if (!cok.MathHelper.aazg(plotRect) && chartArea.method_8().imethod_3() && chartArea.method_10().IsVisible && chartArea.method_10().TickLabelPosition != boz.TickLabelPosition.None && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
+				if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_8().imethod_3() && chartArea.method_10().IsVisible && chartArea.method_10().TickLabelPosition != boz.TickLabelPosition.None && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie)
 				{
 					if (!secondaryHorizontal)
 					{
@@ -768,7 +768,7 @@ namespace Charting6
 						}
 					}
 				}
-				if (!cok.MathHelper.aazg(plotRect) && chartArea.method_8().imethod_3() && chartArea.method_2().IsVisible && chartArea.method_2().TickLabelPosition != boz.TickLabelPosition.None && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie && (chartArea.method_2().layoutMargin > 0f || chartArea.method_2().layoutPadding > 0f))
+				if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_8().imethod_3() && chartArea.method_2().IsVisible && chartArea.method_2().TickLabelPosition != boz.TickLabelPosition.None && firstSecondary.method_22() != Stacking.ChartType.PieOfPie && firstSecondary.method_22() != Stacking.ChartType.BarOfPie && (chartArea.method_2().layoutMargin > 0f || chartArea.method_2().layoutPadding > 0f))
 				{
 					if (secondaryHorizontal)
 					{
@@ -802,7 +802,7 @@ namespace Charting6
 					}
 				}
 			}
-			if (!cok.MathHelper.aazg(plotRect))
+			if (!cok.MathHelper.IsEmpty(plotRect))
 			{
 				// The plot is clamped before it is stored and before bar groups are laid out. When
 				// aazg holds for plotRect, the rectangle is stored without clamping.
@@ -825,7 +825,7 @@ namespace Charting6
 			// Titles are placed against the outer rectangle only when the plot comes from
 			// method_8's stored bounds. Otherwise they keep their positions from
 			// DockLabelInRectangle.
-			if (!cok.MathHelper.aazg(plotRect) && !chartArea.method_8().imethod_3())
+			if (!cok.MathHelper.IsEmpty(plotRect) && !chartArea.method_8().imethod_3())
 			{
 				if (chartArea.method_1().GetTitle().aakv())
 				{
@@ -847,19 +847,19 @@ namespace Charting6
 			// aana() produces the inner plot rectangle that axis titles are centred on.
 			chartArea.method_8().aana();
 			global::System.Drawing.Rectangle innerPlotRect = chartArea.method_8().aamf;
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_1().GetTitle().aakv())
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_1().GetTitle().aakv())
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.method_1(), primaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_9().GetTitle().aakv())
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_9().GetTitle().aakv())
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.method_9(), primaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_2().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_2().GetTitle().aakv() && secondarySeries.Count > 0)
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.method_2(), secondaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.aazg(plotRect) && chartArea.method_10().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.method_10().GetTitle().aakv() && secondarySeries.Count > 0)
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.method_10(), secondaryHorizontal, innerPlotRect);
 			}

@@ -318,7 +318,7 @@ namespace Charting6
                 // steps is roughly one step per 42 units of the three channels' total, passed
                 // through cok.MathHelper.aayt. For example, channels 200, 100 and 50 sum to 350,
                 // and 350 / 42 ≈ 8.33 before that call.
-                int steps = cok.MathHelper.aayt(rankSum / (float)42);
+                int steps = cok.MathHelper.Round(rankSum / (float)42);
                 // Only colours whose channel total is above 30 are reduced; darker colours pass
                 // through with their channels unchanged.
                 if (rankSum > 30)
@@ -328,7 +328,7 @@ namespace Charting6
                     // before aayr, so steps 8 gives 2.
                     if (highest.GetScore() == 0)
                     {
-                        int share = cok.MathHelper.aayr(steps / 3);
+                        int share = cok.MathHelper.Ceiling(steps / 3);
                         lowest.SetRank(lowest.GetRank() - share);
                         middle.SetRank(middle.GetRank() - share);
                         highest.SetRank(highest.GetRank() - share);
@@ -355,7 +355,7 @@ namespace Charting6
                             // against the score total. Both values are negative under an ascending
                             // sort, so the ratio is positive. For example, -50 / -200 * 8 = 2
                             // before aayr.
-                            int share = cok.MathHelper.aayr(middle.GetScore() / (float)scoreSum * steps);
+                            int share = cok.MathHelper.Ceiling(middle.GetScore() / (float)scoreSum * steps);
                             middle.SetRank(middle.GetRank() - share);
                             steps -= share;
                             if (steps > 0)

@@ -280,9 +280,9 @@ namespace Charting6 {
 			// otherwise.
 			if(ax.GetScaleInfo().aahq()) {
 				if(yesOrNO) {
-					ww=(int)ax.GetScaleInfo().method_13().aaow();
+					ww=(int)ax.GetScaleInfo().method_13().GetWidth();
 				} else {
-					ww=(int)ax.GetScaleInfo().method_13().aapa();
+					ww=(int)ax.GetScaleInfo().method_13().GetHeight();
 				}
 			} else {
 				if(yesOrNO) {
@@ -332,8 +332,8 @@ namespace Charting6 {
 			Charting18.Axis ax,bool adjustMinMax,double seriesMax,double seriesMin,
 			bool maxValueIsFixed,bool minValueIsFixed) {
 			if(Config2.FeatureFlags.atbg(9916)) return;
-			double zeroUP=cok.MathHelper.aayy(oldMaximum, cok.MathHelper.aayv(oldMaximum));
-			double zeroDown=cok.MathHelper.aayy(oldMinimum, cok.MathHelper.aayv(oldMinimum));
+			double zeroUP=cok.MathHelper.aayy(oldMaximum, cok.MathHelper.GetDecimals(oldMaximum));
+			double zeroDown=cok.MathHelper.aayy(oldMinimum, cok.MathHelper.GetDecimals(oldMinimum));
 			if(ax.IsMajorUnitAuto()) {
 				bool needAdjust=true;
 				double  dlt, dlt_origin;
@@ -346,24 +346,24 @@ namespace Charting6 {
 					majorUnit=Math.Abs(dlt2_origin);
 				else majorUnit=Math.Abs(dlt_origin);
 				if (zeroUP!=zeroDown && oldMaximum>0 && oldMinimum>0) {
-					double dif=cok.MathHelper.aayx(oldMaximum, oldMinimum);
+					double dif=cok.MathHelper.Subtract(oldMaximum, oldMinimum);
 					double difDlt,difDlt_origin;
 					ComputeNiceSteps(dif,out difDlt_origin,out difDlt);
 					// When the minimum is at least five times the spread, the axis does not start
 					// at zero. Otherwise the minimum is pulled down to 0.
 					if (oldMinimum/dif >= 5) {//Positive and Very small.
-						minimum = cok.MathHelper.aayx(oldMinimum, difDlt/2);
+						minimum = cok.MathHelper.Subtract(oldMinimum, difDlt/2);
 						maximum=oldMinimum + difDlt;
 						majorUnit = Math.Abs(difDlt_origin);
 						// With eight or more steps across the range, the unit moves up one rung,
 						// for example 2 to 5.
-						if((cok.MathHelper.aayx(oldMaximum, oldMinimum)) / majorUnit >= 8 ) StepUpNiceValue(ref majorUnit);
-						int dltorder=cok.MathHelper.aayv(majorUnit);
+						if((cok.MathHelper.Subtract(oldMaximum, oldMinimum)) / majorUnit >= 8 ) StepUpNiceValue(ref majorUnit);
+						int dltorder=cok.MathHelper.GetDecimals(majorUnit);
 						double xx = 0;
 						xx = cok.MathHelper.aayy((Math.Floor((3*oldMinimum-oldMaximum)/(2*majorUnit))*majorUnit), dltorder);
 						if (ax.IsTitleShown() && ax.IsMaxAuto()) {
 							if (ax.GetAxisType() == aci.AxisOrientation.ChangeAllValue || ax.GetAxisType() == aci.AxisOrientation.ChangeTheOtherValue) {
-								while (cok.MathHelper.aayx(seriesMin,xx)>majorUnit) {
+								while (cok.MathHelper.Subtract(seriesMin,xx)>majorUnit) {
 									// Stops at zero so the walk never steps past it.
 									if(xx==0) break;
 									xx=xx+majorUnit;
@@ -387,13 +387,13 @@ namespace Charting6 {
 						minimum=oldMaximum+newDlt;
 						majorUnit = Math.Abs(newDlt_origin);
 						if((oldMaximum-oldMinimum)/majorUnit>=8) StepUpNiceValue(ref majorUnit);
-						int dltorder=cok.MathHelper.aayv(majorUnit);
+						int dltorder=cok.MathHelper.GetDecimals(majorUnit);
 						double xx = 0;
 						for (xx = 0; xx-3*majorUnit>oldMaximum; xx-=majorUnit)
 							xx=cok.MathHelper.aayy(xx,dltorder);
 						if(ax.IsMaxAuto() && ax.IsTitleShown()) {
 							if (ax.GetAxisType() == aci.AxisOrientation.ChangeAllValue || ax.GetAxisType() == aci.AxisOrientation.ChangeTheOtherValue) {
-								while (cok.MathHelper.aayx(xx,seriesMax)>majorUnit) {
+								while (cok.MathHelper.Subtract(xx,seriesMax)>majorUnit) {
 									if(xx==0) break;
 									xx=xx-majorUnit;
 								}
@@ -440,7 +440,7 @@ namespace Charting6 {
 					maximum = ax.MaxValue;
 					oldMinimum = minimum;
 					oldMaximum = maximum;
-					double dif=cok.MathHelper.aayx(oldMaximum,oldMinimum);
+					double dif=cok.MathHelper.Subtract(oldMaximum,oldMinimum);
 					double older,newer;
 					ComputeNiceSteps(dif,out older,out newer);
 					majorUnit=older;
@@ -460,12 +460,12 @@ namespace Charting6 {
 						minimum= oldMinimum-oldDlt/2;
 						maximum=oldMinimum+oldDlt; 
 						double dlt=Math.Abs(oldDlt_origin);
-						int dltorder=cok.MathHelper.aayv(dlt);
+						int dltorder=cok.MathHelper.GetDecimals(dlt);
 						double xx = 0;
 						for (xx = 0; xx<minimum; xx+=dlt)
 							xx=cok.MathHelper.aayy(xx,dltorder);
 						if(ax.IsTitleShown() && ax.IsMaxAuto()) {
-							dltorder=cok.MathHelper.aayv(majorUnit);
+							dltorder=cok.MathHelper.GetDecimals(majorUnit);
 							double vv=0;
 							// Walks zero up by the fixed unit past xx; the minimum then lands one
 							// unit below the first multiple above xx.
@@ -489,12 +489,12 @@ namespace Charting6 {
 						maximum=oldMaximum-oldDlt/2;
 						minimum=oldMaximum+oldDlt;
 						double dlt=Math.Abs(oldDlt_origin);
-						int dltorder=cok.MathHelper.aayv(dlt);
+						int dltorder=cok.MathHelper.GetDecimals(dlt);
 						double xx = 0;
 						for (xx = 0; xx >maximum; xx-=dlt)
 							xx=cok.MathHelper.aayy(xx,dltorder);
 						if(ax.IsMaxAuto() && ax.IsTitleShown()) {
-							dltorder=cok.MathHelper.aayv(majorUnit);
+							dltorder=cok.MathHelper.GetDecimals(majorUnit);
 							double vv=0;
 							for (vv=0; vv>=xx; vv-=majorUnit)
 								vv=cok.MathHelper.aayy(vv,dltorder);
@@ -562,8 +562,8 @@ namespace Charting6 {
 				lst.Clear();
 				if (axisType==1) {//from maximum downwards.
 					double dd=maximum;
-					int order=cok.MathHelper.aayv(majorUnit);
-					while (dd>=minimum || cok.MathHelper.aayx(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
+					int order=cok.MathHelper.GetDecimals(majorUnit);
+					while (dd>=minimum || cok.MathHelper.Subtract(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
 						dd=cok.MathHelper.aayy(dd, order);
 						if (!ax.IsTitleShown() && dd<ax.MinValue) lst.Add(ax.MinValue);
 						else lst.Add(dd);
@@ -573,7 +573,7 @@ namespace Charting6 {
 						// This sentinel stands in for the last tick only when the list is empty.
 						double dopw=2147483647;
 						if (lst.Count>0) dopw=(double)lst[lst.Count-1];
-						if (cok.MathHelper.aayx(origmin, dopw)>majorUnit && dopw!=0) {
+						if (cok.MathHelper.Subtract(origmin, dopw)>majorUnit && dopw!=0) {
 							dopw=dopw+majorUnit;
 							if ((origmin-maximum)/(dopw-maximum)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						} else if ((origmin-maximum)/(dopw-maximum)>0.9523809523809523 && dopw!=0) {
@@ -582,7 +582,7 @@ namespace Charting6 {
 					}
 				} else if (axisType==2) {//from minimum upwards.
 					double dd=minimum;
-					int order=cok.MathHelper.aayv(majorUnit);
+					int order=cok.MathHelper.GetDecimals(majorUnit);
 					while (dd<=maximum || dd<maximum+majorUnit || (dd==majorUnit&&maximum>0) || dd==maximum) {
 						dd=cok.MathHelper.aayy(dd, order);
 						if (!ax.IsMaxAuto() && dd>ax.MaxValue) lst.Add(ax.MaxValue);
@@ -592,7 +592,7 @@ namespace Charting6 {
 					if (maxValueIsFixed) {
 						double axMaximum=-2147483648;
 						if (lst.Count>0) axMaximum= (double)lst[lst.Count-1];
-						if (cok.MathHelper.aayx(axMaximum, origmax) > majorUnit && axMaximum!=0) {
+						if (cok.MathHelper.Subtract(axMaximum, origmax) > majorUnit && axMaximum!=0) {
 							axMaximum=axMaximum-majorUnit;
 							if((origmax-minimum)/(axMaximum-minimum)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						} else if ((origmax-minimum)/(axMaximum-minimum)>0.9523809523809523  && axMaximum!=0)  {//could move upon origmax.
@@ -602,8 +602,8 @@ namespace Charting6 {
 					lst.Reverse();
 				} else {//from zero in both directions.
 					double dd=0;
-					int order=cok.MathHelper.aayv(majorUnit);
-					while (dd<=maximum || cok.MathHelper.aayx(dd,maximum)<majorUnit || (dd==majorUnit&&maximum>0) || dd==maximum) {
+					int order=cok.MathHelper.GetDecimals(majorUnit);
+					while (dd<=maximum || cok.MathHelper.Subtract(dd,maximum)<majorUnit || (dd==majorUnit&&maximum>0) || dd==maximum) {
 						dd=cok.MathHelper.aayy(dd, order);
 						if (!ax.IsMaxAuto() && dd>ax.MaxValue) lst.Add(ax.MaxValue);
 						else lst.Add(dd);						
@@ -625,7 +625,7 @@ namespace Charting6 {
 					}
 					lst.Reverse();
 					dd=0-majorUnit;
-					while (dd>=minimum || cok.MathHelper.aayx(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
+					while (dd>=minimum || cok.MathHelper.Subtract(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
 						dd=cok.MathHelper.aayy(dd, order);
 						if (!ax.IsTitleShown() && dd<ax.MinValue) lst.Add(ax.MinValue);
 						else lst.Add(dd);						
@@ -650,7 +650,7 @@ namespace Charting6 {
 					if (_is||IsCategoryType(area)) if ((double)lst[0]>=origmax+majorUnit && (double)lst[0]!=0) {
 						if (maxValueIsFixed && lst.Count>=3) lst.RemoveAt(0);
 					}
-					if (_is||IsCategoryType(area)) if ((double)lst[lst.Count-1]<=cok.MathHelper.aayx(origmin, majorUnit) && (double)lst[lst.Count-1]!=0) {
+					if (_is||IsCategoryType(area)) if ((double)lst[lst.Count-1]<=cok.MathHelper.Subtract(origmin, majorUnit) && (double)lst[lst.Count-1]!=0) {
 						if (minValueIsFixed && lst.Count>=3) lst.RemoveAt(lst.Count-1);
 					}
 				}
@@ -731,7 +731,7 @@ namespace Charting6 {
 				if (value>1) ComputeNiceStepPair(value,out from,out to);
 				else {
 					if(value==0) return;
-					int rt=cok.MathHelper.aayv(value);
+					int rt=cok.MathHelper.GetDecimals(value);
 					double xx=value*Math.Pow(10,rt);
 					ComputeNiceStepPair(xx,out from,out to);
 					from=from/Math.Pow(10,rt);

@@ -15,7 +15,7 @@ namespace Charting8
 		{
 			if (Config2.FeatureFlags.atbg(10796))
 			{
-				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().method_8().aang()))
+				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().method_8().IsHidden()))
 				{
 					Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245604), Container.Font);
 					// Multiply before dividing so integer math does not truncate the gap to zero.
@@ -349,7 +349,7 @@ namespace Charting8
 					{
 						Charting.LabelItems.LabelItem xyp = (Charting.LabelItems.LabelItem) L[i];
 						string text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), xyp.GetValue(), xyp.GetText(), xyp.GetVisible());
-						a = ced.TextMeasurer.abfm(g, text, indexOfZNeeded, theContainer.Font, setWidth,(alf.TextAlignment) 1, (alf.TextAlignment) 1);
+						a = ced.TextMeasurer.MeasureRotated(g, text, indexOfZNeeded, theContainer.Font, setWidth,(alf.TextAlignment) 1, (alf.TextAlignment) 1);
 
 						if (a.Width > intWidth)
 							intWidth = a.Width;
@@ -490,7 +490,7 @@ namespace Charting8
 	
 						string whatToShow = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), S.GetValue(), S.GetText(), S.GetVisible());
 
-						Size size = ced.TextMeasurer.abfm(g, whatToShow, 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
+						Size size = ced.TextMeasurer.MeasureRotated(g, whatToShow, 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
 
 						if (size.Width > sChartRowSize.Width)
 							sChartRowSize.Width = size.Width;
@@ -503,7 +503,7 @@ namespace Charting8
 				{
 					// With no labels, a sample string sets the header height so the band is not
 					// zero.
-					sChartRowSize = ced.TextMeasurer.abfm(g, Config2.FeatureFlags.atbh(245634), 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
+					sChartRowSize = ced.TextMeasurer.MeasureRotated(g, Config2.FeatureFlags.atbh(245634), 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
 				}
 
 				ChartHeightNeeded = ChartHeightNeeded + sChartRowSize.Height;

@@ -114,7 +114,7 @@ namespace Checkboxes
 			// Both fields are copied before kut runs.
 			_checkBoxState = cb._checkBoxState;
 			_checkValue = cb._checkValue;
-			kut(cb, rt);
+			CopyBaseFrom(cb, rt);
 		}
 
 	}

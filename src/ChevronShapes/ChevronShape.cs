@@ -66,35 +66,35 @@ namespace ChevronShapes
 					{
 						// Convert.ToInt32 throws if the value cannot be converted or falls outside
 						// Int32, aborting the draw.
-						adjust1 = Convert.ToInt32(option.iio());
+						adjust1 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjust2 = Convert.ToInt32(option.iio());
+						adjust2 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 329)
 					{
-						adjust3 = Convert.ToInt32(option.iio());
+						adjust3 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 330)
 					{
-						adjust4 = Convert.ToInt32(option.iio());
+						adjust4 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 331)
 					{
-						adjust5 = Convert.ToInt32(option.iio());
+						adjust5 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 332)
 					{
-						adjust6 = Convert.ToInt32(option.iio());
+						adjust6 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 333)
 					{
-						adjust7 = Convert.ToInt32(option.iio());
+						adjust7 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 334)
 					{
-						adjust8 = Convert.ToInt32(option.iio());
+						adjust8 = Convert.ToInt32(option.GetValue());
 					}
 				}
 				// A new array each Draw keeps older definitions unaffected.
@@ -117,7 +117,7 @@ namespace ChevronShapes
 			{
 				this.ShapeData.GetLineStyle().method_3(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)52, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)52, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
 			// Set the angle before Draw so the outline is rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

@@ -23,7 +23,7 @@ namespace Configuration
 			{
 				// When ParseText returns non-null, the value must be a DateTime, or this cast
 				// throws InvalidCastException.
-				if (App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)imageN, cprov.qqa()) < 0.0)
+				if (App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)imageN, cprov.Is1904DateSystem()) < 0.0)
 				{
 					return null;
 				}

@@ -25,7 +25,7 @@ namespace Connectors
 
 		internal void CopyFrom(Connector sg, Display2.DisplayState rt)
 		{
-			kut(sg, rt);
+			CopyBaseFrom(sg, rt);
 		}
 	}
 }

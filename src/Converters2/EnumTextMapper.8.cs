@@ -184,18 +184,18 @@ namespace Converters2
 		/// </summary>
 		internal static bool ShouldRetry(bwf.DrawingObject xstore)
 		{
-			if (xstore.kvo() == bwq.ItemKind.canBuilt)
+			if (xstore.GetKind() == bwq.ItemKind.canBuilt)
 			{
 				return false;
 			}
 			// Both sentinel checks are needed. kvp must not be ControlSize.max, and lsv must map
 			// it to something other than ErrorKind.max.
-			if (xstore.kvp() != xm.ControlSize.max && lsv(xstore.kvp()) != po.ErrorKind.max)
+			if (xstore.GetShapeType() != xm.ControlSize.max && lsv(xstore.GetShapeType()) != po.ErrorKind.max)
 			{
 				return true;
 			}
 			// In every other case, only an item of kind standard returns true.
-			bwq.ItemKind kind = xstore.kvo();
+			bwq.ItemKind kind = xstore.GetKind();
 			return kind == bwq.ItemKind.standard;
 		}
 

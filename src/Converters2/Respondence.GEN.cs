@@ -409,7 +409,7 @@ namespace Converters2
 			// Only the item kinds listed below qualify. Kinds 7, 11, 12, 14 and 16 to 19 pass with
 			// no further test, and any other kind returns false. item must not be null, since kvo
 			// is called on it straight away.
-			switch (item.kvo())
+			switch (item.GetKind())
 			{
 				case (bwq.ItemKind)(7):
 				case (bwq.ItemKind)(11):

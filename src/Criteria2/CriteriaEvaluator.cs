@@ -60,7 +60,7 @@ namespace Criteria2
       {
          switch(op){
          case "=":
-            if(right.IndexOfAny(new Char[]{'*','?'})!=-1&&TextComparer.aecj(right,left,true)==0)
+            if(right.IndexOfAny(new Char[]{'*','?'})!=-1&&TextComparer.CompareLike(right,left,true)==0)
                return 1;
             if(String.Compare(left,right,true)==0)
                return 1;
@@ -99,7 +99,7 @@ namespace Criteria2
          case "=":
             if(useWildcards)
             {
-               if(right.IndexOfAny(new Char[]{'*','?'})!=-1&&TextComparer.aecj(right,left,true)==0)
+               if(right.IndexOfAny(new Char[]{'*','?'})!=-1&&TextComparer.CompareLike(right,left,true)==0)
                   return 1;
             }
             if(String.Compare(left,right,true)==0)
@@ -138,7 +138,7 @@ namespace Criteria2
          left=left.Trim();
          switch(op){
          case "=":
-            if(right.IndexOfAny(new Char[]{'*','?'} )!=-1&&TextComparer.aecj(right,left,true)==0)
+            if(right.IndexOfAny(new Char[]{'*','?'} )!=-1&&TextComparer.CompareLike(right,left,true)==0)
                return 1;
             if(String.Compare(left,right,true)==0)
                return 1;

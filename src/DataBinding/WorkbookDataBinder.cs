@@ -829,9 +829,9 @@ namespace DataBinding
                 int index = sheet.Sheet().EnsurePrintSettings().AddStream(row, column, imageStream);
                 PictureElement picture = sheet.Sheet().EnsurePrintSettings().GetPicture(index);
                 if (marker.afjb)
-                    picture.kxd(marker.afjc);
+                    picture.SetOffsetX(marker.afjc);
                 if (marker.afjd)
-                    picture.kxj(marker.afje);
+                    picture.SetOffsetY(marker.afje);
                 if (marker.afjf)
                     picture.kwn(marker.afjg);
                 if (marker.afjh)
@@ -1701,8 +1701,8 @@ namespace DataBinding
                 ChangeList changes = this.workbook.Worksheets().GetSheet(i).EnsureValidation();
                 for (int j = 0; j < changes.Count; j++)
                 {
-                    if (!changes.opw(j).onh())
-                        changes.opw(j).oni(true);
+                    if (!changes.GetItem(j).onh())
+                        changes.GetItem(j).oni(true);
 
                     if (!recalculated)
                     {
@@ -1711,8 +1711,8 @@ namespace DataBinding
                         this.workbook.kha();
                     }
 
-                    changes.opw(j).onk(true);
-                    changes.opw(j).Refresh();
+                    changes.GetItem(j).onk(true);
+                    changes.GetItem(j).Refresh();
                 }
             }
         }
@@ -2074,7 +2074,7 @@ namespace DataBinding
                 sheet.CellStore().InsertSpace(column, count);
                 if (column <= sheet.GetDefaultRowHeight())
                     sheet.SetDefaultRowHeight((short)(sheet.GetDefaultRowHeight() + count));
-                sheet.GetCellStore().qve(column, count);
+                sheet.GetCellStore().InsertColumns(column, count);
             }
             else
             {
@@ -2109,9 +2109,9 @@ namespace DataBinding
                 for (int w = 0; w < windows.Count; w++)
                 {
                     ChartModel2 chart = windows.GetWindowAt(w);
-                    for (int k = 0; k < chart.rhd().Count; k++)
+                    for (int k = 0; k < chart.GetSeriesCollection().Count; k++)
                     {
-                        ae.Cell series = chart.rhd().Get(k);
+                        ae.Cell series = chart.GetSeriesCollection().Get(k);
                         if (series.method_18() != null && series.method_18().imethod_4() != null)
                             PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.method_18().imethod_4());
                         if (series.method_16() != null && series.method_16().imethod_4() != null)
@@ -2166,7 +2166,7 @@ namespace DataBinding
                 ConditionList conditions = sheet.Sheet().EnsureOutline();
                 for (int l = 0; l < conditions.Count; l++)
                 {
-                    ActionKey condition = conditions.vyn(l);
+                    ActionKey condition = conditions.GetAt(l);
                     // Only entries whose wap() equals row itself move down by count.
                     if (condition.LastRow() == row)
                         condition.waq(condition.LastRow() + count);

@@ -107,7 +107,7 @@ namespace DateFilters
                     // The int cast drops the time of day, so the bounds are whole day serials. The
                     // date-system flag taken from the sheet must be the same one later passed to
                     // the match methods, or the serials will not line up.
-                    double nowNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(now, sheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
+                    double nowNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(now, sheet.GetPageSetup().GetWorkbook().GetSettings().Is1904DateSystem());
                     // DayOfWeek is 0 for Sunday, so the span runs from Sunday to Saturday. If the
                     // serial for today is 100 and today is a Wednesday (3), the bounds are 97 and
                     // 103.
@@ -119,7 +119,7 @@ namespace DateFilters
                     // Shifting by seven days keeps the same weekday. Taking that day's
                     // Sunday-to-Saturday span therefore gives the week after the current one.
                     System.DateTime nextWeek = today.AddDays(7.0);
-                    double nextWeekNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(nextWeek, sheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
+                    double nextWeekNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(nextWeek, sheet.GetPageSetup().GetWorkbook().GetSettings().Is1904DateSystem());
                     this.lowerBound = nextWeekNumber - (int)nextWeek.DayOfWeek;
                     this.upperBound = nextWeekNumber + 6 - (int)nextWeek.DayOfWeek;
                     return;
@@ -151,7 +151,7 @@ namespace DateFilters
                     // This mirrors NextWeek with a shift of minus seven days, which gives the
                     // Sunday-to-Saturday span before the current week.
                     System.DateTime lastWeek = current.AddDays(-7.0);
-                    double lastWeekNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(lastWeek, sheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
+                    double lastWeekNumber = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble(lastWeek, sheet.GetPageSetup().GetWorkbook().GetSettings().Is1904DateSystem());
                     this.lowerBound = lastWeekNumber - (int)lastWeek.DayOfWeek;
                     this.upperBound = lastWeekNumber + 6 - (int)lastWeek.DayOfWeek;
                     return;

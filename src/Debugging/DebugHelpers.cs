@@ -56,7 +56,7 @@ namespace Debugging
 			else
 			{
 				label = new StringBuilder();
-				link = workbook.method_39().tzc(bookIndex);
+				link = workbook.method_39().GetLink(bookIndex);
 				if (link.Kind == bvo.NameScope.ATTACHEDLABEL)
 					return "";
 

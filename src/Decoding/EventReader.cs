@@ -304,7 +304,7 @@ namespace Decoding
 						DateFilters.DateFilter dateFilter=new DateFilters.DateFilter();
 						filter.SetPayload(dateFilter);
 						int index=System.BitConverter.ToInt32(this.buffer,0);
-						dateFilter.SetOperator(atu.Codec.mge(index));
+						dateFilter.SetOperator(atu.Codec.ToDateOperator(index));
 						bool useSecondValue=this.buffer[4]==1;
 						double firstValue=System.BitConverter.ToDouble(this.buffer,5);
 						double secondValue=System.BitConverter.ToDouble(this.buffer,13);
@@ -345,7 +345,7 @@ namespace Decoding
 						filter.SetKind(sb.EntryKind.Scope);
 						ScopeSelectors.ScopeSelector selector=new ScopeSelectors.ScopeSelector(filter);
 						filter.SetPayload(selector);
-						selector.SetScope(atu.Codec.mgb(index));
+						selector.SetScope(atu.Codec.ToScope(index));
 						selector.SetCount(length);
 						break;
 					}
@@ -404,7 +404,7 @@ namespace Decoding
 
 						Criteria.Criterion criterion=new Criteria.Criterion();
 						list.AddCriterion(criterion);
-						criterion.pfs(atu.Codec.mgg(n));
+						criterion.pfs(atu.Codec.ToComparison(n));
 						if (t==6)
 						{
 							string s=Records9.RecordSerializer.ReadStringAt(this.buffer,10);
@@ -431,7 +431,7 @@ namespace Decoding
 			if (this.buffer[0]==1)
 				list.SetExclude(true);
 			int axis=System.BitConverter.ToInt32(this.buffer,4);
-			list.label=atu.Codec.mgd(axis);
+			list.label=atu.Codec.ToLabel(axis);
 			while(true)
 			{
 				this.recordType=this.reader.ReadCompactInt();
@@ -457,7 +457,7 @@ namespace Decoding
 						spec.Hour(System.BitConverter.ToInt16(this.buffer,6));
 						spec.Minute(System.BitConverter.ToInt16(this.buffer,8));
 						spec.Second(System.BitConverter.ToInt16(this.buffer,10));
-						spec.Precision(atu.Codec.mgi(System.BitConverter.ToInt32(this.buffer,20)));
+						spec.Precision(atu.Codec.ToDatePrecision(System.BitConverter.ToInt32(this.buffer,20)));
 						break;
 					}
 					default:
@@ -499,7 +499,7 @@ namespace Decoding
 						value.SetValueKind(atu.Codec.mfn(System.BitConverter.ToInt32(this.buffer,16)));
 						int ci=System.BitConverter.ToInt32(this.buffer,8);
 						if ((ci!=-1)&&(ci<this.workbook.Worksheets().method_56().Count))
-							value.GetTokens().kpb(this.workbook.Worksheets().method_56().uch(ci));
+							value.GetTokens().kpb(this.workbook.Worksheets().method_56().GetStyle(ci));
 						value.SetIsEnabled(!((this.buffer[28]&2)==0));
 						value.SetStyleIndex(System.BitConverter.ToInt16(this.buffer,12));
 						int v1=System.BitConverter.ToInt32(this.buffer,30);
@@ -551,7 +551,7 @@ namespace Decoding
 			cfn.EntryList2 entries=new cfn.EntryList2(value);
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			int cellID=System.BitConverter.ToInt32(this.buffer,0);
-			entries.afgx(atu.Codec.mgb(cellID));
+			entries.afgx(atu.Codec.ToScope(cellID));
 			if ((this.buffer[4]&0x02)==0)
 				entries.afgz(true);
 			else
@@ -567,7 +567,7 @@ namespace Decoding
 				if (this.recordType==471)
 				{
 					App.Charting.Data.CellData data=this.ReadCellData(value);
-					entries.afgt().afhh(data);
+					entries.GetEntries().afhh(data);
 				}
 				else
 				{
@@ -678,16 +678,16 @@ namespace Decoding
 			this.reader.Skip(1);
 			if (items.Count==2)
 			{
-				format.primaryCell=items.afhg(0);
-				format.sourceCell=items.afhg(1);
+				format.primaryCell=items.GetItem(0);
+				format.sourceCell=items.GetItem(1);
 				format.colorLow=(Fills.ColorChoice) colors[0];
 				format.SetHighStore((Fills.ColorChoice) colors[1]);
 			}
 			else if (items.Count==3)
 			{
-				format.primaryCell=items.afhg(0);
-				format.percentCell=items.afhg(1);
-				format.sourceCell=items.afhg(2);
+				format.primaryCell=items.GetItem(0);
+				format.percentCell=items.GetItem(1);
+				format.sourceCell=items.GetItem(2);
 				format.SetLowStore((Fills.ColorChoice) colors[0]);
 				format.SetMidStore((Fills.ColorChoice) colors[1]);
 				format.SetHighStore((Fills.ColorChoice) colors[2]);
@@ -1485,16 +1485,16 @@ namespace Decoding
 				if (end>=16383)
 				{
 					info=columns.method_0();
-					info.qvn(j);
+					info.SetIndex(j);
 				}
 				else
-					info=columns.quy(j);
+					info=columns.GetOrCreate(j);
 				info.method_6(v);
 				int j1=this.workbook.Worksheets().method_71();
 				this.workbook.Worksheets().method_73();
-				info.qvp(((double) (i-j1))/256);
+				info.SetWidth(((double) (i-j1))/256);
 				if (b) 
-					info.qvs(true);
+					info.SetHidden(true);
 				info.method_4((byte)m);
 				info.method_15(s);
 				if (end>=16383)
@@ -1592,7 +1592,7 @@ namespace Decoding
 			}
 			int cc=((this.workbook.Worksheets().method_72()*8+this.workbook.Worksheets().method_73())/8+1)*8;
 			double zoom_level=((double) cc-(double) this.workbook.Worksheets().method_73())/this.workbook.Worksheets().method_72();
-			this.sheet.SheetData().GetCellStore().quq(zoom_level);
+			this.sheet.SheetData().GetCellStore().SetStandardWidth(zoom_level);
 			int i1=System.BitConverter.ToUInt16(this.buffer,6);
 			if ((this.buffer[8]&0x02)!=0)
 				i1=0;

@@ -456,7 +456,7 @@ namespace Designer{
 			if((source.Cells.Count ==0) || (source.valueSource != null))
 			{
 				int location = book.GetOwner().uby( source.ValueItem().GetName()); 
-				Groups2.Group group = book.GetOwner().ubz(location);	
+				Groups2.Group group = book.GetOwner().GetGroup(location);	
 				group.CopyFrom(source.ValueItem()); 
 				this.SetText( group.GetName()); 
 				this.valueSource = group; 
@@ -1197,7 +1197,7 @@ namespace Designer{
 					for(int s=0; s < book.Count; s++) { 
 						Spreadsheet3.Sheet sheet=book.GetSheet(s); 
 						for(int d=0; d < sheet.EnsureValidation().Count; d++) { 
-							ProjectDocument other=sheet.EnsureValidation().opw(d); 
+							ProjectDocument other=sheet.EnsureValidation().GetItem(d); 
 							if(!object.ReferenceEquals(other, this) && object.ReferenceEquals(other.Model, this.Model)) { 
 								shared=true; 
 								break; 

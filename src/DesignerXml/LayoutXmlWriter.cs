@@ -96,13 +96,13 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18824))
             {
-                if (chart.rhr().PeekChildCollection() != null)
+                if (chart.GetLegend().PeekChildCollection() != null)
                 {
                     seriesIndexMap = new Hashtable();
                     int nextIndex = 0;
                     // Trendline numbers start right after the last series number, so the two
                     // ranges never overlap. With 3 series, the first trendline gets 3.
-                    int nextTrendlineIndex = chart.rhd().Count;
+                    int nextTrendlineIndex = chart.GetSeriesCollection().Count;
                     ItemList shapes = chart.method_18();
                     // Walks groups first and then cells, so the numbers follow group order.
                     // Example: cells 0 and 2 belong to the first group and cell 1 to the second.
@@ -110,12 +110,12 @@ namespace DesignerXml
                     for (int shapeIndex = 0; shapeIndex < shapes.Count; shapeIndex++)
                     {
                         ShapeModel shape = shapes.GetAt(shapeIndex);
-                        for (int cellIndex = 0; cellIndex < chart.rhd().Count; cellIndex++)
+                        for (int cellIndex = 0; cellIndex < chart.GetSeriesCollection().Count; cellIndex++)
                         {
-                            Cell cell = chart.rhd().Get(cellIndex);
+                            Cell cell = chart.GetSeriesCollection().Get(cellIndex);
                             // A cell counts only if it points to this group by reference and its
                             // kind still matches the group's kind.
-                            if (ReferenceEquals(cell.method_28(), shape) && cell.sfu() == shape.Kind)
+                            if (ReferenceEquals(cell.method_28(), shape) && cell.GetChartType() == shape.Kind)
                             {
                                 // Hashtable.Add throws ArgumentException on a repeated key, so a
                                 // cell must match at most one group.
@@ -128,10 +128,10 @@ namespace DesignerXml
                                 // count. Example: with 3 series, trendline index 0 gets key 3. Two
                                 // trendlines with the same GetSeriesIndex would repeat a key and
                                 // throw.
-                                if (cell.sff() != null && cell.sff().Count > 0)
+                                if (cell.GetTrendlines() != null && cell.GetTrendlines().Count > 0)
                                 {
-                                    for (int trendline = 0; trendline < cell.sfe().Count; trendline++)
-                                        seriesIndexMap.Add(cell.sfe().tad(trendline).GetSeriesIndex() + chart.rhd().Count, nextTrendlineIndex++);
+                                    for (int trendline = 0; trendline < cell.GetSeries().Count; trendline++)
+                                        seriesIndexMap.Add(cell.GetSeries().tad(trendline).GetSeriesIndex() + chart.GetSeriesCollection().Count, nextTrendlineIndex++);
                                 }
                             }
                         }
@@ -160,13 +160,13 @@ namespace DesignerXml
             writer.WriteAttributeString(FeatureFlags.atbh(434152), FeatureFlags.atbh(434166), null, FeatureFlags.atbh(434172));
             WriteValueElement(writer, FeatureFlags.atbh(434310), chart.rhz() ? FeatureFlags.atbh(434348) : FeatureFlags.atbh(434342));
             WriteHeader(writer);
-            if (chart.rgc() != null) WriteSourceReference(writer);
+            if (chart.GetLinkedSource() != null) WriteSourceReference(writer);
             WriteChart(writer);
-            WriteShapeFormat(writer, chart.rhi().rzy());
+            WriteShapeFormat(writer, chart.GetChartArea().rzy());
             // These are the chart-wide text properties. Titles, labels, axes, the legend and the
             // data table compare their own format with chart.rhi().ryz() and leave theirs out when
             // equal.
-            if (chart.rhi().ryz() != null) WriteTextProperties(writer, chart.rhi().ryz(), false, 0, null);
+            if (chart.GetChartArea().ryz() != null) WriteTextProperties(writer, chart.GetChartArea().ryz(), false, 0, null);
             WriteSourceMarker(writer);
             WriteTrailer(writer);
             writer.WriteEndElement();
@@ -223,7 +223,7 @@ namespace DesignerXml
             writer.WriteStartElement(FeatureFlags.atbh(434786), null);
             writer.WriteStartElement(FeatureFlags.atbh(434816), null);
             // The text is a fixed prefix followed by chart.rgc().
-            writer.WriteString(FeatureFlags.atbh(434832) + chart.rgc());
+            writer.WriteString(FeatureFlags.atbh(434832) + chart.GetLinkedSource());
             writer.WriteEndElement();
             writer.WriteEndElement();
         }
@@ -244,7 +244,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18836)) return;
             writer.WriteStartElement(FeatureFlags.atbh(434894), null);
-            if (chart.rhf() != null) WriteTitle(writer, chart.rhf(), true);
+            if (chart.PeekXLabels() != null) WriteTitle(writer, chart.PeekXLabels(), true);
             WriteThreeDimensionalSettings(writer);
             WritePlotArea(writer);
             WriteLegend(writer);
@@ -253,7 +253,7 @@ namespace DesignerXml
                 WriteValueElement(writer, FeatureFlags.atbh(434912), FeatureFlags.atbh(434938));
             else
                 WriteValueElement(writer, FeatureFlags.atbh(434944), FeatureFlags.atbh(434970));
-            WriteValueElement(writer, FeatureFlags.atbh(434976), EnumTextMapper.FormatDirectionText(chart.rgk()));
+            WriteValueElement(writer, FeatureFlags.atbh(434976), EnumTextMapper.FormatDirectionText(chart.GetDisplayBlanksAs()));
             writer.WriteEndElement();
         }
 
@@ -270,7 +270,7 @@ namespace DesignerXml
 
         private void WriteSideWall(XmlTextWriter writer)
         {
-            cjl.dnl wall = chart.riw();
+            cjl.dnl wall = chart.PeekSideWall();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435004), null);
             WriteShapeFormat(writer, wall.sxz());
@@ -279,7 +279,7 @@ namespace DesignerXml
 
         private void WriteBackWall(XmlTextWriter writer)
         {
-            cjl.dnl wall = chart.riv();
+            cjl.dnl wall = chart.PeekWalls();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435028), null);
             WriteShapeFormat(writer, wall.sxz());
@@ -288,7 +288,7 @@ namespace DesignerXml
 
         private void WriteFloor(XmlTextWriter writer)
         {
-            LineInfo floor = chart.riq();
+            LineInfo floor = chart.PeekFloor();
             if (floor == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435052), null);
             WriteShapeFormat(writer, floor.sxz());
@@ -299,12 +299,12 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18840)) return;
             writer.WriteStartElement(FeatureFlags.atbh(435070), null);
-            WriteValueElement(writer, FeatureFlags.atbh(435090), EnumTextMapper.FormatInt(chart.rjd()));
+            WriteValueElement(writer, FeatureFlags.atbh(435090), EnumTextMapper.FormatInt(chart.GetElevation()));
             // The rjj() value is left out when rjh() is true.
-            if (!chart.rjh()) WriteValueElement(writer, FeatureFlags.atbh(435102), EnumTextMapper.FormatShort(chart.rjj()));
-            WriteValueElement(writer, FeatureFlags.atbh(435122), EnumTextMapper.FormatInt(chart.riz()));
-            WriteValueElement(writer, FeatureFlags.atbh(435136), EnumTextMapper.FormatInt(chart.rjo()));
-            if (!chart.rjf())
+            if (!chart.GetAutoScaling()) WriteValueElement(writer, FeatureFlags.atbh(435102), EnumTextMapper.FormatShort(chart.rjj()));
+            WriteValueElement(writer, FeatureFlags.atbh(435122), EnumTextMapper.FormatInt(chart.GetRotation()));
+            WriteValueElement(writer, FeatureFlags.atbh(435136), EnumTextMapper.FormatInt(chart.GetDepthPercent()));
+            if (!chart.GetRightAngleAxes())
                 WriteValueElement(writer, FeatureFlags.atbh(435164), FeatureFlags.atbh(435180));
             else
                 WriteValueElement(writer, FeatureFlags.atbh(435186), FeatureFlags.atbh(435202));
@@ -337,18 +337,18 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18844)) return;
             if (writeDeletedFlag)
-                WritePrefixedValueElement(writer, FeatureFlags.atbh(435234), FeatureFlags.atbh(435240), title.rvy() ? FeatureFlags.atbh(435282) : FeatureFlags.atbh(435276));
+                WritePrefixedValueElement(writer, FeatureFlags.atbh(435234), FeatureFlags.atbh(435240), title.IsHidden() ? FeatureFlags.atbh(435282) : FeatureFlags.atbh(435276));
             // A deleted title writes only the flag above.
-            if (title.rvy()) return;
+            if (title.IsHidden()) return;
             writer.WriteStartElement(FeatureFlags.atbh(435288), null);
-            if (title.rvq() != null) WriteTitleText(writer, title);
+            if (title.GetText() != null) WriteTitleText(writer, title);
             // Default layout needs both method_17() and rzg(). WriteLayout then writes an empty
             // element.
-            bool useDefaultLayout = title.method_17() && title.rzg();
+            bool useDefaultLayout = title.method_17() && title.IsAutoSize();
             string target = FeatureFlags.atbh(435306);
             // The target changes only when both method_1() and method_3() are true.
             if (title.method_1() && title.method_3()) target = FeatureFlags.atbh(435322);
-            WriteLayout(writer, title, target, true, useDefaultLayout, title.ryr());
+            WriteLayout(writer, title, target, true, useDefaultLayout, title.IsInnerMode());
             if (title.rve)
             {
                 if (!title.method_43())
@@ -359,9 +359,9 @@ namespace DesignerXml
             WriteShapeFormat(writer, title.rzy());
             // Text properties are written when the title has no rich text, or when it is linked by
             // reference (rwd()). Unlinked rich text carries its formats in its runs.
-            if (title.rvq() == null || title.rwd() != null)
+            if (title.GetText() == null || title.GetLinkedSource() != null)
             {
-                if (title.ryz() != null) WriteTextProperties(writer, title.Font, false, title.rvk(), null);
+                if (title.ryz() != null) WriteTextProperties(writer, title.Font, false, title.GetRotationAngle(), null);
             }
             writer.WriteEndElement();
         }
@@ -378,19 +378,19 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(435382), null);
                 // When method_41() is set, these flags are cleared on the chart and plot area. The
                 // calls must stay before WriteLayout, which reads the plot area's state.
-                if (chart.rhh().method_41())
+                if (chart.GetPlotArea().method_41())
                 {
-                    chart.rin(false, false);
-                    chart.rhh().method_19(false);
-                    chart.rhh().method_21(false);
-                    chart.rhh().rzh(false);
-                    chart.rhh().rzw(false);
-                    chart.rhh().rys(false);
+                    chart.RefreshChart(false, false);
+                    chart.GetPlotArea().method_19(false);
+                    chart.GetPlotArea().method_21(false);
+                    chart.GetPlotArea().SetAutoSize(false);
+                    chart.GetPlotArea().SetAutoPosition(false);
+                    chart.GetPlotArea().rys(false);
                 }
                 // Default layout requires that bits 8 and 16 of method_10() are not both set.
                 // Example: 24 or 31 forces a manual layout, while 8 or 16 alone does not.
-                bool useDefaultLayout = (chart.method_10() & 24) != 24 && chart.rhh().method_18() && chart.rhh().method_20() && chart.rhh().rzg();
-                WriteLayout(writer, chart.rhh(), FeatureFlags.atbh(435406), false, useDefaultLayout, chart.rhh().ryr());
+                bool useDefaultLayout = (chart.method_10() & 24) != 24 && chart.GetPlotArea().method_18() && chart.GetPlotArea().method_20() && chart.GetPlotArea().IsAutoSize();
+                WriteLayout(writer, chart.GetPlotArea(), FeatureFlags.atbh(435406), false, useDefaultLayout, chart.GetPlotArea().IsInnerMode());
                 bct.ContainerModel axisGroups = new bct.ContainerModel();
                 ItemList shapes = chart.method_18();
                 for (int i = 0; i < shapes.Count; i++)
@@ -435,32 +435,32 @@ namespace DesignerXml
                     {
                         // Both axes of this pair go out as value axes with paired set, so
                         // crossBetween keeps its first value.
-                        WriteValueAxis(writer, chart.rhj(), chart.rhk(), axisGroups.arog, axisGroups.aroc, true);
-                        WriteValueAxis(writer, chart.rhk(), chart.rhj(), axisGroups.arog, axisGroups.aroc, true);
+                        WriteValueAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.arog, axisGroups.aroc, true);
+                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.arog, axisGroups.aroc, true);
                     }
                     else if (axisGroups.aroa)
                     {
-                        WriteCategoryAxis(writer, chart.rhj(), chart.rhk(), axisGroups.arog, axisGroups.aroc);
-                        WriteValueAxis(writer, chart.rhk(), chart.rhj(), axisGroups.arog, axisGroups.aroc, false);
+                        WriteCategoryAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.arog, axisGroups.aroc);
+                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.arog, axisGroups.aroc, false);
                     }
                     if (axisGroups.arob)
                     {
                         if (axisGroups.arof)
                         {
-                            WriteValueAxis(writer, chart.rhm(), chart.rhl(), axisGroups.aroh, axisGroups.arod, true);
-                            WriteValueAxis(writer, chart.rhl(), chart.rhm(), axisGroups.aroh, axisGroups.arod, true);
+                            WriteValueAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.aroh, axisGroups.arod, true);
+                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.aroh, axisGroups.arod, true);
                         }
                         else
                         {
-                            WriteCategoryAxis(writer, chart.rhm(), chart.rhl(), axisGroups.aroh, axisGroups.arod);
-                            WriteValueAxis(writer, chart.rhl(), chart.rhm(), axisGroups.aroh, axisGroups.arod, false);
+                            WriteCategoryAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.aroh, axisGroups.arod);
+                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.aroh, axisGroups.arod, false);
                         }
                     }
                     // The third axis is written last, after both pairs.
                     if (axisGroups.aroj) WriteSeriesAxis(writer);
                 }
-                if (chart.rid()) WriteDataTable(writer);
-                WriteShapeFormat(writer, chart.rhh().rzy());
+                if (chart.HasDataTable()) WriteDataTable(writer);
+                WriteShapeFormat(writer, chart.GetPlotArea().rzy());
                 writer.WriteEndElement();
             }
         }
@@ -470,7 +470,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18852))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(435418), null);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 // Series are matched to this group by reference, and each one's position in
                 // chart.rhd() becomes its order value. The same pattern repeats in every group
                 // writer.
@@ -513,7 +513,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18856))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(435566), null);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -540,7 +540,7 @@ namespace DesignerXml
             // Kinds 70 and 72 write one extra flag, while 69 and 71 do not.
             if (shape.Kind == (ActionCode)72 || shape.Kind == (ActionCode)70)
                 WriteValueElement(writer, FeatureFlags.atbh(435766), FeatureFlags.atbh(435788));
-            CellCollection cells = chart.rhd();
+            CellCollection cells = chart.GetSeriesCollection();
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
@@ -561,7 +561,7 @@ namespace DesignerXml
                 // in the other group writers.
                 string varyColors = shape.IsLocked ? FeatureFlags.atbh(435860) : FeatureFlags.atbh(435854);
                 WriteValueElement(writer, FeatureFlags.atbh(435866), varyColors);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -581,7 +581,7 @@ namespace DesignerXml
                 WriteValueElement(writer, FeatureFlags.atbh(435918), style);
                 string varyColors = shape.IsLocked ? FeatureFlags.atbh(435948) : FeatureFlags.atbh(435942);
                 WriteValueElement(writer, FeatureFlags.atbh(435954), varyColors);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -607,7 +607,7 @@ namespace DesignerXml
                 WriteValueElement(writer, FeatureFlags.atbh(436034), grouping);
                 string varyColors = shape.IsLocked ? FeatureFlags.atbh(436060) : FeatureFlags.atbh(436054);
                 WriteValueElement(writer, FeatureFlags.atbh(436066), varyColors);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -620,7 +620,7 @@ namespace DesignerXml
                     writer.WriteEndElement();
                 }
                 // rij() is left out when it is 150, and always for flat area groups.
-                if (isThreeDimensional && chart.rij() != 150) WriteValueElement(writer, FeatureFlags.atbh(436116), EnumTextMapper.FormatInt(chart.rij()));
+                if (isThreeDimensional && chart.GetGapDepth() != 150) WriteValueElement(writer, FeatureFlags.atbh(436116), EnumTextMapper.FormatInt(chart.GetGapDepth()));
                 WriteAxisIds(writer, shape);
                 writer.WriteEndElement();
             }
@@ -633,7 +633,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(436136), null);
                 string varyColors = shape.IsLocked ? FeatureFlags.atbh(436176) : FeatureFlags.atbh(436170);
                 WriteValueElement(writer, FeatureFlags.atbh(436182), varyColors);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -655,7 +655,7 @@ namespace DesignerXml
             WriteValueElement(writer, FeatureFlags.atbh(436304), value);
             value = shape.IsLocked ? FeatureFlags.atbh(436332) : FeatureFlags.atbh(436326);
             WriteValueElement(writer, FeatureFlags.atbh(436338), value);
-            CellCollection cells = chart.rhd();
+            CellCollection cells = chart.GetSeriesCollection();
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
@@ -691,7 +691,7 @@ namespace DesignerXml
                     writer.WriteStartElement(FeatureFlags.atbh(436478), null);
                 string varyColors = shape.IsLocked ? FeatureFlags.atbh(436536) : FeatureFlags.atbh(436530);
                 WriteValueElement(writer, FeatureFlags.atbh(436542), varyColors);
-                CellCollection cells = chart.rhd();
+                CellCollection cells = chart.GetSeriesCollection();
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
@@ -714,7 +714,7 @@ namespace DesignerXml
             WriteValueElement(writer, FeatureFlags.atbh(436652), grouping);
             string varyColors = shape.IsLocked ? FeatureFlags.atbh(436678) : FeatureFlags.atbh(436672);
             WriteValueElement(writer, FeatureFlags.atbh(436684), varyColors);
-            CellCollection cells = chart.rhd();
+            CellCollection cells = chart.GetSeriesCollection();
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
@@ -748,8 +748,8 @@ namespace DesignerXml
             }
             // This value is the same for every line group.
             WriteValueElement(writer, FeatureFlags.atbh(436854), FeatureFlags.atbh(436870));
-            if (shape.Kind == (ActionCode)43 && chart.rij() != 150)
-                WriteValueElement(writer, FeatureFlags.atbh(436876), EnumTextMapper.FormatInt(chart.rij()));
+            if (shape.Kind == (ActionCode)43 && chart.GetGapDepth() != 150)
+                WriteValueElement(writer, FeatureFlags.atbh(436876), EnumTextMapper.FormatInt(chart.GetGapDepth()));
             WriteAxisIds(writer, shape);
             writer.WriteEndElement();
         }
@@ -769,7 +769,7 @@ namespace DesignerXml
             WriteValueElement(writer, FeatureFlags.atbh(436964), grouping);
             string varyColors = shape.IsLocked ? FeatureFlags.atbh(436990) : FeatureFlags.atbh(436984);
             WriteValueElement(writer, FeatureFlags.atbh(436996), varyColors);
-            CellCollection cells = chart.rhd();
+            CellCollection cells = chart.GetSeriesCollection();
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
@@ -778,7 +778,7 @@ namespace DesignerXml
             // An Offset of 0 is left out.
             if (shape.Offset != 0) WriteValueElement(writer, FeatureFlags.atbh(437020), EnumTextMapper.FormatInt(shape.Offset));
             if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(437038), EnumTextMapper.FormatInt(shape.Thickness));
-            if (isThreeDimensional && chart.rij() != 150) WriteValueElement(writer, FeatureFlags.atbh(437058), EnumTextMapper.FormatInt(chart.rij()));
+            if (isThreeDimensional && chart.GetGapDepth() != 150) WriteValueElement(writer, FeatureFlags.atbh(437058), EnumTextMapper.FormatInt(chart.GetGapDepth()));
             string barShape;
             if (isThreeDimensional)
             {
@@ -833,35 +833,35 @@ namespace DesignerXml
                 if (isPie) WriteValueElement(writer, FeatureFlags.atbh(437154), EnumTextMapper.FormatInt(cell.sie()));
                 if (isBar || isBubble)
                 {
-                    WriteValueElement(writer, FeatureFlags.atbh(437176), cell.seh().kjz() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
+                    WriteValueElement(writer, FeatureFlags.atbh(437176), cell.GetArea().IsInvertIfNegative() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
                     // The stored fragment sdh.aedk is appended with WriteRaw only when kjz()
                     // holds.
-                    if (cell.seh().kjz() && cell.sdh.aedk != null) writer.WriteRaw(cell.sdh.aedk);
+                    if (cell.GetArea().IsInvertIfNegative() && cell.sdh.aedk != null) writer.WriteRaw(cell.sdh.aedk);
                 }
                 if (isBar || isArea) WritePictureOptions(writer, cell);
                 if (isLine || isScatter || isRadar)
                 {
                     // Markers are written only for line, scatter and radar kinds, and only when
                     // the series has marker data (sgb()).
-                    if (cell.sgb() != null) WriteMarker(writer, cell.sfz(), cell.sfi(), cell);
+                    if (cell.PeekMarker() != null) WriteMarker(writer, cell.GetMarker(), cell.sfi(), cell);
                 }
-                if (cell.sef() != null)
+                if (cell.PeekConnectors() != null)
                 {
-                    IndexedEntryList points = cell.see();
+                    IndexedEntryList points = cell.GetPoints();
                     for (int i = 0; i < points.Count; i++)
                     {
                         ConnectorHost point = points.GetAt(i);
                         // Points for which svw() is true are skipped entirely.
-                        if (!point.svw())
+                        if (!point.IsDeleted())
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(437224), null);
                             WriteValueElement(writer, FeatureFlags.atbh(437238), EnumTextMapper.FormatInt(point.svj));
                             if (isPie && point.svs() != cell.sie()) WriteValueElement(writer, FeatureFlags.atbh(437248), EnumTextMapper.FormatInt(point.svs()));
-                            if (isBar) WriteValueElement(writer, FeatureFlags.atbh(437270), point.svz().kjz() ? FeatureFlags.atbh(437312) : FeatureFlags.atbh(437306));
+                            if (isBar) WriteValueElement(writer, FeatureFlags.atbh(437270), point.GetLabelStyle().IsInvertIfNegative() ? FeatureFlags.atbh(437312) : FeatureFlags.atbh(437306));
                             WriteShapeFormat(writer, point.swx());
                             if (isLine || isScatter || isRadar)
                             {
-                                if (point.swc() != null) WriteMarker(writer, point.swb(), point.svu(), point);
+                                if (point.GetCursor() != null) WriteMarker(writer, point.GetCellFormat(), point.svu(), point);
                             }
                             writer.WriteEndElement();
                         }
@@ -871,9 +871,9 @@ namespace DesignerXml
                 // Pie and radar series get no trendlines or error bars. Scatter series get a
                 // second error bar set from sgq() after the first. Either set is skipped when its
                 // axis is Direction 2.
-                if (!isPie && !isRadar && cell.sff() != null && cell.sfe().Count > 0) WriteTrendlines(writer, cell.sfe());
-                if (!isPie && !isRadar && cell.sgt() != null && cell.sgs().GetAxis() != (Direction)2) WriteErrorBars(writer, cell.sgs());
-                if (isScatter && cell.sgr() != null && cell.sgq().GetAxis() != (Direction)2) WriteErrorBars(writer, cell.sgq());
+                if (!isPie && !isRadar && cell.GetTrendlines() != null && cell.GetSeries().Count > 0) WriteTrendlines(writer, cell.GetSeries());
+                if (!isPie && !isRadar && cell.PeekYErrorBar() != null && cell.GetPrimarySource().GetAxis() != (Direction)2) WriteErrorBars(writer, cell.GetPrimarySource());
+                if (isScatter && cell.PeekXErrorBar() != null && cell.GetSecondarySource().GetAxis() != (Direction)2) WriteErrorBars(writer, cell.GetSecondarySource());
                 // Scatter and bubble series write their two ranges under other element names. The
                 // first range is checked for numeric values and the second is not.
                 if (!isScatter && !isBubble)
@@ -904,13 +904,13 @@ namespace DesignerXml
                         WriteDataReference(writer, cell.method_20(), false, false);
                         writer.WriteEndElement();
                     }
-                    if (cell.sfk()) WriteValueElement(writer, FeatureFlags.atbh(437378), FeatureFlags.atbh(437398));
+                    if (cell.IsPercent()) WriteValueElement(writer, FeatureFlags.atbh(437378), FeatureFlags.atbh(437398));
                 }
                 if (isLine || isScatter)
                 {
                     // Line and scatter series always write this flag, with one of two values
                     // depending on sfg().
-                    if (cell.sfg())
+                    if (cell.IsStacked())
                         WriteValueElement(writer, FeatureFlags.atbh(437404), FeatureFlags.atbh(437420));
                     else
                         WriteValueElement(writer, FeatureFlags.atbh(437426), FeatureFlags.atbh(437442));
@@ -919,7 +919,7 @@ namespace DesignerXml
                 {
                     if (isThreeDimensional)
                     {
-                        string barShape = EnumTextMapper.FormatCfuKind(cell.sfm());
+                        string barShape = EnumTextMapper.FormatCfuKind(cell.GetDirectionFlags());
                         if (barShape != null) WriteValueElement(writer, FeatureFlags.atbh(437448), barShape);
                     }
                 }
@@ -935,10 +935,10 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18900))
             {
-                if (cell.sei() == null) return;
-                if (cell.seh().kjx() == (FillMode2)2 && cell.seh().kkb().atga == (ChartObjectKind)2)
+                if (cell.PeekArea() == null) return;
+                if (cell.GetArea().GetFillMode() == (FillMode2)2 && cell.GetArea().GetFill().atga == (ChartObjectKind)2)
                 {
-                    PictureItem picture = cell.seh().kkb().sat();
+                    PictureItem picture = cell.GetArea().GetFill().sat();
                     if (!picture.UsesGrayscale)
                     {
                         TextStyle settings = picture.ColorSettings;
@@ -1190,7 +1190,7 @@ namespace DesignerXml
                 // && binds tighter than ||. With no values to write, an empty cache element still
                 // appears in two cases: when the value list is non-null and chart.rgc() is set, or
                 // when imethod_11() is positive and the entry is visible.
-                if (entry.imethod_2() != null && chart.rgc() != null || entry.imethod_11() > 0 && entry.IsVisible)
+                if (entry.imethod_2() != null && chart.GetLinkedSource() != null || entry.imethod_11() > 0 && entry.IsVisible)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(438042) + kind, null);
                     writer.WriteEndElement();
@@ -1232,7 +1232,7 @@ namespace DesignerXml
                 }
                 // Same rule as for the multi-level cache: an empty element keeps the cache present
                 // when there are no values.
-                if (entry.imethod_2() != null && chart.rgc() != null || entry.imethod_11() > 0 && entry.IsVisible)
+                if (entry.imethod_2() != null && chart.GetLinkedSource() != null || entry.imethod_11() > 0 && entry.IsVisible)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(438114) + kind, null);
                     writer.WriteEndElement();
@@ -1270,7 +1270,7 @@ namespace DesignerXml
                     if (point != null)
                     {
                         Cell parent = point.method_0();
-                        global::ui.CellFormat parentMarker = parent.sgb();
+                        global::ui.CellFormat parentMarker = parent.PeekMarker();
                         if (parentMarker != null && parentMarker.GetStyleKind() == symbol)
                             writeSymbol = false;
                     }
@@ -1297,15 +1297,15 @@ namespace DesignerXml
         /// </summary>
         private bool HasDataLabels(Cell cell)
         {
-            ConditionalRule labels = cell.sft();
+            ConditionalRule labels = cell.GetRule();
             if (labels != null) return true;
-            if (cell.sef() != null)
+            if (cell.PeekConnectors() != null)
             {
-                IndexedEntryList points = cell.see();
+                IndexedEntryList points = cell.GetPoints();
                 for (int i = 0; i < points.Count; i++)
                 {
                     ConnectorHost point = points.GetAt(i);
-                    if (point.swr() != null) return true;
+                    if (point.GetRule() != null) return true;
                 }
             }
             return false;
@@ -1326,7 +1326,7 @@ namespace DesignerXml
                 {
                     // When rzz() is false, rin(false, false) runs on the label's ryt() before the
                     // offsets are taken.
-                    if (!label.rzz()) label.ryt().rin(false, false);
+                    if (!label.rzz()) label.GetChart().RefreshChart(false, false);
                     label.sag(label.X - label.saa());
                     label.sai(label.Y - label.sab());
                 }
@@ -1348,24 +1348,24 @@ namespace DesignerXml
             {
                 if (!HasDataLabels(cell)) return;
                 ActionCode kind = cell.method_28().Kind;
-                ConditionalRule labels = cell.sft();
+                ConditionalRule labels = cell.GetRule();
                 writer.WriteStartElement(FeatureFlags.atbh(438276), null);
-                if (cell.sef() != null)
+                if (cell.PeekConnectors() != null)
                 {
-                    IndexedEntryList points = cell.see();
+                    IndexedEntryList points = cell.GetPoints();
                     for (int i = 0; i < points.Count; i++)
                     {
                         ConnectorHost point = points.GetAt(i);
                         // A point label is written when the series has no labels of its own, or
                         // when labels.sqr() returns false for it.
-                        if (point.swr() != null && labels != null && !labels.sqr(point.swr()) || labels == null && point.swr() != null)
+                        if (point.GetRule() != null && labels != null && !labels.sqr(point.GetRule()) || labels == null && point.GetRule() != null)
                         {
-                            ConditionalRule pointLabel = point.swr();
+                            ConditionalRule pointLabel = point.GetRule();
                             writer.WriteStartElement(FeatureFlags.atbh(438294), null);
                             WritePrefixedValueElement(writer, FeatureFlags.atbh(438310), FeatureFlags.atbh(438316), EnumTextMapper.FormatInt(point.svj));
                             // A label with sob() set, or with method_66() false, is written as a
                             // single fixed element and nothing else.
-                            if (!pointLabel.sob() && pointLabel.method_66())
+                            if (!pointLabel.IsDeleted() && pointLabel.method_66())
                             {
                                 // A manual position is written unless method_17() holds without
                                 // method_34().
@@ -1376,34 +1376,34 @@ namespace DesignerXml
                                 // is a ConnectorHost.
                                 if (pointLabel.son() != null && pointLabel.son().Length > 0)
                                     WriteLabelText(writer, pointLabel);
-                                else if (labels == null || !FormatsEqual(labels.sot(), pointLabel.sot()) || pointLabel.soj() != 0 || pointLabel.method_54() && pointLabel.method_60() is ConnectorHost)
+                                else if (labels == null || !FormatsEqual(labels.GetFontFormat(), pointLabel.GetFontFormat()) || pointLabel.GetRotation() != 0 || pointLabel.method_54() && pointLabel.method_60() is ConnectorHost)
                                 {
                                     CellFormat font = pointLabel.ryz();
                                     // A rotated label without its own format falls back to Font.
                                     // WriteTextProperties writes nothing for a null format, so
                                     // without this the rotation would be dropped.
-                                    if (font == null && pointLabel.soj() != 0) font = pointLabel.Font;
-                                    WriteTextProperties(writer, font, false, pointLabel.soj(), pointLabel);
+                                    if (font == null && pointLabel.GetRotation() != 0) font = pointLabel.Font;
+                                    WriteTextProperties(writer, font, false, pointLabel.GetRotation(), pointLabel);
                                 }
                                 if (pointLabel.method_54())
                                 {
                                     writer.WriteStartElement(FeatureFlags.atbh(438326), null);
                                     string numberFormat = GetLabelNumberFormat(pointLabel);
                                     writer.WriteAttributeString(FeatureFlags.atbh(438346), numberFormat);
-                                    if (pointLabel.sql()) writer.WriteAttributeString(FeatureFlags.atbh(438370), FeatureFlags.atbh(438398));
+                                    if (pointLabel.IsNumberFormatLinked()) writer.WriteAttributeString(FeatureFlags.atbh(438370), FeatureFlags.atbh(438398));
                                     writer.WriteEndElement();
                                 }
                                 // When no shape format was written but the label is rotated, an
                                 // empty element is written instead.
-                                if (!WriteShapeFormat(writer, pointLabel.rzy()) && pointLabel.soj() != 0)
+                                if (!WriteShapeFormat(writer, pointLabel.rzy()) && pointLabel.GetRotation() != 0)
                                     writer.WriteElementString(FeatureFlags.atbh(438404), null);
                                 bool hasPosition = false;
                                 // sny labels and position 9 carry no position. GetModeSuffix can
                                 // also return null for the chart kind, and hasPosition then stays
                                 // false.
-                                if (!pointLabel.sny && pointLabel.squ() != (DataKind)9)
+                                if (!pointLabel.sny && pointLabel.GetPosition() != (DataKind)9)
                                 {
-                                    string position = EnumTextMapper.GetModeSuffix(pointLabel.squ(), kind);
+                                    string position = EnumTextMapper.GetModeSuffix(pointLabel.GetPosition(), kind);
                                     if (position != null)
                                     {
                                         hasPosition = true;
@@ -1426,7 +1426,7 @@ namespace DesignerXml
                     writer.WriteStartElement(FeatureFlags.atbh(438470), null);
                     string numberFormat = GetLabelNumberFormat(labels);
                     writer.WriteAttributeString(FeatureFlags.atbh(438490), numberFormat);
-                    if (labels.sqi())
+                    if (labels.IsLinkedToSource())
                         writer.WriteAttributeString(FeatureFlags.atbh(438514), FeatureFlags.atbh(438542));
                     else
                         writer.WriteAttributeString(FeatureFlags.atbh(438548), FeatureFlags.atbh(438576));
@@ -1435,15 +1435,15 @@ namespace DesignerXml
                     // Series-level text properties are written when they differ from the chart
                     // text format or when the labels are rotated. A rotation always uses the full
                     // Font.
-                    if (!FormatsEqual(chart.rhi().ryz(), labels.sot()) || labels.soj() != 0)
+                    if (!FormatsEqual(chart.GetChartArea().ryz(), labels.GetFontFormat()) || labels.GetRotation() != 0)
                     {
                         CellFormat font = labels.ryz();
-                        if (labels.soj() != 0) font = labels.Font;
-                        WriteTextProperties(writer, font, false, labels.soj(), labels);
+                        if (labels.GetRotation() != 0) font = labels.Font;
+                        WriteTextProperties(writer, font, false, labels.GetRotation(), labels);
                     }
                     if (!labels.sny)
                     {
-                        string position = EnumTextMapper.GetModeSuffix(labels.squ(), kind);
+                        string position = EnumTextMapper.GetModeSuffix(labels.GetPosition(), kind);
                         if (position != null) WritePrefixedValueElement(writer, FeatureFlags.atbh(438582), FeatureFlags.atbh(438588), position);
                     }
                     WriteLabelFlags(writer, labels, false, false);
@@ -1475,31 +1475,31 @@ namespace DesignerXml
                 string separator = null;
                 // A non-zero separator on a point label forces writeFlags on, so its true flags
                 // are written along with the separator.
-                if (label.method_58() && (int)label.sqp() != 0)
+                if (label.method_58() && (int)label.GetSeparator() != 0)
                 {
-                    separator = EnumTextMapper.GetToolKindText(label.sqp());
+                    separator = EnumTextMapper.GetToolKindText(label.GetSeparator());
                     if (isPointLabel) writeFlags = true;
                 }
                 if (!label.snw && !label.method_34())
                 {
                     if (writeFlags)
                     {
-                        if (label.spb()) WriteValueElement(writer, FeatureFlags.atbh(438692), FeatureFlags.atbh(438710));
-                        if (label.spl()) WriteValueElement(writer, FeatureFlags.atbh(438716), FeatureFlags.atbh(438748));
-                        if (label.spn()) WriteValueElement(writer, FeatureFlags.atbh(438754), FeatureFlags.atbh(438780));
-                        if (label.spt()) WriteValueElement(writer, FeatureFlags.atbh(438786), FeatureFlags.atbh(438812));
+                        if (label.ShowValue()) WriteValueElement(writer, FeatureFlags.atbh(438692), FeatureFlags.atbh(438710));
+                        if (label.ShowBubbleSize()) WriteValueElement(writer, FeatureFlags.atbh(438716), FeatureFlags.atbh(438748));
+                        if (label.ShowCategoryName()) WriteValueElement(writer, FeatureFlags.atbh(438754), FeatureFlags.atbh(438780));
+                        if (label.ShowSeriesName()) WriteValueElement(writer, FeatureFlags.atbh(438786), FeatureFlags.atbh(438812));
                     }
                 }
                 else
                 {
-                    WriteValueElement(writer, FeatureFlags.atbh(438818), label.spx() ? FeatureFlags.atbh(438854) : FeatureFlags.atbh(438848));
-                    string flag = label.spb() ? FeatureFlags.atbh(438866) : FeatureFlags.atbh(438860);
+                    WriteValueElement(writer, FeatureFlags.atbh(438818), label.ShowLegendKey() ? FeatureFlags.atbh(438854) : FeatureFlags.atbh(438848));
+                    string flag = label.ShowValue() ? FeatureFlags.atbh(438866) : FeatureFlags.atbh(438860);
                     WriteValueElement(writer, FeatureFlags.atbh(438872), flag);
-                    flag = label.spl() ? FeatureFlags.atbh(438896) : FeatureFlags.atbh(438890);
+                    flag = label.ShowBubbleSize() ? FeatureFlags.atbh(438896) : FeatureFlags.atbh(438890);
                     WriteValueElement(writer, FeatureFlags.atbh(438902), flag);
-                    flag = label.spn() ? FeatureFlags.atbh(438940) : FeatureFlags.atbh(438934);
+                    flag = label.ShowCategoryName() ? FeatureFlags.atbh(438940) : FeatureFlags.atbh(438934);
                     WriteValueElement(writer, FeatureFlags.atbh(438946), flag);
-                    flag = label.spt() ? FeatureFlags.atbh(438978) : FeatureFlags.atbh(438972);
+                    flag = label.ShowSeriesName() ? FeatureFlags.atbh(438978) : FeatureFlags.atbh(438972);
                     WriteValueElement(writer, FeatureFlags.atbh(438984), flag);
                 }
                 // Kinds handled by the pie, of-pie, doughnut and line writers (44–49, 35–36,
@@ -1518,15 +1518,15 @@ namespace DesignerXml
                         // The value comes from the owning series. method_60() must be a Cell
                         // whenever method_61() is true, otherwise the cast throws
                         // InvalidCastException.
-                        string value = ((Cell)label.method_60()).sii() ? FeatureFlags.atbh(439080) : FeatureFlags.atbh(439074);
+                        string value = ((Cell)label.method_60()).HasLeaderLines() ? FeatureFlags.atbh(439080) : FeatureFlags.atbh(439074);
                         WriteValueElement(writer, FeatureFlags.atbh(439086), value);
                     }
                     if (label.snw)
                     {
-                        string value = label.sph() ? FeatureFlags.atbh(439126) : FeatureFlags.atbh(439120);
+                        string value = label.ShowPercentage() ? FeatureFlags.atbh(439126) : FeatureFlags.atbh(439120);
                         WriteValueElement(writer, FeatureFlags.atbh(439132), value);
                     }
-                    else if (writeFlags && label.sph())
+                    else if (writeFlags && label.ShowPercentage())
                         WriteValueElement(writer, FeatureFlags.atbh(439158), FeatureFlags.atbh(439184));
                 }
                 // The separator is always the last child.
@@ -1590,13 +1590,13 @@ namespace DesignerXml
             if (axis.TitleInternal() != null) WriteTitle(writer, axis.TitleInternal(), false);
             // Major gridlines are always written when the chart's rgz() kind is one handled by
             // WriteRadarChart, even without a gridline object.
-            if (axis.MajorGridlinesInternal() != null && axis.MajorGridlines.rxc() || EnumTextMapper.IsBaseDma(chart.rgz()))
+            if (axis.MajorGridlinesInternal() != null && axis.MajorGridlines.IsVisible() || EnumTextMapper.IsBaseDma(chart.GetChartType()))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(439334), null);
                 WriteShapeFormat(writer, axis.SecondaryArea);
                 writer.WriteEndElement();
             }
-            if (axis.MinorGridlinesInternal() != null && axis.MinorGridlines.rxc())
+            if (axis.MinorGridlinesInternal() != null && axis.MinorGridlines.IsVisible())
             {
                 writer.WriteStartElement(FeatureFlags.atbh(439370), null);
                 WriteShapeFormat(writer, axis.TertiaryArea);
@@ -1632,14 +1632,14 @@ namespace DesignerXml
             string labelPosition = EnumTextMapper.FormatUnitKind(axis.Reference);
             // For those charts, a fixed label position replaces the mapped one when the axis type
             // is 0 and the first chart group is not Enabled().
-            if (EnumTextMapper.IsBaseDma(chart.rgz()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.GetAt(0).Enabled)
+            if (EnumTextMapper.IsBaseDma(chart.GetChartType()) && (int)axis.AxisType == 0 && chart.rel.Count > 0 && !chart.rel.GetAt(0).Enabled)
                 labelPosition = FeatureFlags.atbh(439646);
             WriteValueElement(writer, FeatureFlags.atbh(439658), labelPosition);
             WriteShapeFormat(writer, axis.PrimaryArea);
             // Text properties are written only when the tick label format differs from the chart's
             // or the labels are rotated. A rotated axis without its own format falls back to
             // TextFormatter().
-            if (!FormatsEqual(chart.rhi().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle != 0)
+            if (!FormatsEqual(chart.GetChartArea().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle != 0)
             {
                 CellFormat font = axis.TickLabels.TextFormatterInternal();
                 if (font == null && axis.TickLabels.RotationAngle != 0) font = axis.TickLabels.TextFormatter;
@@ -1651,7 +1651,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18952))
             {
-                Axis axis = chart.rhn();
+                Axis axis = chart.GetSeriesAxis();
                 writer.WriteStartElement(FeatureFlags.atbh(439682), null);
                 // Axis ids are GetHashCode() of the axis objects. WriteAxisIds calls the same
                 // getters, so the ids match only while both places see the same axis objects
@@ -1661,7 +1661,7 @@ namespace DesignerXml
                 string position = FeatureFlags.atbh(439712);
                 WriteValueElement(writer, FeatureFlags.atbh(439718), position);
                 WriteAxisCommon(writer, axis);
-                Axis crossAxis = chart.rhk();
+                Axis crossAxis = chart.GetValueAxis();
                 WriteValueElement(writer, FeatureFlags.atbh(439732), EnumTextMapper.FormatInt(crossAxis.GetHashCode()));
                 if (crossAxis.CrossType != (AxisValueMode)2)
                 {
@@ -1839,12 +1839,12 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(440572), null);
                 // skipSize comes from rzg(), so a label with rzg() set never writes a width or
                 // height.
-                bool skipSize = label.rzg();
-                bool useDefaultLayout = label.method_17() && label.rzg();
-                WriteLayout(writer, label, FeatureFlags.atbh(440604), skipSize, useDefaultLayout, label.ryr());
+                bool skipSize = label.IsAutoSize();
+                bool useDefaultLayout = label.method_17() && label.IsAutoSize();
+                WriteLayout(writer, label, FeatureFlags.atbh(440604), skipSize, useDefaultLayout, label.IsInnerMode());
                 if (label.GetDisplayText() != null) WriteDisplayUnitsText(writer, label);
                 WriteShapeFormat(writer, label.rzy());
-                if (!FormatsEqual(chart.rhi().ryz(), label.ryz()))
+                if (!FormatsEqual(chart.GetChartArea().ryz(), label.ryz()))
                     WriteTextProperties(writer, label.Font, false, label.GetRotation(), null);
                 writer.WriteEndElement();
             }
@@ -1881,15 +1881,15 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18976)) return;
             // No legend element at all when rhx() is false.
-            if (!chart.rhx()) return;
-            ScalableForm legend = chart.rhr();
+            if (!chart.HasLegend()) return;
+            ScalableForm legend = chart.GetLegend();
             writer.WriteStartElement(FeatureFlags.atbh(440668), null);
             string position = EnumTextMapper.FormatCategory(legend.GetScaleMode());
             WriteValueElement(writer, FeatureFlags.atbh(440688), position);
             WriteLegendEntries(writer, legend);
-            bool skipSize = legend.rzg();
-            bool useDefaultLayout = legend.method_17() && legend.rzg();
-            WriteLayout(writer, legend, FeatureFlags.atbh(440710), skipSize, useDefaultLayout, legend.ryr());
+            bool skipSize = legend.IsAutoSize();
+            bool useDefaultLayout = legend.method_17() && legend.IsAutoSize();
+            WriteLayout(writer, legend, FeatureFlags.atbh(440710), skipSize, useDefaultLayout, legend.IsInnerMode());
             // Only when refreshRequested is set does GetRefreshPending() choose between two
             // values.
             if (legend.refreshRequested)
@@ -1900,7 +1900,7 @@ namespace DesignerXml
                     WriteValueElement(writer, FeatureFlags.atbh(440746), FeatureFlags.atbh(440764));
             }
             WriteShapeFormat(writer, legend.rzy());
-            if (!FormatsEqual(chart.rhi().ryz(), legend.ryz())) WriteTextProperties(writer, legend.Font, false, 0, null);
+            if (!FormatsEqual(chart.GetChartArea().ryz(), legend.ryz())) WriteTextProperties(writer, legend.Font, false, 0, null);
             writer.WriteEndElement();
         }
 
@@ -1918,7 +1918,7 @@ namespace DesignerXml
                 if (table.GetShowOutline()) WriteValueElement(writer, FeatureFlags.atbh(440898), FeatureFlags.atbh(440918));
                 if (table.PeekTableSettings() != null) WriteShapeFormat(writer, table.GetTableFormat());
                 // Text properties are written only when they differ from the chart text format.
-                if (!FormatsEqual(chart.rhi().ryz(), table.ResolveTextStyle())) WriteTextProperties(writer, table.GetTextStyle(), false, 0, null);
+                if (!FormatsEqual(chart.GetChartArea().ryz(), table.ResolveTextStyle())) WriteTextProperties(writer, table.GetTextStyle(), false, 0, null);
                 writer.WriteEndElement();
             }
         }
@@ -1934,19 +1934,19 @@ namespace DesignerXml
             string firstAxisId, secondAxisId;
             if (!shape.Visible)
             {
-                firstAxisId = EnumTextMapper.FormatInt(chart.rhj().GetHashCode());
-                secondAxisId = EnumTextMapper.FormatInt(chart.rhk().GetHashCode());
+                firstAxisId = EnumTextMapper.FormatInt(chart.GetCategoryAxis().GetHashCode());
+                secondAxisId = EnumTextMapper.FormatInt(chart.GetValueAxis().GetHashCode());
             }
             else
             {
-                firstAxisId = EnumTextMapper.FormatInt(chart.rhm().GetHashCode());
-                secondAxisId = EnumTextMapper.FormatInt(chart.rhl().GetHashCode());
+                firstAxisId = EnumTextMapper.FormatInt(chart.GetSecondaryCategoryAxis().GetHashCode());
+                secondAxisId = EnumTextMapper.FormatInt(chart.GetSecondaryValueAxis().GetHashCode());
             }
             WriteValueElement(writer, FeatureFlags.atbh(440924), firstAxisId);
             WriteValueElement(writer, FeatureFlags.atbh(440936), secondAxisId);
             if (WindowCollection.IsLeafKind(shape.Kind))
             {
-                string seriesAxisId = EnumTextMapper.FormatInt(chart.rhn().GetHashCode());
+                string seriesAxisId = EnumTextMapper.FormatInt(chart.GetSeriesAxis().GetHashCode());
                 WriteValueElement(writer, FeatureFlags.atbh(440948), seriesAxisId);
             }
         }
@@ -2032,21 +2032,21 @@ namespace DesignerXml
                         if (!label.method_18() || label.method_34()) WriteLabelLayout(writer, label, 2);
                         if (label.son() != null && label.son().Length > 0)
                             WriteLabelText(writer, label);
-                        else if (label.sot() != null || label.soj() != 0)
+                        else if (label.GetFontFormat() != null || label.GetRotation() != 0)
                         {
                             CellFormat font = label.ryz();
-                            if (font == null && label.soj() != 0) font = label.Font;
-                            WriteTextProperties(writer, font, false, label.soj(), label);
+                            if (font == null && label.GetRotation() != 0) font = label.Font;
+                            WriteTextProperties(writer, font, false, label.GetRotation(), label);
                         }
                         if (label.method_54())
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(441448), null);
                             string numberFormat = GetLabelNumberFormat(label);
                             writer.WriteAttributeString(FeatureFlags.atbh(441468), numberFormat);
-                            if (label.sql()) writer.WriteAttributeString(FeatureFlags.atbh(441492), FeatureFlags.atbh(441520));
+                            if (label.IsNumberFormatLinked()) writer.WriteAttributeString(FeatureFlags.atbh(441492), FeatureFlags.atbh(441520));
                             writer.WriteEndElement();
                         }
-                        if (!WriteShapeFormat(writer, label.rzy()) && label.soj() != 0)
+                        if (!WriteShapeFormat(writer, label.rzy()) && label.GetRotation() != 0)
                             writer.WriteElementString(FeatureFlags.atbh(441526), null);
                         writer.WriteEndElement();
                     }
@@ -2069,7 +2069,7 @@ namespace DesignerXml
             for (int i = 0; i < count; i++)
             {
                 LegendEntry entry = legend.GetChildCollection().GetAt(i);
-                chart.rhd().Get(i);
+                chart.GetSeriesCollection().Get(i);
                 bool sameFormat = FormatsEqual(legend.ryz(), entry.ResolveTextStyle());
                 if (entry.GetEnabled() || !sameFormat)
                 {
@@ -2099,20 +2099,20 @@ namespace DesignerXml
         /// </summary>
         private void WriteSeriesText(XmlTextWriter writer, Cell cell)
         {
-            if (FeatureFlags.atbg(19000) && cell.seo() != null && cell.seo().Length != 0)
+            if (FeatureFlags.atbg(19000) && cell.GetName() != null && cell.GetName().Length != 0)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(441604), null);
-                if (cell.seo()[0] != '=')
+                if (cell.GetName()[0] != '=')
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(441616), null);
-                    writer.WriteString(EnumTextMapper.EncodeName(cell.seo()));
+                    writer.WriteString(EnumTextMapper.EncodeName(cell.GetName()));
                     writer.WriteEndElement();
                 }
                 else
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(441626), null);
                     writer.WriteStartElement(FeatureFlags.atbh(441646), null);
-                    writer.WriteString(cell.seo().Substring(1));
+                    writer.WriteString(cell.GetName().Substring(1));
                     writer.WriteEndElement();
                     if (cell.sdl != null)
                     {
@@ -2223,8 +2223,8 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(19008))
             {
-                string reference = title.rwd();
-                if (reference == null && title.rvq() == null) return;
+                string reference = title.GetLinkedSource();
+                if (reference == null && title.GetText() == null) return;
                 writer.WriteStartElement(FeatureFlags.atbh(442050), null);
                 // A linked title (rwd() non-null) writes the reference only. Otherwise rich text
                 // is built from the title through FormulaBlock.aopj.
@@ -2233,7 +2233,7 @@ namespace DesignerXml
                 else
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(442062), null);
-                    WriteBodyProperties(writer, title.rvi(), false, title.rvk());
+                    WriteBodyProperties(writer, title.GetVerticalAlignment(), false, title.GetRotationAngle());
                     writer.WriteElementString(FeatureFlags.atbh(442078), null);
                     blz.FormulaBlock block = blz.FormulaBlock.aopj(title, workbook);
                     WriteFormulaPart(writer, block);
@@ -2279,7 +2279,7 @@ namespace DesignerXml
             // escaping, just before the paragraph closes.
             if (block.aopi != null)
             {
-                object extra = block.aopi.aedj((AttributeKind)1);
+                object extra = block.aopi.GetValue((AttributeKind)1);
                 if (extra != null) writer.WriteRaw((string)extra);
             }
             writer.WriteEndElement();
@@ -2317,7 +2317,7 @@ namespace DesignerXml
             else
             {
                 writer.WriteStartElement(FeatureFlags.atbh(442162), null);
-                WriteBodyProperties(writer, label.sof(), false, label.soj());
+                WriteBodyProperties(writer, label.GetAnchor(), false, label.GetRotation());
                 writer.WriteElementString(FeatureFlags.atbh(442178), null);
                 blz.FormulaBlock block = blz.FormulaBlock.aopk(label, workbook);
                 WriteFormulaPart(writer, block);
@@ -2338,7 +2338,7 @@ namespace DesignerXml
             if (format == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(442202), null);
             LineStyle vertical = (LineStyle)9;
-            if (label != null) vertical = label.sof();
+            if (label != null) vertical = label.GetAnchor();
             WriteBodyProperties(writer, vertical, skipRotation, rotation);
             writer.WriteElementString(FeatureFlags.atbh(442218), null);
             writer.WriteStartElement(FeatureFlags.atbh(442242), null);
@@ -2347,12 +2347,12 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(442252), null);
                 if (label != null)
                 {
-                    if (label.sod() != (LineStyle)7)
+                    if (label.GetAlignment() != (LineStyle)7)
                     {
-                        string alignmentCode = EnumTextMapper.GetOperandKindCode(label.sod());
+                        string alignmentCode = EnumTextMapper.GetOperandKindCode(label.GetAlignment());
                         writer.WriteAttributeString(FeatureFlags.atbh(442266), alignmentCode);
                     }
-                    if (label.sor() == (AlignmentKind)2)
+                    if (label.GetReadingOrder() == (AlignmentKind)2)
                         writer.WriteAttributeString(FeatureFlags.atbh(442278), FeatureFlags.atbh(442288));
                 }
                 WriteRunProperties(writer, format, FeatureFlags.atbh(442294), workbook);
@@ -2468,7 +2468,7 @@ namespace DesignerXml
                 return;
             }
             // !(x <= 0) also lets NaN through for kwq(), but kwy() > 0 rejects NaN.
-            if (!useDefaultLayout && !(chart.rfy().kwq() <= 0d) && chart.rfy().kwy() > 0d)
+            if (!useDefaultLayout && !(chart.GetChartObject().kwq() <= 0d) && chart.GetChartObject().kwy() > 0d)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(442844), null);
                 writer.WriteStartElement(FeatureFlags.atbh(442864), null);
@@ -2484,8 +2484,8 @@ namespace DesignerXml
                 }
                 else
                 {
-                    WriteValueElement(writer, FeatureFlags.atbh(442978), EnumTextMapper.FormatDouble(element.rzl() / 4000d));
-                    WriteValueElement(writer, FeatureFlags.atbh(442984), EnumTextMapper.FormatDouble(element.rzn() / 4000d));
+                    WriteValueElement(writer, FeatureFlags.atbh(442978), EnumTextMapper.FormatDouble(element.GetXValue() / 4000d));
+                    WriteValueElement(writer, FeatureFlags.atbh(442984), EnumTextMapper.FormatDouble(element.GetYValue() / 4000d));
                 }
                 if (!skipSize)
                 {
@@ -2553,9 +2553,9 @@ namespace DesignerXml
         private string GetLabelNumberFormat(ConditionalRule label)
         {
             // A linked format (sql()) always gives a fixed code and ignores sqc().
-            if (label.sql()) return FeatureFlags.atbh(443092);
-            if (label.sqc() != null) return label.sqc();
-            return EnumTextMapper.FormatStatusCode(label.sqg());
+            if (label.IsNumberFormatLinked()) return FeatureFlags.atbh(443092);
+            if (label.GetNumberFormat() != null) return label.GetNumberFormat();
+            return EnumTextMapper.FormatStatusCode(label.GetFormatIndex());
         }
 
         private static int GetBaselineOffset(CellFormat format)

@@ -344,7 +344,7 @@ namespace Diagram
                             // A GDI+ Image loaded from a stream needs that stream open for as long
                             // as the image is used, so the stream is closed only after drawing.
                             MemoryStream stream = new MemoryStream();
-                            model.rjv(stream, ImageFormat.Emf);
+                            model.ConvertToInstanceOfExcelBmpApp(stream, ImageFormat.Emf);
                             Image image = Image.FromStream(stream);
                             // The source rectangle covers the whole image in pixels, so the full
                             // picture maps onto the child's GetBounds(), not its hit bounds.
@@ -1386,7 +1386,7 @@ namespace Diagram
                                 // Adds igx() to width and height without moving the origin, so the
                                 // padding lies only on the right and bottom. Example: (10, 20,
                                 // 100, 50) with igx() 4 becomes (10, 20, 104, 54).
-                                bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                                bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                                 break;
                             #endregion
 
@@ -1394,7 +1394,7 @@ namespace Diagram
                             case xm.ControlSize.SingleArrow:
                                 // An outline with igx() of 1 or less uses GetPaddedBounds; a
                                 // thicker one is measured like a connector.
-                                if (GetOutlineStyle().igx() <= 1f)
+                                if (GetOutlineStyle().GetWidth() <= 1f)
                                     bounds = Rendering2.ShapeRenderer.GetPaddedBounds(this);
                                 else
                                     bounds = Rendering2.ShapeRenderer.GetConnectorBounds(this);
@@ -1474,7 +1474,7 @@ namespace Diagram
                                 // Padded only on the right and bottom, with 25 more units of
                                 // width. Example: width 100 with igx() 2 gives 127. ImageBlueAlt
                                 // is not listed, so it takes the default padding.
-                                bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx() + 25f, GetBounds().Height + GetOutlineStyle().igx());
+                                bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth() + 25f, GetBounds().Height + GetOutlineStyle().GetWidth());
                                 break;
                             #endregion
 
@@ -1484,8 +1484,8 @@ namespace Diagram
                                 // then Inflate adds igx()/2 on each side. Example: (10, 20, 100,
                                 // 50) with igx() 4 gives (8, 18, 108, 58). Straight and every
                                 // unlisted style land here.
-                                this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                                this.hitBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                                this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                                this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                                 bounds = this.hitBounds;
                                 break;
                             #endregion
@@ -1495,8 +1495,8 @@ namespace Diagram
 
                     #region Group
                     case cmo.ShapeKind.Group:
-                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                        this.hitBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                        this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                         break;
                     #endregion
 
@@ -1508,8 +1508,8 @@ namespace Diagram
 
                     #region Polyline
                     case cmo.ShapeKind.Polyline:
-                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                        this.hitBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                        this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                         break;
                     #endregion
 
@@ -1521,7 +1521,7 @@ namespace Diagram
                     case cmo.ShapeKind.TextRectangle3D:
                     case cmo.ShapeKind.TextEllipse3D:
                         if (!GetOutlineStyle().method_0())
-                            this.hitBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                            this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                         break;
 
                     case cmo.ShapeKind.Star:
@@ -1533,7 +1533,7 @@ namespace Diagram
                         // Example: (10, 20, 100, 50) with igx() 2 and text gives (10, 20, 102,
                         // 52). Inflate turns that into (9.5, 19.5, 103, 53), then Y becomes 13.5
                         // and height 59, and the bottom stays at 72.5.
-                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                         this.hitBounds.Inflate(.5f, .5f);
                         this.hitBounds.Y -= accumulator / 2f;
                         this.hitBounds.Height += accumulator / 2f;
@@ -1545,7 +1545,7 @@ namespace Diagram
                         // Width and height grow by igx(), then by a fixed half unit on each side
                         // whatever igx() is. Example: (10, 20, 100, 50) with igx() 2 gives (9.5,
                         // 19.5, 103, 53).
-                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                        this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                         this.hitBounds.Inflate(.5f, .5f);
                         break;
 
@@ -1555,7 +1555,7 @@ namespace Diagram
                         // rounded kinds. Example: width 100 with igx() 3 gives 106, starting 3
                         // units further left.
                         if (!GetOutlineStyle().method_0())
-                            this.hitBounds.Inflate(GetOutlineStyle().igx(), GetOutlineStyle().igx());
+                            this.hitBounds.Inflate(GetOutlineStyle().GetWidth(), GetOutlineStyle().GetWidth());
                         break;
 
                     #region Empty case
@@ -1711,13 +1711,13 @@ namespace Diagram
                         case xm.ControlSize.TraceVertical:
                         case xm.ControlSize.CurrentHeading:
                         case xm.ControlSize.TraceHeading:
-                            bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                            bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                             break;
                         #endregion
 
                         #region Single Arrow
                         case xm.ControlSize.SingleArrow:
-                            if (GetOutlineStyle().igx() <= 1f)
+                            if (GetOutlineStyle().GetWidth() <= 1f)
                                 bounds = Rendering2.ShapeRenderer.GetPaddedBounds(this);
                             else
                                 bounds = Rendering2.ShapeRenderer.GetConnectorBounds(this);
@@ -1787,14 +1787,14 @@ namespace Diagram
 
                         #region Image Blue
                         case xm.ControlSize.ImageBlue:
-                            bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx() + 25f, GetBounds().Height + GetOutlineStyle().igx());
+                            bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth() + 25f, GetBounds().Height + GetOutlineStyle().GetWidth());
                             break;
                         #endregion
 
                         #region Default
                         default:
-                            this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                            this.renderBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                            this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                            this.renderBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                             bounds = this.renderBounds;
                             break;
                         #endregion
@@ -1811,7 +1811,7 @@ namespace Diagram
                     {
                         if (this.height <= 1f)
                         {
-                            if (GetOutlineStyle().igx() <= 1f)
+                            if (GetOutlineStyle().GetWidth() <= 1f)
                                 this.renderBounds = new RectangleF(bounds.X, bounds.Y - bounds.Height / 2f, bounds.Width, bounds.Height);
                             else
                                 this.renderBounds = bounds;
@@ -1821,7 +1821,7 @@ namespace Diagram
                         // only the X shift remains.
                         if (this.width <= 1f)
                         {
-                            if (GetOutlineStyle().igx() <= 1f)
+                            if (GetOutlineStyle().GetWidth() <= 1f)
                                 this.renderBounds = new RectangleF(bounds.X - bounds.Width / 2f, bounds.Y, bounds.Width, bounds.Height);
                             else
                                 this.renderBounds = bounds;
@@ -1832,8 +1832,8 @@ namespace Diagram
 
                 #region Group
                 case cmo.ShapeKind.Group:
-                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                    this.renderBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                    this.renderBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                     break;
                 #endregion
 
@@ -1845,8 +1845,8 @@ namespace Diagram
 
                 #region Polyline
                 case cmo.ShapeKind.Polyline:
-                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
-                    this.renderBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
+                    this.renderBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                     break;
                 #endregion
 
@@ -1855,14 +1855,14 @@ namespace Diagram
                 case cmo.ShapeKind.TextRectangle3D:
                 case cmo.ShapeKind.TextEllipse3D:
                     if (!GetOutlineStyle().method_0())
-                        this.renderBounds.Inflate(GetOutlineStyle().igx() / 2f, GetOutlineStyle().igx() / 2f);
+                        this.renderBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                     break;
 
                 case cmo.ShapeKind.Star:
                     float accumulator = 0f;
                     if (GetText() != null && GetText() != "") accumulator = 12f;
 
-                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                     this.renderBounds.Inflate(.5f, .5f);
                     this.renderBounds.Y -= accumulator / 2f;
                     this.renderBounds.Height += accumulator / 2f;
@@ -1871,14 +1871,14 @@ namespace Diagram
                 case cmo.ShapeKind.ThreeDimensional:
                 case cmo.ShapeKind.Callout:
                 case cmo.ShapeKind.Octagon:
-                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().igx(), GetBounds().Height + GetOutlineStyle().igx());
+                    this.renderBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                     this.renderBounds.Inflate(.5f, .5f);
                     break;
 
                 case cmo.ShapeKind.Picture:
                 case cmo.ShapeKind.EmbeddedPicture:
                     if (!GetOutlineStyle().method_0())
-                        this.renderBounds.Inflate(GetOutlineStyle().igx(), GetOutlineStyle().igx());
+                        this.renderBounds.Inflate(GetOutlineStyle().GetWidth(), GetOutlineStyle().GetWidth());
                     break;
 
                 #region Empty case

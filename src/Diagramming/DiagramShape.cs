@@ -811,7 +811,7 @@ namespace Diagramming
 							// chart is written to an in-memory EMF, loaded as an Image and drawn
 							// into the member's Bounds().
 							bpr.ChartModel2 model = child.Metafile;
-							model.rjv(stream, System.Drawing.Imaging.ImageFormat.Emf);
+							model.ConvertToInstanceOfExcelBmpApp(stream, System.Drawing.Imaging.ImageFormat.Emf);
 							System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
 							// The source starts one pixel before the image origin and is one pixel
 							// wider and taller, so a 200×100 image maps (-1,-1,201,101) onto the
@@ -893,7 +893,7 @@ namespace Diagramming
 					switch (SubKind()) {
 						case (xm.ControlSize)20: 
 						case (xm.ControlSize)32: 
-							if (this.Stroke ().jwl () <= 1f)
+							if (this.Stroke ().Width () <= 1f)
 								bounds = DiagramRenderer.ComputeLabelBounds (this);
 							else
 								bounds = DiagramRenderer.ComputeConnectorPoints (this);
@@ -1005,7 +1005,7 @@ namespace Diagramming
 								height++;
 							// Inflating by half of jwl() on each side grows the rectangle by jwl()
 							// in total: (10,10,100,40) with jwl() 2 becomes (9,9,102,42).
-							layoutBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+							layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 							bounds = layoutBounds;
 							break;
 						case (xm.ControlSize)106: 
@@ -1017,7 +1017,7 @@ namespace Diagramming
 							break;
 						default:
 							// Same half-jwl() growth as sub-kind 0, without the zero-size bump.
-							layoutBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+							layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 							bounds = layoutBounds;
 							break;
 					}
@@ -1027,8 +1027,8 @@ namespace Diagramming
 					// Groups grow twice by jwl(): first by adding it to width and height, then by
 					// inflating half of it on each side. With jwl() 2, (0,0,100,50) becomes
 					// (-1,-1,104,54).
-					layoutBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.jwl (), this.Bounds ().Height + this.stroke.jwl ());
-					layoutBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+					layoutBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.Width (), this.Bounds ().Height + this.stroke.Width ());
+					layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 					break;
 				case (caw.ShapeType)1: 
 					layoutBounds = DiagramRenderer.ComputeConnectorPoints (this);
@@ -1041,7 +1041,7 @@ namespace Diagramming
 					// Stroke padding is skipped when Stroke().method_0() is true; otherwise half
 					// of jwl() is added on each side.
 					if (!this.Stroke ().method_0 ())
-						layoutBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+						layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 					break;
 				case (caw.ShapeType)19: 
 					float captionHeight = 0f;
@@ -1068,7 +1068,7 @@ namespace Diagramming
 					// A full jwl() per side, twice the padding of kinds 2, 3, 6, 11 and 12: jwl()
 					// 2 adds 4 to width and height.
 					if (!this.Stroke ().method_0 ())
-						layoutBounds.Inflate(stroke.jwl (), stroke.jwl ());
+						layoutBounds.Inflate(stroke.Width (), stroke.Width ());
 					break;
 				case (caw.ShapeType)4: 
 					break;
@@ -1184,7 +1184,7 @@ namespace Diagramming
 						switch (SubKind ()) {
 							case (xm.ControlSize)20: 
 							case (xm.ControlSize)32: 
-								if (this.Stroke ().jwl () <= 1f)
+								if (this.Stroke ().Width () <= 1f)
 									bounds = DiagramRenderer.ComputeLabelBounds (this);
 								else
 									bounds = DiagramRenderer.ComputeConnectorPoints (this);
@@ -1241,7 +1241,7 @@ namespace Diagramming
 									width++;
 								if (this.Height () == 0f)
 									height++;
-								drawBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+								drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 								bounds = drawBounds;
 								break;
 							case (xm.ControlSize)106: 
@@ -1252,7 +1252,7 @@ namespace Diagramming
 								bounds = DiagramRenderer.ComputeTopBounds (this);
 								break;
 							default:
-								drawBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+								drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 								bounds = drawBounds;
 								break;
 						}
@@ -1264,7 +1264,7 @@ namespace Diagramming
 						// apply only the horizontal shift is kept.
 						if (SubKind () == (xm.ControlSize)20 || SubKind () == (xm.ControlSize)32) {
 							if (height <= 1f) {
-								if (stroke.jwl () <= 1f) {
+								if (stroke.Width () <= 1f) {
 									RectangleF shifted = new RectangleF(bounds.X, bounds.Y - bounds.Height/2, bounds.Width, bounds.Height);
 									drawBounds = shifted;
 								} else {
@@ -1272,7 +1272,7 @@ namespace Diagramming
 								}
 							}
 							if (width <= 1f) {
-								if (stroke.jwl () <= 1f) {
+								if (stroke.Width () <= 1f) {
 									RectangleF shifted = new RectangleF(bounds.X - bounds.Width/2, bounds.Y, bounds.Width, bounds.Height);
 									drawBounds = shifted;
 								} else {
@@ -1283,8 +1283,8 @@ namespace Diagramming
 						break;
 					case (caw.ShapeType)0: 
 						// Same doubled jwl() growth as the group layout rectangle.
-						drawBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.jwl (), this.Bounds ().Height + this.stroke.jwl ());
-						drawBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+						drawBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.Width (), this.Bounds ().Height + this.stroke.Width ());
+						drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 						break;
 					case (caw.ShapeType)1: 
 						drawBounds = DiagramRenderer.ComputeConnectorPoints (this);
@@ -1295,7 +1295,7 @@ namespace Diagramming
 					case (caw.ShapeType)11: 
 					case (caw.ShapeType)12: 
 						if (!this.Stroke ().method_0 ())
-							drawBounds.Inflate(stroke.jwl () / 2f, stroke.jwl () / 2f);
+							drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 						break;
 					case (caw.ShapeType)19: 
 						float captionHeight = 0f;
@@ -1313,7 +1313,7 @@ namespace Diagramming
 					case (caw.ShapeType)8: 
 					case (caw.ShapeType)24: 
 						if (!this.Stroke ().method_0 ())
-							drawBounds.Inflate(stroke.jwl (), stroke.jwl ());
+							drawBounds.Inflate(stroke.Width (), stroke.Width ());
 						break;
 					case (caw.ShapeType)4: 
 						break;

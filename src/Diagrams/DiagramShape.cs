@@ -13,7 +13,7 @@ namespace Diagrams
 
 		internal void CopyFrom(DiagramShape tr, Display2.DisplayState rt)
 		{
-			kut(tr, rt);
+			CopyBaseFrom(tr, rt);
 		}
 	}
 }

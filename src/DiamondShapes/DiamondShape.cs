@@ -62,7 +62,7 @@ namespace DiamondShapes
                 {
                     // The box shrinks by half the stroke width on each side, so a width of 4
                     // removes 2 per side and 4 in total.
-                    float m_width = this.Format.Stroke().jwl();
+                    float m_width = this.Format.Stroke().Width();
                     tempRect.Inflate(-m_width / 2, -m_width / 2);
                 }
 

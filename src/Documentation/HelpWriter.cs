@@ -65,7 +65,7 @@ namespace Documentation
         // ids.
         if (line == BlankLine)
         {
-          writer.nln();
+          writer.WriteNewLine();
         }
         else if (line == EmptyTextLine)
         {

@@ -277,7 +277,7 @@ namespace DrawingExport
 								// One-based number built from the context's sheet index plus the
 								// object's own offset. For example, sheet index 2 and offset 3
 								// give 6.
-								int num = context.arar.SheetIndex() + current.aqxg.kto() + 1;
+								int num = context.arar.SheetIndex() + current.aqxg.GetOffset() + 1;
 								this.writer.WriteAttributeString(FeatureFlags.atbh(635616), FeatureFlags.atbh(635630), null, FeatureFlags.atbh(635642) + num);
 								this.writer.WriteAttributeString(FeatureFlags.atbh(635648), FeatureFlags.atbh(635662), null, FeatureFlags.atbh(635678));
 								this.WriteSpanObject(current);
@@ -311,24 +311,24 @@ namespace DrawingExport
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635782), FeatureFlags.atbh(635794), null, ValueConverter.FormatDifKindShort(text.GetVerticalAlign()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635844), FeatureFlags.atbh(635856), null, ValueConverter.FormatDifKindLong(text.GetHorizontalAlign()));
 					}
-					CellValue cellValue = drawingObject.kud();
+					CellValue cellValue = drawingObject.GetFill();
 					if (cellValue.sbq() != null)
 					{
-						FillKind kind = cellValue.sao();
+						FillKind kind = cellValue.GetFillKind();
 						if (kind == FillKind.Reference)
 						{
 							this.writer.WriteAttributeString(FeatureFlags.atbh(635910), FeatureFlags.atbh(635922), null, FeatureFlags.atbh(635934));
 						}
 						// Same one-based numbering as in WriteExportContext, taken from the
 						// object's own sheet.
-						int num = drawingObject.method_26().SheetIndex() + drawingObject.kto() + 1;
+						int num = drawingObject.method_26().SheetIndex() + drawingObject.GetOffset() + 1;
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635950), FeatureFlags.atbh(635962), null, FeatureFlags.atbh(635996) + num);
 						if (!drawingObject.ksy)
 						{
 							this.writer.WriteAttributeString(FeatureFlags.atbh(636002), FeatureFlags.atbh(636016), null, FeatureFlags.atbh(636032));
 						}
 					}
-					ObjectFormat format = drawingObject.ktz();
+					ObjectFormat format = drawingObject.GetLineFormat();
 					if (format.GetVisible())
 					{
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636050), FeatureFlags.atbh(636062), null, FeatureFlags.atbh(636078));
@@ -337,7 +337,7 @@ namespace DrawingExport
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636130), FeatureFlags.atbh(636140), null, ValueConverter.ColorToHexFormatted(format.GetFillColor()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636168), FeatureFlags.atbh(636178), null, ValueConverter.FormatPercentage(format.ReadOpacity()));
 					}
-					FontFormat font = drawingObject.kue();
+					FontFormat font = drawingObject.GetFontFormat();
 					// The four size and position attributes and their two fixed attributes are
 					// written only when IsItalic() returns false.
 					if (!font.IsItalic())

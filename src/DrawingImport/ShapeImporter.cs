@@ -754,7 +754,7 @@ namespace DrawingImport
 								else
 								{
 									format.SetFillColor(Color.FromArgb(color.ToRgb(this.workbook)));
-									object obj = bag.aecn(ckt.ExtensionKey.Alpha);
+									object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
 									if (obj != null)
 									{
 										// Alpha is in thousandths of a percent: 50000 becomes an
@@ -1354,7 +1354,7 @@ namespace DrawingImport
 						clr.PropertyBag bag = new clr.PropertyBag();
 						pair.FirstBound = new cgx.BoundsData(this.workbook);
 						pair.FirstBound.Color = ahi.ColorReader.ReadColor(xmlTextReader, bag);
-						object obj = bag.aecn(ckt.ExtensionKey.Alpha);
+						object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
 						if (obj != null)
 						{
 							pair.FirstAlpha = (int)obj;
@@ -1366,7 +1366,7 @@ namespace DrawingImport
 						clr.PropertyBag bag2 = new clr.PropertyBag();
 						pair.SecondBound = new cgx.BoundsData(this.workbook);
 						pair.SecondBound.Color = ahi.ColorReader.ReadColor(xmlTextReader2, bag2);
-						object obj2 = bag2.aecn(ckt.ExtensionKey.Alpha);
+						object obj2 = bag2.GetValue(ckt.ExtensionKey.Alpha);
 						if (obj2 != null)
 						{
 							pair.SecondAlpha = (int)obj2;
@@ -1553,7 +1553,7 @@ namespace DrawingImport
 						clr.PropertyBag bag = new clr.PropertyBag();
 						Fills.ColorChoice color = ahi.ColorReader.ReadColor(reader, bag);
 						format.SetFillColor(Color.FromArgb(color.ToRgb(this.workbook)));
-						object obj = bag.aecn(ckt.ExtensionKey.Alpha);
+						object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
 						if (obj != null)
 						{
 							format.WriteOpacity((int)obj / 100000.0);
@@ -1767,7 +1767,7 @@ namespace DrawingImport
 							Fills.ColorChoice color = ahi.ColorReader.ReadColor(this.CreateReader(xmlElement), bag);
 							cellFill.SetFillKind(cox.FillKind.Solid);
 							cellFill.GetSolidFill().SetColor(Color.FromArgb(color.ToRgb(this.workbook)));
-							object obj = bag.aecn(ckt.ExtensionKey.Alpha);
+							object obj = bag.GetValue(ckt.ExtensionKey.Alpha);
 							if (obj != null)
 							{
 								// Alpha is passed through unscaled here, while the outline and

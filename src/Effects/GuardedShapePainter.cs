@@ -38,7 +38,7 @@ namespace Effects
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                 // When jwl() is at most 1 the outline starts at the layout bounds' origin;
                 // otherwise it starts at Left()/Top().
-                if (shape.Stroke().jwl() <= 1f)
+                if (shape.Stroke().Width() <= 1f)
                 {
                     context.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                 }
@@ -64,7 +64,7 @@ namespace Effects
             if (!this.Format.Stroke().method_0())
             {
                 // Half the stroke width lies inside the edge, so width 4 trims 2 from each side.
-                bounds.Inflate(-((float)(this.Format.Stroke().jwl() / 2f)), -((float)(this.Format.Stroke().jwl() / 2f)));
+                bounds.Inflate(-((float)(this.Format.Stroke().Width() / 2f)), -((float)(this.Format.Stroke().Width() / 2f)));
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(this.Format.Font());
             switch (this.Format.StartArrow())

@@ -101,7 +101,7 @@ namespace Evaluation2
 
         private bool Is1904()
         {
-            return this.Book().GetWorkbook().GetSettings().qqa();
+            return this.Book().GetWorkbook().GetSettings().Is1904DateSystem();
         }
 
         // ---- style ----
@@ -132,10 +132,10 @@ namespace Evaluation2
                 return run.Channel();
             }
             pk.ColumnCollection columns = this.sheet.GetCellStore();
-            int index = columns.qva(this.column);
+            int index = columns.IndexOf(this.column);
             if (index != -1)
             {
-                buu.CellFormatBuilder format = columns.quw(index);
+                buu.CellFormatBuilder format = columns.GetAt(index);
                 return format.method_10() ? format.method_5() : 15;
             }
             return columns.qur(this.column);

@@ -173,7 +173,7 @@ namespace Export {
             private ItemList GetItems()
             {
                 if (Chart != null)
-                    return Chart.rgv();
+                    return Chart.PeekItems();
                 return Package.akes.LinksOrNull();
             }
 
@@ -191,7 +191,7 @@ namespace Export {
                         if (item.ksr == null || item.ksr.aokb == null)
                         {
 
-                            if (item.kvo() == ItemKind.ImageActivity)
+                            if (item.GetKind() == ItemKind.ImageActivity)
                             {
                                 PictureElement picture = (PictureElement)item;
                                 if (picture.method_65() != null && picture.method_65().Length > 0)
@@ -235,22 +235,22 @@ namespace Export {
                                         }
                                     }
                                 }
-                                RegisterHyperlink(picture.kus());
+                                RegisterHyperlink(picture.GetHyperlink());
                             }
-                            else if (item.kvo() == ItemKind.PlanBarActivity)
+                            else if (item.GetKind() == ItemKind.PlanBarActivity)
                             {
-                                bpr.ChartModel2 chart = ((ChartSeries)item).rdt();
+                                bpr.ChartModel2 chart = ((ChartSeries)item).GetChart();
                                 RegisterChart(chart);
                             }
-                            if (item.kus() != null)
-                                RegisterHyperlink(item.kus());
+                            if (item.GetHyperlink() != null)
+                                RegisterHyperlink(item.GetHyperlink());
                             if (!item.method_33())
-                                if (EnumTextMapper.ShouldRetry(item) || item.kvo() == ItemKind.ImageActivity ||
-                                item.kvo() == ItemKind.PlanBarActivity ||
-                                item.kvo() == ItemKind.LevelOfEffort || item.kvo() == ItemKind.WBS ||
-                                 item.kvo() == ItemKind.Task ||
-                                item.kvo() == ItemKind.StartMileStone ||
-                                 item.kvo() == ItemKind.FinishMileStone)
+                                if (EnumTextMapper.ShouldRetry(item) || item.GetKind() == ItemKind.ImageActivity ||
+                                item.GetKind() == ItemKind.PlanBarActivity ||
+                                item.GetKind() == ItemKind.LevelOfEffort || item.GetKind() == ItemKind.WBS ||
+                                 item.GetKind() == ItemKind.Task ||
+                                item.GetKind() == ItemKind.StartMileStone ||
+                                 item.GetKind() == ItemKind.FinishMileStone)
                                 {
                                     collected[i++] = item;
                                     UpdateNextIndex(item);

@@ -87,7 +87,7 @@ namespace Export10
         this.WriteItems();
         this.WriteSource();
         this.WriteProperties();
-        this.output.rdq();
+        this.output.Finish();
       }
 
       /// <summary>
@@ -139,7 +139,7 @@ namespace Export10
         sourceStream.Read(buffer, 0, length);
         sourceStream.Close();
         string path = Config2.FeatureFlags.atbh(0x60002);
-        ld.ArchiveEntry entry = this.output.rdm(path);
+        ld.ArchiveEntry entry = this.output.PutNextEntry(path);
         entry.method_5(DateTime.Now);
         this.output.Write(buffer, 0, buffer.Length);
         this.output.Flush();
@@ -194,9 +194,9 @@ namespace Export10
         while (enumerator.MoveNext())
         {
           ld.ArchiveEntry current = (ld.ArchiveEntry) enumerator.Current;
-          if (current.obz().StartsWith(str) && !this.workbook.kdy.ContainsFile(Path.GetFileName(current.obz())))
+          if (current.GetName().StartsWith(str) && !this.workbook.kdy.ContainsFile(Path.GetFileName(current.GetName())))
           {
-            this.CopyArchiveEntry(current, current.obz());
+            this.CopyArchiveEntry(current, current.GetName());
           }
         }
       }
@@ -262,7 +262,7 @@ namespace Export10
         int num = 0;
         for (int i = 0; i < niData.Count; i++)
         {
-          Links2.LinkTarget item = niData.tzc(i);
+          Links2.LinkTarget item = niData.GetLink(i);
           string num3 = item.ScriptPath;
           if (((num3 != null) && (num3.Trim().Length != 0)) && (((item.Kind == bvo.NameScope.const_3) || (item.Kind == bvo.NameScope.undefined)) || (item.Kind == bvo.NameScope.const_4)))
           {
@@ -299,7 +299,7 @@ namespace Export10
       private void WriteStringTable()
       {
         zd.StringTableWriter tableWriter = new zd.StringTableWriter(this.siteBuilder);
-        tableWriter.aldg(this.output);
+        tableWriter.WriteTo(this.output);
       }
 
       /// <summary>
@@ -344,7 +344,7 @@ namespace Export10
       private void WriteImage(ImageCache.CachedImage image)
       {
         string str = Config2.FeatureFlags.atbh(0x604D6) + image.MimeType;
-        ld.ArchiveEntry entry = this.output.rdm(str);
+        ld.ArchiveEntry entry = this.output.PutNextEntry(str);
         entry.method_5(DateTime.Now);
         this.output.Write(image.Data, 0, image.Data.Length);
         this.output.Flush();
@@ -631,7 +631,7 @@ namespace Export10
       {
         string path = Config2.FeatureFlags.atbh(0x60992);
         System.Xml.XmlTextWriter xmlWriter = CreateXmlWriter(path, this.output);
-        dq.ListXmlWriter.aldb(this.siteBuilder, xmlWriter);
+        dq.ListXmlWriter.WriteManifest(this.siteBuilder, xmlWriter);
         xmlWriter.Flush();
       }
 
@@ -668,16 +668,16 @@ namespace Export10
         while (enumerator.MoveNext())
         {
           ld.ArchiveEntry current = (ld.ArchiveEntry) enumerator.Current;
-          if ((!byPrefix && (current.obz() != name)) || (byPrefix && !current.obz().StartsWith(name)))
+          if ((!byPrefix && (current.GetName() != name)) || (byPrefix && !current.GetName().StartsWith(name)))
           {
             continue;
           }
           // In prefix mode saveAs is replaced for each entry, so the value passed in is not used.
           if (byPrefix)
           {
-            saveAs = current.obz();
+            saveAs = current.GetName();
           }
-          ld.ArchiveEntry entry = this.output.rdm(saveAs);
+          ld.ArchiveEntry entry = this.output.PutNextEntry(saveAs);
           entry.method_5(DateTime.Now);
           byte[] buffer = new byte[0x400];
           int count = 0;
@@ -694,7 +694,7 @@ namespace Export10
 
       private void CopyArchiveEntry(ld.ArchiveEntry source, string saveAs)
       {
-        ld.ArchiveEntry entry = this.output.rdm(saveAs);
+        ld.ArchiveEntry entry = this.output.PutNextEntry(saveAs);
         entry.method_5(DateTime.Now);
         byte[] buffer = new byte[0x400];
         int count = 0;
@@ -740,7 +740,7 @@ namespace Export10
       /// </summary>
       private static System.Xml.XmlTextWriter CreateXmlWriter(string name, kq.WriteOptions options)
       {
-        ld.ArchiveEntry entry = options.rdm(name);
+        ld.ArchiveEntry entry = options.PutNextEntry(name);
         entry.method_5(DateTime.Now);
         System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(options, Encoding.UTF8);
         writer.Formatting = System.Xml.Formatting.Indented;
@@ -766,7 +766,7 @@ namespace Export10
       /// </summary>
       internal static void WriteMemoryStream(string name, MemoryStream stream, kq.WriteOptions options)
       {
-        ld.ArchiveEntry entry = options.rdm(name);
+        ld.ArchiveEntry entry = options.PutNextEntry(name);
         entry.method_5(DateTime.Now);
         stream.Position = 0L;
         byte[] buffer = new byte[0x400];

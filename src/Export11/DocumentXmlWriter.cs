@@ -107,7 +107,7 @@ namespace Export11
         
 			if (_entity.kdy != null) 
 			{
-				object masterpage = _entity.kdy.mho.aedj(AttributeKind.RootAttributes);
+				object masterpage = _entity.kdy.mho.GetValue(AttributeKind.RootAttributes);
           
 				if (masterpage != null) 
 				{
@@ -125,7 +125,7 @@ namespace Export11
 			if (_entity.kdy == null)
 				return;
 
-			object pattern = _entity.kdy.mho.aedj(AttributeKind.RawXml);
+			object pattern = _entity.kdy.mho.GetValue(AttributeKind.RawXml);
       
 			if (pattern != null)
 				xmlWriter.WriteRaw((string) pattern);
@@ -158,7 +158,7 @@ namespace Export11
 
 				for (i=0; i < colors; i++)
 				{
-					Group modifier = colormods.ubz(i);
+					Group modifier = colormods.GetGroup(i);
 					WriteColorModifier(modifier, xmlWriter);
 				}
 
@@ -770,7 +770,7 @@ namespace Export11
 
 			for (int i=0; i < tagList.Count; i++)
 			{
-				CellStyle tagAttr = tagList.uch(i);
+				CellStyle tagAttr = tagList.GetStyle(i);
 				WriteCell(xmlWriter, tagAttr, null);
 			}
 

@@ -88,14 +88,14 @@ namespace Export14
                 {
                     for (int i = 0; i < this.dest.EnsureLinks().Count; i++)
                     {
-                        bwf.DrawingObject py = this.dest.EnsureLinks().vel(i);
-                        if (py.kvx() > maxCol)
+                        bwf.DrawingObject py = this.dest.EnsureLinks().GetAt(i);
+                        if (py.GetFromColumn() > maxCol)
                         {
-                            this.maxCol = py.kvx();
+                            this.maxCol = py.GetFromColumn();
                         }
-                        if (py.kvt() > maxRow)
+                        if (py.GetFromRow() > maxRow)
                         {
-                            this.maxRow = py.kvt();
+                            this.maxRow = py.GetFromRow();
                         }
                     }
                 }
@@ -106,9 +106,9 @@ namespace Export14
             // ascending order. The same holds for the row runs below.
             if (this.drxView.GetCellStore().Count > 0)
             {
-                buu.CellFormatBuilder p2 = this.drxView.GetCellStore().quw(this.drxView.GetCellStore().Count - 1);
-                if (p2.qvm() > this.lastCol)
-                    this.lastCol = p2.qvm();
+                buu.CellFormatBuilder p2 = this.drxView.GetCellStore().GetAt(this.drxView.GetCellStore().Count - 1);
+                if (p2.Index() > this.lastCol)
+                    this.lastCol = p2.Index();
             }
 
             this.lastRow = this.maxRow;
@@ -192,15 +192,15 @@ namespace Export14
 
             for (int j = 0; j < rowsList.Count; j++)
             {
-                buu.CellFormatBuilder rle = rowsList.quw(j);
+                buu.CellFormatBuilder rle = rowsList.GetAt(j);
                 // A difference above one means some columns have no entry. Groups are closed first
                 // because empty columns are never inside a group. For example, last = 2 and an
                 // entry at 5 write columns 3..4 as empty.
-                if ((rle.qvm() - last) > 1)
+                if ((rle.Index() - last) > 1)
                 {
                     closeColumns();
                     // the empty columns before this one
-                    WriteEmptyRows(last + 1, rle.qvm() - 1);
+                    WriteEmptyRows(last + 1, rle.Index() - 1);
                 }
                 rle.method_5();
 
@@ -212,8 +212,8 @@ namespace Export14
                 // make a run of 3. Entry 8 breaks it because 8 - 4 != 3.
                 for (; endrow < rowsList.Count; endrow++)
                 {
-                    buu.CellFormatBuilder rle2 = rowsList.quw(endrow);
-                    if (((rle2.qvm() - rle.qvm()) != (endrow - j)) || !rle.qvv(rle2))
+                    buu.CellFormatBuilder rle2 = rowsList.GetAt(endrow);
+                    if (((rle2.Index() - rle.Index()) != (endrow - j)) || !rle.HasSameFormat(rle2))
                     {
                         break;
                     }
@@ -222,7 +222,7 @@ namespace Export14
                 WriteRowRun(j, rle, endrow - j);
                 // last becomes the final column of the run: for a start of 4 with 3 entries, 4 + 3
                 // - 1 = 6.
-                last = rle.qvm() + endrow - j - 1;
+                last = rle.Index() + endrow - j - 1;
                 // The loop's j++ then lands on the first entry that was not merged into the run.
                 j = endrow - 1;
             } // For j
@@ -360,7 +360,7 @@ namespace Export14
                 }
                 else
                 {
-                    iSR = this.drxView.GetCellStore().qva(j);
+                    iSR = this.drxView.GetCellStore().IndexOf(j);
                     // A column without an entry leaves the style at -1 and counts as found.
                     // Otherwise the style is taken from that column entry below.
                     pageFound = iSR == -1;
@@ -369,7 +369,7 @@ namespace Export14
 
             if (!pageFound)
             {
-                buu.CellFormatBuilder rle = this.drxView.GetCellStore().quw(iSR);
+                buu.CellFormatBuilder rle = this.drxView.GetCellStore().GetAt(iSR);
                 iPage = rle.method_5();
             }
 
@@ -468,10 +468,10 @@ namespace Export14
                     info.aqwz = rowInfo.Channel();
                 else
                 {
-                    int styleIndex = this.drxView.GetCellStore().qva(col);
+                    int styleIndex = this.drxView.GetCellStore().IndexOf(col);
                     if (styleIndex != -1)
                     {
-                        buu.CellFormatBuilder rle = this.drxView.GetCellStore().quw(styleIndex);
+                        buu.CellFormatBuilder rle = this.drxView.GetCellStore().GetAt(styleIndex);
                         info.aqwz = rle.method_5();
                     }
                 }
@@ -665,10 +665,10 @@ namespace Export14
                         this.writer.WriteAttributeString(FeatureFlags.atbh(644722), FeatureFlags.atbh(644736), null, FeatureFlags.atbh(644760));
                     else
                     {
-                        int colIndex = this.drxView.GetCellStore().qva(col);
+                        int colIndex = this.drxView.GetCellStore().IndexOf(col);
                         if (colIndex != -1)
                         {
-                            int colStyle = this.drxView.GetCellStore().quw(colIndex).method_5();
+                            int colStyle = this.drxView.GetCellStore().GetAt(colIndex).method_5();
                             if (colStyle != -1 && colStyle != 15)
                                 this.writer.WriteAttributeString(FeatureFlags.atbh(644772), FeatureFlags.atbh(644786), null, FeatureFlags.atbh(644810));
                         }
@@ -920,8 +920,8 @@ namespace Export14
             {
                 // Equal neighbours were merged into one run, so entry thisRow - 1 is the last
                 // entry of the previous run.
-                buu.CellFormatBuilder prev = this.exportVars.arar.SheetData().GetCellStore().quw(thisRow - 1);
-                if ((prev.qvm() + 1) == currentRow.qvm())
+                buu.CellFormatBuilder prev = this.exportVars.arar.SheetData().GetCellStore().GetAt(thisRow - 1);
+                if ((prev.Index() + 1) == currentRow.Index())
                 {
                     if (prev.method_3() > currentRow.method_3())
                     {
@@ -958,7 +958,7 @@ namespace Export14
             // the columns in this run, and act accordingly
             if (this.firstRepeatCol != -1)
             {
-                int i = currentRow.qvm();
+                int i = currentRow.Index();
                 // ClampRange gives null when there is no overlap, otherwise the first and last
                 // overlapping column. The run is split so the repeated columns sit alone inside
                 // their wrapper. For example, a run of 6 columns from 4 with repeats 6..7 writes 2
@@ -993,7 +993,7 @@ namespace Export14
 
             this.writer.WriteStartElement(FeatureFlags.atbh(646640));
 
-            string name = this.exportVars.ResolveRowName(rl.qvm());
+            string name = this.exportVars.ResolveRowName(rl.Index());
             this.writer.WriteAttributeString(FeatureFlags.atbh(646680), FeatureFlags.atbh(646694), null, name);
 
             if (fullRows != 1)
@@ -1003,7 +1003,7 @@ namespace Export14
 
             this.writer.WriteAttributeString(FeatureFlags.atbh(646782), FeatureFlags.atbh(646796), null, FeatureFlags.atbh(646846) + ValueConverter.FormatInt(i));
 
-            if (rl.qvr())
+            if (rl.IsHidden())
                 this.writer.WriteAttributeString(FeatureFlags.atbh(646854), FeatureFlags.atbh(646868), null, FeatureFlags.atbh(646892));
 
 
@@ -1127,7 +1127,7 @@ namespace Export14
             foreach (mp.CellSpan span in info.aqwt)
             {
                 bwf.DrawingObject obj = span.aqxg;
-                switch (obj.kvo())
+                switch (obj.GetKind())
                 {
                     case bwq.ItemKind.Chart:
                         writeChart((br.ChartSeries)(object)obj, FeatureFlags.atbh(647306));
@@ -1138,7 +1138,7 @@ namespace Export14
                         writeShape(span, FeatureFlags.atbh(647320));
                         break;
                     default:
-                        writeShape(span, Parsing.EnumParsers.GetSizeModeName(span.aqxg.kvp()));
+                        writeShape(span, Parsing.EnumParsers.GetSizeModeName(span.aqxg.GetShapeType()));
                         break;
                 }
             }
@@ -1153,9 +1153,9 @@ namespace Export14
             {
                 this.writer.WriteStartElement(FeatureFlags.atbh(647334) + kind);
                 // id is the sheet index plus kto(). The attribute holds id + 1.
-                int id = this.dest.SheetIndex() + chart.kto();
+                int id = this.dest.SheetIndex() + chart.GetOffset();
                 int next = id + 1;
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.method_26().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.kwc(), chart.kwg()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.method_26().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.GetToRow(), chart.GetToColumn()));
                 double left = chart.kxg();
                 double top = chart.kxm();
                 chart.kwk();
@@ -1164,7 +1164,7 @@ namespace Export14
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647428), FeatureFlags.atbh(647438), null, ValueConverter.FormatRoundedTwoDecimals(top) + FeatureFlags.atbh(647444));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647452), FeatureFlags.atbh(647462), null, ValueConverter.FormatRoundedTwoDecimals(chart.kws()) + FeatureFlags.atbh(647476));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647484), FeatureFlags.atbh(647494), null, ValueConverter.FormatRoundedTwoDecimals(chart.kxa()) + FeatureFlags.atbh(647510));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647518), FeatureFlags.atbh(647530), null, ValueConverter.FormatInt(chart.ktm()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647518), FeatureFlags.atbh(647530), null, ValueConverter.FormatInt(chart.GetZIndex()));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647548), FeatureFlags.atbh(647560), null, chart.ktt());
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647572), FeatureFlags.atbh(647584), null, FeatureFlags.atbh(647608) + ValueConverter.FormatInt(next));
                 // Only this kind gets a data source and a target range.
@@ -1186,7 +1186,7 @@ namespace Export14
                 return;
 
             this.writer.WriteStartElement(FeatureFlags.atbh(647630));
-            this.writer.WriteAttributeString(FeatureFlags.atbh(647656), FeatureFlags.atbh(647668), null, formatRangeList(chart.rdt().rhd()));
+            this.writer.WriteAttributeString(FeatureFlags.atbh(647656), FeatureFlags.atbh(647668), null, formatRangeList(chart.GetChart().GetSeriesCollection()));
             this.writer.WriteAttributeString(FeatureFlags.atbh(647724), FeatureFlags.atbh(647738), null, FeatureFlags.atbh(647750) + ValueConverter.FormatPositionPair(chart));
             this.writer.WriteAttributeString(FeatureFlags.atbh(647772), FeatureFlags.atbh(647786), null, FeatureFlags.atbh(647798));
             this.writer.WriteAttributeString(FeatureFlags.atbh(647814), FeatureFlags.atbh(647828), null, FeatureFlags.atbh(647840));
@@ -1215,13 +1215,13 @@ namespace Export14
             {
                 bwf.DrawingObject obj = span.aqxg;
                 this.writer.WriteStartElement(FeatureFlags.atbh(648100) + kind);
-                int id = this.dest.SheetIndex() + obj.kto();
+                int id = this.dest.SheetIndex() + obj.GetOffset();
                 int next = id + 1;
                 // Both numbers are written: id + 1 first, then id itself.
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648114), FeatureFlags.atbh(648126), null, FeatureFlags.atbh(648150) + ValueConverter.FormatInt(next));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648156), FeatureFlags.atbh(648168), null, FeatureFlags.atbh(648176) + ValueConverter.FormatInt(id));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648184), FeatureFlags.atbh(648196), null, ValueConverter.FormatInt(obj.ktm()));
-                if (obj.kvo() == bwq.ItemKind.TextBox)
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648184), FeatureFlags.atbh(648196), null, ValueConverter.FormatInt(obj.GetZIndex()));
+                if (obj.GetKind() == bwq.ItemKind.TextBox)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(648214), FeatureFlags.atbh(648228), null, FeatureFlags.atbh(648256));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648368), FeatureFlags.atbh(648380), null, obj.ktt());
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().method_75(), (int)span.aqxh));
@@ -1232,7 +1232,7 @@ namespace Export14
                 // with isPicture false.
                 if (kind == FeatureFlags.atbh(648474))
                 {
-                    switch (obj.kvo())
+                    switch (obj.GetKind())
                     {
                         case bwq.ItemKind.Media:
                             writeMedia(obj);
@@ -1418,10 +1418,10 @@ namespace Export14
                 string empty = "";
                 this.writer.WriteStartElement(FeatureFlags.atbh(649330));
                 Zones.ZoneHandler shape = note.Shape();
-                yg.Direction saved = shape.kvr();
+                yg.Direction saved = shape.GetEditMode();
                 // The direction is set to None while the position is written, and restored after
                 // the text.
-                shape.kvs(yg.Direction.None);
+                shape.SetPlacement(yg.Direction.None);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetBottom()));
@@ -1429,7 +1429,7 @@ namespace Export14
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetScaleX()));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achr()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
-                shape.kvs(saved);
+                shape.SetPlacement(saved);
                 this.writer.WriteEndElement();
             }
         }

@@ -36,7 +36,7 @@ namespace Export3
 				// 2.
 				for (int i = 0; i < list.Count; i++)
 				{
-					Imaging.PictureElement picture = (Imaging.PictureElement)list.vel(i);
+					Imaging.PictureElement picture = (Imaging.PictureElement)list.GetAt(i);
 					this.WriteShape(writer, picture);
 				}
 				writer.WriteEndElement();
@@ -152,21 +152,21 @@ namespace Export3
 				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433168), null, relationId);
 				// Each crop side is written only when it is positive; a zero or negative value
 				// leaves the attribute out. Values are scaled by 65536, so 0.25 becomes 16384.
-				if (picture.kuf().adcl() > 0.0)
+				if (picture.GetAdjustmentHost().adcl() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433186), Converters2.EnumTextMapper.FormatDouble(picture.kuf().adcl() * 65536.0) + Config2.FeatureFlags.atbh(433204));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433186), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcl() * 65536.0) + Config2.FeatureFlags.atbh(433204));
 				}
-				if (picture.kuf().adcn() > 0.0)
+				if (picture.GetAdjustmentHost().adcn() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433210), Converters2.EnumTextMapper.FormatDouble(picture.kuf().adcn() * 65536.0) + Config2.FeatureFlags.atbh(433234));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433210), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcn() * 65536.0) + Config2.FeatureFlags.atbh(433234));
 				}
-				if (picture.kuf().adcp() > 0.0)
+				if (picture.GetAdjustmentHost().adcp() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433240), Converters2.EnumTextMapper.FormatDouble(picture.kuf().adcp() * 65536.0) + Config2.FeatureFlags.atbh(433260));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433240), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcp() * 65536.0) + Config2.FeatureFlags.atbh(433260));
 				}
-				if (picture.kuf().adcr() > 0.0)
+				if (picture.GetAdjustmentHost().adcr() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433266), Converters2.EnumTextMapper.FormatDouble(picture.kuf().adcr() * 65536.0) + Config2.FeatureFlags.atbh(433288));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433266), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcr() * 65536.0) + Config2.FeatureFlags.atbh(433288));
 				}
 				writer.WriteEndElement();
 				// Passing false selects the per-shape lock attribute instead of the template's.
@@ -192,9 +192,9 @@ namespace Export3
 				Config2.FeatureFlags.atbh(433358),
 				shape.method_36(),
 				Config2.FeatureFlags.atbh(433390),
-				Converters2.EnumTextMapper.FormatInt(shape.kwm()),
+				Converters2.EnumTextMapper.FormatInt(shape.GetWidth()),
 				Config2.FeatureFlags.atbh(433412),
-				Converters2.EnumTextMapper.FormatInt(shape.kwu()),
+				Converters2.EnumTextMapper.FormatInt(shape.GetHeight()),
 				Config2.FeatureFlags.atbh(433436),
 				this.shapeIndex,
 				Config2.FeatureFlags.atbh(433462)

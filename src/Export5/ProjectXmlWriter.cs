@@ -102,8 +102,8 @@ namespace Export5
                 // Masking with 16777215 (0xFFFFFF) drops the alpha byte and keeps only red, green
                 // and blue. For example, 0xFF00FF00 becomes 0x00FF00, which is 65280.
                 if (sheet.TabColorFromIndex().IsEmpty) WriteElement(FeatureFlags.atbh(631390), FeatureFlags.atbh(631412), FeatureFlags.atbh(631424)); else WriteElement(FeatureFlags.atbh(631444), FeatureFlags.atbh(631466), ValueConverter.FormatInt(sheet.TabColorFromIndex().ToArgb() & 16777215));
-                WriteElement(FeatureFlags.atbh(631478), FeatureFlags.atbh(631506), this.workbook.GetSettings().qrd() ? FeatureFlags.atbh(631538) : FeatureFlags.atbh(631524));
-                WriteElement(FeatureFlags.atbh(631550), FeatureFlags.atbh(631602), ValueConverter.FormatInt(this.workbook.GetSettings().qrb()));
+                WriteElement(FeatureFlags.atbh(631478), FeatureFlags.atbh(631506), this.workbook.GetSettings().ShowSheetTabs() ? FeatureFlags.atbh(631538) : FeatureFlags.atbh(631524));
+                WriteElement(FeatureFlags.atbh(631550), FeatureFlags.atbh(631602), ValueConverter.FormatInt(this.workbook.GetSettings().GetTabRatio()));
                 // The extra zoom values are written only when IsLandscape is set, and they repeat
                 // the same ReferenceSize twice.
                 if (sheet.IsLandscape())

@@ -177,7 +177,7 @@ namespace Export9
 			{
 				writer.WriteAttributeString(_HIDEPIVOTLISTATTRIBUTE, _TRUEVALUE);
 			}
-			if (this.workbook.GetSettings().qqa())
+			if (this.workbook.GetSettings().Is1904DateSystem())
 			{
 				writer.WriteAttributeString(_DATE1904ATTRIBUTE, _TRUEVALUE);
 			}
@@ -231,15 +231,15 @@ namespace Export9
 			{
 				writer.WriteAttributeString(_FIRSTSHEETATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.book.FirstVisibleIndex()));
 			}
-			if (!settings.qrh())
+			if (!settings.ShowHorizontalScrollBar())
 			{
 				writer.WriteAttributeString(_HORIZONTALSCROLLATTRIBUTE, _FALSEVALUE);
 			}
-			if (!settings.qrj())
+			if (!settings.ShowVerticalScrollBar())
 			{
 				writer.WriteAttributeString(_VERTICALSCROLLATTRIBUTE, _FALSEVALUE);
 			}
-			if (!settings.qrd())
+			if (!settings.ShowSheetTabs())
 			{
 				writer.WriteAttributeString(_SHEETTABSATTRIBUTE, _FALSEVALUE);
 			}
@@ -251,7 +251,7 @@ namespace Export9
 			{
 				writer.WriteAttributeString(_VISIBILITYATTRIBUTE, _HIDDENVALUE);
 			}
-			writer.WriteAttributeString(_TABRATIOATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.qrb()));
+			writer.WriteAttributeString(_TABRATIOATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetTabRatio()));
 			writer.WriteAttributeString(_HEIGHTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_18()));
 			writer.WriteAttributeString(_WIDTHATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_16()));
 			writer.WriteAttributeString(_XATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_12()));
@@ -296,7 +296,7 @@ namespace Export9
 			ArrayList ids = new ArrayList();
 			for (int i = 0; i < targets.Count; i++)
 			{
-				string id = (string)this.site.labels[targets.tzc(i)];
+				string id = (string)this.site.labels[targets.GetLink(i)];
 				if (id != null)
 				{
 					ids.Add(id);

@@ -185,7 +185,7 @@ internal class ContentWriter
 			return;
 		}
 		string text = writer.SanitizeText(textBoxObject.Text);
-		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
+		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().GetFamilyName(), textBoxObject.method_1().GetStyle(), false);
 		text = source.FilterCharacters(font, text);
 		// If ydg rejects the converted text, no T element is written.
 		if (!ConversionHelper.IsNonEmpty(text))
@@ -199,10 +199,10 @@ internal class ContentWriter
 		writer.yby("Top", InvariantFormat.FormatSingleExtended(textBoxObject.method_4().Y));
 		writer.yby("Text", text);
 		// The colour falls back from pos() to method_3() and then to black.
-		Color color = textBoxObject.pos().IsEmpty ? (textBoxObject.method_3().IsEmpty ? Color.Black : textBoxObject.method_3()) : textBoxObject.pos();
+		Color color = textBoxObject.GetForeColor().IsEmpty ? (textBoxObject.method_3().IsEmpty ? Color.Black : textBoxObject.method_3()) : textBoxObject.GetForeColor();
 		writer.yby("BackColor", SvgFormat.FormatColorValue(color));
-		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.method_1().ppj()));
-		font = FontManager.GetFont(textBoxObject.method_1().ppi(), textBoxObject.method_1().ppk(), false);
+		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.method_1().GetSize()));
+		font = FontManager.GetFont(textBoxObject.method_1().GetFamilyName(), textBoxObject.method_1().GetStyle(), false);
 		string value = source.ResolveFontName(font);
 		writer.yby("Font", value);
 		string value2 = GetFormatFlags(textBoxObject.method_1());
@@ -233,9 +233,9 @@ internal class ContentWriter
 	private static string GetFormatFlags(FontDescriptor placeholderStyle)
 	{
 		string text = "";
-		if (placeholderStyle.method_4().Style != placeholderStyle.ppk())
+		if (placeholderStyle.method_4().Style != placeholderStyle.GetStyle())
 		{
-			if (placeholderStyle.ppl() && placeholderStyle.ppm())
+			if (placeholderStyle.ppl() && placeholderStyle.IsStrikeout())
 			{
 				text = "IB,U-,S-,";
 			}
@@ -243,7 +243,7 @@ internal class ContentWriter
 			{
 				text = "UH,";
 			}
-			else if (placeholderStyle.ppm())
+			else if (placeholderStyle.IsStrikeout())
 			{
 				text = "SH,";
 			}

@@ -1388,11 +1388,11 @@ namespace ExpressionDecoding
 						if( Doc != null && Doc.Count != 0 )
 						{
 							LinkTarget	sb;
-							sb	= Doc.tzc( iSupbook );
+							sb	= Doc.GetLink( iSupbook );
 							NameEntry	defName;
 							defName	= (NameEntry)sb.Items[iXti - 1];
 
-							return Func( defName.tzu().ToUpper(), cArgs, Expression, cell );
+							return Func( defName.GetName().ToUpper(), cArgs, Expression, cell );
 						}
 						return null;
 					}

@@ -33,21 +33,21 @@ namespace Filtering
 		{
 			ArrayList result = new ArrayList();
 
-			yg.Direction anchorBefore = kvr();
+			yg.Direction anchorBefore = GetEditMode();
 			// Corners are read under the Text anchor as position plus offset pairs, and the
 			// previous anchor is then restored.
-			kvs(yg.Direction.Text);
-			int left1 = kvt();
-			int leftOffset1 = kvv();
-			int top1 = kvx();
-			int topOffset1 = kvz();
+			SetPlacement(yg.Direction.Text);
+			int left1 = GetFromRow();
+			int leftOffset1 = GetRowOffset();
+			int top1 = GetFromColumn();
+			int topOffset1 = GetColumnOffset();
 
-			int right1 = kwc();
-			int rightOffset1 = kwe();
-			int bottom1 = kwg();
-			int bottomOffset1 = kwi();
+			int right1 = GetToRow();
+			int rightOffset1 = GetBottomOffset();
+			int bottom1 = GetToColumn();
+			int bottomOffset1 = GetRightOffset();
 
-			kvs(anchorBefore);
+			SetPlacement(anchorBefore);
 
 			// -1 means the bounds for cell-anchored shapes are not computed yet; they are filled
 			// on first use.
@@ -56,14 +56,14 @@ namespace Filtering
 			int right2 = -1;
 			int bottom2 = -1;
 
-			foreach (bwf.DrawingObject shape in kvd())
+			foreach (bwf.DrawingObject shape in GetDocument())
 			{
 				// Skips this shape and any shape for which method_33() is true.
 				if (shape == this || shape.method_33()) continue;
 
 				bool add = false;
 
-				switch (shape.kvr())
+				switch (shape.GetEditMode())
 				{
 					case yg.Direction.Cell:
 
@@ -72,14 +72,14 @@ namespace Filtering
 						{
 							left2 = method_36();
 							top2 = method_38();
-							bottom2 = top2 + kwm();
-							right2 = left2 + kwu();
+							bottom2 = top2 + GetWidth();
+							right2 = left2 + GetHeight();
 						}
 
 						int left3 = shape.method_36();
 						int top3 = shape.method_38();
-						int bottom3 = top3 + shape.kwm();
-						int right3 = left3 + shape.kwu();
+						int bottom3 = top3 + shape.GetWidth();
+						int right3 = left3 + shape.GetHeight();
 
 						// Containment is inclusive on all four sides.
 						if (left3 >= left2 && right3 <= right2 && top3 >= top2 && bottom3 <= bottom2)
@@ -92,30 +92,30 @@ namespace Filtering
 					case yg.Direction.Margin:
 					case yg.Direction.Text:
 
-						int left4 = shape.kvt();
-						int leftOffset4 = shape.kvv();
-						int top4 = shape.kvx();
-						int topOffset4 = shape.kvz();
+						int left4 = shape.GetFromRow();
+						int leftOffset4 = shape.GetRowOffset();
+						int top4 = shape.GetFromColumn();
+						int topOffset4 = shape.GetColumnOffset();
 
 						// Compares position first and offset second; the start corner must be at
 						// or after this shape's start, and the end corner at or before its end.
 						if (left4 > left1 || (left4 == left1 && leftOffset4 >= leftOffset1))
 							if (top4 > top1 || (top4 == top1 && topOffset4 >= topOffset1))
 							{
-								anchorBefore = shape.kvr();
+								anchorBefore = shape.GetEditMode();
 								// The other shape's anchor is switched the same way and restored
 								// after reading.
-								shape.kvs(yg.Direction.Text);
-								int right4 = shape.kwc();
-								int rightOffset4 = shape.kwe();
-								int bottom4 = shape.kwg();
-								int bottomOffset4 = shape.kwi();
+								shape.SetPlacement(yg.Direction.Text);
+								int right4 = shape.GetToRow();
+								int rightOffset4 = shape.GetBottomOffset();
+								int bottom4 = shape.GetToColumn();
+								int bottomOffset4 = shape.GetRightOffset();
 
 								if (right4 < right1 || (right4 == right1 && rightOffset4 <= rightOffset1))
 									if (bottom4 < bottom1 || (bottom4 == bottom1 && bottomOffset4 <= bottomOffset1))
 										add = true;
 
-								shape.kvs(anchorBefore);
+								shape.SetPlacement(anchorBefore);
 							}
 
 						break;
@@ -125,7 +125,7 @@ namespace Filtering
 				if (add)
 				{
 					result.Add(shape);
-					if (shape.kve())
+					if (shape.IsGroup())
 						result.AddRange(((Grouping.ShapeGroup)shape).GetChildArray());
 				}
 			}
@@ -137,7 +137,7 @@ namespace Filtering
 
 		internal void CopyFrom(FilterQuery gr, Display2.DisplayState rt)
 		{
-			kut(gr, rt);
+			CopyBaseFrom(gr, rt);
 			createdFromGrouping = gr.createdFromGrouping;
 		}
 	}

@@ -24,23 +24,23 @@ namespace FontHeaders
         /// </summary>
         internal TableHeader(cmd.ByteReader reader)
         {
-            Signature = reader.afpq();
-            Format = reader.afps();
+            Signature = reader.ReadUInt32();
+            Format = reader.ReadUInt16();
             if (Signature == 20480u) return;
 
-            Width = reader.afps();
-            Height = reader.afps();
-            Stride = reader.afps();
-            Depth = reader.afps();
-            Planes = reader.afps();
-            Colors = reader.afps();
-            Flags = reader.afps();
-            Reserved = reader.afps();
-            Units = reader.afps();
-            Origin = reader.afps();
-            Limit = reader.afps();
-            Marker = reader.afps();
-            Checksum = reader.afps();
+            Width = reader.ReadUInt16();
+            Height = reader.ReadUInt16();
+            Stride = reader.ReadUInt16();
+            Depth = reader.ReadUInt16();
+            Planes = reader.ReadUInt16();
+            Colors = reader.ReadUInt16();
+            Flags = reader.ReadUInt16();
+            Reserved = reader.ReadUInt16();
+            Units = reader.ReadUInt16();
+            Origin = reader.ReadUInt16();
+            Limit = reader.ReadUInt16();
+            Marker = reader.ReadUInt16();
+            Checksum = reader.ReadUInt16();
         }
         /// <summary>
         /// Writes 32 bytes: a 4-byte signature and then fourteen 2-byte fields in declaration

@@ -26,23 +26,23 @@ namespace FontMetrics2
         /// </summary>
         internal HheaTable(cmd.ByteReader reader)
         {
-            Version = reader.afpq();
-            Ascender = reader.afpr();
-            Descender = reader.afpr();
-            LineGap = reader.afpr();
-            AdvanceWidthMax = reader.afps();
-            MinLeftSideBearing = reader.afpr();
-            MinRightSideBearing = reader.afpr();
-            XMaxExtent = reader.afpr();
-            CaretSlopeRise = reader.afpr();
-            CaretSlopeRun = reader.afpr();
-            CaretOffset = reader.afpr();
-            Reserved1 = reader.afpr();
-            Reserved2 = reader.afpr();
-            Reserved3 = reader.afpr();
-            Reserved4 = reader.afpr();
-            MetricDataFormat = reader.afpr();
-            NumberOfMetrics = reader.afps();
+            Version = reader.ReadUInt32();
+            Ascender = reader.ReadInt16();
+            Descender = reader.ReadInt16();
+            LineGap = reader.ReadInt16();
+            AdvanceWidthMax = reader.ReadUInt16();
+            MinLeftSideBearing = reader.ReadInt16();
+            MinRightSideBearing = reader.ReadInt16();
+            XMaxExtent = reader.ReadInt16();
+            CaretSlopeRise = reader.ReadInt16();
+            CaretSlopeRun = reader.ReadInt16();
+            CaretOffset = reader.ReadInt16();
+            Reserved1 = reader.ReadInt16();
+            Reserved2 = reader.ReadInt16();
+            Reserved3 = reader.ReadInt16();
+            Reserved4 = reader.ReadInt16();
+            MetricDataFormat = reader.ReadInt16();
+            NumberOfMetrics = reader.ReadUInt16();
         }
         /// <summary>
         /// Fields are written in declaration order: a 4-byte version and then sixteen 2-byte

@@ -157,7 +157,7 @@ namespace Fonts2
 						// per face. Face 2's offset is therefore at byte 12 + 2*4 = 20.
 						offset = 12 + (index * 4);
 						stream.Seek(offset, SeekOrigin.Begin);
-						offset = Reader.afpq();
+						offset = Reader.ReadUInt32();
 						stream.Seek(offset, SeekOrigin.Begin);
 						ReadTableDirectory();
 						ReadHeadTable();
@@ -219,7 +219,7 @@ namespace Fonts2
 					{
 						offset = 12 + (index * 4);
 						input.Seek(offset, SeekOrigin.Begin);
-						offset = Reader.afpq();
+						offset = Reader.ReadUInt32();
 						input.Seek(offset, SeekOrigin.Begin);
 						ReadTableDirectory();
 						ReadHeadTable();
@@ -292,7 +292,7 @@ namespace Fonts2
 					{
 						offset = 12 + (index * 4);
 						input.Seek(offset, SeekOrigin.Begin);
-						offset = Reader.afpq();
+						offset = Reader.ReadUInt32();
 						input.Seek(offset, SeekOrigin.Begin);
 						ReadTableDirectory();
 						ReadHeadTable();
@@ -437,12 +437,12 @@ namespace Fonts2
 		{
 			// The three values after the count are read only to move past them. Add throws if a
 			// tag appears twice.
-			Reader.afpp();
+			Reader.ReadInt32();
 			TableDirectory = new SortedList();
-			int tableCount = Reader.afps();
-			Reader.afps();
-			Reader.afps();
-			Reader.afps();
+			int tableCount = Reader.ReadUInt16();
+			Reader.ReadUInt16();
+			Reader.ReadUInt16();
+			Reader.ReadUInt16();
 			for (int index = 0; index < tableCount; index++)
 			{
 				Tables3.TableHeader entry = new Tables3.TableHeader(Reader);
@@ -477,20 +477,20 @@ namespace Fonts2
 		{
 			this.SeekTable("px_svg");
 			int tableStart = (int)Reader.method_0().Position;
-			ushort format = Reader.afps();
+			ushort format = Reader.ReadUInt16();
 			if (format != 0) throw new NotSupportedException("Font selector must contain format 0 subtable");
-			ushort recordCount = Reader.afps();
-			ushort stringOffset = Reader.afps();
+			ushort recordCount = Reader.ReadUInt16();
+			ushort stringOffset = Reader.ReadUInt16();
 			Hashtable byLanguage = new Hashtable();
 			Hashtable records = null;
 			for (int index = 0; index < recordCount; index++)
 			{
-				Reader.afps();
-				ushort encodingId = Reader.afps();
-				ushort languageId = Reader.afps();
-				ushort nameId = Reader.afps();
-				ushort length = Reader.afps();
-				ushort offset = Reader.afps();
+				Reader.ReadUInt16();
+				ushort encodingId = Reader.ReadUInt16();
+				ushort languageId = Reader.ReadUInt16();
+				ushort nameId = Reader.ReadUInt16();
+				ushort length = Reader.ReadUInt16();
+				ushort offset = Reader.ReadUInt16();
 				if ((encodingId == 1) || (encodingId == 0))
 				{
 					if (languageId != 0)
@@ -506,7 +506,7 @@ namespace Fonts2
 						// example, 1000 + 54 + 10 = 1064. The position is restored afterwards so
 						// the next record header is read in sequence.
 						Reader.method_0().Position = tableStart + stringOffset + offset;
-						byte[] data = Reader.afpu(length);
+						byte[] data = Reader.ReadByteArray(length);
 						if (!records.Contains((int)nameId)) records[(int)nameId] = System.Text.Encoding.BigEndianUnicode.GetString(data);
 						Reader.method_0().Position = position;
 					}
@@ -523,24 +523,24 @@ namespace Fonts2
 		{
 			this.SeekTable("px_svg");
 			int tableStart = (int)Reader.method_0().Position;
-			ushort format = Reader.afps();
+			ushort format = Reader.ReadUInt16();
 			if (format != 0) throw new NotSupportedException("svg selector must contain format 0 subtable");
-			ushort recordCount = Reader.afps();
-			ushort stringOffset = Reader.afps();
+			ushort recordCount = Reader.ReadUInt16();
+			ushort stringOffset = Reader.ReadUInt16();
 			this.nameStrings = new Hashtable();
 			for (int index = 0; index < recordCount; index++)
 			{
-				ushort platformId = Reader.afps();
-				ushort encodingId = Reader.afps();
-				ushort languageId = Reader.afps();
-				ushort nameId = Reader.afps();
-				ushort length = Reader.afps();
-				ushort offset = Reader.afps();
+				ushort platformId = Reader.ReadUInt16();
+				ushort encodingId = Reader.ReadUInt16();
+				ushort languageId = Reader.ReadUInt16();
+				ushort nameId = Reader.ReadUInt16();
+				ushort length = Reader.ReadUInt16();
+				ushort offset = Reader.ReadUInt16();
 				if (platformId == 3) if ((encodingId == 1) || (encodingId == 0)) if (languageId == 1033)
 						{
 							int position = (int)Reader.method_0().Position;
 							Reader.method_0().Position = tableStart + stringOffset + offset;
-							byte[] data = Reader.afpu(length);
+							byte[] data = Reader.ReadByteArray(length);
 							if (!nameStrings.Contains((int)nameId)) nameStrings[(int)nameId] = System.Text.Encoding.BigEndianUnicode.GetString(data);
 							Reader.method_0().Position = position;
 						}
@@ -709,7 +709,7 @@ namespace Fonts2
 			{
 				Tables3.TableHeader entry = FindTable(tag);
 				Reader.method_0().Position = entry.agds;
-				byte[] data = Reader.afpu(entry.length);
+				byte[] data = Reader.ReadByteArray(entry.length);
 				entry.agds = (int) writer.Output().Position;
 				writer.WriteBytes(data, 0, data.Length);
 				PadStream();
@@ -724,8 +724,8 @@ namespace Fonts2
 
 		internal uint ReadTableCount(cmd.ByteReader reader)
 		{
-			reader.afpu(8);
-			return reader.afpq();
+			reader.ReadByteArray(8);
+			return reader.ReadUInt32();
 		}
 
 		/// <summary>
@@ -797,7 +797,7 @@ namespace Fonts2
 						{
 							long offset = 12 + (index * 4);
 							stream.Seek(offset, SeekOrigin.Begin);
-							offset = Reader.afpq();
+							offset = Reader.ReadUInt32();
 							stream.Seek(offset, SeekOrigin.Begin);
 							ReadTableDirectory();
 							ReadHeadTable();

@@ -68,7 +68,7 @@ namespace Fonts4
 		{
 			if (FeatureFlags.atbg(22836))
 			{
-				writer.aeim(this);
+				writer.BeginObject(this);
 				writer.BeginDictionary();
 				writer.WriteNameValue(FeatureFlags.atbh(570596), FeatureFlags.atbh(570610));
 				writer.WriteNameValue(FeatureFlags.atbh(570624), FeatureFlags.atbh(570644));
@@ -81,7 +81,7 @@ namespace Fonts4
 				writer.WriteNameValue(FeatureFlags.atbh(570764), fontFile.method_1());
 				writer.WriteNameValue(FeatureFlags.atbh(570798), FeatureFlags.atbh(570820));
 				writer.EndDictionary();
-				writer.aein();
+				writer.EndObject();
 			}
 		}
 

@@ -44,7 +44,7 @@ namespace Formatting
 			bool flag = true;
 			if (_innerobject != null)
 			{
-				ItemKind layoutType = _innerobject.kvo();
+				ItemKind layoutType = _innerobject.GetKind();
 				if (layoutType == ItemKind.rngScrollAsList || layoutType == ItemKind.rngReading)
 				{
 					flag = false;
@@ -82,7 +82,7 @@ namespace Formatting
 
 		public void SetLineStyle(ColorRef Value)
 		{
-			_innerobject.kzo(DirtyFlags.LineStyle);
+			_innerobject.MarkDirty(DirtyFlags.LineStyle);
 			int num = 0;
 			switch (Value)
 			{
@@ -137,7 +137,7 @@ namespace Formatting
 
 		public void SetFillColor(Color Value)
 		{
-			_innerobject.kzo(DirtyFlags.Fill);
+			_innerobject.MarkDirty(DirtyFlags.Fill);
 			Props().SetEntry(0x1c0, PropertyType.Color, Value);
 			// Setting a fill colour also forces the object visible.
 			SetVisible(true);
@@ -198,7 +198,7 @@ namespace Formatting
 			{
 				return;
 			}
-			_innerobject.kzo(DirtyFlags.CapStyle);
+			_innerobject.MarkDirty(DirtyFlags.CapStyle);
 			int num = 0;
 			// Cleared first so only FixedCenter leaves 0x1d7 set. FixedRight and FixedCenter both
 			// store 2 and differ only by this key.
@@ -260,7 +260,7 @@ namespace Formatting
 
 		public void SetTransparency(double Value)
 		{
-			_innerobject.kzo(DirtyFlags.Fill);
+			_innerobject.MarkDirty(DirtyFlags.Fill);
 			WriteOpacity(1d - Value);
 		}
 
@@ -290,9 +290,9 @@ namespace Formatting
 			int num = 0x254d;
 			if (_innerobject.method_25().GetWorkbook().method_24())
 			{
-				if (_innerobject.ktq() != null)
+				if (_innerobject.GetOutlineSettings() != null)
 				{
-					num = _innerobject.ktq().ComputeLineWidth(_innerobject);
+					num = _innerobject.GetOutlineSettings().ComputeLineWidth(_innerobject);
 				}
 			}
 			// Width is stored as an integer count of 1/12700 point, so the default 0x254d reads as
@@ -302,7 +302,7 @@ namespace Formatting
 
 		public void SetWidth(double Value)
 		{
-			_innerobject.kzo(DirtyFlags.Width);
+			_innerobject.MarkDirty(DirtyFlags.Width);
 			// Adding 0.5 before the cast rounds non-negative widths to the nearest unit, e.g. 0.75
 			// pt gives 9525.5, which stores 9525.
 			Props().SetEntry(0x1cb, PropertyType.Int, ((int)(Value * 12700d + 0.5)));

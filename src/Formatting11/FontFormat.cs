@@ -33,7 +33,7 @@ namespace Formatting11
 		public void SetBold(bool value)
 		{
 			// Marks the owner dirty before the property is written.
-			owner.kzo((cax.DirtyFlags)0x80);
+			owner.MarkDirty((cax.DirtyFlags)0x80);
 
 			GetFontStore().SetFlag(191, 1, value);
 		}

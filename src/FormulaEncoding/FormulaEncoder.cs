@@ -1745,7 +1745,7 @@ namespace FormulaEncoding
             {
                 for (int i = 0; i < workbook.method_39().Count; i++)
                 {
-                    LinkTarget link = workbook.method_39().tzc(i);
+                    LinkTarget link = workbook.method_39().GetLink(i);
                     if (link.IsKindOne)
                     {
                         arrayIdx = i;
@@ -1991,7 +1991,7 @@ namespace FormulaEncoding
 
             for (int VVs = 0; VVs < CNPs.Count; VVs++)
             {
-                CRgObj = CNPs.tzc(VVs);
+                CRgObj = CNPs.GetLink(VVs);
                 if (CRgObj.IsKindTwo)
                 {
                     idxL = VVs;
@@ -2022,7 +2022,7 @@ namespace FormulaEncoding
                 for (int x = 0; x < CRgObj.Items.Count; x++)
                 {
                     QryTbl = (NameEntry)CRgObj.Items[x];
-                    if (QryTbl.tzu().ToUpper() == alpha.ToUpper())
+                    if (QryTbl.GetName().ToUpper() == alpha.ToUpper())
                     {
                         idxC = x + 1;
                         found2 = true;
@@ -2419,18 +2419,18 @@ namespace FormulaEncoding
                 if ((N.Length > 2) && (N[0] == '\'')) N = N.Substring(1, N.Length - 2);
                 N = N.ToUpper();
 
-                LinkTarget List = wb.method_39().tzc(BooknameIndex);
+                LinkTarget List = wb.method_39().GetLink(BooknameIndex);
                 for (int i = 0; i < List.Items.Count; i++)
                 {
                     NameEntry tbl = (NameEntry)List.Items[i];
                     // The loop does not stop at a match, so with repeated names the last one wins.
-                    if (tbl.tzu().ToUpper() == N) S = i;
+                    if (tbl.GetName().ToUpper() == N) S = i;
                 }
 
                 if (S == -1)
                 {
                     NameEntry tbl = new NameEntry(List);
-                    tbl.tzv(N);
+                    tbl.SetName(N);
                     // ArrayList.Add returns the new item's index.
                     S = List.Items.Add(tbl);
                 }

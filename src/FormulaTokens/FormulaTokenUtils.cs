@@ -2147,7 +2147,7 @@ namespace FormulaTokens
 							bookIndex = book.method_32().GetSheetAt(refIndex);
 							sheetIndex = book.method_32().GetFirstAt(refIndex);
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 3) - 1;
-							LinkTarget link = book.method_39().tzc(bookIndex);
+							LinkTarget link = book.method_39().GetLink(bookIndex);
 							NameEntry entry = (NameEntry)link.Items[nameIndex];
 							CollectNamedReferences(entry.method_5(), -1, -1, baseRow, baseColumn, book, worksheet, references, true, link.GetDecodedPath(), sheetName);
 							pos += 7;
@@ -2171,7 +2171,7 @@ namespace FormulaTokens
 								pos += 7;
 								break;
 							}
-							LinkTarget link = book.method_39().tzc(bookIndex);
+							LinkTarget link = book.method_39().GetLink(bookIndex);
 							string[] names = link.Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
@@ -2201,8 +2201,8 @@ namespace FormulaTokens
 								pos += 11;
 								break;
 							}
-							LinkTarget link = book.method_39().tzc(bookIndex);
-							string[] names = book.method_39().tzc(bookIndex).Names;
+							LinkTarget link = book.method_39().GetLink(bookIndex);
+							string[] names = book.method_39().GetLink(bookIndex).Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
 								range = new NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);

@@ -3198,7 +3198,7 @@ namespace Formulas {
             int linkIndex = 0;
             if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
                 for(int i = 0; i < this.workbook.method_39().Count; i++) {
-                    LinkTarget link = this.workbook.method_39().tzc(i);
+                    LinkTarget link = this.workbook.method_39().GetLink(i);
                     if(link.IsKindOne) {
                         linkIndex = i;
                         break;
@@ -3364,7 +3364,7 @@ namespace Formulas {
             int linkIndex = 0;
             if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
                 for(int i = 0; i < this.workbook.method_39().Count; i++) {
-                    LinkTarget link = this.workbook.method_39().tzc(i);
+                    LinkTarget link = this.workbook.method_39().GetLink(i);
                     if(link.IsKindOne) {
                         linkIndex = i;
                         break;
@@ -3580,7 +3580,7 @@ namespace Formulas {
             LinkTarget link = null;
             int i;
             for(i = 0; i < links.Count; i++) {
-                link = links.tzc(i);
+                link = links.GetLink(i);
                 if(link.IsKindTwo) {
                     linkIndex = i;
                     linkFound = true;
@@ -3601,7 +3601,7 @@ namespace Formulas {
                 linkFound = true;
                 for(i = 0; i < link.Items.Count; i++) {
                     NameEntry existing = (NameEntry)link.Items[i];
-                    if(existing.tzu().ToUpper() == functionName.ToUpper()) {
+                    if(existing.GetName().ToUpper() == functionName.ToUpper()) {
                         nameIndex = i + 1;
                         nameFound = true;
                         break;
@@ -3851,17 +3851,17 @@ namespace Formulas {
                     name = name.Substring(1, name.Length - 2);
                 }
                 name = name.ToUpper();
-                LinkTarget link = workbook.method_39().tzc(linkIndex);
+                LinkTarget link = workbook.method_39().GetLink(linkIndex);
                 if(link.Items.Count > 0) {
                     for(int i = 0; i < link.Items.Count; i++) {
                         NameEntry entry = (NameEntry)link.Items[i];
-                        if(entry.tzu().ToUpper() == name)
+                        if(entry.GetName().ToUpper() == name)
                             nameIndex = i;
                     }
                 }
                 if(nameIndex == -1) {
                     NameEntry entry = new NameEntry(link);
-                    entry.tzv(name);
+                    entry.SetName(name);
                     nameIndex = link.Items.Add(entry);
                 }
             }

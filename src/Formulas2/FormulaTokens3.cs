@@ -2252,7 +2252,7 @@ namespace Formulas2
 						// The linked book's name entry is followed with isExternal true, so
 						// anything nested in it is read with the external rules and labelled with
 						// the link's decoded path.
-						Links2.LinkTarget link = book.method_39().tzc(bookRef);
+						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
 						id.NameEntry entry = (id.NameEntry)link.Items[nameIndex];
 						CollectReferences(entry.method_5(), -1, -1, formulaRow, formulaColumn, book, worksheet, collection, true, link.GetDecodedPath(), sheetName);
 						pos += 7;
@@ -2279,7 +2279,7 @@ namespace Formulas2
 							pos += 9;
 							break;
 						}
-						Links2.LinkTarget link = book.method_39().tzc(bookRef);
+						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
 						string[] names = link.Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
@@ -2309,8 +2309,8 @@ namespace Formulas2
 							pos += 15;
 							break;
 						}
-						Links2.LinkTarget link = book.method_39().tzc(bookRef);
-						string[] names = book.method_39().tzc(bookRef).Names;
+						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
+						string[] names = book.method_39().GetLink(bookRef).Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
 							range = new Workbook.Formulas.NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);

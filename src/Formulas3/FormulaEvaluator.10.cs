@@ -30,7 +30,7 @@ namespace Formulas3
                 if (!rowNode.IsSpecial())
                 {
                     rowValue = this.EvaluateOperand(rowNode, cell);
-                    rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, this.Context.GetSettings().qqa());
+                    rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, this.Context.GetSettings().Is1904DateSystem());
                     // An error from converting the row argument is returned at once, before the
                     // column argument is evaluated.
                     if (rowValue != null)
@@ -49,7 +49,7 @@ namespace Formulas3
                 if (!columnNode.IsSpecial())
                 {
                     columnValue = this.EvaluateOperand(columnNode, cell);
-                    columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, this.Context.GetSettings().qqa());
+                    columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, this.Context.GetSettings().Is1904DateSystem());
                     if (columnValue != null)
                     {
                         if (columnValue is bcm.ErrorValue)
@@ -852,7 +852,7 @@ namespace Formulas3
         {
             App.Charting.Expressions.FormulaNode argumentNode = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
             object value = this.EvaluateOperand(argumentNode, cell);
-            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, this.Context.GetSettings().qqa());
+            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, this.Context.GetSettings().Is1904DateSystem());
         }
 
         /// <summary>
@@ -862,19 +862,19 @@ namespace Formulas3
         private object EvaluateTriangularDistribution(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
             int count = node.GetChildren().Count;
-            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double first = (double)value;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double lower = (double)value;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -885,7 +885,7 @@ namespace Formulas3
             // be an error.
             if (lower >= 1.0 && lower <= upper)
             {
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -895,7 +895,7 @@ namespace Formulas3
                 double sixth = 0.0;
                 if (count > 4)
                 {
-                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), this.Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), this.Context.GetSettings().Is1904DateSystem());
                     if (!(value is double))
                     {
                         return value;
@@ -903,7 +903,7 @@ namespace Formulas3
                     fifth = (double)value;
                     if (count > 5)
                     {
-                        value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell), this.Context.GetSettings().qqa());
+                        value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell), this.Context.GetSettings().Is1904DateSystem());
                         if (!(value is double))
                         {
                             return value;
@@ -937,7 +937,7 @@ namespace Formulas3
                 {
                     return bcm.ErrorValue.Number;
                 }
-                object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((System.Array)item).GetValue(0), this.Context.GetSettings().qqa());
+                object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((System.Array)item).GetValue(0), this.Context.GetSettings().Is1904DateSystem());
                 if (!(converted is double))
                 {
                     return converted;
@@ -967,7 +967,7 @@ namespace Formulas3
                                         values.Add(entry);
                                         break;
                                     case System.TypeCode.DateTime:
-                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)entry, this.Context.GetSettings().qqa()));
+                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)entry, this.Context.GetSettings().Is1904DateSystem()));
                                         break;
                                 }
                             }
@@ -984,7 +984,7 @@ namespace Formulas3
                         item = rows.GetValue(columnIndex);
                         if (item != null)
                         {
-                            item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().qqa());
+                            item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().Is1904DateSystem());
                             if (!(item is double))
                             {
                                 return item;
@@ -1208,11 +1208,11 @@ namespace Formulas3
                 }
                 if (name == Config2.FeatureFlags.atbh(328484))
                 {
-                    return Analytics.Conversion.ValueConverter.IsEven(value, this.Context.GetSettings().qqa());
+                    return Analytics.Conversion.ValueConverter.IsEven(value, this.Context.GetSettings().Is1904DateSystem());
                 }
                 if (name == Config2.FeatureFlags.atbh(328500))
                 {
-                    return Analytics.Conversion.ValueConverter.IsOdd(value, this.Context.GetSettings().qqa());
+                    return Analytics.Conversion.ValueConverter.IsOdd(value, this.Context.GetSettings().Is1904DateSystem());
                 }
                 if (name == Config2.FeatureFlags.atbh(328514))
                 {
@@ -1220,7 +1220,7 @@ namespace Formulas3
                 }
                 if (name == Config2.FeatureFlags.atbh(328538))
                 {
-                    return Analytics.Conversion.ValueConverter.ToNumeric(value, this.Context.GetSettings().qqa());
+                    return Analytics.Conversion.ValueConverter.ToNumeric(value, this.Context.GetSettings().Is1904DateSystem());
                 }
                 if (name == Config2.FeatureFlags.atbh(328544))
                 {

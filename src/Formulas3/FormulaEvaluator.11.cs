@@ -146,7 +146,7 @@ namespace Formulas3
                     // Floor drops the time of day, so a serial of 45000.75 becomes 45000. Serials
                     // at or below zero, unparsable text and any non-string value all give #VALUE!.
                     // A blank argument gives 0.
-                    double serial = Math.Floor(SpreadsheetUtils.DateToDouble(date, this.Context.GetSettings().qqa()));
+                    double serial = Math.Floor(SpreadsheetUtils.DateToDouble(date, this.Context.GetSettings().Is1904DateSystem()));
                     if (serial <= 0d)
                     {
                         return ErrorValue.Value;
@@ -179,7 +179,7 @@ namespace Formulas3
                 try
                 {
                     DateTime date = DateTime.Parse(text);
-                    double serial = SpreadsheetUtils.DateToDouble(date, this.Context.GetSettings().qqa());
+                    double serial = SpreadsheetUtils.DateToDouble(date, this.Context.GetSettings().Is1904DateSystem());
                     if (serial <= 0d)
                     {
                         return ErrorValue.Value;
@@ -199,13 +199,13 @@ namespace Formulas3
 
         private object FormatByPattern(FormulaNode formula, Cell cell)
         {
-            object startValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object startValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double start = (double)startValue;
-            object endValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object endValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(endValue is double))
             {
                 return endValue;
@@ -220,7 +220,7 @@ namespace Formulas3
             }
             if (unit is string)
             {
-                return cow.DateFunctions.DateDifference(start, end, (string)unit, this.Context.GetSettings().qqa());
+                return cow.DateFunctions.DateDifference(start, end, (string)unit, this.Context.GetSettings().Is1904DateSystem());
             }
             return ErrorValue.Num;
         }
@@ -255,13 +255,13 @@ namespace Formulas3
 
         private object ComputeDistribution(FormulaNode formula, Cell cell)
         {
-            object startValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object startValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double start = (double)startValue;
-            object endValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object endValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(endValue is double))
             {
                 return endValue;
@@ -272,7 +272,7 @@ namespace Formulas3
             // nonzero number. A conversion failure is returned as is.
             if (formula.GetChildren().Count > 2)
             {
-                object methodValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+                object methodValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (methodValue is double)
                 {
                     if ((double)methodValue != 0d)
@@ -285,14 +285,14 @@ namespace Formulas3
                     return methodValue;
                 }
             }
-            return Calc.Dates.DateFunctions.Days360(start, end, european, this.Context.GetSettings().qqa());
+            return Calc.Dates.DateFunctions.Days360(start, end, european, this.Context.GetSettings().Is1904DateSystem());
         }
 
         private object FormatRoundedNumber(FormulaNode formula, Cell cell)
         {
             // Two decimals when the second argument is omitted. More than 127 gives #VALUE!.
             int decimals = 2;
-            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue)
             {
                 return value;
@@ -300,7 +300,7 @@ namespace Formulas3
             double number = (double)value;
             if (formula.GetChildren().Count == 2)
             {
-                value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (value is ErrorValue)
                 {
                     return value;
@@ -362,7 +362,7 @@ namespace Formulas3
             }
             if (value is Array)
             {
-                return FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+                return FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
             }
             return null;
         }
@@ -376,7 +376,7 @@ namespace Formulas3
             }
             // A flattening result that is not a double[], an error included, becomes null. Callers
             // then return null instead of the error.
-            value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+            value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
             if (value is double[])
             {
                 return (double[])value;
@@ -410,7 +410,7 @@ namespace Formulas3
                 object value = this.EvaluateOperand(node, cell);
                 if (value != null)
                 {
-                    value = FormulaHelpers.AppendNumericValues(values, value, cell, this.Context.GetSettings().qqa());
+                    value = FormulaHelpers.AppendNumericValues(values, value, cell, this.Context.GetSettings().Is1904DateSystem());
                     if (value != null && value is ErrorValue)
                     {
                         return value;
@@ -478,7 +478,7 @@ namespace Formulas3
             // checked before the second argument's shape.
             if (!(first is Array))
             {
-                first = FormulaHelpers.ConvertToDouble(first, this.Context.GetSettings().qqa());
+                first = FormulaHelpers.ConvertToDouble(first, this.Context.GetSettings().Is1904DateSystem());
                 if (first is ErrorValue)
                 {
                     return first;
@@ -487,7 +487,7 @@ namespace Formulas3
                 {
                     return ErrorValue.NA;
                 }
-                second = FormulaHelpers.ConvertToDouble(second, this.Context.GetSettings().qqa());
+                second = FormulaHelpers.ConvertToDouble(second, this.Context.GetSettings().Is1904DateSystem());
                 if (second is ErrorValue)
                 {
                     return second;
@@ -554,19 +554,19 @@ namespace Formulas3
         private object EvaluateBetaDistribution(FormulaNode formula, Cell cell)
         {
             int count = formula.GetChildren().Count;
-            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double rate = (double)value;
-            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double startPeriod = (double)value;
-            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -579,7 +579,7 @@ namespace Formulas3
             {
                 return ErrorValue.Num;
             }
-            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -589,7 +589,7 @@ namespace Formulas3
             double type = 0d;
             if (count > 4)
             {
-                value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[4], cell), this.Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[4], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -597,7 +597,7 @@ namespace Formulas3
                 futureValue = (double)value;
                 if (count > 5)
                 {
-                    value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[5], cell), this.Context.GetSettings().qqa());
+                    value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[5], cell), this.Context.GetSettings().Is1904DateSystem());
                     if (!(value is double))
                     {
                         return value;
@@ -646,7 +646,7 @@ namespace Formulas3
                         empty = false;
                         break;
                     case TypeCode.DateTime:
-                        number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.GetSettings().qqa());
+                        number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.GetSettings().Is1904DateSystem());
                         if (number == 0d)
                         {
                             return 0d;
@@ -709,7 +709,7 @@ namespace Formulas3
                                             empty = false;
                                             break;
                                         case TypeCode.DateTime:
-                                            number = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.GetSettings().qqa());
+                                            number = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.GetSettings().Is1904DateSystem());
                                             if (number == 0d)
                                             {
                                                 return 0d;
@@ -857,7 +857,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328738) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(328780) + cell.GetAddress());
             }
-            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -866,7 +866,7 @@ namespace Formulas3
             double payment = 0d;
             double futureValue = 0d;
             bool futureValueRead = false;
-            object paymentValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object paymentValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(paymentValue is double))
             {
                 return paymentValue;
@@ -877,7 +877,7 @@ namespace Formulas3
             // The flag stops it from being evaluated a second time below.
             if (payment >= 0d && count > 3)
             {
-                object futureValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                object futureValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (futureValueValue is double)
                 {
                     futureValue = (double)futureValueValue;
@@ -889,7 +889,7 @@ namespace Formulas3
                 }
             }
             double presentValue = 0d;
-            object presentValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            object presentValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(presentValueValue is double))
             {
                 return presentValueValue;
@@ -897,7 +897,7 @@ namespace Formulas3
             presentValue = (double)presentValueValue;
             if (count > 3 && !futureValueRead)
             {
-                object futureValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                object futureValueValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (futureValueValue is double)
                 {
                     futureValue = (double)futureValueValue;
@@ -910,7 +910,7 @@ namespace Formulas3
             double type = 0d;
             if (count > 4)
             {
-                object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[4], cell), this.Context.GetSettings().qqa());
+                object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[4], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (typeValue is double)
                 {
                     type = (double)typeValue;
@@ -928,7 +928,7 @@ namespace Formulas3
             double guess = 0.1;
             if (count > 5)
             {
-                object guessValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[5], cell), this.Context.GetSettings().qqa());
+                object guessValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[5], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (guessValue is double)
                 {
                     guess = (double)guessValue;
@@ -968,7 +968,7 @@ namespace Formulas3
             {
                 return null;
             }
-            double[][] matrix = FormulaHelpers.ToNumberMatrix(known, this.Context.GetSettings().qqa());
+            double[][] matrix = FormulaHelpers.ToNumberMatrix(known, this.Context.GetSettings().Is1904DateSystem());
             double[] row = matrix[0];
             int rowCount = matrix.Length;
             int columnCount = row.Length;
@@ -984,7 +984,7 @@ namespace Formulas3
                 }
             }
             node = (FormulaNode)formula.GetChildren()[0];
-            double[][] xs = FormulaHelpers.ToNumberMatrix(this.EvaluateOperand(node, cell), this.Context.GetSettings().qqa());
+            double[][] xs = FormulaHelpers.ToNumberMatrix(this.EvaluateOperand(node, cell), this.Context.GetSettings().Is1904DateSystem());
             object[][] fit = LinearRegression.FitLinearModel(ys, xs);
             // The result is a 7-row block, each row as wide as the number of x variables. Cells
             // not written stay null.
@@ -1043,7 +1043,7 @@ namespace Formulas3
             {
                 return null;
             }
-            double[][] matrix = FormulaHelpers.ToNumberMatrix(known, this.Context.GetSettings().qqa());
+            double[][] matrix = FormulaHelpers.ToNumberMatrix(known, this.Context.GetSettings().Is1904DateSystem());
             double[] row = matrix[0];
             int rowCount = matrix.Length;
             int columnCount = row.Length;
@@ -1069,7 +1069,7 @@ namespace Formulas3
             if (formula.GetChildren().Count > 1)
             {
                 node = (FormulaNode)formula.GetChildren()[1];
-                xs = FormulaHelpers.ToNumberMatrix(this.EvaluateOperand(node, cell), this.Context.GetSettings().qqa());
+                xs = FormulaHelpers.ToNumberMatrix(this.EvaluateOperand(node, cell), this.Context.GetSettings().Is1904DateSystem());
             }
             if (xs != null && xs.Length != 0)
             {
@@ -1116,7 +1116,7 @@ namespace Formulas3
             {
                 return null;
             }
-            object converted = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+            object converted = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
             if (converted is ErrorValue)
             {
                 return converted;
@@ -1128,13 +1128,13 @@ namespace Formulas3
             {
                 return null;
             }
-            converted = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+            converted = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
             if (converted is ErrorValue)
             {
                 return converted;
             }
             double[] weights = (double[])converted;
-            object lowerValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            object lowerValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (lowerValue is ErrorValue)
             {
                 return lowerValue;
@@ -1145,7 +1145,7 @@ namespace Formulas3
             // the two lists are not compared here.
             if (formula.GetChildren().Count > 3)
             {
-                object upperValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                object upperValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (upperValue is ErrorValue)
                 {
                     return upperValue;

@@ -28,7 +28,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
 			if (value is ErrorValue)
 			{
 				return (ErrorValue)value;
@@ -39,13 +39,13 @@ namespace Formulas3
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
 			if (value is ErrorValue)
 			{
 				return (ErrorValue)value;
 			}
 			double[] secondSample = (double[])value;
-			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
 			if (tailsValue is ErrorValue)
 			{
 				return (ErrorValue)tailsValue;
@@ -59,7 +59,7 @@ namespace Formulas3
 			case 1:
 			case 2:
 			{
-				object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+				object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
 				if (typeValue is ErrorValue)
 				{
 					return (ErrorValue)typeValue;
@@ -91,7 +91,7 @@ namespace Formulas3
 			for (int i = 0; i < count; i++)
 			{
 				object operand = this.EvaluateOperand((FormulaNode)node.GetChildren()[i], cell);
-				operand = FormulaHelpers.ToNumberArray(operand, this.Context.GetSettings().qqa());
+				operand = FormulaHelpers.ToNumberArray(operand, this.Context.GetSettings().Is1904DateSystem());
 				if (operand != null && operand is ErrorValue)
 				{
 					return operand;
@@ -170,7 +170,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -207,7 +207,7 @@ namespace Formulas3
 			}
 			if (value != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			}
 			if (knownX != null && knownX.Length != 0)
 			{
@@ -296,7 +296,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -318,7 +318,7 @@ namespace Formulas3
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			// The fourth argument defaults to true and replaces that default only when it
 			// evaluates to a boolean. Any other value is ignored.
@@ -341,7 +341,7 @@ namespace Formulas3
 				{
 					return knownXValue;
 				}
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			double[] key;
 			if (knownX != null && knownX.Length != 0)
@@ -418,7 +418,7 @@ namespace Formulas3
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -450,7 +450,7 @@ namespace Formulas3
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			bool cut = true;
 			if (node.GetChildren().Count > 3)
@@ -465,7 +465,7 @@ namespace Formulas3
 			double[][] knownX = null;
 			if (value != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			}
 			double[] key;
 			if (knownX != null && knownX.Length != 0)
@@ -603,7 +603,7 @@ namespace Formulas3
 									operands[i][r][c] = (double)item;
 									break;
 								case TypeCode.DateTime:
-									operands[i][r][c] = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.GetSettings().qqa());
+									operands[i][r][c] = SpreadsheetUtils.DateToDouble((DateTime)item, this.Context.GetSettings().Is1904DateSystem());
 									break;
 								case TypeCode.Boolean:
 									if ((bool)item)
@@ -696,7 +696,7 @@ namespace Formulas3
 				if (value is Array)
 				{
 					ArrayList arrayList = new ArrayList();
-					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().qqa(), false);
+					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().Is1904DateSystem(), false);
 					if (value is ErrorValue)
 					{
 						return value;
@@ -757,7 +757,7 @@ namespace Formulas3
 		{
 			FormulaNode argument = (FormulaNode)node.GetChildren()[0];
 			object value = this.EvaluateOperand(argument, cell);
-			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
+			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().Is1904DateSystem());
 			// An empty x is treated as 0.
 			if (x == null)
 			{
@@ -1249,7 +1249,7 @@ namespace Formulas3
 								return false;
 							}
 						case TypeCode.DateTime:
-							number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.GetSettings().qqa());
+							number = SpreadsheetUtils.DateToDouble((DateTime)value, this.Context.GetSettings().Is1904DateSystem());
 							if (number == 0.0)
 							{
 								return true;

@@ -53,13 +53,13 @@ namespace Formulas3 {
 			if (name == Config2.FeatureFlags.atbh(330710)) {
 				// The (int) casts truncate toward zero, so 2.9 becomes 2. The trailing argument is
 				// optional and defaults to 0.
-				return Finance.FinancialFunctions2.OddFirstCouponPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], (int) values[5], (int) ((values.Length > 6) ? values[6] : 0));
+				return Finance.FinancialFunctions2.OddFirstCouponPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], (int) values[5], (int) ((values.Length > 6) ? values[6] : 0));
 			}
 			if (name == Config2.FeatureFlags.atbh(330728)) {
 				// Only four arguments are read before the optional fifth, and a missing fourth
 				// argument defaults to 1000. Both that default and the empty-operand default above
 				// give 1000, whether the argument is left out or left empty.
-				return Finance.FinancialFunctions2.DiscountedPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], ((values.Length > 3) ? values[3] : 1000), ((values.Length > 4) ? (int) values[4] : 0));
+				return Finance.FinancialFunctions2.DiscountedPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], ((values.Length > 3) ? values[3] : 1000), ((values.Length > 4) ? (int) values[4] : 0));
 			}
 
 			return null;
@@ -291,10 +291,10 @@ namespace Formulas3 {
 				return null;
 			}
 			if (name == Config2.FeatureFlags.atbh(331090)) {
-				return Finance.FinancialFunctions2.AccumulatedDepreciation(values[0], App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], values[5], (values.Length > 6) ? (int) values[6] : 0);
+				return Finance.FinancialFunctions2.AccumulatedDepreciation(values[0], App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], values[5], (values.Length > 6) ? (int) values[6] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331112)) {
-				return Finance.FinancialFunctions2.DepreciationAmount(values[0], App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], values[5], (values.Length > 6) ? (int) values[6] : 0);
+				return Finance.FinancialFunctions2.DepreciationAmount(values[0], App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], values[5], (values.Length > 6) ? (int) values[6] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331132)) {
 				return App.Maths.MathFunctions.ModifiedBesselI(values[0], (int) values[1]);
@@ -361,22 +361,22 @@ namespace Formulas3 {
 				return Statistics.Distributions.DistributionFunctions.ConfidenceInterval(values[0], values[1], (int) values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(331352)) {
-				return Finance.FinancialFunctions2.AccruedDays(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.AccruedDays(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331374)) {
-				return Finance.FinancialFunctions2.CouponPeriodLength(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.CouponPeriodLength(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331394)) {
-				return Finance.FinancialFunctions2.DaysToNextCoupon(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.DaysToNextCoupon(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331418)) {
-				return Finance.FinancialFunctions2.NextCouponDateChecked(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.NextCouponDateChecked(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331436)) {
-				return Finance.FinancialFunctions2.CouponPeriodsElapsed(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.CouponPeriodsElapsed(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331454)) {
-				return Finance.FinancialFunctions2.LastCouponDateChecked(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
+				return Finance.FinancialFunctions2.LastCouponDateChecked(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), (int) values[2], (values.Length > 3) ? (int) values[3] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331472)) {
 				// The negated tests reject zero, negatives and NaN in the first three arguments.
@@ -412,7 +412,7 @@ namespace Formulas3 {
 				}
 			}
 			if (name == Config2.FeatureFlags.atbh(331564)) {
-				return Finance.FinancialFunctions2.SecurityDiscountRate(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
+				return Finance.FinancialFunctions2.SecurityDiscountRate(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331576)) {
 				return Finance.FinancialFunctions2.FractionToDecimal(values[0], values[1]);
@@ -421,7 +421,7 @@ namespace Formulas3 {
 				return Finance.FinancialFunctions2.DecimalToFraction(values[0], values[1]);
 			}
 			if (name == Config2.FeatureFlags.atbh(331616)) {
-				return Finance.FinancialFunctions2.MacaulayDuration(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (int) values[4], (values.Length > 5) ? (int) values[5] : 0);
+				return Finance.FinancialFunctions2.MacaulayDuration(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (int) values[4], (values.Length > 5) ? (int) values[5] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331636)) {
 				return (object) Calc.Math.MathFunctions.RoundUpToEven(values[0]);
@@ -477,7 +477,7 @@ namespace Formulas3 {
 				return Statistics.Distributions.DistributionFunctions.HypergeometricPmf(values[0], values[1], values[2], values[3]);
 			}
 			if (name == Config2.FeatureFlags.atbh(331820)) {
-				return Finance.FinancialFunctions2.PremiumOverYear(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
+				return Finance.FinancialFunctions2.PremiumOverYear(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331838)) {
 				return (object) Finance.FinancialFunctions2.PrincipalPaid(values[0], values[1], values[2], values[3]);
@@ -502,7 +502,7 @@ namespace Formulas3 {
 				return Statistics.Distributions.DistributionFunctions.LogNormalCdf(values[0], values[1], values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(331904)) {
-				return Finance.FinancialFunctions2.ModifiedDuration(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (int) values[4], (values.Length > 5) ? (int) values[5] : 0);
+				return Finance.FinancialFunctions2.ModifiedDuration(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (int) values[4], (values.Length > 5) ? (int) values[5] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(331926)) {
 				return Statistics.Distributions.DistributionFunctions.NegativeBinomialPmf(values[0], values[1], values[2]);
@@ -533,28 +533,28 @@ namespace Formulas3 {
 				return (object) Calc.Math.MathFunctions.RoundUpToOdd(values[0]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332036)) {
-				return Finance.FinancialFunctions2.MultiPeriodBondYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[3], Context.GetSettings().qqa()), values[4], values[5], (int) values[6], (int) values[7], (values.Length > 8) ? (int) values[8] : 0);
+				return Finance.FinancialFunctions2.MultiPeriodBondYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[3], Context.GetSettings().Is1904DateSystem()), values[4], values[5], (int) values[6], (int) values[7], (values.Length > 8) ? (int) values[8] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332058)) {
-				return Finance.FinancialFunctions2.IterativeYieldSolve(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[3], Context.GetSettings().qqa()), values[4], values[5], (int) values[6], (int) values[7], (values.Length > 8) ? (int) values[8] : 0);
+				return Finance.FinancialFunctions2.IterativeYieldSolve(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[3], Context.GetSettings().Is1904DateSystem()), values[4], values[5], (int) values[6], (int) values[7], (values.Length > 8) ? (int) values[8] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332080)) {
-				return Finance.FinancialFunctions2.OddPeriodPriceInclusive(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], (int) values[5], (int) values[6], (values.Length > 7) ? (int) values[7] : 0);
+				return Finance.FinancialFunctions2.OddPeriodPriceInclusive(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], (int) values[5], (int) values[6], (values.Length > 7) ? (int) values[7] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332102)) {
-				return Finance.FinancialFunctions2.OddPeriodPriceExclusive(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], (int) values[5], (int) values[6], (values.Length > 7) ? (int) values[7] : 0);
+				return Finance.FinancialFunctions2.OddPeriodPriceExclusive(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], (int) values[5], (int) values[6], (values.Length > 7) ? (int) values[7] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332124)) {
 				return Statistics.Distributions.DistributionFunctions.Permutations(values[0], values[1]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332140)) {
-				return Finance.FinancialFunctions2.BondPriceFromYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (int) values[4], (int) values[5], (values.Length > 6) ? (int) values[6] : 0);
+				return Finance.FinancialFunctions2.BondPriceFromYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (int) values[4], (int) values[5], (values.Length > 6) ? (int) values[6] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332154)) {
-				return Finance.FinancialFunctions2.BillDiscountValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
+				return Finance.FinancialFunctions2.BillDiscountValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332176)) {
-				return Finance.FinancialFunctions2.AccruedDiscountPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], (values.Length > 5) ? (int) values[5] : 0);
+				return Finance.FinancialFunctions2.AccruedDiscountPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], (values.Length > 5) ? (int) values[5] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332196)) {
 				// The quotient is truncated toward zero by the int cast. For example, 7 / 2 gives
@@ -576,7 +576,7 @@ namespace Formulas3 {
 				}
 			}
 			if (name == Config2.FeatureFlags.atbh(332260)) {
-				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
+				return Finance.FinancialFunctions2.RedemptionValue(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332280)) {
 				int number = (int) values[0];
@@ -606,13 +606,13 @@ namespace Formulas3 {
 				return Statistics.Distributions.DistributionFunctions.ZScore(values[0], values[1], values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332336)) {
-				return Finance.FinancialFunctions2.BillEquivalentYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2]);
+				return Finance.FinancialFunctions2.BillEquivalentYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332354)) {
-				return Finance.FinancialFunctions2.BillPriceFromDiscountRate(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2]);
+				return Finance.FinancialFunctions2.BillPriceFromDiscountRate(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332378)) {
-				return Finance.FinancialFunctions2.BillYieldFromPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2]);
+				return Finance.FinancialFunctions2.BillYieldFromPrice(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332402)) {
 				// Any nonzero fourth argument is passed as true, including negatives and
@@ -620,13 +620,13 @@ namespace Formulas3 {
 				return Statistics.Distributions.DistributionFunctions.WeibullDistribution(values[0], values[1], values[2], (values[3] != 0));
 			}
 			if (name == Config2.FeatureFlags.atbh(332420)) {
-				return Finance.FinancialFunctions2.CouponAdjustedYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], values[4], (int) values[5], (values.Length > 6) ? (int) values[6] : 0);
+				return Finance.FinancialFunctions2.CouponAdjustedYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], values[4], (int) values[5], (values.Length > 6) ? (int) values[6] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332434)) {
-				return Finance.FinancialFunctions2.YieldSpreadPerYear(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
+				return Finance.FinancialFunctions2.YieldSpreadPerYear(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), values[2], values[3], (values.Length > 4) ? (int) values[4] : 0);
 			}
 			if (name == Config2.FeatureFlags.atbh(332456)) {
-				return Finance.FinancialFunctions2.DiscountedYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().qqa()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().qqa()), values[3], values[4], (values.Length > 5) ? (int) values[5] : 0);
+				return Finance.FinancialFunctions2.DiscountedYield(App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[0], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[1], Context.GetSettings().Is1904DateSystem()), App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(values[2], Context.GetSettings().Is1904DateSystem()), values[3], values[4], (values.Length > 5) ? (int) values[5] : 0);
 			}
 
 			return null;
@@ -644,7 +644,7 @@ namespace Formulas3 {
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
 			// ConvertToDouble yields either a double or a non-numeric result, such as an error.
 			// Only a double is transformed, and anything else is returned unchanged.
-			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().qqa());
+			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().Is1904DateSystem());
 			if (value is double) return System.Math.Tan((double) value);
 			return value;
 		}
@@ -656,7 +656,7 @@ namespace Formulas3 {
 			}
 
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().qqa());
+			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().Is1904DateSystem());
 			if (value is double) return System.Math.Tanh((double) value);
 			return value;
 		}
@@ -669,7 +669,7 @@ namespace Formulas3 {
 			}
 
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-			object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().qqa());
+			object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().Is1904DateSystem());
 			if (value is double) 
 			{
 				double x = (double) value;
@@ -689,7 +689,7 @@ namespace Formulas3 {
 			}
 
 			argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().qqa());
+			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().Is1904DateSystem());
 			if (value is double) {
 				double x = (double) value;
 				// The valid domain starts at 1, so x = 1 gives ln(1 + 0) = 0. Anything below 1 is
@@ -709,7 +709,7 @@ namespace Formulas3 {
 			}
 
 			argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().qqa());
+			value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand(argument, cell), Context.GetSettings().Is1904DateSystem());
 			if (value is double) {
 				double x = (double) value;
 				// The valid domain is the open interval (-1, 1). The negated test also sends NaN
@@ -733,7 +733,7 @@ namespace Formulas3 {
 			if (value is System.Array) return Arrays.ArrayHelpers.AbsoluteValues(Context, value);
 			switch (System.Type.GetTypeCode(value.GetType())) {
 				case System.TypeCode.DateTime:
-					return System.Math.Abs(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime) value, Context.GetSettings().qqa()));
+					return System.Math.Abs(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime) value, Context.GetSettings().Is1904DateSystem()));
 				case System.TypeCode.Double:
 					return System.Math.Abs((double) value);
 				case System.TypeCode.Boolean:
@@ -748,11 +748,11 @@ namespace Formulas3 {
 		/// omitted mode counts as 1, both absolute. A fifth argument names the sheet.
 		/// </summary>
 		private  object EvaluateAddress(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
-			object rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			object rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (rowValue is bcm.ErrorValue) return rowValue;
 			int row = (int) Conversions2.ValueConverter.ToDouble(rowValue);
 			if (row < 1) return bcm.ErrorValue.Value;
-			object columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.GetSettings().qqa());
+			object columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
 			if (columnValue is bcm.ErrorValue) return columnValue;
 			int column = (int) Conversions2.ValueConverter.ToDouble(columnValue);
 			if (column < 1) return bcm.ErrorValue.Value;
@@ -767,7 +767,7 @@ namespace Formulas3 {
 				if (mode == null && modeNode.GetData() != null && modeNode.GetData()[0] == 22)
 					mode = 1.0;
 				else
-					mode = App.Formulas3.FormulaHelpers.ConvertToDouble(mode, Context.GetSettings().qqa());
+					mode = App.Formulas3.FormulaHelpers.ConvertToDouble(mode, Context.GetSettings().Is1904DateSystem());
 				if (mode is bcm.ErrorValue) return mode;
 				if (mode != null) {
 					switch ((int) Conversions2.ValueConverter.ToDouble(mode)) {
@@ -835,9 +835,9 @@ namespace Formulas3 {
 			if (node.GetChildren() == null || node.GetChildren().Count != 2) {
 				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(348478) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(348520) + cell.GetAddress());
 			}
-			object x = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			object x = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(x is double)) return x;
-			object y = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.GetSettings().qqa());
+			object y = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(y is double)) return y;
 			if ((double) x == 0 && (double) y == 0) return bcm.ErrorValue.DivideByZero;
 			return System.Math.Atan2((double) y, (double) x);
@@ -896,7 +896,7 @@ namespace Formulas3 {
 			if (node.GetChildren() == null || node.GetChildren().Count != 1) {
 				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(messageId) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(addressId) + cell.GetAddress());
 			}
-			return App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			return App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 		}
 	}
 }

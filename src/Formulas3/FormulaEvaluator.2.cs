@@ -188,7 +188,7 @@ namespace Formulas3
                             {
                                 object[] searchCondition = (object[])searchConditionsCol[i];
 
-                                object result = Criteria2.CriteriaEvaluator.EvaluateComparisonResolved(database[i1][indexes[i]], searchCondition[1], (string)searchCondition[0], Context.GetSettings().qqa());
+                                object result = Criteria2.CriteriaEvaluator.EvaluateComparisonResolved(database[i1][indexes[i]], searchCondition[1], (string)searchCondition[0], Context.GetSettings().Is1904DateSystem());
                                 // An error from any comparison aborts the whole function rather
                                 // than only failing that record.
                                 if (result is bcm.ErrorValue) return result;
@@ -219,7 +219,7 @@ namespace Formulas3
                 }
                 // Values that cannot be converted to a number are dropped. They count toward
                 // matchCount but are excluded from res and from every statistic.
-                currentField = App.Formulas3.FormulaHelpers.ConvertToDouble(currentField, Context.GetSettings().qqa());
+                currentField = App.Formulas3.FormulaHelpers.ConvertToDouble(currentField, Context.GetSettings().Is1904DateSystem());
                 if (currentField is bcm.ErrorValue)
                     continue;
                 res.Add(currentField);
@@ -322,7 +322,7 @@ namespace Formulas3
         {
             // The first argument must be a single number. The second is flattened into a double[]
             // before it is passed on.
-            object testObj = EvaluateNumber((FormulaNode)node.GetChildren()[0], cell); if (testObj is bcm.ErrorValue) return testObj; FormulaNode arg = (FormulaNode)node.GetChildren()[1]; object obj = EvaluateOperand(arg, cell); obj = App.Formulas3.FormulaHelpers.FlattenToNumbers(obj, cell, Context.GetSettings().qqa(), true); if (obj is bcm.ErrorValue) return obj;
+            object testObj = EvaluateNumber((FormulaNode)node.GetChildren()[0], cell); if (testObj is bcm.ErrorValue) return testObj; FormulaNode arg = (FormulaNode)node.GetChildren()[1]; object obj = EvaluateOperand(arg, cell); obj = App.Formulas3.FormulaHelpers.FlattenToNumbers(obj, cell, Context.GetSettings().Is1904DateSystem(), true); if (obj is bcm.ErrorValue) return obj;
             double[] values = (double[])obj; return Finance.FinancialFunctions2.CompoundGrowthFactor((double)testObj, values);
         }
 
@@ -332,7 +332,7 @@ namespace Formulas3
             // evaluation before later arguments are evaluated.
             object[] parms = new object[cnt]; for (int i = 0; i < cnt; i++)
             {
-                FormulaNode arg = (FormulaNode)node.GetChildren()[i]; object temp = EvaluateOperand(arg, cell); temp = App.Formulas3.FormulaHelpers.FlattenToNumbers(temp, cell, Context.GetSettings().qqa(), true); if (temp is bcm.ErrorValue)
+                FormulaNode arg = (FormulaNode)node.GetChildren()[i]; object temp = EvaluateOperand(arg, cell); temp = App.Formulas3.FormulaHelpers.FlattenToNumbers(temp, cell, Context.GetSettings().Is1904DateSystem(), true); if (temp is bcm.ErrorValue)
                     return temp;
                 parms[i] = temp;
             }
@@ -443,12 +443,12 @@ namespace Formulas3
                 return bcm.ErrorValue.DivideByZero;
             if (periodObj == null)
                 periodObj = 0.0;
-            costObj = App.Formulas3.FormulaHelpers.ConvertToDouble(costObj, Context.GetSettings().qqa());
+            costObj = App.Formulas3.FormulaHelpers.ConvertToDouble(costObj, Context.GetSettings().Is1904DateSystem());
             if (costObj is bcm.ErrorValue)
                 return costObj;
-            salvageObj = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageObj, Context.GetSettings().qqa());
-            if (salvageObj is bcm.ErrorValue) return salvageObj; lifeObj = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeObj, Context.GetSettings().qqa());
-            if (lifeObj is bcm.ErrorValue) return lifeObj; periodObj = App.Formulas3.FormulaHelpers.ConvertToDouble(periodObj, Context.GetSettings().qqa());
+            salvageObj = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageObj, Context.GetSettings().Is1904DateSystem());
+            if (salvageObj is bcm.ErrorValue) return salvageObj; lifeObj = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeObj, Context.GetSettings().Is1904DateSystem());
+            if (lifeObj is bcm.ErrorValue) return lifeObj; periodObj = App.Formulas3.FormulaHelpers.ConvertToDouble(periodObj, Context.GetSettings().Is1904DateSystem());
             if (periodObj is bcm.ErrorValue) return periodObj;
             double cost = (double)costObj;
             double salvage = (double)salvageObj;
@@ -463,7 +463,7 @@ namespace Formulas3
             {
                 FormulaNode val5 = (FormulaNode)node.GetChildren()[4];
                 object tempa5 = EvaluateOperand(val5, cell);
-                tempa5 = App.Formulas3.FormulaHelpers.ConvertToDouble(tempa5, Context.GetSettings().qqa());
+                tempa5 = App.Formulas3.FormulaHelpers.ConvertToDouble(tempa5, Context.GetSettings().Is1904DateSystem());
                 if (tempa5 == null)
                     factor = 0;
                 else
@@ -532,7 +532,7 @@ namespace Formulas3
                     return null;
                 case vk.NodeKind.Reference:
                     object result = ResolveValue(val3, cell);
-                    result = App.Formulas3.FormulaHelpers.ConvertToDouble(result, Context.GetSettings().qqa());
+                    result = App.Formulas3.FormulaHelpers.ConvertToDouble(result, Context.GetSettings().Is1904DateSystem());
                     return result;
                 case vk.NodeKind.Operator:
                     return EvaluateToken(val3, cell);
@@ -601,7 +601,7 @@ namespace Formulas3
                     switch (Type.GetTypeCode(result.GetType()))
                     {
                         case TypeCode.Double: return -1.0 * (double)result;
-                        case TypeCode.DateTime: return -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)result, Context.GetSettings().qqa());
+                        case TypeCode.DateTime: return -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)result, Context.GetSettings().Is1904DateSystem());
                         case TypeCode.String:
                             // Text counts only if IsFormattedNumber accepts it. Double.Parse uses
                             // the current culture, so the decimal separator follows that culture.
@@ -630,7 +630,7 @@ namespace Formulas3
                                             switch (Type.GetTypeCode(zz.GetType()))
                                             {
                                                 case TypeCode.Double: gun[i1] = -1.0 * (double)zz; break;
-                                                case TypeCode.DateTime: gun[i1] = -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)zz, Context.GetSettings().qqa()); break;
+                                                case TypeCode.DateTime: gun[i1] = -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)zz, Context.GetSettings().Is1904DateSystem()); break;
                                                 case TypeCode.Boolean: if ((bool)zz) gun[i1] = -1.0; else gun[i1] = 0.0; break;
                                                 default: gun[i1] = bcm.ErrorValue.Value; break;
                                             }
@@ -666,7 +666,7 @@ namespace Formulas3
                 return result; switch (Type.GetTypeCode(result.GetType()))
             {
                 case TypeCode.Double: return -1.0 * (double)result;
-                case TypeCode.DateTime: return -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)result, Context.GetSettings().qqa());
+                case TypeCode.DateTime: return -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)result, Context.GetSettings().Is1904DateSystem());
                 // A Decimal value leaves the switch and then fails the array check, so it returns
                 // a Value error.
                 case TypeCode.Decimal:
@@ -690,7 +690,7 @@ namespace Formulas3
                         switch (Type.GetTypeCode(temp3.GetType()))
                         {
                             case TypeCode.Double: temp2[d] = -1.0 * (double)temp3; break;
-                            case TypeCode.DateTime: temp2[d] = -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)temp3, Context.GetSettings().qqa()); break;
+                            case TypeCode.DateTime: temp2[d] = -1.0 * App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)temp3, Context.GetSettings().Is1904DateSystem()); break;
                             case TypeCode.Boolean: if ((bool)temp3) temp2[d] = -1.0; else temp2[d] = 0.0; break;
                             default: temp2[d] = bcm.ErrorValue.Value; break;
                         }
@@ -738,14 +738,14 @@ namespace Formulas3
             else
             {
                 if (result1 is Array) return Arrays.ArrayHelpers.ApplyPairwiseRows(Context, result1, result2);
-                result1 = App.Formulas3.FormulaHelpers.ConvertToDouble(result1, Context.GetSettings().qqa());
+                result1 = App.Formulas3.FormulaHelpers.ConvertToDouble(result1, Context.GetSettings().Is1904DateSystem());
             }
             if (result1 is bcm.ErrorValue) return result1;
             // A null right operand yields 0 even when the left operand is a non-zero number.
             if (result2 == null) return 0.0;
             if (result2 is Array) return Arrays.ArrayHelpers.ApplyPairwiseRows(Context, result1, result2);
 
-            result2 = App.Formulas3.FormulaHelpers.ConvertToDouble(result2, Context.GetSettings().qqa()); if (result2 is bcm.ErrorValue) return result2; double d1 = (double)result1;
+            result2 = App.Formulas3.FormulaHelpers.ConvertToDouble(result2, Context.GetSettings().Is1904DateSystem()); if (result2 is bcm.ErrorValue) return result2; double d1 = (double)result1;
             double d2 = (double)result2; double ret = d1 * d2;
             // Rounding through decimal trims binary noise, because Convert.ToDecimal(double) keeps
             // at most 15 significant digits. For example, 0.1 * 3 gives 0.30000000000000004 and
@@ -813,7 +813,7 @@ namespace Formulas3
             for (int i = 0; i < 3; i++)
             {
                 FormulaNode currPar = (FormulaNode)node.GetChildren()[i]; parms[i] = EvaluateOperand(currPar, cell);
-                parms[i] = App.Formulas3.FormulaHelpers.ConvertToDouble(parms[i], Context.GetSettings().qqa());
+                parms[i] = App.Formulas3.FormulaHelpers.ConvertToDouble(parms[i], Context.GetSettings().Is1904DateSystem());
                 if (parms[i] is bcm.ErrorValue)
                     return parms[i]; switch (Type.GetTypeCode(parms[i].GetType()))
                 {
@@ -851,12 +851,12 @@ namespace Formulas3
         private object EvaluateTruncate(FormulaNode node, Cell cell)
         {
             int digits = 0; FormulaNode firstPar = (FormulaNode)node.GetChildren()[0];
-            object tempa = EvaluateOperand(firstPar, cell); tempa = App.Formulas3.FormulaHelpers.ConvertToDouble(tempa, Context.GetSettings().qqa());
+            object tempa = EvaluateOperand(firstPar, cell); tempa = App.Formulas3.FormulaHelpers.ConvertToDouble(tempa, Context.GetSettings().Is1904DateSystem());
             if (tempa is bcm.ErrorValue)
                 return tempa; object tempc = null;
             if (node.GetChildren().Count == 2)
             {
-                tempc = EvaluateOperand((FormulaNode)node.GetChildren()[1], cell); tempc = App.Formulas3.FormulaHelpers.ConvertToDouble(tempc, Context.GetSettings().qqa());
+                tempc = EvaluateOperand((FormulaNode)node.GetChildren()[1], cell); tempc = App.Formulas3.FormulaHelpers.ConvertToDouble(tempc, Context.GetSettings().Is1904DateSystem());
                 if (tempc is bcm.ErrorValue)
                     return tempc;
             }

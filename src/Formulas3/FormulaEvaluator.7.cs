@@ -185,17 +185,17 @@ namespace Formulas3
 				// a DateTime before formatting.
 				if ((double)value < 0d)
 					return ErrorValue.Value;
-				value = SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().qqa());
+				value = SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().Is1904DateSystem());
 				isNumber = false;
 			}
 			if (isNumber)
-				return NumberFormatter.FormatNumber(pattern, (double)value, Context.GetSettings().qqa(), false);
+				return NumberFormatter.FormatNumber(pattern, (double)value, Context.GetSettings().Is1904DateSystem(), false);
 			DateTime date = (DateTime)value;
 			// Date patterns are converted to .NET form before FormatDate, and only the first
 			// element of the result is used.
 			object[] converted = NumberFormatter.ConvertToNetFormat(pattern, Context.GetSettings().qrr(), false);
 			pattern = (string)converted[0];
-			return NumberFormatter.FormatDate(pattern, date, Context.GetSettings().qrr(), Context.GetSettings().qqa());
+			return NumberFormatter.FormatDate(pattern, date, Context.GetSettings().qrr(), Context.GetSettings().Is1904DateSystem());
 		}
 
 		private object EvaluateArrayStatistic(FormulaNode node, Cell cell)
@@ -253,7 +253,7 @@ namespace Formulas3
 								break;
 
 							case TypeCode.DateTime:
-								values[r * columnCount + c] = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().qqa());
+								values[r * columnCount + c] = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().Is1904DateSystem());
 								break;
 
 							default:
@@ -286,7 +286,7 @@ namespace Formulas3
 								break;
 
 							case TypeCode.DateTime:
-								dates[r * columnCount + c] = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().qqa());
+								dates[r * columnCount + c] = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().Is1904DateSystem());
 								break;
 
 							default:
@@ -301,7 +301,7 @@ namespace Formulas3
 
 		private object EvaluateCashFlowRate(FormulaNode node, Cell cell)
 		{
-			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(rateValue is double))
 				return rateValue;
 			double rate = (double)rateValue;
@@ -332,14 +332,14 @@ namespace Formulas3
 						object item = valueRow.GetValue(c);
 						if (item == null)
 							return ErrorValue.Value;
-						item = FormulaHelpers.ConvertToDouble(item, Context.GetSettings().qqa());
+						item = FormulaHelpers.ConvertToDouble(item, Context.GetSettings().Is1904DateSystem());
 						if (!(item is double))
 							return item;
 						values.Add(item);
 						object date = dateRow.GetValue(c);
 						if (date == null)
 							return ErrorValue.Value;
-						date = FormulaHelpers.ConvertToDouble(date, Context.GetSettings().qqa());
+						date = FormulaHelpers.ConvertToDouble(date, Context.GetSettings().Is1904DateSystem());
 						if (!(date is double))
 							return date;
 						// Dates from a grid are floored to whole days. The single-date branch
@@ -350,7 +350,7 @@ namespace Formulas3
 			}
 			else
 			{
-				object date = FormulaHelpers.ConvertToDouble(datesArgument, Context.GetSettings().qqa());
+				object date = FormulaHelpers.ConvertToDouble(datesArgument, Context.GetSettings().Is1904DateSystem());
 				if (!(date is double))
 					return date;
 				dates.Add(date);
@@ -361,7 +361,7 @@ namespace Formulas3
 				Array singleRow = (Array)valueRows.GetValue(0);
 				if (singleRow.Length == 1)
 				{
-					object item = FormulaHelpers.ConvertToDouble(singleRow.GetValue(0), Context.GetSettings().qqa());
+					object item = FormulaHelpers.ConvertToDouble(singleRow.GetValue(0), Context.GetSettings().Is1904DateSystem());
 					if (item is double)
 						values.Add(item);
 					else
@@ -375,19 +375,19 @@ namespace Formulas3
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2 || node.GetChildren().Count > 3)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325142) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325184) + cell.GetAddress());
-			object startValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa(), Context.GetSettings().qrr());
+			object startValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().qrr());
 			if (!(startValue is double))
 				return startValue;
 			// Both dates are floored, so the time of day never affects the fraction.
 			double start = Math.Floor((double)startValue);
-			object endValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa(), Context.GetSettings().qrr());
+			object endValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().qrr());
 			if (!(endValue is double))
 				return endValue;
 			double end = Math.Floor((double)endValue);
 			int basis = 0;
 			if (node.GetChildren().Count == 3)
 			{
-				object basisValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+				object basisValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
 				if (!(basisValue is double))
 					return basisValue;
 				// The basis is truncated, so 1.9 selects basis 1. Any value outside 0 to 4 gives
@@ -402,16 +402,16 @@ namespace Formulas3
 			{
 				case 0:
 					if (start < end)
-						return Calc.Dates.DateFunctions.Days360(start, end, false, Context.GetSettings().qqa()) / 360d;
+						return Calc.Dates.DateFunctions.Days360(start, end, false, Context.GetSettings().Is1904DateSystem()) / 360d;
 					if (start > end)
-						return Calc.Dates.DateFunctions.Days360(end, start, false, Context.GetSettings().qqa()) / 360d;
+						return Calc.Dates.DateFunctions.Days360(end, start, false, Context.GetSettings().Is1904DateSystem()) / 360d;
 					return 0d;
 
 				case 1:
 					if (start < end)
-						return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, Context.GetSettings().qqa());
+						return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, Context.GetSettings().Is1904DateSystem());
 					if (start > end)
-						return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, Context.GetSettings().qqa());
+						return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, Context.GetSettings().Is1904DateSystem());
 					return 0d;
 
 				case 2:
@@ -422,9 +422,9 @@ namespace Formulas3
 
 				case 4:
 					if (start < end)
-						return Calc.Dates.DateFunctions.Days360(start, end, true, Context.GetSettings().qqa()) / 360d;
+						return Calc.Dates.DateFunctions.Days360(start, end, true, Context.GetSettings().Is1904DateSystem()) / 360d;
 					if (start > end)
-						return Calc.Dates.DateFunctions.Days360(end, start, true, Context.GetSettings().qqa()) / 360d;
+						return Calc.Dates.DateFunctions.Days360(end, start, true, Context.GetSettings().Is1904DateSystem()) / 360d;
 					return 0d;
 
 				default:
@@ -463,7 +463,7 @@ namespace Formulas3
 							object item = FormulaHelpers.ConvertToNumber(Context, row.GetValue(c), true);
 							if (item is ErrorValue)
 								return item;
-							DateTime date = SpreadsheetUtils.DoubleToDate((double)item, Context.GetSettings().qqa());
+							DateTime date = SpreadsheetUtils.DoubleToDate((double)item, Context.GetSettings().Is1904DateSystem());
 							result[r][c] = cow.DateFunctions.WeekdayNumber(type, date);
 						}
 					}
@@ -478,7 +478,7 @@ namespace Formulas3
 			// The array branch above applies no such shift.
 			if (serial < 60d)
 				serial--;
-			DateTime singleDate = SpreadsheetUtils.DoubleToDate(serial, Context.GetSettings().qqa());
+			DateTime singleDate = SpreadsheetUtils.DoubleToDate(serial, Context.GetSettings().Is1904DateSystem());
 			return cow.DateFunctions.WeekdayNumber(type, singleDate);
 		}
 
@@ -487,13 +487,13 @@ namespace Formulas3
 			object value = EvaluateOperand(node, cell);
 			// An empty operand becomes the date for serial 0 instead of an error.
 			if (value == null)
-				return SpreadsheetUtils.DoubleToDate(0d, Context.GetSettings().qqa());
+				return SpreadsheetUtils.DoubleToDate(0d, Context.GetSettings().Is1904DateSystem());
 			if (value is ErrorValue)
 				return value;
 			value = FormulaHelpers.ConvertToNumber(Context, value, false);
 			if (value is ErrorValue)
 				return value;
-			return SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().qqa());
+			return SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().Is1904DateSystem());
 		}
 
 		private object EvaluateNumber(FormulaNode node, Cell cell)
@@ -537,7 +537,7 @@ namespace Formulas3
 				if (node.GetChildren().Count >= 3)
 				{
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[2], cell);
-					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().qqa());
+					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().Is1904DateSystem());
 					if (argument is ErrorValue)
 						return argument;
 					holidays = (DateTime[])argument;
@@ -565,7 +565,7 @@ namespace Formulas3
 				if (node.GetChildren().Count >= 4)
 				{
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[3], cell);
-					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().qqa());
+					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().Is1904DateSystem());
 					if (argument is ErrorValue)
 						return argument;
 					holidays = (DateTime[])argument;
@@ -596,12 +596,12 @@ namespace Formulas3
 				if (node.GetChildren().Count >= 3)
 				{
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[2], cell);
-					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().qqa());
+					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().Is1904DateSystem());
 					if (argument is ErrorValue)
 						return argument;
 					holidays = (DateTime[])argument;
 				}
-				return cow.DateFunctions.Networkdays(start, end, holidays, Context.GetSettings().qqa());
+				return cow.DateFunctions.Networkdays(start, end, holidays, Context.GetSettings().Is1904DateSystem());
 			}
 			// These two names share weekend and holiday handling. The weekend argument follows the
 			// same rules as in EvaluateDateOffset.
@@ -620,12 +620,12 @@ namespace Formulas3
 				if (node.GetChildren().Count >= 4)
 				{
 					argument = EvaluateOperand((FormulaNode)node.GetChildren()[3], cell);
-					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().qqa());
+					argument = FormulaHelpers.ToDateArray(argument, cell, Context.GetSettings().Is1904DateSystem());
 					if (argument is ErrorValue)
 						return argument;
 					holidays = (DateTime[])argument;
 				}
-				return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, Context.GetSettings().qqa());
+				return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, Context.GetSettings().Is1904DateSystem());
 			}
 			return null;
 		}
@@ -638,7 +638,7 @@ namespace Formulas3
 			value = FormulaHelpers.ConvertToNumber(Context, value, true);
 			if (value is ErrorValue)
 				return value;
-			DateTime date = SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().qqa());
+			DateTime date = SpreadsheetUtils.DoubleToDate((double)value, Context.GetSettings().Is1904DateSystem());
 			int type = 1;
 			if (node.GetChildren().Count > 1)
 			{
@@ -693,7 +693,7 @@ namespace Formulas3
 			if (node.GetChildren() == null || node.GetChildren().Count < 1 || node.GetChildren().Count > 3)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325526) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325568) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if (value is ErrorValue)
 				return value;
 			// Two digits are used when the argument is absent or empty.
@@ -703,7 +703,7 @@ namespace Formulas3
 				object argument = EvaluateOperand((FormulaNode)node.GetChildren()[1], cell);
 				if (argument != null)
 				{
-					argument = FormulaHelpers.ConvertToDouble(argument, Context.GetSettings().qqa());
+					argument = FormulaHelpers.ConvertToDouble(argument, Context.GetSettings().Is1904DateSystem());
 					if (argument is ErrorValue)
 						return argument;
 					digitsValue = argument;
@@ -749,7 +749,7 @@ namespace Formulas3
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			if (value == null)
 				return 0d;
-			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if (value is ErrorValue)
 				return value;
 			// Zero is returned before the multiple is evaluated, so an error in the multiple goes
@@ -759,7 +759,7 @@ namespace Formulas3
 			object multipleValue = EvaluateOperand((FormulaNode)node.GetChildren()[1], cell);
 			if (multipleValue == null)
 				return ErrorValue.DivideByZero;
-			multipleValue = FormulaHelpers.ConvertToDouble(multipleValue, Context.GetSettings().qqa());
+			multipleValue = FormulaHelpers.ConvertToDouble(multipleValue, Context.GetSettings().Is1904DateSystem());
 			if (multipleValue is ErrorValue)
 				return multipleValue;
 			double number = (double)value;
@@ -779,15 +779,15 @@ namespace Formulas3
 			if (node.GetChildren() == null || node.GetChildren().Count < 3 || node.GetChildren().Count > 5)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325622) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325664) + cell.GetAddress());
 			int count = node.GetChildren().Count;
-			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(rateValue is double))
 				return rateValue;
 			double rate = (double)rateValue;
-			object periodsValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+			object periodsValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(periodsValue is double))
 				return periodsValue;
 			double periods = (double)periodsValue;
-			object paymentValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+			object paymentValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(paymentValue is double))
 				return paymentValue;
 			double payment = (double)paymentValue;
@@ -795,7 +795,7 @@ namespace Formulas3
 			double presentValue = 0d;
 			if (count > 3)
 			{
-				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
 				if (argument is double)
 					presentValue = (double)argument;
 				else
@@ -804,7 +804,7 @@ namespace Formulas3
 			double type = 0d;
 			if (count > 4)
 			{
-				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().qqa());
+				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().Is1904DateSystem());
 				if (argument is double)
 				{
 					type = (double)argument;
@@ -823,22 +823,22 @@ namespace Formulas3
 			if (node.GetChildren() == null || node.GetChildren().Count < 3 || node.GetChildren().Count > 4)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325670) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325712) + cell.GetAddress());
 			int count = node.GetChildren().Count;
-			object firstValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+			object firstValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(firstValue is double))
 				return firstValue;
 			double first = (double)firstValue;
-			object secondValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+			object secondValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(secondValue is double))
 				return secondValue;
 			double second = (double)secondValue;
-			object thirdValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+			object thirdValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(thirdValue is double))
 				return thirdValue;
 			double third = (double)thirdValue;
 			bool flag = false;
 			if (count > 3)
 			{
-				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+				object argument = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
 				if (argument is double)
 					flag = !((double)argument == 0d);
 				else

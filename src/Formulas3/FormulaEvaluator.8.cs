@@ -30,17 +30,17 @@ namespace Formulas3
         {
             if (ast.GetChildren() != null && ast.GetChildren().Count == 3)
             {
-                Object ia = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object ia = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 double a, s, h;
                 if (ia is double)
                 {
                     a = (double)ia;
-                    Object ib = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+                    Object ib = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                     if (ib is double)
                     {
                         s = (double)ib;
                         h = 0D;
-                        Object ic = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+                        Object ic = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                         if (ic is double)
                         {
                             h = (double)ic;
@@ -77,7 +77,7 @@ namespace Formulas3
             double[] a = new double[r];
             for (int i = 0; i < r; i++)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[i] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[i] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     a[i] = (double)o;
@@ -110,7 +110,7 @@ namespace Formulas3
             double[] a = new double[r];
             for (int i = 0; i < r; i++)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[i] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[i] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     a[i] = (double)o;
@@ -135,7 +135,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325958) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326000) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -145,7 +145,7 @@ namespace Formulas3
             {
                 return oa;
             }
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double b;
             if (ob is double)
             {
@@ -156,7 +156,7 @@ namespace Formulas3
                 return ob;
             }
             double c = 0D;
-            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (oc is double)
             {
                 c = (double)oc;
@@ -168,7 +168,7 @@ namespace Formulas3
             double d = 0D;
             if (r > 3)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[3] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[3] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     d = (double)o;
@@ -181,7 +181,7 @@ namespace Formulas3
             double e = 1D;
             if (r > 4)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[4] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[4] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     e = (double)o;
@@ -204,7 +204,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326006) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326048) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -214,7 +214,7 @@ namespace Formulas3
             {
                 return oa;
             }
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double b;
             if (ob is double)
             {
@@ -225,7 +225,7 @@ namespace Formulas3
                 return ob;
             }
             double c = 0D;
-            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (oc is double)
             {
                 c = (double)oc;
@@ -237,7 +237,7 @@ namespace Formulas3
             double d = 0D;
             if (r > 3)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[3] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[3] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     d = (double)o;
@@ -250,7 +250,7 @@ namespace Formulas3
             double e = 1D;
             if (r > 4)
             {
-                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[4] as FormulaNode, bg), Context.GetSettings().qqa());
+                Object o = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[4] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
                 if (o is double)
                 {
                     e = (double)o;
@@ -273,7 +273,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326054) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326096) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -284,7 +284,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -294,7 +294,7 @@ namespace Formulas3
                 return ob;
             }
             double c = 0D;
-            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (oc is double)
             {
                 c = (double)oc;
@@ -317,7 +317,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326102) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326144) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -328,7 +328,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -349,7 +349,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326150) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326192) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -360,7 +360,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -381,7 +381,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326198) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326240) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -392,7 +392,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -412,7 +412,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326246) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326288) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -423,7 +423,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -433,7 +433,7 @@ namespace Formulas3
                 return ob;
             }
             double c = 0D;
-            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (oc is double)
             {
                 c = (double)oc;
@@ -453,7 +453,7 @@ namespace Formulas3
             {
                 throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326294) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326336) + bg.GetAddress());
             }
-            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
             if (oa is double)
             {
@@ -464,7 +464,7 @@ namespace Formulas3
                 return oa;
             }
             double b = 0D;
-            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object ob = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[1] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (ob is double)
             {
                 b = (double)ob;
@@ -474,7 +474,7 @@ namespace Formulas3
                 return ob;
             }
             double c = 0D;
-            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().qqa());
+            Object oc = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[2] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             if (oc is double)
             {
                 c = (double)oc;
@@ -608,7 +608,7 @@ namespace Formulas3
             // If either operand is null, the result is null rather than "" or an error value.
             if (oa1 != null && oa2 != null)
             {
-                oa2 = FormulaHelpers.ConvertToDouble(oa2, Context.GetSettings().qqa());
+                oa2 = FormulaHelpers.ConvertToDouble(oa2, Context.GetSettings().Is1904DateSystem());
             }
             else
             {
@@ -697,7 +697,7 @@ namespace Formulas3
                         }
                         else if (tc == TypeCode.DateTime)
                         {
-                            sr = (int)SpreadsheetUtils.DateToDouble((DateTime)oa2, Context.GetSettings().qqa());
+                            sr = (int)SpreadsheetUtils.DateToDouble((DateTime)oa2, Context.GetSettings().Is1904DateSystem());
                         }
                         else if (tc == TypeCode.String)
                         {
@@ -747,7 +747,7 @@ namespace Formulas3
                         }
                         else if (tc == TypeCode.DateTime)
                         {
-                            sg = (int)SpreadsheetUtils.DateToDouble((DateTime)oa3, Context.GetSettings().qqa());
+                            sg = (int)SpreadsheetUtils.DateToDouble((DateTime)oa3, Context.GetSettings().Is1904DateSystem());
                         }
                         else if (tc == TypeCode.String)
                         {
@@ -785,7 +785,7 @@ namespace Formulas3
                     if (ast.GetChildren().Count > 3)
                     {
                         FormulaNode a2 = ast.GetChildren()[3] as FormulaNode;
-                        Object oa4 = FormulaHelpers.ConvertToDouble(EvaluateOperand(a2, bg), Context.GetSettings().qqa());
+                        Object oa4 = FormulaHelpers.ConvertToDouble(EvaluateOperand(a2, bg), Context.GetSettings().Is1904DateSystem());
                         if (oa4 is double)
                         {
                             int st = (int)ValueConverter.ToDouble(oa4);
@@ -819,7 +819,7 @@ namespace Formulas3
                     if (ast.GetChildren().Count > 4)
                     {
                         FormulaNode a2 = ast.GetChildren()[4] as FormulaNode;
-                        Object oa5 = FormulaHelpers.ConvertToDouble(EvaluateOperand(a2, bg), Context.GetSettings().qqa());
+                        Object oa5 = FormulaHelpers.ConvertToDouble(EvaluateOperand(a2, bg), Context.GetSettings().Is1904DateSystem());
                         if (oa5 is double)
                         {
                             int sd = (int)ValueConverter.ToDouble(oa5);
@@ -1134,7 +1134,7 @@ namespace Formulas3
                                     DateTime dt = (DateTime)oa0;
                                     // A date is compared by its serial number, on the same scale
                                     // as plain numbers.
-                                    double cd = SpreadsheetUtils.DateToDouble(dt, Context.GetSettings().qqa());
+                                    double cd = SpreadsheetUtils.DateToDouble(dt, Context.GetSettings().Is1904DateSystem());
                                     if (first)
                                     {
                                         d = cd;

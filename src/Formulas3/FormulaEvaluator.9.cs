@@ -71,7 +71,7 @@ namespace Formulas3
 				}
 				case System.TypeCode.DateTime:
 				{
-					double number = (double)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa());
+					double number = (double)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().Is1904DateSystem());
 					if (first)
 					{
 						result = number;
@@ -157,7 +157,7 @@ namespace Formulas3
 							object item = row.GetValue(columnIndex);
 							// Every array item goes through the conversion, so the first item that
 							// fails to convert ends the whole call with its error.
-							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
+							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().Is1904DateSystem());
 							if (item is bcm.ErrorValue)
 								return item;
 
@@ -174,7 +174,7 @@ namespace Formulas3
 					continue;
 				}
 
-				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
+				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().Is1904DateSystem());
 				if (value is bcm.ErrorValue)
 					return value;
 
@@ -230,7 +230,7 @@ namespace Formulas3
 							object item = row.GetValue(columnIndex);
 							// Every array item goes through the conversion, so the first item that
 							// fails to convert ends the whole call with its error.
-							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
+							item = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().Is1904DateSystem());
 							if (item is bcm.ErrorValue)
 								return item;
 
@@ -247,7 +247,7 @@ namespace Formulas3
 					continue;
 				}
 
-				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
+				value = App.Formulas3.FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().Is1904DateSystem());
 				if (value is bcm.ErrorValue)
 					return value;
 
@@ -282,8 +282,8 @@ namespace Formulas3
 			if (dividend == null)
 				return 0.0;
 
-			dividend = App.Formulas3.FormulaHelpers.ConvertToDouble(dividend, Context.GetSettings().qqa());
-			divisor = App.Formulas3.FormulaHelpers.ConvertToDouble(divisor, Context.GetSettings().qqa());
+			dividend = App.Formulas3.FormulaHelpers.ConvertToDouble(dividend, Context.GetSettings().Is1904DateSystem());
+			divisor = App.Formulas3.FormulaHelpers.ConvertToDouble(divisor, Context.GetSettings().Is1904DateSystem());
 
 			if (!(dividend is double))
 				return dividend;
@@ -315,11 +315,11 @@ namespace Formulas3
 				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327150) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327192) + cell.GetAddress());
 
 			object numberValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
-			numberValue = App.Formulas3.FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().qqa());
+			numberValue = App.Formulas3.FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().Is1904DateSystem());
 			if (numberValue is bcm.ErrorValue)
 				return numberValue;
 
-			object multipleValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+			object multipleValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
 			if (multipleValue is bcm.ErrorValue)
 				return multipleValue;
 
@@ -389,7 +389,7 @@ namespace Formulas3
 
 			// A date is measured by the text of its serial number, not a displayed form.
 			if (value is System.DateTime)
-				value = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa());
+				value = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().Is1904DateSystem());
 
 			string text = value.ToString();
 			if (countBytes)
@@ -428,7 +428,7 @@ namespace Formulas3
 				return textValue;
 
 			object countValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
-			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().qqa());
+			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().Is1904DateSystem());
 			if (countValue is bcm.ErrorValue)
 				return countValue;
 
@@ -479,7 +479,7 @@ namespace Formulas3
 			// The text argument is cast to string here, where Left uses ToString.
 			string text = (string)textValue;
 			object countValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
-			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().qqa());
+			countValue = App.Formulas3.FormulaHelpers.ConvertToDouble(countValue, Context.GetSettings().Is1904DateSystem());
 			if (countValue is bcm.ErrorValue)
 				return countValue;
 
@@ -550,7 +550,7 @@ namespace Formulas3
 			else
 				text = textValue.ToString();
 
-			startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().qqa());
+			startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().Is1904DateSystem());
 			if (!(startValue is double))
 				return startValue;
 
@@ -560,7 +560,7 @@ namespace Formulas3
 			if (start < 0)
 				return bcm.ErrorValue.Value;
 
-			lengthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
+			lengthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().Is1904DateSystem());
 			if (!(lengthValue is double))
 				return lengthValue;
 
@@ -806,7 +806,7 @@ namespace Formulas3
 			object lookupValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object lookupVector = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
 			if (node.GetChildren().Count == 2)
-				return bzq.ConditionalFunctions.amlg(lookupValue, lookupVector, Context.GetSettings().qqa());
+				return bzq.ConditionalFunctions.amlg(lookupValue, lookupVector, Context.GetSettings().Is1904DateSystem());
 
 			// The result vector is evaluated before an empty lookup value is rejected, so it is
 			// evaluated in every three-argument call.
@@ -839,7 +839,7 @@ namespace Formulas3
 					if (item == null)
 						continue;
 
-					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().qqa(), true);
+					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().Is1904DateSystem(), true);
 					if (comparison is bcm.ErrorValue)
 						return comparison;
 
@@ -863,7 +863,7 @@ namespace Formulas3
 				// column scan.
 				if (item != null && !(item is bcm.ErrorValue))
 				{
-					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().qqa(), true);
+					object comparison = Criteria2.CriteriaEvaluator.CompareObjects(lookupValue, item, Context.GetSettings().Is1904DateSystem(), true);
 					if (comparison is bcm.ErrorValue)
 						return comparison;
 
@@ -963,7 +963,7 @@ namespace Formulas3
 					result[rowIndex] = new object[row.Length];
 					for (int columnIndex = 0; columnIndex < row.Length; columnIndex++)
 					{
-						object test = App.Formulas3.FormulaHelpers.ToBooleanValue(row[columnIndex], Context.GetSettings().qqa());
+						object test = App.Formulas3.FormulaHelpers.ToBooleanValue(row[columnIndex], Context.GetSettings().Is1904DateSystem());
 						// The first condition item that is not a Boolean ends the call with that
 						// value, and the partial result is dropped.
 						if (!(test is bool))
@@ -988,7 +988,7 @@ namespace Formulas3
 				return result;
 			}
 
-			object outcome = App.Formulas3.FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().qqa());
+			object outcome = App.Formulas3.FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().Is1904DateSystem());
 			if (!(outcome is bool))
 				return outcome;
 			if ((bool)outcome)

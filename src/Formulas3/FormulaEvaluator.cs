@@ -75,7 +75,7 @@ namespace Formulas3 {
                 case 0:
                     break;
                 case 1:
-                    if ( Context.GetSettings().qqn() ) {
+                    if ( Context.GetSettings().IsIterationEnabled() ) {
                         if ( cellCache == null )
                             cellCache = new System.Collections.Hashtable();
                         string key = cell.GetSheet().method_3().Name() + "!" + cell.GetAddress();
@@ -116,7 +116,7 @@ namespace Formulas3 {
                 return;
             isCalculating = true;
             try {
-                for ( int iteration = 0;iteration < Context.GetSettings().qqp();iteration++ ) {
+                for ( int iteration = 0;iteration < Context.GetSettings().GetMaxIterations();iteration++ ) {
                     bool converged = true;
                     for ( int index = 0;index < dirtyCells.Count;index++ ) {
                         Evaluation2.Cell cell = (Evaluation2.Cell)dirtyCells[ index ];
@@ -374,7 +374,7 @@ namespace Formulas3 {
                     value = EvaluateToken(operand, cell);
                     break;
             }
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if ( value == null ) return 0d;
             // Anything that does not convert to a double becomes #VALUE!, and this includes an
             // incoming error value.
@@ -618,7 +618,7 @@ namespace Formulas3 {
                             case System.TypeCode.Double:
                                 return !( ( double )right <= 0d );
                             case System.TypeCode.DateTime:
-                                return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) <= 0d );
+                                return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) <= 0d );
                             case System.TypeCode.Boolean:
                                 return (bool)right;
                             case System.TypeCode.Decimal:
@@ -633,14 +633,14 @@ namespace Formulas3 {
                             default:
                                 return true;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) >= 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) >= 0d;
                         }
                     case 11:
                         switch ( System.Type.GetTypeCode(right.GetType()) ) {
                             case System.TypeCode.Double:
                                 return ( double )right == 0d;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) == 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) == 0d;
                             // Against a blank, only the empty string counts as equal here. The
                             // right-blank branch has no string case and uses its default.
                             case System.TypeCode.String:
@@ -658,7 +658,7 @@ namespace Formulas3 {
                             default:
                                 return false;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) <= 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) <= 0d;
                             case System.TypeCode.Boolean:
                                 return !(bool)right;
                         }
@@ -670,14 +670,14 @@ namespace Formulas3 {
                             default:
                                 return false;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) < 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) < 0d;
                         }
                     case 14:
                         switch ( System.Type.GetTypeCode(right.GetType()) ) {
                             case System.TypeCode.Double:
                                 return ( double )right != 0d;
                             case System.TypeCode.DateTime:
-                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().qqa()) != 0d;
+                                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)right, Context.GetSettings().Is1904DateSystem()) != 0d;
                             case System.TypeCode.String:
                                 return (string)right != "";
                             default:
@@ -698,7 +698,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) < 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) < 0d;
                     }
                 case 10:
                     switch ( System.Type.GetTypeCode(left.GetType()) ) {
@@ -708,7 +708,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) <= 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) <= 0d;
                         case System.TypeCode.Boolean:
                             return !(bool)left;
                     }
@@ -720,7 +720,7 @@ namespace Formulas3 {
                         default:
                             return false;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) == 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) == 0d;
                         case System.TypeCode.Boolean:
                             return !(bool)left;
                     }
@@ -732,7 +732,7 @@ namespace Formulas3 {
                         case System.TypeCode.Decimal:
                             return true;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) >= 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) >= 0d;
                     }
                 case 13:
                     switch ( System.Type.GetTypeCode(left.GetType()) ) {
@@ -742,7 +742,7 @@ namespace Formulas3 {
                         case System.TypeCode.Decimal:
                             return true;
                         case System.TypeCode.DateTime:
-                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) > 0d;
+                            return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) > 0d;
                         case System.TypeCode.Boolean:
                             return (bool)left;
                     }
@@ -754,7 +754,7 @@ namespace Formulas3 {
                         default:
                             return true;
                         case System.TypeCode.DateTime:
-                            return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().qqa()) == 0d );
+                            return !( App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)left, Context.GetSettings().Is1904DateSystem()) == 0d );
                         case System.TypeCode.Boolean:
                             return (bool)left;
                     }
@@ -765,17 +765,17 @@ namespace Formulas3 {
                 default:
                     return null;
                 case 9:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317290), Context.GetSettings().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317290), Context.GetSettings().Is1904DateSystem());
                 case 10:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317296), Context.GetSettings().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317296), Context.GetSettings().Is1904DateSystem());
                 case 11:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparison(left, right, Config2.FeatureFlags.atbh(317304), Context.GetSettings().qqa(), false);
+                    return Criteria2.CriteriaEvaluator.EvaluateComparison(left, right, Config2.FeatureFlags.atbh(317304), Context.GetSettings().Is1904DateSystem(), false);
                 case 12:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317310), Context.GetSettings().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317310), Context.GetSettings().Is1904DateSystem());
                 case 13:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317318), Context.GetSettings().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317318), Context.GetSettings().Is1904DateSystem());
                 case 14:
-                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317324), Context.GetSettings().qqa());
+                    return Criteria2.CriteriaEvaluator.EvaluateComparisonSimple(left, right, Config2.FeatureFlags.atbh(317324), Context.GetSettings().Is1904DateSystem());
             }
         }
 
@@ -786,12 +786,12 @@ namespace Formulas3 {
         /// </summary>
         private object EvaluateDateOffset( App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell ) {
             System.DateTime start;
-            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if ( !( startValue is double ) ) {
                 return startValue;
             }
-            start = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double)startValue, Context.GetSettings().qqa());
-            object months = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+            start = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double)startValue, Context.GetSettings().Is1904DateSystem());
+            object months = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
             if ( months is double ) {
                 int monthCount = (int)Conversions2.ValueConverter.ToDouble(months);
                 return Calc.Dates.DateFunctions.EndOfMonth(start, monthCount);
@@ -941,11 +941,11 @@ namespace Formulas3 {
             if ( value == null ) value = 0d;
             if ( mean == null ) mean = 0d;
             if ( deviation == null ) return bcm.ErrorValue.DivideByZero;
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if ( value is bcm.ErrorValue ) return value;
-            mean = App.Formulas3.FormulaHelpers.ConvertToDouble(mean, Context.GetSettings().qqa());
+            mean = App.Formulas3.FormulaHelpers.ConvertToDouble(mean, Context.GetSettings().Is1904DateSystem());
             if ( mean is bcm.ErrorValue ) return mean;
-            deviation = App.Formulas3.FormulaHelpers.ConvertToDouble(deviation, Context.GetSettings().qqa());
+            deviation = App.Formulas3.FormulaHelpers.ConvertToDouble(deviation, Context.GetSettings().Is1904DateSystem());
             if ( deviation is bcm.ErrorValue ) return deviation;
             double x = (double)value;
             double average = (double)mean;
@@ -971,13 +971,13 @@ namespace Formulas3 {
             if ( costValue == null ) costValue = 0d;
             if ( salvageValue == null ) salvageValue = 0d;
             if ( lifeValue == null ) return bcm.ErrorValue.DivideByZero;
-            costValue = App.Formulas3.FormulaHelpers.ConvertToDouble(costValue, Context.GetSettings().qqa());
+            costValue = App.Formulas3.FormulaHelpers.ConvertToDouble(costValue, Context.GetSettings().Is1904DateSystem());
             if ( costValue is bcm.ErrorValue ) return costValue;
-            salvageValue = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageValue, Context.GetSettings().qqa());
+            salvageValue = App.Formulas3.FormulaHelpers.ConvertToDouble(salvageValue, Context.GetSettings().Is1904DateSystem());
             if ( salvageValue is bcm.ErrorValue ) return salvageValue;
-            lifeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeValue, Context.GetSettings().qqa());
+            lifeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(lifeValue, Context.GetSettings().Is1904DateSystem());
             if ( lifeValue is bcm.ErrorValue ) return lifeValue;
-            periodValue = App.Formulas3.FormulaHelpers.ConvertToDouble(periodValue, Context.GetSettings().qqa());
+            periodValue = App.Formulas3.FormulaHelpers.ConvertToDouble(periodValue, Context.GetSettings().Is1904DateSystem());
             if ( periodValue is bcm.ErrorValue ) return periodValue;
             double cost = (double)costValue;
             double salvage = (double)salvageValue;
@@ -1005,7 +1005,7 @@ namespace Formulas3 {
             if ( value is bcm.ErrorValue ) return value;
             double third = (double)value;
             object coefficients = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell);
-            coefficients = App.Formulas3.FormulaHelpers.FlattenToNumbers(coefficients, cell, Context.GetSettings().qqa(), true);
+            coefficients = App.Formulas3.FormulaHelpers.FlattenToNumbers(coefficients, cell, Context.GetSettings().Is1904DateSystem(), true);
             if ( coefficients is bcm.ErrorValue ) return coefficients;
             double[] numbers = (double[])coefficients;
             return Calc.Math.MathFunctions.GeneralizedPowerSum(first, second, third, numbers);

@@ -39,7 +39,7 @@ namespace Formulas4
 
 						foreach (bwf.DrawingObject shape in list)
 						{
-							if (shape.kvo() == (bwq.ItemKind)0xc)
+							if (shape.GetKind() == (bwq.ItemKind)0xc)
 							{
 								tmp = ((FormulaCell)shape).kti;
 								if (tmp != null)
@@ -53,7 +53,7 @@ namespace Formulas4
 					{
 						foreach (bwf.DrawingObject shape in kst)
 						{
-							if (shape.kvo() == (bwq.ItemKind)0xc && shape.kzd() == null)
+							if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
 							{
 								tmp = ((FormulaCell)shape).kti;
 								if (tmp != null)
@@ -91,7 +91,7 @@ namespace Formulas4
 
 						// When method_38() is true the link is shared within the group, or among
 						// ungrouped siblings; otherwise every sibling of this kind in kst gets it.
-						if (kvd().method_38())
+						if (GetDocument().method_38())
 						{
 							Filtering.FilterQuery erfObj;
 							erfObj = GetGroup();
@@ -101,7 +101,7 @@ namespace Formulas4
 								ArrayList list = erfObj.FindIntersecting();
 
 								foreach (bwf.DrawingObject shape in list)
-									if (shape.kvo() == (bwq.ItemKind)0xc)
+									if (shape.GetKind() == (bwq.ItemKind)0xc)
 										if (isFormula)
 											((FormulaCell)shape).kti = bArr;
 										else
@@ -110,7 +110,7 @@ namespace Formulas4
 							else
 							{ 
 								foreach (bwf.DrawingObject shape in kst)
-									if (shape.kvo() == (bwq.ItemKind)0xc && shape.kzd() == null)
+									if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
 										if (isFormula)
 											((FormulaCell)shape).kti = bArr;
 										else
@@ -120,7 +120,7 @@ namespace Formulas4
 						else
 						{
 							foreach (bwf.DrawingObject shape in kst)
-								if (shape.kvo() == (bwq.ItemKind)0xc)
+								if (shape.GetKind() == (bwq.ItemKind)0xc)
 									if (isFormula)
 										((FormulaCell)shape).kti = bArr;
 									else
@@ -174,7 +174,7 @@ namespace Formulas4
 					// position among them.
 					int tmpZOrder = 0;
 
-					if (kvd().method_38())
+					if (GetDocument().method_38())
 					{
 						Filtering.FilterQuery erfObj;
 						erfObj = GetGroup();
@@ -185,7 +185,7 @@ namespace Formulas4
 
 							foreach (bwf.DrawingObject shape in list)
 							{
-								if (shape.kvo() == (bwq.ItemKind)0xc)
+								if (shape.GetKind() == (bwq.ItemKind)0xc)
 								{
 									((FormulaCell)shape).shdUseHrefValueSetChecked = false;
 									if (shape == this)
@@ -199,7 +199,7 @@ namespace Formulas4
 						{ 
 							foreach (bwf.DrawingObject shape in kst)
 							{
-								if (shape.kvo() == (bwq.ItemKind)0xc && shape.kzd() == null)
+								if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
 								{
 									((FormulaCell)shape).shdUseHrefValueSetChecked = false;
 									if (shape == this)
@@ -213,7 +213,7 @@ namespace Formulas4
 					{
 						foreach (bwf.DrawingObject shape in kst)
 						{
-							if (shape.kvo() == (bwq.ItemKind)0xc)
+							if (shape.GetKind() == (bwq.ItemKind)0xc)
 							{
 								((FormulaCell)shape).shdUseHrefValueSetChecked = false;
 								if (shape == this)
@@ -272,7 +272,7 @@ namespace Formulas4
 			this.kti = cb.kti;
 			this.shdUseHrefValueSetChecked = cb.shdUseHrefValueSetChecked;
 
-			kut(cb, rt);
+			CopyBaseFrom(cb, rt);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

@@ -157,7 +157,7 @@ namespace Formulas5
                 try
                 {
                     DateTime date = DateTime.Parse(text);
-                    double serial = Math.Floor(SpreadsheetUtils.DateToDouble(date, Context.GetSettings().qqa()));
+                    double serial = Math.Floor(SpreadsheetUtils.DateToDouble(date, Context.GetSettings().Is1904DateSystem()));
                     if (serial <= 0.0)
                     {
                         return ErrorValue.Value;
@@ -195,7 +195,7 @@ namespace Formulas5
                 try
                 {
                     DateTime date = DateTime.Parse(text);
-                    double serial = SpreadsheetUtils.DateToDouble(date, Context.GetSettings().qqa());
+                    double serial = SpreadsheetUtils.DateToDouble(date, Context.GetSettings().Is1904DateSystem());
                     if (serial <= 0.0)
                     {
                         return ErrorValue.Value;
@@ -216,13 +216,13 @@ namespace Formulas5
         /// </summary>
         private object EvaluateTextFormat(FormulaNode node, Cell cell)
         {
-            object startValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object startValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double startDate = (double)startValue;
-            object endValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+            object endValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
             if (!(endValue is double))
             {
                 return endValue;
@@ -237,7 +237,7 @@ namespace Formulas5
             {
                 return ErrorValue.Number;
             }
-            return cow.DateFunctions.DateDifference(startDate, endDate, (string)unit, Context.GetSettings().qqa());
+            return cow.DateFunctions.DateDifference(startDate, endDate, (string)unit, Context.GetSettings().Is1904DateSystem());
         }
 
         /// <summary>
@@ -270,13 +270,13 @@ namespace Formulas5
 
         private object ComputeWithOptionalFlag(FormulaNode node, Cell cell)
         {
-            object startValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object startValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double startDate = (double)startValue;
-            object endValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+            object endValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
             if (!(endValue is double))
             {
                 return endValue;
@@ -285,7 +285,7 @@ namespace Formulas5
             bool european = false;
             if (node.GetChildren().Count > 2)
             {
-                object flagValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+                object flagValue = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(flagValue is double))
                 {
                     return flagValue;
@@ -296,7 +296,7 @@ namespace Formulas5
                     european = true;
                 }
             }
-            return Calc.Dates.DateFunctions.Days360(startDate, endDate, european, Context.GetSettings().qqa());
+            return Calc.Dates.DateFunctions.Days360(startDate, endDate, european, Context.GetSettings().Is1904DateSystem());
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace Formulas5
         private object FormatFixedDigits(FormulaNode node, Cell cell)
         {
             int decimals = 2;
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue)
             {
                 return value;
@@ -315,7 +315,7 @@ namespace Formulas5
             double number = (double)value;
             if (node.GetChildren().Count == 2)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
                 if (value is ErrorValue)
                 {
                     return value;
@@ -373,7 +373,7 @@ namespace Formulas5
             }
             if (value is Array)
             {
-                double[][] matrix = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().qqa());
+                double[][] matrix = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().Is1904DateSystem());
                 return matrix;
             }
             return null;
@@ -390,7 +390,7 @@ namespace Formulas5
             {
                 return null;
             }
-            value = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().qqa(), true);
+            value = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().Is1904DateSystem(), true);
             if (value is double[])
             {
                 return (double[])value;
@@ -422,7 +422,7 @@ namespace Formulas5
                 object result = EvaluateNode(argument, cell);
                 if (result != null)
                 {
-                    result = FormulaHelpers.AppendNumericValues(values, result, cell, Context.GetSettings().qqa());
+                    result = FormulaHelpers.AppendNumericValues(values, result, cell, Context.GetSettings().Is1904DateSystem());
                     if (result != null && result is ErrorValue)
                     {
                         return result;
@@ -510,7 +510,7 @@ namespace Formulas5
             }
             // With two scalars, conversion errors are returned first. Otherwise the result is
             // always #DIV/0, since one pair cannot be correlated.
-            first = FormulaHelpers.ConvertToDouble(first, Context.GetSettings().qqa());
+            first = FormulaHelpers.ConvertToDouble(first, Context.GetSettings().Is1904DateSystem());
             if (first is ErrorValue)
             {
                 return first;
@@ -519,7 +519,7 @@ namespace Formulas5
             {
                 return ErrorValue.NotAvailable;
             }
-            second = FormulaHelpers.ConvertToDouble(second, Context.GetSettings().qqa());
+            second = FormulaHelpers.ConvertToDouble(second, Context.GetSettings().Is1904DateSystem());
             if (second is ErrorValue)
             {
                 return second;
@@ -566,19 +566,19 @@ namespace Formulas5
         private object ComputeDistribution(FormulaNode node, Cell cell)
         {
             int argumentCount = node.GetChildren().Count;
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double rate = (double)value;
-            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
             }
             double period = (double)value;
-            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -586,7 +586,7 @@ namespace Formulas5
             double periodCount = (double)value;
             if (period >= 1.0 && period <= periodCount)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -596,7 +596,7 @@ namespace Formulas5
                 double type = 0.0;
                 if (argumentCount > 4)
                 {
-                    value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().qqa());
+                    value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().Is1904DateSystem());
                     if (!(value is double))
                     {
                         return value;
@@ -604,7 +604,7 @@ namespace Formulas5
                     futureValue = (double)value;
                     if (argumentCount > 5)
                     {
-                        value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[5], cell), Context.GetSettings().qqa());
+                        value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[5], cell), Context.GetSettings().Is1904DateSystem());
                         if (!(value is double))
                         {
                             return value;
@@ -659,7 +659,7 @@ namespace Formulas5
                         }
                     case TypeCode.DateTime:
                         {
-                            double number = SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
+                            double number = SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().Is1904DateSystem());
                             if (number == 0.0)
                             {
                                 return 0d;
@@ -730,7 +730,7 @@ namespace Formulas5
                                             }
                                         case TypeCode.DateTime:
                                             {
-                                                double number = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().qqa());
+                                                double number = SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().Is1904DateSystem());
                                                 if (number == 0.0)
                                                 {
                                                     return 0d;
@@ -882,7 +882,7 @@ namespace Formulas5
             {
                 throw new FormulaException(ErrorCode.ActionOnlyDesign, "FIntrate expects 3+ design context for node " + cell.GetSheet().method_3().Name() + " [" + cell.GetAddress());
             }
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -891,7 +891,7 @@ namespace Formulas5
             double payment = 0.0;
             double futureValue = 0.0;
             bool futureValueRead = false;
-            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -899,7 +899,7 @@ namespace Formulas5
             payment = (double)value;
             if (payment >= 0.0 && argumentCount > 3)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -909,7 +909,7 @@ namespace Formulas5
                 // time.
                 futureValueRead = true;
             }
-            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))
             {
                 return value;
@@ -917,7 +917,7 @@ namespace Formulas5
             double presentValue = (double)value;
             if (argumentCount > 3 && !futureValueRead)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -927,7 +927,7 @@ namespace Formulas5
             double type = 0.0;
             if (argumentCount > 4)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -941,7 +941,7 @@ namespace Formulas5
             double guess = 0.1;
             if (argumentCount > 5)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[5], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[5], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -982,7 +982,7 @@ namespace Formulas5
             {
                 return null;
             }
-            double[][] knownY = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().qqa());
+            double[][] knownY = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().Is1904DateSystem());
             double[] row = knownY[0];
             int rowCount = knownY.Length;
             int columnCount = row.Length;
@@ -996,7 +996,7 @@ namespace Formulas5
                 }
             }
             argument = (FormulaNode)node.GetChildren()[0];
-            double[][] knownX = FormulaHelpers.ToNumberMatrix(EvaluateNode(argument, cell), Context.GetSettings().qqa());
+            double[][] knownX = FormulaHelpers.ToNumberMatrix(EvaluateNode(argument, cell), Context.GetSettings().Is1904DateSystem());
             object[][] fit = LinearRegression.FitLinearModel(flattened, knownX);
             // Builds 7 rows, each as wide as the number of X variables. Cells that are not set
             // stay null.
@@ -1059,7 +1059,7 @@ namespace Formulas5
             {
                 return null;
             }
-            double[][] knownY = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().qqa());
+            double[][] knownY = FormulaHelpers.ToNumberMatrix(value, Context.GetSettings().Is1904DateSystem());
             double[] row = knownY[0];
             int rowCount = knownY.Length;
             int columnCount = row.Length;
@@ -1083,7 +1083,7 @@ namespace Formulas5
             if (node.GetChildren().Count > 1)
             {
                 argument = (FormulaNode)node.GetChildren()[1];
-                knownX = FormulaHelpers.ToNumberMatrix(EvaluateNode(argument, cell), Context.GetSettings().qqa());
+                knownX = FormulaHelpers.ToNumberMatrix(EvaluateNode(argument, cell), Context.GetSettings().Is1904DateSystem());
             }
             if (knownX != null && knownX.Length != 0)
             {
@@ -1134,7 +1134,7 @@ namespace Formulas5
             {
                 return null;
             }
-            object numbers = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().qqa(), true);
+            object numbers = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().Is1904DateSystem(), true);
             if (numbers is ErrorValue)
             {
                 return numbers;
@@ -1145,13 +1145,13 @@ namespace Formulas5
             {
                 return null;
             }
-            numbers = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().qqa(), true);
+            numbers = FormulaHelpers.FlattenToNumbers(value, cell, Context.GetSettings().Is1904DateSystem(), true);
             if (numbers is ErrorValue)
             {
                 return numbers;
             }
             double[] weights = (double[])numbers;
-            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue)
             {
                 return value;
@@ -1159,7 +1159,7 @@ namespace Formulas5
             double lowerBound = (double)value;
             if (node.GetChildren().Count > 3)
             {
-                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+                value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
                 if (value is ErrorValue)
                 {
                     return value;

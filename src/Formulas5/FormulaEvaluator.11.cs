@@ -52,7 +52,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
 			if (value is ErrorValue)
 			{
 				return value;
@@ -63,13 +63,13 @@ namespace Formulas5
 			{
 				return null;
 			}
-			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().qqa(), true);
+			value = FormulaHelpers.FlattenToNumbers(value, cell, this.Context.GetSettings().Is1904DateSystem(), true);
 			if (value is ErrorValue)
 			{
 				return value;
 			}
 			double[] sample2 = (double[]) value;
-			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+			object tailsValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
 			if (tailsValue is ErrorValue)
 			{
 				return tailsValue;
@@ -81,7 +81,7 @@ namespace Formulas5
 			{
 				return ErrorValue.Num;
 			}
-			object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+			object typeValue = FormulaHelpers.ConvertToDouble(this.EvaluateNode((FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
 			if (typeValue is ErrorValue)
 			{
 				return typeValue;
@@ -107,7 +107,7 @@ namespace Formulas5
 			{
 				FormulaNode child = (FormulaNode) node.GetChildren()[i];
 				object value = this.EvaluateNode(child, cell);
-				value = FormulaHelpers.ToNumberArray(value, this.Context.GetSettings().qqa());
+				value = FormulaHelpers.ToNumberArray(value, this.Context.GetSettings().Is1904DateSystem());
 				if (value != null && value is ErrorValue)
 				{
 					return value;
@@ -174,7 +174,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -212,7 +212,7 @@ namespace Formulas5
 			}
 			if (knownXValue != null)
 			{
-				array = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
+				array = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			if (array != null && array.Length != 0)
 			{
@@ -301,7 +301,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -325,7 +325,7 @@ namespace Formulas5
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			bool flag = true;
 			if (node.GetChildren().Count > 3)
@@ -346,7 +346,7 @@ namespace Formulas5
 				{
 					return knownXValue;
 				}
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			double[] xs;
 			if (knownX != null && knownX.Length != 0)
@@ -424,7 +424,7 @@ namespace Formulas5
 			{
 				return null;
 			}
-			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+			double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 			double[] row = matrix[0];
 			int rowCount = matrix.Length;
 			int columnCount = row.Length;
@@ -456,7 +456,7 @@ namespace Formulas5
 				{
 					return newXValue;
 				}
-				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().qqa());
+				newX = FormulaHelpers.ToNumberMatrix(newXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			bool flag = true;
 			if (node.GetChildren().Count > 3)
@@ -471,7 +471,7 @@ namespace Formulas5
 			double[][] knownX = null;
 			if (knownXValue != null)
 			{
-				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().qqa());
+				knownX = FormulaHelpers.ToNumberMatrix(knownXValue, this.Context.GetSettings().Is1904DateSystem());
 			}
 			double[] xs;
 			if (knownX != null && knownX.Length != 0)
@@ -553,7 +553,7 @@ namespace Formulas5
 				{
 					return value;
 				}
-				double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().qqa());
+				double[][] matrix = FormulaHelpers.ToNumberMatrix(value, this.Context.GetSettings().Is1904DateSystem());
 				if (matrix != null)
 				{
 					matrices[i] = matrix;
@@ -613,7 +613,7 @@ namespace Formulas5
 				if (value is Array)
 				{
 					ArrayList arrayList = new ArrayList();
-					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().qqa(), false);
+					value = FormulaHelpers.AppendConvertedValues(arrayList, value, cell, false, false, false, false, this.Context.GetSettings().Is1904DateSystem(), false);
 					if (value is ErrorValue)
 					{
 						return value;
@@ -669,7 +669,7 @@ namespace Formulas5
 		private object EvaluateDistribution2(FormulaNode node, Cell cell)
 		{
 			object value = this.EvaluateNode((FormulaNode) node.GetChildren()[0], cell);
-			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
+			object x = FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().Is1904DateSystem());
 			// An empty x is treated as 0.
 			if (x == null)
 			{

@@ -38,7 +38,7 @@ namespace Formulas5 {
                     break;
                 case TypeCode.DateTime:
                     // Dates are turned into a serial number and then range-checked like numbers.
-                    code = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
+                    code = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().Is1904DateSystem());
                     if (code <= 0 || code > 255) return (ErrorValue)8;
                     break;
                 case TypeCode.String:
@@ -88,7 +88,7 @@ namespace Formulas5 {
             if (value == null)
                 return (ErrorValue)8;
 
-            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue) return value;
             // A string left after conversion gives error value 8.
             if (value is string) return (ErrorValue)8;
@@ -119,7 +119,7 @@ namespace Formulas5 {
             // An empty number, like an empty significance below, gives 0, not an error.
             if (value == null)
                 return 0.0;
-            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue) return value;
 
             double number = (double)value;
@@ -127,7 +127,7 @@ namespace Formulas5 {
             object significanceValue = EvaluateNode((FormulaNode)expression.GetChildren()[1], address);
             if (significanceValue == null)
                 return 0.0;
-            significanceValue = FormulaHelpers.ConvertToDouble(significanceValue, Context.GetSettings().qqa());
+            significanceValue = FormulaHelpers.ConvertToDouble(significanceValue, Context.GetSettings().Is1904DateSystem());
             if (significanceValue is ErrorValue) return significanceValue;
 
             double significance = (double)significanceValue;
@@ -301,7 +301,7 @@ namespace Formulas5 {
                                 case TypeCode.String:
                                     continue;
                                 case TypeCode.DateTime:
-                                    sum += App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)item, Context.GetSettings().qqa());
+                                    sum += App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)item, Context.GetSettings().Is1904DateSystem());
                                     count++;
                                     break;
                                 default:
@@ -362,7 +362,7 @@ namespace Formulas5 {
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
             // ConvertToDouble passes errors through, and anything that isn't a double is returned
             // unchanged. The angle is in radians.
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             return value is double ? System.Math.Cos((double)value) : value;
         }
@@ -380,7 +380,7 @@ namespace Formulas5 {
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
             // As with cosine, non-double results are returned as they are, and the angle is in
             // radians.
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             return value is double ? System.Math.Sin((double)value) : value;
         }
@@ -396,7 +396,7 @@ namespace Formulas5 {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ktw, FeatureFlags.atbh(345902) + address.GetSheet().Sheet().Name() + FeatureFlags.atbh(345944) + address.GetAddress());
 
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             if (value is double) {
                 double number = (double)value;
@@ -419,7 +419,7 @@ namespace Formulas5 {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ktw, FeatureFlags.atbh(345950) + address.GetSheet().Sheet().Name() + FeatureFlags.atbh(345992) + address.GetAddress());
 
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             if (value is double) {
                 double number = (double)value;
@@ -442,7 +442,7 @@ namespace Formulas5 {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ktw, FeatureFlags.atbh(345998) + address.GetSheet().Sheet().Name() + FeatureFlags.atbh(346040) + address.GetAddress());
 
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             return value is double ? System.Math.Sinh((double)value) : value;
         }
@@ -458,7 +458,7 @@ namespace Formulas5 {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ktw, FeatureFlags.atbh(346046) + address.GetSheet().Sheet().Name() + FeatureFlags.atbh(346088) + address.GetAddress());
 
             FormulaNode argument = (FormulaNode)expression.GetChildren()[0];
-            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().qqa());
+            object value = FormulaHelpers.ConvertToDouble(EvaluateNode(argument, address), Context.GetSettings().Is1904DateSystem());
 
             return value is double ? System.Math.Cosh((double)value) : value;
         }
@@ -570,7 +570,7 @@ namespace Formulas5 {
         private object Aggregate(FormulaNode expression, Cell address) {
             FormulaNode functionNode = (FormulaNode)expression.GetChildren()[0];
             object value = EvaluateNode(functionNode, address);
-            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue) return value;
 
             int function = (int)ValueConverter.ToDouble(value);
@@ -653,7 +653,7 @@ namespace Formulas5 {
                             values.Add(argument);
                             continue;
                         case TypeCode.DateTime:
-                            values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)argument, Context.GetSettings().qqa()));
+                            values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)argument, Context.GetSettings().Is1904DateSystem()));
                             continue;
                     }
 
@@ -697,7 +697,7 @@ namespace Formulas5 {
                                                     values.Add(item);
                                                     break;
                                                 case TypeCode.DateTime:
-                                                    values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)item, Context.GetSettings().qqa()));
+                                                    values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)item, Context.GetSettings().Is1904DateSystem()));
                                                     break;
                                             }
                                             break;
@@ -767,7 +767,7 @@ namespace Formulas5 {
                                         values.Add(value);
                                         break;
                                     case TypeCode.DateTime:
-                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa()));
+                                        values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().Is1904DateSystem()));
                                         break;
                                 }
                                 break;
@@ -830,7 +830,7 @@ namespace Formulas5 {
             // A boolean occurrence gives error value 8 rather than being converted to a number.
             if (value != null && value is bool) return (ErrorValue)8;
 
-            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+            value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
             if (value is ErrorValue) return value;
 
             // The occurrence is truncated, so 2.9 means the second occurrence.
@@ -869,7 +869,7 @@ namespace Formulas5 {
 
                 // The four options are passed on to AppendConvertedValues unchanged. The first
                 // error value it reports ends the whole call.
-                value = FormulaHelpers.AppendConvertedValues(values, value, address, option1, option2, option3, option4, Context.GetSettings().qqa(), false);
+                value = FormulaHelpers.AppendConvertedValues(values, value, address, option1, option2, option3, option4, Context.GetSettings().Is1904DateSystem(), false);
                 if (value != null && value is ErrorValue)
                     return value;
             }
@@ -947,7 +947,7 @@ namespace Formulas5 {
             bool noSwitch = false;
             if (expression.GetChildren().Count > 6) {
                 object switchValue = EvaluateNode((FormulaNode)expression.GetChildren()[6], address);
-                switchValue = FormulaHelpers.ToBooleanValue(switchValue, Context.GetSettings().qqa());
+                switchValue = FormulaHelpers.ToBooleanValue(switchValue, Context.GetSettings().Is1904DateSystem());
                 if (switchValue is ErrorValue)
                     return switchValue;
 

@@ -36,7 +36,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348382 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348424 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			double number;
 			if( value is double )
 			{
@@ -56,7 +56,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348430 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348472 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			double number;
 			if( value is double )
 			{
@@ -83,13 +83,13 @@ namespace Formulas5
 			{
 				child = (FormulaNode)node.GetChildren()[0];
 				x = EvaluateNode(child, cell);
-				x = FormulaHelpers.ConvertToDouble( x, Context.GetSettings().qqa() );
+				x = FormulaHelpers.ConvertToDouble( x, Context.GetSettings().Is1904DateSystem() );
 				if ( x is ErrorValue )
 					return x;
 				child = (FormulaNode)node.GetChildren()[1];
 				// Now get the Y value
 				y = EvaluateNode(child, cell);
-				y = FormulaHelpers.ConvertToDouble( y, Context.GetSettings().qqa() );
+				y = FormulaHelpers.ConvertToDouble( y, Context.GetSettings().Is1904DateSystem() );
 				if ( y is ErrorValue)
 					return y;
 				// When both are zero there is no angle, so a divide-by-zero error is returned
@@ -107,7 +107,7 @@ namespace Formulas5
 			if (node.GetChildren().Count != 1)
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348526 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348568 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
-			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().qqa() );
+			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			if( value is double )
 			{
 				if ((double)value < 0)
@@ -124,7 +124,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348574 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348616 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if( value is ErrorValue )
 			return value;
 			else
@@ -145,7 +145,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348622 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348664 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble( value, Context.GetSettings().qqa() );
+			value = FormulaHelpers.ConvertToDouble( value, Context.GetSettings().Is1904DateSystem() );
 			if( value is ErrorValue )
 			return value;
 			else
@@ -166,7 +166,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348670 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348712 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if( value is ErrorValue )
 			return value;
 			else
@@ -186,7 +186,7 @@ namespace Formulas5
 				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348718 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348760 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			value = EvaluateNode(child, cell);
-			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().qqa());
+			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if (value is ErrorValue)
 				return value;
 			double number = (double)value;
@@ -219,7 +219,7 @@ namespace Formulas5
 			switch (typeCode)
 			{
 				case TypeCode.DateTime:
-					return Math.Abs( SpreadsheetUtils.DateToDouble( (DateTime)value, Context.GetSettings().qqa() ) );
+					return Math.Abs( SpreadsheetUtils.DateToDouble( (DateTime)value, Context.GetSettings().Is1904DateSystem() ) );
 				case TypeCode.Double:
 					return Math.Abs( (double)value );
 				case TypeCode.String:
@@ -256,7 +256,7 @@ namespace Formulas5
 			// Base reference must be valid
 			FormulaNode rowNode = (FormulaNode)node.GetChildren()[0];
 			object rowValue = EvaluateNode(rowNode, cell);
-			rowValue = FormulaHelpers.ConvertToDouble( rowValue, Context.GetSettings().qqa() );
+			rowValue = FormulaHelpers.ConvertToDouble( rowValue, Context.GetSettings().Is1904DateSystem() );
 			if ( rowValue is ErrorValue)
 				return rowValue;
 			row = (int)ValueConverter.ToDouble(rowValue);
@@ -265,7 +265,7 @@ namespace Formulas5
 			// Prepare parameters
 			columnNode = (FormulaNode)node.GetChildren()[1];
 			columnValue = EvaluateNode(columnNode, cell);
-			columnValue = FormulaHelpers.ConvertToDouble( columnValue, Context.GetSettings().qqa() );
+			columnValue = FormulaHelpers.ConvertToDouble( columnValue, Context.GetSettings().Is1904DateSystem() );
 			if ( columnValue is ErrorValue)
 				return columnValue;
 			column = (int)ValueConverter.ToDouble(columnValue);
@@ -287,7 +287,7 @@ namespace Formulas5
 				if (mode == null && modeNode.GetData()[0] == 22)
 					mode = 1.0;
 				else
-					mode = FormulaHelpers.ConvertToDouble(mode, Context.GetSettings().qqa());
+					mode = FormulaHelpers.ConvertToDouble(mode, Context.GetSettings().Is1904DateSystem());
 				if (mode is ErrorValue)
 					return mode;
 				if (mode != null)
@@ -453,7 +453,7 @@ namespace Formulas5
 			// their last value instead of starting another resolution.
 			isDirty = true;
 			int start = pendingEntries.Count;
-			for (int iteration = 0; iteration < Context.GetSettings().qqp(); iteration++)
+			for (int iteration = 0; iteration < Context.GetSettings().GetMaxIterations(); iteration++)
 			{
 				bool converged = true;
 				// Count is read on every step, so entries added by nested evaluation are included
@@ -462,7 +462,7 @@ namespace Formulas5
 				{
 					AnalysisState entry = (AnalysisState)pendingEntries[index];
 					object value = EvaluateNode( entry.Formula, entry.TargetCell );
-					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.Value, FeatureFlags.atbh( 348796 ), Context.GetSettings().qqa() );
+					object same = CriteriaEvaluator.EvaluateComparisonSimple( value, entry.Value, FeatureFlags.atbh( 348796 ), Context.GetSettings().Is1904DateSystem() );
 					if (same == null || !(same is bool) || !(bool)same)
 						converged = false;
 					entry.Value = value;
@@ -512,7 +512,7 @@ namespace Formulas5
 					// the starting value, marks it dirty and evaluates once. A later revisit runs
 					// ResolveCircularRefs unless one is already running, then returns the last
 					// computed value.
-					if (Context.GetSettings().qqn())
+					if (Context.GetSettings().IsIterationEnabled())
 					{
 						string key = cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348802 ) + cell.GetAddress();
 

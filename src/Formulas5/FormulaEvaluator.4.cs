@@ -568,7 +568,7 @@ namespace Formulas5
             }
             ask.RangeReference fr = (ask.RangeReference)obje;
             // Only the top-left corner of the range (hyi, hyk) is passed along.
-            return fr.ahkj.EnsureValidation().opi(fr.ahkk.hyi, fr.ahkk.hyk, obja.ToString(), o);
+            return fr.ahkj.EnsureValidation().Invoke(fr.ahkk.hyi, fr.ahkk.hyk, obja.ToString(), o);
         }
     }
 }

@@ -159,7 +159,7 @@ namespace Formulas5
                     }
                     // From here on the value is a DateTime, so the decimal-separator normalisation
                     // below is skipped for it.
-                    value = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
+                    value = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().Is1904DateSystem());
                     isNumber = false;
                 }
             }
@@ -249,7 +249,7 @@ namespace Formulas5
                             break;
 
                         case TypeCode.DateTime:
-                            valueArray[(i * columnCount) + j] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().qqa());
+                            valueArray[(i * columnCount) + j] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().Is1904DateSystem());
                             break;
 
                         default:
@@ -285,7 +285,7 @@ namespace Formulas5
                             break;
 
                         case TypeCode.DateTime:
-                            dateArray[(k * columnCount) + m] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().qqa());
+                            dateArray[(k * columnCount) + m] = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime) item, this.Context.GetSettings().Is1904DateSystem());
                             break;
 
                         default:
@@ -303,7 +303,7 @@ namespace Formulas5
         /// </summary>
         private object EvaluateArrayPairs(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
-            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(rateValue is double))
             {
                 return rateValue;
@@ -356,7 +356,7 @@ namespace Formulas5
                             // yield path, which reads empty cells as zero.
                             return bcm.ErrorValue.Value;
                         }
-                        item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().qqa());
+                        item = App.Formulas3.FormulaHelpers.ConvertToDouble(item, this.Context.GetSettings().Is1904DateSystem());
                         if (!(item is double))
                         {
                             return item;
@@ -367,7 +367,7 @@ namespace Formulas5
                         {
                             return bcm.ErrorValue.Value;
                         }
-                        date = App.Formulas3.FormulaHelpers.ConvertToDouble(date, this.Context.GetSettings().qqa());
+                        date = App.Formulas3.FormulaHelpers.ConvertToDouble(date, this.Context.GetSettings().Is1904DateSystem());
                         if (!(date is double))
                         {
                             return date;
@@ -380,7 +380,7 @@ namespace Formulas5
             }
             else
             {
-                object date = App.Formulas3.FormulaHelpers.ConvertToDouble(dates, this.Context.GetSettings().qqa());
+                object date = App.Formulas3.FormulaHelpers.ConvertToDouble(dates, this.Context.GetSettings().Is1904DateSystem());
                 if (!(date is double))
                 {
                     return date;
@@ -396,7 +396,7 @@ namespace Formulas5
                 // value. A wider row adds none, leaving one date and no values.
                 if (valueRow.Length == 1)
                 {
-                    object item = App.Formulas3.FormulaHelpers.ConvertToDouble(valueRow.GetValue(0), this.Context.GetSettings().qqa());
+                    object item = App.Formulas3.FormulaHelpers.ConvertToDouble(valueRow.GetValue(0), this.Context.GetSettings().Is1904DateSystem());
                     if (!(item is double))
                     {
                         return item;
@@ -415,14 +415,14 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340950) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(340992) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
-            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
+            object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(startValue is double))
             {
                 return startValue;
             }
             double start = Math.Floor((double) startValue);
             child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[1];
-            object endValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
+            object endValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(endValue is double))
             {
                 return endValue;
@@ -432,7 +432,7 @@ namespace Formulas5
             if (node.GetChildren().Count == 3)
             {
                 child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[2];
-                object basisValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().qqa());
+                object basisValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().Is1904DateSystem());
                 if (!(basisValue is double))
                 {
                     return basisValue;
@@ -448,22 +448,22 @@ namespace Formulas5
                     // passed first, and equal dates give 0.
                     if (start < end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(start, end, false, this.Context.GetSettings().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(start, end, false, this.Context.GetSettings().Is1904DateSystem()) / 360.0);
                     }
                     if (start > end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(end, start, false, this.Context.GetSettings().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(end, start, false, this.Context.GetSettings().Is1904DateSystem()) / 360.0);
                     }
                     return 0.0;
 
                 case 1:
                     if (start < end)
                     {
-                        return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, this.Context.GetSettings().qqa());
+                        return (end - start) / Calc.Dates.DateFunctions.AverageYearLength(start, end, this.Context.GetSettings().Is1904DateSystem());
                     }
                     if (start > end)
                     {
-                        return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, this.Context.GetSettings().qqa());
+                        return (start - end) / Calc.Dates.DateFunctions.AverageYearLength(end, start, this.Context.GetSettings().Is1904DateSystem());
                     }
                     return 0.0;
 
@@ -480,11 +480,11 @@ namespace Formulas5
                     {
                         // Basis 4 passes true to Days360 where basis 0 passes false. The results
                         // are otherwise built the same way.
-                        return (Calc.Dates.DateFunctions.Days360(start, end, true, this.Context.GetSettings().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(start, end, true, this.Context.GetSettings().Is1904DateSystem()) / 360.0);
                     }
                     if (start > end)
                     {
-                        return (Calc.Dates.DateFunctions.Days360(end, start, true, this.Context.GetSettings().qqa()) / 360.0);
+                        return (Calc.Dates.DateFunctions.Days360(end, start, true, this.Context.GetSettings().Is1904DateSystem()) / 360.0);
                     }
                     return 0.0;
 
@@ -506,7 +506,7 @@ namespace Formulas5
                 return value;
             }
             // DayOfWeek counts from Sunday as 0 to Saturday as 6.
-            int day = (int) App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa()).DayOfWeek;
+            int day = (int) App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().Is1904DateSystem()).DayOfWeek;
             if (node.GetChildren().Count > 1)
             {
                 value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell);
@@ -564,7 +564,7 @@ namespace Formulas5
             {
                 // An empty argument counts as serial 0, converted with the same setting as the
                 // other serial-to-date conversions.
-                return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(0.0, this.Context.GetSettings().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(0.0, this.Context.GetSettings().Is1904DateSystem());
             }
             if (value is bcm.ErrorValue)
             {
@@ -575,7 +575,7 @@ namespace Formulas5
             {
                 return value;
             }
-            return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
+            return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().Is1904DateSystem());
         }
 
         private object EvaluateNumber(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
@@ -628,7 +628,7 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 3)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().Is1904DateSystem());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
@@ -664,7 +664,7 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 4)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().Is1904DateSystem());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
@@ -701,14 +701,14 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 3)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().Is1904DateSystem());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
                     }
                     holidays = (DateTime[]) value;
                 }
-                return cow.DateFunctions.Networkdays(start, end, holidays, this.Context.GetSettings().qqa());
+                return cow.DateFunctions.Networkdays(start, end, holidays, this.Context.GetSettings().Is1904DateSystem());
             }
             if (name == Config2.FeatureFlags.atbh(341132))
             {
@@ -731,14 +731,14 @@ namespace Formulas5
                 if (node.GetChildren().Count >= 4)
                 {
                     value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell);
-                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ToDateArray(value, cell, this.Context.GetSettings().Is1904DateSystem());
                     if (value is bcm.ErrorValue)
                     {
                         return value;
                     }
                     holidays = (DateTime[]) value;
                 }
-                return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, this.Context.GetSettings().qqa());
+                return cow.DateFunctions.NetworkdaysByWeekendCode(start, end, weekend, holidays, this.Context.GetSettings().Is1904DateSystem());
             }
             return null;
         }
@@ -755,7 +755,7 @@ namespace Formulas5
             {
                 return value;
             }
-            DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().qqa());
+            DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate((double) value, this.Context.GetSettings().Is1904DateSystem());
             // The week numbering type defaults to 1 and is truncated toward zero when given.
             int type = 1;
             if (node.GetChildren().Count > 1)
@@ -825,7 +825,7 @@ namespace Formulas5
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().Is1904DateSystem());
             if (value is bcm.ErrorValue)
             {
                 return value;
@@ -837,7 +837,7 @@ namespace Formulas5
                 decimalsValue = this.EvaluateNode(child, cell);
                 if (decimalsValue != null)
                 {
-                    decimalsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(decimalsValue, this.Context.GetSettings().qqa());
+                    decimalsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(decimalsValue, this.Context.GetSettings().Is1904DateSystem());
                     if (decimalsValue is bcm.ErrorValue)
                     {
                         return decimalsValue;
@@ -917,7 +917,7 @@ namespace Formulas5
             {
                 return 0.0;
             }
-            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().qqa());
+            value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, this.Context.GetSettings().Is1904DateSystem());
             if (value is bcm.ErrorValue)
             {
                 return value;
@@ -936,7 +936,7 @@ namespace Formulas5
                 // result as an explicit 0.
                 return bcm.ErrorValue.DivisionByZero;
             }
-            significanceValue = App.Formulas3.FormulaHelpers.ConvertToDouble(significanceValue, this.Context.GetSettings().qqa());
+            significanceValue = App.Formulas3.FormulaHelpers.ConvertToDouble(significanceValue, this.Context.GetSettings().Is1904DateSystem());
             if (significanceValue is bcm.ErrorValue)
             {
                 return significanceValue;
@@ -968,19 +968,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341382) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341424) + cell.GetAddress());
             }
-            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(rateValue is double))
             {
                 return rateValue;
             }
             double rate = (double) rateValue;
-            object periodsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object periodsValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(periodsValue is double))
             {
                 return periodsValue;
             }
             double periods = (double) periodsValue;
-            object paymentValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            object paymentValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(paymentValue is double))
             {
                 return paymentValue;
@@ -989,7 +989,7 @@ namespace Formulas5
             double presentValue = 0.0;
             if (count > 3)
             {
-                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (!(value is double))
                 {
                     return value;
@@ -999,7 +999,7 @@ namespace Formulas5
             double type = 0.0;
             if (count > 4)
             {
-                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[4], cell), this.Context.GetSettings().qqa());
+                object value = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[4], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (value is double)
                 {
                     type = (double) value;
@@ -1025,19 +1025,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341430) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341472) + cell.GetAddress());
             }
-            object firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(firstValue is double))
             {
                 return firstValue;
             }
             double first = (double) firstValue;
-            object secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(secondValue is double))
             {
                 return secondValue;
             }
             double second = (double) secondValue;
-            object thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            object thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(thirdValue is double))
             {
                 return thirdValue;
@@ -1046,7 +1046,7 @@ namespace Formulas5
             bool flag = false;
             if (count > 3)
             {
-                object flagValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().qqa());
+                object flagValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[3], cell), this.Context.GetSettings().Is1904DateSystem());
                 if (!(flagValue is double))
                 {
                     return flagValue;
@@ -1064,19 +1064,19 @@ namespace Formulas5
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341478) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341520) + cell.GetAddress());
             }
-            object probabilityValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().qqa());
+            object probabilityValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(probabilityValue is double))
             {
                 return probabilityValue;
             }
             double probability = (double) probabilityValue;
-            object alphaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().qqa());
+            object alphaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[1], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(alphaValue is double))
             {
                 return alphaValue;
             }
             double alpha = (double) alphaValue;
-            object betaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().qqa());
+            object betaValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[2], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(betaValue is double))
             {
                 return betaValue;

@@ -29,7 +29,7 @@ namespace Formulas5
 
             for (index = 0; index < count; index++)
             {
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[index], cell), Context.GetSettings().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[index], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double)) return value;
                 values[index] = (double)value;
             }
@@ -62,7 +62,7 @@ namespace Formulas5
 
             for (index = 0; index < count; index++)
             {
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[index], cell), Context.GetSettings().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[index], cell), Context.GetSettings().Is1904DateSystem());
                 if (!(value is double)) return value;
                 values[index] = (double)value;
             }
@@ -90,22 +90,22 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341718) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(341760) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
-            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return secondValue;
             second = (double)secondValue;
 
             third = 0d;
-            if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa())) is double))
+            if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return thirdValue;
             third = (double)thirdValue;
             fourth = 0;
             if (count > 3)
             {
                 object fourthValue;
-                if (!((fourthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa())) is double))
+                if (!((fourthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return fourthValue;
                 fourth = (double)fourthValue;
             }
@@ -113,7 +113,7 @@ namespace Formulas5
             if (count > 4)
             {
                 object fifthValue;
-                if (!((fifthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().qqa())) is double))
+                if (!((fifthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return fifthValue;
                 fifth = (double)fifthValue;
             }
@@ -140,22 +140,22 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341766) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(341808) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
-            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return secondValue;
             second = (double)secondValue;
 
             third = 0d;
-            if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa())) is double))
+            if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return thirdValue;
             third = (double)thirdValue;
             fourth = 0;
             if (count > 3)
             {
                 object fourthValue;
-                if (!((fourthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa())) is double))
+                if (!((fourthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return fourthValue;
                 fourth = (double)fourthValue;
             }
@@ -163,7 +163,7 @@ namespace Formulas5
             if (count > 4)
             {
                 object fifthValue;
-                if (!((fifthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().qqa())) is double))
+                if (!((fifthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return fifthValue;
                 fifth = (double)fifthValue;
             }
@@ -190,18 +190,18 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341814) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(341856) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
             second = 0;
-            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return secondValue;
             second = (double)secondValue;
             {
                 double third = 0;
                 object thirdValue;
 
-                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa())) is double))
+                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return thirdValue;
                 third = (double)thirdValue;
                 return Analytics.Distributions.DistributionFunctions.NegativeBinomialCdf(first, second, (int)third);
@@ -226,7 +226,7 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341862) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(341904) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
 
@@ -234,7 +234,7 @@ namespace Formulas5
             {
                 object secondValue;
 
-                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return secondValue;
                 second = (double)secondValue;
                 return Analytics.Distributions.DistributionFunctions.PoissonCdf(first, second);
@@ -259,7 +259,7 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341910) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(341952) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
 
@@ -267,7 +267,7 @@ namespace Formulas5
             {
                 object secondValue;
 
-                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return secondValue;
                 second = (double)secondValue;
                 return Analytics.Distributions.DistributionFunctions.RegularizedGammaLower(first, second);
@@ -291,7 +291,7 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341958) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(342000) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
 
@@ -299,7 +299,7 @@ namespace Formulas5
             {
                 object secondValue;
 
-                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+                if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return secondValue;
                 second = (double)secondValue;
                 return Analytics.Distributions.DistributionFunctions.RegularizedGammaUpper(first, second);
@@ -325,19 +325,19 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342006) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(342048) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
 
             second = 0;
-            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return secondValue;
             second = (double)secondValue;
             {
                 double third = 0;
                 object thirdValue;
 
-                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa())) is double))
+                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return thirdValue;
                 third = (double)thirdValue;
                 return Analytics.Distributions.DistributionFunctions.BetaBinomialCdf(first, second, third);
@@ -362,19 +362,19 @@ namespace Formulas5
                 throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342054) + cell.GetSheet().method_3().Name() +
                  Config2.FeatureFlags.atbh(342096) + cell.GetAddress());
 
-            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa())) is double))
+            if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return firstValue;
             first = (double)firstValue;
 
             second = 0;
-            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa())) is double))
+            if (!((secondValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem())) is double))
                 return secondValue;
             second = (double)secondValue;
             {
                 double third = 0;
                 object thirdValue;
 
-                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa())) is double))
+                if (!((thirdValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem())) is double))
                     return thirdValue;
                 third = (double)thirdValue;
                 return Analytics.Distributions.DistributionFunctions.BetaBinomialDensity(first, second, third);
@@ -502,7 +502,7 @@ namespace Formulas5
             if (text == null ||
                 times == null)
                 return null;
-            times = App.Formulas3.FormulaHelpers.ConvertToDouble(times, Context.GetSettings().qqa());
+            times = App.Formulas3.FormulaHelpers.ConvertToDouble(times, Context.GetSettings().Is1904DateSystem());
             if (times is bcm.ErrorValue)
                 return (times);
             {
@@ -586,7 +586,7 @@ namespace Formulas5
                             rowOffset = (int)Conversions2.ValueConverter.ToDouble(rowsValue);
                             break;
                         case System.TypeCode.DateTime:
-                            rowOffset = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)rowsValue, Context.GetSettings().qqa());
+                            rowOffset = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)rowsValue, Context.GetSettings().Is1904DateSystem());
                             break;
                         case System.TypeCode.String:
                             text = (string)rowsValue;
@@ -626,7 +626,7 @@ namespace Formulas5
                             columnOffset = (int)Conversions2.ValueConverter.ToDouble(columnsValue);
                             break;
                         case System.TypeCode.DateTime:
-                            columnOffset = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)columnsValue, Context.GetSettings().qqa());
+                            columnOffset = (int)App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)columnsValue, Context.GetSettings().Is1904DateSystem());
                             break;
                         case System.TypeCode.String:
                             text = (string)columnsValue;
@@ -668,7 +668,7 @@ namespace Formulas5
                     // unchanged.
                     if (!heightNode.IsSpecial())
                     {
-                        object heightValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode(heightNode, cell), Context.GetSettings().qqa());
+                        object heightValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode(heightNode, cell), Context.GetSettings().Is1904DateSystem());
 
                         if (!(heightValue is double))
                         {
@@ -699,7 +699,7 @@ namespace Formulas5
 
                     if (!widthNode.IsSpecial())
                     {
-                        object widthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode(widthNode, cell), Context.GetSettings().qqa());
+                        object widthValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode(widthNode, cell), Context.GetSettings().Is1904DateSystem());
 
                         if (!(widthValue is double))
                         {
@@ -991,7 +991,7 @@ namespace Formulas5
                         else if (number > maximum) maximum = number;
                         continue;
                     case System.TypeCode.DateTime:
-                        number = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().qqa());
+                        number = App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)value, Context.GetSettings().Is1904DateSystem());
                         if (isFirst)
                         {
                             maximum = number;

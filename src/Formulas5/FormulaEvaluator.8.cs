@@ -81,7 +81,7 @@ namespace Formulas5
                             if (scalar < result) result = scalar;
                             break;
                         case TypeCode.DateTime:
-                            scalar = (double)SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
+                            scalar = (double)SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().Is1904DateSystem());
                             if (isFirst)
                             {
                                 result = scalar;
@@ -171,7 +171,7 @@ namespace Formulas5
                                 object item = row.GetValue(c);
                                 // Every entry is converted, so a single entry that fails
                                 // conversion makes the whole call return that error.
-                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
+                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().Is1904DateSystem());
                                 if (item is ErrorValue)
                                     return item;
                                 double number = (double)item;
@@ -186,7 +186,7 @@ namespace Formulas5
                         continue;
                     }
 
-                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
+                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().Is1904DateSystem());
                     if (value is ErrorValue)
                         return value;
                     double scalar = (double)value;
@@ -232,7 +232,7 @@ namespace Formulas5
                             for (int c = 0; c < row.Length; c++)
                             {
                                 object item = row.GetValue(c);
-                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().qqa());
+                                item = FormulaHelpers.ConvertScalarToNumber(item, Context.GetSettings().Is1904DateSystem());
                                 if (item is ErrorValue)
                                     return item;
                                 double number = (double)item;
@@ -247,7 +247,7 @@ namespace Formulas5
                         continue;
                     }
 
-                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().qqa());
+                    value = FormulaHelpers.ConvertScalarToNumber(value, Context.GetSettings().Is1904DateSystem());
                     if (value is ErrorValue)
                         return value;
                     double scalar = (double)value;
@@ -278,8 +278,8 @@ namespace Formulas5
                     return ErrorValue.DivideByZero;
                 if (dividendValue == null)
                     return 0.0;
-                dividendValue = FormulaHelpers.ConvertToDouble(dividendValue, Context.GetSettings().qqa());
-                divisorValue = FormulaHelpers.ConvertToDouble(divisorValue, Context.GetSettings().qqa());
+                dividendValue = FormulaHelpers.ConvertToDouble(dividendValue, Context.GetSettings().Is1904DateSystem());
+                divisorValue = FormulaHelpers.ConvertToDouble(divisorValue, Context.GetSettings().Is1904DateSystem());
                 if (!(dividendValue is double))
                     return dividendValue;
                 if (!(divisorValue is double))
@@ -313,10 +313,10 @@ namespace Formulas5
             {
                 FormulaNode child = (FormulaNode)node.GetChildren()[0];
                 object numberValue = EvaluateNode(child, cell);
-                numberValue = FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().qqa());
+                numberValue = FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().Is1904DateSystem());
                 if (numberValue is ErrorValue) return numberValue;
                 child = (FormulaNode)node.GetChildren()[1];
-                object multipleValue = FormulaHelpers.ConvertToDouble(EvaluateNode(child, cell), Context.GetSettings().qqa());
+                object multipleValue = FormulaHelpers.ConvertToDouble(EvaluateNode(child, cell), Context.GetSettings().Is1904DateSystem());
                 if (multipleValue is ErrorValue) return multipleValue;
 
                 double number = (double)numberValue;
@@ -382,7 +382,7 @@ namespace Formulas5
                     return lengths;
                 }
                 else if (value is DateTime)
-                    value = SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().qqa());
+                    value = SpreadsheetUtils.DateToDouble((DateTime)value, Context.GetSettings().Is1904DateSystem());
                 // A date has already become its serial number, so the length counts the digits of
                 // that number and not a formatted date.
                 string text = value.ToString();
@@ -428,7 +428,7 @@ namespace Formulas5
                         return textValue;
 
                     object lengthValue = EvaluateNode((FormulaNode)node.GetChildren()[1], cell);
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().Is1904DateSystem());
                     if (lengthValue is ErrorValue)
                         return lengthValue;
                     string text = textValue.ToString();
@@ -486,7 +486,7 @@ namespace Formulas5
                     string text = (string)textValue;
 
                     object lengthValue = EvaluateNode((FormulaNode)node.GetChildren()[1], cell);
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().Is1904DateSystem());
                     if (lengthValue is ErrorValue)
                         return lengthValue;
                     int length = (int)ValueConverter.ToDouble(lengthValue);
@@ -560,7 +560,7 @@ namespace Formulas5
                 int start = 0;
                 // Start is converted and validated before length, so a bad start is reported
                 // first; a value that fails conversion is returned as is.
-                startValue = FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().qqa());
+                startValue = FormulaHelpers.ConvertToDouble(startValue, Context.GetSettings().Is1904DateSystem());
                 if (startValue is double)
                 {
                     // Start becomes zero-based here, so a start below 1 gives #VALUE!. Byte mode
@@ -569,7 +569,7 @@ namespace Formulas5
                     if (start < 0)
                         return ErrorValue.Value;
                     int length = 0;
-                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().qqa());
+                    lengthValue = FormulaHelpers.ConvertToDouble(lengthValue, Context.GetSettings().Is1904DateSystem());
                     if (lengthValue is double)
                     {
                         length = (int)ValueConverter.ToDouble(lengthValue);
@@ -786,7 +786,7 @@ namespace Formulas5
                 // With only two arguments the matching is delegated entirely, and the checks below
                 // apply only to the three-argument form.
                 if (node.GetChildren().Count == 2)
-                    return ConditionalFunctions.amlg(lookupValue, searchValue, Context.GetSettings().qqa());
+                    return ConditionalFunctions.amlg(lookupValue, searchValue, Context.GetSettings().Is1904DateSystem());
                 // The result source is evaluated before the lookup value is checked, so it is
                 // evaluated even when the lookup ends at #N/A.
                 object resultSource = EvaluateNode((FormulaNode)node.GetChildren()[2], cell);
@@ -819,7 +819,7 @@ namespace Formulas5
                                 // The scan runs from the last entry backward, so the match
                                 // returned is the last position whose comparison with the lookup
                                 // value is non-negative, not the first.
-                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().qqa(), true);
+                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().Is1904DateSystem(), true);
                                 if (back is ErrorValue)
                                     return back;
                                 double index = (double)back;
@@ -842,7 +842,7 @@ namespace Formulas5
                             // empty entries are skipped.
                             if (val != null && val is ErrorValue == false)
                             {
-                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().qqa(), true);
+                                object back = CriteriaEvaluator.CompareObjects(lookupValue, val, Context.GetSettings().Is1904DateSystem(), true);
                                 if (back is ErrorValue)
                                     return back;
                                 double index = (double)back;
@@ -944,7 +944,7 @@ namespace Formulas5
 
                                 // An element that does not convert to a boolean aborts the whole
                                 // array, and that value is returned.
-                                object flag = FormulaHelpers.ToBooleanValue(row[c], Context.GetSettings().qqa());
+                                object flag = FormulaHelpers.ToBooleanValue(row[c], Context.GetSettings().Is1904DateSystem());
                                 if (flag is bool)
                                 {
                                     if ((bool)flag)
@@ -976,7 +976,7 @@ namespace Formulas5
                 else
                 {
                     // A scalar condition that does not convert to a boolean is returned as is.
-                    object flag = FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().qqa());
+                    object flag = FormulaHelpers.ToBooleanValue(condition, Context.GetSettings().Is1904DateSystem());
                     if (flag is bool == false)
                         return flag;
                     if ((bool)flag)

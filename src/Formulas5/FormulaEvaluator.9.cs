@@ -29,7 +29,7 @@ namespace Formulas5
                     if (!rowNode.IsSpecial())
                     {
                         rowValue = EvaluateNode(rowNode, cell);
-                        rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, Context.GetSettings().qqa());
+                        rowValue = App.Formulas3.FormulaHelpers.ConvertToDouble(rowValue, Context.GetSettings().Is1904DateSystem());
                         if ((rowValue is bcm.ErrorValue))
                             return rowValue;
                     }
@@ -44,7 +44,7 @@ namespace Formulas5
                     if (!columnNode.IsSpecial())
                     {
                         columnValue = EvaluateNode(columnNode, cell);
-                        columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, Context.GetSettings().qqa());
+                        columnValue = App.Formulas3.FormulaHelpers.ConvertToDouble(columnValue, Context.GetSettings().Is1904DateSystem());
                         if ((columnValue is bcm.ErrorValue))
                             return columnValue;
                     }
@@ -729,7 +729,7 @@ namespace Formulas5
         {
             App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
             object value = EvaluateNode(argument, cell);
-            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, Context.GetSettings().qqa());
+            return App.Formulas3.FormulaHelpers.ToFlooredNumber(value, Context.GetSettings().Is1904DateSystem());
         }
 
         /// <summary>
@@ -740,15 +740,15 @@ namespace Formulas5
         private object EvaluateDistribution(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
         {
             int count = node.GetChildren().Count;
-            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().qqa());
+            object value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if ((value is double))
             {
                 double firstValue = (double)value;
-                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().qqa());
+                value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem());
                 if ((value is double))
                 {
                     double startValue = (double)value;
-                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().qqa());
+                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[2], cell), Context.GetSettings().Is1904DateSystem());
                     if ((value is double))
                     {
                         double endValue = (double)value;
@@ -757,7 +757,7 @@ namespace Formulas5
                         // error in it is not seen when the periods are invalid.
                         if ((startValue >= 1d) && ((startValue <= endValue)))
                         {
-                            value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().qqa());
+                            value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[3], cell), Context.GetSettings().Is1904DateSystem());
                             if ((value is double))
                             {
                                 double fourthValue = (double)value;
@@ -766,14 +766,14 @@ namespace Formulas5
                                 if (count > 4)
                                 {
                                     value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[4], cell),
-                                                       Context.GetSettings().qqa());
+                                                       Context.GetSettings().Is1904DateSystem());
                                     if ((value is double))
                                     {
                                         fifthValue = (double)value;
                                         if (count > 5)
                                         {
                                             value = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[5], cell),
-                                                               Context.GetSettings().qqa());
+                                                               Context.GetSettings().Is1904DateSystem());
                                             if ((value is double))
                                             {
                                                 sixthValue = (double)value;
@@ -825,7 +825,7 @@ namespace Formulas5
                 double target = 0d;
                 if ((element is Array))
                 {
-                    object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((Array)element).GetValue(0), Context.GetSettings().qqa());
+                    object converted = App.Formulas3.FormulaHelpers.ConvertToDouble(((Array)element).GetValue(0), Context.GetSettings().Is1904DateSystem());
                     if ((converted is double))
                     {
                         target = (double)converted;
@@ -853,7 +853,7 @@ namespace Formulas5
                                                 values.Add(item);
                                                 break;
                                             case TypeCode.DateTime:
-                                                values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().qqa()));
+                                                values.Add(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)item, Context.GetSettings().Is1904DateSystem()));
                                                 break;
                                         }
                                     }
@@ -868,7 +868,7 @@ namespace Formulas5
                                 element = rows.GetValue(i);
                                 if (element != null)
                                 {
-                                    element = App.Formulas3.FormulaHelpers.ConvertToDouble(element, Context.GetSettings().qqa());
+                                    element = App.Formulas3.FormulaHelpers.ConvertToDouble(element, Context.GetSettings().Is1904DateSystem());
                                     if ((element is double))
                                         values.Add(element);
                                     else
@@ -1211,13 +1211,13 @@ namespace Formulas5
                         case 2:
                             return Analytics.Conversion.ValueConverter.NonTextMask(value);
                         case 3:
-                            return Analytics.Conversion.ValueConverter.IsEven(value, Context.GetSettings().qqa());
+                            return Analytics.Conversion.ValueConverter.IsEven(value, Context.GetSettings().Is1904DateSystem());
                         case 4:
-                            return Analytics.Conversion.ValueConverter.IsOdd(value, Context.GetSettings().qqa());
+                            return Analytics.Conversion.ValueConverter.IsOdd(value, Context.GetSettings().Is1904DateSystem());
                         case 5:
                             return Analytics.Conversion.ValueConverter.ErrorCodeToNumber(value);
                         case 6:
-                            return Analytics.Conversion.ValueConverter.ToNumeric(value, Context.GetSettings().qqa());
+                            return Analytics.Conversion.ValueConverter.ToNumeric(value, Context.GetSettings().Is1904DateSystem());
                         case 7:
                             return Analytics.Conversion.ValueConverter.TypeWeight(value);
                     }

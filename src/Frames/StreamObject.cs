@@ -159,7 +159,7 @@ namespace Frames
                 {
                     stream = GetFilter().Encode(buffer);
                 }
-                output.aeim(this);
+                output.BeginObject(this);
                 output.BeginDictionary();
                 WriteHeaderExtras(output);
                 output.WriteNameNumber("/Length", stream.Length);
@@ -175,7 +175,7 @@ namespace Frames
                 output.WriteRaw("stream\r\n");
                 stream.WriteTo(output.GetStream());
                 output.WriteRaw("\r\nendstream\r\nendobj\r\n");
-                output.aein();
+                output.EndObject();
                 // The buffer is released here, so this object can be written only once.
                 buffer.Dispose();
                 stream.Dispose();
@@ -192,7 +192,7 @@ namespace Frames
                 {
                     stream = GetFilter().Encode(buffer);
                 }
-                output.aeim(this);
+                output.BeginObject(this);
                 output.BeginDictionary();
                 WriteHeaderExtras(output);
                 output.WriteNameNumber("/Length", stream.Length);
@@ -215,7 +215,7 @@ namespace Frames
                 encryption.EncryptStream(stream);
                 stream.WriteTo(output.GetStream());
                 output.WriteRaw("\r\nendstream\r\nendobj\r\n");
-                output.aein();
+                output.EndObject();
             }
 		}
 

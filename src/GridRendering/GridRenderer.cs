@@ -136,10 +136,10 @@ namespace GridRendering
 				// skip none.
 				for (int i=0; i<sheet.GetCellStore().Count; i++)
 				{
-					buu.CellFormatBuilder columnFormat=sheet.GetCellStore().quw(i);
-					if (columnFormat.qvm()>=startColumn && columnFormat.qvm()<=endColumn && flags.WrapText && columnFormat.qvr())
+					buu.CellFormatBuilder columnFormat=sheet.GetCellStore().GetAt(i);
+					if (columnFormat.Index()>=startColumn && columnFormat.Index()<=endColumn && flags.WrapText && columnFormat.IsHidden())
 					{
-						skippedColumns[columnFormat.qvm()]=true;
+						skippedColumns[columnFormat.Index()]=true;
 					}
 				}
 			}
@@ -236,7 +236,7 @@ namespace GridRendering
 													// column's format, then to the default style.
 													if (styleIndex<0 || styleIndex == 15)
 													{
-														buu.CellFormatBuilder nextColumnFormat=sheet.GetCellStore().qux(cell.GetColumn()+1);
+														buu.CellFormatBuilder nextColumnFormat=sheet.GetCellStore().Find(cell.GetColumn()+1);
 														if (nextColumnFormat != null)
 														{
 															styleIndex=nextColumnFormat.method_5();
@@ -295,7 +295,7 @@ namespace GridRendering
 				if (columnWidth != 0)
 				{
 					sheet.SetColumnWidthFromPixelsClamped((int)enumerator2.Key,columnWidth);
-					sheet.GetCellStore().quy((int)enumerator2.Key).method_17(true);
+					sheet.GetCellStore().GetOrCreate((int)enumerator2.Key).method_17(true);
 				}
 			}
 			return;

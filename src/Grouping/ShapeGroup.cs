@@ -48,14 +48,14 @@ namespace Grouping
 		{
 			int length = kvf() - 8;
 			// When kve() is false, the children are not counted.
-			if (!kve())
+			if (!IsGroup())
 				return length;
 
 			if (items != null && items.Count != 0)
 			{
 				foreach (bwf.DrawingObject sh in items)
 				{
-					if (sh.kve())
+					if (sh.IsGroup())
 						length += ((ShapeGroup)sh).GetTotalSize() + 8;
 					else
 						length += sh.kvf();
@@ -110,7 +110,7 @@ namespace Grouping
 		/// </summary>
 		internal void CopyFrom(ShapeGroup gr, Display2.DisplayState rt)
 		{
-			kut(gr, rt);
+			CopyBaseFrom(gr, rt);
 			if (gr.wordArtShapeProperties != null)
 			{
 				wordArtShapeProperties = new Margins.Margins2();

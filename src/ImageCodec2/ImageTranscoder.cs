@@ -51,7 +51,7 @@ namespace ImageCodec2
 					image.SaveJpeg(stream, 100);
 					break;
 			}
-			return aqh.StreamHelper.aehv(stream, false);
+			return aqh.StreamHelper.ReadAllBytes(stream, false);
 		}
 
 		private static bool CanPassThrough(byte[] data)

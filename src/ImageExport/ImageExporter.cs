@@ -68,7 +68,7 @@ namespace ImageExport
                         // The cast assumes the factory returns a MetafileRenderer for Emf.
                         // DirectOutput makes it record straight into metafileStream and skip its
                         // own resampling pass, so ResizeToResolution can rasterise that metafile.
-                        Graphics2.RenderContext graphicsConfig = bow.EncoderFactory.ywe(bow.EncoderFactory.ywc, bitmap.Width, bitmap.Height,
+                        Graphics2.RenderContext graphicsConfig = bow.EncoderFactory.Create(bow.EncoderFactory.ywc, bitmap.Width, bitmap.Height,
                             ImageFormat.Emf, null, metafileStream, renderJob);
                         ((MetafileRenderer)(object)graphicsConfig).DirectOutput = true;
                         graphicsConfig.imethod_2();
@@ -102,7 +102,7 @@ namespace ImageExport
                 {
                     // 输出之前先转换到Meta
                     metafileStream = new MemoryStream();
-                    Graphics2.RenderContext graphicsConfig = bow.EncoderFactory.ywe(bow.EncoderFactory.ywc, bitmap.Width, bitmap.Height,
+                    Graphics2.RenderContext graphicsConfig = bow.EncoderFactory.Create(bow.EncoderFactory.ywc, bitmap.Width, bitmap.Height,
                         ImageFormat.Emf, null, metafileStream, renderJob);
                     ((MetafileRenderer)(object)graphicsConfig).DirectOutput = true;
                     graphicsConfig.imethod_2();
@@ -212,7 +212,7 @@ namespace ImageExport
                 bool compress = false;
                 // RLE and both CCITT modes set compress, because the TIFF encoder accepts them
                 // only for one-bit images. Any unlisted mode falls back to LZW.
-                switch (option.yxl())
+                switch (option.GetCompression())
                 {
                 
                 case cko.CompressionMode.None:
@@ -280,10 +280,10 @@ namespace ImageExport
                 System.Drawing.Image img_tem = System.Drawing.Image.FromStream(stream);
 
                 // Example: an 800 px metafile, yxh() of 300 and DpiX of 96 give 2500 px.
-                int dest_width = (int) (img_tem.Width*option.yxh()/afsu.DpiX + 0.5f);
-                int dest_height = (int) (img_tem.Height*option.yxj()/afsu.DpiY + 0.5f);
+                int dest_width = (int) (img_tem.Width*option.GetHorizontalDpi()/afsu.DpiX + 0.5f);
+                int dest_height = (int) (img_tem.Height*option.GetVerticalDpi()/afsu.DpiY + 0.5f);
                 Bitmap img_dest = new Bitmap(dest_width, dest_height, PixelFormat.Format32bppArgb);
-                img_dest.SetResolution(option.yxh(), option.yxj());
+                img_dest.SetResolution(option.GetHorizontalDpi(), option.GetVerticalDpi());
                 using (Graphics g = Graphics.FromImage(img_dest))
                 {
                     g.DrawImage(img_tem, 0, 0, img_dest.Width, img_dest.Height);
@@ -317,7 +317,7 @@ namespace ImageExport
             if (img.PixelFormat != PixelFormat.Format32bppArgb)
             {
                 img2 = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
-                img2.SetResolution(option.yxh(), option.yxj());
+                img2.SetResolution(option.GetHorizontalDpi(), option.GetVerticalDpi());
                 using (Graphics g = Graphics.FromImage(img2))
                 {
                     g.DrawImageUnscaled(img, 0, 0);
@@ -336,7 +336,7 @@ namespace ImageExport
 
             // 建立输出位图
             Bitmap img_ret = new Bitmap(img2.Width, img2.Height, PixelFormat.Format1bppIndexed);
-             img_ret.SetResolution(option.yxh(), option.yxj());
+             img_ret.SetResolution(option.GetHorizontalDpi(), option.GetVerticalDpi());
             BitmapData dest_data = img_ret.LockBits(new Rectangle(0, 0, img_ret.Width, img_ret.Height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
             bytes = dest_data.Stride * dest_data.Height;
             byte[] destbuf = new byte[bytes];

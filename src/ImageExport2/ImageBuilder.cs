@@ -20,7 +20,7 @@ namespace ImageExport2
         internal static DrawingGroup RenderBitmap(ChartRenderJobBase dest)
         {
             int dpu = EncoderFactory.ywd;
-            var metGraph = (ImageRenderer)EncoderFactory.ywe(
+            var metGraph = (ImageRenderer)EncoderFactory.Create(
                 dpu, 1, 1, ImageFormat.Bmp, null, null, dest);
             return metGraph.CreateResult();
         }
@@ -39,11 +39,11 @@ namespace ImageExport2
         {
             if (ex.method_25().GetWorkbook().method_23())
             {
-                var graphics = new DiagramShape(ImageExporter.ConvertElementType(ex.kvo()));
+                var graphics = new DiagramShape(ImageExporter.ConvertElementType(ex.GetKind()));
                 ImageExporter.CopyProperties(ex, graphics);
                 return graphics;
             }
-            var shape = new Shape(ElementRenderer.MapElementType(ex.kvo()));
+            var shape = new Shape(ElementRenderer.MapElementType(ex.GetKind()));
             ElementRenderer.FillLayoutInfo(ex, shape);
             return shape;
         }

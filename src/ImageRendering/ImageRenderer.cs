@@ -213,7 +213,7 @@ namespace ImageRendering
                 graph.PageUnit = generateUnit;
             
                 ElementPainter dc = new ElementPainter();
-                dc.aegw(elem, graph);
+                dc.Paint(elem, graph);
 
                 imgSreen.Save(acok, acoi);
             }
@@ -257,7 +257,7 @@ namespace ImageRendering
                 metagraph = Graphics.FromImage(meta);
                 metagraph.PageUnit = generateUnit;
                 ElementPainter dc = new ElementPainter();
-                dc.aegw(elem, metagraph);
+                dc.Paint(elem, metagraph);
 
             }
             finally

@@ -44,7 +44,7 @@ namespace Images {
 
     public static ImageElement FromStream(PointF location, SizeF size, Stream stream) {
       // The whole stream is read into memory before the element is built.
-      byte[] data = StreamHelper.aehv(stream, false);
+      byte[] data = StreamHelper.ReadAllBytes(stream, false);
       return new ImageElement(location, size, data);
     }
 

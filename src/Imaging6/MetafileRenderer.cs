@@ -122,8 +122,8 @@ namespace Imaging6
                     System.Drawing.Image source = System.Drawing.Image.FromStream(stream);
                     // Rounds to nearest. Example: an 800 px wide source, yxh() of 300 and a 96 dpi
                     // reference give 800 * 300 / 96 + 0.5 = 2500.
-                    int w = (int)(source.Width * exportOptions.yxh() / bitmap.HorizontalResolution + 0.5f);
-                    int h = (int)(source.Height * exportOptions.yxj() / bitmap.VerticalResolution + 0.5f);
+                    int w = (int)(source.Width * exportOptions.GetHorizontalDpi() / bitmap.HorizontalResolution + 0.5f);
+                    int h = (int)(source.Height * exportOptions.GetVerticalDpi() / bitmap.VerticalResolution + 0.5f);
 
                     metafile = new Metafile(outputStream, hdc,
                         new RectangleF(0, 0, w, h), MetafileFrameUnit.Pixel, MetafileType);
@@ -214,8 +214,8 @@ namespace Imaging6
                 float _vert_size_in8 = _device_vtcmm_size / (_device_vtcmm_size_mm / 25.4f);
 
                 // Example: 96 / 300 gives 0.32, so a bounds right of 1000 becomes 320.
-                float _xscale = _horz_size_in8 / exportOptions.yxh();
-                float _yscale = _vert_size_in8 / exportOptions.yxj();
+                float _xscale = _horz_size_in8 / exportOptions.GetHorizontalDpi();
+                float _yscale = _vert_size_in8 / exportOptions.GetVerticalDpi();
 
                 doc_stream.Seek(8, System.IO.SeekOrigin.Begin);
                 // Casts truncate toward zero, so positive scaled coordinates round down.

@@ -96,7 +96,7 @@ namespace Imaging7
 
         private void CollectImage(DrawingObject item)
         {
-            byte[] data = item.kua().GetPatternData();
+            byte[] data = item.GetFillInfo().GetPatternData();
             if (data == null)
                 return;
 
@@ -219,12 +219,12 @@ namespace Imaging7
                     DrawingObject item = (DrawingObject)enumerator.Current;
                     if (EnumTextMapper.IsExecutableMember(item))
                         result.Add(item);
-                    else if (item.kvo() == ItemKind.PlanBarActivity)
+                    else if (item.GetKind() == ItemKind.PlanBarActivity)
                     {
-                        bpr.ChartModel2 chart = ((ChartSeries)item).rdt();
-                        if (chart.rgv() != null && chart.rgv().Count > 0)
+                        bpr.ChartModel2 chart = ((ChartSeries)item).GetChart();
+                        if (chart.PeekItems() != null && chart.PeekItems().Count > 0)
                         {
-                            foreach (DrawingObject child in chart.rgv())
+                            foreach (DrawingObject child in chart.PeekItems())
                                 if (EnumTextMapper.IsExecutableMember(child))
                                     result.Add(child);
                         }

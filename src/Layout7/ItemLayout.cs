@@ -26,7 +26,7 @@ namespace Layout7
 			this.extentX = item.GetWidth();
 			this.extentY = item.GetHeight();
 			this.spanX = item.GetToRow() - item.GetFromRow();
-			this.spanY = item.kwg() - item.GetFromColumn();
+			this.spanY = item.GetToColumn() - item.GetFromColumn();
 		}
 
 		[SpecialName]

@@ -25,7 +25,7 @@ namespace LegendCollections
 
 			if ( item == null )
 			{
-				item = new Legends.LegendEntry( _graphics.rhr(), index );
+				item = new Legends.LegendEntry( _graphics.GetLegend(), index );
 				// Adding through InnerList bypasses the CollectionBase insert and validate hooks.
 				InnerList.Add( item );
 			}
@@ -58,7 +58,7 @@ namespace LegendCollections
 
 			for ( int i = 0; i < d.Count; i++ )
 			{
-				Legends.LegendEntry val = new Legends.LegendEntry( _graphics.rhr(), d.GetAt( i ).GetItemIndex() );
+				Legends.LegendEntry val = new Legends.LegendEntry( _graphics.GetLegend(), d.GetAt( i ).GetItemIndex() );
 
 				val.CopyFrom( d.GetAt( i ) );
 				InnerList.Add( val );

@@ -50,7 +50,7 @@ namespace Legends
 			{
 				// The font is created on first use with size 10; a series style then overwrites
 				// it.
-				_font = new App.Formatting2.CellFormat( _mainChart.ryt().method_14(), null, true );
+				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().method_14(), null, true );
 
 				_font.SetWholeFontSize( 10 );
 
@@ -58,11 +58,11 @@ namespace Legends
 				{
 					// Indices above 4 shift down by one, so index 5 reads slot 4 and indices 4 and
 					// 5 share that slot.
-					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.ryt().method_14().method_52()[_index > 4 ? _index - 1 : _index];
+					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.GetChart().method_14().method_52()[_index > 4 ? _index - 1 : _index];
 
 					_font.CopyFrom( val );
 
-					Packets.Placement.PlacementInfo charFormat = _mainChart.ryt().rke( _index );
+					Packets.Placement.PlacementInfo charFormat = _mainChart.GetChart().FindSeriesFormat( _index );
 
 					if ( charFormat != null )
 					{
@@ -79,7 +79,7 @@ namespace Legends
 						_font.CopyFrom( _mainChart.Font );
 
 					// A placement tag is attached only while the entry is shown.
-					if ( _seriesStyle ) _font.SetTag( new Packets.Placement.PlacementInfo( _mainChart.ryt(), _font.GetFontSizeRounded(), true ) );
+					if ( _seriesStyle ) _font.SetTag( new Packets.Placement.PlacementInfo( _mainChart.GetChart(), _font.GetFontSizeRounded(), true ) );
 				}
 			}
 
@@ -91,7 +91,7 @@ namespace Legends
 			// Reads a series style from the chart without creating a font. Otherwise returns
 			// _font, which may be null.
 			if ( _font == null && _index != -1 )
-				return _mainChart.ryt().method_14().GetFormat( _index );
+				return _mainChart.GetChart().method_14().GetFormat( _index );
 
 			return _font;
 		}
@@ -142,7 +142,7 @@ namespace Legends
 			if ( value )
 			{
 				if ( _font != null )
-					_font.SetTag( new Packets.Placement.PlacementInfo( _mainChart.ryt(), _font.GetFontSizeRounded(), true ) );
+					_font.SetTag( new Packets.Placement.PlacementInfo( _mainChart.GetChart(), _font.GetFontSizeRounded(), true ) );
 			}
 			else
 				GetTextStyle().SetTag( null );
@@ -206,7 +206,7 @@ namespace Legends
 			}
 			else
 			{
-				_font = new App.Formatting2.CellFormat( _mainChart.ryt().method_14(), null, true );
+				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().method_14(), null, true );
 				_font.CopyFrom( f.GetTextStyle() );
 
 				//Set the cloned formatting...
@@ -215,7 +215,7 @@ namespace Legends
 				{
 					Packets.Placement.PlacementInfo oldCharFormat = (Packets.Placement.PlacementInfo)f.GetTextStyle().GetTag();
 
-					Packets.Placement.PlacementInfo charFormat = new Packets.Placement.PlacementInfo( _mainChart.ryt(), 0, false );
+					Packets.Placement.PlacementInfo charFormat = new Packets.Placement.PlacementInfo( _mainChart.GetChart(), 0, false );
 					charFormat.CopyFrom( oldCharFormat );
 
 					_font.SetTag( charFormat );

@@ -53,7 +53,7 @@ namespace Links2 {
             found = false;
             for (int position = 0; position < this.Items.Count; ++position) {
                 id.NameEntry entry = (id.NameEntry)this.Items[position];
-                if (entry.tzu().ToUpper() == name.ToUpper()) {
+                if (entry.GetName().ToUpper() == name.ToUpper()) {
                     index = position + 1;
                     found = true;
                     break;

@@ -33,7 +33,7 @@ namespace Lookup
 				// The match type is truncated and then reduced to its sign, so 0.7 becomes 0
 				// (exact) and -3 becomes -1. A value that does not convert to a double is returned
 				// unchanged.
-				Object typeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(evaluator.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2],cell),workbook.GetSettings().qqa());
+				Object typeValue = App.Formulas3.FormulaHelpers.ConvertToDouble(evaluator.EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[2],cell),workbook.GetSettings().Is1904DateSystem());
 				if (typeValue is double)
 				{
 					matchType = (int)(Double)typeValue;
@@ -114,7 +114,7 @@ namespace Lookup
 					break;
 				// Dates are matched as serial numbers in the workbook's date system.
 				case TypeCode.DateTime:
-					cel = MatchNumber(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value,workbook.GetSettings().qqa()),table,low,high,column,byColumn,matchType);
+					cel = MatchNumber(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value,workbook.GetSettings().Is1904DateSystem()),table,low,high,column,byColumn,matchType);
 					break;
 				default:
 					// Each element of an array lookup value is matched on its own into a jagged
@@ -141,7 +141,7 @@ namespace Lookup
 											cel = MatchNumber((Double)value,table,low,high,column,byColumn,matchType);
 											break;
 										case TypeCode.DateTime:
-											cel = MatchNumber(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value,workbook.GetSettings().qqa()),table,low,high,column,byColumn,matchType);
+											cel = MatchNumber(App.Spreadsheet3.SpreadsheetUtils.DateToDouble((DateTime)value,workbook.GetSettings().Is1904DateSystem()),table,low,high,column,byColumn,matchType);
 											break;
 										case TypeCode.String:
 											cel = MatchString((string)value,table,low,high,column,byColumn,matchType);
@@ -307,7 +307,7 @@ namespace Lookup
 							String ts2 = cel.ToString();
 							// Exact mode compares the original text, not the upper-cased copy,
 							// through the comparer; a result of 0 counts as a match.
-							int cmp = i.TextComparer.aecj(value,ts2,true);
+							int cmp = i.TextComparer.CompareLike(value,ts2,true);
 							if (cmp == 0)
 								return (Double)r;
 						}

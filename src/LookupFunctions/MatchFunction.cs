@@ -45,7 +45,7 @@ namespace LookupFunctions {
       _ = (FormulaNode)node.GetChildren()[1];
       rowIndex = -1;
       rowArgument = FormulaHelpers.ConvertToDouble(evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[2], cell),
-        evaluator.Context.GetSettings().qqa());
+        evaluator.Context.GetSettings().Is1904DateSystem());
       if (!(rowArgument is double)) return ErrorValue.Value;
       // The row number is 1-based and truncated, so 2.9 selects index 1. Anything below 1 is a
       // Value error.
@@ -85,7 +85,7 @@ namespace LookupFunctions {
           break;
         case TypeCode.DateTime:
           dateValue = SpreadsheetUtils.DateToDouble((DateTime)matchType,
-            evaluator.Context.GetSettings().qqa());
+            evaluator.Context.GetSettings().Is1904DateSystem());
           if (dateValue != 0d) break;
           approximate = false;
           break;
@@ -135,7 +135,7 @@ namespace LookupFunctions {
       case TypeCode.Double:
         return FindNumericMatch(evaluator, (double)lookupValue, (Array)table, approximate);
       case TypeCode.DateTime:
-        number = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().qqa());
+        number = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().Is1904DateSystem());
         return FindNumericMatch(evaluator, number, (Array)table, approximate);
       case TypeCode.String:
         text = (string)lookupValue;
@@ -185,7 +185,7 @@ namespace LookupFunctions {
           item = row.GetValue(index);
           if (item == null) continue;
           item = FormulaHelpers.ConvertToDouble(item,
-            evaluator.Context.GetSettings().qqa());
+            evaluator.Context.GetSettings().Is1904DateSystem());
           if (!(item is double)) continue;
           // Double.Epsilon is the smallest positive double, so for ordinary numbers this is an
           // exact-equality test.
@@ -195,7 +195,7 @@ namespace LookupFunctions {
             for (int next = index + 1; next != count; next++) {
               object following = row.GetValue(next);
               if (following == null) return (double)found;
-              following = FormulaHelpers.ConvertToDouble(following, evaluator.Context.GetSettings().qqa());
+              following = FormulaHelpers.ConvertToDouble(following, evaluator.Context.GetSettings().Is1904DateSystem());
               if (!(following is double)) return (double)found;
               if (!(Math.Abs(lookupValue - (double)following) < Double.Epsilon)) return (double)found;
               found = next;
@@ -213,7 +213,7 @@ namespace LookupFunctions {
         item = row.GetValue(index);
         if (item != null) {
           item = FormulaHelpers.ConvertToDouble(item,
-            evaluator.Context.GetSettings().qqa());
+            evaluator.Context.GetSettings().Is1904DateSystem());
           if (item is double && !(Math.Abs(lookupValue - (double)item) >= Double.Epsilon))
             return (double)index;
         }

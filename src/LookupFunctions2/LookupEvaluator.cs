@@ -54,7 +54,7 @@ namespace LookupFunctions2
 
 					columnIndex = -1;
 
-					columnValue = FormulaHelpers.ConvertToDouble( evaluator.EvaluateNode( (FormulaNode)node.GetChildren()[2], cell ), evaluator.Context.GetSettings().qqa() );
+					columnValue = FormulaHelpers.ConvertToDouble( evaluator.EvaluateNode( (FormulaNode)node.GetChildren()[2], cell ), evaluator.Context.GetSettings().Is1904DateSystem() );
 					if ( columnValue is ErrorValue)
 						return columnValue;
 					if( columnValue is double )
@@ -95,7 +95,7 @@ namespace LookupFunctions2
 											approximate = false;
 										break;
 									case TypeCode.DateTime:
-										number = SpreadsheetUtils.DateToDouble( (DateTime)rangeLookup, evaluator.Context.GetSettings().qqa() );
+										number = SpreadsheetUtils.DateToDouble( (DateTime)rangeLookup, evaluator.Context.GetSettings().Is1904DateSystem() );
 										if (number == 0.0)
 											approximate = false;
 										break;
@@ -215,7 +215,7 @@ namespace LookupFunctions2
 			switch (Type.GetTypeCode( lookupValue.GetType() ))
 			{
 				case TypeCode.DateTime:
-					result = FindNumber( evaluator, SpreadsheetUtils.DateToDouble( (DateTime)lookupValue, evaluator.Context.GetSettings().qqa() ), table, approximate );
+					result = FindNumber( evaluator, SpreadsheetUtils.DateToDouble( (DateTime)lookupValue, evaluator.Context.GetSettings().Is1904DateSystem() ), table, approximate );
 					break;
 				case TypeCode.Double:
 					result = FindNumber( evaluator, (double)lookupValue, table, approximate );
@@ -271,7 +271,7 @@ namespace LookupFunctions2
 					string valueText = value.ToString();
 					if (hasWildcards)
 					{
-						if (TextComparer.aecj( pattern, valueText, true ) == 0)
+						if (TextComparer.CompareLike( pattern, valueText, true ) == 0)
 							return (double)row;
 
 					}

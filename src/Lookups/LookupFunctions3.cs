@@ -28,7 +28,7 @@ namespace Lookups
 			{
 				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(333184) + cell.GetAddress());
 			}
-			bool date1904 = evaluator.Context.GetSettings().qqa();
+			bool date1904 = evaluator.Context.GetSettings().Is1904DateSystem();
 			object lookupValue = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[0], cell) ?? 0.0;
 			if (lookupValue is ErrorValue)
 			{

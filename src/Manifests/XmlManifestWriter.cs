@@ -30,7 +30,7 @@ namespace Manifests
 
 		private static XmlTextWriter CreateXmlWriter(string entryName, WriteOptions output)
 		{
-			ArchiveEntry entry = output.rdm(entryName);
+			ArchiveEntry entry = output.PutNextEntry(entryName);
 			entry.method_5(DateTime.Now);
 			XmlTextWriter writer = new XmlTextWriter(output, Encoding.UTF8);
 			writer.Formatting = Formatting.Indented;
@@ -46,13 +46,13 @@ namespace Manifests
 			{
 				ArchiveEntry entry = (ArchiveEntry)entries.Current;
 				if (entry.method_18() == false)
-					CopyEntry(entry, entry.obz(), source, output);
+					CopyEntry(entry, entry.GetName(), source, output);
 			}
 		}
 
         private void CopyEntry(ArchiveEntry sourceEntry, string entryName, PackageArchive source, WriteOptions output)
 		{
-			ArchiveEntry entry = output.rdm(entryName);
+			ArchiveEntry entry = output.PutNextEntry(entryName);
 			entry.method_5(DateTime.Now);
 			byte[] chunk = new byte[1024];
 			int read = 0;
@@ -86,7 +86,7 @@ namespace Manifests
 			reportWriter.WriteReport(xmlWriter);
 
 			xmlWriter.Flush();
-			output.rdq();
+			output.Finish();
 
 			// The payload is built only if the archive plus the 16-byte prefix fits one 8224-byte
 			// record. Otherwise the payload length is left as it was.

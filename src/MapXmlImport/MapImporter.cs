@@ -30,7 +30,7 @@ namespace MapXmlImport
 				rdr.MoveToElement (); //return to element
 
 				bpr.ChartModel2 shape = this.CreateShape(sheet, hshArrows, style, width, height);
-				shape.rhy (false);
+				shape.SetUpdated (false);
 
 				//process related xml
 				System.IO.Stream strInfo = this.OpenEntry(style.method_0 () + ".xml");
@@ -62,14 +62,14 @@ namespace MapXmlImport
 			{
 				nidx = sheet.Windows ().AddWindow(style.method_2 (), nTop, nBottom, nLeft2, nRight2);
 				bpr.ChartModel2 shape = sheet.Windows ().GetWindowAt(nidx);
-				shape.rfy ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
+				shape.GetChartObject ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
 				return shape;
 			}
 			
 			App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(strSouperHref,out nLeft,out nRight);
 			nidx = sheet.Windows ().AddCustomWindow(style.method_2 (), width, height,nLeft, nRight);
 			bpr.ChartModel2 mcShape =sheet.Windows ().GetWindowAt(nidx);
-			mcShape.rfy ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
+			mcShape.GetChartObject ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
 			return mcShape;
 		}
 
@@ -109,17 +109,17 @@ namespace MapXmlImport
 
 						mcShape.rha (ParseShapeType (type));//set the drawing shape
 
-						mcShape.rfy ().kxb ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left")));
-						mcShape.rfy ().kwt ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top")));
+						mcShape.GetChartObject ().kxb ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left")));
+						mcShape.GetChartObject ().kwt ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top")));
 
 						string strFill = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Fill");//fillcolor object
 						if(IsBlank (strFill) == false)
 						{
 							biz.StyleDefinition res = (biz.StyleDefinition)this.styles[strFill];
 							if(res.method_3 ().IsEmpty == false)//fillcolor
-								mcShape.rhi ().ryx ().kjw (res.method_3 ());
+								mcShape.GetChartArea ().GetArea ().kjw (res.method_3 ());
 							else
-								mcShape.rhi ().ryx ().kjw (System.Drawing.Color.White);
+								mcShape.GetChartArea ().GetArea ().kjw (System.Drawing.Color.White);
 						}
 						this.ParseShapeChildren(xmlel.ChildNodes,mcShape);
 						break;
@@ -142,29 +142,29 @@ namespace MapXmlImport
 						{
 							biz.StyleDefinition textStyle = (biz.StyleDefinition)this.styles[strTextStyle];
 							if(textStyle != null)
-								mcShape.rhe ().Font.CopyFrom (textStyle.qxk ());
+								mcShape.GetTitle ().Font.CopyFrom (textStyle.qxk ());
 							if((textStyle != null) && (IsBlank (textStyle.qxh ()) == false))
-								mcShape.rhe ().rvl (this.NormalizeAngle (textStyle.qxh ()));
+								mcShape.GetTitle ().SetRotationAngle (this.NormalizeAngle (textStyle.qxh ()));
 
 							string textLeft = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left");
-							if(IsBlank (textLeft) == false)mcShape.rhe ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(textLeft)));
+							if(IsBlank (textLeft) == false)mcShape.GetTitle ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(textLeft)));
 
 							string textTop = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top");
-							if(IsBlank (textTop) == false)mcShape.rhe ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(textTop)));
+							if(IsBlank (textTop) == false)mcShape.GetTitle ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(textTop)));
 						}
 						this.ParseTips(xmlel.ChildNodes,mcShape);
 						break;
 					case "Legend":
 						string strCategory = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Category");
-						if(IsBlank (strCategory) == false)mcShape.rhr ().scg (this.ParseCategory (strCategory));
+						if(IsBlank (strCategory) == false)mcShape.GetLegend ().scg (this.ParseCategory (strCategory));
 
 						string legendLeft = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left");
-						if(IsBlank (legendLeft) == false)mcShape.rhr ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(legendLeft)));
+						if(IsBlank (legendLeft) == false)mcShape.GetLegend ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(legendLeft)));
 
 						string legendTop = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top");
-						if(IsBlank (legendTop) == false)mcShape.rhr ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(legendTop)));
+						if(IsBlank (legendTop) == false)mcShape.GetLegend ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(legendTop)));
 
-						mcShape.rhy (true);
+						mcShape.SetUpdated (true);
 						break;
 					case "Name":
 						string arrow = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"StyleRef");
@@ -172,26 +172,26 @@ namespace MapXmlImport
 						string strTop = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"UnrotatedTop");
 
 						string left = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left");
-						if(IsBlank (left) == false)mcShape.rhh ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(left)));
+						if(IsBlank (left) == false)mcShape.GetPlotArea ().X = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(left)));
 
 						string top = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top");
-						if(IsBlank (top) == false)mcShape.rhh ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(top)));
+						if(IsBlank (top) == false)mcShape.GetPlotArea ().Y = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(top)));
 						
 						string wide = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Right");
-						mcShape.rhh (). Width = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(wide)-this.ParseLength(left)));
+						mcShape.GetPlotArea (). Width = (int)this.ScaleX(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(wide)-this.ParseLength(left)));
 
 						string height = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Bottom");
-						mcShape.rhh (). Height = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(height)-this.ParseLength(top)));
+						mcShape.GetPlotArea (). Height = (int)this.ScaleY(mcShape,App.Conversion.ValueConverter.CentimetersToInches(this.ParseLength(height)-this.ParseLength(top)));
 
 						string rotate = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Angle");
-						mcShape.rhh ().method_44(rotate);
+						mcShape.GetPlotArea ().method_44(rotate);
 
 						if(IsBlank (arrow) == false)
 						{
 							biz.StyleDefinition line = (biz.StyleDefinition)this.styles[arrow];
 							if(line.qxl () == true)
 							{
-								switch(mcShape.rgz ())
+								switch(mcShape.GetChartType ())
 								{
 									case (ckw.ActionCode)14:
 										if(line.qxf () == true)
@@ -220,12 +220,12 @@ namespace MapXmlImport
 
 		private double ScaleX(bpr.ChartModel2 shape, double shpsize)
 		{
-			return shpsize*4000/shape.rfy ().kwo ();
+			return shpsize*4000/shape.GetChartObject ().kwo ();
 		}
 
 		private double ScaleY(bpr.ChartModel2 shape, double shpsize)
 		{
-			return shpsize*4000/shape.rfy ().kww ();
+			return shpsize*4000/shape.GetChartObject ().kww ();
 		}
 
 		private void ParseTips( System.Xml.XmlNodeList nlstDrawings, bpr.ChartModel2 mcShape)
@@ -238,7 +238,7 @@ namespace MapXmlImport
 				switch(xmlel.LocalName)
 				{
 					case "Tip":
-						mcShape.rhe ().ruy = xmlel.InnerText;
+						mcShape.GetTitle ().ruy = xmlel.InnerText;
 						break;
 				}
 			}
@@ -273,36 +273,36 @@ namespace MapXmlImport
 								switch(geoType)
 								{
 									case "Middle":
-										mcShape.rhj ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
-										mcShape.rhj ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhj ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.rhj ().rrd (lineSty.method_46 ());
+										mcShape.GetCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetCategoryAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetCategoryAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.rhj ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetCategoryAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Ends":
-										mcShape.rhk ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
-										mcShape.rhk ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhk ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.rhk ().rrd (lineSty.method_46 ());
+										mcShape.GetValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetValueAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetValueAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.rhk ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetValueAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Start":
-										mcShape.rhm ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
-										mcShape.rhm ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhm ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.rhm ().rrd (lineSty.method_46 ());
+										mcShape.GetSecondaryCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetSecondaryCategoryAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetSecondaryCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetSecondaryCategoryAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.rhm ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetSecondaryCategoryAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Both":
-										mcShape.rhl ().rqw ().rwp (lineSty.method_5 ());//fill_Stroke
-										mcShape.rhl ().rqw ().method_4 (lineSty.method_18 ());
-										mcShape.rhl ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.rhl ().rrd (lineSty.method_46 ());
+										mcShape.GetSecondaryValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetSecondaryValueAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetSecondaryValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetSecondaryValueAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.rhl ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetSecondaryValueAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
 										break;
 								}
 							}
@@ -318,14 +318,14 @@ namespace MapXmlImport
 						string strArrow = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Type2");
 						string strVisible = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Visible");
 
-						ae.Cell u = new ae.Cell(workbook.Context.Worksheets(), mcShape.rhd (), ++level);
+						ae.Cell u = new ae.Cell(workbook.Context.Worksheets(), mcShape.GetSeriesCollection (), ++level);
 
-						ckw.ActionCode uType =  mcShape.rgz ();
+						ckw.ActionCode uType =  mcShape.GetChartType ();
 
 						string strUpDown = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"UpDownRightLeft");
 						if(IsBlank (strUpDown) == false)u.sep (@"\up"+App.Conversion.ValueConverter.CollapseDuplicatePair(strUpDown));
 						
-						if( mcShape.rgz () != (ckw.ActionCode)36)
+						if( mcShape.GetChartType () != (ckw.ActionCode)36)
 							uType =  ResolveArrowType (mcShape,strArrow,linestyle,arrowStyle, iLine);
 
 						bool visible = strVisible == "true";
@@ -367,34 +367,34 @@ namespace MapXmlImport
 								u.sey (arrPointStrs[level]);
 							}
 						}
-						mcShape.rhd ().AddCell (u);
+						mcShape.GetSeriesCollection ().AddCell (u);
 
 						if(arrowStyle != null)
 						{
 							if(arrowStyle.method_3 ().IsEmpty == false)
-								u.seh ().kjw (arrowStyle.method_3 ());
+								u.GetArea ().kjw (arrowStyle.method_3 ());
 							if(arrowStyle.method_5 ().IsEmpty == false)
-								u.sek ().rwp (arrowStyle.method_5 ());
+								u.GetLine ().SetForegroundColor (arrowStyle.method_5 ());
 							if(arrowStyle.method_18 () != (ls.CapStyle)6)
-								u.sek ().method_4 (arrowStyle.method_18 ());
+								u.GetLine ().method_4 (arrowStyle.method_18 ());
 							if(arrowStyle.method_28 () != 0)
-								u.sek ().rxa (arrowStyle.method_28 ());
+								u.GetLine ().SetWeightInPoints (arrowStyle.method_28 ());
 							if(arrowStyle.method_36 () != (bdb.DataKind)8)
-								u.sfs ().sqv (arrowStyle.method_36 ());
-							u.sfs ().sqo (arrowStyle.method_44 ());
+								u.GetDataLabels ().SetPosition (arrowStyle.method_36 ());
+							u.GetDataLabels ().SetSeparator (arrowStyle.method_44 ());
 							if(arrowStyle.method_40 ())
-								u.sfs ().spz (true);
+								u.GetDataLabels ().spz (true);
 							if(arrowStyle.method_42 ())
-								u.sfs ().spd ((beh.dol)5, true);
+								u.GetDataLabels ().spd ((beh.dol)5, true);
 							if(arrowStyle.method_38 () == "Both")
 							{
-								u.sfs ().spd ((beh.dol)1, true);
-								u.sfs ().spd ((beh.dol)2, true);
+								u.GetDataLabels ().spd ((beh.dol)1, true);
+								u.GetDataLabels ().spd ((beh.dol)2, true);
 							}
 							else if(arrowStyle.method_38 () == "Start")
-								u.sfs ().spd ((beh.dol)1, true);
+								u.GetDataLabels ().spd ((beh.dol)1, true);
 							else if(arrowStyle.method_38 () == "Ends")
-								u.sfs ().spd ((beh.dol)2, true);
+								u.GetDataLabels ().spd ((beh.dol)2, true);
 						}
 						this.ApplyPointStyles (xmlel.ChildNodes,mcShape,u,arrowStyle);
 						break;
@@ -407,23 +407,23 @@ namespace MapXmlImport
 							if((imageinfo.method_3 ().IsEmpty == false) && (imageinfo.qxj () != "No"))
 							{
 								if(mcShape.rjn () == true)
-									mcShape.rir ().kjw (imageinfo.method_3 ());
+									mcShape.PeekYAxisArea ().kjw (imageinfo.method_3 ());
 								else
-									mcShape.rhh ().ryx ().kjw (imageinfo.method_3 ());
+									mcShape.GetPlotArea ().GetArea ().kjw (imageinfo.method_3 ());
 							}
 							else
 							{
 								if(mcShape.rjn () == true)
-									mcShape.rir ().kjw (System.Drawing.Color.White);
+									mcShape.PeekYAxisArea ().kjw (System.Drawing.Color.White);
 								else
-									mcShape.rhh ().ryx ().kjw (System.Drawing.Color.White);
+									mcShape.GetPlotArea ().GetArea ().kjw (System.Drawing.Color.White);
 							}
 							if(imageinfo.method_5 ().IsEmpty == false)
 							{
 								if(mcShape.rjn () == true)
-									mcShape.rir ().sxw ().rwp (imageinfo.method_5 ());
+									mcShape.PeekYAxisArea ().GetLine ().SetForegroundColor (imageinfo.method_5 ());
 								else
-									mcShape.rhh ().ryv ().rwp (imageinfo.method_5 ());
+									mcShape.GetPlotArea ().GetLine ().SetForegroundColor (imageinfo.method_5 ());
 							}
 						}
 						break;
@@ -431,7 +431,7 @@ namespace MapXmlImport
 				}
 			}
 
-			if((IsBlank (lp)==false) && (IsColorPath (lp) == false))mcShape.rhd ().SetPlainValue (this.ConvertPath (lp));
+			if((IsBlank (lp)==false) && (IsColorPath (lp) == false))mcShape.GetSeriesCollection ().SetPlainValue (this.ConvertPath (lp));
 				mcShape.rgn (false);
 		}
 
@@ -452,16 +452,16 @@ namespace MapXmlImport
 							switch(geo)
 							{
 								case "Middle":
-									mcShape.rhj ().rsz ().rwp (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetCategoryAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Ends":
-									mcShape.rhk ().rsz ().rwp (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetValueAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Start":
-									mcShape.rhm ().rsz ().rwp (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryCategoryAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Both":
-									mcShape.rhl ().rsz ().rwp (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryValueAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 							}
 						}
@@ -490,20 +490,20 @@ namespace MapXmlImport
 						switch(geo)
 						{
 							case "Tip":
-								mcShape.rhj ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.rhj ().rsi ().rvl (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetCategoryAxis ().rsi ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetCategoryAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip2":
-								mcShape.rhk ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.rhk ().rsi ().rvl (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetValueAxis ().rsi ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetValueAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip3":
-								mcShape.rhm ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.rhm ().rsi ().rvl (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetSecondaryCategoryAxis ().rsi ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryCategoryAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip4":
-								mcShape.rhl ().rsi ().ruy = geop.InnerText;
-								if (defSty != null && (IsBlank (defSty.qxh ())== false)) mcShape.rhl ().rsi ().rvl (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetSecondaryValueAxis ().rsi ().ruy = geop.InnerText;
+								if (defSty != null && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryValueAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 						}
 						break;
@@ -527,47 +527,47 @@ namespace MapXmlImport
 						string top = Converters2.EnumTextMapper.GetAttributeValue (loc,"Y");
 						string side = res.method_15 ();
 						if(side == "Left")
-							u.see ().GetItem (re).svx ().rxd (false);
+							u.GetPoints ().GetItem (re).GetAreaFormat ().SetVisible (false);
 						if((IsBlank (top) == true) && (IsBlank (left) == true))
 						{
-							if((mcShape.rgz () != (ckw.ActionCode)60) 
-								&& (mcShape.rgz () != (ckw.ActionCode)37) 
-								&& (mcShape.rgz () != (ckw.ActionCode)38)
-								&& (mcShape.rgz () != (ckw.ActionCode)39))
+							if((mcShape.GetChartType () != (ckw.ActionCode)60) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)37) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
+								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
 								if(res.method_3 ().IsEmpty == false)
-									u.see ().GetItem (re).svz ().kjw (res.method_3 ());
+									u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
 							}
 							else
 							{
 								
 								if(res.method_5 ().IsEmpty == false)
-									u.sfz ().skl (res.method_5 ());
+									u.GetMarker ().SetTextColor (res.method_5 ());
 								if(res.method_3 ().IsEmpty == false)
-									u.sfz ().skp (res.method_3 ());
+									u.GetMarker ().SetFillColor (res.method_3 ());
 								if(res.method_13 () != (fr.BorderStyle2)5)
-									u.sfz ().skc (res.method_13 ());
+									u.GetMarker ().SetStyleKind (res.method_13 ());
 								if(res.method_32 () != 0.0)
-									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
+									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
-									u.sfz ().ska ().kkd (1.0 - res.method_34 ());
+									u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
 							}
 							re++;
 							continue;
 						};
 						if((IsBlank (top) == false) && (IsBlank (left) == true))
 						{
-							if((mcShape.rgz () != (ckw.ActionCode)60) 
-								&& (mcShape.rgz () != (ckw.ActionCode)37) 
-								&& (mcShape.rgz () != (ckw.ActionCode)38)
-								&& (mcShape.rgz () != (ckw.ActionCode)39))
+							if((mcShape.GetChartType () != (ckw.ActionCode)60) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)37) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
+								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
 								for(int i1 = 0;i1<int.Parse (top);i1++)
 								{
 									if(res != null)
 									{
 										if(res.method_3 ().IsEmpty == false)
-											u.see ().GetItem (re).svz ().kjw (res.method_3 ());
+											u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
 									}
 									re++;
 								}
@@ -578,15 +578,15 @@ namespace MapXmlImport
 								for(i2 = 0;i2<int.Parse (top);i2++)
 								{
 									if(res.method_5 ().IsEmpty == false)
-										u.sfz ().skl (res.method_5 ());
+										u.GetMarker ().SetTextColor (res.method_5 ());
 									if(res.method_3 ().IsEmpty == false)
-										u.sfz ().skp (res.method_3 ());
+										u.GetMarker ().SetFillColor (res.method_3 ());
 									if(res.method_13 () != (fr.BorderStyle2)5)
-										u.sfz ().skc (res.method_13 ());
+										u.GetMarker ().SetStyleKind (res.method_13 ());
 									if(res.method_32 () != 0.0)
-										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
+										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
-										u.sfz ().ska ().kkd (1.0 - res.method_34 ());
+										u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
 									re++;
 								}
 							}
@@ -595,34 +595,34 @@ namespace MapXmlImport
 						if((IsBlank (top)==true)&&(IsBlank (left)==false))
 						{
 							biz.StyleDefinition pointStyle = (biz.StyleDefinition)this.styles[left];
-							if((mcShape.rgz () != (ckw.ActionCode)60) 
-								&& (mcShape.rgz () != (ckw.ActionCode)37) 
-								&& (mcShape.rgz () != (ckw.ActionCode)38)
-								&& (mcShape.rgz () != (ckw.ActionCode)39))
+							if((mcShape.GetChartType () != (ckw.ActionCode)60) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)37) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
+								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
 								if(res.method_3 ().IsEmpty == false)
 								{
 									if(pointStyle.method_3 ().IsEmpty == true)
-										u.see ().GetItem (re).svz ().kjw (res.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
 									else
-										u.see ().GetItem (re).svz ().kjw (pointStyle.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (pointStyle.method_3 ());
 								}
 							}
 							else
 							{
 								if(res.method_5 ().IsEmpty == false)
-									u.sfz ().skl (res.method_5 ());
+									u.GetMarker ().SetTextColor (res.method_5 ());
 								if(res.method_3 ().IsEmpty == false)
-									u.sfz ().skp (res.method_3 ());
+									u.GetMarker ().SetFillColor (res.method_3 ());
 								if(res.method_13 () != (fr.BorderStyle2)5)
-									u.sfz ().skc (res.method_13 ());
+									u.GetMarker ().SetStyleKind (res.method_13 ());
 								if(res.method_32 () != 0.0)
-									u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
+									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
-									u.sfz ().ska ().kkd (1.0 - res.method_34 ());
+									u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
 							}
 							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.see ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
+								u.GetPoints ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
 							re++;
 							continue;
 						}
@@ -630,16 +630,16 @@ namespace MapXmlImport
 						{
 							biz.StyleDefinition pointStyle = (biz.StyleDefinition)this.styles[left];
 						
-							if((mcShape.rgz () != (ckw.ActionCode)60) 
-								&& (mcShape.rgz () != (ckw.ActionCode)37) 
-								&& (mcShape.rgz () != (ckw.ActionCode)38)
-								&& (mcShape.rgz () != (ckw.ActionCode)39))
+							if((mcShape.GetChartType () != (ckw.ActionCode)60) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)37) 
+								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
+								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 								
 							{
 								for(int j =0;j<int.Parse (top);j++)
 								{
 									if(res.method_3 ().IsEmpty == false)
-										u.see ().GetItem (re).svz ().kjw (pointStyle.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (pointStyle.method_3 ());
 									re++;
 								}
 							}
@@ -649,20 +649,20 @@ namespace MapXmlImport
 								for(k = 0;k<int.Parse (top);k++)
 								{
 									if(res.method_5 ().IsEmpty == false)
-										u.sfz ().skl (res.method_5 ());
+										u.GetMarker ().SetTextColor (res.method_5 ());
 									if(res.method_3 ().IsEmpty == false)
-										u.sfz ().skp (res.method_3 ());
+										u.GetMarker ().SetFillColor (res.method_3 ());
 									if(res.method_13 () != (fr.BorderStyle2)5)
-										u.sfz ().skc (res.method_13 ());
+										u.GetMarker ().SetStyleKind (res.method_13 ());
 									if(res.method_32 () != 0.0)
-										u.sfz ().skf ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
+										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
-										u.sfz ().ska ().kkd (1.0 - res.method_34 ());
+										u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
 									re++;
 								}
 							}
 							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.see ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
+								u.GetPoints ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
 						}
 						break;
 					default:
@@ -863,9 +863,9 @@ namespace MapXmlImport
 
 		private ckw.ActionCode ResolveArrowType(bpr.ChartModel2 shape, string arrowType, biz.StyleDefinition lineStyle, biz.StyleDefinition arrowStyle, bool isLine)
 		{
-			if((arrowType == null)||(arrowType == ""))return shape.rgz ();
+			if((arrowType == null)||(arrowType == ""))return shape.GetChartType ();
 
-			ckw.ActionCode result = shape.rgz ();
+			ckw.ActionCode result = shape.GetChartType ();
 			switch(arrowType.ToLower ())
 			{
 				case "pentagon":
@@ -896,7 +896,7 @@ namespace MapXmlImport
 				{
 					if(isLine == true)
 					{
-						result = this.ResolveZigzagType(lineStyle,arrowStyle,shape.rgz ());
+						result = this.ResolveZigzagType(lineStyle,arrowStyle,shape.GetChartType ());
 						break;
 					}
 					else if(lineStyle.qxf () == true)
@@ -915,7 +915,7 @@ namespace MapXmlImport
 				}
 				case "rightarrow":
 				{
-					if(shape.rgz () == ckw.ActionCode.Ellipse)
+					if(shape.GetChartType () == ckw.ActionCode.Ellipse)
 					{
 						result = (ckw.ActionCode)35;
 						if(IsBlank (arrowStyle.method_11 ()) == false)result =(ckw.ActionCode)36;

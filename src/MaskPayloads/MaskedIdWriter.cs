@@ -19,7 +19,7 @@ namespace MaskPayloads
       internal void WriteMaskRecord(EntryList2 entries)
       {
         this.lhs = new byte[6];
-        Array.Copy(BitConverter.GetBytes(Codec.mgc(entries.afgu())), 0, this.lhs, 0, 4);
+        Array.Copy(BitConverter.GetBytes(Codec.EncodeScopeTarget(entries.afgu())), 0, this.lhs, 0, 4);
         if (!entries.afgy())
         {
           this.lhs[4] = (byte) (this.lhs[4] | 2);

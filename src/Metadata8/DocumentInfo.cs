@@ -81,7 +81,7 @@ namespace Metadata8
 		{
 			if (FeatureFlags.atbg(22808))
 			{
-				writer.aeim(this);
+				writer.BeginObject(this);
 				writer.BeginDictionary();
 				// The encryptor is set before the first entry, so it is in place for every entry
 				// written below.
@@ -98,7 +98,7 @@ namespace Metadata8
 				writer.WriteNameDate(FeatureFlags.atbh(570168), creationDate);
 				writer.WriteNameDate(FeatureFlags.atbh(570198), modificationDate);
 				writer.EndDictionary();
-				writer.aein();
+				writer.EndObject();
 			}
 		}
 	}

@@ -16,7 +16,7 @@ namespace Obfuscation
 			using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
 			{
 				glyphs.Write(memoryStream, true, false);
-				array = StreamHelper.aehv(memoryStream, false);
+				array = StreamHelper.ReadAllBytes(memoryStream, false);
 			}
 			return FontObfuscator.CreateEntry(array, name);
 		}

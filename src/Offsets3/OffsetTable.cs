@@ -34,7 +34,7 @@ namespace Offsets3
 			}
 			// The data length is the last offset minus 1. For example, offsets 1, 4, 9 read 8
 			// bytes.
-			this.data = reader.Source().afpu(this.offsets[this.count] - 1);
+			this.data = reader.Source().ReadByteArray(this.offsets[this.count] - 1);
 		}
 
 		internal byte[] Data()

@@ -14,7 +14,7 @@ namespace Options4
 
 		internal void CopyFrom(LineFormat rr, Display2.DisplayState rt)
 		{
-			kut(rr, rt);
+			CopyBaseFrom(rr, rt);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

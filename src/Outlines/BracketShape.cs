@@ -38,22 +38,22 @@ namespace Outlines
 				// of 0 gives the full height, and 5400 gives three quarters.
 				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
 				{
-					stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Height;
+					stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Height;
 					stemWidth = bounds.Width - 2f * (bounds.Width * 0.24842593f);
 				}
 				else
 				{
 					// Any other id is the inset on each side, so a value of 10800 or more leaves
 					// no stem width.
-					stemWidth = bounds.Width - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f) * bounds.Width;
+					stemWidth = bounds.Width - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f) * bounds.Width;
 					stemLength = bounds.Height * 0.74819446f;
 				}
 				break;
 			// With two options, the first is subtracted from the height as in the one-option
 			// case. The second is the side inset.
 			case 2:
-				stemWidth = bounds.Width - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f) * bounds.Width;
-				stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Height;
+				stemWidth = bounds.Width - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f) * bounds.Width;
+				stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Height;
 				break;
 			}
 			// With no stem width and a full-height stem, the shape becomes open lines: the top

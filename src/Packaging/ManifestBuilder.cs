@@ -76,7 +76,7 @@ namespace Packaging
       if (partName == null || partName.Length <= 0)
         return null;
       ArchiveEntry entry = archive.GetEntry(partName);
-      if (entry.obw() <= 0L)
+      if (entry.GetLength() <= 0L)
         return null;
       Stream partStream = archive.OpenEntry(entry);
       byte[] digest = this.sha1.ComputeHash(partStream);
@@ -105,7 +105,7 @@ namespace Packaging
       XmlDocument relationships = new XmlDocument();
       relationships.Load(archive.OpenEntry(entry));
       NamedElement reference = new NamedElement(Config2.FeatureFlags.atbh(276480), "");
-      reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(276502), "/" + entry.obz() + Config2.FeatureFlags.atbh(276512)));
+      reference.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(276502), "/" + entry.GetName() + Config2.FeatureFlags.atbh(276512)));
       NamedElement transforms = new NamedElement(Config2.FeatureFlags.atbh(276654), "");
       reference.AddChild(transforms);
       NamedElement transform = new NamedElement(Config2.FeatureFlags.atbh(276678), "");
@@ -190,7 +190,7 @@ namespace Packaging
       packageObject.AddChild(signatureProperties);
       foreach (ArchiveEntry entry in archive)
       {
-        if (entry.obz().Contains(Config2.FeatureFlags.atbh(277564)) && entry.method_19())
+        if (entry.GetName().Contains(Config2.FeatureFlags.atbh(277564)) && entry.method_19())
           manifest.AddChild(this.BuildRelationshipsReference(archive, entry));
       }
       ArchiveEntry contentTypesEntry = archive.GetEntry(Config2.FeatureFlags.atbh(277580));
@@ -226,12 +226,12 @@ namespace Packaging
       {
         foreach (ArchiveEntry entry in archive)
         {
-          if (!entry.obz().EndsWith(Config2.FeatureFlags.atbh(277832)) && entry.obz() != Config2.FeatureFlags.atbh(277846) && entry.obz().StartsWith(Config2.FeatureFlags.atbh(277888)))
+          if (!entry.GetName().EndsWith(Config2.FeatureFlags.atbh(277832)) && entry.GetName() != Config2.FeatureFlags.atbh(277846) && entry.GetName().StartsWith(Config2.FeatureFlags.atbh(277888)))
           {
-            if (overrides[entry.obz()] != null)
-              manifest.AddChild(this.BuildReference(archive, entry.obz(), (string) overrides[entry.obz()]));
-            else if (defaults[Path.GetExtension(entry.obz())] != null)
-              manifest.AddChild(this.BuildReference(archive, entry.obz(), Config2.FeatureFlags.atbh(277898) + entry.obz() + (string) defaults[Path.GetExtension(entry.obz())]));
+            if (overrides[entry.GetName()] != null)
+              manifest.AddChild(this.BuildReference(archive, entry.GetName(), (string) overrides[entry.GetName()]));
+            else if (defaults[Path.GetExtension(entry.GetName())] != null)
+              manifest.AddChild(this.BuildReference(archive, entry.GetName(), Config2.FeatureFlags.atbh(277898) + entry.GetName() + (string) defaults[Path.GetExtension(entry.GetName())]));
           }
         }
       }
@@ -441,15 +441,15 @@ namespace Packaging
       writer.Flush();
       // The buffer is reopened only after Flush and rdq, so the written entries can be read back
       // from it.
-      writer.rdq();
+      writer.Finish();
       buffer.Position = 0L;
       PackageArchive written = PackageArchive.mab(buffer);
       foreach (ArchiveEntry entry in written)
       {
-        if (archive.FindEntry(entry.obz(), false) >= 0)
+        if (archive.FindEntry(entry.GetName(), false) >= 0)
         {
           archive.lyr();
-          archive.lzl(entry.obz());
+          archive.lzl(entry.GetName());
           archive.lys();
         }
         archive.lyr();
@@ -458,7 +458,7 @@ namespace Packaging
         if (!entry.method_18())
         {
           EntryRecord record = new EntryRecord(entry, written);
-          archive.lyq(record, entry.obz());
+          archive.lyq(record, entry.GetName());
         }
         archive.lys();
       }

@@ -189,9 +189,9 @@ namespace Packaging2
                     // again.
                     this.workbook.method_31(null);
                 }
-                else if (this.document.GetSettings().qrx() != null && this.document.GetSettings().qrx() != "")
+                else if (this.document.GetSettings().Password() != null && this.document.GetSettings().Password() != "")
                 {
-                    Checksums2.RotatingCipher cipher = new Checksums2.RotatingCipher(this.document.GetSettings().qrx());
+                    Checksums2.RotatingCipher cipher = new Checksums2.RotatingCipher(this.document.GetSettings().Password());
 
                     this.ApplyRotatingCipher(stream, this.workbook.method_10(), cipher);
                 }
@@ -511,7 +511,7 @@ namespace Packaging2
                         {
                             Cells2.FormulaCell groupingCell = new Cells2.FormulaCell(sheet.EnsureLinks(), sheet.EnsureGrouping());
 
-                            sheet.EnsureLinks().vhe(groupingCell);
+                            sheet.EnsureLinks().Add(groupingCell);
 
                             int groups = sheet.GroupingCount();
 
@@ -536,7 +536,7 @@ namespace Packaging2
                         {
                             Cells2.FormulaCell pageBreakCell = new Cells2.FormulaCell(sheet.EnsureLinks(), sheet.PageBreaksList());
 
-                            sheet.EnsureLinks().vhe(pageBreakCell);
+                            sheet.EnsureLinks().Add(pageBreakCell);
 
                             sheet.PageBreaksList().method_7(pageBreakCell.method_23());
                         }
@@ -551,7 +551,7 @@ namespace Packaging2
                                 {
                                     Cells2.FormulaCell footerCell = new Cells2.FormulaCell(sheet.EnsureLinks(), project);
 
-                                    sheet.EnsureLinks().vhe(footerCell);
+                                    sheet.EnsureLinks().Add(footerCell);
 
                                     rows.revision = footerCell.method_23();
 
@@ -646,11 +646,11 @@ namespace Packaging2
 
                     for (int itemIndex = 0; itemIndex < links.Count; itemIndex++)
                     {
-                        bwq.ItemKind kind = links.vel(itemIndex).kvo();
+                        bwq.ItemKind kind = links.GetAt(itemIndex).GetKind();
 
                         if (kind == bwq.ItemKind.Media)
                         {
-                            Media.MediaItem media = (Media.MediaItem)links.vel(itemIndex);
+                            Media.MediaItem media = (Media.MediaItem)links.GetAt(itemIndex);
 
                             if (!media.IsModified())
                             {

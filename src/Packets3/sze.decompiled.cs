@@ -52,7 +52,7 @@ namespace Packets3
 			bool flag = false;
 			if (drawingObject.method_58() != null)
 			{
-				switch (drawingObject.kvo())
+				switch (drawingObject.GetKind())
 				{
 				case ItemKind.Line:
 				case ItemKind.Rectangle:

@@ -140,7 +140,7 @@ namespace PageStorage
 		internal void WriteIndexEntries()
 		{
 			if (Config2.FeatureFlags.atbg(5784)) return;
-			ada.KeyIndex dqq = owner.uah();
+			ada.KeyIndex dqq = owner.GetList();
 			if (dqq != null && dqq.Count != 0)
 			{
 				byte[] bytes = new byte[8];

@@ -14,7 +14,7 @@ namespace Pages
 
 		internal void CopyFrom(PageShape lm, Display2.DisplayState rt)
 		{
-			kut(lm, rt);
+			CopyBaseFrom(lm, rt);
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Painting
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                 // When jwl() is at most 1 the outline starts at the layout bounds' origin; thicker
                 // strokes start at Left()/Top(). The size is the same in both cases.
-                if (shape.Stroke().jwl() <= 1f)
+                if (shape.Stroke().Width() <= 1f)
                 {
                     context.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                 }
@@ -62,7 +62,7 @@ namespace Painting
             {
                 // A centred pen puts half its width inside the edge. Width 4 trims 2 from each
                 // side, so the label clears the outline.
-                bounds.Inflate(-((float)(this.Format.Stroke().jwl() / 2f)), -((float)(this.Format.Stroke().jwl() / 2f)));
+                bounds.Inflate(-((float)(this.Format.Stroke().Width() / 2f)), -((float)(this.Format.Stroke().Width() / 2f)));
             }
             // A box shorter than one font line grows to the font height around its old centre.
             // Height 10 with font 16 moves Y up 3.

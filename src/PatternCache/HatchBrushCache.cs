@@ -87,7 +87,7 @@ namespace PatternCache
 				}
 				MemoryStream stream = new MemoryStream();
 				image.SaveTo(stream, xa.ImageKind.Png);
-				return aqh.StreamHelper.aehv(stream, false);
+				return aqh.StreamHelper.ReadAllBytes(stream, false);
 			}
 		}
 

@@ -499,7 +499,7 @@ namespace Patterns
 			// The hex text is prefixed before the comparison, and string.Equals is ordinal. The
 			// rgb value must therefore use the same prefix and letter case that FormatHexColor
 			// produces.
-			string text = Config2.FeatureFlags.atbh(541514) + Converters2.EnumTextMapper.FormatHexColor(style.kkq());
+			string text = Config2.FeatureFlags.atbh(541514) + Converters2.EnumTextMapper.FormatHexColor(style.ToColor());
 			return text.Equals(rgb) && System.Math.Abs(tint - color.Transparency()) < 0.0001;
 		}
 

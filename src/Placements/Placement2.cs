@@ -58,7 +58,7 @@ namespace Placements
 			{
 				return null;
 			}
-			return styles.uch(this.slotIndex);
+			return styles.GetStyle(this.slotIndex);
 		}
 	}
 }

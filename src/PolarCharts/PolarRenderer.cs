@@ -20,14 +20,14 @@ namespace PolarCharts
             int currentDatapointCount)
         {
             // Spokes based on Y values
-            ChartArea area = series.yvw();
+            ChartArea area = series.GetChartArea();
             AxisRoles.AxisGroup axisGroup = series.method_21();
 
             Axis labelAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.method_1() : area.method_2();
             Axis valueAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.method_9() : area.method_10();
 
-            double maxValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MaxValue) : valueAxis.MaxValue;
-            double minValue = valueAxis.IsLogarithmic ? ChartMath.zcw(valueAxis.MinValue) : valueAxis.MinValue;
+            double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
+            double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
 
             var points = new System.Collections.ArrayList();
             double xOrigin = bounds.X + bounds.Width / 2d;
@@ -38,7 +38,7 @@ namespace PolarCharts
             // With 4 points this is π/2, giving spokes at 90°, 0°, -90° and -180°. A count of zero
             // skips the loop.
             double spokeAngle = 2 * System.Math.PI / currentDatapointCount;
-            int colourIndex = series.ywb();
+            int colourIndex = series.GetIndex();
             System.Drawing.Pen linePen = null;
             var compassList = new System.Collections.ArrayList();
             var points2 = new System.Collections.ArrayList();
@@ -68,7 +68,7 @@ namespace PolarCharts
                     linePen.Dispose();
 
                 linePen = Charting.Lines.LineHelper.CreateLinePen(p.method_4());
-                double v = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.zcw(p.YValue) : p.YValue) - minValue);
+                double v = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(p.YValue) : p.YValue) - minValue);
                 // Scales the offset from the axis minimum to the radius: min 0, max 100, value 50,
                 // radius 80 gives 40.
                 double distance = radius * v / (maxValue - minValue);
@@ -103,7 +103,7 @@ namespace PolarCharts
                 var firstPoint = datapoints.GetPoint(0);
                 if (firstPoint != null && !firstPoint.imethod_0() && !firstPoint.method_10())
                 {
-                    double v2 = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.zcw(firstPoint.YValue) : firstPoint.YValue) - minValue);
+                    double v2 = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(firstPoint.YValue) : firstPoint.YValue) - minValue);
                     double distance2 = radius * v2 / (maxValue - minValue);
                     double xp2 = xOrigin + distance2 * System.Math.Cos(System.Math.PI / 2);
                     double yp2 = yOrigin - distance2 * System.Math.Sin(System.Math.PI / 2);

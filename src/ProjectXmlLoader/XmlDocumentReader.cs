@@ -456,7 +456,7 @@ namespace ProjectXmlLoader
                         ArrayList ranges = new ArrayList();
                         this.AddRanges(rangeText, ranges);
                         int index = this.sheet.ColumnBreaksList().wdj(name, ranges);
-                        ajp.EntityListData data = this.sheet.ColumnBreaksList().wdg(index);
+                        ajp.EntityListData data = this.sheet.ColumnBreaksList().GetAt(index);
                         if (flags != null && flags != "")
                         {
                             data.method_2(ushort.Parse(flags, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
@@ -940,7 +940,7 @@ namespace ProjectXmlLoader
                 {
                     int index = EnumTextMapper.ParseInt(reader.Value);
                     Formatting3.CellStyle style = new Formatting3.CellStyle(sort.worksheet.Worksheets());
-                    style.CopyFrom(sort.worksheet.Worksheets().method_56().uch(index));
+                    style.CopyFrom(sort.worksheet.Worksheets().method_56().GetStyle(index));
                     operand.AssignFormula(style);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485188))
@@ -1935,7 +1935,7 @@ namespace ProjectXmlLoader
                             {
                                 if ((eCol == -1) && (xf == -1))
                                 {
-                                    this.sheet.VerticalPageBreaks().wgf(0, sCol);
+                                    this.sheet.VerticalPageBreaks().AddBreak(0, sCol);
                                 }
                                 else
                                 {
@@ -1947,7 +1947,7 @@ namespace ProjectXmlLoader
                                     {
                                         xf = 0xffff;
                                     }
-                                    this.sheet.VerticalPageBreaks().wgc(eCol, xf, sCol);
+                                    this.sheet.VerticalPageBreaks().AddRangeBreak(eCol, xf, sCol);
                                 }
                             }
                         }
@@ -2954,7 +2954,7 @@ namespace ProjectXmlLoader
             reader.MoveToElement();
             reader.Skip();
             pk.ColumnCollection columnWidthInfo = this.sheet.SheetData().GetColumns();
-            double colDftWidth = columnWidthInfo.qup();
+            double colDftWidth = columnWidthInfo.GetStandardWidth();
             double columnWidth = hasWidth ? this.ConvertColumnWidth(width) : colDftWidth;
             int xfIndex = 15;
             if (styleId != -1)
@@ -2971,11 +2971,11 @@ namespace ProjectXmlLoader
                 if (lastColumn >= 16383)
                 {
                     columnWidthProp = columnWidthInfo.method_0();
-                    columnWidthProp.qvn(firstColumn);
+                    columnWidthProp.SetIndex(firstColumn);
                 }
                 else if (firstColumn < previousColumn)
                 {
-                    columnWidthProp = columnWidthInfo.quy(column);
+                    columnWidthProp = columnWidthInfo.GetOrCreate(column);
                 }
                 else
                 {
@@ -2983,14 +2983,14 @@ namespace ProjectXmlLoader
                 }
                 if (hasWidth)
                 {
-                    columnWidthProp.qvp(columnWidth);
+                    columnWidthProp.SetWidth(columnWidth);
                 }
                 columnWidthProp.method_6(xfIndex);
                 if (layer != -1)
                 {
                     columnWidthProp.method_4((byte) layer);
                 }
-                columnWidthProp.qvs(hidden);
+                columnWidthProp.SetHidden(hidden);
                 columnWidthProp.method_15(collapsed);
                 columnWidthProp.method_17(customWidth);
                 if (lastColumn >= 16383)
@@ -3373,7 +3373,7 @@ namespace ProjectXmlLoader
                 }
                 else
                 {
-                    document = this.sheet.validation.opw(0);
+                    document = this.sheet.validation.GetItem(0);
                 }
                 if (document == null)
                 {
@@ -3384,7 +3384,7 @@ namespace ProjectXmlLoader
                 {
                     for (int i = 0; i < printer.Count; i++)
                     {
-                        App.Sessions.SessionHost item = printer.oqg(i);
+                        App.Sessions.SessionHost item = printer.GetSession(i);
                         if ((region.ItemCount() > 0) && (item.counter == region.GetItem(0).GetStyleIndex()))
                         {
                             item.session = region;
@@ -3737,7 +3737,7 @@ namespace ProjectXmlLoader
                 {
                     region.GetItem(index).SetRevision(styleIndex);
                     region.GetItem(index).SetTokens(new Formatting3.CellStyle(this.sheet.Book()));
-                    region.GetItem(index).GetTokens().CopyFrom(this.sheet.Book().method_56().uch(styleIndex));
+                    region.GetItem(index).GetTokens().CopyFrom(this.sheet.Book().method_56().GetStyle(styleIndex));
                 }
                 else if (style != null)
                 {
@@ -3847,7 +3847,7 @@ namespace ProjectXmlLoader
                 else if (reader.LocalName == FeatureFlags.atbh(491200))
                 {
                     App.Charting.Data.CellData cellData = this.ReadCellData(reader, item);
-                    filterCriteria.afgt().afhh(cellData);
+                    filterCriteria.GetEntries().afhh(cellData);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491212))
                 {
@@ -3903,17 +3903,17 @@ namespace ProjectXmlLoader
             reader.ReadEndElement();
             if (cells.Count == 2)
             {
-                result.primaryCell = cells.afhg(0);
-                result.sourceCell = cells.afhg(1);
+                result.primaryCell = cells.GetItem(0);
+                result.sourceCell = cells.GetItem(1);
                 result.SetLowStore((Fills.ColorChoice) colors[0]);
                 result.SetHighStore((Fills.ColorChoice) colors[1]);
                 return result;
             }
             if (cells.Count == 3)
             {
-                result.primaryCell = cells.afhg(0);
-                result.affa = cells.afhg(1);
-                result.sourceCell = cells.afhg(2);
+                result.primaryCell = cells.GetItem(0);
+                result.affa = cells.GetItem(1);
+                result.sourceCell = cells.GetItem(2);
                 result.SetLowStore((Fills.ColorChoice) colors[0]);
                 result.SetMidStore((Fills.ColorChoice) colors[1]);
                 result.SetHighStore((Fills.ColorChoice) colors[2]);

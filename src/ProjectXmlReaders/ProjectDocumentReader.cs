@@ -19,7 +19,7 @@ namespace ProjectXmlReaders
             // writes into that cached object instead of looking it up again.
             this.airDoc.Windows().AppendWindow(new bpr.ChartModel2(this.airDoc));
             this.airDoc.SetKind(agc.ChunkKind.Worksheet);
-            this.airSection = this.airDoc.Windows().GetWindowAt(0).rko();
+            this.airSection = this.airDoc.Windows().GetWindowAt(0).GetPageSetup();
         }
 
         [Markup2.Flag(true)]

@@ -1125,18 +1125,18 @@ namespace Ranges2
         {
             // When the source column has info, it is removed and its content is copied into the
             // target column's info.
-            int index = sheetData.GetCellStore().qva(from);
+            int index = sheetData.GetCellStore().IndexOf(from);
             if (index != -1)
             {
-                buu.CellFormatBuilder info = sheetData.GetCellStore().quw(index);
+                buu.CellFormatBuilder info = sheetData.GetCellStore().GetAt(index);
                 sheetData.GetCellStore().RemoveAt(index);
-                buu.CellFormatBuilder target = sheetData.GetCellStore().quy(to);
-                target.qvt(info);
+                buu.CellFormatBuilder target = sheetData.GetCellStore().GetOrCreate(to);
+                target.CopyFrom(info);
                 return;
             }
             // With no info at the source, any target info is removed, so the target mirrors the
             // source.
-            index = sheetData.GetCellStore().qva(to);
+            index = sheetData.GetCellStore().IndexOf(to);
             if (index != -1) sheetData.GetCellStore().RemoveAt(index);
         }
 
@@ -1304,8 +1304,8 @@ namespace Ranges2
                     int oldColumn = note.Column();
                     note.SetRow(row + rowOffset);
                     note.SetColumn(column + columnOffset);
-                    rowOffset = note.Shape().kvt() - oldRow;
-                    columnOffset = note.Shape().kvx() - oldColumn;
+                    rowOffset = note.Shape().GetFromRow() - oldRow;
+                    columnOffset = note.Shape().GetFromColumn() - oldColumn;
                     note.Shape().kvu(note.Row() + rowOffset);
                     note.Shape().kvy(note.Column() + columnOffset);
                 }
@@ -1483,17 +1483,17 @@ namespace Ranges2
             {
                 for (int c = to.ColumnStart; c < to.ColumnStart + columns; c++)
                 {
-                    int index = sheetData.GetCellStore().qva(c);
+                    int index = sheetData.GetCellStore().IndexOf(c);
                     if (index != -1) sheetData.GetCellStore().RemoveAt(index);
                 }
                 for (int c = from.ColumnStart; c <= from.ColumnEnd; c++)
                 {
-                    int index = source.sheetData.GetCellStore().qva(c);
+                    int index = source.sheetData.GetCellStore().IndexOf(c);
                     if (index != -1)
                     {
-                        buu.CellFormatBuilder info = source.sheetData.GetCellStore().quw(index);
-                        buu.CellFormatBuilder target = sheetData.GetCellStore().quy(info.qvm() + to.ColumnStart - from.ColumnStart);
-                        target.qvt(info);
+                        buu.CellFormatBuilder info = source.sheetData.GetCellStore().GetAt(index);
+                        buu.CellFormatBuilder target = sheetData.GetCellStore().GetOrCreate(info.Index() + to.ColumnStart - from.ColumnStart);
+                        target.CopyFrom(info);
                     }
                 }
             }
@@ -1969,17 +1969,17 @@ namespace Ranges2
             {
                 for (int c = to.ColumnStart; c < to.ColumnStart + columns; c++)
                 {
-                    int index = sheetData.GetCellStore().qva(c);
+                    int index = sheetData.GetCellStore().IndexOf(c);
                     if (index != -1) sheetData.GetCellStore().RemoveAt(index);
                 }
                 for (int c = from.ColumnStart; c <= from.ColumnEnd; c++)
                 {
-                    int index = source.sheetData.GetCellStore().qva(c);
+                    int index = source.sheetData.GetCellStore().IndexOf(c);
                     if (index != -1)
                     {
-                        buu.CellFormatBuilder info = source.sheetData.GetCellStore().quw(index);
-                        buu.CellFormatBuilder target = sheetData.GetCellStore().quy(info.qvm() + to.ColumnStart - from.ColumnStart);
-                        target.qvt(info);
+                        buu.CellFormatBuilder info = source.sheetData.GetCellStore().GetAt(index);
+                        buu.CellFormatBuilder target = sheetData.GetCellStore().GetOrCreate(info.Index() + to.ColumnStart - from.ColumnStart);
+                        target.CopyFrom(info);
                     }
                 }
             }

@@ -15,17 +15,17 @@ namespace Reading
 
 		internal short ReadInt16()
 		{
-			return this.reader.afpt();
+			return this.reader.ReadByteValue();
 		}
 
 		internal ushort ReadUInt16()
 		{
-			return this.reader.afps();
+			return this.reader.ReadUInt16();
 		}
 
 		internal short ReadEntrySelector()
 		{
-			return this.reader.afpt();
+			return this.reader.ReadByteValue();
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace Reading
 				throw new ArgumentOutOfRangeException("count");
 			}
 			int[] values = new int[count];
-			byte[] bytes = this.reader.afpu(size * count);
+			byte[] bytes = this.reader.ReadByteArray(size * count);
 			for (int i = 0; i < count; i++)
 			{
 				for (int j = 0; j < size; j++)

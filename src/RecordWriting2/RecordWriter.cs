@@ -44,33 +44,33 @@ namespace RecordWriting2 {
             internal void WriteRecords()
             {
                 PacketBase start = new PacketBase(628);
-                start.lhu(stream);
+                start.WriteTo(stream);
 
                 WriteHeader();
                 WriteNotes();
 
                 PacketBase end = new PacketBase(629);
-                end.lhu(stream);
+                end.WriteTo(stream);
             }
 
             private void WriteHeader()
             {
                 PacketBase open = new PacketBase(630);
-                open.lhu(stream);
+                open.WriteTo(stream);
 
                 Note firstNote = exporter.akes.Drawings().Item(0);
                 string author = firstNote.Author();
                 TextRecord textRecord = new TextRecord(author);
-                textRecord.lhu(stream);
+                textRecord.WriteTo(stream);
 
                 PacketBase close = new PacketBase(631);
-                close.lhu(stream);
+                close.WriteTo(stream);
             }
 
             private void WriteNotes()
             {
                 PacketBase open = new PacketBase(633);
-                open.lhu(stream);
+                open.WriteTo(stream);
 
                 for (int i = 0; i < exporter.akes.Drawings().Count; i++)
                 {
@@ -79,24 +79,24 @@ namespace RecordWriting2 {
                 }
 
                 PacketBase close = new PacketBase(634);
-                close.lhu(stream);
+                close.WriteTo(stream);
             }
 
             private void WriteNote(Note note)
             {
                 RectanglePayloadWriter payload = new RectanglePayloadWriter(0, note);
-                payload.lhu(stream);
+                payload.WriteTo(stream);
 
                 if (note.TextData().GetText() != null)
                 {
                     FormulaRecord dotResourceDetail = new FormulaRecord();
                     dotResourceDetail.WriteFormula(note.TextData(),
                                           exporter.aket);
-                    dotResourceDetail.lhu(stream);
+                    dotResourceDetail.WriteTo(stream);
                 }
 
                 PacketBase close = new PacketBase(636);
-                close.lhu(stream);
+                close.WriteTo(stream);
             }
         }
 

@@ -19,7 +19,7 @@ namespace Records10
             Array.Copy(BitConverter.GetBytes(context.method_14()), 0, lhs, 4, 4);
             Array.Copy(BitConverter.GetBytes(context.method_16()), 0, lhs, 8, 4);
             Array.Copy(BitConverter.GetBytes(context.method_18()), 0, lhs, 12, 4);
-            Array.Copy(BitConverter.GetBytes(context.qrb()), 0, lhs, 16, 4);
+            Array.Copy(BitConverter.GetBytes(context.GetTabRatio()), 0, lhs, 16, 4);
             Array.Copy(BitConverter.GetBytes(workbook.FirstVisibleIndex()), 0, lhs, 20, 4);
             Array.Copy(BitConverter.GetBytes(workbook.ActiveIndex()), 0, lhs, 24, 4);
             // The flag byte starts at 64, so that bit is always set. Bit 2 is never set here.
@@ -36,19 +36,19 @@ namespace Records10
                 b |= 4;
             }
 
-            bool flag4 = context.qrh();
+            bool flag4 = context.ShowHorizontalScrollBar();
             if (flag4)
             {
                 b |= 8;
             }
 
-            bool flag5 = context.qrj();
+            bool flag5 = context.ShowVerticalScrollBar();
             if (flag5)
             {
                 b |= 16;
             }
 
-            bool flag6 = context.qrd();
+            bool flag6 = context.ShowSheetTabs();
             if (flag6)
             {
                 b |= 32;

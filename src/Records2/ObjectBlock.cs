@@ -64,7 +64,7 @@ namespace Records2
 			drawing.method_27().GetPageLayout().method_3(Header().Offset);
 			if (stream != null)
 			{
-				return owner.ual(stream);
+				return owner.Add(stream);
 			}
 			return 0;
 		}
@@ -119,7 +119,7 @@ namespace Records2
 			{
 				if (drawing.method_34())
 				{
-					ItemKind kind = drawing.kvo();
+					ItemKind kind = drawing.GetKind();
 					if (kind == ItemKind.Formula)
 					{
 						object source = ((FormulaCell)(object)drawing).GetSharedFormulaOwner();

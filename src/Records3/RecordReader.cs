@@ -237,7 +237,7 @@ namespace Records3
 					bpr.ChartModel2 chart = new bpr.ChartModel2(_workbook.GetSheet(_sheet.Position()), _items);
 					if (!IsDirectContainer())
 						_sheet.Windows().AppendWindow(chart);
-					ret = chart.rfy();
+					ret = chart.GetChartObject();
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					SheetProtocol.RecordDecoder decoder = new SheetProtocol.RecordDecoder(_dataReader, _stream, _workbook, _sheet);
 					decoder.DecodeSheet(chart);
@@ -270,7 +270,7 @@ namespace Records3
 					{
 						Media.MediaItem media = new Media.MediaItem(_items);
 						Display2.DisplayState state = new Display2.DisplayState(true);
-						media.kut(ret, state);
+						media.CopyBaseFrom(ret, state);
 						media.method_24(ret.method_23());
 						ret = media;
 						if (!IsDirectContainer())
@@ -388,7 +388,7 @@ namespace Records3
 			{
 				int index = m_groups.Count;
 
-				if (value.kvo() == bwq.ItemKind.Group)
+				if (value.GetKind() == bwq.ItemKind.Group)
 				{
 					index = index - 1;
 					if (index > 0) ((Grouping.ShapeGroup) m_groups[index - 1]).AddChild(value);
@@ -412,7 +412,7 @@ namespace Records3
 					double ratioX = 1.0;
 					double ratioY = 1.0;
 
-					if (!group.method_33() && group.kwm() != 0 && group.kwu() != 0)
+					if (!group.method_33() && group.GetWidth() != 0 && group.GetHeight() != 0)
 					{
 						int maxRight = group.GetAttributes().Top + group.GetAttributes().Left;
 						int maxBottom = group.GetAttributes().Bottom + group.GetAttributes().Right;
@@ -480,8 +480,8 @@ namespace Records3
 
 					if (grown && !group.method_33())
 					{
-						group.kwn((int) ((double) group.kwm() * ratioX));
-						group.kwv((int) ((double) group.kwu() * ratioY));
+						group.kwn((int) ((double) group.GetWidth() * ratioX));
+						group.kwv((int) ((double) group.GetHeight() * ratioY));
 					}
 
 					m_groups.RemoveAt(i);
@@ -718,7 +718,7 @@ namespace Records3
 								{
 									if (linkIndex < links.Count && linkIndex >= 0)
 									{
-										Links2.LinkTarget link = links.tzc(linkIndex);
+										Links2.LinkTarget link = links.GetLink(linkIndex);
 										string formatName;
 										string path;
 										if (link.ScriptPath != null)
@@ -1189,8 +1189,8 @@ namespace Records3
 		{
 			worldObject.method_24(BitConverter.ToUInt16(data, 6));
 
-			if (worldObject.method_23() > worldObject.kvd().method_8())
-				worldObject.kvd().method_9(worldObject.method_23());
+			if (worldObject.method_23() > worldObject.GetDocument().method_8())
+				worldObject.GetDocument().method_9(worldObject.method_23());
 
 			int abs = data[8];
 
@@ -1463,7 +1463,7 @@ namespace Records3
 						bwf.DrawingObject target = parent;
 						if (containerLength == 0 && _items.Count != 0)
 						{
-							target = _items.vel(_items.Count - 1);
+							target = _items.GetAt(_items.Count - 1);
 							checkContainer = false;
 						}
 
@@ -1554,7 +1554,7 @@ namespace Records3
 				}
 			}
 
-			if (!hasGroupData && parent.kvo() == bwq.ItemKind.Group && parent.method_27().method_2().Contains(16644))
+			if (!hasGroupData && parent.GetKind() == bwq.ItemKind.Group && parent.method_27().method_2().Contains(16644))
 			{
 				Imaging.PictureElement picture = new Imaging.PictureElement(_items);
 
@@ -1649,7 +1649,7 @@ namespace Records3
 						break;
 					// client text box
 					case 0xF00D:
-						bwq.ItemKind kind = worldObject.kvo();
+						bwq.ItemKind kind = worldObject.GetKind();
 						if (kind == bwq.ItemKind.Oval)
 						{
 							ReadTextObject(worldObject, ((Diagrams.DiagramShape) worldObject).method_63(), false);
@@ -1960,7 +1960,7 @@ namespace Records3
 			if (_parent is bpr.ChartModel2)
 			{
 				bpr.ChartModel2 chart = (bpr.ChartModel2) _parent;
-				chart.rgw(items);
+				chart.SetItems(items);
 				return;
 			}
 

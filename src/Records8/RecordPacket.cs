@@ -20,7 +20,7 @@ namespace Records8 {
                 single[0] = (byte) entry.tzp;
                 nameBytes = single;
             } else
-                nameBytes = WorkbookUtilities.ToAsciiBytes(entry.tzu());
+                nameBytes = WorkbookUtilities.ToAsciiBytes(entry.GetName());
 
             this.SetPayloadLength((short) (8 + nameBytes.Length));
             if (entry.method_12() != null)
@@ -32,8 +32,8 @@ namespace Records8 {
             if (entry.method_14()) {
                 this.Payload[6] = (byte) 1;
             } else {
-                this.Payload[6] = (byte) entry.tzu().Length;
-                this.Payload[7] = (byte) (nameBytes.Length == entry.tzu().Length ? 0 : 1);
+                this.Payload[6] = (byte) entry.GetName().Length;
+                this.Payload[7] = (byte) (nameBytes.Length == entry.GetName().Length ? 0 : 1);
             }
 
             Array.Copy(nameBytes, 0, this.Payload, 8, nameBytes.Length);

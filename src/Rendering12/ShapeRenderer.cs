@@ -225,7 +225,7 @@ namespace Rendering12
 		{
 			if (FeatureFlags.atbg(22824))
 			{
-				writer.aeim(this);
+				writer.BeginObject(this);
 				writer.BeginDictionary();
 				writer.WriteNameValue(FeatureFlags.atbh(570280), FeatureFlags.atbh(570294));
 				writer.WriteNameValue(FeatureFlags.atbh(570308), aeid.aeik().method_1());
@@ -237,7 +237,7 @@ namespace Rendering12
 					linkReferences.WriteStrings(writer);
 				}
 				writer.EndDictionary();
-				writer.aein();
+				writer.EndObject();
 			}
 		}
 

@@ -121,7 +121,7 @@ namespace Rendering3
                 if (aijRange.GetPageObject() is br.ChartSeries)
                 {
                     br.ChartSeries series = (br.ChartSeries)aijRange.GetPageObject();
-                    if (((series.rdt().rfy().kwm() * series.rdt().rfy().kwu()) == 0))
+                    if (((series.GetChart().GetChartObject().GetWidth() * series.GetChart().GetChartObject().GetHeight()) == 0))
                     {
                         return false;
                     }
@@ -383,13 +383,13 @@ namespace Rendering3
                 }
             }
 
-            nSheet = clDoc.GetCellStore().qva(nSheet);
+            nSheet = clDoc.GetCellStore().IndexOf(nSheet);
             if (nSheet != -1)
             {
-                buu.CellFormatBuilder instanceFromFilter = clDoc.GetCellStore().quw(nSheet);
+                buu.CellFormatBuilder instanceFromFilter = clDoc.GetCellStore().GetAt(nSheet);
                 if (instanceFromFilter.method_10())
                 {
-                    return instanceFromFilter.qwb();
+                    return instanceFromFilter.GetStyle();
                 }
             }
             return clDfltFmt;

@@ -231,13 +231,13 @@ namespace Rendering6
 				{
 					return new MemoryStream();
 				}
-				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().method_87().method_0().uap(metaFileIndex));
+				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().method_87().method_0().GetAt(metaFileIndex));
 				stream = new MemoryStream();
-				if (imageItem.agjr() == null)
+				if (imageItem.GetData() == null)
 				{
 					return new MemoryStream();
 				}
-				stream.Write(imageItem.agjr(), 0, imageItem.agjr().Length);
+				stream.Write(imageItem.GetData(), 0, imageItem.GetData().Length);
 				stream.Seek(0L, SeekOrigin.Begin);
 				image = Image.FromStream(stream);
 			}
@@ -301,7 +301,7 @@ namespace Rendering6
 				{
 					return null;
 				}
-				DrawingObject drawingObject = drawingObjects.vel(index);
+				DrawingObject drawingObject = drawingObjects.GetAt(index);
 				if (drawingObject != null)
 				{
 					picture = (PictureElement)(object)drawingObject;

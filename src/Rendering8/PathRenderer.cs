@@ -356,8 +356,8 @@ namespace Rendering8
             FontDescriptor font = Context.Font;
             // When the font cannot render the text, DocumentDefaults.DefaultLabel is used, keeping
             // the ppj and ppk values.
-            if (!FontManager.CanRender(font.ppi(), font.ppk(), text))
-                font = new FontDescriptor(DocumentDefaults.DefaultLabel, font.ppj(), font.ppk());
+            if (!FontManager.CanRender(font.GetFamilyName(), font.GetStyle(), text))
+                font = new FontDescriptor(DocumentDefaults.DefaultLabel, font.GetSize(), font.GetStyle());
             TextBlock block = new TextBlock(font, Context.LineColor, point, Context.Rotation, text);
             block.vmethod_1(Context.Transform);
             // point is passed by ref and may be rewritten. method_5 must run after this call to

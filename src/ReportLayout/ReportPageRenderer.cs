@@ -446,7 +446,7 @@ namespace ReportLayout
 						continue;
 					}
 					cellRenderer.SegmentStyles = null;
-					if (!drawing.GetPageObject().kvk())
+					if (!drawing.GetPageObject().IsPrintable())
 					{
 						continue;
 					}
@@ -532,7 +532,7 @@ namespace ReportLayout
 							float width = (float)(worksheet.GetColumnWidthRatio(cell.GetColumn()) * 72d * scale[0]);
 							float height = (float)(worksheet.GetColumnWidthInInchesOf(cell.GetRow()) * 72d * scale[1]);
 							boh.ExportOptions options = new boh.ExportOptions();
-							options.yxs(ImageFormat.Emf);
+							options.SetImageFormat(ImageFormat.Emf);
 							MemoryStream stream = new MemoryStream();
 							cell.WriteImage(stream, options);
 							Images.ImageElement image = Images.ImageElement.FromStream(new PointF((float)left, (float)top), new SizeF(width, height), stream);
@@ -1375,41 +1375,41 @@ namespace ReportLayout
 			cellRenderer.BoxWidth = Math.Max((float)(shape.method_57().Width * scale[0]), 1f) * 72f / 96f;
 			cellRenderer.BoxHeight = Math.Max((float)(shape.method_57().Height * scale[1]), 1f) * 72f / 96f;
 			boh.ExportOptions options = new boh.ExportOptions();
-			options.yxs(pageContext.Format);
+			options.SetImageFormat(pageContext.Format);
 			// The size is read here and written back at the end, so the shape leaves this method
 			// with the size it had.
-			int originalWidth = shape.kwm();
-			int originalHeight = shape.kwu();
+			int originalWidth = shape.GetWidth();
+			int originalHeight = shape.GetHeight();
 			if (cellRenderer.BoxHeight * cellRenderer.BoxWidth != 0f)
 			{
 				MemoryStream stream = new MemoryStream();
 				if (Client.Settings2.ConnectionSettings.IsEnabled())
 				{
-					options.yxs(ImageFormat.Jpeg);
+					options.SetImageFormat(ImageFormat.Jpeg);
 					if (drawing.GetContent() == (bwq.ItemKind)1)
 					{
 						shape.kzi(stream, options);
 					}
 					else
 					{
-						shape.kzg(stream, options);
+						shape.ToImage(stream, options);
 					}
 				}
 				else if (drawing.GetContent() == (bwq.ItemKind)24)
 				{
-					options.yxs(ImageFormat.Emf);
-					shape.kzg(stream, options);
+					options.SetImageFormat(ImageFormat.Emf);
+					shape.ToImage(stream, options);
 				}
 				else
 				{
-					shape.kzg(stream, options);
+					shape.ToImage(stream, options);
 				}
 				stream.Seek(0L, SeekOrigin.Begin);
 				if (shape.method_57().Height * shape.method_57().Width > 0f)
 				{
 					RectangleF bounds = new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, (float)(shape.method_57().Width * scale[0] * 72d / 96d), (float)(shape.method_57().Height * scale[1] * 72d / 96d));
 					zw.DrawingGroup group = null;
-					if (shape.kvp() == (xm.ControlSize)20 && (int)shape.ktz().GetLineStyle() == 0 && (int)shape.ktz().GetCapStyle() == 0)
+					if (shape.GetShapeType() == (xm.ControlSize)20 && (int)shape.GetLineFormat().GetLineStyle() == 0 && (int)shape.GetLineFormat().GetCapStyle() == 0)
 					{
 						group = new zw.DrawingGroup();
 						zw.DrawingGroup image = ImageExport2.ImageBuilder.BuildImage(shape);
@@ -1460,14 +1460,14 @@ namespace ReportLayout
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			Imaging5.ImageFile file = imageBook.method_84().method_0().uap(index);
+			Imaging5.ImageFile file = imageBook.method_84().method_0().GetAt(index);
 			aji.ImageItem item = bgx.ItemList.agjv(file);
-			if (item.agjr() == null)
+			if (item.GetData() == null)
 			{
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			stream.Write(item.agjr(), 0, item.agjr().Length);
+			stream.Write(item.GetData(), 0, item.GetData().Length);
 			stream.Seek(0L, SeekOrigin.Begin);
 			xa.ImageKind kind = ImageIO.ImageFormats2.DetectFormatFromStream(stream);
 			// Kinds 1 and 2 pass through unconverted when the output format is the shared
@@ -1502,7 +1502,7 @@ namespace ReportLayout
 
 		private MemoryStream RenderDrawingToStream(PageLayout.PageMetrics drawing)
 		{
-			switch (drawing.GetPageObject().kvo())
+			switch (drawing.GetPageObject().GetKind())
 			{
 			case (bwq.ItemKind)24:
 				// Picture indices are 1-based, so 0 becomes -1 and yields an empty stream.
@@ -1527,23 +1527,23 @@ namespace ReportLayout
 			{
 				zoom = (float)(scale[0] + scale[1]) / 2f;
 			}
-			int originalWidth = chart.rfy().kwm();
-			int originalHeight = chart.rfy().kwu();
+			int originalWidth = chart.GetChartObject().GetWidth();
+			int originalHeight = chart.GetChartObject().GetHeight();
 			// The chart is resized only for the export and restored right after.
-			chart.rfy().kwn((int)(chart.rfy().kwm() * (scale[0] / zoom)));
-			chart.rfy().kwv((int)(chart.rfy().kwu() * (scale[1] / zoom)));
+			chart.GetChartObject().kwn((int)(chart.GetChartObject().GetWidth() * (scale[0] / zoom)));
+			chart.GetChartObject().kwv((int)(chart.GetChartObject().GetHeight() * (scale[1] / zoom)));
 			MemoryStream stream = new MemoryStream();
 			if (Client.Settings2.ConnectionSettings.IsEnabled())
 			{
-				chart.rju(stream, 90L);
+				chart.ConvertToInstanceOfExcelBmpApp(stream, 90L);
 			}
 			else
 			{
-				chart.rjv(stream, pageContext.Format);
+				chart.ConvertToInstanceOfExcelBmpApp(stream, pageContext.Format);
 			}
 			stream.Seek(0L, SeekOrigin.Begin);
-			chart.rfy().kwn(originalWidth);
-			chart.rfy().kwv(originalHeight);
+			chart.GetChartObject().kwn(originalWidth);
+			chart.GetChartObject().kwv(originalHeight);
 			return stream;
 		}
 
@@ -1576,13 +1576,13 @@ namespace ReportLayout
 			float scaleY = bounds.Height / height;
 			group.imethod_0().Translate(-originX * scaleX + bounds.X, -originY * scaleY + bounds.Y);
 			group.imethod_0().Scale(scaleX, scaleY);
-			if (shape.kus() != null)
+			if (shape.GetHyperlink() != null)
 			{
 				// Link targets known to objectMap get a clickable rectangle in the output group.
 				// Other links are attached to the image itself.
-				if (objectMap != null && objectMap.ContainsKey(shape.kus()))
+				if (objectMap != null && objectMap.ContainsKey(shape.GetHyperlink()))
 				{
-					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.kus()];
+					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.GetHyperlink()];
 					objectSources[drawing] = source;
 					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260884), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
@@ -1590,7 +1590,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					image.SetMapping(new Labels2.LabeledRect(frame, shape.kus().wkw()));
+					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().wkw()));
 				}
 			}
 			return group;
@@ -1609,7 +1609,7 @@ namespace ReportLayout
 				return group;
 			}
 			group.pqp(image);
-			ShapeInterop.ShapeAdjustmentHost crop = shape.kuf();
+			ShapeInterop.ShapeAdjustmentHost crop = shape.GetAdjustmentHost();
 			double cropLeft = crop.Adjustment3;
 			double cropRight = crop.Adjustment4;
 			double cropTop = crop.Adjustment1;
@@ -1628,11 +1628,11 @@ namespace ReportLayout
 			float scaleY = bounds.Height / height;
 			group.imethod_0().Translate(-originX * scaleX + bounds.X, -originY * scaleY + bounds.Y);
 			group.imethod_0().Scale(scaleX, scaleY);
-			if (shape.kus() != null)
+			if (shape.GetHyperlink() != null)
 			{
-				if (objectMap != null && objectMap.ContainsKey(shape.kus()))
+				if (objectMap != null && objectMap.ContainsKey(shape.GetHyperlink()))
 				{
-					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.kus()];
+					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[shape.GetHyperlink()];
 					objectSources[drawing] = source;
 					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260902), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
@@ -1640,7 +1640,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					image.SetMapping(new Labels2.LabeledRect(frame, shape.kus().wkw()));
+					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().wkw()));
 				}
 			}
 			return group;
@@ -1792,7 +1792,7 @@ namespace ReportLayout
 		{
 			cellRenderer.OutputGroup = new zw.DrawingGroup();
 			bpr.ChartModel2 chart = reportSource.Windows().GetWindowAt(0);
-			App.Printing.PageSetup setup = reportSource.Windows().GetWindowAt(0).rko();
+			App.Printing.PageSetup setup = reportSource.Windows().GetWindowAt(0).GetPageSetup();
 			cellRenderer.DataSource = reportSource.SheetData();
 			cellRenderer.ResetGroups();
 			cellRenderer.InitializeOverlay();
@@ -1800,8 +1800,8 @@ namespace ReportLayout
 			cellRenderer.OffsetX = 0f;
 			cellRenderer.OffsetY = 0f;
 			cellRenderer.Scales = scale;
-			float width = (float)(chart.rfy().kwq() * scale[0]);
-			float height = (float)(chart.rfy().kwy() * scale[1]);
+			float width = (float)(chart.GetChartObject().kwq() * scale[0]);
+			float height = (float)(chart.GetChartObject().kwy() * scale[1]);
 			// The chart is scaled by the smaller of the width and height ratios to fit inside the
 			// margins. Example: 500×700 free and a 1000×700 chart give 0.5.
 			float fit = (float)Math.Min((pageDimensions[0] - (setup.GetLeftMarginInches() + setup.GetRightMarginInches()) * 72d) / width, (pageDimensions[1] - (setup.GetTopMarginInches() + setup.GetBottomMarginInches()) * 72d) / height);
@@ -1813,7 +1813,7 @@ namespace ReportLayout
 			if (cellRenderer.BoxHeight * cellRenderer.BoxWidth != 0f)
 			{
 				MemoryStream stream = new MemoryStream();
-				chart.rjv(stream, pageContext.Format);
+				chart.ConvertToInstanceOfExcelBmpApp(stream, pageContext.Format);
 				stream.Seek(0L, SeekOrigin.Begin);
 				if (stream.Length > 0L)
 				{

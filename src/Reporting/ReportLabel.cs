@@ -162,7 +162,7 @@ namespace Reporting
 				string result = null;
 				return result;
 			}
-			bpr.ChartModel2 model = this.ryt();
+			bpr.ChartModel2 model = this.GetChart();
 			wt.ControlEntry entry = RendererFactory.CreateRenderer(model.method_14(), model.method_15());
 			entry.imethod_5(this.data);
 			entry.imethod_14((rx.FormulaTokenKind)2);
@@ -171,7 +171,7 @@ namespace Reporting
 
 		public void SetDataString(string value)
 		{
-			bpr.ChartModel2 model = this.ryt();
+			bpr.ChartModel2 model = this.GetChart();
 			// Replaces both the bytes and the display text; SetData replaces only the bytes.
 			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.method_14(), model.method_15(), value);
 			this.data = entry.imethod_4();
@@ -180,7 +180,7 @@ namespace Reporting
 
 		internal void SetData(string value)
 		{
-			bpr.ChartModel2 model = this.ryt();
+			bpr.ChartModel2 model = this.GetChart();
 			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.method_14(), model.method_15(), value);
 			this.data = entry.imethod_4();
 		}
@@ -191,16 +191,16 @@ namespace Reporting
 			{
 				if (this.ryh == null)
 				{
-					this.ryh = new CellFormat(this.ryt().method_14(), (object)null, true);
-					if (this.axis.ChartModel.rhi() != null)
+					this.ryh = new CellFormat(this.GetChart().method_14(), (object)null, true);
+					if (this.axis.ChartModel.GetChartArea() != null)
 					{
-						this.ryh.CopyFrom(this.axis.ChartModel.rhi().Font);
+						this.ryh.CopyFrom(this.axis.ChartModel.GetChartArea().Font);
 						this.ryh.ResetChangeMask();
 					}
 					// This tag uses 10, while the setter uses the font's rounded size.
 					if (this.AutoScaleFont)
 					{
-						this.ryh.SetTag(new PlacementInfo(this.ryt(), 10, true));
+						this.ryh.SetTag(new PlacementInfo(this.GetChart(), 10, true));
 					}
 				}
 				return this.ryh;
@@ -223,7 +223,7 @@ namespace Reporting
 				{
 					if (this.ryh != null)
 					{
-						PlacementInfo font = new PlacementInfo(this.ryt(), this.ryh.GetFontSizeRounded(), true);
+						PlacementInfo font = new PlacementInfo(this.GetChart(), this.ryh.GetFontSizeRounded(), true);
 						this.ryh.SetTag(font);
 					}
 				}
@@ -250,7 +250,7 @@ namespace Reporting
 		internal void CopyFrom(ReportLabel value)
 		{
 			// The axis and the data bytes are not copied.
-			this.rzx(value);
+			this.CopyBaseFrom(value);
 			this.rotation = value.rotation;
 			this.alignment = value.alignment;
 			this.anchor = value.anchor;
@@ -260,7 +260,7 @@ namespace Reporting
 
 		internal bool HasContent()
 		{
-			return this.ryv().rxc() || this.ryx().kjx() != (bzr.FillMode2)1;
+			return this.GetLine().IsVisible() || this.GetArea().GetFillMode() != (bzr.FillMode2)1;
 		}
 	}
 }

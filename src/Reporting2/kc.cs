@@ -61,10 +61,10 @@ namespace Reporting2
 
 				// The write order below is the page layout: header, workbook settings, flags,
 				// parameters, then the content. Changing it moves blocks in the output.
-				w.nlh( true, sheet.Bit6Set() );
-				w.nln();
-				w.nlj();
-				w.nlp( false );
+				w.WriteHtmlStart( true, sheet.Bit6Set() );
+				w.WriteNewLine();
+				w.BeginHead();
+				w.WriteMetaTags( false );
 
 				WriteHeader( w );
 				WriteWorkbookSettings( w );
@@ -72,14 +72,14 @@ namespace Reporting2
 				WriteFlags( w );
 				WriteParameters( w );
 				w.nlm( Text( 597666 ) );
-				w.nlk();
-				w.nln();
+				w.EndHead();
+				w.WriteNewLine();
 
 				WriteContent( w, pageName, prefix, folder, suffix, options );
 
-				w.nln();
-				w.nli();
-				w.nln();
+				w.WriteNewLine();
+				w.WriteHtmlEnd();
+				w.WriteNewLine();
 				w.nlo();
 			}
 			finally
@@ -159,7 +159,7 @@ namespace Reporting2
 				return;
 
 			writer.nlm( Text( 598214 ) );
-			writer.nln();
+			writer.WriteNewLine();
 
 			// The opening and closing lines use the same fontName test, so they are always written
 			// as a pair.
@@ -189,7 +189,7 @@ namespace Reporting2
 			if ( context.fontName != null )
 				writer.nlm( Text( 598520 ) );
 
-			writer.nln();
+			writer.WriteNewLine();
 			writer.nlm( Text( 598536 ) );
 		}
 
@@ -211,17 +211,17 @@ namespace Reporting2
 				// When the chart has no fill, a white solid fill is set only for the render and
 				// reset to None afterwards.
 				bool restoreFill = false;
-				if ( chart.rhi().ryx().kjx() == bzr.FillMode2.None )
+				if ( chart.GetChartArea().GetArea().GetFillMode() == bzr.FillMode2.None )
 				{
-					chart.rhi().ryx().kjy( bzr.FillMode2.Solid );
-					chart.rhi().ryx().kjw( Color.White );
+					chart.GetChartArea().GetArea().SetFillMode( bzr.FillMode2.Solid );
+					chart.GetChartArea().GetArea().kjw( Color.White );
 					restoreFill = true;
 				}
 
-				image = chart.rjq();
+				image = chart.ConvertToInstanceOfExcelBmpApp();
 
 				if ( restoreFill )
-					chart.rhi().ryx().kjy( bzr.FillMode2.None );
+					chart.GetChartArea().GetArea().SetFillMode( bzr.FillMode2.None );
 
 				if ( image == null )
 					return;

@@ -1236,7 +1236,7 @@ namespace Runtime2
 				cdj.ConditionList tables = this.GetSheet(i).EnsureOutline();
 				for (int j = 0; j < tables.Count; j++)
 				{
-					Owners.ActionKey table = tables.vyn(j);
+					Owners.ActionKey table = tables.GetAt(j);
 					if (string.Compare(table.wbn(), name, StringComparison.OrdinalIgnoreCase) == 0)
 					{
 						return table;

@@ -59,7 +59,7 @@ namespace Settings4
 			for (int i = 0; i < this.entries.Count; i++)
 			{
 				ArchiveEntry entry = (ArchiveEntry)this.entries[i];
-				if (string.Compare(entry.obz(), name, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) == 0)
+				if (string.Compare(entry.GetName(), name, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) == 0)
 				{
 					return i;
 				}
@@ -184,7 +184,7 @@ namespace Settings4
 			ArrayList list = this.pending != null ? this.pending : this.entries;
 			for (int i = list.Count - 1; i >= 0; i--)
 			{
-				if (string.Compare(((ArchiveEntry)list[i]).obz(), name, StringComparison.OrdinalIgnoreCase) == 0)
+				if (string.Compare(((ArchiveEntry)list[i]).GetName(), name, StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					list.RemoveAt(i);
 				}
@@ -220,7 +220,7 @@ namespace Settings4
 			kq.WriteOptions writer = new kq.WriteOptions(output);
 			foreach (ArchiveEntry entry in this.entries)
 			{
-				ArchiveEntry copy = writer.rdm(entry.obz());
+				ArchiveEntry copy = writer.PutNextEntry(entry.GetName());
 				copy.method_5(entry.GetModified());
 				if (!entry.method_18())
 				{
@@ -234,7 +234,7 @@ namespace Settings4
 					source.Close();
 				}
 			}
-			writer.rdq();
+			writer.Finish();
 		}
 
 		/// <summary>

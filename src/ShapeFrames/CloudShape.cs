@@ -65,13 +65,13 @@ namespace ShapeFrames
 					{
 						// Convert.ToInt32 throws when the option value is out of Int32 range or
 						// cannot be converted, which aborts the whole Draw.
-						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 						adjust2 = 25920;
 					}
 					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
 					{
 						adjust1 = 1350;
-						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 					}
 					break;
 				// Pairs are matched by position. 327 then 328 sets both values. 327 then 329 keeps
@@ -80,18 +80,18 @@ namespace ShapeFrames
 				case 2:
 					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
 					{
-						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
 					}
 					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
 					{
-						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 						adjust2 = 25920;
 					}
 					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
 					{
 						adjust1 = 1350;
-						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 					}
 					break;
 				}
@@ -113,7 +113,7 @@ namespace ShapeFrames
 			{
 				this.ShapeData.GetLineStyle().method_3(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)106, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)106, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
 			// The angle is set before Draw so that the outline is rendered rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

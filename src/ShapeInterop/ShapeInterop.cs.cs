@@ -179,7 +179,7 @@ namespace ArrowRendering
 				return;
 
 			Pen pen = ShapeRenderer.CreatePen(ShapeData.GetOutlineStyle());
-			double lineWidth = ShapeData.GetOutlineStyle().igx();
+			double lineWidth = ShapeData.GetOutlineStyle().GetWidth();
 			double startInset = GetArrowInset(ShapeData.GetOutlineStyle().method_2(), lineWidth);
 			double endInset = GetArrowInset(ShapeData.GetOutlineStyle().method_8(), lineWidth);
 			RectangleF hitBounds = ShapeData.GetHitBounds();
@@ -320,7 +320,7 @@ namespace PresetRendering
 			// Only the first option is checked, and only when its id is 327. Every other case uses
 			// 10800, the same value the constructor sets.
 			if (options.Count > 0 && ((ayg.ShapeOption)options[0]).method_0() == 327)
-				adjustment = Convert.ToInt32(((ayg.ShapeOption)options[0]).iio());
+				adjustment = Convert.ToInt32(((ayg.ShapeOption)options[0]).GetValue());
 			else
 				adjustment = 10800;
 			// The array is rebuilt on every render so the shape definition sees the current option
@@ -328,7 +328,7 @@ namespace PresetRendering
 			adjustmentValues = new int[] { adjustment };
 
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(Vertices, SegmentInfo, PathCommands, adjustmentValues, (cpn.TextRectangle[])null, 21600, 21600, int.MinValue, int.MinValue, Handles);
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.BentConnector3, left, top, width, height, ShapeData.GetOutlineStyle().igs(), ShapeData.GetOutlineStyle().igx(), ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.BentConnector3, left, top, width, height, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWidth(), ShapeData.GetLineStyle().method_2(), definition);
 			renderer.SetOffsetValue(ShapeData.GetAngle());
 			renderer.SetFillEnabled(ShapeData.GetIsHighlighted());
 			renderer.SetStrokeEnabled(ShapeData.GetIsVisible());
@@ -541,20 +541,20 @@ namespace CornerRendering
 			{
 				// With two options they are read by position, the first as height and the second
 				// as width, without checking their ids.
-				topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
-				topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[1]).iio()) / 21600;
+				topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
+				topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[1]).GetValue()) / 21600;
 			}
 			else if (ShapeData.selection.iil.Count == 1)
 			{
 				// With one option, its id decides which of the two values it sets, and the other
 				// falls back to its default.
 				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
-					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
+					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topHeight = ShapeData.GetHeight() * 5452 / 21600;
 
 				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 328)
-					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
+					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topWidth = ShapeData.GetWidth() / 3 * 18753 / 21600;
 			}
@@ -696,20 +696,20 @@ namespace FrameRendering
 			{
 				// With two options they are taken by position, the first as height and the second
 				// as width, without checking their ids.
-				topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
+				topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				// Here the width option counts down from 21600, so a larger option gives a smaller
 				// topWidth. 18753 gives width / 3 * 2847 / 21600.
-				topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[1]).iio()) / 21600;
+				topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[1]).GetValue()) / 21600;
 			}
 			else if (ShapeData.selection.iil.Count == 1)
 			{
 				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
-					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
+					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topHeight = ShapeData.GetHeight() * 5452 / 21600;
 
 				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 328)
-					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600;
+					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topWidth = ShapeData.GetWidth() / 3 * 18753 / 21600;
 				

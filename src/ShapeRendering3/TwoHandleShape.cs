@@ -95,24 +95,24 @@ namespace ShapeRendering3
 					case 1:
 						// only first value exists
 						if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327){
-							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).iio());	
+							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 							h0  =  25920;
 						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 328){
 							w0  =  1350;
-							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).iio());
+							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());
 						}
 						break;
 					case 2:
 											
 						if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 328){
-							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).iio());	
-							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[1]).iio());	
+							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
+							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[1]).GetValue());	
 						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 329){
-							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).iio());	
+							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 							h0  =  25920;
 						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 328 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 329){
 							w0  =  1350;
-							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).iio());	
+							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 						}
 						break;
 				}
@@ -157,7 +157,7 @@ namespace ShapeRendering3
 			
 				// Convert custom autoshape path to actual coordinates
 				// using the base bounding box
-				Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.WedgeEllipseCallout,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().igs() , ShapeData.GetOutlineStyle().igx() , ShapeData.GetLineStyle().method_2() , mc);
+				Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.WedgeEllipseCallout,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().method_2() , mc);
 				shape.SetOffsetValue(ShapeData.GetAngle());
 				shape.Draw(GraphicsCanvas , ShapeData , rectangle);
 					
@@ -180,7 +180,7 @@ namespace ShapeRendering3
 			// The box shrinks by half of igx() on each side, so a value of 4 narrows it by 4
 			// overall.
 			if ( !ShapeData.GetOutlineStyle().method_0() )
-				shapeRect.Inflate(-ShapeData.GetOutlineStyle().igx()/2f, -ShapeData.GetOutlineStyle().igx()/2f);
+				shapeRect.Inflate(-ShapeData.GetOutlineStyle().GetWidth()/2f, -ShapeData.GetOutlineStyle().GetWidth()/2f);
 	
 			float dashSize = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());
 
@@ -192,8 +192,8 @@ namespace ShapeRendering3
 				shapeRect.Width-=dashSize;
 
 			// Tooltip offsets are applied after the padding adjustment.
-			shapeRect.X+=(float)ShapeData.GetTooltip().ihx();
-			shapeRect.Y+=(float)ShapeData.GetTooltip().ihz();
+			shapeRect.X+=(float)ShapeData.GetTooltip().GetX();
+			shapeRect.Y+=(float)ShapeData.GetTooltip().GetY();
 
 			Diagram.Rendering2.ShapeRenderer.DrawLabel( GraphicsCanvas , ShapeData , shapeRect , ShapeData.GetText() ,ShapeData.GetFillStyle() , ShapeData.GetFont() ,ShapeData.GetColor(), ShapeData.GetStartArrow(),ShapeData.GetEndArrow());
 		}

@@ -78,7 +78,7 @@ namespace ShapeRendering5
 			System.Drawing.Pen pen = DiagramRenderer.CreateLinePen(this.Format.Stroke());
 			// Pens 2 units or wider are smoothed, while thinner ones keep the caller's current
 			// mode. The saved mode is restored after the stroke.
-			if (this.Format.Stroke().jwl() >= 2f)
+			if (this.Format.Stroke().Width() >= 2f)
 			{
 				printer.imethod_55(SmoothingMode.AntiAlias);
 				printer.imethod_55(SmoothingMode.HighQuality);
@@ -121,7 +121,7 @@ namespace ShapeRendering5
 			{
 				// Half the stroke width lies inside the path, so a 4-unit stroke trims 2 from each
 				// side.
-				rectangleF.Inflate(-(this.Format.Stroke().jwl() / 2f), -(this.Format.Stroke().jwl() / 2f));
+				rectangleF.Inflate(-(this.Format.Stroke().Width() / 2f), -(this.Format.Stroke().Width() / 2f));
 			}
 			float spacing = DiagramRenderer.GetFontSpacing(this.Format.Font());
 			TextAlignment alignment = this.Format.StartArrow();

@@ -91,13 +91,13 @@ namespace ShapeRenderingAlt {
 				// element that is not a ShapeOption throws InvalidCastException.
 				foreach(ShapeOption xx in ada){
 					if ( xx.method_0() == 327 )
-						a1 =  Convert.ToInt32(xx.iio());	
+						a1 =  Convert.ToInt32(xx.GetValue());	
 					if ( xx.method_0() == 328 )
-						a2 =  Convert.ToInt32(xx.iio());
+						a2 =  Convert.ToInt32(xx.GetValue());
 					if ( xx.method_0() == 329 )
-						a3 =  Convert.ToInt32(xx.iio());
+						a3 =  Convert.ToInt32(xx.GetValue());
 					if ( xx.method_0() == 330 )
-						a4 =  Convert.ToInt32(xx.iio());
+						a4 =  Convert.ToInt32(xx.GetValue());
 				}
 				// The field is replaced only when options exist, so an empty list leaves the
 				// values from the previous render.
@@ -119,7 +119,7 @@ namespace ShapeRenderingAlt {
 			if( ShapeData.GetLineStyle().method_5())
 				ShapeData.GetLineStyle().method_3(Color.White);
 		
-			Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.BorderCallout90,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().igs() , ShapeData.GetOutlineStyle().igx() , ShapeData.GetLineStyle().method_2() , mc);
+			Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.BorderCallout90,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().method_2() , mc);
 			shape.SetOffsetValue(ShapeData.GetAngle());
 			shape.Draw(GraphicsCanvas , ShapeData , rectangle);
 				

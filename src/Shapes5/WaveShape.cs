@@ -57,7 +57,7 @@ namespace Shapes5
 					// id is read as the horizontal shift.
 					if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
 					{
-						fi = Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) * cy / 21600;
+						fi = Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) * cy / 21600;
 						fd = 0 * cx / 21600;
 					}
 					else
@@ -65,12 +65,12 @@ namespace Shapes5
 						fi = 2880 * cy / 21600;
 						// The shift is centred on 10800, so 10800 means none. With cx 200, a value
 						// of 12960 gives fd = +20 and 8640 gives fd = -20.
-						fd = ((Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) - 10800) ) * cx / 21600;
+						fd = ((Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) - 10800) ) * cx / 21600;
 					}
 					break;
 				case 2:
-					fi = Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) * cy / 21600;
-					fd = ((Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[1]).iio())- 10800)) * cx / 21600;
+					fi = Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) * cy / 21600;
+					fd = ((Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[1]).GetValue())- 10800)) * cx / 21600;
 					break;
 			}
 			// Width of one wave after reserving twice the shift; cx 200 with |fd| 20 gives tang

@@ -54,7 +54,7 @@ namespace SheetProtocol
 			hasAxisFill = false;
 			seriesLinkCount = 0;
 			chart = model;
-			chart.rhy(false);
+			chart.SetUpdated(false);
 			hasPlotArea = false;
 			usesSecondaryAxes = false;
 			model.method_35().Clear();
@@ -74,42 +74,42 @@ namespace SheetProtocol
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().LoadHeaderSections(payload);
+						model.GetPageSetup().LoadHeaderSections(payload);
 					}
 					break;
 				case 21:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().LoadFooterSections(payload);
+						model.GetPageSetup().LoadFooterSections(payload);
 					}
 					break;
 				case 38:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vmn(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().vmn(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 39:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vmr(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().vmr(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 40:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vmv(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().vmv(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 41:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.rko().vmz(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().vmz(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 51:
@@ -140,12 +140,12 @@ namespace SheetProtocol
 					break;
 				case 161:
 					ReadPayload();
-					if (payload == null || payload.Length == 0 || model.rko().method_0())
+					if (payload == null || payload.Length == 0 || model.GetPageSetup().method_0())
 					{
 						break;
 					}
-					model.rko().LoadFromBytes(payload);
-					model.rko().method_1(true);
+					model.GetPageSetup().LoadFromBytes(payload);
+					model.GetPageSetup().method_1(true);
 					break;
 				case 233:
 					ReadPictures(reader);
@@ -196,7 +196,7 @@ namespace SheetProtocol
 					ReadTabColor();
 					break;
 				case 2150:
-					handler.ReadSheetBody(reader, model.rko());
+					handler.ReadSheetBody(reader, model.GetPageSetup());
 					break;
 				case 2154:
 					App.Styles.CellStyle valueStyle = ReadStyleBlock(null, false);
@@ -222,7 +222,7 @@ namespace SheetProtocol
 					ReadFrameOffsets();
 					break;
 				case 4099:
-					ae.Cell series = new ae.Cell(workbook, model.rhd(), model.rhd().Count);
+					ae.Cell series = new ae.Cell(workbook, model.GetSeriesCollection(), model.GetSeriesCollection().Count);
 					ReadSeries(series);
 					break;
 				case 4132:
@@ -241,7 +241,7 @@ namespace SheetProtocol
 						textStyle.ApplyToValue(model, pendingRecords, bindings);
 						break;
 					case 1:
-						textStyle.CopyStyleTo(chart.rhe());
+						textStyle.CopyStyleTo(chart.GetTitle());
 						break;
 					}
 					break;
@@ -315,7 +315,7 @@ namespace SheetProtocol
 		private void ReadImageData(App.Records3.RecordReader source)
 		{
 			ReadPayload();
-			Ui.BoundsControls.BoundsControl control = chart.rhh();
+			Ui.BoundsControls.BoundsControl control = chart.GetPlotArea();
 			control.imageData = new byte[payloadLength];
 			Array.Copy(payload, 0, control.imageData, 0, payloadLength);
 		}
@@ -379,7 +379,7 @@ namespace SheetProtocol
 			}
 			if (text != null && text.Length > 0)
 			{
-				chart.rgd(text);
+				chart.SetSourceFormula(text);
 			}
 			recordId = reader.ReadUInt16(idBuffer);
 			if (recordId == 2137)
@@ -626,7 +626,7 @@ namespace SheetProtocol
 			chart.rie(true);
 			ReadDataTableFlags();
 			int depth = 0;
-			ChartData2.ChartDataTable table = chart.rht();
+			ChartData2.ChartDataTable table = chart.GetDataTable();
 			App.Styles.CellStyle style = new App.Styles.CellStyle(workbook, chart);
 			while (true)
 			{
@@ -669,10 +669,10 @@ namespace SheetProtocol
 		private void ReadDataTableFlags()
 		{
 			ReadPayload();
-			chart.rht().SetShowBorder((payload[0] & 1) != 0);
-			chart.rht().SetShowFill((payload[0] & 2) != 0);
-			chart.rht().SetShowShadow((payload[0] & 4) != 0);
-			chart.rht().SetShowOutline((payload[0] & 8) != 0);
+			chart.GetDataTable().SetShowBorder((payload[0] & 1) != 0);
+			chart.GetDataTable().SetShowFill((payload[0] & 2) != 0);
+			chart.GetDataTable().SetShowShadow((payload[0] & 4) != 0);
+			chart.GetDataTable().SetShowOutline((payload[0] & 8) != 0);
 		}
 
 		private void ReadFutureRecords()
@@ -759,19 +759,19 @@ namespace SheetProtocol
 		{
 			if (!hasPlotArea)
 			{
-				chart.rhh().ryx().kjy((bzr.FillMode2)1);
-				chart.rhh().ryv().rxd(false);
+				chart.GetPlotArea().GetArea().SetFillMode((bzr.FillMode2)1);
+				chart.GetPlotArea().GetLine().SetVisible(false);
 			}
 			ckw.ActionCode kind = chart.method_18().FindItem(false).Kind;
 			int shapeCount = chart.method_18().Count;
-			if (chart.rhd().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
+			if (chart.GetSeriesCollection().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
 			{
 				if (chart.rel.GetAt(0).HasShadow)
 				{
 					kind = (ckw.ActionCode)65;
 				}
 			}
-			else if (chart.rhd().Count == 4)
+			else if (chart.GetSeriesCollection().Count == 4)
 			{
 				if (shapeCount == 1)
 				{
@@ -785,26 +785,26 @@ namespace SheetProtocol
 					kind = (ckw.ActionCode)67;
 				}
 			}
-			else if (chart.rhd().Count == 5 && shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37 && chart.method_18().GetAt(1).HasGradient)
+			else if (chart.GetSeriesCollection().Count == 5 && shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37 && chart.method_18().GetAt(1).HasGradient)
 			{
 				kind = (ckw.ActionCode)68;
 			}
-			chart.rhb(kind);
-			foreach (ae.Cell series in chart.rhd())
+			chart.SetChartTypeInternal(kind);
+			foreach (ae.Cell series in chart.GetSeriesCollection())
 			{
-				if (series.method_16() != null && series.sef() != null)
+				if (series.method_16() != null && series.PeekConnectors() != null)
 				{
-					series.sef().Truncate();
+					series.PeekConnectors().Truncate();
 				}
 			}
-			if (chart.rgv() != null && chart.rgv().Count != 0)
+			if (chart.PeekItems() != null && chart.PeekItems().Count != 0)
 			{
-				foreach (bwf.DrawingObject drawing in chart.rgu())
+				foreach (bwf.DrawingObject drawing in chart.GetDrawingObjects())
 				{
-					if (drawing.kvr() != (yg.Direction)2)
+					if (drawing.GetEditMode() != (yg.Direction)2)
 					{
 						drawing.method_27().method_7().method_4((yg.Direction)2);
-						drawing.kvs((yg.Direction)1);
+						drawing.SetPlacement((yg.Direction)1);
 					}
 				}
 			}
@@ -859,7 +859,7 @@ namespace SheetProtocol
 					}
 					if (!hasOwnLabel)
 					{
-						bmj.ConditionalRule rule = series.sfs();
+						bmj.ConditionalRule rule = series.GetDataLabels();
 						if (style != null)
 						{
 							style.ApplyToField(rule, -1, bindings);
@@ -891,13 +891,13 @@ namespace SheetProtocol
 			{
 				AssignSeriesIndexes();
 			}
-			if (App.Windows.WindowCollection.IsSpecialKind(chart.rgz()))
+			if (App.Windows.WindowCollection.IsSpecialKind(chart.GetChartType()))
 			{
 				if (!hasAxisFill)
 				{
-					chart.rir().kjy((bzr.FillMode2)0);
+					chart.PeekYAxisArea().SetFillMode((bzr.FillMode2)0);
 				}
-				chart.method_33().sxy(chart.rir());
+				chart.method_33().sxy(chart.PeekYAxisArea());
 			}
 		}
 
@@ -916,7 +916,7 @@ namespace SheetProtocol
 					index++;
 				}
 			}
-			int seriesCount = chart.rhd().Count;
+			int seriesCount = chart.GetSeriesCollection().Count;
 			for (int i = 0; i < pendingRecords.Count; i++)
 			{
 				App.Pending.PendingRecord record = (App.Pending.PendingRecord)pendingRecords[i];
@@ -941,7 +941,7 @@ namespace SheetProtocol
 			int y = BitConverter.ToInt16(payload, 6);
 			int width = BitConverter.ToInt16(payload, 10);
 			int height = BitConverter.ToInt16(payload, 14);
-			chart.rhh().SetBounds(x, y, width, height);
+			chart.GetPlotArea().SetBounds(x, y, width, height);
 			Charting.Axes.Axis axis = null;
 			int depth = 0;
 			Color labelColor = Color.Empty;
@@ -959,13 +959,13 @@ namespace SheetProtocol
 					switch (payload[0])
 					{
 					case 0:
-						axis = isSecondary ? chart.rhm() : chart.rhj();
+						axis = isSecondary ? chart.GetSecondaryCategoryAxis() : chart.GetCategoryAxis();
 						break;
 					case 1:
-						axis = isSecondary ? chart.rhl() : chart.rhk();
+						axis = isSecondary ? chart.GetSecondaryValueAxis() : chart.GetValueAxis();
 						break;
 					case 2:
-						axis = chart.rhn();
+						axis = chart.GetSeriesAxis();
 						break;
 					}
 					axis.IsTextAxis = true;
@@ -1017,7 +1017,7 @@ namespace SheetProtocol
 					ReadNumberFormat(axis);
 					break;
 				case 4175:
-					ReadPosition(chart.rhh(), !isSecondary);
+					ReadPosition(chart.GetPlotArea(), !isSecondary);
 					break;
 				case 4147:
 					depth++;
@@ -1143,13 +1143,13 @@ namespace SheetProtocol
 					case 574:
 						throw new IOException(Config2.FeatureFlags.atbh(565222));
 					case 4109:
-						style.rvs(ReadSeriesText());
+						style.SetText(ReadSeriesText());
 						break;
 					case 4106:
-						ReadAreaFormat(style.ryx());
+						ReadAreaFormat(style.GetArea());
 						break;
 					case 4103:
-						ReadLineFormat(style.ryv());
+						ReadLineFormat(style.GetLine());
 						break;
 					case 4146:
 						ReadFrameFlags(style);
@@ -1182,7 +1182,7 @@ namespace SheetProtocol
 						bindings.Add(style.GetBinding());
 						break;
 					case 4198:
-						ReadPictureChunks(style.ryx());
+						ReadPictureChunks(style.GetArea());
 						break;
 					case 4175:
 						ReadPosition(style, true);
@@ -1241,13 +1241,13 @@ namespace SheetProtocol
 					break;
 				}
 			}
-			style.kkb().sbs(style.kkb().sbt(chunks), false);
+			style.GetFill().sbs(style.GetFill().sbt(chunks), false);
 		}
 
 		private void ReadPictureSettings(chw.AxisLabelStyle style)
 		{
 			ReadPayload();
-			Pictures2.PictureItem picture = style.kkb().sat();
+			Pictures2.PictureItem picture = style.GetFill().sat();
 			if (picture == null)
 			{
 				return;
@@ -1285,7 +1285,7 @@ namespace SheetProtocol
 			}
 			while (recordId == 4198 || recordId == 60);
 			reader.SeekRelative(-2);
-			style.kkb().sbs(style.kkb().sbt(chunks), false);
+			style.GetFill().sbs(style.GetFill().sbt(chunks), false);
 		}
 
 		private void ReadAxisLineFormat(Charting.Axes.Axis axis)
@@ -1770,13 +1770,13 @@ namespace SheetProtocol
 			switch (shape.Kind)
 			{
 			case (ckw.ActionCode)69:
-				if (chart.rjd() == 90 && chart.riz() == 0)
+				if (chart.GetElevation() == 90 && chart.GetRotation() == 0)
 				{
 					shape.SetKindRaw((ckw.ActionCode)71);
 				}
 				return;
 			case (ckw.ActionCode)70:
-				if (chart.rjd() == 90 && chart.riz() == 0)
+				if (chart.GetElevation() == 90 && chart.GetRotation() == 0)
 				{
 					shape.SetKindRaw((ckw.ActionCode)72);
 				}
@@ -1861,8 +1861,8 @@ namespace SheetProtocol
 
 		private void ReadLegend()
 		{
-			chart.rhy(true);
-			Ui.ScalableViews.ScalableForm legend = chart.rhr();
+			chart.SetUpdated(true);
+			Ui.ScalableViews.ScalableForm legend = chart.GetLegend();
 			ReadLegendLayout(legend);
 			int depth = 0;
 			App.Styles.CellStyle style = new App.Styles.CellStyle(workbook, chart);
@@ -1922,17 +1922,17 @@ namespace SheetProtocol
 			int y = BitConverter.ToInt32(payload, 4);
 			if (x >= 0 && y >= 0)
 			{
-				legend.rzk(x);
-				legend.rzm(y);
+				legend.SetXValue(x);
+				legend.SetYValue(y);
 				int size = BitConverter.ToInt32(payload, 8);
 				if (size != 0)
 				{
-					legend.rzq(size);
+					legend.SetWidthValue(size);
 				}
 				size = BitConverter.ToInt32(payload, 12);
 				if (size != 0)
 				{
-					legend.rzp(size);
+					legend.SetHeightValue(size);
 				}
 				legend.method_19((payload[18] & 4) != 0);
 				legend.method_21((payload[18] & 8) != 0);
@@ -1974,7 +1974,7 @@ namespace SheetProtocol
 			{
 				throw new IOException(Config2.FeatureFlags.atbh(565412));
 			}
-			ReadFrame(chart.rhh());
+			ReadFrame(chart.GetPlotArea());
 		}
 
 		private void ReadValueRange(Charting.Axes.Axis axis)
@@ -2073,16 +2073,16 @@ namespace SheetProtocol
 				if ((int)axis.AxisType == 0)
 				{
 					hasAxisFill = true;
-					ReadLineFormat(chart.method_34().sxw());
+					ReadLineFormat(chart.method_34().GetLine());
 				}
 				else if (axis.AxisType == (bvf.AxisType)1)
 				{
-					ReadLineFormat(chart.method_27().sxw());
+					ReadLineFormat(chart.method_27().GetLine());
 				}
 				else
 				{
 					hasAxisFill = true;
-					ReadLineFormat(chart.method_34().sxw());
+					ReadLineFormat(chart.method_34().GetLine());
 				}
 				next = reader.ReadUInt16(idBuffer);
 				if (next != 4106)
@@ -2141,7 +2141,7 @@ namespace SheetProtocol
 				}
 				return date;
 			}
-			return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().qqa());
+			return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().Is1904DateSystem());
 		}
 
 		private void ReadDateAxis(Charting.Axes.Axis axis)
@@ -2219,9 +2219,9 @@ namespace SheetProtocol
 			chart.method_11(payload[0]);
 			if ((payload[0] & 24) == 24)
 			{
-				chart.rhh().method_19(false);
-				chart.rhh().method_21(false);
-				chart.rhh().rzh(false);
+				chart.GetPlotArea().method_19(false);
+				chart.GetPlotArea().method_21(false);
+				chart.GetPlotArea().SetAutoSize(false);
 			}
 			switch (payload[2])
 			{
@@ -2248,11 +2248,11 @@ namespace SheetProtocol
 			if (sheet.Kind() == (agc.ChunkKind)2 && (object)chart == (object)sheet.Windows().GetWindowAt(0))
 			{
 				ReadPayload();
-				chart.rfy().method_27().method_7().method_4((yg.Direction)0);
-				chart.rfy().method_27().method_7().achu(ReadFixedPoint(payload, 0));
-				chart.rfy().method_27().method_7().achs(ReadFixedPoint(payload, 4));
-				chart.rfy().method_27().method_7().achy(ReadFixedPoint(payload, 8));
-				chart.rfy().method_27().method_7().achw(ReadFixedPoint(payload, 12));
+				chart.GetChartObject().method_27().method_7().method_4((yg.Direction)0);
+				chart.GetChartObject().method_27().method_7().achu(ReadFixedPoint(payload, 0));
+				chart.GetChartObject().method_27().method_7().achs(ReadFixedPoint(payload, 4));
+				chart.GetChartObject().method_27().method_7().achy(ReadFixedPoint(payload, 8));
+				chart.GetChartObject().method_27().method_7().achw(ReadFixedPoint(payload, 12));
 				return;
 			}
 			ReadPayload();
@@ -2268,13 +2268,13 @@ namespace SheetProtocol
 			recordId = reader.ReadUInt16(idBuffer);
 			if (recordId != 4146)
 			{
-				chart.rhi().ryv().rxd(false);
-				chart.rhi().ryx().kjy((bzr.FillMode2)1);
+				chart.GetChartArea().GetLine().SetVisible(false);
+				chart.GetChartArea().GetArea().SetFillMode((bzr.FillMode2)1);
 				reader.SeekRelative(-2);
 				return;
 			}
-			ReadFrame(chart.rhi());
-			chart.ria(!chart.rhi().ryx().kjz());
+			ReadFrame(chart.GetChartArea());
+			chart.ria(!chart.GetChartArea().GetArea().IsInvertIfNegative());
 		}
 
 		private void ReadFrame(bgt.FontInfo2 frame)
@@ -2287,7 +2287,7 @@ namespace SheetProtocol
 				switch (recordId)
 				{
 				case 4198:
-					ReadContinuedPicture(frame.ryx());
+					ReadContinuedPicture(frame.GetArea());
 					break;
 				case 4147:
 					depth++;
@@ -2302,10 +2302,10 @@ namespace SheetProtocol
 					}
 					return;
 				case 4106:
-					ReadAreaFormat(frame.ryx());
+					ReadAreaFormat(frame.GetArea());
 					break;
 				case 4103:
-					ReadLineFormat(frame.ryv());
+					ReadLineFormat(frame.GetLine());
 					break;
 				case 10:
 				case 574:
@@ -2340,12 +2340,12 @@ namespace SheetProtocol
 				}
 				break;
 			case 2:
-				style.ApplyFormatting(chart.rhi(), false, false);
+				style.ApplyFormatting(chart.GetChartArea(), false, false);
 				break;
 			case 3:
 				if (style.method_13() != -1)
 				{
-					chart.rhi().method_40(style.method_13());
+					chart.GetChartArea().method_40(style.method_13());
 				}
 				break;
 			}
@@ -2361,7 +2361,7 @@ namespace SheetProtocol
 				switch (recordId)
 				{
 				case 4109:
-					style.rvs(ReadSeriesText());
+					style.SetText(ReadSeriesText());
 					break;
 				case 2213:
 					ReadPayload();
@@ -2498,13 +2498,13 @@ namespace SheetProtocol
 		private void ReadLegendPosition(Ui.ScalableViews.ScalableForm legend)
 		{
 			ReadPayload();
-			legend.rzh(payload[2] == 2);
-			if (!legend.rzg())
+			legend.SetAutoSize(payload[2] == 2);
+			if (!legend.IsAutoSize())
 			{
-				if (chart.rfy().method_30())
+				if (chart.GetChartObject().method_30())
 				{
-					legend.SetOffsetX((int)(legend.rzr() * frameWidth * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 12)));
-					legend.SetOffsetY((int)(legend.rzo() * frameHeight * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 16)));
+					legend.SetOffsetX((int)(legend.GetWidthValue() * frameWidth * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 12)));
+					legend.SetOffsetY((int)(legend.GetHeightValue() * frameHeight * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 16)));
 					return;
 				}
 				legend.SetOffsetX((int)(legend.Width / 4000f * frameWidth * 72f / workbook.method_75() - BitConverter.ToInt32(payload, 12)));
@@ -2517,10 +2517,10 @@ namespace SheetProtocol
 			if (apply)
 			{
 				ReadPayload();
-				target.rzk(BitConverter.ToInt16(payload, 4));
-				target.rzm(BitConverter.ToInt16(payload, 8));
-				target.rzq(BitConverter.ToInt16(payload, 12));
-				target.rzp(BitConverter.ToInt16(payload, 16));
+				target.SetXValue(BitConverter.ToInt16(payload, 4));
+				target.SetYValue(BitConverter.ToInt16(payload, 8));
+				target.SetWidthValue(BitConverter.ToInt16(payload, 12));
+				target.SetHeightValue(BitConverter.ToInt16(payload, 16));
 				return;
 			}
 			reader.SeekRelative(22);
@@ -2537,24 +2537,24 @@ namespace SheetProtocol
 			style.aphm = BitConverter.ToUInt16(payload, 24);
 			if ((payload[24] & 128) != 0)
 			{
-				style.rzc((bom.AxisPositionKind)0);
+				style.SetBackgroundMode((bom.AxisPositionKind)0);
 			}
 			else
 			{
 				switch (payload[2])
 				{
 				case 1:
-					style.rzc((bom.AxisPositionKind)2);
+					style.SetBackgroundMode((bom.AxisPositionKind)2);
 					break;
 				case 2:
-					style.rzc((bom.AxisPositionKind)1);
+					style.SetBackgroundMode((bom.AxisPositionKind)1);
 					break;
 				}
 			}
 			ushort rotation = BitConverter.ToUInt16(payload, 30);
 			if (rotation == 255)
 			{
-				style.rvl(255);
+				style.SetRotationAngle(255);
 			}
 			else if (rotation == 254)
 			{
@@ -2562,55 +2562,55 @@ namespace SheetProtocol
 			}
 			else if (rotation > 90)
 			{
-				style.rvl(90 - rotation);
+				style.SetRotationAngle(90 - rotation);
 			}
 			else
 			{
-				style.rvl(rotation);
+				style.SetRotationAngle(rotation);
 			}
 			switch (payload[0])
 			{
 			case 1:
-				style.rvh((rv.LineStyle)7);
+				style.SetHorizontalAlignment((rv.LineStyle)7);
 				break;
 			case 2:
-				style.rvh((rv.LineStyle)1);
+				style.SetHorizontalAlignment((rv.LineStyle)1);
 				break;
 			case 3:
-				style.rvh((rv.LineStyle)8);
+				style.SetHorizontalAlignment((rv.LineStyle)8);
 				break;
 			case 4:
-				style.rvh((rv.LineStyle)6);
+				style.SetHorizontalAlignment((rv.LineStyle)6);
 				break;
 			case 7:
-				style.rvh((rv.LineStyle)3);
+				style.SetHorizontalAlignment((rv.LineStyle)3);
 				break;
 			}
 			switch (payload[1])
 			{
 			case 1:
-				style.rvj((rv.LineStyle)9);
+				style.SetVerticalAlignment((rv.LineStyle)9);
 				break;
 			case 2:
-				style.rvj((rv.LineStyle)1);
+				style.SetVerticalAlignment((rv.LineStyle)1);
 				break;
 			case 3:
-				style.rvj((rv.LineStyle)0);
+				style.SetVerticalAlignment((rv.LineStyle)0);
 				break;
 			case 4:
-				style.rvj((rv.LineStyle)6);
+				style.SetVerticalAlignment((rv.LineStyle)6);
 				break;
 			case 7:
-				style.rvj((rv.LineStyle)3);
+				style.SetVerticalAlignment((rv.LineStyle)3);
 				break;
 			}
 			if ((payload[29] & 64) != 0)
 			{
-				style.rwb((jf.AlignmentKind)1);
+				style.SetAlignmentKind((jf.AlignmentKind)1);
 			}
 			else if ((payload[29] & 128) != 0)
 			{
-				style.rwb((jf.AlignmentKind)2);
+				style.SetAlignmentKind((jf.AlignmentKind)2);
 			}
 			switch (payload[28] & 15)
 			{
@@ -2671,7 +2671,7 @@ namespace SheetProtocol
 					break;
 				case 4165:
 					ReadSeriesToChart(series);
-					chart.rhd().AddCell(series);
+					chart.GetSeriesCollection().AddCell(series);
 					pendingRecords.Add(new App.Pending.PendingRecord(series, 0));
 					break;
 				case 4147:
@@ -2694,7 +2694,7 @@ namespace SheetProtocol
 					break;
 				case 4109:
 					string text = ReadSeriesText();
-					if (series.ser() == null)
+					if (series.GetNameData() == null)
 					{
 						series.seq(text);
 					}
@@ -2725,7 +2725,7 @@ namespace SheetProtocol
 			{
 				entryIndex = recordIndex;
 			}
-			Legends.LegendEntry entry = chart.rhr().GetChildCollection().GetOrCreate(entryIndex);
+			Legends.LegendEntry entry = chart.GetLegend().GetChildCollection().GetOrCreate(entryIndex);
 			App.Pending.PendingRecord record = (App.Pending.PendingRecord)pendingRecords[recordIndex];
 			record.rule = entry;
 			if ((payload[2] & 1) != 0)
@@ -2846,7 +2846,7 @@ namespace SheetProtocol
 			default:
 				return;
 			}
-			ChartDataSources.ChartDataSource source = isY ? parent.sgs() : parent.sgq();
+			ChartDataSources.ChartDataSource source = isY ? parent.GetPrimarySource() : parent.GetSecondarySource();
 			if (record == null)
 			{
 				record = new App.Pending.PendingRecord(source, 2);
@@ -2968,8 +2968,8 @@ namespace SheetProtocol
 				kind = (bev.SmoothingKind)3;
 				break;
 			}
-			int index = parent.sfe().AddPageAtNextIndex(kind);
-			ChartModel.ChartSeries trend = parent.sfe().tad(index);
+			int index = parent.GetSeries().AddPageAtNextIndex(kind);
+			ChartModel.ChartSeries trend = parent.GetSeries().tad(index);
 			if (record == null)
 			{
 				pendingRecords.Add(new App.Pending.PendingRecord(trend, 1));
@@ -2996,10 +2996,10 @@ namespace SheetProtocol
 			trend.SetHasErrorBars(payload[11] == 1);
 			trend.SetGapWidth(BitConverter.ToDouble(payload, 12));
 			trend.SetSpacingInternal(BitConverter.ToDouble(payload, 20));
-			if (series.seo() != null && series.seo() != "")
+			if (series.GetName() != null && series.GetName() != "")
 			{
 				trend.SetUseDefaultName(false);
-				trend.SetName(series.seo());
+				trend.SetName(series.GetName());
 			}
 			trend.rxh(series.atgb);
 		}
@@ -3030,7 +3030,7 @@ namespace SheetProtocol
 				}
 				if (pointIndex != 65535)
 				{
-					bge.ConnectorHost point = series.see().GetOrCreate(pointIndex);
+					bge.ConnectorHost point = series.GetPoints().GetOrCreate(pointIndex);
 					point.method_3(state);
 					target = point;
 					isPointFormat = true;
@@ -3064,8 +3064,8 @@ namespace SheetProtocol
 				case 4148:
 					if (isPointFormat && !hasAreaFormat && !hasLineFormat)
 					{
-						state.GetAppearance().rxf(true);
-						state.GetModel().kjy((bzr.FillMode2)0);
+						state.GetAppearance().SetAutomatic(true);
+						state.GetModel().SetFillMode((bzr.FillMode2)0);
 					}
 					SkipEnd();
 					depth--;
@@ -3100,11 +3100,11 @@ namespace SheetProtocol
 				case 4108:
 					if (target is ae.Cell)
 					{
-						ReadAttachedLabel(((ae.Cell)target).sfs());
+						ReadAttachedLabel(((ae.Cell)target).GetDataLabels());
 					}
 					else if (target is bge.ConnectorHost)
 					{
-						ReadAttachedLabel(((bge.ConnectorHost)target).swq());
+						ReadAttachedLabel(((bge.ConnectorHost)target).GetOrCreateLabel());
 					}
 					else if (target is App.Shapes3.ShapeModel)
 					{
@@ -3307,8 +3307,8 @@ namespace SheetProtocol
 		private void ReadFrameFlags(bgt.FontInfo2 frame)
 		{
 			ReadPayload();
-			frame.rzu((payload[0] & 4) != 0);
-			frame.rzh((payload[2] & 1) != 0);
+			frame.SetShadow((payload[0] & 4) != 0);
+			frame.SetAutoSize((payload[2] & 1) != 0);
 		}
 
 		private void ReadGridlineFormat(Charting.Axes.Axis axis)
@@ -3327,55 +3327,55 @@ namespace SheetProtocol
 			{
 				return;
 			}
-			line.rww((bou.GradientSourceKind)0);
+			line.SetGradientSourceKindInternal((bou.GradientSourceKind)0);
 			switch (payload[4])
 			{
 			case 0:
-				line.rww((bou.GradientSourceKind)0);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)0);
 				break;
 			case 1:
-				line.rww((bou.GradientSourceKind)1);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)1);
 				break;
 			case 2:
-				line.rww((bou.GradientSourceKind)2);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)2);
 				break;
 			case 3:
-				line.rww((bou.GradientSourceKind)3);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)3);
 				break;
 			case 4:
-				line.rww((bou.GradientSourceKind)4);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)4);
 				break;
 			case 5:
-				line.rxd(false);
+				line.SetVisible(false);
 				break;
 			case 6:
-				line.rww((bou.GradientSourceKind)6);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)6);
 				break;
 			case 7:
-				line.rww((bou.GradientSourceKind)7);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)7);
 				break;
 			case 8:
-				line.rww((bou.GradientSourceKind)8);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)8);
 				break;
 			}
 			switch (payload[6])
 			{
 			case 0:
-				line.rwy((ajo.AutomaticColorIndex)0);
+				line.SetWeight((ajo.AutomaticColorIndex)0);
 				break;
 			case 1:
-				line.rwy((ajo.AutomaticColorIndex)1);
+				line.SetWeight((ajo.AutomaticColorIndex)1);
 				break;
 			case 2:
-				line.rwy((ajo.AutomaticColorIndex)2);
+				line.SetWeight((ajo.AutomaticColorIndex)2);
 				break;
 			case 255:
-				line.rwy((ajo.AutomaticColorIndex)(-1));
+				line.SetWeight((ajo.AutomaticColorIndex)(-1));
 				break;
 			}
 			if (payload[10] < 64)
 			{
-				line.rwq(ReadRgb(payload, 0));
+				line.SetForegroundColorInternal(ReadRgb(payload, 0));
 			}
 		}
 
@@ -3384,58 +3384,58 @@ namespace SheetProtocol
 			ReadPayload();
 			if ((payload[8] & 1) != 0)
 			{
-				line.rxf(true);
+				line.SetAutomatic(true);
 				return;
 			}
-			line.rww((bou.GradientSourceKind)0);
+			line.SetGradientSourceKindInternal((bou.GradientSourceKind)0);
 			switch (payload[6])
 			{
 			case 0:
-				line.rwy((ajo.AutomaticColorIndex)0);
+				line.SetWeight((ajo.AutomaticColorIndex)0);
 				break;
 			case 1:
-				line.rwy((ajo.AutomaticColorIndex)1);
+				line.SetWeight((ajo.AutomaticColorIndex)1);
 				break;
 			case 2:
-				line.rwy((ajo.AutomaticColorIndex)2);
+				line.SetWeight((ajo.AutomaticColorIndex)2);
 				break;
 			case 255:
-				line.rwy((ajo.AutomaticColorIndex)(-1));
+				line.SetWeight((ajo.AutomaticColorIndex)(-1));
 				break;
 			}
 			int colorIndex = payload[10];
 			if (colorIndex < 64)
 			{
-				line.rwp(workbook.method_24().GetColorByCode(colorIndex));
+				line.SetForegroundColor(workbook.method_24().GetColorByCode(colorIndex));
 			}
 			switch (payload[4])
 			{
 			case 0:
-				line.rww((bou.GradientSourceKind)0);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)0);
 				break;
 			case 1:
-				line.rww((bou.GradientSourceKind)1);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)1);
 				break;
 			case 2:
-				line.rww((bou.GradientSourceKind)2);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)2);
 				break;
 			case 3:
-				line.rww((bou.GradientSourceKind)3);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)3);
 				break;
 			case 4:
-				line.rww((bou.GradientSourceKind)4);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)4);
 				break;
 			case 5:
-				line.rxd(false);
+				line.SetVisible(false);
 				break;
 			case 6:
-				line.rww((bou.GradientSourceKind)6);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)6);
 				break;
 			case 7:
-				line.rww((bou.GradientSourceKind)7);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)7);
 				break;
 			case 8:
-				line.rww((bou.GradientSourceKind)8);
+				line.SetGradientSourceKindInternal((bou.GradientSourceKind)8);
 				break;
 			}
 		}
@@ -3453,90 +3453,90 @@ namespace SheetProtocol
 			area.kka((payload[10] & 2) != 0);
 			if (automatic)
 			{
-				area.kjy((bzr.FillMode2)0);
+				area.SetFillMode((bzr.FillMode2)0);
 				return;
 			}
 			switch (payload[8])
 			{
 			case 0:
-				area.kjy((bzr.FillMode2)1);
+				area.SetFillMode((bzr.FillMode2)1);
 				break;
 			case 1:
-				area.kjy((bzr.FillMode2)2);
+				area.SetFillMode((bzr.FillMode2)2);
 				break;
 			case 2:
-				area.kkb().sbk((tc.ChartTypeCode)7);
+				area.GetFill().sbk((tc.ChartTypeCode)7);
 				break;
 			case 3:
-				area.kkb().sbk((tc.ChartTypeCode)10);
+				area.GetFill().sbk((tc.ChartTypeCode)10);
 				break;
 			case 4:
-				area.kkb().sbk((tc.ChartTypeCode)13);
+				area.GetFill().sbk((tc.ChartTypeCode)13);
 				break;
 			case 5:
-				area.kkb().sbk((tc.ChartTypeCode)25);
+				area.GetFill().sbk((tc.ChartTypeCode)25);
 				break;
 			case 6:
-				area.kkb().sbk((tc.ChartTypeCode)24);
+				area.GetFill().sbk((tc.ChartTypeCode)24);
 				break;
 			case 7:
-				area.kkb().sbk((tc.ChartTypeCode)16);
+				area.GetFill().sbk((tc.ChartTypeCode)16);
 				break;
 			case 8:
-				area.kkb().sbk((tc.ChartTypeCode)17);
+				area.GetFill().sbk((tc.ChartTypeCode)17);
 				break;
 			case 9:
-				area.kkb().sbk((tc.ChartTypeCode)37);
+				area.GetFill().sbk((tc.ChartTypeCode)37);
 				break;
 			case 10:
-				area.kkb().sbk((tc.ChartTypeCode)42);
+				area.GetFill().sbk((tc.ChartTypeCode)42);
 				break;
 			case 11:
-				area.kkb().sbk((tc.ChartTypeCode)21);
+				area.GetFill().sbk((tc.ChartTypeCode)21);
 				break;
 			case 12:
-				area.kkb().sbk((tc.ChartTypeCode)20);
+				area.GetFill().sbk((tc.ChartTypeCode)20);
 				break;
 			case 13:
-				area.kkb().sbk((tc.ChartTypeCode)14);
+				area.GetFill().sbk((tc.ChartTypeCode)14);
 				break;
 			case 14:
-				area.kkb().sbk((tc.ChartTypeCode)15);
+				area.GetFill().sbk((tc.ChartTypeCode)15);
 				break;
 			case 15:
-				area.kkb().sbk((tc.ChartTypeCode)35);
+				area.GetFill().sbk((tc.ChartTypeCode)35);
 				break;
 			case 16:
-				area.kkb().sbk((tc.ChartTypeCode)5);
+				area.GetFill().sbk((tc.ChartTypeCode)5);
 				break;
 			case 17:
-				area.kkb().sbk((tc.ChartTypeCode)4);
+				area.GetFill().sbk((tc.ChartTypeCode)4);
 				break;
 			case 18:
-				area.kkb().sbk((tc.ChartTypeCode)2);
+				area.GetFill().sbk((tc.ChartTypeCode)2);
 				break;
 			}
-			if (area.kjx() == (bzr.FillMode2)2 && area.kkb().sao() == (cox.FillKind)2)
+			if (area.GetFillMode() == (bzr.FillMode2)2 && area.GetFill().GetFillKind() == (cox.FillKind)2)
 			{
 				int rgb = BitConverter.ToInt32(payload, 0);
 				int colorIndex = BitConverter.ToUInt16(payload, 12);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.kkb().sau().kce.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
+					area.GetFill().GetSolidFill().kce.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
 				}
 				else
 				{
-					area.kkb().sau().kce.SetColor((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
+					area.GetFill().GetSolidFill().kce.SetColor((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
 				}
 				rgb = BitConverter.ToInt32(payload, 4);
 				colorIndex = BitConverter.ToUInt16(payload, 14);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.kkb().sau().kcf.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
+					area.GetFill().GetSolidFill().kcf.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
 				}
 				else
 				{
-					area.kkb().sau().kcf.SetColor((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
+					area.GetFill().GetSolidFill().kcf.SetColor((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
 				}
 			}
 		}
@@ -3934,7 +3934,7 @@ namespace SheetProtocol
 		private void ApplyScatterStyle(App.Shapes3.ShapeModel shape, Entities.State.EntityState state)
 		{
 			bool hasMarkers = state.PeekInventory() == null || state.GetInventory().GetStyleKind() != (fr.BorderStyle2)5;
-			bool hasLine = state.PeekAppearance() == null || state.GetAppearance().rxc();
+			bool hasLine = state.PeekAppearance() == null || state.GetAppearance().IsVisible();
 			bool smooth = state.IsHidden();
 			if (!hasLine)
 			{
@@ -3962,9 +3962,9 @@ namespace SheetProtocol
 		private void ApplyDataFormat(App.Shapes3.ShapeModel shape)
 		{
 			Entities.State.EntityState state = shape.GetEffect();
-			if (state == null && chart.rhd().Count == 1)
+			if (state == null && chart.GetSeriesCollection().Count == 1)
 			{
-				state = chart.rhd().Get(0).sem();
+				state = chart.GetSeriesCollection().Get(0).PeekState();
 			}
 			if (state == null)
 			{

@@ -69,7 +69,7 @@ namespace SheetSearch {
 					isDate = true;
 					// Turned into a number so it can be compared with the double that date cells
 					// hold.
-					numericValue = SpreadsheetUtils.DateToDouble((DateTime)value, sheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
+					numericValue = SpreadsheetUtils.DateToDouble((DateTime)value, sheet.GetPageSetup().GetWorkbook().GetSettings().Is1904DateSystem());
 					break;
 				case TypeCode.Int32:
 					isNumber = true;
@@ -359,7 +359,7 @@ namespace SheetSearch {
 					return text.EndsWith(find);
 				case MatchMode.EntireContent:
 					if (options.UseRegex) return regex.IsMatch(text);
-					if (hasWildcards) return TextComparer.aecj(searchText, text, !options.CaseSensitive) == 0;
+					if (hasWildcards) return TextComparer.CompareLike(searchText, text, !options.CaseSensitive) == 0;
 					return text == searchText;
 			}
 			return false;

@@ -21,11 +21,11 @@ namespace Sorting3
             }
             else if (x1.vmethod_3() == y1.vmethod_3())
             {
-                if (x1.ywb() < y1.ywb())
+                if (x1.GetIndex() < y1.GetIndex())
                 {
                     return -1;
                 }
-                else if (x1.ywb() > y1.ywb())
+                else if (x1.GetIndex() > y1.GetIndex())
                 {
                     return 1;
                 }

@@ -210,7 +210,7 @@ namespace SparklineRendering
 			previous.anss = ((App.Scoring.ScoreItem)points[0]).anss;
 			foreach (App.Scoring.ScoreItem item in points)
 			{
-				Pen pen = new Pen(System.Drawing.Color.FromArgb(255, worksheet.GetShadowStyle().kkq()));
+				Pen pen = new Pen(System.Drawing.Color.FromArgb(255, worksheet.GetShadowStyle().ToColor()));
 				switch ((int)direction)
 				{
 				case -1:
@@ -228,30 +228,30 @@ namespace SparklineRendering
 					context.imethod_16(pen, x1, y1, x2, y2);
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					// In this direction the comparison is an exact float match. The other
 					// directions round both sides with Convert.ToInt32 (to even), so nearby values
 					// can also match.
 					if (worksheet.GetIsHidden() && System.Convert.ToSingle(values[0] - minimum) == item.anss)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToSingle(values[(values.Length - 1)] - minimum) == item.anss)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}
@@ -267,29 +267,29 @@ namespace SparklineRendering
 					markerSize = 3f;
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					// Marker order differs between directions. When several flags hit the same
 					// point, the one drawn last is the colour that shows.
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsHidden() && System.Convert.ToInt32(values[(values.Length - 1)] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToInt32(values[0] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}
@@ -305,27 +305,27 @@ namespace SparklineRendering
 					context.imethod_16(pen, x1, y1, x2, y2);
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsHidden() && System.Convert.ToInt32(values[0] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToInt32(values[values.Length - 1] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().kkq())), markerX, markerY, markerSize, markerSize);
+						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}
@@ -337,7 +337,7 @@ namespace SparklineRendering
 			// set.
 			if (worksheet.GetIsPrintable() && direction == (gt.ChartDirection)(-1))
 			{
-				Pen axisPen = new Pen(System.Drawing.Color.FromArgb(255, worksheet.GetTabStyle().kkq()), 0.5f);
+				Pen axisPen = new Pen(System.Drawing.Color.FromArgb(255, worksheet.GetTabStyle().ToColor()), 0.5f);
 				context.imethod_16(axisPen, 0f, baselineY, plotWidth, baselineY);
 				axisPen.Dispose();
 			}

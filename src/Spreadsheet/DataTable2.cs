@@ -284,17 +284,17 @@ namespace Spreadsheet
 					{
 						for (int @is = 0; @is < doh.validation.Count; @is++)
 						{
-							if (doh.validation.opw(@is).ogh == this)
+							if (doh.validation.GetItem(@is).ogh == this)
 							{
 								// Every validation entry bound to this cache gets the new field,
 								// plus any other method_18 field it does not yet hold.
-								doh.validation.opw(@is).ojr().AddSourceItem(ie);
+								doh.validation.GetItem(@is).ojr().AddSourceItem(ie);
 
 								for (int on = 0; on < Headers.Count; on++)
 								{
 									zj.CellData @or = (zj.CellData) Headers[on];
-									if (@or.method_18() && @or != ie && doh.validation.opw(@is).ojr().owd(@or.mqt) == null)
-										doh.validation.opw(@is).ojr().AddSourceItem(@or);
+									if (@or.method_18() && @or != ie && doh.validation.GetItem(@is).ojr().owd(@or.mqt) == null)
+										doh.validation.GetItem(@is).ojr().AddSourceItem(@or);
 								}
 							}
 						}
@@ -1499,7 +1499,7 @@ namespace Spreadsheet
 					bg += WriteLabelHeader(@as, bg, ie);
 
 					for (int @if = 0; @if < ie; @if++)
-						bg += zj.CellData.mro(@as, bg, InputValues[@do][@if]);
+						bg += zj.CellData.WriteString(@as, bg, InputValues[@do][@if]);
 				}
 				return bg - by;
 			}
@@ -1567,7 +1567,7 @@ namespace Spreadsheet
 					{
 						for (int @and=0; @and < @add.EnsureOutline().Count; @and++)
 						{
-							Owners.ActionKey cut = @add.EnsureOutline().vyn(@and);
+							Owners.ActionKey cut = @add.EnsureOutline().GetAt(@and);
 							// Only references containing ':' that end in the given suffix and are
 							// at least as long as the entry's name are considered.
 							if (ie.Length < cut.wbn().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(Config2.FeatureFlags.atbh(91958)))

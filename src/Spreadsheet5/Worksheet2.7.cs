@@ -495,10 +495,10 @@ namespace Spreadsheet5
 				}
 				else
 				{
-					int num = this.Columns.qva(column);
+					int num = this.Columns.IndexOf(column);
 					if (num != -1)
 					{
-						buu.CellFormatBuilder format = this.Columns.quw(num);
+						buu.CellFormatBuilder format = this.Columns.GetAt(num);
 						if (format.method_10())
 						{
 							result = format.method_5();

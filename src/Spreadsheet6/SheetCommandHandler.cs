@@ -217,7 +217,7 @@ namespace Spreadsheet6
                     }
                     return;
                 }
-                grid.GetCellStore().quy(widthColumn)
+                grid.GetCellStore().GetOrCreate(widthColumn)
                     .method_2(width);
                 widthColumn++;
             }
@@ -886,7 +886,7 @@ namespace Spreadsheet6
                     int left = descriptor.GetLeft();
                     int[] rowOffset = picture.kyo(row, 0, top);
                     int[] columnOffset = picture.kyt(column, 0, left);
-                    picture.kvs(yg.Direction.Move);
+                    picture.SetPlacement(yg.Direction.Move);
                     picture.kuz(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
                     rangeDefinitions.Remove(FeatureFlags.atbh(119808));
                     return;
@@ -938,7 +938,7 @@ namespace Spreadsheet6
                         int[] rowOffset = picture.kyo(row, 0, top);
                         int[] columnOffset = picture.kyt(column, 0, left);
                         picture.kuz(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
-                        picture.kvs(descriptor.GetMode());
+                        picture.SetPlacement(descriptor.GetMode());
                         picture.kvl(descriptor.GetIsEnabled());
                         picture.kvj(descriptor.GetIsVisible());
                     }
@@ -1357,7 +1357,7 @@ namespace Spreadsheet6
                             return;
                         }
                         object date = dateParser.qku(decoded.Trim());
-                        if (date != null && SpreadsheetUtils.DateToDouble((DateTime) date, clock.GetSettings().qqa()) >= 0d)
+                        if (date != null && SpreadsheetUtils.DateToDouble((DateTime) date, clock.GetSettings().Is1904DateSystem()) >= 0d)
                         {
                             if (cell.IsFormula()) cell.SetValueWithType(date, 0);
                             else

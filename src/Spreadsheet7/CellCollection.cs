@@ -56,7 +56,7 @@ namespace Spreadsheet7
         {
             foreach (ae.Cell item in this)
                 {
-                    if (!item.sgo())
+                    if (!item.IsSecondary())
                     {
                         return item.sfa();
                     }
@@ -73,7 +73,7 @@ namespace Spreadsheet7
             string str = strValue.Trim();
             foreach (ae.Cell item in this)
                 {
-                    if (!item.sgo())
+                    if (!item.IsSecondary())
                     {
                         item.sfb(str);
                     }
@@ -87,7 +87,7 @@ namespace Spreadsheet7
         {
             foreach (ae.Cell item in this)
                 {
-                    if (item.sgo())
+                    if (item.IsSecondary())
                     {
                         return item.sfa();
                     }
@@ -100,7 +100,7 @@ namespace Spreadsheet7
             string str = strValue.Trim();
             foreach (ae.Cell item in this)
                 {
-                    if (item.sgo())
+                    if (item.IsSecondary())
                     {
                         item.sfb(str);
                     }
@@ -115,11 +115,11 @@ namespace Spreadsheet7
         {
             if (Config2.FeatureFlags.atbg(5084)) return;
 
-            switch (owner.rgz())
+            switch (owner.GetChartType())
             {
                 case ckw.ActionCode.StockHighLowClose:
                 {
-                    s.atgb.rxd(false);
+                    s.atgb.SetVisible(false);
                     // Only the third entry (index 2) gets Style4 with black colours.
                     if (InnerList.Count >= 2)
                     {
@@ -135,13 +135,13 @@ namespace Spreadsheet7
 
                 case ckw.ActionCode.StockOpenHighLowClose:
                 {
-                    s.atgb.rxd(false);
+                    s.atgb.SetVisible(false);
                     break;
                 }
 
                 case ckw.ActionCode.StockVolumeHighLowClose:
                 {
-                    s.atgb.rxd(false);
+                    s.atgb.SetVisible(false);
                     s.atgd = fr.BorderStyle2.None;
                     // Index 0 takes szi(0) and method_1(3). Indexes 1 and 2 take szi(1) with
                     // method_1(0) and method_1(1). Index 3 also gets Style4 in black and
@@ -186,7 +186,7 @@ namespace Spreadsheet7
                     else
                     {
                         if (InnerList.Count >= 5) break;
-                        s.atgb.rxd(false);
+                        s.atgb.SetVisible(false);
                         s.atgd = fr.BorderStyle2.None;
                         s.method_29(owner.rel.GetAt(1));
                         s.shk(100);
@@ -201,7 +201,7 @@ namespace Spreadsheet7
         private void PrepareCell(ae.Cell s)
         {
             ApplyKindDefaults(s);
-            if (s.sfu() == ckw.ActionCode.Flagged)
+            if (s.GetChartType() == ckw.ActionCode.Flagged)
                 {
                     s.sfl(true);
                 }
@@ -351,7 +351,7 @@ namespace Spreadsheet7
                                 {
                                     s = new ae.Cell(GetColumnSet(), this, Count);
                                     s.method_17(reference);
-                                    s.sfw(owner.rgz());
+                                    s.sfw(owner.GetChartType());
                                     AddPrepared(s);
                                     return carToRet;
                                 }
@@ -362,7 +362,7 @@ namespace Spreadsheet7
                             {
                                 s = new ae.Cell(GetColumnSet(), this, Count);
                                 s.method_17(reference);
-                                s.sfw(owner.rgz());
+                                s.sfw(owner.GetChartType());
                                 AddPrepared(s);
                                 return carToRet;
                             }
@@ -375,7 +375,7 @@ namespace Spreadsheet7
             }
             if (!(s is null))
             {
-                s.sfw(owner.rgz());
+                s.sfw(owner.GetChartType());
                 AddPrepared(s);
             }
             // Reaching 256 entries raises LimitExceeded. The check runs after the new entries are
@@ -414,7 +414,7 @@ namespace Spreadsheet7
                         string strColB = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(nendRow, i);
                         ae.Cell s = new ae.Cell(GetColumnSet(), this, Count);
                         s.sey(sTitle + strColA + Config2.FeatureFlags.atbh(180012) + strColB);
-                        s.sfw(owner.rgz());
+                        s.sfw(owner.GetChartType());
                         // Past 65535 entries, further ones are built but not added.
                         if (Count < 65535)
                             {
@@ -430,7 +430,7 @@ namespace Spreadsheet7
                         string strColB = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(i, nendCol);
                         ae.Cell s = new ae.Cell(GetColumnSet(), this, Count);
                         s.sey(sTitle + strColA + Config2.FeatureFlags.atbh(180018) + strColB);
-                        s.sfw(owner.rgz());
+                        s.sfw(owner.GetChartType());
                         if (Count < 65535)
                             {
                                 AddPrepared(s);
@@ -465,7 +465,7 @@ namespace Spreadsheet7
         /// </summary>
         public void SetFirstCellFlag(bool bFlag)
         {
-            switch (owner.rgz())
+            switch (owner.GetChartType())
             {
                 default:
                 {
@@ -519,9 +519,9 @@ namespace Spreadsheet7
         {
             foreach (ae.Cell item in this)
                 {
-                    if (object.ReferenceEquals(item.method_28(), chart) && item.sft() == null)
+                    if (object.ReferenceEquals(item.method_28(), chart) && item.GetRule() == null)
                         {
-                            item.sfs().sqq(plot);
+                            item.GetDataLabels().CopyFrom(plot);
                         }
                 }
         }

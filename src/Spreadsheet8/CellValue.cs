@@ -289,7 +289,7 @@ namespace Spreadsheet8
 			double num = 0.0;
 			if (!Config2.FeatureFlags.atbg(6524))
 			{
-				object obj = Conversions.ValueConverter.NormalizeValue(value, this.owner.Sheet().Book().GetWorkbook().GetSettings().qqa());
+				object obj = Conversions.ValueConverter.NormalizeValue(value, this.owner.Sheet().Book().GetWorkbook().GetSettings().Is1904DateSystem());
 				if (obj == null)
 				{
 					return null;
@@ -911,7 +911,7 @@ namespace Spreadsheet8
 				return num;
 			case bph.DataType.timestamp:
 			case bph.DataType.smallPrecisionTimestamp:
-				return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(num, workbook.GetWorkbook().GetSettings().qqa());
+				return App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(num, workbook.GetWorkbook().GetSettings().Is1904DateSystem());
 			case bph.DataType.integer:
 			case bph.DataType.time:
 				return (int)num;
@@ -958,7 +958,7 @@ namespace Spreadsheet8
 					if (App.Spreadsheet.WorkbookUtilities.IsLocalizedNumber(text))
 					{
 						double value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
-						System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().qqa());
+						System.DateTime date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(value, workbook.GetWorkbook().GetSettings().Is1904DateSystem());
 						text2 = string.Concat(new string[]
 						{
 							date.Year.ToString(),

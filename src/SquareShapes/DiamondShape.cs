@@ -58,19 +58,19 @@ namespace SquareShapes
 					{
 						// Convert.ToInt32 throws on non-convertible or out-of-range values,
 						// stopping the draw.
-						adjust1 = Convert.ToInt32(option.iio());
+						adjust1 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjust2 = Convert.ToInt32(option.iio());
+						adjust2 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 329)
 					{
-						adjust3 = Convert.ToInt32(option.iio());
+						adjust3 = Convert.ToInt32(option.GetValue());
 					}
 					if (option.method_0() == 330)
 					{
-						adjust4 = Convert.ToInt32(option.iio());
+						adjust4 = Convert.ToInt32(option.GetValue());
 					}
 				}
 				this.adjustValues = new int[]
@@ -88,7 +88,7 @@ namespace SquareShapes
 			{
 				this.ShapeData.GetLineStyle().method_3(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)178, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)178, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
 			base.vmethod_4();

@@ -182,7 +182,7 @@ namespace StreamPatching
 		{
 			uint position = (uint)(stream.Position - data.Length);
 			// The ushort cast is lossless because ReadLength never returns more than 32767.
-			return cipher.txr(data, 0, (ushort)data.Length, position);
+			return cipher.Decrypt(data, 0, (ushort)data.Length, position);
 		}
 
 		private byte[] EncodeSegment(Stream stream, byte[] data, RotatingCipher rotatingCipher)

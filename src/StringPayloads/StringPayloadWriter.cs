@@ -11,7 +11,7 @@ namespace StringPayloads
         Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x241;
         int index = 0;
-        string str = entry.tzu();
+        string str = entry.GetName();
         this.lhs = new byte[(str.Length * 2) + 4];
         Records9.RecordSerializer.WritePrefixedString(this.lhs, ref index, str);
       }

@@ -41,7 +41,7 @@ namespace Styling
                 if (m_pSymbol is chw.AxisLabelStyle)
                 {
                     chw.AxisLabelStyle pChart = (chw.AxisLabelStyle)m_pSymbol;
-                    pChart.kjr();
+                    pChart.Invalidate();
                 }
             }
         }
@@ -55,7 +55,7 @@ namespace Styling
                 if (m_pSymbol is chw.AxisLabelStyle)
                 {
                     chw.AxisLabelStyle pChart = (chw.AxisLabelStyle)m_pSymbol;
-                    pChart.kjr();
+                    pChart.Invalidate();
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace Styling
                 if (m_pSymbol is chw.AxisLabelStyle)
                 {
                     chw.AxisLabelStyle pChart = (chw.AxisLabelStyle)m_pSymbol;
-                    pChart.kjr();
+                    pChart.Invalidate();
                 }
             }
         }

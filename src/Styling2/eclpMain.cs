@@ -562,7 +562,7 @@ namespace Imaging
 				}
 				if (@as.GetCurrentImage() != null)
 				{
-					this.SetImageIndex(this.kvd().method_5().method_0().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
+					this.SetImageIndex(this.GetDocument().method_5().method_0().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
 				}
 			}
 		}
@@ -581,15 +581,15 @@ namespace Imaging
 		{
 			// The current direction is saved and forced to horizontal while kyv runs, then put
 			// back at the end.
-			yg.Direction value = this.kvr();
-			this.kvs(yg.Direction.Horizontal);
+			yg.Direction value = this.GetEditMode();
+			this.SetPlacement(yg.Direction.Horizontal);
 			this.method_27().method_7().achs(0);
 			this.method_27().method_7().method_6(@as);
 			int num = this.method_27().method_7().GetBottom();
 			int[] array = this.kyv(bg + 1, 0, num);
 			this.method_27().method_7().method_8(array[0]);
 			this.method_27().method_7().achu(array[1]);
-			this.kvs(value);
+			this.SetPlacement(value);
 		}
 
 		internal ImageFile GetCurrentImage()
@@ -600,7 +600,7 @@ namespace Imaging
 			{
 				return null;
 			}
-			return this.kvd().method_5().method_0().uap(this.GetImageIndex() - 1);
+			return this.GetDocument().method_5().method_0().GetAt(this.GetImageIndex() - 1);
 		}
 
 		public int GetImageWidth()
@@ -625,22 +625,22 @@ namespace Imaging
 
 		public Color GetFillColor()
 		{
-			return this.ktz().GetFillColor();
+			return this.GetLineFormat().GetFillColor();
 		}
 
 		public void SetFillColor(Color @as)
 		{
-			this.ktz().SetFillColor(@as);
+			this.GetLineFormat().SetFillColor(@as);
 		}
 
 		public double GetOpacity()
 		{
-			return this.ktz().ReadOpacity();
+			return this.GetLineFormat().ReadOpacity();
 		}
 
 		public void SetOpacity(double @as)
 		{
-			this.ktz().WriteOpacity(@as);
+			this.GetLineFormat().WriteOpacity(@as);
 		}
 
 		public byte[] GetImageBytes()
@@ -662,14 +662,14 @@ namespace Imaging
 			{
 				int num = this.GetImageIndex();
 				this.SetImageIndex(0);
-				this.kvd().vgy(num);
+				this.GetDocument().vgy(num);
 			}
 			if (@as != null)
 			{
 				MemoryStream stream = new MemoryStream(@as);
 				// The position returned by uas is zero-based, so one is added to keep the
 				// one-based rule that GetCurrentImage relies on.
-				this.SetImageIndex(this.kvd().method_5().method_0().uas(stream) + 1);
+				this.SetImageIndex(this.GetDocument().method_5().method_0().uas(stream) + 1);
 			}
 		}
 

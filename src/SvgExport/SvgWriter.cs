@@ -211,14 +211,14 @@ namespace SvgExport
                 this.WriteNumberAttribute(FeatureFlags.atbh(233644), text.method_4().X);
                 this.WriteNumberAttribute(FeatureFlags.atbh(233650), text.method_4().Y);
                 FontDescriptor font = text.method_1();
-                this.WriteAttribute(FeatureFlags.atbh(233656), font.ppi());
-                this.WriteNumberAttribute(FeatureFlags.atbh(233682), font.ppj());
-                this.WriteColorAttribute(FeatureFlags.atbh(233704), text.pos());
+                this.WriteAttribute(FeatureFlags.atbh(233656), font.GetFamilyName());
+                this.WriteNumberAttribute(FeatureFlags.atbh(233682), font.GetSize());
+                this.WriteColorAttribute(FeatureFlags.atbh(233704), text.GetForeColor());
                 if (font.ppl())
                 {
                     this.WriteAttribute(FeatureFlags.atbh(233716), FeatureFlags.atbh(233742));
                 }
-                if (font.ppm())
+                if (font.IsStrikeout())
                 {
                     this.WriteAttribute(FeatureFlags.atbh(233754), FeatureFlags.atbh(233778));
                 }

@@ -28,7 +28,7 @@ namespace Tables
 
 		internal void CopyFrom(Table st, Display2.DisplayState rt)
 		{
-			kut(st, rt);
+			CopyBaseFrom(st, rt);
 		}
 	}
 }

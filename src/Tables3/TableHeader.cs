@@ -25,10 +25,10 @@ namespace Tables3
 		internal TableHeader(ByteReader reader)
 		{
 			// The tag is four characters. WriteTo writes only the low byte of each character.
-			this.tag = new string(reader.afpv(4));
-			this.checksum = reader.afpp();
-			this.offset = reader.afpp();
-			this.length = reader.afpp();
+			this.tag = new string(reader.ReadCharArray(4));
+			this.checksum = reader.ReadInt32();
+			this.offset = reader.ReadInt32();
+			this.length = reader.ReadInt32();
 		}
 
 		internal void WriteTo(BinaryDataWriter writer)

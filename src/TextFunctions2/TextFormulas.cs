@@ -210,7 +210,7 @@ namespace TextFunctions2
                 position = position + 1;
                 return (double)position;
             }
-            start = App.Formulas3.FormulaHelpers.ConvertToDouble(start, context.qqa());
+            start = App.Formulas3.FormulaHelpers.ConvertToDouble(start, context.Is1904DateSystem());
             if (start is bcm.ErrorValue)
             {
                 return start;

@@ -33,7 +33,7 @@ namespace TextRendering
                     @do.iaz(@if, ie);
                 }
 
-                if (bg.method_0().method_2().ytv())
+                if (bg.method_0().method_2().IsVisible())
                 {
                     @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.method_0().method_2()), ie);
                 }
@@ -75,7 +75,7 @@ namespace TextRendering
                     by.iaz(@if, ie);
                 }
 
-                if (@do.method_2().ytv())
+                if (@do.method_2().IsVisible())
                 {
                     by.imethod_21(Charting.Lines.LineHelper.CreateLinePen(@do.method_2()), ie);
                 }

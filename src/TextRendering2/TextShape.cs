@@ -37,7 +37,7 @@ namespace TextRendering2
 
 			ShapeData.GetLineStyle().GetEffect().method_1();
 			ShapeRendering.ShapeEffects path = new ShapeRendering.ShapeEffects();
-			path.SetGradient(ShapeData.GetLineStyle().method_2(), ShapeData.GetOutlineStyle().igs(), (int)ShapeData.GetOutlineStyle().igx());
+			path.SetGradient(ShapeData.GetLineStyle().method_2(), ShapeData.GetOutlineStyle().GetColor(), (int)ShapeData.GetOutlineStyle().GetWidth());
 
 			if (fillFormat.GetVisible()) 
 			{
@@ -68,7 +68,7 @@ namespace TextRendering2
 
 			System.Drawing.Brush theTextBrush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), textPath);
 			
-			path.SetBrushGradient(theTextBrush, ShapeData.GetOutlineStyle().igs(), (int)ShapeData.GetOutlineStyle().igx());
+			path.SetBrushGradient(theTextBrush, ShapeData.GetOutlineStyle().GetColor(), (int)ShapeData.GetOutlineStyle().GetWidth());
 			
 			path.DrawText(g,family, fs, textProperties.GetLevel() + 12, textProperties.GetLabel(),new System.Drawing.Point(-10,0), textFormat );
 		}

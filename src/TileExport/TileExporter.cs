@@ -84,7 +84,7 @@ namespace TileExport
             Hashtable mappings = this.context.Mappings;
             for (int index = 0; index < items.Count; index++)
             {
-                bwf.DrawingObject item = items.vel(index);
+                bwf.DrawingObject item = items.GetAt(index);
                 // Items for which method_33 is true get no image and no picture entry.
                 if (item.method_33())
                 {
@@ -101,7 +101,7 @@ namespace TileExport
                 }
                 else
                 {
-                    switch (item.kvo())
+                    switch (item.GetKind())
                     {
                         case bwq.ItemKind.Diagram:
                         {
@@ -126,16 +126,16 @@ namespace TileExport
                                 // A chart with no background fill is rendered with a solid white
                                 // fill and then set back to no fill, so the chart model keeps its
                                 // own setting.
-                                if (chart.rhi().ryx().kjx() == bzr.FillMode2.None)
+                                if (chart.GetChartArea().GetArea().GetFillMode() == bzr.FillMode2.None)
                                 {
-                                    chart.rhi().ryx().kjy(bzr.FillMode2.Solid);
-                                    chart.rhi().ryx().kjw(Color.White);
+                                    chart.GetChartArea().GetArea().SetFillMode(bzr.FillMode2.Solid);
+                                    chart.GetChartArea().GetArea().kjw(Color.White);
                                     restoreFill = true;
                                 }
-                                bitmap = chart.rjq();
+                                bitmap = chart.ConvertToInstanceOfExcelBmpApp();
                                 if (restoreFill)
                                 {
-                                    chart.rhi().ryx().kjy(bzr.FillMode2.None);
+                                    chart.GetChartArea().GetArea().SetFillMode(bzr.FillMode2.None);
                                 }
                                 // A chart that renders to null or throws gets no file and no
                                 // picture entry.
@@ -171,8 +171,8 @@ namespace TileExport
                                 MemoryStream stream = new MemoryStream();
                                 boh.ExportOptions exportOptions = new boh.ExportOptions();
                                 exportOptions.yyc(options.GetImageFormat());
-                                exportOptions.yxs(options.GetImageFormat());
-                                chart.rjy(stream, exportOptions);
+                                exportOptions.SetImageFormat(options.GetImageFormat());
+                                chart.ConvertToInstanceOfExcelBmpApp(stream, exportOptions);
                                 byte[] data = stream.ToArray();
                                 writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607900), Config2.FeatureFlags.atbh(607906)) + fileName, data);
                             }
@@ -213,8 +213,8 @@ namespace TileExport
                                 MemoryStream stream = new MemoryStream();
                                 boh.ExportOptions exportOptions = new boh.ExportOptions();
                                 exportOptions.yyc(ImageFormat.Jpeg);
-                                exportOptions.yxs(ImageFormat.Jpeg);
-                                item.kzg(stream, exportOptions);
+                                exportOptions.SetImageFormat(ImageFormat.Jpeg);
+                                item.ToImage(stream, exportOptions);
                                 byte[] data = stream.ToArray();
                                 writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607944), Config2.FeatureFlags.atbh(607950)) + fileName, data);
                             }
@@ -319,7 +319,7 @@ namespace TileExport
                 string path = this.context.baseDirectory + fileName;
                 boh.ExportOptions renderOptions = new boh.ExportOptions();
                 renderOptions.yyc(options.GetImageFormat());
-                renderOptions.yxs(options.GetImageFormat());
+                renderOptions.SetImageFormat(options.GetImageFormat());
                 Bitmap bitmap = shape.kzh(renderOptions);
                 // A null bitmap writes nothing, but the caller still records the file name.
                 if (bitmap == null)
@@ -332,8 +332,8 @@ namespace TileExport
             MemoryStream stream = new MemoryStream();
             boh.ExportOptions exportOptions = new boh.ExportOptions();
             exportOptions.yyc(options.GetImageFormat());
-            exportOptions.yxs(options.GetImageFormat());
-            shape.kzg(stream, exportOptions);
+            exportOptions.SetImageFormat(options.GetImageFormat());
+            shape.ToImage(stream, exportOptions);
             byte[] data = stream.ToArray();
             writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608038), Config2.FeatureFlags.atbh(608044)) + fileName, data);
         }
@@ -348,7 +348,7 @@ namespace TileExport
         private string SaveDrawingImage(bnk.ReportWriter writer, string keyPrefix, string basePath, bwf.DrawingObject shape, int index)
         {
             boh.ExportOptions renderOptions = new boh.ExportOptions();
-            renderOptions.yxs(ImageFormat.Png);
+            renderOptions.SetImageFormat(ImageFormat.Png);
             string fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(608050), this.sheet.Name(), Config2.FeatureFlags.atbh(608070), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(608076) });
             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
             Bitmap bitmap;
@@ -378,8 +378,8 @@ namespace TileExport
                 MemoryStream stream = new MemoryStream();
                 boh.ExportOptions exportOptions = new boh.ExportOptions();
                 exportOptions.yyc(ImageFormat.Png);
-                exportOptions.yxs(ImageFormat.Png);
-                shape.kzg(stream, exportOptions);
+                exportOptions.SetImageFormat(ImageFormat.Png);
+                shape.ToImage(stream, exportOptions);
                 byte[] data = stream.ToArray();
                 writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608088), Config2.FeatureFlags.atbh(608094)) + fileName, data);
             }
@@ -418,8 +418,8 @@ namespace TileExport
             {
                 for (int i = 0; i < items.Count; i++)
                 {
-                    bwf.DrawingObject item = items.vel(i);
-                    int row = item.kwc();
+                    bwf.DrawingObject item = items.GetAt(i);
+                    int row = item.GetToRow();
                     if (row > lastRow)
                     {
                         lastRow = row;
@@ -521,8 +521,8 @@ namespace TileExport
             {
                 for (int i = 0; i < items.Count; i++)
                 {
-                    bwf.DrawingObject item = items.vel(i);
-                    int itemColumn = item.kwg();
+                    bwf.DrawingObject item = items.GetAt(i);
+                    int itemColumn = item.GetToColumn();
                     if (itemColumn > lastColumn)
                     {
                         lastColumn = itemColumn;
@@ -535,13 +535,13 @@ namespace TileExport
         private chd.BlockInfo CreateColumnBlock(buu.CellFormatBuilder format)
         {
             chd.BlockInfo block = new chd.BlockInfo();
-            block.aqtc = format.qvm();
+            block.aqtc = format.Index();
             block.aqtg = format.method_5();
-            block.aqth = format.qwb();
-            block.aqte = this.GetSize(format.qvm());
+            block.aqth = format.GetStyle();
+            block.aqte = this.GetSize(format.Index());
             // When qvr or method_14 is true, the block is flagged in aqtf and its width becomes
             // zero.
-            if (format.qvr() || format.method_14())
+            if (format.IsHidden() || format.method_14())
             {
                 block.aqtf = true;
                 block.aqte = 0;
@@ -568,13 +568,13 @@ namespace TileExport
 
         private chd.BlockInfo GetColumnBlock(int column)
         {
-            int formatIndex = this.sheet.SheetData().GetCellStore().qva(column);
+            int formatIndex = this.sheet.SheetData().GetCellStore().IndexOf(column);
             // -1 means the column has no format entry, so the sheet defaults apply.
             if (formatIndex == -1)
             {
                 return this.CreateDefaultColumnBlock(column);
             }
-            buu.CellFormatBuilder format = this.sheet.SheetData().GetCellStore().quw(formatIndex);
+            buu.CellFormatBuilder format = this.sheet.SheetData().GetCellStore().GetAt(formatIndex);
             return this.CreateColumnBlock(format);
         }
 

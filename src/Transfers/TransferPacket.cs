@@ -53,7 +53,7 @@ namespace Transfers
         /// </summary>
         private void WriteAttribute(int offset, AttributeValues.AttributeValue value)
         {
-            lhs[offset] = (byte)atu.Codec.mfy(value.code);
+            lhs[offset] = (byte)atu.Codec.EncodeLineStyle(value.code);
             this.lhx(lhs, offset + 2, value.bitSet, 64);
         }
     }

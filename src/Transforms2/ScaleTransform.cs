@@ -26,7 +26,7 @@ namespace Transforms2
 
 		public override void Accept(ContentWriter writer)
 		{
-			writer.aeim(this);
+			writer.BeginObject(this);
 			writer.BeginDictionary();
 			writer.WriteNameValue(FeatureFlags.atbh(570498), FeatureFlags.atbh(570512));
 			if (aeid.method_1().aenw() == ComplianceLevel.PdfA)
@@ -40,7 +40,7 @@ namespace Transforms2
 				writer.WriteNameNumber(FeatureFlags.atbh(570586), scaleY);
 			}
 			writer.EndDictionary();
-			writer.aein();
+			writer.EndObject();
 		}
 
 		/// <summary>

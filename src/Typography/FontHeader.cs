@@ -92,48 +92,48 @@ namespace Typography
 		/// </summary>
 		internal FontHeader(cmd.ByteReader reader)
 		{
-			unitsPerEm = reader.afps();
-			designHeight = reader.afpr();
-			fileVersion = reader.afps();
-			ascent = reader.afps();
-			descent = reader.afps();
-			internalLeading = reader.afpr();
-			externalLeading = reader.afpr();
-			underlineThickness = reader.afpr();
-			underlinePosition = reader.afpr();
-			strikeoutThickness = reader.afpr();
-			strikeoutPosition = reader.afpr();
-			italicAngle = reader.afpr();
-			leftItalicCorrection = reader.afpr();
-			originItalicCorrection = reader.afpr();
-			boundsItalicCorrection = reader.afpr();
-			bearingItalicCorrection = reader.afpr();
-			tableData = reader.afpu(10);
-			classification = reader.afpq();
-			italicAngleDegrees = reader.afpq();
-			codePages = reader.afpq();
-			unicodeRanges = reader.afpq();
-			styleName = reader.afpu(4);
-			macStyle = reader.afps();
-			simulationFlags = reader.afps();
-			cornerTolerance = reader.afps();
-			realItalicAngle = reader.afpr();
-			realUnderlinePosition = reader.afpr();
-			realUnderlineThickness = reader.afpr();
-			minLeftSideBearing = reader.afps();
-			minRightSideBearing = reader.afps();
+			unitsPerEm = reader.ReadUInt16();
+			designHeight = reader.ReadInt16();
+			fileVersion = reader.ReadUInt16();
+			ascent = reader.ReadUInt16();
+			descent = reader.ReadUInt16();
+			internalLeading = reader.ReadInt16();
+			externalLeading = reader.ReadInt16();
+			underlineThickness = reader.ReadInt16();
+			underlinePosition = reader.ReadInt16();
+			strikeoutThickness = reader.ReadInt16();
+			strikeoutPosition = reader.ReadInt16();
+			italicAngle = reader.ReadInt16();
+			leftItalicCorrection = reader.ReadInt16();
+			originItalicCorrection = reader.ReadInt16();
+			boundsItalicCorrection = reader.ReadInt16();
+			bearingItalicCorrection = reader.ReadInt16();
+			tableData = reader.ReadByteArray(10);
+			classification = reader.ReadUInt32();
+			italicAngleDegrees = reader.ReadUInt32();
+			codePages = reader.ReadUInt32();
+			unicodeRanges = reader.ReadUInt32();
+			styleName = reader.ReadByteArray(4);
+			macStyle = reader.ReadUInt16();
+			simulationFlags = reader.ReadUInt16();
+			cornerTolerance = reader.ReadUInt16();
+			realItalicAngle = reader.ReadInt16();
+			realUnderlinePosition = reader.ReadInt16();
+			realUnderlineThickness = reader.ReadInt16();
+			minLeftSideBearing = reader.ReadUInt16();
+			minRightSideBearing = reader.ReadUInt16();
 			if (unitsPerEm >= 1)
 			{
-				maxAdvance = reader.afpq();
-				maxExtent = reader.afpq();
+				maxAdvance = reader.ReadUInt32();
+				maxExtent = reader.ReadUInt32();
 			}
 			if (unitsPerEm >= 2)
 			{
-				globalItalicCorrection = reader.afpr();
-				maxHeight = reader.afpr();
-				maxAscent = reader.afps();
-				maxDepth = reader.afps();
-				maxOriginHeight = reader.afps();
+				globalItalicCorrection = reader.ReadInt16();
+				maxHeight = reader.ReadInt16();
+				maxAscent = reader.ReadUInt16();
+				maxDepth = reader.ReadUInt16();
+				maxOriginHeight = reader.ReadUInt16();
 			}
 		}
 

@@ -65,14 +65,14 @@ namespace ui
                 case fr.BorderStyle2.None:
                 {
                     GetTextFormat().method_27(awv.ColorMode.None);
-                    GetFillFormat().kjy(bzr.FillMode2.None);
+                    GetFillFormat().SetFillMode(bzr.FillMode2.None);
                     break;
                 }
 
                 case fr.BorderStyle2.Automatic:
                 {
                     GetTextFormat().method_27(awv.ColorMode.Automatic);
-                    GetFillFormat().kjy(bzr.FillMode2.Automatic);
+                    GetFillFormat().SetFillMode(bzr.FillMode2.Automatic);
                     break;
                 }
 
@@ -182,7 +182,7 @@ namespace ui
             if (ar.fillFormat != null)
                 {
                     fillFormat = new chw.AxisLabelStyle(state.GetSource(), this);
-                    fillFormat.kkf(ar.fillFormat);
+                    fillFormat.CopyFrom(ar.fillFormat);
                 }
             if (ar.borderFormat != null)
                 {
@@ -193,12 +193,12 @@ namespace ui
 
         internal Color GetTextColor()
         {
-            return GetTextFormat().rwo();
+            return GetTextFormat().GetForegroundColor();
         }
 
         internal void SetTextColor(Color c)
         {
-            GetTextFormat().rwp(c);
+            GetTextFormat().SetForegroundColor(c);
             GetTextFormat().method_27(awv.ColorMode.Custom);
             ResetHost();
             AssignAutomaticStyle();
@@ -275,25 +275,25 @@ namespace ui
 
         internal Color GetFillColor()
         {
-            return GetFillFormat().kjv();
+            return GetFillFormat().GetForegroundColor();
         }
 
         internal void SetFillColor(Color c)
         {
             GetFillFormat().kjw(c);
-            GetFillFormat().kjy(bzr.FillMode2.Custom);
+            GetFillFormat().SetFillMode(bzr.FillMode2.Custom);
             ResetHost();
             AssignAutomaticStyle();
         }
 
         internal bzr.FillMode2 GetFillMode()
         {
-            return GetFillFormat().kjx();
+            return GetFillFormat().GetFillMode();
         }
 
         internal void SetFillMode(bzr.FillMode2 e)
         {
-            GetFillFormat().kjy(e);
+            GetFillFormat().SetFillMode(e);
             ResetHost();
             AssignAutomaticStyle();
         }
@@ -337,7 +337,7 @@ namespace ui
                     // For a non-negative sim(), this cycles through 2 to 10. For example, sim 0
                     // gives 2, sim 1 gives 3 (Style7), sim 8 gives 10 (Style2), and sim 9 gives 2
                     // again. A negative sim() yields less than 2 and falls to None.
-                    int posForRND = ((ae.Cell)parent).sim() % 9 + 2;
+                    int posForRND = ((ae.Cell)parent).GetPlotOrder() % 9 + 2;
                     switch (posForRND)
                     {
                         // The break leaves the switch, so a value of 2 ends with Style3 below.
@@ -416,39 +416,5 @@ namespace ui
         }
 
         // The short names other files call these members by.
-        internal fr.BorderStyle2 skb()
-        {
-            return GetStyleKind();
-        }
-
-        internal void skc(fr.BorderStyle2 pos)
-        {
-            SetStyleKind(pos);
-        }
-
-        internal int ske()
-        {
-            return GetFontSize();
-        }
-
-        internal void skf(int size)
-        {
-            SetFontSize(size);
-        }
-
-        internal chw.AxisLabelStyle ska()
-        {
-            return GetFillFormat();
-        }
-
-        internal void skl(Color c)
-        {
-            SetTextColor(c);
-        }
-
-        internal void skp(Color c)
-        {
-            SetFillColor(c);
-        }
     }
 }

@@ -1145,7 +1145,7 @@ namespace FontMetrics
                             return buffer;
                         }
                         BinaryReader reader = new BinaryReader(FontManager.FontResourceStore.OpenEntry(entry));
-                        buffer = new byte[(int) entry.obw()];
+                        buffer = new byte[(int) entry.GetLength()];
                         reader.Read(buffer, 0, buffer.Length);
                         adjustmentCache[fontName] = buffer;
                     }

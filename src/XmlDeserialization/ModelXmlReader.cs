@@ -276,7 +276,7 @@ namespace XmlDeserialization
 				{
 					if (reader.LocalName == FeatureFlags.atbh(556900))
 					{
-						registry.Host.GetSettings().qqu(EnumTextMapper.ParseOrderKind(reader.Value));
+						registry.Host.GetSettings().SetCalculationMode(EnumTextMapper.ParseOrderKind(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556920))
 					{
@@ -729,7 +729,7 @@ namespace XmlDeserialization
 				reader.Skip();
 				return;
 			}
-			ProgressTracker.qub();
+			ProgressTracker.Step();
 			// Counts every sheet element that has attributes, including kinds that are not
 			// created, so each position follows the element's order in the file.
 			int position = 0;

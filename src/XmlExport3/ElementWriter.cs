@@ -102,12 +102,12 @@ namespace XmlExport3
 			if (area == null && shapeFormat.alpn == AnnotationSlot.Cell)
 			{
 				Cell cell = (Cell)shapeFormat.alpm;
-				if (cell.sfu() == ActionCode.LinkedFormat)
+				if (cell.GetChartType() == ActionCode.LinkedFormat)
 					area = cell.method_28().GetShadowOrNull();
 			}
 			shapeFormat.PullVisible();
 			bool writeStyle = ShouldWriteStyle(style);
-			bool writeArea = area != null && !area.rxe();
+			bool writeArea = area != null && !area.IsAutomatic();
 			bool writeEffects = HasEffectContent();
 			// If none of the element's own style, area or state/effects/text frame qualifies,
 			// nothing is written and the caller gets false. The connector fallbacks below are
@@ -118,7 +118,7 @@ namespace XmlExport3
 			writer.WriteStartElement(FeatureFlags.atbh(462550), null);
 			if (writeStyle)
 			{
-				WriteValue(writer, style.kkb());
+				WriteValue(writer, style.GetFill());
 			}
 			else if (shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 			{
@@ -128,7 +128,7 @@ namespace XmlExport3
 				{
 					AxisLabelStyle linkedStyle = linked.sio().GetStyleSource();
 					if (linkedStyle != null && ShouldWriteStyle(linkedStyle))
-						WriteValue(writer, linkedStyle.kkb());
+						WriteValue(writer, linkedStyle.GetFill());
 				}
 			}
 
@@ -143,7 +143,7 @@ namespace XmlExport3
 				if (linked != null)
 				{
 					AreaFormatSource linkedArea = linked.sio().GetTextRangeSource();
-					if (linkedArea != null && !linkedArea.rxe())
+					if (linkedArea != null && !linkedArea.IsAutomatic())
 						WriteArea(writer, linkedArea);
 				}
 			}
@@ -504,7 +504,7 @@ namespace XmlExport3
 		{
 			if (properties == null || properties.Count == -1)
 				return -1;
-			object value = properties.aecn(ExtensionKey.Alpha);
+			object value = properties.GetValue(ExtensionKey.Alpha);
 			if (value != null)
 				return (int)value;
 			return -1;
@@ -543,9 +543,9 @@ namespace XmlExport3
 		{
 			// Styles whose kjx() is zero are skipped. A solid pattern whose background is
 			// automatic is also skipped, because it carries nothing to export.
-			bool result = style != null && style.kjx() != 0;
-			if (result && style.kkb().atga == ChartObjectKind.Pattern && style.kkb().sbj() == ChartTypeCode.Solid
-				&& style.kkb().sav().backgroundValue.IsAutomatic())
+			bool result = style != null && style.GetFillMode() != 0;
+			if (result && style.GetFill().atga == ChartObjectKind.Pattern && style.GetFill().GetHatchStyle() == ChartTypeCode.Solid
+				&& style.GetFill().GetPatternFill().backgroundValue.IsAutomatic())
 				result = false;
 			return result;
 		}
@@ -556,34 +556,34 @@ namespace XmlExport3
 		/// </summary>
 		internal void WriteValue(XmlTextWriter writer, CellValue value)
 		{
-			if (value.sao() == FillKind.NoFill)
+			if (value.GetFillKind() == FillKind.NoFill)
 			{
 				writer.WriteElementString(FeatureFlags.atbh(463658), null);
 				return;
 			}
-			if (value.sao() == FillKind.Gradient)
+			if (value.GetFillKind() == FillKind.Gradient)
 			{
-				Series2 series = value.sas();
+				Series2 series = value.GetGradientFill();
 				WriteGradient(writer, series);
 				return;
 			}
-			if (value.sao() == FillKind.Pattern)
+			if (value.GetFillKind() == FillKind.Pattern)
 			{
 				WritePattern(writer, value);
 				return;
 			}
-			if (value.sao() == FillKind.Picture)
+			if (value.GetFillKind() == FillKind.Picture)
 			{
 				WritePicture(writer, value);
 				return;
 			}
-			if (value.sao() == FillKind.Solid)
+			if (value.GetFillKind() == FillKind.Solid)
 			{
 				writer.WriteStartElement(FeatureFlags.atbh(463678), null);
 				// 100000 is full opacity and is written as no alpha at all (-1). Any other value
 				// becomes an alpha adjustment.
-				int alpha = value.sau().method_0() == 100000 ? -1 : value.sau().method_0();
-				WriteColorRef(writer, value.sau().kce, alpha, workbook);
+				int alpha = value.GetSolidFill().method_0() == 100000 ? -1 : value.GetSolidFill().method_0();
+				WriteColorRef(writer, value.GetSolidFill().kce, alpha, workbook);
 				writer.WriteEndElement();
 			}
 		}
@@ -727,7 +727,7 @@ namespace XmlExport3
 		[Flag(true)]
 		private void WritePattern(XmlTextWriter writer, CellValue value)
 		{
-			CellColorModel model = value.sav();
+			CellColorModel model = value.GetPatternFill();
 			string kind = EnumTextMapper.FormatTcKind(model.FormatInfo());
 			writer.WriteStartElement(FeatureFlags.atbh(464220), null);
 			writer.WriteAttributeString(FeatureFlags.atbh(464244), kind);
@@ -752,18 +752,18 @@ namespace XmlExport3
 			// The size is converted from points before being written as an integer.
 			if (area.method_28())
 			{
-				string size = EnumTextMapper.FormatInt(EnumTextMapper.PointsToEmu(area.rwz()));
+				string size = EnumTextMapper.FormatInt(EnumTextMapper.PointsToEmu(area.GetWeightInPoints()));
 				writer.WriteAttributeString(FeatureFlags.atbh(464304), size);
 			}
-			if (area.rxc())
+			if (area.IsVisible())
 			{
-				property = area.rwn().aecn(ExtensionKey.FontRef);
+				property = area.GetOrCreateProperties().GetValue(ExtensionKey.FontRef);
 				if (property != null)
 				{
 					FontRef fontRef = (FontRef)property;
 					writer.WriteAttributeString(FeatureFlags.atbh(464310), EnumTextMapper.ToSourceKindName(fontRef));
 				}
-				property = area.rwn().aecn(ExtensionKey.Style);
+				property = area.GetOrCreateProperties().GetValue(ExtensionKey.Style);
 				if (property != null)
 				{
 					ColorRef colorRef = (ColorRef)property;
@@ -772,23 +772,23 @@ namespace XmlExport3
 			}
 			// If rxc() is false, the font and style attributes above were not written either, and
 			// a single empty element stands for the whole fill.
-			if (!area.rxc())
+			if (!area.IsVisible())
 			{
 				writer.WriteElementString(FeatureFlags.atbh(464332), null);
 			}
-			else if (area.rwu() == GradientSourceKind.Path || area.rwu() == GradientSourceKind.Rectangular
-				|| area.rwu() == GradientSourceKind.Radial)
+			else if (area.GetGradientSourceKind() == GradientSourceKind.Path || area.GetGradientSourceKind() == GradientSourceKind.Rectangular
+				|| area.GetGradientSourceKind() == GradientSourceKind.Radial)
 			{
 				WritePathGradient(writer, area);
 			}
 			else if (area.method_29())
 			{
 				if (area.method_26() == ColorMode.Gradient)
-					WriteGradient(writer, area.rxg());
+					WriteGradient(writer, area.GetGradient());
 				else if (area.method_26() == ColorMode.Solid)
 					WriteSolid(writer, area);
 			}
-			property = area.rwn().aecn(ExtensionKey.Mode);
+			property = area.GetOrCreateProperties().GetValue(ExtensionKey.Mode);
 			if (property != null)
 			{
 				string mode = EnumTextMapper.FormatMode(area.method_3());
@@ -809,16 +809,16 @@ namespace XmlExport3
 			string suffix = null;
 			if (primary)
 			{
-				align = area.rwn().aecn(ExtensionKey.PrimaryAlign);
-				anchor = area.rwn().aecn(ExtensionKey.PrimaryAnchor);
-				fillMode = area.rwn().aecn(ExtensionKey.PrimaryFillMode);
+				align = area.GetOrCreateProperties().GetValue(ExtensionKey.PrimaryAlign);
+				anchor = area.GetOrCreateProperties().GetValue(ExtensionKey.PrimaryAnchor);
+				fillMode = area.GetOrCreateProperties().GetValue(ExtensionKey.PrimaryFillMode);
 				suffix = FeatureFlags.atbh(464378);
 			}
 			else
 			{
-				align = area.rwn().aecn(ExtensionKey.SecondaryAlign);
-				anchor = area.rwn().aecn(ExtensionKey.SecondaryAnchor);
-				fillMode = area.rwn().aecn(ExtensionKey.SecondaryFillMode);
+				align = area.GetOrCreateProperties().GetValue(ExtensionKey.SecondaryAlign);
+				anchor = area.GetOrCreateProperties().GetValue(ExtensionKey.SecondaryAnchor);
+				fillMode = area.GetOrCreateProperties().GetValue(ExtensionKey.SecondaryFillMode);
 				suffix = FeatureFlags.atbh(464396);
 			}
 			// Each alignment element is written if any one of its three properties is set. Absent
@@ -840,7 +840,7 @@ namespace XmlExport3
 		private void WriteBlank(XmlTextWriter writer, AreaFormatSource area)
 		{
 			// Only the three known blank kinds produce output; any other value writes nothing.
-			object property = area.rwn().aecn(ExtensionKey.Blank);
+			object property = area.GetOrCreateProperties().GetValue(ExtensionKey.Blank);
 			if (property != null)
 			{
 				BlankKind kind = (BlankKind)property;
@@ -866,7 +866,7 @@ namespace XmlExport3
 			writer.WriteStartElement(FeatureFlags.atbh(464530), null);
 			int alpha = -1;
 			// Without a stored alpha the color is written with no alpha adjustment.
-			object property = area.rwn().aecn(ExtensionKey.Alpha);
+			object property = area.GetOrCreateProperties().GetValue(ExtensionKey.Alpha);
 			if (property != null)
 				alpha = (int)property;
 			WriteColorRef(writer, area.rwi, alpha, workbook);
@@ -877,9 +877,9 @@ namespace XmlExport3
 		private void WritePathGradient(XmlTextWriter writer, AreaFormatSource area)
 		{
 			string kind = FeatureFlags.atbh(464556);
-			if (area.rwu() == GradientSourceKind.Rectangular)
+			if (area.GetGradientSourceKind() == GradientSourceKind.Rectangular)
 				kind = FeatureFlags.atbh(464570);
-			else if (area.rwu() == GradientSourceKind.Radial)
+			else if (area.GetGradientSourceKind() == GradientSourceKind.Radial)
 				kind = FeatureFlags.atbh(464584);
 			writer.WriteStartElement(FeatureFlags.atbh(464598), null);
 			writer.WriteAttributeString(FeatureFlags.atbh(464622), kind);

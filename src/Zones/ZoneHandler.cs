@@ -31,7 +31,7 @@ namespace Zones
         internal void MergeFrom(ZoneHandler other, DisplayState state)
         {
             // The drawing state is taken over first, then the note content.
-            this.kut(other, state);
+            this.CopyBaseFrom(other, state);
             this.note.CopyFrom(other.note);
         }
     }

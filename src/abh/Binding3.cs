@@ -19,24 +19,19 @@ namespace abh
 			this.oqc = sheet;
 		}
 
-		internal App.Sessions.SessionHost oqg(int index)
+		internal App.Sessions.SessionHost GetSession(int index)
 		{
 			return (App.Sessions.SessionHost)this.InnerList[index];
 		}
 
 		internal App.Sessions.SessionHost GetItem(int index)
 		{
-			return this.oqg(index);
-		}
-
-		internal App.Sessions.SessionHost GetSession(int index)
-		{
-			return oqg(index);
+			return this.GetSession(index);
 		}
 
 		internal App.Sessions.SessionHost SessionAt(int index)
 		{
-			return oqg(index);
+			return GetSession(index);
 		}
 
 		/// <summary>Adds a new format and returns its index.</summary>
@@ -56,7 +51,7 @@ namespace abh
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
-				App.Sessions.SessionHost session = oqg(i);
+				App.Sessions.SessionHost session = GetSession(i);
 				if (session.items != null && session.items.Count > 0)
 					return true;
 			}
@@ -68,7 +63,7 @@ namespace abh
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
-				App.Sessions.SessionHost session = oqg(i);
+				App.Sessions.SessionHost session = GetSession(i);
 				if (session.session != null && session.session.ItemCount() > 0)
 					return true;
 			}

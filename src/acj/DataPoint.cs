@@ -86,11 +86,6 @@ namespace acj
 			return area;
 		}
 
-		internal l.ChartArea zhy()
-		{
-			return area;
-		}
-
 		/// <summary>
 		/// The point collection of the series the point belongs to.
 		/// </summary>

@@ -18,11 +18,6 @@ namespace ada
 			return (Imaging5.ImageFile)this.InnerList[index];
 		}
 
-		internal Imaging5.ImageFile uap(int index)
-		{
-			return this.GetAt(index);
-		}
-
 		/// <summary>
 		/// Adds the picture read from the stream (from its current position to the end); returns
 		/// its 0-based position.

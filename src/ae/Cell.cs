@@ -83,9 +83,7 @@ namespace ae {
 		/// <summary>
 		/// The position of the series in the chart's series collection.
 		/// </summary>
-		internal int sim() => ((System.Collections.IList)owner).IndexOf(this);
-
-		internal int GetPlotOrder() => sim();
+		internal int GetPlotOrder() => ((System.Collections.IList)owner).IndexOf(this);
 
 		/// <summary>
 		/// The index used to pick the series' automatic colours.
@@ -119,11 +117,6 @@ namespace ae {
 
 		internal int GetGroupIndex() => ((System.Collections.IList)GetChart().chartGroups).IndexOf(method_28());
 
-		/// <summary>
-		/// The chart type of the series.
-		/// </summary>
-		internal ckw.ActionCode sfu() => chartType;
-
 		internal ckw.ActionCode GetChartType() => chartType;
 
 		internal ckw.ActionCode GetActionCode() => chartType;
@@ -144,9 +137,7 @@ namespace ae {
 		/// <summary>
 		/// True when the series is plotted on the secondary axes.
 		/// </summary>
-		internal bool sgo() => method_28().Visible;
-
-		internal bool IsSecondary() => sgo();
+		internal bool IsSecondary() => method_28().Visible;
 
 		/// <summary>
 		/// True when the series is plotted (it has values).
@@ -208,11 +199,6 @@ namespace ae {
 
 		// ---- name ----
 
-		/// <summary>
-		/// The name: a string, or the formula bytes of a reference; null when the series has none.
-		/// </summary>
-		internal object ser() => nameData;
-
 		internal object GetNameData() => nameData;
 
 		internal void seq(string text) {
@@ -244,7 +230,7 @@ namespace ae {
 		/// <summary>
 		/// The name as text: the literal name, or the formula's text.
 		/// </summary>
-		internal string seo() {
+		internal string GetName() {
 			if (nameData is string)
 				return (string)nameData;
 			if (nameData is byte[]) {
@@ -254,8 +240,6 @@ namespace ae {
 			}
 			return null;
 		}
-
-		internal string GetName() => seo();
 
 		// ---- format ----
 
@@ -270,8 +254,6 @@ namespace ae {
 
 		internal Entities.State.EntityState PeekState() => state;
 
-		internal Entities.State.EntityState sem() => state;
-
 		internal void method_8(Entities.State.EntityState value) {
 			state = value;
 		}
@@ -280,8 +262,6 @@ namespace ae {
 		/// The line format.
 		/// </summary>
 		internal pi.AreaFormatSource atgb => GetState().GetAppearance();
-
-		internal pi.AreaFormatSource sek() => atgb;
 
 		internal pi.AreaFormatSource GetLine() => atgb;
 
@@ -296,50 +276,42 @@ namespace ae {
 		/// <summary>
 		/// The area format.
 		/// </summary>
-		internal chw.AxisLabelStyle seh() => GetState().GetModel();
+		internal chw.AxisLabelStyle GetArea() => GetState().GetModel();
 
-		internal chw.AxisLabelStyle GetArea() => seh();
+		internal chw.AxisLabelStyle PeekArea() => state == null ? null : state.PeekModel();
 
-		internal chw.AxisLabelStyle sei() => state == null ? null : state.PeekModel();
-
-		internal chw.AxisLabelStyle PeekArea() => sei();
-
-		internal chw.AxisLabelStyle GetLabelStyle() => sei();
+		internal chw.AxisLabelStyle GetLabelStyle() => PeekArea();
 
 		/// <summary>
 		/// The marker format.
 		/// </summary>
-		internal ui.CellFormat sfz() => GetState().GetInventory();
+		internal ui.CellFormat GetMarker() => GetState().GetInventory();
 
-		internal ui.CellFormat GetMarker() => sfz();
+		internal ui.CellFormat PeekMarker() => state == null ? null : state.PeekInventory();
 
-		internal ui.CellFormat sgb() => state == null ? null : state.PeekInventory();
-
-		internal ui.CellFormat PeekMarker() => sgb();
-
-		internal ui.CellFormat GetCellFormat() => sgb();
+		internal ui.CellFormat GetCellFormat() => PeekMarker();
 
 		/// <summary>
 		/// True when the markers are filled.
 		/// </summary>
-		internal bool sfi() => sfz().GetFillMode() != bzr.FillMode2.None;
+		internal bool sfi() => GetMarker().GetFillMode() != bzr.FillMode2.None;
 
 		/// <summary>
 		/// The marker style, foreground and background colours of the series.
 		/// </summary>
 		internal fr.BorderStyle2 atgd {
-			get { return sfz().GetStyleKind(); }
-			set { sfz().SetStyleKind(value); }
+			get { return GetMarker().GetStyleKind(); }
+			set { GetMarker().SetStyleKind(value); }
 		}
 
 		internal Color atgf {
-			get { return sfz().GetTextColor(); }
-			set { sfz().SetTextColor(value); }
+			get { return GetMarker().GetTextColor(); }
+			set { GetMarker().SetTextColor(value); }
 		}
 
 		internal Color atgh {
-			get { return sfz().GetFillColor(); }
-			set { sfz().SetFillColor(value); }
+			get { return GetMarker().GetFillColor(); }
+			set { GetMarker().SetFillColor(value); }
 		}
 
 		/// <summary>
@@ -354,13 +326,11 @@ namespace ae {
 		/// <summary>
 		/// The bar shape.
 		/// </summary>
-		internal cfu.CfuKind sfm() => state == null ? (cfu.CfuKind)0 : state.GetFacing();
+		internal cfu.CfuKind GetDirectionFlags() => state == null ? (cfu.CfuKind)0 : state.GetFacing();
 
-		internal cfu.CfuKind GetBarShape() => sfm();
+		internal cfu.CfuKind GetBarShape() => GetDirectionFlags();
 
-		internal cfu.CfuKind GetDirectionFlags() => sfm();
-
-		internal cfu.CfuKind GetActionFlags() => sfm();
+		internal cfu.CfuKind GetActionFlags() => GetDirectionFlags();
 
 		/// <summary>
 		/// Smoothed line.
@@ -369,14 +339,10 @@ namespace ae {
 
 		internal bool IsSmooth() => IsStacked();
 
-		internal bool sfg() => IsStacked();
-
 		/// <summary>
 		/// 3-D bubbles.
 		/// </summary>
 		internal bool IsPercent() => state != null && state.IsSpawned();
-
-		internal bool sfk() => IsPercent();
 
 		/// <summary>
 		/// Shadow.
@@ -388,13 +354,13 @@ namespace ae {
 		/// <summary>
 		/// True unless the area of the series is turned off.
 		/// </summary>
-		internal bool IsFilled() => PeekArea() == null || PeekArea().kjx() != bzr.FillMode2.None;
+		internal bool IsFilled() => PeekArea() == null || PeekArea().GetFillMode() != bzr.FillMode2.None;
 
 		internal void SetFilled(bool value) {
 			if (!value)
-				seh().kjy(bzr.FillMode2.None);
-			else if (PeekArea() != null && PeekArea().kjx() == bzr.FillMode2.None)
-				seh().kjy(bzr.FillMode2.Automatic);
+				GetArea().SetFillMode(bzr.FillMode2.None);
+			else if (PeekArea() != null && PeekArea().GetFillMode() == bzr.FillMode2.None)
+				GetArea().SetFillMode(bzr.FillMode2.Automatic);
 		}
 
 		/// <summary>
@@ -441,22 +407,18 @@ namespace ae {
 		/// <summary>
 		/// True when the fill colour comes from the canvas series (the automatic colour).
 		/// </summary>
-		internal bool sfy() => sei() == null || sei().kjx() == bzr.FillMode2.Automatic;
+		internal bool sfy() => PeekArea() == null || PeekArea().GetFillMode() == bzr.FillMode2.Automatic;
 
 		// ---- data labels, points, trendlines, error bars ----
 
 		/// <summary>
 		/// The data labels of the series, created on first use.
 		/// </summary>
-		internal bmj.ConditionalRule sfs() {
+		internal bmj.ConditionalRule GetDataLabels() {
 			if (dataLabels == null)
 				dataLabels = new bmj.ConditionalRule(this, GetChart());
 			return dataLabels;
 		}
-
-		internal bmj.ConditionalRule GetDataLabels() => sfs();
-
-		internal bmj.ConditionalRule sft() => dataLabels;
 
 		internal bmj.ConditionalRule GetRule() => dataLabels;
 
@@ -467,19 +429,15 @@ namespace ae {
 		/// <summary>
 		/// The points that have a format or a label of their own, created on first use.
 		/// </summary>
-		internal App.Collections3.IndexedEntryList see() {
+		internal App.Collections3.IndexedEntryList GetPoints() {
 			if (points == null)
 				points = new App.Collections3.IndexedEntryList(this);
 			return points;
 		}
 
-		internal App.Collections3.IndexedEntryList GetPoints() => see();
+		internal App.Collections3.IndexedEntryList GetPointFormats() => GetPoints();
 
-		internal App.Collections3.IndexedEntryList GetPointFormats() => see();
-
-		internal App.Collections3.IndexedEntryList GetConnectors() => see();
-
-		internal App.Collections3.IndexedEntryList sef() => points;
+		internal App.Collections3.IndexedEntryList GetConnectors() => GetPoints();
 
 		internal App.Collections3.IndexedEntryList PeekConnectors() => points;
 
@@ -488,51 +446,39 @@ namespace ae {
 		/// <summary>
 		/// The trendlines, created on first use.
 		/// </summary>
-		internal SeriesCollections.SeriesCollection sfe() {
+		internal SeriesCollections.SeriesCollection GetSeries() {
 			if (trendlines == null)
 				trendlines = new SeriesCollections.SeriesCollection(this);
 			return trendlines;
 		}
 
-		internal SeriesCollections.SeriesCollection GetSeries() => sfe();
-
 		internal SeriesCollections.SeriesCollection GetTrendlines() => trendlines;
-
-		internal SeriesCollections.SeriesCollection sff() => trendlines;
 
 		internal SeriesCollections.SeriesCollection PeekSeries() => trendlines;
 
 		/// <summary>
 		/// The X error bars, created on first use.
 		/// </summary>
-		internal ChartDataSources.ChartDataSource sgq() {
+		internal ChartDataSources.ChartDataSource GetSecondarySource() {
 			if (xErrorBar == null)
 				xErrorBar = new ChartDataSources.ChartDataSource(this);
 			return xErrorBar;
 		}
 
-		internal ChartDataSources.ChartDataSource GetXErrorBar() => sgq();
-
-		internal ChartDataSources.ChartDataSource GetSecondarySource() => sgq();
-
-		internal ChartDataSources.ChartDataSource sgr() => xErrorBar;
+		internal ChartDataSources.ChartDataSource GetXErrorBar() => GetSecondarySource();
 
 		internal ChartDataSources.ChartDataSource PeekXErrorBar() => xErrorBar;
 
 		/// <summary>
 		/// The Y error bars, created on first use.
 		/// </summary>
-		internal ChartDataSources.ChartDataSource sgs() {
+		internal ChartDataSources.ChartDataSource GetPrimarySource() {
 			if (yErrorBar == null)
 				yErrorBar = new ChartDataSources.ChartDataSource(this);
 			return yErrorBar;
 		}
 
-		internal ChartDataSources.ChartDataSource GetYErrorBar() => sgs();
-
-		internal ChartDataSources.ChartDataSource GetPrimarySource() => sgs();
-
-		internal ChartDataSources.ChartDataSource sgt() => yErrorBar;
+		internal ChartDataSources.ChartDataSource GetYErrorBar() => GetPrimarySource();
 
 		internal ChartDataSources.ChartDataSource PeekYErrorBar() => yErrorBar;
 
@@ -574,8 +520,6 @@ namespace ae {
 
 		internal bool HasLeaderLines() => method_28().Smooth;
 
-		internal bool sii() => HasLeaderLines();
-
 		internal pi.AreaFormatSource GetLeaderLines() => method_28().Glow;
 
 		internal bool HasUpDownBars() => method_28().HasGradient;
@@ -611,15 +555,15 @@ namespace ae {
 				this.state.CopyFrom(source.state);
 			}
 			if (source.dataLabels != null)
-				sfs().CopyFrom(source.dataLabels);
+				GetDataLabels().CopyFrom(source.dataLabels);
 			if (source.points != null)
-				see().CopyFrom(source.points);
+				GetPoints().CopyFrom(source.points);
 			if (source.trendlines != null)
-				sfe().CopyPagesFrom(source.trendlines);
+				GetSeries().CopyPagesFrom(source.trendlines);
 			if (source.xErrorBar != null)
-				sgq().CopyFrom(source.xErrorBar);
+				GetSecondarySource().CopyFrom(source.xErrorBar);
 			if (source.yErrorBar != null)
-				sgs().CopyFrom(source.yErrorBar);
+				GetPrimarySource().CopyFrom(source.yErrorBar);
 			if (source.shapeFormat != null)
 				sio().CopyFrom(source.shapeFormat);
 		}

@@ -40,14 +40,14 @@ namespace af
                 if (lookupValue is ErrorValue)
                     return lookupValue;
                 if (lookupValue is DateTime)
-                    lookupValue = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, workbook.GetSettings().qqa());
+                    lookupValue = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, workbook.GetSettings().Is1904DateSystem());
             }
             // The match type defaults to 1 and is reduced to its sign after truncation: 2.7
             // becomes 1, and -0.5 becomes 0, which is an exact match.
             int matchType = 1;
             if (node.GetChildren().Count == 3)
             {
-                object typeValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), workbook.GetSettings().qqa());
+                object typeValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), workbook.GetSettings().Is1904DateSystem());
                 // A match type that is not a number returns whatever the conversion produced.
                 if (!(typeValue is double))
                     return typeValue;
@@ -149,7 +149,7 @@ namespace af
                     result = MatchNumber((double)lookupValue, values, start, end, line, byRows, matchType);
                     break;
                 case TypeCode.DateTime:
-                    result = MatchNumber(SpreadsheetUtils.DateToDouble((DateTime)lookupValue, workbook.GetSettings().qqa()), values, start, end, line, byRows, matchType);
+                    result = MatchNumber(SpreadsheetUtils.DateToDouble((DateTime)lookupValue, workbook.GetSettings().Is1904DateSystem()), values, start, end, line, byRows, matchType);
                     break;
                 default:
                     // Any other scalar, such as a boolean, is matched by its text.
@@ -179,7 +179,7 @@ namespace af
                                     result = MatchNumber((double)item, values, start, end, line, byRows, matchType);
                                     break;
                                 case TypeCode.DateTime:
-                                    result = MatchNumber(SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().qqa()), values, start, end, line, byRows, matchType);
+                                    result = MatchNumber(SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().Is1904DateSystem()), values, start, end, line, byRows, matchType);
                                     break;
                                 case TypeCode.String:
                                     result = MatchString((string)item, values, start, end, line, byRows, matchType);
@@ -307,7 +307,7 @@ namespace af
                         if (item != null)
                         {
                             text = item.ToString();
-                            if (i.TextComparer.aecj(lookupText, text, true) == 0)
+                            if (i.TextComparer.CompareLike(lookupText, text, true) == 0)
                                 return (double)index;
                         }
                     }
@@ -382,7 +382,7 @@ namespace af
                 if (item == null)
                     continue;
                 if (item is DateTime)
-                    item = SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().qqa());
+                    item = SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().Is1904DateSystem());
                 if (!(item is double))
                     continue;
                 double number = (double)item;
@@ -398,7 +398,7 @@ namespace af
                     {
                         item = ReadValue(values, index, line, byRows);
                         if (item is DateTime)
-                            item = SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().qqa());
+                            item = SpreadsheetUtils.DateToDouble((DateTime)item, workbook.GetSettings().Is1904DateSystem());
                         if (item != null && item is double)
                         {
                             if (!(Math.Abs(lookupNumber - (double)item) < double.Epsilon))

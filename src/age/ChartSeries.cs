@@ -129,11 +129,6 @@ namespace age
 			keyPoint = new acj.DataPoint(area, 0);
 		}
 
-		internal l.ChartArea yvw()
-		{
-			return area;
-		}
-
 		internal l.ChartArea GetChartArea()
 		{
 			return area;
@@ -220,14 +215,6 @@ namespace age
 		internal bool yvz(params Stacking.ChartType[] types)
 		{
 			return yvy(types);
-		}
-
-		/// <summary>
-		/// Position of the series in its collection.
-		/// </summary>
-		internal int ywb()
-		{
-			return index;
 		}
 
 		internal int GetIndex()

@@ -38,25 +38,14 @@ namespace agg
 			get { return this.opd; }
 		}
 
-		internal Designer.ProjectDocument opw(int index)
+		internal Designer.ProjectDocument GetItem(int index)
 		{
 			return (Designer.ProjectDocument)this.InnerList[index];
 		}
 
 		internal Designer.ProjectDocument GetAt(int index)
 		{
-			return opw(index);
-		}
-
-		internal Designer.ProjectDocument GetItem(int index)
-		{
-			return opw(index);
-		}
-
-		/// <summary>Adds a table read from a file.</summary>
-		internal void oqa(Designer.ProjectDocument document)
-		{
-			this.InnerList.Add(document);
+			return GetItem(index);
 		}
 
 		internal void Register(Designer.ProjectDocument document)
@@ -74,7 +63,7 @@ namespace agg
 		{
 			ArrayList areas = new ArrayList();
 			for (int i = 0; i < this.Count; i++)
-				areas.Add(opw(i).Bounds());
+				areas.Add(GetItem(i).Bounds());
 			return areas;
 		}
 
@@ -86,7 +75,7 @@ namespace agg
 		{
 			for (int i = this.Count - 1; i >= 0; i--)
 			{
-				if (opw(i).ShiftColumns(row, count))
+				if (GetItem(i).ShiftColumns(row, count))
 					this.InnerList.RemoveAt(i);
 			}
 		}
@@ -99,7 +88,7 @@ namespace agg
 		{
 			for (int i = this.Count - 1; i >= 0; i--)
 			{
-				if (opw(i).MoveRange(range, count, shift))
+				if (GetItem(i).MoveRange(range, count, shift))
 					this.InnerList.RemoveAt(i);
 			}
 		}
@@ -111,7 +100,7 @@ namespace agg
 			for (int i = 0; i < source.Count; i++)
 			{
 				Designer.ProjectDocument copy = new Designer.ProjectDocument(this);
-				copy.CopyFrom(source.opw(i));
+				copy.CopyFrom(source.GetItem(i));
 				this.InnerList.Add(copy);
 			}
 		}
@@ -123,18 +112,13 @@ namespace agg
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
-				Geometry3.Extent bounds = opw(i).Bounds();
+				Geometry3.Extent bounds = GetItem(i).Bounds();
 				if (row >= bounds.RowStart && row <= bounds.RowEnd && column >= bounds.ColumnStart && column <= bounds.ColumnEnd)
 				{
-					return opw(i);
+					return GetItem(i);
 				}
 			}
 			return null;
-		}
-
-		internal object opi(int row, int column, string dataField, object[] arguments)
-		{
-			return this.Invoke(row, column, dataField, arguments);
 		}
 
 		/// <summary>
@@ -148,10 +132,10 @@ namespace agg
 			Designer.ProjectDocument document = null;
 			for (int i = 0; i < this.Count; i++)
 			{
-				Geometry3.Extent bounds = opw(i).Bounds();
+				Geometry3.Extent bounds = GetItem(i).Bounds();
 				if (row >= bounds.RowStart && row <= bounds.RowEnd && column >= bounds.ColumnStart && column <= bounds.ColumnEnd)
 				{
-					document = opw(i);
+					document = GetItem(i);
 					break;
 				}
 			}

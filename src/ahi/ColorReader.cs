@@ -243,7 +243,7 @@ namespace ahi
 					double value = position == null ? 0d : Converters2.EnumTextMapper.ParseDouble(position) / 1000d;
 					clr.PropertyBag bag = new clr.PropertyBag();
 					Fills.ColorChoice color = ReadColor(reader, bag);
-					object alpha = bag.aecn(ckt.ExtensionKey.Alpha);
+					object alpha = bag.GetValue(ckt.ExtensionKey.Alpha);
 					// The stop keeps its opacity in percent: 40000 reads back as 40.
 					int percent = alpha == null ? 100 : (int)alpha / 1000;
 					gradient.GetPoints().AddValue(value, new cgx.BoundsData(this.workbook, color), percent);
@@ -342,7 +342,7 @@ namespace ahi
 				else if (reader.LocalName == _GRADIENTFILLELEMENT)
 				{
 					fill.SetFillKind(cox.FillKind.Gradient);
-					this.ReadGradient(reader, fill.sas());
+					this.ReadGradient(reader, fill.GetGradientFill());
 				}
 				else
 				{
@@ -368,7 +368,7 @@ namespace ahi
 		{
 			clr.PropertyBag bag = new clr.PropertyBag();
 			Fills.ColorChoice color = ReadColor(reader, bag);
-			object value = bag.aecn(ckt.ExtensionKey.Alpha);
+			object value = bag.GetValue(ckt.ExtensionKey.Alpha);
 			alpha = value == null ? 100000 : (int)value;
 			return color;
 		}

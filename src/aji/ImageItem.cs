@@ -15,30 +15,19 @@ namespace aji {
 		/// <summary>
 		/// The picture data, or null when the store entry holds none.
 		/// </summary>
-		internal byte[] agjr() {
+		internal byte[] GetData() {
 			return file.Header != null ? file.Header.Payload : null;
 		}
 
-		internal ImageFormat agjt() {
-			return file.FileFormat;
-		}
-
-		/// <summary>
-		/// agjr and agjt under the names the web page image export reads them by.
-		/// </summary>
-		internal byte[] GetData() {
-			return agjr();
-		}
-
 		internal ImageFormat GetFormat() {
-			return agjt();
+			return file.FileFormat;
 		}
 
 		/// <summary>
 		/// True for an EMF or WMF picture, which the web export writes out as it is stored.
 		/// </summary>
 		internal bool IsMetafile {
-			get { return ImageFormat.Emf.Equals(agjt()) || ImageFormat.Wmf.Equals(agjt()); }
+			get { return ImageFormat.Emf.Equals(GetFormat()) || ImageFormat.Wmf.Equals(GetFormat()); }
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace all
 			{
 				// Inner radius is h/2 * (1 - v/10800). The default for h = 100 is 38.54, which
 				// gives an inner ellipse 77.08 high, with its width scaled by w/h.
-				num5 = num4 / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 10800f);
+				num5 = num4 / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 10800f);
 			}
 			else
 			{

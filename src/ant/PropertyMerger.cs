@@ -1050,7 +1050,7 @@ namespace ant
 					if (isCondMet != null)
 					{
 						isCondMet = App.Formulas3.FormulaHelpers.ToBooleanValue(isCondMet, amiAnimatedTemplate.Book().GetWorkbook().
-							GetSettings().qqa());
+							GetSettings().Is1904DateSystem());
 						if ((isCondMet != null) && (isCondMet is bool))
 							hitCurrentKey = (bool)isCondMet;
 					}
@@ -1104,7 +1104,7 @@ namespace ant
 				
 				testVarDepQua = frameLink.EvaluateFormula(firstVarDependentQty, monitorCondition);
 				
-				if (EvaluateComparison(op, testVarDepQua, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().qqa()))
+				if (EvaluateComparison(op, testVarDepQua, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().Is1904DateSystem()))
 					return condBranch.Tokens;
 			}
 			else
@@ -1118,7 +1118,7 @@ namespace ant
 					BuildFormula(monitorCondition, condBranch.GetValueBytes(), -1);
 				testLimConst = frameLink.EvaluateFormula(firstLimConstant, monitorCondition);
 				
-				if (EvaluateBetween(op, testVarDepQua, testLimConst, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().qqa()))
+				if (EvaluateBetween(op, testVarDepQua, testLimConst, monitorCondition, amiAnimatedTemplate.Book().GetWorkbook().GetSettings().Is1904DateSystem()))
 					return condBranch.Tokens;
 			}
 			return null;

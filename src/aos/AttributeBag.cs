@@ -23,8 +23,6 @@ namespace aos {
 			items[kind] = value;
 		}
 
-		internal object aedj(cph.AttributeKind kind) => items[kind];
-
 		/// <summary>
 		/// The raw markup kept with the object, or null.
 		/// </summary>

@@ -135,13 +135,13 @@ namespace aox
 		{
 			if (!IsLabelShown() || frame.Font == null || area.imethod_0() == null || GetText().Length == 0)
 				return Size.Empty;
-			return ced.TextMeasurer.abfm(area.imethod_0(), GetText(), rotation, frame.Font, maxSize, horizontalAlignment, verticalAlignment);
+			return ced.TextMeasurer.MeasureRotated(area.imethod_0(), GetText(), rotation, frame.Font, maxSize, horizontalAlignment, verticalAlignment);
 		}
 
 		/// <summary>
 		/// Draws the label in the rectangle the layout gave it.
 		/// </summary>
-		internal void abby()
+		internal void Draw()
 		{
 			Graphics2.RenderContext context = area.imethod_0();
 			if (!IsLabelShown() || context == null)
@@ -152,11 +152,6 @@ namespace aox
 			frame.method_1().aatu(rect);
 			frame.method_2().Draw(rect);
 			ChartModel2.ChartArea.DrawText(context, GetText(), frame.Font, frame.FontColor, rect, rotation, horizontalAlignment, verticalAlignment);
-		}
-
-		internal void Draw()
-		{
-			abby();
 		}
 
 		public void Dispose()

@@ -90,11 +90,6 @@ namespace ape
             this.width = value;
         }
 
-        internal float jwl()
-        {
-            return this.width;
-        }
-
         internal float Width()
         {
             return this.width;

@@ -89,10 +89,6 @@ namespace apt
 
 		#region date system
 
-		internal bool qqa()
-		{
-			return this.date1904;
-		}
 
 		internal bool Is1904DateSystem()
 		{
@@ -182,10 +178,6 @@ namespace apt
 
 		#region encoding
 
-		internal System.Text.Encoding qrv()
-		{
-			return this.encoding;
-		}
 
 		internal System.Text.Encoding GetEncoding()
 		{
@@ -223,13 +215,6 @@ namespace apt
 
 		#region protection
 
-		/// <summary>
-		/// The password that opens or protects the file, or null.
-		/// </summary>
-		internal string qrx()
-		{
-			return this.password;
-		}
 
 		internal string Password()
 		{
@@ -284,11 +269,6 @@ namespace apt
 			this.calcMode = value;
 		}
 
-		internal void qqu(de.AuthMode value)
-		{
-			this.calcMode = value;
-		}
-
 		/// <summary>
 		/// Every formula is calculated when the file is opened.
 		/// </summary>
@@ -320,11 +300,6 @@ namespace apt
 			return this.iterationEnabled;
 		}
 
-		internal bool qqn()
-		{
-			return this.iterationEnabled;
-		}
-
 		internal void qqi(bool value)
 		{
 			this.iterationEnabled = value;
@@ -346,11 +321,6 @@ namespace apt
 		}
 
 		internal int GetMaxIterations()
-		{
-			return this.maxIterations;
-		}
-
-		internal int qqp()
 		{
 			return this.maxIterations;
 		}
@@ -511,14 +481,6 @@ namespace apt
 			this.priorityWeightEnabled = value;
 		}
 
-		/// <summary>
-		/// How objects are shown: 0 all, 1 placeholders, 2 none.
-		/// </summary>
-		internal byu.ModuleKind qql()
-		{
-			return this.objectDisplay;
-		}
-
 		internal byu.ModuleKind GetObjectDisplay()
 		{
 			return this.objectDisplay;
@@ -626,14 +588,6 @@ namespace apt
 			return this.windowHeight;
 		}
 
-		/// <summary>
-		/// The share of the window width the sheet tabs take, in thousandths.
-		/// </summary>
-		internal int qrb()
-		{
-			return this.tabRatio;
-		}
-
 		internal int GetTabRatio()
 		{
 			return this.tabRatio;
@@ -664,11 +618,6 @@ namespace apt
 			this.windowIconic = b;
 		}
 
-		internal bool qrh()
-		{
-			return this.showHorizontalScrollBar;
-		}
-
 		internal bool ShowHorizontalScrollBar()
 		{
 			return this.showHorizontalScrollBar;
@@ -679,11 +628,6 @@ namespace apt
 			return this.showHorizontalScrollBar;
 		}
 
-		internal void qri(bool value)
-		{
-			this.showHorizontalScrollBar = value;
-		}
-
 		internal void SetShowHorizontalScrollBar(bool value)
 		{
 			this.showHorizontalScrollBar = value;
@@ -692,11 +636,6 @@ namespace apt
 		internal void SetHorizontalScrollBarVisible(bool value)
 		{
 			this.showHorizontalScrollBar = value;
-		}
-
-		internal bool qrj()
-		{
-			return this.showVerticalScrollBar;
 		}
 
 		internal bool ShowVerticalScrollBar()
@@ -722,11 +661,6 @@ namespace apt
 		internal void SetVerticalScrollBarVisible(bool value)
 		{
 			this.showVerticalScrollBar = value;
-		}
-
-		internal bool qrd()
-		{
-			return this.showSheetTabs;
 		}
 
 		internal bool ShowSheetTabs()

@@ -30,7 +30,5 @@ namespace aqh {
 					stream.Close();
 			}
 		}
-
-		internal static byte[] aehv(Stream stream, bool close) => ReadAllBytes(stream, close);
 	}
 }

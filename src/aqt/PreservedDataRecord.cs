@@ -19,11 +19,6 @@ namespace aqt
 			Payload = data;
 			SetPayloadLength((short)(data == null ? 0 : data.Length));
 		}
-
-		internal void vqg(byte[] data)
-		{
-			SetData(data);
-		}
 	}
 
 	/// <summary>

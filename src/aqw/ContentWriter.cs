@@ -34,16 +34,8 @@ namespace aqw {
 			WriteRaw(" 0 obj\r\n");
 		}
 
-		public void aeim(NodeBase node) {
-			BeginObject(node);
-		}
-
 		public void EndObject() {
 			WriteRaw("\r\nendobj\r\n");
-		}
-
-		public void aein() {
-			EndObject();
 		}
 
 		/// <summary>

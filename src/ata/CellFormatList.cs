@@ -37,14 +37,9 @@ namespace ata
 			return this.styles.Add(style);
 		}
 
-		internal Formatting3.CellStyle uch(int index)
-		{
-			return (Formatting3.CellStyle)this.styles[index];
-		}
-
 		internal Formatting3.CellStyle GetStyle(int index)
 		{
-			return this.uch(index);
+			return (Formatting3.CellStyle)this.styles[index];
 		}
 	}
 }

@@ -22,14 +22,6 @@ namespace ato
 		/// </summary>
 		internal const int zco = 45;
 
-		/// <summary>
-		/// Decimal logarithm, for values on a logarithmic axis.
-		/// </summary>
-		internal static double zcw(double value)
-		{
-			return Math.Log10(value);
-		}
-
 		internal static double ToLogValue(double value)
 		{
 			return Math.Log10(value);
@@ -210,14 +202,9 @@ namespace ato
 		/// <summary>
 		/// True for a rectangle without area.
 		/// </summary>
-		internal static bool zdi(Rectangle rect)
-		{
-			return rect.Width <= 0 || rect.Height <= 0;
-		}
-
 		internal static bool IsEmptyRectangle(Rectangle rect)
 		{
-			return zdi(rect);
+			return rect.Width <= 0 || rect.Height <= 0;
 		}
 
 		/// <summary>
@@ -480,7 +467,7 @@ namespace ato
 			if (errorBar == null)
 				return;
 			ArrayList positions = errorBar.TakePositions();
-			if (errorBar.DisplayType == bcj.DisplayMode.None || !errorBar.GetLine().ytv())
+			if (errorBar.DisplayType == bcj.DisplayMode.None || !errorBar.GetLine().IsVisible())
 				return;
 			bool horizontal = errorBar.IsXBar() != IsHorizontalType(type);
 			bool drawMinus = errorBar.DisplayType == bcj.DisplayMode.Both || errorBar.DisplayType == bcj.DisplayMode.Minus;

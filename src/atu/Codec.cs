@@ -53,7 +53,7 @@ namespace atu
 		/// Vertical alignment code of a format: 0 top, 1 center, 2 bottom, 3 justify, 4
 		/// distributed. Other values write 0.
 		/// </summary>
-		internal static int mfu(LineStyle alignment)
+		internal static int EncodeTextAlignment(LineStyle alignment)
 		{
 			switch (alignment)
 			{
@@ -74,7 +74,7 @@ namespace atu
 		/// Horizontal alignment code of a format: 0 general, 1 left, 2 center, 3 right, 4 fill,
 		/// 5 justify, 6 center across selection, 7 distributed. Other values write 0.
 		/// </summary>
-		internal static int mfw(LineStyle alignment)
+		internal static int EncodeHorizontalAlignment(LineStyle alignment)
 		{
 			switch (alignment)
 			{
@@ -101,7 +101,7 @@ namespace atu
 		/// Border line style code, 0 none to 13 slanted dash-dot, the same numbers as the style's
 		/// values. Other values write 0.
 		/// </summary>
-		internal static int mfy(BorderLineStyle style)
+		internal static int EncodeLineStyle(BorderLineStyle style)
 		{
 			int code = (int)style;
 			if (code >= 0 && code <= 13)
@@ -115,7 +115,7 @@ namespace atu
 		/// Icon set of a conditional format, 0 three arrows to 19 five boxes. Other codes read as
 		/// three arrows, which writes back as 0.
 		/// </summary>
-		internal static BdjKind mgb(int code)
+		internal static BdjKind ToScope(int code)
 		{
 			if (code >= 0 && code <= 19)
 			{
@@ -124,7 +124,7 @@ namespace atu
 			return BdjKind.ThreeArrows;
 		}
 
-		internal static int mgc(BdjKind kind)
+		internal static int EncodeScopeTarget(BdjKind kind)
 		{
 			int code = (int)kind;
 			if (code >= 0 && code <= 19)
@@ -138,7 +138,7 @@ namespace atu
 		/// Calendar of a filter's value list: 1 to 12, in the order LookupIdWriter.MapLookupId
 		/// numbers the names. 0 and unknown codes give null.
 		/// </summary>
-		internal static string mgd(int code)
+		internal static string ToLabel(int code)
 		{
 			switch (code)
 			{
@@ -175,7 +175,7 @@ namespace atu
 		/// Dynamic filter type: 0 none, 1 above and 2 below average, then 8 tomorrow to 39
 		/// December (codes 3 to 7 are unused). Unknown codes give None.
 		/// </summary>
-		internal static Alignment mge(int code)
+		internal static Alignment ToDateOperator(int code)
 		{
 			if (code == 1 || code == 2)
 			{
@@ -188,7 +188,7 @@ namespace atu
 			return Alignment.None;
 		}
 
-		internal static int mgf(Alignment kind)
+		internal static int EncodeFilterKind(Alignment kind)
 		{
 			int value = (int)kind;
 			if (value == 1 || value == 2)
@@ -206,7 +206,7 @@ namespace atu
 		/// Operator of a custom filter criterion: 1 less, 2 equal, 3 less or equal, 4 greater,
 		/// 5 not equal, 6 greater or equal. Other codes give None.
 		/// </summary>
-		internal static CriterionOperator mgg(byte code)
+		internal static CriterionOperator ToComparison(byte code)
 		{
 			switch (code)
 			{
@@ -251,7 +251,7 @@ namespace atu
 		/// <summary>
 		/// Date-time grouping of a date filter item: 0 year to 5 second. Other codes give Year.
 		/// </summary>
-		internal static AreaKind mgi(int code)
+		internal static AreaKind ToDatePrecision(int code)
 		{
 			if (code >= 0 && code <= 5)
 			{
@@ -582,15 +582,5 @@ namespace atu
 		}
 
 		// The same maps under the names other record classes call them by.
-		internal static int EncodeHorizontalAlignment(LineStyle alignment) { return mfw(alignment); }
-		internal static int EncodeTextAlignment(LineStyle alignment) { return mfu(alignment); }
-		internal static int EncodeLineStyle(BorderLineStyle style) { return mfy(style); }
-		internal static int EncodeScopeTarget(BdjKind kind) { return mgc(kind); }
-		internal static int EncodeFilterKind(Alignment kind) { return mgf(kind); }
-		internal static BdjKind ToScope(int code) { return mgb(code); }
-		internal static Alignment ToDateOperator(int code) { return mge(code); }
-		internal static CriterionOperator ToComparison(byte code) { return mgg(code); }
-		internal static string ToLabel(int code) { return mgd(code); }
-		internal static AreaKind ToDatePrecision(int code) { return mgi(code); }
 	}
 }

@@ -73,7 +73,7 @@ namespace auc
 						// A defined name of the book.
 						offset = 0;
 						NameEntry entry = new NameEntry(this.target);
-						entry.tzv(RecordSerializer.ReadPrefixedString(body, ref offset));
+						entry.SetName(RecordSerializer.ReadPrefixedString(body, ref offset));
 						this.target.Items.Add(entry);
 						break;
 					case 363:

@@ -34,46 +34,6 @@ namespace ayc
 		}
 
 		/// <summary>
-		/// Left edge of the plot.
-		/// </summary>
-		internal float aaos()
-		{
-			return left;
-		}
-
-		/// <summary>
-		/// Bottom edge of the plot.
-		/// </summary>
-		internal float aaou()
-		{
-			return bottom;
-		}
-
-		/// <summary>
-		/// Width of the plot.
-		/// </summary>
-		internal float aaow()
-		{
-			return width;
-		}
-
-		/// <summary>
-		/// Depth of the plot (3-D charts).
-		/// </summary>
-		internal float aaoy()
-		{
-			return depth;
-		}
-
-		/// <summary>
-		/// Height of the plot.
-		/// </summary>
-		internal float aapa()
-		{
-			return height;
-		}
-
-		/// <summary>
 		/// Right edge of the plot.
 		/// </summary>
 		internal float method_2()
@@ -87,7 +47,7 @@ namespace ayc
 		/// between categories is GapWidth percent of a bar, and bars of one category overlap by the
 		/// first series' Overlap percent; the spacing that gives between bars is kept for aapd.
 		/// </summary>
-		internal float aapc(bool horizontal, int count, int bars)
+		internal float GetBarWidth(bool horizontal, int count, int bars)
 		{
 			if (count <= 0)
 				count = 1;
@@ -194,11 +154,6 @@ namespace ayc
 		internal float GetLength()
 		{
 			return width;
-		}
-
-		internal float GetBarWidth(bool horizontal, int count, int bars)
-		{
-			return aapc(horizontal, count, bars);
 		}
 
 		/// <summary>

@@ -26,14 +26,14 @@ namespace aye
 		/// </summary>
 		internal int GetIconIndex()
 		{
-			ti.fdj thresholds = this.icons.afgt();
+			ti.fdj thresholds = this.icons.GetEntries();
 			double value = this.cell.GetDoubleValue();
 			int index = 0;
 			// The first threshold is the lower bound of the lowest icon; each later one that the
 			// value reaches moves it one icon up.
 			for (int i = 1; i < thresholds.Count; i++)
 			{
-				double limit = (double)App.Charting6.RendererBase.ComputeValue(this.cell, thresholds.afhg(i), this.extent, this.engine);
+				double limit = (double)App.Charting6.RendererBase.ComputeValue(this.cell, thresholds.GetItem(i), this.extent, this.engine);
 				if (value >= limit)
 				{
 					index = i;
@@ -50,7 +50,7 @@ namespace aye
 		{
 			try
 			{
-				int count = this.icons.afgt().Count;
+				int count = this.icons.GetEntries().Count;
 				if (count < 2)
 				{
 					return null;

@@ -45,12 +45,6 @@ namespace ayg
             return this.key;
         }
 
-        /// <summary>The property value.</summary>
-        internal int iio()
-        {
-            return this.value;
-        }
-
         internal int GetValue()
         {
             return this.value;

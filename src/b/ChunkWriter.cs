@@ -161,7 +161,7 @@ namespace b
 			byte[] shape = this.BuildShape(item);
 			byte[] payload;
 			int offset = headerSize;
-			if (item.kve())
+			if (item.IsGroup())
 			{
 				groupStack.Add(item);
 				payload = new byte[headerSize + 8 + shape.Length];
@@ -230,7 +230,7 @@ namespace b
 			{
 				return 90;
 			}
-			if (item.kve())
+			if (item.IsGroup())
 			{
 				return 8 + this.GroupLength((Grouping.ShapeGroup)item);
 			}
@@ -250,7 +250,7 @@ namespace b
 		private int AddShapes(bwf.DrawingObject item, ArrayList parts)
 		{
 			byte[] shape = this.BuildShape(item);
-			if (!item.kve())
+			if (!item.IsGroup())
 			{
 				parts.Add(shape);
 				return shape.Length;
@@ -280,7 +280,7 @@ namespace b
 		{
 			Graphics.Records.GraphicsObject graphics = item.method_27();
 			byte[] buffer = new byte[8 + graphics.ComputeSize() + 64];
-			Margins.Margins2 bounds = item.kve() ? ((Grouping.ShapeGroup)item).GetAttributes() : new Margins.Margins2();
+			Margins.Margins2 bounds = item.IsGroup() ? ((Grouping.ShapeGroup)item).GetAttributes() : new Margins.Margins2();
 			int offset = graphics.WriteRecord(buffer, 0, bounds);
 			Layout6.PanelState anchor = graphics.GetExtents();
 			if (item.IsInGroup())

@@ -23,7 +23,7 @@ namespace bam
 			this.path = path;
 		}
 
-		internal void akrp(XmlDocument document)
+		internal void Apply(XmlDocument document)
 		{
 			cjq.ExtraData extra = this.registry.Host.kdy;
 			if (extra == null || document == null || document.DocumentElement == null)
@@ -50,11 +50,6 @@ namespace bam
 					}
 				}
 			}
-		}
-
-		internal void Apply(XmlDocument document)
-		{
-			this.akrp(document);
 		}
 
 		/// <summary>

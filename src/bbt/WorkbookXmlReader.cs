@@ -245,7 +245,7 @@ namespace bbt
                     if (reader.NamespaceURI != "")
                         continue;
                     if (reader.LocalName == FeatureFlags.atbh(559570))
-                        item.tzv(reader.Value);
+                        item.SetName(reader.Value);
                     else if (reader.LocalName == FeatureFlags.atbh(559582))
                         item.method_16(EnumTextMapper.IsFlagToken(reader.Value));
                     else if (reader.LocalName == FeatureFlags.atbh(559592))
@@ -462,14 +462,14 @@ namespace bbt
                 else if (reader.LocalName == FeatureFlags.atbh(559896))
                 {
                     NameEntry entry = new NameEntry(link);
-                    entry.tzv(reader.GetAttribute(FeatureFlags.atbh(559922)));
+                    entry.SetName(reader.GetAttribute(FeatureFlags.atbh(559922)));
                     string formula = reader.GetAttribute(FeatureFlags.atbh(559934));
                     string sheetId = reader.GetAttribute(FeatureFlags.atbh(559954));
                     reader.Skip();
                     // The stored sheet id is shifted up by one. For example, 0 becomes 1. Without
                     // the attribute the entry keeps its default.
                     if (sheetId != null)
-                        entry.tzt(EnumTextMapper.ParseInt(sheetId) + 1);
+                        entry.SetSheetIndex(EnumTextMapper.ParseInt(sheetId) + 1);
                     // An empty formula is treated like a missing one and is not parsed.
                     if (formula != null && formula != "")
                         entry.tzx(m_registry.Host.Worksheets(), formula);

@@ -141,7 +141,7 @@ namespace bdw
 		/// <summary>
 		/// A custom length as a number: numbers and numeric text convert, anything else is 0.
 		/// </summary>
-		internal double zkq(object value)
+		internal double GetNumericValue(object value)
 		{
 			if (value == null)
 				return 0.0;
@@ -163,29 +163,16 @@ namespace bdw
 
 		internal double ConvertValue(object value)
 		{
-			return zkq(value);
+			return GetNumericValue(value);
 		}
 
 		/// <summary>
 		/// Places one bar: from origin, minusLength pixels toward the lower values and plusLength
 		/// toward the higher ones.
 		/// </summary>
-		internal void zkp(PointF origin, float minusLength, float plusLength)
-		{
-			positions.Add(new object[] { origin, minusLength, plusLength });
-		}
-
 		internal void SetPosition(PointF origin, float minusLength, float plusLength)
 		{
-			zkp(origin, minusLength, plusLength);
-		}
-
-		/// <summary>
-		/// zkq.
-		/// </summary>
-		internal double GetNumericValue(object value)
-		{
-			return zkq(value);
+			positions.Add(new object[] { origin, minusLength, plusLength });
 		}
 
 		/// <summary>
@@ -193,7 +180,7 @@ namespace bdw
 		/// </summary>
 		internal void Draw(PointF origin, float minusLength, float plusLength)
 		{
-			zkp(origin, minusLength, plusLength);
+			SetPosition(origin, minusLength, plusLength);
 		}
 
 		/// <summary>

@@ -87,10 +87,7 @@ namespace bei {
 		}
 
 		// The readers and writers reach the list under these names as well.
-		internal Bounds.BoundLimit wga(int index) => this[index];
 		internal Bounds.BoundLimit BreakAt(int index) => this[index];
-		internal void wgc(int firstColumn, int lastColumn, int row) => Add(firstColumn, lastColumn, row);
-		internal void wgf(int value, int firstColumn) => Add(value, firstColumn);
 		internal void AddBreak(int value, int firstColumn) => Add(value, firstColumn);
 		internal void AddRangeBreak(int firstColumn, int lastColumn, int row) => Add(firstColumn, lastColumn, row);
 

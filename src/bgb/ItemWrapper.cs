@@ -87,7 +87,7 @@ namespace bgb
 				{
 					foreach (Imaging3.ImageRegistry registry in this.Context.Registries)
 					{
-						if (registry.Owner == series.rdt())
+						if (registry.Owner == series.GetChart())
 						{
 							return registry.algo;
 						}
@@ -104,11 +104,11 @@ namespace bgb
 		{
 			get
 			{
-				if (this.Shape.kus() == null)
+				if (this.Shape.GetHyperlink() == null)
 				{
 					return null;
 				}
-				return (string)this.Context.FieldTextMap[this.Shape.kus()];
+				return (string)this.Context.FieldTextMap[this.Shape.GetHyperlink()];
 			}
 		}
 	}

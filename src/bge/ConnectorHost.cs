@@ -51,55 +51,45 @@ namespace bge {
 		/// </summary>
 		internal bool IsDeleted() => state == null;
 
-		internal bool svw() => state == null;
-
 		/// <summary>
 		/// The line format.
 		/// </summary>
-		internal pi.AreaFormatSource svx() => GetState().GetAppearance();
+		internal pi.AreaFormatSource GetAreaFormat() => GetState().GetAppearance();
 
-		internal pi.AreaFormatSource GetLine() => svx();
-
-		internal pi.AreaFormatSource GetAreaFormat() => svx();
+		internal pi.AreaFormatSource GetLine() => GetAreaFormat();
 
 		internal pi.AreaFormatSource PeekLine() => state == null ? null : state.PeekAppearance();
 
 		/// <summary>
 		/// The area format.
 		/// </summary>
-		internal chw.AxisLabelStyle svz() => GetState().GetModel();
+		internal chw.AxisLabelStyle GetLabelStyle() => GetState().GetModel();
 
-		internal chw.AxisLabelStyle GetArea() => svz();
-
-		internal chw.AxisLabelStyle GetLabelStyle() => svz();
+		internal chw.AxisLabelStyle GetArea() => GetLabelStyle();
 
 		internal chw.AxisLabelStyle PeekArea() => state == null ? null : state.PeekModel();
 
 		/// <summary>
 		/// The marker format.
 		/// </summary>
-		internal ui.CellFormat swb() => GetState().GetInventory();
-
-		internal ui.CellFormat GetCellFormat() => swb();
+		internal ui.CellFormat GetCellFormat() => GetState().GetInventory();
 
 		internal ui.CellFormat PeekMarker() => state == null ? null : state.PeekInventory();
 
 		/// <summary>
 		/// True when the marker is filled (its fill is not turned off).
 		/// </summary>
-		internal bool svu() => swb().GetFillMode() != bzr.FillMode2.None;
+		internal bool svu() => GetCellFormat().GetFillMode() != bzr.FillMode2.None;
 
 		/// <summary>
 		/// The pie format (explosion), or null when the point has none.
 		/// </summary>
-		internal App.Views.ColumnCursor swc() => state == null ? null : state.PeekMovement();
-
-		internal App.Views.ColumnCursor GetCursor() => swc();
+		internal App.Views.ColumnCursor GetCursor() => state == null ? null : state.PeekMovement();
 
 		/// <summary>
 		/// The explosion of a pie slice in percent of the radius (0 when the point has none).
 		/// </summary>
-		internal int svs() => swc() == null ? 0 : swc().GetDepth();
+		internal int svs() => GetCursor() == null ? 0 : GetCursor().GetDepth();
 
 		internal double GetExplosion() => svs();
 
@@ -110,20 +100,20 @@ namespace bge {
 			GetState().GetMovement().SetDepth(value);
 		}
 
-		internal bool IsExplosionDefault() => swc() == null;
+		internal bool IsExplosionDefault() => GetCursor() == null;
 
 		internal bool GetShadowed() => state != null && state.IsMounted();
 
 		/// <summary>
 		/// True unless the area of the point is turned off.
 		/// </summary>
-		internal bool IsFilled() => PeekArea() == null || PeekArea().kjx() != bzr.FillMode2.None;
+		internal bool IsFilled() => PeekArea() == null || PeekArea().GetFillMode() != bzr.FillMode2.None;
 
 		internal void SetFilled(bool value) {
 			if (!value)
-				svz().kjy(bzr.FillMode2.None);
-			else if (PeekArea() != null && PeekArea().kjx() == bzr.FillMode2.None)
-				svz().kjy(bzr.FillMode2.Automatic);
+				GetLabelStyle().SetFillMode(bzr.FillMode2.None);
+			else if (PeekArea() != null && PeekArea().GetFillMode() == bzr.FillMode2.None)
+				GetLabelStyle().SetFillMode(bzr.FillMode2.Automatic);
 		}
 
 		/// <summary>
@@ -137,11 +127,6 @@ namespace bge {
 
 		// ---- data label ----
 
-		/// <summary>
-		/// The data label of the point, or null.
-		/// </summary>
-		internal bmj.ConditionalRule swr() => label;
-
 		internal bmj.ConditionalRule GetRule() => label;
 
 		internal bmj.ConditionalRule GetLabel() => label;
@@ -151,13 +136,11 @@ namespace bge {
 		/// <summary>
 		/// The data label of the point, created on first use.
 		/// </summary>
-		internal bmj.ConditionalRule swq() {
+		internal bmj.ConditionalRule GetOrCreateLabel() {
 			if (label == null)
 				label = new bmj.ConditionalRule(this, series.GetChart());
 			return label;
 		}
-
-		internal bmj.ConditionalRule GetOrCreateLabel() => swq();
 
 		/// <summary>
 		/// Copies the format, the data label and the shape format of source.
@@ -168,7 +151,7 @@ namespace bge {
 				state.CopyFrom(source.state);
 			}
 			if (source.label != null)
-				swq().CopyFrom(source.label);
+				GetOrCreateLabel().CopyFrom(source.label);
 			if (source.shapeFormat != null)
 				swx().CopyFrom(source.shapeFormat);
 		}

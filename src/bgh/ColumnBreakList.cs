@@ -20,11 +20,6 @@ namespace bgh
 			return (ajp.EntityListData)this.InnerList[index];
 		}
 
-		internal ajp.EntityListData wdg(int index)
-		{
-			return GetAt(index);
-		}
-
 		/// <summary>Adds a range called name over the given Geometry3.Extent ranges and returns its index.</summary>
 		internal int wdj(string name, ArrayList ranges)
 		{

@@ -36,11 +36,6 @@ namespace bgk
 			return this.pictures;
 		}
 
-		internal ada.KeyIndex uah()
-		{
-			return this.pictures;
-		}
-
 		internal ada.KeyIndex GetList()
 		{
 			return this.pictures;
@@ -107,11 +102,6 @@ namespace bgk
 			}
 			this.pictures.Add(new Imaging5.ImageFile(data, 96));
 			return this.pictures.Count;
-		}
-
-		internal int ual(Stream stream)
-		{
-			return this.Add(stream);
 		}
 	}
 }

@@ -175,11 +175,6 @@ namespace bgq
 			displayUnit = new cob.ChartTextItem(area, this);
 		}
 
-		internal l.ChartArea yoi()
-		{
-			return chartArea;
-		}
-
 		internal adv.LabelAlignment method_0()
 		{
 			return format;
@@ -749,7 +744,7 @@ namespace bgq
 		/// <summary>
 		/// The value cut to the axis limits; the maximum is checked first.
 		/// </summary>
-		internal double yoj(double value)
+		internal double TransformValue(double value)
 		{
 			if (value > maxValue)
 				value = maxValue;
@@ -835,14 +830,6 @@ namespace bgq
 			{
 				return ynv;
 			}
-		}
-
-		/// <summary>
-		/// yoj.
-		/// </summary>
-		internal double TransformValue(double value)
-		{
-			return yoj(value);
 		}
 
 		public bool IsMajorUnitAuto()

@@ -63,8 +63,6 @@ namespace bgt {
 			this.chart = chart;
 		}
 
-		internal bpr.ChartModel2 ryt() => chart;
-
 		internal bpr.ChartModel2 GetChart() => chart;
 
 		// ---- position and size ----
@@ -89,73 +87,55 @@ namespace bgt {
 			set { height = value; }
 		}
 
-		internal int rzl() => x;
-
-		internal void rzk(int value) {
+		internal void SetXValue(int value) {
 			x = value;
 		}
 
-		internal int rzn() => y;
-
-		internal void rzm(int value) {
+		internal void SetYValue(int value) {
 			y = value;
 		}
 
-		internal int rzo() => height;
-
-		internal void rzp(int value) {
+		internal void SetHeightValue(int value) {
 			height = value;
 		}
 
-		internal int rzr() => width;
-
-		internal void rzq(int value) {
+		internal void SetWidthValue(int value) {
 			width = value;
 		}
 
 		internal int GetXValue() => x;
 
-		internal void SetXValue(int value) => rzk(value);
-
 		internal int GetYValue() => y;
-
-		internal void SetYValue(int value) => rzm(value);
 
 		internal int GetHeightValue() => height;
 
-		internal void SetHeightValue(int value) => rzp(value);
-
 		internal int GetWidthValue() => width;
-
-		internal void SetWidthValue(int value) => rzq(value);
 
 		internal int GetLeft() => x;
 
-		internal void SetLeft(int value) => rzk(value);
+		internal void SetLeft(int value) => SetXValue(value);
 
 		internal int GetTop() => y;
 
-		internal void SetTop(int value) => rzm(value);
+		internal void SetTop(int value) => SetYValue(value);
 
 		internal int GetWidth() => width;
 
-		internal void SetWidth(int value) => rzq(value);
+		internal void SetWidth(int value) => SetWidthValue(value);
 
 		internal int GetHeight() => height;
 
-		internal void SetHeight(int value) => rzp(value);
+		internal void SetHeight(int value) => SetHeightValue(value);
 
 		/// <summary>
 		/// Sets position and size at once (x, y, width, height).
 		/// </summary>
-		internal void rzs(int left, int top, int newWidth, int newHeight) {
+		internal void SetBounds(int left, int top, int newWidth, int newHeight) {
 			x = left;
 			y = top;
 			width = newWidth;
 			height = newHeight;
 		}
-
-		internal void SetBounds(int left, int top, int newWidth, int newHeight) => rzs(left, top, newWidth, newHeight);
 
 		// ---- anchoring and automatic layout ----
 
@@ -204,13 +184,9 @@ namespace bgt {
 
 		internal bool IsAutoLayout() => ryl;
 
-		internal bool rzg() => ryl;
-
-		internal void rzh(bool value) {
+		internal void SetAutoSize(bool value) {
 			ryl = value;
 		}
-
-		internal void SetAutoSize(bool value) => rzh(value);
 
 		/// <summary>
 		/// True while the chart places the part (the automatic position flag of its frame).
@@ -219,18 +195,14 @@ namespace bgt {
 
 		internal bool method_17() => autoPosition;
 
-		internal void rzw(bool value) {
+		internal void SetAutoPosition(bool value) {
 			autoPosition = value;
 		}
-
-		internal void SetAutoPosition(bool value) => rzw(value);
 
 		/// <summary>
 		/// True when the position and size given are those of the inner area (without axis labels).
 		/// </summary>
 		internal bool IsInnerMode() => innerMode;
-
-		internal bool ryr() => innerMode;
 
 		internal void rys(bool value) {
 			innerMode = value;
@@ -285,32 +257,28 @@ namespace bgt {
 		/// <summary>
 		/// The border line, created on first use.
 		/// </summary>
-		internal pi.AreaFormatSource ryv() {
+		internal pi.AreaFormatSource GetLine() {
 			if (line == null)
 				line = new pi.AreaFormatSource(chart, this);
 			return line;
 		}
 
-		internal pi.AreaFormatSource GetLine() => ryv();
+		internal pi.AreaFormatSource GetBorder() => GetLine();
 
-		internal pi.AreaFormatSource GetBorder() => ryv();
-
-		internal pi.AreaFormatSource GetAreaFormat() => ryv();
+		internal pi.AreaFormatSource GetAreaFormat() => GetLine();
 
 		internal pi.AreaFormatSource PeekLine() => line;
 
 		/// <summary>
 		/// The area, created on first use.
 		/// </summary>
-		internal chw.AxisLabelStyle ryx() {
+		internal chw.AxisLabelStyle GetArea() {
 			if (area == null)
 				area = new chw.AxisLabelStyle(chart, this);
 			return area;
 		}
 
-		internal chw.AxisLabelStyle GetArea() => ryx();
-
-		internal chw.AxisLabelStyle GetLabelStyle() => ryx();
+		internal chw.AxisLabelStyle GetLabelStyle() => GetArea();
 
 		internal chw.AxisLabelStyle PeekArea() => area;
 
@@ -326,24 +294,22 @@ namespace bgt {
 		/// <summary>
 		/// True unless the area is turned off.
 		/// </summary>
-		internal bool IsFilled() => area == null || area.kjx() != bzr.FillMode2.None;
+		internal bool IsFilled() => area == null || area.GetFillMode() != bzr.FillMode2.None;
 
 		internal void SetFilled(bool value) {
 			if (!value)
-				ryx().kjy(bzr.FillMode2.None);
-			else if (area != null && area.kjx() == bzr.FillMode2.None)
-				area.kjy(bzr.FillMode2.Automatic);
+				GetArea().SetFillMode(bzr.FillMode2.None);
+			else if (area != null && area.GetFillMode() == bzr.FillMode2.None)
+				area.SetFillMode(bzr.FillMode2.Automatic);
 		}
 
 		internal bool IsShadowed() => shadow;
 
 		internal bool HasShadow() => shadow;
 
-		internal void rzu(bool value) {
+		internal void SetShadow(bool value) {
 			shadow = value;
 		}
-
-		internal void SetShadow(bool value) => rzu(value);
 
 		/// <summary>
 		/// True while the frame has the automatic formats; a change of its line or area clears it.
@@ -358,15 +324,11 @@ namespace bgt {
 			autoFormat = false;
 		}
 
-		internal bom.AxisPositionKind rzb() => backgroundMode;
-
 		internal bom.AxisPositionKind GetBackgroundMode() => backgroundMode;
 
 		internal void SetBackgroundMode(bom.AxisPositionKind value) {
 			backgroundMode = value;
 		}
-
-		internal void rzc(bom.AxisPositionKind value) => SetBackgroundMode(value);
 
 		// ---- font ----
 
@@ -440,7 +402,7 @@ namespace bgt {
 		/// <summary>
 		/// Copies the position, the layout flags, the frame and the font settings of source.
 		/// </summary>
-		internal void rzx(FontInfo2 source) {
+		internal void CopyBaseFrom(FontInfo2 source) {
 			x = source.x;
 			y = source.y;
 			width = source.width;
@@ -466,7 +428,7 @@ namespace bgt {
 			}
 			if (source.area != null) {
 				area = new chw.AxisLabelStyle(chart, this);
-				area.kkf(source.area);
+				area.CopyFrom(source.area);
 			}
 			if (source.shapeFormat != null)
 				rzy().CopyFrom(source.shapeFormat);
@@ -476,7 +438,5 @@ namespace bgt {
 			}
 			autoFormat = source.autoFormat;
 		}
-
-		internal void CopyBaseFrom(FontInfo2 source) => rzx(source);
 	}
 }

@@ -31,7 +31,7 @@ namespace bgx
 		/// <summary>
 		/// Adds the pictures of the workbook's drawing group.
 		/// </summary>
-		internal void agjx(Runtime2.Workbook2 workbook)
+		internal void Collect(Runtime2.Workbook2 workbook)
 		{
 			AddStore(workbook.method_84());
 		}
@@ -44,22 +44,9 @@ namespace bgx
 			AddStore(workbook.method_87());
 		}
 
-		internal aji.ImageItem agjz(int index)
-		{
-			return (aji.ImageItem)items[index];
-		}
-
-		/// <summary>
-		/// The names the image exporter uses: Collect = agjx, GetItem = agjz.
-		/// </summary>
-		internal void Collect(Runtime2.Workbook2 workbook)
-		{
-			agjx(workbook);
-		}
-
 		internal aji.ImageItem GetItem(int index)
 		{
-			return agjz(index);
+			return (aji.ImageItem)items[index];
 		}
 
 		private void AddStore(bgk.BlockOwner owner)
@@ -71,7 +58,7 @@ namespace bgx
 			ada.KeyIndex store = owner.method_0();
 			for (int i = 0; i < store.Count; i++)
 			{
-				items.Add(agjv(store.uap(i)));
+				items.Add(agjv(store.GetAt(i)));
 			}
 		}
 	}

@@ -65,11 +65,6 @@ namespace bhf
             this.color = value;
         }
 
-        internal Color igs()
-        {
-            return this.color;
-        }
-
         internal Color GetColor()
         {
             return this.color;
@@ -85,11 +80,6 @@ namespace bhf
         internal void SetWidth(float value)
         {
             this.width = value;
-        }
-
-        internal float igx()
-        {
-            return this.width;
         }
 
         internal float GetWidth()

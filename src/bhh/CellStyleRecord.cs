@@ -18,7 +18,7 @@ namespace bhh {
 			Payload = new byte[(int)GetPayloadLength()];
 			Array.Copy(BitConverter.GetBytes(column), 0, Payload, 0, 2);
 			Array.Copy(BitConverter.GetBytes(columnWidth), 0, Payload, 2, 2);
-			double val = pattern.qvo();
+			double val = pattern.Width();
 			if (val > 255.0) {
 				val = 255.0;
 			}
@@ -33,7 +33,7 @@ namespace bhh {
 			// Bit 2 is always set. Bit 1 is added when qvr is true, and bit 4 when method_16 is
 			// true.
 			byte b = 2;
-			if (pattern.qvr()) {
+			if (pattern.IsHidden()) {
 				b = (byte)(b | 1u);
 			}
 			if (pattern.method_16()) {

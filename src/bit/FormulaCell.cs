@@ -63,8 +63,8 @@ namespace bit {
 				    val = val.Substring(1);
                 
                 id.NameEntry entry = new id.NameEntry(this.target);
-			    entry.tzv(str);
-                entry.tzt(retVal + 1);
+			    entry.SetName(str);
+                entry.SetSheetIndex(retVal + 1);
 			    entry.tzx(this.owner.Session(), val);
 			    
 			    if (this.target.Items == null)
@@ -77,7 +77,7 @@ namespace bit {
 			    for (b = 0; b < this.target.Items.Count; b++)
 			    {
 				    id.NameEntry existing = (id.NameEntry)this.target.Items[b];
-				    if (existing.tzs() == retVal + 1 && string.Compare(existing.tzu(), str, true) == 0)
+				    if (existing.tzs() == retVal + 1 && string.Compare(existing.GetName(), str, true) == 0)
 					    break;
 			    }
 			    
@@ -111,7 +111,7 @@ namespace bit {
             int index = -1;
             for (int i = 0; i < shapes.Count; i++)
             {
-                if (shapes.tzc(i) == this.target)
+                if (shapes.GetLink(i) == this.target)
                 {
                     index = i;
                     break;

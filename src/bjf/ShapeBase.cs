@@ -355,14 +355,14 @@ namespace bjf
             this.GraphicsCanvas.Reset();
             RectangleF r = this.ShapeData.GetBounds();
             if (!this.ShapeData.GetOutlineStyle().method_0())
-                r.Inflate(-(this.ShapeData.GetOutlineStyle().igx() / 2f), -(this.ShapeData.GetOutlineStyle().igx() / 2f));
+                r.Inflate(-(this.ShapeData.GetOutlineStyle().GetWidth() / 2f), -(this.ShapeData.GetOutlineStyle().GetWidth() / 2f));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(this.ShapeData.GetFont());
             if (this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.Left || this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
             else if (this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.Right || this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
-            r.X += this.ShapeData.GetTooltip().ihx();
-            r.Y += this.ShapeData.GetTooltip().ihz();
+            r.X += this.ShapeData.GetTooltip().GetX();
+            r.Y += this.ShapeData.GetTooltip().GetY();
             if (r.Height < this.ShapeData.GetFont().Height)
             {
                 float grow = (this.ShapeData.GetFont().Height - r.Height) / 2f;

@@ -99,12 +99,8 @@ namespace bls {
 			font = value;
 		}
 
-		public Color pos() {
-			return foreColor;
-		}
-
 		public Color GetForeColor() {
-			return pos();
+			return foreColor;
 		}
 
 		public void pot(Color value) {

@@ -9,8 +9,6 @@ namespace bme {
 		internal EntryList2() {
 		}
 
-		internal Links2.LinkTarget tzc(int index) => (Links2.LinkTarget)InnerList[index];
-
 		internal Links2.LinkTarget GetLink(int index) => (Links2.LinkTarget)InnerList[index];
 
 		internal Links2.LinkTarget GetAt(int index) => (Links2.LinkTarget)InnerList[index];
@@ -79,7 +77,7 @@ namespace bme {
 			EntryList2 links = workbook.method_39();
 			int linkIndex = -1;
 			for (int i = 0; i < links.Count; i++) {
-				Links2.LinkTarget candidate = links.tzc(i);
+				Links2.LinkTarget candidate = links.GetLink(i);
 				if (candidate.Kind != bvo.NameScope.Dde)
 					continue;
 				string source;
@@ -96,10 +94,10 @@ namespace bme {
 				linkIndex = links.Count;
 				links.tze(link);
 			}
-			Links2.LinkTarget target = links.tzc(linkIndex);
+			Links2.LinkTarget target = links.GetLink(linkIndex);
 			int nameIndex = target.FindOrAddItem(workbook, item);
 			id.NameEntry entry = (id.NameEntry)target.Items[nameIndex - 1];
-			if (entry.tzu() == null || entry.tzu() == "")
+			if (entry.GetName() == null || entry.GetName() == "")
 				entry.SetName(item);
 			int refIndex = workbook.method_32().FindOrCreateSpan(linkIndex, 65534, 65534, true);
 			return new int[] { refIndex, nameIndex };

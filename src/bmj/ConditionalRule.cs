@@ -105,8 +105,6 @@ namespace bmj {
 
 		internal void spd(beh.dol content, bool value) => SetContent((beh.LabelContent)(int)content, value);
 
-		internal bool spb() => showValue;
-
 		internal bool ShowValue() => showValue;
 
 		internal bool GetShowValue() => showValue;
@@ -114,8 +112,6 @@ namespace bmj {
 		internal void SetShowValue(bool value) {
 			showValue = value;
 		}
-
-		internal bool sph() => showPercent;
 
 		internal bool ShowPercentage() => showPercent;
 
@@ -125,8 +121,6 @@ namespace bmj {
 			showPercent = value;
 		}
 
-		internal bool spn() => showCategoryName;
-
 		internal bool ShowCategoryName() => showCategoryName;
 
 		internal bool GetShowCategoryName() => showCategoryName;
@@ -135,23 +129,17 @@ namespace bmj {
 			showCategoryName = value;
 		}
 
-		internal bool spl() => showBubbleSize;
-
 		internal bool ShowBubbleSize() => showBubbleSize;
 
 		internal void SetShowBubbleSize(bool value) {
 			showBubbleSize = value;
 		}
 
-		internal bool spt() => showSeriesName;
-
 		internal bool ShowSeriesName() => showSeriesName;
 
 		internal void SetShowSeriesName(bool value) {
 			showSeriesName = value;
 		}
-
-		internal bool spx() => showLegendKey;
 
 		internal bool ShowLegendKey() => showLegendKey;
 
@@ -172,14 +160,10 @@ namespace bmj {
 
 		internal bas.DisplayKind GetSeparator() => separator;
 
-		internal bas.DisplayKind sqp() => separator;
-
 		internal void SetSeparator(bas.DisplayKind value) {
 			separator = value;
 			separatorSet = true;
 		}
-
-		internal void sqo(bas.DisplayKind value) => SetSeparator(value);
 
 		/// <summary>
 		/// True when a separator was given.
@@ -187,8 +171,6 @@ namespace bmj {
 		internal bool method_58() => separatorSet;
 
 		internal bdb.DataKind GetPosition() => position;
-
-		internal bdb.DataKind squ() => position;
 
 		internal void SetPosition(bdb.DataKind value) {
 			position = value;
@@ -208,8 +190,6 @@ namespace bmj {
 		internal int saa() => defaultX;
 
 		internal int sab() => defaultY;
-
-		internal void sqv(bdb.DataKind value) => SetPosition(value);
 
 		internal bool usesDefaultPosition => sny;
 
@@ -257,10 +237,6 @@ namespace bmj {
 
 		internal bool IsNumberFormatLinked() => linkedToSource;
 
-		internal bool sqi() => linkedToSource;
-
-		internal bool sql() => linkedToSource;
-
 		internal void SetLinkedToSource(bool value) {
 			linkedToSource = value;
 			numberFormatSet = true;
@@ -274,10 +250,6 @@ namespace bmj {
 
 		internal string GetNumberFormat() => formatCode;
 
-		internal string sqa() => formatCode;
-
-		internal string sqc() => formatCode;
-
 		internal void SetFormatCode(string value) {
 			formatCode = value;
 			numberFormatSet = true;
@@ -290,8 +262,6 @@ namespace bmj {
 		internal int GetFormatIndex() => formatIndex;
 
 		internal int GetNumberFormatIndex() => formatIndex;
-
-		internal int sqg() => formatIndex;
 
 		internal ushort sqe() => (ushort)formatIndex;
 
@@ -323,8 +293,6 @@ namespace bmj {
 
 		internal App.Formatting2.CellFormat GetFontFormat() => PeekFont();
 
-		internal App.Formatting2.CellFormat sot() => PeekFont();
-
 		internal bool HasFontBlock() => PeekFont() != null;
 
 		internal bool IsAutoFont() => fontIndex == -1 && PeekFont() == null;
@@ -354,8 +322,6 @@ namespace bmj {
 
 		internal bool IsDeleted() => IsHidden();
 
-		internal bool sob() => IsHidden();
-
 		internal void SetDeleted(bool value) => SetHidden(value);
 
 		internal bool snz() => IsAutoText();
@@ -371,25 +337,17 @@ namespace bmj {
 
 		// ---- alignment and rotation ----
 
-		internal rv.LineStyle sod() => GetHorizontalAlignment();
-
 		internal new rv.LineStyle GetAlignment() => GetHorizontalAlignment();
 
 		internal void SetAlignment(rv.LineStyle value) => SetHorizontalAlignment(value);
-
-		internal rv.LineStyle sof() => GetVerticalAlignment();
 
 		internal new rv.LineStyle GetAnchor() => GetVerticalAlignment();
 
 		internal void SetAnchor(rv.LineStyle value) => SetVerticalAlignment(value);
 
-		internal int soj() => GetRotationAngle();
-
 		internal new int GetRotation() => GetRotationAngle();
 
 		internal void SetRotation(int value) => SetRotationAngle(value);
-
-		internal jf.AlignmentKind sor() => GetAlignmentKind();
 
 		internal jf.AlignmentKind GetReadingOrder() => GetAlignmentKind();
 
@@ -452,7 +410,5 @@ namespace bmj {
 			defaultPositionKnown = source.defaultPositionKnown;
 			payload = source.payload;
 		}
-
-		internal void sqq(ConditionalRule source) => CopyFrom(source);
 	}
 }

@@ -37,32 +37,16 @@ namespace bnk {
 			WriteLine(rightToLeft ? "<html dir=\"rtl\">" : "<html>");
 		}
 
-		internal void nlh(bool writeDocType, bool rightToLeft) {
-			WriteHtmlStart(writeDocType, rightToLeft);
-		}
-
 		internal void WriteHtmlEnd() {
 			WriteLine("</html>");
-		}
-
-		internal void nli() {
-			WriteHtmlEnd();
 		}
 
 		internal void BeginHead() {
 			WriteLine("<head>");
 		}
 
-		internal void nlj() {
-			BeginHead();
-		}
-
 		internal void EndHead() {
 			WriteLine("</head>");
-		}
-
-		internal void nlk() {
-			EndHead();
 		}
 
 		/// <summary>
@@ -73,20 +57,12 @@ namespace bnk {
 			WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=" + charset + "\"" + (asXml ? " />" : ">"));
 		}
 
-		internal void nlp(bool asXml) {
-			WriteMetaTags(asXml);
-		}
-
 		internal void nlm(string text) {
 			WriteLine(text);
 		}
 
 		internal void WriteNewLine() {
 			WriteLine();
-		}
-
-		internal void nln() {
-			WriteNewLine();
 		}
 
 		internal void WriteEmptyLine() {

@@ -59,15 +59,11 @@ namespace boh {
 
 		internal ImageFormat GetImageFormat() => imageFormat;
 
-		internal ImageFormat yxr() => imageFormat;
-
 		internal ImageFormat GetRenderFormat() => imageFormat;
 
 		internal void SetImageFormat(ImageFormat format) {
 			imageFormat = format;
 		}
-
-		internal void yxs(ImageFormat format) => SetImageFormat(format);
 
 		internal void yyc(ImageFormat format) => SetImageFormat(format);
 
@@ -88,11 +84,7 @@ namespace boh {
 
 		internal float GetHorizontalDpi() => horizontalDpi;
 
-		internal float yxh() => horizontalDpi;
-
 		internal float GetVerticalDpi() => verticalDpi;
-
-		internal float yxj() => verticalDpi;
 
 		internal void SetResolution(float horizontal, float vertical) {
 			horizontalDpi = horizontal;
@@ -109,8 +101,6 @@ namespace boh {
 		internal void SetQuality(int value) {
 			quality = value;
 		}
-
-		internal cko.CompressionMode yxl() => compression;
 
 		internal cko.CompressionMode GetCompression() => compression;
 

@@ -63,7 +63,7 @@ namespace bov
 			bpa.PacketBase record = new bpa.PacketBase(153);
 			record.lhs = new byte[8 + 4 + (author == null ? 0 : author.Length * 2)];
 			int flags = 0;
-			if (this.workbook.GetSettings().qqa())
+			if (this.workbook.GetSettings().Is1904DateSystem())
 			{
 				flags |= 1;
 			}
@@ -130,7 +130,7 @@ namespace bov
 			Array.Copy(BitConverter.GetBytes(settings.method_14()), 0, view.lhs, 4, 4);
 			Array.Copy(BitConverter.GetBytes(settings.method_16()), 0, view.lhs, 8, 4);
 			Array.Copy(BitConverter.GetBytes(settings.method_18()), 0, view.lhs, 12, 4);
-			Array.Copy(BitConverter.GetBytes(settings.qrb()), 0, view.lhs, 16, 4);
+			Array.Copy(BitConverter.GetBytes(settings.GetTabRatio()), 0, view.lhs, 16, 4);
 			Array.Copy(BitConverter.GetBytes(this.book.FirstVisibleIndex()), 0, view.lhs, 20, 4);
 			Array.Copy(BitConverter.GetBytes(this.book.GetActiveSheetIndex()), 0, view.lhs, 24, 4);
 			int flags = 0;
@@ -142,15 +142,15 @@ namespace bov
 			{
 				flags |= 4;
 			}
-			if (settings.qrh())
+			if (settings.ShowHorizontalScrollBar())
 			{
 				flags |= 8;
 			}
-			if (settings.qrj())
+			if (settings.ShowVerticalScrollBar())
 			{
 				flags |= 16;
 			}
-			if (settings.qrd())
+			if (settings.ShowSheetTabs())
 			{
 				flags |= 32;
 			}
@@ -189,7 +189,7 @@ namespace bov
 			new bpa.PacketBase(353).WriteTo(this.stream);
 			for (int i = 0; i < targets.Count; i++)
 			{
-				Links2.LinkTarget target = targets.tzc(i);
+				Links2.LinkTarget target = targets.GetLink(i);
 				if (target.Kind == bvo.NameScope.Workbook || target.Kind == bvo.NameScope.Internal)
 				{
 					new bpa.PacketBase(357).WriteTo(this.stream);

@@ -25,7 +25,7 @@ namespace bow {
 
 		internal static readonly int DefaultEncoderKind = DefaultKind;
 
-		internal static Graphics2.RenderContext ywe(int kind, int width, int height, ImageFormat format, ExportOptions options, Stream stream, ChartRenderJobBase job) {
+		internal static Graphics2.RenderContext Create(int kind, int width, int height, ImageFormat format, ExportOptions options, Stream stream, ChartRenderJobBase job) {
 			Graphics2.RenderContext context;
 			if (kind == ywd) {
 				context = new ImageRendering.ImageRenderer(width, height, format, options, stream, job);
@@ -43,12 +43,8 @@ namespace bow {
 			return context;
 		}
 
-		internal static Graphics2.RenderContext Create(int kind, int width, int height, ImageFormat format, ExportOptions options, Stream stream, ChartRenderJobBase job) {
-			return ywe(kind, width, height, format, options, stream, job);
-		}
-
 		internal static Graphics2.RenderContext CreateContext(int kind, int width, int height, ImageFormat format, ExportOptions options, Stream stream, ChartRenderJobBase job) {
-			return ywe(kind, width, height, format, options, stream, job);
+			return Create(kind, width, height, format, options, stream, job);
 		}
 	}
 }

@@ -80,11 +80,6 @@ namespace bpa
 			}
 		}
 
-		internal void lhu(Stream stream)
-		{
-			this.WriteTo(stream);
-		}
-
 		/// <summary>
 		/// Writes an 8-byte colour at offset: byte 0 holds the colour kind (0 automatic, 1 palette
 		/// index, 2 RGB, 3 theme), as Decoding.EventReader.ReadNoteValue reads it back, byte 1 the
@@ -131,11 +126,6 @@ namespace bpa
 			data[offset + 5] = (byte)(rgb >> 8);
 			data[offset + 6] = (byte)rgb;
 			data[offset + 7] = 255;
-		}
-
-		internal void lhy(byte[] data, int offset, Fills.ColorChoice color, int autoIndex, Metadata7.Workbook2 workbook)
-		{
-			this.WriteColor(data, offset, color, autoIndex, workbook);
 		}
 
 		/// <summary>

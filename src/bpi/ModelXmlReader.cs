@@ -61,7 +61,7 @@ namespace bpi
                 reader.Skip();
                 return;
             }
-            ProgressTracker.qub();
+            ProgressTracker.Step();
             // position counts every sheet element with attributes, including types that are not
             // registered. Registered entries therefore keep their document position.
             int position = 0;

@@ -12,7 +12,7 @@ namespace bpr
 
 		internal ChartMetrics(ChartModel2 chart)
 		{
-			br.ChartSeries frame = chart.rfy();
+			br.ChartSeries frame = chart.GetChartObject();
 			if (frame != null)
 			{
 				this.width = (float)frame.kwo();

@@ -535,9 +535,9 @@ namespace bpr
 					{
 						// Entries are matched by Description, case-insensitively. The first match
 						// wins, and no match leaves the title untouched.
-						if(string.Compare(refersToSheet.validation.opw(i).Description() , refersTo , true) == 0)
+						if(string.Compare(refersToSheet.validation.GetItem(i).Description() , refersTo , true) == 0)
 						{
-							chartObject = refersToSheet.validation.opw(i);
+							chartObject = refersToSheet.validation.GetItem(i);
 							break;
 						}
 					}
@@ -621,8 +621,8 @@ namespace bpr
 				this.chartFlags |= 4;
 			if( App.Windows.WindowCollection.IsInRange44To49(this.chartType))
 			{
-				this.yAxis.ryv().rxd(false);
-				this.yAxis.ryx().kjy(bzr.FillMode2.None);
+				this.yAxis.GetLine().SetVisible(false);
+				this.yAxis.GetArea().SetFillMode(bzr.FillMode2.None);
 			}
 			else if( App.Windows.WindowCollection.IsSpecialKind(this.chartType) &&
 				!App.Windows.WindowCollection.IsInRange69To72(this.chartType))
@@ -771,7 +771,7 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171160));
 							for( int i = 0; i < 3; i++)
 							{
-								this.seriesCells.Get(i).atgb.rxd( false);
+								this.seriesCells.Get(i).atgb.SetVisible( false);
 								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
 							}
 							seriesCells.Get(2).atgd = fr.BorderStyle2.None;
@@ -784,7 +784,7 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171370));
 							for( int i = 0; i < 4; i++)
 							{
-								this.seriesCells.Get(i).atgb.rxd( false);
+								this.seriesCells.Get(i).atgb.SetVisible( false);
 								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
 							}
 							break;
@@ -795,7 +795,7 @@ namespace bpr
 							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
 							for( int k = 1; k < 4; k++)
 							{
-								this.seriesCells.Get(k).atgb.rxd( false);
+								this.seriesCells.Get(k).atgb.SetVisible( false);
 								this.seriesCells.Get(k).method_29( this.chartGroups.GetAt(1));
 							}
 							seriesCells.Get(3).atgd = fr.BorderStyle2.None;
@@ -809,7 +809,7 @@ namespace bpr
 							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
 							for( int j = 1; j < 5; j++)
 							{
-								this.seriesCells.Get(j).atgb.rxd(false);
+								this.seriesCells.Get(j).atgb.SetVisible(false);
 								this.seriesCells.Get(j).method_29( this.chartGroups.GetAt(1));
 							}
 							break;
@@ -818,7 +818,7 @@ namespace bpr
 							foreach( ae.Cell series in seriesCells)
 							{
 								series.method_29( this.chartGroups.GetAt(0));
-								series.sft();
+								series.GetRule();
 								series.seg();
 							}
 							break;
@@ -871,8 +871,8 @@ namespace bpr
 				if(this.xLabels == null)
 				{
 					xLabels = new aq.AxisTitle(this);
-					xLabels.ryv().rxd( false);
-					xLabels.ryx().kjy( bzr.FillMode2.None);
+					xLabels.GetLine().SetVisible( false);
+					xLabels.GetArea().SetFillMode( bzr.FillMode2.None);
 				}
 				return xLabels;
 			}
@@ -897,7 +897,7 @@ namespace bpr
 				// A new object is built from the current yAxis bounds on every call, so changes to
 				// it are not kept.
 				bgt.FontInfo2 retVal = new bgt.FontInfo2(this);
-				retVal.rzs(this.yAxis.GetBoundsX(), this.yAxis.GetBoundsY(), this.yAxis.GetBoundsWidth(), this.yAxis.GetBoundsHeight());
+				retVal.SetBounds(this.yAxis.GetBoundsX(), this.yAxis.GetBoundsY(), this.yAxis.GetBoundsWidth(), this.yAxis.GetBoundsHeight());
 				return retVal;
 			}
 		}
@@ -1252,7 +1252,7 @@ namespace bpr
 				this.ZAxisTitle.CopyFrom(sourceChart.zAxisTitle , oCloner);
 			else
 				this.zAxisTitle = null;
-			this.legend.rxj( sourceChart.legend);
+			this.legend.CopyFrom( sourceChart.legend);
 
 			this.showDataTable = sourceChart.showDataTable;
 			this.showLegend = sourceChart.showLegend;
@@ -1278,7 +1278,7 @@ namespace bpr
 			{
 				if(this.xLabels == null)
 					xLabels = new aq.AxisTitle(this);
-				xLabels.rwc( sourceChart.xLabels , oCloner);
+				xLabels.CopyFrom( sourceChart.xLabels , oCloner);
 			}
 			else
 				this.xLabels = null;
@@ -1313,7 +1313,7 @@ namespace bpr
 				// Cleared first so the Items getter builds a fresh list bound to this chart before
 				// the source items are copied in.
 				this.items = null;
-				this.Items.vgc( sourceChart.Items, oCloner);
+				this.Items.CopyItemsFrom( sourceChart.Items, oCloner);
 			}
 			else
 				this.items = null;
@@ -1711,7 +1711,7 @@ namespace bpr
 		public void ConvertToInstanceOfExcelBmpApp(System.IO.Stream outputStream , boh.ExportOptions metaData)
 		{
 			// The image format comes from the options, not from the stream or a path extension.
-			ImageFormat format = metaData.yxr();
+			ImageFormat format = metaData.GetImageFormat();
 			using( ChartExport3.ChartImageExporter renderer = new ChartExport3.ChartImageExporter(metaData))
 			{
 				renderer.WriteStream(outputStream , format , this);
@@ -1967,18 +1967,18 @@ namespace bpr
 			for(int i = 0;i<this.seriesCells.Count; i++)
 			{
 				ae.Cell series = this.seriesCells.Get( i);
-				this.UpdateChartFormatInWorkbook(series.sft() , cpkList);
-				if(series.sef() != null)
+				this.UpdateChartFormatInWorkbook(series.GetRule() , cpkList);
+				if(series.PeekConnectors() != null)
 				{
-					App.Collections3.IndexedEntryList dct = series.see();
+					App.Collections3.IndexedEntryList dct = series.GetPoints();
 					for(int j = 0; j < dct.Count; j++)
-							this.UpdateChartFormatInWorkbook( dct.GetAt( j).swr(), cpkList);
+							this.UpdateChartFormatInWorkbook( dct.GetAt( j).GetRule(), cpkList);
 				}
-				if( series.sff() != null && series.sfe().Count != 0)
+				if( series.GetTrendlines() != null && series.GetSeries().Count != 0)
 				{
-					for( int jj = 0; jj < series.sfe().Count; jj++)
+					for( int jj = 0; jj < series.GetSeries().Count; jj++)
 					{
-						ChartModel.ChartSeries dpkFmt = series.sfe().tad(jj);
+						ChartModel.ChartSeries dpkFmt = series.GetSeries().tad(jj);
 						this.UpdateChartFormatInWorkbook(dpkFmt.PeekDataLabels(), cpkList);
 					}
 				}
@@ -2098,21 +2098,21 @@ namespace bpr
 				foreach( ae.Cell series in this.seriesCells)
 				{
 					bmj.ConditionalRule xyValues = null;
-					if(series.sef() != null)
+					if(series.PeekConnectors() != null)
 					{
-						ArrayList xValues = series.sef().Items;
+						ArrayList xValues = series.PeekConnectors().Items;
 						foreach( bge.ConnectorHost elem in xValues)
-							if(elem.swr() != null && elem.swr().method_65())
+							if(elem.GetRule() != null && elem.GetRule().method_65())
 							{
-								xyValues = elem.swr();
-								if(!xyValues.sqi() && xyValues.sqa() != null)
-									xyValues.sqh( this.workbook.lgg( xyValues.sqa()));
+								xyValues = elem.GetRule();
+								if(!xyValues.IsLinkedToSource() && xyValues.GetFormatCode() != null)
+									xyValues.sqh( this.workbook.lgg( xyValues.GetFormatCode()));
 							}
 					}
-					xyValues = series.sft();
-					if( xyValues != null && xyValues.method_65() && !xyValues.sqi()
-						&& xyValues.sqa() != null)
-						xyValues.sqh( this.workbook.lgg( xyValues.sqa()));
+					xyValues = series.GetRule();
+					if( xyValues != null && xyValues.method_65() && !xyValues.IsLinkedToSource()
+						&& xyValues.GetFormatCode() != null)
+						xyValues.sqh( this.workbook.lgg( xyValues.GetFormatCode()));
 				}
 			}
 		}
@@ -2120,14 +2120,14 @@ namespace bpr
 		public string ChartTitleObjectText
 		{
 			get{ return this.ChartArea.ktt();}
-			set{ this.ChartArea.ktu(value);}
+			set{ this.ChartArea.SetName(value);}
 		}
 		public yg.Direction LinkedData
 		{
-			get{return this.ChartArea.kvr();}
+			get{return this.ChartArea.GetEditMode();}
 			set
 			{
-				this.ChartArea.kvs(value);
+				this.ChartArea.SetPlacement(value);
 			}
 		}
 	
@@ -2177,7 +2177,7 @@ namespace bpr
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
 				ae.Cell series = this.seriesCells.Get(i);
-				object valueRecords = series.ser();
+				object valueRecords = series.GetNameData();
 				if( valueRecords != null && valueRecords is byte[])
 				{
 					byte[] recordWithFure = (byte[])valueRecords;
@@ -2190,31 +2190,31 @@ namespace bpr
 					series.method_17(((aal.LegacyRenderer)series.method_16()).ajkg());
 				if(series.method_20() != null)
 					series.method_21(((aal.LegacyRenderer)series.method_20()).ajkg());
-				if(series.sgr() != null)
+				if(series.PeekXErrorBar() != null)
 				{
-					ChartDataSources.ChartDataSource series1 = series.sgr();
+					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
 					if(series1.GetLabelRange() != null)
 						series1.SetLabelRange(((aal.LegacyRenderer)series1.GetLabelRange()).ajkg());
 					if(series1.GetValueRange() != null)
 						series1.SetValueRange(((aal.LegacyRenderer)series1.GetValueRange()).ajkg());
 				}
-				if(series.sgt() != null)
+				if(series.PeekYErrorBar() != null)
 				{
-					ChartDataSources.ChartDataSource series2 = series.sgt();
+					ChartDataSources.ChartDataSource series2 = series.PeekYErrorBar();
 					if(series2.GetLabelRange() != null)
 						series2.SetLabelRange(((aal.LegacyRenderer)series2.GetLabelRange()).ajkg());
 					if(series2.GetValueRange() != null)
 						series2.SetValueRange(((aal.LegacyRenderer)series2.GetValueRange()).ajkg());
 				}
-				if(series.sef() != null)
+				if(series.PeekConnectors() != null)
 				{
-					ArrayList reads = series.sef().Items;
+					ArrayList reads = series.PeekConnectors().Items;
 					for(int j = 0; j < reads.Count; j++)
 					{
 						bge.ConnectorHost value = (bge.ConnectorHost)reads[j];
-						if(value.swr() != null)
+						if(value.GetRule() != null)
 						{
-							bmj.ConditionalRule rValues = value.swr();
+							bmj.ConditionalRule rValues = value.GetRule();
 							if(rValues.snk != null)
 								rValues.snk = App.Transcoding.Transcoder.Encode(rValues.snk, -1 , 0 , 0, false);
 						}
@@ -2241,7 +2241,7 @@ namespace bpr
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
 				ae.Cell series = this.seriesCells.Get(i);
-				object valueRecords = series.ser();
+				object valueRecords = series.GetNameData();
 				if( valueRecords != null && valueRecords is byte[])
 				{
 					byte[] recordWithFure = (byte[])valueRecords;
@@ -2253,31 +2253,31 @@ namespace bpr
 					series.method_17(((afq.ModernRenderer)series.method_16()).ajjq());
 				if(series.method_20() != null)
 					series.method_21(((afq.ModernRenderer)series.method_20()).ajjq());
-				if(series.sgr() != null)
+				if(series.PeekXErrorBar() != null)
 				{
-					ChartDataSources.ChartDataSource series1 = series.sgr();
+					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
 					if(series1.GetLabelRange() != null)
 						series1.SetLabelRange(((afq.ModernRenderer)series1.GetLabelRange()).ajjq());
 					if(series1.GetValueRange() != null)
 						series1.SetValueRange(((afq.ModernRenderer)series1.GetValueRange()).ajjq());
 				}
-				if(series.sgt() != null)
+				if(series.PeekYErrorBar() != null)
 				{
-					ChartDataSources.ChartDataSource series2 = series.sgt();
+					ChartDataSources.ChartDataSource series2 = series.PeekYErrorBar();
 					if(series2.GetLabelRange() != null)
 						series2.SetLabelRange(((afq.ModernRenderer)series2.GetLabelRange()).ajjq());
 					if(series2.GetValueRange() != null)
 						series2.SetValueRange(((afq.ModernRenderer)series2.GetValueRange()).ajjq());
 				}
-				if(series.sef() != null)
+				if(series.PeekConnectors() != null)
 				{
-					ArrayList reads = series.sef().Items;
+					ArrayList reads = series.PeekConnectors().Items;
 					for(int j = 0; j < reads.Count; j++)
 					{
 						bge.ConnectorHost value = (bge.ConnectorHost)reads[j];
-						if(value.swr() != null)
+						if(value.GetRule() != null)
 						{
-							bmj.ConditionalRule rValues = value.swr();
+							bmj.ConditionalRule rValues = value.GetRule();
 							if(rValues.snk != null)
 								rValues.snk = App.Recoding.BlockTranscoder.Decode(rValues.snk, -1);
 						}
@@ -2312,11 +2312,11 @@ namespace bpr
 				expectedData.WriteBlob(oStream);
 			}
 			bvk.dtx minInternal = new bvk.dtx(true);
-			minInternal.vqf( this.pageSetup.HeaderSections);
+			minInternal.SetSections( this.pageSetup.HeaderSections);
 			minInternal.WriteTo(oStream);
 			
 			bvk.dtx maxInternal = new bvk.dtx(false);
-			maxInternal.vqf( this.pageSetup.FooterSections);
+			maxInternal.SetSections( this.pageSetup.FooterSections);
 			maxInternal.WriteTo(oStream);
 			
 			// Each record is an id, then the payload length (2 for a flag, 8 for a double), then
@@ -2362,7 +2362,7 @@ namespace bpr
 			if( this.pageSetup.GetPreservedData() != null)
 			{
 				aqt.dty dst = new aqt.dty();
-				dst.vqg(this.pageSetup.GetPreservedData());
+				dst.SetData(this.pageSetup.GetPreservedData());
 				dst.WriteTo(oStream);
 			}
 			bcu.dtz  dt = new bcu.dtz();
@@ -2391,14 +2391,6 @@ namespace bpr
 		internal ChartModel2 Model()
 		{
 			return this;
-		}
-
-		/// <summary>
-		/// The chart object on the sheet (ChartArea).
-		/// </summary>
-		internal br.ChartSeries rfy()
-		{
-			return this.chartArea;
 		}
 
 		internal br.ChartSeries GetChartObject()
@@ -2431,14 +2423,6 @@ namespace bpr
 			return this.chartArea;
 		}
 
-		/// <summary>
-		/// The series (Series).
-		/// </summary>
-		internal Spreadsheet7.CellCollection rhd()
-		{
-			return this.seriesCells;
-		}
-
 		internal Spreadsheet7.CellCollection GetSeriesCollection()
 		{
 			return this.seriesCells;
@@ -2447,14 +2431,6 @@ namespace bpr
 		internal Spreadsheet7.CellCollection GetCells()
 		{
 			return this.seriesCells;
-		}
-
-		/// <summary>
-		/// The chart type (ChartType).
-		/// </summary>
-		internal ckw.ActionCode rgz()
-		{
-			return this.chartType;
 		}
 
 		internal ckw.ActionCode GetChartType()
@@ -2467,33 +2443,9 @@ namespace bpr
 			this.ChartType = value;
 		}
 
-		/// <summary>
-		/// Sets the type without rebuilding the chart groups (SetChartTypeInternal).
-		/// </summary>
-		internal void rhb(ckw.ActionCode value)
-		{
-			this.SetChartTypeInternal(value);
-		}
-
-		/// <summary>
-		/// The plot area (YAxis).
-		/// </summary>
-		internal Ui.BoundsControls.BoundsControl rhh()
-		{
-			return this.yAxis;
-		}
-
 		internal Ui.BoundsControls.BoundsControl GetPlotArea()
 		{
 			return this.yAxis;
-		}
-
-		/// <summary>
-		/// The chart area: its frame, font and fill (Legend).
-		/// </summary>
-		internal bmg.CurrentControl rhi()
-		{
-			return this.legend;
 		}
 
 		internal bmg.CurrentControl GetChartArea()
@@ -2501,25 +2453,9 @@ namespace bpr
 			return this.legend;
 		}
 
-		/// <summary>
-		/// The chart title (XLabels), created on first use.
-		/// </summary>
-		internal aq.AxisTitle rhe()
-		{
-			return this.XLabels;
-		}
-
 		internal aq.AxisTitle GetTitle()
 		{
 			return this.XLabels;
-		}
-
-		/// <summary>
-		/// The chart title, or null when the chart has none (PeekXLabels).
-		/// </summary>
-		internal aq.AxisTitle rhf()
-		{
-			return this.xLabels;
 		}
 
 		internal aq.AxisTitle PeekTitle()
@@ -2527,25 +2463,9 @@ namespace bpr
 			return this.xLabels;
 		}
 
-		/// <summary>
-		/// The primary category axis (ChartTitleObject).
-		/// </summary>
-		internal Charting.Axes.Axis rhj()
-		{
-			return this.chartTitleAxis;
-		}
-
 		internal Charting.Axes.Axis GetCategoryAxis()
 		{
 			return this.chartTitleAxis;
-		}
-
-		/// <summary>
-		/// The primary value axis (XAxisTitle).
-		/// </summary>
-		internal Charting.Axes.Axis rhk()
-		{
-			return this.xAxisTitle;
 		}
 
 		internal Charting.Axes.Axis GetValueAxis()
@@ -2553,25 +2473,9 @@ namespace bpr
 			return this.xAxisTitle;
 		}
 
-		/// <summary>
-		/// The secondary value axis (YAxisTitle).
-		/// </summary>
-		internal Charting.Axes.Axis rhl()
-		{
-			return this.yAxisTitle;
-		}
-
 		internal Charting.Axes.Axis GetSecondaryValueAxis()
 		{
 			return this.yAxisTitle;
-		}
-
-		/// <summary>
-		/// The secondary category axis (CategoryAxisTitle).
-		/// </summary>
-		internal Charting.Axes.Axis rhm()
-		{
-			return this.categoryAxisTitle;
 		}
 
 		internal Charting.Axes.Axis GetSecondaryCategoryAxis()
@@ -2579,25 +2483,9 @@ namespace bpr
 			return this.categoryAxisTitle;
 		}
 
-		/// <summary>
-		/// The series axis of a 3-D chart (ZAxisTitle).
-		/// </summary>
-		internal Charting.Axes.Axis rhn()
-		{
-			return this.ZAxisTitle;
-		}
-
 		internal Charting.Axes.Axis GetSeriesAxis()
 		{
 			return this.ZAxisTitle;
-		}
-
-		/// <summary>
-		/// The legend (DataLabelsCollection), created on first use.
-		/// </summary>
-		internal Ui.ScalableViews.ScalableForm rhr()
-		{
-			return this.DataLabelsCollection;
 		}
 
 		internal Ui.ScalableViews.ScalableForm GetLegend()
@@ -2610,25 +2498,9 @@ namespace bpr
 			return this.dataLabels;
 		}
 
-		/// <summary>
-		/// True when the legend is shown (LegendIsPresent).
-		/// </summary>
-		internal bool rhx()
-		{
-			return this.showLegend;
-		}
-
 		internal bool HasLegend()
 		{
 			return this.showLegend;
-		}
-
-		/// <summary>
-		/// The data table (DataTable), created on first use.
-		/// </summary>
-		internal ChartData2.ChartDataTable rht()
-		{
-			return this.DataTable;
 		}
 
 		internal ChartData2.ChartDataTable rhu()
@@ -2639,14 +2511,6 @@ namespace bpr
 		internal ChartData2.ChartDataTable GetDataTable()
 		{
 			return this.DataTable;
-		}
-
-		/// <summary>
-		/// True when the data table is shown (DataTableIsPresent).
-		/// </summary>
-		internal bool rid()
-		{
-			return this.showDataTable;
 		}
 
 		internal bool HasDataTable()
@@ -2734,14 +2598,6 @@ namespace bpr
 			return this.sheet;
 		}
 
-		/// <summary>
-		/// The page setup of a chart sheet (AxisOptions).
-		/// </summary>
-		internal App.Printing.PageSetup rko()
-		{
-			return this.pageSetup;
-		}
-
 		internal App.Printing.PageSetup GetPageSetup()
 		{
 			return this.pageSetup;
@@ -2750,14 +2606,6 @@ namespace bpr
 		internal App.Printing.PageSetup PageSetup()
 		{
 			return this.pageSetup;
-		}
-
-		/// <summary>
-		/// The drawing objects placed on the chart (Items), created on first use.
-		/// </summary>
-		internal gl.ItemList rgu()
-		{
-			return this.Items;
 		}
 
 		internal gl.ItemList GetDrawingObjects()
@@ -2786,35 +2634,14 @@ namespace bpr
 			return new ChartMetrics(this);
 		}
 
-		/// <summary>
-		/// The drawing objects, or null when there are none yet (PeekItems).
-		/// </summary>
-		internal gl.ItemList rgv()
-		{
-			return this.items;
-		}
-
 		internal gl.ItemList PeekDrawingObjects()
 		{
 			return this.items;
 		}
 
-		internal void rgw(gl.ItemList value)
-		{
-			this.items = value;
-		}
-
 		internal void rgy(xg.ggk value)
 		{
 			this.customData = value;
-		}
-
-		/// <summary>
-		/// The floor of a 3-D chart, or null (ChartLineIfAvailable).
-		/// </summary>
-		internal bvx.LineInfo riq()
-		{
-			return this.chartLine;
 		}
 
 		internal bvx.LineInfo rip()
@@ -2832,19 +2659,6 @@ namespace bpr
 			return this.EnsuredChartLine;
 		}
 
-		/// <summary>
-		/// The walls of a 3-D chart, or null (the XAxisArea field).
-		/// </summary>
-		internal cjl.dnl rir()
-		{
-			return this.axisArea;
-		}
-
-		internal cjl.dnl PeekWalls()
-		{
-			return this.axisArea;
-		}
-
 		internal cjl.dnl GetWalls()
 		{
 			return this.XAxisAreaInternal;
@@ -2853,7 +2667,7 @@ namespace bpr
 		/// <summary>
 		/// The back wall, or null; it shares the walls' field (YAxisArea).
 		/// </summary>
-		internal cjl.dnl riv()
+		internal cjl.dnl PeekWalls()
 		{
 			return this.axisArea;
 		}
@@ -2866,14 +2680,6 @@ namespace bpr
 		internal cjl.dnl GetBackWall()
 		{
 			return this.YAxisAreaInternal;
-		}
-
-		/// <summary>
-		/// The side wall, or null (ZAxisArea).
-		/// </summary>
-		internal cjl.dnl riw()
-		{
-			return this.zAxisArea;
 		}
 
 		internal cjl.dnl PeekSideWall()
@@ -2910,14 +2716,6 @@ namespace bpr
 			return this.XAxisAreaInternal;
 		}
 
-		/// <summary>
-		/// How blank cells are plotted (DataSourceType).
-		/// </summary>
-		internal ble.DataSourceType rgk()
-		{
-			return this.dataSourceType;
-		}
-
 		internal ble.DataSourceType GetDisplayBlanksAs()
 		{
 			return this.dataSourceType;
@@ -2939,19 +2737,6 @@ namespace bpr
 		internal void rgn(bool value)
 		{
 			this.plotVisibleOnly = value;
-		}
-
-		/// <summary>
-		/// The external source the chart's data is linked to, or null.
-		/// </summary>
-		internal string rgc()
-		{
-			return this.sourceReference;
-		}
-
-		internal void rgd(string value)
-		{
-			this.sourceReference = value;
 		}
 
 		internal string GetLinkedSource()
@@ -3130,38 +2915,14 @@ namespace bpr
 			return this.AllSeriesList;
 		}
 
-		/// <summary>
-		/// The format at an index of the format list (FindSeriesFormat).
-		/// </summary>
-		internal Packets.Placement.PlacementInfo rke(int index)
-		{
-			return this.FindSeriesFormat(index);
-		}
-
 		internal Packets.Placement.PlacementInfo GetPlacement(int index)
 		{
 			return this.FindSeriesFormat(index);
 		}
 
-		/// <summary>
-		/// Marks the chart as up to date or not (SetUpdated).
-		/// </summary>
-		internal void rhy(bool value)
-		{
-			this.SetUpdated(value);
-		}
-
 		internal void rim(bool value)
 		{
 			this.SetUpdated(value);
-		}
-
-		/// <summary>
-		/// Refreshes the chart (RefreshChart).
-		/// </summary>
-		internal void rin(bool valueDoDataUpdate, bool onClone)
-		{
-			this.RefreshChart(valueDoDataUpdate, onClone);
 		}
 
 		internal void Refresh(bool valueDoDataUpdate, bool onClone)
@@ -3172,11 +2933,6 @@ namespace bpr
 		// The 3-D view: rotation, elevation, right-angle axes, automatic scaling, height percent,
 		// perspective distance, depth percent and gap depth, as the view records store them.
 
-		internal int riz()
-		{
-			return this.rotation;
-		}
-
 		internal int GetRotation()
 		{
 			return this.rotation;
@@ -3185,11 +2941,6 @@ namespace bpr
 		internal void rja(short value)
 		{
 			this.rotation = value;
-		}
-
-		internal int rjd()
-		{
-			return this.elevation;
 		}
 
 		internal int GetElevation()
@@ -3202,11 +2953,6 @@ namespace bpr
 			this.elevation = value;
 		}
 
-		internal bool rjf()
-		{
-			return this.rightAngleAxes;
-		}
-
 		internal bool GetRightAngleAxes()
 		{
 			return this.rightAngleAxes;
@@ -3215,11 +2961,6 @@ namespace bpr
 		internal void rjg(bool value)
 		{
 			this.rightAngleAxes = value;
-		}
-
-		internal bool rjh()
-		{
-			return this.AutoScaling;
 		}
 
 		internal bool GetAutoScaling()
@@ -3257,11 +2998,6 @@ namespace bpr
 			this.depth = value;
 		}
 
-		internal int rjo()
-		{
-			return this.autoRotateAngle;
-		}
-
 		internal int GetDepthPercent()
 		{
 			return this.autoRotateAngle;
@@ -3270,11 +3006,6 @@ namespace bpr
 		internal void rjp(short value)
 		{
 			this.autoRotateAngle = value;
-		}
-
-		internal int rij()
-		{
-			return this.rotationAngle3D;
 		}
 
 		internal int GetGapDepth()
@@ -3308,11 +3039,6 @@ namespace bpr
 		// The chart as an image; each is the ConvertToInstanceOfExcelBmpApp overload with the same
 		// arguments.
 
-		internal Bitmap rjq()
-		{
-			return this.ConvertToInstanceOfExcelBmpApp();
-		}
-
 		internal Bitmap ToBitmap(boh.ExportOptions options)
 		{
 			return this.ConvertToInstanceOfExcelBmpApp(options);
@@ -3323,11 +3049,6 @@ namespace bpr
 			return this.ConvertToInstanceOfExcelBmpApp(options);
 		}
 
-		internal void rjv(System.IO.Stream stream, ImageFormat format)
-		{
-			this.ConvertToInstanceOfExcelBmpApp(stream, format);
-		}
-
 		internal void SaveToStream(System.IO.Stream stream, ImageFormat format)
 		{
 			this.ConvertToInstanceOfExcelBmpApp(stream, format);
@@ -3336,16 +3057,6 @@ namespace bpr
 		internal void WriteImageAs(System.IO.Stream stream, ImageFormat format)
 		{
 			this.ConvertToInstanceOfExcelBmpApp(stream, format);
-		}
-
-		internal void rju(System.IO.Stream stream, long quality)
-		{
-			this.ConvertToInstanceOfExcelBmpApp(stream, quality);
-		}
-
-		internal void rjy(System.IO.Stream stream, boh.ExportOptions options)
-		{
-			this.ConvertToInstanceOfExcelBmpApp(stream, options);
 		}
 
 		internal void WriteToStream(System.IO.Stream stream, boh.ExportOptions options)

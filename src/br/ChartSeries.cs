@@ -15,8 +15,6 @@ namespace br {
 		/// </summary>
 		internal bpr.ChartModel2 GetChart() => chart;
 
-		internal bpr.ChartModel2 rdt() => chart;
-
 		internal bpr.ChartModel2 method_69() => chart;
 
 		internal bpr.ChartModel2 GetChartModel() => chart;

@@ -143,7 +143,7 @@ namespace bsb
             // The encoding from lo is applied only when lo.qoz is false; otherwise the existing
             // encoding and isDefaultEncoding flag stay as they are.
             if (!lo.qoz)
-                to.SetEncoding(lo.qrv());
+                to.SetEncoding(lo.GetEncoding());
 
             return to;
         }

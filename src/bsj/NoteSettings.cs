@@ -17,11 +17,6 @@ namespace bsj
 			return (byq.AttachmentData)this.InnerList[index];
 		}
 
-		internal byq.AttachmentData vrb(int index)
-		{
-			return this.GetAt(index);
-		}
-
 		/// <summary>
 		/// Adds a property with its name and text value.
 		/// </summary>

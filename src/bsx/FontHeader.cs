@@ -64,23 +64,23 @@ namespace bsx
 		/// </summary>
 		internal FontHeader(cmd.ByteReader reader)
 		{
-			aqhf = reader.afpp();
-			aqhg = reader.afpp();
-			aqhh = reader.afpq();
-			aqhi = reader.afpq();
-			aqhj = reader.afps();
-			aqhk = reader.afps();
-			aqhu = ((long)reader.afpq() << 32) | reader.afpq();
-			aqhv = ((long)reader.afpq() << 32) | reader.afpq();
-			aqhl = reader.afpr();
-			aqhm = reader.afpr();
-			aqhn = reader.afpr();
-			aqho = reader.afpr();
-			aqhp = reader.afps();
-			aqhq = reader.afps();
-			aqhr = reader.afpr();
-			aqhs = reader.afpr();
-			aqht = reader.afpr();
+			aqhf = reader.ReadInt32();
+			aqhg = reader.ReadInt32();
+			aqhh = reader.ReadUInt32();
+			aqhi = reader.ReadUInt32();
+			aqhj = reader.ReadUInt16();
+			aqhk = reader.ReadUInt16();
+			aqhu = ((long)reader.ReadUInt32() << 32) | reader.ReadUInt32();
+			aqhv = ((long)reader.ReadUInt32() << 32) | reader.ReadUInt32();
+			aqhl = reader.ReadInt16();
+			aqhm = reader.ReadInt16();
+			aqhn = reader.ReadInt16();
+			aqho = reader.ReadInt16();
+			aqhp = reader.ReadUInt16();
+			aqhq = reader.ReadUInt16();
+			aqhr = reader.ReadInt16();
+			aqhs = reader.ReadInt16();
+			aqht = reader.ReadInt16();
 		}
 	}
 }

@@ -65,11 +65,6 @@ namespace buu
             return this.index;
         }
 
-        internal int qvm()
-        {
-            return this.index;
-        }
-
         internal int GetIndex()
         {
             return this.index;
@@ -83,11 +78,6 @@ namespace buu
         internal int GetColumnIndex()
         {
             return this.index;
-        }
-
-        internal void qvn(int value)
-        {
-            this.index = value;
         }
 
         internal void SetIndex(int value)
@@ -105,11 +95,6 @@ namespace buu
             return this.width;
         }
 
-        internal double qvo()
-        {
-            return this.width;
-        }
-
         internal double GetWidth()
         {
             return this.width;
@@ -119,11 +104,6 @@ namespace buu
         {
             this.width = value;
             this.customWidth = true;
-        }
-
-        internal void qvp(double value)
-        {
-            this.SetWidth(value);
         }
 
         /// <summary>
@@ -232,11 +212,6 @@ namespace buu
             return styles[position];
         }
 
-        internal CellStyle qwb()
-        {
-            return this.GetStyle();
-        }
-
         /// <summary>
         /// A copy of the column's format, to change and store back through the workbook.
         /// </summary>
@@ -308,17 +283,7 @@ namespace buu
             return this.hidden;
         }
 
-        internal bool qvr()
-        {
-            return this.hidden;
-        }
-
         public void SetHidden(bool value)
-        {
-            this.hidden = value;
-        }
-
-        internal void qvs(bool value)
         {
             this.hidden = value;
         }
@@ -410,28 +375,18 @@ namespace buu
             }
         }
 
-        internal void qvt(CellFormatBuilder source)
-        {
-            this.CopyFrom(source);
-        }
-
         /// <summary>
         /// Same width, format, hidden state, outline level and collapsed state, so neighbouring
         /// columns can be written as one run.
         /// </summary>
-        internal bool qvv(CellFormatBuilder other)
+        internal bool HasSameFormat(CellFormatBuilder other)
         {
             return other != null && this.width == other.width && this.styleIndex == other.styleIndex && this.hidden == other.hidden && this.outlineLevel == other.outlineLevel && this.collapsed == other.collapsed && this.bestFit == other.bestFit;
         }
 
-        internal bool HasSameFormat(CellFormatBuilder other)
-        {
-            return this.qvv(other);
-        }
-
         internal bool IsSameAs(CellFormatBuilder other)
         {
-            return this.qvv(other);
+            return this.HasSameFormat(other);
         }
 
         /// <summary>

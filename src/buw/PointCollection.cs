@@ -52,8 +52,6 @@ namespace buw
             return null;
         }
 
-        internal DataPoint zic(int index) => GetPoint(index);
-
         internal DataPoint GetItem(int index) => GetPoint(index);
 
         public ChartArea Chart => area;

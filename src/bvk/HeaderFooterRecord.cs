@@ -36,11 +36,6 @@ namespace bvk
 			SetPayloadLength((short)(Payload == null ? 0 : Payload.Length));
 		}
 
-		internal void vqf(string[] sections)
-		{
-			SetSections(sections);
-		}
-
 		/// <summary>
 		/// A BIFF8 unicode string: character count, a flag byte (1 = two bytes per character),
 		/// then the characters; compressed to one byte each when all are below 256. Null for an

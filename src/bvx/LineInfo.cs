@@ -32,11 +32,6 @@ namespace bvx
 			return GetLine();
 		}
 
-		internal pi.AreaFormatSource sxw()
-		{
-			return GetLine();
-		}
-
 		/// <summary>
 		/// The shape format (fill, line and effects) the XML writers describe the element with.
 		/// </summary>
@@ -52,7 +47,7 @@ namespace bvx
 		/// </summary>
 		internal void kkf(LineInfo source)
 		{
-			base.kkf(source);
+			base.CopyFrom(source);
 			if (source.line != null)
 				GetLine().rxh(source.line);
 		}

@@ -108,13 +108,9 @@ namespace bwf {
 
 		// ---- identity and owners ----
 
-		internal bwq.ItemKind kvo() => kind;
-
 		internal bwq.ItemKind GetKind() => kind;
 
 		internal bwq.ItemKind GetItemKind() => kind;
-
-		internal xm.ControlSize kvp() => shapeType;
 
 		internal xm.ControlSize GetShapeType() => shapeType;
 
@@ -125,11 +121,6 @@ namespace bwf {
 		internal xm.ControlSize GetCode() => shapeType;
 
 		internal xm.ControlSize GetSubKind() => shapeType;
-
-		/// <summary>
-		/// The drawing list of the sheet this object is on.
-		/// </summary>
-		internal gl.ItemList kvd() => items;
 
 		internal gl.ItemList GetDocument() => items;
 
@@ -171,8 +162,6 @@ namespace bwf {
 		/// </summary>
 		internal bool method_32() => parent is DrawingObject;
 
-		internal bool kve() => kind == bwq.ItemKind.Group;
-
 		internal bool IsGroup() => kind == bwq.ItemKind.Group;
 
 		/// <summary>
@@ -207,18 +196,11 @@ namespace bwf {
 
 		internal ushort ObjectId() => (ushort)objectId;
 
-		/// <summary>
-		/// Position of this object in its drawing list; later objects are drawn on top.
-		/// </summary>
-		internal int kto() => items.IndexOf(this);
-
 		internal int GetOffset() => items.IndexOf(this);
 
-		internal int ktm() => items.IndexOf(this);
+		internal int GetZIndex() => items.IndexOf(this);
 
 		internal int GetZOrder() => items.IndexOf(this);
-
-		internal int GetZIndex() => items.IndexOf(this);
 
 		/// <summary>
 		/// Size in bytes of the object's shape container.
@@ -260,27 +242,23 @@ namespace bwf {
 
 		internal Graphics.Records.GraphicsObject ShapeProperties() => method_27();
 
-		internal Formatting.ObjectFormat ktz() {
+		internal Formatting.ObjectFormat GetLineFormat() {
 			if (lineFormat == null)
 				lineFormat = new Formatting.ObjectFormat(this);
 			return lineFormat;
 		}
 
-		internal Formatting.ObjectFormat GetLineFormat() => ktz();
+		internal Formatting.ObjectFormat GetObjectFormat() => GetLineFormat();
 
-		internal Formatting.ObjectFormat GetObjectFormat() => ktz();
+		internal Formatting.ObjectFormat GetFormat() => GetLineFormat();
 
-		internal Formatting.ObjectFormat GetFormat() => ktz();
-
-		internal Formatting11.FontFormat kue() {
+		internal Formatting11.FontFormat GetFontFormat() {
 			if (fontFormat == null)
 				fontFormat = new Formatting11.FontFormat(this);
 			return fontFormat;
 		}
 
-		internal Formatting11.FontFormat GetFontFormat() => kue();
-
-		internal Formatting11.FontFormat GetTextFormat() => kue();
+		internal Formatting11.FontFormat GetTextFormat() => GetFontFormat();
 
 		internal Shapes2.TextContent method_63() => ktj;
 
@@ -298,35 +276,29 @@ namespace bwf {
 
 		internal Shapes2.TextContent GetTextContent() => ktj;
 
-		internal cae.CellValue kud() {
+		internal cae.CellValue GetFill() {
 			if (fillData == null)
 				fillData = new cae.CellValue(this);
 			return fillData;
 		}
 
-		internal cae.CellValue kub() => kud();
+		internal cae.CellValue kub() => GetFill();
 
-		internal cae.CellValue GetFill() => kud();
+		internal cae.CellValue GetFillData() => GetFill();
 
-		internal cae.CellValue GetFillData() => kud();
-
-		internal Fills3.FillStyle GetFillInfo() => kua();
-
-		internal Fills3.FillStyle kua() {
+		internal Fills3.FillStyle GetFillInfo() {
 			if (fillStyle == null)
-				fillStyle = new Fills3.FillStyle(kud());
+				fillStyle = new Fills3.FillStyle(GetFill());
 			return fillStyle;
 		}
 
-		internal ShapeInterop.ShapeAdjustmentHost kuf() {
+		internal ShapeInterop.ShapeAdjustmentHost GetAdjustmentHost() {
 			if (adjustments == null)
 				adjustments = new ShapeInterop.ShapeAdjustmentHost(this);
 			return adjustments;
 		}
 
-		internal ShapeInterop.ShapeAdjustmentHost GetAdjustments() => kuf();
-
-		internal ShapeInterop.ShapeAdjustmentHost GetAdjustmentHost() => kuf();
+		internal ShapeInterop.ShapeAdjustmentHost GetAdjustments() => GetAdjustmentHost();
 
 		internal Handles4.ObjectTable GetObjectTable() {
 			if (objectTable == null)
@@ -375,19 +347,17 @@ namespace bwf {
 			return objectStyle;
 		}
 
-		internal DocumentPages.PageSet lal() {
+		internal DocumentPages.PageSet GetPageLayout() {
 			if (pageSet == null)
 				pageSet = new DocumentPages.PageSet(this);
 			return pageSet;
 		}
 
-		internal DocumentPages.PageSet GetPageSet() => lal();
+		internal DocumentPages.PageSet GetPageSet() => GetPageLayout();
 
-		internal DocumentPages.PageSet GetPathSet() => lal();
+		internal DocumentPages.PageSet GetPathSet() => GetPageLayout();
 
-		internal DocumentPages.PageSet GetPageLayout() => lal();
-
-		internal DocumentPages.PageSet GetTimeline() => lal();
+		internal DocumentPages.PageSet GetTimeline() => GetPageLayout();
 
 		internal App.Outline.OutlineSettings GetOutlineSettings() => outlineSettings;
 
@@ -397,8 +367,6 @@ namespace bwf {
 		/// The theme style references (line, fill, effect, font), or null when the object has none.
 		/// </summary>
 		internal App.Outline.OutlineSettings GetFillSource() => outlineSettings;
-
-		internal App.Outline.OutlineSettings ktq() => outlineSettings;
 
 		internal void SetOutlineSettings(App.Outline.OutlineSettings value) {
 			outlineSettings = value;
@@ -425,11 +393,9 @@ namespace bwf {
 		/// </summary>
 		internal to.ShapeStyle Owner => style;
 
-		internal void kzo(cax.DirtyFlags flags) {
+		internal void MarkDirty(cax.DirtyFlags flags) {
 			dirtyFlags |= flags;
 		}
-
-		internal void MarkDirty(cax.DirtyFlags flags) => kzo(flags);
 
 		// ---- names, links and texts ----
 
@@ -438,8 +404,6 @@ namespace bwf {
 		internal void SetName(string value) {
 			name = value ?? "";
 		}
-
-		internal void ktu(string value) => SetName(value);
 
 		internal string GetAlternativeText() => alternativeText;
 
@@ -496,8 +460,6 @@ namespace bwf {
 				linkPath = value;
 			}
 		}
-
-		internal Links.HyperlinkModel kus() => hyperlink;
 
 		internal Links.HyperlinkModel GetHyperlink() => hyperlink;
 
@@ -621,8 +583,6 @@ namespace bwf {
 
 		internal bool IsHidden() => hidden;
 
-		internal bool kuh() => hidden;
-
 		internal void kui(bool value) {
 			hidden = value;
 		}
@@ -636,8 +596,6 @@ namespace bwf {
 		internal bool IsPrintable() => printable;
 
 		internal bool GetPrintsWithSheet() => printable;
-
-		internal bool kvk() => printable;
 
 		internal bool IsLocked() => locked;
 
@@ -723,15 +681,6 @@ namespace bwf {
 			method_27().GetPageLayout().SetFlagBit6(value);
 		}
 
-		/// <summary>
-		/// How the object moves and sizes with the cells under it.
-		/// </summary>
-		internal yg.Direction kvr() => placement;
-
-		internal void kvs(yg.Direction value) {
-			placement = value;
-		}
-
 		internal yg.Direction GetEditMode() => placement;
 
 		internal void SetPlacement(yg.Direction value) {
@@ -743,10 +692,6 @@ namespace bwf {
 		internal int method_38() => left;
 
 		internal int method_36() => top;
-
-		internal int kwm() => width;
-
-		internal int kwu() => height;
 
 		internal int GetLeft() => left;
 
@@ -779,10 +724,6 @@ namespace bwf {
 			top = Math.Max(0, value);
 			UpdateAnchorFromRectangle();
 		}
-
-		internal void kxd(int value) => SetOffsetX(value);
-
-		internal void kxj(int value) => SetOffsetY(value);
 
 		/// <summary>
 		/// Places the object at left, top with the given size, all in pixels.
@@ -867,22 +808,6 @@ namespace bwf {
 
 		// ---- cell anchor ----
 
-		internal int kvt() => fromRow;
-
-		internal int kvv() => fromRowOffset;
-
-		internal int kvx() => fromColumn;
-
-		internal int kvz() => fromColumnOffset;
-
-		internal int kwc() => toRow;
-
-		internal int kwe() => toRowOffset;
-
-		internal int kwg() => toColumn;
-
-		internal int kwi() => toColumnOffset;
-
 		internal int GetFromRow() => fromRow;
 
 		internal int GetTopRow() => fromRow;
@@ -963,16 +888,12 @@ namespace bwf {
 		/// <summary>
 		/// Pixels from (row1, offset1) down to (row2, offset2).
 		/// </summary>
-		internal int kyp(int row1, int offset1, int row2, int offset2) => PositionY(row2, offset2) - PositionY(row1, offset1);
-
-		internal int MeasureRows(int row1, int offset1, int row2, int offset2) => kyp(row1, offset1, row2, offset2);
+		internal int MeasureRows(int row1, int offset1, int row2, int offset2) => PositionY(row2, offset2) - PositionY(row1, offset1);
 
 		/// <summary>
 		/// Pixels from (column1, offset1) right to (column2, offset2).
 		/// </summary>
-		internal int kys(int column1, int offset1, int column2, int offset2) => PositionX(column2, offset2) - PositionX(column1, offset1);
-
-		internal int MeasureColumns(int column1, int offset1, int column2, int offset2) => kys(column1, offset1, column2, offset2);
+		internal int MeasureColumns(int column1, int offset1, int column2, int offset2) => PositionX(column2, offset2) - PositionX(column1, offset1);
 
 		/// <summary>
 		/// The row and offset reached by going the given pixels down from (row, offset).
@@ -1105,7 +1026,7 @@ namespace bwf {
 		/// <summary>
 		/// Copies the place, names, states and formats of another object into this one.
 		/// </summary>
-		internal void kut(DrawingObject source, Display2.DisplayState state) {
+		internal void CopyBaseFrom(DrawingObject source, Display2.DisplayState state) {
 			placement = source.placement;
 			left = source.left;
 			top = source.top;
@@ -1152,16 +1073,12 @@ namespace bwf {
 				ktj.CopyFrom(source.ktj);
 		}
 
-		internal void CopyBaseFrom(DrawingObject source, Display2.DisplayState state) => kut(source, state);
-
 		/// <summary>
 		/// Writes the object as an image in the options' format.
 		/// </summary>
 		internal void ToImage(MemoryStream stream, boh.ExportOptions options) {
 			Export7.ImageExporter.SaveToStreamWithFormat(stream, options, this);
 		}
-
-		internal void kzg(MemoryStream stream, boh.ExportOptions options) => ToImage(stream, options);
 
 		internal void kzi(MemoryStream stream, boh.ExportOptions options) => ToImage(stream, options);
 

@@ -89,11 +89,6 @@ namespace bxy
 			return area;
 		}
 
-		internal l.ChartArea yqn()
-		{
-			return area;
-		}
-
 		internal bqn.FillStyle method_1()
 		{
 			return fill;
@@ -418,7 +413,7 @@ namespace bxy
 		/// <summary>
 		/// Width set by hand, in pixels.
 		/// </summary>
-		internal int yqq()
+		internal int GetWidth()
 		{
 			return (int)((long)width * ChartWidth() / 4000);
 		}
@@ -426,7 +421,7 @@ namespace bxy
 		/// <summary>
 		/// Height set by hand, in pixels.
 		/// </summary>
-		internal int yqr()
+		internal int GetHeight()
 		{
 			return (int)((long)height * ChartHeight() / 4000);
 		}
@@ -455,7 +450,7 @@ namespace bxy
 		/// </summary>
 		internal Rectangle vmethod_1()
 		{
-			return new Rectangle(yqs(), yqt(), yqq(), yqr());
+			return new Rectangle(yqs(), yqt(), GetWidth(), GetHeight());
 		}
 
 		/// <summary>
@@ -463,7 +458,7 @@ namespace bxy
 		/// </summary>
 		internal Size yqp()
 		{
-			return new Size(yqq(), yqr());
+			return new Size(GetWidth(), GetHeight());
 		}
 
 		/// <summary>
@@ -524,19 +519,6 @@ namespace bxy
 		public void SetShadow(bool value)
 		{
 			shadow = value;
-		}
-
-		/// <summary>
-		/// Width set by hand, in pixels (yqq).
-		/// </summary>
-		internal int GetWidth()
-		{
-			return yqq();
-		}
-
-		internal int GetHeight()
-		{
-			return yqr();
 		}
 
 		public void Dispose()

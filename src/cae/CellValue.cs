@@ -44,13 +44,9 @@ namespace cae {
 
 		internal cox.FillKind GetFillKind() => kind;
 
-		internal cox.FillKind sao() => kind;
-
 		internal void SetFillKind(cox.FillKind value) {
 			kind = value;
 		}
-
-		internal void sap(cox.FillKind value) => SetFillKind(value);
 
 		/// <summary>
 		/// The kind as the chart writers sort fills: solid, gradient, texture, pattern, or picture
@@ -96,8 +92,6 @@ namespace cae {
 		/// </summary>
 		internal tc.ChartTypeCode GetHatchStyle() => hatch;
 
-		internal tc.ChartTypeCode sbj() => hatch;
-
 		internal tc.ChartTypeCode GetPattern() => hatch;
 
 		internal tc.ChartTypeCode GetPatternCode() => hatch;
@@ -111,39 +105,33 @@ namespace cae {
 		/// <summary>
 		/// The solid fill: its two colours and its opacity.
 		/// </summary>
-		internal Styling.ColorSetting sau() {
+		internal Styling.ColorSetting GetSolidFill() {
 			if (solidFill == null)
 				solidFill = new Styling.ColorSetting(parent, GetWorkbook());
 			return solidFill;
 		}
 
-		internal Styling.ColorSetting GetSolidFill() => sau();
-
-		internal Styling.ColorSetting GetColor() => sau();
+		internal Styling.ColorSetting GetColor() => GetSolidFill();
 
 		/// <summary>
 		/// The pattern fill: its foreground and background colours.
 		/// </summary>
-		internal Palette.Model.CellColorModel sav() {
+		internal Palette.Model.CellColorModel GetPatternFill() {
 			if (patternFill == null)
 				patternFill = new Palette.Model.CellColorModel(parent, GetWorkbook());
 			return patternFill;
 		}
-
-		internal Palette.Model.CellColorModel GetPatternFill() => sav();
 
 		/// <summary>
 		/// The gradient fill, or null when none was set.
 		/// </summary>
 		internal Charting4.Series2 GetGradient() => gradient;
 
-		internal Charting4.Series2 sas() {
+		internal Charting4.Series2 GetGradientFill() {
 			if (gradient == null)
 				gradient = new Charting4.Series2(parent, GetWorkbook());
 			return gradient;
 		}
-
-		internal Charting4.Series2 GetGradientFill() => sas();
 
 		/// <summary>
 		/// The picture or texture of the fill, or null when none was loaded.
@@ -196,11 +184,11 @@ namespace cae {
 			kind = source.kind;
 			hatch = source.hatch;
 			if (source.solidFill != null)
-				sau().CopyFrom(source.solidFill);
+				GetSolidFill().CopyFrom(source.solidFill);
 			if (source.patternFill != null)
-				sav().CopyFrom(source.patternFill);
+				GetPatternFill().CopyFrom(source.patternFill);
 			if (source.gradient != null)
-				sas().CopyFrom(source.gradient);
+				GetGradientFill().CopyFrom(source.gradient);
 			if (source.picture != null)
 				GetPicture().CopyFrom(source.picture);
 		}

@@ -26,11 +26,6 @@ namespace cdj
 			return (Owners.ActionKey)this.InnerList[index];
 		}
 
-		internal Owners.ActionKey vyn(int index)
-		{
-			return GetAt(index);
-		}
-
 		/// <summary>Adds a table at the end of the list and returns its index.</summary>
 		internal int vyw(Owners.ActionKey table)
 		{
@@ -104,7 +99,7 @@ namespace cdj
 				part = jg.BoneId.HeaderRow;
 			else if (key.method_19() && row == key.LastRow())
 				part = jg.BoneId.TotalRow;
-			Placements.Placement2 placement = styles.ubz(index).GetPlacements().uds(part);
+			Placements.Placement2 placement = styles.GetGroup(index).GetPlacements().uds(part);
 			if (placement == null)
 				return null;
 			return placement.ResolveTarget();

@@ -11,24 +11,19 @@ namespace ced
 		/// <summary>
 		/// Size of text turned by rotation degrees within the bounds, trailing spaces counted.
 		/// </summary>
-		internal static Size abfm(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
+		internal static Size MeasureRotated(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
 			return TextMeasurement.TextMeasurer.MeasureRotatedText(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
-		internal static Size MeasureRotated(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
-		{
-			return abfm(context, text, rotation, font, bounds, horizontal, vertical);
-		}
-
 		internal static Size MeasureText(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
-			return abfm(context, text, rotation, font, bounds, horizontal, vertical);
+			return MeasureRotated(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
 		internal static Size MeasureTextInArea(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
-			return abfm(context, text, rotation, font, bounds, horizontal, vertical);
+			return MeasureRotated(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
 		/// <summary>
@@ -46,7 +41,7 @@ namespace ced
 
 		internal static Size Measure(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
-			return abfm(context, text, rotation, font, bounds, horizontal, vertical);
+			return MeasureRotated(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
 		/// <summary>
@@ -82,24 +77,14 @@ namespace ced
 		/// <summary>
 		/// Size the text covers with ink when wrapped into the bounds.
 		/// </summary>
-		internal static SizeF abfv(Graphics2.RenderContext context, string text, Font font, SizeF bounds)
+		internal static SizeF MeasureString(Graphics2.RenderContext context, string text, Font font, SizeF bounds)
 		{
 			return TextMeasurement.TextMeasurer.MeasureWrappedText(context, text, font, bounds);
 		}
 
-		internal static SizeF MeasureString(Graphics2.RenderContext context, string text, Font font, SizeF bounds)
-		{
-			return abfv(context, text, font, bounds);
-		}
-
-		internal static StringAlignment abfw(alf.TextAlignment alignment)
-		{
-			return TextMeasurement.TextMeasurer.ToStringAlignment(alignment);
-		}
-
 		internal static StringAlignment ToStringAlignment(alf.TextAlignment alignment)
 		{
-			return abfw(alignment);
+			return TextMeasurement.TextMeasurer.ToStringAlignment(alignment);
 		}
 
 		/// <summary>

@@ -41,14 +41,6 @@ namespace cfn
 			return icons;
 		}
 
-		/// <summary>
-		/// The thresholds, in order.
-		/// </summary>
-		internal ti.fdj afgt()
-		{
-			return this.thresholds;
-		}
-
 		internal ti.fdj GetEntries()
 		{
 			return this.thresholds;
@@ -121,7 +113,7 @@ namespace cfn
 			for (int i = 0; i < source.thresholds.Count; i++)
 			{
 				App.Charting.Data.CellData copy = new App.Charting.Data.CellData(this.owner);
-				copy.CopyFrom(source.thresholds.afhg(i), sourceBook, targetBook, state, rowOffset, columnOffset);
+				copy.CopyFrom(source.thresholds.GetItem(i), sourceBook, targetBook, state, rowOffset, columnOffset);
 				this.thresholds.afhh(copy);
 			}
 			this.kind = source.kind;

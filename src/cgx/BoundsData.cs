@@ -42,8 +42,6 @@ namespace cgx {
 		/// </summary>
 		internal System.Drawing.Color ToColor() => kkh.ToColor(workbook);
 
-		internal System.Drawing.Color kkq() => ToColor();
-
 		internal System.Drawing.Color GetColor() => ToColor();
 
 		internal System.Drawing.Color ResolveColor() => ToColor();

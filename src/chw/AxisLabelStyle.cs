@@ -30,7 +30,7 @@ namespace chw {
 		/// <summary>
 		/// The fill, created on first use as a solid fill.
 		/// </summary>
-		internal cae.CellValue kkb() {
+		internal cae.CellValue GetFill() {
 			if (fill == null) {
 				fill = new cae.CellValue(this);
 				fill.SetFillKind(cox.FillKind.Solid);
@@ -38,11 +38,9 @@ namespace chw {
 			return fill;
 		}
 
-		internal cae.CellValue GetFillFormat() => kkb();
+		internal cae.CellValue GetFillFormat() => GetFill();
 
-		internal cae.CellValue GetValue() => kkb();
-
-		internal cae.CellValue GetFill() => kkb();
+		internal cae.CellValue GetValue() => GetFill();
 
 		/// <summary>
 		/// The fill, or null when none was created.
@@ -58,54 +56,46 @@ namespace chw {
 		/// <summary>
 		/// The foreground (fill) colour.
 		/// </summary>
-		internal Color kjv() => kkb().sau().Color;
+		internal Color GetForegroundColor() => GetFill().GetSolidFill().Color;
 
-		internal Color GetForegroundColor() => kjv();
-
-		internal Color GetForeColor() => kjv();
+		internal Color GetForeColor() => GetForegroundColor();
 
 		internal void kjw(Color value) {
-			kkb().sau().Color = value;
+			GetFill().GetSolidFill().Color = value;
 		}
 
 		/// <summary>
 		/// The background colour (of a pattern).
 		/// </summary>
-		internal Color GetBackgroundColor() => kkb().sau().SecondaryColor;
+		internal Color GetBackgroundColor() => GetFill().GetSolidFill().SecondaryColor;
 
 		internal Color GetBackColor() => GetBackgroundColor();
 
 		/// <summary>
 		/// The opacity of the fill colour in percent.
 		/// </summary>
-		internal int GetAlphaPercent() => kkb().sau().Opacity;
+		internal int GetAlphaPercent() => GetFill().GetSolidFill().Opacity;
 
 		/// <summary>
 		/// Sets the transparency of the fill colour (0 opaque to 1 clear).
 		/// </summary>
 		internal void kkd(double transparency) {
-			kkb().sau().Transparency = transparency;
+			GetFill().GetSolidFill().Transparency = transparency;
 		}
 
 		// ---- mode ----
 
-		internal bzr.FillMode2 kjx() => fillMode;
-
 		internal bzr.FillMode2 GetFillMode() => fillMode;
 
-		internal void kjy(bzr.FillMode2 value) {
+		internal void SetFillMode(bzr.FillMode2 value) {
 			fillMode = value;
-			kjr();
+			Invalidate();
 		}
-
-		internal void SetFillMode(bzr.FillMode2 value) => kjy(value);
 
 		/// <summary>
 		/// True unless the area is turned off.
 		/// </summary>
 		internal bool IsVisible() => fillMode != bzr.FillMode2.None;
-
-		internal bool kjz() => invertIfNegative;
 
 		internal bool IsInvertIfNegative() => invertIfNegative;
 
@@ -118,7 +108,7 @@ namespace chw {
 		/// <summary>
 		/// Tells the owner that the format was changed, so that it is no longer the automatic one.
 		/// </summary>
-		internal void kjr() {
+		internal void Invalidate() {
 			if (owner is Entities.State.EntityState)
 				((Entities.State.EntityState)owner).Deactivate(this);
 			else if (owner is bgt.FontInfo2)
@@ -127,20 +117,16 @@ namespace chw {
 				((ui.CellFormat)owner).ResetHost();
 		}
 
-		internal void Invalidate() => kjr();
-
 		/// <summary>
 		/// Copies the mode, the inversion and the fill of source.
 		/// </summary>
-		internal void kkf(AxisLabelStyle source) {
+		internal void CopyFrom(AxisLabelStyle source) {
 			fillMode = source.fillMode;
 			invertIfNegative = source.invertIfNegative;
 			if (source.fill != null)
-				kkb().CopyFrom(source.fill);
+				GetFill().CopyFrom(source.fill);
 			else
 				fill = null;
 		}
-
-		internal void CopyFrom(AxisLabelStyle source) => kkf(source);
 	}
 }

@@ -15,7 +15,7 @@ namespace cje
         // returns the largest of the sizes of the series names
         private static SizeF MeasureMaxSeriesNameSize(Graphics2.RenderContext context, bc.Legend legend)
         {
-            App.Charting4.SeriesCollection listSeries = legend.method_0().yqn().method_7();
+            App.Charting4.SeriesCollection listSeries = legend.method_0().GetOwner().method_7();
 
             SizeF retVal = new SizeF(0, 0);
 
@@ -44,7 +44,7 @@ namespace cje
             for (int i = 0; i < seriesList.Count; i++)
             {
                 age.ChartSeries ser = seriesList.SeriesAt(i);
-                if (ser.method_6().ytv() && !UsesBoxSymbol(ser.Type) && !ser.method_37())
+                if (ser.method_6().IsVisible() && !UsesBoxSymbol(ser.Type) && !ser.method_37())
                 {
                     bar = true;
                     break;
@@ -55,7 +55,7 @@ namespace cje
         internal static SizeF MeasureSymbolSize(Graphics2.RenderContext context, bc.Legend legend)
         {
             SizeF retVal = MeasureMaxSeriesNameSize(context, legend);
-            bool bar = NeedsWideSymbol(legend.method_0().yqn().method_7());
+            bool bar = NeedsWideSymbol(legend.method_0().GetOwner().method_7());
 
             // A zero width means no series name had measurable text. A fixed size is used then: 28
             // wide for a wide symbol, otherwise method_10(), both method_7() high.
@@ -169,7 +169,7 @@ namespace cje
             }
             else
             {
-                if (series.method_6().ytv())
+                if (series.method_6().IsVisible())
                     Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                         bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
                         bounds.Y + bounds.Height / 2, series.method_6());
@@ -196,7 +196,7 @@ namespace cje
                         // capped at 1. The result is then scaled back by imethod_51() over 72 and
                         // rounded. Example: height 20 and d capped at 1 give 16, and 16 * 96 / 72
                         // + 0.5 truncates to 21.
-                        float d = s / series.yvw().method_3().Height;
+                        float d = s / series.GetChartArea().method_3().Height;
                         if (d > 1)
                             d = 1f;
                         size = bounds.Height * SymbolScale * (1 + d);
@@ -505,7 +505,7 @@ namespace cje
             }
             legend.method_0().yqu();
             int countLeg = legend.ysg(series);
-            l.ChartArea owner = legend.method_0().yqn();
+            l.ChartArea owner = legend.method_0().GetOwner();
             Stacking.ChartType chartType = owner.Type;
             buw.PointCollection points = series.method_10();
             bool reversedPlot = owner.method_9().IsPlotOrderReversed;
@@ -675,7 +675,7 @@ namespace cje
             legend.method_0().yqu();
 
             int countLeg = legend.ysg(series);
-            l.ChartArea owner = legend.method_0().yqn();
+            l.ChartArea owner = legend.method_0().GetOwner();
             Stacking.ChartType chartType = owner.Type;
             buw.PointCollection points = series.method_10();
             bool reversedPlot = owner.method_9().IsPlotOrderReversed;
@@ -839,7 +839,7 @@ namespace cje
         internal static void DrawItemSymbol(Graphics2.RenderContext context, RectangleF bounds, age.ChartSeries series, int index)
         {
             Stacking.ChartType type = series.Type;
-            series.yvw().ylu(series.vmethod_7()).ysk(series.ywb());
+            series.GetChartArea().GetPalette(series.vmethod_7()).GetColor(series.GetIndex());
             acj.DataPoint labelPoint = series.method_10().GetPoint(index);
 
             // If no points, use series coloring
@@ -851,7 +851,7 @@ namespace cje
             // left-aligned and centred vertically.
             if (series.method_37())
             {
-                float size = series.yvw().method_6().method_10();
+                float size = series.GetChartArea().method_6().method_10();
                 RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
                 using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(labelPoint.method_3(), cookieRect))
                 {
@@ -877,7 +877,7 @@ namespace cje
                 else
                 {
                     // Rings series get no line even when method_6().ytv() is set.
-                    if (series.method_6().ytv() && series.Type != Stacking.ChartType.Rings && series.Type != Stacking.ChartType.RingsFilled)
+                    if (series.method_6().IsVisible() && series.Type != Stacking.ChartType.Rings && series.Type != Stacking.ChartType.RingsFilled)
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                             bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
                             bounds.Y + bounds.Height / 2, labelPoint.method_4());
@@ -899,7 +899,7 @@ namespace cje
                             size = series.method_8().MarkerSize;
                         else
                         {
-                            float d = s / series.yvw().method_3().Height;
+                            float d = s / series.GetChartArea().method_3().Height;
                             if (d > 1)
                                 d = 1f;
                             size = bounds.Height * SymbolScale * (1 + d);
@@ -918,7 +918,7 @@ namespace cje
         {
             buw.PointCollection points = series.method_10();
             SizeF maxTextSize = new SizeF(0, 0);
-            l.ChartArea owner = legend.method_0().yqn();
+            l.ChartArea owner = legend.method_0().GetOwner();
 
             ArrayList labels;
 
@@ -995,7 +995,7 @@ namespace cje
         // returns the total width and max height (combined labels), not including marker length
         internal static SizeF MeasureRowWidth(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series)
         {
-            l.ChartArea owner = legend.method_0().yqn();
+            l.ChartArea owner = legend.method_0().GetOwner();
             buw.PointCollection points = series.method_10();
             SizeF totalLabelSize = new SizeF(0, 0);
             ArrayList labels;
@@ -1229,7 +1229,7 @@ namespace cje
             buw.PointCollection points = series.method_10();
 
             SizeF maxTextSize = new SizeF(0, 0);
-            l.ChartArea owner = legend.method_0().yqn();
+            l.ChartArea owner = legend.method_0().GetOwner();
 
             ArrayList labels;
             if (series.method_21() == AxisRoles.AxisGroup.Point)
@@ -1287,7 +1287,7 @@ namespace cje
             SizeF itemLabelSize;
             int j;
             data = legend.method_9();
-            owner = legend.method_0().yqn();
+            owner = legend.method_0().GetOwner();
             points = series.method_10();
             totalLabelSize = new SizeF(0, 0);
             if (series.method_21() == AxisRoles.AxisGroup.Point)
@@ -1355,8 +1355,8 @@ namespace cje
             Size legendSize = new Size();
 
             legendSize = ComputeLegendDimensions(context, legend);
-            int chartHeight = legend.method_0().yqn().Height;
-            int chartWidth = legend.method_0().yqn().Width;
+            int chartHeight = legend.method_0().GetOwner().Height;
+            int chartWidth = legend.method_0().GetOwner().Width;
             int borderX = Charting11.AxisScaleHelper.DefaultMajorDivisions;
             int borderY = Charting11.AxisScaleHelper.DefaultMinorDivisions;
 
@@ -1369,8 +1369,8 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.TopRight:
                     newX = chartWidth - borderX - legendSize.Width;
-                    if (legend.method_0().yqn().method_12().yos() == true)
-                        newY = borderX + legend.method_0().yqn().method_12().method_0().yqb.Height + borderY;
+                    if (legend.method_0().GetOwner().method_12().yos() == true)
+                        newY = borderX + legend.method_0().GetOwner().method_12().method_0().yqb.Height + borderY;
                     else
                         newY = borderX;
 
@@ -1397,7 +1397,7 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.Top:
                     newX = (chartWidth - legendSize.Width) / 2;
-                    newY = borderX + legend.method_0().yqn().method_12().method_0().yqb.Height + borderY;
+                    newY = borderX + legend.method_0().GetOwner().method_12().method_0().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
@@ -1428,7 +1428,7 @@ namespace cje
             if (!legend.method_0().imethod_3())
             {
                 Size size = legend.method_0().yqp();
-                SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.method_0().yqn().Width, (float)legend.method_0().yqn().Height));
+                SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.method_0().GetOwner().Width, (float)legend.method_0().GetOwner().Height));
                 int itemWidth = ato.ChartMath.zcs(szMaxMarker.Width + szItems.Width);
                 // Flags method_6 false when at least two fixed-size items fit across the legend.
                 // size.Width / itemWidth is integer division, so 130 / 60 gives 2.
@@ -1442,7 +1442,7 @@ namespace cje
             legendSpacing = legend.method_8();
             legendLabelSpacing = legend.method_9();
 
-            legend.method_0().yqn().method_7();
+            legend.method_0().GetOwner().method_7();
             int seriesCount = legend.method_1().CountActive;
 
             if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
@@ -1452,8 +1452,8 @@ namespace cje
                 // it false for single-line or multi-column layouts and leaves it unchanged
                 // otherwise.
                 legend.method_6(true);
-                int plotHeight = legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
-                int maxMarkerWidth = legend.method_0().yqn().Width / 3;
+                int plotHeight = legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                int maxMarkerWidth = legend.method_0().GetOwner().Width / 3;
 
                 SizeF szMaxLabel = new SizeF(maxMarkerWidth, plotHeight);
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
@@ -1472,7 +1472,7 @@ namespace cje
             }
             else
             {
-                SizeF szMaxLabel = new SizeF((float)(legend.method_0().yqn().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().yqn().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
+                SizeF szMaxLabel = new SizeF((float)(legend.method_0().GetOwner().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
                 int labelSpacing = ato.ChartMath.zcs(szMaxMarker.Width + szMaxSeries.Width);
                 int columnWidth = ato.ChartMath.zcu(szMaxLabel.Width) - legendSpacing;
@@ -1502,7 +1502,7 @@ namespace cje
                     entryHeight = ato.ChartMath.zcs((float)seriesCount / (float)columns) *
                         (ato.ChartMath.zcs(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
 
-                    int maxHeight = legend.method_0().yqn().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                    int maxHeight = legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                     if (entryHeight > maxHeight)
                     {
                         // find the next highest matching value if more than one line to determine height
@@ -1535,8 +1535,8 @@ namespace cje
             }
             // Same final cap as ComputeLegendSize: never taller than the chart area less two
             // DefaultMajorDivisions.
-            if (entryHeight > legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
-                entryHeight = legend.method_0().yqn().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+            if (entryHeight > legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
+                entryHeight = legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
             return new Size(entryWidth, entryHeight);
         }
         internal static SizeF MeasureLegendItems(Graphics2.RenderContext context, bc.Legend legend, SizeF maxSize)
@@ -1544,7 +1544,7 @@ namespace cje
             ank.SeriesCollection items;
             SizeF totalSize;
 
-            legend.method_0().yqn();
+            legend.method_0().GetOwner();
             items = legend.method_1();
             totalSize = new SizeF(0, 0);
             int labelSpacing = legend.method_9();
@@ -1804,7 +1804,7 @@ namespace cje
                 }
                 else if (ser.method_27())
                 {
-                    if (ser.method_6().ytv())
+                    if (ser.method_6().IsVisible())
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                             bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
                             bounds.Y + bounds.Height / 2, ser.method_6());
@@ -1829,7 +1829,7 @@ namespace cje
                             size = ser.method_8().MarkerSize;
                         else
                         {
-                            float d = s / ser.yvw().method_3().Height;
+                            float d = s / ser.GetChartArea().method_3().Height;
                             if (d > 1)
                                 d = 1f;
                             size = bounds.Height * SymbolScale * (1 + d);

@@ -44,10 +44,6 @@ namespace cjh {
 			item.vmethod_0(this);
 		}
 
-		internal void aegw(DrawItem item, Graphics g) {
-			Paint(item, g);
-		}
-
 		public override void VisitDocument(DrawItem item) {
 			if (graphics != null)
 				item.vmethod_0(this);
@@ -101,7 +97,7 @@ namespace cjh {
 				PointF origin = block.method_4();
 				// The block holds the baseline start; GDI+ draws from the top of the line.
 				origin.Y -= block.method_1().method_1();
-				using (SolidBrush brush = new SolidBrush(block.pos()))
+				using (SolidBrush brush = new SolidBrush(block.GetForeColor()))
 					graphics.DrawString(block.Text, font, brush, origin, StringFormat.GenericTypographic);
 			}
 			finally {

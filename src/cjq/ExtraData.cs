@@ -54,20 +54,12 @@ namespace cjq
 		/// <summary>
 		/// Records a part the loader has read into the model.
 		/// </summary>
-		internal void mhu(string part)
+		internal void MarkProcessed(string part)
 		{
 			if (!this.loadedParts.Contains(part))
 			{
 				this.loadedParts.Add(part);
 			}
-		}
-
-		/// <summary>
-		/// The same as mhu.
-		/// </summary>
-		internal void MarkProcessed(string part)
-		{
-			this.mhu(part);
 		}
 
 		/// <summary>

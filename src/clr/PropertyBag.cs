@@ -62,8 +62,6 @@ namespace clr
 		// The readers and writers call the methods above by other names as well; each one below
 		// only forwards.
 
-		internal object aecn(ckt.ExtensionKey key) { return this.GetValue(key); }
-
 		internal object Get(ckt.ExtensionKey key) { return this.GetValue(key); }
 
 		internal PropertyEntry Find(ckt.ExtensionKey key) { return this.GetEntry(key); }

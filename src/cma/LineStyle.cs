@@ -113,14 +113,9 @@ namespace cma
 		/// <summary>
 		/// A line is drawn unless it is formatted as None.
 		/// </summary>
-		internal bool ytv()
-		{
-			return formatting != cit.TextFormatting2.None;
-		}
-
 		internal bool IsVisible()
 		{
-			return ytv();
+			return formatting != cit.TextFormatting2.None;
 		}
 
 		/// <summary>
@@ -131,7 +126,7 @@ namespace cma
 		{
 			if (other == null)
 				return false;
-			if (!ytv() && !other.ytv())
+			if (!IsVisible() && !other.IsVisible())
 				return true;
 			return formatting == other.formatting && color.ToArgb() == other.color.ToArgb() &&
 				settings.Width == other.settings.Width && settings.DashStyle == other.settings.DashStyle;

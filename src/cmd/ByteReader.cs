@@ -76,44 +76,9 @@ namespace cmd
 			get { return this.reader.BaseStream; }
 		}
 
-		public int afpp()
-		{
-			return this.ReadInt32();
-		}
-
-		public uint afpq()
-		{
-			return this.ReadUInt32();
-		}
-
-		public short afpr()
-		{
-			return this.ReadInt16();
-		}
-
-		public ushort afps()
-		{
-			return this.ReadUInt16();
-		}
-
-		public byte afpt()
-		{
-			return this.ReadByteValue();
-		}
-
-		public byte[] afpu(int count)
-		{
-			return this.ReadByteArray(count);
-		}
-
 		public byte[] ReadBytes(int count)
 		{
 			return this.ReadByteArray(count);
-		}
-
-		public char[] afpv(int count)
-		{
-			return this.ReadCharArray(count);
 		}
 	}
 }

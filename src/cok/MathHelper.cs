@@ -28,7 +28,7 @@ namespace cok
 		/// <summary>
 		/// Number of decimals of a value as it prints, at most 15. 0.25 gives 2, 3.0 gives 0.
 		/// </summary>
-		internal static int aayv(double value)
+		internal static int GetDecimals(double value)
 		{
 			if (double.IsNaN(value) || double.IsInfinity(value))
 				return 0;
@@ -53,11 +53,6 @@ namespace cok
 			return decimals > 15 ? 15 : decimals;
 		}
 
-		internal static int GetDecimals(double value)
-		{
-			return aayv(value);
-		}
-
 		/// <summary>
 		/// The largest number of decimals among the values.
 		/// </summary>
@@ -66,7 +61,7 @@ namespace cok
 			int max = 0;
 			for (int i = 0; i < values.Length; i++)
 			{
-				int decimals = aayv(values[i]);
+				int decimals = GetDecimals(values[i]);
 				if (decimals > max)
 					max = decimals;
 			}
@@ -108,32 +103,22 @@ namespace cok
 		/// <summary>
 		/// Difference a - b, rounded to the decimals of the operands.
 		/// </summary>
-		internal static double aayx(double a, double b)
+		internal static double Subtract(double a, double b)
 		{
 			return aayy(a - b, GetMaxDecimals(new double[] { a, b }));
 		}
 
-		internal static double Subtract(double a, double b)
-		{
-			return aayx(a, b);
-		}
-
 		internal static double Difference(double a, double b)
 		{
-			return aayx(a, b);
+			return Subtract(a, b);
 		}
 
 		/// <summary>
 		/// Sum a + b, rounded to the decimals of the operands.
 		/// </summary>
-		internal static double aayz(double a, double b)
-		{
-			return aayy(a + b, GetMaxDecimals(new double[] { a, b }));
-		}
-
 		internal static double Add(double a, double b)
 		{
-			return aayz(a, b);
+			return aayy(a + b, GetMaxDecimals(new double[] { a, b }));
 		}
 
 		internal static double Floor(double value)
@@ -146,30 +131,14 @@ namespace cok
 			return (int)Math.Ceiling(value);
 		}
 
-		/// <summary>
-		/// Position of a pixel edge: rounded to the nearest pixel.
-		/// </summary>
-		internal static int aayt(double value)
+		internal static int ToPixel(double value)
 		{
 			return Round(value);
 		}
 
-		internal static int ToPixel(double value)
-		{
-			return aayt(value);
-		}
-
-		/// <summary>
-		/// A pixel size: rounded up, so the whole extent stays covered.
-		/// </summary>
-		internal static int aayr(double value)
-		{
-			return (int)Math.Ceiling(value);
-		}
-
 		internal static int ToPixelSize(double value)
 		{
-			return aayr(value);
+			return Ceiling(value);
 		}
 
 		/// <summary>
@@ -186,14 +155,9 @@ namespace cok
 		/// <summary>
 		/// True when the rectangle has no area to draw in.
 		/// </summary>
-		internal static bool aazg(Rectangle bounds)
-		{
-			return bounds.Width <= 0 || bounds.Height <= 0;
-		}
-
 		internal static bool IsEmpty(Rectangle bounds)
 		{
-			return aazg(bounds);
+			return bounds.Width <= 0 || bounds.Height <= 0;
 		}
 
 		/// <summary>
@@ -301,7 +265,7 @@ namespace cok
 		/// Sum of the absolute values of all series at one category, the whole of a 100% stack.
 		/// Blank points count as nothing.
 		/// </summary>
-		internal static double aazd(IList seriesOrder, int pointIndex)
+		internal static double SumAtCategory(IList seriesOrder, int pointIndex)
 		{
 			double total = 0.0;
 			for (int i = 0; i < seriesOrder.Count; i++)
@@ -311,11 +275,6 @@ namespace cok
 					total += Math.Abs(point.YValue);
 			}
 			return total;
-		}
-
-		internal static double SumAtCategory(IList seriesOrder, int pointIndex)
-		{
-			return aazd(seriesOrder, pointIndex);
 		}
 
 		/// <summary>

@@ -194,7 +194,7 @@ namespace cow
                                 {
                                     if (serial > 2958465.99)
                                         return bcm.ErrorValue.DIV0;
-                                    date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(serial, context.qqa());
+                                    date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(serial, context.Is1904DateSystem());
                                     parsed = true;
                                 }
                             }
@@ -230,7 +230,7 @@ namespace cow
                 }
                 else
                 { 
-                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, context.qqa());
+                    value = App.Formulas3.FormulaHelpers.ConvertToDouble(value, context.Is1904DateSystem());
                     if (value is bcm.ErrorValue)
                         return value;
 
@@ -240,7 +240,7 @@ namespace cow
                     {
                         if (serial > 2958465.99) return bcm.ErrorValue.DIV0;
 
-                        date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(serial, context.qqa());
+                        date = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(serial, context.Is1904DateSystem());
                         parsed = true;
                     }
                 }
@@ -986,7 +986,7 @@ namespace cow
                 // Zero or negative months or days can roll the date back before 1900, which is
                 // refused.
                 if (date.Year < 1900) return bcm.ErrorValue.DIV0;
-                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble(date, workbook.GetSettings().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble(date, workbook.GetSettings().Is1904DateSystem());
             }
             catch
             {

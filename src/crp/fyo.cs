@@ -398,14 +398,14 @@ namespace crp
 			int reference = BitConverter.ToUInt16(data, 1);
 			int nameIndex = newerLayout ? BitConverter.ToInt32(data, 3) : BitConverter.ToUInt16(data, 3);
 			int bookIndex = workbook.method_32().GetSheetAt(reference);
-			Links2.LinkTarget link = workbook.method_39().tzc(bookIndex);
+			Links2.LinkTarget link = workbook.method_39().GetLink(bookIndex);
 			if (bookIndex != workbook.method_36() && !link.IsKindTwo)
 			{
 				WriteSheet(builder, reference);
 			}
 			if (nameIndex >= 1 && nameIndex <= link.Items.Count)
 			{
-				builder.Append(((id.NameEntry)link.Items[nameIndex - 1]).tzu());
+				builder.Append(((id.NameEntry)link.Items[nameIndex - 1]).GetName());
 			}
 		}
 

@@ -29,11 +29,6 @@ namespace dq
 			WriteEntries(writer, site.placeholders);
 		}
 
-		internal static void aldb(Web.Build.SiteBuilder site, XmlTextWriter writer)
-		{
-			WriteManifest(site, writer);
-		}
-
 		internal static void WriteEntries(XmlTextWriter writer, ArrayList entries)
 		{
 			writer.WriteStartDocument(true);

@@ -106,27 +106,17 @@ namespace dy
 		/// <summary>
 		/// Draws a legend of the series and trendlines in the rectangle it was laid out in.
 		/// </summary>
-		internal static void abpw(Graphics2.RenderContext context, of.ehh legend, bool is3D, SeriesModel.Series2 series)
-		{
-			Draw(context, legend, GetSeriesEntries(legend));
-		}
-
 		internal static void DrawSeriesEntries(Graphics2.RenderContext context, of.ehh legend, bool is3D, SeriesModel.Series2 series)
 		{
-			abpw(context, legend, is3D, series);
+			Draw(context, legend, GetSeriesEntries(legend));
 		}
 
 		/// <summary>
 		/// Draws a legend of the points of the series.
 		/// </summary>
-		internal static void abpj(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series)
-		{
-			Draw(context, legend, GetPointEntries(legend, series));
-		}
-
 		internal static void DrawPointEntries(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series)
 		{
-			abpj(context, legend, series);
+			Draw(context, legend, GetPointEntries(legend, series));
 		}
 
 		/// <summary>

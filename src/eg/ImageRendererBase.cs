@@ -88,8 +88,8 @@ namespace eg {
 			acok = dataStream;
 			acol = job;
 			options = quality;
-			if (quality != null && quality.yxh() > 0f)
-				acom = quality.yxh();
+			if (quality != null && quality.GetHorizontalDpi() > 0f)
+				acom = quality.GetHorizontalDpi();
 			acny = new DrawingGroup();
 			acnz = acny;
 			stateTokens = System.Drawing.Graphics.FromImage(new Bitmap(1, 1));

@@ -108,7 +108,7 @@ namespace gf
 		{
 			if (!aakv() || frame.Font == null || area.imethod_0() == null)
 				return Size.Empty;
-			Size size = ced.TextMeasurer.abfm(area.imethod_0(), text, rotation, frame.Font, maxSize, horizontalAlignment, verticalAlignment);
+			Size size = ced.TextMeasurer.MeasureRotated(area.imethod_0(), text, rotation, frame.Font, maxSize, horizontalAlignment, verticalAlignment);
 			size.Width = Math.Min(size.Width + 4, (int)maxSize.Width);
 			size.Height = Math.Min(size.Height + 4, (int)maxSize.Height);
 			return size;
@@ -126,11 +126,6 @@ namespace gf
 			frame.method_1().aatu(frame.aamf);
 			frame.method_2().Draw(frame.aamf);
 			ChartModel2.ChartArea.DrawText(context, text, frame.Font, frame.FontColor, frame.aamf, rotation, horizontalAlignment, verticalAlignment);
-		}
-
-		internal void aakw()
-		{
-			Draw();
 		}
 
 		public void Dispose()

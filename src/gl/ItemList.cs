@@ -60,8 +60,6 @@ namespace gl {
 
 		// ---- items ----
 
-		internal bwf.DrawingObject vel(int position) => (bwf.DrawingObject)InnerList[position];
-
 		internal bwf.DrawingObject GetAt(int position) => (bwf.DrawingObject)InnerList[position];
 
 		internal bwf.DrawingObject ItemAt(int position) => (bwf.DrawingObject)InnerList[position];
@@ -76,15 +74,13 @@ namespace gl {
 				maxObjectId = item.method_23();
 		}
 
-		internal void vhe(bwf.DrawingObject item) => Add(item);
-
 		/// <summary>
 		/// True when the list holds a group box: option buttons then form one group per group box
 		/// (and one of those outside every box) instead of one group for the whole list.
 		/// </summary>
 		internal bool method_38() {
 			foreach (bwf.DrawingObject item in InnerList) {
-				if (item.kvo() == bwq.ItemKind.GroupBox)
+				if (item.GetKind() == bwq.ItemKind.GroupBox)
 					return true;
 			}
 			return false;
@@ -97,7 +93,7 @@ namespace gl {
 		internal void InsertRow(int row, int rowOffset, int column, int columnOffset, int kind, int length, byte[] data) {
 			Media.MediaItem item = new Media.MediaItem(this);
 			Add(item);
-			item.kvs(yg.Direction.Move);
+			item.SetPlacement(yg.Direction.Move);
 			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
 			item.SetMediaKind((bql.FormatKind)kind);
 			byte[] contents = new byte[length];
@@ -113,7 +109,7 @@ namespace gl {
 			ada.KeyIndex store = method_5().method_0();
 			if (index < 1 || index > store.Count)
 				return;
-			aok.PictureData entry = store.uap(index - 1).Info;
+			aok.PictureData entry = store.GetAt(index - 1).Info;
 			if (entry.asub > 0)
 				entry.asub--;
 		}
@@ -168,8 +164,6 @@ namespace gl {
 			}
 			Add(item);
 		}
-
-		internal void vgx(bwf.DrawingObject item) => InnerList.Remove(item);
 
 		internal void vgo(bwf.DrawingObject item) => InnerList.Remove(item);
 
@@ -262,7 +256,7 @@ namespace gl {
 		/// </summary>
 		internal bwf.DrawingObject CreateRelative(bwq.ItemKind kind, yg.Direction placement, int left, int top, int width, int height) {
 			bwf.DrawingObject item = CreateShape(kind);
-			item.kvs(placement);
+			item.SetPlacement(placement);
 			item.SetBounds(left, top, width, height);
 			return item;
 		}
@@ -272,7 +266,7 @@ namespace gl {
 		/// </summary>
 		internal bwf.DrawingObject CreateOffset(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreateShape(kind);
-			item.kvs(yg.Direction.Move);
+			item.SetPlacement(yg.Direction.Move);
 			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
 			item.kwv(height);
 			item.kwn(width);
@@ -285,7 +279,7 @@ namespace gl {
 		/// </summary>
 		internal bwf.DrawingObject CreateAnchored(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) {
 			bwf.DrawingObject item = CreateShape(kind);
-			item.kvs(placement);
+			item.SetPlacement(placement);
 			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
 			if (data != null && item is Imaging.PictureElement)
 				((Imaging.PictureElement)item).SetImageIndex(vhd((Imaging.PictureElement)item, new System.IO.MemoryStream(data)));
@@ -325,9 +319,6 @@ namespace gl {
 			return copy.ToArray();
 		}
 
-		internal bwf.DrawingObject vfg(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) =>
-			CreateAnchored(kind, placement, row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2, data);
-
 		/// <summary>
 		/// A new object that is not added to the list; it is placed at left, top with the given
 		/// size and moves with the cells when moveWithCells is set. The group, when given, takes
@@ -335,7 +326,7 @@ namespace gl {
 		/// </summary>
 		internal bwf.DrawingObject CreateDetached(bwq.ItemKind kind, int left, int top, int width, int height, Grouping.ShapeGroup group, bool moveWithCells) {
 			bwf.DrawingObject item = NewObject(kind);
-			item.kvs(moveWithCells ? yg.Direction.Move : yg.Direction.FreeFloating);
+			item.SetPlacement(moveWithCells ? yg.Direction.Move : yg.Direction.FreeFloating);
 			item.SetBounds(left, top, width, height);
 			if (group != null)
 				vhf(item, group);
@@ -364,13 +355,13 @@ namespace gl {
 		/// </summary>
 		internal bwf.DrawingObject CreatePresetRelative(xm.ControlSize shapeType, int left, int top, int width, int height) {
 			bwf.DrawingObject item = CreatePreset(shapeType, left, top, width, height);
-			item.kvs(yg.Direction.Absolute);
+			item.SetPlacement(yg.Direction.Absolute);
 			return item;
 		}
 
 		internal bwf.DrawingObject CreatePresetOffset(xm.ControlSize shapeType, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
-			item.kvs(yg.Direction.Move);
+			item.SetPlacement(yg.Direction.Move);
 			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
 			item.kwv(height);
 			item.kwn(width);
@@ -379,7 +370,7 @@ namespace gl {
 
 		internal bwf.DrawingObject CreatePresetAnchored(xm.ControlSize shapeType, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2) {
 			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
-			item.kvs(yg.Direction.MoveAndSize);
+			item.SetPlacement(yg.Direction.MoveAndSize);
 			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
 			return item;
 		}
@@ -433,14 +424,14 @@ namespace gl {
 		/// </summary>
 		internal void ShiftRows(int start, int count, Spreadsheet3.Sheet target, bool keepSize) {
 			foreach (bwf.DrawingObject item in InnerList) {
-				if (item.kvr() == yg.Direction.FreeFloating || item.kvr() == yg.Direction.Absolute)
+				if (item.GetEditMode() == yg.Direction.FreeFloating || item.GetEditMode() == yg.Direction.Absolute)
 					continue;
-				int from = item.kvt();
-				int to = item.kwc();
+				int from = item.GetFromRow();
+				int to = item.GetToRow();
 				if (from >= start) {
 					item.kvu(Math.Max(start, from + count));
-				} else if (to >= start && !keepSize && item.kvr() == yg.Direction.MoveAndSize) {
-					item.kvc(from, item.kvv(), item.kvx(), 0, Math.Max(from, to + count), 0, item.kwg(), 0);
+				} else if (to >= start && !keepSize && item.GetEditMode() == yg.Direction.MoveAndSize) {
+					item.kvc(from, item.GetRowOffset(), item.GetFromColumn(), 0, Math.Max(from, to + count), 0, item.GetToColumn(), 0);
 				}
 			}
 		}
@@ -450,14 +441,14 @@ namespace gl {
 		/// </summary>
 		internal void ShiftColumns(int start, int count, Spreadsheet3.Sheet target, bool keepSize) {
 			foreach (bwf.DrawingObject item in InnerList) {
-				if (item.kvr() == yg.Direction.FreeFloating || item.kvr() == yg.Direction.Absolute)
+				if (item.GetEditMode() == yg.Direction.FreeFloating || item.GetEditMode() == yg.Direction.Absolute)
 					continue;
-				int from = item.kvx();
-				int to = item.kwg();
+				int from = item.GetFromColumn();
+				int to = item.GetToColumn();
 				if (from >= start) {
 					item.kvy(Math.Max(start, from + count));
-				} else if (to >= start && !keepSize && item.kvr() == yg.Direction.MoveAndSize) {
-					item.kvc(item.kvt(), 0, from, item.kvz(), item.kwc(), 0, Math.Max(from, to + count), 0);
+				} else if (to >= start && !keepSize && item.GetEditMode() == yg.Direction.MoveAndSize) {
+					item.kvc(item.GetFromRow(), 0, from, item.GetColumnOffset(), item.GetToRow(), 0, Math.Max(from, to + count), 0);
 				}
 			}
 		}
@@ -468,8 +459,8 @@ namespace gl {
 		/// </summary>
 		internal void OnRangeShifted(Geometry3.Extent range, int count, acx.BoundsSource direction, Spreadsheet3.Sheet target, bool keepSize) {
 			foreach (bwf.DrawingObject item in InnerList) {
-				int row = item.kvt();
-				int column = item.kvx();
+				int row = item.GetFromRow();
+				int column = item.GetFromColumn();
 				if (row < range.RowStart || row > range.RowEnd || column < range.ColumnStart || column > range.ColumnEnd)
 					continue;
 				if (direction == acx.BoundsSource.Down || direction == acx.BoundsSource.Up)
@@ -485,7 +476,7 @@ namespace gl {
 		/// </summary>
 		internal void CopyRowsFrom(ItemList source, int sourceStart, int destinationStart, int count) {
 			foreach (bwf.DrawingObject item in source.InnerList) {
-				int row = item.kvt();
+				int row = item.GetFromRow();
 				if (row < sourceStart || row >= sourceStart + count)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, null);
@@ -495,7 +486,7 @@ namespace gl {
 
 		internal void CopyColumnsFrom(ItemList source, int sourceStart, int destinationStart, int count) {
 			foreach (bwf.DrawingObject item in source.InnerList) {
-				int column = item.kvx();
+				int column = item.GetFromColumn();
 				if (column < sourceStart || column >= sourceStart + count)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, null);
@@ -511,8 +502,6 @@ namespace gl {
 				CopyOf(item, state);
 		}
 
-		internal void vgc(ItemList source, Display2.DisplayState state) => CopyItemsFrom(source, state);
-
 		/// <summary>
 		/// Copies the objects of source that lie in sourceRange, moved by the distance from
 		/// sourceRange to targetRange.
@@ -521,8 +510,8 @@ namespace gl {
 			int rowShift = targetRange.RowStart - sourceRange.RowStart;
 			int columnShift = targetRange.ColumnStart - sourceRange.ColumnStart;
 			foreach (bwf.DrawingObject item in source.InnerList) {
-				int row = item.kvt();
-				int column = item.kvx();
+				int row = item.GetFromRow();
+				int column = item.GetFromColumn();
 				if (row < sourceRange.RowStart || row > sourceRange.RowEnd || column < sourceRange.ColumnStart || column > sourceRange.ColumnEnd)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, state);
@@ -532,8 +521,8 @@ namespace gl {
 		}
 
 		private bwf.DrawingObject CopyOf(bwf.DrawingObject item, Display2.DisplayState state) {
-			bwf.DrawingObject copy = NewObject(item.kvo());
-			copy.kut(item, state);
+			bwf.DrawingObject copy = NewObject(item.GetKind());
+			copy.CopyBaseFrom(item, state);
 			Add(copy);
 			return copy;
 		}

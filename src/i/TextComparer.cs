@@ -16,7 +16,7 @@ namespace i
 		/// 0 when text matches the whole pattern, otherwise the sign of an ordinary comparison of
 		/// the two texts (1 where that comparison finds them equal).
 		/// </summary>
-		internal static int aecj(string pattern, string text, bool ignoreCase)
+		internal static int CompareLike(string pattern, string text, bool ignoreCase)
 		{
 			if (Matches(pattern, 0, text, 0, ignoreCase))
 			{
@@ -24,14 +24,6 @@ namespace i
 			}
 			int order = string.Compare(text, pattern, ignoreCase, CultureInfo.CurrentCulture);
 			return order == 0 ? 1 : Math.Sign(order);
-		}
-
-		/// <summary>
-		/// Same as aecj.
-		/// </summary>
-		internal static int CompareLike(string pattern, string text, bool ignoreCase)
-		{
-			return aecj(pattern, text, ignoreCase);
 		}
 
 		private static bool Matches(string pattern, int p, string text, int t, bool ignoreCase)

@@ -41,10 +41,6 @@ namespace id
 
 		#region name
 
-		internal string tzu()
-		{
-			return this.name;
-		}
 
 		internal string GetName()
 		{
@@ -54,11 +50,6 @@ namespace id
 		internal string getCommand()
 		{
 			return this.name;
-		}
-
-		internal void tzv(string value)
-		{
-			this.name = value;
 		}
 
 		internal void SetName(string value)
@@ -163,11 +154,6 @@ namespace id
 		internal int tzs()
 		{
 			return this.sheetIndex;
-		}
-
-		internal void tzt(int value)
-		{
-			this.sheetIndex = value;
 		}
 
 		internal void SetSheetIndex(int value)

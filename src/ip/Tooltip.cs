@@ -38,18 +38,6 @@ namespace ip
             this.height = (float)value;
         }
 
-        /// <summary>The left inset.</summary>
-        internal float ihx()
-        {
-            return this.left;
-        }
-
-        /// <summary>The top inset.</summary>
-        internal float ihz()
-        {
-            return this.top;
-        }
-
         internal float GetX()
         {
             return this.left;

@@ -59,7 +59,7 @@ namespace kq
 		/// <summary>
 		/// Closes the open entry, if any, and opens a new one; what is written next is its content.
 		/// </summary>
-		internal ld.ArchiveEntry rdm(string name)
+		internal ld.ArchiveEntry PutNextEntry(string name)
 		{
 			if (this.finished)
 			{
@@ -75,11 +75,6 @@ namespace kq
 			this.current = entry;
 			this.currentData = new MemoryStream();
 			return entry;
-		}
-
-		internal ld.ArchiveEntry PutNextEntry(string name)
-		{
-			return this.rdm(name);
 		}
 
 		/// <summary>
@@ -107,7 +102,7 @@ namespace kq
 			}
 			entry.CompressedSize = stored.Length;
 			entry.HeaderOffset = this.offset;
-			byte[] name = WriteOptions.EncodeName(entry.obz());
+			byte[] name = WriteOptions.EncodeName(entry.GetName());
 			MemoryStream header = new MemoryStream();
 			WriteOptions.WriteUInt32(header, 0x04034b50u);
 			WriteOptions.WriteUInt16(header, 20);
@@ -129,7 +124,7 @@ namespace kq
 		/// Closes the open entry and writes the central directory and its end record. The output
 		/// stream is flushed but stays open, so a memory stream can be read back afterwards.
 		/// </summary>
-		internal void rdq()
+		internal void Finish()
 		{
 			if (this.finished)
 			{
@@ -140,7 +135,7 @@ namespace kq
 			MemoryStream directory = new MemoryStream();
 			foreach (ld.ArchiveEntry entry in this.written)
 			{
-				byte[] name = WriteOptions.EncodeName(entry.obz());
+				byte[] name = WriteOptions.EncodeName(entry.GetName());
 				WriteOptions.WriteUInt32(directory, 0x02014b50u);
 				WriteOptions.WriteUInt16(directory, 20);
 				WriteOptions.WriteUInt16(directory, 20);
@@ -173,11 +168,6 @@ namespace kq
 			this.finished = true;
 		}
 
-		internal void Finish()
-		{
-			this.rdq();
-		}
-
 		public override void Write(byte[] buffer, int offset, int count)
 		{
 			if (this.current == null)
@@ -199,7 +189,7 @@ namespace kq
 		{
 			if (this.output != null)
 			{
-				this.rdq();
+				this.Finish();
 				this.output.Close();
 				this.output = null;
 			}

@@ -334,14 +334,9 @@ namespace l
 		/// The automatic chart colours, from the first chart fill colour of the palette; with a
 		/// chart style's palette they start at the first chart line colour instead.
 		/// </summary>
-		internal ChartPalette ylu(bool stylePalette)
-		{
-			return new ChartPalette(Colors(), stylePalette ? ChartColorStart + 8 : ChartColorStart);
-		}
-
 		internal ChartPalette GetPalette(bool stylePalette)
 		{
-			return ylu(stylePalette);
+			return new ChartPalette(Colors(), stylePalette ? ChartColorStart + 8 : ChartColorStart);
 		}
 
 		private Color[] Colors()
@@ -725,16 +720,11 @@ namespace l
 		/// <summary>
 		/// The colour of the given automatic index.
 		/// </summary>
-		internal Color ysk(int index)
+		internal Color GetColor(int index)
 		{
 			if (index < 0)
 				index = -index;
 			return colors[(start + index) % colors.Length];
-		}
-
-		internal Color GetColor(int index)
-		{
-			return ysk(index);
 		}
 	}
 }

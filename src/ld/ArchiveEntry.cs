@@ -43,27 +43,17 @@ namespace ld
 			this.Method = 8;
 		}
 
-		internal string obz()
-		{
-			return this.name;
-		}
-
 		internal string GetName()
 		{
-			return this.obz();
+			return this.name;
 		}
 
 		/// <summary>
 		/// Uncompressed size in bytes.
 		/// </summary>
-		internal int obw()
-		{
-			return (int)this.Size;
-		}
-
 		internal int GetLength()
 		{
-			return this.obw();
+			return (int)this.Size;
 		}
 
 		/// <summary>

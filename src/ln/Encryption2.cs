@@ -72,13 +72,5 @@ namespace ln
 			}
 			return result;
 		}
-
-		/// <summary>
-		/// Encrypts; RC4 encryption is the same operation as decryption.
-		/// </summary>
-		internal byte[] txr(byte[] data, int offset, ushort length, uint position)
-		{
-			return this.Decrypt(data, offset, length, position);
-		}
 	}
 }

@@ -91,11 +91,6 @@ namespace nf
 			return area;
 		}
 
-		internal ChartModel2.ChartArea aamt()
-		{
-			return area;
-		}
-
 		internal Shading2.AreaFill method_1()
 		{
 			return fill;
@@ -347,14 +342,9 @@ namespace nf
 		/// <summary>
 		/// True when the element has no room on the chart, so nothing of it is drawn.
 		/// </summary>
-		internal bool aang()
-		{
-			return aamg.Width <= 0 || aamg.Height <= 0;
-		}
-
 		internal bool IsHidden()
 		{
-			return aang();
+			return aamg.Width <= 0 || aamg.Height <= 0;
 		}
 
 		/// <summary>

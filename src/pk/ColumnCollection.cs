@@ -46,12 +46,6 @@ namespace pk {
 			standardWidth = width;
 		}
 
-		internal double qup() => standardWidth;
-
-		internal void quq(double width) {
-			standardWidth = width;
-		}
-
 		internal double GetDefaultWidth() => standardWidth;
 
 		/// <summary>
@@ -101,8 +95,6 @@ namespace pk {
 
 		internal buu.CellFormatBuilder GetAt(int position) => (buu.CellFormatBuilder)InnerList[position];
 
-		internal buu.CellFormatBuilder quw(int position) => GetAt(position);
-
 		internal buu.CellFormatBuilder GetColumn(int position) => GetAt(position);
 
 		// ---- entries by column ----
@@ -111,8 +103,6 @@ namespace pk {
 		/// Position of the column's entry, or -1.
 		/// </summary>
 		internal int IndexOf(int column) => qvc(column, 0, InnerList.Count - 1);
-
-		internal int qva(int column) => IndexOf(column);
 
 		internal int FindIndex(int column) => IndexOf(column);
 
@@ -124,7 +114,7 @@ namespace pk {
 		internal int qvc(int column, int low, int high) {
 			while (low <= high) {
 				int middle = (low + high) >> 1;
-				int found = GetAt(middle).qvm();
+				int found = GetAt(middle).Index();
 				if (found == column)
 					return middle;
 				if (found < column)
@@ -145,8 +135,6 @@ namespace pk {
 
 		internal buu.CellFormatBuilder FindColumnFormat(int column) => Find(column);
 
-		internal buu.CellFormatBuilder qux(int column) => Find(column);
-
 		internal buu.CellFormatBuilder quz(int column) => Find(column);
 
 		/// <summary>
@@ -157,7 +145,7 @@ namespace pk {
 			int high = InnerList.Count - 1;
 			while (low <= high) {
 				int middle = (low + high) >> 1;
-				int found = GetAt(middle).qvm();
+				int found = GetAt(middle).Index();
 				if (found == column)
 					return GetAt(middle);
 				if (found < column)
@@ -174,8 +162,6 @@ namespace pk {
 
 		internal buu.CellFormatBuilder GetOrCreateColumn(int column) => GetOrCreate(column);
 
-		internal buu.CellFormatBuilder quy(int column) => GetOrCreate(column);
-
 		// ---- changes ----
 
 		/// <summary>
@@ -185,9 +171,9 @@ namespace pk {
 		internal void RemoveRange(int column, int count) {
 			for (int i = InnerList.Count - 1; i >= 0; i--) {
 				buu.CellFormatBuilder entry = GetAt(i);
-				int index = entry.qvm();
+				int index = entry.Index();
 				if (index >= column + count)
-					entry.qvn(index - count);
+					entry.SetIndex(index - count);
 				else if (index >= column)
 					InnerList.RemoveAt(i);
 			}
@@ -200,17 +186,15 @@ namespace pk {
 		internal void InsertColumns(int column, int count) {
 			for (int i = InnerList.Count - 1; i >= 0; i--) {
 				buu.CellFormatBuilder entry = GetAt(i);
-				int index = entry.qvm();
+				int index = entry.Index();
 				if (index < column)
 					break;
 				if (index + count > 16383)
 					InnerList.RemoveAt(i);
 				else
-					entry.qvn(index + count);
+					entry.SetIndex(index + count);
 			}
 		}
-
-		internal void qve(int column, int count) => InsertColumns(column, count);
 
 		/// <summary>
 		/// Replaces the entries and widths with copies of another sheet's.
@@ -220,9 +204,9 @@ namespace pk {
 			standardWidth = source.standardWidth;
 			qum = null;
 			if (source.qum != null)
-				qum = new buu.CellFormatBuilder(source.qum.qvm(), sheet, source.qum.Width(), source.qum);
+				qum = new buu.CellFormatBuilder(source.qum.Index(), sheet, source.qum.Width(), source.qum);
 			foreach (buu.CellFormatBuilder entry in source.InnerList)
-				InnerList.Add(new buu.CellFormatBuilder(entry.qvm(), sheet, entry.Width(), entry));
+				InnerList.Add(new buu.CellFormatBuilder(entry.Index(), sheet, entry.Width(), entry));
 		}
 	}
 }

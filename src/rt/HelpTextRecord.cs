@@ -33,7 +33,7 @@ namespace rt
 		/// </summary>
 		internal void SetLabelStyle(chw.AxisLabelStyle style)
 		{
-			this.SetValue(style.kkb());
+			this.SetValue(style.GetFill());
 		}
 
 		internal override void WriteTo(BinaryIo.ByteStreamWriter stream)

@@ -16,8 +16,6 @@ namespace sq {
 			steps++;
 		}
 
-		internal static void qub() => Step();
-
 		internal static void Finish() {
 			finished = true;
 		}

@@ -27,14 +27,9 @@ namespace ti
 			values.Add(value);
 		}
 
-		internal App.Charting.Data.CellData afhg(int index)
-		{
-			return (App.Charting.Data.CellData)values[index];
-		}
-
 		internal App.Charting.Data.CellData GetItem(int index)
 		{
-			return this.afhg(index);
+			return (App.Charting.Data.CellData)values[index];
 		}
 	}
 }

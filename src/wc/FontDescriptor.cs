@@ -63,46 +63,30 @@ namespace wc {
 		/// <summary>
 		/// The family name asked for.
 		/// </summary>
-		internal string ppi() {
-			return name;
-		}
-
 		internal string GetFamilyName() {
-			return ppi();
+			return name;
 		}
 
 		/// <summary>
 		/// The size in points.
 		/// </summary>
-		internal float ppj() {
-			return size;
-		}
-
 		internal float GetSize() {
-			return ppj();
+			return size;
 		}
 
 		/// <summary>
 		/// The style asked for; the GDI+ font may have another when the family lacks it.
 		/// </summary>
-		internal FontStyle ppk() {
-			return style;
-		}
-
 		internal FontStyle GetStyle() {
-			return ppk();
+			return style;
 		}
 
 		internal bool ppl() {
 			return (style & FontStyle.Underline) != 0;
 		}
 
-		internal bool ppm() {
-			return (style & FontStyle.Strikeout) != 0;
-		}
-
 		internal bool IsStrikeout() {
-			return ppm();
+			return (style & FontStyle.Strikeout) != 0;
 		}
 
 		/// <summary>

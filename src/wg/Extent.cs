@@ -57,25 +57,9 @@ namespace wg
 			}
 		}
 
-		/// <summary>
-		/// Left edge of the plot.
-		/// </summary>
-		internal float ysx()
-		{
-			return left;
-		}
-
 		internal void ysy(float value)
 		{
 			left = value;
-		}
-
-		/// <summary>
-		/// Bottom edge of the plot.
-		/// </summary>
-		internal float ysz()
-		{
-			return bottom;
 		}
 
 		internal void yta(float value)
@@ -83,38 +67,14 @@ namespace wg
 			bottom = value;
 		}
 
-		/// <summary>
-		/// Width of the plot.
-		/// </summary>
-		internal float ytb()
-		{
-			return width;
-		}
-
 		internal void ytc(float value)
 		{
 			width = value;
 		}
 
-		/// <summary>
-		/// Depth of the plot (3-D charts).
-		/// </summary>
-		internal float ytd()
-		{
-			return depth;
-		}
-
 		internal void yte(float value)
 		{
 			depth = value;
-		}
-
-		/// <summary>
-		/// Height of the plot.
-		/// </summary>
-		internal float ytf()
-		{
-			return height;
 		}
 
 		internal void ytg(float value)
@@ -136,7 +96,7 @@ namespace wg
 		/// between categories is GapWidth percent of a bar, and bars of one category overlap by the
 		/// first series' Overlap percent; the spacing that gives between bars is kept for yti.
 		/// </summary>
-		internal float yth(bool horizontal, int count, int bars)
+		internal float GetBarWidth(bool horizontal, int count, int bars)
 		{
 			if (count <= 0)
 				count = 1;
@@ -189,14 +149,6 @@ namespace wg
 		internal float GetDepth()
 		{
 			return depth;
-		}
-
-		/// <summary>
-		/// yth.
-		/// </summary>
-		internal float GetBarWidth(bool horizontal, int count, int bars)
-		{
-			return yth(horizontal, count, bars);
 		}
 	}
 }

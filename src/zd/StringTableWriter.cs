@@ -26,7 +26,7 @@ namespace zd
 		{
 			Runtime2.Workbook2 book = this.site.project.Worksheets();
 			bgx.ItemList images = new bgx.ItemList();
-			images.agjx(book);
+			images.Collect(book);
 			this.WriteImages(images, this.site.prefixes, output);
 			if (this.site.suffixes != null)
 			{
@@ -34,11 +34,6 @@ namespace zd
 				images.agjy(book);
 				this.WriteImages(images, this.site.suffixes, output);
 			}
-		}
-
-		internal void aldg(kq.WriteOptions output)
-		{
-			this.WriteTo(output);
 		}
 
 		/// <summary>
@@ -53,7 +48,7 @@ namespace zd
 			for (int i = 0; i < images.Count; i++)
 			{
 				string name = names[i + 1] as string;
-				byte[] data = images.agjz(i).agjr();
+				byte[] data = images.GetItem(i).GetData();
 				if (name == null || data == null)
 				{
 					continue;

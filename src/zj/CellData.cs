@@ -168,7 +168,7 @@ namespace zj
 		}
 
 		/// <summary>The position of the field among the fields of its cache.</summary>
-		internal int mrk()
+		internal int GetColumnIndex()
 		{
 			if (this.owner == null || this.owner.Headers == null)
 				return -1;
@@ -186,7 +186,6 @@ namespace zj
 		internal bool Marked { get { return this.mrf; } }
 
 		internal string GetFormulaText() { return this.mqw; }
-		internal int GetColumnIndex() { return mrk(); }
 		internal bool IsSkipped() { return this.mre; }
 		internal bool IsKey() { return method_2(); }
 		internal void SetIndexed(bool value) { method_3(value); }
@@ -525,12 +524,6 @@ namespace zj
 			buffer[position + 6] = 1;
 			Array.Copy(chars, 0, buffer, position + 7, chars.Length);
 			return 7 + chars.Length;
-		}
-
-		/// <summary>The text item writer under the name the cache's label block uses.</summary>
-		internal static int mro(byte[] buffer, int position, string value)
-		{
-			return WriteString(buffer, position, value);
 		}
 	}
 }

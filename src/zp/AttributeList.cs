@@ -29,14 +29,9 @@ namespace zp
 			get { return this.groups.Count; }
 		}
 
-		internal Groups2.Group ubz(int index)
-		{
-			return (Groups2.Group)this.groups[index];
-		}
-
 		internal Groups2.Group GetGroup(int index)
 		{
-			return this.ubz(index);
+			return (Groups2.Group)this.groups[index];
 		}
 
 		/// <summary>

@@ -28,15 +28,15 @@ namespace zq
 			{
 				flags |= 2;
 			}
-			if (context.qrh())
+			if (context.ShowHorizontalScrollBar())
 			{
 				flags |= 8;
 			}
-			if (context.qrj())
+			if (context.ShowVerticalScrollBar())
 			{
 				flags |= 16;
 			}
-			if (context.qrd())
+			if (context.ShowSheetTabs())
 			{
 				flags |= 32;
 			}
@@ -44,7 +44,7 @@ namespace zq
 			Array.Copy(BitConverter.GetBytes((ushort)workbook.ActiveIndex()), 0, Payload, 10, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)workbook.FirstVisibleIndex()), 0, Payload, 12, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)1), 0, Payload, 14, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)context.qrb()), 0, Payload, 16, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)context.GetTabRatio()), 0, Payload, 16, 2);
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace App.Arrows {
             // Width is tested before height, so a box that is narrow both ways is drawn as a
             // vertical line. The test is inclusive, so a width equal to jwl() still counts as
             // vertical.
-            if (Format.Width() <= Format.Stroke().jwl()) {
+            if (Format.Width() <= Format.Stroke().Width()) {
                 PointF start = new PointF(0f, 0f);
                 PointF end = new PointF(0f, 0f);
                 // Open has no case in this switch, so an Open head gets the untouched full-length
@@ -64,18 +64,18 @@ namespace App.Arrows {
                         // Up to a jwl() of 1, the offset scales as 5 × jwl(). Above 1 it becomes
                         // 1.5 × jwl() + 1. At jwl() 1 the thin rule gives 5 where the thick rule
                         // would give 2.5, so the offset drops as jwl() crosses 1.
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
                                 // Both ends move down by the same 5 × jwl(), so the line keeps its
                                 // length of Format.Height() and shifts rather than shortens. With
                                 // jwl() 0.8 the shift is 4.
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().jwl() * 5f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             } else if (hasStartHead && !hasEndHead) {
                                 // With only a start head, the points are the same as in the branch
                                 // for both heads.
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().jwl() * 5f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             }
                             else {
                                 // headKind only changes inside the two blocks that also set a
@@ -89,11 +89,11 @@ namespace App.Arrows {
                         else {
                             if (hasStartHead && hasEndHead) {
                                 // With jwl() 3, both ends move down by 1.5 × 3 + 1 = 5.5.
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().jwl() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().jwl() + 1f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
                             } else if (hasStartHead == true && hasEndHead == false) {
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().jwl() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().jwl() + 1f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
                             }
                             else {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY);
@@ -103,13 +103,13 @@ namespace App.Arrows {
                         break;
                     case bmz.ArrowHeadKind.Stealth:
                         // Stealth uses the same vertical offsets as Triangle in every branch.
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().jwl() * 5f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             } else if (hasStartHead && !hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().jwl() * 5f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             }
                             else {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY);
@@ -118,11 +118,11 @@ namespace App.Arrows {
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().jwl() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().jwl() + 1f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
                             } else if (hasStartHead && !hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().jwl() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().jwl() + 1f);
+                                start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
                             }
                             else {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY);
@@ -131,15 +131,15 @@ namespace App.Arrows {
                         }
                         break;
                     case bmz.ArrowHeadKind.Oval:
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY);
                             end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height());
                         }
                         else {
                             // For Oval, thin lines stay full length. Above 1, both ends shift down
                             // by half of jwl(); jwl() 3 gives 1.5.
-                            start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                            end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().jwl() / 2f);
+                            start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                            end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() / 2f);
                         }
                         break;
                 }
@@ -153,7 +153,7 @@ namespace App.Arrows {
                     path.AddLine(end, start);
                 }
             }
-            else if (Format.Height() <= Format.Stroke().jwl()) {
+            else if (Format.Height() <= Format.Stroke().Width()) {
                 PointF start = new PointF(0f, 0f);
                 PointF end = new PointF(0f, 0f);
                 switch (headKind) {
@@ -164,37 +164,37 @@ namespace App.Arrows {
                         end = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height / 2f);
                         break;
                     case bmz.ArrowHeadKind.Triangle:
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
                                 // With both heads, each end is trimmed by 5 × jwl(). jwl() 0.5
                                 // trims 2.5 from each side, so a bounds.Width under 5 makes the
                                 // start pass the end.
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
                                 // With only a start head, both x values gain 5 × jwl(), so the
                                 // line keeps the full width and slides right.
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             }
                             else {
                                 // Only the method_8 head is set here. The start stays at the left
                                 // edge and the end is pulled in by 5 × jwl().
                                 start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height / 2f);
                             }
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
                                 // Thick Triangle with both heads trims 1.5 × jwl() + 1 from each
                                 // end. jwl() 2 trims 4 per end, shortening the line by 8.
-                                start = new PointF(Format.Left() + offsetX + 1.5f * Format.Stroke().jwl() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - (1.5f * Format.Stroke().jwl() + 1f), Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + 1.5f * Format.Stroke().Width() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - (1.5f * Format.Stroke().Width() + 1f), Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + 1.5f * Format.Stroke().jwl() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + 1.5f * Format.Stroke().Width() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
                                 // As in the thin case, a start head alone moves both ends right by
                                 // the same amount.
-                                end = new PointF(Format.Left() + offsetX + bounds.Width + 1.5f * Format.Stroke().jwl() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width + 1.5f * Format.Stroke().Width() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
                             }
                             else {
                                 // Unlike the thin case, a thick Triangle with only the method_8
@@ -205,37 +205,37 @@ namespace App.Arrows {
                         }
                         break;
                     case bmz.ArrowHeadKind.Stealth:
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             }
                             else {
                                 start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height / 2f);
                             }
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - (Format.Stroke().jwl() * 1.5f + 1f), Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - (Format.Stroke().Width() * 1.5f + 1f), Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
-                                start = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().jwl() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().Width() * 1.5f + 1f, Format.Top() + offsetY + bounds.Height / 2f);
                             }
                             else {
                                 start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
                                 // Thick Stealth with only the method_8 head pulls the end in by
                                 // 1.5 × jwl() + 1, which thick Triangle does not.
-                                end = new PointF(Format.Left() + offsetX + bounds.Width - (Format.Stroke().jwl() * 1.5f + 1f), Format.Top() + offsetY + bounds.Height / 2f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width - (Format.Stroke().Width() * 1.5f + 1f), Format.Top() + offsetY + bounds.Height / 2f);
                             }
                         }
                         break;
                     case bmz.ArrowHeadKind.Oval:
-                        if (Format.Stroke().jwl() <= 1f) {
+                        if (Format.Stroke().Width() <= 1f) {
                             start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
                             end = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height / 2f);
                         }
@@ -243,7 +243,7 @@ namespace App.Arrows {
                             start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
                             // For a thick Oval, only the end is pulled in, by half of jwl(). The
                             // start stays at the left edge.
-                            end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() / 2f, Format.Top() + offsetY + bounds.Height / 2f);
+                            end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height / 2f);
                         }
                         break;
                 }
@@ -275,51 +275,51 @@ namespace App.Arrows {
                             // Above a jwl() of 1 the head flags are not consulted. When height is
                             // at least width, the start moves right by jwl()/2 and the end rises
                             // by jwl(); jwl() 2 gives 1 and 2.
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
                                     plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height);
                                 }
                                 else {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY);
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width());
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
                                 if (hasStartHead && hasEndHead) {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                                 } else if (hasStartHead && !hasEndHead) {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
                                     // With only a start head, the far end is still pulled in by 1
                                     // × jwl(), a quarter of the start inset.
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 1f * Format.Stroke().jwl());
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 1f * Format.Stroke().Width());
                                 }
                                 else {
                                     // In this branch the start stays on the corner and the end is
                                     // pulled in by 4 × jwl().
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().jwl());
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                                 }
                             }
                             else if (hasStartHead && hasEndHead) {
-                                plainPoints[0] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height);
+                                plainPoints[0] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), Format.Top() + offsetY);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height);
                             }
                             else if (hasStartHead && !hasEndHead) {
-                                plainPoints[0] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height);
+                                plainPoints[0] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), Format.Top() + offsetY);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height);
                             }
                             else {
                                 plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height);
                             }
                             path.AddLine(plainPoints[0], plainPoints[3]);
                         }
                         else if (Format.ZOrder == 2) {
                             // For thick lines, ZOrder 2 uses the exact corners in both
                             // orientations, with no inset.
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
                                     plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
@@ -331,77 +331,77 @@ namespace App.Arrows {
                             }
                             else if (Format.Width() > Format.Height()) {
                                 if (hasStartHead && hasEndHead) {
-                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().jwl());
-                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().Width());
+                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                 } else if (hasStartHead && !hasEndHead) {
-                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().jwl());
+                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().Width());
                                     plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
                                 }
                                 else {
                                     // A fixed 1 is added to the start x here, independent of
                                     // jwl().
                                     plainPoints[1] = new PointF(Format.Left() + offsetX + 1f, bounds.Height + offsetY + Format.Top());
-                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                 }
                             }
                             else if (hasStartHead && hasEndHead) {
-                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top());
-                                plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
+                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top());
+                                plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().Width(), Format.Top() + offsetY);
                             }
                             else if (hasStartHead && !hasEndHead) {
-                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top());
+                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top());
                                 plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
                             }
                             else {
                                 plainPoints[1] = new PointF(Format.Left() + 1f + offsetX, bounds.Height + offsetY + Format.Top());
-                                plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
+                                plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 4f * Format.Stroke().Width(), Format.Top() + offsetY);
                             }
                             path.AddLine(plainPoints[1], plainPoints[2]);
                         }
                         else if (Format.ZOrder == 3) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY);
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width());
                                 }
                                 else {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY);
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width());
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
                                 if (hasStartHead && hasEndHead) {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                                 } else if (hasStartHead && !hasEndHead) {
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
-                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().jwl());
+                                    plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                                 }
                                 else {
-                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                    plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                     // The fixed 1 is subtracted from the end y here and is not
                                     // scaled by jwl().
                                     plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 1f);
                                 }
                             }
                             else if (hasStartHead && hasEndHead) {
-                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             else if (hasStartHead && !hasEndHead) {
-                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 1f, Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 1f, Format.Top() + offsetY);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             else {
-                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 1f, Format.Top() + offsetY + bounds.Height);
+                                plainPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 1f, Format.Top() + offsetY + bounds.Height);
                             }
                             // ZOrder 3 uses the same corners as ZOrder 1 but adds them end first,
                             // so the line runs from bottom right to top left.
                             path.AddLine(plainPoints[3], plainPoints[0]);
                         }
                         else if (Format.ZOrder == 4) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
                                     plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
@@ -413,27 +413,27 @@ namespace App.Arrows {
                             }
                             else if (Format.Width() > Format.Height()) {
                                 if (hasStartHead && hasEndHead) {
-                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().jwl());
-                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().Width());
+                                    plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                 } else if (hasStartHead && !hasEndHead) {
                                     plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
-                                    plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                    plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                 }
                                 else {
-                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().jwl());
+                                    plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top() - 4f * Format.Stroke().Width());
                                     plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
                                 }
                             }
                             else if (hasStartHead && hasEndHead) {
-                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top());
-                                plainPoints[2] = new PointF(bounds.Width - 4f * Format.Stroke().jwl() + Format.Left() + offsetX, Format.Top() + offsetY);
+                                plainPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top());
+                                plainPoints[2] = new PointF(bounds.Width - 4f * Format.Stroke().Width() + Format.Left() + offsetX, Format.Top() + offsetY);
                             }
                             else if (hasStartHead && !hasEndHead) {
                                 plainPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY);
-                                plainPoints[2] = new PointF(bounds.Width - 4f * Format.Stroke().jwl() + Format.Left() + offsetX, Format.Top() + offsetY);
+                                plainPoints[2] = new PointF(bounds.Width - 4f * Format.Stroke().Width() + Format.Left() + offsetX, Format.Top() + offsetY);
                             }
                             else {
-                                plainPoints[1] = new PointF(Format.Left() + 4f * Format.Stroke().jwl() + offsetX, bounds.Height + Format.Top() + offsetY);
+                                plainPoints[1] = new PointF(Format.Left() + 4f * Format.Stroke().Width() + offsetX, bounds.Height + Format.Top() + offsetY);
                                 plainPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
                             }
                             // ZOrder 4 runs from top right to bottom left, the reverse of ZOrder
@@ -446,28 +446,28 @@ namespace App.Arrows {
                             // For Open above a jwl() of 1, ZOrder 1 and 3 pull the top-left corner
                             // in by jwl()/2 on both axes and leave the other corner exact. ZOrder
                             // 2 and 4 use the exact corners.
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height);
                                 }
                                 else {
-                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                openPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().jwl());
+                                openPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                             }
                             else {
-                                openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             path.AddLine(openPoints[0], openPoints[3]);
                         }
                         else if (Format.ZOrder == 2) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
                                     openPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
@@ -478,38 +478,38 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().jwl() * 4f);
-                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().Width() * 4f);
+                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                             }
                             else {
-                                openPoints[1] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, bounds.Height + offsetY + Format.Top());
-                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
+                                openPoints[1] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, bounds.Height + offsetY + Format.Top());
+                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - Format.Stroke().Width() * 4f, Format.Top() + offsetY);
                             }
                             path.AddLine(openPoints[1], openPoints[2]);
                         }
                         else if (Format.ZOrder == 3) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height);
                                 }
                                 else {
-                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                openPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() * 4f);
+                                openPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 4f);
                             }
                             else {
-                                openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                openPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                openPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             path.AddLine(openPoints[3], openPoints[0]);
                         }
                         else if (Format.ZOrder == 4) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
                                     openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
@@ -520,27 +520,27 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().jwl());
-                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                openPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().Width());
+                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                             }
                             else {
-                                openPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() + offsetY);
-                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
+                                openPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() + offsetY);
+                                openPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().Width(), Format.Top() + offsetY);
                             }
                             path.AddLine(openPoints[2], openPoints[1]);
                         }
                         break;
                     case bmz.ArrowHeadKind.Triangle:
                         if (Format.ZOrder == 1) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     // Triangle takes the lower y from Format.Height(), while the
                                     // other diagonal cases use bounds.Height.
                                     trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + Format.Height() + offsetY);
                                 }
                                 else {
-                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + Format.Height());
                                 }
                             }
@@ -550,17 +550,17 @@ namespace App.Arrows {
                                 // Format.Height(). With jwl() 1 and a 100 × 50 box,
                                 // the line runs from (4, 4) to (96, 46) relative to Format.Left()
                                 // and Format.Top().
-                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
+                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY + 4f * Format.Stroke().Width());
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().Width(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().Width());
                             }
                             else {
-                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
+                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 4f * Format.Stroke().Width(), Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().Width());
                             }
                             path.AddLine(trianglePoints[0], trianglePoints[3]);
                         }
                         else if (Format.ZOrder == 2) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     trianglePoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY);
                                     trianglePoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
@@ -573,38 +573,38 @@ namespace App.Arrows {
                             else if (Format.Width() > Format.Height()) {
                                 // In ZOrder 2 and 4, both ends move inward by 4 × jwl() on both
                                 // axes, and the wide and tall branches compute the same points.
-                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() - 4f * Format.Stroke().jwl() + offsetY);
-                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() - 4f * Format.Stroke().jwl() + offsetX, Format.Top() + 4f * Format.Stroke().jwl() + offsetY);
+                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() - 4f * Format.Stroke().Width() + offsetY);
+                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() - 4f * Format.Stroke().Width() + offsetX, Format.Top() + 4f * Format.Stroke().Width() + offsetY);
                             }
                             else {
-                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() - 4f * Format.Stroke().jwl() + offsetY);
-                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() - 4f * Format.Stroke().jwl() + offsetX, Format.Top() + 4f * Format.Stroke().jwl() + offsetY);
+                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() - 4f * Format.Stroke().Width() + offsetY);
+                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() - 4f * Format.Stroke().Width() + offsetX, Format.Top() + 4f * Format.Stroke().Width() + offsetY);
                             }
                             path.AddLine(trianglePoints[1], trianglePoints[2]);
                         }
                         else if (Format.ZOrder == 3) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + Format.Height());
                                 }
                                 else {
-                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + Format.Height());
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
+                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().Width());
                             }
                             else {
-                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().jwl());
+                                trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                trianglePoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + Format.Height() - 4f * Format.Stroke().Width());
                             }
                             path.AddLine(trianglePoints[3], trianglePoints[0]);
                         }
                         else if (Format.ZOrder == 4) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     trianglePoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY);
                                     trianglePoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
@@ -615,48 +615,48 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().jwl());
-                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().Width());
+                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().Width(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                             }
                             else {
-                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().jwl());
-                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().jwl(), Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() + offsetY - 4f * Format.Stroke().Width());
+                                trianglePoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().Width(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                             }
                             path.AddLine(trianglePoints[2], trianglePoints[1]);
                         }
                         break;
                     case bmz.ArrowHeadKind.Stealth:
                         if (Format.ZOrder == 1) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
+                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     // Thick Stealth pulls the start in by jwl()/2 and the end in
                                     // by 1.5 × jwl() + 1, on both axes. jwl() 2 gives 1 at the top
                                     // left and 4 at the bottom right.
-                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().jwl() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().jwl() - 1f);
+                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().Width() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().Width() - 1f);
                                 }
                                 else {
-                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().jwl() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().jwl() - 1f);
+                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().Width() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().Width() - 1f);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
                                 // Thin Stealth insets both corners by 5 × jwl() on both axes, so a
                                 // box smaller than 10 × jwl() in either direction makes the ends
                                 // cross.
-                                stealthPoints[0] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
-                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height - 5f * Format.Stroke().jwl());
+                                stealthPoints[0] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
+                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height - 5f * Format.Stroke().Width());
                             }
                             else {
-                                stealthPoints[0] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
-                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + bounds.Height - 5f * Format.Stroke().jwl());
+                                stealthPoints[0] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
+                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height - 5f * Format.Stroke().Width());
                             }
                             path.AddLine(stealthPoints[0], stealthPoints[3]);
                         }
                         else if (Format.ZOrder == 2) {
                             // Thick Stealth for ZOrder 2 and 4 uses the exact corners with no
                             // inset.
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     stealthPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY);
                                     stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
@@ -667,38 +667,38 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), bounds.Height + Format.Top() + offsetY - 5f * Format.Stroke().jwl());
-                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
+                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), bounds.Height + Format.Top() + offsetY - 5f * Format.Stroke().Width());
+                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
                             }
                             else {
-                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().jwl());
-                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
+                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().Width());
+                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
                             }
                             path.AddLine(stealthPoints[1], stealthPoints[2]);
                         }
                         else if (Format.ZOrder == 3) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().jwl() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().jwl() - 1f);
+                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().Width() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().Width() - 1f);
                                 }
                                 else {
-                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().jwl() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().jwl() - 1f);
+                                    stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().Width() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().Width() - 1f);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() * 5f);
+                                stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 5f);
                             }
                             else {
-                                stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 5f, Format.Top() + offsetY + Format.Stroke().jwl() * 5f);
-                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 5f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() * 5f);
+                                stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
+                                stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 5f);
                             }
                             path.AddLine(stealthPoints[3], stealthPoints[0]);
                         }
                         else if (Format.ZOrder == 4) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     stealthPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + offsetY + Format.Top());
                                     stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY);
@@ -709,44 +709,44 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().jwl());
-                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
+                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().Width());
+                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
                             }
                             else {
-                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().jwl(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().jwl());
-                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().jwl(), Format.Top() + offsetY + 5f * Format.Stroke().jwl());
+                                stealthPoints[1] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), bounds.Height + offsetY + Format.Top() - 5f * Format.Stroke().Width());
+                                stealthPoints[2] = new PointF(bounds.Width + offsetX + Format.Left() - 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
                             }
                             path.AddLine(stealthPoints[2], stealthPoints[1]);
                         }
                         break;
                     case bmz.ArrowHeadKind.Oval:
                         if (Format.ZOrder == 1) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     // Thick Oval insets both ends by jwl()/2 on both axes; jwl() 4
                                     // moves each corner in by 2.
-                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() / 2f);
+                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() / 2f);
                                 }
                                 else {
-                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() / 2f);
+                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() / 2f);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
                                 // Thin Oval, like Open, does not consult the head flags and insets
                                 // both ends by 4 × jwl() on one axis.
-                                ovalPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() * 4f);
+                                ovalPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 4f);
                             }
                             else {
-                                ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             path.AddLine(ovalPoints[0], ovalPoints[3]);
                         }
                         else if (Format.ZOrder == 2) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY);
                                     ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
@@ -757,43 +757,43 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().jwl() * 4f);
-                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().jwl());
+                                ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().Width() * 4f);
+                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                             }
                             else {
-                                ovalPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().jwl(), bounds.Height + Format.Top() + offsetY);
-                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().jwl(), Format.Top() + offsetY);
+                                ovalPoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() + offsetY);
+                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - 4f * Format.Stroke().Width(), Format.Top() + offsetY);
                             }
                             path.AddLine(ovalPoints[1], ovalPoints[2]);
                         }
                         else if (Format.ZOrder == 3) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() / 2f);
+                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() / 2f);
                                 }
                                 else {
-                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() / 2f, Format.Top() + offsetY + Format.Stroke().jwl() / 2f);
-                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() / 2f);
+                                    ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
+                                    ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() / 2f);
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                ovalPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
-                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().jwl() * 4f);
+                                ovalPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
+                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 4f);
                             }
                             else {
-                                ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
-                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().jwl() * 4f, Format.Top() + offsetY + bounds.Height);
+                                ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY);
+                                ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 4f, Format.Top() + offsetY + bounds.Height);
                             }
                             path.AddLine(ovalPoints[3], ovalPoints[0]);
                         }
                         else if (Format.ZOrder == 4) {
-                            if (Format.Stroke().jwl() > 1f) {
+                            if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     // For thick ZOrder 4 on a wide box, the bottom-left start
                                     // rises by 4 × jwl() while the top-right end stays exact. Tall
                                     // boxes use the exact corners.
-                                    ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().jwl() * 4f);
+                                    ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().Width() * 4f);
                                     ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);
                                 }
                                 else {
@@ -802,12 +802,12 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().jwl() * 4f);
-                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().jwl() * 4f);
+                                ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().Width() * 4f);
+                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
                             }
                             else {
-                                ovalPoints[1] = new PointF(Format.Left() + offsetX + Format.Stroke().jwl() * 4f, bounds.Height + offsetY + Format.Top());
-                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - Format.Stroke().jwl() * 4f, Format.Top() + offsetY);
+                                ovalPoints[1] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, bounds.Height + offsetY + Format.Top());
+                                ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX - Format.Stroke().Width() * 4f, Format.Top() + offsetY);
                             }
                             path.AddLine(ovalPoints[2], ovalPoints[1]);
                         }

@@ -14,7 +14,7 @@ namespace App.Charting
 	{
 		private static void DrawTickLabels (Graphics2.RenderContext context, bgq.Axis axis)
 		{
-			l.ChartArea area = axis.yoi ();
+			l.ChartArea area = axis.GetChartArea ();
 			wg.Extent plotExtent = area.method_13 ();
 			PointF [] corners = ChartLayoutHelper.GetWallCorners (area);
 			ChartLayoutHelper.GetLabelAnchor (area);
@@ -29,7 +29,7 @@ namespace App.Charting
 			// Crossing as a fraction of the value range, scaled by the extent. Example: min 0, max
 			// 100, cross 25, ytb 200 gives 50. The int cast truncates, and MaxValue must differ
 			// from MinValue.
-			int crossPosition = (int) ((crossOffset / (area.method_9 ().MaxValue - area.method_9 ().MinValue)) * area.method_13 ().ytb ());
+			int crossPosition = (int) ((crossOffset / (area.method_9 ().MaxValue - area.method_9 ().MinValue)) * area.method_13 ().GetPlotWidth ());
 
 			// Draw axis line
 			LineHelper.DrawLine 
@@ -38,7 +38,7 @@ namespace App.Charting
 					corners [0].X, 
 					corners [0].Y, 
 					corners [0].X, 
-					corners [0].Y - area.method_13 ().ytf (), 
+					corners [0].Y - area.method_13 ().GetPlotHeight (), 
 					axis.method_6 ()
 				);
 
@@ -50,7 +50,7 @@ namespace App.Charting
 					corners [0].X + crossPosition,
 					corners [0].Y,
 					corners [0].X + crossPosition,
-					corners [0].Y - area.method_13 ().ytf (), 
+					corners [0].Y - area.method_13 ().GetPlotHeight (), 
 					axis.method_6 ()
 				);
 
@@ -69,7 +69,7 @@ namespace App.Charting
 			labelX = corners [0].X - axis.ynp - fontHeight;
 
 			ckl.LabelStyle labelStyle = axis.method_9 ();
-			ArrayList categories = axis.yoi ().method_7 ().method_0 ();
+			ArrayList categories = axis.GetChartArea ().method_7 ().method_0 ();
 
 			int maxValue = (int) axis.MaxValue;
 			int minValue = (int) axis.MinValue;
@@ -77,15 +77,15 @@ namespace App.Charting
 			DateUnit baseUnit = axis.BaseUnitScale;
 
 			// The +1 counts both endpoints as slots. Example: min 3, max 7 gives 5 slots.
-			int unitCount = GetUnitDifference (baseUnit, maxValue, minValue, axis.yoi ().vmethod_0 ()) + 1;
-			float unitSize = plotExtent.ytf () / unitCount;
+			int unitCount = GetUnitDifference (baseUnit, maxValue, minValue, axis.GetChartArea ().vmethod_0 ()) + 1;
+			float unitSize = plotExtent.GetPlotHeight () / unitCount;
 
 			for (int i = 0; i < values.Count; i++)
 			{
 				// Each value must be integer text; anything else makes Int32.Parse throw
 				// FormatException.
 				int categoryValue = Int32.Parse (axis.ynv [i].ToString ());
-				int unitIndex = GetUnitDifference (baseUnit, categoryValue, minValue, axis.yoi ().vmethod_0 ());
+				int unitIndex = GetUnitDifference (baseUnit, categoryValue, minValue, axis.GetChartArea ().vmethod_0 ());
 				float offset = unitSize * unitIndex;
 
 				// Half a slot centres the label in its slot. Example: unitSize 60, unitIndex 2
@@ -96,7 +96,7 @@ namespace App.Charting
 				// Reversed order measures down from the top of the extent rather than up from the
 				// corner.
 				if (axis.IsPlotOrderReversed)
-					labelY = corners [0].Y - area.method_13 ().ytf () + offset;
+					labelY = corners [0].Y - area.method_13 ().GetPlotHeight () + offset;
 				else
 					labelY = corners [0].Y - offset;
 
@@ -118,7 +118,7 @@ namespace App.Charting
 								{
 									formatCode = label.Text ();
 									isVisible = label.IsVisible ();
-									text = DataLabelLayout.FormatValue (axis.yoi ().vmethod_2 (), categoryValue, formatCode, isVisible);
+									text = DataLabelLayout.FormatValue (axis.GetChartArea ().vmethod_2 (), categoryValue, formatCode, isVisible);
 									color = DataLabelLayout.GetColorForValue (categoryValue, formatCode, color);
 									break;
 								}
@@ -149,7 +149,7 @@ namespace App.Charting
 
 		private static void DrawMinorTickMarks (Graphics2.RenderContext context, bgq.Axis axis, int crossPosition, int unitCount)
 		{
-			l.ChartArea area = axis.yoi ();
+			l.ChartArea area = axis.GetChartArea ();
 			wg.Extent plotExtent = area.method_13 ();
 
 			// If no tick marks - exit
@@ -159,7 +159,7 @@ namespace App.Charting
 					axis.MajorTickMark == bpl.TickMarkType.None &&
 					axis.MinorTickMark == bpl.TickMarkType.None
 				) || 
-				!axis.method_6 ().ytv ()
+				!axis.method_6 ().IsVisible ()
 			)
 				return;
 
@@ -207,13 +207,13 @@ namespace App.Charting
 				PointF start, end;
 				if (axis.IsPlotOrderReversed)
 				{
-					start = new PointF (corners [0].X, corners [0].Y - plotExtent.ytf ());
+					start = new PointF (corners [0].X, corners [0].Y - plotExtent.GetPlotHeight ());
 					end = new PointF (corners [0].X, corners [0].Y);
 				}
 				else
 				{
 					start = new PointF (corners [0].X, corners [0].Y);
-					end = new PointF (corners [0].X, corners [0].Y - plotExtent.ytf ());
+					end = new PointF (corners [0].X, corners [0].Y - plotExtent.GetPlotHeight ());
 				}
 
 				// unitCount must be positive. The sign of step follows the direction from start to
@@ -294,7 +294,7 @@ namespace App.Charting
 
 		private static void DrawMajorTickMarks (Graphics2.RenderContext context, int crossPosition, bgq.Axis axis)
 		{
-			l.ChartArea area = axis.yoi ();
+			l.ChartArea area = axis.GetChartArea ();
 			wg.Extent plotExtent = area.method_13 ();
 
 			// If no tick marks - exit
@@ -304,7 +304,7 @@ namespace App.Charting
 					axis.MajorTickMark == bpl.TickMarkType.None &&
 					axis.MinorTickMark == bpl.TickMarkType.None
 				) || 
-				!axis.method_6 ().ytv ()
+				!axis.method_6 ().IsVisible ()
 			)
 				return;
 
@@ -334,13 +334,13 @@ namespace App.Charting
 				PointF start, end;
 				if (axis.IsPlotOrderReversed)
 				{
-					start = new PointF (corners [0].X, corners [0].Y - plotExtent.ytf ());
+					start = new PointF (corners [0].X, corners [0].Y - plotExtent.GetPlotHeight ());
 					end = new PointF (corners [0].X, corners [0].Y);
 				}
 				else
 				{
 					start = new PointF (corners [0].X, corners [0].Y);
-					end = new PointF (corners [0].X, corners [0].Y - plotExtent.ytf ());
+					end = new PointF (corners [0].X, corners [0].Y - plotExtent.GetPlotHeight ());
 				}
 
 				DateUnit baseUnit = axis.BaseUnitScale;
@@ -348,7 +348,7 @@ namespace App.Charting
 				// Under automatic date scaling the range is counted in base units with both
 				// endpoints, matching the label slots. Otherwise it is the raw numeric span.
 				if ((int) axis.method_3 () == 0 && axis.CategoryType == AxisCategoryType.AutomaticScale)
-					range = GetUnitDifference (baseUnit, (int) axis.MaxValue, (int) axis.MinValue, axis.yoi ().vmethod_0 ()) + 1;
+					range = GetUnitDifference (baseUnit, (int) axis.MaxValue, (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ()) + 1;
 				else
 					range = axis.MaxValue - axis.MinValue;
 
@@ -376,7 +376,7 @@ namespace App.Charting
 
 					// Advances by the base-unit distance from MinValue to MinValue plus one major
 					// unit. That distance must be nonzero or the loop does not end.
-					y += step * GetUnitDifference (baseUnit, AddDateUnits (axis.BaseUnitScale, axis.MajorUnitScale, (int) axis.MajorUnit, (int) axis.MinValue, axis.yoi ().vmethod_0 ()), (int) axis.MinValue, axis.yoi ().vmethod_0 ());
+					y += step * GetUnitDifference (baseUnit, AddDateUnits (axis.BaseUnitScale, axis.MajorUnitScale, (int) axis.MajorUnit, (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ()), (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ());
 				}
 
 				// Minor Tick Marks
@@ -416,7 +416,7 @@ namespace App.Charting
 						LineHelper.DrawLine (context, x - axis.method_20 (), y, x, y, axis.method_6 ());
 
 					// Same advance rule for minor ticks; their length comes from method_20.
-					y += step * GetUnitDifference (baseUnit, AddDateUnits (axis.BaseUnitScale, axis.MinorUnitScale, (int) axis.MinorUnit, (int) axis.MinValue, axis.yoi ().vmethod_0 ()), (int) axis.MinValue, axis.yoi ().vmethod_0 ());
+					y += step * GetUnitDifference (baseUnit, AddDateUnits (axis.BaseUnitScale, axis.MinorUnitScale, (int) axis.MinorUnit, (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ()), (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ());
 				}
 
 				if (crossPosition <= 0)
@@ -429,10 +429,10 @@ namespace App.Charting
 
 		internal static void DrawAxisLabels2 (Graphics2.RenderContext context, bgq.Axis axis)
 		{
-			if (axis.yoi ().method_8 ().yrd ())
+			if (axis.GetChartArea ().method_8 ().yrd ())
 				return;
 
-			l.ChartArea area = axis.yoi ();
+			l.ChartArea area = axis.GetChartArea ();
 			area.method_13 ();
 			PointF [] edge = ChartLayoutHelper.GetFloorEdge (area);
 
@@ -453,7 +453,7 @@ namespace App.Charting
 
 			// The crossing is scaled by ytf here, not ytb, and uses method_12 to method_14 for the
 			// range.
-			int crossPosition = (int) ((crossAt / (maxValue - minValue)) * area.method_13 ().ytf ());
+			int crossPosition = (int) ((crossAt / (maxValue - minValue)) * area.method_13 ().GetPlotHeight ());
 
 			// Draw axis line at the crossing
 			if (crossPosition != 0)

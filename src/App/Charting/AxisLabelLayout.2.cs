@@ -16,7 +16,7 @@ namespace App.Charting
 				return;
 			}
 
-			if (ato.ChartMath.zdi(plotArea)) {
+			if (ato.ChartMath.IsEmptyRectangle(plotArea)) {
 				return;
 			}
 
@@ -53,7 +53,7 @@ namespace App.Charting
 				}
 			}
 
-			l.ChartArea area = axis.yoi();
+			l.ChartArea area = axis.GetChartArea();
 			area.method_7();
 			ckl.LabelStyle style = axis.method_9();
 			ArrayList labels;
@@ -101,7 +101,7 @@ namespace App.Charting
 				// becomes 50 and the cell centre (cellLeft + step / 2) lands on plotArea.X;
 				// between categories it lands at X + 50.
 				double position = (i + 1) * step;
-				if (!axis.AxisBetweenCategories && !axis.yoi().IsDataTableShown) {
+				if (!axis.AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown) {
 					position -= step / 2;
 				}
 
@@ -133,7 +133,7 @@ namespace App.Charting
 						// format and invisible.
 						linkedFormat = i < labels.Count ? ((cfk.ChartLabel)(labels[i])).Text() : "";
 						linkedVisible = i < labels.Count ? ((cfk.ChartLabel)(labels[i])).IsVisible() : false;
-						text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[i], linkedFormat, linkedVisible);
+						text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[i], linkedFormat, linkedVisible);
 						color = App.Charts.Labels.DataLabelLayout.GetColorForValue(axis.ynv[i], linkedFormat, color);
 					}
 					float height = axis.ynr;
@@ -213,8 +213,8 @@ namespace App.Charting
 				// groups[0] must hold at least one label, since its first entry is used for
 				// measuring.
 				cfk.ChartLabel firstLabel = (cfk.ChartLabel)(firstGroup[0]);
-				string firstText = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
-				System.Drawing.Size firstSize = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), firstText, 0, style.Font, new SizeF(plotArea.Size.Width, plotArea.Size.Height), alf.TextAlignment.byy, alf.TextAlignment.byy);
+				string firstText = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
+				System.Drawing.Size firstSize = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), firstText, 0, style.Font, new SizeF(plotArea.Size.Width, plotArea.Size.Height), alf.TextAlignment.byy, alf.TextAlignment.byy);
 				float groupLineY = 0;
 				bool above = true;
 				if (axis.ynw == 1) {
@@ -359,7 +359,7 @@ namespace App.Charting
 			}
 
 			IList values = axis.ynv;
-			l.ChartArea area = axis.yoi();
+			l.ChartArea area = axis.GetChartArea();
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
 			float labelTop = 0;
 			float labelOffset = axis.method_9().method_1();
@@ -409,11 +409,11 @@ namespace App.Charting
 			// Intervals count base units from MinValue to MaxValue, plus one when between
 			// categories; zero is forced to 1.
 			if (!area.method_1().AxisBetweenCategories && !area.IsDataTableShown) {
-				intervals = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0());
+				intervals = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0());
 				if (intervals == 0)
 					intervals = 1;
 			} else {
-				intervals = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0()) + 1;
+				intervals = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0()) + 1;
 			}
 
 			double step = (double)(plotArea.Width) / intervals;
@@ -431,12 +431,12 @@ namespace App.Charting
 				// Date values must be integral and print as plain integers; anything else makes
 				// int.Parse throw.
 				int value = int.Parse(axis.ynv[i].ToString());
-				int units = GetUnitDifference(baseUnit, value, minValue, axis.yoi().vmethod_0());
+				int units = GetUnitDifference(baseUnit, value, minValue, axis.GetChartArea().vmethod_0());
 				float offsetX = (float)(step * units);
 				// majorStep is the pixel width of one major unit counted in base units from this
 				// value. tickX accumulates it, so each tick sits one major unit past the last, and
 				// the first tick lands one major unit inside the edge.
-				majorStep = (float)(step * GetUnitDifference(baseUnit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, value, axis.yoi().vmethod_0()), value, axis.yoi().vmethod_0()));
+				majorStep = (float)(step * GetUnitDifference(baseUnit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, value, axis.GetChartArea().vmethod_0()), value, axis.GetChartArea().vmethod_0()));
 				// Between categories, labels shift half a step into the centre of their slot.
 				if (axis.AxisBetweenCategories || area.IsDataTableShown)
 					offsetX += (float)(step / 2);
@@ -463,7 +463,7 @@ namespace App.Charting
 							if (Charting11.AxisScaleHelper.ToAxisOrdinal(label.Tag(), area.vmethod_0()) == System.Convert.ToInt32(axis.ynv[i])) {
 								linkedFormat = label.Text();
 								linkedVisible = label.IsVisible();
-								text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[i], linkedFormat, linkedVisible);
+								text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[i], linkedFormat, linkedVisible);
 								color = App.Charts.Labels.DataLabelLayout.GetColorForValue(axis.ynv[i], linkedFormat, color);
 								break;
 							}
@@ -492,20 +492,20 @@ namespace App.Charting
 			else
 				minorX = plotArea.X;
 			int previousValue = minValue;
-			int nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, minValue, axis.yoi().vmethod_0());
+			int nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, minValue, axis.GetChartArea().vmethod_0());
 			// Minor ticks advance from minValue by minor units, and a position equal to the next
 			// major value is left to the major tick. The loop ends only when minorX leaves the
 			// plot, so each AddDateUnits call must move currentValue forward.
 			do {
 				bool drawMinor = true;
-				int currentValue = AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, previousValue, axis.yoi().vmethod_0());
+				int currentValue = AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, previousValue, axis.GetChartArea().vmethod_0());
 				if (currentValue == nextMajorValue) {
 					drawMinor = false;
-					nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajorValue, axis.yoi().vmethod_0());
+					nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajorValue, axis.GetChartArea().vmethod_0());
 				}
 				if (currentValue >= nextMajorValue)
-					nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajorValue, axis.yoi().vmethod_0());
-				float minorStep = (float)(step * GetUnitDifference(baseUnit, currentValue, previousValue, axis.yoi().vmethod_0()));
+					nextMajorValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajorValue, axis.GetChartArea().vmethod_0());
+				float minorStep = (float)(step * GetUnitDifference(baseUnit, currentValue, previousValue, axis.GetChartArea().vmethod_0()));
 				if (axis.IsPlotOrderReversed)
 					minorX -= minorStep;
 				else
@@ -525,13 +525,13 @@ namespace App.Charting
 				return;
 			}
 
-			if (ato.ChartMath.zdi(plotArea)) {
+			if (ato.ChartMath.IsEmptyRectangle(plotArea)) {
 				return;
 			}
 
 			Stacking.ChartType chartType = series.method_22();
 			ckl.LabelStyle style = axis.method_9();
-			acj.DataPoint firstPoint = series.method_10().zic(0);
+			acj.DataPoint firstPoint = series.method_10().GetPoint(0);
 			string format = firstPoint != null ? firstPoint.vmethod_6() : null;
 			bool linkedVisible = firstPoint != null && firstPoint.vmethod_7();
 			bool useLinked = false;
@@ -598,7 +598,7 @@ namespace App.Charting
 						// an exponent of 3 becomes 2500 before formatting.
 						value = value * Math.Pow(10, (double)axis.method_11().vmethod_0());
 						if (useLinked) {
-							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), value, format, linkedVisible);
+							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);
 						} else {
 							text = FormatCategoryLabel(axis, value);
@@ -631,7 +631,7 @@ namespace App.Charting
 						Color color = style.FontColor;
 						value = value * Math.Pow(10, (double)axis.method_11().vmethod_0());
 						if (useLinked) {
-							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), value, format, linkedVisible);
+							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);
 						} else {
 							text = FormatCategoryLabel(axis, value);
@@ -644,7 +644,7 @@ namespace App.Charting
 				}
 			}
 			DrawMinorTickLines(context, axis, isFlipped, axisY, plotArea.X, plotArea.Right, plotArea);
-			TextRendering.CellTextRenderer.DrawFormattedText(axis.yoi(), unitsLabel);
+			TextRendering.CellTextRenderer.DrawFormattedText(axis.GetChartArea(), unitsLabel);
 		}
 		/// <summary>
 		/// Draws minor ticks every MinorUnit across the whole width.

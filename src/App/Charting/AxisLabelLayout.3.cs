@@ -19,7 +19,7 @@ namespace App.Charting
 		internal static void DrawCategoryAxis(Graphics2.RenderContext context, bgq.Axis axis, bool reverseCross ,float axisPosition , System.Drawing.Rectangle bounds, int categoryCount)
 		{
 			if (Config2.FeatureFlags.atbg(8572)) return;
-			if (ato.ChartMath.zdi(bounds)) return;
+			if (ato.ChartMath.IsEmptyRectangle(bounds)) return;
 			if(axis.CategoryType == Categories.AxisCategoryType.zfd)
 			{
 				// Axes whose CategoryType is zfd are laid out by base date units instead of by
@@ -29,7 +29,7 @@ namespace App.Charting
 			}
 			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
 			
-			l.ChartArea area = axis.yoi();
+			l.ChartArea area = axis.GetChartArea();
 			float labelX=0;
 			float textX=0;
 			float offset=axis.method_18() + axis.method_20() + axis.method_9().method_1();
@@ -105,7 +105,7 @@ namespace App.Charting
 			for (int i = 0 ; i < categoryCount ; i++)
 			{
 				center =(i + 1) * step;
-				if(axis.AxisBetweenCategories || axis.yoi().IsDataTableShown)
+				if(axis.AxisBetweenCategories || axis.GetChartArea().IsDataTableShown)
 					center +=step/2;
 
 				float tickY;
@@ -148,7 +148,7 @@ namespace App.Charting
 						// formatted as not visible.
 						format=(i<labels.Count)?(((cfk.ChartLabel)labels[i]).Text()):"";
 						visible=(i<labels.Count)?(((cfk.ChartLabel)labels[i]).IsVisible()):false;
-						text= App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[i],format, visible);
+						text= App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[i],format, visible);
 						color=App.Charts.Labels.DataLabelLayout.GetColorForValue(axis.ynv[i],format,color);
 					}
 					System.Drawing.RectangleF labelRect = new System.Drawing.RectangleF(labelX, labelY-halfHeight, axis.yns, axis.ynr);
@@ -261,8 +261,8 @@ namespace App.Charting
 					// Each item spans as many category steps as it has leaf items, so an item with
 					// three leaves covers 3*step.
 					float span=(float)(leafCount * step);
-					string text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2() , label.Tag() , label.Text() , label.IsVisible());
-					size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0() , text , 90 , style.Font , new SizeF(bounds.Size.Width , bounds.Size.Height), alf.TextAlignment.Center , alf.TextAlignment.Center);
+					string text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2() , label.Tag() , label.Text() , label.IsVisible());
+					size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0() , text , 90 , style.Font , new SizeF(bounds.Size.Width , bounds.Size.Height), alf.TextAlignment.Center , alf.TextAlignment.Center);
 					float x=leftSide? labelX : labelX - size.Width;
 					float y;
 					if(!axis.IsPlotOrderReversed)
@@ -394,7 +394,7 @@ namespace App.Charting
 		{
 			if(Config2.FeatureFlags.atbg(8584)) return;
 			System.Collections.ArrayList values=axis.ynv;
-			l.ChartArea area=axis.yoi();
+			l.ChartArea area=axis.GetChartArea();
 			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
 			float labelX=0;
 			float offset=axis.method_9().method_1();
@@ -452,12 +452,12 @@ namespace App.Charting
 				// Divisions count the base units between MinValue and MaxValue, with one more when
 				// labels sit between categories. Equal bounds would give 0, so 1 is used to keep
 				// step finite.
-				divisions=GetUnitDifference(baseUnit, maxValue , minValue , axis.yoi().vmethod_0()) ;
+				divisions=GetUnitDifference(baseUnit, maxValue , minValue , axis.GetChartArea().vmethod_0()) ;
 				if(divisions==0)
 					divisions=1;
 			}
 			else
-				divisions=GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0()) + 1;
+				divisions=GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0()) + 1;
 
 			double step = (double)bounds.Height / (double)divisions;
 			float tickStep=0;
@@ -478,12 +478,12 @@ namespace App.Charting
 				value=int.Parse(axis.ynv[i].ToString());
 				// Labels are placed by their distance from minValue in base units, not by index.
 				// With step 10, a value three base units after minValue gets offsetY 30.
-				units=GetUnitDifference(baseUnit, value, minValue , axis.yoi().vmethod_0());
+				units=GetUnitDifference(baseUnit, value, minValue , axis.GetChartArea().vmethod_0());
 				offsetY=(float)(step *units);
 				// tickStep is the height of one major unit measured from this value. tickY adds it
 				// once per entry of ynv, so major ticks advance one major unit per entry rather
 				// than following the value itself.
-				tickStep = (float)(step *GetUnitDifference(baseUnit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit , value, axis.yoi().vmethod_0()), value , axis.yoi().vmethod_0()));
+				tickStep = (float)(step *GetUnitDifference(baseUnit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit , value, axis.GetChartArea().vmethod_0()), value , axis.GetChartArea().vmethod_0()));
 				if(axis.AxisBetweenCategories || area.IsDataTableShown)
 					offsetY += (float) (step /2);
 
@@ -516,7 +516,7 @@ namespace App.Charting
 								continue;
 							format=label.Text();
 							visible=label.IsVisible();
-							text= App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[i],format, visible);
+							text= App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[i],format, visible);
 							color=App.Charts.Labels.DataLabelLayout.GetColorForValue(axis.ynv[i],format,color);
 							break;
 						}
@@ -542,23 +542,23 @@ namespace App.Charting
 
 			int previous=minValue;
 			//确定第二个主刻度的数值
-			int nextMajor=AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit , minValue , axis.yoi().vmethod_0());
+			int nextMajor=AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit , minValue , axis.GetChartArea().vmethod_0());
 			// Walks from minValue in minor units and skips values that land on a major unit, until
 			// a tick leaves the bounds. Each step must move current past previous: a zero step
 			// never changes position, and the loop does not end.
 			for(; ;)
 			{
 				bool isMinor=true;
-				int current=AddDateUnits(axis.BaseUnitScale , axis.MinorUnitScale , (int)axis.MinorUnit , previous , axis.yoi().vmethod_0());
+				int current=AddDateUnits(axis.BaseUnitScale , axis.MinorUnitScale , (int)axis.MinorUnit , previous , axis.GetChartArea().vmethod_0());
 				if(current==nextMajor)
 				{
 					isMinor=false;
-					nextMajor=AddDateUnits(axis.BaseUnitScale , axis.MajorUnitScale , (int)axis.MajorUnit , nextMajor , axis.yoi().vmethod_0());
+					nextMajor=AddDateUnits(axis.BaseUnitScale , axis.MajorUnitScale , (int)axis.MajorUnit , nextMajor , axis.GetChartArea().vmethod_0());
 				}
 				//确定下一个主刻度的数值
 				if(current>=nextMajor)
-					nextMajor = AddDateUnits(axis.BaseUnitScale , axis.MajorUnitScale , (int)axis.MajorUnit , nextMajor ,axis.yoi().vmethod_0());
-				float span=(float)(step * GetUnitDifference(baseUnit, current, previous , axis.yoi().vmethod_0()));
+					nextMajor = AddDateUnits(axis.BaseUnitScale , axis.MajorUnitScale , (int)axis.MajorUnit , nextMajor ,axis.GetChartArea().vmethod_0());
+				float span=(float)(step * GetUnitDifference(baseUnit, current, previous , axis.GetChartArea().vmethod_0()));
 				if(axis.IsPlotOrderReversed)
 					position += span;
 				else
@@ -589,7 +589,7 @@ namespace App.Charting
 		{
 			if(Config2.FeatureFlags.atbg(8588))
 			{
-				if(ato.ChartMath.zdi(bounds)) return;
+				if(ato.ChartMath.IsEmptyRectangle(bounds)) return;
 				LineHelper.DrawLine(context , bounds.X , axisPosition , bounds.Right , axisPosition, axis.method_6());
 				cob.ChartTextItem textItem=axis.method_11();
 				float labelY=0;
@@ -622,16 +622,16 @@ namespace App.Charting
 				textItem.method_2().yqb.X = bounds.Right - textItem.method_2().yqb.Width;
 
 				ckl.LabelStyle style=axis.method_9();
-				acj.DataPoint firstPoint=series.method_10().zic(0);
+				acj.DataPoint firstPoint=series.method_10().GetPoint(0);
 				string format = firstPoint != null ? firstPoint.imethod_10() : "";
 				bool visible=firstPoint != null && firstPoint.imethod_12();
 				bool linked=false;
 				if(style.LinkedSource && firstPoint != null)
 					linked=true;
 
-				double maxValue = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-				double minValue = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue;
-				double majorUnit = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MajorUnit) : axis.MajorUnit;
+				double maxValue = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+				double minValue = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
+				double majorUnit = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit;
 					
                 System.Collections.ArrayList values = axis.ynv;
 				if(!axis.IsPlotOrderReversed)
@@ -663,7 +663,7 @@ namespace App.Charting
 							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.method_11().vmethod_0());
 							if(linked)
 							{
-								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(),labelValue ,format ,visible);
+								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(),labelValue ,format ,visible);
 								color=App.Charts.Labels.DataLabelLayout.GetColorForValue(labelValue,format ,color);
 							}
 							else
@@ -698,7 +698,7 @@ namespace App.Charting
 							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.method_11().vmethod_0());
 							if(linked)
 							{
-								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), labelValue, format, visible);
+								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), labelValue, format, visible);
 								color=App.Charts.Labels.DataLabelLayout.GetColorForValue(labelValue , format , color);
 							}
 							else
@@ -713,7 +713,7 @@ namespace App.Charting
 					}
 				}
 				DrawMinorTickLines(context ,axis ,reverseCross , axisPosition ,bounds.X , bounds.Right, bounds);
-				TextRendering.CellTextRenderer.DrawFormattedText(axis.yoi() , textItem);
+				TextRendering.CellTextRenderer.DrawFormattedText(axis.GetChartArea() , textItem);
 			}
 		}
 		#region 画标签为圆形
@@ -721,10 +721,10 @@ namespace App.Charting
 		{
 			if(Config2.FeatureFlags.atbg(8592))
 			{
-				if(ato.ChartMath.zdi(bounds)) return;
+				if(ato.ChartMath.IsEmptyRectangle(bounds)) return;
 				// Nothing is drawn when TickLabelPosition is zfg.
 				if( ( (axis.TickLabelPosition == boz.TickLabelPosition.zfg) ? 0 : 1) == 0) return;
-				l.ChartArea area=axis.yoi();
+				l.ChartArea area=axis.GetChartArea();
 				ckl.LabelStyle style=axis.method_9();
 				seriesCollection.SeriesAt(0);
 				System.Collections.ArrayList labels;
@@ -762,7 +762,7 @@ namespace App.Charting
 						bool visible=false;
 						format=(i<labels.Count)? (((cfk.ChartLabel)labels[i]).Text()):"";
 						visible=(i<labels.Count)? (((cfk.ChartLabel)labels[i]).IsVisible()):false;
-						text = App.Charts.Labels.DataLabelLayout.FormatValue( axis.yoi().vmethod_2(), axis.ynv[i], format, visible);
+						text = App.Charts.Labels.DataLabelLayout.FormatValue( axis.GetChartArea().vmethod_2(), axis.ynv[i], format, visible);
 						color=App.Charts.Labels.DataLabelLayout.GetColorForValue(axis.ynv[i], format, color);
 					}
 					else
@@ -773,7 +773,7 @@ namespace App.Charting
 								
 					System.Drawing.Font font = style.Font;
 					int rotation=style.Rotation;
-					System.Drawing.Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), text , rotation, font, maxSize , alf.TextAlignment.Center, alf.TextAlignment.Center);
+					System.Drawing.Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text , rotation, font, maxSize , alf.TextAlignment.Center, alf.TextAlignment.Center);
 					double x=(radius + offset)*System.Math.Cos(angle);
 					double y=(radius + offset)*System.Math.Sin(angle);
 					double degrees=angle/ System.Math.PI * 180;

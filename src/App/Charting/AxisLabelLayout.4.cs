@@ -10,7 +10,7 @@ namespace App.Charting {
         /// </summary>
         internal static void DrawRadialTicks(Graphics2.RenderContext context, App.Charting4.SeriesCollection seriesCollection, bgq.Axis axis, Rectangle bounds) {
             if (Config2.FeatureFlags.atbg(8596)) {
-                if (ato.ChartMath.zdi(bounds)) {
+                if (ato.ChartMath.IsEmptyRectangle(bounds)) {
                     return;
                 }
 
@@ -21,7 +21,7 @@ namespace App.Charting {
                 // Requires at least one series; a null first point disables the linked format.
                 age.ChartSeries firstSeries = seriesCollection.SeriesAt(0);
                 ckl.LabelStyle labelStyle = axis.method_9();
-                acj.DataPoint firstPoint = firstSeries.method_10().zic(0);
+                acj.DataPoint firstPoint = firstSeries.method_10().GetPoint(0);
                 bool useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null) {
                     useLinkedFormat = true;
@@ -87,17 +87,17 @@ namespace App.Charting {
                         if (useLinkedFormat) {
                             // Linked format replaces both the text and the colour using the first
                             // data point's settings.
-                            text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), (object)labelValue, firstPoint.vmethod_6(), firstPoint.vmethod_7());
+                            text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), (object)labelValue, firstPoint.vmethod_6(), firstPoint.vmethod_7());
                             color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, firstPoint.vmethod_6(), color);
                         }
 
                         Font font = axis.method_9().Font;
                         int rotation = axis.method_9().Rotation;
-                        Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
+                        Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                         // Puts the label's right edge left of the spoke, with a gap of 1.1% of
                         // axis.yoi().Width (5.5 pixels at width 500). It is then centred
                         // vertically on the tick.
-                        labelX = labelX - size.Width - axis.yoi().Width * 0.011;
+                        labelX = labelX - size.Width - axis.GetChartArea().Width * 0.011;
                         labelY -= size.Height / 2;
                         Rectangle labelBounds = new Rectangle((int)labelX, (int)labelY, size.Width, size.Height);
                         DrawRotatedText(context, labelBounds, text, rotation, font, color, alf.TextAlignment.Center, alf.TextAlignment.Center);
@@ -109,12 +109,12 @@ namespace App.Charting {
                 // This branch reads ynj/ynk/ynl/ynm, passed through ChartMath.zcw on a logarithmic
                 // axis. It returns at the end, so the branch below runs only when this condition
                 // fails.
-                if (scaleAxis.yoi().ylm && scaleAxis == scaleAxis.yoi().method_9()) {
+                if (scaleAxis.GetChartArea().ylm && scaleAxis == scaleAxis.GetChartArea().method_9()) {
                     distance = 0.0;
-                    maxValue = scaleAxis.IsLogarithmic ? ato.ChartMath.zcw(scaleAxis.ynj) : scaleAxis.ynj;
-                    minValue = scaleAxis.IsLogarithmic ? ato.ChartMath.zcw(scaleAxis.ynk) : scaleAxis.ynk;
-                    majorUnit = scaleAxis.IsLogarithmic ? ato.ChartMath.zcw(scaleAxis.ynl) : scaleAxis.ynl;
-                    minorUnit = scaleAxis.IsLogarithmic ? ato.ChartMath.zcw(scaleAxis.ynm) : scaleAxis.ynm;
+                    maxValue = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynj) : scaleAxis.ynj;
+                    minValue = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynk) : scaleAxis.ynk;
+                    majorUnit = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynl) : scaleAxis.ynl;
+                    minorUnit = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynm) : scaleAxis.ynm;
                     // A zero or negative unit skips the major ticks entirely.
                     if (majorUnit > 0.0) {
                         // Ticks start one unit above the minimum, so none is drawn at the centre.
@@ -130,7 +130,7 @@ namespace App.Charting {
                             for (int spoke = 0; spoke < pointCount; spoke++) {
                                 // Major ticks need both method_7().ytv() and method_8().ytv()
                                 // false; minor ticks check only method_8().ytv().
-                                if (!scaleAxis.method_7().ytv() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().ytv() && scaleAxis.IsVisible) {
+                                if (!scaleAxis.method_7().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().IsVisible() && scaleAxis.IsVisible) {
                                     // Each tick is a short segment perpendicular to the spoke,
                                     // centred on it. Its ends sit at reach = √(r² + len²) and
                                     // ±atan(len / r) either side of the spoke, so each end is len
@@ -166,7 +166,7 @@ namespace App.Charting {
                         double tickRadius = radius * distance / (maxValue - minValue);
                         angle = 1.5707963267948966;
                         for (int spoke = 0; spoke < pointCount; spoke++) {
-                            if (!scaleAxis.method_8().ytv() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
+                            if (!scaleAxis.method_8().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
                                 double halfAngle = Math.Atan((double)scaleAxis.method_20() / tickRadius);
                                 double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_20(), 2.0));
                                 double x1 = centerX + reach * Math.Cos(angle + halfAngle);
@@ -200,7 +200,7 @@ namespace App.Charting {
                         double tickRadius = radius * distance / (maxValue - minValue);
                         angle = 1.5707963267948966;
                         for (int spoke = 0; spoke < pointCount; spoke++) {
-                            if (!scaleAxis.method_7().ytv() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().ytv() && scaleAxis.IsVisible) {
+                            if (!scaleAxis.method_7().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().IsVisible() && scaleAxis.IsVisible) {
                                 double halfAngle = Math.Atan((double)scaleAxis.method_18() / tickRadius);
                                 double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_18(), 2.0));
                                 double x1 = centerX + reach * Math.Cos(angle + halfAngle);
@@ -229,7 +229,7 @@ namespace App.Charting {
                     double tickRadius = radius * distance / (maxValue - minValue);
                     angle = 1.5707963267948966;
                     for (int spoke = 0; spoke < pointCount; spoke++) {
-                        if (!scaleAxis.method_8().ytv() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
+                        if (!scaleAxis.method_8().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
                             double halfAngle = Math.Atan((double)scaleAxis.method_20() / tickRadius);
                             double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_20(), 2.0));
                             double x1 = centerX + reach * Math.Cos(angle + halfAngle);
@@ -275,8 +275,8 @@ namespace App.Charting {
                 throw new NullReferenceException();
             }
 
-            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None && !axis.yoi().method_8().yrd()) {
-                acj.DataPoint firstPoint = series.method_10().zic(0);
+            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None && !axis.GetChartArea().method_8().yrd()) {
+                acj.DataPoint firstPoint = series.method_10().GetPoint(0);
                 chartType = series.method_22();
                 labelStyle = axis.method_9();
                 numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
@@ -289,9 +289,9 @@ namespace App.Charting {
                 maxWidth = 0;
                 maxHeight = 0;
                 values = axis.ynv;
-                double axisMax = !axis.IsLogarithmic ? axis.MaxValue : ato.ChartMath.zcw(axis.MaxValue);
-                double axisMin = !axis.IsLogarithmic ? axis.MinValue : ato.ChartMath.zcw(axis.MinValue);
-                majorUnit = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MajorUnit) : axis.MajorUnit;
+                double axisMax = !axis.IsLogarithmic ? axis.MaxValue : ato.ChartMath.ToLogValue(axis.MaxValue);
+                double axisMin = !axis.IsLogarithmic ? axis.MinValue : ato.ChartMath.ToLogValue(axis.MinValue);
+                majorUnit = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit;
                 epsilon = 1E-10;
                 for (index = 0; index < axis.ynv.Count; index++) {
                     value = Convert.ToDouble(values[index]);
@@ -321,7 +321,7 @@ namespace App.Charting {
 
                     Color color = labelStyle.FontColor;
                     if (useLinkedFormat) {
-                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), (object)labelValue, numberFormat, formatFlag);
+                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), (object)labelValue, numberFormat, formatFlag);
                         color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, numberFormat, color);
                     } else {
                         text = FormatCategoryLabel(axis, (object)labelValue);
@@ -330,7 +330,7 @@ namespace App.Charting {
 
                     // Measured against the axis.yoi().method_8().yqb size rather than the plot
                     // bounds used when drawing.
-                    Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, new SizeF((float)axis.yoi().method_8().yqb.Width, (float)axis.yoi().method_8().yqb.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
+                    Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, new SizeF((float)axis.GetChartArea().method_8().yqb.Width, (float)axis.GetChartArea().method_8().yqb.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                     if (size.Width > maxWidth) {
                         maxWidth = size.Width;
                     }

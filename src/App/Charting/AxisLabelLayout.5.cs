@@ -12,7 +12,7 @@ namespace App.Charting {
         /// </summary>
         internal static Size MeasureLabels(Graphics2.RenderContext context, bgq.Axis axis, Rectangle plotRect, int pointCount, bool verticalAxis, age.ChartSeries series)
         {
-            if (axis.IsVisible && (axis.TickLabelPosition != boz.TickLabelPosition.None) && !ato.ChartMath.zdi(plotRect))
+            if (axis.IsVisible && (axis.TickLabelPosition != boz.TickLabelPosition.None) && !ato.ChartMath.IsEmptyRectangle(plotRect))
             {
                 bool categoryScale = false;
                 // A category scale restarts the spacing search from every label.
@@ -32,7 +32,7 @@ namespace App.Charting {
                         values[i] = ato.ChartMath.zcx(Convert.ToDouble(values[i]));
                     }
                 }
-                l.ChartArea area = axis.yoi();
+                l.ChartArea area = axis.GetChartArea();
                 bool legendDataTableMode = false;
                 ArrayList labels = null;
                 ArrayList[] labelLevels = null;
@@ -57,8 +57,8 @@ namespace App.Charting {
                 }
                 ckl.LabelStyle labelStyle = axis.method_9();
                 float zoom = ato.ChartMath.zdg(area, verticalAxis);
-                string numberFormat = series.method_10().zic(0) != null ? series.method_10().zic(0).imethod_10() : "";
-                bool showPositiveSign = series.method_10().zic(0) != null && series.method_10().zic(0).imethod_12();
+                string numberFormat = series.method_10().GetPoint(0) != null ? series.method_10().GetPoint(0).imethod_10() : "";
+                bool showPositiveSign = series.method_10().GetPoint(0) != null && series.method_10().GetPoint(0).imethod_12();
                 string tickMarkLabel = "";
                 bool labelVisible = false;
                 bool useDataTableLabels = false;
@@ -312,7 +312,7 @@ namespace App.Charting {
                                             {
                                                 tickMarkLabel = label.Text();
                                                 labelVisible = label.IsVisible();
-                                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                                 break;
                                             }
                                         }
@@ -326,14 +326,14 @@ namespace App.Charting {
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
                                     {
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                     }
                                     else
                                     {
                                         // Scatter and bubble values are scaled by a power of ten
                                         // before formatting. For example, 2.5 with exponent 3
                                         // becomes 2500.
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
                                     }
                                 }
                                 else
@@ -556,7 +556,7 @@ namespace App.Charting {
                                     {
                                         tickMarkLabel = label.Text();
                                         labelVisible = label.IsVisible();
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
                                 }
@@ -568,11 +568,11 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
                             }
                             else
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                             }
                         }
                         else
@@ -661,7 +661,7 @@ namespace App.Charting {
                                     {
                                         tickMarkLabel = label.Text();
                                         labelVisible = label.IsVisible();
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
                                 }
@@ -673,11 +673,11 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                             }
                             else
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
                             }
                         }
                         else
@@ -775,7 +775,7 @@ namespace App.Charting {
                                     {
                                         tickMarkLabel = label.Text();
                                         labelVisible = label.IsVisible();
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                         break;
                                     }
                                 }
@@ -787,11 +787,11 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
                             }
                             else
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                             }
                         }
                         else
@@ -899,7 +899,7 @@ namespace App.Charting {
                                             {
                                                 tickMarkLabel = label.Text();
                                                 labelVisible = label.IsVisible();
-                                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                                 break;
                                             }
                                         }
@@ -911,11 +911,11 @@ namespace App.Charting {
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if (series.method_38())
                                     {
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
                                     }
                                     else
                                     {
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), values[i], tickMarkLabel, labelVisible);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                     }
                                 }
                                 else

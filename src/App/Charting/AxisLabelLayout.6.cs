@@ -13,7 +13,7 @@ namespace App.Charting
 		private static int GetLabelInterval(bgq.Axis axis)
 		{
 			ArrayList arrCollection ;
-			l.ChartArea bg = (l.ChartArea) axis.yoi();
+			l.ChartArea bg = (l.ChartArea) axis.GetChartArea();
 			bool isStaggered = false;
 			if (axis.method_3() == aci.AxisOrientation.Category)
 			{
@@ -156,7 +156,7 @@ namespace App.Charting
 			for(int order =0 ;order< arrCollection.Count ;order++)
 			{
 				cfk.ChartLabel obj = (cfk.ChartLabel)arrCollection[order];
-				string data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.method_0().yoi().vmethod_2(), obj.Tag(), obj.Text(), obj.IsVisible());
+				string data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.method_0().GetChartArea().vmethod_2(), obj.Tag(), obj.Text(), obj.IsVisible());
 				Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(p,data,nRotation,prop.Font,maxAllowedSize,alf.TextAlignment.Center,alf.TextAlignment.Center);
 				if (size.Width > maxWidth)
 					maxWidth = size.Width ;
@@ -172,7 +172,7 @@ namespace App.Charting
 			if (prop.TickLabelPosition == boz.TickLabelPosition.None)
 				return ;
 		
-			acj.DataPoint objHelper = chart.method_10().zic(0);
+			acj.DataPoint objHelper = chart.method_10().GetPoint(0);
 			Stacking.ChartType chartType =chart.method_22();
 			ckl.LabelStyle objFont = prop.method_9();
 			string format = objHelper != null ? objHelper.vmethod_6() : null;
@@ -198,11 +198,11 @@ namespace App.Charting
 					{
 						if(Charting11.AxisScaleHelper.IsTimeScaleType(chartType))
 							format = "dd-mm-yy";
-						data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.yoi().vmethod_2(),axisValue,format,isThousSep);
+						data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.GetChartArea().vmethod_2(),axisValue,format,isThousSep);
 					}
 					else
 						data = FormatCategoryLabel(prop, axisValue);
-					Size textArea = TextMeasurement.TextMeasurer.MeasureRotatedText(prop.yoi().imethod_0(),data,objFont.Rotation,objFont.Font, new System.Drawing.SizeF(prop.yoi().method_8().yqb.Width ,prop.yoi().method_8().yqb.Height),alf.TextAlignment.Center,alf.TextAlignment.Center);					
+					Size textArea = TextMeasurement.TextMeasurer.MeasureRotatedText(prop.GetChartArea().imethod_0(),data,objFont.Rotation,objFont.Font, new System.Drawing.SizeF(prop.GetChartArea().method_8().yqb.Width ,prop.GetChartArea().method_8().yqb.Height),alf.TextAlignment.Center,alf.TextAlignment.Center);					
 					// b selects the label width for the margin, otherwise the label height.
 					if (i ==0)
 						if(b==true )
@@ -248,7 +248,7 @@ namespace App.Charting
 			// a fractional serial throws here.
 			if((axisInfo.method_3() == aci.AxisOrientation.Category || axisInfo.method_3() == aci.AxisOrientation.SecondaryCategory) && axisInfo.CategoryType == Categories.AxisCategoryType.TimeScale )
 			{
-				DateTime dt = ToDate(int.Parse(value.ToString()),axisInfo.yoi().vmethod_0());
+				DateTime dt = ToDate(int.Parse(value.ToString()),axisInfo.GetChartArea().vmethod_0());
 				if(format !="")
 				{
 					try
@@ -277,10 +277,10 @@ namespace App.Charting
 						format="yyyy";
 				}
 
-				strData = Evaluation.ExpressionEvaluator.EvaluateFormula(axisInfo.yoi().vmethod_2(),dt,format);
+				strData = Evaluation.ExpressionEvaluator.EvaluateFormula(axisInfo.GetChartArea().vmethod_2(),dt,format);
 			}
 			else 
-				strData = App.Charts.Labels.DataLabelLayout.FormatValue(axisInfo.yoi().vmethod_2(),value,format,isThousourSeperator);
+				strData = App.Charts.Labels.DataLabelLayout.FormatValue(axisInfo.GetChartArea().vmethod_2(),value,format,isThousourSeperator);
 			return strData;
 		}
 
@@ -429,7 +429,7 @@ namespace App.Charting
 				for(int j=0; j<clist.Count ;j++)
 				{
 					cfk.ChartLabel aCategory = (cfk.ChartLabel)clist[j]; 
-					string data = App.Charts.Labels.DataLabelLayout.FormatValue(axisInfo.yoi().vmethod_2(),aCategory.Tag(),aCategory.Text(),aCategory.IsVisible());
+					string data = App.Charts.Labels.DataLabelLayout.FormatValue(axisInfo.GetChartArea().vmethod_2(),aCategory.Tag(),aCategory.Text(),aCategory.IsVisible());
 					
 					int gapCountInCategory  = CountLeafItems( aCategory);
 					// A label spans its leaf count times the gap. For example, 3 leaves at gap 20
@@ -500,13 +500,13 @@ namespace App.Charting
 		{
 			bgq.Axis axisInfoClone = null;
 			if(axisInfo.method_3() == aci.AxisOrientation.Category)
-				axisInfoClone = axisInfo.yoi().method_9() ;
+				axisInfoClone = axisInfo.GetChartArea().method_9() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryCategory)
-				axisInfoClone = axisInfo.yoi().method_10() ;
+				axisInfoClone = axisInfo.GetChartArea().method_10() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.Value)
-				axisInfoClone = axisInfo.yoi().method_1() ;
+				axisInfoClone = axisInfo.GetChartArea().method_1() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryValue)
-				axisInfoClone = axisInfo.yoi().method_2() ;
+				axisInfoClone = axisInfo.GetChartArea().method_2() ;
 
 			return axisInfoClone;
 

@@ -27,9 +27,9 @@ namespace App.Charting
             // to axis.ynv.
             ArrayList ticks = (ArrayList)axis.ynv.Clone();
             ckl.LabelStyle labelStyle = axis.method_9();
-            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.Inside && ticks.Count != 0 && !ato.ChartMath.zdi(bounds))
+            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.Inside && ticks.Count != 0 && !ato.ChartMath.IsEmptyRectangle(bounds))
             {
-                l.ChartArea area = axis.yoi();
+                l.ChartArea area = axis.GetChartArea();
                 bgq.Axis crossAxis = area.method_9();
                 bool crossesAtMinimum = false;
                 // This is an exact comparison, so a crossing value that is only close to the
@@ -71,9 +71,9 @@ namespace App.Charting
                         DateUnit baseUnit = axis.BaseUnitScale;
                         // Between categories counts both ends. For example, a unit difference of
                         // 11 gives 12 divisions. Otherwise it gives 11, with 0 raised to 1.
-                        if (betweenCategories) divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0()) + 1; else
+                        if (betweenCategories) divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0()) + 1; else
                         {
-                            divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0());
+                            divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0());
                             if (divisions == 0) divisions = 1;
                         }
                     }
@@ -97,7 +97,7 @@ namespace App.Charting
                         stepX = 0;
                         // Vertical category axes take their step from area.method_13().ytf(), not
                         // from the projected axis line.
-                        stepY = (float)(area.method_13().ytf() / divisions);
+                        stepY = (float)(area.method_13().GetPlotHeight() / divisions);
                     }
                 }
 
@@ -317,7 +317,7 @@ namespace App.Charting
                                             {
                                                 labelText = label.Text();
                                                 labelVisible = label.IsVisible();
-                                                text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                                text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                                 break;
                                             }
 
@@ -327,7 +327,7 @@ namespace App.Charting
                                     {
                                         labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";
                                         labelVisible = i < labels.Count ? ((cfk.ChartLabel)labels[i]).IsVisible() : false;
-                                        text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                        text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                     }
 
                             }
@@ -413,40 +413,40 @@ namespace App.Charting
                             if (isVertical) if (axis.IsPlotOrderReversed) if (labelStyle.Rotation > 0)
                                     {
                                         labelBounds.Width = bounds.Width * fraction;
-                                        labelBounds.Height = area.method_13().ytf() - (i * step) - (step / 2F);
+                                        labelBounds.Height = area.method_13().GetPlotHeight() - (i * step) - (step / 2F);
                                     }
                                     else
                                     {
                                         labelBounds.Width = bounds.Width * fraction;
-                                        labelBounds.Height = area.method_13().ytf() - (reverseIndex * step) - (step / 2F);
+                                        labelBounds.Height = area.method_13().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
                                     } else if (labelStyle.Rotation > 0)
                                 {
                                     labelBounds.Width = bounds.Width * fraction;
-                                    labelBounds.Height = area.method_13().ytf() - (reverseIndex * step) - (step / 2F);
+                                    labelBounds.Height = area.method_13().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
                                 }
                                 else
                                 {
                                     labelBounds.Width = bounds.Width * fraction;
-                                    labelBounds.Height = area.method_13().ytf() - (i * step) - (step / 2F);
+                                    labelBounds.Height = area.method_13().GetPlotHeight() - (i * step) - (step / 2F);
                                 } else if (axis.IsPlotOrderReversed) if (labelStyle.Rotation > 0)
                                     {
                                         // For example, with a length of 400, step 50 and index 2,
                                         // this gives 400 - 100 - 25 = 275.
-                                        labelBounds.Width = area.method_13().ytb() - (i * step) - (step / 2F);
+                                        labelBounds.Width = area.method_13().GetPlotWidth() - (i * step) - (step / 2F);
                                         labelBounds.Height = bounds.Height * fraction;
                                     }
                                     else
                                     {
-                                        labelBounds.Width = area.method_13().ytb() - (reverseIndex * step) - (step / 2F);
+                                        labelBounds.Width = area.method_13().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
                                         labelBounds.Height = bounds.Height * fraction;
                                     } else if (labelStyle.Rotation > 0)
                                 {
-                                    labelBounds.Width = area.method_13().ytb() - (reverseIndex * step) - (step / 2F);
+                                    labelBounds.Width = area.method_13().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
                                     labelBounds.Height = bounds.Height * fraction;
                                 }
                                 else
                                 {
-                                    labelBounds.Width = area.method_13().ytb() - (i * step) - (step / 2F);
+                                    labelBounds.Width = area.method_13().GetPlotWidth() - (i * step) - (step / 2F);
                                     labelBounds.Height = bounds.Height * fraction;
                                 }
                             // Near the far end the remaining length shrinks toward zero. This
@@ -476,7 +476,7 @@ namespace App.Charting
                                             {
                                                 labelText = label.Text();
                                                 labelVisible = label.IsVisible();
-                                                text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                                text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                                 break;
                                             }
 
@@ -486,7 +486,7 @@ namespace App.Charting
                                     {
                                         labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";
                                         labelVisible = i < labels.Count ? ((cfk.ChartLabel)labels[i]).IsVisible() : false;
-                                        text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                        text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                     }
 
                             }
@@ -893,7 +893,7 @@ namespace App.Charting
                                                 {
                                                     labelText = label.Text();
                                                     labelVisible = label.IsVisible();
-                                                    text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                                    text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                                     break;
                                                 }
 
@@ -903,7 +903,7 @@ namespace App.Charting
                                         {
                                             labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";
                                             labelVisible = i < labels.Count ? ((cfk.ChartLabel)labels[i]).IsVisible() : false;
-                                            text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                                            text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                                         }
 
                                 }
@@ -1011,7 +1011,7 @@ namespace App.Charting
         /// </summary>
         private static float MaxLabelWidth(RenderContext context, bgq.Axis axis, age.ChartSeries series)
         {
-            var area = axis.yoi();
+            var area = axis.GetChartArea();
             var ticks = axis.ynv;
             var labelStyle = axis.method_9();
             var labelText = "";
@@ -1031,7 +1031,7 @@ namespace App.Charting
                     {
                         labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";
                         labelVisible = i < labels.Count ? ((cfk.ChartLabel)labels[i]).IsVisible() : false;
-                        text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), ticks[i], labelText, labelVisible);
+                        text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), ticks[i], labelText, labelVisible);
                     }
                     else
                     {

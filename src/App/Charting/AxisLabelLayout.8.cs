@@ -36,7 +36,7 @@ namespace App.Charting
 			// A copy, so the list this method iterates cannot be changed by the axis calls that
 			// follow.
 			ArrayList values = (ArrayList)axis.ynv.Clone();
-			ChartArea area = axis.yoi();
+			ChartArea area = axis.GetChartArea();
 			area.method_13();
 			bool isCategoryAxis = true;
 			PointF[] points;
@@ -80,7 +80,7 @@ namespace App.Charting
 			{
 				crossAt -= minValue;
 			}
-			int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().ytf());
+			int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().GetPlotHeight());
 			// A Low label position moves the baseline by the crossing offset. Screen Y grows
 			// downward, so subtracting moves it up.
 			if (axis.TickLabelPosition == TickLabelPosition.Low)
@@ -112,11 +112,11 @@ namespace App.Charting
 					{
 						// A time scale counts base units between the bounds. Between-categories
 						// adds one slot so both end dates get a slot.
-						divisions = GetUnitDifference(baseUnit, maxDate, minDate, axis.yoi().vmethod_0()) + 1;
+						divisions = GetUnitDifference(baseUnit, maxDate, minDate, axis.GetChartArea().vmethod_0()) + 1;
 					}
 					else
 					{
-						divisions = GetUnitDifference(baseUnit, maxDate, minDate, axis.yoi().vmethod_0());
+						divisions = GetUnitDifference(baseUnit, maxDate, minDate, axis.GetChartArea().vmethod_0());
 						if (divisions == 0)
 						{
 							divisions = 1;
@@ -147,7 +147,7 @@ namespace App.Charting
 				if (vertical)
 				{
 					stepX = 0f;
-					stepY = (float)(area.method_13().ytf() / divisions);
+					stepY = (float)(area.method_13().GetPlotHeight() / divisions);
 				}
 			}
 			// Defaults to a right angle so a vertical edge never divides by zero. The abs() keeps
@@ -343,19 +343,19 @@ namespace App.Charting
 		{
 			if (FeatureFlags.atbg(8648))
 			{
-				if (axis.yoi().method_8().yrd())
+				if (axis.GetChartArea().method_8().yrd())
 				{
 					return;
 				}
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				ChartType chartType = area.Type;
 				Extent extent = area.method_13();
 				PointF anchor = ChartLayoutHelper.GetLabelAnchor(area);
-				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.ytf(), axis.method_6());
+				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.GetPlotHeight(), axis.method_6());
 				LabelStyle style = axis.method_9();
 				// The number format comes from the first point of the first series.
 				ChartSeries series = area.method_7().SeriesAt(0);
-				DataPoint point = series.method_10().zic(0);
+				DataPoint point = series.method_10().GetPoint(0);
 				string format = (point != null) ? point.vmethod_6() : null;
 				bool formatVisible = (point != null) ? point.vmethod_7() : false;
 				bool useLinkedFormat = false;
@@ -382,9 +382,9 @@ namespace App.Charting
 				ArrayList values = axis.ynv;
 				// Logarithmic bounds and unit are converted through zcw so the linear position
 				// formula below works in that space.
-				double maxValue = (axis.IsLogarithmic ? ChartMath.zcw(axis.MaxValue) : axis.MaxValue);
-				double minValue = (axis.IsLogarithmic ? ChartMath.zcw(axis.MinValue) : axis.MinValue);
-				double majorUnit = (axis.IsLogarithmic ? ChartMath.zcw(axis.MajorUnit) : axis.MajorUnit);
+				double maxValue = (axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue);
+				double minValue = (axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue);
+				double majorUnit = (axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit);
 				for (int i = 0; i < axis.ynv.Count; i++)
 				{
 					double value = (double)axis.ynv[i];
@@ -405,14 +405,14 @@ namespace App.Charting
 					}
 					// Fraction of the range turned into pixels. Example: 25 on 0..100 over 200 px
 					// gives 50, drawn at anchor.Y - 50, or 50 below the top when reversed.
-					float labelY = (float)((value - minValue) / (maxValue - minValue) * area.method_13().ytf());
+					float labelY = (float)((value - minValue) / (maxValue - minValue) * area.method_13().GetPlotHeight());
 					if (!axis.IsPlotOrderReversed)
 					{
 						labelY = anchor.Y - labelY;
 					}
 					else
 					{
-						labelY = anchor.Y - extent.ytf() + labelY;
+						labelY = anchor.Y - extent.GetPlotHeight() + labelY;
 					}
 					if (axis.TickLabelPosition != TickLabelPosition.None)
 					{
@@ -430,7 +430,7 @@ namespace App.Charting
 						Color fontColor = style.FontColor;
 						if (useLinkedFormat)
 						{
-							text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), displayValue, format, formatVisible);
+							text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), displayValue, format, formatVisible);
 							fontColor = DataLabelLayout.GetColorForValue(displayValue, format, fontColor);
 						}
 						else
@@ -444,7 +444,7 @@ namespace App.Charting
 					// Major ticks are drawn even when tick labels are hidden.
 					DrawMajorTicks(context, axis, anchor.X, labelY);
 				}
-				DrawMinorTicks(context, axis, anchor.X, anchor.Y - extent.ytf(), anchor.Y);
+				DrawMinorTicks(context, axis, anchor.X, anchor.Y - extent.GetPlotHeight(), anchor.Y);
 			}
 		}
 
@@ -458,9 +458,9 @@ namespace App.Charting
 			{
 				return;
 			}
-			if (axis.MajorTickMark != TickMarkType.None && axis.method_6().ytv())
+			if (axis.MajorTickMark != TickMarkType.None && axis.method_6().IsVisible())
 			{
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				area.method_13();
 				bool drawRight = false;
 				bool drawLeft = false;
@@ -503,9 +503,9 @@ namespace App.Charting
 		/// </summary>
 		private static void DrawMinorTicks(RenderContext context, Axis axis, float x, float top, float bottom)
 		{
-			if (FeatureFlags.atbg(8656) && axis.MinorTickMark != TickMarkType.None && axis.method_6().ytv())
+			if (FeatureFlags.atbg(8656) && axis.MinorTickMark != TickMarkType.None && axis.method_6().IsVisible())
 			{
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				area.method_13();
 				bool drawRight = false;
 				bool drawLeft = false;
@@ -573,7 +573,7 @@ namespace App.Charting
 		{
 			if (FeatureFlags.atbg(8660))
 			{
-				if (ChartMath.zdi(bounds))
+				if (ChartMath.IsEmptyRectangle(bounds))
 				{
 					return;
 				}
@@ -582,7 +582,7 @@ namespace App.Charting
 					DrawSeriesLabels(context, axis);
 					return;
 				}
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				area.method_13();
 				PointF[] points = ChartLayoutHelper.GetWallCorners(area);
 				Axis valueAxis = area.method_9();
@@ -602,7 +602,7 @@ namespace App.Charting
 				{
 					crossAt -= minValue;
 				}
-				int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().ytf());
+				int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().GetPlotHeight());
 				// An extra line is drawn where the value axis crosses, when that is away from the
 				// base edge.
 				if (crossOffset != 0)
@@ -675,7 +675,7 @@ namespace App.Charting
 							// format. A missing label gives an empty format, marked not visible.
 							linkedFormat = ((index < labels.Count) ? ((ChartLabel)labels[index]).Text() : "");
 							linkedVisible = ((index < labels.Count) ? ((ChartLabel)labels[index]).IsVisible() : false);
-							text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[index], linkedFormat, linkedVisible);
+							text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[index], linkedFormat, linkedVisible);
 							fontColor = DataLabelLayout.GetColorForValue(axis.ynv[index], linkedFormat, fontColor);
 						}
 					}
@@ -816,8 +816,8 @@ namespace App.Charting
 				{
 					IList firstGroup = labelGroups[0];
 					ChartLabel firstLabel = (ChartLabel)firstGroup[0];
-					string sampleText = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
-					TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), sampleText, 0, style.Font, new SizeF((float)bounds.Width, (float)bounds.Height), TextAlignment.Center, TextAlignment.Center);
+					string sampleText = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
+					TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), sampleText, 0, style.Font, new SizeF((float)bounds.Width, (float)bounds.Height), TextAlignment.Center, TextAlignment.Center);
 					float groupStartX;
 					// A reversed axis lays groups out from the other end.
 					if (!axis.IsPlotOrderReversed)
@@ -850,7 +850,7 @@ namespace App.Charting
 		{
 			if (FeatureFlags.atbg(8664))
 			{
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				area.method_13();
 				PointF[] points = ChartLayoutHelper.GetWallCorners(area);
 				bool crossesAtMinimum = false;
@@ -867,7 +867,7 @@ namespace App.Charting
 				{
 					crossDistance = area.method_9().CrossAt - area.method_9().MinValue;
 				}
-				int crossOffset = (int)(crossDistance / (area.method_9().MaxValue - area.method_9().MinValue) * area.method_13().ytf());
+				int crossOffset = (int)(crossDistance / (area.method_9().MaxValue - area.method_9().MinValue) * area.method_13().GetPlotHeight());
 				if (crossOffset != 0)
 				{
 					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.method_6());
@@ -905,11 +905,11 @@ namespace App.Charting
 				int divisions;
 				if (betweenCategories)
 				{
-					divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0()) + 1;
+					divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0()) + 1;
 				}
 				else
 				{
-					divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.yoi().vmethod_0());
+					divisions = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0());
 					if (divisions == 0)
 					{
 						divisions = 1;
@@ -944,7 +944,7 @@ namespace App.Charting
 							{
 								linkedFormat = label.Text();
 								linkedVisible = label.IsVisible();
-								text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), value, linkedFormat, linkedVisible);
+								text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, linkedFormat, linkedVisible);
 								fontColor = DataLabelLayout.GetColorForValue(value, linkedFormat, fontColor);
 								break;
 							}

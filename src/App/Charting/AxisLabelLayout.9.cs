@@ -32,15 +32,15 @@ namespace App.Charting
             if (Config2.FeatureFlags.atbg(8668))
                 return;
 
-            ChartArea cg = axis.yoi();
+            ChartArea cg = axis.GetChartArea();
             cg.method_13();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().ytv() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
                 return;
 
             bool DataTableShown = false;
-            if ((axis.AxisBetweenCategories == true) || (axis.yoi().IsDataTableShown == true))
+            if ((axis.AxisBetweenCategories == true) || (axis.GetChartArea().IsDataTableShown == true))
                 DataTableShown = true;
 
             PointF[] r;
@@ -351,11 +351,11 @@ namespace App.Charting
             if (!Config2.FeatureFlags.atbg(8672))
                 return;
 
-            ChartArea cg = axis.yoi();
+            ChartArea cg = axis.GetChartArea();
             cg.method_13();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().ytv() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
                 return;
 
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
@@ -379,10 +379,10 @@ namespace App.Charting
             // MaxValue. It gets one extra slot between categories or with a data table, and is
             // otherwise held at 1 or more.
             if ((axis.AxisBetweenCategories == true) || (cg.IsDataTableShown == true))
-                thickness = GetUnitDifference(unit, maximum, minimum, axis.yoi().vmethod_0()) + 1;
+                thickness = GetUnitDifference(unit, maximum, minimum, axis.GetChartArea().vmethod_0()) + 1;
             else
             {
-                thickness = GetUnitDifference(unit, maximum, minimum, axis.yoi().vmethod_0());
+                thickness = GetUnitDifference(unit, maximum, minimum, axis.GetChartArea().vmethod_0());
                 if (thickness == 0)
                     thickness = 1;
             }
@@ -455,8 +455,8 @@ namespace App.Charting
                         // MajorUnitScale counted from MinValue. It is measured from MinValue every
                         // time, so every step has the same size. If GetUnitDifference returns 31,
                         // each step is 31 widths.
-                        x += width * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
-                        y += slope1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
+                        x += width * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
+                        y += slope1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
                     }
 
                     //minor
@@ -496,7 +496,7 @@ namespace App.Charting
                         if (tinor == true)
                             LineHelper.DrawLine(xl, x - axis.method_20(), y, x, y, axis.method_6());
 
-                        bool b = axis.yoi().vmethod_0();
+                        bool b = axis.GetChartArea().vmethod_0();
                         x += width * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, b), (int)axis.MinValue, b);
                         y += slope1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, b), (int)axis.MinValue, b);
                     }
@@ -552,8 +552,8 @@ namespace App.Charting
                         if (minor1 == true)
                             LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_18(), axis.method_6());
 
-                        x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
-                        y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
+                        x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
+                        y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
                     }
                     //minor
                     bool tajor1 = false;
@@ -588,8 +588,8 @@ namespace App.Charting
                         if (tinor1 == true)
                             LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_20(), axis.method_6());
 
-                        x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
-                        y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.yoi().vmethod_0()), (int)axis.MinValue, axis.yoi().vmethod_0());
+                        x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
+                        y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
                     }
                 }
 
@@ -612,10 +612,10 @@ namespace App.Charting
             if (Config2.FeatureFlags.atbg(8676))
                 return;
 
-            if (axis.yoi().method_8().yrd())
+            if (axis.GetChartArea().method_8().yrd())
                 return;
 
-            ChartArea cg = axis.yoi();
+            ChartArea cg = axis.GetChartArea();
             Stacking.ChartType type = cg.Type;
             cg.method_13();
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
@@ -623,7 +623,7 @@ namespace App.Charting
 
             LabelStyle fd = axis.method_9();
             ChartSeries series = cg.method_7().SeriesAt(0);
-            DataPoint point = series.method_10().zic(0);
+            DataPoint point = series.method_10().GetPoint(0);
             string format = (point != null) ? point.vmethod_6() : null;
             bool formatFlag = (point != null) && point.vmethod_7();
             bool qNum = false;
@@ -634,15 +634,15 @@ namespace App.Charting
             float y = 0;
 
             y = r[0].Y + axis.method_18();
-            float unit = (float)(cg.method_13().ytb() / (axis.MaxValue - axis.MinValue));
+            float unit = (float)(cg.method_13().GetPlotWidth() / (axis.MaxValue - axis.MinValue));
             ArrayList arr = axis.ynv;
 
             // On a logarithmic axis the bounds and major unit go through ChartMath.zcw. The stored
             // values are used unchanged for position and go through zcx only for the printed text.
             // So entries of ynv are in the same space as the zcw results.
-            double maximum = axis.IsLogarithmic ? ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-            double minimum = axis.IsLogarithmic ? ChartMath.zcw(axis.MinValue) : axis.MinValue;
-            double majorvalue = axis.IsLogarithmic ? ChartMath.zcw(axis.MajorUnit) : axis.MajorUnit;
+            double maximum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+            double minimum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
+            double majorvalue = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit;
 
             for (int i = 0; i < axis.ynv.Count; i++)
             {
@@ -667,7 +667,7 @@ namespace App.Charting
                 // Position is the value's fraction of the range times the axis length ytb. For
                 // example, min 0, max 100, d 25 and ytb 200 give 50: r[0].X + 50, or r[1].X - 50
                 // when reversed.
-                float curx = (float)((d - minimum) / (maximum - minimum) * cg.method_13().ytb());
+                float curx = (float)((d - minimum) / (maximum - minimum) * cg.method_13().GetPlotWidth());
                 if (axis.IsPlotOrderReversed == false)
                     curx = r[0].X + curx;
                 else
@@ -694,7 +694,7 @@ namespace App.Charting
                     // axis's own label format applies.
                     if (qNum == true)
                     {
-                        data = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), value, format, formatFlag);
+                        data = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, formatFlag);
                         c = DataLabelLayout.GetColorForValue(value, format, c);
                     }
                     else
@@ -721,11 +721,11 @@ namespace App.Charting
             if (!Config2.FeatureFlags.atbg(8680))
                 return;
 
-            ChartArea cg = axis.yoi();
+            ChartArea cg = axis.GetChartArea();
             cg.method_13();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().ytv() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
                 return;
 
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
@@ -821,7 +821,7 @@ namespace App.Charting
             if (!Config2.FeatureFlags.atbg(8684))
                 return;
 
-            if (axis.yoi().method_8().yrd())
+            if (axis.GetChartArea().method_8().yrd())
                 return;
 
             // Series category axes are handled wholly by DrawTickLabels.
@@ -831,7 +831,7 @@ namespace App.Charting
                 return;
             }
 
-            ChartArea cg = axis.yoi();
+            ChartArea cg = axis.GetChartArea();
             cg.method_13();
             PointF[] r2 = ChartLayoutHelper.GetWallCorners(cg);
             ChartLayoutHelper.GetLabelAnchor(cg);
@@ -843,12 +843,12 @@ namespace App.Charting
                 distance = cg.method_9().MaxValue - cg.method_9().CrossAt;
             else
                 distance = cg.method_9().CrossAt - cg.method_9().MinValue;
-            int pos = (int)(distance / (cg.method_9().MaxValue - cg.method_9().MinValue) * cg.method_13().ytb());
-            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.method_13().ytf(), axis.method_6());
+            int pos = (int)(distance / (cg.method_9().MaxValue - cg.method_9().MinValue) * cg.method_13().GetPlotWidth());
+            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.method_13().GetPlotHeight(), axis.method_6());
             // A second vertical line marks the crossing point. It is drawn only when the crossing
             // is away from the left edge, so the edge line is not drawn twice.
             if (pos > 0)
-                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.method_13().ytf(), axis.method_6());
+                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.method_13().GetPlotHeight(), axis.method_6());
 
             // NextTo places the labels beside the crossing line instead of the wall edge.
             if (axis.TickLabelPosition == TickLabelPosition.NextTo)
@@ -862,10 +862,10 @@ namespace App.Charting
             coordinate = r2[0].X - axis.yns - width;
 
             //tick labels in this value axis
-            float unit = cg.method_13().ytf() / index;
+            float unit = cg.method_13().GetPlotHeight() / index;
 
             LabelStyle axisTickLabel = axis.method_9();
-            ArrayList categoryLabels = axis.yoi().method_7().method_0();
+            ArrayList categoryLabels = axis.GetChartArea().method_7().method_0();
 
             //categories?
             bool category = false;
@@ -882,7 +882,7 @@ namespace App.Charting
                 // Not reversed, bands count up from the bottom edge. Reversed, they count down
                 // from the top. Subtracting half of ynr centres the box on the band.
                 if (axis.IsPlotOrderReversed)
-                    y = (float)(r2[0].Y - cg.method_13().ytf() + unitposition) - axis.ynr / 2;
+                    y = (float)(r2[0].Y - cg.method_13().GetPlotHeight() + unitposition) - axis.ynr / 2;
                 else
                     y = (float)(r2[0].Y - unitposition) - axis.ynr / 2;
 
@@ -908,7 +908,7 @@ namespace App.Charting
                         s = (i < categoryLabels.Count) ? ((ChartLabel)categoryLabels[i]).Text() : "";
                         qItal = (i < categoryLabels.Count) ? ((ChartLabel)categoryLabels[i]).IsVisible() : false;
 
-                        data = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), axis.ynv[i], s, qItal);
+                        data = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), axis.ynv[i], s, qItal);
                         c = DataLabelLayout.GetColorForValue(axis.ynv[i], s, c);
                     }
                     RectangleF labelRect = new RectangleF(coordinate, y, axis.yns, axis.ynr);
@@ -930,8 +930,8 @@ namespace App.Charting
                 {
                     IList data = seriesInDataTable[(0)];
                     ChartLabel toi = (ChartLabel)data[(0)];
-                    string format = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), toi.Tag(), toi.Text(), toi.IsVisible());
-                    TextMeasurer.MeasureRotatedText(axis.yoi().imethod_0(), format, 0, axisTickLabel.Font, new SizeF(r.Width, r.Height), TextAlignment.Center, TextAlignment.Center);
+                    string format = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), toi.Tag(), toi.Text(), toi.IsVisible());
+                    TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), format, 0, axisTickLabel.Font, new SizeF(r.Width, r.Height), TextAlignment.Center, TextAlignment.Center);
 
                     float vertical = 0F;
                     // Series rows start at the bottom edge, or at the top when the order is
@@ -939,7 +939,7 @@ namespace App.Charting
                     if (!axis.IsPlotOrderReversed)
                         vertical = r2[0].Y;
                     else
-                        vertical = r2[0].Y - cg.method_13().ytf();
+                        vertical = r2[0].Y - cg.method_13().GetPlotHeight();
 
                     // Room is left for one column per series plus one, and a further ynp. For
                     // example, width 40 with 3 series starts 160 + ynp left of the edge.

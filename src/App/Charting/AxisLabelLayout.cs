@@ -22,12 +22,12 @@ namespace App.Charting
                 return;
             }
 
-            if (ato.ChartMath.zdi(bounds))
+            if (ato.ChartMath.IsEmptyRectangle(bounds))
             {
                 return;
             }
 
-            if (!axis.method_7().ytv() && !axis.method_8().ytv())
+            if (!axis.method_7().IsVisible() && !axis.method_8().IsVisible())
             {
                 return;
             }
@@ -40,8 +40,8 @@ namespace App.Charting
             bool verticalLines = vertical != horizontalAxis;
             double pixelsPerUnit;
             bool dateAxis = axis.CategoryType == Categories.AxisCategoryType.Date && horizontalAxis;
-            double maxValue = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-            double majorUnit = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MajorUnit) : axis.MajorUnit;
+            double maxValue = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+            double majorUnit = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit;
             double rangeMin;
             // Category-scale horizontal axis: the limits are truncated to int and every category
             // gets an equal pixel slot of length / unitCount.
@@ -55,9 +55,9 @@ namespace App.Charting
                     // Lines sit on the categories themselves, so N categories span N - 1
                     // intervals. For example, min 1 and max 5 give 4 units. A difference of 0 (a
                     // single category) is forced to 1 so pixelsPerUnit stays finite.
-                    if (!axis.yoi().method_1().AxisBetweenCategories && !axis.yoi().IsDataTableShown)
+                    if (!axis.GetChartArea().method_1().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
                     {
-                        unitCount = GetUnitDifference(axis.BaseUnitScale, (int)rangeMax, (int)rangeMin, axis.yoi().vmethod_0());
+                        unitCount = GetUnitDifference(axis.BaseUnitScale, (int)rangeMax, (int)rangeMin, axis.GetChartArea().vmethod_0());
                         if (unitCount == 0)
                         {
                             unitCount = 1;
@@ -68,11 +68,11 @@ namespace App.Charting
                         // Between categories, or with a data table shown, each category gets its
                         // own slot, so one unit is added. maxValue also moves one major unit
                         // further so the loop reaches the far edge of the last slot.
-                        unitCount = GetUnitDifference(axis.BaseUnitScale, (int)rangeMax, (int)rangeMin, axis.yoi().vmethod_0()) + 1;
-                        maxValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, 1, (int)maxValue, axis.yoi().vmethod_0());
+                        unitCount = GetUnitDifference(axis.BaseUnitScale, (int)rangeMax, (int)rangeMin, axis.GetChartArea().vmethod_0()) + 1;
+                        maxValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, 1, (int)maxValue, axis.GetChartArea().vmethod_0());
                     }
                 }
-                else if (!axis.yoi().method_1().AxisBetweenCategories && !axis.yoi().IsDataTableShown)
+                else if (!axis.GetChartArea().method_1().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
                 {
                     unitCount = (int)rangeMax - (int)rangeMin;
                     if (unitCount == 0)
@@ -92,14 +92,14 @@ namespace App.Charting
             }
             else
             {
-                double rangeMax = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MaxValue) : axis.MaxValue;
-                rangeMin = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.MinValue) : axis.MinValue;
+                double rangeMax = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
+                rangeMin = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
                 pixelsPerUnit = length / (rangeMax - rangeMin);
             }
 
             // The majorUnit > 0 guard matters because a zero or negative step would never advance
             // value past maxValue.
-            if (axis.method_7().ytv() && majorUnit > 0.0)
+            if (axis.method_7().IsVisible() && majorUnit > 0.0)
             {
                 double value = rangeMin;
                 while (value <= maxValue)
@@ -110,7 +110,7 @@ namespace App.Charting
                         // On a date axis the offset is the count of base units from rangeMin, not
                         // the raw numeric difference. Each base unit therefore gets one equal
                         // slot.
-                        int categoryNumber = GetUnitDifference(axis.BaseUnitScale, (int)value, (int)rangeMin, axis.yoi().vmethod_0());
+                        int categoryNumber = GetUnitDifference(axis.BaseUnitScale, (int)value, (int)rangeMin, axis.GetChartArea().vmethod_0());
                         offset = pixelsPerUnit * categoryNumber;
                     }
                     else
@@ -120,7 +120,7 @@ namespace App.Charting
 
                     // When yoi().method_8().method_2().ytv() holds, the lines exactly at rangeMin
                     // and maxValue are not drawn. Only interior lines are drawn.
-                    if (!axis.yoi().method_8().method_2().ytv() || (value != rangeMin && value != maxValue))
+                    if (!axis.GetChartArea().method_8().method_2().IsVisible() || (value != rangeMin && value != maxValue))
                     {
                         if (verticalLines)
                         {
@@ -151,7 +151,7 @@ namespace App.Charting
 
                     if (dateAxis)
                     {
-                        value = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)value, axis.yoi().vmethod_0());
+                        value = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)value, axis.GetChartArea().vmethod_0());
                     }
                     else if (!chart.method_38() && horizontalAxis)
                     {
@@ -169,7 +169,7 @@ namespace App.Charting
             if (!axis.IsLogarithmic)
             {
                 double minorUnit = axis.MinorUnit;
-                if (!axis.method_8().ytv() || !(minorUnit > 0.0))
+                if (!axis.method_8().IsVisible() || !(minorUnit > 0.0))
                 {
                     return;
                 }
@@ -179,8 +179,8 @@ namespace App.Charting
                 int majorStep = 0;
                 if (dateAxis)
                 {
-                    int firstMajor = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)rangeMin, axis.yoi().vmethod_0());
-                    majorStep = GetUnitDifference(axis.BaseUnitScale, firstMajor, (int)rangeMin, axis.yoi().vmethod_0());
+                    int firstMajor = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)rangeMin, axis.GetChartArea().vmethod_0());
+                    majorStep = GetUnitDifference(axis.BaseUnitScale, firstMajor, (int)rangeMin, axis.GetChartArea().vmethod_0());
                 }
 
                 double position = rangeMin;
@@ -190,11 +190,11 @@ namespace App.Charting
                     double offset;
                     if (dateAxis)
                     {
-                        int categoryNumber = GetUnitDifference(axis.BaseUnitScale, (int)position, (int)rangeMin, axis.yoi().vmethod_0());
+                        int categoryNumber = GetUnitDifference(axis.BaseUnitScale, (int)position, (int)rangeMin, axis.GetChartArea().vmethod_0());
                         offset = pixelsPerUnit * categoryNumber;
                         // A minor position that falls on a major line is skipped, but only when
                         // major lines are drawn, so no line is drawn twice.
-                        if (majorStep != 0 && categoryNumber % majorStep == 0 && axis.method_7().ytv())
+                        if (majorStep != 0 && categoryNumber % majorStep == 0 && axis.method_7().IsVisible())
                         {
                             onMajorLine = true;
                         }
@@ -202,13 +202,13 @@ namespace App.Charting
                     else
                     {
                         offset = pixelsPerUnit * (position - rangeMin);
-                        if (ato.ChartMath.zcz(position, rangeMin) % majorUnit == 0.0 && axis.method_7().ytv())
+                        if (ato.ChartMath.zcz(position, rangeMin) % majorUnit == 0.0 && axis.method_7().IsVisible())
                         {
                             onMajorLine = true;
                         }
                     }
 
-                    if ((!axis.yoi().method_8().method_2().ytv() || (position != rangeMin && position != maxValue)) && !onMajorLine)
+                    if ((!axis.GetChartArea().method_8().method_2().IsVisible() || (position != rangeMin && position != maxValue)) && !onMajorLine)
                     {
                         if (verticalLines)
                         {
@@ -236,7 +236,7 @@ namespace App.Charting
 
                     if (dateAxis)
                     {
-                        position = AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)minorUnit, (int)position, axis.yoi().vmethod_0());
+                        position = AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)minorUnit, (int)position, axis.GetChartArea().vmethod_0());
                     }
                     else if (!chart.method_38() && horizontalAxis)
                     {
@@ -257,8 +257,8 @@ namespace App.Charting
             // compared with maxValue or turned into an offset.
             double logMinorUnit = axis.MinorUnit;
             int digit = ato.ChartMath.zdc(logMinorUnit);
-            double minorStep = axis.IsLogarithmic ? ato.ChartMath.zcw(logMinorUnit) : logMinorUnit;
-            if (axis.method_8().ytv() && logMinorUnit > 0.0)
+            double minorStep = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(logMinorUnit) : logMinorUnit;
+            if (axis.method_8().IsVisible() && logMinorUnit > 0.0)
             {
                 // The bound runs one minorStep past maxValue so the last, partial decade is still
                 // visited. Values beyond maxValue are dropped by the check below.
@@ -267,7 +267,7 @@ namespace App.Charting
                     for (int factor = 1; factor <= 10; factor++)
                     {
                         double lineValue = Math.Pow(factor, digit) * Math.Pow(10.0, decade);
-                        lineValue = ato.ChartMath.zcw(lineValue);
+                        lineValue = ato.ChartMath.ToLogValue(lineValue);
                         // Factor 1 is drawn only in the first decade. Later decades skip it, so
                         // the line at each decade start is not drawn a second time as factor 1.
                         if ((factor != 1 || decade == rangeMin) && lineValue <= maxValue)
@@ -312,7 +312,7 @@ namespace App.Charting
                 return;
             }
 
-            if (ato.ChartMath.zdi(bounds))
+            if (ato.ChartMath.IsEmptyRectangle(bounds))
             {
                 return;
             }
@@ -330,12 +330,12 @@ namespace App.Charting
             // When yoi().ylm is set and this axis is yoi().method_9(), the limits come from
             // ynj..ynm, passed through zcw on a logarithmic axis. Otherwise method_12..method_16
             // supply them as they are.
-            if (axis.yoi().ylm && ReferenceEquals(axis, axis.yoi().method_9()))
+            if (axis.GetChartArea().ylm && ReferenceEquals(axis, axis.GetChartArea().method_9()))
             {
-                max = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.ynj) : axis.ynj;
-                min = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.ynk) : axis.ynk;
-                major = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.ynl) : axis.ynl;
-                minor = axis.IsLogarithmic ? ato.ChartMath.zcw(axis.ynm) : axis.ynm;
+                max = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynj) : axis.ynj;
+                min = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynk) : axis.ynk;
+                major = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynl) : axis.ynl;
+                minor = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynm) : axis.ynm;
             }
             else
             {
@@ -360,7 +360,7 @@ namespace App.Charting
                     PointF previous = PointF.Empty;
                     for (int side = 0; side < sides; side++)
                     {
-                        if (axis.method_7().ytv())
+                        if (axis.method_7().IsVisible())
                         {
                             PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                             if (side == 0)
@@ -402,7 +402,7 @@ namespace App.Charting
                 PointF previous = PointF.Empty;
                 for (int side = 0; side < sides; side++)
                 {
-                    if (axis.method_8().ytv())
+                    if (axis.method_8().IsVisible())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (side == 0)
@@ -437,14 +437,14 @@ namespace App.Charting
                 return;
             }
 
-            if (ato.ChartMath.zdi(bounds))
+            if (ato.ChartMath.IsEmptyRectangle(bounds))
             {
                 return;
             }
 
             Stacking.ChartType chartType = chart.method_22();
             ckl.LabelStyle labelStyle = axis.method_9();
-            acj.DataPoint firstPoint = chart.method_10().zic(0);
+            acj.DataPoint firstPoint = chart.method_10().GetPoint(0);
             string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
             bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
             bool useSourceFormat = false;
@@ -546,7 +546,7 @@ namespace App.Charting
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {
-                            text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), labelValue, numberFormat, sourceLinked);
+                            text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), labelValue, numberFormat, sourceLinked);
                             fontColor = DataLabelLayout.GetColorForValue(labelValue, numberFormat, fontColor);
                         }
                         else
@@ -597,7 +597,7 @@ namespace App.Charting
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {
-                            text = DataLabelLayout.FormatValue(axis.yoi().vmethod_2(), labelValue, numberFormat, sourceLinked);
+                            text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), labelValue, numberFormat, sourceLinked);
                             fontColor = DataLabelLayout.GetColorForValue(labelValue, numberFormat, fontColor);
                         }
                         else
@@ -619,7 +619,7 @@ namespace App.Charting
             DrawMinorTickMarks(context, axis, needInverted, locationX, bounds.Y, bounds.Bottom);
             textItem.method_2().yqv(bounds.Width);
             textItem.method_2().yqw(bounds.Height);
-            CellTextRenderer.DrawFormattedText(axis.yoi(), textItem);
+            CellTextRenderer.DrawFormattedText(axis.GetChartArea(), textItem);
         }
 
         /// <summary>

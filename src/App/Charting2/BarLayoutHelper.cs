@@ -48,9 +48,9 @@ namespace App.Charting2
 
 			// On a logarithmic axis the limits and the origin value go through ChartMath.zcw, and
 			// the pixel scale below is linear in that transformed space.
-			double maxAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.zcw(valueAxis.MaxValue):valueAxis.MaxValue;
-			double minAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.zcw(valueAxis.MinValue):valueAxis.MinValue;
-			minValue = (valueAxis.IsLogarithmic)?ato.ChartMath.zcw(minValue):minValue;
+			double maxAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(valueAxis.MaxValue):valueAxis.MaxValue;
+			double minAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(valueAxis.MinValue):valueAxis.MinValue;
+			minValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(minValue):minValue;
 			float overlap = s.Overlap/100f;
 			float gap = s.GapWidth/100f;
 			ArrayList result = new ArrayList();
@@ -67,7 +67,7 @@ namespace App.Charting2
 			double slotHeight = (double)r.Height/(double)slots;
 
 			int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
-			int seriesIndex = s.ywb();
+			int seriesIndex = s.GetIndex();
 			buw.PointCollection points = s.method_10();
 			for (int z = 0; z < points.Count; z++) {
 				acj.DataPoint pt = points.GetPoint(z);
@@ -94,7 +94,7 @@ namespace App.Charting2
 				double value = pt.YValue;
 				// length is signed: negative when the value lies above minValue. With minValue 0,
 				// range 0..100, width 400 and value 25, length is -100.
-				double scaledValue = (valueAxis.IsLogarithmic)?ato.ChartMath.zcw(value):value;
+				double scaledValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(value):value;
 				float length = (float)(minValue-scaledValue)/(float)(maxAxisValue-minAxisValue)*r.Width;
 				bool noBar = false;
 				if (length == 0) noBar = true;
@@ -108,8 +108,8 @@ namespace App.Charting2
 				if (b != null) {
 					switch(b.Type) {
 					case ErrorKinds.ErrorBarType.Custom:
-						minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-						plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+						minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+						plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 						break;
 					case ErrorKinds.ErrorBarType.FixedValue:
 						minus = plus = b.Amount;
@@ -124,7 +124,7 @@ namespace App.Charting2
 					// lands at the value end of the bar.
 					if (!valueAxis.IsPlotOrderReversed) errorPoint.X-=length;
 					else errorPoint.X+=length;
-					b.zkp(errorPoint,minusLength,plusLength);
+					b.SetPosition(errorPoint,minusLength,plusLength);
 				}
 
 				// Turns the signed length into a start x and a positive width. On a normal axis a
@@ -162,7 +162,7 @@ namespace App.Charting2
 					// barHeight 16 at least 4 px must stay.
 					if (rc.Height+1 >=(barHeight-1)/3) {
 						// A zero-length bar is not drawn but still gets a label entry.
-						if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,valueAxis);
+						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,valueAxis);
 						object[] av = new object[4];
 						bool ht;
 						// ht is true when the label goes on the right of the bar. A zero value
@@ -190,7 +190,7 @@ namespace App.Charting2
 		{
 			// The rectangle is handed to method_12 before the integer snap and the outline shrink
 			// below alter rc.
-			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().ytv())
+			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().IsVisible())
 			{
 				pt.method_12(new RectangleF(rc.X,rc.Y,rc.Width,rc.Height));
 			}
@@ -247,7 +247,7 @@ namespace App.Charting2
 
 		internal static void PlaceBarLabels(Graphics2.RenderContext g,l.ChartArea ch,Rectangle r,ArrayList np)
 		{
-			if (ato.ChartMath.zdi(r)) return;
+			if (ato.ChartMath.IsEmptyRectangle(r)) return;
 			SeriesCollection sg = ch.method_7();
 			for (int ii = 0; ii < np.Count; ii++)
 			{
@@ -360,9 +360,9 @@ namespace App.Charting2
 				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetSecondGroup(),ch.vmethod_0());
 			}
 
-			double maxAxisValue = (xi.IsLogarithmic)?ato.ChartMath.zcw(xi.MaxValue):xi.MaxValue;
-			double minAxisValue = (xi.IsLogarithmic)?ato.ChartMath.zcw(xi.MinValue):xi.MinValue;
-			minValue = (xi.IsLogarithmic)?ato.ChartMath.zcw(minValue):minValue;
+			double maxAxisValue = (xi.IsLogarithmic)?ato.ChartMath.ToLogValue(xi.MaxValue):xi.MaxValue;
+			double minAxisValue = (xi.IsLogarithmic)?ato.ChartMath.ToLogValue(xi.MinValue):xi.MinValue;
+			minValue = (xi.IsLogarithmic)?ato.ChartMath.ToLogValue(minValue):minValue;
 			float overlap = s.Overlap/100f;
 			float gap = s.GapWidth/100f;
 			ArrayList result = new ArrayList();
@@ -402,7 +402,7 @@ namespace App.Charting2
 				if (i.IsPlotOrderReversed) y = r.Y+slotOffset+gapHeight/2;
 				else y = r.Y+r.Height-barHeight-slotOffset-gapHeight/2;
 				int position = sc.IndexOfFilteredSeries(s,varBarOrient,new Stacking.ChartType[]{kind});
-				int seriesIndex = s.ywb();
+				int seriesIndex = s.GetIndex();
 				// After the flip, later series move up on a normal axis and down on a reversed
 				// one.
 				if (i.IsPlotOrderReversed) y += position*(barHeight-overlapHeight);
@@ -411,7 +411,7 @@ namespace App.Charting2
 				if (pt == null || pt.imethod_0()) continue;
 
 				double value = pt.YValue;
-				double scaledValue = (xi.IsLogarithmic)?ato.ChartMath.zcw(value):value;
+				double scaledValue = (xi.IsLogarithmic)?ato.ChartMath.ToLogValue(value):value;
 				float length = (float)(minValue-scaledValue)/(float)(maxAxisValue-minAxisValue)*r.Width;
 				bool noBar = false;
 				if (length == 0) noBar = true;
@@ -426,8 +426,8 @@ namespace App.Charting2
 				if (b != null) {
 					switch(b.Type) {
 					case ErrorKinds.ErrorBarType.Custom:
-						minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-						plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+						minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+						plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 						break;
 					case ErrorKinds.ErrorBarType.FixedValue:
 						minus = plus = b.Amount;
@@ -440,7 +440,7 @@ namespace App.Charting2
 					plusLength = (float)plus/(float)(maxAxisValue-minAxisValue)*r.Width;
 					if (!xi.IsPlotOrderReversed) errorPoint.X-=length;
 					else errorPoint.X+=length;
-					b.zkp(errorPoint,minusLength,plusLength);
+					b.SetPosition(errorPoint,minusLength,plusLength);
 				}
 
 				if (!xi.IsPlotOrderReversed) {
@@ -469,7 +469,7 @@ namespace App.Charting2
 						rc.Width-=rc.Right-r.Right;
 					}
 					if (rc.Height+1 >=(barHeight-1)/3) {
-						if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,xi);
+						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
 						object[] av = new object[4];
 						bool ht;
 						if (rc.X < xOrigin) ht = false;
@@ -528,7 +528,7 @@ namespace App.Charting2
 			int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
 			// A series not found among the stacked bars of its group gets no layout.
 			if (position == -1) return result;
-			int seriesIndex = s.ywb();
+			int seriesIndex = s.GetIndex();
 			buw.PointCollection points = s.method_10();
 			ArrayList previousLines = new ArrayList();
 
@@ -594,8 +594,8 @@ namespace App.Charting2
 					if (b != null) {
 						switch(b.Type) {
 						case ErrorKinds.ErrorBarType.Custom:
-							minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-							plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+							minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+							plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 							break;
 						case ErrorKinds.ErrorBarType.FixedValue:
 							minus = plus = b.Amount;
@@ -615,7 +615,7 @@ namespace App.Charting2
 							if (value <= 0) errorPoint.X+=end;
 							else errorPoint.X-=end;
 						}
-						b.zkp(errorPoint,minusLength,plusLength);
+						b.SetPosition(errorPoint,minusLength,plusLength);
 					}
 
 					// A positive segment starts at its outer edge minus its own length, origin+120
@@ -645,7 +645,7 @@ namespace App.Charting2
 							rc.Height-=rc.Bottom-r.Bottom;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -769,7 +769,7 @@ namespace App.Charting2
 				IList stacked = sc.GetFilteredSeries(group,new Stacking.ChartType[]{kind});
 				int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
 				if (position == -1) return result;
-				int seriesIndex = s.ywb();
+				int seriesIndex = s.GetIndex();
 				if (i.IsPlotOrderReversed) y += position*(barHeight-overlapHeight);
 				else y -= position*(barHeight-overlapHeight);
 
@@ -815,8 +815,8 @@ namespace App.Charting2
 					if (b != null) {
 						switch(b.Type) {
 						case ErrorKinds.ErrorBarType.Custom:
-							minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-							plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+							minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+							plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 							break;
 						case ErrorKinds.ErrorBarType.FixedValue:
 							minus = plus = b.Amount;
@@ -834,7 +834,7 @@ namespace App.Charting2
 							if (value <= 0) errorPoint.X+=end;
 							else errorPoint.X-=end;
 						}
-						b.zkp(errorPoint,minusLength,plusLength);
+						b.SetPosition(errorPoint,minusLength,plusLength);
 					}
 
 					if (!xi.IsPlotOrderReversed) {
@@ -861,7 +861,7 @@ namespace App.Charting2
 							rc.Width-=rc.Right-r.Right;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -923,7 +923,7 @@ namespace App.Charting2
 			IList stacked = sc.GetFilteredSeries(group,new Stacking.ChartType[]{kind});
 			int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
 			if (position == -1) return result;
-			int seriesIndex = s.ywb();
+			int seriesIndex = s.GetIndex();
 			ArrayList previousLines = new ArrayList();
 			buw.PointCollection points = s.method_10();
 
@@ -999,8 +999,8 @@ namespace App.Charting2
 					if (b != null) {
 						switch(b.Type) {
 						case ErrorKinds.ErrorBarType.Custom:
-							minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-							plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+							minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+							plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 							break;
 						case ErrorKinds.ErrorBarType.FixedValue:
 							minus = plus = b.Amount;
@@ -1021,7 +1021,7 @@ namespace App.Charting2
 							if (value <= 0) errorPoint.X+=end;
 							else errorPoint.X-=end;
 						}
-						b.zkp(errorPoint,minusLength,plusLength);
+						b.SetPosition(errorPoint,minusLength,plusLength);
 					}
 
 					if (!xi.IsPlotOrderReversed) {
@@ -1048,7 +1048,7 @@ namespace App.Charting2
 							rc.Height-=rc.Bottom-r.Bottom;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -1130,7 +1130,7 @@ namespace App.Charting2
 				IList stacked = sc.GetFilteredSeries(group,new Stacking.ChartType[]{kind});
 				int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
 				if (position == -1) return result;
-				int seriesIndex = s.ywb();
+				int seriesIndex = s.GetIndex();
 				if (i.IsPlotOrderReversed) y += position*(barHeight-overlapHeight);
 				else y -= position*(barHeight-overlapHeight);
 
@@ -1189,8 +1189,8 @@ namespace App.Charting2
 					if (b != null) {
 						switch(b.Type) {
 						case ErrorKinds.ErrorBarType.Custom:
-							minus = (b.MinusValue.Count>z)?b.zkq(b.MinusValue[z]):0;
-							plus = (b.PlusValue.Count>z)?b.zkq(b.PlusValue[z]):0;
+							minus = (b.MinusValue.Count>z)?b.GetNumericValue(b.MinusValue[z]):0;
+							plus = (b.PlusValue.Count>z)?b.GetNumericValue(b.PlusValue[z]):0;
 							break;
 						case ErrorKinds.ErrorBarType.FixedValue:
 							minus = plus = b.Amount;
@@ -1210,7 +1210,7 @@ namespace App.Charting2
 							if (value <= 0) errorPoint.X+=end;
 							else errorPoint.X-=end;
 						}
-						b.zkp(errorPoint,minusLength,plusLength);
+						b.SetPosition(errorPoint,minusLength,plusLength);
 					}
 
 					if (!xi.IsPlotOrderReversed) {
@@ -1237,7 +1237,7 @@ namespace App.Charting2
 							rc.Width-=rc.Right-r.Right;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.ylu(s.vmethod_7()).ysk(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -1280,8 +1280,8 @@ namespace App.Charting2
 			ArrayList al = new ArrayList();
 			// rqgm is the pitch of one category; ra5 is the gap in pixels, half of which is left
 			// before the first bar.
-			float rqgm=ch.method_13().ytf()/valueSize;
-			float height= ch.method_13().yth(true,valueSize,ei);
+			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
+			float height= ch.method_13().GetBarWidth(true,valueSize,ei);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c = 0; c < valueSize; c++)
@@ -1289,12 +1289,12 @@ namespace App.Charting2
 				IList ss2 = ss.GetSortedSeries();
 				for (int td = 0; td < ss2.Count; td++) {
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
-					int ggz = s.ywb();
+					int ggz = s.GetIndex();
 					// Series are drawn in GetSortedSeries order, each one bar height further from
 					// ysz(): pct = ysz() - (c*rqgm + ra5/2 + td*height).
 					float pos = td*height;
 					float pct = rqgm*c+ra5/2+pos;
-					pct = ch.method_13().ysz()-pct;
+					pct = ch.method_13().GetBottom()-pct;
 
 					buw.PointCollection iz = s.method_10();
 					int I3 = c;
@@ -1308,10 +1308,10 @@ namespace App.Charting2
 						if (!(atq.imethod_0()))
 							if (!(atq.method_10()))
 							{
-								double ugh = di.yoj(atq.YValue);
+								double ugh = di.TransformValue(atq.YValue);
 								// frw is signed, so values below myRange extend the other way from
 								// left; it is negated on a reversed value axis.
-								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().ytb();
+								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().GetPlotWidth();
 								if (di.IsPlotOrderReversed) frw = -frw;
 								DrawBar(g,atq,ch,pct,height,lgazt,left,frw,double.NaN);
 								PointF pf = GetClusteredLabelPosition(ch,pct,height,lgazt,left,frw);
@@ -1340,9 +1340,9 @@ namespace App.Charting2
 			int minValueBase = (int)axisIndex.MinValue;
 			Units.DateUnit unitScale = axisIndex.BaseUnitScale;
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
-			float rqgm=t3.ytf()/VALUE_SIZE;
+			float rqgm=t3.GetPlotHeight()/VALUE_SIZE;
 
-			float height= ch.method_13().yth(true,VALUE_SIZE,I3);
+			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,I3);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
@@ -1356,13 +1356,13 @@ namespace App.Charting2
 				float pcx = gb3fz+ra5/2;
 				// Adding height here and subtracting it before each series gives the same y as the
 				// non-date path: series td sits td*height further from ysz().
-				pcx = ch.method_13().ysz()-pcx+height;
+				pcx = ch.method_13().GetBottom()-pcx+height;
 				IList ss2 = ss.GetSortedSeries();
 				float pos;
 				for (int td=0;td < ss2.Count;td++)
 				{
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
-					int ggz = s.ywb();
+					int ggz = s.GetIndex();
 					pos = height;
 					pcx-=pos;
 
@@ -1374,8 +1374,8 @@ namespace App.Charting2
 						if (!(atq.imethod_0()))
 							if (!(atq.method_10()))
 							{
-								double ugh = di.yoj(atq.YValue);
-								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().ytb();
+								double ugh = di.TransformValue(atq.YValue);
+								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().GetPlotWidth();
 								if (di.IsPlotOrderReversed) frw = -frw;
 								DrawBar(g,atq,ch,pcx,height,lgazt,left,frw,double.NaN);
 								PointF pf = GetClusteredLabelPosition(ch,pcx,height,lgazt,left,frw);
@@ -1400,8 +1400,8 @@ namespace App.Charting2
 			float left = 0;
 			// left is the x of value 0. With MinValue -20, MaxValue 80 and width 500 it is 100 px
 			// right of ysx().
-			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().ysx()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().ytb();
-			else left=ch.method_13().ysx()+(float)Math.Abs(cg.MinValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().ytb();
+			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
+			else left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MinValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
 
 			if (zOrder.CategoryType == Categories.AxisCategoryType.Date)
 			{
@@ -1410,8 +1410,8 @@ namespace App.Charting2
 			}
 
 			ArrayList al = new ArrayList();
-			float rqgm=ch.method_13().ytf()/valueSize;
-			float height= ch.method_13().yth(true,valueSize,1);
+			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
+			float height= ch.method_13().GetBarWidth(true,valueSize,1);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
@@ -1421,9 +1421,9 @@ namespace App.Charting2
 				for (int ggz=0;ggz < ss2.Count;ggz++)
 				{
 					age.ChartSeries ss3 = (age.ChartSeries)ss2[ggz];
-					int si = ss3.ywb();
+					int si = ss3.GetIndex();
 					float pct = rqgm*c+ra5/2;
-					pct = ch.method_13().ysz()-pct;
+					pct = ch.method_13().GetBottom()-pct;
 					buw.PointCollection iz = ss3.method_10();
 
 					int I3 = c;
@@ -1440,8 +1440,8 @@ namespace App.Charting2
 								// starts at gbz's position minus its own length.
 								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I3,cg.MaxValue,cg.MinValue))
 								{
-									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
-									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
+									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
 									float tmp;
 									if (cg.IsPlotOrderReversed)
 									{
@@ -1453,10 +1453,10 @@ namespace App.Charting2
 									// Both ends are clamped to the span ysx() to ysx()+ytb() and
 									// the length recomputed, so a bar running off the plot shrinks
 									// instead of shifting.
-									if (tmp < ch.method_13().ysx()) tmp=ch.method_13().ysx();
-									if (tmp > ch.method_13().ysx()+ch.method_13().ytb()) tmp= ch.method_13().ysx()+ch.method_13().ytb();
-									if (br < ch.method_13().ysx()) br = ch.method_13().ysx();
-									if (br > ch.method_13().ysx()+ch.method_13().ytb()) br=ch.method_13().ysx()+ch.method_13().ytb();
+									if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
+									if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+									if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
+									if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
 									lg = br - tmp;
 
 									object[] oz = new object[5];
@@ -1502,8 +1502,8 @@ namespace App.Charting2
 			int minValueBase = (int)axisIndex.MinValue;
 			Units.DateUnit unitScale = axisIndex.BaseUnitScale;
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
-			float rqgm=ch.method_13().ytf()/VALUE_SIZE;
-			float height= ch.method_13().yth(true,VALUE_SIZE,1);
+			float rqgm=ch.method_13().GetPlotHeight()/VALUE_SIZE;
+			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,1);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
@@ -1516,12 +1516,12 @@ namespace App.Charting2
 				int qfz = AxisLabelLayout.GetUnitDifference(unitScale,xpbzzb,(int)axisIndex.MinValue,ch.vmethod_0());
 				float gb3fz = (float)(rqgm*qfz);
 				float pcx = gb3fz+ra5/2;
-				pcx = ch.method_13().ysz()-pcx;
+				pcx = ch.method_13().GetBottom()-pcx;
 				IList ss2 = ss.GetSortedSeries();
 				for (int td=0;td < ss2.Count;td++)
 				{
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
-					int ggz = s.ywb();
+					int ggz = s.GetIndex();
 					buw.PointCollection iz = s.method_10();
 
 					int I4 = c;
@@ -1536,8 +1536,8 @@ namespace App.Charting2
 								double gbz;
 								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I4,cg.MaxValue,cg.MinValue))
 								{
-									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
-									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
+									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
 									float tmp;
 									if (cg.IsPlotOrderReversed)
 									{
@@ -1546,10 +1546,10 @@ namespace App.Charting2
 									}
 									else tmp = left+(tm-lg);
 									float br = tmp + lg;
-									if (tmp < ch.method_13().ysx()) tmp=ch.method_13().ysx();
-									if (tmp > ch.method_13().ysx()+ch.method_13().ytb()) tmp= ch.method_13().ysx()+ch.method_13().ytb();
-									if (br < ch.method_13().ysx()) br = ch.method_13().ysx();
-									if (br > ch.method_13().ysx()+ch.method_13().ytb()) br=ch.method_13().ysx()+ch.method_13().ytb();
+									if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
+									if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+									if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
+									if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
 									lg = br - tmp;
 
 									object[] oz = new object[5];
@@ -1588,8 +1588,8 @@ namespace App.Charting2
 			bgq.Axis cg = ch.method_9();
 			bgq.Axis axisIndex = ch.method_1();
 			float left = 0;
-			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().ysx()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().ytb();
-			else left=ch.method_13().ysx()+ch.method_13().ytb()-(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().ytb();
+			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
+			else left=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()-(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
 			if (axisIndex.CategoryType == Categories.AxisCategoryType.Date)
 			{
 				DrawDatePercentStackedBars(g,ch,left,mnv);
@@ -1597,8 +1597,8 @@ namespace App.Charting2
 			}
 
 			ArrayList al = new ArrayList();
-			float rqgm=ch.method_13().ytf()/valueSize;
-			float height= ch.method_13().yth(true,valueSize,1);
+			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
+			float height= ch.method_13().GetBarWidth(true,valueSize,1);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
@@ -1608,9 +1608,9 @@ namespace App.Charting2
 				for (int ggz=0;ggz < ss2.Count;ggz++)
 				{
 					age.ChartSeries ss3 = (age.ChartSeries)ss2[ggz];
-					int si = ss3.ywb();
+					int si = ss3.GetIndex();
 					float pct = rqgm*c+ra5/2;
-					pct = ch.method_13().ysz()-pct;
+					pct = ch.method_13().GetBottom()-pct;
 					buw.PointCollection iz = ss3.method_10();
 
 					int I3 = c;
@@ -1631,8 +1631,8 @@ namespace App.Charting2
 									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I3,cg,gh))
 									{
 										// With gh 200 and ft 50, the bar spans 25 axis units.
-										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
-										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
+										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
 										float tmp;
 										if (cg.IsPlotOrderReversed)
 										{
@@ -1641,10 +1641,10 @@ namespace App.Charting2
 										}
 										else tmp = left+(tm-lg);
 										float br = tmp + lg;
-										if (tmp < ch.method_13().ysx()) tmp=ch.method_13().ysx();
-										if (tmp > ch.method_13().ysx()+ch.method_13().ytb()) tmp= ch.method_13().ysx()+ch.method_13().ytb();
-										if (br < ch.method_13().ysx()) br = ch.method_13().ysx();
-										if (br > ch.method_13().ysx()+ch.method_13().ytb()) br=ch.method_13().ysx()+ch.method_13().ytb();
+										if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
+										if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+										if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
+										if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
 										lg = br - tmp;
 
 										object[] oz = new object[5];
@@ -1688,8 +1688,8 @@ namespace App.Charting2
 			int minValueBase = (int)axisIndex.MinValue;
 			Units.DateUnit unitScale = axisIndex.BaseUnitScale;
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
-			float rqgm=ch.method_13().ytf()/VALUE_SIZE;
-			float height= ch.method_13().yth(true,VALUE_SIZE,1);
+			float rqgm=ch.method_13().GetPlotHeight()/VALUE_SIZE;
+			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,1);
 			float lgazt = ch.method_13().yti();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
@@ -1702,12 +1702,12 @@ namespace App.Charting2
 				int qfz = AxisLabelLayout.GetUnitDifference(unitScale,xpbzzb,(int)axisIndex.MinValue,ch.vmethod_0());
 				float gb3fz = (float)(rqgm*qfz);
 				float pcx = gb3fz+ra5/2;
-				pcx = ch.method_13().ysz()-pcx;
+				pcx = ch.method_13().GetBottom()-pcx;
 				IList ss2 = ss.GetSortedSeries();
 				for (int td=0;td < ss2.Count;td++)
 				{
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
-					int ggz = s.ywb();
+					int ggz = s.GetIndex();
 					buw.PointCollection iz = s.method_10();
 
 					int I4 = c;
@@ -1725,8 +1725,8 @@ namespace App.Charting2
 									double gbz = ft;
 									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I4,cg,gh))
 									{
-										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
-										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().ytb();
+										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
 										float tmp;
 										if (cg.IsPlotOrderReversed)
 										{
@@ -1735,10 +1735,10 @@ namespace App.Charting2
 										}
 										else tmp = left+(tm-lg);
 										float br = tmp + lg;
-										if (tmp < ch.method_13().ysx()) tmp=ch.method_13().ysx();
-										if (tmp > ch.method_13().ysx()+ch.method_13().ytb()) tmp= ch.method_13().ysx()+ch.method_13().ytb();
-										if (br < ch.method_13().ysx()) br = ch.method_13().ysx();
-										if (br > ch.method_13().ysx()+ch.method_13().ytb()) br=ch.method_13().ysx()+ch.method_13().ytb();
+										if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
+										if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+										if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
+										if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
 										lg = br - tmp;
 
 										object[] oz = new object[5];
@@ -1872,7 +1872,7 @@ namespace App.Charting2
 				int si = (int)o[0];
 				int ti = (int)o[1];
 				PointF pf = (PointF)o[2];
-				SizeF fp = DataLabelLayout.MeasureLabel(g,ch.method_1(),sg,si,ti,(int)ch.method_13().ytb());
+				SizeF fp = DataLabelLayout.MeasureLabel(g,ch.method_1(),sg,si,ti,(int)ch.method_13().GetPlotWidth());
 				// The label rectangle is centred on the anchor.
 				RectangleF rc = new RectangleF(pf.X-fp.Width/2,pf.Y-fp.Height/2,fp.Width,fp.Height);
 				DataLabelLayout.DrawLabelAt(g,ch.method_1(),sg,si,ti,rc);

@@ -187,8 +187,8 @@ namespace App.Charting3
                         PointF item = new PointF((float) x, (float) y);
                         linePoints.Add(item);
                         DataLabel label = point.method_6();
-                        int xDigits = axis1.IsLogarithmic ? MathHelper.aayv((double) point.vmethod_3()) : 0;
-                        int yDigits = axis2.IsLogarithmic ? MathHelper.aayv((double) point.vmethod_5()) : 0;
+                        int xDigits = axis1.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_3()) : 0;
+                        int yDigits = axis2.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_5()) : 0;
                         bool xOutOfRange = true;
                         bool yOutOfRange = true;
                         // On log axes, the range test is done in original units, with both sides

@@ -377,14 +377,14 @@ namespace App.Charting5
                 // and the pad is recomputed, because the span has changed.
                 if (autoYMin && yLow - yPad <= yMin)
                 {
-                    yMin = cok.MathHelper.aayx(yMin, yMajor);
+                    yMin = cok.MathHelper.Subtract(yMin, yMajor);
                     labels.Add(yMin);
                     yPad = bubbleSize * (yMax - yMin) / bounds.Height;
                     changed = true;
                 }
                 if (autoYMax && yHigh + yPad >= yMax)
                 {
-                    yMax = cok.MathHelper.aayz(yMax, yMajor);
+                    yMax = cok.MathHelper.Add(yMax, yMajor);
                     labels.Insert(0, yMax);
                     yPad = bubbleSize * (yMax - yMin) / bounds.Height;
                     changed = true;
@@ -406,7 +406,7 @@ namespace App.Charting5
                         double first = (double)labels[0];
                         double last = (double)labels[labels.Count - 1];
                         double step = yMajor;
-                        int decimals = cok.MathHelper.aayv(step);
+                        int decimals = cok.MathHelper.GetDecimals(step);
                         labels.Clear();
 
                         // Order 1 builds down from the top label, order 2 builds up from the
@@ -418,7 +418,7 @@ namespace App.Charting5
                         {
                             // High to Low
                             double value = first;
-                            while (value > last || cok.MathHelper.aayx(last, value) < step)
+                            while (value > last || cok.MathHelper.Subtract(last, value) < step)
                             {
                                 value = cok.MathHelper.aayy(value, decimals);
                                 labels.Add(value);
@@ -429,7 +429,7 @@ namespace App.Charting5
                         {
                             // Low to high
                             double value = last;
-                            while (value <= first || cok.MathHelper.aayx(value, first) < step)
+                            while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                             {
                                 value = cok.MathHelper.aayy(value, decimals);
                                 labels.Add(value);
@@ -443,7 +443,7 @@ namespace App.Charting5
                             double value = 0;
 
                             // Plus numbers on to zero
-                            while (value <= first || cok.MathHelper.aayx(value, first) < step)
+                            while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                             {
                                 value = cok.MathHelper.aayy(value, decimals);
                                 labels.Add(value);
@@ -453,7 +453,7 @@ namespace App.Charting5
 
                             // Minus numbers on to zero
                             value = -step;
-                            while (value > last || cok.MathHelper.aayx(last, value) < step)
+                            while (value > last || cok.MathHelper.Subtract(last, value) < step)
                             {
                                 value = cok.MathHelper.aayy(value, decimals);
                                 labels.Add(value);
@@ -492,21 +492,21 @@ namespace App.Charting5
 
                 if (autoXMin && xLow - xPad <= xMin)
                 {
-                    xMin = cok.MathHelper.aayx(xMin, xMajor);
+                    xMin = cok.MathHelper.Subtract(xMin, xMajor);
                     labels.Add(xMin);
                     xPad = bubbleSize * (xMax - xMin) / bounds.Width;
                     changed = true;
                 }
                 if (autoXMax && xHigh + xPad >= xMax)
                 {
-                    xMax = cok.MathHelper.aayz(xMax, xMajor);
+                    xMax = cok.MathHelper.Add(xMax, xMajor);
                     labels.Insert(0, xMax);
                     xPad = bubbleSize * (xMax - xMin) / bounds.Width;
                     changed = true;
                 }
                 if (autoXMin)
                 {
-                    int decimals = cok.MathHelper.aayv(xMajor);
+                    int decimals = cok.MathHelper.GetDecimals(xMajor);
 
                     // Adds one more step when the padded data fills more than 20/21 of the
                     // distance from xMin to the padded right edge. With xMin 0 and padded data
@@ -522,7 +522,7 @@ namespace App.Charting5
                 }
                 if (autoXMax)
                 {
-                    int decimals = cok.MathHelper.aayv(xMajor);
+                    int decimals = cok.MathHelper.GetDecimals(xMajor);
 
                     // This is the same test mirrored for the right side.
                     if ((xHigh + xPad - (xLow - xPad)) / (xMax - (xLow - xPad)) > 0.9523809523809523)
@@ -546,7 +546,7 @@ namespace App.Charting5
                     double first = (double)labels[0];
                     double last = (double)labels[labels.Count - 1];
                     double step = xMajor;
-                    int decimals = cok.MathHelper.aayv(step);
+                    int decimals = cok.MathHelper.GetDecimals(step);
                     labels.Clear();
 
                     int order = GetLabelOrder(autoXMax, autoXMin, first, last);
@@ -555,7 +555,7 @@ namespace App.Charting5
                     {
                         // High to Low
                         double value = first;
-                        while (value > last || cok.MathHelper.aayx(last, value) < step)
+                        while (value > last || cok.MathHelper.Subtract(last, value) < step)
                         {
                             value = cok.MathHelper.aayy(value, decimals);
                             labels.Add(value);
@@ -566,7 +566,7 @@ namespace App.Charting5
                     {
                         // Low to high
                         double value = last;
-                        while (value <= first || cok.MathHelper.aayx(value, first) < step)
+                        while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                         {
                             value = cok.MathHelper.aayy(value, decimals);
                             labels.Add(value);
@@ -580,7 +580,7 @@ namespace App.Charting5
                         double value = 0;
 
                         // Plus numbers on to zero
-                        while (value <= first || cok.MathHelper.aayx(value, first) < step)
+                        while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                         {
                             value = cok.MathHelper.aayy(value, decimals);
                             labels.Add(value);
@@ -590,7 +590,7 @@ namespace App.Charting5
 
                         // Minus numbers on to zero
                         value = -step;
-                        while (value > last || cok.MathHelper.aayx(last, value) < step)
+                        while (value > last || cok.MathHelper.Subtract(last, value) < step)
                         {
                             value = cok.MathHelper.aayy(value, decimals);
                             labels.Add(value);

@@ -80,7 +80,7 @@ namespace App.Collections3
 						}
 					}
 				}
-				if (cell.sfu() == ActionCode.Code46 || cell.sfu() == ActionCode.Code49)
+				if (cell.GetChartType() == ActionCode.Code46 || cell.GetChartType() == ActionCode.Code49)
 				{
 					count++;
 				}

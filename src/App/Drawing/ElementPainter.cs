@@ -11,7 +11,7 @@ namespace App.Drawing {
             if (!Config2.FeatureFlags.atbg(12772)) {
                 if (!shape.Stroke().method_0()) {
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                    double strokeWidth = shape.Stroke().jwl();
+                    double strokeWidth = shape.Stroke().Width();
                     double startInset = 0.0;
                     switch (shape.Stroke().method_2()) {
                         case bmz.ArrowHeadKind.const_1:
@@ -140,7 +140,7 @@ namespace App.Drawing {
                 }
                 RectangleF textRect = shape.Bounds();
                 if (!shape.Stroke().method_0()) {
-                    textRect.Inflate(-shape.Stroke().jwl() / 2f, -shape.Stroke().jwl() / 2f);
+                    textRect.Inflate(-shape.Stroke().Width() / 2f, -shape.Stroke().Width() / 2f);
                 }
                 textRect = GetInscribedBounds(textRect);
                 if (textRect.Height < shape.Font().Height) {
@@ -422,10 +422,10 @@ namespace App.Drawing {
                     return;
                 }
                 if (image != null) {
-                    double cropLeft = shape.Theme.kuf().Adjustment3;
-                    double cropRight = shape.Theme.kuf().Adjustment4;
-                    double cropTop = shape.Theme.kuf().Adjustment1;
-                    double cropBottom = shape.Theme.kuf().Adjustment2;
+                    double cropLeft = shape.Theme.GetAdjustmentHost().Adjustment3;
+                    double cropRight = shape.Theme.GetAdjustmentHost().Adjustment4;
+                    double cropTop = shape.Theme.GetAdjustmentHost().Adjustment1;
+                    double cropBottom = shape.Theme.GetAdjustmentHost().Adjustment2;
                     Size size = image.Size;
                     float sourceX = (float) (size.Width * cropLeft);
                     float sourceY = (float) (size.Height * cropTop);
@@ -448,7 +448,7 @@ namespace App.Drawing {
                     shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                    rect.Inflate(shape.Stroke().jwl() / 2f, shape.Stroke().jwl() / 2f);
+                    rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
                     ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
                     shape.Stroke().method_3(startKind);
                     shape.Stroke().method_9(endKind);
@@ -480,7 +480,7 @@ namespace App.Drawing {
                     shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                    rect.Inflate(shape.Stroke().jwl() / 2f, shape.Stroke().jwl() / 2f);
+                    rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
                     ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
                     shape.Stroke().method_3(startKind);
                     shape.Stroke().method_9(endKind);
@@ -586,7 +586,7 @@ namespace App.Drawing {
                     shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                    if (shape.Stroke().jwl() <= 1f) {
+                    if (shape.Stroke().Width() <= 1f) {
                         ctx.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                     }
                     else {
@@ -691,7 +691,7 @@ namespace App.Drawing {
 
         internal static void DrawArrowCap(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             global::App.Arrows.ArrowCap cap = new global::App.Arrows.ArrowCap(ctx, shape.Left(), shape.Top(), shape);
-            if (shape.Stroke().jwl() <= 1f) {
+            if (shape.Stroke().Width() <= 1f) {
                 cap.Draw();
             }
             else {

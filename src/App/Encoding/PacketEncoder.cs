@@ -52,8 +52,8 @@ namespace App.PacketEncoding
                     lhs[10] = (byte) frame.Extension.Elevation;
                     lhs[11] = (byte) frame.Extension.Offset;
 
-                    flags |= atu.Codec.mfw(frame.Extension.Start);
-                    flags |= atu.Codec.mfu(frame.Extension.End) << 3;
+                    flags |= atu.Codec.EncodeHorizontalAlignment(frame.Extension.Start);
+                    flags |= atu.Codec.EncodeTextAlignment(frame.Extension.End) << 3;
 
                     if (frame.Extension.Flipped)
                         flags |= 0x40;
@@ -72,8 +72,8 @@ namespace App.PacketEncoding
                     rv.LineStyle horizontal = style.HorizontalAlignment();
                     rv.LineStyle text = style.TextAlignment();
 
-                    flags |= atu.Codec.mfw(horizontal);
-                    flags |= atu.Codec.mfu(text) << 3;
+                    flags |= atu.Codec.EncodeHorizontalAlignment(horizontal);
+                    flags |= atu.Codec.EncodeTextAlignment(text) << 3;
                     lhs[12] = (byte) flags;
                     flags = 0;
 

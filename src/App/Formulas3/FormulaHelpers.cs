@@ -307,7 +307,7 @@ namespace App.Formulas3
 				if (WorkbookUtilities.IsLocalizedNumber(bookName))
 				{
 					externIndex = int.Parse(bookName);
-					LinkTarget target = links.tzc(externIndex);
+					LinkTarget target = links.GetLink(externIndex);
 					int[] range = FormulaHelpers.FindLinkedSheetRange(workbook, target, target.EncodedPath, sheetRange, externIndex);
 					found = range != null;
 					if (found)
@@ -319,7 +319,7 @@ namespace App.Formulas3
 				{
 					for (int i = 0; i < links.Count; i++)
 					{
-						LinkTarget target = links.tzc(i);
+						LinkTarget target = links.GetLink(i);
 						if (target.IsKindZero)
 						{
 							int[] range = FormulaHelpers.FindLinkedSheetRange(workbook, target, bookName, sheetRange, i);
@@ -624,7 +624,7 @@ namespace App.Formulas3
 					try
 					{
 						DateTime dateTime = DateTime.Parse(text);
-						return SpreadsheetUtils.DateToDouble(dateTime, workbook.GetSettings().qqa());
+						return SpreadsheetUtils.DateToDouble(dateTime, workbook.GetSettings().Is1904DateSystem());
 					}
 					catch
 					{
@@ -633,7 +633,7 @@ namespace App.Formulas3
 				return ErrorValue.Value;
 			}
 			case TypeCode.DateTime:
-				return SpreadsheetUtils.DateToDouble((DateTime)value, workbook.GetSettings().qqa());
+				return SpreadsheetUtils.DateToDouble((DateTime)value, workbook.GetSettings().Is1904DateSystem());
 			case TypeCode.Int16:
 				return (double)((short)value);
 			case TypeCode.Boolean:

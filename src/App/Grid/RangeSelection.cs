@@ -569,11 +569,11 @@ namespace App.Grid {
 			{
 				for (int j = num2; j < usedRight; j++)
 				{
-					int num4 = heightCollection.GetCellStore().qva(j);
+					int num4 = heightCollection.GetCellStore().IndexOf(j);
 					if (num4 != -1)
 					{
-						buu.CellFormatBuilder dlx2 = heightCollection.GetCellStore().quw(num4);
-						if (dlx2.qvr())
+						buu.CellFormatBuilder dlx2 = heightCollection.GetCellStore().GetAt(num4);
+						if (dlx2.IsHidden())
 						{
 							num2--;
 						}

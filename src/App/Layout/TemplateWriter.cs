@@ -49,9 +49,9 @@ namespace App.Layout
 			// Plot growth 1.0 horizontally and vertically (16.16 fixed point).
 			WriteRecord(0x1064, new byte[] { 0, 0, 1, 0, 0, 0, 1, 0 });
 			global::App.Sheets.SheetPartWriter parts = new global::App.Sheets.SheetPartWriter(writer, workbook, sheetIndex, chart);
-			if (chart.rhi() != null)
+			if (chart.GetChartArea() != null)
 			{
-				parts.WriteShapeBlock(chart.rhi());
+				parts.WriteShapeBlock(chart.GetChartArea());
 			}
 			parts.BuildRecordList();
 			bool secondary = HasSecondaryGroup(chart);
@@ -62,9 +62,9 @@ namespace App.Layout
 				WriteAxisGroup(chart, parts, true);
 			}
 			WriteTitle(chart.PeekTitle(), 1);
-			WriteAxisTitle(chart.rhk(), 2);
-			WriteAxisTitle(chart.rhj(), 3);
-			WriteAxisTitle(chart.rhn(), 7);
+			WriteAxisTitle(chart.GetValueAxis(), 2);
+			WriteAxisTitle(chart.GetCategoryAxis(), 3);
+			WriteAxisTitle(chart.GetSeriesAxis(), 7);
 			End();
 			WriteRecord(0x000A, new byte[0]);
 		}
@@ -102,7 +102,7 @@ namespace App.Layout
 			{
 				dpi = 96;
 			}
-			br.ChartSeries frame = chart.rfy();
+			br.ChartSeries frame = chart.GetChartObject();
 			if (frame != null)
 			{
 				global::Spreadsheet3.Sheet sheet = workbook.GetSheet(sheetIndex);
@@ -165,7 +165,7 @@ namespace App.Layout
 
 		private void WriteAxisGroup(bpr.ChartModel2 chart, global::App.Sheets.SheetPartWriter parts, bool isSecondary)
 		{
-			Ui.BoundsControls.BoundsControl plot = chart.rhh();
+			Ui.BoundsControls.BoundsControl plot = chart.GetPlotArea();
 			byte[] payload = new byte[18];
 			payload[0] = (byte)(isSecondary ? 1 : 0);
 			if (plot != null)
@@ -197,11 +197,11 @@ namespace App.Layout
 			}
 			if (axes)
 			{
-				WriteAxis(isSecondary ? chart.rhm() : chart.rhj(), 0);
-				WriteAxis(isSecondary ? chart.rhl() : chart.rhk(), 1);
+				WriteAxis(isSecondary ? chart.GetSecondaryCategoryAxis() : chart.GetCategoryAxis(), 0);
+				WriteAxis(isSecondary ? chart.GetSecondaryValueAxis() : chart.GetValueAxis(), 1);
 				if (!isSecondary)
 				{
-					WriteAxis(chart.rhn(), 2);
+					WriteAxis(chart.GetSeriesAxis(), 2);
 				}
 			}
 			if (!isSecondary && plot != null)

@@ -332,7 +332,7 @@ namespace App.Packets2
 					DateFilters.DateFilter dateFilter = new DateFilters.DateFilter();
 					filter.SetPayload(dateFilter);
 					int num2 = BitConverter.ToInt32(buffer, 0);
-					dateFilter.SetOperator(atu.Codec.mge(num2));
+					dateFilter.SetOperator(atu.Codec.ToDateOperator(num2));
 					bool flag2 = buffer[4] == 1;
 					double num3 = BitConverter.ToDouble(buffer, 5);
 					double num4 = BitConverter.ToDouble(buffer, 13);
@@ -385,7 +385,7 @@ namespace App.Packets2
 					filter.SetKind(Kinds.EntryKind.IconFilter);
 					var selector = new ScopeSelectors.ScopeSelector(filter);
 					filter.SetPayload(selector);
-					selector.SetScope(atu.Codec.mgb(num8));
+					selector.SetScope(atu.Codec.ToScope(num8));
 					selector.SetCount(num9);
 				}
 				else if (recordType == 168)
@@ -441,7 +441,7 @@ namespace App.Packets2
 					byte b2 = buffer[1];
 					Criteria.Criterion criterion = new Criteria.Criterion();
 					criteria.AddCriterion(criterion);
-					criterion.pfs(atu.Codec.mgg(b2));
+					criterion.pfs(atu.Codec.ToComparison(b2));
 					// Type 6 carries a string at offset 10. Any other type carries a double at
 					// offset 2.
 					if (b == 6)
@@ -477,7 +477,7 @@ namespace App.Packets2
 				values.SetExclude(true);
 			}
 			int calendarType = BitConverter.ToInt32(buffer, 4);
-			values.label = atu.Codec.mgd(calendarType);
+			values.label = atu.Codec.ToLabel(calendarType);
 
 			while (true)
 			{
@@ -508,7 +508,7 @@ namespace App.Packets2
 					dateSpec.Hour(BitConverter.ToInt16(buffer, 6));
 					dateSpec.Minute(BitConverter.ToInt16(buffer, 8));
 					dateSpec.Second(BitConverter.ToInt16(buffer, 10));
-					dateSpec.Precision(atu.Codec.mgi(BitConverter.ToInt32(buffer, 20)));
+					dateSpec.Precision(atu.Codec.ToDatePrecision(BitConverter.ToInt32(buffer, 20)));
 				}
 				else
 				{

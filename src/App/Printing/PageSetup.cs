@@ -320,7 +320,7 @@ public class PageSetup
                 PictureElement sourcePicture = (PictureElement)drawingObject;
                 PictureElement picture = new PictureElement(this.GetDrawingObjects());
                 picture.CopyFrom(sourcePicture, displayState);
-                this.GetDrawingObjects().vhe(picture);
+                this.GetDrawingObjects().Add(picture);
             }
         }
         this.horizontalDpi = source.horizontalDpi;
@@ -2149,7 +2149,7 @@ public class PageSetup
         Int32 num = this.FindPictureIndexByName(text);
         if (num != -1)
         {
-            return (PictureElement)this.GetDrawingObjects().vel(num);
+            return (PictureElement)this.GetDrawingObjects().GetAt(num);
         }
         return null;
     }

@@ -85,7 +85,7 @@ namespace App.Project
 						// entries still to visit keep their positions.
 						for (int index = sheet.EnsureLinks().Count - 1; index >= 0; index--)
 						{
-							bwf.DrawingObject drawing = sheet.EnsureLinks().vel(index);
+							bwf.DrawingObject drawing = sheet.EnsureLinks().GetAt(index);
 							if (drawing.ksr != null && drawing.ksr.aokg != null && drawing.ksr.aokg.Length > 0)
 							{
 								XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlFromString(drawing.ksr.aokg);
@@ -214,7 +214,7 @@ namespace App.Project
 					{
 						for (int j = 0; j < sheet.validation.Count; j++)
 						{
-							Designer.ProjectDocument document = sheet.validation.opw(j);
+							Designer.ProjectDocument document = sheet.validation.GetItem(j);
 							// Models are looked up by ohw from the host workbook, so this runs
 							// after LoadModels.
 							document.Model = registry.Host.Worksheets().method_89().FindById(document.ohw);
@@ -290,7 +290,7 @@ namespace App.Project
 				// Entries for which method_18 returns true are skipped.
 				if (!entry.method_18())
 				{
-					string text = entry.obz();
+					string text = entry.GetName();
 					string text2 = Converters2.EnumTextMapper.StripLastSegment(text);
 					// Two name endings are excluded; kept entries lie in one of four folders or in
 					// a folder with a given ending.
@@ -506,7 +506,7 @@ namespace App.Project
 					XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlFromStream(stream);
 					stream.Close();
 					bam.DocumentPatcher patcher = new bam.DocumentPatcher(registry, text);
-					patcher.akrp(xmlDocument);
+					patcher.Apply(xmlDocument);
 				}
 			}
 		}
@@ -726,7 +726,7 @@ namespace App.Project
 					string text2 = Converters2.EnumTextMapper.NormalizeRoutePath(text);
 					ld.ArchiveEntry entry = archive.GetEntry(text2);
 					Stream stream = archive.OpenEntry(entry);
-					byte[] array = aqh.StreamHelper.aehv(stream, false);
+					byte[] array = aqh.StreamHelper.ReadAllBytes(stream, false);
 					book.mxd.ActiveRows().method_5(array);
 				}
 			}
@@ -742,7 +742,7 @@ namespace App.Project
 						string text3 = Converters2.EnumTextMapper.NormalizeRoutePath(settings.Location);
 						ld.ArchiveEntry entry2 = archive.GetEntry(text3);
 						Stream stream2 = archive.OpenEntry(entry2);
-						byte[] value = aqh.StreamHelper.aehv(stream2, false);
+						byte[] value = aqh.StreamHelper.ReadAllBytes(stream2, false);
 						book.mxd.tables.ajfa.Add(settings.Account, value);
 					}
 				}
@@ -793,7 +793,7 @@ namespace App.Project
 					ld.ArchiveEntry entry = archive.GetEntry(text3);
 					Stream stream = archive.OpenEntry(entry);
 					// Sized from the entry's length and decoded as UTF-16 little-endian text.
-					byte[] array = new byte[entry.obw()];
+					byte[] array = new byte[entry.GetLength()];
 					ReadFully(stream, array);
 					string value = Encoding.Unicode.GetString(array);
 					book.mxd.EnsureNotes().vra(text, value);
@@ -806,7 +806,7 @@ namespace App.Project
 			string text = Converters2.EnumTextMapper.NormalizeRoutePath(book.mxr(book.mxi));
 			ld.ArchiveEntry entry = archive.GetEntry(text);
 			Stream stream = archive.OpenEntry(entry);
-			byte[] array = new byte[entry.obw()];
+			byte[] array = new byte[entry.GetLength()];
 			ReadFully(stream, array);
 			book.mxd.SetImageBytes(array);
 			workbook.kdy.mhk.Add(Path.GetFileName(text));
@@ -853,7 +853,7 @@ namespace App.Project
 									string text2 = Converters2.EnumTextMapper.NormalizeRoutePath(settings.Location);
 									ld.ArchiveEntry archiveEntry = archive.GetEntry(text2);
 									Stream stream = archive.OpenEntry(archiveEntry);
-									byte[] array = new byte[archiveEntry.obw()];
+									byte[] array = new byte[archiveEntry.GetLength()];
 									ReadFully(stream, array);
 									global::Imaging.PictureElement picture = book.mxd.ActiveRows().CreatePictureObject(entry.GetName(), array);
 									entry.ApplyTo(picture, workbook.Worksheets().method_75());
@@ -975,7 +975,7 @@ namespace App.Project
 					ld.ArchiveEntry entry = (ld.ArchiveEntry)enumerator.Current;
 					if (!entry.method_18())
 					{
-						string text = entry.obz();
+						string text = entry.GetName();
 						string text2 = Converters2.EnumTextMapper.StripLastSegment(text);
 						if (!text.EndsWith(Config2.FeatureFlags.atbh(259192)) && !text.EndsWith(Config2.FeatureFlags.atbh(259206)) && text2.Equals(Config2.FeatureFlags.atbh(259218)))
 						{
@@ -1138,7 +1138,7 @@ namespace App.Project
 			global::Spreadsheet.Import.SheetXmlImporter importer = new global::Spreadsheet.Import.SheetXmlImporter(book, hashtable, archive, text);
 			importer.ImportRootElements();
 			book.mxd.tables.ajex = importer.GetCollectedResources();
-			workbook.kdy.mhu(text);
+			workbook.kdy.MarkProcessed(text);
 		}
 
 		private void ReadTextRuns(apc.Book book)
@@ -1194,7 +1194,7 @@ namespace App.Project
 				{
 					book.mxd.LinksOrNull().method_1(importer.GetReferencedResources());
 				}
-				workbook.kdy.mhu(text);
+				workbook.kdy.MarkProcessed(text);
 			}
 		}
 

@@ -126,7 +126,7 @@ namespace App.Query
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa01ec), EnumTextMapper.FormatInt(i));
                         if ((rowSet.attributes != null))
                         {
-                            object caption = rowSet.attributes.aedj(AttributeKind.Caption);
+                            object caption = rowSet.attributes.GetValue(AttributeKind.Caption);
                             if (caption != null)
                             {
                                 writer.WriteAttributeString(FeatureFlags.atbh(0xa01fe), (string)caption);
@@ -257,7 +257,7 @@ namespace App.Query
                 {
                     NameEntry entry = (NameEntry)list[i];
                     writer.WriteStartElement(FeatureFlags.atbh(0xa02d4));
-                    writer.WriteAttributeString(FeatureFlags.atbh(0xa02ee), entry.tzu());
+                    writer.WriteAttributeString(FeatureFlags.atbh(0xa02ee), entry.GetName());
                     // Only values from 1 to 0xFFFE are written, shifted to 0-based, so 3 is
                     // written as "2". A value of 0, or 0xFFFF and above, leaves the attribute out.
                     if (((entry.tzs() < 0xffff) && (entry.tzs() > 0)))
@@ -305,7 +305,7 @@ namespace App.Query
                 {
                     NameEntry entry = (NameEntry)list[i];
                     writer.WriteStartElement(FeatureFlags.atbh(0xa0410));
-                    writer.WriteAttributeString(FeatureFlags.atbh(0xa0422), entry.tzu());
+                    writer.WriteAttributeString(FeatureFlags.atbh(0xa0422), entry.GetName());
                     if (entry.method_15())
                     {
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa042e), FeatureFlags.atbh(0xa0438));
@@ -348,7 +348,7 @@ namespace App.Query
                     {
                         NameEntry entry = (NameEntry)list[i];
                         writer.WriteStartElement(FeatureFlags.atbh(0xa0540));
-                        writer.WriteAttributeString(FeatureFlags.atbh(0xa0552), entry.tzu());
+                        writer.WriteAttributeString(FeatureFlags.atbh(0xa0552), entry.GetName());
                         if (entry.method_17())
                         {
                             writer.WriteAttributeString(FeatureFlags.atbh(0xa055e), FeatureFlags.atbh(0xa056e));

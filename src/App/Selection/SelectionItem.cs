@@ -42,7 +42,7 @@ namespace App.Selection
             // The index is checked against the current count on every read. An index left beyond
             // the end after the list shrinks returns null instead of throwing.
             if (selectedIndex != -1 && selectedIndex < parent.owner.Host.opd.method_2().method_56().Count)
-                return parent.owner.Host.opd.method_2().method_56().uch(selectedIndex);
+                return parent.owner.Host.opd.method_2().method_56().GetStyle(selectedIndex);
             return null;
         }
     }

@@ -732,11 +732,11 @@ namespace App.Sequencing {
 				// Columns for which method_10 is true get a cell created in this row if there is
 				// none, and that cell is restyled through the same cache.
 				for (int k = 0; k < columns.Count; k++) {
-					CellFormatBuilder column = columns.quw(k);
+					CellFormatBuilder column = columns.GetAt(k);
 					if (column.method_10()) {
-						Cell cell = worksheet.FindCell(this.trackIndex, column.qvm());
+						Cell cell = worksheet.FindCell(this.trackIndex, column.Index());
 						if (cell == null) {
-							cell = worksheet.ResolveCell(this.trackIndex, column.qvm(), false);
+							cell = worksheet.ResolveCell(this.trackIndex, column.Index(), false);
 							key = cell.ComputeStyleIndex();
 							if (hashtable[key] != null) {
 								cell.SetStoredStyleIndex((int)hashtable[key]);

@@ -425,7 +425,7 @@ namespace App.Shapes3
 			get
 			{
 				int count = 0;
-				foreach (Cell cell in owner.GetOwner().rhd())
+				foreach (Cell cell in owner.GetOwner().GetSeriesCollection())
 				{
 					if (ReferenceEquals(cell.method_28(), this))
 					{

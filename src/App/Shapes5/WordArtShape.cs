@@ -95,7 +95,7 @@ namespace App.Shapes5
 		/// </summary>
 		internal void CopyStateFrom(WordArtShape source, Display2.DisplayState state)
 		{
-			kut(source, state);
+			CopyBaseFrom(source, state);
 		}
 	}
 }

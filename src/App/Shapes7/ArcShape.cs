@@ -132,7 +132,7 @@ namespace App.Shapes7
                             // Convert.ToInt32 throws if the option value cannot be converted or
                             // lies outside the int range. The exception leaves RenderShape before
                             // anything is drawn.
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
                             adjust3 = 14400;
                             break;
@@ -140,36 +140,36 @@ namespace App.Shapes7
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
                         {
                             adjust1 = 13000;
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust3 = 14400;
                             break;
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) : 14400;
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 14400;
                         break;
                     case 2:
                         // Two options are matched by position, lower id first: 327 then 328, 327
                         // then 329, or 328 then 329. The value not supplied takes its default.
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
                         {
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             adjust3 = 14400;
                             break;
                         }
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
                         {
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
-                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
                         {
                             adjust1 = 13000;
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
                         adjust1 = 13000;
@@ -179,9 +179,9 @@ namespace App.Shapes7
                     // With three options the ids are not checked. The values are taken in list
                     // order as the first, second and third adjust value.
                     case 3:
-                        adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                        adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
-                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[2]).iio());
+                        adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                        adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
+                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[2]).GetValue());
                         break;
                     // Four or more options are ignored and all three defaults apply.
                     default:
@@ -206,7 +206,7 @@ namespace App.Shapes7
                 this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
             // The renderer is told CurvedDownArrow and draws from the tables above, so the kind
             // and the tables must be changed together.
-            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedDownArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedDownArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

@@ -27,7 +27,7 @@ namespace App.Sorting
             // InvalidCastException.
             DrawingObject first = (DrawingObject) x;
             DrawingObject second = (DrawingObject) y;
-            return first.ktm().CompareTo(second.ktm());
+            return first.GetZIndex().CompareTo(second.GetZIndex());
         }
     }
 }

@@ -1117,9 +1117,9 @@ namespace App.Spreadsheet2
 				}
 				break;
 			case ItemKind.IconSet:
-				for (int i = 0; i < rule.GetValidations().afgt().Count; i++)
+				for (int i = 0; i < rule.GetValidations().GetEntries().Count; i++)
 				{
-					CellData entry = rule.GetValidations().afgt().afhg(i);
+					CellData entry = rule.GetValidations().GetEntries().GetItem(i);
 					entry.ApplyTransform(insert, row, column);
 				}
 				break;

@@ -471,7 +471,7 @@ namespace App.Spreadsheet4
 							ReadRecord();
 
 
-							table.Timestamp = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(System.BitConverter.ToDouble(recordData, 0), sheet.BookName().GetSettings().qqa());
+							table.Timestamp = App.Spreadsheet3.SpreadsheetUtils.DoubleToDate(System.BitConverter.ToDouble(recordData, 0), sheet.BookName().GetSettings().Is1904DateSystem());
 
 							int formulaCount = System.BitConverter.ToUInt16(recordData, 8);
 

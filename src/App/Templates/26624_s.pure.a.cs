@@ -70,7 +70,7 @@ namespace App.Templates
                 {
                     throw new FormulaException(ErrorCode.InvalidOperation, FeatureFlags.atbh(0xa05ae));
                 }
-                ArchiveEntry entry = output.rdm(entryName);
+                ArchiveEntry entry = output.PutNextEntry(entryName);
                 // The entry is stamped with local time.
                 entry.method_5(DateTime.Now);
                 // Save leaves the position at the end, so without this rewind Read would return 0

@@ -41,27 +41,27 @@ namespace App.Windows
 				// The window goes into this list before it is registered, so Count - 1 already
 				// refers to it.
 				InnerList.Add(window);
-				sheet.EnsureLinks().vhe(window.rfy());
+				sheet.EnsureLinks().Add(window.GetChartObject());
 				if (sheet.Kind() != agc.ChunkKind.Fixed)
 				{
-					window.rfy().method_27().method_7().method_4(0);
+					window.GetChartObject().method_27().method_7().method_4(0);
 					// The setters are fed in the order left, top, bottom, right, not in parameter
 					// order.
-					window.rfy().method_27().method_7().achs(left);
-					window.rfy().method_27().method_7().achu(top);
-					window.rfy().method_27().method_7().achy(bottom);
-					window.rfy().method_27().method_7().achw(right);
+					window.GetChartObject().method_27().method_7().achs(left);
+					window.GetChartObject().method_27().method_7().achu(top);
+					window.GetChartObject().method_27().method_7().achy(bottom);
+					window.GetChartObject().method_27().method_7().achw(right);
 					// Non-Fixed sheets return here, so the fixed defaults below never overwrite
 					// the caller's bounds.
 					return base.Count - 1;
 				}
-				window.rfy().method_27().method_7().method_4(0);
-				window.rfy().method_27().method_7().achs(0);
-				window.rfy().method_27().method_7().achu(0);
-				window.rfy().method_27().method_7().achy(900);
+				window.GetChartObject().method_27().method_7().method_4(0);
+				window.GetChartObject().method_27().method_7().achs(0);
+				window.GetChartObject().method_27().method_7().achu(0);
+				window.GetChartObject().method_27().method_7().achy(900);
 			}
 			// On a Fixed sheet this line completes the default bounds set above.
-			window.rfy().method_27().method_7().achw(600);
+			window.GetChartObject().method_27().method_7().achw(600);
 			return base.Count - 1;
 		}
 
@@ -76,18 +76,18 @@ namespace App.Windows
 			{
 				window = new bpr.ChartModel2(sheet, kind);
 				InnerList.Add(window);
-				sheet.EnsureLinks().vhe(window.rfy());
+				sheet.EnsureLinks().Add(window.GetChartObject());
 				if (sheet.Kind() != agc.ChunkKind.Fixed)
 				{
-					window.rfy().kuu(top, left, bottom, right);
+					window.GetChartObject().kuu(top, left, bottom, right);
 					return base.Count - 1;
 				}
-				window.rfy().method_27().method_7().method_4(0);
-				window.rfy().method_27().method_7().achs(0);
+				window.GetChartObject().method_27().method_7().method_4(0);
+				window.GetChartObject().method_27().method_7().achs(0);
 			}
-			window.rfy().method_27().method_7().achu(0);
-			window.rfy().method_27().method_7().achy(900);
-			window.rfy().method_27().method_7().achw(600);
+			window.GetChartObject().method_27().method_7().achu(0);
+			window.GetChartObject().method_27().method_7().achy(900);
+			window.GetChartObject().method_27().method_7().achw(600);
 			return base.Count - 1;
 		}
 
@@ -149,7 +149,7 @@ namespace App.Windows
 				{
 					while (enumerator.MoveNext())
 					{
-						foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+						foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 						{
 							if (cell.method_16() != null && cell.method_16().imethod_4() != null)
 							{
@@ -194,9 +194,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -260,9 +260,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -312,9 +312,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -364,9 +364,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -409,13 +409,13 @@ namespace App.Windows
 			byte[] array = null;
 			foreach (bpr.ChartModel2 window in this)
 			{
-				System.Collections.IEnumerator enumerator = window.rhd().GetEnumerator();
+				System.Collections.IEnumerator enumerator = window.GetSeriesCollection().GetEnumerator();
 				try
 				{
 					while (enumerator.MoveNext())
 					{
 						ae.Cell cell = (ae.Cell)enumerator.Current;
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -474,9 +474,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -524,9 +524,9 @@ namespace App.Windows
 			{
 				while (enumerator.MoveNext())
 				{
-					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).rhd())
+					foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 					{
-						object obj = cell.ser();
+						object obj = cell.GetNameData();
 						if (obj != null && obj is byte[])
 						{
 							array = (byte[])obj;
@@ -589,7 +589,7 @@ namespace App.Windows
 			bpr.ChartModel2 window = GetWindowAt(index);
 			if (sheet.Kind() == agc.ChunkKind.Shared)
 			{
-				sheet.EnsureLinks().vgx(window.rfy());
+				sheet.EnsureLinks().RemoveShape(window.GetChartObject());
 			}
 			else
 			{
@@ -617,8 +617,8 @@ namespace App.Windows
 				// emptied just above.
 				while (num < sheet.EnsureLinks().Count)
 				{
-					bwf.DrawingObject drawing = sheet.EnsureLinks().vel(num);
-					if (drawing.kvo() == bwq.ItemKind.Window)
+					bwf.DrawingObject drawing = sheet.EnsureLinks().GetAt(num);
+					if (drawing.GetKind() == bwq.ItemKind.Window)
 					{
 						sheet.EnsureLinks().vgo(drawing);
 						// Each removal shifts the later drawings down one place, so the index

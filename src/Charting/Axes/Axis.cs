@@ -304,7 +304,7 @@ namespace Charting.Axes {
                 switch (axisType) {
                     case bvf.AxisType.Category:
                         // In the IsSpecialCase mode the value is kept as given, fraction included.
-                        if (App.Windows.WindowCollection.IsSpecialCase(chartModel.rgz())) {
+                        if (App.Windows.WindowCollection.IsSpecialCase(chartModel.GetChartType())) {
                             crossValue = value;
                             crossType = boe.AxisValueMode.Custom;
                             return;
@@ -476,9 +476,9 @@ namespace Charting.Axes {
             get {
                 if (title == null) {
                     title = new aq.AxisTitle(this);
-                    if (axisType == bvf.AxisType.Value) title.rvl(90);
-                    title.ryv().rxd(false);
-                    title.ryx().kjy(bzr.FillMode2.Transparent);
+                    if (axisType == bvf.AxisType.Value) title.SetRotationAngle(90);
+                    title.GetLine().SetVisible(false);
+                    title.GetArea().SetFillMode(bzr.FillMode2.Transparent);
                 }
                 return title;
             }
@@ -588,7 +588,7 @@ namespace Charting.Axes {
                 // Built directly instead of through Title, so the default rotation and fill are
                 // not applied before the copy.
                 title = new aq.AxisTitle(this);
-                title.rwc(source.title, state);
+                title.CopyFrom(source.title, state);
             } else title = null;
             displayUnit = source.displayUnit;
             maximumSetting = source.maximumSetting;
@@ -629,7 +629,7 @@ namespace Charting.Axes {
             get {
                 if (majorGridlines == null) {
                     majorGridlines = new pi.AreaFormatSource(chartModel, this);
-                    majorGridlines.rxd(false);
+                    majorGridlines.SetVisible(false);
                 }
                 return majorGridlines;
             }
@@ -647,7 +647,7 @@ namespace Charting.Axes {
             get {
                 if (minorGridlines == null) {
                     minorGridlines = new pi.AreaFormatSource(chartModel, this);
-                    minorGridlines.rxd(false);
+                    minorGridlines.SetVisible(false);
                 }
                 return minorGridlines;
             }
@@ -659,9 +659,9 @@ namespace Charting.Axes {
             get {
                 switch (axisType) {
                     case bvf.AxisType.Category:
-                        return (object)chartModel.rhj() == (object)this;
+                        return (object)chartModel.GetCategoryAxis() == (object)this;
                     case bvf.AxisType.Value:
-                        return (object)chartModel.rhk() == (object)this;
+                        return (object)chartModel.GetValueAxis() == (object)this;
                     default:
                         return true;
                 }

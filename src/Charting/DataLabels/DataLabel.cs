@@ -156,7 +156,7 @@ namespace Charting.DataLabels
 			if (GetPoint().Font != null && GetPoint().Font.Size <= 6) factor = 0.6F; else factor = 0.465F;
 			if (GetPoint().Font != null)
 			{
-				rc = cok.MathHelper.aayt(GetPoint().method_15() * factor);
+				rc = cok.MathHelper.Round(GetPoint().method_15() * factor);
 				if (rc < 3) return 3;
 				return rc;
 			}
@@ -169,7 +169,7 @@ namespace Charting.DataLabels
 			// Returns 0 when the point has no font.
 			if (GetPoint().Font != null)
 			{
-				rc = cok.MathHelper.aayt(GetPoint().method_15());
+				rc = cok.MathHelper.Round(GetPoint().method_15());
 				return rc;
 			}
 			return 0;

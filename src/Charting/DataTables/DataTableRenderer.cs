@@ -124,7 +124,7 @@ namespace Charting.DataTables
 						System.Collections.IList firstRow = labelRows[0];
 						cfk.ChartLabel firstLabel = (cfk.ChartLabel)firstRow[0];
 						string firstText = App.Charts.Labels.DataLabelLayout.FormatValue(area.vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
-						TextMeasurement.TextMeasurer.MeasureRotatedWithSize(axis.yoi().imethod_0(), firstText, 0, font, new Size(width, table.method_9()), alf.TextAlignment.Default, alf.TextAlignment.Default);
+						TextMeasurement.TextMeasurer.MeasureRotatedWithSize(axis.GetChartArea().imethod_0(), firstText, 0, font, new Size(width, table.method_9()), alf.TextAlignment.Default, alf.TextAlignment.Default);
 
 						float lineTop = top;
 						bool downward = false;
@@ -187,7 +187,7 @@ namespace Charting.DataTables
 							// Values are mirrored the same way as the category captions, so each
 							// value stays under its category.
 							if (reversed) pointIndex = rowSeries.method_10().Count - col - 1;
-							acj.DataPoint point = rowSeries.method_10().zic(pointIndex);
+							acj.DataPoint point = rowSeries.method_10().GetPoint(pointIndex);
 							// Points for which imethod_0() is true leave their cell empty.
 							if (!point.imethod_0())
 							{
@@ -222,7 +222,7 @@ namespace Charting.DataTables
 				if (series.method_27())
 				{
 					// The line is drawn from the middle of the series width
-					if (series.method_6().ytv())
+					if (series.method_6().IsVisible())
 						Charting.Lines.LineHelper.DrawLine(g, bounds.X, bounds.Y + bounds.Height / 2F, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2F, series.method_6());
 
 					// Draw the line's marker
@@ -246,7 +246,7 @@ namespace Charting.DataTables
 							else
 							{
 								// The size will be larger than the currently allowed so we'll shrink it so that it is at most two times the currently allowed size
-								float ratio = scaledSize / (series.yvw().method_3().Height);
+								float ratio = scaledSize / (series.GetChartArea().method_3().Height);
 								// Clamping the ratio to 1 caps the marker at twice the automatic
 								// size bounds.Height * SymbolScale.
 								if (ratio > 1F)   // just in case ...
@@ -322,10 +322,10 @@ namespace Charting.DataTables
 
 					App.Charting.AxisLabelLayout.DrawRotatedText(g, System.Drawing.Rectangle.Round(labelRect), text, rotation, table.Font, table.FontColor, alf.TextAlignment.Default, alignment);
 
-					if (axis.yoi().ChartDataTable.imethod_1())
+					if (axis.GetChartArea().ChartDataTable.imethod_1())
 						Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.method_0());
 
-					if (axis.yoi().ChartDataTable.imethod_1())
+					if (axis.GetChartArea().ChartDataTable.imethod_1())
 					{
 						float tickEnd = rowY;
 						if (downward) tickEnd = rowY + spacing + labelSize.Height; else tickEnd = rowY - spacing - labelSize.Height;
@@ -337,7 +337,7 @@ namespace Charting.DataTables
 
 				}
 				// Closes the row with a line after its last label.
-				if (axis.yoi().ChartDataTable.imethod_1())
+				if (axis.GetChartArea().ChartDataTable.imethod_1())
 					Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.method_0());
 
 				// Rows stack by the tallest label of the row plus the spacing.
@@ -381,7 +381,7 @@ namespace Charting.DataTables
 				// The step comes before drawing, so ticks mark the end of each child's span and
 				// none is drawn at startX.
 				if (!axis.IsPlotOrderReversed) x += spanWidth; else x -= spanWidth;
-				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.yoi().method_4().method_0());
+				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.GetChartArea().method_4().method_0());
 			}
 		}
 		internal static System.Drawing.Size MeasureDataTable(Graphics2.RenderContext g, aey.ChartElement table, System.Drawing.Rectangle bounds)

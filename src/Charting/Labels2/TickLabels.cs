@@ -34,7 +34,7 @@ namespace Charting.Labels2 {
             isNumberFormatLinked = true;
             labelOffset = 100;
             owner = axis;
-            if (axis.ChartModel.rhi() != null) isAutoScaleFont = axis.ChartModel.rhi().AutoScaleFont;
+            if (axis.ChartModel.GetChartArea() != null) isAutoScaleFont = axis.ChartModel.GetChartArea().AutoScaleFont;
         }
 
         public App.Formatting2.CellFormat TextFormatter {
@@ -47,7 +47,7 @@ namespace Charting.Labels2 {
                 // With no style index the chart-level font, if any, is copied, and it gets a fresh
                 // placement tag only when auto-scaling is on.
                 if (styleIndex == -1) {
-                    if (owner.ChartModel.rhi() != null) labelFont.CopyFrom(owner.ChartModel.rhi().Font);
+                    if (owner.ChartModel.GetChartArea() != null) labelFont.CopyFrom(owner.ChartModel.GetChartArea().Font);
                     if (IsAutoScaleFont) labelFont.SetTag(new Packets.Placement.PlacementInfo(owner.ChartModel, labelFont.GetFontSizeRounded(), true));
                     return labelFont;
                 }
@@ -55,7 +55,7 @@ namespace Charting.Labels2 {
                 labelFont.Appearance.SetOpaque(true);
                 // The style's placement is copied into a new object so that this font does not
                 // share the tag with the style.
-                Packets.Placement.PlacementInfo placement = owner.ChartModel.rke(styleIndex);
+                Packets.Placement.PlacementInfo placement = owner.ChartModel.FindSeriesFormat(styleIndex);
                 if (placement != null) {
                     Packets.Placement.PlacementInfo copy = new Packets.Placement.PlacementInfo(placement.Source, 0, false);
                     copy.CopyFrom(placement);

@@ -159,7 +159,7 @@ namespace Charting.Labels3
 				text = label.Text;
 			// Wrapping is limited to maxWidth across and to half the area height down.
 			SizeF maxSize = new SizeF(maxWidth, area.aahv().Height*0.5f);
-			Size textSize = TextMeasurer.abfm(context, text, rotation, font, maxSize, horizontalAlignment, verticalAlignment);
+			Size textSize = TextMeasurer.MeasureRotated(context, text, rotation, font, maxSize, horizontalAlignment, verticalAlignment);
 			if(text == "")
 				return new SizeF(0, 0);
 			// The legend key widens the label but never changes its height.
@@ -653,14 +653,14 @@ namespace Charting.Labels3
 		{
 			bool hintChanged = false;
 			TextRenderingHint previousHint = context.imethod_56();
-			if(label.GetPoint().aamt().method_3().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(label.GetPoint().GetChartArea().method_3().method_1().method_2() && label.GetPoint().method_1().method_2())
 			{
 				hintChanged = true;
 				context.imethod_57(TextRenderingHint.AntiAlias);
 			}
 			StringFormat stringFormat = new StringFormat();
-			stringFormat.Alignment = TextMeasurer.abfw(horizontalAlignment);
-			stringFormat.LineAlignment = TextMeasurer.abfw(verticalAlignment);
+			stringFormat.Alignment = TextMeasurer.ToStringAlignment(horizontalAlignment);
+			stringFormat.LineAlignment = TextMeasurer.ToStringAlignment(verticalAlignment);
 			// Abs folds -90 into the 90 case, and the sign still reaches the rotation call below.
 			switch(System.Math.Abs(rotation))
 			{

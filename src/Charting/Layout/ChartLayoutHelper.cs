@@ -165,8 +165,8 @@ namespace Charting.Layout
 						}
 						bounds.X = area.method_8().yqs();
 						bounds.Y = area.method_8().yqt();
-						bounds.Width = area.method_8().yqq();
-						bounds.Height = area.method_8().yqr();
+						bounds.Width = area.method_8().GetWidth();
+						bounds.Height = area.method_8().GetHeight();
 						// Shifted 5 right and down, then trimmed so that 5 remain before the
 						// area's right and bottom edges. For example, X 305 and Width 100 in a
 						// 400-wide area gives Width 90.
@@ -229,15 +229,15 @@ namespace Charting.Layout
 					// Kept before the axis titles take room. LayoutAxisTitle measures left room
 					// from it and can place a vertical-axis title against its bottom.
 					Rectangle outerBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					if (!ChartMath.zdi(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
 					{
 						LayoutAxisTitle(context, area.method_1(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.zdi(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
 					{
 						LayoutAxisTitle(context, area.method_9(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.zdi(bounds) && hasSeriesAxis && area.method_11().method_10().yos() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.method_11().method_10().yos() && area.method_11().IsVisible)
 					{
 						LayoutSeriesAxisTitle(context, area.method_11(), ref bounds);
 					}
@@ -246,7 +246,7 @@ namespace Charting.Layout
 					// (360) is treated like 0, and the switches below group 0, 3, 4, 7 and 8
 					// against 1, 2, 5 and 6.
 					int quadrant = area.Rotation / 45;
-					if (!ChartMath.zdi(bounds) && area.IsDataTableShown)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown)
 					{
 						AxisScaleHelper.AddSeriesItems(area);
 						Size headerSize = DataTableRenderer.MeasureDataTable(context, area.method_4(), bounds);
@@ -305,7 +305,7 @@ namespace Charting.Layout
 					int maxPoints = area.method_7().MaxPointCount();
 					Size seriesLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_11(), bounds, seriesList.Count, false, seriesList.SeriesAt(0));
 					int seriesTickLength = area.method_11().method_9().method_1();
-					if (!ChartMath.zdi(bounds) && area.method_11().TickLabelPosition != TickLabelPosition.None && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().TickLabelPosition != TickLabelPosition.None && area.method_11().IsVisible)
 					{
 						if (hasSeriesAxis)
 						{
@@ -341,7 +341,7 @@ namespace Charting.Layout
 						}
 					}
 					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_9(), seriesList.SeriesAt(0), isHorizontal);
-					if (!ChartMath.zdi(bounds) && area.method_9().TickLabelPosition != TickLabelPosition.None && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().TickLabelPosition != TickLabelPosition.None && area.method_9().IsVisible)
 					{
 						if (!isHorizontal)
 						{
@@ -378,7 +378,7 @@ namespace Charting.Layout
 									bounds.Height -= valueLabelSize.Height / 2;
 								}
 							}
-							else if (anchor.Y - area.method_13().ytf() - (float)area.method_23().Y < (float)(valueLabelSize.Height / 2))
+							else if (anchor.Y - area.method_13().GetPlotHeight() - (float)area.method_23().Y < (float)(valueLabelSize.Height / 2))
 							{
 								bounds.Y += valueLabelSize.Height / 2;
 								bounds.Height -= valueLabelSize.Height / 2;
@@ -400,7 +400,7 @@ namespace Charting.Layout
 					}
 					if (isHorizontal && autoMajor)
 					{
-						AxisScaleHelper.ApplyAxisScale(area.method_9(), savedMin, savedMax, area.Type, area.method_13().ytb(), isHorizontal, seriesList.SeriesAt(0), autoMax, autoMin, autoMajor);
+						AxisScaleHelper.ApplyAxisScale(area.method_9(), savedMin, savedMax, area.Type, area.method_13().GetPlotWidth(), isHorizontal, seriesList.SeriesAt(0), autoMax, autoMin, autoMajor);
 						AxisLabelLayout.MeasureTickLabels(context, area.method_9(), seriesList.SeriesAt(0), isHorizontal);
 					}
 					Size categoryLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_1(), bounds, maxPoints, isHorizontal, seriesList.SeriesAt(0));
@@ -411,7 +411,7 @@ namespace Charting.Layout
 					{
 						categoryTickLength += categoryTickLength * area.method_7().GetGroupLists().Length;
 					}
-					if (!ChartMath.zdi(bounds) && area.method_1().TickLabelPosition != TickLabelPosition.None && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().TickLabelPosition != TickLabelPosition.None && area.method_1().IsVisible)
 					{
 						if (!isHorizontal)
 						{
@@ -460,7 +460,7 @@ namespace Charting.Layout
 					// Bounds have narrowed since the rows were first measured, so they are
 					// measured again. Only a taller result is applied, and the table rectangle and
 					// bounds give up the extra height.
-					if (!ChartMath.zdi(bounds) && area.IsDataTableShown)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown)
 					{
 						int newRowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
 						if (newRowsHeight > area.method_4().method_9())
@@ -502,17 +502,17 @@ namespace Charting.Layout
 							Chart3DRenderer.ArrangeSeries3D(area, bounds, isHorizontal);
 						}
 					}
-					if (!ChartMath.zdi(bounds) && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().IsVisible)
 					{
 						int labelExtent = AxisScaleHelper.MeasureLabelExtent(context, area.method_9(), isHorizontal, area.method_7().SeriesAt(0), bounds);
 						int axisLength = 0;
 						if (isHorizontal)
 						{
-							axisLength = ChartMath.zcs(area.method_13().ytb());
+							axisLength = ChartMath.zcs(area.method_13().GetPlotWidth());
 						}
 						else
 						{
-							axisLength = ChartMath.zcs(area.method_13().ytf());
+							axisLength = ChartMath.zcs(area.method_13().GetPlotHeight());
 						}
 						// The value axis is re-laid out only when its major unit is automatic,
 						// there are more than 3 labels, and the label extent exceeds a non-zero
@@ -528,15 +528,15 @@ namespace Charting.Layout
 							AxisScaleHelper.ApplyAxisLayout(context, area.method_9(), dataMin, dataMax, hasRange, area.method_9().ynv, area.method_7().SeriesAt(0).method_22(), bounds, isHorizontal, area.method_7().SeriesAt(0));
 						}
 					}
-					if (!ChartMath.zdi(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
 					{
 						PositionAxisTitle(area.method_1(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.zdi(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
 					{
 						PositionAxisTitle(area.method_9(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.zdi(bounds) && area.method_11().method_10().yos() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().method_10().yos() && area.method_11().IsVisible)
 					{
 						// The series tick length counts toward the title's offset only when the
 						// series axis shows tick labels.
@@ -582,7 +582,7 @@ namespace Charting.Layout
 					// Final table placement for the elevated quadrants 0, 3, 4, 7 and 8. It starts
 					// at whichever of the first two wall corners is further left, and its width is
 					// their horizontal distance (200 in the quadrant-0 example).
-					if (!ChartMath.zdi(bounds) && area.IsDataTableShown && !isHorizontal)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown && !isHorizontal)
 					{
 						PointF[] tableCorners = GetWallCorners(area);
 						if (area.Elevation > 0)
@@ -636,11 +636,11 @@ namespace Charting.Layout
 				bool isHorizontal = AxisScaleHelper.IsSpecialSeriesType(area.Type);
 				area.method_8().yrd();
 				int maxPoints = area.method_7().MaxPointCount();
-				float barCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)area.method_13().ysx(), (int)area.method_13().ytb(), isHorizontal);
+				float barCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)area.method_13().GetLeft(), (int)area.method_13().GetPlotWidth(), isHorizontal);
 				double crossAt = area.method_9().CrossAt;
-				float columnCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)(area.method_13().ysz() - area.method_13().ytf()), (int)area.method_13().ytf(), isHorizontal);
-				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)(area.method_13().ysz() - area.method_13().ytf()), (int)area.method_13().ytf(), isHorizontal, area.method_7());
-				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)area.method_13().ysx(), (int)area.method_13().ytb(), isHorizontal, area.method_7());
+				float columnCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)(area.method_13().GetBottom() - area.method_13().GetPlotHeight()), (int)area.method_13().GetPlotHeight(), isHorizontal);
+				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)(area.method_13().GetBottom() - area.method_13().GetPlotHeight()), (int)area.method_13().GetPlotHeight(), isHorizontal, area.method_7());
+				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)area.method_13().GetLeft(), (int)area.method_13().GetPlotWidth(), isHorizontal, area.method_7());
 				ChartSeries firstSeries = (ChartSeries)area.method_7().GetSortedSeries()[0];
 				if (firstSeries.method_35())
 				{
@@ -660,7 +660,7 @@ namespace Charting.Layout
 					seriesLabel.GetSeries().yqw(area.method_8().yqa.Height);
 					for (int j = 0; j < seriesList[i].Points.Count; j++)
 					{
-						DataLabel pointLabel = seriesList.SeriesAt(i).method_10().zic(j).method_6();
+						DataLabel pointLabel = seriesList.SeriesAt(i).method_10().GetPoint(j).method_6();
 						pointLabel.GetSeries().yqv(area.method_8().yqa.Width);
 						pointLabel.GetSeries().yqw(area.method_8().yqa.Height);
 					}
@@ -879,7 +879,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().ysz());
+			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -893,13 +893,13 @@ namespace Charting.Layout
 			// swap and must keep matching it.
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().ytd();
-				depth = area.method_13().ytb();
+				width = area.method_13().GetDepth();
+				depth = area.method_13().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().ytb();
-				depth = area.method_13().ytd();
+				width = area.method_13().GetPlotWidth();
+				depth = area.method_13().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			// Rotation is folded into a 0–44° slant: 100 gives 100 % 90 = 10, and 60 gives 90 − 60
@@ -1043,7 +1043,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().ysz());
+			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1054,13 +1054,13 @@ namespace Charting.Layout
 			float depth;
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().ytd();
-				depth = area.method_13().ytb();
+				width = area.method_13().GetDepth();
+				depth = area.method_13().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().ytb();
-				depth = area.method_13().ytd();
+				width = area.method_13().GetPlotWidth();
+				depth = area.method_13().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			float heightOffset = depth * (float)Math.Sin(area.Elevation * Math.PI / 180.0);
@@ -1181,7 +1181,7 @@ namespace Charting.Layout
 			{
 				return default(PointF);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().ysz());
+			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1192,13 +1192,13 @@ namespace Charting.Layout
 			float depth;
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().ytd();
-				depth = area.method_13().ytb();
+				width = area.method_13().GetDepth();
+				depth = area.method_13().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().ytb();
-				depth = area.method_13().ytd();
+				width = area.method_13().GetPlotWidth();
+				depth = area.method_13().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			float heightOffset = depth * (float)Math.Sin(area.Elevation * Math.PI / 180.0);
@@ -1304,7 +1304,7 @@ namespace Charting.Layout
 		/// </summary>
 		private static void DrawAxisTitle(ChartArea area, RenderContext context, Axis axis)
 		{
-			if (axis.yoi().method_8().yrd())
+			if (axis.GetChartArea().method_8().yrd())
 			{
 				return;
 			}
@@ -1355,7 +1355,7 @@ namespace Charting.Layout
 			}
 			bool wasHorizontal = isHorizontal;
 			Size titleSize = Size.Empty;
-			ChartArea area = axis.yoi();
+			ChartArea area = axis.GetChartArea();
 			if (axis.method_3() == AxisOrientation.Vertical)
 			{
 				isHorizontal = !isHorizontal;
@@ -1480,7 +1480,7 @@ namespace Charting.Layout
 				return;
 			}
 			Size titleSize = Size.Empty;
-			ChartArea area = axis.yoi();
+			ChartArea area = axis.GetChartArea();
 			PointF[] floorEdge = GetFloorEdge(area);
 			if (area.Elevation == 0)
 			{
@@ -1558,7 +1558,7 @@ namespace Charting.Layout
 			{
 				bool horizontal = isHorizontal;
 				Size labelSize = Size.Empty;
-				ChartArea area = axis.yoi();
+				ChartArea area = axis.GetChartArea();
 				if (axis.method_3() == AxisOrientation.Vertical)
 				{
 					labelSize = valueLabelSize;
@@ -1582,14 +1582,14 @@ namespace Charting.Layout
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
 						// ytf above the anchor.
 						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().ytf() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom >= titleSize.Width)
 					{
 						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().ytf() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 				}

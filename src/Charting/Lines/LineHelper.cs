@@ -10,7 +10,7 @@ namespace Charting.Lines
 			float y2, cma.LineStyle line)
 		{
 			// Nothing is drawn unless ytv() is true. Each call creates and disposes its own pen.
-			if (line.ytv ())
+			if (line.IsVisible ())
 			{
 				using (System.Drawing.Pen pen = CreateLinePen (line))
 				{
@@ -48,7 +48,7 @@ namespace Charting.Lines
 			float x, float y, float width,
 			float height, cma.LineStyle line)
 		{
-			if (line.ytv ())
+			if (line.IsVisible ())
 			{
 				using (System.Drawing.Pen pen = CreateLinePen (line))
 				{

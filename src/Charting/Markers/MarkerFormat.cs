@@ -32,7 +32,7 @@ namespace Charting.Markers
 			if (context == null) dpi = 96f; else dpi = context.imethod_51();
 			// Seven points converted to pixels at the current dpi. At 96 dpi this is 7 * 96 / 72 =
 			// 9.33 before aayt. 96 dpi is assumed when there is no render context.
-			_size = cok.MathHelper.aayt(7f * dpi / 72f);
+			_size = cok.MathHelper.Round(7f * dpi / 72f);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -100,7 +100,7 @@ namespace Charting.Markers
 				Graphics2.RenderContext context = _chart.imethod_0();
 				float dpi;
 				if (context == null) dpi = 96f; else dpi = context.imethod_51();
-				_size = cok.MathHelper.aayt(size * dpi / 72f);
+				_size = cok.MathHelper.Round(size * dpi / 72f);
 			}
 		}
 		internal void DrawMarkerAt(float x, float y)
@@ -113,7 +113,7 @@ namespace Charting.Markers
 			float markerSize = size;
 			// Most shapes extend half on each side of (x, y). Because half is rounded, the drawn
 			// extent 2 * half can differ from size.
-			int half = cok.MathHelper.aayt(markerSize / 2f);
+			int half = cok.MathHelper.Round(markerSize / 2f);
 			GraphicsPath path = new GraphicsPath();
 			PointF[] diamond, triangle;
 			int width, height;
@@ -188,8 +188,8 @@ namespace Charting.Markers
 				// ShortDash starts at x instead of centering on it. It is half the size wide and a
 				// quarter tall.
 				case nc.MarkerStyle.ShortDash:
-					width = cok.MathHelper.aayt(markerSize / 2f);
-					height = cok.MathHelper.aayt(markerSize / 4f);
+					width = cok.MathHelper.Round(markerSize / 2f);
+					height = cok.MathHelper.Round(markerSize / 4f);
 					// For heights 0 and 1, height / 2 is 0 in integer division, so y is only
 					// rounded to a whole pixel.
 					if (height < 2) y = (int)(y - height / 2 + 0.5); else y -= height / 2;
@@ -199,8 +199,8 @@ namespace Charting.Markers
 				// Dash is centered on both axes, full size wide and a quarter tall. width / 2 and
 				// height / 2 are integer divisions.
 				case nc.MarkerStyle.Dash:
-					width = cok.MathHelper.aayt(markerSize);
-					height = cok.MathHelper.aayt(markerSize / 4f);
+					width = cok.MathHelper.Round(markerSize);
+					height = cok.MathHelper.Round(markerSize / 4f);
 					x -= width / 2;
 					y -= height / 2;
 					GetAreaFill().FillRectangle(new RectangleF(x, y, width, height));

@@ -28,7 +28,7 @@ namespace Charting.Rendering
 		{
 			// Radar and doughnut charts have no box to lay out. Nothing is changed when either
 			// condition holds.
-			if(IsNonCartesianType(that) || ato.ChartMath.zdi(r)){
+			if(IsNonCartesianType(that) || ato.ChartMath.IsEmptyRectangle(r)){
 				return;
 			}
 			double depthfactor = that.DepthPercent / 100.0d;
@@ -217,17 +217,17 @@ namespace Charting.Rendering
 
 				// In auto-scaling mode the 0.67 reduction is applied only after the fit has been
 				// chosen. In the HeightPercent branch it is folded into heightfactor instead.
-				that.method_13().ytg(that.method_13().ytf()*reduce);
+				that.method_13().ytg(that.method_13().GetPlotHeight()*reduce);
 
 				// Depth is recovered from the chosen size divided by bodywidth. Which dimension is
 				// used depends on normaloffset, mirroring the formulas above.
-				that.method_13().yte(!normaloffset? ((float) (that.method_13().ytb()/bodywidth)):((float)(that.method_13().ytf()/bodywidth)));
+				that.method_13().yte(!normaloffset? ((float) (that.method_13().GetPlotWidth()/bodywidth)):((float)(that.method_13().GetPlotHeight()/bodywidth)));
 			
 
 				// This centres the box horizontally. The Y value is the box's bottom edge, placed
 				// so the leftover height is split equally above and below.
-				that.method_13().ysy(r.X + (r.Width - that.method_13().ytb())/2);
-				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().ytf())/2);
+				that.method_13().ysy(r.X + (r.Width - that.method_13().GetPlotWidth())/2);
+				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().GetPlotHeight())/2);
 				
 			}
 			else
@@ -326,9 +326,9 @@ namespace Charting.Rendering
 					that.method_13().ytg((float)(height));
 				}
 	
-				that.method_13().yte(!normaloffset? ((float) (that.method_13().ytb()/bodywidth)):((float)(that.method_13().ytf()/bodywidth)));
-				that.method_13().ysy(r.X + (r.Width - that.method_13().ytb())/2);
-				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().ytf())/2);
+				that.method_13().yte(!normaloffset? ((float) (that.method_13().GetPlotWidth()/bodywidth)):((float)(that.method_13().GetPlotHeight()/bodywidth)));
+				that.method_13().ysy(r.X + (r.Width - that.method_13().GetPlotWidth())/2);
+				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().GetPlotHeight())/2);
 
 			
 			}
@@ -388,7 +388,7 @@ namespace Charting.Rendering
 			if(IsNonCartesianType(that) || that.method_8().yrd())
 				return;
 			float w = that.method_13().method_2();
-			float h = that.method_13().ysz();
+			float h = that.method_13().GetBottom();
 			PointF p = new PointF(w,h);
 
 			int rem = that.Rotation %90;
@@ -396,8 +396,8 @@ namespace Charting.Rendering
 				rem = 90 - rem;
 			int rem1 = that.Rotation / 45;
 			
-			float areaheight = that.method_13().ytd();
-			float areawidth = that.method_13().ytb();
+			float areaheight = that.method_13().GetDepth();
+			float areawidth = that.method_13().GetPlotWidth();
 			// In octants 0, 3, 4, 7 and 8 the box is seen from the other side, so the two floor
 			// dimensions swap roles.
 			switch(rem1)
@@ -407,8 +407,8 @@ namespace Charting.Rendering
 				case 4:
 				case 7:
 				case 8:
-					areaheight = that.method_13().ytb();
-					areawidth = that.method_13().ytd();
+					areaheight = that.method_13().GetPlotWidth();
+					areawidth = that.method_13().GetDepth();
 					break;
 			}
 				// This is the horizontal and vertical offset of the receding floor edge. With
@@ -522,10 +522,10 @@ namespace Charting.Rendering
 				vertexes[7].X = vertexes[3].X;
 						
 				// Screen Y grows downward, so subtracting lifts the top corners.
-				vertexes[4].Y = vertexes[0].Y - that.method_13().ytf();
-				vertexes[5].Y = vertexes[1].Y - that.method_13().ytf();
-				vertexes[6].Y = vertexes[2].Y - that.method_13().ytf();
-				vertexes[7].Y = vertexes[3].Y - that.method_13().ytf();
+				vertexes[4].Y = vertexes[0].Y - that.method_13().GetPlotHeight();
+				vertexes[5].Y = vertexes[1].Y - that.method_13().GetPlotHeight();
+				vertexes[6].Y = vertexes[2].Y - that.method_13().GetPlotHeight();
+				vertexes[7].Y = vertexes[3].Y - that.method_13().GetPlotHeight();
 
 				// DrawGridlines reads only indices 0, 1, 2 and 4. It measures along 0 to 1, and
 				// each line runs from 0 to 2 to 4, shifted along that axis.
@@ -953,7 +953,7 @@ namespace Charting.Rendering
 					// In normal offset mode the crossing line is vertical and box-high. Otherwise
 					// it is horizontal, raised by the offset between wall corners 2 and 3.
 					if(normaloffset)
-						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.method_13().ytf(),that.method_1().method_6());
+						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.method_13().GetPlotHeight(),that.method_1().method_6());
 					else
 						LineHelper.DrawLine(g,points[2].X ,points[2].Y - lDrawValue, points[3].X, points[3].Y - lDrawValue,that.method_1().method_6());
 				}
@@ -991,14 +991,14 @@ namespace Charting.Rendering
 
 		private static void DrawGridlines(Graphics2.RenderContext g , bgq.Axis that,PointF[] vertexes)
 		{
-			l.ChartArea area = that.yoi();
+			l.ChartArea area = that.GetChartArea();
 			Units.DateUnit nax = that.BaseUnitScale;
 			// Logarithmic axes pass every bound and unit through ChartMath.zcw, so steps and
 			// length share one scale.
-			double max = that.IsLogarithmic?ato.ChartMath.zcw(that.MaxValue):that.MaxValue;
-			double min = that.IsLogarithmic?ato.ChartMath.zcw(that.MinValue):that.MinValue;
-			double step = that.IsLogarithmic?ato.ChartMath.zcw(that.MajorUnit):that.MajorUnit;
-			double minorstep = that.IsLogarithmic?ato.ChartMath.zcw(that.MinorUnit):that.MinorUnit;
+			double max = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MaxValue):that.MaxValue;
+			double min = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MinValue):that.MinValue;
+			double step = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MajorUnit):that.MajorUnit;
+			double minorstep = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MinorUnit):that.MinorUnit;
 			double length;
 			// A date category axis counts whole base units, inclusive of both ends. Other axes use
 			// max minus min, which is expected to be above zero.
@@ -1015,7 +1015,7 @@ namespace Charting.Rendering
 
 			// Requiring a positive step keeps the loop finite. The first line is one step past min
 			// because the edge at min is already drawn.
-			if(that.method_7().ytv() && step > 0)
+			if(that.method_7().IsVisible() && step > 0)
 			{
 				double fromstep ;
 				if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
@@ -1060,7 +1060,7 @@ namespace Charting.Rendering
 
 			// The guard tests the transformed minorstep, and the loop below advances by the same
 			// minorstep.
-			if(that.method_8().ytv() && minorstep > 0)
+			if(that.method_8().IsVisible() && minorstep > 0)
 			{
 				double fromstep ;
 				if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
@@ -1095,7 +1095,7 @@ namespace Charting.Rendering
 					LineHelper.DrawLinePoints(g,point0,point1,that.method_8());
 					LineHelper.DrawLinePoints(g,point1,point2,that.method_8());	
 					if(that.method_3() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
-						fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MinorUnitScale,(int)that.MinorUnit,(int)fromstep,that.yoi().vmethod_0());
+						fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MinorUnitScale,(int)that.MinorUnit,(int)fromstep,that.GetChartArea().vmethod_0());
 					else
 						fromstep += minorstep;
 				}
@@ -1111,18 +1111,18 @@ namespace Charting.Rendering
 		{
 			l.ChartArea area;
 			double first,second,last;
-			area = axis.yoi();
-			first = axis.IsLogarithmic?ato.ChartMath.zcw(axis.CrossAt):axis.CrossAt;
-			second = axis.IsLogarithmic?ato.ChartMath.zcw(axis.MaxValue):axis.MaxValue;
-			last = axis.IsLogarithmic?ato.ChartMath.zcw(axis.MinValue):axis.MinValue;
+			area = axis.GetChartArea();
+			first = axis.IsLogarithmic?ato.ChartMath.ToLogValue(axis.CrossAt):axis.CrossAt;
+			second = axis.IsLogarithmic?ato.ChartMath.ToLogValue(axis.MaxValue):axis.MaxValue;
+			last = axis.IsLogarithmic?ato.ChartMath.ToLogValue(axis.MinValue):axis.MinValue;
 			if(axis.IsPlotOrderReversed)
 				first =  second - first;
 			else
 				first -= last;
 
-			float height = area.method_13().ytf();
+			float height = area.method_13().GetPlotHeight();
 			if(flag)
-				height = area.method_13().ytb();
+				height = area.method_13().GetPlotWidth();
 			return (int)((first/(second-last))*height);
 		}
 		

@@ -58,7 +58,7 @@ namespace Charting.Trendlines
 		internal static void DrawTrendlines(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue)
 		{
 			// if empty plot area, do nothing
-			if (cok.MathHelper.aazg(plotArea)) return;
+			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.method_10().Count; i++) {
 				byx.StackItem trendline = series.method_10().abhr(i);
 				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
@@ -258,7 +258,7 @@ namespace Charting.Trendlines
 		internal static void DrawTrendlinesVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue)
 		{
 			// if empty plot area, do nothing
-			if (cok.MathHelper.aazg(plotArea)) return;
+			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.method_10().Count; i++) {
 				byx.StackItem trendline = series.method_10().abhr(i);
 				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
@@ -1015,7 +1015,7 @@ namespace Charting.Trendlines
 						} else if (text != "") {
 							Charting.DataLabels.DataLabel textLabel = trendline.method_3();
 							System.Drawing.SizeF available = new SizeF(trendline.method_1().GetChartArea().Width, trendline.method_1().GetChartArea().Height);
-							System.Drawing.Size textSize = ced.TextMeasurer.abfm(context, text, textLabel.Rotation, textLabel.GetPoint().Font,
+							System.Drawing.Size textSize = ced.TextMeasurer.MeasureRotated(context, text, textLabel.Rotation, textLabel.GetPoint().Font,
 							   available, textLabel.TextHorizontalAlignment, textLabel.TextVerticalAlignment);
 							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.abhf.X - textSize.Width - 8, (int)trendline.abhf.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 							if (isPolar)
@@ -1044,8 +1044,8 @@ namespace Charting.Trendlines
 		private static void DrawTextFragments(Graphics2.RenderContext context, System.Drawing.RectangleF bounds, Charting.DataLabels.DataLabel label)
 		{
 			global::Rendering.Text2.AlignmentSettings alignment = new global::Rendering.Text2.AlignmentSettings();
-			alignment.Alignment = ced.TextMeasurer.abfw(label.TextHorizontalAlignment);
-			alignment.LineAlignment = ced.TextMeasurer.abfw(label.TextVerticalAlignment);
+			alignment.Alignment = ced.TextMeasurer.ToStringAlignment(label.TextHorizontalAlignment);
+			alignment.LineAlignment = ced.TextMeasurer.ToStringAlignment(label.TextVerticalAlignment);
 			TextLayout3.TextBlockLayout layout = new TextLayout3.TextBlockLayout(bounds, alignment, label.GetFragments(), label.GetPoint().Font);
 			layout.Draw(context);
 		}

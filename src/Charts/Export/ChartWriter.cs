@@ -18,15 +18,15 @@ namespace Charts.Export
 		/// </summary>
 		internal void WriteChart(bpr.ChartModel2 chart, bool onClone)
 		{
-			Spreadsheet7.CellCollection seriesList = chart.rhd();
+			Spreadsheet7.CellCollection seriesList = chart.GetSeriesCollection();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				ae.Cell series = seriesList[i];
 				Refresh(series.method_16());
 				Refresh(series.method_18());
 				Refresh(series.method_20());
-				Refresh(series.sgr());
-				Refresh(series.sgt());
+				Refresh(series.PeekXErrorBar());
+				Refresh(series.PeekYErrorBar());
 			}
 		}
 

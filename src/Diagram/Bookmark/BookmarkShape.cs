@@ -82,17 +82,17 @@ namespace Diagram.Bookmark
             RectangleF r = ihl.GetBounds();
             // Shrinks by half of igx() on each side when an outline is drawn.
             if (!ihl.GetOutlineStyle().method_0())
-                r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
+                r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
             else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
-            r.X += ihl.GetTooltip().ihx();
+            r.X += ihl.GetTooltip().GetX();
             // Moves the label down by the same two insets the front sheet is shifted by. The next
             // line takes three horizontal insets off the width, which keeps the text clear of the
             // tabs on the right.
-            r.Y += ihl.GetTooltip().ihz() + insetY * (float)2;
+            r.Y += ihl.GetTooltip().GetY() + insetY * (float)2;
             r.Width -= insetX * 3;
             // A label area shorter than one font line is grown to the font height around its old
             // centre. For example, height 10 with font 16 moves up 3 and becomes 16.

@@ -46,12 +46,12 @@ namespace Diagram.Hexagon
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
             if (!ihl.GetOutlineStyle().method_0())
-                r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
+                r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             // Starts the label past the left slant, and the width loses both slants, keeping text
             // between the flat top and bottom edges. For 200 wide with inset 24, 152 remains
             // before padding.
-            r.X +=  ihl.GetTooltip().ihx() + cornerInset;
-            r.Y += ihl.GetTooltip().ihz();
+            r.X +=  ihl.GetTooltip().GetX() + cornerInset;
+            r.Y += ihl.GetTooltip().GetY();
             
             r.Width -= cornerInset * 2;
 

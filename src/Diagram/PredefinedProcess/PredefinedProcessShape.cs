@@ -47,14 +47,14 @@ namespace Diagram.PredefinedProcess
             RectangleF r = new RectangleF(ihl.GetBounds().X, ihl.GetBounds().Y,
                 ihl.GetBounds().Width * 3 / 4, ihl.GetBounds().Height);
             if (!ihl.GetOutlineStyle().method_0())
-                r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
+                r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
             else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
-            r.X += ihl.GetTooltip().ihx() + ihl.GetWidth() / (float)8;
-            r.Y += ihl.GetTooltip().ihz();
+            r.X += ihl.GetTooltip().GetX() + ihl.GetWidth() / (float)8;
+            r.Y += ihl.GetTooltip().GetY();
             if (r.Height < ihl.GetFont().Height)
             {
                 float torealhm = (ihl.GetFont().Height - r.Height) / 2;

@@ -26,7 +26,7 @@ namespace Diagram.Rendering {
             System.Drawing.RectangleF textBounds = shape.GetHitBounds();
             // The text box moves inside the outline by half its width so text does not sit on the
             // stroke. A width of 2 trims 1 from each side.
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().igx() / 2f), -(shape.GetOutlineStyle().igx() / 2f));
+            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             // GetStartArrow() is compared with TextAlignment values here. Left or Near padding
             // shifts the box right without narrowing it. Right or Far narrows it. Other values add
@@ -37,8 +37,8 @@ namespace Diagram.Rendering {
                 textBounds.Width -= padding;
             }
             // The offsets from GetTooltip().ihx() and ihz() move the box without resizing it.
-            textBounds.X += (float)shape.GetTooltip().ihx();
-            textBounds.Y += (float)shape.GetTooltip().ihz();
+            textBounds.X += (float)shape.GetTooltip().GetX();
+            textBounds.Y += (float)shape.GetTooltip().GetY();
             // A box shorter than one line is grown to the font height around its vertical centre.
             // A height of 10 with a font height of 16 moves Y up by 3 and sets the height to 16.
             if (textBounds.Height < shape.GetFont().Height) {
@@ -56,7 +56,7 @@ namespace Diagram.Rendering {
             if (FeatureFlags.atbg(11896)) return;
             if (!shape.GetOutlineStyle().method_0()) {
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
-                double lineWidth = (double)shape.GetOutlineStyle().igx();
+                double lineWidth = (double)shape.GetOutlineStyle().GetWidth();
                 double startInset = 0d;
                 // Only a Triangle start gets an inset. Oval, Diamond, Open, Stealth and any kind
                 // not listed leave it at 0. The literal is 0.6f widened to double, so a 5-unit
@@ -199,7 +199,7 @@ namespace Diagram.Rendering {
             if (FeatureFlags.atbg(11900)) return;
             DrawBackground(context, shape);
             System.Drawing.RectangleF textBounds = shape.GetBounds();
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().igx() / 2f), -(shape.GetOutlineStyle().igx() / 2f));
+            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             if (shape.GetStartArrow() == TextAlignment.Left || shape.GetStartArrow() == TextAlignment.Near) {
                 textBounds.X += padding;
@@ -207,8 +207,8 @@ namespace Diagram.Rendering {
                 // Right or Far alignment removes 5 units more than the padding.
                 textBounds.Width -= padding + 5f;
             }
-            textBounds.X += (float)shape.GetTooltip().ihx();
-            textBounds.Y += (float)shape.GetTooltip().ihz();
+            textBounds.X += (float)shape.GetTooltip().GetX();
+            textBounds.Y += (float)shape.GetTooltip().GetY();
             if (textBounds.Height < shape.GetFont().Height) {
                 float offset = ((float)shape.GetFont().Height - textBounds.Height) / 2f;
                 textBounds = new System.Drawing.RectangleF(textBounds.X, textBounds.Y - offset, textBounds.Width, (float)shape.GetFont().Height);
@@ -237,7 +237,7 @@ namespace Diagram.Rendering {
                 context.imethod_10(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
             System.Drawing.RectangleF textBounds = shape.GetBounds();
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().igx() / 2f), -(shape.GetOutlineStyle().igx() / 2f));
+            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             textBounds = FitTextBounds(textBounds, shape.GetFont().Height);
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             if (shape.GetStartArrow() == TextAlignment.Left || shape.GetStartArrow() == TextAlignment.Near) {
@@ -569,7 +569,7 @@ namespace Diagram.Rendering {
                 PictureElement picture = (PictureElement)(object)shape.pen;
                 System.Drawing.Image image = LoadImage(picture);
                 if (image == null) return;
-                ShapeAdjustmentHost adjustments = picture.kuf();
+                ShapeAdjustmentHost adjustments = picture.GetAdjustmentHost();
                 // These are crop fractions of the source image: Adjustment3 is left, Adjustment4
                 // right, Adjustment1 top and Adjustment2 bottom. Example: a 200 × 100 image with
                 // left 0.1 and right 0.2 gives a source x of 20 and a source width of 140.
@@ -603,7 +603,7 @@ namespace Diagram.Rendering {
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                     // The frame grows by half the pen width on each side, so the stroke lies
                     // outside the picture. A width of 4 moves each edge out by 2.
-                    bounds.Inflate(shape.GetOutlineStyle().igx() / 2f, shape.GetOutlineStyle().igx() / 2f);
+                    bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
                     context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
                     shape.GetOutlineStyle().method_3(startKind);
                     shape.GetOutlineStyle().method_9(endKind);
@@ -666,7 +666,7 @@ namespace Diagram.Rendering {
                     shape.GetOutlineStyle().method_3(ArrowKind.None);
                     shape.GetOutlineStyle().method_9(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
-                    bounds.Inflate(shape.GetOutlineStyle().igx() / 2f, shape.GetOutlineStyle().igx() / 2f);
+                    bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
                     context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
                     shape.GetOutlineStyle().method_3(startKind);
                     shape.GetOutlineStyle().method_9(endKind);
@@ -794,7 +794,7 @@ namespace Diagram.Rendering {
         /// </summary>
         internal static void DrawGenericItem(RenderContext context, Shape shape) {
             ArrowRendering.ArrowLineRenderer renderer = new ArrowRendering.ArrowLineRenderer(context, shape.GetLeft(), shape.GetTop(), shape);
-            if (shape.GetOutlineStyle().igx() <= 1f) {
+            if (shape.GetOutlineStyle().GetWidth() <= 1f) {
                 renderer.Render();
                 return;
             }

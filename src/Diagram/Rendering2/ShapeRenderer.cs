@@ -129,7 +129,7 @@ namespace Diagram.Rendering2
                 return new Pen(Color.Empty);
             // The width is set at construction, before anything else. GDI+ scales dash lengths,
             // compound stripes and custom caps by the pen width.
-            pen = new Pen(LooK.igs(), (float)LooK.igx());
+            pen = new Pen(LooK.GetColor(), (float)LooK.GetWidth());
             // Dash styles are set only when igw() reports NotCompound. The compound stripes below
             // come from igq() either way.
             if (LooK.igw() == sp.CompoundStyleCode.NotCompound)
@@ -740,7 +740,7 @@ namespace Diagram.Rendering2
             {
                 // Arrow extents scale with the line width. The size codes give 2, 3 or 5 widths,
                 // and other codes leave 0.
-                float widt = (float)LooK.igx();
+                float widt = (float)LooK.GetWidth();
                 float asw = 0f;
                 float bsR = 0f;
                 // bsR, the length along the line, comes from method_6, and asw, the span across
@@ -1232,9 +1232,9 @@ namespace Diagram.Rendering2
                 foreach (ayg.ShapeOption de in WHI)
                 {
                     if (de.method_0() == 327)
-                        WI = Convert.ToSingle(de.iio());
+                        WI = Convert.ToSingle(de.GetValue());
                     if (de.method_0() == 328)
-                        HI = Convert.ToSingle(de.iio());
+                        HI = Convert.ToSingle(de.GetValue());
                 }
                 // Width 100 with WI 1111 gives about 5.14. A non-empty option list that lacks 327
                 // or 328 keeps the defaults 1111 and 26041 for the missing one.
@@ -1284,7 +1284,7 @@ namespace Diagram.Rendering2
 
             // Inflate grows each side by the line width and moves the origin out by the same
             // amount. Width 2 adds 4 to both size values.
-            RF.Inflate((float)tZs.GetOutlineStyle().igx(), (float)tZs.GetOutlineStyle().igx());
+            RF.Inflate((float)tZs.GetOutlineStyle().GetWidth(), (float)tZs.GetOutlineStyle().GetWidth());
             return RF;
         }
 
@@ -1327,7 +1327,7 @@ namespace Diagram.Rendering2
             float arrowHeight = 0f;
             // Lines 1 wide or thinner take the table below. Thicker lines use 3 or 5 for both
             // values.
-            if (LooK.igx() <= 1f)
+            if (LooK.GetWidth() <= 1f)
             {
                 // All three width codes give the same values: 4 for every kind and 8 for Line.
                 if (arrowWsizen == btz.ArrowSizeCode.Sq_End)
@@ -1582,99 +1582,99 @@ namespace Diagram.Rendering2
             switch (arrowStyle)
             {
                 case cnc.ArrowKind.Diamond:
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
                         // A height no more than the line width counts as horizontal, and a width
                         // no more than the line width as vertical. Either gets a band 12 widths
                         // thick plus 5 widths per arrowed end; width 1 with both ends gives 10
                         // longer and 12 thick.
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float num = 12f * tZs.GetOutlineStyle().igx();
+                            float num = 12f * tZs.GetOutlineStyle().GetWidth();
                             if (isbegin && isend)
                             {
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() * 5f * 2f, num);
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() * 5f * 2f, num);
                             }
                             else
                             {
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() * 5f, num);
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() * 5f, num);
                             }
                         }
                         else
                         {
-                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                             {
-                                float num2 = 12f * tZs.GetOutlineStyle().igx();
+                                float num2 = 12f * tZs.GetOutlineStyle().GetWidth();
                                 if (isbegin && isend)
                                 {
-                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num2, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().igx() * 2f);
+                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num2, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().GetWidth() * 2f);
                                 }
                                 else
                                 {
-                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num2, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().igx());
+                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num2, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().GetWidth());
                                 }
                             }
                             else
                             {
                                 // A diagonal diamond adds 4 widths on each side of both axes.
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().igx()));
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().GetWidth()));
                             }
                         }
                     }
                     break;
                 case cnc.ArrowKind.Circle:
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float num3 = 12f * tZs.GetOutlineStyle().igx();
+                            float num3 = 12f * tZs.GetOutlineStyle().GetWidth();
                             if (isbegin && isend)
                             {
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() * 5f * 2f, num3);
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() * 5f * 2f, num3);
                             }
                             else
                             {
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() * 5f, num3);
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() * 5f, num3);
                             }
                         }
                         else
                         {
-                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                             {
-                                float num4 = 12f * tZs.GetOutlineStyle().igx();
+                                float num4 = 12f * tZs.GetOutlineStyle().GetWidth();
                                 if (isbegin && isend)
                                 {
-                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num4, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().igx() * 2f);
+                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num4, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().GetWidth() * 2f);
                                 }
                                 else
                                 {
-                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num4, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().igx());
+                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), num4, tZs.GetBounds().Height + 5f * tZs.GetOutlineStyle().GetWidth());
                                 }
                             }
                             else
                             {
                                 // A diagonal circle adds 5 widths on each side of both axes.
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (5f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height + 2f * (5f * tZs.GetOutlineStyle().igx()));
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (5f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height + 2f * (5f * tZs.GetOutlineStyle().GetWidth()));
                             }
                         }
                     }
                     break;
                 case cnc.ArrowKind.Line:
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float height2 = 12f * tZs.GetOutlineStyle().igx();
+                            float height2 = 12f * tZs.GetOutlineStyle().GetWidth();
                             // A horizontal Line cap adds half a line width plus 1 to the length
                             // and is 12 widths thick, whichever ends have arrows.
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() / 2f + 1f, height2);
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() / 2f + 1f, height2);
                         }
                         else
                         {
-                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                             {
-                                float width2 = 12f * tZs.GetOutlineStyle().igx();
-                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), width2, tZs.GetBounds().Height + tZs.GetOutlineStyle().igx() / 2f + 1f);
+                                float width2 = 12f * tZs.GetOutlineStyle().GetWidth();
+                                rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), width2, tZs.GetBounds().Height + tZs.GetOutlineStyle().GetWidth() / 2f + 1f);
                             }
                             else
                             {
@@ -1683,13 +1683,13 @@ namespace Diagram.Rendering2
                                 // nothing.
                                 if (tZs.GetWidth() > tZs.GetHeight())
                                 {
-                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 10f, tZs.GetBounds().Height + 2f + 2f * (4f * tZs.GetOutlineStyle().igx()));
+                                    rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 10f, tZs.GetBounds().Height + 2f + 2f * (4f * tZs.GetOutlineStyle().GetWidth()));
                                 }
                                 else
                                 {
                                     if (tZs.GetWidth() < tZs.GetHeight())
                                     {
-                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height);
+                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height);
                                     }
                                     else
                                     {
@@ -1703,18 +1703,18 @@ namespace Diagram.Rendering2
                 // Any other kind is sized like OutArrow: a band 9 widths thick, and on diagonals 8
                 // widths on the short axis with arrows at both ends or 4 with one.
                 default:
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float a = 9f * tZs.GetOutlineStyle().igx();
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() / 2f + 1f, a);
+                            float a = 9f * tZs.GetOutlineStyle().GetWidth();
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() / 2f + 1f, a);
                         }
                         else
                         {
-                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                             {
-                                float b = 9f * tZs.GetOutlineStyle().igx();
+                                float b = 9f * tZs.GetOutlineStyle().GetWidth();
                                 rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), b, tZs.GetBounds().Height);
                             }
                             else
@@ -1723,11 +1723,11 @@ namespace Diagram.Rendering2
                                 {
                                     if (isbegin && isend)
                                     {
-                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().igx()));
+                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().GetWidth()));
                                     }
                                     else
                                     {
-                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 4f * tZs.GetOutlineStyle().igx());
+                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 4f * tZs.GetOutlineStyle().GetWidth());
                                     }
                                 }
                                 else
@@ -1736,11 +1736,11 @@ namespace Diagram.Rendering2
                                     {
                                         if (isbegin && isend)
                                         {
-                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height);
+                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height);
                                         }
                                         else
                                         {
-                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 4f * tZs.GetOutlineStyle().igx(), tZs.GetBounds().Height);
+                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 4f * tZs.GetOutlineStyle().GetWidth(), tZs.GetBounds().Height);
                                         }
                                     }
                                     else
@@ -1753,18 +1753,18 @@ namespace Diagram.Rendering2
                     }
                     break;
                 case cnc.ArrowKind.OutArrow:
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float height = 9f * tZs.GetOutlineStyle().igx();
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() / 2f + 1f, height);
+                            float height = 9f * tZs.GetOutlineStyle().GetWidth();
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() / 2f + 1f, height);
                         }
                         else
                         {
-                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                            if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                             {
-                                float width = 9f * tZs.GetOutlineStyle().igx();
+                                float width = 9f * tZs.GetOutlineStyle().GetWidth();
                                 rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), width, tZs.GetBounds().Height);
                             }
                             else
@@ -1773,11 +1773,11 @@ namespace Diagram.Rendering2
                                 {
                                     if (isbegin && isend)
                                     {
-                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().igx()));
+                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().GetWidth()));
                                     }
                                     else
                                     {
-                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 4f * tZs.GetOutlineStyle().igx());
+                                        rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 4f * tZs.GetOutlineStyle().GetWidth());
                                     }
                                 }
                                 else
@@ -1786,11 +1786,11 @@ namespace Diagram.Rendering2
                                     {
                                         if (isbegin && isend)
                                         {
-                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height);
+                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height);
                                         }
                                         else
                                         {
-                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 4f * tZs.GetOutlineStyle().igx(), tZs.GetBounds().Height);
+                                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 4f * tZs.GetOutlineStyle().GetWidth(), tZs.GetBounds().Height);
                                         }
                                     }
                                     else
@@ -1804,25 +1804,25 @@ namespace Diagram.Rendering2
                     break;
                 case cnc.ArrowKind.InArrow:
                     // InArrow adds 8 widths on the short axis whether one end or both have arrows.
-                    if (tZs.GetOutlineStyle().igx() <= 1f)
+                    if (tZs.GetOutlineStyle().GetWidth() <= 1f)
                     {
-                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().igx())
+                        if (tZs.GetBounds().Height <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float height3 = 9f * tZs.GetOutlineStyle().igx();
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().igx() / 2f + 1f, height3);
+                            float height3 = 9f * tZs.GetOutlineStyle().GetWidth();
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + tZs.GetOutlineStyle().GetWidth() / 2f + 1f, height3);
                         }
-                        else if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().igx())
+                        else if (tZs.GetBounds().Width <= tZs.GetOutlineStyle().GetWidth())
                         {
-                            float width3 = 9f * tZs.GetOutlineStyle().igx();
+                            float width3 = 9f * tZs.GetOutlineStyle().GetWidth();
                             rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), width3, tZs.GetBounds().Height);
                         }
                         else if (tZs.GetWidth() > tZs.GetHeight())
                         {
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().igx()));
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width, tZs.GetBounds().Height + 2f * (4f * tZs.GetOutlineStyle().GetWidth()));
                         }
                         else if (tZs.GetWidth() < tZs.GetHeight())
                         {
-                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().igx()), tZs.GetBounds().Height);
+                            rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), tZs.GetBounds().Width + 2f * (4f * tZs.GetOutlineStyle().GetWidth()), tZs.GetBounds().Height);
                         }
                         else
                         {
@@ -1855,7 +1855,7 @@ namespace Diagram.Rendering2
             if (tZs.selection.iil.Count > 0)
             {
                 if (((ayg.ShapeOption)tZs.selection.iil[0]).method_0() == 327)
-                    deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).iio()) - 10800f) / 21600f);
+                    deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).GetValue()) - 10800f) / 21600f);
                 else
                     deltaW = 0f;
             }
@@ -1867,7 +1867,7 @@ namespace Diagram.Rendering2
                 GetArrowSize(tZs.GetOutlineStyle().method_8(), tZs.GetOutlineStyle().method_10(), tZs.GetOutlineStyle().method_12(), tZs.GetOutlineStyle(), ref wV, ref deltaL);
             if (tZs.GetWidth() > tZs.GetHeight())
             {
-                float exw = (float)tZs.GetOutlineStyle().igx();
+                float exw = (float)tZs.GetOutlineStyle().GetWidth();
                 // When the height already covers both arrow heights, they are added once together
                 // with the line width and 1. Otherwise the height grows by the line width plus
                 // twice the larger arrow height.
@@ -1882,7 +1882,7 @@ namespace Diagram.Rendering2
             }
             else
             {
-                float exw2 = (float)tZs.GetOutlineStyle().igx();
+                float exw2 = (float)tZs.GetOutlineStyle().GetWidth();
                 // Taller or square shapes add the line width and both arrow heights to the width,
                 // and any overhang of deltaW beyond half the height to the height.
                 deltaT += exw2 + exz + deltaL;
@@ -1919,7 +1919,7 @@ namespace Diagram.Rendering2
             // adds the line width on every side: 100 × 50 at θ 0 with line 2 gives 104 × 54
             // starting 2 up and left.
             rect = new RectangleF(tZs.GetLeft(), tZs.GetTop(), RW, RH);
-            rect.Inflate((float)tZs.GetOutlineStyle().igx(), (float)tZs.GetOutlineStyle().igx());
+            rect.Inflate((float)tZs.GetOutlineStyle().GetWidth(), (float)tZs.GetOutlineStyle().GetWidth());
             return rect;
         }
 
@@ -1938,9 +1938,9 @@ namespace Diagram.Rendering2
             float deltaT = 0f;
             float deltaW = 0f;
             float deltaH = 0f;
-            float exw = tZs.GetOutlineStyle().igx();
+            float exw = tZs.GetOutlineStyle().GetWidth();
             if (tZs.selection != null && tZs.selection.iil.Count > 0)
-                deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).iio()) - 10800f) / 21600f);
+                deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).GetValue()) - 10800f) / 21600f);
             else
                 deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * 10800f / 21600f);
             if (tZs.GetOutlineStyle().method_2() != cnc.ArrowKind.SNone)
@@ -1975,7 +1975,7 @@ namespace Diagram.Rendering2
         /// </summary>
         private static void GetArrowSize(cnc.ArrowKind TmpArrowStyle, btz.ArrowSizeCode TmpArrowWsizen, bgd.CapSizeCode TmpArrowsize, bhf.LineStyle LooK, ref float arrowWidth, ref float arrowHeight)
         {
-            if (LooK.igx() <= 1f)
+            if (LooK.GetWidth() <= 1f)
             {
                 if (TmpArrowWsizen == btz.ArrowSizeCode.Sq_End)
                 {
@@ -2136,16 +2136,16 @@ namespace Diagram.Rendering2
             float num2 = tZs.GetTop();
             float num3 = tZs.GetWidth();
             float num4 = tZs.GetHeight();
-            float num5 = (float)tZs.GetOutlineStyle().igx();
+            float num5 = (float)tZs.GetOutlineStyle().GetWidth();
             // When options exist, the first four are read by position, so fewer than four throws
             // ArgumentOutOfRangeException. Each value is divided by 21600 and multiplied by width
             // or height: 10800 on a width of 100 gives 50.
             if (tZs.selection.iil.Count > 0)
             {
-                x = (float)((ayg.ShapeOption)tZs.selection.iil[0]).iio() / 21600f * num3;
-                y = (float)((ayg.ShapeOption)tZs.selection.iil[1]).iio() / 21600f * num4;
-                width1 = (float)((ayg.ShapeOption)tZs.selection.iil[2]).iio() / 21600f * num3;
-                height1 = (float)((ayg.ShapeOption)tZs.selection.iil[3]).iio() / 21600f * num4;
+                x = (float)((ayg.ShapeOption)tZs.selection.iil[0]).GetValue() / 21600f * num3;
+                y = (float)((ayg.ShapeOption)tZs.selection.iil[1]).GetValue() / 21600f * num4;
+                width1 = (float)((ayg.ShapeOption)tZs.selection.iil[2]).GetValue() / 21600f * num3;
+                height1 = (float)((ayg.ShapeOption)tZs.selection.iil[3]).GetValue() / 21600f * num4;
             }
             tZs.GetIsHighlighted();
             tZs.GetIsVisible();

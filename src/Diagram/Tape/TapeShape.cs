@@ -54,15 +54,15 @@ namespace Diagram.Tape
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
             if (!ihl.GetOutlineStyle().method_0())
-                r.Inflate(-(ihl.GetOutlineStyle().igx() / (float)2), -(ihl.GetOutlineStyle().igx() / (float)2));
+                r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)
                 r.X += space;
             else if (ihl.GetStartArrow() == Shapes8.TextAlignment.Right || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomRight)
                 r.Width -= space;
-            r.X += ihl.GetTooltip().ihx();
+            r.X += ihl.GetTooltip().GetX();
             // Moves the label down by 20% of the height so it starts below the top wave.
-            r.Y += ihl.GetTooltip().ihz() + 0.2f * ihl.GetHeight();
+            r.Y += ihl.GetTooltip().GetY() + 0.2f * ihl.GetHeight();
             if (r.Height < ihl.GetFont().Height)
             {
                 float torealhm = (ihl.GetFont().Height - r.Height) / 2;

@@ -158,7 +158,7 @@ namespace Diagrams.Bars
 
 				// Each edge moves in by half of jwl() unless method_0() is true.
 				if (!Format.Stroke().method_0())
-				    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
+				    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 
                 float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 

@@ -176,7 +176,7 @@ namespace Diagrams.Chevrons
 			// Each edge moves in by half of jwl() unless method_0() is true; jwl() of 2 takes 2
 			// off width and height.
 			if (!Format.Stroke().method_0())
-			    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
+			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 
             float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 

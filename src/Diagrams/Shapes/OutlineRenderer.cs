@@ -212,7 +212,7 @@ namespace Diagrams.Shapes
 			// Unless method_0() is true, each edge moves in by half of jwl(); a jwl() of 4 takes 4
 			// off both width and height.
 			if (!Format.Stroke().method_0())
-			    rectf.Inflate(- Format.Stroke().jwl()/ 2, - Format.Stroke().jwl()/ 2);
+			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 
             float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
 

@@ -49,11 +49,11 @@ namespace Drawing.Callouts
 				{
 					if (option.method_0() == 327)
 					{
-						adjustX = Convert.ToSingle(option.iio());
+						adjustX = Convert.ToSingle(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjustY = Convert.ToSingle(option.iio());
+						adjustY = Convert.ToSingle(option.GetValue());
 					}
 				}
 				// Offsets are kept as magnitudes, so the signs of adjustX and adjustY still decide
@@ -323,11 +323,11 @@ namespace Drawing.Callouts
 				{
 					if (option.method_0() == 327)
 					{
-						adjustX = Convert.ToSingle(option.iio());
+						adjustX = Convert.ToSingle(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjustY = Convert.ToSingle(option.iio());
+						adjustY = Convert.ToSingle(option.GetValue());
 					}
 				}
 				tipX = Math.Abs(ShapeData.GetWidth() * (adjustX / 21600f));
@@ -409,7 +409,7 @@ namespace Drawing.Callouts
 			{
 				// When method_0() is false, the text rectangle shrinks by half of igx() on every
 				// side.
-				textBounds.Inflate(-(ShapeData.GetOutlineStyle().igx() / 2f), -(ShapeData.GetOutlineStyle().igx() / 2f));
+				textBounds.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}
 			float padding = ShapeRenderer.GetFontPadding(ShapeData.GetFont());
 			// GetStartArrow supplies the text alignment here and is also passed to DrawLabel.

@@ -196,7 +196,7 @@ namespace Entities.State {
 				GetInventory().SetStyleKindQuiet((fr.BorderStyle2)5);
 				break;
 			case 60:
-				GetAppearance().rxd(false);
+				GetAppearance().SetVisible(false);
 				break;
 			case 61:
 				hidden = true;

@@ -46,27 +46,27 @@ namespace Fonts.Tables
 		/// </summary>
 		internal PostTable(ByteReader stream)
 		{
-			format = stream.afpp();
-			unknown1 = stream.afpp();
-			unknown2 = stream.afpr();
-			unknown3 = stream.afpr();
-			permission = stream.afpp();
-			gidOwner = stream.afpp();
-			uidOwner = stream.afpp();
-			deviceNum = stream.afpp();
-			inodeNumber = stream.afpp();
+			format = stream.ReadInt32();
+			unknown1 = stream.ReadInt32();
+			unknown2 = stream.ReadInt16();
+			unknown3 = stream.ReadInt16();
+			permission = stream.ReadInt32();
+			gidOwner = stream.ReadInt32();
+			uidOwner = stream.ReadInt32();
+			deviceNum = stream.ReadInt32();
+			inodeNumber = stream.ReadInt32();
 			symlinks = new int[0];
 			PR = new ArrayList();
 			if (format != 131072)
 			{
 				return;
 			}
-			id = stream.afps();
+			id = stream.ReadUInt16();
 			symlinks = new int[id];
 			int last = 0;
 			for (int i = 0; i < id; i++)
 			{
-				symlinks[i] = stream.afps();
+				symlinks[i] = stream.ReadUInt16();
 				if (symlinks[i] <= 32767 && symlinks[i] > last)
 				{
 					last = symlinks[i];
@@ -172,8 +172,8 @@ namespace Fonts.Tables
 
 		private static string getPascalString(ByteReader stream)
 		{
-			int num = stream.afpt();
-			byte[] buf = stream.afpu(num);
+			int num = stream.ReadByteValue();
+			byte[] buf = stream.ReadByteArray(num);
 			return System.Text.Encoding.ASCII.GetString(buf);
 		}
 

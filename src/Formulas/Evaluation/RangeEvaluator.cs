@@ -85,7 +85,7 @@ namespace Formulas.Evaluation
 
                 object temp = CriteriaEvaluator.EvaluateComparisonWithNulls(cell,
                                     criteria[i], oper[i],
-                                    wb.GetWorkbook().GetSettings().qqa());
+                                    wb.GetWorkbook().GetSettings().Is1904DateSystem());
                 if (temp is ErrorValue)
                 {
                     return temp;
@@ -127,7 +127,7 @@ namespace Formulas.Evaluation
                 object crtn = CriteriaEvaluator.EvaluateComparisonWithNulls(cell,
                                     criteria[i],
                                     oper[i],
-                                    wb.GetWorkbook().GetSettings().qqa());
+                                    wb.GetWorkbook().GetSettings().Is1904DateSystem());
                 if (crtn is ErrorValue)
                 {
                     return crtn;
@@ -287,7 +287,7 @@ namespace Formulas.Evaluation
                         d);
                     trvalue = CriteriaEvaluator.EvaluateComparisonWithNulls(acobd,
                         rhs, op,
-                        wb.GetWorkbook().GetSettings().qqa());
+                        wb.GetWorkbook().GetSettings().Is1904DateSystem());
 
                     // Only a true bool is a match; error results are skipped.
                     if (trvalue is bool && (bool)trvalue == true)
@@ -417,7 +417,7 @@ namespace Formulas.Evaluation
                                     return temp;
                                 if (temp != null)
                                 {
-                                    temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().qqa());
+                                    temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().Is1904DateSystem());
                                     if (temp is double)
                                     {
                                         text_index++;
@@ -448,7 +448,7 @@ namespace Formulas.Evaluation
                                     return temp;
                                 if (temp != null)
                                 {
-                                    temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().qqa());
+                                    temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().Is1904DateSystem());
                                     if (temp is double)
                                     {
                                         text_index++;
@@ -534,7 +534,7 @@ namespace Formulas.Evaluation
                                 // Unlike AggregateCriteria, an empty value is passed to
                                 // ConvertToDouble as well; anything that is not a double is
                                 // skipped.
-                                temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().qqa());
+                                temp = FormulaHelpers.ConvertToDouble(temp, wb.GetWorkbook().GetSettings().Is1904DateSystem());
                                 if (!(temp is double))
                                     continue;
                             }

@@ -68,7 +68,7 @@ namespace Game.Networking {
 			packetHandler = handler;
 			document = new ProjectDocument(targetSheet.EnsureValidation());
 			document.ogu = true;
-			targetSheet.EnsureValidation().oqa(document);
+			targetSheet.EnsureValidation().Register(document);
 			if (!ReadView()) {
 				recordCode = 0x00B0;
 				ReadRawView();

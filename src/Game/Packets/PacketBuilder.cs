@@ -44,7 +44,7 @@ namespace Game.Packets
 		/// </summary>
 		internal void WriteEntityBody(bwf.DrawingObject item)
 		{
-			int kind = (int)item.kvo();
+			int kind = (int)item.GetKind();
 			if (kind > 25)
 			{
 				kind = 30;

@@ -253,7 +253,7 @@ namespace Gauges.Bevels
             // width of 120 becomes 116.
             if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments move the box right by the font spacing without narrowing it. Right

@@ -200,7 +200,7 @@ namespace Gauges.Pointers
             // Insets each side by half of Format.juy().jwl().
             if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments shift the box right by the spacing, while right alignments narrow it

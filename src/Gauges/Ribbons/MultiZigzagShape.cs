@@ -250,7 +250,7 @@ namespace Gauges.Ribbons
             // Insets each side by half of Format.juy().jwl().
             if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments move the box right by the spacing, right alignments narrow it

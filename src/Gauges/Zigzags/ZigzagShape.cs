@@ -217,7 +217,7 @@ namespace Gauges.Zigzags
             // Insets each side by half of Format.juy().jwl(). With 4, a width of 120 becomes 116.
             if (!Format.Stroke().method_0())
             {
-                textBounds.Inflate((-Format.Stroke().jwl()) / 2f, (-Format.Stroke().jwl()) / 2f);
+                textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // Left alignments shift X by the font spacing without narrowing the box, while right

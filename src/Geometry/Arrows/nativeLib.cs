@@ -35,10 +35,10 @@ namespace Geometry.Callouts
                 {
                     // The first adjustment sets the head length as a share of the 21600 range:
                     // 16200 leaves 5400, so the head is a quarter of the width.
-                    _swidth = _width * (Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600f);
+                    _swidth = _width * (Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600f);
                     // The second adjustment sets the shaft height against 10800: 5400 gives half
                     // the height, and 0 the full height.
-                    _sheight = _height * Convert.ToSingle(10800 - ((ayg.ShapeOption)ShapeData.selection.iil[1]).iio()) / 10800;
+                    _sheight = _height * Convert.ToSingle(10800 - ((ayg.ShapeOption)ShapeData.selection.iil[1]).GetValue()) / 10800;
                 }
                 else
                     if (ShapeData.selection.iil.Count == 1)
@@ -48,14 +48,14 @@ namespace Geometry.Callouts
                         // back to its default.
                         if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
                         {
-                            _swidth = _width * (Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600f);
+                            _swidth = _width * (Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600f);
 
                             _sheight = _height * 0.46666667f;
                         }
                         else
                         {
                             _swidth = _width * 0.23333333f;
-                            _sheight = _height * Convert.ToSingle(10800 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 10800;
+                            _sheight = _height * Convert.ToSingle(10800 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 10800;
                         }
                     }
                     else
@@ -121,7 +121,7 @@ namespace Geometry.Polygons
                 float _x = _rect.X, _y = _rect.Y, _width = _rect.Width, _height = _rect.Height;
                 float _swidth = 0f;
                 if (ShapeData.selection.iil.Count > 0)
-                    _swidth = _width - _width * (Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 21600f);
+                    _swidth = _width - _width * (Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600f);
                 else
                     _swidth = _width - _width * 0.73583335f;
                 GraphicsPath gp = new GraphicsPath();
@@ -167,7 +167,7 @@ namespace Geometry.Polygons
                 // The bounds shrink by half the outline width on every side, so text stays inside
                 // the stroke. A width of 4 trims 2 from each edge.
                 if (!ShapeData.GetOutlineStyle().method_0())
-                    _rect.Inflate(-(ShapeData.GetOutlineStyle().igx() / 2f), -(ShapeData.GetOutlineStyle().igx() / 2f));
+                    _rect.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
                 float space = 0;
                 float lineWidth = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());
                 // Alignments 7 and 9 move the left edge in by the font padding; 0 and 8 trim the

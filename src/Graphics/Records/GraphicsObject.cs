@@ -22,7 +22,7 @@ namespace Graphics.Records
             outputTarget = target;
             // Only the constructor assigns pageLayout, so ComputeSize and WriteRecord always
             // include it.
-            pageLayout = new CellFormatting.CellFormat(drawing.kvo(), 0x401, 0xa00);
+            pageLayout = new CellFormatting.CellFormat(drawing.GetKind(), 0x401, 0xa00);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -185,7 +185,7 @@ namespace Graphics.Records
             // An empty secondary table adds nothing, matching WriteRecord, which skips it too.
             if (secondaryBlock != null && secondaryBlock.get_Count() > 0) num += secondaryBlock.ComputeSize() + 8;
             // An 8-byte header plus four 4-byte anchor values.
-            if (drawingObject.kve()) num += 24;
+            if (drawingObject.IsGroup()) num += 24;
             if (drawingObject.method_11()) num += 8;
             if (extraRecords != null)
             {
@@ -362,9 +362,9 @@ namespace Graphics.Records
         /// </summary>
         internal void WritePaths()
         {
-            if (drawingObject.kvp() == 0)
+            if (drawingObject.GetShapeType() == 0)
             {
-                DocumentPages.PageSet nAutoShape = drawingObject.lal();
+                DocumentPages.PageSet nAutoShape = drawingObject.GetPageLayout();
                 System.Collections.ArrayList shapePathList = nAutoShape.RawPages();
                 if (shapePathList != null && shapePathList.Count > 0)
                 {
@@ -551,43 +551,43 @@ namespace Graphics.Records
             ResetFillProperties();
 
             bel.EmbeddedData SimplifiedBuilder = drawingObject.method_6();
-            if (Fill.sao() == cox.FillKind.Solid)
+            if (Fill.GetFillKind() == cox.FillKind.Solid)
             {
-                if (drawingObject.ktq() == null || drawingObject.ktq().adzo == null)
+                if (drawingObject.GetOutlineSettings() == null || drawingObject.GetOutlineSettings().adzo == null)
                 {
                     return;
                 }
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(drawingObject.ktq().adzo.adzt.ToColor(drawingObject.method_25().GetWorkbook()));
+                SimplifiedBuilder.wva(drawingObject.GetOutlineSettings().adzo.adzt.ToColor(drawingObject.method_25().GetWorkbook()));
                 return;
             }
-            if (Fill.sao() == cox.FillKind.NoFill)
+            if (Fill.GetFillKind() == cox.FillKind.NoFill)
             {
                 GetPrimaryBlock().SetEntry(447, azs.PropertyType.Simple, 1048576);
                 return;
             }
-            if (Fill.sao() == cox.FillKind.Automatic)
+            if (Fill.GetFillKind() == cox.FillKind.Automatic)
             {
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(Fill.sau().GetColor());
-                SimplifiedBuilder.wvc(Fill.sau().kcp());
+                SimplifiedBuilder.wva(Fill.GetSolidFill().GetColor());
+                SimplifiedBuilder.wvc(Fill.GetSolidFill().kcp());
                 return;
             }
-            if (Fill.sao() == cox.FillKind.Pattern)
+            if (Fill.GetFillKind() == cox.FillKind.Pattern)
             {
-                byte[] pattern = bel.EmbeddedData.wyu(Fill.sav().FormatInfo());
+                byte[] pattern = bel.EmbeddedData.wyu(Fill.GetPatternFill().FormatInfo());
                 // An unknown pattern returns after the reset, with no pattern fill set.
                 if (pattern == null) return;
                 SimplifiedBuilder.method_1(bpj.FillKind.Pattern);
                 SimplifiedBuilder.method_19(pattern);
-                SimplifiedBuilder.wva(Fill.sav().ForegroundColor());
-                SimplifiedBuilder.wvc(Fill.sav().method_2());
-                SimplifiedBuilder.wve(Fill.sav().BackgroundTransparency());
+                SimplifiedBuilder.wva(Fill.GetPatternFill().ForegroundColor());
+                SimplifiedBuilder.wvc(Fill.GetPatternFill().method_2());
+                SimplifiedBuilder.wve(Fill.GetPatternFill().BackgroundTransparency());
                 // The stored value is the complement of method_6: 0.25 is written as 0.75.
-                SimplifiedBuilder.method_6(1.0 - Fill.sav().method_6());
+                SimplifiedBuilder.method_6(1.0 - Fill.GetPatternFill().method_6());
                 return;
             }
-            if (Fill.sao() == cox.FillKind.Picture)
+            if (Fill.GetFillKind() == cox.FillKind.Picture)
             {
                 Pictures2.PictureItem picture = Fill.sat();
                 if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
@@ -596,9 +596,9 @@ namespace Graphics.Records
                 SimplifiedBuilder.wvc(picture.Quality);
                 return;
             }
-            if (Fill.sao() == cox.FillKind.Gradient)
+            if (Fill.GetFillKind() == cox.FillKind.Gradient)
             {
-                Charting4.Series2 gradient = Fill.sas();
+                Charting4.Series2 gradient = Fill.GetGradientFill();
                 byte[] colorStops = null;
                 if (gradient.GetFillMode() == aao.FillMode2.Preset)
                 {
@@ -836,7 +836,7 @@ namespace Graphics.Records
             offset += 8;
 
             ushort mask = 0;
-            if (drawingObject.kve())
+            if (drawingObject.IsGroup())
             {
                 // Anchor record: header bytes plus a 16-byte body of four 4-byte values, matching
                 // the 24 counted in ComputeSize.

@@ -380,11 +380,11 @@ namespace Grid.Filters
       {
         case Kinds.EntryKind.Criteria:
           // Criteria and date tests receive a setting read through the owning sheet's workbook.
-          return ((CriteriaLists.CriteriaList) this.payload).MatchesValue(value, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().qqa());
+          return ((CriteriaLists.CriteriaList) this.payload).MatchesValue(value, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().Is1904DateSystem());
         case Kinds.EntryKind.StyleRule:
           return true;
         case Kinds.EntryKind.Dates:
-          return ((DateFilters.DateFilter) this.payload).MatchesDate(value, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().qqa());
+          return ((DateFilters.DateFilter) this.payload).MatchesDate(value, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().Is1904DateSystem());
         case Kinds.EntryKind.Values:
           return ((ValueFilters.ValueFilterList) this.payload).MatchesValue(value);
         default:
@@ -400,9 +400,9 @@ namespace Grid.Filters
         case Kinds.EntryKind.StyleRule:
           return ((CellStyleRules.CellStyleRule) this.payload).Matches(cell, row, column);
         case Kinds.EntryKind.Criteria:
-          return ((CriteriaLists.CriteriaList) this.payload).MatchesCell(cell, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().qqa());
+          return ((CriteriaLists.CriteriaList) this.payload).MatchesCell(cell, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().Is1904DateSystem());
         case Kinds.EntryKind.Dates:
-          return ((DateFilters.DateFilter) this.payload).MatchesCell(cell, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().qqa());
+          return ((DateFilters.DateFilter) this.payload).MatchesCell(cell, this.source.GetOwner().GetWorksheet().Book().GetWorkbook().GetSettings().Is1904DateSystem());
         case Kinds.EntryKind.Values:
           return ((ValueFilters.ValueFilterList) this.payload).Matches(cell);
         case Kinds.EntryKind.Scope:

@@ -129,7 +129,7 @@ namespace Pdf.Security
 			{
 				return;
 			}
-			writer.aeim(this);
+			writer.BeginObject(this);
 			writer.BeginDictionary();
 			writer.WriteNameValue("/Filter", FeatureFlags.atbh(262540));
 			writer.WriteNameValue("/Encrypt", FeatureFlags.atbh(262580));
@@ -143,7 +143,7 @@ namespace Pdf.Security
 			writer.WriteNameValue("/R", FeatureFlags.atbh(262642));
 			writer.WriteNameValue("/V", FeatureFlags.atbh(262656));
 			writer.EndDictionary();
-			writer.aein();
+			writer.EndObject();
 		}
 
 		internal void EncryptStream(MemoryStream stream)

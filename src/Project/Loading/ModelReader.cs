@@ -1213,7 +1213,7 @@ namespace Project.Loading
                             Sheet sheet = m_dbMetaDBDsgn.Worksheets().GetSheet(i);
                             for (int k = 0; k < sheet.EnsureOutline().Count && !found; k++)
                             {
-                                ActionKey key = sheet.EnsureOutline().vyn(k);
+                                ActionKey key = sheet.EnsureOutline().GetAt(k);
                                 if (name.Equals(key.wbn()))
                                 {
                                     // Rows span wal to wap and columns span wan to war, both

@@ -279,7 +279,7 @@ namespace Reporting.Export
 				{
 					for (int num = 0; num < conditions.Count; num++)
 					{
-						ActionKey actionKey = conditions.vyn(num);
+						ActionKey actionKey = conditions.GetAt(num);
 						if (actionKey.vzm == null || actionKey.vzm.Length <= 0)
 						{
 							string target = FeatureFlags.atbh(396270) + this.site.NextCounterF() + this.site.suffix;
@@ -313,9 +313,9 @@ namespace Reporting.Export
 			for (int num = 0; num < this.sheet.Windows().Count; num++)
 			{
 				ChartModel2 model = this.sheet.Windows().GetWindowAt(num);
-				if (model.rgv() != null)
+				if (model.PeekItems() != null)
 				{
-					this.workbook.kdy.mhv(model.rgv().veh());
+					this.workbook.kdy.mhv(model.PeekItems().veh());
 				}
 			}
 			if (this.sheet.tables != null)
@@ -411,7 +411,7 @@ namespace Reporting.Export
 				int count = this.sheet.NotesOrNull().Count;
 				for (int num = 0; num < count; num++)
 				{
-					AttachmentData data = this.sheet.EnsureNotes().vrb(num);
+					AttachmentData data = this.sheet.EnsureNotes().GetAt(num);
 					Attachment attachment = new Attachment();
 					attachment.aopo = data.vqp();
 					attachment.aopq = FeatureFlags.atbh(396502) + this.site.NextCounterE() + FeatureFlags.atbh(396534);
@@ -655,7 +655,7 @@ namespace Reporting.Export
 			{
 				for (int i = 0; i < this.sheet.validation.Count; i++)
 				{
-					ProjectDocument document = this.sheet.validation.opw(i);
+					ProjectDocument document = this.sheet.validation.GetItem(i);
 					// Every document must have an entry in pid. A missing entry unboxes null and
 					// throws.
 					int num = (int)this.site.pid[document];

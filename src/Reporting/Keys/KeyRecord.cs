@@ -11,7 +11,7 @@ namespace Reporting.Keys
 			this.lht = 564;
 			// Fixed 8-byte payload, filled from offset 0 by lhy.
 			this.lhs = new byte[8];
-			this.lhy(this.lhs, 0, color, 0, workbook);
+			this.WriteColor(this.lhs, 0, color, 0, workbook);
 		}
 	}
 }

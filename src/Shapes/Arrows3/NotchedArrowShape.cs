@@ -54,37 +54,37 @@ namespace Shapes.Arrows3
 				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 329)
 				{
 					// For example, a value of 5400 on width 100 gives 100 - 25 = 75.
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).iio()) / 21600f;
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).iio()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).iio()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).iio()) / 21600f;
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 				}
 				break;
 			case 1:
 				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
@@ -92,7 +92,7 @@ namespace Shapes.Arrows3
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
 				{
 					boxEdge = width * 14294f / 21600f;
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
@@ -100,7 +100,7 @@ namespace Shapes.Arrows3
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 330)
@@ -108,51 +108,51 @@ namespace Shapes.Arrows3
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;
 					headEdge = width * 18106f / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 				}
 				break;
 			case 2:
 				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
 				{
-					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
+					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width * 18106f / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
 				{
 					boxEdge = width * 14294f / 21600f;
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
-					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
+					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 				}
 				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;
-					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f;
-					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
+					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
+					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 				}
 				break;
 			default:
@@ -165,10 +165,10 @@ namespace Shapes.Arrows3
 				break;
 			// Four options are taken by position as 327 to 330, without checking their ids.
 			case 4:
-				boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f);
-				headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f;
-				headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).iio()) / 21600f;
-				shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[3]).iio()) / 21600f;
+				boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
+				headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
+				headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
+				shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[3]).GetValue()) / 21600f;
 				break;
 			}
 			// These reduce to headTop == headInset, shaftTop == shaftInset and headStart ==

@@ -37,19 +37,19 @@ namespace Shapes.Arrows4
 					bool flag3 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327;
 					if (flag3)
 					{
-						num = rect.Width - 2f * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f) * rect.Width;
+						num = rect.Width - 2f * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f) * rect.Width;
 						num2 = rect.Height - rect.Height * 0.20101851f;
 					}
 					else
 					{
 						num = rect.Width - 2f * (rect.Width * 0.23685186f);
-						num2 = rect.Height - Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f * rect.Height;
+						num2 = rect.Height - Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f * rect.Height;
 					}
 					break;
 				}
 				case 2:
-					num = rect.Width - 2f * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f) * rect.Width;
-					num2 = rect.Height - Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f * rect.Height;
+					num = rect.Width - 2f * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f) * rect.Width;
+					num2 = rect.Height - Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f * rect.Height;
 					break;
 				// Example: a 100 x 100 box gives num = 52.63 and num2 = 79.90. The shaft then
 				// spans x 23.69 to 76.31, and the heads end at y 20.10 and 79.90.

@@ -39,20 +39,20 @@ namespace Shapes.Brackets2
 			case 1:
 				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
 				{
-					shaftLength = bounds.Width - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Width;
+					shaftLength = bounds.Width - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Width;
 					shaftThickness = bounds.Height - 2f * (bounds.Height * 0.2336574f);
 				}
 				else
 				{
 					shaftLength = bounds.Width * 0.74703705f;
-					shaftThickness = bounds.Height - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Height);
+					shaftThickness = bounds.Height - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Height);
 				}
 				break;
 			// With two options the ids are not checked: the first is length and the second is
 			// thickness. More than two options falls to the defaults.
 			case 2:
-				shaftLength = bounds.Width - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).iio()) / 21600f * bounds.Width;
-				shaftThickness = bounds.Height - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).iio()) / 21600f * bounds.Height);
+				shaftLength = bounds.Width - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Width;
+				shaftThickness = bounds.Height - 2f * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f * bounds.Height);
 				break;
 			}
 			// An inset of half the height or more leaves no shaft. A length value of 0 makes the

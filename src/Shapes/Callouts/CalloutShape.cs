@@ -45,7 +45,7 @@ namespace Shapes.Callouts
 			// is restored so a value from an earlier draw is not carried over.
 			if (this.ShapeData.selection.iil.Count > 0)
 			{
-				adj = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+				adj = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                 _adjustValues = new int[] {adj};
 			}
 			else
@@ -58,7 +58,7 @@ namespace Shapes.Callouts
             if (ShapeData.GetLineStyle().method_5())
                 ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
 
-            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.NoSmoking, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(),this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), odPath);
+            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.NoSmoking, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), odPath);
 			geomShape.SetOffsetValue(ShapeData.GetAngle());
 			// Fill follows GetIsHighlighted and stroke follows GetIsVisible; both must be set
 			// before Draw reads them.

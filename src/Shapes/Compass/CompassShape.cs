@@ -17,7 +17,7 @@ namespace Shapes.Compass
 			// default gives 12.45 for h = 100.
 			if (ShapeData.selection.iil.Count > 0)
 			{
-				num3 = height / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 10800f);
+				num3 = height / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 10800f);
 			}
 			else
 			{

@@ -18,7 +18,7 @@ namespace Shapes.CutRectangles
             float size = 0.0f;
 
             if (this.ShapeData.selection.iil.Count > 0)
-                size = r.Width*System.Convert.ToSingle(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio())/21600.0f;
+                size = r.Width*System.Convert.ToSingle(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue())/21600.0f;
             else
                 size = r.Width*0.25444445f;
 
@@ -83,7 +83,7 @@ namespace Shapes.CutRectangles
             // Half the pen width lies inside the outline, so the label rect shrinks by that much
             // per side. An outline width of 4 trims 2 from each edge.
             if( !this.ShapeData.GetOutlineStyle().method_0() )
-                half_line_offset = this.ShapeData.GetOutlineStyle().igx()/2f;
+                half_line_offset = this.ShapeData.GetOutlineStyle().GetWidth()/2f;
             r.Inflate(-half_line_offset,-half_line_offset);
 
             RectangleF notUsed = this.ShapeData.GetBounds();
@@ -106,8 +106,8 @@ namespace Shapes.CutRectangles
             }
 
             // Tooltip offsets are applied last, after the alignment shift.
-            r.X += this.ShapeData.GetTooltip().ihx();
-            r.Y += this.ShapeData.GetTooltip().ihz();
+            r.X += this.ShapeData.GetTooltip().GetX();
+            r.Y += this.ShapeData.GetTooltip().GetY();
 
 			Diagram.Rendering2.ShapeRenderer.DrawLabel(this.GraphicsCanvas, this.ShapeData, r, this.ShapeData.GetText(), this.ShapeData.GetFillStyle(), this.ShapeData.GetFont(), this.ShapeData.GetColor(), this.ShapeData.GetStartArrow(), this.ShapeData.GetEndArrow() );
 		}

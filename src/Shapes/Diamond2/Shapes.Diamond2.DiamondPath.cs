@@ -38,7 +38,7 @@ namespace Shapes.Diamond2
 			{
 				// When method_0 is false for the outline style, the box shrinks by half the
 				// outline width on every side.
-				rect.Inflate(-(this.ShapeData.GetOutlineStyle().igx() / 2f), -(this.ShapeData.GetOutlineStyle().igx() / 2f));
+				rect.Inflate(-(this.ShapeData.GetOutlineStyle().GetWidth() / 2f), -(this.ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}
 			float num = Diagram.Rendering2.ShapeRenderer.GetFontPadding(this.ShapeData.GetFont());
 			// Padding is taken from the side that the GetStartArrow alignment pushes text toward.
@@ -50,8 +50,8 @@ namespace Shapes.Diamond2
 			{
 				rect.X += num;
 			}
-			rect.X += (float)this.ShapeData.GetTooltip().ihx() + 0.26f * this.ShapeData.GetWidth();
-			rect.Y += (float)this.ShapeData.GetTooltip().ihz() + 0.2f * this.ShapeData.GetHeight();
+			rect.X += (float)this.ShapeData.GetTooltip().GetX() + 0.26f * this.ShapeData.GetWidth();
+			rect.Y += (float)this.ShapeData.GetTooltip().GetY() + 0.2f * this.ShapeData.GetHeight();
 			// A box shorter than the font grows to the font height around the same centre. With a
 			// height of 10 and a font of 16, Y moves up 3.
 			if (rect.Height < this.ShapeData.GetFont().Height)

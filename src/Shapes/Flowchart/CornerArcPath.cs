@@ -47,7 +47,7 @@ namespace Shapes.Flowchart
 				bool flag2 = num3 == 0f;
 				if (flag2)
 				{
-					num = this.ihl.GetOutlineStyle().igx() / 4f;
+					num = this.ihl.GetOutlineStyle().GetWidth() / 4f;
 					num4 = 0f;
 				}
 			}

@@ -38,11 +38,11 @@ namespace Shapes.Geometry
 				{
 					if (option.method_0() == 327)
 					{
-						adjustX = System.Convert.ToSingle(option.iio());
+						adjustX = System.Convert.ToSingle(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjustY = System.Convert.ToSingle(option.iio());
+						adjustY = System.Convert.ToSingle(option.GetValue());
 					}
 				}
 				// Offsets are absolute, so the side of the box the tip is on is carried only by
@@ -313,11 +313,11 @@ namespace Shapes.Geometry
 				{
 					if (option.method_0() == 327)
 					{
-						adjustX = System.Convert.ToSingle(option.iio());
+						adjustX = System.Convert.ToSingle(option.GetValue());
 					}
 					if (option.method_0() == 328)
 					{
-						adjustY = System.Convert.ToSingle(option.iio());
+						adjustY = System.Convert.ToSingle(option.GetValue());
 					}
 				}
 				offsetX = System.Math.Abs(ShapeData.GetWidth() * (adjustX / 21600f));
@@ -452,7 +452,7 @@ namespace Shapes.Geometry
 				// Shrinks by half the outline width on each side to keep the text inside the
 				// stroke; a width of 4 narrows the rectangle by 4 in total. This is applied unless
 				// the outline style's method_0 returns true.
-				textBounds.Inflate(-(ShapeData.GetOutlineStyle().igx() / 2f), -(ShapeData.GetOutlineStyle().igx() / 2f));
+				textBounds.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}
 			float padding = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());
 			// Left and bottom-left alignments move the text start right by the font padding, while

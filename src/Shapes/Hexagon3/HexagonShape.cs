@@ -80,7 +80,7 @@ internal class HexagonShape : ShapeRenderer
 		// and 4 off the width.
 		if (!Format.Stroke().method_0())
 		{
-			rectangleF.Inflate((0f - Format.Stroke().jwl()) / 2f, (0f - Format.Stroke().jwl()) / 2f);
+			rectangleF.Inflate((0f - Format.Stroke().Width()) / 2f, (0f - Format.Stroke().Width()) / 2f);
 		}
 		// The offset uses the untrimmed bounds. A width of 90 with spacing 2 gives 32.
 		RectangleF bounds = Format.Bounds();

@@ -48,7 +48,7 @@ namespace Shapes.Presets
 					bool flag17 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327;
 					if (flag17)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
 						num6 = rect.Width * (float)5200 / 21600f;
 						num7 = rect.Height * (float)2630 / 21600f;
 						num8 = rect.Width * (float)8193 / 21600f;
@@ -59,7 +59,7 @@ namespace Shapes.Presets
 						if (flag18)
 						{
 							num5 = rect.Height * 0.25462964f;
-							num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
+							num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
 							num7 = rect.Height * (float)2630 / 21600f;
 							num8 = rect.Width * (float)8193 / 21600f;
 						}
@@ -70,7 +70,7 @@ namespace Shapes.Presets
 							{
 								num5 = rect.Height * 0.25462964f;
 								num6 = rect.Width * (float)5200 / 21600f;
-								num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
+								num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
 								num8 = rect.Width * (float)8193 / 21600f;
 							}
 							else
@@ -78,7 +78,7 @@ namespace Shapes.Presets
 								num5 = rect.Height * 0.25462964f;
 								num6 = rect.Width * (float)5200 / 21600f;
 								num7 = rect.Height * (float)2630 / 21600f;
-								num8 = rect.Width * ((((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 330) ? Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) : (float)8193) / 21600f;
+								num8 = rect.Width * ((((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 330) ? Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) : (float)8193) / 21600f;
 							}
 						}
 					}
@@ -90,8 +90,8 @@ namespace Shapes.Presets
 					bool flag4 = flag3;
 					if (flag4)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						num7 = rect.Height * 2630f / 21600f;
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
@@ -100,9 +100,9 @@ namespace Shapes.Presets
 					flag4 = flag5;
 					if (flag4)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
 						num6 = rect.Width * (float)5200 / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
@@ -110,10 +110,10 @@ namespace Shapes.Presets
 					flag4 = flag6;
 					if (flag4)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
 						num6 = rect.Width * (float)5200 / 21600f;
 						num7 = rect.Height * (float)2630 / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						break;
 					}
 					bool flag7 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329;
@@ -121,8 +121,8 @@ namespace Shapes.Presets
 					if (flag4)
 					{
 						num5 = rect.Height * 0.25462964f;
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
@@ -131,9 +131,9 @@ namespace Shapes.Presets
 					if (flag4)
 					{
 						num5 = rect.Height * 0.25462964f;
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
 						num7 = rect.Height * (float)2630 / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						break;
 					}
 					bool flag9 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 330;
@@ -142,8 +142,8 @@ namespace Shapes.Presets
 					{
 						num5 = rect.Height * 0.25462964f;
 						num6 = rect.Width * (float)5200 / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						break;
 					}
 					// Reached when no pair matched, for example ids listed out of order; all four
@@ -160,9 +160,9 @@ namespace Shapes.Presets
 					bool flag11 = flag10;
 					if (flag11)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
@@ -170,10 +170,10 @@ namespace Shapes.Presets
 					flag11 = flag12;
 					if (flag11)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
 						num6 = rect.Width * (float)5200 / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						break;
 					}
 					bool flag13 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 330;
@@ -181,19 +181,19 @@ namespace Shapes.Presets
 					if (flag11)
 					{
 						num5 = rect.Height * 0.25462964f;
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f;
-						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f;
+						num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						break;
 					}
 					bool flag14 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 330;
 					flag11 = flag14;
 					if (flag11)
 					{
-						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
-						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
+						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
+						num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						num7 = rect.Height * (float)2630 / 21600f;
-						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
+						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						break;
 					}
 					// Reached when no triple matched; all four lengths take their defaults.
@@ -205,10 +205,10 @@ namespace Shapes.Presets
 				}
 				// Four options are read by position only; their ids are not checked.
 				case 4:
-					num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).iio()) / 21600f);
-					num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).iio()) / 21600f;
-					num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).iio()) / 21600f;
-					num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[3]).iio()) / 21600f;
+					num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
+					num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
+					num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
+					num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[3]).GetValue()) / 21600f;
 					break;
 				default:
 				{

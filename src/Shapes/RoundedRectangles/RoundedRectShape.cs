@@ -20,7 +20,7 @@ namespace Shapes.RoundedRectangles
             float radius = 0f;
 
             if (this.ShapeData.selection.iil.Count > 0)
-                radius = System.Math.Min(r.Width, r.Height) * System.Convert.ToSingle(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) / 21600.0f;
+                radius = System.Math.Min(r.Width, r.Height) * System.Convert.ToSingle(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) / 21600.0f;
             else
                 radius = r.Height * 0.13f;
 

@@ -106,7 +106,7 @@ namespace Shapes.Star12
             // Unless method_0 reports true, every side moves in by half of Stroke().jwl().
             if (!Format.Stroke().method_0())
             {
-                rec.Inflate(-(Format.Stroke().jwl() / 2f), -(Format.Stroke().jwl() / 2f));
+                rec.Inflate(-(Format.Stroke().Width() / 2f), -(Format.Stroke().Width() / 2f));
             }
             float spacing = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());
             // const_7 and const_9 move the box right by the font spacing without narrowing it, so

@@ -32,7 +32,7 @@ namespace Shapes.Stars
 			// is restored so a value from an earlier draw is not carried over.
 			if (this.ShapeData.selection.iil.Count > 0)
 			{
-				adj = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+				adj = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 				_adjustValues = new int[] {adj};
 			}
 			else
@@ -48,7 +48,7 @@ namespace Shapes.Stars
             if (ShapeData.GetLineStyle().method_5())
                 ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
 
-            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.Moon, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(),this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), odPath);
+            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.Moon, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), odPath);
 			// The shape's angle is handed to the renderer before Draw.
 			geomShape.SetOffsetValue(ShapeData.GetAngle());
 			geomShape.Draw(GraphicsCanvas, ShapeData, rect);

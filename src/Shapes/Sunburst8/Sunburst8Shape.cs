@@ -21,7 +21,7 @@ namespace Shapes.Sunburst8
 				// This value is the inner radius, since num4 = h - 2 * (h/2 - starInset) = 2 *
 				// starInset. An option of 0 keeps it at h/2 and 10800 gives 0. The default for h =
 				// 100 is 36.82.
-				starInset = height / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).iio()) / 10800f);
+				starInset = height / 2f * (1f - System.Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 10800f);
 			}
 			else
 			{
@@ -54,7 +54,7 @@ namespace Shapes.Sunburst8
 			rectangleF.Height -= starInset;
 			if (!ShapeData.GetOutlineStyle().method_0())
 			{
-				rectangleF.Inflate(-(ShapeData.GetOutlineStyle().igx() / 2f), -(ShapeData.GetOutlineStyle().igx() / 2f));
+				rectangleF.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}
 			float num = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());
 			if (ShapeData.GetStartArrow() == Shapes8.TextAlignment.icr || ShapeData.GetStartArrow() == Shapes8.TextAlignment.ics)
@@ -65,8 +65,8 @@ namespace Shapes.Sunburst8
 			{
 				rectangleF.Width -= num;
 			}
-			rectangleF.X += (float)ShapeData.GetTooltip().ihx() + starInset / 2f;
-			rectangleF.Y += (float)ShapeData.GetTooltip().ihz() + starInset / 2f;
+			rectangleF.X += (float)ShapeData.GetTooltip().GetX() + starInset / 2f;
+			rectangleF.Y += (float)ShapeData.GetTooltip().GetY() + starInset / 2f;
 			// A box shorter than one font line grows to the font height and keeps its vertical
 			// centre. For example, height 10 with font 16 moves up by 3 and becomes 16 high.
 			if ((double)rectangleF.Height < ShapeData.GetFont().Height)

@@ -882,7 +882,7 @@ namespace Spreadsheet.Borders
 				// le cas Bloc reponses seul a ete traite
 				if (document.Headers().GetCount() == 0)
 				{
-					shtContainer.rhd().Clear();
+					shtContainer.GetSeriesCollection().Clear();
 					return;
 				}
 				// Nom definis dans un bloc nom seul
@@ -890,19 +890,19 @@ namespace Spreadsheet.Borders
 				{
 					// Entry 0 is reused when present and created otherwise. The same pattern
 					// repeats for every entry written below.
-					if (shtContainer.rhd().Count > 1)
-						shtContainer.rhd().RemoveCellRange(1, shtContainer.rhd().Count - 1);
+					if (shtContainer.GetSeriesCollection().Count > 1)
+						shtContainer.GetSeriesCollection().RemoveCellRange(1, shtContainer.GetSeriesCollection().Count - 1);
 					ae.Cell msPropriete = null;
 					Geometry3.Extent QBCourant = document.CombinedRange();
 					string msl = FormatLabelKey(true, forLang, QBCourant.RowStart, QBCourant.ColumnStart, QBCourant.RowEnd, QBCourant.ColumnEnd);
-					if (shtContainer.rhd().Count < 1)
+					if (shtContainer.GetSeriesCollection().Count < 1)
 					{
-						shtContainer.rhd().ParseAndAdd(msl, true);
-						msPropriete = shtContainer.rhd().Get(0);
+						shtContainer.GetSeriesCollection().ParseAndAdd(msl, true);
+						msPropriete = shtContainer.GetSeriesCollection().Get(0);
 					}
 					else
 					{
-						msPropriete = shtContainer.rhd().Get(0);
+						msPropriete = shtContainer.GetSeriesCollection().Get(0);
 						msPropriete.sey(msl);
 					}
 					// The label range is the single row just above the combined range. sep gets
@@ -916,20 +916,20 @@ namespace Spreadsheet.Borders
 				if (document.Rows().GetCount() == 0)
 				{
 					// le cas template de nom seul a ete traite
-					if (shtContainer.rhd().Count > 1)
-						shtContainer.rhd().RemoveCellRange(1, shtContainer.rhd().Count - 1);
+					if (shtContainer.GetSeriesCollection().Count > 1)
+						shtContainer.GetSeriesCollection().RemoveCellRange(1, shtContainer.GetSeriesCollection().Count - 1);
 					Geometry3.Extent QBCourant = document.CombinedRange();
 					Geometry3.Extent QBNom = document.SecondaryRange();
 					string msl = FormatLabelKey(true, forLang, QBCourant.RowStart, QBCourant.ColumnStart, QBCourant.RowEnd, QBCourant.ColumnEnd);
 					ae.Cell msPropriete = null;
-					if (shtContainer.rhd().Count < 1)
+					if (shtContainer.GetSeriesCollection().Count < 1)
 					{
-						shtContainer.rhd().ParseAndAdd(msl, true);
-						msPropriete = shtContainer.rhd().Get(0);
+						shtContainer.GetSeriesCollection().ParseAndAdd(msl, true);
+						msPropriete = shtContainer.GetSeriesCollection().Get(0);
 					}
 					else
 					{
-						msPropriete = shtContainer.rhd().Get(0);
+						msPropriete = shtContainer.GetSeriesCollection().Get(0);
 						msPropriete.sey(msl);
 					}
 					msPropriete.sfb(FormatLabelKey(true, forLang, QBCourant.RowStart, QBNom.ColumnStart, QBCourant.RowEnd, QBNom.ColumnEnd));
@@ -1014,14 +1014,14 @@ namespace Spreadsheet.Borders
 				{
 					ae.Cell msPropriete1 = null;
 					string msl2 = FormatLabelKey(true, forLang, QBCourant2.RowStart, QBCourant2.ColumnStart + j, QBCourant2.RowEnd, QBCourant2.ColumnStart + j);
-					if (iShift >= shtContainer.rhd().Count)
+					if (iShift >= shtContainer.GetSeriesCollection().Count)
 					{
-						shtContainer.rhd().ParseAndAdd(msl2, true);
-						msPropriete1 = shtContainer.rhd().Get(iShift);
+						shtContainer.GetSeriesCollection().ParseAndAdd(msl2, true);
+						msPropriete1 = shtContainer.GetSeriesCollection().Get(iShift);
 					}
 					else
 					{
-						msPropriete1 = shtContainer.rhd().Get(iShift);
+						msPropriete1 = shtContainer.GetSeriesCollection().Get(iShift);
 						msPropriete1.sey(msl2);
 					}
 					// The name range skips its first row when columns exist, unless the only row
@@ -1102,8 +1102,8 @@ namespace Spreadsheet.Borders
 					++iShift;
 				}
 			}
-			if (shtContainer.rhd().Count > iShift)
-				shtContainer.rhd().RemoveCellRange(iShift, shtContainer.rhd().Count - iShift);
+			if (shtContainer.GetSeriesCollection().Count > iShift)
+				shtContainer.GetSeriesCollection().RemoveCellRange(iShift, shtContainer.GetSeriesCollection().Count - iShift);
 		}
 		#endregion
 

@@ -402,7 +402,7 @@ namespace Spreadsheet.Borders {
                         rows = FilterMatchingRows(rowField.Members, columnField, aitm == Axes2.AxisKind.XLRows, aitf.Rows());
                     int count = 0;
                     bool hasText = false;
-                    Sessions.TreeItem item = aitf.Items().GetAt(data.mrk());
+                    Sessions.TreeItem item = aitf.Items().GetAt(data.GetColumnIndex());
                     System.Collections.ArrayList values = Collectors.ValueCollector.CollectValues(rows, false, item, aitl, item.Alignment(), aitf.Model, 0, null, out count, out hasText);
                     return Aggregates.Aggregator.Aggregate(item.Alignment(), count, values, hasText);
                 }

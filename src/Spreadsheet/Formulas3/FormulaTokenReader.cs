@@ -143,7 +143,7 @@ namespace Spreadsheet.Formulas3
             }
             else
             {
-                LinkTarget link = workbook.method_39().tzc(bookIndex);
+                LinkTarget link = workbook.method_39().GetLink(bookIndex);
                 names[0] = link.ExpandMacros(workbook.GetWorkbook());
                 if (link.Names != null && sheetIndex >= 0 && sheetIndex < link.Names.Length)
                     names[1] = link.Names[sheetIndex];

@@ -9,13 +9,13 @@ namespace Spreadsheet.ImageExport {
         public ImageSaveOptions() {
             this.exportSettings = (bp.OutputKind)21;
             imageSettings = new boh.ExportOptions();
-            imageSettings.yxs(System.Drawing.Imaging.ImageFormat.Tiff);
+            imageSettings.SetImageFormat(System.Drawing.Imaging.ImageFormat.Tiff);
         }
         
         public ImageSaveOptions(bp.OutputKind kind) {
             this.exportSettings = kind;
             imageSettings = new boh.ExportOptions();
-            imageSettings.yxs(System.Drawing.Imaging.ImageFormat.Tiff);
+            imageSettings.SetImageFormat(System.Drawing.Imaging.ImageFormat.Tiff);
         }
         
         [System.Runtime.CompilerServices.SpecialName]

@@ -84,7 +84,7 @@ namespace Spreadsheet.Import
 		internal static XmlDocument LoadXmlDocument(PackageArchive archive, string name)
 		{
 			ArchiveEntry entry = archive.GetEntry(name);
-			int size = (int)entry.obw();
+			int size = (int)entry.GetLength();
 			Stream inputStream = archive.OpenEntry(entry);
 			byte[] array = new byte[size];
 			inputStream.Read(array, 0, size);
@@ -231,9 +231,9 @@ namespace Spreadsheet.Import
 				string value = EnumTextMapper.DecodeName(o.Value);
 				if (localName.Equals(FeatureFlags.atbh(411806)))
 				{
-					writer.ktu(value);
+					writer.SetName(value);
 					// Comments and pictures are not added to ajeu.
-					if (writer.kvo() != ItemKind.Comment && writer.kvo() != ItemKind.Picture)
+					if (writer.GetKind() != ItemKind.Comment && writer.GetKind() != ItemKind.Picture)
 					{
 						book.mxd.hfj.ajeu.Add(value);
 					}
@@ -259,11 +259,11 @@ namespace Spreadsheet.Import
 				{
 					if (value.Equals(FeatureFlags.atbh(411878)))
 					{
-						writer.kua().SetVisible(false);
+						writer.GetFillInfo().SetVisible(false);
 					}
 					else if (value.Equals(FeatureFlags.atbh(411884)))
 					{
-						writer.kua().SetVisible(true);
+						writer.GetFillInfo().SetVisible(true);
 					}
 					filled = value;
 				}
@@ -275,11 +275,11 @@ namespace Spreadsheet.Import
 				{
 					if (value.Equals(FeatureFlags.atbh(411930)))
 					{
-						writer.ktz().SetVisible(false);
+						writer.GetLineFormat().SetVisible(false);
 					}
 					else if (value.Equals(FeatureFlags.atbh(411936)))
 					{
-						writer.ktz().SetVisible(true);
+						writer.GetLineFormat().SetVisible(true);
 					}
 					stroked = value;
 				}
@@ -308,47 +308,47 @@ namespace Spreadsheet.Import
 			// filled and stroked only tell absent attributes from present ones. Check boxes and
 			// option buttons default to a filled shape with a visible line, and an OLE object
 			// defaults to a hidden line. An explicit attribute always wins.
-			if (writer.kvo() == ItemKind.CheckBox || writer.kvo() == ItemKind.OptionButton)
+			if (writer.GetKind() == ItemKind.CheckBox || writer.GetKind() == ItemKind.OptionButton)
 			{
 				if (filled == null)
 				{
-					writer.kua().SetVisible(true);
+					writer.GetFillInfo().SetVisible(true);
 				}
 				if (stroked == null)
 				{
-					writer.ktz().SetVisible(true);
+					writer.GetLineFormat().SetVisible(true);
 				}
 			}
-			if (writer.kvo() == ItemKind.OleObject && stroked == null)
+			if (writer.GetKind() == ItemKind.OleObject && stroked == null)
 			{
-				writer.ktz().SetVisible(false);
+				writer.GetLineFormat().SetVisible(false);
 			}
 			// Colours and weight are applied after the loop, so the result does not depend on
 			// attribute order. A fill colour only takes effect when the fill is on, and stroke
 			// colour and weight only when the line is visible. An empty colour leaves the current
 			// value.
-			if (writer.kua().IsVisible() && fillColor != null && fillColor.IndexOf(FeatureFlags.atbh(412030)) == -1)
+			if (writer.GetFillInfo().IsVisible() && fillColor != null && fillColor.IndexOf(FeatureFlags.atbh(412030)) == -1)
 			{
 				Color color = convertStringToColor(fillColor, registry.Host.Worksheets());
 				if (!color.IsEmpty)
 				{
-					writer.kud().sap(FillKind.Solid);
-					writer.kud().sau().SetColor(color);
+					writer.GetFill().SetFillKind(FillKind.Solid);
+					writer.GetFill().GetSolidFill().SetColor(color);
 				}
 			}
-			if (writer.ktz().GetVisible())
+			if (writer.GetLineFormat().GetVisible())
 			{
 				if (strokeColor != null && strokeColor.IndexOf(FeatureFlags.atbh(412046)) == -1)
 				{
 					Color color2 = convertStringToColor(strokeColor, registry.Host.Worksheets());
 					if (!color2.IsEmpty)
 					{
-						writer.ktz().SetFillColor(color2);
+						writer.GetLineFormat().SetFillColor(color2);
 					}
 				}
 				if (strokeWeight != null)
 				{
-					writer.ktz().SetWidth(ParseLength(strokeWeight, FeatureFlags.atbh(412062), resolution));
+					writer.GetLineFormat().SetWidth(ParseLength(strokeWeight, FeatureFlags.atbh(412062), resolution));
 				}
 			}
 		}
@@ -488,7 +488,7 @@ namespace Spreadsheet.Import
 			byte[] data = readImageData(imageId);
 			if (data != null)
 			{
-				DrawingObject picture = book.mxd.EnsureLinks().vfg(ItemKind.Picture, Direction.FreeFloating, 0, 0, 0, 0, 0, 0, 0, 0, data);
+				DrawingObject picture = book.mxd.EnsureLinks().CreateAnchored(ItemKind.Picture, Direction.FreeFloating, 0, 0, 0, 0, 0, 0, 0, 0, data);
 				// The name joins both attribute values with a fixed separator. An absent attribute
 				// contributes an empty string, since C# concatenates null as empty.
 				book.mxd.hfj.ajew.Add(firstName + FeatureFlags.atbh(412352) + secondName);
@@ -514,8 +514,8 @@ namespace Spreadsheet.Import
 						return null;
 					}
 					Stream stream = archive.OpenEntry(entry);
-					data = new byte[(int)entry.obw()];
-					stream.Read(data, 0, (int)entry.obw());
+					data = new byte[(int)entry.GetLength()];
+					stream.Read(data, 0, (int)entry.GetLength());
 				}
 			}
 			return data;
@@ -580,8 +580,8 @@ namespace Spreadsheet.Import
 						return null;
 					}
 					Stream stream = archive.OpenEntry(entry);
-					data = new byte[(int)entry.obw()];
-					stream.Read(data, 0, (int)entry.obw());
+					data = new byte[(int)entry.GetLength()];
+					stream.Read(data, 0, (int)entry.GetLength());
 				}
 			}
 			int index = book.mxd.EnsurePivots().WriteRow(1, 1, 1, 1, data);
@@ -598,8 +598,8 @@ namespace Spreadsheet.Import
 					return null;
 				}
 				Stream sourceStream = archive.OpenEntry(sourceEntry);
-				byte[] sourceData = new byte[(int)sourceEntry.obw()];
-				sourceStream.Read(sourceData, 0, (int)sourceEntry.obw());
+				byte[] sourceData = new byte[(int)sourceEntry.GetLength()];
+				sourceStream.Read(sourceData, 0, (int)sourceEntry.GetLength());
 				item.ParseData(sourceData);
 				if (!item.IsNew())
 				{
@@ -699,7 +699,7 @@ namespace Spreadsheet.Import
 					{
 						// For comments this can only make the zone host visible; it never hides it
 						// here.
-						if (writer.kvo() == ItemKind.Comment)
+						if (writer.GetKind() == ItemKind.Comment)
 						{
 							if (parts[1].Trim().Equals(FeatureFlags.atbh(412694)))
 							{
@@ -806,7 +806,7 @@ namespace Spreadsheet.Import
 				string text = EnumTextMapper.DecodeName(attribute.Value);
 				if (localName.Equals(FeatureFlags.atbh(412808)))
 				{
-					if (writer.kua().IsVisible())
+					if (writer.GetFillInfo().IsVisible())
 					{
 						// Opacity applies only when the fill is on. A fill kind of None is
 						// switched to Solid first so the opacity has a fill to act on. A parse
@@ -814,11 +814,11 @@ namespace Spreadsheet.Import
 						double opacity = parseBackgroundImageOpacity(text);
 						if (opacity > -1.0)
 						{
-							if (writer.kud().sao() == FillKind.None)
+							if (writer.GetFill().GetFillKind() == FillKind.None)
 							{
-								writer.kud().sap(FillKind.Solid);
+								writer.GetFill().SetFillKind(FillKind.Solid);
 							}
-							writer.kua().method_1(opacity);
+							writer.GetFillInfo().method_1(opacity);
 						}
 					}
 				}
@@ -827,7 +827,7 @@ namespace Spreadsheet.Import
 					byte[] array = readImageData(text);
 					if (array != null)
 					{
-						writer.kua().SetPatternData(array);
+						writer.GetFillInfo().SetPatternData(array);
 					}
 				}
 			}
@@ -904,19 +904,19 @@ namespace Spreadsheet.Import
 				string text = EnumTextMapper.DecodeName(o.Value);
 				if (localName.Equals(FeatureFlags.atbh(412962)))
 				{
-					writer.kuf().adcq(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().adcq(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(412982)))
 				{
-					writer.kuf().adcs(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().adcs(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(413004)))
 				{
-					writer.kuf().adcm(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().adcm(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(413022)))
 				{
-					writer.kuf().adco(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().adco(MarkupReader.ParseScaledDouble(text));
 				}
 			}
 		}
@@ -930,23 +930,23 @@ namespace Spreadsheet.Import
 			// Only check boxes, labels, buttons, option buttons and group boxes carry text
 			// content. Other kinds return without reading text, inset or style.
 			TextContent content = null;
-			if (writer.kvo() == ItemKind.CheckBox)
+			if (writer.GetKind() == ItemKind.CheckBox)
 			{
 				content = ((CheckBoxField)writer).method_63();
 			}
-			else if (writer.kvo() == ItemKind.Label)
+			else if (writer.GetKind() == ItemKind.Label)
 			{
 				content = ((LabelControl)writer).method_63();
 			}
-			else if (writer.kvo() == ItemKind.Button)
+			else if (writer.GetKind() == ItemKind.Button)
 			{
 				content = ((PageShape)writer).method_63();
 			}
-			else if (writer.kvo() == ItemKind.OptionButton)
+			else if (writer.GetKind() == ItemKind.OptionButton)
 			{
 				content = ((Formulas4.FormulaCell)writer).method_63();
 			}
-			else if (writer.kvo() == ItemKind.GroupBox)
+			else if (writer.GetKind() == ItemKind.GroupBox)
 			{
 				content = ((FilterQuery)writer).method_63();
 			}
@@ -1006,7 +1006,7 @@ namespace Spreadsheet.Import
 				string[] parts = inset.Split(',');
 				if (parts.Length == 4)
 				{
-					FontFormat format = writer.kue();
+					FontFormat format = writer.GetFontFormat();
 					// Insets use the object's own resolution, not the importer's, and are applied
 					// only when there are exactly four parts.
 					format.SetLeft(ParseLength(parts[0], FeatureFlags.atbh(413130), writer.method_25().method_75()));
@@ -1019,7 +1019,7 @@ namespace Spreadsheet.Import
 			string style = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(413162));
 			if (style != null && style.IndexOf(FeatureFlags.atbh(413176)) != -1)
 			{
-				writer.kue().SetBold(true);
+				writer.GetFontFormat().SetBold(true);
 			}
 		}
 
@@ -1146,7 +1146,7 @@ namespace Spreadsheet.Import
 			if (FeatureFlags.atbg(18412)) return;
 			// Placement is read for every kind before the kind-specific settings.
 			parsePlacement(element, writer);
-			switch (writer.kvo())
+			switch (writer.GetKind())
 			{
 			case ItemKind.Button:
 				parseButtonData(element, (PageShape)writer);
@@ -1697,7 +1697,7 @@ namespace Spreadsheet.Import
 			}
 			// Comments stop here, so this element gives them neither a placement mode nor anchor
 			// bounds.
-			if (writer.kvo() == ItemKind.Comment)
+			if (writer.GetKind() == ItemKind.Comment)
 			{
 				return;
 			}
@@ -1708,20 +1708,20 @@ namespace Spreadsheet.Import
 			{
 				if (sizeWithCells)
 				{
-					writer.kvs(Direction.MoveAndSize);
+					writer.SetPlacement(Direction.MoveAndSize);
 				}
 				else
 				{
-					writer.kvs(Direction.Move);
+					writer.SetPlacement(Direction.Move);
 				}
 			}
 			else if (sizeWithCells)
 			{
-				writer.kvs(Direction.MoveAndSize);
+				writer.SetPlacement(Direction.MoveAndSize);
 			}
 			else
 			{
-				writer.kvs(Direction.FreeFloating);
+				writer.SetPlacement(Direction.FreeFloating);
 			}
 			// The anchor text is eight comma-separated integers. kvc receives them with each pair
 			// of neighbours swapped: "1,15,0,2,3,15,4,8" becomes kvc(0, 2, 1, 15, 4, 8, 3, 15).
@@ -1786,7 +1786,7 @@ namespace Spreadsheet.Import
 			}
 			string dashStyle = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(414372));
 			string lineStyle = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(414394));
-			ObjectFormat line = writer.ktz();
+			ObjectFormat line = writer.GetLineFormat();
 			// A line hidden by the attributes gets no style or dash settings.
 			if (!line.GetVisible())
 			{

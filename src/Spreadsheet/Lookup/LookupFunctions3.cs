@@ -25,7 +25,7 @@ namespace Spreadsheet.Lookup
 			object table = null;
 			bool isReference = false;
 			int columnIndex = -1;
-			object columnValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), evaluator.Context.GetSettings().qqa());
+			object columnValue = FormulaHelpers.ConvertToDouble(evaluator.EvaluateNode((FormulaNode)node.GetChildren()[2], cell), evaluator.Context.GetSettings().Is1904DateSystem());
 			if (!(columnValue is double))
 			{
 				return ErrorValue.Value;
@@ -84,7 +84,7 @@ namespace Spreadsheet.Lookup
 					}
 					break;
 				case TypeCode.DateTime:
-					if (SpreadsheetUtils.DateToDouble((DateTime)rangeLookup, evaluator.Context.GetSettings().qqa()) == 0.0)
+					if (SpreadsheetUtils.DateToDouble((DateTime)rangeLookup, evaluator.Context.GetSettings().Is1904DateSystem()) == 0.0)
 					{
 						approximate = false;
 					}
@@ -151,7 +151,7 @@ namespace Spreadsheet.Lookup
 				return FindNumber(evaluator, (double)lookupValue, (Array)table, approximate);
 			case TypeCode.DateTime:
 			{
-				double serial = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().qqa());
+				double serial = SpreadsheetUtils.DateToDouble((DateTime)lookupValue, evaluator.Context.GetSettings().Is1904DateSystem());
 				return FindNumber(evaluator, serial, (Array)table, approximate);
 			}
 			case TypeCode.String:
@@ -225,7 +225,7 @@ namespace Spreadsheet.Lookup
 					{
 						continue;
 					}
-					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().qqa());
+					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().Is1904DateSystem());
 					if (!(value is double))
 					{
 						continue;
@@ -247,7 +247,7 @@ namespace Spreadsheet.Lookup
 							{
 								return (double)result;
 							}
-							nextValue = FormulaHelpers.ConvertToDouble(nextValue, evaluator.Context.GetSettings().qqa());
+							nextValue = FormulaHelpers.ConvertToDouble(nextValue, evaluator.Context.GetSettings().Is1904DateSystem());
 							if (nextValue is double)
 							{
 								if (!(Math.Abs(lookupValue - (double)nextValue) < double.Epsilon))
@@ -281,7 +281,7 @@ namespace Spreadsheet.Lookup
 				object value = exactValues.GetValue(i);
 				if (value != null)
 				{
-					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().qqa());
+					value = FormulaHelpers.ConvertToDouble(value, evaluator.Context.GetSettings().Is1904DateSystem());
 					if (value is double && !(Math.Abs(lookupValue - (double)value) >= double.Epsilon))
 					{
 						return (double)i;

@@ -82,7 +82,7 @@ namespace Spreadsheet.Packaging {
 				CollectPartEntries();
 				WriteRelationships();
 				// Called only after the relationship list, the last part, has been written.
-				output.rdq();
+				output.Finish();
 				exportContext.RestoreNames();
 			}
 		}
@@ -243,7 +243,7 @@ namespace Spreadsheet.Packaging {
                         try {
                            while (drawings.MoveNext()) {
                               DrawingObject drawing = (DrawingObject)(drawings.Current);
-                              switch (drawing.kvo()) {
+                              switch (drawing.GetKind()) {
                               case ItemKind.OleObject: {
                                     MediaItem media = (MediaItem)(drawing);
                                     string entryName = FeatureFlags.atbh(176428) + InvariantFormat.FormatIntAlt(media.GetEntryId());
@@ -288,7 +288,7 @@ namespace Spreadsheet.Packaging {
                                     break;
                                  }
                               case ItemKind.Shape: {
-                                    FillStyle fill = drawing.kua();
+                                    FillStyle fill = drawing.GetFillInfo();
                                     if (fill.GetPatternData() != null) {
                                        this.WriteEntry(fill.GetTextureName(), fill.GetPatternData());
                                        ExportHeader textureHeader = new ExportHeader(FeatureFlags.atbh(177100), fill.GetTextureName());
@@ -345,19 +345,19 @@ namespace Spreadsheet.Packaging {
 			PackageArchive archive = PackageArchive.mab(dataStream);
 			foreach (ArchiveEntry entry in archive)
 			{
-				if ((entry.method_18()) || (entry.obz() == FeatureFlags.atbh(177204))) continue;
+				if ((entry.method_18()) || (entry.GetName() == FeatureFlags.atbh(177204))) continue;
 				Stream entryStream = archive.OpenEntry(entry);
 				byte[] buffer;
-				buffer = new byte[(int) (entry.obw())];
-				entryStream.Read(buffer, 0, (int) (entry.obw()));
+				buffer = new byte[(int) (entry.GetLength())];
+				entryStream.Read(buffer, 0, (int) (entry.GetLength()));
 				entryStream.Close();
 				// The copied entry keeps its inner name, joined to the prefix, and gets its own
 				// header below.
-				ArchiveEntry target = output.rdm(prefix + FeatureFlags.atbh(177250) + entry.obz());
+				ArchiveEntry target = output.PutNextEntry(prefix + FeatureFlags.atbh(177250) + entry.GetName());
 				target.method_5(DateTime.Now);
 				output.Write(buffer, 0, buffer.Length);
 				output.Flush();
-				packageEntries.Add(new ExportHeader(FeatureFlags.atbh(177256), prefix + FeatureFlags.atbh(177276) + entry.obz()));
+				packageEntries.Add(new ExportHeader(FeatureFlags.atbh(177256), prefix + FeatureFlags.atbh(177276) + entry.GetName()));
 			}
 			dataStream.Close();
 			archive.Close();
@@ -368,7 +368,7 @@ namespace Spreadsheet.Packaging {
 		/// </summary>
 		private void WriteEntry(string name, byte[] data) {
 			if (data != null) {
-				ArchiveEntry entry = output.rdm(name);
+				ArchiveEntry entry = output.PutNextEntry(name);
 				entry.method_5(DateTime.Now);
 				output.Write(data, 0, data.Length);
 				output.Flush();
@@ -379,7 +379,7 @@ namespace Spreadsheet.Packaging {
 		/// in that entry. The caller must flush before another entry is opened.
 		/// </summary>
 		internal static XmlTextWriter CreateXmlWriter(string name, WriteOptions target) {
-			ArchiveEntry entry = target.rdm(name);
+			ArchiveEntry entry = target.PutNextEntry(name);
 			entry.method_5(DateTime.Now);
 			XmlTextWriter writer = new XmlTextWriter(target, System.Text.Encoding.UTF8);
 			return writer;
@@ -391,7 +391,7 @@ namespace Spreadsheet.Packaging {
 				IDictionaryEnumerator parts = workbook.method_33().GetEnumerator();
 				while (parts.MoveNext()) {
 					byte[] content = (byte[]) parts.Value;
-					ArchiveEntry entry = output.rdm((string) parts.Key);
+					ArchiveEntry entry = output.PutNextEntry((string) parts.Key);
 					entry.method_5(DateTime.Now);
 					output.Write(content, 0, content.Length);
 					ExportHeader header = new ExportHeader(FeatureFlags.atbh(177282), (string) parts.Key);

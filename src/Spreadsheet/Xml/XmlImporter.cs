@@ -388,7 +388,7 @@ namespace Spreadsheet.Xml
             XmlNodeList firstNodes = document.GetElementsByTagName(FeatureFlags.atbh(192460));
             workbook.GetSettings().qre(firstNodes.Count <= 0);
             XmlNodeList secondNodes = document.GetElementsByTagName(FeatureFlags.atbh(192500));
-            workbook.GetSettings().qri(secondNodes.Count <= 0);
+            workbook.GetSettings().SetShowHorizontalScrollBar(secondNodes.Count <= 0);
             XmlNodeList thirdNodes = document.GetElementsByTagName(FeatureFlags.atbh(192554));
             workbook.GetSettings().qrk(thirdNodes.Count <= 0);
         }

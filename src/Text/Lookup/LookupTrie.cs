@@ -52,15 +52,15 @@ namespace Text.Lookup
 		internal LookupTrie(ByteReader stream)
 		{
 			long tableStart = stream.method_0().Position;
-			stream.afps();
-			int count = stream.afps();
+			stream.ReadUInt16();
+			int count = stream.ReadUInt16();
 			long chosenOffset = -1;
 			int chosenRank = int.MaxValue;
 			for (int i = 0; i < count; i++)
 			{
-				int platform = stream.afps();
-				int encoding = stream.afps();
-				uint offset = stream.afpq();
+				int platform = stream.ReadUInt16();
+				int encoding = stream.ReadUInt16();
+				uint offset = stream.ReadUInt32();
 				int rank = platform == 3 && encoding == 1 ? 0 : (platform == 3 && encoding == 0 ? 1 : 2);
 				if (rank < chosenRank)
 				{
@@ -88,22 +88,22 @@ namespace Text.Lookup
 				return;
 			}
 			long position = stream.method_0().Position;
-			int num = stream.afps();
+			int num = stream.ReadUInt16();
 			if (num != 4)
 			{
 				throw new InvalidOperationException(FeatureFlags.atbh(297748));
 			}
-			int num2 = stream.afps();
-			tableFlags = stream.afps();
-			segCountX2 = stream.afps();
-			blockSize = stream.afps();
-			blockShift = stream.afps();
-			rangeShift = stream.afps();
+			int num2 = stream.ReadUInt16();
+			tableFlags = stream.ReadUInt16();
+			segCountX2 = stream.ReadUInt16();
+			blockSize = stream.ReadUInt16();
+			blockShift = stream.ReadUInt16();
+			rangeShift = stream.ReadUInt16();
 			int count = segCountX2 / 2;
 			endCount = parseArray(stream, count);
 			// Skips the reserved word between endCount and startCount, matching the zero written
 			// by writeSubtable.
-			stream.afps();
+			stream.ReadUInt16();
 			startCount = parseArray(stream, count);
 			offsetValues = parseSignedArray(stream, count);
 			nextValues = parseArray(stream, count);
@@ -275,7 +275,7 @@ namespace Text.Lookup
 			int[] array = new int[count];
 			for (int i = 0; i < count; i++)
 			{
-				array[i] = stream.afps();
+				array[i] = stream.ReadUInt16();
 			}
 			return array;
 		}
@@ -285,7 +285,7 @@ namespace Text.Lookup
 			int[] array = new int[count];
 			for (int i = 0; i < count; i++)
 			{
-				array[i] = stream.afpr();
+				array[i] = stream.ReadInt16();
 			}
 			return array;
 		}

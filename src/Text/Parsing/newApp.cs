@@ -1372,7 +1372,7 @@ namespace Drawing.Pictures
                 // same one would be handed over again.
                 PictureElement picture = (PictureElement)this.InnerList[index--];
 
-                this.owner.vgx(picture);
+                this.owner.RemoveShape(picture);
             }
         }
 
@@ -1382,7 +1382,7 @@ namespace Drawing.Pictures
             // of range throws ArgumentOutOfRangeException.
             PictureElement picture = (PictureElement)this.InnerList[index];
 
-            this.owner.vgx(picture);
+            this.owner.RemoveShape(picture);
         }
 
         /// <summary>

@@ -19,16 +19,16 @@ namespace Ui.BoundsControls
         {
             // Window types from 44 to 49 take one set of colour settings; all others get fixed
             // greys of 128 and 192 on each channel.
-            if (App.Windows.WindowCollection.IsInRange44To49(ryt().rgz()))
+            if (App.Windows.WindowCollection.IsInRange44To49(GetChart().GetChartType()))
             {
-                ryv().rxd(false);
-                ryx().kjy(bzr.FillMode2.Solid);
+                GetLine().SetVisible(false);
+                GetArea().SetFillMode(bzr.FillMode2.Solid);
             }
             else
             {
-                ryv().rwp(System.Drawing.Color.FromArgb(128, 128, 128));
-                ryv().rwy(ajo.AutomaticColorIndex.None);
-                ryx().kjw(System.Drawing.Color.FromArgb(192, 192, 192));
+                GetLine().SetForegroundColor(System.Drawing.Color.FromArgb(128, 128, 128));
+                GetLine().SetWeight(ajo.AutomaticColorIndex.None);
+                GetArea().kjw(System.Drawing.Color.FromArgb(192, 192, 192));
             }
         }
 
@@ -39,13 +39,13 @@ namespace Ui.BoundsControls
 
         public override int X
         {
-            get { return rzl(); }
+            get { return GetXValue(); }
             set
             {
                 // The X, Y, Width and Height setters pass false to rys, while the SetBounds
                 // setters pass true; keep the two paths distinct.
-                rzk(value);
-                rzw(false);
+                SetXValue(value);
+                SetAutoPosition(false);
                 rxl = false;
                 rys(false);
             }
@@ -53,11 +53,11 @@ namespace Ui.BoundsControls
 
         public override int Y
         {
-            get { return rzn(); }
+            get { return GetYValue(); }
             set
             {
-                rzm(value);
-                rzw(false);
+                SetYValue(value);
+                SetAutoPosition(false);
                 rxm = false;
                 rys(false);
             }
@@ -65,11 +65,11 @@ namespace Ui.BoundsControls
 
         public override int Height
         {
-            get { return rzo(); }
+            get { return GetHeightValue(); }
             set
             {
-                rzp(value);
-                rzw(false);
+                SetHeightValue(value);
+                SetAutoPosition(false);
                 // Height and Width both clear ryl, so either change resets the same flag.
                 ryl = false;
                 rys(false);
@@ -78,11 +78,11 @@ namespace Ui.BoundsControls
 
         public override int Width
         {
-            get { return rzr(); }
+            get { return GetWidthValue(); }
             set
             {
-                rzq(value);
-                rzw(false);
+                SetWidthValue(value);
+                SetAutoPosition(false);
                 ryl = false;
                 rys(false);
             }
@@ -97,7 +97,7 @@ namespace Ui.BoundsControls
         {
             // Changes only the stored boundsX field, not the X property.
             boundsX = @as;
-            rzw(false);
+            SetAutoPosition(false);
             rxl = false;
             rys(true);
         }
@@ -110,7 +110,7 @@ namespace Ui.BoundsControls
         public void SetBoundsY(int @as)
         {
             boundsY = @as;
-            rzw(false);
+            SetAutoPosition(false);
             rxm = false;
             rys(true);
         }
@@ -123,7 +123,7 @@ namespace Ui.BoundsControls
         public void SetBoundsHeight(int @as)
         {
             boundsHeight = @as;
-            rzw(false);
+            SetAutoPosition(false);
             ryl = false;
             rys(true);
         }
@@ -136,7 +136,7 @@ namespace Ui.BoundsControls
         public void SetBoundsWidth(int @as)
         {
             boundsWidth = @as;
-            rzw(false);
+            SetAutoPosition(false);
             ryl = false;
             rys(true);
         }
@@ -177,7 +177,7 @@ namespace Ui.BoundsControls
         {
             // Base state is copied first, then the four bound fields; imageData, dirty and
             // labelText are not copied.
-            rzx(@as);
+            CopyBaseFrom(@as);
             boundsX = @as.GetBoundsX();
             boundsY = @as.GetBoundsY();
             boundsWidth = @as.GetBoundsWidth();

@@ -20,9 +20,9 @@ namespace Ui.ScalableViews
         {
             // New forms start in Form mode.
             scaleMode = cft.Category.Form;
-            if (@as.rhi() != null)
+            if (@as.GetChartArea() != null)
             {
-                ryj = @as.rhi().AutoScaleFont;
+                ryj = @as.GetChartArea().AutoScaleFont;
             }
             method_8(bua.AnchorMode.Scaled);
         }
@@ -45,13 +45,13 @@ namespace Ui.ScalableViews
                     scaleChanged = true;
                 }
 
-                ryt().rhh().method_42(true);
+                GetChart().GetPlotArea().method_42(true);
             }
             else
             {
                 method_19(true);
                 method_21(true);
-                rzh(true);
+                SetAutoSize(true);
             }
             scaleMode = @as;
         }
@@ -68,7 +68,7 @@ namespace Ui.ScalableViews
         {
             // Built on first request; PeekChildCollection returns null until then.
             if (childCollection == null)
-                childCollection = new LegendCollections.LegendEntryCollection(ryt());
+                childCollection = new LegendCollections.LegendEntryCollection(GetChart());
             return childCollection;
         }
 
@@ -114,7 +114,7 @@ namespace Ui.ScalableViews
 
         internal void CopyFrom(ScalableForm @as)
         {
-            rzx(@as);
+            CopyBaseFrom(@as);
 
             scaleMode = @as.scaleMode;
             scaleChanged = @as.scaleChanged;
@@ -124,7 +124,7 @@ namespace Ui.ScalableViews
             // shared.
             if (@as.childCollection != null && @as.childCollection.Count != 0)
             {
-                childCollection = new LegendCollections.LegendEntryCollection(ryt());
+                childCollection = new LegendCollections.LegendEntryCollection(GetChart());
                 childCollection.CopyFrom(@as.childCollection);
             }
         }

@@ -130,7 +130,7 @@ namespace Web.Build
 				{
 					for (int j = 0; j < sets.Count; j++)
 					{
-						Designer.ProjectDocument key = sets.opw(j);
+						Designer.ProjectDocument key = sets.GetItem(j);
 						parameterSets[key] = cursor;
 						cursor++;
 					}
@@ -155,7 +155,7 @@ namespace Web.Build
 				{
 					continue;
 				}
-				string fileName = Path.GetFileName(node.obz());
+				string fileName = Path.GetFileName(node.GetName());
 				if (!fileName.StartsWith("TinyPlan-") || !fileName.EndsWith(".mpc.xml"))
 				{
 					continue;
@@ -273,7 +273,7 @@ namespace Web.Build
 			int num = 0;
 			for (int i = 0; i < targets.Count; i++)
 			{
-				Links2.LinkTarget target = targets.tzc(i);
+				Links2.LinkTarget target = targets.GetLink(i);
 				if ((target.Kind == bvo.NameScope.Year)
 					|| (target.Kind == bvo.NameScope.Month)
 					|| (target.Kind == bvo.NameScope.Hour))
@@ -781,7 +781,7 @@ namespace Web.Build
 			int num = 0;
 			for (int i = 0; i < targets.Count; ++ i)
 			{
-				Links2.LinkTarget target = targets.tzc(i);
+				Links2.LinkTarget target = targets.GetLink(i);
 				if (target.Kind == bvo.NameScope.Year
 					|| target.Kind == bvo.NameScope.Month
 					|| target.Kind == bvo.NameScope.Hour)
@@ -1072,17 +1072,17 @@ namespace Web.Build
 		{
 			prefixes.Clear();
 			bgx.ItemList images = new bgx.ItemList();
-			images.agjx(project.Worksheets());
+			images.Collect(project.Worksheets());
 			int num = images.Count;
 			prefixes = new Hashtable();
 			for (int i = 0; i < num; ++i)
 			{
-				aji.ImageItem image = images.agjz(i);
-				if (image.agjr() != null)
+				aji.ImageItem image = images.GetItem(i);
+				if (image.GetData() != null)
 				{
 					int id = NextFreeId();
 					string fileName = Converters2.EnumTextMapper.BuildImageFileName("MPC_MAIN_", id
-						, image.agjt());
+						, image.GetFormat());
 					// Keys are the 1-based image index, and images without agjr() are skipped, so
 					// keys can have gaps. Alt texts of locked pictures are added below as both key
 					// and value, once each.
@@ -1119,12 +1119,12 @@ namespace Web.Build
 			this.suffixes = new Hashtable(num);
 			for (int i = 0; i < num; ++ i)
 			{
-				aji.ImageItem image = images.agjz(i);
-				if (image.agjr() != null)
+				aji.ImageItem image = images.GetItem(i);
+				if (image.GetData() != null)
 				{
 					int id = NextFreeId();
 					string fileName = Converters2.EnumTextMapper.BuildImageFileName("MPC_SUB_", id
-						, image.agjt());
+						, image.GetFormat());
 					suffixes.Add(i + 1, fileName);
 				}
 			}
@@ -1178,7 +1178,7 @@ namespace Web.Build
 			}
 			for (int s = 0; s < targets.Count; ++ s)
 			{
-				Links2.LinkTarget target = targets.tzc(s);
+				Links2.LinkTarget target = targets.GetLink(s);
 				string path = target.ScriptPath;
 				if (path == null)
 				{

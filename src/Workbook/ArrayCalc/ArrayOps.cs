@@ -61,7 +61,7 @@ namespace Workbook.ArrayCalc
 			for (int i = 0; i < arguments.Length; i++)
 			{
 				object value = ResolveElement(evaluator, sheet, ap, arguments[i], row, column);
-				object result = Criteria2.CriteriaEvaluator.EvaluateComparisonWithNulls(value, criterias[i], types[i], sheet.GetWorkbook().GetSettings().qqa());
+				object result = Criteria2.CriteriaEvaluator.EvaluateComparisonWithNulls(value, criterias[i], types[i], sheet.GetWorkbook().GetSettings().Is1904DateSystem());
 				if (result is ErrorValue)
 				{
 					return result;
@@ -168,7 +168,7 @@ namespace Workbook.ArrayCalc
 									// An error in a matched main value aborts the whole call and
 									// becomes the result.
 									if (info != null && info is ErrorValue) return info;
-									info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().qqa());
+									info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().Is1904DateSystem());
 									// Values that do not convert to a number are neither summed
 									// nor counted.
 									if (!(info is double)) continue;
@@ -240,7 +240,7 @@ namespace Workbook.ArrayCalc
 							// Empty cells are skipped before conversion, so they never count
 							// toward the average.
 							if (info == null) continue;
-							info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().qqa());
+							info = App.Formulas3.FormulaHelpers.ConvertToDouble(info, sheet.GetWorkbook().GetSettings().Is1904DateSystem());
 							if (!(info is double)) continue;
 						}
 						processed++;

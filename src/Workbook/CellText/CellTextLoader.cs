@@ -123,7 +123,7 @@ namespace Workbook.CellText
                     // A date becomes a serial number using a value from the worksheet's page
                     // setup. A negative serial rejects the date, and the text is stored as a
                     // string.
-                    double serial = SpreadsheetUtils.DateToDouble((DateTime) parsed.GetValue(), this.worksheet.GetPageSetup().GetWorkbook().GetSettings().qqa());
+                    double serial = SpreadsheetUtils.DateToDouble((DateTime) parsed.GetValue(), this.worksheet.GetPageSetup().GetWorkbook().GetSettings().Is1904DateSystem());
                     if (serial < 0.0)
                     {
                         return null;
@@ -392,7 +392,7 @@ namespace Workbook.CellText
         {
             char separator = this.options.GetSeparatorChar();
             reader.BaseStream.Seek(0L, SeekOrigin.Begin);
-            ProgressTracker.qub();
+            ProgressTracker.Step();
             this.CheckTargetArea(firstRow, firstColumn);
             EventList row = null;
             int column = 0;
@@ -507,7 +507,7 @@ namespace Workbook.CellText
         {
             string separator = this.options.GetSeparator();
             reader.BaseStream.Seek(0L, SeekOrigin.Begin);
-            ProgressTracker.qub();
+            ProgressTracker.Step();
             this.CheckTargetArea(firstRow, firstColumn);
             EventList row = null;
             int column = 0;

@@ -133,7 +133,7 @@ namespace Workbook.Ptg
 			{
 				// External book: the sheet name comes from its name list, with a fallback string
 				// when the index falls outside that list.
-				Links2.LinkTarget theBook = ap.method_39().tzc(sheetInternedIndex);
+				Links2.LinkTarget theBook = ap.method_39().GetLink(sheetInternedIndex);
 				file_sheet[0] = theBook.ExpandMacros(ap.GetWorkbook());
 				if (theBook.Names != null && sheetExternedIndex >= 0 && sheetExternedIndex < theBook.Names.Length)
 				{

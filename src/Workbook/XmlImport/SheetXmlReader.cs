@@ -564,7 +564,7 @@ namespace Workbook.XmlImport
                 {
                     return;
                 }
-                buu.CellFormatBuilder format = this.sheet.SheetData().GetCellStore().quy((byte) column);
+                buu.CellFormatBuilder format = this.sheet.SheetData().GetCellStore().GetOrCreate((byte) column);
                 // Width is applied only when both a width and the custom-width flag are present.
                 // It is scaled by a host factor and truncated to whole pixels.
                 if (hasWidth && customWidth)
@@ -583,7 +583,7 @@ namespace Workbook.XmlImport
                 {
                     format.method_4((byte) outlineLevel);
                 }
-                format.qvs(hidden);
+                format.SetHidden(hidden);
                 format.method_15(collapsed);
             }
         }

@@ -287,7 +287,7 @@ namespace ok.Records {
                         buffer = loader.ReadLengthPrefixedBytes(reader);
                         string entryName = RecordSerializer.ReadStringAt(buffer, 0);
                         NameEntry nameEntry = new NameEntry(target);
-                        nameEntry.tzv(entryName);
+                        nameEntry.SetName(entryName);
                         target.Items.Add(nameEntry);
                         break;
                     case 356:
@@ -439,7 +439,7 @@ namespace ok.Records {
                             (buffer[28] & 1) != 0);
                         book.GetWorkbook().GetSettings().qsi(
                             (buffer[28] & 4) != 0);
-                        book.GetWorkbook().GetSettings().qri(
+                        book.GetWorkbook().GetSettings().SetShowHorizontalScrollBar(
                             (buffer[28] & 8) != 0);
                         book.GetWorkbook().GetSettings().qrk(
                             (buffer[28] & 16) != 0);
@@ -463,7 +463,7 @@ namespace ok.Records {
             }
 
             reader.Skip(1);
-            ProgressTracker.qub();
+            ProgressTracker.Step();
            
             workbook.Worksheets().ResetSheets();
 

@@ -222,7 +222,7 @@ namespace App.Charting.Data
             }
             if (this.value is System.DateTime)
             {
-                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)this.value, this.owner.GetFormulaContext().GetWorkbook().GetSettings().qqa());
+                return App.Spreadsheet3.SpreadsheetUtils.DateToDouble((System.DateTime)this.value, this.owner.GetFormulaContext().GetWorkbook().GetSettings().Is1904DateSystem());
             }
             return 0;
         }

@@ -151,7 +151,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
         RectangleF rect_small=new RectangleF(Format.method_8().X+Format.method_8().Width*0.16f,Format.method_8().Y+Format.method_8().Height*0.23f,Format.method_8().Width*0.6f,Format.method_8().Height*0.6f);
             // This insets each side by half the line width. With a 4-unit line, the box from the
             // example becomes (34,25,116,56).
-            if(!Format.Stroke().method_0())rect_small.Inflate(-(Format.Stroke().jwl()/2f),-(Format.Stroke().jwl()/2f));
+            if(!Format.Stroke().method_0())rect_small.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                 float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 // Alignments 7 and 9 shift the box right by the font spacing, 0 and 8 narrow it by
                 // that amount, and all others leave it unchanged. The juj offsets are added last

@@ -33,7 +33,7 @@ namespace App.Content.Import
                 // Null means no declaration was found in the first lines, so the workbook's qrv
                 // encoding is used.
                 if (enc == null)
-                    parser = new App.Markup.MarkupParser(path, workbook, workbook.GetSettings().qrv());
+                    parser = new App.Markup.MarkupParser(path, workbook, workbook.GetSettings().GetEncoding());
                 else
                     parser = new App.Markup.MarkupParser(path, workbook, System.Text.Encoding.GetEncoding(enc));
             }
@@ -45,7 +45,7 @@ namespace App.Content.Import
             parser.GetBuilder().method_34().FlushPendingValues();
             // Entries are loaded only when at least one stream from method_33 is non-null.
             if (HasStreams(parser))
-                parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().qrv());
+                parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().GetEncoding());
         }
         #endregion
 
@@ -74,7 +74,7 @@ namespace App.Content.Import
                 parser.Parse();
                 parser.GetBuilder().method_34().FlushPendingValues();
                 if (HasStreams(parser))
-                    parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().qrv());
+                    parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().GetEncoding());
             }
             finally
             {

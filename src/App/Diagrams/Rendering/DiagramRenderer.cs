@@ -70,11 +70,11 @@ namespace App.Diagrams.Rendering
             // applied when jwk() is 0.
             if ((int)lineStyle.jwk() != 0)
             {
-                pen = new Pen(lineStyle.jwg(), lineStyle.jwl());
+                pen = new Pen(lineStyle.jwg(), lineStyle.Width());
             }
             else
             {
-                pen = new Pen(lineStyle.jwg(), lineStyle.jwl());
+                pen = new Pen(lineStyle.jwg(), lineStyle.Width());
                 switch (lineStyle.jwi())
                 {
                     case DashKind.Dash:
@@ -165,7 +165,7 @@ namespace App.Diagrams.Rendering
             // For jwl() at most 1, Small, Medium and Large give the same capWidth: 4 for the
             // filled kinds and 8 for Open. capHeight follows the width class: Narrow gives 4 or 8,
             // Medium 4 or 10, and otherwise 6 or 10.
-            if (lineStyle.jwl() <= 1f)
+            if (lineStyle.Width() <= 1f)
             {
                 if (arrowSize == ArrowSize.Small)
                 {
@@ -896,7 +896,7 @@ namespace App.Diagrams.Rendering
             // style a Color.Empty pen.
             if (!style.method_0())
             {
-                float lineWidth = style.jwl();
+                float lineWidth = style.Width();
                 float startLength = 0f;
                 float startWidth = 0f;
                 // Start sizes scale with jwl(): widths are 3, 4 and 6 times it and lengths 5, 4
@@ -1172,34 +1172,34 @@ namespace App.Diagrams.Rendering
             switch (kind)
             {
                 case ArrowHeadKind.Normal:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
                         // A box no taller than jwl() is treated as a horizontal line: the height
                         // becomes 9 × jwl() and the width grows by jwl()/2 + 1. A width of 100
                         // with jwl() 1 gives 101.5 by 9.
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            float height = 9f * textObj.Stroke().jwl();
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() / 2f + 1f, height);
+                            float height = 9f * textObj.Stroke().Width();
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() / 2f + 1f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 9f * textObj.Stroke().jwl();
+                            float width = 9f * textObj.Stroke().Width();
                             result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height);
                         }
                         else if (textObj.Width() > textObj.Height())
                         {
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().jwl()));
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().Width()));
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 4f * textObj.Stroke().jwl());
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 4f * textObj.Stroke().Width());
                         }
                         else if (textObj.Width() < textObj.Height())
                         {
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().jwl()), textObj.Bounds().Height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().Width()), textObj.Bounds().Height);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 4f * textObj.Stroke().jwl(), textObj.Bounds().Height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 4f * textObj.Stroke().Width(), textObj.Bounds().Height);
                         }
                         else
                         {
@@ -1208,27 +1208,27 @@ namespace App.Diagrams.Rendering
                     }
                     break;
                 case ArrowHeadKind.Diamond:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            float height = 9f * textObj.Stroke().jwl();
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() / 2f + 1f, height);
+                            float height = 9f * textObj.Stroke().Width();
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() / 2f + 1f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 9f * textObj.Stroke().jwl();
+                            float width = 9f * textObj.Stroke().Width();
                             result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height);
                         }
                         else if (textObj.Width() > textObj.Height())
                         {
                             // Diamond always adds room for two heads, whether one end or both has
                             // one.
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().jwl()));
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().Width()));
                         }
                         else if (textObj.Width() < textObj.Height())
                         {
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().jwl()), textObj.Bounds().Height);
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().Width()), textObj.Bounds().Height);
                         }
                         else
                         {
@@ -1237,79 +1237,79 @@ namespace App.Diagrams.Rendering
                     }
                     break;
                 case ArrowHeadKind.Rectangle:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
                             // Rectangle and Circle heads on a flat line get 12 × jwl() of height
                             // and 5 × jwl() of length for each end with a head.
-                            float height = 12f * textObj.Stroke().jwl();
+                            float height = 12f * textObj.Stroke().Width();
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() * 5f * 2f, height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() * 5f * 2f, height);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() * 5f, height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() * 5f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 12f * textObj.Stroke().jwl();
+                            float width = 12f * textObj.Stroke().Width();
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().jwl() * 2f);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().Width() * 2f);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().jwl());
+                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().Width());
                         }
                         else
                         {
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().jwl()), textObj.Bounds().Height + 2f * (4f * textObj.Stroke().jwl()));
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().Width()), textObj.Bounds().Height + 2f * (4f * textObj.Stroke().Width()));
                         }
                     }
                     break;
                 case ArrowHeadKind.Circle:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            float height = 12f * textObj.Stroke().jwl();
+                            float height = 12f * textObj.Stroke().Width();
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() * 5f * 2f, height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() * 5f * 2f, height);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() * 5f, height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() * 5f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 12f * textObj.Stroke().jwl();
+                            float width = 12f * textObj.Stroke().Width();
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().jwl() * 2f);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().Width() * 2f);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().jwl());
+                                result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + 5f * textObj.Stroke().Width());
                         }
                         else
                         {
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (5f * textObj.Stroke().jwl()), textObj.Bounds().Height + 2f * (5f * textObj.Stroke().jwl()));
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (5f * textObj.Stroke().Width()), textObj.Bounds().Height + 2f * (5f * textObj.Stroke().Width()));
                         }
                     }
                     break;
                 case ArrowHeadKind.Open:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            float height = 12f * textObj.Stroke().jwl();
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() / 2f + 1f, height);
+                            float height = 12f * textObj.Stroke().Width();
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() / 2f + 1f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 12f * textObj.Stroke().jwl();
-                            result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + textObj.Stroke().jwl() / 2f + 1f);
+                            float width = 12f * textObj.Stroke().Width();
+                            result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height + textObj.Stroke().Width() / 2f + 1f);
                         }
                         else if (textObj.Width() > textObj.Height())
                         {
                             // Open heads on a wide box add a fixed 10 to the width and 2 + 8 ×
                             // jwl() to the height.
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 10f, textObj.Bounds().Height + 2f + 2f * (4f * textObj.Stroke().jwl()));
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 10f, textObj.Bounds().Height + 2f + 2f * (4f * textObj.Stroke().Width()));
                         }
                         else if (textObj.Width() < textObj.Height())
                         {
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().jwl()), textObj.Bounds().Height);
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().Width()), textObj.Bounds().Height);
                         }
                         else
                         {
@@ -1318,33 +1318,33 @@ namespace App.Diagrams.Rendering
                     }
                     break;
                 default:
-                    if (textObj.Stroke().jwl() <= 1f)
+                    if (textObj.Stroke().Width() <= 1f)
                     {
-                        if (textObj.Bounds().Height <= textObj.Stroke().jwl())
+                        if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
                             // With no heads, a flat line still gets 2 × jwl() of height so that it
                             // keeps some area.
-                            float height = 2f * textObj.Stroke().jwl();
-                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().jwl() / 2f + 1f, height);
+                            float height = 2f * textObj.Stroke().Width();
+                            result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() / 2f + 1f, height);
                         }
-                        else if (textObj.Bounds().Width <= textObj.Stroke().jwl())
+                        else if (textObj.Bounds().Width <= textObj.Stroke().Width())
                         {
-                            float width = 2f * textObj.Stroke().jwl();
+                            float width = 2f * textObj.Stroke().Width();
                             result = new RectangleF(textObj.Left(), textObj.Top(), width, textObj.Bounds().Height);
                         }
                         else if (textObj.Width() > textObj.Height())
                         {
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().jwl()));
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 2f * (4f * textObj.Stroke().Width()));
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 4f * textObj.Stroke().jwl());
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height + 4f * textObj.Stroke().Width());
                         }
                         else if (textObj.Width() < textObj.Height())
                         {
                             if (hasStart && hasEnd)
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().jwl()), textObj.Bounds().Height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 2f * (4f * textObj.Stroke().Width()), textObj.Bounds().Height);
                             else
-                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 4f * textObj.Stroke().jwl(), textObj.Bounds().Height);
+                                result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 4f * textObj.Stroke().Width(), textObj.Bounds().Height);
                         }
                         else
                         {
@@ -1373,7 +1373,7 @@ namespace App.Diagrams.Rendering
             float extraWidth = 0f;
             float extraHeight = 0f;
             float offset = 0f;
-            float lineWidth = textObj.Stroke().jwl();
+            float lineWidth = textObj.Stroke().Width();
             // The offset is the longer side times (kcd[0] − 50000) / 100000, so kcd[0] 75000 on a
             // side of 200 gives 50. With no extra it is half the longer side, which is 100 for
             // 200.
@@ -1423,7 +1423,7 @@ namespace App.Diagrams.Rendering
             // For jwl() at most 1 the sizes are fixed per kind. The width branch writes
             // spaceHeight after the size branch, so the width class decides spaceHeight. Kinds not
             // listed leave both refs untouched.
-            if (myPen.jwl() <= 1f)
+            if (myPen.Width() <= 1f)
             {
                 if (arrowSize == ArrowSize.Small)
                 {
@@ -1586,7 +1586,7 @@ namespace App.Diagrams.Rendering
                 result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height);
             }
             // Inflating by half of jwl() on each side adds one full jwl() to each dimension.
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -1614,7 +1614,7 @@ namespace App.Diagrams.Rendering
             float height = Math.Abs(widthSin) + Math.Abs(heightSin);
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
             // Inflate adds jwl() on every side, which is 2 × jwl() per dimension.
-            result.Inflate(textObj.Stroke().jwl(), textObj.Stroke().jwl());
+            result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             return result;
         }
 
@@ -1638,7 +1638,7 @@ namespace App.Diagrams.Rendering
             float width = Math.Abs(widthCos) + Math.Abs(heightCos);
             float height = Math.Abs(widthSin) + Math.Abs(heightSin);
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
-            result.Inflate(textObj.Stroke().jwl(), textObj.Stroke().jwl());
+            result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             // With a head at either end, the shorter side gets 4 more.
             if (textObj.Stroke().method_2() != ArrowHeadKind.None || textObj.Stroke().method_8() != ArrowHeadKind.None)
             {
@@ -1676,7 +1676,7 @@ namespace App.Diagrams.Rendering
             float width = Math.Abs(widthCos) + Math.Abs(heightCos);
             float height = Math.Abs(widthSin) + Math.Abs(heightSin);
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
-            result.Inflate(textObj.Stroke().jwl(), textObj.Stroke().jwl());
+            result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             return result;
         }
 
@@ -1823,7 +1823,7 @@ namespace App.Diagrams.Rendering
             // Left and Top stay put, so overhang to the left or top shows up only as extra size.
             // Inflate then adds jwl()/2 on each side.
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -1882,7 +1882,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -1949,7 +1949,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -1997,7 +1997,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -2052,7 +2052,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -2116,7 +2116,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -2150,7 +2150,7 @@ namespace App.Diagrams.Rendering
             extraWidth = (Math.Abs(offsetX) > width / 2f) ? (Math.Abs(offsetX) - width / 2f + width / 36f) : 0f;
             extraHeight = (Math.Abs(offsetY) > height / 2f) ? (Math.Abs(offsetY) - height / 2f + height / 36f) : 0f;
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
-            result.Inflate(textObj.Stroke().jwl() / 2f, textObj.Stroke().jwl() / 2f);
+            result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
 
@@ -2422,7 +2422,7 @@ namespace App.Diagrams.Rendering
             GraphicsPath[] paths = builder.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             RectangleF result = GraphicsHelper.GetBounds(paths[0]);
             // The stroke allowance is jwl() on every side.
-            result.Inflate(textObj.Stroke().jwl(), textObj.Stroke().jwl());
+            result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             return new RectangleF(result.X, result.Y, result.Width, result.Height);
         }
 

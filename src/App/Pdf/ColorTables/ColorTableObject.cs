@@ -23,7 +23,7 @@ namespace App.Pdf.ColorTables
         }
         public override void WriteObject(aqw.ContentWriter writer)
         {
-            writer.aeim(this);
+            writer.BeginObject(this);
 
             writer.aekz();
             writer.aelb("<NumberColorsInfo>", " #564");
@@ -36,7 +36,7 @@ namespace App.Pdf.ColorTables
             resources.WriteResourceDictionaries(writer);
             writer.aela();
             writer.aela();
-            writer.aein();
+            writer.EndObject();
             // The resource objects themselves are written after the entry closes.
             resources.WriteResourceObjects(writer);
         }

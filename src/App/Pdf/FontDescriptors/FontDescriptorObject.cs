@@ -24,7 +24,7 @@ namespace App.Pdf.FontDescriptors
         }
         private void WriteDescriptor(aqw.ContentWriter writer)
         {
-            writer.aeim(this);
+            writer.BeginObject(this);
 
             writer.aekz();
             writer.aelb("<HeaderInfo>", " #596");
@@ -41,7 +41,7 @@ namespace App.Pdf.FontDescriptors
             writer.aekn(" #712");
             writer.aela();
             writer.aela();
-            writer.aein();
+            writer.EndObject();
         }
     }
 }

@@ -34,7 +34,7 @@ namespace App.Pdf.FontFiles
         }
         private void WriteFileInfo(aqw.ContentWriter writer)
         {
-            writer.aeim(this);
+            writer.BeginObject(this);
 
             writer.aekz();
             writer.aelb("<FileInfo>", " #680");
@@ -59,7 +59,7 @@ namespace App.Pdf.FontFiles
                 writer.aelb("<EndImagesInfo>", this.fontStream.method_1());
             }
             writer.aela();
-            writer.aein();
+            writer.EndObject();
         }
     }
 }

@@ -21,7 +21,7 @@ namespace App.Pdf.ImageObjects
 
         override public void WriteObject(aqw.ContentWriter writer)
         {
-            writer.aeim(this);
+            writer.BeginObject(this);
 
             writer.aekz();
             writer.aelb("<UnlzwInfo>", " #513");
@@ -40,7 +40,7 @@ namespace App.Pdf.ImageObjects
                 writer.aekn(" #549");
             }
             writer.aela();
-            writer.aein();
+            writer.EndObject();
 
             colorTable.WriteObject(writer);
             imageFlags.amka(writer);

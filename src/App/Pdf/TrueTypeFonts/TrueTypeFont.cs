@@ -131,7 +131,7 @@ namespace App.Pdf.TrueTypeFonts
         }
         private void WriteHeader(aqw.ContentWriter writer)
         {
-            writer.aeim(this);
+            writer.BeginObject(this);
 
             writer.aekz();
             writer.aelb("<FontFileStructureInfo>", " #684");
@@ -143,7 +143,7 @@ namespace App.Pdf.TrueTypeFonts
             writer.aelb("<TTFFileStructureInfo>", cmapStream.method_1());
 
             writer.aela();
-            writer.aein();
+            writer.EndObject();
         }
         private void WriteUnicodeMap(aqw.ContentWriter writer)
         {

@@ -135,7 +135,7 @@ namespace App.Shapes.Legacy
                             // Convert.ToInt32 throws for a value that cannot be converted or
                             // exceeds the int range. The exception escapes RenderShape before
                             // anything is drawn.
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
                             adjust3 = 7200;
                             break;
@@ -143,36 +143,36 @@ namespace App.Shapes.Legacy
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
                         {
                             adjust1 = 13000;
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust3 = 7200;
                             break;
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio()) : 7200;
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 7200;
                         break;
                     // Pairs are recognised by position, lower id first: 327 then 328, 327 then
                     // 329, or 328 then 329. The absent value takes its default.
                     case 2:
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
                         {
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             adjust3 = 7200;
                             break;
                         }
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
                         {
-                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
+                            adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
-                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
                         if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
                         {
                             adjust1 = 13000;
-                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
+                            adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                            adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
                         adjust1 = 13000;
@@ -181,9 +181,9 @@ namespace App.Shapes.Legacy
                         break;
                     // Three options are assigned by list order alone; their ids are not examined.
                     case 3:
-                        adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).iio());
-                        adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).iio());
-                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[2]).iio());
+                        adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
+                        adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
+                        adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[2]).GetValue());
                         break;
                     // With four or more options none is read, and all three defaults apply.
                     default:
@@ -208,7 +208,7 @@ namespace App.Shapes.Legacy
                 this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
             // The renderer draws CurvedUpArrow from the tables above, so the kind and the tables
             // must stay in step.
-            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().igs(), this.ShapeData.GetOutlineStyle().igx(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

@@ -21,7 +21,7 @@ namespace App.Signing.Timestamps
 
         internal override void Write(OutputContext context)
         {
-            ld.ArchiveEntry entry = context.Writer.rdm(Name);
+            ld.ArchiveEntry entry = context.Writer.PutNextEntry(Name);
             // DateTime.Now is local time, so the stamp depends on the machine's time zone.
             entry.method_5(DateTime.Now);
             context.Writer.rdr();

@@ -257,7 +257,7 @@ namespace App.Spreadsheet.Xml
                 if (id != null)
                 {
                     int index = this.workbook.GetOwner().uby(id);
-                    group = this.workbook.GetOwner().ubz(index);
+                    group = this.workbook.GetOwner().GetGroup(index);
 
                     if (active != null)
                     {

@@ -50,7 +50,7 @@ namespace Drawing.Shapes.Badge
             {
                 // This shrinks each side by half of Format.Stroke().jwl(); with jwl 4, a 37-wide
                 // area becomes 33.
-                textBounds.Inflate(-(Format.Stroke().jwl() / 2f), -(Format.Stroke().jwl() / 2f));
+                textBounds.Inflate(-(Format.Stroke().Width() / 2f), -(Format.Stroke().Width() / 2f));
             }
             float spacing = DiagramRenderer.GetFontSpacing(Format.Font());
             switch (Format.StartArrow())

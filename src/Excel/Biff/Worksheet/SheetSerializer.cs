@@ -39,7 +39,7 @@ namespace Excel.Biff.Worksheet
 				{
 					if (!item2.method_33())
 					{
-						if (item2.kve())
+						if (item2.IsGroup())
 						{
 							this.WriteGroup((Grouping.ShapeGroup)item2, isFirst);
 						}
@@ -98,7 +98,7 @@ namespace Excel.Biff.Worksheet
 			bwf.DrawingObject[] children = group.GetChildArray();
 			foreach (bwf.DrawingObject child in children)
 			{
-				if (child.kve())
+				if (child.IsGroup())
 				{
 					this.WriteGroup((Grouping.ShapeGroup)child, isFirst);
 				}
@@ -238,7 +238,7 @@ namespace Excel.Biff.Worksheet
 			packetBuilder.WriteEntityBody(item);
 			packetBuilder.Flush(this.writer);
 			// An object record follows only items where method_11 is true, and all charts.
-			if (item.method_11() || item.kvo() == bwq.ItemKind.Chart)
+			if (item.method_11() || item.GetKind() == bwq.ItemKind.Chart)
 			{
 				this.WriteObjectRecord(item);
 			}
@@ -250,7 +250,7 @@ namespace Excel.Biff.Worksheet
 			// nothing.
 			if (Config2.FeatureFlags.atbg(6880))
 			{
-				switch (item.kvo())
+				switch (item.GetKind())
 				{
 				case bwq.ItemKind.Image:
 					this.WriteTextObject(item, ((Gadgets.ImageControl)item).method_63());

@@ -43,7 +43,7 @@ namespace Excel.Comments.Collections
 			base.InnerList.Add(value);
 			// Registers the new shape in the sheet's items so it gets written and moved with the
 			// sheet.
-			this.sheet.EnsureLinks().vhe(value.Shape());
+			this.sheet.EnsureLinks().Add(value.Shape());
 			return base.InnerList.Count - 1;
 		}
 
@@ -67,7 +67,7 @@ namespace Excel.Comments.Collections
 			Note note = new Note(this, rowIndex, columnIndex);
 			note.CreateShape();
 			base.InnerList.Add(note);
-			this.sheet.EnsureLinks().vhe(note.Shape());
+			this.sheet.EnsureLinks().Add(note.Shape());
 			return base.InnerList.Count - 1;
 		}
 
@@ -136,7 +136,7 @@ namespace Excel.Comments.Collections
 				Note note = this.Item(i);
 				if (note.Row() == row && note.Column() == column)
 				{
-					this.sheet.EnsureLinks().vgx(note.Shape());
+					this.sheet.EnsureLinks().RemoveShape(note.Shape());
 				}
 			}
 		}
@@ -148,7 +148,7 @@ namespace Excel.Comments.Collections
 				Note note = this.Item(i);
 				if (note.Row() == row && note.Column() == column)
 				{
-					this.sheet.EnsureLinks().vgx(note.Shape());
+					this.sheet.EnsureLinks().RemoveShape(note.Shape());
 				}
 			}
 		}
@@ -161,7 +161,7 @@ namespace Excel.Comments.Collections
 			// one Comment item does not shift entries still to be checked.
 			for (int i = items.Count - 1; i >= 0; i--)
 			{
-				if (items.vel(i).kvo() == bwq.ItemKind.Comment)
+				if (items.GetAt(i).GetKind() == bwq.ItemKind.Comment)
 				{
 					items.vgm(i);
 				}
@@ -181,7 +181,7 @@ namespace Excel.Comments.Collections
 				Note note = this.Item(i);
 				if (note.Row() >= destination.Bounds.RowStart && note.Row() <= destination.Bounds.RowEnd && note.Column() >= destination.Bounds.ColumnStart && note.Column() <= destination.Bounds.ColumnEnd)
 				{
-					this.Sheet().EnsureLinks().vgx(note.Shape());
+					this.Sheet().EnsureLinks().RemoveShape(note.Shape());
 					i--;
 				}
 			}
@@ -222,7 +222,7 @@ namespace Excel.Comments.Collections
 					Note note = (Note)base.InnerList[i];
 					if (note.Column() >= targetStart && note.Column() <= targetEnd)
 					{
-						this.sheet.EnsureLinks().vgx(note.Shape());
+						this.sheet.EnsureLinks().RemoveShape(note.Shape());
 						i--;
 					}
 				}
@@ -270,7 +270,7 @@ namespace Excel.Comments.Collections
 						// RemoveAt shifts later notes down one, so i-- keeps the next note from
 						// being skipped.
 						base.RemoveAt(i);
-						this.sheet.EnsureLinks().vgx(note.Shape());
+						this.sheet.EnsureLinks().RemoveShape(note.Shape());
 						i--;
 					}
 					else
@@ -284,9 +284,9 @@ namespace Excel.Comments.Collections
 						note.SetRow(note.Row() + count);
 						// Only shapes where kvr() is 0 have their top margin moved, by the kyp
 						// offset over the shifted rows.
-						if (note.Shape().kvr() == 0)
+						if (note.Shape().GetEditMode() == 0)
 						{
-							int offset = note.Shape().kyp(start, 0, (count < 0) ? (start - count) : (start + count), 0);
+							int offset = note.Shape().MeasureRows(start, 0, (count < 0) ? (start - count) : (start + count), 0);
 							if (count < 0)
 							{
 								Layout6.PanelState panel = note.Shape().method_27().method_7();
@@ -322,7 +322,7 @@ namespace Excel.Comments.Collections
 						if (count < 0 && start - count > note.Column())
 						{
 							base.RemoveAt(i);
-							this.sheet.EnsureLinks().vgx(note.Shape());
+							this.sheet.EnsureLinks().RemoveShape(note.Shape());
 							i--;
 						}
 						if (note.Column() + count > 16383)
@@ -330,9 +330,9 @@ namespace Excel.Comments.Collections
 							throw new Errors2.FormulaException(Codes3.ErrorCode.OutOfRange, Config2.FeatureFlags.atbh(219582));
 						}
 						note.SetColumn(note.Column() + count);
-						if (note.Shape().kvr() == 0)
+						if (note.Shape().GetEditMode() == 0)
 						{
-							int offset = note.Shape().kys(start, 0, (count < 0) ? (start - count) : (start + count), 0);
+							int offset = note.Shape().MeasureColumns(start, 0, (count < 0) ? (start - count) : (start + count), 0);
 							if (count < 0)
 							{
 								Layout6.PanelState panel = note.Shape().method_27().method_7();
@@ -389,13 +389,13 @@ namespace Excel.Comments.Collections
 				{
 					if (column <= area.ColumnEnd)
 					{
-						this.sheet.EnsureLinks().vgx(note.Shape());
+						this.sheet.EnsureLinks().RemoveShape(note.Shape());
 						i--;
 					}
 					else
 					{
 						note.SetColumn(note.Column() - count);
-						int anchor = note.Shape().kvx() - count;
+						int anchor = note.Shape().GetFromColumn() - count;
 						// The anchor is clamped at 0. For example, anchor 2 with count 5 becomes
 						// 0.
 						if (anchor < 0)
@@ -423,13 +423,13 @@ namespace Excel.Comments.Collections
 					{
 						if (row <= area.RowEnd)
 						{
-							this.sheet.EnsureLinks().vgx(note.Shape());
+							this.sheet.EnsureLinks().RemoveShape(note.Shape());
 							i--;
 						}
 						else
 						{
 							note.SetRow(row - count);
-							int anchor = note.Shape().kvt() - count;
+							int anchor = note.Shape().GetFromRow() - count;
 							if (anchor < 0)
 							{
 								anchor = 0;
@@ -455,9 +455,9 @@ namespace Excel.Comments.Collections
 				if (note.Row() >= area.RowStart && note.Row() <= area.RowEnd && note.Column() >= area.ColumnStart)
 				{
 					note.SetColumn(note.Column() + count);
-					if (note.Shape().kvr() == 0)
+					if (note.Shape().GetEditMode() == 0)
 					{
-						int offset = note.Shape().kys(area.ColumnStart, 0, area.ColumnStart + count, 0);
+						int offset = note.Shape().MeasureColumns(area.ColumnStart, 0, area.ColumnStart + count, 0);
 						Layout6.PanelState panel = note.Shape().method_27().method_7();
 						panel.SetLeftMargin(panel.GetLeftMargin() + offset);
 					}
@@ -477,9 +477,9 @@ namespace Excel.Comments.Collections
 					if (note.Row() >= area.RowStart && note.Column() >= area.ColumnStart && note.Column() <= area.ColumnEnd)
 					{
 						note.SetRow(note.Row() + count);
-						if (note.Shape().kvr() == 0)
+						if (note.Shape().GetEditMode() == 0)
 						{
-							int offset = note.Shape().kyp(area.RowStart, 0, area.RowStart + count, 0);
+							int offset = note.Shape().MeasureRows(area.RowStart, 0, area.RowStart + count, 0);
 							Layout6.PanelState panel = note.Shape().method_27().method_7();
 							panel.SetTopMargin(panel.GetTopMargin() + offset);
 						}

@@ -78,11 +78,11 @@ namespace Excel.Comments.Model
 				}
 				else if (this.row > 1048570)
 				{
-					this.shape.method_27().method_7().SetTopMargin(this.shape.kyp(0, 0, this.row - 5, 105));
+					this.shape.method_27().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 5, 105));
 				}
 				else
 				{
-					this.shape.method_27().method_7().SetTopMargin(this.shape.kyp(0, 0, this.row - 1, 105));
+					this.shape.method_27().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 1, 105));
 				}
 				// The box is normally placed one column to the right. Past column 16380 it is
 				// placed three to the left, so 16383 uses 16380.
@@ -94,7 +94,7 @@ namespace Excel.Comments.Model
 				{
 					anchorColumn = (int)(this.column + 1);
 				}
-				this.shape.method_27().method_7().SetLeftMargin(this.shape.kys(0, 0, anchorColumn, 240));
+				this.shape.method_27().method_7().SetLeftMargin(this.shape.MeasureColumns(0, 0, anchorColumn, 240));
 				this.shape.method_27().method_7().SetBottomMargin(128);
 				this.shape.method_27().method_7().SetRightMargin(74);
 			}
@@ -184,7 +184,7 @@ namespace Excel.Comments.Model
 		public bool IsVisible()
 		{
 			// The shape stores the hidden state, so visibility is its inverse.
-			return !this.shape.kuh();
+			return !this.shape.IsHidden();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -242,13 +242,13 @@ namespace Excel.Comments.Model
 		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsLocked()
 		{
-			return this.shape.kue().adds();
+			return this.shape.GetFontFormat().adds();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetLocked(bool value)
 		{
-			this.shape.kue().addt(value);
+			this.shape.GetFontFormat().addt(value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

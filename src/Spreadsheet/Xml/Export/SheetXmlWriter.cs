@@ -1142,7 +1142,7 @@ namespace Spreadsheet.Xml.Export
 									}
 									else
 									{
-										text = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime, this.workbook.GetSettings().qqa()));
+										text = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime, this.workbook.GetSettings().Is1904DateSystem()));
 									}
 								}
 								catch
@@ -1183,7 +1183,7 @@ namespace Spreadsheet.Xml.Export
 									}
 									else
 									{
-										text2 = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime2, this.workbook.GetSettings().qqa()));
+										text2 = EnumTextMapper.FormatDouble(SpreadsheetUtils.DateToDouble(dateTime2, this.workbook.GetSettings().Is1904DateSystem()));
 									}
 								}
 								catch
@@ -1456,7 +1456,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteAttributeString(FeatureFlags.atbh(473348), EnumTextMapper.FormatInt(count2));
 				for (int j = 0; j < count2; j++)
 				{
-					Bounds.BoundLimit columnBreak = this.sheet.VerticalPageBreaks().wga(j);
+					Bounds.BoundLimit columnBreak = this.sheet.VerticalPageBreaks().BreakAt(j);
 					if (columnBreak != null)
 					{
 						writer.WriteStartElement(FeatureFlags.atbh(473384));
@@ -2071,9 +2071,9 @@ namespace Spreadsheet.Xml.Export
 			double num = 0.0;
 			// A zero width stays 0. Otherwise 5 / method_72 is added; with method_72 = 7 and a
 			// base of 8.43 this gives about 9.144.
-			if (this.sheet.SheetData().GetColumns().qup() != 0.0)
+			if (this.sheet.SheetData().GetColumns().GetStandardWidth() != 0.0)
 			{
-				num = this.sheet.SheetData().GetColumns().qup() + 5.0 / this.workbook.Worksheets().method_72();
+				num = this.sheet.SheetData().GetColumns().GetStandardWidth() + 5.0 / this.workbook.Worksheets().method_72();
 			}
 			writer.WriteAttributeString(FeatureFlags.atbh(475170), EnumTextMapper.FormatDouble(num));
 			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().RowHeight()));
@@ -2121,9 +2121,9 @@ namespace Spreadsheet.Xml.Export
 					// qvn is later called on this new object rather than on columns.qum, so the
 					// sheet's own default is left unchanged. Its index becomes the lowest start
 					// for default fills.
-					buu.CellFormatBuilder copy = new buu.CellFormatBuilder(defaultColumn.qvm(), this.sheet, columns.qup(), defaultColumn);
+					buu.CellFormatBuilder copy = new buu.CellFormatBuilder(defaultColumn.Index(), this.sheet, columns.GetStandardWidth(), defaultColumn);
 					defaultColumn = copy;
-					num = copy.qvm();
+					num = copy.Index();
 				}
 				else
 				{
@@ -2133,19 +2133,19 @@ namespace Spreadsheet.Xml.Export
 			int num2 = 0;
 			for (int i = 0; i < columns.Count; i++)
 			{
-				buu.CellFormatBuilder column = columns.quw(i);
+				buu.CellFormatBuilder column = columns.GetAt(i);
 				// When a gap separates this column from the last one written and a default exists,
 				// the default fills the gap, starting no lower than num. For example, the last run
 				// ended at 3 (num2 = 4), num is 0 and the next column is 7. The default is then
 				// written at index 4 with span 7 - 4 - 1 = 2, covering indexes 4 to 6.
-				if (column.qvm() - num2 != 0 && defaultColumn != null && column.qvm() > num)
+				if (column.Index() - num2 != 0 && defaultColumn != null && column.Index() > num)
 				{
 					if (num2 < num)
 					{
 						num2 = num;
 					}
-					defaultColumn.qvn(num2);
-					this.WriteColumn(writer, defaultColumn, column.qvm() - num2 - 1);
+					defaultColumn.SetIndex(num2);
+					this.WriteColumn(writer, defaultColumn, column.Index() - num2 - 1);
 				}
 				column.method_5();
 				int num3 = 0;
@@ -2156,8 +2156,8 @@ namespace Spreadsheet.Xml.Export
 				i++;
 				while (i < columns.Count)
 				{
-					buu.CellFormatBuilder next = columns.quw(i);
-					if (next.qvm() != column.qvm() + num3 + 1 || !column.qvv(next))
+					buu.CellFormatBuilder next = columns.GetAt(i);
+					if (next.Index() != column.Index() + num3 + 1 || !column.HasSameFormat(next))
 					{
 						break;
 					}
@@ -2167,7 +2167,7 @@ namespace Spreadsheet.Xml.Export
 				i--;
 				this.WriteColumn(writer, column, num3);
 				// num2 is the first index after the run just written.
-				num2 = column.qvm() + num3 + 1;
+				num2 = column.Index() + num3 + 1;
 			}
 			// The default column fills everything from the last run up to index 16383. For
 			// example, num2 = 10 gives span 16373.
@@ -2177,7 +2177,7 @@ namespace Spreadsheet.Xml.Export
 				{
 					num2 = num;
 				}
-				defaultColumn.qvn(num2);
+				defaultColumn.SetIndex(num2);
 				this.WriteColumn(writer, defaultColumn, 16383 - num2);
 			}
 			writer.WriteEndElement();
@@ -2190,7 +2190,7 @@ namespace Spreadsheet.Xml.Export
 				return;
 			}
 			writer.WriteStartElement(FeatureFlags.atbh(475384));
-			writer.WriteAttributeString(FeatureFlags.atbh(475394), EnumTextMapper.FormatInt(column.qvm() + 1));
+			writer.WriteAttributeString(FeatureFlags.atbh(475394), EnumTextMapper.FormatInt(column.Index() + 1));
 			string value = null;
 			int num = column.method_5();
 			// Styles 15, 4095 and 0, and any index missing from afaw, write no style attribute.
@@ -2208,7 +2208,7 @@ namespace Spreadsheet.Xml.Export
 				}
 			}
 			// Both ends are 1-based. Index 4 with span 2 gives min 5 and max 7.
-			int value2 = column.qvm() + 1 + span;
+			int value2 = column.Index() + 1 + span;
 			writer.WriteAttributeString(FeatureFlags.atbh(475404), EnumTextMapper.FormatInt(value2));
 			// Pixel width is turned back into units of method_72. With method_72 = 7 and 77 pixels
 			// the result is 11.
@@ -2218,7 +2218,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475428), value);
 			}
-			if (column.qvr())
+			if (column.IsHidden())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475442), FeatureFlags.atbh(475458));
 			}
@@ -2254,7 +2254,7 @@ namespace Spreadsheet.Xml.Export
 			if (!FeatureFlags.atbg(19340))
 			{
 				book = this.workbook.Worksheets();
-				double num = column.qvo();
+				double num = column.Width();
 				if (num > 1.0)
 				{
 					num2 = (int)(num * book.method_72() + 0.5);
@@ -2328,7 +2328,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			for (int k = 0; k < this.sheet.validation.Count; k++)
 			{
-				Designer.ProjectDocument document = this.sheet.validation.opw(k);
+				Designer.ProjectDocument document = this.sheet.validation.GetItem(k);
 				if (document.Printing != null)
 				{
 					for (int l = 0; l < document.Printing.Count; l++)
@@ -2350,14 +2350,14 @@ namespace Spreadsheet.Xml.Export
 					{
 						for (int i = 0; i < documents.Count; i++)
 						{
-							Designer.ProjectDocument document = documents.opw(i);
+							Designer.ProjectDocument document = documents.GetItem(i);
 							this.CountRules();
 							abh.Binding3 bindings = document.Printing;
 							if (bindings != null && bindings.Count != 0)
 							{
 								for (int j = 0; j < bindings.Count; j++)
 								{
-									Clipping.ClipRegion region = bindings.oqg(j).phi;
+									Clipping.ClipRegion region = bindings.GetSession(j).phi;
 									region.SplitItems();
 									if (region.ItemCount() != 0)
 									{
@@ -2466,7 +2466,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			for (int i = 0; i < this.sheet.EnsureValidation().Count; i++)
 			{
-				Designer.ProjectDocument document = this.sheet.EnsureValidation().opw(i);
+				Designer.ProjectDocument document = this.sheet.EnsureValidation().GetItem(i);
 				abh.Binding3 bindings = document.Printing;
 				if (bindings != null && bindings.Count != 0)
 				{
@@ -2477,7 +2477,7 @@ namespace Spreadsheet.Xml.Export
 					this.priority = this.CountRules();
 					for (int j = 0; j < bindings.Count; j++)
 					{
-						Clipping.ClipRegion region = bindings.oqg(j).phi;
+						Clipping.ClipRegion region = bindings.GetSession(j).phi;
 						if (region.HasBlockingItem(true))
 						{
 							this.WriteConditionalFormat(writer, region, true);
@@ -2811,9 +2811,9 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477188), FeatureFlags.atbh(477206));
 				}
-				for (int i = 0; i < icons.afgt().Count; i++)
+				for (int i = 0; i < icons.GetEntries().Count; i++)
 				{
-					App.Charting.Data.CellData threshold = icons.afgt().afhg(i);
+					App.Charting.Data.CellData threshold = icons.GetEntries().GetItem(i);
 					this.WriteValueObject(writer, threshold, extended, false);
 				}
 				if (icons.afgw())

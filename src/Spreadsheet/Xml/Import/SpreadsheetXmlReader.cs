@@ -308,11 +308,11 @@ namespace Spreadsheet.Xml.Import
 				num3 = gks.aqvt;
 				if (!flag || this.outlineLevel != 0 || Math.Abs(num2 - this.context.aqwe) > 0.0001 || num3 != 15)
 				{
-					buu.CellFormatBuilder dlx = this.worksheet.GetCellStore().quy(this.column + i + 1);
-					dlx.qvp(this.ToColumnWidth(num2));
+					buu.CellFormatBuilder dlx = this.worksheet.GetCellStore().GetOrCreate(this.column + i + 1);
+					dlx.SetWidth(this.ToColumnWidth(num2));
 					dlx.method_6(num3);
 					dlx.method_4((byte)this.outlineLevel);
-					dlx.qvs(!flag);
+					dlx.SetHidden(!flag);
 					dlx.method_15(flag2);
 				}
 			}
