@@ -344,10 +344,10 @@ namespace AssemblyWriting
 			writeCharts(stream, rowCount);
 			Handshakes.HelloPacket con=new Handshakes.HelloPacket(cnu.AlgorithmKind.xls2007);
 			con.WriteTo(stream);
-			if(sh.lhk()!=null && sh.lhk().method_0().Count!=0)
+			if(sh.DrawingGroup()!=null && sh.DrawingGroup().method_0().Count!=0)
 			{
 				Sessions2.SessionPacket outlineStream=new Sessions2.SessionPacket();
-				outlineStream.Prepare(sh, sh.lhk());
+				outlineStream.Prepare(sh, sh.DrawingGroup());
 				outlineStream.WritePayload(stream);
 			}
 			if(sh.DrawingGroup()!=null)

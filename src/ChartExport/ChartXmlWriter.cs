@@ -110,7 +110,7 @@ namespace ChartExport {
 		public void Export()
 		{
 			WriteDocument();
-			chart.rim(false);
+			chart.SetUpdated(false);
 		}
 		private void CaptureChartState()
 		{
@@ -385,11 +385,11 @@ namespace ChartExport {
 		}
 		private void WriteFloorShape()
 		{
-			if (chart.rip() == null) return;
+			if (chart.PeekFloor() == null) return;
 			writer.WriteStartElement(Strings.atbh(161848));
 			writer.WriteAttributeString(Strings.atbh(161874), Strings.atbh(161888), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161900), Strings.atbh(161914), null, Strings.atbh(161930));
-			WriteFill(chart.rip().GetForegroundColor(), chart.rip().GetLine(), chart.rip().GetFill());
+			WriteFill(chart.PeekFloor().GetForegroundColor(), chart.PeekFloor().GetLine(), chart.PeekFloor().GetFill());
 			writer.WriteEndElement();
 			shapeIds.Add(floorKey, string.Concat(bq.dmh.qxm, shapeCounter));
 		}
@@ -879,7 +879,7 @@ namespace ChartExport {
 			{
 				// Runs whether or not the attributes were written, matching the call Export makes
 				// after the whole document.
-				chart.rim(false);
+				chart.SetUpdated(false);
 			}
 			writer.WriteEndElement();
 		}
@@ -1141,7 +1141,7 @@ namespace ChartExport {
 					writer.WriteAttributeString(Strings.atbh(169008), Strings.atbh(169022), null, (string)shapeIds[wallsKey]);
 					writer.WriteEndElement();
 				}
-				if (chart.rip() != null)
+				if (chart.PeekFloor() != null)
 				{
 					writer.WriteStartElement(Strings.atbh(169046));
 					writer.WriteAttributeString(Strings.atbh(169072), Strings.atbh(169086), null, (string)shapeIds[floorKey]);

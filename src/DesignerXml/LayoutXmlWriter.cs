@@ -173,7 +173,7 @@ namespace DesignerXml
             writer.WriteEndDocument();
             writer.Flush();
             // Runs only after the document is complete and flushed.
-            chart.rim(false);
+            chart.SetUpdated(false);
         }
 
         /// <summary>
@@ -1908,7 +1908,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18980))
             {
-                ChartDataTable table = chart.rhu();
+                ChartDataTable table = chart.GetDataTable();
                 if (table == null) return;
                 writer.WriteStartElement(FeatureFlags.atbh(440770), null);
                 // Each of these flags is written only when it is true.

@@ -744,11 +744,6 @@ namespace Evaluation2
             this.SetText(value.ToString());
         }
 
-        public void hdp(object value)
-        {
-            this.SetValue(value);
-        }
-
         /// <summary>
         /// Stores text through the workbook's string table. Null clears the cell.
         /// </summary>

@@ -132,7 +132,7 @@ namespace Export10
           this.CopyProjectFiles();
           return;
         }
-        Stream sourceStream = this.workbook.Worksheets().lcz();
+        Stream sourceStream = this.workbook.Worksheets().GetStream();
         // The whole source is held in one in-memory buffer before it is stored.
         int length = (int) sourceStream.Length;
         byte[] buffer = new byte[length];

@@ -450,7 +450,7 @@ namespace Formulas3
 							_ref.ahkk.hyj = iStartRow;
 							_ref.ahkk.hyk = iStartCol;
 							_ref.ahkk.hyl = iStartCol;
-							_ref.ahki = contextCell.GetSheet().method_3().hhv();
+							_ref.ahki = contextCell.GetSheet().method_3().Position();
 							return _ref;
 						}
 						else if (_onameFlag == FeatureFlags.atbh(319096) ||

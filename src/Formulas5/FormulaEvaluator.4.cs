@@ -430,7 +430,7 @@ namespace Formulas5
                             ril4.ahkk.hyj = clmn;
                             ril4.ahkk.hyk = rw;
                             ril4.ahkk.hyl = rw;
-                            ril4.ahki = bg.GetSheet().method_3().hhv();
+                            ril4.ahki = bg.GetSheet().method_3().Position();
                             return ril4;
                         }
                     }
@@ -444,7 +444,7 @@ namespace Formulas5
                         ril3.ahkk.hyj = clmn;
                         ril3.ahkk.hyk = rw;
                         ril3.ahkk.hyl = rw;
-                        ril3.ahki = bg.GetSheet().method_3().hhv();
+                        ril3.ahki = bg.GetSheet().method_3().Position();
                         return ril3;
                     }
 

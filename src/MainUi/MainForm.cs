@@ -213,7 +213,7 @@ namespace MainUi {
         int column;
         if (hasHeader) {
           for (column = 0; column < columnCount; column++) {
-            targetData.GetItem(0, column).hdp(sourceSheet.SheetData().GetItem(0, column).GetValueForFormat());
+            targetData.GetItem(0, column).SetValue(sourceSheet.SheetData().GetItem(0, column).GetValueForFormat());
           }
         }
         // Source rows run to the end of this file's chunk, capped at the data row count and

@@ -659,11 +659,6 @@ namespace Metadata7
 			get { return this.modified; }
 		}
 
-		internal void kew()
-		{
-			this.MarkModified();
-		}
-
 		internal void OnPageAdded()
 		{
 			this.MarkModified();

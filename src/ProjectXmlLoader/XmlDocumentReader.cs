@@ -2979,7 +2979,7 @@ namespace ProjectXmlLoader
                 }
                 else
                 {
-                    columnWidthProp = columnWidthInfo.quz(column);
+                    columnWidthProp = columnWidthInfo.Find(column);
                 }
                 if (hasWidth)
                 {

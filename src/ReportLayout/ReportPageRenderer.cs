@@ -1388,7 +1388,7 @@ namespace ReportLayout
 					options.SetImageFormat(ImageFormat.Jpeg);
 					if (drawing.GetContent() == (bwq.ItemKind)1)
 					{
-						shape.kzi(stream, options);
+						shape.ToImage(stream, options);
 					}
 					else
 					{

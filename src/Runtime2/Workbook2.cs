@@ -346,11 +346,6 @@ namespace Runtime2
 			return this.activeSheet + 1;
 		}
 
-		internal void lds(int index)
-		{
-			this.activeSheet = index;
-		}
-
 		internal void SetActiveIndex(int index)
 		{
 			this.activeSheet = index;
@@ -726,11 +721,6 @@ namespace Runtime2
 			{
 				this.styles.AddIfAbsent(style);
 			}
-		}
-
-		internal void asfp(Formatting3.CellStyle style)
-		{
-			this.Register(style);
 		}
 
 		/// <summary>
@@ -1903,11 +1893,6 @@ namespace Runtime2
 			this.compoundFile = file;
 		}
 
-		internal System.IO.Stream lcz()
-		{
-			return this.sourceStream;
-		}
-
 		internal System.IO.Stream GetStream()
 		{
 			return this.sourceStream;
@@ -1949,11 +1934,6 @@ namespace Runtime2
 		}
 
 		internal bgk.BlockOwner DrawingGroup()
-		{
-			return this.drawingGroup;
-		}
-
-		internal bgk.BlockOwner lhk()
 		{
 			return this.drawingGroup;
 		}

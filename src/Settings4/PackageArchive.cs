@@ -90,11 +90,6 @@ namespace Settings4
 			return this.GetEntry(name);
 		}
 
-		internal ArchiveEntry lze(string name)
-		{
-			return this.GetEntry(name);
-		}
-
 		/// <summary>
 		/// The uncompressed content of the entry, as a stream positioned at its start.
 		/// </summary>

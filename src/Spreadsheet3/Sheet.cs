@@ -2583,11 +2583,6 @@ namespace Spreadsheet3
 			return book;
 		}
 
-		internal int hhv ()
-		{
-			return position;
-		}
-
 		internal int GetIndex ()
 		{
 			return position;

@@ -170,7 +170,7 @@ namespace TileExport
                                 // name.
                                 MemoryStream stream = new MemoryStream();
                                 boh.ExportOptions exportOptions = new boh.ExportOptions();
-                                exportOptions.yyc(options.GetImageFormat());
+                                exportOptions.SetImageFormat(options.GetImageFormat());
                                 exportOptions.SetImageFormat(options.GetImageFormat());
                                 chart.ConvertToInstanceOfExcelBmpApp(stream, exportOptions);
                                 byte[] data = stream.ToArray();
@@ -212,7 +212,7 @@ namespace TileExport
                             {
                                 MemoryStream stream = new MemoryStream();
                                 boh.ExportOptions exportOptions = new boh.ExportOptions();
-                                exportOptions.yyc(ImageFormat.Jpeg);
+                                exportOptions.SetImageFormat(ImageFormat.Jpeg);
                                 exportOptions.SetImageFormat(ImageFormat.Jpeg);
                                 item.ToImage(stream, exportOptions);
                                 byte[] data = stream.ToArray();
@@ -318,7 +318,7 @@ namespace TileExport
                 Directory.CreateDirectory(this.context.baseDirectory);
                 string path = this.context.baseDirectory + fileName;
                 boh.ExportOptions renderOptions = new boh.ExportOptions();
-                renderOptions.yyc(options.GetImageFormat());
+                renderOptions.SetImageFormat(options.GetImageFormat());
                 renderOptions.SetImageFormat(options.GetImageFormat());
                 Bitmap bitmap = shape.kzh(renderOptions);
                 // A null bitmap writes nothing, but the caller still records the file name.
@@ -331,7 +331,7 @@ namespace TileExport
             }
             MemoryStream stream = new MemoryStream();
             boh.ExportOptions exportOptions = new boh.ExportOptions();
-            exportOptions.yyc(options.GetImageFormat());
+            exportOptions.SetImageFormat(options.GetImageFormat());
             exportOptions.SetImageFormat(options.GetImageFormat());
             shape.ToImage(stream, exportOptions);
             byte[] data = stream.ToArray();
@@ -377,7 +377,7 @@ namespace TileExport
             {
                 MemoryStream stream = new MemoryStream();
                 boh.ExportOptions exportOptions = new boh.ExportOptions();
-                exportOptions.yyc(ImageFormat.Png);
+                exportOptions.SetImageFormat(ImageFormat.Png);
                 exportOptions.SetImageFormat(ImageFormat.Png);
                 shape.ToImage(stream, exportOptions);
                 byte[] data = stream.ToArray();

@@ -65,8 +65,6 @@ namespace boh {
 			imageFormat = format;
 		}
 
-		internal void yyc(ImageFormat format) => SetImageFormat(format);
-
 		/// <summary>
 		/// The format used when a file name's extension names none.
 		/// </summary>

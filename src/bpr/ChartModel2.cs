@@ -2503,11 +2503,6 @@ namespace bpr
 			return this.showLegend;
 		}
 
-		internal ChartData2.ChartDataTable rhu()
-		{
-			return this.DataTable;
-		}
-
 		internal ChartData2.ChartDataTable GetDataTable()
 		{
 			return this.DataTable;
@@ -2642,11 +2637,6 @@ namespace bpr
 		internal void rgy(xg.ggk value)
 		{
 			this.customData = value;
-		}
-
-		internal bvx.LineInfo rip()
-		{
-			return this.chartLine;
 		}
 
 		internal bvx.LineInfo PeekFloor()
@@ -2918,11 +2908,6 @@ namespace bpr
 		internal Packets.Placement.PlacementInfo GetPlacement(int index)
 		{
 			return this.FindSeriesFormat(index);
-		}
-
-		internal void rim(bool value)
-		{
-			this.SetUpdated(value);
 		}
 
 		internal void Refresh(bool valueDoDataUpdate, bool onClone)

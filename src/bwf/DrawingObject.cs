@@ -282,8 +282,6 @@ namespace bwf {
 			return fillData;
 		}
 
-		internal cae.CellValue kub() => GetFill();
-
 		internal cae.CellValue GetFillData() => GetFill();
 
 		internal Fills3.FillStyle GetFillInfo() {
@@ -1079,8 +1077,6 @@ namespace bwf {
 		internal void ToImage(MemoryStream stream, boh.ExportOptions options) {
 			Export7.ImageExporter.SaveToStreamWithFormat(stream, options, this);
 		}
-
-		internal void kzi(MemoryStream stream, boh.ExportOptions options) => ToImage(stream, options);
 
 		internal Bitmap kzh(boh.ExportOptions options) => Export7.ImageExporter.RenderToBitmap(options, this);
 	}

@@ -165,8 +165,6 @@ namespace gl {
 			Add(item);
 		}
 
-		internal void vgo(bwf.DrawingObject item) => InnerList.Remove(item);
-
 		internal void RemoveShape(bwf.DrawingObject item) => InnerList.Remove(item);
 
 		internal void vgi(int position) => InnerList.RemoveAt(position);

@@ -135,8 +135,6 @@ namespace pk {
 
 		internal buu.CellFormatBuilder FindColumnFormat(int column) => Find(column);
 
-		internal buu.CellFormatBuilder quz(int column) => Find(column);
-
 		/// <summary>
 		/// The column's entry, created from the default entry (or the standard width) when absent.
 		/// </summary>

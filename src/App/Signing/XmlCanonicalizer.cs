@@ -206,7 +206,7 @@ namespace App.Signing
 				string uri = ((XmlElement)element.FirstChild).GetAttribute(Config2.FeatureFlags.atbh(275048));
 				// The value must contain '?'. Otherwise IndexOf returns -1 and Substring throws.
 				uri = uri.Substring(0, uri.IndexOf('?'));
-				ld.ArchiveEntry entry = archive.lze(uri.TrimStart(new char[]
+				ld.ArchiveEntry entry = archive.GetEntry(uri.TrimStart(new char[]
 				{
 					'/'
 				}));

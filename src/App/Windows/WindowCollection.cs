@@ -620,7 +620,7 @@ namespace App.Windows
 					bwf.DrawingObject drawing = sheet.EnsureLinks().GetAt(num);
 					if (drawing.GetKind() == bwq.ItemKind.Window)
 					{
-						sheet.EnsureLinks().vgo(drawing);
+						sheet.EnsureLinks().RemoveShape(drawing);
 						// Each removal shifts the later drawings down one place, so the index
 						// steps back and the same slot is checked again. With Window drawings at 1
 						// and 2, both are removed, because the drawing from 2 is re-checked at 1.

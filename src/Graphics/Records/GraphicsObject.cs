@@ -545,7 +545,7 @@ namespace Graphics.Records
         /// </summary>
         private void WriteFill()
         {
-            cae.CellValue Fill = drawingObject.kub();
+            cae.CellValue Fill = drawingObject.GetFill();
             if (Fill == null) return;
 
             ResetFillProperties();

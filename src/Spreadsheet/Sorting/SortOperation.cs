@@ -316,7 +316,7 @@ namespace Spreadsheet.Sorting
 				this.sortRange = ka.ComputeNextAddress();
 			}
 
-			this.activeSheet.GetPageSetup().GetWorkbook().kew();
+			this.activeSheet.GetPageSetup().GetWorkbook().MarkModified();
 
 			// Levels with a negative key are dropped; i-- keeps the next entry from being skipped
 			// after RemoveAt.

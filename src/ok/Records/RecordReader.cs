@@ -434,7 +434,7 @@ namespace ok.Records {
                         book.GetWorkbook().GetSettings().qrc(
                             BitConverter.ToInt32(buffer, 16));
                         book.SetFirstVisibleIndex(BitConverter.ToInt32(buffer, 20));
-                        book.lds(BitConverter.ToInt32(buffer, 24));
+                        book.SetActiveIndex(BitConverter.ToInt32(buffer, 24));
                         book.GetWorkbook().GetSettings().qsk(
                             (buffer[28] & 1) != 0);
                         book.GetWorkbook().GetSettings().qsi(

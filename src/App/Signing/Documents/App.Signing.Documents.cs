@@ -46,7 +46,7 @@ namespace App.Signing.Documents
         {
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.XmlResolver = null;
-            ld.ArchiveEntry entry = archive.lze(path);
+            ld.ArchiveEntry entry = archive.GetEntry(path);
             if (entry == null)
                 return;
             // Added before BuildTree so an XML declaration can set its Content.

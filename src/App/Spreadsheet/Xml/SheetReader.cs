@@ -530,7 +530,7 @@ namespace App.Spreadsheet.Xml
                             else
                             {
                                 indexMap[i] = this.workbook.method_58().AppendCell(style);
-                                this.workbook.StyleNames().asfp(style);
+                                this.workbook.StyleNames().Register(style);
                             }
                         }
                     }
