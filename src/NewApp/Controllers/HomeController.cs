@@ -10,9 +10,9 @@ namespace newApp.Controllers
 {
     public class HomeController : Controller
     {
-        IAdPost interf; 
-        public HomeController(IAdPost i) {
-            this.interf = i;
+        IAdPost adPost; 
+        public HomeController(IAdPost postService) {
+            this.adPost = postService;
         }
         public ActionResult Index()
         {
@@ -50,7 +50,7 @@ namespace newApp.Controllers
             postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
             String imagePath = "../pics/" + fileName;
             c.url = imagePath;
-            this.interf.saveCar(c);
+            this.adPost.saveCar(c);
 
             return View("Index");
 
@@ -96,7 +96,7 @@ namespace newApp.Controllers
             cars.url = c.url;
             cars.VIN = c.VIN;
             cars.year = c.year;
-            this.interf.upCar(cars);
+            this.adPost.upCar(cars);
 
             return View("Index");
 
@@ -127,7 +127,7 @@ namespace newApp.Controllers
                 cells.sname = c.sname;
                 cells.type = c.type;
                 cells.url = c.url;
-                this.interf.upCell(cells);
+                this.adPost.upCell(cells);
                 return View("Index");
         }
 
@@ -138,7 +138,7 @@ namespace newApp.Controllers
             postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             u.url = imagePath;
-            this.interf.saveCell(u);
+            this.adPost.saveCell(u);
 
             return View("Index");
         }
@@ -158,7 +158,7 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
 
-            this.interf.saveCloth(c);
+            this.adPost.saveCloth(c);
             return View("Index");
         }
         public ActionResult saveElectro()
@@ -176,7 +176,7 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + postedFile.FileName;
             e.url = imagePath;
 
-            this.interf.saveElect(e);
+            this.adPost.saveElect(e);
             return View("Index");
         }
         public ActionResult saveBook()
@@ -195,7 +195,7 @@ namespace newApp.Controllers
             postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
             String imagePath = "../pics/" + postedFile.FileName;
             bb.url = imagePath;
-            this.interf.saveBook(bb);
+            this.adPost.saveBook(bb);
             return View("Index");
         }
         public ActionResult sCell()
@@ -329,7 +329,7 @@ namespace newApp.Controllers
             electro.sname = e.sname;
             electro.url = e.url;
 
-            this.interf.upElectro(electro);
+            this.adPost.upElectro(electro);
             return View("Index");
 
         }
@@ -363,7 +363,7 @@ namespace newApp.Controllers
             cells.type = c.type;
             cells.url = c.url;
 
-            this.interf.upCell(cells);
+            this.adPost.upCell(cells);
             return View("Index");
         }
         public ActionResult sBook()
@@ -422,7 +422,7 @@ namespace newApp.Controllers
             clothes.type = c.type;
             clothes.url = c.url;
 
-            this.interf.upCloth(clothes);
+            this.adPost.upCloth(clothes);
             return View("Index");
         }
 
@@ -456,7 +456,7 @@ namespace newApp.Controllers
             books.type = b.type;
             books.url = b.url;
 
-            this.interf.upBook(books);
+            this.adPost.upBook(books);
             return View("Index");
         }
 
@@ -483,7 +483,7 @@ namespace newApp.Controllers
         {
             string search1 = Request["search1"];
 
-            List<Object> items = this.interf.Search(search1);
+            List<Object> items = this.adPost.Search(search1);
 
             return Json(items, JsonRequestBehavior.AllowGet);
 
