@@ -202,7 +202,7 @@ namespace newApp.Controllers
         {
             Database1Entities4 db = new Database1Entities4();
             cell cel = new cell();
-            string book = Request["title"];
+            string title = Request["title"];
             int id = int.Parse(Request["id"]);
             try
             {
@@ -215,7 +215,7 @@ namespace newApp.Controllers
                 return View("Index");
             }
             string b = cel.adTitle;
-            if (b.Equals(book))
+            if (b.Equals(title))
             {
                 return upCell();
             }
@@ -228,12 +228,12 @@ namespace newApp.Controllers
         public ActionResult sCloth()
         {
             Database1Entities4 db = new Database1Entities4();
-            cloth cel = new cloth();
-            string book = Request["title"];
+            cloth cl = new cloth();
+            string title = Request["title"];
             int id = int.Parse(Request["id"]);
             try
             {
-                cel = db.clothes.Where(m => m.Id == id).First();
+                cl = db.clothes.Where(m => m.Id == id).First();
 
             }
             catch (Exception ex)
@@ -241,8 +241,8 @@ namespace newApp.Controllers
                 ViewBag.x = ex;
                 return View("Index");
             }
-            string b = cel.adTitle;
-            if (b.Equals(book))
+            string b = cl.adTitle;
+            if (b.Equals(title))
             {
                 return upCloth();
             }
@@ -266,12 +266,12 @@ namespace newApp.Controllers
         public ActionResult sElect()
         {
             Database1Entities4 db = new Database1Entities4();
-            electonic cel = new electonic();
-            string book = Request["title"];
+            electonic ele = new electonic();
+            string title = Request["title"];
             int id = int.Parse(Request["id"]);
             try
             {
-                cel = db.electonics.Where(m => m.Id == id).First();
+                ele = db.electonics.Where(m => m.Id == id).First();
 
             }
             catch (Exception ex)
@@ -279,8 +279,8 @@ namespace newApp.Controllers
                 ViewBag.x = ex;
                 return View("Index");
             }
-            string b = cel.adTitle;
-            if (b.Equals(book))
+            string b = ele.adTitle;
+            if (b.Equals(title))
             {
                 return upElectro();
             }
