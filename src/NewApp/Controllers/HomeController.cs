@@ -81,22 +81,22 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + fileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
-            var cars = db.cars.Where(x=>x.cid == id).First();
-            cars.adTitle = c.adTitle;
-            cars.cat = c.cat;
-            cars.city = c.city;
-            cars.condition = c.condition;
-            cars.contact = c.contact;
-            cars.email = c.email;
-            cars.make = c.make;
-            cars.milage = c.milage;
-            cars.model = c.model;
-            cars.sname = c.sname;
-            cars.type = c.type;
-            cars.url = c.url;
-            cars.VIN = c.VIN;
-            cars.year = c.year;
-            this.adPost.upCar(cars);
+            var storedCar = db.cars.Where(x=>x.cid == id).First();
+            storedCar.adTitle = c.adTitle;
+            storedCar.cat = c.cat;
+            storedCar.city = c.city;
+            storedCar.condition = c.condition;
+            storedCar.contact = c.contact;
+            storedCar.email = c.email;
+            storedCar.make = c.make;
+            storedCar.milage = c.milage;
+            storedCar.model = c.model;
+            storedCar.sname = c.sname;
+            storedCar.type = c.type;
+            storedCar.url = c.url;
+            storedCar.VIN = c.VIN;
+            storedCar.year = c.year;
+            this.adPost.upCar(storedCar);
 
             return View("Index");
 
@@ -117,17 +117,17 @@ namespace newApp.Controllers
                 String imagePath = "../pics/" + fileName;
                 c.url = imagePath;
                 Database1Entities4 db = new Database1Entities4();
-                var cells = db.cells.Find(id);
-                cells.adTitle = c.adTitle;
-                cells.city = c.city;
-                cells.price = c.price;
-                cells.num = c.num;
-                cells.email = c.email;
-                cells.name = c.name;
-                cells.sname = c.sname;
-                cells.type = c.type;
-                cells.url = c.url;
-                this.adPost.upCell(cells);
+                var storedCell = db.cells.Find(id);
+                storedCell.adTitle = c.adTitle;
+                storedCell.city = c.city;
+                storedCell.price = c.price;
+                storedCell.num = c.num;
+                storedCell.email = c.email;
+                storedCell.name = c.name;
+                storedCell.sname = c.sname;
+                storedCell.type = c.type;
+                storedCell.url = c.url;
+                this.adPost.upCell(storedCell);
                 return View("Index");
         }
 
@@ -352,18 +352,18 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
-            var cells = db.cells.Where(x => x.Id == id).First();
-            cells.adTitle = c.adTitle;
-            cells.city = c.city;
-            cells.num = c.num;
-            cells.email = c.email;
-            cells.price = c.price;
-            cells.name = c.name;
-            cells.sname = c.sname;
-            cells.type = c.type;
-            cells.url = c.url;
+            var storedCell = db.cells.Where(x => x.Id == id).First();
+            storedCell.adTitle = c.adTitle;
+            storedCell.city = c.city;
+            storedCell.num = c.num;
+            storedCell.email = c.email;
+            storedCell.price = c.price;
+            storedCell.name = c.name;
+            storedCell.sname = c.sname;
+            storedCell.type = c.type;
+            storedCell.url = c.url;
 
-            this.adPost.upCell(cells);
+            this.adPost.upCell(storedCell);
             return View("Index");
         }
         public ActionResult sBook()
@@ -411,18 +411,18 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + postedFile.FileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
-            var clothes = db.clothes.Where(x => x.Id == id).First();
-            clothes.adTitle = c.adTitle;
-            clothes.city = c.city;
-            clothes.num = c.num;
-            clothes.email = c.email;
-            clothes.price = c.price;
-            clothes.name = c.name;
-            clothes.sname = c.sname;
-            clothes.type = c.type;
-            clothes.url = c.url;
+            var storedCloth = db.clothes.Where(x => x.Id == id).First();
+            storedCloth.adTitle = c.adTitle;
+            storedCloth.city = c.city;
+            storedCloth.num = c.num;
+            storedCloth.email = c.email;
+            storedCloth.price = c.price;
+            storedCloth.name = c.name;
+            storedCloth.sname = c.sname;
+            storedCloth.type = c.type;
+            storedCloth.url = c.url;
 
-            this.adPost.upCloth(clothes);
+            this.adPost.upCloth(storedCloth);
             return View("Index");
         }
 
@@ -444,19 +444,19 @@ namespace newApp.Controllers
             String imagePath = "../pics/" + postedFile.FileName;
             b.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
-            var books = db.books.Where(x => x.bid == id).First();
-            books.adTitle = b.adTitle;
-            books.city = b.city;
-            books.num = b.num;
-            books.email = b.email;
-            books.disc = b.disc;
-            books.price = b.price;
-            books.name = b.name;
-            books.sname = b.sname;
-            books.type = b.type;
-            books.url = b.url;
+            var storedBook = db.books.Where(x => x.bid == id).First();
+            storedBook.adTitle = b.adTitle;
+            storedBook.city = b.city;
+            storedBook.num = b.num;
+            storedBook.email = b.email;
+            storedBook.disc = b.disc;
+            storedBook.price = b.price;
+            storedBook.name = b.name;
+            storedBook.sname = b.sname;
+            storedBook.type = b.type;
+            storedBook.url = b.url;
 
-            this.adPost.upBook(books);
+            this.adPost.upBook(storedBook);
             return View("Index");
         }
 
