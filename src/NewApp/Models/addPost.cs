@@ -157,7 +157,7 @@ public class addPost : IAdPost
     }
     public List<car> getcar()
     {
-        List<car> cards = new List<car>();
+        List<car> cars = new List<car>();
 
         using (var Db = new Database1Entities4())
         {
@@ -167,10 +167,10 @@ public class addPost : IAdPost
             foreach (var item in list)
             {
 
-                cards.Add(item);
+                cars.Add(item);
             }
         }
-        return cards;
+        return cars;
     }
     public List<book> getbook()
     {
