@@ -267,7 +267,7 @@ public class addPost : IAdPost
                 
         }finally
         {
-            if (Db != null) ((IDisposable)Db).Dispose();
+            if (Db != null) Db.Dispose();
         }
         return objects;
 
