@@ -75,8 +75,8 @@ namespace NewApp.Dorrero
         public async Task<DorreroUser> Login(string username, string password)
         {
             var httpClient = new HttpClient();
-            var radius = await httpClient.GetAsync(App.StoreSiteUrl + "/tr/wp-json/json-user/giris?username=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""));
-            var veriler = radius.Content.ReadAsStringAsync().Result;
+            var response = await httpClient.GetAsync(App.StoreSiteUrl + "/tr/wp-json/json-user/giris?username=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""));
+            var veriler = response.Content.ReadAsStringAsync().Result;
 
             var root = JsonConvert.DeserializeObject<DorreroUser>(veriler);
 
