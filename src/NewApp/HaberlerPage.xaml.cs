@@ -102,11 +102,7 @@ namespace NewApp
         HttpContent content1 = new StringContent(JsonConvert.SerializeObject(begen));
         content1.Headers.ContentType = new MediaTypeHeaderValue("application/json");
         var response1 = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Begen", content1);
-        BegenenResponse okResult = JsonConvert.DeserializeObject<BegenenResponse>(response1.Content.ReadAsStringAsync().Result);
-
-    
-     
-        return okResult;
+        return JsonConvert.DeserializeObject<BegenenResponse>(response1.Content.ReadAsStringAsync().Result);
        
 
         
@@ -131,8 +127,7 @@ namespace NewApp
 
             var result = await response.Content.ReadAsStringAsync();
 
-            NewHaberDto deserializedProduct = JsonConvert.DeserializeObject<NewHaberDto>(result);
-            return deserializedProduct;
+            return JsonConvert.DeserializeObject<NewHaberDto>(result);
         }
         public async void  HaberGetir(int firmaId)
         {

@@ -60,8 +60,7 @@ namespace NewApp.Dorrero
             };
             //Bağlantıdan gelen verilerin alınması işlemi
             string Data = (await client.GetAsync("http://192.168.1.102/Api/AvgApi/GetAllHaberler/" + firmaId)).Content.ReadAsStringAsync().Result;
-            NewHaberDto haber = JsonConvert.DeserializeObject<NewHaberDto>(Data);
-            return haber;
+            return JsonConvert.DeserializeObject<NewHaberDto>(Data);
         }
         public async void HaberGetir(int firmaId)
         {

@@ -78,9 +78,7 @@ namespace NewApp.Dorrero
             var response = await httpClient.GetAsync(App.StoreSiteUrl + "/tr/wp-json/json-user/giris?username=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""));
             var veriler = response.Content.ReadAsStringAsync().Result;
 
-            var root = JsonConvert.DeserializeObject<DorreroUser>(veriler);
-
-            return root;
+            return JsonConvert.DeserializeObject<DorreroUser>(veriler);
         }
 
         public class DorreroUser

@@ -70,9 +70,7 @@ namespace NewApp.Dorrero
 
                 var responseResult = response.Content.ReadAsStringAsync().Result;
 
-                var responseData = JsonConvert.DeserializeObject<ResponseData>(responseResult);
-
-                return responseData;
+                return JsonConvert.DeserializeObject<ResponseData>(responseResult);
             }
             finally
             {

@@ -187,9 +187,7 @@ namespace NewApp.Dorrero
             // are.
             Regex rgx = new Regex("<[^>]+>", RegexOptions.IgnoreCase);
 
-            string trimmed = rgx.Replace(myText, "");
-
-            return trimmed;
+            return rgx.Replace(myText, "");
         }
 
         void BackButton_Tapped(System.Object sender, System.EventArgs e)
