@@ -60,23 +60,23 @@ namespace NewApp
             var imageClicked = (Image)sender;
             var haberId = int.Parse(((TapGestureRecognizer)imageClicked.GestureRecognizers[0]).CommandParameter.ToString());
 
-           var isSuccess= await Begen(56,haberId);
-            if (isSuccess == null)
+           var response= await Begen(56,haberId);
+            if (response == null)
             {
                 await DisplayAlert("Başarısız", "Hata Oluştu", "OK");
                 return;
             }
-            if (isSuccess.succ == "1")
+            if (response.succ == "1")
             {
                 await DisplayAlert("Başarılı", "Haberi Beğendiniz", "OK");
                 imageClicked.Opacity = 1;
 
             }
-            if (isSuccess.succ == "0") {
+            if (response.succ == "0") {
                 await DisplayAlert("Başarılı", "Beğenmekten Vazgeçtiniz", "OK");
                 imageClicked.Opacity = 0.3;
             }
-            if (isSuccess.succ == "2") {
+            if (response.succ == "2") {
                 await DisplayAlert("Başarısız", "Hata Oluştu", "OK");
             }
         
@@ -99,10 +99,10 @@ namespace NewApp
             var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", "BASIC_AUTH_CREDENTIALS");
       
-        HttpContent content1 = new StringContent(JsonConvert.SerializeObject(begen));
-        content1.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-        var response1 = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Begen", content1);
-        return JsonConvert.DeserializeObject<BegenenResponse>(response1.Content.ReadAsStringAsync().Result);
+        HttpContent content = new StringContent(JsonConvert.SerializeObject(begen));
+        content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+        var response = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Begen", content);
+        return JsonConvert.DeserializeObject<BegenenResponse>(response.Content.ReadAsStringAsync().Result);
        
 
         
@@ -151,20 +151,20 @@ namespace NewApp
 
             var result = await response.Content.ReadAsStringAsync();
 
-            List<NewHaberDto> deserializedProduct = JsonConvert.DeserializeObject<List<NewHaberDto>>(result);
+            List<NewHaberDto> haberler = JsonConvert.DeserializeObject<List<NewHaberDto>>(result);
             List<NewHaberDto> newresponse = new List<NewHaberDto>();
-            for (int i = 0; i < deserializedProduct.Count; i++)
+            for (int i = 0; i < haberler.Count; i++)
             {
-                float isLiked = deserializedProduct[i].begenenler.Exists(x => x.KullaniciId == 56) ? 1 : 0.3f;
+                float isLiked = haberler[i].begenenler.Exists(x => x.KullaniciId == 56) ? 1 : 0.3f;
                 newresponse.Add(new NewHaberDto()
                 {
-                    Baslik = deserializedProduct[i].Baslik,
-                    Aciklama=deserializedProduct[i].Aciklama,
-                    Id=deserializedProduct[i].Id,
-                    begenenler = deserializedProduct[i].begenenler,
-                    begenenSayisi = deserializedProduct[i].begenenSayisi,
-                    FirmaId = deserializedProduct[i].FirmaId,
-                    Resim = "http://192.168.1.103" + deserializedProduct[i].Resim,
+                    Baslik = haberler[i].Baslik,
+                    Aciklama=haberler[i].Aciklama,
+                    Id=haberler[i].Id,
+                    begenenler = haberler[i].begenenler,
+                    begenenSayisi = haberler[i].begenenSayisi,
+                    FirmaId = haberler[i].FirmaId,
+                    Resim = "http://192.168.1.103" + haberler[i].Resim,
                     Begendim = isLiked
                 }) ;
             }
