@@ -173,8 +173,8 @@ namespace NewApp
                 var item = new UserList();
                 // The row exists because _CheckUser just returned true, but each call opens its
                 // own SQLiteManager. Only the first stored user is deleted.
-                var iend = sQLite.GetFirstUser().Id;
-                var response = sQLite.DeleteUser(iend);
+                var id = sQLite.GetFirstUser().Id;
+                var response = sQLite.DeleteUser(id);
                 if (response > 0)
                 {
                     await DisplayAlert("Başarılı", "Kayıt Silindi", "Ok");
