@@ -33,13 +33,13 @@ namespace NewApp
         {
             // The payload must carry "key" and a "type" that parses as an integer, or
             // Convert.ToInt32 throws.
-            string aa = result.notification.payload.additionalData["key"].ToString();
+            string message = result.notification.payload.additionalData["key"].ToString();
             int id = Convert.ToInt32(result.notification.payload.additionalData["type"].ToString());
 
             SQLiteManager notDb = new SQLiteManager();
             AppNotification note = new AppNotification
             {
-                Message = aa
+                Message = message
             };
             notDb.InsertNotification(note);
 
