@@ -35,8 +35,8 @@ namespace NewApp
             string acikPozisyonlarResult;
             try
             {
-                HttpResponseMessage AcikPozisyonlarJsonObjesi = await client.GetAsync($"https://api.example/Api/MidalinApi/PozisyonlariGetir?_firmaId={firmaId}");
-                acikPozisyonlarResult = await AcikPozisyonlarJsonObjesi.Content.ReadAsStringAsync();
+                HttpResponseMessage acikPozisyonlarResponse = await client.GetAsync($"https://api.example/Api/MidalinApi/PozisyonlariGetir?_firmaId={firmaId}");
+                acikPozisyonlarResult = await acikPozisyonlarResponse.Content.ReadAsStringAsync();
             }
             catch (Exception)
             {
@@ -45,14 +45,14 @@ namespace NewApp
             }
             // A JSON "null" body yields a null list, which makes the loop below throw.
             List<AcikPozisyonlar> acikPozisyonlar = JsonConvert.DeserializeObject<List<AcikPozisyonlar>>(acikPozisyonlarResult);
-            List<AcikPozisyonlar> test = new List<AcikPozisyonlar>();
+            List<AcikPozisyonlar> shortened = new List<AcikPozisyonlar>();
             // Copies each entry and adds shortened display text; a null IsAdi or IsTanimi throws
             // here.
             for (int i = 0; i < acikPozisyonlar.Count; i++)
             {
                 // Titles over 25 characters become the first 25 plus "...", e.g. 30 chars shows
                 // 28; descriptions cut at 40 the same way.
-                test.Add(new AcikPozisyonlar
+                shortened.Add(new AcikPozisyonlar
                 {
                     IsAdiKisa = acikPozisyonlar[i].IsAdi.Length>25? acikPozisyonlar[i].IsAdi.Substring(0,25)+"...": acikPozisyonlar[i].IsAdi,
                     IsTanimiKisa = acikPozisyonlar[i].IsTanimi.Length > 40 ? acikPozisyonlar[i].IsTanimi.Substring(0,40)+"..." : acikPozisyonlar[i].IsTanimi,
@@ -63,7 +63,7 @@ namespace NewApp
             }
 
             // Set only after every entry is built, so a failure above leaves the list empty.
-            myList.ItemsSource = test;
+            myList.ItemsSource = shortened;
         }
 
         public class AcikPozisyonlar
