@@ -74,11 +74,11 @@ namespace NewApp.ConnectionHelper
         /// </summary>
         public int RemoveUser()
         {
-            var w = _sqlConnection.Table<UserList>().FirstOrDefault();
-            if (w != null)
+            var first = _sqlConnection.Table<UserList>().FirstOrDefault();
+            if (first != null)
             {
-                w = _sqlConnection.Table<UserList>().ElementAt(0);
-                return _sqlConnection.Delete<UserList>(w.Id);
+                first = _sqlConnection.Table<UserList>().ElementAt(0);
+                return _sqlConnection.Delete<UserList>(first.Id);
             }
             return 0;
         }
@@ -88,9 +88,9 @@ namespace NewApp.ConnectionHelper
         /// </summary>
         public int InsertIfNotExist(UserList u)
         {
-            var w = _sqlConnection.Table<UserList>().Where(a => a.Id == u.Id).FirstOrDefault();
+            var existing = _sqlConnection.Table<UserList>().Where(a => a.Id == u.Id).FirstOrDefault();
            
-            if (w == null)
+            if (existing == null)
             {
                 return _sqlConnection.Insert(u);
             }
