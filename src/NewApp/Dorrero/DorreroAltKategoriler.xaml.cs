@@ -46,16 +46,16 @@ namespace NewApp.Dorrero
                 };
                 var response = await _client.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/categories?parent="+id);
                 // A body that is not a JSON array throws here, and a literal null body leaves
-                // _Posts null so Count throws; both end in the catch alert.
-                var _Posts = JsonConvert.DeserializeObject<List<Category>>(await response.Content.ReadAsStringAsync());
+                // categories null so Count throws; both end in the catch alert.
+                var categories = JsonConvert.DeserializeObject<List<Category>>(await response.Content.ReadAsStringAsync());
 
-                if (_Posts.Count <= 0)
+                if (categories.Count <= 0)
                 {
                     await DisplayAlert("Uyarı", "Sonuç bulunamadı.", "Ok");
                 }
                 else
                 {
-                    lstUrunler.ItemsSource = _Posts;
+                    lstUrunler.ItemsSource = categories;
                 }
                 
             }
@@ -75,8 +75,8 @@ namespace NewApp.Dorrero
 
         void myList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var categories = e.Item as Category;
-            Navigation.PushModalAsync(new DorreroUrunListesi(categories.id,categories.Name));
+            var category = e.Item as Category;
+            Navigation.PushModalAsync(new DorreroUrunListesi(category.id,category.Name));
         }
     }
 }
