@@ -129,10 +129,10 @@ namespace NewApp.Dorrero
                 // The status code is not checked, so an error response body reaches the
                 // deserializer. A non-list body then throws and ends in the generic alert.
                 var json = await (await client.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products?category=" + id)).Content.ReadAsStringAsync();
-                var myCategories = JsonConvert.DeserializeObject<System.Collections.Generic.List<Product>>(json);
+                var products = JsonConvert.DeserializeObject<System.Collections.Generic.List<Product>>(json);
 
                 var myUrunler = new System.Collections.Generic.List<MyProduct>();
-                foreach (var item in myCategories)
+                foreach (var item in products)
                 {
                     // Tags are stripped before truncation so the 100-character limit counts
                     // visible text only. A null short_description makes the Regex throw, which
@@ -153,7 +153,7 @@ namespace NewApp.Dorrero
 
                 // Empty result leaves the list's binding context unset, so the list stays empty
                 // and only the alert is shown.
-                if (myCategories.Count > 0)
+                if (products.Count > 0)
                 {
                     myfloatList.BindingContext = myUrunler;
                 }
