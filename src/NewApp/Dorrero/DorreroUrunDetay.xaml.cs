@@ -88,10 +88,10 @@ namespace NewApp.Dorrero
                 "YOUR_BASE64_CREDENTIALS"
             );
 
-            var json = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/" + id);
+            var response = await httpClient.GetAsync(App.ShopUrl + "/tr/wp-json/wc/v2/products/" + id);
             // Any failure here, a null product, null Images or null short_description, throws into
             // the catch below and shows the alert.
-            var content = json.Content.ReadAsStringAsync().Result;
+            var content = response.Content.ReadAsStringAsync().Result;
             return JsonConvert.DeserializeObject<Product>(content);
         }
 
