@@ -39,10 +39,10 @@ namespace NewApp.Dorrero
                 string content = await response.Content.ReadAsStringAsync();
                 // A null result or malformed JSON throws at the Count check or here, and the catch
                 // below shows the general alert.
-                var json = JsonConvert.DeserializeObject<List<Category>>(content);
-                if (json.Count > 0)
+                var categories = JsonConvert.DeserializeObject<List<Category>>(content);
+                if (categories.Count > 0)
                 {
-                    lstUrunler.ItemsSource = json;
+                    lstUrunler.ItemsSource = categories;
                 }
                 else
                 {
@@ -66,10 +66,10 @@ namespace NewApp.Dorrero
                 // alert.
                 var response = await client.GetAsync(App.ShopNoWwwUrl + "/tr/wp-json/wc/v2/products/categories?parent=" + id);
                 string content = await response.Content.ReadAsStringAsync();
-                var json = JsonConvert.DeserializeObject<List<Category>>(content);
-                if (json.Count > 0)
+                var categories = JsonConvert.DeserializeObject<List<Category>>(content);
+                if (categories.Count > 0)
                 {
-                    lstUrunler.ItemsSource = json;
+                    lstUrunler.ItemsSource = categories;
                 }
                 else
                 {
@@ -92,18 +92,18 @@ namespace NewApp.Dorrero
                 var client = new HttpClient { DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Basic", auth), Accept = { new MediaTypeWithQualityHeaderValue("application/json") } } };
                 var response = await client.GetAsync(App.ShopNoWwwUrl + "/tr/wp-json/wc/v2/products?category=" + id);
                 string content = await response.Content.ReadAsStringAsync();
-                var json = JsonConvert.DeserializeObject<List<Product>>(content);
+                var products = JsonConvert.DeserializeObject<List<Product>>(content);
                 // Products are copied into Category items because the list template binds only
                 // Name, and taps are always read back as Category.
                 var list = new List<Category>();
-                if (json.Count <= 0)
+                if (products.Count <= 0)
                 {
                     ind.IsRunning = false;
                     await DisplayAlert("Uyarı", "Ürün Bulunamadı.", "Ok");
                     return;
                 }
 
-                foreach (var product in json)
+                foreach (var product in products)
                 {
                     list.Add(new Category { id = product.id, Name = product.name });
                 }
@@ -180,12 +180,12 @@ namespace NewApp.Dorrero
         {
             if (_listData == 0)
             {
-                var content = e.Item as Category;
+                var category = e.Item as Category;
                 // MessagingCenter matches subscribers by sender type, so a fresh DorreroMain
                 // instance reaches listeners on the main page.
                 var _mainPage = new DorreroMain();
-                MessagingCenter.Send(_mainPage, "SetKategoriName", content.Name);
-                MessagingCenter.Send(_mainPage, "SetKategoriId", content.id.ToString());
+                MessagingCenter.Send(_mainPage, "SetKategoriName", category.Name);
+                MessagingCenter.Send(_mainPage, "SetKategoriId", category.id.ToString());
                 MessagingCenter.Send(_mainPage, "SetAltKategoriName", "Alt Kategori Seçiniz");
                 MessagingCenter.Send(_mainPage, "SetAltKategoriId", "0");
                 MessagingCenter.Send(_mainPage, "SetUrunName", "Ürün Seçiniz");
@@ -196,20 +196,20 @@ namespace NewApp.Dorrero
             }
             else if (_listData == 1)
             {
-                var content = e.Item as Category;
+                var category = e.Item as Category;
                 var _mainPage = new DorreroMain();
-                MessagingCenter.Send(_mainPage, "SetAltKategoriName", content.Name);
-                MessagingCenter.Send(_mainPage, "SetAltKategoriId", content.id.ToString());
+                MessagingCenter.Send(_mainPage, "SetAltKategoriName", category.Name);
+                MessagingCenter.Send(_mainPage, "SetAltKategoriId", category.id.ToString());
                 MessagingCenter.Send(_mainPage, "SetUrunName", "Ürün Seçiniz");
                 MessagingCenter.Send(_mainPage, "SetUrunId", "0");
                 Rg.Plugins.Popup.Services.PopupNavigation.PopAsync(true);
             }
             else if (_listData == 2)
             {
-                var content = e.Item as Category;
+                var category = e.Item as Category;
                 var _mainPage = new DorreroMain();
-                MessagingCenter.Send(_mainPage, "SetUrunName", content.Name);
-                MessagingCenter.Send(_mainPage, "SetUrunId", content.id.ToString());
+                MessagingCenter.Send(_mainPage, "SetUrunName", category.Name);
+                MessagingCenter.Send(_mainPage, "SetUrunId", category.id.ToString());
                 Rg.Plugins.Popup.Services.PopupNavigation.PopAsync(true);
             }
         }
