@@ -14,10 +14,9 @@ namespace NewApp.SELDERA
         {
             InitializeComponent();
 
-            bool check = _CheckUser();
             // Read once when the menu is built. The profile entry keeps using this value until a
             // new menu instance is created.
-            _loggedIn = check;
+            _loggedIn = _CheckUser();
         }
         private void ClickedProfil(object sender,EventArgs e)
         {
