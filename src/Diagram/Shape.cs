@@ -112,7 +112,7 @@ namespace Diagram
         private bool renderBoundsReady = false;
         private string text;
         private System.Collections.ArrayList connections;
-        private Interaction.CheckState shadow;
+        private CheckState shadow;
         private System.Collections.IList layers;
         private System.Collections.IList attachedShapes;
         public uv.Selection3 selection;
@@ -244,11 +244,11 @@ namespace Diagram
             return this.connections;
         }
 
-        public Interaction.CheckState GetShadow()
+        public CheckState GetShadow()
         {
             return this.shadow;
         }
-        public void SetShadow(Interaction.CheckState value)
+        public void SetShadow(CheckState value)
         {
             this.shadow = value;
         }

@@ -44,7 +44,7 @@ using Tables;
 using Zones;
 using Fills4;
 using Graphics2;
-using Interaction;
+using System.Windows.Forms;
 using agf;
 using akf;
 using anx;

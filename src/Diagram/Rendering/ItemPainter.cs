@@ -3,7 +3,7 @@ using Diagram.Rendering2;
 using Fills4;
 using Graphics2;
 using Imaging;
-using Interaction;
+using System.Windows.Forms;
 using Media;
 using Resources;
 using ShapeInterop;
