@@ -279,7 +279,6 @@ namespace Metadata7
 
 		#region the model
 
-
 		internal Runtime2.Workbook2 Worksheets()
 		{
 			return this.book;
@@ -418,7 +417,6 @@ namespace Metadata7
 
 		#region settings
 
-
 		internal apt.CalcContext GetSettings()
 		{
 			return this.settings;
@@ -547,7 +545,6 @@ namespace Metadata7
 		#endregion
 
 		#region file
-
 
 		internal string method_19()
 		{

@@ -317,7 +317,6 @@ namespace Runtime2
 
 		#region active and first visible sheet
 
-
 		internal int GetActiveSheetIndex()
 		{
 			return this.activeSheet;
@@ -392,7 +391,6 @@ namespace Runtime2
 
 		#region owner
 
-
 		internal Metadata7.Workbook2 GetWorkbook()
 		{
 			return this.owner;
@@ -416,7 +414,6 @@ namespace Runtime2
 		#endregion
 
 		#region names and references
-
 
 		internal Sheets.Names.NamedItemCollection GetNamedItems()
 		{

@@ -89,7 +89,6 @@ namespace apt
 
 		#region date system
 
-
 		internal bool Is1904DateSystem()
 		{
 			return this.date1904;
@@ -178,7 +177,6 @@ namespace apt
 
 		#region encoding
 
-
 		internal System.Text.Encoding GetEncoding()
 		{
 			return this.encoding;
@@ -214,7 +212,6 @@ namespace apt
 		#endregion
 
 		#region protection
-
 
 		internal string Password()
 		{

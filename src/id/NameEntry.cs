@@ -41,7 +41,6 @@ namespace id
 
 		#region name
 
-
 		internal string GetName()
 		{
 			return this.name;
