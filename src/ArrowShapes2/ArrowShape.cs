@@ -99,11 +99,11 @@ namespace ArrowShapes2
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(ArrowShape.vertices, ArrowShape.segments, ArrowShape.formulas, this.adjustValues, ArrowShape.textRectangles, 21600, 21600, int.MinValue, int.MinValue, ArrowShape.connectionSites);
 			// This mutates the line style, and the change outlives this call. It runs before the
 			// renderer takes its value from the same style.
-			if (this.ShapeData.GetLineStyle().method_5())
+			if (this.ShapeData.GetLineStyle().IsColorEmpty())
 			{
-				this.ShapeData.GetLineStyle().method_3(Color.White);
+				this.ShapeData.GetLineStyle().SetColor(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)51, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)51, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
 			base.vmethod_4();

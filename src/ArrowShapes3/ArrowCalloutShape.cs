@@ -126,12 +126,12 @@ namespace ArrowShapes3
 			// The tables are static and shared by every ArrowCalloutShape, so changing an entry
 			// changes every instance. Only adjustValues belongs to a single shape.
 			ShapeDefinition definition = new ShapeDefinition(vertices, segments, formulas, adjustValues, textRectangles, 21600, 21600, 10800, 10800, connectionPoints);
-			if (ihl.GetLineStyle().method_5())
+			if (ihl.GetLineStyle().IsColorEmpty())
 			{
-				ihl.GetLineStyle().method_3(Color.White);
+				ihl.GetLineStyle().SetColor(Color.White);
 			}
 			ShapeRenderer renderer;
-			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
+			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().GetColor(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
 			base.vmethod_4();
 		}

@@ -123,12 +123,12 @@ namespace ArrowShapesAlt
 			// The geometry tables are shared by all instances of this type. The adjust values are
 			// the only per-shape input.
 			ShapeDefinition definition = new ShapeDefinition(vertices, segments, formulas, adjustValues, textRectangles, 21600, 21600, 10800, 10800, connectionPoints);
-			if (ihl.GetLineStyle().method_5())
+			if (ihl.GetLineStyle().IsColorEmpty())
 			{
-				ihl.GetLineStyle().method_3(Color.White);
+				ihl.GetLineStyle().SetColor(Color.White);
 			}
 			ShapeRenderer renderer;
-			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon2, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().method_2(), definition)).SetOffsetValue(ihl.GetAngle());
+			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon2, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().GetColor(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
 			base.vmethod_4();
 		}

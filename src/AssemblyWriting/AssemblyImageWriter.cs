@@ -30,7 +30,7 @@ namespace AssemblyWriting
 		/// </summary>
 		internal void WriteAssembly(BinaryIo.ByteStreamWriter stream, int[] cellPos)
 		{
-			Crypto2.CryptoHeaderRecord outerStack=new Crypto2.CryptoHeaderRecord(sh.method_23());
+			Crypto2.CryptoHeaderRecord outerStack=new Crypto2.CryptoHeaderRecord(sh.GetAlgorithmKind());
 			outerStack.WriteTo(stream);
 			if(xlsx.GetSettings().qsd())stream.WriteInt32(134);
 			// Existing key data wins over a password. A password with method_12 zero gets the
@@ -138,9 +138,9 @@ namespace AssemblyWriting
 			// them up by source index.
 			Network.Messages.CharacterInfoPacket dph=new Network.Messages.CharacterInfoPacket();
 			System.Collections.Hashtable allFonts=new Hashtable();
-			for(int i=0 ; i < sh.method_52().Count ; i++)
+			for(int i=0 ; i < sh.Fonts().Count ; i++)
 			{
-				App.Formatting2.CellFormat fnt = (App.Formatting2.CellFormat)sh.method_52()[i];
+				App.Formatting2.CellFormat fnt = (App.Formatting2.CellFormat)sh.Fonts()[i];
 				Network.Collections.ActionList keys = dph.WriteCharacterInfo(fnt, cnu.AlgorithmKind.xls2007);
 				
 				if(keys != null && keys.Count!=0)
@@ -149,9 +149,9 @@ namespace AssemblyWriting
 				}
 				dph.WriteTo(stream);
 			}
-			for(int i=0 ; i < sh.method_55().Count ; i++)
+			for(int i=0 ; i < sh.NumberFormats().Count ; i++)
 			{
-				Network.Text.TextPacket fntNum=(Network.Text.TextPacket)sh.method_55()[i];
+				Network.Text.TextPacket fntNum=(Network.Text.TextPacket)sh.NumberFormats()[i];
 				fntNum.WriteTo(stream);
 			}
 			App.Packets.Status.StatusPacket dpla=new App.Packets.Status.StatusPacket();
@@ -163,7 +163,7 @@ namespace AssemblyWriting
 			{
 				for(int i=0 ; i < doc.tpy.tyq; i++)
 				{
-					Formatting3.CellStyle xf=sh.method_58().GetStyle(i);
+					Formatting3.CellStyle xf=sh.Styles().GetStyle(i);
 					DoCellFormat(xf, i, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
@@ -176,9 +176,9 @@ namespace AssemblyWriting
 			}
 			else
 			{
-				for(int i=0 ; i < sh.method_58().Count; i++)
+				for(int i=0 ; i < sh.Styles().Count; i++)
 				{
-					Formatting3.CellStyle xf=sh.method_58().GetStyle(i);
+					Formatting3.CellStyle xf=sh.Styles().GetStyle(i);
 					DoCellFormat(xf, i, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
@@ -188,9 +188,9 @@ namespace AssemblyWriting
 			if(StyleXFHt.Count!=0)
 			{
 				App.Packets.Identity.IdentityPacket bXFs=new App.Packets.Identity.IdentityPacket();
-				bXFs.WriteIdentity(sh.method_58().Count, xfs.Checksum());
+				bXFs.WriteIdentity(sh.Styles().Count, xfs.Checksum());
 				bXFs.WriteTo(stream);
-				for(int i=0;i< sh.method_58().Count;i++)
+				for(int i=0;i< sh.Styles().Count;i++)
 				{
 					Network.Collections.ActionList stfont=(Network.Collections.ActionList)StyleXFHt[i];
 					if(stfont!=null)
@@ -206,9 +206,9 @@ namespace AssemblyWriting
 			writeCStyles(stream);
 			// The listed names map to built-in style codes; any other non-empty name is written as
 			// its text. Unnamed styles get no record.
-			for (int i = 0; i < sh.method_58().Count; i++)
+			for (int i = 0; i < sh.Styles().Count; i++)
 			{
-				Formatting3.CellStyle xf = sh.method_58().GetStyle(i);
+				Formatting3.CellStyle xf = sh.Styles().GetStyle(i);
 				if(xf.StyleName()!=null && xf.StyleName()!="")
 				{
 					App.Packets.Commands.CommandPacket cstyle_st=new App.Packets.Commands.CommandPacket();
@@ -241,7 +241,7 @@ namespace AssemblyWriting
 			}
 			writeFOs(stream);
 			App.Packets.Tables.TablePacket o40b=new App.Packets.Tables.TablePacket();
-			o40b.WriteTable(sh.method_24());
+			o40b.WriteTable(sh.GetPalette());
 			o40b.WriteTo(stream);
 
 			// Each entry's length is written as a short, so entries over 32767 bytes wrap.
@@ -312,11 +312,11 @@ namespace AssemblyWriting
 			// For each link target: its entry, its name records, then a text box for each non-null
 			// row set with samples. The box index is the set's position in the list, so skipped
 			// sets still count.
-			if(sh.method_39()!=null && sh.method_39().Count!=0)
+			if(sh.ExternalLinks()!=null && sh.ExternalLinks().Count!=0)
 			{
-				for(int i=0; i<sh.method_39().Count; i++)
+				for(int i=0; i<sh.ExternalLinks().Count; i++)
 				{
-					Links2.LinkTarget ro=sh.method_39().GetLink(i);
+					Links2.LinkTarget ro=sh.ExternalLinks().GetLink(i);
 					Packets4.EntryPacket gz=new Packets4.EntryPacket();
 					gz.WriteEntry(ro, cellCount);
 					gz.SendTo(stream);
@@ -542,7 +542,7 @@ namespace AssemblyWriting
 
 		private void writeDimensions(BinaryIo.ByteStreamWriter stream, int rowCount)
 		{
-			bme.EntryList2 rows=sh.method_39();
+			bme.EntryList2 rows=sh.ExternalLinks();
 			if(rows !=null && rows.Count != 0)
 			{
 				for(int i=0 ; i < rows.Count ; i++)
@@ -554,8 +554,8 @@ namespace AssemblyWriting
 					}
 				}
 			}
-			Storage.Indexes.IndexWriter tmp= new Storage.Indexes.IndexWriter(sh.method_23());
-			sh.method_32().ExportValues(tmp.Indices);
+			Storage.Indexes.IndexWriter tmp= new Storage.Indexes.IndexWriter(sh.GetAlgorithmKind());
+			sh.ExternalSheets().ExportValues(tmp.Indices);
 			tmp.WriteTo(stream);
 		}
 

@@ -58,7 +58,7 @@ namespace Bindings
 				}
 			}
 			// Only new entries are registered here. A replacement skips this call.
-			workbook.method_39().tze(target);
+			workbook.ExternalLinks().tze(target);
 			return items.Add(cell);
 		}
 
@@ -93,7 +93,7 @@ namespace Bindings
 					return index;
 				}
 			}
-			workbook.method_39().tze(target);
+			workbook.ExternalLinks().tze(target);
 			return items.Add(cell);
 		}
 

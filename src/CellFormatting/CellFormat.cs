@@ -29,24 +29,9 @@ namespace CellFormatting
 
         // The drawing record reader sets the shape type, the shape id and the shape flags by
         // these names.
-        internal void method_1(short value)
-        {
-            this.SetBorderFlags(value);
-        }
-
         internal void SetRotateMode(short value)
         {
-            this.method_1(value);
-        }
-
-        internal void method_3(int value)
-        {
-            this.SetFontIndex(value);
-        }
-
-        internal void method_5(int value)
-        {
-            this.SetStyleFlags(value);
+            this.SetBorderFlags(value);
         }
 
         internal int GetBorderFlags()

@@ -25,7 +25,7 @@ namespace CellStyleRules
         /// </summary>
         internal bool Matches(Evaluation2.Cell cell, int row, int column)
         {
-            Spreadsheet3.Sheet sheet = this.filter.GetSource().GetOwner().method_0();
+            Spreadsheet3.Sheet sheet = this.filter.GetSource().GetOwner().GetWorksheet();
             afe.Workbook2 workbook = sheet.Book();
             if (this.ruleIndex >= 0 && this.ruleIndex < workbook.method_56().Count)
             {
@@ -119,11 +119,6 @@ namespace CellStyleRules
         internal int GetRuleIndex() { return this.RuleIndex; }
 
         internal bool IsEnabled() { return this.Enabled; }
-
-        internal void method_2(int value)
-        {
-            this.RuleIndex = value;
-        }
 
         internal void SetRuleIndex(int value)
         {

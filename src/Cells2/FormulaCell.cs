@@ -282,7 +282,7 @@ namespace Cells2
             }
             if (typeCode != -1)
             {
-                int sheetPosition = base.method_25().method_32().GetFirstAt(typeCode);
+                int sheetPosition = base.method_25().ExternalSheets().GetFirstAt(typeCode);
                 if ((sheetPosition >= 0) && (sheetPosition < base.method_25().Count))
                 {
                     data = base.method_25().GetSheet(sheetPosition).SheetData();

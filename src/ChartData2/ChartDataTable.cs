@@ -106,7 +106,7 @@ namespace ChartData2
                 {
                     // Indices above 4 shift down by one, so index 5 reads slot 4 and indices 4 and
                     // 5 share that slot.
-                    App.Formatting2.CellFormat value = (App.Formatting2.CellFormat)_mainGraphics.method_14().method_52()[_index > 4 ? _index - 1 : _index];
+                    App.Formatting2.CellFormat value = (App.Formatting2.CellFormat)_mainGraphics.method_14().Fonts()[_index > 4 ? _index - 1 : _index];
 
                     _texts.CopyFrom(value);
                     // Unlike LegendEntry, the copied series style also gets this Appearance call.

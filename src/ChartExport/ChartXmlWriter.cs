@@ -893,7 +893,7 @@ namespace ChartExport {
 			// to auxiliary-category charts.
 			if (hasDepth)
 			{
-				string view = chart.GetPlotArea().method_43();
+				string view = chart.GetPlotArea().GetLabelText();
 				if (view != null)
 				{
 					writer.WriteAttributeString(Strings.atbh(166834), Strings.atbh(166846), null, view);

@@ -107,7 +107,7 @@ namespace ChartFormulaRecords
 					this.Payload = new byte[8];
 					this.Payload[1] = 1;
 					WriteTo(os);
-					WriteName(book.method_23(), (string)value, os);
+					WriteName(book.GetAlgorithmKind(), (string)value, os);
 					return;
 				}
 
@@ -124,7 +124,7 @@ namespace ChartFormulaRecords
 					// The tokens are read from offset 2: the extern index at bytes 3-4, the row at
 					// 5-6 and the column at 7. sheetIndex is replaced by the resolved index.
 					int externIndex = BitConverter.ToUInt16(tokens, offset + 1);
-					sheetIndex = book.method_32().GetFirstAt(externIndex);
+					sheetIndex = book.ExternalSheets().GetFirstAt(externIndex);
 					if (sheetIndex >= 0 && sheetIndex < book.Count)
 					{
 						Spreadsheet3.Sheet sheet = book.GetSheet(sheetIndex);
@@ -133,14 +133,14 @@ namespace ChartFormulaRecords
 						byte column = tokens[offset + 5];
 						Evaluation2.Cell target = data.ResolveCell(row, column, false);
 						string text = target.GetFormattedText();
-						WriteName(book.method_23(), text, os);
+						WriteName(book.GetAlgorithmKind(), text, os);
 					}
 					else
 					{
 						// An unresolved sheet falls back to sdl, which is written only when not
 						// null.
 						if (cell.sdl != null)
-							WriteName(book.method_23(), cell.sdl, os);
+							WriteName(book.GetAlgorithmKind(), cell.sdl, os);
 						return;
 					}
 				}

@@ -219,11 +219,6 @@ namespace ChartModel2
 			aahl = height;
 		}
 
-		internal SeriesList.SeriesCollection method_7()
-		{
-			return series;
-		}
-
 		internal SeriesList.SeriesCollection GetSeriesCollection()
 		{
 			return series;
@@ -249,11 +244,6 @@ namespace ChartModel2
 			get { return series; }
 		}
 
-		internal Charting18.Axis method_1()
-		{
-			return primaryCategoryAxis;
-		}
-
 		internal Charting18.Axis GetCategoryAxis()
 		{
 			return primaryCategoryAxis;
@@ -264,11 +254,6 @@ namespace ChartModel2
 			return primaryCategoryAxis;
 		}
 
-		internal Charting18.Axis method_9()
-		{
-			return primaryValueAxis;
-		}
-
 		internal Charting18.Axis GetValueAxis()
 		{
 			return primaryValueAxis;
@@ -277,11 +262,6 @@ namespace ChartModel2
 		internal Charting18.Axis GetPrimaryValueAxis()
 		{
 			return primaryValueAxis;
-		}
-
-		internal Charting18.Axis method_2()
-		{
-			return secondaryCategoryAxis;
 		}
 
 		internal new Charting18.Axis GetSecondaryCategoryAxis()
@@ -297,19 +277,9 @@ namespace ChartModel2
 			return secondaryCategoryAxis;
 		}
 
-		internal Charting18.Axis method_10()
-		{
-			return secondaryValueAxis;
-		}
-
 		internal new Charting18.Axis GetSecondaryValueAxis()
 		{
 			return secondaryValueAxis;
-		}
-
-		internal Charting18.Axis method_11()
-		{
-			return seriesAxis;
 		}
 
 		internal Charting18.Axis GetSeriesAxis()
@@ -317,29 +287,14 @@ namespace ChartModel2
 			return seriesAxis;
 		}
 
-		internal gf.ChartTitle method_12()
-		{
-			return title;
-		}
-
 		internal gf.ChartTitle GetTitle()
 		{
 			return title;
 		}
 
-		internal of.ehh method_6()
-		{
-			return legend;
-		}
-
 		internal of.ehh GetLegend()
 		{
 			return legend;
-		}
-
-		internal aky.ChartPanel method_4()
-		{
-			return dataTable;
 		}
 
 		internal aky.ChartPanel GetDataTable()
@@ -352,14 +307,6 @@ namespace ChartModel2
 			get { return dataTable; }
 		}
 
-		/// <summary>
-		/// Frame of the whole chart.
-		/// </summary>
-		internal nf.BarFillStyle method_3()
-		{
-			return chartFrame;
-		}
-
 		internal nf.BarFillStyle GetFrame()
 		{
 			return chartFrame;
@@ -370,14 +317,6 @@ namespace ChartModel2
 			return chartFrame;
 		}
 
-		/// <summary>
-		/// Frame of the plot area.
-		/// </summary>
-		internal nf.BarFillStyle method_8()
-		{
-			return plotFrame;
-		}
-
 		internal new nf.BarFillStyle PlotArea
 		{
 			get { return plotFrame; }
@@ -386,14 +325,6 @@ namespace ChartModel2
 		internal nf.BarFillStyle GetLayout()
 		{
 			return plotFrame;
-		}
-
-		/// <summary>
-		/// Geometry of the plot: edges, depth and bar thickness.
-		/// </summary>
-		internal ayc.AxisLayout method_13()
-		{
-			return plotLayout;
 		}
 
 		internal ayc.AxisLayout GetAxisLayout()
@@ -429,14 +360,6 @@ namespace ChartModel2
 		internal nf.BarFillStyle GetFloor()
 		{
 			return floor;
-		}
-
-		/// <summary>
-		/// The chart style: its number and its palette.
-		/// </summary>
-		internal ChartStyle method_16()
-		{
-			return chartStyle;
 		}
 
 		internal new ChartStyle GetStyle()
@@ -599,14 +522,6 @@ namespace ChartModel2
 			innerPlotAreaSet = true;
 		}
 
-		/// <summary>
-		/// Radius of the main pie of a pie of pie or bar of pie chart.
-		/// </summary>
-		internal int method_18()
-		{
-			return mainPieRadius;
-		}
-
 		internal int GetMainPieRadius()
 		{
 			return mainPieRadius;
@@ -617,14 +532,6 @@ namespace ChartModel2
 			mainPieRadius = value;
 		}
 
-		/// <summary>
-		/// Radius (or half height) of the second plot of a pie of pie or bar of pie chart.
-		/// </summary>
-		internal int method_20()
-		{
-			return secondPlotRadius;
-		}
-
 		internal int GetSecondPlotSize()
 		{
 			return secondPlotRadius;
@@ -633,14 +540,6 @@ namespace ChartModel2
 		internal void method_21(int value)
 		{
 			secondPlotRadius = value;
-		}
-
-		/// <summary>
-		/// Gap between the two plots of a pie of pie or bar of pie chart.
-		/// </summary>
-		internal int method_22()
-		{
-			return pieGap;
 		}
 
 		internal int GetPlotGap()
@@ -852,11 +751,6 @@ namespace ChartModel2
 		{
 			this.area = area;
 			palette = new ChartPalette(area);
-		}
-
-		internal ChartPalette method_0()
-		{
-			return palette;
 		}
 
 		internal ChartPalette GetPalette()

@@ -678,7 +678,7 @@ namespace Charting11
 						bwe.LegendItem item2 = new bwe.LegendItem(area, legend, id2);
 						item2.zgo(errorBar.Name);
 						item2.zgq(brp.SeriesKind.ErrorBar);
-						item2.method_1(errorBar.method_1().method_0());
+						item2.method_1(errorBar.method_1().GetDataPoint());
 						item2.method_3(errorBar);
 						AxisScaleHelper.InsertSortedSeries(item2, newItems, start);
 					}
@@ -687,7 +687,7 @@ namespace Charting11
 						bwe.LegendItem item3 = new bwe.LegendItem(area, legend, id2);
 						item3.zgo(errorBar.Name);
 						item3.zgq(brp.SeriesKind.ErrorBar);
-						item3.method_1(errorBar.method_1().method_0());
+						item3.method_1(errorBar.method_1().GetDataPoint());
 						item3.method_3(errorBar);
 						item3.Font = existing2.Font;
 						AxisScaleHelper.InsertSortedSeries(item3, newItems, start);
@@ -708,7 +708,7 @@ namespace Charting11
 						bwe.LegendItem item4 = new bwe.LegendItem(area, legend, id3);
 						item4.zgo(errorBar2.Name);
 						item4.zgq(brp.SeriesKind.ErrorBar);
-						item4.method_1(errorBar2.method_1().method_0());
+						item4.method_1(errorBar2.method_1().GetDataPoint());
 						item4.method_3(errorBar2);
 						AxisScaleHelper.InsertSortedSeries(item4, newItems, start2);
 					}
@@ -717,7 +717,7 @@ namespace Charting11
 						bwe.LegendItem item5 = new bwe.LegendItem(area, legend, id3);
 						item5.zgo(errorBar2.Name);
 						item5.zgq(brp.SeriesKind.ErrorBar);
-						item5.method_1(errorBar2.method_1().method_0());
+						item5.method_1(errorBar2.method_1().GetDataPoint());
 						item5.method_3(errorBar2);
 						item5.Font = existing3.Font;
 						AxisScaleHelper.InsertSortedSeries(item5, newItems, start2);

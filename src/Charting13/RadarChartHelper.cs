@@ -22,16 +22,16 @@ namespace Charting13
             Charting18.Axis pPL = null;
 
             // when polar axis is circle
-            if (cpv.method_20() == AxisRoles.AxisGroup.Circular)
+            if (cpv.GetAxisGroup() == AxisRoles.AxisGroup.Circular)
             {
-                lFPL = chartArea.method_1();
-                pPL = chartArea.method_9();
+                lFPL = chartArea.GetCategoryAxis();
+                pPL = chartArea.GetValueAxis();
             }
             else
             {
                 // when polar axis is not circle
-                lFPL = chartArea.method_2();
-                pPL = chartArea.method_10();
+                lFPL = chartArea.GetSecondaryCategoryAxis();
+                pPL = chartArea.GetSecondaryValueAxis();
             }
 
             ArrayList polyBorders = new ArrayList();
@@ -47,7 +47,7 @@ namespace Charting13
 
             ArrayList arrPtFirst = new ArrayList();
 
-            PointStore.DataPointCollection lstPointPairs = cpv.method_9();
+            PointStore.DataPointCollection lstPointPairs = cpv.GetPoints();
             double angle = Math.PI / 2;
 
             int nPointNow = 0;
@@ -114,7 +114,7 @@ namespace Charting13
                     }
                 }
             }
-            if (cpv.method_22() != Stacking.ChartType.RadarFilled)
+            if (cpv.GetChartType() != Stacking.ChartType.RadarFilled)
             {
                 // A line needs at least two entries.
                 if (arrPt.Count > 1)

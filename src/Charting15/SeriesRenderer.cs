@@ -18,7 +18,7 @@ namespace Charting15
 
       Charting18.Axis categoryAxis;
       Charting18.Axis valueAxis;
-      GetAxes( area, series.method_20(), out categoryAxis, out valueAxis );
+      GetAxes( area, series.GetAxisGroup(), out categoryAxis, out valueAxis );
       if ( categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale )
         return RenderLineSeriesOnDateAxis( context, area, series, plotArea, baseline, ( Single )crossValue );
 
@@ -35,7 +35,7 @@ namespace Charting15
       var step = ( Double )plotArea.Width / GetCategoryIntervals( area, categoryAxis, pointCount );
       var points = new ArrayList();
       var emptyIndexes = new ArrayList();
-      var dataPoints = series.method_9();
+      var dataPoints = series.GetPoints();
       for ( var ix = 0; ix < pointCount; ix++ )
       {
         var dataPoint = dataPoints.GetAt( ix );
@@ -55,7 +55,7 @@ namespace Charting15
             y += offset;
           var point = new PointF( ( Single )x, ( Single )y );
           points.Add( point );
-          PlaceErrorBar( series.method_3(), point, ix, value, maxValue - minValue, plotArea.Height, false, 0 );
+          PlaceErrorBar( series.GetYErrorBars(), point, ix, value, maxValue - minValue, plotArea.Height, false, 0 );
         }
         else
         {
@@ -71,7 +71,7 @@ namespace Charting15
     {
       var labels = new ArrayList();
 
-      var group = series.method_20();
+      var group = series.GetAxisGroup();
       Charting18.Axis categoryAxis;
       Charting18.Axis valueAxis;
       GetAxes( area, group, out categoryAxis, out valueAxis );
@@ -86,7 +86,7 @@ namespace Charting15
       var emptyIndexes = new ArrayList();
       for ( var ix = 0; ix < categories.Count; ix++ )
       {
-        var dataPoint = series.method_9().GetAt( ix );
+        var dataPoint = series.GetPoints().GetAt( ix );
         var x = GetDateCategoryX( area, categoryAxis, categories, ix, step, plotArea );
         if ( dataPoint != null && !dataPoint.imethod_0() )
         {
@@ -101,7 +101,7 @@ namespace Charting15
           // Date categories need not arrive in X order; sorting by X keeps the outline from
           // folding back on itself.
           InsertByX( points, point );
-          PlaceErrorBar( series.method_3(), point, ix, value, valueAxis.MaxValue - valueAxis.MinValue, plotArea.Height, false, 0 );
+          PlaceErrorBar( series.GetYErrorBars(), point, ix, value, valueAxis.MaxValue - valueAxis.MinValue, plotArea.Height, false, 0 );
         }
         else
         {
@@ -128,7 +128,7 @@ namespace Charting15
       var labels = new ArrayList();
       if ( pointCount < 2 ) return labels;
 
-      var group = series.method_20();
+      var group = series.GetAxisGroup();
       var chartType = asPercent ? Stacking.ChartType.LineStacked100 : Stacking.ChartType.LineStacked;
       Charting18.Axis categoryAxis;
       Charting18.Axis valueAxis;
@@ -137,7 +137,7 @@ namespace Charting15
         return RenderStackedLinesOnDateAxis( context, area, series, plotArea, baseline, group, asPercent );
 
       var zeroLine = GetZeroLine( valueAxis, plotArea );
-      var seriesCollection = area.method_7();
+      var seriesCollection = area.GetSeriesCollection();
       var hasDropLines = series.HasDropLines;
       var dropLineFormat = series.method_12();
 
@@ -156,7 +156,7 @@ namespace Charting15
         // add to its total.
         var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).method_9();
+        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).GetPoints();
         for ( var ix = 0; ix < pointCount; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -186,7 +186,7 @@ namespace Charting15
             var point = new PointF( ( Single )x, GetStackedY( valueAxis, zeroLine, total, height ) );
             band.Add( point );
             if ( current.Equals( series ) )
-              PlaceErrorBar( series.method_3(), point, ix, value, valueRange, plotArea.Height, asPercent, absoluteTotal );
+              PlaceErrorBar( series.GetYErrorBars(), point, ix, value, valueRange, plotArea.Height, asPercent, absoluteTotal );
           }
           else if ( !asPercent )
             band.Add( new PointF( ( Single )x, baseline ) );
@@ -219,10 +219,10 @@ namespace Charting15
       var labels = new ArrayList();
 
       var chartType = asPercent ? Stacking.ChartType.LineStacked100 : Stacking.ChartType.LineStacked;
-      var seriesCollection = area.method_7();
+      var seriesCollection = area.GetSeriesCollection();
       // A stack with no series of this type draws nothing. Drop-line settings come from the first
       // series in the stack.
-      var firstSeries = area.method_7().aaln( group, chartType );
+      var firstSeries = area.GetSeriesCollection().aaln( group, chartType );
       if ( firstSeries == null )
         return labels;
 
@@ -246,7 +246,7 @@ namespace Charting15
         var current = ( SeriesModel.Series2 )drawnSeries[s];
         var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).method_9();
+        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).GetPoints();
         for ( var ix = 0; ix < categories.Count; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -270,7 +270,7 @@ namespace Charting15
             var point = new PointF( x, GetStackedY( valueAxis, zeroLine, total, height ) );
             InsertByX( band, point );
             if ( current.Equals( series ) )
-              PlaceErrorBar( series.method_3(), point, ix, value, valueRange, plotArea.Height, asPercent, absoluteTotal );
+              PlaceErrorBar( series.GetYErrorBars(), point, ix, value, valueRange, plotArea.Height, asPercent, absoluteTotal );
           }
           else
             band.Add( new PointF( x, baseline ) );
@@ -286,21 +286,21 @@ namespace Charting15
     {
       if ( group == AxisRoles.AxisGroup.Primary )
       {
-        categoryAxis = area.method_1();
-        valueAxis = area.method_9();
+        categoryAxis = area.GetCategoryAxis();
+        valueAxis = area.GetValueAxis();
       }
       else
       {
-        categoryAxis = area.method_2();
-        valueAxis = area.method_10();
+        categoryAxis = area.GetSecondaryCategoryAxis();
+        valueAxis = area.GetSecondaryValueAxis();
       }
     }
 
     private static ArrayList GetDateCategories( ChartModel2.ChartArea area, AxisRoles.AxisGroup group )
     {
       if ( group == AxisRoles.AxisGroup.Primary )
-        return Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_0(), area.vmethod_0() );
-      return Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_2(), area.vmethod_0() );
+        return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
+      return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0() );
     }
 
     private static Int32 GetCategoryIntervals( ChartModel2.ChartArea area, Charting18.Axis categoryAxis, Int32 pointCount )
@@ -388,7 +388,7 @@ namespace Charting15
       // Only series before stackIndex are added, and null points are skipped.
       for ( var s = 0; s < stackIndex; s++ )
       {
-        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().GetAt( pointIndex );
+        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).GetPoints().GetAt( pointIndex );
         if ( dataPoint != null )
           value += dataPoint.YValue;
       }
@@ -400,7 +400,7 @@ namespace Charting15
       var total = 0.0;
       for ( var s = 0; s < stackedSeries.Count; s++ )
       {
-        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).method_9().GetAt( pointIndex );
+        var dataPoint = ( ( SeriesModel.Series2 )stackedSeries[s] ).GetPoints().GetAt( pointIndex );
         // With skipEmpty set, points whose imethod_0() is true drop out of the total; otherwise
         // only null points do.
         if ( dataPoint != null && ( !skipEmpty || !dataPoint.imethod_0() ) )
@@ -676,7 +676,7 @@ namespace Charting15
     {
       if ( pointCount < 2 ) return;
 
-      var categoryAxis = area.method_1();
+      var categoryAxis = area.GetCategoryAxis();
       if ( categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale )
       {
         Render3DColumnSeriesOnDateAxis( context, area, depthBase, crossValue );
@@ -693,16 +693,16 @@ namespace Charting15
         intervals = pointCount - 1;
         if ( intervals == 0 ) intervals = 1;
       }
-      var step = area.method_13().GetWidth() / intervals;
+      var step = area.GetAxisLayout().GetWidth() / intervals;
       Draw3DRibbonSeries( context, area, depthBase, crossValue, GetCategoryCenters( area, pointCount, step, betweenCategories ), step );
     }
 
     private static void Render3DColumnSeriesOnDateAxis( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue )
     {
-      var categoryAxis = area.method_1();
+      var categoryAxis = area.GetCategoryAxis();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
-      var step = area.method_13().GetWidth() / GetDateIntervals( area, categoryAxis );
-      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_0(), area.vmethod_0() );
+      var step = area.GetAxisLayout().GetWidth() / GetDateIntervals( area, categoryAxis );
+      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
         centers[c] = GetDateCategoryCenter( area, categoryAxis, categories, c, step, betweenCategories );
@@ -714,7 +714,7 @@ namespace Charting15
       var centers = new Single[count];
       for ( var c = 0; c < count; c++ )
       {
-        centers[c] = area.method_13().GetLeft() + step * c;
+        centers[c] = area.GetAxisLayout().GetLeft() + step * c;
         if ( betweenCategories )
           centers[c] += step / 2f;
       }
@@ -726,7 +726,7 @@ namespace Charting15
       var unit = Int32.Parse( categories[index].ToString() );
       unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.vmethod_0() );
       var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.vmethod_0() );
-      var center = area.method_13().GetLeft() + ( Single )( step * units );
+      var center = area.GetAxisLayout().GetLeft() + ( Single )( step * units );
       if ( betweenCategories )
         center += step / 2f;
       return center;
@@ -735,15 +735,15 @@ namespace Charting15
     private static void Draw3DRibbonSeries( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue, Single[] centers, Single step )
     {
       var count = centers.Length;
-      var valueAxis = area.method_9();
-      var categoryAxis = area.method_1();
+      var valueAxis = area.GetValueAxis();
+      var categoryAxis = area.GetCategoryAxis();
       var depth = area.DepthPercent / 100f;
       var gapDepth = area.GapDepth / 100f;
       // Example: step 60, depth 100%, gap depth 150% gives 60 × 1 / 2.5 = 24.
       var seriesDepth = step * depth / ( 1f + gapDepth );
       var labels = new ArrayList();
       var ribbon = new ArrayList();
-      var seriesList = area.method_7().aalp();
+      var seriesList = area.GetSeriesCollection().aalp();
 
       // Rotation splits into quadrants that decide the paint order. A rotation outside 0 to 359
       // fits neither set, and nothing is drawn.
@@ -760,12 +760,12 @@ namespace Charting15
         var position = frontToBack ? seriesList.Count - 1 - order : order;
         if ( flipped )
           position = seriesList.Count - 1 - position;
-        if ( area.method_11().IsPlotOrderReversed )
+        if ( area.GetSeriesAxis().IsPlotOrderReversed )
           position = seriesList.Count - 1 - position;
 
         var current = ( SeriesModel.Series2 )seriesList[position];
         var seriesIndex = current.aarq();
-        var dataPoints = current.method_9();
+        var dataPoints = current.GetPoints();
         DataPoints2.DataPoint lastPoint = null;
         for ( var c = 0; c < count; c++ )
         {
@@ -783,7 +783,7 @@ namespace Charting15
           }
           // The sign is cross minus value, so a value above the crossing gives a negative, upward
           // height. Example: cross 0, value 50, range 100, aapa() 200 gives -100.
-          Single height = ( Single )( crossValue - value ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+          Single height = ( Single )( crossValue - value ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
           if ( valueAxis.IsPlotOrderReversed )
             height = -height;
 
@@ -822,14 +822,14 @@ namespace Charting15
 
     private static PointF GetMiddleLabelPosition( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue, Charting18.Axis valueAxis, PointStore.DataPointCollection dataPoints, Int32 count, Single seriesDepth, Int32 seriesIndex, Int32 seriesCount )
     {
-      var middle = area.method_13().GetLeft() + area.method_13().GetWidth() / 2f;
+      var middle = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth() / 2f;
       Double middleValue;
       // An even count averages the two central values; for example, 4 points use indexes 1 and 2.
       if ( count % 2 == 0 )
         middleValue = ( dataPoints.GetAt( count / 2 ).YValue + dataPoints.GetAt( count / 2 - 1 ).YValue ) / 2;
       else
         middleValue = dataPoints.GetAt( count / 2 ).YValue;
-      Single height = ( Single )( crossValue - middleValue ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+      Single height = ( Single )( crossValue - middleValue ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
       if ( valueAxis.IsPlotOrderReversed )
         height = -height;
       var bottom = Charting16.SeriesLayout.GetRingSegmentPoints( context, area, depthBase, 0f, middle, seriesDepth, seriesIndex + 1, seriesCount );
@@ -841,7 +841,7 @@ namespace Charting15
     {
       if ( pointCount < 2 ) return;
 
-      var categoryAxis = area.method_1();
+      var categoryAxis = area.GetCategoryAxis();
       if ( categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale )
       {
         Render3DStackedColumnSeriesOnDateAxis( context, area, depthBase, crossValue, asPercent );
@@ -857,16 +857,16 @@ namespace Charting15
         intervals = pointCount - 1;
         if ( intervals == 0 ) intervals = 1;
       }
-      var step = area.method_13().GetWidth() / intervals;
+      var step = area.GetAxisLayout().GetWidth() / intervals;
       Draw3DStackedLayers( context, area, depthBase, GetCategoryCenters( area, pointCount, step, betweenCategories ), step, asPercent, false );
     }
 
     internal static void Render3DStackedColumnSeriesOnDateAxis( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue, Boolean asPercent )
     {
-      var categoryAxis = area.method_1();
+      var categoryAxis = area.GetCategoryAxis();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
-      var step = area.method_13().GetWidth() / GetDateIntervals( area, categoryAxis );
-      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.method_7().method_0(), area.vmethod_0() );
+      var step = area.GetAxisLayout().GetWidth() / GetDateIntervals( area, categoryAxis );
+      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
         centers[c] = GetDateCategoryCenter( area, categoryAxis, categories, c, step, betweenCategories );
@@ -876,17 +876,17 @@ namespace Charting15
     private static void Draw3DStackedLayers( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Single[] centers, Single step, Boolean asPercent, Boolean skipEmptyInTotal )
     {
       var pointCount = centers.Length;
-      var seriesCollection = area.method_7();
-      var valueAxis = area.method_9();
-      var categoryAxis = area.method_1();
+      var seriesCollection = area.GetSeriesCollection();
+      var valueAxis = area.GetValueAxis();
+      var categoryAxis = area.GetCategoryAxis();
       var depth = area.DepthPercent / 100f;
       var gapDepth = area.GapDepth / 100f;
 
       Single zeroLine;
       if ( !valueAxis.IsPlotOrderReversed )
-        zeroLine = ( Single )( area.method_13().GetBottom() - area.method_13().GetHeight() ) + ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+        zeroLine = ( Single )( area.GetAxisLayout().GetBottom() - area.GetAxisLayout().GetHeight() ) + ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
       else
-        zeroLine = ( Single )area.method_13().GetBottom() - ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+        zeroLine = ( Single )area.GetAxisLayout().GetBottom() - ( Single )valueAxis.MaxValue / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
 
       var labels = new ArrayList();
       var seriesDepth = step * depth / ( 1f + gapDepth );
@@ -905,7 +905,7 @@ namespace Charting15
       {
         var current = ( SeriesModel.Series2 )seriesList[s];
         var seriesIndex = current.aarq();
-        var dataPoints = current.method_9();
+        var dataPoints = current.GetPoints();
         var layer = new ArrayList();
         for ( var c = 0; c < pointCount; c++ )
         {
@@ -924,12 +924,12 @@ namespace Charting15
 
           Single height;
           if ( !asPercent )
-            height = ( Single )Math.Abs( total ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+            height = ( Single )Math.Abs( total ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
           else
           {
             // No edge is added for a category whose values are all zero.
             if ( absoluteTotal == 0 ) continue;
-            height = ( Single )Math.Abs( total ) * 100f / ( Single )absoluteTotal / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.method_13().GetHeight();
+            height = ( Single )Math.Abs( total ) * 100f / ( Single )absoluteTotal / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
           }
 
           var edge = GetDepthPoints( area, centers[c], seriesDepth, GetStackedY( valueAxis, zeroLine, total, height ) );
@@ -1044,7 +1044,7 @@ namespace Charting15
 
     private static void DrawRibbonSegment( ChartModel2.ChartArea area, DataPoints2.DataPoint dataPoint, PointF[] segment )
     {
-      var fill = dataPoint.method_3();
+      var fill = dataPoint.GetFill();
       // Screen Y grows downward, so the larger sum of Y values means the base face lies lower on
       // screen.
       var baseIsLower = segment[0].Y + segment[1].Y + segment[2].Y + segment[3].Y > segment[4].Y + segment[5].Y + segment[6].Y + segment[7].Y;
@@ -1074,12 +1074,12 @@ namespace Charting15
       var path = new GraphicsPath();
       path.AddPolygon( face );
       fill.FillPathShaded( path, shade );
-      dataPoint.method_4().DrawPath( path );
+      dataPoint.GetBorder().DrawPath( path );
     }
 
     private static void DrawRibbonFaces( ChartModel2.ChartArea area, DataPoints2.DataPoint dataPoint, PointF[] baseFront, PointF[] baseBack, PointF[] valueFront, PointF[] valueBack )
     {
-      var fill = dataPoint.method_3();
+      var fill = dataPoint.GetFill();
       // The front face is drawn for rotations up to 90 and from 271 to 360; the back face for
       // rotations from 91 to 270; no face above 360.
       if ( area.Rotation > 90 && area.Rotation != 360 && ( area.Rotation <= 270 || area.Rotation >= 360 ) )
@@ -1104,13 +1104,13 @@ namespace Charting15
       var path = new GraphicsPath();
       path.AddPolygon( polygon );
       fill.FillPath( path );
-      dataPoint.method_4().DrawPath( path );
+      dataPoint.GetBorder().DrawPath( path );
     }
 
     private static PointF[] GetDepthPoints( ChartModel2.ChartArea area, Single center, Single seriesDepth, Single y )
     {
       var points = new PointF[2];
-      var middle = area.method_13().method_2();
+      var middle = area.GetAxisLayout().method_2();
       // Categories at or left of method_2() use corners 0 and 3, those to the right use corners 1
       // and 2. Width is twice the distance from that middle; for example, middle 200 and center
       // 150 give 100.
@@ -1144,12 +1144,12 @@ namespace Charting15
         var top = layers.Count - 1;
         var dataPoint = lastPoints[top - 1];
         if ( dataPoint == null ) continue;
-        var fill = dataPoint.method_3();
+        var fill = dataPoint.GetFill();
         PointF[] crossings;
         // Only the front crossing decides the result; the back crossing point is still stored for
         // the face.
         var crosses = GetIntersections( topLayer, baseLayer, ix, out crossings );
-        if ( !area.method_9().IsPlotOrderReversed )
+        if ( !area.GetValueAxis().IsPlotOrderReversed )
         {
           // Screen Y grows downward, so the top layer is above the base only where its Y is
           // smaller at both ends.
@@ -1188,7 +1188,7 @@ namespace Charting15
       {
         var dataPoint = lastPoints[s - 1];
         if ( dataPoint == null ) continue;
-        var fill = dataPoint.method_3();
+        var fill = dataPoint.GetFill();
         var lower = ( IList )layers[s - 1];
         var upper = ( IList )layers[s];
         PointF[] lowerEdge;
@@ -1212,7 +1212,7 @@ namespace Charting15
       {
         var dataPoint = lastPoints[s - 1];
         if ( dataPoint == null ) continue;
-        var fill = dataPoint.method_3();
+        var fill = dataPoint.GetFill();
         var lower = ( IList )layers[s - 1];
         var upper = ( IList )layers[s];
         var size = upper.Count * 2;
@@ -1231,7 +1231,7 @@ namespace Charting15
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
         fill.FillPath( path );
-        dataPoint.method_4().DrawPath( path );
+        dataPoint.GetBorder().DrawPath( path );
       }
     }
 

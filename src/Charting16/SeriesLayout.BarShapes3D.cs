@@ -32,7 +32,7 @@ namespace Charting16
 					{
 						if( ser.method_29( ) )
 						{
-							SeriesList.SeriesCollection ser_col = chart.method_7( );
+							SeriesList.SeriesCollection ser_col = chart.GetSeriesCollection( );
 							ArrayList list = ser_col.aalp( );
 							SeriesModel.Series2 zero_ser = ( SeriesModel.Series2 )list[ 0 ];
 							int zero_pos = Charting6.AxisHelper.GetStackSignCase( list );
@@ -76,7 +76,7 @@ namespace Charting16
 								per_value2 = negative == 0 ? 1 : ( negative - ( minval - val ) ) / ( negative - offset );
 							}
 						}
-						else if( ser.method_31( ) )
+						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
 							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
@@ -127,7 +127,7 @@ namespace Charting16
 								per_value2 = negative == 0 ? 1 : ( negative - ( minval - value.YValue ) ) / negative;
 							}
 						}
-						else if( ser.method_31( ) )
+						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
 							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
@@ -163,7 +163,7 @@ namespace Charting16
 					break;
 				case jv.BarShapeKind.ConeToPoint:
 					{
-						if( ser.method_29( ) || ser.method_31( ) )
+						if( ser.method_29( ) || ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
 							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
@@ -211,7 +211,7 @@ namespace Charting16
 								per_value2 = negative == 0 ? 1 : ( negative - ( minval - value.YValue ) ) / negative;
 							}
 						}
-						else if( ser.method_31( ) )
+						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
 							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
@@ -256,7 +256,7 @@ namespace Charting16
 		/// </summary>
 		internal static PointF GetBarCornerPoint( ChartModel2.ChartArea chart, float angle, float depth, float width, int pos )
 		{
-			PointF center = new PointF( chart.method_13( ).GetLeft( ) + chart.method_13( ).GetWidth( ) / 2, angle );
+			PointF center = new PointF( chart.GetAxisLayout( ).GetLeft( ) + chart.GetAxisLayout( ).GetWidth( ) / 2, angle );
 			float newWidth, newDepth, value;
 			PointF[] points = null;
 
@@ -412,9 +412,9 @@ namespace Charting16
 			PointF[] points = null;
 			float gapDepth = width * chart.GapDepth / 100F;
 			points = new PointF[ 2 ];
-			float pos0 = chart.method_13( ).method_2( );
-			Charting18.Axis plotOrder = chart.method_11( );
-			float gap = chart.method_13( ).GetDepth( ) / noOfPoints;
+			float pos0 = chart.GetAxisLayout( ).method_2( );
+			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
+			float gap = chart.GetAxisLayout( ).GetDepth( ) / noOfPoints;
 			float zeroOffset = noOfPoints / 2F;
 
 			// Mirrors the slot under reversed plot order, so with 4 slots, slot 1 becomes 4. The
@@ -511,8 +511,8 @@ namespace Charting16
 			if(Config2.FeatureFlags.atbg(10548))return;
 			float gapDepth = depth * chart.GapDepth / 100F;
 			PointF[] points = new PointF[ 8 ];
-			float pos0 = chart.method_13( ).method_2( );
-			Charting18.Axis plotOrder = chart.method_11( );
+			float pos0 = chart.GetAxisLayout( ).method_2( );
+			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 
 			float tempHeight1 = width;
 			// The far ring shrinks by per about the middle of the near ring. With height 10 and
@@ -520,7 +520,7 @@ namespace Charting16
 			// near ring.
 			float tempHeight2 = width + height * ( 1 - per ) / 2;
 
-			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
+			float gap = chart.GetAxisLayout( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 
 			// noOfPoints is used as this bar's 1-based slot among noOfSeries slots and is mirrored
@@ -640,7 +640,7 @@ namespace Charting16
 			float depth, int noOfPoints, int noOfSeries, float per )
 		{
 			if(Config2.FeatureFlags.atbg(10552))return;
-			float pos0 = chart.method_13( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).method_2( );
 
 			Hashtable dict = new Hashtable( );
 			Hashtable dict2 = new Hashtable( );
@@ -648,9 +648,9 @@ namespace Charting16
 			// 2 there and depth across the slot. At i = 90, z is the centre and y equals depth.
 			float tempHeight1 = width + ( height / 2 );
 			float gapDepth = depth * chart.GapDepth / 100F;
-			Charting18.Axis plotOrder = chart.method_11( );
+			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 
-			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
+			float gap = chart.GetAxisLayout( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 			if( plotOrder.IsPlotOrderReversed )
 				noOfPoints = noOfSeries + 1 - noOfPoints;
@@ -842,7 +842,7 @@ namespace Charting16
 
 			if( pt1 != null && pt2 != null && value != null )
 			{
-				Shading2.AreaFill shape = value.method_3( );
+				Shading2.AreaFill shape = value.GetFill( );
 				GraphicsPath path = new GraphicsPath( );
 				path.AddPolygon( new PointF[ ] {pt1[ 0 ], pt2[ 0 ], pt2[ 1 ], pt1[ 1 ]} );
 				path.CloseAllFigures( );
@@ -925,7 +925,7 @@ namespace Charting16
 
 				#region Only Front
 				graph.iaw( Fbrush, path );
-				Pen lPen = value.method_4( ).CreatePen( path );
+				Pen lPen = value.GetBorder( ).CreatePen( path );
 				graph.imethod_15( lPen, pt1[ 0 ], pt2[ 0 ] );
 				graph.imethod_15( lPen, pt2[ 0 ], pt2[ 1 ] );
 				graph.imethod_15( lPen, pt2[ 1 ], pt1[ 1 ] );
@@ -972,12 +972,12 @@ namespace Charting16
 					pos0AddHeight = 0; break;
 			}
 
-			float pos0 = chart.method_13( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).method_2( );
 			depth += valueAdd;
-			Charting18.Axis plotOrder = chart.method_11( );
+			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 			float gapDepth = width * chart.GapDepth / 100F;
 
-			float gap = chart.method_13( ).GetDepth( ) / noOfSeries;
+			float gap = chart.GetAxisLayout( ).GetDepth( ) / noOfSeries;
 			float zeroOffset = noOfSeries / 2F;
 
 			if( plotOrder.IsPlotOrderReversed )
@@ -1038,16 +1038,16 @@ namespace Charting16
 		{
 			double minvalue = 0;
 			double maxvalue = 0;
-			Charting18.Axis csp = value.GetChartArea().method_9();
+			Charting18.Axis csp = value.GetChartArea().GetValueAxis();
 
 			double pos0 = csp.GetScaledCrossAt();
-			SeriesList.SeriesCollection clu = value.GetChartArea().method_7();
+			SeriesList.SeriesCollection clu = value.GetChartArea().GetSeriesCollection();
 			clu.GetMaxPointCount();
 			for (int i = 0; i < value.method_1().Count; i++)
 			{
 				for (int j = 0; j < clu.Count; j++)
 				{
-					DataPoints2.DataPoint val1 = clu.GetSeriesAt(j).method_9().GetAt(i);
+					DataPoints2.DataPoint val1 = clu.GetSeriesAt(j).GetPoints().GetAt(i);
 					if (val1 == null) continue;
 
 					double y1 = val1.YValue;
@@ -1090,7 +1090,7 @@ namespace Charting16
 			for( int i = 0; i < ser.Count; i++ )
 			{
 				SeriesModel.Series2 ser1 = ser.GetSeriesAt( i );
-				DataPoints2.DataPoint point = ser1.method_9( )[ j ];
+				DataPoints2.DataPoint point = ser1.GetPoints( )[ j ];
 				if( point == null ) continue;
 				double temp = point.YValue;
 				if( temp > 0 ) positive += temp;

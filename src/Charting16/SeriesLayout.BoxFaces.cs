@@ -17,7 +17,7 @@ namespace Charting16
 			if (Config2.FeatureFlags.atbg(10572))
 			{
 				PointF[] corners = new PointF[8];
-				float axisCenter = area.method_13().method_2();
+				float axisCenter = area.GetAxisLayout().method_2();
 				point.method_1().method_0();
 				// The first pass fills slots 0 and 3 from the left edge. offset then drops to 1,
 				// so the second pass fills slots 1 and 2 from the right edge.
@@ -90,10 +90,10 @@ namespace Charting16
 			{
 				return;
 			}
-			Shading2.AreaFill fill = point.method_3();
+			Shading2.AreaFill fill = point.GetFill();
 			GraphicsPath graphicsPath = new GraphicsPath();
 			graphicsPath.AddPolygon(corners);
-			Pen pen = point.method_4().CreatePen(graphicsPath);
+			Pen pen = point.GetBorder().CreatePen(graphicsPath);
 			context.imethod_15(pen, corners[0], corners[1]);
 			context.imethod_15(pen, corners[1], corners[2]);
 			context.imethod_15(pen, corners[2], corners[3]);
@@ -424,7 +424,7 @@ namespace Charting16
 							corners[3]
 						});
 						fill.FillPathShaded(graphicsPath18, 0.6666667f);
-						point.method_4().DrawPath(graphicsPath18);
+						point.GetBorder().DrawPath(graphicsPath18);
 					}
 					else
 					{
@@ -437,7 +437,7 @@ namespace Charting16
 							corners[7]
 						});
 						fill.FillPathShaded(graphicsPath19, 0.6666667f);
-						point.method_4().DrawPath(graphicsPath19);
+						point.GetBorder().DrawPath(graphicsPath19);
 					}
 				}
 				else if (area.Elevation < 0)
@@ -453,7 +453,7 @@ namespace Charting16
 							corners[7]
 						});
 						fill.FillPathShaded(graphicsPath20, 0.33333334f);
-						point.method_4().DrawPath(graphicsPath20);
+						point.GetBorder().DrawPath(graphicsPath20);
 					}
 					else
 					{
@@ -466,7 +466,7 @@ namespace Charting16
 							corners[3]
 						});
 						fill.FillPathShaded(graphicsPath21, 0.33333334f);
-						point.method_4().DrawPath(graphicsPath21);
+						point.GetBorder().DrawPath(graphicsPath21);
 					}
 				}
 			}
@@ -490,7 +490,7 @@ namespace Charting16
 				{
 					fill.FillPathShaded(graphicsPath22, 0.33333334f);
 				}
-				point.method_4().DrawPath(graphicsPath22);
+				point.GetBorder().DrawPath(graphicsPath22);
 			}
 			// pen was made by aasz above and is released here. The brushes made inside the
 			// branches are disposed right after their fills.
@@ -507,7 +507,7 @@ namespace Charting16
 		{
 			if (Config2.FeatureFlags.atbg(10580))
 			{
-				float axisCenter = area.method_13().method_2();
+				float axisCenter = area.GetAxisLayout().method_2();
 				Hashtable frontPoints = new Hashtable();
 				Hashtable backPoints = new Hashtable();
 				float center = position + slotWidth / 2f;

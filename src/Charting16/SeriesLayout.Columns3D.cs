@@ -20,8 +20,8 @@ namespace Charting16
 			ChartModel2.ChartArea area = barGroup.GetChartArea();
 
 			Stacking.ChartType[] chartTypes = new Stacking.ChartType[]{ Stacking.ChartType.Column, Stacking.ChartType.Square};
-			AxisRoles.AxisGroup axisGroup = barGroup.method_20();
-			SeriesList.SeriesCollection seriesList = area.method_7();
+			AxisRoles.AxisGroup axisGroup = barGroup.GetAxisGroup();
+			SeriesList.SeriesCollection seriesList = area.GetSeriesCollection();
 
 			// GapWidth is a percentage; 150 becomes 1.5.
 			float gapRatio = barGroup.GapWidth/100f;
@@ -33,15 +33,15 @@ namespace Charting16
 
 			if (axisGroup == AxisRoles.AxisGroup.Horizontal)
 			{
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
-				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
+				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
 			}
 			else
 			{
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
-				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_2(), area.vmethod_0());
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
+				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
 			}
 
 			float zeroY = 0.0f; // Position of the zero Y value
@@ -112,7 +112,7 @@ namespace Charting16
 				// the up/down pass reads entries by category index and skips nulls.
 				for(int pointIndex = 0 ; pointIndex < categoryCount ; pointIndex ++)
 				{
-					DataPoints2.DataPoint dataPoint = series.method_9().GetAt(pointIndex);
+					DataPoints2.DataPoint dataPoint = series.GetPoints().GetAt(pointIndex);
 
 					if(dataPoint == null || dataPoint.imethod_0()) //If There is no DataPoint
 					{
@@ -156,7 +156,7 @@ namespace Charting16
 					{
 						for(int below=0;below<stackIndex;below++)
 						{
-							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().GetAt(pointIndex);
+							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).GetPoints().GetAt(pointIndex);
 							if(belowPoint!=null)
 							{
 								double belowValue = belowPoint.YValue;
@@ -170,7 +170,7 @@ namespace Charting16
 					{
 						for(int below = 0 ; below < stackIndex ; below++)
 						{
-							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).method_9().GetAt(pointIndex);
+							DataPoints2.DataPoint belowPoint=((SeriesModel.Series2)groupSeries[below]).GetPoints().GetAt(pointIndex);
 							if(belowPoint!=null)
 							{
 								double belowValue = belowPoint.YValue;
@@ -185,7 +185,7 @@ namespace Charting16
 					// later ones. Example: 30, -10 and 60 give 100.
 					for(int other = 0 ; other < groupSeries.Count;other++)
 					{
-						DataPoints2.DataPoint otherPoint=((SeriesModel.Series2)groupSeries[other]).method_9().GetAt(pointIndex);
+						DataPoints2.DataPoint otherPoint=((SeriesModel.Series2)groupSeries[other]).GetPoints().GetAt(pointIndex);
 						if(otherPoint!=null)
 						{
 							double otherValue = otherPoint.YValue;
@@ -206,7 +206,7 @@ namespace Charting16
 					// pixels.
 					float	barHeight = (float)Math.Abs(stackedValue)*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*plotRect.Height;
 					/* NOW DRAW ERROR BAR */
-					ErrorBars.ErrorBar errorBar = barGroup.method_3();
+					ErrorBars.ErrorBar errorBar = barGroup.GetYErrorBars();
 					if(errorBar != null && errorBar.DisplayType != bcj.DisplayMode.Hide && series.Equals(barGroup))
 					{
 						PointF errorPoint = new PointF((float)x, zeroY);
@@ -431,21 +431,21 @@ namespace Charting16
 		internal static void DrawClusteredColumns(Graphics2.RenderContext context, ChartModel2.ChartArea area, float baseLine, double crossesAt, int categoryCount)
 		{
 			//Groups of Bars
-			SeriesList.SeriesCollection seriesList=	area.method_7();
+			SeriesList.SeriesCollection seriesList=	area.GetSeriesCollection();
 			int seriesCount = seriesList.Count;
 			//Values
-			Charting18.Axis valueAxis = area.method_9();
-			Charting18.Axis categoryAxis = area.method_1();
+			Charting18.Axis valueAxis = area.GetValueAxis();
+			Charting18.Axis categoryAxis = area.GetCategoryAxis();
 			if(categoryAxis.CategoryType == Categories.AxisCategoryType.Scatter)
 			{
 				DrawClusteredColumnsOnDateAxis(context,area,baseLine,crossesAt);
 				return;
 			}
 			ArrayList labelPoints = new ArrayList();
-			float slotHeight = area.method_13().GetWidth()/categoryCount; // Height of marker
+			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount; // Height of marker
 			
-			float barWidth = area.method_13().GetBarWidth(false, categoryCount, seriesCount);//barwidth
-			float barGap = area.method_13().aapd();
+			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, seriesCount);//barwidth
+			float barGap = area.GetAxisLayout().aapd();
 
 			// Half of this gap goes before the first bar of each category. Example: barWidth 20
 			// and GapWidth 150 give 30, so 15 pixels of lead.
@@ -474,8 +474,8 @@ namespace Charting16
 					// barWidth 20 give 200 + 15 + 20 = 235 before the aaos() offset.
 					float barPosition = slotHeight * category + clusterGap/2+ barOffset;
 
-					barPosition = area.method_13().GetLeft()+barPosition;
-					PointStore.DataPointCollection points = series.method_9() ;
+					barPosition = area.GetAxisLayout().GetLeft()+barPosition;
+					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
 					// Reversed plot order keeps the slot but reads the data point from the
 					// opposite end.
@@ -486,7 +486,7 @@ namespace Charting16
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
-						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
+						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
 						if(valueAxis.IsPlotOrderReversed)
 							barLength = -barLength;
 						LayoutBarLabel(context,dataPoint,area,barPosition,barWidth,barGap,baseLine,barLength,double.NaN,ref labelScale);
@@ -517,13 +517,13 @@ namespace Charting16
 		private static void DrawClusteredColumnsOnDateAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area, float baseLine, double crossesAt)
 		{
 			//Groups of Bars
-			SeriesList.SeriesCollection seriesList=	area.method_7();
+			SeriesList.SeriesCollection seriesList=	area.GetSeriesCollection();
 			int seriesCount = seriesList.Count;
 			//Values
-			Charting18.Axis valueAxis = area.method_9();
+			Charting18.Axis valueAxis = area.GetValueAxis();
 
 			//Categories
-			Charting18.Axis categoryAxis = area.method_1();
+			Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
 
 			ArrayList labelPoints = new ArrayList();
@@ -535,13 +535,13 @@ namespace Charting16
 			// One slot is always added to the unit count here, so each date owns a full slot.
 			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0())+1 ; 		
 			
-			float slotHeight = area.method_13().GetWidth()/slotCount; // Height of marker
-			float barWidth = area.method_13().GetBarWidth(false, slotCount, seriesCount);//markerwidth
-			float barGap = area.method_13().aapd();//gap in markerWidth
+			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
+			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, seriesCount);//markerwidth
+			float barGap = area.GetAxisLayout().aapd();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
-			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(),area.vmethod_0());
+			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.vmethod_0());
 			int categoryCount = categoryLabels.Count;
 			for(int slot = 0 ; slot < categoryCount; slot++)
 			{
@@ -555,7 +555,7 @@ namespace Charting16
 				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
 				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
 				float slotPosition = (float)(slotHeight*unitIndex);
-				slotPosition+=area.method_13().GetLeft()+clusterGap/2;
+				slotPosition+=area.GetAxisLayout().GetLeft()+clusterGap/2;
 
 				IList seriesOrder=	seriesList.aalp();
 				double labelScale = 1;
@@ -569,7 +569,7 @@ namespace Charting16
 					float barOffset = seriesPosition * barWidth;
 					float barPosition = slotPosition + barOffset;
 					
-					PointStore.DataPointCollection points = series.method_9() ;
+					PointStore.DataPointCollection points = series.GetPoints() ;
 					// The date label is read by category while the data point may come from the
 					// mirrored index when plot order is reversed.
 					int pointIndex = category;
@@ -580,7 +580,7 @@ namespace Charting16
 					if(dataPoint != null && !dataPoint.imethod_0())
 					{
 						double value = valueAxis.ClampToRange(dataPoint.YValue) ;
-						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
+						float barLength = (float)cok.MathHelper.Subtract(crossesAt,value)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
 						if(valueAxis.IsPlotOrderReversed)
 							barLength = -barLength;
 						LayoutBarLabel(context,dataPoint,area,barPosition,barWidth,barGap,baseLine,barLength,double.NaN,ref labelScale);
@@ -607,10 +607,10 @@ namespace Charting16
 		/// </summary>
 		internal static void DrawStackedColumns(Graphics2.RenderContext context, ChartModel2.ChartArea area, double crossesAt, int categoryCount)
 		{
-			SeriesList.SeriesCollection seriesList = area.method_7();
+			SeriesList.SeriesCollection seriesList = area.GetSeriesCollection();
 			
-			Charting18.Axis  valueAxis = area.method_9();//Value Axis
-			Charting18.Axis categoryAxis = area.method_1();//Category
+			Charting18.Axis  valueAxis = area.GetValueAxis();//Value Axis
+			Charting18.Axis categoryAxis = area.GetCategoryAxis();//Category
 			ArrayList seriesOrder=  seriesList.aalp() ; //SeriesOrder
 			// Case 1 measures stacks from the axis minimum, case 2 from the maximum, any other
 			// case from zero.
@@ -624,10 +624,10 @@ namespace Charting16
 			float basePosition = 0;
 			// Pixel position of the baseline. Example: Min -50, Max 50 and baseline 0 give aaou()
 			// minus half of aapa(); with Min 0 and baseline 0 it is aaou() itself.
-			if(area.method_9().IsPlotOrderReversed)
-				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs((valueAxis.MaxValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
+			if(area.GetValueAxis().IsPlotOrderReversed)
+				basePosition = ((area.GetAxisLayout().GetBottom()) - (float) Math.Abs((valueAxis.MaxValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
 			else
-				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs((valueAxis.MinValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
+				basePosition = ((area.GetAxisLayout().GetBottom()) - (float) Math.Abs((valueAxis.MinValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
 
 
 			// basePosition is worked out first because the date-axis variant takes it as an
@@ -640,10 +640,10 @@ namespace Charting16
 			//List of points used for drawing data labels
 			ArrayList labelPoints = new ArrayList();
 
-			float slotHeight = area.method_13().GetWidth()/categoryCount; // Height of marker
+			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount; // Height of marker
 			// One bar per category, since the series stack in it rather than sit side by side.
-			float barWidth = area.method_13().GetBarWidth(false, categoryCount, 1);
-			float barGap = area.method_13().aapd();
+			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, 1);
+			float barGap = area.GetAxisLayout().aapd();
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together in a category
 			for(int slot = 0 ; slot < categoryCount ;slot++)
@@ -652,7 +652,7 @@ namespace Charting16
 				if(area.Rotation > 180)
 					category = categoryCount - 1 - slot;
 
-				float barPosition = area.method_13().GetLeft() + slotHeight * category + clusterGap/2;
+				float barPosition = area.GetAxisLayout().GetLeft() + slotHeight * category + clusterGap/2;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -661,7 +661,7 @@ namespace Charting16
 					SeriesModel.Series2 series = (SeriesModel.Series2) seriesOrder[seriesPosition];
 					int seriesIndex = series.aarq();
 			
-					PointStore.DataPointCollection points = series.method_9() ;
+					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
@@ -681,8 +681,8 @@ namespace Charting16
 								segmentValue = segmentValue - baseline;
 							else if(signCase == 2 && seriesPosition==0)
 								segmentValue = segmentValue - baseline;
-							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
-							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
+							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
+							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();	
 			
 							float segmentStart ;
 							float segmentEnd ;
@@ -702,14 +702,14 @@ namespace Charting16
 				
 							// Both ends are clamped to the band from aaou() - aapa() to aaou(); a
 							// segment wholly outside collapses to zero height.
-							if(segmentStart > area.method_13().GetBottom())
-								segmentStart = area.method_13().GetBottom();
-							if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-								segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
-							if(segmentEnd > area.method_13().GetBottom())
-								segmentEnd = area.method_13().GetBottom();
-							if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-								segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
+							if(segmentStart > area.GetAxisLayout().GetBottom())
+								segmentStart = area.GetAxisLayout().GetBottom();
+							if(segmentStart < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+								segmentStart = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
+							if(segmentEnd > area.GetAxisLayout().GetBottom())
+								segmentEnd = area.GetAxisLayout().GetBottom();
+							if(segmentEnd < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+								segmentEnd = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
 							segmentHeight = segmentEnd-segmentStart;
 						
 							// The fields are unboxed in the drawing loop below as (float)
@@ -747,10 +747,10 @@ namespace Charting16
 		/// </summary>
 		private static void DrawStackedColumnsOnDateAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area, float basePosition, double crossesAt, int signCase, double baseline)
 		{
-			SeriesList.SeriesCollection seriesList = area.method_7();
+			SeriesList.SeriesCollection seriesList = area.GetSeriesCollection();
 			
-			Charting18.Axis valueAxis = area.method_9();//Value Axis
-			Charting18.Axis categoryAxis = area.method_1();//Category
+			Charting18.Axis valueAxis = area.GetValueAxis();//Value Axis
+			Charting18.Axis categoryAxis = area.GetCategoryAxis();//Category
 
 			//List of points used for drawing data labels
 			ArrayList labelPoints = new ArrayList();
@@ -760,13 +760,13 @@ namespace Charting16
 			Units.DateUnit unitScale = categoryAxis.BaseUnitScale;
 			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0()) + 1; 
 
-			float slotHeight = area.method_13().GetWidth()/slotCount; // Height of marker
-			float barWidth = area.method_13().GetBarWidth(false, slotCount, 1);//markerwidth
-			float barGap = area.method_13().aapd();//gap in markerWidth
+			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
+			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, 1);//markerwidth
+			float barGap = area.GetAxisLayout().aapd();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
-			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(),area.vmethod_0());
+			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.vmethod_0());
 			int categoryCount = categoryLabels.Count;
 
 			for(int slot = 0 ; slot < categoryCount; slot++)
@@ -779,7 +779,7 @@ namespace Charting16
 				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
 				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
 				float slotOffset = (float)(slotHeight*unitIndex);
-				float barPosition = area.method_13().GetLeft() + clusterGap/2 + slotOffset;
+				float barPosition = area.GetAxisLayout().GetLeft() + clusterGap/2 + slotOffset;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -790,7 +790,7 @@ namespace Charting16
 					SeriesModel.Series2 series = (SeriesModel.Series2)seriesOrder[seriesPosition];
 					int seriesIndex = series.aarq();
 					
-					PointStore.DataPointCollection points = series.method_9() ;
+					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
@@ -808,8 +808,8 @@ namespace Charting16
 							else if(signCase == 2 && seriesPosition==0)
 								segmentValue = segmentValue - baseline;
 
-							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
-							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
+							float segmentHeight = (float) segmentValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
+							float stackHeight = (float)(stackedValue-baseline)/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();	
 
 							float segmentStart ;
 							float segmentEnd;
@@ -824,14 +824,14 @@ namespace Charting16
 							}
 							segmentEnd = segmentStart +segmentHeight;
 				
-							if(segmentStart > area.method_13().GetBottom())
-								segmentStart = area.method_13().GetBottom();
-							if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-								segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
-							if(segmentEnd > area.method_13().GetBottom())
-								segmentEnd = area.method_13().GetBottom();
-							if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-								segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
+							if(segmentStart > area.GetAxisLayout().GetBottom())
+								segmentStart = area.GetAxisLayout().GetBottom();
+							if(segmentStart < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+								segmentStart = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
+							if(segmentEnd > area.GetAxisLayout().GetBottom())
+								segmentEnd = area.GetAxisLayout().GetBottom();
+							if(segmentEnd < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+								segmentEnd = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
 							segmentHeight = segmentEnd-segmentStart;
 						
 							// Same slot layout as the other stacked variants; the unboxing casts
@@ -864,19 +864,19 @@ namespace Charting16
 		/// </summary>
 		internal static void DrawPercentStackedColumns(Graphics2.RenderContext context, ChartModel2.ChartArea area, double crossesAt, int categoryCount)
 		{
-			SeriesList.SeriesCollection seriesList = area.method_7();
+			SeriesList.SeriesCollection seriesList = area.GetSeriesCollection();
 			
-			Charting18.Axis valueAxis = area.method_9();//Value Axis
-			Charting18.Axis categoryAxis = area.method_1();//Category
+			Charting18.Axis valueAxis = area.GetValueAxis();//Value Axis
+			Charting18.Axis categoryAxis = area.GetCategoryAxis();//Category
 
 			// Position of the base value
 			float basePosition = 0;
 			// The baseline is zero here. Example: Min -100, Max 100, aapa() 200 and aaou() 300
 			// give 200 in both branches.
-			if(area.method_9().IsPlotOrderReversed)
-				basePosition = ((area.method_13().GetBottom()) - (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
+			if(area.GetValueAxis().IsPlotOrderReversed)
+				basePosition = ((area.GetAxisLayout().GetBottom()) - (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
 			else
-				basePosition = ((area.method_13().GetBottom()) - area.method_13().GetHeight() + (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.method_13().GetHeight());
+				basePosition = ((area.GetAxisLayout().GetBottom()) - area.GetAxisLayout().GetHeight() + (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
 
 
 			if(categoryAxis.CategoryType == Categories.AxisCategoryType.Scatter)
@@ -886,9 +886,9 @@ namespace Charting16
 			}
 			ArrayList labelPoints = new ArrayList();
 
-			float slotHeight = area.method_13().GetWidth()/categoryCount;
-			float barWidth = area.method_13().GetBarWidth(false, categoryCount, 1);
-			float barGap = area.method_13().aapd();
+			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount;
+			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, 1);
+			float barGap = area.GetAxisLayout().aapd();
 
 			float clusterGap = barWidth * area.GapWidth / 100f;
 
@@ -898,7 +898,7 @@ namespace Charting16
 				int category = slot;
 				if(area.Rotation > 180)
 					category = categoryCount - 1 - slot;
-				float barPosition = area.method_13().GetLeft() + slotHeight * category + clusterGap/2;
+				float barPosition = area.GetAxisLayout().GetLeft() + slotHeight * category + clusterGap/2;
 
 				ArrayList barSegments = new ArrayList();
 
@@ -907,7 +907,7 @@ namespace Charting16
 					SeriesModel.Series2 series = (SeriesModel.Series2) seriesOrder[seriesPosition];
 					int seriesIndex = series.aarq();
 					
-					PointStore.DataPointCollection points = series.method_9() ;
+					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
 					if(categoryAxis.IsPlotOrderReversed)
 						pointIndex = categoryCount - 1 - category;
@@ -927,8 +927,8 @@ namespace Charting16
 								// Segment share in percent, scaled to the value range. Example: 25
 								// of a total of 200 is 12.5%; on an axis from 0 to 100 with aapa()
 								// 400 that is 50 pixels.
-								float segmentHeight = (float) segmentValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();
-								float stackHeight = (float)stackedValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.method_13().GetHeight();	
+								float segmentHeight = (float) segmentValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
+								float stackHeight = (float)stackedValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();	
 
 								float segmentStart ;
 								float segmentEnd;
@@ -943,14 +943,14 @@ namespace Charting16
 								}
 								segmentEnd = segmentStart +segmentHeight;
 				
-								if(segmentStart > area.method_13().GetBottom())
-									segmentStart = area.method_13().GetBottom();
-								if(segmentStart < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-									segmentStart = (area.method_13().GetBottom()-area.method_13().GetHeight());
-								if(segmentEnd > area.method_13().GetBottom())
-									segmentEnd = area.method_13().GetBottom();
-								if(segmentEnd < (area.method_13().GetBottom()-area.method_13().GetHeight()))
-									segmentEnd = (area.method_13().GetBottom()-area.method_13().GetHeight());
+								if(segmentStart > area.GetAxisLayout().GetBottom())
+									segmentStart = area.GetAxisLayout().GetBottom();
+								if(segmentStart < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+									segmentStart = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
+								if(segmentEnd > area.GetAxisLayout().GetBottom())
+									segmentEnd = area.GetAxisLayout().GetBottom();
+								if(segmentEnd < (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight()))
+									segmentEnd = (area.GetAxisLayout().GetBottom()-area.GetAxisLayout().GetHeight());
 								segmentHeight = segmentEnd-segmentStart;
 						
 								// Slot types must match the (float) and (double) unboxing casts in

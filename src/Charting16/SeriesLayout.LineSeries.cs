@@ -13,25 +13,25 @@ namespace Charting16
             {
                 Stacking.ChartType.Line, Stacking.ChartType.LineWithMarkers
             };
-            AxisRoles.AxisGroup axisGroup = series.method_20();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             Charting18.Axis categoryAxis;
             Charting18.Axis valueAxis;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
                 // Date category axes place points by date units rather than by index.
                 return CalculateDateColumnPoints(context, series, plotArea, baseY, (float)crossValue);
             }
-            SeriesList.SeriesCollection seriesCollection = chartArea.method_7();
+            SeriesList.SeriesCollection seriesCollection = chartArea.GetSeriesCollection();
             float gapRatio = series.GapWidth / 100f;
             // Log axes compare in log space, so both bounds and the crossing value are converted
             // before any height is computed.
@@ -87,7 +87,7 @@ namespace Charting16
                 seriesCollection.IndexOf(current, axisGroup, lineTypes);
                 int seriesIndex = current.aarq();
                 ArrayList points = new ArrayList();
-                PointStore.DataPointCollection dataPoints = current.method_9();
+                PointStore.DataPointCollection dataPoints = current.GetPoints();
                 for (int j = 0; j < pointCount; j++)
                 {
                     DataPoints2.DataPoint point = dataPoints.GetAt(j);
@@ -122,7 +122,7 @@ namespace Charting16
                     // example, on an axis from 0 to 200 with cross 0, a value of 50 on a 300 px
                     // plot rises 75 px from baseY.
                     double height = ((valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value) - crossValue) / (maxValue - minValue) * plotArea.Height;
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
                     if (errorBar != null && current.Equals(series) && errorBar.DisplayType != bcj.DisplayMode.None)
                     {
                         // Only the series being laid out gets error bars, even when other series
@@ -328,10 +328,10 @@ namespace Charting16
 
         internal static void PositionDataLabel(Graphics2.RenderContext context, Charting18.Axis axis, int seriesIndex, int pointIndex, PointF anchor, int maxLabelWidth)
         {
-            SeriesList.SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
+            SeriesList.SeriesCollection seriesCollection = axis.GetScaleInfo().GetSeriesCollection();
             SeriesModel.Series2 labelSeries = seriesCollection.GetSeriesAt(seriesIndex);
-            DataPoints2.DataPoint point = labelSeries.method_9().GetAt(pointIndex);
-            Charting.DataLabels.DataLabel dataLabel = point.method_6();
+            DataPoints2.DataPoint point = labelSeries.GetPoints().GetAt(pointIndex);
+            Charting.DataLabels.DataLabel dataLabel = point.GetDataLabel();
             SizeF labelSize = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
             float x = 0f;
             float y = 0f;
@@ -416,23 +416,23 @@ namespace Charting16
             {
                 Stacking.ChartType.Line, Stacking.ChartType.LineWithMarkers
             };
-            AxisRoles.AxisGroup axisGroup = series.method_20();
-            SeriesList.SeriesCollection seriesCollection = chartArea.method_7();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
+            SeriesList.SeriesCollection seriesCollection = chartArea.GetSeriesCollection();
             float gapRatio = series.GapWidth / 100f;
             Charting18.Axis categoryAxis;
             Charting18.Axis valueAxis;
             ArrayList categoryValues;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
-                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.method_7().method_0(), chartArea.vmethod_0());
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
+                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.vmethod_0());
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
-                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.method_7().method_2(), chartArea.vmethod_0());
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
+                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.vmethod_0());
             }
             double maxValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
             double minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
@@ -491,7 +491,7 @@ namespace Charting16
                 ArrayList points = new ArrayList();
                 for (int j = 0; j < count; j++)
                 {
-                    DataPoints2.DataPoint point = current.method_9().GetAt(j);
+                    DataPoints2.DataPoint point = current.GetPoints().GetAt(j);
                     if (point == null || point.imethod_0())
                     {
                         points.Add(null);
@@ -528,7 +528,7 @@ namespace Charting16
                     float y = baseY;
                     float value = (float)point.YValue;
                     float height = (float)((valueAxis.IsLogarithmic ? valueAxis.ToLogScale(value) : value) - crossValue) / (float)(maxValue - minValue) * plotArea.Height;
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
                     if (errorBar != null && current.Equals(series) && errorBar.DisplayType != bcj.DisplayMode.None)
                     {
                         PointF errorOrigin = new PointF(x, baseY);
@@ -791,21 +791,21 @@ namespace Charting16
         {
             ChartModel2.ChartArea chartArea = series.GetChartArea();
             Stacking.ChartType stackedType = Stacking.ChartType.ColumnStacked;
-            SeriesList.SeriesCollection seriesCollection = chartArea.method_7();
-            AxisRoles.AxisGroup axisGroup = series.method_20();
+            SeriesList.SeriesCollection seriesCollection = chartArea.GetSeriesCollection();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             Charting18.Axis categoryAxis;
             Charting18.Axis valueAxis;
             int stackedSeriesCount;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
                 stackedSeriesCount = seriesCollection.aalo(AxisRoles.AxisGroup.Primary, stackedType);
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
                 stackedSeriesCount = seriesCollection.aalo(AxisRoles.AxisGroup.Secondary, stackedType);
             }
             // Date category axes are laid out by LayoutColumns instead.
@@ -862,7 +862,7 @@ namespace Charting16
                 return result;
             }
             int seriesIndex = series.aarq();
-            PointStore.DataPointCollection dataPoints = series.method_9();
+            PointStore.DataPointCollection dataPoints = series.GetPoints();
             ArrayList previousLines = new ArrayList();
             int pointIndex = 0;
             while (pointIndex < dataPoints.Count)
@@ -908,7 +908,7 @@ namespace Charting16
                     {
                         for (int k = 0; k < stackIndex; k++)
                         {
-                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().GetAt(pointIndex);
+                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).GetPoints().GetAt(pointIndex);
                             if (other != null)
                             {
                                 double otherValue = other.YValue;
@@ -923,7 +923,7 @@ namespace Charting16
                     {
                         for (int k = 0; k < stackIndex; k++)
                         {
-                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).method_9().GetAt(pointIndex);
+                            DataPoints2.DataPoint other = ((SeriesModel.Series2)stackedSeries[k]).GetPoints().GetAt(pointIndex);
                             if (other != null)
                             {
                                 double otherValue = other.YValue;
@@ -941,7 +941,7 @@ namespace Charting16
                     {
                         isZero = true;
                     }
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
                     if (errorBar != null && errorBar.DisplayType != bcj.DisplayMode.None)
                     {
                         PointF errorOrigin = new PointF(x + columnWidth / 2f, zeroY);
@@ -1007,7 +1007,7 @@ namespace Charting16
                     }
                     // When point.method_4().aasp() holds, this cancels the extra pixel added
                     // below, so the rectangle keeps the exact column height.
-                    if (point.method_4().IsVisible())
+                    if (point.GetBorder().IsVisible())
                     {
                         columnHeight -= 1f;
                     }

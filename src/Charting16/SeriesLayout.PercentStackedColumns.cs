@@ -45,19 +45,19 @@ namespace Charting16
             float columnHeight;
 
             chartArea = series.GetChartArea();
-            AxisGroup axisGroup = series.method_20();
+            AxisGroup axisGroup = series.GetAxisGroup();
             ChartType chartType = ChartType.Column100PercentStacked;
-            SeriesCollection seriesCollection = chartArea.method_7();
+            SeriesCollection seriesCollection = chartArea.GetSeriesCollection();
             if (axisGroup == AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
                 columnSeriesCount = seriesCollection.aalo(AxisGroup.Primary, chartType);
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
                 columnSeriesCount = seriesCollection.aalo(AxisGroup.Secondary, chartType);
             }
             if (categoryAxis.CategoryType == AxisCategoryType.TimeScale) return BuildDateColumnLayout(context, series, plotArea);
@@ -94,7 +94,7 @@ namespace Charting16
             // A series with stackPosition -1 produces no layout.
             if (stackPosition == -1) return result;
             seriesIndex = series.aarq();
-            points = series.method_9();
+            points = series.GetPoints();
             previousLine = new ArrayList();
 
             for (pointIndex = 0; pointIndex < points.Count; pointIndex++)
@@ -132,7 +132,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -144,7 +144,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -159,7 +159,7 @@ namespace Charting16
                     // spans 10% below the baseline.
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;
@@ -184,7 +184,7 @@ namespace Charting16
                     bool hasNoHeight = false;
                     if (columnHeight == 0) hasNoHeight = true;
 
-                    ErrorBar errorBar = series.method_3();
+                    ErrorBar errorBar = series.GetYErrorBars();
                     if (errorBar != null && errorBar.DisplayType != DisplayMode.None)
                     {
                         PointF origin;
@@ -260,7 +260,7 @@ namespace Charting16
                     else columnTop = baseline + columnTop - columnHeight;
 
                     // Takes back the extra pixel of height added to bounds below.
-                    if (point.method_4().IsVisible()) columnHeight--;
+                    if (point.GetBorder().IsVisible()) columnHeight--;
                     // fullBounds keeps the unclipped rectangle for the returned info. bounds is
                     // clipped to the plot area for labels and series lines.
                     RectangleF bounds = new RectangleF(columnX, columnTop, columnWidth, columnHeight + 1);
@@ -360,7 +360,7 @@ namespace Charting16
                     else end = new PointF(currentBounds.Right, currentBounds.Bottom);
                 }
 
-                series.method_17().aasv(start, end);
+                series.GetSeriesLineFormat().aasv(start, end);
             }
 
             if (currentLine.Count > 0) previousLine = currentLine;
@@ -396,27 +396,27 @@ namespace Charting16
             double value, cumulative, total;
 
             chartArea = series.GetChartArea();
-            axisGroup = series.method_20();
+            axisGroup = series.GetAxisGroup();
             chartType = ChartType.Column100PercentStacked;
 
-            seriesCollection = chartArea.method_7();
+            seriesCollection = chartArea.GetSeriesCollection();
             overlap = series.Overlap / 100f;
             gapWidth = series.GapWidth / 100f;
 
             // prepare horisontal axis infomation
             if (axisGroup == AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
                 columnSeriesCount = seriesCollection.aalo(AxisGroup.Primary, chartType);
-                labels = AxisHelper.MeasureLabelWidths(chartArea.method_7().method_0(), chartArea.vmethod_0());
+                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.vmethod_0());
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
                 columnSeriesCount = seriesCollection.aalo(AxisGroup.Secondary, chartType);
-                labels = AxisHelper.MeasureLabelWidths(chartArea.method_7().method_2(), chartArea.vmethod_0());
+                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.vmethod_0());
             }
 
             baseline = 0;
@@ -446,7 +446,7 @@ namespace Charting16
 
             for (int pointIndex = 0; pointIndex < labelCount; pointIndex++)
             {
-                point = series.method_9().GetAt(pointIndex);
+                point = series.GetPoints().GetAt(pointIndex);
                 columnWidth = (float)(slotWidth / (columnSeriesCount - overlap * (columnSeriesCount - 1) + gapWidth));
                 float overlapWidth = columnWidth * overlap;
                 float gapSpace = columnWidth * gapWidth;
@@ -485,7 +485,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -497,7 +497,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -508,7 +508,7 @@ namespace Charting16
 
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;
@@ -525,7 +525,7 @@ namespace Charting16
 
                     if (columnHeight == 0) hasNoHeight = true;
 
-                    ErrorBar errorBar = series.method_3();
+                    ErrorBar errorBar = series.GetYErrorBars();
 
                     if (errorBar != null && errorBar.DisplayType != DisplayMode.None)
                     {
@@ -590,7 +590,7 @@ namespace Charting16
                         if (value < 0) columnTop = baseline - columnTop;
                     else columnTop = baseline + columnTop - columnHeight;
 
-                    if (point.method_4().IsVisible()) columnHeight--;
+                    if (point.GetBorder().IsVisible()) columnHeight--;
                     RectangleF bounds = new RectangleF(columnX, columnTop, columnWidth, columnHeight + 1);
                     RectangleF fullBounds = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
@@ -664,16 +664,16 @@ namespace Charting16
 
             chartArea = series.GetChartArea();
             chartTypes = new ChartType[2] { ChartType.Line100PercentStacked, ChartType.Line100PercentStackedWithDataMarkers };
-            axisGroup = series.method_20();
+            axisGroup = series.GetAxisGroup();
             if (axisGroup == AxisGroup.Primary)
             {
-                categoryAxis = chartArea.method_1();
-                valueAxis = chartArea.method_9();
+                categoryAxis = chartArea.GetCategoryAxis();
+                valueAxis = chartArea.GetValueAxis();
             }
             else
             {
-                categoryAxis = chartArea.method_2();
-                valueAxis = chartArea.method_10();
+                categoryAxis = chartArea.GetSecondaryCategoryAxis();
+                valueAxis = chartArea.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == AxisCategoryType.TimeScale) return BuildBarLayout(context, series, plotArea, dropLineEnd);
 
@@ -682,7 +682,7 @@ namespace Charting16
             if (!valueAxis.IsPlotOrderReversed) baseline = plotArea.Y + (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Height;
             else baseline = plotArea.Bottom - (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Height;
 
-            seriesCollection = chartArea.method_7();
+            seriesCollection = chartArea.GetSeriesCollection();
             gapWidth = series.GapWidth / 100f;
             hasDropLines = series.HasDropLines;
             dropLines = series.method_12();
@@ -724,7 +724,7 @@ namespace Charting16
                 int stackPosition = seriesCollection.IndexOf(other, axisGroup, chartTypes);
                 int otherIndex = other.aarq();
                 ArrayList otherLine = new ArrayList();
-                DataPointCollection points = other.method_9();
+                DataPointCollection points = other.GetPoints();
 
                 // The loop runs to categoryCount, not points.Count, so each line has one entry per
                 // category.
@@ -756,7 +756,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -768,7 +768,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackPosition; i++)
                         {
-                            DataPoint below = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                            DataPoint below = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -779,7 +779,7 @@ namespace Charting16
 
                     for (int i = 0; i < stackedSeries.Count; i++)
                     {
-                        DataPoint stacked = ((Series2)stackedSeries[i]).method_9().GetAt(pointIndex);
+                        DataPoint stacked = ((Series2)stackedSeries[i]).GetPoints().GetAt(pointIndex);
                         if (stacked != null)
                         {
                             double stackedValue = stacked.YValue;
@@ -799,7 +799,7 @@ namespace Charting16
                     // in the column layout.
                     float y = (float)Math.Abs(cumulative) * 100f / (float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Height;
 
-                    ErrorBar errorBar = series.method_3();
+                    ErrorBar errorBar = series.GetYErrorBars();
 
                     if (errorBar != null && errorBar.DisplayType != DisplayMode.None && other.Equals(series))
                     {

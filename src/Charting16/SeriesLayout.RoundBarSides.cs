@@ -21,7 +21,7 @@ namespace Charting16
 		{
 			point.method_1().method_0();
 			ChartArea area = point.GetChartArea();
-			AreaFill fill = point.method_3();
+			AreaFill fill = point.GetFill();
 			int rotation = area.Rotation;
 			PointF topRight;
 			PointF topLeft;
@@ -154,37 +154,37 @@ namespace Charting16
 				if(depth < 0)
 				{
 					fill.FillPathShaded(bottomCurve, 0.7f);
-					point.method_4().DrawPath(bottomCurve);
+					point.GetBorder().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else if(depth > 0)
 				{
 					fill.FillPathShaded(topCurve, 0.7f);
-					point.method_4().DrawPath(topCurve);
+					point.GetBorder().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else
 				{
 					fill.FillPathShaded(topCurve, 0.7f);
-					point.method_4().DrawPath(topCurve);
+					point.GetBorder().DrawPath(topCurve);
 				}
 			else if(area.Elevation < 0)
 				if(depth < 0)
 				{
 					fill.FillPathShaded(topCurve, 0.333333343f);
-					point.method_4().DrawPath(topCurve);
+					point.GetBorder().DrawPath(topCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, bottomPoints);
 				}
 				else if(depth > 0)
 				{
 					fill.FillPathShaded(bottomCurve, 0.333333343f);
-					point.method_4().DrawPath(bottomCurve);
+					point.GetBorder().DrawPath(bottomCurve);
 					DrawAngleCurve(context, point, topRightAngle, topLeftAngle, topPoints);
 				}
 				else
 				{
 					fill.FillPathShaded(topCurve, 0.333333343f);
-					point.method_4().DrawPath(topCurve);
+					point.GetBorder().DrawPath(topCurve);
 				}
 			else
 			{
@@ -193,7 +193,7 @@ namespace Charting16
 				GraphicsPath edgePath = new GraphicsPath();
 				edgePath.AddLine((float) topLeft.X, (float) topLeft.Y, (float) topRight.X, (float) topRight.Y);
 				edgePath.AddLine((float) bottomLeft.X, (float) bottomLeft.Y, (float) bottomRight.X, (float) bottomRight.Y);
-				point.method_4().DrawPath(edgePath);
+				point.GetBorder().DrawPath(edgePath);
 			}
 			if(depth != 0)
 			{
@@ -203,7 +203,7 @@ namespace Charting16
 				sidePath.AddLine((float) topLeft.X, (float) topLeft.Y, (float) bottomLeft.X, (float) bottomLeft.Y);
 				sidePath.StartFigure();
 				sidePath.AddLine((float) topRight.X, (float) topRight.Y, (float) bottomRight.X, (float) bottomRight.Y);
-				point.method_4().DrawPath(sidePath);
+				point.GetBorder().DrawPath(sidePath);
 			}
 		}
 		
@@ -255,7 +255,7 @@ namespace Charting16
 			}
 			GraphicsPath path = new GraphicsPath();
 			path.AddCurve(curve);
-			point.method_4().DrawPath(path);
+			point.GetBorder().DrawPath(path);
 		}
 	}
 }

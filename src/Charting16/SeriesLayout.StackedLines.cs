@@ -14,10 +14,10 @@ namespace Charting16
         private static ArrayList LayoutColumns(Graphics2.RenderContext ctx, SeriesModel.Series2 series, Rectangle rect)
         {
             ChartModel2.ChartArea chart = series.GetChartArea();
-            AxisRoles.AxisGroup axisType = series.method_20();
+            AxisRoles.AxisGroup axisType = series.GetAxisGroup();
             Stacking.ChartType objId = Stacking.ChartType.ColumnClustered;
-            int seriesCount = chart.method_7().Count;
-            SeriesList.SeriesCollection collection = chart.method_7();
+            int seriesCount = chart.GetSeriesCollection().Count;
+            SeriesList.SeriesCollection collection = chart.GetSeriesCollection();
             // Overlap and GapWidth are percentages of a bar width.
             float overlap = ((float) series.Overlap) / 100f;
             float gapWidth = ((float) series.GapWidth) / 100f;
@@ -26,19 +26,19 @@ namespace Charting16
             ArrayList categories = null;
             if (axisType == AxisRoles.AxisGroup.Primary)
             {
-                axis = chart.method_1();
-                axis2 = chart.method_9();
+                axis = chart.GetCategoryAxis();
+                axis2 = chart.GetValueAxis();
                 // From here seriesCount is the number of clustered column series on this axis
                 // group, not the number of all series.
                 seriesCount = collection.aalo(AxisRoles.AxisGroup.Primary, objId);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.method_7().method_0(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.vmethod_0());
             }
             else
             {
-                axis = chart.method_2();
-                axis2 = chart.method_10();
+                axis = chart.GetSecondaryCategoryAxis();
+                axis2 = chart.GetSecondaryValueAxis();
                 seriesCount = collection.aalo(AxisRoles.AxisGroup.Secondary, objId);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.method_7().method_2(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.vmethod_0());
             }
             // baseline is the pixel row of value zero, found from MaxValue's share of the range,
             // counted from the top edge or, on a reversed axis, from the bottom. Example: Min -20,
@@ -77,7 +77,7 @@ namespace Charting16
             ArrayList seriesLines = new ArrayList();
             for (int index = 0; index < pointCount; index++)
             {
-                DataPoints2.DataPoint datapointAt = series.method_9().GetAt(index);
+                DataPoints2.DataPoint datapointAt = series.GetPoints().GetAt(index);
                 // Bar width comes from fitting n bars, each overlapping the next by a fraction of
                 // its width, plus one gap into a unit: unitWidth / (n - overlap*(n-1) + gap).
                 // Example: unitWidth 100, three series, overlap 0.25 and gap 1.5 give 100 / 4 =
@@ -143,7 +143,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackIndex; i++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -158,7 +158,7 @@ namespace Charting16
                     {
                         for (int i = 0; i < stackIndex; i++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[i]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -174,7 +174,7 @@ namespace Charting16
                     float barHeight = ((float) Math.Abs(value)) / ((float) (axis2.MaxValue - axis2.MinValue)) * rect.Height;
                     float top = ((float) Math.Abs(stackedValue)) / ((float) (axis2.MaxValue - axis2.MinValue)) * rect.Height;
                     bool isZeroHeight = barHeight == 0f;
-                    ErrorBars.ErrorBar trendLevel = series.method_3();
+                    ErrorBars.ErrorBar trendLevel = series.GetYErrorBars();
                     // Error bars start at the bar's horizontal centre and at the far end of the
                     // stack. That end is above the baseline for positive values and below it for
                     // zero or negative ones, mirrored on a reversed axis.
@@ -255,7 +255,7 @@ namespace Charting16
                     {
                         top = (baseline + top) - barHeight;
                     }
-                    if (datapointAt.method_4().IsVisible())
+                    if (datapointAt.GetBorder().IsVisible())
                     {
                         barHeight--;
                     }
@@ -347,18 +347,18 @@ namespace Charting16
         {
             ChartModel2.ChartArea chart = series.GetChartArea();
             Stacking.ChartType[] paths = new Stacking.ChartType[] { Stacking.ChartType.Line, Stacking.ChartType.LineMarkers };
-            AxisRoles.AxisGroup axisType = series.method_20();
+            AxisRoles.AxisGroup axisType = series.GetAxisGroup();
             Charting18.Axis xAxis = null;
             Charting18.Axis yAxis = null;
             if (axisType == AxisRoles.AxisGroup.Primary)
             {
-                xAxis = chart.method_1();
-                yAxis = chart.method_9();
+                xAxis = chart.GetCategoryAxis();
+                yAxis = chart.GetValueAxis();
             }
             else
             {
-                xAxis = chart.method_2();
-                yAxis = chart.method_10();
+                xAxis = chart.GetSecondaryCategoryAxis();
+                yAxis = chart.GetSecondaryValueAxis();
             }
             if (xAxis.CategoryType == Categories.AxisCategoryType.TimeAxis)
             {
@@ -373,7 +373,7 @@ namespace Charting16
             {
                 baseline = rect.Y + ((((float) yAxis.MaxValue) / ((float) (yAxis.MaxValue - yAxis.MinValue))) * rect.Height);
             }
-            SeriesList.SeriesCollection collection = chart.method_7();
+            SeriesList.SeriesCollection collection = chart.GetSeriesCollection();
             float gapWidth = ((float) series.GapWidth) / 100f;
             bool hasDropLines = series.HasDropLines;
             Canvas2.LineFormat dropLines = series.method_12();
@@ -421,7 +421,7 @@ namespace Charting16
                     continue;
                 }
                 ArrayList points = new ArrayList();
-                PointStore.DataPointCollection dataPoints = current.method_9();
+                PointStore.DataPointCollection dataPoints = current.GetPoints();
                 for (int index = 0; index < seriesPointCount; index++)
                 {
                     DataPoints2.DataPoint datapointAt = dataPoints.GetAt(index);
@@ -456,7 +456,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -471,7 +471,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -483,7 +483,7 @@ namespace Charting16
                         }
                     }
                     float y = ((float) Math.Abs(stackedValue)) / ((float) (yAxis.MaxValue - yAxis.MinValue)) * rect.Height;
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
                     // Error bars come from the laid-out series and only its own points get them.
                     // Unlike columns, a zero value counts as positive here.
                     if (((errorBar != null) && (errorBar.DisplayType != bcj.DisplayMode.NoDisplay)) && current.Equals(series))
@@ -699,23 +699,23 @@ namespace Charting16
         {
             ChartModel2.ChartArea chart = series.GetChartArea();
             Stacking.ChartType[] paths = new Stacking.ChartType[] { Stacking.ChartType.Line, Stacking.ChartType.LineMarkers };
-            AxisRoles.AxisGroup axisType = series.method_20();
-            SeriesList.SeriesCollection collection = chart.method_7();
+            AxisRoles.AxisGroup axisType = series.GetAxisGroup();
+            SeriesList.SeriesCollection collection = chart.GetSeriesCollection();
             float gapWidth = ((float) series.GapWidth) / 100f;
             Charting18.Axis xAxis = null;
             Charting18.Axis yAxis = null;
             ArrayList categories = null;
             if (axisType == AxisRoles.AxisGroup.Primary)
             {
-                xAxis = chart.method_1();
-                yAxis = chart.method_9();
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.method_7().method_0(), chart.vmethod_0());
+                xAxis = chart.GetCategoryAxis();
+                yAxis = chart.GetValueAxis();
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.vmethod_0());
             }
             else
             {
-                xAxis = chart.method_2();
-                yAxis = chart.method_10();
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.method_7().method_2(), chart.vmethod_0());
+                xAxis = chart.GetSecondaryCategoryAxis();
+                yAxis = chart.GetSecondaryValueAxis();
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.vmethod_0());
             }
             float baseline = 0f;
             if (yAxis.IsPlotOrderReversed)
@@ -768,7 +768,7 @@ namespace Charting16
                 ArrayList points = new ArrayList();
                 for (int index = 0; index < pointCount; index++)
                 {
-                    DataPoints2.DataPoint datapointAt = current.method_9().GetAt(index);
+                    DataPoints2.DataPoint datapointAt = current.GetPoints().GetAt(index);
                     if ((datapointAt == null) || datapointAt.imethod_0())
                     {
                         points.Add(null);
@@ -806,7 +806,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -821,7 +821,7 @@ namespace Charting16
                     {
                         for (int j = 0; j < stackIndex; j++)
                         {
-                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).method_9().GetAt(index);
+                            DataPoints2.DataPoint previous = ((SeriesModel.Series2) seriesOfType[j]).GetPoints().GetAt(index);
                             if (previous != null)
                             {
                                 double previousValue = previous.YValue;
@@ -833,7 +833,7 @@ namespace Charting16
                         }
                     }
                     float y = ((float) Math.Abs(stackedValue)) / ((float) (yAxis.MaxValue - yAxis.MinValue)) * rect.Height;
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
                     if (((errorBar != null) && (errorBar.DisplayType != bcj.DisplayMode.NoDisplay)) && current.Equals(series))
                     {
                         PointF origin = new PointF(x, baseline);

@@ -34,21 +34,21 @@ namespace Charting16
         internal static ArrayList ComputeBarEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue, int categoryCount)
         {
             ChartArea area = series.GetChartArea();
-            SeriesCollection seriesCollection = area.method_7();
-            AxisGroup group = series.method_20();
+            SeriesCollection seriesCollection = area.GetSeriesCollection();
+            AxisGroup group = series.GetAxisGroup();
             Axis axis;
             Axis yAxis;
             int barSeriesCount;
             if (group == AxisGroup.Primary)
             {
-                axis = area.method_1();
-                yAxis = area.method_9();
+                axis = area.GetCategoryAxis();
+                yAxis = area.GetValueAxis();
                 barSeriesCount = seriesCollection.aalm(AxisGroup.Primary);
             }
             else
             {
-                axis = area.method_2();
-                yAxis = area.method_10();
+                axis = area.GetSecondaryCategoryAxis();
+                yAxis = area.GetSecondaryValueAxis();
                 barSeriesCount = seriesCollection.aalm(AxisGroup.Secondary);
             }
             // A time-scaled category axis positions bars by date units instead of by point index.
@@ -60,7 +60,7 @@ namespace Charting16
             leftValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(leftValue) : leftValue;
             float seriesOverlap = 0f;
             float seriesGapPercs = 1.5f;
-            Series2 groupSeries = area.method_7().aall(group);
+            Series2 groupSeries = area.GetSeriesCollection().aall(group);
             if (groupSeries != null)
             {
                 seriesOverlap = groupSeries.Overlap / 100f;
@@ -87,7 +87,7 @@ namespace Charting16
             // Only clustered-column series get entries. Any other series gets an empty list.
             if (clusterIndex == -1) return areaPoints;
             int barSeriesIndex = series.aarq();
-            DataPointCollection points = series.method_9();
+            DataPointCollection points = series.GetPoints();
             for (int p = 0; p < points.Count; p++)
             {
                 DataPoint point = points.GetAt(p);
@@ -122,7 +122,7 @@ namespace Charting16
                 // A zero-height bar still gets an entry and a label, but its point gets no fill or
                 // border bounds.
                 if (yTempValue == 0f) barHeightIsZero = true;
-                ErrorBar errorBar = series.method_3();
+                ErrorBar errorBar = series.GetYErrorBars();
                 if (errorBar != null && errorBar.DisplayType != DisplayMode.None)
                 {
                     // The error bar is anchored at the bar's horizontal centre on the baseline,
@@ -236,11 +236,11 @@ namespace Charting16
         private static ArrayList ComputeDataTableEntries(RenderContext context, Series2 series, Rectangle bounds, float lowPlotValue, double leftValue)
         {
             ChartArea area = series.GetChartArea();
-            SeriesCollection seriesCollection = area.method_7();
-            AxisGroup group = series.method_20();
+            SeriesCollection seriesCollection = area.GetSeriesCollection();
+            AxisGroup group = series.GetAxisGroup();
             float seriesOverlap = 0f;
             float seriesGapPercs = 1.5f;
-            Series2 groupSeries = area.method_7().aall(group);
+            Series2 groupSeries = area.GetSeriesCollection().aall(group);
             if (groupSeries != null)
             {
                 seriesOverlap = groupSeries.Overlap / 100f;
@@ -252,17 +252,17 @@ namespace Charting16
             ArrayList categories;
             if (group == AxisGroup.Primary)
             {
-                axis = area.method_1();
-                yAxis = area.method_9();
+                axis = area.GetCategoryAxis();
+                yAxis = area.GetValueAxis();
                 barSeriesCount = seriesCollection.aalm(AxisGroup.Primary);
-                categories = AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
-                axis = area.method_2();
-                yAxis = area.method_10();
+                axis = area.GetSecondaryCategoryAxis();
+                yAxis = area.GetSecondaryValueAxis();
                 barSeriesCount = seriesCollection.aalm(AxisGroup.Secondary);
-                categories = AxisHelper.MeasureLabelWidths(area.method_7().method_2(), area.vmethod_0());
+                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
             double maxValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(yAxis.MaxValue) : yAxis.MaxValue;
             double minValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(yAxis.MinValue) : yAxis.MinValue;
@@ -287,7 +287,7 @@ namespace Charting16
             double categoryWidth = (double)bounds.Width / (double)steps;
             for (int p = 0; p < pointCount; p++)
             {
-                DataPoint point = series.method_9().GetAt(p);
+                DataPoint point = series.GetPoints().GetAt(p);
                 float barWidth = (float)(categoryWidth / (barSeriesCount - seriesOverlap * (barSeriesCount - 1) + seriesGapPercs));
                 float overlapSeriesWidth = barWidth * seriesOverlap;
                 float gapBarWidth = barWidth * seriesGapPercs;
@@ -314,7 +314,7 @@ namespace Charting16
                 float yTempValue = (float)(leftValue - (yAxis.IsLogarithmic ? yAxis.ToLogScale(yValue) : yValue)) / (float)(maxValue - minValue) * bounds.Height;
                 bool barHeightIsZero = false;
                 if (yTempValue == 0f) barHeightIsZero = true;
-                ErrorBar errorBar = series.method_3();
+                ErrorBar errorBar = series.GetYErrorBars();
                 if (errorBar != null && errorBar.DisplayType != DisplayMode.None)
                 {
                     PointF labelPoint = new PointF(xValue + barWidth / 2f, lowPlotValue);
@@ -390,27 +390,27 @@ namespace Charting16
 
         private static void ApplyLabelBounds(RenderContext context, DataPoint point, RectangleF rect, float lowPlotValue, Axis yAxis, Rectangle bounds)
         {
-            if (point.method_3().Formatting != 0 || point.method_4().IsVisible())
+            if (point.GetFill().Formatting != 0 || point.GetBorder().IsVisible())
                 point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
             ApplyBackgroundDefaults(point);
-            if (point.method_3().Formatting != 0)
+            if (point.GetFill().Formatting != 0)
             {
                 // rect is a copy, so this trim only affects the fill and border bounds. The
                 // caller's rectangle is unchanged.
-                if (rect.Bottom > bounds.Bottom && !point.method_4().aate())
+                if (rect.Bottom > bounds.Bottom && !point.GetBorder().aate())
                     rect.Height -= rect.Bottom - bounds.Bottom;
-                point.method_3().FillRectangle(rect);
+                point.GetFill().FillRectangle(rect);
             }
             // The border rectangle is inset by half of aasq() on width and height.
-            rect.Width -= point.method_4().aasq() / 2f;
-            rect.Height -= point.method_4().aasq() / 2f;
-            point.method_4().DrawRectangle(rect);
+            rect.Width -= point.GetBorder().aasq() / 2f;
+            rect.Height -= point.GetBorder().aasq() / 2f;
+            point.GetBorder().DrawRectangle(rect);
         }
 
         internal static void ApplyBackgroundDefaults(DataPoint point)
         {
-            AreaFill fill = point.method_3();
-            LineFormat border = point.method_4();
+            AreaFill fill = point.GetFill();
+            LineFormat border = point.GetBorder();
             if (fill.aaud() && !fill.method_1() && fill.Formatting != 0)
             {
                 // At 16 or below, an empty background becomes white, and a border is recoloured
@@ -445,9 +445,9 @@ namespace Charting16
 
         private static void DrawDataLabel(RenderContext context, Axis axis, int seriesIndex, int pointIndex, RectangleF rect, bool direction, int maxLabelWidth)
         {
-            SeriesCollection seriesCollection = axis.GetScaleInfo().method_7();
+            SeriesCollection seriesCollection = axis.GetScaleInfo().GetSeriesCollection();
             seriesCollection.GetSeriesAt(seriesIndex);
-            DataLabel label = seriesCollection.GetSeriesAt(seriesIndex).method_9().GetAt(pointIndex).method_6();
+            DataLabel label = seriesCollection.GetSeriesAt(seriesIndex).GetPoints().GetAt(pointIndex).GetDataLabel();
             SizeF labelSize = DataLabelRenderer.MeasureLabelSize(context, axis, seriesCollection, seriesIndex, pointIndex, maxLabelWidth);
             float xPos = rect.X + rect.Width / 2f - labelSize.Width / 2f;
             float yPos = 0f;
@@ -540,11 +540,11 @@ namespace Charting16
                     ArrayList pointsClone = new ArrayList();
                     for (pointCount = 0; pointCount < areaPoints.Count; pointCount++)
                     {
-                        DataPoint currentPoint = series.method_9().GetAt(pointCount);
+                        DataPoint currentPoint = series.GetPoints().GetAt(pointCount);
                         // Radar series close the loop, so the last entry is judged by the first
                         // data point's flags.
                         if (pointCount == areaPoints.Count - 1)
-                            if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().GetAt(0);
+                            if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.GetPoints().GetAt(0);
                         if (currentPoint == null)
                         {
                             // Runs of fewer than two points are discarded, not drawn.
@@ -574,7 +574,7 @@ namespace Charting16
                 DataPoint segmentPoint = null;
                 for (int first = 0; first < areaPoints.Count; first++)
                 {
-                    DataPoint candidate = series.method_9().GetAt(first);
+                    DataPoint candidate = series.GetPoints().GetAt(first);
                     // This finds the first usable point to seed the segment's format owner. A
                     // clipped first entry seeds the format but adds no point.
                     if (candidate == null || !candidate.vmethod_1() && !candidate.imethod_6() && !candidate.vmethod_0())
@@ -588,9 +588,9 @@ namespace Charting16
                 for (int index = 1; index < areaPoints.Count; index++)
                 {
                     object entry = areaPoints[index];
-                    DataPoint currentPoint = series.method_9().GetAt(index);
+                    DataPoint currentPoint = series.GetPoints().GetAt(index);
                     if (index == areaPoints.Count - 1)
-                        if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.method_9().GetAt(0);
+                        if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.GetPoints().GetAt(0);
                     if (currentPoint == null || !currentPoint.vmethod_1() && !currentPoint.imethod_6() && !currentPoint.vmethod_0())
                     {
                         if (currentPoint != null && entry != null)
@@ -598,7 +598,7 @@ namespace Charting16
                             // When the line format changes, the run so far is drawn in the old
                             // format. The new segment starts from the run's last point, so the
                             // line stays joined.
-                            if (segmentPoint != null && !segmentPoint.method_4().aasr(currentPoint.method_4()) && segment.Count > 1)
+                            if (segmentPoint != null && !segmentPoint.GetBorder().aasr(currentPoint.GetBorder()) && segment.Count > 1)
                             {
                                 DrawPolyline(context, ToPointArray(segment), segmentPoint);
                                 segmentPoint = currentPoint;
@@ -643,7 +643,7 @@ namespace Charting16
             // Callers only pass two or more points. With exactly two, a single line is drawn.
             if (points.Length < 3)
             {
-                point.method_4().aasv(points[0], points[1]);
+                point.GetBorder().aasv(points[0], points[1]);
                 return;
             }
             RemoveDuplicatePoints(ref points);
@@ -662,7 +662,7 @@ namespace Charting16
                 if (angle < 30)
                 {
                     DrawSegment(context, segment, point);
-                    point.method_4().aasv(current, next);
+                    point.GetBorder().aasv(current, next);
                     previous = current;
                     current = next;
                     segment.Clear();
@@ -683,13 +683,13 @@ namespace Charting16
         {
             if (points.Count == 2)
             {
-                point.method_4().aasv((PointF)points[0], (PointF)points[1]);
+                point.GetBorder().aasv((PointF)points[0], (PointF)points[1]);
                 return;
             }
             GraphicsPath path = new GraphicsPath();
             PointF[] pointArray = ToPointArray(points);
             path.AddLines(pointArray);
-            Pen pen = point.method_4().CreatePen(path);
+            Pen pen = point.GetBorder().CreatePen(path);
             context.imethod_18(pen, path);
             pen.Dispose();
         }

@@ -27,23 +27,23 @@ namespace Charting17
         {
             // The axis group picks both the axes and the cluster size. A secondary-group series is
             // measured only against the secondary axes.
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.Bar;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
             }
 
@@ -86,7 +86,7 @@ namespace Charting17
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
-            PointStore.DataPointCollection points = series.method_9();
+            PointStore.DataPointCollection points = series.GetPoints();
 
             for (int i = 0; i < points.Count; i++)
             {
@@ -127,7 +127,7 @@ namespace Charting17
                     // A zero-length bar is not painted, but it still gets a label entry below.
                     if (length == 0) empty = true;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     // The error bar anchor starts at the bar's vertical centre on the baseline. It
                     // moves to the bar end only when an error bar exists.
@@ -250,21 +250,21 @@ namespace Charting17
         {
             // The point records its bounds only when it has non-default fill formatting or aasp
             // returns true.
-            if (point.method_3().Formatting != 0 || point.method_4().IsVisible())
+            if (point.GetFill().Formatting != 0 || point.GetBorder().IsVisible())
                 point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
 
             // Background defaults are applied before the formatting is read, so the Formatting
             // check below sees the defaulted values.
             Charting16.SeriesLayout.ApplyBackgroundDefaults(point);
 
-            if (point.method_3().Formatting != 0) point.method_3().FillRectangle(rect);
+            if (point.GetFill().Formatting != 0) point.GetFill().FillRectangle(rect);
 
             // Only the outline rectangle is narrowed by half of aasq. The fill above used the
             // unreduced rectangle.
-            rect.Width -= point.method_4().aasq() / 2f;
-            rect.Height -= point.method_4().aasq() / 2f;
+            rect.Width -= point.GetBorder().aasq() / 2f;
+            rect.Height -= point.GetBorder().aasq() / 2f;
 
-            point.method_4().DrawRectangle(rect);
+            point.GetBorder().DrawRectangle(rect);
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace Charting17
             // No labels at all are drawn when aazg rejects the plot bounds.
             if (cok.MathHelper.IsEmpty(bounds)) return;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             for (int i = 0; i < bars.Count; i++)
             {
@@ -290,14 +290,14 @@ namespace Charting17
 
                 SeriesModel.Series2 current = allSeries.GetSeriesAt(seriesIndex);
 
-                var group = current.method_20();
+                var group = current.GetAxisGroup();
                 Charting18.Axis axis;
                 // The label axis follows the bar's axis group: method_1 for the primary group,
                 // method_2 otherwise.
                 if (group == AxisRoles.AxisGroup.Primary)
-                    axis = area.method_1();
+                    axis = area.GetCategoryAxis();
                 else
-                    axis = area.method_2();
+                    axis = area.GetSecondaryCategoryAxis();
 
                 DrawBarLabel(context, axis, allSeries, seriesIndex, pointIndex, rect, outward, bounds.Width);
             }
@@ -314,7 +314,7 @@ namespace Charting17
             allSeries.GetSeriesAt(seriesIndex);
 
             Charting.DataLabels.DataLabel label =
-                allSeries.GetSeriesAt(seriesIndex).method_9().GetAt(pointIndex).method_6();
+                allSeries.GetSeriesAt(seriesIndex).GetPoints().GetAt(pointIndex).GetDataLabel();
 
             var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, axis, allSeries, seriesIndex,
                 pointIndex, maxWidth);
@@ -410,29 +410,29 @@ namespace Charting17
         private static ArrayList LayoutClusteredBarsOnDateAxis(Graphics2.RenderContext context,
             ChartModel2.ChartArea area, SeriesModel.Series2 series, Rectangle bounds, float baseline, double origin)
         {
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.Bar;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             ArrayList categories;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
                 // Category entries are parsed with int.Parse below, so each entry must be integer
                 // text; anything else throws FormatException.
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_2(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
             double scaledMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue,
@@ -467,7 +467,7 @@ namespace Charting17
             // category i.
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().GetAt(i);
+                var point = series.GetPoints().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth));
 
@@ -517,7 +517,7 @@ namespace Charting17
                     if (length == 0) empty = true;
                     float left = baseline;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     var anchor = new PointF(baseline, top + barHeight / 2);
 
@@ -619,23 +619,23 @@ namespace Charting17
         internal static ArrayList LayoutStackedColumns(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             SeriesModel.Series2 series, Rectangle bounds, int categoryCount)
         {
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.BarStacked;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
             }
 
@@ -678,7 +678,7 @@ namespace Charting17
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
-            PointStore.DataPointCollection points = series.method_9();
+            PointStore.DataPointCollection points = series.GetPoints();
 
             // Holds the rectangle and outward flag of the last bar that had series-line data. It
             // carries over across categories so a line can bridge missing points.
@@ -713,7 +713,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -725,7 +725,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -745,7 +745,7 @@ namespace Charting17
                     bool empty = false;
                     if (length == 0) empty = true;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     var anchor = new PointF(baseline, top + barHeight / 2);
 
@@ -901,7 +901,7 @@ namespace Charting17
                         end = new PointF(currentRect.Left, currentRect.Bottom);
                 }
 
-                series.method_17().aasv(start, end);
+                series.GetSeriesLineFormat().aasv(start, end);
             }
 
             // The previous bar is kept when this category had none, so the line skips the gap.
@@ -916,27 +916,27 @@ namespace Charting17
         private static ArrayList LayoutStackedColumnsOnDateAxis(Graphics2.RenderContext context,
             ChartModel2.ChartArea area, SeriesModel.Series2 series, Rectangle bounds, float baseline)
         {
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.BarStacked;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             ArrayList categories;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_2(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
             float overlap = series.Overlap / 100f, gapWidth = series.GapWidth / 100f;
@@ -963,7 +963,7 @@ namespace Charting17
             var previousBar = new ArrayList();
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().GetAt(i);
+                var point = series.GetPoints().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth)),
                     overlapHeight = barHeight * overlap,
@@ -1010,7 +1010,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1022,7 +1022,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1039,7 +1039,7 @@ namespace Charting17
                     bool empty = false;
                     if (length == 0) empty = true;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     var anchor = new PointF(baseline, top + barHeight / 2);
 
@@ -1150,23 +1150,23 @@ namespace Charting17
         internal static ArrayList LayoutFullStackedBars(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             SeriesModel.Series2 series, Rectangle bounds, int categoryCount)
         {
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.BarStacked100;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
             }
 
@@ -1203,7 +1203,7 @@ namespace Charting17
             if (seriesPosition == -1) return new ArrayList();
 
             int seriesIndex = series.aarq();
-            PointStore.DataPointCollection points = series.method_9();
+            PointStore.DataPointCollection points = series.GetPoints();
 
             var previousBar = new ArrayList();
 
@@ -1234,7 +1234,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1246,7 +1246,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1259,7 +1259,7 @@ namespace Charting17
                     // positive and negative parts together make up 100.
                     for (int j = 0; j < stackedSeries.Count; j++)
                     {
-                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                        var other = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                         if (other != null)
                         {
                             double otherValue = other.YValue;
@@ -1281,7 +1281,7 @@ namespace Charting17
                     bool empty = false;
                     if (length == 0) empty = true;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     var anchor = new PointF(baseline, top + barHeight / 2);
 
@@ -1394,27 +1394,27 @@ namespace Charting17
         private static ArrayList LayoutFullStackedBarsOnDateAxis(Graphics2.RenderContext context,
             ChartModel2.ChartArea area, SeriesModel.Series2 series, Rectangle bounds, float baseline)
         {
-            AxisRoles.AxisGroup group = series.method_20();
+            AxisRoles.AxisGroup group = series.GetAxisGroup();
             var chartType = Stacking.ChartType.BarStacked100;
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             Charting18.Axis categoryAxis, valueAxis;
             int clusterCount;
             ArrayList categories;
             if (group == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetCategoryAxis();
+                valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_2(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
             float overlap = series.Overlap / 100f, gapWidth = series.GapWidth / 100f;
@@ -1442,7 +1442,7 @@ namespace Charting17
 
             for (int i = 0; i < categoryCount; i++)
             {
-                var point = series.method_9().GetAt(i);
+                var point = series.GetPoints().GetAt(i);
 
                 float barHeight = (float) (slotHeight / (clusterCount - overlap * (clusterCount - 1) + gapWidth)),
                     overlapHeight = barHeight * overlap,
@@ -1486,7 +1486,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1498,7 +1498,7 @@ namespace Charting17
                     {
                         for (int j = 0; j < seriesPosition; j++)
                         {
-                            var below = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                            var below = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                             if (below != null)
                             {
                                 double belowValue = below.YValue;
@@ -1509,7 +1509,7 @@ namespace Charting17
 
                     for (int j = 0; j < stackedSeries.Count; j++)
                     {
-                        var other = ((SeriesModel.Series2) stackedSeries[j]).method_9().GetAt(i);
+                        var other = ((SeriesModel.Series2) stackedSeries[j]).GetPoints().GetAt(i);
                         if (other != null)
                         {
                             double otherValue = other.YValue;
@@ -1528,7 +1528,7 @@ namespace Charting17
                     bool empty = false;
                     if (length == 0) empty = true;
 
-                    ErrorBars.ErrorBar errorBar = series.method_3();
+                    ErrorBars.ErrorBar errorBar = series.GetYErrorBars();
 
                     var anchor = new PointF(baseline, top + barHeight / 2);
 
@@ -1640,12 +1640,12 @@ namespace Charting17
         internal static void LayoutPointsOnCategoryAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             float baseline, double origin, int categoryCount)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             int seriesCount = allSeries.Count;
 
-            Charting18.Axis valueAxis = area.method_9();
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis valueAxis = area.GetValueAxis();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -1655,9 +1655,9 @@ namespace Charting17
 
             var labels = new ArrayList();
 
-            float slotWidth = area.method_13().GetHeight() / categoryCount,
-                barWidth = area.method_13().GetBarWidth(true, categoryCount, seriesCount),
-                depth = area.method_13().aapd();
+            float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
+                barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, seriesCount),
+                depth = area.GetAxisLayout().aapd();
 
             // The gap is the area's GapWidth taken as a percentage of one bar width.
             float gap = barWidth * area.GapWidth / 100;
@@ -1679,9 +1679,9 @@ namespace Charting17
                     float shift = s * barWidth,
                         position = slotWidth * category + gap / 2 + shift;
 
-                    position = area.method_13().GetBottom() - position;
+                    position = area.GetAxisLayout().GetBottom() - position;
 
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
                     // On a reversed category axis, slot 0 shows the last point.
@@ -1697,7 +1697,7 @@ namespace Charting17
                         double value = valueAxis.ClampToRange(point.YValue);
 
                         float length = (float) (value - origin) / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                       area.method_13().GetWidth();
+                                       area.GetAxisLayout().GetWidth();
                         // length is signed: positive grows right from baseline and negative grows
                         // left. A reversed value axis flips the sign.
                         if (valueAxis.IsPlotOrderReversed)
@@ -1721,14 +1721,14 @@ namespace Charting17
         private static void LayoutPointsOnDateAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             float baseline, double origin)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
-            ayc.AxisLayout layout = area.method_13();
+            ayc.AxisLayout layout = area.GetAxisLayout();
 
             int seriesCount = allSeries.Count;
 
-            Charting18.Axis valueAxis = area.method_9();
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis valueAxis = area.GetValueAxis();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             var labels = new ArrayList();
 
@@ -1742,12 +1742,12 @@ namespace Charting17
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
             float slotWidth = layout.GetHeight() / slotCount,
-                barWidth = area.method_13().GetBarWidth(true, slotCount, seriesCount),
-                depth = area.method_13().aapd();
+                barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, seriesCount),
+                depth = area.GetAxisLayout().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
 
             int categoryCount = categories.Count;
 
@@ -1765,7 +1765,7 @@ namespace Charting17
                 // Starts one bar width past the slot edge because each series subtracts a bar
                 // width before it is drawn. The first series lands at aaou - slotStart - gap / 2,
                 // as on the category axis.
-                position = area.method_13().GetBottom() - position + barWidth;
+                position = area.GetAxisLayout().GetBottom() - position + barWidth;
 
                 // Series order is used as aalp returns it; a reversed axis only mirrors the point
                 // index.
@@ -1780,7 +1780,7 @@ namespace Charting17
 
                     position -= step;
 
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
                     int pointIndex = category;
 
                     if (categoryAxis.IsPlotOrderReversed)
@@ -1793,7 +1793,7 @@ namespace Charting17
                         double value = valueAxis.ClampToRange(point.YValue);
 
                         float length = (float) (value - origin) / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                       area.method_13().GetWidth();
+                                       area.GetAxisLayout().GetWidth();
                         if (valueAxis.IsPlotOrderReversed)
                             length = -length;
 
@@ -1817,24 +1817,24 @@ namespace Charting17
         internal static void LayoutAreaPoints(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             double origin, int categoryCount)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
-            Charting18.Axis valueAxis = area.method_9();
+            Charting18.Axis valueAxis = area.GetValueAxis();
 
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             // baseline is the pixel x of value 0, measured from aaos. Example: min -20, max 80,
             // aaow 500 give 20 / 100 * 500 = 100 px unreversed, and 80 / 100 * 500 = 400 px
             // reversed.
             float baseline = 0;
-            if (area.method_9().IsPlotOrderReversed)
-                baseline = area.method_13().GetLeft() +
+            if (area.GetValueAxis().IsPlotOrderReversed)
+                baseline = area.GetAxisLayout().GetLeft() +
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().GetWidth();
+                           area.GetAxisLayout().GetWidth();
             else
-                baseline = area.method_13().GetLeft() +
+                baseline = area.GetAxisLayout().GetLeft() +
                            (float) Math.Abs(valueAxis.MinValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().GetWidth();
+                           area.GetAxisLayout().GetWidth();
 
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -1845,9 +1845,9 @@ namespace Charting17
             var labels = new ArrayList();
 
             // One bar width per slot, because all stacked series share the same bar.
-            float slotWidth = area.method_13().GetHeight() / categoryCount,
-                barWidth = area.method_13().GetBarWidth(true, categoryCount, 1),
-                depth = area.method_13().aapd();
+            float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
+                barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, 1),
+                depth = area.GetAxisLayout().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -1863,9 +1863,9 @@ namespace Charting17
                     int seriesIndex = current.aarq();
                     // Every series in a category uses the same position, as segments of one bar.
                     float position = slotWidth * category + gap / 2;
-                    position = area.method_13().GetBottom() - position;
+                    position = area.GetAxisLayout().GetBottom() - position;
 
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
                     if (categoryAxis.IsPlotOrderReversed)
@@ -1885,9 +1885,9 @@ namespace Charting17
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().GetWidth();
+                                           area.GetAxisLayout().GetWidth();
                             float end = (float) stackedEnd / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().GetWidth();
+                                        area.GetAxisLayout().GetWidth();
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
                             {
@@ -1905,17 +1905,17 @@ namespace Charting17
                             // aaos + aaow. A segment partly outside is shortened, and one wholly
                             // outside collapses to zero length at the edge.
                             float finish = start + length;
-                            if (start < area.method_13().GetLeft())
-                                start = area.method_13().GetLeft();
+                            if (start < area.GetAxisLayout().GetLeft())
+                                start = area.GetAxisLayout().GetLeft();
 
-                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (start > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                start = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
-                            if (finish < area.method_13().GetLeft())
-                                finish = area.method_13().GetLeft();
+                            if (finish < area.GetAxisLayout().GetLeft())
+                                finish = area.GetAxisLayout().GetLeft();
 
-                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (finish > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                finish = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
                             length = finish - start;
 
@@ -1958,10 +1958,10 @@ namespace Charting17
         private static void LayoutAreaPointsOnDateAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             float baseline, double origin)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
-            Charting18.Axis valueAxis = area.method_9();
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis valueAxis = area.GetValueAxis();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             var labels = new ArrayList();
 
@@ -1972,13 +1972,13 @@ namespace Charting17
 
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
-            float slotWidth = area.method_13().GetHeight() / slotCount,
-                barWidth = area.method_13().GetBarWidth(true, slotCount, 1),
-                depth = area.method_13().aapd();
+            float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
+                barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
+                depth = area.GetAxisLayout().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
 
             int categoryCount = categories.Count;
 
@@ -1996,7 +1996,7 @@ namespace Charting17
 
                 float position = slotStart + gap / 2;
 
-                position = area.method_13().GetBottom() - position;
+                position = area.GetAxisLayout().GetBottom() - position;
 
                 var ordered = allSeries.aalp();
 
@@ -2004,7 +2004,7 @@ namespace Charting17
                 {
                     var current = (SeriesModel.Series2) ordered[s];
                     int seriesIndex = current.aarq();
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
                     if (categoryAxis.IsPlotOrderReversed)
@@ -2023,9 +2023,9 @@ namespace Charting17
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().GetWidth();
+                                           area.GetAxisLayout().GetWidth();
                             float end = (float) stackedEnd / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().GetWidth();
+                                        area.GetAxisLayout().GetWidth();
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
                             {
@@ -2037,17 +2037,17 @@ namespace Charting17
 
                             float finish = start + length;
 
-                            if (start < area.method_13().GetLeft())
-                                start = area.method_13().GetLeft();
+                            if (start < area.GetAxisLayout().GetLeft())
+                                start = area.GetAxisLayout().GetLeft();
 
-                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (start > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                start = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
-                            if (finish < area.method_13().GetLeft())
-                                finish = area.method_13().GetLeft();
+                            if (finish < area.GetAxisLayout().GetLeft())
+                                finish = area.GetAxisLayout().GetLeft();
 
-                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (finish > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                finish = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
                             length = finish - start;
 
@@ -2087,23 +2087,23 @@ namespace Charting17
         internal static void LayoutPercentAreaPoints(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             double origin, int categoryCount)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
-            Charting18.Axis valueAxis = area.method_9();
+            Charting18.Axis valueAxis = area.GetValueAxis();
 
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             // On an unreversed axis, baseline is aaos + aaow less the max's share of the width.
             // With an axis of 0 to 100 that is aaos.
             float baseline = 0;
-            if (area.method_9().IsPlotOrderReversed)
-                baseline = area.method_13().GetLeft() +
+            if (area.GetValueAxis().IsPlotOrderReversed)
+                baseline = area.GetAxisLayout().GetLeft() +
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().GetWidth();
+                           area.GetAxisLayout().GetWidth();
             else
-                baseline = area.method_13().GetLeft() + area.method_13().GetWidth() -
+                baseline = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth() -
                            (float) Math.Abs(valueAxis.MaxValue / (float) (valueAxis.MaxValue - valueAxis.MinValue)) *
-                           area.method_13().GetWidth();
+                           area.GetAxisLayout().GetWidth();
 
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -2113,9 +2113,9 @@ namespace Charting17
 
             var labels = new ArrayList();
 
-            float slotWidth = area.method_13().GetHeight() / categoryCount,
-                barWidth = area.method_13().GetBarWidth(true, categoryCount, 1),
-                depth = area.method_13().aapd();
+            float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
+                barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, 1),
+                depth = area.GetAxisLayout().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -2130,9 +2130,9 @@ namespace Charting17
                     var current = (SeriesModel.Series2) ordered[s];
                     int seriesIndex = current.aarq();
                     float position = slotWidth * category + gap / 2;
-                    position = area.method_13().GetBottom() - position;
+                    position = area.GetAxisLayout().GetBottom() - position;
 
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
                     if (categoryAxis.IsPlotOrderReversed)
@@ -2160,10 +2160,10 @@ namespace Charting17
                                 // 25 * 100 / 50 = 50 units, or 200 px.
                                 float length = (float) value * 100 / (float) total /
                                                (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                               area.method_13().GetWidth();
+                                               area.GetAxisLayout().GetWidth();
                                 float end = (float) stackedEnd * 100 / (float) total /
                                             (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                            area.method_13().GetWidth();
+                                            area.GetAxisLayout().GetWidth();
 
                                 float start;
                                 if (valueAxis.IsPlotOrderReversed)
@@ -2176,17 +2176,17 @@ namespace Charting17
 
                                 float finish = start + length;
 
-                                if (start < area.method_13().GetLeft())
-                                    start = area.method_13().GetLeft();
+                                if (start < area.GetAxisLayout().GetLeft())
+                                    start = area.GetAxisLayout().GetLeft();
 
-                                if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                    start = area.method_13().GetLeft() + area.method_13().GetWidth();
+                                if (start > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                    start = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
-                                if (finish < area.method_13().GetLeft())
-                                    finish = area.method_13().GetLeft();
+                                if (finish < area.GetAxisLayout().GetLeft())
+                                    finish = area.GetAxisLayout().GetLeft();
 
-                                if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                    finish = area.method_13().GetLeft() + area.method_13().GetWidth();
+                                if (finish > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                    finish = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
                                 length = finish - start;
 
@@ -2226,11 +2226,11 @@ namespace Charting17
         private static void LayoutPercentAreaPointsOnDateAxis(Graphics2.RenderContext context,
             ChartModel2.ChartArea area, float baseline, double origin)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
-            Charting18.Axis valueAxis = area.method_9();
+            Charting18.Axis valueAxis = area.GetValueAxis();
 
-            Charting18.Axis categoryAxis = area.method_1();
+            Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
             var labels = new ArrayList();
 
@@ -2241,13 +2241,13 @@ namespace Charting17
 
             int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
 
-            float slotWidth = area.method_13().GetHeight() / slotCount,
-                barWidth = area.method_13().GetBarWidth(true, slotCount, 1),
-                depth = area.method_13().aapd();
+            float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
+                barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
+                depth = area.GetAxisLayout().aapd();
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.method_7().method_0(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
 
             int categoryCount = categories.Count;
 
@@ -2266,7 +2266,7 @@ namespace Charting17
 
                 float position = slotStart + gap / 2;
 
-                position = area.method_13().GetBottom() - position;
+                position = area.GetAxisLayout().GetBottom() - position;
 
                 var ordered = allSeries.aalp();
 
@@ -2274,7 +2274,7 @@ namespace Charting17
                 {
                     var current = (SeriesModel.Series2) ordered[s];
                     int seriesIndex = current.aarq();
-                    PointStore.DataPointCollection points = current.method_9();
+                    PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
                     if (categoryAxis.IsPlotOrderReversed)
@@ -2299,10 +2299,10 @@ namespace Charting17
                         {
                             float length = (float) value * 100 / (float) total /
                                            (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                           area.method_13().GetWidth();
+                                           area.GetAxisLayout().GetWidth();
                             float end = (float) stackedEnd * 100 / (float) total /
                                         (float) (valueAxis.MaxValue - valueAxis.MinValue) *
-                                        area.method_13().GetWidth();
+                                        area.GetAxisLayout().GetWidth();
 
                             float start;
                             if (valueAxis.IsPlotOrderReversed)
@@ -2315,17 +2315,17 @@ namespace Charting17
 
                             float finish = start + length;
 
-                            if (start < area.method_13().GetLeft())
-                                start = area.method_13().GetLeft();
+                            if (start < area.GetAxisLayout().GetLeft())
+                                start = area.GetAxisLayout().GetLeft();
 
-                            if (start > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                start = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (start > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                start = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
-                            if (finish < area.method_13().GetLeft())
-                                finish = area.method_13().GetLeft();
+                            if (finish < area.GetAxisLayout().GetLeft())
+                                finish = area.GetAxisLayout().GetLeft();
 
-                            if (finish > area.method_13().GetLeft() + area.method_13().GetWidth())
-                                finish = area.method_13().GetLeft() + area.method_13().GetWidth();
+                            if (finish > area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth())
+                                finish = area.GetAxisLayout().GetLeft() + area.GetAxisLayout().GetWidth();
 
                             length = finish - start;
 
@@ -2424,7 +2424,7 @@ namespace Charting17
             float baseline, float length)
         {
             float end = baseline + length,
-                center = area.method_13().method_2();
+                center = area.GetAxisLayout().method_2();
             PointF corner;
             // Corner indices 0 and 3 are used when the tip lies at or left of the layout centre,
             // and 1 and 2 when it lies to the right. Within each pair the choice follows the bar's
@@ -2462,7 +2462,7 @@ namespace Charting17
         {
             start += length / 2;
 
-            float center = area.method_13().method_2();
+            float center = area.GetAxisLayout().method_2();
             if (start <= center)
             {
                 float distance = 2 * (center - start);
@@ -2483,7 +2483,7 @@ namespace Charting17
         private static void DrawPointLabels(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             ArrayList labels)
         {
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
 
             for (int i = 0; i < labels.Count; i++)
             {
@@ -2493,14 +2493,14 @@ namespace Charting17
                 int pointIndex = (int) entry[1];
                 PointF anchor = (PointF) entry[2];
 
-                allSeries.GetSeriesAt(seriesIndex).method_2();
-                var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, area.method_1(), allSeries,
-                    seriesIndex, pointIndex, (int) area.method_13().GetWidth());
+                allSeries.GetSeriesAt(seriesIndex).GetDataLabel();
+                var size = Charting.Labels3.DataLabelRenderer.MeasureLabelSize(context, area.GetCategoryAxis(), allSeries,
+                    seriesIndex, pointIndex, (int) area.GetAxisLayout().GetWidth());
 
                 var labelBounds = new RectangleF(anchor.X - size.Width / 2, anchor.Y - size.Height / 2, size.Width,
                     size.Height);
 
-                Charting.Labels3.DataLabelRenderer.DrawLabelInBounds(context, area.method_1(), allSeries, seriesIndex,
+                Charting.Labels3.DataLabelRenderer.DrawLabelInBounds(context, area.GetCategoryAxis(), allSeries, seriesIndex,
                     pointIndex, labelBounds);
             }
         }
@@ -2528,7 +2528,7 @@ namespace Charting17
                     // and each segment takes its slice. Example: total 100, stack end 60 and value
                     // 20 give a tip of (100 - 60) / 100 = 0.4 and a base of (100 - 40) / 100 =
                     // 0.6. A zero total gives 1.
-                    if (owner.method_29() || owner.method_31())
+                    if (owner.method_29() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
                         Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
@@ -2581,7 +2581,7 @@ namespace Charting17
                             baseScale = negativeMax == 0 ? 1 : (negativeMax - (stackedEnd - point.YValue)) / negativeMax;
                         }
                     }
-                    else if (owner.method_31())
+                    else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
                         Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
@@ -2617,7 +2617,7 @@ namespace Charting17
                         (float) baseScale);
                     break;
                 case jv.BarShapeKind.ConeToPoint:
-                    if (owner.method_29() || owner.method_31())
+                    if (owner.method_29() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
                         Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
@@ -2662,7 +2662,7 @@ namespace Charting17
                             baseScale = negativeMax == 0 ? 1 : (negativeMax - (stackedEnd - point.YValue)) / negativeMax;
                         }
                     }
-                    else if (owner.method_31())
+                    else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
                         Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
@@ -2704,11 +2704,11 @@ namespace Charting17
             ChartModel2.ChartArea area, float position, float width, float depth,
             float baseline, float length, float tipScale, float baseScale)
         {
-            Shading2.AreaFill fill = point.method_3();
-            Canvas2.LineFormat line = point.method_4();
+            Shading2.AreaFill fill = point.GetFill();
+            Canvas2.LineFormat line = point.GetBorder();
 
             var corners = new PointF[8];
-            float center = area.method_13().method_2();
+            float center = area.GetAxisLayout().method_2();
 
             float end = baseline;
 
@@ -2856,11 +2856,11 @@ namespace Charting17
             ChartModel2.ChartArea area, float position, float width, float depth,
             float baseline, float length, float tipScale, float baseScale)
         {
-            Shading2.AreaFill fill = point.method_3();
+            Shading2.AreaFill fill = point.GetFill();
 
             float start = baseline;
 
-            float center = area.method_13().method_2();
+            float center = area.GetAxisLayout().method_2();
 
             var baseOutline = new Hashtable();
             var tipOutline = new Hashtable();
@@ -3071,7 +3071,7 @@ namespace Charting17
                 }
             }
 
-            Canvas2.LineFormat line = point.method_4();
+            Canvas2.LineFormat line = point.GetBorder();
             var basePoints = new PointF[baseOutline.Count];
             var tipPoints = new PointF[tipOutline.Count];
 

@@ -167,7 +167,7 @@ namespace Charting2
                 Color color1 = Color.FromArgb(255, Series.method_7().BackgroundColor());
                 Color color2 = Color.FromArgb(255, Series.method_7().ForegroundColor());
                 // A true ForegroundValue.method_2() replaces the second color with white.
-                if (Series.method_7().ForegroundValue.method_2()) color2 = Color.White;
+                if (Series.method_7().ForegroundValue.IsAutomatic()) color2 = Color.White;
                 ArrayList gradient = aqc.BarFactory.affx(color1, color2, rectangle, Series.method_7().GetThemeColorKind(), Series.method_7().GetThemeTint());
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
                 // When a rotated cell has borders, the fill is sheared like the borders, goes into
@@ -276,7 +276,7 @@ namespace Charting2
                 HatchStyle style = Rendering3.DrawingHelpers.GetHatchStyle(Series.method_7().FillPattern());
                 Color backColor = Color.FromArgb(255, Series.method_7().BackgroundColor());
                 Color color = Color.FromArgb(255, Series.method_7().ForegroundColor());
-                if (Series.method_7().ForegroundValue.method_2()) color = Color.White;
+                if (Series.method_7().ForegroundValue.IsAutomatic()) color = Color.White;
                 // Hatch brushes are built on every call; they do not come from the shared cache.
                 Brush brush = new HatchBrush(style, backColor, color);
                 bridgeGraphicsPath.method_3(brush);

@@ -26,7 +26,7 @@ namespace Charting21
                 // its bounds.
                 if (area.Type != Stacking.ChartType.Column3D && area.Type != Stacking.ChartType.Cone3D) return;
 
-                if (area.method_8().imethod_3())
+                if (area.GetLayout().imethod_3())
                 {
                     // Lets shrink the rectangle a little.
                     bounds.X += 4;
@@ -36,8 +36,8 @@ namespace Charting21
                     bounds.Height -= 2 * 4;
 
                     // Now lets shrink it further by a share of the chart area's size.
-                    if (series.method_37())
-                        if (series.method_2().GetPosition() == cie.LabelPosition.NoRotationZoom4Points || series.method_2().GetPosition() == cie.LabelPosition.NoRotationZoom8Points)
+                    if (series.HasDataLabels())
+                        if (series.GetDataLabel().GetPosition() == cie.LabelPosition.NoRotationZoom4Points || series.GetDataLabel().GetPosition() == cie.LabelPosition.NoRotationZoom8Points)
                         {
                             // This extra inset is 6% of the chart area's size per side, not of the
                             // bounds. An area 500 wide gives 30f before aayr, so the width loses
@@ -114,13 +114,13 @@ namespace Charting21
             if (Config2.FeatureFlags.atbg(11008)) return;
 
             // Get the data.
-            SeriesModel.Series2 series = (SeriesModel.Series2)area.method_7().aalp()[0];
+            SeriesModel.Series2 series = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
             // Only the first series of the area is drawn.
-            PointStore.DataPointCollection points = series.method_9();
+            PointStore.DataPointCollection points = series.GetPoints();
 
             Color[] colors = new Color[points.Count];
             // The varied colors come back one per point and are indexed in step with the points.
-            Color[] variedColors = area.method_16().method_0().GetColors(area.imethod_7(), points.Count);
+            Color[] variedColors = area.GetStyle().GetPalette().GetColors(area.imethod_7(), points.Count);
 
             int colorIndex;
             DataPoints2.DataPoint colorPoint;
@@ -131,11 +131,11 @@ namespace Charting21
 
                 // The point's foreground is set before it is read back, so colors holds either the
                 // varied color or the series color.
-                if (series.IsColorVaried) colorPoint.method_3().aatr(variedColors[colorIndex]);
-                else colorPoint.method_3().aatr(series.method_6().ForegroundColor);
+                if (series.IsColorVaried) colorPoint.GetFill().aatr(variedColors[colorIndex]);
+                else colorPoint.GetFill().aatr(series.method_6().ForegroundColor);
 
                 ref Color color = ref colors[colorIndex];
-                color = colorPoint.method_3().ForegroundColor;
+                color = colorPoint.GetFill().ForegroundColor;
             }
 
             // Data values and sum.
@@ -178,7 +178,7 @@ namespace Charting21
             }
 
             // Fit the bounds and draw the pie.
-            Rectangle bounds = area.method_8().aamg;
+            Rectangle bounds = area.GetLayout().aamg;
             // This must run before the renderer is built, because the renderer takes the fitted
             // bounds. It also stores the depth ratio on the area.
             FitToElevation(ref bounds, area);
@@ -204,11 +204,11 @@ namespace Charting21
             if (!Config2.FeatureFlags.atbg(11012))
             {
                 ChartModel2.ChartArea area = series.GetChartArea();
-                DataPoints2.DataPoint point = series.method_9().GetAt(index);
+                DataPoints2.DataPoint point = series.GetPoints().GetAt(index);
 
-                System.Collections.ArrayList labelItems = area.method_7().method_0();
-                Charting18.Axis axis = area.method_1();
-                dataLabel = point.method_6();
+                System.Collections.ArrayList labelItems = area.GetSeriesCollection().GetCategoryValues();
+                Charting18.Axis axis = area.GetCategoryAxis();
+                dataLabel = point.GetDataLabel();
 
                 bool textLinked = dataLabel.IsTextLinked();
                 bool linkedSource = dataLabel.LinkedSource;

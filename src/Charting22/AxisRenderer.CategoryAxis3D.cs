@@ -9,7 +9,7 @@ namespace Charting22
 		internal static void DrawCategoryAxisLabels(Graphics2.RenderContext context,
             Charting18.Axis axis, int categoryCount, System.Drawing.Rectangle plotBounds, bool labelFlag)
 		{
-			if (axis.GetScaleInfo().method_8().IsHidden())
+			if (axis.GetScaleInfo().GetLayout().IsHidden())
 				return ;
             // Time-scale axes take their own path and return, so nothing below runs for them.
             if (axis.CategoryType == Categories.AxisCategoryType.TimeScale)
@@ -19,10 +19,10 @@ namespace Charting22
             }
 			
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-			chartArea.method_13();
+			chartArea.GetAxisLayout();
 			PointF [] axisPoints = Charting23.ChartRenderer.GetBaseCorners(chartArea);
 
-            Charting18.Axis valueAxis = chartArea.method_9(); 
+            Charting18.Axis valueAxis = chartArea.GetValueAxis(); 
 			
 			double valueMax = valueAxis.GetScaledMax(); 
 			// 值轴最小值 	
@@ -44,7 +44,7 @@ namespace Charting22
 				crossAt = crossAt - valueMin;
 
 			// 使分类轴在值轴交点处			
-			int crossOffset=(int)(crossAt/(valueMax-valueMin)*chartArea.method_13().GetHeight());
+			int crossOffset=(int)(crossAt/(valueMax-valueMin)*chartArea.GetAxisLayout().GetHeight());
 			// crossOffset is the crossing's distance from the low end, or from the high end when
 			// reversed, in aapa() units. With min 0, max 100, cross 25 and aapa() 200 it is 50, or
 			// 150 when reversed. The int cast truncates toward zero.
@@ -61,8 +61,8 @@ namespace Charting22
 				axisPoints[1].Y -= crossOffset;
 			}
 
-			chartArea.method_7();
-            ArrayList categoryItems = chartArea.method_7().method_0();
+			chartArea.GetSeriesCollection();
+            ArrayList categoryItems = chartArea.GetSeriesCollection().GetCategoryValues();
 			
 			// Label distance from the axis is the base spacing plus both tick lengths when labels
 			// are shown.
@@ -278,7 +278,7 @@ namespace Charting22
 
 			// Ticks are drawn after all labels, with the same crossOffset.
 			DrawTickMarks(context, axis, crossOffset, categoryCount);
-			ArrayList[] seriesLabels = chartArea.method_7().method_4();
+			ArrayList[] seriesLabels = chartArea.GetSeriesCollection().GetPrimaryLevels();
 			float baseY = axisPoints[0].Y;
 			alf.TextAlignment seriesAlign = alf.TextAlignment.Left;
 			// The data-table row needs at least one series row, at least one category item and
@@ -320,18 +320,18 @@ namespace Charting22
 	private static void DrawDateAxisLabels(Graphics2.RenderContext context, Charting18.Axis axis)
     { 
         ChartModel2.ChartArea chartArea = axis.GetScaleInfo(); 
-        chartArea.method_13(); 
+        chartArea.GetAxisLayout(); 
         System.Drawing.PointF[] axisPoints = Charting23.ChartRenderer.GetBaseCorners(chartArea); 
 
         // Unlike the category path, this uses the raw MaxValue, MinValue and CrossAt rather than
         // the scaled ones.
         double crossDistance;
-        if (chartArea.method_9().IsPlotOrderReversed) 
-            crossDistance = chartArea.method_9().MaxValue - chartArea.method_9().CrossAt; 
+        if (chartArea.GetValueAxis().IsPlotOrderReversed) 
+            crossDistance = chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().CrossAt; 
         else 
-            crossDistance = chartArea.method_9().CrossAt - chartArea.method_9().MinValue; 
+            crossDistance = chartArea.GetValueAxis().CrossAt - chartArea.GetValueAxis().MinValue; 
 
-        int crossOffset=(int)(crossDistance/(chartArea.method_9().MaxValue - chartArea.method_9().MinValue)*chartArea.method_13().GetHeight());
+        int crossOffset=(int)(crossDistance/(chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().MinValue)*chartArea.GetAxisLayout().GetHeight());
         
         if( crossOffset!=0) 
             axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y-crossOffset, axisPoints[1].X, axisPoints[1].Y-crossOffset);
@@ -343,9 +343,9 @@ namespace Charting22
             axisPoints[0].Y-=crossOffset;
             axisPoints[1].Y-=crossOffset;
         }
-        chartArea.method_7(); 
+        chartArea.GetSeriesCollection(); 
 
-        System.Collections.ArrayList categoryItems = chartArea.method_7().method_0(); 
+        System.Collections.ArrayList categoryItems = chartArea.GetSeriesCollection().GetCategoryValues(); 
         float labelOffset = 
             axis.GetTickLabels().method_1(); // Label到分类轴的高度
         if (axis.TickLabelPosition!=boz.TickLabelPosition.None) 
@@ -571,7 +571,7 @@ namespace Charting22
     private static void DrawTickMarks(Graphics2.RenderContext context, Charting18.Axis axis, int crossOffset, int categoryCount)
     {
 		ChartModel2.ChartArea chartArea = axis.GetScaleInfo(); 
-		chartArea.method_13();
+		chartArea.GetAxisLayout();
 		// Nothing is drawn when both tick types are None or aasp() is false.
 		if( axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark== bpl.TickMarkType.None 
 			||!axis.GetAxisLine().IsVisible())

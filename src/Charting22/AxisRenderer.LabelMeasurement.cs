@@ -42,28 +42,28 @@ namespace Charting22
 			ArrayList[] multiLevelLabels;
 			if (axis.GetAxisType() == aci.AxisOrientation.Category)
 			{
-				labelItems = chartArea.method_7().method_0();
-				multiLevelLabels = chartArea.method_7().method_4();
-				autoRotate = chartArea.method_7().aald;
+				labelItems = chartArea.GetSeriesCollection().GetCategoryValues();
+				multiLevelLabels = chartArea.GetSeriesCollection().GetPrimaryLevels();
+				autoRotate = chartArea.GetSeriesCollection().aald;
 			}
 			else
 			{
-				labelItems = chartArea.method_7().method_2();
-				multiLevelLabels = chartArea.method_7().method_7();
-				autoRotate = chartArea.method_7().aale;
+				labelItems = chartArea.GetSeriesCollection().GetSecondaryCategories();
+				multiLevelLabels = chartArea.GetSeriesCollection().GetSecondaryLevels();
+				autoRotate = chartArea.GetSeriesCollection().aale;
 			}
 			bool hasMultiLevel = multiLevelLabels != null && multiLevelLabels.Length > 0;
 			int minSpacing = EstimateLabelSpacing(axis);
 			bpo.LabelStyle tickLabels = axis.GetTickLabels();
 			int offsetBase = 300;
-			string unitFormat = series.method_9()[0].imethod_10();
-			bool unitLinked = series.method_9()[0].imethod_12();
+			string unitFormat = series.GetPoints()[0].imethod_10();
+			bool unitLinked = series.GetPoints()[0].imethod_12();
 			string labelText = "";
 			bool labelVisible = false;
 			bool useLabelItems = false;
 			// Scatter and bubble labels follow a linked source even when labelItems is empty.
 			// Indices beyond the list then give empty text and hidden labels.
-			if (series.method_22() == Stacking.ChartType.Scatter || series.method_22() == Stacking.ChartType.Bubble)
+			if (series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 			{
 				if (tickLabels.LinkedSource)
 				{
@@ -302,7 +302,7 @@ namespace Charting22
 							{
 								labelText = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetText() : "";
 								labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
-								if (series.method_22() == Stacking.ChartType.Scatter || series.method_22() == Stacking.ChartType.Bubble)
+								if (series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 								{
 									// Scatter and bubble values are scaled by 10 to the power of
 									// the display unit's integer value before formatting, so 2.5
@@ -556,7 +556,7 @@ namespace Charting22
 					{
 						labelText = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetText() : "";
 						labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
-						if (series.method_22() == Stacking.ChartType.Scatter || series.method_22() == Stacking.ChartType.Bubble)
+						if (series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 						{
 							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().vmethod_0()), unitFormat, unitLinked);
 						}
@@ -633,7 +633,7 @@ namespace Charting22
 				// Here spacing is never grown after measuring, because spacingReduced starts true.
 				// Label height is limited to the gap between the bounds bottom and the plot
 				// bottom, and is 0 when the bounds extend below the plot.
-				if (!chartArea.method_8().imethod_3())
+				if (!chartArea.GetLayout().imethod_3())
 				{
 					spacingReduced = true;
 				}
@@ -679,7 +679,7 @@ namespace Charting22
 							{
 								labelArea.Width = (float)bounds.Width / slotCount * axis.TickLabelSpacing;
 							}
-							if (chartArea.method_8().imethod_3())
+							if (chartArea.GetLayout().imethod_3())
 							{
 								labelArea.Height = plotBounds.Height * areaRatio;
 							}
@@ -912,15 +912,15 @@ namespace Charting22
 			bool enabled;
 			if (axis.GetAxisType() == aci.AxisOrientation.Category)
 			{
-				labelItems = chartArea.method_7().method_0();
-				chartArea.method_7().method_4();
-				enabled = chartArea.method_7().aald;
+				labelItems = chartArea.GetSeriesCollection().GetCategoryValues();
+				chartArea.GetSeriesCollection().GetPrimaryLevels();
+				enabled = chartArea.GetSeriesCollection().aald;
 			}
 			else
 			{
-				labelItems = chartArea.method_7().method_2();
-				chartArea.method_7().method_7();
-				enabled = chartArea.method_7().aale;
+				labelItems = chartArea.GetSeriesCollection().GetSecondaryCategories();
+				chartArea.GetSeriesCollection().GetSecondaryLevels();
+				enabled = chartArea.GetSeriesCollection().aale;
 			}
 			if (!enabled)
 			{
@@ -996,11 +996,11 @@ namespace Charting22
 			{
 				return false;
 			}
-			if (axis.GetAxisType() == aci.AxisOrientation.Value || axis.GetAxisType() == aci.AxisOrientation.SecondaryValue || series.method_22() == Stacking.ChartType.Scatter || series.method_22() == Stacking.ChartType.Bubble)
+			if (axis.GetAxisType() == aci.AxisOrientation.Value || axis.GetAxisType() == aci.AxisOrientation.SecondaryValue || series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 			{
 				return true;
 			}
-			if (!axis.AxisBetweenCategories && axis.GetTickLabels().Rotation == 0 && series.method_22() != Stacking.ChartType.Radar && series.method_22() != Stacking.ChartType.RadarFilled)
+			if (!axis.AxisBetweenCategories && axis.GetTickLabels().Rotation == 0 && series.GetChartType() != Stacking.ChartType.Radar && series.GetChartType() != Stacking.ChartType.RadarFilled)
 			{
 				return true;
 			}
@@ -1021,7 +1021,7 @@ namespace Charting22
 			{
 				return false;
 			}
-			if ((axis.GetAxisType() == aci.AxisOrientation.Category || axis.GetAxisType() == aci.AxisOrientation.SecondaryCategory) && axis.AxisBetweenCategories && series.method_22() != Stacking.ChartType.Radar && series.method_22() != Stacking.ChartType.RadarFilled && Math.Abs(axis.GetTickLabels().Rotation) != 90 && axis.GetTickLabels().Rotation != 0)
+			if ((axis.GetAxisType() == aci.AxisOrientation.Category || axis.GetAxisType() == aci.AxisOrientation.SecondaryCategory) && axis.AxisBetweenCategories && series.GetChartType() != Stacking.ChartType.Radar && series.GetChartType() != Stacking.ChartType.RadarFilled && Math.Abs(axis.GetTickLabels().Rotation) != 90 && axis.GetTickLabels().Rotation != 0)
 			{
 				return true;
 			}

@@ -15,7 +15,7 @@ namespace Charting22
 			if (Config2.FeatureFlags.atbg(10344))
 			{
 				ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-				chartArea.method_13();
+				chartArea.GetAxisLayout();
 				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 				{
 					return;
@@ -296,18 +296,18 @@ namespace Charting22
 			{
 				return;
 			}
-			if (axis.GetScaleInfo().method_8().IsHidden())
+			if (axis.GetScaleInfo().GetLayout().IsHidden())
 			{
 				return;
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 			Stacking.ChartType chartType = chartArea.Type;
-			chartArea.method_13();
+			chartArea.GetAxisLayout();
 			PointF[] array = Charting23.ChartRenderer.GetBaseCorners(chartArea);
 			axis.GetAxisLine().aasv(array[0], array[1]);
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
-			SeriesModel.Series2 series = chartArea.method_7().GetSeriesAt(0);
-			DataPoints2.DataPoint dataPoint = series.method_9().GetAt(0);
+			SeriesModel.Series2 series = chartArea.GetSeriesCollection().GetSeriesAt(0);
+			DataPoints2.DataPoint dataPoint = series.GetPoints().GetAt(0);
 			string text = (dataPoint != null) ? dataPoint.vmethod_6() : null;
 			bool flag = dataPoint != null && dataPoint.vmethod_7();
 			bool flag2 = false;
@@ -343,7 +343,7 @@ namespace Charting22
 				}
 				// Linear position along the base edge. Example: min 0, max 100, value 25, width
 				// 400 gives 100 px.
-				float num5 = (float)((num3 - min) / (num2 - min) * (double)chartArea.method_13().GetWidth());
+				float num5 = (float)((num3 - min) / (num2 - min) * (double)chartArea.GetAxisLayout().GetWidth());
 				// When the plot order is reversed, the position is measured leftwards from the far
 				// corner.
 				num5 = (axis.IsPlotOrderReversed ? (array[1].X - num5) : (array[0].X + num5));
@@ -389,7 +389,7 @@ namespace Charting22
 			if (Config2.FeatureFlags.atbg(10352))
 			{
 				ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-				chartArea.method_13();
+				chartArea.GetAxisLayout();
 				if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 				{
 					return;
@@ -481,7 +481,7 @@ namespace Charting22
 			{
 				return;
 			}
-			if (axis.GetScaleInfo().method_8().IsHidden())
+			if (axis.GetScaleInfo().GetLayout().IsHidden())
 			{
 				return;
 			}
@@ -491,30 +491,30 @@ namespace Charting22
 				return;
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-			chartArea.method_13();
+			chartArea.GetAxisLayout();
 			PointF[] array = Charting23.ChartRenderer.GetBaseCorners(chartArea);
 			Charting23.ChartRenderer.GetAxisAnchorPoint(chartArea);
 			double crossOffset;
-			if (chartArea.method_9().IsPlotOrderReversed)
+			if (chartArea.GetValueAxis().IsPlotOrderReversed)
 			{
-				crossOffset = chartArea.method_9().MaxValue - chartArea.method_9().CrossAt;
+				crossOffset = chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().CrossAt;
 			}
 			else
 			{
-				crossOffset = chartArea.method_9().CrossAt - chartArea.method_9().MinValue;
+				crossOffset = chartArea.GetValueAxis().CrossAt - chartArea.GetValueAxis().MinValue;
 			}
 			// Pixel distance from the near end of the other axis to its CrossAt point, truncated
 			// to int. Example: range 0..10, CrossAt 5, width 300 gives 150. A non-zero value draws
 			// a second axis line there.
-			int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().GetWidth());
+			int num = (int)(crossOffset / (chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().MinValue) * (double)chartArea.GetAxisLayout().GetWidth());
 			if (num != 0)
 			{
-				axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().GetHeight());
+				axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.GetAxisLayout().GetHeight());
 			}
 			// The axis line at the base corner is drawn only when elevation is zero or positive.
 			if (chartArea.Elevation >= 0)
 			{
-				axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().GetHeight());
+				axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.GetAxisLayout().GetHeight());
 			}
 			if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 			{
@@ -532,9 +532,9 @@ namespace Charting22
 			num3 = array[0].X - axis.layoutHeight - num4;
 			// Height of one category band. Example: a 300 px axis with 4 categories gives 75 px
 			// bands. Labels sit at band centres, e.g. band 1 at 112.5 px.
-			float num5 = chartArea.method_13().GetHeight() / i;
+			float num5 = chartArea.GetAxisLayout().GetHeight() / i;
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
-			ArrayList labelItems = axis.GetScaleInfo().method_7().method_0();
+			ArrayList labelItems = axis.GetScaleInfo().GetSeriesCollection().GetCategoryValues();
 			bool flag = false;
 			if (labelStyle.LinkedSource && labelItems.Count > 0)
 			{
@@ -549,7 +549,7 @@ namespace Charting22
 				{
 					// With reversed order, bands are counted down from the top edge instead of up
 					// from the base.
-					num7 = (float)(array[0].Y - chartArea.method_13().GetHeight() + num6) - axis.layoutWidth / 2f;
+					num7 = (float)(array[0].Y - chartArea.GetAxisLayout().GetHeight() + num6) - axis.layoutWidth / 2f;
 				}
 				else
 				{
@@ -585,7 +585,7 @@ namespace Charting22
 				}
 			}
 			DrawMinorTickMarks(context, axis, num, i);
-			ArrayList[] arrayList = chartArea.method_7().method_4();
+			ArrayList[] arrayList = chartArea.GetSeriesCollection().GetPrimaryLevels();
 			if (arrayList != null && arrayList.Length > 0 && labelItems.Count > 0 && axis.TickLabelPosition != boz.TickLabelPosition.None)
 			{
 				IList list = arrayList[0];
@@ -599,7 +599,7 @@ namespace Charting22
 				}
 				else
 				{
-					num8 = array[0].Y - chartArea.method_13().GetHeight();
+					num8 = array[0].Y - chartArea.GetAxisLayout().GetHeight();
 				}
 				// Multi-level labels sit one gap per level further out, plus one. Example: gap 10
 				// with 2 levels puts them 30 px plus layoutX left of the axis.
@@ -617,26 +617,26 @@ namespace Charting22
 			if (Config2.FeatureFlags.atbg(10360))
 			{
 				ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-				ayc.AxisLayout layout = chartArea.method_13();
+				ayc.AxisLayout layout = chartArea.GetAxisLayout();
 				PointF[] array = Charting23.ChartRenderer.GetBaseCorners(chartArea);
 				Charting23.ChartRenderer.GetAxisAnchorPoint(chartArea);
 				double crossOffset;
-				if (chartArea.method_9().IsPlotOrderReversed)
+				if (chartArea.GetValueAxis().IsPlotOrderReversed)
 				{
-					crossOffset = chartArea.method_9().MaxValue - chartArea.method_9().CrossAt;
+					crossOffset = chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().CrossAt;
 				}
 				else
 				{
-					crossOffset = chartArea.method_9().CrossAt - chartArea.method_9().MinValue;
+					crossOffset = chartArea.GetValueAxis().CrossAt - chartArea.GetValueAxis().MinValue;
 				}
-				int num = (int)(crossOffset / (chartArea.method_9().MaxValue - chartArea.method_9().MinValue) * (double)chartArea.method_13().GetWidth());
+				int num = (int)(crossOffset / (chartArea.GetValueAxis().MaxValue - chartArea.GetValueAxis().MinValue) * (double)chartArea.GetAxisLayout().GetWidth());
 				if (num != 0)
 				{
-					axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.method_13().GetHeight());
+					axis.GetAxisLine().DrawLine(array[0].X + num, array[0].Y, array[0].X + num, array[0].Y - chartArea.GetAxisLayout().GetHeight());
 				}
 				if (chartArea.Elevation >= 0)
 				{
-					axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.method_13().GetHeight());
+					axis.GetAxisLine().DrawLine(array[0].X, array[0].Y, array[0].X, array[0].Y - chartArea.GetAxisLayout().GetHeight());
 				}
 				if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 				{
@@ -649,7 +649,7 @@ namespace Charting22
 				alf.TextAlignment left = alf.TextAlignment.Right;
 				num3 = array[0].X - axis.layoutX - num4;
 				bpo.LabelStyle labelStyle = axis.GetTickLabels();
-				ArrayList labelItems = axis.GetScaleInfo().method_7().method_0();
+				ArrayList labelItems = axis.GetScaleInfo().GetSeriesCollection().GetCategoryValues();
 				bool flag = false;
 				if (labelStyle.LinkedSource && labelItems.Count > 0)
 				{
@@ -671,7 +671,7 @@ namespace Charting22
 					float num7;
 					if (axis.IsPlotOrderReversed)
 					{
-						num7 = (float)(array[0].Y - chartArea.method_13().GetHeight() + num6);
+						num7 = (float)(array[0].Y - chartArea.GetAxisLayout().GetHeight() + num6);
 					}
 					else
 					{
@@ -717,7 +717,7 @@ namespace Charting22
 				return;
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-			ayc.AxisLayout layout = chartArea.method_13();
+			ayc.AxisLayout layout = chartArea.GetAxisLayout();
 			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 			{
 				return;
@@ -841,7 +841,7 @@ namespace Charting22
 				return;
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-			ayc.AxisLayout layout = chartArea.method_13();
+			ayc.AxisLayout layout = chartArea.GetAxisLayout();
 			if ((axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark == bpl.TickMarkType.None) || !axis.GetAxisLine().IsVisible())
 			{
 				return;

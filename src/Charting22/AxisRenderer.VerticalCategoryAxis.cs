@@ -227,13 +227,13 @@ namespace Charting22
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
                 if ((int)axis.GetAxisType() == 0)
                 {
-                    categoryLabels = chartArea.method_7().method_0();
-                    categoryLevels = chartArea.method_7().method_4();
+                    categoryLabels = chartArea.GetSeriesCollection().GetCategoryValues();
+                    categoryLevels = chartArea.GetSeriesCollection().GetPrimaryLevels();
                 }
                 else
                 {
-                    categoryLabels = chartArea.method_7().method_2();
-                    categoryLevels = chartArea.method_7().method_7();
+                    categoryLabels = chartArea.GetSeriesCollection().GetSecondaryCategories();
+                    categoryLevels = chartArea.GetSeriesCollection().GetSecondaryLevels();
                 }
                 useLinkedLabels = false;
                 // Linked formatting applies when the source is linked, or when multi-level
@@ -250,7 +250,7 @@ namespace Charting22
                 maxValue = (int)axis.MaxValue;
                 int minValue = (int)axis.MinValue;
                 Units.DateUnit baseUnit = axis.BaseUnitScale;
-                if (!chartArea.method_1().AxisBetweenCategories && !chartArea.IsDataTableShown)
+                if (!chartArea.GetCategoryAxis().AxisBetweenCategories && !chartArea.IsDataTableShown)
                 {
                     categoryCount = CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().vmethod_0());
                     // At least one slot is kept so that unitHeight never divides by zero.
@@ -443,7 +443,7 @@ namespace Charting22
                 }
                 displayUnitLabel.method_2().aamg.X = bounds.Right - displayUnitLabel.method_2().aamg.Width;
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
-                DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
+                DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
                 string numberFormat = firstPoint != null ? firstPoint.imethod_10() : "";
                 bool isSourceLinked = firstPoint != null ? firstPoint.imethod_12() : false;
                 bool useLinkedFormat = false;
@@ -574,13 +574,13 @@ namespace Charting22
             seriesCollection.GetSeriesAt(0);
             if ((int)axis.GetAxisType() == 0)
             {
-                categoryLabels = chartArea.method_7().method_0();
-                chartArea.method_7().method_4();
+                categoryLabels = chartArea.GetSeriesCollection().GetCategoryValues();
+                chartArea.GetSeriesCollection().GetPrimaryLevels();
             }
             else
             {
-                categoryLabels = chartArea.method_7().method_2();
-                chartArea.method_7().method_7();
+                categoryLabels = chartArea.GetSeriesCollection().GetSecondaryCategories();
+                chartArea.GetSeriesCollection().GetSecondaryLevels();
             }
             float labelGap = axis.GetTickLabels().method_1();
             int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.method_15());
@@ -696,7 +696,7 @@ namespace Charting22
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(0);
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
-                DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
+                DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
                 bool useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null)
                 {
@@ -777,7 +777,7 @@ namespace Charting22
                 // In this branch the range comes from plotLeft (max) and plotTop (min), and the
                 // units come from plotWidth (major) and plotHeight (minor). The method returns
                 // from here, so the scaled-value branch below never runs.
-                if (valueAxis.GetScaleInfo().aahe && (valueAxis == valueAxis.GetScaleInfo().method_9()))
+                if (valueAxis.GetScaleInfo().aahe && (valueAxis == valueAxis.GetScaleInfo().GetValueAxis()))
                 {
                     distance = 0;
                     maxValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.plotLeft) : valueAxis.plotLeft;
@@ -923,13 +923,13 @@ namespace Charting22
         internal static Size MeasureLabelSize(Graphics2.RenderContext context, Charting18.Axis axis, SeriesModel.Series2 series, bool isHorizontal)
         {
             if (Config2.FeatureFlags.atbg(10268)) return new Size(0, 0);
-            if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || axis.GetScaleInfo().method_8().IsHidden())
+            if (!axis.IsVisible || axis.TickLabelPosition == boz.TickLabelPosition.None || axis.GetScaleInfo().GetLayout().IsHidden())
             {
                 return new Size(0, 0);
             }
             ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-            DataPoints2.DataPoint firstPoint = series.method_9().GetAt(0);
-            Stacking.ChartType chartType = series.method_22();
+            DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
+            Stacking.ChartType chartType = series.GetChartType();
             bpo.LabelStyle labelStyle = axis.GetTickLabels();
             string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : "";
             bool isSourceLinked = firstPoint != null ? firstPoint.vmethod_7() : false;
@@ -982,7 +982,7 @@ namespace Charting22
                     text = FormatAxisLabel(axis, labelValue);
                     color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, labelStyle.imethod_0(), color);
                 }
-                Size textSize = ced.TextMeasurer.abfl(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().method_8().aamg.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                Size textSize = ced.TextMeasurer.abfl(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().GetLayout().aamg.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
                 if (textSize.Width > maxWidth)
                 {
                     maxWidth = textSize.Width;

@@ -77,7 +77,7 @@ namespace Charting22
 					int unitCount;
 					if (isDateAxis)
 					{
-						if (!axis.GetScaleInfo().method_1().AxisBetweenCategories && !axis.GetScaleInfo().IsDataTableShown)
+						if (!axis.GetScaleInfo().GetCategoryAxis().AxisBetweenCategories && !axis.GetScaleInfo().IsDataTableShown)
 						{
 							unitCount = CountUnitsBetween(axis.BaseUnitScale, (int)scaleMax, (int)minValue, axis.GetScaleInfo().vmethod_0());
 							// A single category (min == max) would give zero units; 1 keeps the
@@ -97,7 +97,7 @@ namespace Charting22
 					}
 					else
 					{
-						if (!axis.GetScaleInfo().method_1().AxisBetweenCategories && !axis.GetScaleInfo().IsDataTableShown)
+						if (!axis.GetScaleInfo().GetCategoryAxis().AxisBetweenCategories && !axis.GetScaleInfo().IsDataTableShown)
 						{
 							unitCount = (int)scaleMax - (int)minValue;
 							if (unitCount == 0)
@@ -146,7 +146,7 @@ namespace Charting22
 
 						// When the aate check on method_8().method_2() holds, positions exactly at
 						// minValue or maxValue get no gridline.
-						if (!axis.GetScaleInfo().method_8().method_2().aate() || (position != minValue && position != maxValue))
+						if (!axis.GetScaleInfo().GetLayout().method_2().aate() || (position != minValue && position != maxValue))
 						{
 							// Value axes on rotated charts get vertical lines measured from the
 							// left (from the right when reversed). Category axes get horizontal
@@ -270,7 +270,7 @@ namespace Charting22
 							}
 						}
 
-						if (!axis.GetScaleInfo().method_8().method_2().IsVisible() || (minorPosition != minValue && minorPosition != maxValue))
+						if (!axis.GetScaleInfo().GetLayout().method_2().IsVisible() || (minorPosition != minValue && minorPosition != maxValue))
 						{
 							if (!skip)
 							{
@@ -451,7 +451,7 @@ namespace Charting22
 			double radius = plotArea.Width / 2;
 			// For the area's method_9 axis when aahe is set, plotLeft, plotTop, plotWidth and
 			// plotHeight act as max, min, major unit and minor unit.
-			if (axis.GetScaleInfo().aahe && axis == axis.GetScaleInfo().method_9())
+			if (axis.GetScaleInfo().aahe && axis == axis.GetScaleInfo().GetValueAxis())
 			{
 				double radialDistance = 0;
 				double radialMax = axis.IsLogarithmic ? axis.ToLogScale(axis.plotLeft) : axis.plotLeft;
@@ -636,9 +636,9 @@ namespace Charting22
 				}
 
 				ChartArea chartArea = axis.GetScaleInfo();
-				ChartType chartType = series.method_22();
+				ChartType chartType = series.GetChartType();
 				LabelStyle tickLabels = axis.GetTickLabels();
-				DataPoint firstPoint = series.method_9().GetAt(0);
+				DataPoint firstPoint = series.GetPoints().GetAt(0);
 				string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
 				bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
 				bool useSourceFormat = false;

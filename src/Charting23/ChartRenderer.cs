@@ -36,21 +36,21 @@ namespace Charting23
             {
                 Graphics2.RenderContext graphics = area.imethod_0();
 
-                SeriesList.SeriesCollection group = area.method_7();
+                SeriesList.SeriesCollection group = area.GetSeriesCollection();
 
-                if ((area.method_7().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.method_7().method_15()) != 0))
+                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().method_15()) != 0))
                 {
                     if (area.NSeries.imethod_0().Count > 0)
-                        area.method_7().aald = true;
+                        area.GetSeriesCollection().aald = true;
 
                     if (area.NSeries.imethod_1().Count > 0)
-                        area.method_7().aale = true;
+                        area.GetSeriesCollection().aale = true;
 
-                    area.method_7().method_5(Charting6.AxisHelper.GetLevelLists(area.method_7().imethod_0()));
-                    area.method_7().method_8(Charting6.AxisHelper.GetLevelLists(area.method_7().imethod_1()));
+                    area.GetSeriesCollection().method_5(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_0()));
+                    area.GetSeriesCollection().method_8(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_1()));
 
-                    area.method_7().method_1(Charting6.AxisHelper.GetLeafItems(area.method_7().imethod_0()));
-                    area.method_7().method_3(Charting6.AxisHelper.GetLeafItems(area.method_7().imethod_1()));
+                    area.GetSeriesCollection().method_1(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_0()));
+                    area.GetSeriesCollection().method_3(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_1()));
 
                     // A non-empty message aborts layout with ArgumentException before any size is
                     // changed.
@@ -65,13 +65,13 @@ namespace Charting23
 
                     ApplyDefaultGapWidth(area);
 
-                    cok.MathHelper.aayu(area.method_1(), area.method_9(), area.method_7(), area.method_7().GetSeriesAt(0));
+                    cok.MathHelper.aayu(area.GetCategoryAxis(), area.GetValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().GetSeriesAt(0));
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
 
                     bool hasAxis = Chart.Rendering.BarLayout.IsFlatSeries(area);
 
-                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.method_7().aalp()[0];
+                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
                     // IsMarkerSeriesType decides is3D. When it is set, rotation and elevation are
                     // held to 0 to 44, so Rotation / 45 is always 0 and every octant switch below
                     // takes its first-octant branch.
@@ -91,25 +91,25 @@ namespace Charting23
                     // later depth axis step is skipped.
                     if (!hasAxis)
                     {
-                        area.method_11().GetTitle().Text = "";
-                        area.method_11().IsVisible = false;
+                        area.GetSeriesAxis().GetTitle().Text = "";
+                        area.GetSeriesAxis().IsVisible = false;
                     }
 
                     // r starts as the chart bounds inset by outerMargin on every side. Example:
                     // bounds 0,0,400,300 give 10,10,380,280.
                     System.Drawing.Rectangle r = new System.Drawing.Rectangle(ChartRenderer.outerMargin + area.aahv().X, ChartRenderer.outerMargin + area.aahv().Y, area.aahv().Width - ChartRenderer.outerMargin * 2, area.aahv().Height - ChartRenderer.outerMargin * 2);
 
-                    if (area.method_12().aakv())
+                    if (area.GetTitle().aakv())
                     {
                         // The title may use at most 80 % of r. It is centred on the chart width,
                         // then r loses its height plus titleSpacing from the top. Example: width
                         // 400 and a 120 by 20 title give title X 140, and r moves to Y 38 with
                         // height 252.
                         System.Drawing.SizeF size = new System.Drawing.SizeF(r.Width * 0.8f, r.Height * 0.8f);
-                        System.Drawing.Size sz = area.method_12().aakx(size);
-                        area.method_12().method_0().aamg.X = (area.aahv().Width - sz.Width) / 2;
-                        area.method_12().method_0().aamg.Y = ChartRenderer.outerMargin;
-                        area.method_12().method_0().aamg.Size = sz;
+                        System.Drawing.Size sz = area.GetTitle().aakx(size);
+                        area.GetTitle().method_0().aamg.X = (area.aahv().Width - sz.Width) / 2;
+                        area.GetTitle().method_0().aamg.Y = ChartRenderer.outerMargin;
+                        area.GetTitle().method_0().aamg.Size = sz;
                         r.Y += sz.Height + ChartRenderer.titleSpacing;
                         r.Height -= sz.Height + ChartRenderer.titleSpacing;
                     }
@@ -117,7 +117,7 @@ namespace Charting23
                     // The result is stored on the legend so that RenderChart later draws it the
                     // same way it was laid out here.
                     bool showLegendKey = dy.LegendItemRenderer.abph(area);
-                    area.method_6().aaoe = showLegendKey;
+                    area.GetLegend().aaoe = showLegendKey;
 
                     Charting6.AxisHelper.ApplySeriesColors(area);
 
@@ -130,12 +130,12 @@ namespace Charting23
                         if (area.Type != Stacking.ChartType.Pie3DExploded && area.Type != Stacking.ChartType.Pie3D && !showLegendKey)
                         {
                             Charting6.AxisHelper.AddLegendEntriesWithTrendlines(area);
-                            dy.LegendItemRenderer.abpr(graphics, area.method_6(), ref r);
+                            dy.LegendItemRenderer.abpr(graphics, area.GetLegend(), ref r);
                         }
                         else
                         {
-                            series = (SeriesModel.Series2)area.method_7().aalp()[0];
-                            dy.LegendItemRenderer.abpq(graphics, area.method_6(), series, ref r);
+                            series = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
+                            dy.LegendItemRenderer.abpq(graphics, area.GetLegend(), series, ref r);
                         }
                     }
 
@@ -150,37 +150,37 @@ namespace Charting23
                     System.Drawing.Rectangle oldRect = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     //Measures the axis title
-                    if (area.method_1().GetTitle().aakv() && area.method_1().IsVisible)
-                        ChartRenderer.LayoutAxisTitle(graphics, area.method_1(), oldRect, ref r, is3D);
+                    if (area.GetCategoryAxis().GetTitle().aakv() && area.GetCategoryAxis().IsVisible)
+                        ChartRenderer.LayoutAxisTitle(graphics, area.GetCategoryAxis(), oldRect, ref r, is3D);
                     //Measures the axis title
-                    if (area.method_9().GetTitle().aakv() && area.method_9().IsVisible)
-                        ChartRenderer.LayoutAxisTitle(graphics, area.method_9(), oldRect, ref r, is3D);
+                    if (area.GetValueAxis().GetTitle().aakv() && area.GetValueAxis().IsVisible)
+                        ChartRenderer.LayoutAxisTitle(graphics, area.GetValueAxis(), oldRect, ref r, is3D);
 
                     Charting21.PieLabelLayout.ShrinkPieBounds(area, ref r, scd);
 
-                    area.method_8().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+                    area.GetLayout().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     // Manual layout keeps the stored plot rectangle. Its far edges are capped at
                     // 4000, then r is clipped to the area size. Example: X 3000 and width 1500
                     // become width 1000.
-                    if (!area.method_8().imethod_3())
+                    if (!area.GetLayout().imethod_3())
                     {
-                        if (area.method_8().Width + area.method_8().X > 4000)
-                            area.method_8().Width = 4000 - area.method_8().X;
-                        if (area.method_8().Height + area.method_8().Y > 4000)
-                            area.method_8().Height = 4000 - area.method_8().Y;
+                        if (area.GetLayout().Width + area.GetLayout().X > 4000)
+                            area.GetLayout().Width = 4000 - area.GetLayout().X;
+                        if (area.GetLayout().Height + area.GetLayout().Y > 4000)
+                            area.GetLayout().Height = 4000 - area.GetLayout().Y;
 
-                        r.X = area.method_8().aamy();
-                        r.Y = area.method_8().aamz();
-                        r.Width = area.method_8().aamw();
-                        r.Height = area.method_8().aamx();
+                        r.X = area.GetLayout().aamy();
+                        r.Y = area.GetLayout().aamz();
+                        r.Width = area.GetLayout().aamw();
+                        r.Height = area.GetLayout().aamx();
 
                         if (r.Right > area.Width)
                             r.Width = area.Width - r.X;
                         if (r.Bottom > area.Height)
                             r.Height = area.Height - r.Y;
                     }
-                    area.method_8().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+                    area.GetLayout().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     double logMin;
                     double logMax;
@@ -188,16 +188,16 @@ namespace Charting23
                     // The auto settings of the value axis are captured before its first layout.
                     // They are written back before the axis is laid out a second time, further
                     // down.
-                    bool isLogValid = Charting6.AxisHelper.CalculateValueRange(group.method_15(), out logMin, out logMax, area.method_9());
+                    bool isLogValid = Charting6.AxisHelper.CalculateValueRange(group.method_15(), out logMin, out logMax, area.GetValueAxis());
 
-                    bool isFormatted = area.method_9().IsMajorUnitAuto();
-                    bool isFormattedEx = area.method_9().IsMinorUnitAuto();
-                    bool isLinearFormatted = area.method_9().IsMaxAuto();
-                    bool isFormattedAsImportedText = area.method_9().IsTitleShown();
+                    bool isFormatted = area.GetValueAxis().IsMajorUnitAuto();
+                    bool isFormattedEx = area.GetValueAxis().IsMinorUnitAuto();
+                    bool isLinearFormatted = area.GetValueAxis().IsMaxAuto();
+                    bool isFormattedAsImportedText = area.GetValueAxis().IsTitleShown();
 
-                    Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.Type, r, is3D, group.GetSeriesAt(0));
+                    Charting6.AxisHelper.LayoutValueAxis(graphics, area.GetValueAxis(), logMax, logMin, isLogValid, area.GetValueAxis().gridLines, area.Type, r, is3D, group.GetSeriesAt(0));
 
-                    Charting6.AxisHelper.PopulateCategoryLabels(graphics, area.method_1(), area.method_1().gridLines, r, area.Type, group, is3D);
+                    Charting6.AxisHelper.PopulateCategoryLabels(graphics, area.GetCategoryAxis(), area.GetCategoryAxis().gridLines, r, area.Type, group, is3D);
 
                     // The series names become the depth axis labels only when there is a flat
                     // series.
@@ -221,9 +221,9 @@ namespace Charting23
                     Charting22.AxisRenderer.HideOverlappingLabels(area);
 
                     if (hasAxis)
-                        if (area.method_11().GetTitle().aakv())
-                            if (area.method_11().IsVisible)
-                                ChartRenderer.LayoutDepthAxisTitle(graphics, area.method_11(), ref r);
+                        if (area.GetSeriesAxis().GetTitle().aakv())
+                            if (area.GetSeriesAxis().IsVisible)
+                                ChartRenderer.LayoutDepthAxisTitle(graphics, area.GetSeriesAxis(), ref r);
 
                     bool isFound = false;
 
@@ -237,15 +237,15 @@ namespace Charting23
                     {
                         Charting6.AxisHelper.AddSeriesLegendEntries(area);
 
-                        System.Drawing.Size maxLabelSize = Charting8.DataTableRenderer.MeasureDataTable(graphics, area.method_4());
-                        area.method_4().method_2(maxLabelSize);
+                        System.Drawing.Size maxLabelSize = Charting8.DataTableRenderer.MeasureDataTable(graphics, area.GetDataTable());
+                        area.GetDataTable().method_2(maxLabelSize);
 
-                        int tableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.method_4(), r);
-                        area.method_4().method_4(tableHeight);
+                        int tableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.GetDataTable(), r);
+                        area.GetDataTable().method_4(tableHeight);
 
                         // The data table reserves its label row height plus the table body height.
                         int tempTableHeight = maxLabelSize.Height + tableHeight;
-                        area.method_4().aanr.Height = tempTableHeight;
+                        area.GetDataTable().aanr.Height = tempTableHeight;
 
                         ChartRenderer.GetBaseCorners(area);
 
@@ -268,11 +268,11 @@ namespace Charting23
                                     // expand around it. The same test picks the direction in every
                                     // branch below, so a change to it must be made everywhere at
                                     // once.
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     {
-                                        area.method_4().aanr.X = r.X + maxLabelSize.Width;
-                                        area.method_4().aanr.Y = r.Bottom;
-                                        area.method_4().aanr.Width = r.Width - maxLabelSize.Width;
+                                        area.GetDataTable().aanr.X = r.X + maxLabelSize.Width;
+                                        area.GetDataTable().aanr.Y = r.Bottom;
+                                        area.GetDataTable().aanr.Width = r.Width - maxLabelSize.Width;
 
                                         // Order matters here. In this branch the table Y is read
                                         // before r grows, so the table sits at the old bottom
@@ -286,9 +286,9 @@ namespace Charting23
                                     else
                                     {
                                         r.Height -= tempTableHeight;
-                                        area.method_4().aanr.X = r.X + maxLabelSize.Width;
-                                        area.method_4().aanr.Y = r.Bottom;
-                                        area.method_4().aanr.Width = r.Width - maxLabelSize.Width;
+                                        area.GetDataTable().aanr.X = r.X + maxLabelSize.Width;
+                                        area.GetDataTable().aanr.Y = r.Bottom;
+                                        area.GetDataTable().aanr.Width = r.Width - maxLabelSize.Width;
                                     }
                                     break;
                                 case 0:
@@ -296,7 +296,7 @@ namespace Charting23
                                 case 4:
                                 case 7:
                                 case 8:
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     {
                                         r.Height += tempTableHeight + ChartRenderer.innerPadding;
                                         r.X -= maxLabelSize.Width;
@@ -312,52 +312,52 @@ namespace Charting23
                                     }
 
                                     //Hides the category tick labels and tick marks to avoid the overlapping of labels and the data table
-                                    area.method_1().TickLabelPosition = boz.TickLabelPosition.None;
-                                    area.method_1().MajorTickMark = bpl.TickMarkType.None;
-                                    area.method_1().MinorTickMark = bpl.TickMarkType.None;
+                                    area.GetCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
+                                    area.GetCategoryAxis().MajorTickMark = bpl.TickMarkType.None;
+                                    area.GetCategoryAxis().MinorTickMark = bpl.TickMarkType.None;
                                     break;
                             }
                         }
                         else
                         {
-                            if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                            if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                             {
-                                area.method_4().aanr.X = r.X + maxLabelSize.Width;
-                                area.method_4().aanr.Y = r.Bottom;
-                                area.method_4().aanr.Width = r.Width - maxLabelSize.Width;
+                                area.GetDataTable().aanr.X = r.X + maxLabelSize.Width;
+                                area.GetDataTable().aanr.Y = r.Bottom;
+                                area.GetDataTable().aanr.Width = r.Width - maxLabelSize.Width;
 
                                 r.Height += tempTableHeight;
                             }
                             else
                             {
                                 r.Height -= tempTableHeight;
-                                area.method_4().aanr.X = r.X + maxLabelSize.Width;
-                                area.method_4().aanr.Y = r.Bottom;
-                                area.method_4().aanr.Width = r.Width - maxLabelSize.Width;
+                                area.GetDataTable().aanr.X = r.X + maxLabelSize.Width;
+                                area.GetDataTable().aanr.Y = r.Bottom;
+                                area.GetDataTable().aanr.Width = r.Width - maxLabelSize.Width;
                             }
 
                         }
 
                         // Only the shrinking mode refits the series. In inner mode the plot region
                         // itself stays fixed.
-                        if (area.method_8().imethod_3() || !area.IsInnerMode)
+                        if (area.GetLayout().imethod_3() || !area.IsInnerMode)
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                     }
 
-                    int labelsCount = area.method_7().GetMaxPointCount();
+                    int labelsCount = area.GetSeriesCollection().GetMaxPointCount();
 
-                    System.Drawing.Size axisTitleSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.method_11(), area.method_11().gridLines, r);
+                    System.Drawing.Size axisTitleSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.GetSeriesAxis(), area.GetSeriesAxis().gridLines, r);
                     // The tick label offset is scaled from a 4000-unit height to pixels.
                     // Multiplying first keeps integer division from truncating to zero. Example:
                     // offset 100 and height 400 give 10.
-                    int axisTitleSpacing = area.method_11().GetTickLabels().Offset * area.aahv().Height / 4000;
+                    int axisTitleSpacing = area.GetSeriesAxis().GetTickLabels().Offset * area.aahv().Height / 4000;
 
-                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_11().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_11().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.GetSeriesAxis().TickLabelPosition != boz.TickLabelPosition.None) && (area.GetSeriesAxis().IsVisible))
                     {
                         System.Drawing.Size xTitleSize = new System.Drawing.Size(0, 0);
 
-                        if (area.method_11().IsVisible)
-                            xTitleSize = area.method_11().GetTitle().method_0().aamg.Size;
+                        if (area.GetSeriesAxis().IsVisible)
+                            xTitleSize = area.GetSeriesAxis().GetTitle().method_0().aamg.Size;
 
                         if (!is3D)
                         {
@@ -378,7 +378,7 @@ namespace Charting23
                                 if (bds[0].Y == bds[1].Y)
                                 {
                                     if (r.Bottom - xTitleSize.Height - (int)bds[0].Y < sz)
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                             r.Height += sz - (r.Bottom - xTitleSize.Height - (int)bds[0].Y);
                                         else
                                             r.Height -= sz - (r.Bottom - xTitleSize.Height - (int)bds[0].Y);
@@ -387,7 +387,7 @@ namespace Charting23
                                 {
                                     System.Drawing.Size axisSz = axisTitleSize;
 
-                                    if (area.method_1().TickLabelPosition != boz.TickLabelPosition.None)
+                                    if (area.GetCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None)
                                         axisSz.Width += axisTitleSpacing;
 
                                     int tickLabelWidth = xTitleSize.Width + ChartRenderer.GetRotatedExtent(area, axisSz);
@@ -404,7 +404,7 @@ namespace Charting23
                                             {
                                                 int diff2 = tickLabelWidth - ((int)Math.Abs(bds[0].X + bds[1].X) / 2 - r.X);
 
-                                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                                 {
                                                     r.X -= diff2;
                                                     r.Width += diff2;
@@ -424,7 +424,7 @@ namespace Charting23
                                             {
                                                 int diff2 = tickLabelWidth - ((int)r.Right - (int)Math.Abs(bds[0].X + bds[1].X) / 2);
 
-                                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                                     r.Width += diff2;
                                                 else
                                                     r.Width -= diff2;
@@ -438,7 +438,7 @@ namespace Charting23
 
                                     if ((int)(r.Bottom - bds[minIndex].Y + x) < axisTitleSize.Height)
                                     {
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                             r.Height += axisTitleSize.Height - (int)(r.Bottom - bds[minIndex].Y + x);
                                         else
                                             r.Height -= axisTitleSize.Height - (int)(r.Bottom - bds[minIndex].Y + x);
@@ -456,7 +456,7 @@ namespace Charting23
                             int szSpare = (int)(bds.X - r.X);
                             if (szSpare < sz)
                             {
-                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                 {
                                     r.X -= sz;
                                     r.Width += sz;
@@ -469,34 +469,34 @@ namespace Charting23
                             }
                         }
 
-                        if (area.method_8().imethod_3() || !area.IsInnerMode)
+                        if (area.GetLayout().imethod_3() || !area.IsInnerMode)
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, false);
                     }
 
-                    System.Drawing.Size zSize = Charting22.AxisRenderer.MeasureLabelSize(graphics, area.method_9(), group.GetSeriesAt(0), is3D);
+                    System.Drawing.Size zSize = Charting22.AxisRenderer.MeasureLabelSize(graphics, area.GetValueAxis(), group.GetSeriesAt(0), is3D);
 
-                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_9().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_9().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.GetValueAxis().TickLabelPosition != boz.TickLabelPosition.None) && (area.GetValueAxis().IsVisible))
                     {
                         if (!is3D)
                         {
                             System.Drawing.PointF bds = ChartRenderer.GetAxisAnchorPoint(area);
 
                             //Avoid the intersection of the axis crosses and the left or right side of the plot area border
-                            if (bds.X < area.method_13().method_2())
+                            if (bds.X < area.GetAxisLayout().method_2())
                             {
                                 int szSpare = (int)(bds.X - r.X);
                                 // isFound stays false throughout this method, so the value axis
                                 // title width is always taken from the spare room.
                                 if (!isFound)
-                                    szSpare -= area.method_9().GetTitle().method_0().aamg.Size.Width;
+                                    szSpare -= area.GetValueAxis().GetTitle().method_0().aamg.Size.Width;
 
                                 int sz = zSize.Width;
                                 if (area.IsDataTableShown)
-                                    sz -= area.method_4().method_1().Width;
+                                    sz -= area.GetDataTable().method_1().Width;
 
                                 if (szSpare < sz)
                                 {
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     {
                                         r.X -= sz;
                                         r.Width += sz;
@@ -515,7 +515,7 @@ namespace Charting23
                                 // On the right side only the width changes; X stays where it is.
                                 if (sz < zSize.Width)
                                 {
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                         r.Width += zSize.Width;
                                     else
                                         r.Width -= zSize.Width;
@@ -534,7 +534,7 @@ namespace Charting23
                                         // below the anchor so the lowest value label is not cut.
                                         if (r.Bottom - bds.Y < (int)(zSize.Height / 2))
                                         {
-                                            if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                            if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                                 r.Height += (int)(zSize.Height / 2);
                                             else
                                                 r.Height -= (int)(zSize.Height / 2);
@@ -547,14 +547,14 @@ namespace Charting23
                                 // A negative elevation flips the box, so the top label needs half
                                 // a label height above the anchor. Height is adjusted by half a
                                 // label whether or not Y moved.
-                                if (bds.Y - area.method_13().GetHeight() - r.Y < (int)(zSize.Height / 2))
+                                if (bds.Y - area.GetAxisLayout().GetHeight() - r.Y < (int)(zSize.Height / 2))
                                 {
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                         r.Y -= (int)(zSize.Height / 2);
                                     else
                                         r.Y += (int)(zSize.Height / 2);
                                 }
-                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     r.Height += (int)(zSize.Height / 2);
                                 else
                                     r.Height -= (int)(zSize.Height / 2);
@@ -570,32 +570,32 @@ namespace Charting23
                             // full height must fit under it.
                             if (r.Bottom - (int)ptz[0].Y < sz)
                             {
-                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     r.Height += (int)(sz - (r.Bottom - (int)ptz[0].Y));
                                 else
                                     r.Height -= (int)(sz - (r.Bottom - (int)ptz[0].Y));
                             }
                         }
-                        if (area.method_8().imethod_3() || !area.IsInnerMode)
+                        if (area.GetLayout().imethod_3() || !area.IsInnerMode)
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                     }
 
-                    System.Drawing.Size valueSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.method_1(), r, r, labelsCount, is3D, group.GetSeriesAt(0));
+                    System.Drawing.Size valueSize = Charting22.AxisRenderer.MeasureTickLabels(graphics, area.GetCategoryAxis(), r, r, labelsCount, is3D, group.GetSeriesAt(0));
                     // Adding 0.5 before the cast rounds to the nearest pixel. Each entry of
                     // group.method_4() adds one more copy. Example: spacing 6 with three entries
                     // gives 24.
-                    int valueSpacing = (int)(area.method_1().GetTickLabels().method_1() + area.method_1().GetMinTickIndex() + area.method_1().GetMaxTickIndex() + 0.5);
-                    if (group.method_4() != null)
-                        valueSpacing += valueSpacing * group.method_4().Length;
+                    int valueSpacing = (int)(area.GetCategoryAxis().GetTickLabels().method_1() + area.GetCategoryAxis().GetMinTickIndex() + area.GetCategoryAxis().GetMaxTickIndex() + 0.5);
+                    if (group.GetPrimaryLevels() != null)
+                        valueSpacing += valueSpacing * group.GetPrimaryLevels().Length;
 
-                    if ((!cok.MathHelper.IsEmpty(r)) && (area.method_1().TickLabelPosition != boz.TickLabelPosition.None) && (area.method_1().IsVisible))
+                    if ((!cok.MathHelper.IsEmpty(r)) && (area.GetCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None) && (area.GetCategoryAxis().IsVisible))
                     {
                         int minIndex = 0;
 
                         System.Drawing.Size yTitleSize = new System.Drawing.Size(0, 0);
 
-                        if (area.method_1().GetTitle().aakv())
-                            yTitleSize = area.method_1().GetTitle().method_0().aamg.Size;
+                        if (area.GetCategoryAxis().GetTitle().aakv())
+                            yTitleSize = area.GetCategoryAxis().GetTitle().method_0().aamg.Size;
 
                         if (!is3D)
                         {
@@ -611,7 +611,7 @@ namespace Charting23
                                 if (bds[0].Y == bds[1].Y)
                                 {
                                     if (r.Bottom - yTitleSize.Height - (int)bds[0].Y < sz)
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                             r.Height += sz - (r.Bottom - yTitleSize.Height - (int)bds[0].Y);
                                         else
                                             r.Height -= sz - (r.Bottom - yTitleSize.Height - (int)bds[0].Y);
@@ -619,7 +619,7 @@ namespace Charting23
                                 else
                                 {
                                     System.Drawing.Size axisSz = valueSize;
-                                    if (area.method_1().TickLabelPosition != boz.TickLabelPosition.None)
+                                    if (area.GetCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None)
                                         axisSz.Width += valueSpacing;
 
                                     int tickLabelWidth = yTitleSize.Width + ChartRenderer.GetRotatedExtent(area, axisSz);
@@ -634,7 +634,7 @@ namespace Charting23
                                             {
                                                 int diff2 = tickLabelWidth - ((int)Math.Abs(bds[0].X + bds[1].X) / 2 - r.X);
 
-                                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                                 {
                                                     r.X -= diff2;
                                                     r.Width += diff2;
@@ -653,7 +653,7 @@ namespace Charting23
                                             {
                                                 int diff2 = tickLabelWidth - ((int)r.Right - (int)Math.Abs(bds[0].X + bds[1].X) / 2);
 
-                                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                                     r.Width += diff2;
                                                 else
                                                     r.Width -= diff2;
@@ -665,7 +665,7 @@ namespace Charting23
 
                                     if ((int)(r.Bottom - bds[minIndex].Y + x) < (int)(valueSize.Height))
                                     {
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                             r.Height += (int)(valueSize.Height) - (int)(r.Bottom - bds[minIndex].Y + x);
                                         else
                                             r.Height -= (int)(valueSize.Height) - (int)(r.Bottom - bds[minIndex].Y + x);
@@ -681,7 +681,7 @@ namespace Charting23
                             int szSpare = (int)(bds.X - r.X);
                             if (szSpare < sz)
                             {
-                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                 {
                                     r.X -= sz;
                                     r.Width += sz;
@@ -694,7 +694,7 @@ namespace Charting23
 
                             }
                         }
-                        if (area.method_8().imethod_3() || !area.IsInnerMode)
+                        if (area.GetLayout().imethod_3() || !area.IsInnerMode)
                             Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                     }
 
@@ -702,12 +702,12 @@ namespace Charting23
                     // or resizes when the new height exceeds the stored one.
                     if ((!cok.MathHelper.IsEmpty(r)) && area.IsDataTableShown)
                     {
-                        int newTableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.method_4(), r);
-                        if (newTableHeight > area.method_4().method_3())
+                        int newTableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.GetDataTable(), r);
+                        if (newTableHeight > area.GetDataTable().method_3())
                         {
-                            int delta = newTableHeight - area.method_4().method_3();
-                            area.method_4().method_4(newTableHeight);
-                            area.method_4().aanr.Height += delta;
+                            int delta = newTableHeight - area.GetDataTable().method_3();
+                            area.GetDataTable().method_4(newTableHeight);
+                            area.GetDataTable().aanr.Height += delta;
 
                             ChartRenderer.GetBaseCorners(area);
 
@@ -719,15 +719,15 @@ namespace Charting23
                                     case 2:
                                     case 5:
                                     case 6:
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                         {
-                                            area.method_4().aanr.Y += delta;
+                                            area.GetDataTable().aanr.Y += delta;
                                             r.Height += delta;
                                         }
                                         else
                                         {
                                             r.Height -= delta;
-                                            area.method_4().aanr.Y -= delta;
+                                            area.GetDataTable().aanr.Y -= delta;
                                         }
                                         break;
                                     case 0:
@@ -736,7 +736,7 @@ namespace Charting23
                                     case 7:
                                     case 8:
 
-                                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                         {
                                             r.Height += (delta + ChartRenderer.innerPadding);
                                         }
@@ -745,53 +745,53 @@ namespace Charting23
                                             r.Height -= (delta + ChartRenderer.innerPadding);
                                         }
                                         //Hides the category tick labels and tick marks to avoid the overlapping of labels and the data table
-                                        area.method_1().TickLabelPosition = boz.TickLabelPosition.None;
-                                        area.method_1().MajorTickMark = bpl.TickMarkType.None;
-                                        area.method_1().MinorTickMark = bpl.TickMarkType.None;
+                                        area.GetCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
+                                        area.GetCategoryAxis().MajorTickMark = bpl.TickMarkType.None;
+                                        area.GetCategoryAxis().MinorTickMark = bpl.TickMarkType.None;
                                         break;
                                 }
                             }
                             else
                             {
-                                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                 {
-                                    area.method_4().aanr.Y += delta;
+                                    area.GetDataTable().aanr.Y += delta;
                                     r.Height += delta;
                                 }
                                 else
                                 {
                                     r.Height -= delta;
-                                    area.method_4().aanr.Y -= delta;
+                                    area.GetDataTable().aanr.Y -= delta;
                                 }
                             }
 
-                            if (area.method_8().imethod_3() || !area.IsInnerMode)
+                            if (area.GetLayout().imethod_3() || !area.IsInnerMode)
                                 Chart.Rendering.BarLayout.LayoutSeries(area, r, is3D);
                         }
                     }
 
-                    if (area.method_9().IsVisible)
+                    if (area.GetValueAxis().IsVisible)
                     {
-                        int tickLabelWidth = Charting6.AxisHelper.MeasureLabelExtent(graphics, area.method_9(), is3D, group.GetSeriesAt(0), r);
+                        int tickLabelWidth = Charting6.AxisHelper.MeasureLabelExtent(graphics, area.GetValueAxis(), is3D, group.GetSeriesAt(0), r);
                         int remainSize = 0;
                         if (is3D)
-                            remainSize = cok.MathHelper.Ceiling(area.method_13().GetWidth());
+                            remainSize = cok.MathHelper.Ceiling(area.GetAxisLayout().GetWidth());
                         else
-                            remainSize = cok.MathHelper.Ceiling(area.method_13().GetHeight());
+                            remainSize = cok.MathHelper.Ceiling(area.GetAxisLayout().GetHeight());
 
                         // With an auto major unit and more than three gridlines, a value label
                         // wider than the nonzero room clears the gridlines and restores the saved
                         // auto settings. The axis is then laid out again, using the type from the
                         // first series group.
-                        if (isFormatted && area.method_9().gridLines.Count > 3 && tickLabelWidth > remainSize && remainSize != 0)
+                        if (isFormatted && area.GetValueAxis().gridLines.Count > 3 && tickLabelWidth > remainSize && remainSize != 0)
                         {
-                            area.method_9().gridLines.Clear();
-                            area.method_9().SetMajorUnitAuto(isFormatted);
-                            area.method_9().SetMinorUnitAuto(isFormattedEx);
-                            area.method_9().SetMaxAuto(isLinearFormatted);
-                            area.method_9().SetTitleShown(isFormattedAsImportedText);
+                            area.GetValueAxis().gridLines.Clear();
+                            area.GetValueAxis().SetMajorUnitAuto(isFormatted);
+                            area.GetValueAxis().SetMinorUnitAuto(isFormattedEx);
+                            area.GetValueAxis().SetMaxAuto(isLinearFormatted);
+                            area.GetValueAxis().SetTitleShown(isFormattedAsImportedText);
 
-                            Charting6.AxisHelper.LayoutValueAxis(graphics, area.method_9(), logMax, logMin, isLogValid, area.method_9().gridLines, area.method_7().GetSeriesAt(0).method_22(), r, is3D, area.method_7().GetSeriesAt(0));
+                            Charting6.AxisHelper.LayoutValueAxis(graphics, area.GetValueAxis(), logMax, logMin, isLogValid, area.GetValueAxis().gridLines, area.GetSeriesCollection().GetSeriesAt(0).GetChartType(), r, is3D, area.GetSeriesCollection().GetSeriesAt(0));
                         }
                     }
 
@@ -800,30 +800,30 @@ namespace Charting23
                     // the plot rectangle, and r goes back to the rectangle stored before the
                     // labels were fitted. The axis titles below are then positioned against that
                     // earlier rectangle. Pie types skip the swap.
-                    if ((area.method_8().imethod_3() != true) && area.IsInnerMode && (area.Type != Stacking.ChartType.Pie3D) && (area.Type != Stacking.ChartType.Pie3DExploded))
+                    if ((area.GetLayout().imethod_3() != true) && area.IsInnerMode && (area.Type != Stacking.ChartType.Pie3D) && (area.Type != Stacking.ChartType.Pie3DExploded))
                     {
                         System.Drawing.Rectangle newRect = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
-                        r = new System.Drawing.Rectangle(area.method_8().aamg.X, area.method_8().aamg.Y, area.method_8().aamg.Width, area.method_8().aamg.Height);
+                        r = new System.Drawing.Rectangle(area.GetLayout().aamg.X, area.GetLayout().aamg.Y, area.GetLayout().aamg.Width, area.GetLayout().aamg.Height);
 
-                        area.method_8().aamg = new System.Drawing.Rectangle(newRect.X, newRect.Y, newRect.Width, newRect.Height);
+                        area.GetLayout().aamg = new System.Drawing.Rectangle(newRect.X, newRect.Y, newRect.Width, newRect.Height);
                     }
 
-                    if (area.method_1().GetTitle().aakv())
-                        if (area.method_1().IsVisible)
-                            ChartRenderer.PositionAxisTitle(area.method_1(), r, is3D, zSize, valueSize, valueSpacing);
+                    if (area.GetCategoryAxis().GetTitle().aakv())
+                        if (area.GetCategoryAxis().IsVisible)
+                            ChartRenderer.PositionAxisTitle(area.GetCategoryAxis(), r, is3D, zSize, valueSize, valueSpacing);
 
-                    if (area.method_9().GetTitle().aakv())
-                        if (area.method_9().IsVisible)
-                            ChartRenderer.PositionAxisTitle(area.method_9(), r, is3D, zSize, valueSize, valueSpacing);
+                    if (area.GetValueAxis().GetTitle().aakv())
+                        if (area.GetValueAxis().IsVisible)
+                            ChartRenderer.PositionAxisTitle(area.GetValueAxis(), r, is3D, zSize, valueSize, valueSpacing);
 
-                    if (area.method_11().GetTitle().aakv())
+                    if (area.GetSeriesAxis().GetTitle().aakv())
                     {
                         //Set the position of the axis title
-                        if (area.method_11().IsVisible)
+                        if (area.GetSeriesAxis().IsVisible)
                         {
                             System.Drawing.Size axisSz = axisTitleSize;
 
-                            if (area.method_11().TickLabelPosition != boz.TickLabelPosition.None)
+                            if (area.GetSeriesAxis().TickLabelPosition != boz.TickLabelPosition.None)
                                 axisSz.Width += axisTitleSpacing;
 
                             System.Drawing.PointF[] bds = ChartRenderer.GetAxisEndpoints(area);
@@ -832,7 +832,7 @@ namespace Charting23
                             if (bds[0].Y == bds[1].Y)
                             {
                                 if (area.Elevation >= 0)
-                                    area.method_11().GetTitle().method_0().aamg.X = (int)((bds[0].X + bds[1].X) / 2 - area.method_11().GetTitle().method_0().aamg.Width / 2);
+                                    area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)((bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().method_0().aamg.Width / 2);
                             }
                             else
                             {
@@ -840,15 +840,15 @@ namespace Charting23
                                 {
                                     case 3:
                                     case 7:
-                                        area.method_11().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 - area.method_11().GetTitle().method_0().aamg.Width - ChartRenderer.GetRotatedExtent(area, axisSz));
+                                        area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().method_0().aamg.Width - ChartRenderer.GetRotatedExtent(area, axisSz));
                                         break;
                                     case 0:
                                     case 4:
                                     case 8:
-                                        area.method_11().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 + ChartRenderer.GetRotatedExtent(area, axisSz));
+                                        area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 + ChartRenderer.GetRotatedExtent(area, axisSz));
                                         break;
                                 }
-                                area.method_11().GetTitle().method_0().aamg.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
+                                area.GetSeriesAxis().GetTitle().method_0().aamg.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
                             }
                         }
                     }
@@ -869,9 +869,9 @@ namespace Charting23
                                     // The table starts at the left of the two front corners, at
                                     // that corner's Y, and spans their horizontal distance.
                                     int index = pt[0].X < pt[1].X ? 0 : 1;
-                                    area.method_4().aanr.X = (int)Math.Min(pt[index].X, pt[1 - index].X);
-                                    area.method_4().aanr.Y = (int)pt[index].Y;
-                                    area.method_4().aanr.Width = (int)Math.Abs(pt[1].X - pt[0].X);
+                                    area.GetDataTable().aanr.X = (int)Math.Min(pt[index].X, pt[1 - index].X);
+                                    area.GetDataTable().aanr.Y = (int)pt[index].Y;
+                                    area.GetDataTable().aanr.Width = (int)Math.Abs(pt[1].X - pt[0].X);
                                     break;
                             }
                         }
@@ -895,28 +895,28 @@ namespace Charting23
                 // legend can be put back afterwards.
                 TextRenderingHint oldRenderingHint = area.imethod_0().imethod_56();
 
-                if ((area.method_7().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.method_7().method_15()) != 0))
+                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().method_15()) != 0))
                 {
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
 
-                    bool isLineScatter = area.method_8().IsHidden();
+                    bool isLineScatter = area.GetLayout().IsHidden();
 
-                    int labelsCount = area.method_7().GetMaxPointCount();
-                    float minValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)area.method_13().GetLeft(), (int)area.method_13().GetWidth(), is3D);
+                    int labelsCount = area.GetSeriesCollection().GetMaxPointCount();
+                    float minValue = Charting6.AxisHelper.CalculateCrossPosition(area.GetValueAxis(), (int)area.GetAxisLayout().GetLeft(), (int)area.GetAxisLayout().GetWidth(), is3D);
 
-                    double crossAt = area.method_9().CrossAt;
-                    float crossValue = Charting6.AxisHelper.CalculateCrossPosition(area.method_9(), (int)(area.method_13().GetBottom() - area.method_13().GetHeight()), (int)area.method_13().GetHeight(), is3D);
+                    double crossAt = area.GetValueAxis().CrossAt;
+                    float crossValue = Charting6.AxisHelper.CalculateCrossPosition(area.GetValueAxis(), (int)(area.GetAxisLayout().GetBottom() - area.GetAxisLayout().GetHeight()), (int)area.GetAxisLayout().GetHeight(), is3D);
 
-                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)(area.method_13().GetBottom() - area.method_13().GetHeight()), (int)area.method_13().GetHeight(), is3D, area.method_7());
-                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.method_1(), (int)area.method_13().GetLeft(), (int)area.method_13().GetWidth(), is3D, area.method_7());
+                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.GetCategoryAxis(), (int)(area.GetAxisLayout().GetBottom() - area.GetAxisLayout().GetHeight()), (int)area.GetAxisLayout().GetHeight(), is3D, area.GetSeriesCollection());
+                    Charting6.AxisHelper.CalculateCategoryCrossPosition(area.GetCategoryAxis(), (int)area.GetAxisLayout().GetLeft(), (int)area.GetAxisLayout().GetWidth(), is3D, area.GetSeriesCollection());
 
-                    area.method_8().aanh();
-                    System.Drawing.Rectangle drawingRect = area.method_8().aamf;
+                    area.GetLayout().aanh();
+                    System.Drawing.Rectangle drawingRect = area.GetLayout().aamf;
 
                     Chart.Rendering.BarLayout.BuildBarPaths(graphics, area, is3D);
 
-                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.method_7().aalp()[0];
+                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
 
                     // When area.method_8().aang() is true no series are drawn. DrawAxisTitle also
                     // returns early under the same condition.
@@ -988,64 +988,64 @@ namespace Charting23
 
                     // Antialiasing is switched on only when both settings ask for it. The same
                     // test restores the hint, so the hint changes back only if it was changed.
-                    if ((area.method_3().method_1().method_2() && area.method_8().method_1().method_2()))
+                    if ((area.GetFrame().method_1().method_2() && area.GetLayout().method_1().method_2()))
                         area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
-                    if (area.method_9().IsVisible)
+                    if (area.GetValueAxis().IsVisible)
                         if (is3D)
-                            Charting22.AxisRenderer.DrawValueAxisLabels(graphics, area.method_9());
+                            Charting22.AxisRenderer.DrawValueAxisLabels(graphics, area.GetValueAxis());
                         else
-                            Charting22.AxisRenderer.DrawAxisTicksAndLabels(graphics, area.method_9());
+                            Charting22.AxisRenderer.DrawAxisTicksAndLabels(graphics, area.GetValueAxis());
 
-                    if (area.method_1().IsVisible)
+                    if (area.GetCategoryAxis().IsVisible)
                         if (is3D)
-                            Charting22.AxisRenderer.DrawAxisLabels(graphics, area.method_1(), labelsCount, drawingRect);
+                            Charting22.AxisRenderer.DrawAxisLabels(graphics, area.GetCategoryAxis(), labelsCount, drawingRect);
                         else
-                            Charting22.AxisRenderer.DrawCategoryAxisLabels(graphics, area.method_1(), labelsCount, drawingRect, is3D);
+                            Charting22.AxisRenderer.DrawCategoryAxisLabels(graphics, area.GetCategoryAxis(), labelsCount, drawingRect, is3D);
 
-                    if (area.method_11().IsVisible)
-                        Charting22.AxisRenderer.DrawCategoryAxis(graphics, area.method_11());
+                    if (area.GetSeriesAxis().IsVisible)
+                        Charting22.AxisRenderer.DrawCategoryAxis(graphics, area.GetSeriesAxis());
 
-                    if ((area.method_3().method_1().method_2() && area.method_8().method_1().method_2()))
+                    if ((area.GetFrame().method_1().method_2() && area.GetLayout().method_1().method_2()))
                         area.imethod_0().imethod_57(oldRenderingHint);
 
-                    if (area.method_9().GetTitle().aakv())
-                        if (area.method_9().IsVisible)
-                            ChartRenderer.DrawAxisTitle(area, graphics, area.method_9());
+                    if (area.GetValueAxis().GetTitle().aakv())
+                        if (area.GetValueAxis().IsVisible)
+                            ChartRenderer.DrawAxisTitle(area, graphics, area.GetValueAxis());
 
-                    if (area.method_1().GetTitle().aakv())
-                        if (area.method_1().IsVisible)
-                            ChartRenderer.DrawAxisTitle(area, graphics, area.method_1());
+                    if (area.GetCategoryAxis().GetTitle().aakv())
+                        if (area.GetCategoryAxis().IsVisible)
+                            ChartRenderer.DrawAxisTitle(area, graphics, area.GetCategoryAxis());
 
-                    if (area.method_11().GetTitle().aakv())
-                        if (area.method_11().IsVisible)
-                            ChartRenderer.DrawAxisTitle(area, graphics, area.method_11());
+                    if (area.GetSeriesAxis().GetTitle().aakv())
+                        if (area.GetSeriesAxis().IsVisible)
+                            ChartRenderer.DrawAxisTitle(area, graphics, area.GetSeriesAxis());
 
 
                     // The chart title is drawn after the axes and their titles.
-                    if (area.method_12().aakv())
-                        area.method_12().Draw();
+                    if (area.GetTitle().aakv())
+                        area.GetTitle().Draw();
 
                     //Draws the data table
                     if (area.IsDataTableShown)
                     {
                         // Only X, Y and width of the data table are passed; its height is not.
-                        Charting8.DataTableRenderer.DrawDataTable(graphics, area.method_4(), area.method_4().aanr.X, area.method_4().aanr.Y, area.method_4().aanr.Width, is3D);
+                        Charting8.DataTableRenderer.DrawDataTable(graphics, area.GetDataTable(), area.GetDataTable().aanr.X, area.GetDataTable().aanr.Y, area.GetDataTable().aanr.Width, is3D);
                     }
 
                     if (area.IsLegendShown)
                     {
-                        if ((area.method_3().method_1().method_2() && area.method_6().method_0().method_1().method_2()))
+                        if ((area.GetFrame().method_1().method_2() && area.GetLegend().method_0().method_1().method_2()))
                             area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
                         // This choice must match the one made during layout, which is why the
                         // stored aaoe is read instead of recomputed.
-                        if (area.Type != Stacking.ChartType.Pie3DExploded && area.Type != Stacking.ChartType.Pie3D && !area.method_6().aaoe)
-                            dy.LegendItemRenderer.DrawSeriesEntries(graphics, area.method_6(), is3D, scd);
+                        if (area.Type != Stacking.ChartType.Pie3DExploded && area.Type != Stacking.ChartType.Pie3D && !area.GetLegend().aaoe)
+                            dy.LegendItemRenderer.DrawSeriesEntries(graphics, area.GetLegend(), is3D, scd);
                         else
-                            dy.LegendItemRenderer.DrawPointEntries(graphics, area.method_6(), scd);
+                            dy.LegendItemRenderer.DrawPointEntries(graphics, area.GetLegend(), scd);
 
-                        if ((area.method_3().method_1().method_2() && area.method_6().method_0().method_1().method_2()))
+                        if ((area.GetFrame().method_1().method_2() && area.GetLegend().method_0().method_1().method_2()))
                             area.imethod_0().imethod_57(oldRenderingHint);
                     }
 
@@ -1073,24 +1073,24 @@ namespace Charting23
                     case Stacking.ChartType.Pie3D:
                     case Stacking.ChartType.Pie3DExploded:
                         SeriesModel.Series2 cs;
-                        foreach (object obj in area.method_7())
+                        foreach (object obj in area.GetSeriesCollection())
                         {
                             cs = (SeriesModel.Series2)obj;
-                            if (cs.method_11())
+                            if (cs.HasAutoVaryColors())
                                 cs.IsColorVaried = true;
 
                             area.IsDataTableShown = false;
 
                             //Set axes and their titles visibility to false
-                            area.method_1().IsVisible = false;
-                            area.method_1().GetTitle().Text = "";
-                            area.method_9().IsVisible = false;
-                            area.method_9().GetTitle().Text = "";
+                            area.GetCategoryAxis().IsVisible = false;
+                            area.GetCategoryAxis().GetTitle().Text = "";
+                            area.GetValueAxis().IsVisible = false;
+                            area.GetValueAxis().GetTitle().Text = "";
 
-                            area.method_1().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
-                            area.method_1().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
-                            area.method_9().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
-                            area.method_9().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
+                            area.GetCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+                            area.GetCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
+                            area.GetValueAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.Automatic;
+                            area.GetValueAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.Automatic;
                         }
 
                         //Set default elevation
@@ -1116,7 +1116,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9776))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
 
                 // Folds the rotation into 0 to 45 degrees within its quadrant, so the sideways
                 // offset of the depth grows up to 45 degrees and then shrinks again. Example: 70
@@ -1138,16 +1138,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().GetWidth();
-                        depth = area.method_13().GetDepth();
+                        width = area.GetAxisLayout().GetWidth();
+                        depth = area.GetAxisLayout().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().GetDepth();
-                        depth = area.method_13().GetWidth();
+                        width = area.GetAxisLayout().GetDepth();
+                        depth = area.GetAxisLayout().GetWidth();
                         break;
                 }
 
@@ -1313,7 +1313,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9780))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1329,16 +1329,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().GetWidth();
-                        depth = area.method_13().GetDepth();
+                        width = area.GetAxisLayout().GetWidth();
+                        depth = area.GetAxisLayout().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().GetDepth();
-                        depth = area.method_13().GetWidth();
+                        width = area.GetAxisLayout().GetDepth();
+                        depth = area.GetAxisLayout().GetWidth();
                         break;
                 }
 
@@ -1480,7 +1480,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9784))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.method_13().method_2(), area.method_13().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1496,16 +1496,16 @@ namespace Charting23
                     case 4:
                     case 7:
                     case 8:
-                        width = area.method_13().GetWidth();
-                        depth = area.method_13().GetDepth();
+                        width = area.GetAxisLayout().GetWidth();
+                        depth = area.GetAxisLayout().GetDepth();
                         break;
                     case 1:
                     case 2:
                     case 5:
                     case 6:
                     default:
-                        width = area.method_13().GetDepth();
-                        depth = area.method_13().GetWidth();
+                        width = area.GetAxisLayout().GetDepth();
+                        depth = area.GetAxisLayout().GetWidth();
                         break;
                 }
 
@@ -1634,7 +1634,7 @@ namespace Charting23
 
         private static void DrawAxisTitle(ChartModel2.ChartArea area, Graphics2.RenderContext pd, Charting18.Axis ax)
         {
-            if (area.method_8().IsHidden())
+            if (area.GetLayout().IsHidden())
                 return;
 
             ax.GetTitle().Draw();
@@ -1711,7 +1711,7 @@ namespace Charting23
 
                 System.Drawing.PointF ptZ = ChartRenderer.GetAxisAnchorPoint(area);
 
-                if (ptZ.X < area.method_13().method_2())
+                if (ptZ.X < area.GetAxisLayout().method_2())
                 {
                     spare = (int)(ptZ.X - r.X);
                     if (spare < zSize.Width)
@@ -1845,7 +1845,7 @@ namespace Charting23
 
                 meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
 
-                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                 {
                     int ptY = iR.Bottom - (int)bds[0].Y;
                     if (ptY < zSize.Height + ChartRenderer.innerPadding)
@@ -1878,7 +1878,7 @@ namespace Charting23
 
                         meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
 
-                        if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                        if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                         {
                             actualY = iR.Bottom - (int)bds[0].Y;
                             if (actualY < zSize.Height + ChartRenderer.innerPadding)
@@ -1909,7 +1909,7 @@ namespace Charting23
                                 if ((int)Math.Abs(bds[0].X + bds[1].X) / 2 - iR.X < zSize.Width)
                                 {
                                     int spare = zSize.Width - ((int)Math.Abs(bds[0].X + bds[1].X) / 2 - iR.X);
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                     {
                                         iR.X -= spare;
                                         iR.Width += spare;
@@ -1927,7 +1927,7 @@ namespace Charting23
                                 if (iR.Right - (int)Math.Abs(bds[0].X + bds[1].X) / 2 < zSize.Width)
                                 {
                                     int spare = zSize.Width - (iR.Right - (int)Math.Abs(bds[0].X + bds[1].X) / 2);
-                                    if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                                    if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                         iR.Width += spare;
                                     else
                                         iR.Width -= spare;
@@ -1937,13 +1937,13 @@ namespace Charting23
 
                         //adjust height
                         if (iR.Bottom - (int)Math.Abs(bds[0].Y + bds[1].Y) / 2 < zSize.Height)
-                            if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                            if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                                 iR.Height += zSize.Height + ChartRenderer.innerPadding - (iR.Bottom - (int)Math.Abs(bds[0].Y + bds[1].Y) / 2);
                             else
                                 iR.Height -= zSize.Height + ChartRenderer.innerPadding - (iR.Bottom - (int)Math.Abs(bds[0].Y + bds[1].Y) / 2);
                     }
 
-                if ((!area.method_8().imethod_3()) && area.IsInnerMode)
+                if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                     return;
                 Chart.Rendering.BarLayout.LayoutSeries(area, iR, false);
                 return;
@@ -1991,10 +1991,10 @@ namespace Charting23
                 // On the left the title sits past the labels, or right at the anchor when there
                 // are none, and is centred on half the aapa height. On the right it stays unmoved
                 // when r has no room for it.
-                if (ptZ.X < area.method_13().method_2())
+                if (ptZ.X < area.GetAxisLayout().method_2())
                 {
                     meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)(ptZ.X - szSpare.Width) : (int)(ptZ.X - labelSz.Width - szSpare.Width);
-                    meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().GetHeight() / 2 - szSpare.Height / 2);
+                    meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
 
                     return;
                 }
@@ -2007,7 +2007,7 @@ namespace Charting23
                 }
 
                 meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)ptZ.X : (int)(ptZ.X + labelSz.Width);
-                meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.method_13().GetHeight() / 2 - szSpare.Height / 2);
+                meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
 
                 return;
             }
@@ -2047,9 +2047,9 @@ namespace Charting23
             if (Config2.FeatureFlags.atbg(9800))
                 return;
 
-            Charting18.Axis axis = area.method_11();
-            System.Collections.ArrayList aULabels = area.method_11().gridLines;
-            System.Collections.IList aUValues = area.method_7().aalp();
+            Charting18.Axis axis = area.GetSeriesAxis();
+            System.Collections.ArrayList aULabels = area.GetSeriesAxis().gridLines;
+            System.Collections.IList aUValues = area.GetSeriesCollection().aalp();
 
             SeriesModel.Series2 sc;
             aULabels.Clear();

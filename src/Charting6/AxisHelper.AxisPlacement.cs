@@ -9,11 +9,11 @@ namespace Charting6
         {
             // This flag turns the whole colouring pass off, and nothing on the chart is changed.
             if (Config2.FeatureFlags.atbg(9820)) return;
-            SeriesList.SeriesCollection seriesCollection = chart.method_7();
+            SeriesList.SeriesCollection seriesCollection = chart.GetSeriesCollection();
             int seriesCount = seriesCollection.Count;
-            System.Drawing.Color[] seriesColors = chart.method_16().method_0().GetColors(chart.imethod_7(), seriesCollection.method_22());
-            System.Drawing.Color baseColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243946));
-            System.Drawing.Color lightColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243956));
+            System.Drawing.Color[] seriesColors = chart.GetStyle().GetPalette().GetColors(chart.imethod_7(), seriesCollection.method_22());
+            System.Drawing.Color baseColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243946));
+            System.Drawing.Color lightColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243956));
             for (int i = 0; i < seriesCount; i++)
             {
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(i);
@@ -58,7 +58,7 @@ namespace Charting6
                     }
                     else if (chart.imethod_7() == 33)
                     {
-                        borderColor = chart.method_16().method_0().aasa(lightColor, 0.925);
+                        borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
                         // Whatever alpha the blend returns is replaced by 255, and only its RGB is
                         // kept.
                         borderColor = System.Drawing.Color.FromArgb(255, borderColor);
@@ -67,7 +67,7 @@ namespace Charting6
                     }
                     else if (chart.imethod_7() == 34)
                     {
-                        darkColor = chart.method_16().method_0().aasb(lineColor, 0.5);
+                        darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
                         darkColor = System.Drawing.Color.FromArgb(255, darkColor);
                         series.method_5().aass(darkColor);
                         SetLabelWidth(series.method_5(), 1);
@@ -78,8 +78,8 @@ namespace Charting6
                         // combined with the looked-up key, and the colour it picks is passed to
                         // aasb with 0.5.
                         styleIndex = chart.imethod_7() - 34;
-                        styleColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243966) + styleIndex);
-                        styleColor = chart.method_16().method_0().aasb(styleColor, 0.5);
+                        styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243966) + styleIndex);
+                        styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
                         styleColor = System.Drawing.Color.FromArgb(255, styleColor);
                         series.method_5().aass(styleColor);
                         SetLabelWidth(series.method_5(), 1);
@@ -114,11 +114,11 @@ namespace Charting6
                             break;
                     }
                 }
-                PointStore.DataPointCollection points = series.method_9();
+                PointStore.DataPointCollection points = series.GetPoints();
                 int pointCount = points.Count;
                 // There is one colour per point. pointColors[j] stays in range only while the
                 // point count does not change during the loop.
-                System.Drawing.Color[] pointColors = chart.method_16().method_0().GetColors(chart.imethod_7(), pointCount);
+                System.Drawing.Color[] pointColors = chart.GetStyle().GetPalette().GetColors(chart.imethod_7(), pointCount);
                 bool isVariedType = false;
                 // These eight chart types are the ones where IsColorVaried alone turns on
                 // per-point colours.
@@ -141,48 +141,48 @@ namespace Charting6
                         {
                             System.Drawing.Color pointColor = pointColors[j];
                             System.Drawing.Color pointMarkerColor = pointColor;
-                            point.method_3().aatr(pointColor);
+                            point.GetFill().aatr(pointColor);
                             if (series.method_26())
                             {
-                                point.method_4().aass(pointColor);
+                                point.GetBorder().aass(pointColor);
                                 if (chart.imethod_7() <= 8)
-                                    SetLabelWidth(point.method_4(), 3);
+                                    SetLabelWidth(point.GetBorder(), 3);
                                 else if (chart.imethod_7() <= 24)
-                                    SetLabelWidth(point.method_4(), 5);
+                                    SetLabelWidth(point.GetBorder(), 5);
                                 else if (chart.imethod_7() <= 32)
-                                    SetLabelWidth(point.method_4(), 7);
+                                    SetLabelWidth(point.GetBorder(), 7);
                                 else if (chart.imethod_7() <= 48)
-                                    SetLabelWidth(point.method_4(), 5);
+                                    SetLabelWidth(point.GetBorder(), 5);
                             }
                             else
                             {
                                 if (chart.imethod_7() >= 9 && chart.imethod_7() <= 16)
                                 {
-                                    point.method_4().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 33)
                                 {
-                                    System.Drawing.Color borderColor = chart.method_16().method_0().aasa(lightColor, 0.925);
+                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
                                     borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                                    point.method_4().aass(borderColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(borderColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 34)
                                 {
-                                    System.Drawing.Color darkColor = chart.method_16().method_0().aasb(lineColor, 0.5);
+                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
                                     darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                                    point.method_4().aass(darkColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(darkColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
                                 {
                                     int styleIndex = chart.imethod_7() - 34;
-                                    System.Drawing.Color styleColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243982) + styleIndex);
-                                    styleColor = chart.method_16().method_0().aasb(styleColor, 0.5);
+                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243982) + styleIndex);
+                                    styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
                                     styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                                    point.method_4().aass(styleColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(styleColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
                             if (series.method_26())
@@ -216,48 +216,48 @@ namespace Charting6
                         }
                         else
                         {
-                            point.method_3().aatr(foreColor);
+                            point.GetFill().aatr(foreColor);
                             if (series.method_26())
                             {
-                                point.method_4().aass(lineColor);
+                                point.GetBorder().aass(lineColor);
                                 if (chart.imethod_7() <= 8)
-                                    SetLabelWidth(point.method_4(), 3);
+                                    SetLabelWidth(point.GetBorder(), 3);
                                 else if (chart.imethod_7() <= 24)
-                                    SetLabelWidth(point.method_4(), 5);
+                                    SetLabelWidth(point.GetBorder(), 5);
                                 else if (chart.imethod_7() <= 32)
-                                    SetLabelWidth(point.method_4(), 7);
+                                    SetLabelWidth(point.GetBorder(), 7);
                                 else if (chart.imethod_7() <= 48)
-                                    SetLabelWidth(point.method_4(), 5);
+                                    SetLabelWidth(point.GetBorder(), 5);
                             }
                             else
                             {
                                 if (chart.imethod_7() >= 9 && chart.imethod_7() <= 16)
                                 {
-                                    point.method_4().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 33)
                                 {
-                                    System.Drawing.Color borderColor = chart.method_16().method_0().aasa(lightColor, 0.925);
+                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
                                     borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                                    point.method_4().aass(borderColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(borderColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 34)
                                 {
-                                    System.Drawing.Color darkColor = chart.method_16().method_0().aasb(lineColor, 0.5);
+                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
                                     darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                                    point.method_4().aass(darkColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(darkColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
                                 {
                                     int styleIndex = chart.imethod_7() - 34;
-                                    System.Drawing.Color styleColor = chart.method_16().method_0().aarw(Config2.FeatureFlags.atbh(243998) + styleIndex);
-                                    styleColor = chart.method_16().method_0().aasb(styleColor, 0.5);
+                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243998) + styleIndex);
+                                    styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
                                     styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                                    point.method_4().aass(styleColor);
-                                    SetLabelWidth(point.method_4(), 1);
+                                    point.GetBorder().aass(styleColor);
+                                    SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
                             if (series.method_26())
@@ -377,11 +377,11 @@ namespace Charting6
         internal static void FitAllTextBoxes(ChartModel2.ChartArea chart)
         {
             // Five axes are fitted here; ResetLabelPositions covers only the first four.
-            FitTextBoxToFont(chart.method_1());
-            FitTextBoxToFont(chart.method_9());
-            FitTextBoxToFont(chart.method_2());
-            FitTextBoxToFont(chart.method_10());
-            FitTextBoxToFont(chart.method_11());
+            FitTextBoxToFont(chart.GetCategoryAxis());
+            FitTextBoxToFont(chart.GetValueAxis());
+            FitTextBoxToFont(chart.GetSecondaryCategoryAxis());
+            FitTextBoxToFont(chart.GetSecondaryValueAxis());
+            FitTextBoxToFont(chart.GetSeriesAxis());
         }
 
         private static void FitTextBoxToFont(Charting18.Axis axis)
@@ -616,10 +616,10 @@ namespace Charting6
         /// <param name="chart">chart</param>
         private static void ResetLabelPositions(ChartModel2.ChartArea chart)
         {
-            ApplyLabelAlignment(chart.method_1());
-            ApplyLabelAlignment(chart.method_2());
-            ApplyLabelAlignment(chart.method_9());
-            ApplyLabelAlignment(chart.method_10());
+            ApplyLabelAlignment(chart.GetCategoryAxis());
+            ApplyLabelAlignment(chart.GetSecondaryCategoryAxis());
+            ApplyLabelAlignment(chart.GetValueAxis());
+            ApplyLabelAlignment(chart.GetSecondaryValueAxis());
         }
 
         private static void ApplyLabelAlignment(Charting18.Axis axis)
@@ -856,7 +856,7 @@ namespace Charting6
             // x axis with a data table.
             if (Config2.FeatureFlags.atbg(9848))
             {
-                Stacking.ChartType chartType = series.GetSeriesAt(0).method_22();
+                Stacking.ChartType chartType = series.GetSeriesAt(0).GetChartType();
                 switch (axis.TickLabelPosition)
                 {
                     // Positions 0 and 1 map to opposite offsets, and the pair swaps when the
@@ -910,7 +910,7 @@ namespace Charting6
                             {
                                 if (crossAxis.GetAxisType() == (aci.AxisOrientation)0 || crossAxis.GetAxisType() == (aci.AxisOrientation)2)
                                 {
-                                    if (series.GetSeriesAt(0).method_22() != (Stacking.ChartType)12 && series.GetSeriesAt(0).method_22() != (Stacking.ChartType)60)
+                                    if (series.GetSeriesAt(0).GetChartType() != (Stacking.ChartType)12 && series.GetSeriesAt(0).GetChartType() != (Stacking.ChartType)60)
                                     {
                                         // This uses the same category range and clamping as
                                         // CalculateCategoryCrossPosition, and the two must stay in
@@ -1000,13 +1000,13 @@ namespace Charting6
                             // or inner mode is set, the outer area grows instead of plotRect
                             // shrinking. In that area aahi, aahj, aahk and aahl act as left, top,
                             // width and height.
-                            if (!chart.method_8().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
+                            if (!chart.GetLayout().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
                             {
                                 // Growing aahl extends the bottom, and method_4().aanr moves down
                                 // by the same total.
                                 chart.aahl += axisLabelsSize.Height;
                                 chart.aahl += xAxisLabelsSize.Height;
-                                chart.method_4().aanr.Y += axisLabelsSize.Height + xAxisLabelsSize.Height;
+                                chart.GetDataTable().aanr.Y += axisLabelsSize.Height + xAxisLabelsSize.Height;
                             }
                             else
                             {
@@ -1015,7 +1015,7 @@ namespace Charting6
                             }
                             break;
                         case 2:
-                            if (!chart.method_8().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
+                            if (!chart.GetLayout().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
                             {
                                 // Top moves up and height grows by the same amount, so the bottom
                                 // edge aahj + aahl stays where it was.
@@ -1037,7 +1037,7 @@ namespace Charting6
                         case 3:
                             // Offset 3 on an x axis takes only 5 px, and only when
                             // method_8().imethod_3() is true and a data table is shown.
-                            if (!chart.method_8().imethod_3() || !chart.IsDataTableShown)
+                            if (!chart.GetLayout().imethod_3() || !chart.IsDataTableShown)
                                 return;
                             plotRect.Height -= 5;
                             break;
@@ -1052,7 +1052,7 @@ namespace Charting6
                             break;
                         case 1:
                             System.Drawing.Size tableSize;
-                            if (!chart.method_8().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
+                            if (!chart.GetLayout().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
                             {
                                 if (!chart.IsDataTableShown)
                                 {
@@ -1067,7 +1067,7 @@ namespace Charting6
                                     // width is reserved. For example, labels 30 + 20 wide against
                                     // a table 40 wide reserve 10, and a wider table reserves
                                     // nothing.
-                                    tableSize = chart.method_4().method_1();
+                                    tableSize = chart.GetDataTable().method_1();
                                     if (axisLabelsSize.Width + xAxisLabelsSize.Width <= tableSize.Width)
                                         break;
                                     chart.aahi -= axisLabelsSize.Width + xAxisLabelsSize.Width - tableSize.Width;
@@ -1085,7 +1085,7 @@ namespace Charting6
                                 }
                                 else
                                 {
-                                    System.Drawing.Size dataTableSize = chart.method_4().method_1();
+                                    System.Drawing.Size dataTableSize = chart.GetDataTable().method_1();
                                     if (axisLabelsSize.Width + xAxisLabelsSize.Width > dataTableSize.Width)
                                     {
                                         plotRect.X += axisLabelsSize.Width + xAxisLabelsSize.Width - dataTableSize.Width;
@@ -1095,7 +1095,7 @@ namespace Charting6
                             }
                             break;
                         case 2:
-                            if (!chart.method_8().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
+                            if (!chart.GetLayout().imethod_3() && (chart.PlotArea.imethod_3() || chart.IsInnerMode))
                             {
                                 // Offset 2 reserves on the right: width grows and the left edge
                                 // stays put.

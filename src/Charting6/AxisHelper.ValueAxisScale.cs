@@ -15,7 +15,7 @@ namespace Charting6 {
 			bool yOverZero=false,yUnderZero=false;
 			int i;
 			for(i=0;i<list.Count;i++) {
-				PointStore.DataPointCollection pointList=((SeriesModel.Series2)(list[i])).method_9();
+				PointStore.DataPointCollection pointList=((SeriesModel.Series2)(list[i])).GetPoints();
 				for(int j=0;j<pointList.Count;j++) {
 					if(pointList[j]!=null) {
 						double value=pointList[j].YValue;
@@ -44,7 +44,7 @@ namespace Charting6 {
 			// neither bound.
 			xmin=Int32.MaxValue;xmax=Int32.MinValue;
 			for(ia=0;ia<seriesList.Count;ia++) {
-				PointStore.DataPointCollection ipl=((SeriesModel.Series2)seriesList[ia]).method_9(); 
+				PointStore.DataPointCollection ipl=((SeriesModel.Series2)seriesList[ia]).GetPoints(); 
 				minimum=Int32.MaxValue;maximum=Int32.MinValue;hasData=false;
 				for(int jj=0;jj<ipl.Count;jj++) if(ipl[jj]!=null&&!ipl[jj].imethod_2()) {
 					f=ipl[jj].XValue;
@@ -60,8 +60,8 @@ namespace Charting6 {
 				double forwardshift=0;
 				// The largest Forward and Backward among the stack items that pass the check widen
 				// this series' range.
-				for(int ib=0;ib<((SeriesModel.Series2)seriesList[ia]).method_10().Count;ib++) {
-					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).method_10().abhr(ib);
+				for(int ib=0;ib<((SeriesModel.Series2)seriesList[ia]).GetTrendlines().Count;ib++) {
+					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).GetTrendlines().abhr(ib);
 					if(iev.method_1().IsVisible()) {
 						if(iev.Forward>forwardshift)forwardshift=iev.Forward;
 						if(iev.Backward>backwardshift)backwardshift=iev.Backward;
@@ -91,19 +91,19 @@ namespace Charting6 {
 			// Both lists must be non-empty. Only the bar, column and line groups can share axes,
 			// and any other type of the first series returns false.
 			if(seriesX.Count>0&& seriesList.Count>0) {
-				axX=dataSheet.method_9();axY=dataSheet.method_10();
+				axX=dataSheet.GetValueAxis();axY=dataSheet.GetSecondaryValueAxis();
 				series=(SeriesModel.Series2)seriesList[0];sx=(SeriesModel.Series2)seriesX[0];
 				/* check chart type group: both series must be of the same group */
-				if(series.method_22()==Stacking.ChartType.Bar||series.method_22()==Stacking.ChartType.BarStacked||
-					series.method_22()==Stacking.ChartType.BarStacked100||series.method_22()==Stacking.ChartType.Bar3D) {
-					if(sx.method_22()!=Stacking.ChartType.Bar&&sx.method_22()!=Stacking.ChartType.BarStacked&&
-						sx.method_22()!=Stacking.ChartType.BarStacked100&&sx.method_22()!=Stacking.ChartType.Bar3D) return false;
-				} else if(series.method_22()==Stacking.ChartType.Column||series.method_22()==Stacking.ChartType.ColumnStacked||
-					series.method_22()==Stacking.ChartType.ColumnStacked100) {
-					if(sx.method_22()!=Stacking.ChartType.Column&&sx.method_22()!=Stacking.ChartType.ColumnStacked&&
-						sx.method_22()!=Stacking.ChartType.ColumnStacked100) return false;
-				} else if(series.method_22()==Stacking.ChartType.Line) {
-					if(sx.method_22()!=Stacking.ChartType.Line) return false;
+				if(series.GetChartType()==Stacking.ChartType.Bar||series.GetChartType()==Stacking.ChartType.BarStacked||
+					series.GetChartType()==Stacking.ChartType.BarStacked100||series.GetChartType()==Stacking.ChartType.Bar3D) {
+					if(sx.GetChartType()!=Stacking.ChartType.Bar&&sx.GetChartType()!=Stacking.ChartType.BarStacked&&
+						sx.GetChartType()!=Stacking.ChartType.BarStacked100&&sx.GetChartType()!=Stacking.ChartType.Bar3D) return false;
+				} else if(series.GetChartType()==Stacking.ChartType.Column||series.GetChartType()==Stacking.ChartType.ColumnStacked||
+					series.GetChartType()==Stacking.ChartType.ColumnStacked100) {
+					if(sx.GetChartType()!=Stacking.ChartType.Column&&sx.GetChartType()!=Stacking.ChartType.ColumnStacked&&
+						sx.GetChartType()!=Stacking.ChartType.ColumnStacked100) return false;
+				} else if(series.GetChartType()==Stacking.ChartType.Line) {
+					if(sx.GetChartType()!=Stacking.ChartType.Line) return false;
 				} else return false;
 				/* check plot visibility: if both axes are visible they are used as they are. */
 				if(axX.IsVisible&&axY.IsVisible) return false;
@@ -117,8 +117,8 @@ namespace Charting6 {
 		/// it may be a visible x axis,otherwise this method will go to check another one.
 		/// </summary>
 		static Charting18.Axis GetPrimaryAxis(ChartModel2.ChartArea dataSheet) {
-			Charting18.Axis axX=dataSheet.method_9();
-			Charting18.Axis axY=dataSheet.method_10();
+			Charting18.Axis axX=dataSheet.GetValueAxis();
+			Charting18.Axis axY=dataSheet.GetSecondaryValueAxis();
 			// The y axis is returned only when the x axis is hidden and the y axis is visible.
 			if(!axX.IsVisible&&axY.IsVisible) return axY;//if axX is visible,return it with high priority.
 			return axX;
@@ -129,8 +129,8 @@ namespace Charting6 {
 		/// the x axis is returned if only the y axis is visible.
 		/// </summary>
 		static Charting18.Axis GetSecondaryAxis(ChartModel2.ChartArea dataSheet) {
-			Charting18.Axis axX=dataSheet.method_9();
-			Charting18.Axis axY=dataSheet.method_10();
+			Charting18.Axis axX=dataSheet.GetValueAxis();
+			Charting18.Axis axY=dataSheet.GetSecondaryValueAxis();
 			if(!axX.IsVisible&&axY.IsVisible) return axX;
 			return axY;
 		}
@@ -280,9 +280,9 @@ namespace Charting6 {
 			// otherwise.
 			if(ax.GetScaleInfo().aahq()) {
 				if(yesOrNO) {
-					ww=(int)ax.GetScaleInfo().method_13().GetWidth();
+					ww=(int)ax.GetScaleInfo().GetAxisLayout().GetWidth();
 				} else {
-					ww=(int)ax.GetScaleInfo().method_13().GetHeight();
+					ww=(int)ax.GetScaleInfo().GetAxisLayout().GetHeight();
 				}
 			} else {
 				if(yesOrNO) {
@@ -671,10 +671,10 @@ namespace Charting6 {
 			bool usingSpecialW=false;
 			// No tick labels means the labels take no space.
 			if(bg.TickLabelPosition==boz.TickLabelPosition.None) return 0;//return zero if no tick labels to display.
-			enum2=@do.method_22();
+			enum2=@do.GetChartType();
 			ChartModel2.ChartArea ehb3=bg.GetScaleInfo();
 			bpo.LabelStyle yf2=bg.GetTickLabels();
-			DataPoints2.DataPoint sad=@do.method_9().GetAt(0);
+			DataPoints2.DataPoint sad=@do.GetPoints().GetAt(0);
 			if(sad!=null) format=sad.vmethod_6();
 			bool uOXSlash=sad!=null&&sad.vmethod_7();
 			if(yf2.LinkedSource && sad!=null) usingSpecialW=true;

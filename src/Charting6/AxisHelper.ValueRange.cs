@@ -19,7 +19,7 @@ namespace Charting6
 					case 1 :
 						// In this mode room is taken from the area's own layout fields instead of
 						// from bounds.
-						if (!area.method_8().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
+						if (!area.GetLayout().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
 						{
 							if( !area.IsDataTableShown )
 							{
@@ -28,7 +28,7 @@ namespace Charting6
 							}
 							else
 							{
-								Size tableSize = area.method_4().method_1();
+								Size tableSize = area.GetDataTable().method_1();
 								if( labelSize.Width + spacing <= tableSize.Width )
 								{
 									return;
@@ -47,7 +47,7 @@ namespace Charting6
 						}
 						else
 						{
-							Size tableSize = area.method_4().method_1();
+							Size tableSize = area.GetDataTable().method_1();
 							if( labelSize.Width + spacing <= tableSize.Width )
 							{
 								return;
@@ -57,7 +57,7 @@ namespace Charting6
 						}
 						break;
 					case 2 :
-						if (!area.method_8().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
+						if (!area.GetLayout().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
 						{
 							area.aahk += labelSize.Width + spacing;
 						}
@@ -87,10 +87,10 @@ namespace Charting6
 					case 0 :
 						return;
 					case 1 :
-						if (!area.method_8().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
+						if (!area.GetLayout().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
 						{
 							area.aahl += labelSize.Height + spacing;
-							area.method_4().aanr.Y += labelSize.Height + spacing;
+							area.GetDataTable().aanr.Y += labelSize.Height + spacing;
 						}
 						else
 						{
@@ -98,7 +98,7 @@ namespace Charting6
 						}
 						break;
 					case 2 :
-						if (!area.method_8().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
+						if (!area.GetLayout().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
 						{
 							if( area.IsDataTableShown && axis.CategoryType == Categories.AxisCategoryType.CategoryScale )
 							{
@@ -126,7 +126,7 @@ namespace Charting6
 						}
 						break;
 					case 3 :
-						if (!area.method_8().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
+						if (!area.GetLayout().imethod_3() && (area.PlotArea.imethod_3() || area.IsInnerMode))
 						{
 							if( area.IsDataTableShown && axis.CategoryType == Categories.AxisCategoryType.CategoryScale )
 							{
@@ -199,7 +199,7 @@ namespace Charting6
 					int overlap = (int)(paddedSize.Width - crossOffset);
 					if( overlap > 0 )
 					{
-						if (area.method_8().imethod_3())
+						if (area.GetLayout().imethod_3())
 						{
 							if (axis.IsPlotOrderReversed)
 							{
@@ -241,7 +241,7 @@ namespace Charting6
 					int overlap = (int)(paddedSize.Height - crossOffset);
 					if( overlap > 0 )
 					{
-						if (area.method_8().imethod_3())
+						if (area.GetLayout().imethod_3())
 						{
 							if (axis.IsPlotOrderReversed)
 							{
@@ -279,9 +279,9 @@ namespace Charting6
 				{
 					// Tick labels on these axes may take at most 20% of the area width.
 					SizeF maxLabelSize = new SizeF(area.Width * 0.2f, area.Height);
-					bool firstLabelsShown = area.method_1().TickLabelPosition != boz.TickLabelPosition.None;
-					bool secondLabelsShown = area.method_2().TickLabelPosition != boz.TickLabelPosition.None;
-					if (area.method_8().imethod_3())
+					bool firstLabelsShown = area.GetCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None;
+					bool secondLabelsShown = area.GetSecondaryCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None;
+					if (area.GetLayout().imethod_3())
 					{
 						Size labelSize = Size.Empty;
 						int firstOffset = 0;
@@ -290,16 +290,16 @@ namespace Charting6
 						{
 							if (firstLabelsShown)
 							{
-								area.method_1().layoutX = maxLabelSize.Width;
-								area.method_1().layoutY = maxLabelSize.Height;
-								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.method_1().GetTickLabels().Font );
-								area.method_1().GetTickLabels().method_2( sampleSize.Width / 2 );
-								firstOffset = area.method_1().GetTickLabels().method_1();
-								for(int i = 0; i < area.method_1().gridLines.Count; i++)
+								area.GetCategoryAxis().layoutX = maxLabelSize.Width;
+								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
+								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetCategoryAxis().GetTickLabels().Font );
+								area.GetCategoryAxis().GetTickLabels().method_2( sampleSize.Width / 2 );
+								firstOffset = area.GetCategoryAxis().GetTickLabels().method_1();
+								for(int i = 0; i < area.GetCategoryAxis().gridLines.Count; i++)
 								{
-									string text = area.method_1().gridLines[i].ToString();
-									Font font = area.method_1().GetTickLabels().Font;
-									int rotation = area.method_1().GetTickLabels().Rotation;
+									string text = area.GetCategoryAxis().gridLines[i].ToString();
+									Font font = area.GetCategoryAxis().GetTickLabels().Font;
+									int rotation = area.GetCategoryAxis().GetTickLabels().Rotation;
 									Size textSize = ced.TextMeasurer.abfr(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
 									if (textSize.Width > labelSize.Width)
 									{
@@ -316,16 +316,16 @@ namespace Charting6
 						{
 							if (secondLabelsShown)
 							{
-								area.method_2().layoutX = maxLabelSize.Width;
-								area.method_2().layoutY = maxLabelSize.Height;
-								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.method_2().GetTickLabels().Font );
-								area.method_2().GetTickLabels().method_2( sampleSize.Width / 2 );
-								secondOffset = area.method_2().GetTickLabels().method_1();
-								for(int i = 0; i < area.method_2().gridLines.Count; i++)
+								area.GetSecondaryCategoryAxis().layoutX = maxLabelSize.Width;
+								area.GetSecondaryCategoryAxis().layoutY = maxLabelSize.Height;
+								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetSecondaryCategoryAxis().GetTickLabels().Font );
+								area.GetSecondaryCategoryAxis().GetTickLabels().method_2( sampleSize.Width / 2 );
+								secondOffset = area.GetSecondaryCategoryAxis().GetTickLabels().method_1();
+								for(int i = 0; i < area.GetSecondaryCategoryAxis().gridLines.Count; i++)
 								{
-									string text = area.method_2().gridLines[i].ToString();
-									Font font = area.method_2().GetTickLabels().Font;
-									int rotation = area.method_2().GetTickLabels().Rotation;
+									string text = area.GetSecondaryCategoryAxis().gridLines[i].ToString();
+									Font font = area.GetSecondaryCategoryAxis().GetTickLabels().Font;
+									int rotation = area.GetSecondaryCategoryAxis().GetTickLabels().Rotation;
 									Size textSize = ced.TextMeasurer.abfr(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
 									if (textSize.Width > labelSize.Width)
 									{
@@ -359,16 +359,16 @@ namespace Charting6
 						{
 							if (firstLabelsShown)
 							{
-								area.method_1().layoutX = maxLabelSize.Width;
-								area.method_1().layoutY = maxLabelSize.Height;
+								area.GetCategoryAxis().layoutX = maxLabelSize.Width;
+								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
 							}
 						}
 						if (second.method_34())
 						{
 							if (secondLabelsShown)
 							{
-								area.method_2().layoutX = maxLabelSize.Width;
-								area.method_2().layoutY = maxLabelSize.Height;
+								area.GetSecondaryCategoryAxis().layoutX = maxLabelSize.Width;
+								area.GetSecondaryCategoryAxis().layoutY = maxLabelSize.Height;
 							}
 						}
 					}
@@ -427,8 +427,8 @@ namespace Charting6
 							{
 								area.method_19( bounds.Height / 2 );
 							}
-							area.method_21( (int)(area.method_18() * secondPlotSize / 100f) );
-							area.method_23( (int)(area.method_18() * gapWidth / 100f) );
+							area.method_21( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
+							area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 						}
 						else
 						{
@@ -441,8 +441,8 @@ namespace Charting6
 							{
 								area.method_21(bounds.Height / 2);
 							}
-							area.method_19(area.method_20() * 100 / secondPlotSize);
-							area.method_23( (int)(area.method_18() * gapWidth / 100f) );
+							area.method_19(area.GetSecondPlotSize() * 100 / secondPlotSize);
+							area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 						}
 						return;
 					}
@@ -473,8 +473,8 @@ namespace Charting6
 						{
 							area.method_19( bounds.Height / 2 );
 						}
-						area.method_21( (int)(area.method_18() * secondPlotSize / 100f) );
-						area.method_23( (int)(area.method_18() * gapWidth / 100f) );
+						area.method_21( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
+						area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 					}
 					else
 					{
@@ -487,8 +487,8 @@ namespace Charting6
 						{
 							area.method_21(bounds.Height / 2);
 						}
-						area.method_19(area.method_20() * 100 / secondPlotSize);
-						area.method_23( (int)(area.method_18() * gapWidth / 100f) );
+						area.method_19(area.GetSecondPlotSize() * 100 / secondPlotSize);
+						area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 					}
 					return;
 				}
@@ -511,21 +511,21 @@ namespace Charting6
 			for (int index = 0; index < list.Count; index++)
 			{
 				SeriesModel.Series2 series = (SeriesModel.Series2)list[index];
-				Stacking.ChartType type = series.method_22();
+				Stacking.ChartType type = series.GetChartType();
 				ErrorBars.ErrorBar errorBar;
 				if (isValueAxis)
 				{
-					errorBar = series.method_3();
+					errorBar = series.GetYErrorBars();
 				}
 				else
 				{
-					errorBar = series.method_4();
+					errorBar = series.GetXErrorBars();
 				}
 				if (errorBar != null && errorBar.DisplayType != bcj.DisplayMode.None)
 				{
-					for (int pointIndex = 0; pointIndex < series.method_9().Count; pointIndex++)
+					for (int pointIndex = 0; pointIndex < series.GetPoints().Count; pointIndex++)
 					{
-						DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+						DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 						double value = 0.0;
 						if (isValueAxis)
 						{
@@ -564,7 +564,7 @@ namespace Charting6
 								double stackedValue = value;
 								for (int i = 0; i < index; i++)
 								{
-									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
+									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).GetPoints().GetAt(pointIndex);
 									if (previous != null)
 									{
 										double previousValue = previous.YValue;
@@ -589,7 +589,7 @@ namespace Charting6
 								double total = 0.0;
 								for (int i = 0; i < index; i++)
 								{
-									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
+									DataPoints2.DataPoint previous = ((SeriesModel.Series2)list[i]).GetPoints().GetAt(pointIndex);
 									if(previous != null)
 									{
 										double previousValue = previous.YValue;
@@ -605,7 +605,7 @@ namespace Charting6
 								}
 								for (int i = 0; i < list.Count; i++)
 								{
-									DataPoints2.DataPoint other = ((SeriesModel.Series2)list[i]).method_9().GetAt(pointIndex);
+									DataPoints2.DataPoint other = ((SeriesModel.Series2)list[i]).GetPoints().GetAt(pointIndex);
 									if(other != null)
 									{
 										double otherValue = other.YValue;
@@ -671,10 +671,10 @@ namespace Charting6
 		{
 			// The first and third axes follow the first orientation, and the second and fourth
 			// follow the second.
-			ResolveTickLabelPosition( area.method_1(), firstHorizontal );
-			ResolveTickLabelPosition( area.method_2(), secondHorizontal );			
-			ResolveTickLabelPosition( area.method_9(), firstHorizontal );
-			ResolveTickLabelPosition( area.method_10(), secondHorizontal );
+			ResolveTickLabelPosition( area.GetCategoryAxis(), firstHorizontal );
+			ResolveTickLabelPosition( area.GetSecondaryCategoryAxis(), secondHorizontal );			
+			ResolveTickLabelPosition( area.GetValueAxis(), firstHorizontal );
+			ResolveTickLabelPosition( area.GetSecondaryValueAxis(), secondHorizontal );
 		}
 		private static void ResolveTickLabelPosition( Charting18.Axis axis, bool horizontal )
 		{
@@ -786,8 +786,8 @@ namespace Charting6
 		}
 		internal static void AddSeriesLegendEntries( ChartModel2.ChartArea area )
 		{
-			IList list = area.method_7().aalp();
-			Charting.Series.SeriesCollection entries = area.method_4().aany();
+			IList list = area.GetSeriesCollection().aalp();
+			Charting.Series.SeriesCollection entries = area.GetDataTable().aany();
 			for (int index = 0; index < list.Count; index++)
 			{
 				SeriesModel.Series2 series = (SeriesModel.Series2)list[index];	
@@ -801,8 +801,8 @@ namespace Charting6
 		}
 		internal static void AddLegendEntriesWithTrendlines( ChartModel2.ChartArea area )
 		{
-			IList list = area.method_7().aalp();
-			of.ehh legend = area.method_6();
+			IList list = area.GetSeriesCollection().aalp();
+			of.ehh legend = area.GetLegend();
 			Charting.Series.SeriesCollection existingEntries = legend.method_2();
 			Charting.Series.SeriesCollection entries = legend.method_1();
 			bool usePrimary = true;		
@@ -843,7 +843,7 @@ namespace Charting6
 			}	
 			if (usePrimary)
 			{
-				ArrayList trendlines = area.method_7().aalt();
+				ArrayList trendlines = area.GetSeriesCollection().aalt();
 				// Trendline indices start after all the series, so they sort after the series
 				// entries. The search for a place to insert starts at the last existing entry.
 				int startIndex = (entries.Count > 0)? entries.Count - 1 : 0;
@@ -857,7 +857,7 @@ namespace Charting6
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
 						entry.abdf( trendline.Name );
 						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.method_0().method_0() );
+						entry.method_1( trendline.method_0().GetSeries() );
 						entry.method_3( trendline );
 						InsertLegendEntrySorted( entry, entries, startIndex );
 					}
@@ -868,7 +868,7 @@ namespace Charting6
 							r.Series2 entry = new r.Series2( area, legend, entryIndex );
 							entry.abdf( trendline.Name );
 							entry.abdh( brp.SeriesKind.Trendline );
-							entry.method_1( trendline.method_0().method_0() );
+							entry.method_1( trendline.method_0().GetSeries() );
 							entry.method_3( trendline );
 							entry.Font = existing.Font;
 							entry.FontColor = existing.FontColor;
@@ -878,7 +878,7 @@ namespace Charting6
 				}
 				return;
 			}
-			ArrayList secondaryTrendlines = area.method_7().aalu();
+			ArrayList secondaryTrendlines = area.GetSeriesCollection().aalu();
 			int secondaryStartIndex = (entries.Count > 0)? entries.Count - 1 : 0;
 			for (int i = 0; i < secondaryTrendlines.Count; i++)
 			{
@@ -890,7 +890,7 @@ namespace Charting6
 					r.Series2 entry = new r.Series2( area, legend, entryIndex );
 					entry.abdf( trendline.Name );
 					entry.abdh( brp.SeriesKind.Trendline );
-					entry.method_1( trendline.method_0().method_0() );
+					entry.method_1( trendline.method_0().GetSeries() );
 					entry.method_3( trendline );
 					InsertLegendEntrySorted( entry, entries, secondaryStartIndex );
 				}
@@ -901,7 +901,7 @@ namespace Charting6
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
 						entry.abdf( trendline.Name );
 						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.method_0().method_0() );
+						entry.method_1( trendline.method_0().GetSeries() );
 						entry.method_3( trendline );
 						entry.Font = existing.Font;
 						entry.FontColor = existing.FontColor;
@@ -941,7 +941,7 @@ namespace Charting6
 			ArrayList counts = new ArrayList();
 			for (int i = 0; i < series.Count; i++)
 			{
-				counts.Add(((SeriesModel.Series2)series[i]).method_9().Count);
+				counts.Add(((SeriesModel.Series2)series[i]).GetPoints().Count);
 			}
 			// After sorting, the last element is the largest count. An empty list gives 0.
 			counts.Sort();
@@ -1101,7 +1101,7 @@ namespace Charting6
 								// later series in the sorted list are not read.
 								break;
 							}
-							DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+							DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 							if (point == null || point.imethod_0())
 							{
 								continue;
@@ -1152,7 +1152,7 @@ namespace Charting6
 							{
 								break;
 							}
-							DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+							DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 							if (point != null && !point.imethod_0())
 							{						
 								double y = point.YValue;
@@ -1219,7 +1219,7 @@ namespace Charting6
 			}
 			else
 			{
-				if (first.method_31())
+				if (first.IsPercentStacked())
 				{
 					result = true;
 					if (first.method_32())
@@ -1234,11 +1234,11 @@ namespace Charting6
 							for (int i = 0; i < list.Count; i++)
 							{
 								SeriesModel.Series2 series = (SeriesModel.Series2)list[i];
-								if (!series.method_31())
+								if (!series.IsPercentStacked())
 								{
 									break;
 								}
-								DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+								DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 								if (point != null)
 								{
 									double y = point.YValue;
@@ -1285,11 +1285,11 @@ namespace Charting6
 							for (int i = 0; i < list.Count; i++)
 							{
 								SeriesModel.Series2 series = (SeriesModel.Series2)list[i];
-								if (!series.method_31())
+								if (!series.IsPercentStacked())
 								{
 									break;
 								}
-								DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+								DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 								if (point != null)
 								{
 									double y = point.YValue;
@@ -1325,7 +1325,7 @@ namespace Charting6
 					bool isFirst = true;
 					for (int i = 0; i < list.Count; i++)
 					{
-						PointStore.DataPointCollection points = ((SeriesModel.Series2)list[i]).method_9();
+						PointStore.DataPointCollection points = ((SeriesModel.Series2)list[i]).GetPoints();
 						for (int j = 0; j < points.Count; j++)
 						{
 							// Null points count as 0. Points flagged by imethod_6 mark the group

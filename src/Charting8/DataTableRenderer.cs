@@ -15,13 +15,13 @@ namespace Charting8
 		{
 			if (Config2.FeatureFlags.atbg(10796))
 			{
-				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().method_8().IsHidden()))
+				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().GetLayout().IsHidden()))
 				{
 					Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245604), Container.Font);
 					// Multiply before dividing so integer math does not truncate the gap to zero.
 					// For example, Offset 100 and a measured width of 30 give 3000 / 300 = 10
 					// pixels.
-					int gap = ((Container.aanx().method_1().TickLabels.Offset) * (columnGap.Width)) / 300;
+					int gap = ((Container.aanx().GetCategoryAxis().TickLabels.Offset) * (columnGap.Width)) / 300;
 
 					qe.ChartArea chart = Container.aanx();
 
@@ -29,10 +29,10 @@ namespace Charting8
 					// condition is checked again there, so the hint is only restored if it was
 					// changed.
 					TextRenderingHint previousHint = chart.imethod_0().imethod_56();
-					if(chart.method_3().method_1().method_2())
+					if(chart.GetFrame().method_1().method_2())
 						chart.imethod_0().imethod_57(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
-					bool plotOrderReversed = chart.method_1().IsPlotOrderReversed;
+					bool plotOrderReversed = chart.GetCategoryAxis().IsPlotOrderReversed;
 
 					Size tableSize = Container.method_1();
 					
@@ -40,7 +40,7 @@ namespace Charting8
 					int ChartDataTableHeight = tableSize.Height + Container.method_3();
 					
 
-					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.aanx().method_6());
+					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.aanx().GetLegend());
 
 					ArrayList categories = Container.aany().BuildOrderedSeries(true ,includeAll);
 
@@ -76,16 +76,16 @@ namespace Charting8
 						}
 
 
-					int NSeries = chart.method_7().GetMaxPointCount();
+					int NSeries = chart.GetSeriesCollection().GetMaxPointCount();
 					Font font = Container.Font;
 					Brush FontColorBrush = new SolidBrush(Container.FontColor);
 					// Each column is an equal share of the plot width. For example, 400 / 4 series
 					// gives 100 per column.
 					float seriesWidth = (float) ChartAreaWidth/(float) NSeries;
 					bool useLabelFormat = false;
-					Charting18.Axis axis = chart.method_1();
-					System.Collections.ArrayList labels = chart.method_7().method_0();
-					System.Collections.ArrayList[] levelLabels = chart.method_7().method_4();
+					Charting18.Axis axis = chart.GetCategoryAxis();
+					System.Collections.ArrayList labels = chart.GetSeriesCollection().GetCategoryValues();
+					System.Collections.ArrayList[] levelLabels = chart.GetSeriesCollection().GetPrimaryLevels();
 					bpo.LabelStyle tickLabels = axis.GetTickLabels();
 					if (tickLabels.LinkedSource && (labels.Count > 0)) useLabelFormat = true;
 					if (levelLabels != null && (levelLabels.Length > 0) && (labels.Count > 0)) useLabelFormat = true;
@@ -109,7 +109,7 @@ namespace Charting8
 						string s = "";
 						
 						// A column with no matching label keeps an empty header.
-						if (actualJ <= (chart.method_7().method_0().Count - 1))
+						if (actualJ <= (chart.GetSeriesCollection().GetCategoryValues().Count - 1))
 						{
 							Charting.LabelItems.LabelItem label = (Charting.LabelItems.LabelItem)labels[actualJ];
 							if (!useLabelFormat)
@@ -141,9 +141,9 @@ namespace Charting8
 
 					}
 					
-					if (levelLabels != null && (levelLabels.Length > 0) && (chart.method_7().method_0().Count > 0))
+					if (levelLabels != null && (levelLabels.Length > 0) && (chart.GetSeriesCollection().GetCategoryValues().Count > 0))
 					{
-						Charting18.Axis levelAxis = chart.method_1();
+						Charting18.Axis levelAxis = chart.GetCategoryAxis();
 						float levelGap = gap;
 						System.Collections.IList firstLevel = levelLabels[0];
 						Charting.LabelItems.LabelItem firstLabel = (Charting.LabelItems.LabelItem) firstLevel[0];
@@ -181,7 +181,7 @@ namespace Charting8
 								RowHeaderStringSize.Width,
 								distanceBetweenTwoCategories
 								);
-							dy.LegendItemRenderer.abpx(g, chart.method_6(), rectImage, c);
+							dy.LegendItemRenderer.abpx(g, chart.GetLegend(), rectImage, c);
 							rowValueWidth = RowHeaderStringSize.Width + dy.LegendItemRenderer.aboz;
 						}
 
@@ -212,13 +212,13 @@ namespace Charting8
 
 							// A series with fewer points than columns leaves the remaining cells
 							// blank.
-							if (j <= (series.method_9().Count - 1))
+							if (j <= (series.GetPoints().Count - 1))
 							{
 								int actualJ = j;
 								// Reversal uses the series' own point count, not NSeries.
 								if(plotOrderReversed)
-									actualJ = series.method_9().Count - j - 1;
-								chq.DataPoint csr = series.method_9().GetAt(actualJ);
+									actualJ = series.GetPoints().Count - j - 1;
+								chq.DataPoint csr = series.GetPoints().GetAt(actualJ);
 							
 								// Points where imethod_0() is true, or whose vmethod_5 text equals
 								// the atbh(245610) string, get no value.
@@ -246,7 +246,7 @@ namespace Charting8
 					if (FontColorBrush != null) 
 						FontColorBrush.Dispose();
 
-					if(chart.method_3().method_1().method_2())
+					if(chart.GetFrame().method_1().method_2())
 						chart.imethod_0().imethod_57(previousHint);
 
 					return;
@@ -380,7 +380,7 @@ namespace Charting8
 					XForSetPlotting += columnHeight;
 				else
 					XForSetPlotting -= columnHeight;
-				ChartDataTable.GetScaleInfo().method_4().method_0().DrawLine(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
+				ChartDataTable.GetScaleInfo().GetDataTable().method_0().DrawLine(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
 			}
 		}
 
@@ -396,7 +396,7 @@ namespace Charting8
 				RowHeaderStringSize = IteratorToGetMaxOfSeriesHeader(g, Container);
 				if (Container.vmethod_0())
 				{
-					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.abpd(g, Container.aanx().method_6());
+					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.abpd(g, Container.aanx().GetLegend());
 					// Width is the longest series name plus the legend key, plus aboz and 1 pixel
 					// of padding.
 					Width = (int) (RowHeaderStringSizeMore.Width + RowHeaderStringSize.Width) + dy.LegendItemRenderer.aboz + 1;
@@ -429,8 +429,8 @@ namespace Charting8
 			}
 			// The width is clamped first to the chart width, then to method_3() width minus
 			// FirstValue on both sides.
-			if ((Width > ((Container.aanx().method_3().Width) - (2 * Charting6.AxisHelper.FirstValue))))	{
-				Width = (int) Container.aanx().method_3().Width - 2
+			if ((Width > ((Container.aanx().GetFrame().Width) - (2 * Charting6.AxisHelper.FirstValue))))	{
+				Width = (int) Container.aanx().GetFrame().Width - 2
 					*Charting6.AxisHelper.FirstValue;
 			}
 			// The total height is one row per series.
@@ -442,7 +442,7 @@ namespace Charting8
 		/// </summary>
 		private static SizeF IteratorToGetMaxOfSeriesHeader(Graphics2.RenderContext g, aky.ChartPanel Container)
 		{
-			bsv.SeriesCollection S = Container.aanx().method_7();
+			bsv.SeriesCollection S = Container.aanx().GetSeriesCollection();
 			SizeF maxSize = new SizeF(0.0f, 0.0f);
 			for (int i = 0; i < S.Count; i++)
 			{
@@ -466,14 +466,14 @@ namespace Charting8
 			{
 				qe.ChartArea chart = ChartDataTable.aanx();
 				Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245628), ChartDataTable.Font);
-				int gap = (columnGap.Width) * ChartDataTable.aanx().method_1().TickLabels.Offset / 300;
+				int gap = (columnGap.Width) * ChartDataTable.aanx().GetCategoryAxis().TickLabels.Offset / 300;
 				int ChartHeightNeeded = 0;
 				ChartHeightNeeded = 0 /*initial offset*/+ gap;
 
 				Font textFontUsedForSets = ChartDataTable.Font;
 				qe.ChartArea chart1 = ChartDataTable.aanx();
-				ArrayList x = chart1.method_7().method_0();
-				ArrayList[] xz = chart1.method_7().method_4();
+				ArrayList x = chart1.GetSeriesCollection().GetCategoryValues();
+				ArrayList[] xz = chart1.GetSeriesCollection().GetPrimaryLevels();
 
 
 				// Each category label is limited to an equal share of the chart area width.

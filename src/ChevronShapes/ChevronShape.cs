@@ -113,11 +113,11 @@ namespace ChevronShapes
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(ChevronShape.vertices, ChevronShape.segments, ChevronShape.formulas, this.adjustValues, ChevronShape.textRectangles, 21600, 21600, int.MinValue, int.MinValue, ChevronShape.connectionSites);
 			// The white colour is stored on the shape's line style and remains after Draw. It must
 			// precede renderer construction, which reads that style.
-			if (this.ShapeData.GetLineStyle().method_5())
+			if (this.ShapeData.GetLineStyle().IsColorEmpty())
 			{
-				this.ShapeData.GetLineStyle().method_3(Color.White);
+				this.ShapeData.GetLineStyle().SetColor(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)52, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)52, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			// Set the angle before Draw so the outline is rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

@@ -75,14 +75,6 @@ namespace Collections
             return arrayList;
         }
 
-        /// <summary>
-        /// The series that owns the trendlines (same as GetDataPoint).
-        /// </summary>
-        internal age.ChartSeries method_0()
-        {
-            return series;
-        }
-
         internal ccs.ErrorBar GetTrendline(int index)
         {
             return GetItem(index);

@@ -46,7 +46,6 @@ namespace Collections4
     }
 
     // The savers and readers reach the list under these names as well.
-    internal bool method_0() { return AllItemsValid(); }
 
     internal void AddItem(Media.MediaItem control) 
     {

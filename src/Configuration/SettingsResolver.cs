@@ -11,13 +11,13 @@ namespace Configuration
 		/// </summary>
 		public static Results.ParseResult TryGetCachedValue(string format, apt.CalcContext cprov)
 		{
-			Parsing3.NumberParser imageCache = cprov.method_3().method_6();
+			Parsing3.NumberParser imageCache = cprov.method_3().DateFormatter();
 			object imageN = imageCache.Parse(format);
 			if (imageN != null)
 			{
 				return imageCache.GetResult();
 			}
-			App.DateParsing.DateTimeParser definedCache = cprov.method_3().method_7();
+			App.DateParsing.DateTimeParser definedCache = cprov.method_3().TimeFormatter();
 			imageN = definedCache.ParseText(format);
 			if (imageN != null)
 			{
@@ -45,10 +45,10 @@ namespace Configuration
 			// Nothing changes when method_12() is true. Otherwise the method_2 character becomes
 			// '.' and the method_3 character becomes ','. If both are the same character, '.'
 			// wins.
-			if (!cprov.method_3().method_4().method_12())
+			if (!cprov.method_3().LocaleData().method_12())
 			{
-				char modify = cprov.method_3().method_4().method_2();
-				char modify2 = cprov.method_3().method_4().method_3();
+				char modify = cprov.method_3().LocaleData().Quote();
+				char modify2 = cprov.method_3().LocaleData().Escape();
 				char[] cval = str.ToCharArray();
 				int i = 0;
 				bool isEnable = false;
@@ -91,10 +91,10 @@ namespace Configuration
 			// This runs the other way: '.' becomes method_2 and ';' becomes method_3.
 			// NormalizeDecimalSeparator writes ',' rather than ';', so the two are not exact
 			// inverses.
-			if (!cprov.method_3().method_4().method_12())
+			if (!cprov.method_3().LocaleData().method_12())
 			{
-				char ch = cprov.method_3().method_4().method_2();
-				char ch2 = cprov.method_3().method_4().method_3();
+				char ch = cprov.method_3().LocaleData().Quote();
+				char ch2 = cprov.method_3().LocaleData().Escape();
 				char[] chArray = str.ToCharArray();
 				int index = 0;
 				bool flag = false;

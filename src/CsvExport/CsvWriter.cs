@@ -36,7 +36,7 @@ namespace CsvExport
 
 		private static void WriteSheet(StreamWriter writer, Runtime2.Workbook2 workbook, CsvOptions options)
 		{
-			PlaceholderOptions placeholderOptions = workbook.GetWorkbook().GetSettings().method_3().method_9();
+			PlaceholderOptions placeholderOptions = workbook.GetWorkbook().GetSettings().method_3().FormatContext();
 			string delimiter = options.GetDelimiterText();
 			string emptyField;
 			if (options.GetQuoteKind() == QuoteKind.Always)

@@ -384,11 +384,6 @@ namespace DataPoints2
 			shadowed = value;
 		}
 
-		internal Shading2.AreaFill method_3()
-		{
-			return fill;
-		}
-
 		internal Shading2.AreaFill GetFill()
 		{
 			return fill;
@@ -397,11 +392,6 @@ namespace DataPoints2
 		public alc.IArea Area
 		{
 			get { return fill; }
-		}
-
-		internal Canvas2.LineFormat method_4()
-		{
-			return border;
 		}
 
 		internal Canvas2.LineFormat GetBorder()
@@ -422,11 +412,6 @@ namespace DataPoints2
 		public byi.IDataPointMarker Marker
 		{
 			get { return marker; }
-		}
-
-		internal Charting.DataLabels.DataLabel method_6()
-		{
-			return dataLabel;
 		}
 
 		internal Charting.DataLabels.DataLabel GetDataLabel()

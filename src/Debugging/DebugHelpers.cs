@@ -17,12 +17,12 @@ namespace Debugging
 			px.SheetRange range;
 			int bookIndex;
 
-			range = workbook.method_32().GetAt(refIndex);
+			range = workbook.ExternalSheets().GetAt(refIndex);
 			bookIndex = range.aehh;
 			firstSheet = range.aehi;
 			lastSheet = range.aehj;
 			// A reference into this workbook uses only sheet names, with no file part.
-			if (bookIndex == workbook.method_36())
+			if (bookIndex == workbook.GetBookIndex())
 			{
 				if (firstSheet >= 0 && firstSheet < workbook.Count)
 				{
@@ -56,7 +56,7 @@ namespace Debugging
 			else
 			{
 				label = new StringBuilder();
-				link = workbook.method_39().GetLink(bookIndex);
+				link = workbook.ExternalLinks().GetLink(bookIndex);
 				if (link.Kind == bvo.NameScope.ATTACHEDLABEL)
 					return "";
 

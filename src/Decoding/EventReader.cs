@@ -357,7 +357,7 @@ namespace Decoding
 						CellStyleRules.CellStyleRule rule=new CellStyleRules.CellStyleRule(filter);
 						filter.SetPayload(rule);
 						rule.SetInverted(this.buffer[4]==1);
-						rule.method_2(System.BitConverter.ToInt32(this.buffer,0));
+						rule.SetRuleIndex(System.BitConverter.ToInt32(this.buffer,0));
 						break;
 					}
 					case 165:
@@ -1299,7 +1299,7 @@ namespace Decoding
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						cell=this.CellAt(this.buffer,0,row);
 						int index=System.BitConverter.ToInt32(this.buffer,8);
-						if (index>=this.sheetData.Workbook().method_3())
+						if (index>=this.sheetData.Workbook().GetCount())
 							continue;
 						this.sheetData.Workbook().SetSharedString(cell,index);
 						break;
@@ -1377,7 +1377,7 @@ namespace Decoding
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						cell=this.NextCell(this.buffer,0,cell);
 						index=System.BitConverter.ToInt32(this.buffer,4);
-						if (index>=this.sheetData.Workbook().method_3())
+						if (index>=this.sheetData.Workbook().GetCount())
 							continue;
 						this.sheetData.Workbook().SetSharedString(cell,index);
 						break;
@@ -1490,8 +1490,8 @@ namespace Decoding
 				else
 					info=columns.GetOrCreate(j);
 				info.method_6(v);
-				int j1=this.workbook.Worksheets().method_71();
-				this.workbook.Worksheets().method_73();
+				int j1=this.workbook.Worksheets().GetPaddingRatio();
+				this.workbook.Worksheets().CellPadding();
 				info.SetWidth(((double) (i-j1))/256);
 				if (b) 
 					info.SetHidden(true);
@@ -1590,8 +1590,8 @@ namespace Decoding
 					w=pixels/12.0;
 				this.sheet.SheetData().ApplyColumnWidth(w);
 			}
-			int cc=((this.workbook.Worksheets().method_72()*8+this.workbook.Worksheets().method_73())/8+1)*8;
-			double zoom_level=((double) cc-(double) this.workbook.Worksheets().method_73())/this.workbook.Worksheets().method_72();
+			int cc=((this.workbook.Worksheets().GetCharWidth()*8+this.workbook.Worksheets().CellPadding())/8+1)*8;
+			double zoom_level=((double) cc-(double) this.workbook.Worksheets().CellPadding())/this.workbook.Worksheets().GetCharWidth();
 			this.sheet.SheetData().GetCellStore().SetStandardWidth(zoom_level);
 			int i1=System.BitConverter.ToUInt16(this.buffer,6);
 			if ((this.buffer[8]&0x02)!=0)
@@ -1615,7 +1615,7 @@ namespace Decoding
 				case 0x1:
 					if (data[offset+1]<64)
 					{
-						color.SetColor(ft,this.workbook.Worksheets().method_24().qjv(data[offset+1]));
+						color.SetColor(ft,this.workbook.Worksheets().GetPalette().qjv(data[offset+1]));
 					}
 					else
 						color.SetOpaque(true);

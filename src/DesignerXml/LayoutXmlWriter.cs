@@ -378,7 +378,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(435382), null);
                 // When method_41() is set, these flags are cleared on the chart and plot area. The
                 // calls must stay before WriteLayout, which reads the plot area's state.
-                if (chart.GetPlotArea().method_41())
+                if (chart.GetPlotArea().IsDirty())
                 {
                     chart.RefreshChart(false, false);
                     chart.GetPlotArea().method_19(false);
@@ -2411,7 +2411,7 @@ namespace DesignerXml
                     // The baseline is 30000 for a negative tint, -25000 for a positive tint and 0
                     // otherwise.
                     writer.WriteAttributeString(FeatureFlags.atbh(442528), EnumTextMapper.FormatInt(GetBaselineOffset(format)));
-                    if (!format.Appearance.method_2())
+                    if (!format.Appearance.IsAutomatic())
                     {
                         writer.WriteStartElement(FeatureFlags.atbh(442548), FeatureFlags.atbh(442554), null);
                         ElementWriter.WriteColorRef(writer, format.Appearance, -1, workbook);

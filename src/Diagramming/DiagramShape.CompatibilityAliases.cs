@@ -70,9 +70,6 @@ namespace Diagramming
 		public float getDrawY() {
 			return this.Top();
 		}
-		public RectangleF method_8() {
-			return this.Bounds();
-		}
 		public RectangleF GetBounds() {
 			return this.Bounds();
 		}
@@ -112,9 +109,6 @@ namespace Diagramming
 		public string getText() {
 			return this.Text();
 		}
-		public Fills4.BorderStyle2 method_9() {
-			return this.Shadow();
-		}
 		public Fills4.BorderStyle2 GetTextFormat() {
 			return this.Shadow();
 		}
@@ -126,14 +120,6 @@ namespace Diagramming
 		}
 		public System.Drawing.Color getTextColor() {
 			return this.Color();
-		}
-		/// <summary>Whether the shape is mirrored top to bottom.</summary>
-		public bool method_21() {
-			return this.IsGrouped();
-		}
-		/// <summary>Whether the shape is mirrored left to right.</summary>
-		public bool method_23() {
-			return this.IsFlipped();
 		}
 		internal Layout4.Margins2 GetTextOffset() {
 			return this.GetMatrix();

@@ -37,30 +37,6 @@ namespace Display
         {
             startIndex = (byte)value;
         }
-        internal int method_2()
-        {
-            return Level();
-        }
-
-        internal int method_4()
-        {
-            return StartIndex();
-        }
-
-        internal void method_5(int value)
-        {
-            SetStartIndex(value);
-        }
-
-        internal int method_8()
-        {
-            return EndIndex();
-        }
-
-        internal void method_9(int value)
-        {
-            SetEndIndex(value);
-        }
 
         internal bool UseGrouping()
         {

@@ -163,11 +163,6 @@ namespace Documents
             return this.owner.Owner().FirstColumn() + this.Index();
         }
 
-        internal int method_5()
-        {
-            return this.AbsoluteIndex();
-        }
-
         /// <summary>
         /// The item's layout under the name the table importer uses.
         /// </summary>

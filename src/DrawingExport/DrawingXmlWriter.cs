@@ -124,7 +124,7 @@ namespace DrawingExport
 		{
 			// The element name uses the format's own source index, not its position in this list,
 			// so gaps or reordering in the list do not renumber styles.
-			ArrayList formats = this.builder.document.Worksheets().method_52();
+			ArrayList formats = this.builder.document.Worksheets().Fonts();
 			for (int i = 0; i < formats.Count; i++)
 			{
 				CellFormat format = (CellFormat)formats[i];
@@ -333,7 +333,7 @@ namespace DrawingExport
 					{
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636050), FeatureFlags.atbh(636062), null, FeatureFlags.atbh(636078));
 						// The width is truncated to an int before formatting, so 2.7 becomes 2.
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636092), FeatureFlags.atbh(636102), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().method_75(), (int)format.GetWidth()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636092), FeatureFlags.atbh(636102), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), (int)format.GetWidth()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636130), FeatureFlags.atbh(636140), null, ValueConverter.ColorToHexFormatted(format.GetFillColor()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636168), FeatureFlags.atbh(636178), null, ValueConverter.FormatPercentage(format.ReadOpacity()));
 					}
@@ -342,10 +342,10 @@ namespace DrawingExport
 					// written only when IsItalic() returns false.
 					if (!font.IsItalic())
 					{
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636210), FeatureFlags.atbh(636218), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().method_75(), font.GetWidthUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636244), FeatureFlags.atbh(636252), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().method_75(), font.GetHeightUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636284), FeatureFlags.atbh(636292), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().method_75(), font.GetLeftUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636320), FeatureFlags.atbh(636328), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().method_75(), font.GetTopUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636210), FeatureFlags.atbh(636218), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetWidthUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636244), FeatureFlags.atbh(636252), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetHeightUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636284), FeatureFlags.atbh(636292), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetLeftUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636320), FeatureFlags.atbh(636328), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetTopUnits()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636358), FeatureFlags.atbh(636370), null, FeatureFlags.atbh(636404));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636418), FeatureFlags.atbh(636430), null, FeatureFlags.atbh(636466));
 					}
@@ -506,7 +506,7 @@ namespace DrawingExport
 			{
 				string value = ValueConverter.DescribeKind(edge.LineStyle);
 				// The colour is appended to the kind text only when method_2 returns false.
-				if (!edge.borderModel.method_2())
+				if (!edge.borderModel.IsAutomatic())
 				{
 					value += ValueConverter.ColorToHexFormatted(edge.Color);
 				}

@@ -639,8 +639,8 @@ namespace Engines
         }
         protected void ConfigureSymbols(LocaleFormatter symbols)
         {
-            this.decimalSeparator = symbols.LocaleData().method_2();
-            this.groupSeparator = symbols.LocaleData().method_3();
+            this.decimalSeparator = symbols.LocaleData().Quote();
+            this.groupSeparator = symbols.LocaleData().Escape();
         }
         char decimalSeparator;
         char groupSeparator;

@@ -155,7 +155,7 @@ namespace Evaluation2
         /// </summary>
         public CellStyle GetStyle()
         {
-            Workbook.CellList styles = this.Book().method_58();
+            Workbook.CellList styles = this.Book().Styles();
             int index = this.ComputeStyleIndex();
             if (index < 0 || index >= styles.Count)
             {
@@ -204,7 +204,7 @@ namespace Evaluation2
                 this.styleIndex = -1;
                 return;
             }
-            this.styleIndex = this.Book().method_58().AddOrMerge(style);
+            this.styleIndex = this.Book().Styles().AddOrMerge(style);
         }
 
         public virtual void ApplyStyle(CellStyle style)

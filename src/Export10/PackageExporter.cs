@@ -76,7 +76,7 @@ namespace Export10
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
         // The module body part is written only when lbd.method_2 returns non-zero.
-        if (this.workbook.Worksheets().lbd.method_2() != 0)
+        if (this.workbook.Worksheets().lbd.GetHeader() != 0)
         {
           string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
           ModuleBodies.ModuleBodyWriter bodyWriter = new ModuleBodies.ModuleBodyWriter(this, this.workbook);
@@ -258,7 +258,7 @@ namespace Export10
         {
           return;
         }
-        bme.EntryList2 niData = this.workbook.Worksheets().method_39();
+        bme.EntryList2 niData = this.workbook.Worksheets().ExternalLinks();
         int num = 0;
         for (int i = 0; i < niData.Count; i++)
         {

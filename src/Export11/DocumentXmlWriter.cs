@@ -240,7 +240,7 @@ namespace Export11
 
 			for (int i = start; i < end; i++)
 			{
-				c = _entity.Worksheets().method_24().GetColorByCode(i);
+				c = _entity.Worksheets().GetPalette().GetColorByCode(i);
 				a = c.ToArgb();
 				// Substring(2) drops the first two characters of the formatted ARGB value, so that
 				// string must be at least two characters long.
@@ -259,7 +259,7 @@ namespace Export11
 				ArrayList images;
 				int count;
 
-				images = _entity.Worksheets().method_55();
+				images = _entity.Worksheets().NumberFormats();
         
 				count = images.Count;
 				// An empty list writes no element at all. Section headers differ: they are written

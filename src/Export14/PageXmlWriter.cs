@@ -1224,10 +1224,10 @@ namespace Export14
                 if (obj.GetKind() == bwq.ItemKind.TextBox)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(648214), FeatureFlags.atbh(648228), null, FeatureFlags.atbh(648256));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648368), FeatureFlags.atbh(648380), null, obj.ktt());
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().method_75(), (int)span.aqxh));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648408), FeatureFlags.atbh(648418), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().method_75(), (int)span.aqxi));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648424), FeatureFlags.atbh(648434), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().method_75(), (int)span.aqxk));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648448), FeatureFlags.atbh(648458), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().method_75(), (int)span.aqxj));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxh));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648408), FeatureFlags.atbh(648418), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxi));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648424), FeatureFlags.atbh(648434), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxk));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648448), FeatureFlags.atbh(648458), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxj));
                 // Only this kind gets child content. Media writes both its entry and an image,
                 // with isPicture false.
                 if (kind == FeatureFlags.atbh(648474))
@@ -1424,10 +1424,10 @@ namespace Export14
                 shape.SetPlacement(yg.Direction.None);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetBottom()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achv()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().GetScaleX()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.method_25().method_75(), shape.method_27().method_7().achr()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().GetBottom()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().achv()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().GetScaleX()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().achr()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
                 shape.SetPlacement(saved);
                 this.writer.WriteEndElement();

@@ -128,7 +128,7 @@ namespace Export15
 			StringBuilder builder = new StringBuilder(100);
 			if (style.IsAttributeSet((FormatFlag) 16))
 			{
-				if (format.Appearance.method_2())
+				if (format.Appearance.IsAutomatic())
 					builder.Append(FeatureFlags.atbh(698830));
 				else
 					builder.Append(FeatureFlags.atbh(698868) + EnumTextMapper.FormatHexColor(format.GetColor()) + FeatureFlags.atbh(698886));

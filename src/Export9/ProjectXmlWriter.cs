@@ -288,7 +288,7 @@ namespace Export9
 		/// </summary>
 		private void WriteReferences(XmlTextWriter writer)
 		{
-			bme.EntryList2 targets = this.book.method_39();
+			bme.EntryList2 targets = this.book.ExternalLinks();
 			if (targets == null || this.site.labels == null)
 			{
 				return;

@@ -74,9 +74,9 @@ internal class ContentWriter
 		writer.yby("DpiY", SvgFormat.FormatLength(dpiY));
 		writer.yby("PointCount", $"{count}");
 		// The comment is written only in extended mode, and only when ydg accepts the map name.
-		if (ConversionHelper.IsNonEmpty(source.method_8().method_0()) && extendedData)
+		if (ConversionHelper.IsNonEmpty(source.ResourceTable().Title()) && extendedData)
 		{
-			writer.method_0().WriteComment($"Imported Map Name: {source.method_8().method_0()}");
+			writer.Writer().WriteComment($"Imported Map Name: {source.ResourceTable().Title()}");
 		}
 		writer.ybs("Nodes");
 		Matrix matrix = new Matrix();

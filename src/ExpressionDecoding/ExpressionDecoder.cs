@@ -1382,9 +1382,9 @@ namespace ExpressionDecoding
 						ushort	RefSheet	= BitConverter.ToUInt16( bArr, 1 );
 						int	iXti	= BitConverter.ToUInt16( bArr, 3 );
 
-						Int32	iSupbook = _host.method_32().GetSheetAt( RefSheet );
+						Int32	iSupbook = _host.ExternalSheets().GetSheetAt( RefSheet );
 
-						EntryList2	Doc	= _host.method_39();
+						EntryList2	Doc	= _host.ExternalLinks();
 						if( Doc != null && Doc.Count != 0 )
 						{
 							LinkTarget	sb;

@@ -88,11 +88,6 @@ namespace Fill
             return this.GetIsNone();
         }
 
-        public bool method_0()
-        {
-            return this.GetIsNone();
-        }
-
         public void SetNoFill(bool isNone)
         {
             this.SetIsNone(isNone);
@@ -101,11 +96,6 @@ namespace Fill
         public void SetColor(Color color)
         {
             this.SetFillColor(color);
-        }
-
-        public Color method_2()
-        {
-            return this.GetFillColor();
         }
 
         public Brushes2.BrushProvider GetBrushProvider()

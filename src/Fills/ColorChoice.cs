@@ -47,7 +47,7 @@ namespace Fills
 			}
 
 			int nColor = ToBgrInt(pColorList.GetWorkbook());
-			Colors3.ColorPalette pPalette = pColorList.method_24();
+			Colors3.ColorPalette pPalette = pColorList.GetPalette();
 
 			for (int i = 8; i <= 63; i++)
 			{
@@ -86,7 +86,7 @@ namespace Fills
 
 			int nColor = ToBgrInt(pColorList.GetWorkbook());
 
-			Colors3.ColorPalette pPalette = pColorList.method_24();
+			Colors3.ColorPalette pPalette = pColorList.GetPalette();
 
 			for (int i = 8; i <= 63; i++)
 			{
@@ -207,7 +207,7 @@ namespace Fills
   				  case 2:
 					  pColor = pWorkBook.kec.ubp(i);break;
   				  case 3:
-					  pColor = pWorkBook.Worksheets().method_24().GetColorAt(i);break;
+					  pColor = pWorkBook.Worksheets().GetPalette().GetColorAt(i);break;
   				  case 4:
 					  return Color.Empty;
    			}
@@ -591,17 +591,7 @@ namespace Fills
 
 		internal ahc.ValueKind Kind() { return ColorKind(); }
 
-		internal int method_4() { return RgbValue(); }
-
-		internal bool method_2() { return IsAutomatic(); }
-
 		internal bool GetCharset() { return IsAutomatic(); }
-
-		/// <summary>
-		/// true leaves no color set (None), which reads as automatic; false makes the stored value
-		/// an RGB color.
-		/// </summary>
-		internal void method_3(bool bEmpty) { SetOpaque(bEmpty); }
 
 		/// <summary>
 		/// True while no color is set at all (kind None).

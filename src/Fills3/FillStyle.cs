@@ -207,11 +207,6 @@ namespace Fills3
 
         // The drawing readers reach the fill by these names as well; each one only forwards.
 
-        internal void method_1(double value)
-        {
-            this.SetOpacity(value);
-        }
-
         internal Color GetForeColor()
         {
             return this.GetColor();

@@ -121,7 +121,7 @@ namespace Fonts4
 				{
 					if (usedChars[c])
 					{
-						CharacterGlyph glyph = fontData.method_7().GetEntryOrDefault(c);
+						CharacterGlyph glyph = fontData.GlyphMap().GetEntryOrDefault(c);
 						stringBuilder.Append(ScaleToEm(glyph.Advance()));
 					}
 					else
@@ -141,7 +141,7 @@ namespace Fonts4
 		private string GetBaseName()
 		{
 			// method_5() is used when not null; otherwise method_3() with the replacement applied.
-			return fontData.method_5() ?? fontData.method_3().Replace(FeatureFlags.atbh(570938), FeatureFlags.atbh(570944));
+			return fontData.Caption() ?? fontData.Description().Replace(FeatureFlags.atbh(570938), FeatureFlags.atbh(570944));
 		}
 
 		internal override bool ShouldEmbed()

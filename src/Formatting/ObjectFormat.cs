@@ -32,7 +32,7 @@ namespace Formatting
 
 		internal PropertyTable Props()
 		{
-			return _innerobject.method_27().method_2();
+			return _innerobject.method_27().GetProperties();
 		}
 
 		// Member functions

@@ -103,15 +103,6 @@ namespace Formatting10{
         }
 
         // The number formatter asks for the two separators by these names.
-        internal char method_2()
-        {
-            return this.Quote();
-        }
-
-        internal char method_3()
-        {
-            return this.Escape();
-        }
 
         // The date formatter writes this string in place of a '/' in a pattern.
         internal string method_5()

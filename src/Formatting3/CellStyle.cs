@@ -101,9 +101,9 @@ namespace Formatting3
             if (this.properties == null)
             {
                 this.properties = new CellFormat(this.workbook, this);
-                if (this.workbook != null && this.workbook.method_52().Count > 0)
+                if (this.workbook != null && this.workbook.Fonts().Count > 0)
                 {
-                    this.properties.CopyFrom((CellFormat)this.workbook.method_52()[0]);
+                    this.properties.CopyFrom((CellFormat)this.workbook.Fonts()[0]);
                 }
             }
             return this.properties;
@@ -126,7 +126,7 @@ namespace Formatting3
             {
                 return this.properties;
             }
-            if (this.workbook != null && this.workbook.method_58().Count > 15 && (object)this.workbook.lgp() != (object)this)
+            if (this.workbook != null && this.workbook.Styles().Count > 15 && (object)this.workbook.lgp() != (object)this)
             {
                 return this.workbook.lgp().Properties();
             }
@@ -342,7 +342,7 @@ namespace Formatting3
             {
                 return null;
             }
-            Workbook.CellList styles = this.workbook.method_58();
+            Workbook.CellList styles = this.workbook.Styles();
             if (this.parentIndex < 0 || this.parentIndex >= styles.Count)
             {
                 return null;
@@ -972,7 +972,7 @@ namespace Formatting3
         /// </summary>
         internal void AssignFromSheet(Runtime2.Workbook2 book, int index)
         {
-            Workbook.CellList styles = book.method_58();
+            Workbook.CellList styles = book.Styles();
             if (index < 0 || index >= styles.Count)
             {
                 return;

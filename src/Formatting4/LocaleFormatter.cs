@@ -496,31 +496,6 @@ namespace Formatting4
 
         // The workbook code reaches the members above by these names as well.
 
-        internal short method_3()
-        {
-            return this.CultureId();
-        }
-
-        internal Formatting10.FormatSettings2 method_4()
-        {
-            return this.LocaleData();
-        }
-
-        internal Parsing3.NumberParser method_6()
-        {
-            return this.DateFormatter();
-        }
-
-        internal App.DateParsing.DateTimeParser method_7()
-        {
-            return this.TimeFormatter();
-        }
-
-        internal Options5.PlaceholderOptions method_9()
-        {
-            return this.FormatContext();
-        }
-
         /// <summary>
         /// A null pattern formats with the general format.
         /// </summary>

@@ -27,7 +27,7 @@ namespace Formatting8
 			// passes. A ColorCode of 0 makes the test use the palette's value instead.
 			if (!labelCodePrefix)
 			{
-				if (LocaleMapper.IsSamePrimaryLanguage(2052, (result.ColorCode == 0) ? result.Palette.method_3() : result.ColorCode))
+				if (LocaleMapper.IsSamePrimaryLanguage(2052, (result.ColorCode == 0) ? result.Palette.CultureId() : result.ColorCode))
 				{
 					lastCharOnly = true;
 					return;

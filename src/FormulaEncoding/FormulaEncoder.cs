@@ -1271,7 +1271,7 @@ namespace FormulaEncoding
             if (workbook.method_2() == null && IsArrayReference(fg.GetName()))
             {
                 bool ErrorFound;
-                fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
+                fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
 
                 // A reading error does not throw. It sets the skip flag, and the returned bytes
                 // are used as they are.
@@ -1741,11 +1741,11 @@ namespace FormulaEncoding
             // sheet does not resolve; 0 is used if there is none.
             int arrayIdx = 0;
 
-            if (workbook.method_39() != null && workbook.method_39().Count != 0)
+            if (workbook.ExternalLinks() != null && workbook.ExternalLinks().Count != 0)
             {
-                for (int i = 0; i < workbook.method_39().Count; i++)
+                for (int i = 0; i < workbook.ExternalLinks().Count; i++)
                 {
-                    LinkTarget link = workbook.method_39().GetLink(i);
+                    LinkTarget link = workbook.ExternalLinks().GetLink(i);
                     if (link.IsKindOne)
                     {
                         arrayIdx = i;
@@ -1763,7 +1763,7 @@ namespace FormulaEncoding
                 int S1 = PP[0];
 
                 if (S1 == -1)
-                    S1 = workbook.method_32().FindOrAddSingle(arrayIdx, -1);
+                    S1 = workbook.ExternalSheets().FindOrAddSingle(arrayIdx, -1);
 
                 byte[] pBytes = new byte[15];
                 Array.Copy(BitConverter.GetBytes((ushort)S1), 0, pBytes, 1, 2);
@@ -1985,7 +1985,7 @@ namespace FormulaEncoding
             int refIndex = -1;
             int idxC = -1;
 
-            EntryList2 CNPs = workbook.method_39();
+            EntryList2 CNPs = workbook.ExternalLinks();
             bool found1 = false, found2 = false;
             LinkTarget CRgObj = null;
 
@@ -2012,12 +2012,12 @@ namespace FormulaEncoding
                 idxC = 1;
 
                 // The entry is added first, so Count - 1 below is its own position.
-                workbook.method_39().tze(CRgObj);
-                refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 0xFFFE, 0xFFFE);
+                workbook.ExternalLinks().tze(CRgObj);
+                refIndex = workbook.ExternalSheets().AppendSpan((ushort)(workbook.ExternalLinks().Count - 1), 0xFFFE, 0xFFFE);
             }
             else
             {
-                refIndex = workbook.method_32().IndexOfSpan(idxL, 0xFFFE, 0xFFFE);
+                refIndex = workbook.ExternalSheets().IndexOfSpan(idxL, 0xFFFE, 0xFFFE);
 
                 for (int x = 0; x < CRgObj.Items.Count; x++)
                 {
@@ -2176,7 +2176,7 @@ namespace FormulaEncoding
             BorderStyle2 Typ
         )
         {
-            workbook.method_36(); // Biztos, hogy munkalapja van
+            workbook.GetBookIndex(); // Biztos, hogy munkalapja van
             string A = a.ToUpper();
 
             try
@@ -2228,7 +2228,7 @@ namespace FormulaEncoding
                 if (fg.GetNodeKind() == NodeKind.Function)
                     fg.SetNodeKind(NodeKind.Name);
 
-                int[] PP = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), A, fg.GetNodeKind() == NodeKind.Name, true);
+                int[] PP = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), A, fg.GetNodeKind() == NodeKind.Name, true);
                 int FuncIndex = PP[0];
                 int FuncAddress = PP[1];
 
@@ -2294,11 +2294,11 @@ namespace FormulaEncoding
         )
         {
             fg.SetNodeKind(NodeKind.Name);
-            workbook.method_36();
+            workbook.GetBookIndex();
 
             try
             {
-                int[] found = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().method_3().Position(), A, true, true);
+                int[] found = workbook.GetNamedItems().ResolveReference(currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), A, true, true);
                 int tableIndex = found[0];
                 int nameIndex = found[1];
 
@@ -2411,7 +2411,7 @@ namespace FormulaEncoding
         {
             int S = -1;
 
-            if (BooknameIndex == wb.method_36()) S = wb.GetNamedItems().AddOrFindItemExact(IndexToDef, N);
+            if (BooknameIndex == wb.GetBookIndex()) S = wb.GetNamedItems().AddOrFindItemExact(IndexToDef, N);
             else
             {
                 // Only the first and last characters are dropped, for names that start with a
@@ -2419,7 +2419,7 @@ namespace FormulaEncoding
                 if ((N.Length > 2) && (N[0] == '\'')) N = N.Substring(1, N.Length - 2);
                 N = N.ToUpper();
 
-                LinkTarget List = wb.method_39().GetLink(BooknameIndex);
+                LinkTarget List = wb.ExternalLinks().GetLink(BooknameIndex);
                 for (int i = 0; i < List.Items.Count; i++)
                 {
                     NameEntry tbl = (NameEntry)List.Items[i];

@@ -257,12 +257,12 @@ namespace FormulaTokens
 						else
 						{
 							int refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							if (sourceBook.method_32().GetSheetAt(refIndex) != bookIndex)
+							if (sourceBook.ExternalSheets().GetSheetAt(refIndex) != bookIndex)
 							{
 								pos += 7;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
+							sheetIndex = sourceBook.ExternalSheets().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 7;
@@ -292,12 +292,12 @@ namespace FormulaTokens
 						else
 						{
 							int refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							if (sourceBook.method_32().GetSheetAt(refIndex) != bookIndex)
+							if (sourceBook.ExternalSheets().GetSheetAt(refIndex) != bookIndex)
 							{
 								pos += 11;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
+							sheetIndex = sourceBook.ExternalSheets().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 11;
@@ -455,7 +455,7 @@ namespace FormulaTokens
 					Array.Copy(tokens, end, result, value + 2, tokens.Length - end);
 				}
 			}
-			int externSheet = sheet.Book().method_32().FindOrAddSingle(sheet.Book().method_36(), sheet.SheetIndex());
+			int externSheet = sheet.Book().ExternalSheets().FindOrAddSingle(sheet.Book().GetBookIndex(), sheet.SheetIndex());
 			byte[] referenceHeader = new byte[3];
 			referenceHeader[0] = 91;
 			Array.Copy(BitConverter.GetBytes((ushort)externSheet), 0, referenceHeader, 1, 2);
@@ -656,7 +656,7 @@ namespace FormulaTokens
 						break;
 					case 57: case 89: case 121:
 						index = BitConverter.ToUInt16(tokens, pos + 1);
-						if (book.method_32().GetSheetAt(index) == book.method_36())
+						if (book.ExternalSheets().GetSheetAt(index) == book.GetBookIndex())
 						{
 							index = BitConverter.ToUInt16(tokens, pos + 3) - 1;
 							if (index < book.GetNamedItems().Count && index >= 0)
@@ -672,7 +672,7 @@ namespace FormulaTokens
 						break;
 					case 58: case 90: case 122:
 						index = BitConverter.ToUInt16(tokens, pos + 1);
-						index = book.method_32().GetFirstAt(index);
+						index = book.ExternalSheets().GetFirstAt(index);
 						if (index >= 0 && index < book.Count)
 						{
 							int row = BitConverter.ToUInt16(tokens, pos + 3);
@@ -1094,8 +1094,8 @@ namespace FormulaTokens
 						{
 							if (crossBook)
 							{
-								int bookIndex = sourceBook.method_32().GetSheetAt(index);
-								if (sourceBook.method_36() == bookIndex)
+								int bookIndex = sourceBook.ExternalSheets().GetSheetAt(index);
+								if (sourceBook.GetBookIndex() == bookIndex)
 								{
 									return false;
 								}
@@ -1425,7 +1425,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -1444,7 +1444,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -1635,7 +1635,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) == sheet.SheetIndex() && IsRowRelative(tokens[start + 6]))
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) == sheet.SheetIndex() && IsRowRelative(tokens[start + 6]))
 						{
 							int row = BitConverter.ToUInt16(tokens, start + 3);
 							if (ShiftCoordinateClamped(firstRow, delta, ref row, 65535))
@@ -1650,7 +1650,7 @@ namespace FormulaTokens
 						start += 7;
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -1893,7 +1893,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -1912,7 +1912,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -2144,10 +2144,10 @@ namespace FormulaTokens
 								break;
 							}
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().GetSheetAt(refIndex);
-							sheetIndex = book.method_32().GetFirstAt(refIndex);
+							bookIndex = book.ExternalSheets().GetSheetAt(refIndex);
+							sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 3) - 1;
-							LinkTarget link = book.method_39().GetLink(bookIndex);
+							LinkTarget link = book.ExternalLinks().GetLink(bookIndex);
 							NameEntry entry = (NameEntry)link.Items[nameIndex];
 							CollectNamedReferences(entry.method_5(), -1, -1, baseRow, baseColumn, book, worksheet, references, true, link.GetDecodedPath(), sheetName);
 							pos += 7;
@@ -2156,11 +2156,11 @@ namespace FormulaTokens
 					case 58: case 90: case 122:
 						{
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().GetSheetAt(refIndex);
-							sheetIndex = book.method_32().GetFirstAt(refIndex);
+							bookIndex = book.ExternalSheets().GetSheetAt(refIndex);
+							sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 							row = BitConverter.ToUInt16(tokens, pos + 3);
 							column = tokens[pos + 5];
-							if (!external && bookIndex == book.method_36())
+							if (!external && bookIndex == book.GetBookIndex())
 							{
 								if (sheetIndex >= 0 && sheetIndex <= book.Count)
 								{
@@ -2171,7 +2171,7 @@ namespace FormulaTokens
 								pos += 7;
 								break;
 							}
-							LinkTarget link = book.method_39().GetLink(bookIndex);
+							LinkTarget link = book.ExternalLinks().GetLink(bookIndex);
 							string[] names = link.Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
@@ -2184,13 +2184,13 @@ namespace FormulaTokens
 					case 59: case 91: case 123:
 						{
 							refIndex = BitConverter.ToUInt16(tokens, pos + 1);
-							bookIndex = book.method_32().GetSheetAt(refIndex);
-							sheetIndex = book.method_32().GetFirstAt(refIndex);
+							bookIndex = book.ExternalSheets().GetSheetAt(refIndex);
+							sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 							row = BitConverter.ToUInt16(tokens, pos + 3);
 							lastRow = BitConverter.ToUInt16(tokens, pos + 5);
 							column = tokens[pos + 7];
 							lastColumn = tokens[pos + 9];
-							if (!external && bookIndex == book.method_36())
+							if (!external && bookIndex == book.GetBookIndex())
 							{
 								if (sheetIndex >= 0 && sheetIndex <= book.Count)
 								{
@@ -2201,8 +2201,8 @@ namespace FormulaTokens
 								pos += 11;
 								break;
 							}
-							LinkTarget link = book.method_39().GetLink(bookIndex);
-							string[] names = book.method_39().GetLink(bookIndex).Names;
+							LinkTarget link = book.ExternalLinks().GetLink(bookIndex);
+							string[] names = book.ExternalLinks().GetLink(bookIndex).Names;
 							if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 							{
 								range = new NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);
@@ -2467,7 +2467,7 @@ namespace FormulaTokens
 					case 57: case 89: case 121:
 					case 58: case 90: case 122:
 					case 60: case 92: case 124:
-						if (book.method_32().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.GetBookIndex())
 						{
 							return true;
 						}
@@ -2475,7 +2475,7 @@ namespace FormulaTokens
 						break;
 					case 59: case 91: case 123:
 					case 61: case 93: case 125:
-						if (book.method_32().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(BitConverter.ToUInt16(tokens, pos + 1)) != book.GetBookIndex())
 						{
 							return true;
 						}
@@ -2898,7 +2898,7 @@ namespace FormulaTokens
 					case 58: case 90: case 122:
 						{
 							int sheetReference = BitConverter.ToUInt16(tokens, start + 1);
-							int sheetIndex = book.method_32().FindSingleCellIndex(book, sheetReference);
+							int sheetIndex = book.ExternalSheets().FindSingleCellIndex(book, sheetReference);
 							if (sheetIndex >= 0 && sheetIndex < book.Count)
 							{
 								int row = BitConverter.ToUInt16(tokens, start + 3);
@@ -2912,7 +2912,7 @@ namespace FormulaTokens
 					case 59: case 91: case 123:
 						{
 							int sheetReference = BitConverter.ToUInt16(tokens, start + 1);
-							int sheetIndex = book.method_32().FindSingleCellIndex(book, sheetReference);
+							int sheetIndex = book.ExternalSheets().FindSingleCellIndex(book, sheetReference);
 							if (sheetIndex >= 0 && sheetIndex < book.Count)
 							{
 								int row = BitConverter.ToUInt16(tokens, start + 3);
@@ -3012,7 +3012,7 @@ namespace FormulaTokens
 						{
 							int index = BitConverter.ToUInt16(tokens, start + 3) - 1;
 							int reference = BitConverter.ToUInt16(tokens, start + 1);
-							if (map[index] != null && book.method_32().GetSheetAt(reference) == book.method_36())
+							if (map[index] != null && book.ExternalSheets().GetSheetAt(reference) == book.GetBookIndex())
 							{
 								int newIndex = (int)map[index];
 								if (newIndex != index && newIndex >= 0)
@@ -3385,7 +3385,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3402,7 +3402,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -3552,7 +3552,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3576,7 +3576,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -3717,7 +3717,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -3734,7 +3734,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4052,7 +4052,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -4076,7 +4076,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4222,7 +4222,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 58: case 90: case 122:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 7;
 						}
@@ -4245,7 +4245,7 @@ namespace FormulaTokens
 						}
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}
@@ -4523,7 +4523,7 @@ namespace FormulaTokens
 						start += 9;
 						break;
 					case 59: case 91: case 123:
-						if (sheet.Book().method_32().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(BitConverter.ToUInt16(tokens, start + 1)) != sheet.SheetIndex())
 						{
 							start += 11;
 						}

@@ -2780,7 +2780,7 @@ namespace Formulas {
                 }
                 bool needsRecalc;
                 if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
+                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
                     if(needsRecalc)
                         this.SetNeedsRecalc(true);
                     return;
@@ -2843,7 +2843,7 @@ namespace Formulas {
                 }
                 bool needsRecalc2;
                 if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
+                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
                     if(needsRecalc2)
                         this.SetNeedsRecalc(true);
                     return;
@@ -2856,8 +2856,8 @@ namespace Formulas {
             }
         }
         internal byte[] EncodeReference(FormulaNode node, string reference, BorderStyle2 operandClass) {
-            if(this.workbook != null && this.workbook.method_39() != null && this.workbook.method_39().Count != 0)
-                this.workbook.method_36();
+            if(this.workbook != null && this.workbook.ExternalLinks() != null && this.workbook.ExternalLinks().Count != 0)
+                this.workbook.GetBookIndex();
             int row = 0;
             int column = 0;
             bool columnAbsolute = false;
@@ -3196,9 +3196,9 @@ namespace Formulas {
         }
         private byte[] EncodeSheetRangeReference(FormulaNode node, string firstSheet, string lastSheet, string first, string last, BorderStyle2 operandClass) {
             int linkIndex = 0;
-            if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
-                for(int i = 0; i < this.workbook.method_39().Count; i++) {
-                    LinkTarget link = this.workbook.method_39().GetLink(i);
+            if(this.workbook.ExternalLinks() != null && this.workbook.ExternalLinks().Count != 0) {
+                for(int i = 0; i < this.workbook.ExternalLinks().Count; i++) {
+                    LinkTarget link = this.workbook.ExternalLinks().GetLink(i);
                     if(link.IsKindOne) {
                         linkIndex = i;
                         break;
@@ -3230,9 +3230,9 @@ namespace Formulas {
                         break;
                     }
                 if(found && lastIndex >= firstIndex) {
-                    int referenceIndex = this.workbook.method_32().IndexOfSpan(linkIndex, firstIndex, lastIndex);
+                    int referenceIndex = this.workbook.ExternalSheets().IndexOfSpan(linkIndex, firstIndex, lastIndex);
                     if(referenceIndex == -1)
-                        referenceIndex = this.workbook.method_32().AppendSpan((ushort)linkIndex, (ushort)firstIndex, (ushort)lastIndex);
+                        referenceIndex = this.workbook.ExternalSheets().AppendSpan((ushort)linkIndex, (ushort)firstIndex, (ushort)lastIndex);
                     byte[] array = new byte[11];
                     Array.Copy(BitConverter.GetBytes((ushort)referenceIndex), 0, array, 1, 2);
                     bool rowAbsolute = false;
@@ -3362,9 +3362,9 @@ namespace Formulas {
                 return combined;
             }
             int linkIndex = 0;
-            if(this.workbook.method_39() != null && this.workbook.method_39().Count != 0) {
-                for(int i = 0; i < this.workbook.method_39().Count; i++) {
-                    LinkTarget link = this.workbook.method_39().GetLink(i);
+            if(this.workbook.ExternalLinks() != null && this.workbook.ExternalLinks().Count != 0) {
+                for(int i = 0; i < this.workbook.ExternalLinks().Count; i++) {
+                    LinkTarget link = this.workbook.ExternalLinks().GetLink(i);
                     if(link.IsKindOne) {
                         linkIndex = i;
                         break;
@@ -3377,7 +3377,7 @@ namespace Formulas {
                 int[] resolved = FormulaHelpers.ResolveReference(this.workbook, sheetName);
                 int referenceIndex = resolved[0];
                 if(referenceIndex == -1)
-                    referenceIndex = this.workbook.method_32().FindOrAddSingle(linkIndex, -1);
+                    referenceIndex = this.workbook.ExternalSheets().FindOrAddSingle(linkIndex, -1);
                 byte[] array = new byte[11];
                 Array.Copy(BitConverter.GetBytes((ushort)referenceIndex), 0, array, 1, 2);
                 first = first.Substring(separator + 1);
@@ -3574,7 +3574,7 @@ namespace Formulas {
             int linkIndex = -1;
             int referenceIndex = -1;
             int nameIndex = -1;
-            EntryList2 links = this.workbook.method_39();
+            EntryList2 links = this.workbook.ExternalLinks();
             bool linkFound = false;
             bool nameFound = false;
             LinkTarget link = null;
@@ -3594,10 +3594,10 @@ namespace Formulas {
                 entry.tzz(functionName, false);
                 link.Items.Add(entry);
                 nameIndex = 1;
-                this.workbook.method_39().tze(link);
-                referenceIndex = this.workbook.method_32().AppendSpan((ushort)(this.workbook.method_39().Count - 1), 65534, 65534);
+                this.workbook.ExternalLinks().tze(link);
+                referenceIndex = this.workbook.ExternalSheets().AppendSpan((ushort)(this.workbook.ExternalLinks().Count - 1), 65534, 65534);
             } else {
-                referenceIndex = this.workbook.method_32().IndexOfSpan(linkIndex, 65534, 65534);
+                referenceIndex = this.workbook.ExternalSheets().IndexOfSpan(linkIndex, 65534, 65534);
                 linkFound = true;
                 for(i = 0; i < link.Items.Count; i++) {
                     NameEntry existing = (NameEntry)link.Items[i];
@@ -3692,7 +3692,7 @@ namespace Formulas {
             return info.ampt;
         }
         private byte[] EncodeName(FormulaNode node, string name, BorderStyle2 operandClass) {
-            this.workbook.method_36();
+            this.workbook.GetBookIndex();
 
             try {
                 DataTable2 table;
@@ -3729,7 +3729,7 @@ namespace Formulas {
                 if(node.GetNodeKind() == NodeKind.Function)
                     node.SetNodeKind(NodeKind.NamedFunction);
 
-                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
+                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), name, node.GetNodeKind() == NodeKind.NamedFunction, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
 
@@ -3771,10 +3771,10 @@ namespace Formulas {
         }
         private byte[] EncodeUserFunctionName(FormulaNode node, string name, BorderStyle2 operandClass) {
             node.SetNodeKind(NodeKind.NamedFunction);
-            this.workbook.method_36();
+            this.workbook.GetBookIndex();
 
             try {
-                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().method_3().Position(), name, true, true);
+                int[] lookup = this.workbook.GetNamedItems().ResolveReference((this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), name, true, true);
                 int referenceIndex = lookup[0];
                 int nameIndex = lookup[1];
                 byte[] array;
@@ -3841,7 +3841,7 @@ namespace Formulas {
             return true;
         }
         internal static byte[] EncodeLocalNameRef(Workbook2 workbook, int linkIndex, int referenceIndex, int sheetIndex, string name, NodeKind kind, BorderStyle2 operandClass) {
-            int localLink = workbook.method_36();
+            int localLink = workbook.GetBookIndex();
             byte[] array = null;
             int nameIndex = -1;
             if(linkIndex == localLink) {
@@ -3851,7 +3851,7 @@ namespace Formulas {
                     name = name.Substring(1, name.Length - 2);
                 }
                 name = name.ToUpper();
-                LinkTarget link = workbook.method_39().GetLink(linkIndex);
+                LinkTarget link = workbook.ExternalLinks().GetLink(linkIndex);
                 if(link.Items.Count > 0) {
                     for(int i = 0; i < link.Items.Count; i++) {
                         NameEntry entry = (NameEntry)link.Items[i];

@@ -268,13 +268,13 @@ namespace Formulas2
 						else
 						{
 							refIndex = BitConverter.ToUInt16(data, pos + 1);
-							bookRef = sourceBook.method_32().GetSheetAt(refIndex);
+							bookRef = sourceBook.ExternalSheets().GetSheetAt(refIndex);
 							if (bookRef != bookIndex)
 							{
 								pos += 9;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
+							sheetIndex = sourceBook.ExternalSheets().GetFirstAt(refIndex);
 							// Sheet indexes outside targetBook are skipped, so ldh is only given
 							// positions the book has.
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
@@ -311,13 +311,13 @@ namespace Formulas2
 						else
 						{
 							refIndex = BitConverter.ToUInt16(data, pos + 1);
-							bookRef = sourceBook.method_32().GetSheetAt(refIndex);
+							bookRef = sourceBook.ExternalSheets().GetSheetAt(refIndex);
 							if (bookRef != bookIndex)
 							{
 								pos += 15;
 								break;
 							}
-							sheetIndex = sourceBook.method_32().GetFirstAt(refIndex);
+							sheetIndex = sourceBook.ExternalSheets().GetFirstAt(refIndex);
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
 								pos += 15;
@@ -516,7 +516,7 @@ namespace Formulas2
 					Array.Copy(data, end, result, newLength + outPos, data.Length - end);
 			}
 			// The same two-byte sheet reference goes into every replacement token at offset 1.
-			int sheetRef = sheet.Book().method_32().FindOrAddSingle(sheet.Book().method_36(), sheet.SheetIndex());
+			int sheetRef = sheet.Book().ExternalSheets().FindOrAddSingle(sheet.Book().GetBookIndex(), sheet.SheetIndex());
 			byte[] prefix = new byte[3];
 			prefix[0] = 91;
 			Array.Copy(BitConverter.GetBytes((ushort)sheetRef), 0, prefix, 1, 2);
@@ -773,7 +773,7 @@ namespace Formulas2
 						index = BitConverter.ToUInt16(data, pos + 1);
 						// The name index sits at +3, after the two-byte reference, and is followed
 						// only when the reference maps to this same book.
-						if (book.method_32().GetSheetAt(index) == book.method_36())
+						if (book.ExternalSheets().GetSheetAt(index) == book.GetBookIndex())
 						{
 							index = BitConverter.ToUInt16(data, pos + 3) - 1;
 							if (index < book.GetNamedItems().Count && index >= 0)
@@ -787,7 +787,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						index = BitConverter.ToUInt16(data, pos + 1);
-						index = book.method_32().GetFirstAt(index);
+						index = book.ExternalSheets().GetFirstAt(index);
 						if (index >= 0 && index < book.Count)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
@@ -1387,11 +1387,11 @@ namespace Formulas2
 						{
 							if (otherBook)
 							{
-								int bookRef = sourceBook.method_32().GetSheetAt(index);
+								int bookRef = sourceBook.ExternalSheets().GetSheetAt(index);
 								// A name token whose reference gives ufo equal to the source
 								// book's method_36() fails the rebind. Otherwise
 								// ResolveSheetReference is tried, and -1 from it also fails.
-								if (sourceBook.method_36() == bookRef)
+								if (sourceBook.GetBookIndex() == bookRef)
 									return false;
 								index = Spreadsheet.Formulas.RangeEvaluator.ResolveSheetReference(index, sourceBook, targetBook, sheetMap, bookMap);
 								if (index == -1)
@@ -1607,7 +1607,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -1623,7 +1623,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -1795,7 +1795,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) == sheet.SheetIndex() && IsRowRelative(data[pos + 8]))
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) == sheet.SheetIndex() && IsRowRelative(data[pos + 8]))
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
 							if (TryShiftCoordinate(firstRow, offset, ref row, 1048575))
@@ -1809,7 +1809,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -1891,9 +1891,9 @@ namespace Formulas2
 						{
 							int refIndex = BitConverter.ToUInt16(data, pos + 2);
 							int rowIndex = BitConverter.ToInt32(data, pos + 6);
-							int bookRef = sheet.Book().method_32().GetSheetAt(refIndex);
-							int sheetIndex = sheet.Book().method_32().GetFirstAt(refIndex);
-							if (bookRef != sheet.Book().method_36())
+							int bookRef = sheet.Book().ExternalSheets().GetSheetAt(refIndex);
+							int sheetIndex = sheet.Book().ExternalSheets().GetFirstAt(refIndex);
+							if (bookRef != sheet.Book().GetBookIndex())
 							{
 								pos += 14;
 								break;
@@ -2049,7 +2049,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -2063,7 +2063,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -2246,13 +2246,13 @@ namespace Formulas2
 							break;
 						}
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().GetSheetAt(refIndex);
-						sheetIndex = book.method_32().GetFirstAt(refIndex);
+						bookRef = book.ExternalSheets().GetSheetAt(refIndex);
+						sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 						int nameIndex = BitConverter.ToUInt16(data, pos + 3) - 1;
 						// The linked book's name entry is followed with isExternal true, so
 						// anything nested in it is read with the external rules and labelled with
 						// the link's decoded path.
-						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
+						Links2.LinkTarget link = book.ExternalLinks().GetLink(bookRef);
 						id.NameEntry entry = (id.NameEntry)link.Items[nameIndex];
 						CollectReferences(entry.method_5(), -1, -1, formulaRow, formulaColumn, book, worksheet, collection, true, link.GetDecodedPath(), sheetName);
 						pos += 7;
@@ -2261,14 +2261,14 @@ namespace Formulas2
 					case 58: case 90: case 122:
 					{
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().GetSheetAt(refIndex);
-						sheetIndex = book.method_32().GetFirstAt(refIndex);
+						bookRef = book.ExternalSheets().GetSheetAt(refIndex);
+						sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 						row = BitConverter.ToInt32(data, pos + 3);
 						column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 7);
 						// A reference into this book outside external mode is labelled with the
 						// local sheet name. Anything else is looked up among the link's sheet
 						// names and skipped when those are absent or the index is out of range.
-						if (!isExternal && bookRef == book.method_36())
+						if (!isExternal && bookRef == book.GetBookIndex())
 						{
 							if (sheetIndex >= 0 && sheetIndex <= book.Count)
 							{
@@ -2279,7 +2279,7 @@ namespace Formulas2
 							pos += 9;
 							break;
 						}
-						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
+						Links2.LinkTarget link = book.ExternalLinks().GetLink(bookRef);
 						string[] names = link.Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
@@ -2292,13 +2292,13 @@ namespace Formulas2
 					case 59: case 91: case 123:
 					{
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						bookRef = book.method_32().GetSheetAt(refIndex);
-						sheetIndex = book.method_32().GetFirstAt(refIndex);
+						bookRef = book.ExternalSheets().GetSheetAt(refIndex);
+						sheetIndex = book.ExternalSheets().GetFirstAt(refIndex);
 						row = BitConverter.ToInt32(data, pos + 3);
 						lastRow = BitConverter.ToInt32(data, pos + 7);
 						column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11);
 						lastColumn = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 13);
-						if (!isExternal && bookRef == book.method_36())
+						if (!isExternal && bookRef == book.GetBookIndex())
 						{
 							if (sheetIndex >= 0 && sheetIndex <= book.Count)
 							{
@@ -2309,8 +2309,8 @@ namespace Formulas2
 							pos += 15;
 							break;
 						}
-						Links2.LinkTarget link = book.method_39().GetLink(bookRef);
-						string[] names = book.method_39().GetLink(bookRef).Names;
+						Links2.LinkTarget link = book.ExternalLinks().GetLink(bookRef);
+						string[] names = book.ExternalLinks().GetLink(bookRef).Names;
 						if (names != null && sheetIndex >= 0 && sheetIndex < names.Length)
 						{
 							range = new Workbook.Formulas.NamedRange(true, link.GetDecodedPath(), names[sheetIndex], row, column, lastRow, lastColumn);
@@ -2597,31 +2597,31 @@ namespace Formulas2
 						break;
 					case 57: case 89: case 121:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(refIndex) != book.GetBookIndex())
 							return true;
 						pos += 7;
 						break;
 					case 58: case 90: case 122:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(refIndex) != book.GetBookIndex())
 							return true;
 						pos += 9;
 						break;
 					case 59: case 91: case 123:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(refIndex) != book.GetBookIndex())
 							return true;
 						pos += 15;
 						break;
 					case 60: case 92: case 124:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(refIndex) != book.GetBookIndex())
 							return true;
 						pos += 9;
 						break;
 					case 61: case 93: case 125:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (book.method_32().GetSheetAt(refIndex) != book.method_36())
+						if (book.ExternalSheets().GetSheetAt(refIndex) != book.GetBookIndex())
 							return true;
 						pos += 15;
 						break;
@@ -3129,7 +3129,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						sheetIndex = book.method_32().FindSingleCellIndex(book, refIndex);
+						sheetIndex = book.ExternalSheets().FindSingleCellIndex(book, refIndex);
 						if (sheetIndex != -1)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
@@ -3141,7 +3141,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						refIndex = BitConverter.ToUInt16(data, pos + 1);
-						sheetIndex = book.method_32().FindSingleCellIndex(book, refIndex);
+						sheetIndex = book.ExternalSheets().FindSingleCellIndex(book, refIndex);
 						if (sheetIndex != -1)
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
@@ -3249,7 +3249,7 @@ namespace Formulas2
 					{
 						oldIndex = BitConverter.ToUInt16(data, pos + 3) - 1;
 						int refIndex = BitConverter.ToUInt16(data, pos + 1);
-						if (map[oldIndex] != null && book.method_32().GetSheetAt(refIndex) == book.method_36())
+						if (map[oldIndex] != null && book.ExternalSheets().GetSheetAt(refIndex) == book.GetBookIndex())
 						{
 							newIndex = (int)map[oldIndex];
 							if (newIndex != oldIndex && newIndex >= 0)
@@ -3530,7 +3530,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3546,7 +3546,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -3706,7 +3706,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3727,7 +3727,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -3890,7 +3890,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -3906,7 +3906,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4222,7 +4222,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -4243,7 +4243,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4399,7 +4399,7 @@ namespace Formulas2
 						break;
 					case 58: case 90: case 122:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 9;
 						else
 						{
@@ -4419,7 +4419,7 @@ namespace Formulas2
 						break;
 					case 59: case 91: case 123:
 						sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{
@@ -4655,7 +4655,7 @@ namespace Formulas2
 					case 59: case 91: case 123:
 					{
 						int sheetRef = BitConverter.ToUInt16(data, pos + 1);
-						if (sheet.Book().method_32().GetFirstAt(sheetRef) != sheet.SheetIndex())
+						if (sheet.Book().ExternalSheets().GetFirstAt(sheetRef) != sheet.SheetIndex())
 							pos += 15;
 						else
 						{

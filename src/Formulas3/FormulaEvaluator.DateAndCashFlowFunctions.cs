@@ -75,7 +75,7 @@ namespace Formulas3
 					if (child.GetData() != null)
 					{
 						RuleCollection parsed = new RuleCollection();
-						PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), Context.Worksheets(), cell.GetSheet(), parsed, false, null, cell.GetSheet().method_3().Name());
+						PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), Context.Worksheets(), cell.GetSheet(), parsed, false, null, cell.GetSheet().Sheet().Name());
 						// A rule is kept only when the child's data parses to exactly one rule.
 						// Otherwise null holds the slot, which keeps the lists aligned.
 						if (parsed.Count == 1)
@@ -94,7 +94,7 @@ namespace Formulas3
 			// A wrong argument count throws rather than returning an error value, and the message
 			// carries the cell address.
 			if (node.GetChildren() == null || node.GetChildren().Count != 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325082) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325124) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325082) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325124) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			// An empty operand is formatted as the number 0.
 			if (value == null)
@@ -374,7 +374,7 @@ namespace Formulas3
 		private object EvaluateYearFraction(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2 || node.GetChildren().Count > 3)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325142) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325184) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325142) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325184) + cell.GetAddress());
 			object startValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().qrr());
 			if (!(startValue is double))
 				return startValue;
@@ -435,7 +435,7 @@ namespace Formulas3
 		private object EvaluateDateSerialArray(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 1 || node.GetChildren().Count > 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325190) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325232) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325190) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325232) + cell.GetAddress());
 			int type = 1;
 			if (node.GetChildren().Count > 1)
 			{
@@ -633,7 +633,7 @@ namespace Formulas3
 		private object EvaluateWeekday(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 1 || node.GetChildren().Count > 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325408) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325450) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325408) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325450) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			value = FormulaHelpers.ConvertToNumber(Context, value, true);
 			if (value is ErrorValue)
@@ -655,7 +655,7 @@ namespace Formulas3
 		private object EvaluateArrayMap(FormulaNode node, Cell cell, int part)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 1)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325456) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325498) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325456) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325498) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			// Scalars and null go straight to DatePart. Arrays are mapped cell by cell into a new
 			// jagged array.
@@ -691,7 +691,7 @@ namespace Formulas3
 		private object EvaluateRound(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 1 || node.GetChildren().Count > 3)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325526) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325568) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325526) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325568) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
 			if (value is ErrorValue)
@@ -745,7 +745,7 @@ namespace Formulas3
 		private object EvaluateMultipleOf(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325574) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325616) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325574) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325616) + cell.GetAddress());
 			object value = EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
 			if (value == null)
 				return 0d;
@@ -777,7 +777,7 @@ namespace Formulas3
 		private object EvaluateAmortization(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 3 || node.GetChildren().Count > 5)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325622) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325664) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325622) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325664) + cell.GetAddress());
 			int count = node.GetChildren().Count;
 			object rateValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(rateValue is double))
@@ -821,7 +821,7 @@ namespace Formulas3
 		private object EvaluatePayment(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 3 || node.GetChildren().Count > 4)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325670) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(325712) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325670) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325712) + cell.GetAddress());
 			int count = node.GetChildren().Count;
 			object firstValue = FormulaHelpers.ConvertToDouble(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(firstValue is double))

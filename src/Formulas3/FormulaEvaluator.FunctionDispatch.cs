@@ -2132,7 +2132,7 @@ namespace Formulas3
 			// position the host reads.
 			arrayList2.Add(Context);
 			// The cell is dereferenced here, so on this path the cell must not be null.
-			arrayList2.Add(cell.GetSheet().method_3());
+			arrayList2.Add(cell.GetSheet().Sheet());
 			arrayList2.Add(cell);
 			ArrayList arguments = new ArrayList();
 			App.Collections.RuleCollection arg = new App.Collections.RuleCollection();

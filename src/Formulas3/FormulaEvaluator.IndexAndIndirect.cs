@@ -570,8 +570,8 @@ namespace Formulas3
                                             lastColumn = location[4];
                                             // The reference index determines both the workbook and
                                             // the sheet of the named area.
-                                            int workbookIndex = this.Context.Worksheets().method_32().GetSheetAt(referenceIndex);
-                                            int targetSheetIndex = this.Context.Worksheets().method_32().GetFirstAt(referenceIndex);
+                                            int workbookIndex = this.Context.Worksheets().ExternalSheets().GetSheetAt(referenceIndex);
+                                            int targetSheetIndex = this.Context.Worksheets().ExternalSheets().GetFirstAt(referenceIndex);
                                             if (node.GetParent() != null)
                                             {
                                                 string parentName = node.GetParent().GetName();
@@ -616,7 +616,7 @@ namespace Formulas3
                                                 // A name in the current workbook is evaluated
                                                 // locally. A name in another workbook is read
                                                 // through RangeEvaluator.
-                                                if (workbookIndex == this.Context.Worksheets().method_36())
+                                                if (workbookIndex == this.Context.Worksheets().GetBookIndex())
                                                 {
                                                     return this.EvaluateReferenceFunction(node, this.Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, firstColumn);
                                                 }
@@ -627,7 +627,7 @@ namespace Formulas3
                                             }
                                             else
                                             {
-                                                if (workbookIndex == this.Context.Worksheets().method_36())
+                                                if (workbookIndex == this.Context.Worksheets().GetBookIndex())
                                                 {
                                                     return this.EvaluateFormula(node, this.Context.Worksheets().GetSheet(targetSheetIndex), cell, (ushort)firstRow, (ushort)lastRow, (byte)firstColumn, (byte)lastColumn, isArrayFormula, true);
                                                 }

@@ -638,7 +638,7 @@ namespace Formulas3 {
 			// rather than returned as an error value. The message includes the sheet and the cell
 			// address. The same check guards each hyperbolic evaluator below.
 			if (node.GetChildren().Count != 1) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332476) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(332518) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332476) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(332518) + cell.GetAddress());
 			}
 
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
@@ -652,7 +652,7 @@ namespace Formulas3 {
 		private  object EvaluateHyperbolicTangent(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
 			object value = default(object);
 			if (node.GetChildren().Count != 1) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332524) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(332566) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332524) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(332566) + cell.GetAddress());
 			}
 
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
@@ -665,7 +665,7 @@ namespace Formulas3 {
 		{
 			if (node.GetChildren().Count != 1) 
 			{
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332572) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(332614) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332572) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(332614) + cell.GetAddress());
 			}
 
 			App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
@@ -685,7 +685,7 @@ namespace Formulas3 {
 			object value = default(object);
 			App.Charting.Expressions.FormulaNode argument;
 			if (node.GetChildren().Count != 1) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332620) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(332662) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332620) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(332662) + cell.GetAddress());
 			}
 
 			argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
@@ -705,7 +705,7 @@ namespace Formulas3 {
 			object value = default(object);
 			App.Charting.Expressions.FormulaNode argument;
 			if (node.GetChildren().Count != 1) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332668) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(332710) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(332668) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(332710) + cell.GetAddress());
 			}
 
 			argument = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
@@ -833,7 +833,7 @@ namespace Formulas3 {
 		/// </summary>
 		private  object EvaluateAtan2(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell) {
 			if (node.GetChildren() == null || node.GetChildren().Count != 2) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(348478) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(348520) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(348478) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(348520) + cell.GetAddress());
 			}
 			object x = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 			if (!(x is double)) return x;
@@ -894,7 +894,7 @@ namespace Formulas3 {
 		/// </summary>
 		private  object EvaluateSingleNumber(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, int messageId, int addressId) {
 			if (node.GetChildren() == null || node.GetChildren().Count != 1) {
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(messageId) + ((object) cell.GetSheet().method_3().Name()) + Config2.FeatureFlags.atbh(addressId) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, Config2.FeatureFlags.atbh(messageId) + ((object) cell.GetSheet().Sheet().Name()) + Config2.FeatureFlags.atbh(addressId) + cell.GetAddress());
 			}
 			return App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateOperand((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
 		}

@@ -56,7 +56,7 @@ namespace Formulas3
             {
                 // The message is built from the sheet and the address of bg, so this throw needs
                 // the calling cell.
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325718) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(325760) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325718) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(325760) + bg.GetAddress());
             }
         }
         /// <summary>
@@ -67,12 +67,12 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325766) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(325808) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325766) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(325808) + bg.GetAddress());
             }
             int r = ast.GetChildren().Count;
             if (r != 4)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325814) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(325856) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325814) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(325856) + bg.GetAddress());
             }
             double[] a = new double[r];
             for (int i = 0; i < r; i++)
@@ -99,13 +99,13 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325862) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(325904) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325862) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(325904) + bg.GetAddress());
             }
 
             int r = ast.GetChildren().Count;
             if (r != 3)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325910) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(325952) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325910) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(325952) + bg.GetAddress());
             }
             double[] a = new double[r];
             for (int i = 0; i < r; i++)
@@ -133,7 +133,7 @@ namespace Formulas3
             int r = ast.GetChildren() == null ? 0 : ast.GetChildren().Count;
             if (ast.GetChildren() == null || r < 3 || r > 5)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325958) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326000) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(325958) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326000) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -202,7 +202,7 @@ namespace Formulas3
             int r = ast.GetChildren() == null ? 0 : ast.GetChildren().Count;
             if (ast.GetChildren() == null || r < 3 || r > 5)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326006) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326048) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326006) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326048) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -271,7 +271,7 @@ namespace Formulas3
             int r = ast.GetChildren() == null ? 0 : ast.GetChildren().Count;
             if (ast.GetChildren() == null || r != 3)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326054) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326096) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326054) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326096) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -315,7 +315,7 @@ namespace Formulas3
             int r = ast.GetChildren() == null ? 0 : ast.GetChildren().Count;
             if (ast.GetChildren() == null || r != 2)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326102) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326144) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326102) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326144) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -347,7 +347,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 2)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326150) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326192) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326150) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326192) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -379,7 +379,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 2)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326198) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326240) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326198) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326240) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -410,7 +410,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 3)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326246) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326288) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326246) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326288) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -451,7 +451,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 3)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326294) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326336) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326294) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326336) + bg.GetAddress());
             }
             Object oa = FormulaHelpers.ConvertToDouble(EvaluateOperand(ast.GetChildren()[0] as FormulaNode, bg), Context.GetSettings().Is1904DateSystem());
             double a;
@@ -503,7 +503,7 @@ namespace Formulas3
             }
             else
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326342) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326384) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326342) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326384) + bg.GetAddress());
             }
             // A jagged-array first operand goes to ApplyOperatorGrid together with b and d,
             // instead of to the scalar MathOps calls.
@@ -530,7 +530,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 1)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326390) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326432) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326390) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326432) + bg.GetAddress());
             }
             FormulaNode p0 = ast.GetChildren()[0] as FormulaNode;
             Object acu = EvaluateOperand(p0, bg);
@@ -594,7 +594,7 @@ namespace Formulas3
         {
             if (ast.GetChildren() == null || ast.GetChildren().Count != 2)
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326438) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326480) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326438) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326480) + bg.GetAddress());
             }
             FormulaNode a1 = ast.GetChildren()[0] as FormulaNode;
             Object oa1 = EvaluateOperand(a1, bg);
@@ -936,7 +936,7 @@ namespace Formulas3
             }
             else
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326798) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326840) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326798) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326840) + bg.GetAddress());
             }
         }
         /// <summary>
@@ -1053,7 +1053,7 @@ namespace Formulas3
             }
             else
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326862) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326904) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326862) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326904) + bg.GetAddress());
             }
         }
         /// <summary>
@@ -1208,7 +1208,7 @@ namespace Formulas3
             }
             else
             {
-                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326910) + bg.GetSheet().method_3().Name() + FeatureFlags.atbh(326952) + bg.GetAddress());
+                throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(326910) + bg.GetSheet().Sheet().Name() + FeatureFlags.atbh(326952) + bg.GetAddress());
             }
         }
     }

@@ -1268,7 +1268,7 @@ namespace Formulas3
 			}
 			// Any argument count other than one is reported by throwing rather than by returning
 			// an error value.
-			throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(329156) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(329198) + cell.GetAddress());
+			throw new FormulaException(ErrorCode.InvalidArgumentCount, FeatureFlags.atbh(329156) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(329198) + cell.GetAddress());
 		}
 	}
 }

@@ -772,7 +772,7 @@ namespace Formulas3
             // error value.
             if (formula.GetChildren() == null || (formula.GetChildren().Count != 2 && formula.GetChildren().Count != 3))
             {
-                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328690) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(328732) + cell.GetAddress());
+                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328690) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(328732) + cell.GetAddress());
             }
             FormulaNode numberNode = (FormulaNode)formula.GetChildren()[0];
             object number = this.EvaluateOperand(numberNode, cell);
@@ -855,7 +855,7 @@ namespace Formulas3
             // optional future value, type and guess.
             if (formula.GetChildren() == null || count < 3 || count > 6)
             {
-                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328738) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(328780) + cell.GetAddress());
+                throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(328738) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(328780) + cell.GetAddress());
             }
             object value = FormulaHelpers.ConvertToDouble(this.EvaluateOperand((FormulaNode)formula.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(value is double))

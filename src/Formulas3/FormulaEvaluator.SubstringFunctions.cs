@@ -9,7 +9,7 @@ namespace Formulas3
 		private object MinA(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count == 0 || node.GetChildren().Count > 30)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(326958) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327000) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(326958) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327000) + cell.GetAddress());
 
 			double result = 0.0;
 			bool first = true;
@@ -128,7 +128,7 @@ namespace Formulas3
 		private object MaxA(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count == 0 || node.GetChildren().Count > 30)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327006) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327048) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327006) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327048) + cell.GetAddress());
 
 			double result = 0.0;
 			bool first = true;
@@ -201,7 +201,7 @@ namespace Formulas3
 		private object Min(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count == 0 || node.GetChildren().Count > 30)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327054) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327096) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327054) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327096) + cell.GetAddress());
 
 			double result = 0.0;
 			bool first = true;
@@ -270,7 +270,7 @@ namespace Formulas3
 		private object Mod(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327102) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327144) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327102) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327144) + cell.GetAddress());
 
 			object dividend = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object divisor = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
@@ -312,7 +312,7 @@ namespace Formulas3
 		private object MRound(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327150) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327192) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327150) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327192) + cell.GetAddress());
 
 			object numberValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			numberValue = App.Formulas3.FormulaHelpers.ConvertToDouble(numberValue, Context.GetSettings().Is1904DateSystem());
@@ -349,7 +349,7 @@ namespace Formulas3
 		private object Len(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 1)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327198) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327240) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327198) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327240) + cell.GetAddress());
 
 			object value = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			// An empty argument has length 0.
@@ -401,7 +401,7 @@ namespace Formulas3
 		private object Left(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || (node.GetChildren().Count != 1 && node.GetChildren().Count != 2))
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327282) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327324) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327282) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327324) + cell.GetAddress());
 
 			int argumentCount = node.GetChildren().Count;
 			// With one argument only the first character is returned, or an empty string for empty
@@ -450,7 +450,7 @@ namespace Formulas3
 		private object Right(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || (node.GetChildren().Count != 1 && node.GetChildren().Count != 2))
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327378) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327420) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327378) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327420) + cell.GetAddress());
 
 			int argumentCount = node.GetChildren().Count;
 			// With one argument only the last character is returned, or an empty string for empty
@@ -499,7 +499,7 @@ namespace Formulas3
 		private object Mid(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 3)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327478) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327520) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327478) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327520) + cell.GetAddress());
 
 			object textValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object startValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
@@ -583,7 +583,7 @@ namespace Formulas3
 		private object Find(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327526) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327568) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327526) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327568) + cell.GetAddress());
 
 			object findValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			// An empty text to find gives 1 before the second argument is evaluated, so errors
@@ -664,7 +664,7 @@ namespace Formulas3
 		private object Search(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327574) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327616) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327574) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327616) + cell.GetAddress());
 
 			object findValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			if (findValue == null)
@@ -720,7 +720,7 @@ namespace Formulas3
 		private object Replace2(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell, bool countBytes)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 4)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327622) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327664) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327622) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327664) + cell.GetAddress());
 
 			object oldValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			oldValue = App.Formulas3.FormulaHelpers.ToScalarText(oldValue);
@@ -801,7 +801,7 @@ namespace Formulas3
 		private object Lookup(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2)
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327670) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327712) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327670) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327712) + cell.GetAddress());
 
 			object lookupValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object lookupVector = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
@@ -929,7 +929,7 @@ namespace Formulas3
 		private object IfArray(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			if (node.GetChildren() == null || (node.GetChildren().Count != 2 && node.GetChildren().Count != 3))
-				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327718) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(327760) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArgumentCount, Config2.FeatureFlags.atbh(327718) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(327760) + cell.GetAddress());
 
 			object condition = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			if (condition is bcm.ErrorValue)

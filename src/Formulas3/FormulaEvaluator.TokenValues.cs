@@ -25,10 +25,10 @@ namespace Formulas3
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
 						// An index past the end of the sheet-range list yields #REF! instead of
 						// throwing.
-						if (restreamExternSheetIndex >= Context.Worksheets().method_32().Count)
+						if (restreamExternSheetIndex >= Context.Worksheets().ExternalSheets().Count)
 							// consider as #REF!
 							return bcm.ErrorValue.Reference;
-						px.SheetRange pExternSheet = Context.Worksheets().method_32().GetAt(restreamExternSheetIndex);
+						px.SheetRange pExternSheet = Context.Worksheets().ExternalSheets().GetAt(restreamExternSheetIndex);
 						int iRefTabIndex = pExternSheet.aehh;
 						int iExternNameIndex = pExternSheet.aehi;
 
@@ -38,7 +38,7 @@ namespace Formulas3
 						Int32 iExcelNameIndex = tokenArray.GetData()[5];
 						// When aehh is not method_36(), the raw indices go straight to
 						// RangeEvaluator and the local sheet lookup is skipped.
-						if (iRefTabIndex != Context.Worksheets().method_36())
+						if (iRefTabIndex != Context.Worksheets().GetBookIndex())
 							return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), iRefTabIndex, iExternNameIndex, iExcelTabIndex, iExcelNameIndex);
 						if (iExternNameIndex != -1 && iExternNameIndex < Context.Worksheets().Count)
 						{
@@ -71,10 +71,10 @@ namespace Formulas3
 				case 0x7b:
 					{
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
-						if (restreamExternSheetIndex >= Context.Worksheets().method_32().Count)
+						if (restreamExternSheetIndex >= Context.Worksheets().ExternalSheets().Count)
 							// consider as #REF!
 							return bcm.ErrorValue.Reference;
-						px.SheetRange pExternSheet = Context.Worksheets().method_32().GetAt(restreamExternSheetIndex);
+						px.SheetRange pExternSheet = Context.Worksheets().ExternalSheets().GetAt(restreamExternSheetIndex);
 						int iRefTabIndex = pExternSheet.aehh;
 						int iExternNameIndex = pExternSheet.aehi;
 
@@ -85,7 +85,7 @@ namespace Formulas3
 						int iExcelStartCol = tokenArray.GetData()[1 + 6];
 						int iExcelEndCol = tokenArray.GetData()[1 + 8];
 
-						if (iRefTabIndex != Context.Worksheets().method_36())
+						if (iRefTabIndex != Context.Worksheets().GetBookIndex())
 							return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(tokenArray, iRefTabIndex, Context.Worksheets(), iExternNameIndex, iExcelStartRow, iExcelStartCol, iExcelEndRow, iExcelEndCol, cache, null);
 						if (iExternNameIndex >= 0 && iExternNameIndex < Context.Worksheets().Count)
 						{
@@ -118,9 +118,9 @@ namespace Formulas3
 						// Bytes 3-4 hold a 1-based position in lcx(), so mpo is called with the
 						// value minus one.
 						UInt16 iCppArgumentCount = BitConverter.ToUInt16(tokenArray.GetData(), 3);
-						int iRefTabIndex = Context.Worksheets().method_32().GetSheetAt(restreamExternSheetIndex);		
-						int iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(restreamExternSheetIndex);
-						if (iRefTabIndex != Context.Worksheets().method_36())
+						int iRefTabIndex = Context.Worksheets().ExternalSheets().GetSheetAt(restreamExternSheetIndex);		
+						int iExternNameIndex = Context.Worksheets().ExternalSheets().GetFirstAt(restreamExternSheetIndex);
+						if (iRefTabIndex != Context.Worksheets().GetBookIndex())
 							return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(tokenArray, Context.Worksheets(), iRefTabIndex, iExternNameIndex, iCppArgumentCount-1, false, cache);
 						else if (iExternNameIndex == -1)
 							return bcm.ErrorValue.Reference;
@@ -143,7 +143,7 @@ namespace Formulas3
 							iExcelEndCol = _pa[4];
 							// The sheet is resolved again from the location's own sheet-range
 							// index, not from the token's.
-							iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(restreamExternSheetIndex);
+							iExternNameIndex = Context.Worksheets().ExternalSheets().GetFirstAt(restreamExternSheetIndex);
 
 							if (iExcelStartRow == iExcelEndRow && iExcelStartCol == iExcelEndCol)
 								// because it is a single-cell reference now
@@ -209,7 +209,7 @@ namespace Formulas3
 
 							int _refTab = _r[0];
 							int _row = _r[1], _col = _r[2], _row1 = _r[3];
-							int _iTabIndex = Context.Worksheets().method_32().GetFirstAt(_refTab);
+							int _iTabIndex = Context.Worksheets().ExternalSheets().GetFirstAt(_refTab);
 							// Bit 3 of byte 5 sets the last ReadRange flag. Every branch reads one
 							// column, _col, from _row to _row1.
 							if ((_ua[_pos+5] & 8) != 0)
@@ -238,7 +238,7 @@ namespace Formulas3
 							// starts the read at row 5.
 							Int32 _col = BitConverter.ToUInt16(_da, 2) + 1;
 							int _row = (_da[4] & 0xff);
-							return ReadRange(tokenArray, contextCell.GetSheet().method_3(), contextCell,
+							return ReadRange(tokenArray, contextCell.GetSheet().Sheet(), contextCell,
 										_col, contextCell.GetSheet().hrr(), _row, _row, false);
 						}
 						return bcm.ErrorValue.Reference;
@@ -304,14 +304,14 @@ namespace Formulas3
 					jStartCol = _pa[2];
 					jEndRow = _pa[3];
 					jEndCol = _pa[4];
-					int _flag = Context.Worksheets().method_32().GetSheetAt(iRefTabIndex);
-					iExternNameIndex = Context.Worksheets().method_32().GetFirstAt(iRefTabIndex);
+					int _flag = Context.Worksheets().ExternalSheets().GetSheetAt(iRefTabIndex);
+					iExternNameIndex = Context.Worksheets().ExternalSheets().GetFirstAt(iRefTabIndex);
 					// The index must lie in 0..0xfffe. Anything else gives #REF!.
 					if ((iExternNameIndex >= 0) && (iExternNameIndex < 0xffff))
 					{
 						// A _flag equal to method_36() is read from local sheets. Otherwise
 						// RangeEvaluator handles it.
-						if (_flag == Context.Worksheets().method_36())
+						if (_flag == Context.Worksheets().GetBookIndex())
 						{
 							// A single-cell location yields that cell's value, not a one-element
 							// range.
@@ -450,14 +450,14 @@ namespace Formulas3
 							_ref.ahkk.hyj = iStartRow;
 							_ref.ahkk.hyk = iStartCol;
 							_ref.ahkk.hyl = iStartCol;
-							_ref.ahki = contextCell.GetSheet().method_3().Position();
+							_ref.ahki = contextCell.GetSheet().Sheet().Position();
 							return _ref;
 						}
 						else if (_onameFlag == FeatureFlags.atbh(319096) ||
 							_onameFlag == FeatureFlags.atbh(319108))
 							return (double)1;
 					}
-					return EvaluateReferenceFunction(tokenArray, contextCell.GetSheet().method_3(),
+					return EvaluateReferenceFunction(tokenArray, contextCell.GetSheet().Sheet(),
 											contextCell, 
 											iStartRow, iStartCol);
 					}
@@ -469,7 +469,7 @@ namespace Formulas3
 					int iStartCol = tokenArray.GetData()[5];
 					int iEndCol = tokenArray.GetData()[7];
 					// Only code 0x65 sets the last ReadRange flag.
-					return ReadRange(tokenArray, contextCell.GetSheet().method_3(),
+					return ReadRange(tokenArray, contextCell.GetSheet().Sheet(),
 										contextCell, 
 										iStartRow, iEndRow,
 										iStartCol, iEndCol, tokenArray.GetData()[0] == 0x65);
@@ -496,7 +496,7 @@ namespace Formulas3
 					int iStartCol = axa.OffsetCalculator.aehg(tokenArray.GetData(), 3,
 										contextCell.GetColumn(),
 										tokenArray.GetData()[4]);
-					return EvaluateReferenceFunction(tokenArray, contextCell.GetSheet().method_3(), 
+					return EvaluateReferenceFunction(tokenArray, contextCell.GetSheet().Sheet(), 
 							contextCell, iStartRow, iStartCol);
 					}
 
@@ -522,7 +522,7 @@ namespace Formulas3
 					iStartCol1 = axa.OffsetCalculator.aehg(tokenArray.GetData(), 7,
 										contextCell.GetColumn(),
 										tokenArray.GetData()[8]);
-					return ReadRange(tokenArray, contextCell.GetSheet().method_3(), 
+					return ReadRange(tokenArray, contextCell.GetSheet().Sheet(), 
 							contextCell, iStartRow, iStartRow1,
 							iStartCol, iStartCol1, false);
 					}

@@ -78,7 +78,7 @@ namespace Formulas3 {
                     if ( Context.GetSettings().IsIterationEnabled() ) {
                         if ( cellCache == null )
                             cellCache = new System.Collections.Hashtable();
-                        string key = cell.GetSheet().method_3().Name() + "!" + cell.GetAddress();
+                        string key = cell.GetSheet().Sheet().Name() + "!" + cell.GetAddress();
                         if ( !isCalculating && cellCache[key] == null ) {
                             cellCache[key] = cell;
                             dirtyCells.Add( cell );
@@ -439,7 +439,7 @@ namespace Formulas3 {
                     firstColumn = swapColumn;
                 }
                 if ( cell == null ) return bcm.ErrorValue.Reference;
-                return ReadRange(node, cell.GetSheet().method_3(), cell, firstRow, secondRow, firstColumn, secondColumn, arrayMode);
+                return ReadRange(node, cell.GetSheet().Sheet(), cell, firstRow, secondRow, firstColumn, secondColumn, arrayMode);
             }
             if ( !( leftValue is ask.RangeReference ) || !( rightValue is ask.RangeReference ) ) {
                 return null;
@@ -580,7 +580,7 @@ namespace Formulas3 {
             }
             // Only for scalars, and only when the sheet setting method_25 is on, text that is
             // empty after trimming compares as 0.
-            if ( ( ( cell != null ) && cell.GetSheet().method_3().method_25() ) ) {
+            if ( ( ( cell != null ) && cell.GetSheet().Sheet().method_25() ) ) {
                 if ( ( ( leftValue != null ) && ( leftValue is string ) ) && ( ( (string)leftValue ).Trim() == "" ) ) leftValue = 0d;
                 if ( ( ( rightValue != null ) && ( rightValue is string ) ) && ( ( (string)rightValue ).Trim() == "" ) ) rightValue = 0d;
             }

@@ -34,7 +34,7 @@ namespace Formulas5
 		private object ArcTanh(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348382 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348424 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348382 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348424 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			double number;
@@ -54,7 +54,7 @@ namespace Formulas5
 		private object ArcTan(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348430 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348472 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348430 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348472 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			double number;
@@ -98,14 +98,14 @@ namespace Formulas5
 					return ErrorValue.DivideByZero;
 			}
 			else
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348478 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348520 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348478 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348520 ) + cell.GetAddress() );
 			return Math.Atan2( (double)y, (double)x );
 		}
 
 		private object SquareRoot(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348526 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348568 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348526 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348568 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = FormulaHelpers.ConvertToDouble( EvaluateNode( child, cell ), Context.GetSettings().Is1904DateSystem() );
 			if( value is double )
@@ -121,7 +121,7 @@ namespace Formulas5
 		private object Exp(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348574 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348616 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348574 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348616 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
 			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
@@ -142,7 +142,7 @@ namespace Formulas5
 		private object NaturalLog(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348622 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348664 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348622 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348664 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
 			value = FormulaHelpers.ConvertToDouble( value, Context.GetSettings().Is1904DateSystem() );
@@ -163,7 +163,7 @@ namespace Formulas5
 		private object Log10(FormulaNode node, Cell cell)
 		{
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348670 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348712 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348670 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348712 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			object value = EvaluateNode(child, cell);
 			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
@@ -183,7 +183,7 @@ namespace Formulas5
 		{
 			object value;
 			if (node.GetChildren().Count != 1)
-				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348718 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348760 ) + cell.GetAddress() );
+				throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348718 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348760 ) + cell.GetAddress() );
 			FormulaNode child = (FormulaNode)node.GetChildren()[0];
 			value = EvaluateNode(child, cell);
 			value = FormulaHelpers.ConvertToDouble(value, Context.GetSettings().Is1904DateSystem());
@@ -514,7 +514,7 @@ namespace Formulas5
 					// computed value.
 					if (Context.GetSettings().IsIterationEnabled())
 					{
-						string key = cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348802 ) + cell.GetAddress();
+						string key = cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348802 ) + cell.GetAddress();
 
 						if (GetPendingMap()[key] != null)
 						{

@@ -32,7 +32,7 @@ namespace Formulas5
                     if (child.GetData() != null)
                     {
                         int count = rules.Count;
-                        Serialization2.PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), this.Context.Worksheets(), cell.GetSheet(), rules, false, null, cell.GetSheet().method_3().Name());
+                        Serialization2.PayloadCodec.ReadFieldValue(child.GetData(), 0, child.GetData().Length - 1, cell.GetRow(), cell.GetColumn(), this.Context.Worksheets(), cell.GetSheet(), rules, false, null, cell.GetSheet().Sheet().Name());
                         // ReadFieldValue may add nothing to rules. The null placeholder keeps
                         // rules index-aligned with values and texts, so entry i in each list
                         // always belongs to child i.
@@ -57,7 +57,7 @@ namespace Formulas5
         {
             if ((node.GetChildren() == null) || (node.GetChildren().Count != 2))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340890) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(340932) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340890) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(340932) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
@@ -412,7 +412,7 @@ namespace Formulas5
             // Takes two or three arguments. Both dates are cut to whole days before counting.
             if (((node.GetChildren() == null) || (node.GetChildren().Count < 2)) || (node.GetChildren().Count > 3))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340950) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(340992) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340950) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(340992) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object startValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode(child, cell), this.Context.GetSettings().Is1904DateSystem());
@@ -497,7 +497,7 @@ namespace Formulas5
         {
             if (((node.GetChildren() == null) || (node.GetChildren().Count < 1)) || (node.GetChildren().Count > 2))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340998) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341040) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(340998) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341040) + cell.GetAddress());
             }
             object value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell);
             value = App.Formulas3.FormulaHelpers.ConvertToNumber(this.Context, value, true);
@@ -747,7 +747,7 @@ namespace Formulas5
         {
             if (((node.GetChildren() == null) || (node.GetChildren().Count < 1)) || (node.GetChildren().Count > 2))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341168) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341210) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341168) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341210) + cell.GetAddress());
             }
             object value = this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell);
             value = App.Formulas3.FormulaHelpers.ConvertToNumber(this.Context, value, true);
@@ -775,7 +775,7 @@ namespace Formulas5
         {
             if ((node.GetChildren() == null) || (node.GetChildren().Count != 1))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341216) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341258) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341216) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341258) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
@@ -821,7 +821,7 @@ namespace Formulas5
         {
             if (((node.GetChildren() == null) || (node.GetChildren().Count < 1)) || (node.GetChildren().Count > 3))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341286) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341328) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341286) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341328) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
@@ -909,7 +909,7 @@ namespace Formulas5
         {
             if (node.GetChildren().Count != 2)
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341334) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341376) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341334) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341376) + cell.GetAddress());
             }
             App.Charting.Expressions.FormulaNode child = (App.Charting.Expressions.FormulaNode) node.GetChildren()[0];
             object value = this.EvaluateNode(child, cell);
@@ -966,7 +966,7 @@ namespace Formulas5
             int count = (node.GetChildren() != null) ? node.GetChildren().Count : 0;
             if (((node.GetChildren() == null) || (count < 3)) || (count > 5))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341382) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341424) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341382) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341424) + cell.GetAddress());
             }
             object rateValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(rateValue is double))
@@ -1023,7 +1023,7 @@ namespace Formulas5
             // Takes three or four arguments. Any nonzero fourth argument becomes true.
             if (((node.GetChildren() == null) || (count < 3)) || (count > 4))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341430) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341472) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341430) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341472) + cell.GetAddress());
             }
             object firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(firstValue is double))
@@ -1062,7 +1062,7 @@ namespace Formulas5
             // alpha, beta.
             if ((node.GetChildren() == null) || (node.GetChildren().Count != 3))
             {
-                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341478) + cell.GetSheet().method_3().Name() + Config2.FeatureFlags.atbh(341520) + cell.GetAddress());
+                throw new Errors2.FormulaException(Codes3.ErrorCode.ValueError, Config2.FeatureFlags.atbh(341478) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(341520) + cell.GetAddress());
             }
             object probabilityValue = App.Formulas3.FormulaHelpers.ConvertToDouble(this.EvaluateNode((App.Charting.Expressions.FormulaNode) node.GetChildren()[0], cell), this.Context.GetSettings().Is1904DateSystem());
             if (!(probabilityValue is double))

@@ -764,7 +764,7 @@ namespace Formulas5 { partial class FormulaEvaluator
 			context.Add(this.Context);
 			// GetSheet is called on cell here with no null test. Unlike the range branch below,
 			// this path expects a cell.
-			context.Add(cell.GetSheet().method_3());
+			context.Add(cell.GetSheet().Sheet());
 			context.Add(cell);
 			ArrayList values = new ArrayList();
 			App.Collections.RuleCollection rules = new App.Collections.RuleCollection(false);

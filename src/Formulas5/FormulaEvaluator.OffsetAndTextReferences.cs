@@ -494,8 +494,8 @@ namespace Formulas5
                                         firstColumn = indices[2];
                                         lastRow = indices[3];
                                         lastColumn = indices[4];
-                                        int bookIndex = Context.Worksheets().method_32().GetSheetAt(location);
-                                        int targetSheetIndex = Context.Worksheets().method_32().GetFirstAt(location);
+                                        int bookIndex = Context.Worksheets().ExternalSheets().GetSheetAt(location);
+                                        int targetSheetIndex = Context.Worksheets().ExternalSheets().GetFirstAt(location);
                                         if (node.GetParent() != null)
                                         {
                                             string parentName;
@@ -543,7 +543,7 @@ namespace Formulas5
                                             // Names in this book are evaluated locally. Names in
                                             // another book are read through RangeEvaluator with
                                             // that book's index.
-                                            if (bookIndex == Context.Worksheets().method_36())
+                                            if (bookIndex == Context.Worksheets().GetBookIndex())
                                             {
                                                 return EvaluateReference(node, Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, firstColumn);
                                             }
@@ -551,7 +551,7 @@ namespace Formulas5
                                                 return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), bookIndex, targetSheetIndex, firstRow, firstColumn);
                                         }
 
-                                        if (bookIndex == Context.Worksheets().method_36())
+                                        if (bookIndex == Context.Worksheets().GetBookIndex())
                                         {
                                             return EvaluateFunctionCore(node, Context.Worksheets().GetSheet(targetSheetIndex), cell, firstRow, lastRow, firstColumn, lastColumn, isArrayFormula,
                                                         true);

@@ -17,12 +17,12 @@ namespace Formulas5
             // The null test must come before Count. Both a missing list and a wrong count raise
             // InvalidArguments.
             if (node.GetChildren() == null)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341526) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341526) + cell.GetSheet().Sheet().Name() +
                 Config2.FeatureFlags.atbh(341568) + cell.GetAddress());
 
             count = node.GetChildren().Count;
             if (count != 4)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341574) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341574) + cell.GetSheet().Sheet().Name() +
                 Config2.FeatureFlags.atbh(341616) + cell.GetAddress());
 
             values = new double[count];
@@ -50,12 +50,12 @@ namespace Formulas5
             object value;
 
             if (node.GetChildren() == null)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341622) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341622) + cell.GetSheet().Sheet().Name() +
                 Config2.FeatureFlags.atbh(341664) + cell.GetAddress());
 
             count = node.GetChildren().Count;
             if (count != 3)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341670) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341670) + cell.GetSheet().Sheet().Name() +
                 Config2.FeatureFlags.atbh(341712) + cell.GetAddress());
 
             values = new double[count];
@@ -87,7 +87,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count < 3 || count > 5)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341718) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341718) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(341760) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -137,7 +137,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count < 3 || count > 5)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341766) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341766) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(341808) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -187,7 +187,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 3)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341814) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341814) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(341856) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -223,7 +223,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 2)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341862) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341862) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(341904) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -256,7 +256,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 2)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341910) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341910) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(341952) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -288,7 +288,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 2)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341958) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(341958) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342000) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -322,7 +322,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 3)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342006) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342006) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342048) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -359,7 +359,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 count != 3)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342054) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342054) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342096) + cell.GetAddress());
 
             if (!((firstValue = App.Formulas3.FormulaHelpers.ConvertToDouble(EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem())) is double))
@@ -391,7 +391,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 node.GetChildren().Count != 2)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342102) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342102) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342144) + cell.GetAddress());
 
             left = EvaluateNode((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
@@ -431,7 +431,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 node.GetChildren().Count != 1)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342150) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342150) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342192) + cell.GetAddress());
             {
                 App.Charting.Expressions.FormulaNode argument = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
@@ -488,7 +488,7 @@ namespace Formulas5
 
             if (node.GetChildren() == null ||
                 node.GetChildren().Count != 2)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342198) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342198) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342240) + cell.GetAddress());
 
             argument = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
@@ -535,7 +535,7 @@ namespace Formulas5
             if (node.GetChildren() == null ||
                 node.GetChildren().Count < 3 ||
                 node.GetChildren().Count > 5)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342582) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342582) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342624) + cell.GetAddress());
             {
                 App.Charting.Expressions.FormulaNode referenceNode = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
@@ -822,7 +822,7 @@ namespace Formulas5
             if (node.GetChildren() == null ||
                 node.GetChildren().Count == 0 ||
                 node.GetChildren().Count > 255)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342646) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342646) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342688) + cell.GetAddress());
             {
                 bool result = true;
@@ -928,7 +928,7 @@ namespace Formulas5
             if (node.GetChildren() == null ||
                 node.GetChildren().Count == 0 ||
                 node.GetChildren().Count > 255)
-                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342694) + cell.GetSheet().method_3().Name() +
+                throw new Errors2.FormulaException(Codes3.ErrorCode.InvalidArguments, Config2.FeatureFlags.atbh(342694) + cell.GetSheet().Sheet().Name() +
                  Config2.FeatureFlags.atbh(342736) + cell.GetAddress());
             maximum = 0;
             isFirst = true;

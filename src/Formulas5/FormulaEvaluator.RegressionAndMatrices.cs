@@ -1113,7 +1113,7 @@ namespace Formulas5
 			// cell, so cell must not be null here.
 			if (node.GetChildren() == null || node.GetChildren().Count != 2)
 			{
-				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(344802) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(344844)
+				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(344802) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(344844)
 					+ cell.GetAddress());
 			}
 			object value = this.EvaluateNode((FormulaNode) node.GetChildren()[0], cell);
@@ -1211,7 +1211,7 @@ namespace Formulas5
 			// pass through, and arrays are converted element by element.
 			if (node.GetChildren() == null || node.GetChildren().Count != 1)
 			{
-				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(344850) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(344892)
+				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(344850) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(344892)
 					+ cell.GetAddress());
 			}
 			object value = this.EvaluateNode((FormulaNode) node.GetChildren()[0], cell);

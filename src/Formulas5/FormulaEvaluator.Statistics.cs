@@ -796,7 +796,7 @@ namespace Formulas5
         {
             if (node.GetChildren() == null || (node.GetChildren().Count != 2 && node.GetChildren().Count != 3))
             {
-                throw new FormulaException(ErrorCode.ActionOnlyDesign, "FAbsRank expects design context for node " + cell.GetSheet().method_3().Name() + " [" + cell.GetAddress());
+                throw new FormulaException(ErrorCode.ActionOnlyDesign, "FAbsRank expects design context for node " + cell.GetSheet().Sheet().Name() + " [" + cell.GetAddress());
             }
             FormulaNode valueArgument = (FormulaNode)node.GetChildren()[0];
             object value = EvaluateNode(valueArgument, cell);
@@ -880,7 +880,7 @@ namespace Formulas5
             int argumentCount = node.GetChildren() == null ? 0 : node.GetChildren().Count;
             if (node.GetChildren() == null || argumentCount < 3 || argumentCount > 6)
             {
-                throw new FormulaException(ErrorCode.ActionOnlyDesign, "FIntrate expects 3+ design context for node " + cell.GetSheet().method_3().Name() + " [" + cell.GetAddress());
+                throw new FormulaException(ErrorCode.ActionOnlyDesign, "FIntrate expects 3+ design context for node " + cell.GetSheet().Sheet().Name() + " [" + cell.GetAddress());
             }
             object value = FormulaHelpers.ConvertToDouble(EvaluateNode((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem());
             if (!(value is double))

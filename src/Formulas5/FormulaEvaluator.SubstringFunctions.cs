@@ -137,7 +137,7 @@ namespace Formulas5
             }
             // An argument count outside 1 to 255 is thrown as a formula exception instead of being
             // returned as an error value; the message carries the sheet and the cell address.
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342742) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(342784) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342742) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(342784) + cell.GetAddress());
         }
         /// <summary>
         /// Maximum that converts each scalar and every array entry to a number. The result is 0
@@ -200,7 +200,7 @@ namespace Formulas5
                 if (isFirst) return 0.0;
                 return result;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342790) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(342832) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342790) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(342832) + cell.GetAddress());
         }
         /// <summary>
         /// Same as EvaluateMax with the comparison reversed: every array entry and every scalar is
@@ -261,7 +261,7 @@ namespace Formulas5
                 if (isFirst) return 0.0;
                 return result;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342838) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(342880) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342838) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(342880) + cell.GetAddress());
         }
         object EvaluateMod(FormulaNode node, Cell cell)
         {
@@ -304,7 +304,7 @@ namespace Formulas5
                     remainder += divisor;
                 return remainder;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342886) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(342928) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342886) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(342928) + cell.GetAddress());
         }
         object EvaluateMultipleRound(FormulaNode node, Cell cell)
         {
@@ -337,7 +337,7 @@ namespace Formulas5
                 else
                     return 0.0;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342934) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(342976) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342934) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(342976) + cell.GetAddress());
         }
         object EvaluateAggregate(FormulaNode node, Cell cell)
         {
@@ -391,7 +391,7 @@ namespace Formulas5
                 else
                     return (double)text.Length;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342982) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343024) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(342982) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343024) + cell.GetAddress());
         }
         ///<summary>计算数据区域字符最左边的后几个字符</summary>
         object EvaluateLeft(FormulaNode node, Cell cell, bool useBytes)
@@ -449,7 +449,7 @@ namespace Formulas5
                     }
                 }
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343066) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343108) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343066) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343108) + cell.GetAddress());
         }
         ///<summary>计算数据区域字符最右边起的后几个字符</summary>
         object EvaluateRight(FormulaNode node, Cell cell, bool useBytes)
@@ -504,7 +504,7 @@ namespace Formulas5
                     }
                 }
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343162) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343204) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343162) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343204) + cell.GetAddress());
         }
         ///<summary>计算数据区域字符中间的几个字符</summary>
         object EvaluateMid(FormulaNode node, Cell cell, bool useBytes)
@@ -592,7 +592,7 @@ namespace Formulas5
                 }
                 return startValue;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343262) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343304) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343262) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343304) + cell.GetAddress());
         }
         object EvaluateFindPosition(FormulaNode node, Cell cell, bool useBytes)
         {
@@ -649,7 +649,7 @@ namespace Formulas5
                 found++;
                 return (double)found;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343310) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343352) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343310) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343352) + cell.GetAddress());
         }
         object EvaluateMatchText(FormulaNode node, Cell cell, bool useBytes)
         {
@@ -699,7 +699,7 @@ namespace Formulas5
                     return TextFormulas.MatchPosition(findText, withinText, startValue, useBytes, Context.GetSettings());
             }
 
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343358) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343400) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343358) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343400) + cell.GetAddress());
         }
         object EvaluateReplaceText(FormulaNode node, Cell cell, bool useBytes)
         {
@@ -745,7 +745,7 @@ namespace Formulas5
                     return text.Substring(0, start) + newText;
                 }
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343406) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343448) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343406) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343448) + cell.GetAddress());
         }
         /// <summary>
         /// Returns the text of the first argument, replaced by the text of the second when a second
@@ -858,7 +858,7 @@ namespace Formulas5
                 }
                 return ErrorValue.NotAvailable;
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343454) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343496) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343454) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343496) + cell.GetAddress());
         }
         /// <summary>
         /// Returns the entry at the given zero-based offsets. It returns null for a null source,
@@ -987,7 +987,7 @@ namespace Formulas5
                         return EvaluateNode((FormulaNode)node.GetChildren()[2], cell);
                 }
             }
-            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343502) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(343544) + cell.GetAddress());
+            throw new FormulaException(ErrorCode.OperandMissed, FeatureFlags.atbh(343502) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(343544) + cell.GetAddress());
         }
     }
 }

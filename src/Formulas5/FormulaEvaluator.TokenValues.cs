@@ -48,17 +48,17 @@ namespace Formulas5
                 // value at byte 7. An index past the end of the method_32() list gives ajja rather
                 // than an exception.
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
-                if (idx >= Context.Worksheets().method_32().Count)
+                if (idx >= Context.Worksheets().ExternalSheets().Count)
                     return bcm.ErrorValue.ajja;
 
-                fr = Context.Worksheets().method_32().GetAt(idx);
+                fr = Context.Worksheets().ExternalSheets().GetAt(idx);
                 ss = fr.aehh; 
                 ee = fr.aehi;
                 clmn = System.BitConverter.ToInt32(@as.GetData(), 3);
                 rw = Debugging.DebugHelpers.ReadUInt14Value(@as.GetData(), 7);  
                 // A range whose aehh differs from method_36() is resolved through RangeEvaluator.
                 // Only the matching case reads sheets from Context.kgg() directly.
-                if (ss != Context.Worksheets().method_36())
+                if (ss != Context.Worksheets().GetBookIndex())
                     return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), ss, ee, clmn, rw);
                 else
                 {
@@ -86,9 +86,9 @@ namespace Formulas5
             case 0x5B:
             case 0x7B:
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
-                if (idx >= Context.Worksheets().method_32().Count)
+                if (idx >= Context.Worksheets().ExternalSheets().Count)
                     return bcm.ErrorValue.ajja;
-                fr_x = Context.Worksheets().method_32().GetAt(idx);
+                fr_x = Context.Worksheets().ExternalSheets().GetAt(idx);
                 ss = fr_x.aehh;
                 ee = fr_x.aehi;
                 clmn1 = System.BitConverter.ToInt32(@as.GetData(), 3);
@@ -97,7 +97,7 @@ namespace Formulas5
                 rw2 = Debugging.DebugHelpers.ReadUInt14Value(@as.GetData(), 13);
                 // Same routing as the single-cell case, but with two corners: bytes 3 and 7 hold
                 // the first pair, and bytes 11 and 13 hold the second.
-                if (ss != Context.Worksheets().method_36())
+                if (ss != Context.Worksheets().GetBookIndex())
                     return Spreadsheet.Formulas.RangeEvaluator.EvaluateBuiltinFunction(@as, ss, Context.Worksheets(), ee, clmn1, rw1, clmn2, rw2, cache, null);
                 else
                 {
@@ -126,9 +126,9 @@ namespace Formulas5
                 // ei is one-based, so it is decremented before indexing lcx(). endd of -1 gives
                 // ajja.
                 ei = System.BitConverter.ToUInt16(@as.GetData(), 3);
-                srbb = Context.Worksheets().method_32().GetSheetAt(idx);
-                endd = Context.Worksheets().method_32().GetFirstAt(idx);
-                if (srbb != Context.Worksheets().method_36())
+                srbb = Context.Worksheets().ExternalSheets().GetSheetAt(idx);
+                endd = Context.Worksheets().ExternalSheets().GetFirstAt(idx);
+                if (srbb != Context.Worksheets().GetBookIndex())
                     return Spreadsheet.Formulas.RangeEvaluator.EvaluateFunction(@as, Context.Worksheets(), srbb, endd, ei - 1, true, cache);
                 else
                 {
@@ -155,7 +155,7 @@ namespace Formulas5
                         rwD = act[2];
                         clmn2S = act[3];
                         rw2S = act[4];
-                        endd = Context.Worksheets().method_32().GetFirstAt(idx);
+                        endd = Context.Worksheets().ExternalSheets().GetFirstAt(idx);
                         // Equal pairs mean a single cell, which is read as a value. Otherwise the
                         // whole block is evaluated.
                         if (clmnD == clmn2S && rwD == rw2S)
@@ -219,7 +219,7 @@ namespace Formulas5
                     _el = ik[2];
                     _elm = ik[3];
                     _elm2 = ik[4];
-                    ee = Context.Worksheets().method_32().GetFirstAt(o);
+                    ee = Context.Worksheets().ExternalSheets().GetFirstAt(o);
                     // Bit 0x08 of byte 5 selects the array form: a single row (_el used for both
                     // ends) with the last argument set to true.
                     if ((_x21[_p + 5] & 0x08) != 0)
@@ -306,14 +306,14 @@ namespace Formulas5
                     rwD = extr[2];
                     clmn2S = extr[3];
                     rw2S = extr[4];
-                    tot = Context.Worksheets().method_32().GetSheetAt(srbb);
-                    endd = Context.Worksheets().method_32().GetFirstAt(srbb);
+                    tot = Context.Worksheets().ExternalSheets().GetSheetAt(srbb);
+                    endd = Context.Worksheets().ExternalSheets().GetFirstAt(srbb);
                     // Only endd in 0..65534 is accepted. Anything else, including -1, gives ajja.
                     if (endd >= 0 && endd < 65535)
                     {
                     // Local range: it is read through ldh(endd). Otherwise it is delegated to
                     // RangeEvaluator with tot.
-                    if (tot == Context.Worksheets().method_36())
+                    if (tot == Context.Worksheets().GetBookIndex())
                     {
 
                         if (clmnD == clmn2S && rwD == rw2S)
@@ -430,7 +430,7 @@ namespace Formulas5
                             ril4.ahkk.hyj = clmn;
                             ril4.ahkk.hyk = rw;
                             ril4.ahkk.hyl = rw;
-                            ril4.ahki = bg.GetSheet().method_3().Position();
+                            ril4.ahki = bg.GetSheet().Sheet().Position();
                             return ril4;
                         }
                     }
@@ -444,12 +444,12 @@ namespace Formulas5
                         ril3.ahkk.hyj = clmn;
                         ril3.ahkk.hyk = rw;
                         ril3.ahkk.hyl = rw;
-                        ril3.ahki = bg.GetSheet().method_3().Position();
+                        ril3.ahki = bg.GetSheet().Sheet().Position();
                         return ril3;
                     }
 
                 }
-                return EvaluateReference(@as, bg.GetSheet().method_3(), bg, clmn, rw);
+                return EvaluateReference(@as, bg.GetSheet().Sheet(), bg, clmn, rw);
 
             case 0x25:
             case 0x45:
@@ -457,7 +457,7 @@ namespace Formulas5
                 ReadHeader(@as.GetData(), 1, out clmn, out rw, out clmn2S, out rw2S);
                 
                 // The array flag is set only for opcode 0x65.
-                return EvaluateFunction(@as, bg.GetSheet().method_3(), bg, clmn, clmn2S, rw, rw2S, @as.GetData()[0] == 0x65);
+                return EvaluateFunction(@as, bg.GetSheet().Sheet(), bg, clmn, clmn2S, rw, rw2S, @as.GetData()[0] == 0x65);
             case 0x2A:
             case 0x2B:
             case 0x3C:
@@ -480,7 +480,7 @@ namespace Formulas5
                 // controlling how both are read.
                 clmn = Debugging.DebugHelpers.ReadRelativeOffset32(@as.GetData(), 1, bg.GetRow(), @as.GetData()[6]);
                 rw = Debugging.DebugHelpers.ReadCompactOffset(@as.GetData(), 5, bg.GetColumn(), @as.GetData()[6]);
-                return EvaluateReference(@as, bg.GetSheet().method_3(), bg, clmn, rw);
+                return EvaluateReference(@as, bg.GetSheet().Sheet(), bg, clmn, rw);
             case 0x2D:
             case 0x4D:
             case 0x6D:
@@ -489,7 +489,7 @@ namespace Formulas5
                 clmn2S = Debugging.DebugHelpers.ReadRelativeOffset32(@as.GetData(), 5, bg.GetRow(), @as.GetData()[12]);
                 rw = Debugging.DebugHelpers.ReadCompactOffset(@as.GetData(), 9, bg.GetColumn(), @as.GetData()[10]);
                 rw2S = Debugging.DebugHelpers.ReadCompactOffset(@as.GetData(), 11, bg.GetColumn(), @as.GetData()[12]);
-                return EvaluateFunction(@as, bg.GetSheet().method_3(), bg, clmn, clmn2S, rw, rw2S, false);
+                return EvaluateFunction(@as, bg.GetSheet().Sheet(), bg, clmn, clmn2S, rw, rw2S, false);
 
 
             default:

@@ -242,7 +242,7 @@ namespace Frames
             // come from the same filter.
             if (filter == null)
 			{
-				filter = StreamFilter.Create(GetColorMode(), aeid.method_1().method_1());
+				filter = StreamFilter.Create(GetColorMode(), aeid.method_1().GetConnectionLevel());
 			}
 			return filter;
 		}

@@ -114,9 +114,9 @@ namespace GridRendering
 		{
 			// With method_24() above zero, cells on the top row of that extent within its columns
 			// count.
-			if (sheet.Sheet().method_24()>0)
+			if (sheet.Sheet().GroupingCount()>0)
 			{
-				Geometry3.Extent extent=sheet.Sheet().EnsureGrouping().method_7();
+				Geometry3.Extent extent=sheet.Sheet().EnsureGrouping().GetAddress();
 				if (row == extent.RowStart && column>=extent.ColumnStart && column<=extent.ColumnEnd)
 				{
 					return true;
@@ -127,7 +127,7 @@ namespace GridRendering
 
 		private static void AutoFitColumns(Graphics graphics,Spreadsheet5.Worksheet2 sheet,int startRow,int endRow,int startColumn,int endColumn,RenderOptions.RenderFlags flags)
 		{
-			int lineSpacing=sheet.GetPageSetup().method_73()+sheet.GetPageSetup().method_72()+2;
+			int lineSpacing=sheet.GetPageSetup().CellPadding()+sheet.GetPageSetup().GetCharWidth()+2;
 			Formatting3.CellStyle defaultStyle=sheet.GetPageSetup().lgp();
 			Hashtable skippedColumns=new Hashtable();
 			if (flags != null)
@@ -244,7 +244,7 @@ namespace GridRendering
 													}
 													if (styleIndex>=0 && styleIndex != 15)
 													{
-														nextStyle=sheet.GetPageSetup().method_58().GetStyle(styleIndex);
+														nextStyle=sheet.GetPageSetup().Styles().GetStyle(styleIndex);
 													}
 													else
 													{

@@ -370,9 +370,9 @@ namespace Hud
 				float y = TextInsetRight;
 				// Only the size of the method_8 rectangle is used. Its position is replaced by the
 				// two inset values above.
-				RectangleF widthBounds = Format.method_8();
+				RectangleF widthBounds = Format.Bounds();
 				float width = widthBounds.Width;
-				RectangleF heightBounds = Format.method_8();
+				RectangleF heightBounds = Format.Bounds();
 				float height = heightBounds.Height;
 				RectangleF rect = new RectangleF(x, y, width, height);
 				// The current smoothing mode is kept here and put back at the end. AntiAlias stays
@@ -395,7 +395,7 @@ namespace Hud
 				{
 					// A true result from method_0 on the fill format skips the fill. A new brush
 					// is made for each path because CreatePathBrush is given that path.
-					if (!Format.Style().method_0())
+					if (!Format.Style().GetIsNone())
 					{
 						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 						Graphics.iaw(brush, paths[i]);

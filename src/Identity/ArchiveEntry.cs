@@ -40,12 +40,6 @@ namespace Identity
 			}
 		}
 
-		/// <summary>SetEnabled by the name the XML reader calls it by (the always-calculate flag).</summary>
-		internal void method_2(bool value)
-		{
-			this.SetEnabled(value);
-		}
-
 		internal bool IsReadOnly()
 		{
 			return (this.flags & 16) != 0;

@@ -939,7 +939,7 @@ public class PictureItem : System.Object
 			if(image == null && format != DataFormat.None)
 			{
 				image = new ImageFile();
-				image.ReadHeader(TableReader.GetResourceBytes(this.format), workbook.Worksheets().method_75());
+				image.ReadHeader(TableReader.GetResourceBytes(this.format), workbook.Worksheets().GetDpi());
 			}
 
 			return image;
@@ -1079,7 +1079,7 @@ public class PictureItem : System.Object
 
 	public void Load(byte[] data)
 	{
-		image = new ImageFile(data, workbook.Worksheets().method_75());
+		image = new ImageFile(data, workbook.Worksheets().GetDpi());
 		byte[] bytes = image.Data;
 		if(bytes != null)
 			format = EmbeddedData.wxo(bytes);

@@ -66,11 +66,6 @@ namespace Indexing2
 			return this.blocks;
 		}
 
-		internal System.Collections.ArrayList method_1()
-		{
-			return this.GetBlocks();
-		}
-
 		internal ushort GetNextBlockId()
 		{
 			return this.nextBlockId;
@@ -79,16 +74,6 @@ namespace Indexing2
 		internal void SetNextBlockId(ushort value)
 		{
 			this.nextBlockId = value;
-		}
-
-		internal ushort method_2()
-		{
-			return this.GetNextBlockId();
-		}
-
-		internal void method_3(ushort value)
-		{
-			this.SetNextBlockId(value);
 		}
 
 		internal Records2.ObjectBlock Allocate(gl.ItemList items, bgk.BlockOwner blockOwner)

@@ -58,7 +58,7 @@ namespace Legends
 				{
 					// Indices above 4 shift down by one, so index 5 reads slot 4 and indices 4 and
 					// 5 share that slot.
-					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.GetChart().method_14().method_52()[_index > 4 ? _index - 1 : _index];
+					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.GetChart().method_14().Fonts()[_index > 4 ? _index - 1 : _index];
 
 					_font.CopyFrom( val );
 

@@ -255,8 +255,8 @@ namespace Links2 {
                 case '\u0002':
                     return "";
                 default:
-                    if (workbook.method_19() != null)
-                        builder.Append(workbook.method_19());
+                    if (workbook.GetFilePath() != null)
+                        builder.Append(workbook.GetFilePath());
                     builder.Append(path);
                     return builder.ToString();
             }
@@ -282,8 +282,8 @@ namespace Links2 {
                         builder.Append(Config2.FeatureFlags.atbh(205530));
                         break;
                     case '\u0002':
-                        if (workbook.method_19() != null) {
-                            builder.Append(PathHelper.GetPathRoot(workbook.method_19()));
+                        if (workbook.GetFilePath() != null) {
+                            builder.Append(PathHelper.GetPathRoot(workbook.GetFilePath()));
                             break;
                         }
 
@@ -292,8 +292,8 @@ namespace Links2 {
                     // method_19() is used only while nothing has been written yet, so it can act
                     // only as a leading prefix.
                     case '\u0003':
-                        if (workbook.method_19() != null && builder.Length == 0) {
-                            builder.Append(workbook.method_19());
+                        if (workbook.GetFilePath() != null && builder.Length == 0) {
+                            builder.Append(workbook.GetFilePath());
                             break;
                         }
 
@@ -303,14 +303,14 @@ namespace Links2 {
                     // whole string when there is no backslash or the backslash is last. Example:
                     // "C:\Data\Book.xls" gives "C:\Data\".
                     case '\u0004':
-                        if (workbook.method_19() != null) {
-                            int length = workbook.method_19().LastIndexOf('\\');
-                            if (length != -1 && length != workbook.method_19().Length - 1) {
-                                builder.Append(workbook.method_19().Substring(0, length + 1));
+                        if (workbook.GetFilePath() != null) {
+                            int length = workbook.GetFilePath().LastIndexOf('\\');
+                            if (length != -1 && length != workbook.GetFilePath().Length - 1) {
+                                builder.Append(workbook.GetFilePath().Substring(0, length + 1));
                                 break;
                             }
 
-                            builder.Append(workbook.method_19());
+                            builder.Append(workbook.GetFilePath());
                             break;
                         }
 
@@ -336,8 +336,8 @@ namespace Links2 {
                     // Only the first literal character is prefixed with method_19(), so a path
                     // written without markers is resolved against it.
                     default:
-                        if (index == 1 && workbook.method_19() != null)
-                            builder.Append(workbook.method_19());
+                        if (index == 1 && workbook.GetFilePath() != null)
+                            builder.Append(workbook.GetFilePath());
                         builder.Append(chars[index]);
                         break;
                 }

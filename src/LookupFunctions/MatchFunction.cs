@@ -36,7 +36,7 @@ namespace LookupFunctions {
           (node.GetChildren().Count != 4 && node.GetChildren().Count != 3))
         throw new FormulaException(ErrorCode.InvalidArgumentCount,
           FeatureFlags.atbh(317214)
-          + cell.GetSheet().method_3().Name() +
+          + cell.GetSheet().Sheet().Name() +
           FeatureFlags.atbh(317256) + cell.GetAddress());
       lookupValue = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[0], cell);
       if (lookupValue == null) return ErrorValue.NA;

@@ -195,7 +195,7 @@ namespace LookupFunctions2
 						return ErrorValue.Value;
 
 				}
-			throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348808 ) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh( 348850 ) + cell.GetAddress() );
+			throw new FormulaException( ErrorCode.InvalidFormula, FeatureFlags.atbh( 348808 ) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh( 348850 ) + cell.GetAddress() );
 			 
 		}
 

@@ -26,7 +26,7 @@ namespace Lookups
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 3 && node.GetChildren().Count != 4)
 			{
-				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(333184) + cell.GetAddress());
+				throw new Errors2.FormulaException(Codes3.ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(333184) + cell.GetAddress());
 			}
 			bool date1904 = evaluator.Context.GetSettings().Is1904DateSystem();
 			object lookupValue = evaluator.EvaluateOperand((FormulaNode)node.GetChildren()[0], cell) ?? 0.0;

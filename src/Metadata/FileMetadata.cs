@@ -22,11 +22,6 @@ namespace Metadata
       return this.title;
     }
     
-    /// <summary>
-    /// The title, under the name the page content writer reads it by.
-    /// </summary>
-    internal string method_0() => Title();
-    
     public string Version()
     {
       return this.version;

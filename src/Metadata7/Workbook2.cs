@@ -470,7 +470,7 @@ namespace Metadata7
 		/// <summary>
 		/// The book uses the large grid and the newer formula encoding (the package formats).
 		/// </summary>
-		internal bool method_23()
+		internal bool IsModernLayout()
 		{
 			switch (this.fileFormat)
 			{
@@ -487,12 +487,7 @@ namespace Metadata7
 
 		internal bool method_24()
 		{
-			return this.method_23();
-		}
-
-		internal bool IsModernLayout()
-		{
-			return this.method_23();
+			return this.IsModernLayout();
 		}
 
 		/// <summary>
@@ -500,7 +495,7 @@ namespace Metadata7
 		/// </summary>
 		internal bool method_9()
 		{
-			return this.method_23();
+			return this.IsModernLayout();
 		}
 
 		/// <summary>
@@ -545,11 +540,6 @@ namespace Metadata7
 		#endregion
 
 		#region file
-
-		internal string method_19()
-		{
-			return this.fileName;
-		}
 
 		internal string GetFilePath()
 		{
@@ -609,14 +599,6 @@ namespace Metadata7
 		internal void kjg(string xml)
 		{
 			this.customXml = xml;
-		}
-
-		/// <summary>
-		/// Other parts of the source package, by name, kept to be written back.
-		/// </summary>
-		internal Hashtable method_33()
-		{
-			return this.parts;
 		}
 
 		internal Hashtable GetEntries()
@@ -755,12 +737,12 @@ namespace Metadata7
 
 		internal void SetPaletteColor(System.Drawing.Color color, int index)
 		{
-			this.book.method_24().SetColor(color, index);
+			this.book.GetPalette().SetColor(color, index);
 		}
 
 		internal bool IsColorInPalette(System.Drawing.Color color)
 		{
-			return this.book.method_24().Contains(color);
+			return this.book.GetPalette().Contains(color);
 		}
 
 		/// <summary>

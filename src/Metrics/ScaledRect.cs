@@ -110,8 +110,6 @@ namespace Metrics
         }
 
         // The natural size in points under the names the page renderer uses.
-        internal double method_0() { return ScaledWidth(); }
-        internal double method_1() { return ScaledHeight(); }
 
         public double ScaledWidth()
         {

@@ -84,11 +84,11 @@ namespace OutlineShapes
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(PlaqueShape.vertices, PlaqueShape.segments, PlaqueShape.formulas, this.adjustValues, PlaqueShape.textRectangles, 21600, 21600, int.MinValue, int.MinValue, PlaqueShape.connectionSites);
 			// The white line colour is written into the shape's own style, before the renderer
 			// reads that style.
-			if (this.ShapeData.GetLineStyle().method_5())
+			if (this.ShapeData.GetLineStyle().IsColorEmpty())
 			{
-				this.ShapeData.GetLineStyle().method_3(Color.White);
+				this.ShapeData.GetLineStyle().SetColor(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)50, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)50, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			// The rotation angle must be set before Draw.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

@@ -89,7 +89,7 @@ namespace Overlay2
                     // The fill goes before the stroke so the outline lands on top of it. The brush
                     // is made per path because CreatePathBrush is given that path. Fill and stroke
                     // are checked separately, so a shape can show either one alone.
-                    if (!Format.Style().method_0())
+                    if (!Format.Style().GetIsNone())
                     {
                         Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
                         Graphics.iaw(brush, paths[i]);

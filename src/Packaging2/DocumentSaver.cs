@@ -239,7 +239,7 @@ namespace Packaging2
 
                 if (sheet.PivotsOrNull() != null)
                 {
-                    if (!sheet.EnsurePivots().method_0())
+                    if (!sheet.EnsurePivots().AllItemsValid())
                     {
                         if (sheet.EnsurePivots().Count > 0)
                         {
@@ -449,9 +449,9 @@ namespace Packaging2
             {
                 if (this.workbook.DrawingGroup() != null)
                 {
-                    this.savedChunkIndex = new Indexing2.ChunkIndex(this.workbook.method_84());
+                    this.savedChunkIndex = new Indexing2.ChunkIndex(this.workbook.DrawingGroup());
 
-                    this.savedChunkIndex.CopyFrom(this.workbook.method_84().method_2());
+                    this.savedChunkIndex.CopyFrom(this.workbook.DrawingGroup().method_2());
                 }
 
                 this.shapeRecords = new Layout3.ShapeRecord[this.sheetCount];
@@ -466,7 +466,7 @@ namespace Packaging2
                     {
                         this.shapeRecords[index].anchor = new Anchors.ShapeAnchor(0);
 
-                        this.shapeRecords[index].anchor.CopyFrom(sheet.EnsureLinks().method_4().method_2());
+                        this.shapeRecords[index].anchor.CopyFrom(sheet.EnsureLinks().method_4().Header());
                     }
 
                     // The total is groupings, plus 1 when the page-break flag is set, plus footer
@@ -497,13 +497,13 @@ namespace Packaging2
 
                         if (sheet.LinksOrNull() != null)
                         {
-                            int offset = this.workbook.method_84().method_2().RegisterBlock(sheet.EnsureLinks().method_4().method_2().ShapeId, total);
+                            int offset = this.workbook.DrawingGroup().method_2().RegisterBlock(sheet.EnsureLinks().method_4().Header().ShapeId, total);
 
                             // -1 means no block was registered, and the anchor offset is left
                             // unchanged.
                             if (offset != -1)
                             {
-                                sheet.EnsureLinks().method_4().method_2().Offset = offset;
+                                sheet.EnsureLinks().method_4().Header().Offset = offset;
                             }
                         }
 
@@ -521,15 +521,15 @@ namespace Packaging2
                             // level and block each grow by groups - 1; 3 groupings add 2 to each.
                             links.method_9(links.method_8() + ((groups - 1)));
 
-                            Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().method_2();
+                            Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().Header();
 
                             offsetAnchor.Offset = offsetAnchor.Offset + ((groups - 1));
 
-                            Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().method_2();
+                            Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().Header();
 
                             levelAnchor.Level = levelAnchor.Level + ((groups - 1));
 
-                            this.workbook.method_84().method_2().ExtendBlock(sheet.EnsureLinks().method_4().method_2().ShapeId, groups - 1);
+                            this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().method_4().Header().ShapeId, groups - 1);
                         }
 
                         if (sheet.PageBreaksList().method_8())
@@ -561,15 +561,15 @@ namespace Packaging2
                                     // other counters grown by rows - 1.
                                     links.method_9(links.method_8() + ((rows.Count() - 1)));
 
-                                    Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().method_2();
+                                    Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().Header();
 
                                     offsetAnchor.Offset = offsetAnchor.Offset + ((rows.Count() - 1));
 
-                                    Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().method_2();
+                                    Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().Header();
 
                                     levelAnchor.Level = levelAnchor.Level + ((rows.Count() - 1));
 
-                                    this.workbook.method_84().method_2().ExtendBlock(sheet.EnsureLinks().method_4().method_2().ShapeId, rows.Count() - 1);
+                                    this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().method_4().Header().ShapeId, rows.Count() - 1);
                                 }
                             }
                         }
@@ -640,7 +640,7 @@ namespace Packaging2
                         }
                         else
                         {
-                            links.method_4().method_2().CopyFrom(record.anchor);
+                            links.method_4().Header().CopyFrom(record.anchor);
                         }
                     }
 
@@ -663,7 +663,7 @@ namespace Packaging2
 
             if (this.savedChunkIndex != null)
             {
-                this.workbook.method_84().method_2().CopyFrom(this.savedChunkIndex);
+                this.workbook.DrawingGroup().method_2().CopyFrom(this.savedChunkIndex);
             }
             else
             {

@@ -695,7 +695,7 @@ namespace Measurement
 		private static void MeasureRowHeights(Graphics graphics, Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, RenderFlags flags)
 		{
 			// This sum plus 2 pads the width of rotated text.
-			int num = sheet.GetPageSetup().method_73() + sheet.GetPageSetup().method_72() + 2;
+			int num = sheet.GetPageSetup().CellPadding() + sheet.GetPageSetup().GetCharWidth() + 2;
 			sheet.GetPageSetup().lgp();
 			Hashtable hashtable = new Hashtable();
 			Hashtable hashtable2 = new Hashtable();
@@ -711,7 +711,7 @@ namespace Measurement
 			if (sheetInfo.GroupingCount() != 0)
 			{
 				hasGrouping = true;
-				grouping = sheetInfo.EnsureGrouping().method_7();
+				grouping = sheetInfo.EnsureGrouping().GetAddress();
 			}
 			Hashtable hashtable3 = null;
 			// With more than 1024 regions, a row-to-region index replaces the linear scan done for
@@ -756,7 +756,7 @@ namespace Measurement
 					}
 					else
 					{
-						CellStyle rowStyle = sheet.GetPageSetup().method_58().GetStyle(num6);
+						CellStyle rowStyle = sheet.GetPageSetup().Styles().GetStyle(num6);
 						num5 = MeasureLineHeight(graphics, row.GetReference().Properties());
 						if (!rowStyle.WrapText())
 						{
@@ -807,7 +807,7 @@ namespace Measurement
 					}
 					int styleIndex = cell.ComputeStyleIndex();
 					cell.IsRichText();
-					CellStyle cellStyle = sheet.GetPageSetup().method_58().GetStyle(styleIndex);
+					CellStyle cellStyle = sheet.GetPageSetup().Styles().GetStyle(styleIndex);
 					if (cell.GetValueKind() == CellKind.Text && (cellStyle.WrapText() || cellStyle.RotationAngle() != 0))
 					{
 						string text = cell.GetFormattedText();
@@ -870,7 +870,7 @@ namespace Measurement
 						}
 						if (cellStyle.RotationAngle() == 0)
 						{
-							num7 = MeasureRichTextHeight(cell, cellStyle, cell.GetTextRuns(), width, sheet.GetPageSetup().method_75());
+							num7 = MeasureRichTextHeight(cell, cellStyle, cell.GetTextRuns(), width, sheet.GetPageSetup().GetDpi());
 						}
 						else
 						{
@@ -885,7 +885,7 @@ namespace Measurement
 					{
 						// This measures with unlimited width, so nothing wraps. The first cell of
 						// each style sets the cached height for all later cells of that style.
-						num7 = MeasureRichTextHeight(cell, cellStyle, cell.GetTextRuns(), int.MaxValue, sheet.GetPageSetup().method_75());
+						num7 = MeasureRichTextHeight(cell, cellStyle, cell.GetTextRuns(), int.MaxValue, sheet.GetPageSetup().GetDpi());
 						hashtable2[styleIndex] = num7;
 					}
 					if (num7 > num5)
@@ -895,7 +895,7 @@ namespace Measurement
 				}
 				// Pixels become twips at the page resolution: 20 px at 96 gives 20 * 72 * 20 / 96
 				// = 300.
-				int height = (int)(num5 * 72 * 20f / sheet.GetPageSetup().method_75() + 0.5);
+				int height = (int)(num5 * 72 * 20f / sheet.GetPageSetup().GetDpi() + 0.5);
 				// 8190 twips is 409.5 points, the largest row height the file format allows.
 				if (height > 8190)
 				{

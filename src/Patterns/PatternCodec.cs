@@ -515,7 +515,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, null, accent, -0.499984740745262));
 			sheet.SetFontStyle(CreateStyle(workbook, null, otherAccent, 0d));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541522), -1, 0d));
@@ -561,7 +561,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, null, accent, -0.249977111117893));
 			sheet.SetFontStyle(CreateStyle(workbook, null, otherAccent, 0d));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541562), -1, 0d));
@@ -601,7 +601,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, null, accent, 0d));
 			sheet.SetFontStyle(CreateStyle(workbook, null, otherAccent, 0d));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541602), -1, 0d));
@@ -641,7 +641,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, null, accent, 0.3999755851924192));
 			sheet.SetFontStyle(CreateStyle(workbook, null, otherAccent, -0.499984740745262));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541642), -1, 0d));
@@ -678,7 +678,7 @@ namespace Patterns
 		{
 			if (Config2.FeatureFlags.atbg(21244))
 			{
-				Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+				Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 				sheet.SetShadowStyle(CreateStyle(workbook, null, 1, 0.499984740745262));
 				sheet.SetFontStyle(CreateStyle(workbook, null, 1, 0.249977111117893));
 				sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541682), -1, 0d));
@@ -716,7 +716,7 @@ namespace Patterns
 		{
 			if (Config2.FeatureFlags.atbg(21252))
 			{
-				Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+				Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 				sheet.SetShadowStyle(CreateStyle(workbook, null, 1, 0.3499862666707358));
 				sheet.SetFontStyle(CreateStyle(workbook, null, 0, -0.249977111117893));
 				sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541722), -1, 0d));
@@ -757,7 +757,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, primaryColor, -1, 0d));
 			sheet.SetFontStyle(CreateStyle(workbook, secondaryColor, -1, 0d));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541762), -1, 0d));
@@ -794,7 +794,7 @@ namespace Patterns
 		{
 			if (Config2.FeatureFlags.atbg(21268))
 			{
-				Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+				Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 				sheet.SetShadowStyle(CreateStyle(workbook, shadowColor, -1, 0d));
 				sheet.SetFontStyle(CreateStyle(workbook, fontColor, -1, 0d));
 				sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541802), -1, 0d));
@@ -835,7 +835,7 @@ namespace Patterns
 				return;
 			}
 
-			Metadata7.Workbook2 workbook = sheet.GetOwner().method_0().BookName();
+			Metadata7.Workbook2 workbook = sheet.GetOwner().GetWorkbook().BookName();
 			sheet.SetShadowStyle(CreateStyle(workbook, null, accent, 0d));
 			sheet.SetFontStyle(CreateStyle(workbook, null, 9, 0d));
 			sheet.SetTabStyle(CreateStyle(workbook, Config2.FeatureFlags.atbh(541842), -1, 0d));

@@ -380,7 +380,7 @@ namespace ProjectXmlLoader
                 return;
             }
             StateMapping.ParameterBinding binding = new StateMapping.ParameterBinding(set);
-            binding.method_3(this.sheet.Book().method_92().PairAt(index));
+            binding.SetPair(this.sheet.Book().method_92().PairAt(index));
             set.AddBinding(binding);
             string first = reader.GetAttribute(FeatureFlags.atbh(483742));
             if (first != null && first == FeatureFlags.atbh(483760))
@@ -390,7 +390,7 @@ namespace ProjectXmlLoader
             string second = reader.GetAttribute(FeatureFlags.atbh(483766));
             if (second != null && second == FeatureFlags.atbh(483786))
             {
-                binding.method_1(true);
+                binding.SetLocked(true);
             }
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
@@ -1181,7 +1181,7 @@ namespace ProjectXmlLoader
                     CellStyleRules.CellStyleRule dhd2 = new CellStyleRules.CellStyleRule(part);
                     part.SetPayload(dhd2);
                     dhd2.SetInverted((str10 == null) || (str10 == FeatureFlags.atbh(485888)));
-                    dhd2.method_2(EnumTextMapper.ParseInt(str11));
+                    dhd2.SetRuleIndex(EnumTextMapper.ParseInt(str11));
                     reader.Skip();
                 }
                 else if (localName == FeatureFlags.atbh(485718))
@@ -1452,7 +1452,7 @@ namespace ProjectXmlLoader
                 this.sheet.SheetData().hnq(0.0);
                 return;
             }
-            int num = this.registry.Host.Worksheets().method_72();
+            int num = this.registry.Host.Worksheets().GetCharWidth();
             double num2 = height * num;
             if (addPadding)
             {
@@ -2772,7 +2772,7 @@ namespace ProjectXmlLoader
                         string firstText = reader.GetAttribute(FeatureFlags.atbh(489188));
                         string secondText = reader.GetAttribute(FeatureFlags.atbh(489196));
                         cell.SetArrayFormula((sRef.RowEnd - sRef.RowStart) + 1, (sRef.ColumnEnd - sRef.ColumnStart) + 1, flag3, flag4, firstText, secondText, flag1, flag2);
-                        cell.GetSharedInfo().method_2(flag5);
+                        cell.GetSharedInfo().SetEnabled(flag5);
                         reader.Skip();
                         continue;
                     }
@@ -3008,10 +3008,10 @@ namespace ProjectXmlLoader
         private double ConvertColumnWidth(double width)
         {
             Runtime2.Workbook2 displayScaleInfo = this.registry.Host.Worksheets();
-            int num2 = (int) ((width * displayScaleInfo.method_72()) + 0.5);
-            int num3 = displayScaleInfo.method_72();
-            int num4 = displayScaleInfo.method_71();
-            int num5 = displayScaleInfo.method_73();
+            int num2 = (int) ((width * displayScaleInfo.GetCharWidth()) + 0.5);
+            int num3 = displayScaleInfo.GetCharWidth();
+            int num4 = displayScaleInfo.GetPaddingRatio();
+            int num5 = displayScaleInfo.CellPadding();
             if (num2 < (num3 + num5))
             {
                 return (1.0 * num2) / (num3 + num5);

@@ -579,7 +579,7 @@ namespace PropertyBags
 			{
 				// Palette lookup on the low 24 bits. An empty result returns the default and
 				// leaves the entry undecoded.
-				color = PaletteWorkbook().method_24().GetColorByCode(num & 16777215);
+				color = PaletteWorkbook().GetPalette().GetColorByCode(num & 16777215);
 
 				if (color.IsEmpty)
 				{

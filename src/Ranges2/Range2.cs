@@ -1563,7 +1563,7 @@ namespace Ranges2
             Formatting3.CellStyle style = workbook.lgp();
             Formatting3.CellStyle adjusted = null;
             // Index -1 and index 15 both keep the workbook's default style.
-            if (index != -1 && index != 15) style = workbook.method_58().GetStyle(index);
+            if (index != -1 && index != 15) style = workbook.Styles().GetStyle(index);
 
             // a top cell without a top border takes over the bottom border of the cell above
             if (row == rangeInternal.RowStart && row != 0 && style.Borders().GetSlot(atl.BorderEdge.Top).LineStyle == ajs.BorderLineStyle.None)
@@ -1588,7 +1588,7 @@ namespace Ranges2
 
             // Only an adjusted style is registered, and its new index is returned. Otherwise the
             // original index, including -1, is returned unchanged.
-            if (adjusted != null) index = workbook.method_58().AddOrMerge(adjusted);
+            if (adjusted != null) index = workbook.Styles().AddOrMerge(adjusted);
             return index;
         }
 

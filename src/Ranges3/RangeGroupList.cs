@@ -370,19 +370,19 @@ namespace Ranges3
                         switch (operation)
                         {
                             case acx.BoundsSource.dii:
-                                RangeOperations.ApplyRowShiftToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyRowShiftToList(group.Ranges(), book.GetWorkbook().IsModernLayout(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.dij:
-                                RangeOperations.ApplyColumnShiftWithSplitToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyColumnShiftWithSplitToList(group.Ranges(), book.GetWorkbook().IsModernLayout(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.dik:
-                                RangeOperations.ApplyColumnShiftToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyColumnShiftToList(group.Ranges(), book.GetWorkbook().IsModernLayout(), area, count, kept, split);
                                 break;
 
                             case acx.BoundsSource.ayt:
-                                RangeOperations.ApplyRowShiftWithSplitToList(group.Ranges(), book.GetWorkbook().method_23(), area, count, kept, split);
+                                RangeOperations.ApplyRowShiftWithSplitToList(group.Ranges(), book.GetWorkbook().IsModernLayout(), area, count, kept, split);
                                 break;
                         }
                         if (isReference)

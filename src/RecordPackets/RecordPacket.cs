@@ -21,7 +21,7 @@ namespace RecordPackets
 			this.Data = new byte[18];
 			System.Array.Copy(System.BitConverter.GetBytes(column.GetIndex()), 0, this.Data, 0, 4);
 			System.Array.Copy(System.BitConverter.GetBytes(lastColumn), 0, this.Data, 4, 4);
-			int width = (int)System.Math.Round(column.GetWidth() * 256.0) + column.GetSheet().Book().method_71();
+			int width = (int)System.Math.Round(column.GetWidth() * 256.0) + column.GetSheet().Book().GetPaddingRatio();
 			System.Array.Copy(System.BitConverter.GetBytes(width), 0, this.Data, 8, 4);
 			int style = column.HasStyle() ? column.GetStyleIndex() : defaultStyle;
 			System.Array.Copy(System.BitConverter.GetBytes(FormatRecordIndex(lookup, style)), 0, this.Data, 12, 4);

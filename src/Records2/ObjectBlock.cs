@@ -61,7 +61,7 @@ namespace Records2
 		internal int SaveTo(DrawingObject drawing, Stream stream)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().GetPageLayout().method_3(Header().Offset);
+			drawing.method_27().GetPageLayout().SetFontIndex(Header().Offset);
 			if (stream != null)
 			{
 				return owner.Add(stream);
@@ -72,27 +72,12 @@ namespace Records2
 		internal void Register(DrawingObject drawing)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().GetPageLayout().method_3(Header().Offset);
+			drawing.method_27().GetPageLayout().SetFontIndex(Header().Offset);
 		}
 
 		internal ShapeAnchor Header()
 		{
 			return header;
-		}
-
-		internal ShapeAnchor method_2()
-		{
-			return Header();
-		}
-
-		internal RecordExtension method_3()
-		{
-			return Extension();
-		}
-
-		internal TrailerBlock method_6()
-		{
-			return Trailer();
 		}
 
 		/// <summary>
@@ -182,7 +167,7 @@ namespace Records2
 		/// </summary>
 		internal int GetSlotOffset()
 		{
-			ArrayList entries = owner.method_2().method_1();
+			ArrayList entries = owner.method_2().GetBlocks();
 			for (int index = 0; index < entries.Count; index++)
 			{
 				BlockEntry entry = (BlockEntry)entries[index];

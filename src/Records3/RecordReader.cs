@@ -99,14 +99,14 @@ namespace Records3
 				if (_data[2] == 2 && _data[3] == 240)
 				{
 					int drawingId = BitConverter.ToInt16(_data, position + 8) >> 4;
-					_items = new gl.ItemList(_workbook, _sheet, _workbook.method_84(), _parent, drawingId);
-					if (drawingId > _workbook.method_84().method_2().method_2())
-						_workbook.method_84().method_2().method_3((ushort) drawingId);
+					_items = new gl.ItemList(_workbook, _sheet, _workbook.DrawingGroup(), _parent, drawingId);
+					if (drawingId > _workbook.DrawingGroup().method_2().GetNextBlockId())
+						_workbook.DrawingGroup().method_2().SetNextBlockId((ushort) drawingId);
 					SetItemList(_items);
 
 					position += 16;
-					_items.method_4().method_2().method_2(BitConverter.ToInt32(_data, position));
-					_items.method_4().method_2().method_4(BitConverter.ToInt32(_data, position + 4));
+					_items.method_4().Header().method_2(BitConverter.ToInt32(_data, position));
+					_items.method_4().Header().method_4(BitConverter.ToInt32(_data, position + 4));
 					position += 8;
 
 					while (true)
@@ -128,7 +128,7 @@ namespace Records3
 								byte[] colors = new byte[colorsLength];
 								Array.Copy(_data, position, colors, 0, colors.Length);
 
-								_items.method_4().method_3().asuh = colors;
+								_items.method_4().Extension().asuh = colors;
 								position += colors.Length;
 								break;
 							case 61720:
@@ -156,7 +156,7 @@ namespace Records3
 					{
 						byte[] solver = new byte[solverLength];
 						CopyPayload(0, position, solver, 0, solverLength);
-						_items.method_4().method_6().asuj = solver;
+						_items.method_4().Trailer().asuj = solver;
 					}
 
 					return;
@@ -712,7 +712,7 @@ namespace Records3
 							{
 								int linkIndex = BitConverter.ToInt16(data, 13);
 								int nameIndex = BitConverter.ToInt32(data, 15);
-								bme.EntryList2 links = _workbook.method_39();
+								bme.EntryList2 links = _workbook.ExternalLinks();
 								if (links != null &&
 								    links.Count != 0 && linkIndex < links.Count)
 								{
@@ -1214,7 +1214,7 @@ namespace Records3
 			ReadObjectHeader(parent, data);
 
 			// clear
-			parent.method_27().method_2().ClearAll();
+			parent.method_27().GetProperties().ClearAll();
 			parent.method_27().ClearSecondaryBlock();
 			Grouping.ShapeGroup group = null;
 
@@ -1288,11 +1288,11 @@ namespace Records3
 					// shape
 					case 0xF00A:
 						recordLength = 8;
-						parent.method_27().GetPageLayout().method_1((short) (BitConverter.ToUInt16(refData, offset) >> 4));
+						parent.method_27().GetPageLayout().SetRotateMode((short) (BitConverter.ToUInt16(refData, offset) >> 4));
 						offset += 8;
 
-						parent.method_27().GetPageLayout().method_3(BitConverter.ToInt32(refData, offset));
-						parent.method_27().GetPageLayout().method_5(BitConverter.ToInt32(refData, offset + 4));
+						parent.method_27().GetPageLayout().SetFontIndex(BitConverter.ToInt32(refData, offset));
+						parent.method_27().GetPageLayout().SetStyleFlags(BitConverter.ToInt32(refData, offset + 4));
 
 						offset += 8;
 						break;
@@ -1339,7 +1339,7 @@ namespace Records3
 									byte[] arrayData = new byte[value];
 									Array.Copy(refData, complexIndex, arrayData, 0, value);
 
-									parent.method_27().method_2().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+									parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 								}
 								else
 								{
@@ -1347,7 +1347,7 @@ namespace Records3
 									byte[] complexData = new byte[value];
 									Array.Copy(refData, complexIndex, complexData, 0, value);
 
-									parent.method_27().method_2().SetEntry(code, azs.PropertyType.Complex, complexData);
+									parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.Complex, complexData);
 								}
 
 								complexIndex += value;
@@ -1361,11 +1361,11 @@ namespace Records3
 								if (rotation < 0)
 									rotation += 360;
 
-								parent.method_27().method_2().SetFloat(code, (float) rotation);
+								parent.method_27().GetProperties().SetFloat(code, (float) rotation);
 							}
 							else
 							{
-								parent.method_27().method_2().SetEntry(code, azs.PropertyType.Value, value);
+								parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.Value, value);
 							}
 
 							offset += 6;
@@ -1554,7 +1554,7 @@ namespace Records3
 				}
 			}
 
-			if (!hasGroupData && parent.GetKind() == bwq.ItemKind.Group && parent.method_27().method_2().Contains(16644))
+			if (!hasGroupData && parent.GetKind() == bwq.ItemKind.Group && parent.method_27().GetProperties().Contains(16644))
 			{
 				Imaging.PictureElement picture = new Imaging.PictureElement(_items);
 
@@ -1685,7 +1685,7 @@ namespace Records3
 						{
 							byte[] solver = new byte[solverLength];
 							CopyPayload(0, position, solver, 0, solverLength);
-							_items.method_4().method_6().asuj = solver;
+							_items.method_4().Trailer().asuj = solver;
 						}
 
 						return worldObject;
@@ -1839,10 +1839,10 @@ namespace Records3
 					if (styleIndex > 0x04)
 						styleIndex--;
 
-					if (styleIndex >= _workbook.method_52().Count)
+					if (styleIndex >= _workbook.Fonts().Count)
 						return;
 
-					text.GetFontStyle().CopyFrom((App.Formatting2.CellFormat) _workbook.method_52()[styleIndex]);
+					text.GetFontStyle().CopyFrom((App.Formatting2.CellFormat) _workbook.Fonts()[styleIndex]);
 					return;
 				}
 
@@ -1861,8 +1861,8 @@ namespace Records3
 					if (styleIndex > 0x04)
 						styleIndex--;
 
-					if (styleIndex < _workbook.method_52().Count)
-						run.GetStyle().CopyFrom((App.Formatting2.CellFormat) _workbook.method_52()[styleIndex]);
+					if (styleIndex < _workbook.Fonts().Count)
+						run.GetStyle().CopyFrom((App.Formatting2.CellFormat) _workbook.Fonts()[styleIndex]);
 				}
 
 				return;

@@ -1335,7 +1335,7 @@ namespace Rendering3
                             if (item.Name() == value)
                             {
                                 extent = key.wbe().mjk();
-                                extent.ColumnStart = extent.ColumnEnd = item.method_5();
+                                extent.ColumnStart = extent.ColumnEnd = item.AbsoluteIndex();
                             }
                         }
                     }

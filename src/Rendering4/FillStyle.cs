@@ -74,16 +74,6 @@ namespace Rendering4
 			this.BorderColor = value;
 		}
 
-		public Color method_2()
-		{
-			return this.BorderColor;
-		}
-
-		public void method_3(Color value)
-		{
-			this.BorderColor = value;
-		}
-
 		public Color GetDashStyle()
 		{
 			return this.BorderColor;
@@ -107,11 +97,6 @@ namespace Rendering4
 			return this.IsColorEmpty();
 		}
 
-		public bool method_5()
-		{
-			return this.IsColorEmpty();
-		}
-
 		/// <summary>
 		/// True when nothing is filled (IsDefault).
 		/// </summary>
@@ -121,11 +106,6 @@ namespace Rendering4
 		}
 
 		public bool IsEmpty()
-		{
-			return this.IsDefault;
-		}
-
-		public bool method_0()
 		{
 			return this.IsDefault;
 		}

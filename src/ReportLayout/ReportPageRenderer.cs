@@ -1455,12 +1455,12 @@ namespace ReportLayout
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			if (index < 0 || index >= imageBook.method_84().method_0().Count)
+			if (index < 0 || index >= imageBook.DrawingGroup().method_0().Count)
 			{
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			Imaging5.ImageFile file = imageBook.method_84().method_0().GetAt(index);
+			Imaging5.ImageFile file = imageBook.DrawingGroup().method_0().GetAt(index);
 			aji.ImageItem item = bgx.ItemList.agjv(file);
 			if (item.GetData() == null)
 			{
@@ -1556,7 +1556,7 @@ namespace ReportLayout
 		{
 			var shape = drawing.GetPageObject();
 			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.kwq(), (float)shape.kwy()), data);
-			SizeF naturalSize = new SizeF((float)image.GetParsed().method_0(), (float)image.GetParsed().method_1());
+			SizeF naturalSize = new SizeF((float)image.GetParsed().ScaledWidth(), (float)image.GetParsed().ScaledHeight());
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
 			zw.DrawingGroup group = new zw.DrawingGroup();
@@ -1600,7 +1600,7 @@ namespace ReportLayout
 		{
 			var shape = drawing.GetPageObject();
 			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.kwq(), (float)shape.kwy()), data);
-			SizeF naturalSize = new SizeF((float)image.GetParsed().method_0(), (float)image.GetParsed().method_1());
+			SizeF naturalSize = new SizeF((float)image.GetParsed().ScaledWidth(), (float)image.GetParsed().ScaledHeight());
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
 			zw.DrawingGroup group = new zw.DrawingGroup();

@@ -624,7 +624,7 @@ namespace Documentation2
 
 		private void WriteCellStyles( bnk.ReportWriter writer )
 		{
-			Workbook.CellList styles = context.fontCollection.Worksheets().method_58();
+			Workbook.CellList styles = context.fontCollection.Worksheets().Styles();
 			for ( int i = 0; i < styles.Count; i++ )
 			{
 				Formatting3.CellStyle style = styles.GetStyle( i );
@@ -769,14 +769,14 @@ namespace Documentation2
 			case bty.BorderStyle2.None:
 				break;
 			case bty.BorderStyle2.Solid:
-				if ( !style.BackgroundValue.method_2() )
+				if ( !style.BackgroundValue.IsAutomatic() )
 					foreground = Text( 605722 ) + Converters2.EnumTextMapper.FormatHexColor( style.BackgroundColor() );
 				pattern = Text( 605728 );
 				break;
 			default:
-				if ( !style.ForegroundValue.method_2() )
+				if ( !style.ForegroundValue.IsAutomatic() )
 					foreground = Text( 605704 ) + Converters2.EnumTextMapper.FormatHexColor( style.ForegroundColor() );
-				if ( !style.BackgroundValue.method_2() )
+				if ( !style.BackgroundValue.IsAutomatic() )
 					background = Text( 605710 ) + Converters2.EnumTextMapper.FormatHexColor( style.BackgroundColor() );
 				pattern = Text( 605716 ) + Spreadsheet.Labels.EnumDescriptions.DescribePatternType( style.FillPattern() );
 				break;
@@ -792,7 +792,7 @@ namespace Documentation2
 				return;
 
 			// writeColor forces the color line even when the font color reports the default.
-			if ( !font.Appearance.method_2() || writeColor )
+			if ( !font.Appearance.IsAutomatic() || writeColor )
 				writer.nlm( Text( 605812 ) + Converters2.EnumTextMapper.FormatHexColor( font.GetColor() ) + Text( 605832 ) );
 
 			writer.nlm( Text( 605838 ) + Converters2.EnumTextMapper.FormatInt( font.GetFontSizeRounded() ) + Text( 605864 ) );
@@ -855,7 +855,7 @@ namespace Documentation2
 				return Text( 606420 );
 
 			StringBuilder text = new StringBuilder( Spreadsheet.Labels.EnumDescriptions.DescribeErrorKind( line ) );
-			if ( !border.borderModel.method_2() )
+			if ( !border.borderModel.IsAutomatic() )
 				text.Append( Text( 606432 ) + Converters2.EnumTextMapper.FormatHexColor( border.Color ) );
 			else
 				text.Append( Text( 606440 ) );
@@ -895,7 +895,7 @@ namespace Indexing
 		internal static MemberIndex FromProgram( Metadata7.Workbook2 workbook )
 		{
 			MemberIndex index = new MemberIndex();
-			ArrayList fonts = workbook.Worksheets().method_52();
+			ArrayList fonts = workbook.Worksheets().Fonts();
 
 			foreach ( App.Formatting2.CellFormat font in fonts )
 			{

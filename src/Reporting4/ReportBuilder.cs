@@ -198,7 +198,7 @@ internal class ReportBuilder
 		// The arguments are positional. Keep their order in step with WriteCoreProperties.
 		// FileMetadata names its fields after assembly metadata; they fill title, subject,
 		// creator, keywords, description, last author, revision, the three dates and category.
-		Metadata.FileMetadata metadata = fontWriter.method_8();
+		Metadata.FileMetadata metadata = fontWriter.ResourceTable();
 		CoreProperties.WriteCoreProperties(writer, metadata.Title(), metadata.Product(), metadata.Vendor(), metadata.Trademark(), metadata.Comments(), metadata.Company(), metadata.Version(), metadata.CreatedAt(), metadata.ModifiedAt(), metadata.AccessedAt(), metadata.Language());
 		document.RelationIds().GetOrAddId("/legend.xml", "maps/map_700.xml", false);
 		document.Entries().AddEntry(entry);

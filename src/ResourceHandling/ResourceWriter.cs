@@ -89,7 +89,7 @@ namespace ResourceHandling
                             MarkupParser parser = new MarkupParser(entry.nkr, presentation, new ParserOptions(), Encoding.UTF8);
                             parser.SetCurrentElement(this.loadingOptions);
                             parser.GetBuilder().LoadStream(entry.nkr);
-                            foreach (DictionaryEntry item in parser.GetBuilder().method_34().method_73())
+                            foreach (DictionaryEntry item in parser.GetBuilder().GetEngine().method_73())
                             {
                                 // If an earlier part already supplied the same key, its value
                                 // is kept.
@@ -124,10 +124,10 @@ namespace ResourceHandling
                 parser.SetCurrentElement(this.loadingOptions);
                 if (this.sharedEntries != null)
                 {
-                    parser.GetBuilder().method_34().method_74(this.sharedEntries);
+                    parser.GetBuilder().GetEngine().method_74(this.sharedEntries);
                 }
                 parser.Parse();
-                parser.GetBuilder().method_34().FlushPendingValues();
+                parser.GetBuilder().GetEngine().FlushPendingValues();
                 if (this.HasStreams(parser))
                 {
                     parser.LoadEntries(parser.GetBuilder(), presentation, Encoding.UTF8);
@@ -164,7 +164,7 @@ namespace ResourceHandling
 
         private bool HasStreams(MarkupParser htmlCtrl)
         {
-            foreach (Stream stream in htmlCtrl.GetBuilder().method_33().Values)
+            foreach (Stream stream in htmlCtrl.GetBuilder().GetResourceStreams().Values)
             {
                 if (stream != null)
                 {

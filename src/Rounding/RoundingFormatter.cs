@@ -28,7 +28,7 @@ namespace Rounding{
         {
             // All tokens are parsed and then committed as one right-aligned block of width 0. The
             // offsets therefore equal the raw output positions.
-            qha.method_5(-1);
+            qha.SetStartIndex(-1);
 
             // go trough the line
             while(start<end)

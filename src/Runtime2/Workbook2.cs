@@ -490,14 +490,6 @@ namespace Runtime2
 			return record == null ? null : record.GetLocationRecord();
 		}
 
-		/// <summary>
-		/// The extern-sheet table: one entry (link, first sheet, last sheet) per sheet reference.
-		/// </summary>
-		internal Ranges.RangeCollection method_32()
-		{
-			return this.externSheets;
-		}
-
 		internal Ranges.RangeCollection ExternalSheets()
 		{
 			return this.externSheets;
@@ -533,14 +525,6 @@ namespace Runtime2
 			return this.externSheets;
 		}
 
-		/// <summary>
-		/// The links (other books, add-ins, this book); null until one is read or added.
-		/// </summary>
-		internal bme.EntryList2 method_39()
-		{
-			return this.externalLinks;
-		}
-
 		internal bme.EntryList2 ExternalLinks()
 		{
 			return this.externalLinks;
@@ -561,22 +545,9 @@ namespace Runtime2
 			return this.externalLinks;
 		}
 
-		internal void method_40(bme.EntryList2 links)
-		{
-			this.externalLinks = links;
-		}
-
 		internal void SetExternalLinks(bme.EntryList2 links)
 		{
 			this.externalLinks = links;
-		}
-
-		/// <summary>
-		/// The position of this book's own entry in the link table.
-		/// </summary>
-		internal int method_36()
-		{
-			return this.selfLinkIndex;
 		}
 
 		internal ushort InternalBookIndex()
@@ -604,11 +575,6 @@ namespace Runtime2
 			this.selfLinkIndex = index;
 		}
 
-		internal void method_37(int index)
-		{
-			this.selfLinkIndex = index;
-		}
-
 		/// <summary>
 		/// Adds the link entry for this book itself and makes it the self link.
 		/// </summary>
@@ -626,11 +592,6 @@ namespace Runtime2
 		#endregion
 
 		#region styles, fonts, formats, palette
-
-		internal Workbook.CellList method_58()
-		{
-			return this.styles;
-		}
 
 		internal Workbook.CellList Styles()
 		{
@@ -777,14 +738,6 @@ namespace Runtime2
 			return this.keptRecords;
 		}
 
-		/// <summary>
-		/// The fonts, in record order (App.Formatting2.CellFormat).
-		/// </summary>
-		internal ArrayList method_52()
-		{
-			return this.fonts;
-		}
-
 		internal ArrayList Fonts()
 		{
 			return this.fonts;
@@ -855,14 +808,6 @@ namespace Runtime2
 			return this.AddFont(font);
 		}
 
-		/// <summary>
-		/// The number formats read from FORMAT records (Network.Text.TextPacket).
-		/// </summary>
-		internal ArrayList method_55()
-		{
-			return this.numberFormats;
-		}
-
 		internal ArrayList NumberFormats()
 		{
 			return this.numberFormats;
@@ -889,22 +834,9 @@ namespace Runtime2
 			return null;
 		}
 
-		/// <summary>
-		/// The highest number format id in use.
-		/// </summary>
-		internal ushort method_41()
-		{
-			return this.maxFormatId;
-		}
-
 		internal ushort MaxFormatId()
 		{
 			return this.maxFormatId;
-		}
-
-		internal void method_42(ushort id)
-		{
-			this.maxFormatId = id;
 		}
 
 		internal void SetMaxFormatId(ushort id)
@@ -989,11 +921,6 @@ namespace Runtime2
 		internal zp.AttributeList GetCommon()
 		{
 			return this.GetOwner();
-		}
-
-		internal Colors3.ColorPalette method_24()
-		{
-			return this.palette;
 		}
 
 		internal Colors3.ColorPalette GetPalette()
@@ -1406,26 +1333,13 @@ namespace Runtime2
 		}
 
 
-		internal EngineRouter.EngineWrapper method_43()
+		internal EngineRouter.EngineWrapper GetCalculationEngine()
 		{
 			if (this.engine == null)
 			{
 				this.engine = new EngineRouter.EngineWrapper(this.owner);
 			}
 			return this.engine;
-		}
-
-		internal EngineRouter.EngineWrapper GetCalculationEngine()
-		{
-			return this.method_43();
-		}
-
-		/// <summary>
-		/// Values of references already resolved, by upper-case reference text.
-		/// </summary>
-		internal Hashtable method_6()
-		{
-			return this.formulaCache;
 		}
 
 		internal Hashtable GetCache()
@@ -1639,11 +1553,6 @@ namespace Runtime2
 
 		#region metrics
 
-		internal int method_72()
-		{
-			return this.digitWidth;
-		}
-
 		internal int GetCharWidth()
 		{
 			return this.digitWidth;
@@ -1669,11 +1578,6 @@ namespace Runtime2
 			return this.digitWidth;
 		}
 
-		internal int method_73()
-		{
-			return this.cellPadding;
-		}
-
 		internal int CellPadding()
 		{
 			return this.cellPadding;
@@ -1694,14 +1598,6 @@ namespace Runtime2
 			return this.cellPadding;
 		}
 
-		/// <summary>
-		/// The padding of a column in 1/256 of a digit width.
-		/// </summary>
-		internal int method_71()
-		{
-			return this.paddingFactor;
-		}
-
 		internal int GetPaddingRatio()
 		{
 			return this.paddingFactor;
@@ -1710,11 +1606,6 @@ namespace Runtime2
 		internal int GetPaddingFactor()
 		{
 			return this.paddingFactor;
-		}
-
-		internal int method_75()
-		{
-			return this.dpi;
 		}
 
 		internal int GetDpi()
@@ -1834,11 +1725,6 @@ namespace Runtime2
 
 		#region format
 
-		internal cnu.AlgorithmKind method_23()
-		{
-			return this.algorithm;
-		}
-
 		internal cnu.AlgorithmKind GetAlgorithmKind()
 		{
 			return this.algorithm;
@@ -1924,11 +1810,6 @@ namespace Runtime2
 		#endregion
 
 		#region drawings
-
-		internal bgk.BlockOwner method_84()
-		{
-			return this.drawingGroup;
-		}
 
 		internal bgk.BlockOwner DrawingGroup()
 		{

@@ -119,9 +119,9 @@ namespace ScientificFormatting
 			// '+' is the default. A '-' as the first sign after 'E' turns it off, and any further
 			// sign is parsed as a literal token.
 			insertPlus=true;
-			precision=qha.method_2();
-			qha.method_5(-1);
-			qha.method_9(-1);
+			precision=qha.Level();
+			qha.SetStartIndex(-1);
+			qha.SetEndIndex(-1);
 			while (first<last)
 			{
 				char c=q[first];
@@ -129,9 +129,9 @@ namespace ScientificFormatting
 				{
 					// The exponent is parsed only while qha.method_8() is negative; otherwise the
 					// 'E' goes to the input buffer as text.
-					if (qha.method_8()<0)
+					if (qha.EndIndex()<0)
 					{
-						if (qha.method_4()<0)
+						if (qha.StartIndex()<0)
 						{
 							mantissaLength=context.OutputBuffer().Length;
 							context.CommitBlock (true, mantissaLength);
@@ -139,10 +139,10 @@ namespace ScientificFormatting
 						}
 						else
 						{
-							mantissaLength=qha.method_4();
-							context.CommitBlock (false, qha.method_4()+1);
+							mantissaLength=qha.StartIndex();
+							context.CommitBlock (false, qha.StartIndex()+1);
 						}
-						qha.method_9(context.OutputBuffer().Length);
+						qha.SetEndIndex(context.OutputBuffer().Length);
 						context.OutputBuffer().Append('E');
 						bool firstnumdigit = false;
 						bool plusallowed=true;
@@ -218,11 +218,11 @@ namespace ScientificFormatting
 			context.CommitBlock (true, context.OutputBuffer().Length);
 
 			//strip out trailing '#'
-			for (int o=context.OutputBuffer().Length-1; o>qha.method_8(); o--)
+			for (int o=context.OutputBuffer().Length-1; o>qha.EndIndex(); o--)
 				if (context.OutputBuffer()[o]=='#')context.OutputBuffer().Remove(o, 1);
 
 			//must have at least one digit
-			if (qha.method_8()+1==context.OutputBuffer().Length)
+			if (qha.EndIndex()+1==context.OutputBuffer().Length)
 				context.OutputBuffer().Append('0');
 		}
 	}

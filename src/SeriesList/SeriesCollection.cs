@@ -95,14 +95,6 @@ namespace SeriesList
 			return savedLabels;
 		}
 
-		/// <summary>
-		/// Leaf labels of the primary category axis: the labels the categories are drawn with.
-		/// </summary>
-		internal ArrayList method_0()
-		{
-			return primaryLeafLabels;
-		}
-
 		internal ArrayList GetCategoryValues()
 		{
 			return primaryLeafLabels;
@@ -123,14 +115,6 @@ namespace SeriesList
 			primaryLeafLabels = value;
 		}
 
-		/// <summary>
-		/// Leaf labels of the secondary category axis.
-		/// </summary>
-		internal ArrayList method_2()
-		{
-			return secondaryLeafLabels;
-		}
-
 		internal ArrayList GetSecondaryCategories()
 		{
 			return secondaryLeafLabels;
@@ -144,14 +128,6 @@ namespace SeriesList
 		internal void method_3(ArrayList value)
 		{
 			secondaryLeafLabels = value;
-		}
-
-		/// <summary>
-		/// Labels of each upper level of multi-level primary categories, null for one level.
-		/// </summary>
-		internal ArrayList[] method_4()
-		{
-			return primaryLevels;
 		}
 
 		internal ArrayList[] GetPrimaryLevels()
@@ -171,14 +147,6 @@ namespace SeriesList
 		internal ArrayList method_6()
 		{
 			return Charting6.AxisHelper.GetLeafItems(savedLabels);
-		}
-
-		/// <summary>
-		/// Labels of each upper level of multi-level secondary categories, null for one level.
-		/// </summary>
-		internal ArrayList[] method_7()
-		{
-			return secondaryLevels;
 		}
 
 		internal ArrayList[] GetSecondaryLevels()
@@ -260,8 +228,8 @@ namespace SeriesList
 		{
 			int max = 0;
 			for (int i = 0; i < Count; i++)
-				if (GetSeriesAt(i).method_9().Count > max)
-					max = GetSeriesAt(i).method_9().Count;
+				if (GetSeriesAt(i).GetPoints().Count > max)
+					max = GetSeriesAt(i).GetPoints().Count;
 			return max;
 		}
 
@@ -271,7 +239,7 @@ namespace SeriesList
 		internal SeriesModel.Series2 aall(AxisRoles.AxisGroup group)
 		{
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.method_29() && series.method_20() == group)
+				if (series.method_29() && series.GetAxisGroup() == group)
 					return series;
 			return null;
 		}
@@ -283,7 +251,7 @@ namespace SeriesList
 		{
 			int count = 0;
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.method_29() && series.method_20() == group)
+				if (series.method_29() && series.GetAxisGroup() == group)
 					count++;
 			return count;
 		}
@@ -294,7 +262,7 @@ namespace SeriesList
 		internal SeriesModel.Series2 aaln(AxisRoles.AxisGroup group, Stacking.ChartType type)
 		{
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.Type == type && series.method_20() == group)
+				if (series.Type == type && series.GetAxisGroup() == group)
 					return series;
 			return null;
 		}
@@ -303,7 +271,7 @@ namespace SeriesList
 		{
 			int count = 0;
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.Type == type && series.method_20() == group)
+				if (series.Type == type && series.GetAxisGroup() == group)
 					count++;
 			return count;
 		}
@@ -345,7 +313,7 @@ namespace SeriesList
 		{
 			ArrayList result = new ArrayList();
 			foreach (SeriesModel.Series2 series in method_15())
-				if (series.IsChartType(types) && series.method_20() == group)
+				if (series.IsChartType(types) && series.GetAxisGroup() == group)
 					result.Add(series);
 			return result;
 		}
@@ -393,8 +361,8 @@ namespace SeriesList
 			{
 				if (series.PlotOnSecondAxis != secondary)
 					continue;
-				for (int i = 0; i < series.method_10().Count; i++)
-					result.Add(series.method_10().abhr(i));
+				for (int i = 0; i < series.GetTrendlines().Count; i++)
+					result.Add(series.GetTrendlines().abhr(i));
 			}
 			return result;
 		}

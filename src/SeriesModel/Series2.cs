@@ -186,11 +186,6 @@ namespace SeriesModel
 			set { type = value; }
 		}
 
-		internal Stacking.ChartType method_22()
-		{
-			return type;
-		}
-
 		internal Stacking.ChartType GetChartType()
 		{
 			return type;
@@ -275,11 +270,6 @@ namespace SeriesModel
 			return index;
 		}
 
-		internal AxisRoles.AxisGroup method_20()
-		{
-			return axisGroup;
-		}
-
 		internal AxisRoles.AxisGroup GetAxisGroup()
 		{
 			return axisGroup;
@@ -301,11 +291,6 @@ namespace SeriesModel
 				plotOnSecondAxis = value;
 				axisGroup = value ? AxisRoles.AxisGroup.Secondary : AxisRoles.AxisGroup.Primary;
 			}
-		}
-
-		internal PointStore.DataPointCollection method_9()
-		{
-			return points;
 		}
 
 		internal PointStore.DataPointCollection GetPoints()
@@ -335,11 +320,6 @@ namespace SeriesModel
 		ap.IPoint bwa.Series2.GetOtherPoint()
 		{
 			return otherPoint;
-		}
-
-		internal TrendlineCollection method_10()
-		{
-			return trendlines;
 		}
 
 		internal TrendlineCollection GetTrendlines()
@@ -382,11 +362,6 @@ namespace SeriesModel
 			get { return marker; }
 		}
 
-		internal Charting.DataLabels.DataLabel method_2()
-		{
-			return dataLabel;
-		}
-
 		internal Charting.DataLabels.DataLabel GetDataLabel()
 		{
 			return dataLabel;
@@ -405,11 +380,6 @@ namespace SeriesModel
 			return dataLabel.ShouldShowLabel();
 		}
 
-		internal ErrorBars.ErrorBar method_3()
-		{
-			return yErrorBar;
-		}
-
 		internal ErrorBars.ErrorBar GetYErrorBars()
 		{
 			return yErrorBar;
@@ -418,11 +388,6 @@ namespace SeriesModel
 		public aav.IErrorBar YErrorBar
 		{
 			get { return yErrorBar; }
-		}
-
-		internal ErrorBars.ErrorBar method_4()
-		{
-			return xErrorBar;
 		}
 
 		internal ErrorBars.ErrorBar GetXErrorBars()
@@ -473,11 +438,6 @@ namespace SeriesModel
 		public bau.IChartElement DownBars
 		{
 			get { return downBars; }
-		}
-
-		internal Canvas2.LineFormat method_17()
-		{
-			return seriesLines;
 		}
 
 		internal Canvas2.LineFormat GetSeriesLineFormat()
@@ -562,11 +522,6 @@ namespace SeriesModel
 		internal bool HasAutoVaryColors()
 		{
 			return autoVaryColors;
-		}
-
-		internal bool method_11()
-		{
-			return HasAutoVaryColors();
 		}
 
 		internal bool IsVisible()
@@ -722,18 +677,13 @@ namespace SeriesModel
 		/// <summary>
 		/// 100% stacked types.
 		/// </summary>
-		internal bool method_31()
+		internal bool IsPercentStacked()
 		{
 			return IsChartType(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Bar100PercentStacked,
 				Stacking.ChartType.Bar3D100PercentStacked, Stacking.ChartType.Column100PercentStacked, Stacking.ChartType.Column3D100PercentStacked,
 				Stacking.ChartType.Cone100PercentStacked, Stacking.ChartType.ConicalBar100PercentStacked, Stacking.ChartType.Cylinder100PercentStacked,
 				Stacking.ChartType.CylindricalBar100PercentStacked, Stacking.ChartType.Pyramid100PercentStacked, Stacking.ChartType.PyramidBar100PercentStacked,
 				Stacking.ChartType.Line100PercentStacked, Stacking.ChartType.Line100PercentStackedWithDataMarkers);
-		}
-
-		internal bool IsPercentStacked()
-		{
-			return method_31();
 		}
 
 		/// <summary>
@@ -787,14 +737,6 @@ namespace SeriesModel
 		internal bool IsRadial()
 		{
 			return IsChartType(Stacking.ChartType.Radar, Stacking.ChartType.RadarWithMarkers, Stacking.ChartType.RadarFilled);
-		}
-
-		/// <summary>
-		/// True when the series' data labels show something.
-		/// </summary>
-		internal bool method_37()
-		{
-			return HasDataLabels();
 		}
 
 		/// <summary>
@@ -866,14 +808,6 @@ namespace SeriesModel
 		}
 
 		internal Series2 GetSeries()
-		{
-			return series;
-		}
-
-		/// <summary>
-		/// The series the trendlines belong to.
-		/// </summary>
-		internal Series2 method_0()
 		{
 			return series;
 		}

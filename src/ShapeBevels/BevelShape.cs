@@ -65,7 +65,7 @@ namespace ShapeBevels
 					_efficiency_angle_cutting = _rect.Height * 0.24f; 
 
 				// 填充畫刷  
-				if (this.Format.Style().method_0() == false)
+				if (this.Format.Style().GetIsNone() == false)
 				{
 					// Only a depth of exactly zero takes the plain rectangle fill. A negative
 					// depth still goes through the face layouts below.

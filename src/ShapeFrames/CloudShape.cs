@@ -109,11 +109,11 @@ namespace ShapeFrames
 			// This changes the shape's own line style, so the white colour persists after Draw. It
 			// must run before the renderer is built, because the renderer reads the same line
 			// style.
-			if (this.ShapeData.GetLineStyle().method_5())
+			if (this.ShapeData.GetLineStyle().IsColorEmpty())
 			{
-				this.ShapeData.GetLineStyle().method_3(Color.White);
+				this.ShapeData.GetLineStyle().SetColor(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)106, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)106, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			// The angle is set before Draw so that the outline is rendered rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);

@@ -20,7 +20,7 @@ namespace ShapeInterop
 
 		internal ShapeAdjustmentHost(bwf.DrawingObject disp)
 		{
-		    m_jseln = disp.method_27().method_2();
+		    m_jseln = disp.method_27().GetProperties();
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace ShapeInterop
 				// method_4(); anything else reads as null.
 				if (connectionLink.FirstBound == null || connectionLink.agub == null
 					|| connectionLink.FirstBound.kkh.ColorKind() != connectionLink.agub.kkh.ColorKind()
-					|| connectionLink.FirstBound.kkh.method_4() != connectionLink.agub.kkh.method_4())
+					|| connectionLink.FirstBound.kkh.RgbValue() != connectionLink.agub.kkh.RgbValue())
 					return null;
 				// Even a matching link is reported only when agua is -1 and aguc is 0. The caller
 				// gets a new BoundsData carrying the first end's kkh, not a stored one.
@@ -67,7 +67,7 @@ namespace ShapeInterop
 			set{
 				// A null value, or one whose kkh.method_2() is true, clears the link. Otherwise
 				// both ends point at the same kkh.
-				if (value != null && !value.kkh.method_2())
+				if (value != null && !value.kkh.IsAutomatic())
 				{
 					connectionLink = new App.Models.BoundaryPair();
 					connectionLink.FirstBound = m_jseln.Palette.GetWorkbook().kgj();
@@ -328,7 +328,7 @@ namespace PresetRendering
 			adjustmentValues = new int[] { adjustment };
 
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(Vertices, SegmentInfo, PathCommands, adjustmentValues, (cpn.TextRectangle[])null, 21600, 21600, int.MinValue, int.MinValue, Handles);
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.BentConnector3, left, top, width, height, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWidth(), ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer(bxq.ShapeKind.BentConnector3, left, top, width, height, ShapeData.GetOutlineStyle().GetColor(), ShapeData.GetOutlineStyle().GetWidth(), ShapeData.GetLineStyle().GetColor(), definition);
 			renderer.SetOffsetValue(ShapeData.GetAngle());
 			renderer.SetFillEnabled(ShapeData.GetIsHighlighted());
 			renderer.SetStrokeEnabled(ShapeData.GetIsVisible());
@@ -458,7 +458,7 @@ namespace GeometryRendering
 			{
 				// The fill comes before the outline so the stroke lies on top. Each is skipped
 				// when its style's method_0() is true.
-				if (!ShapeData.GetLineStyle().method_0())
+				if (!ShapeData.GetLineStyle().IsNone())
 				{
 					fbrush = ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), aryGpath[i]);
 					GraphicsCanvas.iaw(fbrush, aryGpath[i]);
@@ -512,7 +512,7 @@ namespace CornerRendering
 
 			// All parts are filled before any is outlined, so a later fill never covers an earlier
 			// outline.
-			if (!ShapeData.GetLineStyle().method_0())
+			if (!ShapeData.GetLineStyle().IsNone())
 			{
 				GraphicsCanvas.iaw(b, path);
 				GraphicsCanvas.iaw(b1, path1);
@@ -669,7 +669,7 @@ namespace FrameRendering
 			GraphicsPath path4 = BuildFramePath(x,y,width,height,4);
 			Brush b5 =  ShapeRenderer.CreatePathGradientBrush(ShapeData.GetLineStyle(), path4, 0.8f,0);
 
-			if (!ShapeData.GetLineStyle().method_0())
+			if (!ShapeData.GetLineStyle().IsNone())
 			{
 				GraphicsCanvas.iaw(b1, path);
 				GraphicsCanvas.iaw(b2, path1);

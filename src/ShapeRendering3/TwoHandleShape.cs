@@ -137,7 +137,7 @@ namespace ShapeRendering3
 					GraphicsCanvas.imethod_9(pen , rectangle);
 				}
 				//only draw fill with no gradient - it present in else condition
-				if (!ShapeData.GetLineStyle().method_0()){
+				if (!ShapeData.GetLineStyle().IsNone()){
 					// This path only gives the brush its bounds.
 					GraphicsPath gp = new GraphicsPath();
 					gp.AddRectangle(rectangle);
@@ -152,12 +152,12 @@ namespace ShapeRendering3
 				ShapeDefinition mc = new ShapeDefinition(Vertices, Segments, adjustH, _adjustval, ConnectionSite, 21600,21600, int.MinValue, int.MinValue, TextBox);
 
 				// This runs before the renderer below reads method_2() of the line style.
-				if ( ShapeData.GetLineStyle().method_5())
-					ShapeData.GetLineStyle().method_3(Color.White);
+				if ( ShapeData.GetLineStyle().IsColorEmpty())
+					ShapeData.GetLineStyle().SetColor(Color.White);
 			
 				// Convert custom autoshape path to actual coordinates
 				// using the base bounding box
-				Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.WedgeEllipseCallout,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().method_2() , mc);
+				Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.WedgeEllipseCallout,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().GetColor() , mc);
 				shape.SetOffsetValue(ShapeData.GetAngle());
 				shape.Draw(GraphicsCanvas , ShapeData , rectangle);
 					

@@ -103,7 +103,7 @@ namespace ShapeRendering5
 		/// </summary>
 		internal virtual void Draw()
 		{
-			if (!this.Format.Style().method_0())
+			if (!this.Format.Style().GetIsNone())
 			{
 				this.FillShape(this.Graphics, this.Left, this.Top, this.Format.Bounds().Width, this.Format.Bounds().Height);
 			}

@@ -116,10 +116,10 @@ namespace ShapeRenderingAlt {
 
 
 			// This runs before the renderer below reads method_2() of the line style.
-			if( ShapeData.GetLineStyle().method_5())
-				ShapeData.GetLineStyle().method_3(Color.White);
+			if( ShapeData.GetLineStyle().IsColorEmpty())
+				ShapeData.GetLineStyle().SetColor(Color.White);
 		
-			Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.BorderCallout90,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().method_2() , mc);
+			Rendering2.ShapeRenderer shape = new Rendering2.ShapeRenderer(ShapeKind.BorderCallout90,_x , _y ,_width , _height , ShapeData.GetOutlineStyle().GetColor() , ShapeData.GetOutlineStyle().GetWidth() , ShapeData.GetLineStyle().GetColor() , mc);
 			shape.SetOffsetValue(ShapeData.GetAngle());
 			shape.Draw(GraphicsCanvas , ShapeData , rectangle);
 				

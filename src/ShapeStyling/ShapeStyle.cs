@@ -308,7 +308,7 @@ namespace ShapeStyling
 						return false;
 					}
 					cgx.BoundsData brush = fill.GetBrush();
-					if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.method_4() == 0)
+					if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
 					{
 						return true;
 					}
@@ -330,7 +330,7 @@ namespace ShapeStyling
 					return false;
 				}
 				cgx.BoundsData brush = shadow.GetBrush();
-				if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.method_4() == 0)
+				if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
 				{
 					return true;
 				}

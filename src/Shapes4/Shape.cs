@@ -38,7 +38,7 @@ namespace Shapes4
         {
             if (this.owner is chw.AxisLabelStyle)
             {
-                return ((chw.AxisLabelStyle)this.owner).kjq().rgt().method_0();
+                return ((chw.AxisLabelStyle)this.owner).kjq().rgt().Owner();
             }
             if (this.owner is bwf.DrawingObject)
             {

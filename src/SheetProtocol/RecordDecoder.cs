@@ -41,7 +41,7 @@ namespace SheetProtocol
 			this.reader = reader;
 			this.workbook = workbook;
 			this.sheet = sheet;
-			palette = workbook.method_24();
+			palette = workbook.GetPalette();
 			windows = sheet.Windows();
 			idBuffer = new byte[2];
 			placements = new ArrayList();
@@ -2240,7 +2240,7 @@ namespace SheetProtocol
 		private int ReadFixedPoint(byte[] data, int offset)
 		{
 			double value = BitConverter.ToUInt16(data, offset + 2) + BitConverter.ToUInt16(data, offset) / 65536f;
-			return (int)(value * workbook.method_75() / 72d + 0.5);
+			return (int)(value * workbook.GetDpi() / 72d + 0.5);
 		}
 
 		internal void ReadFrameOffsets()
@@ -2503,11 +2503,11 @@ namespace SheetProtocol
 			{
 				if (chart.GetChartObject().method_30())
 				{
-					legend.SetOffsetX((int)(legend.GetWidthValue() * frameWidth * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 12)));
-					legend.SetOffsetY((int)(legend.GetHeightValue() * frameHeight * 72f / (workbook.method_75() * 4000) - BitConverter.ToInt32(payload, 16)));
+					legend.SetOffsetX((int)(legend.GetWidthValue() * frameWidth * 72f / (workbook.GetDpi() * 4000) - BitConverter.ToInt32(payload, 12)));
+					legend.SetOffsetY((int)(legend.GetHeightValue() * frameHeight * 72f / (workbook.GetDpi() * 4000) - BitConverter.ToInt32(payload, 16)));
 					return;
 				}
-				legend.SetOffsetX((int)(legend.Width / 4000f * frameWidth * 72f / workbook.method_75() - BitConverter.ToInt32(payload, 12)));
+				legend.SetOffsetX((int)(legend.Width / 4000f * frameWidth * 72f / workbook.GetDpi() - BitConverter.ToInt32(payload, 12)));
 				legend.SetOffsetY((int)(legend.Height / 4000f * frameHeight * 72f / workbook.method_76() - BitConverter.ToInt32(payload, 16)));
 			}
 		}
@@ -3406,7 +3406,7 @@ namespace SheetProtocol
 			int colorIndex = payload[10];
 			if (colorIndex < 64)
 			{
-				line.SetForegroundColor(workbook.method_24().GetColorByCode(colorIndex));
+				line.SetForegroundColor(workbook.GetPalette().GetColorByCode(colorIndex));
 			}
 			switch (payload[4])
 			{
@@ -3653,7 +3653,7 @@ namespace SheetProtocol
 
 		private string FindFormatString(int id)
 		{
-			foreach (Network.Text.TextPacket packet in workbook.method_55())
+			foreach (Network.Text.TextPacket packet in workbook.NumberFormats())
 			{
 				if (packet.Id() == id)
 				{
@@ -3715,7 +3715,7 @@ namespace SheetProtocol
 		private Color ReadIndexedColor(byte[] data, int offset)
 		{
 			int colorIndex = BitConverter.ToInt16(data, offset);
-			return workbook.method_24().GetColorByCode(colorIndex);
+			return workbook.GetPalette().GetColorByCode(colorIndex);
 		}
 
 		private void ApplyBarDirection(App.Shapes3.ShapeModel shape)

@@ -130,7 +130,7 @@ namespace Snapshots
 
             // Mode 0 clears both flags, 1 sets primary, 2 sets secondary, and 3 sets both. Any
             // other mode leaves both false, so no extra value is captured.
-            int mode = style.Borders().method_8();
+            int mode = style.Borders().GetBorderKind();
             if (mode != 0)
             {
                 if (mode != 1)

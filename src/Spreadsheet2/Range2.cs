@@ -640,7 +640,6 @@ namespace Spreadsheet2
 		internal bool NeedsRefresh { get { return this.Modified; } }
 		internal void Refresh() { this.RecalculateRange(); }
 		internal Spreadsheet.Sorting.SortOperation Sort { get { return this.GetFormat(); } }
-		internal Spreadsheet3.Sheet method_0() { return this.GetWorksheet(); }
 		internal Geometry3.Extent GetExtent() { return this.GetAddress(); }
 		internal void ShiftRows(int position, int count) { this.ShiftAddress(position, count); }
 		internal void ShiftColumns(int position, int count) { this.ShiftCells(position, count); }
@@ -712,11 +711,6 @@ namespace Spreadsheet2
 		internal Geometry3.Extent GetAddress()
 		{
 			return this.extent;
-		}
-
-		internal Geometry3.Extent method_7()
-		{
-			return GetAddress();
 		}
 
 		/// <summary>

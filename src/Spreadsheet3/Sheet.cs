@@ -2578,19 +2578,9 @@ namespace Spreadsheet3
 			return sheetData;
 		}
 
-		internal Runtime2.Workbook2 method_2 ()
-		{
-			return book;
-		}
-
 		internal int GetIndex ()
 		{
 			return position;
-		}
-
-		internal int method_24 ()
-		{
-			return GroupingCount();
 		}
 
 		/// <summary>

@@ -342,7 +342,7 @@ namespace Spreadsheet5
 		}
 		public Evaluation2.Cell[] FindMatchingCells(bool includeOtherSheets, int row, int column)
 		{
-			int columnNumber = this.GetPageSetup().method_32().IndexOfSpan(this.GetPageSetup().method_36(), this.sheet.SheetIndex(), this.sheet.SheetIndex());
+			int columnNumber = this.GetPageSetup().ExternalSheets().IndexOfSpan(this.GetPageSetup().GetBookIndex(), this.sheet.SheetIndex(), this.sheet.SheetIndex());
 			// Holds the indexes of records whose range covers the cell or whose data refers to it.
 			// It is handed to every later ReadRecordFields call.
 			Hashtable hashtable = new Hashtable();

@@ -1357,11 +1357,6 @@ namespace Spreadsheet5
             return GetCellByOffset(offset);
         }
 
-        internal Sheet method_3()
-        {
-            return sheet;
-        }
-
         internal Sheet GetWorksheet()
         {
             return sheet;
@@ -1375,11 +1370,6 @@ namespace Spreadsheet5
         internal Sheet GetOwner()
         {
             return sheet;
-        }
-
-        internal Runtime2.Workbook2 method_19()
-        {
-            return sheet.Book();
         }
 
         internal Runtime2.Workbook2 GetWorkbook()

@@ -243,7 +243,7 @@ namespace Spreadsheet6
                 if ((styleIndexes != null) && (styleIndexes.ContainsKey((string) styleName)))
                     styleId = (int) styleIndexes[(string) styleName];
                 currentStyle = GetWorkbook()
-                    .method_58()
+                    .Styles()
                     .GetStyle(styleId);
             }
             cell.SetStyleIndex(currentStyle);
@@ -279,7 +279,7 @@ namespace Spreadsheet6
                 else if ((styleIndexes != null) && (styleIndexes.ContainsKey(FeatureFlags.atbh(118294))))
                     styleId = (int) styleIndexes[FeatureFlags.atbh(118302)];
                 currentStyle = GetWorkbook()
-                               .method_58()
+                               .Styles()
                                .GetStyle(styleId);
                 if (currentStyle == null) currentStyle = new CellStyle();
                 Cell cell = GetCurrentCell();
@@ -350,7 +350,7 @@ namespace Spreadsheet6
                 {
                     styleId = (int) styleIndexes[styleName];
                     defaultStyle = GetWorkbook()
-                        .method_58()
+                        .Styles()
                         .GetStyle(styleId);
                 }
             }
@@ -1411,7 +1411,7 @@ namespace Spreadsheet6
             {
                 string styleName = (string) info[FeatureFlags.atbh(120746)];
                 if (styleIndexes[styleName] == null) return;
-                CellStyle namedStyle = workbook.method_58().GetStyle((int) styleIndexes[styleName]);
+                CellStyle namedStyle = workbook.Styles().GetStyle((int) styleIndexes[styleName]);
                 CellFormat format = namedStyle.Properties();
                 if (pendingWrap)
                 {

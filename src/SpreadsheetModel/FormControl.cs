@@ -666,7 +666,6 @@ namespace Shapes2
         }
         // The readers and writers reach the text, its runs and its flags under these names as
         // well.
-        internal ArrayList method_12() { return this._textRuns; }
         internal void method_13(ArrayList runs) { this._textRuns = runs; }
         internal bool adhs { get { return this.CanModifyContent; } }
         internal bool WrapText { get { return this._isWrapped; } }

@@ -84,11 +84,11 @@ namespace SquareShapes
 			Presets.ShapeDefinition definition = new Presets.ShapeDefinition(DiamondShape.vertices, DiamondShape.segments, DiamondShape.formulas, this.adjustValues, DiamondShape.textRectangles, 21600, 21600, int.MinValue, int.MinValue, DiamondShape.connectionSites);
 			// This mutates the shape's line style before the renderer reads it, and the colour
 			// persists after the call.
-			if (this.ShapeData.GetLineStyle().method_5())
+			if (this.ShapeData.GetLineStyle().IsColorEmpty())
 			{
-				this.ShapeData.GetLineStyle().method_3(Color.White);
+				this.ShapeData.GetLineStyle().SetColor(Color.White);
 			}
-			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)178, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)178, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
 			base.vmethod_4();

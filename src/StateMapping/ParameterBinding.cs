@@ -26,10 +26,6 @@ namespace StateMapping
 
 		// The XML reader sets the binding under these names as well.
 
-		internal void method_1(bool value) { SetLocked(value); }
-
-		internal void method_3(NamePairs.NamePair value) { SetPair(value); }
-
 		public bool Enabled()
 		{
 			return this.enabled;

@@ -44,20 +44,15 @@ namespace Streams3
 		/// <summary>
 		/// Number of entries in the table.
 		/// </summary>
-		internal int method_3()
-		{
-			return this.count;
-		}
-
 		internal int GetCount()
 		{
-			return this.method_3();
+			return this.count;
 		}
 
 		/// <summary>
 		/// Number of cell references to the table's entries, the sum of their Order counts.
 		/// </summary>
-		internal uint method_2()
+		internal uint GetHeader()
 		{
 			uint total = 0u;
 			for (int i = 0; i < this.count; i++)
@@ -68,11 +63,6 @@ namespace Streams3
 				}
 			}
 			return total;
-		}
-
-		internal uint GetHeader()
-		{
-			return this.method_2();
 		}
 
 		/// <summary>

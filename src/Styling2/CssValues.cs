@@ -615,12 +615,12 @@ namespace Imaging
 
 		internal int GetImageIndex()
 		{
-			return this.method_27().method_2().pyk(16644, 0);
+			return this.method_27().GetProperties().pyk(16644, 0);
 		}
 
 		internal void SetImageIndex(int @as)
 		{
-			this.method_27().method_2().pyh(16644, PropertyType.Integer, @as);
+			this.method_27().GetProperties().pyh(16644, PropertyType.Integer, @as);
 		}
 
 		public Color GetFillColor()
@@ -678,34 +678,34 @@ namespace Imaging
 			// The text is returned only when bit 2 or bit 8 of the flags is set (mask 10).
 			if ((this.GetFlags() & 10) != 0)
 			{
-				return this.method_27().method_2().pyj(49413);
+				return this.method_27().GetProperties().pyj(49413);
 			}
 			return null;
 		}
 
 		public void SetAltText(string @as)
 		{
-			this.method_27().method_2().pyh(49413, PropertyType.String, @as);
+			this.method_27().GetProperties().pyh(49413, PropertyType.String, @as);
 			// Writing 14 sets bits 2, 4 and 8 and overwrites any other flag bits. Because bit 8 is
 			// set, IsLocked reports true after this call.
 			this.SetFlags(14);
 			// When an image property is present, the image's sequence is bumped before pyb is
 			// called for that property.
-			if (this.method_27().method_2().pyf(16644) != null)
+			if (this.method_27().GetProperties().pyf(16644) != null)
 			{
 				this.GetCurrentImage().BumpSequence();
-				this.method_27().method_2().pyb(16644);
+				this.method_27().GetProperties().pyb(16644);
 			}
 		}
 
 		internal int GetFlags()
 		{
-			return this.method_27().method_2().pyk(262, 0);
+			return this.method_27().GetProperties().pyk(262, 0);
 		}
 
 		internal void SetFlags(int @as)
 		{
-			this.method_27().method_2().pyh(262, PropertyType.Integer, @as);
+			this.method_27().GetProperties().pyh(262, PropertyType.Integer, @as);
 		}
 
 		internal bool IsLocked()

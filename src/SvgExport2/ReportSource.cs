@@ -220,11 +220,6 @@ namespace SvgExport2
 			OnExporting();
 		}
 
-		internal FileMetadata method_8()
-		{
-			return ResourceTable();
-		}
-
 		internal FileMetadata ResourceTable()
 		{
 			return metadata;

@@ -95,13 +95,13 @@ namespace Tables4
 				}
 				int num = cell.ComputeStyleIndex();
 				// Index 15 or an index outside the style list means the default font applies.
-				if (num == 15 || num < 0 || num >= cell.GetSheet().GetPageSetup().method_58().Count)
+				if (num == 15 || num < 0 || num >= cell.GetSheet().GetPageSetup().Styles().Count)
 				{
 					return true;
 				}
 				CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 				defaultFormat = defaultStyle.Properties();
-				CellStyle style = cell.GetSheet().GetPageSetup().method_58().GetStyle(num);
+				CellStyle style = cell.GetSheet().GetPageSetup().Styles().GetStyle(num);
 				format = style.GetPropertiesRaw();
 				// Falls back to the parent style once; a missing parent or the default style means
 				// the default font.
@@ -180,11 +180,11 @@ namespace Tables4
 				int num = cell.ComputeStyleIndex();
 				// Same default-font test as IsFontResolved; when it holds, secondary is the
 				// primary font.
-				if (num != 15 && num >= 0 && num < cell.GetSheet().GetPageSetup().method_58().Count)
+				if (num != 15 && num >= 0 && num < cell.GetSheet().GetPageSetup().Styles().Count)
 				{
 					CellStyle defaultStyle = cell.GetSheet().GetPageSetup().GetWorkbook().GetDefaultStyle();
 					CellFormat defaultFormat = defaultStyle.Properties();
-					CellStyle style = cell.GetSheet().GetPageSetup().method_58().GetStyle(num);
+					CellStyle style = cell.GetSheet().GetPageSetup().Styles().GetStyle(num);
 					CellFormat format = style.GetPropertiesRaw();
 					if (format == null)
 					{

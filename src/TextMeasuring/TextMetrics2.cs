@@ -40,7 +40,7 @@ namespace TextMeasuring
             this.graphics = Graphics.FromImage(image);
             // This font is used for any cell that has no usable format of its own.
             this.defaultFont = this.CreateFont(workbook.Worksheets().lgx());
-            this.dpi = workbook.Worksheets().method_75();
+            this.dpi = workbook.Worksheets().GetDpi();
         }
 
         internal int MeasureRunWidth(CellStyle cellStyle, string text)

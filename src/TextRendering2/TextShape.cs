@@ -37,7 +37,7 @@ namespace TextRendering2
 
 			ShapeData.GetLineStyle().GetEffect().method_1();
 			ShapeRendering.ShapeEffects path = new ShapeRendering.ShapeEffects();
-			path.SetGradient(ShapeData.GetLineStyle().method_2(), ShapeData.GetOutlineStyle().GetColor(), (int)ShapeData.GetOutlineStyle().GetWidth());
+			path.SetGradient(ShapeData.GetLineStyle().GetColor(), ShapeData.GetOutlineStyle().GetColor(), (int)ShapeData.GetOutlineStyle().GetWidth());
 
 			if (fillFormat.GetVisible()) 
 			{

@@ -133,7 +133,7 @@ namespace ui
             bpr.ChartModel2 sres = sir.GetSource();
             if (!(sres is null))
             {
-                if (sres.method_14().GetWorkbook().method_23())
+                if (sres.method_14().GetWorkbook().IsModernLayout())
                 {
                     fontSize = 7;
                 }
@@ -224,7 +224,7 @@ namespace ui
                         // A Custom mode with rwi.method_2() true is reported as Automatic. This
                         // matches SetTextMode, which sets rwi.method_3(true) together with
                         // Automatic.
-                        if (textFormat.rwi.method_2())
+                        if (textFormat.rwi.IsAutomatic())
                         {
                             return bzr.FillMode2.Automatic;
                         }
@@ -252,7 +252,7 @@ namespace ui
                 case bzr.FillMode2.Automatic:
                 {
                     GetTextFormat().method_27(awv.ColorMode.Automatic);
-                    GetTextFormat().rwi.method_3(true);
+                    GetTextFormat().rwi.SetOpaque(true);
                     break;
                 }
 

@@ -105,7 +105,7 @@ namespace Workbook
                 // by name rather than by position.
                 if ((object) style.OwnerSheet() != (object) this.workbook)
                 {
-                    CellStyle parent = style.OwnerSheet().method_58()[style.ParentIndex()];
+                    CellStyle parent = style.OwnerSheet().Styles()[style.ParentIndex()];
                     bool found = false;
                     int index;
                     for (index = 0; index < base.InnerList.Count; index++)
@@ -337,7 +337,7 @@ namespace Workbook
                 {
                     i = 5;
                 }
-                this.workbook.method_52().Add(format);
+                this.workbook.Fonts().Add(format);
             }
         }
 
@@ -353,7 +353,7 @@ namespace Workbook
                 {
                     i = 5;
                 }
-                this.workbook.method_52().Add(format);
+                this.workbook.Fonts().Add(format);
             }
             style = new CellStyle(this.workbook);
             style.SetSheetIndexFlag(false);
@@ -1200,20 +1200,6 @@ namespace FontMetrics
 
         // The PDF font writer asks for the glyph map, the PostScript name (may be null) and the
         // full name by these names.
-        internal CharacterMap method_7()
-        {
-            return this.GlyphMap();
-        }
-
-        internal string method_5()
-        {
-            return this.Caption();
-        }
-
-        internal string method_3()
-        {
-            return this.Description();
-        }
 
         public int FontPixelSize()
         {

@@ -1080,7 +1080,6 @@ namespace Workbooks
         }
 
         // The readers, writers and sheet code reach this collection under these names as well.
-        internal Sheet method_0() { return GetWorkbook(); }
         internal void ajve(Worksheet2 sheet) { AddExistingSheet(sheet); }
         internal void Refresh() { RemoveEmptySheets(); }
         internal void ShiftRows(Spreadsheet5.Worksheet2 worksheet, int start, int count, bool shiftOwn) { ShiftRowsOut(worksheet, start, count, shiftOwn); }

@@ -815,7 +815,7 @@ namespace XmlDeserialization
 					reader.Skip();
 				}
 			}
-			registry.Host.Worksheets().method_32().MoveKeyToFront(registry.Host.Worksheets().method_36());
+			registry.Host.Worksheets().ExternalSheets().MoveKeyToFront(registry.Host.Worksheets().GetBookIndex());
 			reader.ReadEndElement();
 		}
 

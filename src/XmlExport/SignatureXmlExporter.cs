@@ -42,13 +42,13 @@ namespace XmlExport
 
 				Streams3.CellSink rg = m_brand.Worksheets().lbd;
 				uj.CellVisitor ts = m_env.rules;
-				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.method_2() : ts.tyu));
+				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.GetHeader() : ts.tyu));
 				// The count also includes the extra named entries written after the loop, so it
 				// can exceed the number of point elements.
-				xt.WriteAttributeString(p.atbh(668026), Converters2.EnumTextMapper.FormatInt(ts == null ? rg.method_3() : ts.typ + ts.tys.Count));
+				xt.WriteAttributeString(p.atbh(668026), Converters2.EnumTextMapper.FormatInt(ts == null ? rg.GetCount() : ts.typ + ts.tys.Count));
 				// With rules present only the first typ points are visited, whatever the sink
 				// holds.
-				int iPoints = (ts == null) ? rg.method_3() : (ts.typ);
+				int iPoints = (ts == null) ? rg.GetCount() : (ts.typ);
 
 				for (int iCount = 0; iCount < (iPoints); iCount++)
 				{

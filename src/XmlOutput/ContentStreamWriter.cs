@@ -154,8 +154,6 @@ namespace XmlOutput
 		// The package writers call the methods above by other names as well; each one below only
 		// forwards.
 
-		internal XmlTextWriter method_0() { return this.Writer(); }
-
 		internal void ybq(string rootName) { this.StartDocument(rootName); }
 
 		internal void ybr() { this.EndDocument(); }

@@ -14,7 +14,7 @@ namespace XmlTextRunReaders
             Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
             this.contextInfo = contextInfo;
             this.xmlTrans = xmlTrans;
-            this.sheetN = this.contextInfo.Host.Worksheets().method_24();
+            this.sheetN = this.contextInfo.Host.Worksheets().GetPalette();
             this.celStrL = new System.Collections.ArrayList();
         }
 
@@ -233,7 +233,7 @@ namespace XmlTextRunReaders
                     }
                     num += length;
                     stringBuilder.Append(run.arpi);
-                    sheetData.TextData().method_12().Add(item2);
+                    sheetData.TextData().GetTextRuns().Add(item2);
                 }
             }
             sheetData.TextData().SetTextDirect(stringBuilder.ToString());

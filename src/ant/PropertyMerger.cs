@@ -63,7 +63,7 @@ namespace ant
 				if(second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if(second.IsAttributeSet(aui.FormatFlag.FontScript))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if(second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -164,7 +164,7 @@ namespace ant
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -283,7 +283,7 @@ namespace ant
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontStrikeout)) && (!first.IsAttributeSet(aui.FormatFlag.FontStrikeout)))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -409,7 +409,7 @@ namespace ant
 				if ((second.IsAttributeSet(aui.FormatFlag.FontUnderline)) && (!first.IsAttributeSet(aui.FormatFlag.FontUnderline)))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontScript)) && (!first.IsAttributeSet(aui.FormatFlag.FontScript)))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontStrikeout)) && (!first.IsAttributeSet(aui.FormatFlag.FontStrikeout)))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -517,7 +517,7 @@ namespace ant
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -634,7 +634,7 @@ namespace ant
 				if (second.IsAttributeSet(aui.FormatFlag.FontUnderline))
 					first.Properties().SetNumberFormat(second.Properties().GetNumberFormat());
 				if (second.IsAttributeSet(aui.FormatFlag.FontScript))
-					first.Properties().method_10(second.Properties().method_9());
+					first.Properties().SetUnderlineKind(second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontStrikeout))
 					first.Properties().SetDefaultWrap(second.Properties().IsDefaultWrap());
 			}
@@ -828,7 +828,7 @@ namespace ant
 				return null;
 
 			App.Grid2.RowCollection mKeyframeScene = amiAnimatedTemplate.EnsureCharts();
-			myFrameLink = amiAnimatedTemplate.Book().method_43();
+			myFrameLink = amiAnimatedTemplate.Book().GetCalculationEngine();
 			// Auto recalculation is switched on before any rule formula below is evaluated through
 			// myFrameLink.
 			myFrameLink.SetAutoRecalc(true);

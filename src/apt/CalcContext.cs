@@ -709,7 +709,7 @@ namespace apt
 		/// </summary>
 		internal bgk.BlockOwner GetImages()
 		{
-			return this.owner.Worksheets().method_84();
+			return this.owner.Worksheets().DrawingGroup();
 		}
 
 		#endregion

@@ -56,8 +56,8 @@ namespace ayc
 			float length = horizontal ? height : width;
 			float slot = length / count;
 			float overlap = 0f;
-			if (area.method_7().Count > 0)
-				overlap = area.method_7().GetSeriesAt(0).Overlap / 100f;
+			if (area.GetSeriesCollection().Count > 0)
+				overlap = area.GetSeriesCollection().GetSeriesAt(0).Overlap / 100f;
 			float units = bars - (bars - 1) * overlap + area.GapWidth / 100f;
 			if (units <= 0f)
 				units = 1f;

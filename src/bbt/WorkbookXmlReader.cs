@@ -102,8 +102,8 @@ namespace bbt
             // either keeps no path.
             if (id != null && path != null)
                 link.JoinPathStrippingPrefix(id, path);
-            int index = m_registry.Host.Worksheets().method_39().tze(link);
-            m_registry.Host.Worksheets().method_32().AppendSpan((ushort)index, 65534, 65534);
+            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
+            m_registry.Host.Worksheets().ExternalSheets().AppendSpan((ushort)index, 65534, 65534);
         }
 
         /// <summary>
@@ -195,8 +195,8 @@ namespace bbt
             // Service and topic are joined only when both are present.
             if (service != null && topic != null)
                 link.JoinPathParts(service, topic);
-            int index = m_registry.Host.Worksheets().method_39().tze(link);
-            m_registry.Host.Worksheets().method_32().AppendSpan((ushort)index, 65534, 65534);
+            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
+            m_registry.Host.Worksheets().ExternalSheets().AppendSpan((ushort)index, 65534, 65534);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace bbt
             LinkTarget link = new LinkTarget(NameScope.External);
             // This link is registered before its children are read, unlike OLE and DDE links. The
             // index is needed inside the loop for the per-sheet uff calls.
-            int index = m_registry.Host.Worksheets().method_39().tze(link);
+            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
             if (!reader.IsEmptyElement)
             {
                 reader.Read();
@@ -290,7 +290,7 @@ namespace bbt
                         for (int i = 0; i < sheetNames.Count; i++)
                         {
                             names[i] = (string)sheetNames[i];
-                            m_registry.Host.Worksheets().method_32().AppendSpan((ushort)index, (ushort)i, (ushort)i);
+                            m_registry.Host.Worksheets().ExternalSheets().AppendSpan((ushort)index, (ushort)i, (ushort)i);
                         }
                         link.Names = names;
                     }

@@ -101,7 +101,7 @@ namespace bel
 			{
 				return;
 			}
-			bgk.BlockOwner group = this.owner.method_25().method_84();
+			bgk.BlockOwner group = this.owner.method_25().DrawingGroup();
 			if (group == null)
 			{
 				return;

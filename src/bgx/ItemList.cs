@@ -33,7 +33,7 @@ namespace bgx
 		/// </summary>
 		internal void Collect(Runtime2.Workbook2 workbook)
 		{
-			AddStore(workbook.method_84());
+			AddStore(workbook.DrawingGroup());
 		}
 
 		/// <summary>

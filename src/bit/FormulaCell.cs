@@ -107,7 +107,7 @@ namespace bit {
             Runtime2.Workbook2 shts = this.owner.Session();
 
             // get the index of this shape in the collection of all shapes in this book
-            bme.EntryList2 shapes = shts.method_39();
+            bme.EntryList2 shapes = shts.ExternalLinks();
             int index = -1;
             for (int i = 0; i < shapes.Count; i++)
             {
@@ -120,7 +120,7 @@ namespace bit {
             if (index == -1)
                 return false;
 
-            Ranges.RangeCollection names = shts.method_32();
+            Ranges.RangeCollection names = shts.ExternalSheets();
 
             // get all name records referring to our shape
             for (int i = 0; i < names.Count; i++)

@@ -67,7 +67,7 @@ namespace bjd
 			{
 				return token;
 			}
-			int externSheet = workbook.method_32().FindOrAddSingle(workbook.method_36(), tableSheet);
+			int externSheet = workbook.ExternalSheets().FindOrAddSingle(workbook.GetBookIndex(), tableSheet);
 			Array.Copy(BitConverter.GetBytes((ushort)externSheet), 0, token, 2, 2);
 			Array.Copy(BitConverter.GetBytes(table.GetId()), 0, token, 6, 4);
 			Array.Copy(BitConverter.GetBytes((ushort)column), 0, token, 10, 2);
@@ -118,7 +118,7 @@ namespace bjd
 				{
 					lastRow--;
 				}
-				int externSheet = workbook.method_32().FindOrAddSingle(workbook.method_36(), index);
+				int externSheet = workbook.ExternalSheets().FindOrAddSingle(workbook.GetBookIndex(), index);
 				return new int[] { externSheet, firstRow, column, lastRow, column };
 			}
 			return null;

@@ -188,7 +188,7 @@ namespace bjf
             SmoothingMode mode = this.GraphicsCanvas.imethod_54();
             this.GraphicsCanvas.imethod_55(SmoothingMode.AntiAlias);
             GraphicsPath path = this.BuildPath(bounds);
-            if (!this.ShapeData.GetLineStyle().method_0())
+            if (!this.ShapeData.GetLineStyle().IsNone())
             {
                 Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(this.ShapeData.GetLineStyle(), path);
                 this.GraphicsCanvas.iaw(brush, path);

@@ -49,8 +49,8 @@ namespace bme {
 		/// the workbook's own link, -1, -1} (no sheets).
 		/// </summary>
 		internal int[] tzd(Runtime2.Workbook2 workbook) {
-			int externIndex = workbook.method_36();
-			int refIndex = workbook.method_32().FindOrCreateSpan(externIndex, 65534, 65534, true);
+			int externIndex = workbook.GetBookIndex();
+			int refIndex = workbook.ExternalSheets().FindOrCreateSpan(externIndex, 65534, 65534, true);
 			return new int[] { refIndex, externIndex, -1, -1 };
 		}
 
@@ -68,13 +68,13 @@ namespace bme {
 			string item = bang == -1 ? "" : rest.Substring(bang + 1);
 			topic = Unquote(topic);
 			item = Unquote(item);
-			if (workbook.method_39() == null) {
-				workbook.method_40(new EntryList2());
+			if (workbook.ExternalLinks() == null) {
+				workbook.SetExternalLinks(new EntryList2());
 				Links2.LinkTarget self = new Links2.LinkTarget();
 				self.Kind = bvo.NameScope.Internal;
-				workbook.method_39().tze(self);
+				workbook.ExternalLinks().tze(self);
 			}
-			EntryList2 links = workbook.method_39();
+			EntryList2 links = workbook.ExternalLinks();
 			int linkIndex = -1;
 			for (int i = 0; i < links.Count; i++) {
 				Links2.LinkTarget candidate = links.GetLink(i);
@@ -99,7 +99,7 @@ namespace bme {
 			id.NameEntry entry = (id.NameEntry)target.Items[nameIndex - 1];
 			if (entry.GetName() == null || entry.GetName() == "")
 				entry.SetName(item);
-			int refIndex = workbook.method_32().FindOrCreateSpan(linkIndex, 65534, 65534, true);
+			int refIndex = workbook.ExternalSheets().FindOrCreateSpan(linkIndex, 65534, 65534, true);
 			return new int[] { refIndex, nameIndex };
 		}
 

@@ -181,7 +181,7 @@ namespace bov
 		/// </summary>
 		private void WriteExternals()
 		{
-			bme.EntryList2 targets = this.book.method_39();
+			bme.EntryList2 targets = this.book.ExternalLinks();
 			if (targets == null || targets.Count == 0)
 			{
 				return;
@@ -216,7 +216,7 @@ namespace bov
 				}
 			}
 			ArrayList spans = new ArrayList();
-			this.book.method_32().ExportValues(spans);
+			this.book.ExternalSheets().ExportValues(spans);
 			bpa.PacketBase sheets = new bpa.PacketBase(362);
 			sheets.lhs = new byte[4 + spans.Count * 4];
 			Array.Copy(BitConverter.GetBytes(spans.Count / 3), 0, sheets.lhs, 0, 4);

@@ -719,7 +719,7 @@ namespace bpr
 			get
 			{
 				if(this.items == null)
-					this.items = new gl.ItemList(this.workbook, this.sheet, this.workbook.method_84(), this, -1);
+					this.items = new gl.ItemList(this.workbook, this.sheet, this.workbook.DrawingGroup(), this, -1);
 				return this.items;
 			}
 		}
@@ -1180,16 +1180,16 @@ namespace bpr
 				// this sheet.
 				Hashtable gmcVal = new Hashtable();
 				Spreadsheet3.Sheet sourceSheet = sourceChart.Sheet;
-				int[] gmcArray1 = sourceSheet.Book().method_32().FindIndexes(sourceSheet.Book().method_36() , 
+				int[] gmcArray1 = sourceSheet.Book().ExternalSheets().FindIndexes(sourceSheet.Book().GetBookIndex() , 
 					sourceSheet.SheetIndex());
-				int gmcVal2 = this.WorkbookContainer.method_32().FindOrAddSingle(this.WorkbookContainer.method_36() , this.Sheet.SheetIndex());
+				int gmcVal2 = this.WorkbookContainer.ExternalSheets().FindOrAddSingle(this.WorkbookContainer.GetBookIndex() , this.Sheet.SheetIndex());
 				for( int k = 0; k < gmcArray1.Length; k++)
 					gmcVal.Add( gmcArray1[k] , gmcVal2);
 
-				int gmcVal3 = this.WorkbookContainer.method_32().IndexOfSpan(this.WorkbookContainer.method_36() ,
+				int gmcVal3 = this.WorkbookContainer.ExternalSheets().IndexOfSpan(this.WorkbookContainer.GetBookIndex() ,
 					ushort.MaxValue, ushort.MaxValue);
 				if(gmcVal3 == -1)
-					gmcVal3 = this.WorkbookContainer.method_32().AppendSpan((ushort)this.WorkbookContainer.method_36() , 
+					gmcVal3 = this.WorkbookContainer.ExternalSheets().AppendSpan((ushort)this.WorkbookContainer.GetBookIndex() , 
 						ushort.MaxValue, ushort.MaxValue);
 				Hashtable gmcVal4 = new Hashtable();
 				oCloner.Lookup = gmcVal;
@@ -1207,9 +1207,9 @@ namespace bpr
 							Spreadsheet3.Sheet ssvfCloneStack = this.workbook.FindSheet(sheet1.Name());
 							if(ssvfCloneStack != null)
 							{
-								gmcArray1 = sourceSheet.Book().method_32().FindIndexes(sourceSheet.Book().method_36() , 
+								gmcArray1 = sourceSheet.Book().ExternalSheets().FindIndexes(sourceSheet.Book().GetBookIndex() , 
 									sheet1.SheetIndex());
-								gmcVal2 = this.WorkbookContainer.method_32().FindOrAddSingle(this.WorkbookContainer.method_36() , ssvfCloneStack.SheetIndex());
+								gmcVal2 = this.WorkbookContainer.ExternalSheets().FindOrAddSingle(this.WorkbookContainer.GetBookIndex() , ssvfCloneStack.SheetIndex());
 								for( int k = 0; k < gmcArray1.Length; k++)
 									gmcVal[gmcArray1[k]] = gmcVal2;
 							}

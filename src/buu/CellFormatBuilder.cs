@@ -111,7 +111,7 @@ namespace buu
         /// </summary>
         internal void method_2(int pixels)
         {
-            int digit = this.sheet.Book().method_72();
+            int digit = this.sheet.Book().GetCharWidth();
             this.SetWidth(digit > 0 ? (double)pixels / digit : pixels);
         }
 
@@ -203,7 +203,7 @@ namespace buu
         /// </summary>
         public CellStyle GetStyle()
         {
-            Workbook.CellList styles = this.sheet.Book().method_58();
+            Workbook.CellList styles = this.sheet.Book().Styles();
             int position = this.styleIndex;
             if (position < 0 || position >= styles.Count)
             {
@@ -229,7 +229,7 @@ namespace buu
         /// </summary>
         internal void ApplyStyle(CellStyle style, Features.FeatureFlags options)
         {
-            Workbook.CellList styles = this.sheet.Book().method_58();
+            Workbook.CellList styles = this.sheet.Book().Styles();
             CellRuns.RunCollection rows = this.sheet.SheetData().CellStore();
             if (options.GetOption01())
             {
@@ -371,7 +371,7 @@ namespace buu
             else
             {
                 // A format of another workbook is added to this one.
-                this.styleIndex = this.sheet.Book().method_58().AddOrMerge(source.GetStyle());
+                this.styleIndex = this.sheet.Book().Styles().AddOrMerge(source.GetStyle());
             }
         }
 
@@ -408,7 +408,7 @@ namespace buu
         internal void LoadFromBytes(byte[] data)
         {
             int raw = BitConverter.ToUInt16(data, 4);
-            int padding = this.sheet.Book().method_71();
+            int padding = this.sheet.Book().GetPaddingRatio();
             this.width = raw >= 256 + padding ? (raw - padding) / 256.0 : raw / (double)(256 + padding);
             this.customWidth = true;
             this.styleIndex = BitConverter.ToUInt16(data, 6);

@@ -270,7 +270,7 @@ namespace cok
 			double total = 0.0;
 			for (int i = 0; i < seriesOrder.Count; i++)
 			{
-				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().GetAt(pointIndex);
+				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).GetPoints().GetAt(pointIndex);
 				if (point != null && !point.imethod_0())
 					total += Math.Abs(point.YValue);
 			}
@@ -289,7 +289,7 @@ namespace cok
 			stacked = 0.0;
 			for (int i = 0; i <= stackIndex && i < seriesOrder.Count; i++)
 			{
-				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).method_9().GetAt(pointIndex);
+				DataPoints2.DataPoint point = ((SeriesModel.Series2)seriesOrder[i]).GetPoints().GetAt(pointIndex);
 				if (point == null || point.imethod_0())
 					continue;
 				double y = i == stackIndex ? value : point.YValue;
@@ -366,7 +366,7 @@ namespace cok
 			valueAxis.gridLines = new ArrayList();
 			if (first == null || series.Count == 0)
 				return;
-			switch (first.method_22())
+			switch (first.GetChartType())
 			{
 				case Stacking.ChartType.Scatter:
 				case Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker:

@@ -397,9 +397,9 @@ namespace crp
 		{
 			int reference = BitConverter.ToUInt16(data, 1);
 			int nameIndex = newerLayout ? BitConverter.ToInt32(data, 3) : BitConverter.ToUInt16(data, 3);
-			int bookIndex = workbook.method_32().GetSheetAt(reference);
-			Links2.LinkTarget link = workbook.method_39().GetLink(bookIndex);
-			if (bookIndex != workbook.method_36() && !link.IsKindTwo)
+			int bookIndex = workbook.ExternalSheets().GetSheetAt(reference);
+			Links2.LinkTarget link = workbook.ExternalLinks().GetLink(bookIndex);
+			if (bookIndex != workbook.GetBookIndex() && !link.IsKindTwo)
 			{
 				WriteSheet(builder, reference);
 			}

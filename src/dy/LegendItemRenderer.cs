@@ -44,7 +44,7 @@ namespace dy
 		/// </summary>
 		internal static bool abph(ChartModel2.ChartArea area)
 		{
-			SeriesList.SeriesCollection series = area.method_7();
+			SeriesList.SeriesCollection series = area.GetSeriesCollection();
 			if (series.Count == 0)
 				return false;
 			SeriesModel.Series2 first = series.GetSeriesAt(0);
@@ -143,14 +143,14 @@ namespace dy
 		/// </summary>
 		internal static void DrawLegendKey(Graphics2.RenderContext context, RectangleF rect, SeriesModel.Series2 series, int pointIndex)
 		{
-			DataPoints2.DataPoint point = series.method_9().GetAt(pointIndex);
+			DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 			if (point == null)
 			{
 				abpf(context, rect, series);
 				return;
 			}
-			point.method_3().FillRectangle(rect);
-			point.method_4().DrawRectangle(rect);
+			point.GetFill().FillRectangle(rect);
+			point.GetBorder().DrawRectangle(rect);
 		}
 
 		/// <summary>
@@ -201,9 +201,9 @@ namespace dy
 			ArrayList result = new ArrayList();
 			if (series == null)
 				return result;
-			ArrayList labels = series.GetChartArea().method_7().method_0();
+			ArrayList labels = series.GetChartArea().GetSeriesCollection().GetCategoryValues();
 			nf.BarFillStyle frame = legend.method_0();
-			for (int i = 0; i < series.method_9().Count; i++)
+			for (int i = 0; i < series.GetPoints().Count; i++)
 			{
 				string text = null;
 				if (labels != null && i < labels.Count)

@@ -228,11 +228,11 @@ namespace iw
 				Font font = null;
 				Color color = Color.Black;
 				DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
-				if (point != null && point.method_6() != null && point.method_6().GetPoint() != null)
+				if (point != null && point.GetDataLabel() != null && point.GetDataLabel().GetPoint() != null)
 				{
-					font = point.method_6().GetPoint().Font;
-					if (!point.method_6().GetPoint().FontColor.IsEmpty)
-						color = point.method_6().GetPoint().FontColor;
+					font = point.GetDataLabel().GetPoint().Font;
+					if (!point.GetDataLabel().GetPoint().FontColor.IsEmpty)
+						color = point.GetDataLabel().GetPoint().FontColor;
 				}
 				if (font == null && this.series != null && this.series.GetChartArea() != null)
 					font = this.series.GetChartArea().Font;
@@ -278,8 +278,8 @@ namespace iw
 		private Brush CreateFill(Slice slice, GraphicsPath path)
 		{
 			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
-			if (point != null && point.method_3() != null && point.method_3().Formatting != cit.TextFormatting2.None)
-				return point.method_3().aaua(path);
+			if (point != null && point.GetFill() != null && point.GetFill().Formatting != cit.TextFormatting2.None)
+				return point.GetFill().aaua(path);
 			return new SolidBrush(this.ColorOf(slice));
 		}
 
@@ -289,9 +289,9 @@ namespace iw
 		private Pen CreateOutline(Slice slice, GraphicsPath path)
 		{
 			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
-			if (point == null || point.method_4() == null || point.method_4().Formatting == cit.TextFormatting2.None)
+			if (point == null || point.GetBorder() == null || point.GetBorder().Formatting == cit.TextFormatting2.None)
 				return null;
-			return point.method_4().CreatePen(path);
+			return point.GetBorder().CreatePen(path);
 		}
 
 		private static Color Shade(Color color, float factor)

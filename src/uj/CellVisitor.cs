@@ -83,9 +83,9 @@ namespace uj
 			if (this.tyi != workbook)
 			{
 				this.tyi = workbook;
-				this.typ = workbook.lbd.method_3();
-				this.tyu = workbook.lbd.method_2();
-				this.tyq = workbook.method_58().Count;
+				this.typ = workbook.lbd.GetCount();
+				this.tyu = workbook.lbd.GetHeader();
+				this.tyq = workbook.Styles().Count;
 				this.tys.Clear();
 				this.tyt.Clear();
 				this.stringIndexes.Clear();
@@ -102,7 +102,7 @@ namespace uj
 		{
 			if (index < this.tyq)
 			{
-				return this.tyi.method_58().GetStyle(index);
+				return this.tyi.Styles().GetStyle(index);
 			}
 			return (Formatting3.CellStyle)this.tyt[index - this.tyq];
 		}
@@ -113,7 +113,7 @@ namespace uj
 		/// </summary>
 		internal int tyx(Formatting3.CellStyle style)
 		{
-			Workbook.CellList styles = this.tyi.method_58();
+			Workbook.CellList styles = this.tyi.Styles();
 			for (int i = 0; i < this.tyq; i++)
 			{
 				Formatting3.CellStyle existing = styles.GetStyle(i);
@@ -147,7 +147,7 @@ namespace uj
 			{
 				return index;
 			}
-			return this.tyx(this.tyi.method_58().GetStyle(index));
+			return this.tyx(this.tyi.Styles().GetStyle(index));
 		}
 
 		/// <summary>

@@ -284,8 +284,8 @@ namespace ul
 			} else {
 				// Without a sheet qualifier, the reference belongs to the current book and to the
 				// sheetIndex passed in.
-				bookIndex = workbook.method_36 ();
-				externSheet = workbook.method_32 ().FindOrAddSingle (workbook.method_36 (), sheetIndex);
+				bookIndex = workbook.GetBookIndex ();
+				externSheet = workbook.ExternalSheets ().FindOrAddSingle (workbook.GetBookIndex (), sheetIndex);
 			}
 			Regex rangePattern = new Regex (Config2.FeatureFlags.atbh (0x7D18C));
 			rangeMatch = rangePattern.Match (text);
@@ -374,7 +374,7 @@ namespace ul
 			}
 			if (text.Length > 0 && text [0] == '\'')
 				text = text.Substring (1, text.Length - 2);
-			if (bookIndex == workbook.method_36 ()) {
+			if (bookIndex == workbook.GetBookIndex ()) {
 				// An unqualified name is looked up with sheet index -1, not with the caller's
 				// sheet.
 				sheetIndex = hasSheet ? sheetIndex : -1;

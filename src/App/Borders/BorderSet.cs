@@ -86,8 +86,6 @@ namespace App.Borders {
 		/// </summary>
 		internal int GetBorderKind() => (IsSet(diagonalDown) ? 1 : 0) | (IsSet(diagonalUp) ? 2 : 0);
 
-		internal int method_8() => GetBorderKind();
-
 		private global::Borders.BorderEdge Diagonal() => IsSet(diagonalDown) || !IsSet(diagonalUp) ? GetSlot(atl.BorderEdge.DiagonalDown) : diagonalUp;
 
 		/// <summary>
@@ -99,8 +97,6 @@ namespace App.Borders {
 		/// Colour of the diagonals.
 		/// </summary>
 		internal global::Fills.ColorChoice GetColorValue() => Diagonal().borderModel;
-
-		internal global::Fills.ColorChoice method_7() => Diagonal().borderModel;
 
 		/// <summary>
 		/// Gives the four outer sides the same line style and colour.

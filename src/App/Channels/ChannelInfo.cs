@@ -84,9 +84,9 @@ namespace App.Channels
             {
                 if ((isSet = style.IsAlignmentSet()) == false &&
                     style.ParentIndex() > 0 &&
-                    style.ParentIndex() < style.OwnerSheet().method_58().Count)
+                    style.ParentIndex() < style.OwnerSheet().Styles().Count)
                 {
-                    parent = style.OwnerSheet().method_58().GetStyle(style.ParentIndex());
+                    parent = style.OwnerSheet().Styles().GetStyle(style.ParentIndex());
                     isSet = parent.IsAlignmentSet();
                 }
                 if (!isSet)

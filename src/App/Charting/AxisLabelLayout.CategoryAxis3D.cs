@@ -90,8 +90,8 @@ namespace App.Charting
 			}
 			area.method_7();
 			axis.method_9();
-			area.method_7().method_0();
-			area.method_7().method_4();
+			area.method_7().GetFirstGroup();
+			area.method_7().GetGroupLists();
 			float labelOffset = axis.method_9().method_1();
 			// A shown data table forces the between-categories layout.
 			bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
@@ -620,8 +620,8 @@ namespace App.Charting
 				}
 				area.method_7();
 				LabelStyle style = axis.method_9();
-				ArrayList labels = area.method_7().method_0();
-				ArrayList[] labelGroups = area.method_7().method_4();
+				ArrayList labels = area.method_7().GetFirstGroup();
+				ArrayList[] labelGroups = area.method_7().GetGroupLists();
 				float labelOffset = axis.method_9().method_1();
 				bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
 				bool shiftToTicks = betweenCategories;
@@ -883,7 +883,7 @@ namespace App.Charting
 				}
 				area.method_7();
 				LabelStyle style = axis.method_9();
-				ArrayList labels = area.method_7().method_0();
+				ArrayList labels = area.method_7().GetFirstGroup();
 				float labelOffset = axis.method_9().method_1();
 				double angle = 1.5707963267948966;
 				if (points[1].X != points[0].X)

@@ -59,11 +59,11 @@ namespace App.Charting
 			ArrayList labels;
 			ArrayList[] groups;
 			if (axis.method_3() == aci.AxisOrientation.Category) {
-				labels = area.method_7().method_0();
-				groups = area.method_7().method_4();
+				labels = area.method_7().GetFirstGroup();
+				groups = area.method_7().GetGroupLists();
 			} else {
-				labels = area.method_7().method_2();
-				groups = area.method_7().method_7();
+				labels = area.method_7().GetSecondGroup();
+				groups = area.method_7().GetSortedGroups();
 			}
 
 			bool useLinked = false;
@@ -387,12 +387,12 @@ namespace App.Charting
 			ArrayList labels;
 			ArrayList[] groups;
 			if (axis.method_3() == aci.AxisOrientation.Category) {
-				labels = area.method_7().method_0();
-				groups = area.method_7().method_4();
+				labels = area.method_7().GetFirstGroup();
+				groups = area.method_7().GetGroupLists();
 				useLabelList = area.method_7().yoy;
 			} else {
-				labels = area.method_7().method_2();
-				groups = area.method_7().method_7();
+				labels = area.method_7().GetSecondGroup();
+				groups = area.method_7().GetSortedGroups();
 				useLabelList = area.method_7().yoz;
 			}
 

@@ -38,14 +38,14 @@ namespace App.Charting {
                 ArrayList[] labelLevels = null;
                 if ((int) axis.method_3() == 0)
                 {
-                    labels = area.method_7().method_0();
-                    labelLevels = area.method_7().method_4();
+                    labels = area.method_7().GetFirstGroup();
+                    labelLevels = area.method_7().GetGroupLists();
                     legendDataTableMode = area.method_7().yoy;
                 }
                 else
                 {
-                    labels = area.method_7().method_2();
-                    labelLevels = area.method_7().method_7();
+                    labels = area.method_7().GetSecondGroup();
+                    labelLevels = area.method_7().GetSortedGroups();
                     legendDataTableMode = area.method_7().yoz;
                 }
                 bool toCutTickLabels = false;

@@ -130,8 +130,8 @@ namespace App.Charting
                 int interval = GetLabelInterval(axis);
 
                 // Get the perpendicular extent of the maximum label size.
-                ArrayList labels = area.method_7().method_0();
-                ArrayList[] labelLevels = area.method_7().method_4();
+                ArrayList labels = area.method_7().GetFirstGroup();
+                ArrayList[] labelLevels = area.method_7().GetGroupLists();
                 bool labelsByTag = area.method_7().yoy;
                 bool hasLabelLevels = false;
                 if (isCategoryAxis && labelLevels != null && labelLevels.Length > 0 && labels.Count > 0) hasLabelLevels = true;
@@ -1017,8 +1017,8 @@ namespace App.Charting
             var labelText = "";
             var labelVisible = false;
             var useCustomLabels = false;
-            var labels = area.method_7().method_0();
-            var labelLevels = area.method_7().method_4();
+            var labels = area.method_7().GetFirstGroup();
+            var labelLevels = area.method_7().GetGroupLists();
             if (labelStyle.LinkedSource && labels.Count > 0) useCustomLabels = true;
             if (labelLevels != null && labelLevels.Length > 0 && labels.Count > 0) useCustomLabels = true;
             var widest = (float)0;

@@ -17,14 +17,14 @@ namespace App.Charting
 			bool isStaggered = false;
 			if (axis.method_3() == aci.AxisOrientation.Category)
 			{
-				arrCollection = bg.method_7().method_0();
-				bg.method_7().method_4();
+				arrCollection = bg.method_7().GetFirstGroup();
+				bg.method_7().GetGroupLists();
 				isStaggered = bg.method_7().yoy;
 			}
 			else
 			{
-				arrCollection = bg.method_7().method_2();
-				bg.method_7().method_7();
+				arrCollection = bg.method_7().GetSecondGroup();
+				bg.method_7().GetSortedGroups();
 				isStaggered = bg.method_7().yoz;
 			}
 			// An axis that is not staggered, or holds a single label, always uses one row.

@@ -69,7 +69,7 @@ namespace App.Charting
 			labelX = corners [0].X - axis.ynp - fontHeight;
 
 			ckl.LabelStyle labelStyle = axis.method_9 ();
-			ArrayList categories = axis.GetChartArea ().method_7 ().method_0 ();
+			ArrayList categories = axis.GetChartArea ().method_7 ().GetFirstGroup ();
 
 			int maxValue = (int) axis.MaxValue;
 			int minValue = (int) axis.MinValue;
@@ -487,7 +487,7 @@ namespace App.Charting
 
 			area.method_7 ();
 			ckl.LabelStyle labelStyle = axis.method_9 ();
-			area.method_7 ().method_0 ();
+			area.method_7 ().GetFirstGroup ();
 
 			float fontHeight = axis.method_9 ().method_1 ();
 

@@ -865,7 +865,7 @@ namespace App.Charting
             float unit = cg.method_13().GetPlotHeight() / index;
 
             LabelStyle axisTickLabel = axis.method_9();
-            ArrayList categoryLabels = axis.GetChartArea().method_7().method_0();
+            ArrayList categoryLabels = axis.GetChartArea().method_7().GetFirstGroup();
 
             //categories?
             bool category = false;
@@ -921,7 +921,7 @@ namespace App.Charting
 
             //series tick labels in this value axis
 
-            ArrayList[] seriesInDataTable = cg.method_7().method_4();
+            ArrayList[] seriesInDataTable = cg.method_7().GetGroupLists();
 
             // Series labels are drawn only when category labels exist and tick labels are not
             // hidden. The first label of the first series is formatted and measured as a sample.

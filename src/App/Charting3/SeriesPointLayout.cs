@@ -38,15 +38,15 @@ namespace App.Charting3
             if (!FeatureFlags.atbg(10884))
             {
                 ChartArea chartArea = series.GetChartArea();
-                if (series.method_20() == AxisGroup.Secondary)
+                if (series.GetAxisGroup() == AxisGroup.Secondary)
                 {
-                    axis1 = chartArea.method_1();
-                    axis2 = chartArea.method_9();
+                    axis1 = chartArea.GetCategoryAxis();
+                    axis2 = chartArea.GetValueAxis();
                 }
                 else
                 {
-                    axis1 = chartArea.method_2();
-                    axis2 = chartArea.method_10();
+                    axis1 = chartArea.GetSecondaryCategoryAxis();
+                    axis2 = chartArea.GetSecondaryValueAxis();
                 }
                 yMin = axis2.IsLogarithmic ? axis2.ToLogScale(axis2.MinValue) : axis2.MinValue;
                 yMax = axis2.IsLogarithmic ? axis2.ToLogScale(axis2.MaxValue) : axis2.MaxValue;
@@ -74,7 +74,7 @@ namespace App.Charting3
                 }
                 ArrayList lineGroups = new ArrayList();
                 ArrayList linePoints = new ArrayList();
-                DataPointCollection points = series.method_9();
+                DataPointCollection points = series.GetPoints();
                 for (int i = 0; i < pointCount; i++)
                 {
                     double x;
@@ -93,7 +93,7 @@ namespace App.Charting3
                         // minimum. For example, yBase 0, range 0 to 10, height 200 and yValue 5
                         // give 100 px.
                         double yOffset = ((yValue - yBase) / (yMax - yMin)) * rectangle.Height;
-                        ErrorBar xErrorBar = series.method_4();
+                        ErrorBar xErrorBar = series.GetXErrorBars();
                         PointF plusPosition = new PointF((float) x, plotPosition);
                         double minusAmount = 0.0;
                         double plusAmount = 0.0;
@@ -143,7 +143,7 @@ namespace App.Charting3
                         {
                             xErrorBar.abgm(plusPosition, minusLength, plusLength);
                         }
-                        ErrorBar yErrorBar = series.method_3();
+                        ErrorBar yErrorBar = series.GetYErrorBars();
                         minusAmount = 0.0;
                         plusAmount = 0.0;
                         minusLength = 0f;
@@ -186,7 +186,7 @@ namespace App.Charting3
                         }
                         PointF item = new PointF((float) x, (float) y);
                         linePoints.Add(item);
-                        DataLabel label = point.method_6();
+                        DataLabel label = point.GetDataLabel();
                         int xDigits = axis1.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_3()) : 0;
                         int yDigits = axis2.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_5()) : 0;
                         bool xOutOfRange = true;
@@ -241,7 +241,7 @@ namespace App.Charting3
                     if (value != null)
                     {
                         // The point is looked up by list index, so points must be in series order.
-                        DataPoint point = series.method_9().GetAt(i);
+                        DataPoint point = series.GetPoints().GetAt(i);
                         PointF position = (PointF) value;
                         if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.method_5().abdr())
                         {

@@ -311,38 +311,6 @@ namespace App.Charting4
 		// the member named in its comment gives.
 
 		/// <summary>
-		/// GetFirstGroup.
-		/// </summary>
-		internal ArrayList method_0()
-		{
-			return firstGroup;
-		}
-
-		/// <summary>
-		/// GetSecondGroup.
-		/// </summary>
-		internal ArrayList method_2()
-		{
-			return secondGroup;
-		}
-
-		/// <summary>
-		/// GetGroupLists.
-		/// </summary>
-		internal ArrayList[] method_4()
-		{
-			return groupLists;
-		}
-
-		/// <summary>
-		/// GetSortedGroups.
-		/// </summary>
-		internal ArrayList[] method_7()
-		{
-			return sortedGroups;
-		}
-
-		/// <summary>
 		/// isPrimaryEnabled: the primary axes have category labels.
 		/// </summary>
 		internal bool yoy

@@ -41,16 +41,16 @@ namespace App.Charting5
             // the secondary axes.
             if (axisGroup == AxisGroup.Primary)
             {
-                xAxis = area.method_1();
-                yAxis = area.method_9();
+                xAxis = area.GetCategoryAxis();
+                yAxis = area.GetValueAxis();
             }
             else
             {
-                xAxis = area.method_2();
-                yAxis = area.method_10();
+                xAxis = area.GetSecondaryCategoryAxis();
+                yAxis = area.GetSecondaryValueAxis();
             }
 
-            SeriesList.SeriesCollection allSeries = area.method_7();
+            SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
             double yMin = yAxis.IsLogarithmic ? Math.Log10(yAxis.MinValue) : yAxis.MinValue;
             double yMax = yAxis.IsLogarithmic ? Math.Log10(yAxis.MaxValue) : yAxis.MaxValue;
             baseValue = yAxis.IsLogarithmic ? Math.Log10(baseValue) : baseValue;
@@ -63,7 +63,7 @@ namespace App.Charting5
             int seriesIndex = series.GetIndex();
             ArrayList result = new ArrayList();
 
-            PointStore.DataPointCollection points = series.method_9();
+            PointStore.DataPointCollection points = series.GetPoints();
 
             for (int index = 0; index < pointCount; index++)
             {
@@ -240,7 +240,7 @@ namespace App.Charting5
                 2f * (float)radius,
                 2f * (float)radius);
 
-            if (point.method_3().Formatting != cit.TextFormatting2.None)
+            if (point.GetFill().Formatting != cit.TextFormatting2.None)
             {
                 // The raw value is read again because bubbleValue may have been made absolute.
                 // Shown negative bubbles are filled white instead of with the point's fill.
@@ -249,7 +249,7 @@ namespace App.Charting5
                     using (GraphicsPath path = new GraphicsPath())
                     {
                         path.AddEllipse(bubbleBounds);
-                        using (Brush brush = point.method_3().aaua(path))
+                        using (Brush brush = point.GetFill().aaua(path))
                             context.iau(brush, bubbleBounds);
                     }
                 }
@@ -264,7 +264,7 @@ namespace App.Charting5
             using (GraphicsPath outline = new GraphicsPath())
             {
                 outline.AddEllipse(bubbleBounds);
-                using (Pen pen = point.method_4().CreatePen(outline))
+                using (Pen pen = point.GetBorder().CreatePen(outline))
                     context.imethod_9(pen, bubbleBounds);
             }
             diameter = bubbleBounds.Width;
@@ -289,7 +289,7 @@ namespace App.Charting5
                 {
                     bool negativeBubbles = series.ShowNegativeBubbles;
 
-                    PointStore.DataPointCollection points = series.method_9();
+                    PointStore.DataPointCollection points = series.GetPoints();
 
                     for (int index = 0; index < points.Count; index++)
                     {
@@ -341,8 +341,8 @@ namespace App.Charting5
         {
             ChartModel2.ChartArea area = seriesCollection.GetSeriesAt(0).GetChartArea();
 
-            Charting18.Axis xAxis = area.method_1();
-            Charting18.Axis yAxis = area.method_9();
+            Charting18.Axis xAxis = area.GetCategoryAxis();
+            Charting18.Axis yAxis = area.GetValueAxis();
 
             double yMin = yAxis.IsLogarithmic ? Math.Log10(yAxis.MinValue) : yAxis.MinValue;
             double yMax = yAxis.IsLogarithmic ? Math.Log10(yAxis.MaxValue) : yAxis.MaxValue;
@@ -655,7 +655,7 @@ namespace App.Charting5
 
             for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
             {
-                PointStore.DataPointCollection points = seriesCollection.GetSeriesAt(seriesIndex).method_9();
+                PointStore.DataPointCollection points = seriesCollection.GetSeriesAt(seriesIndex).GetPoints();
 
                 for (int index = 0; index < pointCount; index++)
                 {

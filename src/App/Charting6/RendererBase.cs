@@ -24,7 +24,7 @@ namespace App.Charting6
             // that null to double later throws, and the callers catch it.
             try 
             {
-                App.Charting.Expressions.FormulaNode valueNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, data.GetBytes(), (int)-1);
+                App.Charting.Expressions.FormulaNode valueNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, data.GetBytes(), (int)-1);
                 result = engine.EvaluateFormula(valueNode, cell);
             }
             catch 
@@ -35,8 +35,8 @@ namespace App.Charting6
                 // The percentage is divided by 100 and formatted invariantly, so the formula text
                 // parses the same under any culture. Example: 50 becomes 0.5.
                 string percentText = Config2.FeatureFlags.atbh(272048) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272076) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272082) + global::Formatting2.InvariantFormat.FormatDoubleInvariant((double)((double)result/100)) + Config2.FeatureFlags.atbh(272088);
-                byte[] percentBytes = cell.GetSheet().method_19().GetFormulaService().EvaluateToBytes(percentText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
-                App.Charting.Expressions.FormulaNode percentNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, percentBytes, (int)0);
+                byte[] percentBytes = cell.GetSheet().GetWorkbook().GetFormulaService().EvaluateToBytes(percentText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
+                App.Charting.Expressions.FormulaNode percentNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, percentBytes, (int)0);
                 result = engine.EvaluateFormula(percentNode, cell);
             }
             else if (data.GetKind() == (btf.BtfKind)4) 
@@ -48,8 +48,8 @@ namespace App.Charting6
                 if (data.cachedMin == double.MinValue) 
                 {
                     string minText = Config2.FeatureFlags.atbh(272094) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272108) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272114);
-                    byte[] minBytes = cell.GetSheet().method_19().GetFormulaService().EvaluateToBytes(minText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
-                    App.Charting.Expressions.FormulaNode minNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, minBytes, (int)0);
+                    byte[] minBytes = cell.GetSheet().GetWorkbook().GetFormulaService().EvaluateToBytes(minText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
+                    App.Charting.Expressions.FormulaNode minNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, minBytes, (int)0);
                     minimum = (double)engine.EvaluateFormula(minNode, cell);
                     data.cachedMin = minimum;
                 }
@@ -60,8 +60,8 @@ namespace App.Charting6
                 if (data.cachedMax == double.MaxValue) 
                 {
                     string maxText = Config2.FeatureFlags.atbh(272120) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272134) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272140);
-                    byte[] maxBytes = cell.GetSheet().method_19().GetFormulaService().EvaluateToBytes(maxText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
-                    App.Charting.Expressions.FormulaNode maxNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, maxBytes, (int)0);
+                    byte[] maxBytes = cell.GetSheet().GetWorkbook().GetFormulaService().EvaluateToBytes(maxText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
+                    App.Charting.Expressions.FormulaNode maxNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, maxBytes, (int)0);
                     maximum = (double)engine.EvaluateFormula(maxNode, cell);
                     data.cachedMax = maximum;
                 }
@@ -84,8 +84,8 @@ namespace App.Charting6
                 else 
                 {
                     string minText = Config2.FeatureFlags.atbh(272172) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272186) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272192);
-                    byte[] minBytes = cell.GetSheet().method_19().GetFormulaService().EvaluateToBytes(minText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
-                    App.Charting.Expressions.FormulaNode minNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, minBytes, (int)0);
+                    byte[] minBytes = cell.GetSheet().GetWorkbook().GetFormulaService().EvaluateToBytes(minText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
+                    App.Charting.Expressions.FormulaNode minNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, minBytes, (int)0);
                     result = engine.EvaluateFormula(minNode, cell);
                     data.cachedMin = (double)result;
                 }
@@ -99,8 +99,8 @@ namespace App.Charting6
                 else 
                 {
                     string maxText = Config2.FeatureFlags.atbh(272146) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowStart, extent.ColumnStart) + Config2.FeatureFlags.atbh(272160) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(extent.RowEnd, extent.ColumnEnd) + Config2.FeatureFlags.atbh(272166);
-                    byte[] maxBytes = cell.GetSheet().method_19().GetFormulaService().EvaluateToBytes(maxText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
-                    App.Charting.Expressions.FormulaNode maxNode = cell.GetSheet().method_19().GetFormulaService().BuildFormula(cell, maxBytes, (int)0);
+                    byte[] maxBytes = cell.GetSheet().GetWorkbook().GetFormulaService().EvaluateToBytes(maxText, (int)cell.GetRow(), (int)cell.GetColumn(), (ayp.ArgumentClass) 0, (cet.BorderStyle2) 1, true, false);
+                    App.Charting.Expressions.FormulaNode maxNode = cell.GetSheet().GetWorkbook().GetFormulaService().BuildFormula(cell, maxBytes, (int)0);
                     result = engine.EvaluateFormula(maxNode, cell);
                     data.cachedMax = (double)result;
                 }

@@ -540,9 +540,9 @@ namespace App.Conversion
 			// object.
 			workbook.Worksheets().ldl();
 			object [] oo = new object [ 3 ];
-			oo [ 0 ] = workbook.Worksheets().method_52();
-			Workbook.CellList mcs = workbook.Worksheets().method_58();
-			oo [ 1 ] = workbook.Worksheets().method_58();
+			oo [ 0 ] = workbook.Worksheets().Fonts();
+			Workbook.CellList mcs = workbook.Worksheets().Styles();
+			oo [ 1 ] = workbook.Worksheets().Styles();
 			ArrayList al = new ArrayList();
 			oo [ 2 ] = al;
 			for ( int i = 0; i < mcs.Count; i++ )
@@ -840,11 +840,11 @@ namespace App.Conversion
 		/// </summary>
 		internal static string FormatFractionWithUnit( double total, int count ) { return FormatDecimal( Math.Round( count / total, 4 ) ) + "%"; }
 
-		public static double ConvertPixelsToPoints( afe.Workbook2 workbook, int pixels ) { return pixels * 72f / workbook.method_75(); }
+		public static double ConvertPixelsToPoints( afe.Workbook2 workbook, int pixels ) { return pixels * 72f / workbook.GetDpi(); }
 
 		public static double PointsToCentimeters( afe.Workbook2 workbook, double points )
 		{
-			double d = ( ( points * workbook.method_75() / 72.0 ) + 0.5 );
+			double d = ( ( points * workbook.GetDpi() / 72.0 ) + 0.5 );
 			return d / 96.0 * 2.54;
 		}
 

@@ -437,7 +437,7 @@ namespace App.Documents
         {
             ArrayList files = new ArrayList();
             global::Text.StyleSheets.StyleSheetParser adid = new global::Text.StyleSheets.StyleSheetParser();
-            adid.method_8(addinStream);
+            adid.SetSource(addinStream);
 
             files = adid.ReadRules();
             if (files.Count > 0)
@@ -455,7 +455,7 @@ namespace App.Documents
 
                 Stream stream = new MemoryStream(myByteArray);
 
-                adid.method_8(stream);
+                adid.SetSource(stream);
                 files = adid.ReadRules();
                 if (files.Count > 0)
                     RegisterStyles(files);
@@ -494,7 +494,7 @@ namespace App.Documents
 
                         ApplyStyleProperties(itemfile.method_0(), itempic);
                         if (clrupgravars < 0)
-                            clrupgravars = GetEngine().GetClock().Worksheets().method_58().AddOrMerge(itempic);
+                            clrupgravars = GetEngine().GetClock().Worksheets().Styles().AddOrMerge(itempic);
                         else
                             GetEngine().GetClock().khe(itempic);
 
@@ -875,7 +875,7 @@ namespace App.Documents
                     }
                     ArrayList Files = new ArrayList();
                     global::Text.StyleSheets.StyleSheetParser adfid = new global::Text.StyleSheets.StyleSheetParser();
-                    adfid.method_8(source.nkl(ref package, include));
+                    adfid.SetSource(source.nkl(ref package, include));
                     if (adfid.GetSource() != null)
                     {
                         Files = adfid.ReadRules();
@@ -1168,15 +1168,5 @@ namespace App.Documents
         }
 
         // The same members under the names the web archive reader uses.
-
-        internal Hashtable method_33()
-        {
-            return GetResourceStreams();
-        }
-
-        internal Spreadsheet6.SheetCommandHandler method_34()
-        {
-            return GetEngine();
-        }
     }
 }

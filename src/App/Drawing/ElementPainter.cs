@@ -128,7 +128,7 @@ namespace App.Drawing {
         internal static void DrawFieldFrame(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (Config2.FeatureFlags.atbg(12776)) {
                 RectangleF rc = shape.Bounds();
-                if (!shape.Style().method_0()) {
+                if (!shape.Style().GetIsNone()) {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreateBaseBrush(shape.Style(), shape.Bounds());
                     ctx.iav(brush, rc.X, rc.Y, rc.Width, rc.Height);
                 }
@@ -413,7 +413,7 @@ namespace App.Drawing {
         internal static void DrawImageWithBorder(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (Config2.FeatureFlags.atbg(12808)) {
                 RectangleF rect = new RectangleF(shape.Left(), shape.Top(), shape.Width(), shape.Height());
-                if (!shape.Style().method_0()) {
+                if (!shape.Style().GetIsNone()) {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreateBaseBrush(shape.Style(), rect);
                     ctx.iba(brush, rect);
                 }
@@ -574,7 +574,7 @@ namespace App.Drawing {
 
         private static void DrawFrame(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (!Config2.FeatureFlags.atbg(12820)) {
-                if (!shape.Style().method_0()) {
+                if (!shape.Style().GetIsNone()) {
                     GraphicsPath path = new GraphicsPath();
                     path.AddRectangle(shape.Bounds());
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(shape.Style(), path);

@@ -110,12 +110,12 @@ namespace App.Export
             CellFormat defaultFormat = note.GetFont();
             // A note with no runs, or a null run list, is written as a single run holding the
             // whole text.
-            if ((note.TextData().method_12() != null) && (note.TextData().method_12().Count != 0))
+            if ((note.TextData().GetTextRuns() != null) && (note.TextData().GetTextRuns().Count != 0))
             {
-                int count = note.TextData().method_12().Count;
+                int count = note.TextData().GetTextRuns().Count;
                 for (int i = 0; i < count; i++)
                 {
-                    ColumnInfo run = (ColumnInfo) note.TextData().method_12()[i];
+                    ColumnInfo run = (ColumnInfo) note.TextData().GetTextRuns()[i];
                     CellFormat format = run.PeekStyle();
                     if (format == null)
                     {

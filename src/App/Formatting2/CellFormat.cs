@@ -1220,10 +1220,6 @@ namespace App.Formatting2
 
         internal void SetUnderline(k.UnderlineStyle value) { this.SetNumberFormat(value); }
 
-        internal void method_10(fv.Alignment value) { this.SetUnderlineKind(value); }
-
-        internal fv.Alignment method_9() { return this.GetUnderlineKind(); }
-
         internal fv.Alignment method_23() { return this.GetUnderlineKind(); }
 
         /// <summary>
@@ -1264,11 +1260,6 @@ namespace App.Formatting2
         internal void method_12(int value) { this.SetPatternKind((byte)value); }
 
         internal int method_11() { return this.GetPatternKind(); }
-
-        /// <summary>
-        /// The index of the font in the workbook's font list.
-        /// </summary>
-        internal int method_21() { return this.GetSourceIndex(); }
 
         /// <summary>
         /// The font color, the same object as Appearance.

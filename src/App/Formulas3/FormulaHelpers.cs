@@ -147,12 +147,12 @@ namespace App.Formulas3
 		{
 			if (reference.Length == 0)
 			{
-				return workbook.method_39().tzd(workbook);
+				return workbook.ExternalLinks().tzd(workbook);
 			}
 			reference = FormulaHelpers.UnquoteName(reference);
 			int firstSheet = -1;
 			int lastSheet = -1;
-			int externIndex = workbook.method_36();
+			int externIndex = workbook.GetBookIndex();
 			int refIndex = -1;
 			string upperReference = reference.ToUpper();
 			if (reference == FeatureFlags.atbh(315960) || reference == FeatureFlags.atbh(315972))
@@ -160,10 +160,10 @@ namespace App.Formulas3
 				firstSheet = (lastSheet = -1);
 				// ufm returns -1 when no entry exists, and uff then adds one. The same
 				// lookup-then-add pattern is used for sheet ranges.
-				refIndex = workbook.method_32().IndexOfSpan(externIndex, 65535, 65535);
+				refIndex = workbook.ExternalSheets().IndexOfSpan(externIndex, 65535, 65535);
 				if (refIndex == -1)
 				{
-					refIndex = workbook.method_32().AppendSpan((ushort)externIndex, 65535, 65535);
+					refIndex = workbook.ExternalSheets().AppendSpan((ushort)externIndex, 65535, 65535);
 				}
 				return new int[]
 				{
@@ -175,7 +175,7 @@ namespace App.Formulas3
 			}
 			// The cache is keyed by the upper-cased name. Each stored array holds the sheet index
 			// at [0] and the ref index at [1]. One sheet fills both firstSheet and lastSheet.
-			object cached = workbook.method_6()[upperReference];
+			object cached = workbook.GetCache()[upperReference];
 			if (cached != null)
 			{
 				int[] indices = (int[])cached;
@@ -252,10 +252,10 @@ namespace App.Formulas3
 				}
 				if (foundFirst && foundLast && lastSheet >= firstSheet)
 				{
-					refIndex = workbook.method_32().IndexOfSpan(externIndex, firstSheet, lastSheet);
+					refIndex = workbook.ExternalSheets().IndexOfSpan(externIndex, firstSheet, lastSheet);
 					if (refIndex == -1)
 					{
-						refIndex = workbook.method_32().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
+						refIndex = workbook.ExternalSheets().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
 					}
 					return new int[]
 					{
@@ -287,11 +287,11 @@ namespace App.Formulas3
 		{
 			int externIndex = 0;
 			int refIndex = 0;
-			EntryList2 links = workbook.method_39();
+			EntryList2 links = workbook.ExternalLinks();
 			if (workbook.GetWorkbook().GetFilePath() != null && workbook.GetWorkbook().GetFilePath().EndsWith(bookName))
 			{
-				externIndex = workbook.method_36();
-				refIndex = workbook.method_32().FindOrCreateSpan(externIndex, 65534, 65534, true);
+				externIndex = workbook.GetBookIndex();
+				refIndex = workbook.ExternalSheets().FindOrCreateSpan(externIndex, 65534, 65534, true);
 				return new int[]
 				{
 					externIndex,
@@ -312,7 +312,7 @@ namespace App.Formulas3
 					found = range != null;
 					if (found)
 					{
-						refIndex = workbook.method_32().FindOrCreateSpan(externIndex, range[0], range[1], true);
+						refIndex = workbook.ExternalSheets().FindOrCreateSpan(externIndex, range[0], range[1], true);
 					}
 				}
 				else
@@ -327,7 +327,7 @@ namespace App.Formulas3
 							if (found)
 							{
 								externIndex = i;
-								refIndex = workbook.method_32().FindOrCreateSpan(i, range[0], range[1], true);
+								refIndex = workbook.ExternalSheets().FindOrCreateSpan(i, range[0], range[1], true);
 								break;
 							}
 						}
@@ -338,27 +338,27 @@ namespace App.Formulas3
 			{
 				// A list created here always starts with an internal self entry. The first
 				// external link added to it therefore lands at index 1.
-				if (workbook.method_39() == null)
+				if (workbook.ExternalLinks() == null)
 				{
-					workbook.method_40(new EntryList2());
+					workbook.SetExternalLinks(new EntryList2());
 					LinkTarget selfLink = new LinkTarget();
 					selfLink.Kind = NameScope.Internal;
-					workbook.method_39().tze(selfLink);
+					workbook.ExternalLinks().tze(selfLink);
 				}
 				LinkTarget newLink = new LinkTarget();
 				newLink.Kind = NameScope.External;
 				newLink.EncodedPath = bookName;
 				// Read before the add, so the value equals the new entry's position, the same as
 				// the Count - 1 used below.
-				externIndex = workbook.method_39().Count;
-				workbook.method_39().tze(newLink);
+				externIndex = workbook.ExternalLinks().Count;
+				workbook.ExternalLinks().tze(newLink);
 				if (sheetRange != null && !(sheetRange == ""))
 				{
 					newLink.Names = new string[]
 					{
 						sheetRange
 					};
-					refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 0, 0);
+					refIndex = workbook.ExternalSheets().AppendSpan((ushort)(workbook.ExternalLinks().Count - 1), 0, 0);
 				}
 				else
 				{
@@ -366,7 +366,7 @@ namespace App.Formulas3
 					{
 						FeatureFlags.atbh(316064)
 					};
-					refIndex = workbook.method_32().AppendSpan((ushort)(workbook.method_39().Count - 1), 65534, 65534);
+					refIndex = workbook.ExternalSheets().AppendSpan((ushort)(workbook.ExternalLinks().Count - 1), 65534, 65534);
 				}
 			}
 			return new int[]
@@ -393,10 +393,10 @@ namespace App.Formulas3
 			// reports -1.
 			if (sheetRange == null || sheetRange == "")
 			{
-				int existing = workbook.method_32().FindOrAddSingle((ushort)externIndex, 65534);
+				int existing = workbook.ExternalSheets().FindOrAddSingle((ushort)externIndex, 65534);
 				if (existing == -1)
 				{
-					workbook.method_32().AppendSpan((ushort)externIndex, 65534, 65534);
+					workbook.ExternalSheets().AppendSpan((ushort)externIndex, 65534, 65534);
 				}
 				firstSheet = (lastSheet = 65534);
 				return new int[]
@@ -446,7 +446,7 @@ namespace App.Formulas3
 				// above.
 				target.AddName(sheetRange);
 				firstSheet = (lastSheet = target.Names.Length - 1);
-				workbook.method_32().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
+				workbook.ExternalSheets().AppendSpan((ushort)externIndex, (ushort)firstSheet, (ushort)lastSheet);
 			}
 			return new int[]
 			{

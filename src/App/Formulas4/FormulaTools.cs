@@ -72,7 +72,7 @@ namespace App.Formulas4
 
 		public static string GetStringFor(Evaluation2.Cell cell)
 		{
-			Rendering11.TextRenderer renderer = new Rendering11.TextRenderer(cell.GetSheet().method_19());
+			Rendering11.TextRenderer renderer = new Rendering11.TextRenderer(cell.GetSheet().GetWorkbook());
 			return renderer.Render(cell);
 		}
 
@@ -85,7 +85,7 @@ namespace App.Formulas4
 		{
 			// Called before any of the byte getters below are read.
 			value.EnsureEncoded();
-			Rendering11.TextRenderer renderer = new Rendering11.TextRenderer(value.Location.wie.whh.method_2());
+			Rendering11.TextRenderer renderer = new Rendering11.TextRenderer(value.Location.wie.whh.Book());
 			int count = value.Location.RectCount();
 			if (count == 0)
 			{

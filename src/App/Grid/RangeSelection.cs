@@ -324,7 +324,7 @@ namespace App.Grid {
 						// Pixels are converted by multiplying by 1440 and dividing by the book's
 						// method_75, rounding half up. Example: 20 pixels with method_75 at 96
 						// give 300.
-						height = (int)(height * 72f * 20f / sheet.Book().method_75() + 0.5);
+						height = (int)(height * 72f * 20f / sheet.Book().GetDpi() + 0.5);
 					}
 					else
 					{
@@ -375,7 +375,7 @@ namespace App.Grid {
 					{
 						height += heightCollection4.GetColumnInnerWidthPixels(l);
 					}
-					height = (int)(height * 72f * 20f / sheet.Book().method_75() + 0.5);
+					height = (int)(height * 72f * 20f / sheet.Book().GetDpi() + 0.5);
 				}
 				else
 				{

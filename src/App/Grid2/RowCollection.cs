@@ -543,7 +543,7 @@ namespace App.Grid2
 				bool overlaps = region.Overlaps();
 				ArrayList inside = new ArrayList();
 				ArrayList outside = new ArrayList();
-				RangeOperations.ApplyColumnShiftToList(region.Rects, Owner.Book().GetWorkbook().method_23(), range, count, inside, outside);
+				RangeOperations.ApplyColumnShiftToList(region.Rects, Owner.Book().GetWorkbook().IsModernLayout(), range, count, inside, outside);
 				int[] bounds = region.GetBounds();
 				int row = bounds[0];
 				int column = bounds[1];
@@ -623,7 +623,7 @@ namespace App.Grid2
 					int oldColumn = first.ColumnStart;
 					int newRow = oldRow;
 					int newColumn = oldColumn;
-					pieces = RangeOperations.SplitAndShiftRange(sheet.Book().GetWorkbook().method_23(), range, count, first, out changed);
+					pieces = RangeOperations.SplitAndShiftRange(sheet.Book().GetWorkbook().IsModernLayout(), range, count, first, out changed);
 					if (changed)
 					{
 						// The shifted pieces replace the whole range list, and the new anchor
@@ -658,7 +658,7 @@ namespace App.Grid2
 					for (int j = 0; j < rectCount; j++)
 					{
 						Extent rect = (Extent)region.Rects[j];
-						ArrayList pieces = RangeOperations.SplitAndShiftRange(sheet.Book().GetWorkbook().method_23(), range, count, rect, out changed);
+						ArrayList pieces = RangeOperations.SplitAndShiftRange(sheet.Book().GetWorkbook().IsModernLayout(), range, count, rect, out changed);
 						if (changed)
 						{
 							if (pieces.Count == 1)

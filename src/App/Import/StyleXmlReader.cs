@@ -192,7 +192,7 @@ namespace App.Import
 		{
             if (name == FeatureFlags.atbh(314596)) {
                 if (value == FeatureFlags.atbh(314962)) {
-                    style.Properties().Appearance.method_3(true);
+                    style.Properties().Appearance.SetOpaque(true);
                     style.SetAttribute(aui.FormatFlag.FontColor);
                     return;
                 }
@@ -257,7 +257,7 @@ namespace App.Import
             }
 
             if (color == FeatureFlags.atbh(315014)) {
-                style.BackgroundValue.method_3(true);
+                style.BackgroundValue.SetOpaque(true);
                 style.SetAttribute(aui.FormatFlag.BackColor);
             } else {
                 Color c = ParseColorName(color);
@@ -274,7 +274,7 @@ namespace App.Import
         private void ApplyForeground(CellStyle style, string value)
         {
             if (value == FeatureFlags.atbh(315026)) {
-                style.ForegroundValue.method_3(true);
+                style.ForegroundValue.SetOpaque(true);
                 style.SetAttribute(aui.FormatFlag.ForeColor);
                 return;
             }
@@ -308,7 +308,7 @@ namespace App.Import
             }
             string encoded = values[2];
             if (encoded == FeatureFlags.atbh(315056)) {
-                border.borderModel.method_3(true);
+                border.borderModel.SetOpaque(true);
                 return;
             }
             Color c = ParseColorName(encoded);

@@ -97,7 +97,7 @@ namespace App.Layout
 		private void WriteChartFrame(bpr.ChartModel2 chart)
 		{
 			double x = 0, y = 0, width = 0, height = 0;
-			double dpi = workbook.method_75();
+			double dpi = workbook.GetDpi();
 			if (dpi <= 0)
 			{
 				dpi = 96;

@@ -396,7 +396,7 @@ namespace App.Packets2
 					CellStyleRules.CellStyleRule styleRule = new CellStyleRules.CellStyleRule(filter);
 					filter.SetPayload(styleRule);
 					styleRule.SetInverted(buffer[4] == 1);
-					styleRule.method_2(BitConverter.ToInt32(buffer, 0));
+					styleRule.SetRuleIndex(BitConverter.ToInt32(buffer, 0));
 				}
 				else if (recordType == 165)
 				{

@@ -2165,7 +2165,7 @@ public class PageSetup
         picture.SetImageIndex(this.GetDrawingObjects().vhd(picture, memoryStream));
         picture.method_29(null);
         memoryStream.Close();
-        picture.method_27().method_2().pyh(50048, PropertyType.String, name);
+        picture.method_27().GetProperties().pyh(50048, PropertyType.String, name);
         picture.method_27().method_7().method_4(Direction.None);
         picture.method_27().method_7().achu(0);
         picture.method_27().method_7().achs(0);
@@ -2200,10 +2200,10 @@ public class PageSetup
             Int32 num = 0;
             foreach (DrawingObject drawingObject in this.drawingObjects)
             {
-                String text = drawingObject.method_27().method_2().pyj(50048);
+                String text = drawingObject.method_27().GetProperties().pyj(50048);
                 if (text == null || text == "")
                 {
-                    text = drawingObject.method_27().method_2().pyj(33664);
+                    text = drawingObject.method_27().GetProperties().pyj(33664);
                 }
                 if (text == name)
                 {

@@ -53,7 +53,7 @@ namespace App.Project
 				CollectFileRecords();
 				LoadBooks();
 				workbook.kdy.mhq();
-				workbook.Worksheets().GetGuard().BindExternalLinks(workbook.Worksheets().method_39());
+				workbook.Worksheets().GetGuard().BindExternalLinks(workbook.Worksheets().ExternalLinks());
 				workbook.Worksheets().GetNamedItems().mpn(true);
 				if (workbook.kht())
 				{
@@ -856,7 +856,7 @@ namespace App.Project
 									byte[] array = new byte[archiveEntry.GetLength()];
 									ReadFully(stream, array);
 									global::Imaging.PictureElement picture = book.mxd.ActiveRows().CreatePictureObject(entry.GetName(), array);
-									entry.ApplyTo(picture, workbook.Worksheets().method_75());
+									entry.ApplyTo(picture, workbook.Worksheets().GetDpi());
 									workbook.kdy.mhk.Add(Path.GetFileName(text2));
 								}
 							}

@@ -448,10 +448,10 @@ namespace App.Records2
 						case 122:
 						case 123:
 							int num2 = BitConverter.ToUInt16(rawData, 5);
-							int num3 = container.method_32().GetSheetAt(num2);
-							if (num3 == container.method_36())
+							int num3 = container.ExternalSheets().GetSheetAt(num2);
+							if (num3 == container.GetBookIndex())
 							{
-								num = container.method_32().GetFirstAt(num2);
+								num = container.ExternalSheets().GetFirstAt(num2);
 							}
 							break;
 					}
@@ -470,10 +470,10 @@ namespace App.Records2
 						case 122:
 						case 123:
 							int num4 = BitConverter.ToUInt16(rawData, 3);
-							int num5 = container.method_32().GetSheetAt(num4);
-							if (num5 == container.method_36())
+							int num5 = container.ExternalSheets().GetSheetAt(num4);
+							if (num5 == container.GetBookIndex())
 							{
-								num = container.method_32().GetFirstAt(num4);
+								num = container.ExternalSheets().GetFirstAt(num4);
 							}
 							break;
 					}
@@ -838,7 +838,7 @@ namespace App.Records2
 							{
 								ask.RangeReference reference = (ask.RangeReference) obj;
 								array = new int[5];
-								array[0] = container.method_32().FindOrAddSingle(reference.ahkh, reference.ahki);
+								array[0] = container.ExternalSheets().FindOrAddSingle(reference.ahkh, reference.ahki);
 								array[1] = reference.ahkk.RowStart;
 								array[2] = reference.ahkk.ColumnStart;
 								array[3] = reference.ahkk.RowEnd;
@@ -874,14 +874,14 @@ namespace App.Records2
 				num5 = num6;
 			}
 			
-			int book = container.method_32().GetSheetAt(num);
+			int book = container.ExternalSheets().GetSheetAt(num);
 			
-			if (book != container.method_36())
+			if (book != container.GetBookIndex())
 			{
 				return null;
 			}
 			
-			int index = container.method_32().GetFirstAt(num);
+			int index = container.ExternalSheets().GetFirstAt(num);
 			
 			if (index >= 0 && index <= container.Count)
 			{

@@ -579,7 +579,7 @@ namespace App.Sequencing {
 				style.CopyFrom(Container().Book().lgp());
 			} else {
 				int num = this.Channel();
-				if (num < Container().Book().method_58().Count) {
+				if (num < Container().Book().Styles().Count) {
 					style.AssignFromSheet(Container().Book(), num);
 				} else {
 					style.CopyFrom(Container().Book().lgp());
@@ -598,8 +598,8 @@ namespace App.Sequencing {
 				return this.Container().Book().lgp();
 			}
 			int num = this.Channel();
-			if (num < this.Container().Book().method_58().Count) {
-				return this.Container().Book().method_58().GetStyle(num);
+			if (num < this.Container().Book().Styles().Count) {
+				return this.Container().Book().Styles().GetStyle(num);
 			}
 			return this.Container().Book().lgp();
 		}

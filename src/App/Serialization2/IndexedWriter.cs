@@ -74,9 +74,9 @@ namespace App.Serialization2
 
 		internal void InitializeFromSource(CellSink source)
 		{
-			uniqueCount = source.method_3();
+			uniqueCount = source.GetCount();
 
-			totalCount = source.method_2();
+			totalCount = source.GetHeader();
 			names = source.uau;
 			// Aims at about 128 buckets for large tables but never fewer than 8 strings per
 			// bucket. For example, 5000 entries gives 5000 / 128 + 1 = 40, and 300 entries gives

@@ -202,11 +202,11 @@ namespace App.Shapes7
             Presets.ShapeDefinition definition = new Presets.ShapeDefinition(ArcShape.Vertices, ArcShape.Segments, ArcShape.Formulas, this.adjustValues, ArcShape.TextRects, 21600, 21600, int.MinValue, int.MinValue, ArcShape.Handles);
             // This runs before the renderer is built. The renderer's constructor reads method_2
             // from the same line style, so anything method_3 changes is already in place.
-            if (this.ShapeData.GetLineStyle().method_5())
-                this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
+            if (this.ShapeData.GetLineStyle().IsColorEmpty())
+                this.ShapeData.GetLineStyle().SetColor(System.Drawing.Color.White);
             // The renderer is told CurvedDownArrow and draws from the tables above, so the kind
             // and the tables must be changed together.
-            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedDownArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedDownArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

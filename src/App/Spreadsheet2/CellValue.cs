@@ -138,8 +138,8 @@ namespace App.Spreadsheet2
 			{
 				return;
 			}
-			Workbook2 sourceBook = source.Location.Host.whh.method_2();
-			Workbook2 targetBook = Location.Host.whh.method_2();
+			Workbook2 sourceBook = source.Location.Host.whh.Book();
+			Workbook2 targetBook = Location.Host.whh.Book();
 			int[] bounds = source.Location.GetBounds();
 			int row;
 			int column;
@@ -184,7 +184,7 @@ namespace App.Spreadsheet2
 			}
 			if (source.Tokens != null)
 			{
-				Tokens = new CellStyle(Location.Host.whh.method_2());
+				Tokens = new CellStyle(Location.Host.whh.Book());
 				Tokens.CopyFrom(source.GetTokens());
 			}
 			RuleKind = source.RuleKind;
@@ -198,12 +198,12 @@ namespace App.Spreadsheet2
 			}
 			if (source.dataBinding != null)
 			{
-				dataBinding = new SeriesFormat(Location.Host.whh.method_2().GetWorkbook(), this);
+				dataBinding = new SeriesFormat(Location.Host.whh.Book().GetWorkbook(), this);
 				dataBinding.CopyFrom(source.dataBinding, state, row, column);
 			}
 			if (source.chartData != null)
 			{
-				chartData = new BarSettings(Location.Host.whh.method_2().GetWorkbook(), this);
+				chartData = new BarSettings(Location.Host.whh.Book().GetWorkbook(), this);
 				chartData.kmn(source.chartData, state, row, column);
 			}
 			if (source.validations != null)
@@ -252,7 +252,7 @@ namespace App.Spreadsheet2
 					formulaBytes = EncodeFormula(value);
 					// When this check reports true for the new bytes, the text is dropped, so
 					// reads decode it back from the bytes.
-					if (PayloadCodec.WriteFlagAt(Location.Owner.method_2(), formulaBytes, -1, false))
+					if (PayloadCodec.WriteFlagAt(Location.Owner.Book(), formulaBytes, -1, false))
 					{
 						FormulaText = null;
 					}
@@ -317,7 +317,7 @@ namespace App.Spreadsheet2
 				if (Location.Rects.Count != 0)
 				{
 					valueBytes = EncodeFormula(value);
-					if (PayloadCodec.WriteFlagAt(Location.Owner.method_2(), valueBytes, -1, false))
+					if (PayloadCodec.WriteFlagAt(Location.Owner.Book(), valueBytes, -1, false))
 					{
 						ValueText = null;
 					}
@@ -397,7 +397,7 @@ namespace App.Spreadsheet2
 
 		internal Workbook2 GetFormulaContext()
 		{
-			return Location.Owner.method_2();
+			return Location.Owner.Book();
 		}
 
 		/// <summary>
@@ -511,7 +511,7 @@ namespace App.Spreadsheet2
 		{
 			if (!FeatureFlags.atbg(6088))
 			{
-				if (GetFormulaContext().GetWorkbook().method_23())
+				if (GetFormulaContext().GetWorkbook().IsModernLayout())
 				{
 					if (!WorkbookUtilities.IsLocalizedNumber(text))
 					{
@@ -585,7 +585,7 @@ namespace App.Spreadsheet2
 				array = null;
 				// In this mode the prefix is 4 bytes and 4 zero bytes trail the tokens. Otherwise
 				// the prefix is 2 bytes: "5" gives 3,0,30,5,0.
-				if (GetFormulaContext().GetWorkbook().method_23())
+				if (GetFormulaContext().GetWorkbook().IsModernLayout())
 				{
 					array = new byte[bytes.Length + 8];
 					Array.Copy(BitConverter.GetBytes(bytes.Length), 0, array, 0, 4);

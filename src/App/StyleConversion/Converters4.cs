@@ -126,7 +126,7 @@ namespace App.StyleConversion
 
             if (x.IsAttributeSet(aui.FormatFlag.ForeColor)) {
                 // When method_2 is true, a fixed label is written in place of a hex colour.
-                if (!x.ForegroundValue.method_2()) {
+                if (!x.ForegroundValue.IsAutomatic()) {
                     string value = FeatureFlags.atbh(312422) + EnumTextMapper.FormatHexColor(x.ForegroundColor());
                     sb.Append(FeatureFlags.atbh(312428) + value + FeatureFlags.atbh(312454));
                 } else {
@@ -141,7 +141,7 @@ namespace App.StyleConversion
 
                 if (x.IsAttributeSet(aui.FormatFlag.BackColor)) {
                     string prefix = FeatureFlags.atbh(312546);
-                    if (!x.BackgroundValue.method_2()) {
+                    if (!x.BackgroundValue.IsAutomatic()) {
                         prefix = FeatureFlags.atbh(312558) + EnumTextMapper.FormatHexColor(x.BackgroundColor());
                     }
                     sb.Append(prefix + FeatureFlags.atbh(312564));
@@ -167,7 +167,7 @@ namespace App.StyleConversion
 
             StringBuilder sb = new StringBuilder(EnumDescriptions.DescribeErrorKind(values));
 
-            if (!side.borderModel.method_2())
+            if (!side.borderModel.IsAutomatic())
                 sb.Append(FeatureFlags.atbh(312588) + EnumTextMapper.FormatHexColor(side.Color));
             else
                 sb.Append(FeatureFlags.atbh(312596));

@@ -21,11 +21,6 @@ namespace App.Windows
 			return sheet;
 		}
 
-		internal global::Spreadsheet3.Sheet method_0()
-		{
-			return Owner();
-		}
-
 		/// <summary>
 		/// Adds a window and registers its rfy() with the sheet's link list. The return value is
 		/// the new index, Count - 1, because the window is appended last. On a Fixed sheet the

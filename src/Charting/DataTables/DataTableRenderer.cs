@@ -103,8 +103,8 @@ namespace Charting.DataTables
 						// shows category 4.
 						if (reversed) index = categoryCount - col - 1;
 						// Columns beyond the available labels get an empty caption.
-						string text = ((index) > area.method_7().method_0().Count - 1
-							? "" : ((cfk.ChartLabel)area.method_7().method_0()[index]).Tag().ToString());
+						string text = ((index) > area.method_7().GetFirstGroup().Count - 1
+							? "" : ((cfk.ChartLabel)area.method_7().GetFirstGroup()[index]).Tag().ToString());
 						System.Drawing.RectangleF cellRect
 							= new System.Drawing.RectangleF(left + col * columnWidth, top + table.method_1(), columnWidth, table.method_11() - table.method_1());
 						System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
@@ -116,8 +116,8 @@ namespace Charting.DataTables
 					//--------------------------------------------------------------
 					// Draw the y axis labels
 					//--------------------------------------------------------------
-					System.Collections.ArrayList[] labelRows = area.method_7().method_4();
-					if ((labelRows != null) && labelRows.Length > 0 && area.method_7().method_0().Count > 0)
+					System.Collections.ArrayList[] labelRows = area.method_7().GetGroupLists();
+					if ((labelRows != null) && labelRows.Length > 0 && area.method_7().GetFirstGroup().Count > 0)
 					{
 						bgq.Axis axis = area.method_1();
 						float margin = table.method_1();
@@ -430,8 +430,8 @@ namespace Charting.DataTables
 			int height = 0;
 			System.Drawing.Font font = table.Font;
 			l.ChartArea area = table.yrs();
-			System.Collections.ArrayList categories = area.method_7().method_0();
-			System.Collections.ArrayList[] labelRows = area.method_7().method_4();
+			System.Collections.ArrayList categories = area.method_7().GetFirstGroup();
+			System.Collections.ArrayList[] labelRows = area.method_7().GetGroupLists();
 
 			float columnWidth = (float)bounds.Width / (float)categories.Count;
 			System.Drawing.SizeF maxSize = new SizeF(columnWidth, bounds.Height / 2F);

@@ -36,8 +36,8 @@ namespace Charting.Labels3
 		{
 			Series2 series = seriesCollection.GetSeriesAt(seriesIndex);
 			ChartArea area = series.GetChartArea();
-			DataPoint point = series.method_9().GetAt(pointIndex);
-			DataLabel label = point.method_6();
+			DataPoint point = series.GetPoints().GetAt(pointIndex);
+			DataLabel label = point.GetDataLabel();
 			if(!label.ShouldShowLabel())
 				return new SizeF(0, 0);
 			bool hasCategoryItems = false;
@@ -48,19 +48,19 @@ namespace Charting.Labels3
 			// checked against the axis still comes from categoryItems.
 			if(axis.GetAxisType() == 0)
 			{
-				hasCategoryItems = area.method_7().aald;
-				categoryItems = area.method_7().method_0();
+				hasCategoryItems = area.GetSeriesCollection().aald;
+				categoryItems = area.GetSeriesCollection().GetCategoryValues();
 				displayItems = categoryItems;
 			}
 			else
 			{
-				hasCategoryItems = area.method_7().aale;
-				categoryItems = area.method_7().method_2();
+				hasCategoryItems = area.GetSeriesCollection().aale;
+				categoryItems = area.GetSeriesCollection().GetSecondaryCategories();
 				displayItems = categoryItems;
-				if(!area.method_2().IsVisible)
+				if(!area.GetSecondaryCategoryAxis().IsVisible)
 				{
 					if(hasCategoryItems)
-						displayItems = area.method_7().method_6();
+						displayItems = area.GetSeriesCollection().method_6();
 				}
 			}
 			string format = label.GetLabel();
@@ -69,7 +69,7 @@ namespace Charting.Labels3
 			string seriesName = series.Name;
 			string categoryText = "";
 			{
-				if(IsSpecialFunction(series.method_22()))
+				if(IsSpecialFunction(series.GetChartType()))
 				{
 					object xValue = point.vmethod_3();
 					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
@@ -178,8 +178,8 @@ namespace Charting.Labels3
 		{
 			Series2 series = seriesCollection.GetSeriesAt(seriesIndex);
 			ChartArea area = series.GetChartArea();
-			DataPoint point = series.method_9().GetAt(pointIndex);
-			DataLabel label = point.method_6();
+			DataPoint point = series.GetPoints().GetAt(pointIndex);
+			DataLabel label = point.GetDataLabel();
 			if(!label.ShouldShowLabel())
 				return;
 			// bounds is passed by ref and may be changed before any coordinates are read from it.
@@ -189,19 +189,19 @@ namespace Charting.Labels3
 			ArrayList displayItems;
 			if(axis.GetAxisType() == 0)
 			{
-				hasCategoryItems = area.method_7().aald;
-				categoryItems = area.method_7().method_0();
+				hasCategoryItems = area.GetSeriesCollection().aald;
+				categoryItems = area.GetSeriesCollection().GetCategoryValues();
 				displayItems = categoryItems;
 			}
 			else
 			{
-				hasCategoryItems = area.method_7().aale;
-				categoryItems = area.method_7().method_2();
+				hasCategoryItems = area.GetSeriesCollection().aale;
+				categoryItems = area.GetSeriesCollection().GetSecondaryCategories();
 				displayItems = categoryItems;
-				if(!area.method_2().IsVisible)
+				if(!area.GetSecondaryCategoryAxis().IsVisible)
 				{
 					if(hasCategoryItems)
-						displayItems = area.method_7().method_6();
+						displayItems = area.GetSeriesCollection().method_6();
 				}
 			}
 			string format = label.GetLabel();
@@ -211,7 +211,7 @@ namespace Charting.Labels3
 			string categoryText = "";
 			bool negativeCategory = false;
 			{
-				if(IsSpecialFunction(series.method_22()))
+				if(IsSpecialFunction(series.GetChartType()))
 				{
 					object xValue = point.vmethod_3();
 					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
@@ -341,10 +341,10 @@ namespace Charting.Labels3
 			TextRenderingHint previousHint = area.imethod_0().imethod_56();
 			// The hint is switched to AntiAlias only when both flags hold, and it is restored
 			// under the same test.
-			if(area.method_3().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(area.GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
 				area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 			DrawRotatedText(context, label, textBounds, text, rotation, font, color, horizontalAlignment, verticalAlignment);
-			if(area.method_3().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(area.GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
 				area.imethod_0().imethod_57(previousHint);
 		}
 		
@@ -653,7 +653,7 @@ namespace Charting.Labels3
 		{
 			bool hintChanged = false;
 			TextRenderingHint previousHint = context.imethod_56();
-			if(label.GetPoint().GetChartArea().method_3().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(label.GetPoint().GetChartArea().GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
 			{
 				hintChanged = true;
 				context.imethod_57(TextRenderingHint.AntiAlias);

@@ -20,7 +20,7 @@ namespace Charting.Series
 		}
 		public ajn.ISeries Add(int value)
 		{
-			r.Series2 dt = new r.Series2(_chartArea, _chartArea.method_6(), value);
+			r.Series2 dt = new r.Series2(_chartArea, _chartArea.GetLegend(), value);
 			InnerList.Add(dt);
 			return dt;
 		}
@@ -56,10 +56,10 @@ namespace Charting.Series
 			ArrayList barsSec = FilterSeries(brp.SeriesKind.Bar, true);
 			ArrayList colsPri = FilterSeries(brp.SeriesKind.Column, false);
 			ArrayList colsSec = FilterSeries(brp.SeriesKind.Column, true);
-			bool xPlotReversed = _chartArea.method_1().IsPlotOrderReversed;
-			bool yPlotReversed = _chartArea.method_9().IsPlotOrderReversed;
+			bool xPlotReversed = _chartArea.GetCategoryAxis().IsPlotOrderReversed;
+			bool yPlotReversed = _chartArea.GetValueAxis().IsPlotOrderReversed;
 			bool firstCategoryAxis = true;
-			ArrayList sl = _chartArea.method_7().aalp();
+			ArrayList sl = _chartArea.GetSeriesCollection().aalp();
 			if (sl.Count > 0 && ((SeriesModel.Series2)sl[0]).PlotOnSecondAxis)
 				firstCategoryAxis = false;
 			// Set when the first bar series on either axis answers true to method_29 or method_31.
@@ -68,13 +68,13 @@ namespace Charting.Series
 			if (barsPri.Count > 0)
 			{
 				SeriesModel.Series2 dc = ((r.Series2)barsPri[0]).method_0();
-				if (dc.method_29() || dc.method_31())
+				if (dc.method_29() || dc.IsPercentStacked())
 					useOrder = true;
 			}
 			if (barsSec.Count > 0)
 			{
 				SeriesModel.Series2 dc = ((r.Series2)barsSec[0]).method_0();
-				if (dc.method_29() || dc.method_31())
+				if (dc.method_29() || dc.IsPercentStacked())
 					useOrder = true;
 			}
 			// Reversal only ever happens for RightAxis. With reverse set, useOrder follows the Y
@@ -153,7 +153,7 @@ namespace Charting.Series
 			for (si = 1; si < views.Count; si++)
 			{
 				r.Series2 pd = (r.Series2)views[si];
-				if (pd.method_0().method_22() == dtLast.method_22())
+				if (pd.method_0().GetChartType() == dtLast.GetChartType())
 				{
 					tmp = (ArrayList)rc[rc.Count-1];
 					tmp.Add(views[si]);

@@ -14,20 +14,20 @@ namespace Charting.Trendlines
 		/// </summary>
 		internal static void UpdateTrendlineFits(ChartModel2.ChartArea area)
 		{
-			SeriesList.SeriesCollection seriesCollection = area.method_7(); foreach (SeriesModel.Series2 series in seriesCollection) {
-				if (series.method_10().Count == 0) continue;
+			SeriesList.SeriesCollection seriesCollection = area.GetSeriesCollection(); foreach (SeriesModel.Series2 series in seriesCollection) {
+				if (series.GetTrendlines().Count == 0) continue;
 				Charting18.Axis axis;
-				if (series.PlotOnSecondAxis) axis = area.method_2(); else axis = area.method_1();
+				if (series.PlotOnSecondAxis) axis = area.GetSecondaryCategoryAxis(); else axis = area.GetCategoryAxis();
 				// The arrays are rebuilt for every trendline because the exponential, logarithmic,
 				// power and fixed-intercept fits overwrite them in place with logarithms or
 				// shifted values, so one fit's arrays cannot be reused by the next.
-				for (int i = 0; i < series.method_10().Count; i++) {
+				for (int i = 0; i < series.GetTrendlines().Count; i++) {
 					double[] yValues, xValues;
 					// The arrays hold only points that are not null and fail both imethod_0 and
 					// imethod_2, so their length can be below the series point count.
 					GetSeriesValues(series, axis, out yValues, out xValues);
 					double rSquared = 0;
-					byx.StackItem trendline = series.method_10().abhr(i);
+					byx.StackItem trendline = series.GetTrendlines().abhr(i);
 					// A fit needs at least two usable points. Otherwise the stored coefficients
 					// and R² are left unchanged.
 					if (trendline.method_1().IsVisible() && xValues.Length >= 2 && yValues.Length >= 2) {
@@ -59,8 +59,8 @@ namespace Charting.Trendlines
 		{
 			// if empty plot area, do nothing
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
-			for (int i = 0; i < series.method_10().Count; i++) {
-				byx.StackItem trendline = series.method_10().abhr(i);
+			for (int i = 0; i < series.GetTrendlines().Count; i++) {
+				byx.StackItem trendline = series.GetTrendlines().abhr(i);
 				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendline(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -75,14 +75,14 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible()) return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double minX, maxX;
 			GetXRange(series, trendline, out minX, out maxX);
@@ -141,14 +141,14 @@ namespace Charting.Trendlines
 		{
 			if (!trendline.method_1().IsVisible()) return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double valueMin = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
 			double valueMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
@@ -193,14 +193,14 @@ namespace Charting.Trendlines
 			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double valueMin = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
 			double valueMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
@@ -219,7 +219,7 @@ namespace Charting.Trendlines
 				span = axisMax - axisMin + majorUnit;
 			double scale = plotArea.Width / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
-			PointStore.DataPointCollection dataPoints = series.method_9();
+			PointStore.DataPointCollection dataPoints = series.GetPoints();
 			System.Collections.ArrayList pointList = dataPoints.abbb();
 			// The first average is placed at index Period − 1 so that every window holds a full
 			// Period of slots.
@@ -259,8 +259,8 @@ namespace Charting.Trendlines
 		{
 			// if empty plot area, do nothing
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
-			for (int i = 0; i < series.method_10().Count; i++) {
-				byx.StackItem trendline = series.method_10().abhr(i);
+			for (int i = 0; i < series.GetTrendlines().Count; i++) {
+				byx.StackItem trendline = series.GetTrendlines().abhr(i);
 				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendlineVertical(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -276,14 +276,14 @@ namespace Charting.Trendlines
 			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double minX, maxX;
 			GetXRange(series, trendline, out minX, out maxX);
@@ -333,14 +333,14 @@ namespace Charting.Trendlines
 			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double valueMin = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
 			double valueMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
@@ -391,14 +391,14 @@ namespace Charting.Trendlines
 			if (!trendline.method_1().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
-			AxisRoles.AxisGroup group = series.method_20();
+			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = area.method_1();
-				valueAxis = area.method_9();
+				categoryAxis = area.GetCategoryAxis();
+				valueAxis = area.GetValueAxis();
 			} else {
-				categoryAxis = area.method_2();
-				valueAxis = area.method_10();
+				categoryAxis = area.GetSecondaryCategoryAxis();
+				valueAxis = area.GetSecondaryValueAxis();
 			}
 			double valueMin = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
 			double valueMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
@@ -414,7 +414,7 @@ namespace Charting.Trendlines
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) span = axisMax - axisMin; else span = axisMax - axisMin + majorUnit;
 			double scale = plotArea.Height / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
-			PointStore.DataPointCollection dataPoints = series.method_9();
+			PointStore.DataPointCollection dataPoints = series.GetPoints();
 			System.Collections.ArrayList pointList = dataPoints.abbb();
 			for (int i = trendline.Period - 1; i < pointList.Count; i++) {
 				DataPoints2.DataPoint dataPoint = (DataPoints2.DataPoint)pointList[i];
@@ -518,22 +518,22 @@ namespace Charting.Trendlines
 			// This is the smallest x among points that are not null and fail both imethod_0 and
 			// imethod_2.
 			double minX = int.MaxValue;
-			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().GetAt(i);
+			for (int i = 0; i < series.GetPoints().Count; i++) {
+				DataPoints2.DataPoint point = series.GetPoints().GetAt(i);
 				if (point != null && !point.imethod_0() && !point.imethod_2() && point.XValue < minX)
 					minX = point.XValue;
 			}
-			int count = series.method_9().Count;
-			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().GetAt(i);
+			int count = series.GetPoints().Count;
+			for (int i = 0; i < series.GetPoints().Count; i++) {
+				DataPoints2.DataPoint point = series.GetPoints().GetAt(i);
 				if (point == null || point.imethod_0() || point.imethod_2())
 					--count;
 			}
 			yValues = new double[count];
 			xValues = new double[count];
 			int index = 0;
-			for (int i = 0; i < series.method_9().Count; i++) {
-				DataPoints2.DataPoint point = series.method_9().GetAt(i);
+			for (int i = 0; i < series.GetPoints().Count; i++) {
+				DataPoints2.DataPoint point = series.GetPoints().GetAt(i);
 				if (point != null && !point.imethod_0() && !point.imethod_2()) {
 					yValues[index] = point.YValue;
 					if (point.imethod_2()) xValues[index] = minX; else xValues[index] = point.XValue;
@@ -547,7 +547,7 @@ namespace Charting.Trendlines
 			// these starting values never survive.
 			minX = int.MaxValue;
 			maxX = int.MinValue;
-			PointStore.DataPointCollection points = series.method_9();
+			PointStore.DataPointCollection points = series.GetPoints();
 			bool first = true;
 			for (int i = 0; i < points.Count; i++) {
 				if (points[i] != null && !points[i].imethod_2()) {
@@ -719,9 +719,9 @@ namespace Charting.Trendlines
 			// Polar charts place the label centred under the end point, 10 px below, rather than
 			// to its left.
 			bool isPolar = false;
-			if (series.method_22() == Stacking.ChartType.PolarArea || series.method_22() == Stacking.ChartType.PolarLine || series.method_22() == Stacking.ChartType.PolarSpline) isPolar = true;
-			for (int i = 0; i < series.method_10().Count; i++) {
-				byx.StackItem trendline = series.method_10().abhr(i);
+			if (series.GetChartType() == Stacking.ChartType.PolarArea || series.GetChartType() == Stacking.ChartType.PolarLine || series.GetChartType() == Stacking.ChartType.PolarSpline) isPolar = true;
+			for (int i = 0; i < series.GetTrendlines().Count; i++) {
+				byx.StackItem trendline = series.GetTrendlines().abhr(i);
 				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
 					string text = null;
 					// A null label text means the label is generated from the equation and R². Any

@@ -202,7 +202,7 @@ internal class ChartSeriesPainter : ShapeRenderer
 		{
 			// Each path gets its own brush from CreatePathBrush, built from that path. The brush
 			// pass comes before the pen pass, so the outline lands over the brushed area.
-			if (!Format.Style().method_0())
+			if (!Format.Style().GetIsNone())
 			{
 				Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), array3[i]);
 				Graphics.iaw(brush, array3[i]);

@@ -93,11 +93,6 @@ namespace Client.Settings2
 			return connectionLevel;
 		}
 
-		internal ConnectionLevel method_1()
-		{
-			return GetConnectionLevel();
-		}
-
 		internal void SetConnectionLevel(ConnectionLevel value)
 		{
 			connectionLevel = value;

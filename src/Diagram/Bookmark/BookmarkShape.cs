@@ -37,7 +37,7 @@ namespace Diagram.Bookmark
             GraphicsPath gp = new GraphicsPath();
             gp.AddRectangle(ihl.GetBounds());
             Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ihl.GetLineStyle(), gp);
-            if (!ihl.GetLineStyle().method_0())
+            if (!ihl.GetLineStyle().IsNone())
             {
                 GraphicsPath gp3 = new GraphicsPath();
                 // The bottom edge runs from 80% of the sheet height on the right to 93% on the

@@ -21,7 +21,7 @@ namespace Diagram.Junction
             Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(ihl.GetOutlineStyle());
             RectangleF r = new RectangleF(ihj, ihk, ihl.GetWidth(), ihl.GetHeight());
 
-            if (!ihl.GetLineStyle().method_0())
+            if (!ihl.GetLineStyle().IsNone())
             {
                 GraphicsPath gp = new GraphicsPath();
                 gp.AddEllipse(r);

@@ -25,7 +25,7 @@ namespace Diagram.PredefinedProcess
             Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ihl.GetLineStyle(), gp);
             Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(ihl.GetOutlineStyle());
             // Fill comes before the frame and bars so they stay visible on top of it.
-            if (!ihl.GetLineStyle().method_0())
+            if (!ihl.GetLineStyle().IsNone())
                 ihh.iba(brush, r);
             if (!ihl.GetOutlineStyle().method_0())
             {

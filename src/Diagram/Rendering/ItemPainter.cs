@@ -223,7 +223,7 @@ namespace Diagram.Rendering {
         internal static void DrawFilledTextItem(RenderContext context, Shape shape) {
             if (FeatureFlags.atbg(11904)) return;
             System.Drawing.RectangleF bounds = shape.GetBounds();
-            if (!shape.GetLineStyle().method_0()) {
+            if (!shape.GetLineStyle().IsNone()) {
                 System.Drawing.Brush brush = ShapeRenderer.CreateRectBrush(shape.GetLineStyle(), shape.GetBounds());
                 context.iav(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
@@ -561,7 +561,7 @@ namespace Diagram.Rendering {
         internal static void DrawImageItem(RenderContext context, Shape shape) {
             if (FeatureFlags.atbg(11940)) {
                 System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
-                if (!shape.GetLineStyle().method_0()) {
+                if (!shape.GetLineStyle().IsNone()) {
                     System.Drawing.Brush brush = ShapeRenderer.CreateRectBrush(shape.GetLineStyle(), bounds);
                     context.iba(brush, bounds);
                 }
@@ -771,7 +771,7 @@ namespace Diagram.Rendering {
         /// </summary>
         private static void DrawBackground(RenderContext context, Shape shape) {
             if (FeatureFlags.atbg(11956)) return;
-            if (!shape.GetLineStyle().method_0()) {
+            if (!shape.GetLineStyle().IsNone()) {
                 System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
                 path.AddRectangle(shape.GetBounds());
                 System.Drawing.Brush brush = ShapeRenderer.CreatePathBrush(shape.GetLineStyle(), path);

@@ -29,7 +29,7 @@ namespace Diagram.SummingJunction
             gp.AddEllipse(r);
             Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ihl.GetLineStyle(), gp);
             // Fill comes before the outline so the ellipse and lines stay on top.
-            if (!ihl.GetLineStyle().method_0())
+            if (!ihl.GetLineStyle().IsNone())
                 ihh.iau(brush, r);
             if (!ihl.GetOutlineStyle().method_0())
             {

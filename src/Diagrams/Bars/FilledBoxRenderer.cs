@@ -66,7 +66,7 @@ namespace Diagrams.Bars
 			if (outy2 > h) heightExpanse = (float) outy2 - h;
 			if (outy1 < 0) yDisplacement = (float) -outy1;
 
-			if (Format.method_23())
+			if (Format.IsFlipped())
 			{
 				x1 = -x1 + w;
 				x2 = -x2 + w;
@@ -75,7 +75,7 @@ namespace Diagrams.Bars
 				widthExpanse = xDisplacement ;
 			}
 
-			if (Format.method_21())
+			if (Format.IsGrouped())
 			{
 				y1 = -y1 + h;
 				y2 = -y2 + h;
@@ -91,7 +91,7 @@ namespace Diagrams.Bars
 			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
 			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 			// Fill only when jux().method_0() is false; the lines below are stroked either way.
-			if (!Format.Style().method_0())
+			if (!Format.Style().GetIsNone())
 			{
 				gp.AddRectangle(tmpr);
 				Graphics.iaw(tmpb, gp);
@@ -138,14 +138,14 @@ namespace Diagrams.Bars
 				if (outx2 > w) xDisplacement = (float) outx2 - w;
 				if (outy2 > h) heightExpanse = (float) outy2 - h;
 				if (outy1 < 0) yDisplacement = (float) -outy1;
-				if (Format.method_23())
+				if (Format.IsFlipped())
 				{
 					x1 = -x1 + w;
 	                x2 = -x2 + w;
 
 					widthExpanse = xDisplacement ;
 				}
-				if (Format.method_21())
+				if (Format.IsGrouped())
 				{
 					y1 = -y1 + h;
 					y2 = -y2 + h;
@@ -171,7 +171,7 @@ namespace Diagrams.Bars
 					rectf.Width = rectf.Width - delta;
 				}
 
-				App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+				App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 			}
 		}
 	}

@@ -73,7 +73,7 @@ namespace Diagrams.Chevrons
 				if (outy1 < 0) yDisplacement = (float) -outy1;
 
 				// x' = w - x; the overhang past the right edge becomes the left offset.
-				if (Format.method_23())
+				if (Format.IsFlipped())
 				{
 					x1 = -x1 + w;
 					x2 = -x2 + w;
@@ -83,7 +83,7 @@ namespace Diagrams.Chevrons
 				}
 
 				// Same mirroring for y about h.
-				if (Format.method_21())
+				if (Format.IsGrouped())
 				{
 					y1 = -y1 + h;
 	                y2 = -y2 + h;
@@ -102,7 +102,7 @@ namespace Diagrams.Chevrons
 
 				// The fill is skipped when jux().method_0() is true; the pointer and bar are drawn
 				// regardless.
-				if (!Format.Style().method_0())
+				if (!Format.Style().GetIsNone())
 				{
 					gp.AddRectangle(tmpr);
 					Graphics.iaw(tmpb, gp);
@@ -157,14 +157,14 @@ namespace Diagrams.Chevrons
 			if (outx2 > w) xDisplacement = (float) outx2 - w;
 			if (outy2 > h) heightExpanse = (float) outy2 - h;
 			if (outy1 < 0) yDisplacement = (float) -outy1;
-			if (Format.method_23())
+			if (Format.IsFlipped())
 			{
 				x1 = -x1 + w;
 				x2 = -x2 + w;
 				x3 = -x3 + w;
 				widthExpanse = xDisplacement ;
 			}
-			if (Format.method_21())
+			if (Format.IsGrouped())
 			{
 				y1 = -y1 + h;
 	            y2 = -y2 + h;
@@ -191,7 +191,7 @@ namespace Diagrams.Chevrons
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

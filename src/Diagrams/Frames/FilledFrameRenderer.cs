@@ -88,7 +88,7 @@ namespace Diagrams.Frames
 
 			// x' = w - x. The old right overhang becomes the left offset and the old left one no
 			// longer applies.
-			if (Format.method_23())
+			if (Format.IsFlipped())
 			{
 				x1 = -x1 + w;
 				x2 = -x2 + w;
@@ -98,7 +98,7 @@ namespace Diagrams.Frames
 			}
 
 			// Same mirroring for y about h.
-			if (Format.method_21())
+			if (Format.IsGrouped())
 			{
 				y1 = -y1 + h;
 				y2 = -y2 + h;
@@ -116,7 +116,7 @@ namespace Diagrams.Frames
 			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 			// Fill only when jux().method_0() is false; the pointer and bar are stroked either
 			// way.
-			if (!Format.Style().method_0())
+			if (!Format.Style().GetIsNone())
 			{
 				gp.AddRectangle(tmpr);
 				Graphics.iaw(tmpb, gp);
@@ -179,7 +179,7 @@ namespace Diagrams.Frames
 			if (outx2 > w) xDisplacement = (float) outx2 - w;
 			if (outy2 > h) heightExpanse = (float) outy2 - h;
 			if (outy1 < 0) yDisplacement = (float) -outy1;
-			if (Format.method_23())
+			if (Format.IsFlipped())
 			{
 				x1 = -x1 + w;
 				x2 = -x2 + w;
@@ -187,7 +187,7 @@ namespace Diagrams.Frames
 				x4 = -x4 + w;
 				widthExpanse = xDisplacement ;
 			}
-			if (Format.method_21())
+			if (Format.IsGrouped())
 			{
 				y1 = -y1 + h;
 				y2 = -y2 + h;
@@ -215,7 +215,7 @@ namespace Diagrams.Frames
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

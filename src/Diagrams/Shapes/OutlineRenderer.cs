@@ -109,7 +109,7 @@ namespace Diagrams.Shapes
 
 			// x' = w - x. The old right overhang becomes the left offset, and the old left one no
 			// longer applies.
-			if (Format.method_23())
+			if (Format.IsFlipped())
             {
                 x1 = -x1 + w;
                 x2 = -x2 + w;
@@ -119,7 +119,7 @@ namespace Diagrams.Shapes
             }
 
 			// Same mirroring for y about h.
-			if (Format.method_21())
+			if (Format.IsGrouped())
             {
                 y1 = -y1 + h;
                 y2 = -y2 + h;
@@ -191,7 +191,7 @@ namespace Diagrams.Shapes
 			if (outx2 > w) xDisplacement = (float) outx2 - w;
 			if (outy2 > h) heightExpanse = (float) outy2 - h;
 			if (outy1 < 0) yDisplacement = (float) -outy1;
-			if (Format.method_23())
+			if (Format.IsFlipped())
 			{
 			    x1 = -x1 + w;
 			    x2 = -x2 + w;
@@ -199,7 +199,7 @@ namespace Diagrams.Shapes
 			    x4 = -x4 + w;
 			    widthExpanse = xDisplacement;
 			}
-			if (Format.method_21())
+			if (Format.IsGrouped())
 			{
 			    y1 = -y1 + h;
 			    y2 = -y2 + h;
@@ -227,7 +227,7 @@ namespace Diagrams.Shapes
 				rectf.Width = rectf.Width - delta;
 			}
 			
-			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+			App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, rectf, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
 		}
 	}
 }

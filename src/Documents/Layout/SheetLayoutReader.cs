@@ -380,10 +380,10 @@ namespace Documents.Layout
 
                 if (obj != null)
                 {
-                    CellStyle style = ItemPara.Context.Worksheets().method_58().GetStyle((int)obj);
+                    CellStyle style = ItemPara.Context.Worksheets().Styles().GetStyle((int)obj);
                     if (style.StyleName() != null && style.StyleName() != "")
                     {
-                        colSpan.aqvt = ItemPara.Context.Worksheets().method_58().FindOrAddAfter(style, (int)obj);
+                        colSpan.aqvt = ItemPara.Context.Worksheets().Styles().FindOrAddAfter(style, (int)obj);
                     }
                     else
                     {

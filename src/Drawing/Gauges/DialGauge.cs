@@ -28,7 +28,7 @@ namespace Drawing.Gauges
 			Pen pen = DiagramRenderer.CreateLinePen(Format.Stroke());
 			Graphics.iau(brush, rect);
 			Graphics.imethod_9(pen, rect);
-			Format.Style().method_2();
+			Format.Style().GetFillColor();
 			// Eyes are ellipses 10% of the bounds in each direction, at 30% and 60% across and 30%
 			// down, filled then outlined.
 			Graphics.iav(brush, Format.Left() + Format.Bounds().Width * 0.3f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);

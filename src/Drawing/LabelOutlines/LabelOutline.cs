@@ -138,7 +138,7 @@ namespace Drawing.LabelOutlines
 			{
 				// Fill and stroke are gated separately, so a path may get either, both or neither.
 				// Filling before stroking keeps the outline on top.
-				if (!Format.Style().method_0())
+				if (!Format.Style().GetIsNone())
 				{
 					Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 					Graphics.iaw(brush, paths[i]);

@@ -229,7 +229,7 @@ namespace Drawing.TextOutlines
 					// Fill and stroke are each gated by their own method_0, so a path may get
 					// either, both or neither. Filling first keeps the outline visible over the
 					// fill.
-					if (!Format.Style().method_0())
+					if (!Format.Style().GetIsNone())
 					{
 						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 						Graphics.iaw(brush, paths[i]);

@@ -442,6 +442,6 @@ namespace Formatting.Numeric
 
 		public override fe.FormatKind GetPartKind()=>fe.FormatKind.GENERAL;
 
-		private void ReadDecimalSeparator(Formatting4.LocaleFormatter locale)=>decimalSeparator=locale.LocaleData().method_2();
+		private void ReadDecimalSeparator(Formatting4.LocaleFormatter locale)=>decimalSeparator=locale.LocaleData().Quote();
 	}
 }

@@ -13,7 +13,7 @@ namespace Formatting.Percentage
 		protected override double Scale(double value)
 		{
 			if (value == 0) return 0;
-			return Numerics2.DoubleUtil.RoundAwayFromZero(value, qha.method_2());
+			return Numerics2.DoubleUtil.RoundAwayFromZero(value, qha.Level());
 		}
 
 		/// <summary>
@@ -41,16 +41,16 @@ namespace Formatting.Percentage
 
 			// Reset before the tokens are parsed; a value of 0 or more afterwards means a
 			// separator was seen.
-			qha.method_5 ( -1);
+			qha.SetStartIndex ( -1);
 
 			for (; start<end; start = ParseToken (chars, start, end,buffer));
 
 			// Without a separator the whole output is committed; otherwise the block runs up to
 			// and including the separator.
-			if (qha.method_4()<0) { // 没小数点
+			if (qha.StartIndex()<0) { // 没小数点
 				buffer.CommitBlock(true,buffer.OutputBuffer().Length);  
 			} else {
-				buffer.CommitBlock(false,qha.method_4()+1);
+				buffer.CommitBlock(false,qha.StartIndex()+1);
 			}
 		}
 	}

@@ -44,7 +44,7 @@ namespace Formatting.Scientific {
 			pattern=buffer.ToString();
 
 			if (exponentIndex>1) {
-				if (qha.method_4() > -1) {
+				if (qha.StartIndex() > -1) {
 					shortPattern = "#" + pattern.Substring(pattern.IndexOf('.'));
 				} else {
 					shortPattern = "e" +pattern.Substring(pattern.IndexOf('E'));
@@ -89,7 +89,7 @@ namespace Formatting.Scientific {
 		{
 			// Zero stays 0 without rounding.
 			if (value == 0) return 0;
-			return Numerics2.DoubleUtil.RoundAwayFromZero(value, qha.method_2());
+			return Numerics2.DoubleUtil.RoundAwayFromZero(value, qha.Level());
 		}
 
 		internal override void FormatNumber(Options5.PlaceholderOptions options,double value,Masking.MaskBuffer result) {
@@ -108,7 +108,7 @@ namespace Formatting.Scientific {
 
 			// When a separator is required but the output has none, one is inserted before 'E', or
 			// appended when there is no exponent.
-			if ( qha.method_4() > -1 && val.IndexOf(decimalSeparator) < 0 ) {
+			if ( qha.StartIndex() > -1 && val.IndexOf(decimalSeparator) < 0 ) {
 				if (exponentIndex > -1) {
 
 					// 在指数标记前插入小数点
@@ -129,7 +129,7 @@ namespace Formatting.Scientific {
 		/// </summary>
 		private void ReadOptions(Formatting4.LocaleFormatter locale) {
 			culture=locale.Culture();
-			decimalSeparator=locale.LocaleData().method_2();
+			decimalSeparator=locale.LocaleData().Quote();
 		}
 	}
 }

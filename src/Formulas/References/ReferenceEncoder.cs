@@ -372,9 +372,9 @@ namespace Formulas.References
             {
                 // Without a sheet prefix the operand belongs to this workbook, so names go through
                 // the defined-name branch below.
-                wIndex = workbook.method_36();
-                cIndex = workbook.method_32().FindOrAddSingle(
-                    workbook.method_36(), dwsIndex);
+                wIndex = workbook.GetBookIndex();
+                cIndex = workbook.ExternalSheets().FindOrAddSingle(
+                    workbook.GetBookIndex(), dwsIndex);
             }
 
             // areas A1:B2
@@ -512,7 +512,7 @@ namespace Formulas.References
             if ((0 < fmlaop.Length) && ('\'' == fmlaop[0]))
                 fmlaop = fmlaop.Substring(1, fmlaop.Length - 2);
             // is a defined name
-            if (wIndex == workbook.method_36())
+            if (wIndex == workbook.GetBookIndex())
             {
                 // is it local or global name?
                 dwsIndex = crossSheet ? dwsIndex : -1;

@@ -217,9 +217,9 @@ namespace Game.Networking {
                 {
                     int formatIndex = data[offset + 1];
                     TextPacket packet = null;
-                    for (int i = 0; i < workbook.method_55().Count; i++)
+                    for (int i = 0; i < workbook.NumberFormats().Count; i++)
                     {
-                        TextPacket candidate = (TextPacket)workbook.method_55()[i];
+                        TextPacket candidate = (TextPacket)workbook.NumberFormats()[i];
                         if (candidate.Id() == formatIndex)
                         {
                             packet = candidate;
@@ -318,7 +318,7 @@ namespace Game.Networking {
                 int colorIndex = BitConverter.ToInt32(data, offset + 80);
                 if (colorIndex != -1)
                 {
-                    style.Properties().SetColor(workbook.method_24().GetColorByCode(colorIndex));
+                    style.Properties().SetColor(workbook.GetPalette().GetColorByCode(colorIndex));
                 }
                 offset = offset + 118;
             }
@@ -389,13 +389,13 @@ namespace Game.Networking {
                 {
                     style.Borders().GetSlot(BorderEdge.Left).SetLineStyle((BorderLineStyle)(lineStyles & 15));
                     borderColor = (int)colors & 127;
-                    style.Borders().GetSlot(BorderEdge.Left).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Left).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                 }
                 if ((changes & 2048) == 0)
                 {
                     style.Borders().GetSlot(BorderEdge.Right).SetLineStyle((BorderLineStyle)((lineStyles & 240) >> 4));
                     borderColor = ((int)colors & 16256) >> 7;
-                    style.Borders().GetSlot(BorderEdge.Right).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Right).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                 }
                 diagonalDown = (colors & 16384) != 0;
                 diagonalUp = (colors & 32768) != 0;
@@ -404,13 +404,13 @@ namespace Game.Networking {
                 {
                     style.Borders().GetSlot(BorderEdge.Top).SetLineStyle((BorderLineStyle)((lineStyles & 3840) >> 8));
                     borderColor = (int)colors & 127;
-                    style.Borders().GetSlot(BorderEdge.Top).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Top).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                 }
                 if ((changes & 8192) == 0)
                 {
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle((BorderLineStyle)((lineStyles & 61440) >> 12));
                     borderColor = ((int)colors & 16256) >> 7;
-                    style.Borders().GetSlot(BorderEdge.Bottom).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                    style.Borders().GetSlot(BorderEdge.Bottom).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                 }
                 if ((changes & 16384) == 0)
                 {
@@ -418,7 +418,7 @@ namespace Game.Networking {
                     {
                         style.Borders().GetSlot(BorderEdge.DiagonalDown).SetLineStyle((BorderLineStyle)((colors & 31457280) >> 21));
                         borderColor = ((int)colors & 2080768) >> 14;
-                        style.Borders().GetSlot(BorderEdge.DiagonalDown).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                        style.Borders().GetSlot(BorderEdge.DiagonalDown).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                     }
                 }
                 if ((changes & 32768) == 0)
@@ -427,7 +427,7 @@ namespace Game.Networking {
                     {
                         style.Borders().GetSlot(BorderEdge.DiagonalUp).SetLineStyle((BorderLineStyle)((colors & 31457280) >> 21));
                         borderColor = ((int)colors & 2080768) >> 14;
-                        style.Borders().GetSlot(BorderEdge.DiagonalUp).SetColor(workbook.method_24().GetColorByCode(borderColor));
+                        style.Borders().GetSlot(BorderEdge.DiagonalUp).SetColor(workbook.GetPalette().GetColorByCode(borderColor));
                     }
                 }
                 offset = offset + 8;
@@ -442,12 +442,12 @@ namespace Game.Networking {
                 if ((changes & 131072) == 0)
                 {
                     fillColor = data[offset + 2] & 127;
-                    style.SetBackgroundColor(workbook.method_24().GetColorByCode(fillColor));
+                    style.SetBackgroundColor(workbook.GetPalette().GetColorByCode(fillColor));
                 }
                 if ((changes & 262144) == 0)
                 {
                     fillColor = (BitConverter.ToUInt16(data, offset + 2) & 16256) >> 7;
-                    style.SetForegroundColor(workbook.method_24().GetColorByCode(fillColor));
+                    style.SetForegroundColor(workbook.GetPalette().GetColorByCode(fillColor));
                 }
                 offset = offset + 4;
             }

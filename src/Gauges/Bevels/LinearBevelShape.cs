@@ -115,7 +115,7 @@ namespace Gauges.Bevels
             // Mirroring maps x to width - x, so an overhang past the right edge moves to the left,
             // and offsetX takes the old right overflow. In the default case y4 = 180.7 mirrors to
             // -20.7, and offsetY = overflowY = 20.7 brings it back to 0.
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
@@ -124,7 +124,7 @@ namespace Gauges.Bevels
                 offsetX = overflowX;
             }
             // Both mirrors are keyed on Format.method_21(), so they apply together.
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -142,7 +142,7 @@ namespace Gauges.Bevels
             System.Drawing.Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
             // When Format.jux().method_0() is true the fill is skipped, but the lines and the
             // label are still drawn.
-            if (!Format.Style().method_0())
+            if (!Format.Style().GetIsNone())
             {
                 fillPath.AddRectangle(frame);
                 Graphics.iaw(brush, fillPath);
@@ -231,7 +231,7 @@ namespace Gauges.Bevels
             {
                 offsetY = -minY;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
@@ -239,7 +239,7 @@ namespace Gauges.Bevels
                 x4 = -x4 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -266,7 +266,7 @@ namespace Gauges.Bevels
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

@@ -95,13 +95,13 @@ namespace Gauges.Pointers
             // The horizontal mirror is keyed on Format.method_23() and the vertical one on
             // Format.method_21(), so each can apply alone. After mirroring, the far-side overflow
             // becomes the offset.
-            if (Format.method_23())
+            if (Format.IsFlipped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -182,13 +182,13 @@ namespace Gauges.Pointers
             {
                 offsetY = -minY;
             }
-            if (Format.method_23())
+            if (Format.IsFlipped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -213,7 +213,7 @@ namespace Gauges.Pointers
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

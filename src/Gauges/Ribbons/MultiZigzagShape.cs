@@ -112,7 +112,7 @@ namespace Gauges.Ribbons
             // Both mirrors are keyed on Format.method_21(). After mirroring, the far-side overflow
             // becomes the offset: y4 = 180.7 turns into -20.7, and offsetY = 20.7 brings it back
             // to 0.
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
@@ -120,7 +120,7 @@ namespace Gauges.Ribbons
                 x4 = -x4 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -227,7 +227,7 @@ namespace Gauges.Ribbons
             {
                 offsetY = -minY;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
@@ -235,7 +235,7 @@ namespace Gauges.Ribbons
                 x4 = -x4 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -263,7 +263,7 @@ namespace Gauges.Ribbons
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

@@ -98,14 +98,14 @@ namespace Gauges.Zigzags
             // Mirroring maps x to width - x and y to height - y, which moves the overflow to the
             // near side, so the offset switches to it. x follows Format.method_23() and y follows
             // Format.method_21().
-            if (Format.method_23())
+            if (Format.IsFlipped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
                 x3 = -x3 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -198,14 +198,14 @@ namespace Gauges.Zigzags
             {
                 offsetY = -minY;
             }
-            if (Format.method_23())
+            if (Format.IsFlipped())
             {
                 x1 = -x1 + width;
                 x2 = -x2 + width;
                 x3 = -x3 + width;
                 offsetX = overflowX;
             }
-            if (Format.method_21())
+            if (Format.IsGrouped())
             {
                 y1 = -y1 + height;
                 y2 = -y2 + height;
@@ -230,7 +230,7 @@ namespace Gauges.Zigzags
             {
                 textBounds.Width -= spacing;
             }
-            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.method_9(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
+            App.Diagrams.Rendering.DiagramRenderer.DrawLabel(Graphics, Format, textBounds, Format.Text(), Format.Shadow(), Format.Font(), Format.Color(), Format.StartArrow(), Format.EndArrow());
         }
     }
 }

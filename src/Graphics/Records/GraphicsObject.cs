@@ -71,11 +71,6 @@ namespace Graphics.Records
             return primaryBlock;
         }
 
-        internal PropertyBags.PropertyTable method_2()
-        {
-            return GetPrimaryBlock();
-        }
-
         /// <summary>
         /// The shape's property table, under the names the shape wrappers read it by.
         /// </summary>
@@ -581,10 +576,10 @@ namespace Graphics.Records
                 SimplifiedBuilder.method_1(bpj.FillKind.Pattern);
                 SimplifiedBuilder.method_19(pattern);
                 SimplifiedBuilder.wva(Fill.GetPatternFill().ForegroundColor());
-                SimplifiedBuilder.wvc(Fill.GetPatternFill().method_2());
+                SimplifiedBuilder.wvc(Fill.GetPatternFill().BackgroundColor());
                 SimplifiedBuilder.wve(Fill.GetPatternFill().BackgroundTransparency());
                 // The stored value is the complement of method_6: 0.25 is written as 0.75.
-                SimplifiedBuilder.method_6(1.0 - Fill.GetPatternFill().method_6());
+                SimplifiedBuilder.method_6(1.0 - Fill.GetPatternFill().ForegroundTransparency());
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.Picture)

@@ -237,9 +237,9 @@ namespace Grid.Filters
       Formatting3.CellStyle style = new Formatting3.CellStyle(sheet.Book());
       style.SetFillPattern(bty.BorderStyle2.Solid);
       style.BackgroundValue = bounds.kkh;
-      if (!bounds.kkh.method_2())
+      if (!bounds.kkh.IsAutomatic())
         style.SetAttribute(aui.FormatFlag.BackgroundColor);
-      rule.method_2(sheet.Book().method_56().ucf(style));
+      rule.SetRuleIndex(sheet.Book().method_56().ucf(style));
     }
 
     internal void BuildRangeQuery(bty.BorderStyle2 pattern, cgx.BoundsData background, cgx.BoundsData foreground)
@@ -277,7 +277,7 @@ namespace Grid.Filters
         style.ForegroundValue = foreground.kkh;
         style.SetAttribute(aui.FormatFlag.ForegroundColor);
       }
-      rule.method_2(sheet.Book().method_56().ucf(style));
+      rule.SetRuleIndex(sheet.Book().method_56().ucf(style));
     }
 
     internal void SetTextFilter(string text)

@@ -52,7 +52,7 @@ namespace Network.Collections
 			switch (color.ColorKind())
 			{
 			case ahc.ValueKind.Rgb:
-				return !workbook.method_24().Contains(color.ToColor(workbook.GetWorkbook()));
+				return !workbook.GetPalette().Contains(color.ToColor(workbook.GetWorkbook()));
 			case ahc.ValueKind.Indexed:
 			case ahc.ValueKind.Theme:
 				return false;
@@ -106,9 +106,9 @@ namespace Network.Collections
 				{
 					this.AddAction(uh.ActionKind.BottomBorderColor, style.Borders().GetSlot(atl.BorderEdge.Bottom).uko);
 				}
-				if (style.IsAttributeSet(aui.FormatFlag.DiagonalBorder) && this.IsAllowed(workbook, style.Borders().method_7()))
+				if (style.IsAttributeSet(aui.FormatFlag.DiagonalBorder) && this.IsAllowed(workbook, style.Borders().GetColorValue()))
 				{
-					this.AddAction(uh.ActionKind.DiagonalBorderColor, style.Borders().method_7());
+					this.AddAction(uh.ActionKind.DiagonalBorderColor, style.Borders().GetColorValue());
 				}
 			}
 		}

@@ -51,7 +51,7 @@ namespace Packets.Placement {
 			Range = fontSize * 20;
 			if (source != null && source.ChartArea != null) {
 				br.ChartSeries frame = source.ChartArea;
-				int dpi = frame.GetWorkbook().method_75();
+				int dpi = frame.GetWorkbook().GetDpi();
 				if (dpi > 0) {
 					Left = frame.GetWidth() * 1440 / dpi;
 					Top = frame.GetHeight() * 1440 / dpi;

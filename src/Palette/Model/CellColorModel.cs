@@ -38,16 +38,6 @@ namespace Palette.Model
 		// The drawing writers use these names as well.
 		internal ColorChoice alwa { get { return this.foregroundValue; } }
 
-		internal Color method_2()
-		{
-			return this.BackgroundColor();
-		}
-
-		internal double method_6()
-		{
-			return this.ForegroundTransparency();
-		}
-
 		internal int ForegroundScalePercent()
 		{
 			// Scales are stored in thousandths of a percent, so 100 percent is 100000. Reading

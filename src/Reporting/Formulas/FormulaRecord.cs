@@ -78,9 +78,9 @@ namespace Reporting.Formulas
 		/// </summary>
 		private int FindFormatIndex(int sourceIndex, Runtime2.Workbook2 workbook)
 		{
-			for (int i = 0; i < workbook.method_52().Count; i++)
+			for (int i = 0; i < workbook.Fonts().Count; i++)
 			{
-				CellFormat format = (CellFormat)workbook.method_52()[i];
+				CellFormat format = (CellFormat)workbook.Fonts()[i];
 				if (sourceIndex == format.GetSourceIndex())
 				{
 					return i;

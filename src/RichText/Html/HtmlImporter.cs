@@ -289,7 +289,7 @@ namespace RichText.Html
 						{
 							// Scaled by 72 over the workbook divisor. With a divisor of 96, a
 							// value of 16 gives 12 points.
-							points = value * 72 / workbook.method_75();
+							points = value * 72 / workbook.GetDpi();
 						}
 						else
 						if(unitName == Config2.FeatureFlags.atbh(267984))
@@ -843,7 +843,7 @@ namespace RichText.Html
 		internal static void ApplyMarkupToElement(Evaluation2.Cell cell, string html)
 		{
 			App.Formatting2.CellFormat format = cell.CreateStyle().Properties();
-			afe.Workbook2 workbook = cell.GetSheet().method_19();
+			afe.Workbook2 workbook = cell.GetSheet().GetWorkbook();
 			ArrayList runs = new ArrayList();
 			string text = ParseMarkup(workbook, format, html, runs);
 			// The trailing-newline trim can leave a second run that starts exactly at the end of

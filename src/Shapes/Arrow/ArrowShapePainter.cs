@@ -126,7 +126,7 @@ namespace Shapes.Arrow
                     toprightP[2] = point6;
                     break;
             }
-            if (this.Format.Style().method_0() == false)
+            if (this.Format.Style().GetIsNone() == false)
             {
                 GraphicsPath path = new GraphicsPath();
                 // The brush is sized against the full bounding rectangle, not against each

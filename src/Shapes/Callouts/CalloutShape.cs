@@ -55,10 +55,10 @@ namespace Shapes.Callouts
 			// Unlike the crescent, no connection directions are passed here.
 			global::Presets.ShapeDefinition odPath = new global::Presets.ShapeDefinition(_vertices, _segmentInfo, _pathCommands, _adjustValues, _textRectangles, 21600, 21600, int.MinValue, int.MinValue, _connectionSites);
 
-            if (ShapeData.GetLineStyle().method_5())
-                ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
+            if (ShapeData.GetLineStyle().IsColorEmpty())
+                ShapeData.GetLineStyle().SetColor(System.Drawing.Color.White);
 
-            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.NoSmoking, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), odPath);
+            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.NoSmoking, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), odPath);
 			geomShape.SetOffsetValue(ShapeData.GetAngle());
 			// Fill follows GetIsHighlighted and stroke follows GetIsVisible; both must be set
 			// before Draw reads them.

@@ -28,7 +28,7 @@ namespace Shapes.Can2
 			graphicsPath.AddRectangle(rect);
 			Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(this.ShapeData.GetLineStyle(), graphicsPath);
 			Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
-			if (!this.ShapeData.GetLineStyle().method_0())
+			if (!this.ShapeData.GetLineStyle().IsNone())
 			{
 				this.GraphicsCanvas.iav(brush, x, y, width, height / 3f);
 				GraphicsPath graphicsPath2 = new GraphicsPath();

@@ -30,7 +30,7 @@ namespace Shapes.Corner2
             Graphics.imethod_55(SmoothingMode.AntiAlias);//消除锯齿
 
             Pen pen = DiagramRenderer.CreateLinePen(this.Format.Stroke());
-            if (this.Format.Style().method_0() == false)
+            if (this.Format.Style().GetIsNone() == false)
             {
                 GraphicsPath path = new GraphicsPath();
                 PointF[] pointF = new PointF[4];

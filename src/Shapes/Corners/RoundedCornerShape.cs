@@ -38,7 +38,7 @@ namespace Shapes.Corners
             GraphicsPath path4 = this.CreateCornerPath(x, y, width, height, 4);
             // The fill order is 0, 1, 3, 2, 4, and where parts overlap the later fill paints over
             // the earlier one. Reordering changes which curl shows on top.
-            if (!Format.Style().method_0())
+            if (!Format.Style().GetIsNone())
             {
                 Graphics.iaw(brush, path0);
                 Graphics.iaw(brush, path1);

@@ -29,7 +29,7 @@ namespace Shapes.Grid
 			SmoothingMode smoothingMode = this.GraphicsCanvas.imethod_54();
 			this.GraphicsCanvas.imethod_55(SmoothingMode.AntiAlias);
 			Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
-			if (!this.ShapeData.GetLineStyle().method_0())
+			if (!this.ShapeData.GetLineStyle().IsNone())
 			{
 				this.GraphicsCanvas.iba(brush, rect);
 			}

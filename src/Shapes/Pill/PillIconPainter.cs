@@ -32,7 +32,7 @@ namespace Shapes.Pill
 			Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
 			// The fill is skipped when method_0 is true for the line style. The stroke below is
 			// gated the same way by the outline style.
-			if (!this.ShapeData.GetLineStyle().method_0())
+			if (!this.ShapeData.GetLineStyle().IsNone())
 			{
 				this.GraphicsCanvas.iav(brush, x + 2f * width / 3f, y, width / 3f, height);
 				GraphicsPath graphicsPath2 = new GraphicsPath();

@@ -47,7 +47,7 @@ namespace Shapes.Scallop
             float curvetada = adjust * (width > height ? height : width) / 100000f;   //偏移长度
 
             // Fill and stroke each build their own path because they join the arcs differently.
-            if (this.Format.Style().method_0() == false)
+            if (this.Format.Style().GetIsNone() == false)
             {
                 GraphicsPath path = new GraphicsPath();
                 // The eight arcs run clockwise from the top-right. They round the four corners and

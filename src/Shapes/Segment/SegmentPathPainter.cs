@@ -50,7 +50,7 @@ namespace Shapes.Segment
             {
                 // Each segment is filled and then stroked before the next one, so later segments
                 // paint over the strokes of earlier ones.
-                if (this.Format.Style().method_0() == false)
+                if (this.Format.Style().GetIsNone() == false)
                 {
 
                     Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), content[i]);

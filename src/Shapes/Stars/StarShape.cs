@@ -45,10 +45,10 @@ namespace Shapes.Stars
 
             // When the line style's check passes, its colour is set to white before the renderer
             // reads it.
-            if (ShapeData.GetLineStyle().method_5())
-                ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
+            if (ShapeData.GetLineStyle().IsColorEmpty())
+                ShapeData.GetLineStyle().SetColor(System.Drawing.Color.White);
 
-            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.Moon, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), odPath);
+            Rendering2.ShapeRenderer geomShape = new Rendering2.ShapeRenderer(bxq.ShapeKind.Moon, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(),this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), odPath);
 			// The shape's angle is handed to the renderer before Draw.
 			geomShape.SetOffsetValue(ShapeData.GetAngle());
 			geomShape.Draw(GraphicsCanvas, ShapeData, rect);

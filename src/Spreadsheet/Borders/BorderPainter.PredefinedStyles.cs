@@ -47,7 +47,7 @@ namespace Spreadsheet.Borders
 
 						//Give it a fresh style.
 						if (cncell != null) 
-							cncell.SetStyleIndex(new Formatting3.CellStyle(aitf.Host.opd.method_2()));
+							cncell.SetStyleIndex(new Formatting3.CellStyle(aitf.Host.opd.Book()));
 					}
 				}
 				// The footer area exists only when ovp is positive. With zero footers, no cells
@@ -70,7 +70,7 @@ namespace Spreadsheet.Borders
 
 							//Give it a fresh style.
 							if (cncell != null) 
-								cncell.SetStyleIndex(new Formatting3.CellStyle(aitf.Host.opd.method_2()));
+								cncell.SetStyleIndex(new Formatting3.CellStyle(aitf.Host.opd.Book()));
 						}
 					}
 				}
@@ -133,7 +133,7 @@ namespace Spreadsheet.Borders
 							Evaluation2.Cell cell = aitf.Host.opd.GetActiveSheet().ResolveCell(i, j, false);
 
 							//Set the cached values.
-							Formatting3.CellStyle style = new Formatting3.CellStyle(aitf.Host.opd.method_2());
+							Formatting3.CellStyle style = new Formatting3.CellStyle(aitf.Host.opd.Book());
 							// i - OriginX and j - OriginY turn sheet positions into buffer
 							// indexes. ohy must have been sized from the same OriginX..EndX and
 							// OriginY..EndY bounds, or the index runs out of range.

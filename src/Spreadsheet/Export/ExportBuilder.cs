@@ -44,7 +44,7 @@ namespace Spreadsheet.Export {
                 builder.siteBuilder = siteBuilder;
                 builder.AddDefaultFormats();
                 builder.AddDefaultBorders();
-                styles = siteBuilder.project.Worksheets().method_58();
+                styles = siteBuilder.project.Worksheets().Styles();
                 style = styles.GetStyle(0);
                 // AddCell chooses the record list from HasSheetIndex. Style 0 is marked false here
                 // and style 15 true below.
@@ -108,7 +108,7 @@ namespace Spreadsheet.Export {
             if (style.NumberFormatId() != -1 && style.NumberFormatId() != 0) record.IsFirst = true;
             record.Address1 = (short)style.NumberFormatId();
             if (style.GetPropertiesRaw() != null) {
-                record.Hop = (short)style.Properties().method_21();
+                record.Hop = (short)style.Properties().GetSourceIndex();
                 record.IsLast = true;
             }
             

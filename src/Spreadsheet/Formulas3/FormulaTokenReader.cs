@@ -131,10 +131,10 @@ namespace Spreadsheet.Formulas3
         /// </summary>
         internal static string[] ReadSheetNames(Workbook2 workbook, int index, out int bookIndex)
         {
-            bookIndex = workbook.method_32().GetSheetAt(index);
-            int sheetIndex = workbook.method_32().GetFirstAt(index);
+            bookIndex = workbook.ExternalSheets().GetSheetAt(index);
+            int sheetIndex = workbook.ExternalSheets().GetFirstAt(index);
             string[] names = new string[2];
-            if (bookIndex == workbook.method_36())
+            if (bookIndex == workbook.GetBookIndex())
             {
                 if (sheetIndex >= 0 && sheetIndex < workbook.Count)
                     names[1] = workbook.GetSheet(sheetIndex).Name();
@@ -143,7 +143,7 @@ namespace Spreadsheet.Formulas3
             }
             else
             {
-                LinkTarget link = workbook.method_39().GetLink(bookIndex);
+                LinkTarget link = workbook.ExternalLinks().GetLink(bookIndex);
                 names[0] = link.ExpandMacros(workbook.GetWorkbook());
                 if (link.Names != null && sheetIndex >= 0 && sheetIndex < link.Names.Length)
                     names[1] = link.Names[sheetIndex];
@@ -247,7 +247,7 @@ namespace Spreadsheet.Formulas3
                     if (names[1] == FeatureFlags.atbh(522026))
                         return false;
                     int nameIndex = BitConverter.ToUInt16(data, offset + 3) - 1;
-                    if (bookIndex != workbook.method_36())
+                    if (bookIndex != workbook.GetBookIndex())
                         return false;
                     PokemonRecord named = workbook.GetNamedItems().GetAt(nameIndex);
                     return TryReadNamedReference(workbook, target, nameIndex, named.GetRawData());
@@ -437,7 +437,7 @@ namespace Spreadsheet.Formulas3
         internal static byte[] EncodeReference(Workbook2 workbook, int index, Extent area)
         {
             byte[] result = null;
-            int sheetRef = workbook.method_32().FindOrAddSingle(workbook.method_36(), index);
+            int sheetRef = workbook.ExternalSheets().FindOrAddSingle(workbook.GetBookIndex(), index);
             if (area.RowStart == area.RowEnd && area.ColumnStart == area.ColumnEnd)
             {
                 result = new byte[17];

@@ -77,7 +77,7 @@ namespace Spreadsheet.Import
 			this.relationships = relationships;
 			this.archive = archive;
 			// Style lengths and stroke weights are converted with this resolution.
-			this.resolution = registry.Host.Worksheets().method_75();
+			this.resolution = registry.Host.Worksheets().GetDpi();
 			this.xmlDoc = LoadXmlDocument(archive, name);
 		}
 
@@ -818,7 +818,7 @@ namespace Spreadsheet.Import
 							{
 								writer.GetFill().SetFillKind(FillKind.Solid);
 							}
-							writer.GetFillInfo().method_1(opacity);
+							writer.GetFillInfo().SetOpacity(opacity);
 						}
 					}
 				}
@@ -1009,10 +1009,10 @@ namespace Spreadsheet.Import
 					FontFormat format = writer.GetFontFormat();
 					// Insets use the object's own resolution, not the importer's, and are applied
 					// only when there are exactly four parts.
-					format.SetLeft(ParseLength(parts[0], FeatureFlags.atbh(413130), writer.method_25().method_75()));
-					format.SetWidth(ParseLength(parts[1], FeatureFlags.atbh(413138), writer.method_25().method_75()));
-					format.SetTop(ParseLength(parts[2], FeatureFlags.atbh(413146), writer.method_25().method_75()));
-					format.SetHeight(ParseLength(parts[3], FeatureFlags.atbh(413154), writer.method_25().method_75()));
+					format.SetLeft(ParseLength(parts[0], FeatureFlags.atbh(413130), writer.method_25().GetDpi()));
+					format.SetWidth(ParseLength(parts[1], FeatureFlags.atbh(413138), writer.method_25().GetDpi()));
+					format.SetTop(ParseLength(parts[2], FeatureFlags.atbh(413146), writer.method_25().GetDpi()));
+					format.SetHeight(ParseLength(parts[3], FeatureFlags.atbh(413154), writer.method_25().GetDpi()));
 					format.SetItalic(false);
 				}
 			}
@@ -1058,7 +1058,7 @@ namespace Spreadsheet.Import
 					{
 						int paletteIndex = EnumTextMapper.ParseInt(color);
 						ColorChoice choice = new ColorChoice(false);
-						choice.SetColor(ValueKind.Rgb, registry.Host.Worksheets().method_24().GetColorByCode(paletteIndex).ToArgb());
+						choice.SetColor(ValueKind.Rgb, registry.Host.Worksheets().GetPalette().GetColorByCode(paletteIndex).ToArgb());
 						run.arph.method_11(choice);
 					}
 				}
@@ -1829,7 +1829,7 @@ namespace Spreadsheet.Import
 				if (openIndex != -1 && closeIndex != -1 && workbook != null)
 				{
 					int paletteIndex = EnumTextMapper.ParseInt(s.Substring(openIndex + 1, closeIndex - openIndex - 1));
-					result = workbook.method_24().GetColorByCode(paletteIndex);
+					result = workbook.GetPalette().GetColorByCode(paletteIndex);
 					return result;
 				}
 				if (s[0] == '#')

@@ -19,7 +19,7 @@ namespace Spreadsheet.Lookup
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count != 4 && node.GetChildren().Count != 3)
 			{
-				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().method_3().Name() + FeatureFlags.atbh(333184) + cell.GetAddress());
+				throw new FormulaException(ErrorCode.WrongArgumentCount, FeatureFlags.atbh(333142) + cell.GetSheet().Sheet().Name() + FeatureFlags.atbh(333184) + cell.GetAddress());
 			}
 			object lookupValue = evaluator.EvaluateNode((FormulaNode)node.GetChildren()[0], cell) ?? 0.0;
 			object table = null;

@@ -387,8 +387,8 @@ namespace Spreadsheet.Packaging {
 		internal void WriteExtraParts() {
 			// Each key is used as the entry name and each value as its bytes. An empty table
 			// writes nothing.
-			if (workbook.method_33().Count > 0) {
-				IDictionaryEnumerator parts = workbook.method_33().GetEnumerator();
+			if (workbook.GetEntries().Count > 0) {
+				IDictionaryEnumerator parts = workbook.GetEntries().GetEnumerator();
 				while (parts.MoveNext()) {
 					byte[] content = (byte[]) parts.Value;
 					ArchiveEntry entry = output.PutNextEntry((string) parts.Key);

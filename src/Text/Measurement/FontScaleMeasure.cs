@@ -18,7 +18,7 @@ namespace Text.Measurement
         /// </summary>
         internal FontScaleMeasure(Metadata7.Workbook2 workbook, bool forScreen)
         {
-            System.Collections.ArrayList workbookFonts = workbook.Worksheets().method_52();
+            System.Collections.ArrayList workbookFonts = workbook.Worksheets().Fonts();
             fonts = new Fonts.FontDescriptor[workbookFonts.Count];
             unitWidths = new double[workbookFonts.Count];
             for (int i = 0; i < workbookFonts.Count; i++)

@@ -178,7 +178,6 @@ namespace Text.Parsing
 
         // The document loader reaches the source and the read properties under these names as
         // well.
-        internal void method_8(Stream value) { this.SetSource(value); }
 
         internal ArrayList method_0() { return this.GetItems(); }
 

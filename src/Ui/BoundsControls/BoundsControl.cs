@@ -185,19 +185,10 @@ namespace Ui.BoundsControls
         }
 
         // The short names other files call these members by.
-        internal bool method_41()
-        {
-            return IsDirty();
-        }
 
         internal void method_42(bool @as)
         {
             SetDirty(@as);
-        }
-
-        internal string method_43()
-        {
-            return GetLabelText();
         }
 
         internal void method_44(string @as)

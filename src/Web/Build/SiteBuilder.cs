@@ -269,7 +269,7 @@ namespace Web.Build
 		private void RegisterReportLabels()
 		{
 			labels = new Hashtable();
-			bme.EntryList2 targets = project.Worksheets().method_39();
+			bme.EntryList2 targets = project.Worksheets().ExternalLinks();
 			int num = 0;
 			for (int i = 0; i < targets.Count; i++)
 			{
@@ -777,7 +777,7 @@ namespace Web.Build
 		/// </summary>
 		private void AddReportEntries()
 		{
-			bme.EntryList2 targets = project.Worksheets().method_39();
+			bme.EntryList2 targets = project.Worksheets().ExternalLinks();
 			int num = 0;
 			for (int i = 0; i < targets.Count; ++ i)
 			{
@@ -1170,7 +1170,7 @@ namespace Web.Build
 
 		internal bool HasDefaultItem()
 		{
-			bme.EntryList2 targets = project.Worksheets().method_39();
+			bme.EntryList2 targets = project.Worksheets().ExternalLinks();
 			// With fewer than two targets there is never a default item.
 			if ((targets == null) || (targets.Count <= 1))
 			{

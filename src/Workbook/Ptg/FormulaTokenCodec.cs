@@ -115,10 +115,10 @@ namespace Workbook.Ptg
 		/// </summary>
 		internal static string[] GetSheetNames(Runtime2.Workbook2 ap, int ixti, out int sheetInternedIndex)
 		{
-			sheetInternedIndex = ap.method_32().GetSheetAt(ixti);
-			int sheetExternedIndex = ap.method_32().GetFirstAt(ixti);
+			sheetInternedIndex = ap.ExternalSheets().GetSheetAt(ixti);
+			int sheetExternedIndex = ap.ExternalSheets().GetFirstAt(ixti);
 			string[] file_sheet = new string[2];
-			if (sheetInternedIndex == ap.method_36())
+			if (sheetInternedIndex == ap.GetBookIndex())
 			{
 				if (sheetExternedIndex >= 0 && sheetExternedIndex < ap.Count)
 				{
@@ -133,7 +133,7 @@ namespace Workbook.Ptg
 			{
 				// External book: the sheet name comes from its name list, with a fallback string
 				// when the index falls outside that list.
-				Links2.LinkTarget theBook = ap.method_39().GetLink(sheetInternedIndex);
+				Links2.LinkTarget theBook = ap.ExternalLinks().GetLink(sheetInternedIndex);
 				file_sheet[0] = theBook.ExpandMacros(ap.GetWorkbook());
 				if (theBook.Names != null && sheetExternedIndex >= 0 && sheetExternedIndex < theBook.Names.Length)
 				{
@@ -205,7 +205,7 @@ namespace Workbook.Ptg
 							if (scope[1] == "!#REF!") return false;
 							int index = BitConverter.ToUInt16(rawValidationData, offset + 3) - 1;
 							// Names that belong to another workbook are not followed.
-							if (sheetInternalIndex != ap.method_36())
+							if (sheetInternalIndex != ap.GetBookIndex())
 							{
 								return false;
 							}
@@ -456,7 +456,7 @@ namespace Workbook.Ptg
 		internal static byte[] BuildRefToken(Runtime2.Workbook2 ap, int RangeIndex, Extent bounds)
 		{
 			byte[] rawData = null;
-			int refRawData = ap.method_32().FindOrAddSingle(ap.method_36(), RangeIndex);
+			int refRawData = ap.ExternalSheets().FindOrAddSingle(ap.GetBookIndex(), RangeIndex);
 			if (bounds.RowStart == bounds.RowEnd && bounds.ColumnStart == bounds.ColumnEnd)
 			{
 				rawData = new byte[4 + 5];

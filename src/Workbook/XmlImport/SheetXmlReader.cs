@@ -569,7 +569,7 @@ namespace Workbook.XmlImport
                 // It is scaled by a host factor and truncated to whole pixels.
                 if (hasWidth && customWidth)
                 {
-                    this.sheet.SheetData().SetColumnWidthFromPixels(column, (int) (width * this.registry.Host.Worksheets().method_72()));
+                    this.sheet.SheetData().SetColumnWidthFromPixels(column, (int) (width * this.registry.Host.Worksheets().GetCharWidth()));
                 }
                 if (styleId != -1)
                 {

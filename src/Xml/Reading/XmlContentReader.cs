@@ -66,7 +66,7 @@ namespace Xml.Reading
         {
             quoted = new Regex(FeatureFlags.atbh(624018));
             _doc = doc;
-            _palette = doc.Context.Worksheets().method_24();
+            _palette = doc.Context.Worksheets().GetPalette();
             _namedStyles = namedStyles;
             _workbook = doc.Context.Worksheets();
         }
@@ -747,9 +747,9 @@ namespace Xml.Reading
             if (_parentName != null && _doc.Styles[_parentName] != null)
             {
                 parentIndex = (int)_doc.Styles[_parentName];
-                if (parentIndex < _workbook.method_58().Count)
+                if (parentIndex < _workbook.Styles().Count)
                 {
-                    CellStyle parent = _workbook.method_58().GetStyle(parentIndex);
+                    CellStyle parent = _workbook.Styles().GetStyle(parentIndex);
                     style.CopyFrom(parent);
                     style.WriteStateFlags(0);
                     if (!_namedStyles)
@@ -820,17 +820,17 @@ namespace Xml.Reading
                 // last position.
                 if (style.StyleName() != null)
                 {
-                    index = _workbook.method_58().InsertOrReplace(style);
+                    index = _workbook.Styles().InsertOrReplace(style);
                 }
                 else
                 {
-                    _workbook.method_58().ngw(style);
-                    index = _workbook.method_58().Count - 1;
+                    _workbook.Styles().ngw(style);
+                    index = _workbook.Styles().Count - 1;
                 }
             }
             else
             {
-                index = _workbook.method_58().FindOrAddAfter(style, parentIndex);
+                index = _workbook.Styles().FindOrAddAfter(style, parentIndex);
             }
             // A later style with the same name overwrites the earlier index, so children read
             // after that point resolve to the newer style.

@@ -272,7 +272,7 @@ namespace ok.Records {
 
             reader.Skip(1);
             EntryList2 targets = new EntryList2();
-            workbook.Worksheets().method_40(targets);
+            workbook.Worksheets().SetExternalLinks(targets);
             LinkTarget target = null;
             bool hasWorkbookTarget = false;
             while (true)
@@ -306,7 +306,7 @@ namespace ok.Records {
                         hasWorkbookTarget = true;
                         target = new LinkTarget(NameScope.Workbook);
                         targets.tze(target);
-                        book.method_37(targets.Count - 1);
+                        book.SetSelfLinkIndex(targets.Count - 1);
                         break;
                     case 355:
                         buffer = loader.ReadLengthPrefixedBytes(reader);
@@ -344,7 +344,7 @@ namespace ok.Records {
                         {
                             target = new LinkTarget(NameScope.Workbook);
                             targets.tze(target);
-                            book.method_37(targets.Count - 1);
+                            book.SetSelfLinkIndex(targets.Count - 1);
                         }
                         return;
                     default:
@@ -360,7 +360,7 @@ namespace ok.Records {
         {
             if (FeatureFlags.atbg(18160))
             {
-                book.method_32().
+                book.ExternalSheets().
                     Clear();
 
                 buffer = loader.ReadLengthPrefixedBytes(reader);
@@ -371,7 +371,7 @@ namespace ok.Records {
                     int first = BitConverter.ToInt32(buffer, 4 + index * 12);
                     int second = BitConverter.ToInt32(buffer, 8 + index * 12);
                     int third = BitConverter.ToInt32(buffer, 12 + index * 12);
-                    book.method_32().AppendSpan(
+                    book.ExternalSheets().AppendSpan(
                         (ushort)first, (ushort)second,
                         (ushort)third);
                 }

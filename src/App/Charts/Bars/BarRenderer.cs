@@ -30,16 +30,16 @@ internal class BarRenderer : ShapeRendering5.ShapeRenderer {
             // The rectangle moves by any negative overhang of the line. For example, minX -10
             // gives dx 10.
             if(minX<0)dx=-minX;if(maxX>width)dwx=maxX-width;if(maxY>height)dwy=maxY-height;if(minY<0)dy=-minY;
-            if(Format.method_23()){
+            if(Format.IsFlipped()){
                 // A horizontal flip mirrors both x ends about the width and uses the right-hand
                 // overhang as the shift instead.
                 tx1=-tx1+width;ty1=-ty1+width;dx=dwx;}
-                if(Format.method_21()){tx2=-tx2+height;ty2=-ty2+height;dy=dwy;}
+                if(Format.IsGrouped()){tx2=-tx2+height;ty2=-ty2+height;dy=dwy;}
                 RectangleF r=new RectangleF(left+dx,top+dy,width,height);
                 Pen p=DiagramRenderer.CreateLinePen(Format.Stroke());
                 GraphicsPath gp=new GraphicsPath();gp.AddRectangle(r);
                 Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),gp);
-                if(!Format.Style().method_0()){path.AddRectangle(r);
+                if(!Format.Style().GetIsNone()){path.AddRectangle(r);
                     Graphics.iaw(b,path);}
                     // The line is stroked whether or not the fill is skipped.
                     Graphics.imethod_16(p,left+tx1+dx,top+tx2+dy,left+ty1+dx,top+ty2+dy);DrawText();}
@@ -55,14 +55,14 @@ internal class BarRenderer : ShapeRendering5.ShapeRenderer {
             // These repeat Draw's offsets so the text box sits on the same moved rectangle. The
             // mirrored ends are not used for the text box.
             if(minX<0)dx=-minX;if(maxX>width)dwx=maxX-width;if(maxY>height)dwy=maxY-height;if(minY<0)dy=-minY;
-            if(Format.method_23()){
+            if(Format.IsFlipped()){
             fy1=-fy1+width;fy2=-fy2+width;dx=dwx;}
-            if(Format.method_21()){fx1=-fx1+height;fx2=-fx2+height;dy=dwy;}
+            if(Format.IsGrouped()){fx1=-fx1+height;fx2=-fx2+height;dy=dwy;}
             RectangleF rect=new RectangleF(left+dx,top+dy,width,height);
             if(!Format.Stroke().method_0())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                 float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect.Width-=RotationByAdj;}}
-                    DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.method_9(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
+                    DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
                     }
 }
 }

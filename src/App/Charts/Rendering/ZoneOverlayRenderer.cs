@@ -123,7 +123,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
                 drawing.ApplySource((cld.RenderQuality) 0);
                 // The rectangle takes its origin from the text insets and only its width and
                 // height from method_8. The X and Y of method_8 are not used here.
-                float new_x=TextInsetTop;float new_y=TextInsetRight;RectangleF rect=Format.method_8();float width_z=rect.Width;RectangleF rect_1=Format.method_8();float height_z=rect_1.Height; RectangleF rectangle=new RectangleF(new_x,new_y,width_z,height_z);
+                float new_x=TextInsetTop;float new_y=TextInsetRight;RectangleF rect=Format.Bounds();float width_z=rect.Width;RectangleF rect_1=Format.Bounds();float height_z=rect_1.Height; RectangleF rectangle=new RectangleF(new_x,new_y,width_z,height_z);
                 // The previous smoothing mode is kept so it can be restored after the text is
                 // drawn.
                 SmoothingMode oldSmoothing=Graphics.imethod_54();Graphics.imethod_55(SmoothingMode.AntiAlias);
@@ -136,7 +136,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
             for(int i=0;i<count;i++){
                 // Fill and stroke are skipped independently by their own method_0 checks. Filling
                 // comes first so the outline is painted over the fill.
-                if(!Format.Style().method_0()){
+                if(!Format.Style().GetIsNone()){
                     Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),polygons[i]);Graphics.iaw(b,polygons[i]);}
                     if(!Format.Stroke().method_0())Graphics.imethod_18(p,polygons[i]);}
                     // Text is drawn on top of the paths and before smoothing is restored, so it is
@@ -148,7 +148,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
         if(Config2.FeatureFlags.atbg(12508))return;
         // The text box starts 16% across and 23% down and is 60% of the width and height. For
         // example, a 200x100 box at (0,0) gives (32,23,120,60).
-        RectangleF rect_small=new RectangleF(Format.method_8().X+Format.method_8().Width*0.16f,Format.method_8().Y+Format.method_8().Height*0.23f,Format.method_8().Width*0.6f,Format.method_8().Height*0.6f);
+        RectangleF rect_small=new RectangleF(Format.Bounds().X+Format.Bounds().Width*0.16f,Format.Bounds().Y+Format.Bounds().Height*0.23f,Format.Bounds().Width*0.6f,Format.Bounds().Height*0.6f);
             // This insets each side by half the line width. With a 4-unit line, the box from the
             // example becomes (34,25,116,56).
             if(!Format.Stroke().method_0())rect_small.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
@@ -157,7 +157,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
                 // that amount, and all others leave it unchanged. The juj offsets are added last
                 // in every case.
                 if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect_small.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect_small.Width-=RotationByAdj;}}rect_small.X+=( float)Format.GetMatrix().GetLeft();rect_small.Y+=( float)Format.GetMatrix().GetTop();
-                DiagramRenderer.DrawLabel(Graphics,Format,rect_small,Format.Text(),Format.method_9(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
+                DiagramRenderer.DrawLabel(Graphics,Format,rect_small,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
     }
 }
 }

@@ -26,16 +26,16 @@ internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
             float X=X3>tx1?tx1:X3;float Wx=X3<ty1?ty1:X3;float Y=Y3>tx2?tx2:Y3;float Wy=Y3<ty2?ty2:Y3;
             float fx=0,fwx=0,fy=0,fwy=0;
             if(X<0)fx=-X;if(Wx>width)fwx=Wx-width;if(Wy>height)fwy=Wy-height;if(Y<0)fy=-Y;
-            if(Format.method_23()){
+            if(Format.IsFlipped()){
                 // A horizontal flip mirrors all three x values about the width and uses the
                 // right-hand overhang as the shift.
                 X1=-X1+width;X2=-X2+width;X3=-X3+width;fx=fwx;}
-                if(Format.method_21()){Y1=-Y1+height;Y2=-Y2+height;Y3=-Y3+height;fy=fwy;}
+                if(Format.IsGrouped()){Y1=-Y1+height;Y2=-Y2+height;Y3=-Y3+height;fy=fwy;}
                 RectangleF r=new RectangleF(left+fx,top+fy,width,height);
                 GraphicsPath gp=new GraphicsPath();gp.AddRectangle(r);
                 Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),gp);
                 Pen p=DiagramRenderer.CreateLinePen(Format.Stroke());
-                if(!Format.Style().method_0()){path.AddRectangle(r);
+                if(!Format.Style().GetIsNone()){path.AddRectangle(r);
                     Graphics.iaw(b,path);}
                     // Both segments share point 3, so the line bends there.
                     Graphics.imethod_16(p,left+X1+fx,top+Y1+fy,left+X3+fx,top+Y3+fy);Graphics.imethod_16(p,left+X3+fx,top+Y3+fy,left+X2+fx,top+Y2+fy);DrawText();}
@@ -51,15 +51,15 @@ internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
                                     float X=X3>tx1?tx1:X3;float Wx=X3<ty1?ty1:X3;float Y=Y3>tx2?tx2:Y3;float Wy=Y3<ty2?ty2:Y3;
                                     float fx=0,fwx=0,fy=0,fwy=0;
                                     if(X<0)fx=-X;if(Wx>width)fwx=Wx-width;if(Wy>height)fwy=Wy-height;if(Y<0)fy=-Y;
-                                    if(Format.method_23()){
+                                    if(Format.IsFlipped()){
                                         Y1=-Y1+width;Y2=-Y2+width;X3=-X3+width;fx=fwx;}
-                                        if(Format.method_21()){X1=-X1+height;X2=-X2+height;Y3=-Y3+height;fy=fwy;}
+                                        if(Format.IsGrouped()){X1=-X1+height;X2=-X2+height;Y3=-Y3+height;fy=fwy;}
                                         // This is the same rectangle Draw fills, inset by half the
                                         // line width when a line is drawn.
                                         RectangleF rect=new RectangleF(left+fx,top+fy,width,height);if(!Format.Stroke().method_0())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                                         float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                                         if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect.Width-=RotationByAdj;}}
-                                            DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.method_9(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
+                                            DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());
                                             }
                                             }
 }

@@ -42,7 +42,7 @@ namespace App.Content.Import
             // The reader is closed before entries are loaded. The stream overload has no such step
             // and closes the stream in its finally block instead.
             parser.GetReader().Close();
-            parser.GetBuilder().method_34().FlushPendingValues();
+            parser.GetBuilder().GetEngine().FlushPendingValues();
             // Entries are loaded only when at least one stream from method_33 is non-null.
             if (HasStreams(parser))
                 parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().GetEncoding());
@@ -72,7 +72,7 @@ namespace App.Content.Import
                 }
                 parser.SetCurrentElement(this.document);
                 parser.Parse();
-                parser.GetBuilder().method_34().FlushPendingValues();
+                parser.GetBuilder().GetEngine().FlushPendingValues();
                 if (HasStreams(parser))
                     parser.LoadEntries(parser.GetBuilder(), workbook, workbook.GetSettings().GetEncoding());
             }
@@ -90,7 +90,7 @@ namespace App.Content.Import
         /// </summary>
         private bool HasStreams(App.Markup.MarkupParser parser)
         {
-            System.Collections.IEnumerator enumerator = parser.GetBuilder().method_33().Values.GetEnumerator();
+            System.Collections.IEnumerator enumerator = parser.GetBuilder().GetResourceStreams().Values.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())

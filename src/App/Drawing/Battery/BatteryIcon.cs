@@ -82,7 +82,7 @@ namespace App.Drawing.Battery
 			pt0[5] = new PointF(left + x2, top + allwidth - h2);
 			pt0[6] = new PointF(left + 0.15777f * alllength2, top + allwidth - h2);
 			gp1.AddPolygon(pt0);
-			if (!Format.Style().method_0())
+			if (!Format.Style().GetIsNone())
 			{
 				Graphics.iba(bh, rt1);
 				Graphics.iba(bh, rt2);

@@ -97,7 +97,7 @@ namespace App.Shapes.Bevel2
 			};
 			// Fill and outline are decided separately, so either can appear without the other.
 			// Filling comes first so that outlines land on top.
-			if (!this.Format.Style().method_0())
+			if (!this.Format.Style().GetIsNone())
 			{
 				Graphics.iay(brush, topFace);
 				Graphics.iay(brush, rightFace);

@@ -52,7 +52,7 @@ namespace App.Shapes.Cylinder
 				capHeight = bounds.Height * 0.17f;
 			}
 			PointF[] corners = new PointF[4];
-			if (!this.Format.Style().method_0())
+			if (!this.Format.Style().GetIsNone())
 			{
 				// With no cap height, the shape is a plain rectangle.
 				if (capHeight == 0f)

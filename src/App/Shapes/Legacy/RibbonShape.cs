@@ -204,11 +204,11 @@ namespace App.Shapes.Legacy
             Presets.ShapeDefinition definition = new Presets.ShapeDefinition(RibbonShape.Vertices, RibbonShape.Segments, RibbonShape.Formulas, this.adjustValues, RibbonShape.TextRects, 21600, 21600, int.MinValue, int.MinValue, RibbonShape.Handles);
             // This must come before the renderer's construction, which reads method_2 from the
             // same line style.
-            if (this.ShapeData.GetLineStyle().method_5())
-                this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
+            if (this.ShapeData.GetLineStyle().IsColorEmpty())
+                this.ShapeData.GetLineStyle().SetColor(System.Drawing.Color.White);
             // The renderer draws CurvedUpArrow from the tables above, so the kind and the tables
             // must stay in step.
-            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedUpArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

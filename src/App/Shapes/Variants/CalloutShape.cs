@@ -203,11 +203,11 @@ namespace App.Shapes.Variants
             Presets.ShapeDefinition definition = new Presets.ShapeDefinition(CalloutShape.Vertices, CalloutShape.Segments, CalloutShape.Formulas, this.adjustValues, CalloutShape.TextRects, 21600, 21600, int.MinValue, int.MinValue, CalloutShape.Handles);
             // Placed before the renderer is built, because that constructor reads method_2 from
             // this same line style.
-            if (this.ShapeData.GetLineStyle().method_5())
-                this.ShapeData.GetLineStyle().method_3(System.Drawing.Color.White);
+            if (this.ShapeData.GetLineStyle().IsColorEmpty())
+                this.ShapeData.GetLineStyle().SetColor(System.Drawing.Color.White);
             // CurvedLeftArrow is the kind handed to the renderer together with the tables above.
             // Changing one without the other mismatches them.
-            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedLeftArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().method_2(), definition);
+            global::Rendering2.ShapeRenderer renderer = new global::Rendering2.ShapeRenderer(bxq.ShapeKind.CurvedLeftArrow, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
             renderer.SetOffsetValue(this.ShapeData.GetAngle());
             renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
             base.vmethod_4();

@@ -387,12 +387,12 @@ namespace App.Spreadsheet.Xml
                 // Integer division truncates before the +1, so the product is rounded up past the
                 // next multiple of 8. With method_72 = 7 and method_73 = 5 the steps are (56 + 5)
                 // / 8 = 7, then 7 + 1 = 8, then 8 * 8 = 64.
-                int paddedWidth = (((book.method_72() * 8) + book.method_73()) / 8 + 1) * 8;
+                int paddedWidth = (((book.GetCharWidth() * 8) + book.CellPadding()) / 8 + 1) * 8;
 
                 // Continuing that example, (64 - 5) / 7 gives 8.428..., which is about 8.43. The
                 // division is done in double, so a zero from method_72 gives positive infinity
                 // instead of throwing.
-                double width = ((double)(paddedWidth - book.method_73())) / ((double)book.method_72());
+                double width = ((double)(paddedWidth - book.CellPadding())) / ((double)book.GetCharWidth());
                 // Every sheet of the workbook returned by kgg() gets the same width.
                 for (int i = 0; i < book.Count; i++)
                 {
@@ -410,7 +410,7 @@ namespace App.Spreadsheet.Xml
             if (Config2.FeatureFlags.atbg(22112)) { }
             else
             {
-                CellList cells = this.workbook.method_58();
+                CellList cells = this.workbook.Styles();
                 ArrayList names = new ArrayList();
                 for (int i = 0; i < cells.Count; i++)
                 {
@@ -438,7 +438,7 @@ namespace App.Spreadsheet.Xml
                 // per font, and ApplyFormat indexes that list with a value taken from each font.
                 this.RegisterStyles();
 
-                CellList cells = this.workbook.method_58();
+                CellList cells = this.workbook.Styles();
 
                 // The names are collected once, before the loop. A name added by an earlier style
                 // format in this same pass is therefore not seen as existing, and a second format
@@ -503,7 +503,7 @@ namespace App.Spreadsheet.Xml
 
                             if (style.IsPropertiesSet() == false)
                             {
-                                style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.method_52()[0]);
+                                style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.Fonts()[0]);
 
                                 style.SetPropertiesSet(true);
                             }
@@ -525,11 +525,11 @@ namespace App.Spreadsheet.Xml
                             // appended and also passed to ldr().asfp.
                             if (exists)
                             {
-                                indexMap[i] = this.workbook.method_58().InsertOrReplace(style);
+                                indexMap[i] = this.workbook.Styles().InsertOrReplace(style);
                             }
                             else
                             {
-                                indexMap[i] = this.workbook.method_58().AppendCell(style);
+                                indexMap[i] = this.workbook.Styles().AppendCell(style);
                                 this.workbook.StyleNames().Register(style);
                             }
                         }
@@ -618,7 +618,7 @@ namespace App.Spreadsheet.Xml
                 {
                     clb.CellStyle font = ((clb.CellStyle)(this.styles[descriptor.Hop]));
 
-                    style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.method_52()[font.method_12()]);
+                    style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.Fonts()[font.method_12()]);
                 }
 
                 if (descriptor.Address1 != -1)
@@ -765,24 +765,24 @@ namespace App.Spreadsheet.Xml
                 format.SetSourceIndex(0);
                 style.method_13(0);
 
-                book.method_52()[0] = format;
+                book.Fonts()[0] = format;
                 return;
             }
 
             // Once the list holds more than three entries, the source index runs one ahead of the
             // list position. With Count 3 a format gets source index 3. With Count 4 it gets 5, so
             // 4 is never handed out.
-            if (book.method_52().Count > 3)
+            if (book.Fonts().Count > 3)
             {
-                format.SetSourceIndex(book.method_52().Count + 1);
+                format.SetSourceIndex(book.Fonts().Count + 1);
             }
             else
             {
-                format.SetSourceIndex(book.method_52().Count);
+                format.SetSourceIndex(book.Fonts().Count);
             }
 
-            style.method_13(book.method_52().Count);
-            book.method_52().Add(format);
+            style.method_13(book.Fonts().Count);
+            book.Fonts().Add(format);
         }
 
         [Markup2.FlagAttribute(true)]
@@ -894,7 +894,7 @@ namespace App.Spreadsheet.Xml
                     TextPacket format = this.ReadNumberFormat(reader);
                     if (format.GetPayload() != null)
                     {
-                        this.workbook.method_55().Add(format);
+                        this.workbook.NumberFormats().Add(format);
                     }
                 }
                 else
@@ -943,9 +943,9 @@ namespace App.Spreadsheet.Xml
                         format.IsFlagged = NumberFormatter.IsDateFormat(code);
 
                         // method_42 is called only with ids above what method_41 reports.
-                        if (id > this.workbook.method_41())
+                        if (id > this.workbook.MaxFormatId())
                         {
-                            this.workbook.method_42(id);
+                            this.workbook.SetMaxFormatId(id);
                         }
                     }
                     reader.MoveToElement();
@@ -1813,7 +1813,7 @@ namespace App.Spreadsheet.Xml
                     return null;
                 }
 
-                registry.Host.Worksheets().method_24();
+                registry.Host.Worksheets().GetPalette();
 
                 reader.Read();
 
@@ -1995,7 +1995,7 @@ namespace App.Spreadsheet.Xml
 
             if (Config2.FeatureFlags.atbg(22196) == false)
             {
-                registry.Host.Worksheets().method_24();
+                registry.Host.Worksheets().GetPalette();
 
                 color = new ColorChoice(false);
 

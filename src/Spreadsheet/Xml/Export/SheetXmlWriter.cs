@@ -913,7 +913,7 @@ namespace Spreadsheet.Xml.Export
 				}
 				// The properties element is written only when some attribute or child differs from
 				// its default; otherwise nothing is emitted.
-				if (!this.sheet.ActiveRows().GetUsesScale() || text != null || !this.sheet.styles.method_2() || flag || text2 != null || value != null || value2 != null)
+				if (!this.sheet.ActiveRows().GetUsesScale() || text != null || !this.sheet.styles.IsAutomatic() || flag || text2 != null || value != null || value2 != null)
 				{
 					writer.WriteStartElement(FeatureFlags.atbh(471254));
 					if (text2 != null)
@@ -932,7 +932,7 @@ namespace Spreadsheet.Xml.Export
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(471358), value2);
 					}
-					if (!this.sheet.styles.method_2())
+					if (!this.sheet.styles.IsAutomatic())
 					{
 						Export11.DocumentXmlWriter.WriteColorValue(writer, this.sheet.styles, FeatureFlags.atbh(471392));
 					}
@@ -2073,7 +2073,7 @@ namespace Spreadsheet.Xml.Export
 			// base of 8.43 this gives about 9.144.
 			if (this.sheet.SheetData().GetColumns().GetStandardWidth() != 0.0)
 			{
-				num = this.sheet.SheetData().GetColumns().GetStandardWidth() + 5.0 / this.workbook.Worksheets().method_72();
+				num = this.sheet.SheetData().GetColumns().GetStandardWidth() + 5.0 / this.workbook.Worksheets().GetCharWidth();
 			}
 			writer.WriteAttributeString(FeatureFlags.atbh(475170), EnumTextMapper.FormatDouble(num));
 			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().RowHeight()));
@@ -2212,7 +2212,7 @@ namespace Spreadsheet.Xml.Export
 			writer.WriteAttributeString(FeatureFlags.atbh(475404), EnumTextMapper.FormatInt(value2));
 			// Pixel width is turned back into units of method_72. With method_72 = 7 and 77 pixels
 			// the result is 11.
-			double value3 = (double)this.GetColumnWidth(column) / (double)this.workbook.Worksheets().method_72();
+			double value3 = (double)this.GetColumnWidth(column) / (double)this.workbook.Worksheets().GetCharWidth();
 			writer.WriteAttributeString(FeatureFlags.atbh(475414), EnumTextMapper.FormatDouble(value3));
 			if (value != null)
 			{
@@ -2257,14 +2257,14 @@ namespace Spreadsheet.Xml.Export
 				double num = column.Width();
 				if (num > 1.0)
 				{
-					num2 = (int)(num * book.method_72() + 0.5);
+					num2 = (int)(num * book.GetCharWidth() + 0.5);
 				}
 				else
 				{
-					return (int)(num * (book.method_72() + (int)(book.method_72() * book.method_71() / 256.0 + 0.5)) + 0.5);
+					return (int)(num * (book.GetCharWidth() + (int)(book.GetCharWidth() * book.GetPaddingRatio() / 256.0 + 0.5)) + 0.5);
 				}
 			}
-			int num3 = (int)(book.method_72() * book.method_71() / 256.0 + 0.5);
+			int num3 = (int)(book.GetCharWidth() * book.GetPaddingRatio() / 256.0 + 0.5);
 			return num2 + num3;
 		}
 		[Markup2.Flag(true)]

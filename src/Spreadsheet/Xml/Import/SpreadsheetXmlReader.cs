@@ -203,9 +203,9 @@ namespace Spreadsheet.Xml.Import
 			{
 				num = (int)(d * (double)this.workbook.Ratio / 72.0);
 				afe.Workbook2 cut = this.workbook.Context.Worksheets();
-				num2 = cut.method_72();
-				num3 = cut.method_71();
-				num4 = cut.method_73();
+				num2 = cut.GetCharWidth();
+				num3 = cut.GetPaddingRatio();
+				num4 = cut.CellPadding();
 			}
 			double result = 0.0;
 			if (num < num2 + num4)
