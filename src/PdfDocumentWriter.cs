@@ -85,7 +85,7 @@ internal class PdfDocumentWriter
 		}
 		this.currentPage = new ShapeRenderer(this.context, width, height);
 		// The page is registered in the colour table when it opens, before any content is written.
-		this.imageObject.GetColorTable().AddEntry(this.currentPage.method_1());
+		this.imageObject.GetColorTable().AddEntry(this.currentPage.GetIndirectReference());
 	}
 
 	public void BeginPageWithSize(SizeF size)
@@ -139,7 +139,7 @@ internal class PdfDocumentWriter
 		this.documentInfo.SetCreator(settings.DisplayName);
 		// Security handler and annotations exist only for PDF/A; otherwise their accessors return
 		// null.
-		if (this.context.method_1().Policy == ComplianceLevel.PdfA)
+		if (this.context.GetSettings().Policy == ComplianceLevel.PdfA)
 		{
 			this.securityHandler = new xp.fqj(this.context, this.documentInfo.CreationDate(), this.documentInfo.Producer(), this.documentInfo.GetSubject());
 			this.annotations = new amy.fqg(this.context);
@@ -172,8 +172,8 @@ internal class PdfDocumentWriter
 		this.writer.aekw(FeatureFlags.atbh(285992));
 		this.writer.aekz();
 		this.writer.aelg(FeatureFlags.atbh(286010), this.writer.method_23());
-		this.writer.aelb(FeatureFlags.atbh(286024), this.documentInfo.method_1());
-		this.writer.aelb(FeatureFlags.atbh(286038), this.imageObject.method_1());
+		this.writer.aelb(FeatureFlags.atbh(286024), this.documentInfo.GetIndirectReference());
+		this.writer.aelb(FeatureFlags.atbh(286038), this.imageObject.GetIndirectReference());
 		string documentHex = this.ToHex(this.DocumentId());
 		string instanceHex = this.ToHex(this.InstanceId());
 		ContentWriter contentWriter = this.writer;
@@ -185,9 +185,9 @@ internal class PdfDocumentWriter
 		array[4] = FeatureFlags.atbh(286078);
 		contentWriter.aekw(string.Concat(array));
 		// The extra trailer reference is written only when Options is set.
-		if (this.context.method_1().Options != null)
+		if (this.context.GetSettings().Options != null)
 		{
-			this.writer.aelb(FeatureFlags.atbh(286086), this.context.method_7().method_1());
+			this.writer.aelb(FeatureFlags.atbh(286086), this.context.method_7().GetIndirectReference());
 		}
 		this.writer.aela();
 		this.writer.aekv();

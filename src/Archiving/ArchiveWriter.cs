@@ -11,13 +11,13 @@ namespace Archiving
 		internal ArchiveWriter(System.IO.Stream output)
 		{
 			this.zipStream = new kq.WriteOptions(output);
-			this.zipStream.method_10(afz.CompressionMethod.None);
+			this.zipStream.SetMethod(afz.CompressionMethod.None);
 		}
 		internal void AddEntry(string name, System.IO.Stream source)
 		{
 			ld.ArchiveEntry entry = this.zipStream.PutNextEntry(name);
 			// Entries are stamped with local time.
-			entry.method_5(System.DateTime.Now);
+			entry.SetModified(System.DateTime.Now);
 			byte[] array = new byte[1024];
 			int read;
 			// Copies source from its current position in 1024-byte pieces until Read returns 0;
@@ -38,7 +38,7 @@ namespace Archiving
 		}
 		public void SetCompressionLevel(int level)
 		{
-			this.zipStream.method_6((cbx.CompressionLevel)level);
+			this.zipStream.SetLevel((cbx.CompressionLevel)level);
 		}
 	}
 }

@@ -58,29 +58,29 @@ namespace ArrowShapes2
 				// cast to ayg.ShapeOption, or the loop throws.
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						// Convert.ToInt32 throws for values out of Int32 range or not convertible,
 						// ending the draw.
 						adjust1 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjust2 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 329)
+					if (option.GetId() == 329)
 					{
 						adjust3 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 330)
+					if (option.GetId() == 330)
 					{
 						adjust4 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 331)
+					if (option.GetId() == 331)
 					{
 						adjust5 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 332)
+					if (option.GetId() == 332)
 					{
 						adjust6 = Convert.ToInt32(option.GetValue());
 					}

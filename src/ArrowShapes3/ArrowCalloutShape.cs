@@ -77,38 +77,38 @@ namespace ArrowShapes3
 							adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[2]).GetValue());
 						}
 					}
-					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
+					else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 328)
 					{
 						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 						adjust3 = 18900;
 					}
-					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+					else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329)
 					{
 						adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 						adjust2 = 5400;
 						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
-					else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+					else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329)
 					{
 						adjust1 = 5400;
 						adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 						adjust3 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[1]).GetValue());
 					}
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327)
 				{
 					adjust1 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust2 = 5400;
 					adjust3 = 18900;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328)
 				{
 					adjust1 = 5400;
 					adjust2 = Convert.ToInt32(((ShapeOption)ihl.selection.iil[0]).GetValue());
 					adjust3 = 18900;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 329)
 				{
 					adjust1 = 5400;
 					adjust2 = 5400;

@@ -344,7 +344,7 @@ namespace AssemblyWriting
 			writeCharts(stream, rowCount);
 			Handshakes.HelloPacket con=new Handshakes.HelloPacket(cnu.AlgorithmKind.xls2007);
 			con.WriteTo(stream);
-			if(sh.DrawingGroup()!=null && sh.DrawingGroup().method_0().Count!=0)
+			if(sh.DrawingGroup()!=null && sh.DrawingGroup().GetList().Count!=0)
 			{
 				Sessions2.SessionPacket outlineStream=new Sessions2.SessionPacket();
 				outlineStream.Prepare(sh, sh.DrawingGroup());

@@ -12,11 +12,11 @@ namespace BlobPayloads
       {
         Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x249;
-        if (entry.method_12() != null)
+        if (entry.GetData() != null)
         {
-          int length = entry.method_12().Length;
+          int length = entry.GetData().Length;
           this.lhs = new byte[length];
-          Array.Copy(entry.method_12(), 0, this.lhs, 0, length);
+          Array.Copy(entry.GetData(), 0, this.lhs, 0, length);
         }
         else
         {

@@ -149,7 +149,7 @@ namespace Callouts
 
 		private int OptionId(int position)
 		{
-			return ((ShapeOption)ihl.selection.iil[position]).method_0();
+			return ((ShapeOption)ihl.selection.iil[position]).GetId();
 		}
 
 		private float OptionValue(int position)

@@ -372,11 +372,11 @@ namespace CellRuns
             if (index != -1)
             {
                 buu.CellFormatBuilder format = columns.GetAt(index);
-                if (!format.method_10())
+                if (!format.HasStyle())
                 {
                     return;
                 }
-                cell.SetStoredStyleIndex(format.method_5());
+                cell.SetStoredStyleIndex(format.StyleIndex());
                 return;
             }
             cell.styleIndex = columns.qur(cell.GetColumn());
@@ -979,7 +979,7 @@ namespace CellRuns
                 for (int i = 0; i < sourceSheet.GetCellStore().Count; i++)
                 {
                     buu.CellFormatBuilder format = sourceSheet.GetCellStore().GetAt(i);
-                    if (format.method_10())
+                    if (format.HasStyle())
                     {
                         buu.CellFormatBuilder targetFormat = this.document.GetCellStore().Find(format.Index());
                         if (!format.qvw(targetFormat))
@@ -1184,7 +1184,7 @@ namespace CellRuns
                             // the shifted area. If it has no column format, the range cells of
                             // that column are given style 15 so they do not pick up this column's
                             // format after the shift.
-                            if (format.method_10() && range.ColumnStart + count <= format.Index())
+                            if (format.HasStyle() && range.ColumnStart + count <= format.Index())
                             {
                                 int sourceColumn = format.Index() - count;
                                 // Column formats are sorted with unique columns, so column qvm -
@@ -1390,7 +1390,7 @@ namespace CellRuns
                                 {
                                     break;
                                 }
-                                if (format.method_10())
+                                if (format.HasStyle())
                                 {
                                     if (format.Index() > lastColumn)
                                     {
@@ -1429,7 +1429,7 @@ namespace CellRuns
                                         else
                                         {
                                             buu.CellFormatBuilder next = columns.GetAt(targetIndex);
-                                            if (!next.method_10())
+                                            if (!next.HasStyle())
                                             {
                                                 this.FillColumnStyles(range, null, targetColumn);
                                             }
@@ -1625,9 +1625,9 @@ namespace CellRuns
                     }
                     else
                     {
-                        if (format.method_10())
+                        if (format.HasStyle())
                         {
-                            cell.SetStoredStyleIndex(format.method_5());
+                            cell.SetStoredStyleIndex(format.StyleIndex());
                         }
                     }
                 }

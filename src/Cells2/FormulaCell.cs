@@ -48,7 +48,7 @@ namespace Cells2
         {
             this.flagBits = 8;
             this.owner = owner;
-            base.method_27().method_7().method_1(true);
+            base.GetLayout().method_7().method_1(true);
         }
 
         [SpecialName]
@@ -67,7 +67,7 @@ namespace Cells2
             {
                 return null;
             }
-            string text = base.method_25().method_4().DecodeBlock(0, this.formulaBytes.Length, this.formulaBytes, 0, 0, false);
+            string text = base.GetWorkbook().method_4().DecodeBlock(0, this.formulaBytes.Length, this.formulaBytes, 0, 0, false);
             if (((text != null) && (text != "")) && (text[0] == '='))
             {
                 return text.Substring(1);
@@ -91,7 +91,7 @@ namespace Cells2
                 bool parsed;
                 try
                 {
-                    byte[] parsedBytes = BinaryChecker.aolc(base.method_25(), base.method_26().SheetIndex(), formula, false, true, false, out parsed);
+                    byte[] parsedBytes = BinaryChecker.aolc(base.GetWorkbook(), base.GetSheet().SheetIndex(), formula, false, true, false, out parsed);
                     if (parsed)
                     {
                         this.formulaBytes = parsedBytes;
@@ -100,7 +100,7 @@ namespace Cells2
                     {
                         // Text that does not parse is looked up as a name. An index of -1 means no
                         // match and leaves no formula.
-                        int[] lookup = base.method_25().GetNamedItems().ResolveReference(base.method_26().SheetIndex(), formula, false, false);
+                        int[] lookup = base.GetWorkbook().GetNamedItems().ResolveReference(base.GetSheet().SheetIndex(), formula, false, false);
                         int nameIndex = lookup[1];
                         if (nameIndex != -1)
                         {
@@ -120,7 +120,7 @@ namespace Cells2
                 catch
                 {
                     // If parsing or lookup throws, the text is evaluated with a prefix instead.
-                    this.formulaBytes = base.method_25().GetFormulaService().EvaluateToBytes(FeatureFlags.atbh(216728) + formula, 0, 0, 0, 0, false,
+                    this.formulaBytes = base.GetWorkbook().GetFormulaService().EvaluateToBytes(FeatureFlags.atbh(216728) + formula, 0, 0, 0, 0, false,
                         false);
                 }
                 this.cachedValues = null;
@@ -147,7 +147,7 @@ namespace Cells2
         internal Extent GetFormulaReference()
         {
             bool flag;
-            return ProviderDispatcher.ReadEntry(base.method_25(), this.formulaBytes, 0, 0, 0, out flag);
+            return ProviderDispatcher.ReadEntry(base.GetWorkbook(), this.formulaBytes, 0, 0, 0, out flag);
         }
 
         /// <summary>
@@ -193,18 +193,18 @@ namespace Cells2
             {
                 byte[] linkBytes = base.method_58();
                 bool found = false;
-                Extent reference = ProviderDispatcher.ReadEntry(base.method_25(), linkBytes, 0, 0, 0, out found);
+                Extent reference = ProviderDispatcher.ReadEntry(base.GetWorkbook(), linkBytes, 0, 0, 0, out found);
                 if (found)
                 {
                     if (index >= 0)
                     {
                         // The linked cell holds a 1-based position, so index 0 is written as 1. A
                         // negative index clears it.
-                        base.method_26().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetIntValue(index + 1);
+                        base.GetSheet().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetIntValue(index + 1);
                     }
                     else
                     {
-                        base.method_26().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetText(null);
+                        base.GetSheet().SheetData().ResolveCell(reference.RowStart, reference.ColumnStart, false).SetText(null);
                     }
                 }
             }
@@ -276,16 +276,16 @@ namespace Cells2
                 {
                     return null;
                 }
-                data = base.method_26().SheetData();
-                reference = ProviderDispatcher.ReadEntry(base.method_25(), this.formulaBytes, 0, 0, 0, out flag);
-                typeCode = PayloadCodec.ReadTypeCode(base.method_25(), this.formulaBytes, 0);
+                data = base.GetSheet().SheetData();
+                reference = ProviderDispatcher.ReadEntry(base.GetWorkbook(), this.formulaBytes, 0, 0, 0, out flag);
+                typeCode = PayloadCodec.ReadTypeCode(base.GetWorkbook(), this.formulaBytes, 0);
             }
             if (typeCode != -1)
             {
-                int sheetPosition = base.method_25().ExternalSheets().GetFirstAt(typeCode);
-                if ((sheetPosition >= 0) && (sheetPosition < base.method_25().Count))
+                int sheetPosition = base.GetWorkbook().ExternalSheets().GetFirstAt(typeCode);
+                if ((sheetPosition >= 0) && (sheetPosition < base.GetWorkbook().Count))
                 {
-                    data = base.method_25().GetSheet(sheetPosition).SheetData();
+                    data = base.GetWorkbook().GetSheet(sheetPosition).SheetData();
                 }
                 else
                 {
@@ -328,7 +328,7 @@ namespace Cells2
             this.CopyBaseFrom(source, state);
             this.flagBits = source.flagBits;
             this.isArrayFormula = source.isArrayFormula;
-            this.formulaBytes = CellFormulaService.ConvertValue(source.method_25(), this.method_25(), source.formulaBytes, 0, 0, 0);
+            this.formulaBytes = CellFormulaService.ConvertValue(source.GetWorkbook(), this.GetWorkbook(), source.formulaBytes, 0, 0, 0);
             this.valueIndex = source.valueIndex;
             this.hasValueIndex = source.hasValueIndex;
             if (source.cachedValues != null)

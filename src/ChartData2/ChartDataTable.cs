@@ -52,7 +52,7 @@ namespace ChartData2
 			}
 			else
 			{
-				_texts = new App.Formatting2.CellFormat( _mainGraphics.method_14(), null, true );
+				_texts = new App.Formatting2.CellFormat( _mainGraphics.GetWorkbook(), null, true );
 				_texts.CopyFrom( da.GetTextStyle() );
 
 				//Set the cloned formatting...
@@ -98,7 +98,7 @@ namespace ChartData2
             if (_texts == null)
             {
                 // Created on first use with size 10; a series style then overwrites it.
-                _texts = new App.Formatting2.CellFormat(_mainGraphics.method_14(), null, true);
+                _texts = new App.Formatting2.CellFormat(_mainGraphics.GetWorkbook(), null, true);
 
                 _texts.SetWholeFontSize(10);
 
@@ -106,7 +106,7 @@ namespace ChartData2
                 {
                     // Indices above 4 shift down by one, so index 5 reads slot 4 and indices 4 and
                     // 5 share that slot.
-                    App.Formatting2.CellFormat value = (App.Formatting2.CellFormat)_mainGraphics.method_14().Fonts()[_index > 4 ? _index - 1 : _index];
+                    App.Formatting2.CellFormat value = (App.Formatting2.CellFormat)_mainGraphics.GetWorkbook().Fonts()[_index > 4 ? _index - 1 : _index];
 
                     _texts.CopyFrom(value);
                     // Unlike LegendEntry, the copied series style also gets this Appearance call.
@@ -133,7 +133,7 @@ namespace ChartData2
             // Reads a series style from the chart without creating a font. Otherwise returns
             // _texts, which may be null.
             if (_texts == null && _index != -1)
-                return _mainGraphics.method_14().GetFormat(_index);
+                return _mainGraphics.GetWorkbook().GetFormat(_index);
 
             return _texts;
         }

@@ -35,7 +35,7 @@ namespace ChartDataPointRecords
 
 			WriteSeriesText(info);
 
-			object queryobj = info.method_60();
+			object queryobj = info.GetParent();
 
 			// A series source sets byte 25 to 64 alone and skips every later flag and placement
 			// step.
@@ -335,7 +335,7 @@ namespace ChartDataPointRecords
 			this.Payload[28]= (48);
 
 			// If either check is false, byte 28 becomes 48 | 10 = 58.
-			if (!info.method_17() || !info.IsAutoSize()) {
+			if (!info.IsAutoPosition() || !info.IsAutoSize()) {
 				this.Payload[28] |= 10;
 			}
 
@@ -419,7 +419,7 @@ namespace ChartDataPointRecords
 
 			this.Payload[28]= (48);
 
-			if (!info.method_17() || !info.IsAutoSize()) {
+			if (!info.IsAutoPosition() || !info.IsAutoSize()) {
 				this.Payload[28] |= 10;
 			}
 

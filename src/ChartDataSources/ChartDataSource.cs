@@ -54,7 +54,7 @@ namespace ChartDataSources
 						// none, the current formatting is left unchanged.
 						if(lbl.formatting != null)
 						{
-								formatting = new Formatting7.ShapeFormat(cell.method_28 ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
 								formatting.CopyFrom (lbl.formatting);
 						}
 				}
@@ -141,7 +141,7 @@ namespace ChartDataSources
 						string f = NormalizeFormula(value);
 
 						if(f != null && f != "")
-								valueRange = RendererFactory.CreateNamedRenderer(cell.method_10 (), cell.method_11 (), f);
+								valueRange = RendererFactory.CreateNamedRenderer(cell.GetSourceKind (), cell.GetSourceContext (), f);
 						else
 								valueRange = null;
 				}
@@ -199,7 +199,7 @@ namespace ChartDataSources
 						string f = NormalizeFormula(value);
 
 						if(f != null && f != "")
-								labelRange = RendererFactory.CreateNamedRenderer(cell.method_10 (), cell.method_11 (), f);
+								labelRange = RendererFactory.CreateNamedRenderer(cell.GetSourceKind (), cell.GetSourceContext (), f);
 						else
 								labelRange = null;
 				}
@@ -225,7 +225,7 @@ namespace ChartDataSources
 				internal Formatting7.ShapeFormat GetFormatting ()
 				{
 						if(formatting == null)
-								formatting = new Formatting7.ShapeFormat(cell.method_28 ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
 
 						return formatting;
 				}

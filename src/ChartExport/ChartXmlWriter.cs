@@ -250,7 +250,7 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(160384));
 			writer.WriteAttributeString(Strings.atbh(160410), Strings.atbh(160424), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160436), Strings.atbh(160450), null, Strings.atbh(160466));
-			if (chart.GetLegend().method_17())
+			if (chart.GetLegend().IsAutoPosition())
 			{
 				writer.WriteStartElement(Strings.atbh(160480));
 				writer.WriteAttributeString(Strings.atbh(160528), Strings.atbh(160542), null, Strings.atbh(160572));
@@ -303,7 +303,7 @@ namespace ChartExport {
 				if (series.GetDataLabels().ShowValue() && series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161174), Strings.atbh(161188), null, Strings.atbh(161226)); else if (series.GetDataLabels().ShowValue()) writer.WriteAttributeString(Strings.atbh(161270), Strings.atbh(161284), null, Strings.atbh(161322)); else if (series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161336), Strings.atbh(161350), null, Strings.atbh(161388));
 				if (!series.GetDataLabels().sny && series.GetDataLabels().GetPosition() != bdb.DataKind.None)
 				{
-					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.method_28().method_11());
+					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.GetGroup().method_11());
 					if (modeSuffix != null) writer.WriteAttributeString(Strings.atbh(161412), Strings.atbh(161426), null, modeSuffix);
 				}
 				if (series.GetDataLabels().method_58() && series.GetDataLabels().GetSeparator() != 0)
@@ -403,8 +403,8 @@ namespace ChartExport {
 			if (categoryAxis.IsTextAxis)
 			{
 				WriteCategoryAxisShape(categoryAxis, categoryAxisKey);
-				if (categoryAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MinorGridlines, categoryMinorGridlinesKey, true);
-				if (categoryAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MajorGridlines, categoryMajorGridlinesKey, true);
+				if (categoryAxis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MinorGridlines, categoryMinorGridlinesKey, true);
+				if (categoryAxis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(categoryAxis.MajorGridlines, categoryMajorGridlinesKey, true);
 				WriteTitleShape(categoryAxis.Title, categoryTitleKey);
 			}
 			// Charts in the auxiliary category get a value-axis shape even when the value axis is
@@ -412,29 +412,29 @@ namespace ChartExport {
 			if (valueAxis.IsTextAxis || ValueConverter.IsAuxiliaryCategory(chartType))
 			{
 				WriteValueAxisShape(valueAxis, valueAxisKey);
-				if (valueAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MinorGridlines, valueMinorGridlinesKey, true);
-				if (valueAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MajorGridlines, valueMajorGridlinesKey, true);
+				if (valueAxis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MinorGridlines, valueMinorGridlinesKey, true);
+				if (valueAxis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(valueAxis.MajorGridlines, valueMajorGridlinesKey, true);
 				WriteTitleShape(valueAxis.Title, valueTitleKey);
 			}
 			if (seriesAxis.IsTextAxis)
 			{
 				WriteValueAxisShape(seriesAxis, seriesAxisKey);
-				if (seriesAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MinorGridlines, valueMinorGridlinesKey, true);
-				if (seriesAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MajorGridlines, valueMajorGridlinesKey, true);
+				if (seriesAxis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MinorGridlines, valueMinorGridlinesKey, true);
+				if (seriesAxis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(seriesAxis.MajorGridlines, valueMajorGridlinesKey, true);
 				WriteTitleShape(seriesAxis.Title, seriesTitleKey);
 			}
 			if (secondaryCategoryAxis.IsTextAxis)
 			{
 				WriteCategoryAxisShape(secondaryCategoryAxis, secondaryCategoryAxisKey);
-				if (secondaryCategoryAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MinorGridlines, secondaryCategoryMinorGridlinesKey, true);
-				if (secondaryCategoryAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MajorGridlines, secondaryCategoryMajorGridlinesKey, true);
+				if (secondaryCategoryAxis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MinorGridlines, secondaryCategoryMinorGridlinesKey, true);
+				if (secondaryCategoryAxis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(secondaryCategoryAxis.MajorGridlines, secondaryCategoryMajorGridlinesKey, true);
 				WriteTitleShape(secondaryCategoryAxis.Title, secondaryCategoryTitleKey);
 			}
 			if (secondaryValueAxis.IsTextAxis)
 			{
 				WriteValueAxisShape(secondaryValueAxis, secondaryValueAxisKey);
-				if (secondaryValueAxis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MinorGridlines, secondaryValueMinorGridlinesKey, true);
-				if (secondaryValueAxis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MajorGridlines, secondaryValueMajorGridlinesKey, true);
+				if (secondaryValueAxis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MinorGridlines, secondaryValueMinorGridlinesKey, true);
+				if (secondaryValueAxis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlinesShape(secondaryValueAxis.MajorGridlines, secondaryValueMajorGridlinesKey, true);
 				WriteTitleShape(secondaryValueAxis.Title, secondaryValueTitleKey);
 			}
 		}
@@ -589,7 +589,7 @@ namespace ChartExport {
 			double lineWidth = format.GetWeightInPoints();
 			// A zero line width writes no width attribute. Other widths are converted using
 			// chart.method_14() before the suffix is added.
-			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162640), Strings.atbh(162650), null, ValueConverter.PointsToCentimeters(chart.method_14(), lineWidth).ToString() + Strings.atbh(162678));
+			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162640), Strings.atbh(162650), null, ValueConverter.PointsToCentimeters(chart.GetWorkbook(), lineWidth).ToString() + Strings.atbh(162678));
 			// The border color is only written when rxc() holds and the color is named and not
 			// empty.
 			if (format.IsVisible() && format.GetForegroundColor().Name != null && !format.GetForegroundColor().IsEmpty) writer.WriteAttributeString(Strings.atbh(162686), Strings.atbh(162696), null, ToHexColor(format.GetForegroundColor()));
@@ -618,7 +618,7 @@ namespace ChartExport {
 			writer.WriteStartElement(Strings.atbh(162900));
 			writer.WriteAttributeString(Strings.atbh(162952), Strings.atbh(162964), null, GetFillType(format, forceFill));
 			double lineWidth = format.GetWeightInPoints();
-			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162980), Strings.atbh(162990), null, ValueConverter.PointsToCentimeters(chart.method_14(), lineWidth).ToString() + Strings.atbh(163018));
+			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162980), Strings.atbh(162990), null, ValueConverter.PointsToCentimeters(chart.GetWorkbook(), lineWidth).ToString() + Strings.atbh(163018));
 			if (format.IsVisible() && format.GetForegroundColor().Name != null && !format.GetForegroundColor().IsEmpty) writer.WriteAttributeString(Strings.atbh(163026), Strings.atbh(163036), null, ToHexColor(format.GetForegroundColor()));
 			if (!color.IsEmpty) writer.WriteAttributeString(Strings.atbh(163064), Strings.atbh(163076), null, ToHexColor(color));
 			if (value != null) writer.WriteAttributeString(Strings.atbh(163100), Strings.atbh(163112), null, EnumParsers.GetKindName(value.GetFillKind()));
@@ -917,7 +917,7 @@ namespace ChartExport {
 			// for each shape with a shadow.
 			if (IsStockChart(chartType))
 			{
-				foreach (ShapeModel shape in chart.method_18())
+				foreach (ShapeModel shape in chart.GetPlotGroups())
 				{
 					if (shape.HasGradient)
 					{
@@ -1067,8 +1067,8 @@ namespace ChartExport {
 			else if (axisName == Strings.atbh(168314)) WriteTitle(axis.Title, seriesTitleKey);
 			else if (axisName == Strings.atbh(168336)) WriteTitle(axis.Title, secondaryCategoryTitleKey);
 			else if (axisName == Strings.atbh(168362)) WriteTitle(axis.Title, secondaryValueTitleKey);
-			if (axis.MajorGridlines.method_26() != awv.ColorMode.None) WriteGridlines(axis.MajorGridlines, Strings.atbh(168388));
-			if (axis.MinorGridlines.method_26() != awv.ColorMode.None) WriteGridlines(axis.MinorGridlines, Strings.atbh(168402));
+			if (axis.MajorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlines(axis.MajorGridlines, Strings.atbh(168388));
+			if (axis.MinorGridlines.GetColorMode() != awv.ColorMode.None) WriteGridlines(axis.MinorGridlines, Strings.atbh(168402));
 			writer.WriteEndElement();
 		}
 		private void WriteGridlines(pi.AreaFormatSource gridlines, string gridlinesName)
@@ -1094,12 +1094,12 @@ namespace ChartExport {
 		private void WriteSingleSeries(ae.Cell series, string key)
 		{
 			writer.WriteStartElement(Strings.atbh(168572));
-			if (series.method_16() != null) writer.WriteAttributeString(Strings.atbh(168600), Strings.atbh(168614), null, GetFormula(series.method_16()));
+			if (series.GetValues() != null) writer.WriteAttributeString(Strings.atbh(168600), Strings.atbh(168614), null, GetFormula(series.GetValues()));
 			// Line series in stock charts get no type attribute. Doughnut kinds get a fixed value
 			// instead of their category label.
-			if (!IsStockChart(chartType) || !IsLineChart(series.method_28().method_11()))
+			if (!IsStockChart(chartType) || !IsLineChart(series.GetGroup().method_11()))
 			{
-				switch (series.method_28().method_11())
+				switch (series.GetGroup().method_11())
 				{
 				case ckw.ActionCode.Doughnut:
 				case ckw.ActionCode.ExplodedDoughnut:
@@ -1114,10 +1114,10 @@ namespace ChartExport {
 			if (series.IsSecondary() && chart.GetSecondaryValueAxis() != null && chart.GetSecondaryValueAxis().IsTextAxis) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
 			writer.WriteAttributeString(Strings.atbh(168864), Strings.atbh(168878), null, (string)shapeIds[key]);
 			// The extra formula is only written for bubble and scatter series that have one.
-			if ((IsBubbleChart(series.method_28().method_11()) || IsScatterChart(series.method_28().method_11())) && series.method_18() != null)
+			if ((IsBubbleChart(series.GetGroup().method_11()) || IsScatterChart(series.GetGroup().method_11())) && series.GetCategories() != null)
 			{
 				writer.WriteStartElement(Strings.atbh(168902));
-				writer.WriteAttributeString(Strings.atbh(168930), Strings.atbh(168944), null, GetFormula(series.method_18()));
+				writer.WriteAttributeString(Strings.atbh(168930), Strings.atbh(168944), null, GetFormula(series.GetCategories()));
 				writer.WriteEndElement();
 			}
 			// Only the first data-label entry is used.
@@ -1355,7 +1355,7 @@ namespace ChartExport {
 			foreach (ae.Cell series in model.GetSeriesCollection())
 			{
 				formulas.Append(separator);
-				AppendFormula(series.method_16(), formulas);
+				AppendFormula(series.GetValues(), formulas);
 				separator = Strings.atbh(170172);
 			}
 			// Returns null only when nothing at all was appended. A single series without a usable

@@ -226,7 +226,7 @@ namespace ChartExport2
             {
                 foreach (CellFormatBuilder column in columns)
                 {
-                    if (!this.hasFlaggedColumns && column.method_10())
+                    if (!this.hasFlaggedColumns && column.HasStyle())
                     {
                         this.hasFlaggedColumns = true;
                     }

@@ -239,11 +239,11 @@ namespace ChartFormulaRecords
 			// Order is fixed: name, then values (kind 1), categories (kind 2) and kind 3. Kind 3
 			// carries tokens only when sfu passes IsInRange12Or13.
 			WriteSeriesNameRecord(chart, cell, book, sheetIndex, os);
-			WriteFormulaTokens(1, cell.method_16(), sheetIndex, os, cell.sdr);
-			WriteFormulaTokens(2, cell.method_18(), sheetIndex, os, 0);
+			WriteFormulaTokens(1, cell.GetValues(), sheetIndex, os, cell.sdr);
+			WriteFormulaTokens(2, cell.GetCategories(), sheetIndex, os, 0);
 			if (App.Windows.WindowCollection.IsInRange12Or13(cell.GetChartType()))
 			{
-				WriteFormulaTokens(3, cell.method_20(), sheetIndex, os, 0);
+				WriteFormulaTokens(3, cell.GetBubbleSizes(), sheetIndex, os, 0);
 				return;
 			}
 			WriteFormulaTokens(3, null, sheetIndex, os, 0);

@@ -17,19 +17,19 @@ namespace ChartLayout
 		{
 			if (area.Type != Stacking.ChartType.Pie && area.Type != Stacking.ChartType.Pie3D)
 				return;
-			if (area.method_7().Count == 0 || area.imethod_0() == null)
+			if (area.GetSeriesCollection().Count == 0 || area.imethod_0() == null)
 				return;
-			age.ChartSeries series = (age.ChartSeries)area.method_7().GetSortedSeries()[0];
-			Charting14.DataLabel label = series.method_3();
+			age.ChartSeries series = (age.ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
+			Charting14.DataLabel label = series.GetDataLabel();
 			if (!label.HasContent())
 				return;
 			Font font = label.GetSeries().Font;
 			if (font == null)
 				return;
 			Size largest = Size.Empty;
-			for (int i = 0; i < series.method_10().Count; i++)
+			for (int i = 0; i < series.GetPoints().Count; i++)
 			{
-				acj.DataPoint point = series.method_10().GetPoint(i);
+				acj.DataPoint point = series.GetPoints().GetPoint(i);
 				if (point == null || point.imethod_0())
 					continue;
 				string text = App.Charts.Labels.DataLabelLayout.FormatValue(area.GetNumberFormats(), point.YValue, point.GetNumberFormat(), point.HasCustomFormat());
@@ -69,8 +69,8 @@ namespace ChartLayout
 		/// </summary>
 		internal static void RenderPieChart(Graphics2.RenderContext context, l.ChartArea area)
 		{
-			Rectangle plot = area.method_8().yqb;
-			System.Collections.ArrayList sorted = area.method_7().GetSortedSeries();
+			Rectangle plot = area.GetPlotArea().yqb;
+			System.Collections.ArrayList sorted = area.GetSeriesCollection().GetSortedSeries();
 			for (int i = 0; i < sorted.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)sorted[i];

@@ -153,8 +153,8 @@ namespace ChartModel
 						// returns null the bound stays 0, so every value is rejected. With a bound
 						// of 5, values 2 to 5 pass.
 						int line = 0;
-						if(cell.method_16 () != null)
-								line = cell.method_16 ().imethod_11 ();
+						if(cell.GetValues () != null)
+								line = cell.GetValues ().imethod_11 ();
 
 						if(lbl < 2 || lbl > line)
 								throw new ArgumentException(Config2.FeatureFlags.atbh(186920));
@@ -316,7 +316,7 @@ namespace ChartModel
 						// series keeps its own formatting unchanged.
 						if(lbl.formatting != null)
 						{
-								formatting = new Formatting7.ShapeFormat(cell.method_28 ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
 								formatting.CopyFrom (lbl.formatting);
 						}
 				}
@@ -325,7 +325,7 @@ namespace ChartModel
 				internal Formatting7.ShapeFormat GetFormatting ()
 				{
 						if(formatting == null)
-								formatting = new Formatting7.ShapeFormat(cell.method_28 ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
 
 						return formatting;
 				}

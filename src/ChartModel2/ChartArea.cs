@@ -133,9 +133,9 @@ namespace ChartModel2
 			series = new SeriesList.SeriesCollection(this);
 			chartFrame = new nf.BarFillStyle(this, this);
 			plotFrame = new nf.BarFillStyle(this, this);
-			chartFrame.method_1().Formatting = cit.TextFormatting2.Automatic;
-			chartFrame.method_1().ForegroundColor = Color.White;
-			chartFrame.method_2().Formatting = cit.TextFormatting2.Automatic;
+			chartFrame.GetFill().Formatting = cit.TextFormatting2.Automatic;
+			chartFrame.GetFill().ForegroundColor = Color.White;
+			chartFrame.GetBorder().Formatting = cit.TextFormatting2.Automatic;
 			backWall = new nf.BarFillStyle(this, this);
 			sideWall = new nf.BarFillStyle(this, this);
 			floor = new nf.BarFillStyle(this, this);

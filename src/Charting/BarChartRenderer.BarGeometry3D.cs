@@ -88,7 +88,7 @@ namespace Charting
     {
       if (previous == null || current == null || dataPoint == null) return;
 
-      var fill = dataPoint.method_3();
+      var fill = dataPoint.GetFill();
       GraphicsPath graphicsPath = new GraphicsPath();
       // Corners run previous, current, current, previous, so the quad closes without crossing. The
       // edges below are drawn in the same order.
@@ -105,7 +105,7 @@ namespace Charting
 
       Brush brush = null;
 
-      using (Pen pen = LineHelper.CreateLinePen(dataPoint.method_4()))
+      using (Pen pen = LineHelper.CreateLinePen(dataPoint.GetBorder()))
       {
         if (area.Rotation == 0 ||
             area.Rotation == 360 ||
@@ -241,7 +241,7 @@ namespace Charting
           break;
       }
 
-      float center = area.method_13().method_2();
+      float center = area.GetPlotLayout().method_2();
 
       position += x;
       barWidth /= 2f;
@@ -250,7 +250,7 @@ namespace Charting
 
       // GapDepth is a percentage of the depth, so depthY 20 and GapDepth 50 give 10.
       float gap = depthY * area.GapDepth / 100f;
-      float step = area.method_13().GetDepth() / seriesCount;
+      float step = area.GetPlotLayout().GetDepth() / seriesCount;
       float middle = seriesCount / 2f;
 
       // This mirrors the index, so with 4 series index 1 becomes 4. A reversed axis always takes
@@ -296,18 +296,18 @@ namespace Charting
       double max = 0;
       double min = 0;
 
-      bgq.Axis axis = dp.GetChartArea().method_9();
+      bgq.Axis axis = dp.GetChartArea().GetPrimaryValueAxis();
 
       double baseline = axis.method_14();
-      SeriesCollection collection = dp.GetChartArea().method_7();
+      SeriesCollection collection = dp.GetChartArea().GetSeriesCollection();
 
       collection.MaxPointCount();
 
-      for (int i = 0; i < dp.method_1().Count; i++)
+      for (int i = 0; i < dp.GetEnvironment().Count; i++)
       {
         for (int j = 0; j < collection.Count; j++)
         {
-          acj.DataPoint dataPoint = collection.SeriesAt(j).method_10().GetPoint(i);
+          acj.DataPoint dataPoint = collection.SeriesAt(j).GetPoints().GetPoint(i);
 
           if (dataPoint == null)
             continue;
@@ -355,7 +355,7 @@ namespace Charting
       for (int i = 0; i < collection.Count; i++)
       {
         age.ChartSeries series = collection.SeriesAt(i);
-        acj.DataPoint dataPoint = series.method_10().GetPoint(ri);
+        acj.DataPoint dataPoint = series.GetPoints().GetPoint(ri);
 
         if (dataPoint == null)
           continue;
@@ -397,7 +397,7 @@ namespace Charting
     static void BuildBarOutline(Graphics2.RenderContext gr, acj.DataPoint dp, l.ChartArea area, float left, float width, float depth, float offset, float lift, float outerRatio, float innerRatio)
     {
       PointF[] points = new PointF[8];
-      float center = area.method_13().method_2();
+      float center = area.GetPlotLayout().method_2();
       // In the first pass the corners go to 0 and 3, then to 1 and 2. The inner face fills 0 to 3
       // in order around the face, and the outer face fills 4 to 7 raised by lift.
       int step = 3;

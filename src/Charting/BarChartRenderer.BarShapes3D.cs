@@ -30,9 +30,9 @@ namespace Charting
         {
             if (FeatureFlags.atbg(8864))
             {
-                SeriesCollection seriesCollection = area.method_7();
-                Axis valueAxis = area.method_9();
-                Axis categoryAxis = area.method_1();
+                SeriesCollection seriesCollection = area.GetSeriesCollection();
+                Axis valueAxis = area.GetPrimaryValueAxis();
+                Axis categoryAxis = area.GetPrimaryCategoryAxis();
                 Axis seriesAxis = area.method_11();
                 float depthRatio = (float)area.DepthPercent / 100f;
                 float gapRatio = (float)area.GapDepth / 100f;
@@ -59,13 +59,13 @@ namespace Charting
                         categoryCount = 1;
                     }
                 }
-                float categoryWidth = area.method_13().GetPlotWidth() / categoryCount;
+                float categoryWidth = area.GetPlotLayout().GetPlotWidth() / categoryCount;
                 // One bar's depth after sharing the slot with its gap. Width 80, DepthPercent 100
                 // and GapDepth 150 give 80 × 1 / 2.5 = 32.
                 float barDepth = categoryWidth * depthRatio / (1f + gapRatio);
                 ArrayList barEntries = new ArrayList();
                 IList sortedSeries = seriesCollection.GetSortedSeries();
-                ArrayList categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetFirstGroup(), area.vmethod_0());
+                ArrayList categories = AxisScaleHelper.CollectCategoryIndices(area.GetSeriesCollection().GetFirstGroup(), area.vmethod_0());
                 int pointCount = categories.Count;
                 // Rotations 0–89 and 180–269 take this branch; 90–179 and 270–359 take the loop
                 // below.
@@ -86,7 +86,7 @@ namespace Charting
                         }
                         ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
                         int seriesNumber = series.GetIndex();
-                        PointCollection points = series.method_10();
+                        PointCollection points = series.GetPoints();
                         for (int pointPosition = 0; pointPosition < pointCount; pointPosition++)
                         {
                             int categoryPosition = pointPosition;
@@ -103,7 +103,7 @@ namespace Charting
                             // With 3 steps of 40 the bar starts 120 past ysx(); centring adds
                             // another 20.
                             float offset = (float)(categoryWidth * steps);
-                            float x = area.method_13().GetLeft() + offset;
+                            float x = area.GetPlotLayout().GetLeft() + offset;
                             if (centerInCategory)
                             {
                                 x += categoryWidth / 2f;
@@ -125,7 +125,7 @@ namespace Charting
                                 // screen y grows downward. Origin 0, value 50, an axis from 0 to
                                 // 100 and ytf() of 200 give −100. An axis with MaxValue equal to
                                 // MinValue makes this float division give infinity or NaN.
-                                float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().GetPlotHeight();
+                                float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     height = 0f - height;
@@ -180,7 +180,7 @@ namespace Charting
                     }
                     ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
                     int seriesNumber = series.GetIndex();
-                    PointCollection points = series.method_10();
+                    PointCollection points = series.GetPoints();
                     for (int pointPosition = 0; pointPosition < pointCount; pointPosition++)
                     {
                         int categoryPosition = pointPosition;
@@ -192,7 +192,7 @@ namespace Charting
                         category = AxisLabelLayout.GetPeriodStart(unit, category, area.vmethod_0());
                         int steps = AxisLabelLayout.GetUnitDifference(unit, category, (int)categoryAxis.MinValue, area.vmethod_0());
                         float offset = (float)(categoryWidth * steps);
-                        float x = area.method_13().GetLeft() + offset;
+                        float x = area.GetPlotLayout().GetLeft() + offset;
                         if (centerInCategory)
                         {
                             x += categoryWidth / 2f;
@@ -206,7 +206,7 @@ namespace Charting
                         if (point != null && !point.imethod_0())
                         {
                             double value = valueAxis.TransformValue(point.YValue);
-                            float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.method_13().GetPlotHeight();
+                            float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.GetPlotLayout().GetPlotHeight();
                             if (valueAxis.IsPlotOrderReversed)
                             {
                                 height = 0f - height;
@@ -389,7 +389,7 @@ namespace Charting
                         break;
                 }
             }
-            float center = area.method_13().method_2();
+            float center = area.GetPlotLayout().method_2();
             position += offset;
             // The same doubling as GetBarCorner. Centre 200 and position 150 give span 100, and
             // corner 0 comes back at x 150 when there is no skew.
@@ -455,7 +455,7 @@ namespace Charting
                         break;
                 }
             }
-            float center = area.method_13().method_2();
+            float center = area.GetPlotLayout().method_2();
             position += offset;
             if (position <= center)
             {
@@ -478,23 +478,23 @@ namespace Charting
             {
                 return;
             }
-            SeriesCollection seriesCollection = area.method_7();
+            SeriesCollection seriesCollection = area.GetSeriesCollection();
             for (int i = 0; i < entries.Count; i++)
             {
                 object[] entry = (object[])entries[i];
                 int seriesIndex = (int)entry[0];
                 int pointIndex = (int)entry[1];
                 PointF anchor = (PointF)entry[2];
-                DataLabel label = seriesCollection.SeriesAt(seriesIndex).method_10().GetPoint(pointIndex)
-                    .method_6();
+                DataLabel label = seriesCollection.SeriesAt(seriesIndex).GetPoints().GetPoint(pointIndex)
+                    .GetDataLabel();
                 // The width passed for measuring is ytb() truncated to int.
-                SizeF size = DataLabelLayout.MeasureLabel(context, area.method_1(), seriesCollection, seriesIndex, pointIndex, (int)area.method_13().GetPlotWidth());
+                SizeF size = DataLabelLayout.MeasureLabel(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, (int)area.GetPlotLayout().GetPlotWidth());
                 // An anchor at (120, 80) with a 40 × 16 label gives a box starting at (100, 72).
                 float left = anchor.X - size.Width / 2f;
                 float top = anchor.Y - size.Height / 2f;
                 label.GetSeries().yqb = new Rectangle(ChartMath.zcu(left), ChartMath.zcu(top), ChartMath.zcs(size.Width), ChartMath.zcs(size.Height));
                 label.GetSeries().yqu();
-                DataLabelLayout.DrawLabelInRectangle(context, area.method_1(), seriesCollection, seriesIndex, pointIndex, label.GetSeries().yqa);
+                DataLabelLayout.DrawLabelInRectangle(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, label.GetSeries().yqa);
             }
         }
 
@@ -509,7 +509,7 @@ namespace Charting
             {
                 return;
             }
-            ChartSeries series = point.method_1().method_0();
+            ChartSeries series = point.GetEnvironment().Initialize();
             // Both ratios default to 1, and Box and Cylinder use them unchanged.
             double startRatio = 1.0;
             double endRatio = 1.0;
@@ -523,7 +523,7 @@ namespace Charting
                     return;
                 case BarShapeKind.PyramidToPoint:
                     {
-                        if (!series.method_30() && !series.method_32())
+                        if (!series.method_30() && !series.IsLinearGauge())
                         {
                             // A cone outside both stacked cases gets start 0 and end 1.
                             startRatio = 0.0;
@@ -582,7 +582,7 @@ namespace Charting
                             endRatio = ((!(minNegative == 0.0)) ? ((minNegative - (cumulative - point.YValue)) / minNegative) : 1.0);
                         }
                     }
-                    else if (series.method_32())
+                    else if (series.IsLinearGauge())
                     {
                         SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
@@ -618,7 +618,7 @@ namespace Charting
                     return;
                 case BarShapeKind.ConeToPoint:
                     {
-                        if (!series.method_30() && !series.method_32())
+                        if (!series.method_30() && !series.IsLinearGauge())
                         {
                             startRatio = 0.0;
                         }
@@ -665,7 +665,7 @@ namespace Charting
                             endRatio = ((!(minNegative == 0.0)) ? ((minNegative - (cumulative - point.YValue)) / minNegative) : 1.0);
                         }
                     }
-                    else if (series.method_32())
+                    else if (series.IsLinearGauge())
                     {
                         SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
@@ -705,7 +705,7 @@ namespace Charting
         {
             if (!FeatureFlags.atbg(8888))
             {
-                PointF center = new PointF(area.method_13().GetLeft() + (float)area.method_13().GetPlotWidth() / 2f, y);
+                PointF center = new PointF(area.GetPlotLayout().GetLeft() + (float)area.GetPlotLayout().GetPlotWidth() / 2f, y);
                 // Folds the rotation into 0 to 45, so the skew grows and then shrinks within each
                 // quadrant. Rotation 30 and 60 both give 30, and Rotation 135 gives 45.
                 int angle = area.Rotation % 90;
@@ -851,9 +851,9 @@ namespace Charting
                 PointF[] edges = new PointF[2];
                 // gap is a share of barDepth; barDepth 32 with GapDepth 150 gives 48.
                 float gap = barDepth * (float)area.GapDepth / 100f;
-                float center = area.method_13().method_2();
+                float center = area.GetPlotLayout().method_2();
                 Axis seriesAxis = area.method_11();
-                float spacing = area.method_13().GetDepth() / (float)seriesCount;
+                float spacing = area.GetPlotLayout().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {
@@ -914,7 +914,7 @@ namespace Charting
         {
             if (FeatureFlags.atbg(8896))
             {
-                ChartSeries series = point.method_1().method_0();
+                ChartSeries series = point.GetEnvironment().Initialize();
                 switch (series.BarShape)
                 {
                     default:
@@ -946,13 +946,13 @@ namespace Charting
             {
                 float gap = barDepth * (float)area.GapDepth / 100f;
                 PointF[] corners = new PointF[8];
-                float center = area.method_13().method_2();
+                float center = area.GetPlotLayout().method_2();
                 Axis seriesAxis = area.method_11();
                 float bottomPosition = position;
                 // The top is centred over the base. Width 40 and topRatio 0.5 put its left edge 10
                 // past position and make it 20 wide.
                 float topPosition = position + width * (1f - topRatio) / 2f;
-                float spacing = area.method_13().GetDepth() / (float)seriesCount;
+                float spacing = area.GetPlotLayout().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {
@@ -1098,13 +1098,13 @@ namespace Charting
         {
             if (FeatureFlags.atbg(8904))
             {
-                float center = area.method_13().method_2();
+                float center = area.GetPlotLayout().method_2();
                 Hashtable bottomOutline = new Hashtable();
                 Hashtable topOutline = new Hashtable();
                 float middle = position + width / 2f;
                 float gap = barDepth * (float)area.GapDepth / 100f;
                 Axis seriesAxis = area.method_11();
-                float spacing = area.method_13().GetDepth() / (float)seriesCount;
+                float spacing = area.GetPlotLayout().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
                 {

@@ -19,9 +19,9 @@ namespace Charting
 				return;
 			}
 
-			App.Charting4.SeriesCollection series = odpvChartArea.method_7();
-			bgq.Axis yAxis = odpvChartArea.method_9();
-			bgq.Axis xAxis = odpvChartArea.method_1();
+			App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
+			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			
 			ArrayList labelValues = new ArrayList();
 
@@ -33,12 +33,12 @@ namespace Charting
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
 			//compute bar width (pixels), skip gap width (pixels) at current zoom
-			float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
+			float columnWidthPixels = odpvChartArea.GetPlotLayout().GetPlotWidth() / (float)(totalBars);
 			// GapWidth is a percentage of chartRowHeight, and half of the resulting gap offsets
 			// each bar into its slot. Example: chartRowHeight 40 and GapWidth 150 give a 60 px gap
 			// and a 30 px lead.
-			float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
-			float pixelsPerUnit = odpvChartArea.method_13().yti();
+			float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
+			float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
 
 			//draw bars
 			float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
@@ -46,7 +46,7 @@ namespace Charting
 
 
 			//iterate through the labels
-			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.method_7().GetFirstGroup(), odpvChartArea.vmethod_0());
+			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.GetSeriesCollection().GetFirstGroup(), odpvChartArea.vmethod_0());
 
 			int nRows = sortedLabels.Count;
 
@@ -71,7 +71,7 @@ namespace Charting
 
 				float yPos = (float)(columnWidthPixels * (base1));
 				//draw the lead at the top of the bars
-				float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
+				float barPosition = odpvChartArea.GetPlotLayout().GetLeft() + gap / 2 + yPos;
 
 				//draw the bars and lines
 				
@@ -83,7 +83,7 @@ namespace Charting
 					age.ChartSeries serie = (age.ChartSeries)serieNames[k1];
 
 					int m = serie.GetIndex();
-					buw.PointCollection points = serie.method_10();
+					buw.PointCollection points = serie.GetPoints();
 
 					//get the values that we need, using k here, not i
 					int i1 = k;
@@ -122,8 +122,8 @@ namespace Charting
 							// Value and base are scaled by the axis span. Example: yValue 25 on a
 							// 0..100 axis with ytf() 400 gives 100 px. MaxValue equal to MinValue
 							// makes the span zero and the pixel sizes non-finite.
-							float valPixels = (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
-							float origPixels = (float)(base2 - baseValue) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+							float valPixels = (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
+							float origPixels = (float)(base2 - baseValue) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 							float pixelY;
 							// With the axis not reversed, valPixels is negated so that pixelY2 =
 							// pixelY - valPixels. Example: originPixel 300, origPixels 0,
@@ -142,21 +142,21 @@ namespace Charting
 							float pixelY2 = pixelY + valPixels;
 
 							//clip the bars within the ChartArea
-							if (pixelY > odpvChartArea.method_13().GetBottom())
+							if (pixelY > odpvChartArea.GetPlotLayout().GetBottom())
 							{
-								pixelY = odpvChartArea.method_13().GetBottom();
+								pixelY = odpvChartArea.GetPlotLayout().GetBottom();
 							}
-							if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+							if (pixelY < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 							{
-								pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+								pixelY = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 							}
-							if (pixelY2 > odpvChartArea.method_13().GetBottom())
+							if (pixelY2 > odpvChartArea.GetPlotLayout().GetBottom())
 							{
-								pixelY2 = odpvChartArea.method_13().GetBottom();
+								pixelY2 = odpvChartArea.GetPlotLayout().GetBottom();
 							}
-							if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+							if (pixelY2 < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 							{
-								pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+								pixelY2 = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 							}
 							// Both ends are clamped to the band from ysz() - ytf() to ysz(), and
 							// the length is taken again from the clamped ends. Example: ysz() 500
@@ -218,16 +218,16 @@ namespace Charting
 		{
 			if (Config2.FeatureFlags.atbg(8844))
 			{
-				App.Charting4.SeriesCollection series = odpvChartArea.method_7();
+				App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
 
-				bgq.Axis yAxis = odpvChartArea.method_9();
-				bgq.Axis xAxis = odpvChartArea.method_1();
+				bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+				bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 
 				float originPixel = 0;
-				if (odpvChartArea.method_9().IsPlotOrderReversed)
-					originPixel = odpvChartArea.method_13().GetBottom() - (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().GetPlotHeight();
+				if (odpvChartArea.GetPrimaryValueAxis().IsPlotOrderReversed)
+					originPixel = odpvChartArea.GetPlotLayout().GetBottom() - (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 				else
-					originPixel = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight() + (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.method_13().GetPlotHeight();
+					originPixel = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight() + (float)Math.Abs(yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 
 				// Time category axes are drawn by date period, with the originPixel computed
 				// above.
@@ -244,9 +244,9 @@ namespace Charting
 				int totalBars = stackMode;
 
 				//compute bar width (pixels), skip gap width (pixels) at current zoom
-				float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
-				float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
-				float pixelsPerUnit = odpvChartArea.method_13().yti();
+				float columnWidthPixels = odpvChartArea.GetPlotLayout().GetPlotWidth() / (float)(totalBars);
+				float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
+				float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
 				float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
 
@@ -262,7 +262,7 @@ namespace Charting
 
 					float yPos = (float)(columnWidthPixels * (k));
 					//draw the lead at the top of the bars
-					float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
+					float barPosition = odpvChartArea.GetPlotLayout().GetLeft() + gap / 2 + yPos;
 
 					ArrayList arrList2 = new ArrayList();
 					IList serieNames = series.GetSortedSeries();
@@ -284,7 +284,7 @@ namespace Charting
 					{
 						serie = (age.ChartSeries)serieNames[j1];
 						i1 = serie.GetIndex();
-						pointCollection = serie.method_10();
+						pointCollection = serie.GetPoints();
 
 						//get the values that we need, use k here, not i
 						k1 = k;
@@ -316,8 +316,8 @@ namespace Charting
 									// Each value becomes a percentage of the category total before
 									// axis scaling. Example: 30 of a total of 120 is 25, which on
 									// a 0..100 axis with ytf() 400 is 100 px.
-									valPixels = (float)minValue2 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
-									origPixels = (float)base1 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+									valPixels = (float)minValue2 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
+									origPixels = (float)base1 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
            
 									if (yAxis.IsPlotOrderReversed)
 									{
@@ -332,21 +332,21 @@ namespace Charting
 									float pixelY2 = pixelY + valPixels;
 
 									//clip the bars within the ChartArea
-									if (pixelY > odpvChartArea.method_13().GetBottom())
+									if (pixelY > odpvChartArea.GetPlotLayout().GetBottom())
 									{
-										pixelY = odpvChartArea.method_13().GetBottom();
+										pixelY = odpvChartArea.GetPlotLayout().GetBottom();
 									}
-									if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+									if (pixelY < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 									{
-										pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+										pixelY = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 									}
-									if (pixelY2 > odpvChartArea.method_13().GetBottom())
+									if (pixelY2 > odpvChartArea.GetPlotLayout().GetBottom())
 									{
-										pixelY2 = odpvChartArea.method_13().GetBottom();
+										pixelY2 = odpvChartArea.GetPlotLayout().GetBottom();
 									}
-									if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+									if (pixelY2 < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 									{
-										pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+										pixelY2 = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 									}
 									valPixels = (pixelY2 - pixelY);
 
@@ -399,9 +399,9 @@ namespace Charting
 		private static void DrawPercentStackedColumnsByCategory(Graphics2.RenderContext context, l.ChartArea odpvChartArea, float originPixel, double originValue)
 		{
 			if (Config2.FeatureFlags.atbg(8848)) return;
-			App.Charting4.SeriesCollection series = odpvChartArea.method_7();
-			bgq.Axis yAxis = odpvChartArea.method_9();
-			bgq.Axis xAxis = odpvChartArea.method_1();
+			App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
+			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			ArrayList labelValues = new ArrayList();
 
 			//compute data range
@@ -412,13 +412,13 @@ namespace Charting
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
 			//compute bar width (pixels), skip gap width (pixels) at current zoom
-			float columnWidthPixels = odpvChartArea.method_13().GetPlotWidth() / (float)(totalBars);
-			float chartRowHeight = odpvChartArea.method_13().GetBarWidth(false, totalBars, 1);
-			float pixelsPerUnit = odpvChartArea.method_13().yti();
+			float columnWidthPixels = odpvChartArea.GetPlotLayout().GetPlotWidth() / (float)(totalBars);
+			float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
+			float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
 			float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
 			//iterate through the labels
-			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.method_7().GetFirstGroup(), odpvChartArea.vmethod_0());
+			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.GetSeriesCollection().GetFirstGroup(), odpvChartArea.vmethod_0());
 
 			int nRows = sortedLabels.Count;
 			
@@ -437,7 +437,7 @@ namespace Charting
 			
 				float yPos = (float)(columnWidthPixels * (base1));
 				//draw the lead at the top of the bars
-				float barPosition = odpvChartArea.method_13().GetLeft() + gap / 2 + yPos;
+				float barPosition = odpvChartArea.GetPlotLayout().GetLeft() + gap / 2 + yPos;
 
 				//draw the bars and lines
 				
@@ -448,7 +448,7 @@ namespace Charting
 				{
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
 					int j = serie.GetIndex();
-					buw.PointCollection points = serie.method_10();
+					buw.PointCollection points = serie.GetPoints();
 
 					//get the values that we need, use k here, not i
 					int j1 = k;
@@ -476,8 +476,8 @@ namespace Charting
 							
 							if (flag)
 							{
-								float valPixels = (float)yValue * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
-								float origPixels = (float)base2 * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+								float valPixels = (float)yValue * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
+								float origPixels = (float)base2 * 100 / (float)yValue2 / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 								float pixelY;
 								if (yAxis.IsPlotOrderReversed)
 								{
@@ -492,21 +492,21 @@ namespace Charting
 								float pixelY2 = pixelY + valPixels;
 
 								//clip the bars within the ChartArea
-								if (pixelY > odpvChartArea.method_13().GetBottom())
+								if (pixelY > odpvChartArea.GetPlotLayout().GetBottom())
 								{
-									pixelY = odpvChartArea.method_13().GetBottom();
+									pixelY = odpvChartArea.GetPlotLayout().GetBottom();
 								}
-								if (pixelY < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+								if (pixelY < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 								{
-									pixelY = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+									pixelY = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 								}
-								if (pixelY2 > odpvChartArea.method_13().GetBottom())
+								if (pixelY2 > odpvChartArea.GetPlotLayout().GetBottom())
 								{
-									pixelY2 = odpvChartArea.method_13().GetBottom();
+									pixelY2 = odpvChartArea.GetPlotLayout().GetBottom();
 								}
-								if (pixelY2 < odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight())
+								if (pixelY2 < odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight())
 								{
-									pixelY2 = odpvChartArea.method_13().GetBottom() - odpvChartArea.method_13().GetPlotHeight();
+									pixelY2 = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 								}
 								valPixels = (pixelY2 - pixelY);
 
@@ -558,11 +558,11 @@ namespace Charting
 		internal static void Draw3DColumns(Graphics2.RenderContext context, l.ChartArea odpvChartArea, float originPixel, double originValue, int stackMode)
 		{
 			if (Config2.FeatureFlags.atbg(8852)) return;
-			App.Charting4.SeriesCollection series = odpvChartArea.method_7();
+			App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
 
 			int totalSeries = series.Count;
-			bgq.Axis yAxis = odpvChartArea.method_9();
-			bgq.Axis xAxis = odpvChartArea.method_1();
+			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			if (xAxis.CategoryType == Categories.AxisCategoryType.Time)
 			{
 				Draw3DColumnsByCategory(context, odpvChartArea, originPixel, originValue);
@@ -574,7 +574,7 @@ namespace Charting
 			float gapWidthPercentage = (float)odpvChartArea.GapWidth / 100;
 			ArrayList metaVertices = new ArrayList();
 			
-			float barWidth = (float)(odpvChartArea.method_13().GetPlotWidth() / (stackMode));
+			float barWidth = (float)(odpvChartArea.GetPlotLayout().GetPlotWidth() / (stackMode));
 			// Each slot of barWidth holds a bar of pixelsPerUnitX and a gap of pixelOffsetX, with
 			// half the gap in front. Example: barWidth 60 and GapWidth 50 give a 40 px bar and a
 			// 10 px lead. DepthPercent 100 and GapDepth 150 give pixelOffsetZ 24.
@@ -601,7 +601,7 @@ namespace Charting
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
 					int j1 = serie.GetIndex();
-					buw.PointCollection points = serie.method_10();
+					buw.PointCollection points = serie.GetPoints();
 					for (int k = 0; k < stackMode; k++)
 					{
 						int l = k;
@@ -609,7 +609,7 @@ namespace Charting
 						if ((odpvChartArea.Rotation >= 180) && (odpvChartArea.Rotation < 270)) l = (stackMode - 1) - l;
 
 						float barPosition = (barWidth * l) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
+						barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
 
 						int k1 = l;
 
@@ -623,7 +623,7 @@ namespace Charting
 							// The value goes through yoj before scaling against the axis span; the
 							// sign is flipped on a reversed axis.
 							double pointOffsetY = yAxis.TransformValue(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
@@ -665,8 +665,8 @@ namespace Charting
 							age.ChartSeries serie = (age.ChartSeries)serieNames[k2];
 							int j2 = serie.GetIndex();
 							float barPosition = (barWidth * k) + (pixelOffsetX / 2);
-							barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
-							buw.PointCollection points = serie.method_10();
+							barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
+							buw.PointCollection points = serie.GetPoints();
 							
 							int l1 = k;
 							
@@ -677,7 +677,7 @@ namespace Charting
 							if (point != null && !point.imethod_0())
 							{
 								double pointOffsetY = yAxis.TransformValue(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 
@@ -707,11 +707,11 @@ namespace Charting
 		private static void Draw3DColumnsByCategory(Graphics2.RenderContext context, l.ChartArea odpvChartArea, float originPixel, double originValue)
 		{
 			if (Config2.FeatureFlags.atbg(8856)) return;
-			App.Charting4.SeriesCollection series = odpvChartArea.method_7();
+			App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
 
 			int totalSeries = series.Count;
-			bgq.Axis yAxis = odpvChartArea.method_9();
-			bgq.Axis xAxis = odpvChartArea.method_1();
+			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			bgq.Axis zAxis = odpvChartArea.method_11();
 			float depthPercentage = (float)odpvChartArea.DepthPercent / 100;
 			float gapDepth = (float)odpvChartArea.GapDepth / 100;
@@ -723,7 +723,7 @@ namespace Charting
 			Units.DateUnit scale = xAxis.BaseUnitScale;
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
-			float barWidth = (float)(odpvChartArea.method_13().GetPlotWidth() / (totalBars));
+			float barWidth = (float)(odpvChartArea.GetPlotLayout().GetPlotWidth() / (totalBars));
 			float pixelsPerUnitX = barWidth / (1 + gapWidthPercentage);
 			float pixelOffsetX = pixelsPerUnitX * gapWidthPercentage;
 			float pixelOffsetZ = barWidth * depthPercentage / (1 + gapDepth);
@@ -732,7 +732,7 @@ namespace Charting
 			IList serieNames = series.GetSortedSeries();
 
 			//iterate through the labels
-			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.method_7().GetFirstGroup(), odpvChartArea.vmethod_0());
+			ArrayList sortedLabels = (ArrayList)Charting11.AxisScaleHelper.CollectCategoryIndices(odpvChartArea.GetSeriesCollection().GetFirstGroup(), odpvChartArea.vmethod_0());
 
 			int nRows = sortedLabels.Count;
 			
@@ -749,7 +749,7 @@ namespace Charting
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
 					int j1 = serie.GetIndex();
-					buw.PointCollection points = serie.method_10();
+					buw.PointCollection points = serie.GetPoints();
 					for (int k = 0; k < nRows; k++)
 					{
 						int l = k;
@@ -761,7 +761,7 @@ namespace Charting
 						int base1 = App.Charting.AxisLabelLayout.GetUnitDifference(scale, y, (int)xAxis.MinValue, odpvChartArea.vmethod_0());
 						float yPos = (float)(barWidth * (base1));
 						float barPosition = (yPos) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
+						barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
 
 						int k1 = l;
 
@@ -772,7 +772,7 @@ namespace Charting
 						if (point != null && !point.imethod_0())
 						{
 							double pointOffsetY = yAxis.TransformValue(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
 
@@ -805,7 +805,7 @@ namespace Charting
 						int base1 = App.Charting.AxisLabelLayout.GetUnitDifference(scale, y, (int)xAxis.MinValue, odpvChartArea.vmethod_0());
 						float yPos = (float)(barWidth * (base1));
 						float barPosition = (yPos) + (pixelOffsetX / 2);
-						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
+						barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
 
 						for (int j = 0; j < serieNames.Count; j++)
 						{
@@ -814,7 +814,7 @@ namespace Charting
 							if (zAxis.IsPlotOrderReversed) k2 = (serieNames.Count - 1) - k2;
 							age.ChartSeries serie = (age.ChartSeries)serieNames[k2];
 							int j2 = serie.GetIndex();
-							buw.PointCollection points = serie.method_10();
+							buw.PointCollection points = serie.GetPoints();
 
 							int l1 = k;
 							if (xAxis.IsPlotOrderReversed)
@@ -824,7 +824,7 @@ namespace Charting
 							if (point != null && !point.imethod_0())
 							{
 								double pointOffsetY = yAxis.TransformValue(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.method_13().GetPlotHeight();
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 
@@ -852,11 +852,11 @@ namespace Charting
 		internal static void DrawLineSeries(Graphics2.RenderContext context, l.ChartArea odpvChartArea, float originPixel, double originValue, int stackMode)
 		{
 			if (Config2.FeatureFlags.atbg(8860)) return;
-			App.Charting4.SeriesCollection series = odpvChartArea.method_7();
+			App.Charting4.SeriesCollection series = odpvChartArea.GetSeriesCollection();
 
 			int totalSeries = series.Count;
-			bgq.Axis yAxis = odpvChartArea.method_9();
-			bgq.Axis xAxis = odpvChartArea.method_1();
+			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
+			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			if (xAxis.CategoryType == Categories.AxisCategoryType.Time)
 			{
 				// CollectLabelPositions receives originValue before any zcw transform.
@@ -889,7 +889,7 @@ namespace Charting
 				if (chartRowCount == 0) chartRowCount = 1;
 			}
 			
-			float pixelsPerUnitX = odpvChartArea.method_13().GetPlotWidth() / chartRowCount;
+			float pixelsPerUnitX = odpvChartArea.GetPlotLayout().GetPlotWidth() / chartRowCount;
 			float pixelOffsetZ = pixelsPerUnitX * depthPercentage / (1 + gapDepth);
 
 			ArrayList preComputedPixels = new ArrayList();
@@ -907,7 +907,7 @@ namespace Charting
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[serieIndex];
 					int serieId = serie.GetIndex();
-					buw.PointCollection points = serie.method_10();
+					buw.PointCollection points = serie.GetPoints();
 					for (int j = 0; j < stackMode; j++)
 					{
 						//figure out which row to print in
@@ -921,7 +921,7 @@ namespace Charting
 						if (fLast)
 							barPosition += pixelsPerUnitX / 2;
 
-						barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
+						barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
 
 						//get the value to plot
 						int remappedRow = row;
@@ -933,7 +933,7 @@ namespace Charting
 						if (point != null && !point.imethod_0())
 						{
 							double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.TransformValue(point.YValue)) : yAxis.TransformValue(point.YValue);
-							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().GetPlotHeight();
+							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 							
 							if (yAxis.IsPlotOrderReversed)
 								pixelOffsetY = -pixelOffsetY;
@@ -983,7 +983,7 @@ namespace Charting
 						if (odpvChartArea.method_11().IsPlotOrderReversed) k = (serieNames.Count - 1) - k;
 						age.ChartSeries serie = (age.ChartSeries)serieNames[k];
 						int serieId = serie.GetIndex();
-						buw.PointCollection points = serie.method_10();
+						buw.PointCollection points = serie.GetPoints();
 
 						for (int j3 = 0; j3 < stackMode; j3++)
 						{
@@ -993,7 +993,7 @@ namespace Charting
 							if (fLast)
 								barPosition += pixelsPerUnitX / 2;
 
-							barPosition = odpvChartArea.method_13().GetLeft() + barPosition;
+							barPosition = odpvChartArea.GetPlotLayout().GetLeft() + barPosition;
 							int l3 = k3;
 							if (xAxis.IsPlotOrderReversed)
 								l3 = stackMode - 1 - k3;
@@ -1002,7 +1002,7 @@ namespace Charting
 							if (point != null && !point.imethod_0())
 							{
 								double pointOffsetY = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.TransformValue(point.YValue)) : yAxis.TransformValue(point.YValue);
-								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.method_13().GetPlotHeight();
+								float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(maxValue - minValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 								if (yAxis.IsPlotOrderReversed)
 									pixelOffsetY = -pixelOffsetY;
 

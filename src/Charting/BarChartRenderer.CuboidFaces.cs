@@ -20,8 +20,8 @@ namespace Charting
         {
             // Returns before any line or face is drawn when feature 8928 is set.
             if (Config2.FeatureFlags.atbg(8928)) return;
-            bqn.FillStyle colevel = ccGWX.method_3();
-            using (Pen pen = LineHelper.CreateLinePen(ccGWX.method_4()))
+            bqn.FillStyle colevel = ccGWX.GetFill();
+            using (Pen pen = LineHelper.CreateLinePen(ccGWX.GetBorder()))
             {
                 g.imethod_15(pen, p[0], p[1]);
                 g.imethod_15(pen, p[1], p[2]);
@@ -276,9 +276,9 @@ namespace Charting
             // built or drawn.
             if (Config2.FeatureFlags.atbg(8932))
             {
-                float blockD = gwx.method_13().method_2();
+                float blockD = gwx.GetPlotLayout().method_2();
 
-                ccGWX.method_1().method_0();
+                ccGWX.GetEnvironment().Initialize();
                 Hashtable keyCoorHsTbAftrUpDownDegTurn = new Hashtable();
                 Hashtable keyCoorHsTbAftrUpDownDegTurnBigOne = new Hashtable();
 

@@ -37,13 +37,13 @@ namespace Charting {
         /// </summary>
         private static void DrawConnector(RenderContext context, ArrayList points, DataPoint point) {
             if (points.Count == 2) {
-                LineHelper.DrawLinePoints(context, (PointF)points[0], (PointF)points[1], point.method_4());
+                LineHelper.DrawLinePoints(context, (PointF)points[0], (PointF)points[1], point.GetBorder());
             }
             else {
                 GraphicsPath path = new GraphicsPath();
                 PointF[] pointArray = ToPointArray(points);
                 path.AddLines(pointArray);
-                using (Pen pen = LineHelper.CreateLinePen(point.method_4())) {
+                using (Pen pen = LineHelper.CreateLinePen(point.GetBorder())) {
                     context.imethod_18(pen, path);
                     pen.Dispose();
                 }
@@ -96,7 +96,7 @@ namespace Charting {
                 if (item != null) {
                     // Index i is the data point index, so the list must hold one entry, a location
                     // or null, per point.
-                    DataPoint dataPoint = series.method_10().GetPoint(i);
+                    DataPoint dataPoint = series.GetPoints().GetPoint(i);
                     PointF location = (PointF)item;
                     if (!(location.X < bounds.X) && !(location.Y < bounds.Y) && !(location.X > bounds.Right) && !(location.Y > bounds.Bottom) && dataPoint.method_5().zip())
                         LegendLayout.DrawMarker(context, location.X, location.Y, dataPoint.method_5(), dataPoint.method_5().MarkerSize, false);
@@ -108,19 +108,19 @@ namespace Charting {
             ArrayList labelInfos = new ArrayList();
             ChartArea area = series.GetChartArea();
             ChartType[] types = {ChartType.Column, ChartType.Bar};
-            AxisGroup group = series.method_21();
+            AxisGroup group = series.GetAxisGroup();
             Axis categoryAxis;
             Axis valueAxis;
             if (group == AxisGroup.BottomLeft) {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
+                categoryAxis = area.GetPrimaryCategoryAxis();
+                valueAxis = area.GetPrimaryValueAxis();
             }
             else {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == AxisCategoryType.Date) return PlotValueAxisSeries(context, series, bounds, baseline, (float)baseValue);
-            SeriesCollection collection = area.method_7();
+            SeriesCollection collection = area.GetSeriesCollection();
             float gap = series.GapWidth / 100f;
             // Max, min and base all go through zcw together on a logarithmic axis, so the
             // subtractions below compare values on one scale.
@@ -128,10 +128,10 @@ namespace Charting {
             double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
             baseValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
             bool hasDropLines = series.HasDropLines;
-            LineStyle dropLineStyle = series.method_13();
-            LineStyle highLowLineStyle = series.method_14();
-            BarFill downBarFill = series.method_16();
-            BarFill upBarFill = series.method_17();
+            LineStyle dropLineStyle = series.GetDropLineStyle();
+            LineStyle highLowLineStyle = series.GetHighLowLineStyle();
+            BarFill downBarFill = series.GetDownBarsFill();
+            BarFill upBarFill = series.GetUpBarsFill();
             int intervals = 0;
             int categoryCount = pointCount;
             // When yob is set, the category count comes from the axis maximum instead of the point
@@ -157,11 +157,11 @@ namespace Charting {
                 // Other series are collected only when up/down bars or vmethod_0 need them, and
                 // never when area.method_30() is set. Only this series gets its line, markers,
                 // drop lines and labels.
-                if (area.method_30() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
+                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
                 int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
-                PointCollection dataPoints = other.method_10();
+                PointCollection dataPoints = other.GetPoints();
                 for (int i = 0; i < pointCount; i++) {
                     DataPoint point = dataPoints.GetPoint(i);
                     // Missing or skipped points are stored as null so index i lines up across
@@ -175,7 +175,7 @@ namespace Charting {
                         // disposed so GDI handles do not pile up. The pen left after the loop
                         // comes from the last valid point and draws the whole line.
                         if (pen != null) pen.Dispose();
-                        pen = LineHelper.CreateLinePen(point.method_4());
+                        pen = LineHelper.CreateLinePen(point.GetBorder());
                         double offset = (float)step * i + 1f;
                         if (categoryAxis.AxisBetweenCategories || area.IsDataTableShown) offset += (float)(step / 2.0);
                         float x;
@@ -187,7 +187,7 @@ namespace Charting {
                         // range of 0..100, height 200, base 0 and value 25, delta is 50, so the
                         // point sits 50 px above the baseline.
                         double delta = ((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height;
-                        ErrorBar errorBar = series.method_4();
+                        ErrorBar errorBar = series.GetYErrorBar();
                         // The error bar settings always come from this series, but zkp runs only
                         // for this series; the other series just reach this code.
                         if (errorBar != null && errorBar.DisplayType != DisplayMode.None) {
@@ -243,7 +243,7 @@ namespace Charting {
                 if (other.Equals(series)) {
                     // If every point was skipped, the series-level style still supplies a pen for
                     // DrawLine.
-                    if (pen == null) pen = LineHelper.CreateLinePen(other.method_6());
+                    if (pen == null) pen = LineHelper.CreateLinePen(other.GetLineFormat());
                     DrawLine(context, series, points, pen, bounds);
                 }
                 if (pen != null) pen.Dispose();
@@ -373,10 +373,10 @@ namespace Charting {
 
         internal static void PositionDataLabel(RenderContext context, Axis axis, int seriesIndex, int pointIndex, PointF location, int maxWidth) {
             if (FeatureFlags.atbg(8780)) return;
-            SeriesCollection collection = axis.GetChartArea().method_7();
+            SeriesCollection collection = axis.GetChartArea().GetSeriesCollection();
             ChartSeries series = collection.SeriesAt(seriesIndex);
-            DataPoint point = series.method_10().GetPoint(pointIndex);
-            DataLabel label = point.method_6();
+            DataPoint point = series.GetPoints().GetPoint(pointIndex);
+            DataLabel label = point.GetDataLabel();
             SizeF size = DataLabelLayout.MeasureLabel(context, axis, collection, seriesIndex, pointIndex, maxWidth);
             // The gap is 4 px plus half the marker, or half of zhr for high-low types. A marker
             // size of 7 gives 4 + (int)3.5 = 7.
@@ -435,29 +435,29 @@ namespace Charting {
             ArrayList labelInfos = new ArrayList();
             ChartArea area = series.GetChartArea();
             ChartType[] types = {ChartType.Column, ChartType.Bar};
-            AxisGroup group = series.method_21();
-            SeriesCollection collection = area.method_7();
+            AxisGroup group = series.GetAxisGroup();
+            SeriesCollection collection = area.GetSeriesCollection();
             float gap = series.GapWidth / 100f;
             Axis categoryAxis, valueAxis;
             ArrayList categories = null;
             if (group == AxisGroup.BottomLeft) {
-                categoryAxis = area.method_1();
-                valueAxis = area.method_9();
-                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetFirstGroup(), series.GetChartArea().vmethod_0());
+                categoryAxis = area.GetPrimaryCategoryAxis();
+                valueAxis = area.GetPrimaryValueAxis();
+                categories = AxisScaleHelper.CollectCategoryIndices(area.GetSeriesCollection().GetFirstGroup(), series.GetChartArea().vmethod_0());
             }
             else {
-                categoryAxis = area.method_2();
-                valueAxis = area.method_10();
-                categories = AxisScaleHelper.CollectCategoryIndices(area.method_7().GetSecondGroup(), series.GetChartArea().vmethod_0());
+                categoryAxis = area.GetSecondaryCategoryAxis();
+                valueAxis = area.GetSecondaryValueAxis();
+                categories = AxisScaleHelper.CollectCategoryIndices(area.GetSeriesCollection().GetSecondGroup(), series.GetChartArea().vmethod_0());
             }
             double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
             double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
             baseValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
             bool hasDropLines = series.HasDropLines;
-            LineStyle dropLineStyle = series.method_13();
-            LineStyle highLowLineStyle = series.method_14();
-            BarFill downBarFill = series.method_16();
-            BarFill upBarFill = series.method_17();
+            LineStyle dropLineStyle = series.GetDropLineStyle();
+            LineStyle highLowLineStyle = series.GetHighLowLineStyle();
+            BarFill downBarFill = series.GetDownBarsFill();
+            BarFill upBarFill = series.GetUpBarsFill();
             int categoryCount = categories.Count;
             DateUnit baseUnit = categoryAxis.BaseUnitScale;
             int minDate = (int)categoryAxis.MinValue;
@@ -478,19 +478,19 @@ namespace Charting {
             IList related = collection.GetFilteredSeries(group, types);
             for (int s = 0; s < related.Count; s++) {
                 ChartSeries other = (ChartSeries)related[s];
-                if (area.method_30() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
+                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
                 int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
                 for (int i = 0; i < categoryCount; i++) {
-                    DataPoint point = other.method_10().GetPoint(i);
+                    DataPoint point = other.GetPoints().GetPoint(i);
                     if (point == null || point.imethod_0() || point.method_10()) {
                         points.Add(null);
                         if (other.Equals(series)) markerPoints.Add(null);
                     }
                     else {
                         if (pen != null) pen.Dispose();
-                        pen = LineHelper.CreateLinePen(point.method_4());
+                        pen = LineHelper.CreateLinePen(point.GetBorder());
                         // Each category must print as an integer, or int.Parse throws.
                         int date = int.Parse(categories[i].ToString());
                         date = AxisLabelLayout.GetPeriodStart(baseUnit, date, series.GetChartArea().vmethod_0());
@@ -507,7 +507,7 @@ namespace Charting {
                         float y = baseline;
                         float value = (float)point.YValue;
                         float delta = (float)(((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height);
-                        ErrorBar errorBar = series.method_4();
+                        ErrorBar errorBar = series.GetYErrorBar();
                         if (errorBar != null && errorBar.DisplayType != DisplayMode.None) {
                             PointF origin = new PointF(x, baseline);
                             double minus = 0;
@@ -554,7 +554,7 @@ namespace Charting {
                     }
                 }
                 if (other.Equals(series)) {
-                    if (pen == null) pen = LineHelper.CreateLinePen(other.method_6());
+                    if (pen == null) pen = LineHelper.CreateLinePen(other.GetLineFormat());
                     DrawLine(context, series, points, pen, bounds);
                 }
                 if (pen != null) pen.Dispose();

@@ -19,8 +19,8 @@ namespace Charting
                 var point = new ArrayList();
                 var category = Series.GetChartArea();
                 var categoryScale = new[] { Stacking.ChartType.StockHighLowClose, Stacking.ChartType.StockOpenHighLowClose };
-                var barType = Series.method_21();
-                var spCol = category.method_7();
+                var barType = Series.GetAxisGroup();
+                var spCol = category.GetSeriesCollection();
                 var barValCount = spCol.Count;
                 var gapWidth = Series.GapWidth / 100f;
                 var axisCross = 0f;
@@ -29,15 +29,15 @@ namespace Charting
                 var cateCol = default(ArrayList);
                 if (barType == AxisRoles.AxisGroup.Primary)
                 {
-                    categoryX = category.method_1();
-                    valueY = category.method_9();
-                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.GetChartArea().vmethod_0());
+                    categoryX = category.GetPrimaryCategoryAxis();
+                    valueY = category.GetPrimaryValueAxis();
+                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.GetSeriesCollection().GetFirstGroup(), Series.GetChartArea().vmethod_0());
                 }
                 else
                 {
-                    categoryX = category.method_2();
-                    valueY = category.method_10();
-                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.GetChartArea().vmethod_0());
+                    categoryX = category.GetSecondaryCategoryAxis();
+                    valueY = category.GetSecondaryValueAxis();
+                    cateCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.GetSeriesCollection().GetSecondGroup(), Series.GetChartArea().vmethod_0());
                 }
                 if (!valueY.IsPlotOrderReversed)
                 {
@@ -52,10 +52,10 @@ namespace Charting
                     axisCross = ((float)chartRec.Bottom) - (((float)valueY.MaxValue) / ((float)(valueY.MaxValue - valueY.MinValue)) * chartRec.Height);
                 }
                 var doDropLines = Series.HasDropLines;
-                var dropLines = Series.method_13();
-                var upLines = Series.method_14();
-                var backDownBar = Series.method_16();
-                var backUpBar = Series.method_17();
+                var dropLines = Series.GetDropLineStyle();
+                var upLines = Series.GetHighLowLineStyle();
+                var backDownBar = Series.GetDownBarsFill();
+                var backUpBar = Series.GetUpBarsFill();
                 var cateNum = cateCol.Count;
                 var unit = categoryX.BaseUnitScale;
                 var min = (int)categoryX.MinValue;
@@ -86,7 +86,7 @@ namespace Charting
                     // Other series are walked only when category.method_30() is false and the
                     // up/down bars or vmethod_0 need their points. Lines, markers, drop lines and
                     // records come only from Series.
-                    if ((category.method_30() && !SPTemp.Equals(Series))
+                    if ((category.IsSeriesIsolated() && !SPTemp.Equals(Series))
                         || (!Series.HasUpDownBars && !Series.vmethod_0()
                         && !SPTemp.Equals(Series)))
                     {
@@ -98,7 +98,7 @@ namespace Charting
                     var point2 = new ArrayList();
                     for (var pointIndex = 0; pointIndex < cateNum; pointIndex++)
                     {
-                        var pVal = SPTemp.method_10().GetPoint(pointIndex);
+                        var pVal = SPTemp.GetPoints().GetPoint(pointIndex);
                         if (pVal == null)
                         {
                             // The null keeps point2 one entry per category, so the per-category
@@ -112,7 +112,7 @@ namespace Charting
                         // disposed, and the last one survives to draw the series line.
                         if (barPen != null)
                             barPen.Dispose();
-                        barPen = Lines.LineHelper.CreateLinePen(pVal.method_4());
+                        barPen = Lines.LineHelper.CreateLinePen(pVal.GetBorder());
                         // Category entries are parsed as integers. Each is snapped to the start of
                         // its base-unit period, then counted in units from the axis minimum.
                         var gap = int.Parse(cateCol[pointIndex].ToString());
@@ -141,7 +141,7 @@ namespace Charting
                         {
                             for (var SP = 0; SP < SPCount; SP++)
                             {
-                                var chartExseries_1 = ((age.ChartSeries)xValueList[SP]).method_10().GetPoint(pointIndex);
+                                var chartExseries_1 = ((age.ChartSeries)xValueList[SP]).GetPoints().GetPoint(pointIndex);
                                 if (chartExseries_1 != null)
                                 {
                                     var number3 = chartExseries_1.YValue;
@@ -154,7 +154,7 @@ namespace Charting
                         {
                             for (var SP_2 = 0; SP_2 < SPCount; SP_2++)
                             {
-                                var chartExseries_3 = ((age.ChartSeries)xValueList[SP_2]).method_10().GetPoint(pointIndex);
+                                var chartExseries_3 = ((age.ChartSeries)xValueList[SP_2]).GetPoints().GetPoint(pointIndex);
                                 if (chartExseries_3 != null)
                                 {
                                     var number4 = chartExseries_3.YValue;
@@ -166,7 +166,7 @@ namespace Charting
                         // The stacked total as a pixel length. Example: axis range 200 and plot
                         // height 400 turn a total of 7 into 14 px.
                         var recY = (float)Math.Abs(tempSum) / (float)(valueY.MaxValue - valueY.MinValue) * chartRec.Height;
-                        var chartLabels = Series.method_4();
+                        var chartLabels = Series.GetYErrorBar();
                         if (chartLabels != null && chartLabels.DisplayType != bcj.DisplayMode.None)
                         {
                             var pos = new PointF(recX, axisCross);
@@ -252,7 +252,7 @@ namespace Charting
                     {
                         // When every point was null, the series-level pen is used instead.
                         if (barPen == null)
-                            barPen = Lines.LineHelper.CreateLinePen(SPTemp.method_6());
+                            barPen = Lines.LineHelper.CreateLinePen(SPTemp.GetLineFormat());
                         DrawLine(chart, SPTemp, point2, barPen, chartRec);
                     }
                     if (barPen != null)
@@ -371,19 +371,19 @@ namespace Charting
                 var categoryX = default(bgq.Axis);
                 var valueY = default(bgq.Axis);
                 var dataCol = 0;
-                var type = Series.method_21();
+                var type = Series.GetAxisGroup();
                 var match = Stacking.ChartType.Column100PercentStacked;
-                var spCol = category.method_7();
+                var spCol = category.GetSeriesCollection();
                 if (type == AxisRoles.AxisGroup.Primary)
                 {
-                    categoryX = category.method_1();
-                    valueY = category.method_9();
+                    categoryX = category.GetPrimaryCategoryAxis();
+                    valueY = category.GetPrimaryValueAxis();
                     dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, match);
                 }
                 else
                 {
-                    categoryX = category.method_2();
-                    valueY = category.method_10();
+                    categoryX = category.GetSecondaryCategoryAxis();
+                    valueY = category.GetSecondaryValueAxis();
                     dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, match);
                 }
                 // Time-scale category axes are laid out by date units in LayoutOverlappedBars
@@ -427,7 +427,7 @@ namespace Charting
                 if (SPCount == -1)
                     return array;
                 var seriesIndex = Series.GetIndex();
-                var axisCross2 = Series.method_10();
+                var axisCross2 = Series.GetPoints();
                 var pointArray = new ArrayList();
                 for (var pointIndex = 0; pointIndex < axisCross2.Count; pointIndex++)
                 {
@@ -464,7 +464,7 @@ namespace Charting
                     {
                         for (var SP = 0; SP < SPCount; SP++)
                         {
-                            var chartExseries_1 = ((age.ChartSeries)SPCol[SP]).method_10().GetPoint(pointIndex);
+                            var chartExseries_1 = ((age.ChartSeries)SPCol[SP]).GetPoints().GetPoint(pointIndex);
                             if (chartExseries_1 != null)
                             {
                                 var number3 = chartExseries_1.YValue;
@@ -477,7 +477,7 @@ namespace Charting
                     {
                         for (var SP_2 = 0; SP_2 < SPCount; SP_2++)
                         {
-                            var chartExseries_3 = ((age.ChartSeries)SPCol[SP_2]).method_10().GetPoint(pointIndex);
+                            var chartExseries_3 = ((age.ChartSeries)SPCol[SP_2]).GetPoints().GetPoint(pointIndex);
                             if (chartExseries_3 != null)
                             {
                                 var number4 = chartExseries_3.YValue;
@@ -493,7 +493,7 @@ namespace Charting
                     var sumPercent = 0d;
                     for (var sumIndex = 0; sumIndex < SPCol.Count; sumIndex++)
                     {
-                        var sumPoint = ((age.ChartSeries)SPCol[sumIndex]).method_10().GetPoint(pointIndex);
+                        var sumPoint = ((age.ChartSeries)SPCol[sumIndex]).GetPoints().GetPoint(pointIndex);
                         if (sumPoint != null)
                         {
                             var sumValue = sumPoint.YValue;
@@ -510,7 +510,7 @@ namespace Charting
                         // A zero-height bar is not drawn but is still recorded and linked.
                         if (topY == 0)
                             noValue = true;
-                        var chartLabels = Series.method_4();
+                        var chartLabels = Series.GetYErrorBar();
                         if (chartLabels != null && chartLabels.DisplayType != bcj.DisplayMode.None)
                         {
                             var pos = new PointF(recX + gapWidthTemp / 2, axisCross);
@@ -576,7 +576,7 @@ namespace Charting
                         }
                         // Together with the +1 below, the height is topY + 1, or exactly topY when
                         // ytv() holds on the point's format.
-                        if (pVal.method_4().IsVisible())
+                        if (pVal.GetBorder().IsVisible())
                             topY--;
                         var draw = new RectangleF(recX, recY, gapWidthTemp, topY + 1);
                         // Clips the top to the plot. The bottom is allowed a 1 px overhang before
@@ -640,9 +640,9 @@ namespace Charting
         private static ArrayList LayoutOverlappedBars(Graphics2.RenderContext chart, age.ChartSeries Series, Rectangle chartRec)
         {
             var category = Series.GetChartArea();
-            var barType = Series.method_21();
+            var barType = Series.GetAxisGroup();
             var match = Stacking.ChartType.Column100PercentStacked;
-            var spCol = category.method_7();
+            var spCol = category.GetSeriesCollection();
             var overspace = Series.Overlap / 100f;
             var gapWidth = Series.GapWidth / 100f;
             var categoryX = default(bgq.Axis);
@@ -651,17 +651,17 @@ namespace Charting
             var dataCol = 0;
             if (barType == AxisRoles.AxisGroup.Primary)
             {
-                categoryX = category.method_1();
-                valueY = category.method_9();
+                categoryX = category.GetPrimaryCategoryAxis();
+                valueY = category.GetPrimaryValueAxis();
                 dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, match);
-                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetFirstGroup(), Series.GetChartArea().vmethod_0());
+                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.GetSeriesCollection().GetFirstGroup(), Series.GetChartArea().vmethod_0());
             }
             else
             {
-                categoryX = category.method_2();
-                valueY = category.method_10();
+                categoryX = category.GetSecondaryCategoryAxis();
+                valueY = category.GetSecondaryValueAxis();
                 dataCol = spCol.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, match);
-                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.method_7().GetSecondGroup(), Series.GetChartArea().vmethod_0());
+                labelCol = Charting11.AxisScaleHelper.CollectCategoryIndices(category.GetSeriesCollection().GetSecondGroup(), Series.GetChartArea().vmethod_0());
             }
             var axisCross = 0f;
             if (!valueY.IsPlotOrderReversed)
@@ -692,7 +692,7 @@ namespace Charting
             var draw2 = new ArrayList();
             for (var pointIndex = 0; pointIndex < cateNum; pointIndex++)
             {
-                var pointValue2 = Series.method_10().GetPoint(pointIndex);
+                var pointValue2 = Series.GetPoints().GetPoint(pointIndex);
                 // Same width rule as the stacked layout, applied to a date slot. Example: a 60 px
                 // slot, 2 series, Overlap 100 and GapWidth 50 give 60 / (2 - 1 + 0.5) = 40 px.
                 var barWidth = (float)(cateWidth / (dataCol - overspace * (dataCol - 1) + gapWidth));
@@ -732,7 +732,7 @@ namespace Charting
                     {
                         for (var SP = 0; SP < pointCol; SP++)
                         {
-                            var chartExseries_1 = ((age.ChartSeries)SPCol[SP]).method_10().GetPoint(pointIndex);
+                            var chartExseries_1 = ((age.ChartSeries)SPCol[SP]).GetPoints().GetPoint(pointIndex);
                             if (chartExseries_1 != null)
                             {
                                 var number3 = chartExseries_1.YValue;
@@ -745,7 +745,7 @@ namespace Charting
                     {
                         for (var SP_2 = 0; SP_2 < pointCol; SP_2++)
                         {
-                            var chartExseries_3 = ((age.ChartSeries)SPCol[SP_2]).method_10().GetPoint(pointIndex);
+                            var chartExseries_3 = ((age.ChartSeries)SPCol[SP_2]).GetPoints().GetPoint(pointIndex);
                             if (chartExseries_3 != null)
                             {
                                 var number4 = chartExseries_3.YValue;
@@ -756,7 +756,7 @@ namespace Charting
                     }
                     for (var sumIndex = 0; sumIndex < SPCol.Count; sumIndex++)
                     {
-                        var sumPoint = ((age.ChartSeries)SPCol[sumIndex]).method_10().GetPoint(pointIndex);
+                        var sumPoint = ((age.ChartSeries)SPCol[sumIndex]).GetPoints().GetPoint(pointIndex);
                         if (sumPoint != null)
                         {
                             var sumValue = sumPoint.YValue;
@@ -772,7 +772,7 @@ namespace Charting
                     var noValue = false;
                     if (topY == 0)
                         noValue = true;
-                    var chartLabels = Series.method_4();
+                    var chartLabels = Series.GetYErrorBar();
                     // Here imethod_0() points get no error-bar position at all.
                     if (chartLabels != null && chartLabels.DisplayType != bcj.DisplayMode.None && !pointValue2.imethod_0())
                     {
@@ -829,7 +829,7 @@ namespace Charting
                         else
                             recY = axisCross + recY - topY;
                     }
-                    if (pointValue2.method_4().IsVisible())
+                    if (pointValue2.GetBorder().IsVisible())
                         topY--;
                     var array2 = new RectangleF(recX, recY, barWidth, topY + 1);
                     if (array2.Y < chartRec.Y)

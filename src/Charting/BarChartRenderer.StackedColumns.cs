@@ -10,22 +10,22 @@ namespace Charting
 		{
 			l.ChartArea chart = chartSeries.GetChartArea();
 			Stacking.ChartType chartType = Stacking.ChartType.ColumnStacked;
-			App.Charting4.SeriesCollection series = chart.method_7();
-			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
+			App.Charting4.SeriesCollection series = chart.GetSeriesCollection();
+			AxisRoles.AxisGroup yAxisType = chartSeries.GetAxisGroup();
 			bgq.Axis xAxis;
 			bgq.Axis yAxis;
 			int barCount;
 
 			if(yAxisType == AxisRoles.AxisGroup.Primary)
 			{
-				xAxis = chart.method_1();
-				yAxis = chart.method_9();
+				xAxis = chart.GetPrimaryCategoryAxis();
+				yAxis = chart.GetPrimaryValueAxis();
 				barCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, chartType);
 			}
 			else
 			{
-				xAxis = chart.method_2();
-				yAxis = chart.method_10();
+				xAxis = chart.GetSecondaryCategoryAxis();
+				yAxis = chart.GetSecondaryValueAxis();
 				barCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, chartType);
 			}
 
@@ -80,7 +80,7 @@ namespace Charting
 				return new ArrayList();
 
 			int styleIndex = chartSeries.GetIndex();
-			buw.PointCollection points = chartSeries.method_10();
+			buw.PointCollection points = chartSeries.GetPoints();
 			ArrayList previousOutlines = new ArrayList();
 
 			for(int i = 0; i < points.Count; ++i)
@@ -124,7 +124,7 @@ namespace Charting
 				{
 					for(int a = 0; a < seriesIndex; ++a)
 					{
-                        acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesList[a]).method_10().GetPoint(i);
+                        acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesList[a]).GetPoints().GetPoint(i);
 						if(dataPointValue2!=null)
 						{
 							double valueTemp2 = dataPointValue2.YValue;
@@ -137,7 +137,7 @@ namespace Charting
 				{
 					for(int a = 0; a < seriesIndex; ++a)
 					{
-                        acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesList[a]).method_10().GetPoint(i);
+                        acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesList[a]).GetPoints().GetPoint(i);
 						if(dataPointValue2!=null)
 						{
 							double valueTemp2 = dataPointValue2.YValue;
@@ -167,7 +167,7 @@ namespace Charting
 				// Custom takes per-point minus and plus values, or 0 when the list is shorter than
 				// i + 1. FixedValue uses Amount on both sides. Percentage uses Amount percent of
 				// |value|, so Amount 10 with value -40 gives 4. Other types leave both at 0.
-				bdw.ErrorBar pd = chartSeries.method_4();
+				bdw.ErrorBar pd = chartSeries.GetYErrorBar();
 				if(pd != null && pd.DisplayType != bcj.DisplayMode.None)
 				{
 					PointF point = new PointF(point_x+barWidth/2, axisPosition_Y);
@@ -233,7 +233,7 @@ namespace Charting
 						lastValuePixel = axisPosition_Y + lastValuePixel - valuePixel;
 				}
 				
-				if(dataPointValue.method_4().IsVisible())
+				if(dataPointValue.GetBorder().IsVisible())
 				{
 					valuePixel--;
 				}
@@ -357,7 +357,7 @@ namespace Charting
 				PointF pointa = point1;
 				PointF pointb = point2;
 
-				Charting.Lines.LineHelper.DrawLinePoints(context,pointa,pointb,chartSeries.method_18());
+				Charting.Lines.LineHelper.DrawLinePoints(context,pointa,pointb,chartSeries.GetSeriesLineStyle());
 			}
 			
 			if(backOutlines.Count>0)
@@ -371,11 +371,11 @@ namespace Charting
 			l.ChartArea chart = chartSeries.GetChartArea();
 			bgq.Axis xAxis;
 			bgq.Axis yAxis;
-			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
+			AxisRoles.AxisGroup yAxisType = chartSeries.GetAxisGroup();
 			
 			Stacking.ChartType AxisID = Stacking.ChartType.ColumnStacked;
 
-			App.Charting4.SeriesCollection series = chart.method_7();
+			App.Charting4.SeriesCollection series = chart.GetSeriesCollection();
 
 			float overlap = chartSeries.Overlap/100f;
 			float gapWidth = chartSeries.GapWidth/100f;
@@ -386,19 +386,19 @@ namespace Charting
 
 			if(yAxisType == AxisRoles.AxisGroup.Primary)
 			{
-				xAxis = chart.method_1();
-				yAxis = chart.method_9();
+				xAxis = chart.GetPrimaryCategoryAxis();
+				yAxis = chart.GetPrimaryValueAxis();
 				seriesCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary, AxisID);
 				// Each category entry must print as integer text, because it goes through
 				// int.Parse, which throws otherwise.
-				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
+				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.GetSeriesCollection().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
 			}
 			else
 			{
-				xAxis = chart.method_2();
-				yAxis = chart.method_10();
+				xAxis = chart.GetSecondaryCategoryAxis();
+				yAxis = chart.GetSecondaryValueAxis();
 				seriesCount = series.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary, AxisID);
-				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
+				cates = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.GetSeriesCollection().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
 			}
 			
 			//y 轴的位置
@@ -433,7 +433,7 @@ namespace Charting
 			ArrayList backOutlines = new ArrayList();
 			for(int i=0;i<categories;++i)
 			{
-                acj.DataPoint series_dataPoint = chartSeries.method_10().GetPoint(i);
+                acj.DataPoint series_dataPoint = chartSeries.GetPoints().GetPoint(i);
 
 
 				float seriesGap = (float)(width/(seriesCount - overlap*(seriesCount - 1) + gapWidth));
@@ -484,7 +484,7 @@ namespace Charting
 					{
 						for(int a = 0; a < seriesCategoriesCount; ++a)
 						{
-							acj.DataPoint dataPointValue2 = ((age.ChartSeries)series_V[a]).method_10().GetPoint(i);
+							acj.DataPoint dataPointValue2 = ((age.ChartSeries)series_V[a]).GetPoints().GetPoint(i);
 							if(dataPointValue2!=null)
 							{
 								double valueTemp2 = dataPointValue2.YValue;
@@ -497,7 +497,7 @@ namespace Charting
 					{
 						for(int a = 0; a < seriesCategoriesCount; ++a)
 						{
-							acj.DataPoint dataPointValue2 = ((age.ChartSeries)series_V[a]).method_10().GetPoint(i);
+							acj.DataPoint dataPointValue2 = ((age.ChartSeries)series_V[a]).GetPoints().GetPoint(i);
 							if(dataPointValue2!=null)
 							{
 								double valueTemp2 = dataPointValue2.YValue;
@@ -515,7 +515,7 @@ namespace Charting
 					if(value_pixel == 0)
 						areaHeightOfZero = true;
 
-					bdw.ErrorBar pd = chartSeries.method_4();
+					bdw.ErrorBar pd = chartSeries.GetYErrorBar();
 					
 					if(pd != null && pd.DisplayType != bcj.DisplayMode.None)
 					{
@@ -579,7 +579,7 @@ namespace Charting
 							value_pixel_tmp = axisPosition_Y + value_pixel_tmp - value_pixel;
 					}
 					
-					if(series_dataPoint.method_4().IsVisible())
+					if(series_dataPoint.GetBorder().IsVisible())
 					{
 						value_pixel--;
 					}
@@ -655,18 +655,18 @@ namespace Charting
 			l.ChartArea chart = chartSeries.GetChartArea();
 			Stacking.ChartType[] AxisType = new Stacking.ChartType[]{Stacking.ChartType.LineStacked,Stacking.ChartType.LineMarkersStacked};
 
-			AxisRoles.AxisGroup yAxisType = chartSeries.method_21();
+			AxisRoles.AxisGroup yAxisType = chartSeries.GetAxisGroup();
 			bgq.Axis xAxis;
 			bgq.Axis yAxis;
 			if(yAxisType == AxisRoles.AxisGroup.Primary)
 			{
-				xAxis = chart.method_1();
-				yAxis = chart.method_9();
+				xAxis = chart.GetPrimaryCategoryAxis();
+				yAxis = chart.GetPrimaryValueAxis();
 			}
 			else
 			{
-				xAxis = chart.method_2();
-				yAxis = chart.method_10();
+				xAxis = chart.GetSecondaryCategoryAxis();
+				yAxis = chart.GetSecondaryValueAxis();
 			}
 
 			if(xAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
@@ -679,7 +679,7 @@ namespace Charting
 			else 
 				axisPosition_Y = plotRect.Bottom - (float)yAxis.MaxValue / (float)(yAxis.MaxValue - yAxis.MinValue)*plotRect.Height;
 
-			App.Charting4.SeriesCollection series = chart.method_7();
+			App.Charting4.SeriesCollection series = chart.GetSeriesCollection();
 			// categories counts every series in the collection, not categories. The up/down bar
 			// end point is read from the last list in bsh.
 			int categories = series.Count;
@@ -687,12 +687,12 @@ namespace Charting
 
 			//DropLine
 			bool HasDropLines = chartSeries.HasDropLines;
-			cma.LineStyle dropLinePen = chartSeries.method_13();
+			cma.LineStyle dropLinePen = chartSeries.GetDropLineStyle();
 
-			cma.LineStyle HighLowPen = chartSeries.method_14() ;
+			cma.LineStyle HighLowPen = chartSeries.GetHighLowLineStyle() ;
 			//up down bar
-			bxy.BarFill UpBarPen = chartSeries.method_16();
-			bxy.BarFill DownBarPen = chartSeries.method_17();
+			bxy.BarFill UpBarPen = chartSeries.GetDownBarsFill();
+			bxy.BarFill DownBarPen = chartSeries.GetUpBarsFill();
 			
 			ArrayList bsh = new ArrayList();
 			ArrayList backOutlines = new ArrayList();
@@ -729,14 +729,14 @@ namespace Charting
 				// chart.method_30() is true, or when chartSeries has neither up/down bars nor
 				// vmethod_0(). chartSeries itself is never skipped. Skipped series add nothing to
 				// bsh, so high-low lines and up/down bars see only the series kept.
-				if(chart.method_30() && !series_V.Equals(chartSeries) || !chartSeries.HasUpDownBars && !chartSeries.vmethod_0() && !series_V.Equals(chartSeries))
+				if(chart.IsSeriesIsolated() && !series_V.Equals(chartSeries) || !chartSeries.HasUpDownBars && !chartSeries.vmethod_0() && !series_V.Equals(chartSeries))
 					continue;
 
 
 				cat_ser_count = series.IndexOfFilteredSeries(series_V, yAxisType, AxisType);
 				bs_count = series_V.GetIndex();
 				ArrayList _bsh = new ArrayList();
-				buw.PointCollection cats = series_V.method_10();
+				buw.PointCollection cats = series_V.GetPoints();
 				
 				#region 装配Series中的dataPoint
 			
@@ -752,7 +752,7 @@ namespace Charting
 						if(curPen1 != null)
 							curPen1.Dispose();
 						
-						curPen1 = Charting.Lines.LineHelper.CreateLinePen(dataPointValue.method_4());
+						curPen1 = Charting.Lines.LineHelper.CreateLinePen(dataPointValue.GetBorder());
 						
 						// A point sits on its tick, or mid-slot when between categories, 1 px in.
 						// Example: width 80, i 2, between categories gives 201 px from the plot's
@@ -773,7 +773,7 @@ namespace Charting
 						{
 							for(int a = 0; a < cat_ser_count; ++a)
 							{
-								acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesV[a]).method_10().GetPoint(i);
+								acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesV[a]).GetPoints().GetPoint(i);
 								if(dataPointValue2!=null)
 								{
 									double valueTemp2 = dataPointValue2.YValue;
@@ -786,7 +786,7 @@ namespace Charting
 						{
 							for(int a = 0; a < cat_ser_count; ++a)
 							{
-								acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesV[a]).method_10().GetPoint(i);
+								acj.DataPoint dataPointValue2 = ((age.ChartSeries)seriesV[a]).GetPoints().GetPoint(i);
 								if(dataPointValue2!=null)
 								{
 									double valueTemp2 = dataPointValue2.YValue;
@@ -800,7 +800,7 @@ namespace Charting
 						// subtracting its own value.
 						float value_pixel_tmp = (float)Math.Abs(value_tmp) / (float)(yAxis.MaxValue - yAxis.MinValue) * plotRect.Height;
 
-						bdw.ErrorBar pd = chartSeries.method_4();
+						bdw.ErrorBar pd = chartSeries.GetYErrorBar();
 						//渲染DataPoint
 						if(pd != null && pd.DisplayType != bcj.DisplayMode.None)
 						{
@@ -908,7 +908,7 @@ namespace Charting
 					//series's pen
 					
 					if(curPen1 == null)
-						curPen1 = Charting.Lines.LineHelper.CreateLinePen(series_V.method_6());
+						curPen1 = Charting.Lines.LineHelper.CreateLinePen(series_V.GetLineFormat());
 					
 					DrawLine(context,series_V,_bsh,curPen1,plotRect);
 				}

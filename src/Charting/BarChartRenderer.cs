@@ -16,21 +16,21 @@ namespace Charting
         {
             ArrayList barLayouts = new ArrayList();
             l.ChartArea chart = chartSeries.GetChartArea();
-            AxisRoles.AxisGroup groupType = chartSeries.method_21();
+            AxisRoles.AxisGroup groupType = chartSeries.GetAxisGroup();
             bgq.Axis xAxis;
             bgq.Axis yAxis;
             int groupLocalType;
             if (groupType == AxisRoles.AxisGroup.Primary)
             {
-                xAxis = chart.method_1();
-                yAxis = chart.method_9();
-                groupLocalType = chart.method_7().CountSeriesByAxis(AxisRoles.AxisGroup.Primary);
+                xAxis = chart.GetPrimaryCategoryAxis();
+                yAxis = chart.GetPrimaryValueAxis();
+                groupLocalType = chart.GetSeriesCollection().CountSeriesByAxis(AxisRoles.AxisGroup.Primary);
             }
             else
             {
-                xAxis = chart.method_2();
-                yAxis = chart.method_10();
-                groupLocalType = chart.method_7().CountSeriesByAxis(AxisRoles.AxisGroup.Secondary);
+                xAxis = chart.GetSecondaryCategoryAxis();
+                yAxis = chart.GetSecondaryValueAxis();
+                groupLocalType = chart.GetSeriesCollection().CountSeriesByAxis(AxisRoles.AxisGroup.Secondary);
             }
             if (xAxis.CategoryType == Categories.AxisCategoryType.Time)
                 return CalculateDateBarLayout(context, chartSeries, plotArea, baseLine, originValue);
@@ -50,7 +50,7 @@ namespace Charting
 
             //Bar width
             float overLap = 0, gapWidth = 1.5f;
-            age.ChartSeries pos = chart.method_7().FindSeriesByAxis(groupType);
+            age.ChartSeries pos = chart.GetSeriesCollection().FindSeriesByAxis(groupType);
             if (pos != null)
             {
                 overLap = pos.Overlap / 100f;
@@ -83,14 +83,14 @@ namespace Charting
             double bandWidth = (double)plotArea.Width / (double)numOfPoints;
 
             //Get the index of the series in the group with the given type.
-            int seriesIndex = chart.method_7().IndexOfFilteredSeries(chartSeries, groupType, new Stacking.ChartType[] { Stacking.ChartType.Bar });
+            int seriesIndex = chart.GetSeriesCollection().IndexOfFilteredSeries(chartSeries, groupType, new Stacking.ChartType[] { Stacking.ChartType.Bar });
             // A series that is not among the group's bar series gets no layout and draws nothing.
             if (seriesIndex == -1)
                 return barLayouts;
 
             float barWidth, x, y;
             int index = chartSeries.GetIndex();
-            buw.PointCollection points = chartSeries.method_10();
+            buw.PointCollection points = chartSeries.GetPoints();
             acj.DataPoint series;
             double yValue;
             float barHeight;
@@ -139,7 +139,7 @@ namespace Charting
                     isupExtend = true;
 
                 // draw the errorBars of each grid 
-                _errorBars = chartSeries.method_4();
+                _errorBars = chartSeries.GetYErrorBar();
                 if (_errorBars != null && _errorBars.DisplayType != bcj.DisplayMode.None)
                 {
                     // This runs before barHeight loses its sign below, so adding it moves the
@@ -274,29 +274,29 @@ namespace Charting
             bgq.Axis yAxis;
             int grpCatCount;
             ArrayList ranges;
-            App.Charting4.SeriesCollection group = chart.method_7();
+            App.Charting4.SeriesCollection group = chart.GetSeriesCollection();
 
             //Bar type
-            AxisRoles.AxisGroup groupType = chartSeries.method_21();
+            AxisRoles.AxisGroup groupType = chartSeries.GetAxisGroup();
             if (groupType == AxisRoles.AxisGroup.Primary)
             {
-                xAxis = chart.method_1();
-                yAxis = chart.method_9();
+                xAxis = chart.GetPrimaryCategoryAxis();
+                yAxis = chart.GetPrimaryValueAxis();
                 grpCatCount = group.CountSeriesByAxis(AxisRoles.AxisGroup.Primary);
                 //Get the data range filer.
-                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
+                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.GetSeriesCollection().GetFirstGroup(), chartSeries.GetChartArea().vmethod_0());
             }
             else
             {
-                xAxis = chart.method_2();
-                yAxis = chart.method_10();
+                xAxis = chart.GetSecondaryCategoryAxis();
+                yAxis = chart.GetSecondaryValueAxis();
                 grpCatCount = group.CountSeriesByAxis(AxisRoles.AxisGroup.Secondary);
                 //Get the data range filer.
-                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.method_7().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
+                ranges = Charting11.AxisScaleHelper.CollectCategoryIndices(chart.GetSeriesCollection().GetSecondGroup(), chartSeries.GetChartArea().vmethod_0());
             }
             //Bar width
             float overLap = 0, gapWidth = 1.5f;
-            age.ChartSeries pos = chart.method_7().FindSeriesByAxis(groupType);
+            age.ChartSeries pos = chart.GetSeriesCollection().FindSeriesByAxis(groupType);
             if (pos != null)
             {
                 overLap = pos.Overlap / 100f;
@@ -353,7 +353,7 @@ namespace Charting
             for (int idx = 0; idx < points; idx++)
             {
                 // Point idx pairs with ranges[idx], so the two lists must be in the same order.
-                series = chartSeries.method_10().GetPoint(idx);
+                series = chartSeries.GetPoints().GetPoint(idx);
                 //Get the overlapping value.
                 barWidth = (float)(bandWidth / (grpCatCount - (overLap * (grpCatCount - 1)) + gapWidth));
                 float overlapSpacing = barWidth * overLap;
@@ -405,7 +405,7 @@ namespace Charting
                 if (barHeight == 0f)
                     isupExtend = true;
 
-                _errorBars = chartSeries.method_4();
+                _errorBars = chartSeries.GetYErrorBar();
 
                 if (_errorBars != null && _errorBars.DisplayType != bcj.DisplayMode.None)
                 {
@@ -508,7 +508,7 @@ namespace Charting
         {
             //Cache the chart bounds.
 
-            if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().IsVisible())
+            if (point.GetFill().Formatting != cit.TextFormatting2.None || point.GetBorder().IsVisible())
                 point.method_12(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 
             // Narrow bars have X truncated to a whole pixel; wider ones keep fractional placement.
@@ -516,12 +516,12 @@ namespace Charting
                 bounds.X = (float)(int)bounds.X;
 
             // Get the invert best fill value.
-            bool invert = point.method_1().method_0().method_7().InvertIfNegative;
+            bool invert = point.GetEnvironment().Initialize().method_7().InvertIfNegative;
 
             // The point's own InvertIfNegative wins over the series setting unless zdw is set on
             // its fill.
-            if (!point.method_3().zdw)
-                invert = point.method_3().InvertIfNegative;
+            if (!point.GetFill().zdw)
+                invert = point.GetFill().InvertIfNegative;
 
             // Inversion applies only to bars reaching more than 2 px past the baseline on the
             // value-below-origin side: downward on a normal axis, upward on a reversed one.
@@ -532,9 +532,9 @@ namespace Charting
                     invertIfNegative = true;
 
             //Fill color
-            if (point.method_3().Formatting != cit.TextFormatting2.None)
+            if (point.GetFill().Formatting != cit.TextFormatting2.None)
             {
-                using (Brush fBrush = Charting.Fills.FillHelper.CreateBrushForArea(point.method_3(), bounds, invertIfNegative))
+                using (Brush fBrush = Charting.Fills.FillHelper.CreateBrushForArea(point.GetFill(), bounds, invertIfNegative))
                 {
                     // The brush is built from the unshifted bounds. The half-pixel lift applies to
                     // the fill and carries over to the outline drawn later.
@@ -545,15 +545,15 @@ namespace Charting
             }
 
             //Leave space for the border.
-            if (bounds.Width > point.method_4().Settings.Width / 2)
-                bounds.Width -= (float)(point.method_4().Settings.Width / 2);
+            if (bounds.Width > point.GetBorder().Settings.Width / 2)
+                bounds.Width -= (float)(point.GetBorder().Settings.Width / 2);
             // As with width, height shrinks by half the border width only when larger than it, so
             // a very thin bar keeps its size.
-            if (bounds.Height > point.method_4().Settings.Width / 2)
-                bounds.Height -= (float)point.method_4().Settings.Width / 2;
+            if (bounds.Height > point.GetBorder().Settings.Width / 2)
+                bounds.Height -= (float)point.GetBorder().Settings.Width / 2;
 
             //Border color
-            Charting.Lines.LineHelper.DrawRectangleOutline(context, bounds, point.method_4());
+            Charting.Lines.LineHelper.DrawRectangleOutline(context, bounds, point.GetBorder());
 
             // True when the bar bottom is less than 2 px below the baseline, that is, the bar
             // rises from it. The bottom edge line is then left out.
@@ -567,7 +567,7 @@ namespace Charting
             if (point.vmethod_11())
             {
                 //Draw the shaped bar.
-                if (point.method_3().Formatting != cit.TextFormatting2.None || point.method_4().Formatting != cit.TextFormatting2.None)
+                if (point.GetFill().Formatting != cit.TextFormatting2.None || point.GetBorder().Formatting != cit.TextFormatting2.None)
                 {
                     using (Pen blkPen = new Pen(Color.Black, 2))
                     {
@@ -589,23 +589,23 @@ namespace Charting
         private static void DrawFilledBox(Graphics2.RenderContext context, bxy.BarFill fill, RectangleF bounds)
         {
             //Get the fill color
-            if (fill.method_1().Formatting != cit.TextFormatting2.None)
+            if (fill.GetFill().Formatting != cit.TextFormatting2.None)
             {
-                using (Brush fBrush = Charting.Fills.FillHelper.CreateBrush(fill.method_1(), bounds))
+                using (Brush fBrush = Charting.Fills.FillHelper.CreateBrush(fill.GetFill(), bounds))
                 {
                     context.iba(fBrush, bounds);
                 }
             }
 
             //Draw the border style
-            if (fill.method_2().IsVisible())
+            if (fill.GetBorder().IsVisible())
             {
-                if (bounds.Width > fill.method_2().Settings.Width / 2)
-                    bounds.Width -= (float)fill.method_2().Settings.Width / 2;
+                if (bounds.Width > fill.GetBorder().Settings.Width / 2)
+                    bounds.Width -= (float)fill.GetBorder().Settings.Width / 2;
                 // Heights below one pixel are raised to one so the outline still shows.
                 if (bounds.Height < 1)
                     bounds.Height = 1;
-                Charting.Lines.LineHelper.DrawRectangleOutline(context, bounds, fill.method_2());
+                Charting.Lines.LineHelper.DrawRectangleOutline(context, bounds, fill.GetBorder());
             }
         }
 
@@ -638,10 +638,10 @@ namespace Charting
         /// </summary>
         private static void DrawLabel(Graphics2.RenderContext context, bgq.Axis axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isAbove, int offset)
         {
-            App.Charting4.SeriesCollection groups = axis.GetChartArea().method_7();
+            App.Charting4.SeriesCollection groups = axis.GetChartArea().GetSeriesCollection();
 
             //Get the data label format
-            Charting14.DataLabel lbl = groups.SeriesAt(seriesIndex).method_10().GetPoint(pointIndex).method_6();
+            Charting14.DataLabel lbl = groups.SeriesAt(seriesIndex).GetPoints().GetPoint(pointIndex).GetDataLabel();
 
             //Get the label size
             SizeF labelSize = App.Charts.Labels.DataLabelLayout.MeasureLabel(context, axis, groups, seriesIndex, pointIndex, offset);
@@ -767,12 +767,12 @@ namespace Charting
 
                     for (int idx = 0; idx < linePoints.Count; idx++)
                     {
-                        acj.DataPoint pt = lineSeries.method_10().GetPoint(idx);
+                        acj.DataPoint pt = lineSeries.GetPoints().GetPoint(idx);
                         // For radar series the last slot reads data point 0, so the closing point
                         // takes the first point's data.
                         if (idx == linePoints.Count - 1)
                             if (lineSeries.Type == Stacking.ChartType.Radar || lineSeries.Type == Stacking.ChartType.RadarMarkers)
-                                pt = lineSeries.method_10().GetPoint(0);
+                                pt = lineSeries.GetPoints().GetPoint(0);
                         //Consider as line segment is break to next.
                         if (pt == null)
                         {
@@ -829,7 +829,7 @@ namespace Charting
                     // first run.
                     for (; i < linePoints.Count; i++)
                     {
-                        acj.DataPoint pt = lineSeries.method_10().GetPoint(i);
+                        acj.DataPoint pt = lineSeries.GetPoints().GetPoint(i);
                         if (pt == null || isLine || (!pt.vmethod_1() && !pt.method_10() && !pt.vmethod_0()))
                         {
                             sPoint = linePoints[i];
@@ -843,10 +843,10 @@ namespace Charting
                     for (int idx = 1; idx < linePoints.Count; idx++)
                     {
                         object cPoint = linePoints[idx];
-                        acj.DataPoint cSeries = lineSeries.method_10().GetPoint(idx);
+                        acj.DataPoint cSeries = lineSeries.GetPoints().GetPoint(idx);
                         if (idx == linePoints.Count - 1)
                             if (lineSeries.Type == Stacking.ChartType.Radar || lineSeries.Type == Stacking.ChartType.RadarMarkers)
-                                cSeries = lineSeries.method_10().GetPoint(0);
+                                cSeries = lineSeries.GetPoints().GetPoint(0);
 
                         if (cSeries == null || isLine || (!cSeries.vmethod_1() && !cSeries.method_10() && !cSeries.vmethod_0()))
                         {
@@ -855,7 +855,7 @@ namespace Charting
                                 // When the line style changes, the run so far is drawn in the old
                                 // style. A new run then starts from its last point, so the two
                                 // pieces still meet.
-                                if (sSeries != null && !sSeries.method_4().ytx(cSeries.method_4()) && data.Count > 1)
+                                if (sSeries != null && !sSeries.GetBorder().ytx(cSeries.GetBorder()) && data.Count > 1)
                                 {
                                     PointF[] points = ToPointArray(data);
                                     DrawSmoothedCurve(context, points, sSeries);
@@ -922,7 +922,7 @@ namespace Charting
                     context.imethod_7(pen, pts, noOffset);
                 }
                 else
-                    DrawColoredSegments(context, lineSeries.method_10(), pts, noOffset, startIndex, endIndex, skippedIndices);
+                    DrawColoredSegments(context, lineSeries.GetPoints(), pts, noOffset, startIndex, endIndex, skippedIndices);
                 return;
             }
 
@@ -994,7 +994,7 @@ namespace Charting
                                 if (!lineSeries.IsColorVaried)
                                     context.imethod_7(pen, points, noOffset);
                                 else
-                                    DrawColoredSegments(context, lineSeries.method_10(), points, noOffset, startIndex, (startIndex + ptIndex), skippedIndices);
+                                    DrawColoredSegments(context, lineSeries.GetPoints(), points, noOffset, startIndex, (startIndex + ptIndex), skippedIndices);
 
                                 DrawPolyline(context, pen, ToPointRange(spoints, ptIndex, spoints.Count - 1), nonOverlap, startIndex + ptIndex, cdpi, skippedIndices, lineSeries);
                                 spoints.Clear();
@@ -1049,7 +1049,7 @@ namespace Charting
                         context.imethod_7(pen, points, noOffset);
                     }
                     else
-                        DrawColoredSegments(context, lineSeries.method_10(), points, noOffset, startIndex, cdpi, skippedIndices);
+                        DrawColoredSegments(context, lineSeries.GetPoints(), points, noOffset, startIndex, cdpi, skippedIndices);
                 }
             }
         }
@@ -1092,7 +1092,7 @@ namespace Charting
                 context.imethod_7(pen, points, tension);
             }
             else
-                DrawColoredSegments(context, lineSeries.method_10(), points, tension, startIndex, endIndex, skippedIndices);
+                DrawColoredSegments(context, lineSeries.GetPoints(), points, tension, startIndex, endIndex, skippedIndices);
         }
 
         /// <summary>
@@ -1109,7 +1109,7 @@ namespace Charting
                     acj.DataPoint pt = pointCollection.GetPoint(idx);
                     if (pt != null)
                     {
-                        using (Pen blkPen = Charting.Lines.LineHelper.CreateLinePen(pt.method_4()))
+                        using (Pen blkPen = Charting.Lines.LineHelper.CreateLinePen(pt.GetBorder()))
                         {
                             // Data indices beyond the last segment are ignored.
                             if (stpt < points.Length - 1)
@@ -1153,7 +1153,7 @@ namespace Charting
             //Just the simple line with two points.
             if (curvePoints.Length < 3)
             {
-                Charting.Lines.LineHelper.DrawLinePoints(context, curvePoints[0], curvePoints[1], dataPoint.method_4());
+                Charting.Lines.LineHelper.DrawLinePoints(context, curvePoints[0], curvePoints[1], dataPoint.GetBorder());
                 return;
             }
 
@@ -1177,7 +1177,7 @@ namespace Charting
                 {
                     //Draw the pending line
                     DrawConnector(context, points, dataPoint);
-                    Charting.Lines.LineHelper.DrawLinePoints(context, pointA, pointB, dataPoint.method_4());
+                    Charting.Lines.LineHelper.DrawLinePoints(context, pointA, pointB, dataPoint.GetBorder());
 
                     origin = pointA;
                     pointA = pointB;

@@ -11,12 +11,12 @@ namespace Charting11
 			{
 				return;
 			}
-			bool automaticPalette = area.method_8().method_1().Formatting == cit.TextFormatting2.Automatic;
+			bool automaticPalette = area.GetPlotArea().GetFill().Formatting == cit.TextFormatting2.Automatic;
 			if (automaticPalette)
 			{
 				area.ylv();
 			}
-			App.Charting4.SeriesCollection seriesList = area.method_7();
+			App.Charting4.SeriesCollection seriesList = area.GetSeriesCollection();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				age.ChartSeries series = seriesList.SeriesAt(i);
@@ -43,7 +43,7 @@ namespace Charting11
 				{
 					// A line counts as automatic when Formatting is Automatic, or when vmethod_0
 					// holds and Formatting is not Manual.
-					bool automaticLine = series.method_6().Formatting == cit.TextFormatting2.Automatic || (series.method_6().vmethod_0() && series.method_6().Formatting != cit.TextFormatting2.Manual);
+					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().vmethod_0() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
 					if (automaticLine)
 					{
 						// The line-type lists differ between the two palette branches: this one
@@ -51,7 +51,7 @@ namespace Charting11
 						bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 						if (lineType)
 						{
-							series.method_6().ytw(lineColor);
+							series.GetLineFormat().ytw(lineColor);
 						}
 					}
 					if (hasMarkers)
@@ -61,21 +61,21 @@ namespace Charting11
 						{
 							// Here visible markers get a black outline and the line colour as
 							// fill. The style is then set to Circle even when it was None.
-							series.method_8().method_1().ytw(Color.Black);
-							series.method_8().method_0().zdy(markerColor);
+							series.method_8().GetBorder().ytw(Color.Black);
+							series.method_8().GetArea().zdy(markerColor);
 						}
 						series.method_8().MarkerStyle = nc.MarkerStyle.Circle;
 					}
 				}
 				else
 				{
-					bool automaticLine = series.method_6().Formatting == cit.TextFormatting2.Automatic || (series.method_6().vmethod_0() && series.method_6().Formatting != cit.TextFormatting2.Manual);
+					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().vmethod_0() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
 					if (automaticLine)
 					{
 						bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarMarkers;
 						if (lineType)
 						{
-							series.method_6().ytw(lineColor);
+							series.GetLineFormat().ytw(lineColor);
 						}
 					}
 					if (hasMarkers)
@@ -83,7 +83,7 @@ namespace Charting11
 						bool automaticMarker = series.method_8().MarkerStyle == nc.MarkerStyle.Automatic;
 						if (automaticMarker)
 						{
-							series.method_8().method_1().ytw(markerColor);
+							series.method_8().GetBorder().ytw(markerColor);
 							// With an automatic style the fill follows the index modulo 9:
 							// remainders 3, 4, 6, 7 and 8 get no fill, and the rest are filled.
 							// Example: index 12 leaves remainder 3, so no fill. The fill is
@@ -95,16 +95,16 @@ namespace Charting11
 								bool notOutlineShape = colorIndex % 9 != 8;
 								if (notOutlineShape)
 								{
-									series.method_8().method_0().zdy(markerColor);
+									series.method_8().GetArea().zdy(markerColor);
 								}
 								else
 								{
-									series.method_8().method_0().zdy(Color.Empty);
+									series.method_8().GetArea().zdy(Color.Empty);
 								}
 							}
 							else
 							{
-								series.method_8().method_0().zdy(Color.Empty);
+								series.method_8().GetArea().zdy(Color.Empty);
 							}
 						}
 						else
@@ -112,7 +112,7 @@ namespace Charting11
 							bool markerVisible = series.method_8().MarkerStyle != nc.MarkerStyle.None;
 							if (markerVisible)
 							{
-								series.method_8().method_1().ytw(markerColor);
+								series.method_8().GetBorder().ytw(markerColor);
 								// With an explicit style, Plus, Square, Dash, DashDot and X
 								// markers are left unfilled; other visible styles are filled with
 								// the marker colour.
@@ -122,16 +122,16 @@ namespace Charting11
 									bool notCross = series.method_8().MarkerStyle != nc.MarkerStyle.X;
 									if (notCross)
 									{
-										series.method_8().method_0().zdy(markerColor);
+										series.method_8().GetArea().zdy(markerColor);
 									}
 									else
 									{
-										series.method_8().method_0().zdy(Color.Empty);
+										series.method_8().GetArea().zdy(Color.Empty);
 									}
 								}
 								else
 								{
-									series.method_8().method_0().zdy(Color.Empty);
+									series.method_8().GetArea().zdy(Color.Empty);
 								}
 							}
 						}
@@ -143,7 +143,7 @@ namespace Charting11
 					}
 				}
 				bool variesByPoint = series.Type == Stacking.ChartType.Funnel || series.Type == Stacking.ChartType.Pyramid || series.Type == Stacking.ChartType.MapRegion || series.Type == Stacking.ChartType.FilledMapSurface || series.Type == Stacking.ChartType.Pie || series.Type == Stacking.ChartType.Treemap || series.Type == Stacking.ChartType.Sunburst || series.Type == Stacking.ChartType.Histogram;
-				buw.PointCollection points = series.method_10();
+				buw.PointCollection points = series.GetPoints();
 				for (int j = 0; j < points.Count; j++)
 				{
 					acj.DataPoint point = points.GetPoint(j);
@@ -170,17 +170,17 @@ namespace Charting11
 							}
 							Color pointLine = area.GetPalette(series.vmethod_7()).GetColor(pointLineIndex);
 							Color pointMarker = pointLine;
-							point.method_3().zdy(pointFill);
+							point.GetFill().zdy(pointFill);
 							bool plainPointPalette = series.vmethod_7();
 							if (plainPointPalette)
 							{
-								bool automaticLine = point.method_4().Formatting == cit.TextFormatting2.Automatic || (point.method_4().vmethod_0() && point.method_4().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 									if (lineType)
 									{
-										point.method_4().ytw(pointLine);
+										point.GetBorder().ytw(pointLine);
 									}
 								}
 								if (hasMarkers)
@@ -188,21 +188,21 @@ namespace Charting11
 									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().method_1().ytw(Color.Black);
-										point.method_5().method_0().zdy(pointMarker);
+										point.method_5().GetBorder().ytw(Color.Black);
+										point.method_5().GetArea().zdy(pointMarker);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
 								}
 							}
 							else
 							{
-								bool automaticLine = point.method_4().Formatting == cit.TextFormatting2.Automatic || (point.method_4().vmethod_0() && point.method_4().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterLinesMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarFilled || type == Stacking.ChartType.RadarMarkers;
 									if (lineType)
 									{
-										point.method_4().ytw(pointLine);
+										point.GetBorder().ytw(pointLine);
 									}
 								}
 								if (hasMarkers)
@@ -210,23 +210,23 @@ namespace Charting11
 									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().method_1().ytw(pointMarker);
+										point.method_5().GetBorder().ytw(pointMarker);
 										bool filledShape = pointIndex % 9 != 3 && pointIndex % 9 != 4 && pointIndex % 9 != 6 && pointIndex % 9 != 7;
 										if (filledShape)
 										{
 											bool notOutlineShape = pointIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().method_0().zdy(pointMarker);
+												point.method_5().GetArea().zdy(pointMarker);
 											}
 											else
 											{
-												point.method_5().method_0().zdy(Color.Empty);
+												point.method_5().GetArea().zdy(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().method_0().zdy(Color.Empty);
+											point.method_5().GetArea().zdy(Color.Empty);
 										}
 									}
 									else
@@ -234,23 +234,23 @@ namespace Charting11
 										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().method_1().ytw(pointMarker);
+											point.method_5().GetBorder().ytw(pointMarker);
 											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
 												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().method_0().zdy(pointMarker);
+													point.method_5().GetArea().zdy(pointMarker);
 												}
 												else
 												{
-													point.method_5().method_0().zdy(Color.Empty);
+													point.method_5().GetArea().zdy(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().method_0().zdy(Color.Empty);
+												point.method_5().GetArea().zdy(Color.Empty);
 											}
 										}
 									}
@@ -266,17 +266,17 @@ namespace Charting11
 						{
 							// Points without their own colour repeat the series colours. For
 							// automatic markers they use the series index for the fill rule.
-							point.method_3().zdy(fillColor);
+							point.GetFill().zdy(fillColor);
 							bool plainPointPalette = series.vmethod_7();
 							if (plainPointPalette)
 							{
-								bool automaticLine = point.method_4().Formatting == cit.TextFormatting2.Automatic || (point.method_4().vmethod_0() && point.method_4().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 									if (lineType)
 									{
-										point.method_4().ytw(lineColor);
+										point.GetBorder().ytw(lineColor);
 									}
 								}
 								if (hasMarkers)
@@ -284,21 +284,21 @@ namespace Charting11
 									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().method_1().ytw(Color.Black);
-										point.method_5().method_0().zdy(markerColor);
+										point.method_5().GetBorder().ytw(Color.Black);
+										point.method_5().GetArea().zdy(markerColor);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
 								}
 							}
 							else
 							{
-								bool automaticLine = point.method_4().Formatting == cit.TextFormatting2.Automatic || (point.method_4().vmethod_0() && point.method_4().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterLinesMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarFilled || type == Stacking.ChartType.RadarMarkers;
 									if (lineType)
 									{
-										point.method_4().ytw(lineColor);
+										point.GetBorder().ytw(lineColor);
 									}
 								}
 								if (hasMarkers)
@@ -306,23 +306,23 @@ namespace Charting11
 									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().method_1().ytw(markerColor);
+										point.method_5().GetBorder().ytw(markerColor);
 										bool filledShape = colorIndex % 9 != 3 && colorIndex % 9 != 4 && colorIndex % 9 != 6 && colorIndex % 9 != 7;
 										if (filledShape)
 										{
 											bool notOutlineShape = colorIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().method_0().zdy(markerColor);
+												point.method_5().GetArea().zdy(markerColor);
 											}
 											else
 											{
-												point.method_5().method_0().zdy(Color.Empty);
+												point.method_5().GetArea().zdy(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().method_0().zdy(Color.Empty);
+											point.method_5().GetArea().zdy(Color.Empty);
 										}
 									}
 									else
@@ -330,23 +330,23 @@ namespace Charting11
 										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().method_1().ytw(markerColor);
+											point.method_5().GetBorder().ytw(markerColor);
 											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
 												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().method_0().zdy(markerColor);
+													point.method_5().GetArea().zdy(markerColor);
 												}
 												else
 												{
-													point.method_5().method_0().zdy(Color.Empty);
+													point.method_5().GetArea().zdy(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().method_0().zdy(Color.Empty);
+												point.method_5().GetArea().zdy(Color.Empty);
 											}
 										}
 									}
@@ -365,16 +365,16 @@ namespace Charting11
 
 		internal static void UpdateAllLabelIntervals(l.ChartArea area)
 		{
-			AxisScaleHelper.UpdateLabelInterval(area.method_1());
-			AxisScaleHelper.UpdateLabelInterval(area.method_9());
-			AxisScaleHelper.UpdateLabelInterval(area.method_2());
-			AxisScaleHelper.UpdateLabelInterval(area.method_10());
+			AxisScaleHelper.UpdateLabelInterval(area.GetPrimaryCategoryAxis());
+			AxisScaleHelper.UpdateLabelInterval(area.GetPrimaryValueAxis());
+			AxisScaleHelper.UpdateLabelInterval(area.GetSecondaryCategoryAxis());
+			AxisScaleHelper.UpdateLabelInterval(area.GetSecondaryValueAxis());
 			AxisScaleHelper.UpdateLabelInterval(area.method_11());
 		}
 
 		private static void UpdateLabelInterval(bgq.Axis axis)
 		{
-			ckl.LabelStyle labelStyle = axis.method_9();
+			ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
 			// The first value grows by one for every three whole points of font size. Example: 8
 			// pt gives 3, 10 pt gives 4, 13 pt gives 5; sizes below 1 still give 1.
 			axis.method_19(((int)labelStyle.Font.Size - 1) / 3 + 1);
@@ -455,10 +455,10 @@ namespace Charting11
 			}
 			if (vertical)
 			{
-				bool rotatable = axis.method_11().method_0();
+				bool rotatable = axis.GetDisplayUnit().method_0();
 				if (rotatable)
 				{
-					axis.method_11().Rotation = 90;
+					axis.GetDisplayUnit().Rotation = 90;
 				}
 			}
 		}
@@ -620,11 +620,11 @@ namespace Charting11
 			{
 				// Centres on the area's method_8 rectangle using integer division. Example:
 				// rectangle Y 50 and height 300 with an element 100 high gives Y 150.
-				axis.method_10().method_0().yqb.Y = area.method_8().yqb.Y + (area.method_8().yqb.Height - axis.method_10().method_0().yqb.Height) / 2;
+				axis.method_10().method_0().yqb.Y = area.GetPlotArea().yqb.Y + (area.GetPlotArea().yqb.Height - axis.method_10().method_0().yqb.Height) / 2;
 			}
 			else
 			{
-				axis.method_10().method_0().yqb.X = area.method_8().yqb.X + (area.method_8().yqb.Width - axis.method_10().method_0().yqb.Width) / 2;
+				axis.method_10().method_0().yqb.X = area.GetPlotArea().yqb.X + (area.GetPlotArea().yqb.Width - axis.method_10().method_0().yqb.Width) / 2;
 			}
 		}
 
@@ -896,7 +896,7 @@ namespace Charting11
 			{
 				return;
 			}
-			Stacking.ChartType type = seriesList.SeriesAt(0).method_22();
+			Stacking.ChartType type = seriesList.SeriesAt(0).GetChartType();
 			switch (axis.TickLabelPosition)
 			{
 			default:
@@ -947,7 +947,7 @@ namespace Charting11
 				{
 					// This clamp matches ComputeCategoryCrossPosition but works on a local copy,
 					// so crossAxis.CrossAt is not changed here.
-					bool categoryScale = crossAxis.CategoryType != Categories.AxisCategoryType.Date && (crossAxis.method_3() == aci.AxisOrientation.Bottom || crossAxis.method_3() == aci.AxisOrientation.Top) && seriesList.SeriesAt(0).method_22() != Stacking.ChartType.Bubble && seriesList.SeriesAt(0).method_22() != Stacking.ChartType.Scatter;
+					bool categoryScale = crossAxis.CategoryType != Categories.AxisCategoryType.Date && (crossAxis.method_3() == aci.AxisOrientation.Bottom || crossAxis.method_3() == aci.AxisOrientation.Top) && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Bubble && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Scatter;
 					if (categoryScale)
 					{
 						int pointCount = AxisScaleHelper.GetMaxPointCount(seriesList.GetInnerList());

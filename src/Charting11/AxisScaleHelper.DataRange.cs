@@ -22,9 +22,9 @@ namespace Charting11
 					// Each rotated label is measured within 30% of the area's width at full
 					// height. For example, a width of 400 gives a 120 by height box.
 					SizeF labelArea = new SizeF((float)area.Width * 0.3f, (float)area.Height);
-					bool showPrimaryLabels = area.method_1().TickLabelPosition != boz.TickLabelPosition.None;
-					bool showSecondaryLabels = area.method_2().TickLabelPosition != boz.TickLabelPosition.None;
-					if (area.method_8().imethod_3())
+					bool showPrimaryLabels = area.GetPrimaryCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None;
+					bool showSecondaryLabels = area.GetSecondaryCategoryAxis().TickLabelPosition != boz.TickLabelPosition.None;
+					if (area.GetPlotArea().imethod_3())
 					{
 						// A fixed 13-pixel inset on every side, taken before the label space.
 						rectangle.Inflate(-13, -13);
@@ -36,14 +36,14 @@ namespace Charting11
 						{
 							if (showPrimaryLabels)
 							{
-								Size textBox = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239628), area.method_1().method_9().Font);
-								area.method_1().method_9().method_2(textBox.Width / 2);
-								primaryOffset = area.method_1().method_9().method_1();
-								for (int i = 0; i < area.method_1().ynv.Count; i++)
+								Size textBox = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239628), area.GetPrimaryCategoryAxis().GetTickLabelStyle().Font);
+								area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_2(textBox.Width / 2);
+								primaryOffset = area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1();
+								for (int i = 0; i < area.GetPrimaryCategoryAxis().ynv.Count; i++)
 								{
-									string text = area.method_1().ynv[i].ToString();
-									Font font = area.method_1().method_9().Font;
-									int rotation = area.method_1().method_9().Rotation;
+									string text = area.GetPrimaryCategoryAxis().ynv[i].ToString();
+									Font font = area.GetPrimaryCategoryAxis().GetTickLabelStyle().Font;
+									int rotation = area.GetPrimaryCategoryAxis().GetTickLabelStyle().Rotation;
 									Size labelSize = TextMeasurement.TextMeasurer.MeasureRotatedText(area.imethod_0(), text, rotation, font, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
 									if (labelSize.Width > maxWidth)
 									{
@@ -54,22 +54,22 @@ namespace Charting11
 										maxHeight = labelSize.Height;
 									}
 								}
-								area.method_1().ynp = labelArea.Width;
-								area.method_1().ynq = labelArea.Height;
+								area.GetPrimaryCategoryAxis().ynp = labelArea.Width;
+								area.GetPrimaryCategoryAxis().ynq = labelArea.Height;
 							}
 						}
 						if (secondSeries.method_36())
 						{
 							if (showSecondaryLabels)
 							{
-								Size textBox2 = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239634), area.method_2().method_9().Font);
-								area.method_2().method_9().method_2(textBox2.Width / 2);
-								secondaryOffset = area.method_2().method_9().method_1();
-								for (int j = 0; j < area.method_2().ynv.Count; j++)
+								Size textBox2 = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239634), area.GetSecondaryCategoryAxis().GetTickLabelStyle().Font);
+								area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_2(textBox2.Width / 2);
+								secondaryOffset = area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_1();
+								for (int j = 0; j < area.GetSecondaryCategoryAxis().ynv.Count; j++)
 								{
-									string text2 = area.method_2().ynv[j].ToString();
-									Font font2 = area.method_2().method_9().Font;
-									int rotation2 = area.method_2().method_9().Rotation;
+									string text2 = area.GetSecondaryCategoryAxis().ynv[j].ToString();
+									Font font2 = area.GetSecondaryCategoryAxis().GetTickLabelStyle().Font;
+									int rotation2 = area.GetSecondaryCategoryAxis().GetTickLabelStyle().Rotation;
 									Size labelSize2 = TextMeasurement.TextMeasurer.MeasureRotatedText(area.imethod_0(), text2, rotation2, font2, labelArea, alf.TextAlignment.Center, alf.TextAlignment.Center);
 									if (labelSize2.Width > maxWidth)
 									{
@@ -80,8 +80,8 @@ namespace Charting11
 										maxHeight = labelSize2.Height;
 									}
 								}
-								area.method_2().ynp = labelArea.Width;
-								area.method_2().ynq = labelArea.Height;
+								area.GetSecondaryCategoryAxis().ynp = labelArea.Width;
+								area.GetSecondaryCategoryAxis().ynq = labelArea.Height;
 							}
 						}
 						// The label offset is added only when some label has height, and the
@@ -102,13 +102,13 @@ namespace Charting11
 					{
 						if (firstSeries.method_36() && showPrimaryLabels)
 						{
-							area.method_1().ynp = labelArea.Width;
-							area.method_1().ynq = labelArea.Height;
+							area.GetPrimaryCategoryAxis().ynp = labelArea.Width;
+							area.GetPrimaryCategoryAxis().ynq = labelArea.Height;
 						}
 						if (secondSeries.method_36() && showSecondaryLabels)
 						{
-							area.method_2().ynp = labelArea.Width;
-							area.method_2().ynq = labelArea.Height;
+							area.GetSecondaryCategoryAxis().ynp = labelArea.Width;
+							area.GetSecondaryCategoryAxis().ynq = labelArea.Height;
 						}
 					}
 					ato.ChartMath.zdh(ref rectangle);
@@ -166,10 +166,10 @@ namespace Charting11
 					{
 						area.method_18(rectangle.Height / 2);
 					}
-					area.method_20((int)((float)area.method_17() * (float)secondPlotSize / 100f));
-					area.method_22((int)((float)area.method_17() * (float)gapSize / 100f));
-					int spareWidth = rectangle.Width - (2 * area.method_17() + area.method_21() + area.method_19());
-					int spareHeight = rectangle.Height - 2 * area.method_17();
+					area.method_20((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
+					area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+					int spareWidth = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + area.GetSecondaryPieRadius());
+					int spareHeight = rectangle.Height - 2 * area.GetPrimaryPieRadius();
 					// Inflating by minus half the spare room centres the combined layout. Integer
 					// halving can leave the layout one pixel off centre.
 					rectangle.Inflate(-spareWidth / 2, -spareHeight / 2);
@@ -186,10 +186,10 @@ namespace Charting11
 				}
 				// Only reached with secondPlotSize above 100, so the division is by a nonzero
 				// value. For example, a second radius of 150 at 150% gives a main radius of 100.
-				area.method_18(area.method_19() * 100 / secondPlotSize);
-				area.method_22((int)((float)area.method_17() * (float)gapSize / 100f));
-				int spareWidth2 = rectangle.Width - (2 * area.method_17() + area.method_21() + area.method_19());
-				int spareHeight2 = rectangle.Height - 2 * area.method_19();
+				area.method_18(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
+				area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+				int spareWidth2 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + area.GetSecondaryPieRadius());
+				int spareHeight2 = rectangle.Height - 2 * area.GetSecondaryPieRadius();
 				rectangle.Inflate(-spareWidth2 / 2, -spareHeight2 / 2);
 				return;
 			}
@@ -216,10 +216,10 @@ namespace Charting11
 				{
 					area.method_18(rectangle.Height / 2);
 				}
-				area.method_20((int)((float)area.method_17() * (float)secondPlotSize / 100f));
-				area.method_22((int)((float)area.method_17() * (float)gapSize / 100f));
-				int spareWidth3 = rectangle.Width - (2 * area.method_17() + area.method_21() + 2 * area.method_19());
-				int spareHeight3 = rectangle.Height - 2 * area.method_17();
+				area.method_20((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
+				area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+				int spareWidth3 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + 2 * area.GetSecondaryPieRadius());
+				int spareHeight3 = rectangle.Height - 2 * area.GetPrimaryPieRadius();
 				rectangle.Inflate(-spareWidth3 / 2, -spareHeight3 / 2);
 				return;
 			}
@@ -232,10 +232,10 @@ namespace Charting11
 			{
 				area.method_20(rectangle.Height / 2);
 			}
-			area.method_18(area.method_19() * 100 / secondPlotSize);
-			area.method_22((int)((float)area.method_17() * (float)gapSize / 100f));
-			int spareWidth4 = rectangle.Width - (2 * area.method_17() + area.method_21() + 2 * area.method_19());
-			int spareHeight4 = rectangle.Height - 2 * area.method_19();
+			area.method_18(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
+			area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+			int spareWidth4 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + 2 * area.GetSecondaryPieRadius());
+			int spareHeight4 = rectangle.Height - 2 * area.GetSecondaryPieRadius();
 			rectangle.Inflate(-spareWidth4 / 2, -spareHeight4 / 2);
 		}
 
@@ -259,21 +259,21 @@ namespace Charting11
 				for (int i = 0; i < seriesList.Count; i++)
 				{
 					age.ChartSeries series = (age.ChartSeries)seriesList[i];
-					Stacking.ChartType chartType = series.method_22();
+					Stacking.ChartType chartType = series.GetChartType();
 					bdw.ErrorBar errorBar;
 					if (isValueAxis)
 					{
-						errorBar = series.method_4();
+						errorBar = series.GetYErrorBar();
 					}
 					else
 					{
-						errorBar = series.method_5();
+						errorBar = series.GetXErrorBar();
 					}
 					if (errorBar != null && errorBar.DisplayType != bcj.DisplayMode.None)
 					{
-						for (int j = 0; j < series.method_10().Count; j++)
+						for (int j = 0; j < series.GetPoints().Count; j++)
 						{
-							acj.DataPoint point = series.method_10().GetPoint(j);
+							acj.DataPoint point = series.GetPoints().GetPoint(j);
 							double current = 0.0;
 							if (isValueAxis)
 							{
@@ -333,7 +333,7 @@ namespace Charting11
 									double stacked = current;
 									for (int k = 0; k < i; k++)
 									{
-										acj.DataPoint previous = ((age.ChartSeries)seriesList[k]).method_10().GetPoint(j);
+										acj.DataPoint previous = ((age.ChartSeries)seriesList[k]).GetPoints().GetPoint(j);
 										if (previous != null)
 										{
 											double previousValue = previous.YValue;
@@ -355,7 +355,7 @@ namespace Charting11
 									double total = 0.0;
 									for (int l = 0; l < i; l++)
 									{
-										acj.DataPoint previous2 = ((age.ChartSeries)seriesList[l]).method_10().GetPoint(j);
+										acj.DataPoint previous2 = ((age.ChartSeries)seriesList[l]).GetPoints().GetPoint(j);
 										if (previous2 != null)
 										{
 											double previousValue2 = previous2.YValue;
@@ -371,7 +371,7 @@ namespace Charting11
 									}
 									for (int m = 0; m < seriesList.Count; m++)
 									{
-										acj.DataPoint other = ((age.ChartSeries)seriesList[m]).method_10().GetPoint(j);
+										acj.DataPoint other = ((age.ChartSeries)seriesList[m]).GetPoints().GetPoint(j);
 										if (other != null)
 										{
 											double otherValue = other.YValue;
@@ -434,10 +434,10 @@ namespace Charting11
 
 		private static void ApplyCrossingRules(l.ChartArea area, bool primarySwapped, bool secondarySwapped)
 		{
-			AxisScaleHelper.ApplyCrossingRule(area.method_1(), primarySwapped);
-			AxisScaleHelper.ApplyCrossingRule(area.method_2(), secondarySwapped);
-			AxisScaleHelper.ApplyCrossingRule(area.method_9(), primarySwapped);
-			AxisScaleHelper.ApplyCrossingRule(area.method_10(), secondarySwapped);
+			AxisScaleHelper.ApplyCrossingRule(area.GetPrimaryCategoryAxis(), primarySwapped);
+			AxisScaleHelper.ApplyCrossingRule(area.GetSecondaryCategoryAxis(), secondarySwapped);
+			AxisScaleHelper.ApplyCrossingRule(area.GetPrimaryValueAxis(), primarySwapped);
+			AxisScaleHelper.ApplyCrossingRule(area.GetSecondaryValueAxis(), secondarySwapped);
 		}
 
 		internal static void ApplyCrossingRule(bgq.Axis axis, bool swapped)
@@ -543,10 +543,10 @@ namespace Charting11
 
 		private static void SetAllTickMarkPositions(l.ChartArea area)
 		{
-			AxisScaleHelper.SetTickMarkPositions(area.method_1());
-			AxisScaleHelper.SetTickMarkPositions(area.method_2());
-			AxisScaleHelper.SetTickMarkPositions(area.method_9());
-			AxisScaleHelper.SetTickMarkPositions(area.method_10());
+			AxisScaleHelper.SetTickMarkPositions(area.GetPrimaryCategoryAxis());
+			AxisScaleHelper.SetTickMarkPositions(area.GetSecondaryCategoryAxis());
+			AxisScaleHelper.SetTickMarkPositions(area.GetPrimaryValueAxis());
+			AxisScaleHelper.SetTickMarkPositions(area.GetSecondaryValueAxis());
 		}
 
 		/// <summary>
@@ -604,7 +604,7 @@ namespace Charting11
 
 		internal static void AddSeriesItems(l.ChartArea area)
 		{
-			System.Collections.IList seriesList = area.method_7().GetSortedSeries();
+			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
 			ank.SeriesCollection items = area.method_4().yrt();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
@@ -624,7 +624,7 @@ namespace Charting11
 			{
 				return;
 			}
-			System.Collections.IList seriesList = area.method_7().GetSortedSeries();
+			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
 			bc.Legend legend = area.method_6();
 			ank.SeriesCollection existingItems = legend.method_2();
 			ank.SeriesCollection newItems = legend.method_1();
@@ -662,7 +662,7 @@ namespace Charting11
 			}
 			if (usePrimary)
 			{
-				System.Collections.IList primaryValues = area.method_7().GetPrimaryValues();
+				System.Collections.IList primaryValues = area.GetSeriesCollection().GetPrimaryValues();
 				// Computed once before the loop, so every extra item searches from the last series
 				// entry onward.
 				int start = (newItems.Count > 0) ? (newItems.Count - 1) : 0;
@@ -696,7 +696,7 @@ namespace Charting11
 			}
 			else
 			{
-				System.Collections.IList secondaryValues = area.method_7().GetSecondaryValues();
+				System.Collections.IList secondaryValues = area.GetSeriesCollection().GetSecondaryValues();
 				int start2 = (newItems.Count > 0) ? (newItems.Count - 1) : 0;
 				for (int k = 0; k < secondaryValues.Count; k++)
 				{
@@ -758,7 +758,7 @@ namespace Charting11
 			System.Collections.ArrayList counts = new System.Collections.ArrayList();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
-				counts.Add(((age.ChartSeries)seriesList[i]).method_10().Count);
+				counts.Add(((age.ChartSeries)seriesList[i]).GetPoints().Count);
 			}
 			counts.Sort();
 			if (counts.Count == 0)
@@ -907,7 +907,7 @@ namespace Charting11
 							{
 								break;
 							}
-							acj.DataPoint point = series.method_10().GetPoint(i);
+							acj.DataPoint point = series.GetPoints().GetPoint(i);
 							if (point != null)
 							{
 								double value = axis.IsLogarithmic ? point.method_8() : point.YValue;
@@ -953,7 +953,7 @@ namespace Charting11
 							{
 								break;
 							}
-							acj.DataPoint point2 = series2.method_10().GetPoint(k);
+							acj.DataPoint point2 = series2.GetPoints().GetPoint(k);
 							if (point2 != null)
 							{
 								double value2 = axis.IsLogarithmic ? point2.method_8() : point2.YValue;
@@ -1012,7 +1012,7 @@ namespace Charting11
 					min = ato.ChartMath.ToLogValue(min);
 				}
 			}
-			else if (first.method_32())
+			else if (first.IsLinearGauge())
 			{
 				found = true;
 				if (first.method_33())
@@ -1029,11 +1029,11 @@ namespace Charting11
 						for (int n = 0; n < seriesList.Count; n++)
 						{
 							age.ChartSeries series3 = (age.ChartSeries)seriesList[n];
-							if (!series3.method_32())
+							if (!series3.IsLinearGauge())
 							{
 								break;
 							}
-							acj.DataPoint point3 = series3.method_10().GetPoint(m);
+							acj.DataPoint point3 = series3.GetPoints().GetPoint(m);
 							if (point3 != null)
 							{
 								double value3 = point3.YValue;
@@ -1084,11 +1084,11 @@ namespace Charting11
 						for (int q = 0; q < seriesList.Count; q++)
 						{
 							age.ChartSeries series4 = (age.ChartSeries)seriesList[q];
-							if (!series4.method_32())
+							if (!series4.IsLinearGauge())
 							{
 								break;
 							}
-							acj.DataPoint point4 = series4.method_10().GetPoint(p);
+							acj.DataPoint point4 = series4.GetPoints().GetPoint(p);
 							if (point4 != null)
 							{
 								double yvalue = point4.YValue;
@@ -1124,7 +1124,7 @@ namespace Charting11
 				bool isFirst = true;
 				for (int s = 0; s < seriesList.Count; s++)
 				{
-					buw.PointCollection points = ((age.ChartSeries)seriesList[s]).method_10();
+					buw.PointCollection points = ((age.ChartSeries)seriesList[s]).GetPoints();
 					for (int t = 0; t < points.Count; t++)
 					{
 						// imethod_0 points are ignored entirely. imethod_6 points mark a result as
@@ -1178,7 +1178,7 @@ namespace Charting11
 			bool hasNegative = false;
 			for (int i = 0; i < seriesList.Count; i++)
 			{
-				buw.PointCollection points = ((age.ChartSeries)seriesList[i]).method_10();
+				buw.PointCollection points = ((age.ChartSeries)seriesList[i]).GetPoints();
 				for (int j = 0; j < points.Count; j++)
 				{
 					acj.DataPoint point = points.GetPoint(j);
@@ -1221,7 +1221,7 @@ namespace Charting11
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)seriesList[i];
-				buw.PointCollection points = series.method_10();
+				buw.PointCollection points = series.GetPoints();
 				double seriesMin = 2147483647.0;
 				double seriesMax = -2147483648.0;
 				bool isEmpty = true;
@@ -1253,10 +1253,10 @@ namespace Charting11
 				}
 				double forward = 0.0;
 				double backward = 0.0;
-				for (int k = 0; k < series.method_11().Count; k++)
+				for (int k = 0; k < series.GetTrendlines().Count; k++)
 				{
-					ccs.ErrorBar errorBar = series.method_11().GetItem(k);
-					if (errorBar.method_0().IsVisible())
+					ccs.ErrorBar errorBar = series.GetTrendlines().GetItem(k);
+					if (errorBar.GetLine().IsVisible())
 					{
 						if (errorBar.Forward > forward)
 						{
@@ -1294,24 +1294,24 @@ namespace Charting11
 		{
 			if (secondList.Count > 0 && firstList.Count > 0)
 			{
-				bgq.Axis axis = area.method_9();
-				bgq.Axis axis2 = area.method_10();
+				bgq.Axis axis = area.GetPrimaryValueAxis();
+				bgq.Axis axis2 = area.GetSecondaryValueAxis();
 				age.ChartSeries first = (age.ChartSeries)firstList[0];
 				age.ChartSeries second = (age.ChartSeries)secondList[0];
 				bool compatible;
 				// Compatible only when the first series of each list are both in the column
 				// family, both bars, or both stock high-low-close. Both lists must be non-empty.
-				if (first.method_22() == Stacking.ChartType.Column || first.method_22() == Stacking.ChartType.ColumnStacked || first.method_22() == Stacking.ChartType.Column100PercentStacked || first.method_22() == Stacking.ChartType.ColumnHistogram)
+				if (first.GetChartType() == Stacking.ChartType.Column || first.GetChartType() == Stacking.ChartType.ColumnStacked || first.GetChartType() == Stacking.ChartType.Column100PercentStacked || first.GetChartType() == Stacking.ChartType.ColumnHistogram)
 				{
-					compatible = second.method_22() == Stacking.ChartType.Column || second.method_22() == Stacking.ChartType.ColumnStacked || second.method_22() == Stacking.ChartType.Column100PercentStacked || second.method_22() == Stacking.ChartType.ColumnHistogram;
+					compatible = second.GetChartType() == Stacking.ChartType.Column || second.GetChartType() == Stacking.ChartType.ColumnStacked || second.GetChartType() == Stacking.ChartType.Column100PercentStacked || second.GetChartType() == Stacking.ChartType.ColumnHistogram;
 				}
-				else if (first.method_22() == Stacking.ChartType.Bar || first.method_22() == Stacking.ChartType.BarStacked || first.method_22() == Stacking.ChartType.Bar100PercentStacked)
+				else if (first.GetChartType() == Stacking.ChartType.Bar || first.GetChartType() == Stacking.ChartType.BarStacked || first.GetChartType() == Stacking.ChartType.Bar100PercentStacked)
 				{
-					compatible = second.method_22() == Stacking.ChartType.Bar || second.method_22() == Stacking.ChartType.BarStacked || second.method_22() == Stacking.ChartType.Bar100PercentStacked;
+					compatible = second.GetChartType() == Stacking.ChartType.Bar || second.GetChartType() == Stacking.ChartType.BarStacked || second.GetChartType() == Stacking.ChartType.Bar100PercentStacked;
 				}
 				else
 				{
-					compatible = first.method_22() == Stacking.ChartType.StockHighLowClose && second.method_22() == Stacking.ChartType.StockHighLowClose;
+					compatible = first.GetChartType() == Stacking.ChartType.StockHighLowClose && second.GetChartType() == Stacking.ChartType.StockHighLowClose;
 				}
 				if (!compatible)
 				{
@@ -1329,8 +1329,8 @@ namespace Charting11
 
 		private static bgq.Axis GetVisibleAxis(l.ChartArea area)
 		{
-			bgq.Axis axis = area.method_9();
-			bgq.Axis axis2 = area.method_10();
+			bgq.Axis axis = area.GetPrimaryValueAxis();
+			bgq.Axis axis2 = area.GetSecondaryValueAxis();
 			// Prefers the method_9 axis unless only the method_10 axis is visible.
 			if (!axis.IsVisible && axis2.IsVisible)
 			{

@@ -30,10 +30,10 @@ namespace Charting11
 			TextRenderingHint textHint = chartArea.imethod_0().imethod_56();
 			App.Charting.Trendlines.TrendlineRenderer.CalculateAllTrendlines(chartArea);
 			RenderContext graphics = chartArea.imethod_0();
-			SeriesCollection seriesList = chartArea.method_7();
+			SeriesCollection seriesList = chartArea.GetSeriesCollection();
 
 			// Nothing is drawn when there are no series or every series has zero points.
-			if(chartArea.method_7().Count == 0 || GetMaxPointCount(chartArea.method_7().GetInnerList()) == 0)
+			if(chartArea.GetSeriesCollection().Count == 0 || GetMaxPointCount(chartArea.GetSeriesCollection().GetInnerList()) == 0)
 			{
 				//No chart is made.
 			}
@@ -44,7 +44,7 @@ namespace Charting11
 
 				foreach(ChartSeries series in seriesList)
 				{
-					if(series.method_21() == AxisGroup.XAxis)
+					if(series.GetAxisGroup() == AxisGroup.XAxis)
 					{
 						primarySeries.AddSeries(series);
 					}
@@ -62,85 +62,85 @@ namespace Charting11
 				ChartSeries firstSecondary = new ChartSeries(chartArea, null, ChartType.Column);
 				if(secondarySeries.Count > 0)firstSecondary = (ChartSeries)secondarySeries[0];
 
-				bool isPrimaryFixed = IsSpecialSeriesType(firstSeries.method_22());
-				bool isSecondaryFixed = IsSpecialSeriesType(firstSecondary.method_22());
+				bool isPrimaryFixed = IsSpecialSeriesType(firstSeries.GetChartType());
+				bool isSecondaryFixed = IsSpecialSeriesType(firstSecondary.GetChartType());
 				int primaryPointCount = GetMaxPointCount(primarySeries.GetInnerList());
 				int secondaryPointCount = GetMaxPointCount(secondarySeries.GetInnerList());
 
-				bool skipSeriesLayout = chartArea.method_8().yrd();
+				bool skipSeriesLayout = chartArea.GetPlotArea().yrd();
 
 				// Tested on the original Type, not method_22, so only Pie and PieOfPie take the
 				// yqu path here.
 				if(firstSeries.Type != ChartType.Pie && firstSeries.Type != ChartType.PieOfPie)
-					caq.ChartDrawing.zea(graphics, chartArea.method_8());
+					caq.ChartDrawing.zea(graphics, chartArea.GetPlotArea());
 				else
-					chartArea.method_8().yqu();
+					chartArea.GetPlotArea().yqu();
 
 				// Read after the call above, which receives the same method_8() object whose yqa
 				// is used for all positions below.
-				System.Drawing.Rectangle plotRect = chartArea.method_8().yqa;
+				System.Drawing.Rectangle plotRect = chartArea.GetPlotArea().yqa;
 				// The value-cross position is computed along both X and Y for each group.
 				// Horizontal bar layouts and trendlines use crossX, while all other chart types
 				// use crossY.
-				float primaryCrossX = ComputeValueCrossPosition(chartArea.method_9(), plotRect.X, plotRect.Width, isPrimaryFixed);
-				double primaryCrossValue = chartArea.method_9().CrossAt;
-				float secondaryCrossX = ComputeValueCrossPosition(chartArea.method_10(), plotRect.X, plotRect.Width, isSecondaryFixed);
-				double secondaryCrossValue = chartArea.method_10().CrossAt;
-				float primaryCrossY = ComputeValueCrossPosition(chartArea.method_9(), plotRect.Y, plotRect.Height, isPrimaryFixed);
-				float secondaryCrossY = ComputeValueCrossPosition(chartArea.method_10(), plotRect.Y, plotRect.Height, isSecondaryFixed);
-				float primaryCategoryY = ComputeCategoryCrossPosition(chartArea.method_1(), plotRect.Y, plotRect.Height, isPrimaryFixed, primarySeries);
+				float primaryCrossX = ComputeValueCrossPosition(chartArea.GetPrimaryValueAxis(), plotRect.X, plotRect.Width, isPrimaryFixed);
+				double primaryCrossValue = chartArea.GetPrimaryValueAxis().CrossAt;
+				float secondaryCrossX = ComputeValueCrossPosition(chartArea.GetSecondaryValueAxis(), plotRect.X, plotRect.Width, isSecondaryFixed);
+				double secondaryCrossValue = chartArea.GetSecondaryValueAxis().CrossAt;
+				float primaryCrossY = ComputeValueCrossPosition(chartArea.GetPrimaryValueAxis(), plotRect.Y, plotRect.Height, isPrimaryFixed);
+				float secondaryCrossY = ComputeValueCrossPosition(chartArea.GetSecondaryValueAxis(), plotRect.Y, plotRect.Height, isSecondaryFixed);
+				float primaryCategoryY = ComputeCategoryCrossPosition(chartArea.GetPrimaryCategoryAxis(), plotRect.Y, plotRect.Height, isPrimaryFixed, primarySeries);
 
-				float secondaryCategoryY = ComputeCategoryCrossPosition(chartArea.method_2(), plotRect.Y, plotRect.Height, isSecondaryFixed, secondarySeries);
+				float secondaryCategoryY = ComputeCategoryCrossPosition(chartArea.GetSecondaryCategoryAxis(), plotRect.Y, plotRect.Height, isSecondaryFixed, secondarySeries);
 
 				float primaryCategoryX = 0;
 				float secondaryCategoryX = 0;
 
 				// Bubble and scatter plot numeric X values, so their category axis is positioned
 				// like a value axis, with the fixed flag inverted.
-				if(firstSeries.method_22() != ChartType.Bubble && firstSeries.method_22() != ChartType.Scatter)
-					primaryCategoryX = ComputeCategoryCrossPosition(chartArea.method_1(), plotRect.X, plotRect.Width, isPrimaryFixed, primarySeries);
+				if(firstSeries.GetChartType() != ChartType.Bubble && firstSeries.GetChartType() != ChartType.Scatter)
+					primaryCategoryX = ComputeCategoryCrossPosition(chartArea.GetPrimaryCategoryAxis(), plotRect.X, plotRect.Width, isPrimaryFixed, primarySeries);
 				else
-					primaryCategoryX = ComputeValueCrossPosition(chartArea.method_1(), plotRect.X, plotRect.Width, !isPrimaryFixed);
+					primaryCategoryX = ComputeValueCrossPosition(chartArea.GetPrimaryCategoryAxis(), plotRect.X, plotRect.Width, !isPrimaryFixed);
 
-				if(firstSecondary.method_22() != ChartType.Bubble && firstSecondary.method_22() != ChartType.Scatter)
-					secondaryCategoryX = ComputeCategoryCrossPosition(chartArea.method_2(), plotRect.X, plotRect.Width, isSecondaryFixed, secondarySeries);
+				if(firstSecondary.GetChartType() != ChartType.Bubble && firstSecondary.GetChartType() != ChartType.Scatter)
+					secondaryCategoryX = ComputeCategoryCrossPosition(chartArea.GetSecondaryCategoryAxis(), plotRect.X, plotRect.Width, isSecondaryFixed, secondarySeries);
 				else
-					secondaryCategoryX = ComputeValueCrossPosition(chartArea.method_2(), plotRect.X, plotRect.Width, !isSecondaryFixed);
+					secondaryCategoryX = ComputeValueCrossPosition(chartArea.GetSecondaryCategoryAxis(), plotRect.X, plotRect.Width, !isSecondaryFixed);
 
 				if(firstSeries.method_36())
-					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.method_9(), plotRect, primaryPointCount);
+					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.GetPrimaryValueAxis(), plotRect, primaryPointCount);
 				else
 				{
-					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_1(), plotRect, isPrimaryFixed, firstSeries);
-					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_9(), plotRect, isPrimaryFixed, firstSeries);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.GetPrimaryCategoryAxis(), plotRect, isPrimaryFixed, firstSeries);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.GetPrimaryValueAxis(), plotRect, isPrimaryFixed, firstSeries);
 				}
 
 				if(firstSecondary.method_36())
-					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.method_10(), plotRect, secondaryPointCount);
+					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.GetSecondaryValueAxis(), plotRect, secondaryPointCount);
 				else
 				{
-					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_2(), plotRect, isSecondaryFixed, firstSecondary);
-					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.method_10(), plotRect, isSecondaryFixed, firstSecondary);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.GetSecondaryCategoryAxis(), plotRect, isSecondaryFixed, firstSecondary);
+					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.GetSecondaryValueAxis(), plotRect, isSecondaryFixed, firstSecondary);
 				}
 
 				// Data labels, per-point labels and error-bar labels get the plot size before
 				// layout, because the label passes below use what was set here.
 				for(int i = 0; i < seriesList.Count; i++)
 				{
-					Charting14.DataLabel label = seriesList.SeriesAt(i).method_3();
-					label.GetSeries().yqv(chartArea.method_8().yqa.Width);
-					label.GetSeries().yqw(chartArea.method_8().yqa.Height);
+					Charting14.DataLabel label = seriesList.SeriesAt(i).GetDataLabel();
+					label.GetSeries().yqv(chartArea.GetPlotArea().yqa.Width);
+					label.GetSeries().yqw(chartArea.GetPlotArea().yqa.Height);
 					for(int j = 0; j < seriesList[i].Points.Count; j++)
 					{
-						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).method_10().GetPoint(j).method_6();
-						pointLabel.GetSeries().yqv(chartArea.method_8().yqa.Width);
-						pointLabel.GetSeries().yqw(chartArea.method_8().yqa.Height);
+						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).GetPoints().GetPoint(j).GetDataLabel();
+						pointLabel.GetSeries().yqv(chartArea.GetPlotArea().yqa.Width);
+						pointLabel.GetSeries().yqw(chartArea.GetPlotArea().yqa.Height);
 					}
-					for(int j = 0; j < seriesList.SeriesAt(i).method_11().Count; j++)
+					for(int j = 0; j < seriesList.SeriesAt(i).GetTrendlines().Count; j++)
 					{
-						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).method_11().GetItem(j);
-						errorBar.method_3().method_0().yqv(chartArea.method_8().yqa.Width);
-						errorBar.method_3().method_0().yqw(chartArea.method_8().yqa.Height);
+						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).GetTrendlines().GetItem(j);
+						errorBar.method_3().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+						errorBar.method_3().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
 					}
 				}
 
@@ -168,7 +168,7 @@ namespace Charting11
 					if(skipSeriesLayout)break;
 
 					ChartSeries series = (ChartSeries)sortedSeries[i];
-					if(series.method_21() == AxisGroup.XAxis)
+					if(series.GetAxisGroup() == AxisGroup.XAxis)
 					{
 						pointCount = primaryPointCount;
 						crossX = primaryCrossX;
@@ -185,7 +185,7 @@ namespace Charting11
 
 					// For 2nd axis (ops-0002)
 					if(chartArea.ylm)
-						if(chartArea.method_9() == chartArea.yln)
+						if(chartArea.GetPrimaryValueAxis() == chartArea.yln)
 						{
 							// When ylm is set, the cross position and value come from whichever
 							// axis group yln matches, overriding the per-series choice above.
@@ -296,14 +296,14 @@ namespace Charting11
 				for(int i = 0; i < sortedSeries.Count; i++)
 				{
 					ChartSeries series = (ChartSeries)sortedSeries[i];
-					ato.ChartMath.zcp(graphics, series.method_4(), series.method_22(), plotRect);
-					ato.ChartMath.zcp(graphics, series.method_5(), series.method_22(), plotRect);
+					ato.ChartMath.zcp(graphics, series.GetYErrorBar(), series.GetChartType(), plotRect);
+					ato.ChartMath.zcp(graphics, series.GetXErrorBar(), series.GetChartType(), plotRect);
 				}
 
 				for(int i = 0; i < sortedSeries.Count; i++)
 				{
 					ChartSeries series = (ChartSeries)sortedSeries[i];
-					if(series.method_21() == AxisGroup.XAxis)
+					if(series.GetAxisGroup() == AxisGroup.XAxis)
 					{
 						pointCount = primaryPointCount;
 						crossX = primaryCrossX;
@@ -318,11 +318,11 @@ namespace Charting11
 						crossY = secondaryCrossY;
 					}
 
-					if(series.method_11().Count > 0)
+					if(series.GetTrendlines().Count > 0)
 					{
 						// Tested on method_22, so every bar variant mapped to Bar, BarStacked or
 						// BarStacked100 gets horizontal trendlines measured from crossX.
-						if(series.method_22() == ChartType.Bar || series.method_22() == ChartType.BarStacked || series.method_22() == ChartType.BarStacked100)
+						if(series.GetChartType() == ChartType.Bar || series.GetChartType() == ChartType.BarStacked || series.GetChartType() == ChartType.BarStacked100)
 						{
 							App.Charting.Trendlines.TrendlineRenderer.DrawTrendlinesHorizontal(graphics, series, plotRect, crossX, crossValue);
 						}
@@ -339,54 +339,54 @@ namespace Charting11
 
 				// Axis labels are drawn antialiased only when this flag is on; the hint is
 				// restored right after the value-axis labels.
-				if(chartArea.method_3().method_1().method_3())
+				if(chartArea.GetDocument().GetFill().IsTransparent())
 					chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 				
 				if(firstSeries.method_36())
-					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, primarySeries, chartArea.method_1(), plotRect);
+					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, primarySeries, chartArea.GetPrimaryCategoryAxis(), plotRect);
 				else
 				{
 					// A fixed-type category axis is placed by the X cross of the value axis; the
 					// other cases use the Y cross. Each axis is drawn with the reversal flag of
 					// its paired axis.
-					if(chartArea.method_1().IsVisible)
+					if(chartArea.GetPrimaryCategoryAxis().IsVisible)
 						if(isPrimaryFixed)
-							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossX, plotRect, primaryPointCount);
+							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossX, plotRect, primaryPointCount);
 						else if(firstSeries.method_38())
-							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossY, plotRect, firstSeries);
+							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossY, plotRect, firstSeries);
 						else
-							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.method_1(), chartArea.method_9().IsPlotOrderReversed, primaryCrossY, plotRect, primaryPointCount, isPrimaryFixed);
+							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossY, plotRect, primaryPointCount, isPrimaryFixed);
 				}
 
 				if(firstSecondary.method_36())
-					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, secondarySeries, chartArea.method_2(), plotRect);
+					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, secondarySeries, chartArea.GetSecondaryCategoryAxis(), plotRect);
 				else
 				{
-					if(chartArea.method_2().IsVisible)
+					if(chartArea.GetSecondaryCategoryAxis().IsVisible)
 						if(isSecondaryFixed)
-							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossX, plotRect, secondaryPointCount);
+							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossX, plotRect, secondaryPointCount);
 						else if(firstSecondary.method_38())
-							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossY, plotRect, firstSecondary);
+							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossY, plotRect, firstSecondary);
 						else
-							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.method_2(), chartArea.method_10().IsPlotOrderReversed, secondaryCrossY, plotRect, secondaryPointCount, isSecondaryFixed);
+							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossY, plotRect, secondaryPointCount, isSecondaryFixed);
 				}
 
-				if(chartArea.method_9().IsVisible)
+				if(chartArea.GetPrimaryValueAxis().IsVisible)
 					if(isPrimaryFixed)
-						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.method_9(), chartArea.method_1().IsPlotOrderReversed, primaryCategoryY, plotRect, firstSeries);
+						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.GetPrimaryValueAxis(), chartArea.GetPrimaryCategoryAxis().IsPlotOrderReversed, primaryCategoryY, plotRect, firstSeries);
 					else if(firstSeries.method_36())
-						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, primarySeries, chartArea.method_9(), plotRect);
+						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, primarySeries, chartArea.GetPrimaryValueAxis(), plotRect);
 					else
-						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_9(), chartArea.method_1().IsPlotOrderReversed, primaryCategoryX, plotRect, firstSeries);
-				if(chartArea.method_10().IsVisible)
+						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.GetPrimaryValueAxis(), chartArea.GetPrimaryCategoryAxis().IsPlotOrderReversed, primaryCategoryX, plotRect, firstSeries);
+				if(chartArea.GetSecondaryValueAxis().IsVisible)
 					if(isSecondaryFixed)
-						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.method_10(), chartArea.method_2().IsPlotOrderReversed, secondaryCategoryY, plotRect, firstSecondary);
+						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.GetSecondaryValueAxis(), chartArea.GetSecondaryCategoryAxis().IsPlotOrderReversed, secondaryCategoryY, plotRect, firstSecondary);
 					else if(firstSecondary.method_36())
-						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, secondarySeries, chartArea.method_10(), plotRect);
+						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, secondarySeries, chartArea.GetSecondaryValueAxis(), plotRect);
 					else
-						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.method_10(), chartArea.method_2().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
+						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.GetSecondaryValueAxis(), chartArea.GetSecondaryCategoryAxis().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
 
-				if(chartArea.method_3().method_1().method_3())
+				if(chartArea.GetDocument().GetFill().IsTransparent())
 					chartArea.imethod_0().imethod_57(textHint);
 				
 
@@ -398,58 +398,58 @@ namespace Charting11
 
 				// Axis titles get the current plot size before drawing. Secondary titles are drawn
 				// only when secondary series exist.
-				if(chartArea.method_1().method_10().yos())
+				if(chartArea.GetPrimaryCategoryAxis().method_10().yos())
 				{
-					chartArea.method_1().method_10().method_0().yqw(chartArea.method_8().yqa.Height);//spn-0016
-					chartArea.method_1().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_1().method_10());
+					chartArea.GetPrimaryCategoryAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);//spn-0016
+					chartArea.GetPrimaryCategoryAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().method_10());
 				}
 
-				if(chartArea.method_9().method_10().yos())
+				if(chartArea.GetPrimaryValueAxis().method_10().yos())
 				{//spn-0016
-					chartArea.method_9().method_10().method_0().yqw(chartArea.method_8().yqa.Height);
-					chartArea.method_9().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_9().method_10());
+					chartArea.GetPrimaryValueAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
+					chartArea.GetPrimaryValueAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().method_10());
 				}
 
-				if(chartArea.method_2().method_10().yos() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					chartArea.method_2().method_10().method_0().yqw(chartArea.method_8().yqa.Height);
-					chartArea.method_2().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_2().method_10());
+					chartArea.GetSecondaryCategoryAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
+					chartArea.GetSecondaryCategoryAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryCategoryAxis().method_10());
 				}
 
-				if(chartArea.method_10().method_10().yos() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					chartArea.method_10().method_10().method_0().yqw(chartArea.method_8().yqa.Height);//spn-0016
-					chartArea.method_10().method_10().method_0().yqv(chartArea.method_8().yqa.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_10().method_10());
+					chartArea.GetSecondaryValueAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);//spn-0016
+					chartArea.GetSecondaryValueAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().method_10());
 				}
 
 				// Draw data table
 				if(chartArea.IsDataTableShown)
 				{
-					if(chartArea.method_3().method_1().method_3())
+					if(chartArea.GetDocument().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
 					// For a text category axis or a date-time unit only X and width follow the
 					// plot area and Y is kept; otherwise the table is pinned to the plot area's
 					// bottom edge.
-					if(IsTextCategoryAxis(chartArea.method_1()) || IsDateTimeUnit(chartArea.Type))
+					if(IsTextCategoryAxis(chartArea.GetPrimaryCategoryAxis()) || IsDateTimeUnit(chartArea.Type))
 					{
-						chartArea.method_4().yrm.X = chartArea.method_8().yqa.X;
-						chartArea.method_4().yrm.Width = chartArea.method_8().yqa.Width;
+						chartArea.method_4().yrm.X = chartArea.GetPlotArea().yqa.X;
+						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().yqa.Width;
 					}
 					else
 					{
-						chartArea.method_4().yrm.X = chartArea.method_8().yqa.X;
-						chartArea.method_4().yrm.Y = chartArea.method_8().yqa.Bottom;
-						chartArea.method_4().yrm.Width = chartArea.method_8().yqa.Width;
+						chartArea.method_4().yrm.X = chartArea.GetPlotArea().yqa.X;
+						chartArea.method_4().yrm.Y = chartArea.GetPlotArea().yqa.Bottom;
+						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().yqa.Width;
 					}
 
 					Charting.DataTables.DataTableRenderer.DrawDataTable(graphics, chartArea.method_4(), isPrimaryFixed);
 
-					if(chartArea.method_3().method_1().method_3())
+					if(chartArea.GetDocument().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);
 				}
 
@@ -460,25 +460,25 @@ namespace Charting11
 				{
 					// The legend is antialiased only when both the chart font flag and the
 					// legend's own font flag are on.
-					if(chartArea.method_3().method_1().method_3() && chartArea.method_6().method_0().method_1().method_3())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.method_6().method_0().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
 					if(secondarySeries.Count == 0)
 					{
 						// With a single axis group, pie, doughnut or ysb charts use the grid
 						// legend and all others use item legends.
-						if(firstSeries.method_22() == ChartType.Pie || firstSeries.method_22() == ChartType.Doughnut || showUserAtPlotArea)
+						if(firstSeries.GetChartType() == ChartType.Pie || firstSeries.GetChartType() == ChartType.Doughnut || showUserAtPlotArea)
 						{
 							ChartSeries legendSeries = firstSeries;
 							// Only Doughnut and DoughnutExploded scan for a longer series; the
 							// strict comparison keeps the earlier series on a tie.
 							if(firstSeries.Type == ChartType.Doughnut || firstSeries.Type == ChartType.DoughnutExploded)
 							{
-								for(int i = 1; i < chartArea.method_7().Count; i++)
+								for(int i = 1; i < chartArea.GetSeriesCollection().Count; i++)
 								{
-									if(chartArea.method_7()[i].Points != null && legendSeries.method_10() != null 
-										&& chartArea.method_7()[i].Points.Count > legendSeries.method_10().Count)
-										legendSeries = chartArea.method_7().SeriesAt(i);
+									if(chartArea.GetSeriesCollection()[i].Points != null && legendSeries.GetPoints() != null 
+										&& chartArea.GetSeriesCollection()[i].Points.Count > legendSeries.GetPoints().Count)
+										legendSeries = chartArea.GetSeriesCollection().SeriesAt(i);
 								}
 							}
 
@@ -492,7 +492,7 @@ namespace Charting11
 						cje.LegendLayout.DrawLegendItems(graphics, chartArea.method_6(), isPrimaryFixed, firstSeries);
 					}//spn-0016
 
-					if(chartArea.method_3().method_1().method_3() && chartArea.method_6().method_0().method_1().method_3())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.method_6().method_0().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);
 				}
 			}
@@ -506,12 +506,12 @@ namespace Charting11
 		/// </summary>
 		internal static string ValidateSeries(ChartArea chartArea)
 		{
-			SeriesCollection allSeries = chartArea.method_7();
+			SeriesCollection allSeries = chartArea.GetSeriesCollection();
 			SeriesCollection primarySeries = new SeriesCollection(chartArea);
 			SeriesCollection secondarySeries = new SeriesCollection(chartArea);
 			
 			foreach(ChartSeries series in allSeries)
-				if(series.method_21() == AxisGroup.XAxis)
+				if(series.GetAxisGroup() == AxisGroup.XAxis)
 					primarySeries.AddSeries(series);
 				else
 					secondarySeries.AddSeries(series);
@@ -527,11 +527,11 @@ namespace Charting11
 			{
 				// Without secondary series both secondary axes are hidden and their titles
 				// cleared.
-				chartArea.method_2().IsVisible = false;
-				chartArea.method_2().method_10().Text = "";
+				chartArea.GetSecondaryCategoryAxis().IsVisible = false;
+				chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
 
-				chartArea.method_10().IsVisible = false;
-				chartArea.method_10().method_10().Text = "";
+				chartArea.GetSecondaryValueAxis().IsVisible = false;
+				chartArea.GetSecondaryValueAxis().method_10().Text = "";
 			}
 			return "";
 		}
@@ -637,47 +637,47 @@ namespace Charting11
 			// true, while DrawChart and NormalizeSeriesTypes return early when it is false.
 			if(FeatureFlags.atbg(8124))return;
 
-			SeriesCollection allSeries = chartArea.method_7();
+			SeriesCollection allSeries = chartArea.GetSeriesCollection();
 
 			foreach(ChartSeries series in allSeries)
 			{
 				// Every series other than scatter and bubble gets DisplayType Remain.
-				if(series.method_22() != ChartType.Scatter && series.method_22() != ChartType.Bubble)
-					series.method_5().DisplayType = bcj.DisplayMode.Remain;
+				if(series.GetChartType() != ChartType.Scatter && series.GetChartType() != ChartType.Bubble)
+					series.GetXErrorBar().DisplayType = bcj.DisplayMode.Remain;
 
-				ChartType type = series.method_22();
+				ChartType type = series.GetChartType();
 				switch(type)
 				{
 					// Bubble only clears between-categories on its group's category axis; continue
 					// skips the pie handling below.
 					case ChartType.Bubble:
-						if(series.method_21() == AxisGroup.XAxis)
+						if(series.GetAxisGroup() == AxisGroup.XAxis)
 						{
-							chartArea.method_1().AxisBetweenCategories = false;
+							chartArea.GetPrimaryCategoryAxis().AxisBetweenCategories = false;
 							continue;
 						}
-						chartArea.method_2().AxisBetweenCategories = false;
+						chartArea.GetSecondaryCategoryAxis().AxisBetweenCategories = false;
 						continue;
 					// Radar turns off the data table, uses label data for categories, clears both
 					// axis titles and removes label formatting on its group.
 					case ChartType.Radar:
 					case ChartType.RadarFilled:
 						chartArea.IsDataTableShown = false;
-						if(series.method_21() == AxisGroup.XAxis)
+						if(series.GetAxisGroup() == AxisGroup.XAxis)
 						{
-							chartArea.method_1().CategoryType = Categories.AxisCategoryType.LabelData;
-							chartArea.method_1().method_10().Text = "";
-							chartArea.method_9().method_10().Text = "";
-							chartArea.method_1().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-							chartArea.method_1().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetPrimaryCategoryAxis().CategoryType = Categories.AxisCategoryType.LabelData;
+							chartArea.GetPrimaryCategoryAxis().method_10().Text = "";
+							chartArea.GetPrimaryValueAxis().method_10().Text = "";
+							chartArea.GetPrimaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetPrimaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
 						}
 						else
 						{
-							chartArea.method_2().CategoryType = Categories.AxisCategoryType.LabelData;
-							chartArea.method_2().method_10().Text = "";
-							chartArea.method_10().method_10().Text = "";
-							chartArea.method_2().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-							chartArea.method_2().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetSecondaryCategoryAxis().CategoryType = Categories.AxisCategoryType.LabelData;
+							chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
+							chartArea.GetSecondaryValueAxis().method_10().Text = "";
+							chartArea.GetSecondaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetSecondaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
 						}
 						continue;
 					// Only Pie and Doughnut reach the code after the switch; every other type
@@ -693,43 +693,43 @@ namespace Charting11
 				if(series.method_12())
 					series.IsColorVaried = true;
 				chartArea.IsDataTableShown = false;
-				if(series.method_21() == AxisGroup.XAxis)
+				if(series.GetAxisGroup() == AxisGroup.XAxis)
 				{
-					chartArea.method_1().IsVisible = false;
-					chartArea.method_1().method_10().Text = "";
-					chartArea.method_9().IsVisible = false;
-					chartArea.method_9().method_10().Text = "";
-					chartArea.method_1().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_1().method_8().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_9().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_9().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryCategoryAxis().IsVisible = false;
+					chartArea.GetPrimaryCategoryAxis().method_10().Text = "";
+					chartArea.GetPrimaryValueAxis().IsVisible = false;
+					chartArea.GetPrimaryValueAxis().method_10().Text = "";
+					chartArea.GetPrimaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryValueAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryValueAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
 				}
 				else
 				{
-					chartArea.method_2().IsVisible = false;
-					chartArea.method_2().method_10().Text = "";
-					chartArea.method_10().IsVisible = false;
-					chartArea.method_10().method_10().Text = "";
-					chartArea.method_2().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_2().method_8().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_10().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.method_10().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryCategoryAxis().IsVisible = false;
+					chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
+					chartArea.GetSecondaryValueAxis().IsVisible = false;
+					chartArea.GetSecondaryValueAxis().method_10().Text = "";
+					chartArea.GetSecondaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryValueAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryValueAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
 				}
 			}
 
 			// When yoc is set, all series decide between-categories for the primary category axis
 			// and the secondary axis copies the result; otherwise each axis follows only its own
 			// group.
-			if(chartArea.method_1().yoc)
+			if(chartArea.GetPrimaryCategoryAxis().yoc)
 			{
-				ApplyAxisBetweenCategories(allSeries, chartArea.method_1());
-				chartArea.method_2().yob = chartArea.method_1().yob;
-				chartArea.method_2().AxisBetweenCategories = chartArea.method_1().AxisBetweenCategories;
+				ApplyAxisBetweenCategories(allSeries, chartArea.GetPrimaryCategoryAxis());
+				chartArea.GetSecondaryCategoryAxis().yob = chartArea.GetPrimaryCategoryAxis().yob;
+				chartArea.GetSecondaryCategoryAxis().AxisBetweenCategories = chartArea.GetPrimaryCategoryAxis().AxisBetweenCategories;
 			}
 			else
 			{
-				ApplyAxisBetweenCategories(primarySeries, chartArea.method_1());
-				ApplyAxisBetweenCategories(secondarySeries, chartArea.method_2());
+				ApplyAxisBetweenCategories(primarySeries, chartArea.GetPrimaryCategoryAxis());
+				ApplyAxisBetweenCategories(secondarySeries, chartArea.GetSecondaryCategoryAxis());
 			}
 		}
 		/// <summary>
@@ -744,7 +744,7 @@ namespace Charting11
 			bool hasScatter = false;
 			bool hasOther = false;
 			foreach(ChartSeries series in seriesList)
-				if(series.method_22() == ChartType.Scatter)
+				if(series.GetChartType() == ChartType.Scatter)
 					hasScatter = true;
 				else
 					hasOther = true;

@@ -34,14 +34,14 @@ namespace Charting11
 			if (FeatureFlags.atbg(8112))
 			{
 				RenderContext context = area.imethod_0();
-				SeriesCollection allSeries = area.method_7();
+				SeriesCollection allSeries = area.GetSeriesCollection();
 				// An area with no series, or whose series all have zero points, returns before
 				// validation and never throws.
-				if (area.method_7().Count == 0)
+				if (area.GetSeriesCollection().Count == 0)
 				{
 					return;
 				}
-				if (GetMaxPointCount(area.method_7().GetInnerList()) == 0)
+				if (GetMaxPointCount(area.GetSeriesCollection().GetInnerList()) == 0)
 				{
 					return;
 				}
@@ -56,7 +56,7 @@ namespace Charting11
 				// Every series whose group is not Primary goes into the secondary collection.
 				foreach (ChartSeries series in allSeries)
 				{
-					if (series.method_21() == AxisGroup.Primary) primarySeries.AddSeries(series); else
+					if (series.GetAxisGroup() == AxisGroup.Primary) primarySeries.AddSeries(series); else
 					secondarySeries.AddSeries(series);
 				}
 				// When imethod_3 is hidden but a series uses the secondary group, both category
@@ -64,33 +64,33 @@ namespace Charting11
 				// collections, and makes the secondary category axis reuse the primary scale.
 				if (!area.imethod_3().IsVisible && HasSecondaryAxisSeries(area))
 				{
-					area.method_2().yoc = true;
-					area.method_1().yoc = true;
+					area.GetSecondaryCategoryAxis().yoc = true;
+					area.GetPrimaryCategoryAxis().yoc = true;
 				}
 				ConfigureAxes(area, primarySeries, secondarySeries);
 				UpdateAllLabelIntervals(area);
-				if (area.NSeries.GetPrimaryAxis().Count > 0) area.method_7().isPrimaryEnabled = true;
-				if (area.NSeries.GetSecondaryAxis().Count > 0) area.method_7().isSecondaryEnabled = true;
-				area.method_7().SetGroupLists(GetCategoryLevelArrays(area.method_7().GetPrimaryAxis()));
-				area.method_7().SetSortedGroups(GetCategoryLevelArrays(area.method_7().GetSecondaryAxis()));
-				area.method_7().SetFirstGroup(GetLeafCategories(area.method_7().GetPrimaryAxis()));
-				area.method_7().SetSecondGroup(GetLeafCategories(area.method_7().GetSecondaryAxis()));
-				if (area.method_2().yoc)
+				if (area.NSeries.GetPrimaryAxis().Count > 0) area.GetSeriesCollection().isPrimaryEnabled = true;
+				if (area.NSeries.GetSecondaryAxis().Count > 0) area.GetSeriesCollection().isSecondaryEnabled = true;
+				area.GetSeriesCollection().SetGroupLists(GetCategoryLevelArrays(area.GetSeriesCollection().GetPrimaryAxis()));
+				area.GetSeriesCollection().SetSortedGroups(GetCategoryLevelArrays(area.GetSeriesCollection().GetSecondaryAxis()));
+				area.GetSeriesCollection().SetFirstGroup(GetLeafCategories(area.GetSeriesCollection().GetPrimaryAxis()));
+				area.GetSeriesCollection().SetSecondGroup(GetLeafCategories(area.GetSeriesCollection().GetSecondaryAxis()));
+				if (area.GetSecondaryCategoryAxis().yoc)
 				{
 					CopyAxisSettings(area.imethod_3(), area.CategoryAxis);
 					SwapCategoryCollections(area);
 				}
-				ChartMath.zcq(area.method_1(), area.method_7().GetFirstGroup(), primarySeries);
-				ChartMath.zcq(area.method_2(), area.method_7().GetSecondGroup(), secondarySeries);
+				ChartMath.zcq(area.GetPrimaryCategoryAxis(), area.GetSeriesCollection().GetFirstGroup(), primarySeries);
+				ChartMath.zcq(area.GetSecondaryCategoryAxis(), area.GetSeriesCollection().GetSecondGroup(), secondarySeries);
 				ChartSeries firstSeries = primarySeries.SeriesAt(0);
 				// With no secondary series, secondaryFirstSeries is a new Column series holding no
 				// data. The type and rotation checks below therefore never see null.
 				ChartSeries secondaryFirstSeries = new ChartSeries(area, null, ChartType.Column);
 				if (secondarySeries.Count > 0) secondaryFirstSeries = secondarySeries[0];
-				ChartMath.zcv(area.method_1(), area.method_9(), primarySeries, firstSeries);
-				ChartMath.zcv(area.method_2(), area.method_10(), secondarySeries, secondaryFirstSeries);
-				bool primaryRotated = IsSpecialSeriesType(firstSeries.method_22());
-				bool secondaryRotated = IsSpecialSeriesType(secondaryFirstSeries.method_22());
+				ChartMath.zcv(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), primarySeries, firstSeries);
+				ChartMath.zcv(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, secondaryFirstSeries);
+				bool primaryRotated = IsSpecialSeriesType(firstSeries.GetChartType());
+				bool secondaryRotated = IsSpecialSeriesType(secondaryFirstSeries.GetChartType());
 				ApplyCrossingRules(area, primaryRotated, secondaryRotated);
 				bool perPointLegend = LegendLayout.RequiresPerPointLegend(area);
 				area.method_6().ysb = perPointLegend;
@@ -116,18 +116,18 @@ namespace Charting11
 				{
 					// With no secondary series, a pie, doughnut or per-point legend lists entries
 					// from a single series.
-					if (secondarySeries.Count == 0 && (firstSeries.method_22() == ChartType.Pie || firstSeries.method_22() == ChartType.Doughnut || perPointLegend))
+					if (secondarySeries.Count == 0 && (firstSeries.GetChartType() == ChartType.Pie || firstSeries.GetChartType() == ChartType.Doughnut || perPointLegend))
 					{
 						ChartSeries legendSeries = firstSeries;
 						// For doughnuts, a later series replaces the choice when its Points count
 						// exceeds legendSeries.method_10().Count.
 						if (firstSeries.Type == ChartType.Doughnut || firstSeries.Type == ChartType.DoughnutExploded)
 						{
-							for (int i = 1; i < area.method_7().Count; i++)
+							for (int i = 1; i < area.GetSeriesCollection().Count; i++)
 							{
-								if (area.method_7()[i].Points != null && legendSeries.method_10() != null && area.method_7()[i].Points.Count > legendSeries.method_10().Count)
+								if (area.GetSeriesCollection()[i].Points != null && legendSeries.GetPoints() != null && area.GetSeriesCollection()[i].Points.Count > legendSeries.GetPoints().Count)
 								{
-									legendSeries = area.method_7().SeriesAt(i);
+									legendSeries = area.GetSeriesCollection().SeriesAt(i);
 								}
 							}
 						}
@@ -139,9 +139,9 @@ namespace Charting11
 						LegendLayout.PositionLegendInRect(context, area.method_6(), ref rectangle);
 					}
 				}
-				if (area.method_1().method_10().yos())
+				if (area.GetPrimaryCategoryAxis().method_10().yos())
 				{
-					ApplyXAxisLabelRotation(area.method_1(), primaryRotated);
+					ApplyXAxisLabelRotation(area.GetPrimaryCategoryAxis(), primaryRotated);
 					SizeF categoryTitleLimit = default(SizeF);
 					if (primaryRotated)
 					{
@@ -151,22 +151,22 @@ namespace Charting11
 					{
 						categoryTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size categoryTitleSize = CellTextRenderer.MeasureCellText(context, area.method_1().method_10(), categoryTitleLimit);
+					Size categoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryCategoryAxis().method_10(), categoryTitleLimit);
 					// ynx is cleared only when crossing at the maximum and reversed plot order do
 					// not cancel out. When both hold, or neither does, ynx keeps its value.
-					if (area.method_9().CrossType == AxisCrossType.Maximum && !area.method_9().IsPlotOrderReversed)
+					if (area.GetPrimaryValueAxis().CrossType == AxisCrossType.Maximum && !area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_1().ynx = false;
+						area.GetPrimaryCategoryAxis().ynx = false;
 					}
-					else if (area.method_9().CrossType != AxisCrossType.Maximum && area.method_9().IsPlotOrderReversed)
+					else if (area.GetPrimaryValueAxis().CrossType != AxisCrossType.Maximum && area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_1().ynx = false;
+						area.GetPrimaryCategoryAxis().ynx = false;
 					}
-					PlaceSideElement(area.method_1(), ref rectangle, primaryRotated, categoryTitleSize);
+					PlaceSideElement(area.GetPrimaryCategoryAxis(), ref rectangle, primaryRotated, categoryTitleSize);
 				}
-				if (area.method_9().method_10().yos())
+				if (area.GetPrimaryValueAxis().method_10().yos())
 				{
-					ApplyXAxisLabelRotation(area.method_9(), primaryRotated);
+					ApplyXAxisLabelRotation(area.GetPrimaryValueAxis(), primaryRotated);
 					SizeF valueTitleLimit = default(SizeF);
 					if (!primaryRotated)
 					{
@@ -176,20 +176,20 @@ namespace Charting11
 					{
 						valueTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size valueTitleSize = CellTextRenderer.MeasureCellText(context, area.method_9().method_10(), valueTitleLimit);
-					if (area.method_1().CrossType == AxisCrossType.Maximum && !area.method_1().IsPlotOrderReversed)
+					Size valueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryValueAxis().method_10(), valueTitleLimit);
+					if (area.GetPrimaryCategoryAxis().CrossType == AxisCrossType.Maximum && !area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_9().ynx = false;
+						area.GetPrimaryValueAxis().ynx = false;
 					}
-					else if (area.method_1().CrossType != AxisCrossType.Maximum && area.method_1().IsPlotOrderReversed)
+					else if (area.GetPrimaryCategoryAxis().CrossType != AxisCrossType.Maximum && area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_9().ynx = false;
+						area.GetPrimaryValueAxis().ynx = false;
 					}
-					PlaceSideElement(area.method_9(), ref rectangle, primaryRotated, valueTitleSize);
+					PlaceSideElement(area.GetPrimaryValueAxis(), ref rectangle, primaryRotated, valueTitleSize);
 				}
-				if (area.method_2().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					ApplyXAxisLabelRotation(area.method_2(), secondaryRotated);
+					ApplyXAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
 					SizeF secondaryCategoryTitleLimit = default(SizeF);
 					if (secondaryRotated)
 					{
@@ -199,23 +199,23 @@ namespace Charting11
 					{
 						secondaryCategoryTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size secondaryCategoryTitleSize = CellTextRenderer.MeasureCellText(context, area.method_2().method_10(), secondaryCategoryTitleLimit);
+					Size secondaryCategoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryCategoryAxis().method_10(), secondaryCategoryTitleLimit);
 					// When both groups share an orientation, the secondary title takes the
 					// opposite of the primary category axis. Otherwise it takes the opposite of
 					// the primary value axis, which runs in the same direction.
 					if (primaryRotated == secondaryRotated)
 					{
-						area.method_2().ynx = !area.method_1().ynx;
+						area.GetSecondaryCategoryAxis().ynx = !area.GetPrimaryCategoryAxis().ynx;
 					}
 					else
 					{
-						area.method_2().ynx = !area.method_9().ynx;
+						area.GetSecondaryCategoryAxis().ynx = !area.GetPrimaryValueAxis().ynx;
 					}
-					PlaceSideElement(area.method_2(), ref rectangle, secondaryRotated, secondaryCategoryTitleSize);
+					PlaceSideElement(area.GetSecondaryCategoryAxis(), ref rectangle, secondaryRotated, secondaryCategoryTitleSize);
 				}
-				if (area.method_10().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					ApplyXAxisLabelRotation(area.method_10(), secondaryRotated);
+					ApplyXAxisLabelRotation(area.GetSecondaryValueAxis(), secondaryRotated);
 					SizeF secondaryValueTitleLimit = default(SizeF);
 					if (!secondaryRotated)
 					{
@@ -225,45 +225,45 @@ namespace Charting11
 					{
 						secondaryValueTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size secondaryValueTitleSize = CellTextRenderer.MeasureCellText(context, area.method_10().method_10(), secondaryValueTitleLimit);
+					Size secondaryValueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryValueAxis().method_10(), secondaryValueTitleLimit);
 					if (primaryRotated == secondaryRotated)
 					{
-						area.method_10().ynx = !area.method_9().ynx;
+						area.GetSecondaryValueAxis().ynx = !area.GetPrimaryValueAxis().ynx;
 					}
 					else
 					{
-						area.method_10().ynx = !area.method_1().ynx;
+						area.GetSecondaryValueAxis().ynx = !area.GetPrimaryCategoryAxis().ynx;
 					}
-					PlaceSideElement(area.method_10(), ref rectangle, secondaryRotated, secondaryValueTitleSize);
+					PlaceSideElement(area.GetSecondaryValueAxis(), ref rectangle, secondaryRotated, secondaryValueTitleSize);
 				}
 				// When imethod_3 is false, the rectangle computed so far is replaced by the plot
 				// area's own rectangle from vmethod_1. Otherwise the computed rectangle is kept
 				// and reported outward.
-				if (!area.method_8().imethod_3())
+				if (!area.GetPlotArea().imethod_3())
 				{
-					area.method_28(area.method_8().vmethod_1());
-					area.yll = area.method_8().vmethod_1();
+					area.method_28(area.GetPlotArea().vmethod_1());
+					area.yll = area.GetPlotArea().vmethod_1();
 					// A negative Y is clamped to 0 and the height shrinks by the same amount, so Y
 					// = -10 with Height = 200 becomes Y = 0 with Height = 190. X and Width are
 					// handled the same way.
-					if (area.method_8().vmethod_1().Y < 0)
+					if (area.GetPlotArea().vmethod_1().Y < 0)
 					{
-						area.method_8().Height += area.method_8().vmethod_1().Y;
-						area.method_8().Y = 0;
+						area.GetPlotArea().Height += area.GetPlotArea().vmethod_1().Y;
+						area.GetPlotArea().Y = 0;
 					}
-					if (area.method_8().vmethod_1().X < 0)
+					if (area.GetPlotArea().vmethod_1().X < 0)
 					{
-						area.method_8().Width += area.method_8().vmethod_1().X;
-						area.method_8().X = 0;
+						area.GetPlotArea().Width += area.GetPlotArea().vmethod_1().X;
+						area.GetPlotArea().X = 0;
 					}
 					// The right and bottom edges are capped at 4000, so X = 3900 with Width = 300
 					// gives Width = 100.
-					if (area.method_8().Width + area.method_8().X > 4000) area.method_8().Width = 4000 - area.method_8().X;
-					if (area.method_8().Height + area.method_8().Y > 4000) area.method_8().Height = 4000 - area.method_8().Y;
-					rectangle.X = area.method_8().yqs();
-					rectangle.Y = area.method_8().yqt();
-					rectangle.Width = area.method_8().GetWidth();
-					rectangle.Height = area.method_8().GetHeight();
+					if (area.GetPlotArea().Width + area.GetPlotArea().X > 4000) area.GetPlotArea().Width = 4000 - area.GetPlotArea().X;
+					if (area.GetPlotArea().Height + area.GetPlotArea().Y > 4000) area.GetPlotArea().Height = 4000 - area.GetPlotArea().Y;
+					rectangle.X = area.GetPlotArea().yqs();
+					rectangle.Y = area.GetPlotArea().yqt();
+					rectangle.Width = area.GetPlotArea().GetWidth();
+					rectangle.Height = area.GetPlotArea().GetHeight();
 					// The rectangle is moved inward by DefaultLabelPadding. Its width and height
 					// are then trimmed so the same padding remains before the area's right and
 					// bottom edges.
@@ -279,21 +279,21 @@ namespace Charting11
 					}
 					// The titles were measured against the earlier rectangle and are positioned
 					// here along the fixed plot rectangle.
-					if (area.method_1().method_10().yos())
+					if (area.GetPrimaryCategoryAxis().method_10().yos())
 					{
-						PositionAlongAxis(area.method_1(), rectangle, primaryRotated);
+						PositionAlongAxis(area.GetPrimaryCategoryAxis(), rectangle, primaryRotated);
 					}
-					if (area.method_2().method_10().yos() && secondarySeries.Count > 0)
+					if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
 					{
-						PositionAlongAxis(area.method_2(), rectangle, secondaryRotated);
+						PositionAlongAxis(area.GetSecondaryCategoryAxis(), rectangle, secondaryRotated);
 					}
-					if (area.method_9().method_10().yos())
+					if (area.GetPrimaryValueAxis().method_10().yos())
 					{
-						PositionAlongAxis(area.method_9(), rectangle, primaryRotated);
+						PositionAlongAxis(area.GetPrimaryValueAxis(), rectangle, primaryRotated);
 					}
-					if (area.method_10().method_10().yos() && secondarySeries.Count > 0)
+					if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
 					{
-						PositionAlongAxis(area.method_10(), rectangle, secondaryRotated);
+						PositionAlongAxis(area.GetSecondaryValueAxis(), rectangle, secondaryRotated);
 					}
 				}
 				else
@@ -310,9 +310,9 @@ namespace Charting11
 				// from it. Each margin check below reserves only the part of a margin that is not
 				// already covered by space taken from that side since this point.
 				Rectangle initialRect = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
-				area.method_8().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+				area.GetPlotArea().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 				bool ticksRemoved = false;
-				bool hasCategoryLabels = IsTextCategoryAxis(area.method_1()) || IsDateTimeUnit(area.Type);
+				bool hasCategoryLabels = IsTextCategoryAxis(area.GetPrimaryCategoryAxis()) || IsDateTimeUnit(area.Type);
 				if (area.IsDataTableShown)
 				{
 					AddSeriesItems(area);
@@ -321,10 +321,10 @@ namespace Charting11
 					// measurement below.
 					if (!primaryRotated && !secondaryRotated && area.CategoryAxis.CategoryType != AxisCategoryType.TimeScale && area.imethod_3().CategoryType != AxisCategoryType.TimeScale)
 					{
-						area.method_1().ynw = 0;
+						area.GetPrimaryCategoryAxis().ynw = 0;
 						area.CategoryAxis.MajorTickMark = TickMarkType.None;
 						area.CategoryAxis.MinorTickMark = TickMarkType.None;
-						area.method_2().ynw = 0;
+						area.GetSecondaryCategoryAxis().ynw = 0;
 						area.imethod_3().MajorTickMark = TickMarkType.None;
 						area.imethod_3().MinorTickMark = TickMarkType.None;
 						ticksRemoved = true;
@@ -369,7 +369,7 @@ namespace Charting11
 				}
 				else
 				{
-					rangeFound = ComputeDataRange(primarySeries.GetInnerList(), out dataMin, out dataMax, area.method_9());
+					rangeFound = ComputeDataRange(primarySeries.GetInnerList(), out dataMin, out dataMax, area.GetPrimaryValueAxis());
 				}
 				// The data range is saved before any ApplyAxisLayout call, so the rescale near the
 				// end starts from the range taken from the series data rather than from a range a
@@ -378,44 +378,44 @@ namespace Charting11
 				double savedMin = dataMin;
 				// These auto flags are captured before the first layout. The same values are
 				// written back before the value axis is laid out again further down.
-				bool valueAutoMax = area.method_9().imethod_7();
-				bool valueAutoMin = area.method_9().imethod_9();
-				bool valueAutoMajor = area.method_9().imethod_5();
-				bool valueAutoMinor = area.method_9().imethod_3();
+				bool valueAutoMax = area.GetPrimaryValueAxis().imethod_7();
+				bool valueAutoMin = area.GetPrimaryValueAxis().imethod_9();
+				bool valueAutoMajor = area.GetPrimaryValueAxis().imethod_5();
+				bool valueAutoMinor = area.GetPrimaryValueAxis().imethod_3();
 				if (area.ylm)
 				{
-					if (area.yln == area.method_9()) ApplyAxisLayout(context, area.method_9(), dataMax, dataMin, rangeFound, area.method_9().ynv, firstSeries.method_22(), rectangle, primaryRotated, primarySeries.SeriesAt(0)); else ApplyAxisLayout(context, area.method_10(), dataMax, dataMin, rangeFound, area.method_10().ynv, secondaryFirstSeries.method_22(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
+					if (area.yln == area.GetPrimaryValueAxis()) ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMax, dataMin, rangeFound, area.GetPrimaryValueAxis().ynv, firstSeries.GetChartType(), rectangle, primaryRotated, primarySeries.SeriesAt(0)); else ApplyAxisLayout(context, area.GetSecondaryValueAxis(), dataMax, dataMin, rangeFound, area.GetSecondaryValueAxis().ynv, secondaryFirstSeries.GetChartType(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
 					// When both first series satisfy method_36, each value axis is laid out again
 					// from its own group's range, and its state is saved.
 					if (firstSeries.method_36() && secondaryFirstSeries.method_36())
 					{
 						double ownMin;
 						double ownMax;
-						bool ownRangeFound = ComputeDataRange(primarySeries.GetInnerList(), out ownMin, out ownMax, area.method_9());
-						ApplyAxisLayout(context, area.method_9(), ownMax, ownMin, ownRangeFound, area.method_9().ynv, firstSeries.method_22(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
-						ownRangeFound = ComputeDataRange(secondarySeries.GetInnerList(), out ownMin, out ownMax, area.method_10());
-						ApplyAxisLayout(context, area.method_10(), ownMax, ownMin, ownRangeFound, area.method_10().ynv, secondaryFirstSeries.method_22(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
-						SaveScaleState(area.method_9());
-						SaveScaleState(area.method_10());
+						bool ownRangeFound = ComputeDataRange(primarySeries.GetInnerList(), out ownMin, out ownMax, area.GetPrimaryValueAxis());
+						ApplyAxisLayout(context, area.GetPrimaryValueAxis(), ownMax, ownMin, ownRangeFound, area.GetPrimaryValueAxis().ynv, firstSeries.GetChartType(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
+						ownRangeFound = ComputeDataRange(secondarySeries.GetInnerList(), out ownMin, out ownMax, area.GetSecondaryValueAxis());
+						ApplyAxisLayout(context, area.GetSecondaryValueAxis(), ownMax, ownMin, ownRangeFound, area.GetSecondaryValueAxis().ynv, secondaryFirstSeries.GetChartType(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
+						SaveScaleState(area.GetPrimaryValueAxis());
+						SaveScaleState(area.GetSecondaryValueAxis());
 					}
 					Axis primaryAxis = GetPrimaryAxis(area);
 					CopyScaleSettings(primaryAxis, area.yln);
 				}
-				else if (firstSeries.method_22() != ChartType.Pie && firstSeries.method_22() != ChartType.Doughnut) ApplyAxisLayout(context, area.method_9(), dataMax, dataMin, rangeFound, area.method_9().ynv, firstSeries.method_22(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
-				bool categoryAutoMax = area.method_1().imethod_7();
-				bool categoryAutoMin = area.method_1().imethod_9();
-				bool categoryAutoMajor = area.method_1().imethod_5();
-				bool categoryAutoMinor = area.method_1().imethod_3();
+				else if (firstSeries.GetChartType() != ChartType.Pie && firstSeries.GetChartType() != ChartType.Doughnut) ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMax, dataMin, rangeFound, area.GetPrimaryValueAxis().ynv, firstSeries.GetChartType(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
+				bool categoryAutoMax = area.GetPrimaryCategoryAxis().imethod_7();
+				bool categoryAutoMin = area.GetPrimaryCategoryAxis().imethod_9();
+				bool categoryAutoMajor = area.GetPrimaryCategoryAxis().imethod_5();
+				bool categoryAutoMinor = area.GetPrimaryCategoryAxis().imethod_3();
 				new SeriesCollection(area);
 				// With yoc set, the category labels are built from every series rather than from
 				// the primary group only.
-				if (area.method_1().yoc) PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, rectangle, firstSeries.method_22(), allSeries, primaryRotated); else PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, rectangle, firstSeries.method_22(), primarySeries, primaryRotated);
+				if (area.GetPrimaryCategoryAxis().yoc) PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), allSeries, primaryRotated); else PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), primarySeries, primaryRotated);
 				// Every shrink step below runs only while ChartMath.zdi(rectangle) is false.
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.method_36())
 				{
-					ResolveTickLabelSide(area.method_9(), area.method_1(), primarySeries, area);
-					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_9(), firstSeries, primaryRotated);
-					ApplyYAxisLabelRotation(area.method_9(), primaryRotated);
+					ResolveTickLabelSide(area.GetPrimaryValueAxis(), area.GetPrimaryCategoryAxis(), primarySeries, area);
+					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), firstSeries, primaryRotated);
+					ApplyYAxisLabelRotation(area.GetPrimaryValueAxis(), primaryRotated);
 					SizeF valueLabelTitleLimit = default(SizeF);
 					if (!primaryRotated)
 					{
@@ -425,39 +425,39 @@ namespace Charting11
 					{
 						valueLabelTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size valueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_9().method_11(), valueLabelTitleLimit, initialRect);
-					AdjustPlotRectForLabels(area, context, area.method_9(), valueLabelSize, valueLabelTitleSize, ref rectangle, primaryRotated);
+					Size valueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.GetPrimaryValueAxis().GetDisplayUnit(), valueLabelTitleLimit, initialRect);
+					AdjustPlotRectForLabels(area, context, area.GetPrimaryValueAxis(), valueLabelSize, valueLabelTitleSize, ref rectangle, primaryRotated);
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.method_1().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetPrimaryCategoryAxis().IsVisible && !firstSeries.method_36())
 				{
-					ResolveTickLabelSide(area.method_1(), area.method_9(), primarySeries, area);
+					ResolveTickLabelSide(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), primarySeries, area);
 					bool labelsTooTall = false;
 					// A plot 15 px tall or less, or no taller than the tick label font, counts as
 					// too short. Labels are then measured against a rectangle two font heights
 					// taller, and the rectangle is not shrunk for them.
-					if (rectangle.Height <= 15 || rectangle.Height <= area.method_1().TickLabels.Font.Height)
+					if (rectangle.Height <= 15 || rectangle.Height <= area.GetPrimaryCategoryAxis().TickLabels.Font.Height)
 					{
 						labelsTooTall = true;
 					}
 					Rectangle labelRect = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 					if (labelsTooTall)
 					{
-						labelRect.Height += 2 * area.method_1().TickLabels.Font.Height;
+						labelRect.Height += 2 * area.GetPrimaryCategoryAxis().TickLabels.Font.Height;
 					}
-					Size categoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.method_1(), labelRect, primaryPointCount, primaryRotated, firstSeries);
+					Size categoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.GetPrimaryCategoryAxis(), labelRect, primaryPointCount, primaryRotated, firstSeries);
 					// The gap is rounded to the nearest pixel by adding 0.5 and truncating, so 7.6
 					// becomes 8. With group lists present it is multiplied by the list count plus
 					// one, so 8 with two lists becomes 24.
-					int categoryGap = (int)(area.method_1().method_9().method_1() + area.method_1().method_18() + area.method_1().method_20() + 0.5);
-					if (area.method_7().GetGroupLists() != null)
+					int categoryGap = (int)(area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1() + area.GetPrimaryCategoryAxis().method_18() + area.GetPrimaryCategoryAxis().method_20() + 0.5);
+					if (area.GetSeriesCollection().GetGroupLists() != null)
 					{
-						categoryGap += categoryGap * area.method_7().GetGroupLists().Length;
+						categoryGap += categoryGap * area.GetSeriesCollection().GetGroupLists().Length;
 					}
 					// For scatter and bubble charts the category axis has a title measured here,
 					// and its height is added to the gap.
-					if (firstSeries.method_22() == ChartType.Scatter || firstSeries.method_22() == ChartType.Bubble)
+					if (firstSeries.GetChartType() == ChartType.Scatter || firstSeries.GetChartType() == ChartType.Bubble)
 					{
-						ApplyYAxisLabelRotation(area.method_1(), primaryRotated);
+						ApplyYAxisLabelRotation(area.GetPrimaryCategoryAxis(), primaryRotated);
 						SizeF categoryLabelTitleLimit = default(SizeF);
 						if (primaryRotated)
 						{
@@ -467,12 +467,12 @@ namespace Charting11
 						{
 							categoryLabelTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 						}
-						Size categoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_1().method_11(), categoryLabelTitleLimit, initialRect);
+						Size categoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.GetPrimaryCategoryAxis().GetDisplayUnit(), categoryLabelTitleLimit, initialRect);
 						categoryGap += categoryLabelTitleSize.Height;
 					}
 					if (!labelsTooTall)
 					{
-						AdjustPlotRectForLabelsWithGap(area, context, area.method_1(), categoryLabelSize, categoryGap, ref rectangle, primaryRotated);
+						AdjustPlotRectForLabelsWithGap(area, context, area.GetPrimaryCategoryAxis(), categoryLabelSize, categoryGap, ref rectangle, primaryRotated);
 					}
 				}
 				if (secondarySeries.Count > 0)
@@ -481,30 +481,30 @@ namespace Charting11
 					{
 						double secondaryMin;
 						double secondaryMax;
-						bool secondaryRangeFound = ComputeDataRange(secondarySeries.GetInnerList(), out secondaryMin, out secondaryMax, area.method_10());
-						ApplyAxisLayout(context, area.method_10(), secondaryMax, secondaryMin, secondaryRangeFound, area.method_10().ynv, secondaryFirstSeries.method_22(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
+						bool secondaryRangeFound = ComputeDataRange(secondarySeries.GetInnerList(), out secondaryMin, out secondaryMax, area.GetSecondaryValueAxis());
+						ApplyAxisLayout(context, area.GetSecondaryValueAxis(), secondaryMax, secondaryMin, secondaryRangeFound, area.GetSecondaryValueAxis().ynv, secondaryFirstSeries.GetChartType(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
 					}
-					ExtendAxisScale(area.method_10(), secondarySeries);
+					ExtendAxisScale(area.GetSecondaryValueAxis(), secondarySeries);
 					// With yoc set, the secondary category axis copies the labels and scale of the
 					// primary axis instead of building its own.
-					if (area.method_1().yoc)
+					if (area.GetPrimaryCategoryAxis().yoc)
 					{
-						area.method_2().ynv = area.method_1().ynv;
-						area.method_2().MaxValue = area.method_1().MaxValue;
-						area.method_2().MinValue = area.method_1().MinValue;
-						area.method_2().MajorUnit = area.method_1().MajorUnit;
-						area.method_2().MinorUnit = area.method_1().MinorUnit;
+						area.GetSecondaryCategoryAxis().ynv = area.GetPrimaryCategoryAxis().ynv;
+						area.GetSecondaryCategoryAxis().MaxValue = area.GetPrimaryCategoryAxis().MaxValue;
+						area.GetSecondaryCategoryAxis().MinValue = area.GetPrimaryCategoryAxis().MinValue;
+						area.GetSecondaryCategoryAxis().MajorUnit = area.GetPrimaryCategoryAxis().MajorUnit;
+						area.GetSecondaryCategoryAxis().MinorUnit = area.GetPrimaryCategoryAxis().MinorUnit;
 					}
 					else
 					{
-						PrepareAxisLabels(context, area.method_2(), area.method_2().ynv, rectangle, secondaryFirstSeries.method_22(), secondarySeries, secondaryRotated);
+						PrepareAxisLabels(context, area.GetSecondaryCategoryAxis(), area.GetSecondaryCategoryAxis().ynv, rectangle, secondaryFirstSeries.GetChartType(), secondarySeries, secondaryRotated);
 					}
-					ExtendAxisScale(area.method_2(), secondarySeries);
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_10().IsVisible && !secondaryFirstSeries.method_36())
+					ExtendAxisScale(area.GetSecondaryCategoryAxis(), secondarySeries);
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && !secondaryFirstSeries.method_36())
 					{
-						ResolveTickLabelSide(area.method_10(), area.method_2(), secondarySeries, area);
-						Size secondaryValueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_10(), secondaryFirstSeries, secondaryRotated);
-						ApplyYAxisLabelRotation(area.method_10(), secondaryRotated);
+						ResolveTickLabelSide(area.GetSecondaryValueAxis(), area.GetSecondaryCategoryAxis(), secondarySeries, area);
+						Size secondaryValueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetSecondaryValueAxis(), secondaryFirstSeries, secondaryRotated);
+						ApplyYAxisLabelRotation(area.GetSecondaryValueAxis(), secondaryRotated);
 						SizeF secondaryValueLabelTitleLimit = default(SizeF);
 						if (!secondaryRotated)
 						{
@@ -514,30 +514,30 @@ namespace Charting11
 						{
 							secondaryValueLabelTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 						}
-						Size secondaryValueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_10().method_11(), secondaryValueLabelTitleLimit, initialRect);
+						Size secondaryValueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.GetSecondaryValueAxis().GetDisplayUnit(), secondaryValueLabelTitleLimit, initialRect);
 						// Unless ynw is 3, a secondary value axis whose ynw matches the primary
 						// axis running in the same direction is reset to 0.
 						if (primaryRotated == secondaryRotated)
 						{
-							if (area.method_10().ynw != 3 && area.method_10().ynw == area.method_9().ynw)
+							if (area.GetSecondaryValueAxis().ynw != 3 && area.GetSecondaryValueAxis().ynw == area.GetPrimaryValueAxis().ynw)
 							{
-								area.method_10().ynw = 0;
+								area.GetSecondaryValueAxis().ynw = 0;
 							}
 						}
-						else if (area.method_10().ynw != 3 && area.method_10().ynw == area.method_1().ynw)
+						else if (area.GetSecondaryValueAxis().ynw != 3 && area.GetSecondaryValueAxis().ynw == area.GetPrimaryCategoryAxis().ynw)
 						{
-							area.method_10().ynw = 0;
+							area.GetSecondaryValueAxis().ynw = 0;
 						}
-						AdjustPlotRectForLabels(area, context, area.method_10(), secondaryValueLabelSize, secondaryValueLabelTitleSize, ref rectangle, secondaryRotated);
+						AdjustPlotRectForLabels(area, context, area.GetSecondaryValueAxis(), secondaryValueLabelSize, secondaryValueLabelTitleSize, ref rectangle, secondaryRotated);
 					}
-					if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.method_2().IsVisible && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetSecondaryCategoryAxis().IsVisible && !secondaryFirstSeries.method_36())
 					{
-						ResolveTickLabelSide(area.method_2(), area.method_10(), secondarySeries, area);
-						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.method_2(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
-						int secondaryCategoryGap = (int)(area.method_2().method_9().method_1() + area.method_2().method_18() + area.method_2().method_20() + 0.5);
-						if (secondaryFirstSeries.method_22() == ChartType.Scatter || secondaryFirstSeries.method_22() == ChartType.Bubble)
+						ResolveTickLabelSide(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, area);
+						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.GetSecondaryCategoryAxis(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
+						int secondaryCategoryGap = (int)(area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_1() + area.GetSecondaryCategoryAxis().method_18() + area.GetSecondaryCategoryAxis().method_20() + 0.5);
+						if (secondaryFirstSeries.GetChartType() == ChartType.Scatter || secondaryFirstSeries.GetChartType() == ChartType.Bubble)
 						{
-							ApplyYAxisLabelRotation(area.method_2(), secondaryRotated);
+							ApplyYAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
 							SizeF secondaryCategoryLabelTitleLimit = default(SizeF);
 							if (secondaryRotated)
 							{
@@ -547,39 +547,39 @@ namespace Charting11
 							{
 								secondaryCategoryLabelTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 							}
-							Size secondaryCategoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.method_2().method_11(), secondaryCategoryLabelTitleLimit, initialRect);
+							Size secondaryCategoryLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.GetSecondaryCategoryAxis().GetDisplayUnit(), secondaryCategoryLabelTitleLimit, initialRect);
 							secondaryCategoryGap += secondaryCategoryLabelTitleSize.Height;
 						}
 						if (primaryRotated == secondaryRotated)
 						{
-							if (area.method_2().ynw != 3 && area.method_2().ynw == area.method_1().ynw)
+							if (area.GetSecondaryCategoryAxis().ynw != 3 && area.GetSecondaryCategoryAxis().ynw == area.GetPrimaryCategoryAxis().ynw)
 							{
-								area.method_2().ynw = 0;
+								area.GetSecondaryCategoryAxis().ynw = 0;
 							}
 						}
-						else if (area.method_2().ynw != 3 && area.method_2().ynw == area.method_9().ynw)
+						else if (area.GetSecondaryCategoryAxis().ynw != 3 && area.GetSecondaryCategoryAxis().ynw == area.GetPrimaryValueAxis().ynw)
 						{
-							area.method_2().ynw = 0;
+							area.GetSecondaryCategoryAxis().ynw = 0;
 						}
-						AdjustPlotRectForLabelsWithGap(area, context, area.method_2(), secondaryCategoryLabelSize, secondaryCategoryGap, ref rectangle, secondaryRotated);
+						AdjustPlotRectForLabelsWithGap(area, context, area.GetSecondaryCategoryAxis(), secondaryCategoryLabelSize, secondaryCategoryGap, ref rectangle, secondaryRotated);
 					}
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && area.method_9().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && area.GetPrimaryValueAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
 				{
 					bool valueLabelsTooTall = false;
-					if (rectangle.Height <= 15 || rectangle.Height <= area.method_9().TickLabels.Font.Height)
+					if (rectangle.Height <= 15 || rectangle.Height <= area.GetPrimaryValueAxis().TickLabels.Font.Height)
 					{
 						valueLabelsTooTall = true;
 					}
 					if (!valueLabelsTooTall)
 					{
-						AxisLabelLayout.SetLabelMargins(context, area.method_9(), firstSeries, primaryRotated);
+						AxisLabelLayout.SetLabelMargins(context, area.GetPrimaryValueAxis(), firstSeries, primaryRotated);
 						// ynt is the margin at the start of the value axis and ynu the margin at
 						// its end. Start is the bottom in an unrotated chart and the left in a
 						// rotated one. For example, if ynu is 12 and the top has already moved 5
 						// px past initialRect.Y, the top moves down another 7.
-						float startMargin = area.method_9().ynt;
-						float endMargin = area.method_9().ynu;
+						float startMargin = area.GetPrimaryValueAxis().ynt;
+						float endMargin = area.GetPrimaryValueAxis().ynu;
 						if (!primaryRotated)
 						{
 							if (rectangle.Y - initialRect.Y < endMargin)
@@ -610,12 +610,12 @@ namespace Charting11
 						}
 					}
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_1().IsVisible && area.method_1().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryCategoryAxis().IsVisible && area.GetPrimaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
 				{
-					if (area.method_1().ynt > 0f || area.method_1().ynu > 0f)
+					if (area.GetPrimaryCategoryAxis().ynt > 0f || area.GetPrimaryCategoryAxis().ynu > 0f)
 					{
-						float categoryStartMargin = area.method_1().ynt;
-						float categoryEndMargin = area.method_1().ynu;
+						float categoryStartMargin = area.GetPrimaryCategoryAxis().ynt;
+						float categoryEndMargin = area.GetPrimaryCategoryAxis().ynu;
 						if (primaryRotated)
 						{
 							if (rectangle.Y - initialRect.Y < categoryEndMargin)
@@ -648,14 +648,14 @@ namespace Charting11
 				}
 				if (secondarySeries.Count > 0)
 				{
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_10().IsVisible && area.method_10().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && area.GetSecondaryValueAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
 					{
 						if (secondaryRotated)
 						{
 							// The secondary value axis reserves half of ynp, or half of ynq, at
 							// each end. A ynq of 18 reserves 9 px at the top and 9 px at the
 							// bottom.
-							float halfWidth = (float)area.method_10().ynp / 2f;
+							float halfWidth = (float)area.GetSecondaryValueAxis().ynp / 2f;
 							if (rectangle.X - initialRect.X < halfWidth)
 							{
 								int leftOverflow = (int)(halfWidth - ((float)rectangle.X - (float)initialRect.X));
@@ -670,7 +670,7 @@ namespace Charting11
 						}
 						else
 						{
-							float halfHeight = (float)area.method_10().ynq / 2f;
+							float halfHeight = (float)area.GetSecondaryValueAxis().ynq / 2f;
 							if (rectangle.Y - initialRect.Y < halfHeight)
 							{
 								int topOverflow = (int)(halfHeight - ((float)rectangle.Y - (float)initialRect.Y));
@@ -684,13 +684,13 @@ namespace Charting11
 							}
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_2().IsVisible && area.method_2().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryCategoryAxis().IsVisible && area.GetSecondaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
 					{
-						if (area.method_2().ynt > 0f || area.method_2().ynu > 0f)
+						if (area.GetSecondaryCategoryAxis().ynt > 0f || area.GetSecondaryCategoryAxis().ynu > 0f)
 						{
 							if (secondaryRotated)
 							{
-								float halfHeight = (float)area.method_2().ynq / 2f;
+								float halfHeight = (float)area.GetSecondaryCategoryAxis().ynq / 2f;
 								if (rectangle.Y - initialRect.Y < halfHeight)
 								{
 									int topOverflow = (int)(halfHeight - ((float)rectangle.Y - (float)initialRect.Y));
@@ -705,7 +705,7 @@ namespace Charting11
 							}
 							else
 							{
-								float halfWidth = (float)area.method_2().ynp / 2f;
+								float halfWidth = (float)area.GetSecondaryCategoryAxis().ynp / 2f;
 								if (rectangle.X - initialRect.X < halfWidth)
 								{
 									int leftOverflow = (int)(halfWidth - ((float)rectangle.X - (float)initialRect.X));
@@ -728,32 +728,32 @@ namespace Charting11
 				{
 					ArrangeAxisLabels(context, area, firstSeries, secondaryFirstSeries, ref rectangle);
 				}
-				area.method_8().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+				area.GetPlotArea().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 				LegendLayout.AlignLegendArea(area.method_6(), rectangle);
-				if (area.method_1().method_10().yos())
+				if (area.GetPrimaryCategoryAxis().method_10().yos())
 				{
-					CenterOnAxis(area.method_1(), primaryRotated);
+					CenterOnAxis(area.GetPrimaryCategoryAxis(), primaryRotated);
 				}
-				if (area.method_9().method_10().yos())
+				if (area.GetPrimaryValueAxis().method_10().yos())
 				{
-					CenterOnAxis(area.method_9(), primaryRotated);
+					CenterOnAxis(area.GetPrimaryValueAxis(), primaryRotated);
 				}
-				if (area.method_2().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					CenterOnAxis(area.method_2(), secondaryRotated);
+					CenterOnAxis(area.GetSecondaryCategoryAxis(), secondaryRotated);
 				}
-				if (area.method_10().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					CenterOnAxis(area.method_10(), secondaryRotated);
+					CenterOnAxis(area.GetSecondaryValueAxis(), secondaryRotated);
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.method_9().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.method_36())
 				{
 					// When the auto-maximum value axis has more labels than minLabelCount and they
 					// need more room than the plot offers along the axis, the labels are cleared.
 					// The saved auto flags are then restored and the layout is rerun.
 					// minLabelCount is 3, or 2 in a short plot. An available length of 0 skips
 					// this step.
-					int labelExtent = MeasureLabelExtent(context, area.method_9(), primaryRotated, firstSeries, rectangle);
+					int labelExtent = MeasureLabelExtent(context, area.GetPrimaryValueAxis(), primaryRotated, firstSeries, rectangle);
 					int available = 0;
 					if (primaryRotated)
 					{
@@ -764,7 +764,7 @@ namespace Charting11
 						available = rectangle.Height;
 					}
 					bool plotTooShort = false;
-					if (rectangle.Height <= 15 || rectangle.Height <= area.method_9().TickLabels.Font.Height)
+					if (rectangle.Height <= 15 || rectangle.Height <= area.GetPrimaryValueAxis().TickLabels.Font.Height)
 					{
 						plotTooShort = true;
 					}
@@ -773,27 +773,27 @@ namespace Charting11
 					{
 						minLabelCount = 2;
 					}
-					if (valueAutoMax && area.method_9().ynv.Count > minLabelCount && labelExtent > available && available != 0)
+					if (valueAutoMax && area.GetPrimaryValueAxis().ynv.Count > minLabelCount && labelExtent > available && available != 0)
 					{
 						double maxValue = area.ValueAxis.MaxValue;
-						area.method_9().ynv.Clear();
-						area.method_9().imethod_8(valueAutoMax);
-						area.method_9().imethod_10(valueAutoMin);
-						area.method_9().imethod_6(valueAutoMajor);
-						area.method_9().imethod_4(valueAutoMinor);
-						ApplyAxisLayout(context, area.method_9(), dataMax, dataMin, rangeFound, area.method_9().ynv, firstSeries.method_22(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
+						area.GetPrimaryValueAxis().ynv.Clear();
+						area.GetPrimaryValueAxis().imethod_8(valueAutoMax);
+						area.GetPrimaryValueAxis().imethod_10(valueAutoMin);
+						area.GetPrimaryValueAxis().imethod_6(valueAutoMajor);
+						area.GetPrimaryValueAxis().imethod_4(valueAutoMinor);
+						ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMax, dataMin, rangeFound, area.GetPrimaryValueAxis().ynv, firstSeries.GetChartType(), rectangle, primaryRotated, primarySeries.SeriesAt(0));
 						// Tick labels are measured again only if the relayout raised the maximum.
-						if (area.method_9().MaxValue > maxValue)
+						if (area.GetPrimaryValueAxis().MaxValue > maxValue)
 						{
-							AxisLabelLayout.MeasureTickLabels(context, area.method_9(), firstSeries, primaryRotated);
+							AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), firstSeries, primaryRotated);
 						}
 					}
 				}
-				if (area.method_8().imethod_3())
+				if (area.GetPlotArea().imethod_3())
 				{
-					if (area.method_1().IsVisible && firstSeries.method_22() == ChartType.Scatter)
+					if (area.GetPrimaryCategoryAxis().IsVisible && firstSeries.GetChartType() == ChartType.Scatter)
 					{
-						int categoryExtent = MeasureLabelExtent(context, area.method_1(), true, firstSeries, rectangle);
+						int categoryExtent = MeasureLabelExtent(context, area.GetPrimaryCategoryAxis(), true, firstSeries, rectangle);
 						int categoryAvailable = 0;
 						if (primaryRotated)
 						{
@@ -805,14 +805,14 @@ namespace Charting11
 						}
 						// A scatter category axis is refitted the same way, with a fixed threshold
 						// of 3 labels.
-						if (categoryAutoMax && area.method_1().ynv.Count > 3 && categoryExtent > categoryAvailable && categoryAvailable != 0)
+						if (categoryAutoMax && area.GetPrimaryCategoryAxis().ynv.Count > 3 && categoryExtent > categoryAvailable && categoryAvailable != 0)
 						{
-							area.method_1().ynv.Clear();
-							area.method_1().imethod_8(categoryAutoMax);
-							area.method_1().imethod_10(categoryAutoMin);
-							area.method_1().imethod_6(categoryAutoMajor);
-							area.method_1().imethod_4(categoryAutoMinor);
-							PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, rectangle, firstSeries.method_22(), primarySeries, primaryRotated);
+							area.GetPrimaryCategoryAxis().ynv.Clear();
+							area.GetPrimaryCategoryAxis().imethod_8(categoryAutoMax);
+							area.GetPrimaryCategoryAxis().imethod_10(categoryAutoMin);
+							area.GetPrimaryCategoryAxis().imethod_6(categoryAutoMajor);
+							area.GetPrimaryCategoryAxis().imethod_4(categoryAutoMinor);
+							PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), primarySeries, primaryRotated);
 						}
 					}
 				}
@@ -824,7 +824,7 @@ namespace Charting11
 						// saved range against the final plot width.
 						if (valueAutoMax)
 						{
-							ApplyAxisScale(area.method_9(), savedMax, savedMin, area.Type, rectangle.Width, primaryRotated, allSeries.SeriesAt(0), valueAutoMajor, valueAutoMinor, valueAutoMax);
+							ApplyAxisScale(area.GetPrimaryValueAxis(), savedMax, savedMin, area.Type, rectangle.Width, primaryRotated, allSeries.SeriesAt(0), valueAutoMajor, valueAutoMinor, valueAutoMax);
 						}
 					}
 				}
@@ -834,32 +834,32 @@ namespace Charting11
 				}
 				// After yqu, the rectangle is read back from yqa, and all axis end points below
 				// are placed from it.
-				area.method_8().yqu();
-				rectangle = area.method_8().yqa;
-				float valueCrossX = ComputeValueCrossPosition(area.method_9(), rectangle.X, rectangle.Width, primaryRotated);
-				ComputeValueCrossPosition(area.method_10(), rectangle.X, rectangle.Width, secondaryRotated);
-				float valueCrossY = ComputeValueCrossPosition(area.method_9(), rectangle.Y, rectangle.Height, primaryRotated);
-				ComputeValueCrossPosition(area.method_10(), rectangle.Y, rectangle.Height, secondaryRotated);
-				float categoryCrossY = ComputeCategoryCrossPosition(area.method_1(), rectangle.Y, rectangle.Height, primaryRotated, primarySeries);
-				ComputeCategoryCrossPosition(area.method_2(), rectangle.Y, rectangle.Height, secondaryRotated, secondarySeries);
+				area.GetPlotArea().yqu();
+				rectangle = area.GetPlotArea().yqa;
+				float valueCrossX = ComputeValueCrossPosition(area.GetPrimaryValueAxis(), rectangle.X, rectangle.Width, primaryRotated);
+				ComputeValueCrossPosition(area.GetSecondaryValueAxis(), rectangle.X, rectangle.Width, secondaryRotated);
+				float valueCrossY = ComputeValueCrossPosition(area.GetPrimaryValueAxis(), rectangle.Y, rectangle.Height, primaryRotated);
+				ComputeValueCrossPosition(area.GetSecondaryValueAxis(), rectangle.Y, rectangle.Height, secondaryRotated);
+				float categoryCrossY = ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), rectangle.Y, rectangle.Height, primaryRotated, primarySeries);
+				ComputeCategoryCrossPosition(area.GetSecondaryCategoryAxis(), rectangle.Y, rectangle.Height, secondaryRotated, secondarySeries);
 				float categoryCrossX = 0f;
 				// A scatter or bubble category axis is numeric, so its crossing position comes
 				// from the value computation with the orientation flipped.
-				if (firstSeries.method_22() == ChartType.Bubble || firstSeries.method_22() == ChartType.Scatter)
+				if (firstSeries.GetChartType() == ChartType.Bubble || firstSeries.GetChartType() == ChartType.Scatter)
 				{
-					categoryCrossX = ComputeValueCrossPosition(area.method_1(), rectangle.X, rectangle.Width, !primaryRotated);
+					categoryCrossX = ComputeValueCrossPosition(area.GetPrimaryCategoryAxis(), rectangle.X, rectangle.Width, !primaryRotated);
 				}
 				else
 				{
-					categoryCrossX = ComputeCategoryCrossPosition(area.method_1(), rectangle.X, rectangle.Width, primaryRotated, primarySeries);
+					categoryCrossX = ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), rectangle.X, rectangle.Width, primaryRotated, primarySeries);
 				}
-				if (secondaryFirstSeries.method_22() == ChartType.Bubble || secondaryFirstSeries.method_22() == ChartType.Scatter)
+				if (secondaryFirstSeries.GetChartType() == ChartType.Bubble || secondaryFirstSeries.GetChartType() == ChartType.Scatter)
 				{
-					ComputeValueCrossPosition(area.method_2(), rectangle.X, rectangle.Width, !secondaryRotated);
+					ComputeValueCrossPosition(area.GetSecondaryCategoryAxis(), rectangle.X, rectangle.Width, !secondaryRotated);
 				}
 				else
 				{
-					ComputeCategoryCrossPosition(area.method_2(), rectangle.X, rectangle.Width, secondaryRotated, secondarySeries);
+					ComputeCategoryCrossPosition(area.GetSecondaryCategoryAxis(), rectangle.X, rectangle.Width, secondaryRotated, secondarySeries);
 				}
 				// method_22 receives the end where plotting begins: the bottom for a vertical axis
 				// and the left for a horizontal one. The two ends are swapped when plot order is
@@ -868,60 +868,60 @@ namespace Charting11
 				{
 					PointF start = new PointF(valueCrossX, (float)rectangle.Y);
 					PointF end = new PointF(valueCrossX, (float)rectangle.Bottom);
-					if (area.method_1().IsPlotOrderReversed)
+					if (area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_1().method_22(start);
-						area.method_1().method_23(end);
+						area.GetPrimaryCategoryAxis().method_22(start);
+						area.GetPrimaryCategoryAxis().method_23(end);
 					}
 					else
 					{
-						area.method_1().method_22(end);
-						area.method_1().method_23(start);
+						area.GetPrimaryCategoryAxis().method_22(end);
+						area.GetPrimaryCategoryAxis().method_23(start);
 					}
 				}
 				else
 				{
 					PointF start = new PointF((float)rectangle.X, valueCrossY);
 					PointF end = new PointF((float)rectangle.Right, valueCrossY);
-					if (!area.method_1().IsPlotOrderReversed)
+					if (!area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_1().method_22(start);
-						area.method_1().method_23(end);
+						area.GetPrimaryCategoryAxis().method_22(start);
+						area.GetPrimaryCategoryAxis().method_23(end);
 					}
 					else
 					{
-						area.method_1().method_22(end);
-						area.method_1().method_23(start);
+						area.GetPrimaryCategoryAxis().method_22(end);
+						area.GetPrimaryCategoryAxis().method_23(start);
 					}
 				}
 				if (secondaryRotated)
 				{
 					PointF start = new PointF(valueCrossX, (float)rectangle.Y);
 					PointF end = new PointF(valueCrossX, (float)rectangle.Bottom);
-					if (area.method_2().IsPlotOrderReversed)
+					if (area.GetSecondaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_2().method_22(start);
-						area.method_2().method_23(end);
+						area.GetSecondaryCategoryAxis().method_22(start);
+						area.GetSecondaryCategoryAxis().method_23(end);
 					}
 					else
 					{
-						area.method_2().method_22(end);
-						area.method_2().method_23(start);
+						area.GetSecondaryCategoryAxis().method_22(end);
+						area.GetSecondaryCategoryAxis().method_23(start);
 					}
 				}
 				else
 				{
 					PointF start = new PointF((float)rectangle.X, valueCrossY);
 					PointF end = new PointF((float)rectangle.Right, valueCrossY);
-					if (!area.method_2().IsPlotOrderReversed)
+					if (!area.GetSecondaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.method_2().method_22(start);
-						area.method_2().method_23(end);
+						area.GetSecondaryCategoryAxis().method_22(start);
+						area.GetSecondaryCategoryAxis().method_23(end);
 					}
 					else
 					{
-						area.method_2().method_22(end);
-						area.method_2().method_23(start);
+						area.GetSecondaryCategoryAxis().method_22(end);
+						area.GetSecondaryCategoryAxis().method_23(start);
 					}
 				}
 				// A rotated value axis runs horizontally at categoryCrossY. Otherwise it runs
@@ -930,60 +930,60 @@ namespace Charting11
 				{
 					PointF start = new PointF((float)rectangle.X, categoryCrossY);
 					PointF end = new PointF((float)rectangle.Right, categoryCrossY);
-					if (!area.method_9().IsPlotOrderReversed)
+					if (!area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_9().method_22(start);
-						area.method_9().method_23(end);
+						area.GetPrimaryValueAxis().method_22(start);
+						area.GetPrimaryValueAxis().method_23(end);
 					}
 					else
 					{
-						area.method_9().method_22(end);
-						area.method_9().method_23(start);
+						area.GetPrimaryValueAxis().method_22(end);
+						area.GetPrimaryValueAxis().method_23(start);
 					}
 				}
 				else
 				{
 					PointF start = new PointF(categoryCrossX, (float)rectangle.Y);
 					PointF end = new PointF(categoryCrossX, (float)rectangle.Bottom);
-					if (area.method_9().IsPlotOrderReversed)
+					if (area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_9().method_22(start);
-						area.method_9().method_23(end);
+						area.GetPrimaryValueAxis().method_22(start);
+						area.GetPrimaryValueAxis().method_23(end);
 					}
 					else
 					{
-						area.method_9().method_22(end);
-						area.method_9().method_23(start);
+						area.GetPrimaryValueAxis().method_22(end);
+						area.GetPrimaryValueAxis().method_23(start);
 					}
 				}
 				if (secondaryRotated)
 				{
 					PointF start = new PointF((float)rectangle.X, categoryCrossY);
 					PointF end = new PointF((float)rectangle.Right, categoryCrossY);
-					if (!area.method_10().IsPlotOrderReversed)
+					if (!area.GetSecondaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_10().method_22(start);
-						area.method_10().method_23(end);
+						area.GetSecondaryValueAxis().method_22(start);
+						area.GetSecondaryValueAxis().method_23(end);
 					}
 					else
 					{
-						area.method_10().method_22(end);
-						area.method_10().method_23(start);
+						area.GetSecondaryValueAxis().method_22(end);
+						area.GetSecondaryValueAxis().method_23(start);
 					}
 				}
 				else
 				{
 					PointF start = new PointF(categoryCrossX, (float)rectangle.Y);
 					PointF end = new PointF(categoryCrossX, (float)rectangle.Bottom);
-					if (area.method_10().IsPlotOrderReversed)
+					if (area.GetSecondaryValueAxis().IsPlotOrderReversed)
 					{
-						area.method_10().method_22(start);
-						area.method_10().method_23(end);
+						area.GetSecondaryValueAxis().method_22(start);
+						area.GetSecondaryValueAxis().method_23(end);
 					}
 					else
 					{
-						area.method_10().method_22(end);
-						area.method_10().method_23(start);
+						area.GetSecondaryValueAxis().method_22(end);
+						area.GetSecondaryValueAxis().method_23(start);
 					}
 				}
 				// ylq is set only after a full pass, so the early returns leave it unchanged.

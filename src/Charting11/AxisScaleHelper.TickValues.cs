@@ -292,7 +292,7 @@ namespace Charting11
 				return;
 			}
 			float labelSize = 0f;
-			labelSize = axis.method_9().zfb();
+			labelSize = axis.GetTickLabelStyle().zfb();
 			float spacing = axisLength / (axis.ynv.Count - 1);
 			// Labels have more than 9 times the room they need, so a finer step is tried. It is
 			// undone if it would make more than 11 steps. If labelSize is 0, the float division
@@ -522,7 +522,7 @@ namespace Charting11
 			{
 				foreach (ChartSeries item in series)
 				{
-					if (item.method_22() == ChartType.Volume)
+					if (item.GetChartType() == ChartType.Volume)
 					{
 						volumeSeries.AddSeries(item);
 					}
@@ -549,11 +549,11 @@ namespace Charting11
 			ArrayList arrayList = new ArrayList();
 			if ((int)axis.method_3() == 0)
 			{
-				arrayList = chartArea.method_7().GetFirstGroup();
+				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
 			}
 			else
 			{
-				arrayList = chartArea.method_7().GetSecondGroup();
+				arrayList = chartArea.GetSeriesCollection().GetSecondGroup();
 			}
 			if (arrayList.Count > 0)
 			{
@@ -569,10 +569,10 @@ namespace Charting11
 				for (int j = 0; j < otherSeries.Count; j++)
 				{
 					ChartSeries series2 = otherSeries.SeriesAt(j);
-					for (int k = 0; k < series2.method_10().Count; k++)
+					for (int k = 0; k < series2.GetPoints().Count; k++)
 					{
 						// Points are numbered from 1 so each lines up with its category label.
-						series2.method_10().GetPoint(k).XValue = k + 1;
+						series2.GetPoints().GetPoint(k).XValue = k + 1;
 					}
 				}
 			}
@@ -604,9 +604,9 @@ namespace Charting11
 				for (int num6 = 0; num6 < otherSeries.Count; num6++)
 				{
 					ChartSeries series3 = otherSeries.SeriesAt(num6);
-					for (int num7 = 0; num7 < series3.method_10().Count; num7++)
+					for (int num7 = 0; num7 < series3.GetPoints().Count; num7++)
 					{
-						series3.method_10().GetPoint(num7).XValue = (double)(num7 + 1);
+						series3.GetPoints().GetPoint(num7).XValue = (double)(num7 + 1);
 					}
 				}
 			}
@@ -637,13 +637,13 @@ namespace Charting11
 			ArrayList[] groups;
 			if ((int)axis.method_3() == 0)
 			{
-				arrayList = chartArea.method_7().GetFirstGroup();
-				groups = chartArea.method_7().GetGroupLists();
+				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
+				groups = chartArea.GetSeriesCollection().GetGroupLists();
 			}
 			else
 			{
-				arrayList = chartArea.method_7().GetSecondGroup();
-				groups = chartArea.method_7().GetSortedGroups();
+				arrayList = chartArea.GetSeriesCollection().GetSecondGroup();
+				groups = chartArea.GetSeriesCollection().GetSortedGroups();
 			}
 			// Grouped (multi-level) categories keep Automatic and are never treated as dates.
 			if (groups != null)
@@ -716,13 +716,13 @@ namespace Charting11
 			ArrayList[] groups;
 			if ((int)axis.method_3() == 0)
 			{
-				arrayList = chartArea.method_7().GetFirstGroup();
-				groups = chartArea.method_7().GetGroupLists();
+				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
+				groups = chartArea.GetSeriesCollection().GetGroupLists();
 			}
 			else
 			{
-				arrayList = chartArea.method_7().GetSecondGroup();
-				groups = chartArea.method_7().GetSortedGroups();
+				arrayList = chartArea.GetSeriesCollection().GetSecondGroup();
+				groups = chartArea.GetSeriesCollection().GetSortedGroups();
 			}
 			if (groups != null)
 			{
@@ -819,11 +819,11 @@ namespace Charting11
 			ArrayList arrayList2 = new ArrayList();
 			if ((int)axis.method_3() == 0)
 			{
-				arrayList2 = chartArea.method_7().GetFirstGroup();
+				arrayList2 = chartArea.GetSeriesCollection().GetFirstGroup();
 			}
 			else
 			{
-				arrayList2 = chartArea.method_7().GetSecondGroup();
+				arrayList2 = chartArea.GetSeriesCollection().GetSecondGroup();
 			}
 			int num = GetMaxPointCount(series.GetInnerList());
 			bool flag = false;
@@ -887,7 +887,7 @@ namespace Charting11
 				ChartSeries item = series.SeriesAt(num4);
 				for (int num5 = 0; num5 < arrayList2.Count; num5++)
 				{
-					DataPoint point = item.method_10().GetPoint(num5);
+					DataPoint point = item.GetPoints().GetPoint(num5);
 					if (point != null)
 					{
 						ChartLabel label3 = (ChartLabel)arrayList2[num5];

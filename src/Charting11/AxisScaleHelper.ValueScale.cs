@@ -28,8 +28,8 @@ namespace Charting11
 		// axis's scale.
 		private static Axis GetPrimaryAxis(ChartArea area)
 		{
-			Axis mainAxis = area.method_9();
-			Axis oppositeAxis = area.method_10();
+			Axis mainAxis = area.GetPrimaryValueAxis();
+			Axis oppositeAxis = area.GetSecondaryValueAxis();
 			if (!mainAxis.IsVisible && oppositeAxis.IsVisible)
 				return mainAxis;
 			return oppositeAxis;
@@ -211,9 +211,9 @@ namespace Charting11
 			if (axis.GetChartArea().ylv())
 			{
 				if (horizontal)
-					available = (int)axis.GetChartArea().method_13().GetPlotWidth();
+					available = (int)axis.GetChartArea().GetPlotLayout().GetPlotWidth();
 				else
-					available = (int)axis.GetChartArea().method_13().GetPlotHeight();
+					available = (int)axis.GetChartArea().GetPlotLayout().GetPlotHeight();
 			}
 			else if (horizontal)
 				available = bounds.Width;
@@ -223,7 +223,7 @@ namespace Charting11
 			// A plot no taller than 15 pixels, or no taller than one tick label line, counts as
 			// compact.
 			bool compact = false;
-			if (bounds.Height <= 15 || bounds.Height <= area.method_9().TickLabels.Font.Height)
+			if (bounds.Height <= 15 || bounds.Height <= area.GetPrimaryValueAxis().TickLabels.Font.Height)
 				compact = true;
 			int minTickCount = 3;
 			if (compact)
@@ -704,9 +704,9 @@ namespace Charting11
 		{
 			if (axis.TickLabelPosition == TickLabelPosition.None)
 				return 0;
-			ChartType chartType = series.method_22();
-			LabelStyle labelStyle = axis.method_9();
-			DataPoint point = series.method_10().GetPoint(0);
+			ChartType chartType = series.GetChartType();
+			LabelStyle labelStyle = axis.GetTickLabelStyle();
+			DataPoint point = series.GetPoints().GetPoint(0);
 			string format = point != null ? point.vmethod_6() : null;
 			bool linked = point != null && point.vmethod_7();
 			bool useSourceFormat = false;
@@ -725,7 +725,7 @@ namespace Charting11
 					format = FeatureFlags.atbh(239984);
 				}
 				string text = "";
-				value *= Math.Pow(10, (int)axis.method_11().vmethod_0());
+				value *= Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
 				if (useSourceFormat)
 					text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linked);
 				else

@@ -27,16 +27,16 @@ namespace Charting12
             bgq.Axis axis2;
             // The series' axis group picks the primary or secondary pair of category and value
             // axes.
-            AxisRoles.AxisGroup axisGroup = series.method_21();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -48,7 +48,7 @@ namespace Charting12
             double num3 = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(axis2.MinValue) : axis2.MinValue;
             actualAxisMinimum = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(actualAxisMinimum) : actualAxisMinimum;
             bool hasDropLines = series.HasDropLines;
-            cma.LineStyle legendItemMarker = series.method_13();
+            cma.LineStyle legendItemMarker = series.GetDropLineStyle();
             int num4 = 0;
             int num5 = seriesCount;
             // When categoryAxis.yob is set, the category count is the axis maximum truncated to
@@ -78,7 +78,7 @@ namespace Charting12
             series.GetIndex();
             ArrayList list2 = new ArrayList();
             ArrayList nonePoints = new ArrayList();
-            buw.PointCollection pointsDrawed = series.method_10();
+            buw.PointCollection pointsDrawed = series.GetPoints();
             int positivePoint = -1;
             int num11 = 1;
             for (int num6 = 0; num6 < num5; num6++)
@@ -132,12 +132,12 @@ namespace Charting12
                 PointF value = new PointF((float)x, (float)num9);
                 // When series.method_6().ytv() is false, a last point within 1 px of the right
                 // edge is moved 1 px right.
-                if (!series.method_6().IsVisible() && (num6 == (num5 - 1)) && ((rectangle.Right - value.X) <= 1f))
+                if (!series.GetLineFormat().IsVisible() && (num6 == (num5 - 1)) && ((rectangle.Right - value.X) <= 1f))
                 {
                     value.X += 1f;
                 }
                 InsertSorted(value, list2);
-                bdw.ErrorBar seriesErrorBars = series.method_4();
+                bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                 double num10 = 0.0;
                 double num12 = 0.0;
                 float num13 = 0f;
@@ -204,28 +204,28 @@ namespace Charting12
         private static ArrayList BuildDateLineSeriesPoints(Graphics2.RenderContext context, l.ChartArea chartLayout, age.ChartSeries series, Rectangle rectangle, float origin, float actualAxisMinimum)
         {
             ArrayList list = new ArrayList();
-            AxisRoles.AxisGroup axisGroup = series.method_21();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             bgq.Axis categoryAxis;
             bgq.Axis axis2;
             ArrayList categories;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
                 // Category dates come from the first or second series group, matching the axis
                 // group.
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetFirstGroup(), chartLayout.vmethod_0());
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetSecondGroup(), chartLayout.vmethod_0());
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetSecondGroup(), chartLayout.vmethod_0());
             }
             double num = axis2.MinValue;
             double num2 = axis2.MaxValue;
             bool hasDropLines = series.HasDropLines;
-            cma.LineStyle markerStyle = series.method_13();
+            cma.LineStyle markerStyle = series.GetDropLineStyle();
             int count = categories.Count;
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
             int minimum = (int)categoryAxis.MinValue;
@@ -252,7 +252,7 @@ namespace Charting12
             ArrayList nonePoints = new ArrayList();
             for (int i = 0; i < count; i++)
             {
-                acj.DataPoint chartPoint = series.method_10().GetPoint(i);
+                acj.DataPoint chartPoint = series.GetPoints().GetPoint(i);
                 // Each date is snapped to the start of its base-unit period before the offset is
                 // taken, so dates within one period share an x.
                 int date = int.Parse(categories[i].ToString());
@@ -289,7 +289,7 @@ namespace Charting12
                     }
                     PointF value = new PointF(num11, num12);
                     InsertSorted(value, points);
-                    bdw.ErrorBar seriesErrorBars = series.method_4();
+                    bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                     double minus = 0.0;
                     double plus = 0.0;
                     float minusHeight = 0f;
@@ -352,19 +352,19 @@ namespace Charting12
             {
                 return list;
             }
-            AxisRoles.AxisGroup axisGroup = series.method_21();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             Stacking.ChartType chartType = Stacking.ChartType.Stacked;
             bgq.Axis categoryAxis;
             bgq.Axis axis2;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -382,9 +382,9 @@ namespace Charting12
             {
                 baseLine = rectangle.Bottom - (((float)axis2.MaxValue) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
             }
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
             bool hasDropLines = series.HasDropLines;
-            cma.LineStyle markerStyle = series.method_13();
+            cma.LineStyle markerStyle = series.GetDropLineStyle();
             int num4 = 0;
             int num5 = seriesCount;
             if (categoryAxis.yob)
@@ -426,7 +426,7 @@ namespace Charting12
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
                 int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
-                buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).method_10();
+                buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).GetPoints();
                 // The category loop uses seriesCount; categoryAxis.yob and num5 only change the
                 // spacing.
                 for (int j = 0; j < seriesCount; j++)
@@ -454,7 +454,7 @@ namespace Charting12
                         double total = yValue;
                         for (int k = 0; k < currentIndex; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (below != null)
                             {
                                 total += below.YValue;
@@ -481,7 +481,7 @@ namespace Charting12
                             // Extents follow the rules in BuildLineSeriesPoints. Percentage is
                             // taken of the point's own value, not of the stacked total, and the
                             // bar is anchored at the stacked point.
-                            bdw.ErrorBar seriesErrorBars = series.method_4();
+                            bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                             double minus = 0.0;
                             double plus = 0.0;
                             float minusHeight = 0f;
@@ -558,8 +558,8 @@ namespace Charting12
         {
             ArrayList list = new ArrayList();
             Stacking.ChartType chartType = Stacking.ChartType.Stacked;
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            age.ChartSeries firstSeries = chartLayout.method_7().FindSeriesByAxisAndKind(axisGroup, Stacking.ChartType.Stacked);
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            age.ChartSeries firstSeries = chartLayout.GetSeriesCollection().FindSeriesByAxisAndKind(axisGroup, Stacking.ChartType.Stacked);
             if (firstSeries == null)
             {
                 return list;
@@ -569,15 +569,15 @@ namespace Charting12
             ArrayList categories;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetFirstGroup(), chartLayout.vmethod_0());
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetSecondGroup(), chartLayout.vmethod_0());
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetSecondGroup(), chartLayout.vmethod_0());
             }
             float baseLine = 0f;
             if (!axis2.IsPlotOrderReversed)
@@ -589,7 +589,7 @@ namespace Charting12
                 baseLine = rectangle.Bottom - (((float)axis2.MaxValue) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
             }
             bool hasDropLines = firstSeries.HasDropLines;
-            cma.LineStyle markerStyle = firstSeries.method_13();
+            cma.LineStyle markerStyle = firstSeries.GetDropLineStyle();
             int count = categories.Count;
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
             int minimum = (int)categoryAxis.MinValue;
@@ -631,7 +631,7 @@ namespace Charting12
                 // Point j is paired with collected category date j.
                 for (int j = 0; j < count; j++)
                 {
-                    acj.DataPoint chartPoint = seriesCollection.SeriesAt(seriesNumber).method_10().GetPoint(j);
+                    acj.DataPoint chartPoint = seriesCollection.SeriesAt(seriesNumber).GetPoints().GetPoint(j);
                     int date = int.Parse(categories[j].ToString());
                     date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                     int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, minimum, chartLayout.vmethod_0());
@@ -655,7 +655,7 @@ namespace Charting12
                         double total = yValue;
                         for (int k = 0; k < currentIndex; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (below != null)
                             {
                                 total += below.YValue;
@@ -674,7 +674,7 @@ namespace Charting12
                         InsertSorted(value, currentPoints);
                         if (current.Equals(series))
                         {
-                            bdw.ErrorBar seriesErrorBars = series.method_4();
+                            bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                             double minus = 0.0;
                             double plus = 0.0;
                             float minusHeight = 0f;
@@ -745,19 +745,19 @@ namespace Charting12
             {
                 return list;
             }
-            AxisRoles.AxisGroup axisGroup = series.method_21();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
             Stacking.ChartType chartType = Stacking.ChartType.PercentStacked;
             bgq.Axis categoryAxis;
             bgq.Axis axis2;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
             }
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
@@ -772,9 +772,9 @@ namespace Charting12
             {
                 baseLine = rectangle.Bottom - (((float)axis2.MaxValue) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
             }
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
             bool hasDropLines = series.HasDropLines;
-            cma.LineStyle markerStyle = series.method_13();
+            cma.LineStyle markerStyle = series.GetDropLineStyle();
             int num4 = 0;
             int num5 = seriesCount;
             if (categoryAxis.yob)
@@ -814,7 +814,7 @@ namespace Charting12
                 int currentIndex = seriesCollection.IndexOfFilteredSeries(current, axisGroup, new Stacking.ChartType[] { chartType });
                 int seriesNumber = current.GetIndex();
                 ArrayList currentPoints = new ArrayList();
-                buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).method_10();
+                buw.PointCollection pointCollection = seriesCollection.SeriesAt(seriesNumber).GetPoints();
                 for (int j = 0; j < seriesCount; j++)
                 {
                     acj.DataPoint chartPoint = pointCollection.GetPoint(j);
@@ -838,7 +838,7 @@ namespace Charting12
                         double sum = 0.0;
                         for (int k = 0; k < currentIndex; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (below != null)
                             {
                                 total += below.YValue;
@@ -849,7 +849,7 @@ namespace Charting12
                         // then 25%.
                         for (int k = 0; k < filteredSeries.Count; k++)
                         {
-                            acj.DataPoint point = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint point = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (point != null)
                             {
                                 sum += Math.Abs(point.YValue);
@@ -876,7 +876,7 @@ namespace Charting12
                         InsertSorted(value, currentPoints);
                         if (current.Equals(series))
                         {
-                            bdw.ErrorBar seriesErrorBars = series.method_4();
+                            bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                             double minus = 0.0;
                             double plus = 0.0;
                             float minusHeight = 0f;
@@ -948,8 +948,8 @@ namespace Charting12
         {
             ArrayList list = new ArrayList();
             Stacking.ChartType chartType = Stacking.ChartType.PercentStacked;
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            age.ChartSeries firstSeries = chartLayout.method_7().FindSeriesByAxisAndKind(axisGroup, Stacking.ChartType.PercentStacked);
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            age.ChartSeries firstSeries = chartLayout.GetSeriesCollection().FindSeriesByAxisAndKind(axisGroup, Stacking.ChartType.PercentStacked);
             if (firstSeries == null)
             {
                 return list;
@@ -959,15 +959,15 @@ namespace Charting12
             ArrayList categories;
             if (axisGroup == AxisRoles.AxisGroup.Primary)
             {
-                categoryAxis = chartLayout.method_1();
-                axis2 = chartLayout.method_9();
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
+                categoryAxis = chartLayout.GetPrimaryCategoryAxis();
+                axis2 = chartLayout.GetPrimaryValueAxis();
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetFirstGroup(), chartLayout.vmethod_0());
             }
             else
             {
-                categoryAxis = chartLayout.method_2();
-                axis2 = chartLayout.method_10();
-                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetSecondGroup(), chartLayout.vmethod_0());
+                categoryAxis = chartLayout.GetSecondaryCategoryAxis();
+                axis2 = chartLayout.GetSecondaryValueAxis();
+                categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetSecondGroup(), chartLayout.vmethod_0());
             }
             float baseLine = 0f;
             if (!axis2.IsPlotOrderReversed)
@@ -979,7 +979,7 @@ namespace Charting12
                 baseLine = rectangle.Bottom - (((float)axis2.MaxValue) / ((float)(axis2.MaxValue - axis2.MinValue))) * rectangle.Height;
             }
             bool hasDropLines = firstSeries.HasDropLines;
-            cma.LineStyle markerStyle = firstSeries.method_13();
+            cma.LineStyle markerStyle = firstSeries.GetDropLineStyle();
             int count = categories.Count;
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
             int minimum = (int)categoryAxis.MinValue;
@@ -1020,7 +1020,7 @@ namespace Charting12
                 ArrayList currentPoints = new ArrayList();
                 for (int j = 0; j < count; j++)
                 {
-                    acj.DataPoint chartPoint = seriesCollection.SeriesAt(seriesNumber).method_10().GetPoint(j);
+                    acj.DataPoint chartPoint = seriesCollection.SeriesAt(seriesNumber).GetPoints().GetPoint(j);
                     int date = int.Parse(categories[j].ToString());
                     date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                     int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, minimum, chartLayout.vmethod_0());
@@ -1045,7 +1045,7 @@ namespace Charting12
                         double sum = 0.0;
                         for (int k = 0; k < currentIndex; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint below = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (below != null)
                             {
                                 total += below.YValue;
@@ -1053,7 +1053,7 @@ namespace Charting12
                         }
                         for (int k = 0; k < filteredSeries.Count; k++)
                         {
-                            acj.DataPoint point = ((age.ChartSeries)filteredSeries[k]).method_10().GetPoint(j);
+                            acj.DataPoint point = ((age.ChartSeries)filteredSeries[k]).GetPoints().GetPoint(j);
                             if (point != null)
                             {
                                 sum += Math.Abs(point.YValue);
@@ -1076,7 +1076,7 @@ namespace Charting12
                         InsertSorted(value, currentPoints);
                         if (current.Equals(series))
                         {
-                            bdw.ErrorBar seriesErrorBars = series.method_4();
+                            bdw.ErrorBar seriesErrorBars = series.GetYErrorBar();
                             double minus = 0.0;
                             double plus = 0.0;
                             float minusHeight = 0f;
@@ -1305,12 +1305,12 @@ namespace Charting12
                     {
                         context.iay(brush, tfArray2);
                         // The pen outlines the whole polygon, the baseline return included.
-                        context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(series.method_6()), tfArray2);
+                        context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat()), tfArray2);
                     }
                     PointF first = tfArray2[0];
                     // The vertical from the run's first point down to origin is drawn separately,
                     // with the series line style.
-                    Charting.Lines.LineHelper.DrawLine(context, first.X, first.Y, first.X, origin, series.method_6());
+                    Charting.Lines.LineHelper.DrawLine(context, first.X, first.Y, first.X, origin, series.GetLineFormat());
                 }
                 // Each gap starts a fresh run, so points on either side of a gap are never joined.
                 list = new ArrayList();
@@ -1378,7 +1378,7 @@ namespace Charting12
                     continue;
                 }
                 PointF first = (PointF)current[0];
-                Charting.Lines.LineHelper.DrawLine(context, first.X, first.Y, first.X, origin, currentSeries.method_6());
+                Charting.Lines.LineHelper.DrawLine(context, first.X, first.Y, first.X, origin, currentSeries.GetLineFormat());
                 // Top edge forward, lower edge reversed: tops A, B, C over lower a, b, c give [A,
                 // B, C, c, b, a]. previous must hold at least as many points as current.
                 PointF[] polygon = new PointF[2 * current.Count];
@@ -1456,7 +1456,7 @@ namespace Charting12
                 {
                     context.iay(brush, polygon);
                 }
-                context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(currentSeries.method_6()), polygon);
+                context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(currentSeries.GetLineFormat()), polygon);
             }
             // Drop lines run from every interior point of every list, lower band included, down to
             // origin; each list's first and last points are skipped.
@@ -1486,9 +1486,9 @@ namespace Charting12
             {
                 return;
             }
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            bgq.Axis valueAxis = chartLayout.method_9();
-            bgq.Axis categoryAxis = chartLayout.method_1();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            bgq.Axis valueAxis = chartLayout.GetPrimaryValueAxis();
+            bgq.Axis categoryAxis = chartLayout.GetPrimaryCategoryAxis();
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
                 Draw3DDateColumns(context, chartLayout, origin, actualAxisMinimum);
@@ -1513,7 +1513,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().GetPlotWidth() / divisions;
+            float step = chartLayout.GetPlotLayout().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList edges = new ArrayList();
             IList sortedSeries = seriesCollection.GetSortedSeries();
@@ -1537,7 +1537,7 @@ namespace Charting12
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
                     int seriesNumber = current.GetIndex();
-                    buw.PointCollection pointCollection = current.method_10();
+                    buw.PointCollection pointCollection = current.GetPoints();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < seriesCount; j++)
                     {
@@ -1549,7 +1549,7 @@ namespace Charting12
                             position = (seriesCount - 1) - position;
                         }
                         float x = step * position;
-                        x = chartLayout.method_13().GetLeft() + x;
+                        x = chartLayout.GetPlotLayout().GetLeft() + x;
                         if (between)
                         {
                             x += step / 2f;
@@ -1574,7 +1574,7 @@ namespace Charting12
                         // Measured from actualAxisMinimum, so a value above the minimum gives a
                         // negative height. Example: minimum 0, value 50, range 100 and ytf 200
                         // give -100.
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1611,8 +1611,8 @@ namespace Charting12
                                 // visited. It sits at the plot's horizontal centre (ysx + ytb / 2)
                                 // at the height of the middle value: the mean of the two central
                                 // points for an even count, or the central point for an odd one.
-                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
-                                center = chartLayout.method_13().GetLeft() + center;
+                                float center = chartLayout.GetPlotLayout().GetPlotWidth() / 2f;
+                                center = chartLayout.GetPlotLayout().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((seriesCount % 2) == 0)
                                 {
@@ -1625,7 +1625,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(seriesCount / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1673,7 +1673,7 @@ namespace Charting12
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
                     int seriesNumber = current.GetIndex();
-                    buw.PointCollection pointCollection = current.method_10();
+                    buw.PointCollection pointCollection = current.GetPoints();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < seriesCount; j++)
                     {
@@ -1683,7 +1683,7 @@ namespace Charting12
                             position = (seriesCount - 1) - position;
                         }
                         float x = step * position;
-                        x = chartLayout.method_13().GetLeft() + x;
+                        x = chartLayout.GetPlotLayout().GetLeft() + x;
                         if (between)
                         {
                             x += step / 2f;
@@ -1700,7 +1700,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1728,8 +1728,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
-                                center = chartLayout.method_13().GetLeft() + center;
+                                float center = chartLayout.GetPlotLayout().GetPlotWidth() / 2f;
+                                center = chartLayout.GetPlotLayout().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((seriesCount % 2) == 0)
                                 {
@@ -1742,7 +1742,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(seriesCount / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1778,9 +1778,9 @@ namespace Charting12
         /// </summary>
         private static void Draw3DDateColumns(Graphics2.RenderContext context, l.ChartArea chartLayout, float origin, double actualAxisMinimum)
         {
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            bgq.Axis valueAxis = chartLayout.method_9();
-            bgq.Axis categoryAxis = chartLayout.method_1();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            bgq.Axis valueAxis = chartLayout.GetPrimaryValueAxis();
+            bgq.Axis categoryAxis = chartLayout.GetPrimaryCategoryAxis();
             float depth = chartLayout.DepthPercent / 100f;
             float gapDepth = chartLayout.GapDepth / 100f;
             ArrayList labels = new ArrayList();
@@ -1803,11 +1803,11 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().GetPlotWidth() / divisions;
+            float step = chartLayout.GetPlotLayout().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList edges = new ArrayList();
             IList sortedSeries = seriesCollection.GetSortedSeries();
-            ArrayList categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
+            ArrayList categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetFirstGroup(), chartLayout.vmethod_0());
             int count = categories.Count;
             if (((chartLayout.Rotation >= 0) && (chartLayout.Rotation < 90)) || ((chartLayout.Rotation >= 180) && (chartLayout.Rotation < 270)))
             {
@@ -1824,7 +1824,7 @@ namespace Charting12
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
                     int seriesNumber = current.GetIndex();
-                    buw.PointCollection pointCollection = current.method_10();
+                    buw.PointCollection pointCollection = current.GetPoints();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < count; j++)
                     {
@@ -1839,7 +1839,7 @@ namespace Charting12
                         date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                         int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                         float shift = (float)(step * offset);
-                        float x = chartLayout.method_13().GetLeft() + shift;
+                        float x = chartLayout.GetPlotLayout().GetLeft() + shift;
                         if (between)
                         {
                             x += step / 2f;
@@ -1856,7 +1856,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -1884,8 +1884,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
-                                center = chartLayout.method_13().GetLeft() + center;
+                                float center = chartLayout.GetPlotLayout().GetPlotWidth() / 2f;
+                                center = chartLayout.GetPlotLayout().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((count % 2) == 0)
                                 {
@@ -1898,7 +1898,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(count / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -1942,7 +1942,7 @@ namespace Charting12
                     }
                     age.ChartSeries current = (age.ChartSeries)sortedSeries[seriesPosition];
                     int seriesNumber = current.GetIndex();
-                    buw.PointCollection pointCollection = current.method_10();
+                    buw.PointCollection pointCollection = current.GetPoints();
                     acj.DataPoint lastPoint = null;
                     for (int j = 0; j < count; j++)
                     {
@@ -1955,7 +1955,7 @@ namespace Charting12
                         date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                         int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                         float shift = (float)(step * offset);
-                        float x = chartLayout.method_13().GetLeft() + shift;
+                        float x = chartLayout.GetPlotLayout().GetLeft() + shift;
                         if (between)
                         {
                             x += step / 2f;
@@ -1972,7 +1972,7 @@ namespace Charting12
                             value = point.YValue;
                             lastPoint = point;
                         }
-                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
                         {
                             height = -height;
@@ -2000,8 +2000,8 @@ namespace Charting12
                             }
                             else if (pointIndex == 0)
                             {
-                                float center = chartLayout.method_13().GetPlotWidth() / 2f;
-                                center = chartLayout.method_13().GetLeft() + center;
+                                float center = chartLayout.GetPlotLayout().GetPlotWidth() / 2f;
+                                center = chartLayout.GetPlotLayout().GetLeft() + center;
                                 double middleValue = 0.0;
                                 if ((count % 2) == 0)
                                 {
@@ -2014,7 +2014,7 @@ namespace Charting12
                                     acj.DataPoint middle = pointCollection.GetPoint(count / 2);
                                     middleValue = middle.YValue;
                                 }
-                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                                float middleHeight = ((float)(actualAxisMinimum - middleValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
                                 {
                                     middleHeight = -middleHeight;
@@ -2055,9 +2055,9 @@ namespace Charting12
             {
                 return;
             }
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            bgq.Axis valueAxis = chartLayout.method_9();
-            bgq.Axis categoryAxis = chartLayout.method_1();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            bgq.Axis valueAxis = chartLayout.GetPrimaryValueAxis();
+            bgq.Axis categoryAxis = chartLayout.GetPrimaryCategoryAxis();
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
             {
                 DrawDateStackedColumns(context, chartLayout, origin, actualAxisMinimum, percent);
@@ -2070,11 +2070,11 @@ namespace Charting12
             // -100..300 give 100 + 300 / 400 * 400 = 400.
             if (!valueAxis.IsPlotOrderReversed)
             {
-                baseLine = (float)(chartLayout.method_13().GetBottom() - chartLayout.method_13().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                baseLine = (float)(chartLayout.GetPlotLayout().GetBottom() - chartLayout.GetPlotLayout().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
             }
             else
             {
-                baseLine = (float)chartLayout.method_13().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                baseLine = (float)chartLayout.GetPlotLayout().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
             }
             ArrayList labels = new ArrayList();
             int divisions = 0;
@@ -2091,7 +2091,7 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().GetPlotWidth() / divisions;
+            float step = chartLayout.GetPlotLayout().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
             ArrayList layers = new ArrayList();
             ArrayList baseEdges = new ArrayList();
@@ -2099,7 +2099,7 @@ namespace Charting12
             // series.
             for (int i = 0; i < seriesCount; i++)
             {
-                float x = chartLayout.method_13().GetLeft() + (step * i);
+                float x = chartLayout.GetPlotLayout().GetLeft() + (step * i);
                 if (between)
                 {
                     x += step / 2f;
@@ -2115,7 +2115,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)sortedSeries[s];
                 int seriesNumber = current.GetIndex();
-                buw.PointCollection pointCollection = current.method_10();
+                buw.PointCollection pointCollection = current.GetPoints();
                 ArrayList currentEdges = new ArrayList();
                 if (s == 0)
                 {
@@ -2124,7 +2124,7 @@ namespace Charting12
                 for (int j = 0; j < seriesCount; j++)
                 {
                     float x = step * j;
-                    x = chartLayout.method_13().GetLeft() + x;
+                    x = chartLayout.GetPlotLayout().GetLeft() + x;
                     if (between)
                     {
                         x += step / 2f;
@@ -2146,7 +2146,7 @@ namespace Charting12
                         total = value;
                         for (int k = 0; k < s; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)sortedSeries[k]).method_10().GetPoint(pointIndex);
+                            acj.DataPoint below = ((age.ChartSeries)sortedSeries[k]).GetPoints().GetPoint(pointIndex);
                             if (below != null)
                             {
                                 total += Math.Abs(below.YValue);
@@ -2156,7 +2156,7 @@ namespace Charting12
                     // sum adds |y| of every non-null point at this category across all series.
                     for (int k = 0; k < sortedSeries.Count; k++)
                     {
-                        acj.DataPoint other = ((age.ChartSeries)sortedSeries[k]).method_10().GetPoint(pointIndex);
+                        acj.DataPoint other = ((age.ChartSeries)sortedSeries[k]).GetPoints().GetPoint(pointIndex);
                         if (other != null)
                         {
                             sum += Math.Abs(other.YValue);
@@ -2165,7 +2165,7 @@ namespace Charting12
                     float height;
                     if (!percent)
                     {
-                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                     }
                     else
                     {
@@ -2175,7 +2175,7 @@ namespace Charting12
                         {
                             continue;
                         }
-                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                     }
                     if (valueAxis.IsPlotOrderReversed)
                     {
@@ -2250,19 +2250,19 @@ namespace Charting12
         /// </summary>
         private static void DrawDateStackedColumns(Graphics2.RenderContext context, l.ChartArea chartLayout, float origin, double actualAxisMinimum, bool percent)
         {
-            App.Charting4.SeriesCollection seriesCollection = chartLayout.method_7();
-            bgq.Axis valueAxis = chartLayout.method_9();
-            bgq.Axis categoryAxis = chartLayout.method_1();
+            App.Charting4.SeriesCollection seriesCollection = chartLayout.GetSeriesCollection();
+            bgq.Axis valueAxis = chartLayout.GetPrimaryValueAxis();
+            bgq.Axis categoryAxis = chartLayout.GetPrimaryCategoryAxis();
             float depth = chartLayout.DepthPercent / 100f;
             float gapDepth = chartLayout.GapDepth / 100f;
             float baseLine = 0f;
             if (!valueAxis.IsPlotOrderReversed)
             {
-                baseLine = (float)(chartLayout.method_13().GetBottom() - chartLayout.method_13().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                baseLine = (float)(chartLayout.GetPlotLayout().GetBottom() - chartLayout.GetPlotLayout().GetPlotHeight()) + ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
             }
             else
             {
-                baseLine = (float)chartLayout.method_13().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                baseLine = (float)chartLayout.GetPlotLayout().GetBottom() - ((float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
             }
             ArrayList labels = new ArrayList();
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
@@ -2282,9 +2282,9 @@ namespace Charting12
                     divisions = 1;
                 }
             }
-            float step = chartLayout.method_13().GetPlotWidth() / divisions;
+            float step = chartLayout.GetPlotLayout().GetPlotWidth() / divisions;
             float width = (step * depth) / (1f + gapDepth);
-            ArrayList categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.method_7().GetFirstGroup(), chartLayout.vmethod_0());
+            ArrayList categories = Charting11.AxisScaleHelper.CollectCategoryIndices(chartLayout.GetSeriesCollection().GetFirstGroup(), chartLayout.vmethod_0());
             int count = categories.Count;
             ArrayList layers = new ArrayList();
             ArrayList baseEdges = new ArrayList();
@@ -2294,7 +2294,7 @@ namespace Charting12
                 date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                 int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                 float shift = (float)(step * offset);
-                float x = chartLayout.method_13().GetLeft() + shift;
+                float x = chartLayout.GetPlotLayout().GetLeft() + shift;
                 if (between)
                 {
                     x += step / 2f;
@@ -2310,7 +2310,7 @@ namespace Charting12
             {
                 age.ChartSeries current = (age.ChartSeries)sortedSeries[s];
                 int seriesNumber = current.GetIndex();
-                buw.PointCollection pointCollection = current.method_10();
+                buw.PointCollection pointCollection = current.GetPoints();
                 ArrayList currentEdges = new ArrayList();
                 if (s == 0)
                 {
@@ -2322,7 +2322,7 @@ namespace Charting12
                     date = App.Charting.AxisLabelLayout.GetPeriodStart(baseUnit, date, chartLayout.vmethod_0());
                     int offset = App.Charting.AxisLabelLayout.GetUnitDifference(baseUnit, date, (int)categoryAxis.MinValue, chartLayout.vmethod_0());
                     float shift = (float)(step * offset);
-                    float x = chartLayout.method_13().GetLeft() + shift;
+                    float x = chartLayout.GetPlotLayout().GetLeft() + shift;
                     if (between)
                     {
                         x += step / 2f;
@@ -2343,7 +2343,7 @@ namespace Charting12
                         total = value;
                         for (int k = 0; k < s; k++)
                         {
-                            acj.DataPoint below = ((age.ChartSeries)sortedSeries[k]).method_10().GetPoint(pointIndex);
+                            acj.DataPoint below = ((age.ChartSeries)sortedSeries[k]).GetPoints().GetPoint(pointIndex);
                             if (below != null)
                             {
                                 total += Math.Abs(below.YValue);
@@ -2352,7 +2352,7 @@ namespace Charting12
                     }
                     for (int k = 0; k < sortedSeries.Count; k++)
                     {
-                        acj.DataPoint other = ((age.ChartSeries)sortedSeries[k]).method_10().GetPoint(pointIndex);
+                        acj.DataPoint other = ((age.ChartSeries)sortedSeries[k]).GetPoints().GetPoint(pointIndex);
                         if ((other != null) && !other.imethod_0())
                         {
                             sum += Math.Abs(other.YValue);
@@ -2361,7 +2361,7 @@ namespace Charting12
                     float height;
                     if (!percent)
                     {
-                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        height = ((float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                     }
                     else
                     {
@@ -2369,7 +2369,7 @@ namespace Charting12
                         {
                             continue;
                         }
-                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.method_13().GetPlotHeight();
+                        height = ((float)total * 100f / (float)sum / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                     }
                     if (valueAxis.IsPlotOrderReversed)
                     {
@@ -2565,8 +2565,8 @@ namespace Charting12
         /// </summary>
         private static void Draw3DSegment(Graphics2.RenderContext context, l.ChartArea chartLayout, acj.DataPoint point, PointF[] quad)
         {
-            bqn.FillStyle fill = point.method_3();
-            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+            bqn.FillStyle fill = point.GetFill();
+            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
             {
                 // GDI+ Y grows downward, so the face with the larger summed Y lies lower on
                 // screen.
@@ -2612,8 +2612,8 @@ namespace Charting12
         /// </summary>
         private static void Draw3DSideFaces(Graphics2.RenderContext context, l.ChartArea chartLayout, acj.DataPoint point, PointF[] bottomFront, PointF[] bottomBack, PointF[] topFront, PointF[] topBack)
         {
-            bqn.FillStyle fill = point.method_3();
-            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+            bqn.FillStyle fill = point.GetFill();
+            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
             {
                 if ((chartLayout.Rotation > 90) && (chartLayout.Rotation <= 270))
                 {
@@ -2661,7 +2661,7 @@ namespace Charting12
         private static PointF[] GetDepthEdgePoints(l.ChartArea chartLayout, float x, float width, float y, Graphics2.RenderContext context)
         {
             PointF[] points = new PointF[2];
-            float center = chartLayout.method_13().method_2();
+            float center = chartLayout.GetPlotLayout().method_2();
             float offset;
             if (x <= center)
             {
@@ -2709,15 +2709,15 @@ namespace Charting12
                 {
                     continue;
                 }
-                bqn.FillStyle fill = point.method_3();
-                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+                bqn.FillStyle fill = point.GetFill();
+                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
                 {
                     PointF[] crossPoints;
                     // crosses reflects the front corners only. crossPoints[1] still holds the
                     // back-line crossing, or the out-of-range line intersection when the back
                     // lines do not cross.
                     bool crosses = TryGetCrossPoints(topLayer, baseLayer, i, out crossPoints);
-                    if (!chartLayout.method_9().IsPlotOrderReversed)
+                    if (!chartLayout.GetPrimaryValueAxis().IsPlotOrderReversed)
                     {
                         // IsBelow is true when the top layer's front corners have smaller Y than
                         // the base at both ends of the segment, or when the top layer has no edge
@@ -2810,8 +2810,8 @@ namespace Charting12
                 {
                     continue;
                 }
-                bqn.FillStyle fill = point.method_3();
-                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+                bqn.FillStyle fill = point.GetFill();
+                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
                 {
                     IList lower = (IList)layers[i - 1];
                     IList upper = (IList)layers[i];
@@ -2847,8 +2847,8 @@ namespace Charting12
                 {
                     continue;
                 }
-                bqn.FillStyle fill = point.method_3();
-                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+                bqn.FillStyle fill = point.GetFill();
+                using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
                 {
                     IList lower = (IList)layers[i - 1];
                     IList upper = (IList)layers[i];

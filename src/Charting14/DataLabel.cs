@@ -274,7 +274,7 @@ namespace Charting14
             {
                 if (this.parent.method_0() is acj.DataPoint)
                 {
-                    owner = ((acj.DataPoint)this.parent.method_0()).method_1().method_0();
+                    owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
                 }
                 else
                 {
@@ -313,7 +313,7 @@ namespace Charting14
                     if (this.parent.method_0() is age.ChartSeries)
                         owner = (age.ChartSeries)this.parent.method_0();
                     else if (this.parent.method_0() is acj.DataPoint)
-                        owner = ((acj.DataPoint)this.parent.method_0()).method_1().method_0();
+                        owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
 
                     if (owner != null && owner.method_34() && this.IsPercentageShown) return false;
                     if (owner != null && owner.method_37() && this.IsBubbleSizeShown) return false;                                                            
@@ -332,7 +332,7 @@ namespace Charting14
 
             age.ChartSeries owner = null;
             if (this.parent.method_0() is age.ChartSeries) owner = (age.ChartSeries)this.parent.method_0();
-            else if (this.parent.method_0() is acj.DataPoint) owner = ((acj.DataPoint)this.parent.method_0()).method_1().method_0();
+            else if (this.parent.method_0() is acj.DataPoint) owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
 
             // With no resolvable owner, or when method_28 is true, the size is fixed at 27 instead
             // of being calculated.

@@ -222,14 +222,14 @@ namespace Charting16
 
         private static void ApplyPlotBounds(RenderContext context, BarFillStyle style, RectangleF rect)
         {
-            style.method_1().FillRectangle(rect);
-            if (style.method_2().IsVisible())
+            style.GetFill().FillRectangle(rect);
+            if (style.GetBorder().IsVisible())
             {
                 // The border inset is skipped for a bar too narrow to absorb it, and the border
                 // height never goes below one pixel.
-                if (rect.Width > style.method_2().aasq() / 2f) rect.Width -= style.method_2().aasq() / 2f;
+                if (rect.Width > style.GetBorder().aasq() / 2f) rect.Width -= style.GetBorder().aasq() / 2f;
                 if (rect.Height < 1f) rect.Height = 1f;
-                style.method_2().DrawRectangle(rect);
+                style.GetBorder().DrawRectangle(rect);
             }
         }
 

@@ -77,7 +77,7 @@ namespace Charting20
 			{
 				// The check does not depend on i, so either every path is stroked with the same
 				// pen or none is.
-				if (!Format.Stroke().method_0())
+				if (!Format.Stroke().IsEmpty())
 					Graphics.imethod_18(pen, p[i]);
 			}
 

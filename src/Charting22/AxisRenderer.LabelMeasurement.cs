@@ -292,7 +292,7 @@ namespace Charting22
 							// The offset is set once per call from the sample width. A sample
 							// width of 30 with Offset 100 gives 30 * 100 / 300 = 10. The angled
 							// branch multiplies this by 4.
-							axis.GetTickLabels().method_2(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase);
+							axis.GetTickLabels().SetOffset(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase);
 						}
 						string text;
 						if (pass <= 0)
@@ -549,7 +549,7 @@ namespace Charting22
 					if (i == 0)
 					{
 						sampleSize = ced.TextMeasurer.abfp(context, Config2.FeatureFlags.atbh(245030), tickLabels.Font);
-						axis.GetTickLabels().method_2(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase * 4);
+						axis.GetTickLabels().SetOffset(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase * 4);
 					}
 					string text = "";
 					if (useLabelItems)
@@ -739,7 +739,7 @@ namespace Charting22
 					{
 						if (i == 0 && pass <= 0)
 						{
-							axis.GetTickLabels().method_2(cok.MathHelper.Round(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase));
+							axis.GetTickLabels().SetOffset(cok.MathHelper.Round(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase));
 						}
 						string text;
 						if (pass <= 0 || labelTexts[i] == null)

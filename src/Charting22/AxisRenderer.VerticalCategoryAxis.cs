@@ -421,27 +421,27 @@ namespace Charting22
                     // The display-unit label sits on the far side of the tick labels from the
                     // plot, below them here and above them in the other cases. It is always
                     // right-aligned to bounds.Right.
-                    displayUnitLabel.method_2().aamg.Y = (int)(labelY + axis.layoutY);
+                    displayUnitLabel.GetLabel().aamg.Y = (int)(labelY + axis.layoutY);
                 }
                 else if (axis.labelOffset == 2)
                 {
                     labelY = bounds.Y - labelGap - axis.layoutY;
-                    displayUnitLabel.method_2().aamg.Y = (int)labelY - displayUnitLabel.method_2().aamg.Height;
+                    displayUnitLabel.GetLabel().aamg.Y = (int)labelY - displayUnitLabel.GetLabel().aamg.Height;
                 }
                 else if (axis.labelOffset == 3)
                 {
                     if (isOpposite)
                     {
                         labelY = axisY - labelGap - axis.layoutY;
-                        displayUnitLabel.method_2().aamg.Y = (int)labelY - displayUnitLabel.method_2().aamg.Height;
+                        displayUnitLabel.GetLabel().aamg.Y = (int)labelY - displayUnitLabel.GetLabel().aamg.Height;
                     }
                     else
                     {
                         labelY = axisY + labelGap;
-                        displayUnitLabel.method_2().aamg.Y = (int)(labelY + axis.layoutY);
+                        displayUnitLabel.GetLabel().aamg.Y = (int)(labelY + axis.layoutY);
                     }
                 }
-                displayUnitLabel.method_2().aamg.X = bounds.Right - displayUnitLabel.method_2().aamg.Width;
+                displayUnitLabel.GetLabel().aamg.X = bounds.Right - displayUnitLabel.GetLabel().aamg.Width;
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
                 DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
                 string numberFormat = firstPoint != null ? firstPoint.imethod_10() : "";

@@ -146,7 +146,7 @@ namespace Charting22
 
 						// When the aate check on method_8().method_2() holds, positions exactly at
 						// minValue or maxValue get no gridline.
-						if (!axis.GetScaleInfo().GetLayout().method_2().aate() || (position != minValue && position != maxValue))
+						if (!axis.GetScaleInfo().GetLayout().GetBorder().aate() || (position != minValue && position != maxValue))
 						{
 							// Value axes on rotated charts get vertical lines measured from the
 							// left (from the right when reversed). Category axes get horizontal
@@ -270,7 +270,7 @@ namespace Charting22
 							}
 						}
 
-						if (!axis.GetScaleInfo().GetLayout().method_2().IsVisible() || (minorPosition != minValue && minorPosition != maxValue))
+						if (!axis.GetScaleInfo().GetLayout().GetBorder().IsVisible() || (minorPosition != minValue && minorPosition != maxValue))
 						{
 							if (!skip)
 							{
@@ -662,14 +662,14 @@ namespace Charting22
 				if (axis.labelOffset == 1)
 				{
 					labelX = plotArea.X - axis.layoutX;
-					displayUnit.method_2().aamg.X = (int)labelX - displayUnit.method_2().aamg.Width;
+					displayUnit.GetLabel().aamg.X = (int)labelX - displayUnit.GetLabel().aamg.Width;
 				}
 				else if (axis.labelOffset == 2)
 				{
 					alignment = TextAlignment.Left;
 					labelX = plotArea.Right;
 					labelX += tickSpace;
-					displayUnit.method_2().aamg.X = (int)(labelX + axis.layoutX);
+					displayUnit.GetLabel().aamg.X = (int)(labelX + axis.layoutX);
 				}
 				else if (axis.labelOffset == 3)
 				{
@@ -678,16 +678,16 @@ namespace Charting22
 						alignment = TextAlignment.Left;
 						labelX = axisX;
 						labelX += tickSpace;
-						displayUnit.method_2().aamg.X = (int)(labelX + axis.layoutX);
+						displayUnit.GetLabel().aamg.X = (int)(labelX + axis.layoutX);
 					}
 					else
 					{
 						labelX = axisX - axis.layoutX;
-						displayUnit.method_2().aamg.X = (int)labelX - displayUnit.method_2().aamg.Width;
+						displayUnit.GetLabel().aamg.X = (int)labelX - displayUnit.GetLabel().aamg.Width;
 					}
 				}
 
-				displayUnit.method_2().aamg.Y = plotArea.Y;
+				displayUnit.GetLabel().aamg.Y = plotArea.Y;
 				var tickValues = axis.gridLines;
 				double maxValue = axis.IsLogarithmic ? axis.ToLogScale(axis.MaxValue) : axis.MaxValue;
 				double minValue = axis.IsLogarithmic ? axis.ToLogScale(axis.MinValue) : axis.MinValue;

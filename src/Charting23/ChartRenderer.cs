@@ -988,7 +988,7 @@ namespace Charting23
 
                     // Antialiasing is switched on only when both settings ask for it. The same
                     // test restores the hint, so the hint changes back only if it was changed.
-                    if ((area.GetFrame().method_1().method_2() && area.GetLayout().method_1().method_2()))
+                    if ((area.GetFrame().GetFill().method_2() && area.GetLayout().GetFill().method_2()))
                         area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
                     if (area.GetValueAxis().IsVisible)
@@ -1006,7 +1006,7 @@ namespace Charting23
                     if (area.GetSeriesAxis().IsVisible)
                         Charting22.AxisRenderer.DrawCategoryAxis(graphics, area.GetSeriesAxis());
 
-                    if ((area.GetFrame().method_1().method_2() && area.GetLayout().method_1().method_2()))
+                    if ((area.GetFrame().GetFill().method_2() && area.GetLayout().GetFill().method_2()))
                         area.imethod_0().imethod_57(oldRenderingHint);
 
                     if (area.GetValueAxis().GetTitle().aakv())
@@ -1035,7 +1035,7 @@ namespace Charting23
 
                     if (area.IsLegendShown)
                     {
-                        if ((area.GetFrame().method_1().method_2() && area.GetLegend().method_0().method_1().method_2()))
+                        if ((area.GetFrame().GetFill().method_2() && area.GetLegend().GetFrame().GetFill().method_2()))
                             area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
                         // This choice must match the one made during layout, which is why the
@@ -1045,7 +1045,7 @@ namespace Charting23
                         else
                             dy.LegendItemRenderer.DrawPointEntries(graphics, area.GetLegend(), scd);
 
-                        if ((area.GetFrame().method_1().method_2() && area.GetLegend().method_0().method_1().method_2()))
+                        if ((area.GetFrame().GetFill().method_2() && area.GetLegend().GetFrame().GetFill().method_2()))
                             area.imethod_0().imethod_57(oldRenderingHint);
                     }
 

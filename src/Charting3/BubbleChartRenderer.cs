@@ -45,7 +45,7 @@ namespace Charting3
             context.imethod_50();
             context.ibn(bounds);
             ChartArea area = series.GetChartArea();
-            AxisGroup axisGroup = series.method_21();
+            AxisGroup axisGroup = series.GetAxisGroup();
             Axis xAxis;
             Axis yAxis;
 
@@ -53,16 +53,16 @@ namespace Charting3
             // the secondary axes.
             if (axisGroup == AxisGroup.Primary)
             {
-                xAxis = area.method_1();
-                yAxis = area.method_9();
+                xAxis = area.GetPrimaryCategoryAxis();
+                yAxis = area.GetPrimaryValueAxis();
             }
             else
             {
-                xAxis = area.method_2();
-                yAxis = area.method_10();
+                xAxis = area.GetSecondaryCategoryAxis();
+                yAxis = area.GetSecondaryValueAxis();
             }
 
-            SeriesCollection allSeries = area.method_7();
+            SeriesCollection allSeries = area.GetSeriesCollection();
             double yMin = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
             double yMax = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
             baseValue = yAxis.IsLogarithmic ? ChartMath.ToLogValue(baseValue) : baseValue;
@@ -75,7 +75,7 @@ namespace Charting3
             int seriesIndex = series.GetIndex();
             ArrayList result = new ArrayList();
 
-            PointCollection points = series.method_10();
+            PointCollection points = series.GetPoints();
 
             for (int index = 0; index < pointCount; index++)
             {
@@ -102,7 +102,7 @@ namespace Charting3
                     // baseY is the pixel row of that base value. With limits 0..50, Height 300 and
                     // YValue 20 above a base of 0, the offset is 120 pixels.
                     double yOffset = ((yAxis.IsLogarithmic ? ChartMath.ToLogValue(point.YValue) : (double)point.YValue) - baseValue) / (yMax - yMin) * bounds.Height;
-                    ErrorBar xErrorBar = series.method_5();
+                    ErrorBar xErrorBar = series.GetXErrorBar();
                     PointF errorOrigin = new PointF((float)x, baseY);
                     // The origin is moved up or down to the bubble centre before any error bar is
                     // drawn, following the Y axis direction.
@@ -143,7 +143,7 @@ namespace Charting3
                         xErrorBar.SetPosition(errorOrigin, minusLength, plusLength);
                     }
 
-                    ErrorBar yErrorBar = series.method_4();
+                    ErrorBar yErrorBar = series.GetYErrorBar();
                     // These are reset so values from the X bar never carry into the Y bar.
                     minus = 0; plus = 0;
                     minusLength = 0; plusLength = 0;
@@ -252,13 +252,13 @@ namespace Charting3
                 2f * (float)radius,
                 2f * (float)radius);
 
-            if (point.method_3().Formatting != cit.TextFormatting2.None)
+            if (point.GetFill().Formatting != cit.TextFormatting2.None)
             {
                 // The raw value is read again because bubbleValue may have been made absolute.
                 // Shown negative bubbles are filled white instead of with the point's fill.
                 if (point.vmethod_8() > 0)
                 {
-                    using (Brush brush = Charting.Fills.FillHelper.CreateBrush(point.method_3(), bubbleBounds))
+                    using (Brush brush = Charting.Fills.FillHelper.CreateBrush(point.GetFill(), bubbleBounds))
                         context.iau(brush, bubbleBounds);
                 }
                 else
@@ -269,7 +269,7 @@ namespace Charting3
             }
 
             // The outline is drawn even when fill formatting is None.
-            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.method_4()))
+            using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(point.GetBorder()))
                 context.imethod_9(pen, bubbleBounds);
             diameter = bubbleBounds.Width;
             return true;
@@ -293,7 +293,7 @@ namespace Charting3
                 {
                     bool negativeBubbles = series.ShowNegativeBubbles;
 
-                    PointCollection points = series.method_10();
+                    PointCollection points = series.GetPoints();
 
                     for (int index = 0; index < points.Count; index++)
                     {
@@ -345,8 +345,8 @@ namespace Charting3
         {
             ChartArea area = seriesCollection.SeriesAt(0).GetChartArea();
 
-            Axis xAxis = area.method_1();
-            Axis yAxis = area.method_9();
+            Axis xAxis = area.GetPrimaryCategoryAxis();
+            Axis yAxis = area.GetPrimaryValueAxis();
 
             double yMin = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
             double yMax = yAxis.IsLogarithmic ? ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
@@ -659,7 +659,7 @@ namespace Charting3
 
             for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
             {
-                PointCollection points = seriesCollection.SeriesAt(seriesIndex).method_10();
+                PointCollection points = seriesCollection.SeriesAt(seriesIndex).GetPoints();
 
                 for (int index = 0; index < pointCount; index++)
                 {

@@ -293,7 +293,7 @@ namespace Charting6
 								area.GetCategoryAxis().layoutX = maxLabelSize.Width;
 								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
 								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetCategoryAxis().GetTickLabels().Font );
-								area.GetCategoryAxis().GetTickLabels().method_2( sampleSize.Width / 2 );
+								area.GetCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
 								firstOffset = area.GetCategoryAxis().GetTickLabels().method_1();
 								for(int i = 0; i < area.GetCategoryAxis().gridLines.Count; i++)
 								{
@@ -319,7 +319,7 @@ namespace Charting6
 								area.GetSecondaryCategoryAxis().layoutX = maxLabelSize.Width;
 								area.GetSecondaryCategoryAxis().layoutY = maxLabelSize.Height;
 								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetSecondaryCategoryAxis().GetTickLabels().Font );
-								area.GetSecondaryCategoryAxis().GetTickLabels().method_2( sampleSize.Width / 2 );
+								area.GetSecondaryCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
 								secondOffset = area.GetSecondaryCategoryAxis().GetTickLabels().method_1();
 								for(int i = 0; i < area.GetSecondaryCategoryAxis().gridLines.Count; i++)
 								{

@@ -29,7 +29,7 @@ namespace Charting8
 					// condition is checked again there, so the hint is only restored if it was
 					// changed.
 					TextRenderingHint previousHint = chart.imethod_0().imethod_56();
-					if(chart.GetFrame().method_1().method_2())
+					if(chart.GetFrame().GetFill().method_2())
 						chart.imethod_0().imethod_57(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
 					bool plotOrderReversed = chart.GetCategoryAxis().IsPlotOrderReversed;
@@ -246,7 +246,7 @@ namespace Charting8
 					if (FontColorBrush != null) 
 						FontColorBrush.Dispose();
 
-					if(chart.GetFrame().method_1().method_2())
+					if(chart.GetFrame().GetFill().method_2())
 						chart.imethod_0().imethod_57(previousHint);
 
 					return;

@@ -62,37 +62,37 @@ namespace ChevronShapes
 				// ignored. An element that is not an ayg.ShapeOption makes the foreach cast throw.
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						// Convert.ToInt32 throws if the value cannot be converted or falls outside
 						// Int32, aborting the draw.
 						adjust1 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjust2 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 329)
+					if (option.GetId() == 329)
 					{
 						adjust3 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 330)
+					if (option.GetId() == 330)
 					{
 						adjust4 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 331)
+					if (option.GetId() == 331)
 					{
 						adjust5 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 332)
+					if (option.GetId() == 332)
 					{
 						adjust6 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 333)
+					if (option.GetId() == 333)
 					{
 						adjust7 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 334)
+					if (option.GetId() == 334)
 					{
 						adjust8 = Convert.ToInt32(option.GetValue());
 					}

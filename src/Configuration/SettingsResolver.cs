@@ -11,13 +11,13 @@ namespace Configuration
 		/// </summary>
 		public static Results.ParseResult TryGetCachedValue(string format, apt.CalcContext cprov)
 		{
-			Parsing3.NumberParser imageCache = cprov.method_3().DateFormatter();
+			Parsing3.NumberParser imageCache = cprov.GetNumberFormats().DateFormatter();
 			object imageN = imageCache.Parse(format);
 			if (imageN != null)
 			{
 				return imageCache.GetResult();
 			}
-			App.DateParsing.DateTimeParser definedCache = cprov.method_3().TimeFormatter();
+			App.DateParsing.DateTimeParser definedCache = cprov.GetNumberFormats().TimeFormatter();
 			imageN = definedCache.ParseText(format);
 			if (imageN != null)
 			{
@@ -37,7 +37,7 @@ namespace Configuration
 
 		public static Masking.MaskBuffer ReadStoredValue(object obj, string intType, apt.CalcContext dataset)
 		{
-			return dataset.method_3().FormatWithPattern(intType, obj, false);
+			return dataset.GetNumberFormats().FormatWithPattern(intType, obj, false);
 		}
 
 		internal static string NormalizeDecimalSeparator(string str, apt.CalcContext cprov)
@@ -45,10 +45,10 @@ namespace Configuration
 			// Nothing changes when method_12() is true. Otherwise the method_2 character becomes
 			// '.' and the method_3 character becomes ','. If both are the same character, '.'
 			// wins.
-			if (!cprov.method_3().LocaleData().method_12())
+			if (!cprov.GetNumberFormats().LocaleData().method_12())
 			{
-				char modify = cprov.method_3().LocaleData().Quote();
-				char modify2 = cprov.method_3().LocaleData().Escape();
+				char modify = cprov.GetNumberFormats().LocaleData().Quote();
+				char modify2 = cprov.GetNumberFormats().LocaleData().Escape();
 				char[] cval = str.ToCharArray();
 				int i = 0;
 				bool isEnable = false;
@@ -91,10 +91,10 @@ namespace Configuration
 			// This runs the other way: '.' becomes method_2 and ';' becomes method_3.
 			// NormalizeDecimalSeparator writes ',' rather than ';', so the two are not exact
 			// inverses.
-			if (!cprov.method_3().LocaleData().method_12())
+			if (!cprov.GetNumberFormats().LocaleData().method_12())
 			{
-				char ch = cprov.method_3().LocaleData().Quote();
-				char ch2 = cprov.method_3().LocaleData().Escape();
+				char ch = cprov.GetNumberFormats().LocaleData().Quote();
+				char ch2 = cprov.GetNumberFormats().LocaleData().Escape();
 				char[] chArray = str.ToCharArray();
 				int index = 0;
 				bool flag = false;

@@ -34,7 +34,7 @@ namespace Converters2
         /// </summary>
         internal static bool AllDmaAccepted(bpr.ChartModel2 model)
         {
-            Collections7.ItemList items = model.method_18();
+            Collections7.ItemList items = model.GetPlotGroups();
             for (int index = 0; index < items.Count; index++)
             {
                 App.Shapes3.ShapeModel shape = items.GetAt(index);

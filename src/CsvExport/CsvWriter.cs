@@ -36,7 +36,7 @@ namespace CsvExport
 
 		private static void WriteSheet(StreamWriter writer, Runtime2.Workbook2 workbook, CsvOptions options)
 		{
-			PlaceholderOptions placeholderOptions = workbook.GetWorkbook().GetSettings().method_3().FormatContext();
+			PlaceholderOptions placeholderOptions = workbook.GetWorkbook().GetSettings().GetNumberFormats().FormatContext();
 			string delimiter = options.GetDelimiterText();
 			string emptyField;
 			if (options.GetQuoteKind() == QuoteKind.Always)

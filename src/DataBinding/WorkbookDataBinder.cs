@@ -2112,10 +2112,10 @@ namespace DataBinding
                     for (int k = 0; k < chart.GetSeriesCollection().Count; k++)
                     {
                         ae.Cell series = chart.GetSeriesCollection().Get(k);
-                        if (series.method_18() != null && series.method_18().imethod_4() != null)
-                            PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.method_18().imethod_4());
-                        if (series.method_16() != null && series.method_16().imethod_4() != null)
-                            PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.method_16().imethod_4());
+                        if (series.GetCategories() != null && series.GetCategories().imethod_4() != null)
+                            PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.GetCategories().imethod_4());
+                        if (series.GetValues() != null && series.GetValues().imethod_4() != null)
+                            PayloadCodec.WriteFlags(sheet.Sheet(), (object)other == (object)sheet.Sheet(), 0, 0, shiftRows, count, -1, -1, series.GetValues().imethod_4());
                     }
                 }
             }

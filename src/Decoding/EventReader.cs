@@ -1227,7 +1227,7 @@ namespace Decoding
 
 			qd.ClassSettings settings=this.sheet.EnsureProtection();
 
-			settings.method_3(System.BitConverter.ToUInt16(this.buffer,0));
+			settings.SetPasswordHash(System.BitConverter.ToUInt16(this.buffer,0));
 			settings.vtq(this.buffer[2]==0);
 			settings.vtu(this.buffer[6]==1);
 			settings.vty(this.buffer[10]==1);
@@ -1489,14 +1489,14 @@ namespace Decoding
 				}
 				else
 					info=columns.GetOrCreate(j);
-				info.method_6(v);
+				info.SetStyleIndex(v);
 				int j1=this.workbook.Worksheets().GetPaddingRatio();
 				this.workbook.Worksheets().CellPadding();
 				info.SetWidth(((double) (i-j1))/256);
 				if (b) 
 					info.SetHidden(true);
 				info.method_4((byte)m);
-				info.method_15(s);
+				info.SetCollapsed(s);
 				if (end>=16383)
 					break;
 			}
@@ -1561,9 +1561,9 @@ namespace Decoding
 					case 152:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						bbx.GroupInfo group=new bbx.GroupInfo(System.BitConverter.ToInt32(this.buffer,0));
-						group.method_6(System.BitConverter.ToInt32(this.buffer,4));
-						group.method_8(System.BitConverter.ToInt32(this.buffer,8));
-						group.method_10(System.BitConverter.ToInt32(this.buffer,12));
+						group.SetActiveRow(System.BitConverter.ToInt32(this.buffer,4));
+						group.SetActiveColumn(System.BitConverter.ToInt32(this.buffer,8));
+						group.SetActiveAreaIndex(System.BitConverter.ToInt32(this.buffer,12));
 						group.method_4(Records9.RecordSerializer.ReadRectList(this.buffer,16));
 						authors.Add(group);
 						break;

@@ -103,7 +103,7 @@ namespace DesignerXml
                     // Trendline numbers start right after the last series number, so the two
                     // ranges never overlap. With 3 series, the first trendline gets 3.
                     int nextTrendlineIndex = chart.GetSeriesCollection().Count;
-                    ItemList shapes = chart.method_18();
+                    ItemList shapes = chart.GetPlotGroups();
                     // Walks groups first and then cells, so the numbers follow group order.
                     // Example: cells 0 and 2 belong to the first group and cell 1 to the second.
                     // The map becomes 0→0, 2→1, 1→2.
@@ -115,7 +115,7 @@ namespace DesignerXml
                             Cell cell = chart.GetSeriesCollection().Get(cellIndex);
                             // A cell counts only if it points to this group by reference and its
                             // kind still matches the group's kind.
-                            if (ReferenceEquals(cell.method_28(), shape) && cell.GetChartType() == shape.Kind)
+                            if (ReferenceEquals(cell.GetGroup(), shape) && cell.GetChartType() == shape.Kind)
                             {
                                 // Hashtable.Add throws ArgumentException on a repeated key, so a
                                 // cell must match at most one group.
@@ -318,7 +318,7 @@ namespace DesignerXml
         /// </summary>
         private bool HasThreeDimensionalShape()
         {
-            ItemList shapes = chart.method_18();
+            ItemList shapes = chart.GetPlotGroups();
             for (int i = 0; i < shapes.Count; i++)
             {
                 ShapeModel shape = shapes.GetAt(i);
@@ -344,14 +344,14 @@ namespace DesignerXml
             if (title.GetText() != null) WriteTitleText(writer, title);
             // Default layout needs both method_17() and rzg(). WriteLayout then writes an empty
             // element.
-            bool useDefaultLayout = title.method_17() && title.IsAutoSize();
+            bool useDefaultLayout = title.IsAutoPosition() && title.IsAutoSize();
             string target = FeatureFlags.atbh(435306);
             // The target changes only when both method_1() and method_3() are true.
             if (title.method_1() && title.method_3()) target = FeatureFlags.atbh(435322);
             WriteLayout(writer, title, target, true, useDefaultLayout, title.IsInnerMode());
             if (title.rve)
             {
-                if (!title.method_43())
+                if (!title.IsOverlay())
                     WriteValueElement(writer, FeatureFlags.atbh(435334), FeatureFlags.atbh(435352));
                 else
                     WriteValueElement(writer, FeatureFlags.atbh(435358), FeatureFlags.atbh(435376));
@@ -381,18 +381,18 @@ namespace DesignerXml
                 if (chart.GetPlotArea().IsDirty())
                 {
                     chart.RefreshChart(false, false);
-                    chart.GetPlotArea().method_19(false);
-                    chart.GetPlotArea().method_21(false);
+                    chart.GetPlotArea().SetAutoLeft(false);
+                    chart.GetPlotArea().SetAutoTop(false);
                     chart.GetPlotArea().SetAutoSize(false);
                     chart.GetPlotArea().SetAutoPosition(false);
                     chart.GetPlotArea().rys(false);
                 }
                 // Default layout requires that bits 8 and 16 of method_10() are not both set.
                 // Example: 24 or 31 forces a manual layout, while 8 or 16 alone does not.
-                bool useDefaultLayout = (chart.method_10() & 24) != 24 && chart.GetPlotArea().method_18() && chart.GetPlotArea().method_20() && chart.GetPlotArea().IsAutoSize();
+                bool useDefaultLayout = (chart.GetLayoutFlags() & 24) != 24 && chart.GetPlotArea().IsAutoX() && chart.GetPlotArea().IsAutoY() && chart.GetPlotArea().IsAutoSize();
                 WriteLayout(writer, chart.GetPlotArea(), FeatureFlags.atbh(435406), false, useDefaultLayout, chart.GetPlotArea().IsInnerMode());
                 bct.ContainerModel axisGroups = new bct.ContainerModel();
-                ItemList shapes = chart.method_18();
+                ItemList shapes = chart.GetPlotGroups();
                 for (int i = 0; i < shapes.Count; i++)
                 {
                     ShapeModel shape = shapes.GetAt(i);
@@ -477,7 +477,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.HasShadow)
                 {
@@ -517,7 +517,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 // A Spacing of 100 is left out.
                 if (shape.Spacing != 100) WriteValueElement(writer, FeatureFlags.atbh(435596), EnumTextMapper.FormatInt(shape.Spacing));
@@ -544,7 +544,7 @@ namespace DesignerXml
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
-                if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
             }
             WriteAxisIds(writer, shape);
             writer.WriteEndElement();
@@ -565,7 +565,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 WriteAxisIds(writer, shape);
                 writer.WriteEndElement();
@@ -585,7 +585,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 WriteAxisIds(writer, shape);
                 writer.WriteEndElement();
@@ -611,7 +611,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.HasBorder)
                 {
@@ -637,7 +637,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 // An Angle of 0 is left out. Radius() is always written.
                 if (shape.Angle != 0) WriteValueElement(writer, FeatureFlags.atbh(436206), EnumTextMapper.FormatInt(shape.Angle));
@@ -659,7 +659,7 @@ namespace DesignerXml
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
-                if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
             }
             if (shape.Thickness != 150) WriteValueElement(writer, FeatureFlags.atbh(436362), EnumTextMapper.FormatInt(shape.Thickness));
             // The split type and its value are written only when AutoScale() is false.
@@ -695,7 +695,7 @@ namespace DesignerXml
                 for (int i = 0; i < cells.Count; i++)
                 {
                     Cell cell = cells.Get(i);
-                    if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                    if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
                 }
                 if (shape.Angle != 0) WriteValueElement(writer, FeatureFlags.atbh(436566), EnumTextMapper.FormatInt(shape.Angle));
                 writer.WriteEndElement();
@@ -718,7 +718,7 @@ namespace DesignerXml
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
-                if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
             }
             if (shape.HasBorder)
             {
@@ -773,7 +773,7 @@ namespace DesignerXml
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells.Get(i);
-                if (ReferenceEquals(cell.method_28(), shape)) WriteSeries(writer, cell, i);
+                if (ReferenceEquals(cell.GetGroup(), shape)) WriteSeries(writer, cell, i);
             }
             // An Offset of 0 is left out.
             if (shape.Offset != 0) WriteValueElement(writer, FeatureFlags.atbh(437020), EnumTextMapper.FormatInt(shape.Offset));
@@ -808,7 +808,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18896))
             {
-                ActionCode kind = cell.method_28().Kind;
+                ActionCode kind = cell.GetGroup().Kind;
                 bool isBar = WindowCollection.IsSubRangeFlag(kind) || WindowCollection.IsMidRangeKind(kind);
                 // Kinds 65–68 are handled like line series here, and doughnut kinds 35–36 like pie
                 // series.
@@ -821,7 +821,7 @@ namespace DesignerXml
                 bool isThreeDimensional = WindowCollection.IsSpecialKind(kind);
                 WindowCollection.IsInRange69To72(kind);
                 writer.WriteStartElement(FeatureFlags.atbh(437116), null);
-                WriteValueElement(writer, FeatureFlags.atbh(437130), EnumTextMapper.FormatInt(cell.method_0()));
+                WriteValueElement(writer, FeatureFlags.atbh(437130), EnumTextMapper.FormatInt(cell.GetIndex()));
                 WriteValueElement(writer, FeatureFlags.atbh(437140), EnumTextMapper.FormatInt(order));
                 WriteSeriesText(writer, cell);
                 // For kinds 69 and 70, ApplyTextFrameAlignment adjusts the series format on the
@@ -883,25 +883,25 @@ namespace DesignerXml
                 }
                 else
                 {
-                    if (cell.method_18() != null)
+                    if (cell.GetCategories() != null)
                     {
                         writer.WriteStartElement(FeatureFlags.atbh(437318), null);
-                        WriteDataReference(writer, cell.method_18(), true, false);
+                        WriteDataReference(writer, cell.GetCategories(), true, false);
                         writer.WriteEndElement();
                     }
-                    if (cell.method_16() != null)
+                    if (cell.GetValues() != null)
                     {
                         writer.WriteStartElement(FeatureFlags.atbh(437334), null);
-                        WriteDataReference(writer, cell.method_16(), false, false);
+                        WriteDataReference(writer, cell.GetValues(), false, false);
                         writer.WriteEndElement();
                     }
                 }
                 if (isBubble)
                 {
-                    if (cell.method_20() != null)
+                    if (cell.GetBubbleSizes() != null)
                     {
                         writer.WriteStartElement(FeatureFlags.atbh(437350), null);
-                        WriteDataReference(writer, cell.method_20(), false, false);
+                        WriteDataReference(writer, cell.GetBubbleSizes(), false, false);
                         writer.WriteEndElement();
                     }
                     if (cell.IsPercent()) WriteValueElement(writer, FeatureFlags.atbh(437378), FeatureFlags.atbh(437398));
@@ -959,12 +959,12 @@ namespace DesignerXml
 
         private void WriteCategoryData(XmlTextWriter writer, Cell cell)
         {
-            ControlEntry categories = cell.method_18();
+            ControlEntry categories = cell.GetCategories();
             if (categories == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(437692), null);
             // Categories for which HasMultipleLines is true are written as a multi-level
             // reference.
-            bool multiLevel = DataTableHelper.HasMultipleLines(categories, chart.method_14());
+            bool multiLevel = DataTableHelper.HasMultipleLines(categories, chart.GetWorkbook());
             WriteDataReference(writer, categories, true, multiLevel);
             writer.WriteEndElement();
         }
@@ -1242,9 +1242,9 @@ namespace DesignerXml
 
         private void WriteValueData(XmlTextWriter writer, Cell cell)
         {
-            if (cell.method_16() == null) return;
+            if (cell.GetValues() == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(438122), null);
-            WriteDataReference(writer, cell.method_16(), false, false);
+            WriteDataReference(writer, cell.GetValues(), false, false);
             writer.WriteEndElement();
         }
 
@@ -1269,7 +1269,7 @@ namespace DesignerXml
                     // symbol out.
                     if (point != null)
                     {
-                        Cell parent = point.method_0();
+                        Cell parent = point.GetSeries();
                         global::ui.CellFormat parentMarker = parent.PeekMarker();
                         if (parentMarker != null && parentMarker.GetStyleKind() == symbol)
                             writeSymbol = false;
@@ -1347,7 +1347,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18936))
             {
                 if (!HasDataLabels(cell)) return;
-                ActionCode kind = cell.method_28().Kind;
+                ActionCode kind = cell.GetGroup().Kind;
                 ConditionalRule labels = cell.GetRule();
                 writer.WriteStartElement(FeatureFlags.atbh(438276), null);
                 if (cell.PeekConnectors() != null)
@@ -1365,18 +1365,18 @@ namespace DesignerXml
                             WritePrefixedValueElement(writer, FeatureFlags.atbh(438310), FeatureFlags.atbh(438316), EnumTextMapper.FormatInt(point.svj));
                             // A label with sob() set, or with method_66() false, is written as a
                             // single fixed element and nothing else.
-                            if (!pointLabel.IsDeleted() && pointLabel.method_66())
+                            if (!pointLabel.IsDeleted() && pointLabel.IsVisible())
                             {
                                 // A manual position is written unless method_17() holds without
                                 // method_34().
-                                if (!pointLabel.method_17() || pointLabel.method_34()) WriteLabelLayout(writer, pointLabel, 1);
+                                if (!pointLabel.IsAutoPosition() || pointLabel.method_34()) WriteLabelLayout(writer, pointLabel, 1);
                                 // Explicit text wins. Otherwise text properties are written in
                                 // three cases: the format differs from the series labels, the
                                 // rotation soj() is non-zero, or method_54() holds and method_60()
                                 // is a ConnectorHost.
                                 if (pointLabel.son() != null && pointLabel.son().Length > 0)
                                     WriteLabelText(writer, pointLabel);
-                                else if (labels == null || !FormatsEqual(labels.GetFontFormat(), pointLabel.GetFontFormat()) || pointLabel.GetRotation() != 0 || pointLabel.method_54() && pointLabel.method_60() is ConnectorHost)
+                                else if (labels == null || !FormatsEqual(labels.GetFontFormat(), pointLabel.GetFontFormat()) || pointLabel.GetRotation() != 0 || pointLabel.method_54() && pointLabel.GetParent() is ConnectorHost)
                                 {
                                     CellFormat font = pointLabel.ryz();
                                     // A rotated label without its own format falls back to Font.
@@ -1452,10 +1452,10 @@ namespace DesignerXml
                 }
                 else
                     WritePrefixedValueElement(writer, FeatureFlags.atbh(438634), FeatureFlags.atbh(438640), FeatureFlags.atbh(438656));
-                if (cell.method_28().PeekGlow() != null)
+                if (cell.GetGroup().PeekGlow() != null)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(438662), null);
-                    WriteShapeFormat(writer, cell.method_28().Comment4);
+                    WriteShapeFormat(writer, cell.GetGroup().Comment4);
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
@@ -1518,7 +1518,7 @@ namespace DesignerXml
                         // The value comes from the owning series. method_60() must be a Cell
                         // whenever method_61() is true, otherwise the cast throws
                         // InvalidCastException.
-                        string value = ((Cell)label.method_60()).HasLeaderLines() ? FeatureFlags.atbh(439080) : FeatureFlags.atbh(439074);
+                        string value = ((Cell)label.GetParent()).HasLeaderLines() ? FeatureFlags.atbh(439080) : FeatureFlags.atbh(439074);
                         WriteValueElement(writer, FeatureFlags.atbh(439086), value);
                     }
                     if (label.snw)
@@ -1840,7 +1840,7 @@ namespace DesignerXml
                 // skipSize comes from rzg(), so a label with rzg() set never writes a width or
                 // height.
                 bool skipSize = label.IsAutoSize();
-                bool useDefaultLayout = label.method_17() && label.IsAutoSize();
+                bool useDefaultLayout = label.IsAutoPosition() && label.IsAutoSize();
                 WriteLayout(writer, label, FeatureFlags.atbh(440604), skipSize, useDefaultLayout, label.IsInnerMode());
                 if (label.GetDisplayText() != null) WriteDisplayUnitsText(writer, label);
                 WriteShapeFormat(writer, label.rzy());
@@ -1888,7 +1888,7 @@ namespace DesignerXml
             WriteValueElement(writer, FeatureFlags.atbh(440688), position);
             WriteLegendEntries(writer, legend);
             bool skipSize = legend.IsAutoSize();
-            bool useDefaultLayout = legend.method_17() && legend.IsAutoSize();
+            bool useDefaultLayout = legend.IsAutoPosition() && legend.IsAutoSize();
             WriteLayout(writer, legend, FeatureFlags.atbh(440710), skipSize, useDefaultLayout, legend.IsInnerMode());
             // Only when refreshRequested is set does GetRefreshPending() choose between two
             // values.

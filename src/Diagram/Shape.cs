@@ -1520,7 +1520,7 @@ namespace Diagram
                     case cmo.ShapeKind.Ellipse:
                     case cmo.ShapeKind.TextRectangle3D:
                     case cmo.ShapeKind.TextEllipse3D:
-                        if (!GetOutlineStyle().method_0())
+                        if (!GetOutlineStyle().IsNone())
                             this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                         break;
 
@@ -1554,7 +1554,7 @@ namespace Diagram
                         // Pictures pad by the full igx() on each side, twice as much as the
                         // rounded kinds. Example: width 100 with igx() 3 gives 106, starting 3
                         // units further left.
-                        if (!GetOutlineStyle().method_0())
+                        if (!GetOutlineStyle().IsNone())
                             this.hitBounds.Inflate(GetOutlineStyle().GetWidth(), GetOutlineStyle().GetWidth());
                         break;
 
@@ -1854,7 +1854,7 @@ namespace Diagram
                 case cmo.ShapeKind.Ellipse:
                 case cmo.ShapeKind.TextRectangle3D:
                 case cmo.ShapeKind.TextEllipse3D:
-                    if (!GetOutlineStyle().method_0())
+                    if (!GetOutlineStyle().IsNone())
                         this.renderBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
                     break;
 
@@ -1877,7 +1877,7 @@ namespace Diagram
 
                 case cmo.ShapeKind.Picture:
                 case cmo.ShapeKind.EmbeddedPicture:
-                    if (!GetOutlineStyle().method_0())
+                    if (!GetOutlineStyle().IsNone())
                         this.renderBounds.Inflate(GetOutlineStyle().GetWidth(), GetOutlineStyle().GetWidth());
                     break;
 

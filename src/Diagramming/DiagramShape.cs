@@ -1040,7 +1040,7 @@ namespace Diagramming
 				case (caw.ShapeType)12: 
 					// Stroke padding is skipped when Stroke().method_0() is true; otherwise half
 					// of jwl() is added on each side.
-					if (!this.Stroke ().method_0 ())
+					if (!this.Stroke ().IsEmpty ())
 						layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 					break;
 				case (caw.ShapeType)19: 
@@ -1067,7 +1067,7 @@ namespace Diagramming
 				case (caw.ShapeType)24: 
 					// A full jwl() per side, twice the padding of kinds 2, 3, 6, 11 and 12: jwl()
 					// 2 adds 4 to width and height.
-					if (!this.Stroke ().method_0 ())
+					if (!this.Stroke ().IsEmpty ())
 						layoutBounds.Inflate(stroke.Width (), stroke.Width ());
 					break;
 				case (caw.ShapeType)4: 
@@ -1294,7 +1294,7 @@ namespace Diagramming
 					case (caw.ShapeType)6: 
 					case (caw.ShapeType)11: 
 					case (caw.ShapeType)12: 
-						if (!this.Stroke ().method_0 ())
+						if (!this.Stroke ().IsEmpty ())
 							drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 						break;
 					case (caw.ShapeType)19: 
@@ -1312,7 +1312,7 @@ namespace Diagramming
 						break;
 					case (caw.ShapeType)8: 
 					case (caw.ShapeType)24: 
-						if (!this.Stroke ().method_0 ())
+						if (!this.Stroke ().IsEmpty ())
 							drawBounds.Inflate(stroke.Width (), stroke.Width ());
 						break;
 					case (caw.ShapeType)4: 

@@ -58,7 +58,7 @@ namespace DiamondShapes
                 // The label box is the middle 40% of the layout bounds. For example, 100 x 50 at
                 // (0,0) gives (30, 15, 40, 20).
                 RectangleF tempRect = new RectangleF(this.Format.GetLayoutBounds().X + this.Format.GetLayoutBounds().Width * 0.3f, this.Format.GetLayoutBounds().Y + this.Format.GetLayoutBounds().Height * 0.3f, this.Format.GetLayoutBounds().Width * 0.4f, this.Format.GetLayoutBounds().Height * 0.4f);
-                if (this.Format.Stroke().method_0() == false)
+                if (this.Format.Stroke().IsEmpty() == false)
                 {
                     // The box shrinks by half the stroke width on each side, so a width of 4
                     // removes 2 per side and 4 in total.

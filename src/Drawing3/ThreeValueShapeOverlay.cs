@@ -147,7 +147,7 @@ namespace Drawing3
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (this.Format.Stroke().method_0() == false)
+				if (this.Format.Stroke().IsEmpty() == false)
 				{
 					this.Graphics.imethod_18(pen1, array3[i]);
 				}

@@ -236,7 +236,7 @@ namespace Drawing5
 				// 0.502.
 				if (colour.A < 255)
 				{
-					ScaleTransform graphicsEffect = context.method_2().GetOrCreateGraphicsState();
+					ScaleTransform graphicsEffect = context.GetResources().GetOrCreateGraphicsState();
 					float alpha = (float)colour.A / 255f;
 					if (isFilling)
 					{

@@ -283,7 +283,7 @@ namespace DrawingExport
 								this.WriteSpanObject(current);
 								// Alignment is written as a sibling element after the span object,
 								// inside the same style element.
-								this.WriteAlignment(current.aqxg.method_63().GetHorizontalAlign(), new CellStyle(current.aqxg.method_25()));
+								this.WriteAlignment(current.aqxg.GetTextContent().GetHorizontalAlign(), new CellStyle(current.aqxg.GetWorkbook()));
 								this.writer.WriteEndElement();
 							}
 						}
@@ -302,7 +302,7 @@ namespace DrawingExport
 					DrawingObject drawingObject;
 					drawingObject = span.aqxg;
 					this.writer.WriteStartElement(FeatureFlags.atbh(635696));
-					TextContent text = drawingObject.method_63();
+					TextContent text = drawingObject.GetTextContent();
 					// The on/off attribute is always written; the two alignment attributes follow
 					// only when it is on.
 					this.writer.WriteAttributeString(FeatureFlags.atbh(635748), FeatureFlags.atbh(635756), null, ValueConverter.BoolToOnOff(text.adhs));
@@ -321,7 +321,7 @@ namespace DrawingExport
 						}
 						// Same one-based numbering as in WriteExportContext, taken from the
 						// object's own sheet.
-						int num = drawingObject.method_26().SheetIndex() + drawingObject.GetOffset() + 1;
+						int num = drawingObject.GetSheet().SheetIndex() + drawingObject.GetOffset() + 1;
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635950), FeatureFlags.atbh(635962), null, FeatureFlags.atbh(635996) + num);
 						if (!drawingObject.ksy)
 						{
@@ -333,7 +333,7 @@ namespace DrawingExport
 					{
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636050), FeatureFlags.atbh(636062), null, FeatureFlags.atbh(636078));
 						// The width is truncated to an int before formatting, so 2.7 becomes 2.
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636092), FeatureFlags.atbh(636102), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), (int)format.GetWidth()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636092), FeatureFlags.atbh(636102), null, ValueConverter.FormatFractionWithUnit(drawingObject.GetWorkbook().GetDpi(), (int)format.GetWidth()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636130), FeatureFlags.atbh(636140), null, ValueConverter.ColorToHexFormatted(format.GetFillColor()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636168), FeatureFlags.atbh(636178), null, ValueConverter.FormatPercentage(format.ReadOpacity()));
 					}
@@ -342,10 +342,10 @@ namespace DrawingExport
 					// written only when IsItalic() returns false.
 					if (!font.IsItalic())
 					{
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636210), FeatureFlags.atbh(636218), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetWidthUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636244), FeatureFlags.atbh(636252), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetHeightUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636284), FeatureFlags.atbh(636292), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetLeftUnits()));
-						this.writer.WriteAttributeString(FeatureFlags.atbh(636320), FeatureFlags.atbh(636328), null, ValueConverter.FormatFractionWithUnit(drawingObject.method_25().GetDpi(), font.GetTopUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636210), FeatureFlags.atbh(636218), null, ValueConverter.FormatFractionWithUnit(drawingObject.GetWorkbook().GetDpi(), font.GetWidthUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636244), FeatureFlags.atbh(636252), null, ValueConverter.FormatFractionWithUnit(drawingObject.GetWorkbook().GetDpi(), font.GetHeightUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636284), FeatureFlags.atbh(636292), null, ValueConverter.FormatFractionWithUnit(drawingObject.GetWorkbook().GetDpi(), font.GetLeftUnits()));
+						this.writer.WriteAttributeString(FeatureFlags.atbh(636320), FeatureFlags.atbh(636328), null, ValueConverter.FormatFractionWithUnit(drawingObject.GetWorkbook().GetDpi(), font.GetTopUnits()));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636358), FeatureFlags.atbh(636370), null, FeatureFlags.atbh(636404));
 						this.writer.WriteAttributeString(FeatureFlags.atbh(636418), FeatureFlags.atbh(636430), null, FeatureFlags.atbh(636466));
 					}

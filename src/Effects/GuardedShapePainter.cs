@@ -27,14 +27,14 @@ namespace Effects
                 Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(shape.Style(), path);
                 context.iba(brush, shape.Bounds());
             }
-            if (!shape.Stroke().method_0())
+            if (!shape.Stroke().IsEmpty())
             {
                 // The arrow heads are cleared only while the pen is built, then restored, so the
                 // outline has no caps and the stroke stays unchanged.
                 bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
                 bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
-                shape.Stroke().method_3(bmz.ArrowHeadKind.None);
-                shape.Stroke().method_9(bmz.ArrowHeadKind.None);
+                shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
+                shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                 // When jwl() is at most 1 the outline starts at the layout bounds' origin;
                 // otherwise it starts at Left()/Top().
@@ -46,8 +46,8 @@ namespace Effects
                 {
                     context.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                 }
-                shape.Stroke().method_3(startKind);
-                shape.Stroke().method_9(endKind);
+                shape.Stroke().SetStartHead(startKind);
+                shape.Stroke().SetEndHead(endKind);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Effects
                 this.Graphics.Reset();
             }
             RectangleF bounds = this.Format.Bounds();
-            if (!this.Format.Stroke().method_0())
+            if (!this.Format.Stroke().IsEmpty())
             {
                 // Half the stroke width lies inside the edge, so width 4 trims 2 from each side.
                 bounds.Inflate(-((float)(this.Format.Stroke().Width() / 2f)), -((float)(this.Format.Stroke().Width() / 2f)));

@@ -136,7 +136,7 @@ namespace Evaluation2
             if (index != -1)
             {
                 buu.CellFormatBuilder format = columns.GetAt(index);
-                return format.method_10() ? format.method_5() : 15;
+                return format.HasStyle() ? format.StyleIndex() : 15;
             }
             return columns.qur(this.column);
         }

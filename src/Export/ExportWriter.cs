@@ -194,7 +194,7 @@ namespace Export {
                             if (item.GetKind() == ItemKind.ImageActivity)
                             {
                                 PictureElement picture = (PictureElement)item;
-                                if (picture.method_65() != null && picture.method_65().Length > 0)
+                                if (picture.GetMacro() != null && picture.GetMacro().Length > 0)
                                     continue;
                                 if (item.ksr == null ||
                                     item.ksr.aokg == null)
@@ -244,7 +244,7 @@ namespace Export {
                             }
                             if (item.GetHyperlink() != null)
                                 RegisterHyperlink(item.GetHyperlink());
-                            if (!item.method_33())
+                            if (!item.HasParent())
                                 if (EnumTextMapper.ShouldRetry(item) || item.GetKind() == ItemKind.ImageActivity ||
                                 item.GetKind() == ItemKind.PlanBarActivity ||
                                 item.GetKind() == ItemKind.LevelOfEffort || item.GetKind() == ItemKind.WBS ||

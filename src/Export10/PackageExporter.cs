@@ -140,7 +140,7 @@ namespace Export10
         sourceStream.Close();
         string path = Config2.FeatureFlags.atbh(0x60002);
         ld.ArchiveEntry entry = this.output.PutNextEntry(path);
-        entry.method_5(DateTime.Now);
+        entry.SetModified(DateTime.Now);
         this.output.Write(buffer, 0, buffer.Length);
         this.output.Flush();
       }
@@ -345,7 +345,7 @@ namespace Export10
       {
         string str = Config2.FeatureFlags.atbh(0x604D6) + image.MimeType;
         ld.ArchiveEntry entry = this.output.PutNextEntry(str);
-        entry.method_5(DateTime.Now);
+        entry.SetModified(DateTime.Now);
         this.output.Write(image.Data, 0, image.Data.Length);
         this.output.Flush();
       }
@@ -678,7 +678,7 @@ namespace Export10
             saveAs = current.GetName();
           }
           ld.ArchiveEntry entry = this.output.PutNextEntry(saveAs);
-          entry.method_5(DateTime.Now);
+          entry.SetModified(DateTime.Now);
           byte[] buffer = new byte[0x400];
           int count = 0;
           Stream sourceStream = this.archive.OpenEntry(current);
@@ -695,7 +695,7 @@ namespace Export10
       private void CopyArchiveEntry(ld.ArchiveEntry source, string saveAs)
       {
         ld.ArchiveEntry entry = this.output.PutNextEntry(saveAs);
-        entry.method_5(DateTime.Now);
+        entry.SetModified(DateTime.Now);
         byte[] buffer = new byte[0x400];
         int count = 0;
         Stream sourceStream = this.archive.OpenEntry(source);
@@ -730,7 +730,7 @@ namespace Export10
           }
           this.output = new kq.WriteOptions(this.outputStream);
           // Every entry is written at compression level const_9.
-          this.output.method_6(cbx.CompressionLevel.const_9);
+          this.output.SetLevel(cbx.CompressionLevel.const_9);
         }
       }
 
@@ -741,7 +741,7 @@ namespace Export10
       private static System.Xml.XmlTextWriter CreateXmlWriter(string name, kq.WriteOptions options)
       {
         ld.ArchiveEntry entry = options.PutNextEntry(name);
-        entry.method_5(DateTime.Now);
+        entry.SetModified(DateTime.Now);
         System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(options, Encoding.UTF8);
         writer.Formatting = System.Xml.Formatting.Indented;
         return writer;
@@ -767,7 +767,7 @@ namespace Export10
       internal static void WriteMemoryStream(string name, MemoryStream stream, kq.WriteOptions options)
       {
         ld.ArchiveEntry entry = options.PutNextEntry(name);
-        entry.method_5(DateTime.Now);
+        entry.SetModified(DateTime.Now);
         stream.Position = 0L;
         byte[] buffer = new byte[0x400];
         int count = 0;

@@ -202,7 +202,7 @@ namespace Export14
                     // the empty columns before this one
                     WriteEmptyRows(last + 1, rle.Index() - 1);
                 }
-                rle.method_5();
+                rle.StyleIndex();
 
 
                 // print this entry and the following equal ones in one run.
@@ -370,7 +370,7 @@ namespace Export14
             if (!pageFound)
             {
                 buu.CellFormatBuilder rle = this.drxView.GetCellStore().GetAt(iSR);
-                iPage = rle.method_5();
+                iPage = rle.StyleIndex();
             }
 
             // A cell can join only if it has no stored value, the same style as the run, and no
@@ -472,7 +472,7 @@ namespace Export14
                     if (styleIndex != -1)
                     {
                         buu.CellFormatBuilder rle = this.drxView.GetCellStore().GetAt(styleIndex);
-                        info.aqwz = rle.method_5();
+                        info.aqwz = rle.StyleIndex();
                     }
                 }
             }
@@ -668,7 +668,7 @@ namespace Export14
                         int colIndex = this.drxView.GetCellStore().IndexOf(col);
                         if (colIndex != -1)
                         {
-                            int colStyle = this.drxView.GetCellStore().GetAt(colIndex).method_5();
+                            int colStyle = this.drxView.GetCellStore().GetAt(colIndex).StyleIndex();
                             if (colStyle != -1 && colStyle != 15)
                                 this.writer.WriteAttributeString(FeatureFlags.atbh(644772), FeatureFlags.atbh(644786), null, FeatureFlags.atbh(644810));
                         }
@@ -910,7 +910,7 @@ namespace Export14
             // Level 0 closes every open column group. A previous entry in the next column at a
             // higher level closes only one group. A lower one opens the missing levels, for
             // example levels 1 then 3 open two.
-            if (currentRow.method_3() == 0)
+            if (currentRow.OutlineLevel() == 0)
             {
                 for (int i = 0; i < this.openedRows; i++)
                     this.writer.WriteEndElement();
@@ -923,13 +923,13 @@ namespace Export14
                 buu.CellFormatBuilder prev = this.exportVars.arar.SheetData().GetCellStore().GetAt(thisRow - 1);
                 if ((prev.Index() + 1) == currentRow.Index())
                 {
-                    if (prev.method_3() > currentRow.method_3())
+                    if (prev.OutlineLevel() > currentRow.OutlineLevel())
                     {
                         this.writer.WriteEndElement();
                         this.openedRows -= 1;
                     }
-                    else if (prev.method_3() < currentRow.method_3())
-                        for (int i = prev.method_3(); i < currentRow.method_3(); i++)
+                    else if (prev.OutlineLevel() < currentRow.OutlineLevel())
+                        for (int i = prev.OutlineLevel(); i < currentRow.OutlineLevel(); i++)
                         {
                             this.writer.WriteStartElement(FeatureFlags.atbh(646428));
                             this.openedRows += 1;
@@ -938,7 +938,7 @@ namespace Export14
                 else
                 {
                     closeColumns();
-                    for (int i = 0; i < currentRow.method_3(); i++)
+                    for (int i = 0; i < currentRow.OutlineLevel(); i++)
                     {
                         this.writer.WriteStartElement(FeatureFlags.atbh(646480));
                         this.openedRows += 1;
@@ -947,7 +947,7 @@ namespace Export14
             }
             else
             {
-                for (int i = 0; i < currentRow.method_3(); i++)
+                for (int i = 0; i < currentRow.OutlineLevel(); i++)
                 {
                     this.writer.WriteStartElement(FeatureFlags.atbh(646532));
                     this.openedRows += 1;
@@ -999,7 +999,7 @@ namespace Export14
             if (fullRows != 1)
                 this.writer.WriteAttributeString(FeatureFlags.atbh(646718), FeatureFlags.atbh(646732), null, ValueConverter.FormatInt(fullRows));
 
-            int i = rl.method_5();
+            int i = rl.StyleIndex();
 
             this.writer.WriteAttributeString(FeatureFlags.atbh(646782), FeatureFlags.atbh(646796), null, FeatureFlags.atbh(646846) + ValueConverter.FormatInt(i));
 
@@ -1155,7 +1155,7 @@ namespace Export14
                 // id is the sheet index plus kto(). The attribute holds id + 1.
                 int id = this.dest.SheetIndex() + chart.GetOffset();
                 int next = id + 1;
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.method_26().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.GetToRow(), chart.GetToColumn()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.GetSheet().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.GetToRow(), chart.GetToColumn()));
                 double left = chart.kxg();
                 double top = chart.kxm();
                 chart.kwk();
@@ -1224,10 +1224,10 @@ namespace Export14
                 if (obj.GetKind() == bwq.ItemKind.TextBox)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(648214), FeatureFlags.atbh(648228), null, FeatureFlags.atbh(648256));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648368), FeatureFlags.atbh(648380), null, obj.ktt());
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxh));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648408), FeatureFlags.atbh(648418), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxi));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648424), FeatureFlags.atbh(648434), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxk));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648448), FeatureFlags.atbh(648458), null, ValueConverter.FormatFractionWithUnit(span.aqxg.method_25().GetDpi(), (int)span.aqxj));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxh));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648408), FeatureFlags.atbh(648418), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxi));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648424), FeatureFlags.atbh(648434), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxk));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648448), FeatureFlags.atbh(648458), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxj));
                 // Only this kind gets child content. Media writes both its entry and an image,
                 // with isPicture false.
                 if (kind == FeatureFlags.atbh(648474))
@@ -1257,7 +1257,7 @@ namespace Export14
         private void writeTextBox(bwf.DrawingObject obj)
         {
             this.writer.WriteStartElement(FeatureFlags.atbh(648488));
-            Shapes2.TextContent text = obj.method_63();
+            Shapes2.TextContent text = obj.GetTextContent();
             App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, text, FeatureFlags.atbh(648518) + ValueConverter.FormatInt(text.GetFontSize()));
             this.writer.WriteEndElement();
         }
@@ -1328,7 +1328,7 @@ namespace Export14
                 }
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648968), FeatureFlags.atbh(648982), null, FeatureFlags.atbh(648994));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649008), FeatureFlags.atbh(649022), null, FeatureFlags.atbh(649040));
-                Shapes2.TextContent text = obj.method_63();
+                Shapes2.TextContent text = obj.GetTextContent();
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, text, FeatureFlags.atbh(649056) + ValueConverter.FormatInt(text.GetFontSize()));
                 this.writer.WriteEndElement();
             }
@@ -1424,10 +1424,10 @@ namespace Export14
                 shape.SetPlacement(yg.Direction.None);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().GetBottom()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().achv()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().GetScaleX()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.method_25().GetDpi(), shape.method_27().method_7().achr()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetBottom()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().achv()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetScaleX()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().achr()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
                 shape.SetPlacement(saved);
                 this.writer.WriteEndElement();

@@ -188,9 +188,9 @@ namespace Export3
 			object[] parts = new object[]
 			{
 				Config2.FeatureFlags.atbh(433294),
-				shape.method_38(),
+				shape.GetLeft(),
 				Config2.FeatureFlags.atbh(433358),
-				shape.method_36(),
+				shape.GetTop(),
 				Config2.FeatureFlags.atbh(433390),
 				Converters2.EnumTextMapper.FormatInt(shape.GetWidth()),
 				Config2.FeatureFlags.atbh(433412),

@@ -252,10 +252,10 @@ namespace Export9
 				writer.WriteAttributeString(_VISIBILITYATTRIBUTE, _HIDDENVALUE);
 			}
 			writer.WriteAttributeString(_TABRATIOATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetTabRatio()));
-			writer.WriteAttributeString(_HEIGHTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_18()));
-			writer.WriteAttributeString(_WIDTHATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_16()));
-			writer.WriteAttributeString(_XATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_12()));
-			writer.WriteAttributeString(_YATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.method_14()));
+			writer.WriteAttributeString(_HEIGHTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetWindowHeight()));
+			writer.WriteAttributeString(_WIDTHATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetWindowWidth()));
+			writer.WriteAttributeString(_XATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetWindowLeft()));
+			writer.WriteAttributeString(_YATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetWindowTop()));
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 		}

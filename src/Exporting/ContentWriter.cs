@@ -185,7 +185,7 @@ internal class ContentWriter
 			return;
 		}
 		string text = writer.SanitizeText(textBoxObject.Text);
-		TextMetrics2 font = FontManager.GetFont(textBoxObject.method_1().GetFamilyName(), textBoxObject.method_1().GetStyle(), false);
+		TextMetrics2 font = FontManager.GetFont(textBoxObject.GetFontDescriptor().GetFamilyName(), textBoxObject.GetFontDescriptor().GetStyle(), false);
 		text = source.FilterCharacters(font, text);
 		// If ydg rejects the converted text, no T element is written.
 		if (!ConversionHelper.IsNonEmpty(text))
@@ -195,17 +195,17 @@ internal class ContentWriter
 		// The check is case-sensitive: "PAGE 2" becomes "[.PAGE]PAGE 2".
 		text = (text.StartsWith("PAGE") ? "[.PAGE]" + text : text);
 		writer.ybs("T");
-		writer.yby("Left", InvariantFormat.FormatSingleExtended(textBoxObject.method_4().X));
-		writer.yby("Top", InvariantFormat.FormatSingleExtended(textBoxObject.method_4().Y));
+		writer.yby("Left", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().X));
+		writer.yby("Top", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().Y));
 		writer.yby("Text", text);
 		// The colour falls back from pos() to method_3() and then to black.
-		Color color = textBoxObject.GetForeColor().IsEmpty ? (textBoxObject.method_3().IsEmpty ? Color.Black : textBoxObject.method_3()) : textBoxObject.GetForeColor();
+		Color color = textBoxObject.GetForeColor().IsEmpty ? (textBoxObject.GetOutlineColor().IsEmpty ? Color.Black : textBoxObject.GetOutlineColor()) : textBoxObject.GetForeColor();
 		writer.yby("BackColor", SvgFormat.FormatColorValue(color));
-		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.method_1().GetSize()));
-		font = FontManager.GetFont(textBoxObject.method_1().GetFamilyName(), textBoxObject.method_1().GetStyle(), false);
+		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.GetFontDescriptor().GetSize()));
+		font = FontManager.GetFont(textBoxObject.GetFontDescriptor().GetFamilyName(), textBoxObject.GetFontDescriptor().GetStyle(), false);
 		string value = source.ResolveFontName(font);
 		writer.yby("Font", value);
-		string value2 = GetFormatFlags(textBoxObject.method_1());
+		string value2 = GetFormatFlags(textBoxObject.GetFontDescriptor());
 		if (ConversionHelper.IsNonEmpty(value2))
 		{
 			writer.yby("Format", value2);
@@ -233,7 +233,7 @@ internal class ContentWriter
 	private static string GetFormatFlags(FontDescriptor placeholderStyle)
 	{
 		string text = "";
-		if (placeholderStyle.method_4().Style != placeholderStyle.GetStyle())
+		if (placeholderStyle.GetSystemFont().Style != placeholderStyle.GetStyle())
 		{
 			if (placeholderStyle.ppl() && placeholderStyle.IsStrikeout())
 			{

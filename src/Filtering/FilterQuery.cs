@@ -59,7 +59,7 @@ namespace Filtering
 			foreach (bwf.DrawingObject shape in GetDocument())
 			{
 				// Skips this shape and any shape for which method_33() is true.
-				if (shape == this || shape.method_33()) continue;
+				if (shape == this || shape.HasParent()) continue;
 
 				bool add = false;
 
@@ -70,14 +70,14 @@ namespace Filtering
 						//lazily initialize group bounds
 						if (left2 == -1)
 						{
-							left2 = method_36();
-							top2 = method_38();
+							left2 = GetTop();
+							top2 = GetLeft();
 							bottom2 = top2 + GetWidth();
 							right2 = left2 + GetHeight();
 						}
 
-						int left3 = shape.method_36();
-						int top3 = shape.method_38();
+						int left3 = shape.GetTop();
+						int top3 = shape.GetLeft();
 						int bottom3 = top3 + shape.GetWidth();
 						int right3 = left3 + shape.GetHeight();
 

@@ -77,8 +77,8 @@ namespace Fonts4
 				writer.WriteNameInteger(FeatureFlags.atbh(570724), lastChar);
 				// Accept writes `widths` right after this method, so this must run first.
 				widths = new TextCommand(aeid, GetWidthArray());
-				writer.WriteNameValue(FeatureFlags.atbh(570746), widths.method_1());
-				writer.WriteNameValue(FeatureFlags.atbh(570764), fontFile.method_1());
+				writer.WriteNameValue(FeatureFlags.atbh(570746), widths.GetIndirectReference());
+				writer.WriteNameValue(FeatureFlags.atbh(570764), fontFile.GetIndirectReference());
 				writer.WriteNameValue(FeatureFlags.atbh(570798), FeatureFlags.atbh(570820));
 				writer.EndDictionary();
 				writer.EndObject();

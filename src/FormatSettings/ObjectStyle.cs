@@ -19,7 +19,7 @@ namespace FormatSettings
 
         internal PropertyTable Properties()
         {
-            return this.drawingObject.method_27().ComplexData;
+            return this.drawingObject.GetLayout().ComplexData;
         }
 
         public Alignment TextAlignment()

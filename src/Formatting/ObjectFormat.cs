@@ -32,7 +32,7 @@ namespace Formatting
 
 		internal PropertyTable Props()
 		{
-			return _innerobject.method_27().GetProperties();
+			return _innerobject.GetLayout().GetProperties();
 		}
 
 		// Member functions
@@ -288,7 +288,7 @@ namespace Formatting
 		public double GetWidth()
 		{
 			int num = 0x254d;
-			if (_innerobject.method_25().GetWorkbook().method_24())
+			if (_innerobject.GetWorkbook().GetWorkbook().method_24())
 			{
 				if (_innerobject.GetOutlineSettings() != null)
 				{

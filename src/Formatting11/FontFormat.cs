@@ -18,7 +18,7 @@ namespace Formatting11
 
 		internal PropertyBags.PropertyTable GetFontStore()
 		{
-			return owner.method_27().ComplexData;
+			return owner.GetLayout().ComplexData;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

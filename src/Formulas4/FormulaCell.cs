@@ -68,7 +68,7 @@ namespace Formulas4
 						return null;
 				}
 
-				string value2 = method_25().method_4().DecodeBlock(0, tmp.Length, tmp, 0, 0, false);
+				string value2 = GetWorkbook().method_4().DecodeBlock(0, tmp.Length, tmp, 0, 0, false);
 
 				// A leading '=' is dropped, so "=A1" comes back as "A1"; empty text is returned as
 				// is.
@@ -87,7 +87,7 @@ namespace Formulas4
 						bool isFormula;
 						// isFormula tells whether the text converted to a formula; if not, every
 						// affected sibling's link is cleared rather than set.
-						byte[] bArr = agl.BinaryChecker.aolc(method_25(), method_26().Position(), value, false, true, false, out isFormula);
+						byte[] bArr = agl.BinaryChecker.aolc(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
 
 						// When method_38() is true the link is shared within the group, or among
 						// ungrouped siblings; otherwise every sibling of this kind in kst gets it.
@@ -236,11 +236,11 @@ namespace Formulas4
 						bool isFormula = false;
 
 						// The link is read as a range, and only its top-left cell is written.
-						Geometry3.Extent obj = App.Crypto.ProviderDispatcher.ReadEntry(method_25(), arrTmp, 0, 0, 0, out isFormula);
+						Geometry3.Extent obj = App.Crypto.ProviderDispatcher.ReadEntry(GetWorkbook(), arrTmp, 0, 0, 0, out isFormula);
 
 						if (isFormula)
 						{
-							Evaluation2.Cell strObj = method_26().GetActiveSheet().ResolveCell(obj.RowStart, obj.ColumnStart, false);
+							Evaluation2.Cell strObj = GetSheet().GetActiveSheet().ResolveCell(obj.RowStart, obj.ColumnStart, false);
 							// The cell gets a 1-based position: the third cell in the set writes
 							// 3, and deselecting writes 0.
 							if (value)

@@ -221,7 +221,7 @@ namespace Frames
 
 		public override void WriteObject(ContentWriter output)
 		{
-            if (aeid.method_1().aeny() != null)
+            if (aeid.GetSettings().aeny() != null)
 			{
 				WriteEncryptedStreamObject(output);
 			}
@@ -242,7 +242,7 @@ namespace Frames
             // come from the same filter.
             if (filter == null)
 			{
-				filter = StreamFilter.Create(GetColorMode(), aeid.method_1().GetConnectionLevel());
+				filter = StreamFilter.Create(GetColorMode(), aeid.GetSettings().GetConnectionLevel());
 			}
 			return filter;
 		}
@@ -252,9 +252,9 @@ namespace Frames
 			// A subclass returning true takes the mode from aent instead of aens.
 			if (UseEncryption())
 			{
-				return aeid.method_1().aent();
+				return aeid.GetSettings().aent();
 			}
-			return aeid.method_1().aens();
+			return aeid.GetSettings().aens();
 		}
 	}
 }

@@ -239,7 +239,7 @@ namespace GridRendering
 														buu.CellFormatBuilder nextColumnFormat=sheet.GetCellStore().Find(cell.GetColumn()+1);
 														if (nextColumnFormat != null)
 														{
-															styleIndex=nextColumnFormat.method_5();
+															styleIndex=nextColumnFormat.StyleIndex();
 														}
 													}
 													if (styleIndex>=0 && styleIndex != 15)

@@ -20,7 +20,7 @@ namespace Grouping
 			: base(drawingDoc, (bwq.ItemKind)0, drawingDoc)
 		{
 			items = new ArrayList();
-			method_27().get_Palette().SetStyleFlags(0x201);
+			GetLayout().get_Palette().SetStyleFlags(0x201);
 			wordArtShapeProperties = new Margins.Margins2();
 		}
 

@@ -402,7 +402,7 @@ namespace Hud
 					}
 					// The outline follows the fill so it lies on top of it. The same method_0
 					// check on the outline format skips the outline.
-					if (!Format.Stroke().method_0())
+					if (!Format.Stroke().IsEmpty())
 					{
 						Graphics.imethod_18(pen, paths[i]);
 					}

@@ -37,7 +37,7 @@ namespace ImageExport2
         /// </summary>
         private static ChartRenderJobBase CreateRenderJob(DrawingObject ex)
         {
-            if (ex.method_25().GetWorkbook().IsModernLayout())
+            if (ex.GetWorkbook().GetWorkbook().IsModernLayout())
             {
                 var graphics = new DiagramShape(ImageExporter.ConvertElementType(ex.GetKind()));
                 ImageExporter.CopyProperties(ex, graphics);

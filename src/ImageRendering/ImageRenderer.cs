@@ -150,7 +150,7 @@ namespace ImageRendering
                 text.pot(Color.FromArgb(((SolidBrush)brsh).Color.ToArgb()));
             else
                 text.pot(Color.Black);
-            text.method_5(new PointF(ToDeviceX(x), ToDeviceX(y+text.method_1().method_1())));
+            text.method_5(new PointF(ToDeviceX(x), ToDeviceX(y+text.GetFontDescriptor().method_1())));
             acnz.pqp(text);
         }
 	

@@ -88,7 +88,7 @@ namespace Layout6
         {
             // Reads the flag live from the owner's context on each call. This needs a non-null
             // owner; one built with null fails here.
-            return owner.GetContext().method_33();
+            return owner.GetContext().HasParent();
         }
 
         [System.Runtime.CompilerServices.SpecialName]

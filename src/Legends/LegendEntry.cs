@@ -50,7 +50,7 @@ namespace Legends
 			{
 				// The font is created on first use with size 10; a series style then overwrites
 				// it.
-				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().method_14(), null, true );
+				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().GetWorkbook(), null, true );
 
 				_font.SetWholeFontSize( 10 );
 
@@ -58,7 +58,7 @@ namespace Legends
 				{
 					// Indices above 4 shift down by one, so index 5 reads slot 4 and indices 4 and
 					// 5 share that slot.
-					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.GetChart().method_14().Fonts()[_index > 4 ? _index - 1 : _index];
+					App.Formatting2.CellFormat val = (App.Formatting2.CellFormat)_mainChart.GetChart().GetWorkbook().Fonts()[_index > 4 ? _index - 1 : _index];
 
 					_font.CopyFrom( val );
 
@@ -91,7 +91,7 @@ namespace Legends
 			// Reads a series style from the chart without creating a font. Otherwise returns
 			// _font, which may be null.
 			if ( _font == null && _index != -1 )
-				return _mainChart.GetChart().method_14().GetFormat( _index );
+				return _mainChart.GetChart().GetWorkbook().GetFormat( _index );
 
 			return _font;
 		}
@@ -206,7 +206,7 @@ namespace Legends
 			}
 			else
 			{
-				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().method_14(), null, true );
+				_font = new App.Formatting2.CellFormat( _mainChart.GetChart().GetWorkbook(), null, true );
 				_font.CopyFrom( f.GetTextStyle() );
 
 				//Set the cloned formatting...

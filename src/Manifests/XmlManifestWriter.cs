@@ -31,7 +31,7 @@ namespace Manifests
 		private static XmlTextWriter CreateXmlWriter(string entryName, WriteOptions output)
 		{
 			ArchiveEntry entry = output.PutNextEntry(entryName);
-			entry.method_5(DateTime.Now);
+			entry.SetModified(DateTime.Now);
 			XmlTextWriter writer = new XmlTextWriter(output, Encoding.UTF8);
 			writer.Formatting = Formatting.Indented;
 			return writer;
@@ -45,7 +45,7 @@ namespace Manifests
 			while (entries.MoveNext())
 			{
 				ArchiveEntry entry = (ArchiveEntry)entries.Current;
-				if (entry.method_18() == false)
+				if (entry.IsDirectory() == false)
 					CopyEntry(entry, entry.GetName(), source, output);
 			}
 		}
@@ -53,7 +53,7 @@ namespace Manifests
         private void CopyEntry(ArchiveEntry sourceEntry, string entryName, PackageArchive source, WriteOptions output)
 		{
 			ArchiveEntry entry = output.PutNextEntry(entryName);
-			entry.method_5(DateTime.Now);
+			entry.SetModified(DateTime.Now);
 			byte[] chunk = new byte[1024];
 			int read = 0;
 			Stream input = source.OpenEntry(sourceEntry);

@@ -274,7 +274,7 @@ namespace MapXmlImport
 								{
 									case "Middle":
 										mcShape.GetCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetCategoryAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetCategoryAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
 										mcShape.GetCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.GetCategoryAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
@@ -282,7 +282,7 @@ namespace MapXmlImport
 										break;
 									case "Ends":
 										mcShape.GetValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetValueAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetValueAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
 										mcShape.GetValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.GetValueAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
@@ -290,7 +290,7 @@ namespace MapXmlImport
 										break;
 									case "Start":
 										mcShape.GetSecondaryCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryCategoryAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetSecondaryCategoryAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
 										mcShape.GetSecondaryCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.GetSecondaryCategoryAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
@@ -298,7 +298,7 @@ namespace MapXmlImport
 										break;
 									case "Both":
 										mcShape.GetSecondaryValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryValueAxis ().rqw ().method_4 (lineSty.method_18 ());
+										mcShape.GetSecondaryValueAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
 										mcShape.GetSecondaryValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
 										mcShape.GetSecondaryValueAxis ().rrd (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
@@ -329,16 +329,16 @@ namespace MapXmlImport
 							uType =  ResolveArrowType (mcShape,strArrow,linestyle,arrowStyle, iLine);
 
 						bool visible = strVisible == "true";
-						for(int i2 = 0;i2<mcShape.method_18 ().Count ; i2++)
+						for(int i2 = 0;i2<mcShape.GetPlotGroups ().Count ; i2++)
 						{
-							if( (mcShape.method_18 ().GetAt (i2).Kind == uType)
-								&& (visible == mcShape.method_18 ().GetAt (i2).Visible))
-								u.method_29 (mcShape.method_18 ().GetAt (i2));
+							if( (mcShape.GetPlotGroups ().GetAt (i2).Kind == uType)
+								&& (visible == mcShape.GetPlotGroups ().GetAt (i2).Visible))
+								u.method_29 (mcShape.GetPlotGroups ().GetAt (i2));
 						}
-						if(u.method_28 () == null)
+						if(u.GetGroup () == null)
 						{
-							App.Shapes3.ShapeModel nh = new App.Shapes3.ShapeModel(mcShape.method_18 (),uType, visible);
-							mcShape.method_18 ().AddSorted (nh);
+							App.Shapes3.ShapeModel nh = new App.Shapes3.ShapeModel(mcShape.GetPlotGroups (),uType, visible);
+							mcShape.GetPlotGroups ().AddSorted (nh);
 							u.method_29 (nh);
 
 						}
@@ -376,7 +376,7 @@ namespace MapXmlImport
 							if(arrowStyle.method_5 ().IsEmpty == false)
 								u.GetLine ().SetForegroundColor (arrowStyle.method_5 ());
 							if(arrowStyle.method_18 () != (ls.CapStyle)6)
-								u.GetLine ().method_4 (arrowStyle.method_18 ());
+								u.GetLine ().SetCapStyle (arrowStyle.method_18 ());
 							if(arrowStyle.method_28 () != 0)
 								u.GetLine ().SetWeightInPoints (arrowStyle.method_28 ());
 							if(arrowStyle.method_36 () != (bdb.DataKind)8)

@@ -54,21 +54,21 @@ namespace OutlineShapes
 				// element makes the foreach cast throw.
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						// A value that Convert.ToInt32 cannot convert or fit throws and stops the
 						// draw.
 						adjust1 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjust2 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 329)
+					if (option.GetId() == 329)
 					{
 						adjust3 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 330)
+					if (option.GetId() == 330)
 					{
 						adjust4 = Convert.ToInt32(option.GetValue());
 					}

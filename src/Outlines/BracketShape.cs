@@ -36,7 +36,7 @@ namespace Outlines
 			case 1:
 				// Id 327 gives the stem whatever height remains after the value's share. A value
 				// of 0 gives the full height, and 5400 gives three quarters.
-				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
+				if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327)
 				{
 					stemLength = bounds.Height - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Height;
 					stemWidth = bounds.Width - 2f * (bounds.Width * 0.24842593f);

@@ -137,7 +137,7 @@ namespace Overlays
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (this.Format.Stroke().method_0() == false)
+				if (this.Format.Stroke().IsEmpty() == false)
 				{
 					this.Graphics.imethod_18(pen1, paths[i]);
 				}

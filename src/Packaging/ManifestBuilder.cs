@@ -428,8 +428,8 @@ namespace Packaging
       PackageArchive archive = PackageArchive.mab(stream);
       MemoryStream buffer = new MemoryStream();
       WriteOptions writer = new WriteOptions((Stream) buffer);
-      writer.method_6((cbx.CompressionLevel) 2);
-      writer.method_10((afz.CompressionMethod) 0);
+      writer.SetLevel((cbx.CompressionLevel) 2);
+      writer.SetMethod((afz.CompressionMethod) 0);
       // Signature parts come first; content types and origin relationships are written after them,
       // into the same writer.
       TimestampNode signatures = this.BuildSignatureParts(archive);
@@ -455,7 +455,7 @@ namespace Packaging
         archive.lyr();
         // Entries for which method_18 is true are not copied in, but an existing entry with that
         // name has already been deleted.
-        if (!entry.method_18())
+        if (!entry.IsDirectory())
         {
           EntryRecord record = new EntryRecord(entry, written);
           archive.lyq(record, entry.GetName());

@@ -29,14 +29,14 @@ namespace Painting
                 Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(shape.Style(), path);
                 context.iba(brush, shape.Bounds());
             }
-            if (!shape.Stroke().method_0())
+            if (!shape.Stroke().IsEmpty())
             {
                 // The arrow heads are set to None only while the pen is built, so the rectangle
                 // outline gets no arrow caps.
                 bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
                 bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
-                shape.Stroke().method_3(bmz.ArrowHeadKind.None);
-                shape.Stroke().method_9(bmz.ArrowHeadKind.None);
+                shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
+                shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                 // When jwl() is at most 1 the outline starts at the layout bounds' origin; thicker
                 // strokes start at Left()/Top(). The size is the same in both cases.
@@ -49,8 +49,8 @@ namespace Painting
                     context.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                 }
                 // Restoring the saved kinds leaves the shape's stroke as it was before painting.
-                shape.Stroke().method_3(startKind);
-                shape.Stroke().method_9(endKind);
+                shape.Stroke().SetStartHead(startKind);
+                shape.Stroke().SetEndHead(endKind);
             }
         }
 
@@ -58,7 +58,7 @@ namespace Painting
         {
             this.DrawBackground(this.Graphics, this.Format);
             System.Drawing.RectangleF bounds = this.Format.Bounds();
-            if (!this.Format.Stroke().method_0())
+            if (!this.Format.Stroke().IsEmpty())
             {
                 // A centred pen puts half its width inside the edge. Width 4 trims 2 from each
                 // side, so the label clears the outline.

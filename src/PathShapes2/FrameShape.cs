@@ -54,21 +54,21 @@ namespace PathShapes2
 				// last value.
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						// Convert.ToInt32 throws on an out-of-range or non-convertible value,
 						// aborting the draw.
 						adjust1 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjust2 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 329)
+					if (option.GetId() == 329)
 					{
 						adjust3 = Convert.ToInt32(option.GetValue());
 					}
-					if (option.method_0() == 330)
+					if (option.GetId() == 330)
 					{
 						adjust4 = Convert.ToInt32(option.GetValue());
 					}

@@ -21,10 +21,10 @@ namespace PolarCharts
         {
             // Spokes based on Y values
             ChartArea area = series.GetChartArea();
-            AxisRoles.AxisGroup axisGroup = series.method_21();
+            AxisRoles.AxisGroup axisGroup = series.GetAxisGroup();
 
-            Axis labelAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.method_1() : area.method_2();
-            Axis valueAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.method_9() : area.method_10();
+            Axis labelAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.GetPrimaryCategoryAxis() : area.GetSecondaryCategoryAxis();
+            Axis valueAxis = (axisGroup == AxisRoles.AxisGroup.Primary) ? area.GetPrimaryValueAxis() : area.GetSecondaryValueAxis();
 
             double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
             double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
@@ -43,7 +43,7 @@ namespace PolarCharts
             var compassList = new System.Collections.ArrayList();
             var points2 = new System.Collections.ArrayList();
 
-            var datapoints = series.method_10();
+            var datapoints = series.GetPoints();
             // Start at the top (π/2) and subtract each step, so spokes run clockwise from twelve
             // o'clock.
             double angle = System.Math.PI / 2;
@@ -67,7 +67,7 @@ namespace PolarCharts
                 if (linePen != null)
                     linePen.Dispose();
 
-                linePen = Charting.Lines.LineHelper.CreateLinePen(p.method_4());
+                linePen = Charting.Lines.LineHelper.CreateLinePen(p.GetBorder());
                 double v = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(p.YValue) : p.YValue) - minValue);
                 // Scales the offset from the axis minimum to the radius: min 0, max 100, value 50,
                 // radius 80 gives 40.
@@ -114,11 +114,11 @@ namespace PolarCharts
                     compassList.Add(null);
             }
             // Only Range Composite uses the second points list.
-            if (series.method_22() != Stacking.ChartType.RangeComposite)
+            if (series.GetChartType() != Stacking.ChartType.RangeComposite)
             {
                 // Falls back to the series line style when every point was skipped.
                 if (linePen == null)
-                    linePen = Charting.Lines.LineHelper.CreateLinePen(series.method_6());
+                    linePen = Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat());
                 Charting.BarChartRenderer.DrawLine(context, series, compassList, linePen, bounds);
             }
             else
@@ -169,7 +169,7 @@ namespace PolarCharts
             {
                 context.iay(brush, polygon);
             }
-            using (System.Drawing.Pen outlinePen = Charting.Lines.LineHelper.CreateLinePen(series.method_6()))
+            using (System.Drawing.Pen outlinePen = Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat()))
             {
                 context.imethod_20(outlinePen, polygon);
             }

@@ -800,7 +800,7 @@ namespace ProjectXmlLoader
                     {
                         if (reader.LocalName == FeatureFlags.atbh(484560))
                         {
-                            protection.method_3(ushort.Parse(reader.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+                            protection.SetPasswordHash(ushort.Parse(reader.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484580))
                         {
@@ -2985,13 +2985,13 @@ namespace ProjectXmlLoader
                 {
                     columnWidthProp.SetWidth(columnWidth);
                 }
-                columnWidthProp.method_6(xfIndex);
+                columnWidthProp.SetStyleIndex(xfIndex);
                 if (layer != -1)
                 {
                     columnWidthProp.method_4((byte) layer);
                 }
                 columnWidthProp.SetHidden(hidden);
-                columnWidthProp.method_15(collapsed);
+                columnWidthProp.SetCollapsed(collapsed);
                 columnWidthProp.method_17(customWidth);
                 if (lastColumn >= 16383)
                 {

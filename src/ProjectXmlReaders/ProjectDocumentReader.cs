@@ -147,7 +147,7 @@ namespace ProjectXmlReaders
                         {
                             // Hex digits without a prefix, e.g. "CC3A" gives 52282. A value that
                             // isn't hex, or is above FFFF, throws.
-                            settings.method_3(ushort.Parse(reader.Value, NumberStyles.HexNumber));
+                            settings.SetPasswordHash(ushort.Parse(reader.Value, NumberStyles.HexNumber));
                         }
                         else if (reader.LocalName == Config2.FeatureFlags.atbh(690600))
                         {

@@ -105,7 +105,7 @@ namespace PropertyBags
 			{
 				PackedEntry entry = (PackedEntry)enumerator.Current;
 
-				object key = entry.method_4();
+				object key = entry.GetRawValue();
 
 				HyperlinkModel hyperlink;
 
@@ -177,7 +177,7 @@ namespace PropertyBags
 					{
 					case PropertyType.Text:
 					{
-						string text = (string)value.method_4();
+						string text = (string)value.GetRawValue();
 
 						// UTF-16 text plus a two-byte terminator, so "ab" counts 6.
 						num += text.Length * 2 + 2;
@@ -186,7 +186,7 @@ namespace PropertyBags
 					}
 					case PropertyType.Hyperlink:
 					{
-						hyperlink = (HyperlinkModel)value.method_4();
+						hyperlink = (HyperlinkModel)value.GetRawValue();
 
 						HyperlinkWriter writer = new HyperlinkWriter(hyperlink.Target, "", hyperlink.Address, hyperlink);
 
@@ -208,13 +208,13 @@ namespace PropertyBags
 					}
 					case PropertyType.Binary:
 
-						num += ((byte[])value.method_4()).Length;
+						num += ((byte[])value.GetRawValue()).Length;
 
 						break;
 
 					case PropertyType.Complex:
 
-						num += ((byte[])value.method_4()).Length;
+						num += ((byte[])value.GetRawValue()).Length;
 
 						break;
 					}
@@ -306,13 +306,13 @@ namespace PropertyBags
 			{
 				if (entry.method_2() == PropertyType.Hyperlink)
 				{
-					return (HyperlinkModel)entry.method_4();
+					return (HyperlinkModel)entry.GetRawValue();
 				}
 
 				return null;
 			}
 
-			byte[] array = (byte[])entry.method_4();
+			byte[] array = (byte[])entry.GetRawValue();
 
 			RangeCollection ranges = new RangeCollection(null);
 
@@ -358,7 +358,7 @@ namespace PropertyBags
 
 			if (entry.method_2() == PropertyType.Binary)
 			{
-				return (byte[])entry.method_4();
+				return (byte[])entry.GetRawValue();
 			}
 
 			return null;
@@ -378,14 +378,14 @@ namespace PropertyBags
 			switch (entry.method_2())
 			{
 			case PropertyType.Text:
-				return (string)entry.method_4();
+				return (string)entry.GetRawValue();
 
 			case PropertyType.Hyperlink:
 				return null;
 
 			case PropertyType.Binary:
 			{
-				byte[] array = (byte[])entry.method_4();
+				byte[] array = (byte[])entry.GetRawValue();
 
 				// Drops the two-byte terminator.
 				return Encoding.Unicode.GetString(array, 0, array.Length - 2);
@@ -407,7 +407,7 @@ namespace PropertyBags
 		internal object GetValue(int id)
 		{
 			PackedEntry entry = GetEntry((ushort)id);
-			return entry == null ? null : entry.method_4();
+			return entry == null ? null : entry.GetRawValue();
 		}
 
 		internal int pyk(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
@@ -423,14 +423,14 @@ namespace PropertyBags
 				return defaultValue;
 			}
 
-			object value = entry.method_4();
+			object value = entry.GetRawValue();
 
 			if (value is Color)
 			{
 				// Colours come back as 0xRRGGBB from ToArgb, so Color.Red gives 0xFF0000.
 				return ((Color)value).ToArgb() & 16777215;
 			}
-			return (int)entry.method_4();
+			return (int)entry.GetRawValue();
 		}
 
 		internal bool GetFlag(ushort id, int bit, bool defaultValue)
@@ -442,7 +442,7 @@ namespace PropertyBags
 				return defaultValue;
 			}
 
-			uint num = (uint)(int)entry.method_4();
+			uint num = (uint)(int)entry.GetRawValue();
 
 			int num2 = 1 << bit;
 
@@ -469,7 +469,7 @@ namespace PropertyBags
 				entries.Add(id, entry);
 			}
 
-			uint num2 = (uint)(int)entry.method_4();
+			uint num2 = (uint)(int)entry.GetRawValue();
 
 			uint num3 = num << 16;
 
@@ -491,7 +491,7 @@ namespace PropertyBags
 				return defaultValue;
 			}
 
-			int num = (int)entry.method_4();
+			int num = (int)entry.GetRawValue();
 
 			// 16.16 fixed point: 0x00018000 gives 1 + 32768/65536 = 1.5. The arithmetic shift
 			// keeps negatives consistent with EncodeFixed: -98304 gives -2 + 0.5 = -1.5.
@@ -532,7 +532,7 @@ namespace PropertyBags
 
 			if (owner is CellValue)
 			{
-				return ((CellValue)owner).method_0().kjq().method_14();
+				return ((CellValue)owner).GetBaseFill().kjq().GetWorkbook();
 			}
 
 			return null;
@@ -549,10 +549,10 @@ namespace PropertyBags
 
 			if (entry.method_2() == PropertyType.Color)
 			{
-				return (Color)entry.method_4();
+				return (Color)entry.GetRawValue();
 			}
 
-			int num = (int)entry.method_4();
+			int num = (int)entry.GetRawValue();
 
 			Color color;
 
@@ -609,10 +609,10 @@ namespace PropertyBags
 
 			if (entry.method_2() == PropertyType.Color)
 			{
-				return ColorHelper.IsEmpty((Color)entry.method_4());
+				return ColorHelper.IsEmpty((Color)entry.GetRawValue());
 			}
 
-			int value = (int)entry.method_4();
+			int value = (int)entry.GetRawValue();
 
 			switch (value >> 24 & 255)
 			{
@@ -680,7 +680,7 @@ namespace PropertyBags
 						// is negated and then wrapped into 0..360, so 30 becomes 330.
 						if (entry.method_1() == 4)
 						{
-							double num3 = DecodeFixed((int)entry.method_4());
+							double num3 = DecodeFixed((int)entry.GetRawValue());
 
 							if (drawingObject != null && drawingObject.kyk() ^ drawingObject.kym())
 							{
@@ -698,13 +698,13 @@ namespace PropertyBags
 						}
 						else
 						{
-							Array.Copy(BitConverter.GetBytes((int)entry.method_4()), 0, buffer, position + 2, 4);
+							Array.Copy(BitConverter.GetBytes((int)entry.GetRawValue()), 0, buffer, position + 2, 4);
 						}
 						break;
 					}
 					case PropertyType.Color:
 					{
-						Color color = (Color)entry.method_4();
+						Color color = (Color)entry.GetRawValue();
 
 						if (ColorHelper.IsEmpty(color))
 						{
@@ -731,7 +731,7 @@ namespace PropertyBags
 					}
 					case PropertyType.Text:
 					{
-						byte[] array = Encoding.Unicode.GetBytes((string)entry.method_4());
+						byte[] array = Encoding.Unicode.GetBytes((string)entry.GetRawValue());
 
 						// The length and num2 include two terminator bytes that this loop does not
 						// write.
@@ -745,7 +745,7 @@ namespace PropertyBags
 					}
 					case PropertyType.Binary:
 					{
-						byte[] array2 = (byte[])entry.method_4();
+						byte[] array2 = (byte[])entry.GetRawValue();
 
 						Array.Copy(BitConverter.GetBytes(array2.Length), 0, buffer, position + 2, 4);
 
@@ -757,7 +757,7 @@ namespace PropertyBags
 					}
 					case PropertyType.Complex:
 					{
-						byte[] array3 = (byte[])entry.method_4();
+						byte[] array3 = (byte[])entry.GetRawValue();
 
 						// The size field is six less than the bytes appended.
 						Array.Copy(BitConverter.GetBytes(array3.Length - 6), 0, buffer, position + 2, 4);

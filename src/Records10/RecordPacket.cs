@@ -15,10 +15,10 @@ namespace Records10
             apt.CalcContext context = book.GetSettings();
             // 29 bytes: seven 32-bit values at offsets 0–24, then one flag byte at 28.
             lhs = new byte[29];
-            Array.Copy(BitConverter.GetBytes(context.method_12()), 0, lhs, 0, 4);
-            Array.Copy(BitConverter.GetBytes(context.method_14()), 0, lhs, 4, 4);
-            Array.Copy(BitConverter.GetBytes(context.method_16()), 0, lhs, 8, 4);
-            Array.Copy(BitConverter.GetBytes(context.method_18()), 0, lhs, 12, 4);
+            Array.Copy(BitConverter.GetBytes(context.GetWindowLeft()), 0, lhs, 0, 4);
+            Array.Copy(BitConverter.GetBytes(context.GetWindowTop()), 0, lhs, 4, 4);
+            Array.Copy(BitConverter.GetBytes(context.GetWindowWidth()), 0, lhs, 8, 4);
+            Array.Copy(BitConverter.GetBytes(context.GetWindowHeight()), 0, lhs, 12, 4);
             Array.Copy(BitConverter.GetBytes(context.GetTabRatio()), 0, lhs, 16, 4);
             Array.Copy(BitConverter.GetBytes(workbook.FirstVisibleIndex()), 0, lhs, 20, 4);
             Array.Copy(BitConverter.GetBytes(workbook.ActiveIndex()), 0, lhs, 24, 4);

@@ -61,7 +61,7 @@ namespace Records2
 		internal int SaveTo(DrawingObject drawing, Stream stream)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().GetPageLayout().SetFontIndex(Header().Offset);
+			drawing.GetLayout().GetPageLayout().SetFontIndex(Header().Offset);
 			if (stream != null)
 			{
 				return owner.Add(stream);
@@ -72,7 +72,7 @@ namespace Records2
 		internal void Register(DrawingObject drawing)
 		{
 			Header().Shift(Writer(), 1);
-			drawing.method_27().GetPageLayout().SetFontIndex(Header().Offset);
+			drawing.GetLayout().GetPageLayout().SetFontIndex(Header().Offset);
 		}
 
 		internal ShapeAnchor Header()

@@ -217,7 +217,7 @@ namespace Records3
 					ret = rectangle;
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					if (length != 0)
-						ReadTextObject(ret, rectangle.method_63(), true);
+						ReadTextObject(ret, rectangle.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.Oval:
 					Diagrams.DiagramShape oval = new Diagrams.DiagramShape(_items);
@@ -231,7 +231,7 @@ namespace Records3
 					ret = arc;
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					if (length != 0)
-						ReadTextObject(ret, arc.method_63(), true);
+						ReadTextObject(ret, arc.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.Chart:
 					bpr.ChartModel2 chart = new bpr.ChartModel2(_workbook.GetSheet(_sheet.Position()), _items);
@@ -250,14 +250,14 @@ namespace Records3
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
 					if (length > 0)
-						ReadTextObject(ret, textBox.method_63(), true);
+						ReadTextObject(ret, textBox.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.Button:
 					Pages.PageShape button = new Pages.PageShape(_items);
 					ret = button;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
-					ReadTextObject(ret, button.method_63(), true);
+					ReadTextObject(ret, button.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.Picture:
 					Imaging.PictureElement picture = new Imaging.PictureElement(_items);
@@ -295,7 +295,7 @@ namespace Records3
 					ret = checkBox;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
-					ReadTextObject(ret, checkBox.method_63(), true);
+					ReadTextObject(ret, checkBox.GetTextContent(), true);
 					ApplyStyleAttributes(checkBox);
 					break;
 				case bwq.ItemKind.OptionButton:
@@ -303,7 +303,7 @@ namespace Records3
 					ret = optionButton;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
-					ReadTextObject(ret, optionButton.method_63(), true);
+					ReadTextObject(ret, optionButton.GetTextContent(), true);
 					ApplyParagraphFlags(optionButton);
 					break;
 				case bwq.ItemKind.Label:
@@ -311,7 +311,7 @@ namespace Records3
 					ret = label;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
-					ReadTextObject(ret, label.method_63(), true);
+					ReadTextObject(ret, label.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.Spinner:
 					bsd.ArmorStats spinner = new bsd.ArmorStats(_items);
@@ -337,7 +337,7 @@ namespace Records3
 					ret = groupBox;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
-					ReadTextObject(ret, groupBox.method_63(), true);
+					ReadTextObject(ret, groupBox.GetTextContent(), true);
 					break;
 				case bwq.ItemKind.ComboBox:
 					Cells2.FormulaCell comboBox = new Cells2.FormulaCell(_items);
@@ -348,7 +348,7 @@ namespace Records3
 					// drop-down buttons of the sheet's filter range are not kept
 					if (_filterRange != null && _hasFilterRange && m_groups.Count == 0)
 					{
-						Layout6.PanelState anchor = ret.method_27().method_7();
+						Layout6.PanelState anchor = ret.GetLayout().method_7();
 						if (anchor.GetScale() == _filterRange.Bounds.hyi &&
 						    anchor.GetOffset() == _filterRange.Bounds.hyi + 1 &&
 						    anchor.GetPadding() - anchor.GetSpacing() >= 1 &&
@@ -412,7 +412,7 @@ namespace Records3
 					double ratioX = 1.0;
 					double ratioY = 1.0;
 
-					if (!group.method_33() && group.GetWidth() != 0 && group.GetHeight() != 0)
+					if (!group.HasParent() && group.GetWidth() != 0 && group.GetHeight() != 0)
 					{
 						int maxRight = group.GetAttributes().Top + group.GetAttributes().Left;
 						int maxBottom = group.GetAttributes().Bottom + group.GetAttributes().Right;
@@ -420,14 +420,14 @@ namespace Records3
 						for (int objectIndex = 0; objectIndex < objects.Count; objectIndex++)
 						{
 							bwf.DrawingObject child = (bwf.DrawingObject) objects[objectIndex];
-							int testRight = child.method_27().method_7().GetBottomMargin() + child.method_27().method_7().GetLeftMargin();
+							int testRight = child.GetLayout().method_7().GetBottomMargin() + child.GetLayout().method_7().GetLeftMargin();
 
 							if (testRight > maxRight)
 							{
 								maxRight = testRight;
 							}
 
-							int testBottom = child.method_27().method_7().GetRightMargin() + child.method_27().method_7().GetTopMargin();
+							int testBottom = child.GetLayout().method_7().GetRightMargin() + child.GetLayout().method_7().GetTopMargin();
 							if (testBottom > maxBottom)
 							{
 								maxBottom = testBottom;
@@ -455,30 +455,30 @@ namespace Records3
 					{
 						bwf.DrawingObject objectValue = (bwf.DrawingObject) objects[objectIndex];
 
-						objectValue.method_27().method_7()
+						objectValue.GetLayout().method_7()
 							.SetLeftMargin((int)
-								((objectValue.method_27().method_7().GetLeftMargin() - group.GetAttributes().Left) /
+								((objectValue.GetLayout().method_7().GetLeftMargin() - group.GetAttributes().Left) /
 								 (double) group.GetAttributes().Top * 4000.0d + 0.5d));
-						if (objectValue.method_27().method_7().GetLeftMargin() < 0)
+						if (objectValue.GetLayout().method_7().GetLeftMargin() < 0)
 						{
-							objectValue.method_27().method_7().SetLeftMargin(0);
+							objectValue.GetLayout().method_7().SetLeftMargin(0);
 						}
 
-						objectValue.method_27().method_7()
+						objectValue.GetLayout().method_7()
 							.SetTopMargin((int)
-								((objectValue.method_27().method_7().GetTopMargin() - group.GetAttributes().Right) /
+								((objectValue.GetLayout().method_7().GetTopMargin() - group.GetAttributes().Right) /
 								 (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 
-						objectValue.method_27().method_7()
-							.SetBottomMargin((int) ((double) objectValue.method_27().method_7().GetBottomMargin() /
+						objectValue.GetLayout().method_7()
+							.SetBottomMargin((int) ((double) objectValue.GetLayout().method_7().GetBottomMargin() /
 							                        (double) group.GetAttributes().Top * 4000.0d + 0.5d));
 
-						objectValue.method_27().method_7()
-							.SetRightMargin((int) ((double) objectValue.method_27().method_7().GetRightMargin() /
+						objectValue.GetLayout().method_7()
+							.SetRightMargin((int) ((double) objectValue.GetLayout().method_7().GetRightMargin() /
 							                       (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 					}
 
-					if (grown && !group.method_33())
+					if (grown && !group.HasParent())
 					{
 						group.kwn((int) ((double) group.GetWidth() * ratioX));
 						group.kwv((int) ((double) group.GetHeight() * ratioY));
@@ -852,8 +852,8 @@ namespace Records3
 						int nameOffset = BitConverter.ToUInt16(data, 6);
 						worldObject.method_66(_workbook.method_4().DecodeBlock(12, nameOffset, data, 0, 0, false));
 
-						if (worldObject.method_65() != null && worldObject.method_65().StartsWith("!"))
-							worldObject.method_66(worldObject.method_65().Substring(1));
+						if (worldObject.GetMacro() != null && worldObject.GetMacro().StartsWith("!"))
+							worldObject.method_66(worldObject.GetMacro().Substring(1));
 					}
 				}
 			}
@@ -966,7 +966,7 @@ namespace Records3
 
 		internal void ApplyTableProperties(Cells2.FormulaCell control)
 		{
-			if (control.method_27().method_7().GetIsActive())
+			if (control.GetLayout().method_7().GetIsActive())
 				return;
 
 			ArrayList values = control.method_28().aokl;
@@ -1075,7 +1075,7 @@ namespace Records3
 
 		internal void ApplyCellProperties(SpreadsheetModel.FormControl listBox)
 		{
-			if (listBox.method_27().method_7().GetIsActive())
+			if (listBox.GetLayout().method_7().GetIsActive())
 				return;
 
 			ArrayList values = listBox.method_28().aokl;
@@ -1214,8 +1214,8 @@ namespace Records3
 			ReadObjectHeader(parent, data);
 
 			// clear
-			parent.method_27().GetProperties().ClearAll();
-			parent.method_27().ClearSecondaryBlock();
+			parent.GetLayout().GetProperties().ClearAll();
+			parent.GetLayout().ClearSecondaryBlock();
 			Grouping.ShapeGroup group = null;
 
 			int recordLength = 0;
@@ -1288,11 +1288,11 @@ namespace Records3
 					// shape
 					case 0xF00A:
 						recordLength = 8;
-						parent.method_27().GetPageLayout().SetRotateMode((short) (BitConverter.ToUInt16(refData, offset) >> 4));
+						parent.GetLayout().GetPageLayout().SetRotateMode((short) (BitConverter.ToUInt16(refData, offset) >> 4));
 						offset += 8;
 
-						parent.method_27().GetPageLayout().SetFontIndex(BitConverter.ToInt32(refData, offset));
-						parent.method_27().GetPageLayout().SetStyleFlags(BitConverter.ToInt32(refData, offset + 4));
+						parent.GetLayout().GetPageLayout().SetFontIndex(BitConverter.ToInt32(refData, offset));
+						parent.GetLayout().GetPageLayout().SetStyleFlags(BitConverter.ToInt32(refData, offset + 4));
 
 						offset += 8;
 						break;
@@ -1339,7 +1339,7 @@ namespace Records3
 									byte[] arrayData = new byte[value];
 									Array.Copy(refData, complexIndex, arrayData, 0, value);
 
-									parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+									parent.GetLayout().GetProperties().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 								}
 								else
 								{
@@ -1347,7 +1347,7 @@ namespace Records3
 									byte[] complexData = new byte[value];
 									Array.Copy(refData, complexIndex, complexData, 0, value);
 
-									parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.Complex, complexData);
+									parent.GetLayout().GetProperties().SetEntry(code, azs.PropertyType.Complex, complexData);
 								}
 
 								complexIndex += value;
@@ -1361,11 +1361,11 @@ namespace Records3
 								if (rotation < 0)
 									rotation += 360;
 
-								parent.method_27().GetProperties().SetFloat(code, (float) rotation);
+								parent.GetLayout().GetProperties().SetFloat(code, (float) rotation);
 							}
 							else
 							{
-								parent.method_27().GetProperties().SetEntry(code, azs.PropertyType.Value, value);
+								parent.GetLayout().GetProperties().SetEntry(code, azs.PropertyType.Value, value);
 							}
 
 							offset += 6;
@@ -1385,14 +1385,14 @@ namespace Records3
 							group = (Grouping.ShapeGroup) m_groups[m_groups.Count - 1];
 
 						int vectorValueX = BitConverter.ToInt32(refData, offset);
-						parent.method_27().method_7().SetLeftMargin(vectorValueX);
+						parent.GetLayout().method_7().SetLeftMargin(vectorValueX);
 						int vectorValueZ = BitConverter.ToInt32(refData, offset + 4);
-						parent.method_27().method_7().SetTopMargin(vectorValueZ);
+						parent.GetLayout().method_7().SetTopMargin(vectorValueZ);
 
 						vectorValueX = BitConverter.ToInt32(refData, offset + 8) - vectorValueX;
-						parent.method_27().method_7().SetBottomMargin(vectorValueX);
+						parent.GetLayout().method_7().SetBottomMargin(vectorValueX);
 						vectorValueZ = BitConverter.ToInt32(refData, offset + 12) - vectorValueZ;
-						parent.method_27().method_7().SetRightMargin(vectorValueZ);
+						parent.GetLayout().method_7().SetRightMargin(vectorValueZ);
 
 						offset += 16;
 						break;
@@ -1402,52 +1402,52 @@ namespace Records3
 						offset += 10;
 						if (IsDirectContainer())
 						{
-							parent.method_27().method_7().SetLeftMargin(BitConverter.ToInt32(refData, offset));
-							parent.method_27().method_7().SetTopMargin(BitConverter.ToInt32(refData, offset + 4));
-							parent.method_27().method_7().SetBottomMargin(BitConverter.ToInt32(refData, offset + 8));
-							parent.method_27().method_7().SetRightMargin(BitConverter.ToInt32(refData, offset + 12));
+							parent.GetLayout().method_7().SetLeftMargin(BitConverter.ToInt32(refData, offset));
+							parent.GetLayout().method_7().SetTopMargin(BitConverter.ToInt32(refData, offset + 4));
+							parent.GetLayout().method_7().SetBottomMargin(BitConverter.ToInt32(refData, offset + 8));
+							parent.GetLayout().method_7().SetRightMargin(BitConverter.ToInt32(refData, offset + 12));
 						}
 						else
 						{
-							parent.method_27().method_7().SetSpacing(BitConverter.ToUInt16(refData, offset));
-							parent.method_27().method_7().SetLeftMargin(BitConverter.ToUInt16(refData, offset + 2));
-							if (parent.method_27().method_7().GetLeftMargin() > Layout6.PanelState.achb) parent.method_27().method_7().SetLeftMargin((int) Layout6.PanelState.achb);
+							parent.GetLayout().method_7().SetSpacing(BitConverter.ToUInt16(refData, offset));
+							parent.GetLayout().method_7().SetLeftMargin(BitConverter.ToUInt16(refData, offset + 2));
+							if (parent.GetLayout().method_7().GetLeftMargin() > Layout6.PanelState.achb) parent.GetLayout().method_7().SetLeftMargin((int) Layout6.PanelState.achb);
 
-							parent.method_27().method_7().SetScale(BitConverter.ToUInt16(refData, offset + 4));
-							parent.method_27().method_7().SetTopMargin(BitConverter.ToUInt16(refData, offset + 6));
+							parent.GetLayout().method_7().SetScale(BitConverter.ToUInt16(refData, offset + 4));
+							parent.GetLayout().method_7().SetTopMargin(BitConverter.ToUInt16(refData, offset + 6));
 
-							parent.method_27().method_7().SetPadding(BitConverter.ToUInt16(refData, offset + 8));
-							parent.method_27().method_7().SetBottomMargin(BitConverter.ToUInt16(refData, offset + 10));
-							if (parent.method_27().method_7().GetBottomMargin() > Layout6.PanelState.achb) parent.method_27().method_7().SetBottomMargin((int) Layout6.PanelState.achb);
+							parent.GetLayout().method_7().SetPadding(BitConverter.ToUInt16(refData, offset + 8));
+							parent.GetLayout().method_7().SetBottomMargin(BitConverter.ToUInt16(refData, offset + 10));
+							if (parent.GetLayout().method_7().GetBottomMargin() > Layout6.PanelState.achb) parent.GetLayout().method_7().SetBottomMargin((int) Layout6.PanelState.achb);
 
-							parent.method_27().method_7().SetOffset(BitConverter.ToUInt16(refData, offset + 12));
-							parent.method_27().method_7().SetRightMargin(BitConverter.ToUInt16(refData, offset + 14));
-							if (parent.method_27().method_7().GetRightMargin() > Layout6.PanelState.achc) parent.method_27().method_7().SetRightMargin((int) Layout6.PanelState.achc);
+							parent.GetLayout().method_7().SetOffset(BitConverter.ToUInt16(refData, offset + 12));
+							parent.GetLayout().method_7().SetRightMargin(BitConverter.ToUInt16(refData, offset + 14));
+							if (parent.GetLayout().method_7().GetRightMargin() > Layout6.PanelState.achc) parent.GetLayout().method_7().SetRightMargin((int) Layout6.PanelState.achc);
 						}
 
-						parent.method_27().method_7().SetMode(yg.Direction.MoveAndSize);
+						parent.GetLayout().method_7().SetMode(yg.Direction.MoveAndSize);
 
 						offset += 16;
 
 						switch (refData[offset - 18])
 						{
 							default:
-								parent.method_27().method_7().achf = yg.Direction.MoveAndSize;
+								parent.GetLayout().method_7().achf = yg.Direction.MoveAndSize;
 								break;
 							case 1:
-								parent.method_27().method_7().achf = yg.Direction.MoveAndSize;
-								parent.method_27().method_7().SetIsActive(true);
+								parent.GetLayout().method_7().achf = yg.Direction.MoveAndSize;
+								parent.GetLayout().method_7().SetIsActive(true);
 								break;
 							case 2:
 								if (IsDirectContainer())
 								{
-									parent.method_27().method_7().achf = yg.Direction.Move;
+									parent.GetLayout().method_7().achf = yg.Direction.Move;
 									break;
 								}
-								parent.method_27().method_7().achf = yg.Direction.Move;
+								parent.GetLayout().method_7().achf = yg.Direction.Move;
 								break;
 							case 3:
-								parent.method_27().method_7().achf = yg.Direction.FreeFloating;
+								parent.GetLayout().method_7().achf = yg.Direction.FreeFloating;
 								break;
 						}
 
@@ -1501,7 +1501,7 @@ namespace Records3
 										byte[] arrayData = new byte[value];
 										Array.Copy(refData, tertiaryIndex, arrayData, 0, value);
 
-										target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+										target.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 										tertiaryIndex += value;
 									}
 									else
@@ -1510,13 +1510,13 @@ namespace Records3
 										byte[] complexData = new byte[value];
 										Array.Copy(refData, tertiaryIndex, complexData, 0, value);
 
-										target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
+										target.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
 										tertiaryIndex += value;
 									}
 								}
 								else
 								{
-									target.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
+									target.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
 								}
 
 								offset += 6;
@@ -1530,7 +1530,7 @@ namespace Records3
 						CheckRange(refData, offset + 8, recordLength);
 						byte[] record = new byte[recordLength + 8];
 						Array.Copy(refData, offset, record, 0, record.Length);
-						parent.method_27().GetExtraRecords().Add(record);
+						parent.GetLayout().GetExtraRecords().Add(record);
 						offset += 8 + recordLength;
 						break;
 				}
@@ -1554,7 +1554,7 @@ namespace Records3
 				}
 			}
 
-			if (!hasGroupData && parent.GetKind() == bwq.ItemKind.Group && parent.method_27().GetProperties().Contains(16644))
+			if (!hasGroupData && parent.GetKind() == bwq.ItemKind.Group && parent.GetLayout().GetProperties().Contains(16644))
 			{
 				Imaging.PictureElement picture = new Imaging.PictureElement(_items);
 
@@ -1610,7 +1610,7 @@ namespace Records3
 
 							if ((code & 0x8000) == 0)
 							{
-								worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
+								worldObject.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Value, value);
 							}
 							else
 							{
@@ -1629,14 +1629,14 @@ namespace Records3
 									CheckRange(buffer, complexIndex, value);
 									byte[] arrayData = new byte[value];
 									Array.Copy(buffer, complexIndex, arrayData, 0, value);
-									worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
+									worldObject.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.ComplexArray, arrayData);
 								}
 								else
 								{
 									CheckRange(buffer, complexIndex, value);
 									byte[] complexData = new byte[value];
 									Array.Copy(buffer, complexIndex, complexData, 0, value);
-									worldObject.method_27().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
+									worldObject.GetLayout().EnsureSecondaryBlock().SetEntry(code, azs.PropertyType.Complex, complexData);
 								}
 
 								complexIndex += value;
@@ -1652,13 +1652,13 @@ namespace Records3
 						bwq.ItemKind kind = worldObject.GetKind();
 						if (kind == bwq.ItemKind.Oval)
 						{
-							ReadTextObject(worldObject, ((Diagrams.DiagramShape) worldObject).method_63(), false);
+							ReadTextObject(worldObject, ((Diagrams.DiagramShape) worldObject).GetTextContent(), false);
 							return worldObject;
 						}
 
 						if (kind == bwq.ItemKind.Drawing)
 						{
-							ReadTextObject(worldObject, ((Gadgets.ImageControl) worldObject).method_63(), false);
+							ReadTextObject(worldObject, ((Gadgets.ImageControl) worldObject).GetTextContent(), false);
 							return worldObject;
 						}
 

@@ -23,8 +23,8 @@ namespace Records8 {
                 nameBytes = WorkbookUtilities.ToAsciiBytes(entry.GetName());
 
             this.SetPayloadLength((short) (8 + nameBytes.Length));
-            if (entry.method_12() != null)
-                this.SetPayloadLength((short) (this.GetPayloadLength() + (short) entry.method_12().Length));
+            if (entry.GetData() != null)
+                this.SetPayloadLength((short) (this.GetPayloadLength() + (short) entry.GetData().Length));
 
             this.Payload = new byte[(int) this.GetPayloadLength()];
             Array.Copy(BitConverter.GetBytes(entry.method_10()), 0, this.Payload, 0, 2);
@@ -37,8 +37,8 @@ namespace Records8 {
             }
 
             Array.Copy(nameBytes, 0, this.Payload, 8, nameBytes.Length);
-            if (entry.method_12() != null)
-                Array.Copy(entry.method_12(), 0, this.Payload, 8 + nameBytes.Length, entry.method_12().Length);
+            if (entry.GetData() != null)
+                Array.Copy(entry.GetData(), 0, this.Payload, 8 + nameBytes.Length, entry.GetData().Length);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Rendering12
 			this.width = width;
 			this.height = height;
 			contentStream = new StreamObject(context);
-			penRenderer = new PenRenderer(context, context.method_2(), contentStream);
+			penRenderer = new PenRenderer(context, context.GetResources(), contentStream);
 			textWriter = new TextLineWriter(context, contentStream);
 		}
 
@@ -228,8 +228,8 @@ namespace Rendering12
 				writer.BeginObject(this);
 				writer.BeginDictionary();
 				writer.WriteNameValue(FeatureFlags.atbh(570280), FeatureFlags.atbh(570294));
-				writer.WriteNameValue(FeatureFlags.atbh(570308), aeid.aeik().method_1());
-				writer.WriteNameValue(FeatureFlags.atbh(570326), contentStream.method_1());
+				writer.WriteNameValue(FeatureFlags.atbh(570308), aeid.aeik().GetIndirectReference());
+				writer.WriteNameValue(FeatureFlags.atbh(570326), contentStream.GetIndirectReference());
 				writer.WriteNameRectangle(FeatureFlags.atbh(570348), new RectangleF(0f, 0f, width, height));
 				if (linkReferences != null)
 				{
@@ -254,25 +254,25 @@ namespace Rendering12
 			}
 			if (ShapeQueries.NeedsWrapper(item))
 			{
-				aeid.method_6().SaveState(contentStream);
+				aeid.GetStateWriter().SaveState(contentStream);
 				if (ShapeQueries.HasNonIdentityTransform(item))
 				{
-					aeid.method_6().ApplyTransform(item.imethod_0(), contentStream);
+					aeid.GetStateWriter().ApplyTransform(item.imethod_0(), contentStream);
 				}
 				if (ShapeQueries.HasFill(item))
 				{
 					if (ShapeQueries.HasNonIdentityTransform(item.imethod_1()))
 					{
-						aeid.method_6().ApplyTransform(item.imethod_1().imethod_0(), contentStream);
+						aeid.GetStateWriter().ApplyTransform(item.imethod_1().imethod_0(), contentStream);
 					}
-					aeid.method_6().WritePath(item.imethod_1(), contentStream);
+					aeid.GetStateWriter().WritePath(item.imethod_1(), contentStream);
 					if (ShapeQueries.HasNonIdentityTransform(item.imethod_1()))
 					{
 						// The inverse is taken on a clone so the item's own matrix is left
 						// unchanged. A non-invertible matrix makes Invert throw.
 						Matrix matrix = item.imethod_1().imethod_0().Clone();
 						matrix.Invert();
-						aeid.method_6().ApplyTransform(matrix, contentStream);
+						aeid.GetStateWriter().ApplyTransform(matrix, contentStream);
 					}
 				}
 			}
@@ -282,7 +282,7 @@ namespace Rendering12
 		{
 			if (ShapeQueries.NeedsWrapper(item))
 			{
-				aeid.method_6().RestoreState(contentStream);
+				aeid.GetStateWriter().RestoreState(contentStream);
 			}
 		}
 
@@ -326,7 +326,7 @@ namespace Rendering12
 				}
 				stringBuilder.Append(FeatureFlags.atbh(570406));
 			}
-			BrushResource resource = aeid.method_2().GetOrCreateBrush(currentShape.method_2());
+			BrushResource resource = aeid.GetResources().GetOrCreateBrush(currentShape.method_2());
 			stringBuilder.Append(FeatureFlags.atbh(570422) + resource.method_3() + FeatureFlags.atbh(570428));
 			return stringBuilder.ToString();
 		}
@@ -341,8 +341,8 @@ namespace Rendering12
 			{
 				linkReferences = new StringListWriter();
 			}
-			LinkElement element = new LinkElement(aeid, aeid.method_6().GetBounds(link.Bounds()), link.Label(), link.HasPrefix());
-			linkReferences.Add(element.method_1());
+			LinkElement element = new LinkElement(aeid, aeid.GetStateWriter().GetBounds(link.Bounds()), link.Label(), link.HasPrefix());
+			linkReferences.Add(element.GetIndirectReference());
 			aeid.method_3().amjq(element);
 			aeid.method_3().amjr(link.Label(), element.amjm());
 		}
@@ -364,12 +364,12 @@ namespace Rendering12
 		/// </summary>
 		internal void WriteLink(LineSegment line)
 		{
-			aeid.method_6().SaveState(contentStream);
+			aeid.GetStateWriter().SaveState(contentStream);
 			penRenderer.WritePen(line.Stroke);
 			contentStream.WriteOperatorFormat(FeatureFlags.atbh(570464), PdfWriter.FormatPoint(line.Start));
 			contentStream.WriteOperatorFormat(FeatureFlags.atbh(570478), PdfWriter.FormatPoint(line.End));
 			contentStream.WriteOperator(FeatureFlags.atbh(570492));
-			aeid.method_6().RestoreState(contentStream);
+			aeid.GetStateWriter().RestoreState(contentStream);
 		}
 	}
 }

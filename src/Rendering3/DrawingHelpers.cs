@@ -111,7 +111,7 @@ namespace Rendering3
         /// </summary>
         internal static bool RangeIntersectsClip(PageMetrics aijRange, Region2 thisCell, int nSheetIndex)
         {
-            if (nSheetIndex != aijRange.GetPageObject().method_26().Position())
+            if (nSheetIndex != aijRange.GetPageObject().GetSheet().Position())
             {
                 return false;
             }
@@ -387,7 +387,7 @@ namespace Rendering3
             if (nSheet != -1)
             {
                 buu.CellFormatBuilder instanceFromFilter = clDoc.GetCellStore().GetAt(nSheet);
-                if (instanceFromFilter.method_10())
+                if (instanceFromFilter.HasStyle())
                 {
                     return instanceFromFilter.GetStyle();
                 }

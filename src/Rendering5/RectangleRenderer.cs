@@ -95,7 +95,7 @@ namespace Rendering5
             {
                 // Every path uses the same pen and is skipped while method_0() reports the stroke
                 // as off.
-                if (!base.Format.Stroke().method_0())
+                if (!base.Format.Stroke().IsEmpty())
                 {
                     base.Graphics.imethod_18(pen, graphicsPaths[k]);
                 }

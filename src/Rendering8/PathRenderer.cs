@@ -362,7 +362,7 @@ namespace Rendering8
             block.vmethod_1(Context.Transform);
             // point is passed by ref and may be rewritten. method_5 must run after this call to
             // receive the rewritten value.
-            block.imethod_0().Multiply(Context.ComputeFlipTransform(ref point, block.Size, block.method_1()));
+            block.imethod_0().Multiply(Context.ComputeFlipTransform(ref point, block.Size, block.GetFontDescriptor()));
             block.method_5(new PointF(point.X, point.Y));
             // The background is added before the block, so it comes first in the group.
             AppendTextBackground(block);
@@ -373,7 +373,7 @@ namespace Rendering8
         {
             if (FeatureFlags.atbg(13828))
             {
-                RectangleF bounds = new RectangleF(block.method_4(), block.Size);
+                RectangleF bounds = new RectangleF(block.GetOrigin(), block.Size);
                 BoundedShape shape = BoundedShape.psy(bounds);
                 shape.method_3(new SolidBrush(Context.DisplayColor));
 
@@ -385,7 +385,7 @@ namespace Rendering8
                             if (Context.DisplayColor.B == 255)
                                 return;
                 shape.vmethod_1(block.imethod_0().Clone());
-                shape.imethod_0().Translate(0, (-block.method_1().method_1()));
+                shape.imethod_0().Translate(0, (-block.GetFontDescriptor().method_1()));
                 CurrentGroup.pqp(shape);
             }
         }

@@ -1455,12 +1455,12 @@ namespace ReportLayout
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			if (index < 0 || index >= imageBook.DrawingGroup().method_0().Count)
+			if (index < 0 || index >= imageBook.DrawingGroup().GetList().Count)
 			{
 				stream.Seek(0L, SeekOrigin.Begin);
 				return stream;
 			}
-			Imaging5.ImageFile file = imageBook.DrawingGroup().method_0().GetAt(index);
+			Imaging5.ImageFile file = imageBook.DrawingGroup().GetList().GetAt(index);
 			aji.ImageItem item = bgx.ItemList.agjv(file);
 			if (item.GetData() == null)
 			{
@@ -1514,7 +1514,7 @@ namespace ReportLayout
 			default:
 				return null;
 			}
-			bpr.ChartModel2 chart = ((br.ChartSeries)drawing.GetPageObject()).method_69();
+			bpr.ChartModel2 chart = ((br.ChartSeries)drawing.GetPageObject()).GetChart();
 			float zoom;
 			float pageZoom = reportSource.ActiveRows().GetScale() / 100f;
 			// Page zoom is used only when it lies strictly between the two scales. Otherwise their

@@ -163,7 +163,7 @@ namespace Reporting
 				return result;
 			}
 			bpr.ChartModel2 model = this.GetChart();
-			wt.ControlEntry entry = RendererFactory.CreateRenderer(model.method_14(), model.method_15());
+			wt.ControlEntry entry = RendererFactory.CreateRenderer(model.GetWorkbook(), model.GetSheet());
 			entry.imethod_5(this.data);
 			entry.imethod_14((rx.FormulaTokenKind)2);
 			return entry.Values;
@@ -173,7 +173,7 @@ namespace Reporting
 		{
 			bpr.ChartModel2 model = this.GetChart();
 			// Replaces both the bytes and the display text; SetData replaces only the bytes.
-			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.method_14(), model.method_15(), value);
+			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.GetWorkbook(), model.GetSheet(), value);
 			this.data = entry.imethod_4();
 			this.displayText = entry.imethod_9();
 		}
@@ -181,7 +181,7 @@ namespace Reporting
 		internal void SetData(string value)
 		{
 			bpr.ChartModel2 model = this.GetChart();
-			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.method_14(), model.method_15(), value);
+			wt.ControlEntry entry = RendererFactory.CreateNamedRenderer(model.GetWorkbook(), model.GetSheet(), value);
 			this.data = entry.imethod_4();
 		}
 
@@ -191,7 +191,7 @@ namespace Reporting
 			{
 				if (this.ryh == null)
 				{
-					this.ryh = new CellFormat(this.GetChart().method_14(), (object)null, true);
+					this.ryh = new CellFormat(this.GetChart().GetWorkbook(), (object)null, true);
 					if (this.axis.ChartModel.GetChartArea() != null)
 					{
 						this.ryh.CopyFrom(this.axis.ChartModel.GetChartArea().Font);

@@ -694,7 +694,7 @@ namespace Documentation2
 			// An empty format string with an index above 0 is looked up by index. With index 0 it
 			// stays empty, and the default text is written only when writeDefault is set.
 			if ( ( format == null || format.Length == 0 ) && style.NumberFormatIndex() > 0 )
-				format = style.OwnerSheet().GetWorkbook().GetSettings().method_3().GetFormatString( style.NumberFormatIndex() );
+				format = style.OwnerSheet().GetWorkbook().GetSettings().GetNumberFormats().GetFormatString( style.NumberFormatIndex() );
 
 			if ( format != null && format.Length > 0 )
 			{

@@ -95,7 +95,7 @@ namespace Routing
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
                     Graphics.iaw(brush, paths[i]);
                 }
-                if (!Format.Stroke().method_0())
+                if (!Format.Stroke().IsEmpty())
                     Graphics.imethod_18(pen, paths[i]);
             }
             // The text is drawn after every path so it sits above the outline.

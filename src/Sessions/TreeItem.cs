@@ -241,7 +241,7 @@ namespace Sessions
 		[SpecialName]
 		internal bool HasLoadedData()
 		{
-			return Root.Source.method_5();
+			return Root.Source.GetColumnFlag();
 		}
 
 		[SpecialName]

@@ -216,8 +216,8 @@ namespace Settings4
 			foreach (ArchiveEntry entry in this.entries)
 			{
 				ArchiveEntry copy = writer.PutNextEntry(entry.GetName());
-				copy.method_5(entry.GetModified());
-				if (!entry.method_18())
+				copy.SetModified(entry.GetModified());
+				if (!entry.IsDirectory())
 				{
 					Stream source = this.OpenEntry(entry);
 					byte[] buffer = new byte[8192];

@@ -24,7 +24,7 @@ namespace ShapeAccess
 		[System.Runtime.CompilerServices.SpecialName]
 		internal PropertyTable get_Properties()
 		{
-			return drawingObject.method_27().GetPrimaryBlock();
+			return drawingObject.GetLayout().GetPrimaryBlock();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

@@ -310,7 +310,7 @@ namespace ShapeBevels
 				}
 
 				// 邊線畫刷 
-				if (this.Format.Stroke().method_0() == false)
+				if (this.Format.Stroke().IsEmpty() == false)
 				{
 					// The rectangle outline gets int coordinates, so fractional positions and
 					// sizes are truncated (10.7 becomes 10), unlike the float paths below.

@@ -61,14 +61,14 @@ namespace ShapeFrames
 				// A single option overrides only the value its id selects: 327 sets the first
 				// value and 328 sets the second. Any other id keeps both defaults.
 				case 1:
-					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
+					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327)
 					{
 						// Convert.ToInt32 throws when the option value is out of Int32 range or
 						// cannot be converted, which aborts the whole Draw.
 						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 						adjust2 = 25920;
 					}
-					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
+					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328)
 					{
 						adjust1 = 1350;
 						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
@@ -78,17 +78,17 @@ namespace ShapeFrames
 				// the second default. 328 then 329 takes the second value from slot 0. The same
 				// ids in reverse order match none of these and keep both defaults.
 				case 2:
-					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
+					if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 328)
 					{
 						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
 					}
-					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
 					{
 						adjust1 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
 						adjust2 = 25920;
 					}
-					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+					else if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
 					{
 						adjust1 = 1350;
 						adjust2 = Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());

@@ -20,7 +20,7 @@ namespace ShapeInterop
 
 		internal ShapeAdjustmentHost(bwf.DrawingObject disp)
 		{
-		    m_jseln = disp.method_27().GetProperties();
+		    m_jseln = disp.GetLayout().GetProperties();
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace ArrowRendering
 		internal override void Render()
 		{
 			// Nothing is drawn when the outline style's method_0() is true.
-			if (ShapeData.GetOutlineStyle().method_0())
+			if (ShapeData.GetOutlineStyle().IsNone())
 				return;
 
 			Pen pen = ShapeRenderer.CreatePen(ShapeData.GetOutlineStyle());
@@ -319,7 +319,7 @@ namespace PresetRendering
 			ArrayList options = ShapeData.selection.iil;
 			// Only the first option is checked, and only when its id is 327. Every other case uses
 			// 10800, the same value the constructor sets.
-			if (options.Count > 0 && ((ayg.ShapeOption)options[0]).method_0() == 327)
+			if (options.Count > 0 && ((ayg.ShapeOption)options[0]).GetId() == 327)
 				adjustment = Convert.ToInt32(((ayg.ShapeOption)options[0]).GetValue());
 			else
 				adjustment = 10800;
@@ -463,7 +463,7 @@ namespace GeometryRendering
 					fbrush = ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), aryGpath[i]);
 					GraphicsCanvas.iaw(fbrush, aryGpath[i]);
 				}
-				if (!ShapeData.GetOutlineStyle().method_0())
+				if (!ShapeData.GetOutlineStyle().IsNone())
 					GraphicsCanvas.imethod_18(p, aryGpath[i]);
 			} // for()
 
@@ -520,7 +520,7 @@ namespace CornerRendering
 				GraphicsCanvas.iaw(b3, path3);
 				GraphicsCanvas.iaw(b4, path4);
 			}
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				GraphicsCanvas.imethod_18(p, path);
 				GraphicsCanvas.imethod_18(p, path1);
@@ -548,12 +548,12 @@ namespace CornerRendering
 			{
 				// With one option, its id decides which of the two values it sets, and the other
 				// falls back to its default.
-				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
+				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 327)
 					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topHeight = ShapeData.GetHeight() * 5452 / 21600;
 
-				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 328)
+				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 328)
 					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topWidth = ShapeData.GetWidth() / 3 * 18753 / 21600;
@@ -677,7 +677,7 @@ namespace FrameRendering
 				GraphicsCanvas.iaw(b4, path3);
 				GraphicsCanvas.iaw(b5, path4);
 			}
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				GraphicsCanvas.imethod_18(p, path);
 				GraphicsCanvas.imethod_18(p, path1);
@@ -703,12 +703,12 @@ namespace FrameRendering
 			}
 			else if (ShapeData.selection.iil.Count == 1)
 			{
-				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
+				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 327)
 					topHeight = ShapeData.GetHeight() * Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topHeight = ShapeData.GetHeight() * 5452 / 21600;
 
-				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 328)
+				if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 328)
 					topWidth = ShapeData.GetWidth() / 3 * Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600;
 				else
 					topWidth = ShapeData.GetWidth() / 3 * 18753 / 21600;

@@ -94,23 +94,23 @@ namespace ShapeRendering3
 						break;
 					case 1:
 						// only first value exists
-						if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327){
+						if (((ShapeOption)ShapeData.selection.iil[0]).GetId()== 327){
 							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 							h0  =  25920;
-						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 328){
+						}else if (((ShapeOption)ShapeData.selection.iil[0]).GetId()== 328){
 							w0  =  1350;
 							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());
 						}
 						break;
 					case 2:
 											
-						if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 328){
+						if (((ShapeOption)ShapeData.selection.iil[0]).GetId()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).GetId()== 328){
 							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[1]).GetValue());	
-						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 329){
+						}else if (((ShapeOption)ShapeData.selection.iil[0]).GetId()== 327 && ((ShapeOption)ShapeData.selection.iil[1]).GetId()== 329){
 							w0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 							h0  =  25920;
-						}else if (((ShapeOption)ShapeData.selection.iil[0]).method_0()== 328 && ((ShapeOption)ShapeData.selection.iil[1]).method_0()== 329){
+						}else if (((ShapeOption)ShapeData.selection.iil[0]).GetId()== 328 && ((ShapeOption)ShapeData.selection.iil[1]).GetId()== 329){
 							w0  =  1350;
 							h0  =  Convert.ToInt32(((ShapeOption)ShapeData.selection.iil[0]).GetValue());	
 						}
@@ -133,7 +133,7 @@ namespace ShapeRendering3
 			// that value always takes the callout path.
 			if ( w0 > 0 && h0 >0 && width <= rectangle.Width && height <= rectangle.Height){
 				//Draw the shape with the pen
-				if(!ShapeData.GetOutlineStyle().method_0()){
+				if(!ShapeData.GetOutlineStyle().IsNone()){
 					GraphicsCanvas.imethod_9(pen , rectangle);
 				}
 				//only draw fill with no gradient - it present in else condition
@@ -179,7 +179,7 @@ namespace ShapeRendering3
 
 			// The box shrinks by half of igx() on each side, so a value of 4 narrows it by 4
 			// overall.
-			if ( !ShapeData.GetOutlineStyle().method_0() )
+			if ( !ShapeData.GetOutlineStyle().IsNone() )
 				shapeRect.Inflate(-ShapeData.GetOutlineStyle().GetWidth()/2f, -ShapeData.GetOutlineStyle().GetWidth()/2f);
 	
 			float dashSize = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());

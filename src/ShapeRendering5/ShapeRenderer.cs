@@ -107,7 +107,7 @@ namespace ShapeRendering5
 			{
 				this.FillShape(this.Graphics, this.Left, this.Top, this.Format.Bounds().Width, this.Format.Bounds().Height);
 			}
-			if (!this.Format.Stroke().method_0())
+			if (!this.Format.Stroke().IsEmpty())
 			{
 				this.DrawOutline(this.Graphics, this.Left, this.Top, this.Format.Bounds().Width, this.Format.Bounds().Height);
 			}
@@ -117,7 +117,7 @@ namespace ShapeRendering5
 		internal virtual void DrawText()
 		{
 			RectangleF rectangleF = this.Format.Bounds();
-			if (!this.Format.Stroke().method_0())
+			if (!this.Format.Stroke().IsEmpty())
 			{
 				// Half the stroke width lies inside the path, so a 4-unit stroke trims 2 from each
 				// side.

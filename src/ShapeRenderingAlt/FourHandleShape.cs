@@ -90,13 +90,13 @@ namespace ShapeRenderingAlt {
 				// option with the same id overwrites an earlier one, and other ids are ignored. An
 				// element that is not a ShapeOption throws InvalidCastException.
 				foreach(ShapeOption xx in ada){
-					if ( xx.method_0() == 327 )
+					if ( xx.GetId() == 327 )
 						a1 =  Convert.ToInt32(xx.GetValue());	
-					if ( xx.method_0() == 328 )
+					if ( xx.GetId() == 328 )
 						a2 =  Convert.ToInt32(xx.GetValue());
-					if ( xx.method_0() == 329 )
+					if ( xx.GetId() == 329 )
 						a3 =  Convert.ToInt32(xx.GetValue());
-					if ( xx.method_0() == 330 )
+					if ( xx.GetId() == 330 )
 						a4 =  Convert.ToInt32(xx.GetValue());
 				}
 				// The field is replaced only when options exist, so an empty list leaves the

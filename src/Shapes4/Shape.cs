@@ -43,7 +43,7 @@ namespace Shapes4
             if (this.owner is bwf.DrawingObject)
             {
                 bwf.DrawingObject drawing = (bwf.DrawingObject)this.owner;
-                return drawing.method_26();
+                return drawing.GetSheet();
             }
             return null;
         }

@@ -55,7 +55,7 @@ namespace Shapes5
 				case 1:
 					// With a single adjust, option id 327 marks it as the wave height; any other
 					// id is read as the horizontal shift.
-					if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
+					if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 327)
 					{
 						fi = Convert.ToSingle(((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) * cy / 21600;
 						fd = 0 * cx / 21600;

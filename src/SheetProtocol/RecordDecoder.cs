@@ -512,33 +512,33 @@ namespace SheetProtocol
 					switch (kind)
 					{
 					case 1:
-						if (series.method_16() == null)
+						if (series.GetValues() == null)
 						{
 							series.method_17(range);
 						}
 						else
 						{
-							series.method_16().imethod_3(values);
+							series.GetValues().imethod_3(values);
 						}
 						break;
 					case 2:
-						if (series.method_18() == null)
+						if (series.GetCategories() == null)
 						{
 							series.method_19(range);
 						}
 						else
 						{
-							series.method_18().imethod_3(values);
+							series.GetCategories().imethod_3(values);
 						}
 						break;
 					case 3:
-						if (series.method_20() == null)
+						if (series.GetBubbleSizes() == null)
 						{
 							series.method_21(range);
 						}
 						else
 						{
-							series.method_20().imethod_3(values);
+							series.GetBubbleSizes().imethod_3(values);
 						}
 						break;
 					}
@@ -762,8 +762,8 @@ namespace SheetProtocol
 				chart.GetPlotArea().GetArea().SetFillMode((bzr.FillMode2)1);
 				chart.GetPlotArea().GetLine().SetVisible(false);
 			}
-			ckw.ActionCode kind = chart.method_18().FindItem(false).Kind;
-			int shapeCount = chart.method_18().Count;
+			ckw.ActionCode kind = chart.GetPlotGroups().FindItem(false).Kind;
+			int shapeCount = chart.GetPlotGroups().Count;
 			if (chart.GetSeriesCollection().Count == 3 && shapeCount == 1 && kind == (ckw.ActionCode)37)
 			{
 				if (chart.rel.GetAt(0).HasShadow)
@@ -775,24 +775,24 @@ namespace SheetProtocol
 			{
 				if (shapeCount == 1)
 				{
-					if (kind == (ckw.ActionCode)37 && chart.method_18().GetAt(0).HasGradient)
+					if (kind == (ckw.ActionCode)37 && chart.GetPlotGroups().GetAt(0).HasGradient)
 					{
 						kind = (ckw.ActionCode)66;
 					}
 				}
-				else if (shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37)
+				else if (shapeCount == 2 && !chart.GetPlotGroups().GetAt(0).Visible && chart.GetPlotGroups().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.GetPlotGroups().GetAt(1).Kind == (ckw.ActionCode)37)
 				{
 					kind = (ckw.ActionCode)67;
 				}
 			}
-			else if (chart.GetSeriesCollection().Count == 5 && shapeCount == 2 && !chart.method_18().GetAt(0).Visible && chart.method_18().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.method_18().GetAt(1).Kind == (ckw.ActionCode)37 && chart.method_18().GetAt(1).HasGradient)
+			else if (chart.GetSeriesCollection().Count == 5 && shapeCount == 2 && !chart.GetPlotGroups().GetAt(0).Visible && chart.GetPlotGroups().GetAt(1).Visible && kind == (ckw.ActionCode)14 && chart.GetPlotGroups().GetAt(1).Kind == (ckw.ActionCode)37 && chart.GetPlotGroups().GetAt(1).HasGradient)
 			{
 				kind = (ckw.ActionCode)68;
 			}
 			chart.SetChartTypeInternal(kind);
 			foreach (ae.Cell series in chart.GetSeriesCollection())
 			{
-				if (series.method_16() != null && series.PeekConnectors() != null)
+				if (series.GetValues() != null && series.PeekConnectors() != null)
 				{
 					series.PeekConnectors().Truncate();
 				}
@@ -803,7 +803,7 @@ namespace SheetProtocol
 				{
 					if (drawing.GetEditMode() != (yg.Direction)2)
 					{
-						drawing.method_27().method_7().method_4((yg.Direction)2);
+						drawing.GetLayout().method_7().method_4((yg.Direction)2);
 						drawing.SetPlacement((yg.Direction)1);
 					}
 				}
@@ -897,7 +897,7 @@ namespace SheetProtocol
 				{
 					chart.PeekYAxisArea().SetFillMode((bzr.FillMode2)0);
 				}
-				chart.method_33().sxy(chart.PeekYAxisArea());
+				chart.GetSideWall().sxy(chart.PeekYAxisArea());
 			}
 		}
 
@@ -1162,8 +1162,8 @@ namespace SheetProtocol
 						ReadTextProperties(style);
 						break;
 					case 4134:
-						style.method_14(ReadStyleIndex());
-						style.aphn = FindPlacement(style.method_13());
+						style.SetColorIndex(ReadStyleIndex());
+						style.aphn = FindPlacement(style.FontIndex());
 						if (payloadLength + 8 < length)
 						{
 							reader.SeekRelative(length - 8 - payloadLength);
@@ -1435,7 +1435,7 @@ namespace SheetProtocol
 		{
 			ReadPayload();
 			int shapeIndex = BitConverter.ToUInt16(payload, 18);
-			App.Shapes3.ShapeModel shape = chart.method_18().GetOrCreate(shapeIndex);
+			App.Shapes3.ShapeModel shape = chart.GetPlotGroups().GetOrCreate(shapeIndex);
 			shape.Visible = isSecondary;
 			shape.IsLocked = (payload[16] & 1) != 0;
 			int depth = 0;
@@ -1934,8 +1934,8 @@ namespace SheetProtocol
 				{
 					legend.SetHeightValue(size);
 				}
-				legend.method_19((payload[18] & 4) != 0);
-				legend.method_21((payload[18] & 8) != 0);
+				legend.SetAutoLeft((payload[18] & 4) != 0);
+				legend.SetAutoTop((payload[18] & 8) != 0);
 			}
 			switch (payload[16])
 			{
@@ -1955,7 +1955,7 @@ namespace SheetProtocol
 				legend.ApplyScaleMode((cft.Category)4);
 				return;
 			case 7:
-				if (legend.method_17())
+				if (legend.IsAutoPosition())
 				{
 					legend.ApplyScaleMode((cft.Category)3);
 					return;
@@ -2073,23 +2073,23 @@ namespace SheetProtocol
 				if ((int)axis.AxisType == 0)
 				{
 					hasAxisFill = true;
-					ReadLineFormat(chart.method_34().GetLine());
+					ReadLineFormat(chart.GetWalls().GetLine());
 				}
 				else if (axis.AxisType == (bvf.AxisType)1)
 				{
-					ReadLineFormat(chart.method_27().GetLine());
+					ReadLineFormat(chart.GetFloor().GetLine());
 				}
 				else
 				{
 					hasAxisFill = true;
-					ReadLineFormat(chart.method_34().GetLine());
+					ReadLineFormat(chart.GetWalls().GetLine());
 				}
 				next = reader.ReadUInt16(idBuffer);
 				if (next != 4106)
 				{
 					throw new IOException(Config2.FeatureFlags.atbh(565526));
 				}
-				chw.AxisLabelStyle wall = axis.AxisType == (bvf.AxisType)1 ? chart.method_27() : chart.method_34();
+				chw.AxisLabelStyle wall = axis.AxisType == (bvf.AxisType)1 ? chart.GetFloor() : chart.GetWalls();
 				ReadAreaFormat(wall);
 				next = reader.ReadUInt16(idBuffer);
 				if (next != 4198)
@@ -2219,8 +2219,8 @@ namespace SheetProtocol
 			chart.method_11(payload[0]);
 			if ((payload[0] & 24) == 24)
 			{
-				chart.GetPlotArea().method_19(false);
-				chart.GetPlotArea().method_21(false);
+				chart.GetPlotArea().SetAutoLeft(false);
+				chart.GetPlotArea().SetAutoTop(false);
 				chart.GetPlotArea().SetAutoSize(false);
 			}
 			switch (payload[2])
@@ -2248,11 +2248,11 @@ namespace SheetProtocol
 			if (sheet.Kind() == (agc.ChunkKind)2 && (object)chart == (object)sheet.Windows().GetWindowAt(0))
 			{
 				ReadPayload();
-				chart.GetChartObject().method_27().method_7().method_4((yg.Direction)0);
-				chart.GetChartObject().method_27().method_7().achu(ReadFixedPoint(payload, 0));
-				chart.GetChartObject().method_27().method_7().achs(ReadFixedPoint(payload, 4));
-				chart.GetChartObject().method_27().method_7().achy(ReadFixedPoint(payload, 8));
-				chart.GetChartObject().method_27().method_7().achw(ReadFixedPoint(payload, 12));
+				chart.GetChartObject().GetLayout().method_7().method_4((yg.Direction)0);
+				chart.GetChartObject().GetLayout().method_7().achu(ReadFixedPoint(payload, 0));
+				chart.GetChartObject().GetLayout().method_7().achs(ReadFixedPoint(payload, 4));
+				chart.GetChartObject().GetLayout().method_7().achy(ReadFixedPoint(payload, 8));
+				chart.GetChartObject().GetLayout().method_7().achw(ReadFixedPoint(payload, 12));
 				return;
 			}
 			ReadPayload();
@@ -2343,9 +2343,9 @@ namespace SheetProtocol
 				style.ApplyFormatting(chart.GetChartArea(), false, false);
 				break;
 			case 3:
-				if (style.method_13() != -1)
+				if (style.FontIndex() != -1)
 				{
-					chart.GetChartArea().method_40(style.method_13());
+					chart.GetChartArea().method_40(style.FontIndex());
 				}
 				break;
 			}
@@ -2394,8 +2394,8 @@ namespace SheetProtocol
 					}
 					return;
 				case 4134:
-					style.method_14(ReadStyleIndex());
-					style.aphn = FindPlacement(style.method_13());
+					style.SetColorIndex(ReadStyleIndex());
+					style.aphn = FindPlacement(style.FontIndex());
 					break;
 				case 4135:
 					ReadObjectLink(style.GetBinding());
@@ -2431,7 +2431,7 @@ namespace SheetProtocol
 		private void ReadTextRuns(App.Styles.CellStyle style)
 		{
 			ReadPayload();
-			style.method_40(new ArrayList());
+			style.SetCharacterRuns(new ArrayList());
 			int start = 0;
 			int end = 0;
 			for (int offset = 2; offset < payloadLength - 4; offset += 4)
@@ -2440,7 +2440,7 @@ namespace SheetProtocol
 				end = BitConverter.ToUInt16(payload, offset + 4);
 				Spreadsheet.Columns.ColumnInfo run = new Spreadsheet.Columns.ColumnInfo(start, end - start, workbook, true);
 				run.GetStyle().CopyFrom(workbook.GetFormat(BitConverter.ToUInt16(payload, offset + 2)));
-				style.method_39().Add(run);
+				style.GetCharacterRuns().Add(run);
 			}
 		}
 
@@ -2864,11 +2864,11 @@ namespace SheetProtocol
 				{
 					if (direction == (ccb.Direction)1)
 					{
-						source.SetLabelRange(series.method_16());
+						source.SetLabelRange(series.GetValues());
 					}
 					else if (direction == (ccb.Direction)3)
 					{
-						source.SetValueRange(series.method_16());
+						source.SetValueRange(series.GetValues());
 					}
 				}
 				return;
@@ -2899,11 +2899,11 @@ namespace SheetProtocol
 			{
 				if (direction == (ccb.Direction)1)
 				{
-					source.SetLabelRange(series.method_16());
+					source.SetLabelRange(series.GetValues());
 				}
 				else if (direction == (ccb.Direction)3)
 				{
-					source.SetValueRange(series.method_16());
+					source.SetValueRange(series.GetValues());
 				}
 			}
 		}
@@ -3639,16 +3639,16 @@ namespace SheetProtocol
 
 		private App.Shapes3.ShapeModel GetShape(int index)
 		{
-			if (index >= chart.method_18().Count)
+			if (index >= chart.GetPlotGroups().Count)
 			{
-				int missing = index - chart.method_18().Count + 1;
+				int missing = index - chart.GetPlotGroups().Count + 1;
 				for (int i = 0; i < missing; i++)
 				{
-					App.Shapes3.ShapeModel shape = new App.Shapes3.ShapeModel(chart.method_18());
-					chart.method_18().AddSorted(shape);
+					App.Shapes3.ShapeModel shape = new App.Shapes3.ShapeModel(chart.GetPlotGroups());
+					chart.GetPlotGroups().AddSorted(shape);
 				}
 			}
-			return chart.method_18().GetAt(index);
+			return chart.GetPlotGroups().GetAt(index);
 		}
 
 		private string FindFormatString(int id)

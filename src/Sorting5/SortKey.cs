@@ -33,7 +33,7 @@ namespace Sorting5
 
 		internal int GetSourceIndex()
 		{
-			return _pointInfo.method_0();
+			return _pointInfo.GetIndex();
 		}
 
 		public int CompareTo( object obj )

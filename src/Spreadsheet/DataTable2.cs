@@ -331,9 +331,9 @@ namespace Spreadsheet
 					// A field can collect several type flags when its items mix types. A null item
 					// sets method_30.
 					if (@do.Value is double)
-						bg.method_11(true);
+						bg.SetDecimal(true);
 					else if (@do.Value is int || @do.Value is decimal)
-						bg.method_9(true);
+						bg.SetIntegerOnly(true);
 					else if (@do.Value is string)
 						bg.method_13(true);
 					else if (@do.Value == null)
@@ -708,7 +708,7 @@ namespace Spreadsheet
 							}
 						}
 					}
-					if (RowCount > on && !@int.method_29())
+					if (RowCount > on && !@int.IsLocked())
 					{
 						App.Data3.NamedValue atif = new App.Data3.NamedValue();
 						atif.Value = null;
@@ -854,10 +854,10 @@ namespace Spreadsheet
 				switch (Type.GetTypeCode(@as.GetType()))
 				{
 					case TypeCode.Boolean:
-						if (!bg.method_12()) bg.method_13(true);
+						if (!bg.IsFilterable()) bg.method_13(true);
 						break;
 					case TypeCode.Int32:
-						if (!bg.method_6()) bg.method_9(true);
+						if (!bg.method_6()) bg.SetIntegerOnly(true);
 						break;
 					case TypeCode.Double:
 						double dub = (double) @as;
@@ -871,7 +871,7 @@ namespace Spreadsheet
 						if ((dub2 <= Int32.MaxValue && dub2 == (int) dub2)
 						    || Math.Ceiling(dub2) == dub2)
 						{
-							if (!bg.method_6()) bg.method_9(true);
+							if (!bg.method_6()) bg.SetIntegerOnly(true);
 							if (dub2 <= Int32.MaxValue)
 								return (int) dub2;
 							else
@@ -879,7 +879,7 @@ namespace Spreadsheet
 						}
 						else
 						{
-							if (!bg.method_10()) bg.method_11(true);
+							if (!bg.method_10()) bg.SetDecimal(true);
 							return dub2;
 						}
 					case TypeCode.DateTime:
@@ -892,7 +892,7 @@ namespace Spreadsheet
 							else
 								dsd = dsd.AddMilliseconds(-dsd.Millisecond);
 						}
-						if (!bg.method_14()) bg.method_15(true);
+						if (!bg.HasTotals()) bg.method_15(true);
 						return dsd;
 					case TypeCode.String:
 						by = true;
@@ -901,7 +901,7 @@ namespace Spreadsheet
 						// A bit of protection here, the limit for a string cache item is 255 chars.
 						if (str.Length > 255)
 							str = str.Substring(0, 255);
-						if (!bg.method_12()) bg.method_13(true);
+						if (!bg.IsFilterable()) bg.method_13(true);
 						return str;
 
 					default:

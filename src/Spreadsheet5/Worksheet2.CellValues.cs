@@ -499,9 +499,9 @@ namespace Spreadsheet5
 					if (num != -1)
 					{
 						buu.CellFormatBuilder format = this.Columns.GetAt(num);
-						if (format.method_10())
+						if (format.HasStyle())
 						{
-							result = format.method_5();
+							result = format.StyleIndex();
 						}
 						else
 						{

@@ -105,7 +105,7 @@ namespace Spreadsheet6
             this.columnWidths = new Hashtable();
             this.defaultBorderColor = DefaultBorderColor;
             this.defaultWidth = DefaultWidth;
-            Formatting4.LocaleFormatter locale = clock.GetSettings().method_3();
+            Formatting4.LocaleFormatter locale = clock.GetSettings().GetNumberFormats();
             this.numberParser = locale.DateFormatter();
             this.dateParser = locale.TimeFormatter();
             this.row = -1;

@@ -22,12 +22,12 @@ namespace Spreadsheet7
 
         internal Spreadsheet3.Sheet GetContext()
         {
-            return owner.method_15();
+            return owner.GetSheet();
         }
 
         internal Runtime2.Workbook2 GetColumnSet()
         {
-            return owner.method_14();
+            return owner.GetWorkbook();
         }
 
         public ae.Cell this[int nIndex]
@@ -503,7 +503,7 @@ namespace Spreadsheet7
             int count = 0;
             foreach (ae.Cell item in this)
                 {
-                    if (item.method_28().Visible == bMultipleItems)
+                    if (item.GetGroup().Visible == bMultipleItems)
                         {
                             count++;
                         }
@@ -519,7 +519,7 @@ namespace Spreadsheet7
         {
             foreach (ae.Cell item in this)
                 {
-                    if (object.ReferenceEquals(item.method_28(), chart) && item.GetRule() == null)
+                    if (object.ReferenceEquals(item.GetGroup(), chart) && item.GetRule() == null)
                         {
                             item.GetDataLabels().CopyFrom(plot);
                         }

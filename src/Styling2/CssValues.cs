@@ -540,7 +540,7 @@ namespace Imaging
 			{
 				// True when both pictures return the same method_25 result. In that case aokl is
 				// kept, and the same flag is passed to uaq when the image is registered.
-				bool flag = @as.method_25() == this.method_25();
+				bool flag = @as.GetWorkbook() == this.GetWorkbook();
 				if (@as.ksr != null)
 				{
 					// Takes a new ShapeStyle with the three fields copied, rather than sharing the
@@ -550,8 +550,8 @@ namespace Imaging
 					this.ksr.aokc = @as.ksr.aokc;
 					this.ksr.aokd = @as.ksr.aokd;
 				}
-				this.method_66(@as.method_65());
-				this.method_27().CopyFrom(@as.method_27());
+				this.method_66(@as.GetMacro());
+				this.GetLayout().CopyFrom(@as.GetLayout());
 				if (@as.method_28() != null)
 				{
 					this.method_28().aokv(@as.method_28());
@@ -562,7 +562,7 @@ namespace Imaging
 				}
 				if (@as.GetCurrentImage() != null)
 				{
-					this.SetImageIndex(this.GetDocument().method_5().method_0().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
+					this.SetImageIndex(this.GetDocument().method_5().GetList().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
 				}
 			}
 		}
@@ -583,12 +583,12 @@ namespace Imaging
 			// back at the end.
 			yg.Direction value = this.GetEditMode();
 			this.SetPlacement(yg.Direction.Horizontal);
-			this.method_27().method_7().achs(0);
-			this.method_27().method_7().method_6(@as);
-			int num = this.method_27().method_7().GetBottom();
+			this.GetLayout().method_7().achs(0);
+			this.GetLayout().method_7().method_6(@as);
+			int num = this.GetLayout().method_7().GetBottom();
 			int[] array = this.kyv(bg + 1, 0, num);
-			this.method_27().method_7().method_8(array[0]);
-			this.method_27().method_7().achu(array[1]);
+			this.GetLayout().method_7().method_8(array[0]);
+			this.GetLayout().method_7().achu(array[1]);
 			this.SetPlacement(value);
 		}
 
@@ -600,7 +600,7 @@ namespace Imaging
 			{
 				return null;
 			}
-			return this.GetDocument().method_5().method_0().GetAt(this.GetImageIndex() - 1);
+			return this.GetDocument().method_5().GetList().GetAt(this.GetImageIndex() - 1);
 		}
 
 		public int GetImageWidth()
@@ -615,12 +615,12 @@ namespace Imaging
 
 		internal int GetImageIndex()
 		{
-			return this.method_27().GetProperties().pyk(16644, 0);
+			return this.GetLayout().GetProperties().pyk(16644, 0);
 		}
 
 		internal void SetImageIndex(int @as)
 		{
-			this.method_27().GetProperties().pyh(16644, PropertyType.Integer, @as);
+			this.GetLayout().GetProperties().pyh(16644, PropertyType.Integer, @as);
 		}
 
 		public Color GetFillColor()
@@ -669,7 +669,7 @@ namespace Imaging
 				MemoryStream stream = new MemoryStream(@as);
 				// The position returned by uas is zero-based, so one is added to keep the
 				// one-based rule that GetCurrentImage relies on.
-				this.SetImageIndex(this.GetDocument().method_5().method_0().uas(stream) + 1);
+				this.SetImageIndex(this.GetDocument().method_5().GetList().uas(stream) + 1);
 			}
 		}
 
@@ -678,34 +678,34 @@ namespace Imaging
 			// The text is returned only when bit 2 or bit 8 of the flags is set (mask 10).
 			if ((this.GetFlags() & 10) != 0)
 			{
-				return this.method_27().GetProperties().pyj(49413);
+				return this.GetLayout().GetProperties().pyj(49413);
 			}
 			return null;
 		}
 
 		public void SetAltText(string @as)
 		{
-			this.method_27().GetProperties().pyh(49413, PropertyType.String, @as);
+			this.GetLayout().GetProperties().pyh(49413, PropertyType.String, @as);
 			// Writing 14 sets bits 2, 4 and 8 and overwrites any other flag bits. Because bit 8 is
 			// set, IsLocked reports true after this call.
 			this.SetFlags(14);
 			// When an image property is present, the image's sequence is bumped before pyb is
 			// called for that property.
-			if (this.method_27().GetProperties().pyf(16644) != null)
+			if (this.GetLayout().GetProperties().pyf(16644) != null)
 			{
 				this.GetCurrentImage().BumpSequence();
-				this.method_27().GetProperties().pyb(16644);
+				this.GetLayout().GetProperties().pyb(16644);
 			}
 		}
 
 		internal int GetFlags()
 		{
-			return this.method_27().GetProperties().pyk(262, 0);
+			return this.GetLayout().GetProperties().pyk(262, 0);
 		}
 
 		internal void SetFlags(int @as)
 		{
-			this.method_27().GetProperties().pyh(262, PropertyType.Integer, @as);
+			this.GetLayout().GetProperties().pyh(262, PropertyType.Integer, @as);
 		}
 
 		internal bool IsLocked()

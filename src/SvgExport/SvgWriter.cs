@@ -208,9 +208,9 @@ namespace SvgExport
             if (!FeatureFlags.atbg(7792))
             {
                 this.writer.WriteStartElement(FeatureFlags.atbh(233632), null);
-                this.WriteNumberAttribute(FeatureFlags.atbh(233644), text.method_4().X);
-                this.WriteNumberAttribute(FeatureFlags.atbh(233650), text.method_4().Y);
-                FontDescriptor font = text.method_1();
+                this.WriteNumberAttribute(FeatureFlags.atbh(233644), text.GetOrigin().X);
+                this.WriteNumberAttribute(FeatureFlags.atbh(233650), text.GetOrigin().Y);
+                FontDescriptor font = text.GetFontDescriptor();
                 this.WriteAttribute(FeatureFlags.atbh(233656), font.GetFamilyName());
                 this.WriteNumberAttribute(FeatureFlags.atbh(233682), font.GetSize());
                 this.WriteColorAttribute(FeatureFlags.atbh(233704), text.GetForeColor());

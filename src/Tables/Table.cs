@@ -17,12 +17,12 @@ namespace Tables
 		/// </summary>
 		public Spreadsheet.Columns.ColumnInfo GetCell(int value1, int value2)
 		{
-			return method_63().GetOrAddTextRun(value1, value2);
+			return GetTextContent().GetOrAddTextRun(value1, value2);
 		}
 
 		public ArrayList GetRowList()
 		{
-			return method_63().GetTextRuns();
+			return GetTextContent().GetTextRuns();
 		}
 
 

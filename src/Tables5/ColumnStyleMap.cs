@@ -32,9 +32,9 @@ namespace Tables5
 			if (this.columns != null)
 			{
 				buu.CellFormatBuilder format = this.columns.FindColumnFormat(column);
-				if (format != null && format.method_10())
+				if (format != null && format.HasStyle())
 				{
-					return format.method_5();
+					return format.StyleIndex();
 				}
 			}
 			return 15;

@@ -16,7 +16,7 @@ namespace TextRendering
         {
             // Axis cells are skipped entirely when this check on the area holds, so no fill,
             // border or text is drawn for them.
-            if (bg.method_0().method_0() is bgq.Axis && @as.method_8().yrd())
+            if (bg.method_0().method_0() is bgq.Axis && @as.GetPlotArea().yrd())
             {
                 return;
             }
@@ -28,21 +28,21 @@ namespace TextRendering
                 bg.method_0().yqu();
                 Rectangle ie = bg.method_0().yqa;
 
-                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.method_0().method_1(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
+                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.method_0().GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
                 {
                     @do.iaz(@if, ie);
                 }
 
-                if (bg.method_0().method_2().IsVisible())
+                if (bg.method_0().GetBorder().IsVisible())
                 {
-                    @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.method_0().method_2()), ie);
+                    @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.method_0().GetBorder()), ie);
                 }
 
                 // The current hint is saved before switching to AntiAlias, so the same hint can be
                 // put back after the text is drawn.
                 TextRenderingHint @in = @as.imethod_0().imethod_56();
 
-                if (@as.method_3().method_1().method_3() && bg.method_0().method_1().method_3())
+                if (@as.GetDocument().GetFill().IsTransparent() && bg.method_0().GetFill().IsTransparent())
                 {
                     @as.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
                 }
@@ -53,7 +53,7 @@ namespace TextRendering
 
                 // The hint is restored only under the same kind of test that switched it, so the
                 // other branch leaves the context untouched.
-                if (@as.method_3().method_1().method_3() && by.method_1().method_3())
+                if (@as.GetDocument().GetFill().IsTransparent() && by.GetFill().IsTransparent())
                 {
                     @as.imethod_0().imethod_57(@in);
                 }
@@ -70,14 +70,14 @@ namespace TextRendering
 
                 Rectangle ie = @do.yqa;
 
-                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(@do.method_1(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
+                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(@do.GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
                 {
                     by.iaz(@if, ie);
                 }
 
-                if (@do.method_2().IsVisible())
+                if (@do.GetBorder().IsVisible())
                 {
-                    by.imethod_21(Charting.Lines.LineHelper.CreateLinePen(@do.method_2()), ie);
+                    by.imethod_21(Charting.Lines.LineHelper.CreateLinePen(@do.GetBorder()), ie);
                 }
 
 

@@ -86,7 +86,7 @@ namespace TileExport
             {
                 bwf.DrawingObject item = items.GetAt(index);
                 // Items for which method_33 is true get no image and no picture entry.
-                if (item.method_33())
+                if (item.HasParent())
                 {
                     continue;
                 }
@@ -118,7 +118,7 @@ namespace TileExport
                         }
                         case bwq.ItemKind.Chart:
                         {
-                            bpr.ChartModel2 chart = ((br.ChartSeries)item).method_69();
+                            bpr.ChartModel2 chart = ((br.ChartSeries)item).GetChart();
                             Bitmap bitmap;
                             try
                             {
@@ -536,7 +536,7 @@ namespace TileExport
         {
             chd.BlockInfo block = new chd.BlockInfo();
             block.aqtc = format.Index();
-            block.aqtg = format.method_5();
+            block.aqtg = format.StyleIndex();
             block.aqth = format.GetStyle();
             block.aqte = this.GetSize(format.Index());
             // When qvr or method_14 is true, the block is flagged in aqtf and its width becomes
@@ -548,7 +548,7 @@ namespace TileExport
             }
             // aqti is set for the same values CreateDefaultColumnBlock uses: format value 15 with
             // the sheet's default pixel width.
-            if (format.method_5() == 15 && block.aqte == this.sheet.SheetData().ColumnWidthPixels())
+            if (format.StyleIndex() == 15 && block.aqte == this.sheet.SheetData().ColumnWidthPixels())
             {
                 block.aqti = true;
             }

@@ -64,14 +64,14 @@ namespace ui
             {
                 case fr.BorderStyle2.None:
                 {
-                    GetTextFormat().method_27(awv.ColorMode.None);
+                    GetTextFormat().SetColorMode(awv.ColorMode.None);
                     GetFillFormat().SetFillMode(bzr.FillMode2.None);
                     break;
                 }
 
                 case fr.BorderStyle2.Automatic:
                 {
-                    GetTextFormat().method_27(awv.ColorMode.Automatic);
+                    GetTextFormat().SetColorMode(awv.ColorMode.Automatic);
                     GetFillFormat().SetFillMode(bzr.FillMode2.Automatic);
                     break;
                 }
@@ -133,7 +133,7 @@ namespace ui
             bpr.ChartModel2 sres = sir.GetSource();
             if (!(sres is null))
             {
-                if (sres.method_14().GetWorkbook().IsModernLayout())
+                if (sres.GetWorkbook().GetWorkbook().IsModernLayout())
                 {
                     fontSize = 7;
                 }
@@ -199,7 +199,7 @@ namespace ui
         internal void SetTextColor(Color c)
         {
             GetTextFormat().SetForegroundColor(c);
-            GetTextFormat().method_27(awv.ColorMode.Custom);
+            GetTextFormat().SetColorMode(awv.ColorMode.Custom);
             ResetHost();
             AssignAutomaticStyle();
         }
@@ -212,7 +212,7 @@ namespace ui
         {
             if (!(textFormat is null))
             {
-                switch (textFormat.method_26())
+                switch (textFormat.GetColorMode())
                 {
                     case awv.ColorMode.Automatic:
                     {
@@ -251,20 +251,20 @@ namespace ui
             {
                 case bzr.FillMode2.Automatic:
                 {
-                    GetTextFormat().method_27(awv.ColorMode.Automatic);
+                    GetTextFormat().SetColorMode(awv.ColorMode.Automatic);
                     GetTextFormat().rwi.SetOpaque(true);
                     break;
                 }
 
                 case bzr.FillMode2.None:
                 {
-                    GetTextFormat().method_27(awv.ColorMode.None);
+                    GetTextFormat().SetColorMode(awv.ColorMode.None);
                     break;
                 }
 
                 default:
                 {
-                    GetTextFormat().method_27(awv.ColorMode.Custom);
+                    GetTextFormat().SetColorMode(awv.ColorMode.Custom);
                     break;
                 }
 
@@ -307,7 +307,7 @@ namespace ui
             if (parent is null) return null;
             if (parent is bge.ConnectorHost)
                 {
-                    return ((bge.ConnectorHost)parent).method_0().sen().GetWorksheet();
+                    return ((bge.ConnectorHost)parent).GetSeries().sen().GetWorksheet();
                 }
             if (parent is ae.Cell)
                 {

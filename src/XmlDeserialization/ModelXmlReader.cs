@@ -169,24 +169,24 @@ namespace XmlDeserialization
 										{
 											if (value == FeatureFlags.atbh(556790))
 											{
-												workbook.GetSettings().method_9().anlz(DisplayMode.PageBreakPreview);
+												workbook.GetSettings().GetWindow().anlz(DisplayMode.PageBreakPreview);
 											}
 										}
 										else
 										{
-											workbook.GetSettings().method_9().anlz(DisplayMode.PageLayout);
+											workbook.GetSettings().GetWindow().anlz(DisplayMode.PageLayout);
 										}
 									}
 									else
 									{
-										workbook.GetSettings().method_9().anlz(DisplayMode.Normal);
+										workbook.GetSettings().GetWindow().anlz(DisplayMode.Normal);
 									}
 								}
 							}
 						}
 						else if (reader.Value == FeatureFlags.atbh(556816))
 						{
-							workbook.GetSettings().method_9().anlx(b: true);
+							workbook.GetSettings().GetWindow().anlx(b: true);
 						}
 					}
 				}

@@ -103,7 +103,7 @@ namespace XmlExport3
 			{
 				Cell cell = (Cell)shapeFormat.alpm;
 				if (cell.GetChartType() == ActionCode.LinkedFormat)
-					area = cell.method_28().GetShadowOrNull();
+					area = cell.GetGroup().GetShadowOrNull();
 			}
 			shapeFormat.PullVisible();
 			bool writeStyle = ShouldWriteStyle(style);
@@ -123,7 +123,7 @@ namespace XmlExport3
 			else if (shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 			{
 				ConnectorHost host = (ConnectorHost)shapeFormat.alpm;
-				Cell linked = host.method_0();
+				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
 					AxisLabelStyle linkedStyle = linked.sio().GetStyleSource();
@@ -139,7 +139,7 @@ namespace XmlExport3
 			else if (shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 			{
 				ConnectorHost host = (ConnectorHost)shapeFormat.alpm;
-				Cell linked = host.method_0();
+				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
 					AreaFormatSource linkedArea = linked.sio().GetTextRangeSource();
@@ -173,7 +173,7 @@ namespace XmlExport3
 			if (shape == null && shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 			{
 				ConnectorHost host = (ConnectorHost)shapeFormat.alpm;
-				Cell linked = host.method_0();
+				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
 					Shape linkedShape = linked.sio().GetTextFrame();
@@ -243,7 +243,7 @@ namespace XmlExport3
 			if (effects == null && shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 			{
 				ConnectorHost host = (ConnectorHost)shapeFormat.alpm;
-				Cell linked = host.method_0();
+				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
 					EffectSet linkedEffects = linked.sio().GetEffects();
@@ -334,7 +334,7 @@ namespace XmlExport3
 				if (shapeFormat.alpn == AnnotationSlot.Connector && shapeFormat.alpm is ConnectorHost)
 				{
 					ConnectorHost host = (ConnectorHost)shapeFormat.alpm;
-					Cell linked = host.method_0();
+					Cell linked = host.GetSeries();
 					if (linked != null)
 					{
 						FormatState2 linkedState = linked.sio().GetState();
@@ -750,7 +750,7 @@ namespace XmlExport3
 			writer.WriteStartElement(FeatureFlags.atbh(464292), null);
 			object property = null;
 			// The size is converted from points before being written as an integer.
-			if (area.method_28())
+			if (area.IsWeightSet())
 			{
 				string size = EnumTextMapper.FormatInt(EnumTextMapper.PointsToEmu(area.GetWeightInPoints()));
 				writer.WriteAttributeString(FeatureFlags.atbh(464304), size);
@@ -781,17 +781,17 @@ namespace XmlExport3
 			{
 				WritePathGradient(writer, area);
 			}
-			else if (area.method_29())
+			else if (area.IsColorSet())
 			{
-				if (area.method_26() == ColorMode.Gradient)
+				if (area.GetColorMode() == ColorMode.Gradient)
 					WriteGradient(writer, area.GetGradient());
-				else if (area.method_26() == ColorMode.Solid)
+				else if (area.GetColorMode() == ColorMode.Solid)
 					WriteSolid(writer, area);
 			}
 			property = area.GetOrCreateProperties().GetValue(ExtensionKey.Mode);
 			if (property != null)
 			{
-				string mode = EnumTextMapper.FormatMode(area.method_3());
+				string mode = EnumTextMapper.FormatMode(area.GetCapStyle());
 				WriteValueElement(writer, FeatureFlags.atbh(464352), FeatureFlags.atbh(464358), mode);
 			}
 			WriteBlank(writer, area);

@@ -42,7 +42,7 @@ namespace XmlIo
 		internal static XmlTextWriter CreateEntryWriter(string targetName, kq.WriteOptions xlsx)
 		{
 			ld.ArchiveEntry part= xlsx.PutNextEntry(targetName);
-			part.method_5(System.DateTime.Now);
+			part.SetModified(System.DateTime.Now);
 			// UTF8Encoding(false) writes no byte order mark.
 			return new XmlTextWriter((Stream)xlsx, new System.Text.UTF8Encoding(false));
 		}

@@ -87,14 +87,6 @@ namespace acj
 		}
 
 		/// <summary>
-		/// The point collection of the series the point belongs to.
-		/// </summary>
-		internal buw.PointCollection method_1()
-		{
-			return owner;
-		}
-
-		/// <summary>
 		/// The point collection again, under the name the 3-D radar painter calls it by
 		/// (BarChartRenderer.DrawRadarArea reads it and its series and drops both, as
 		/// DrawCuboidFaces does with method_1().method_0()).
@@ -114,9 +106,9 @@ namespace acj
 		/// </summary>
 		internal void zhx()
 		{
-			if (owner == null || owner.method_0() == null)
+			if (owner == null || owner.Initialize() == null)
 				return;
-			Charting14.DataLabel seriesLabel = owner.method_0().method_3();
+			Charting14.DataLabel seriesLabel = owner.Initialize().GetDataLabel();
 			dataLabel.IsSeriesNameShown = seriesLabel.IsSeriesNameShown;
 			dataLabel.IsCategoryNameShown = seriesLabel.IsCategoryNameShown;
 			dataLabel.IsValueShown = seriesLabel.IsValueShown;
@@ -401,11 +393,6 @@ namespace acj
 			}
 		}
 
-		internal bqn.FillStyle method_3()
-		{
-			return fill;
-		}
-
 		internal bqn.FillStyle GetFill()
 		{
 			return fill;
@@ -417,11 +404,6 @@ namespace acj
 			{
 				return fill;
 			}
-		}
-
-		internal cma.LineStyle method_4()
-		{
-			return border;
 		}
 
 		internal cma.LineStyle GetBorder()
@@ -453,11 +435,6 @@ namespace acj
 			{
 				return marker;
 			}
-		}
-
-		internal Charting14.DataLabel method_6()
-		{
-			return dataLabel;
 		}
 
 		internal Charting14.DataLabel GetDataLabel()

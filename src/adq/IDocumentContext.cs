@@ -30,20 +30,12 @@ namespace adq {
 			return lastObjectNumber;
 		}
 
-		internal ConnectionSettings method_1() {
+		internal ConnectionSettings GetSettings() {
 			return document.Settings();
 		}
 
-		internal ConnectionSettings GetSettings() {
-			return method_1();
-		}
-
-		internal ResourceCache method_2() {
-			return document.FontSet();
-		}
-
 		internal ResourceCache GetResources() {
-			return method_2();
+			return document.FontSet();
 		}
 
 		internal cqn.fxx method_3() {
@@ -58,10 +50,6 @@ namespace adq {
 			return document.Annotations();
 		}
 
-		internal ShapeStateWriter method_6() {
-			return stateWriter;
-		}
-
 		internal ShapeStateWriter GetStateWriter() {
 			return stateWriter;
 		}
@@ -70,7 +58,7 @@ namespace adq {
 		/// The encryption dictionary, or null when the document is not encrypted.
 		/// </summary>
 		internal EncryptionDictionary method_7() {
-			return method_1().Storage;
+			return GetSettings().Storage;
 		}
 
 		/// <summary>

@@ -58,21 +58,12 @@ namespace ae {
 
 		internal bpr.ChartModel2 GetChart() => owner.GetWorksheet();
 
-		internal Runtime2.Workbook2 method_10() => workbook;
-
 		internal Runtime2.Workbook2 GetSourceKind() => workbook;
 
 		/// <summary>
 		/// The sheet the chart is on (the sheet references are relative to).
 		/// </summary>
-		internal Spreadsheet3.Sheet method_11() => GetChart().Sheet;
-
-		internal Spreadsheet3.Sheet GetSourceContext() => method_11();
-
-		/// <summary>
-		/// The index of the series (the number given to it in the file).
-		/// </summary>
-		internal int method_0() => index;
+		internal Spreadsheet3.Sheet GetSourceContext() => GetChart().Sheet;
 
 		internal int GetIndex() => index;
 
@@ -99,23 +90,21 @@ namespace ae {
 		/// <summary>
 		/// The chart group the series is plotted in (the chart's first group until one is set).
 		/// </summary>
-		internal App.Shapes3.ShapeModel method_28() {
+		internal App.Shapes3.ShapeModel GetGroup() {
 			if (group == null)
 				group = GetChart().chartGroups.GetOrCreate(0);
 			return group;
 		}
 
-		internal App.Shapes3.ShapeModel GetGroup() => method_28();
+		internal App.Shapes3.ShapeModel GetShapeModel() => GetGroup();
 
-		internal App.Shapes3.ShapeModel GetShapeModel() => method_28();
-
-		internal App.Shapes3.ShapeModel GetDefaults() => method_28();
+		internal App.Shapes3.ShapeModel GetDefaults() => GetGroup();
 
 		internal void method_29(App.Shapes3.ShapeModel value) {
 			group = value;
 		}
 
-		internal int GetGroupIndex() => ((System.Collections.IList)GetChart().chartGroups).IndexOf(method_28());
+		internal int GetGroupIndex() => ((System.Collections.IList)GetChart().chartGroups).IndexOf(GetGroup());
 
 		internal ckw.ActionCode GetChartType() => chartType;
 
@@ -131,13 +120,13 @@ namespace ae {
 		/// Takes the chart type of the series' group.
 		/// </summary>
 		internal void seg() {
-			chartType = method_28().Kind;
+			chartType = GetGroup().Kind;
 		}
 
 		/// <summary>
 		/// True when the series is plotted on the secondary axes.
 		/// </summary>
-		internal bool IsSecondary() => method_28().Visible;
+		internal bool IsSecondary() => GetGroup().Visible;
 
 		/// <summary>
 		/// True when the series is plotted (it has values).
@@ -145,8 +134,6 @@ namespace ae {
 		internal bool IsPlotted() => values != null;
 
 		// ---- data ----
-
-		internal wt.ControlEntry method_16() => values;
 
 		internal wt.ControlEntry GetValues() => values;
 
@@ -160,15 +147,13 @@ namespace ae {
 		/// Sets the values from a formula text.
 		/// </summary>
 		internal void sey(string formula) {
-			values = formula == null ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), formula);
+			values = formula == null ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), formula);
 		}
 
 		/// <summary>
 		/// The values formula as text ("" without values).
 		/// </summary>
 		internal string sex() => values == null ? "" : values.imethod_9();
-
-		internal wt.ControlEntry method_18() => categories;
 
 		internal wt.ControlEntry GetCategories() => categories;
 
@@ -184,10 +169,8 @@ namespace ae {
 		internal string sfa() => categories == null ? "" : categories.imethod_9();
 
 		internal void sfb(string formula) {
-			categories = formula == null || formula == "" ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), formula);
+			categories = formula == null || formula == "" ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), formula);
 		}
-
-		internal wt.ControlEntry method_20() => bubbleSizes;
 
 		internal wt.ControlEntry GetBubbleSizes() => bubbleSizes;
 
@@ -215,7 +198,7 @@ namespace ae {
 		/// </summary>
 		internal void sep(string text) {
 			if (text != null && text.StartsWith("=")) {
-				wt.ControlEntry entry = Factories.RendererFactory.CreateNamedRenderer(workbook, method_11(), text);
+				wt.ControlEntry entry = Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), text);
 				nameData = entry.imethod_4();
 			}
 			else
@@ -234,7 +217,7 @@ namespace ae {
 			if (nameData is string)
 				return (string)nameData;
 			if (nameData is byte[]) {
-				wt.ControlEntry entry = Factories.RendererFactory.CreateRenderer(workbook, method_11());
+				wt.ControlEntry entry = Factories.RendererFactory.CreateRenderer(workbook, GetSourceContext());
 				entry.Load((byte[])nameData);
 				return entry.Values;
 			}
@@ -387,20 +370,20 @@ namespace ae {
 		/// Sets the angle of the first slice of the series' group.
 		/// </summary>
 		internal void shm(short value) {
-			method_28().Angle = value;
+			GetGroup().Angle = value;
 		}
 
 		/// <summary>
 		/// Sets whether the series' group varies the colours by point.
 		/// </summary>
 		internal void sfl(bool value) {
-			method_28().IsLocked = value;
+			GetGroup().IsLocked = value;
 		}
 
 		/// <summary>
 		/// True when the colours vary by point (set on the series' group).
 		/// </summary>
-		internal bool IsVaryColors() => method_28().IsLocked;
+		internal bool IsVaryColors() => GetGroup().IsLocked;
 
 		internal bool IsColorVaried() => IsVaryColors();
 
@@ -484,49 +467,49 @@ namespace ae {
 
 		// ---- settings of the series' group ----
 
-		internal short GetGapWidth() => (short)method_28().Thickness;
+		internal short GetGapWidth() => (short)GetGroup().Thickness;
 
-		internal int GetOverlap() => method_28().Offset;
+		internal int GetOverlap() => GetGroup().Offset;
 
-		internal int GetFirstSliceAngle() => method_28().Angle;
+		internal int GetFirstSliceAngle() => GetGroup().Angle;
 
-		internal int GetDoughnutHoleSize() => method_28().Radius;
+		internal int GetDoughnutHoleSize() => GetGroup().Radius;
 
-		internal int GetSecondPlotSize() => method_28().Size;
+		internal int GetSecondPlotSize() => GetGroup().Size;
 
-		internal v.DashStyleKind GetSplitType() => method_28().Pattern;
+		internal v.DashStyleKind GetSplitType() => GetGroup().Pattern;
 
-		internal double GetSplitValue() => method_28().Scale;
+		internal double GetSplitValue() => GetGroup().Scale;
 
-		internal bool IsSplitAuto() => method_28().AutoScale;
+		internal bool IsSplitAuto() => GetGroup().AutoScale;
 
-		internal int GetBubbleScale() => method_28().Spacing;
+		internal int GetBubbleScale() => GetGroup().Spacing;
 
-		internal bool GetShowNegativeBubbles() => method_28().Selected;
+		internal bool GetShowNegativeBubbles() => GetGroup().Selected;
 
-		internal bbp.BoolKind GetSizeRepresents() => method_28().Color;
+		internal bbp.BoolKind GetSizeRepresents() => GetGroup().Color;
 
-		internal bool HasDropLines() => method_28().HasBorder;
+		internal bool HasDropLines() => GetGroup().HasBorder;
 
-		internal pi.AreaFormatSource GetDropLines() => method_28().Border;
+		internal pi.AreaFormatSource GetDropLines() => GetGroup().Border;
 
-		internal bool HasHighLowLines() => method_28().HasShadow;
+		internal bool HasHighLowLines() => GetGroup().HasShadow;
 
-		internal pi.AreaFormatSource GetHighLowLines() => method_28().Shadow;
+		internal pi.AreaFormatSource GetHighLowLines() => GetGroup().Shadow;
 
-		internal bool HasSeriesLines() => method_28().HasOutline;
+		internal bool HasSeriesLines() => GetGroup().HasOutline;
 
-		internal pi.AreaFormatSource GetSeriesLines() => method_28().Outline;
+		internal pi.AreaFormatSource GetSeriesLines() => GetGroup().Outline;
 
-		internal bool HasLeaderLines() => method_28().Smooth;
+		internal bool HasLeaderLines() => GetGroup().Smooth;
 
-		internal pi.AreaFormatSource GetLeaderLines() => method_28().Glow;
+		internal pi.AreaFormatSource GetLeaderLines() => GetGroup().Glow;
 
-		internal bool HasUpDownBars() => method_28().HasGradient;
+		internal bool HasUpDownBars() => GetGroup().HasGradient;
 
-		internal Binding2.BindingHost GetUpBars() => method_28().GradientStart;
+		internal Binding2.BindingHost GetUpBars() => GetGroup().GradientStart;
 
-		internal Binding2.BindingHost GetDownBars() => method_28().GradientEnd;
+		internal Binding2.BindingHost GetDownBars() => GetGroup().GradientEnd;
 
 		// ---- copies ----
 

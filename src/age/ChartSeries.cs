@@ -184,11 +184,6 @@ namespace age
 			}
 		}
 
-		internal Stacking.ChartType method_22()
-		{
-			return type;
-		}
-
 		internal Stacking.ChartType GetChartType()
 		{
 			return type;
@@ -333,19 +328,9 @@ namespace age
 			}
 		}
 
-		internal AxisRoles.AxisGroup method_21()
-		{
-			return plotOnSecondAxis ? AxisRoles.AxisGroup.Secondary : AxisRoles.AxisGroup.Primary;
-		}
-
 		internal AxisRoles.AxisGroup GetAxisGroup()
 		{
-			return method_21();
-		}
-
-		internal buw.PointCollection method_10()
-		{
-			return points;
+			return plotOnSecondAxis ? AxisRoles.AxisGroup.Secondary : AxisRoles.AxisGroup.Primary;
 		}
 
 		internal buw.PointCollection GetPoints()
@@ -369,11 +354,6 @@ namespace age
 			return summaryPoint;
 		}
 
-		internal Collections.ItemCollection method_11()
-		{
-			return trendlines;
-		}
-
 		internal Collections.ItemCollection GetTrendlines()
 		{
 			return trendlines;
@@ -390,11 +370,6 @@ namespace age
 		public ap.IPoint GetOtherPoint()
 		{
 			return summaryPoint;
-		}
-
-		internal cma.LineStyle method_6()
-		{
-			return line;
 		}
 
 		internal cma.LineStyle GetLineFormat()
@@ -436,11 +411,6 @@ namespace age
 			}
 		}
 
-		internal Charting14.DataLabel method_3()
-		{
-			return dataLabel;
-		}
-
 		internal Charting14.DataLabel GetDataLabel()
 		{
 			return dataLabel;
@@ -452,14 +422,6 @@ namespace age
 			{
 				return dataLabel;
 			}
-		}
-
-		/// <summary>
-		/// Error bars of the Y values.
-		/// </summary>
-		internal bdw.ErrorBar method_4()
-		{
-			return yErrorBar;
 		}
 
 		internal bdw.ErrorBar GetYErrorBar()
@@ -475,14 +437,6 @@ namespace age
 			}
 		}
 
-		/// <summary>
-		/// Error bars of the X values.
-		/// </summary>
-		internal bdw.ErrorBar method_5()
-		{
-			return xErrorBar;
-		}
-
 		internal bdw.ErrorBar GetXErrorBar()
 		{
 			return xErrorBar;
@@ -496,11 +450,6 @@ namespace age
 			}
 		}
 
-		internal cma.LineStyle method_13()
-		{
-			return dropLines;
-		}
-
 		public btu.ILineFormat DropLines
 		{
 			get
@@ -509,19 +458,9 @@ namespace age
 			}
 		}
 
-		internal cma.LineStyle method_14()
-		{
-			return highLowLines;
-		}
-
 		public btu.ILineFormat GetHighLowLines()
 		{
 			return highLowLines;
-		}
-
-		internal cma.LineStyle method_18()
-		{
-			return seriesLines;
 		}
 
 		internal cma.LineStyle GetSeriesLineStyle()
@@ -550,22 +489,12 @@ namespace age
 			}
 		}
 
-		internal bxy.BarFill method_16()
-		{
-			return downBars;
-		}
-
 		public bau.IChartElement DownBars
 		{
 			get
 			{
 				return downBars;
 			}
-		}
-
-		internal bxy.BarFill method_17()
-		{
-			return upBars;
 		}
 
 		public bau.IChartElement UpBars
@@ -883,7 +812,7 @@ namespace age
 		/// <summary>
 		/// 100% stacked chart types.
 		/// </summary>
-		internal bool method_32()
+		internal bool IsLinearGauge()
 		{
 			return yvy(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Bar100PercentStacked,
 				Stacking.ChartType.Bar3D100PercentStacked, Stacking.ChartType.Column100PercentStacked, Stacking.ChartType.Column3D100PercentStacked,
@@ -1007,10 +936,10 @@ namespace age
 			for (int i = 0; i < points.Count; i++)
 			{
 				acj.DataPoint point = points.GetPoint(i);
-				if (point != null && point.method_3().Formatting == cit.TextFormatting2.Automatic)
+				if (point != null && point.GetFill().Formatting == cit.TextFormatting2.Automatic)
 				{
-					point.method_3().ForegroundColor = fill.ForegroundColor;
-					point.method_3().BackgroundColor = fill.BackgroundColor;
+					point.GetFill().ForegroundColor = fill.ForegroundColor;
+					point.GetFill().BackgroundColor = fill.BackgroundColor;
 				}
 			}
 		}
@@ -1023,11 +952,11 @@ namespace age
 			for (int i = 0; i < points.Count; i++)
 			{
 				acj.DataPoint point = points.GetPoint(i);
-				if (point != null && point.method_4().Formatting == cit.TextFormatting2.Automatic)
+				if (point != null && point.GetBorder().Formatting == cit.TextFormatting2.Automatic)
 				{
-					point.method_4().ytw(line.Color);
-					point.method_4().Settings.Width = line.Settings.Width;
-					point.method_4().Settings.DashStyle = line.Settings.DashStyle;
+					point.GetBorder().ytw(line.Color);
+					point.GetBorder().Settings.Width = line.Settings.Width;
+					point.GetBorder().Settings.DashStyle = line.Settings.DashStyle;
 				}
 			}
 		}
@@ -1116,14 +1045,6 @@ namespace age
 		}
 
 		/// <summary>
-		/// A percent-stacked series works like a linear gauge: its axis runs to 100.
-		/// </summary>
-		internal bool IsLinearGauge()
-		{
-			return method_32();
-		}
-
-		/// <summary>
 		/// True for a series drawn against a category axis: all but pie and doughnut.
 		/// </summary>
 		internal bool method_19()
@@ -1145,11 +1066,11 @@ namespace age
 		/// </summary>
 		internal acj.DataPoint method_0()
 		{
-			keyPoint.method_3().Formatting = fill.Formatting;
-			keyPoint.method_3().ForegroundColor = fill.ForegroundColor;
-			keyPoint.method_3().BackgroundColor = fill.BackgroundColor;
-			keyPoint.method_4().Formatting = line.Formatting;
-			keyPoint.method_4().ytw(line.Color);
+			keyPoint.GetFill().Formatting = fill.Formatting;
+			keyPoint.GetFill().ForegroundColor = fill.ForegroundColor;
+			keyPoint.GetFill().BackgroundColor = fill.BackgroundColor;
+			keyPoint.GetBorder().Formatting = line.Formatting;
+			keyPoint.GetBorder().ytw(line.Color);
 			keyPoint.method_5().MarkerStyle = marker.MarkerStyle;
 			keyPoint.method_5().MarkerSize = marker.MarkerSize;
 			return keyPoint;

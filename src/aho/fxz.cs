@@ -49,7 +49,7 @@ namespace aho {
 		/// The reference the catalog writes for the outline.
 		/// </summary>
 		internal string method_3() {
-			return method_1();
+			return GetIndirectReference();
 		}
 
 		/// <summary>
@@ -61,8 +61,8 @@ namespace aho {
 			writer.BeginObject(this);
 			writer.BeginDictionary();
 			writer.WriteNameValue("/Type", "/Outlines");
-			writer.WriteNameValue("/First", ((Item)children[0]).method_1());
-			writer.WriteNameValue("/Last", ((Item)children[children.Count - 1]).method_1());
+			writer.WriteNameValue("/First", ((Item)children[0]).GetIndirectReference());
+			writer.WriteNameValue("/Last", ((Item)children[children.Count - 1]).GetIndirectReference());
 			writer.WriteNameInteger("/Count", CountOpen(children));
 			writer.EndDictionary();
 			writer.EndObject();
@@ -87,14 +87,14 @@ namespace aho {
 				writer.BeginObject(item);
 				writer.BeginDictionary();
 				writer.WriteNameUnicodeValue("/Title", item.Title);
-				writer.WriteNameValue("/Parent", parent.method_1());
+				writer.WriteNameValue("/Parent", parent.GetIndirectReference());
 				if (i > 0)
-					writer.WriteNameValue("/Prev", ((Item)items[i - 1]).method_1());
+					writer.WriteNameValue("/Prev", ((Item)items[i - 1]).GetIndirectReference());
 				if (i < items.Count - 1)
-					writer.WriteNameValue("/Next", ((Item)items[i + 1]).method_1());
+					writer.WriteNameValue("/Next", ((Item)items[i + 1]).GetIndirectReference());
 				if (item.Children.Count > 0) {
-					writer.WriteNameValue("/First", ((Item)item.Children[0]).method_1());
-					writer.WriteNameValue("/Last", ((Item)item.Children[item.Children.Count - 1]).method_1());
+					writer.WriteNameValue("/First", ((Item)item.Children[0]).GetIndirectReference());
+					writer.WriteNameValue("/Last", ((Item)item.Children[item.Children.Count - 1]).GetIndirectReference());
 					int open = CountOpen(item.Children);
 					writer.WriteNameInteger("/Count", item.Closed ? -item.Children.Count : open);
 				}

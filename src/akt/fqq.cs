@@ -139,7 +139,7 @@ namespace akt
 		private void WriteName(id.NameEntry entry)
 		{
 			new StringPayloads.StringPayloadWriter(entry).WriteTo(this.stream);
-			if (entry.method_12() != null)
+			if (entry.GetData() != null)
 			{
 				new BlobPayloads.BytesPayloadWriter(entry).WriteTo(this.stream);
 			}

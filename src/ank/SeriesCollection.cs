@@ -82,10 +82,10 @@ namespace ank
 			ArrayList secondary = GetSeries(SeriesKind.B, true);
 			ArrayList otherPrimary = GetSeries(SeriesKind.C, false);
 			ArrayList otherSecondary = GetSeries(SeriesKind.C, true);
-			bool firstAxisReversed = area.method_1().IsPlotOrderReversed;
-			bool secondAxisReversed = area.method_9().IsPlotOrderReversed;
+			bool firstAxisReversed = area.GetPrimaryCategoryAxis().IsPlotOrderReversed;
+			bool secondAxisReversed = area.GetPrimaryValueAxis().IsPlotOrderReversed;
 			bool primaryFirst = true;
-			ArrayList chartSeries = area.method_7().GetInnerList();
+			ArrayList chartSeries = area.GetSeriesCollection().GetInnerList();
 			// Only the first entry decides; an empty list keeps primary first.
 			if (chartSeries.Count > 0 && ((ChartSeries)chartSeries[0]).PlotOnSecondAxis)
 			{
@@ -96,7 +96,7 @@ namespace ank
 			if (primary.Count > 0)
 			{
 				ChartSeries series = ((LegendItem)primary[0]).method_0();
-				if (series.method_30() || series.method_32())
+				if (series.method_30() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
 				}
@@ -104,7 +104,7 @@ namespace ank
 			if (secondary.Count > 0)
 			{
 				ChartSeries series = ((LegendItem)secondary[0]).method_0();
-				if (series.method_30() || series.method_32())
+				if (series.method_30() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
 				}
@@ -181,7 +181,7 @@ namespace ank
 			for (int i = 1; i < items.Count; i++)
 			{
 				LegendItem item = (LegendItem)items[i];
-				if (item.method_0().method_22() == current.method_22())
+				if (item.method_0().GetChartType() == current.GetChartType())
 				{
 					ArrayList lastGroup = (ArrayList)groups[groups.Count - 1];
 					lastGroup.Add(items[i]);

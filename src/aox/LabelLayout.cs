@@ -33,11 +33,6 @@ namespace aox
 			frame = new nf.BarFillStyle(area, owner);
 		}
 
-		internal nf.BarFillStyle method_2()
-		{
-			return frame;
-		}
-
 		internal nf.BarFillStyle GetLabel()
 		{
 			return frame;
@@ -149,8 +144,8 @@ namespace aox
 			Rectangle rect = frame.aamg.IsEmpty ? frame.bounds : frame.aamg;
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
-			frame.method_1().aatu(rect);
-			frame.method_2().Draw(rect);
+			frame.GetFill().aatu(rect);
+			frame.GetBorder().Draw(rect);
 			ChartModel2.ChartArea.DrawText(context, GetText(), frame.Font, frame.FontColor, rect, rotation, horizontalAlignment, verticalAlignment);
 		}
 

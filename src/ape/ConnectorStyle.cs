@@ -42,12 +42,6 @@ namespace ape
             this.noLine = value;
         }
 
-        /// <summary>True when the outline is not drawn.</summary>
-        internal bool method_0()
-        {
-            return this.noLine;
-        }
-
         internal bool IsEmpty()
         {
             return this.noLine;
@@ -140,11 +134,6 @@ namespace ape
             return this.startHead;
         }
 
-        internal void method_3(bmz.ArrowHeadKind value)
-        {
-            this.startHead = value;
-        }
-
         internal void SetStartHead(bmz.ArrowHeadKind value)
         {
             this.startHead = value;
@@ -173,11 +162,6 @@ namespace ape
         internal bmz.ArrowHeadKind method_8()
         {
             return this.endHead;
-        }
-
-        internal void method_9(bmz.ArrowHeadKind value)
-        {
-            this.endHead = value;
         }
 
         internal void SetEndHead(bmz.ArrowHeadKind value)

@@ -136,14 +136,6 @@ namespace apt
 
 		#region locale and number formats
 
-		/// <summary>
-		/// The locale: number formats, parsers and the language.
-		/// </summary>
-		internal Formatting4.LocaleFormatter method_3()
-		{
-			return this.formatter;
-		}
-
 		internal Formatting4.LocaleFormatter GetNumberFormats()
 		{
 			return this.formatter;
@@ -498,14 +490,6 @@ namespace apt
 			this.relation = value;
 		}
 
-		/// <summary>
-		/// The view settings of the book.
-		/// </summary>
-		internal CalcContext method_9()
-		{
-			return this;
-		}
-
 		internal void anlz(DocumentModel.DisplayMode mode)
 		{
 			this.viewMode = mode;
@@ -525,19 +509,9 @@ namespace apt
 			return this;
 		}
 
-		internal int method_12()
-		{
-			return this.windowX;
-		}
-
 		internal void method_13(int value)
 		{
 			this.windowX = value;
-		}
-
-		internal int method_14()
-		{
-			return this.windowY;
 		}
 
 		internal void method_15(int value)
@@ -545,19 +519,9 @@ namespace apt
 			this.windowY = value;
 		}
 
-		internal int method_16()
-		{
-			return this.windowWidth;
-		}
-
 		internal void method_17(int value)
 		{
 			this.windowWidth = value;
-		}
-
-		internal int method_18()
-		{
-			return this.windowHeight;
 		}
 
 		internal void method_19(int value)

@@ -634,16 +634,6 @@ using ChartModel2 = bpr.ChartModel2;
 	}
 
 	/// <summary>GetCharacterRuns.</summary>
-	internal ArrayList method_39() {
-		return this.GetCharacterRuns();
-	}
-
-	/// <summary>SetCharacterRuns.</summary>
-	internal void method_40(ArrayList value) {
-		this.SetCharacterRuns(value);
-	}
-
-	/// <summary>GetCharacterRuns.</summary>
 	internal ArrayList GetRichTextRuns() {
 		return this.GetCharacterRuns();
 	}
@@ -653,11 +643,6 @@ using ChartModel2 = bpr.ChartModel2;
 		get {
 			return this.overlaySet;
 		}
-	}
-
-	/// <summary>IsOverlay.</summary>
-	internal bool method_43() {
-		return this.IsOverlay();
 	}
 
 	/// <summary>HasManualX: the X position was set.</summary>

@@ -352,7 +352,7 @@ namespace ato
 				return;
 			if (first.method_38() || first.method_36())
 				categoryAxis.AxisBetweenCategories = false;
-			if (first.method_32() && valueAxis.imethod_5())
+			if (first.IsLinearGauge() && valueAxis.imethod_5())
 			{
 				valueAxis.MaxValue = 1.0;
 				valueAxis.imethod_6(true);
@@ -425,7 +425,7 @@ namespace ato
 			age.ChartSeries s = series as age.ChartSeries;
 			if (s == null)
 				return null;
-			acj.DataPoint point = s.method_10().GetPoint(pointIndex);
+			acj.DataPoint point = s.GetPoints().GetPoint(pointIndex);
 			if (point == null || point.imethod_0() || point.method_10())
 				return null;
 			return point;

@@ -96,11 +96,6 @@ namespace awh {
 			axisPosition = value;
 		}
 
-		/// <summary>
-		/// The fill colour of the bars.
-		/// </summary>
-		internal Fills.ColorChoice method_4() => fillColor;
-
 		internal Fills.ColorChoice GetFillColor() => fillColor;
 
 		internal void method_5(Fills.ColorChoice value) {

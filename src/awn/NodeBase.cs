@@ -34,12 +34,8 @@ namespace awn {
 		/// <summary>
 		/// The indirect reference, e.g. "12 0 R".
 		/// </summary>
-		internal string method_1() {
-			return aeie.ToString(CultureInfo.InvariantCulture) + " 0 R";
-		}
-
 		internal string GetIndirectReference() {
-			return method_1();
+			return aeie.ToString(CultureInfo.InvariantCulture) + " 0 R";
 		}
 
 		/// <summary>

@@ -52,12 +52,8 @@ namespace axz {
 			type = value;
 		}
 
-		internal object method_4() {
-			return value;
-		}
-
 		internal object GetRawValue() {
-			return method_4();
+			return value;
 		}
 
 		internal void method_5(object value) {

@@ -24,12 +24,6 @@ namespace ayg
             this.value = value;
         }
 
-        /// <summary>The property id.</summary>
-        internal int method_0()
-        {
-            return this.key;
-        }
-
         internal int GetId()
         {
             return this.key;

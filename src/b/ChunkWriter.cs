@@ -108,7 +108,7 @@ namespace b
 			Array.Copy(BitConverter.GetBytes(82), 0, payload, offset + 4, 4);
 			offset += 8;
 			// Shape record: the type and the id and flags from the cell's layout.
-			CellFormatting.CellFormat layout = cell.method_27().GetPageLayout();
+			CellFormatting.CellFormat layout = cell.GetLayout().GetPageLayout();
 			Array.Copy(BitConverter.GetBytes((ushort)(0x0002 | (layout.GetBorderFlags() << 4))), 0, payload, offset, 2);
 			payload[offset + 2] = 0x0A;
 			payload[offset + 3] = 0xF0;
@@ -278,7 +278,7 @@ namespace b
 		/// </summary>
 		private byte[] BuildShape(bwf.DrawingObject item)
 		{
-			Graphics.Records.GraphicsObject graphics = item.method_27();
+			Graphics.Records.GraphicsObject graphics = item.GetLayout();
 			byte[] buffer = new byte[8 + graphics.ComputeSize() + 64];
 			Margins.Margins2 bounds = item.IsGroup() ? ((Grouping.ShapeGroup)item).GetAttributes() : new Margins.Margins2();
 			int offset = graphics.WriteRecord(buffer, 0, bounds);

@@ -238,7 +238,7 @@ namespace bbt
                 item = new NameEntry(link);
                 // The value 16 is ORed into the value from method_10 before any attribute is
                 // applied. An item that sets none of the listed attributes still carries it.
-                item.method_11((ushort)(item.method_10() | 16));
+                item.SetOptions((ushort)(item.method_10() | 16));
                 while (reader.MoveToNextAttribute())
                 {
                     // Attributes in any namespace are ignored. Only unqualified names are matched.

@@ -21,33 +21,26 @@ namespace bbx
 		}
 
 		internal int PaneKind() { return this.pane; }
-		internal int method_1() { return this.pane; }
 		internal byte GetKind() { return (byte)this.pane; }
 
 		internal int ActiveRow() { return this.activeRow; }
 		internal void SetActiveRow(int row) { this.activeRow = row; }
-		internal int method_5() { return this.activeRow; }
-		internal void method_6(int row) { this.activeRow = row; }
 		internal int GetFirstValue() { return this.activeRow; }
 		internal int GetFirst() { return this.activeRow; }
 
 		internal int ActiveColumn() { return this.activeColumn; }
 		internal void SetActiveColumn(int column) { this.activeColumn = column; }
-		internal int method_7() { return this.activeColumn; }
-		internal void method_8(int column) { this.activeColumn = column; }
 		internal int GetSecondValue() { return this.activeColumn; }
 		internal int GetLast() { return this.activeColumn; }
 
 		internal int ActiveAreaIndex() { return this.activeIndex; }
 		internal void SetActiveAreaIndex(int index) { this.activeIndex = index; }
 		internal void SetActiveIndex(int index) { this.activeIndex = index; }
-		internal void method_10(int index) { this.activeIndex = index; }
 		internal int GetThirdValue() { return this.activeIndex; }
 
 		internal ArrayList Areas() { return this.areas; }
 		internal ArrayList Ranges() { return this.areas; }
 		internal ArrayList GetRanges() { return this.areas; }
-		internal ArrayList method_3() { return this.areas; }
 		internal void method_4(ArrayList areas) { this.areas = areas; }
 
 		/// <summary>Moves the active cell; column first, row second.</summary>

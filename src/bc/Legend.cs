@@ -183,7 +183,7 @@ namespace bc
 		internal int ysg(age.ChartSeries series)
 		{
 			if (ysb && series != null)
-				return series.method_10().Count;
+				return series.GetPoints().Count;
 			return items.Count;
 		}
 

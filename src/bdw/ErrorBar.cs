@@ -122,7 +122,7 @@ namespace bdw
 		/// </summary>
 		internal bool IsXBar()
 		{
-			return series != null && series.method_5() == this;
+			return series != null && series.GetXErrorBar() == this;
 		}
 
 		internal cma.LineStyle GetLine()

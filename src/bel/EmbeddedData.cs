@@ -23,7 +23,7 @@ namespace bel
 
 		private PropertyBags.PropertyTable Properties()
 		{
-			return this.owner.method_27().GetPrimaryBlock();
+			return this.owner.GetLayout().GetPrimaryBlock();
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace bel
 			{
 				return;
 			}
-			bgk.BlockOwner group = this.owner.method_25().DrawingGroup();
+			bgk.BlockOwner group = this.owner.GetWorkbook().DrawingGroup();
 			if (group == null)
 			{
 				return;

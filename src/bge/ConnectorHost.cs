@@ -24,11 +24,6 @@ namespace bge {
 
 		internal int index => svj;
 
-		/// <summary>
-		/// The series the point belongs to.
-		/// </summary>
-		internal ae.Cell method_0() => series;
-
 		internal ae.Cell GetSeries() => series;
 
 		// ---- format ----

@@ -28,14 +28,6 @@ namespace bgk
 			this.records = new ArrayList();
 		}
 
-		/// <summary>
-		/// The pictures.
-		/// </summary>
-		internal ada.KeyIndex method_0()
-		{
-			return this.pictures;
-		}
-
 		internal ada.KeyIndex GetList()
 		{
 			return this.pictures;

@@ -226,11 +226,6 @@ namespace bgq
 			return minorGridLines;
 		}
 
-		internal ckl.LabelStyle method_9()
-		{
-			return tickLabels;
-		}
-
 		internal ckl.LabelStyle TickLabels
 		{
 			get
@@ -303,11 +298,6 @@ namespace bgq
 		internal api.TextCell method_10()
 		{
 			return title;
-		}
-
-		internal cob.ChartTextItem method_11()
-		{
-			return displayUnit;
 		}
 
 		/// <summary>

@@ -145,33 +145,23 @@ namespace bgt {
 			anchorMode = value;
 		}
 
-		internal void method_8(bua.AnchorMode value) => SetAnchorMode(value);
-
 		internal bool IsAutoX() => rxl;
 
-		internal bool method_18() => rxl;
-
-		internal void method_19(bool value) {
+		internal void SetAutoLeft(bool value) {
 			rxl = value;
 		}
 
-		internal void SetXAutomatic(bool value) => method_19(value);
-
-		internal void SetAutoLeft(bool value) => method_19(value);
+		internal void SetXAutomatic(bool value) => SetAutoLeft(value);
 
 		internal bool IsAutoLeft() => rxl;
 
 		internal bool IsAutoY() => rxm;
 
-		internal bool method_20() => rxm;
-
-		internal void method_21(bool value) {
+		internal void SetAutoTop(bool value) {
 			rxm = value;
 		}
 
-		internal void SetYAutomatic(bool value) => method_21(value);
-
-		internal void SetAutoTop(bool value) => method_21(value);
+		internal void SetYAutomatic(bool value) => SetAutoTop(value);
 
 		internal bool IsAutoTop() => rxm;
 
@@ -192,8 +182,6 @@ namespace bgt {
 		/// True while the chart places the part (the automatic position flag of its frame).
 		/// </summary>
 		internal bool IsAutoPosition() => autoPosition;
-
-		internal bool method_17() => autoPosition;
 
 		internal void SetAutoPosition(bool value) {
 			autoPosition = value;
@@ -373,19 +361,15 @@ namespace bgt {
 
 		internal int GetColorIndex() => fontIndex;
 
-		internal int method_13() => fontIndex;
-
 		/// <summary>
 		/// Makes the part use the workbook font with this record index.
 		/// </summary>
-		internal void method_14(int index) {
+		internal void SetColorIndex(int index) {
 			fontIndex = index;
 			fontFormat = null;
 		}
 
-		internal void method_40(int index) => method_14(index);
-
-		internal void SetColorIndex(int index) => method_14(index);
+		internal void method_40(int index) => SetColorIndex(index);
 
 		/// <summary>
 		/// Sets whether the font scales with the chart, with the scaling it keeps.

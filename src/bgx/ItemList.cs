@@ -51,11 +51,11 @@ namespace bgx
 
 		private void AddStore(bgk.BlockOwner owner)
 		{
-			if (owner == null || owner.method_0() == null)
+			if (owner == null || owner.GetList() == null)
 			{
 				return;
 			}
-			ada.KeyIndex store = owner.method_0();
+			ada.KeyIndex store = owner.GetList();
 			for (int i = 0; i < store.Count; i++)
 			{
 				items.Add(agjv(store.GetAt(i)));

@@ -42,12 +42,6 @@ namespace bhf
             this.hidden = value;
         }
 
-        /// <summary>True when the outline is not drawn.</summary>
-        internal bool method_0()
-        {
-            return this.hidden;
-        }
-
         internal bool IsNone()
         {
             return this.hidden;
@@ -132,11 +126,6 @@ namespace bhf
             return this.startArrowKind;
         }
 
-        internal void method_3(cnc.ArrowKind value)
-        {
-            this.startArrowKind = value;
-        }
-
         internal void SetStartArrowKind(cnc.ArrowKind value)
         {
             this.startArrowKind = value;
@@ -165,11 +154,6 @@ namespace bhf
         internal cnc.ArrowKind method_8()
         {
             return this.endArrowKind;
-        }
-
-        internal void method_9(cnc.ArrowKind value)
-        {
-            this.endArrowKind = value;
         }
 
         internal void SetEndArrowKind(cnc.ArrowKind value)

@@ -28,7 +28,7 @@ namespace bhh {
 			value = ((!(val >= 1.0)) ? ((ushort)(val * (double)(256 + patternColor) + 0.5)) : ((ushort)(val * 256.0 + (double)patternColor + 0.5)));
 			Array.Copy(BitConverter.GetBytes(value), 0, Payload, 4, 2);
 			int value2 = 15;
-			value2 = ((pattern.method_5() == -1) ? 15 : pattern.method_5());
+			value2 = ((pattern.StyleIndex() == -1) ? 15 : pattern.StyleIndex());
 			Array.Copy(BitConverter.GetBytes(value2), 0, Payload, 6, 2);
 			// Bit 2 is always set. Bit 1 is added when qvr is true, and bit 4 when method_16 is
 			// true.
@@ -40,7 +40,7 @@ namespace bhh {
 				b = (byte)(b | 4u);
 			}
 			Payload[8] = b;
-			b = pattern.method_3();
+			b = pattern.OutlineLevel();
 			if (pattern.method_14()) {
 				b = (byte)(b | 0x10u);
 			}

@@ -193,7 +193,7 @@ namespace bjf
                 Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(this.ShapeData.GetLineStyle(), path);
                 this.GraphicsCanvas.iaw(brush, path);
             }
-            if (!this.ShapeData.GetOutlineStyle().method_0())
+            if (!this.ShapeData.GetOutlineStyle().IsNone())
             {
                 Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
                 this.GraphicsCanvas.imethod_18(pen, path);
@@ -354,7 +354,7 @@ namespace bjf
         {
             this.GraphicsCanvas.Reset();
             RectangleF r = this.ShapeData.GetBounds();
-            if (!this.ShapeData.GetOutlineStyle().method_0())
+            if (!this.ShapeData.GetOutlineStyle().IsNone())
                 r.Inflate(-(this.ShapeData.GetOutlineStyle().GetWidth() / 2f), -(this.ShapeData.GetOutlineStyle().GetWidth() / 2f));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(this.ShapeData.GetFont());
             if (this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.Left || this.ShapeData.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)

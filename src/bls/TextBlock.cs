@@ -87,12 +87,8 @@ namespace bls {
 			}
 		}
 
-		public FontDescriptor method_1() {
-			return font;
-		}
-
 		public FontDescriptor GetFontDescriptor() {
-			return method_1();
+			return font;
 		}
 
 		public void method_2(FontDescriptor value) {
@@ -110,23 +106,15 @@ namespace bls {
 		/// <summary>
 		/// The colour the outline of the glyphs is drawn in; empty when they are only filled.
 		/// </summary>
-		public Color method_3() {
-			return outlineColor;
-		}
-
 		public Color GetOutlineColor() {
-			return method_3();
+			return outlineColor;
 		}
 
 		/// <summary>
 		/// The start of the baseline.
 		/// </summary>
-		public PointF method_4() {
-			return origin;
-		}
-
 		public PointF GetOrigin() {
-			return method_4();
+			return origin;
 		}
 
 		public float GetX() {

@@ -134,9 +134,5 @@ namespace bmg {
 	{
 		this.CopyBaseFrom(source);
 	}
-
-	internal int method_39() {
-		return this.GetStyleIndex();
-	}
 }
 }

@@ -49,8 +49,6 @@ namespace bmj {
 			this.owner = owner;
 		}
 
-		internal object method_60() => owner;
-
 		internal object GetParent() => owner;
 
 		internal object GetOwner() => owner;
@@ -74,7 +72,7 @@ namespace bmj {
 			if (owner is ae.Cell)
 				return ((ae.Cell)owner).GetChartType();
 			if (owner is bge.ConnectorHost)
-				return ((bge.ConnectorHost)owner).method_0().GetChartType();
+				return ((bge.ConnectorHost)owner).GetSeries().GetChartType();
 			return GetChart().ChartType;
 		}
 
@@ -151,8 +149,6 @@ namespace bmj {
 		/// True when the labels show something.
 		/// </summary>
 		internal new bool IsVisible() => !IsHidden() && (showValue || showPercent || showCategoryName || showBubbleSize || showSeriesName || HasCustomText());
-
-		internal bool method_66() => IsVisible();
 
 		internal bool HasCustomText() => text != null && text != "";
 

@@ -126,10 +126,10 @@ namespace bov
 			new bpa.PacketBase(135).WriteTo(this.stream);
 			bpa.PacketBase view = new bpa.PacketBase(158);
 			view.lhs = new byte[29];
-			Array.Copy(BitConverter.GetBytes(settings.method_12()), 0, view.lhs, 0, 4);
-			Array.Copy(BitConverter.GetBytes(settings.method_14()), 0, view.lhs, 4, 4);
-			Array.Copy(BitConverter.GetBytes(settings.method_16()), 0, view.lhs, 8, 4);
-			Array.Copy(BitConverter.GetBytes(settings.method_18()), 0, view.lhs, 12, 4);
+			Array.Copy(BitConverter.GetBytes(settings.GetWindowLeft()), 0, view.lhs, 0, 4);
+			Array.Copy(BitConverter.GetBytes(settings.GetWindowTop()), 0, view.lhs, 4, 4);
+			Array.Copy(BitConverter.GetBytes(settings.GetWindowWidth()), 0, view.lhs, 8, 4);
+			Array.Copy(BitConverter.GetBytes(settings.GetWindowHeight()), 0, view.lhs, 12, 4);
 			Array.Copy(BitConverter.GetBytes(settings.GetTabRatio()), 0, view.lhs, 16, 4);
 			Array.Copy(BitConverter.GetBytes(this.book.FirstVisibleIndex()), 0, view.lhs, 20, 4);
 			Array.Copy(BitConverter.GetBytes(this.book.GetActiveSheetIndex()), 0, view.lhs, 24, 4);

@@ -145,11 +145,6 @@ namespace bpo
 			return offsetPixels;
 		}
 
-		internal void method_2(int value)
-		{
-			offsetPixels = value;
-		}
-
 		internal void SetOffset(int value)
 		{
 			offsetPixels = value;

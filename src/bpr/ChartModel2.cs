@@ -269,12 +269,12 @@ namespace bpr
 				for( int i = 0; i < this.Series.Count; i++)
 				{
 					ae.Cell series = this.Series.Get(i);
-					if( series.method_18() != null && series.method_18().imethod_4() != null && 
-						series.method_18().imethod_4().Length > 0)
-						updateRefersToInValues( hasOnlyNumber, series.method_18());
-					if( series.method_16() != null && series.method_16().imethod_4() != null && 
-						series.method_16().imethod_4().Length > 0)
-						updateRefersToInCategoryValues(series.method_16() );
+					if( series.GetCategories() != null && series.GetCategories().imethod_4() != null && 
+						series.GetCategories().imethod_4().Length > 0)
+						updateRefersToInValues( hasOnlyNumber, series.GetCategories());
+					if( series.GetValues() != null && series.GetValues().imethod_4() != null && 
+						series.GetValues().imethod_4().Length > 0)
+						updateRefersToInCategoryValues(series.GetValues() );
 				}
 			}
 		}
@@ -473,7 +473,7 @@ namespace bpr
 				bool result = false;
 				for( int i = 0; i < this.Series.Count; i++)
 				{
-					wt.ControlEntry categoryValues = this.Series.Get(i).method_16();
+					wt.ControlEntry categoryValues = this.Series.Get(i).GetValues();
 					if( categoryValues != null && categoryValues.imethod_1())
 					{
 						result = true;
@@ -1894,7 +1894,7 @@ namespace bpr
 				if( this.workbook.GetWorkbook().method_21() == bsf.ValueKind.Default && this.legend.ryz() == null)	
 					return;
 
-				if(this.legend.ryz() != null || this.legend.method_13() == -1 || this.legend.method_39() == -1)
+				if(this.legend.ryz() != null || this.legend.FontIndex() == -1 || this.legend.GetStyleIndex() == -1)
 				{
 					if(this.legend.AutoScaleFont)
 					{
@@ -1919,12 +1919,12 @@ namespace bpr
 						this.AllSeriesList.Insert(0, temp.GetTag());
 						// The legend keeps the index of the original font, not of the scale-0
 						// copy.
-						this.legend.method_14( this.legend.Font.GetSourceIndex());
+						this.legend.SetColorIndex( this.legend.Font.GetSourceIndex());
 					}
 					else
 					{
 						ApplyFormat( this.legend.Font , cpkList);
-						this.legend.method_14( this.legend.Font.GetSourceIndex());
+						this.legend.SetColorIndex( this.legend.Font.GetSourceIndex());
 					}
 
 					this.legend.method_40(-1);
@@ -1995,13 +1995,13 @@ namespace bpr
 				if(labels.ryz() != null)
 				{
 					this.ApplyFormat(labels.Font , cpkList);
-					labels.method_14( labels.Font.GetSourceIndex());
+					labels.SetColorIndex( labels.Font.GetSourceIndex());
 				}
-				if(labels.method_39() != null)
+				if(labels.GetCharacterRuns() != null)
 				{
-					if(labels.ryz() == null && labels.method_13() == -1)
+					if(labels.ryz() == null && labels.FontIndex() == -1)
 						this.ApplyFormat(labels.Font , cpkList);
-					foreach( Spreadsheet.Columns.ColumnInfo dps in labels.method_39())
+					foreach( Spreadsheet.Columns.ColumnInfo dps in labels.GetCharacterRuns())
 						if(dps.PeekStyle() != null)
 							this.ApplyFormat(  dps.PeekStyle() , cpkList);
 				}
@@ -2016,7 +2016,7 @@ namespace bpr
 				if(labels.ryz() != null)
 				{
 					this.ApplyFormat(labels.Font , cpkList);
-					labels.method_14( labels.Font.GetSourceIndex());
+					labels.SetColorIndex( labels.Font.GetSourceIndex());
 				}
 			}
 		}
@@ -2033,7 +2033,7 @@ namespace bpr
 			if(chartObject.AxisLineInternal() != null && chartObject.AxisLineInternal().ryz() != null)
 			{
 				this.ApplyFormat( chartObject.AxisLine.Font , cpkList);
-				chartObject.AxisLine.method_14( chartObject.AxisLine.Font.GetSourceIndex());
+				chartObject.AxisLine.SetColorIndex( chartObject.AxisLine.Font.GetSourceIndex());
 			}
 			this.UpdateChartFormatInLabels(  chartObject.TitleInternal() , cpkList);
 		}
@@ -2056,7 +2056,7 @@ namespace bpr
 					// FindSeriesFormat can find it.
 					if(axisTitleOne.AxisLine.AutoScaleFont)
 						((Packets.Placement.PlacementInfo)font.GetTag()).aoay = font.GetSourceIndex();
-					axisTitleOne.AxisLine.method_14( font.GetSourceIndex());
+					axisTitleOne.AxisLine.SetColorIndex( font.GetSourceIndex());
 				}
 				bool include2 = axisTitleTwo.AxisType == bvf.AxisType.Value &&
 					axisTitleTwo.TickLabelPosition != 0 && axisTitleTwo.IsAxisLineVisible;
@@ -2066,7 +2066,7 @@ namespace bpr
 					this.ApplyFormat( font , cpkList);
 					if(axisTitleTwo.AxisLine.AutoScaleFont)
 						((Packets.Placement.PlacementInfo)font.GetTag()).aoay = font.GetSourceIndex();
-					axisTitleTwo.AxisLine.method_14( font.GetSourceIndex());
+					axisTitleTwo.AxisLine.SetColorIndex( font.GetSourceIndex());
 				}
 			}
 		}
@@ -2184,12 +2184,12 @@ namespace bpr
 					series.seq( App.Transcoding.Transcoder.Encode(recordWithFure , -1, 0 , 0, false));
 				}
 				// The cast throws InvalidCastException if the reference is not this renderer type.
-				if(series.method_18() != null)
-					series.method_19(((aal.LegacyRenderer)series.method_18()).ajkg());
-				if(series.method_16() != null)
-					series.method_17(((aal.LegacyRenderer)series.method_16()).ajkg());
-				if(series.method_20() != null)
-					series.method_21(((aal.LegacyRenderer)series.method_20()).ajkg());
+				if(series.GetCategories() != null)
+					series.method_19(((aal.LegacyRenderer)series.GetCategories()).ajkg());
+				if(series.GetValues() != null)
+					series.method_17(((aal.LegacyRenderer)series.GetValues()).ajkg());
+				if(series.GetBubbleSizes() != null)
+					series.method_21(((aal.LegacyRenderer)series.GetBubbleSizes()).ajkg());
 				if(series.PeekXErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
@@ -2247,12 +2247,12 @@ namespace bpr
 					byte[] recordWithFure = (byte[])valueRecords;
 					series.seq( App.Recoding.BlockTranscoder.Decode(recordWithFure , -1));
 				}
-				if(series.method_18() != null)
-					series.method_19(((afq.ModernRenderer)series.method_18()).ajjq());
-				if(series.method_16() != null)
-					series.method_17(((afq.ModernRenderer)series.method_16()).ajjq());
-				if(series.method_20() != null)
-					series.method_21(((afq.ModernRenderer)series.method_20()).ajjq());
+				if(series.GetCategories() != null)
+					series.method_19(((afq.ModernRenderer)series.GetCategories()).ajjq());
+				if(series.GetValues() != null)
+					series.method_17(((afq.ModernRenderer)series.GetValues()).ajjq());
+				if(series.GetBubbleSizes() != null)
+					series.method_21(((afq.ModernRenderer)series.GetBubbleSizes()).ajjq());
 				if(series.PeekXErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
@@ -2518,14 +2518,6 @@ namespace bpr
 			this.showDataTable = value;
 		}
 
-		/// <summary>
-		/// The chart groups (ChartTypeGroups).
-		/// </summary>
-		internal Collections7.ItemList method_18()
-		{
-			return this.chartGroups;
-		}
-
 		internal Collections7.ItemList rel
 		{
 			get { return this.chartGroups; }
@@ -2539,14 +2531,6 @@ namespace bpr
 		internal Collections7.ItemList GetPlotGroups()
 		{
 			return this.chartGroups;
-		}
-
-		/// <summary>
-		/// The workbook of the chart (WorkbookContainer).
-		/// </summary>
-		internal afe.Workbook2 method_14()
-		{
-			return this.workbook;
 		}
 
 		internal afe.Workbook2 GetWorkbook()
@@ -2578,14 +2562,6 @@ namespace bpr
 			if (!this.method_5())
 				return;
 			this.seriesCells.ParseAndAdd(this.sourceReference, true);
-		}
-
-		/// <summary>
-		/// The sheet of the chart (Sheet).
-		/// </summary>
-		internal Spreadsheet3.Sheet method_15()
-		{
-			return this.sheet;
 		}
 
 		internal Spreadsheet3.Sheet GetSheet()
@@ -2680,30 +2656,6 @@ namespace bpr
 		internal cjl.dnl GetSideWall()
 		{
 			return this.ZAxisAreaInternal;
-		}
-
-		/// <summary>
-		/// The floor, created on first use (EnsuredChartLine).
-		/// </summary>
-		internal bvx.LineInfo method_27()
-		{
-			return this.EnsuredChartLine;
-		}
-
-		/// <summary>
-		/// The side wall, created on first use (ZAxisAreaInternal).
-		/// </summary>
-		internal cjl.dnl method_33()
-		{
-			return this.ZAxisAreaInternal;
-		}
-
-		/// <summary>
-		/// The walls, created on first use (XAxisAreaInternal).
-		/// </summary>
-		internal cjl.dnl method_34()
-		{
-			return this.XAxisAreaInternal;
 		}
 
 		internal ble.DataSourceType GetDisplayBlanksAs()
@@ -2807,15 +2759,6 @@ namespace bpr
 		internal int GetStyle()
 		{
 			return this.chartIndex == 0 ? 2 : this.chartIndex;
-		}
-
-		/// <summary>
-		/// Layout flags of the plot area: bits 8 and 16 together mean its rectangle was set by
-		/// hand.
-		/// </summary>
-		internal int method_10()
-		{
-			return this.layoutFlags;
 		}
 
 		internal int GetLayoutFlags()

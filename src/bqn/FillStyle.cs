@@ -113,11 +113,6 @@ namespace bqn
 			return formatting == cit.TextFormatting2.None;
 		}
 
-		internal bool method_3()
-		{
-			return IsTransparent();
-		}
-
 		/// <summary>
 		/// Text over a transparent chart area is drawn anti-aliased (the label painters switch the
 		/// hint on this test).

@@ -15,8 +15,6 @@ namespace br {
 		/// </summary>
 		internal bpr.ChartModel2 GetChart() => chart;
 
-		internal bpr.ChartModel2 method_69() => chart;
-
 		internal bpr.ChartModel2 GetChartModel() => chart;
 
 		/// <summary>
@@ -24,7 +22,7 @@ namespace br {
 		/// in its first window) rather than a chart placed on a worksheet.
 		/// </summary>
 		internal bool method_30() {
-			Spreadsheet3.Sheet sheet = method_26();
+			Spreadsheet3.Sheet sheet = GetSheet();
 			return sheet != null && sheet.Kind() == agc.ChunkKind.Chart && sheet.Windows().Count > 0
 				&& (object)sheet.Windows().GetWindowAt(0) == (object)chart;
 		}

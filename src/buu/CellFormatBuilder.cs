@@ -126,14 +126,9 @@ namespace buu
         /// <summary>
         /// The column has a width, a format or a state of its own, so it has to be written out.
         /// </summary>
-        internal bool method_18()
-        {
-            return this.customWidth || this.HasStyle() || this.hidden || this.outlineLevel != 0 || this.collapsed;
-        }
-
         internal bool IsCustom()
         {
-            return this.method_18();
+            return this.customWidth || this.HasStyle() || this.hidden || this.outlineLevel != 0 || this.collapsed;
         }
 
         /// <summary>
@@ -163,11 +158,6 @@ namespace buu
             return this.styleIndex != -1;
         }
 
-        internal bool method_10()
-        {
-            return this.HasStyle();
-        }
-
         internal bool HasFormat()
         {
             return this.HasStyle();
@@ -183,17 +173,7 @@ namespace buu
             return this.styleIndex;
         }
 
-        internal int method_5()
-        {
-            return this.styleIndex;
-        }
-
         public void SetStyleIndex(int value)
-        {
-            this.styleIndex = value;
-        }
-
-        internal void method_6(int value)
         {
             this.styleIndex = value;
         }
@@ -301,11 +281,6 @@ namespace buu
             return this.outlineLevel;
         }
 
-        internal byte method_3()
-        {
-            return this.outlineLevel;
-        }
-
         /// <summary>
         /// Outline levels run from 0 to 7.
         /// </summary>
@@ -329,11 +304,6 @@ namespace buu
         }
 
         public void SetCollapsed(bool value)
-        {
-            this.collapsed = value;
-        }
-
-        internal void method_15(bool value)
         {
             this.collapsed = value;
         }

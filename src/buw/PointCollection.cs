@@ -21,11 +21,6 @@ namespace buw
 
         public ChartSeries Axis => series;
 
-        /// <summary>
-        /// The series the points belong to.
-        /// </summary>
-        internal ChartSeries method_0() => series;
-
         internal ChartSeries Initialize() => series;
 
         /// <summary>

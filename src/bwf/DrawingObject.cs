@@ -131,11 +131,7 @@ namespace bwf {
 		/// </summary>
 		internal gl.ItemList kst => items;
 
-		internal Runtime2.Workbook2 method_25() => items.method_36();
-
 		internal Runtime2.Workbook2 GetWorkbook() => items.method_36();
-
-		internal Spreadsheet3.Sheet method_26() => items.GetSheet();
 
 		internal Spreadsheet3.Sheet GetSheet() => items.GetSheet();
 
@@ -153,8 +149,6 @@ namespace bwf {
 		internal bool HasParent() => parent is DrawingObject;
 
 		internal bool IsInGroup() => parent is DrawingObject;
-
-		internal bool method_33() => parent is DrawingObject;
 
 		/// <summary>
 		/// True for an object inside a group: the group holds the anchor, so the object's own
@@ -205,7 +199,7 @@ namespace bwf {
 		/// <summary>
 		/// Size in bytes of the object's shape container.
 		/// </summary>
-		internal int kvf() => method_27().ComputeSize();
+		internal int kvf() => GetLayout().ComputeSize();
 
 		// ---- parts ----
 
@@ -222,7 +216,7 @@ namespace bwf {
 			objectRecord = value;
 		}
 
-		internal Graphics.Records.GraphicsObject method_27() {
+		internal Graphics.Records.GraphicsObject GetLayout() {
 			if (graphicsObject == null)
 				graphicsObject = new Graphics.Records.GraphicsObject(this, items.method_4());
 			return graphicsObject;
@@ -232,15 +226,13 @@ namespace bwf {
 		/// The shape record container: its flags (flip), its anchor in 4000ths of the parent
 		/// (GetExtents) and its property table. The readers and writers reach it by these names too.
 		/// </summary>
-		internal Graphics.Records.GraphicsObject GetTransform() => method_27();
+		internal Graphics.Records.GraphicsObject GetTransform() => GetLayout();
 
-		internal Graphics.Records.GraphicsObject GetLayout() => method_27();
+		internal Graphics.Records.GraphicsObject GetPlacement() => GetLayout();
 
-		internal Graphics.Records.GraphicsObject GetPlacement() => method_27();
+		internal Graphics.Records.GraphicsObject GetAnchor() => GetLayout();
 
-		internal Graphics.Records.GraphicsObject GetAnchor() => method_27();
-
-		internal Graphics.Records.GraphicsObject ShapeProperties() => method_27();
+		internal Graphics.Records.GraphicsObject ShapeProperties() => GetLayout();
 
 		internal Formatting.ObjectFormat GetLineFormat() {
 			if (lineFormat == null)
@@ -259,8 +251,6 @@ namespace bwf {
 		}
 
 		internal Formatting11.FontFormat GetTextFormat() => GetFontFormat();
-
-		internal Shapes2.TextContent method_63() => ktj;
 
 		/// <summary>
 		/// The object's label text with the font it is drawn in (null when the object holds no
@@ -300,7 +290,7 @@ namespace bwf {
 
 		internal Handles4.ObjectTable GetObjectTable() {
 			if (objectTable == null)
-				objectTable = new Handles4.ObjectTable(this, method_27().GetPrimaryBlock());
+				objectTable = new Handles4.ObjectTable(this, GetLayout().GetPrimaryBlock());
 			return objectTable;
 		}
 
@@ -316,7 +306,7 @@ namespace bwf {
 		/// <summary>
 		/// The shape records (shape type and flags, properties, anchor) of the object.
 		/// </summary>
-		internal Graphics.Records.GraphicsObject GetPictureFormat() => method_27();
+		internal Graphics.Records.GraphicsObject GetPictureFormat() => GetLayout();
 
 		/// <summary>
 		/// Writes the fill of the object into its property table.
@@ -332,7 +322,7 @@ namespace bwf {
 		/// top and its right and bottom edges.
 		/// </summary>
 		internal void GetRelativeBounds(out int relativeLeft, out int relativeTop, out int relativeRight, out int relativeBottom) {
-			Layout6.PanelState anchor = method_27().GetExtents();
+			Layout6.PanelState anchor = GetLayout().GetExtents();
 			relativeLeft = anchor.GetLeftMargin();
 			relativeTop = anchor.GetTopMargin();
 			relativeRight = anchor.GetBottomMargin();
@@ -432,11 +422,6 @@ namespace bwf {
 			typeName = GetShapeType().ToString();
 		}
 
-		/// <summary>
-		/// Name of the macro run when the object is clicked.
-		/// </summary>
-		internal string method_65() => macro;
-
 		internal void method_66(string value) {
 			macro = value;
 		}
@@ -492,7 +477,7 @@ namespace bwf {
 			get {
 				if (kti == null)
 					return null;
-				string text = method_25().method_4().DecodeBlock(0, kti.Length, kti, 0, 0, false);
+				string text = GetWorkbook().method_4().DecodeBlock(0, kti.Length, kti, 0, 0, false);
 				if (text != null && text != "" && text[0] == '=')
 					return text.Substring(1);
 				return text;
@@ -503,7 +488,7 @@ namespace bwf {
 					return;
 				}
 				bool isFormula;
-				byte[] bytes = agl.BinaryChecker.aolc(method_25(), method_26().Position(), value, false, true, false, out isFormula);
+				byte[] bytes = agl.BinaryChecker.aolc(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
 				kti = isFormula ? bytes : null;
 			}
 		}
@@ -518,10 +503,10 @@ namespace bwf {
 			if (reference == null)
 				return null;
 			int bang = reference.LastIndexOf('!');
-			Spreadsheet3.Sheet sheet = method_26();
+			Spreadsheet3.Sheet sheet = GetSheet();
 			if (bang >= 0) {
 				string sheetName = reference.Substring(0, bang).Trim('\'');
-				Spreadsheet3.Sheet named = method_25().FindSheet(sheetName);
+				Spreadsheet3.Sheet named = GetWorkbook().FindSheet(sheetName);
 				if (named == null)
 					return null;
 				sheet = named;
@@ -668,15 +653,15 @@ namespace bwf {
 		/// <summary>
 		/// Flipped left to right: the flag bit 0x40 of the shape record.
 		/// </summary>
-		internal bool kyk() => method_27().GetPageLayout().HasFlagBit6();
+		internal bool kyk() => GetLayout().GetPageLayout().HasFlagBit6();
 
 		/// <summary>
 		/// Flipped top to bottom: the flag bit 0x80 of the shape record.
 		/// </summary>
-		internal bool kym() => method_27().GetPageLayout().HasFlagBit7();
+		internal bool kym() => GetLayout().GetPageLayout().HasFlagBit7();
 
 		internal void SetFlippedHorizontally(bool value) {
-			method_27().GetPageLayout().SetFlagBit6(value);
+			GetLayout().GetPageLayout().SetFlagBit6(value);
 		}
 
 		internal yg.Direction GetEditMode() => placement;
@@ -686,10 +671,6 @@ namespace bwf {
 		}
 
 		// ---- rectangle in pixels ----
-
-		internal int method_38() => left;
-
-		internal int method_36() => top;
 
 		internal int GetLeft() => left;
 
@@ -1064,7 +1045,7 @@ namespace bwf {
 			kti = source.kti;
 			rangeFormula = source.rangeFormula;
 			if (source.graphicsObject != null)
-				method_27().CopyFrom(source.graphicsObject);
+				GetLayout().CopyFrom(source.graphicsObject);
 			if (source.objectRecord != null)
 				method_28().aokv(source.objectRecord);
 			if (source.ktj != null && ktj != null)

@@ -89,11 +89,6 @@ namespace bxy
 			return area;
 		}
 
-		internal bqn.FillStyle method_1()
-		{
-			return fill;
-		}
-
 		internal bqn.FillStyle GetFill()
 		{
 			return fill;
@@ -107,11 +102,6 @@ namespace bxy
 		internal bqn.FillStyle GetSettings()
 		{
 			return fill;
-		}
-
-		internal cma.LineStyle method_2()
-		{
-			return border;
 		}
 
 		internal cma.LineStyle GetBorder()

@@ -24,11 +24,6 @@ namespace cae {
 		/// </summary>
 		internal object GetParent() => parent;
 
-		/// <summary>
-		/// The area format this fill belongs to (null when the fill is a shape's).
-		/// </summary>
-		internal chw.AxisLabelStyle method_0() => parent as chw.AxisLabelStyle;
-
 		internal chw.AxisLabelStyle GetBaseFill() => parent as chw.AxisLabelStyle;
 
 		/// <summary>
@@ -38,7 +33,7 @@ namespace cae {
 			if (parent is chw.AxisLabelStyle)
 				return ((chw.AxisLabelStyle)parent).kjq().WorkbookContainer.GetWorkbook();
 			if (parent is bwf.DrawingObject)
-				return ((bwf.DrawingObject)parent).method_25().GetWorkbook();
+				return ((bwf.DrawingObject)parent).GetWorkbook().GetWorkbook();
 			return null;
 		}
 

@@ -33,8 +33,8 @@ namespace caq
 			if (bounds.Width <= 0 || bounds.Height <= 0)
 				return;
 			RectangleF rect = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-			Charting.Fills.FillHelper.FillRectangleArea(context, rect, frame.method_1());
-			Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, frame.method_2());
+			Charting.Fills.FillHelper.FillRectangleArea(context, rect, frame.GetFill());
+			Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, frame.GetBorder());
 		}
 	}
 }

@@ -255,11 +255,6 @@ namespace ccs
 			return line;
 		}
 
-		internal cma.LineStyle method_0()
-		{
-			return line;
-		}
-
 		public btu.ILineFormat Border
 		{
 			get

@@ -15,7 +15,7 @@ namespace cje
         // returns the largest of the sizes of the series names
         private static SizeF MeasureMaxSeriesNameSize(Graphics2.RenderContext context, bc.Legend legend)
         {
-            App.Charting4.SeriesCollection listSeries = legend.method_0().GetOwner().method_7();
+            App.Charting4.SeriesCollection listSeries = legend.method_0().GetOwner().GetSeriesCollection();
 
             SizeF retVal = new SizeF(0, 0);
 
@@ -44,7 +44,7 @@ namespace cje
             for (int i = 0; i < seriesList.Count; i++)
             {
                 age.ChartSeries ser = seriesList.SeriesAt(i);
-                if (ser.method_6().IsVisible() && !UsesBoxSymbol(ser.Type) && !ser.method_37())
+                if (ser.GetLineFormat().IsVisible() && !UsesBoxSymbol(ser.Type) && !ser.method_37())
                 {
                     bar = true;
                     break;
@@ -55,7 +55,7 @@ namespace cje
         internal static SizeF MeasureSymbolSize(Graphics2.RenderContext context, bc.Legend legend)
         {
             SizeF retVal = MeasureMaxSeriesNameSize(context, legend);
-            bool bar = NeedsWideSymbol(legend.method_0().GetOwner().method_7());
+            bool bar = NeedsWideSymbol(legend.method_0().GetOwner().GetSeriesCollection());
 
             // A zero width means no series name had measurable text. A fixed size is used then: 28
             // wide for a wide symbol, otherwise method_10(), both method_7() high.
@@ -164,15 +164,15 @@ namespace cje
                     bounds.Y + bounds.Height / 2 - width / 2,
                     width, width);
                 Charting.Fills.FillHelper.FillRectangleArea(context, rect, series.method_7());
-                Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, series.method_6());
+                Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, series.GetLineFormat());
                 return;
             }
             else
             {
-                if (series.method_6().IsVisible())
+                if (series.GetLineFormat().IsVisible())
                     Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                         bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
-                        bounds.Y + bounds.Height / 2, series.method_6());
+                        bounds.Y + bounds.Height / 2, series.GetLineFormat());
             }
             if (IsMarkerShapeType(type))
             {
@@ -196,7 +196,7 @@ namespace cje
                         // capped at 1. The result is then scaled back by imethod_51() over 72 and
                         // rounded. Example: height 20 and d capped at 1 give 16, and 16 * 96 / 72
                         // + 0.5 truncates to 21.
-                        float d = s / series.GetChartArea().method_3().Height;
+                        float d = s / series.GetChartArea().GetDocument().Height;
                         if (d > 1)
                             d = 1f;
                         size = bounds.Height * SymbolScale * (1 + d);
@@ -402,10 +402,10 @@ namespace cje
         {
             age.ChartSeries ser;
             // Per-point entries apply only when the area holds exactly one series.
-            if (area.method_7().Count != 1)
+            if (area.GetSeriesCollection().Count != 1)
                 return false;
 
-            ser = area.method_7().SeriesAt(0);
+            ser = area.GetSeriesCollection().SeriesAt(0);
             Stacking.ChartType[] types = new Stacking.ChartType[]
             {
                 Stacking.ChartType.Area,
@@ -470,7 +470,7 @@ namespace cje
                 return false;
 
             // check for coloring of each points in the series
-            buw.PointCollection points = ser.method_10();
+            buw.PointCollection points = ser.GetPoints();
             Stacking.ChartType type = ser.Type;
             if (ser.IsColorVaried)
                 return true;
@@ -487,8 +487,8 @@ namespace cje
             // DrawItemSymbol draws. Zero or one point always counts as shared.
             for (int i = 1; i < points.Count; i++)
             {
-                if (!points.GetPoint(0).method_3().zdz(points.GetPoint(i).method_3()) ||
-                    !points.GetPoint(0).method_4().ytx(points.GetPoint(i).method_4()) ||
+                if (!points.GetPoint(0).GetFill().zdz(points.GetPoint(i).GetFill()) ||
+                    !points.GetPoint(0).GetBorder().ytx(points.GetPoint(i).GetBorder()) ||
                     !points.GetPoint(0).method_5().IsEquivalentTo(points.GetPoint(i).method_5()))
                     return false;
             }
@@ -507,8 +507,8 @@ namespace cje
             int countLeg = legend.ysg(series);
             l.ChartArea owner = legend.method_0().GetOwner();
             Stacking.ChartType chartType = owner.Type;
-            buw.PointCollection points = series.method_10();
-            bool reversedPlot = owner.method_9().IsPlotOrderReversed;
+            buw.PointCollection points = series.GetPoints();
+            bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
             caq.ChartDrawing.zea(context, legend.method_0());
             float seriesMaxHeight = owner.Height / 3f;
@@ -589,10 +589,10 @@ namespace cje
 
             // Series on the Point axis group take their labels from the first group, all others
             // from the second.
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             for (int j = 1; j <= points.Count; j++)
             {
@@ -677,8 +677,8 @@ namespace cje
             int countLeg = legend.ysg(series);
             l.ChartArea owner = legend.method_0().GetOwner();
             Stacking.ChartType chartType = owner.Type;
-            buw.PointCollection points = series.method_10();
-            bool reversedPlot = owner.method_9().IsPlotOrderReversed;
+            buw.PointCollection points = series.GetPoints();
+            bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
             caq.ChartDrawing.zea(context, legend.method_0());
             float seriesMaxHeight = owner.Height / 3f;
@@ -772,10 +772,10 @@ namespace cje
 
             ArrayList labels;
 
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             for (int j = 1; j <= points.Count; j++)
             {
@@ -840,7 +840,7 @@ namespace cje
         {
             Stacking.ChartType type = series.Type;
             series.GetChartArea().GetPalette(series.vmethod_7()).GetColor(series.GetIndex());
-            acj.DataPoint labelPoint = series.method_10().GetPoint(index);
+            acj.DataPoint labelPoint = series.GetPoints().GetPoint(index);
 
             // If no points, use series coloring
             if (labelPoint == null)
@@ -853,11 +853,11 @@ namespace cje
             {
                 float size = series.GetChartArea().method_6().method_10();
                 RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
-                using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(labelPoint.method_3(), cookieRect))
+                using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(labelPoint.GetFill(), cookieRect))
                 {
                     context.iau(cookieBrush, cookieRect);
                 }
-                using (Pen cookiePen = Charting.Lines.LineHelper.CreateLinePen(labelPoint.method_4()))
+                using (Pen cookiePen = Charting.Lines.LineHelper.CreateLinePen(labelPoint.GetBorder()))
                 {
                     context.imethod_9(cookiePen, cookieRect);
                 }
@@ -870,17 +870,17 @@ namespace cje
                     RectangleF rect = new RectangleF(bounds.X,
                         bounds.Y + bounds.Height / 2 - width / 2,
                         width, width);
-                    Charting.Fills.FillHelper.FillRectangleArea(context, rect, labelPoint.method_3());
-                    Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, labelPoint.method_4());
+                    Charting.Fills.FillHelper.FillRectangleArea(context, rect, labelPoint.GetFill());
+                    Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, labelPoint.GetBorder());
                     return;
                 }
                 else
                 {
                     // Rings series get no line even when method_6().ytv() is set.
-                    if (series.method_6().IsVisible() && series.Type != Stacking.ChartType.Rings && series.Type != Stacking.ChartType.RingsFilled)
+                    if (series.GetLineFormat().IsVisible() && series.Type != Stacking.ChartType.Rings && series.Type != Stacking.ChartType.RingsFilled)
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                             bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
-                            bounds.Y + bounds.Height / 2, labelPoint.method_4());
+                            bounds.Y + bounds.Height / 2, labelPoint.GetBorder());
                 }
 
                 if (IsMarkerShapeType(type))
@@ -899,7 +899,7 @@ namespace cje
                             size = series.method_8().MarkerSize;
                         else
                         {
-                            float d = s / series.GetChartArea().method_3().Height;
+                            float d = s / series.GetChartArea().GetDocument().Height;
                             if (d > 1)
                                 d = 1f;
                             size = bounds.Height * SymbolScale * (1 + d);
@@ -916,16 +916,16 @@ namespace cje
         // measure the labels, if any, and return the max width and max length of the strings (height of text)
         internal static SizeF MeasureMaxItemSize(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series, SizeF maxSize)
         {
-            buw.PointCollection points = series.method_10();
+            buw.PointCollection points = series.GetPoints();
             SizeF maxTextSize = new SizeF(0, 0);
             l.ChartArea owner = legend.method_0().GetOwner();
 
             ArrayList labels;
 
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             if (labels.Count > 0)
             {
@@ -996,14 +996,14 @@ namespace cje
         internal static SizeF MeasureRowWidth(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series)
         {
             l.ChartArea owner = legend.method_0().GetOwner();
-            buw.PointCollection points = series.method_10();
+            buw.PointCollection points = series.GetPoints();
             SizeF totalLabelSize = new SizeF(0, 0);
             ArrayList labels;
 
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             if (labels.Count > 0)
             {
@@ -1057,7 +1057,7 @@ namespace cje
             if (!legend.method_0().imethod_3())
                 return legend.method_0().yqp();
 
-            series.method_10();
+            series.GetPoints();
 
             int countLeg = legend.ysg(series);
             // Anything not docked Top or Bottom is measured as a vertical list. This includes
@@ -1226,16 +1226,16 @@ namespace cje
         }
         internal static SizeF MeasureItemText(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series, SizeF maxSize)
         {
-            buw.PointCollection points = series.method_10();
+            buw.PointCollection points = series.GetPoints();
 
             SizeF maxTextSize = new SizeF(0, 0);
             l.ChartArea owner = legend.method_0().GetOwner();
 
             ArrayList labels;
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             if (labels.Count > 0)
             {
@@ -1288,12 +1288,12 @@ namespace cje
             int j;
             data = legend.method_9();
             owner = legend.method_0().GetOwner();
-            points = series.method_10();
+            points = series.GetPoints();
             totalLabelSize = new SizeF(0, 0);
-            if (series.method_21() == AxisRoles.AxisGroup.Point)
-                labels = owner.method_7().GetFirstGroup();
+            if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
+                labels = owner.GetSeriesCollection().GetFirstGroup();
             else
-                labels = owner.method_7().GetSecondGroup();
+                labels = owner.GetSeriesCollection().GetSecondGroup();
 
             if (labels.Count > 0)
             {
@@ -1442,7 +1442,7 @@ namespace cje
             legendSpacing = legend.method_8();
             legendLabelSpacing = legend.method_9();
 
-            legend.method_0().GetOwner().method_7();
+            legend.method_0().GetOwner().GetSeriesCollection();
             int seriesCount = legend.method_1().CountActive;
 
             if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
@@ -1782,7 +1782,7 @@ namespace cje
                     bounds.Y + bounds.Height / 2);
                 PointF point2 = new PointF(bounds.Right,
                     bounds.Y + bounds.Height / 2);
-                Charting.Lines.LineHelper.DrawLinePoints(context, point1, point2, item.method_2().method_0());
+                Charting.Lines.LineHelper.DrawLinePoints(context, point1, point2, item.method_2().GetLine());
                 return;
             }
 
@@ -1797,17 +1797,17 @@ namespace cje
                     {
                         context.iau(cookieBrush, cookieRect);
                     }
-                    using (Pen cookiePen = Charting.Lines.LineHelper.CreateLinePen(ser.method_6()))
+                    using (Pen cookiePen = Charting.Lines.LineHelper.CreateLinePen(ser.GetLineFormat()))
                     {
                         context.imethod_9(cookiePen, cookieRect);
                     }
                 }
                 else if (ser.method_27())
                 {
-                    if (ser.method_6().IsVisible())
+                    if (ser.GetLineFormat().IsVisible())
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                             bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,
-                            bounds.Y + bounds.Height / 2, ser.method_6());
+                            bounds.Y + bounds.Height / 2, ser.GetLineFormat());
 
                     // After the line is drawn, a marker style of None ends the item.
                     if (ser.method_8().MarkerStyle == nc.MarkerStyle.None)
@@ -1829,7 +1829,7 @@ namespace cje
                             size = ser.method_8().MarkerSize;
                         else
                         {
-                            float d = s / ser.GetChartArea().method_3().Height;
+                            float d = s / ser.GetChartArea().GetDocument().Height;
                             if (d > 1)
                                 d = 1f;
                             size = bounds.Height * SymbolScale * (1 + d);
@@ -1849,7 +1849,7 @@ namespace cje
                         bounds.Y + bounds.Height / 2 - height / 2,
                         width, height);
                     Charting.Fills.FillHelper.FillRectangleArea(context, rect, ser.method_7());
-                    Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, ser.method_6());
+                    Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, ser.GetLineFormat());
                 }
             }
             return;

@@ -84,9 +84,9 @@ namespace cjh {
 		}
 
 		public override void VisitText(TextBlock block) {
-			if (block.Text == null || block.Text.Length == 0 || block.method_1() == null)
+			if (block.Text == null || block.Text.Length == 0 || block.GetFontDescriptor() == null)
 				return;
-			Font font = block.method_1().GetSystemFont();
+			Font font = block.GetFontDescriptor().GetSystemFont();
 			if (font == null)
 				return;
 			GraphicsState state = graphics.Save();
@@ -94,9 +94,9 @@ namespace cjh {
 				if (block.imethod_0() != null)
 					graphics.MultiplyTransform(block.imethod_0());
 				ApplyClip(block.imethod_1());
-				PointF origin = block.method_4();
+				PointF origin = block.GetOrigin();
 				// The block holds the baseline start; GDI+ draws from the top of the line.
-				origin.Y -= block.method_1().method_1();
+				origin.Y -= block.GetFontDescriptor().method_1();
 				using (SolidBrush brush = new SolidBrush(block.GetForeColor()))
 					graphics.DrawString(block.Text, font, brush, origin, StringFormat.GenericTypographic);
 			}

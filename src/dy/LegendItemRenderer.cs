@@ -58,7 +58,7 @@ namespace dy
 		/// </summary>
 		internal static SizeF abpd(Graphics2.RenderContext context, of.ehh legend)
 		{
-			Font font = legend.method_0().Font;
+			Font font = legend.GetFrame().Font;
 			float dpi = context == null ? 96f : context.GetDpiY();
 			float height = font == null ? 8f : font.SizeInPoints * dpi / 72f * 0.7f;
 			return new SizeF(height * 1.5f, height);
@@ -86,7 +86,7 @@ namespace dy
 		/// </summary>
 		internal static void abpe(of.ehh legend, Rectangle plotRect)
 		{
-			nf.BarFillStyle frame = legend.method_0();
+			nf.BarFillStyle frame = legend.GetFrame();
 			if (!frame.imethod_0() || frame.aamg.IsEmpty)
 				return;
 			switch (legend.GetPosition())
@@ -202,7 +202,7 @@ namespace dy
 			if (series == null)
 				return result;
 			ArrayList labels = series.GetChartArea().GetSeriesCollection().GetCategoryValues();
-			nf.BarFillStyle frame = legend.method_0();
+			nf.BarFillStyle frame = legend.GetFrame();
 			for (int i = 0; i < series.GetPoints().Count; i++)
 			{
 				string text = null;
@@ -227,7 +227,7 @@ namespace dy
 		/// </summary>
 		private static void Layout(Graphics2.RenderContext context, of.ehh legend, ArrayList entries, ref Rectangle rect)
 		{
-			nf.BarFillStyle frame = legend.method_0();
+			nf.BarFillStyle frame = legend.GetFrame();
 			if (entries.Count == 0 || context == null)
 			{
 				frame.aamg = Rectangle.Empty;
@@ -339,12 +339,12 @@ namespace dy
 		/// </summary>
 		private static void Draw(Graphics2.RenderContext context, of.ehh legend, ArrayList entries)
 		{
-			nf.BarFillStyle frame = legend.method_0();
+			nf.BarFillStyle frame = legend.GetFrame();
 			Rectangle bounds = frame.aamf;
 			if (context == null || entries.Count == 0 || bounds.Width <= 0 || bounds.Height <= 0)
 				return;
-			frame.method_1().aatu(bounds);
-			frame.method_2().Draw(bounds);
+			frame.GetFill().aatu(bounds);
+			frame.GetBorder().Draw(bounds);
 			SizeF key = abpd(context, legend);
 			bool horizontal = legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom;
 			float x = bounds.X + aboz;

@@ -123,8 +123,8 @@ namespace gf
 			if (!ShouldDraw() || context == null)
 				return;
 			frame.aana();
-			frame.method_1().aatu(frame.aamf);
-			frame.method_2().Draw(frame.aamf);
+			frame.GetFill().aatu(frame.aamf);
+			frame.GetBorder().Draw(frame.aamf);
 			ChartModel2.ChartArea.DrawText(context, text, frame.Font, frame.FontColor, frame.aamf, rotation, horizontalAlignment, verticalAlignment);
 		}
 

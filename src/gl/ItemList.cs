@@ -50,7 +50,7 @@ namespace gl {
 		/// Stores the picture read from stream in the drawing group's picture store and returns
 		/// its 1-based index, as a picture object keeps it.
 		/// </summary>
-		internal int vhd(Imaging.PictureElement picture, System.IO.MemoryStream stream) => method_5().method_0().uas(stream) + 1;
+		internal int vhd(Imaging.PictureElement picture, System.IO.MemoryStream stream) => method_5().GetList().uas(stream) + 1;
 
 		internal apt.CalcContext GetSettings() => workbook.GetWorkbook().GetSettings();
 
@@ -106,7 +106,7 @@ namespace gl {
 		/// count goes down (the entry keeps its place, so the other indexes stay valid).
 		/// </summary>
 		internal void vgy(int index) {
-			ada.KeyIndex store = method_5().method_0();
+			ada.KeyIndex store = method_5().GetList();
 			if (index < 1 || index > store.Count)
 				return;
 			aok.PictureData entry = store.GetAt(index - 1).Info;
@@ -189,11 +189,9 @@ namespace gl {
 		/// </summary>
 		internal ArrayList veh() => resources;
 
-		internal void method_1(ArrayList value) {
+		internal void SetResources(ArrayList value) {
 			resources = value;
 		}
-
-		internal void SetResources(ArrayList value) => method_1(value);
 
 		// ---- creation ----
 

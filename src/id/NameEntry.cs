@@ -75,11 +75,6 @@ namespace id
 			return this.options;
 		}
 
-		internal void method_11(ushort value)
-		{
-			this.options = value;
-		}
-
 		internal void SetOptions(ushort value)
 		{
 			this.options = value;
@@ -163,11 +158,6 @@ namespace id
 		#endregion
 
 		#region definition
-
-		internal byte[] method_12()
-		{
-			return this.definition;
-		}
 
 		internal byte[] method_5()
 		{

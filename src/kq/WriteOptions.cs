@@ -36,24 +36,14 @@ namespace kq
 			this.level = cbx.CompressionLevel.Default;
 		}
 
-		internal void method_6(cbx.CompressionLevel level)
+		internal void SetLevel(cbx.CompressionLevel level)
 		{
 			this.level = level;
 		}
 
-		internal void SetLevel(cbx.CompressionLevel level)
-		{
-			this.method_6(level);
-		}
-
-		internal void method_10(afz.CompressionMethod method)
-		{
-			this.method = method;
-		}
-
 		internal void SetMethod(afz.CompressionMethod method)
 		{
-			this.method_10(method);
+			this.method = method;
 		}
 
 		/// <summary>
@@ -67,7 +57,7 @@ namespace kq
 			}
 			this.rdr();
 			ld.ArchiveEntry entry = new ld.ArchiveEntry(name);
-			entry.Method = (this.method == afz.CompressionMethod.None || entry.method_18()) ? 0 : 8;
+			entry.Method = (this.method == afz.CompressionMethod.None || entry.IsDirectory()) ? 0 : 8;
 			if (System.Text.Encoding.UTF8.GetByteCount(name) != name.Length)
 			{
 				entry.Flags |= 2048;
@@ -150,7 +140,7 @@ namespace kq
 				WriteOptions.WriteUInt16(directory, 0);
 				WriteOptions.WriteUInt16(directory, 0);
 				WriteOptions.WriteUInt16(directory, 0);
-				WriteOptions.WriteUInt32(directory, entry.method_18() ? 16u : 0u);
+				WriteOptions.WriteUInt32(directory, entry.IsDirectory() ? 16u : 0u);
 				WriteOptions.WriteUInt32(directory, (uint)entry.HeaderOffset);
 				directory.Write(name, 0, name.Length);
 			}

@@ -147,11 +147,6 @@ namespace l
 			}
 		}
 
-		internal bxy.BarFill method_3()
-		{
-			return chartFrame;
-		}
-
 		/// <summary>
 		/// The chart area frame again, as the legacy label painter reaches the chart-wide fill
 		/// (DataLabelLayout.DrawTextWithRotation; the data table painter reads method_3()).
@@ -161,25 +156,9 @@ namespace l
 			return chartFrame;
 		}
 
-		/// <summary>
-		/// Frame of the plot area.
-		/// </summary>
-		internal bxy.BarFill method_8()
-		{
-			return plotFrame;
-		}
-
 		internal bxy.BarFill GetPlotArea()
 		{
 			return plotFrame;
-		}
-
-		/// <summary>
-		/// Geometry of the plot.
-		/// </summary>
-		internal wg.Extent method_13()
-		{
-			return plot;
 		}
 
 		/// <summary>
@@ -188,11 +167,6 @@ namespace l
 		internal wg.Extent method_5()
 		{
 			return walls;
-		}
-
-		internal App.Charting4.SeriesCollection method_7()
-		{
-			return series;
 		}
 
 		internal App.Charting4.SeriesCollection GetSeriesCollection()
@@ -208,11 +182,6 @@ namespace l
 			}
 		}
 
-		internal bgq.Axis method_1()
-		{
-			return primaryCategoryAxis;
-		}
-
 		internal bgq.Axis GetPrimaryCategoryAxis()
 		{
 			return primaryCategoryAxis;
@@ -223,19 +192,9 @@ namespace l
 			return primaryCategoryAxis;
 		}
 
-		internal bgq.Axis method_9()
-		{
-			return primaryValueAxis;
-		}
-
 		internal bgq.Axis GetPrimaryValueAxis()
 		{
 			return primaryValueAxis;
-		}
-
-		internal bgq.Axis method_2()
-		{
-			return secondaryCategoryAxis;
 		}
 
 		internal new bgq.Axis GetSecondaryCategoryAxis()
@@ -251,11 +210,6 @@ namespace l
 		internal aru.IChartAxis imethod_3()
 		{
 			return secondaryCategoryAxis;
-		}
-
-		internal bgq.Axis method_10()
-		{
-			return secondaryValueAxis;
 		}
 
 		internal new bgq.Axis GetSecondaryValueAxis()
@@ -378,17 +332,9 @@ namespace l
 		/// True when each series draws only its own lines, up/down bars and labels, as in a 3-D
 		/// chart where series lie behind one another.
 		/// </summary>
-		internal bool method_30()
+		internal bool IsSeriesIsolated()
 		{
 			return ylv();
-		}
-
-		/// <summary>
-		/// Radius of the main pie of a pie of pie.
-		/// </summary>
-		internal int method_17()
-		{
-			return primaryPieRadius;
 		}
 
 		internal int GetPrimaryPieRadius()
@@ -401,14 +347,6 @@ namespace l
 			primaryPieRadius = value;
 		}
 
-		/// <summary>
-		/// Radius (or half height) of the second plot of a pie of pie.
-		/// </summary>
-		internal int method_19()
-		{
-			return secondaryPieRadius;
-		}
-
 		internal int GetSecondaryPieRadius()
 		{
 			return secondaryPieRadius;
@@ -417,14 +355,6 @@ namespace l
 		internal void method_20(int value)
 		{
 			secondaryPieRadius = value;
-		}
-
-		/// <summary>
-		/// Gap between the two plots of a pie of pie.
-		/// </summary>
-		internal int method_21()
-		{
-			return pieGap;
 		}
 
 		internal int GetPieGap()
@@ -607,14 +537,6 @@ namespace l
 		internal bool UsesDateCategories()
 		{
 			return IsDate1904();
-		}
-
-		/// <summary>
-		/// method_30.
-		/// </summary>
-		internal bool IsSeriesIsolated()
-		{
-			return method_30();
 		}
 
 		/// <summary>

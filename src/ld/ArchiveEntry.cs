@@ -59,29 +59,19 @@ namespace ld
 		/// <summary>
 		/// A folder entry: its name ends with a slash.
 		/// </summary>
-		internal bool method_18()
+		internal bool IsDirectory()
 		{
 			return this.name.EndsWith("/") || this.name.EndsWith("\\");
 		}
 
-		internal bool IsDirectory()
-		{
-			return this.method_18();
-		}
-
 		internal bool method_19()
 		{
-			return !this.method_18();
-		}
-
-		internal void method_5(DateTime value)
-		{
-			this.modified = value;
+			return !this.IsDirectory();
 		}
 
 		internal void SetModified(DateTime value)
 		{
-			this.method_5(value);
+			this.modified = value;
 		}
 
 		internal DateTime GetModified()

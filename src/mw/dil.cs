@@ -63,7 +63,7 @@ namespace mw
 				}
 				StringFormat typographic = (StringFormat)StringFormat.GenericTypographic.Clone();
 				typographic.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-				return measureGraphics.MeasureString(text.Replace('\r', ' '), font.method_4(), PointF.Empty, typographic).Width;
+				return measureGraphics.MeasureString(text.Replace('\r', ' '), font.GetSystemFont(), PointF.Empty, typographic).Width;
 			}
 		}
 	}

@@ -91,11 +91,6 @@ namespace nf
 			return area;
 		}
 
-		internal Shading2.AreaFill method_1()
-		{
-			return fill;
-		}
-
 		internal Shading2.AreaFill GetFill()
 		{
 			return fill;
@@ -104,11 +99,6 @@ namespace nf
 		public alc.IArea Area
 		{
 			get { return fill; }
-		}
-
-		internal Canvas2.LineFormat method_2()
-		{
-			return border;
 		}
 
 		internal Canvas2.LineFormat GetBorder()

@@ -41,11 +41,6 @@ namespace of
 			modelEntries = new Charting.Series.SeriesCollection(area);
 		}
 
-		internal nf.BarFillStyle method_0()
-		{
-			return frame;
-		}
-
 		internal nf.BarFillStyle GetFrame()
 		{
 			return frame;

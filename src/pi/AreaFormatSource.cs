@@ -680,16 +680,8 @@ namespace pi {
 		this.SetAutomatic(value);
 	}
 
-	internal ColorMode method_26() {
-		return this.GetColorMode();
-	}
-
 	internal ColorMode GetLineKind() {
 		return this.GetColorMode();
-	}
-
-	internal void method_27(ColorMode value) {
-		this.SetColorMode(value);
 	}
 
 	internal GradientSourceKind GetLegacyDashStyle() {
@@ -702,16 +694,8 @@ namespace pi {
 
 	// rxa follows rwz: the map importer sets an arrow line's width in points with it.
 
-	internal bool method_28() {
-		return this.IsWeightSet();
-	}
-
 	internal bool HasWeight() {
 		return this.IsWeightSet();
-	}
-
-	internal bool method_29() {
-		return this.IsColorSet();
 	}
 
 	internal int GetAlphaPercent() {
@@ -720,14 +704,6 @@ namespace pi {
 
 	internal void rxh(AreaFormatSource source) {
 		this.CopyFrom(source);
-	}
-
-	internal CapStyle method_3() {
-		return this.GetCapStyle();
-	}
-
-	internal void method_4(CapStyle value) {
-		this.SetCapStyle(value);
 	}
 
 	internal CapStyle GetDashType() {

@@ -23,10 +23,6 @@ namespace qd {
 
 		internal ushort method_2() => passwordHash;
 
-		internal void method_3(ushort value) {
-			passwordHash = value;
-		}
-
 		internal int PasswordHash() => passwordHash;
 
 		internal void SetPasswordHash(ushort value) {

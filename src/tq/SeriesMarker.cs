@@ -44,13 +44,9 @@ namespace tq
 
         internal FillStyle GetArea() => area;
 
-        internal FillStyle method_0() => area;
-
         public IArea Area => area;
 
         internal LineStyle GetBorder() => border;
-
-        internal LineStyle method_1() => border;
 
         public ILineFormat Border => border;
 

@@ -92,12 +92,8 @@ namespace wc {
 		/// <summary>
 		/// The GDI+ font, in points.
 		/// </summary>
-		internal Font method_4() {
-			return font;
-		}
-
 		internal Font GetSystemFont() {
-			return method_4();
+			return font;
 		}
 
 		/// <summary>

@@ -105,8 +105,8 @@ namespace wg
 			float length = horizontal ? height : width;
 			float slot = length / count;
 			float overlap = 0f;
-			if (area.method_7().Count > 0)
-				overlap = area.method_7().SeriesAt(0).Overlap / 100f;
+			if (area.GetSeriesCollection().Count > 0)
+				overlap = area.GetSeriesCollection().SeriesAt(0).Overlap / 100f;
 			float units = bars - (bars - 1) * overlap + area.GapWidth / 100f;
 			if (units <= 0f)
 				units = 1f;

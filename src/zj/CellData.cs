@@ -77,7 +77,7 @@ namespace zj
 			: this(owner)
 		{
 			this.mqt = name;
-			this.method_3(hasItems);
+			this.SetIndexed(hasItems);
 		}
 
 		/// <summary>
@@ -112,24 +112,24 @@ namespace zj
 			return this.owner;
 		}
 
-		internal bool method_2() { return GetFlag(ItemsFlag); }
-		internal void method_3(bool value) { SetFlag(ItemsFlag, value); }
+		internal bool IsKey() { return GetFlag(ItemsFlag); }
+		internal void SetIndexed(bool value) { SetFlag(ItemsFlag, value); }
 
-		internal bool method_5() { return GetFlag(UsedFlag); }
+		internal bool GetColumnFlag() { return GetFlag(UsedFlag); }
 
 		internal bool method_6() { return GetFlag(NumberFlag); }
 		internal void method_7(bool value) { SetFlag(NumberFlag, value); }
 
-		internal bool method_8() { return GetFlag(IntegerFlag); }
-		internal void method_9(bool value) { SetFlag(IntegerFlag, value); }
+		internal bool IsRequired() { return GetFlag(IntegerFlag); }
+		internal void SetIntegerOnly(bool value) { SetFlag(IntegerFlag, value); }
 
 		internal bool method_10() { return GetFlag(FractionFlag); }
-		internal void method_11(bool value) { SetFlag(FractionFlag, value); }
+		internal void SetDecimal(bool value) { SetFlag(FractionFlag, value); }
 
-		internal bool method_12() { return GetFlag(TextFlag); }
+		internal bool IsFilterable() { return GetFlag(TextFlag); }
 		internal void method_13(bool value) { SetFlag(TextFlag, value); }
 
-		internal bool method_14() { return GetFlag(DateFlag); }
+		internal bool HasTotals() { return GetFlag(DateFlag); }
 		internal void method_15(bool value) { SetFlag(DateFlag, value); }
 
 		internal bool method_17() { return GetFlag(ParentFlag); }
@@ -141,25 +141,25 @@ namespace zj
 		internal void method_21(bool value) { SetFlag(RangeGroupFlag, value); }
 
 		/// <summary>True when the items are dates only, so the field can be grouped by date.</summary>
-		internal bool method_22()
+		internal bool IsCollapsed()
 		{
-			return method_14() && !method_12() && !HasNumbers();
+			return HasTotals() && !IsFilterable() && !HasNumbers();
 		}
 
 		/// <summary>True when the items are numbers only, so the field can be grouped by range.</summary>
 		internal bool method_23()
 		{
-			return HasNumbers() && !method_12() && !method_14();
+			return HasNumbers() && !IsFilterable() && !HasTotals();
 		}
 
 		internal bool method_27() { return GetFlag(OverflowFlag); }
 
-		internal bool method_29() { return GetFlag(BlankFlag); }
+		internal bool IsLocked() { return GetFlag(BlankFlag); }
 		internal void method_30(bool value) { SetFlag(BlankFlag, value); }
 
 		private bool HasNumbers()
 		{
-			return method_6() || method_8() || method_10();
+			return method_6() || IsRequired() || method_10();
 		}
 
 		internal void mrl(ushort baseField)
@@ -187,34 +187,23 @@ namespace zj
 
 		internal string GetFormulaText() { return this.mqw; }
 		internal bool IsSkipped() { return this.mre; }
-		internal bool IsKey() { return method_2(); }
-		internal void SetIndexed(bool value) { method_3(value); }
-		internal bool GetColumnFlag() { return method_5(); }
 		internal void SetOverflow(bool value) { SetFlag(OverflowFlag, value); }
 
 		/// <summary>True when the field holds text (the export writes it as mixed when false).</summary>
-		internal bool IsSortable() { return method_12() || method_29(); }
-		internal bool IsFilterable() { return method_12(); }
-		internal bool HasTotals() { return method_14(); }
+		internal bool IsSortable() { return IsFilterable() || IsLocked(); }
 		/// <summary>True when the field holds values other than dates.</summary>
-		internal bool IsTotalsVisible() { return method_12() || HasNumbers() || method_29(); }
-		internal bool IsLocked() { return method_29(); }
+		internal bool IsTotalsVisible() { return IsFilterable() || HasNumbers() || IsLocked(); }
 		internal bool IsNumeric() { return HasNumbers(); }
-		internal bool IsRequired() { return method_8(); }
-		internal bool IsCollapsed() { return method_22(); }
 
 		/// <summary>True when the items are of a single kind (text, numbers or dates).</summary>
 		internal bool IsAscending()
 		{
 			int kinds = 0;
-			if (method_12()) kinds++;
+			if (IsFilterable()) kinds++;
 			if (HasNumbers()) kinds++;
-			if (method_14()) kinds++;
+			if (HasTotals()) kinds++;
 			return kinds <= 1;
 		}
-
-		internal void SetIntegerOnly(bool value) { method_9(value); }
-		internal void SetDecimal(bool value) { method_11(value); }
 
 		/// <summary>
 		/// The smallest and the largest item as text: numbers in invariant form, dates in the
@@ -225,7 +214,7 @@ namespace zj
 			string[] limits = new string[2];
 			if (this.mqv == null)
 				return limits;
-			bool dates = method_22();
+			bool dates = IsCollapsed();
 			double min = double.MaxValue;
 			double max = double.MinValue;
 			DateTime minDate = DateTime.MaxValue;

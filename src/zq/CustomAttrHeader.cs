@@ -15,10 +15,10 @@ namespace zq
 			apt.CalcContext context = workbook.GetWorkbook().GetSettings();
 			SetPayloadLength(18);
 			Payload = new byte[18];
-			Array.Copy(BitConverter.GetBytes((short)context.method_12()), 0, Payload, 0, 2);
-			Array.Copy(BitConverter.GetBytes((short)context.method_14()), 0, Payload, 2, 2);
-			Array.Copy(BitConverter.GetBytes((short)context.method_16()), 0, Payload, 4, 2);
-			Array.Copy(BitConverter.GetBytes((short)context.method_18()), 0, Payload, 6, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.GetWindowLeft()), 0, Payload, 0, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.GetWindowTop()), 0, Payload, 2, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.GetWindowWidth()), 0, Payload, 4, 2);
+			Array.Copy(BitConverter.GetBytes((short)context.GetWindowHeight()), 0, Payload, 6, 2);
 			ushort flags = 0;
 			if (context.qsj())
 			{

@@ -41,7 +41,7 @@ namespace App.Arrows {
             // A true method_0 returns the empty path before any geometry is built. Draw checks the
             // same flag and skips DrawOutline, so callers of CreatePath must accept a path with no
             // figures.
-            if (Format.Stroke().method_0()) {
+            if (Format.Stroke().IsEmpty()) {
                 return path;
             }
             // Width is tested before height, so a box that is narrow both ways is drawn as a
@@ -823,7 +823,7 @@ namespace App.Arrows {
             SmoothingMode smoothingMode = this.Graphics.imethod_54();
             this.Graphics.imethod_55(SmoothingMode.AntiAlias);
             // With method_0 true nothing is drawn, matching the empty path from CreatePath.
-            if (!Format.Stroke().method_0()) {
+            if (!Format.Stroke().IsEmpty()) {
                 // The size comes from Format.GetLayoutBounds(), while the position uses this
                 // renderer's Left and Top.
                 this.DrawOutline(this.Graphics, this.Left, this.Top, Format.GetLayoutBounds().Width, Format.GetLayoutBounds().Height);

@@ -37,7 +37,7 @@ namespace App.Charting
 			// follow.
 			ArrayList values = (ArrayList)axis.ynv.Clone();
 			ChartArea area = axis.GetChartArea();
-			area.method_13();
+			area.GetPlotLayout();
 			bool isCategoryAxis = true;
 			PointF[] points;
 			// When method_3() is not 0, the floor edge is used and values.Count sets the divisions
@@ -60,7 +60,7 @@ namespace App.Charting
 				axis.imethod_2(false);
 				axis.TickLabelSpacing = 1;
 			}
-			Axis valueAxis = area.method_9();
+			Axis valueAxis = area.GetPrimaryValueAxis();
 			double maxValue = valueAxis.method_12();
 			double minValue = valueAxis.method_13();
 			double crossAt = valueAxis.method_14();
@@ -80,7 +80,7 @@ namespace App.Charting
 			{
 				crossAt -= minValue;
 			}
-			int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().GetPlotHeight());
+			int crossOffset = (int)(crossAt / (maxValue - minValue) * area.GetPlotLayout().GetPlotHeight());
 			// A Low label position moves the baseline by the crossing offset. Screen Y grows
 			// downward, so subtracting moves it up.
 			if (axis.TickLabelPosition == TickLabelPosition.Low)
@@ -88,11 +88,11 @@ namespace App.Charting
 				points[0].Y -= crossOffset;
 				points[1].Y -= crossOffset;
 			}
-			area.method_7();
-			axis.method_9();
-			area.method_7().GetFirstGroup();
-			area.method_7().GetGroupLists();
-			float labelOffset = axis.method_9().method_1();
+			area.GetSeriesCollection();
+			axis.GetTickLabelStyle();
+			area.GetSeriesCollection().GetFirstGroup();
+			area.GetSeriesCollection().GetGroupLists();
+			float labelOffset = axis.GetTickLabelStyle().method_1();
 			// A shown data table forces the between-categories layout.
 			bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
 			// With between-categories, each category owns a slot and its label is centred in it: N
@@ -105,8 +105,8 @@ namespace App.Charting
 			{
 				if (isTimeScale)
 				{
-					int maxDate = (int)area.method_1().MaxValue;
-					int minDate = (int)area.method_1().MinValue;
+					int maxDate = (int)area.GetPrimaryCategoryAxis().MaxValue;
+					int minDate = (int)area.GetPrimaryCategoryAxis().MinValue;
 					DateUnit baseUnit = axis.BaseUnitScale;
 					if (betweenCategories)
 					{
@@ -147,7 +147,7 @@ namespace App.Charting
 				if (vertical)
 				{
 					stepX = 0f;
-					stepY = (float)(area.method_13().GetPlotHeight() / divisions);
+					stepY = (float)(area.GetPlotLayout().GetPlotHeight() / divisions);
 				}
 			}
 			// Defaults to a right angle so a vertical edge never divides by zero. The abs() keeps
@@ -343,19 +343,19 @@ namespace App.Charting
 		{
 			if (FeatureFlags.atbg(8648))
 			{
-				if (axis.GetChartArea().method_8().yrd())
+				if (axis.GetChartArea().GetPlotArea().yrd())
 				{
 					return;
 				}
 				ChartArea area = axis.GetChartArea();
 				ChartType chartType = area.Type;
-				Extent extent = area.method_13();
+				Extent extent = area.GetPlotLayout();
 				PointF anchor = ChartLayoutHelper.GetLabelAnchor(area);
 				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.GetPlotHeight(), axis.method_6());
-				LabelStyle style = axis.method_9();
+				LabelStyle style = axis.GetTickLabelStyle();
 				// The number format comes from the first point of the first series.
-				ChartSeries series = area.method_7().SeriesAt(0);
-				DataPoint point = series.method_10().GetPoint(0);
+				ChartSeries series = area.GetSeriesCollection().SeriesAt(0);
+				DataPoint point = series.GetPoints().GetPoint(0);
 				string format = (point != null) ? point.vmethod_6() : null;
 				bool formatVisible = (point != null) ? point.vmethod_7() : false;
 				bool useLinkedFormat = false;
@@ -368,7 +368,7 @@ namespace App.Charting
 				// An axis right of method_2() puts labels on its right, left-aligned; otherwise
 				// they go on its left, right-aligned. Either way they stand off by method_18(),
 				// the major tick length, so labels clear the ticks.
-				if (anchor.X > area.method_13().method_2())
+				if (anchor.X > area.GetPlotLayout().method_2())
 				{
 					horizontalAlignment = TextAlignment.Left;
 					labelX = anchor.X;
@@ -405,7 +405,7 @@ namespace App.Charting
 					}
 					// Fraction of the range turned into pixels. Example: 25 on 0..100 over 200 px
 					// gives 50, drawn at anchor.Y - 50, or 50 below the top when reversed.
-					float labelY = (float)((value - minValue) / (maxValue - minValue) * area.method_13().GetPlotHeight());
+					float labelY = (float)((value - minValue) / (maxValue - minValue) * area.GetPlotLayout().GetPlotHeight());
 					if (!axis.IsPlotOrderReversed)
 					{
 						labelY = anchor.Y - labelY;
@@ -426,7 +426,7 @@ namespace App.Charting
 						// Values on a linear axis are scaled by 10 to the integer value of
 						// method_11().vmethod_0(). Example: 3 shows 2.5 as 2500. Logarithmic
 						// values are left as converted back by zcx.
-						displayValue = (axis.IsLogarithmic ? displayValue : (displayValue * Math.Pow(10.0, (double)(int)axis.method_11().vmethod_0())));
+						displayValue = (axis.IsLogarithmic ? displayValue : (displayValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().vmethod_0())));
 						Color fontColor = style.FontColor;
 						if (useLinkedFormat)
 						{
@@ -461,7 +461,7 @@ namespace App.Charting
 			if (axis.MajorTickMark != TickMarkType.None && axis.method_6().IsVisible())
 			{
 				ChartArea area = axis.GetChartArea();
-				area.method_13();
+				area.GetPlotLayout();
 				bool drawRight = false;
 				bool drawLeft = false;
 				switch (axis.MajorTickMark)
@@ -472,7 +472,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Inside:
 						drawRight = true;
-						if (x > area.method_13().method_2())
+						if (x > area.GetPlotLayout().method_2())
 						{
 							drawRight = false;
 							drawLeft = true;
@@ -480,7 +480,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Outside:
 						drawLeft = true;
-						if (x > area.method_13().method_2())
+						if (x > area.GetPlotLayout().method_2())
 						{
 							drawLeft = false;
 							drawRight = true;
@@ -506,7 +506,7 @@ namespace App.Charting
 			if (FeatureFlags.atbg(8656) && axis.MinorTickMark != TickMarkType.None && axis.method_6().IsVisible())
 			{
 				ChartArea area = axis.GetChartArea();
-				area.method_13();
+				area.GetPlotLayout();
 				bool drawRight = false;
 				bool drawLeft = false;
 				switch (axis.MinorTickMark)
@@ -517,7 +517,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Inside:
 						drawRight = true;
-						if (x > area.method_13().method_2())
+						if (x > area.GetPlotLayout().method_2())
 						{
 							drawRight = false;
 							drawLeft = true;
@@ -525,7 +525,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Outside:
 						drawLeft = true;
-						if (x > area.method_13().method_2())
+						if (x > area.GetPlotLayout().method_2())
 						{
 							drawLeft = false;
 							drawRight = true;
@@ -583,9 +583,9 @@ namespace App.Charting
 					return;
 				}
 				ChartArea area = axis.GetChartArea();
-				area.method_13();
+				area.GetPlotLayout();
 				PointF[] points = ChartLayoutHelper.GetWallCorners(area);
-				Axis valueAxis = area.method_9();
+				Axis valueAxis = area.GetPrimaryValueAxis();
 				double maxValue = valueAxis.method_12();
 				double minValue = valueAxis.method_13();
 				double crossAt = valueAxis.method_14();
@@ -602,7 +602,7 @@ namespace App.Charting
 				{
 					crossAt -= minValue;
 				}
-				int crossOffset = (int)(crossAt / (maxValue - minValue) * area.method_13().GetPlotHeight());
+				int crossOffset = (int)(crossAt / (maxValue - minValue) * area.GetPlotLayout().GetPlotHeight());
 				// An extra line is drawn where the value axis crosses, when that is away from the
 				// base edge.
 				if (crossOffset != 0)
@@ -618,11 +618,11 @@ namespace App.Charting
 					points[0].Y -= crossOffset;
 					points[1].Y -= crossOffset;
 				}
-				area.method_7();
-				LabelStyle style = axis.method_9();
-				ArrayList labels = area.method_7().GetFirstGroup();
-				ArrayList[] labelGroups = area.method_7().GetGroupLists();
-				float labelOffset = axis.method_9().method_1();
+				area.GetSeriesCollection();
+				LabelStyle style = axis.GetTickLabelStyle();
+				ArrayList labels = area.GetSeriesCollection().GetFirstGroup();
+				ArrayList[] labelGroups = area.GetSeriesCollection().GetGroupLists();
+				float labelOffset = axis.GetTickLabelStyle().method_1();
 				bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
 				bool shiftToTicks = betweenCategories;
 				int divisions;
@@ -851,23 +851,23 @@ namespace App.Charting
 			if (FeatureFlags.atbg(8664))
 			{
 				ChartArea area = axis.GetChartArea();
-				area.method_13();
+				area.GetPlotLayout();
 				PointF[] points = ChartLayoutHelper.GetWallCorners(area);
 				bool crossesAtMinimum = false;
-				if (area.method_9().MinValue == area.method_9().CrossAt)
+				if (area.GetPrimaryValueAxis().MinValue == area.GetPrimaryValueAxis().CrossAt)
 				{
 					crossesAtMinimum = true;
 				}
 				double crossDistance;
-				if (area.method_9().IsPlotOrderReversed)
+				if (area.GetPrimaryValueAxis().IsPlotOrderReversed)
 				{
-					crossDistance = area.method_9().MaxValue - area.method_9().CrossAt;
+					crossDistance = area.GetPrimaryValueAxis().MaxValue - area.GetPrimaryValueAxis().CrossAt;
 				}
 				else
 				{
-					crossDistance = area.method_9().CrossAt - area.method_9().MinValue;
+					crossDistance = area.GetPrimaryValueAxis().CrossAt - area.GetPrimaryValueAxis().MinValue;
 				}
-				int crossOffset = (int)(crossDistance / (area.method_9().MaxValue - area.method_9().MinValue) * area.method_13().GetPlotHeight());
+				int crossOffset = (int)(crossDistance / (area.GetPrimaryValueAxis().MaxValue - area.GetPrimaryValueAxis().MinValue) * area.GetPlotLayout().GetPlotHeight());
 				if (crossOffset != 0)
 				{
 					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.method_6());
@@ -881,10 +881,10 @@ namespace App.Charting
 					points[0].Y -= crossOffset;
 					points[1].Y -= crossOffset;
 				}
-				area.method_7();
-				LabelStyle style = axis.method_9();
-				ArrayList labels = area.method_7().GetFirstGroup();
-				float labelOffset = axis.method_9().method_1();
+				area.GetSeriesCollection();
+				LabelStyle style = axis.GetTickLabelStyle();
+				ArrayList labels = area.GetSeriesCollection().GetFirstGroup();
+				float labelOffset = axis.GetTickLabelStyle().method_1();
 				double angle = 1.5707963267948966;
 				if (points[1].X != points[0].X)
 				{
@@ -932,7 +932,7 @@ namespace App.Charting
 					Color fontColor = style.FontColor;
 					text = FormatCategoryLabel(axis, value);
 					fontColor = DataLabelLayout.GetColorForValue(value, style.imethod_0(), fontColor);
-					if (style.LinkedSource && area.method_7().yoy)
+					if (style.LinkedSource && area.GetSeriesCollection().yoy)
 					{
 						string linkedFormat = "";
 						bool linkedVisible = false;

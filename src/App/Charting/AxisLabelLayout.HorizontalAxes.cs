@@ -28,7 +28,7 @@ namespace App.Charting
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
 			float labelTop = 0;
 			alf.TextAlignment alignment = alf.TextAlignment.om;
-			float labelOffset = axis.method_9().method_1();
+			float labelOffset = axis.GetTickLabelStyle().method_1();
 			// Major and minor tick lengths are added so category labels start beyond both tick
 			// marks.
 			if (axis.ynw != 0)
@@ -54,16 +54,16 @@ namespace App.Charting
 			}
 
 			l.ChartArea area = axis.GetChartArea();
-			area.method_7();
-			ckl.LabelStyle style = axis.method_9();
+			area.GetSeriesCollection();
+			ckl.LabelStyle style = axis.GetTickLabelStyle();
 			ArrayList labels;
 			ArrayList[] groups;
 			if (axis.method_3() == aci.AxisOrientation.Category) {
-				labels = area.method_7().GetFirstGroup();
-				groups = area.method_7().GetGroupLists();
+				labels = area.GetSeriesCollection().GetFirstGroup();
+				groups = area.GetSeriesCollection().GetGroupLists();
 			} else {
-				labels = area.method_7().GetSecondGroup();
-				groups = area.method_7().GetSortedGroups();
+				labels = area.GetSeriesCollection().GetSecondGroup();
+				groups = area.GetSeriesCollection().GetSortedGroups();
 			}
 
 			bool useLinked = false;
@@ -362,7 +362,7 @@ namespace App.Charting
 			l.ChartArea area = axis.GetChartArea();
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
 			float labelTop = 0;
-			float labelOffset = axis.method_9().method_1();
+			float labelOffset = axis.GetTickLabelStyle().method_1();
 			// Only the major tick length is added here.
 			if (axis.ynw != 0)
 				labelOffset += axis.method_18();
@@ -382,18 +382,18 @@ namespace App.Charting
 					anchorY = axisY + labelOffset;
 				}
 			}
-			ckl.LabelStyle style = axis.method_9();
+			ckl.LabelStyle style = axis.GetTickLabelStyle();
 			bool useLabelList = false;
 			ArrayList labels;
 			ArrayList[] groups;
 			if (axis.method_3() == aci.AxisOrientation.Category) {
-				labels = area.method_7().GetFirstGroup();
-				groups = area.method_7().GetGroupLists();
-				useLabelList = area.method_7().yoy;
+				labels = area.GetSeriesCollection().GetFirstGroup();
+				groups = area.GetSeriesCollection().GetGroupLists();
+				useLabelList = area.GetSeriesCollection().yoy;
 			} else {
-				labels = area.method_7().GetSecondGroup();
-				groups = area.method_7().GetSortedGroups();
-				useLabelList = area.method_7().yoz;
+				labels = area.GetSeriesCollection().GetSecondGroup();
+				groups = area.GetSeriesCollection().GetSortedGroups();
+				useLabelList = area.GetSeriesCollection().yoz;
 			}
 
 			bool useLinked = false;
@@ -408,7 +408,7 @@ namespace App.Charting
 			Units.DateUnit baseUnit = axis.BaseUnitScale;
 			// Intervals count base units from MinValue to MaxValue, plus one when between
 			// categories; zero is forced to 1.
-			if (!area.method_1().AxisBetweenCategories && !area.IsDataTableShown) {
+			if (!area.GetPrimaryCategoryAxis().AxisBetweenCategories && !area.IsDataTableShown) {
 				intervals = GetUnitDifference(baseUnit, maxValue, minValue, axis.GetChartArea().vmethod_0());
 				if (intervals == 0)
 					intervals = 1;
@@ -529,16 +529,16 @@ namespace App.Charting
 				return;
 			}
 
-			Stacking.ChartType chartType = series.method_22();
-			ckl.LabelStyle style = axis.method_9();
-			acj.DataPoint firstPoint = series.method_10().GetPoint(0);
+			Stacking.ChartType chartType = series.GetChartType();
+			ckl.LabelStyle style = axis.GetTickLabelStyle();
+			acj.DataPoint firstPoint = series.GetPoints().GetPoint(0);
 			string format = firstPoint != null ? firstPoint.vmethod_6() : null;
 			bool linkedVisible = firstPoint != null && firstPoint.vmethod_7();
 			bool useLinked = false;
 			if (style.LinkedSource && firstPoint != null)
 				useLinked = true;
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
-			cob.ChartTextItem unitsLabel = axis.method_11();
+			cob.ChartTextItem unitsLabel = axis.GetDisplayUnit();
 			float labelTop = 0;
 			// Room for two major tick lengths is kept between the axis and the labels.
 			float tickSpace = 2 * axis.method_18();
@@ -596,7 +596,7 @@ namespace App.Charting
 						Color color = style.FontColor;
 						// Scaled by ten to the power of the units label's vmethod_0, so 2.5 with
 						// an exponent of 3 becomes 2500 before formatting.
-						value = value * Math.Pow(10, (double)axis.method_11().vmethod_0());
+						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().vmethod_0());
 						if (useLinked) {
 							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);
@@ -629,7 +629,7 @@ namespace App.Charting
 						}
 						string text = "";
 						Color color = style.FontColor;
-						value = value * Math.Pow(10, (double)axis.method_11().vmethod_0());
+						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().vmethod_0());
 						if (useLinked) {
 							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);

@@ -38,15 +38,15 @@ namespace App.Charting {
                 ArrayList[] labelLevels = null;
                 if ((int) axis.method_3() == 0)
                 {
-                    labels = area.method_7().GetFirstGroup();
-                    labelLevels = area.method_7().GetGroupLists();
-                    legendDataTableMode = area.method_7().yoy;
+                    labels = area.GetSeriesCollection().GetFirstGroup();
+                    labelLevels = area.GetSeriesCollection().GetGroupLists();
+                    legendDataTableMode = area.GetSeriesCollection().yoy;
                 }
                 else
                 {
-                    labels = area.method_7().GetSecondGroup();
-                    labelLevels = area.method_7().GetSortedGroups();
-                    legendDataTableMode = area.method_7().yoz;
+                    labels = area.GetSeriesCollection().GetSecondGroup();
+                    labelLevels = area.GetSeriesCollection().GetSortedGroups();
+                    legendDataTableMode = area.GetSeriesCollection().yoz;
                 }
                 bool toCutTickLabels = false;
                 // Both label getters must return a list, possibly empty, because labels.Count is
@@ -55,16 +55,16 @@ namespace App.Charting {
                 {
                     toCutTickLabels = true;
                 }
-                ckl.LabelStyle labelStyle = axis.method_9();
+                ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
                 float zoom = ato.ChartMath.zdg(area, verticalAxis);
-                string numberFormat = series.method_10().GetPoint(0) != null ? series.method_10().GetPoint(0).imethod_10() : "";
-                bool showPositiveSign = series.method_10().GetPoint(0) != null && series.method_10().GetPoint(0).imethod_12();
+                string numberFormat = series.GetPoints().GetPoint(0) != null ? series.GetPoints().GetPoint(0).imethod_10() : "";
+                bool showPositiveSign = series.GetPoints().GetPoint(0) != null && series.GetPoints().GetPoint(0).imethod_12();
                 string tickMarkLabel = "";
                 bool labelVisible = false;
                 bool useDataTableLabels = false;
                 // For scatter and bubble charts only LinkedSource turns on data-table labels. For
                 // other chart types, label levels also do.
-                if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
+                if ((series.GetChartType() != Stacking.ChartType.XYScatter) && (series.GetChartType() != Stacking.ChartType.Bubble))
                 {
                     if (labelStyle.LinkedSource && (labels.Count > 0))
                     {
@@ -291,7 +291,7 @@ namespace App.Charting {
                             // pass.
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.method_9().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.method_9().Offset / zoom));
+                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             // Texts depend only on the values, so they are built on the first pass
@@ -324,7 +324,7 @@ namespace App.Charting {
                                     // text.
                                     tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
-                                    if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
+                                    if ((series.GetChartType() != Stacking.ChartType.XYScatter) && (series.GetChartType() != Stacking.ChartType.Bubble))
                                     {
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                                     }
@@ -333,7 +333,7 @@ namespace App.Charting {
                                         // Scatter and bubble values are scaled by a power of ten
                                         // before formatting. For example, 2.5 with exponent 3
                                         // becomes 2500.
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                                     }
                                 }
                                 else
@@ -542,7 +542,7 @@ namespace App.Charting {
                     {
                         if (i == 0)
                         {
-                            axis.method_9().method_2(ato.ChartMath.zcu(charSize.Width * axis.method_9().Offset / zoom));
+                            axis.GetTickLabelStyle().method_2(ato.ChartMath.zcu(charSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -568,7 +568,7 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                             }
                             else
                             {
@@ -647,7 +647,7 @@ namespace App.Charting {
                         if (i == 0)
                         {
                             sampleSize = TextMeasurement.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(240504), labelStyle.Font);
-                            axis.method_9().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.method_9().Offset / zoom));
+                            axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -671,13 +671,13 @@ namespace App.Charting {
                         {
                             tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
-                            if ((series.method_22() != Stacking.ChartType.XYScatter) && (series.method_22() != Stacking.ChartType.Bubble))
+                            if ((series.GetChartType() != Stacking.ChartType.XYScatter) && (series.GetChartType() != Stacking.ChartType.Bubble))
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), values[i], tickMarkLabel, labelVisible);
                             }
                             else
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                             }
                         }
                         else
@@ -787,7 +787,7 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.method_38())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                             }
                             else
                             {
@@ -883,7 +883,7 @@ namespace App.Charting {
                         {
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.method_9().method_2(ato.ChartMath.zcu(sampleSize.Width * axis.method_9().Offset / zoom));
+                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcu(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             if (pass <= 0)
@@ -911,7 +911,7 @@ namespace App.Charting {
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if (series.method_38())
                                     {
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.method_11().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                                     }
                                     else
                                     {

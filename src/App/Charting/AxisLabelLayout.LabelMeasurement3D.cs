@@ -26,11 +26,11 @@ namespace App.Charting
             // Works on a shallow copy, so the loop counts below are not affected by later changes
             // to axis.ynv.
             ArrayList ticks = (ArrayList)axis.ynv.Clone();
-            ckl.LabelStyle labelStyle = axis.method_9();
+            ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
             if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.Inside && ticks.Count != 0 && !ato.ChartMath.IsEmptyRectangle(bounds))
             {
                 l.ChartArea area = axis.GetChartArea();
-                bgq.Axis crossAxis = area.method_9();
+                bgq.Axis crossAxis = area.GetPrimaryValueAxis();
                 bool crossesAtMinimum = false;
                 // This is an exact comparison, so a crossing value that is only close to the
                 // minimum does not count.
@@ -66,8 +66,8 @@ namespace App.Charting
                     if (isTimeScale)
                     {
                         // The casts truncate, so for example 4.9 becomes 4.
-                        int maxValue = (int)area.method_1().MaxValue;
-                        int minValue = (int)area.method_1().MinValue;
+                        int maxValue = (int)area.GetPrimaryCategoryAxis().MaxValue;
+                        int minValue = (int)area.GetPrimaryCategoryAxis().MinValue;
                         DateUnit baseUnit = axis.BaseUnitScale;
                         // Between categories counts both ends. For example, a unit difference of
                         // 11 gives 12 divisions. Otherwise it gives 11, with 0 raised to 1.
@@ -97,7 +97,7 @@ namespace App.Charting
                         stepX = 0;
                         // Vertical category axes take their step from area.method_13().ytf(), not
                         // from the projected axis line.
-                        stepY = (float)(area.method_13().GetPlotHeight() / divisions);
+                        stepY = (float)(area.GetPlotLayout().GetPlotHeight() / divisions);
                     }
                 }
 
@@ -130,9 +130,9 @@ namespace App.Charting
                 int interval = GetLabelInterval(axis);
 
                 // Get the perpendicular extent of the maximum label size.
-                ArrayList labels = area.method_7().GetFirstGroup();
-                ArrayList[] labelLevels = area.method_7().GetGroupLists();
-                bool labelsByTag = area.method_7().yoy;
+                ArrayList labels = area.GetSeriesCollection().GetFirstGroup();
+                ArrayList[] labelLevels = area.GetSeriesCollection().GetGroupLists();
+                bool labelsByTag = area.GetSeriesCollection().yoy;
                 bool hasLabelLevels = false;
                 if (isCategoryAxis && labelLevels != null && labelLevels.Length > 0 && labels.Count > 0) hasLabelLevels = true;
                 float scale = ato.ChartMath.zdg(area, isVertical);
@@ -299,7 +299,7 @@ namespace App.Charting
                             // Set once per pass, on the first tick: the sample width times the
                             // label offset, divided by the area scale, then rounded by
                             // ChartMath.zcs.
-                            if (i == 0) axis.method_9().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.method_9().Offset / scale));
+                            if (i == 0) axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             string text = "";
                             text = FormatCategoryLabel(axis, ticks[i]);
                             if (isCategoryAxis)
@@ -413,40 +413,40 @@ namespace App.Charting
                             if (isVertical) if (axis.IsPlotOrderReversed) if (labelStyle.Rotation > 0)
                                     {
                                         labelBounds.Width = bounds.Width * fraction;
-                                        labelBounds.Height = area.method_13().GetPlotHeight() - (i * step) - (step / 2F);
+                                        labelBounds.Height = area.GetPlotLayout().GetPlotHeight() - (i * step) - (step / 2F);
                                     }
                                     else
                                     {
                                         labelBounds.Width = bounds.Width * fraction;
-                                        labelBounds.Height = area.method_13().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
+                                        labelBounds.Height = area.GetPlotLayout().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
                                     } else if (labelStyle.Rotation > 0)
                                 {
                                     labelBounds.Width = bounds.Width * fraction;
-                                    labelBounds.Height = area.method_13().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
+                                    labelBounds.Height = area.GetPlotLayout().GetPlotHeight() - (reverseIndex * step) - (step / 2F);
                                 }
                                 else
                                 {
                                     labelBounds.Width = bounds.Width * fraction;
-                                    labelBounds.Height = area.method_13().GetPlotHeight() - (i * step) - (step / 2F);
+                                    labelBounds.Height = area.GetPlotLayout().GetPlotHeight() - (i * step) - (step / 2F);
                                 } else if (axis.IsPlotOrderReversed) if (labelStyle.Rotation > 0)
                                     {
                                         // For example, with a length of 400, step 50 and index 2,
                                         // this gives 400 - 100 - 25 = 275.
-                                        labelBounds.Width = area.method_13().GetPlotWidth() - (i * step) - (step / 2F);
+                                        labelBounds.Width = area.GetPlotLayout().GetPlotWidth() - (i * step) - (step / 2F);
                                         labelBounds.Height = bounds.Height * fraction;
                                     }
                                     else
                                     {
-                                        labelBounds.Width = area.method_13().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
+                                        labelBounds.Width = area.GetPlotLayout().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
                                         labelBounds.Height = bounds.Height * fraction;
                                     } else if (labelStyle.Rotation > 0)
                                 {
-                                    labelBounds.Width = area.method_13().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
+                                    labelBounds.Width = area.GetPlotLayout().GetPlotWidth() - (reverseIndex * step) - (step / 2F);
                                     labelBounds.Height = bounds.Height * fraction;
                                 }
                                 else
                                 {
-                                    labelBounds.Width = area.method_13().GetPlotWidth() - (i * step) - (step / 2F);
+                                    labelBounds.Width = area.GetPlotLayout().GetPlotWidth() - (i * step) - (step / 2F);
                                     labelBounds.Height = bounds.Height * fraction;
                                 }
                             // Near the far end the remaining length shrinks toward zero. This
@@ -460,7 +460,7 @@ namespace App.Charting
                                 // Here the shorter sample is measured only to scale the label
                                 // offset.
                                 sampleSize = TextMeasurer.MeasureTextBox(context, @"Wygz doi", labelStyle.Font);
-                                axis.method_9().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.method_9().Offset / scale));
+                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             }
 
                             // Apply the label format
@@ -880,7 +880,7 @@ namespace App.Charting
 
                             for (int i = 0; i < ticks.Count; i++)
                             {
-                                if (i == 0) axis.method_9().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.method_9().Offset / scale));
+                                if (i == 0) axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                                 string text = "";
                                 text = FormatCategoryLabel(axis, ticks[i]);
                                 if (isCategoryAxis)
@@ -1013,12 +1013,12 @@ namespace App.Charting
         {
             var area = axis.GetChartArea();
             var ticks = axis.ynv;
-            var labelStyle = axis.method_9();
+            var labelStyle = axis.GetTickLabelStyle();
             var labelText = "";
             var labelVisible = false;
             var useCustomLabels = false;
-            var labels = area.method_7().GetFirstGroup();
-            var labelLevels = area.method_7().GetGroupLists();
+            var labels = area.GetSeriesCollection().GetFirstGroup();
+            var labelLevels = area.GetSeriesCollection().GetGroupLists();
             if (labelStyle.LinkedSource && labels.Count > 0) useCustomLabels = true;
             if (labelLevels != null && labelLevels.Length > 0 && labels.Count > 0) useCustomLabels = true;
             var widest = (float)0;

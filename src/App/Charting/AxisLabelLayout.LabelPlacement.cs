@@ -17,15 +17,15 @@ namespace App.Charting
 			bool isStaggered = false;
 			if (axis.method_3() == aci.AxisOrientation.Category)
 			{
-				arrCollection = bg.method_7().GetFirstGroup();
-				bg.method_7().GetGroupLists();
-				isStaggered = bg.method_7().yoy;
+				arrCollection = bg.GetSeriesCollection().GetFirstGroup();
+				bg.GetSeriesCollection().GetGroupLists();
+				isStaggered = bg.GetSeriesCollection().yoy;
 			}
 			else
 			{
-				arrCollection = bg.method_7().GetSecondGroup();
-				bg.method_7().GetSortedGroups();
-				isStaggered = bg.method_7().yoz;
+				arrCollection = bg.GetSeriesCollection().GetSecondGroup();
+				bg.GetSeriesCollection().GetSortedGroups();
+				isStaggered = bg.GetSeriesCollection().yoz;
 			}
 			// An axis that is not staggered, or holds a single label, always uses one row.
 			if(isStaggered == false )
@@ -106,14 +106,14 @@ namespace App.Charting
 			{
 				if(axis.TickLabelPosition == boz.TickLabelPosition.None)
 					return false;
-				if(axis.method_3() == aci.AxisOrientation.Value || axis.method_3() == aci.AxisOrientation.SecondaryValue || bg.method_22() == Stacking.ChartType.Scatter )
+				if(axis.method_3() == aci.AxisOrientation.Value || axis.method_3() == aci.AxisOrientation.SecondaryValue || bg.GetChartType() == Stacking.ChartType.Scatter )
 				{
 					return true;
 				}
-				if(bg.method_22() == Stacking.ChartType.Radar)
+				if(bg.GetChartType() == Stacking.ChartType.Radar)
 					return true;
 
-				if(axis.AxisBetweenCategories ==false && axis.method_9().Rotation == 0 && bg.method_22() !=Stacking.ChartType.Gantt && bg.method_22() != Stacking.ChartType.KagiLine  )
+				if(axis.AxisBetweenCategories ==false && axis.GetTickLabelStyle().Rotation == 0 && bg.GetChartType() !=Stacking.ChartType.Gantt && bg.GetChartType() != Stacking.ChartType.KagiLine  )
 					return true;
 				else
 					return false;
@@ -135,7 +135,7 @@ namespace App.Charting
 					return false;
 
 				if (axis.method_3() == aci.AxisOrientation.Category || axis.method_3() == aci.AxisOrientation.SecondaryCategory)
-					if (axis.AxisBetweenCategories && bg.method_22()!= Stacking.ChartType.Gantt && bg.method_22()!= Stacking.ChartType.KagiLine && Math.Abs(axis.method_9().Rotation) != 90  && axis.method_9().Rotation != 0)
+					if (axis.AxisBetweenCategories && bg.GetChartType()!= Stacking.ChartType.Gantt && bg.GetChartType()!= Stacking.ChartType.KagiLine && Math.Abs(axis.GetTickLabelStyle().Rotation) != 90  && axis.GetTickLabelStyle().Rotation != 0)
 						return true;
 				return false;
 			}
@@ -172,9 +172,9 @@ namespace App.Charting
 			if (prop.TickLabelPosition == boz.TickLabelPosition.None)
 				return ;
 		
-			acj.DataPoint objHelper = chart.method_10().GetPoint(0);
-			Stacking.ChartType chartType =chart.method_22();
-			ckl.LabelStyle objFont = prop.method_9();
+			acj.DataPoint objHelper = chart.GetPoints().GetPoint(0);
+			Stacking.ChartType chartType =chart.GetChartType();
+			ckl.LabelStyle objFont = prop.GetTickLabelStyle();
 			string format = objHelper != null ? objHelper.vmethod_6() : null;
 			bool isThousSep = objHelper != null && objHelper.vmethod_7();
 			
@@ -193,7 +193,7 @@ namespace App.Charting
 					string data = "";
 					// Scales the stored tick value by a power of ten before formatting. For
 					// example, 2.5 with a power of 3 gives 2500.
-					double axisValue = (double)(prop.ynv[i]) * Math.Pow(10, (int)prop.method_11().vmethod_0());
+					double axisValue = (double)(prop.ynv[i]) * Math.Pow(10, (int)prop.GetDisplayUnit().vmethod_0());
 					if (isDoubleToDateConversion)
 					{
 						if(Charting11.AxisScaleHelper.IsTimeScaleType(chartType))
@@ -202,7 +202,7 @@ namespace App.Charting
 					}
 					else
 						data = FormatCategoryLabel(prop, axisValue);
-					Size textArea = TextMeasurement.TextMeasurer.MeasureRotatedText(prop.GetChartArea().imethod_0(),data,objFont.Rotation,objFont.Font, new System.Drawing.SizeF(prop.GetChartArea().method_8().yqb.Width ,prop.GetChartArea().method_8().yqb.Height),alf.TextAlignment.Center,alf.TextAlignment.Center);					
+					Size textArea = TextMeasurement.TextMeasurer.MeasureRotatedText(prop.GetChartArea().imethod_0(),data,objFont.Rotation,objFont.Font, new System.Drawing.SizeF(prop.GetChartArea().GetPlotArea().yqb.Width ,prop.GetChartArea().GetPlotArea().yqb.Height),alf.TextAlignment.Center,alf.TextAlignment.Center);					
 					// b selects the label width for the margin, otherwise the label height.
 					if (i ==0)
 						if(b==true )
@@ -241,8 +241,8 @@ namespace App.Charting
 		}
 		internal static string FormatCategoryLabel(bgq.Axis axisInfo, object value)
 		{
-			string format = axisInfo.method_9().imethod_0();
-			bool isThousourSeperator = axisInfo.method_9().vmethod_0();
+			string format = axisInfo.GetTickLabelStyle().imethod_0();
+			bool isThousourSeperator = axisInfo.GetTickLabelStyle().vmethod_0();
 			string strData = "";
 			// On a time-scale category axis the value's text must parse as an integer serial date;
 			// a fractional serial throws here.
@@ -500,13 +500,13 @@ namespace App.Charting
 		{
 			bgq.Axis axisInfoClone = null;
 			if(axisInfo.method_3() == aci.AxisOrientation.Category)
-				axisInfoClone = axisInfo.GetChartArea().method_9() ;
+				axisInfoClone = axisInfo.GetChartArea().GetPrimaryValueAxis() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryCategory)
-				axisInfoClone = axisInfo.GetChartArea().method_10() ;
+				axisInfoClone = axisInfo.GetChartArea().GetSecondaryValueAxis() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.Value)
-				axisInfoClone = axisInfo.GetChartArea().method_1() ;
+				axisInfoClone = axisInfo.GetChartArea().GetPrimaryCategoryAxis() ;
 			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryValue)
-				axisInfoClone = axisInfo.GetChartArea().method_2() ;
+				axisInfoClone = axisInfo.GetChartArea().GetSecondaryCategoryAxis() ;
 
 			return axisInfoClone;
 
@@ -646,11 +646,11 @@ namespace App.Charting
 
 		internal static void HideOverlappingLabels(l.ChartArea p)
 		{
-			if(p.method_8().yrd())
+			if(p.GetPlotArea().yrd())
 				return ;
 			bool isLabelZero = false;
 			// Labels count as sitting at zero when the axis minimum equals the crossing point.
-			if(p.method_9().MinValue == p.method_9().CrossAt)
+			if(p.GetPrimaryValueAxis().MinValue == p.GetPrimaryValueAxis().CrossAt)
 				isLabelZero = true;
 
 			if(p.Elevation <0)//xElevation<0 in excel model the axis are invisible (xelevation could be 0 for category but this case will be taken care by gridline)
@@ -659,16 +659,16 @@ namespace App.Charting
 				// labels are removed.
 				if(isLabelZero == true)
 				{
-					p.method_1().TickLabelPosition = boz.TickLabelPosition.None;
+					p.GetPrimaryCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
 					p.method_11().TickLabelPosition = boz.TickLabelPosition.None;
-					p.method_1().IsVisible = false;
+					p.GetPrimaryCategoryAxis().IsVisible = false;
 					p.method_11().IsVisible = false;
 				}
 				else
 				{
-					if(p.method_1().TickLabelPosition == boz.TickLabelPosition.NextToAxis)
+					if(p.GetPrimaryCategoryAxis().TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 					{
-						p.method_1().TickLabelPosition = boz.TickLabelPosition.None;
+						p.GetPrimaryCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
 						p.method_11().TickLabelPosition = boz.TickLabelPosition.None;
 					}
 				}

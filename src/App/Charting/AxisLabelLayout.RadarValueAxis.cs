@@ -20,8 +20,8 @@ namespace App.Charting {
 
                 // Requires at least one series; a null first point disables the linked format.
                 age.ChartSeries firstSeries = seriesCollection.SeriesAt(0);
-                ckl.LabelStyle labelStyle = axis.method_9();
-                acj.DataPoint firstPoint = firstSeries.method_10().GetPoint(0);
+                ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
+                acj.DataPoint firstPoint = firstSeries.GetPoints().GetPoint(0);
                 bool useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null) {
                     useLinkedFormat = true;
@@ -82,8 +82,8 @@ namespace App.Charting {
                         double labelX = centerX + offset * Math.Cos(1.5707963267948966);
                         double labelY = centerY - offset * Math.Sin(1.5707963267948966);
                         string text = FormatCategoryLabel(axis, (object)labelValue);
-                        Color color = axis.method_9().FontColor;
-                        color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, axis.method_9().imethod_0(), color);
+                        Color color = axis.GetTickLabelStyle().FontColor;
+                        color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, axis.GetTickLabelStyle().imethod_0(), color);
                         if (useLinkedFormat) {
                             // Linked format replaces both the text and the colour using the first
                             // data point's settings.
@@ -91,8 +91,8 @@ namespace App.Charting {
                             color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, firstPoint.vmethod_6(), color);
                         }
 
-                        Font font = axis.method_9().Font;
-                        int rotation = axis.method_9().Rotation;
+                        Font font = axis.GetTickLabelStyle().Font;
+                        int rotation = axis.GetTickLabelStyle().Rotation;
                         Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                         // Puts the label's right edge left of the spoke, with a gap of 1.1% of
                         // axis.yoi().Width (5.5 pixels at width 500). It is then centred
@@ -109,7 +109,7 @@ namespace App.Charting {
                 // This branch reads ynj/ynk/ynl/ynm, passed through ChartMath.zcw on a logarithmic
                 // axis. It returns at the end, so the branch below runs only when this condition
                 // fails.
-                if (scaleAxis.GetChartArea().ylm && scaleAxis == scaleAxis.GetChartArea().method_9()) {
+                if (scaleAxis.GetChartArea().ylm && scaleAxis == scaleAxis.GetChartArea().GetPrimaryValueAxis()) {
                     distance = 0.0;
                     maxValue = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynj) : scaleAxis.ynj;
                     minValue = scaleAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(scaleAxis.ynk) : scaleAxis.ynk;
@@ -275,10 +275,10 @@ namespace App.Charting {
                 throw new NullReferenceException();
             }
 
-            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None && !axis.GetChartArea().method_8().yrd()) {
-                acj.DataPoint firstPoint = series.method_10().GetPoint(0);
-                chartType = series.method_22();
-                labelStyle = axis.method_9();
+            if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None && !axis.GetChartArea().GetPlotArea().yrd()) {
+                acj.DataPoint firstPoint = series.GetPoints().GetPoint(0);
+                chartType = series.GetChartType();
+                labelStyle = axis.GetTickLabelStyle();
                 numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
                 formatFlag = firstPoint != null && firstPoint.vmethod_7();
                 useLinkedFormat = false;
@@ -317,7 +317,7 @@ namespace App.Charting {
                     // Non-log values are multiplied by 10ⁿ, with n the integer part of
                     // method_11().vmethod_0(). For example, n = 3 turns 2.5 into 2500; log values
                     // pass unchanged.
-                    labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (double)(int)axis.method_11().vmethod_0());
+                    labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().vmethod_0());
 
                     Color color = labelStyle.FontColor;
                     if (useLinkedFormat) {
@@ -330,7 +330,7 @@ namespace App.Charting {
 
                     // Measured against the axis.yoi().method_8().yqb size rather than the plot
                     // bounds used when drawing.
-                    Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, new SizeF((float)axis.GetChartArea().method_8().yqb.Width, (float)axis.GetChartArea().method_8().yqb.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
+                    Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, new SizeF((float)axis.GetChartArea().GetPlotArea().yqb.Width, (float)axis.GetChartArea().GetPlotArea().yqb.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                     if (size.Width > maxWidth) {
                         maxWidth = size.Width;
                     }

@@ -15,21 +15,21 @@ namespace App.Charting
 		private static void DrawTickLabels (Graphics2.RenderContext context, bgq.Axis axis)
 		{
 			l.ChartArea area = axis.GetChartArea ();
-			wg.Extent plotExtent = area.method_13 ();
+			wg.Extent plotExtent = area.GetPlotLayout ();
 			PointF [] corners = ChartLayoutHelper.GetWallCorners (area);
 			ChartLayoutHelper.GetLabelAnchor (area);
 			double crossOffset;
 			// With reversed plot order the offset is measured from the max end, so the crossing
 			// mirrors to the same pixel side.
-			if (area.method_9 ().IsPlotOrderReversed)
-				crossOffset = area.method_9 ().MaxValue - area.method_9 ().CrossAt;
+			if (area.GetPrimaryValueAxis ().IsPlotOrderReversed)
+				crossOffset = area.GetPrimaryValueAxis ().MaxValue - area.GetPrimaryValueAxis ().CrossAt;
 			else
-				crossOffset = area.method_9 ().CrossAt - area.method_9 ().MinValue;
+				crossOffset = area.GetPrimaryValueAxis ().CrossAt - area.GetPrimaryValueAxis ().MinValue;
 
 			// Crossing as a fraction of the value range, scaled by the extent. Example: min 0, max
 			// 100, cross 25, ytb 200 gives 50. The int cast truncates, and MaxValue must differ
 			// from MinValue.
-			int crossPosition = (int) ((crossOffset / (area.method_9 ().MaxValue - area.method_9 ().MinValue)) * area.method_13 ().GetPlotWidth ());
+			int crossPosition = (int) ((crossOffset / (area.GetPrimaryValueAxis ().MaxValue - area.GetPrimaryValueAxis ().MinValue)) * area.GetPlotLayout ().GetPlotWidth ());
 
 			// Draw axis line
 			LineHelper.DrawLine 
@@ -38,7 +38,7 @@ namespace App.Charting
 					corners [0].X, 
 					corners [0].Y, 
 					corners [0].X, 
-					corners [0].Y - area.method_13 ().GetPlotHeight (), 
+					corners [0].Y - area.GetPlotLayout ().GetPlotHeight (), 
 					axis.method_6 ()
 				);
 
@@ -50,7 +50,7 @@ namespace App.Charting
 					corners [0].X + crossPosition,
 					corners [0].Y,
 					corners [0].X + crossPosition,
-					corners [0].Y - area.method_13 ().GetPlotHeight (), 
+					corners [0].Y - area.GetPlotLayout ().GetPlotHeight (), 
 					axis.method_6 ()
 				);
 
@@ -61,15 +61,15 @@ namespace App.Charting
 
 			ArrayList values = axis.ynv;
 			float labelX = 0;
-			float fontHeight = axis.method_9 ().method_1 ();
+			float fontHeight = axis.GetTickLabelStyle ().method_1 ();
 			float halfLabelHeight = axis.ynq / 2f;
 			alf.TextAlignment horizontalAlignment = alf.TextAlignment.Right;
 			// The label box sits left of the axis, a font height away, and is right-aligned so the
 			// text ends nearest the axis.
 			labelX = corners [0].X - axis.ynp - fontHeight;
 
-			ckl.LabelStyle labelStyle = axis.method_9 ();
-			ArrayList categories = axis.GetChartArea ().method_7 ().GetFirstGroup ();
+			ckl.LabelStyle labelStyle = axis.GetTickLabelStyle ();
+			ArrayList categories = axis.GetChartArea ().GetSeriesCollection ().GetFirstGroup ();
 
 			int maxValue = (int) axis.MaxValue;
 			int minValue = (int) axis.MinValue;
@@ -96,7 +96,7 @@ namespace App.Charting
 				// Reversed order measures down from the top of the extent rather than up from the
 				// corner.
 				if (axis.IsPlotOrderReversed)
-					labelY = corners [0].Y - area.method_13 ().GetPlotHeight () + offset;
+					labelY = corners [0].Y - area.GetPlotLayout ().GetPlotHeight () + offset;
 				else
 					labelY = corners [0].Y - offset;
 
@@ -109,7 +109,7 @@ namespace App.Charting
 						color = DataLabelLayout.GetColorForValue (categoryValue, labelStyle.imethod_0 (), color);
 						// A matching linked category label replaces both text and colour. Only the
 						// first match counts, because of the break.
-						if (labelStyle.LinkedSource && area.method_7 ().yoy)
+						if (labelStyle.LinkedSource && area.GetSeriesCollection ().yoy)
 						{
 							String formatCode = "";
 							bool isVisible = false;
@@ -150,7 +150,7 @@ namespace App.Charting
 		private static void DrawMinorTickMarks (Graphics2.RenderContext context, bgq.Axis axis, int crossPosition, int unitCount)
 		{
 			l.ChartArea area = axis.GetChartArea ();
-			wg.Extent plotExtent = area.method_13 ();
+			wg.Extent plotExtent = area.GetPlotLayout ();
 
 			// If no tick marks - exit
 			if
@@ -295,7 +295,7 @@ namespace App.Charting
 		private static void DrawMajorTickMarks (Graphics2.RenderContext context, int crossPosition, bgq.Axis axis)
 		{
 			l.ChartArea area = axis.GetChartArea ();
-			wg.Extent plotExtent = area.method_13 ();
+			wg.Extent plotExtent = area.GetPlotLayout ();
 
 			// If no tick marks - exit
 			if
@@ -429,14 +429,14 @@ namespace App.Charting
 
 		internal static void DrawAxisLabels2 (Graphics2.RenderContext context, bgq.Axis axis)
 		{
-			if (axis.GetChartArea ().method_8 ().yrd ())
+			if (axis.GetChartArea ().GetPlotArea ().yrd ())
 				return;
 
 			l.ChartArea area = axis.GetChartArea ();
-			area.method_13 ();
+			area.GetPlotLayout ();
 			PointF [] edge = ChartLayoutHelper.GetFloorEdge (area);
 
-			bgq.Axis valueAxis = area.method_9 ();
+			bgq.Axis valueAxis = area.GetPrimaryValueAxis ();
 
 			double maxValue = valueAxis.method_12 ();
 			double minValue = valueAxis.method_13 ();
@@ -453,7 +453,7 @@ namespace App.Charting
 
 			// The crossing is scaled by ytf here, not ytb, and uses method_12 to method_14 for the
 			// range.
-			int crossPosition = (int) ((crossAt / (maxValue - minValue)) * area.method_13 ().GetPlotHeight ());
+			int crossPosition = (int) ((crossAt / (maxValue - minValue)) * area.GetPlotLayout ().GetPlotHeight ());
 
 			// Draw axis line at the crossing
 			if (crossPosition != 0)
@@ -485,11 +485,11 @@ namespace App.Charting
 				edge [1].Y -= crossPosition;
 			}
 
-			area.method_7 ();
-			ckl.LabelStyle labelStyle = axis.method_9 ();
-			area.method_7 ().GetFirstGroup ();
+			area.GetSeriesCollection ();
+			ckl.LabelStyle labelStyle = axis.GetTickLabelStyle ();
+			area.GetSeriesCollection ().GetFirstGroup ();
 
-			float fontHeight = axis.method_9 ().method_1 ();
+			float fontHeight = axis.GetTickLabelStyle ().method_1 ();
 
 			// Calculate the slope of the axis line
 			double angle = edge [1].X == edge [0].X ? Math.PI / 2 : Math.Atan (Math.Abs ((edge [0].Y - edge [1].Y) / (edge [1].X - edge [0].X)));

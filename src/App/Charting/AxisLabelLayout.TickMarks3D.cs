@@ -33,7 +33,7 @@ namespace App.Charting
                 return;
 
             ChartArea cg = axis.GetChartArea();
-            cg.method_13();
+            cg.GetPlotLayout();
 
             //exit conditions
             if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
@@ -352,7 +352,7 @@ namespace App.Charting
                 return;
 
             ChartArea cg = axis.GetChartArea();
-            cg.method_13();
+            cg.GetPlotLayout();
 
             //exit conditions
             if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
@@ -612,18 +612,18 @@ namespace App.Charting
             if (Config2.FeatureFlags.atbg(8676))
                 return;
 
-            if (axis.GetChartArea().method_8().yrd())
+            if (axis.GetChartArea().GetPlotArea().yrd())
                 return;
 
             ChartArea cg = axis.GetChartArea();
             Stacking.ChartType type = cg.Type;
-            cg.method_13();
+            cg.GetPlotLayout();
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
             LineHelper.DrawLinePoints(xl, r[0], r[1], axis.method_6());
 
-            LabelStyle fd = axis.method_9();
-            ChartSeries series = cg.method_7().SeriesAt(0);
-            DataPoint point = series.method_10().GetPoint(0);
+            LabelStyle fd = axis.GetTickLabelStyle();
+            ChartSeries series = cg.GetSeriesCollection().SeriesAt(0);
+            DataPoint point = series.GetPoints().GetPoint(0);
             string format = (point != null) ? point.vmethod_6() : null;
             bool formatFlag = (point != null) && point.vmethod_7();
             bool qNum = false;
@@ -634,7 +634,7 @@ namespace App.Charting
             float y = 0;
 
             y = r[0].Y + axis.method_18();
-            float unit = (float)(cg.method_13().GetPlotWidth() / (axis.MaxValue - axis.MinValue));
+            float unit = (float)(cg.GetPlotLayout().GetPlotWidth() / (axis.MaxValue - axis.MinValue));
             ArrayList arr = axis.ynv;
 
             // On a logarithmic axis the bounds and major unit go through ChartMath.zcw. The stored
@@ -667,7 +667,7 @@ namespace App.Charting
                 // Position is the value's fraction of the range times the axis length ytb. For
                 // example, min 0, max 100, d 25 and ytb 200 give 50: r[0].X + 50, or r[1].X - 50
                 // when reversed.
-                float curx = (float)((d - minimum) / (maximum - minimum) * cg.method_13().GetPlotWidth());
+                float curx = (float)((d - minimum) / (maximum - minimum) * cg.GetPlotLayout().GetPlotWidth());
                 if (axis.IsPlotOrderReversed == false)
                     curx = r[0].X + curx;
                 else
@@ -687,7 +687,7 @@ namespace App.Charting
                     // Non-logarithmic values are scaled by ten to the truncated
                     // method_11().vmethod_0() power before formatting. For example, an exponent of
                     // 3 shows 2.5 as 2500.
-                    value = axis.IsLogarithmic ? value : value * Math.Pow(10, (int)axis.method_11().vmethod_0());
+                    value = axis.IsLogarithmic ? value : value * Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
                     Color c = fd.FontColor;
 
                     // A linked source takes its format from the first data point. Otherwise the
@@ -722,7 +722,7 @@ namespace App.Charting
                 return;
 
             ChartArea cg = axis.GetChartArea();
-            cg.method_13();
+            cg.GetPlotLayout();
 
             //exit conditions
             if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
@@ -821,7 +821,7 @@ namespace App.Charting
             if (!Config2.FeatureFlags.atbg(8684))
                 return;
 
-            if (axis.GetChartArea().method_8().yrd())
+            if (axis.GetChartArea().GetPlotArea().yrd())
                 return;
 
             // Series category axes are handled wholly by DrawTickLabels.
@@ -832,40 +832,40 @@ namespace App.Charting
             }
 
             ChartArea cg = axis.GetChartArea();
-            cg.method_13();
+            cg.GetPlotLayout();
             PointF[] r2 = ChartLayoutHelper.GetWallCorners(cg);
             ChartLayoutHelper.GetLabelAnchor(cg);
             double distance;
             // This is the distance from the start of the value axis to CrossAt, measured from
             // MaxValue when that axis is reversed. For example, min 0, max 10, CrossAt 4 and ytb
             // 300 give pos 120.
-            if (cg.method_9().IsPlotOrderReversed)
-                distance = cg.method_9().MaxValue - cg.method_9().CrossAt;
+            if (cg.GetPrimaryValueAxis().IsPlotOrderReversed)
+                distance = cg.GetPrimaryValueAxis().MaxValue - cg.GetPrimaryValueAxis().CrossAt;
             else
-                distance = cg.method_9().CrossAt - cg.method_9().MinValue;
-            int pos = (int)(distance / (cg.method_9().MaxValue - cg.method_9().MinValue) * cg.method_13().GetPlotWidth());
-            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.method_13().GetPlotHeight(), axis.method_6());
+                distance = cg.GetPrimaryValueAxis().CrossAt - cg.GetPrimaryValueAxis().MinValue;
+            int pos = (int)(distance / (cg.GetPrimaryValueAxis().MaxValue - cg.GetPrimaryValueAxis().MinValue) * cg.GetPlotLayout().GetPlotWidth());
+            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.method_6());
             // A second vertical line marks the crossing point. It is drawn only when the crossing
             // is away from the left edge, so the edge line is not drawn twice.
             if (pos > 0)
-                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.method_13().GetPlotHeight(), axis.method_6());
+                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.method_6());
 
             // NextTo places the labels beside the crossing line instead of the wall edge.
             if (axis.TickLabelPosition == TickLabelPosition.NextTo)
                 r2[0].X += pos;
 
             float coordinate = 0;
-            float width = axis.method_9().method_1();
+            float width = axis.GetTickLabelStyle().method_1();
             TextAlignment align = TextAlignment.Right;
             // Labels sit right-aligned in a box of width yns whose right side lies one label-width
             // left of the edge.
             coordinate = r2[0].X - axis.yns - width;
 
             //tick labels in this value axis
-            float unit = cg.method_13().GetPlotHeight() / index;
+            float unit = cg.GetPlotLayout().GetPlotHeight() / index;
 
-            LabelStyle axisTickLabel = axis.method_9();
-            ArrayList categoryLabels = axis.GetChartArea().method_7().GetFirstGroup();
+            LabelStyle axisTickLabel = axis.GetTickLabelStyle();
+            ArrayList categoryLabels = axis.GetChartArea().GetSeriesCollection().GetFirstGroup();
 
             //categories?
             bool category = false;
@@ -882,7 +882,7 @@ namespace App.Charting
                 // Not reversed, bands count up from the bottom edge. Reversed, they count down
                 // from the top. Subtracting half of ynr centres the box on the band.
                 if (axis.IsPlotOrderReversed)
-                    y = (float)(r2[0].Y - cg.method_13().GetPlotHeight() + unitposition) - axis.ynr / 2;
+                    y = (float)(r2[0].Y - cg.GetPlotLayout().GetPlotHeight() + unitposition) - axis.ynr / 2;
                 else
                     y = (float)(r2[0].Y - unitposition) - axis.ynr / 2;
 
@@ -921,7 +921,7 @@ namespace App.Charting
 
             //series tick labels in this value axis
 
-            ArrayList[] seriesInDataTable = cg.method_7().GetGroupLists();
+            ArrayList[] seriesInDataTable = cg.GetSeriesCollection().GetGroupLists();
 
             // Series labels are drawn only when category labels exist and tick labels are not
             // hidden. The first label of the first series is formatted and measured as a sample.
@@ -939,7 +939,7 @@ namespace App.Charting
                     if (!axis.IsPlotOrderReversed)
                         vertical = r2[0].Y;
                     else
-                        vertical = r2[0].Y - cg.method_13().GetPlotHeight();
+                        vertical = r2[0].Y - cg.GetPlotLayout().GetPlotHeight();
 
                     // Room is left for one column per series plus one, and a further ynp. For
                     // example, width 40 with 3 series starts 160 + ynp left of the edge.

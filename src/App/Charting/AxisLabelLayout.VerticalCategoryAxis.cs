@@ -32,17 +32,17 @@ namespace App.Charting
 			l.ChartArea area = axis.GetChartArea();
 			float labelX=0;
 			float textX=0;
-			float offset=axis.method_18() + axis.method_20() + axis.method_9().method_1();
+			float offset=axis.method_18() + axis.method_20() + axis.GetTickLabelStyle().method_1();
 			float halfHeight=axis.ynq/2f;
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
 			float labelExtent=0;
-			if(axis.method_9().Rotation==0)
+			if(axis.GetTickLabelStyle().Rotation==0)
 				labelExtent=axis.ynq;
-			else if(System.Math.Abs(axis.method_9().Rotation)==90)
+			else if(System.Math.Abs(axis.GetTickLabelStyle().Rotation)==90)
 				labelExtent=axis.ynp;
 			// Labels taller than one and a half font heights are centred rather than
 			// right-aligned. The placement branches below may still set Left.
-			if(labelExtent>axis.method_9().Font.Height*1.5f)
+			if(labelExtent>axis.GetTickLabelStyle().Font.Height*1.5f)
 				alignment=alf.TextAlignment.Center;
 			if (axis.ynw == 1)
 			{
@@ -83,20 +83,20 @@ namespace App.Charting
 				divisions=categoryCount;
 			double step=(double)bounds.Height /(double)divisions;
 			
-			ckl.LabelStyle style=axis.method_9();
+			ckl.LabelStyle style=axis.GetTickLabelStyle();
 			System.Collections.ArrayList labels;
 			System.Collections.ArrayList[] groupLists;
 			// Primary axes read the first label group and the group lists; other axes read the
 			// second group and the sorted groups.
 			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 			{
-				labels=area.method_7().GetFirstGroup();
-				groupLists=area.method_7().GetGroupLists();
+				labels=area.GetSeriesCollection().GetFirstGroup();
+				groupLists=area.GetSeriesCollection().GetGroupLists();
 			}
 			else
 			{
-				labels=area.method_7().GetSecondGroup();
-				groupLists=area.method_7().GetSortedGroups();
+				labels=area.GetSeriesCollection().GetSecondGroup();
+				groupLists=area.GetSeriesCollection().GetSortedGroups();
 			}
 			bool linked=false;
 			if(style.LinkedSource && labels.Count > 0)
@@ -397,7 +397,7 @@ namespace App.Charting
 			l.ChartArea area=axis.GetChartArea();
 			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
 			float labelX=0;
-			float offset=axis.method_9().method_1();
+			float offset=axis.GetTickLabelStyle().method_1();
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
 			if(axis.ynw == 1)
 				labelX=bounds.X - axis.ynp - offset;
@@ -417,21 +417,21 @@ namespace App.Charting
 					labelX=axisPosition - offset - axis.ynp;
 			}
 
-			ckl.LabelStyle style=axis.method_9();
+			ckl.LabelStyle style=axis.GetTickLabelStyle();
 			bool groupEnabled=false;
 			System.Collections.ArrayList labels;
 			System.Collections.ArrayList[] groupLists;
 			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 			{
-				labels=area.method_7().GetFirstGroup();
-				groupLists=area.method_7().GetGroupLists();
-				groupEnabled=area.method_7().isPrimaryEnabled;
+				labels=area.GetSeriesCollection().GetFirstGroup();
+				groupLists=area.GetSeriesCollection().GetGroupLists();
+				groupEnabled=area.GetSeriesCollection().isPrimaryEnabled;
 			}
 			else
 			{
-				labels=area.method_7().GetSecondGroup();
-				groupLists=area.method_7().GetSortedGroups();
-				groupEnabled=area.method_7().isSecondaryEnabled;
+				labels=area.GetSeriesCollection().GetSecondGroup();
+				groupLists=area.GetSeriesCollection().GetSortedGroups();
+				groupEnabled=area.GetSeriesCollection().isSecondaryEnabled;
 			}
 
 			bool linked=false;
@@ -447,7 +447,7 @@ namespace App.Charting
 			int maxValue=(int) axis.MaxValue;
 			int minValue=(int) axis.MinValue;
 			Units.DateUnit baseUnit = axis.BaseUnitScale;
-			if(!area.method_1().AxisBetweenCategories && !area.IsDataTableShown)
+			if(!area.GetPrimaryCategoryAxis().AxisBetweenCategories && !area.IsDataTableShown)
 			{
 				// Divisions count the base units between MinValue and MaxValue, with one more when
 				// labels sit between categories. Equal bounds would give 0, so 1 is used to keep
@@ -591,9 +591,9 @@ namespace App.Charting
 			{
 				if(ato.ChartMath.IsEmptyRectangle(bounds)) return;
 				LineHelper.DrawLine(context , bounds.X , axisPosition , bounds.Right , axisPosition, axis.method_6());
-				cob.ChartTextItem textItem=axis.method_11();
+				cob.ChartTextItem textItem=axis.GetDisplayUnit();
 				float labelY=0;
-				float offset=axis.method_9().method_1();
+				float offset=axis.GetTickLabelStyle().method_1();
 				// The title text item is placed beyond the labels, below them when they are below
 				// the plot and above otherwise. It is right-aligned to the plot.
 				if(axis.ynw == 1)
@@ -621,8 +621,8 @@ namespace App.Charting
 				}
 				textItem.method_2().yqb.X = bounds.Right - textItem.method_2().yqb.Width;
 
-				ckl.LabelStyle style=axis.method_9();
-				acj.DataPoint firstPoint=series.method_10().GetPoint(0);
+				ckl.LabelStyle style=axis.GetTickLabelStyle();
+				acj.DataPoint firstPoint=series.GetPoints().GetPoint(0);
 				string format = firstPoint != null ? firstPoint.imethod_10() : "";
 				bool visible=firstPoint != null && firstPoint.imethod_12();
 				bool linked=false;
@@ -660,7 +660,7 @@ namespace App.Charting
 							System.Drawing.Color color = style.FontColor;
 							// Non-log labels are scaled by ten to the power of
 							// method_11().vmethod_0(); with 3, a value of 25 is shown as 25000.
-							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.method_11().vmethod_0());
+							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().vmethod_0());
 							if(linked)
 							{
 								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(),labelValue ,format ,visible);
@@ -695,7 +695,7 @@ namespace App.Charting
 						{
 							string text="";
 							System.Drawing.Color color = style.FontColor;
-							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.method_11().vmethod_0());
+							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().vmethod_0());
 							if(linked)
 							{
 								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), labelValue, format, visible);
@@ -725,20 +725,20 @@ namespace App.Charting
 				// Nothing is drawn when TickLabelPosition is zfg.
 				if( ( (axis.TickLabelPosition == boz.TickLabelPosition.zfg) ? 0 : 1) == 0) return;
 				l.ChartArea area=axis.GetChartArea();
-				ckl.LabelStyle style=axis.method_9();
+				ckl.LabelStyle style=axis.GetTickLabelStyle();
 				seriesCollection.SeriesAt(0);
 				System.Collections.ArrayList labels;
 				if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
 				{
-					labels=area.method_7().GetFirstGroup();
-					area.method_7().GetGroupLists();
+					labels=area.GetSeriesCollection().GetFirstGroup();
+					area.GetSeriesCollection().GetGroupLists();
 				}
 				else
 				{
-					labels=area.method_7().GetSecondGroup();
-					area.method_7().GetSortedGroups();
+					labels=area.GetSeriesCollection().GetSecondGroup();
+					area.GetSeriesCollection().GetSortedGroups();
 				}
-				float offset=axis.method_9().method_1();
+				float offset=axis.GetTickLabelStyle().method_1();
 				int count=Charting11.AxisScaleHelper.GetMaxPointCount(seriesCollection.GetInnerList());
 				// A full turn is split evenly over the largest point count among the series. With
 				// count 0 the loop body never runs.

@@ -55,7 +55,7 @@ namespace App.Charting
                     // Lines sit on the categories themselves, so N categories span N - 1
                     // intervals. For example, min 1 and max 5 give 4 units. A difference of 0 (a
                     // single category) is forced to 1 so pixelsPerUnit stays finite.
-                    if (!axis.GetChartArea().method_1().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
+                    if (!axis.GetChartArea().GetPrimaryCategoryAxis().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
                     {
                         unitCount = GetUnitDifference(axis.BaseUnitScale, (int)rangeMax, (int)rangeMin, axis.GetChartArea().vmethod_0());
                         if (unitCount == 0)
@@ -72,7 +72,7 @@ namespace App.Charting
                         maxValue = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, 1, (int)maxValue, axis.GetChartArea().vmethod_0());
                     }
                 }
-                else if (!axis.GetChartArea().method_1().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
+                else if (!axis.GetChartArea().GetPrimaryCategoryAxis().AxisBetweenCategories && !axis.GetChartArea().IsDataTableShown)
                 {
                     unitCount = (int)rangeMax - (int)rangeMin;
                     if (unitCount == 0)
@@ -120,7 +120,7 @@ namespace App.Charting
 
                     // When yoi().method_8().method_2().ytv() holds, the lines exactly at rangeMin
                     // and maxValue are not drawn. Only interior lines are drawn.
-                    if (!axis.GetChartArea().method_8().method_2().IsVisible() || (value != rangeMin && value != maxValue))
+                    if (!axis.GetChartArea().GetPlotArea().GetBorder().IsVisible() || (value != rangeMin && value != maxValue))
                     {
                         if (verticalLines)
                         {
@@ -208,7 +208,7 @@ namespace App.Charting
                         }
                     }
 
-                    if ((!axis.GetChartArea().method_8().method_2().IsVisible() || (position != rangeMin && position != maxValue)) && !onMajorLine)
+                    if ((!axis.GetChartArea().GetPlotArea().GetBorder().IsVisible() || (position != rangeMin && position != maxValue)) && !onMajorLine)
                     {
                         if (verticalLines)
                         {
@@ -330,7 +330,7 @@ namespace App.Charting
             // When yoi().ylm is set and this axis is yoi().method_9(), the limits come from
             // ynj..ynm, passed through zcw on a logarithmic axis. Otherwise method_12..method_16
             // supply them as they are.
-            if (axis.GetChartArea().ylm && ReferenceEquals(axis, axis.GetChartArea().method_9()))
+            if (axis.GetChartArea().ylm && ReferenceEquals(axis, axis.GetChartArea().GetPrimaryValueAxis()))
             {
                 max = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynj) : axis.ynj;
                 min = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.ynk) : axis.ynk;
@@ -442,9 +442,9 @@ namespace App.Charting
                 return;
             }
 
-            Stacking.ChartType chartType = chart.method_22();
-            ckl.LabelStyle labelStyle = axis.method_9();
-            acj.DataPoint firstPoint = chart.method_10().GetPoint(0);
+            Stacking.ChartType chartType = chart.GetChartType();
+            ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
+            acj.DataPoint firstPoint = chart.GetPoints().GetPoint(0);
             string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
             bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
             bool useSourceFormat = false;
@@ -457,7 +457,7 @@ namespace App.Charting
             }
 
             LineHelper.DrawLine(context, locationX, bounds.Y, locationX, bounds.Bottom, axis.method_6());
-            cob.ChartTextItem textItem = axis.method_11();
+            cob.ChartTextItem textItem = axis.GetDisplayUnit();
             alf.TextAlignment alignment = alf.TextAlignment.Far;
             float labelX = 0f;
             // The gap is twice the major tick length (method_18), leaving room for ticks that
@@ -542,7 +542,7 @@ namespace App.Charting
                         // Non-logarithmic values are scaled by 10 to the integer part of
                         // method_11().vmethod_0(). For example, 3 with 2 becomes 300. Logarithmic
                         // values already went through zcx and are left as they are.
-                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.method_11().vmethod_0());
+                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().vmethod_0());
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {
@@ -593,7 +593,7 @@ namespace App.Charting
                         }
 
                         string text = "";
-                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.method_11().vmethod_0());
+                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().vmethod_0());
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {

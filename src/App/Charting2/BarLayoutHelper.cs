@@ -28,19 +28,19 @@ namespace App.Charting2
 		/// </summary>
 		internal static ArrayList BuildBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,float xOrigin,double minValue,int valueSize)
 		{
-			AxisRoles.AxisGroup group = s.method_21();
+			AxisRoles.AxisGroup group = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.ClusteredBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis categoryAxis;
 			bgq.Axis valueAxis;
 			int count;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				categoryAxis = ch.method_1();
-				valueAxis = ch.method_9();
+				categoryAxis = ch.GetPrimaryCategoryAxis();
+				valueAxis = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
 			} else {
-				categoryAxis = ch.method_2();
-				valueAxis = ch.method_10();
+				categoryAxis = ch.GetSecondaryCategoryAxis();
+				valueAxis = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
 			}
 
@@ -68,7 +68,7 @@ namespace App.Charting2
 
 			int position = sc.IndexOfFilteredSeries(s,group,new Stacking.ChartType[]{kind});
 			int seriesIndex = s.GetIndex();
-			buw.PointCollection points = s.method_10();
+			buw.PointCollection points = s.GetPoints();
 			for (int z = 0; z < points.Count; z++) {
 				acj.DataPoint pt = points.GetPoint(z);
 				// Each slot holds count bars, each adjacent pair overlapping by overlap of a bar,
@@ -99,7 +99,7 @@ namespace App.Charting2
 				bool noBar = false;
 				if (length == 0) noBar = true;
 
-				bdw.ErrorBar b = s.method_4();
+				bdw.ErrorBar b = s.GetYErrorBar();
 				PointF errorPoint = new PointF(xOrigin,y+(barHeight/2));
 				double minus, plus;
 				minus = plus = 0;
@@ -190,7 +190,7 @@ namespace App.Charting2
 		{
 			// The rectangle is handed to method_12 before the integer snap and the outline shrink
 			// below alter rc.
-			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().IsVisible())
+			if (pt.GetFill().Formatting != cit.TextFormatting2.None || pt.GetBorder().IsVisible())
 			{
 				pt.method_12(new RectangleF(rc.X,rc.Y,rc.Width,rc.Height));
 			}
@@ -198,25 +198,25 @@ namespace App.Charting2
 			if (rc.Height < 10) rc.Y = (int) rc.Y;
 			// The point's own InvertIfNegative applies when its FillStyle.zdw is false; otherwise
 			// the series value is used.
-			bool invert = pt.method_1().method_0().method_7().InvertIfNegative;
-			if (!pt.method_3().zdw) invert = pt.method_3().InvertIfNegative;
+			bool invert = pt.GetEnvironment().Initialize().method_7().InvertIfNegative;
+			if (!pt.GetFill().zdw) invert = pt.GetFill().InvertIfNegative;
 			bool b = false;
 			// Inversion applies only when the bar reaches more than 2 px past the origin on the
 			// negative side: left on a normal axis, right on a reversed one.
 			if ((rc.X+2 < xOrigin && invert && !d.IsPlotOrderReversed)
 				||	(rc.Right- 2 > xOrigin && invert && d.IsPlotOrderReversed)) b = true;
-			if (pt.method_3().Formatting != cit.TextFormatting2.None)
+			if (pt.GetFill().Formatting != cit.TextFormatting2.None)
 			{
-				using (Brush mylb = FillHelper.CreateBrushForArea(pt.method_3(),rc,b))
+				using (Brush mylb = FillHelper.CreateBrushForArea(pt.GetFill(),rc,b))
 				{
 					g.iba(mylb,rc);
 				}
 			}
 			// Shrinks by half the pen width so the outline stays inside the fill; skipped when the
 			// bar is no larger than that, so the size never goes negative.
-			if (rc.Width > pt.method_4().Settings.Width/2.0) rc.Width -= ((float)pt.method_4().Settings.Width)/2;
-			if (rc.Height > pt.method_4().Settings.Width/2.0) rc.Height -= ((float)pt.method_4().Settings.Width)/2;
-			LineHelper.DrawRectangleOutline(g,rc,pt.method_4());
+			if (rc.Width > pt.GetBorder().Settings.Width/2.0) rc.Width -= ((float)pt.GetBorder().Settings.Width)/2;
+			if (rc.Height > pt.GetBorder().Settings.Width/2.0) rc.Height -= ((float)pt.GetBorder().Settings.Width)/2;
+			LineHelper.DrawRectangleOutline(g,rc,pt.GetBorder());
 			bool trns = false;
 			// No right-hand line is drawn when the bar's right end is less than 2 px right of the
 			// origin.
@@ -225,7 +225,7 @@ namespace App.Charting2
 			// Draws a 2 px black line one pixel below the bottom edge and, unless trns, down the
 			// right edge.
 			if (pt.vmethod_11())
-			if (pt.method_3().Formatting != cit.TextFormatting2.None || pt.method_4().Formatting != cit.TextFormatting2.None)
+			if (pt.GetFill().Formatting != cit.TextFormatting2.None || pt.GetBorder().Formatting != cit.TextFormatting2.None)
 			using (Pen p = new Pen(Color.Black,2))
 			{
 				int angle = 2;
@@ -248,7 +248,7 @@ namespace App.Charting2
 		internal static void PlaceBarLabels(Graphics2.RenderContext g,l.ChartArea ch,Rectangle r,ArrayList np)
 		{
 			if (ato.ChartMath.IsEmptyRectangle(r)) return;
-			SeriesCollection sg = ch.method_7();
+			SeriesCollection sg = ch.GetSeriesCollection();
 			for (int ii = 0; ii < np.Count; ii++)
 			{
 				object[] o = (object[])np[ii];
@@ -257,12 +257,12 @@ namespace App.Charting2
 				RectangleF er = (RectangleF)o[2];
 				bool ht = (bool)o[3];
 				age.ChartSeries ss = sg.SeriesAt(j);
-				AxisRoles.AxisGroup varBarOrient = ss.method_21();
+				AxisRoles.AxisGroup varBarOrient = ss.GetAxisGroup();
 				bgq.Axis jj;
 				if (varBarOrient == AxisRoles.AxisGroup.Primary)
-					jj = ch.method_1();
+					jj = ch.GetPrimaryCategoryAxis();
 				else
-					jj = ch.method_2();
+					jj = ch.GetSecondaryCategoryAxis();
 
 				DrawBarLabel(g,jj,sg,j,ti,er,ht,r.Width);
 			}
@@ -274,7 +274,7 @@ namespace App.Charting2
 		/// </summary>
 		private static void DrawBarLabel(Graphics2.RenderContext g,bgq.Axis i,SeriesCollection sg,int si,int ti,RectangleF er,bool ht,int plotWidth)
 		{
-			DataLabel el = sg.SeriesAt(si).method_10().GetPoint(ti).method_6();
+			DataLabel el = sg.SeriesAt(si).GetPoints().GetPoint(ti).GetDataLabel();
 			SizeF fp = DataLabelLayout.MeasureLabel(g,i,sg,si,ti,plotWidth);
 			float x2f = 0f;
 			float bshz = er.Y + (er.Height - fp.Height)/2;
@@ -341,23 +341,23 @@ namespace App.Charting2
 		/// </summary>
 		private static ArrayList BuildDateBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,float xOrigin,double minValue)
 		{
-			AxisRoles.AxisGroup varBarOrient = s.method_21();
+			AxisRoles.AxisGroup varBarOrient = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.ClusteredBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis i;
 			bgq.Axis xi;
 			int count;
 			ArrayList dates;
 			if (varBarOrient == AxisRoles.AxisGroup.Primary) {
-				i = ch.method_1();
-				xi = ch.method_9();
+				i = ch.GetPrimaryCategoryAxis();
+				xi = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			} else {
-				i = ch.method_2();
-				xi = ch.method_10();
+				i = ch.GetSecondaryCategoryAxis();
+				xi = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetSecondGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetSecondGroup(),ch.vmethod_0());
 			}
 
 			double maxAxisValue = (xi.IsLogarithmic)?ato.ChartMath.ToLogValue(xi.MaxValue):xi.MaxValue;
@@ -385,7 +385,7 @@ namespace App.Charting2
 
 			for (int z = 0; z < dateCount; z++)
 			{
-				acj.DataPoint pt = s.method_10().GetPoint(z);
+				acj.DataPoint pt = s.GetPoints().GetPoint(z);
 				float barHeight = (float)(slotHeight/(count-overlap*(count-1)+gap));
 				float overlapHeight = barHeight*overlap;
 				float gapHeight = barHeight*gap;
@@ -417,7 +417,7 @@ namespace App.Charting2
 				if (length == 0) noBar = true;
 				float barStart = xOrigin;
 
-				bdw.ErrorBar b = s.method_4();
+				bdw.ErrorBar b = s.GetYErrorBar();
 				PointF errorPoint = new PointF(xOrigin,y+barHeight/2);
 				double minus, plus;
 				minus = plus = 0;
@@ -490,19 +490,19 @@ namespace App.Charting2
 
 		internal static ArrayList BuildStackedBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,int valueSize)
 		{
-			AxisRoles.AxisGroup group = s.method_21();
+			AxisRoles.AxisGroup group = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.StackedBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis i;
 			bgq.Axis xi;
 			int count;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				i = ch.method_1();
-				xi = ch.method_9();
+				i = ch.GetPrimaryCategoryAxis();
+				xi = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
 			} else {
-				i = ch.method_2();
-				xi = ch.method_10();
+				i = ch.GetSecondaryCategoryAxis();
+				xi = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
 			}
 			float xOrigin = 0;
@@ -529,7 +529,7 @@ namespace App.Charting2
 			// A series not found among the stacked bars of its group gets no layout.
 			if (position == -1) return result;
 			int seriesIndex = s.GetIndex();
-			buw.PointCollection points = s.method_10();
+			buw.PointCollection points = s.GetPoints();
 			ArrayList previousLines = new ArrayList();
 
 			for (int z = 0; z < points.Count; z++)
@@ -557,7 +557,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue > 0) total+=otherValue;
@@ -568,7 +568,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue <= 0) total+=otherValue;
@@ -585,7 +585,7 @@ namespace App.Charting2
 					bool noBar = false;
 					if (length == 0) noBar = true;
 
-					bdw.ErrorBar b = s.method_4();
+					bdw.ErrorBar b = s.GetYErrorBar();
 					PointF errorPoint = new PointF(xOrigin,y+barHeight/2);
 					double minus, plus;
 					minus = plus = 0;
@@ -705,30 +705,30 @@ namespace App.Charting2
 					if (currentRight) to = new PointF(currentRect.Right,currentRect.Bottom);
 					else to = new PointF(currentRect.Left,currentRect.Bottom);
 				}
-				LineHelper.DrawLinePoints(g,from,to,s.method_18());
+				LineHelper.DrawLinePoints(g,from,to,s.GetSeriesLineStyle());
 			}
 			if (current.Count > 0) previous = current;
 		}
 
 		private static ArrayList BuildDateStackedBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,float xOrigin)
 		{
-			AxisRoles.AxisGroup group = s.method_21();
+			AxisRoles.AxisGroup group = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.StackedBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis i;
 			bgq.Axis xi;
 			int count;
 			ArrayList dates;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				i = ch.method_1();
-				xi = ch.method_9();
+				i = ch.GetPrimaryCategoryAxis();
+				xi = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			} else {
-				i = ch.method_2();
-				xi = ch.method_10();
+				i = ch.GetSecondaryCategoryAxis();
+				xi = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetSecondGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetSecondGroup(),ch.vmethod_0());
 			}
 
 			float overlap = s.Overlap/100f;
@@ -750,7 +750,7 @@ namespace App.Charting2
 
 			for (int z = 0; z < dateCount; z++)
 			{
-				acj.DataPoint pt = s.method_10().GetPoint(z);
+				acj.DataPoint pt = s.GetPoints().GetPoint(z);
 				float barHeight = (float)(slotHeight/(count-overlap*(count-1)+gap));
 				float overlapHeight = barHeight*overlap;
 				float gapHeight = barHeight*gap;
@@ -782,7 +782,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue > 0) total+=otherValue;
@@ -793,7 +793,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue <= 0) total+=otherValue;
@@ -806,7 +806,7 @@ namespace App.Charting2
 					bool noBar = false;
 					if (length == 0) noBar = true;
 
-					bdw.ErrorBar b = s.method_4();
+					bdw.ErrorBar b = s.GetYErrorBar();
 					PointF errorPoint = new PointF(xOrigin,y+barHeight/2);
 					double minus, plus;
 					minus = plus = 0;
@@ -888,19 +888,19 @@ namespace App.Charting2
 
 		internal static ArrayList BuildPercentStackedBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,int valueSize)
 		{
-			AxisRoles.AxisGroup group = s.method_21();
+			AxisRoles.AxisGroup group = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.PercentStackedBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis i;
 			bgq.Axis xi;
 			int count;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				i = ch.method_1();
-				xi = ch.method_9();
+				i = ch.GetPrimaryCategoryAxis();
+				xi = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
 			} else {
-				i = ch.method_2();
-				xi = ch.method_10();
+				i = ch.GetSecondaryCategoryAxis();
+				xi = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
 			}
 			float xOrigin = 0;
@@ -925,7 +925,7 @@ namespace App.Charting2
 			if (position == -1) return result;
 			int seriesIndex = s.GetIndex();
 			ArrayList previousLines = new ArrayList();
-			buw.PointCollection points = s.method_10();
+			buw.PointCollection points = s.GetPoints();
 
 			for (int z = 0; z < points.Count; z++)
 			{
@@ -950,7 +950,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue > 0) total+=otherValue;
@@ -961,7 +961,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue <= 0) total+=otherValue;
@@ -973,7 +973,7 @@ namespace App.Charting2
 					// sum is 100 and the 60 segment spans 60 axis units.
 					for (int k = 0; k < stacked.Count; k++)
 					{
-						acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+						acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 						if (other != null) {
 							double otherValue = other.YValue;
 							sum += Math.Abs(otherValue);
@@ -990,7 +990,7 @@ namespace App.Charting2
 					bool noBar = false;
 					if (length == 0) noBar = true;
 
-					bdw.ErrorBar b = s.method_4();
+					bdw.ErrorBar b = s.GetYErrorBar();
 					PointF errorPoint = new PointF(xOrigin,y+barHeight/2);
 					double minus, plus;
 					minus = plus = 0;
@@ -1075,23 +1075,23 @@ namespace App.Charting2
 
 		private static ArrayList BuildDatePercentStackedBarLayout(Graphics2.RenderContext g,l.ChartArea ch,age.ChartSeries s,Rectangle r,float xOrigin)
 		{
-			AxisRoles.AxisGroup group = s.method_21();
+			AxisRoles.AxisGroup group = s.GetAxisGroup();
 			Stacking.ChartType kind = Stacking.ChartType.PercentStackedBar;
-			SeriesCollection sc = ch.method_7();
+			SeriesCollection sc = ch.GetSeriesCollection();
 			bgq.Axis i;
 			bgq.Axis xi;
 			int count;
 			ArrayList dates;
 			if (group == AxisRoles.AxisGroup.Primary) {
-				i = ch.method_1();
-				xi = ch.method_9();
+				i = ch.GetPrimaryCategoryAxis();
+				xi = ch.GetPrimaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Primary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			} else {
-				i = ch.method_2();
-				xi = ch.method_10();
+				i = ch.GetSecondaryCategoryAxis();
+				xi = ch.GetSecondaryValueAxis();
 				count = sc.CountSeriesByAxisAndKind(AxisRoles.AxisGroup.Secondary,kind);
-				dates = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetSecondGroup(),ch.vmethod_0());
+				dates = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetSecondGroup(),ch.vmethod_0());
 			}
 
 			float overlap = s.Overlap/100f;
@@ -1113,7 +1113,7 @@ namespace App.Charting2
 
 			for (int z = 0; z < dateCount; z++)
 			{
-				acj.DataPoint pt = s.method_10().GetPoint(z);
+				acj.DataPoint pt = s.GetPoints().GetPoint(z);
 				float barHeight = (float)(slotHeight/(count-overlap*(count-1)+gap));
 				float overlapHeight = barHeight*overlap;
 				float gapHeight = barHeight*gap;
@@ -1144,7 +1144,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue > 0) total+=otherValue;
@@ -1155,7 +1155,7 @@ namespace App.Charting2
 					{
 						for (int k = 0; k < position; k++)
 						{
-							acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+							acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 							if (other != null) {
 								double otherValue = other.YValue;
 								if (otherValue <= 0) total+=otherValue;
@@ -1164,7 +1164,7 @@ namespace App.Charting2
 					}
 					for (int k = 0; k < stacked.Count; k++)
 					{
-						acj.DataPoint other = ((age.ChartSeries)stacked[k]).method_10().GetPoint(z);
+						acj.DataPoint other = ((age.ChartSeries)stacked[k]).GetPoints().GetPoint(z);
 						if (other != null) {
 							double otherValue = other.YValue;
 							sum += Math.Abs(otherValue);
@@ -1180,7 +1180,7 @@ namespace App.Charting2
 					bool noBar = false;
 					if (length == 0) noBar = true;
 
-					bdw.ErrorBar b = s.method_4();
+					bdw.ErrorBar b = s.GetYErrorBar();
 					PointF errorPoint = new PointF(xOrigin,y+barHeight/2);
 					double minus, plus;
 					minus = plus = 0;
@@ -1268,10 +1268,10 @@ namespace App.Charting2
 		/// </summary>
 		internal static void DrawClusteredBars(Graphics2.RenderContext g,l.ChartArea ch,float left,double myRange,int valueSize)
 		{
-			SeriesCollection ss = ch.method_7();
+			SeriesCollection ss = ch.GetSeriesCollection();
 			int ei = ss.Count;
-			bgq.Axis di = ch.method_9();
-			bgq.Axis axisIndex = ch.method_1();
+			bgq.Axis di = ch.GetPrimaryValueAxis();
+			bgq.Axis axisIndex = ch.GetPrimaryCategoryAxis();
 			if (axisIndex.CategoryType == Categories.AxisCategoryType.Date)
 			{
 				DrawDateClusteredBars(g,ch,left,myRange);
@@ -1280,9 +1280,9 @@ namespace App.Charting2
 			ArrayList al = new ArrayList();
 			// rqgm is the pitch of one category; ra5 is the gap in pixels, half of which is left
 			// before the first bar.
-			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
-			float height= ch.method_13().GetBarWidth(true,valueSize,ei);
-			float lgazt = ch.method_13().yti();
+			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
+			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,ei);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c = 0; c < valueSize; c++)
 			{
@@ -1294,9 +1294,9 @@ namespace App.Charting2
 					// ysz(): pct = ysz() - (c*rqgm + ra5/2 + td*height).
 					float pos = td*height;
 					float pct = rqgm*c+ra5/2+pos;
-					pct = ch.method_13().GetBottom()-pct;
+					pct = ch.GetPlotLayout().GetBottom()-pct;
 
-					buw.PointCollection iz = s.method_10();
+					buw.PointCollection iz = s.GetPoints();
 					int I3 = c;
 					// On a reversed category axis the slot stays the same but the data come from
 					// the other end, so slot c shows point valueSize-1-c.
@@ -1311,7 +1311,7 @@ namespace App.Charting2
 								double ugh = di.TransformValue(atq.YValue);
 								// frw is signed, so values below myRange extend the other way from
 								// left; it is negated on a reversed value axis.
-								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().GetPlotWidth();
+								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 								if (di.IsPlotOrderReversed) frw = -frw;
 								DrawBar(g,atq,ch,pct,height,lgazt,left,frw,double.NaN);
 								PointF pf = GetClusteredLabelPosition(ch,pct,height,lgazt,left,frw);
@@ -1330,11 +1330,11 @@ namespace App.Charting2
 
 		private static void DrawDateClusteredBars(Graphics2.RenderContext g,l.ChartArea ch,float left,double myRange)
 		{
-			SeriesCollection ss = ch.method_7();
-			wg.Extent t3 = ch.method_13();
+			SeriesCollection ss = ch.GetSeriesCollection();
+			wg.Extent t3 = ch.GetPlotLayout();
 			int I3 = ss.Count;
-			bgq.Axis di = ch.method_9();
-			bgq.Axis axisIndex = ch.method_1();
+			bgq.Axis di = ch.GetPrimaryValueAxis();
+			bgq.Axis axisIndex = ch.GetPrimaryCategoryAxis();
 			ArrayList al = new ArrayList();
 			int maxValueBase = (int)axisIndex.MaxValue;
 			int minValueBase = (int)axisIndex.MinValue;
@@ -1342,10 +1342,10 @@ namespace App.Charting2
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
 			float rqgm=t3.GetPlotHeight()/VALUE_SIZE;
 
-			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,I3);
-			float lgazt = ch.method_13().yti();
+			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,I3);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
-			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
 			for (int c = 0; c < vg1; c++)
 			{
@@ -1356,7 +1356,7 @@ namespace App.Charting2
 				float pcx = gb3fz+ra5/2;
 				// Adding height here and subtracting it before each series gives the same y as the
 				// non-date path: series td sits td*height further from ysz().
-				pcx = ch.method_13().GetBottom()-pcx+height;
+				pcx = ch.GetPlotLayout().GetBottom()-pcx+height;
 				IList ss2 = ss.GetSortedSeries();
 				float pos;
 				for (int td=0;td < ss2.Count;td++)
@@ -1366,7 +1366,7 @@ namespace App.Charting2
 					pos = height;
 					pcx-=pos;
 
-					buw.PointCollection iz = s.method_10();
+					buw.PointCollection iz = s.GetPoints();
 					int I4 = c;
 					if (axisIndex.IsPlotOrderReversed) I4 = vg1-1-I4;
 					acj.DataPoint atq = iz.GetPoint(I4);
@@ -1375,7 +1375,7 @@ namespace App.Charting2
 							if (!(atq.method_10()))
 							{
 								double ugh = di.TransformValue(atq.YValue);
-								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.method_13().GetPlotWidth();
+								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 								if (di.IsPlotOrderReversed) frw = -frw;
 								DrawBar(g,atq,ch,pcx,height,lgazt,left,frw,double.NaN);
 								PointF pf = GetClusteredLabelPosition(ch,pcx,height,lgazt,left,frw);
@@ -1394,14 +1394,14 @@ namespace App.Charting2
 
 		internal static void DrawStackedBars(Graphics2.RenderContext g,l.ChartArea ch,double start_val,int valueSize)
 		{
-			SeriesCollection ss = ch.method_7();
-			bgq.Axis cg = ch.method_9();
-			bgq.Axis zOrder = ch.method_1();
+			SeriesCollection ss = ch.GetSeriesCollection();
+			bgq.Axis cg = ch.GetPrimaryValueAxis();
+			bgq.Axis zOrder = ch.GetPrimaryCategoryAxis();
 			float left = 0;
 			// left is the x of value 0. With MinValue -20, MaxValue 80 and width 500 it is 100 px
 			// right of ysx().
-			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
-			else left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MinValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
+			if (ch.GetPrimaryValueAxis().IsPlotOrderReversed) left=ch.GetPlotLayout().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
+			else left=ch.GetPlotLayout().GetLeft()+(float)Math.Abs(cg.MinValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
 
 			if (zOrder.CategoryType == Categories.AxisCategoryType.Date)
 			{
@@ -1410,9 +1410,9 @@ namespace App.Charting2
 			}
 
 			ArrayList al = new ArrayList();
-			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
-			float height= ch.method_13().GetBarWidth(true,valueSize,1);
-			float lgazt = ch.method_13().yti();
+			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
+			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,1);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
 			{
@@ -1423,8 +1423,8 @@ namespace App.Charting2
 					age.ChartSeries ss3 = (age.ChartSeries)ss2[ggz];
 					int si = ss3.GetIndex();
 					float pct = rqgm*c+ra5/2;
-					pct = ch.method_13().GetBottom()-pct;
-					buw.PointCollection iz = ss3.method_10();
+					pct = ch.GetPlotLayout().GetBottom()-pct;
+					buw.PointCollection iz = ss3.GetPoints();
 
 					int I3 = c;
 					if (zOrder.IsPlotOrderReversed) I3 = valueSize-1-I3;
@@ -1440,8 +1440,8 @@ namespace App.Charting2
 								// starts at gbz's position minus its own length.
 								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I3,cg.MaxValue,cg.MinValue))
 								{
-									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
-									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
+									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 									float tmp;
 									if (cg.IsPlotOrderReversed)
 									{
@@ -1453,10 +1453,10 @@ namespace App.Charting2
 									// Both ends are clamped to the span ysx() to ysx()+ytb() and
 									// the length recomputed, so a bar running off the plot shrinks
 									// instead of shifting.
-									if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
-									if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
-									if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
-									if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+									if (tmp < ch.GetPlotLayout().GetLeft()) tmp=ch.GetPlotLayout().GetLeft();
+									if (tmp > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) tmp= ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
+									if (br < ch.GetPlotLayout().GetLeft()) br = ch.GetPlotLayout().GetLeft();
+									if (br > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) br=ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
 									lg = br - tmp;
 
 									object[] oz = new object[5];
@@ -1494,19 +1494,19 @@ namespace App.Charting2
 
 		private static void DrawDateStackedBars(Graphics2.RenderContext g,l.ChartArea ch,float left,double valueSize)
 		{
-			SeriesCollection ss = ch.method_7();
-			bgq.Axis cg = ch.method_9();
-			bgq.Axis axisIndex = ch.method_1();
+			SeriesCollection ss = ch.GetSeriesCollection();
+			bgq.Axis cg = ch.GetPrimaryValueAxis();
+			bgq.Axis axisIndex = ch.GetPrimaryCategoryAxis();
 			ArrayList al = new ArrayList();
 			int maxValueBase = (int)axisIndex.MaxValue;
 			int minValueBase = (int)axisIndex.MinValue;
 			Units.DateUnit unitScale = axisIndex.BaseUnitScale;
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
-			float rqgm=ch.method_13().GetPlotHeight()/VALUE_SIZE;
-			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,1);
-			float lgazt = ch.method_13().yti();
+			float rqgm=ch.GetPlotLayout().GetPlotHeight()/VALUE_SIZE;
+			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,1);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
-			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
 			for (int c=0;c < vg1;c++)
 			{
@@ -1516,13 +1516,13 @@ namespace App.Charting2
 				int qfz = AxisLabelLayout.GetUnitDifference(unitScale,xpbzzb,(int)axisIndex.MinValue,ch.vmethod_0());
 				float gb3fz = (float)(rqgm*qfz);
 				float pcx = gb3fz+ra5/2;
-				pcx = ch.method_13().GetBottom()-pcx;
+				pcx = ch.GetPlotLayout().GetBottom()-pcx;
 				IList ss2 = ss.GetSortedSeries();
 				for (int td=0;td < ss2.Count;td++)
 				{
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
 					int ggz = s.GetIndex();
-					buw.PointCollection iz = s.method_10();
+					buw.PointCollection iz = s.GetPoints();
 
 					int I4 = c;
 					if (axisIndex.IsPlotOrderReversed) I4=vg1-1-I4;
@@ -1536,8 +1536,8 @@ namespace App.Charting2
 								double gbz;
 								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I4,cg.MaxValue,cg.MinValue))
 								{
-									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
-									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
+									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 									float tmp;
 									if (cg.IsPlotOrderReversed)
 									{
@@ -1546,10 +1546,10 @@ namespace App.Charting2
 									}
 									else tmp = left+(tm-lg);
 									float br = tmp + lg;
-									if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
-									if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
-									if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
-									if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+									if (tmp < ch.GetPlotLayout().GetLeft()) tmp=ch.GetPlotLayout().GetLeft();
+									if (tmp > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) tmp= ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
+									if (br < ch.GetPlotLayout().GetLeft()) br = ch.GetPlotLayout().GetLeft();
+									if (br > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) br=ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
 									lg = br - tmp;
 
 									object[] oz = new object[5];
@@ -1584,12 +1584,12 @@ namespace App.Charting2
 
 		internal static void DrawPercentStackedBars(Graphics2.RenderContext g,l.ChartArea ch,double mnv,int valueSize)
 		{
-			SeriesCollection ss = ch.method_7();
-			bgq.Axis cg = ch.method_9();
-			bgq.Axis axisIndex = ch.method_1();
+			SeriesCollection ss = ch.GetSeriesCollection();
+			bgq.Axis cg = ch.GetPrimaryValueAxis();
+			bgq.Axis axisIndex = ch.GetPrimaryCategoryAxis();
 			float left = 0;
-			if (ch.method_9().IsPlotOrderReversed) left=ch.method_13().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
-			else left=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()-(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.method_13().GetPlotWidth();
+			if (ch.GetPrimaryValueAxis().IsPlotOrderReversed) left=ch.GetPlotLayout().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
+			else left=ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()-(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
 			if (axisIndex.CategoryType == Categories.AxisCategoryType.Date)
 			{
 				DrawDatePercentStackedBars(g,ch,left,mnv);
@@ -1597,9 +1597,9 @@ namespace App.Charting2
 			}
 
 			ArrayList al = new ArrayList();
-			float rqgm=ch.method_13().GetPlotHeight()/valueSize;
-			float height= ch.method_13().GetBarWidth(true,valueSize,1);
-			float lgazt = ch.method_13().yti();
+			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
+			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,1);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
 			{
@@ -1610,8 +1610,8 @@ namespace App.Charting2
 					age.ChartSeries ss3 = (age.ChartSeries)ss2[ggz];
 					int si = ss3.GetIndex();
 					float pct = rqgm*c+ra5/2;
-					pct = ch.method_13().GetBottom()-pct;
-					buw.PointCollection iz = ss3.method_10();
+					pct = ch.GetPlotLayout().GetBottom()-pct;
+					buw.PointCollection iz = ss3.GetPoints();
 
 					int I3 = c;
 					if (axisIndex.IsPlotOrderReversed) I3 = valueSize-1-I3;
@@ -1631,8 +1631,8 @@ namespace App.Charting2
 									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I3,cg,gh))
 									{
 										// With gh 200 and ft 50, the bar spans 25 axis units.
-										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
-										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
+										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 										float tmp;
 										if (cg.IsPlotOrderReversed)
 										{
@@ -1641,10 +1641,10 @@ namespace App.Charting2
 										}
 										else tmp = left+(tm-lg);
 										float br = tmp + lg;
-										if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
-										if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
-										if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
-										if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+										if (tmp < ch.GetPlotLayout().GetLeft()) tmp=ch.GetPlotLayout().GetLeft();
+										if (tmp > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) tmp= ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
+										if (br < ch.GetPlotLayout().GetLeft()) br = ch.GetPlotLayout().GetLeft();
+										if (br > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) br=ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
 										lg = br - tmp;
 
 										object[] oz = new object[5];
@@ -1680,19 +1680,19 @@ namespace App.Charting2
 
 		private static void DrawDatePercentStackedBars(Graphics2.RenderContext g,l.ChartArea ch,float left,double valueSize)
 		{
-			SeriesCollection ss = ch.method_7();
-			bgq.Axis cg = ch.method_9();
-			bgq.Axis axisIndex = ch.method_1();
+			SeriesCollection ss = ch.GetSeriesCollection();
+			bgq.Axis cg = ch.GetPrimaryValueAxis();
+			bgq.Axis axisIndex = ch.GetPrimaryCategoryAxis();
 			ArrayList al = new ArrayList();
 			int maxValueBase = (int)axisIndex.MaxValue;
 			int minValueBase = (int)axisIndex.MinValue;
 			Units.DateUnit unitScale = axisIndex.BaseUnitScale;
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
-			float rqgm=ch.method_13().GetPlotHeight()/VALUE_SIZE;
-			float height= ch.method_13().GetBarWidth(true,VALUE_SIZE,1);
-			float lgazt = ch.method_13().yti();
+			float rqgm=ch.GetPlotLayout().GetPlotHeight()/VALUE_SIZE;
+			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,1);
+			float lgazt = ch.GetPlotLayout().yti();
 			float ra5 = height*ch.GapWidth/100;
-			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.method_7().GetFirstGroup(),ch.vmethod_0());
+			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
 			for (int c=0;c < vg1;c++)
 			{
@@ -1702,13 +1702,13 @@ namespace App.Charting2
 				int qfz = AxisLabelLayout.GetUnitDifference(unitScale,xpbzzb,(int)axisIndex.MinValue,ch.vmethod_0());
 				float gb3fz = (float)(rqgm*qfz);
 				float pcx = gb3fz+ra5/2;
-				pcx = ch.method_13().GetBottom()-pcx;
+				pcx = ch.GetPlotLayout().GetBottom()-pcx;
 				IList ss2 = ss.GetSortedSeries();
 				for (int td=0;td < ss2.Count;td++)
 				{
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
 					int ggz = s.GetIndex();
-					buw.PointCollection iz = s.method_10();
+					buw.PointCollection iz = s.GetPoints();
 
 					int I4 = c;
 					if (axisIndex.IsPlotOrderReversed) I4=vg1-1-I4;
@@ -1725,8 +1725,8 @@ namespace App.Charting2
 									double gbz = ft;
 									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I4,cg,gh))
 									{
-										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
-										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.method_13().GetPlotWidth();
+										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
+										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 										float tmp;
 										if (cg.IsPlotOrderReversed)
 										{
@@ -1735,10 +1735,10 @@ namespace App.Charting2
 										}
 										else tmp = left+(tm-lg);
 										float br = tmp + lg;
-										if (tmp < ch.method_13().GetLeft()) tmp=ch.method_13().GetLeft();
-										if (tmp > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) tmp= ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
-										if (br < ch.method_13().GetLeft()) br = ch.method_13().GetLeft();
-										if (br > ch.method_13().GetLeft()+ch.method_13().GetPlotWidth()) br=ch.method_13().GetLeft()+ch.method_13().GetPlotWidth();
+										if (tmp < ch.GetPlotLayout().GetLeft()) tmp=ch.GetPlotLayout().GetLeft();
+										if (tmp > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) tmp= ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
+										if (br < ch.GetPlotLayout().GetLeft()) br = ch.GetPlotLayout().GetLeft();
+										if (br > ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth()) br=ch.GetPlotLayout().GetLeft()+ch.GetPlotLayout().GetPlotWidth();
 										lg = br - tmp;
 
 										object[] oz = new object[5];
@@ -1829,7 +1829,7 @@ namespace App.Charting2
 		{
 			PointF corner;
 			float end = left + length;
-			float uz = ch.method_13().method_2();
+			float uz = ch.GetPlotLayout().method_2();
 			float fws;
 			if (end <= uz)
 			{
@@ -1852,7 +1852,7 @@ namespace App.Charting2
 		private static PointF GetStackedLabelPosition(l.ChartArea ch,float position,float height,float depth,float left,float length)
 		{
 			left += length/2;
-			float uz = ch.method_13().method_2();
+			float uz = ch.GetPlotLayout().method_2();
 			float fws;
 			if (left <= uz)
 			{
@@ -1865,17 +1865,17 @@ namespace App.Charting2
 
 		private static void DrawBarLabels(Graphics2.RenderContext g,l.ChartArea ch,ArrayList al)
 		{
-			SeriesCollection sg = ch.method_7();
+			SeriesCollection sg = ch.GetSeriesCollection();
 			for (int i = 0; i < al.Count; i++)
 			{
 				object[] o = (object[])al[i];
 				int si = (int)o[0];
 				int ti = (int)o[1];
 				PointF pf = (PointF)o[2];
-				SizeF fp = DataLabelLayout.MeasureLabel(g,ch.method_1(),sg,si,ti,(int)ch.method_13().GetPlotWidth());
+				SizeF fp = DataLabelLayout.MeasureLabel(g,ch.GetPrimaryCategoryAxis(),sg,si,ti,(int)ch.GetPlotLayout().GetPlotWidth());
 				// The label rectangle is centred on the anchor.
 				RectangleF rc = new RectangleF(pf.X-fp.Width/2,pf.Y-fp.Height/2,fp.Width,fp.Height);
-				DataLabelLayout.DrawLabelAt(g,ch.method_1(),sg,si,ti,rc);
+				DataLabelLayout.DrawLabelAt(g,ch.GetPrimaryCategoryAxis(),sg,si,ti,rc);
 			}
 		}
 
@@ -1886,7 +1886,7 @@ namespace App.Charting2
 		/// </summary>
 		private static void DrawBar(Graphics2.RenderContext g,acj.DataPoint pt,l.ChartArea ch,float position,float height,float lateral,float begin,float length,double stackTotal)
 		{
-			age.ChartSeries s = pt.method_1().method_0();
+			age.ChartSeries s = pt.GetEnvironment().Initialize();
 			double offset = 1;
 			double k = 1;
 			switch(s.BarShape) {
@@ -1895,7 +1895,7 @@ namespace App.Charting2
 					break;
 				case jv.BarShapeKind.PyramidToPoint:
 					// Without method_30 or method_32 the far face collapses to a point (offset 0).
-					if (!s.method_30() && !s.method_32()) offset = 0;
+					if (!s.method_30() && !s.IsLinearGauge()) offset = 0;
 					else
 					{
 						double positiveSum,negativeSum;
@@ -1929,7 +1929,7 @@ namespace App.Charting2
 							k = minNegative==0?1:(minNegative-(stackTotal-pt.YValue))/minNegative;
 						}
 					}
-					else if (s.method_32())
+					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
 						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
@@ -1952,7 +1952,7 @@ namespace App.Charting2
 					DrawCylinderBar(g,pt,ch,position,height,lateral,begin,length,(float)offset,(float)k);
 					break;
 				case jv.BarShapeKind.ConeToPoint:
-					if (!s.method_30() && !s.method_32()) offset = 0;
+					if (!s.method_30() && !s.IsLinearGauge()) offset = 0;
 					else
 					{
 						double positiveSum,negativeSum;
@@ -1980,7 +1980,7 @@ namespace App.Charting2
 							k = minNegative==0?1:(minNegative-(stackTotal-pt.YValue))/minNegative;
 						}
 					}
-					else if (s.method_32())
+					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
 						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
@@ -2009,9 +2009,9 @@ namespace App.Charting2
 		private static void DrawBoxBar(Graphics2.RenderContext g,acj.DataPoint pt,l.ChartArea ch,float position,float height,float lateral,float value,
 			float length,float offsetk,float k)
 		{
-			bqn.FillStyle ba = pt.method_3();
+			bqn.FillStyle ba = pt.GetFill();
 			PointF[] ps = new PointF[8];
-			float uz = ch.method_13().method_2();
+			float uz = ch.GetPlotLayout().method_2();
 			float myga = value;
 			int im = 3;
 			float rqg = lateral*k;
@@ -2054,7 +2054,7 @@ namespace App.Charting2
 				zpx = height*offsetk;
 			}
 
-			using (Pen p = LineHelper.CreateLinePen(pt.method_4()))
+			using (Pen p = LineHelper.CreateLinePen(pt.GetBorder()))
 			{
 				// The face through corners 0,1,5,4 and the top face 4,5,6,7 are drawn only for a
 				// nonzero length; the top gets a 2/3 fade.
@@ -2115,9 +2115,9 @@ namespace App.Charting2
 		private static void DrawCylinderBar(Graphics2.RenderContext g,acj.DataPoint pt,l.ChartArea ch,float position,float height,float lateral,float value,
 			float length,float offsetk,float k)
 		{
-			bqn.FillStyle ba = pt.method_3();
+			bqn.FillStyle ba = pt.GetFill();
 			float lateralKopy = value;
-			float uz = ch.method_13().method_2();
+			float uz = ch.GetPlotLayout().method_2();
 			Hashtable fr = new Hashtable();
 			Hashtable pw = new Hashtable();
 			float br = position-height/2.0f;
@@ -2238,7 +2238,7 @@ namespace App.Charting2
 					xpbzzb+=wks;
 				}
 			}
-			using (Pen p = LineHelper.CreateLinePen(pt.method_4()))
+			using (Pen p = LineHelper.CreateLinePen(pt.GetBorder()))
 			{
 				PointF[] xtc = new PointF[fr.Count];
 				PointF[] rf = new PointF[pw.Count];

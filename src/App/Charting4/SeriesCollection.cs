@@ -125,7 +125,7 @@ namespace App.Charting4
 			// Returns the first match in insertion order, or null when none matches.
 			foreach (age.ChartSeries series in this)
 			{
-				if (series.method_29() && series.method_21() == axis)
+				if (series.method_29() && series.GetAxisGroup() == axis)
 				{
 					return series;
 				}
@@ -137,7 +137,7 @@ namespace App.Charting4
 			int num = 0;
 			foreach (age.ChartSeries current in this)
 			{
-				if (current.method_29() && axis == current.method_21())
+				if (current.method_29() && axis == current.GetAxisGroup())
 				{
 					num++;
 				}
@@ -149,7 +149,7 @@ namespace App.Charting4
 			foreach (age.ChartSeries series in this)
 			{
 				// Unlike FindSeriesByAxis, this does not require method_29 to be true.
-				if (series.Type == kind && axis == series.method_21())
+				if (series.Type == kind && axis == series.GetAxisGroup())
 				{
 					return series;
 				}
@@ -161,7 +161,7 @@ namespace App.Charting4
 			int num = 0;
 			foreach (age.ChartSeries current in this)
 			{
-				if (current.Type == kind && axis == current.method_21())
+				if (current.Type == kind && axis == current.GetAxisGroup())
 				{
 					num++;
 				}
@@ -188,7 +188,7 @@ namespace App.Charting4
 			ArrayList arrayList = new ArrayList();
 			foreach (age.ChartSeries series in list)
 			{
-				if (series.yvy(kinds) && series.method_21() == axis)
+				if (series.yvy(kinds) && series.GetAxisGroup() == axis)
 				{
 					arrayList.Add(series);
 				}
@@ -211,11 +211,11 @@ namespace App.Charting4
 			ArrayList arrayList = new ArrayList();
 			foreach (age.ChartSeries series in this)
 			{
-				if (series.method_21() == axis)
+				if (series.GetAxisGroup() == axis)
 				{
 					foreach (Stacking.ChartType kind in kinds)
 					{
-						if (series.Type == kind && series.method_21() == axis)
+						if (series.Type == kind && series.GetAxisGroup() == axis)
 						{
 							arrayList.Add(series);
 							break;
@@ -243,12 +243,12 @@ namespace App.Charting4
 		internal ArrayList GetAllValues()
 		{
 			ArrayList arrayList = new ArrayList();
-			ArrayList sorted = this.chartArea.method_7().GetSortedSeries();
+			ArrayList sorted = this.chartArea.GetSeriesCollection().GetSortedSeries();
 			for (int i = 0; i < sorted.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)sorted[i];
 				// Values are joined series after series in the sorted order.
-				arrayList.AddRange(series.method_11().GetSortedItems());
+				arrayList.AddRange(series.GetTrendlines().GetSortedItems());
 			}
 			return arrayList;
 		}
@@ -262,9 +262,9 @@ namespace App.Charting4
 				// primary or secondary lists.
 				if (!series.PlotOnSecondAxis)
 				{
-					for (int j = 0; j < series.method_11().Count; j++)
+					for (int j = 0; j < series.GetTrendlines().Count; j++)
 					{
-						arrayList.Add(series.method_11()[j]);
+						arrayList.Add(series.GetTrendlines()[j]);
 					}
 				}
 			}
@@ -278,9 +278,9 @@ namespace App.Charting4
 				age.ChartSeries series = this.SeriesAt(i);
 				if (series.PlotOnSecondAxis)
 				{
-					for (int j = 0; j < series.method_11().Count; j++)
+					for (int j = 0; j < series.GetTrendlines().Count; j++)
 					{
-						arrayList.Add(series.method_11()[j]);
+						arrayList.Add(series.GetTrendlines()[j]);
 					}
 				}
 			}

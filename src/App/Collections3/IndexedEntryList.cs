@@ -62,12 +62,12 @@ namespace App.Collections3
 			get
 			{
 				int count = 0;
-				if (cell.method_16() == null)
+				if (cell.GetValues() == null)
 				{
 					return count;
 				}
 				bool found = false;
-				ArrayList values = cell.method_16().imethod_8(true, cell.sen().GetWorksheet().method_5(), ref found);
+				ArrayList values = cell.GetValues().imethod_8(true, cell.sen().GetWorksheet().method_5(), ref found);
 				count += values.Count;
 				if (cell.sen().GetWorksheet().rgm())
 				{

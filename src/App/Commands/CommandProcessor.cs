@@ -175,7 +175,7 @@ namespace App.Commands
 
             qd.ClassSettings settings = sheet.EnsureProtection();
 
-            settings.method_3(System.BitConverter.ToUInt16(data, 0));
+            settings.SetPasswordHash(System.BitConverter.ToUInt16(data, 0));
 
             settings.vtq(data[2] == 0);
             settings.vtu(data[6] == 0);

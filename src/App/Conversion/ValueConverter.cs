@@ -874,7 +874,7 @@ namespace App.Conversion
 		/// the current culture.
 		/// </summary>
 		public static string FormatRoundedTwoDecimals( double value ) { return ( ( int ) ( ( value + 0.005 ) * 100 ) / 100.0 ).ToString(); }
-		public static string FormatPositionPair( br.ChartSeries series ) { return series.method_26().Position().ToString() + "," + series.GetOffset().ToString(); }
+		public static string FormatPositionPair( br.ChartSeries series ) { return series.GetSheet().Position().ToString() + "," + series.GetOffset().ToString(); }
 
 		public static string DescribeDnrKind( xd.ChartKind kind )
 		{

@@ -9,7 +9,7 @@ namespace App.Drawing {
     internal partial struct ElementPainter {
         internal static void DrawConnectorEnds(Graphics2.RenderContext ctx, Diagramming.DiagramShape shape) {
             if (!Config2.FeatureFlags.atbg(12772)) {
-                if (!shape.Stroke().method_0()) {
+                if (!shape.Stroke().IsEmpty()) {
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     double strokeWidth = shape.Stroke().Width();
                     double startInset = 0.0;
@@ -132,14 +132,14 @@ namespace App.Drawing {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreateBaseBrush(shape.Style(), shape.Bounds());
                     ctx.iav(brush, rc.X, rc.Y, rc.Width, rc.Height);
                 }
-                if (!shape.Stroke().method_0()) {
-                    shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
-                    shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
+                if (!shape.Stroke().IsEmpty()) {
+                    shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     ctx.imethod_10(pen, rc.X, rc.Y, rc.Width, rc.Height);
                 }
                 RectangleF textRect = shape.Bounds();
-                if (!shape.Stroke().method_0()) {
+                if (!shape.Stroke().IsEmpty()) {
                     textRect.Inflate(-shape.Stroke().Width() / 2f, -shape.Stroke().Width() / 2f);
                 }
                 textRect = GetInscribedBounds(textRect);
@@ -442,16 +442,16 @@ namespace App.Drawing {
                 if (image != null) {
                     image.Dispose();
                 }
-                if (!shape.Stroke().method_0()) {
+                if (!shape.Stroke().IsEmpty()) {
                     bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
                     bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
-                    shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
-                    shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
                     ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
-                    shape.Stroke().method_3(startKind);
-                    shape.Stroke().method_9(endKind);
+                    shape.Stroke().SetStartHead(startKind);
+                    shape.Stroke().SetEndHead(endKind);
                 }
             }
         }
@@ -474,16 +474,16 @@ namespace App.Drawing {
                         stream.Close();
                     }
                 }
-                if (!shape.Stroke().method_0()) {
+                if (!shape.Stroke().IsEmpty()) {
                     bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
                     bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
-                    shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
-                    shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
                     ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
-                    shape.Stroke().method_3(startKind);
-                    shape.Stroke().method_9(endKind);
+                    shape.Stroke().SetStartHead(startKind);
+                    shape.Stroke().SetEndHead(endKind);
                 }
             }
         }
@@ -580,11 +580,11 @@ namespace App.Drawing {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(shape.Style(), path);
                     ctx.iba(brush, shape.Bounds());
                 }
-                if (!shape.Stroke().method_0()) {
+                if (!shape.Stroke().IsEmpty()) {
                     bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
                     bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
-                    shape.Stroke().method_3(bmz.ArrowHeadKind.const_0);
-                    shape.Stroke().method_9(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
+                    shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     if (shape.Stroke().Width() <= 1f) {
                         ctx.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
@@ -592,8 +592,8 @@ namespace App.Drawing {
                     else {
                         ctx.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                     }
-                    shape.Stroke().method_3(startKind);
-                    shape.Stroke().method_9(endKind);
+                    shape.Stroke().SetStartHead(startKind);
+                    shape.Stroke().SetEndHead(endKind);
                 }
             }
         }

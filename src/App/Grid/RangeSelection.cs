@@ -165,25 +165,25 @@ namespace App.Grid {
 			for (int i = 0; i < durVar.Count; i++)
 			{
 				bbx.GroupInfo dusVar = (bbx.GroupInfo)durVar[i];
-				for (int j = 0; j < dusVar.method_3().Count; j++)
+				for (int j = 0; j < dusVar.Areas().Count; j++)
 				{
 					// Reset for each extent. An extent that ShiftColumns flags keeps its old
 					// value.
 					flag = false;
-					Geometry3.Extent attr1 = (Geometry3.Extent)dusVar.method_3()[j];
+					Geometry3.Extent attr1 = (Geometry3.Extent)dusVar.Areas()[j];
 					attr1 = SheetRanges.RangeOperations.ShiftColumns(attr1, column, offset, ref flag);
 					if (!flag)
 					{
-						dusVar.method_3()[j] = attr1;
+						dusVar.Areas()[j] = attr1;
 					}
 				}
 				// Shifted the same way as the extents, and clamped at 0.
-				if (dusVar.method_7() >= column)
+				if (dusVar.ActiveColumn() >= column)
 				{
-					dusVar.method_8(dusVar.method_7() + offset);
-					if (dusVar.method_7() < 0)
+					dusVar.SetActiveColumn(dusVar.ActiveColumn() + offset);
+					if (dusVar.ActiveColumn() < 0)
 					{
-						dusVar.method_8(0);
+						dusVar.SetActiveColumn(0);
 					}
 				}
 			}
@@ -220,22 +220,22 @@ namespace App.Grid {
 			for (int i = 0; i < durVar.Count; i++)
 			{
 				bbx.GroupInfo dusVar = (bbx.GroupInfo)durVar[i];
-				for (int j = 0; j < dusVar.method_3().Count; j++)
+				for (int j = 0; j < dusVar.Areas().Count; j++)
 				{
 					flag = false;
-					Geometry3.Extent attr1 = (Geometry3.Extent)dusVar.method_3()[j];
+					Geometry3.Extent attr1 = (Geometry3.Extent)dusVar.Areas()[j];
 					attr1 = SheetRanges.RangeOperations.ShiftRows(attr1, row, offset, ref flag);
 					if (!flag)
 					{
-						dusVar.method_3()[j] = attr1;
+						dusVar.Areas()[j] = attr1;
 					}
 				}
-				if (dusVar.method_5() >= row)
+				if (dusVar.ActiveRow() >= row)
 				{
-					dusVar.method_6(dusVar.method_5() + offset);
-					if (dusVar.method_5() < row)
+					dusVar.SetActiveRow(dusVar.ActiveRow() + offset);
+					if (dusVar.ActiveRow() < row)
 					{
-						dusVar.method_6(row);
+						dusVar.SetActiveRow(row);
 					}
 				}
 			}

@@ -109,7 +109,7 @@ namespace App.Layout
 				bool chartSheet = sheet != null && sheet.Kind() == agc.ChunkKind.Chart && windows != null && windows.Count > 0 && (object)windows.GetWindowAt(0) == (object)chart;
 				if (chartSheet)
 				{
-					Layout6.PanelState anchor = frame.method_27().method_7();
+					Layout6.PanelState anchor = frame.GetLayout().method_7();
 					x = anchor.GetScaleX() * 72.0 / dpi;
 					y = anchor.achr() * 72.0 / dpi;
 					width = anchor.GetBottom() * 72.0 / dpi;
@@ -143,7 +143,7 @@ namespace App.Layout
 
 		private static bool HasSecondaryGroup(bpr.ChartModel2 chart)
 		{
-			global::Collections7.ItemList groups = chart.method_18();
+			global::Collections7.ItemList groups = chart.GetPlotGroups();
 			if (groups == null)
 			{
 				return false;
@@ -184,7 +184,7 @@ namespace App.Layout
 				position.WriteTo(writer);
 			}
 			bool axes = false;
-			global::Collections7.ItemList groups = chart.method_18();
+			global::Collections7.ItemList groups = chart.GetPlotGroups();
 			if (groups != null)
 			{
 				for (int i = 0; i < groups.Count; i++)

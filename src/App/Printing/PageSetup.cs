@@ -2165,12 +2165,12 @@ public class PageSetup
         picture.SetImageIndex(this.GetDrawingObjects().vhd(picture, memoryStream));
         picture.method_29(null);
         memoryStream.Close();
-        picture.method_27().GetProperties().pyh(50048, PropertyType.String, name);
-        picture.method_27().method_7().method_4(Direction.None);
-        picture.method_27().method_7().achu(0);
-        picture.method_27().method_7().achs(0);
-        picture.method_27().method_7().achy(picture.GetCurrentImage().wzn());
-        picture.method_27().method_7().achw(picture.GetCurrentImage().wzp());
+        picture.GetLayout().GetProperties().pyh(50048, PropertyType.String, name);
+        picture.GetLayout().method_7().method_4(Direction.None);
+        picture.GetLayout().method_7().achu(0);
+        picture.GetLayout().method_7().achs(0);
+        picture.GetLayout().method_7().achy(picture.GetCurrentImage().wzn());
+        picture.GetLayout().method_7().achw(picture.GetCurrentImage().wzp());
         return picture;
     }
 
@@ -2200,10 +2200,10 @@ public class PageSetup
             Int32 num = 0;
             foreach (DrawingObject drawingObject in this.drawingObjects)
             {
-                String text = drawingObject.method_27().GetProperties().pyj(50048);
+                String text = drawingObject.GetLayout().GetProperties().pyj(50048);
                 if (text == null || text == "")
                 {
-                    text = drawingObject.method_27().GetProperties().pyj(33664);
+                    text = drawingObject.GetLayout().GetProperties().pyj(33664);
                 }
                 if (text == name)
                 {

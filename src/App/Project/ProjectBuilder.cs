@@ -288,7 +288,7 @@ namespace App.Project
 			{
 				ld.ArchiveEntry entry = (ld.ArchiveEntry)enumerator.Current;
 				// Entries for which method_18 returns true are skipped.
-				if (!entry.method_18())
+				if (!entry.IsDirectory())
 				{
 					string text = entry.GetName();
 					string text2 = Converters2.EnumTextMapper.StripLastSegment(text);
@@ -973,7 +973,7 @@ namespace App.Project
 				while (enumerator.MoveNext())
 				{
 					ld.ArchiveEntry entry = (ld.ArchiveEntry)enumerator.Current;
-					if (!entry.method_18())
+					if (!entry.IsDirectory())
 					{
 						string text = entry.GetName();
 						string text2 = Converters2.EnumTextMapper.StripLastSegment(text);
@@ -1192,7 +1192,7 @@ namespace App.Project
 				// Referenced resources are passed on only when there are some.
 				if (importer.GetReferencedResources().Count > 0)
 				{
-					book.mxd.LinksOrNull().method_1(importer.GetReferencedResources());
+					book.mxd.LinksOrNull().SetResources(importer.GetReferencedResources());
 				}
 				workbook.kdy.MarkProcessed(text);
 			}
@@ -1205,7 +1205,7 @@ namespace App.Project
 				return null;
 			}
 			Settings4.PackageArchive package = null;
-			Metadata7.Workbook2 owner = drawing.method_25().GetWorkbook();
+			Metadata7.Workbook2 owner = drawing.GetWorkbook().GetWorkbook();
 			// Returns null when the owning workbook has no package holder.
 			if (owner.kdy == null || owner.kdy.mhc == null)
 			{
@@ -1230,7 +1230,7 @@ namespace App.Project
 			Stream stream = package.OpenEntry(entry);
 			XmlDocument xmlDocument = App.Xml.XmlHelper.LoadXmlPreserveWhitespace(stream);
 			stream.Close();
-			global::Spreadsheet3.Sheet sheet = drawing.method_26();
+			global::Spreadsheet3.Sheet sheet = drawing.GetSheet();
 			// A fresh registry and book hold this import, apart from any builder's registry.
 			App.Protocol.HeaderRegistry headerRegistry = new App.Protocol.HeaderRegistry(owner);
 			apc.Book book = new apc.Book(headerRegistry, sheet);

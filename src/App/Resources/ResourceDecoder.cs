@@ -451,7 +451,7 @@ namespace App.Resources
 			byte menu = incomingBuff [1] ;
 			bool typedIn = ( ( menu & 1 ) == 1 ) ;
 			zj.CellData simp = new zj.CellData ( document ) ;
-			simp.method_3( false ) ;
+			simp.SetIndexed( false ) ;
 
 			if ( document.Headers == null )
 				document.Headers = new System.Collections.ArrayList() ;
@@ -725,7 +725,7 @@ namespace App.Resources
 			cus.method_13( (simpleSearches & 8) != 0 ) ;
 			cus.method_30( (simpleSearches & 16 ) != 0 ) ;
 			cus.method_7( (simpleSearches & 64) != 0 );
-			cus.method_9( (simpleSearches & 128) != 0 );
+			cus.SetIntegerOnly( (simpleSearches & 128) != 0 );
 			cus.mrf = (simpleSearches & 512) != 0 ;
 			
 			NamedValue userFeed ;
@@ -744,28 +744,28 @@ namespace App.Resources
 						int UIState = BitConverter.ToInt16 ( incomingBuff, 0  ) ;
 						userFeed.IsText = ( UIState & 2 ) != 0 ;
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 20 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = null ;
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 21 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = BitConverter.ToDouble ( incomingBuff, 0  ) ;
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 22 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 						userFeed = new NamedValue();
 						userFeed.Value = incomingBuff[0] != 0 ;
 						cus.mqv.Add( userFeed );
-						cus.method_3( true );
+						cus.SetIndexed( true );
 						break ;
 					case 23 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
@@ -795,7 +795,7 @@ namespace App.Resources
 								break ;
 						}
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 24 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
@@ -803,14 +803,14 @@ namespace App.Resources
 						UIValue = 0 ;
 						userFeed.Value = RecordSerializer.ReadPrefixedString( incomingBuff, ref UIValue ) ;
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 25 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = ReadDate ( incomingBuff, 0  ) ;
 						cus.mqv.Add( userFeed ) ;
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 191 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
@@ -872,7 +872,7 @@ namespace App.Resources
 							}
 							cus.mqv.Add( userFeed ) ;
 						}
-						cus.method_3( true ) ;
+						cus.SetIndexed( true ) ;
 						break ;
 					case 190 :
 						eng.Skip( 1 );

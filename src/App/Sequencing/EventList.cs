@@ -733,7 +733,7 @@ namespace App.Sequencing {
 				// none, and that cell is restyled through the same cache.
 				for (int k = 0; k < columns.Count; k++) {
 					CellFormatBuilder column = columns.GetAt(k);
-					if (column.method_10()) {
+					if (column.HasStyle()) {
 						Cell cell = worksheet.FindCell(this.trackIndex, column.Index());
 						if (cell == null) {
 							cell = worksheet.ResolveCell(this.trackIndex, column.Index(), false);

@@ -427,7 +427,7 @@ namespace App.Shapes3
 				int count = 0;
 				foreach (Cell cell in owner.GetOwner().GetSeriesCollection())
 				{
-					if (ReferenceEquals(cell.method_28(), this))
+					if (ReferenceEquals(cell.GetGroup(), this))
 					{
 						count++;
 					}

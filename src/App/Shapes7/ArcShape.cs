@@ -127,7 +127,7 @@ namespace App.Shapes7
                     // A single option is routed by its id. 327 sets the first value, 328 the
                     // second, and 329 the third. The unset values take their defaults.
                     case 1:
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327)
                         {
                             // Convert.ToInt32 throws if the option value cannot be converted or
                             // lies outside the int range. The exception leaves RenderShape before
@@ -137,7 +137,7 @@ namespace App.Shapes7
                             adjust3 = 14400;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
@@ -146,26 +146,26 @@ namespace App.Shapes7
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 14400;
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 14400;
                         break;
                     case 2:
                         // Two options are matched by position, lower id first: 327 then 328, 327
                         // then 329, or 328 then 329. The value not supplied takes its default.
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 328)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             adjust3 = 14400;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());

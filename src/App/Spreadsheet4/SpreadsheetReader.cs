@@ -905,7 +905,7 @@ namespace App.Spreadsheet4
                             else
                                 cell.mqt = System.Text.Encoding.Unicode.GetString(recordData, 17, recordData.Length - 17);
 
-                            if (cell.method_2())
+                            if (cell.IsKey())
                             {
                                 cell.mqv = new ArrayList();
 

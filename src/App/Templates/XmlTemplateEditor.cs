@@ -72,7 +72,7 @@ namespace App.Templates
                 }
                 ArchiveEntry entry = output.PutNextEntry(entryName);
                 // The entry is stamped with local time.
-                entry.method_5(DateTime.Now);
+                entry.SetModified(DateTime.Now);
                 // Save leaves the position at the end, so without this rewind Read would return 0
                 // and no content would be copied.
                 stream.Position = 0L;

@@ -39,24 +39,24 @@ namespace App.Windows
 				sheet.EnsureLinks().Add(window.GetChartObject());
 				if (sheet.Kind() != agc.ChunkKind.Fixed)
 				{
-					window.GetChartObject().method_27().method_7().method_4(0);
+					window.GetChartObject().GetLayout().method_7().method_4(0);
 					// The setters are fed in the order left, top, bottom, right, not in parameter
 					// order.
-					window.GetChartObject().method_27().method_7().achs(left);
-					window.GetChartObject().method_27().method_7().achu(top);
-					window.GetChartObject().method_27().method_7().achy(bottom);
-					window.GetChartObject().method_27().method_7().achw(right);
+					window.GetChartObject().GetLayout().method_7().achs(left);
+					window.GetChartObject().GetLayout().method_7().achu(top);
+					window.GetChartObject().GetLayout().method_7().achy(bottom);
+					window.GetChartObject().GetLayout().method_7().achw(right);
 					// Non-Fixed sheets return here, so the fixed defaults below never overwrite
 					// the caller's bounds.
 					return base.Count - 1;
 				}
-				window.GetChartObject().method_27().method_7().method_4(0);
-				window.GetChartObject().method_27().method_7().achs(0);
-				window.GetChartObject().method_27().method_7().achu(0);
-				window.GetChartObject().method_27().method_7().achy(900);
+				window.GetChartObject().GetLayout().method_7().method_4(0);
+				window.GetChartObject().GetLayout().method_7().achs(0);
+				window.GetChartObject().GetLayout().method_7().achu(0);
+				window.GetChartObject().GetLayout().method_7().achy(900);
 			}
 			// On a Fixed sheet this line completes the default bounds set above.
-			window.GetChartObject().method_27().method_7().achw(600);
+			window.GetChartObject().GetLayout().method_7().achw(600);
 			return base.Count - 1;
 		}
 
@@ -77,12 +77,12 @@ namespace App.Windows
 					window.GetChartObject().kuu(top, left, bottom, right);
 					return base.Count - 1;
 				}
-				window.GetChartObject().method_27().method_7().method_4(0);
-				window.GetChartObject().method_27().method_7().achs(0);
+				window.GetChartObject().GetLayout().method_7().method_4(0);
+				window.GetChartObject().GetLayout().method_7().achs(0);
 			}
-			window.GetChartObject().method_27().method_7().achu(0);
-			window.GetChartObject().method_27().method_7().achy(900);
-			window.GetChartObject().method_27().method_7().achw(600);
+			window.GetChartObject().GetLayout().method_7().achu(0);
+			window.GetChartObject().GetLayout().method_7().achy(900);
+			window.GetChartObject().GetLayout().method_7().achw(600);
 			return base.Count - 1;
 		}
 
@@ -146,17 +146,17 @@ namespace App.Windows
 					{
 						foreach (ae.Cell cell in ((bpr.ChartModel2)enumerator.Current).GetSeriesCollection())
 						{
-							if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+							if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 							{
-								cell.method_16().szy();
+								cell.GetValues().szy();
 							}
-							if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+							if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 							{
-								cell.method_18().szy();
+								cell.GetCategories().szy();
 							}
-							if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+							if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 							{
-								cell.method_20().szy();
+								cell.GetBubbleSizes().szy();
 							}
 						}
 					}
@@ -197,29 +197,29 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.WriteRangeA(target, option, start, end, 0, 0, -1, -1, array);
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeA(target, option, start, end, 0, 0, -1, -1, array);
 							// This step follows the write, so the payload is written before the
 							// slot is reset. Slot 20 has no such step.
-							if (cell.method_16().imethod_2() != null && cell.method_16().imethod_0())
+							if (cell.GetValues().imethod_2() != null && cell.GetValues().imethod_0())
 							{
-								cell.method_16().imethod_3(null);
+								cell.GetValues().imethod_3(null);
 							}
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeA(target, option, start, end, 0, 0, -1, -1, array);
-							if (cell.method_18().imethod_2() != null && cell.method_18().imethod_0())
+							if (cell.GetCategories().imethod_2() != null && cell.GetCategories().imethod_0())
 							{
-								cell.method_18().imethod_3(null);
+								cell.GetCategories().imethod_3(null);
 							}
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeA(target, option, start, end, 0, 0, -1, -1, array);
 						}
 					}
@@ -263,19 +263,19 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.WriteRangeB(target, option, start, end, 0, 0, -1, -1, array);
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeB(target, option, start, end, 0, 0, -1, -1, array);
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeB(target, option, start, end, 0, 0, -1, -1, array);
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.WriteRangeB(target, option, start, end, 0, 0, -1, -1, array);
 						}
 					}
@@ -315,19 +315,19 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.DispatchSegmentWrite(extent, index, bounds, target, option, array, -1, -1, 0, 0, 0, 0);
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.DispatchSegmentWrite(extent, index, bounds, target, option, array, -1, -1, 0, 0, 0, 0);
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.DispatchSegmentWrite(extent, index, bounds, target, option, array, -1, -1, 0, 0, 0, 0);
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.DispatchSegmentWrite(extent, index, bounds, target, option, array, -1, -1, 0, 0, 0, 0);
 						}
 					}
@@ -367,19 +367,19 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.WriteHashtable(array, -1, -1, table, sheet.Book());
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.WriteHashtable(array, -1, -1, table, sheet.Book());
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.WriteHashtable(array, -1, -1, table, sheet.Book());
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.WriteHashtable(array, -1, -1, table, sheet.Book());
 						}
 					}
@@ -419,25 +419,25 @@ namespace App.Windows
 								return true;
 							}
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							if (Serialization2.PayloadCodec.ReadBytesInto(array, -1, -1, value, sheet.Book()))
 							{
 								return true;
 							}
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							if (Serialization2.PayloadCodec.ReadBytesInto(array, -1, -1, value, sheet.Book()))
 							{
 								return true;
 							}
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							if (Serialization2.PayloadCodec.ReadBytesInto(array, -1, -1, value, sheet.Book()))
 							{
 								return true;
@@ -477,19 +477,19 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.WriteSortedList(array, -1, -1, list, sheet.Book());
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.WriteSortedList(array, -1, -1, list, sheet.Book());
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.WriteSortedList(array, -1, -1, list, sheet.Book());
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.WriteSortedList(array, -1, -1, list, sheet.Book());
 						}
 					}
@@ -527,19 +527,19 @@ namespace App.Windows
 							array = (byte[])obj;
 							Serialization2.PayloadCodec.WriteBoolArray(array, -1, -1, flags, sheet.Book());
 						}
-						if (cell.method_16() != null && cell.method_16().imethod_4() != null)
+						if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 						{
-							array = cell.method_16().imethod_4();
+							array = cell.GetValues().imethod_4();
 							Serialization2.PayloadCodec.WriteBoolArray(array, -1, -1, flags, sheet.Book());
 						}
-						if (cell.method_18() != null && cell.method_18().imethod_4() != null)
+						if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 						{
-							array = cell.method_18().imethod_4();
+							array = cell.GetCategories().imethod_4();
 							Serialization2.PayloadCodec.WriteBoolArray(array, -1, -1, flags, sheet.Book());
 						}
-						if (cell.method_20() != null && cell.method_20().imethod_4() != null)
+						if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 						{
-							array = cell.method_20().imethod_4();
+							array = cell.GetBubbleSizes().imethod_4();
 							Serialization2.PayloadCodec.WriteBoolArray(array, -1, -1, flags, sheet.Book());
 						}
 					}

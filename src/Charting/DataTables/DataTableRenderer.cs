@@ -20,16 +20,16 @@ namespace Charting.DataTables
 		/// <param name="plotOrderFlag">Passed on when collecting the series in plot order</param>
 		internal static void DrawDataTable(Graphics2.RenderContext g, aey.ChartElement table, bool plotOrderFlag)
 		{
-			if (table.yrs().IsDataTableShown && !table.yrs().method_8().yrd())
+			if (table.yrs().IsDataTableShown && !table.yrs().GetPlotArea().yrd())
 			{
 				l.ChartArea area = table.yrs();
 				System.Drawing.Text.TextRenderingHint oldHint = area.imethod_0().imethod_56();
 				// The hint is restored at the end only under this same test; if the test's result
 				// changes in between, the saved hint is not put back.
-				if (area.method_3().method_1().method_3())
+				if (area.GetDocument().GetFill().IsTransparent())
 					area.imethod_0().imethod_57(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
-				bool reversed = area.method_1().IsPlotOrderReversed;
+				bool reversed = area.GetPrimaryCategoryAxis().IsPlotOrderReversed;
 				int left = table.yrm.X; int top = table.yrm.Y; int width = table.yrm.Width;
 				System.Drawing.Size headerSize = table.method_7();
 				int tableHeight = headerSize.Height + table.method_9();
@@ -77,7 +77,7 @@ namespace Charting.DataTables
 				//--------------------------------------------------------------
 				// Prepare the font
 				//--------------------------------------------------------------
-				int categoryCount = area.method_7().MaxPointCount();
+				int categoryCount = area.GetSeriesCollection().MaxPointCount();
 				System.Drawing.Font font = table.Font;
 				using (System.Drawing.Brush brush = new SolidBrush(table.FontColor))
 				{
@@ -103,8 +103,8 @@ namespace Charting.DataTables
 						// shows category 4.
 						if (reversed) index = categoryCount - col - 1;
 						// Columns beyond the available labels get an empty caption.
-						string text = ((index) > area.method_7().GetFirstGroup().Count - 1
-							? "" : ((cfk.ChartLabel)area.method_7().GetFirstGroup()[index]).Tag().ToString());
+						string text = ((index) > area.GetSeriesCollection().GetFirstGroup().Count - 1
+							? "" : ((cfk.ChartLabel)area.GetSeriesCollection().GetFirstGroup()[index]).Tag().ToString());
 						System.Drawing.RectangleF cellRect
 							= new System.Drawing.RectangleF(left + col * columnWidth, top + table.method_1(), columnWidth, table.method_11() - table.method_1());
 						System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
@@ -116,10 +116,10 @@ namespace Charting.DataTables
 					//--------------------------------------------------------------
 					// Draw the y axis labels
 					//--------------------------------------------------------------
-					System.Collections.ArrayList[] labelRows = area.method_7().GetGroupLists();
-					if ((labelRows != null) && labelRows.Length > 0 && area.method_7().GetFirstGroup().Count > 0)
+					System.Collections.ArrayList[] labelRows = area.GetSeriesCollection().GetGroupLists();
+					if ((labelRows != null) && labelRows.Length > 0 && area.GetSeriesCollection().GetFirstGroup().Count > 0)
 					{
-						bgq.Axis axis = area.method_1();
+						bgq.Axis axis = area.GetPrimaryCategoryAxis();
 						float margin = table.method_1();
 						System.Collections.IList firstRow = labelRows[0];
 						cfk.ChartLabel firstLabel = (cfk.ChartLabel)firstRow[0];
@@ -169,11 +169,11 @@ namespace Charting.DataTables
 						System.Drawing.StringFormat headerFormat = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
 						g.DrawStringF(text, font, brush, headerRect, headerFormat);
 
-						for (int col = 0; col < rowSeries.method_10().Count; col++)
+						for (int col = 0; col < rowSeries.GetPoints().Count; col++)
 						{
 							// Vertical internal lines
 							if (table.imethod_1())
-								if (col < (rowSeries.method_10().Count - 1))
+								if (col < (rowSeries.GetPoints().Count - 1))
 								{
 									// The divider sits on the right edge of the current column.
 									float x1 = left + (col + 1) * columnWidth;
@@ -186,8 +186,8 @@ namespace Charting.DataTables
 							int pointIndex = col;
 							// Values are mirrored the same way as the category captions, so each
 							// value stays under its category.
-							if (reversed) pointIndex = rowSeries.method_10().Count - col - 1;
-							acj.DataPoint point = rowSeries.method_10().GetPoint(pointIndex);
+							if (reversed) pointIndex = rowSeries.GetPoints().Count - col - 1;
+							acj.DataPoint point = rowSeries.GetPoints().GetPoint(pointIndex);
 							// Points for which imethod_0() is true leave their cell empty.
 							if (!point.imethod_0())
 							{
@@ -208,7 +208,7 @@ namespace Charting.DataTables
 					} // for
 				} // Font
 
-				if (area.method_3().method_1().method_3())
+				if (area.GetDocument().GetFill().IsTransparent())
 					area.imethod_0().imethod_57(oldHint);
 			} // Can we draw the data table	
 		}
@@ -222,8 +222,8 @@ namespace Charting.DataTables
 				if (series.method_27())
 				{
 					// The line is drawn from the middle of the series width
-					if (series.method_6().IsVisible())
-						Charting.Lines.LineHelper.DrawLine(g, bounds.X, bounds.Y + bounds.Height / 2F, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2F, series.method_6());
+					if (series.GetLineFormat().IsVisible())
+						Charting.Lines.LineHelper.DrawLine(g, bounds.X, bounds.Y + bounds.Height / 2F, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2F, series.GetLineFormat());
 
 					// Draw the line's marker
 					if (series.method_8().MarkerStyle == nc.MarkerStyle.None)
@@ -246,7 +246,7 @@ namespace Charting.DataTables
 							else
 							{
 								// The size will be larger than the currently allowed so we'll shrink it so that it is at most two times the currently allowed size
-								float ratio = scaledSize / (series.GetChartArea().method_3().Height);
+								float ratio = scaledSize / (series.GetChartArea().GetDocument().Height);
 								// Clamping the ratio to 1 caps the marker at twice the automatic
 								// size bounds.Height * SymbolScale.
 								if (ratio > 1F)   // just in case ...
@@ -268,7 +268,7 @@ namespace Charting.DataTables
 					System.Drawing.RectangleF block = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2F - blockHeight / 2F, blockWidth, blockHeight);
 
 					Charting.Fills.FillHelper.FillRectangleArea(g, block, series.method_7());
-					Charting.Lines.LineHelper.DrawRectangleOutline(g, block, series.method_6());
+					Charting.Lines.LineHelper.DrawRectangleOutline(g, block, series.GetLineFormat());
 				}
 			}
 			else
@@ -281,7 +281,7 @@ namespace Charting.DataTables
 				{
 					g.iau(brush, square);
 				}
-				using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(series.method_6()))
+				using (Pen pen = Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat()))
 				{
 					g.imethod_9(pen, square);
 				}
@@ -430,8 +430,8 @@ namespace Charting.DataTables
 			int height = 0;
 			System.Drawing.Font font = table.Font;
 			l.ChartArea area = table.yrs();
-			System.Collections.ArrayList categories = area.method_7().GetFirstGroup();
-			System.Collections.ArrayList[] labelRows = area.method_7().GetGroupLists();
+			System.Collections.ArrayList categories = area.GetSeriesCollection().GetFirstGroup();
+			System.Collections.ArrayList[] labelRows = area.GetSeriesCollection().GetGroupLists();
 
 			float columnWidth = (float)bounds.Width / (float)categories.Count;
 			System.Drawing.SizeF maxSize = new SizeF(columnWidth, bounds.Height / 2F);

@@ -42,7 +42,7 @@ namespace Charting.Labels2 {
                 // Returns the cached font, or null, while atbg(5016) is true. Otherwise the font
                 // is built once and reused.
                 if (Config2.FeatureFlags.atbg(5016) || labelFont != null) return labelFont;
-                labelFont = new App.Formatting2.CellFormat(owner.ChartModel.method_14(), (object)null, true);
+                labelFont = new App.Formatting2.CellFormat(owner.ChartModel.GetWorkbook(), (object)null, true);
                 labelFont.SetWholeFontSize(10);
                 // With no style index the chart-level font, if any, is copied, and it gets a fresh
                 // placement tag only when auto-scaling is on.
@@ -51,7 +51,7 @@ namespace Charting.Labels2 {
                     if (IsAutoScaleFont) labelFont.SetTag(new Packets.Placement.PlacementInfo(owner.ChartModel, labelFont.GetFontSizeRounded(), true));
                     return labelFont;
                 }
-                labelFont.CopyFrom(owner.ChartModel.method_14().GetFormat(styleIndex));
+                labelFont.CopyFrom(owner.ChartModel.GetWorkbook().GetFormat(styleIndex));
                 labelFont.Appearance.SetOpaque(true);
                 // The style's placement is copied into a new object so that this font does not
                 // share the tag with the style.
@@ -67,7 +67,7 @@ namespace Charting.Labels2 {
 
         internal App.Formatting2.CellFormat TextFormatterInternal() {
             // Falls back to the style's own format without creating or caching a font.
-            if (labelFont == null && styleIndex != -1) return owner.ChartModel.method_14().GetFormat(styleIndex);
+            if (labelFont == null && styleIndex != -1) return owner.ChartModel.GetWorkbook().GetFormat(styleIndex);
             return labelFont;
         }
 
@@ -215,7 +215,7 @@ namespace Charting.Labels2 {
             if (source.labelFont == null && source.styleIndex == -1) {
                 labelFont = null;
             } else {
-                labelFont = new App.Formatting2.CellFormat(owner.ChartModel.method_14(), (object)null, true);
+                labelFont = new App.Formatting2.CellFormat(owner.ChartModel.GetWorkbook(), (object)null, true);
                 // Reading source.TextFormatter may create and cache a font on the source.
                 labelFont.CopyFrom(source.TextFormatter);
                 // The placement is copied only when the source auto-scales, and it is rebuilt

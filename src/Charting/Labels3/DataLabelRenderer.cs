@@ -290,8 +290,8 @@ namespace Charting.Labels3
 			label.GetPoint().aamf = new Rectangle(frameX, frameY, frameWidth, frameHeight);
 			if(label.GetPoint().aamf.Width > 0 && label.GetPoint().aamf.Height > 0)
 			{
-				label.GetPoint().method_1().aatu(label.GetPoint().aamf);
-				label.GetPoint().method_2().Draw(label.GetPoint().aamf);
+				label.GetPoint().GetFill().aatu(label.GetPoint().aamf);
+				label.GetPoint().GetBorder().Draw(label.GetPoint().aamf);
 			}
 			// Any shift between the stored frame and the one computed here is carried over to the
 			// text origin.
@@ -341,10 +341,10 @@ namespace Charting.Labels3
 			TextRenderingHint previousHint = area.imethod_0().imethod_56();
 			// The hint is switched to AntiAlias only when both flags hold, and it is restored
 			// under the same test.
-			if(area.GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(area.GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
 				area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 			DrawRotatedText(context, label, textBounds, text, rotation, font, color, horizontalAlignment, verticalAlignment);
-			if(area.GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(area.GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
 				area.imethod_0().imethod_57(previousHint);
 		}
 		
@@ -653,7 +653,7 @@ namespace Charting.Labels3
 		{
 			bool hintChanged = false;
 			TextRenderingHint previousHint = context.imethod_56();
-			if(label.GetPoint().GetChartArea().GetFrame().method_1().method_2() && label.GetPoint().method_1().method_2())
+			if(label.GetPoint().GetChartArea().GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
 			{
 				hintChanged = true;
 				context.imethod_57(TextRenderingHint.AntiAlias);

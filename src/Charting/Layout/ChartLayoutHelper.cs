@@ -47,23 +47,23 @@ namespace Charting.Layout
 			{
 				RenderContext context = area.imethod_0();
 				area.imethod_0().imethod_56();
-				SeriesCollection seriesList = area.method_7();
+				SeriesCollection seriesList = area.GetSeriesCollection();
 				// Nothing is laid out when there are no series or no series has points.
 				// RenderChart uses the same guard.
-				if (area.method_7().Count != 0 && AxisScaleHelper.GetMaxPointCount(area.method_7().GetInnerList()) != 0)
+				if (area.GetSeriesCollection().Count != 0 && AxisScaleHelper.GetMaxPointCount(area.GetSeriesCollection().GetInnerList()) != 0)
 				{
 					if (area.NSeries.imethod_0().Count > 0)
 					{
-						area.method_7().isPrimaryEnabled = true;
+						area.GetSeriesCollection().isPrimaryEnabled = true;
 					}
 					if (area.NSeries.imethod_1().Count > 0)
 					{
-						area.method_7().isSecondaryEnabled = true;
+						area.GetSeriesCollection().isSecondaryEnabled = true;
 					}
-					area.method_7().SetGroupLists(AxisScaleHelper.GetCategoryLevelArrays(area.method_7().GetPrimaryAxis()));
-					area.method_7().SetSortedGroups(AxisScaleHelper.GetCategoryLevelArrays(area.method_7().GetSecondaryAxis()));
-					area.method_7().SetFirstGroup(AxisScaleHelper.GetLeafCategories(area.method_7().GetPrimaryAxis()));
-					area.method_7().SetSecondGroup(AxisScaleHelper.GetLeafCategories(area.method_7().GetSecondaryAxis()));
+					area.GetSeriesCollection().SetGroupLists(AxisScaleHelper.GetCategoryLevelArrays(area.GetSeriesCollection().GetPrimaryAxis()));
+					area.GetSeriesCollection().SetSortedGroups(AxisScaleHelper.GetCategoryLevelArrays(area.GetSeriesCollection().GetSecondaryAxis()));
+					area.GetSeriesCollection().SetFirstGroup(AxisScaleHelper.GetLeafCategories(area.GetSeriesCollection().GetPrimaryAxis()));
+					area.GetSeriesCollection().SetSecondGroup(AxisScaleHelper.GetLeafCategories(area.GetSeriesCollection().GetSecondaryAxis()));
 					string validationError = AxisScaleHelper.ValidateSeries(area);
 					// Any non-empty message stops layout with an ArgumentException. RenderChart
 					// calls LayoutChart first, so drawing surfaces the same exception.
@@ -76,7 +76,7 @@ namespace Charting.Layout
 					NormalizePieSettings(area);
 					AxisScaleHelper.UpdateAllLabelIntervals(area);
 					ApplyDefaultGapWidth(area);
-					ChartMath.zcv(area.method_1(), area.method_9(), area.method_7(), area.method_7().SeriesAt(0));
+					ChartMath.zcv(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().SeriesAt(0));
 					bool isHorizontal = AxisScaleHelper.IsSpecialSeriesType(area.Type);
 					bool hasSeriesAxis = Chart3DRenderer.IsStackedSeriesType(area);
 					// For these types Elevation and Rotation are clamped to 0–44. Rotation / 45 is
@@ -144,29 +144,29 @@ namespace Charting.Layout
 						}
 						else
 						{
-							ChartSeries firstSeries = (ChartSeries)area.method_7().GetSortedSeries()[0];
+							ChartSeries firstSeries = (ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
 							LegendLayout.PositionLegend(context, area.method_6(), firstSeries, ref bounds);
 						}
 					}
 					PieLabelLayout.AdjustLabelBounds(area, ref bounds);
-					area.method_8().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					if (!area.method_8().imethod_3())
+					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+					if (!area.GetPlotArea().imethod_3())
 					{
-						area.method_28(area.method_8().vmethod_1());
+						area.method_28(area.GetPlotArea().vmethod_1());
 						// The plot rectangle's right and bottom edges are held at 4000 or less.
 						// For example, X 3500 with Width 800 becomes Width 500.
-						if (area.method_8().Width + area.method_8().X > 4000)
+						if (area.GetPlotArea().Width + area.GetPlotArea().X > 4000)
 						{
-							area.method_8().Width = 4000 - area.method_8().X;
+							area.GetPlotArea().Width = 4000 - area.GetPlotArea().X;
 						}
-						if (area.method_8().Height + area.method_8().Y > 4000)
+						if (area.GetPlotArea().Height + area.GetPlotArea().Y > 4000)
 						{
-							area.method_8().Height = 4000 - area.method_8().Y;
+							area.GetPlotArea().Height = 4000 - area.GetPlotArea().Y;
 						}
-						bounds.X = area.method_8().yqs();
-						bounds.Y = area.method_8().yqt();
-						bounds.Width = area.method_8().GetWidth();
-						bounds.Height = area.method_8().GetHeight();
+						bounds.X = area.GetPlotArea().yqs();
+						bounds.Y = area.GetPlotArea().yqt();
+						bounds.Width = area.GetPlotArea().GetWidth();
+						bounds.Height = area.GetPlotArea().GetHeight();
 						// Shifted 5 right and down, then trimmed so that 5 remain before the
 						// area's right and bottom edges. For example, X 305 and Width 100 in a
 						// 400-wide area gives Width 90.
@@ -189,7 +189,7 @@ namespace Charting.Layout
 							// 300 passes 300 × 0.98 = 294 to zcu.
 							area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.zcu((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.zcu((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 						}
-						area.method_8().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+						area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					}
 					else
 					{
@@ -197,21 +197,21 @@ namespace Charting.Layout
 						area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.zcu((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.zcu((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 					}
 					area.method_24(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
-					area.method_8().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					double dataMax;
 					double dataMin;
-					bool hasRange = AxisScaleHelper.ComputeDataRange(seriesList.GetInnerList(), out dataMax, out dataMin, area.method_9());
+					bool hasRange = AxisScaleHelper.ComputeDataRange(seriesList.GetInnerList(), out dataMax, out dataMin, area.GetPrimaryValueAxis());
 					// The auto flags are captured before ApplyAxisLayout runs. If the value labels
 					// later crowd the axis, they are written back before the axis is laid out a
 					// second time.
-					bool autoMajor = area.method_9().imethod_7();
-					bool autoMinor = area.method_9().imethod_9();
-					bool autoMax = area.method_9().imethod_5();
-					bool autoMin = area.method_9().imethod_3();
+					bool autoMajor = area.GetPrimaryValueAxis().imethod_7();
+					bool autoMinor = area.GetPrimaryValueAxis().imethod_9();
+					bool autoMax = area.GetPrimaryValueAxis().imethod_5();
+					bool autoMin = area.GetPrimaryValueAxis().imethod_3();
 					double savedMin = dataMin;
 					double savedMax = dataMax;
-					AxisScaleHelper.ApplyAxisLayout(context, area.method_9(), dataMin, dataMax, hasRange, area.method_9().ynv, area.Type, bounds, isHorizontal, seriesList.SeriesAt(0));
-					AxisScaleHelper.PrepareAxisLabels(context, area.method_1(), area.method_1().ynv, bounds, area.Type, seriesList, isHorizontal);
+					AxisScaleHelper.ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMin, dataMax, hasRange, area.GetPrimaryValueAxis().ynv, area.Type, bounds, isHorizontal, seriesList.SeriesAt(0));
+					AxisScaleHelper.PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, bounds, area.Type, seriesList, isHorizontal);
 					if (hasSeriesAxis)
 					{
 						PopulateSeriesAxisLabels(area);
@@ -229,13 +229,13 @@ namespace Charting.Layout
 					// Kept before the axis titles take room. LayoutAxisTitle measures left room
 					// from it and can place a vertical-axis title against its bottom.
 					Rectangle outerBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
-						LayoutAxisTitle(context, area.method_1(), outerBounds, ref bounds, isHorizontal);
+						LayoutAxisTitle(context, area.GetPrimaryCategoryAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
 					{
-						LayoutAxisTitle(context, area.method_9(), outerBounds, ref bounds, isHorizontal);
+						LayoutAxisTitle(context, area.GetPrimaryValueAxis(), outerBounds, ref bounds, isHorizontal);
 					}
 					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.method_11().method_10().yos() && area.method_11().IsVisible)
 					{
@@ -274,9 +274,9 @@ namespace Charting.Layout
 								bounds.Height -= tableHeight + titlePadding;
 								bounds.X += headerSize.Width;
 								bounds.Width -= headerSize.Width;
-								area.method_1().TickLabelPosition = TickLabelPosition.None;
-								area.method_1().MajorTickMark = TickMarkType.None;
-								area.method_1().MinorTickMark = TickMarkType.None;
+								area.GetPrimaryCategoryAxis().TickLabelPosition = TickLabelPosition.None;
+								area.GetPrimaryCategoryAxis().MajorTickMark = TickMarkType.None;
+								area.GetPrimaryCategoryAxis().MinorTickMark = TickMarkType.None;
 								break;
 							case 1:
 							case 2:
@@ -302,9 +302,9 @@ namespace Charting.Layout
 					// category label overflow are both measured against this same frame, not
 					// against bounds as the series cut already changed it.
 					Rectangle axesBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					int maxPoints = area.method_7().MaxPointCount();
+					int maxPoints = area.GetSeriesCollection().MaxPointCount();
 					Size seriesLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_11(), bounds, seriesList.Count, false, seriesList.SeriesAt(0));
-					int seriesTickLength = area.method_11().method_9().method_1();
+					int seriesTickLength = area.method_11().GetTickLabelStyle().method_1();
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().TickLabelPosition != TickLabelPosition.None && area.method_11().IsVisible)
 					{
 						if (hasSeriesAxis)
@@ -340,18 +340,18 @@ namespace Charting.Layout
 							Chart3DRenderer.ArrangeSeries3D(area, bounds, false);
 						}
 					}
-					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_9(), seriesList.SeriesAt(0), isHorizontal);
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().TickLabelPosition != TickLabelPosition.None && area.method_9().IsVisible)
+					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), seriesList.SeriesAt(0), isHorizontal);
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().TickLabelPosition != TickLabelPosition.None && area.GetPrimaryValueAxis().IsVisible)
 					{
 						if (!isHorizontal)
 						{
 							PointF anchor = GetLabelAnchor(area);
-							if (anchor.X < area.method_13().method_2())
+							if (anchor.X < area.GetPlotLayout().method_2())
 							{
 								int leftRoom = (int)(anchor.X - (float)bounds.X);
 								if (!labelsInside)
 								{
-									leftRoom -= area.method_9().method_10().method_0().yqb.Size.Width;
+									leftRoom -= area.GetPrimaryValueAxis().method_10().method_0().yqb.Size.Width;
 								}
 								if (leftRoom < valueLabelSize.Width)
 								{
@@ -378,7 +378,7 @@ namespace Charting.Layout
 									bounds.Height -= valueLabelSize.Height / 2;
 								}
 							}
-							else if (anchor.Y - area.method_13().GetPlotHeight() - (float)area.method_23().Y < (float)(valueLabelSize.Height / 2))
+							else if (anchor.Y - area.GetPlotLayout().GetPlotHeight() - (float)area.method_23().Y < (float)(valueLabelSize.Height / 2))
 							{
 								bounds.Y += valueLabelSize.Height / 2;
 								bounds.Height -= valueLabelSize.Height / 2;
@@ -400,22 +400,22 @@ namespace Charting.Layout
 					}
 					if (isHorizontal && autoMajor)
 					{
-						AxisScaleHelper.ApplyAxisScale(area.method_9(), savedMin, savedMax, area.Type, area.method_13().GetPlotWidth(), isHorizontal, seriesList.SeriesAt(0), autoMax, autoMin, autoMajor);
-						AxisLabelLayout.MeasureTickLabels(context, area.method_9(), seriesList.SeriesAt(0), isHorizontal);
+						AxisScaleHelper.ApplyAxisScale(area.GetPrimaryValueAxis(), savedMin, savedMax, area.Type, area.GetPlotLayout().GetPlotWidth(), isHorizontal, seriesList.SeriesAt(0), autoMax, autoMin, autoMajor);
+						AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), seriesList.SeriesAt(0), isHorizontal);
 					}
-					Size categoryLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_1(), bounds, maxPoints, isHorizontal, seriesList.SeriesAt(0));
-					int categoryTickLength = area.method_1().method_9().method_1();
+					Size categoryLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryCategoryAxis(), bounds, maxPoints, isHorizontal, seriesList.SeriesAt(0));
+					int categoryTickLength = area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1();
 					// Each category level adds one more tick length. A tick of 5 with 2 group
 					// levels reserves 15.
-					if (area.method_7().GetGroupLists() != null)
+					if (area.GetSeriesCollection().GetGroupLists() != null)
 					{
-						categoryTickLength += categoryTickLength * area.method_7().GetGroupLists().Length;
+						categoryTickLength += categoryTickLength * area.GetSeriesCollection().GetGroupLists().Length;
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().TickLabelPosition != TickLabelPosition.None && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && area.GetPrimaryCategoryAxis().IsVisible)
 					{
 						if (!isHorizontal)
 						{
-							Rectangle categoryLabelBounds = AxisLabelLayout.CalculateLabelBounds(context, area.method_1(), maxPoints, isHorizontal);
+							Rectangle categoryLabelBounds = AxisLabelLayout.CalculateLabelBounds(context, area.GetPrimaryCategoryAxis(), maxPoints, isHorizontal);
 							if (!categoryLabelBounds.IsEmpty && categoryLabelBounds.Width > 0 && categoryLabelBounds.Height > 0)
 							{
 								int margin = spacing;
@@ -479,9 +479,9 @@ namespace Charting.Layout
 								case 7:
 								case 8:
 									bounds.Height -= extraHeight + titlePadding;
-									area.method_1().TickLabelPosition = TickLabelPosition.None;
-									area.method_1().MajorTickMark = TickMarkType.None;
-									area.method_1().MinorTickMark = TickMarkType.None;
+									area.GetPrimaryCategoryAxis().TickLabelPosition = TickLabelPosition.None;
+									area.GetPrimaryCategoryAxis().MajorTickMark = TickMarkType.None;
+									area.GetPrimaryCategoryAxis().MinorTickMark = TickMarkType.None;
 									break;
 								case 1:
 								case 2:
@@ -502,39 +502,39 @@ namespace Charting.Layout
 							Chart3DRenderer.ArrangeSeries3D(area, bounds, isHorizontal);
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().IsVisible)
 					{
-						int labelExtent = AxisScaleHelper.MeasureLabelExtent(context, area.method_9(), isHorizontal, area.method_7().SeriesAt(0), bounds);
+						int labelExtent = AxisScaleHelper.MeasureLabelExtent(context, area.GetPrimaryValueAxis(), isHorizontal, area.GetSeriesCollection().SeriesAt(0), bounds);
 						int axisLength = 0;
 						if (isHorizontal)
 						{
-							axisLength = ChartMath.zcs(area.method_13().GetPlotWidth());
+							axisLength = ChartMath.zcs(area.GetPlotLayout().GetPlotWidth());
 						}
 						else
 						{
-							axisLength = ChartMath.zcs(area.method_13().GetPlotHeight());
+							axisLength = ChartMath.zcs(area.GetPlotLayout().GetPlotHeight());
 						}
 						// The value axis is re-laid out only when its major unit is automatic,
 						// there are more than 3 labels, and the label extent exceeds a non-zero
 						// axis length (for example 320 against 250). The label list is cleared
 						// first so the second layout starts empty.
-						if (autoMajor && area.method_9().ynv.Count > 3 && labelExtent > axisLength && axisLength != 0)
+						if (autoMajor && area.GetPrimaryValueAxis().ynv.Count > 3 && labelExtent > axisLength && axisLength != 0)
 						{
-							area.method_9().ynv.Clear();
-							area.method_9().imethod_8(autoMajor);
-							area.method_9().imethod_10(autoMinor);
-							area.method_9().imethod_6(autoMax);
-							area.method_9().imethod_4(autoMin);
-							AxisScaleHelper.ApplyAxisLayout(context, area.method_9(), dataMin, dataMax, hasRange, area.method_9().ynv, area.method_7().SeriesAt(0).method_22(), bounds, isHorizontal, area.method_7().SeriesAt(0));
+							area.GetPrimaryValueAxis().ynv.Clear();
+							area.GetPrimaryValueAxis().imethod_8(autoMajor);
+							area.GetPrimaryValueAxis().imethod_10(autoMinor);
+							area.GetPrimaryValueAxis().imethod_6(autoMax);
+							area.GetPrimaryValueAxis().imethod_4(autoMin);
+							AxisScaleHelper.ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMin, dataMax, hasRange, area.GetPrimaryValueAxis().ynv, area.GetSeriesCollection().SeriesAt(0).GetChartType(), bounds, isHorizontal, area.GetSeriesCollection().SeriesAt(0));
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_1().method_10().yos() && area.method_1().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
-						PositionAxisTitle(area.method_1(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
+						PositionAxisTitle(area.GetPrimaryCategoryAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_9().method_10().yos() && area.method_9().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
 					{
-						PositionAxisTitle(area.method_9(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
+						PositionAxisTitle(area.GetPrimaryValueAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().method_10().yos() && area.method_11().IsVisible)
 					{
@@ -630,43 +630,43 @@ namespace Charting.Layout
 			RenderContext context = area.imethod_0();
 			// The current hint is kept so each anti-aliased section below can put it back.
 			TextRenderingHint originalHint = area.imethod_0().imethod_56();
-			SeriesCollection seriesList = area.method_7();
-			if (area.method_7().Count != 0 && AxisScaleHelper.GetMaxPointCount(area.method_7().GetInnerList()) != 0)
+			SeriesCollection seriesList = area.GetSeriesCollection();
+			if (area.GetSeriesCollection().Count != 0 && AxisScaleHelper.GetMaxPointCount(area.GetSeriesCollection().GetInnerList()) != 0)
 			{
 				bool isHorizontal = AxisScaleHelper.IsSpecialSeriesType(area.Type);
-				area.method_8().yrd();
-				int maxPoints = area.method_7().MaxPointCount();
-				float barCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)area.method_13().GetLeft(), (int)area.method_13().GetPlotWidth(), isHorizontal);
-				double crossAt = area.method_9().CrossAt;
-				float columnCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.method_9(), (int)(area.method_13().GetBottom() - area.method_13().GetPlotHeight()), (int)area.method_13().GetPlotHeight(), isHorizontal);
-				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)(area.method_13().GetBottom() - area.method_13().GetPlotHeight()), (int)area.method_13().GetPlotHeight(), isHorizontal, area.method_7());
-				AxisScaleHelper.ComputeCategoryCrossPosition(area.method_1(), (int)area.method_13().GetLeft(), (int)area.method_13().GetPlotWidth(), isHorizontal, area.method_7());
-				ChartSeries firstSeries = (ChartSeries)area.method_7().GetSortedSeries()[0];
+				area.GetPlotArea().yrd();
+				int maxPoints = area.GetSeriesCollection().MaxPointCount();
+				float barCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.GetPrimaryValueAxis(), (int)area.GetPlotLayout().GetLeft(), (int)area.GetPlotLayout().GetPlotWidth(), isHorizontal);
+				double crossAt = area.GetPrimaryValueAxis().CrossAt;
+				float columnCrossPosition = AxisScaleHelper.ComputeValueCrossPosition(area.GetPrimaryValueAxis(), (int)(area.GetPlotLayout().GetBottom() - area.GetPlotLayout().GetPlotHeight()), (int)area.GetPlotLayout().GetPlotHeight(), isHorizontal);
+				AxisScaleHelper.ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), (int)(area.GetPlotLayout().GetBottom() - area.GetPlotLayout().GetPlotHeight()), (int)area.GetPlotLayout().GetPlotHeight(), isHorizontal, area.GetSeriesCollection());
+				AxisScaleHelper.ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), (int)area.GetPlotLayout().GetLeft(), (int)area.GetPlotLayout().GetPlotWidth(), isHorizontal, area.GetSeriesCollection());
+				ChartSeries firstSeries = (ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
 				if (firstSeries.method_35())
 				{
-					area.method_8().yqu();
+					area.GetPlotArea().yqu();
 				}
 				else
 				{
-					ChartDrawing.zea(context, area.method_8());
+					ChartDrawing.zea(context, area.GetPlotArea());
 				}
-				Rectangle plotArea = area.method_8().yqa;
+				Rectangle plotArea = area.GetPlotArea().yqa;
 				// Every series label and every point label receives the plot area's width and
 				// height before any series is drawn.
 				for (int i = 0; i < seriesList.Count; i++)
 				{
-					DataLabel seriesLabel = seriesList.SeriesAt(i).method_3();
-					seriesLabel.GetSeries().yqv(area.method_8().yqa.Width);
-					seriesLabel.GetSeries().yqw(area.method_8().yqa.Height);
+					DataLabel seriesLabel = seriesList.SeriesAt(i).GetDataLabel();
+					seriesLabel.GetSeries().yqv(area.GetPlotArea().yqa.Width);
+					seriesLabel.GetSeries().yqw(area.GetPlotArea().yqa.Height);
 					for (int j = 0; j < seriesList[i].Points.Count; j++)
 					{
-						DataLabel pointLabel = seriesList.SeriesAt(i).method_10().GetPoint(j).method_6();
-						pointLabel.GetSeries().yqv(area.method_8().yqa.Width);
-						pointLabel.GetSeries().yqw(area.method_8().yqa.Height);
+						DataLabel pointLabel = seriesList.SeriesAt(i).GetPoints().GetPoint(j).GetDataLabel();
+						pointLabel.GetSeries().yqv(area.GetPlotArea().yqa.Width);
+						pointLabel.GetSeries().yqw(area.GetPlotArea().yqa.Height);
 					}
 				}
 				Chart3DRenderer.DrawBar3D(context, area, isHorizontal);
-				if (!area.method_8().yrd())
+				if (!area.GetPlotArea().yrd())
 				{
 					// Chart types with no case here draw no series, although axes, titles, table
 					// and legend are still painted.
@@ -737,47 +737,47 @@ namespace Charting.Layout
 				// together, or the hint stays altered for later drawing. The data-table block
 				// repeats the same pairing, and the legend block pairs on method_6().method_0()
 				// instead of method_8().
-				if (area.method_3().method_1().method_3() && area.method_8().method_1().method_3())
+				if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 				{
 					area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 				}
-				if (area.method_9().IsVisible)
+				if (area.GetPrimaryValueAxis().IsVisible)
 				{
 					if (isHorizontal)
 					{
-						AxisLabelLayout.DrawValueLabels(context, area.method_9());
+						AxisLabelLayout.DrawValueLabels(context, area.GetPrimaryValueAxis());
 					}
 					else
 					{
-						AxisLabelLayout.DrawAxisLabels(context, area.method_9());
+						AxisLabelLayout.DrawAxisLabels(context, area.GetPrimaryValueAxis());
 					}
 				}
-				if (area.method_1().IsVisible)
+				if (area.GetPrimaryCategoryAxis().IsVisible)
 				{
 					if (isHorizontal)
 					{
-						AxisLabelLayout.DrawCategoryLabels(context, area.method_1(), maxPoints, plotArea);
+						AxisLabelLayout.DrawCategoryLabels(context, area.GetPrimaryCategoryAxis(), maxPoints, plotArea);
 					}
 					else
 					{
-						AxisLabelLayout.DrawCategoryAxis(context, area.method_1(), maxPoints, plotArea, isHorizontal);
+						AxisLabelLayout.DrawCategoryAxis(context, area.GetPrimaryCategoryAxis(), maxPoints, plotArea, isHorizontal);
 					}
 				}
 				if (area.method_11().IsVisible)
 				{
 					AxisLabelLayout.DrawAxisLabels2(context, area.method_11());
 				}
-				if (area.method_3().method_1().method_3() && area.method_8().method_1().method_3())
+				if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 				{
 					area.imethod_0().imethod_57(originalHint);
 				}
-				if (area.method_9().method_10().yos() && area.method_9().IsVisible)
+				if (area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
 				{
-					DrawAxisTitle(area, context, area.method_9());
+					DrawAxisTitle(area, context, area.GetPrimaryValueAxis());
 				}
-				if (area.method_1().method_10().yos() && area.method_1().IsVisible)
+				if (area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
 				{
-					DrawAxisTitle(area, context, area.method_1());
+					DrawAxisTitle(area, context, area.GetPrimaryCategoryAxis());
 				}
 				if (area.method_11().method_10().yos() && area.method_11().IsVisible)
 				{
@@ -789,19 +789,19 @@ namespace Charting.Layout
 				}
 				if (area.IsDataTableShown)
 				{
-					if (area.method_3().method_1().method_3() && area.method_8().method_1().method_3())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
 					DataTableRenderer.DrawDataTable(context, area.method_4(), isHorizontal);
-					if (area.method_3().method_1().method_3() && area.method_8().method_1().method_3())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(originalHint);
 					}
 				}
 				if (area.IsLegendShown)
 				{
-					if (area.method_3().method_1().method_3() && area.method_6().method_0().method_1().method_3())
+					if (area.GetDocument().GetFill().IsTransparent() && area.method_6().method_0().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
@@ -815,7 +815,7 @@ namespace Charting.Layout
 					{
 						LegendLayout.DrawGridLegend(context, area.method_6(), firstSeries);
 					}
-					if (area.method_3().method_1().method_3() && area.method_6().method_0().method_1().method_3())
+					if (area.GetDocument().GetFill().IsTransparent() && area.method_6().method_0().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(originalHint);
 					}
@@ -835,7 +835,7 @@ namespace Charting.Layout
 				ChartType type = area.Type;
 				if (type == ChartType.Pie || type == ChartType.Pie3D)
 				{
-					foreach (ChartSeries series in area.method_7())
+					foreach (ChartSeries series in area.GetSeriesCollection())
 					{
 						if (series.method_12())
 						{
@@ -844,14 +844,14 @@ namespace Charting.Layout
 						// Repeated for every series without effect after the first. When there are
 						// no series the axes are left alone, but Elevation is still clamped.
 						area.IsDataTableShown = false;
-						area.method_1().IsVisible = false;
-						area.method_1().method_10().Text = "";
-						area.method_9().IsVisible = false;
-						area.method_9().method_10().Text = "";
-						area.method_1().method_7().Formatting = TextFormatting2.None;
-						area.method_1().method_8().Formatting = TextFormatting2.None;
-						area.method_9().method_7().Formatting = TextFormatting2.None;
-						area.method_9().method_8().Formatting = TextFormatting2.None;
+						area.GetPrimaryCategoryAxis().IsVisible = false;
+						area.GetPrimaryCategoryAxis().method_10().Text = "";
+						area.GetPrimaryValueAxis().IsVisible = false;
+						area.GetPrimaryValueAxis().method_10().Text = "";
+						area.GetPrimaryCategoryAxis().method_7().Formatting = TextFormatting2.None;
+						area.GetPrimaryCategoryAxis().method_8().Formatting = TextFormatting2.None;
+						area.GetPrimaryValueAxis().method_7().Formatting = TextFormatting2.None;
+						area.GetPrimaryValueAxis().method_8().Formatting = TextFormatting2.None;
 					}
 					if (area.Elevation < 1)
 					{
@@ -879,7 +879,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -893,13 +893,13 @@ namespace Charting.Layout
 			// swap and must keep matching it.
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().GetDepth();
-				depth = area.method_13().GetPlotWidth();
+				width = area.GetPlotLayout().GetDepth();
+				depth = area.GetPlotLayout().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().GetPlotWidth();
-				depth = area.method_13().GetDepth();
+				width = area.GetPlotLayout().GetPlotWidth();
+				depth = area.GetPlotLayout().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			// Rotation is folded into a 0–44° slant: 100 gives 100 % 90 = 10, and 60 gives 90 − 60
@@ -1043,7 +1043,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1054,13 +1054,13 @@ namespace Charting.Layout
 			float depth;
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().GetDepth();
-				depth = area.method_13().GetPlotWidth();
+				width = area.GetPlotLayout().GetDepth();
+				depth = area.GetPlotLayout().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().GetPlotWidth();
-				depth = area.method_13().GetDepth();
+				width = area.GetPlotLayout().GetPlotWidth();
+				depth = area.GetPlotLayout().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			float heightOffset = depth * (float)Math.Sin(area.Elevation * Math.PI / 180.0);
@@ -1181,7 +1181,7 @@ namespace Charting.Layout
 			{
 				return default(PointF);
 			}
-			PointF center = new PointF(area.method_13().method_2(), area.method_13().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1192,13 +1192,13 @@ namespace Charting.Layout
 			float depth;
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
 			{
-				width = area.method_13().GetDepth();
-				depth = area.method_13().GetPlotWidth();
+				width = area.GetPlotLayout().GetDepth();
+				depth = area.GetPlotLayout().GetPlotWidth();
 			}
 			else
 			{
-				width = area.method_13().GetPlotWidth();
-				depth = area.method_13().GetDepth();
+				width = area.GetPlotLayout().GetPlotWidth();
+				depth = area.GetPlotLayout().GetDepth();
 			}
 			float depthOffset = depth * (float)Math.Sin(angle * Math.PI / 180.0);
 			float heightOffset = depth * (float)Math.Sin(area.Elevation * Math.PI / 180.0);
@@ -1304,7 +1304,7 @@ namespace Charting.Layout
 		/// </summary>
 		private static void DrawAxisTitle(ChartArea area, RenderContext context, Axis axis)
 		{
-			if (axis.GetChartArea().method_8().yrd())
+			if (axis.GetChartArea().GetPlotArea().yrd())
 			{
 				return;
 			}
@@ -1366,7 +1366,7 @@ namespace Charting.Layout
 				titleSize = CellTextRenderer.MeasureCellText(area.imethod_0(), axis.method_10(), maxSize);
 				axis.method_10().method_0().yqb.Size = titleSize;
 				PointF anchor = GetLabelAnchor(area);
-				if (anchor.X < area.method_13().method_2())
+				if (anchor.X < area.GetPlotLayout().method_2())
 				{
 					int leftRoom = (int)(anchor.X - (float)outerBounds.X);
 					if (leftRoom < titleSize.Width)
@@ -1576,20 +1576,20 @@ namespace Charting.Layout
 				{
 					Size titleSize = axis.method_10().method_0().yqb.Size;
 					PointF anchor = GetLabelAnchor(area);
-					if (anchor.X < area.method_13().method_2())
+					if (anchor.X < area.GetPlotLayout().method_2())
 					{
 						// With tick labels, the title sits left of them. For example, anchor X 75
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
 						// ytf above the anchor.
 						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom >= titleSize.Width)
 					{
 						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.method_13().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 				}
@@ -1634,7 +1634,7 @@ namespace Charting.Layout
 			{
 				Axis seriesAxis = area.method_11();
 				ArrayList labels = area.method_11().ynv;
-				IList sortedSeries = area.method_7().GetSortedSeries();
+				IList sortedSeries = area.GetSeriesCollection().GetSortedSeries();
 				labels.Clear();
 				for (int i = 0; i < sortedSeries.Count; i++)
 				{

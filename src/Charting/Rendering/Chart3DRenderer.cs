@@ -35,23 +35,23 @@ namespace Charting.Rendering
 			double gapdepthfactor = that.GapDepth / 100.0d;
 			double gapwidthfactor = that.GapWidth / 100.0d;
 			int widthcategories = 0;
-			int count=that.method_7().MaxPointCount();
+			int count=that.GetSeriesCollection().MaxPointCount();
 
-			int Numberofcategories=that.method_7().Count;
+			int Numberofcategories=that.GetSeriesCollection().Count;
 			bool istype1;
 			// This assigns and tests at once. For single-row types all series share one depth row,
 			// so the series count is forced to 1.
 			if(istype1 = IsSingleRowType(that.Type))
 				Numberofcategories =1;
 
-			if(that.method_1().CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
+			if(that.GetPrimaryCategoryAxis().CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
 			{	if(IsLineType(that.Type))
 				{
-					if(!that.method_1().AxisBetweenCategories && !that.IsDataTableShown)
+					if(!that.GetPrimaryCategoryAxis().AxisBetweenCategories && !that.IsDataTableShown)
 					{
 						// A line on a date axis sits on the ticks, so only the unit gaps count.
 						// The count is kept at least 1 so bodywidth never becomes zero.
-						widthcategories = AxisLabelLayout.GetUnitDifference(that.method_1().BaseUnitScale,(int)that.method_1().MaxValue,(int)that.method_1().MinValue,that.vmethod_0());
+						widthcategories = AxisLabelLayout.GetUnitDifference(that.GetPrimaryCategoryAxis().BaseUnitScale,(int)that.GetPrimaryCategoryAxis().MaxValue,(int)that.GetPrimaryCategoryAxis().MinValue,that.vmethod_0());
 						if(widthcategories == 0)
 							widthcategories = 1;
 					}
@@ -59,19 +59,19 @@ namespace Charting.Rendering
 					{
 						// Plotted between ticks, both end dates take a slot: a range spanning 4
 						// units needs 5.
-						widthcategories = AxisLabelLayout.GetUnitDifference(that.method_1().BaseUnitScale,(int)that.method_1().MaxValue, (int)that.method_1().MinValue,that.vmethod_0()) +1;
+						widthcategories = AxisLabelLayout.GetUnitDifference(that.GetPrimaryCategoryAxis().BaseUnitScale,(int)that.GetPrimaryCategoryAxis().MaxValue, (int)that.GetPrimaryCategoryAxis().MinValue,that.vmethod_0()) +1;
 						
 					}
 				}
 				else
-					widthcategories = AxisLabelLayout.GetUnitDifference(that.method_1().BaseUnitScale,(int)that.method_1().MaxValue, (int)that.method_1().MinValue,that.vmethod_0()) +1;
+					widthcategories = AxisLabelLayout.GetUnitDifference(that.GetPrimaryCategoryAxis().BaseUnitScale,(int)that.GetPrimaryCategoryAxis().MaxValue, (int)that.GetPrimaryCategoryAxis().MinValue,that.vmethod_0()) +1;
 				
 			}
 			else
 			{
 				if(IsLineType(that.Type))
 				{
-					if(!that.method_1().AxisBetweenCategories && !that.IsDataTableShown)
+					if(!that.GetPrimaryCategoryAxis().AxisBetweenCategories && !that.IsDataTableShown)
 					{
 						// N points on the ticks span N-1 intervals. A single point still gets one
 						// interval.
@@ -120,7 +120,7 @@ namespace Charting.Rendering
 			if(that.AutoScaling)
 			{
 				float reduce = 1.0f;
-				if(that.method_7().Count ==1)
+				if(that.GetSeriesCollection().Count ==1)
 				if(that.Type == Stacking.ChartType.Bar3DExcel || that.Type == Stacking.ChartType.Pie3DExcel ||
 					that.Type == Stacking.ChartType.Line3DExcel || that.Type == Stacking.ChartType.Area3DExcel)
 					reduce = 0.67f;
@@ -204,30 +204,30 @@ namespace Charting.Rendering
 				// and the height of r.
 				if(expectedWidth < height)
 				{
-					that.method_13().ytc((float)(width));
-					that.method_13().ytg((float)(expectedWidth));
+					that.GetPlotLayout().ytc((float)(width));
+					that.GetPlotLayout().ytg((float)(expectedWidth));
 				}
 				else 
 				{
-					that.method_13().ytc((float)(expectedHeight));
+					that.GetPlotLayout().ytc((float)(expectedHeight));
 
-					that.method_13().ytg((float)(height));
+					that.GetPlotLayout().ytg((float)(height));
 
 				}
 
 				// In auto-scaling mode the 0.67 reduction is applied only after the fit has been
 				// chosen. In the HeightPercent branch it is folded into heightfactor instead.
-				that.method_13().ytg(that.method_13().GetPlotHeight()*reduce);
+				that.GetPlotLayout().ytg(that.GetPlotLayout().GetPlotHeight()*reduce);
 
 				// Depth is recovered from the chosen size divided by bodywidth. Which dimension is
 				// used depends on normaloffset, mirroring the formulas above.
-				that.method_13().yte(!normaloffset? ((float) (that.method_13().GetPlotWidth()/bodywidth)):((float)(that.method_13().GetPlotHeight()/bodywidth)));
+				that.GetPlotLayout().yte(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
 			
 
 				// This centres the box horizontally. The Y value is the box's bottom edge, placed
 				// so the leftover height is split equally above and below.
-				that.method_13().ysy(r.X + (r.Width - that.method_13().GetPlotWidth())/2);
-				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().GetPlotHeight())/2);
+				that.GetPlotLayout().ysy(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
+				that.GetPlotLayout().yta(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
 				
 			}
 			else
@@ -238,7 +238,7 @@ namespace Charting.Rendering
 				double heightfactor = that.HeightPercent / 100.0d;
 
 				float reduce;
-				if(that.method_7().Count==1)
+				if(that.GetSeriesCollection().Count==1)
 				if(that.Type == Stacking.ChartType.Bar3DExcel || that.Type == Stacking.ChartType.Pie3DExcel ||
 					that.Type == Stacking.ChartType.Line3DExcel || that.Type == Stacking.ChartType.Area3DExcel)
 				{
@@ -317,18 +317,18 @@ namespace Charting.Rendering
 
 				if(expectedWidth < height)
 				{
-					that.method_13().ytc((float)(width));
-					that.method_13().ytg((float)(expectedWidth));
+					that.GetPlotLayout().ytc((float)(width));
+					that.GetPlotLayout().ytg((float)(expectedWidth));
 				}
 				else 
 				{
-					that.method_13().ytc((float)(expectedHeight));
-					that.method_13().ytg((float)(height));
+					that.GetPlotLayout().ytc((float)(expectedHeight));
+					that.GetPlotLayout().ytg((float)(height));
 				}
 	
-				that.method_13().yte(!normaloffset? ((float) (that.method_13().GetPlotWidth()/bodywidth)):((float)(that.method_13().GetPlotHeight()/bodywidth)));
-				that.method_13().ysy(r.X + (r.Width - that.method_13().GetPlotWidth())/2);
-				that.method_13().yta(r.Y + r.Height - (r.Height - that.method_13().GetPlotHeight())/2);
+				that.GetPlotLayout().yte(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
+				that.GetPlotLayout().ysy(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
+				that.GetPlotLayout().yta(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
 
 			
 			}
@@ -385,10 +385,10 @@ namespace Charting.Rendering
 		internal static void DrawBar3D(Graphics2.RenderContext g , l.ChartArea that,bool normaloffset)
 		{
 			// Non-cartesian types draw no box. Nothing is drawn when method_8().yrd() is true.
-			if(IsNonCartesianType(that) || that.method_8().yrd())
+			if(IsNonCartesianType(that) || that.GetPlotArea().yrd())
 				return;
-			float w = that.method_13().method_2();
-			float h = that.method_13().GetBottom();
+			float w = that.GetPlotLayout().method_2();
+			float h = that.GetPlotLayout().GetBottom();
 			PointF p = new PointF(w,h);
 
 			int rem = that.Rotation %90;
@@ -396,8 +396,8 @@ namespace Charting.Rendering
 				rem = 90 - rem;
 			int rem1 = that.Rotation / 45;
 			
-			float areaheight = that.method_13().GetDepth();
-			float areawidth = that.method_13().GetPlotWidth();
+			float areaheight = that.GetPlotLayout().GetDepth();
+			float areawidth = that.GetPlotLayout().GetPlotWidth();
 			// In octants 0, 3, 4, 7 and 8 the box is seen from the other side, so the two floor
 			// dimensions swap roles.
 			switch(rem1)
@@ -407,8 +407,8 @@ namespace Charting.Rendering
 				case 4:
 				case 7:
 				case 8:
-					areaheight = that.method_13().GetPlotWidth();
-					areawidth = that.method_13().GetDepth();
+					areaheight = that.GetPlotLayout().GetPlotWidth();
+					areawidth = that.GetPlotLayout().GetDepth();
 					break;
 			}
 				// This is the horizontal and vertical offset of the receding floor edge. With
@@ -522,10 +522,10 @@ namespace Charting.Rendering
 				vertexes[7].X = vertexes[3].X;
 						
 				// Screen Y grows downward, so subtracting lifts the top corners.
-				vertexes[4].Y = vertexes[0].Y - that.method_13().GetPlotHeight();
-				vertexes[5].Y = vertexes[1].Y - that.method_13().GetPlotHeight();
-				vertexes[6].Y = vertexes[2].Y - that.method_13().GetPlotHeight();
-				vertexes[7].Y = vertexes[3].Y - that.method_13().GetPlotHeight();
+				vertexes[4].Y = vertexes[0].Y - that.GetPlotLayout().GetPlotHeight();
+				vertexes[5].Y = vertexes[1].Y - that.GetPlotLayout().GetPlotHeight();
+				vertexes[6].Y = vertexes[2].Y - that.GetPlotLayout().GetPlotHeight();
+				vertexes[7].Y = vertexes[3].Y - that.GetPlotLayout().GetPlotHeight();
 
 				// DrawGridlines reads only indices 0, 1, 2 and 4. It measures along 0 to 1, and
 				// each line runs from 0 to 2 to 4, shifted along that axis.
@@ -541,16 +541,16 @@ namespace Charting.Rendering
 						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 				}
 				
-				using (Brush areabrush = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(
+				using (Brush areabrush = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(
 					new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]})))
 					g.iay(areabrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
-				using (Brush other = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(
+				using (Brush other = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(
 					new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
 					g.iay(other,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 					// A reversed axis swaps the start and end corners, so gridlines are counted
 					// from the opposite end.
-					if(!that.method_9().IsPlotOrderReversed)
+					if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
 						plotarea[0] = vertexes[0];
 						plotarea[1] = vertexes[1];
@@ -569,9 +569,9 @@ namespace Charting.Rendering
 						plotarea[5] = vertexes[7];
 					}
 
-					DrawGridlines(g , that.method_9(),plotarea);
+					DrawGridlines(g , that.GetPrimaryValueAxis(),plotarea);
 
-					if(!that.method_1().IsPlotOrderReversed)
+					if(!that.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
 						plotarea[0] = vertexes[0];
 						plotarea[1] = vertexes[4];
@@ -589,13 +589,13 @@ namespace Charting.Rendering
 						plotarea[4] = vertexes[6];
 						plotarea[5] = vertexes[2];
 					}
-					DrawGridlines(g , that.method_1(),plotarea);
+					DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 					DrawWallOutline(g , that,vertexes,normaloffset);
 
 				
 
 					// The edges are drawn after the fills and gridlines so they stay on top.
-					using (Pen ibrush = LineHelper.CreateLinePen(that.method_13().method_0()))
+					using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().method_0()))
 					{
 						g.imethod_15(ibrush,vertexes[0],vertexes[1]);
 						g.imethod_15(ibrush,vertexes[1],vertexes[2]);
@@ -616,19 +616,19 @@ namespace Charting.Rendering
 						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
 				// One pen serves every octant below. The switch picks the two back walls that face
 				// the viewer.
-				using (Pen ibrush = LineHelper.CreateLinePen(that.method_13().method_0()))
+				using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().method_0()))
 					switch(rem1)
 					{
 						case 2:
 						case 3:
 
-							using (Brush brush1 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
-							using (Brush brush2 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
 								g.iay(brush2,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 
-							if(!that.method_9().IsPlotOrderReversed)
+							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[1];
 								plotarea[1] = vertexes[5];
@@ -646,9 +646,9 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[7];
 								plotarea[5] = vertexes[3];
 							}
-							DrawGridlines(g , that.method_9(),plotarea);
+							DrawGridlines(g , that.GetPrimaryValueAxis(),plotarea);
 
-							if(!that.method_1().IsPlotOrderReversed)
+							if(!that.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[3];
 								plotarea[1] = vertexes[2];
@@ -666,7 +666,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[5];
 								plotarea[5] = vertexes[4];
 							}
-							DrawGridlines(g , that.method_1(),plotarea);
+							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
 							if(!that.method_11().IsPlotOrderReversed)
 							{
@@ -701,13 +701,13 @@ namespace Charting.Rendering
 						case 4:
 						case 5:
 					
-							using (Brush brush1 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 						
-							using (Brush brush2 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
 								g.iay(brush2,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
-							if(!that.method_9().IsPlotOrderReversed)
+							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[0];
 								plotarea[1] = vertexes[4];
@@ -725,9 +725,9 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[6];
 								plotarea[5] = vertexes[2];
 							}
-							DrawGridlines(g , that.method_9(),plotarea);
+							DrawGridlines(g , that.GetPrimaryValueAxis(),plotarea);
 
-							if(!that.method_1().IsPlotOrderReversed)
+							if(!that.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[3];
 								plotarea[1] = vertexes[2];
@@ -745,7 +745,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[5];
 								plotarea[5] = vertexes[4];
 							}
-							DrawGridlines(g , that.method_1(),plotarea);
+							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
 							if(!that.method_11().IsPlotOrderReversed)
 							{
@@ -780,13 +780,13 @@ namespace Charting.Rendering
 						case 6:
 						case 7:
 
-							using (Brush brush1 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
 								g.iay(brush1,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
-							using (Brush brush2 = FillHelper.CreateBrush(that.method_13().method_1(),GetBoundingRectangle(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
 								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
-							if(!that.method_9().IsPlotOrderReversed)
+							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[3];
 								plotarea[1] = vertexes[7];
@@ -804,9 +804,9 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[5];
 								plotarea[5] = vertexes[1];
 							}
-							DrawGridlines(g , that.method_9(),plotarea);
+							DrawGridlines(g , that.GetPrimaryValueAxis(),plotarea);
 
-							if(!that.method_1().IsPlotOrderReversed)
+							if(!that.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[0];
 								plotarea[1] = vertexes[1];
@@ -824,7 +824,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[6];
 								plotarea[5] = vertexes[7];
 							}
-							DrawGridlines(g , that.method_1(),plotarea);
+							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
 							if(!that.method_11().IsPlotOrderReversed)
 							{
@@ -861,15 +861,15 @@ namespace Charting.Rendering
 						case 8:
 							GraphicsPath path1 = new GraphicsPath();
 							path1.AddPolygon(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
-							using (Brush brush1 = FillHelper.CreateBrush(that.method_13().method_1(),GraphicsHelper.GetBounds(path1)))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GraphicsHelper.GetBounds(path1)))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
 							GraphicsPath path2 = new GraphicsPath();
 							path2.AddPolygon(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
-							using (Brush brush2 = FillHelper.CreateBrush(that.method_13().method_1(),GraphicsHelper.GetBounds(path2)))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GraphicsHelper.GetBounds(path2)))
 								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
-							if(!that.method_9().IsPlotOrderReversed)
+							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[0];
 								plotarea[1] = vertexes[4];
@@ -888,9 +888,9 @@ namespace Charting.Rendering
 								plotarea[5] = vertexes[2];
 
 							}
-							DrawGridlines(g , that.method_9(),plotarea);
+							DrawGridlines(g , that.GetPrimaryValueAxis(),plotarea);
 
-							if(!that.method_1().IsPlotOrderReversed)
+							if(!that.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[0];
 								plotarea[1] = vertexes[1];
@@ -908,7 +908,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[6];
 								plotarea[5] = vertexes[7];
 							}
-							DrawGridlines(g , that.method_1(),plotarea);
+							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
 							if(!that.method_11().IsPlotOrderReversed)
 							{
@@ -946,16 +946,16 @@ namespace Charting.Rendering
 
 				// This is the pixel offset of the axis crossing. An offset that truncates to 0
 				// means the crossing coincides with an edge, and no extra line is drawn.
-				int lDrawValue  = GetCrossOffset(that.method_9(),normaloffset);
+				int lDrawValue  = GetCrossOffset(that.GetPrimaryValueAxis(),normaloffset);
 				if(lDrawValue != 0)
 				{
 					PointF[] points = ChartLayoutHelper.GetWallCorners(that);
 					// In normal offset mode the crossing line is vertical and box-high. Otherwise
 					// it is horizontal, raised by the offset between wall corners 2 and 3.
 					if(normaloffset)
-						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.method_13().GetPlotHeight(),that.method_1().method_6());
+						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.GetPlotLayout().GetPlotHeight(),that.GetPrimaryCategoryAxis().method_6());
 					else
-						LineHelper.DrawLine(g,points[2].X ,points[2].Y - lDrawValue, points[3].X, points[3].Y - lDrawValue,that.method_1().method_6());
+						LineHelper.DrawLine(g,points[2].X ,points[2].Y - lDrawValue, points[3].X, points[3].Y - lDrawValue,that.GetPrimaryCategoryAxis().method_6());
 				}
 		}
 
@@ -1120,9 +1120,9 @@ namespace Charting.Rendering
 			else
 				first -= last;
 
-			float height = area.method_13().GetPlotHeight();
+			float height = area.GetPlotLayout().GetPlotHeight();
 			if(flag)
-				height = area.method_13().GetPlotWidth();
+				height = area.GetPlotLayout().GetPlotWidth();
 			return (int)((first/(second-last))*height);
 		}
 		

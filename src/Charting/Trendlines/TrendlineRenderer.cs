@@ -935,8 +935,8 @@ namespace Charting.Trendlines
 							// The background extends 2 px beyond the box on each side and 4 px
 							// above and below.
 							background.Inflate(2, 4);
-							label.GetPoint().method_1().FillRectangle(background);
-							label.GetPoint().method_2().DrawRectangle(background);
+							label.GetPoint().GetFill().FillRectangle(background);
+							label.GetPoint().GetBorder().DrawRectangle(background);
 							// write text
 							System.Drawing.PointF location = box.Location;
 							float equationIndent = 0, rSquaredIndent = 0;
@@ -1031,8 +1031,8 @@ namespace Charting.Trendlines
 							// Plain custom text gets no horizontal padding, only 4 px above and
 							// below.
 							background.Inflate(0, 4);
-							textLabel.GetPoint().method_1().FillRectangle(background);
-							textLabel.GetPoint().method_2().DrawRectangle(background);
+							textLabel.GetPoint().GetFill().FillRectangle(background);
+							textLabel.GetPoint().GetBorder().DrawRectangle(background);
 							// write text
 							Charting.Labels3.DataLabelRenderer.DrawRotatedText(context, textLabel, Rectangle.Round(box), text, textLabel.Rotation, textLabel.GetPoint().Font,
 							   textLabel.GetPoint().FontColor, textLabel.TextHorizontalAlignment, textLabel.TextVerticalAlignment);

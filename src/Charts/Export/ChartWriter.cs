@@ -22,9 +22,9 @@ namespace Charts.Export
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				ae.Cell series = seriesList[i];
-				Refresh(series.method_16());
-				Refresh(series.method_18());
-				Refresh(series.method_20());
+				Refresh(series.GetValues());
+				Refresh(series.GetCategories());
+				Refresh(series.GetBubbleSizes());
 				Refresh(series.PeekXErrorBar());
 				Refresh(series.PeekYErrorBar());
 			}

@@ -207,7 +207,7 @@ internal class ChartSeriesPainter : ShapeRenderer
 				Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), array3[i]);
 				Graphics.iaw(brush, array3[i]);
 			}
-			if (!Format.Stroke().method_0())
+			if (!Format.Stroke().IsEmpty())
 			{
 				Graphics.imethod_18(pen, array3[i]);
 			}

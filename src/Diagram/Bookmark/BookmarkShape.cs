@@ -56,7 +56,7 @@ namespace Diagram.Bookmark
                 gp4.AddPolygon(pp4);
                 ihh.iaw(brush, gp4);
             }
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
             {
                 GraphicsPath gp3 = new GraphicsPath();
                 PointF[] pp = new PointF[4]; pp[0] = new PointF(r2.X, r2.Y); pp[1] = new PointF(r2.X + r2.Width, r2.Y); pp[2] = new PointF(r2.X + r2.Width, r2.Y + (float)0.8 * r2.Height); pp[3] = new PointF(r2.X, r2.Y + (float)0.93 * r2.Height); PointF p3 = new PointF(r2.X + r2.Width / 2, r2.Y + r2.Height * (float)1.13); PointF p4 = new PointF(r2.X + r2.Width / 2, r2.Y + (float)0.8 * r2.Height);
@@ -81,7 +81,7 @@ namespace Diagram.Bookmark
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
             // Shrinks by half of igx() on each side when an outline is drawn.
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
                 r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)

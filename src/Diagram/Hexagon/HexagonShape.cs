@@ -45,7 +45,7 @@ namespace Diagram.Hexagon
         {
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
                 r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             // Starts the label past the left slant, and the width loses both slants, keeping text
             // between the flat top and bottom edges. For 200 wide with inset 24, 152 remains

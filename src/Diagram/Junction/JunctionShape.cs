@@ -28,7 +28,7 @@ namespace Diagram.Junction
                 Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ihl.GetLineStyle(), gp);
                 ihh.iau(brush, r);
             }
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
             {
                 PointF[] p = new PointF[4];
                 p[0] = new PointF(r.X, r.Y + r.Height / 2);

@@ -27,7 +27,7 @@ namespace Diagram.PredefinedProcess
             // Fill comes before the frame and bars so they stay visible on top of it.
             if (!ihl.GetLineStyle().IsNone())
                 ihh.iba(brush, r);
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
             {
                 ihh.iam(pen, x, y, width, height);
                 // The bars sit at 1/8 and 7/8 of the width. For example, width 160 puts them at
@@ -46,7 +46,7 @@ namespace Diagram.PredefinedProcess
             // width 160 that is 20 to 140.
             RectangleF r = new RectangleF(ihl.GetBounds().X, ihl.GetBounds().Y,
                 ihl.GetBounds().Width * 3 / 4, ihl.GetBounds().Height);
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
                 r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)

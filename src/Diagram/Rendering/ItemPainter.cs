@@ -26,7 +26,7 @@ namespace Diagram.Rendering {
             System.Drawing.RectangleF textBounds = shape.GetHitBounds();
             // The text box moves inside the outline by half its width so text does not sit on the
             // stroke. A width of 2 trims 1 from each side.
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
+            if (!shape.GetOutlineStyle().IsNone()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             // GetStartArrow() is compared with TextAlignment values here. Left or Near padding
             // shifts the box right without narrowing it. Right or Far narrows it. Other values add
@@ -54,7 +54,7 @@ namespace Diagram.Rendering {
         /// </summary>
         internal static void DrawConnector(RenderContext context, Shape shape) {
             if (FeatureFlags.atbg(11896)) return;
-            if (!shape.GetOutlineStyle().method_0()) {
+            if (!shape.GetOutlineStyle().IsNone()) {
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                 double lineWidth = (double)shape.GetOutlineStyle().GetWidth();
                 double startInset = 0d;
@@ -199,7 +199,7 @@ namespace Diagram.Rendering {
             if (FeatureFlags.atbg(11900)) return;
             DrawBackground(context, shape);
             System.Drawing.RectangleF textBounds = shape.GetBounds();
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
+            if (!shape.GetOutlineStyle().IsNone()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             if (shape.GetStartArrow() == TextAlignment.Left || shape.GetStartArrow() == TextAlignment.Near) {
                 textBounds.X += padding;
@@ -227,17 +227,17 @@ namespace Diagram.Rendering {
                 System.Drawing.Brush brush = ShapeRenderer.CreateRectBrush(shape.GetLineStyle(), shape.GetBounds());
                 context.iav(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
-            if (!shape.GetOutlineStyle().method_0()) {
+            if (!shape.GetOutlineStyle().IsNone()) {
                 // The arrow kinds are cleared so the frame has no arrowheads. They are not saved
                 // and put back as in DrawBackground, so the outline style keeps ArrowKind.None at
                 // both ends after this call.
-                shape.GetOutlineStyle().method_3(ArrowKind.None);
-                shape.GetOutlineStyle().method_9(ArrowKind.None);
+                shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
+                shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                 context.imethod_10(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
             System.Drawing.RectangleF textBounds = shape.GetBounds();
-            if (!shape.GetOutlineStyle().method_0()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
+            if (!shape.GetOutlineStyle().IsNone()) textBounds.Inflate(-(shape.GetOutlineStyle().GetWidth() / 2f), -(shape.GetOutlineStyle().GetWidth() / 2f));
             textBounds = FitTextBounds(textBounds, shape.GetFont().Height);
             float padding = ShapeRenderer.GetFontPadding(shape.GetFont());
             if (shape.GetStartArrow() == TextAlignment.Left || shape.GetStartArrow() == TextAlignment.Near) {
@@ -592,21 +592,21 @@ namespace Diagram.Rendering {
                     }
                 // The image is not used after this point.
                 if (image != null) image.Dispose();
-                if (!shape.GetOutlineStyle().method_0()) {
+                if (!shape.GetOutlineStyle().IsNone()) {
                     // The arrow kinds are saved, cleared while the pen is created so the frame
                     // gets no arrowheads, then put back. The shape's outline style ends as it
                     // started.
                     ArrowKind startKind = shape.GetOutlineStyle().method_2();
                     ArrowKind endKind = shape.GetOutlineStyle().method_8();
-                    shape.GetOutlineStyle().method_3(ArrowKind.None);
-                    shape.GetOutlineStyle().method_9(ArrowKind.None);
+                    shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
+                    shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                     // The frame grows by half the pen width on each side, so the stroke lies
                     // outside the picture. A width of 4 moves each edge out by 2.
                     bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
                     context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
-                    shape.GetOutlineStyle().method_3(startKind);
-                    shape.GetOutlineStyle().method_9(endKind);
+                    shape.GetOutlineStyle().SetStartArrowKind(startKind);
+                    shape.GetOutlineStyle().SetEndArrowKind(endKind);
                 }
             }
         }
@@ -660,16 +660,16 @@ namespace Diagram.Rendering {
                     }
                     if (stream != null) stream.Close();
                 }
-                if (!shape.GetOutlineStyle().method_0()) {
+                if (!shape.GetOutlineStyle().IsNone()) {
                     ArrowKind startKind = shape.GetOutlineStyle().method_2();
                     ArrowKind endKind = shape.GetOutlineStyle().method_8();
-                    shape.GetOutlineStyle().method_3(ArrowKind.None);
-                    shape.GetOutlineStyle().method_9(ArrowKind.None);
+                    shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
+                    shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                     bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
                     context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
-                    shape.GetOutlineStyle().method_3(startKind);
-                    shape.GetOutlineStyle().method_9(endKind);
+                    shape.GetOutlineStyle().SetStartArrowKind(startKind);
+                    shape.GetOutlineStyle().SetEndArrowKind(endKind);
                 }
             }
         }
@@ -777,15 +777,15 @@ namespace Diagram.Rendering {
                 System.Drawing.Brush brush = ShapeRenderer.CreatePathBrush(shape.GetLineStyle(), path);
                 context.iba(brush, shape.GetBounds());
             }
-            if (!shape.GetOutlineStyle().method_0()) {
+            if (!shape.GetOutlineStyle().IsNone()) {
                 ArrowKind startKind = shape.GetOutlineStyle().method_2();
                 ArrowKind endKind = shape.GetOutlineStyle().method_8();
-                shape.GetOutlineStyle().method_3(ArrowKind.None);
-                shape.GetOutlineStyle().method_9(ArrowKind.None);
+                shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
+                shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                 context.iam(pen, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
-                shape.GetOutlineStyle().method_3(startKind);
-                shape.GetOutlineStyle().method_9(endKind);
+                shape.GetOutlineStyle().SetStartArrowKind(startKind);
+                shape.GetOutlineStyle().SetEndArrowKind(endKind);
             }
         }
         /// <summary>

@@ -125,7 +125,7 @@ namespace Diagram.Rendering2
             // When method_0() is true there is no outline. The pen is transparent and gets no
             // dash, no compound stripes and no caps.
             Pen pen = null;
-            if (LooK.method_0())
+            if (LooK.IsNone())
                 return new Pen(Color.Empty);
             // The width is set at construction, before anything else. GDI+ scales dash lengths,
             // compound stripes and custom caps by the pen width.
@@ -736,7 +736,7 @@ namespace Diagram.Rendering2
             points.Add(new PointF(tZs.GetLeft(), tZs.GetBounds().Bottom));
             points.Add(new PointF(tZs.GetBounds().Right, tZs.GetTop()));
             points.Add(new PointF(tZs.GetBounds().Right, tZs.GetBounds().Bottom));
-            if (!LooK.method_0())
+            if (!LooK.IsNone())
             {
                 // Arrow extents scale with the line width. The size codes give 2, 3 or 5 widths,
                 // and other codes leave 0.
@@ -1231,9 +1231,9 @@ namespace Diagram.Rendering2
             {
                 foreach (ayg.ShapeOption de in WHI)
                 {
-                    if (de.method_0() == 327)
+                    if (de.GetId() == 327)
                         WI = Convert.ToSingle(de.GetValue());
-                    if (de.method_0() == 328)
+                    if (de.GetId() == 328)
                         HI = Convert.ToSingle(de.GetValue());
                 }
                 // Width 100 with WI 1111 gives about 5.14. A non-empty option list that lacks 327
@@ -1854,7 +1854,7 @@ namespace Diagram.Rendering2
             // gives 0.
             if (tZs.selection.iil.Count > 0)
             {
-                if (((ayg.ShapeOption)tZs.selection.iil[0]).method_0() == 327)
+                if (((ayg.ShapeOption)tZs.selection.iil[0]).GetId() == 327)
                     deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).GetValue()) - 10800f) / 21600f);
                 else
                     deltaW = 0f;

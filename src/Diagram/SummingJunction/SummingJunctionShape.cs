@@ -31,7 +31,7 @@ namespace Diagram.SummingJunction
             // Fill comes before the outline so the ellipse and lines stay on top.
             if (!ihl.GetLineStyle().IsNone())
                 ihh.iau(brush, r);
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
             {
                 // Each end is the centre plus half-width times cos and minus half-height times
                 // sin. Such a point lies on the ellipse for any value acpm returns. The minus is

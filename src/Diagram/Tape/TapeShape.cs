@@ -53,7 +53,7 @@ namespace Diagram.Tape
         {
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
-            if (!ihl.GetOutlineStyle().method_0())
+            if (!ihl.GetOutlineStyle().IsNone())
                 r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());
             if (ihl.GetStartArrow() == Shapes8.TextAlignment.Left || ihl.GetStartArrow() == Shapes8.TextAlignment.BottomLeft)

@@ -175,7 +175,7 @@ namespace Diagrams.Chevrons
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 			// Each edge moves in by half of jwl() unless method_0() is true; jwl() of 2 takes 2
 			// off width and height.
-			if (!Format.Stroke().method_0())
+			if (!Format.Stroke().IsEmpty())
 			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 
             float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());

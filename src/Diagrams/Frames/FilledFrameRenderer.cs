@@ -199,7 +199,7 @@ namespace Diagrams.Frames
             // Same offsets as Draw, so the label rect matches the painted box.
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 			// Each edge moves in by half of jwl(); a jwl() of 3 takes 3 off width and height.
-			if (!Format.Stroke().method_0())
+			if (!Format.Stroke().IsEmpty())
 			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 
             float delta = App.Diagrams.Rendering.DiagramRenderer.GetFontSpacing(Format.Font());

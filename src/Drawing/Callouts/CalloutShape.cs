@@ -47,11 +47,11 @@ namespace Drawing.Callouts
 				// the last one wins.
 				foreach (ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						adjustX = Convert.ToSingle(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjustY = Convert.ToSingle(option.GetValue());
 					}
@@ -321,11 +321,11 @@ namespace Drawing.Callouts
 			{
 				foreach (ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						adjustX = Convert.ToSingle(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjustY = Convert.ToSingle(option.GetValue());
 					}
@@ -405,7 +405,7 @@ namespace Drawing.Callouts
 				}
 			}
 			RectangleF textBounds = bounds;
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				// When method_0() is false, the text rectangle shrinks by half of igx() on every
 				// side.

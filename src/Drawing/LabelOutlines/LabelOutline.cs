@@ -143,7 +143,7 @@ namespace Drawing.LabelOutlines
 					Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 					Graphics.iaw(brush, paths[i]);
 				}
-				if (!Format.Stroke().method_0())
+				if (!Format.Stroke().IsEmpty())
 				{
 					Graphics.imethod_18(pen, paths[i]);
 				}

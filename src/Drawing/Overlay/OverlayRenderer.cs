@@ -90,7 +90,7 @@ namespace Drawing.Overlay
             for (int i = 0; i < length; i++)
             {
                 // Each path is stroked only when Format.Stroke().method_0() is false.
-                if (!Format.Stroke().method_0())
+                if (!Format.Stroke().IsEmpty())
                 {
                     Graphics.imethod_18(pen, pathArray[i]);
                 }

@@ -234,7 +234,7 @@ namespace Drawing.TextOutlines
 						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
 						Graphics.iaw(brush, paths[i]);
 					}
-					if (!Format.Stroke().method_0())
+					if (!Format.Stroke().IsEmpty())
 					{
 						Graphics.imethod_18(pen, paths[i]);
 					}

@@ -50,7 +50,7 @@ namespace Entities.State {
 			if (owner is ae.Cell)
 				return ((ae.Cell)owner).GetChart();
 			if (owner is bge.ConnectorHost)
-				return ((bge.ConnectorHost)owner).method_0().GetChart();
+				return ((bge.ConnectorHost)owner).GetSeries().GetChart();
 			if (owner is App.Shapes3.ShapeModel)
 				return ((App.Shapes3.ShapeModel)owner).Owner.GetOwner();
 			return null;

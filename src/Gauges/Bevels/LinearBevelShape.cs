@@ -251,7 +251,7 @@ namespace Gauges.Bevels
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + offsetX, top + offsetY, width, height);
             // Shrinks each side by half of Format.juy().jwl(). With 4, each side loses 2, so a
             // width of 120 becomes 116.
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }

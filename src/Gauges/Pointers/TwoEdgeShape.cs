@@ -198,7 +198,7 @@ namespace Gauges.Pointers
             float originY = top + offsetY;
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(originX, originY, width, height);
             // Insets each side by half of Format.juy().jwl().
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }

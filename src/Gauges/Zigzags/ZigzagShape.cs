@@ -215,7 +215,7 @@ namespace Gauges.Zigzags
             // The label box is the frame only; the leader line lies outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + offsetX, top + offsetY, width, height);
             // Insets each side by half of Format.juy().jwl(). With 4, a width of 120 becomes 116.
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);
             }

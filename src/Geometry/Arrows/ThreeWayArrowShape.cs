@@ -46,7 +46,7 @@ namespace Geometry.Callouts
                         // A single option whose method_0() returns 327 sets the head length. Any
                         // other single option sets the shaft height. The other dimension falls
                         // back to its default.
-                        if (((ayg.ShapeOption)ShapeData.selection.iil[0]).method_0() == 327)
+                        if (((ayg.ShapeOption)ShapeData.selection.iil[0]).GetId() == 327)
                         {
                             _swidth = _width * (Convert.ToSingle(21600 - ((ayg.ShapeOption)ShapeData.selection.iil[0]).GetValue()) / 21600f);
 
@@ -166,7 +166,7 @@ namespace Geometry.Polygons
                 RectangleF _rect = ShapeData.GetBounds();
                 // The bounds shrink by half the outline width on every side, so text stays inside
                 // the stroke. A width of 4 trims 2 from each edge.
-                if (!ShapeData.GetOutlineStyle().method_0())
+                if (!ShapeData.GetOutlineStyle().IsNone())
                     _rect.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
                 float space = 0;
                 float lineWidth = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ShapeData.GetFont());

@@ -209,7 +209,7 @@ namespace Graphics.Records
             // nPolygonData is an array of (x, y) point data.
             if (nPolygonData != null)
             {
-                byte[] nPolygonDataBytes = (byte[])nPolygonData.method_4();
+                byte[] nPolygonDataBytes = (byte[])nPolygonData.GetRawValue();
                 // The header holds the point count in bytes 0-1 and an element size marker in
                 // bytes 4-5. Fewer than 6 bytes means no points.
                 int numPoints = nPolygonDataBytes.Length >= 6 ? System.BitConverter.ToUInt16(nPolygonDataBytes, 0) : 0;
@@ -236,7 +236,7 @@ namespace Graphics.Records
                 }
             }
 
-            byte[] BuildPathBlock = (byte[])polygonInfo.method_4();
+            byte[] BuildPathBlock = (byte[])polygonInfo.GetRawValue();
 
             // Segment entries start after the same 6-byte header, two bytes each.
             int numSegments = BuildPathBlock.Length >= 2 ? System.BitConverter.ToUInt16(BuildPathBlock, 0) : 0;
@@ -553,7 +553,7 @@ namespace Graphics.Records
                     return;
                 }
                 SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(drawingObject.GetOutlineSettings().adzo.adzt.ToColor(drawingObject.method_25().GetWorkbook()));
+                SimplifiedBuilder.wva(drawingObject.GetOutlineSettings().adzo.adzt.ToColor(drawingObject.GetWorkbook().GetWorkbook()));
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.NoFill)
@@ -612,7 +612,7 @@ namespace Graphics.Records
                         for (int i = 0; i < stops.Count; i++)
                         {
                             ChartData.DataPoint stop = stops.GetItem(i);
-                            System.Drawing.Color color = stop.acli.ToColor(drawingObject.method_25().GetWorkbook());
+                            System.Drawing.Color color = stop.acli.ToColor(drawingObject.GetWorkbook().GetWorkbook());
                             colorStops[index] = color.R;
                             colorStops[index + 1] = color.G;
                             colorStops[index + 2] = color.B;

@@ -178,7 +178,7 @@ namespace Pdf.Resources
                     {
                         NodeBase node = (NodeBase)item.Value;
                         // Each name is "/F" followed by method_3, e.g. 3 gives "/F3".
-                        writer.WriteNameValue(string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", node.method_3()), node.method_1());
+                        writer.WriteNameValue(string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", node.method_3()), node.GetIndirectReference());
                     }
                     writer.EndDictionary();
                 }

@@ -382,7 +382,7 @@ namespace Project.Loading
                     if (attribute == FeatureFlags.atbh(299842))
                     {
                         cell.mqt = xnx.Value;
-                        if (cell.method_2() && !cell.method_18())
+                        if (cell.IsKey() && !cell.method_18())
                             cell.mqv = new ArrayList();
                     }
                     else if (attribute == FeatureFlags.atbh(299874))
@@ -656,7 +656,7 @@ namespace Project.Loading
                         else if (attribute == FeatureFlags.atbh(300502))
                             cell.method_7(xnx.Value == FeatureFlags.atbh(300714));
                         else if (attribute == FeatureFlags.atbh(300534))
-                            cell.method_9(xnx.Value == FeatureFlags.atbh(300720));
+                            cell.SetIntegerOnly(xnx.Value == FeatureFlags.atbh(300720));
                         else if (attribute == FeatureFlags.atbh(300602))
                             cell.method_13(xnx.Value == FeatureFlags.atbh(300726));
                         else if (attribute == FeatureFlags.atbh(300682))
@@ -668,7 +668,7 @@ namespace Project.Loading
                 {
                     // Records whether the cell holds values: false for a self-closing element, and
                     // true once any own-namespace child appears, even an unrecognized one.
-                    cell.method_3(false);
+                    cell.SetIndexed(false);
                     xnx.Skip();
                     return;
                 }
@@ -681,7 +681,7 @@ namespace Project.Loading
                         xnx.Skip();
                         continue;
                     }
-                    cell.method_3(true);
+                    cell.SetIndexed(true);
                     if (IsElement(xnx, 300738))
                     {
                         NamedValue name = new NamedValue();

@@ -562,7 +562,7 @@ namespace Reporting.Export
 			for (int i = 0; i < this.sheet.EnsurePrintSettings().Count; i++)
 			{
 				PictureElement picture = this.sheet.EnsurePrintSettings().GetPicture(i);
-				if (picture.method_65() != null)
+				if (picture.GetMacro() != null)
 				{
 					if (this.imageInfos == null)
 					{
@@ -641,7 +641,7 @@ namespace Reporting.Export
 		{
 			for (int i = 0; i < this.sheet.EnsurePrintSettings().Count; i++)
 			{
-				if (this.sheet.EnsurePrintSettings().GetPicture(i).method_65() != null)
+				if (this.sheet.EnsurePrintSettings().GetPicture(i).GetMacro() != null)
 				{
 					return true;
 				}

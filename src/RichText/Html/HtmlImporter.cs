@@ -859,7 +859,7 @@ namespace RichText.Html
 		internal static void ApplyMarkupToBlock(bwf.DrawingObject shape, Shapes2.TextContent content, string html)
 		{
 			App.Formatting2.CellFormat format = content.GetFontStyle();
-			afe.Workbook2 workbook = shape.method_25();
+			afe.Workbook2 workbook = shape.GetWorkbook();
 			ArrayList runs = new ArrayList();
 			content.SetText(ParseMarkup(workbook, format, html, runs));
 			// With no runs, the content's font style is left as it was.

@@ -139,7 +139,7 @@ namespace Shapes.Arrow
                 this.Graphics.iay(texture, rectangle2);
                 this.Graphics.iay(texture, toprightP);
             }
-            if (this.Format.Stroke().method_0() == false)
+            if (this.Format.Stroke().IsEmpty() == false)
             {
                 // Each polygon is outlined separately, so the triangle's edges are drawn over the
                 // body's edges.

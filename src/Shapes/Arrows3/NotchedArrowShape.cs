@@ -51,7 +51,7 @@ namespace Shapes.Arrows3
 			switch (ihl.selection.iil.Count)
 			{
 			case 3:
-				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 329)
+				if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[2]).GetId() == 329)
 				{
 					// For example, a value of 5400 on width 100 gives 100 - 25 = 75.
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
@@ -59,21 +59,21 @@ namespace Shapes.Arrows3
 					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[2]).GetId() == 330)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329 && ((ShapeOption)ihl.selection.iil[2]).GetId() == 330)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[2]).GetValue()) / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[2]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329 && ((ShapeOption)ihl.selection.iil[2]).GetId() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
@@ -82,28 +82,28 @@ namespace Shapes.Arrows3
 				}
 				break;
 			case 1:
-				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
+				if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 329)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;
 					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;
@@ -112,42 +112,42 @@ namespace Shapes.Arrows3
 				}
 				break;
 			case 2:
-				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 328)
+				if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 328)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 330)
 				{
 					boxEdge = width - width * (Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f);
 					headInset = height * 5233f / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 329)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 329)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					headEdge = width - width * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 					shaftInset = height * 7905f / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 328 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 328 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f;
 					headEdge = width * 18106f / 21600f;
 					shaftInset = height * Convert.ToSingle(((ShapeOption)ihl.selection.iil[1]).GetValue()) / 21600f;
 				}
-				else if (((ShapeOption)ihl.selection.iil[0]).method_0() == 329 && ((ShapeOption)ihl.selection.iil[1]).method_0() == 330)
+				else if (((ShapeOption)ihl.selection.iil[0]).GetId() == 329 && ((ShapeOption)ihl.selection.iil[1]).GetId() == 330)
 				{
 					boxEdge = width * 14294f / 21600f;
 					headInset = height * 5233f / 21600f;

@@ -34,7 +34,7 @@ namespace Shapes.Arrows4
 				{
 				case 1:
 				{
-					bool flag3 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327;
+					bool flag3 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327;
 					if (flag3)
 					{
 						num = rect.Width - 2f * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f) * rect.Width;

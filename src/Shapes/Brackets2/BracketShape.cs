@@ -37,7 +37,7 @@ namespace Shapes.Brackets2
 				shaftLength = bounds.Width * 0.74703705f;
 				break;
 			case 1:
-				if (((ShapeOption)ihl.selection.iil[0]).method_0() == 327)
+				if (((ShapeOption)ihl.selection.iil[0]).GetId() == 327)
 				{
 					shaftLength = bounds.Width - Convert.ToSingle(((ShapeOption)ihl.selection.iil[0]).GetValue()) / 21600f * bounds.Width;
 					shaftThickness = bounds.Height - 2f * (bounds.Height * 0.2336574f);

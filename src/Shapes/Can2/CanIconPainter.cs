@@ -43,7 +43,7 @@ namespace Shapes.Can2
 			}
 			// The stroke runs only when method_0 is false for the outline style. It repeats the
 			// fill's arcs and sides with the same numbers.
-			if (!this.ShapeData.GetOutlineStyle().method_0())
+			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{
 				this.GraphicsCanvas.imethod_10(pen, x, y, width, height / 3f);
 				this.GraphicsCanvas.imethod_5(pen, x, y, width, height / 3f, 0f, 180f);

@@ -86,7 +86,7 @@ namespace Shapes.Corner2
                 this.Graphics.iaw(brush, path);
             }
             //为去掉跟rect相交处的黑线
-            if (this.Format.Stroke().method_0() == false)
+            if (this.Format.Stroke().IsEmpty() == false)
             {
                 GraphicsPath path = new GraphicsPath();
                 PointF[] pointF = new PointF[4];

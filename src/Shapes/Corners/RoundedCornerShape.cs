@@ -47,7 +47,7 @@ namespace Shapes.Corners
                 Graphics.iaw(brush, path4);
             }
             // Outlines are drawn only after every fill, so no fill can cover a stroke.
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 Graphics.imethod_18(pen, path0);
                 Graphics.imethod_18(pen, path1);

@@ -82,7 +82,7 @@ namespace Shapes.CutRectangles
             float half_line_offset = 0f;
             // Half the pen width lies inside the outline, so the label rect shrinks by that much
             // per side. An outline width of 4 trims 2 from each edge.
-            if( !this.ShapeData.GetOutlineStyle().method_0() )
+            if( !this.ShapeData.GetOutlineStyle().IsNone() )
                 half_line_offset = this.ShapeData.GetOutlineStyle().GetWidth()/2f;
             r.Inflate(-half_line_offset,-half_line_offset);
 

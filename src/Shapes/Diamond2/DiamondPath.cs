@@ -34,7 +34,7 @@ namespace Shapes.Diamond2
 			this.GraphicsCanvas.Reset();
 			// The label box starts at 47% of the width and 60% of the height of the shape bounds.
 			RectangleF rect = new RectangleF(this.ShapeData.GetBounds().X, this.ShapeData.GetBounds().Y, this.ShapeData.GetBounds().Width * 0.47f, this.ShapeData.GetBounds().Height * 0.6f);
-			if (!this.ShapeData.GetOutlineStyle().method_0())
+			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{
 				// When method_0 is false for the outline style, the box shrinks by half the
 				// outline width on every side.

@@ -36,11 +36,11 @@ namespace Shapes.Geometry
 			{
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						adjustX = System.Convert.ToSingle(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjustY = System.Convert.ToSingle(option.GetValue());
 					}
@@ -311,11 +311,11 @@ namespace Shapes.Geometry
 			{
 				foreach (ayg.ShapeOption option in options)
 				{
-					if (option.method_0() == 327)
+					if (option.GetId() == 327)
 					{
 						adjustX = System.Convert.ToSingle(option.GetValue());
 					}
-					if (option.method_0() == 328)
+					if (option.GetId() == 328)
 					{
 						adjustY = System.Convert.ToSingle(option.GetValue());
 					}
@@ -447,7 +447,7 @@ namespace Shapes.Geometry
 				}
 			}
 			System.Drawing.RectangleF textBounds = labelArea;
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				// Shrinks by half the outline width on each side to keep the text inside the
 				// stroke; a width of 4 narrows the rectangle by 4 in total. This is applied unless

@@ -33,7 +33,7 @@ namespace Shapes.Grid
 			{
 				this.GraphicsCanvas.iba(brush, rect);
 			}
-			if (!this.ShapeData.GetOutlineStyle().method_0())
+			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{
 				this.GraphicsCanvas.iam(pen, x, y, width, height);
 				this.GraphicsCanvas.imethod_16(pen, x + width / 8f, y, x + width / 8f, y + height);

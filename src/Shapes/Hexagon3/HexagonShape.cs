@@ -78,7 +78,7 @@ internal class HexagonShape : ShapeRenderer
 		RectangleF rectangleF = Format.Bounds();
 		// Inflate with a negative amount shrinks every side. A jwl() of 4 takes 2 off each edge
 		// and 4 off the width.
-		if (!Format.Stroke().method_0())
+		if (!Format.Stroke().IsEmpty())
 		{
 			rectangleF.Inflate((0f - Format.Stroke().Width()) / 2f, (0f - Format.Stroke().Width()) / 2f);
 		}

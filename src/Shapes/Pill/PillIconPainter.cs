@@ -43,7 +43,7 @@ namespace Shapes.Pill
 				graphicsPath2.CloseFigure();
 				this.GraphicsCanvas.iaw(brush, graphicsPath2);
 			}
-			if (!this.ShapeData.GetOutlineStyle().method_0())
+			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{
 				this.GraphicsCanvas.imethod_10(pen, x + 2f * width / 3f, y, width / 3f, height);
 				this.GraphicsCanvas.imethod_5(pen, x + 2f * width / 3f, y, width / 3f, height, 90f, 180f);

@@ -45,7 +45,7 @@ namespace Shapes.Presets
 				// A single option with id 330 sets num8; any other id keeps all defaults.
 				case 1:
 				{
-					bool flag17 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327;
+					bool flag17 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327;
 					if (flag17)
 					{
 						num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
@@ -55,7 +55,7 @@ namespace Shapes.Presets
 					}
 					else
 					{
-						bool flag18 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328;
+						bool flag18 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 328;
 						if (flag18)
 						{
 							num5 = rect.Height * 0.25462964f;
@@ -65,7 +65,7 @@ namespace Shapes.Presets
 						}
 						else
 						{
-							bool flag19 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 329;
+							bool flag19 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 329;
 							if (flag19)
 							{
 								num5 = rect.Height * 0.25462964f;
@@ -78,7 +78,7 @@ namespace Shapes.Presets
 								num5 = rect.Height * 0.25462964f;
 								num6 = rect.Width * (float)5200 / 21600f;
 								num7 = rect.Height * (float)2630 / 21600f;
-								num8 = rect.Width * ((((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 330) ? Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) : (float)8193) / 21600f;
+								num8 = rect.Width * ((((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 330) ? Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) : (float)8193) / 21600f;
 							}
 						}
 					}
@@ -86,7 +86,7 @@ namespace Shapes.Presets
 				}
 				case 2:
 				{
-					bool flag3 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 328;
+					bool flag3 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 328;
 					bool flag4 = flag3;
 					if (flag4)
 					{
@@ -96,7 +96,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
-					bool flag5 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329;
+					bool flag5 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 329;
 					flag4 = flag5;
 					if (flag4)
 					{
@@ -106,7 +106,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
-					bool flag6 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 330;
+					bool flag6 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 330;
 					flag4 = flag6;
 					if (flag4)
 					{
@@ -116,7 +116,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						break;
 					}
-					bool flag7 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329;
+					bool flag7 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 329;
 					flag4 = flag7;
 					if (flag4)
 					{
@@ -126,7 +126,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
-					bool flag8 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 330;
+					bool flag8 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 330;
 					flag4 = flag8;
 					if (flag4)
 					{
@@ -136,7 +136,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 						break;
 					}
-					bool flag9 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 330;
+					bool flag9 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 330;
 					flag4 = flag9;
 					if (flag4)
 					{
@@ -156,7 +156,7 @@ namespace Shapes.Presets
 				}
 				case 3:
 				{
-					bool flag10 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 329;
+					bool flag10 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).GetId() == 329;
 					bool flag11 = flag10;
 					if (flag11)
 					{
@@ -166,7 +166,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * (float)8193 / 21600f;
 						break;
 					}
-					bool flag12 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 330;
+					bool flag12 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).GetId() == 330;
 					flag11 = flag12;
 					if (flag11)
 					{
@@ -176,7 +176,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						break;
 					}
-					bool flag13 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 330;
+					bool flag13 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 329 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).GetId() == 330;
 					flag11 = flag13;
 					if (flag11)
 					{
@@ -186,7 +186,7 @@ namespace Shapes.Presets
 						num8 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
 						break;
 					}
-					bool flag14 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).method_0() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).method_0() == 330;
+					bool flag14 = ((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() == 328 && ((ayg.ShapeOption)this.ihl.selection.iil[2]).GetId() == 330;
 					flag11 = flag14;
 					if (flag11)
 					{

@@ -71,7 +71,7 @@ namespace Shapes.Scallop
             }
 
             //为去掉跟rect相交处的黑线
-            if (this.Format.Stroke().method_0() == false)
+            if (this.Format.Stroke().IsEmpty() == false)
             {
                 // The stroke uses the same arcs split into two open figures: the right side and
                 // the left side.

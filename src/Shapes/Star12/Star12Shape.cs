@@ -104,7 +104,7 @@ namespace Shapes.Star12
                 Format.GetLayoutBounds().Width * 0.48f, 
                 Format.GetLayoutBounds().Height * 0.48f);
             // Unless method_0 reports true, every side moves in by half of Stroke().jwl().
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 rec.Inflate(-(Format.Stroke().Width() / 2f), -(Format.Stroke().Width() / 2f));
             }

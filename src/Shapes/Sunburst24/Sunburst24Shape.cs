@@ -51,7 +51,7 @@ namespace Shapes.Sunburst24
 			// inside the star. With h = 100, each side loses 19.27.
 			rectangleF.Width -= starInset;
 			rectangleF.Height -= starInset;
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				rectangleF.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}

@@ -52,7 +52,7 @@ namespace Shapes.Sunburst8
 			// inside the star. The width is trimmed by an amount derived from the height.
 			rectangleF.Width -= starInset;
 			rectangleF.Height -= starInset;
-			if (!ShapeData.GetOutlineStyle().method_0())
+			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
 				rectangleF.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}

@@ -969,7 +969,7 @@ namespace Spreadsheet.Borders
 							}
 						}
 					}					
-					msPropriete.method_18().imethod_3(picl1ListTE);
+					msPropriete.GetCategories().imethod_3(picl1ListTE);
 					// Only bottom groups that span every column level and are neither skj nor skh
 					// contribute. A null summary field skips the entry, so the size list can be
 					// shorter than bottomGroups.
@@ -988,7 +988,7 @@ namespace Spreadsheet.Borders
 							}
 						}
 					}
-					msPropriete.method_16().imethod_3(picl1ListTSize);
+					msPropriete.GetValues().imethod_3(picl1ListTSize);
 					return;
 				}
 			}
@@ -1079,7 +1079,7 @@ namespace Spreadsheet.Borders
 							}
 						}
 					}
-					msPropriete1.method_18().imethod_3(PICL1ListTU);
+					msPropriete1.GetCategories().imethod_3(PICL1ListTU);
 					for (int k = 0; k < bottomGroups.Count; k++)
 					{
 						Fields2.FieldDescriptor msCST = (Fields2.FieldDescriptor) bottomGroups[k];
@@ -1098,7 +1098,7 @@ namespace Spreadsheet.Borders
 							}
 						}
 					}
-					msPropriete1.method_16().imethod_3(PICL1ListTSize);
+					msPropriete1.GetValues().imethod_3(PICL1ListTSize);
 					++iShift;
 				}
 			}

@@ -932,23 +932,23 @@ namespace Spreadsheet.Import
 			TextContent content = null;
 			if (writer.GetKind() == ItemKind.CheckBox)
 			{
-				content = ((CheckBoxField)writer).method_63();
+				content = ((CheckBoxField)writer).GetTextContent();
 			}
 			else if (writer.GetKind() == ItemKind.Label)
 			{
-				content = ((LabelControl)writer).method_63();
+				content = ((LabelControl)writer).GetTextContent();
 			}
 			else if (writer.GetKind() == ItemKind.Button)
 			{
-				content = ((PageShape)writer).method_63();
+				content = ((PageShape)writer).GetTextContent();
 			}
 			else if (writer.GetKind() == ItemKind.OptionButton)
 			{
-				content = ((Formulas4.FormulaCell)writer).method_63();
+				content = ((Formulas4.FormulaCell)writer).GetTextContent();
 			}
 			else if (writer.GetKind() == ItemKind.GroupBox)
 			{
-				content = ((FilterQuery)writer).method_63();
+				content = ((FilterQuery)writer).GetTextContent();
 			}
 			else
 			{
@@ -1009,10 +1009,10 @@ namespace Spreadsheet.Import
 					FontFormat format = writer.GetFontFormat();
 					// Insets use the object's own resolution, not the importer's, and are applied
 					// only when there are exactly four parts.
-					format.SetLeft(ParseLength(parts[0], FeatureFlags.atbh(413130), writer.method_25().GetDpi()));
-					format.SetWidth(ParseLength(parts[1], FeatureFlags.atbh(413138), writer.method_25().GetDpi()));
-					format.SetTop(ParseLength(parts[2], FeatureFlags.atbh(413146), writer.method_25().GetDpi()));
-					format.SetHeight(ParseLength(parts[3], FeatureFlags.atbh(413154), writer.method_25().GetDpi()));
+					format.SetLeft(ParseLength(parts[0], FeatureFlags.atbh(413130), writer.GetWorkbook().GetDpi()));
+					format.SetWidth(ParseLength(parts[1], FeatureFlags.atbh(413138), writer.GetWorkbook().GetDpi()));
+					format.SetTop(ParseLength(parts[2], FeatureFlags.atbh(413146), writer.GetWorkbook().GetDpi()));
+					format.SetHeight(ParseLength(parts[3], FeatureFlags.atbh(413154), writer.GetWorkbook().GetDpi()));
 					format.SetItalic(false);
 				}
 			}

@@ -66,8 +66,8 @@ namespace Spreadsheet.Packaging {
 				output = new WriteOptions(stream);
 				// Compression is set before any entry is opened, so every entry written through
 				// output uses it.
-				output.method_6(CompressionLevel.Default);
-				output.method_10(CompressionMethod.Deflate);
+				output.SetLevel(CompressionLevel.Default);
+				output.SetMethod(CompressionMethod.Deflate);
 				// Extra stored parts are written first, before Prepare and before the workbook
 				// part. Their headers therefore come first in the relationship list.
 				WriteExtraParts();
@@ -345,7 +345,7 @@ namespace Spreadsheet.Packaging {
 			PackageArchive archive = PackageArchive.mab(dataStream);
 			foreach (ArchiveEntry entry in archive)
 			{
-				if ((entry.method_18()) || (entry.GetName() == FeatureFlags.atbh(177204))) continue;
+				if ((entry.IsDirectory()) || (entry.GetName() == FeatureFlags.atbh(177204))) continue;
 				Stream entryStream = archive.OpenEntry(entry);
 				byte[] buffer;
 				buffer = new byte[(int) (entry.GetLength())];
@@ -354,7 +354,7 @@ namespace Spreadsheet.Packaging {
 				// The copied entry keeps its inner name, joined to the prefix, and gets its own
 				// header below.
 				ArchiveEntry target = output.PutNextEntry(prefix + FeatureFlags.atbh(177250) + entry.GetName());
-				target.method_5(DateTime.Now);
+				target.SetModified(DateTime.Now);
 				output.Write(buffer, 0, buffer.Length);
 				output.Flush();
 				packageEntries.Add(new ExportHeader(FeatureFlags.atbh(177256), prefix + FeatureFlags.atbh(177276) + entry.GetName()));
@@ -369,7 +369,7 @@ namespace Spreadsheet.Packaging {
 		private void WriteEntry(string name, byte[] data) {
 			if (data != null) {
 				ArchiveEntry entry = output.PutNextEntry(name);
-				entry.method_5(DateTime.Now);
+				entry.SetModified(DateTime.Now);
 				output.Write(data, 0, data.Length);
 				output.Flush();
 			}
@@ -380,7 +380,7 @@ namespace Spreadsheet.Packaging {
 		/// </summary>
 		internal static XmlTextWriter CreateXmlWriter(string name, WriteOptions target) {
 			ArchiveEntry entry = target.PutNextEntry(name);
-			entry.method_5(DateTime.Now);
+			entry.SetModified(DateTime.Now);
 			XmlTextWriter writer = new XmlTextWriter(target, System.Text.Encoding.UTF8);
 			return writer;
 		}
@@ -392,7 +392,7 @@ namespace Spreadsheet.Packaging {
 				while (parts.MoveNext()) {
 					byte[] content = (byte[]) parts.Value;
 					ArchiveEntry entry = output.PutNextEntry((string) parts.Key);
-					entry.method_5(DateTime.Now);
+					entry.SetModified(DateTime.Now);
 					output.Write(content, 0, content.Length);
 					ExportHeader header = new ExportHeader(FeatureFlags.atbh(177282), (string) parts.Key);
 					this.packageEntries.Add(header);

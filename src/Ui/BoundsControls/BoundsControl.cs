@@ -34,7 +34,7 @@ namespace Ui.BoundsControls
 
         internal BoundsControl(bpr.ChartModel2 @as) : base(@as)
         {
-            method_8(bua.AnchorMode.Bounds);
+            SetAnchorMode(bua.AnchorMode.Bounds);
         }
 
         public override int X

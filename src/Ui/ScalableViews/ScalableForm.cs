@@ -24,7 +24,7 @@ namespace Ui.ScalableViews
             {
                 ryj = @as.GetChartArea().AutoScaleFont;
             }
-            method_8(bua.AnchorMode.Scaled);
+            SetAnchorMode(bua.AnchorMode.Scaled);
         }
 
         public cft.Category GetScaleMode()
@@ -49,8 +49,8 @@ namespace Ui.ScalableViews
             }
             else
             {
-                method_19(true);
-                method_21(true);
+                SetAutoLeft(true);
+                SetAutoTop(true);
                 SetAutoSize(true);
             }
             scaleMode = @as;

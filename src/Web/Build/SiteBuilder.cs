@@ -151,7 +151,7 @@ namespace Web.Build
 			int ret = 1;
 			foreach (ld.ArchiveEntry node in resources)
 			{
-				if (node.method_18())
+				if (node.IsDirectory())
 				{
 					continue;
 				}

@@ -48,7 +48,7 @@ namespace Workbook.CellText
             this.textOnlyValues = new Hashtable();
             this.valueCache = new Hashtable();
             this.columnParsers = options.GetColumnTypes();
-            Formatting4.LocaleFormatter locale = worksheet.GetPageSetup().GetWorkbook().GetSettings().method_3();
+            Formatting4.LocaleFormatter locale = worksheet.GetPageSetup().GetWorkbook().GetSettings().GetNumberFormats();
             this.numberParser = locale.DateFormatter();
             this.dateParser = locale.TimeFormatter();
         }

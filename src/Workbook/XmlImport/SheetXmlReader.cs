@@ -573,18 +573,18 @@ namespace Workbook.XmlImport
                 }
                 if (styleId != -1)
                 {
-                    format.method_6((int) this.registry.Tables[styleId]);
+                    format.SetStyleIndex((int) this.registry.Tables[styleId]);
                 }
                 else
                 {
-                    format.method_6(15);
+                    format.SetStyleIndex(15);
                 }
                 if (outlineLevel != -1)
                 {
                     format.method_4((byte) outlineLevel);
                 }
                 format.SetHidden(hidden);
-                format.method_15(collapsed);
+                format.SetCollapsed(collapsed);
             }
         }
 

@@ -59,7 +59,7 @@ internal class BarRenderer : ShapeRendering5.ShapeRenderer {
             fy1=-fy1+width;fy2=-fy2+width;dx=dwx;}
             if(Format.IsGrouped()){fx1=-fx1+height;fx2=-fx2+height;dy=dwy;}
             RectangleF rect=new RectangleF(left+dx,top+dy,width,height);
-            if(!Format.Stroke().method_0())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
+            if(!Format.Stroke().IsEmpty())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                 float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect.Width-=RotationByAdj;}}
                     DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());

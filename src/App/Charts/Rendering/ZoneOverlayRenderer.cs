@@ -138,7 +138,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
                 // comes first so the outline is painted over the fill.
                 if(!Format.Style().GetIsNone()){
                     Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),polygons[i]);Graphics.iaw(b,polygons[i]);}
-                    if(!Format.Stroke().method_0())Graphics.imethod_18(p,polygons[i]);}
+                    if(!Format.Stroke().IsEmpty())Graphics.imethod_18(p,polygons[i]);}
                     // Text is drawn on top of the paths and before smoothing is restored, so it is
                     // also drawn with antialiasing.
                     DrawText();Graphics.imethod_55(oldSmoothing);
@@ -151,7 +151,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
         RectangleF rect_small=new RectangleF(Format.Bounds().X+Format.Bounds().Width*0.16f,Format.Bounds().Y+Format.Bounds().Height*0.23f,Format.Bounds().Width*0.6f,Format.Bounds().Height*0.6f);
             // This insets each side by half the line width. With a 4-unit line, the box from the
             // example becomes (34,25,116,56).
-            if(!Format.Stroke().method_0())rect_small.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
+            if(!Format.Stroke().IsEmpty())rect_small.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                 float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 // Alignments 7 and 9 shift the box right by the font spacing, 0 and 8 narrow it by
                 // that amount, and all others leave it unchanged. The juj offsets are added last

@@ -56,7 +56,7 @@ internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
                                         if(Format.IsGrouped()){X1=-X1+height;X2=-X2+height;Y3=-Y3+height;fy=fwy;}
                                         // This is the same rectangle Draw fills, inset by half the
                                         // line width when a line is drawn.
-                                        RectangleF rect=new RectangleF(left+fx,top+fy,width,height);if(!Format.Stroke().method_0())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
+                                        RectangleF rect=new RectangleF(left+fx,top+fy,width,height);if(!Format.Stroke().IsEmpty())rect.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                                         float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                                         if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect.Width-=RotationByAdj;}}
                                             DiagramRenderer.DrawLabel(Graphics,Format,rect,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());

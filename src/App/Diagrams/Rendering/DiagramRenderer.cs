@@ -63,7 +63,7 @@ namespace App.Diagrams.Rendering
         {
             // Color.Empty has alpha 0, so this pen draws nothing visible. No dash, compound or cap
             // settings are applied on this path.
-            if (lineStyle.method_0())
+            if (lineStyle.IsEmpty())
                 return new Pen(Color.Empty);
             Pen pen = null;
             // Both branches use the same jwg() colour and jwl() width. Dash styles are only
@@ -894,7 +894,7 @@ namespace App.Diagrams.Rendering
             points.Add(new PointF(textObj.Bounds().Right, textObj.Bounds().Bottom));
             // When method_0() is true only the four corners count; CreateLinePen gives such a
             // style a Color.Empty pen.
-            if (!style.method_0())
+            if (!style.IsEmpty())
             {
                 float lineWidth = style.Width();
                 float startLength = 0f;

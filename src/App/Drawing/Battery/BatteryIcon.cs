@@ -90,7 +90,7 @@ namespace App.Drawing.Battery
 				
 			}
 			// The brush pass runs before the pen pass, so the outline is not painted over.
-			if (!Format.Stroke().method_0())
+			if (!Format.Stroke().IsEmpty())
 			{
 				Graphics.iam(pe, left, top + h2, h1, h2a);
 				Graphics.iam(pe, left + 0.06444f * alllength2, top + h2, j1, h2a);

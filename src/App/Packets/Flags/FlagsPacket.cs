@@ -14,7 +14,7 @@ namespace App.Packets.Flags
 			SetPacketId(0x1044);
 			SetPayloadLength(4);
 			Payload = new byte[4];
-			Payload[0] = (byte)chart.method_10();
+			Payload[0] = (byte)chart.GetLayoutFlags();
 			Payload[2] = (byte)chart.GetDisplayBlanksAs();
 		}
 	}

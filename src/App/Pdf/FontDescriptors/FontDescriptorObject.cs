@@ -31,7 +31,7 @@ namespace App.Pdf.FontDescriptors
             writer.aelb("<SignatureInfo>", " #610");
             writer.aelb("<Signature>", string.Format(" #632", this.font.GetFullName()));
             writer.aelb("<ScreenDescriptorInfo>", " #666");
-            writer.aelb("<ScreenWidth>", this.fontFile.method_1());
+            writer.aelb("<ScreenWidth>", this.fontFile.GetIndirectReference());
             // Widths from GetWidthArray are scaled by ScaleToEm to 1000 units per em, which
             // matches this value.
             writer.aelg("<UnitsPerEm>", 1000);

@@ -55,8 +55,8 @@ namespace App.Pdf.FontFiles
                 // stream is written in WriteObject.
                 this.headerStream = new StreamObject(this.aeid);
                 this.headerStream.WriteByte(128);
-                writer.aelb("<StartImagesInfo>", this.headerStream.method_1());
-                writer.aelb("<EndImagesInfo>", this.fontStream.method_1());
+                writer.aelb("<StartImagesInfo>", this.headerStream.GetIndirectReference());
+                writer.aelb("<EndImagesInfo>", this.fontStream.GetIndirectReference());
             }
             writer.aela();
             writer.EndObject();

@@ -25,18 +25,18 @@ namespace App.Pdf.ImageObjects
 
             writer.aekz();
             writer.aelb("<UnlzwInfo>", " #513");
-            writer.aelb("<ColorMapInfo>", colorTable.method_1());
+            writer.aelb("<ColorMapInfo>", colorTable.GetIndirectReference());
             // The transparency entries are written only when method_2 returns false.
             if (!imageFlags.method_2())
             {
                 writer.aelb("<TransparentColorInfo>", " #525");
                 writer.aelb("<TransparentColorIndex>", imageFlags.method_3());
             }
-            if (aeid.method_1().aenw() == Client.Settings2.ComplianceLevel.PdfA)
+            if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)
             {
-                writer.aelb("<BlaaInfo>", aeid.method_4().method_1());
+                writer.aelb("<BlaaInfo>", aeid.method_4().GetIndirectReference());
                 writer.aekn(" #537");
-                writer.aekn(aeid.method_5().method_1());
+                writer.aekn(aeid.method_5().GetIndirectReference());
                 writer.aekn(" #549");
             }
             writer.aela();
@@ -46,7 +46,7 @@ namespace App.Pdf.ImageObjects
             imageFlags.amka(writer);
             // This repeats the PdfA test above, so the objects written here match the ones
             // referenced in the entry.
-            if (aeid.method_1().aenw() == Client.Settings2.ComplianceLevel.PdfA)
+            if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)
             {
                 aeid.method_4().WriteObject(writer);
                 aeid.method_5().WriteObject(writer);

@@ -139,8 +139,8 @@ namespace App.Pdf.TrueTypeFonts
             writer.aelb("<FileHeadValueInfo>", " #728");
             writer.aelb("<MagicWord>", string.Format(" #750", this.fullName));
 
-            writer.aelb("<SignatureInfo>", string.Format(" #772", this.descriptor.method_1()));
-            writer.aelb("<TTFFileStructureInfo>", cmapStream.method_1());
+            writer.aelb("<SignatureInfo>", string.Format(" #772", this.descriptor.GetIndirectReference()));
+            writer.aelb("<TTFFileStructureInfo>", cmapStream.GetIndirectReference());
 
             writer.aela();
             writer.EndObject();

@@ -105,7 +105,7 @@ namespace App.Shapes.Bevel2
 				Graphics.iay(brush, leftFace);
 				Graphics.iay(brush, centerFace);
 			}
-			if (!this.Format.Stroke().method_0())
+			if (!this.Format.Stroke().IsEmpty())
 			{
 				Graphics.imethod_20(pen, topFace);
 				Graphics.imethod_20(pen, rightFace);

@@ -153,7 +153,7 @@ namespace App.Shapes.Cylinder
 					}
 				}
 			}
-			if (!this.Format.Stroke().method_0())
+			if (!this.Format.Stroke().IsEmpty())
 			{
 				if (capHeight == 0f)
 				{

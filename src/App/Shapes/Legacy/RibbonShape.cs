@@ -130,7 +130,7 @@ namespace App.Shapes.Legacy
                     // A lone option is sorted by id. 327 goes to the first value, 328 to the
                     // second, and 329 to the third. The rest use their defaults.
                     case 1:
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327)
                         {
                             // Convert.ToInt32 throws for a value that cannot be converted or
                             // exceeds the int range. The exception escapes RenderShape before
@@ -140,7 +140,7 @@ namespace App.Shapes.Legacy
                             adjust3 = 7200;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
@@ -149,26 +149,26 @@ namespace App.Shapes.Legacy
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 7200;
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 7200;
                         break;
                     // Pairs are recognised by position, lower id first: 327 then 328, 327 then
                     // 329, or 328 then 329. The absent value takes its default.
                     case 2:
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 328)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             adjust3 = 7200;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());

@@ -130,7 +130,7 @@ namespace App.Shapes.Variants
                     // One option is routed by id. 327 sets the first value, 328 the second, and
                     // 329 the third. The others take their defaults.
                     case 1:
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327)
                         {
                             // Convert.ToInt32 throws on a value it cannot convert or one beyond
                             // the int range. The exception ends RenderShape before any drawing.
@@ -139,7 +139,7 @@ namespace App.Shapes.Variants
                             adjust3 = 7200;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
@@ -148,26 +148,26 @@ namespace App.Shapes.Variants
                         }
                         adjust1 = 13000;
                         adjust2 = 19400;
-                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 7200;
+                        adjust3 = ((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 329 ? System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue()) : 7200;
                         break;
                     // Two options are matched by position with the lower id first: 327 then 328,
                     // 327 then 329, or 328 then 329. The missing value gets its default.
                     case 2:
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 328)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 328)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             adjust3 = 7200;
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 327 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());
                             adjust2 = 19400;
                             adjust3 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetValue());
                             break;
                         }
-                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).method_0() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).method_0() == 329)
+                        if (((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetId() == 328 && ((ayg.ShapeOption)this.ShapeData.selection.iil[1]).GetId() == 329)
                         {
                             adjust1 = 13000;
                             adjust2 = System.Convert.ToInt32(((ayg.ShapeOption)this.ShapeData.selection.iil[0]).GetValue());

@@ -28,7 +28,7 @@ namespace App.Signing.Documents
         internal override void Write(OutputContext context)
         {
             ld.ArchiveEntry entry = context.Writer.PutNextEntry(Name);
-            entry.method_5(DateTime.Now);
+            entry.SetModified(DateTime.Now);
             // Reset so text built for an earlier entry is not carried into this one.
             context.Output = "";
             foreach (OutputNode child in Children)

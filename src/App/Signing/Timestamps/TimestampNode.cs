@@ -23,7 +23,7 @@ namespace App.Signing.Timestamps
         {
             ld.ArchiveEntry entry = context.Writer.PutNextEntry(Name);
             // DateTime.Now is local time, so the stamp depends on the machine's time zone.
-            entry.method_5(DateTime.Now);
+            entry.SetModified(DateTime.Now);
             context.Writer.rdr();
             foreach (OutputNode child in Children)
             {

@@ -46,7 +46,7 @@ namespace Drawing.Shapes.Badge
             // Text goes in a fixed part of the layout bounds: 28% to 65% across and 36% to 76%
             // down. For 100 by 100 bounds at the origin, that is (28, 36, 37, 40).
             RectangleF textBounds = new RectangleF(Format.GetLayoutBounds().X + Format.GetLayoutBounds().Width * 0.28f, Format.GetLayoutBounds().Y + Format.GetLayoutBounds().Height * 0.36f, Format.GetLayoutBounds().Width * 0.37f, Format.GetLayoutBounds().Height * 0.4f);
-            if (!Format.Stroke().method_0())
+            if (!Format.Stroke().IsEmpty())
             {
                 // This shrinks each side by half of Format.Stroke().jwl(); with jwl 4, a 37-wide
                 // area becomes 33.

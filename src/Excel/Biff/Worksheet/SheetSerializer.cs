@@ -33,11 +33,11 @@ namespace Excel.Biff.Worksheet
 				// writing pass below sees all items already prepared.
 				foreach (bwf.DrawingObject item in this.items)
 				{
-					item.method_27().WritePaths();
+					item.GetLayout().WritePaths();
 				}
 				foreach (bwf.DrawingObject item2 in this.items)
 				{
-					if (!item2.method_33())
+					if (!item2.HasParent())
 					{
 						if (item2.IsGroup())
 						{
@@ -161,7 +161,7 @@ namespace Excel.Biff.Worksheet
 							break;
 						}
 					}
-					CellFormatting.CellFormat cellFormat = formulaCell.method_27().GetPageLayout();
+					CellFormatting.CellFormat cellFormat = formulaCell.GetLayout().GetPageLayout();
 					// This runs once per record, so a range written as three records raises the
 					// font index by three.
 					cellFormat.SetFontIndex(cellFormat.GetFontIndex() + 1);
@@ -181,7 +181,7 @@ namespace Excel.Biff.Worksheet
 			}
 			if (formulaCell.GetSharedFormulaOwner() is Ranges3.RangeGroupList)
 			{
-				string reference = formulaCell.method_26().hlf();
+				string reference = formulaCell.GetSheet().hlf();
 				int row2 = 0;
 				int column2 = 0;
 				App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(reference, out row2, out column2);
@@ -206,7 +206,7 @@ namespace Excel.Biff.Worksheet
 					// One record per footer, ending two rows above OriginX. For example, OriginX
 					// 10 with 3 footers gives rows 6, 7 and 8, all in column OriginY + 1.
 					row3 = (ushort)(document.OriginX - 1 - (footers.Count() - j));
-					CellFormatting.CellFormat cellFormat3 = formulaCell.method_27().GetPageLayout();
+					CellFormatting.CellFormat cellFormat3 = formulaCell.GetLayout().GetPageLayout();
 					cellFormat3.SetFontIndex(cellFormat3.GetFontIndex() + 1);
 					chunkWriter.asvd(formulaCell, headerSize, row3, column3, (byte)(column3 + 1));
 					chunkWriter.asvg(this.writer);
@@ -253,40 +253,40 @@ namespace Excel.Biff.Worksheet
 				switch (item.GetKind())
 				{
 				case bwq.ItemKind.Image:
-					this.WriteTextObject(item, ((Gadgets.ImageControl)item).method_63());
+					this.WriteTextObject(item, ((Gadgets.ImageControl)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Comment:
 					this.WriteTextObject(item, ((Zones.ZoneHandler)item).GetZoneHostInternal().TextData());
 					break;
 				case bwq.ItemKind.Table:
-					this.WriteTextObject(item, ((Tables.Table)item).method_63());
+					this.WriteTextObject(item, ((Tables.Table)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Diagram:
-					this.WriteTextObject(item, ((Diagrams.DiagramShape)item).method_63());
+					this.WriteTextObject(item, ((Diagrams.DiagramShape)item).GetTextContent());
 					break;
 				case bwq.ItemKind.WordArt:
-					this.WriteTextObject(item, ((App.Shapes5.WordArtShape)item).method_63());
+					this.WriteTextObject(item, ((App.Shapes5.WordArtShape)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Chart:
-					this.templateWriter.WriteDialogItem(((br.ChartSeries)item).method_69());
+					this.templateWriter.WriteDialogItem(((br.ChartSeries)item).GetChart());
 					break;
 				case bwq.ItemKind.Connector:
-					this.WriteTextObject(item, ((Connectors.Connector)item).method_63());
+					this.WriteTextObject(item, ((Connectors.Connector)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Page:
-					this.WriteTextObject(item, ((Pages.PageShape)item).method_63());
+					this.WriteTextObject(item, ((Pages.PageShape)item).GetTextContent());
 					break;
 				case bwq.ItemKind.CheckBox:
-					this.WriteTextObject(item, ((Checkboxes.CheckBoxField)item).method_63());
+					this.WriteTextObject(item, ((Checkboxes.CheckBoxField)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Formula:
-					this.WriteTextObject(item, ((Formulas4.FormulaCell)item).method_63());
+					this.WriteTextObject(item, ((Formulas4.FormulaCell)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Label:
-					this.WriteTextObject(item, ((Annotations2.LabelControl)item).method_63());
+					this.WriteTextObject(item, ((Annotations2.LabelControl)item).GetTextContent());
 					break;
 				case bwq.ItemKind.Filter:
-					this.WriteTextObject(item, ((Filtering.FilterQuery)item).method_63());
+					this.WriteTextObject(item, ((Filtering.FilterQuery)item).GetTextContent());
 					break;
 				default:
 					return;

@@ -33,9 +33,9 @@ namespace Excel.Comments.Authors
 			for (int i = 0; i < this.Count; i++)
 			{
 				bbx.GroupInfo info = (bbx.GroupInfo)base[i];
-				if (info.method_1() == size)
+				if (info.PaneKind() == size)
 				{
-					return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(info.method_5(), info.method_7());
+					return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(info.ActiveRow(), info.ActiveColumn());
 				}
 			}
 			return Config2.FeatureFlags.atbh(219710);
@@ -72,7 +72,7 @@ namespace Excel.Comments.Authors
 					for (int i = 0; i < this.Count; i++)
 					{
 						bbx.GroupInfo existing = (bbx.GroupInfo)base[i];
-						if (existing.method_1() == size)
+						if (existing.PaneKind() == size)
 						{
 							bbx.GroupInfo replacement = new bbx.GroupInfo(size);
 							replacement.vxx(row, column);

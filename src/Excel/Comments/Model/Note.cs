@@ -57,7 +57,7 @@ namespace Excel.Comments.Model
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Shapes2.TextContent TextData()
 		{
-			return this.Shape().method_63();
+			return this.Shape().GetTextContent();
 		}
 
 		internal Shapes2.TextContent GetTextContent() => this.TextData();
@@ -68,21 +68,21 @@ namespace Excel.Comments.Model
 			if (Config2.FeatureFlags.atbg(6924))
 			{
 				int anchorColumn = (int)(this.column + 1);
-				this.shape.method_27().method_7().SetMode(yg.Direction.Default);
+				this.shape.GetLayout().method_7().SetMode(yg.Direction.Default);
 				// The box is normally measured to one row above the note. Row 0 uses a fixed
 				// margin of 1, and rows past 1048570 measure to row - 5, so row 1048575 measures
 				// to 1048570.
 				if (this.row == 0)
 				{
-					this.shape.method_27().method_7().SetTopMargin(1);
+					this.shape.GetLayout().method_7().SetTopMargin(1);
 				}
 				else if (this.row > 1048570)
 				{
-					this.shape.method_27().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 5, 105));
+					this.shape.GetLayout().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 5, 105));
 				}
 				else
 				{
-					this.shape.method_27().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 1, 105));
+					this.shape.GetLayout().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 1, 105));
 				}
 				// The box is normally placed one column to the right. Past column 16380 it is
 				// placed three to the left, so 16383 uses 16380.
@@ -94,9 +94,9 @@ namespace Excel.Comments.Model
 				{
 					anchorColumn = (int)(this.column + 1);
 				}
-				this.shape.method_27().method_7().SetLeftMargin(this.shape.MeasureColumns(0, 0, anchorColumn, 240));
-				this.shape.method_27().method_7().SetBottomMargin(128);
-				this.shape.method_27().method_7().SetRightMargin(74);
+				this.shape.GetLayout().method_7().SetLeftMargin(this.shape.MeasureColumns(0, 0, anchorColumn, 240));
+				this.shape.GetLayout().method_7().SetBottomMargin(128);
+				this.shape.GetLayout().method_7().SetRightMargin(74);
 			}
 		}
 

@@ -2106,7 +2106,7 @@ namespace Spreadsheet.Xml.Export
 			pk.ColumnCollection columns = this.sheet.SheetData().GetColumns();
 			if (columns.Count == 0)
 			{
-				if (columns.qum == null || !columns.qum.method_18())
+				if (columns.qum == null || !columns.qum.IsCustom())
 				{
 					return;
 				}
@@ -2116,7 +2116,7 @@ namespace Spreadsheet.Xml.Export
 			int num = 16383;
 			if (defaultColumn != null)
 			{
-				if (defaultColumn.method_18())
+				if (defaultColumn.IsCustom())
 				{
 					// qvn is later called on this new object rather than on columns.qum, so the
 					// sheet's own default is left unchanged. Its index becomes the lowest start
@@ -2147,7 +2147,7 @@ namespace Spreadsheet.Xml.Export
 					defaultColumn.SetIndex(num2);
 					this.WriteColumn(writer, defaultColumn, column.Index() - num2 - 1);
 				}
-				column.method_5();
+				column.StyleIndex();
 				int num3 = 0;
 				// i moves past every following column whose index is exactly one higher and that
 				// qvv accepts as a match. The i-- then undoes the last step so the for loop's i++
@@ -2192,7 +2192,7 @@ namespace Spreadsheet.Xml.Export
 			writer.WriteStartElement(FeatureFlags.atbh(475384));
 			writer.WriteAttributeString(FeatureFlags.atbh(475394), EnumTextMapper.FormatInt(column.Index() + 1));
 			string value = null;
-			int num = column.method_5();
+			int num = column.StyleIndex();
 			// Styles 15, 4095 and 0, and any index missing from afaw, write no style attribute.
 			if (num != 15)
 			{
@@ -2231,9 +2231,9 @@ namespace Spreadsheet.Xml.Export
 			}
 			// This fixed attribute is written on every column element.
 			writer.WriteAttributeString(FeatureFlags.atbh(475488), FeatureFlags.atbh(475514));
-			if (column.method_3() != 0)
+			if (column.OutlineLevel() != 0)
 			{
-				writer.WriteAttributeString(FeatureFlags.atbh(475520), EnumTextMapper.FormatByte(column.method_3()));
+				writer.WriteAttributeString(FeatureFlags.atbh(475520), EnumTextMapper.FormatByte(column.OutlineLevel()));
 			}
 			if (column.method_14())
 			{
@@ -2970,7 +2970,7 @@ namespace Spreadsheet.Xml.Export
 			this.WriteValueObject(writer, bar.kmq(), extended, true);
 			if (!extended)
 			{
-				Export11.DocumentXmlWriter.WriteColorValue(writer, bar.method_4(), FeatureFlags.atbh(477788));
+				Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetFillColor(), FeatureFlags.atbh(477788));
 			}
 			else
 			{

@@ -310,10 +310,10 @@ namespace Spreadsheet.Xml.Import
 				{
 					buu.CellFormatBuilder dlx = this.worksheet.GetCellStore().GetOrCreate(this.column + i + 1);
 					dlx.SetWidth(this.ToColumnWidth(num2));
-					dlx.method_6(num3);
+					dlx.SetStyleIndex(num3);
 					dlx.method_4((byte)this.outlineLevel);
 					dlx.SetHidden(!flag);
-					dlx.method_15(flag2);
+					dlx.SetCollapsed(flag2);
 				}
 			}
 			this.column += num;
