@@ -14,7 +14,7 @@ namespace Charting11
 			bool automaticPalette = area.GetPlotArea().GetFill().Formatting == cit.TextFormatting2.Automatic;
 			if (automaticPalette)
 			{
-				area.ylv();
+				area.IsSeriesIsolated();
 			}
 			App.Charting4.SeriesCollection seriesList = area.GetSeriesCollection();
 			for (int i = 0; i < seriesList.Count; i++)

@@ -157,7 +157,7 @@ namespace Charting11
 			if (maxValue == minValue && maxValue == 0)
 			{
 				double upper = 1.2;
-				if (IsCountableType(chartType) || isPercent || axis.GetChartArea().ylv() || IsPieLikeType(chartType) || !addHeadroom)
+				if (IsCountableType(chartType) || isPercent || axis.GetChartArea().IsSeriesIsolated() || IsPieLikeType(chartType) || !addHeadroom)
 					upper = 1;
 				axis.MaxValue = upper;
 				maxValue = upper;
@@ -208,7 +208,7 @@ namespace Charting11
 			GenerateTickValues(axis, mode, step, niceMin, niceMax, ticks, originalMax, originalMin, autoMax, autoMin, isPercent);
 			int labelExtent = MeasureLabelExtent(context, axis, horizontal, series, bounds);
 			int available = 0;
-			if (axis.GetChartArea().ylv())
+			if (axis.GetChartArea().IsSeriesIsolated())
 			{
 				if (horizontal)
 					available = (int)axis.GetChartArea().GetPlotLayout().GetPlotWidth();
@@ -529,7 +529,7 @@ namespace Charting11
 				return false;
 			if (area.Type == ChartType.Column3DStacked)
 				return false;
-			if (area.ylv() || area.Type == ChartType.Pie || area.Type == ChartType.Doughnut || area.Type == ChartType.Pie3D)
+			if (area.IsSeriesIsolated() || area.Type == ChartType.Pie || area.Type == ChartType.Doughnut || area.Type == ChartType.Pie3D)
 				return true;
 			return false;
 		}

@@ -16,7 +16,7 @@ namespace EngineRouter
 		{
 			fs.Bootstrap.SLV0fFIsptsZtjvFft17();
 			this.workbook = workbook;
-			if (this.workbook.method_24())
+			if (this.workbook.IsModernLayout())
 			{
 				evaluator = new Formulas5.FormulaEvaluator(this.workbook);
 			}
@@ -29,7 +29,7 @@ namespace EngineRouter
 
 		internal void Calculate()
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				evaluator.ClearCaches();
 				return;
@@ -43,7 +43,7 @@ namespace EngineRouter
 		/// </summary>
 		internal void SetAutoRecalc(bool enabled)
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				evaluator.ForceRecalc = enabled;
 			}
@@ -52,7 +52,7 @@ namespace EngineRouter
 
 		internal object EvaluateFormula(FormulaNode node, Cell cell)
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				return evaluator.EvaluateNode(node, cell);
 			}
@@ -62,7 +62,7 @@ namespace EngineRouter
 
 		internal object GetValue(Cell cell)
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				return evaluator.EvaluateCell(cell);
 			}
@@ -73,7 +73,7 @@ namespace EngineRouter
 		internal void ClearCache()
 		{
 			// Nothing to do for the newer evaluator.
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				return;
 			}
@@ -83,7 +83,7 @@ namespace EngineRouter
 
 		internal void ApplyStyle(bool all, BorderStyle2 style)
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				evaluator.SetScope(all, style);
 				return;
@@ -94,7 +94,7 @@ namespace EngineRouter
 
 		internal void Format(CalculationMode value)
 		{
-			if (workbook.method_24())
+			if (workbook.IsModernLayout())
 			{
 				evaluator.ahle = value;
 				return;

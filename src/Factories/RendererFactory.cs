@@ -8,14 +8,14 @@ namespace Factories
 		/// </summary>
 		internal static wt.ControlEntry CreateRenderer( Runtime2.Workbook2 ser, Spreadsheet3.Sheet graph )
 		{
-			if ( ser.GetWorkbook().method_24() ) return new afq.ModernRenderer( ser, graph );
+			if ( ser.GetWorkbook().IsModernLayout() ) return new afq.ModernRenderer( ser, graph );
 
 			return new aal.LegacyRenderer( ser, graph );
 		}
 
 		internal static wt.ControlEntry CreateNamedRenderer( Runtime2.Workbook2 ser, Spreadsheet3.Sheet graph, string legendText )
 		{
-			if ( ser.GetWorkbook().method_24() ) return new afq.ModernRenderer( ser, graph, legendText );
+			if ( ser.GetWorkbook().IsModernLayout() ) return new afq.ModernRenderer( ser, graph, legendText );
 
 			return new aal.LegacyRenderer( ser, graph, legendText );
 		}

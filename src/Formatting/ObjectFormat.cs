@@ -288,7 +288,7 @@ namespace Formatting
 		public double GetWidth()
 		{
 			int num = 0x254d;
-			if (_innerobject.GetWorkbook().GetWorkbook().method_24())
+			if (_innerobject.GetWorkbook().GetWorkbook().IsModernLayout())
 			{
 				if (_innerobject.GetOutlineSettings() != null)
 				{

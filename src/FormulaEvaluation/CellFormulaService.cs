@@ -311,7 +311,7 @@ namespace FormulaEvaluation
 		{
 			if (writer == null)
 			{
-				writer = workbook.GetWorkbook().method_24() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
+				writer = workbook.GetWorkbook().IsModernLayout() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
 			}
 			return writer.amsa(index, -1, data, row, column, withEquals);
 		}
@@ -336,7 +336,7 @@ namespace FormulaEvaluation
 
 		internal FormulaNode BuildFormula(Cell cell, byte[] data, int length)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 			{
 				return tokenParser.ParseTokens(cell, data, length);
 			}
@@ -346,7 +346,7 @@ namespace FormulaEvaluation
 
 		internal bool HasValue()
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 			{
 				return tokenParser.HasSpecialFunction;
 			}
@@ -360,7 +360,7 @@ namespace FormulaEvaluation
 		/// </summary>
 		internal bool HasRecordType(byte recordType, byte[] buffer)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 			{
 				int num = BitConverter.ToInt32(buffer, 0);
 				return num == 7 && buffer[4] == recordType;
@@ -375,7 +375,7 @@ namespace FormulaEvaluation
 		/// </summary>
 		internal void ReadCellAddress(byte[] buffer, out int index, out int length)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 			{
 				index = (int)BitConverter.ToUInt32(buffer, 5);
 				length = (int)DebugHelpers.ReadUInt14Value(buffer, 9);

@@ -2149,7 +2149,7 @@ namespace FormulaTokens
 							int nameIndex = BitConverter.ToUInt16(tokens, pos + 3) - 1;
 							LinkTarget link = book.ExternalLinks().GetLink(bookIndex);
 							NameEntry entry = (NameEntry)link.Items[nameIndex];
-							CollectNamedReferences(entry.method_5(), -1, -1, baseRow, baseColumn, book, worksheet, references, true, link.GetDecodedPath(), sheetName);
+							CollectNamedReferences(entry.GetData(), -1, -1, baseRow, baseColumn, book, worksheet, references, true, link.GetDecodedPath(), sheetName);
 							pos += 7;
 							break;
 						}

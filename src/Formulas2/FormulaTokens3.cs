@@ -2254,7 +2254,7 @@ namespace Formulas2
 						// the link's decoded path.
 						Links2.LinkTarget link = book.ExternalLinks().GetLink(bookRef);
 						id.NameEntry entry = (id.NameEntry)link.Items[nameIndex];
-						CollectReferences(entry.method_5(), -1, -1, formulaRow, formulaColumn, book, worksheet, collection, true, link.GetDecodedPath(), sheetName);
+						CollectReferences(entry.GetData(), -1, -1, formulaRow, formulaColumn, book, worksheet, collection, true, link.GetDecodedPath(), sheetName);
 						pos += 7;
 						break;
 					}

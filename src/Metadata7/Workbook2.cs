@@ -485,11 +485,6 @@ namespace Metadata7
 			return false;
 		}
 
-		internal bool method_24()
-		{
-			return this.IsModernLayout();
-		}
-
 		/// <summary>
 		/// The sheet names are kept as aliases (a package read them from the workbook part).
 		/// </summary>

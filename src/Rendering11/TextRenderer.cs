@@ -24,7 +24,7 @@ namespace Rendering11
 		/// </summary>
 		internal string Render(Cell cell)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 				return richRenderer.anil(cell);
 			return plainRenderer.amqw(cell);
 		}
@@ -36,7 +36,7 @@ namespace Rendering11
 
 		internal string RenderBytesAt(int id, int position, byte[] data, int offset, int length, bool option)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 				return richRenderer.anin(id, position, data, offset, length, option);
 			return plainRenderer.amqy(id, position, data, offset, length, option);
 		}

@@ -227,11 +227,11 @@ namespace Rendering6
 					return stream;
 				}
 				// An out-of-range index or missing image data yields an uncached empty stream.
-				if (metaFileIndex >= document.BookName().Worksheets().method_87().GetList().Count)
+				if (metaFileIndex >= document.BookName().Worksheets().DrawingGroup().GetList().Count)
 				{
 					return new MemoryStream();
 				}
-				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().method_87().GetList().GetAt(metaFileIndex));
+				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().DrawingGroup().GetList().GetAt(metaFileIndex));
 				stream = new MemoryStream();
 				if (imageItem.GetData() == null)
 				{

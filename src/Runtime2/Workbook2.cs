@@ -1816,11 +1816,6 @@ namespace Runtime2
 			return this.drawingGroup;
 		}
 
-		internal bgk.BlockOwner method_87()
-		{
-			return this.drawingGroup;
-		}
-
 		internal void lhj(bgk.BlockOwner value)
 		{
 			this.drawingGroup = value;

@@ -12,7 +12,7 @@ namespace Serialization2
 	{
 		internal static byte[] SerializeObject(Runtime2.Workbook2 setPC, object objToSubRow)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.EncodeValue(objToSubRow);
 			}
@@ -21,7 +21,7 @@ namespace Serialization2
 
 		internal static object DeserializeObject(Runtime2.Workbook2 setPC, byte[] setSize, int pos)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.DecodeValue(setSize, pos);
 			}
@@ -30,7 +30,7 @@ namespace Serialization2
 
 		internal static bool WriteFlagAt(Runtime2.Workbook2 setPC, byte[] setSize, int pos, bool inplaceModify)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.IsValueToken(setSize, pos, inplaceModify);
 			}
@@ -43,7 +43,7 @@ namespace Serialization2
 			// true, 2 otherwise. Any other pos is used as given.
 			if (pos == -1)
 			{
-				if (setPC.GetWorkbook().method_24())
+				if (setPC.GetWorkbook().IsModernLayout())
 				{
 					pos = 4;
 				}
@@ -94,7 +94,7 @@ namespace Serialization2
 		{
 			// The format flag comes from exec, not from setPC or paste. A copy between two
 			// workbooks therefore follows exec's format.
-			if (exec.method_24())
+			if (exec.IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.UpdateSheetReferences(setSize, pos, offset, setPC, paste, shift, linkTarget, copyRow);
 				return;
@@ -105,7 +105,7 @@ namespace Serialization2
 		internal static byte[] ReadBytes(byte[] setSize, int pos, int offset, Spreadsheet3.Sheet setSerial)
 		{
 			// The format is taken from the book that owns the sheet.
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.PrependSheetPrefix(setSize, pos, offset, setSerial);
 			}
@@ -116,7 +116,7 @@ namespace Serialization2
 		{
 			// The flag is reached through the cell's sheet and its page setup rather than through
 			// a workbook argument.
-			if (setSerial.GetSheet().GetPageSetup().GetWorkbook().method_24())
+			if (setSerial.GetSheet().GetPageSetup().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.MarkDependentCells(setSize, pos, offset, setSerial);
 				return;
@@ -126,7 +126,7 @@ namespace Serialization2
 
 		internal static void WriteRecord(Runtime2.Workbook2 setPC, int id, int pos, int minX_pattern, int minY_pattern, int dx_pattern, int dy_pattern, byte[] s, int col, int index)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.OffsetRelativeReferences(id, pos, minX_pattern, minY_pattern, dx_pattern, dy_pattern, s, col, index);
 				return;
@@ -137,7 +137,7 @@ namespace Serialization2
 		internal static bool ResolveReferences(Hashtable keyL, Hashtable keyA, Spreadsheet3.Sheet setSerial, Spreadsheet3.Sheet copySerial, Hashtable styleTable, int offset, int rowInsert, int rowDelete, byte[] s)
 		{
 			// The flag is read from copySerial's book, not from setSerial's.
-			if (copySerial.BookName().method_24())
+			if (copySerial.BookName().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.RebindFormulaTokens(keyL, keyA, setSerial, copySerial, styleTable, offset, rowInsert, rowDelete, s);
 			}
@@ -146,7 +146,7 @@ namespace Serialization2
 
 		internal static void WriteTable(Runtime2.Workbook2 setPC, Hashtable rVal, bool flag, int id, int shift, int sheet_index, byte[] serial)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.RemapNameIndices(rVal, flag, id, shift, sheet_index, serial);
 				return;
@@ -156,7 +156,7 @@ namespace Serialization2
 
 		internal static void WriteRangeA(Spreadsheet3.Sheet p1, bool isInsert, int pos_starting_from, int num_row_offset, int pos_target, int num_row, int paste_sheet, int copy_sheet, byte[] setSerial)
 		{
-			if (p1.Book().GetWorkbook().method_24())
+			if (p1.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.OffsetTokenCoordinates(p1, isInsert, pos_starting_from, num_row_offset, pos_target, num_row, paste_sheet, copy_sheet, setSerial);
 				return;
@@ -166,7 +166,7 @@ namespace Serialization2
 
 		internal static void WriteRangeRef(Spreadsheet3.Sheet p1, bool isInsert, int pos_starting_from, int num_row_offset, int pos_target, int num_row, int paste_sheet, int copy_sheet, byte[] setSerial)
 		{
-			if (p1.Book().GetWorkbook().method_24())
+			if (p1.Book().GetWorkbook().IsModernLayout())
 			{
 				// The callee takes the array by ref, but this method receives it by value. An
 				// array the callee replaces is seen only inside this method. The caller keeps its
@@ -179,7 +179,7 @@ namespace Serialization2
 
 		internal static void WriteRangeB(Spreadsheet3.Sheet p1, bool isInsert, int pos_starting_from, int num_row_offset, int pos_target, int num_row, int paste_sheet, int copy_sheet, byte[] setSerial)
 		{
-			if (p1.Book().GetWorkbook().method_24())
+			if (p1.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.OffsetColumnReferences(p1, isInsert, pos_starting_from, num_row_offset, pos_target, num_row, paste_sheet, copy_sheet, setSerial);
 				return;
@@ -189,7 +189,7 @@ namespace Serialization2
 
 		internal static bool ReadFieldValue(byte[] data, int pos, int adjust, int multi_sheet, int pos_data, Runtime2.Workbook2 setPC, Spreadsheet5.Worksheet2 setXml, App.Collections.RuleCollection setSStream, bool first, string type_name, string dt_sub_name)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.CollectReferences(data, pos, adjust, multi_sheet, pos_data, setPC, setXml, setSStream, first, type_name, dt_sub_name);
 			}
@@ -199,7 +199,7 @@ namespace Serialization2
 		internal static bool ReadRecordFields(int adjust, int multi_sheet, byte[] pivotCache, int colname_pos, int colname_lenpos, int pos_data, int row_size, int cell_count, Spreadsheet5.Worksheet2 setPct, bool cache_load, Hashtable hash)
 		{
 			// The flag is read through the worksheet's page setup.
-			if (setPct.GetPageSetup().GetWorkbook().method_24())
+			if (setPct.GetPageSetup().GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.ReferencesCell(adjust, multi_sheet, pivotCache, colname_pos, colname_lenpos, pos_data, row_size, cell_count, setPct, cache_load, hash);
 			}
@@ -208,7 +208,7 @@ namespace Serialization2
 
 		internal static bool TryReadHeader(byte[] setSize, int pos, int pos_length, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.ReferencesOtherSheet(setSize, pos, pos_length, setPC);
 			}
@@ -217,7 +217,7 @@ namespace Serialization2
 
 		internal static bool ReadHashtable(byte[] setSize, int pos, int pos_length, Runtime2.Workbook2 setPC, Hashtable hash, Hashtable num_count)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.ReferencesDefinedName(setSize, pos, pos_length, setPC, hash, num_count);
 			}
@@ -226,7 +226,7 @@ namespace Serialization2
 
 		internal static bool ReadBytesInto(byte[] setSize, int pos, int size, int cell_count, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.ReferencesSheetIndex(setSize, pos, size, cell_count);
 			}
@@ -235,7 +235,7 @@ namespace Serialization2
 
 		internal static void WriteBoolArray(byte[] setSize, int pos, int pos_length, bool[] flag, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.MarkUsedSheets(setSize, pos, pos_length, flag);
 				return;
@@ -245,7 +245,7 @@ namespace Serialization2
 
 		internal static void WriteSortedList(byte[] setSize, int pos, int pos_length, SortedList col, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.MarkReferencedNames(setSize, pos, pos_length, col);
 				return;
@@ -255,7 +255,7 @@ namespace Serialization2
 
 		internal static ArrayList ReadArrayList(byte[] setSize, int pos, int pos_length, Runtime2.Workbook2 setPC, Spreadsheet5.Worksheet2 setXml)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.GetReferencedRanges(setSize, pos, pos_length, setPC, setXml);
 			}
@@ -264,7 +264,7 @@ namespace Serialization2
 
 		internal static void WriteHashtable(byte[] setSize, int pos, int pos_length, Hashtable rVal, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.RenumberSheetIndexes(setSize, pos, pos_length, rVal, setPC);
 				return;
@@ -274,7 +274,7 @@ namespace Serialization2
 
 		internal static void WriteInt32Pair(byte[] setSize, int pos, int setRow, int setCol, int colNum, Runtime2.Workbook2 setPC)
 		{
-			if (setPC.GetWorkbook().method_24())
+			if (setPC.GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ResolveRelativeReferences(setSize, pos, setRow, setCol, colNum);
 				return;
@@ -306,7 +306,7 @@ namespace Serialization2
 
 		internal static void WriteSegmentA(Geometry3.Extent setServer, int colsize, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos, int pos_size)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ShiftRangeRows(setServer, colsize, setSerial, to_rmp, result, pos, pos_size);
 				return;
@@ -316,7 +316,7 @@ namespace Serialization2
 
 		internal static void WriteSegmentB(Geometry3.Extent setServer, int colsize, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos, int pos_size)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ShrinkRangeRows(setServer, colsize, setSerial, to_rmp, result, pos, pos_size);
 				return;
@@ -326,7 +326,7 @@ namespace Serialization2
 
 		internal static void WriteSegmentC(Geometry3.Extent setServer, int colsize, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos, int pos_size, int offset, int nspName, int id, int index)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ShiftRangeColumns(setServer, colsize, setSerial, to_rmp, result, pos, pos_size, offset, nspName, id, index);
 				return;
@@ -336,7 +336,7 @@ namespace Serialization2
 
 		internal static void WriteSegmentD(Geometry3.Extent setServer, int colsize, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos, int pos_size)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ShrinkRangeColumns(setServer, colsize, setSerial, to_rmp, result, pos, pos_size);
 				return;
@@ -350,7 +350,7 @@ namespace Serialization2
 		/// </summary>
 		internal static void WriteSegmentE(Geometry3.Extent setServer, int colsize, int pos, Spreadsheet3.Sheet setSerial, bool to_rmp, byte[] result, int pos_size, int strCont)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.MoveRangeTokens(setServer, colsize, pos, setSerial, to_rmp, result, pos_size, strCont);
 				return;
@@ -360,7 +360,7 @@ namespace Serialization2
 
 		internal static bool ReadSegmentHeader(Runtime2.Workbook2 p1, byte[] data, int pos, int size)
 		{
-			if (p1.GetWorkbook().method_24())
+			if (p1.GetWorkbook().IsModernLayout())
 			{
 				return Formulas2.FormulaTokens3.HasNameReference(data, pos, size);
 			}
@@ -369,7 +369,7 @@ namespace Serialization2
 
 		internal static void WriteFlags(Spreadsheet3.Sheet setSerial, bool isRow, int adjust, int multi_sheet, bool first, int newsize, int delsize, int pos_data, byte[] serial)
 		{
-			if (setSerial.Book().GetWorkbook().method_24())
+			if (setSerial.Book().GetWorkbook().IsModernLayout())
 			{
 				Formulas2.FormulaTokens3.ShiftSheetTokens(setSerial, isRow, adjust, multi_sheet, first, newsize, delsize, pos_data, serial);
 				return;

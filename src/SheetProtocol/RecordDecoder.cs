@@ -2345,7 +2345,7 @@ namespace SheetProtocol
 			case 3:
 				if (style.FontIndex() != -1)
 				{
-					chart.GetChartArea().method_40(style.FontIndex());
+					chart.GetChartArea().SetColorIndex(style.FontIndex());
 				}
 				break;
 			}

@@ -19,7 +19,7 @@ namespace Signatures
 
             result = new StringBuilder();
             result.Append('=');
-            p = asheet.method_5();
+            p = asheet.GetData();
 
             var owner = asheet.method_0();
 

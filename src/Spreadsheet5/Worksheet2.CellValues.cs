@@ -162,7 +162,7 @@ namespace Spreadsheet5
 			// A null columns array leaves the sheet unchanged.
 			if (columns != null)
 			{
-				if (this.GetPageSetup().GetWorkbook().method_24())
+				if (this.GetPageSetup().GetWorkbook().IsModernLayout())
 				{
 					pm.RowMover mover = new pm.RowMover(this);
 					mover.MoveCells(area, groupColumn, alignment, columns, replaceExisting, insertBreaks, placeBelow);

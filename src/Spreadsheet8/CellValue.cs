@@ -825,7 +825,7 @@ namespace Spreadsheet8
 			Spreadsheet3.Sheet sheet = this.owner.Sheet();
 			// The encoder is chosen by the workbook. Both report the largest row and column index
 			// after encoding this rule.
-			if (sheet.Book().GetWorkbook().method_24())
+			if (sheet.Book().GetWorkbook().IsModernLayout())
 			{
 				BiffCellEncoding.BiffCellEncoder encoder = new BiffCellEncoding.BiffCellEncoder(sheet);
 				encoder.EncodeCellRecord(this);

@@ -188,7 +188,7 @@ namespace Styling5
                 // Both hyperlink styles get the same font settings and differ only in name.
                 case PageSource.Hyperlink:
                     style.SetStyleNameValue(FeatureFlags.atbh(185258));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.SetColor(ValueKind.Rgb, Color.Blue.ToArgb());
                     // Each group of settings (font, fill, bottom or top border) is followed by its
@@ -199,7 +199,7 @@ namespace Styling5
 
                 case PageSource.FollowedHyperlink:
                     style.SetStyleNameValue(FeatureFlags.atbh(185280));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.SetColor(ValueKind.Rgb, Color.Blue.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
@@ -249,7 +249,7 @@ namespace Styling5
                 // the workbook size. All of them use theme font color 3.
                 case PageSource.Heading1:
                     style.SetStyleNameValue(FeatureFlags.atbh(185392));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(15);
                     style.Properties().method_12(2);
@@ -265,7 +265,7 @@ namespace Styling5
 
                 case PageSource.Heading2:
                     style.SetStyleNameValue(FeatureFlags.atbh(185412));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(13);
                     style.Properties().method_12(2);
@@ -279,7 +279,7 @@ namespace Styling5
 
                 case PageSource.Heading3:
                     style.SetStyleNameValue(FeatureFlags.atbh(185432));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(11);
                     style.Properties().method_12(2);
@@ -294,7 +294,7 @@ namespace Styling5
 
                 case PageSource.Heading4:
                     style.SetStyleNameValue(FeatureFlags.atbh(185452));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
@@ -380,7 +380,7 @@ namespace Styling5
                 // both in theme color 4.
                 case PageSource.Total:
                     style.SetStyleNameValue(FeatureFlags.atbh(185578));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().method_12(2);
@@ -398,7 +398,7 @@ namespace Styling5
                 // workbook font, with no borders.
                 case PageSource.Neutral:
                     style.SetStyleNameValue(FeatureFlags.atbh(185592));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.SetColor(ValueKind.Rgb, 10249472);
                     style.SetAttribute(FormatFlag.Font);
@@ -409,7 +409,7 @@ namespace Styling5
 
                 case PageSource.Bad:
                     style.SetStyleNameValue(FeatureFlags.atbh(185604));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.SetColor(ValueKind.Rgb, 10223622);
                     style.SetAttribute(FormatFlag.Font);
@@ -420,7 +420,7 @@ namespace Styling5
 
                 case PageSource.Good:
                     style.SetStyleNameValue(FeatureFlags.atbh(185614));
-                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().method_23());
+                    style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
                     style.Properties().nek.SetColor(ValueKind.Rgb, 24832);
                     style.SetAttribute(FormatFlag.Font);

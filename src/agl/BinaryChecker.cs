@@ -22,7 +22,7 @@ namespace agl
 		/// </summary>
 		internal static byte[] aolc(Runtime2.Workbook2 workbook, int sheetIndex, string text, bool use3D, bool allowNames, bool useNameRecord, out bool success)
 		{
-			if (workbook.GetWorkbook().method_24())
+			if (workbook.GetWorkbook().IsModernLayout())
 			{
 				return Formulas.References.ReferenceEncoder.EncodeOperand(workbook, sheetIndex, text, use3D, allowNames, useNameRecord, out success);
 			}

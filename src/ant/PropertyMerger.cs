@@ -48,7 +48,7 @@ namespace ant
 			if ((second.IsAttributeSet(aui.FormatFlag.Font))&&(second.IsPropertiesSet()))
 			{
 				if(second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(),second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(),second.Properties().GetUnderlineKind());
 				if(second.IsAttributeSet(aui.FormatFlag.FontSize))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if(second.IsAttributeSet(aui.FormatFlag.FontColor))
@@ -149,7 +149,7 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
@@ -268,7 +268,7 @@ namespace ant
 			if(second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if ((second.IsAttributeSet(aui.FormatFlag.FontName))&&(!first.IsAttributeSet(aui.FormatFlag.FontName)))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().GetUnderlineKind());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontSize)) && (!first.IsAttributeSet(aui.FormatFlag.FontSize)))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontColor)) && (!first.IsAttributeSet(aui.FormatFlag.FontColor)))
@@ -389,7 +389,7 @@ namespace ant
 				// Borders, fill pattern, foreground, alignment, rotation, indent and number format
 				// below always overwrite.
 				if ((second.IsAttributeSet(aui.FormatFlag.FontName)) && (!first.IsAttributeSet(aui.FormatFlag.FontName)))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().GetUnderlineKind());
 				if ((second.IsAttributeSet(aui.FormatFlag.FontSize)) && (!first.IsAttributeSet(aui.FormatFlag.FontSize)))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				// Font color is not guarded by first's FontColor flag. It is written when first
@@ -502,7 +502,7 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))
@@ -619,7 +619,7 @@ namespace ant
 			if (second.IsAttributeSet(aui.FormatFlag.Font))
 			{
 				if (second.IsAttributeSet(aui.FormatFlag.FontName))
-					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().method_23());
+					first.Properties().ApplyFontNameWithUnderline(second.Properties().GetFontName(), second.Properties().GetUnderlineKind());
 				if (second.IsAttributeSet(aui.FormatFlag.FontSize))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				if (second.IsAttributeSet(aui.FormatFlag.FontColor))

@@ -369,8 +369,6 @@ namespace bgt {
 			fontFormat = null;
 		}
 
-		internal void method_40(int index) => SetColorIndex(index);
-
 		/// <summary>
 		/// Sets whether the font scales with the chart, with the scaling it keeps.
 		/// </summary>

@@ -41,7 +41,7 @@ namespace bgx
 		/// </summary>
 		internal void agjy(Runtime2.Workbook2 workbook)
 		{
-			AddStore(workbook.method_87());
+			AddStore(workbook.DrawingGroup());
 		}
 
 		internal aji.ImageItem GetItem(int index)

@@ -1741,7 +1741,7 @@ namespace bpr
 		internal void UpdateChartFormats( ArrayList cpkList)
 		{
 			// No format indexes are assigned when the workbook's method_24 reports true.
-			if(this.workbook.GetWorkbook().method_24())
+			if(this.workbook.GetWorkbook().IsModernLayout())
 				return;
 			// pendingFormats lives only for this call. It is created before the sub-elements are
 			// visited and dropped afterwards.
@@ -1927,7 +1927,7 @@ namespace bpr
 						this.legend.SetColorIndex( this.legend.Font.GetSourceIndex());
 					}
 
-					this.legend.method_40(-1);
+					this.legend.SetColorIndex(-1);
 				}
 			}
 		}

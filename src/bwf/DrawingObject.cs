@@ -150,12 +150,6 @@ namespace bwf {
 
 		internal bool IsInGroup() => parent is DrawingObject;
 
-		/// <summary>
-		/// True for an object inside a group: the group holds the anchor, so the object's own
-		/// shape record is written without the anchor block.
-		/// </summary>
-		internal bool method_32() => parent is DrawingObject;
-
 		internal bool IsGroup() => kind == bwq.ItemKind.Group;
 
 		/// <summary>

@@ -159,11 +159,6 @@ namespace id
 
 		#region definition
 
-		internal byte[] method_5()
-		{
-			return this.definition;
-		}
-
 		internal byte[] GetData()
 		{
 			return this.definition;

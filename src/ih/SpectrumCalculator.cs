@@ -5,7 +5,7 @@ namespace ih
 	/// </summary>
 	internal class SpectrumCalculator : crp.fyo
 	{
-		internal SpectrumCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().method_24(), true)
+		internal SpectrumCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().IsModernLayout(), true)
 		{
 		}
 

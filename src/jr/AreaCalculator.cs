@@ -5,7 +5,7 @@ namespace jr
 	/// </summary>
 	internal class AreaCalculator : crp.fyo
 	{
-		internal AreaCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().method_24(), false)
+		internal AreaCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().IsModernLayout(), false)
 		{
 		}
 

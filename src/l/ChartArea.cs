@@ -307,7 +307,7 @@ namespace l
 		/// <summary>
 		/// True for a 3-D chart type.
 		/// </summary>
-		internal bool ylv()
+		internal bool IsSeriesIsolated()
 		{
 			switch (Type)
 			{
@@ -326,15 +326,6 @@ namespace l
 					return true;
 			}
 			return false;
-		}
-
-		/// <summary>
-		/// True when each series draws only its own lines, up/down bars and labels, as in a 3-D
-		/// chart where series lie behind one another.
-		/// </summary>
-		internal bool IsSeriesIsolated()
-		{
-			return ylv();
 		}
 
 		internal int GetPrimaryPieRadius()
@@ -402,7 +393,7 @@ namespace l
 		/// </summary>
 		public override void imethod_2()
 		{
-			if (ylv())
+			if (IsSeriesIsolated())
 				Charting.Layout.ChartLayoutHelper.RenderChart(this);
 			else
 				Charting11.AxisScaleHelper.DrawChart(this);

@@ -23,7 +23,7 @@ namespace App.Crypto
 			{
 				return false;
 			}
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.IsReferenceToken(bytes, rowId);
 			}
@@ -33,7 +33,7 @@ namespace App.Crypto
 		
 		internal static int[] ComputeRegions(Workbook2 dataFmt, byte[] bytes, int rowId, bool isMulti, int newLineID, int exceptCharID)
 		{
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.ParseReferenceToken(dataFmt, bytes, rowId, isMulti, newLineID, exceptCharID);
 			}
@@ -43,7 +43,7 @@ namespace App.Crypto
 		
 		internal static bool ValidateEntry(Workbook2 dataFmt, RefToken token, byte[] bytes, int rowId)
 		{
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.TryReadReference(dataFmt, token, bytes, rowId);
 			}
@@ -54,7 +54,7 @@ namespace App.Crypto
 		internal static Extent ReadEntry(Workbook2 dataFmt, byte[] bytes, int rowId, int newLineID, int exceptCharID, out bool containsNonParsedValues)
 		{
 			// containsNonParsedValues is set by whichever parser runs.
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.ReadCellArea(dataFmt, bytes, rowId, newLineID, exceptCharID, out containsNonParsedValues);
 			}
@@ -66,7 +66,7 @@ namespace App.Crypto
 		{
 			// The workbook comes from the record's container rather than from a parameter.
 			Workbook2 dataFmt = record.GetContainer();
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				FormulaTokenReader.CollectReferences(record, isSimPlex, out monoplexSideStr, out antichaSideStr);
 				return;
@@ -77,7 +77,7 @@ namespace App.Crypto
 		
 		internal static byte[] ReadBlob(Workbook2 dataFmt, int id, Extent extent)
 		{
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.EncodeReference(dataFmt, id, extent);
 			}
@@ -87,7 +87,7 @@ namespace App.Crypto
 		
 		internal static byte[] ReadNamedBlob(Workbook2 dataFmt, int id, string msgStr)
 		{
-			if (dataFmt.GetWorkbook().method_24())
+			if (dataFmt.GetWorkbook().IsModernLayout())
 			{
 				return FormulaTokenReader.EncodeFormulaBytes(dataFmt, id, msgStr);
 			}

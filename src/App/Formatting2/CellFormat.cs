@@ -1220,8 +1220,6 @@ namespace App.Formatting2
 
         internal void SetUnderline(k.UnderlineStyle value) { this.SetNumberFormat(value); }
 
-        internal fv.Alignment method_23() { return this.GetUnderlineKind(); }
-
         /// <summary>
         /// true makes the text superscript; false returns superscript text to the baseline and
         /// leaves subscript as it is.

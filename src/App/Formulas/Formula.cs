@@ -90,7 +90,7 @@ namespace App.Formulas
 				return this.sourceText;
 			}
 			Runtime2.Workbook2 book = this.table.Host.Owner;
-			crp.fyo writer = book.GetWorkbook().method_24() ? new bmq.fzv(book) : new crp.fyo(book);
+			crp.fyo writer = book.GetWorkbook().IsModernLayout() ? new bmq.fzv(book) : new crp.fyo(book);
 			object previous = book.method_2();
 			book.method_3(this);
 			try

@@ -2070,7 +2070,7 @@ public class PageSetup
     {
         if (this.drawingObjects == null)
         {
-            this.drawingObjects = new ItemList(this.sheet.Book(), this.sheet, this.sheet.Book().method_87(), this, -1);
+            this.drawingObjects = new ItemList(this.sheet.Book(), this.sheet, this.sheet.Book().DrawingGroup(), this, -1);
         }
         return this.drawingObjects;
     }

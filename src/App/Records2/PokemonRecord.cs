@@ -435,7 +435,7 @@ namespace App.Records2
 		internal int ResolveIndex()
 		{
 			int num = -1;
-			if (GetContainer().GetWorkbook().method_24())
+			if (GetContainer().GetWorkbook().IsModernLayout())
 			{
 				if (rawData != null && rawData.Length > 2)
 				{
@@ -735,7 +735,7 @@ namespace App.Records2
 
 			byte[] array;
 			
-			if (GetContainer().GetWorkbook().method_24())
+			if (GetContainer().GetWorkbook().IsModernLayout())
 			{
 				array = new byte[rawData.Length - 8];
 				System.Array.Copy(rawData, 4, array, 0, array.Length);

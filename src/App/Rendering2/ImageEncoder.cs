@@ -21,7 +21,7 @@ namespace App.Rendering2
 		[SpecialName]
 		internal bool IsAlternateMode()
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				return encoder.HasSkipFlag();
 			}
@@ -35,7 +35,7 @@ namespace App.Rendering2
 		internal byte[] EncodeRows(App.Charting.Expressions.FormulaNode node, Runtime2.Workbook2 workbook, Evaluation2.Cell cell, int row, int column, int options, cet.BorderStyle2 style, ayp.ArgumentClass argumentClass, bool isArray)
 		{
 			FormulaEncoding.FormulaEncoder activeEncoder;
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				activeEncoder = encoder;
 				activeEncoder.SetCurrentCell(cell);
@@ -56,7 +56,7 @@ namespace App.Rendering2
 		/// </summary>
 		internal byte[] BuildHeader(byte kind, int offset, int length)
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				byte[] header = new byte[15];
 				header[0] = 7;

@@ -175,7 +175,7 @@ namespace Graphics.Records
             int num = 0;
             if (pageLayout != null) num += GetPageLayout().GetDefaultStyleId() + 8;
             // Calling GetExtents here creates the extents when they were absent.
-            if (!drawingObject.method_32()) num += GetExtents().ComputeAvailableWidth() + 8;
+            if (!drawingObject.HasParent()) num += GetExtents().ComputeAvailableWidth() + 8;
             if (primaryBlock != null) num += GetPrimaryBlock().ComputeSize() + 8;
             // An empty secondary table adds nothing, matching WriteRecord, which skips it too.
             if (secondaryBlock != null && secondaryBlock.get_Count() > 0) num += secondaryBlock.ComputeSize() + 8;

@@ -16,7 +16,7 @@ namespace App.Caching.Formats
 
 		internal void FlushAll()
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				modernWriter.angy();
 				return;
@@ -26,7 +26,7 @@ namespace App.Caching.Formats
 
 		internal void ClearAll()
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				modernWriter.angz();
 				return;
@@ -43,7 +43,7 @@ namespace App.Caching.Formats
 
 		internal string GetText(Evaluation2.Cell cell)
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				return modernWriter.anhb(cell);
 			}
@@ -60,7 +60,7 @@ namespace App.Caching.Formats
 
 		internal string DecodeBlock(int index, int secondIndex, byte[] data, int row, int column, bool isFormula)
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				return modernWriter.anhd(index, secondIndex, data, row, column, isFormula);
 			}
@@ -96,7 +96,7 @@ namespace App.Caching.Formats
 
 		internal void Render(StringBuilder builder, App.Charting.Expressions.FormulaNode node, int row, int column, bool isFormula)
 		{
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				modernWriter.anhc(builder, node, row, column, isFormula);
 				return;
@@ -111,7 +111,7 @@ namespace App.Caching.Formats
 		internal string Format(id.NameEntry entry)
 		{
 			Signatures.MemberRefFormatter formatter;
-			if (metadata.method_24())
+			if (metadata.IsModernLayout())
 			{
 				formatter = new Signatures.MemberRefFormatter();
 				return formatter.FormatMemberReference(entry, false);

@@ -125,7 +125,7 @@ namespace App.Charting.Data
                 }
                 // A payload of length 4 or 2, depending on the context check, is left undecoded,
                 // so value stays null.
-                if (this.owner.GetFormulaContext().GetWorkbook().method_24())
+                if (this.owner.GetFormulaContext().GetWorkbook().IsModernLayout())
                 {
                     if (this.valueBytes.Length == 4)
                     {
