@@ -486,14 +486,6 @@ namespace Metadata7
 		}
 
 		/// <summary>
-		/// The sheet names are kept as aliases (a package read them from the workbook part).
-		/// </summary>
-		internal bool method_9()
-		{
-			return this.IsModernLayout();
-		}
-
-		/// <summary>
 		/// Formulas may refer to other sheets and books (the book has sheets to refer to).
 		/// </summary>
 		internal bool CanResolveReferences()

@@ -36,14 +36,6 @@ namespace bgx
 			AddStore(workbook.DrawingGroup());
 		}
 
-		/// <summary>
-		/// Adds the pictures of the store the header and footer drawings use.
-		/// </summary>
-		internal void agjy(Runtime2.Workbook2 workbook)
-		{
-			AddStore(workbook.DrawingGroup());
-		}
-
 		internal aji.ImageItem GetItem(int index)
 		{
 			return (aji.ImageItem)items[index];

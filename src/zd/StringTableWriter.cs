@@ -31,7 +31,7 @@ namespace zd
 			if (this.site.suffixes != null)
 			{
 				images = new bgx.ItemList();
-				images.agjy(book);
+				images.Collect(book);
 				this.WriteImages(images, this.site.suffixes, output);
 			}
 		}

@@ -1109,7 +1109,7 @@ namespace Web.Build
 		{
 			this.suffixes = null;
 			bgx.ItemList images = new bgx.ItemList();
-			images.agjy(project.Worksheets());
+			images.Collect(project.Worksheets());
 			int num = images.Count;
 			if (num == 0)
 			{

@@ -887,7 +887,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				string text = null;
 				// The code name is used only when method_9 holds and AliasValue is non-null.
-				if (this.workbook.method_9() && this.sheet.AliasValue() != null)
+				if (this.workbook.IsModernLayout() && this.sheet.AliasValue() != null)
 				{
 					text = this.sheet.CodeName();
 				}
