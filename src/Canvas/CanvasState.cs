@@ -270,9 +270,9 @@ namespace Canvas
                     var scl = new Matrix();
                     // In Dpi mode the brush scales by aply()/96, so 192 gives 2x. Otherwise it
                     // undoes the transform's scale: an m11 of 0.5 gives 2.
-                    if (m_sf.method_4().apmi() == MeasurementUnit.Dpi)
+                    if (m_sf.method_4().GetKind() == MeasurementUnit.Dpi)
                     {
-                        var scale = m_sf.method_4().aply() / 96f;
+                        var scale = m_sf.method_4().GetDpiX() / 96f;
                         scl.Scale(scale, scale);
                     }
                     else

@@ -982,7 +982,7 @@ namespace CellRuns
                     if (format.HasStyle())
                     {
                         buu.CellFormatBuilder targetFormat = this.document.GetCellStore().Find(format.Index());
-                        if (!format.qvw(targetFormat))
+                        if (!format.HasSameStyle(targetFormat))
                         {
                             for (int k = 0; k < count; k++)
                             {
@@ -1207,7 +1207,7 @@ namespace CellRuns
                                 {
                                     next = columns.GetAt(index);
                                 }
-                                if (!format.qvw(next))
+                                if (!format.HasSameStyle(next))
                                 {
                                     this.FillColumnStyles(range, format, format.Index());
                                 }
@@ -1403,7 +1403,7 @@ namespace CellRuns
                                         if (found != -1)
                                         {
                                             buu.CellFormatBuilder other = columns.GetAt(found);
-                                            if (!format.qvw(other))
+                                            if (!format.HasSameStyle(other))
                                             {
                                                 this.FillColumnStyles(range, format, format.Index());
                                             }

@@ -189,9 +189,9 @@ namespace Cells2
             {
                 return;
             }
-            if (base.method_58() != null)
+            if (base.GetInputRangeBytes() != null)
             {
-                byte[] linkBytes = base.method_58();
+                byte[] linkBytes = base.GetInputRangeBytes();
                 bool found = false;
                 Extent reference = ProviderDispatcher.ReadEntry(base.GetWorkbook(), linkBytes, 0, 0, 0, out found);
                 if (found)

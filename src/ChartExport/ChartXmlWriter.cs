@@ -114,8 +114,8 @@ namespace ChartExport {
 		}
 		private void CaptureChartState()
 		{
-			chartWidth = sheetChart.kwo();
-			chartHeight = sheetChart.kww();
+			chartWidth = sheetChart.GetWidthInPoints();
+			chartHeight = sheetChart.GetHeightInPoints();
 			chartType = chart.GetChartType();
 			hasDepth = chart.rjn();
 			// The chart's dimensions and type are captured before the writer is created. The rin
@@ -820,8 +820,8 @@ namespace ChartExport {
 		private void WriteChart()
 		{
 			writer.WriteStartElement(Strings.atbh(166212));
-			writer.WriteAttributeString(Strings.atbh(166238), Strings.atbh(166248), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.kws()) + Strings.atbh(166262));
-			writer.WriteAttributeString(Strings.atbh(166270), Strings.atbh(166280), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.kxa()) + Strings.atbh(166296));
+			writer.WriteAttributeString(Strings.atbh(166238), Strings.atbh(166248), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.GetTopInPoints()) + Strings.atbh(166262));
+			writer.WriteAttributeString(Strings.atbh(166270), Strings.atbh(166280), null, ValueConverter.FormatRoundedTwoDecimals(sheetChart.GetLeftInPoints()) + Strings.atbh(166296));
 			writer.WriteAttributeString(Strings.atbh(166304), Strings.atbh(166318), null, GetChartTypeName(sheetChart.GetChart().GetChartType()));
 			writer.WriteAttributeString(Strings.atbh(166332), Strings.atbh(166346), null, (string)shapeIds[chartAreaKey]);
 			WriteTitle(chart.GetTitle(), titleKey);
@@ -867,8 +867,8 @@ namespace ChartExport {
 						writer.WriteAttributeString(Strings.atbh(166622), Strings.atbh(166636), null, (string)shapeIds[legendKey]);
 						// The legend size is scaled from chart.rfy() rather than the captured
 						// chartWidth/chartHeight. A zero or negative size writes no attribute.
-						if (chart.GetLegend().Width > 0) writer.WriteAttributeString(Strings.atbh(166660), Strings.atbh(166680), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().kws() * chart.GetLegend().Width / 4000d) + Strings.atbh(166694));
-						if (chart.GetLegend().Height > 0) writer.WriteAttributeString(Strings.atbh(166702), Strings.atbh(166722), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().kxa() * chart.GetLegend().Height / 4000d) + Strings.atbh(166738));
+						if (chart.GetLegend().Width > 0) writer.WriteAttributeString(Strings.atbh(166660), Strings.atbh(166680), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().GetTopInPoints() * chart.GetLegend().Width / 4000d) + Strings.atbh(166694));
+						if (chart.GetLegend().Height > 0) writer.WriteAttributeString(Strings.atbh(166702), Strings.atbh(166722), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().GetLeftInPoints() * chart.GetLegend().Height / 4000d) + Strings.atbh(166738));
 					}
 				}
 				catch (Exception)

@@ -493,8 +493,8 @@ namespace Charting
                 float left = anchor.X - size.Width / 2f;
                 float top = anchor.Y - size.Height / 2f;
                 label.GetSeries().yqb = new Rectangle(ChartMath.zcu(left), ChartMath.zcu(top), ChartMath.zcs(size.Width), ChartMath.zcs(size.Height));
-                label.GetSeries().yqu();
-                DataLabelLayout.DrawLabelInRectangle(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, label.GetSeries().yqa);
+                label.GetSeries().UpdateDrawBounds();
+                DataLabelLayout.DrawLabelInRectangle(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, label.GetSeries().DrawBounds);
             }
         }
 

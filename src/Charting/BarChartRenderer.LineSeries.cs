@@ -422,8 +422,8 @@ namespace Charting {
             // The rectangle is rounded into yqb before yqu() runs, and yqa is read only after
             // that; keep this order.
             label.GetSeries().yqb = new Rectangle(ChartMath.zcu(x), ChartMath.zcu(y), ChartMath.zcs(size.Width), ChartMath.zcs(size.Height));
-            label.GetSeries().yqu();
-            DataLabelLayout.DrawLabelInRectangle(context, axis, collection, seriesIndex, pointIndex, label.GetSeries().yqa);
+            label.GetSeries().UpdateDrawBounds();
+            DataLabelLayout.DrawLabelInRectangle(context, axis, collection, seriesIndex, pointIndex, label.GetSeries().DrawBounds);
         }
 
         /// <summary>

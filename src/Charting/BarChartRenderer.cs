@@ -520,7 +520,7 @@ namespace Charting
 
             // The point's own InvertIfNegative wins over the series setting unless zdw is set on
             // its fill.
-            if (!point.GetFill().zdw)
+            if (!point.GetFill().IsAutomatic)
                 invert = point.GetFill().InvertIfNegative;
 
             // Inversion applies only to bars reaching more than 2 px past the baseline on the
@@ -717,8 +717,8 @@ namespace Charting
                         prntY += bounds.Y - prntY;
             }
             lbl.GetSeries().yqb = new Rectangle(ato.ChartMath.zcu(prntX), ato.ChartMath.zcu(prntY), ato.ChartMath.zcs(labelSize.Width), ato.ChartMath.zcs(labelSize.Height));
-            lbl.GetSeries().yqu();
-            App.Charts.Labels.DataLabelLayout.DrawLabelInRectangle(context, axis, groups, seriesIndex, pointIndex, lbl.GetSeries().yqa);
+            lbl.GetSeries().UpdateDrawBounds();
+            App.Charts.Labels.DataLabelLayout.DrawLabelInRectangle(context, axis, groups, seriesIndex, pointIndex, lbl.GetSeries().DrawBounds);
         }
 
 

@@ -37,7 +37,7 @@ namespace Charting11
 				Color markerColor = lineColor;
 				// Fills are always overwritten; lines and markers only while their formatting is
 				// still automatic.
-				series.method_7().zdy(fillColor);
+				series.method_7().SetAutomaticColor(fillColor);
 				bool plainPalette = series.vmethod_7();
 				if (plainPalette)
 				{
@@ -62,7 +62,7 @@ namespace Charting11
 							// Here visible markers get a black outline and the line colour as
 							// fill. The style is then set to Circle even when it was None.
 							series.method_8().GetBorder().ytw(Color.Black);
-							series.method_8().GetArea().zdy(markerColor);
+							series.method_8().GetArea().SetAutomaticColor(markerColor);
 						}
 						series.method_8().MarkerStyle = nc.MarkerStyle.Circle;
 					}
@@ -95,16 +95,16 @@ namespace Charting11
 								bool notOutlineShape = colorIndex % 9 != 8;
 								if (notOutlineShape)
 								{
-									series.method_8().GetArea().zdy(markerColor);
+									series.method_8().GetArea().SetAutomaticColor(markerColor);
 								}
 								else
 								{
-									series.method_8().GetArea().zdy(Color.Empty);
+									series.method_8().GetArea().SetAutomaticColor(Color.Empty);
 								}
 							}
 							else
 							{
-								series.method_8().GetArea().zdy(Color.Empty);
+								series.method_8().GetArea().SetAutomaticColor(Color.Empty);
 							}
 						}
 						else
@@ -122,16 +122,16 @@ namespace Charting11
 									bool notCross = series.method_8().MarkerStyle != nc.MarkerStyle.X;
 									if (notCross)
 									{
-										series.method_8().GetArea().zdy(markerColor);
+										series.method_8().GetArea().SetAutomaticColor(markerColor);
 									}
 									else
 									{
-										series.method_8().GetArea().zdy(Color.Empty);
+										series.method_8().GetArea().SetAutomaticColor(Color.Empty);
 									}
 								}
 								else
 								{
-									series.method_8().GetArea().zdy(Color.Empty);
+									series.method_8().GetArea().SetAutomaticColor(Color.Empty);
 								}
 							}
 						}
@@ -170,7 +170,7 @@ namespace Charting11
 							}
 							Color pointLine = area.GetPalette(series.vmethod_7()).GetColor(pointLineIndex);
 							Color pointMarker = pointLine;
-							point.GetFill().zdy(pointFill);
+							point.GetFill().SetAutomaticColor(pointFill);
 							bool plainPointPalette = series.vmethod_7();
 							if (plainPointPalette)
 							{
@@ -189,7 +189,7 @@ namespace Charting11
 									if (markerVisible)
 									{
 										point.method_5().GetBorder().ytw(Color.Black);
-										point.method_5().GetArea().zdy(pointMarker);
+										point.method_5().GetArea().SetAutomaticColor(pointMarker);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
 								}
@@ -217,16 +217,16 @@ namespace Charting11
 											bool notOutlineShape = pointIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().GetArea().zdy(pointMarker);
+												point.method_5().GetArea().SetAutomaticColor(pointMarker);
 											}
 											else
 											{
-												point.method_5().GetArea().zdy(Color.Empty);
+												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().GetArea().zdy(Color.Empty);
+											point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 										}
 									}
 									else
@@ -241,16 +241,16 @@ namespace Charting11
 												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().GetArea().zdy(pointMarker);
+													point.method_5().GetArea().SetAutomaticColor(pointMarker);
 												}
 												else
 												{
-													point.method_5().GetArea().zdy(Color.Empty);
+													point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().GetArea().zdy(Color.Empty);
+												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 									}
@@ -266,7 +266,7 @@ namespace Charting11
 						{
 							// Points without their own colour repeat the series colours. For
 							// automatic markers they use the series index for the fill rule.
-							point.GetFill().zdy(fillColor);
+							point.GetFill().SetAutomaticColor(fillColor);
 							bool plainPointPalette = series.vmethod_7();
 							if (plainPointPalette)
 							{
@@ -285,7 +285,7 @@ namespace Charting11
 									if (markerVisible)
 									{
 										point.method_5().GetBorder().ytw(Color.Black);
-										point.method_5().GetArea().zdy(markerColor);
+										point.method_5().GetArea().SetAutomaticColor(markerColor);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
 								}
@@ -313,16 +313,16 @@ namespace Charting11
 											bool notOutlineShape = colorIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().GetArea().zdy(markerColor);
+												point.method_5().GetArea().SetAutomaticColor(markerColor);
 											}
 											else
 											{
-												point.method_5().GetArea().zdy(Color.Empty);
+												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().GetArea().zdy(Color.Empty);
+											point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 										}
 									}
 									else
@@ -337,16 +337,16 @@ namespace Charting11
 												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().GetArea().zdy(markerColor);
+													point.method_5().GetArea().SetAutomaticColor(markerColor);
 												}
 												else
 												{
-													point.method_5().GetArea().zdy(Color.Empty);
+													point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().GetArea().zdy(Color.Empty);
+												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 									}
@@ -578,7 +578,7 @@ namespace Charting11
 				bool nearSide = axis.ynx;
 				if (nearSide)
 				{
-					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().vmethod_2();
+					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().IsOuterLayout();
 					if (noRoomBelow)
 					{
 						axis.method_10().method_0().yqb.Y = area.Height - size.Height - AxisScaleHelper.DefaultMajorDivisions;
@@ -590,7 +590,7 @@ namespace Charting11
 				}
 				else
 				{
-					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().vmethod_2();
+					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().IsOuterLayout();
 					if (noRoomAbove)
 					{
 						axis.method_10().method_0().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;

@@ -37,8 +37,8 @@ namespace Charting11
 							if (showPrimaryLabels)
 							{
 								Size textBox = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239628), area.GetPrimaryCategoryAxis().GetTickLabelStyle().Font);
-								area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_2(textBox.Width / 2);
-								primaryOffset = area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1();
+								area.GetPrimaryCategoryAxis().GetTickLabelStyle().SetOffsetPixels(textBox.Width / 2);
+								primaryOffset = area.GetPrimaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels();
 								for (int i = 0; i < area.GetPrimaryCategoryAxis().ynv.Count; i++)
 								{
 									string text = area.GetPrimaryCategoryAxis().ynv[i].ToString();
@@ -63,8 +63,8 @@ namespace Charting11
 							if (showSecondaryLabels)
 							{
 								Size textBox2 = TextMeasurement.TextMeasurer.MeasureTextBox(ctx, FeatureFlags.atbh(239634), area.GetSecondaryCategoryAxis().GetTickLabelStyle().Font);
-								area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_2(textBox2.Width / 2);
-								secondaryOffset = area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_1();
+								area.GetSecondaryCategoryAxis().GetTickLabelStyle().SetOffsetPixels(textBox2.Width / 2);
+								secondaryOffset = area.GetSecondaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels();
 								for (int j = 0; j < area.GetSecondaryCategoryAxis().ynv.Count; j++)
 								{
 									string text2 = area.GetSecondaryCategoryAxis().ynv[j].ToString();
@@ -611,9 +611,9 @@ namespace Charting11
 				age.ChartSeries series = (age.ChartSeries)seriesList[i];
 				// One legend entry per series, identified by its position in the sorted list.
 				bwe.LegendItem item = new bwe.LegendItem(area, area.ChartDataTable, i);
-				item.zgo(series.Name);
-				item.zgq(brp.SeriesKind.Series);
-				item.method_1(series);
+				item.SetText(series.Name);
+				item.SetKind(brp.SeriesKind.Series);
+				item.SetSeries(series);
 				items.AppendSeries(item);
 			}
 		}
@@ -645,17 +645,17 @@ namespace Charting11
 				if (existing == null)
 				{
 					existing = new bwe.LegendItem(area, legend, id);
-					existing.zgo(series.Name);
-					existing.zgq(brp.SeriesKind.Series);
-					existing.method_1(series);
+					existing.SetText(series.Name);
+					existing.SetKind(brp.SeriesKind.Series);
+					existing.SetSeries(series);
 					newItems.AppendSeries(existing);
 				}
 				else if (!existing.IsDeleted)
 				{
 					bwe.LegendItem item = new bwe.LegendItem(area, legend, id);
-					item.zgo(series.Name);
-					item.zgq(brp.SeriesKind.Series);
-					item.method_1(series);
+					item.SetText(series.Name);
+					item.SetKind(brp.SeriesKind.Series);
+					item.SetSeries(series);
 					item.Font = existing.Font;
 					newItems.AppendSeries(item);
 				}
@@ -671,24 +671,24 @@ namespace Charting11
 					ccs.ErrorBar errorBar = (ccs.ErrorBar)primaryValues[j];
 					// Ids are offset by the series count to place these items after the series
 					// entries.
-					int id2 = seriesList.Count + errorBar.vmethod_0();
+					int id2 = seriesList.Count + errorBar.GetSeriesIndex();
 					bwe.LegendItem existing2 = existingItems.FindById(id2);
 					if (existing2 == null)
 					{
 						bwe.LegendItem item2 = new bwe.LegendItem(area, legend, id2);
-						item2.zgo(errorBar.Name);
-						item2.zgq(brp.SeriesKind.ErrorBar);
-						item2.method_1(errorBar.method_1().GetDataPoint());
-						item2.method_3(errorBar);
+						item2.SetText(errorBar.Name);
+						item2.SetKind(brp.SeriesKind.ErrorBar);
+						item2.SetSeries(errorBar.GetOwner().GetDataPoint());
+						item2.SetTrendline(errorBar);
 						AxisScaleHelper.InsertSortedSeries(item2, newItems, start);
 					}
 					else if (!existing2.IsDeleted)
 					{
 						bwe.LegendItem item3 = new bwe.LegendItem(area, legend, id2);
-						item3.zgo(errorBar.Name);
-						item3.zgq(brp.SeriesKind.ErrorBar);
-						item3.method_1(errorBar.method_1().GetDataPoint());
-						item3.method_3(errorBar);
+						item3.SetText(errorBar.Name);
+						item3.SetKind(brp.SeriesKind.ErrorBar);
+						item3.SetSeries(errorBar.GetOwner().GetDataPoint());
+						item3.SetTrendline(errorBar);
 						item3.Font = existing2.Font;
 						AxisScaleHelper.InsertSortedSeries(item3, newItems, start);
 					}
@@ -701,24 +701,24 @@ namespace Charting11
 				for (int k = 0; k < secondaryValues.Count; k++)
 				{
 					ccs.ErrorBar errorBar2 = (ccs.ErrorBar)secondaryValues[k];
-					int id3 = seriesList.Count + errorBar2.vmethod_0();
+					int id3 = seriesList.Count + errorBar2.GetSeriesIndex();
 					bwe.LegendItem existing3 = existingItems.FindById(id3);
 					if (existing3 == null)
 					{
 						bwe.LegendItem item4 = new bwe.LegendItem(area, legend, id3);
-						item4.zgo(errorBar2.Name);
-						item4.zgq(brp.SeriesKind.ErrorBar);
-						item4.method_1(errorBar2.method_1().GetDataPoint());
-						item4.method_3(errorBar2);
+						item4.SetText(errorBar2.Name);
+						item4.SetKind(brp.SeriesKind.ErrorBar);
+						item4.SetSeries(errorBar2.GetOwner().GetDataPoint());
+						item4.SetTrendline(errorBar2);
 						AxisScaleHelper.InsertSortedSeries(item4, newItems, start2);
 					}
 					else if (!existing3.IsDeleted)
 					{
 						bwe.LegendItem item5 = new bwe.LegendItem(area, legend, id3);
-						item5.zgo(errorBar2.Name);
-						item5.zgq(brp.SeriesKind.ErrorBar);
-						item5.method_1(errorBar2.method_1().GetDataPoint());
-						item5.method_3(errorBar2);
+						item5.SetText(errorBar2.Name);
+						item5.SetKind(brp.SeriesKind.ErrorBar);
+						item5.SetSeries(errorBar2.GetOwner().GetDataPoint());
+						item5.SetTrendline(errorBar2);
 						item5.Font = existing3.Font;
 						AxisScaleHelper.InsertSortedSeries(item5, newItems, start2);
 					}
@@ -737,7 +737,7 @@ namespace Charting11
 			int index = start;
 			// Using <= puts an item after others with an equal key, so ties keep their insertion
 			// order.
-			while (index < items.Count && items.Item(index).vmethod_0() <= item.vmethod_0())
+			while (index < items.Count && items.Item(index).GetId() <= item.GetId())
 			{
 				index++;
 			}

@@ -72,13 +72,13 @@ namespace Charting11
 				// Tested on the original Type, not method_22, so only Pie and PieOfPie take the
 				// yqu path here.
 				if(firstSeries.Type != ChartType.Pie && firstSeries.Type != ChartType.PieOfPie)
-					caq.ChartDrawing.zea(graphics, chartArea.GetPlotArea());
+					caq.ChartDrawing.DrawFrame(graphics, chartArea.GetPlotArea());
 				else
-					chartArea.GetPlotArea().yqu();
+					chartArea.GetPlotArea().UpdateDrawBounds();
 
 				// Read after the call above, which receives the same method_8() object whose yqa
 				// is used for all positions below.
-				System.Drawing.Rectangle plotRect = chartArea.GetPlotArea().yqa;
+				System.Drawing.Rectangle plotRect = chartArea.GetPlotArea().DrawBounds;
 				// The value-cross position is computed along both X and Y for each group.
 				// Horizontal bar layouts and trendlines use crossX, while all other chart types
 				// use crossY.
@@ -128,19 +128,19 @@ namespace Charting11
 				for(int i = 0; i < seriesList.Count; i++)
 				{
 					Charting14.DataLabel label = seriesList.SeriesAt(i).GetDataLabel();
-					label.GetSeries().yqv(chartArea.GetPlotArea().yqa.Width);
-					label.GetSeries().yqw(chartArea.GetPlotArea().yqa.Height);
+					label.GetSeries().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					label.GetSeries().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
 					for(int j = 0; j < seriesList[i].Points.Count; j++)
 					{
 						Charting14.DataLabel pointLabel = seriesList.SeriesAt(i).GetPoints().GetPoint(j).GetDataLabel();
-						pointLabel.GetSeries().yqv(chartArea.GetPlotArea().yqa.Width);
-						pointLabel.GetSeries().yqw(chartArea.GetPlotArea().yqa.Height);
+						pointLabel.GetSeries().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+						pointLabel.GetSeries().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
 					}
 					for(int j = 0; j < seriesList.SeriesAt(i).GetTrendlines().Count; j++)
 					{
 						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).GetTrendlines().GetItem(j);
-						errorBar.method_3().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
-						errorBar.method_3().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
+						errorBar.GetEquationLabel().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+						errorBar.GetEquationLabel().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
 					}
 				}
 
@@ -400,29 +400,29 @@ namespace Charting11
 				// only when secondary series exist.
 				if(chartArea.GetPrimaryCategoryAxis().method_10().yos())
 				{
-					chartArea.GetPrimaryCategoryAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);//spn-0016
-					chartArea.GetPrimaryCategoryAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					chartArea.GetPrimaryCategoryAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetPrimaryCategoryAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().method_10());
 				}
 
 				if(chartArea.GetPrimaryValueAxis().method_10().yos())
 				{//spn-0016
-					chartArea.GetPrimaryValueAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
-					chartArea.GetPrimaryValueAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					chartArea.GetPrimaryValueAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetPrimaryValueAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().method_10());
 				}
 
 				if(chartArea.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryCategoryAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);
-					chartArea.GetSecondaryCategoryAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					chartArea.GetSecondaryCategoryAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetSecondaryCategoryAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryCategoryAxis().method_10());
 				}
 
 				if(chartArea.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryValueAxis().method_10().method_0().yqw(chartArea.GetPlotArea().yqa.Height);//spn-0016
-					chartArea.GetSecondaryValueAxis().method_10().method_0().yqv(chartArea.GetPlotArea().yqa.Width);
+					chartArea.GetSecondaryValueAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetSecondaryValueAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().method_10());
 				}
 
@@ -437,14 +437,14 @@ namespace Charting11
 					// bottom edge.
 					if(IsTextCategoryAxis(chartArea.GetPrimaryCategoryAxis()) || IsDateTimeUnit(chartArea.Type))
 					{
-						chartArea.method_4().yrm.X = chartArea.GetPlotArea().yqa.X;
-						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().yqa.Width;
+						chartArea.method_4().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
+						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
 					}
 					else
 					{
-						chartArea.method_4().yrm.X = chartArea.GetPlotArea().yqa.X;
-						chartArea.method_4().yrm.Y = chartArea.GetPlotArea().yqa.Bottom;
-						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().yqa.Width;
+						chartArea.method_4().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
+						chartArea.method_4().yrm.Y = chartArea.GetPlotArea().DrawBounds.Bottom;
+						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
 					}
 
 					Charting.DataTables.DataTableRenderer.DrawDataTable(graphics, chartArea.method_4(), isPrimaryFixed);

@@ -241,27 +241,27 @@ namespace Charting11
 				// and reported outward.
 				if (!area.GetPlotArea().imethod_3())
 				{
-					area.method_28(area.GetPlotArea().vmethod_1());
-					area.yll = area.GetPlotArea().vmethod_1();
+					area.method_28(area.GetPlotArea().GetManualBounds());
+					area.yll = area.GetPlotArea().GetManualBounds();
 					// A negative Y is clamped to 0 and the height shrinks by the same amount, so Y
 					// = -10 with Height = 200 becomes Y = 0 with Height = 190. X and Width are
 					// handled the same way.
-					if (area.GetPlotArea().vmethod_1().Y < 0)
+					if (area.GetPlotArea().GetManualBounds().Y < 0)
 					{
-						area.GetPlotArea().Height += area.GetPlotArea().vmethod_1().Y;
+						area.GetPlotArea().Height += area.GetPlotArea().GetManualBounds().Y;
 						area.GetPlotArea().Y = 0;
 					}
-					if (area.GetPlotArea().vmethod_1().X < 0)
+					if (area.GetPlotArea().GetManualBounds().X < 0)
 					{
-						area.GetPlotArea().Width += area.GetPlotArea().vmethod_1().X;
+						area.GetPlotArea().Width += area.GetPlotArea().GetManualBounds().X;
 						area.GetPlotArea().X = 0;
 					}
 					// The right and bottom edges are capped at 4000, so X = 3900 with Width = 300
 					// gives Width = 100.
 					if (area.GetPlotArea().Width + area.GetPlotArea().X > 4000) area.GetPlotArea().Width = 4000 - area.GetPlotArea().X;
 					if (area.GetPlotArea().Height + area.GetPlotArea().Y > 4000) area.GetPlotArea().Height = 4000 - area.GetPlotArea().Y;
-					rectangle.X = area.GetPlotArea().yqs();
-					rectangle.Y = area.GetPlotArea().yqt();
+					rectangle.X = area.GetPlotArea().GetX();
+					rectangle.Y = area.GetPlotArea().GetY();
 					rectangle.Width = area.GetPlotArea().GetWidth();
 					rectangle.Height = area.GetPlotArea().GetHeight();
 					// The rectangle is moved inward by DefaultLabelPadding. Its width and height
@@ -448,7 +448,7 @@ namespace Charting11
 					// The gap is rounded to the nearest pixel by adding 0.5 and truncating, so 7.6
 					// becomes 8. With group lists present it is multiplied by the list count plus
 					// one, so 8 with two lists becomes 24.
-					int categoryGap = (int)(area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1() + area.GetPrimaryCategoryAxis().method_18() + area.GetPrimaryCategoryAxis().method_20() + 0.5);
+					int categoryGap = (int)(area.GetPrimaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetPrimaryCategoryAxis().method_18() + area.GetPrimaryCategoryAxis().method_20() + 0.5);
 					if (area.GetSeriesCollection().GetGroupLists() != null)
 					{
 						categoryGap += categoryGap * area.GetSeriesCollection().GetGroupLists().Length;
@@ -534,7 +534,7 @@ namespace Charting11
 					{
 						ResolveTickLabelSide(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, area);
 						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.GetSecondaryCategoryAxis(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
-						int secondaryCategoryGap = (int)(area.GetSecondaryCategoryAxis().GetTickLabelStyle().method_1() + area.GetSecondaryCategoryAxis().method_18() + area.GetSecondaryCategoryAxis().method_20() + 0.5);
+						int secondaryCategoryGap = (int)(area.GetSecondaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetSecondaryCategoryAxis().method_18() + area.GetSecondaryCategoryAxis().method_20() + 0.5);
 						if (secondaryFirstSeries.GetChartType() == ChartType.Scatter || secondaryFirstSeries.GetChartType() == ChartType.Bubble)
 						{
 							ApplyYAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
@@ -834,8 +834,8 @@ namespace Charting11
 				}
 				// After yqu, the rectangle is read back from yqa, and all axis end points below
 				// are placed from it.
-				area.GetPlotArea().yqu();
-				rectangle = area.GetPlotArea().yqa;
+				area.GetPlotArea().UpdateDrawBounds();
+				rectangle = area.GetPlotArea().DrawBounds;
 				float valueCrossX = ComputeValueCrossPosition(area.GetPrimaryValueAxis(), rectangle.X, rectangle.Width, primaryRotated);
 				ComputeValueCrossPosition(area.GetSecondaryValueAxis(), rectangle.X, rectangle.Width, secondaryRotated);
 				float valueCrossY = ComputeValueCrossPosition(area.GetPrimaryValueAxis(), rectangle.Y, rectangle.Height, primaryRotated);

@@ -292,7 +292,7 @@ namespace Charting11
 				return;
 			}
 			float labelSize = 0f;
-			labelSize = axis.GetTickLabelStyle().zfb();
+			labelSize = axis.GetTickLabelStyle().GetFontHeight();
 			float spacing = axisLength / (axis.ynv.Count - 1);
 			// Labels have more than 9 times the room they need, so a finer step is tried. It is
 			// undone if it would make more than 11 steps. If labelSize is 0, the float division

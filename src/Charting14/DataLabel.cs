@@ -183,7 +183,7 @@ namespace Charting14
         {
             // The stored position is used only when both parent checks pass; otherwise BestFit is
             // returned, whatever SetPosition stored.
-            if (this.parent.imethod_0() && this.parent.vmethod_2()) return this.position;                        
+            if (this.parent.imethod_0() && this.parent.IsOuterLayout()) return this.position;                        
             return cie.LabelPosition.BestFit;
         }
         /// <summary>
@@ -266,15 +266,15 @@ namespace Charting14
             // The parent's element is either a series or a data point, and a data point is
             // followed to its series. Any other element returns false before percentage or bubble
             // size are checked.
-            if (this.parent.method_0() is age.ChartSeries)
+            if (this.parent.GetOwnerElement() is age.ChartSeries)
             {
-                owner = (age.ChartSeries)this.parent.method_0();
+                owner = (age.ChartSeries)this.parent.GetOwnerElement();
             }
             else
             {
-                if (this.parent.method_0() is acj.DataPoint)
+                if (this.parent.GetOwnerElement() is acj.DataPoint)
                 {
-                    owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
+                    owner = ((acj.DataPoint)this.parent.GetOwnerElement()).GetEnvironment().Initialize();
                 }
                 else
                 {
@@ -310,10 +310,10 @@ namespace Charting14
                     owner = null;
                     // If the element is neither a series nor a data point, owner stays null, both
                     // checks below are skipped, and the result is true.
-                    if (this.parent.method_0() is age.ChartSeries)
-                        owner = (age.ChartSeries)this.parent.method_0();
-                    else if (this.parent.method_0() is acj.DataPoint)
-                        owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
+                    if (this.parent.GetOwnerElement() is age.ChartSeries)
+                        owner = (age.ChartSeries)this.parent.GetOwnerElement();
+                    else if (this.parent.GetOwnerElement() is acj.DataPoint)
+                        owner = ((acj.DataPoint)this.parent.GetOwnerElement()).GetEnvironment().Initialize();
 
                     if (owner != null && owner.method_34() && this.IsPercentageShown) return false;
                     if (owner != null && owner.method_37() && this.IsBubbleSizeShown) return false;                                                            
@@ -331,8 +331,8 @@ namespace Charting14
             int li = 0;
 
             age.ChartSeries owner = null;
-            if (this.parent.method_0() is age.ChartSeries) owner = (age.ChartSeries)this.parent.method_0();
-            else if (this.parent.method_0() is acj.DataPoint) owner = ((acj.DataPoint)this.parent.method_0()).GetEnvironment().Initialize();
+            if (this.parent.GetOwnerElement() is age.ChartSeries) owner = (age.ChartSeries)this.parent.GetOwnerElement();
+            else if (this.parent.GetOwnerElement() is acj.DataPoint) owner = ((acj.DataPoint)this.parent.GetOwnerElement()).GetEnvironment().Initialize();
 
             // With no resolvable owner, or when method_28 is true, the size is fixed at 27 instead
             // of being calculated.
@@ -355,7 +355,7 @@ namespace Charting14
             ///Calculate the data label height
             if (this.GetSeries().Font != null)
             {
-                li = ato.ChartMath.zcu(this.GetSeries().yrc() * ls);///Gets the font height
+                li = ato.ChartMath.zcu(this.GetSeries().GetFontHeight() * ls);///Gets the font height
                 // Results below 3 are raised to 3, so a label with a font is never smaller than
                 // that.
                 if (li < 3) return 3;
@@ -375,7 +375,7 @@ namespace Charting14
             ///Calculate the data label height
             if (this.GetSeries().Font != null)
             {
-                li = ato.ChartMath.zcu(this.GetSeries().yrc());///Gets the font height
+                li = ato.ChartMath.zcu(this.GetSeries().GetFontHeight());///Gets the font height
                 return li;
             }
             return 0;

@@ -164,11 +164,11 @@ namespace Charting2
         {
             if (Config2.FeatureFlags.atbg(5524))
             {
-                Color color1 = Color.FromArgb(255, Series.method_7().BackgroundColor());
-                Color color2 = Color.FromArgb(255, Series.method_7().ForegroundColor());
+                Color color1 = Color.FromArgb(255, Series.GetStyle().BackgroundColor());
+                Color color2 = Color.FromArgb(255, Series.GetStyle().ForegroundColor());
                 // A true ForegroundValue.method_2() replaces the second color with white.
-                if (Series.method_7().ForegroundValue.IsAutomatic()) color2 = Color.White;
-                ArrayList gradient = aqc.BarFactory.affx(color1, color2, rectangle, Series.method_7().GetThemeColorKind(), Series.method_7().GetThemeTint());
+                if (Series.GetStyle().ForegroundValue.IsAutomatic()) color2 = Color.White;
+                ArrayList gradient = aqc.BarFactory.affx(color1, color2, rectangle, Series.GetStyle().GetThemeColorKind(), Series.GetStyle().GetThemeTint());
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
                 // When a rotated cell has borders, the fill is sheared like the borders, goes into
                 // RotatedGroup and is not clipped. Render emits RotatedGroup inside LineGroup.
@@ -273,10 +273,10 @@ namespace Charting2
             if (Config2.FeatureFlags.atbg(5532))
             {
                 xe.BoundedShape bridgeGraphicsPath = xe.BoundedShape.psy(rectangle);
-                HatchStyle style = Rendering3.DrawingHelpers.GetHatchStyle(Series.method_7().FillPattern());
-                Color backColor = Color.FromArgb(255, Series.method_7().BackgroundColor());
-                Color color = Color.FromArgb(255, Series.method_7().ForegroundColor());
-                if (Series.method_7().ForegroundValue.IsAutomatic()) color = Color.White;
+                HatchStyle style = Rendering3.DrawingHelpers.GetHatchStyle(Series.GetStyle().FillPattern());
+                Color backColor = Color.FromArgb(255, Series.GetStyle().BackgroundColor());
+                Color color = Color.FromArgb(255, Series.GetStyle().ForegroundColor());
+                if (Series.GetStyle().ForegroundValue.IsAutomatic()) color = Color.White;
                 // Hatch brushes are built on every call; they do not come from the shared cache.
                 Brush brush = new HatchBrush(style, backColor, color);
                 bridgeGraphicsPath.method_3(brush);
@@ -303,13 +303,13 @@ namespace Charting2
             RectangleF rect = new RectangleF(BoxLeft + 0.3F, BoxTop + 0.3F, BoxWidth - 0.6F, BoxHeight - 0.6F);
             // Theme colors take priority. Only patterns other than None and Solid are hatched;
             // everything else gets a solid fill.
-            if (Series.method_7().UsesThemeColors())
+            if (Series.GetStyle().UsesThemeColors())
             {
                 DrawGradientFill(rect);
                 return;
             }
 
-            if (Series.method_7().FillPattern() != bty.BorderStyle2.None && Series.method_7().FillPattern() != bty.BorderStyle2.Solid)
+            if (Series.GetStyle().FillPattern() != bty.BorderStyle2.None && Series.GetStyle().FillPattern() != bty.BorderStyle2.Solid)
             {
                 DrawHatchFill(rect);
                 return;
@@ -381,22 +381,22 @@ namespace Charting2
 
             // Diagonals are drawn first, across the whole box, when Series.prb or Series.prc has a
             // style.
-            if (Series.prb != null && Series.prb.LineStyle != ajs.BorderLineStyle.None || Series.prc != null && Series.prc.LineStyle != ajs.BorderLineStyle.None)
+            if (Series.DiagonalUpBorder != null && Series.DiagonalUpBorder.LineStyle != ajs.BorderLineStyle.None || Series.DiagonalDownBorder != null && Series.DiagonalDownBorder.LineStyle != ajs.BorderLineStyle.None)
             {
-                CollectDiagonalEdges(Series.method_7().Borders());
-                DrawEdges(SegmentStyles, Series.method_23(), Series.method_24(), BoxLeft, BoxTop, BoxWidth, BoxHeight);
+                CollectDiagonalEdges(Series.GetStyle().Borders());
+                DrawEdges(SegmentStyles, Series.GetRow(), Series.GetColumn(), BoxLeft, BoxTop, BoxWidth, BoxHeight);
             }
 
             int firstColumn;
 
             // With a negative Series.prw the span is counted leftward from Series.method_24(),
             // clamped at column 0. Example: method_24 = 5 and method_27 = 3 give first column 3.
-            if (Series.prw < 0)
+            if (Series.SpanDirection < 0)
             {
-                firstColumn = Series.method_24() - (Series.method_27() - 1);
+                firstColumn = Series.GetColumn() - (Series.GetColumnSpan() - 1);
                 if (firstColumn < 0) firstColumn = 0;
             }
-            else firstColumn = Series.method_24();
+            else firstColumn = Series.GetColumn();
 
             App.Borders.BorderSet borders = new App.Borders.BorderSet(new Formatting3.CellStyle(DataSource.GetPageSetup()));
 
@@ -410,7 +410,7 @@ namespace Charting2
 
             // Each zero-height row raises the loop bound by one, so Series.method_25() visible
             // rows are still covered. Columns do the same through hiddenColumns.
-            for (int i = Series.method_23(); i < Series.method_23() + Series.method_25() + hiddenRows; i++)
+            for (int i = Series.GetRow(); i < Series.GetRow() + Series.GetRowSpan() + hiddenRows; i++)
             {
                 // The factor 72 converts inches to points.
                 float rowHeight = (float)(DataSource.GetColumnWidthInInchesOf(i) * Scales[1] * 72d);
@@ -421,7 +421,7 @@ namespace Charting2
 
                 hiddenColumns = 0;
 
-                for (int j = firstColumn; j < firstColumn + Series.method_27() + hiddenColumns; j++)
+                for (int j = firstColumn; j < firstColumn + Series.GetColumnSpan() + hiddenColumns; j++)
                 {
                     // Column indexes above 16383 are never visited.
                     if (j > 16383)
@@ -440,34 +440,34 @@ namespace Charting2
 
                     // For a single cell, or when Series.psa() is true, each non-None side of
                     // Series.method_7().Borders() replaces the cell's own side in style and color.
-                    if (Series.method_7() != null && Series.method_7().Borders() != null && (Series.method_27() == 1 && Series.method_25() == 1 || Series.psa()))
+                    if (Series.GetStyle() != null && Series.GetStyle().Borders() != null && (Series.GetColumnSpan() == 1 && Series.GetRowSpan() == 1 || Series.IsMerged()))
                     {
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle != ajs.BorderLineStyle.None)
+                        if (Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Left).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Left).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).LineStyle;
-                            borders.GetSlot(atl.BorderEdge.Left).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Left).Color;
+                            borders.GetSlot(atl.BorderEdge.Left).LineStyle = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Left).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Left).Color = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Left).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle != ajs.BorderLineStyle.None)
+                        if (Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Top).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Top).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).LineStyle;
-                            borders.GetSlot(atl.BorderEdge.Top).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Top).Color;
+                            borders.GetSlot(atl.BorderEdge.Top).LineStyle = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Top).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Top).Color = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Top).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle != ajs.BorderLineStyle.None)
+                        if (Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Right).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Right).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).LineStyle;
-                            borders.GetSlot(atl.BorderEdge.Right).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Right).Color;
+                            borders.GetSlot(atl.BorderEdge.Right).LineStyle = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Right).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Right).Color = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Right).Color;
                         }
-                        if (Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
+                        if (Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle != ajs.BorderLineStyle.None)
                         {
-                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle = Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle;
-                            borders.GetSlot(atl.BorderEdge.Bottom).Color = Series.method_7().Borders().GetSlot(atl.BorderEdge.Bottom).Color;
+                            borders.GetSlot(atl.BorderEdge.Bottom).LineStyle = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Bottom).LineStyle;
+                            borders.GetSlot(atl.BorderEdge.Bottom).Color = Series.GetStyle().Borders().GetSlot(atl.BorderEdge.Bottom).Color;
                         }
                     }
 
                     // Inside a span of several columns, the edges between its cells get
                     // MPlaceholder and style None. Neither the cell borders nor the grid pass
                     // draws them, so only the span's outline remains.
-                    if (Series.method_27() > 1)
+                    if (Series.GetColumnSpan() > 1)
                     {
                         if (j != firstColumn)
                         {
@@ -477,7 +477,7 @@ namespace Charting2
                                 EdgeMap[key] = MPlaceholder;
                             borders.GetSlot(atl.BorderEdge.Left).LineStyle = ajs.BorderLineStyle.None;
                         }
-                        if (j != firstColumn + Series.method_27() - 1 + hiddenColumns)
+                        if (j != firstColumn + Series.GetColumnSpan() - 1 + hiddenColumns)
                         {
                             key = (i << 11) + ((j + 1) << 1) + 1;
 
@@ -488,9 +488,9 @@ namespace Charting2
                     }
 
                     // Row spans suppress their inner horizontal edges the same way.
-                    if (Series.method_25() > 1)
+                    if (Series.GetRowSpan() > 1)
                     {
-                        if (i != Series.method_23())
+                        if (i != Series.GetRow())
                         {
                             key = (i << 11) + (j << 1);
 
@@ -499,7 +499,7 @@ namespace Charting2
                             borders.GetSlot(atl.BorderEdge.Top).LineStyle = ajs.BorderLineStyle.None;
                         }
 
-                        if (i != Series.method_23() + Series.method_25() - 1 + hiddenRows)
+                        if (i != Series.GetRow() + Series.GetRowSpan() - 1 + hiddenRows)
                         {
                             key = ((i + 1) << 11) + (j << 1);
 
@@ -519,7 +519,7 @@ namespace Charting2
                 top += rowHeight;
 
                 // A one-row span stops after its first row.
-                if (Series.method_25() == 1) return;
+                if (Series.GetRowSpan() == 1) return;
             }
 
         }
@@ -883,7 +883,7 @@ namespace Charting2
 
                         cornerStart = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row, column - 1, atl.BorderEdge.Top, row - 1, column, atl.BorderEdge.Left) * (float)Scales[1];
 
-                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row, column - 1, atl.BorderEdge.Bottom, row + Series.method_25(), column, atl.BorderEdge.Left) * (float)Scales[1];
+                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row, column - 1, atl.BorderEdge.Bottom, row + Series.GetRowSpan(), column, atl.BorderEdge.Left) * (float)Scales[1];
 
                         p0 = xe.BoundedShape.psz(new PointF(x - lineWidth2, y + secondaryStart), new PointF(x - lineWidth2, y + height - secondaryEnd));
 
@@ -910,7 +910,7 @@ namespace Charting2
 
                         cornerStart = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row - 1, column, atl.BorderEdge.Left, row, column - 1, atl.BorderEdge.Top) * (float)Scales[0];
 
-                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row - 1, column, atl.BorderEdge.Right, row, column + Series.method_27(), atl.BorderEdge.Top) * (float)Scales[0];
+                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row - 1, column, atl.BorderEdge.Right, row, column + Series.GetColumnSpan(), atl.BorderEdge.Top) * (float)Scales[0];
 
                         p0 = xe.BoundedShape.psz(new PointF(x + primaryStart, y + lineWidth2), new PointF(x + width - primaryEnd, y + lineWidth2));
 
@@ -930,9 +930,9 @@ namespace Charting2
                         // For the right and bottom sides the neighbours are looked up from the
                         // last row and column of the span, so a merged range uses its far corner
                         // cell.
-                        endColumn = Series.method_27() == 1 ? column : column + Series.method_27() - 1;
+                        endColumn = Series.GetColumnSpan() == 1 ? column : column + Series.GetColumnSpan() - 1;
 
-                        endRow = Series.method_25() == 1 ? row : row + Series.method_25() - 1;
+                        endRow = Series.GetRowSpan() == 1 ? row : row + Series.GetRowSpan() - 1;
 
                         primaryStart = Tiling.AutoTileResolver.ResolveEdgeWeightPrimary(DataSource, endRow, endColumn, endRow, endColumn + 1, atl.BorderEdge.Top) * (float)Scales[1];
 
@@ -960,9 +960,9 @@ namespace Charting2
                         else if (!EdgeMap.Contains(expandor))
                             EdgeMap[expandor] = perPoint;
 
-                        endColumn = Series.method_27() == 1 ? column : column + Series.method_27() - 1;
+                        endColumn = Series.GetColumnSpan() == 1 ? column : column + Series.GetColumnSpan() - 1;
 
-                        endRow = Series.method_25() == 1 ? row : row + Series.method_25() - 1;
+                        endRow = Series.GetRowSpan() == 1 ? row : row + Series.GetRowSpan() - 1;
 
                         primaryStart = Tiling.AutoTileResolver.ResolveEdgeWeightPrimary(DataSource, endRow, endColumn, endRow + 1, endColumn, atl.BorderEdge.Left) * (float)Scales[0];
 
@@ -974,7 +974,7 @@ namespace Charting2
 
                         cornerStart = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, endRow, endColumn, endRow + 1, endColumn, atl.BorderEdge.Left, endRow, endColumn - 1, atl.BorderEdge.Bottom) * (float)Scales[0];
 
-                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, endRow, endColumn, endRow + 1, endColumn, atl.BorderEdge.Right, endRow, endColumn + Series.method_27(), atl.BorderEdge.Bottom) * (float)Scales[0];
+                        cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, endRow, endColumn, endRow + 1, endColumn, atl.BorderEdge.Right, endRow, endColumn + Series.GetColumnSpan(), atl.BorderEdge.Bottom) * (float)Scales[0];
 
                         p0 = xe.BoundedShape.psz(new PointF(x + primaryStart, y + height - lineWidth2), new PointF(x + width - primaryEnd, y + height - lineWidth2));
 
@@ -1102,7 +1102,7 @@ namespace Charting2
             {
                 // Only rotations other than 0 and ±90, with a non-empty Series.method_36(), take
                 // the sheared path.
-                if (Rotation != 0 && Rotation != 90 && Rotation != -90 && Series.method_36() != null && Series.method_36().Count != 0)
+                if (Rotation != 0 && Rotation != 90 && Rotation != -90 && Series.GetRuns() != null && Series.GetRuns().Count != 0)
                 {
                     zw.DrawingGroup graphicsPath11 = new zw.DrawingGroup();
                     float num11 = (float)(-Rotation * 0.017453292519943295);
@@ -1152,7 +1152,7 @@ namespace Charting2
                 height = MLayout.margin;
                 width = MLayout.lineWidth;
 
-                if (Series.method_7().ShrinkToFit()) if (width > BoxWidth || height > BoxHeight)
+                if (Series.GetStyle().ShrinkToFit()) if (width > BoxWidth || height > BoxHeight)
                     {
                         // Example: box 50 by 15, text 80 by 10 gives scale 0.6, and the text
                         // becomes 48 by 6.
@@ -1181,7 +1181,7 @@ namespace Charting2
 
                 // General is replaced by Series.method_15() and stored back, so later calls see
                 // the resolved alignment.
-                if (HorizontalAlignment == rv.LineStyle.General) HorizontalAlignment = Series.method_15();
+                if (HorizontalAlignment == rv.LineStyle.General) HorizontalAlignment = Series.GetHorizontalAlignment();
                 // Rotated text that is wider than the box and would be centered is placed 1 point
                 // from the left edge instead.
                 if (BoxWidth < width && (HorizontalAlignment == rv.LineStyle.Center || HorizontalAlignment == rv.LineStyle.CenterAcross) && Rotation != 0)
@@ -1328,7 +1328,7 @@ namespace Charting2
                     // Unrotated text is shrunk again against the box minus 2, and ObtainMinScale
                     // takes 2 more from the width. Example: a 50-point box allows 46 points of
                     // text.
-                    if (Series.method_7().ShrinkToFit()) if (TextBounds.Width > BoxWidth || TextBounds.Height > BoxHeight) FitScale = ObtainMinScale(BoxWidth - 2, BoxHeight - 2, TextBounds.Width, TextBounds.Height);
+                    if (Series.GetStyle().ShrinkToFit()) if (TextBounds.Width > BoxWidth || TextBounds.Height > BoxHeight) FitScale = ObtainMinScale(BoxWidth - 2, BoxHeight - 2, TextBounds.Width, TextBounds.Height);
                     path.vmethod_1(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
                     // Puts the group's origin at the bottom-left of TextBounds.
                     path.imethod_0().Translate(TextBounds.Left, TextBounds.Bottom, MatrixOrder.Append);
@@ -1359,8 +1359,8 @@ namespace Charting2
                 xValue = 0F;
                 yValue = 0F;
                 if (num <= 0F) return;
-                int column = Series.prz().GetColumn();
-                int row = Series.prz().GetRow();
+                int column = Series.GetCell().GetColumn();
+                int row = Series.GetCell().GetRow();
                 int num3 = column - 1;
 
                 // The left walk stops at the first non-empty cell or at column 0. A neighbour
@@ -1427,7 +1427,7 @@ namespace Charting2
 
                 // Right-aligned dates and numbers without Arabic runs are split per character;
                 // everything else is split into segments.
-                if (!flag && Series.method_15() == rv.LineStyle.Right && (Series.method_19() == bk.CellKind.DateTime || Series.method_19() == bk.CellKind.Numeric))
+                if (!flag && Series.GetHorizontalAlignment() == rv.LineStyle.Right && (Series.GetValueKind() == bk.CellKind.DateTime || Series.GetValueKind() == bk.CellKind.Numeric))
                     bfk.LayoutEngine.SplitIntoChars(Entries);
                 else
                     bfk.LayoutEngine.SplitIntoSegments(Entries);
@@ -1477,7 +1477,7 @@ namespace Charting2
 
                 // Only centered text, and only when Series.psa() is false, may spill into empty
                 // neighbours.
-                if (HorizontalAlignment == rv.LineStyle.Center && !Series.psa()) FindXandYAfterScaling(TextBounds.Width, BoxWidth, ref num, ref num2);
+                if (HorizontalAlignment == rv.LineStyle.Center && !Series.IsMerged()) FindXandYAfterScaling(TextBounds.Width, BoxWidth, ref num, ref num2);
 
                 // The clip is the box widened by the spill on each side plus 0.3 all round.
                 // Example: spill 40 left and 21 right on a 60-wide box gives width 121.6, starting
@@ -1561,7 +1561,7 @@ namespace Charting2
         /// </summary>
         internal void DrawCustomRenderers()
         {
-            if (Config2.FeatureFlags.atbg(5584) && Series.pqy != null && Series.pqy.Count > 0)
+            if (Config2.FeatureFlags.atbg(5584) && Series.Renderers != null && Series.Renderers.Count > 0)
             {
                 RectangleF rect = new RectangleF(BoxLeft, BoxTop, BoxWidth, BoxHeight);
                 string[] keys = MRendererKeys;
@@ -1569,16 +1569,16 @@ namespace Charting2
                 // a renderer, and renderers that return null, add nothing.
                 foreach (string key in keys)
                 {
-                    App.Charting6.RendererBase renderer = (App.Charting6.RendererBase)Series.pqy[key];
+                    App.Charting6.RendererBase renderer = (App.Charting6.RendererBase)Series.Renderers[key];
                     if (renderer != null)
                     {
-                        zw.DrawingGroup graphicsPath = renderer.Render(rect, Scales, Series.method_17());
+                        zw.DrawingGroup graphicsPath = renderer.Render(rect, Scales, Series.GetVerticalAlignment());
                         if (graphicsPath != null)
                         {
                             ForegroundGroup.pqp(graphicsPath);
                             // Clearing Series.method_36() also switches off the sheared border
                             // path in DrawEdges, which needs that list to be non-empty.
-                            if (!renderer.CanRender() && Series.method_36() != null) Series.method_36().Clear();
+                            if (!renderer.CanRender() && Series.GetRuns() != null) Series.GetRuns().Clear();
                         }
                     }
                 }

@@ -142,7 +142,7 @@ namespace Charting22
 				int lastHeight = 0;
 				float lastExtent = 0f;
 				bool spacingReduced = false;
-				Size sampleSize = ced.TextMeasurer.abfp(context, Config2.FeatureFlags.atbh(245012), tickLabels.Font);
+				Size sampleSize = ced.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(245012), tickLabels.Font);
 				int pass = 0;
 				float[,] textWidths = new float[values.Count, 2];
 				Size[] labelSizes = new Size[values.Count];
@@ -218,7 +218,7 @@ namespace Charting22
 					}
 					else
 					{
-						SizeF padding = ced.TextMeasurer.abfy(context, Config2.FeatureFlags.atbh(245018), tickLabels.Font);
+						SizeF padding = ced.TextMeasurer.MeasureTextPadding(context, Config2.FeatureFlags.atbh(245018), tickLabels.Font);
 						if (isVertical)
 						{
 							labelArea.Height = (float)bounds.Height / values.Count;
@@ -332,8 +332,8 @@ namespace Charting22
 						// because they depend on rotation and labelArea.
 						if (pass <= 0)
 						{
-							textWidth = ced.TextMeasurer.abfx(context, text, tickLabels.Font, !areaFlag);
-							SizeF lineSize = ced.TextMeasurer.abft(context, text, tickLabels.Font);
+							textWidth = ced.TextMeasurer.MeasureTextWidth(context, text, tickLabels.Font, !areaFlag);
+							SizeF lineSize = ced.TextMeasurer.MeasureUnboundedSize(context, text, tickLabels.Font);
 							lineWidth = lineSize.Width;
 							textWidths[i, 0] = textWidth;
 							textWidths[i, 1] = lineWidth;
@@ -358,7 +358,7 @@ namespace Charting22
 						}
 						else if (pass <= 0)
 						{
-							labelSize = ced.TextMeasurer.abfp(context, text, tickLabels.Font);
+							labelSize = ced.TextMeasurer.MeasureTextBox(context, text, tickLabels.Font);
 							labelSizes[i] = labelSize;
 						}
 						else
@@ -503,7 +503,7 @@ namespace Charting22
 				float slotSize = 0f;
 				if (series.method_36())
 				{
-					SizeF padding = ced.TextMeasurer.abfy(context, Config2.FeatureFlags.atbh(245024), tickLabels.Font);
+					SizeF padding = ced.TextMeasurer.MeasureTextPadding(context, Config2.FeatureFlags.atbh(245024), tickLabels.Font);
 					if (isVertical)
 					{
 						slotSize = bounds.Height / values.Count;
@@ -548,7 +548,7 @@ namespace Charting22
 					}
 					if (i == 0)
 					{
-						sampleSize = ced.TextMeasurer.abfp(context, Config2.FeatureFlags.atbh(245030), tickLabels.Font);
+						sampleSize = ced.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(245030), tickLabels.Font);
 						axis.GetTickLabels().SetOffset(sampleSize.Width * axis.GetTickLabels().Offset / offsetBase * 4);
 					}
 					string text = "";
@@ -637,7 +637,7 @@ namespace Charting22
 				{
 					spacingReduced = true;
 				}
-				Size sampleSize = ced.TextMeasurer.abfp(context, Config2.FeatureFlags.atbh(245036), tickLabels.Font);
+				Size sampleSize = ced.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(245036), tickLabels.Font);
 				int pass = 0;
 				string[] labelTexts = new string[values.Count];
 				while (true)
@@ -716,7 +716,7 @@ namespace Charting22
 					}
 					else
 					{
-						SizeF padding = ced.TextMeasurer.abfy(context, Config2.FeatureFlags.atbh(245042), tickLabels.Font);
+						SizeF padding = ced.TextMeasurer.MeasureTextPadding(context, Config2.FeatureFlags.atbh(245042), tickLabels.Font);
 						if (isVertical)
 						{
 							labelArea.Height = (float)bounds.Height / values.Count;

@@ -765,7 +765,7 @@ namespace Charting22
                         }
                         Font font = axis.GetTickLabels().Font;
                         int rotation = axis.GetTickLabels().Rotation;
-                        Size textSize = ced.TextMeasurer.abfl(axis.GetScaleInfo().imethod_0(), text, rotation, font, bounds.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                        Size textSize = ced.TextMeasurer.MeasureRotatedWithSize(axis.GetScaleInfo().imethod_0(), text, rotation, font, bounds.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
                         labelX = labelX - textSize.Width - axis.GetScaleInfo().Width*0.011;
                         labelY -= textSize.Height/2;
                         Rectangle textBounds = new Rectangle((int)labelX, (int)labelY, textSize.Width, textSize.Height);
@@ -982,7 +982,7 @@ namespace Charting22
                     text = FormatAxisLabel(axis, labelValue);
                     color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, labelStyle.imethod_0(), color);
                 }
-                Size textSize = ced.TextMeasurer.abfl(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().GetLayout().aamg.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                Size textSize = ced.TextMeasurer.MeasureRotatedWithSize(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().GetLayout().aamg.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
                 if (textSize.Width > maxWidth)
                 {
                     maxWidth = textSize.Width;

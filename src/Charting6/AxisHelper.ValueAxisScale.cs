@@ -62,7 +62,7 @@ namespace Charting6 {
 				// this series' range.
 				for(int ib=0;ib<((SeriesModel.Series2)seriesList[ia]).GetTrendlines().Count;ib++) {
 					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).GetTrendlines().abhr(ib);
-					if(iev.method_1().IsVisible()) {
+					if(iev.GetLine().IsVisible()) {
 						if(iev.Forward>forwardshift)forwardshift=iev.Forward;
 						if(iev.Backward>backwardshift)backwardshift=iev.Backward;
 					}
@@ -699,9 +699,9 @@ namespace Charting6 {
 			Size drawW=new Size(ie.Width,ie.Height);
 			Size sizeOne;
 			if(yf2.Rotation==0)
-				sizeOne=ced.TextMeasurer.abfl(bg.GetScaleInfo().imethod_0(), maxString, yf2.Rotation, yf2.Font, drawW, alf.TextAlignment.Center, alf.TextAlignment.Center);
+				sizeOne=ced.TextMeasurer.MeasureRotatedWithSize(bg.GetScaleInfo().imethod_0(), maxString, yf2.Rotation, yf2.Font, drawW, alf.TextAlignment.Center, alf.TextAlignment.Center);
 			else
-				sizeOne=ced.TextMeasurer.abfl(bg.GetScaleInfo().imethod_0(), maxString, yf2.Rotation, yf2.Font, drawW, alf.TextAlignment.Center, alf.TextAlignment.Center);
+				sizeOne=ced.TextMeasurer.MeasureRotatedWithSize(bg.GetScaleInfo().imethod_0(), maxString, yf2.Rotation, yf2.Font, drawW, alf.TextAlignment.Center, alf.TextAlignment.Center);
 
 			float allPort=0;
 			// The single widest label's extent is multiplied by the number of intervals. Six ticks

@@ -292,7 +292,7 @@ namespace Charting6
 							{
 								area.GetCategoryAxis().layoutX = maxLabelSize.Width;
 								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
-								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetCategoryAxis().GetTickLabels().Font );
+								Size sampleSize = ced.TextMeasurer.MeasureTextBox( context, "bar", area.GetCategoryAxis().GetTickLabels().Font );
 								area.GetCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
 								firstOffset = area.GetCategoryAxis().GetTickLabels().method_1();
 								for(int i = 0; i < area.GetCategoryAxis().gridLines.Count; i++)
@@ -300,7 +300,7 @@ namespace Charting6
 									string text = area.GetCategoryAxis().gridLines[i].ToString();
 									Font font = area.GetCategoryAxis().GetTickLabels().Font;
 									int rotation = area.GetCategoryAxis().GetTickLabels().Rotation;
-									Size textSize = ced.TextMeasurer.abfr(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
+									Size textSize = ced.TextMeasurer.MeasureFormattedSize(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
 									if (textSize.Width > labelSize.Width)
 									{
 										labelSize.Width = textSize.Width;
@@ -318,7 +318,7 @@ namespace Charting6
 							{
 								area.GetSecondaryCategoryAxis().layoutX = maxLabelSize.Width;
 								area.GetSecondaryCategoryAxis().layoutY = maxLabelSize.Height;
-								Size sampleSize = ced.TextMeasurer.abfp( context, "bar", area.GetSecondaryCategoryAxis().GetTickLabels().Font );
+								Size sampleSize = ced.TextMeasurer.MeasureTextBox( context, "bar", area.GetSecondaryCategoryAxis().GetTickLabels().Font );
 								area.GetSecondaryCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
 								secondOffset = area.GetSecondaryCategoryAxis().GetTickLabels().method_1();
 								for(int i = 0; i < area.GetSecondaryCategoryAxis().gridLines.Count; i++)
@@ -326,7 +326,7 @@ namespace Charting6
 									string text = area.GetSecondaryCategoryAxis().gridLines[i].ToString();
 									Font font = area.GetSecondaryCategoryAxis().GetTickLabels().Font;
 									int rotation = area.GetSecondaryCategoryAxis().GetTickLabels().Rotation;
-									Size textSize = ced.TextMeasurer.abfr(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
+									Size textSize = ced.TextMeasurer.MeasureFormattedSize(area.imethod_0(), text, rotation, font, maxLabelSize, alf.TextAlignment.Center, alf.TextAlignment.Center );
 									if (textSize.Width > labelSize.Width)
 									{
 										labelSize.Width = textSize.Width;
@@ -850,14 +850,14 @@ namespace Charting6
 				for (int i = 0; i < trendlines.Count; i++)
 				{
 					byx.StackItem trendline = (byx.StackItem)trendlines[i];
-					int entryIndex = list.Count + trendline.vmethod_0();
+					int entryIndex = list.Count + trendline.GetSeriesIndex();
 					r.Series2 existing = existingEntries.FindByType(entryIndex);
 					if (existing == null)
 					{
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
 						entry.abdf( trendline.Name );
 						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.method_0().GetSeries() );
+						entry.method_1( trendline.GetOwner().GetSeries() );
 						entry.method_3( trendline );
 						InsertLegendEntrySorted( entry, entries, startIndex );
 					}
@@ -868,7 +868,7 @@ namespace Charting6
 							r.Series2 entry = new r.Series2( area, legend, entryIndex );
 							entry.abdf( trendline.Name );
 							entry.abdh( brp.SeriesKind.Trendline );
-							entry.method_1( trendline.method_0().GetSeries() );
+							entry.method_1( trendline.GetOwner().GetSeries() );
 							entry.method_3( trendline );
 							entry.Font = existing.Font;
 							entry.FontColor = existing.FontColor;
@@ -883,14 +883,14 @@ namespace Charting6
 			for (int i = 0; i < secondaryTrendlines.Count; i++)
 			{
 				byx.StackItem trendline = (byx.StackItem)secondaryTrendlines[i];
-				int entryIndex = list.Count + trendline.vmethod_0();
+				int entryIndex = list.Count + trendline.GetSeriesIndex();
 				r.Series2 existing = existingEntries.FindByType(entryIndex);
 				if (existing == null)
 				{
 					r.Series2 entry = new r.Series2( area, legend, entryIndex );
 					entry.abdf( trendline.Name );
 					entry.abdh( brp.SeriesKind.Trendline );
-					entry.method_1( trendline.method_0().GetSeries() );
+					entry.method_1( trendline.GetOwner().GetSeries() );
 					entry.method_3( trendline );
 					InsertLegendEntrySorted( entry, entries, secondaryStartIndex );
 				}
@@ -901,7 +901,7 @@ namespace Charting6
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
 						entry.abdf( trendline.Name );
 						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.method_0().GetSeries() );
+						entry.method_1( trendline.GetOwner().GetSeries() );
 						entry.method_3( trendline );
 						entry.Font = existing.Font;
 						entry.FontColor = existing.FontColor;

@@ -17,7 +17,7 @@ namespace Charting8
 			{
 				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().GetLayout().IsHidden()))
 				{
-					Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245604), Container.Font);
+					Size columnGap = ced.TextMeasurer.MeasureTextBox(g, Config2.FeatureFlags.atbh(245604), Container.Font);
 					// Multiply before dividing so integer math does not truncate the gap to zero.
 					// For example, Offset 100 and a measured width of 30 give 3000 / 300 = 10
 					// pixels.
@@ -148,7 +148,7 @@ namespace Charting8
 						System.Collections.IList firstLevel = levelLabels[0];
 						Charting.LabelItems.LabelItem firstLabel = (Charting.LabelItems.LabelItem) firstLevel[0];
 						string firstLabelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), firstLabel.GetValue(),  firstLabel.GetText(), firstLabel.GetVisible());
-						ced.TextMeasurer.abfl(levelAxis.GetScaleInfo().imethod_0(), firstLabelText, 0, font, new System.Drawing.Size(ChartAreaWidth, Container.method_3()), (alf.TextAlignment)1, (alf.TextAlignment)1);
+						ced.TextMeasurer.MeasureRotatedWithSize(levelAxis.GetScaleInfo().imethod_0(), firstLabelText, 0, font, new System.Drawing.Size(ChartAreaWidth, Container.method_3()), (alf.TextAlignment)1, (alf.TextAlignment)1);
 						float FirstCategoryTop = Y;
 						bool showXValues = false;
 						float ChartDataTableColumnValuesTop = Rect.Top;
@@ -185,7 +185,7 @@ namespace Charting8
 							rowValueWidth = RowHeaderStringSize.Width + dy.LegendItemRenderer.aboz;
 						}
 
-						SizeF stringSize = ced.TextMeasurer.abft(g, catName, font);
+						SizeF stringSize = ced.TextMeasurer.MeasureUnboundedSize(g, catName, font);
 						// The name starts after the legend key, if one is shown, and is centered
 						// vertically. For example, row top 100, row height 20 and text height 14
 						// give y = 103.
@@ -230,7 +230,7 @@ namespace Charting8
 										bool plural = csr.vmethod_7();
 										// catName is reused here to hold the formatted value text.
 										catName = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), csr.YValue, format, plural);
-										stringSize = ced.TextMeasurer.abft(g, catName, font);
+										stringSize = ced.TextMeasurer.MeasureUnboundedSize(g, catName, font);
 										// The value is centered horizontally within its column.
 										point = new PointF(
 											X + ((j)*seriesWidth) + (seriesWidth/2) - stringSize.Width/2,
@@ -465,7 +465,7 @@ namespace Charting8
 			if (!Config2.FeatureFlags.atbg(10812))
 			{
 				qe.ChartArea chart = ChartDataTable.aanx();
-				Size columnGap = ced.TextMeasurer.abfp(g, Config2.FeatureFlags.atbh(245628), ChartDataTable.Font);
+				Size columnGap = ced.TextMeasurer.MeasureTextBox(g, Config2.FeatureFlags.atbh(245628), ChartDataTable.Font);
 				int gap = (columnGap.Width) * ChartDataTable.aanx().GetCategoryAxis().TickLabels.Offset / 300;
 				int ChartHeightNeeded = 0;
 				ChartHeightNeeded = 0 /*initial offset*/+ gap;

@@ -54,7 +54,7 @@ namespace Checkboxes
 			// Only a linked box calls kzn() before reading; an unlinked one returns the stored
 			// state as is.
 			if( kti != null )
-				kzn();
+				UpdateFromLinkedCell();
 
 			return _checkValue;
 		}
@@ -68,7 +68,7 @@ namespace Checkboxes
 
 			if( kti != null )
 			{
-				Evaluation2.Cell cell = kzl();
+				Evaluation2.Cell cell = ResolveLinkedCell();
 				if( cell != null )
 				{
 					// Checked writes true and Undetermined writes the flag text; every other state

@@ -195,7 +195,7 @@ namespace Clipping
                             return inCluding;
                         case ItemKind.value:
                             if (ph.IsDataValidationRule()) return true;
-                            if (ph.GetValidations().afgw()) return true;
+                            if (ph.GetValidations().IsCustom()) return true;
                             break;
                         case ItemKind.valueGridScale:
                         case ItemKind.valueGrid:

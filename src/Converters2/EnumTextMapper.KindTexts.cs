@@ -426,7 +426,7 @@ namespace Converters2
 				// a Range2, a CellValue or a ProjectDocument.
 				case (bwq.ItemKind)(20):
 					{
-						if (item.method_34())
+						if (item.IsFormulaCell())
 						{
 							// When method_34 is true, the item must be a FormulaCell, otherwise
 							// this cast throws InvalidCastException.

@@ -741,7 +741,7 @@ namespace Converters2
         internal static int CreateSlotItem(clb.CellStyle style, Runtime2.Workbook2 workbook)
         {
             CellFormat format = new CellFormat(workbook, null, false);
-            style.arnx(format);
+            style.ApplyTo(format);
             return AddSlotItem(format, workbook);
         }
 

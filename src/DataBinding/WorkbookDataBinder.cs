@@ -833,9 +833,9 @@ namespace DataBinding
                 if (marker.afjd)
                     picture.SetOffsetY(marker.afje);
                 if (marker.afjf)
-                    picture.kwn(marker.afjg);
+                    picture.SetWidth(marker.afjg);
                 if (marker.afjh)
-                    picture.kwv(marker.afji);
+                    picture.SetHeight(marker.afji);
             }
 
             Cell cell = sheet.FindCell(row, column);

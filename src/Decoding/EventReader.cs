@@ -551,13 +551,13 @@ namespace Decoding
 			cfn.EntryList2 entries=new cfn.EntryList2(value);
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			int cellID=System.BitConverter.ToInt32(this.buffer,0);
-			entries.afgx(atu.Codec.ToScope(cellID));
+			entries.SetKind(atu.Codec.ToScope(cellID));
 			if ((this.buffer[4]&0x02)==0)
-				entries.afgz(true);
+				entries.SetShowValue(true);
 			else
-				entries.afgz(false);
+				entries.SetShowValue(false);
 			if ((this.buffer[4]&0x04)!=0)
-				entries.afhb(true);
+				entries.SetReversed(true);
 			value.SetValidations(entries);
 			while(true)
 			{

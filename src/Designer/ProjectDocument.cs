@@ -100,7 +100,7 @@ namespace Designer{
 		/// </summary>
 		internal void SyncColumns(Geometry3.Extent range){
 			// Works on a copy because items are removed from the live list inside the loop.
-			ArrayList existing=(ArrayList) this.Tables.oqk.items.Clone(); 
+			ArrayList existing=(ArrayList) this.Tables.Fields.items.Clone(); 
 			int existingCount=existing.Count; 
 			Rows.RowCollection fresh=new Rows.RowCollection(this, this.Model); 
 			// Starts with every fresh caption. Captions that match an existing item are struck
@@ -121,21 +121,21 @@ namespace Designer{
 					keep=true;
 				if(! keep){
 					Sessions.TreeItem removed=(Sessions.TreeItem) existing[i];
-					this.Tables.oqk.items.Remove(removed); 
+					this.Tables.Fields.items.Remove(removed); 
 					switch (removed.Kind){
-						case Axes2.AxisKind.all : this.Tables.oql.items.Remove(removed); break;
-						case Axes2.AxisKind.xlNumFmt: this.Tables.oqm.items.Remove(removed); break;
-						case Axes2.AxisKind.any: this.Tables.oqn.items.Remove(removed); break;
+						case Axes2.AxisKind.all : this.Tables.DataFields.items.Remove(removed); break;
+						case Axes2.AxisKind.xlNumFmt: this.Tables.ColumnFields.items.Remove(removed); break;
+						case Axes2.AxisKind.any: this.Tables.RowFields.items.Remove(removed); break;
 						default:
 							if(removed.IsLocked()){
-								for(int k=0; k<this.Tables.oql.items.Count; k++){ 
-									if( ((Sessions.TreeItem) this.Tables.oql.items[k]).org.Equals(removed))
-										this.Tables.oql.items.RemoveAt(k); 
+								for(int k=0; k<this.Tables.DataFields.items.Count; k++){ 
+									if( ((Sessions.TreeItem) this.Tables.DataFields.items[k]).org.Equals(removed))
+										this.Tables.DataFields.items.RemoveAt(k); 
 								}
 							} 
 							break; 
 						case Axes2.AxisKind.xlStyle:
-							this.Tables.oqo.items.Remove(removed); 
+							this.Tables.PageFields.items.Remove(removed); 
 							break;
 					}
 				}
@@ -143,12 +143,12 @@ namespace Designer{
 			if(added.Count>0){  //sublist expansion 
 				foreach(string caption in added){ 
 					Sessions.TreeItem item=fresh.FindByName(caption); 
-					this.Tables.oqk.items.Insert(item.Index, item); 
+					this.Tables.Fields.items.Insert(item.Index, item); 
 				}
 			}
 			// Ids are reassigned 0..n-1 after removals and inserts so they follow list position.
-			for(int i=0; i<this.Tables.oqk.items.Count; i++){ //reordering
-				Sessions.TreeItem item=(Sessions.TreeItem) this.Tables.oqk.items[i]; 
+			for(int i=0; i<this.Tables.Fields.items.Count; i++){ //reordering
+				Sessions.TreeItem item=(Sessions.TreeItem) this.Tables.Fields.items[i]; 
 				item.ItemId(i); 
 			}
 		}
@@ -531,9 +531,9 @@ namespace Designer{
 
 			this.Tables = new cav.SeriesDefinition(this, source.Description());
 			
-			this.Tables.oqt(source.Tables.oqk.Count());
+			this.Tables.ResetFields(source.Tables.Fields.Count());
 			if(this.Items().Count() >0)
-				this.Tables.oqu(source.Tables);
+				this.Tables.CopyLayoutFrom(source.Tables);
 
 			this.Attributes = new App.Data.Sheets.SheetState(this);
 			this.Attributes.CopyFrom(source.Attributes);
@@ -605,7 +605,7 @@ namespace Designer{
 			this.Model.AddHeader (name, source); 
 			// The new header is last in Items, hence Count-1.
 			if(addToHeaders) 
-				this.IndexAt(Axes2.AxisKind.all, this.Tables.oqk.Count() - 1); 
+				this.IndexAt(Axes2.AxisKind.all, this.Tables.Fields.Count() - 1); 
 		}
 		
 		public void AddItem (string name, string source) { 
@@ -625,22 +625,22 @@ namespace Designer{
 
 		[System.Runtime.CompilerServices.SpecialName]
 			public Rows.RowCollection Rows() { 
-			return this.Tables.oqn;  
+			return this.Tables.RowFields;  
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 			public Rows.RowCollection Columns() { 
-			return this.Tables.oqm; 
+			return this.Tables.ColumnFields; 
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
 			public Rows.RowCollection Footers(){ 
-			return this.Tables.oqo; 
+			return this.Tables.PageFields; 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 			public Rows.RowCollection Headers() { 
-			return this.Tables.oql;   
+			return this.Tables.DataFields;   
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
@@ -650,7 +650,7 @@ namespace Designer{
 
 		[System.Runtime.CompilerServices.SpecialName]
 			public Rows.RowCollection Items() { 
-			return this.Tables.oqk; 
+			return this.Tables.Fields; 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -745,7 +745,7 @@ namespace Designer{
 			public Geometry3.Extent OffsetBounds() {
 			// Reserves one row per footer plus one, and two when there are no footers. The result
 			// is clamped at row 0. Example: OriginX 5 with 3 footers starts at 1.
-			int footerRows = this.Tables.oqo.Count() == 0 ? 2 : this.Tables.oqo.Count() + 1; 
+			int footerRows = this.Tables.PageFields.Count() == 0 ? 2 : this.Tables.PageFields.Count() + 1; 
 			int start = this.OriginX - footerRows; 
 			start = start > 0 ? start : 0;
 			Geometry3.Extent bounds = this.Bounds(); 
@@ -780,9 +780,9 @@ namespace Designer{
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-			public bool IsReadOnly() { return this.Tables.oqw(1); }
+			public bool IsReadOnly() { return this.Tables.HasFlag(1); }
 		[System.Runtime.CompilerServices.SpecialName]
-			public void SetReadOnly(bool value) { this.Tables.oqv(value, 1); } 
+			public void SetReadOnly(bool value) { this.Tables.SetFlag(value, 1); } 
 		[System.Runtime.CompilerServices.SpecialName]
 			public bool IsDirty() { return this.Dirty; } 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -794,9 +794,9 @@ namespace Designer{
 			} 
 		} 
 		[System.Runtime.CompilerServices.SpecialName]
-			public bool IsExpanded() { return this.Tables.oqw(2); }
+			public bool IsExpanded() { return this.Tables.HasFlag(2); }
 		[System.Runtime.CompilerServices.SpecialName]
-			public void SetExpanded(bool value) { this.Tables.oqv(value, 2); } 
+			public void SetExpanded(bool value) { this.Tables.SetFlag(value, 2); } 
 		[System.Runtime.CompilerServices.SpecialName]
 			public bool IsTitleVisible() { return this.Attributes.HasFlag(64); } 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -825,10 +825,10 @@ namespace Designer{
 			public void SetSubtitle(string value) { this.Attributes.Title = value; } 
 
 		[System.Runtime.CompilerServices.SpecialName]
-			public bool IsBordered() { return this.Tables.oqw(8); }
+			public bool IsBordered() { return this.Tables.HasFlag(8); }
 		[System.Runtime.CompilerServices.SpecialName]
 			public void SetBordered(bool value) { 
-			this.Tables.oqv(value, 8);
+			this.Tables.SetFlag(value, 8);
 			// Turning borders off also resets the style to none.
 			if (!value) SetBorderStyle(States.AssemblyKind.none); 
 		}
@@ -1890,10 +1890,10 @@ namespace Designer{
 		/// Empty axis lists write nothing. Headers write one record each.
 		/// </summary>
 		internal void SaveCells(BinaryIo.ByteStreamWriter writer) {
-			Rows.RowCollection columns = this.Tables.oqm; 
-			Rows.RowCollection rows = this.Tables.oqn; 
-			Rows.RowCollection footers = this.Tables.oqo;
-			Rows.RowCollection headers = this.Tables.oql;
+			Rows.RowCollection columns = this.Tables.ColumnFields; 
+			Rows.RowCollection rows = this.Tables.RowFields; 
+			Rows.RowCollection footers = this.Tables.PageFields;
+			Rows.RowCollection headers = this.Tables.DataFields;
 			int columnCount = columns.Count(); 
 			int rowCount = rows.Count(); 
 

@@ -273,7 +273,7 @@ namespace DesignerXml
             cjl.dnl wall = chart.PeekSideWall();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435004), null);
-            WriteShapeFormat(writer, wall.sxz());
+            WriteShapeFormat(writer, wall.GetShapeFormat());
             writer.WriteEndElement();
         }
 
@@ -282,7 +282,7 @@ namespace DesignerXml
             cjl.dnl wall = chart.PeekWalls();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435028), null);
-            WriteShapeFormat(writer, wall.sxz());
+            WriteShapeFormat(writer, wall.GetShapeFormat());
             writer.WriteEndElement();
         }
 
@@ -291,7 +291,7 @@ namespace DesignerXml
             LineInfo floor = chart.PeekFloor();
             if (floor == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435052), null);
-            WriteShapeFormat(writer, floor.sxz());
+            WriteShapeFormat(writer, floor.GetShapeFormat());
             writer.WriteEndElement();
         }
 
@@ -938,7 +938,7 @@ namespace DesignerXml
                 if (cell.PeekArea() == null) return;
                 if (cell.GetArea().GetFillMode() == (FillMode2)2 && cell.GetArea().GetFill().atga == (ChartObjectKind)2)
                 {
-                    PictureItem picture = cell.GetArea().GetFill().sat();
+                    PictureItem picture = cell.GetArea().GetFill().GetPictureIfPresent();
                     if (!picture.UsesGrayscale)
                     {
                         TextStyle settings = picture.ColorSettings;

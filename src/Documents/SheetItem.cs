@@ -78,7 +78,7 @@ namespace Documents
         /// </summary>
         internal void CopyFrom(SheetItem source)
         {
-            this.owner.Owner().method_12().method_4().Book();
+            this.owner.Owner().method_12().GetSheet().Book();
             this.name = source.name;
             this.index = source.index;
             this.caption = source.caption;
@@ -110,7 +110,7 @@ namespace Documents
 
         private Runtime2.Workbook2 Workbook()
         {
-            return this.owner.Owner().method_12().method_4().Book();
+            return this.owner.Owner().method_12().GetSheet().Book();
         }
 
         public string Name()
@@ -129,7 +129,7 @@ namespace Documents
             bool active = key.waw();
             if (active)
             {
-                Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
+                Spreadsheet5.Worksheet2 worksheet = key.method_12().GetSheet().SheetData();
                 worksheet.ResolveCell(key.FirstRow(), this.AbsoluteIndex(), false).SetText(value);
             }
         }
@@ -190,7 +190,7 @@ namespace Documents
                 bool active = key.wba();
                 if (active)
                 {
-                    Spreadsheet5.Worksheet2 worksheet = key.method_12().method_4().SheetData();
+                    Spreadsheet5.Worksheet2 worksheet = key.method_12().GetSheet().SheetData();
                     Evaluation2.Cell cell = worksheet.ResolveCell(key.LastRow(), this.AbsoluteIndex(), false);
                     // abg clears the cell. Every other style writes a formula built from its
                     // function code.

@@ -323,7 +323,7 @@ namespace DrawingExport
 						// object's own sheet.
 						int num = drawingObject.GetSheet().SheetIndex() + drawingObject.GetOffset() + 1;
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635950), FeatureFlags.atbh(635962), null, FeatureFlags.atbh(635996) + num);
-						if (!drawingObject.ksy)
+						if (!drawingObject.IsEnabled)
 						{
 							this.writer.WriteAttributeString(FeatureFlags.atbh(636002), FeatureFlags.atbh(636016), null, FeatureFlags.atbh(636032));
 						}

@@ -1033,7 +1033,7 @@ namespace DrawingImport
 			if (this.archive.IndexOf(relsPath, true) != -1)
 			{
 				XmlTextReader relsReader = App.Project.ProjectBuilder.OpenXml(this.archive, relsPath);
-				hashtable = btw.HeaderWriter.akrc(relsReader);
+				hashtable = btw.HeaderWriter.ReadEntryTable(relsReader);
 				relsReader.Close();
 			}
 			Layout.Xml.SheetXmlReader chartReader = new Layout.Xml.SheetXmlReader(this.book.ImportContext, this.book, chartModel, hashtable);
@@ -1065,7 +1065,7 @@ namespace DrawingImport
 			// file name and a fixed suffix.
 			string relsPath = path + FeatureFlags.GetText(417148) + fileName + FeatureFlags.GetText(417164);
 			XmlTextReader xmlTextReader = App.Project.ProjectBuilder.OpenXml(this.archive, relsPath);
-			Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+			Hashtable hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 			xmlTextReader.Close();
 			string relationshipId = chartModel.Config.FirstText;
 			string shapesPath;
@@ -1089,7 +1089,7 @@ namespace DrawingImport
 				if (this.archive.IndexOf(shapesRelsPath, true) != -1)
 				{
 					xmlTextReader = App.Project.ProjectBuilder.OpenXml(this.archive, shapesRelsPath);
-					hashtable2 = btw.HeaderWriter.akrc(xmlTextReader);
+					hashtable2 = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 					xmlTextReader.Close();
 				}
 				ld.ArchiveEntry entry = this.archive.GetEntry(shapesPath);

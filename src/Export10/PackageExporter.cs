@@ -238,9 +238,9 @@ namespace Export10
         if (this.archive.FindEntry(sourceName, true) != -1)
         {
           System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(this.archive, sourceName);
-          System.Collections.ArrayList itemXml = btw.HeaderWriter.akrb(reader);
+          System.Collections.ArrayList itemXml = btw.HeaderWriter.ReadEntries(reader);
           reader.Close();
-          this.workbook.kdy.mhv(itemXml);
+          this.workbook.kdy.AddLinks(itemXml);
           System.Xml.XmlTextWriter writer = CreateXmlWriter(targetName, this.output);
           dq.ListXmlWriter.WriteEntries(writer, itemXml);
           writer.Flush();

@@ -312,8 +312,8 @@ namespace Export14
             if (ics != null)
             {
                 ckg.SpanInfo rg_a2 = new ckg.SpanInfo();
-                rg_a2.aqwq = r;
-                rg_a2.aqwr = c;
+                rg_a2.Row = r;
+                rg_a2.Column = c;
                 rg_a2.aqwt = ics;
                 return rg_a2;
             }
@@ -375,7 +375,7 @@ namespace Export14
 
             // A cell can join only if it has no stored value, the same style as the run, and no
             // merge, data labels, hyperlink or note.
-            if (row_column.aqwz != iPage)
+            if (row_column.StyleIndex != iPage)
             {
                 return false;
             }
@@ -435,13 +435,13 @@ namespace Export14
                 return null;
 
             ckg.SpanInfo info = new ckg.SpanInfo();
-            info.aqwq = row;
-            info.aqwr = col;
+            info.Row = row;
+            info.Column = col;
             info.aqwt = labels;
-            info.aqws = cell;
+            info.Cell = cell;
             info.aqwu = merge;
-            info.aqww = link;
-            info.aqwx = note;
+            info.Hyperlink = link;
+            info.Note = note;
             if (merge != null)
             {
                 // Walks the remaining columns of the merge on this row. The array has aqxe - aqxd
@@ -461,18 +461,18 @@ namespace Export14
             }
             // The style comes from the stored cell first, then from the row when it HasReference,
             // then from the column entry. -1 means none was found.
-            info.aqwz = cell == null ? -1 : cell.GetStoredStyleIndex();
-            if (info.aqwz == -1)
+            info.StyleIndex = cell == null ? -1 : cell.GetStoredStyleIndex();
+            if (info.StyleIndex == -1)
             {
                 if (rowInfo != null && rowInfo.HasReference())
-                    info.aqwz = rowInfo.Channel();
+                    info.StyleIndex = rowInfo.Channel();
                 else
                 {
                     int styleIndex = this.drxView.GetCellStore().IndexOf(col);
                     if (styleIndex != -1)
                     {
                         buu.CellFormatBuilder rle = this.drxView.GetCellStore().GetAt(styleIndex);
-                        info.aqwz = rle.StyleIndex();
+                        info.StyleIndex = rle.StyleIndex();
                     }
                 }
             }
@@ -537,22 +537,22 @@ namespace Export14
                             // Columns between the end of the previous cell and this one are
                             // written as one empty run, with the row's style or 15. For example, a
                             // previous cell ending at 2 and a cell at 6 give 3 empty cells.
-                            int prevEnd = prev == null ? -1 : prev.aqxa();
+                            int prevEnd = prev == null ? -1 : prev.GetLastColumn();
                             if (col != prevEnd + 1)
                                 writeEmptyCells(rowInfo == null ? 15 : rowInfo.Channel(), col - prevEnd - 1);
-                            if (info.method_1())
+                            if (info.CanJoinRun())
                             {
                                 for (int next = col + 1; next <= this.maxCol; next++)
                                 {
                                     if (!checkConnects(info, rowInfo, row, next))
                                         break;
-                                    info.aqwy++;
+                                    info.RunLength++;
                                 }
                             }
                             writeCell(rowInfo, info, row, col);
                             // col jumps to the last column covered by the run or merge, so the
                             // loop resumes after it.
-                            col = info.aqxa();
+                            col = info.GetLastColumn();
                             prev = info;
                         }
                     }
@@ -562,12 +562,12 @@ namespace Export14
                     // Trailing empty cells up to column 255 are written only when the row's style
                     // is not 15 or arax is set. For example, a last cell ending at 10 gives 245
                     // cells.
-                    if (prev != null && 255 > prev.aqxa())
+                    if (prev != null && 255 > prev.GetLastColumn())
                     {
                         if (rowInfo != null && rowInfo.Channel() != 15)
-                            writeEmptyCells(rowInfo.Channel(), 255 - prev.aqxa());
+                            writeEmptyCells(rowInfo.Channel(), 255 - prev.GetLastColumn());
                         else if (this.exportVars.arax)
-                            writeEmptyCells(15, 255 - prev.aqxa());
+                            writeEmptyCells(15, 255 - prev.GetLastColumn());
                     }
                     // The row element is inside the repeat wrapper opened by openRow, so it is
                     // closed first and the wrapper second.
@@ -635,15 +635,15 @@ namespace Export14
 
             // A span handled by method_0 is written by writeMergedSpan and gets no cell element
             // here.
-            if (info.method_0())
+            if (info.HasMerge())
             {
                 writeMergedSpan(info);
                 return;
             }
-            Evaluation2.Cell cell = info.aqws;
+            Evaluation2.Cell cell = info.Cell;
             this.writer.WriteStartElement(FeatureFlags.atbh(644530));
-            if (info.aqwy > 1)
-                this.writer.WriteAttributeString(FeatureFlags.atbh(644566), FeatureFlags.atbh(644580), null, ValueConverter.FormatInt(info.aqwy));
+            if (info.RunLength > 1)
+                this.writer.WriteAttributeString(FeatureFlags.atbh(644566), FeatureFlags.atbh(644580), null, ValueConverter.FormatInt(info.RunLength));
             if (cell != null)
             {
                 Cells4.CellKind kind = cell.GetValueKind();
@@ -655,7 +655,7 @@ namespace Export14
                 // A run of several cells always gets the computed style. A single cell gets it
                 // only when its stored style is neither -1 nor 15; 15 is treated as the default
                 // throughout this class.
-                if (info.aqwy != 1)
+                if (info.RunLength != 1)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(644630), FeatureFlags.atbh(644644), null, FeatureFlags.atbh(644668) + cell.ComputeStyleIndex());
                 else if (cell.GetStoredStyleIndex() != -1 && cell.GetStoredStyleIndex() != 15)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(644676), FeatureFlags.atbh(644690), null, FeatureFlags.atbh(644714) + cell.ComputeStyleIndex());
@@ -704,7 +704,7 @@ namespace Export14
                     this.writer.WriteAttributeString(FeatureFlags.atbh(645122), FeatureFlags.atbh(645136), null, ValueConverter.FormatInt(info.aqwu.aqxc - info.aqwu.aqxb + 1));
                 }
 
-                Links.HyperlinkModel link = info.aqww;
+                Links.HyperlinkModel link = info.Hyperlink;
                 // Empty cells get no type and no data.
                 if (cell.GetValueKind() != Cells4.CellKind.Empty)
                 {
@@ -813,8 +813,8 @@ namespace Export14
                 if (style != -1 && style != 15)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(646382), FeatureFlags.atbh(646396), null, FeatureFlags.atbh(646420) + style);
             }
-            if (info.aqwx != null)
-                writeNote(info.aqwx);
+            if (info.Note != null)
+                writeNote(info.Note);
             // The note and drawings go inside the cell element, before it is closed.
             writeDrawings(info);
             this.writer.WriteEndElement();
@@ -842,17 +842,17 @@ namespace Export14
                 writeCol(info.aqwu.aqxe - info.aqwu.aqxd);
                 return;
             }
-            int last = info.aqwr;
+            int last = info.Column;
             for (int k = 0; k < info.aqwv.Length; k++)
             {
                 if (info.aqwv[k] == null)
                     continue;
                 // A gap before a drawing cell is filled. For example, a merge starting at 2 with
                 // drawings at 5 writes 2 columns for 3..4.
-                if (info.aqwv[k].aqwr != last + 1)
-                    writeCol(info.aqwv[k].aqwr - last - 1);
+                if (info.aqwv[k].Column != last + 1)
+                    writeCol(info.aqwv[k].Column - last - 1);
                 writeLabelCell(info.aqwv[k]);
-                last = info.aqwv[k].aqwr;
+                last = info.aqwv[k].Column;
             }
             if (last != info.aqwu.aqxe)
                 writeCol(info.aqwu.aqxe - last);
@@ -865,7 +865,7 @@ namespace Export14
         {
             if (FeatureFlags.atbg(23796))
             {
-                int last = info.aqwr - 1;
+                int last = info.Column - 1;
                 if (info.aqwt != null && info.aqwt.Count > 0)
                 {
                     writeLabelCell(info);
@@ -876,7 +876,7 @@ namespace Export14
                     int count = info.aqwu.aqxe - info.aqwu.aqxd;
                     // With no drawings at the first column, the count includes that column too: a
                     // merge over 2..6 gives 5.
-                    if (last == info.aqwr - 1)
+                    if (last == info.Column - 1)
                         count++;
                     writeCol(count);
                     return;
@@ -885,10 +885,10 @@ namespace Export14
                 {
                     if (info.aqwv[k] == null)
                         continue;
-                    if (info.aqwv[k].aqwr != last + 1)
-                        writeCol(info.aqwv[k].aqwr - last - 1);
+                    if (info.aqwv[k].Column != last + 1)
+                        writeCol(info.aqwv[k].Column - last - 1);
                     writeLabelCell(info.aqwv[k]);
-                    last = info.aqwv[k].aqwr;
+                    last = info.aqwv[k].Column;
                 }
                 if (last != info.aqwu.aqxe)
                     writeCol(info.aqwu.aqxe - last);
@@ -1156,16 +1156,16 @@ namespace Export14
                 int id = this.dest.SheetIndex() + chart.GetOffset();
                 int next = id + 1;
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.GetSheet().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.GetToRow(), chart.GetToColumn()));
-                double left = chart.kxg();
-                double top = chart.kxm();
-                chart.kwk();
-                chart.kwl();
+                double left = chart.GetRightOffsetInPoints();
+                double top = chart.GetBottomOffsetInPoints();
+                chart.GetRight();
+                chart.GetBottom();
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647404), FeatureFlags.atbh(647414), null, ValueConverter.FormatRoundedTwoDecimals(left) + FeatureFlags.atbh(647420));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647428), FeatureFlags.atbh(647438), null, ValueConverter.FormatRoundedTwoDecimals(top) + FeatureFlags.atbh(647444));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647452), FeatureFlags.atbh(647462), null, ValueConverter.FormatRoundedTwoDecimals(chart.kws()) + FeatureFlags.atbh(647476));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647484), FeatureFlags.atbh(647494), null, ValueConverter.FormatRoundedTwoDecimals(chart.kxa()) + FeatureFlags.atbh(647510));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647452), FeatureFlags.atbh(647462), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetTopInPoints()) + FeatureFlags.atbh(647476));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647484), FeatureFlags.atbh(647494), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetLeftInPoints()) + FeatureFlags.atbh(647510));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647518), FeatureFlags.atbh(647530), null, ValueConverter.FormatInt(chart.GetZIndex()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(647548), FeatureFlags.atbh(647560), null, chart.ktt());
+                this.writer.WriteAttributeString(FeatureFlags.atbh(647548), FeatureFlags.atbh(647560), null, chart.GetTypeName());
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647572), FeatureFlags.atbh(647584), null, FeatureFlags.atbh(647608) + ValueConverter.FormatInt(next));
                 // Only this kind gets a data source and a target range.
                 if (kind == FeatureFlags.atbh(647616))
@@ -1223,7 +1223,7 @@ namespace Export14
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648184), FeatureFlags.atbh(648196), null, ValueConverter.FormatInt(obj.GetZIndex()));
                 if (obj.GetKind() == bwq.ItemKind.TextBox)
                     this.writer.WriteAttributeString(FeatureFlags.atbh(648214), FeatureFlags.atbh(648228), null, FeatureFlags.atbh(648256));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(648368), FeatureFlags.atbh(648380), null, obj.ktt());
+                this.writer.WriteAttributeString(FeatureFlags.atbh(648368), FeatureFlags.atbh(648380), null, obj.GetTypeName());
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648392), FeatureFlags.atbh(648402), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxh));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648408), FeatureFlags.atbh(648418), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxi));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(648424), FeatureFlags.atbh(648434), null, ValueConverter.FormatFractionWithUnit(span.aqxg.GetWorkbook().GetDpi(), (int)span.aqxk));

@@ -138,7 +138,7 @@ namespace Export2
                 package = new PackageWriter(stream, encoding);
                 // The writer is opened under the bare file name. Only after that is the name
                 // prefixed, and every later call receives the prefixed form.
-                writer = package.nkw(filename);
+                writer = package.GetWriter(filename);
                 writer.method_2(OutputKind.Mhtml);
                 writer.method_0(System.Text.Encoding.UTF8);
                 filename = FeatureFlags.atbh(112602) + filename;
@@ -207,11 +207,11 @@ namespace Export2
                     {
                         framesList.Add(item);
                     }
-                    package.nkx(filename, false);
+                    package.EndPartList(filename, false);
                     // Rewinds the buffer so the package is assembled from its first byte rather
                     // than from the current write position.
                     stream.Position = 0L;
-                    package.nkz(this.outputPath, stream, System.Text.Encoding.UTF8, filename);
+                    package.SaveToFile(this.outputPath, stream, System.Text.Encoding.UTF8, filename);
                 }
             }
             else
@@ -247,7 +247,7 @@ namespace Export2
                     }
                     ContentWriter contentWriter = new ContentWriter(this.context);
                     string item = FeatureFlags.atbh(112748);
-                    contentWriter.aqtl(writer, filename, htmlKeyFrameName + item, documentLabel, key);
+                    contentWriter.WritePage(writer, filename, htmlKeyFrameName + item, documentLabel, key);
                     if (framesList != null)
                     {
                         framesList.Add(item);
@@ -296,9 +296,9 @@ namespace Export2
                 }
                 if (package != null)
                 {
-                    package.nkx(filename, false);
+                    package.EndPartList(filename, false);
                     stream.Position = 0L;
-                    package.nkz(this.outputPath, stream, System.Text.Encoding.UTF8, filename);
+                    package.SaveToFile(this.outputPath, stream, System.Text.Encoding.UTF8, filename);
                 }
             }
         }
@@ -340,7 +340,7 @@ namespace Export2
                 frameName = FeatureFlags.atbh(113060);
                 framesList = new ArrayList();
                 package = new PackageWriter(stream2, encoding);
-                writer = package.nkw(filename);
+                writer = package.GetWriter(filename);
                 writer.method_2(OutputKind.Mhtml);
                 writer.method_0(System.Text.Encoding.UTF8);
                 filename = FeatureFlags.atbh(113082) + filename;
@@ -379,11 +379,11 @@ namespace Export2
                     {
                         framesList.Add(item);
                     }
-                    package.nkx(filename, false);
+                    package.EndPartList(filename, false);
                     // Rewinds the buffer so the package reads it from the start before copying
                     // into the caller's stream.
                     stream2.Position = 0L;
-                    package.nky(stream, stream2, System.Text.Encoding.UTF8, filename);
+                    package.SaveToStream(stream, stream2, System.Text.Encoding.UTF8, filename);
                 }
             }
             else
@@ -414,7 +414,7 @@ namespace Export2
                     }
                     ContentWriter contentWriter = new ContentWriter(this.context);
                     string contentName = FeatureFlags.atbh(113198);
-                    contentWriter.aqtl(writer, filename, htmlKeyFrameName + contentName, documentLabel, key);
+                    contentWriter.WritePage(writer, filename, htmlKeyFrameName + contentName, documentLabel, key);
                     if (framesList != null)
                     {
                         framesList.Add(contentName);
@@ -446,9 +446,9 @@ namespace Export2
                 }
                 if (package != null)
                 {
-                    package.nkx(filename, false);
+                    package.EndPartList(filename, false);
                     stream2.Position = 0L;
-                    package.nky(stream, stream2, System.Text.Encoding.UTF8, filename);
+                    package.SaveToStream(stream, stream2, System.Text.Encoding.UTF8, filename);
                 }
             }
         }

@@ -142,7 +142,7 @@ namespace Export3
 			if (Config2.FeatureFlags.atbg(18816))
 			{
 				writer.WriteStartElement(Config2.FeatureFlags.atbh(433064), null);
-				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433082), picture.ktt());
+				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433082), picture.GetTypeName());
 				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433090), Config2.FeatureFlags.atbh(433102));
 				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433128), this.BuildStyle(picture));
 				writer.WriteStartElement(Config2.FeatureFlags.atbh(433142), null);

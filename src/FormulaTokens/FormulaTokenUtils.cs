@@ -480,7 +480,7 @@ namespace FormulaTokens
 						{
 							int tableId = BitConverter.ToInt32(tokens, pos + 6);
 							int rowOffset = BitConverter.ToUInt16(tokens, pos + 10);
-							ActionKey table = sheet.EnsureOutline().vyx(tableId);
+							ActionKey table = sheet.EnsureOutline().FindById(tableId);
 							if (table != null && rowOffset < table.GetItems().Count)
 							{
 								Array.Copy(referenceHeader, 0, result, outPos, 3);

@@ -554,7 +554,7 @@ namespace Formulas2
 						}
 						int rowIndex = BitConverter.ToInt32(data, pos + 6);
 						int itemIndex = BitConverter.ToUInt16(data, pos + 10);
-						Owners.ActionKey key = sheet.EnsureOutline().vyx(rowIndex);
+						Owners.ActionKey key = sheet.EnsureOutline().FindById(rowIndex);
 						if (key != null && itemIndex < key.GetItems().Count)
 						{
 							Array.Copy(prefix, 0, result, outPos, 3);
@@ -1900,7 +1900,7 @@ namespace Formulas2
 							}
 							if (sheetIndex >= 0 && sheetIndex <= sheet.Book().Count)
 							{
-								Owners.ActionKey key = sheet.Book().GetSheet(sheetIndex).EnsureOutline().vyx(rowIndex);
+								Owners.ActionKey key = sheet.Book().GetSheet(sheetIndex).EnsureOutline().FindById(rowIndex);
 								// A token with either bit of 48 set in byte +5 is not adjusted.
 								// That is also the state this branch writes when the item range is
 								// removed, so a token is changed at most once.

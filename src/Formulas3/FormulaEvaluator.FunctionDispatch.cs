@@ -2144,7 +2144,7 @@ namespace Formulas3
 			// The host is called with the same name used for the table lookup. Its result can be
 			// null, text, a boxed int, an object array, a range or another object. Types not
 			// handled below are returned as they are.
-			result = currentTarget.aetm(node.GetName(), arrayList, arrayList2);
+			result = currentTarget.CallFunction(node.GetName(), arrayList, arrayList2);
 			if (result != null)
 			{
 				if (result is string)

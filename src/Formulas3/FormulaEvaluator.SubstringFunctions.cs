@@ -806,7 +806,7 @@ namespace Formulas3
 			object lookupValue = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[0], cell);
 			object lookupVector = EvaluateOperand((App.Charting.Expressions.FormulaNode)node.GetChildren()[1], cell);
 			if (node.GetChildren().Count == 2)
-				return bzq.ConditionalFunctions.amlg(lookupValue, lookupVector, Context.GetSettings().Is1904DateSystem());
+				return bzq.ConditionalFunctions.LookupArray(lookupValue, lookupVector, Context.GetSettings().Is1904DateSystem());
 
 			// The result vector is evaluated before an empty lookup value is rejected, so it is
 			// evaluated in every three-argument call.

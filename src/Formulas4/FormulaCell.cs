@@ -53,7 +53,7 @@ namespace Formulas4
 					{
 						foreach (bwf.DrawingObject shape in kst)
 						{
-							if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
+							if (shape.GetKind() == (bwq.ItemKind)0xc && shape.FindGroupBox() == null)
 							{
 								tmp = ((FormulaCell)shape).kti;
 								if (tmp != null)
@@ -110,7 +110,7 @@ namespace Formulas4
 							else
 							{ 
 								foreach (bwf.DrawingObject shape in kst)
-									if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
+									if (shape.GetKind() == (bwq.ItemKind)0xc && shape.FindGroupBox() == null)
 										if (isFormula)
 											((FormulaCell)shape).kti = bArr;
 										else
@@ -199,7 +199,7 @@ namespace Formulas4
 						{ 
 							foreach (bwf.DrawingObject shape in kst)
 							{
-								if (shape.GetKind() == (bwq.ItemKind)0xc && shape.kzd() == null)
+								if (shape.GetKind() == (bwq.ItemKind)0xc && shape.FindGroupBox() == null)
 								{
 									((FormulaCell)shape).shdUseHrefValueSetChecked = false;
 									if (shape == this)
@@ -231,7 +231,7 @@ namespace Formulas4
 				if ((value && index != -1) || !value)
 					if (kti != null)
 					{
-						byte[] arrTmp = method_58();
+						byte[] arrTmp = GetInputRangeBytes();
 
 						bool isFormula = false;
 
@@ -278,7 +278,7 @@ namespace Formulas4
 		[System.Runtime.CompilerServices.SpecialName]
 		public Filtering.FilterQuery GetGroup()
 		{
-			return kzd();
+			return FindGroupBox();
 		}
 
 	}

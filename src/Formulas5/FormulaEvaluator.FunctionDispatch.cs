@@ -773,7 +773,7 @@ namespace Formulas5 { partial class FormulaEvaluator
 			context.Add(rules);
 			// The resolver gets the raw name from the node, not a name from the table. Whatever it
 			// returns goes through the normalisation below.
-			result = scopeFilter.aetm(node.GetName(), arguments, context);
+			result = scopeFilter.CallFunction(node.GetName(), arguments, context);
 		}
 		// A null result skips every conversion and is returned as null.
 		if (result != null)

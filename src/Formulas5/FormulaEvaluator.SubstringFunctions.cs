@@ -786,7 +786,7 @@ namespace Formulas5
                 // With only two arguments the matching is delegated entirely, and the checks below
                 // apply only to the three-argument form.
                 if (node.GetChildren().Count == 2)
-                    return ConditionalFunctions.amlg(lookupValue, searchValue, Context.GetSettings().Is1904DateSystem());
+                    return ConditionalFunctions.LookupArray(lookupValue, searchValue, Context.GetSettings().Is1904DateSystem());
                 // The result source is evaluated before the lookup value is checked, so it is
                 // evaluated even when the lookup ends at #N/A.
                 object resultSource = EvaluateNode((FormulaNode)node.GetChildren()[2], cell);

@@ -122,7 +122,7 @@ namespace GridRendering
 					return true;
 				}
 			}
-			return sheet.Sheet().EnsureOutline().Count>0 && sheet.Sheet().EnsureOutline().vyy(row,column);
+			return sheet.Sheet().EnsureOutline().Count>0 && sheet.Sheet().EnsureOutline().IsHeaderCell(row,column);
 		}
 
 		private static void AutoFitColumns(Graphics graphics,Spreadsheet5.Worksheet2 sheet,int startRow,int endRow,int startColumn,int endColumn,RenderOptions.RenderFlags flags)
@@ -295,7 +295,7 @@ namespace GridRendering
 				if (columnWidth != 0)
 				{
 					sheet.SetColumnWidthFromPixelsClamped((int)enumerator2.Key,columnWidth);
-					sheet.GetCellStore().GetOrCreate((int)enumerator2.Key).method_17(true);
+					sheet.GetCellStore().GetOrCreate((int)enumerator2.Key).SetBestFit(true);
 				}
 			}
 			return;

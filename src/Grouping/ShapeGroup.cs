@@ -46,7 +46,7 @@ namespace Grouping
 		/// </summary>
 		internal int GetTotalSize()
 		{
-			int length = kvf() - 8;
+			int length = GetContainerSize() - 8;
 			// When kve() is false, the children are not counted.
 			if (!IsGroup())
 				return length;
@@ -58,7 +58,7 @@ namespace Grouping
 					if (sh.IsGroup())
 						length += ((ShapeGroup)sh).GetTotalSize() + 8;
 					else
-						length += sh.kvf();
+						length += sh.GetContainerSize();
 				}
 			}
 			return length;
@@ -100,7 +100,7 @@ namespace Grouping
 		internal void AddChild(bwf.DrawingObject shape)
 		{
 			// The child is linked to this group before being added to the list.
-			shape.method_14(this);
+			shape.SetParent(this);
 			items.Add(shape);
 		}
 

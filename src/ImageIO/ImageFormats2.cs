@@ -706,7 +706,7 @@ namespace ImageIO
         private static Metrics.ScaledRect ReadIconInfo(byte[] data)
         {
             var iconReader = new IconImageReader(data);
-            return Metrics.ScaledRect.CreateWithDpi((int)iconReader.apma().Width, (int)iconReader.apma().Height, iconReader.aply(), iconReader.aplz());
+            return Metrics.ScaledRect.CreateWithDpi((int)iconReader.GetSize().Width, (int)iconReader.GetSize().Height, iconReader.GetDpiX(), iconReader.GetDpiY());
         }
 
         public static Metrics.ScaledRect ReadPlaceableWmfInfo(byte[] data)

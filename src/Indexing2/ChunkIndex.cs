@@ -44,7 +44,7 @@ namespace Indexing2
 
 				cga.BlockEntry entry = new cga.BlockEntry();
 
-				entry.asum(sourceEntry);
+				entry.CopyFrom(sourceEntry);
 
 				this.blocks.Add(entry);
 			}
@@ -86,7 +86,7 @@ namespace Indexing2
 
 				cga.BlockEntry entry = new cga.BlockEntry();
 
-				entry.asuk = this.nextBlockId;
+				entry.DrawingId = this.nextBlockId;
 
 				entry.asul = 1;
 
@@ -128,7 +128,7 @@ namespace Indexing2
 				{
 					entry = (cga.BlockEntry)this.blocks[index];
 
-					if(entry.asuk == shapeId)
+					if(entry.DrawingId == shapeId)
 					{
 						break;
 					}
@@ -148,7 +148,7 @@ namespace Indexing2
 
 				entry = new cga.BlockEntry();
 
-				entry.asuk = shapeId;
+				entry.DrawingId = shapeId;
 
 				entry.asul = 1;
 			}
@@ -191,7 +191,7 @@ namespace Indexing2
 				{
 					entry = (cga.BlockEntry)this.blocks[index];
 
-					if(entry.asuk == shapeId)
+					if(entry.DrawingId == shapeId)
 					{
 						break;
 					}
@@ -226,7 +226,7 @@ namespace Indexing2
 
 			entry = new cga.BlockEntry();
 
-			entry.asuk = shapeId;
+			entry.DrawingId = shapeId;
 
 			entry.asul = 1;
 

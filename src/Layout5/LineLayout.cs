@@ -86,11 +86,11 @@ namespace Layout5
 			SizeF result = SizeF.Empty;
 			foreach (cbn.fjj item in blocks)
 			{
-				if (result.Width < item.agkg)
+				if (result.Width < item.Width)
 				{
-					result.Width = item.agkg;
+					result.Width = item.Width;
 				}
-				result.Height += item.agkf;
+				result.Height += item.Height;
 			}
 			return result;
 		}
@@ -111,21 +111,21 @@ namespace Layout5
 				foreach (EntryItem item in arrayList)
 				{
 					item.pqh.SetFontName(FeatureFlags.atbh(298296));
-					obj.agkh(new aes.fjl(item));
+					obj.Add(new aes.fjl(item));
 				}
 				// The size is recomputed after every addition so PositionLines sees current
 				// totals.
 				size = getBlocksSize();
 				return;
 			}
-			obj.agkh(new aes.fjl(entryItem));
+			obj.Add(new aes.fjl(entryItem));
 			size = getBlocksSize();
 		}
 
 		public void AddImage(MemoryStream imageStream, SizeF imageSize)
 		{
 			cbn.fjj obj = (cbn.fjj)blocks[blocks.Count - 1];
-			obj.agkh(new bys.fji(imageStream, imageSize));
+			obj.Add(new bys.fji(imageStream, imageSize));
 			size = getBlocksSize();
 		}
 
@@ -161,14 +161,14 @@ namespace Layout5
 					num = bounds.Left + 2f;
 					break;
 				case LineStyle.Right:
-					num = bounds.Right - block.agkg - 2f;
+					num = bounds.Right - block.Width - 2f;
 					break;
 				case LineStyle.Center:
-					num = bounds.Left + (bounds.Width / 2f - block.agkg / 2f);
+					num = bounds.Left + (bounds.Width / 2f - block.Width / 2f);
 					break;
 				}
-				block.agki(ref graphics, new PointF(num, num2));
-				num2 += block.agkf;
+				block.Draw(ref graphics, new PointF(num, num2));
+				num2 += block.Height;
 			}
 		}
 	}

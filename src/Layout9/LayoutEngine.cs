@@ -147,7 +147,7 @@ namespace Layout9
 		/// </summary>
 		private void BuildLines(ArrayList entries, LayoutContext context)
 		{
-			bool wrap = context.method_7().WrapText();
+			bool wrap = context.GetStyle().WrapText();
 			float maxWidth = sizeA / 96f * 72f * (float) scales[0] - 2f;
 			LayoutLine line = new LayoutLine();
 			lines.Add(line);
@@ -163,23 +163,23 @@ namespace Layout9
 						line = new LayoutLine();
 						lines.Add(line);
 					}
-					if (line.aglo < height)
-						line.aglo = height;
+					if (line.Height < height)
+						line.Height = height;
 					foreach (string token in SplitIntoTokens(parts[p]))
 					{
 						float width = Rendering3.DrawingHelpers.MeasureTextSize(token, entry.pqh, scales).Width * (float) scales[0];
-						if (wrap && line.agll.Count > 0 && line.agln + width > maxWidth)
+						if (wrap && line.Entries.Count > 0 && line.Width + width > maxWidth)
 						{
 							line = new LayoutLine();
-							line.aglo = height;
+							line.Height = height;
 							lines.Add(line);
 						}
 						EntryItem part = new EntryItem();
 						part.pqg = token;
 						part.pqh = entry.pqh;
 						part.pqj = entry.pqj;
-						line.agll.Add(part);
-						line.agln += width;
+						line.Entries.Add(part);
+						line.Width += width;
 					}
 				}
 			}
@@ -187,12 +187,12 @@ namespace Layout9
 			sizeC = 0f;
 			foreach (LayoutLine built in lines)
 			{
-				if (totalSize < built.agln)
-					totalSize = built.agln;
-				sizeC += built.aglo;
+				if (totalSize < built.Width)
+					totalSize = built.Width;
+				sizeC += built.Height;
 			}
 			foreach (LayoutLine built in lines)
-				built.aglm = sizeC;
+				built.Top = sizeC;
 		}
 
 		/// <summary>
@@ -202,12 +202,12 @@ namespace Layout9
 		/// </summary>
 		private void ResolvePrimaryDirection(LayoutContext context)
 		{
-			if (context.method_7().RotationAngle() > 0)
+			if (context.GetStyle().RotationAngle() > 0)
 			{
-				switch ((int) context.method_7().HorizontalAlignment())
+				switch ((int) context.GetStyle().HorizontalAlignment())
 				{
 				default:
-					primaryDirection = context.method_7().HorizontalAlignment();
+					primaryDirection = context.GetStyle().HorizontalAlignment();
 					break;
 				case 7:
 					primaryDirection = (LineStyle) 0;
@@ -223,12 +223,12 @@ namespace Layout9
 				scales[0] = scales[1];
 				scales[1] = scale;
 			}
-			else if (context.method_7().RotationAngle() < 0)
+			else if (context.GetStyle().RotationAngle() < 0)
 			{
-				switch ((int) context.method_7().HorizontalAlignment())
+				switch ((int) context.GetStyle().HorizontalAlignment())
 				{
 				default:
-					primaryDirection = context.method_7().HorizontalAlignment();
+					primaryDirection = context.GetStyle().HorizontalAlignment();
 					break;
 				case 7:
 					primaryDirection = (LineStyle) 9;
@@ -245,8 +245,8 @@ namespace Layout9
 				scales[1] = scale;
 			}
 			// Unrotated text takes TextAlignment, and no swap happens.
-			if (context.method_7().RotationAngle() == 0)
-				primaryDirection = context.method_7().TextAlignment();
+			if (context.GetStyle().RotationAngle() == 0)
+				primaryDirection = context.GetStyle().TextAlignment();
 		}
 
 		/// <summary>
@@ -256,13 +256,13 @@ namespace Layout9
 		/// </summary>
 		private void ResolveSecondaryDirection(LayoutContext context)
 		{
-			secondaryDirection = context.method_15();
-			if (context.method_7().RotationAngle() > 0)
+			secondaryDirection = context.GetHorizontalAlignment();
+			if (context.GetStyle().RotationAngle() > 0)
 			{
-				switch ((int) context.method_7().TextAlignment())
+				switch ((int) context.GetStyle().TextAlignment())
 				{
 				default:
-					secondaryDirection = context.method_7().TextAlignment();
+					secondaryDirection = context.GetStyle().TextAlignment();
 					break;
 				case 0:
 					secondaryDirection = (LineStyle) 7;
@@ -274,12 +274,12 @@ namespace Layout9
 			}
 			else
 			{
-				if (context.method_7().RotationAngle() < 0)
+				if (context.GetStyle().RotationAngle() < 0)
 				{
-					switch ((int) context.method_7().TextAlignment())
+					switch ((int) context.GetStyle().TextAlignment())
 					{
 					default:
-						secondaryDirection = context.method_7().TextAlignment();
+						secondaryDirection = context.GetStyle().TextAlignment();
 						break;
 					case 0:
 						secondaryDirection = (LineStyle) 8;
@@ -316,36 +316,36 @@ namespace Layout9
 			for (int index = lines.Count - 1; index >= 0; index--)
 			{
 				LayoutLine line = (LayoutLine) lines[index];
-				line.aglm -= offset;
-				offset += line.aglo;
+				line.Top -= offset;
+				offset += line.Height;
 				switch ((int) secondaryDirection)
 				{
 				case 1:
 				case 2:
-					line.aglp = (totalSize - line.agln) / 2f;
+					line.Left = (totalSize - line.Width) / 2f;
 					break;
 				case 6:
-					line.aglp = 1f;
+					line.Left = 1f;
 					// Recomputes totalSize from sizeA, rescaled from 96 to 72 units per inch and
 					// then multiplied by scales[0]. Example: sizeA 96 with scale 1 gives 72.
 					totalSize = sizeA / 96f * 72f * (float) scales[0];
-					if (line.agll.Count >= 2)
-						line.agls = (totalSize - 2f - line.agln) / (line.agll.Count - 1);
+					if (line.Entries.Count >= 2)
+						line.Spacing = (totalSize - 2f - line.Width) / (line.Entries.Count - 1);
 					// The last line in the list gets zero spacing whenever its computed value is
 					// not negative.
-					if (line.agls >= 0f && index == lines.Count - 1)
-						line.agls = 0f;
+					if (line.Spacing >= 0f && index == lines.Count - 1)
+						line.Spacing = 0f;
 					break;
 				case 7:
-					line.aglp = 1f + context.method_2();
+					line.Left = 1f + context.GetIndent();
 					break;
 				case 8:
-					line.aglp = totalSize - line.agln - 1f - context.method_2();
+					line.Left = totalSize - line.Width - 1f - context.GetIndent();
 					break;
 				}
 			}
 			// method_2 is added once, after all lines are placed.
-			totalSize += context.method_2();
+			totalSize += context.GetIndent();
 		}
 
 		/// <summary>

@@ -275,7 +275,7 @@ namespace LayoutReport
             if (FeatureFlags.atbg(23128))
             {
                 StringBuilder txtSummary = new StringBuilder(100);
-                if (lineObj.aqti)
+                if (lineObj.IsDefault)
                 {
                     txtSummary.Append(FeatureFlags.atbh(607046));
                     txtSummary.Append(FeatureFlags.atbh(607060)).Append(EnumTextMapper.FormatInt(this.defaultSize));
@@ -285,7 +285,7 @@ namespace LayoutReport
                     }
                     txtSummary.Append(FeatureFlags.atbh(607094)).Append(EnumTextMapper.FormatDouble(this.fontContext.Options.PixelsToPoints(this.defaultSize))).Append(FeatureFlags.atbh(607126));
                 }
-                else if (lineObj.aqtf)
+                else if (lineObj.Hidden)
                 {
                     int pictureWidth = lineObj.aqtg;
                     txtSummary.Append(FeatureFlags.atbh(607138));
@@ -316,13 +316,13 @@ namespace LayoutReport
                     {
                         txtSummary.Append(FeatureFlags.atbh(607456)).Append(EnumTextMapper.FormatInt(nColumnWidth));
                     }
-                    txtSummary.Append(FeatureFlags.atbh(607476)).Append(EnumTextMapper.FormatInt(lineObj.aqte));
+                    txtSummary.Append(FeatureFlags.atbh(607476)).Append(EnumTextMapper.FormatInt(lineObj.Width));
                     if (lineObj.aqtd > 1)
                     {
                         txtSummary.Append(FeatureFlags.atbh(607494)).Append(EnumTextMapper.FormatInt(lineObj.aqtd));
                     }
                     // Integer three quarters of aqte, truncated: 64 gives 48 and 10 gives 7.
-                    txtSummary.Append(FeatureFlags.atbh(607510)).Append(EnumTextMapper.FormatInt((lineObj.aqte * 3) / 4)).Append(FeatureFlags.atbh(607592));
+                    txtSummary.Append(FeatureFlags.atbh(607510)).Append(EnumTextMapper.FormatInt((lineObj.Width * 3) / 4)).Append(FeatureFlags.atbh(607592));
                 }
                 this.writer.nlm(txtSummary.ToString());
             }

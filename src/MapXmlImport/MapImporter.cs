@@ -62,14 +62,14 @@ namespace MapXmlImport
 			{
 				nidx = sheet.Windows ().AddWindow(style.method_2 (), nTop, nBottom, nLeft2, nRight2);
 				bpr.ChartModel2 shape = sheet.Windows ().GetWindowAt(nidx);
-				shape.GetChartObject ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
+				shape.GetChartObject ().SetEdgesOrSize(width,nBottom,height,nTop,nRight2,nLeft2);
 				return shape;
 			}
 			
 			App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(strSouperHref,out nLeft,out nRight);
 			nidx = sheet.Windows ().AddCustomWindow(style.method_2 (), width, height,nLeft, nRight);
 			bpr.ChartModel2 mcShape =sheet.Windows ().GetWindowAt(nidx);
-			mcShape.GetChartObject ().kva(width,nBottom,height,nTop,nRight2,nLeft2);
+			mcShape.GetChartObject ().SetEdgesOrSize(width,nBottom,height,nTop,nRight2,nLeft2);
 			return mcShape;
 		}
 
@@ -109,17 +109,17 @@ namespace MapXmlImport
 
 						mcShape.rha (ParseShapeType (type));//set the drawing shape
 
-						mcShape.GetChartObject ().kxb ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left")));
-						mcShape.GetChartObject ().kwt ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top")));
+						mcShape.GetChartObject ().SetLeftInPoints ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left")));
+						mcShape.GetChartObject ().SetTopInPoints ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top")));
 
 						string strFill = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Fill");//fillcolor object
 						if(IsBlank (strFill) == false)
 						{
 							biz.StyleDefinition res = (biz.StyleDefinition)this.styles[strFill];
 							if(res.method_3 ().IsEmpty == false)//fillcolor
-								mcShape.GetChartArea ().GetArea ().kjw (res.method_3 ());
+								mcShape.GetChartArea ().GetArea ().SetForegroundColor (res.method_3 ());
 							else
-								mcShape.GetChartArea ().GetArea ().kjw (System.Drawing.Color.White);
+								mcShape.GetChartArea ().GetArea ().SetForegroundColor (System.Drawing.Color.White);
 						}
 						this.ParseShapeChildren(xmlel.ChildNodes,mcShape);
 						break;
@@ -220,12 +220,12 @@ namespace MapXmlImport
 
 		private double ScaleX(bpr.ChartModel2 shape, double shpsize)
 		{
-			return shpsize*4000/shape.GetChartObject ().kwo ();
+			return shpsize*4000/shape.GetChartObject ().GetWidthInPoints ();
 		}
 
 		private double ScaleY(bpr.ChartModel2 shape, double shpsize)
 		{
-			return shpsize*4000/shape.GetChartObject ().kww ();
+			return shpsize*4000/shape.GetChartObject ().GetHeightInPoints ();
 		}
 
 		private void ParseTips( System.Xml.XmlNodeList nlstDrawings, bpr.ChartModel2 mcShape)
@@ -372,7 +372,7 @@ namespace MapXmlImport
 						if(arrowStyle != null)
 						{
 							if(arrowStyle.method_3 ().IsEmpty == false)
-								u.GetArea ().kjw (arrowStyle.method_3 ());
+								u.GetArea ().SetForegroundColor (arrowStyle.method_3 ());
 							if(arrowStyle.method_5 ().IsEmpty == false)
 								u.GetLine ().SetForegroundColor (arrowStyle.method_5 ());
 							if(arrowStyle.method_18 () != (ls.CapStyle)6)
@@ -407,16 +407,16 @@ namespace MapXmlImport
 							if((imageinfo.method_3 ().IsEmpty == false) && (imageinfo.qxj () != "No"))
 							{
 								if(mcShape.rjn () == true)
-									mcShape.PeekYAxisArea ().kjw (imageinfo.method_3 ());
+									mcShape.PeekYAxisArea ().SetForegroundColor (imageinfo.method_3 ());
 								else
-									mcShape.GetPlotArea ().GetArea ().kjw (imageinfo.method_3 ());
+									mcShape.GetPlotArea ().GetArea ().SetForegroundColor (imageinfo.method_3 ());
 							}
 							else
 							{
 								if(mcShape.rjn () == true)
-									mcShape.PeekYAxisArea ().kjw (System.Drawing.Color.White);
+									mcShape.PeekYAxisArea ().SetForegroundColor (System.Drawing.Color.White);
 								else
-									mcShape.GetPlotArea ().GetArea ().kjw (System.Drawing.Color.White);
+									mcShape.GetPlotArea ().GetArea ().SetForegroundColor (System.Drawing.Color.White);
 							}
 							if(imageinfo.method_5 ().IsEmpty == false)
 							{
@@ -536,7 +536,7 @@ namespace MapXmlImport
 								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
 								if(res.method_3 ().IsEmpty == false)
-									u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
+									u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
 							}
 							else
 							{
@@ -550,7 +550,7 @@ namespace MapXmlImport
 								if(res.method_32 () != 0.0)
 									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
-									u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
+									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
 							}
 							re++;
 							continue;
@@ -567,7 +567,7 @@ namespace MapXmlImport
 									if(res != null)
 									{
 										if(res.method_3 ().IsEmpty == false)
-											u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
+											u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
 									}
 									re++;
 								}
@@ -586,7 +586,7 @@ namespace MapXmlImport
 									if(res.method_32 () != 0.0)
 										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
-										u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
+										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
 									re++;
 								}
 							}
@@ -603,9 +603,9 @@ namespace MapXmlImport
 								if(res.method_3 ().IsEmpty == false)
 								{
 									if(pointStyle.method_3 ().IsEmpty == true)
-										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (res.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
 									else
-										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (pointStyle.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.method_3 ());
 								}
 							}
 							else
@@ -619,7 +619,7 @@ namespace MapXmlImport
 								if(res.method_32 () != 0.0)
 									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 								if(res.method_34 () != 0.0)
-									u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
+									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
 							}
 							if(IsBlank (pointStyle.method_11 ()) == false)
 								u.GetPoints ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
@@ -639,7 +639,7 @@ namespace MapXmlImport
 								for(int j =0;j<int.Parse (top);j++)
 								{
 									if(res.method_3 ().IsEmpty == false)
-										u.GetPoints ().GetItem (re).GetLabelStyle ().kjw (pointStyle.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.method_3 ());
 									re++;
 								}
 							}
@@ -657,7 +657,7 @@ namespace MapXmlImport
 									if(res.method_32 () != 0.0)
 										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
 									if(res.method_34 () != 0.0)
-										u.GetMarker ().GetFillFormat ().kkd (1.0 - res.method_34 ());
+										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
 									re++;
 								}
 							}

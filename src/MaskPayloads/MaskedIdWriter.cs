@@ -19,12 +19,12 @@ namespace MaskPayloads
       internal void WriteMaskRecord(EntryList2 entries)
       {
         this.lhs = new byte[6];
-        Array.Copy(BitConverter.GetBytes(Codec.EncodeScopeTarget(entries.afgu())), 0, this.lhs, 0, 4);
-        if (!entries.afgy())
+        Array.Copy(BitConverter.GetBytes(Codec.EncodeScopeTarget(entries.GetKind())), 0, this.lhs, 0, 4);
+        if (!entries.GetShowValue())
         {
           this.lhs[4] = (byte) (this.lhs[4] | 2);
         }
-        if (entries.afha())
+        if (entries.IsReversed())
         {
           this.lhs[4] = (byte) (this.lhs[4] | 4);
         }

@@ -14,17 +14,17 @@ namespace Ordering
             ccs.ErrorBar x1 = (ccs.ErrorBar)x;
             ccs.ErrorBar y1 = (ccs.ErrorBar)y;
 
-            if (x1.vmethod_0() > y1.vmethod_0())
+            if (x1.GetSeriesIndex() > y1.GetSeriesIndex())
             {
                 return 1;
             }
-            else if (x1.vmethod_0() == y1.vmethod_0())
+            else if (x1.GetSeriesIndex() == y1.GetSeriesIndex())
             {
-                if (x1.zlm() < y1.zlm())
+                if (x1.GetIndex() < y1.GetIndex())
                 {
                     return -1;
                 }
-                else if (x1.zlm() > y1.zlm())
+                else if (x1.GetIndex() > y1.GetIndex())
                 {
                     return 1;
                 }

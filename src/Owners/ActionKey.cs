@@ -95,7 +95,7 @@ namespace Owners {
 		/// The table's cells as a range of its sheet.
 		/// </summary>
 		internal Ranges2.Range2 wbe() =>
-			owner.method_4().SheetData().CreateRange(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
+			owner.GetSheet().SheetData().CreateRange(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
 
 		/// <summary>
 		/// Recomputes the column names from the header row when the table has one.
@@ -103,7 +103,7 @@ namespace Owners {
 		internal void wbf() {
 			if (!hasHeaderRow)
 				return;
-			Spreadsheet5.Worksheet2 cells = owner.method_4().SheetData();
+			Spreadsheet5.Worksheet2 cells = owner.GetSheet().SheetData();
 			for (int i = 0; i < columns.Count; i++) {
 				Documents.SheetItem item = columns.GetItem(i);
 				Evaluation2.Cell cell = cells.ResolveCell(firstRow, firstColumn + i, false);
@@ -270,7 +270,7 @@ namespace Owners {
 		/// </summary>
 		internal Spreadsheet2.Range2 GetFilterRange() {
 			if (filterRange == null)
-				filterRange = new Spreadsheet2.Range2(owner.method_4(), this);
+				filterRange = new Spreadsheet2.Range2(owner.GetSheet(), this);
 			return filterRange;
 		}
 

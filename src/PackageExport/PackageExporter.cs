@@ -118,7 +118,7 @@ namespace PackageExport {
 					if(sourceArchive == null) return;
 					if(sourceArchive.IndexOf(linksPath, true) != -1) {
 						System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(sourceArchive, linksPath);
-						Hashtable links = btw.HeaderWriter.akrc(reader);
+						Hashtable links = btw.HeaderWriter.ReadEntryTable(reader);
 						reader.Close();
 						if(links != null && links.Count > 0) {
 							System.Collections.IEnumerator values = links.Values.GetEnumerator();
@@ -958,11 +958,11 @@ namespace PackageExport {
 			if(sourceArchive == null) return;
 			if(sourceArchive.IndexOf(sourcePath, true) != -1) {
 				System.Xml.XmlTextReader reader = App.Project.ProjectBuilder.OpenXml(sourceArchive, sourcePath);
-				ArrayList links = btw.HeaderWriter.akrb(reader);
+				ArrayList links = btw.HeaderWriter.ReadEntries(reader);
 				reader.Close();
 				// Every link list copied is also added to Extra, so entries build up over all
 				// calls in one export.
-				workbook.Extra.mhv(links);
+				workbook.Extra.AddLinks(links);
 				System.Xml.XmlTextWriter writer = XmlIo.XmlStreamFactory.CreateEntryWriter(targetPath, archiveWriter);
 				dq.ListXmlWriter.WriteEntries(writer, links);
 				writer.Flush();

@@ -145,7 +145,7 @@ namespace PackageLoading
 				if (this.archive.FindEntry(text, true) != -1)
 				{
 					XmlTextReader xmlTextReader = PackageLoader.OpenXmlReader(this.archive, text);
-					headerTable = HeaderWriter.akrc(xmlTextReader);
+					headerTable = HeaderWriter.ReadEntryTable(xmlTextReader);
 					xmlTextReader.Close();
 				}
 				XmlTextReader source = PackageLoader.OpenXmlReader(this.archive, path);
@@ -196,14 +196,14 @@ namespace PackageLoading
 		{
 			string text = FeatureFlags.GetString(555762);
 			XmlTextReader source = PackageLoader.OpenXmlReader(this.archive, text);
-			Hashtable headerTable = HeaderWriter.akrc(source);
+			Hashtable headerTable = HeaderWriter.ReadEntryTable(source);
 			this.headers.AssignHeaders(headerTable);
 			source.Close();
 		}
 
 		private void LoadPatch()
 		{
-			ConnectionSettings settings = HeaderWriter.akrg(this.headers.FetchHeaders(), FeatureFlags.GetString(555818));
+			ConnectionSettings settings = HeaderWriter.FindEntryByType(this.headers.FetchHeaders(), FeatureFlags.GetString(555818));
 			if (settings != null)
 			{
 				string text = FeatureFlags.GetString(555968) + Path.GetFileName(settings.Location);

@@ -538,7 +538,7 @@ namespace Packaging2
 
                             sheet.EnsureLinks().Add(pageBreakCell);
 
-                            sheet.PageBreaksList().method_7(pageBreakCell.method_23());
+                            sheet.PageBreaksList().method_7(pageBreakCell.GetObjectId());
                         }
 
                         if (sheet.validation != null && sheet.validation.Count > 0)
@@ -553,7 +553,7 @@ namespace Packaging2
 
                                     sheet.EnsureLinks().Add(footerCell);
 
-                                    rows.revision = footerCell.method_23();
+                                    rows.revision = footerCell.GetObjectId();
 
                                     gl.ItemList links = sheet.EnsureLinks();
 

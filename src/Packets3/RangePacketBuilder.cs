@@ -50,7 +50,7 @@ namespace Packets3
 		internal ArrayList BuildPacketRanges(DrawingObject drawingObject, TextContent textContent, int fontIndex, ushort textLength)
 		{
 			bool flag = false;
-			if (drawingObject.method_58() != null)
+			if (drawingObject.GetInputRangeBytes() != null)
 			{
 				switch (drawingObject.GetKind())
 				{
@@ -70,7 +70,7 @@ namespace Packets3
 				// Six header bytes plus the data, padded to an even size. A 5-byte block gives 11,
 				// padded to 12, so the payload grows from 18 to 30 bytes with data at 24..28 and
 				// the pad byte at 29.
-				int num = 6 + drawingObject.method_58().Length;
+				int num = 6 + drawingObject.GetInputRangeBytes().Length;
 				bool flag2;
 				if (flag2 = num % 2 != 0)
 				{
@@ -81,12 +81,12 @@ namespace Packets3
 				base.Payload = new byte[GetPayloadLength()];
 				base.Payload[1] = 2;
 				Array.Copy(BitConverter.GetBytes((ushort)num), 0, base.Payload, 16, 2);
-				Array.Copy(BitConverter.GetBytes((ushort)drawingObject.method_58().Length), 0, base.Payload, 18, 2);
+				Array.Copy(BitConverter.GetBytes((ushort)drawingObject.GetInputRangeBytes().Length), 0, base.Payload, 18, 2);
 				Array.Copy(BitConverter.GetBytes(174200844), 0, base.Payload, 20, 4);
-				Array.Copy(drawingObject.method_58(), 0, base.Payload, 24, drawingObject.method_58().Length);
+				Array.Copy(drawingObject.GetInputRangeBytes(), 0, base.Payload, 24, drawingObject.GetInputRangeBytes().Length);
 				if (flag2)
 				{
-					base.Payload[base.Payload.Length - 1] = drawingObject.method_58()[3];
+					base.Payload[base.Payload.Length - 1] = drawingObject.GetInputRangeBytes()[3];
 				}
 			}
 			switch (textContent.GetHorizontalAlign())
@@ -369,8 +369,8 @@ namespace Measurement
 				entry.pqh.SetFontName(FontManager.ResolveFamilyName(entry.pqh.GetFontName()));
 			}
 			LayoutContext context = new LayoutContext(cell.GetRow(), cell.GetColumn());
-			context.method_18(cell);
-			context.method_8(style);
+			context.SetCell(cell);
+			context.SetStyle(style);
 			LayoutEngine engine = new LayoutEngine(runs, context, width, 600f, new double[2] { 1.0, 1.0 }, false);
 			// The layout height is in points and is scaled to 96-DPI pixels: 15 becomes 20.
 			return (int)(engine.asgl * 96f / 72f);

@@ -204,7 +204,7 @@ namespace PageStorage
 				position += 4;
 				foreach (cga.BlockEntry gou in btab.GetBlocks())
 				{
-					Array.Copy(BitConverter.GetBytes(gou.asuk), 0, currentPage, position, 4);
+					Array.Copy(BitConverter.GetBytes(gou.DrawingId), 0, currentPage, position, 4);
 					Array.Copy(BitConverter.GetBytes(gou.asul), 0, currentPage, position + 4, 4);
 					position += 8;
 					// A new page starts whenever the next 8-byte entry would not fit, so an entry

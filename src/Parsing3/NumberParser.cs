@@ -543,7 +543,7 @@ namespace Parsing3
 		}
 
 		// The cell loaders call the parse and its format through ParserBase.
-		internal override object qku(string text)
+		internal override object ParseValue(string text)
 		{
 			return Parse(text);
 		}

@@ -56,17 +56,17 @@ namespace Playback
 				bool isOpen = this.canvas.IsOpen();
 				if (isOpen)
 				{
-					this.host.apnc(this.host.method_4().apma());
-					this.GetCanvasState().SetSize(this.host.method_4().apma());
+					this.host.apnc(this.host.method_4().GetSize());
+					this.GetCanvasState().SetSize(this.host.method_4().GetSize());
 				}
 				// One stream and reader per playback; every record's data is appended to it, so it
 				// holds all records played so far.
 				this.stream = new MemoryStream();
 				this.reader = new RecordReader(this.stream);
 				this.canvas.DrawShape(origin, size);
-				for (int i = 0; i < this.GetImageReader().method_8(); i++)
+				for (int i = 0; i < this.GetImageReader().GetRecordCount(); i++)
 				{
-					this.ProcessRecord(this.GetImageReader().apmf(i));
+					this.ProcessRecord(this.GetImageReader().GetRecord(i));
 				}
 				this.stream.Close();
 			}

@@ -1467,7 +1467,7 @@ namespace ProjectXmlLoader
             pk.ColumnCollection rowHeightInfo = this.sheet.SheetData().GetColumns();
             if (rowHeightInfo.qum == null)
             {
-                rowHeightInfo.method_0().method_2((int) (num2 + 0.5));
+                rowHeightInfo.method_0().SetWidthInPixels((int) (num2 + 0.5));
             }
         }
 
@@ -2992,7 +2992,7 @@ namespace ProjectXmlLoader
                 }
                 columnWidthProp.SetHidden(hidden);
                 columnWidthProp.SetCollapsed(collapsed);
-                columnWidthProp.method_17(customWidth);
+                columnWidthProp.SetBestFit(customWidth);
                 if (lastColumn >= 16383)
                 {
                     break;
@@ -3820,15 +3820,15 @@ namespace ProjectXmlLoader
             string dynamicFlag = reader.GetAttribute(FeatureFlags.atbh(491170));
             if (filterId != null)
             {
-                filterCriteria.afgx(EnumTextMapper.ParseBdjKind(filterId));
+                filterCriteria.SetKind(EnumTextMapper.ParseBdjKind(filterId));
             }
             if (isMultiSel == FeatureFlags.atbh(491188))
             {
-                filterCriteria.afgz(false);
+                filterCriteria.SetShowValue(false);
             }
             if (dynamicFlag == FeatureFlags.atbh(491194))
             {
-                filterCriteria.afhb(true);
+                filterCriteria.SetReversed(true);
             }
             if (reader.IsEmptyElement)
             {
@@ -3851,7 +3851,7 @@ namespace ProjectXmlLoader
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491212))
                 {
-                    dw.dbr threshold = filterCriteria.afgo().kle(index);
+                    dw.dbr threshold = filterCriteria.GetCustomIcons().GetIcon(index);
                     this.ReadThresholdValue(reader, threshold);
                     index++;
                 }
@@ -4067,7 +4067,7 @@ namespace ProjectXmlLoader
             }
             if (format.armk != null)
             {
-                format.armk.arnw(style);
+                format.armk.ApplyTo(style);
             }
             if (format.armm != null)
             {

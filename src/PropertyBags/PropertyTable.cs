@@ -532,7 +532,7 @@ namespace PropertyBags
 
 			if (owner is CellValue)
 			{
-				return ((CellValue)owner).GetBaseFill().kjq().GetWorkbook();
+				return ((CellValue)owner).GetBaseFill().GetChart().GetWorkbook();
 			}
 
 			return null;
@@ -682,7 +682,7 @@ namespace PropertyBags
 						{
 							double num3 = DecodeFixed((int)entry.GetRawValue());
 
-							if (drawingObject != null && drawingObject.kyk() ^ drawingObject.kym())
+							if (drawingObject != null && drawingObject.IsFlippedHorizontally() ^ drawingObject.IsFlippedVertically())
 							{
 								num3 = -num3;
 							}

@@ -1306,8 +1306,8 @@ namespace Ranges2
                     note.SetColumn(column + columnOffset);
                     rowOffset = note.Shape().GetFromRow() - oldRow;
                     columnOffset = note.Shape().GetFromColumn() - oldColumn;
-                    note.Shape().kvu(note.Row() + rowOffset);
-                    note.Shape().kvy(note.Column() + columnOffset);
+                    note.Shape().SetTopRow(note.Row() + rowOffset);
+                    note.Shape().SetLeftColumn(note.Column() + columnOffset);
                 }
             }
 

@@ -34,13 +34,13 @@ namespace RecordPackets
 			{
 				flags |= 2;
 			}
-			if (column.method_16())
+			if (column.IsBestFit())
 			{
 				flags |= 4;
 			}
 			this.Data[16] = flags;
 			flags = (byte)(column.OutlineLevel() & 0x7);
-			if (column.method_14())
+			if (column.IsCollapsed())
 			{
 				flags |= 0x10;
 			}

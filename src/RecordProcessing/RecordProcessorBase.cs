@@ -40,14 +40,14 @@ namespace RecordProcessing
 			{
 				// Unlike RecordPlayer.Play, the sizes are set from apma() whether or not the
 				// target is open.
-				this.host.apnc(this.host.method_4().apma());
-				this.GetDrawingContext().SetSize(this.host.method_4().apma());
+				this.host.apnc(this.host.method_4().GetSize());
+				this.GetDrawingContext().SetSize(this.host.method_4().GetSize());
 				this.stream = new MemoryStream();
 				this.reader = new RecordReader(this.stream);
 				this.GetTarget().DrawShape(origin, size);
-				for (int i = 0; i < this.GetRecordList().method_8(); i++)
+				for (int i = 0; i < this.GetRecordList().GetRecordCount(); i++)
 				{
-					EmbeddedChunk chunk = this.GetRecordList().apmf(i);
+					EmbeddedChunk chunk = this.GetRecordList().GetRecord(i);
 					bool hasData = chunk.GetDataLength() > 0;
 					if (hasData)
 					{

@@ -102,7 +102,7 @@ namespace Records2
 			long size = 48L;
 			foreach (DrawingObject drawing in items)
 			{
-				if (drawing.method_34())
+				if (drawing.IsFormulaCell())
 				{
 					ItemKind kind = drawing.GetKind();
 					if (kind == ItemKind.Formula)
@@ -129,7 +129,7 @@ namespace Records2
 				}
 				else
 				{
-					size += drawing.kvf();
+					size += drawing.GetContainerSize();
 				}
 			}
 			// The long total is truncated to 32 bits by the cast.
@@ -171,7 +171,7 @@ namespace Records2
 			for (int index = 0; index < entries.Count; index++)
 			{
 				BlockEntry entry = (BlockEntry)entries[index];
-				if (entry.asuk == Header().ShapeId)
+				if (entry.DrawingId == Header().ShapeId)
 				{
 					return (index + 1) * 1024;
 				}

@@ -271,7 +271,7 @@ namespace Records3
 						Media.MediaItem media = new Media.MediaItem(_items);
 						Display2.DisplayState state = new Display2.DisplayState(true);
 						media.CopyBaseFrom(ret, state);
-						media.method_24(ret.method_23());
+						media.SetObjectId(ret.GetObjectId());
 						ret = media;
 						if (!IsDirectContainer())
 							_sheet.EnsurePivots().AddItem(media);
@@ -291,7 +291,7 @@ namespace Records3
 				case bwq.ItemKind.CheckBox:
 					Checkboxes.CheckBoxField checkBox = new Checkboxes.CheckBoxField(_items);
 					if (!IsDirectContainer())
-						_sheet.EnsureSparklines().apkj(checkBox);
+						_sheet.EnsureSparklines().Add(checkBox);
 					ret = checkBox;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
@@ -480,8 +480,8 @@ namespace Records3
 
 					if (grown && !group.HasParent())
 					{
-						group.kwn((int) ((double) group.GetWidth() * ratioX));
-						group.kwv((int) ((double) group.GetHeight() * ratioY));
+						group.SetWidth((int) ((double) group.GetWidth() * ratioX));
+						group.SetHeight((int) ((double) group.GetHeight() * ratioY));
 					}
 
 					m_groups.RemoveAt(i);
@@ -622,7 +622,7 @@ namespace Records3
 
 		internal bool HasEmbeddedFlag(bwf.DrawingObject worldObject)
 		{
-			ArrayList values = worldObject.method_28().aokl;
+			ArrayList values = worldObject.GetObjectRecord().KeptSubRecords;
 
 			bool flag = false;
 
@@ -657,7 +657,7 @@ namespace Records3
 
 		internal void ApplyStyleRuns(Media.MediaItem item)
 		{
-			ArrayList values = item.method_28().aokl;
+			ArrayList values = item.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -793,18 +793,18 @@ namespace Records3
 
 				if (kept.Count > 0)
 				{
-					item.method_28().aokl = kept;
+					item.GetObjectRecord().KeptSubRecords = kept;
 				}
 				else
 				{
-					item.method_28().aokl = null;
+					item.GetObjectRecord().KeptSubRecords = null;
 				}
 			}
 		}
 
 		internal void ReadHyperlinks(Imaging.PictureElement worldObject)
 		{
-			ArrayList values = worldObject.method_28().aokl;
+			ArrayList values = worldObject.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -850,10 +850,10 @@ namespace Records3
 					if (nameLength != 0)
 					{
 						int nameOffset = BitConverter.ToUInt16(data, 6);
-						worldObject.method_66(_workbook.method_4().DecodeBlock(12, nameOffset, data, 0, 0, false));
+						worldObject.SetMacro(_workbook.method_4().DecodeBlock(12, nameOffset, data, 0, 0, false));
 
 						if (worldObject.GetMacro() != null && worldObject.GetMacro().StartsWith("!"))
-							worldObject.method_66(worldObject.GetMacro().Substring(1));
+							worldObject.SetMacro(worldObject.GetMacro().Substring(1));
 					}
 				}
 			}
@@ -861,7 +861,7 @@ namespace Records3
 
 		internal void ApplyStyleAttributes(Checkboxes.CheckBoxField checkBox)
 		{
-			ArrayList values = checkBox.method_28().aokl;
+			ArrayList values = checkBox.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -897,7 +897,7 @@ namespace Records3
 							int extraLength = data[4];
 							byte[] extraData = new byte[extraLength];
 							Array.Copy(data, 10, extraData, 0, extraLength);
-							checkBox.method_59(extraData);
+							checkBox.SetInputRangeBytes(extraData);
 							continue;
 					}
 
@@ -906,18 +906,18 @@ namespace Records3
 
 				if (kept.Count > 0)
 				{
-					checkBox.method_28().aokl = kept;
+					checkBox.GetObjectRecord().KeptSubRecords = kept;
 				}
 				else
 				{
-					checkBox.method_28().aokl = null;
+					checkBox.GetObjectRecord().KeptSubRecords = null;
 				}
 			}
 		}
 
 		internal void ApplyParagraphFlags(Formulas4.FormulaCell optionButton)
 		{
-			ArrayList values = optionButton.method_28().aokl;
+			ArrayList values = optionButton.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -946,7 +946,7 @@ namespace Records3
 							int extraLength = data[4];
 							byte[] extraData = new byte[extraLength];
 							Array.Copy(data, 10, extraData, 0, extraLength);
-							optionButton.method_59(extraData);
+							optionButton.SetInputRangeBytes(extraData);
 							continue;
 					}
 
@@ -955,11 +955,11 @@ namespace Records3
 
 				if (kept.Count > 0)
 				{
-					optionButton.method_28().aokl = kept;
+					optionButton.GetObjectRecord().KeptSubRecords = kept;
 				}
 				else
 				{
-					optionButton.method_28().aokl = null;
+					optionButton.GetObjectRecord().KeptSubRecords = null;
 				}
 			}
 		}
@@ -969,7 +969,7 @@ namespace Records3
 			if (control.GetLayout().method_7().GetIsActive())
 				return;
 
-			ArrayList values = control.method_28().aokl;
+			ArrayList values = control.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -997,7 +997,7 @@ namespace Records3
 							position = 4 + 6;
 							byte[] bytes = new byte[count];
 							Array.Copy(data, 10, bytes, 0, count);
-							control.method_59(bytes);
+							control.SetInputRangeBytes(bytes);
 							continue;
 						case 0x13:
 							position = 4;
@@ -1064,11 +1064,11 @@ namespace Records3
 
 				if (kept.Count > 0)
 				{
-					control.method_28().aokl = kept;
+					control.GetObjectRecord().KeptSubRecords = kept;
 				}
 				else
 				{
-					control.method_28().aokl = null;
+					control.GetObjectRecord().KeptSubRecords = null;
 				}
 			}
 		}
@@ -1078,7 +1078,7 @@ namespace Records3
 			if (listBox.GetLayout().method_7().GetIsActive())
 				return;
 
-			ArrayList values = listBox.method_28().aokl;
+			ArrayList values = listBox.GetObjectRecord().KeptSubRecords;
 
 			if (values != null && values.Count != 0)
 			{
@@ -1112,7 +1112,7 @@ namespace Records3
 							position = 4 + 6;
 							byte[] extraData = new byte[length];
 							Array.Copy(data, 10, extraData, 0, length);
-							listBox.method_59(extraData);
+							listBox.SetInputRangeBytes(extraData);
 							continue;
 						case 0x13:
 							position = 4;
@@ -1176,36 +1176,36 @@ namespace Records3
 
 				if (kept.Count > 0)
 				{
-					listBox.method_28().aokl = kept;
+					listBox.GetObjectRecord().KeptSubRecords = kept;
 				}
 				else
 				{
-					listBox.method_28().aokl = null;
+					listBox.GetObjectRecord().KeptSubRecords = null;
 				}
 			}
 		}
 
 		void ReadObjectHeader(bwf.DrawingObject worldObject, byte[] data)
 		{
-			worldObject.method_24(BitConverter.ToUInt16(data, 6));
+			worldObject.SetObjectId(BitConverter.ToUInt16(data, 6));
 
-			if (worldObject.method_23() > worldObject.GetDocument().method_8())
-				worldObject.GetDocument().method_9(worldObject.method_23());
+			if (worldObject.GetObjectId() > worldObject.GetDocument().method_8())
+				worldObject.GetDocument().method_9(worldObject.GetObjectId());
 
 			int abs = data[8];
 
-			worldObject.method_28().aokx((abs & 0x01) != 0);
-			worldObject.method_28().aokz((abs & 0x10) != 0);
+			worldObject.GetObjectRecord().SetLocked((abs & 0x01) != 0);
+			worldObject.GetObjectRecord().SetPrintable((abs & 0x10) != 0);
 
 			int rel = data[9];
 
-			worldObject.method_28().method_7((rel & 0x01) != 0);
-			worldObject.method_28().method_3((rel & 0x20) != 0);
-			worldObject.method_28().method_5((rel & 0x40) != 0);
+			worldObject.GetObjectRecord().SetUiObject((rel & 0x01) != 0);
+			worldObject.GetObjectRecord().SetRecalculate((rel & 0x20) != 0);
+			worldObject.GetObjectRecord().SetRecalculateAlways((rel & 0x40) != 0);
 
 			if (data.Length > 26)
 			{
-				worldObject.method_28().aokl = ReadPayloadChunks(data, 22);
+				worldObject.GetObjectRecord().KeptSubRecords = ReadPayloadChunks(data, 22);
 			}
 		}
 
@@ -1356,7 +1356,7 @@ namespace Records3
 							{
 								double rotation = PropertyBags.PropertyTable.DecodeFixed(value);
 
-								if (parent.kyk() ^ parent.kym())
+								if (parent.IsFlippedHorizontally() ^ parent.IsFlippedVertically())
 									rotation = -rotation;
 								if (rotation < 0)
 									rotation += 360;
@@ -1788,7 +1788,7 @@ namespace Records3
 				formulaLength = BitConverter.ToUInt16(_data, 18);
 				byte[] formula = new byte[formulaLength];
 				Array.Copy(_data, 24, formula, 0, formulaLength);
-				worldObject.method_59(formula);
+				worldObject.SetInputRangeBytes(formula);
 			}
 
 			if (textLength != 0)

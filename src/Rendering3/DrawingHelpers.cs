@@ -116,7 +116,7 @@ namespace Rendering3
                 return false;
             }
 
-            if ((aijRange.GetPageNumber() <= aijRange.GetFirstIndex() && aijRange.GetLevel() <= aijRange.GetIndex()) && ((aijRange.GetPageObject() is br.ChartSeries) || ((aijRange.GetPageObject().method_57().Width * aijRange.GetPageObject().method_57().Height) != 0f)))
+            if ((aijRange.GetPageNumber() <= aijRange.GetFirstIndex() && aijRange.GetLevel() <= aijRange.GetIndex()) && ((aijRange.GetPageObject() is br.ChartSeries) || ((aijRange.GetPageObject().GetRectangle().Width * aijRange.GetPageObject().GetRectangle().Height) != 0f)))
             {
                 if (aijRange.GetPageObject() is br.ChartSeries)
                 {

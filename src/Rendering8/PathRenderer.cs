@@ -331,7 +331,7 @@ namespace Rendering8
         {
             if (FeatureFlags.atbg(13820))
             {
-                SizeF extent = this.Settings.apma();
+                SizeF extent = this.Settings.GetSize();
                 float scaleX = size.Width / extent.Width;
                 float scaleY = size.Height / extent.Height;
                 // Float division by zero yields infinity or NaN rather than throwing. When either
@@ -344,7 +344,7 @@ namespace Rendering8
                 m_root.vmethod_1(new System.Drawing.Drawing2D.Matrix(scaleX, 0, 0, scaleY, location.X, location.Y));
                 // Translate prepends, so the settings origin is subtracted before scaling. That
                 // origin point lands exactly on location.
-                m_root.imethod_0().Translate(-Settings.method_6().X, -Settings.method_6().Y);
+                m_root.imethod_0().Translate(-Settings.GetBounds().X, -Settings.GetBounds().Y);
                 m_root.pqp(CurrentGroup);
             }
         }

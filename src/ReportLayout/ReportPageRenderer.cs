@@ -556,13 +556,13 @@ namespace ReportLayout
 			{
 				float left = originLeft;
 				float offset = 0f;
-				int spanStart = cell.method_24();
+				int spanStart = cell.GetColumn();
 				// A negative prw means the span runs leftwards from method_24, so the span starts
 				// method_27 - 1 columns earlier, never before column 0. Example: column 5 with a
 				// span of 3 starts at column 3.
-				if (cell.prw < 0)
+				if (cell.SpanDirection < 0)
 				{
-					spanStart = cell.method_24() - (cell.method_27() - 1);
+					spanStart = cell.GetColumn() - (cell.GetColumnSpan() - 1);
 					if (spanStart < 0)
 					{
 						spanStart = 0;
@@ -574,13 +574,13 @@ namespace ReportLayout
 				}
 				cellRenderer.BoxWidth = 0f;
 				cellRenderer.StartIndex = 0;
-				if (cell.prw > 0)
+				if (cell.SpanDirection > 0)
 				{
 					int hidden = 0;
 					// The loop end grows by one for every hidden column met, so the box covers
 					// method_27 visible columns. Example: a span of 2 from column 4 with column 5
 					// hidden covers columns 4, 5 and 6.
-					for (int column = spanStart; column < cell.method_24() + cell.method_27() + hidden; column++)
+					for (int column = spanStart; column < cell.GetColumn() + cell.GetColumnSpan() + hidden; column++)
 					{
 						// Column indexes past 16383 are never measured.
 						if (column > 16383)
@@ -598,7 +598,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					for (int column = spanStart; column <= cell.method_24(); column++)
+					for (int column = spanStart; column <= cell.GetColumn(); column++)
 					{
 						if (column > 16383)
 						{
@@ -641,12 +641,12 @@ namespace ReportLayout
 			{
 				return false;
 			}
-			if (cell.method_13())
+			if (cell.IsCovered())
 			{
 				return false;
 			}
 			double total = 0d;
-			for (int i = 0, column = cell.method_24(); i < cell.method_27(); i++, column += cell.prw)
+			for (int i = 0, column = cell.GetColumn(); i < cell.GetColumnSpan(); i++, column += cell.SpanDirection)
 			{
 				total += sheet.GetColumnInnerWidthPixels(column);
 			}
@@ -690,11 +690,11 @@ namespace ReportLayout
 
 		private void ResolveCellFonts(cgd.LayoutContext cell)
 		{
-			foreach (aya.EntryItem entry in cell.method_36())
+			foreach (aya.EntryItem entry in cell.GetRuns())
 			{
 				// Run texts are appended to prt, so a second call on the same cell would repeat
 				// the text.
-				cell.prt += entry.pqg;
+				cell.Text += entry.pqg;
 				if (entry.pqh == null)
 				{
 					entry.pqh = new App.Formatting2.CellFormat(workbook.Worksheets(), (object)null);
@@ -735,17 +735,17 @@ namespace ReportLayout
 			{
 				if (cell.IsRichText())
 				{
-					layout.method_12(1);
+					layout.SetRichText(1);
 				}
-				layout.method_6(cell.GetKind() == (atb.CellType)4 || cell.GetKind() == (atb.CellType)5);
-				layout.method_20(cell.GetValueKind());
+				layout.SetIsText(cell.GetKind() == (atb.CellType)4 || cell.GetKind() == (atb.CellType)5);
+				layout.SetValueKind(cell.GetValueKind());
 			}
-			layout.method_1(reportSource.Bit4Set());
-			layout.method_18(cell);
+			layout.SetShowZero(reportSource.Bit4Set());
+			layout.SetCell(cell);
 			// ContainsValue scans every entry of objectMap.
 			if (objectMap != null && objectMap.ContainsValue(cell))
 			{
-				layout.method_34(string.Concat(new object[]
+				layout.SetAnchorName(string.Concat(new object[]
 				{
 					Config2.FeatureFlags.atbh(260642),
 					reportSource.SheetIndex(),
@@ -754,7 +754,7 @@ namespace ReportLayout
 					Config2.FeatureFlags.atbh(260662),
 					column
 				}));
-				if (layout.method_33() != null && layout.method_33().Length > 0)
+				if (layout.GetAnchorName() != null && layout.GetAnchorName().Length > 0)
 				{
 					int pageIndex = FindPageIndex(pageItems, layout);
 					float marginX = (float)(sectionLayout.agld / 2.54f * 72d);
@@ -762,7 +762,7 @@ namespace ReportLayout
 					// The anchor holds the page index, x from the page area's left, and y measured
 					// up from the page bottom. Example: page height 842, BoxTop 100, margin 54 and
 					// area Y 0 give 688.
-					cellAnchors[layout.prz()] = string.Concat(new object[]
+					cellAnchors[layout.GetCell()] = string.Concat(new object[]
 					{
 						"",
 						pageIndex,
@@ -779,45 +779,45 @@ namespace ReportLayout
 				{
 					continue;
 				}
-				layout.method_31(merge);
-				layout.method_29(true);
+				layout.SetMergeRegion(merge);
+				layout.SetMerged(true);
 				// Only the merge's top-left cell is drawn. When a page starts inside a merge, the
 				// cell on the range's first row or column is drawn instead. Every other covered
 				// cell is flagged and returned at once, so BuildRowCells skips to the merge's last
 				// column.
 				if (!((row == merge.Line || row == rangeFirstRow) && (column == merge.Column || column == rangeFirstColumn)))
 				{
-					layout.method_14(true);
+					layout.SetCovered(true);
 					return layout;
 				}
 				// A merge that lies wholly within the range rows takes its style from the range.
 				// Otherwise its rows are limited to the repeated title rows.
 				if (merge.Line <= rangeLastRow && merge.Line >= rangeFirstRow && merge.Width <= rangeLastRow && merge.Width >= rangeFirstRow)
 				{
-					layout.method_8(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn, merge));
+					layout.SetStyle(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn, merge));
 				}
 				else
 				{
 					int top = Math.Max(RepeatRowStart, merge.Line);
 					int bottom = Math.Min(RepeatRowEnd, merge.Width);
-					layout.method_8(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, top, merge.Column, bottom, merge.Height, merge));
+					layout.SetStyle(Rendering3.DrawingHelpers.CreateMergedStyle(worksheet, top, merge.Column, bottom, merge.Height, merge));
 				}
 				// Spans count only visible columns and rows. Example: merged columns 2..5 with
 				// column 3 hidden give a column span of 3.
-				layout.method_28(0);
+				layout.SetColumnSpan(0);
 				for (int c = column; c <= merge.Height; c++)
 				{
 					if (worksheet.GetColumnInnerWidthPixels(c) != 0)
 					{
-						layout.method_28(layout.method_27() + 1);
+						layout.SetColumnSpan(layout.GetColumnSpan() + 1);
 					}
 				}
-				layout.method_26(0);
+				layout.SetRowSpan(0);
 				for (int r = row; r <= merge.Width; r++)
 				{
 					if (worksheet.GetColumnWidthInChars(r) != 0)
 					{
-						layout.method_26(layout.method_25() + 1);
+						layout.SetRowSpan(layout.GetRowSpan() + 1);
 					}
 				}
 				// Only the first merge containing the cell is applied.
@@ -828,25 +828,25 @@ namespace ReportLayout
 				Geometry3.Extent extent = reportSource.PageBreakSource().GetRangeAt(i).GetExtent();
 				if (row >= extent.RowStart && row <= extent.RowEnd && column >= extent.ColumnStart && column <= extent.ColumnEnd)
 				{
-					layout.method_32(reportSource.PageBreakSource().GetRangeAt(i));
+					layout.SetHyperlink(reportSource.PageBreakSource().GetRangeAt(i));
 					break;
 				}
 			}
-			if (layout.method_7() == null)
+			if (layout.GetStyle() == null)
 			{
-				layout.method_8(Rendering3.DrawingHelpers.ResolveCellStyle(worksheet, cell, row, column, defaultStyle, printArea));
+				layout.SetStyle(Rendering3.DrawingHelpers.ResolveCellStyle(worksheet, cell, row, column, defaultStyle, printArea));
 			}
 			if (reportSource.EnsureOutline() != null && reportSource.EnsureOutline().Count > 0)
 			{
 				try
 				{
-					Formatting3.CellStyle conditional = reportSource.EnsureOutline().vyk(row, column);
+					Formatting3.CellStyle conditional = reportSource.EnsureOutline().GetTableStyle(row, column);
 					if (conditional != null)
 					{
 						Formatting3.CellStyle merged = new Formatting3.CellStyle(workbook.Worksheets());
-						merged.CopyFrom(layout.method_7());
-						layout.method_8(merged);
-						ant.PropertyMerger.ApplyGuardedProperties(layout.method_7(), conditional, workbook.Worksheets().lgp());
+						merged.CopyFrom(layout.GetStyle());
+						layout.SetStyle(merged);
+						ant.PropertyMerger.ApplyGuardedProperties(layout.GetStyle(), conditional, workbook.Worksheets().lgp());
 					}
 				}
 				catch
@@ -858,27 +858,27 @@ namespace ReportLayout
 				Masking.MaskBuffer formatted = cell.FormatWith(formatOptions);
 				if (!Drawing.ColorHelper.IsEmpty(formatted.Color()))
 				{
-					layout.method_7().Properties().SetColor(formatted.Color());
+					layout.GetStyle().Properties().SetColor(formatted.Color());
 				}
 			}
 			if (cell != null && reportSource.charts != null && reportSource.charts.Count > 0)
 			{
-				xi.MergeResult result = ant.PropertyMerger.ResolveMerge(reportSource, cell, layout.method_7(), true);
-				layout.method_8(result.knq);
-				layout.pqy = result.knr;
+				xi.MergeResult result = ant.PropertyMerger.ResolveMerge(reportSource, cell, layout.GetStyle(), true);
+				layout.SetStyle(result.knq);
+				layout.Renderers = result.knr;
 			}
-			if (layout.method_35())
+			if (layout.IsText())
 			{
 				bk.CellKind kind = cell.GetValueKind();
-				switch (layout.method_7().HorizontalAlignment())
+				switch (layout.GetStyle().HorizontalAlignment())
 				{
 				case (rv.LineStyle)2:
-					layout.method_16((rv.LineStyle)1);
-					layout.method_5(true);
+					layout.SetHorizontalAlignment((rv.LineStyle)1);
+					layout.SetSpreadRight(true);
 					break;
 				case (rv.LineStyle)1:
 				case (rv.LineStyle)3:
-					layout.method_16((rv.LineStyle)1);
+					layout.SetHorizontalAlignment((rv.LineStyle)1);
 					break;
 				case (rv.LineStyle)5:
 					// For alignment 5 the effective alignment depends on the value kind. Kind 4
@@ -887,167 +887,167 @@ namespace ReportLayout
 					switch (kind)
 					{
 					case (bk.CellKind)0:
-						layout.method_16((rv.LineStyle)1);
+						layout.SetHorizontalAlignment((rv.LineStyle)1);
 						break;
 					case (bk.CellKind)1:
-						layout.method_16((rv.LineStyle)8);
+						layout.SetHorizontalAlignment((rv.LineStyle)8);
 						break;
 					case (bk.CellKind)4:
-						if (layout.method_7().NumberFormatIndex() == Config.SheetDefaults.defaultLimit)
+						if (layout.GetStyle().NumberFormatIndex() == Config.SheetDefaults.defaultLimit)
 						{
-							layout.method_16((rv.LineStyle)7);
+							layout.SetHorizontalAlignment((rv.LineStyle)7);
 							break;
 						}
 						bool signedMasked = false;
-						layout.method_10(Rendering3.DrawingHelpers.ParseSignedWildcardMask(cell.GetDoubleValue(), worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.method_7(), layout.method_7().Properties(), out signedMasked));
+						layout.SetFillItem(Rendering3.DrawingHelpers.ParseSignedWildcardMask(cell.GetDoubleValue(), worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.GetStyle(), layout.GetStyle().Properties(), out signedMasked));
 						if (signedMasked)
 						{
-							layout.method_16((rv.LineStyle)7);
+							layout.SetHorizontalAlignment((rv.LineStyle)7);
 						}
 						else
 						{
-							layout.method_16((rv.LineStyle)8);
+							layout.SetHorizontalAlignment((rv.LineStyle)8);
 						}
 						break;
 					case (bk.CellKind)5:
-						if (cell != null && crf.ArabicShaper.HasArabic(cell.GetFormattedText()) || layout.method_7().RotationAngle() < 0)
+						if (cell != null && crf.ArabicShaper.HasArabic(cell.GetFormattedText()) || layout.GetStyle().RotationAngle() < 0)
 						{
-							layout.method_16((rv.LineStyle)8);
+							layout.SetHorizontalAlignment((rv.LineStyle)8);
 						}
 						else
 						{
-							layout.method_16((rv.LineStyle)7);
+							layout.SetHorizontalAlignment((rv.LineStyle)7);
 						}
 						break;
 					default:
-						layout.method_16((rv.LineStyle)1);
+						layout.SetHorizontalAlignment((rv.LineStyle)1);
 						break;
 					}
 					break;
 				case (rv.LineStyle)6:
-					layout.method_16((rv.LineStyle)6);
+					layout.SetHorizontalAlignment((rv.LineStyle)6);
 					break;
 				case (rv.LineStyle)7:
-					if (layout.method_7().IndentLevel() != 0)
+					if (layout.GetStyle().IndentLevel() != 0)
 					{
-						layout.method_22(Config2.FeatureFlags.atbh(260680));
+						layout.SetSuffix(Config2.FeatureFlags.atbh(260680));
 						// GetLineSpacing gives pixels at 96 per inch, and 72/96 turns them into
 						// points. Example: 96 px gives 72 pt.
-						layout.method_3(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
-						layout.method_39(layout.method_38() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), 1d));
+						layout.SetIndent(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.GetStyle().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
+						layout.SetContentWidth(layout.GetContentWidth() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.GetStyle().IndentLevel(), defaultStyle.Properties(), 1d));
 					}
-					layout.method_16((rv.LineStyle)7);
+					layout.SetHorizontalAlignment((rv.LineStyle)7);
 					break;
 				case (rv.LineStyle)8:
-					if (layout.method_7().IndentLevel() != 0)
+					if (layout.GetStyle().IndentLevel() != 0)
 					{
-						layout.method_22(Config2.FeatureFlags.atbh(260706));
-						layout.method_3(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
-						layout.method_39(layout.method_38() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), 1d));
+						layout.SetSuffix(Config2.FeatureFlags.atbh(260706));
+						layout.SetIndent(72f * (float)Rendering3.DrawingHelpers.GetLineSpacing(layout.GetStyle().IndentLevel(), defaultStyle.Properties(), scale[1]) / 96f);
+						layout.SetContentWidth(layout.GetContentWidth() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.GetStyle().IndentLevel(), defaultStyle.Properties(), 1d));
 					}
 					else if (kind == (bk.CellKind)4)
 					{
 						bool masked = false;
-						layout.method_10(Rendering3.DrawingHelpers.ParseSignedWildcardMask(cell.GetDoubleValue(), worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.method_7(), layout.method_7().Properties(), out masked));
+						layout.SetFillItem(Rendering3.DrawingHelpers.ParseSignedWildcardMask(cell.GetDoubleValue(), worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.GetStyle(), layout.GetStyle().Properties(), out masked));
 						if (masked)
 						{
-							layout.method_16((rv.LineStyle)7);
+							layout.SetHorizontalAlignment((rv.LineStyle)7);
 						}
 						else
 						{
-							layout.method_16((rv.LineStyle)8);
+							layout.SetHorizontalAlignment((rv.LineStyle)8);
 						}
 					}
 					else if (kind == (bk.CellKind)5)
 					{
 						bool masked = false;
-						layout.method_10(Rendering3.DrawingHelpers.ParseWildcardMask(worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.method_7(), layout.method_7().Properties(), out masked));
+						layout.SetFillItem(Rendering3.DrawingHelpers.ParseWildcardMask(worksheet.GetColumnInnerWidthPixels(cell.GetColumn()), layout.GetStyle(), layout.GetStyle().Properties(), out masked));
 						if (masked)
 						{
-							layout.method_16((rv.LineStyle)7);
+							layout.SetHorizontalAlignment((rv.LineStyle)7);
 						}
 						else
 						{
-							layout.method_16((rv.LineStyle)8);
+							layout.SetHorizontalAlignment((rv.LineStyle)8);
 						}
 					}
-					layout.method_16((rv.LineStyle)8);
+					layout.SetHorizontalAlignment((rv.LineStyle)8);
 					break;
 				}
 			}
 			// Border edges 32 and 16 are read only when the style has borders, and are null
 			// otherwise.
-			layout.prb = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().GetSlot((atl.BorderEdge)32);
-			layout.prc = layout.method_7().GetBordersIfPresent() == null ? null : layout.method_7().Borders().GetSlot((atl.BorderEdge)16);
-			if (layout.method_7().WrapText() && layout.method_35())
+			layout.DiagonalUpBorder = layout.GetStyle().GetBordersIfPresent() == null ? null : layout.GetStyle().Borders().GetSlot((atl.BorderEdge)32);
+			layout.DiagonalDownBorder = layout.GetStyle().GetBordersIfPresent() == null ? null : layout.GetStyle().Borders().GetSlot((atl.BorderEdge)16);
+			if (layout.GetStyle().WrapText() && layout.IsText())
 			{
 				// Wrapped text is never shrunk to fit.
-				layout.method_7().SetShrinkToFit(false);
+				layout.GetStyle().SetShrinkToFit(false);
 			}
-			if (layout.prz() != null)
+			if (layout.GetCell() != null)
 			{
 				// A kind-1 value below zero is shown as a run of '#' sized to the column width.
-				if (layout.prz().GetValueKind() == (bk.CellKind)1 && layout.prz().GetDoubleValue() < 0d)
+				if (layout.GetCell().GetValueKind() == (bk.CellKind)1 && layout.GetCell().GetDoubleValue() < 0d)
 				{
-					layout.method_37(new ArrayList());
+					layout.SetRuns(new ArrayList());
 					aya.EntryItem entry = new aya.EntryItem();
-					entry.pqh = layout.method_7().Properties();
-					entry.pqg = Rendering3.DrawingHelpers.RepeatCharacter(worksheet.GetColumnInnerWidthPixels(layout.method_24()), '#', layout.method_7().Properties());
-					layout.method_36().Add(entry);
-					layout.prt = entry.pqg;
+					entry.pqh = layout.GetStyle().Properties();
+					entry.pqg = Rendering3.DrawingHelpers.RepeatCharacter(worksheet.GetColumnInnerWidthPixels(layout.GetColumn()), '#', layout.GetStyle().Properties());
+					layout.GetRuns().Add(entry);
+					layout.Text = entry.pqg;
 				}
-				else if (layout.prz().GetFormattedText().Length != 0)
+				else if (layout.GetCell().GetFormattedText().Length != 0)
 				{
-					layout.method_37(layout.prz().GetRuns());
-					if (layout.method_36().Count > 0)
+					layout.SetRuns(layout.GetCell().GetRuns());
+					if (layout.GetRuns().Count > 0)
 					{
 						ResolveCellFonts(layout);
 					}
 				}
 			}
-			if (layout.method_36() != null)
+			if (layout.GetRuns() != null)
 			{
-				if (layout.method_9() != null && layout.method_7() != null)
+				if (layout.GetFillItem() != null && layout.GetStyle() != null)
 				{
-					if (layout.method_7().HorizontalAlignment() == (rv.LineStyle)5 || layout.method_7().HorizontalAlignment() == (rv.LineStyle)8 && !layout.method_7().WrapText())
+					if (layout.GetStyle().HorizontalAlignment() == (rv.LineStyle)5 || layout.GetStyle().HorizontalAlignment() == (rv.LineStyle)8 && !layout.GetStyle().WrapText())
 					{
-						if (layout.method_15() == (rv.LineStyle)7)
+						if (layout.GetHorizontalAlignment() == (rv.LineStyle)7)
 						{
 							// The mask entry goes before the runs when the effective alignment is
 							// 7, and after them otherwise.
-							layout.method_36().Insert(0, layout.method_9());
+							layout.GetRuns().Insert(0, layout.GetFillItem());
 						}
 						else
 						{
-							layout.method_36().Add(layout.method_9());
+							layout.GetRuns().Add(layout.GetFillItem());
 						}
 					}
 				}
 				// A lone run takes the cell's style and colour but keeps its own font name. That
 				// name may already have been substituted by ResolveCellFonts above.
-				if (layout.method_11() == -1 && layout.method_36().Count == 1)
+				if (layout.GetRichText() == -1 && layout.GetRuns().Count == 1)
 				{
-					aya.EntryItem only = (aya.EntryItem)layout.method_36()[0];
+					aya.EntryItem only = (aya.EntryItem)layout.GetRuns()[0];
 					string fontName = only.pqh.GetFontName();
-					only.pqh.CopyFrom(layout.method_7().Properties());
-					only.pqh.SetColor(Rendering3.DrawingHelpers.GetCellColor(layout.method_7(), layout.method_7().Properties(), cell));
+					only.pqh.CopyFrom(layout.GetStyle().Properties());
+					only.pqh.SetColor(Rendering3.DrawingHelpers.GetCellColor(layout.GetStyle(), layout.GetStyle().Properties(), cell));
 					only.pqh.SetFontName(fontName);
 				}
-				foreach (aya.EntryItem entry in layout.method_36())
+				foreach (aya.EntryItem entry in layout.GetRuns())
 				{
-					if (layout.prz() != null && layout.prz().GetValueKind() == (bk.CellKind)4)
+					if (layout.GetCell() != null && layout.GetCell().GetValueKind() == (bk.CellKind)4)
 					{
-						entry.pqh.SetColor(layout.method_7().Properties().GetColor());
+						entry.pqh.SetColor(layout.GetStyle().Properties().GetColor());
 					}
 					// Widths are measured at scale 1 in pixels, and their sum is stored through
 					// method_39.
 					entry.pqi = Rendering3.DrawingHelpers.MeasureTextWidth(entry.pqg, entry.pqh, 1d);
-					layout.method_39(layout.method_38() + entry.pqi);
+					layout.SetContentWidth(layout.GetContentWidth() + entry.pqi);
 				}
 			}
-			if (!string.IsNullOrEmpty(layout.method_21()))
+			if (!string.IsNullOrEmpty(layout.GetSuffix()))
 			{
-				layout.method_39(layout.method_38() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.method_7().IndentLevel(), defaultStyle.Properties(), 1d));
+				layout.SetContentWidth(layout.GetContentWidth() + (int)Rendering3.DrawingHelpers.GetLineSpacing(layout.GetStyle().IndentLevel(), defaultStyle.Properties(), 1d));
 			}
 			return layout;
 		}
@@ -1122,18 +1122,18 @@ namespace ReportLayout
 					continue;
 				}
 				cgd.LayoutContext cell = BuildCell(row, column, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn);
-				if (cell.method_13())
+				if (cell.IsCovered())
 				{
-					column = cell.method_30().Height;
+					column = cell.GetMergeRegion().Height;
 					continue;
 				}
 				cells.Add(cell);
-				if (cell.method_15() == (rv.LineStyle)7 && column <= rangeLastColumn && cell.method_7().TextAlignment() != (rv.LineStyle)6)
+				if (cell.GetHorizontalAlignment() == (rv.LineStyle)7 && column <= rangeLastColumn && cell.GetStyle().TextAlignment() != (rv.LineStyle)6)
 				{
-					float width = cell.method_38() / 96f * 72f;
+					float width = cell.GetContentWidth() / 96f * 72f;
 					cgd.LayoutContext next = BuildCell(row, column + 1, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn);
 					cgd.LayoutContext previous = cell;
-					if (!cell.method_7().WrapText() && cell.method_19() == (bk.CellKind)5 && !cell.method_7().ShrinkToFit())
+					if (!cell.GetStyle().WrapText() && cell.GetValueKind() == (bk.CellKind)5 && !cell.GetStyle().ShrinkToFit())
 					{
 						while (!TryMergeCell(cell, previous, next, ref width, ref column, cells))
 						{
@@ -1145,54 +1145,54 @@ namespace ReportLayout
 						}
 					}
 				}
-				else if (cell.method_15() == (rv.LineStyle)1)
+				else if (cell.GetHorizontalAlignment() == (rv.LineStyle)1)
 				{
-					if (cell.method_4())
+					if (cell.GetSpreadRight())
 					{
 						cgd.LayoutContext previous = cell;
 						while (column <= rangeLastColumn)
 						{
 							column++;
 							cgd.LayoutContext next = BuildCell(row, column, rangeFirstRow, rangeFirstColumn, rangeLastRow, rangeLastColumn);
-							if (next.method_35() || next.method_7() == null || next.method_7().HorizontalAlignment() != (rv.LineStyle)2)
+							if (next.IsText() || next.GetStyle() == null || next.GetStyle().HorizontalAlignment() != (rv.LineStyle)2)
 							{
 								column--;
 								break;
 							}
-							cell.method_28(cell.method_27() + 1);
-							previous.pry(null);
-							next.prx(null);
+							cell.SetColumnSpan(cell.GetColumnSpan() + 1);
+							previous.SetRightBorder(null);
+							next.SetLeftBorder(null);
 							previous = next;
 						}
 					}
 				}
-				else if (cell.method_15() == (rv.LineStyle)8 && cell.method_35() && !cell.psa())
+				else if (cell.GetHorizontalAlignment() == (rv.LineStyle)8 && cell.IsText() && !cell.IsMerged())
 				{
-					if (!cell.method_7().WrapText() && cell.method_19() == (bk.CellKind)5 && !cell.method_7().ShrinkToFit())
+					if (!cell.GetStyle().WrapText() && cell.GetValueKind() == (bk.CellKind)5 && !cell.GetStyle().ShrinkToFit())
 					{
 						SpreadLeft(cells, cell);
 					}
 				}
-				if (cell.method_36() == null || cell.method_36().Count == 0 || cell.prz() == null)
+				if (cell.GetRuns() == null || cell.GetRuns().Count == 0 || cell.GetCell() == null)
 				{
 					continue;
 				}
-				aya.EntryItem first = (aya.EntryItem)cell.method_36()[0];
+				aya.EntryItem first = (aya.EntryItem)cell.GetRuns()[0];
 				// 1.3333 converts the indent from points to pixels, since 96 / 72 ≈ 1.3333.
-				int available = cell.psf(worksheet) - (int)(Rendering3.DrawingHelpers.GetLineSpacing(cell.method_7().IndentLevel(), defaultStyle.Properties(), 1d) * 1.3333);
+				int available = cell.GetSpanWidth(worksheet) - (int)(Rendering3.DrawingHelpers.GetLineSpacing(cell.GetStyle().IndentLevel(), defaultStyle.Properties(), 1d) * 1.3333);
 				((Text.Measurement.FontScaleMeasure)formatOptions.Provider()).SetCurrentSize(available - 2);
-				((Text.Measurement.FontScaleMeasure)formatOptions.Provider()).SelectFont(cell.prz().ComputeStyleIndex());
-				switch (cell.method_19())
+				((Text.Measurement.FontScaleMeasure)formatOptions.Provider()).SelectFont(cell.GetCell().ComputeStyleIndex());
+				switch (cell.GetValueKind())
 				{
 				case (bk.CellKind)1:
 				{
 					// A zero value yields empty text unless method_0 is set.
-					if (Math.Abs(cell.prz().GetDoubleValue()) == 0d && !cell.method_0())
+					if (Math.Abs(cell.GetCell().GetDoubleValue()) == 0d && !cell.GetShowZero())
 					{
 						first.pqg = "";
 						break;
 					}
-					Masking.MaskBuffer formatted = cell.prz().FormatWith(formatOptions);
+					Masking.MaskBuffer formatted = cell.GetCell().FormatWith(formatOptions);
 					if (formatted.IsMasked())
 					{
 						first.pqg = BuildMaskText(available, first.pqh);
@@ -1206,13 +1206,13 @@ namespace ReportLayout
 				case (bk.CellKind)0:
 				case (bk.CellKind)2:
 				case (bk.CellKind)4:
-					if (cell.method_19() == (bk.CellKind)4 && Math.Abs(cell.prz().GetDoubleValue()) == 0d && !cell.method_0())
+					if (cell.GetValueKind() == (bk.CellKind)4 && Math.Abs(cell.GetCell().GetDoubleValue()) == 0d && !cell.GetShowZero())
 					{
 						first.pqg = "";
 					}
 					else
 					{
-						Masking.MaskBuffer formatted = cell.prz().FormatWith(formatOptions);
+						Masking.MaskBuffer formatted = cell.GetCell().FormatWith(formatOptions);
 						if (formatted.IsMasked())
 						{
 							first.pqg = BuildMaskText(available, first.pqh);
@@ -1235,22 +1235,22 @@ namespace ReportLayout
 		/// </summary>
 		internal bool TryMergeCell(cgd.LayoutContext cell, cgd.LayoutContext previous, cgd.LayoutContext next, ref float width, ref int column, ArrayList cells)
 		{
-			if (worksheet.GetColumnInnerWidthPixels(next.method_24()) != 0)
+			if (worksheet.GetColumnInnerWidthPixels(next.GetColumn()) != 0)
 			{
-				if (next.method_35() || next.psa() || next.method_19() != (bk.CellKind)3 && next.method_36() != null)
+				if (next.IsText() || next.IsMerged() || next.GetValueKind() != (bk.CellKind)3 && next.GetRuns() != null)
 				{
 					return true;
 				}
 			}
-			if (!(width >= cell.pse(worksheet)))
+			if (!(width >= cell.GetTextWidth(worksheet)))
 			{
 				return true;
 			}
-			next.prx(null);
-			previous.pry(null);
-			if (worksheet.GetColumnInnerWidthPixels(next.method_24()) != 0)
+			next.SetLeftBorder(null);
+			previous.SetRightBorder(null);
+			if (worksheet.GetColumnInnerWidthPixels(next.GetColumn()) != 0)
 			{
-				cell.method_28(cell.method_27() + 1);
+				cell.SetColumnSpan(cell.GetColumnSpan() + 1);
 			}
 			column = column + 1;
 			return false;
@@ -1267,18 +1267,18 @@ namespace ReportLayout
 			{
 				return;
 			}
-			if (cell.prz() != null)
+			if (cell.GetCell() != null)
 			{
-				if (cell.prz().GetKind() == (atb.CellType)3)
+				if (cell.GetCell().GetKind() == (atb.CellType)3)
 				{
 					return;
 				}
-				if (cell.prz().GetKind() == (atb.CellType)8)
+				if (cell.GetCell().GetKind() == (atb.CellType)8)
 				{
 					return;
 				}
 			}
-			int overflow = cell.method_38() - cell.psf(worksheet);
+			int overflow = cell.GetContentWidth() - cell.GetSpanWidth(worksheet);
 			if (overflow <= 0)
 			{
 				return;
@@ -1295,18 +1295,18 @@ namespace ReportLayout
 				// inside a drawable merge. Each cell it passes through loses its shared border and
 				// adds one to the span, and prw becomes -1 so the span grows leftwards. Example:
 				// an overflow of 30 px with an empty 64 px neighbour gives span 2.
-				if (left != null && (left.method_36() != null || FindMergeAnchor(cell.method_23(), left.method_24()) >= 0L))
+				if (left != null && (left.GetRuns() != null || FindMergeAnchor(cell.GetRow(), left.GetColumn()) >= 0L))
 				{
 					break;
 				}
-				overflow -= worksheet.GetColumnInnerWidthPixels(left.method_24());
-				cell.prw = -1;
+				overflow -= worksheet.GetColumnInnerWidthPixels(left.GetColumn());
+				cell.SpanDirection = -1;
 				span++;
-				left.pry(null);
-				current.prx(null);
+				left.SetRightBorder(null);
+				current.SetLeftBorder(null);
 				current = left;
 			}
-			cell.method_28(span);
+			cell.SetColumnSpan(span);
 		}
 
 		/// <summary>
@@ -1321,9 +1321,9 @@ namespace ReportLayout
 			cellRenderer.DrawDataCells();
 			cellRenderer.DrawBackground();
 			cellRenderer.DrawCustomRenderers();
-			if (cell.method_35() && cell.method_36() != null)
+			if (cell.IsText() && cell.GetRuns() != null)
 			{
-				cellRenderer.Entries = cell.method_36();
+				cellRenderer.Entries = cell.GetRuns();
 				cellRenderer.Series = cell;
 				if (exportOptions != null && exportOptions.yxz() != null)
 				{
@@ -1370,10 +1370,10 @@ namespace ReportLayout
 			var shape = drawing.GetPageObject();
 			// Shape sizes are pixels at 96 per inch, and 72/96 turns them into points. Example: 96
 			// px at scale 1 gives 72 pt. Each side is at least 1 px before the conversion.
-			cellRenderer.OffsetX = (float)(shape.method_57().Left * scale[0]) * 72f / 96f;
-			cellRenderer.OffsetY = (float)(shape.method_57().Top * scale[1]) * 72f / 96f;
-			cellRenderer.BoxWidth = Math.Max((float)(shape.method_57().Width * scale[0]), 1f) * 72f / 96f;
-			cellRenderer.BoxHeight = Math.Max((float)(shape.method_57().Height * scale[1]), 1f) * 72f / 96f;
+			cellRenderer.OffsetX = (float)(shape.GetRectangle().Left * scale[0]) * 72f / 96f;
+			cellRenderer.OffsetY = (float)(shape.GetRectangle().Top * scale[1]) * 72f / 96f;
+			cellRenderer.BoxWidth = Math.Max((float)(shape.GetRectangle().Width * scale[0]), 1f) * 72f / 96f;
+			cellRenderer.BoxHeight = Math.Max((float)(shape.GetRectangle().Height * scale[1]), 1f) * 72f / 96f;
 			boh.ExportOptions options = new boh.ExportOptions();
 			options.SetImageFormat(pageContext.Format);
 			// The size is read here and written back at the end, so the shape leaves this method
@@ -1405,9 +1405,9 @@ namespace ReportLayout
 					shape.ToImage(stream, options);
 				}
 				stream.Seek(0L, SeekOrigin.Begin);
-				if (shape.method_57().Height * shape.method_57().Width > 0f)
+				if (shape.GetRectangle().Height * shape.GetRectangle().Width > 0f)
 				{
-					RectangleF bounds = new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, (float)(shape.method_57().Width * scale[0] * 72d / 96d), (float)(shape.method_57().Height * scale[1] * 72d / 96d));
+					RectangleF bounds = new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, (float)(shape.GetRectangle().Width * scale[0] * 72d / 96d), (float)(shape.GetRectangle().Height * scale[1] * 72d / 96d));
 					zw.DrawingGroup group = null;
 					if (shape.GetShapeType() == (xm.ControlSize)20 && (int)shape.GetLineFormat().GetLineStyle() == 0 && (int)shape.GetLineFormat().GetCapStyle() == 0)
 					{
@@ -1437,8 +1437,8 @@ namespace ReportLayout
 				}
 				stream.Seek(0L, SeekOrigin.Begin);
 			}
-			shape.kwn(originalWidth);
-			shape.kwv(originalHeight);
+			shape.SetWidth(originalWidth);
+			shape.SetHeight(originalHeight);
 		}
 
 		/// <summary>
@@ -1530,8 +1530,8 @@ namespace ReportLayout
 			int originalWidth = chart.GetChartObject().GetWidth();
 			int originalHeight = chart.GetChartObject().GetHeight();
 			// The chart is resized only for the export and restored right after.
-			chart.GetChartObject().kwn((int)(chart.GetChartObject().GetWidth() * (scale[0] / zoom)));
-			chart.GetChartObject().kwv((int)(chart.GetChartObject().GetHeight() * (scale[1] / zoom)));
+			chart.GetChartObject().SetWidth((int)(chart.GetChartObject().GetWidth() * (scale[0] / zoom)));
+			chart.GetChartObject().SetHeight((int)(chart.GetChartObject().GetHeight() * (scale[1] / zoom)));
 			MemoryStream stream = new MemoryStream();
 			if (Client.Settings2.ConnectionSettings.IsEnabled())
 			{
@@ -1542,8 +1542,8 @@ namespace ReportLayout
 				chart.ConvertToInstanceOfExcelBmpApp(stream, pageContext.Format);
 			}
 			stream.Seek(0L, SeekOrigin.Begin);
-			chart.GetChartObject().kwn(originalWidth);
-			chart.GetChartObject().kwv(originalHeight);
+			chart.GetChartObject().SetWidth(originalWidth);
+			chart.GetChartObject().SetHeight(originalHeight);
 			return stream;
 		}
 
@@ -1701,7 +1701,7 @@ namespace ReportLayout
 			foreach (cks.PageItem page in pages)
 			{
 				index++;
-				if (page.agkj == cell.prz().GetSheet().Sheet().Position() && cell.method_23() >= page.agkk.Line && cell.method_23() <= page.agkk.Width && cell.method_24() >= page.agkk.Column && cell.method_24() <= page.agkk.Height)
+				if (page.agkj == cell.GetCell().GetSheet().Sheet().Position() && cell.GetRow() >= page.agkk.Line && cell.GetRow() <= page.agkk.Width && cell.GetColumn() >= page.agkk.Column && cell.GetColumn() <= page.agkk.Height)
 				{
 					return index;
 				}
@@ -1711,24 +1711,24 @@ namespace ReportLayout
 
 		private void ApplyCellAppearance(cgd.LayoutContext cell)
 		{
-			cellRenderer.BoxHeight = (float)cell.psc(reportSource, cell.method_23(), sectionLayout.agkn, cell.method_25()) * (float)scale[1];
-			cellRenderer.EndIndex = cell.psd(reportSource, cell.method_23(), sectionLayout.agkn, cell.method_25());
-			cellRenderer.HorizontalAlignment = cell.method_15();
-			cellRenderer.VerticalAlignment = cell.method_7().TextAlignment();
+			cellRenderer.BoxHeight = (float)cell.GetHeightOnPage(reportSource, cell.GetRow(), sectionLayout.agkn, cell.GetRowSpan()) * (float)scale[1];
+			cellRenderer.EndIndex = cell.GetLastRowOnPage(reportSource, cell.GetRow(), sectionLayout.agkn, cell.GetRowSpan());
+			cellRenderer.HorizontalAlignment = cell.GetHorizontalAlignment();
+			cellRenderer.VerticalAlignment = cell.GetStyle().TextAlignment();
 			// Gridlines are drawn when the sheet prints them or the export option ywr asks for
 			// them.
 			cellRenderer.tmp = reportSource.ActiveRows().GetPrintGridlines() || exportOptions != null && exportOptions.ywr;
-			Formatting3.CellStyle style = cell.method_7();
+			Formatting3.CellStyle style = cell.GetStyle();
 			if (style == null)
 			{
 				return;
 			}
 			Color background = Rendering3.DrawingHelpers.GetBackgroundColor(style);
-			if (cell.prz() != null && annotations != null)
+			if (cell.GetCell() != null && annotations != null)
 			{
 				foreach (Spreadsheet.Annotations.TextAnnotation note in annotations.Keys)
 				{
-					if (!ReferenceEquals(note.GetKind(), cell.prz()))
+					if (!ReferenceEquals(note.GetKind(), cell.GetCell()))
 					{
 						continue;
 					}
@@ -1743,39 +1743,39 @@ namespace ReportLayout
 					}
 				}
 			}
-			if (cell.psb() != null)
+			if (cell.GetHyperlink() != null)
 			{
-				if (objectMap != null && objectMap.ContainsKey(cell.psb()))
+				if (objectMap != null && objectMap.ContainsKey(cell.GetHyperlink()))
 				{
-					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[cell.psb()];
-					if (cell.prz() == null)
+					Evaluation2.Cell source = (Evaluation2.Cell)objectMap[cell.GetHyperlink()];
+					if (cell.GetCell() == null)
 					{
 						// A cell is created when missing so it can key objectSources and
 						// linkTargets.
-						cell.method_18(worksheet.ResolveCell(cell.method_23(), cell.method_24(), false));
+						cell.SetCell(worksheet.ResolveCell(cell.GetRow(), cell.GetColumn(), false));
 					}
-					objectSources[cell.prz()] = source;
+					objectSources[cell.GetCell()] = source;
 					RectangleF area = new RectangleF(cellRenderer.BoxLeft, cellRenderer.BoxTop, cellRenderer.BoxWidth, cellRenderer.BoxHeight);
 					Labels2.LabeledRect link = new Labels2.LabeledRect(area, string.Concat(new object[]
 					{
 						Config2.FeatureFlags.atbh(260920),
-						cell.prz().GetSheet().Sheet().SheetIndex(),
+						cell.GetCell().GetSheet().Sheet().SheetIndex(),
 						Config2.FeatureFlags.atbh(260926),
-						cell.prz().GetRow(),
+						cell.GetCell().GetRow(),
 						Config2.FeatureFlags.atbh(260932),
-						cell.prz().GetColumn()
+						cell.GetCell().GetColumn()
 					}));
-					linkTargets[cell.prz()] = link;
+					linkTargets[cell.GetCell()] = link;
 					cellRenderer.OutputGroup.pqp(link);
 				}
 				else
 				{
-					switch (cell.psb().Classify(workbook.Worksheets()))
+					switch (cell.GetHyperlink().Classify(workbook.Worksheets()))
 					{
 					case 0:
 					case 1:
 						cellRenderer.HasPendingLabel = true;
-						cellRenderer.pendingLabelText = cell.psb().wkw();
+						cellRenderer.pendingLabelText = cell.GetHyperlink().wkw();
 						break;
 					}
 				}

@@ -214,7 +214,7 @@ namespace Reporting2
 				if ( chart.GetChartArea().GetArea().GetFillMode() == bzr.FillMode2.None )
 				{
 					chart.GetChartArea().GetArea().SetFillMode( bzr.FillMode2.Solid );
-					chart.GetChartArea().GetArea().kjw( Color.White );
+					chart.GetChartArea().GetArea().SetForegroundColor( Color.White );
 					restoreFill = true;
 				}
 

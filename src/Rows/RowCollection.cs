@@ -495,7 +495,7 @@ namespace Rows
             // items, the data list is cleared and every locked item is unlocked.
             if ((object)item == (object)this.owner.CurrentItem && headerCount > 1)
             {
-                this.owner.Tables.oql.items.Clear();
+                this.owner.Tables.DataFields.items.Clear();
                 this.owner.CurrentItem = null;
 
                 for (int position = 0; position < this.owner.Items().Count(); position++)
@@ -627,21 +627,21 @@ namespace Rows
                     case awt.AxisKind.None:
                         throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(131054));
                     case awt.AxisKind.Row:
-                        tables.oqm.RemoveItem(item);
+                        tables.ColumnFields.RemoveItem(item);
                         break;
                     case awt.AxisKind.Column:
-                        tables.oqn.RemoveItem(item);
+                        tables.RowFields.RemoveItem(item);
                         break;
                     case awt.AxisKind.Page:
                         // Breaks the anchor link in both directions before the page field is
                         // dropped.
                         item.Extra.cell = null;
                         item.Extra = null;
-                        tables.oqo.RemoveItem(item);
+                        tables.PageFields.RemoveItem(item);
                         break;
                     case awt.AxisKind.Data:
                         item.Host = null;
-                        tables.oql.RemoveItem(item);
+                        tables.DataFields.RemoveItem(item);
                         // The data entry is a copy, so the original it was made from (org) is
                         // unlocked here.
                         item.org.IsLocked(false);

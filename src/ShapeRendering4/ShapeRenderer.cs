@@ -27,7 +27,7 @@ namespace ShapeRendering4
         {
             PlaybackHost host = new PlaybackHost(reader);
             PathRenderer renderer = new PathRenderer(host);
-            if (!reader.method_1() && (!reader.method_3() && !reader.method_4()))
+            if (!reader.IsEmfOnly() && (!reader.IsEmfPlusOnly() && !reader.IsEmfPlusDual()))
             {
                 RecordPlayer player = new RecordPlayer(host, renderer);
                 player.Play(location, size);

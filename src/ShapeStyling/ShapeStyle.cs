@@ -258,7 +258,7 @@ namespace ShapeStyling
 			shadow.altt = secondary;
 			shadow.alts = direction;
 			cgx.BoundsData brush = new cgx.BoundsData(shapeFormat.GetShapeHost());
-			brush.kkr(System.Drawing.Color.Black);
+			brush.SetColor(System.Drawing.Color.Black);
 			shadow.SetBrush(brush);
 			// -1 means leave transparency untouched; any other value, including 0, is written.
 			if (transparency != -1)
@@ -284,7 +284,7 @@ namespace ShapeStyling
 			// of what makes the preset detectable.
 			fill.alul = false;
 			cgx.BoundsData brush = new cgx.BoundsData(shapeFormat.GetShapeHost());
-			brush.kkr(System.Drawing.Color.Black);
+			brush.SetColor(System.Drawing.Color.Black);
 			fill.SetBrush(brush);
 			if (transparency != -1)
 			{
@@ -308,7 +308,7 @@ namespace ShapeStyling
 						return false;
 					}
 					cgx.BoundsData brush = fill.GetBrush();
-					if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
+					if (brush != null && brush.GetColorKind() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
 					{
 						return true;
 					}
@@ -330,7 +330,7 @@ namespace ShapeStyling
 					return false;
 				}
 				cgx.BoundsData brush = shadow.GetBrush();
-				if (brush != null && brush.kkl() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
+				if (brush != null && brush.GetColorKind() == (ahc.ValueKind)2 && brush.kkh.RgbValue() == 0)
 				{
 					return true;
 				}

@@ -897,7 +897,7 @@ namespace SheetProtocol
 				{
 					chart.PeekYAxisArea().SetFillMode((bzr.FillMode2)0);
 				}
-				chart.GetSideWall().sxy(chart.PeekYAxisArea());
+				chart.GetSideWall().CopyWallFrom(chart.PeekYAxisArea());
 			}
 		}
 
@@ -1241,13 +1241,13 @@ namespace SheetProtocol
 					break;
 				}
 			}
-			style.GetFill().sbs(style.GetFill().sbt(chunks), false);
+			style.GetFill().LoadPicture(style.GetFill().JoinChunks(chunks), false);
 		}
 
 		private void ReadPictureSettings(chw.AxisLabelStyle style)
 		{
 			ReadPayload();
-			Pictures2.PictureItem picture = style.GetFill().sat();
+			Pictures2.PictureItem picture = style.GetFill().GetPictureIfPresent();
 			if (picture == null)
 			{
 				return;
@@ -1285,7 +1285,7 @@ namespace SheetProtocol
 			}
 			while (recordId == 4198 || recordId == 60);
 			reader.SeekRelative(-2);
-			style.GetFill().sbs(style.GetFill().sbt(chunks), false);
+			style.GetFill().LoadPicture(style.GetFill().JoinChunks(chunks), false);
 		}
 
 		private void ReadAxisLineFormat(Charting.Axes.Axis axis)
@@ -2501,7 +2501,7 @@ namespace SheetProtocol
 			legend.SetAutoSize(payload[2] == 2);
 			if (!legend.IsAutoSize())
 			{
-				if (chart.GetChartObject().method_30())
+				if (chart.GetChartObject().IsChartSheetFrame())
 				{
 					legend.SetOffsetX((int)(legend.GetWidthValue() * frameWidth * 72f / (workbook.GetDpi() * 4000) - BitConverter.ToInt32(payload, 12)));
 					legend.SetOffsetY((int)(legend.GetHeightValue() * frameHeight * 72f / (workbook.GetDpi() * 4000) - BitConverter.ToInt32(payload, 16)));
@@ -3450,7 +3450,7 @@ namespace SheetProtocol
 		{
 			ReadPayload();
 			bool automatic = (payload[10] & 1) != 0;
-			area.kka((payload[10] & 2) != 0);
+			area.SetInvertIfNegative((payload[10] & 2) != 0);
 			if (automatic)
 			{
 				area.SetFillMode((bzr.FillMode2)0);
@@ -3465,55 +3465,55 @@ namespace SheetProtocol
 				area.SetFillMode((bzr.FillMode2)2);
 				break;
 			case 2:
-				area.GetFill().sbk((tc.ChartTypeCode)7);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)7);
 				break;
 			case 3:
-				area.GetFill().sbk((tc.ChartTypeCode)10);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)10);
 				break;
 			case 4:
-				area.GetFill().sbk((tc.ChartTypeCode)13);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)13);
 				break;
 			case 5:
-				area.GetFill().sbk((tc.ChartTypeCode)25);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)25);
 				break;
 			case 6:
-				area.GetFill().sbk((tc.ChartTypeCode)24);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)24);
 				break;
 			case 7:
-				area.GetFill().sbk((tc.ChartTypeCode)16);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)16);
 				break;
 			case 8:
-				area.GetFill().sbk((tc.ChartTypeCode)17);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)17);
 				break;
 			case 9:
-				area.GetFill().sbk((tc.ChartTypeCode)37);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)37);
 				break;
 			case 10:
-				area.GetFill().sbk((tc.ChartTypeCode)42);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)42);
 				break;
 			case 11:
-				area.GetFill().sbk((tc.ChartTypeCode)21);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)21);
 				break;
 			case 12:
-				area.GetFill().sbk((tc.ChartTypeCode)20);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)20);
 				break;
 			case 13:
-				area.GetFill().sbk((tc.ChartTypeCode)14);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)14);
 				break;
 			case 14:
-				area.GetFill().sbk((tc.ChartTypeCode)15);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)15);
 				break;
 			case 15:
-				area.GetFill().sbk((tc.ChartTypeCode)35);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)35);
 				break;
 			case 16:
-				area.GetFill().sbk((tc.ChartTypeCode)5);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)5);
 				break;
 			case 17:
-				area.GetFill().sbk((tc.ChartTypeCode)4);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)4);
 				break;
 			case 18:
-				area.GetFill().sbk((tc.ChartTypeCode)2);
+				area.GetFill().SetHatchStyle((tc.ChartTypeCode)2);
 				break;
 			}
 			if (area.GetFillMode() == (bzr.FillMode2)2 && area.GetFill().GetFillKind() == (cox.FillKind)2)

@@ -218,7 +218,7 @@ namespace Spreadsheet6
                     return;
                 }
                 grid.GetCellStore().GetOrCreate(widthColumn)
-                    .method_2(width);
+                    .SetWidthInPixels(width);
                 widthColumn++;
             }
         }
@@ -884,10 +884,10 @@ namespace Spreadsheet6
                     int height = descriptor.GetHeight();
                     int top = descriptor.GetTop();
                     int left = descriptor.GetLeft();
-                    int[] rowOffset = picture.kyo(row, 0, top);
-                    int[] columnOffset = picture.kyt(column, 0, left);
+                    int[] rowOffset = picture.AdvanceRows(row, 0, top);
+                    int[] columnOffset = picture.AdvanceColumns(column, 0, left);
                     picture.SetPlacement(yg.Direction.Move);
-                    picture.kuz(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
+                    picture.MoveAndResize(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
                     rangeDefinitions.Remove(FeatureFlags.atbh(119808));
                     return;
                 }
@@ -935,12 +935,12 @@ namespace Spreadsheet6
                         int height = descriptor.GetHeight();
                         int top = descriptor.GetTop();
                         int left = descriptor.GetLeft();
-                        int[] rowOffset = picture.kyo(row, 0, top);
-                        int[] columnOffset = picture.kyt(column, 0, left);
-                        picture.kuz(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
+                        int[] rowOffset = picture.AdvanceRows(row, 0, top);
+                        int[] columnOffset = picture.AdvanceColumns(column, 0, left);
+                        picture.MoveAndResize(rowOffset[0], rowOffset[1], columnOffset[0], columnOffset[1], height, width);
                         picture.SetPlacement(descriptor.GetMode());
-                        picture.kvl(descriptor.GetIsEnabled());
-                        picture.kvj(descriptor.GetIsVisible());
+                        picture.SetEnabled(descriptor.GetIsEnabled());
+                        picture.SetVisible(descriptor.GetIsVisible());
                     }
                     catch (Exception)
                     {
@@ -1170,7 +1170,7 @@ namespace Spreadsheet6
         {
             if (sheet == null) return;
             PictureElement picture = new PictureElement(sheet.EnsureLinks());
-            int[] position = picture.kyt(column, 0, offset);
+            int[] position = picture.AdvanceColumns(column, 0, offset);
             column = position[0];
         }
         public void EnableRawMode() => rawMode = true;
@@ -1330,7 +1330,7 @@ namespace Spreadsheet6
                 {
                     if (importOptions.GetKeepDeclarations() && unchanged)
                     {
-                        object number = numberParser.qku(decoded.Trim());
+                        object number = numberParser.ParseValue(decoded.Trim());
                         if (number != null)
                         {
                             if (cell.IsFormula()) cell.SetValueWithType(number, 0);
@@ -1356,7 +1356,7 @@ namespace Spreadsheet6
                             else cell.SetText(decoded);
                             return;
                         }
-                        object date = dateParser.qku(decoded.Trim());
+                        object date = dateParser.ParseValue(decoded.Trim());
                         if (date != null && SpreadsheetUtils.DateToDouble((DateTime) date, clock.GetSettings().Is1904DateSystem()) >= 0d)
                         {
                             if (cell.IsFormula()) cell.SetValueWithType(date, 0);

@@ -550,15 +550,15 @@ namespace Imaging
 					this.ksr.aokc = @as.ksr.aokc;
 					this.ksr.aokd = @as.ksr.aokd;
 				}
-				this.method_66(@as.GetMacro());
+				this.SetMacro(@as.GetMacro());
 				this.GetLayout().CopyFrom(@as.GetLayout());
-				if (@as.method_28() != null)
+				if (@as.GetObjectRecord() != null)
 				{
-					this.method_28().aokv(@as.method_28());
+					this.GetObjectRecord().CopyFrom(@as.GetObjectRecord());
 				}
 				if (!flag && !bg.shared)
 				{
-					this.method_28().aokl = null;
+					this.GetObjectRecord().KeptSubRecords = null;
 				}
 				if (@as.GetCurrentImage() != null)
 				{
@@ -573,7 +573,7 @@ namespace Imaging
 			// outside these ranges are ignored without any error.
 			if (bg >= 0 && bg <= 255 && @as >= 0 && @as <= 65535)
 			{
-				this.kuv(@as, 0, bg, 0);
+				this.MoveTo(@as, 0, bg, 0);
 			}
 		}
 
@@ -751,22 +751,22 @@ namespace Imaging
 		{
 			// Display sizes go through kyz and print sizes through kyx, both starting from the
 			// same pixel value.
-			return this.kyz(this.GetImageWidth());
+			return this.PixelsToPoints(this.GetImageWidth());
 		}
 
 		public double GetDisplayHeight()
 		{
-			return this.kyz(this.GetImageHeight());
+			return this.PixelsToPoints(this.GetImageHeight());
 		}
 
 		public double GetPrintWidth()
 		{
-			return this.kyx(this.GetImageWidth());
+			return this.PixelsToInches(this.GetImageWidth());
 		}
 
 		public double GetPrintHeight()
 		{
-			return this.kyx(this.GetImageHeight());
+			return this.PixelsToInches(this.GetImageHeight());
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace TextRendering
         {
             // Axis cells are skipped entirely when this check on the area holds, so no fill,
             // border or text is drawn for them.
-            if (bg.method_0().method_0() is bgq.Axis && @as.GetPlotArea().yrd())
+            if (bg.method_0().GetOwnerElement() is bgq.Axis && @as.GetPlotArea().yrd())
             {
                 return;
             }
@@ -25,8 +25,8 @@ namespace TextRendering
             if (bg.yos())
             {
                 Graphics2.RenderContext @do = @as.imethod_0();
-                bg.method_0().yqu();
-                Rectangle ie = bg.method_0().yqa;
+                bg.method_0().UpdateDrawBounds();
+                Rectangle ie = bg.method_0().DrawBounds;
 
                 using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.method_0().GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
                 {
@@ -47,7 +47,7 @@ namespace TextRendering
                     @as.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
                 }
 
-                DrawRotatedText(@as.imethod_0(), by.yqa, bg.Text, bg.Rotation, by.Font, by.FontColor, bg.TextHorizontalAlignment,
+                DrawRotatedText(@as.imethod_0(), by.DrawBounds, bg.Text, bg.Rotation, by.Font, by.FontColor, bg.TextHorizontalAlignment,
                     bg.TextVerticalAlignment);
 
 
@@ -66,9 +66,9 @@ namespace TextRendering
             {
                 Graphics2.RenderContext by = @as.imethod_0();
                 bxy.BarFill @do = bg.method_2();
-                @do.yqu();
+                @do.UpdateDrawBounds();
 
-                Rectangle ie = @do.yqa;
+                Rectangle ie = @do.DrawBounds;
 
                 using (Brush @if = Charting.Fills.FillHelper.CreateBrush(@do.GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
                 {
@@ -81,7 +81,7 @@ namespace TextRendering
                 }
 
 
-                DrawRotatedText(@as.imethod_0(), @do.yqa, bg.vmethod_1(), bg.Rotation, @do.Font, @do.FontColor,
+                DrawRotatedText(@as.imethod_0(), @do.DrawBounds, bg.vmethod_1(), bg.Rotation, @do.Font, @do.FontColor,
                     bg.TextHorizontalAlignment, bg.TextVerticalAlignment);
             }
         }
@@ -105,8 +105,8 @@ namespace TextRendering
                     bg.TextVerticalAlignment);
 
                 // These receive the given bounds, not the measured size.
-                ie.yqv(@do.Width);
-                ie.yqw(@do.Height);
+                ie.SetMaxWidth(@do.Width);
+                ie.SetMaxHeight(@do.Height);
             }
 
             ie.yqb.Size = @if;

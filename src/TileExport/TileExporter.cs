@@ -129,7 +129,7 @@ namespace TileExport
                                 if (chart.GetChartArea().GetArea().GetFillMode() == bzr.FillMode2.None)
                                 {
                                     chart.GetChartArea().GetArea().SetFillMode(bzr.FillMode2.Solid);
-                                    chart.GetChartArea().GetArea().kjw(Color.White);
+                                    chart.GetChartArea().GetArea().SetForegroundColor(Color.White);
                                     restoreFill = true;
                                 }
                                 bitmap = chart.ConvertToInstanceOfExcelBmpApp();
@@ -185,7 +185,7 @@ namespace TileExport
                             Bitmap bitmap;
                             try
                             {
-                                bitmap = item.kzh(renderOptions);
+                                bitmap = item.ToBitmap(renderOptions);
                                 if (bitmap == null)
                                 {
                                     continue;
@@ -320,7 +320,7 @@ namespace TileExport
                 boh.ExportOptions renderOptions = new boh.ExportOptions();
                 renderOptions.SetImageFormat(options.GetImageFormat());
                 renderOptions.SetImageFormat(options.GetImageFormat());
-                Bitmap bitmap = shape.kzh(renderOptions);
+                Bitmap bitmap = shape.ToBitmap(renderOptions);
                 // A null bitmap writes nothing, but the caller still records the file name.
                 if (bitmap == null)
                 {
@@ -354,7 +354,7 @@ namespace TileExport
             Bitmap bitmap;
             try
             {
-                bitmap = shape.kzh(renderOptions);
+                bitmap = shape.ToBitmap(renderOptions);
                 if (bitmap == null)
                 {
                     return null;
@@ -535,22 +535,22 @@ namespace TileExport
         private chd.BlockInfo CreateColumnBlock(buu.CellFormatBuilder format)
         {
             chd.BlockInfo block = new chd.BlockInfo();
-            block.aqtc = format.Index();
+            block.FirstColumn = format.Index();
             block.aqtg = format.StyleIndex();
-            block.aqth = format.GetStyle();
-            block.aqte = this.GetSize(format.Index());
+            block.Style = format.GetStyle();
+            block.Width = this.GetSize(format.Index());
             // When qvr or method_14 is true, the block is flagged in aqtf and its width becomes
             // zero.
-            if (format.IsHidden() || format.method_14())
+            if (format.IsHidden() || format.IsCollapsed())
             {
-                block.aqtf = true;
-                block.aqte = 0;
+                block.Hidden = true;
+                block.Width = 0;
             }
             // aqti is set for the same values CreateDefaultColumnBlock uses: format value 15 with
             // the sheet's default pixel width.
-            if (format.StyleIndex() == 15 && block.aqte == this.sheet.SheetData().ColumnWidthPixels())
+            if (format.StyleIndex() == 15 && block.Width == this.sheet.SheetData().ColumnWidthPixels())
             {
-                block.aqti = true;
+                block.IsDefault = true;
             }
             return block;
         }
@@ -558,11 +558,11 @@ namespace TileExport
         private chd.BlockInfo CreateDefaultColumnBlock(int column)
         {
             chd.BlockInfo block = new chd.BlockInfo();
-            block.aqtc = column;
+            block.FirstColumn = column;
             block.aqtg = 15;
-            block.aqth = this.sheet.BookName().GetDefaultStyle();
-            block.aqte = this.sheet.SheetData().ColumnWidthPixels();
-            block.aqti = true;
+            block.Style = this.sheet.BookName().GetDefaultStyle();
+            block.Width = this.sheet.SheetData().ColumnWidthPixels();
+            block.IsDefault = true;
             return block;
         }
 
@@ -589,7 +589,7 @@ namespace TileExport
             for (int column = 0; column <= this.lastIndex; column++)
             {
                 chd.BlockInfo block = this.GetColumnBlock(column);
-                if (current != null && current.aqtj(block))
+                if (current != null && current.CanMerge(block))
                 {
                     current.aqtd++;
                 }

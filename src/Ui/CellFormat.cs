@@ -280,7 +280,7 @@ namespace ui
 
         internal void SetFillColor(Color c)
         {
-            GetFillFormat().kjw(c);
+            GetFillFormat().SetForegroundColor(c);
             GetFillFormat().SetFillMode(bzr.FillMode2.Custom);
             ResetHost();
             AssignAutomaticStyle();

@@ -523,7 +523,7 @@ namespace Worksheets
                 return null;
             }
             BoundsData copy = this.owner.GetWorkbook().BookName().kgj();
-            copy.kks(style, state);
+            copy.CopyFrom(style, state);
             return copy;
         }
     }

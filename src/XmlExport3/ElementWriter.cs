@@ -590,7 +590,7 @@ namespace XmlExport3
 
 		private void WritePicture(XmlTextWriter writer, CellValue value)
 		{
-			PictureItem picture = value.sat();
+			PictureItem picture = value.GetPictureIfPresent();
 			string reference = null;
 			// Picture bytes are registered with the wrapper's registry when built from an
 			// ItemWrapper, and with imageRegistry otherwise. The returned reference is written

@@ -228,7 +228,7 @@ namespace XmlTextRunReaders
                     if (run.arph != null)
                     {
                         App.Formatting2.CellFormat format = new App.Formatting2.CellFormat(this.xmlTrans.mxd.Book(), null, true);
-                        run.arph.arnx(format);
+                        run.arph.ApplyTo(format);
                         item2.SetStyle(format);
                     }
                     num += length;

@@ -25,10 +25,10 @@ namespace ady {
 
 		internal PlaybackHost(IconImageReader reader) {
 			this.reader = reader;
-			viewport = new RectangleF(PointF.Empty, reader.apma());
+			viewport = new RectangleF(PointF.Empty, reader.GetSize());
 			// Enhanced metafiles number their objects themselves; Windows metafiles take the lowest
 			// free slot.
-			objects = new HandleTable(reader.method_1() || reader.method_3() || reader.method_4());
+			objects = new HandleTable(reader.IsEmfOnly() || reader.IsEmfPlusOnly() || reader.IsEmfPlusDual());
 			state = new CanvasState(this);
 		}
 

@@ -31,9 +31,9 @@ namespace all
 			// negated for the downward screen axis, and the int casts truncate coordinates.
 			for (int i = 0; i < 16; i++)
 			{
-				array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)i * 22.5)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)i * 22.5)) * (double)num4 / 2.0));
-				array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(i + 1) * 22.5)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(i + 1) * 22.5)) * (double)num4 / 2.0));
-				array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm(11.25 + (double)i * 22.5)) * (double)width / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm(11.25 + (double)i * 22.5)) * (double)height / 2.0));
+				array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)i * 22.5)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)i * 22.5)) * (double)num4 / 2.0));
+				array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(i + 1) * 22.5)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(i + 1) * 22.5)) * (double)num4 / 2.0));
+				array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians(11.25 + (double)i * 22.5)) * (double)width / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians(11.25 + (double)i * 22.5)) * (double)height / 2.0));
 				graphicsPath.AddLine(array[0], array[1]);
 				graphicsPath.AddLine(array[1], array[2]);
 			}

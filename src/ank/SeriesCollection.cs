@@ -95,7 +95,7 @@ namespace ank
 			// Only the first series of each kind B group is checked for method_30 or method_32.
 			if (primary.Count > 0)
 			{
-				ChartSeries series = ((LegendItem)primary[0]).method_0();
+				ChartSeries series = ((LegendItem)primary[0]).GetSeries();
 				if (series.method_30() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
@@ -103,7 +103,7 @@ namespace ank
 			}
 			if (secondary.Count > 0)
 			{
-				ChartSeries series = ((LegendItem)secondary[0]).method_0();
+				ChartSeries series = ((LegendItem)secondary[0]).GetSeries();
 				if (series.method_30() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
@@ -154,7 +154,7 @@ namespace ank
 		{
 			foreach (LegendItem item in InnerList)
 			{
-				if (item.vmethod_0() == id)
+				if (item.GetId() == id)
 				{
 					return item;
 				}
@@ -174,21 +174,21 @@ namespace ank
 				return items;
 			}
 			ArrayList groups = new ArrayList();
-			ChartSeries current = ((LegendItem)items[0]).method_0();
+			ChartSeries current = ((LegendItem)items[0]).GetSeries();
 			ArrayList firstGroup = new ArrayList();
 			firstGroup.Add(items[0]);
 			groups.Add(firstGroup);
 			for (int i = 1; i < items.Count; i++)
 			{
 				LegendItem item = (LegendItem)items[i];
-				if (item.method_0().GetChartType() == current.GetChartType())
+				if (item.GetSeries().GetChartType() == current.GetChartType())
 				{
 					ArrayList lastGroup = (ArrayList)groups[groups.Count - 1];
 					lastGroup.Add(items[i]);
 				}
 				else
 				{
-					current = item.method_0();
+					current = item.GetSeries();
 					ArrayList group = new ArrayList();
 					group.Add(items[i]);
 					groups.Add(group);
@@ -210,7 +210,7 @@ namespace ank
 			for (int i = 0; i < Count; i++)
 			{
 				LegendItem item = this[i];
-				if (item.zgp() == kind && item.method_0().PlotOnSecondAxis == onSecondAxis)
+				if (item.GetKind() == kind && item.GetSeries().PlotOnSecondAxis == onSecondAxis)
 				{
 					result.Add(item);
 				}
@@ -233,11 +233,11 @@ namespace ank
 				}
 				foreach (LegendItem item in List)
 				{
-					if (item.zgp() == SeriesKind.C)
+					if (item.GetKind() == SeriesKind.C)
 					{
 						return true;
 					}
-					if (item.zgp() == SeriesKind.B && item.method_0().method_28())
+					if (item.GetKind() == SeriesKind.B && item.GetSeries().method_28())
 					{
 						return true;
 					}

@@ -145,7 +145,7 @@ namespace auc
 			string path = null;
 			if (first != null && idMap != null)
 			{
-				ConnectionSettings settings = HeaderWriter.akrh(idMap, first);
+				ConnectionSettings settings = HeaderWriter.FindEntry(idMap, first);
 				if (settings != null)
 				{
 					path = settings.Location;

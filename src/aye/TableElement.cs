@@ -39,7 +39,7 @@ namespace aye
 					index = i;
 				}
 			}
-			if (this.icons.afha())
+			if (this.icons.IsReversed())
 			{
 				index = thresholds.Count - 1 - index;
 			}
@@ -82,7 +82,7 @@ namespace aye
 		/// </summary>
 		public override bool CanRender()
 		{
-			return this.icons.afgy();
+			return this.icons.GetShowValue();
 		}
 	}
 }

@@ -226,7 +226,7 @@ namespace b
 		/// </summary>
 		private int ShapeLength(bwf.DrawingObject item)
 		{
-			if (item.method_34())
+			if (item.IsFormulaCell())
 			{
 				return 90;
 			}
@@ -312,7 +312,7 @@ namespace b
 				Array.Copy(BitConverter.GetBytes((ushort)anchor.GetRightMargin()), 0, buffer, offset + 16, 2);
 				offset += 18;
 			}
-			if (item.method_11())
+			if (item.HasObjectRecord())
 			{
 				buffer[offset + 2] = 0x11;
 				buffer[offset + 3] = 0xF0;

@@ -73,7 +73,7 @@ namespace bam
 			{
 				return null;
 			}
-			ArrayList links = btw.HeaderWriter.akrb(reader);
+			ArrayList links = btw.HeaderWriter.ReadEntries(reader);
 			reader.Close();
 			return links;
 		}

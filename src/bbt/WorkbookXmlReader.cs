@@ -80,7 +80,7 @@ namespace bbt
             // In that case no path is joined below.
             if (key != null && m_connections != null)
             {
-                ConnectionSettings settings = HeaderWriter.akrh(m_connections, key);
+                ConnectionSettings settings = HeaderWriter.FindEntry(m_connections, key);
                 path = NormalizePath(settings.Location);
             }
             LinkTarget link = new LinkTarget(NameScope.Ole);
@@ -268,7 +268,7 @@ namespace bbt
             string key = reader.GetAttribute(FeatureFlags.atbh(559630));
             if (key != null && m_connections != null)
             {
-                ConnectionSettings settings = HeaderWriter.akrh(m_connections, key);
+                ConnectionSettings settings = HeaderWriter.FindEntry(m_connections, key);
                 path = NormalizePath(settings.Location);
             }
             LinkTarget link = new LinkTarget(NameScope.External);

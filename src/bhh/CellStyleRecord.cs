@@ -36,12 +36,12 @@ namespace bhh {
 			if (pattern.IsHidden()) {
 				b = (byte)(b | 1u);
 			}
-			if (pattern.method_16()) {
+			if (pattern.IsBestFit()) {
 				b = (byte)(b | 4u);
 			}
 			Payload[8] = b;
 			b = pattern.OutlineLevel();
-			if (pattern.method_14()) {
+			if (pattern.IsCollapsed()) {
 				b = (byte)(b | 0x10u);
 			}
 			Payload[9] = b;

@@ -98,7 +98,7 @@ namespace bjd
 			int position = BitConverter.ToUInt16(data, offset + 10);
 			for (int index = 0; index < workbook.Count; index++)
 			{
-				Owners.ActionKey table = workbook.GetSheet(index).EnsureOutline().vyx(tableId);
+				Owners.ActionKey table = workbook.GetSheet(index).EnsureOutline().FindById(tableId);
 				if (table == null)
 				{
 					continue;

@@ -15,8 +15,8 @@ namespace bpr
 			br.ChartSeries frame = chart.GetChartObject();
 			if (frame != null)
 			{
-				this.width = (float)frame.kwo();
-				this.height = (float)frame.kww();
+				this.width = (float)frame.GetWidthInPoints();
+				this.height = (float)frame.GetHeightInPoints();
 			}
 		}
 

@@ -858,7 +858,7 @@ namespace bpr
 		/// </param>
 		public void SetPlotAreaBoundsInPoints(int x , int y , int width , int height)
 		{
-			this.chartArea.kuu(x , y , width , height);
+			this.chartArea.SetEdges(x , y , width , height);
 		}
 
 		/// <summary>
@@ -1296,14 +1296,14 @@ namespace bpr
 			if(sourceChart.axisArea != null)
 			{
 				this.axisArea = new cjl.dnl(this);
-				this.axisArea.sxy( sourceChart.axisArea);	
+				this.axisArea.CopyWallFrom( sourceChart.axisArea);	
 			}	
 			else
 				this.axisArea = null;
 			if(sourceChart.chartLine != null)
 			{
 				this.chartLine = new bvx.LineInfo(this);
-				this.chartLine.kkf(sourceChart.chartLine);
+				this.chartLine.CopyFillAndLineFrom(sourceChart.chartLine);
 			}
 			else
 				this.chartLine = null;
@@ -2119,7 +2119,7 @@ namespace bpr
 
 		public string ChartTitleObjectText
 		{
-			get{ return this.ChartArea.ktt();}
+			get{ return this.ChartArea.GetTypeName();}
 			set{ this.ChartArea.SetName(value);}
 		}
 		public yg.Direction LinkedData

@@ -90,7 +90,7 @@ namespace bqn
 		/// <summary>
 		/// The fill format that builds gradient, pattern and texture brushes.
 		/// </summary>
-		internal FillFormat method_0()
+		internal FillFormat GetFillFormat()
 		{
 			return fillFormat;
 		}
@@ -99,7 +99,7 @@ namespace bqn
 		/// True for gradient, pattern and texture fills, which need the fill format's brush
 		/// instead of a solid colour.
 		/// </summary>
-		internal bool method_2()
+		internal bool NeedsFormatBrush()
 		{
 			return formatting == cit.TextFormatting2.Gradient || formatting == cit.TextFormatting2.Pattern ||
 				formatting == cit.TextFormatting2.Texture;
@@ -126,7 +126,7 @@ namespace bqn
 		/// True while the fill is automatic, so settings such as InvertIfNegative come from the
 		/// owner.
 		/// </summary>
-		internal bool zdw
+		internal bool IsAutomatic
 		{
 			get
 			{
@@ -147,7 +147,7 @@ namespace bqn
 		/// <summary>
 		/// Gives an automatic fill its colour; a fill set by hand keeps its own.
 		/// </summary>
-		internal void zdy(Color value)
+		internal void SetAutomaticColor(Color value)
 		{
 			if (formatting == cit.TextFormatting2.Automatic)
 				foregroundColor = value;
@@ -156,7 +156,7 @@ namespace bqn
 		/// <summary>
 		/// Two fills match when both are transparent, or when formatting and colours are the same.
 		/// </summary>
-		internal bool zdz(FillStyle other)
+		internal bool IsSameAs(FillStyle other)
 		{
 			if (other == null)
 				return false;
@@ -224,7 +224,7 @@ namespace bqn
 		/// texture. Every colour is scaled by factor, so 0.5 gives a darker face of a 3-D shape.
 		/// The caller disposes the brush.
 		/// </summary>
-		internal Brush zek(GraphicsPath path, bool useBackground, float factor)
+		internal Brush CreateBrush(GraphicsPath path, bool useBackground, float factor)
 		{
 			Color first = Scale(useBackground ? owner.BackgroundColor : owner.ForegroundColor, factor);
 			Color second = Scale(useBackground ? owner.ForegroundColor : owner.BackgroundColor, factor);

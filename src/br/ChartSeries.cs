@@ -21,7 +21,7 @@ namespace br {
 		/// True when this object is the frame of a chart sheet (the chart is the sheet's own,
 		/// in its first window) rather than a chart placed on a worksheet.
 		/// </summary>
-		internal bool method_30() {
+		internal bool IsChartSheetFrame() {
 			Spreadsheet3.Sheet sheet = GetSheet();
 			return sheet != null && sheet.Kind() == agc.ChunkKind.Chart && sheet.Windows().Count > 0
 				&& (object)sheet.Windows().GetWindowAt(0) == (object)chart;

@@ -19,22 +19,22 @@ namespace bsd
 		{
 		}
 
-		internal void aonc(int value)
+		internal void SetValue(int value)
 		{
 			this.value = value;
 		}
 
-		internal void aonf(int value)
+		internal void SetMinimum(int value)
 		{
 			this.minimum = value;
 		}
 
-		internal void aonh(int value)
+		internal void SetMaximum(int value)
 		{
 			this.maximum = value;
 		}
 
-		internal void aonj(int value)
+		internal void SetIncrement(int value)
 		{
 			this.increment = value;
 		}

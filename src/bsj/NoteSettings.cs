@@ -20,7 +20,7 @@ namespace bsj
 		/// <summary>
 		/// Adds a property with its name and text value.
 		/// </summary>
-		internal void vra(string name, string value)
+		internal void Add(string name, string value)
 		{
 			this.InnerList.Add(new byq.AttachmentData(name, value));
 		}

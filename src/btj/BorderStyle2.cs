@@ -21,7 +21,7 @@ namespace btj
 		/// <summary>
 		/// Calls the host for a function; the result is what the host returns.
 		/// </summary>
-		internal object aetm(string name, ArrayList arguments, ArrayList context)
+		internal object CallFunction(string name, ArrayList arguments, ArrayList context)
 		{
 			return this.handler(name, arguments, context);
 		}

@@ -22,7 +22,7 @@ namespace btw
 		/// <summary>
 		/// Reads every relationship, in document order. The reader is left at the end.
 		/// </summary>
-		internal static ArrayList akrb(XmlTextReader reader)
+		internal static ArrayList ReadEntries(XmlTextReader reader)
 		{
 			ArrayList list = new ArrayList();
 			while (reader.Read())
@@ -40,10 +40,10 @@ namespace btw
 		/// Reads every relationship into a table keyed by id. An entry without an id is left out;
 		/// a later entry with the same id replaces the earlier one.
 		/// </summary>
-		internal static Hashtable akrc(XmlTextReader reader)
+		internal static Hashtable ReadEntryTable(XmlTextReader reader)
 		{
 			Hashtable table = new Hashtable();
-			foreach (ConnectionSettings settings in akrb(reader))
+			foreach (ConnectionSettings settings in ReadEntries(reader))
 			{
 				if (settings.Account != null)
 				{
@@ -56,20 +56,20 @@ namespace btw
 		/// <summary>
 		/// The relationship of the given type with the lowest id, or null. A null table gives null.
 		/// </summary>
-		internal static ConnectionSettings akrg(Hashtable table, string type)
+		internal static ConnectionSettings FindEntryByType(Hashtable table, string type)
 		{
 			if (table == null)
 			{
 				return null;
 			}
-			ArrayList list = akrj(table, type);
+			ArrayList list = FindEntriesByType(table, type);
 			return list.Count == 0 ? null : (ConnectionSettings)list[0];
 		}
 
 		/// <summary>
 		/// The relationship with the given id, or null.
 		/// </summary>
-		internal static ConnectionSettings akrh(Hashtable table, string id)
+		internal static ConnectionSettings FindEntry(Hashtable table, string id)
 		{
 			return (ConnectionSettings)table[id];
 		}
@@ -93,17 +93,17 @@ namespace btw
 		/// Every relationship of the given type, in id order so that the result does not depend on
 		/// the table's hashing.
 		/// </summary>
-		internal static ArrayList akrj(Hashtable table, string type)
+		internal static ArrayList FindEntriesByType(Hashtable table, string type)
 		{
 			ArrayList list = new ArrayList();
-			akrk(table, list, type);
+			AddEntriesByType(table, list, type);
 			return list;
 		}
 
 		/// <summary>
 		/// Appends to list every relationship of the given type, in id order.
 		/// </summary>
-		internal static void akrk(Hashtable table, ArrayList list, string type)
+		internal static void AddEntriesByType(Hashtable table, ArrayList list, string type)
 		{
 			ArrayList ids = new ArrayList(table.Keys);
 			ids.Sort(System.StringComparer.Ordinal);

@@ -32,7 +32,7 @@ namespace bun
 			this.workbook = workbook;
 		}
 
-		internal void aool(Spreadsheet3.Sheet sheet, string kind, int row, int column, XmlTextReader reader)
+		internal void ReadShape(Spreadsheet3.Sheet sheet, string kind, int row, int column, XmlTextReader reader)
 		{
 			bwq.ItemKind itemKind = bwq.ItemKind.Rectangle;
 			if (kind != null && kind == _LINEKIND)

@@ -109,7 +109,7 @@ namespace buu
         /// <summary>
         /// Sets the width from pixels, through the width of the default font's digit.
         /// </summary>
-        internal void method_2(int pixels)
+        internal void SetWidthInPixels(int pixels)
         {
             int digit = this.sheet.Book().GetCharWidth();
             this.SetWidth(digit > 0 ? (double)pixels / digit : pixels);
@@ -298,7 +298,7 @@ namespace buu
             this.SetOutlineLevel(value);
         }
 
-        internal bool method_14()
+        internal bool IsCollapsed()
         {
             return this.collapsed;
         }
@@ -311,12 +311,12 @@ namespace buu
         /// <summary>
         /// The width was fitted to the content.
         /// </summary>
-        internal bool method_16()
+        internal bool IsBestFit()
         {
             return this.bestFit;
         }
 
-        internal void method_17(bool value)
+        internal void SetBestFit(bool value)
         {
             this.bestFit = value;
         }
@@ -362,7 +362,7 @@ namespace buu
         /// <summary>
         /// Same format as other (a missing column has none).
         /// </summary>
-        internal bool qvw(CellFormatBuilder other)
+        internal bool HasSameStyle(CellFormatBuilder other)
         {
             if (other == null)
             {

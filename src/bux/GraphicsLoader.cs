@@ -38,7 +38,7 @@ namespace bux
 		/// Reads the part. Elements the writer does not write are skipped, and a number that does
 		/// not parse leaves its property as it was.
 		/// </summary>
-		internal void akqo(XmlTextReader reader)
+		internal void Read(XmlTextReader reader)
 		{
 			reader.WhitespaceHandling = WhitespaceHandling.None;
 			reader.MoveToContent();

@@ -35,7 +35,7 @@ namespace bvx
 		/// <summary>
 		/// The shape format (fill, line and effects) the XML writers describe the element with.
 		/// </summary>
-		internal Formatting7.ShapeFormat sxz()
+		internal Formatting7.ShapeFormat GetShapeFormat()
 		{
 			if (shapeFormat == null)
 				shapeFormat = new Formatting7.ShapeFormat(chart, this, avz.AnnotationSlot.Line);
@@ -45,7 +45,7 @@ namespace bvx
 		/// <summary>
 		/// Copies the fill and the border line of another element.
 		/// </summary>
-		internal void kkf(LineInfo source)
+		internal void CopyFillAndLineFrom(LineInfo source)
 		{
 			base.CopyFrom(source);
 			if (source.line != null)

@@ -40,17 +40,17 @@ namespace bwe
 		/// <summary>
 		/// Id of the entry: the series' legend id, or the series count plus the trendline's index.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetId()
 		{
 			return id;
 		}
 
-		internal age.ChartSeries method_0()
+		internal age.ChartSeries GetSeries()
 		{
 			return series;
 		}
 
-		internal void method_1(age.ChartSeries value)
+		internal void SetSeries(age.ChartSeries value)
 		{
 			series = value;
 		}
@@ -58,32 +58,32 @@ namespace bwe
 		/// <summary>
 		/// The trendline of a trendline entry.
 		/// </summary>
-		internal ccs.ErrorBar method_2()
+		internal ccs.ErrorBar GetTrendline()
 		{
 			return trendline;
 		}
 
-		internal void method_3(ccs.ErrorBar value)
+		internal void SetTrendline(ccs.ErrorBar value)
 		{
 			trendline = value;
 		}
 
-		internal string zgn()
+		internal string GetText()
 		{
 			return text;
 		}
 
-		internal void zgo(string value)
+		internal void SetText(string value)
 		{
 			text = value;
 		}
 
-		internal brp.SeriesKind zgp()
+		internal brp.SeriesKind GetKind()
 		{
 			return kind;
 		}
 
-		internal void zgq(brp.SeriesKind value)
+		internal void SetKind(brp.SeriesKind value)
 		{
 			kind = value;
 		}

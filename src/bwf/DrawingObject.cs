@@ -142,7 +142,7 @@ namespace bwf {
 		/// </summary>
 		internal object GetParent() => parent;
 
-		internal void method_14(Grouping.ShapeGroup group) {
+		internal void SetParent(Grouping.ShapeGroup group) {
 			parent = group;
 		}
 
@@ -155,17 +155,17 @@ namespace bwf {
 		/// <summary>
 		/// True for the cell-value controls, which are written as their cell's formula.
 		/// </summary>
-		internal bool method_34() => this is Cells2.FormulaCell;
+		internal bool IsFormulaCell() => this is Cells2.FormulaCell;
 
 		/// <summary>
 		/// True when an object record follows the shape container: every object but a group.
 		/// </summary>
-		internal bool method_11() => kind != bwq.ItemKind.Group;
+		internal bool HasObjectRecord() => kind != bwq.ItemKind.Group;
 
 		/// <summary>
 		/// The group box whose area holds this control, or null.
 		/// </summary>
-		internal Filtering.FilterQuery kzd() {
+		internal Filtering.FilterQuery FindGroupBox() {
 			if (this is Filtering.FilterQuery)
 				return null;
 			foreach (DrawingObject other in items) {
@@ -176,9 +176,9 @@ namespace bwf {
 			return null;
 		}
 
-		internal int method_23() => objectId;
+		internal int GetObjectId() => objectId;
 
-		internal void method_24(int id) {
+		internal void SetObjectId(int id) {
 			objectId = id;
 		}
 
@@ -193,20 +193,20 @@ namespace bwf {
 		/// <summary>
 		/// Size in bytes of the object's shape container.
 		/// </summary>
-		internal int kvf() => GetLayout().ComputeSize();
+		internal int GetContainerSize() => GetLayout().ComputeSize();
 
 		// ---- parts ----
 
 		/// <summary>
 		/// The object record data kept for writing it back, created on first use.
 		/// </summary>
-		internal ObjectRecordData method_28() {
+		internal ObjectRecordData GetObjectRecord() {
 			if (objectRecord == null)
 				objectRecord = new ObjectRecordData(this);
 			return objectRecord;
 		}
 
-		internal void method_29(ObjectRecordData value) {
+		internal void SetObjectRecord(ObjectRecordData value) {
 			objectRecord = value;
 		}
 
@@ -305,7 +305,7 @@ namespace bwf {
 		/// <summary>
 		/// Writes the fill of the object into its property table.
 		/// </summary>
-		internal bel.EmbeddedData method_6() {
+		internal bel.EmbeddedData GetFillWriter() {
 			if (fillWriter == null)
 				fillWriter = new bel.EmbeddedData(this);
 			return fillWriter;
@@ -389,42 +389,42 @@ namespace bwf {
 
 		internal string GetAlternativeText() => alternativeText;
 
-		internal void ktw(string value) {
+		internal void SetAlternativeText(string value) {
 			alternativeText = value ?? "";
 		}
 
 		internal string GetTitle() => title;
 
-		internal void kuq(string value) {
+		internal void SetTitle(string value) {
 			title = value ?? "";
 		}
 
 		internal string GetDescription() => description;
 
-		internal void method_1(string value) {
+		internal void SetDescription(string value) {
 			description = value ?? "";
 		}
 
 		/// <summary>
 		/// Name of the shape type this object was created from.
 		/// </summary>
-		internal string ktt() => typeName ?? name;
+		internal string GetTypeName() => typeName ?? name;
 
-		internal string ksz => typeName;
+		internal string TypeName => typeName;
 
 		internal void PrepareImage() {
 			typeName = GetShapeType().ToString();
 		}
 
-		internal void method_66(string value) {
+		internal void SetMacro(string value) {
 			macro = value;
 		}
 
 		internal string GetMacro() => macro;
 
-		internal byte[] method_58() => rangeFormula;
+		internal byte[] GetInputRangeBytes() => rangeFormula;
 
-		internal void method_59(byte[] value) {
+		internal void SetInputRangeBytes(byte[] value) {
 			rangeFormula = value;
 		}
 
@@ -492,7 +492,7 @@ namespace bwf {
 		/// <summary>
 		/// The cell the object is linked to, or null.
 		/// </summary>
-		internal Evaluation2.Cell kzl() {
+		internal Evaluation2.Cell ResolveLinkedCell() {
 			string reference = LinkedCell;
 			if (reference == null)
 				return null;
@@ -517,8 +517,8 @@ namespace bwf {
 		/// Reads the linked cell back into the control: a check box takes Checked for true or a
 		/// non-zero number, Undetermined for the mixed-state text and Unchecked otherwise.
 		/// </summary>
-		internal void kzn() {
-			Evaluation2.Cell cell = kzl();
+		internal void UpdateFromLinkedCell() {
+			Evaluation2.Cell cell = ResolveLinkedCell();
 			Checkboxes.CheckBoxField box = this as Checkboxes.CheckBoxField;
 			if (cell == null || box == null)
 				return;
@@ -560,13 +560,13 @@ namespace bwf {
 
 		internal bool IsHidden() => hidden;
 
-		internal void kui(bool value) {
+		internal void SetHidden(bool value) {
 			hidden = value;
 		}
 
 		internal bool IsVisible => !hidden;
 
-		internal void kvj(bool visible) {
+		internal void SetVisible(bool visible) {
 			hidden = !visible;
 		}
 
@@ -586,9 +586,9 @@ namespace bwf {
 
 		internal bool GetLocksWithSheet() => locked;
 
-		internal bool ksy => enabled;
+		internal bool IsEnabled => enabled;
 
-		internal void kvl(bool value) {
+		internal void SetEnabled(bool value) {
 			enabled = value;
 		}
 
@@ -605,7 +605,7 @@ namespace bwf {
 
 		internal bool IsTiled => tiled;
 
-		internal bool ktf {
+		internal bool IsButton {
 			get { return isButton; }
 			set { isButton = value; }
 		}
@@ -647,12 +647,12 @@ namespace bwf {
 		/// <summary>
 		/// Flipped left to right: the flag bit 0x40 of the shape record.
 		/// </summary>
-		internal bool kyk() => GetLayout().GetPageLayout().HasFlagBit6();
+		internal bool IsFlippedHorizontally() => GetLayout().GetPageLayout().HasFlagBit6();
 
 		/// <summary>
 		/// Flipped top to bottom: the flag bit 0x80 of the shape record.
 		/// </summary>
-		internal bool kym() => GetLayout().GetPageLayout().HasFlagBit7();
+		internal bool IsFlippedVertically() => GetLayout().GetPageLayout().HasFlagBit7();
 
 		internal void SetFlippedHorizontally(bool value) {
 			GetLayout().GetPageLayout().SetFlagBit6(value);
@@ -678,12 +678,12 @@ namespace bwf {
 
 		internal double GetOffsetY() => top;
 
-		internal void kwn(int value) {
+		internal void SetWidth(int value) {
 			width = Math.Max(0, value);
 			UpdateAnchorFromRectangle();
 		}
 
-		internal void kwv(int value) {
+		internal void SetHeight(int value) {
 			height = Math.Max(0, value);
 			UpdateAnchorFromRectangle();
 		}
@@ -714,13 +714,13 @@ namespace bwf {
 		/// <summary>
 		/// Places the object by its four edges in pixels.
 		/// </summary>
-		internal void kuu(int top, int left, int bottom, int right) => SetBounds(left, top, right - left, bottom - top);
+		internal void SetEdges(int top, int left, int bottom, int right) => SetBounds(left, top, right - left, bottom - top);
 
 		/// <summary>
 		/// Places the object by its edges in pixels; where an edge pair is not in order the given
 		/// width or height is used instead.
 		/// </summary>
-		internal void kva(int width, int bottom, int height, int top, int right, int left) {
+		internal void SetEdgesOrSize(int width, int bottom, int height, int top, int right, int left) {
 			int w = right > left ? right - left : width;
 			int h = bottom > top ? bottom - top : height;
 			SetBounds(left, top, w, h);
@@ -736,48 +736,48 @@ namespace bwf {
 		/// <summary>
 		/// The right and bottom edges in pixels.
 		/// </summary>
-		internal int kwk() => left + width;
+		internal int GetRight() => left + width;
 
-		internal int kwl() => top + height;
+		internal int GetBottom() => top + height;
 
-		internal double kxa() => left * 72.0 / Dpi();
+		internal double GetLeftInPoints() => left * 72.0 / Dpi();
 
-		internal void kxb(double points) => SetOffsetX((int)(points * Dpi() / 72.0 + 0.5));
+		internal void SetLeftInPoints(double points) => SetOffsetX((int)(points * Dpi() / 72.0 + 0.5));
 
-		internal double kws() => top * 72.0 / Dpi();
+		internal double GetTopInPoints() => top * 72.0 / Dpi();
 
-		internal void kwt(double points) => SetOffsetY((int)(points * Dpi() / 72.0 + 0.5));
+		internal void SetTopInPoints(double points) => SetOffsetY((int)(points * Dpi() / 72.0 + 0.5));
 
-		internal double kwo() => width * 72.0 / Dpi();
+		internal double GetWidthInPoints() => width * 72.0 / Dpi();
 
-		internal void kwp(double points) => kwn((int)(points * Dpi() / 72.0 + 0.5));
+		internal void SetWidthInPoints(double points) => SetWidth((int)(points * Dpi() / 72.0 + 0.5));
 
-		internal double kww() => height * 72.0 / Dpi();
+		internal double GetHeightInPoints() => height * 72.0 / Dpi();
 
-		internal void kwx(double points) => kwv((int)(points * Dpi() / 72.0 + 0.5));
+		internal void SetHeightInPoints(double points) => SetHeight((int)(points * Dpi() / 72.0 + 0.5));
 
-		internal double kwq() => kwo();
+		internal double kwq() => GetWidthInPoints();
 
-		internal double kwy() => kww();
+		internal double kwy() => GetHeightInPoints();
 
 		/// <summary>
 		/// Pixels to points for display.
 		/// </summary>
-		internal double kyz(int pixels) => pixels * 72.0 / Dpi();
+		internal double PixelsToPoints(int pixels) => pixels * 72.0 / Dpi();
 
 		/// <summary>
 		/// The offsets of the lower-right corner in its cell (column, then row), in points.
 		/// </summary>
-		internal double kxg() => kyz(toColumnOffset);
+		internal double GetRightOffsetInPoints() => PixelsToPoints(toColumnOffset);
 
-		internal double kxm() => kyz(toRowOffset);
+		internal double GetBottomOffsetInPoints() => PixelsToPoints(toRowOffset);
 
 		/// <summary>
 		/// Pixels to inches for printing.
 		/// </summary>
-		internal double kyx(int pixels) => pixels / Dpi();
+		internal double PixelsToInches(int pixels) => pixels / Dpi();
 
-		internal Rectangle method_57() => new Rectangle(left, top, width, height);
+		internal Rectangle GetRectangle() => new Rectangle(left, top, width, height);
 
 		// ---- cell anchor ----
 
@@ -813,14 +813,14 @@ namespace bwf {
 
 		internal int GetRightOffset() => toColumnOffset;
 
-		internal void kvu(int row) {
+		internal void SetTopRow(int row) {
 			int shift = row - fromRow;
 			fromRow = Math.Max(0, row);
 			toRow = Math.Max(fromRow, toRow + shift);
 			UpdateRectangleFromAnchor();
 		}
 
-		internal void kvy(int column) {
+		internal void SetLeftColumn(int column) {
 			int shift = column - fromColumn;
 			fromColumn = Math.Max(0, column);
 			toColumn = Math.Max(fromColumn, toColumn + shift);
@@ -830,7 +830,7 @@ namespace bwf {
 		/// <summary>
 		/// Moves the upper-left corner to (row, column) with zero offsets, keeping the size.
 		/// </summary>
-		internal void kuv(int row, int rowOffset, int column, int columnOffset) {
+		internal void MoveTo(int row, int rowOffset, int column, int columnOffset) {
 			top = PositionY(row, rowOffset);
 			left = PositionX(column, columnOffset);
 			UpdateAnchorFromRectangle();
@@ -839,7 +839,7 @@ namespace bwf {
 		/// <summary>
 		/// Sets the upper-left corner and the size in pixels.
 		/// </summary>
-		internal void kuz(int row, int rowOffset, int column, int columnOffset, int height, int width) {
+		internal void MoveAndResize(int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			top = PositionY(row, rowOffset);
 			left = PositionX(column, columnOffset);
 			this.height = Math.Max(0, height);
@@ -850,7 +850,7 @@ namespace bwf {
 		/// <summary>
 		/// Sets both corners; the offsets are given in pixels.
 		/// </summary>
-		internal void kvc(int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2) {
+		internal void SetCorners(int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2) {
 			int y1 = PositionY(row1, 0) + rowOffset1;
 			int x1 = PositionX(column1, 0) + columnOffset1;
 			int y2 = PositionY(row2, 0) + rowOffset2;
@@ -871,7 +871,7 @@ namespace bwf {
 		/// <summary>
 		/// The row and offset reached by going the given pixels down from (row, offset).
 		/// </summary>
-		internal int[] kyo(int row, int offset, int pixels) {
+		internal int[] AdvanceRows(int row, int offset, int pixels) {
 			int y = PositionY(row, offset) + pixels;
 			int r;
 			int o;
@@ -882,7 +882,7 @@ namespace bwf {
 		/// <summary>
 		/// The column and offset reached by going the given pixels right from (column, offset).
 		/// </summary>
-		internal int[] kyt(int column, int offset, int pixels) {
+		internal int[] AdvanceColumns(int column, int offset, int pixels) {
 			int x = PositionX(column, offset) + pixels;
 			int c;
 			int o;
@@ -890,7 +890,7 @@ namespace bwf {
 			return new int[] { c, o };
 		}
 
-		internal int[] kyv(int column, int offset, int pixels) => kyt(column, offset, pixels);
+		internal int[] kyv(int column, int offset, int pixels) => AdvanceColumns(column, offset, pixels);
 
 		/// <summary>
 		/// The rectangle in pixels as left, top, right and bottom, from the cell corners when
@@ -1041,7 +1041,7 @@ namespace bwf {
 			if (source.graphicsObject != null)
 				GetLayout().CopyFrom(source.graphicsObject);
 			if (source.objectRecord != null)
-				method_28().aokv(source.objectRecord);
+				GetObjectRecord().CopyFrom(source.objectRecord);
 			if (source.ktj != null && ktj != null)
 				ktj.CopyFrom(source.ktj);
 		}
@@ -1053,6 +1053,6 @@ namespace bwf {
 			Export7.ImageExporter.SaveToStreamWithFormat(stream, options, this);
 		}
 
-		internal Bitmap kzh(boh.ExportOptions options) => Export7.ImageExporter.RenderToBitmap(options, this);
+		internal Bitmap ToBitmap(boh.ExportOptions options) => Export7.ImageExporter.RenderToBitmap(options, this);
 	}
 }

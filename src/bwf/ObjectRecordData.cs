@@ -14,7 +14,7 @@ namespace bwf {
 		/// <summary>
 		/// The sub-records of the object record that are kept unchanged (byte arrays), or null.
 		/// </summary>
-		internal ArrayList aokl;
+		internal ArrayList KeptSubRecords;
 
 		internal ObjectRecordData(DrawingObject owner) {
 			this.owner = owner;
@@ -23,40 +23,40 @@ namespace bwf {
 		/// <summary>
 		/// Locked: the object can't be changed while the sheet is protected.
 		/// </summary>
-		internal void aokx(bool value) {
+		internal void SetLocked(bool value) {
 			owner.SetLocked(value);
 		}
 
 		/// <summary>
 		/// Printable: the object is printed with the sheet.
 		/// </summary>
-		internal void aokz(bool value) {
+		internal void SetPrintable(bool value) {
 			owner.SetPrintable(value);
 		}
 
 		/// <summary>
 		/// The object is part of the user interface (a built-in control).
 		/// </summary>
-		internal void method_7(bool value) {
+		internal void SetUiObject(bool value) {
 			uiObject = value;
 		}
 
-		internal void method_3(bool value) {
+		internal void SetRecalculate(bool value) {
 			recalculate = value;
 		}
 
-		internal void method_5(bool value) {
+		internal void SetRecalculateAlways(bool value) {
 			recalculateAlways = value;
 		}
 
 		/// <summary>
 		/// Copies the flags and the kept sub-records of source.
 		/// </summary>
-		internal void aokv(ObjectRecordData source) {
+		internal void CopyFrom(ObjectRecordData source) {
 			uiObject = source.uiObject;
 			recalculate = source.recalculate;
 			recalculateAlways = source.recalculateAlways;
-			aokl = source.aokl == null ? null : (ArrayList)source.aokl.Clone();
+			KeptSubRecords = source.KeptSubRecords == null ? null : (ArrayList)source.KeptSubRecords.Clone();
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace bxy
 		/// <summary>
 		/// The element this frame belongs to: a series, a data point, an axis or the chart area.
 		/// </summary>
-		internal object method_0()
+		internal object GetOwnerElement()
 		{
 			return owner;
 		}
@@ -157,7 +157,7 @@ namespace bxy
 		/// <summary>
 		/// Height of one line of the font in pixels at 96 dpi, 0 without a font.
 		/// </summary>
-		internal float yrc()
+		internal float GetFontHeight()
 		{
 			if (font == null)
 				return 0f;
@@ -167,7 +167,7 @@ namespace bxy
 		/// <summary>
 		/// Rectangle the frame is drawn in, set by yqu.
 		/// </summary>
-		internal Rectangle yqa
+		internal Rectangle DrawBounds
 		{
 			get
 			{
@@ -178,7 +178,7 @@ namespace bxy
 		/// <summary>
 		/// Width available to the element.
 		/// </summary>
-		internal void yqv(int value)
+		internal void SetMaxWidth(int value)
 		{
 			maxWidth = value;
 		}
@@ -186,7 +186,7 @@ namespace bxy
 		/// <summary>
 		/// Height available to the element.
 		/// </summary>
-		internal void yqw(int value)
+		internal void SetMaxHeight(int value)
 		{
 			maxHeight = value;
 		}
@@ -195,7 +195,7 @@ namespace bxy
 		/// Takes the laid-out rectangle as the drawing rectangle, cut to the available width and
 		/// height when those are set.
 		/// </summary>
-		internal void yqu()
+		internal void UpdateDrawBounds()
 		{
 			Rectangle rect = yqb;
 			if (maxWidth > 0 && rect.Width > maxWidth)
@@ -387,7 +387,7 @@ namespace bxy
 		/// <summary>
 		/// Left edge set by hand, in pixels.
 		/// </summary>
-		internal int yqs()
+		internal int GetX()
 		{
 			return (int)((long)x * ChartWidth() / 4000);
 		}
@@ -395,7 +395,7 @@ namespace bxy
 		/// <summary>
 		/// Top edge set by hand, in pixels.
 		/// </summary>
-		internal int yqt()
+		internal int GetY()
 		{
 			return (int)((long)y * ChartHeight() / 4000);
 		}
@@ -438,15 +438,15 @@ namespace bxy
 		/// <summary>
 		/// The rectangle set for the element by hand, in pixels.
 		/// </summary>
-		internal Rectangle vmethod_1()
+		internal Rectangle GetManualBounds()
 		{
-			return new Rectangle(yqs(), yqt(), GetWidth(), GetHeight());
+			return new Rectangle(GetX(), GetY(), GetWidth(), GetHeight());
 		}
 
 		/// <summary>
 		/// The size set for the element.
 		/// </summary>
-		internal Size yqp()
+		internal Size GetSize()
 		{
 			return new Size(GetWidth(), GetHeight());
 		}
@@ -486,7 +486,7 @@ namespace bxy
 		/// <summary>
 		/// True when the element is laid out outside the plot area.
 		/// </summary>
-		internal bool vmethod_2()
+		internal bool IsOuterLayout()
 		{
 			return outerLayout;
 		}

@@ -18,7 +18,7 @@ namespace byq
 		/// <summary>
 		/// The property's name.
 		/// </summary>
-		internal string vqp()
+		internal string GetName()
 		{
 			return this.name;
 		}
@@ -26,7 +26,7 @@ namespace byq
 		/// <summary>
 		/// The property's text value.
 		/// </summary>
-		internal string vqt()
+		internal string GetValue()
 		{
 			return this.value;
 		}

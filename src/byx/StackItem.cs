@@ -49,7 +49,7 @@ namespace byx
 		/// <summary>
 		/// Where the equation label is anchored: the end of the drawn line.
 		/// </summary>
-		internal PointF abhf;
+		internal PointF LabelAnchor;
 
 		internal StackItem(ChartModel2.ChartArea area, SeriesModel.TrendlineCollection owner)
 		{
@@ -62,12 +62,12 @@ namespace byx
 		/// <summary>
 		/// The trendlines of the series this one belongs to.
 		/// </summary>
-		internal SeriesModel.TrendlineCollection method_0()
+		internal SeriesModel.TrendlineCollection GetOwner()
 		{
 			return owner;
 		}
 
-		internal Canvas2.LineFormat method_1()
+		internal Canvas2.LineFormat GetLine()
 		{
 			return line;
 		}
@@ -77,7 +77,7 @@ namespace byx
 			get { return line; }
 		}
 
-		internal Charting.DataLabels.DataLabel method_3()
+		internal Charting.DataLabels.DataLabel GetDataLabel()
 		{
 			return dataLabel;
 		}
@@ -171,7 +171,7 @@ namespace byx
 		/// <summary>
 		/// True when the fit uses the fixed Intercept.
 		/// </summary>
-		internal bool method_2()
+		internal bool IsInterceptSet()
 		{
 			return interceptSet;
 		}
@@ -196,7 +196,7 @@ namespace byx
 		/// <summary>
 		/// Index of the series the trendline was read with; it orders the legend entries.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetSeriesIndex()
 		{
 			return seriesIndex;
 		}
@@ -204,12 +204,12 @@ namespace byx
 		/// <summary>
 		/// Coefficients of the last fit, null before one.
 		/// </summary>
-		internal double[] method_4()
+		internal double[] GetCoefficients()
 		{
 			return coefficients;
 		}
 
-		internal void method_5(double[] value)
+		internal void SetCoefficients(double[] value)
 		{
 			coefficients = value;
 		}
@@ -217,12 +217,12 @@ namespace byx
 		/// <summary>
 		/// R squared of the last fit.
 		/// </summary>
-		internal double method_6()
+		internal double GetRSquared()
 		{
 			return rSquared;
 		}
 
-		internal void method_7(double value)
+		internal void SetRSquared(double value)
 		{
 			rSquared = value;
 		}

@@ -15,7 +15,7 @@ namespace bzq
 		/// compared as Criteria2.CriteriaEvaluator.CompareObjects does; empty and error entries are
 		/// skipped. No match gives #N/A; a scalar counts as a one-entry array.
 		/// </summary>
-		internal static object amlg(object value, object array, bool date1904)
+		internal static object LookupArray(object value, object array, bool date1904)
 		{
 			if (value == null)
 			{

@@ -31,7 +31,7 @@ namespace cae {
 		/// </summary>
 		private Metadata7.Workbook2 GetWorkbook() {
 			if (parent is chw.AxisLabelStyle)
-				return ((chw.AxisLabelStyle)parent).kjq().WorkbookContainer.GetWorkbook();
+				return ((chw.AxisLabelStyle)parent).GetChart().WorkbookContainer.GetWorkbook();
 			if (parent is bwf.DrawingObject)
 				return ((bwf.DrawingObject)parent).GetWorkbook().GetWorkbook();
 			return null;
@@ -91,7 +91,7 @@ namespace cae {
 
 		internal tc.ChartTypeCode GetPatternCode() => hatch;
 
-		internal void sbk(tc.ChartTypeCode value) {
+		internal void SetHatchStyle(tc.ChartTypeCode value) {
 			hatch = value;
 		}
 
@@ -131,7 +131,7 @@ namespace cae {
 		/// <summary>
 		/// The picture or texture of the fill, or null when none was loaded.
 		/// </summary>
-		internal Pictures2.PictureItem sat() => picture;
+		internal Pictures2.PictureItem GetPictureIfPresent() => picture;
 
 		/// <summary>
 		/// The reference to the fill's picture, or null when there is none.
@@ -151,7 +151,7 @@ namespace cae {
 		/// <summary>
 		/// Joins the picture data read in several records into one array.
 		/// </summary>
-		internal byte[] sbt(ArrayList chunks) {
+		internal byte[] JoinChunks(ArrayList chunks) {
 			int length = 0;
 			foreach (byte[] chunk in chunks)
 				length += chunk.Length;
@@ -167,7 +167,7 @@ namespace cae {
 		/// <summary>
 		/// Makes the fill a picture (a tiled texture when tiled is set) showing data.
 		/// </summary>
-		internal void sbs(byte[] data, bool tiled) {
+		internal void LoadPicture(byte[] data, bool tiled) {
 			GetPicture().Load(data);
 			kind = tiled ? cox.FillKind.Texture : cox.FillKind.Picture;
 		}

@@ -11,9 +11,9 @@ namespace caq
 		/// <summary>
 		/// Draws the frame in the rectangle its last yqu call set.
 		/// </summary>
-		internal static void zea(Graphics2.RenderContext context, bxy.BarFill frame)
+		internal static void DrawFrame(Graphics2.RenderContext context, bxy.BarFill frame)
 		{
-			Draw(context, frame, frame.yqa);
+			Draw(context, frame, frame.DrawBounds);
 		}
 
 		/// <summary>
@@ -24,7 +24,7 @@ namespace caq
 		{
 			Rectangle bounds = frame.LayoutBounds;
 			if (bounds.Width <= 0 || bounds.Height <= 0)
-				bounds = frame.yqa;
+				bounds = frame.DrawBounds;
 			Draw(context, frame, bounds);
 		}
 

@@ -8,22 +8,22 @@ namespace cav
 	public class SeriesDefinition
 	{
 		/// <summary>The pivot table.</summary>
-		internal Designer.ProjectDocument oqj;
+		internal Designer.ProjectDocument Owner;
 
 		/// <summary>Every field of the table.</summary>
-		internal Rows.RowCollection oqk;
+		internal Rows.RowCollection Fields;
 
 		/// <summary>The data fields.</summary>
-		internal Rows.RowCollection oql;
+		internal Rows.RowCollection DataFields;
 
 		/// <summary>The column fields.</summary>
-		internal Rows.RowCollection oqm;
+		internal Rows.RowCollection ColumnFields;
 
 		/// <summary>The row fields.</summary>
-		internal Rows.RowCollection oqn;
+		internal Rows.RowCollection RowFields;
 
 		/// <summary>The page fields.</summary>
-		internal Rows.RowCollection oqo;
+		internal Rows.RowCollection PageFields;
 
 		/// <summary>The table name.</summary>
 		internal string oqp;
@@ -32,51 +32,51 @@ namespace cav
 		internal string oqq;
 
 		/// <summary>The flag word of the view record.</summary>
-		internal ushort oqr;
+		internal ushort Flags;
 
 		/// <summary>The auto format index.</summary>
-		internal short oqs;
+		internal short AutoFormatIndex;
 
 		/// <summary>The page style name.</summary>
 		internal string Style;
 
 		internal SeriesDefinition(Designer.ProjectDocument owner, string name)
 		{
-			this.oqj = owner;
+			this.Owner = owner;
 			this.oqp = name;
 			this.oqq = "";
-			this.oqk = new Rows.RowCollection(owner, Axes2.AxisKind.None);
-			this.oql = new Rows.RowCollection(owner, Axes2.AxisKind.Data);
-			this.oqm = new Rows.RowCollection(owner, Axes2.AxisKind.Column);
-			this.oqn = new Rows.RowCollection(owner, Axes2.AxisKind.Row);
-			this.oqo = new Rows.RowCollection(owner, Axes2.AxisKind.Page);
+			this.Fields = new Rows.RowCollection(owner, Axes2.AxisKind.None);
+			this.DataFields = new Rows.RowCollection(owner, Axes2.AxisKind.Data);
+			this.ColumnFields = new Rows.RowCollection(owner, Axes2.AxisKind.Column);
+			this.RowFields = new Rows.RowCollection(owner, Axes2.AxisKind.Row);
+			this.PageFields = new Rows.RowCollection(owner, Axes2.AxisKind.Page);
 		}
 
 		// The readers and the XML export use these names for the table name, the data caption and
 		// the data fields.
 		internal string Name { get { return this.oqp; } set { this.oqp = value; } }
 		internal string Caption { get { return this.oqq; } set { this.oqq = value; } }
-		internal Rows.RowCollection Entries { get { return this.oql; } }
+		internal Rows.RowCollection Entries { get { return this.DataFields; } }
 
 		/// <summary>Replaces the field list with count new fields over the table's cache.</summary>
-		internal void oqt(int count)
+		internal void ResetFields(int count)
 		{
-			this.oqk = new Rows.RowCollection(this.oqj, this.oqj.Model, count);
+			this.Fields = new Rows.RowCollection(this.Owner, this.Owner.Model, count);
 		}
 
 		/// <summary>
 		/// Places the fields on the same axes, in the same order, as in source, and takes its
 		/// caption, flags and auto format.
 		/// </summary>
-		internal void oqu(SeriesDefinition source)
+		internal void CopyLayoutFrom(SeriesDefinition source)
 		{
-			PlaceLike(this.oql, source.oql);
-			PlaceLike(this.oqm, source.oqm);
-			PlaceLike(this.oqn, source.oqn);
-			PlaceLike(this.oqo, source.oqo);
+			PlaceLike(this.DataFields, source.DataFields);
+			PlaceLike(this.ColumnFields, source.ColumnFields);
+			PlaceLike(this.RowFields, source.RowFields);
+			PlaceLike(this.PageFields, source.PageFields);
 			this.oqq = source.oqq;
-			this.oqr = source.oqr;
-			this.oqs = source.oqs;
+			this.Flags = source.Flags;
+			this.AutoFormatIndex = source.AutoFormatIndex;
 			this.Style = source.Style;
 		}
 
@@ -91,18 +91,18 @@ namespace cav
 		}
 
 		/// <summary>Sets (value true) or clears the bits of mask in the flag word.</summary>
-		internal void oqv(bool value, int mask)
+		internal void SetFlag(bool value, int mask)
 		{
 			if (value)
-				this.oqr |= (ushort)mask;
+				this.Flags |= (ushort)mask;
 			else
-				this.oqr &= (ushort)~mask;
+				this.Flags &= (ushort)~mask;
 		}
 
 		/// <summary>True when any bit of mask is set in the flag word.</summary>
-		internal bool oqw(int mask)
+		internal bool HasFlag(int mask)
 		{
-			return (this.oqr & mask) != 0;
+			return (this.Flags & mask) != 0;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace cbb
 	/// </summary>
 	public abstract class ParserBase
 	{
-		internal abstract object qku(string text);
+		internal abstract object ParseValue(string text);
 
 		internal abstract string qkv();
 	}

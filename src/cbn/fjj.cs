@@ -16,39 +16,39 @@ namespace cbn
 		private float descent;
 
 		/// <summary>Height of the line.</summary>
-		internal float agkf;
+		internal float Height;
 
 		/// <summary>Width of the line.</summary>
-		internal float agkg;
+		internal float Width;
 
 		/// <summary>
 		/// Appends a text run; the line grows by its width and to its height.
 		/// </summary>
-		internal void agkh(aes.fjl text)
+		internal void Add(aes.fjl text)
 		{
 			items.Add(text);
-			agkg += text.Width;
+			Width += text.Width;
 			ascent = System.Math.Max(ascent, text.Ascent);
 			descent = System.Math.Max(descent, text.Descent);
-			agkf = ascent + descent;
+			Height = ascent + descent;
 		}
 
 		/// <summary>
 		/// Appends a picture, which stands on the baseline.
 		/// </summary>
-		internal void agkh(bys.fji picture)
+		internal void Add(bys.fji picture)
 		{
 			items.Add(picture);
-			agkg += picture.Width;
+			Width += picture.Width;
 			ascent = System.Math.Max(ascent, picture.Height);
-			agkf = ascent + descent;
+			Height = ascent + descent;
 		}
 
 		/// <summary>
 		/// Draws the line into graphics with its top-left corner at origin, the items left to
 		/// right on the common baseline.
 		/// </summary>
-		internal void agki(ref zw.DrawingGroup graphics, PointF origin)
+		internal void Draw(ref zw.DrawingGroup graphics, PointF origin)
 		{
 			float x = origin.X;
 			float baseline = origin.Y + ascent;

@@ -8,7 +8,7 @@ namespace cco
         /// <summary>
         /// Degrees to radians.
         /// </summary>
-        internal static double acpm(double degrees)
+        internal static double DegreesToRadians(double degrees)
         {
             return AngleMath.AngleConverter.DegreesToRadians(degrees);
         }

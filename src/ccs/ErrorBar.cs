@@ -69,7 +69,7 @@ namespace ccs
 		/// <summary>
 		/// The trendline collection of the series.
 		/// </summary>
-		internal Collections.ItemCollection method_1()
+		internal Collections.ItemCollection GetOwner()
 		{
 			return owner;
 		}
@@ -232,7 +232,7 @@ namespace ccs
 		/// <summary>
 		/// Index of the series the trendline belongs to; trendlines sort by it first.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetSeriesIndex()
 		{
 			return seriesIndex;
 		}
@@ -245,7 +245,7 @@ namespace ccs
 		/// <summary>
 		/// Position of the trendline among those of its series.
 		/// </summary>
-		internal int zlm()
+		internal int GetIndex()
 		{
 			return owner == null ? 0 : owner.GetItems().IndexOf(this);
 		}
@@ -279,7 +279,7 @@ namespace ccs
 		/// <summary>
 		/// The equation label's text box.
 		/// </summary>
-		internal api.TextCell method_3()
+		internal api.TextCell GetEquationLabel()
 		{
 			return label;
 		}

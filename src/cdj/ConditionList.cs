@@ -16,7 +16,7 @@ namespace cdj
 		}
 
 		/// <summary>The sheet the tables are on.</summary>
-		internal Spreadsheet3.Sheet method_4()
+		internal Spreadsheet3.Sheet GetSheet()
 		{
 			return this.sheet;
 		}
@@ -27,13 +27,13 @@ namespace cdj
 		}
 
 		/// <summary>Adds a table at the end of the list and returns its index.</summary>
-		internal int vyw(Owners.ActionKey table)
+		internal int Add(Owners.ActionKey table)
 		{
 			return this.InnerList.Add(table);
 		}
 
 		/// <summary>The table with the given id, or null.</summary>
-		internal Owners.ActionKey vyx(int id)
+		internal Owners.ActionKey FindById(int id)
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
@@ -45,7 +45,7 @@ namespace cdj
 		}
 
 		/// <summary>Reads the column names of every table back from its header row.</summary>
-		internal void vyz()
+		internal void UpdateColumnNames()
 		{
 			for (int i = 0; i < this.Count; i++)
 				GetAt(i).wbf();
@@ -75,7 +75,7 @@ namespace cdj
 		}
 
 		/// <summary>True when the cell is in the header row of a table.</summary>
-		internal bool vyy(int row, int column)
+		internal bool IsHeaderCell(int row, int column)
 		{
 			Owners.ActionKey key = FindAt(row, column);
 			return key != null && key.method_48() > 0 && row < key.FirstRow() + key.method_48();
@@ -85,7 +85,7 @@ namespace cdj
 		/// The style the table style of the table holding the cell gives it: the header row, the
 		/// total row or the whole-table part. Null outside tables or without a table style.
 		/// </summary>
-		internal Formatting3.CellStyle vyk(int row, int column)
+		internal Formatting3.CellStyle GetTableStyle(int row, int column)
 		{
 			Owners.ActionKey key = FindAt(row, column);
 			if (key == null || key.GetStyleName() == null)

@@ -29,14 +29,14 @@ namespace ced
 		/// <summary>
 		/// abfm for whole-pixel bounds.
 		/// </summary>
-		internal static Size abfl(Graphics2.RenderContext context, string text, int rotation, Font font, Size bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
+		internal static Size MeasureRotatedWithSize(Graphics2.RenderContext context, string text, int rotation, Font font, Size bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
 			return TextMeasurement.TextMeasurer.MeasureRotatedWithSize(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
 		internal static Size Measure(Graphics2.RenderContext context, string text, int rotation, Font font, Size bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
-			return abfl(context, text, rotation, font, bounds, horizontal, vertical);
+			return MeasureRotatedWithSize(context, text, rotation, font, bounds, horizontal, vertical);
 		}
 
 		internal static Size Measure(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
@@ -48,7 +48,7 @@ namespace ced
 		/// Size of text turned by rotation degrees within the bounds, measured typographically
 		/// (without trailing spaces).
 		/// </summary>
-		internal static Size abfr(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
+		internal static Size MeasureFormattedSize(Graphics2.RenderContext context, string text, int rotation, Font font, SizeF bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{
 			return TextMeasurement.TextMeasurer.MeasureFormattedSize(context, text, rotation, font, bounds, horizontal, vertical);
 		}
@@ -61,7 +61,7 @@ namespace ced
 		/// <summary>
 		/// Box of the text in one line, in whole pixels.
 		/// </summary>
-		internal static Size abfp(Graphics2.RenderContext context, string text, Font font)
+		internal static Size MeasureTextBox(Graphics2.RenderContext context, string text, Font font)
 		{
 			return TextMeasurement.TextMeasurer.MeasureTextBox(context, text, font);
 		}
@@ -69,7 +69,7 @@ namespace ced
 		/// <summary>
 		/// Size of the text kept on one line.
 		/// </summary>
-		internal static SizeF abft(Graphics2.RenderContext context, string text, Font font)
+		internal static SizeF MeasureUnboundedSize(Graphics2.RenderContext context, string text, Font font)
 		{
 			return TextMeasurement.TextMeasurer.MeasureUnboundedSize(context, text, font);
 		}
@@ -91,7 +91,7 @@ namespace ced
 		/// Width of the text: of its widest line when it may break into lines, else of the whole
 		/// text on one line.
 		/// </summary>
-		internal static float abfx(Graphics2.RenderContext context, string text, Font font, bool byLine)
+		internal static float MeasureTextWidth(Graphics2.RenderContext context, string text, Font font, bool byLine)
 		{
 			if (byLine)
 				return TextMeasurement.TextMeasurer.MeasureWidestLine(context, text, font);
@@ -101,7 +101,7 @@ namespace ced
 		/// <summary>
 		/// The room a text box keeps around the ink of the text.
 		/// </summary>
-		internal static SizeF abfy(Graphics2.RenderContext context, string text, Font font)
+		internal static SizeF MeasureTextPadding(Graphics2.RenderContext context, string text, Font font)
 		{
 			return TextMeasurement.TextMeasurer.MeasureTextPadding(context, text, font);
 		}

@@ -103,61 +103,61 @@ namespace cej {
 		/// <summary>
 		/// Width and height of the picture, in its own units.
 		/// </summary>
-		internal SizeF apma() {
+		internal SizeF GetSize() {
 			return bounds.Size;
 		}
 
 		/// <summary>
 		/// The picture's rectangle in its own units; its location is the origin of the drawing.
 		/// </summary>
-		internal RectangleF method_6() {
+		internal RectangleF GetBounds() {
 			return bounds;
 		}
 
 		/// <summary>
 		/// Horizontal resolution, in units per inch.
 		/// </summary>
-		internal float aply() {
+		internal float GetDpiX() {
 			return dpiX;
 		}
 
 		/// <summary>
 		/// Vertical resolution, in units per inch.
 		/// </summary>
-		internal float aplz() {
+		internal float GetDpiY() {
 			return dpiY;
 		}
 
-		internal MeasurementUnit apmi() {
+		internal MeasurementUnit GetKind() {
 			return kind;
 		}
 
 		/// <summary>
 		/// An enhanced metafile with GDI records only.
 		/// </summary>
-		internal bool method_1() {
+		internal bool IsEmfOnly() {
 			return kind == MeasurementUnit.EmfOnly;
 		}
 
 		/// <summary>
 		/// An enhanced metafile with EMF+ records only.
 		/// </summary>
-		internal bool method_3() {
+		internal bool IsEmfPlusOnly() {
 			return kind == MeasurementUnit.EmfPlusOnly;
 		}
 
 		/// <summary>
 		/// An enhanced metafile with both kinds of records.
 		/// </summary>
-		internal bool method_4() {
+		internal bool IsEmfPlusDual() {
 			return kind == MeasurementUnit.EmfPlusDual;
 		}
 
-		internal int method_8() {
+		internal int GetRecordCount() {
 			return records.Count;
 		}
 
-		internal EmbeddedChunk apmf(int index) {
+		internal EmbeddedChunk GetRecord(int index) {
 			return (EmbeddedChunk)records[index];
 		}
 	}

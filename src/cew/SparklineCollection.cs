@@ -18,7 +18,7 @@ namespace cew
 		/// <summary>
 		/// Adds a check box read for the sheet.
 		/// </summary>
-		internal void apkj(Checkboxes.CheckBoxField checkBox)
+		internal void Add(Checkboxes.CheckBoxField checkBox)
 		{
 			this.InnerList.Add(checkBox);
 		}

@@ -20,7 +20,7 @@ namespace cfn
 		/// <summary>
 		/// The icons of a custom icon set; null for a built-in set.
 		/// </summary>
-		internal IconCollection afgl;
+		internal IconCollection CustomIcons;
 
 		internal EntryList2(App.Spreadsheet2.CellValue owner)
 		{
@@ -31,7 +31,7 @@ namespace cfn
 		/// <summary>
 		/// A new icon set of three traffic lights that change at 33 and 67 percent.
 		/// </summary>
-		internal static EntryList2 afgr(App.Spreadsheet2.CellValue owner)
+		internal static EntryList2 CreateDefault(App.Spreadsheet2.CellValue owner)
 		{
 			EntryList2 icons = new EntryList2(owner);
 			// Kind 4 is a percent threshold (see atu.Codec.mgl).
@@ -46,12 +46,12 @@ namespace cfn
 			return this.thresholds;
 		}
 
-		internal bdj.BdjKind afgu()
+		internal bdj.BdjKind GetKind()
 		{
 			return this.kind;
 		}
 
-		internal void afgx(bdj.BdjKind value)
+		internal void SetKind(bdj.BdjKind value)
 		{
 			this.kind = value;
 		}
@@ -59,32 +59,32 @@ namespace cfn
 		/// <summary>
 		/// True when the icons are chosen one by one (a custom icon set).
 		/// </summary>
-		internal bool afgw()
+		internal bool IsCustom()
 		{
-			return this.afgl != null;
+			return this.CustomIcons != null;
 		}
 
 		/// <summary>
 		/// The icons of the custom set, created (and the set made custom) on first use.
 		/// </summary>
-		internal IconCollection afgo()
+		internal IconCollection GetCustomIcons()
 		{
-			if (this.afgl == null)
+			if (this.CustomIcons == null)
 			{
-				this.afgl = new IconCollection();
+				this.CustomIcons = new IconCollection();
 			}
-			return this.afgl;
+			return this.CustomIcons;
 		}
 
 		/// <summary>
 		/// True when the cell value is shown beside the icon.
 		/// </summary>
-		internal bool afgy()
+		internal bool GetShowValue()
 		{
 			return this.showValue;
 		}
 
-		internal void afgz(bool value)
+		internal void SetShowValue(bool value)
 		{
 			this.showValue = value;
 		}
@@ -92,12 +92,12 @@ namespace cfn
 		/// <summary>
 		/// True when the icons are used in reverse order.
 		/// </summary>
-		internal bool afha()
+		internal bool IsReversed()
 		{
 			return this.reversed;
 		}
 
-		internal void afhb(bool value)
+		internal void SetReversed(bool value)
 		{
 			this.reversed = value;
 		}
@@ -105,7 +105,7 @@ namespace cfn
 		/// <summary>
 		/// Copies source, its thresholds moved by rowOffset and columnOffset as the rule is copied.
 		/// </summary>
-		internal void afgq(EntryList2 source, Display2.DisplayState state, int rowOffset, int columnOffset)
+		internal void CopyFrom(EntryList2 source, Display2.DisplayState state, int rowOffset, int columnOffset)
 		{
 			Runtime2.Workbook2 sourceBook = source.owner.GetFormulaContext();
 			Runtime2.Workbook2 targetBook = this.owner.GetFormulaContext();
@@ -119,11 +119,11 @@ namespace cfn
 			this.kind = source.kind;
 			this.showValue = source.showValue;
 			this.reversed = source.reversed;
-			this.afgl = null;
-			if (source.afgl != null)
+			this.CustomIcons = null;
+			if (source.CustomIcons != null)
 			{
-				this.afgl = new IconCollection();
-				this.afgl.CopyFrom(source.afgl);
+				this.CustomIcons = new IconCollection();
+				this.CustomIcons.CopyFrom(source.CustomIcons);
 			}
 		}
 	}

@@ -18,7 +18,7 @@ namespace cfn
 		/// <summary>
 		/// The icon at index; the list grows with new icons up to it.
 		/// </summary>
-		internal dw.dbr kle(int index)
+		internal dw.dbr GetIcon(int index)
 		{
 			while (this.icons.Count <= index)
 			{
@@ -33,8 +33,8 @@ namespace cfn
 			for (int i = 0; i < source.Count; i++)
 			{
 				dw.dbr icon = new dw.dbr();
-				icon.kla(source.kle(i).kkz());
-				icon.klc(source.kle(i).klb());
+				icon.kla(source.GetIcon(i).kkz());
+				icon.klc(source.GetIcon(i).klb());
 				this.icons.Add(icon);
 			}
 		}

@@ -11,29 +11,29 @@ namespace cfz {
 		/// <summary>
 		/// Starts a new digest.
 		/// </summary>
-		internal void afqs() {
+		internal void Initialize() {
 			md5.Initialize();
 		}
 
-		internal int afqt(byte[] input, int offset, int count, byte[] output, int outputOffset) {
+		internal int TransformBlock(byte[] input, int offset, int count, byte[] output, int outputOffset) {
 			return md5.TransformBlock(input, offset, count, output, outputOffset);
 		}
 
-		internal byte[] afqu(byte[] input, int offset, int count) {
+		internal byte[] TransformFinalBlock(byte[] input, int offset, int count) {
 			return md5.TransformFinalBlock(input, offset, count);
 		}
 
 		/// <summary>
 		/// The digest of the blocks fed since the last afqs, after afqu.
 		/// </summary>
-		internal byte[] method_2() {
+		internal byte[] GetHash() {
 			return md5.Hash;
 		}
 
 		/// <summary>
 		/// The digest of data on its own.
 		/// </summary>
-		internal byte[] afqv(byte[] data) {
+		internal byte[] ComputeHash(byte[] data) {
 			return md5.ComputeHash(data);
 		}
 	}

@@ -9,7 +9,7 @@ namespace cga
 		/// <summary>
 		/// Id of the drawing that owns the cluster.
 		/// </summary>
-		internal int asuk;
+		internal int DrawingId;
 
 		/// <summary>
 		/// Shape ids used in the cluster, plus one.
@@ -19,9 +19,9 @@ namespace cga
 		/// <summary>
 		/// Takes the values of another entry.
 		/// </summary>
-		internal void asum(BlockEntry source)
+		internal void CopyFrom(BlockEntry source)
 		{
-			this.asuk = source.asuk;
+			this.DrawingId = source.DrawingId;
 			this.asul = source.asul;
 		}
 	}

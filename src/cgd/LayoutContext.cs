@@ -69,189 +69,189 @@ namespace cgd {
 		/// <summary>
 		/// Custom renderers of the cell, by key.
 		/// </summary>
-		internal Hashtable pqy;
+		internal Hashtable Renderers;
 
 		/// <summary>
 		/// The two diagonal borders.
 		/// </summary>
-		internal global::Borders.BorderEdge prb;
+		internal global::Borders.BorderEdge DiagonalUpBorder;
 
-		internal global::Borders.BorderEdge prc;
+		internal global::Borders.BorderEdge DiagonalDownBorder;
 
 		/// <summary>
 		/// The text of the cell.
 		/// </summary>
-		internal string prt;
+		internal string Text;
 
 		/// <summary>
 		/// Direction the column span grows in: negative when overflowing text spreads to the left.
 		/// </summary>
-		internal int prw;
+		internal int SpanDirection;
 
 		internal LayoutContext(int row, int column) {
 			this.row = row;
 			this.column = column;
 		}
 
-		internal bool method_0() => showZero;
+		internal bool GetShowZero() => showZero;
 
-		internal void method_1(bool value) {
+		internal void SetShowZero(bool value) {
 			showZero = value;
 		}
 
 		/// <summary>
 		/// Indent of the text in points.
 		/// </summary>
-		internal float method_2() => indent;
+		internal float GetIndent() => indent;
 
-		internal void method_3(float value) {
+		internal void SetIndent(float value) {
 			indent = value;
 		}
 
 		/// <summary>
 		/// Text may run on into the empty cells to the right.
 		/// </summary>
-		internal bool method_4() => spreadRight;
+		internal bool GetSpreadRight() => spreadRight;
 
-		internal void method_5(bool value) {
+		internal void SetSpreadRight(bool value) {
 			spreadRight = value;
 		}
 
-		internal void method_6(bool value) {
+		internal void SetIsText(bool value) {
 			isText = value;
 		}
 
-		internal Formatting3.CellStyle method_7() => style;
+		internal Formatting3.CellStyle GetStyle() => style;
 
-		internal void method_8(Formatting3.CellStyle value) {
+		internal void SetStyle(Formatting3.CellStyle value) {
 			style = value;
 		}
 
 		/// <summary>
 		/// The run that fills the rest of the cell, put before or after the text.
 		/// </summary>
-		internal aya.EntryItem method_9() => fillItem;
+		internal aya.EntryItem GetFillItem() => fillItem;
 
-		internal void method_10(aya.EntryItem value) {
+		internal void SetFillItem(aya.EntryItem value) {
 			fillItem = value;
 		}
 
-		internal int method_11() => richText;
+		internal int GetRichText() => richText;
 
-		internal void method_12(int value) {
+		internal void SetRichText(int value) {
 			richText = value;
 		}
 
 		/// <summary>
 		/// Covered by a merge whose first cell is drawn instead.
 		/// </summary>
-		internal bool method_13() => covered;
+		internal bool IsCovered() => covered;
 
-		internal void method_14(bool value) {
+		internal void SetCovered(bool value) {
 			covered = value;
 		}
 
-		internal rv.LineStyle method_15() => horizontalAlignment;
+		internal rv.LineStyle GetHorizontalAlignment() => horizontalAlignment;
 
-		internal void method_16(rv.LineStyle value) {
+		internal void SetHorizontalAlignment(rv.LineStyle value) {
 			horizontalAlignment = value;
 		}
 
 		/// <summary>
 		/// Vertical alignment, from the style.
 		/// </summary>
-		internal rv.LineStyle method_17() => style != null ? style.TextAlignment() : default(rv.LineStyle);
+		internal rv.LineStyle GetVerticalAlignment() => style != null ? style.TextAlignment() : default(rv.LineStyle);
 
-		internal void method_18(Evaluation2.Cell value) {
+		internal void SetCell(Evaluation2.Cell value) {
 			cell = value;
 		}
 
-		internal Evaluation2.Cell prz() => cell;
+		internal Evaluation2.Cell GetCell() => cell;
 
-		internal Cells4.CellKind method_19() => valueKind;
+		internal Cells4.CellKind GetValueKind() => valueKind;
 
-		internal void method_20(Cells4.CellKind value) {
+		internal void SetValueKind(Cells4.CellKind value) {
 			valueKind = value;
 		}
 
 		/// <summary>
 		/// Text written after the value.
 		/// </summary>
-		internal string method_21() => suffix;
+		internal string GetSuffix() => suffix;
 
-		internal void method_22(string value) {
+		internal void SetSuffix(string value) {
 			suffix = value;
 		}
 
-		internal int method_23() => row;
+		internal int GetRow() => row;
 
-		internal int method_24() => column;
+		internal int GetColumn() => column;
 
-		internal int method_25() => rowSpan;
+		internal int GetRowSpan() => rowSpan;
 
-		internal void method_26(int value) {
+		internal void SetRowSpan(int value) {
 			rowSpan = value;
 		}
 
-		internal int method_27() => columnSpan;
+		internal int GetColumnSpan() => columnSpan;
 
-		internal void method_28(int value) {
+		internal void SetColumnSpan(int value) {
 			columnSpan = value;
 		}
 
-		internal void method_29(bool value) {
+		internal void SetMerged(bool value) {
 			merged = value;
 		}
 
-		internal bool psa() => merged;
+		internal bool IsMerged() => merged;
 
-		internal Region2 method_30() => mergeRegion;
+		internal Region2 GetMergeRegion() => mergeRegion;
 
-		internal void method_31(Region2 value) {
+		internal void SetMergeRegion(Region2 value) {
 			mergeRegion = value;
 		}
 
-		internal void method_32(Links.HyperlinkModel value) {
+		internal void SetHyperlink(Links.HyperlinkModel value) {
 			hyperlink = value;
 		}
 
-		internal Links.HyperlinkModel psb() => hyperlink;
+		internal Links.HyperlinkModel GetHyperlink() => hyperlink;
 
 		/// <summary>
 		/// Name other pages link to this cell by.
 		/// </summary>
-		internal string method_33() => anchorName;
+		internal string GetAnchorName() => anchorName;
 
-		internal void method_34(string value) {
+		internal void SetAnchorName(string value) {
 			anchorName = value;
 		}
 
-		internal bool method_35() => isText;
+		internal bool IsText() => isText;
 
-		internal ArrayList method_36() => runs;
+		internal ArrayList GetRuns() => runs;
 
-		internal void method_37(ArrayList value) {
+		internal void SetRuns(ArrayList value) {
 			runs = value;
 		}
 
-		internal int method_38() => contentWidth;
+		internal int GetContentWidth() => contentWidth;
 
-		internal void method_39(int value) {
+		internal void SetContentWidth(int value) {
 			contentWidth = value;
 		}
 
-		internal void prx(global::Borders.BorderEdge value) {
+		internal void SetLeftBorder(global::Borders.BorderEdge value) {
 			leftBorder = value;
 		}
 
-		internal void pry(global::Borders.BorderEdge value) {
+		internal void SetRightBorder(global::Borders.BorderEdge value) {
 			rightBorder = value;
 		}
 
 		/// <summary>
 		/// The last row of the span that is still on the page.
 		/// </summary>
-		internal int psd(Spreadsheet3.Sheet sheet, int firstRow, int lastPageRow, int rowCount) {
+		internal int GetLastRowOnPage(Spreadsheet3.Sheet sheet, int firstRow, int lastPageRow, int rowCount) {
 			int last = firstRow + rowCount - 1;
 			return last > lastPageRow ? lastPageRow : last;
 		}
@@ -259,9 +259,9 @@ namespace cgd {
 		/// <summary>
 		/// Height in points of the span's rows that are on the page.
 		/// </summary>
-		internal double psc(Spreadsheet3.Sheet sheet, int firstRow, int lastPageRow, int rowCount) {
+		internal double GetHeightOnPage(Spreadsheet3.Sheet sheet, int firstRow, int lastPageRow, int rowCount) {
 			double height = 0d;
-			int last = psd(sheet, firstRow, lastPageRow, rowCount);
+			int last = GetLastRowOnPage(sheet, firstRow, lastPageRow, rowCount);
 			for (int i = firstRow; i <= last; i++) {
 				height += sheet.SheetData().GetRowHeight(i);
 			}
@@ -271,13 +271,13 @@ namespace cgd {
 		/// <summary>
 		/// Width in pixels the text needs.
 		/// </summary>
-		internal float pse(Spreadsheet5.Worksheet2 worksheet) => contentWidth;
+		internal float GetTextWidth(Spreadsheet5.Worksheet2 worksheet) => contentWidth;
 
 		/// <summary>
 		/// Width in pixels of the columns the cell spans, leftwards when prw is negative.
 		/// </summary>
-		internal int psf(Spreadsheet5.Worksheet2 worksheet) {
-			int first = prw < 0 ? column - (columnSpan - 1) : column;
+		internal int GetSpanWidth(Spreadsheet5.Worksheet2 worksheet) {
+			int first = SpanDirection < 0 ? column - (columnSpan - 1) : column;
 			if (first < 0)
 				first = 0;
 			int width = 0;

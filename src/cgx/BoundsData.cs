@@ -35,7 +35,7 @@ namespace cgx {
 		/// <summary>
 		/// Kind of the colour choice (automatic, RGB, palette, theme...).
 		/// </summary>
-		internal ahc.ValueKind kkl() => kkh.ColorKind();
+		internal ahc.ValueKind GetColorKind() => kkh.ColorKind();
 
 		/// <summary>
 		/// The colour resolved through the workbook's palette and theme.
@@ -49,14 +49,14 @@ namespace cgx {
 		/// <summary>
 		/// Sets an RGB colour.
 		/// </summary>
-		internal void kkr(System.Drawing.Color color) {
+		internal void SetColor(System.Drawing.Color color) {
 			kkh.SetColor(ahc.ValueKind.Rgb, color.ToArgb());
 		}
 
 		/// <summary>
 		/// Copies another colour's choice into this one.
 		/// </summary>
-		internal void kks(BoundsData source, Display2.DisplayState state) {
+		internal void CopyFrom(BoundsData source, Display2.DisplayState state) {
 			kkh.CopyFrom(source.kkh);
 		}
 	}

@@ -7,7 +7,7 @@ namespace chd {
 		/// <summary>
 		/// The first column of the run.
 		/// </summary>
-		internal int aqtc;
+		internal int FirstColumn;
 
 		/// <summary>
 		/// Number of columns in the run.
@@ -17,24 +17,24 @@ namespace chd {
 		/// <summary>
 		/// Width of each column in pixels (0 when hidden).
 		/// </summary>
-		internal int aqte;
+		internal int Width;
 
 		/// <summary>
 		/// The columns are hidden.
 		/// </summary>
-		internal bool aqtf;
+		internal bool Hidden;
 
 		/// <summary>
 		/// Index of the columns' format (15 is the default).
 		/// </summary>
 		internal int aqtg;
 
-		internal Formatting3.CellStyle aqth;
+		internal Formatting3.CellStyle Style;
 
 		/// <summary>
 		/// The columns have the sheet's default width and format.
 		/// </summary>
-		internal bool aqti;
+		internal bool IsDefault;
 
 		internal int ColumnSpan => aqtd;
 
@@ -43,8 +43,8 @@ namespace chd {
 		/// <summary>
 		/// True when other can be folded into this run: same width, format and flags.
 		/// </summary>
-		internal bool aqtj(BlockInfo other) {
-			return other != null && other.aqte == aqte && other.aqtg == aqtg && other.aqtf == aqtf && other.aqti == aqti && other.aqth == aqth;
+		internal bool CanMerge(BlockInfo other) {
+			return other != null && other.Width == Width && other.aqtg == aqtg && other.Hidden == Hidden && other.IsDefault == IsDefault && other.Style == Style;
 		}
 	}
 }

@@ -11,22 +11,22 @@ namespace chh
 	internal class LayoutLine
 	{
 		/// <summary>The entries (Layout9.EntryItem) on this line, in order.</summary>
-		internal System.Collections.ArrayList agll = new System.Collections.ArrayList();
+		internal System.Collections.ArrayList Entries = new System.Collections.ArrayList();
 
 		/// <summary>Vertical position of the line.</summary>
-		internal float aglm;
+		internal float Top;
 
 		/// <summary>Width of the line.</summary>
-		internal float agln;
+		internal float Width;
 
 		/// <summary>Height of the line.</summary>
-		internal float aglo;
+		internal float Height;
 
 		/// <summary>Horizontal offset of the line.</summary>
-		internal float aglp;
+		internal float Left;
 
 		/// <summary>Spacing between the entries when the line is distributed.</summary>
-		internal float agls;
+		internal float Spacing;
 
 		/// <summary>
 		/// A quarter of the cell padding in pixels for the font: callers add four of these plus one

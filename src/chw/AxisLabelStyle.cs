@@ -21,7 +21,7 @@ namespace chw {
 		/// <summary>
 		/// The chart the format belongs to.
 		/// </summary>
-		internal bpr.ChartModel2 kjq() => chart;
+		internal bpr.ChartModel2 GetChart() => chart;
 
 		internal object GetOwner() => owner;
 
@@ -60,7 +60,7 @@ namespace chw {
 
 		internal Color GetForeColor() => GetForegroundColor();
 
-		internal void kjw(Color value) {
+		internal void SetForegroundColor(Color value) {
 			GetFill().GetSolidFill().Color = value;
 		}
 
@@ -79,7 +79,7 @@ namespace chw {
 		/// <summary>
 		/// Sets the transparency of the fill colour (0 opaque to 1 clear).
 		/// </summary>
-		internal void kkd(double transparency) {
+		internal void SetTransparency(double transparency) {
 			GetFill().GetSolidFill().Transparency = transparency;
 		}
 
@@ -101,7 +101,7 @@ namespace chw {
 
 		internal bool GetInvertIfNegative() => invertIfNegative;
 
-		internal void kka(bool value) {
+		internal void SetInvertIfNegative(bool value) {
 			invertIfNegative = value;
 		}
 

@@ -487,7 +487,7 @@ namespace cje
             // DrawItemSymbol draws. Zero or one point always counts as shared.
             for (int i = 1; i < points.Count; i++)
             {
-                if (!points.GetPoint(0).GetFill().zdz(points.GetPoint(i).GetFill()) ||
+                if (!points.GetPoint(0).GetFill().IsSameAs(points.GetPoint(i).GetFill()) ||
                     !points.GetPoint(0).GetBorder().ytx(points.GetPoint(i).GetBorder()) ||
                     !points.GetPoint(0).method_5().IsEquivalentTo(points.GetPoint(i).method_5()))
                     return false;
@@ -503,25 +503,25 @@ namespace cje
                 DrawFlowLegend(context, legend, series);
                 return;
             }
-            legend.method_0().yqu();
+            legend.method_0().UpdateDrawBounds();
             int countLeg = legend.ysg(series);
             l.ChartArea owner = legend.method_0().GetOwner();
             Stacking.ChartType chartType = owner.Type;
             buw.PointCollection points = series.GetPoints();
             bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
-            caq.ChartDrawing.zea(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.method_0());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = MeasureSymbolSize(context, legend);
-            int maxMarkerWidth = legend.method_0().yqa.Width - LegendPadding - (int)maxMarkerSize.Width;
+            int maxMarkerWidth = legend.method_0().DrawBounds.Width - LegendPadding - (int)maxMarkerSize.Width;
 
             // now find the maximum width or height of the labels
             SizeF maxLabelSize = new SizeF((float)maxMarkerWidth, seriesMaxHeight);
             SizeF maxSeriesSize = MeasureMaxItemSize(context, legend, series, maxLabelSize);
             int entryWidth = (int)(maxMarkerSize.Width + maxSeriesSize.Width);
-            int plotWidth = legend.method_0().yqa.Width;
-            int plotHeight = legend.method_0().yqa.Height;
+            int plotWidth = legend.method_0().DrawBounds.Width;
+            int plotHeight = legend.method_0().DrawBounds.Height;
 
             // count number of columns for the legend. Must be at least 1 column
             int columns = ato.ChartMath.zct((plotWidth - LegendPadding) / (float)entryWidth);
@@ -554,8 +554,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().yqa.X + LegendPadding;
-            float y = legend.method_0().yqa.Y;
+            float x = legend.method_0().DrawBounds.X + LegendPadding;
+            float y = legend.method_0().DrawBounds.Y;
 
             x += (float)spacingLine / 2;
             y += (float)spacingColumn / 2;
@@ -564,7 +564,7 @@ namespace cje
             // the end of the method then removes the clip, so no exit may skip that restore.
             GraphicsState state = context.ibl();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().yqa);
+            context.ibn(legend.method_0().DrawBounds);
 
             float labelOffset = 0;
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
@@ -601,7 +601,7 @@ namespace cje
                 // Stops once less than 60% of an entry height (1 - SymbolScale) is left. With a
                 // height of 15, the loop ends when y + 9 passes the legend bottom.
                 if (y + maxSeriesSize.Height * (1 - SymbolScale) >
-                    legend.method_0().yqa.Y + legend.method_0().yqa.Height)
+                    legend.method_0().DrawBounds.Y + legend.method_0().DrawBounds.Height)
                 {
                     break;
                 }
@@ -619,13 +619,13 @@ namespace cje
                 else if (labels.Count != 0)
                     text = Config2.FeatureFlags.atbh(241502);
 
-                float rectangleWidth = (legend.method_0().yqa.Width - LegendPadding) / columns;
+                float rectangleWidth = (legend.method_0().DrawBounds.Width - LegendPadding) / columns;
                 float rectangleHeight = maxSeriesSize.Height;
                 // The label rectangle is shortened by however far the symbol row runs past the
                 // legend bottom.
-                if (y + maxMarkerSize.Height > legend.method_0().yqa.Y +
-                    legend.method_0().yqa.Height)
-                    rectangleHeight -= (y + maxMarkerSize.Height) - (legend.method_0().yqa.Y + legend.method_0().yqa.Height);
+                if (y + maxMarkerSize.Height > legend.method_0().DrawBounds.Y +
+                    legend.method_0().DrawBounds.Height)
+                    rectangleHeight -= (y + maxMarkerSize.Height) - (legend.method_0().DrawBounds.Y + legend.method_0().DrawBounds.Height);
                 RectangleF r2 = new RectangleF(x + maxMarkerSize.Width, y,
                     rectangleWidth, rectangleHeight);
 
@@ -658,7 +658,7 @@ namespace cje
                     // x did not move for it.
                     if (j % columns == 0)
                     {
-                        x = legend.method_0().yqa.X + LegendPadding + (float)spacingLine / 2;
+                        x = legend.method_0().DrawBounds.X + LegendPadding + (float)spacingLine / 2;
                         y += maxSeriesSize.Height;
                         y += spacingColumn;
                     }
@@ -672,7 +672,7 @@ namespace cje
         {
             float maxLinesPerSeries = 1;
 
-            legend.method_0().yqu();
+            legend.method_0().UpdateDrawBounds();
 
             int countLeg = legend.ysg(series);
             l.ChartArea owner = legend.method_0().GetOwner();
@@ -680,7 +680,7 @@ namespace cje
             buw.PointCollection points = series.GetPoints();
             bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
-            caq.ChartDrawing.zea(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.method_0());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = GetSymbolSize(legend);
@@ -691,8 +691,8 @@ namespace cje
 
             int columns = 1;
             int rows;
-            int columnWidth = legend.method_0().yqa.Width;
-            int rowHeight = legend.method_0().yqa.Height;
+            int columnWidth = legend.method_0().DrawBounds.Width;
+            int rowHeight = legend.method_0().DrawBounds.Height;
             float spacingLine = 0;
             float spacingColumn = 0;
             SizeF maxLabelSize = SizeF.Empty;
@@ -715,7 +715,7 @@ namespace cje
             else
             {
                 // now find the maximum width or height of the labels
-                int maxMarkerWidth = legend.method_0().yqa.Width - legendSpacing - legendLabelSpacing;
+                int maxMarkerWidth = legend.method_0().DrawBounds.Width - legendSpacing - legendLabelSpacing;
                 int entryWidth = maxMarkerWidth - (int)maxMarkerSize.Width;
                 maxLabelSize = new SizeF((float)entryWidth, seriesMaxHeight);
                 maxSeriesSize = MeasureItemText(context, legend, series, maxLabelSize);
@@ -735,7 +735,7 @@ namespace cje
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - maxSeriesSize.Height * rows) / rows;
                 // Lines needed for the tallest label decide which minimum row gap applies below.
-                maxLinesPerSeries = ato.ChartMath.zcs(maxSeriesSize.Height / legend.method_0().yrc());
+                maxLinesPerSeries = ato.ChartMath.zcs(maxSeriesSize.Height / legend.method_0().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -756,8 +756,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().yqa.X;
-            float y = legend.method_0().yqa.Y;
+            float x = legend.method_0().DrawBounds.X;
+            float y = legend.method_0().DrawBounds.Y;
 
             x += legendSpacing;
             x += (float)spacingLine / 2;
@@ -766,7 +766,7 @@ namespace cje
 
             GraphicsState state = context.ibl();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().yqa);
+            context.ibn(legend.method_0().DrawBounds);
 
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
@@ -784,7 +784,7 @@ namespace cje
 
                 // Only entries that start below the legend bottom are dropped. An entry starting
                 // inside it is still drawn and cut by the clip.
-                if (y > legend.method_0().yqa.Bottom)
+                if (y > legend.method_0().DrawBounds.Bottom)
                 {
                     break;
                 }
@@ -807,7 +807,7 @@ namespace cje
                        new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
 
                     SizeF szLabel = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
-                        legend.method_0().Font, legend.method_0().yqa.Size);
+                        legend.method_0().Font, legend.method_0().DrawBounds.Size);
                     // Advances by the symbol, the measured label and legendLabelSpacing on both
                     // sides. This matches the 2 * method_9() that MeasureItemsWidth adds to each
                     // label.
@@ -827,7 +827,7 @@ namespace cje
                     // entry still counts toward the row being full.
                     if ((j) % columns == 0)
                     {
-                        x = legend.method_0().yqa.X + legendSpacing + (float)spacingLine / 2;
+                        x = legend.method_0().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
                         y += maxSeriesSize.Height;
                         y += spacingColumn;
                     }
@@ -1055,7 +1055,7 @@ namespace cje
             // Without imethod_3 the legend keeps the stored size from yqp() and nothing is
             // measured.
             if (!legend.method_0().imethod_3())
-                return legend.method_0().yqp();
+                return legend.method_0().GetSize();
 
             series.GetPoints();
 
@@ -1310,7 +1310,7 @@ namespace cje
                         text = Config2.FeatureFlags.atbh(241532);
 
                     itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context,
-                        text, legend.method_0().Font, legend.method_0().yqa.Size);
+                        text, legend.method_0().Font, legend.method_0().DrawBounds.Size);
 
                     // real marker size is actual size + two data spaces,
                     // one on each side of marker
@@ -1328,7 +1328,7 @@ namespace cje
                     string text = j.ToString();
                     itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(
                         context, text, legend.method_0().Font,
-                        legend.method_0().yqa.Size);
+                        legend.method_0().DrawBounds.Size);
 
                     // real marker size is actual size + two data spaces,
                     // one on each side of marker
@@ -1404,8 +1404,8 @@ namespace cje
                 case bwb.LegendDockStyle.DataModel:
                     // Unlike PositionLegend, yqs() and yqt() are used directly as pixel positions,
                     // with no 4000 scaling. The plot area is not changed.
-                    newX = legend.method_0().yqs();
-                    newY = legend.method_0().yqt();
+                    newX = legend.method_0().GetX();
+                    newY = legend.method_0().GetY();
                     legend.method_0().yqb.X = (int)newX;
                     legend.method_0().yqb.Y = (int)newY;
                     legend.method_0().yqb.Size = legendSize;
@@ -1427,7 +1427,7 @@ namespace cje
 
             if (!legend.method_0().imethod_3())
             {
-                Size size = legend.method_0().yqp();
+                Size size = legend.method_0().GetSize();
                 SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.method_0().GetOwner().Width, (float)legend.method_0().GetOwner().Height));
                 int itemWidth = ato.ChartMath.zcs(szMaxMarker.Width + szItems.Width);
                 // Flags method_6 false when at least two fixed-size items fit across the legend.
@@ -1550,7 +1550,7 @@ namespace cje
             int labelSpacing = legend.method_9();
             for (int j = 0; j < items.Count; j++)
             {
-                string text = (items.Item(j)).zgn();
+                string text = (items.Item(j)).GetText();
                 if (items.Item(j).IsDeleted)
                     continue;
 
@@ -1576,7 +1576,7 @@ namespace cje
             if (legend.method_1().HasAlternateSeries)
                 return legend.method_12();
 
-            float height = legend.method_0().yrc();
+            float height = legend.method_0().GetFontHeight();
             return new SizeF((float)legend.method_10(), height);
         }
         internal static SizeF MeasureLegendItemSizes(Graphics2.RenderContext context, bc.Legend legend, SizeF maxSize)
@@ -1593,7 +1593,7 @@ namespace cje
                 if (item.IsDeleted)
                     continue;
 
-                string text = item.zgn();
+                string text = item.GetText();
                 SizeF itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedText(context, text,
                     legend.method_0().Font, maxSize);
 
@@ -1612,7 +1612,7 @@ namespace cje
         }
         internal static void DrawLegendItems(Graphics2.RenderContext context, bc.Legend legend, bool reversed, age.ChartSeries series)
         {
-            legend.method_0().yqu();
+            legend.method_0().UpdateDrawBounds();
 
             // The entries come in plot order, reversed when reversed is true, so the legend order
             // follows the plot.
@@ -1620,7 +1620,7 @@ namespace cje
             int countLeg = listPoints.Count;
             l.ChartArea owner = legend.ysf();
 
-            caq.ChartDrawing.zea(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.method_0());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = GetLegendCellSize(context, legend);
@@ -1632,8 +1632,8 @@ namespace cje
             float maxLinesPerItem = 1;
             int columns = 1;
             int rows;
-            int columnWidth = legend.method_0().yqa.Width;
-            int rowHeight = legend.method_0().yqa.Height;
+            int columnWidth = legend.method_0().DrawBounds.Width;
+            int rowHeight = legend.method_0().DrawBounds.Height;
             float spacingLine = 0;
             float spacingColumn = 0;
             SizeF szLabel = SizeF.Empty;
@@ -1653,7 +1653,7 @@ namespace cje
             else
             {
                 // now find the maximum width or height of the labels
-                int maxMarkerWidth = legend.method_0().yqa.Width - legendSpacing;
+                int maxMarkerWidth = legend.method_0().DrawBounds.Width - legendSpacing;
                 int entryWidth = maxMarkerWidth - (int)maxMarkerSize.Width;
                 szLabel = new SizeF((float)entryWidth, seriesMaxHeight);
                 szSeries = MeasureLegendItemSizes(context, legend, szLabel);
@@ -1682,7 +1682,7 @@ namespace cje
                 // legend entries - this way our legend will be centered
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - szSeries.Height * rows) / rows;
-                maxLinesPerItem = ato.ChartMath.zcs(szSeries.Height / legend.method_0().yrc());
+                maxLinesPerItem = ato.ChartMath.zcs(szSeries.Height / legend.method_0().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -1702,8 +1702,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().yqa.X;
-            float y = legend.method_0().yqa.Y;
+            float x = legend.method_0().DrawBounds.X;
+            float y = legend.method_0().DrawBounds.Y;
 
             x += legendSpacing;
             x += (float)spacingLine / 2;
@@ -1712,7 +1712,7 @@ namespace cje
             // clip legends if they're too large
             GraphicsState state = context.ibl();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().yqa);
+            context.ibn(legend.method_0().DrawBounds);
 
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
@@ -1722,7 +1722,7 @@ namespace cje
 
                 // Entries starting below the legend bottom end the loop. A partly visible entry is
                 // drawn and clipped.
-                if (y > legend.method_0().yqa.Bottom)
+                if (y > legend.method_0().DrawBounds.Bottom)
                 {
                     break;
                 }
@@ -1731,18 +1731,18 @@ namespace cje
                 DrawLegendItem(context, legend, r1, pointLegendElement);
 
                 // get right label for this entry
-                string text = pointLegendElement.zgn();
+                string text = pointLegendElement.GetText();
                 PointF p = new PointF(x + maxMarkerSize.Width + legendLabelSpacing, y);
 
                 if (bSingleLine)
                 {
                     context.iat(text, legend.method_0().Font,
                        new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
-                    Size tempSize = legend.method_0().yqa.Size;
+                    Size tempSize = legend.method_0().DrawBounds.Size;
                     // If the legend is shorter than one text line, the label is measured in a box
                     // one line plus a pixel tall, so the measured width does not collapse.
-                    if (tempSize.Height < legend.method_0().yrc())
-                        tempSize.Height = ato.ChartMath.zcu(legend.method_0().yrc() + 1);
+                    if (tempSize.Height < legend.method_0().GetFontHeight())
+                        tempSize.Height = ato.ChartMath.zcu(legend.method_0().GetFontHeight() + 1);
                     SizeF labelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
                         legend.method_0().Font, tempSize);
                     // Advances by symbol, label and two label spacings, the same amounts
@@ -1763,7 +1763,7 @@ namespace cje
                     // entries and every row fills completely.
                     if ((i + 1) % columns == 0)
                     {
-                        x = legend.method_0().yqa.X + legendSpacing + (float)spacingLine / 2;
+                        x = legend.method_0().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
                         y += szSeries.Height;
                         y += spacingColumn;
                     }
@@ -1776,19 +1776,19 @@ namespace cje
         {
             // Line items draw only a horizontal line through the middle of the cell, with no box
             // or marker.
-            if (item.zgp() == brp.SeriesKind.Line)
+            if (item.GetKind() == brp.SeriesKind.Line)
             {
                 PointF point1 = new PointF(bounds.X,
                     bounds.Y + bounds.Height / 2);
                 PointF point2 = new PointF(bounds.Right,
                     bounds.Y + bounds.Height / 2);
-                Charting.Lines.LineHelper.DrawLinePoints(context, point1, point2, item.method_2().GetLine());
+                Charting.Lines.LineHelper.DrawLinePoints(context, point1, point2, item.GetTrendline().GetLine());
                 return;
             }
 
-            if (item.zgp() == brp.SeriesKind.Marker)
+            if (item.GetKind() == brp.SeriesKind.Marker)
             {
-                age.ChartSeries ser = item.method_0();
+                age.ChartSeries ser = item.GetSeries();
                 if (ser.method_37())
                 {
                     float size = legend.method_10();

@@ -33,7 +33,7 @@ namespace cjg
 		/// Writes the page into target, or into a stream of its own when target is null; heading
 		/// and the three lines form the part header written before the page in a package.
 		/// </summary>
-		internal void aqtl(bnk.ReportWriter target, string heading, string line1, string line2, string line3)
+		internal void WritePage(bnk.ReportWriter target, string heading, string line1, string line2, string line3)
 		{
 			bnk.ReportWriter writer = this.context.OpenOutput(target, heading, line1, line2, line3);
 			try

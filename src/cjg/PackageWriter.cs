@@ -32,7 +32,7 @@ namespace cjg
 		/// Opens the text writer over the buffer for the part list named by boundary. The same
 		/// writer is returned on later calls.
 		/// </summary>
-		internal bnk.ReportWriter nkw(string boundary)
+		internal bnk.ReportWriter GetWriter(string boundary)
 		{
 			if (this.writer == null)
 			{
@@ -46,7 +46,7 @@ namespace cjg
 		/// With closeStream, the buffer is closed as well; the callers pass false because the
 		/// buffer is copied afterwards.
 		/// </summary>
-		internal void nkx(string boundary, bool closeStream)
+		internal void EndPartList(string boundary, bool closeStream)
 		{
 			if (this.writer != null)
 			{
@@ -63,11 +63,11 @@ namespace cjg
 		/// <summary>
 		/// Writes the buffered package (source, already rewound) to the file at path.
 		/// </summary>
-		internal void nkz(string path, Stream source, Encoding textEncoding, string boundary)
+		internal void SaveToFile(string path, Stream source, Encoding textEncoding, string boundary)
 		{
 			using (FileStream target = new FileStream(path, FileMode.Create, FileAccess.Write))
 			{
-				this.nky(target, source, textEncoding, boundary);
+				this.SaveToStream(target, source, textEncoding, boundary);
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace cjg
 		/// Copies the buffered package (source, already rewound) into target. textEncoding and
 		/// boundary describe the package to the reader; the part content is copied as is.
 		/// </summary>
-		internal void nky(Stream target, Stream source, Encoding textEncoding, string boundary)
+		internal void SaveToStream(Stream target, Stream source, Encoding textEncoding, string boundary)
 		{
 			if (target == null)
 			{

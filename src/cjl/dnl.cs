@@ -13,9 +13,9 @@ namespace cjl
 		/// <summary>
 		/// Takes the fill and border of another wall.
 		/// </summary>
-		internal void sxy(dnl source)
+		internal void CopyWallFrom(dnl source)
 		{
-			kkf(source);
+			CopyFillAndLineFrom(source);
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace cjq
 		/// and are written from it, so their file records are dropped and only parts the loader
 		/// did not read are copied back.
 		/// </summary>
-		internal void mhq()
+		internal void DropLoadedParts()
 		{
 			for (int i = this.mhn.Count - 1; i >= 0; i--)
 			{
@@ -73,7 +73,7 @@ namespace cjq
 		/// <summary>
 		/// Registers relationship entries written by the save; they add up over one export.
 		/// </summary>
-		internal void mhv(ArrayList entries)
+		internal void AddLinks(ArrayList entries)
 		{
 			this.links.AddRange(entries);
 		}

@@ -37,12 +37,12 @@ namespace ckb
 		/// <summary>
 		/// The table the last aogw call read, or null when the part held none.
 		/// </summary>
-		internal Owners.ActionKey method_0()
+		internal Owners.ActionKey GetTable()
 		{
 			return this.table;
 		}
 
-		internal void aogw(XmlTextReader reader)
+		internal void Read(XmlTextReader reader)
 		{
 			reader.WhitespaceHandling = WhitespaceHandling.None;
 			reader.MoveToContent();
@@ -87,7 +87,7 @@ namespace ckb
 			{
 				this.table.method_20(totalsShown == _TRUEVALUE);
 			}
-			sheet.EnsureOutline().vyw(this.table);
+			sheet.EnsureOutline().Add(this.table);
 			if (reader.IsEmptyElement)
 			{
 				reader.Skip();

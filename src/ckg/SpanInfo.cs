@@ -10,21 +10,21 @@ namespace ckg
 	/// </summary>
 	internal class SpanInfo
 	{
-		internal int aqwq;
-		internal int aqwr;
-		internal Evaluation2.Cell aqws;
+		internal int Row;
+		internal int Column;
+		internal Evaluation2.Cell Cell;
 		internal ArrayList aqwt;
 		internal bb.CellFormat aqwu;
 		internal SpanInfo[] aqwv;
-		internal Links.HyperlinkModel aqww;
-		internal Excel.Comments.Model.Note aqwx;
-		internal int aqwy = 1;
-		internal int aqwz;
+		internal Links.HyperlinkModel Hyperlink;
+		internal Excel.Comments.Model.Note Note;
+		internal int RunLength = 1;
+		internal int StyleIndex;
 
 		/// <summary>
 		/// True when a merge starts here; the writer then writes the merged cells.
 		/// </summary>
-		internal bool method_0()
+		internal bool HasMerge()
 		{
 			return this.aqwu != null;
 		}
@@ -33,21 +33,21 @@ namespace ckg
 		/// True when the following empty cells may join this one into a run: there is no merge,
 		/// no data label, no hyperlink and no note here.
 		/// </summary>
-		internal bool method_1()
+		internal bool CanJoinRun()
 		{
-			return this.aqwu == null && this.aqwt == null && this.aqww == null && this.aqwx == null;
+			return this.aqwu == null && this.aqwt == null && this.Hyperlink == null && this.Note == null;
 		}
 
 		/// <summary>
 		/// The last column covered: the end of the merge, or of the run.
 		/// </summary>
-		internal int aqxa()
+		internal int GetLastColumn()
 		{
 			if (this.aqwu != null)
 			{
 				return this.aqwu.aqxe;
 			}
-			return this.aqwr + this.aqwy - 1;
+			return this.Column + this.RunLength - 1;
 		}
 	}
 }

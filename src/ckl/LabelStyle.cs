@@ -36,7 +36,7 @@ namespace ckl
 		/// <summary>
 		/// The axis the labels belong to.
 		/// </summary>
-		internal bgq.Axis method_0()
+		internal bgq.Axis GetAxis()
 		{
 			return axis;
 		}
@@ -84,12 +84,12 @@ namespace ckl
 		/// <summary>
 		/// True while the labels may be rotated automatically to fit.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsAutoRotation()
 		{
 			return autoRotation;
 		}
 
-		internal void vmethod_2(bool value)
+		internal void SetAutoRotation(bool value)
 		{
 			autoRotation = value;
 		}
@@ -123,7 +123,7 @@ namespace ckl
 		/// <summary>
 		/// True when the number format groups thousands.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool HasThousandsSeparator()
 		{
 			return numberFormat != null && numberFormat.IndexOf("#,#") >= 0;
 		}
@@ -161,12 +161,12 @@ namespace ckl
 		/// <summary>
 		/// Distance of the labels from the axis in pixels, worked out from Offset by the layout.
 		/// </summary>
-		internal int method_1()
+		internal int GetOffsetPixels()
 		{
 			return offsetPixels;
 		}
 
-		internal void method_2(int value)
+		internal void SetOffsetPixels(int value)
 		{
 			offsetPixels = value;
 		}
@@ -174,7 +174,7 @@ namespace ckl
 		/// <summary>
 		/// Height of one label line in pixels at 96 dpi.
 		/// </summary>
-		internal float zfb()
+		internal float GetFontHeight()
 		{
 			if (font == null)
 				return 0f;

@@ -7,7 +7,7 @@ namespace clb
 	/// </summary>
 	internal class CellStyle
 	{
-		internal bool armq;
+		internal bool IsEmptyPlaceholder;
 
 		private double? size;
 		private string name;
@@ -23,57 +23,57 @@ namespace clb
 		private string scheme;
 		private int index;
 
-		internal void arnm(double value)
+		internal void SetSize(double value)
 		{
 			this.size = value;
 		}
 
-		internal void arno(string value)
+		internal void SetName(string value)
 		{
 			this.name = value;
 		}
 
-		internal void method_9(int value)
+		internal void SetFamily(int value)
 		{
 			this.family = value;
 		}
 
-		internal void arnk(bool value)
+		internal void SetItalic(bool value)
 		{
 			this.italic = value;
 		}
 
-		internal void arni(bool value)
+		internal void SetBold(bool value)
 		{
 			this.bold = value;
 		}
 
-		internal void method_3(k.UnderlineStyle value)
+		internal void SetUnderline(k.UnderlineStyle value)
 		{
 			this.underline = value;
 		}
 
-		internal void method_11(Fills.ColorChoice value)
+		internal void SetColor(Fills.ColorChoice value)
 		{
 			this.color = value;
 		}
 
-		internal void method_14(short value)
+		internal void SetCharset(short value)
 		{
 			this.charset = value;
 		}
 
-		internal void arnq(bool value)
+		internal void SetStrikeout(bool value)
 		{
 			this.strikeout = value;
 		}
 
-		internal void arns(bool value)
+		internal void SetSuperscript(bool value)
 		{
 			this.superscript = value;
 		}
 
-		internal void arnu(bool value)
+		internal void SetSubscript(bool value)
 		{
 			this.subscript = value;
 		}
@@ -81,22 +81,22 @@ namespace clb
 		/// <summary>
 		/// The font scheme (major or minor theme font), or null.
 		/// </summary>
-		internal string method_0()
+		internal string GetScheme()
 		{
 			return this.scheme;
 		}
 
-		internal void method_1(string value)
+		internal void SetScheme(string value)
 		{
 			this.scheme = value;
 		}
 
-		internal int method_12()
+		internal int GetIndex()
 		{
 			return this.index;
 		}
 
-		internal void method_13(int value)
+		internal void SetIndex(int value)
 		{
 			this.index = value;
 		}
@@ -104,7 +104,7 @@ namespace clb
 		/// <summary>
 		/// Applies the properties that were read to format.
 		/// </summary>
-		internal void arnx(App.Formatting2.CellFormat format)
+		internal void ApplyTo(App.Formatting2.CellFormat format)
 		{
 			if (this.name != null)
 			{
@@ -155,9 +155,9 @@ namespace clb
 		/// <summary>
 		/// Applies the properties that were read to the font of a differential style.
 		/// </summary>
-		internal void arnw(Formatting3.CellStyle style)
+		internal void ApplyTo(Formatting3.CellStyle style)
 		{
-			this.arnx(style.Properties());
+			this.ApplyTo(style.Properties());
 		}
 	}
 }

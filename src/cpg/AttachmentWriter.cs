@@ -16,8 +16,8 @@ namespace cpg
 
 		internal AttachmentWriter(byq.AttachmentData attachment)
 		{
-			byte[] name = bma.ConditionRecord.UnicodeString(attachment.vqp());
-			byte[] value = attachment.vqt() == null ? new byte[0] : Encoding.Unicode.GetBytes(attachment.vqt());
+			byte[] name = bma.ConditionRecord.UnicodeString(attachment.GetName());
+			byte[] value = attachment.GetValue() == null ? new byte[0] : Encoding.Unicode.GetBytes(attachment.GetValue());
 			this.data = new byte[name.Length + value.Length];
 			Array.Copy(name, 0, this.data, 0, name.Length);
 			Array.Copy(value, 0, this.data, name.Length, value.Length);

@@ -167,7 +167,7 @@ namespace dy
 			if (entry.method_2() != null)
 			{
 				float middle = rect.Y + rect.Height / 2f;
-				entry.method_2().method_1().DrawLine(rect.X, middle, rect.Right, middle);
+				entry.method_2().GetLine().DrawLine(rect.X, middle, rect.Right, middle);
 			}
 		}
 
@@ -329,7 +329,7 @@ namespace dy
 		private static SizeF MeasureEntry(Graphics2.RenderContext context, object[] entry, SizeF key)
 		{
 			Font font = (Font)entry[1];
-			SizeF text = font == null ? SizeF.Empty : ced.TextMeasurer.abft(context, (string)entry[0], font);
+			SizeF text = font == null ? SizeF.Empty : ced.TextMeasurer.MeasureUnboundedSize(context, (string)entry[0], font);
 			return new SizeF(key.Width + aboz + text.Width + aboz, Math.Max(key.Height, text.Height) + 2);
 		}
 

@@ -68,10 +68,10 @@ namespace gl {
 
 		internal void Add(bwf.DrawingObject item) {
 			InnerList.Add(item);
-			if (item.method_23() == 0)
-				item.method_24((ushort)++maxObjectId);
-			else if (item.method_23() > maxObjectId)
-				maxObjectId = item.method_23();
+			if (item.GetObjectId() == 0)
+				item.SetObjectId((ushort)++maxObjectId);
+			else if (item.GetObjectId() > maxObjectId)
+				maxObjectId = item.GetObjectId();
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace gl {
 			Media.MediaItem item = new Media.MediaItem(this);
 			Add(item);
 			item.SetPlacement(yg.Direction.Move);
-			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.SetCorners(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
 			item.SetMediaKind((bql.FormatKind)kind);
 			byte[] contents = new byte[length];
 			Array.Copy(data, contents, length);
@@ -133,9 +133,9 @@ namespace gl {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.kti != null)
 					item.kti = App.Transcoding.Transcoder.Encode(item.kti, -1, 0, 0, false);
-				byte[] range = item.method_58();
+				byte[] range = item.GetInputRangeBytes();
 				if (range != null)
-					item.method_59(App.Transcoding.Transcoder.Encode(range, -1, 0, 0, false));
+					item.SetInputRangeBytes(App.Transcoding.Transcoder.Encode(range, -1, 0, 0, false));
 			}
 		}
 
@@ -146,9 +146,9 @@ namespace gl {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.kti != null)
 					item.kti = App.Recoding.BlockTranscoder.Decode(item.kti, -1);
-				byte[] range = item.method_58();
+				byte[] range = item.GetInputRangeBytes();
 				if (range != null)
-					item.method_59(App.Recoding.BlockTranscoder.Decode(range, -1));
+					item.SetInputRangeBytes(App.Recoding.BlockTranscoder.Decode(range, -1));
 			}
 		}
 
@@ -158,7 +158,7 @@ namespace gl {
 		/// </summary>
 		internal void vhf(bwf.DrawingObject item, Grouping.ShapeGroup group) {
 			if (group != null) {
-				item.method_14(group);
+				item.SetParent(group);
 				group.GetChildren().Add(item);
 				return;
 			}
@@ -263,9 +263,9 @@ namespace gl {
 		internal bwf.DrawingObject CreateOffset(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreateShape(kind);
 			item.SetPlacement(yg.Direction.Move);
-			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
-			item.kwv(height);
-			item.kwn(width);
+			item.SetCorners(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.SetHeight(height);
+			item.SetWidth(width);
 			return item;
 		}
 
@@ -276,7 +276,7 @@ namespace gl {
 		internal bwf.DrawingObject CreateAnchored(bwq.ItemKind kind, yg.Direction placement, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2, byte[] data) {
 			bwf.DrawingObject item = CreateShape(kind);
 			item.SetPlacement(placement);
-			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
+			item.SetCorners(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
 			if (data != null && item is Imaging.PictureElement)
 				((Imaging.PictureElement)item).SetImageIndex(vhd((Imaging.PictureElement)item, new System.IO.MemoryStream(data)));
 			return item;
@@ -358,16 +358,16 @@ namespace gl {
 		internal bwf.DrawingObject CreatePresetOffset(xm.ControlSize shapeType, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
 			item.SetPlacement(yg.Direction.Move);
-			item.kvc(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
-			item.kwv(height);
-			item.kwn(width);
+			item.SetCorners(row, rowOffset, column, columnOffset, row, rowOffset, column, columnOffset);
+			item.SetHeight(height);
+			item.SetWidth(width);
 			return item;
 		}
 
 		internal bwf.DrawingObject CreatePresetAnchored(xm.ControlSize shapeType, int row1, int rowOffset1, int column1, int columnOffset1, int row2, int rowOffset2, int column2, int columnOffset2) {
 			bwf.DrawingObject item = CreatePreset(shapeType, 0, 0, 0, 0);
 			item.SetPlacement(yg.Direction.MoveAndSize);
-			item.kvc(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
+			item.SetCorners(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
 			return item;
 		}
 
@@ -375,7 +375,7 @@ namespace gl {
 
 		private bwf.DrawingObject CreateControl(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreateShape(kind);
-			item.kuz(row, rowOffset, column, columnOffset, height, width);
+			item.MoveAndResize(row, rowOffset, column, columnOffset, height, width);
 			return item;
 		}
 
@@ -405,7 +405,7 @@ namespace gl {
 		internal void GroupShapes(Grouping.ShapeGroup group, bwf.DrawingObject[] children) {
 			foreach (bwf.DrawingObject child in children) {
 				InnerList.Remove(child);
-				child.method_14(group);
+				child.SetParent(group);
 				group.GetChildren().Add(child);
 			}
 		}
@@ -425,9 +425,9 @@ namespace gl {
 				int from = item.GetFromRow();
 				int to = item.GetToRow();
 				if (from >= start) {
-					item.kvu(Math.Max(start, from + count));
+					item.SetTopRow(Math.Max(start, from + count));
 				} else if (to >= start && !keepSize && item.GetEditMode() == yg.Direction.MoveAndSize) {
-					item.kvc(from, item.GetRowOffset(), item.GetFromColumn(), 0, Math.Max(from, to + count), 0, item.GetToColumn(), 0);
+					item.SetCorners(from, item.GetRowOffset(), item.GetFromColumn(), 0, Math.Max(from, to + count), 0, item.GetToColumn(), 0);
 				}
 			}
 		}
@@ -442,9 +442,9 @@ namespace gl {
 				int from = item.GetFromColumn();
 				int to = item.GetToColumn();
 				if (from >= start) {
-					item.kvy(Math.Max(start, from + count));
+					item.SetLeftColumn(Math.Max(start, from + count));
 				} else if (to >= start && !keepSize && item.GetEditMode() == yg.Direction.MoveAndSize) {
-					item.kvc(item.GetFromRow(), 0, from, item.GetColumnOffset(), item.GetToRow(), 0, Math.Max(from, to + count), 0);
+					item.SetCorners(item.GetFromRow(), 0, from, item.GetColumnOffset(), item.GetToRow(), 0, Math.Max(from, to + count), 0);
 				}
 			}
 		}
@@ -460,9 +460,9 @@ namespace gl {
 				if (row < range.RowStart || row > range.RowEnd || column < range.ColumnStart || column > range.ColumnEnd)
 					continue;
 				if (direction == acx.BoundsSource.Down || direction == acx.BoundsSource.Up)
-					item.kvu(Math.Max(0, row + count));
+					item.SetTopRow(Math.Max(0, row + count));
 				else
-					item.kvy(Math.Max(0, column + count));
+					item.SetLeftColumn(Math.Max(0, column + count));
 			}
 		}
 
@@ -476,7 +476,7 @@ namespace gl {
 				if (row < sourceStart || row >= sourceStart + count)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, null);
-				copy.kvu(row - sourceStart + destinationStart);
+				copy.SetTopRow(row - sourceStart + destinationStart);
 			}
 		}
 
@@ -486,7 +486,7 @@ namespace gl {
 				if (column < sourceStart || column >= sourceStart + count)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, null);
-				copy.kvy(column - sourceStart + destinationStart);
+				copy.SetLeftColumn(column - sourceStart + destinationStart);
 			}
 		}
 
@@ -511,8 +511,8 @@ namespace gl {
 				if (row < sourceRange.RowStart || row > sourceRange.RowEnd || column < sourceRange.ColumnStart || column > sourceRange.ColumnEnd)
 					continue;
 				bwf.DrawingObject copy = CopyOf(item, state);
-				copy.kvu(row + rowShift);
-				copy.kvy(column + columnShift);
+				copy.SetTopRow(row + rowShift);
+				copy.SetLeftColumn(column + columnShift);
 			}
 		}
 
@@ -531,7 +531,7 @@ namespace gl {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.kti != null)
 					Serialization2.PayloadCodec.WriteHashtable(item.kti, -1, item.kti.Length - 1, mapping, workbook);
-				byte[] range = item.method_58();
+				byte[] range = item.GetInputRangeBytes();
 				if (range != null)
 					Serialization2.PayloadCodec.WriteHashtable(range, -1, range.Length - 1, mapping, workbook);
 			}

@@ -29,9 +29,9 @@ namespace oy
             GraphicsPath path = new GraphicsPath();
             for (int i = 0; i < 4; i++)
             {
-                PointF outer = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.acpm(i * 90)) * width / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.acpm(i * 90)) * height / 2.0));
-                PointF inner = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.acpm(45 + i * 90)) * innerWidth / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.acpm(45 + i * 90)) * innerHeight / 2.0));
-                PointF next = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.acpm((i + 1) * 90)) * width / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.acpm((i + 1) * 90)) * height / 2.0));
+                PointF outer = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.DegreesToRadians(i * 90)) * width / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.DegreesToRadians(i * 90)) * height / 2.0));
+                PointF inner = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.DegreesToRadians(45 + i * 90)) * innerWidth / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.DegreesToRadians(45 + i * 90)) * innerHeight / 2.0));
+                PointF next = new PointF((float)(centreX + Math.Cos(cco.AngleMath2.DegreesToRadians((i + 1) * 90)) * width / 2.0), (float)(centreY - Math.Sin(cco.AngleMath2.DegreesToRadians((i + 1) * 90)) * height / 2.0));
                 path.AddLine(outer, inner);
                 path.AddLine(inner, next);
             }

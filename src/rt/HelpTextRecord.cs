@@ -21,7 +21,7 @@ namespace rt
 		/// </summary>
 		internal void SetValue(cae.CellValue value)
 		{
-			this.data = value.sat() != null ? value.sat().ExportBytes : null;
+			this.data = value.GetPictureIfPresent() != null ? value.GetPictureIfPresent().ExportBytes : null;
 			if (this.data == null)
 			{
 				this.data = new byte[0];

@@ -95,7 +95,7 @@ namespace tq
                 {
                     return false;
                 }
-                if (!area.zdz(other.GetArea()))
+                if (!area.IsSameAs(other.GetArea()))
                 {
                     return false;
                 }

@@ -92,7 +92,7 @@ namespace App.Charting
 			axis.GetTickLabelStyle();
 			area.GetSeriesCollection().GetFirstGroup();
 			area.GetSeriesCollection().GetGroupLists();
-			float labelOffset = axis.GetTickLabelStyle().method_1();
+			float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 			// A shown data table forces the between-categories layout.
 			bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
 			// With between-categories, each category owns a slot and its label is centred in it: N
@@ -622,7 +622,7 @@ namespace App.Charting
 				LabelStyle style = axis.GetTickLabelStyle();
 				ArrayList labels = area.GetSeriesCollection().GetFirstGroup();
 				ArrayList[] labelGroups = area.GetSeriesCollection().GetGroupLists();
-				float labelOffset = axis.GetTickLabelStyle().method_1();
+				float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 				bool betweenCategories = axis.AxisBetweenCategories || area.IsDataTableShown;
 				bool shiftToTicks = betweenCategories;
 				int divisions;
@@ -884,7 +884,7 @@ namespace App.Charting
 				area.GetSeriesCollection();
 				LabelStyle style = axis.GetTickLabelStyle();
 				ArrayList labels = area.GetSeriesCollection().GetFirstGroup();
-				float labelOffset = axis.GetTickLabelStyle().method_1();
+				float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 				double angle = 1.5707963267948966;
 				if (points[1].X != points[0].X)
 				{

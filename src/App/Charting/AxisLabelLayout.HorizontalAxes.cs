@@ -28,7 +28,7 @@ namespace App.Charting
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
 			float labelTop = 0;
 			alf.TextAlignment alignment = alf.TextAlignment.om;
-			float labelOffset = axis.GetTickLabelStyle().method_1();
+			float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 			// Major and minor tick lengths are added so category labels start beyond both tick
 			// marks.
 			if (axis.ynw != 0)
@@ -362,7 +362,7 @@ namespace App.Charting
 			l.ChartArea area = axis.GetChartArea();
 			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
 			float labelTop = 0;
-			float labelOffset = axis.GetTickLabelStyle().method_1();
+			float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 			// Only the major tick length is added here.
 			if (axis.ynw != 0)
 				labelOffset += axis.method_18();

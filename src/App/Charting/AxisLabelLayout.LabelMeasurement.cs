@@ -138,7 +138,7 @@ namespace App.Charting {
                 int maxHeight = 0;
                 int startOverflow = 0;
                 int endOverflow = 0;
-                if (labelStyle.vmethod_1())
+                if (labelStyle.IsAutoRotation())
                 {
                     // Share of the plot's cross dimension offered to the labels. It shrinks by 4/5
                     // per pass while labels use under half the cell: 0.55, 0.44, 0.352, 0.2816.
@@ -291,7 +291,7 @@ namespace App.Charting {
                             // pass.
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             // Texts depend only on the values, so they are built on the first pass
@@ -542,7 +542,7 @@ namespace App.Charting {
                     {
                         if (i == 0)
                         {
-                            axis.GetTickLabelStyle().method_2(ato.ChartMath.zcu(charSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcu(charSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -647,7 +647,7 @@ namespace App.Charting {
                         if (i == 0)
                         {
                             sampleSize = TextMeasurement.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(240504), labelStyle.Font);
-                            axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -883,7 +883,7 @@ namespace App.Charting {
                         {
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcu(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcu(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             if (pass <= 0)

@@ -115,15 +115,15 @@ namespace App.Charting
                 {
                     // Automatic rotation is kept only for category axes that are sloped and
                     // shallow, and for value axes that are shallow. Otherwise labels start flat.
-                    if (labelStyle.vmethod_1() && (isHorizontal || !isShallow))
+                    if (labelStyle.IsAutoRotation() && (isHorizontal || !isShallow))
                     {
-                        labelStyle.vmethod_2(false);
+                        labelStyle.SetAutoRotation(false);
                         labelStyle.Rotation = 0;
                     }
                 }
-                else if (labelStyle.vmethod_1() && !isShallow)
+                else if (labelStyle.IsAutoRotation() && !isShallow)
                 {
-                    labelStyle.vmethod_2(false);
+                    labelStyle.SetAutoRotation(false);
                     labelStyle.Rotation = 0;
                 }
 
@@ -152,7 +152,7 @@ namespace App.Charting
                 int endMargin = 0;
 
                 // Rotation will occur
-                if (labelStyle.vmethod_1())
+                if (labelStyle.IsAutoRotation())
                 {
                     float heightFraction = 0.55F;
                     // The sample sentence gives a typical line height for the fit tests, and a
@@ -299,7 +299,7 @@ namespace App.Charting
                             // Set once per pass, on the first tick: the sample width times the
                             // label offset, divided by the area scale, then rounded by
                             // ChartMath.zcs.
-                            if (i == 0) axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                            if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             string text = "";
                             text = FormatCategoryLabel(axis, ticks[i]);
                             if (isCategoryAxis)
@@ -460,7 +460,7 @@ namespace App.Charting
                                 // Here the shorter sample is measured only to scale the label
                                 // offset.
                                 sampleSize = TextMeasurer.MeasureTextBox(context, @"Wygz doi", labelStyle.Font);
-                                axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             }
 
                             // Apply the label format
@@ -880,7 +880,7 @@ namespace App.Charting
 
                             for (int i = 0; i < ticks.Count; i++)
                             {
-                                if (i == 0) axis.GetTickLabelStyle().method_2(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                                if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                                 string text = "";
                                 text = FormatCategoryLabel(axis, ticks[i]);
                                 if (isCategoryAxis)

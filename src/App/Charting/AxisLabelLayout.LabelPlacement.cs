@@ -156,7 +156,7 @@ namespace App.Charting
 			for(int order =0 ;order< arrCollection.Count ;order++)
 			{
 				cfk.ChartLabel obj = (cfk.ChartLabel)arrCollection[order];
-				string data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.method_0().GetChartArea().vmethod_2(), obj.Tag(), obj.Text(), obj.IsVisible());
+				string data = App.Charts.Labels.DataLabelLayout.FormatValue(prop.GetAxis().GetChartArea().vmethod_2(), obj.Tag(), obj.Text(), obj.IsVisible());
 				Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(p,data,nRotation,prop.Font,maxAllowedSize,alf.TextAlignment.Center,alf.TextAlignment.Center);
 				if (size.Width > maxWidth)
 					maxWidth = size.Width ;
@@ -242,7 +242,7 @@ namespace App.Charting
 		internal static string FormatCategoryLabel(bgq.Axis axisInfo, object value)
 		{
 			string format = axisInfo.GetTickLabelStyle().imethod_0();
-			bool isThousourSeperator = axisInfo.GetTickLabelStyle().vmethod_0();
+			bool isThousourSeperator = axisInfo.GetTickLabelStyle().HasThousandsSeparator();
 			string strData = "";
 			// On a time-scale category axis the value's text must parse as an integer serial date;
 			// a fractional serial throws here.

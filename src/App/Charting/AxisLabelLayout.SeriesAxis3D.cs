@@ -61,7 +61,7 @@ namespace App.Charting
 
 			ArrayList values = axis.ynv;
 			float labelX = 0;
-			float fontHeight = axis.GetTickLabelStyle ().method_1 ();
+			float fontHeight = axis.GetTickLabelStyle ().GetOffsetPixels ();
 			float halfLabelHeight = axis.ynq / 2f;
 			alf.TextAlignment horizontalAlignment = alf.TextAlignment.Right;
 			// The label box sits left of the axis, a font height away, and is right-aligned so the
@@ -489,7 +489,7 @@ namespace App.Charting
 			ckl.LabelStyle labelStyle = axis.GetTickLabelStyle ();
 			area.GetSeriesCollection ().GetFirstGroup ();
 
-			float fontHeight = axis.GetTickLabelStyle ().method_1 ();
+			float fontHeight = axis.GetTickLabelStyle ().GetOffsetPixels ();
 
 			// Calculate the slope of the axis line
 			double angle = edge [1].X == edge [0].X ? Math.PI / 2 : Math.Atan (Math.Abs ((edge [0].Y - edge [1].Y) / (edge [1].X - edge [0].X)));

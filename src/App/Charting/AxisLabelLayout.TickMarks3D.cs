@@ -855,7 +855,7 @@ namespace App.Charting
                 r2[0].X += pos;
 
             float coordinate = 0;
-            float width = axis.GetTickLabelStyle().method_1();
+            float width = axis.GetTickLabelStyle().GetOffsetPixels();
             TextAlignment align = TextAlignment.Right;
             // Labels sit right-aligned in a box of width yns whose right side lies one label-width
             // left of the edge.

@@ -32,7 +32,7 @@ namespace App.Charting
 			l.ChartArea area = axis.GetChartArea();
 			float labelX=0;
 			float textX=0;
-			float offset=axis.method_18() + axis.method_20() + axis.GetTickLabelStyle().method_1();
+			float offset=axis.method_18() + axis.method_20() + axis.GetTickLabelStyle().GetOffsetPixels();
 			float halfHeight=axis.ynq/2f;
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
 			float labelExtent=0;
@@ -397,7 +397,7 @@ namespace App.Charting
 			l.ChartArea area=axis.GetChartArea();
 			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
 			float labelX=0;
-			float offset=axis.GetTickLabelStyle().method_1();
+			float offset=axis.GetTickLabelStyle().GetOffsetPixels();
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
 			if(axis.ynw == 1)
 				labelX=bounds.X - axis.ynp - offset;
@@ -593,7 +593,7 @@ namespace App.Charting
 				LineHelper.DrawLine(context , bounds.X , axisPosition , bounds.Right , axisPosition, axis.method_6());
 				cob.ChartTextItem textItem=axis.GetDisplayUnit();
 				float labelY=0;
-				float offset=axis.GetTickLabelStyle().method_1();
+				float offset=axis.GetTickLabelStyle().GetOffsetPixels();
 				// The title text item is placed beyond the labels, below them when they are below
 				// the plot and above otherwise. It is right-aligned to the plot.
 				if(axis.ynw == 1)
@@ -738,7 +738,7 @@ namespace App.Charting
 					labels=area.GetSeriesCollection().GetSecondGroup();
 					area.GetSeriesCollection().GetSortedGroups();
 				}
-				float offset=axis.GetTickLabelStyle().method_1();
+				float offset=axis.GetTickLabelStyle().GetOffsetPixels();
 				int count=Charting11.AxisScaleHelper.GetMaxPointCount(seriesCollection.GetInnerList());
 				// A full turn is split evenly over the largest point count among the series. With
 				// count 0 the loop body never runs.

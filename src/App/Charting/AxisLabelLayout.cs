@@ -617,8 +617,8 @@ namespace App.Charting
             // Minor ticks come after every label and major tick. The text item is then sized to
             // bounds and drawn last.
             DrawMinorTickMarks(context, axis, needInverted, locationX, bounds.Y, bounds.Bottom);
-            textItem.method_2().yqv(bounds.Width);
-            textItem.method_2().yqw(bounds.Height);
+            textItem.method_2().SetMaxWidth(bounds.Width);
+            textItem.method_2().SetMaxHeight(bounds.Height);
             CellTextRenderer.DrawFormattedText(axis.GetChartArea(), textItem);
         }
 

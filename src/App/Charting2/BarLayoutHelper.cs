@@ -199,7 +199,7 @@ namespace App.Charting2
 			// The point's own InvertIfNegative applies when its FillStyle.zdw is false; otherwise
 			// the series value is used.
 			bool invert = pt.GetEnvironment().Initialize().method_7().InvertIfNegative;
-			if (!pt.GetFill().zdw) invert = pt.GetFill().InvertIfNegative;
+			if (!pt.GetFill().IsAutomatic) invert = pt.GetFill().InvertIfNegative;
 			bool b = false;
 			// Inversion applies only when the bar reaches more than 2 px past the origin on the
 			// negative side: left on a normal axis, right on a reversed one.
@@ -331,8 +331,8 @@ namespace App.Charting2
 
 			el.GetSeries().yqb = new Rectangle(ato.ChartMath.zcu(x2f),
 				ato.ChartMath.zcu(bshz),ato.ChartMath.zcs(fp.Width),ato.ChartMath.zcs(fp.Height));
-			el.GetSeries().yqu();
-			DataLabelLayout.DrawLabelInRectangle(g,i,sg,si,ti,el.GetSeries().yqa);
+			el.GetSeries().UpdateDrawBounds();
+			DataLabelLayout.DrawLabelInRectangle(g,i,sg,si,ti,el.GetSeries().DrawBounds);
 		}
 
 		/// <summary>

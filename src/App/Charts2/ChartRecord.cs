@@ -50,13 +50,13 @@ namespace App.Charts2
 				SetPayloadLength((short)(44 + stringSize));
 				Payload = new byte[(int)GetPayloadLength()];
 				int offset = 0;
-				Designer.ProjectDocument document = series.oqj;
+				Designer.ProjectDocument document = series.Owner;
 				WriteRange(Payload, 0, document.Bounds());
 				offset = 0 + 8;
 				Geometry3.Extent range = document.PrimaryRange();
 				// The first data row is one past the end row of the primary range.
 				int firstDataRow = range.RowEnd + 1;
-				if (series.oql.Count() != 0 && series.oqm.Count() != 0 && series.oqn.Count() == 0)
+				if (series.DataFields.Count() != 0 && series.ColumnFields.Count() != 0 && series.RowFields.Count() == 0)
 				{
 					firstDataRow = range.RowEnd + 1;
 				}
@@ -72,7 +72,7 @@ namespace App.Charts2
 				Array.Copy(BitConverter.GetBytes((short)0), 0, Payload, offset + 2, 2);
 				offset += 4;
 				// With fewer than two oql entries, the axis code is 1 and the position is 0xFFFF.
-				if (series.oql.Count() < 2)
+				if (series.DataFields.Count() < 2)
 				{
 					Array.Copy(BitConverter.GetBytes((short)1), 0, Payload, offset, 2);
 					Array.Copy(BitConverter.GetBytes((ushort)65535), 0, Payload, offset + 2, 2);
@@ -104,16 +104,16 @@ namespace App.Charts2
 					}
 				}
 				offset += 4;
-				int count = series.oqk.Count();
+				int count = series.Fields.Count();
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset, 2);
 				offset += 2;
-				count = series.oqm.Count();
+				count = series.ColumnFields.Count();
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset, 2);
-				count = series.oqn.Count();
+				count = series.RowFields.Count();
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset + 2, 2);
-				count = series.oqo.Count();
+				count = series.PageFields.Count();
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset + 4, 2);
-				count = series.oql.Count();
+				count = series.DataFields.Count();
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset + 6, 2);
 				offset += 8;
 				int[] counts = new int[2]
@@ -127,9 +127,9 @@ namespace App.Charts2
 				Array.Copy(BitConverter.GetBytes((short)counts[0]), 0, Payload, offset, 2);
 				Array.Copy(BitConverter.GetBytes((short)counts[1]), 0, Payload, offset + 2, 2);
 				offset += 4;
-				Array.Copy(BitConverter.GetBytes(series.oqr), 0, Payload, offset, 2);
+				Array.Copy(BitConverter.GetBytes(series.Flags), 0, Payload, offset, 2);
 				offset += 2;
-				Array.Copy(BitConverter.GetBytes(series.oqs), 0, Payload, offset, 2);
+				Array.Copy(BitConverter.GetBytes(series.AutoFormatIndex), 0, Payload, offset, 2);
 				offset += 2;
 				// The character counts of both strings come before their text, which is written in
 				// the same order.

@@ -3357,7 +3357,7 @@ namespace App.DateParsing
         }
 
         // The cell loaders call the parse and its format through ParserBase.
-        internal override object qku(string text)
+        internal override object ParseValue(string text)
         {
             return ParseText(text);
         }

@@ -366,8 +366,8 @@ namespace App.Packets
 			writer.Write((ushort)0);
 			writer.Write((byte)0);
 			writer.Write((byte)entries.Count);
-			writer.Write((byte)global::atu.Codec.EncodeScopeTarget(icons.afgu()));
-			writer.Write((byte)((icons.afgy() ? 0 : 1) | (icons.afha() ? 4 : 0)));
+			writer.Write((byte)global::atu.Codec.EncodeScopeTarget(icons.GetKind()));
+			writer.Write((byte)((icons.GetShowValue() ? 0 : 1) | (icons.IsReversed() ? 4 : 0)));
 			for (int i = 0; i < entries.Count; i++)
 			{
 				global::App.Charting.Data.CellData threshold = entries.GetItem(i);

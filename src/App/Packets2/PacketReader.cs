@@ -92,7 +92,7 @@ namespace App.Packets2
 			table.wao(extent.ColumnStart);
 			table.waq(extent.RowEnd);
 			table.was(extent.ColumnEnd);
-			sheet.EnsureOutline().vyw(table);
+			sheet.EnsureOutline().Add(table);
 			int num;
 			num = BitConverter.ToInt32(buffer, 16);
 			table.method_14(atu.Codec.mgn(num));

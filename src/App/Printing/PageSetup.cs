@@ -2163,7 +2163,7 @@ public class PageSetup
         PictureElement picture = new PictureElement(this.GetDrawingObjects());
         MemoryStream memoryStream = new MemoryStream(imageData);
         picture.SetImageIndex(this.GetDrawingObjects().vhd(picture, memoryStream));
-        picture.method_29(null);
+        picture.SetObjectRecord(null);
         memoryStream.Close();
         picture.GetLayout().GetProperties().pyh(50048, PropertyType.String, name);
         picture.GetLayout().method_7().method_4(Direction.None);

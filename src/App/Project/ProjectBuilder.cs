@@ -52,7 +52,7 @@ namespace App.Project
 				LoadPageDocument();
 				CollectFileRecords();
 				LoadBooks();
-				workbook.kdy.mhq();
+				workbook.kdy.DropLoadedParts();
 				workbook.Worksheets().GetGuard().BindExternalLinks(workbook.Worksheets().ExternalLinks());
 				workbook.Worksheets().GetNamedItems().mpn(true);
 				if (workbook.kht())
@@ -195,7 +195,7 @@ namespace App.Project
 				// vyz is called only on outlines that hold entries.
 				if (sheet.EnsureOutline() != null && sheet.EnsureOutline().Count > 0)
 				{
-					sheet.EnsureOutline().vyz();
+					sheet.EnsureOutline().UpdateColumnNames();
 				}
 			}
 		}
@@ -305,7 +305,7 @@ namespace App.Project
 						if (archive.FindEntry(text3, true) != -1)
 						{
 							XmlTextReader xmlTextReader = OpenXml(archive, text3);
-							record.akry = btw.HeaderWriter.akrb(xmlTextReader);
+							record.akry = btw.HeaderWriter.ReadEntries(xmlTextReader);
 							xmlTextReader.Close();
 						}
 						workbook.kdy.mhn.Add(record);
@@ -322,10 +322,10 @@ namespace App.Project
 				return;
 			}
 			XmlTextReader xmlTextReader = OpenXml(archive, text);
-			Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+			Hashtable hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 			xmlTextReader.Close();
-			workbook.kdy.mhm = btw.HeaderWriter.akrj(hashtable, Config2.FeatureFlags.atbh(256438));
-			btw.HeaderWriter.akrk(hashtable, workbook.kdy.mhm, Config2.FeatureFlags.atbh(256592));
+			workbook.kdy.mhm = btw.HeaderWriter.FindEntriesByType(hashtable, Config2.FeatureFlags.atbh(256438));
+			btw.HeaderWriter.AddEntriesByType(hashtable, workbook.kdy.mhm, Config2.FeatureFlags.atbh(256592));
 		}
 
 		private void VerifyMainPart()
@@ -427,7 +427,7 @@ namespace App.Project
 					if (archive.FindEntry(text2, true) != -1)
 					{
 						XmlTextReader xmlTextReader = OpenXml(archive, text2);
-						hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+						hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 						xmlTextReader.Close();
 					}
 					XmlTextReader xmlTextReader2 = OpenXml(archive, text);
@@ -470,12 +470,12 @@ namespace App.Project
 				{
 					xmlTextReader = OpenXml(archive, text2);
 				}
-				Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+				Hashtable hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 				// Headers are handed to the registry here, before any step that calls
 				// FetchHeaders.
 				registry.AssignHeaders(hashtable);
 				xmlTextReader.Close();
-				App.Data.ConnectionSettings settings = btw.HeaderWriter.akrg(hashtable, Config2.FeatureFlags.atbh(257372));
+				App.Data.ConnectionSettings settings = btw.HeaderWriter.FindEntryByType(hashtable, Config2.FeatureFlags.atbh(257372));
 				if (settings != null)
 				{
 					workbook.kdy.mhf = Config2.FeatureFlags.atbh(257506) + settings.Location;
@@ -488,7 +488,7 @@ namespace App.Project
 		{
 			if (Config2.FeatureFlags.atbg(13000))
 			{
-				App.Data.ConnectionSettings settings = btw.HeaderWriter.akrg(registry.FetchHeaders(), Config2.FeatureFlags.atbh(257516));
+				App.Data.ConnectionSettings settings = btw.HeaderWriter.FindEntryByType(registry.FetchHeaders(), Config2.FeatureFlags.atbh(257516));
 				if (settings == null)
 				{
 					// mhg ends true only when the patch part exists; mhi is set to the path even
@@ -556,7 +556,7 @@ namespace App.Project
 			{
 				bux.GraphicsLoader graphicsLoader = new bux.GraphicsLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
-				graphicsLoader.akqo(xmlTextReader);
+				graphicsLoader.Read(xmlTextReader);
 				xmlTextReader.Close();
 			}
 		}
@@ -663,7 +663,7 @@ namespace App.Project
 		{
 			if (Config2.FeatureFlags.atbg(13008))
 			{
-				ArrayList arrayList = btw.HeaderWriter.akrj(book.mxe, Config2.FeatureFlags.atbh(258036));
+				ArrayList arrayList = btw.HeaderWriter.FindEntriesByType(book.mxe, Config2.FeatureFlags.atbh(258036));
 				for (int i = 0; i < arrayList.Count; i++)
 				{
 					App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)arrayList[i];
@@ -755,21 +755,21 @@ namespace App.Project
 			{
 				return;
 			}
-			ArrayList arrayList = btw.HeaderWriter.akrj(book.mxe, Config2.FeatureFlags.atbh(258230));
+			ArrayList arrayList = btw.HeaderWriter.FindEntriesByType(book.mxe, Config2.FeatureFlags.atbh(258230));
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)arrayList[i];
 				string path = Config2.FeatureFlags.atbh(258380) + Path.GetFileName(settings.Location);
 				XmlTextReader xmlTextReader = OpenXml(archive, path);
 				ckb.TemplateLoader templateLoader = new ckb.TemplateLoader(book);
-				templateLoader.aogw(xmlTextReader);
+				templateLoader.Read(xmlTextReader);
 				xmlTextReader.Close();
 				// The template's own header part is optional.
 				string text = Config2.FeatureFlags.atbh(258404) + Path.GetFileName(settings.Location) + Config2.FeatureFlags.atbh(258440);
 				if (archive.FindEntry(text, false) != -1)
 				{
 					xmlTextReader = OpenXml(archive, text);
-					templateLoader.method_0().vzl = btw.HeaderWriter.akrc(xmlTextReader);
+					templateLoader.GetTable().vzl = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 					xmlTextReader.Close();
 				}
 			}
@@ -796,7 +796,7 @@ namespace App.Project
 					byte[] array = new byte[entry.GetLength()];
 					ReadFully(stream, array);
 					string value = Encoding.Unicode.GetString(array);
-					book.mxd.EnsureNotes().vra(text, value);
+					book.mxd.EnsureNotes().Add(text, value);
 				}
 			}
 		}
@@ -833,7 +833,7 @@ namespace App.Project
 					if (archive.FindEntry(headerPath, true) != -1)
 					{
 						xmlTextReader = OpenXml(archive, headerPath);
-						Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+						Hashtable hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 						xmlTextReader.Close();
 						if (hashtable != null && hashtable.Count != 0)
 						{
@@ -928,7 +928,7 @@ namespace App.Project
 				return;
 			}
 			XmlTextReader xmlTextReader = OpenXml(archive, text);
-			book.mxe = btw.HeaderWriter.akrc(xmlTextReader);
+			book.mxe = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 			xmlTextReader.Close();
 			// Runs only after book.mxe has been filled from the header part.
 			book.mxq(book.mxd.tables.ajer);
@@ -936,7 +936,7 @@ namespace App.Project
 
 		private void LoadPageDocument()
 		{
-			App.Data.ConnectionSettings settings = btw.HeaderWriter.akrg(registry.FetchHeaders(), Config2.FeatureFlags.atbh(258862));
+			App.Data.ConnectionSettings settings = btw.HeaderWriter.FindEntryByType(registry.FetchHeaders(), Config2.FeatureFlags.atbh(258862));
 			if (settings == null)
 			{
 				return;
@@ -964,7 +964,7 @@ namespace App.Project
 			if (!ReadReports())
 			{
 				Hashtable headers = registry.FetchHeaders();
-				ArrayList list = btw.HeaderWriter.akrj(headers, Config2.FeatureFlags.atbh(259034));
+				ArrayList list = btw.HeaderWriter.FindEntriesByType(headers, Config2.FeatureFlags.atbh(259034));
 				if (list.Count != 0)
 				{
 					workbook.kdy.mhl.mig.AddRange(list);
@@ -986,7 +986,7 @@ namespace App.Project
 							if (archive.FindEntry(text3, true) != -1)
 							{
 								XmlTextReader xmlTextReader = OpenXml(archive, text3);
-								record.akry = btw.HeaderWriter.akrb(xmlTextReader);
+								record.akry = btw.HeaderWriter.ReadEntries(xmlTextReader);
 								xmlTextReader.Close();
 							}
 							workbook.kdy.mhn.Add(record);
@@ -1004,7 +1004,7 @@ namespace App.Project
 			}
 			bool flag = false;
 			Hashtable headers = registry.FetchHeaders();
-			ArrayList arrayList = btw.HeaderWriter.akrj(headers, Config2.FeatureFlags.atbh(259240));
+			ArrayList arrayList = btw.HeaderWriter.FindEntriesByType(headers, Config2.FeatureFlags.atbh(259240));
 			if (arrayList.Count == 0)
 			{
 				return false;
@@ -1077,7 +1077,7 @@ namespace App.Project
 			if (archive.FindEntry(text, true) != -1)
 			{
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
-				Hashtable hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+				Hashtable hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 				registry.SetAliases(hashtable);
 				xmlTextReader.Close();
 			}
@@ -1095,7 +1095,7 @@ namespace App.Project
 					// Replaces any earlier validation list, and only when the book has header
 					// entries.
 					book.mxd.validation = new agg.ChangeList(book.mxd);
-					ArrayList arrayList = btw.HeaderWriter.akrj(book.mxe, Config2.FeatureFlags.atbh(259614));
+					ArrayList arrayList = btw.HeaderWriter.FindEntriesByType(book.mxe, Config2.FeatureFlags.atbh(259614));
 					for (int i = 0; i < arrayList.Count; i++)
 					{
 						App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings)arrayList[i];
@@ -1132,7 +1132,7 @@ namespace App.Project
 			if (archive.FindEntry(text2, true) != -1)
 			{
 				xmlTextReader = OpenXml(archive, text2);
-				hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+				hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 				xmlTextReader.Close();
 			}
 			global::Spreadsheet.Import.SheetXmlImporter importer = new global::Spreadsheet.Import.SheetXmlImporter(book, hashtable, archive, text);
@@ -1179,7 +1179,7 @@ namespace App.Project
 				if (archive.FindEntry(text2, false) != -1)
 				{
 					xmlTextReader = OpenXml(archive, text2);
-					hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+					hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 					xmlTextReader.Close();
 				}
 				ld.ArchiveEntry entry = archive.GetEntry(text);
@@ -1215,7 +1215,7 @@ namespace App.Project
 			// not a builder's.
 			owner.kdy.mhc.Open();
 			package = owner.kdy.mhc.Document;
-			string text = drawing.ksz;
+			string text = drawing.TypeName;
 			XmlTextReader xmlTextReader = null;
 			string text2 = Config2.FeatureFlags.atbh(259950) + Path.GetFileName(text) + Config2.FeatureFlags.atbh(259990);
 			text = Converters2.EnumTextMapper.NormalizeRoutePath(text);
@@ -1223,7 +1223,7 @@ namespace App.Project
 			if (package.FindEntry(text2, false) != -1)
 			{
 				xmlTextReader = OpenXml(package, text2);
-				hashtable = btw.HeaderWriter.akrc(xmlTextReader);
+				hashtable = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 				xmlTextReader.Close();
 			}
 			ld.ArchiveEntry entry = package.GetEntry(text);

@@ -209,7 +209,7 @@ namespace App.Spreadsheet2
 			if (source.validations != null)
 			{
 				validations = new EntryList2(this);
-				validations.afgq(source.validations, state, row, column);
+				validations.CopyFrom(source.validations, state, row, column);
 			}
 			chartKind = source.chartKind;
 			if (source.arrayFormula != null)
@@ -938,7 +938,7 @@ namespace App.Spreadsheet2
 		{
 			if (validations == null)
 			{
-				validations = EntryList2.afgr(this);
+				validations = EntryList2.CreateDefault(this);
 			}
 			return validations;
 		}
@@ -1041,7 +1041,7 @@ namespace App.Spreadsheet2
 			bool result = false;
 			if (GetRuleKind() == ItemKind.IconSet)
 			{
-				switch (GetValidations().afgu())
+				switch (GetValidations().GetKind())
 				{
 				default:
 					result = false;

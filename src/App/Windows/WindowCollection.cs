@@ -74,7 +74,7 @@ namespace App.Windows
 				sheet.EnsureLinks().Add(window.GetChartObject());
 				if (sheet.Kind() != agc.ChunkKind.Fixed)
 				{
-					window.GetChartObject().kuu(top, left, bottom, right);
+					window.GetChartObject().SetEdges(top, left, bottom, right);
 					return base.Count - 1;
 				}
 				window.GetChartObject().GetLayout().method_7().method_4(0);

@@ -62,7 +62,7 @@ namespace Charting.DataTables
 					for (int i = 0; i < items.Count - 1; i++)
 					{
 						bwe.LegendItem item = (bwe.LegendItem)items[i];
-						age.ChartSeries series = item.method_0();
+						age.ChartSeries series = item.GetSeries();
 						float x1 = rowHeaderRect.Left;
 
 						// Advances by each series' measured height, the same step the row loop
@@ -142,7 +142,7 @@ namespace Charting.DataTables
 					for (int row = 0; row < items.Count; row++)
 					{
 						bwe.LegendItem rowItem = (bwe.LegendItem)items[row];
-						age.ChartSeries rowSeries = rowItem.method_0();
+						age.ChartSeries rowSeries = rowItem.GetSeries();
 						// Row header text is inset by method_2() horizontally and method_1()
 						// vertically.
 						System.Drawing.PointF textPos = new PointF(rowHeaderRect.Left + table.method_2(),
@@ -402,7 +402,7 @@ namespace Charting.DataTables
 			{
 				// Get the text to print
 				bwe.LegendItem item = seriesCollection.FindById(i);
-				age.ChartSeries series = item.method_0();
+				age.ChartSeries series = item.GetSeries();
 				string text = series.Name;
 
 

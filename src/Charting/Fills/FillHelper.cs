@@ -29,11 +29,11 @@ namespace Charting.Fills
 		public static Brush CreateBrushForArea (bqn.FillStyle fill, System.Drawing.RectangleF bounds, bool useBackground)
 		{
 			System.Drawing.Brush brush = null;
-			if (fill.method_2 ())
+			if (fill.NeedsFormatBrush ())
 			{
 				System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath ();
 				path.AddRectangle (bounds);
-				brush = fill.method_0 ().zek (path, useBackground, 1f);
+				brush = fill.GetFillFormat ().CreateBrush (path, useBackground, 1f);
 			}
 			else
 				if (useBackground)
@@ -48,11 +48,11 @@ namespace Charting.Fills
 		{
 			System.Drawing.Brush brush = null;
 
-			if (fill.method_2 ())
+			if (fill.NeedsFormatBrush ())
 			{
 				System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath ();
 				path.AddRectangle (bounds);
-				brush = fill.method_0 ().zek (path, false, factor);
+				brush = fill.GetFillFormat ().CreateBrush (path, false, factor);
 			}
 			else
 			{

@@ -152,7 +152,7 @@ namespace Charting.Layout
 					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					if (!area.GetPlotArea().imethod_3())
 					{
-						area.method_28(area.GetPlotArea().vmethod_1());
+						area.method_28(area.GetPlotArea().GetManualBounds());
 						// The plot rectangle's right and bottom edges are held at 4000 or less.
 						// For example, X 3500 with Width 800 becomes Width 500.
 						if (area.GetPlotArea().Width + area.GetPlotArea().X > 4000)
@@ -163,8 +163,8 @@ namespace Charting.Layout
 						{
 							area.GetPlotArea().Height = 4000 - area.GetPlotArea().Y;
 						}
-						bounds.X = area.GetPlotArea().yqs();
-						bounds.Y = area.GetPlotArea().yqt();
+						bounds.X = area.GetPlotArea().GetX();
+						bounds.Y = area.GetPlotArea().GetY();
 						bounds.Width = area.GetPlotArea().GetWidth();
 						bounds.Height = area.GetPlotArea().GetHeight();
 						// Shifted 5 right and down, then trimmed so that 5 remain before the
@@ -304,7 +304,7 @@ namespace Charting.Layout
 					Rectangle axesBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					int maxPoints = area.GetSeriesCollection().MaxPointCount();
 					Size seriesLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_11(), bounds, seriesList.Count, false, seriesList.SeriesAt(0));
-					int seriesTickLength = area.method_11().GetTickLabelStyle().method_1();
+					int seriesTickLength = area.method_11().GetTickLabelStyle().GetOffsetPixels();
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().TickLabelPosition != TickLabelPosition.None && area.method_11().IsVisible)
 					{
 						if (hasSeriesAxis)
@@ -404,7 +404,7 @@ namespace Charting.Layout
 						AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), seriesList.SeriesAt(0), isHorizontal);
 					}
 					Size categoryLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryCategoryAxis(), bounds, maxPoints, isHorizontal, seriesList.SeriesAt(0));
-					int categoryTickLength = area.GetPrimaryCategoryAxis().GetTickLabelStyle().method_1();
+					int categoryTickLength = area.GetPrimaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels();
 					// Each category level adds one more tick length. A tick of 5 with 2 group
 					// levels reserves 15.
 					if (area.GetSeriesCollection().GetGroupLists() != null)
@@ -644,25 +644,25 @@ namespace Charting.Layout
 				ChartSeries firstSeries = (ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
 				if (firstSeries.method_35())
 				{
-					area.GetPlotArea().yqu();
+					area.GetPlotArea().UpdateDrawBounds();
 				}
 				else
 				{
-					ChartDrawing.zea(context, area.GetPlotArea());
+					ChartDrawing.DrawFrame(context, area.GetPlotArea());
 				}
-				Rectangle plotArea = area.GetPlotArea().yqa;
+				Rectangle plotArea = area.GetPlotArea().DrawBounds;
 				// Every series label and every point label receives the plot area's width and
 				// height before any series is drawn.
 				for (int i = 0; i < seriesList.Count; i++)
 				{
 					DataLabel seriesLabel = seriesList.SeriesAt(i).GetDataLabel();
-					seriesLabel.GetSeries().yqv(area.GetPlotArea().yqa.Width);
-					seriesLabel.GetSeries().yqw(area.GetPlotArea().yqa.Height);
+					seriesLabel.GetSeries().SetMaxWidth(area.GetPlotArea().DrawBounds.Width);
+					seriesLabel.GetSeries().SetMaxHeight(area.GetPlotArea().DrawBounds.Height);
 					for (int j = 0; j < seriesList[i].Points.Count; j++)
 					{
 						DataLabel pointLabel = seriesList.SeriesAt(i).GetPoints().GetPoint(j).GetDataLabel();
-						pointLabel.GetSeries().yqv(area.GetPlotArea().yqa.Width);
-						pointLabel.GetSeries().yqw(area.GetPlotArea().yqa.Height);
+						pointLabel.GetSeries().SetMaxWidth(area.GetPlotArea().DrawBounds.Width);
+						pointLabel.GetSeries().SetMaxHeight(area.GetPlotArea().DrawBounds.Height);
 					}
 				}
 				Chart3DRenderer.DrawBar3D(context, area, isHorizontal);

@@ -30,23 +30,23 @@ namespace Charting.Trendlines
 					byx.StackItem trendline = series.GetTrendlines().abhr(i);
 					// A fit needs at least two usable points. Otherwise the stored coefficients
 					// and R² are left unchanged.
-					if (trendline.method_1().IsVisible() && xValues.Length >= 2 && yValues.Length >= 2) {
+					if (trendline.GetLine().IsVisible() && xValues.Length >= 2 && yValues.Length >= 2) {
 						switch (trendline.Type) {
 							case bjp.TrendlineType.Exponential:
-								trendline.method_5(FitExponential(yValues, xValues, trendline.method_2(), trendline.Intercept, out rSquared)); break;
+								trendline.SetCoefficients(FitExponential(yValues, xValues, trendline.IsInterceptSet(), trendline.Intercept, out rSquared)); break;
 							case bjp.TrendlineType.Linear:
-								trendline.method_5(FitLinear(yValues, xValues, trendline.method_2(), trendline.Intercept, out rSquared)); break;
+								trendline.SetCoefficients(FitLinear(yValues, xValues, trendline.IsInterceptSet(), trendline.Intercept, out rSquared)); break;
 							case bjp.TrendlineType.Logarithmic:
 								// Logarithmic and power fits ignore the intercept settings.
-								trendline.method_5(FitLogarithmic(yValues, xValues, out rSquared)); break;
+								trendline.SetCoefficients(FitLogarithmic(yValues, xValues, out rSquared)); break;
 							case bjp.TrendlineType.Polynomial:
-								trendline.method_5(FitPolynomialTrend(yValues, xValues, trendline.Order, trendline.method_2(), trendline.Intercept, out rSquared)); break;
+								trendline.SetCoefficients(FitPolynomialTrend(yValues, xValues, trendline.Order, trendline.IsInterceptSet(), trendline.Intercept, out rSquared)); break;
 							case bjp.TrendlineType.Power:
-								trendline.method_5(FitPower(yValues, xValues, out rSquared)); break;
+								trendline.SetCoefficients(FitPower(yValues, xValues, out rSquared)); break;
 						}
 						// R² is written even when the switch had no case for the type, in which
 						// case it is 0.
-						trendline.method_7(rSquared);
+						trendline.SetRSquared(rSquared);
 					}
 				}
 			}
@@ -61,7 +61,7 @@ namespace Charting.Trendlines
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
 				byx.StackItem trendline = series.GetTrendlines().abhr(i);
-				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
+				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendline(context, series, plotArea, originPixel, originValue, trendline); break;
 						case bjp.TrendlineType.MovingAverage: DrawMovingAverage(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -73,7 +73,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawLinearTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible()) return;
+			if (!trendline.GetLine().IsVisible()) return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
@@ -132,14 +132,14 @@ namespace Charting.Trendlines
 			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endHeight = (endValue - originValue) / (valueMax - valueMin) * plotArea.Height;
 			if (!valueAxis.IsPlotOrderReversed) endY -= endHeight; else endY += endHeight;
-			trendline.method_1().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
+			trendline.GetLine().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
 			// The end point is stored for DrawTrendlineLabels, which places the label next to it,
 			// so the line has to be drawn before the labels.
-			trendline.abhf = new System.Drawing.PointF((float)endX, (float)endY);
+			trendline.LabelAnchor = new System.Drawing.PointF((float)endX, (float)endY);
 		}
 		private static void DrawCurveTrendline(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible()) return;
+			if (!trendline.GetLine().IsVisible()) return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
 			Charting18.Axis categoryAxis, valueAxis;
@@ -186,11 +186,11 @@ namespace Charting.Trendlines
 			// draw curve
 			DrawPointPath(context, points, trendline, true);
 			// update curve end point
-			if (points.Count > 0) trendline.abhf = (System.Drawing.PointF)points[points.Count - 1];
+			if (points.Count > 0) trendline.LabelAnchor = (System.Drawing.PointF)points[points.Count - 1];
 		}
 		private static void DrawMovingAverage(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible())
+			if (!trendline.GetLine().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
@@ -261,7 +261,7 @@ namespace Charting.Trendlines
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
 				byx.StackItem trendline = series.GetTrendlines().abhr(i);
-				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
+				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendlineVertical(context, series, plotArea, originPixel, originValue, trendline); break;
 						case bjp.TrendlineType.MovingAverage: DrawMovingAverageVertical(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -273,7 +273,7 @@ namespace Charting.Trendlines
 		}
 		private static void DrawLinearTrendlineVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible())
+			if (!trendline.GetLine().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
@@ -325,12 +325,12 @@ namespace Charting.Trendlines
 			if (valueAxis.IsLogarithmic) endValue = valueAxis.ToLogScale(endValue);
 			double endWidth = (endValue - originValue) / (valueMax - valueMin) * plotArea.Width;
 			if (!valueAxis.IsPlotOrderReversed) endX += endWidth; else endX -= endWidth;
-			trendline.method_1().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
-			trendline.abhf = new System.Drawing.PointF((float)endX, (float)endY);
+			trendline.GetLine().DrawLine((float)startX, (float)startY, (float)endX, (float)endY);
+			trendline.LabelAnchor = new System.Drawing.PointF((float)endX, (float)endY);
 		}
 		private static void DrawCurveTrendlineVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible())
+			if (!trendline.GetLine().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
@@ -384,11 +384,11 @@ namespace Charting.Trendlines
 			// Draw curve
 			DrawPointPath(context, points, trendline, true);
 			// Update curve end point
-			if (points.Count > 0) trendline.abhf = (System.Drawing.PointF)points[points.Count - 1];
+			if (points.Count > 0) trendline.LabelAnchor = (System.Drawing.PointF)points[points.Count - 1];
 		}
 		private static void DrawMovingAverageVertical(Graphics2.RenderContext context, SeriesModel.Series2 series, System.Drawing.Rectangle plotArea, float originPixel, double originValue, byx.StackItem trendline)
 		{
-			if (!trendline.method_1().IsVisible())
+			if (!trendline.GetLine().IsVisible())
 				return;
 			ChartModel2.ChartArea area = series.GetChartArea();
 			AxisRoles.AxisGroup group = series.GetAxisGroup();
@@ -472,7 +472,7 @@ namespace Charting.Trendlines
 		}
 		private static double EvaluateTrendline(byx.StackItem trendline, double x)
 		{
-			double[] coefficients = trendline.method_4();
+			double[] coefficients = trendline.GetCoefficients();
 			switch (trendline.Type) {
 				case bjp.TrendlineType.Exponential:
 					// The coefficient layout is [b, a] for y = a·e^(b·x), matching what
@@ -510,7 +510,7 @@ namespace Charting.Trendlines
 				// Smooth curves go through the points as a cardinal spline, while moving averages
 				// use straight segments between the points.
 				if (smooth) path.AddCurve(pointArray); else path.AddLines(pointArray);
-				trendline.method_1().DrawPath(path);
+				trendline.GetLine().DrawPath(path);
 			}
 		}
 		private static void GetSeriesValues(SeriesModel.Series2 series, Charting18.Axis axis, out double[] yValues, out double[] xValues)
@@ -722,17 +722,17 @@ namespace Charting.Trendlines
 			if (series.GetChartType() == Stacking.ChartType.PolarArea || series.GetChartType() == Stacking.ChartType.PolarLine || series.GetChartType() == Stacking.ChartType.PolarSpline) isPolar = true;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
 				byx.StackItem trendline = series.GetTrendlines().abhr(i);
-				if (trendline.method_1().IsVisible() && IsValid(trendline.method_4())) {
+				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					string text = null;
 					// A null label text means the label is generated from the equation and R². Any
 					// non-null text, even an empty one, is used as given.
-					if (trendline.method_3().Text == null) {
+					if (trendline.GetDataLabel().Text == null) {
 						System.Collections.ArrayList equationParts = new System.Collections.ArrayList();
 						System.Collections.ArrayList rSquaredParts = new System.Collections.ArrayList();
 						// to get the equation
 						if (trendline.DisplayEquation) {
-							double[] coefficients = trendline.method_4();
-							string[] formatted = abrc(series.GetChartArea(), trendline.method_4(), trendline);
+							double[] coefficients = trendline.GetCoefficients();
+							string[] formatted = abrc(series.GetChartArea(), trendline.GetCoefficients(), trendline);
 							switch (trendline.Type) {
 								case bjp.TrendlineType.Exponential:
 									text = Config2.FeatureFlags.atbh(245644);
@@ -836,8 +836,8 @@ namespace Charting.Trendlines
 							// A custom format turns trimming off, except for one value (compared
 							// case-insensitively) that is swapped for another format and keeps
 							// trimming on.
-							if (trendline.method_3().GetLabel() != "") {
-								format = trendline.method_3().GetLabel();
+							if (trendline.GetDataLabel().GetLabel() != "") {
+								format = trendline.GetDataLabel().GetLabel();
 								trimZeros = false;
 								if (format.ToLower().Equals(Config2.FeatureFlags.atbh(245970))) {
 									format = Config2.FeatureFlags.atbh(245988);
@@ -845,14 +845,14 @@ namespace Charting.Trendlines
 								}
 							}
 							text = Config2.FeatureFlags.atbh(246004);
-							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.GetChartArea().vmethod_2(), trendline.method_6(), format);
+							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.GetChartArea().vmethod_2(), trendline.GetRSquared(), format);
 							// trailing zeros are removed to have a better appearance
 							if (trimZeros)
 								if (double.Parse(value) == 0) {
 									// A result that parses as 0 is written again from the raw R².
 									// If that text has an exponent part, only the mantissa loses
 									// its trailing zeros.
-									value = trendline.method_6().ToString(Config2.FeatureFlags.atbh(246014));
+									value = trendline.GetRSquared().ToString(Config2.FeatureFlags.atbh(246014));
 									string[] parts = value.Split(new char[] { 'E' });
 									if (parts.Length > 1) {
 										value = TrimTrailingZeros(parts[0]) + Config2.FeatureFlags.atbh(246034);
@@ -872,24 +872,24 @@ namespace Charting.Trendlines
 						for (int j = 0; j < rSquaredParts.Count; j++)
 							rSquaredText += (string)rSquaredParts[j];
 						if (equation != "" || rSquaredText != "") {
-							Charting.DataLabels.DataLabel label = trendline.method_3();
+							Charting.DataLabels.DataLabel label = trendline.GetDataLabel();
 							// Superscripts use 70% of the label font. Example: 10 pt becomes 7 pt.
 							System.Drawing.Font smallFont = new System.Drawing.Font(label.GetPoint().Font.FontFamily, label.GetPoint().Font.Size * 0.7f);
 							System.Drawing.SizeF equationSize = new System.Drawing.SizeF(0, 0);
 							if (equationParts.Count > 0) {
 								if (equationParts.Count == 1) {
-									equationSize = ced.TextMeasurer.abft(context, equation, label.GetPoint().Font);
+									equationSize = ced.TextMeasurer.MeasureUnboundedSize(context, equation, label.GetPoint().Font);
 								} else {
 									string firstPart = (string)equationParts[0];
-									System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
+									System.Drawing.SizeF firstSize = ced.TextMeasurer.MeasureUnboundedSize(context, firstPart, label.GetPoint().Font);
 									equationSize.Width += firstSize.Width;
 									equationSize.Height += firstSize.Height;
 									string secondPart = (string)equationParts[1];
-									System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
+									System.Drawing.SizeF secondSize = ced.TextMeasurer.MeasureUnboundedSize(context, secondPart, smallFont);
 									equationSize.Width += secondSize.Width;
 									if (equationParts.Count > 2) {
 										string thirdPart = (string)equationParts[2];
-										System.Drawing.SizeF thirdSize = ced.TextMeasurer.abft(context, thirdPart, label.GetPoint().Font);
+										System.Drawing.SizeF thirdSize = ced.TextMeasurer.MeasureUnboundedSize(context, thirdPart, label.GetPoint().Font);
 										equationSize.Width += thirdSize.Width;
 									}
 								}
@@ -897,16 +897,16 @@ namespace Charting.Trendlines
 							System.Drawing.SizeF rSquaredSize = new System.Drawing.SizeF(0, 0);
 							if (rSquaredParts.Count > 0) {
 								string firstPart = (string)rSquaredParts[0];
-								System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
+								System.Drawing.SizeF firstSize = ced.TextMeasurer.MeasureUnboundedSize(context, firstPart, label.GetPoint().Font);
 								rSquaredSize.Width += firstSize.Width;
 								rSquaredSize.Height += firstSize.Height;
 								// Once R² is shown, its parts list always holds three entries, so
 								// indexes 1 and 2 exist.
 								string secondPart = (string)rSquaredParts[1];
-								System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
+								System.Drawing.SizeF secondSize = ced.TextMeasurer.MeasureUnboundedSize(context, secondPart, smallFont);
 								rSquaredSize.Width += secondSize.Width;
 								string thirdPart = (string)rSquaredParts[2];
-								System.Drawing.SizeF thirdSize = ced.TextMeasurer.abft(context, thirdPart, label.GetPoint().Font);
+								System.Drawing.SizeF thirdSize = ced.TextMeasurer.MeasureUnboundedSize(context, thirdPart, label.GetPoint().Font);
 								rSquaredSize.Width += thirdSize.Width;
 							}
 							// The superscript is raised by a quarter of the line height, and the
@@ -921,15 +921,15 @@ namespace Charting.Trendlines
 							// The box sits 8 px left of the stored end point and is centred on it
 							// vertically. Example: end point (300, 100) with a 90×40 box gives a
 							// top-left corner of (202, 80).
-							System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(trendline.abhf.X - boxWidth - 8, trendline.abhf.Y - boxHeight / 2, boxWidth, boxHeight);
+							System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(trendline.LabelAnchor.X - boxWidth - 8, trendline.LabelAnchor.Y - boxHeight / 2, boxWidth, boxHeight);
 							if (isPolar)
-								bounds = new System.Drawing.RectangleF(trendline.abhf.X - boxWidth / 2, trendline.abhf.Y + 10, boxWidth, boxHeight);
+								bounds = new System.Drawing.RectangleF(trendline.LabelAnchor.X - boxWidth / 2, trendline.LabelAnchor.Y + 10, boxWidth, boxHeight);
 							label.GetPoint().aamg = System.Drawing.Rectangle.Round(bounds);
 							label.GetPoint().aana();
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(label.GetPoint().aamf.X, label.GetPoint().aamf.Y,
 							   label.GetPoint().aamf.Width, label.GetPoint().aamf.Height);
-							trendline.method_1().GetChartArea().aahw(ref box);
+							trendline.GetLine().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// The background extends 2 px beyond the box on each side and 4 px
@@ -956,14 +956,14 @@ namespace Charting.Trendlines
 									string firstPart = (string)equationParts[0];
 									context.DrawText(firstPart, label.GetPoint().Font,
 									   new SolidBrush(label.GetPoint().FontColor), location);
-									System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
+									System.Drawing.SizeF firstSize = ced.TextMeasurer.MeasureUnboundedSize(context, firstPart, label.GetPoint().Font);
 									location.X += firstSize.Width;
 									location.Y -= equationOffset;
 									string secondPart = (string)equationParts[1];
 									context.DrawText(secondPart, smallFont,
 									   new SolidBrush(label.GetPoint().FontColor), location);
 									if (equationParts.Count > 2) {
-										System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
+										System.Drawing.SizeF secondSize = ced.TextMeasurer.MeasureUnboundedSize(context, secondPart, smallFont);
 										location.X += secondSize.Width;
 										location.Y += equationOffset;
 										string thirdPart = (string)equationParts[2];
@@ -980,13 +980,13 @@ namespace Charting.Trendlines
 								string firstPart = (string)rSquaredParts[0];
 								context.DrawText(firstPart, label.GetPoint().Font,
 								   new SolidBrush(label.GetPoint().FontColor), location);
-								System.Drawing.SizeF firstSize = ced.TextMeasurer.abft(context, firstPart, label.GetPoint().Font);
+								System.Drawing.SizeF firstSize = ced.TextMeasurer.MeasureUnboundedSize(context, firstPart, label.GetPoint().Font);
 								location.X += firstSize.Width;
 								location.Y -= rSquaredOffset;
 								string secondPart = (string)rSquaredParts[1];
 								context.DrawText(secondPart, smallFont, new SolidBrush(label.GetPoint().FontColor), location);
 								if (rSquaredParts.Count > 2) {
-									System.Drawing.SizeF secondSize = ced.TextMeasurer.abft(context, secondPart, smallFont);
+									System.Drawing.SizeF secondSize = ced.TextMeasurer.MeasureUnboundedSize(context, secondPart, smallFont);
 									location.X += secondSize.Width;
 									location.Y += rSquaredOffset;
 									string thirdPart = (string)rSquaredParts[2];
@@ -996,16 +996,16 @@ namespace Charting.Trendlines
 							}
 						}
 					} else {
-						text = trendline.method_3().Text;
+						text = trendline.GetDataLabel().Text;
 						// Fragmented text is laid out in the label's own size, placed the same way
 						// as the generated box.
-						if (trendline.method_3().HasFragments()) {
-							Charting.DataLabels.DataLabel fragmentLabel = trendline.method_3();
+						if (trendline.GetDataLabel().HasFragments()) {
+							Charting.DataLabels.DataLabel fragmentLabel = trendline.GetDataLabel();
 							System.Drawing.Size labelSize = new System.Drawing.Size(fragmentLabel.GetPoint().Width, fragmentLabel.GetPoint().Height);
-							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.abhf.X - labelSize.Width - 8, (int)trendline.abhf.Y - labelSize.Height / 2,
+							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.LabelAnchor.X - labelSize.Width - 8, (int)trendline.LabelAnchor.Y - labelSize.Height / 2,
 							   labelSize.Width, labelSize.Height);
 							if (isPolar)
-								labelBounds = new Rectangle((int)trendline.abhf.X - labelSize.Width / 2, (int)trendline.abhf.Y + 10,
+								labelBounds = new Rectangle((int)trendline.LabelAnchor.X - labelSize.Width / 2, (int)trendline.LabelAnchor.Y + 10,
 								   labelSize.Width, labelSize.Height);
 							fragmentLabel.GetPoint().aamg = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
 							fragmentLabel.GetPoint().aana();
@@ -1013,19 +1013,19 @@ namespace Charting.Trendlines
 							   fragmentLabel.GetPoint().Width, fragmentLabel.GetPoint().aamf.Height);
 							DrawTextFragments(context, textBounds, fragmentLabel);
 						} else if (text != "") {
-							Charting.DataLabels.DataLabel textLabel = trendline.method_3();
-							System.Drawing.SizeF available = new SizeF(trendline.method_1().GetChartArea().Width, trendline.method_1().GetChartArea().Height);
+							Charting.DataLabels.DataLabel textLabel = trendline.GetDataLabel();
+							System.Drawing.SizeF available = new SizeF(trendline.GetLine().GetChartArea().Width, trendline.GetLine().GetChartArea().Height);
 							System.Drawing.Size textSize = ced.TextMeasurer.MeasureRotated(context, text, textLabel.Rotation, textLabel.GetPoint().Font,
 							   available, textLabel.TextHorizontalAlignment, textLabel.TextVerticalAlignment);
-							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.abhf.X - textSize.Width - 8, (int)trendline.abhf.Y - textSize.Height / 2, textSize.Width, textSize.Height);
+							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.LabelAnchor.X - textSize.Width - 8, (int)trendline.LabelAnchor.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 							if (isPolar)
-								labelBounds = new Rectangle((int)trendline.abhf.X - textSize.Width / 2, (int)trendline.abhf.Y + 10, textSize.Width, textSize.Height);
+								labelBounds = new Rectangle((int)trendline.LabelAnchor.X - textSize.Width / 2, (int)trendline.LabelAnchor.Y + 10, textSize.Width, textSize.Height);
 							textLabel.GetPoint().aamg = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
 							textLabel.GetPoint().aana();
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(textLabel.GetPoint().aamf.X, textLabel.GetPoint().aamf.Y,
 							   textLabel.GetPoint().aamf.Width, textLabel.GetPoint().aamf.Height);
-							trendline.method_1().GetChartArea().aahw(ref box);
+							trendline.GetLine().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// Plain custom text gets no horizontal padding, only 4 px above and
@@ -1078,7 +1078,7 @@ namespace Charting.Trendlines
 		/// </summary>
 		private static string[] abrc(ChartModel2.ChartArea area, double[] coefficients, byx.StackItem trendline)
 		{
-			string format = trendline.method_3().GetNumberFormat();
+			string format = trendline.GetDataLabel().GetNumberFormat();
 			if (format == null)
 				format = "";
 			string[] result = new string[coefficients.Length];

@@ -32,8 +32,8 @@ namespace Diagram.Delay
                         // case ends.
                         gp.AddArc(x, y, width, height, 270, 300);
                         
-                        double X1 = x + width / 2 - width / 2 * Math.Cos(cco.AngleMath2.acpm(315));
-                        double Y1 = y + height/2 +  height/2 * Math.Sin(cco.AngleMath2.acpm(315));
+                        double X1 = x + width / 2 - width / 2 * Math.Cos(cco.AngleMath2.DegreesToRadians(315));
+                        double Y1 = y + height/2 +  height/2 * Math.Sin(cco.AngleMath2.DegreesToRadians(315));
                         gp.AddLine((float)X1, (float)Y1, x , (float)Y1);
                         gp.AddLine(x , (float)Y1, x, y );
                         gp.AddLine(x , y, x + width/2, y) ; 
@@ -43,8 +43,8 @@ namespace Diagram.Delay
                     {
                         gp.AddArc(x, y, width, height, 90, -300);
                         
-                        double X1 = x + width / 2 - width / 2 * Math.Cos(cco.AngleMath2.acpm(315));
-                        double Y1 = y + height/2 -  height/2 * Math.Sin(cco.AngleMath2.acpm(315));
+                        double X1 = x + width / 2 - width / 2 * Math.Cos(cco.AngleMath2.DegreesToRadians(315));
+                        double Y1 = y + height/2 -  height/2 * Math.Sin(cco.AngleMath2.DegreesToRadians(315));
                         gp.AddLine((float)X1, (float)Y1, x, (float)Y1);
                         gp.AddLine(x, (float)Y1, x, y + height);
                         gp.AddLine(x,y + height,x + width/2, y + height);
@@ -54,8 +54,8 @@ namespace Diagram.Delay
                     {
                         gp.AddArc(x, y, width, height, 45, -300);
                     
-                        double X1 = x + width / 2 + width / 2 * Math.Cos(cco.AngleMath2.acpm(315));
-                        double Y1 = y + height/2 -  height/2 * Math.Sin(cco.AngleMath2.acpm(315));
+                        double X1 = x + width / 2 + width / 2 * Math.Cos(cco.AngleMath2.DegreesToRadians(315));
+                        double Y1 = y + height/2 -  height/2 * Math.Sin(cco.AngleMath2.DegreesToRadians(315));
                         // The lines start at the bottom centre, so GDI+ joins the arc end to this
                         // point with a connecting segment.
                         gp.AddLine(x + width/2, y + height, x + width, y + height);
@@ -67,8 +67,8 @@ namespace Diagram.Delay
                     {
                         gp.AddArc(x, y, width, height, -45, 300);
                         
-                        double X1 = x + width / 2 + width / 2 * Math.Cos(cco.AngleMath2.acpm(315));
-                        double Y1 = y + height / 2 + height / 2 * Math.Sin(cco.AngleMath2.acpm(315));
+                        double X1 = x + width / 2 + width / 2 * Math.Cos(cco.AngleMath2.DegreesToRadians(315));
+                        double Y1 = y + height / 2 + height / 2 * Math.Sin(cco.AngleMath2.DegreesToRadians(315));
                         gp.AddLine(x + width/2, y, x + width, y);
                         gp.AddLine(x + width, y ,x + width, (float)Y1);
                         gp.AddLine(x + width, (float)Y1, (float)X1, (float)Y1);

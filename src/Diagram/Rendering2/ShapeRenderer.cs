@@ -1905,8 +1905,8 @@ namespace Diagram.Rendering2
             float H = 0f;
             // If hwo is θ in radians and sr is π/2 − θ, then RW is |w·cos θ| + |h·sin θ| and RH is
             // |w·sin θ| + |h·cos θ|. That is the extent of a w × h rectangle turned by θ.
-            double hwo = cco.AngleMath2.acpm(tZs.GetAngle());
-            double sr = cco.AngleMath2.acpm(90 - tZs.GetAngle());
+            double hwo = cco.AngleMath2.DegreesToRadians(tZs.GetAngle());
+            double sr = cco.AngleMath2.DegreesToRadians(90 - tZs.GetAngle());
             y = (float)(tZs.GetWidth() * Math.Sin(hwo));
             exz = (float)(tZs.GetWidth() * Math.Cos(hwo));
             W = (float)(tZs.GetHeight() * Math.Cos(sr));

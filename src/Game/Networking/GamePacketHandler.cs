@@ -723,8 +723,8 @@ namespace Game.Networking {
             dataFieldCount = BitConverter.ToUInt16(payload, 30);
             rowLineCount = BitConverter.ToUInt16(payload, 32);
             columnLineCount = BitConverter.ToUInt16(payload, 34);
-            document.Tables.oqr = BitConverter.ToUInt16(payload, 36);
-            document.Tables.oqs = BitConverter.ToInt16(payload, 38);
+            document.Tables.Flags = BitConverter.ToUInt16(payload, 36);
+            document.Tables.AutoFormatIndex = BitConverter.ToInt16(payload, 38);
             ushort ushort1 = BitConverter.ToUInt16(payload, 40);
             ushort ushort2 = BitConverter.ToUInt16(payload, 42);
             int num1 = 44;

@@ -50,7 +50,7 @@ namespace Game.Packets
 				kind = 30;
 			}
 			byte[] payload = new byte[22 + 4];
-			WriteCommonData(payload, 0, kind, item.method_23(), 0x6011);
+			WriteCommonData(payload, 0, kind, item.GetObjectId(), 0x6011);
 			this.SetPayload(payload);
 		}
 

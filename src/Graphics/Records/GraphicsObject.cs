@@ -181,7 +181,7 @@ namespace Graphics.Records
             if (secondaryBlock != null && secondaryBlock.get_Count() > 0) num += secondaryBlock.ComputeSize() + 8;
             // An 8-byte header plus four 4-byte anchor values.
             if (drawingObject.IsGroup()) num += 24;
-            if (drawingObject.method_11()) num += 8;
+            if (drawingObject.HasObjectRecord()) num += 8;
             if (extraRecords != null)
             {
                 foreach (byte[] item in extraRecords) num += item.Length;
@@ -545,7 +545,7 @@ namespace Graphics.Records
 
             ResetFillProperties();
 
-            bel.EmbeddedData SimplifiedBuilder = drawingObject.method_6();
+            bel.EmbeddedData SimplifiedBuilder = drawingObject.GetFillWriter();
             if (Fill.GetFillKind() == cox.FillKind.Solid)
             {
                 if (drawingObject.GetOutlineSettings() == null || drawingObject.GetOutlineSettings().adzo == null)
@@ -584,7 +584,7 @@ namespace Graphics.Records
             }
             if (Fill.GetFillKind() == cox.FillKind.Picture)
             {
-                Pictures2.PictureItem picture = Fill.sat();
+                Pictures2.PictureItem picture = Fill.GetPictureIfPresent();
                 if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
                 else SimplifiedBuilder.method_1(bpj.FillKind.Texture);
                 if (picture.Image != null) SimplifiedBuilder.method_19(picture.Image.method_2());

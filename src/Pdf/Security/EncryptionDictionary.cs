@@ -214,7 +214,7 @@ namespace Pdf.Security
                 permissions &= -4;
                 byte[] userPadded = PadPassword(GetUserPassword());
                 byte[] ownerPadded = PadPassword(GetOwnerPassword());
-                digest.afqs();
+                digest.Initialize();
                 // The owner key has to exist first, because the encryption key is derived from it.
                 ownerKey = ComputeOwnerKey(userPadded, ownerPadded, use128Bit);
                 byte[] documentId = hasher.DocumentId();
@@ -231,7 +231,7 @@ namespace Pdf.Security
             else
             {
                 byte[] array = new byte[32];
-                byte[] array2 = digest.afqv(ownerPadded);
+                byte[] array2 = digest.ComputeHash(ownerPadded);
                 if (use128Bit)
                 {
                     byte[] array3 = new byte[16];
@@ -240,7 +240,7 @@ namespace Pdf.Security
                     // and each pass works on the previous pass's output.
                     for (int i = 0; i < 50; i++)
                     {
-                        array2 = digest.afqv(array2);
+                        array2 = digest.ComputeHash(array2);
                     }
                     Array.Copy(userPadded, 0, array, 0, 32);
                     int num = 0;
@@ -280,16 +280,16 @@ namespace Pdf.Security
 				0,
 				0
 			};
-            digest.afqs();
+            digest.Initialize();
             array[0] = (byte)node.method_0();
             array[1] = (byte)(node.method_0() >> 8);
             array[2] = (byte)(node.method_0() >> 16);
             array[3] = 0;
             array[4] = 0;
-            digest.afqt(encryptionKey, 0, encryptionKey.Length, encryptionKey, 0);
-            digest.afqu(array, 0, array.Length);
-            objectKey = digest.method_2();
-            digest.afqs();
+            digest.TransformBlock(encryptionKey, 0, encryptionKey.Length, encryptionKey, 0);
+            digest.TransformFinalBlock(array, 0, array.Length);
+            objectKey = digest.GetHash();
+            digest.Initialize();
             objectKeyLength = encryptionKey.Length + 5;
             if (objectKeyLength > 16)
             {
@@ -312,9 +312,9 @@ namespace Pdf.Security
             ownerKey = ownerValue;
             // 16 bytes in 128-bit mode, otherwise 5.
             encryptionKey = new byte[use128Bit ? 16 : 5];
-            digest.afqs();
-            digest.afqt(userPadded, 0, userPadded.Length, userPadded, 0);
-            digest.afqt(ownerValue, 0, ownerValue.Length, ownerValue, 0);
+            digest.Initialize();
+            digest.TransformBlock(userPadded, 0, userPadded.Length, userPadded, 0);
+            digest.TransformBlock(ownerValue, 0, ownerValue.Length, ownerValue, 0);
             // Permission bits are hashed low byte first.
             byte[] array = new byte[4]
 			{
@@ -323,18 +323,18 @@ namespace Pdf.Security
 				(byte)(permissionValue >> 16),
 				(byte)(permissionValue >> 24)
 			};
-            digest.afqt(array, 0, 4, array, 0);
-            digest.afqt(documentId, 0, documentId.Length, documentId, 0);
-            digest.afqu(array, 0, 0);
-            byte[] array2 = digest.method_2();
-            digest.afqs();
+            digest.TransformBlock(array, 0, 4, array, 0);
+            digest.TransformBlock(documentId, 0, documentId.Length, documentId, 0);
+            digest.TransformFinalBlock(array, 0, 0);
+            byte[] array2 = digest.GetHash();
+            digest.Initialize();
             // Only the 16-byte key gets 50 extra hash rounds.
             if (encryptionKey.Length == 16)
             {
                 for (int i = 0; i < 50; i++)
                 {
-                    array2 = digest.afqv(array2);
-                    digest.afqs();
+                    array2 = digest.ComputeHash(array2);
+                    digest.Initialize();
                 }
             }
             Array.Copy(array2, 0, encryptionKey, 0, encryptionKey.Length);
@@ -351,10 +351,10 @@ namespace Pdf.Security
             // encrypted with the key.
             if (encryptionKey.Length == 16)
             {
-                digest.afqt(padding, 0, padding.Length, padding, 0);
-                digest.afqu(documentId, 0, documentId.Length);
-                byte[] array = digest.method_2();
-                digest.afqs();
+                digest.TransformBlock(padding, 0, padding.Length, padding, 0);
+                digest.TransformFinalBlock(documentId, 0, documentId.Length);
+                byte[] array = digest.GetHash();
+                digest.Initialize();
                 Array.Copy(array, 0, userKey, 0, 16);
                 for (int i = 16; i < 32; i++)
                 {

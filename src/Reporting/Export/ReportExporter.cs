@@ -308,19 +308,19 @@ namespace Reporting.Export
 			}
 			if (this.sheet.LinksOrNull() != null)
 			{
-				this.workbook.kdy.mhv(this.sheet.LinksOrNull().veh());
+				this.workbook.kdy.AddLinks(this.sheet.LinksOrNull().veh());
 			}
 			for (int num = 0; num < this.sheet.Windows().Count; num++)
 			{
 				ChartModel2 model = this.sheet.Windows().GetWindowAt(num);
 				if (model.PeekItems() != null)
 				{
-					this.workbook.kdy.mhv(model.PeekItems().veh());
+					this.workbook.kdy.AddLinks(model.PeekItems().veh());
 				}
 			}
 			if (this.sheet.tables != null)
 			{
-				this.workbook.kdy.mhv(this.sheet.tables.ajex);
+				this.workbook.kdy.AddLinks(this.sheet.tables.ajex);
 				if (this.sheet.tables.ajel != null)
 				{
 					this.RewriteRelationIds();
@@ -413,13 +413,13 @@ namespace Reporting.Export
 				{
 					AttachmentData data = this.sheet.EnsureNotes().GetAt(num);
 					Attachment attachment = new Attachment();
-					attachment.aopo = data.vqp();
+					attachment.aopo = data.GetName();
 					attachment.aopq = FeatureFlags.atbh(396502) + this.site.NextCounterE() + FeatureFlags.atbh(396534);
 					// Reserves a relationship for the attachment. The part name comes from the
 					// site-wide E counter, so names stay distinct across sheets.
 					attachment.aopp = this.AddGeneratedPart(FeatureFlags.atbh(396546), FeatureFlags.atbh(396714) + attachment.aopq);
 					// Stores the attachment text as UTF-16 little-endian bytes.
-					attachment.aopr = Encoding.Unicode.GetBytes(data.vqt());
+					attachment.aopr = Encoding.Unicode.GetBytes(data.GetValue());
 					this.AttachmentParts.Add(attachment);
 					BuildFile buildFile = new BuildFile();
 					buildFile.alcz = FeatureFlags.atbh(396724);

@@ -35,9 +35,9 @@ namespace Shapes.Compass
 			// is back on the first tip.
 			for (int i = 0; i < 4; i++)
 			{
-				array[0] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(i * 90))) * (double)width / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(i * 90))) * (double)height / 2.0));
-				array[1] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(45 + i * 90))) * (double)width2 / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(45 + i * 90))) * (double)num5 / 2.0));
-				array[2] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)((i + 1) * 90))) * (double)width / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)((i + 1) * 90))) * (double)height / 2.0));
+				array[0] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(i * 90))) * (double)width / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(i * 90))) * (double)height / 2.0));
+				array[1] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(45 + i * 90))) * (double)width2 / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(45 + i * 90))) * (double)num5 / 2.0));
+				array[2] = new System.Drawing.PointF((float)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 90))) * (double)width / 2.0), (float)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 90))) * (double)height / 2.0));
 				graphicsPath.AddLine(array[0], array[1]);
 				graphicsPath.AddLine(array[1], array[2]);
 			}

@@ -35,9 +35,9 @@ namespace Shapes.Sunburst24
 			// casts truncate coordinates.
 			for (int i = 0; i < 24; i++)
 			{
-				array[0] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(i * 15))) * (double)width / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(i * 15))) * (double)height / 2.0));
-				array[2] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)((i + 1) * 15))) * (double)width / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)((i + 1) * 15))) * (double)height / 2.0));
-				array[1] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm(7.5 + (double)i * 15.0)) * (double)width2 / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.acpm(7.5 + (double)i * 15.0)) * (double)num4 / 2.0));
+				array[0] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(i * 15))) * (double)width / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(i * 15))) * (double)height / 2.0));
+				array[2] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 15))) * (double)width / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 15))) * (double)height / 2.0));
+				array[1] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians(7.5 + (double)i * 15.0)) * (double)width2 / 2.0), (float)(int)(num2 + height / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians(7.5 + (double)i * 15.0)) * (double)num4 / 2.0));
 				graphicsPath.AddLine(array[0], array[1]);
 				graphicsPath.AddLine(array[1], array[2]);
 			}

@@ -32,9 +32,9 @@ namespace Shapes.Sunburst32
 			// coordinates.
 			for (int i = 0; i < 32; i++)
 			{
-				array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)i * 11.25)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)i * 11.25)) * (double)num4 / 2.0));
-				array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(i + 1) * 11.25)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm((double)(i + 1) * 11.25)) * (double)num4 / 2.0));
-				array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.acpm(5.625 + (double)i * 11.25)) * (double)width / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.acpm(5.625 + (double)i * 11.25)) * (double)height / 2.0));
+				array[0] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)i * 11.25)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)i * 11.25)) * (double)num4 / 2.0));
+				array[2] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(i + 1) * 11.25)) * (double)num3 / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(i + 1) * 11.25)) * (double)num4 / 2.0));
+				array[1] = new System.Drawing.PointF((float)(int)(num + num3 / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians(5.625 + (double)i * 11.25)) * (double)width / 2.0), (float)(int)(num2 + num4 / 2f + -System.Math.Sin(cco.AngleMath2.DegreesToRadians(5.625 + (double)i * 11.25)) * (double)height / 2.0));
 				graphicsPath.AddLine(array[0], array[1]);
 				graphicsPath.AddLine(array[1], array[2]);
 			}

@@ -36,9 +36,9 @@ namespace Shapes.Sunburst8
 			// array[2] before array[1] does not change the output.
 			for (int i = 0; i < 8; i++)
 			{
-				array[0] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)(i * 45))) * (double)width / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.acpm((double)(i * 45))) * (double)height / 2.0));
-				array[2] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm((double)((i + 1) * 45))) * (double)width / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.acpm((double)((i + 1) * 45))) * (double)height / 2.0));
-				array[1] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.acpm(22.5 + (double)i * 45.0)) * (double)width2 / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.acpm(22.5 + (double)i * 45.0)) * (double)num4 / 2.0));
+				array[0] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)(i * 45))) * (double)width / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)(i * 45))) * (double)height / 2.0));
+				array[2] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 45))) * (double)width / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.DegreesToRadians((double)((i + 1) * 45))) * (double)height / 2.0));
+				array[1] = new System.Drawing.PointF((float)(int)(num + width / 2f + System.Math.Cos(cco.AngleMath2.DegreesToRadians(22.5 + (double)i * 45.0)) * (double)width2 / 2.0), (float)(int)(num2 + height / 2f - System.Math.Sin(cco.AngleMath2.DegreesToRadians(22.5 + (double)i * 45.0)) * (double)num4 / 2.0));
 				graphicsPath.AddLine(array[0], array[1]);
 				graphicsPath.AddLine(array[1], array[2]);
 			}

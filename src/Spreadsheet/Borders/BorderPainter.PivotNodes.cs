@@ -674,9 +674,9 @@ namespace Styles2 {
             document.HasValue = false;
             state = value;
             if (IsDefaultState())
-                document.Tables.oqv(false, 496);
+                document.Tables.SetFlag(false, 496);
             else
-                document.Tables.oqv(true, 1008);
+                document.Tables.SetFlag(true, 1008);
             // Bit 4 is only ever set here, never cleared when moving to an inactive state.
             if (IsActive())
                 flags |= 4;

@@ -245,7 +245,7 @@ namespace Spreadsheet.Import
 				}
 				else if (localName.Equals(FeatureFlags.atbh(411826)))
 				{
-					writer.ktw(value);
+					writer.SetAlternativeText(value);
 				}
 				else if (localName.Equals(FeatureFlags.atbh(411836)))
 				{
@@ -253,7 +253,7 @@ namespace Spreadsheet.Import
 				}
 				else if (localName.Equals(FeatureFlags.atbh(411850)))
 				{
-					writer.kuq(value);
+					writer.SetTitle(value);
 				}
 				else if (localName.Equals(FeatureFlags.atbh(411862)))
 				{
@@ -293,7 +293,7 @@ namespace Spreadsheet.Import
 				}
 				else if (localName.Equals(FeatureFlags.atbh(411996)) && value == FeatureFlags.atbh(412018))
 				{
-					writer.ktf = true;
+					writer.IsButton = true;
 				}
 			}
 			// aokc is preferred over aokb, so each object adds at most one entry to ajev.
@@ -502,7 +502,7 @@ namespace Spreadsheet.Import
 			byte[] data = null;
 			if (id != null)
 			{
-				ConnectionSettings relationship = HeaderWriter.akrh(relationships, id);
+				ConnectionSettings relationship = HeaderWriter.FindEntry(relationships, id);
 				if (relationship != null)
 				{
 					// Relationship locations drop their first two characters and are placed under
@@ -570,7 +570,7 @@ namespace Spreadsheet.Import
 			string dataPath = null;
 			if (imageId != null)
 			{
-				ConnectionSettings relationship = HeaderWriter.akrh(relationships, imageId);
+				ConnectionSettings relationship = HeaderWriter.FindEntry(relationships, imageId);
 				if (relationship != null)
 				{
 					dataPath = FeatureFlags.atbh(412422) + relationship.Location.Substring(2);
@@ -708,7 +708,7 @@ namespace Spreadsheet.Import
 						}
 						else if (parts[1].Trim().Equals(FeatureFlags.atbh(412712)))
 						{
-							writer.kui(true);
+							writer.SetHidden(true);
 						}
 					}
 				}
@@ -723,11 +723,11 @@ namespace Spreadsheet.Import
 			}
 			if (width > 0)
 			{
-				writer.kwn(width);
+				writer.SetWidth(width);
 			}
 			if (height > 0)
 			{
-				writer.kwv(height);
+				writer.SetHeight(height);
 			}
 		}
 
@@ -992,7 +992,7 @@ namespace Spreadsheet.Import
 							ColumnInfo runInfo = content.GetOrAddTextRun(position, length);
 							if (run.arph != null)
 							{
-								run.arph.arnx(runInfo.GetStyle());
+								run.arph.ApplyTo(runInfo.GetStyle());
 							}
 							position += length;
 						}
@@ -1031,13 +1031,13 @@ namespace Spreadsheet.Import
 			string face = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(413226));
 			if (face != null)
 			{
-				run.arph.arno(face);
+				run.arph.SetName(face);
 			}
 			string size = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(413238));
 			if (size != null)
 			{
 				// The size is divided by 20 and truncated, so "240" and "250" both give 12.
-				run.arph.arnm((int)(EnumTextMapper.ParseDouble(size) / 20.0));
+				run.arph.SetSize((int)(EnumTextMapper.ParseDouble(size) / 20.0));
 			}
 			string color = EnumTextMapper.GetAttributeValue(element, FeatureFlags.atbh(413250));
 			if (color != null && color != FeatureFlags.atbh(413264))
@@ -1052,14 +1052,14 @@ namespace Spreadsheet.Import
 						int rgb = int.Parse(color.Substring(1), NumberStyles.HexNumber);
 						ColorChoice choice = new ColorChoice(false);
 						choice.SetColor(ValueKind.Rgb, rgb);
-						run.arph.method_11(choice);
+						run.arph.SetColor(choice);
 					}
 					else
 					{
 						int paletteIndex = EnumTextMapper.ParseInt(color);
 						ColorChoice choice = new ColorChoice(false);
 						choice.SetColor(ValueKind.Rgb, registry.Host.Worksheets().GetPalette().GetColorByCode(paletteIndex).ToArgb());
-						run.arph.method_11(choice);
+						run.arph.SetColor(choice);
 					}
 				}
 				catch
@@ -1425,19 +1425,19 @@ namespace Spreadsheet.Import
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413718)))
 					{
-						spinner.aonc(EnumTextMapper.ParseInt(text));
+						spinner.SetValue(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413728)))
 					{
-						spinner.aonf(EnumTextMapper.ParseInt(text));
+						spinner.SetMinimum(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413738)))
 					{
-						spinner.aonh(EnumTextMapper.ParseInt(text));
+						spinner.SetMaximum(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413748)))
 					{
-						spinner.aonj(EnumTextMapper.ParseInt(text));
+						spinner.SetIncrement(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413758)))
 					{
@@ -1675,23 +1675,23 @@ namespace Spreadsheet.Import
 					{
 						if (FeatureFlags.atbh(414178).Equals(text))
 						{
-							writer.kvj(false);
+							writer.SetVisible(false);
 						}
 					}
 					else if (localName.Equals(FeatureFlags.atbh(414192)))
 					{
 						if (FeatureFlags.atbh(414218).Equals(text))
 						{
-							writer.kvl(false);
+							writer.SetEnabled(false);
 						}
 					}
 					else if (localName.Equals(FeatureFlags.atbh(414232)))
 					{
-						writer.method_1(text);
+						writer.SetDescription(text);
 					}
 					else if (localName.Equals(FeatureFlags.atbh(414254)))
 					{
-						writer.method_66(text);
+						writer.SetMacro(text);
 					}
 				}
 			}
@@ -1727,7 +1727,7 @@ namespace Spreadsheet.Import
 			// of neighbours swapped: "1,15,0,2,3,15,4,8" becomes kvc(0, 2, 1, 15, 4, 8, 3, 15).
 			// Every non-comment object that reaches this line needs an anchor child with at least
 			// eight parts.
-			writer.kvc(EnumTextMapper.ParseInt(anchor[2]), EnumTextMapper.ParseInt(anchor[3]), EnumTextMapper.ParseInt(anchor[0]), EnumTextMapper.ParseInt(anchor[1]), EnumTextMapper.ParseInt(anchor[6]), EnumTextMapper.ParseInt(anchor[7]), EnumTextMapper.ParseInt(anchor[4]), EnumTextMapper.ParseInt(anchor[5]));
+			writer.SetCorners(EnumTextMapper.ParseInt(anchor[2]), EnumTextMapper.ParseInt(anchor[3]), EnumTextMapper.ParseInt(anchor[0]), EnumTextMapper.ParseInt(anchor[1]), EnumTextMapper.ParseInt(anchor[6]), EnumTextMapper.ParseInt(anchor[7]), EnumTextMapper.ParseInt(anchor[4]), EnumTextMapper.ParseInt(anchor[5]));
 		}
 
 		private void parseCheckBoxData(XmlElement element, CheckBoxField checkBox)

@@ -28,7 +28,7 @@ namespace Ui.BoundsControls
             {
                 GetLine().SetForegroundColor(System.Drawing.Color.FromArgb(128, 128, 128));
                 GetLine().SetWeight(ajo.AutomaticColorIndex.None);
-                GetArea().kjw(System.Drawing.Color.FromArgb(192, 192, 192));
+                GetArea().SetForegroundColor(System.Drawing.Color.FromArgb(192, 192, 192));
             }
         }
 

@@ -82,7 +82,7 @@ namespace Workbook.CellText
                 ParserBase parser = this.columnParsers[(column < this.columnParsers.Length) ? column : (this.columnParsers.Length - 1)];
                 if (parser != null)
                 {
-                    object value = parser.qku(text);
+                    object value = parser.ParseValue(text);
                     if (value != null)
                     {
                         this.result.SetValue(CellKind.Custom, value);

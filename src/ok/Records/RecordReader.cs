@@ -320,7 +320,7 @@ namespace ok.Records {
                             XmlTextReader xmlReader;
 
                             xmlReader = PackageLoader.OpenXmlReader(archive, idEntryName);
-                            idMap = HeaderWriter.akrc(xmlReader);
+                            idMap = HeaderWriter.ReadEntryTable(xmlReader);
                             xmlReader.Close();
                         }
                         string dataEntryName = FeatureFlags.atbh(403014) + settings.Location;

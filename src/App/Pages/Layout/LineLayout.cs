@@ -47,14 +47,14 @@ namespace App.Pages.Layout
 			Lines = new ArrayList();
 			ApplyHorizontalAlignment(context);
 			ApplyVerticalAlignment(context);
-			Formatting3.CellStyle style = context.method_7();
+			Formatting3.CellStyle style = context.GetStyle();
 			int angle = style != null ? style.RotationAngle() : 0;
 			IsVertical = angle == 255;
 			pageWidth = width;
-			Evaluation2.Cell cell = context.prz();
+			Evaluation2.Cell cell = context.GetCell();
 			if (cell != null)
 			{
-				pageHeight = (float)(context.psc(cell.GetSheet().Sheet(), context.method_23(), lastRow, context.method_25()) * 96.0 / 72.0);
+				pageHeight = (float)(context.GetHeightOnPage(cell.GetSheet().Sheet(), context.GetRow(), lastRow, context.GetRowSpan()) * 96.0 / 72.0);
 			}
 			if (angle != 0 && !IsVertical)
 			{
@@ -70,7 +70,7 @@ namespace App.Pages.Layout
 				verticalAlignment = rv.LineStyle.Right;
 			}
 			bool wrap = style != null && (style.WrapText() || verticalAlignment == rv.LineStyle.Distributed);
-			float limit = pageWidth / 96f * 72f - 2f - context.method_2();
+			float limit = pageWidth / 96f * 72f - 2f - context.GetIndent();
 			ArrayList pieces = new ArrayList();
 			float x = 0f;
 			App.Formatting2.CellFormat format = null;
@@ -363,14 +363,14 @@ namespace App.Pages.Layout
 
 		private void ApplyHorizontalAlignment(cgd.LayoutContext context)
 		{
-			horizontalAlignment = context.method_7().kqa();
-			if (context.method_7().kpw() <= 0)
+			horizontalAlignment = context.GetStyle().kqa();
+			if (context.GetStyle().kpw() <= 0)
 			{
-				context.method_7().kpw();
+				context.GetStyle().kpw();
 			}
-			if (context.method_7().kpw() == 0)
+			if (context.GetStyle().kpw() == 0)
 			{
-				horizontalAlignment = context.method_7().kqa();
+				horizontalAlignment = context.GetStyle().kqa();
 			}
 		}
 
@@ -380,10 +380,10 @@ namespace App.Pages.Layout
 		/// </summary>
 		private void ApplyVerticalAlignment(cgd.LayoutContext context)
 		{
-			verticalAlignment = context.method_15();
-			if (context.method_7().kpw() > 0)
+			verticalAlignment = context.GetHorizontalAlignment();
+			if (context.GetStyle().kpw() > 0)
 			{
-				switch (context.method_7().kqa())
+				switch (context.GetStyle().kqa())
 				{
 				case rv.LineStyle.Top:
 					verticalAlignment = rv.LineStyle.Left;
@@ -392,14 +392,14 @@ namespace App.Pages.Layout
 					verticalAlignment = rv.LineStyle.Right;
 					break;
 				default:
-					verticalAlignment = context.method_7().kqa();
+					verticalAlignment = context.GetStyle().kqa();
 					break;
 				}
 				return;
 			}
-			if (context.method_7().kpw() < 0)
+			if (context.GetStyle().kpw() < 0)
 			{
-				switch (context.method_7().kqa())
+				switch (context.GetStyle().kqa())
 				{
 				case rv.LineStyle.Top:
 					verticalAlignment = rv.LineStyle.Right;
@@ -408,7 +408,7 @@ namespace App.Pages.Layout
 					verticalAlignment = rv.LineStyle.Left;
 					break;
 				default:
-					verticalAlignment = context.method_7().kqa();
+					verticalAlignment = context.GetStyle().kqa();
 					break;
 				}
 				return;
@@ -433,7 +433,7 @@ namespace App.Pages.Layout
 		{
 			float offset = 0f;
 			// Adds method_2 on every call, so a second call widens lineWidth again.
-			lineWidth += context.method_2();
+			lineWidth += context.GetIndent();
 			for (int i = Lines.Count - 1; i >= 0; i--)
 			{
 				ain.dik line = (ain.dik)Lines[i];
@@ -465,7 +465,7 @@ namespace App.Pages.Layout
 					}
 					continue;
 				case rv.LineStyle.Left:
-					line.ppv = 1f + context.method_2();
+					line.ppv = 1f + context.GetIndent();
 					continue;
 				case rv.LineStyle.Right:
 					break;
@@ -473,7 +473,7 @@ namespace App.Pages.Layout
 					continue;
 				}
 				// Only Right reaches this line; every other case continues the loop.
-				line.ppv = lineWidth - line.ppt - 1f - context.method_2();
+				line.ppv = lineWidth - line.ppt - 1f - context.GetIndent();
 			}
 		}
 	}

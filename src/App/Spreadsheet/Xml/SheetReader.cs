@@ -618,7 +618,7 @@ namespace App.Spreadsheet.Xml
                 {
                     clb.CellStyle font = ((clb.CellStyle)(this.styles[descriptor.Hop]));
 
-                    style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.Fonts()[font.method_12()]);
+                    style.Properties().CopyFrom((App.Formatting2.CellFormat)this.workbook.Fonts()[font.GetIndex()]);
                 }
 
                 if (descriptor.Address1 != -1)
@@ -750,20 +750,20 @@ namespace App.Spreadsheet.Xml
 
             // A placeholder from an empty font element gets position 0 and no CellFormat of its
             // own.
-            if (true == style.armq)
+            if (true == style.IsEmptyPlaceholder)
             {
-                style.method_13(0);
+                style.SetIndex(0);
                 return;
             }
 
             App.Formatting2.CellFormat format = new App.Formatting2.CellFormat(book, null, false);
-            style.arnx(format);
+            style.ApplyTo(format);
 
             // The first font overwrites entry 0 of method_52 instead of appending to it.
             if (isFirst)
             {
                 format.SetSourceIndex(0);
-                style.method_13(0);
+                style.SetIndex(0);
 
                 book.Fonts()[0] = format;
                 return;
@@ -781,7 +781,7 @@ namespace App.Spreadsheet.Xml
                 format.SetSourceIndex(book.Fonts().Count);
             }
 
-            style.method_13(book.Fonts().Count);
+            style.SetIndex(book.Fonts().Count);
             book.Fonts().Add(format);
         }
 
@@ -1777,7 +1777,7 @@ namespace App.Spreadsheet.Xml
                     if (reader.IsEmptyElement)
                     {
                         clb.CellStyle emptyStyle = new clb.CellStyle();
-                        emptyStyle.armq = true;
+                        emptyStyle.IsEmptyPlaceholder = true;
                         this.styles.Add(emptyStyle);
 
                         reader.Skip();
@@ -1832,7 +1832,7 @@ namespace App.Spreadsheet.Xml
                         string size = reader.GetAttribute(Config2.FeatureFlags.atbh(562960), "");
                         if (size != null)
                         {
-                            style.arnm(EnumTextMapper.ParseDouble(size));
+                            style.SetSize(EnumTextMapper.ParseDouble(size));
                         }
 
                         reader.Skip();
@@ -1842,7 +1842,7 @@ namespace App.Spreadsheet.Xml
                         string fontName = reader.GetAttribute(Config2.FeatureFlags.atbh(562970), "");
                         if (fontName != null)
                         {
-                            style.arno(EnumTextMapper.DecodeName(fontName));
+                            style.SetName(EnumTextMapper.DecodeName(fontName));
                         }
 
                         reader.Skip();
@@ -1852,7 +1852,7 @@ namespace App.Spreadsheet.Xml
                         string family = reader.GetAttribute(Config2.FeatureFlags.atbh(562996), "");
                         if (family != null)
                         {
-                            style.method_9(EnumTextMapper.ParseInt(family));
+                            style.SetFamily(EnumTextMapper.ParseInt(family));
                         }
 
                         reader.Skip();
@@ -1864,11 +1864,11 @@ namespace App.Spreadsheet.Xml
                         // bare element means true.
                         if (value == Config2.FeatureFlags.atbh(563022))
                         {
-                            style.arnk(false);
+                            style.SetItalic(false);
                         }
                         else
                         {
-                            style.arnk(true);
+                            style.SetItalic(true);
                         }
 
                         reader.Skip();
@@ -1878,11 +1878,11 @@ namespace App.Spreadsheet.Xml
                         string value = reader.GetAttribute(Config2.FeatureFlags.atbh(563034), "");
                         if (value == Config2.FeatureFlags.atbh(563044))
                         {
-                            style.arni(false);
+                            style.SetBold(false);
                         }
                         else
                         {
-                            style.arni(true);
+                            style.SetBold(true);
                         }
 
                         reader.Skip();
@@ -1892,18 +1892,18 @@ namespace App.Spreadsheet.Xml
                         string underline = reader.GetAttribute(Config2.FeatureFlags.atbh(563056), "");
                         if (underline != null)
                         {
-                            style.method_3(EnumTextMapper.ParseExportMode(underline));
+                            style.SetUnderline(EnumTextMapper.ParseExportMode(underline));
                         }
                         else
                         {
                             // A bare underline element means a single underline.
-                            style.method_3(k.UnderlineStyle.Single);
+                            style.SetUnderline(k.UnderlineStyle.Single);
                         }
                         reader.Skip();
                     }
                     else if (reader.LocalName == Config2.FeatureFlags.atbh(563066))
                     {
-                        style.method_11(ReadColor(reader, registry));
+                        style.SetColor(ReadColor(reader, registry));
                     }
                     else if (reader.LocalName == Config2.FeatureFlags.atbh(563080))
                     {
@@ -1912,7 +1912,7 @@ namespace App.Spreadsheet.Xml
                         {
                             // Convert.ToInt16 uses the current culture and throws on non-numeric
                             // or out-of-range text.
-                            style.method_14(System.Convert.ToInt16(charset));
+                            style.SetCharset(System.Convert.ToInt16(charset));
                         }
 
                         reader.Skip();
@@ -1922,11 +1922,11 @@ namespace App.Spreadsheet.Xml
                         string value = reader.GetAttribute(Config2.FeatureFlags.atbh(563124), "");
                         if (value == Config2.FeatureFlags.atbh(563134))
                         {
-                            style.arnq(false);
+                            style.SetStrikeout(false);
                         }
                         else
                         {
-                            style.arnq(true);
+                            style.SetStrikeout(true);
                         }
 
                         reader.Skip();
@@ -1938,18 +1938,18 @@ namespace App.Spreadsheet.Xml
                         {
                             // Only two position values are recognised. Any other value changes
                             // nothing.
-                            style.arns(true);
+                            style.SetSuperscript(true);
                         }
                         else if (position == Config2.FeatureFlags.atbh(563194))
                         {
-                            style.arnu(true);
+                            style.SetSubscript(true);
                         }
 
                         reader.Skip();
                     }
                     else if (reader.LocalName == Config2.FeatureFlags.atbh(563220))
                     {
-                        style.method_1(reader.GetAttribute(Config2.FeatureFlags.atbh(563236), ""));
+                        style.SetScheme(reader.GetAttribute(Config2.FeatureFlags.atbh(563236), ""));
 
                         reader.Skip();
 
@@ -1963,7 +1963,7 @@ namespace App.Spreadsheet.Xml
                             bool isMajor = true;
                             // Only this lowercase token selects false. Any other scheme value
                             // keeps isMajor true.
-                            if (style.method_0().ToLower() == Config2.FeatureFlags.atbh(563246))
+                            if (style.GetScheme().ToLower() == Config2.FeatureFlags.atbh(563246))
                             {
                                 isMajor = false;
                             }
@@ -1973,7 +1973,7 @@ namespace App.Spreadsheet.Xml
                             // When ajii returns null, the name already read is kept.
                             if (themeFont != null)
                             {
-                                style.arno(themeFont);
+                                style.SetName(themeFont);
                             }
                         }
                     }

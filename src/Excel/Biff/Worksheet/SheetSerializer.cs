@@ -43,7 +43,7 @@ namespace Excel.Biff.Worksheet
 						{
 							this.WriteGroup((Grouping.ShapeGroup)item2, isFirst);
 						}
-						else if (item2.method_34())
+						else if (item2.IsFormulaCell())
 						{
 							this.WriteCellValue(item2, isFirst);
 						}
@@ -135,7 +135,7 @@ namespace Excel.Biff.Worksheet
 				ushort row = range.GetStartRow();
 				int column = (int)range.GetAddress().ColumnStart;
 				Game.Packets.PacketBuilder packetBuilder = new Game.Packets.PacketBuilder();
-				int entityIndex = item.method_23();
+				int entityIndex = item.GetObjectId();
 				int nextColumn;
 				// Walks the owner's columns one record at a time. A column inside a region from
 				// method_18 is written as one record spanning to the region's end, clipped to the
@@ -189,7 +189,7 @@ namespace Excel.Biff.Worksheet
 				chunkWriter.asve(formulaCell, headerSize, row2, (byte)column2);
 				chunkWriter.asvg(this.writer);
 				Game.Packets.PacketBuilder packetBuilder2 = new Game.Packets.PacketBuilder();
-				packetBuilder2.WriteEntityHeader(item, item.method_23());
+				packetBuilder2.WriteEntityHeader(item, item.GetObjectId());
 				packetBuilder2.Flush(this.writer);
 				return;
 			}
@@ -199,7 +199,7 @@ namespace Excel.Biff.Worksheet
 				ushort row3 = (ushort)document.OriginX;
 				byte column3 = (byte)(document.OriginY + 1);
 				Game.Packets.PacketBuilder packetBuilder3 = new Game.Packets.PacketBuilder();
-				int entityIndex3 = item.method_23();
+				int entityIndex3 = item.GetObjectId();
 				Rows.RowCollection footers = document.Footers();
 				for (int j = 0; j < footers.Count(); j++)
 				{
@@ -238,7 +238,7 @@ namespace Excel.Biff.Worksheet
 			packetBuilder.WriteEntityBody(item);
 			packetBuilder.Flush(this.writer);
 			// An object record follows only items where method_11 is true, and all charts.
-			if (item.method_11() || item.GetKind() == bwq.ItemKind.Chart)
+			if (item.HasObjectRecord() || item.GetKind() == bwq.ItemKind.Chart)
 			{
 				this.WriteObjectRecord(item);
 			}

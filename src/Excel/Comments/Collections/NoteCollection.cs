@@ -402,7 +402,7 @@ namespace Excel.Comments.Collections
 						{
 							anchor = 0;
 						}
-						note.Shape().kvy(anchor);
+						note.Shape().SetLeftColumn(anchor);
 					}
 				}
 			}
@@ -434,7 +434,7 @@ namespace Excel.Comments.Collections
 							{
 								anchor = 0;
 							}
-							note.Shape().kvu(anchor);
+							note.Shape().SetTopRow(anchor);
 						}
 					}
 				}

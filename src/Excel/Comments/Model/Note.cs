@@ -190,7 +190,7 @@ namespace Excel.Comments.Model
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetVisible(bool value)
 		{
-			this.shape.kui(!value);
+			this.shape.SetHidden(!value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -254,49 +254,49 @@ namespace Excel.Comments.Model
 		[System.Runtime.CompilerServices.SpecialName]
 		public double Left()
 		{
-			return this.Shape().kxa();
+			return this.Shape().GetLeftInPoints();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetLeft(double value)
 		{
-			this.Shape().kxb(value);
+			this.Shape().SetLeftInPoints(value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public double Top()
 		{
-			return this.Shape().kws();
+			return this.Shape().GetTopInPoints();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetTop(double value)
 		{
-			this.Shape().kwt(value);
+			this.Shape().SetTopInPoints(value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public double Width()
 		{
-			return this.Shape().kwo();
+			return this.Shape().GetWidthInPoints();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetWidth(double value)
 		{
-			this.Shape().kwp(value);
+			this.Shape().SetWidthInPoints(value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public double Height()
 		{
-			return this.Shape().kww();
+			return this.Shape().GetHeightInPoints();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetHeight(double value)
 		{
-			this.Shape().kwx(value);
+			this.Shape().SetHeightInPoints(value);
 		}
 
 		private Zones.ZoneHandler shape;

@@ -2224,7 +2224,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			else
 			{
-				if (column.method_16())
+				if (column.IsBestFit())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(475464), FeatureFlags.atbh(475482));
 				}
@@ -2235,7 +2235,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475520), EnumTextMapper.FormatByte(column.OutlineLevel()));
 			}
-			if (column.method_14())
+			if (column.IsCollapsed())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475548), FeatureFlags.atbh(475570));
 			}
@@ -2795,19 +2795,19 @@ namespace Spreadsheet.Xml.Export
 				}
 				// When afgw holds, a fixed attribute replaces the icon set name. The individual
 				// icons are then listed only in the extended form.
-				if (!rule.GetValidations().afgw())
+				if (!rule.GetValidations().IsCustom())
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(477120), EnumTextMapper.FormatBdjKind(icons.afgu()));
+					writer.WriteAttributeString(FeatureFlags.atbh(477120), EnumTextMapper.FormatBdjKind(icons.GetKind()));
 				}
 				else
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477138), FeatureFlags.atbh(477154));
 				}
-				if (!icons.afgy())
+				if (!icons.GetShowValue())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477160), FeatureFlags.atbh(477182));
 				}
-				if (icons.afha())
+				if (icons.IsReversed())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477188), FeatureFlags.atbh(477206));
 				}
@@ -2816,13 +2816,13 @@ namespace Spreadsheet.Xml.Export
 					App.Charting.Data.CellData threshold = icons.GetEntries().GetItem(i);
 					this.WriteValueObject(writer, threshold, extended, false);
 				}
-				if (icons.afgw())
+				if (icons.IsCustom())
 				{
 					if (extended)
 					{
-						for (int j = 0; j < icons.afgl.Count; j++)
+						for (int j = 0; j < icons.CustomIcons.Count; j++)
 						{
-							dw.dbr icon = icons.afgl.kle(j);
+							dw.dbr icon = icons.CustomIcons.GetIcon(j);
 							this.WriteIcon(writer, icon);
 						}
 					}

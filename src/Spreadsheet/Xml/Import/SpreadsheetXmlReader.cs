@@ -965,16 +965,16 @@ namespace Spreadsheet.Xml.Import
 							this.ReadRichTextRun(arrayList, null, ctg, rowCount, colCount);
 							continue;
 						case 1:
-							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(618984), this.row, this.column, this.reader);
+							this.shapeReader.ReadShape(this.sheet, Config2.FeatureFlags.atbh(618984), this.row, this.column, this.reader);
 							continue;
 						case 2:
-							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(618996), this.row, this.column, this.reader);
+							this.shapeReader.ReadShape(this.sheet, Config2.FeatureFlags.atbh(618996), this.row, this.column, this.reader);
 							continue;
 						case 3:
-							this.shapeReader.aool(this.sheet, Config2.FeatureFlags.atbh(619014), this.row, this.column, this.reader);
+							this.shapeReader.ReadShape(this.sheet, Config2.FeatureFlags.atbh(619014), this.row, this.column, this.reader);
 							continue;
 						case 4:
-							this.shapeReader.aool(this.sheet, null, this.row, this.column, this.reader);
+							this.shapeReader.ReadShape(this.sheet, null, this.row, this.column, this.reader);
 							continue;
 						case 5:
 							if (name != null && !(name == Config2.FeatureFlags.atbh(619042)))
