@@ -65,7 +65,7 @@ internal class PdfDocumentWriter
 			this.Outline().WriteObject(this.writer);
 		}
 		// The value aeio returns is passed on as the offset the trailer ends with.
-		int num = this.writer.aeio();
+		int num = this.writer.WriteCrossReferenceTable();
 		this.WriteTrailer(num);
 		this.writer.aekn(FeatureFlags.atbh(285796));
 		if (this.closeWriter)
@@ -171,7 +171,7 @@ internal class PdfDocumentWriter
 		}
 		this.writer.aekw(FeatureFlags.atbh(285992));
 		this.writer.aekz();
-		this.writer.aelg(FeatureFlags.atbh(286010), this.writer.method_23());
+		this.writer.aelg(FeatureFlags.atbh(286010), this.writer.GetTrailerSize());
 		this.writer.aelb(FeatureFlags.atbh(286024), this.documentInfo.GetIndirectReference());
 		this.writer.aelb(FeatureFlags.atbh(286038), this.imageObject.GetIndirectReference());
 		string documentHex = this.ToHex(this.DocumentId());

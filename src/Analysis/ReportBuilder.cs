@@ -118,10 +118,10 @@ namespace Analysis {
 		private void AddDefaultLinkNode(int id) {
 			ake.LinkNode node = new ake.LinkNode();
 			linkNodes.Add(node);
-			node.sya = FeatureFlags.GetString(615374) + id;
-			node.syd = xd.ChartKind.Standard;
+			node.Name = FeatureFlags.GetString(615374) + id;
+			node.Kind = xd.ChartKind.Standard;
 			so.ElementRecord record = new so.ElementRecord(aqd.ElementKind.Container, null);
-			node.syf.Add(record);
+			node.Elements.Add(record);
 			record.sys.Add(new string[] { FeatureFlags.GetString(615380), FeatureFlags.GetString(615420) });
 		}
 
@@ -149,20 +149,20 @@ namespace Analysis {
 								if (part != parts.Length - 1) name = FeatureFlags.GetString(615444) + id + FeatureFlags.GetString(615450) + part;
 								else name = FeatureFlags.GetString(615456) + id;
 								node = new ake.LinkNode();
-								node.syo(name, id, parts[part]);
-								if (part != parts.Length - 1) node.sye.Add(new string[] { FeatureFlags.GetString(615462), FeatureFlags.GetString(615494) });
+								node.InitFromCode(name, id, parts[part]);
+								if (part != parts.Length - 1) node.Attributes.Add(new string[] { FeatureFlags.GetString(615462), FeatureFlags.GetString(615494) });
 								linkNodes.Add(node);
 							}
-							node.syq(parts.Length);
+							node.SetPartCount(parts.Length);
 						} else {
 							ake.LinkNode node = new ake.LinkNode();
-							node.syo(FeatureFlags.GetString(615506) + id, id, text);
+							node.InitFromCode(FeatureFlags.GetString(615506) + id, id, text);
 							linkNodes.Add(node);
 						}
 					}
 				} else if (id > 0) {
 					ake.LinkNode node = new ake.LinkNode();
-					node.syp(id);
+					node.InitFromId(id);
 					linkNodes.Add(node);
 				}
 			}
@@ -204,15 +204,15 @@ namespace Analysis {
 							i++;
 							break;
 						}
-						if (previous.syd != xd.ChartKind.Grouped && previous.syd != xd.ChartKind.Stacked) {
-							kinds[node.Id] = previous.syd;
-						} else if (node.syd == xd.ChartKind.Overlay || node.syd == xd.ChartKind.Unknown) {
+						if (previous.Kind != xd.ChartKind.Grouped && previous.Kind != xd.ChartKind.Stacked) {
+							kinds[node.Id] = previous.Kind;
+						} else if (node.Kind == xd.ChartKind.Overlay || node.Kind == xd.ChartKind.Unknown) {
 							kinds[node.Id] = xd.ChartKind.Standard;
 						} else {
-							kinds[node.Id] = previous.syd;
+							kinds[node.Id] = previous.Kind;
 						}
 					}
-				} else kinds[node.Id] = node.syd;
+				} else kinds[node.Id] = node.Kind;
 			}
 			linkTypes = new xd.ChartKind[cells.Count];
 			for (int i = 0; i < cells.Count; i++) {

@@ -32,7 +32,7 @@ namespace AssemblyWriting
 		{
 			Crypto2.CryptoHeaderRecord outerStack=new Crypto2.CryptoHeaderRecord(sh.GetAlgorithmKind());
 			outerStack.WriteTo(stream);
-			if(xlsx.GetSettings().qsd())stream.WriteInt32(134);
+			if(xlsx.GetSettings().IsWriteProtected())stream.WriteInt32(134);
 			// Existing key data wins over a password. A password with method_12 zero gets the
 			// short hash form; otherwise the cipher record is written and the same cipher object
 			// is handed to sh.
@@ -58,7 +58,7 @@ namespace AssemblyWriting
 					sh.method_31(pst);
 				}
 			}
-			if(xlsx.GetSettings().qsd())
+			if(xlsx.GetSettings().IsWriteProtected())
 			{
 				azu.ConfigRecord rulor=new azu.ConfigRecord(xlsx);
 				rulor.WriteTo(stream);
@@ -74,7 +74,7 @@ namespace AssemblyWriting
 			}
 			// Bytes 4–5 are overwritten with the first two bytes of qob's BitConverter form.
 			byte[] version=new byte[]{66, 0, 2, 0, 176, 4};
-			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().qob), 0, version, 4, 2);
+			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().CodePage), 0, version, 4, 2);
 			stream.WriteBuffer(version);
 			if(sh.ldc())
 			{
@@ -305,7 +305,7 @@ namespace AssemblyWriting
 				App.Packets.Heartbeat.Heartbeat2 pglb=new App.Packets.Heartbeat.Heartbeat2(index, valString, cnu.AlgorithmKind.xls2007);
 				pglb.WriteTo(stream);
 			}
-			App.Locale.LocaleMapper po=new App.Locale.LocaleMapper(xlsx.GetSettings().qrp(), xlsx.GetSettings().qrr());
+			App.Locale.LocaleMapper po=new App.Locale.LocaleMapper(xlsx.GetSettings().GetCulture(), xlsx.GetSettings().GetLanguageId());
 			po.WriteTo(stream);
 
 			int rowCount=-1;
@@ -377,7 +377,7 @@ namespace AssemblyWriting
 			}
 
 			// These two records always close the stream, with the empty record last.
-			ckh.FileHeaderRecord colInfo=new ckh.FileHeaderRecord(0,sh.GetWorkbook().GetSettings().qtt());
+			ckh.FileHeaderRecord colInfo=new ckh.FileHeaderRecord(0,sh.GetWorkbook().GetSettings().GetThreadCount());
 			colInfo.WriteTo(stream);
 			EmptyRecords.EmptyRecord select=new EmptyRecords.EmptyRecord();
 			select.WriteTo(stream);
@@ -482,7 +482,7 @@ namespace AssemblyWriting
 			stream.WriteInt16Cast(0x000e);
 			stream.WriteInt16Cast(2);
 			// Inverted: true writes 0.
-			if(xlsxV.qqd())stream.WriteInt16Cast(0);
+			if(xlsxV.IsPrecisionAsDisplayed())stream.WriteInt16Cast(0);
 			else stream.WriteInt16Cast(1);
 			stream.WriteInt16Cast(0x01b7);
 			stream.WriteInt16Cast(2);

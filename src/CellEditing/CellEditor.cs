@@ -15,7 +15,7 @@ namespace CellEditing {
             options = new anp.EditOptions();
 			// The single-argument constructor turns on aojv; the other uses the given options as
 			// they are.
-			options.aojv(true);
+			options.SetMatchCase(true);
 		}
 		
 		internal CellEditor(Runtime2.Workbook2 workbook, anp.EditOptions options) {
@@ -90,7 +90,7 @@ namespace CellEditing {
 		/// </summary>
 		internal int  ReplaceText(string match, string name)
 		{
-            if (!this.options.aoju())
+            if (!this.options.GetMatchCase())
                 match = match.ToUpper();
 
             int count = 0;
@@ -112,9 +112,9 @@ namespace CellEditing {
                         string s = addr.GetFormattedText();
                         // With aojw() set, only text equal to match as a whole is replaced, and
                         // the continue keeps the substring logic from running.
-                        if (options.aojw())
+                        if (options.GetMatchEntireCell())
                         {
-                            if (options.aoju())
+                            if (options.GetMatchCase())
                             {
                                 if (s == match)
                                 {
@@ -132,7 +132,7 @@ namespace CellEditing {
 
                         // Every occurrence is replaced, but count rises once per cell, not once
                         // per occurrence.
-                        if (options.aoju())
+                        if (options.GetMatchCase())
                         {
                             if (s.IndexOf(match) != -1)
                             {

@@ -91,7 +91,7 @@ namespace Cells2
                 bool parsed;
                 try
                 {
-                    byte[] parsedBytes = BinaryChecker.aolc(base.GetWorkbook(), base.GetSheet().SheetIndex(), formula, false, true, false, out parsed);
+                    byte[] parsedBytes = BinaryChecker.EncodeReference(base.GetWorkbook(), base.GetSheet().SheetIndex(), formula, false, true, false, out parsed);
                     if (parsed)
                     {
                         this.formulaBytes = parsedBytes;

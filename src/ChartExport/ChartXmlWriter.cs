@@ -480,12 +480,12 @@ namespace ChartExport {
 			string firstReference = null;
 			foreach (ake.LinkNode node in nodes)
 			{
-				writer.WriteStartElement(Strings.atbh(162328) + ValueConverter.DescribeDnrKind(node.syd) + Strings.atbh(162346));
-				writer.WriteAttributeString(Strings.atbh(162362), Strings.atbh(162376), null, node.sya);
+				writer.WriteStartElement(Strings.atbh(162328) + ValueConverter.DescribeDnrKind(node.Kind) + Strings.atbh(162346));
+				writer.WriteAttributeString(Strings.atbh(162362), Strings.atbh(162376), null, node.Name);
 				// Only the first node's reference is returned. It is what the axis shapes point
 				// at.
-				if (firstReference == null) firstReference = node.sya;
-				foreach (so.ElementRecord record in node.syf)
+				if (firstReference == null) firstReference = node.Name;
+				foreach (so.ElementRecord record in node.Elements)
 				{
 					string value = record.syt;
 					ArrayList attributes = record.sys;
@@ -516,7 +516,7 @@ namespace ChartExport {
 				if (formatIndex > 0)
 				{
 					ake.LinkNode emptyNode = new ake.LinkNode();
-					emptyNode.syp(formatIndex);
+					emptyNode.InitFromId(formatIndex);
 					nodes.Add(emptyNode);
 				}
 				return nodes;
@@ -534,7 +534,7 @@ namespace ChartExport {
 			if (parts.Length <= 1)
 			{
 				ake.LinkNode singleNode = new ake.LinkNode();
-				singleNode.syo(string.Concat(Strings.atbh(162502), formatIndex), formatIndex, text);
+				singleNode.InitFromCode(string.Concat(Strings.atbh(162502), formatIndex), formatIndex, text);
 				nodes.Add(singleNode);
 				return nodes;
 			}
@@ -554,10 +554,10 @@ namespace ChartExport {
 					reference = string.Concat(Strings.atbh(162440), formatIndex, Strings.atbh(162446), i);
 				}
 				node = new ake.LinkNode();
-				node.syo(reference, formatIndex, parts[i]);
+				node.InitFromCode(reference, formatIndex, parts[i]);
 				if (i != parts.Length - 1)
 				{
-					node.sye.Add(new string[2]
+					node.Attributes.Add(new string[2]
 					{
 						Strings.atbh(162458),
 						Strings.atbh(162490)
@@ -565,17 +565,17 @@ namespace ChartExport {
 				}
 				nodes.Add(node);
 			}
-			node.syq(parts.Length);
+			node.SetPartCount(parts.Length);
 			return nodes;
 		}
 		private void AddPlaceholderNode(int formatIndex, ArrayList nodes)
 		{
 			ake.LinkNode node = new ake.LinkNode();
 			nodes.Add(node);
-			node.sya = string.Concat(Strings.atbh(162508), formatIndex);
-			node.syd = xd.ChartKind.Literal;
+			node.Name = string.Concat(Strings.atbh(162508), formatIndex);
+			node.Kind = xd.ChartKind.Literal;
 			so.ElementRecord record = new so.ElementRecord(aqd.ElementKind.Value, null);
-			node.syf.Add(record);
+			node.Elements.Add(record);
 			record.sys.Add(new string[2]
 			{
 				Strings.atbh(162514),

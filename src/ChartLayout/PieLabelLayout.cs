@@ -52,7 +52,7 @@ namespace ChartLayout
 		internal static void FitRectangleToSlope(ref Rectangle bounds, l.ChartArea area, int inset)
 		{
 			bounds.Inflate(-inset, -inset);
-			ato.ChartMath.zdh(ref bounds);
+			ato.ChartMath.MakeCenteredSquare(ref bounds);
 			if (area.Type == Stacking.ChartType.Pie3D)
 			{
 				double slope = Math.Sin(Math.Abs(area.Elevation) * Math.PI / 180.0);
@@ -74,7 +74,7 @@ namespace ChartLayout
 			for (int i = 0; i < sorted.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)sorted[i];
-				if (series.method_34())
+				if (series.IsPieType())
 				{
 					Charting19.PieChartPainter.PaintPoint(context, plot, series);
 					// A pie shows one series, the first in plot order.

@@ -492,7 +492,7 @@ namespace Charting
                 // An anchor at (120, 80) with a 40 × 16 label gives a box starting at (100, 72).
                 float left = anchor.X - size.Width / 2f;
                 float top = anchor.Y - size.Height / 2f;
-                label.GetSeries().yqb = new Rectangle(ChartMath.zcu(left), ChartMath.zcu(top), ChartMath.zcs(size.Width), ChartMath.zcs(size.Height));
+                label.GetSeries().yqb = new Rectangle(ChartMath.RoundToInt(left), ChartMath.RoundToInt(top), ChartMath.RoundUp(size.Width), ChartMath.RoundUp(size.Height));
                 label.GetSeries().UpdateDrawBounds();
                 DataLabelLayout.DrawLabelInRectangle(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, label.GetSeries().DrawBounds);
             }
@@ -523,14 +523,14 @@ namespace Charting
                     return;
                 case BarShapeKind.PyramidToPoint:
                     {
-                        if (!series.method_30() && !series.IsLinearGauge())
+                        if (!series.IsStackedType() && !series.IsLinearGauge())
                         {
                             // A cone outside both stacked cases gets start 0 and end 1.
                             startRatio = 0.0;
                         }
                         else
                         {
-                            SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
+                            SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
                             // A zero value reuses the previous ratio at both ends, so it adds no
                             // step to the taper.
                             if (point.YValue == 0.0)
@@ -560,12 +560,12 @@ namespace Charting
                         return;
                     }
                 case BarShapeKind.PyramidToMax:
-                    if (series.method_30())
+                    if (series.IsStackedType())
                     {
                         // Same formula, but the divisor comes from GetMaxPositiveAndMinNegative.
                         // With maxPositive 80, cumulative 60 and value 20, start is 0.25 and end
                         // is 0.5.
-                        GetMaxPositiveAndMinNegative(series.ywa(), point.zhz(), out var maxPositive, out var minNegative);
+                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.zhz(), out var maxPositive, out var minNegative);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -584,7 +584,7 @@ namespace Charting
                     }
                     else if (series.IsLinearGauge())
                     {
-                        SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
+                        SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -618,13 +618,13 @@ namespace Charting
                     return;
                 case BarShapeKind.ConeToPoint:
                     {
-                        if (!series.method_30() && !series.IsLinearGauge())
+                        if (!series.IsStackedType() && !series.IsLinearGauge())
                         {
                             startRatio = 0.0;
                         }
                         else
                         {
-                            SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
+                            SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
                             if (point.YValue == 0.0)
                             {
                                 startRatio = previousRatio;
@@ -646,9 +646,9 @@ namespace Charting
                         return;
                     }
                 case BarShapeKind.ConeToMax:
-                    if (series.method_30())
+                    if (series.IsStackedType())
                     {
-                        GetMaxPositiveAndMinNegative(series.ywa(), point.zhz(), out var maxPositive, out var minNegative);
+                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.zhz(), out var maxPositive, out var minNegative);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -667,7 +667,7 @@ namespace Charting
                     }
                     else if (series.IsLinearGauge())
                     {
-                        SumPositiveNegative(series.ywa(), point.zhz(), out var positiveSum, out var negativeSum);
+                        SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;

@@ -108,7 +108,7 @@ namespace Charting
 	
 						// zdd may change yValue and supplies base2; a false result skips the
 						// point, so it gets neither a bar nor a label.
-						bool flag = ato.ChartMath.zdd(ref yValue, out base2, serieNames, j1, i1, yAxis.MaxValue, yAxis.MinValue);
+						bool flag = ato.ChartMath.TryStackValue(ref yValue, out base2, serieNames, j1, i1, yAxis.MaxValue, yAxis.MinValue);
 						if (flag)
 						{
 							// Only the first series is shifted by baseValue, and only for
@@ -299,7 +299,7 @@ namespace Charting
 						{
 							// zde gives the denominator for this category; a zero total skips
 							// every series here.
-							yValue = ato.ChartMath.zde(serieNames, k1);
+							yValue = ato.ChartMath.SumAbsoluteValues(serieNames, k1);
 							if (yValue != 0.0)
 							{
 								//need a non zero denominator
@@ -310,7 +310,7 @@ namespace Charting
 									
 								// zdf may change minValue2 and supplies base1; a false result
 								// skips the point.
-								bool flag = ato.ChartMath.zdf(ref minValue2, out base1, serieNames, l1, k1, yAxis, yValue);
+								bool flag = ato.ChartMath.TryStackPercentValue(ref minValue2, out base1, serieNames, l1, k1, yAxis, yValue);
 								if (flag)
 								{
 									// Each value becomes a percentage of the category total before
@@ -465,14 +465,14 @@ namespace Charting
 					if (point != null && !point.imethod_0() && !point.method_10())
 					{
 						// A zero total for this period skips every series in it.
-						double yValue2 = ato.ChartMath.zde(serieNames, j1);
+						double yValue2 = ato.ChartMath.SumAbsoluteValues(serieNames, j1);
 						if (yValue2 != 0.0)
 						{
 							//need a non zero denominator
 							double yValue = point.YValue;
 							double base2 = yValue;
 
-							bool flag = ato.ChartMath.zdf(ref yValue, out base2, serieNames, k1, j1, yAxis, yValue2);
+							bool flag = ato.ChartMath.TryStackPercentValue(ref yValue, out base2, serieNames, k1, j1, yAxis, yValue2);
 							
 							if (flag)
 							{

@@ -157,7 +157,7 @@ namespace Charting {
                 // Other series are collected only when up/down bars or vmethod_0 need them, and
                 // never when area.method_30() is set. Only this series gets its line, markers,
                 // drop lines and labels.
-                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
+                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.HasHighLowLines() && !other.Equals(series)) continue;
                 int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
@@ -298,7 +298,7 @@ namespace Charting {
                     }
                 }
                 // x is passed as both x1 and x2, so the clipped line stays vertical.
-                if (series.vmethod_0())
+                if (series.HasHighLowLines())
                     if (hasFirst)
                         if (hasRange && ClipValuesToRect(valueAxis.method_18(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
                 if (series.HasUpDownBars)
@@ -421,7 +421,7 @@ namespace Charting {
             }
             // The rectangle is rounded into yqb before yqu() runs, and yqa is read only after
             // that; keep this order.
-            label.GetSeries().yqb = new Rectangle(ChartMath.zcu(x), ChartMath.zcu(y), ChartMath.zcs(size.Width), ChartMath.zcs(size.Height));
+            label.GetSeries().yqb = new Rectangle(ChartMath.RoundToInt(x), ChartMath.RoundToInt(y), ChartMath.RoundUp(size.Width), ChartMath.RoundUp(size.Height));
             label.GetSeries().UpdateDrawBounds();
             DataLabelLayout.DrawLabelInRectangle(context, axis, collection, seriesIndex, pointIndex, label.GetSeries().DrawBounds);
         }
@@ -478,7 +478,7 @@ namespace Charting {
             IList related = collection.GetFilteredSeries(group, types);
             for (int s = 0; s < related.Count; s++) {
                 ChartSeries other = (ChartSeries)related[s];
-                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series)) continue;
+                if (area.IsSeriesIsolated() && !other.Equals(series) || !series.HasUpDownBars && !series.HasHighLowLines() && !other.Equals(series)) continue;
                 int seriesIndex = other.GetIndex();
                 Pen pen = null;
                 ArrayList points = new ArrayList();
@@ -600,7 +600,7 @@ namespace Charting {
                         }
                     }
                 }
-                if (series.vmethod_0())
+                if (series.HasHighLowLines())
                     if (hasFirst)
                         if (hasRange && ClipValuesToRect(valueAxis.method_18(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
                 if (series.HasUpDownBars)

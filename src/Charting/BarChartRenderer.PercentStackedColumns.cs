@@ -87,7 +87,7 @@ namespace Charting
                     // up/down bars or vmethod_0 need their points. Lines, markers, drop lines and
                     // records come only from Series.
                     if ((category.IsSeriesIsolated() && !SPTemp.Equals(Series))
-                        || (!Series.HasUpDownBars && !Series.vmethod_0()
+                        || (!Series.HasUpDownBars && !Series.HasHighLowLines()
                         && !SPTemp.Equals(Series)))
                     {
                         continue;
@@ -321,7 +321,7 @@ namespace Charting
                             }
                         }
                     }
-                    if (Series.vmethod_0() && hasMax)
+                    if (Series.HasHighLowLines() && hasMax)
                     {
                         // The vertical line needs two points and is drawn only after clipping to
                         // the value axis range succeeds.
@@ -604,7 +604,7 @@ namespace Charting
                             if ((draw.Width + 1) >= (gapWidthTemp - 1) / 3)
                             {
                                 if (!noValue)
-                                    DrawBar(chart, pVal, draw, category.GetPalette(Series.vmethod_7()).GetColor(seriesIndex), axisCross, valueY);
+                                    DrawBar(chart, pVal, draw, category.GetPalette(Series.UsesStylePalette()).GetColor(seriesIndex), axisCross, valueY);
                                 // The last element is true when the bar's middle is above the axis
                                 // line on screen, or when the value is zero on a non-reversed
                                 // value axis.
@@ -853,7 +853,7 @@ namespace Charting
                             // Zero-height bars and imethod_0() points are not drawn, though the
                             // former are still recorded.
                             if (!noValue && !pointValue2.imethod_0())
-                                DrawBar(chart, pointValue2, array2, category.GetPalette(Series.vmethod_7()).GetColor(seriesIdx), axisCross, valueY);
+                                DrawBar(chart, pointValue2, array2, category.GetPalette(Series.UsesStylePalette()).GetColor(seriesIdx), axisCross, valueY);
                             var dropObj = new object[] { seriesIdx, pointIndex, array2, categoryX, !(array2.Y + array2.Height / 2 >= axisCross)
                                 || (pointValue == 0 && !valueY.IsPlotOrderReversed)
                                 };

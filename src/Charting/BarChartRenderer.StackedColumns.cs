@@ -271,7 +271,7 @@ namespace Charting
 					{
 						//记录阴影信息
 						if(!flag)
-							DrawBar(context, dataPointValue, recBar,chart.GetPalette(chartSeries.vmethod_7()).GetColor(styleIndex),axisPosition_Y,yAxis);
+							DrawBar(context, dataPointValue, recBar,chart.GetPalette(chartSeries.UsesStylePalette()).GetColor(styleIndex),axisPosition_Y,yAxis);
 						//如果Height/2小于axisPosition的位置或者value>=0且不是yAxisReversed的时候  true
 						bool isFromHigh = (recBar.Y+recBar.Height/2 < axisPosition_Y)
 							|| ( value == 0 && yAxis.IsPlotOrderReversed == false);
@@ -611,7 +611,7 @@ namespace Charting
 							//显示shadow
 							if(!areaHeightOfZero)
 								DrawBar(context,series_dataPoint,recBar,
-									chart.GetPalette(chartSeries.vmethod_7()).GetColor(seriesStandardBarWidth),axisPosition_Y,yAxis);
+									chart.GetPalette(chartSeries.UsesStylePalette()).GetColor(seriesStandardBarWidth),axisPosition_Y,yAxis);
 
 							bool isFromHigh = (recBar.Y+recBar.Height/2 < axisPosition_Y) || ( value == 0 && yAxis.IsPlotOrderReversed == false);
 
@@ -729,7 +729,7 @@ namespace Charting
 				// chart.method_30() is true, or when chartSeries has neither up/down bars nor
 				// vmethod_0(). chartSeries itself is never skipped. Skipped series add nothing to
 				// bsh, so high-low lines and up/down bars see only the series kept.
-				if(chart.IsSeriesIsolated() && !series_V.Equals(chartSeries) || !chartSeries.HasUpDownBars && !chartSeries.vmethod_0() && !series_V.Equals(chartSeries))
+				if(chart.IsSeriesIsolated() && !series_V.Equals(chartSeries) || !chartSeries.HasUpDownBars && !chartSeries.HasHighLowLines() && !series_V.Equals(chartSeries))
 					continue;
 
 
@@ -983,7 +983,7 @@ namespace Charting
 					}
 				}
 			
-				if(chartSeries.vmethod_0())
+				if(chartSeries.HasHighLowLines())
 				{
 					if(foundHigh)
 					{

@@ -245,7 +245,7 @@ namespace Charting
                     {
                         //Draw the bar.
                         if (!isupExtend)
-                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.vmethod_7()).GetColor(index), baseLine, yAxis);
+                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.UsesStylePalette()).GetColor(index), baseLine, yAxis);
                         // Entry layout read back by DrawLabels: [0] the ywb index, [1] point
                         // index, [2] bar rectangle, [3] category axis, [4] whether the label goes
                         // above. [4] is true when the bar top is above the baseline. For a zero
@@ -490,7 +490,7 @@ namespace Charting
                     {
                         //Draw the rectangle
                         if (!isupExtend)
-                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.vmethod_7()).GetColor(index), baseLine, yAxis);
+                            DrawBar(context, series, _bar, chart.GetPalette(chartSeries.UsesStylePalette()).GetColor(index), baseLine, yAxis);
                         object[] _properties = new object[] { index, idx, _bar, xAxis ,((_bar.Y < baseLine) ? true : ((yValue != 0) ? false : (!yAxis.IsPlotOrderReversed ? true : false)))};
                         arryclrwidth.Add(_properties);
                     }
@@ -516,7 +516,7 @@ namespace Charting
                 bounds.X = (float)(int)bounds.X;
 
             // Get the invert best fill value.
-            bool invert = point.GetEnvironment().Initialize().method_7().InvertIfNegative;
+            bool invert = point.GetEnvironment().Initialize().GetFill().InvertIfNegative;
 
             // The point's own InvertIfNegative wins over the series setting unless zdw is set on
             // its fill.
@@ -705,7 +705,7 @@ namespace Charting
             // For bar series, a label above the bar is moved up when label plus LegendKeyPadding
             // would pass the bar bottom. A label below is moved down to the bar top when it starts
             // above it.
-            if (chart.yvy(new Stacking.ChartType[] { Stacking.ChartType.Bar }))
+            if (chart.IsChartType(new Stacking.ChartType[] { Stacking.ChartType.Bar }))
             {
                 if (isAbove)
                 {
@@ -716,7 +716,7 @@ namespace Charting
                     if (prntY < bounds.Y)
                         prntY += bounds.Y - prntY;
             }
-            lbl.GetSeries().yqb = new Rectangle(ato.ChartMath.zcu(prntX), ato.ChartMath.zcu(prntY), ato.ChartMath.zcs(labelSize.Width), ato.ChartMath.zcs(labelSize.Height));
+            lbl.GetSeries().yqb = new Rectangle(ato.ChartMath.RoundToInt(prntX), ato.ChartMath.RoundToInt(prntY), ato.ChartMath.RoundUp(labelSize.Width), ato.ChartMath.RoundUp(labelSize.Height));
             lbl.GetSeries().UpdateDrawBounds();
             App.Charts.Labels.DataLabelLayout.DrawLabelInRectangle(context, axis, groups, seriesIndex, pointIndex, lbl.GetSeries().DrawBounds);
         }
@@ -1080,8 +1080,8 @@ namespace Charting
                         yMax = points[i].Y;
                 }
 
-            int x = ato.ChartMath.zdc(xMax - xMin);
-            int y = ato.ChartMath.zdc(yMax - yMin);
+            int x = ato.ChartMath.GetPowerOfTen(xMax - xMin);
+            int y = ato.ChartMath.GetPowerOfTen(yMax - yMin);
             int pt = x > y ? x : y;
 
             // Above 4 the tension drops tenfold per step, so pt 6 turns 0.3 into 0.003.

@@ -20,25 +20,25 @@ namespace Charting11
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				age.ChartSeries series = seriesList.SeriesAt(i);
-				int colorIndex = series.vmethod_5();
+				int colorIndex = series.GetColorIndex();
 				Stacking.ChartType type = series.Type;
-				bool hasMarkers = series.method_27();
-				Color fillColor = area.GetPalette(series.vmethod_7()).GetColor(colorIndex);
+				bool hasMarkers = series.IsDrawnAsLine();
+				Color fillColor = area.GetPalette(series.UsesStylePalette()).GetColor(colorIndex);
 				// Line colours come from the same palette as fills, eight entries further on when
 				// vmethod_7 is false. Example: index 2 fills with entry 2 and draws lines with
 				// entry 10.
 				int lineIndex = colorIndex;
-				bool shiftIndex = !series.vmethod_7();
+				bool shiftIndex = !series.UsesStylePalette();
 				if (shiftIndex)
 				{
 					lineIndex += 8;
 				}
-				Color lineColor = area.GetPalette(series.vmethod_7()).GetColor(lineIndex);
+				Color lineColor = area.GetPalette(series.UsesStylePalette()).GetColor(lineIndex);
 				Color markerColor = lineColor;
 				// Fills are always overwritten; lines and markers only while their formatting is
 				// still automatic.
-				series.method_7().SetAutomaticColor(fillColor);
-				bool plainPalette = series.vmethod_7();
+				series.GetFill().SetAutomaticColor(fillColor);
+				bool plainPalette = series.UsesStylePalette();
 				if (plainPalette)
 				{
 					// A line counts as automatic when Formatting is Automatic, or when vmethod_0
@@ -56,15 +56,15 @@ namespace Charting11
 					}
 					if (hasMarkers)
 					{
-						bool markerVisible = series.method_8().MarkerStyle != nc.MarkerStyle.None;
+						bool markerVisible = series.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 						if (markerVisible)
 						{
 							// Here visible markers get a black outline and the line colour as
 							// fill. The style is then set to Circle even when it was None.
-							series.method_8().GetBorder().ytw(Color.Black);
-							series.method_8().GetArea().SetAutomaticColor(markerColor);
+							series.GetMarker().GetBorder().ytw(Color.Black);
+							series.GetMarker().GetArea().SetAutomaticColor(markerColor);
 						}
-						series.method_8().MarkerStyle = nc.MarkerStyle.Circle;
+						series.GetMarker().MarkerStyle = nc.MarkerStyle.Circle;
 					}
 				}
 				else
@@ -80,10 +80,10 @@ namespace Charting11
 					}
 					if (hasMarkers)
 					{
-						bool automaticMarker = series.method_8().MarkerStyle == nc.MarkerStyle.Automatic;
+						bool automaticMarker = series.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 						if (automaticMarker)
 						{
-							series.method_8().GetBorder().ytw(markerColor);
+							series.GetMarker().GetBorder().ytw(markerColor);
 							// With an automatic style the fill follows the index modulo 9:
 							// remainders 3, 4, 6, 7 and 8 get no fill, and the rest are filled.
 							// Example: index 12 leaves remainder 3, so no fill. The fill is
@@ -95,50 +95,50 @@ namespace Charting11
 								bool notOutlineShape = colorIndex % 9 != 8;
 								if (notOutlineShape)
 								{
-									series.method_8().GetArea().SetAutomaticColor(markerColor);
+									series.GetMarker().GetArea().SetAutomaticColor(markerColor);
 								}
 								else
 								{
-									series.method_8().GetArea().SetAutomaticColor(Color.Empty);
+									series.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 								}
 							}
 							else
 							{
-								series.method_8().GetArea().SetAutomaticColor(Color.Empty);
+								series.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 							}
 						}
 						else
 						{
-							bool markerVisible = series.method_8().MarkerStyle != nc.MarkerStyle.None;
+							bool markerVisible = series.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 							if (markerVisible)
 							{
-								series.method_8().GetBorder().ytw(markerColor);
+								series.GetMarker().GetBorder().ytw(markerColor);
 								// With an explicit style, Plus, Square, Dash, DashDot and X
 								// markers are left unfilled; other visible styles are filled with
 								// the marker colour.
-								bool filledStyle = series.method_8().MarkerStyle != nc.MarkerStyle.Plus && series.method_8().MarkerStyle != nc.MarkerStyle.Square && series.method_8().MarkerStyle != nc.MarkerStyle.Dash && series.method_8().MarkerStyle != nc.MarkerStyle.DashDot;
+								bool filledStyle = series.GetMarker().MarkerStyle != nc.MarkerStyle.Plus && series.GetMarker().MarkerStyle != nc.MarkerStyle.Square && series.GetMarker().MarkerStyle != nc.MarkerStyle.Dash && series.GetMarker().MarkerStyle != nc.MarkerStyle.DashDot;
 								if (filledStyle)
 								{
-									bool notCross = series.method_8().MarkerStyle != nc.MarkerStyle.X;
+									bool notCross = series.GetMarker().MarkerStyle != nc.MarkerStyle.X;
 									if (notCross)
 									{
-										series.method_8().GetArea().SetAutomaticColor(markerColor);
+										series.GetMarker().GetArea().SetAutomaticColor(markerColor);
 									}
 									else
 									{
-										series.method_8().GetArea().SetAutomaticColor(Color.Empty);
+										series.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 									}
 								}
 								else
 								{
-									series.method_8().GetArea().SetAutomaticColor(Color.Empty);
+									series.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 								}
 							}
 						}
-						bool stillAutomatic = series.method_8().MarkerStyle == nc.MarkerStyle.Automatic;
+						bool stillAutomatic = series.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 						if (stillAutomatic)
 						{
-							series.method_8().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, colorIndex);
+							series.GetMarker().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, colorIndex);
 						}
 					}
 				}
@@ -161,17 +161,17 @@ namespace Charting11
 						{
 							// pointIndex counts null slots too, so a missing point still uses up a
 							// palette entry and later points keep their colours.
-							Color pointFill = area.GetPalette(series.vmethod_7()).GetColor(pointIndex);
+							Color pointFill = area.GetPalette(series.UsesStylePalette()).GetColor(pointIndex);
 							int pointLineIndex = pointIndex;
-							bool shiftPointIndex = !series.vmethod_7();
+							bool shiftPointIndex = !series.UsesStylePalette();
 							if (shiftPointIndex)
 							{
 								pointLineIndex += 8;
 							}
-							Color pointLine = area.GetPalette(series.vmethod_7()).GetColor(pointLineIndex);
+							Color pointLine = area.GetPalette(series.UsesStylePalette()).GetColor(pointLineIndex);
 							Color pointMarker = pointLine;
 							point.GetFill().SetAutomaticColor(pointFill);
-							bool plainPointPalette = series.vmethod_7();
+							bool plainPointPalette = series.UsesStylePalette();
 							if (plainPointPalette)
 							{
 								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
@@ -267,7 +267,7 @@ namespace Charting11
 							// Points without their own colour repeat the series colours. For
 							// automatic markers they use the series index for the fill rule.
 							point.GetFill().SetAutomaticColor(fillColor);
-							bool plainPointPalette = series.vmethod_7();
+							bool plainPointPalette = series.UsesStylePalette();
 							if (plainPointPalette)
 							{
 								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
@@ -437,7 +437,7 @@ namespace Charting11
 			}
 			if (vertical)
 			{
-				bool rotatable = axis.method_10().yoq;
+				bool rotatable = axis.method_10().IsRotationAuto;
 				if (rotatable)
 				{
 					axis.method_10().Rotation = 90;
@@ -486,14 +486,14 @@ namespace Charting11
 					bool nearSide = axis.ynx;
 					if (nearSide)
 					{
-						axis.method_10().method_0().yqb.X = plotRect.X;
+						axis.method_10().GetFrameFill().yqb.X = plotRect.X;
 						plotRect.X += size.Width + AxisScaleHelper.DefaultMinorDivisions;
 						plotRect.Width -= size.Width + AxisScaleHelper.DefaultMinorDivisions;
 					}
 					else
 					{
 						// The element X is taken from the right edge before the width is reduced.
-						axis.method_10().method_0().yqb.X = plotRect.Right - size.Width;
+						axis.method_10().GetFrameFill().yqb.X = plotRect.Right - size.Width;
 						plotRect.Width -= size.Width + AxisScaleHelper.DefaultMinorDivisions;
 					}
 				}
@@ -502,17 +502,17 @@ namespace Charting11
 					bool nearSide = axis.ynx;
 					if (nearSide)
 					{
-						axis.method_10().method_0().yqb.Y = plotRect.Bottom - size.Height;
+						axis.method_10().GetFrameFill().yqb.Y = plotRect.Bottom - size.Height;
 						plotRect.Height -= size.Height + AxisScaleHelper.DefaultMinorDivisions;
 					}
 					else
 					{
-						axis.method_10().method_0().yqb.Y = plotRect.Y;
+						axis.method_10().GetFrameFill().yqb.Y = plotRect.Y;
 						plotRect.Y += size.Height + AxisScaleHelper.DefaultMinorDivisions;
 						plotRect.Height -= size.Height + AxisScaleHelper.DefaultMinorDivisions;
 					}
 				}
-				axis.method_10().method_0().yqb.Size = size;
+				axis.method_10().GetFrameFill().yqb.Size = size;
 			}
 		}
 
@@ -528,7 +528,7 @@ namespace Charting11
 			{
 				return;
 			}
-			Size size = new Size(axis.method_10().method_0().yqb.Size.Width, axis.method_10().method_0().yqb.Size.Height);
+			Size size = new Size(axis.method_10().GetFrameFill().yqb.Size.Width, axis.method_10().GetFrameFill().yqb.Size.Height);
 			l.ChartArea area = axis.GetChartArea();
 			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
 			if (sideAxis)
@@ -542,34 +542,34 @@ namespace Charting11
 				{
 					// When imethod_0 is false the element goes a DefaultMajorDivisions gap left of
 					// the plot, with no room check.
-					bool fixedPlacement = !axis.method_10().method_0().imethod_0();
+					bool fixedPlacement = !axis.method_10().GetFrameFill().imethod_0();
 					if (fixedPlacement)
 					{
-						axis.method_10().method_0().yqb.X = plotRect.X - size.Width - AxisScaleHelper.DefaultMajorDivisions;
+						axis.method_10().GetFrameFill().yqb.X = plotRect.X - size.Width - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
 						bool roomLeft = plotRect.X >= size.Width + AxisScaleHelper.DefaultMajorDivisions;
 						if (roomLeft)
 						{
-							axis.method_10().method_0().yqb.X = plotRect.X - size.Width;
+							axis.method_10().GetFrameFill().yqb.X = plotRect.X - size.Width;
 						}
 						else
 						{
-							axis.method_10().method_0().yqb.X = AxisScaleHelper.DefaultMajorDivisions;
+							axis.method_10().GetFrameFill().yqb.X = AxisScaleHelper.DefaultMajorDivisions;
 						}
 					}
 				}
 				else
 				{
-					bool noRoomRight = area.Width - plotRect.Right < size.Width + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().imethod_0();
+					bool noRoomRight = area.Width - plotRect.Right < size.Width + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().imethod_0();
 					if (noRoomRight)
 					{
-						axis.method_10().method_0().yqb.X = area.Width - size.Width - AxisScaleHelper.DefaultMajorDivisions;
+						axis.method_10().GetFrameFill().yqb.X = area.Width - size.Width - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().method_0().yqb.X = plotRect.Right;
+						axis.method_10().GetFrameFill().yqb.X = plotRect.Right;
 					}
 				}
 			}
@@ -578,26 +578,26 @@ namespace Charting11
 				bool nearSide = axis.ynx;
 				if (nearSide)
 				{
-					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().IsOuterLayout();
+					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().IsOuterLayout();
 					if (noRoomBelow)
 					{
-						axis.method_10().method_0().yqb.Y = area.Height - size.Height - AxisScaleHelper.DefaultMajorDivisions;
+						axis.method_10().GetFrameFill().yqb.Y = area.Height - size.Height - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().method_0().yqb.Y = plotRect.Bottom;
+						axis.method_10().GetFrameFill().yqb.Y = plotRect.Bottom;
 					}
 				}
 				else
 				{
-					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().method_0().IsOuterLayout();
+					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().IsOuterLayout();
 					if (noRoomAbove)
 					{
-						axis.method_10().method_0().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;
+						axis.method_10().GetFrameFill().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().method_0().yqb.Y = plotRect.Y - size.Height;
+						axis.method_10().GetFrameFill().yqb.Y = plotRect.Y - size.Height;
 					}
 				}
 			}
@@ -620,11 +620,11 @@ namespace Charting11
 			{
 				// Centres on the area's method_8 rectangle using integer division. Example:
 				// rectangle Y 50 and height 300 with an element 100 high gives Y 150.
-				axis.method_10().method_0().yqb.Y = area.GetPlotArea().yqb.Y + (area.GetPlotArea().yqb.Height - axis.method_10().method_0().yqb.Height) / 2;
+				axis.method_10().GetFrameFill().yqb.Y = area.GetPlotArea().yqb.Y + (area.GetPlotArea().yqb.Height - axis.method_10().GetFrameFill().yqb.Height) / 2;
 			}
 			else
 			{
-				axis.method_10().method_0().yqb.X = area.GetPlotArea().yqb.X + (area.GetPlotArea().yqb.Width - axis.method_10().method_0().yqb.Width) / 2;
+				axis.method_10().GetFrameFill().yqb.X = area.GetPlotArea().yqb.X + (area.GetPlotArea().yqb.Width - axis.method_10().GetFrameFill().yqb.Width) / 2;
 			}
 		}
 
@@ -696,7 +696,7 @@ namespace Charting11
 			{
 				cross = minimum;
 			}
-			axis.CrossAt = (axis.IsLogarithmic ? ato.ChartMath.zcx(cross) : cross);
+			axis.CrossAt = (axis.IsLogarithmic ? ato.ChartMath.Pow10(cross) : cross);
 			float position;
 			if (!fromMinimum)
 			{
@@ -846,7 +846,7 @@ namespace Charting11
 				// When the first series reports method_38, the category clamp is dropped. The
 				// cross is re-read from CrossAt and mapped on the axis Min/Max values, as for a
 				// value axis.
-				bool valueScale = seriesList.SeriesAt(0).method_38();
+				bool valueScale = seriesList.SeriesAt(0).IsXYType();
 				if (!valueScale)
 				{
 					axis.CrossAt = cross;
@@ -875,7 +875,7 @@ namespace Charting11
 			{
 				cross = minimum;
 			}
-			axis.CrossAt = (axis.IsLogarithmic ? ato.ChartMath.zcx(cross) : cross);
+			axis.CrossAt = (axis.IsLogarithmic ? ato.ChartMath.Pow10(cross) : cross);
 			if (fromMaximum)
 			{
 				return (float)(start + (maximum - cross) / (maximum - minimum) * length);
@@ -1043,7 +1043,7 @@ namespace Charting11
 					}
 					else
 					{
-						Size tableSize = area.method_4().method_7();
+						Size tableSize = area.method_4().GetHeaderSize();
 						// With a data table only the label and title width beyond the table width
 						// is taken. Example: labels 40 plus title 20 against a table 45 wide moves
 						// X by 15.
@@ -1065,7 +1065,7 @@ namespace Charting11
 					}
 				}
 			}
-			ato.ChartMath.zdj(ref plotRect);
+			ato.ChartMath.ClampNegativeSize(ref plotRect);
 		}
 
 		private static void AdjustPlotRectForLabelsWithGap(l.ChartArea area, Graphics2.RenderContext context, bgq.Axis axis, Size labelSize, int gap, ref Rectangle plotRect, bool horizontal)
@@ -1086,7 +1086,7 @@ namespace Charting11
 						}
 						else
 						{
-							Size tableSize = area.method_4().method_7();
+							Size tableSize = area.method_4().GetHeaderSize();
 							bool widerThanTable = labelSize.Width + gap > tableSize.Width;
 							if (widerThanTable)
 							{
@@ -1163,7 +1163,7 @@ namespace Charting11
 						}
 					}
 				}
-				ato.ChartMath.zdj(ref plotRect);
+				ato.ChartMath.ClampNegativeSize(ref plotRect);
 			}
 		}
 

@@ -15,9 +15,9 @@ namespace Charting11
 			}
 			Stacking.ChartType type = firstSeries.Type;
 			Stacking.ChartType type2 = secondSeries.Type;
-			if (!firstSeries.method_34() && !secondSeries.method_34())
+			if (!firstSeries.IsPieType() && !secondSeries.IsPieType())
 			{
-				if (firstSeries.method_36() || secondSeries.method_36())
+				if (firstSeries.IsRadarType() || secondSeries.IsRadarType())
 				{
 					// Each rotated label is measured within 30% of the area's width at full
 					// height. For example, a width of 400 gives a 120 by height box.
@@ -32,7 +32,7 @@ namespace Charting11
 						int maxHeight = 0;
 						int primaryOffset = 0;
 						int secondaryOffset = 0;
-						if (firstSeries.method_36())
+						if (firstSeries.IsRadarType())
 						{
 							if (showPrimaryLabels)
 							{
@@ -58,7 +58,7 @@ namespace Charting11
 								area.GetPrimaryCategoryAxis().ynq = labelArea.Height;
 							}
 						}
-						if (secondSeries.method_36())
+						if (secondSeries.IsRadarType())
 						{
 							if (showSecondaryLabels)
 							{
@@ -100,18 +100,18 @@ namespace Charting11
 					}
 					else
 					{
-						if (firstSeries.method_36() && showPrimaryLabels)
+						if (firstSeries.IsRadarType() && showPrimaryLabels)
 						{
 							area.GetPrimaryCategoryAxis().ynp = labelArea.Width;
 							area.GetPrimaryCategoryAxis().ynq = labelArea.Height;
 						}
-						if (secondSeries.method_36() && showSecondaryLabels)
+						if (secondSeries.IsRadarType() && showSecondaryLabels)
 						{
 							area.GetSecondaryCategoryAxis().ynp = labelArea.Width;
 							area.GetSecondaryCategoryAxis().ynq = labelArea.Height;
 						}
 					}
-					ato.ChartMath.zdh(ref rectangle);
+					ato.ChartMath.MakeCenteredSquare(ref rectangle);
 					// After zdh, the returned rectangle is at least 15 by 15.
 					int minSize = 15;
 					if (rectangle.Width < 15)
@@ -134,19 +134,19 @@ namespace Charting11
 			{
 				if (type != Stacking.ChartType.BarOfPie && type2 != Stacking.ChartType.BarOfPie)
 				{
-					ato.ChartMath.zdh(ref rectangle);
+					ato.ChartMath.MakeCenteredSquare(ref rectangle);
 					return;
 				}
 				if (type == Stacking.ChartType.BarOfPie)
 				{
-					secondPlotSize = firstSeries.vmethod_2();
+					secondPlotSize = firstSeries.GetSecondPlotSize();
 					// Bar-of-pie uses half the gap width, pie-of-pie the full width. When both
 					// series match, the second series wins because it is assigned last.
 					gapSize = firstSeries.GapWidth / 2;
 				}
 				if (type2 == Stacking.ChartType.BarOfPie)
 				{
-					secondPlotSize = secondSeries.vmethod_2();
+					secondPlotSize = secondSeries.GetSecondPlotSize();
 					gapSize = secondSeries.GapWidth / 2;
 				}
 				// The width must hold the main pie's diameter (200% of its radius), the bar at
@@ -195,12 +195,12 @@ namespace Charting11
 			}
 			if (type == Stacking.ChartType.PieOfPie)
 			{
-				secondPlotSize = firstSeries.vmethod_2();
+				secondPlotSize = firstSeries.GetSecondPlotSize();
 				gapSize = firstSeries.GapWidth;
 			}
 			if (type2 == Stacking.ChartType.PieOfPie)
 			{
-				secondPlotSize = secondSeries.vmethod_2();
+				secondPlotSize = secondSeries.GetSecondPlotSize();
 				gapSize = secondSeries.GapWidth;
 			}
 			// Pie-of-pie counts the second pie's full diameter, hence 2 * secondPlotSize. For
@@ -605,7 +605,7 @@ namespace Charting11
 		internal static void AddSeriesItems(l.ChartArea area)
 		{
 			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
-			ank.SeriesCollection items = area.method_4().yrt();
+			ank.SeriesCollection items = area.method_4().GetEntries();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)seriesList[i];
@@ -638,7 +638,7 @@ namespace Charting11
 				{
 					usePrimary = false;
 				}
-				int id = series.vmethod_6();
+				int id = series.GetSortIndex();
 				bwe.LegendItem existing = existingItems.FindById(id);
 				// A series with no earlier entry gets a new one. An earlier entry marked deleted
 				// drops the series from the legend, and a kept one carries its font over.
@@ -831,7 +831,7 @@ namespace Charting11
 			System.Collections.ArrayList firstGroup = new System.Collections.ArrayList();
 			foreach (age.ChartSeries series in seriesList)
 			{
-				if (series.yvy(new Stacking.ChartType[]
+				if (series.IsChartType(new Stacking.ChartType[]
 				{
 					reference.Type
 				}))
@@ -856,7 +856,7 @@ namespace Charting11
 				rest.Clear();
 				foreach (age.ChartSeries series2 in remaining)
 				{
-					if (series2.yvy(new Stacking.ChartType[]
+					if (series2.IsChartType(new Stacking.ChartType[]
 					{
 						reference.Type
 					}))
@@ -889,10 +889,10 @@ namespace Charting11
 			min = 0.0;
 			max = 0.0;
 			age.ChartSeries first = (age.ChartSeries)seriesList[0];
-			if (first.method_30())
+			if (first.IsStackedType())
 			{
 				found = true;
-				if (first.method_31())
+				if (first.IsStackedLineOrArea())
 				{
 					int pointCount = AxisScaleHelper.GetMaxPointCount(seriesList);
 					for (int i = 0; i < pointCount; i++)
@@ -903,7 +903,7 @@ namespace Charting11
 							age.ChartSeries series = (age.ChartSeries)seriesList[j];
 							// Stops at the first series that fails method_30, so later series in
 							// the group are not summed.
-							if (!series.method_30())
+							if (!series.IsStackedType())
 							{
 								break;
 							}
@@ -949,7 +949,7 @@ namespace Charting11
 						for (int l = 0; l < seriesList.Count; l++)
 						{
 							age.ChartSeries series2 = (age.ChartSeries)seriesList[l];
-							if (!series2.method_30())
+							if (!series2.IsStackedType())
 							{
 								break;
 							}
@@ -1015,7 +1015,7 @@ namespace Charting11
 			else if (first.IsLinearGauge())
 			{
 				found = true;
-				if (first.method_33())
+				if (first.IsPercentStackedLineOrArea())
 				{
 					int pointCount3 = AxisScaleHelper.GetMaxPointCount(seriesList);
 					for (int m = 0; m < pointCount3; m++)

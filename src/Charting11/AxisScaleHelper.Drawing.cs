@@ -107,7 +107,7 @@ namespace Charting11
 				else
 					secondaryCategoryX = ComputeValueCrossPosition(chartArea.GetSecondaryCategoryAxis(), plotRect.X, plotRect.Width, !isSecondaryFixed);
 
-				if(firstSeries.method_36())
+				if(firstSeries.IsRadarType())
 					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.GetPrimaryValueAxis(), plotRect, primaryPointCount);
 				else
 				{
@@ -115,7 +115,7 @@ namespace Charting11
 					App.Charting.AxisLabelLayout.DrawGridLines(graphics, chartArea.GetPrimaryValueAxis(), plotRect, isPrimaryFixed, firstSeries);
 				}
 
-				if(firstSecondary.method_36())
+				if(firstSecondary.IsRadarType())
 					App.Charting.AxisLabelLayout.DrawRadialGridLines(graphics, chartArea.GetSecondaryValueAxis(), plotRect, secondaryPointCount);
 				else
 				{
@@ -139,8 +139,8 @@ namespace Charting11
 					for(int j = 0; j < seriesList.SeriesAt(i).GetTrendlines().Count; j++)
 					{
 						ccs.ErrorBar errorBar = seriesList.SeriesAt(i).GetTrendlines().GetItem(j);
-						errorBar.GetEquationLabel().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
-						errorBar.GetEquationLabel().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+						errorBar.GetEquationLabel().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+						errorBar.GetEquationLabel().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
 					}
 				}
 
@@ -206,85 +206,85 @@ namespace Charting11
 					// columnItems, bar-style to barItems, radar-style to polarItems, the rest to
 					// seriesItems. Plain bar layouts take crossX and other clustered layouts take
 					// crossY. Stacked layouts take no cross value.
-					if(series.yvy(ChartType.Column))
+					if(series.IsChartType(ChartType.Column))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.CalculateBarLayout(graphics, series, plotRect, crossY, crossValue, pointCount);
 						columnItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.ColumnStacked))
+					else if(series.IsChartType(ChartType.ColumnStacked))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeColumnLayout(graphics, series, plotRect, pointCount);
 						columnItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.ColumnStacked100))
+					else if(series.IsChartType(ChartType.ColumnStacked100))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.LayoutStackedBars(graphics, series, plotRect, pointCount);
 						columnItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.Cylinder, ChartType.Cone))
+					else if(series.IsChartType(ChartType.Cylinder, ChartType.Cone))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.PlotLineSeries(graphics, series, plotRect, crossY, crossValue, pointCount);
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.CylinderStacked, ChartType.ConeStacked))
+					else if(series.IsChartType(ChartType.CylinderStacked, ChartType.ConeStacked))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeClusteredLayout(graphics, series, plotRect, crossY, pointCount);
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.CylinderStacked100, ChartType.ConeStacked100))
+					else if(series.IsChartType(ChartType.CylinderStacked100, ChartType.ConeStacked100))
 					{
 						System.Collections.ArrayList list = Charting.BarChartRenderer.ComputeColumnLayout(graphics, series, plotRect, crossY, pointCount);
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.Bar))
+					else if(series.IsChartType(ChartType.Bar))
 					{
 						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildBarLayout(graphics, chartArea, series, plotRect, crossX, crossValue, pointCount);
 						barItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.BarStacked))
+					else if(series.IsChartType(ChartType.BarStacked))
 					{
 						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildStackedBarLayout(graphics, chartArea, series, plotRect, pointCount);
 						barItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.BarStacked100))
+					else if(series.IsChartType(ChartType.BarStacked100))
 					{
 						System.Collections.ArrayList list = App.Charting2.BarLayoutHelper.BuildPercentStackedBarLayout(graphics, chartArea, series, plotRect, pointCount);
 						barItems.AddRange(list);
 					}
-					else if(series.yvz(ChartType.Scatter))
+					else if(series.IsBaseChartType(ChartType.Scatter))
 					{
 						System.Collections.ArrayList list = Charting5.PointPositioner.CalculatePointPositions(graphics, series, plotRect, crossY, crossValue, pointCount);
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.Pyramid))
+					else if(series.IsChartType(ChartType.Pyramid))
 					{
 						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildLineSeriesPoints(graphics, chartArea, series, plotRect, crossY, crossValue, pointCount);
 
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.PyramidStacked))
+					else if(series.IsChartType(ChartType.PyramidStacked))
 					{
 						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildStackedLinePoints(graphics, chartArea, series, plotRect, crossY, pointCount);
 
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.PyramidStacked100))
+					else if(series.IsChartType(ChartType.PyramidStacked100))
 					{
 						System.Collections.ArrayList list = Charting12.ChartSeriesRenderer.BuildPercentStackedLinePoints(graphics, chartArea, series, plotRect, crossY, pointCount);
 
 						seriesItems.AddRange(list);
 					}
-					else if(series.yvz(ChartType.Pie, ChartType.Doughnut) && !piePainted)
+					else if(series.IsBaseChartType(ChartType.Pie, ChartType.Doughnut) && !piePainted)
 					{
 						Charting19.PieChartPainter.PaintPoint(graphics, plotRect, series);
 						piePainted = true;
 					}
-					else if(series.method_36())
+					else if(series.IsRadarType())
 					{
 						System.Collections.ArrayList list = PolarCharts.PolarRenderer.DrawPolarSeries(graphics, series, plotRect, pointCount);
 						polarItems.AddRange(list);
 					}
-					else if(series.yvy(ChartType.Bubble, ChartType.Bubble3D))
+					else if(series.IsChartType(ChartType.Bubble, ChartType.Bubble3D))
 					{
 						System.Collections.ArrayList list = Charting3.BubbleChartRenderer.RenderSeriesPoints(graphics, series, plotRect, crossY, crossValue, pointCount);
 						seriesItems.AddRange(list);
@@ -296,8 +296,8 @@ namespace Charting11
 				for(int i = 0; i < sortedSeries.Count; i++)
 				{
 					ChartSeries series = (ChartSeries)sortedSeries[i];
-					ato.ChartMath.zcp(graphics, series.GetYErrorBar(), series.GetChartType(), plotRect);
-					ato.ChartMath.zcp(graphics, series.GetXErrorBar(), series.GetChartType(), plotRect);
+					ato.ChartMath.DrawErrorBars(graphics, series.GetYErrorBar(), series.GetChartType(), plotRect);
+					ato.ChartMath.DrawErrorBars(graphics, series.GetXErrorBar(), series.GetChartType(), plotRect);
 				}
 
 				for(int i = 0; i < sortedSeries.Count; i++)
@@ -335,14 +335,14 @@ namespace Charting11
 				Charting.BarChartRenderer.DrawDataLabels(graphics, chartArea, seriesItems);
 				App.Charting2.BarLayoutHelper.PlaceBarLabels(graphics, chartArea, plotRect, barItems);
 				PolarCharts.PolarRenderer.DrawSavedMarkers(graphics, chartArea, polarItems);
-				if(chartArea.method_12().yos())TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_12());
+				if(chartArea.method_12().HasText())TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_12());
 
 				// Axis labels are drawn antialiased only when this flag is on; the hint is
 				// restored right after the value-axis labels.
 				if(chartArea.GetDocument().GetFill().IsTransparent())
 					chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 				
-				if(firstSeries.method_36())
+				if(firstSeries.IsRadarType())
 					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, primarySeries, chartArea.GetPrimaryCategoryAxis(), plotRect);
 				else
 				{
@@ -352,20 +352,20 @@ namespace Charting11
 					if(chartArea.GetPrimaryCategoryAxis().IsVisible)
 						if(isPrimaryFixed)
 							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossX, plotRect, primaryPointCount);
-						else if(firstSeries.method_38())
+						else if(firstSeries.IsXYType())
 							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossY, plotRect, firstSeries);
 						else
 							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.GetPrimaryCategoryAxis(), chartArea.GetPrimaryValueAxis().IsPlotOrderReversed, primaryCrossY, plotRect, primaryPointCount, isPrimaryFixed);
 				}
 
-				if(firstSecondary.method_36())
+				if(firstSecondary.IsRadarType())
 					App.Charting.AxisLabelLayout.DrawRadialLabels(graphics, secondarySeries, chartArea.GetSecondaryCategoryAxis(), plotRect);
 				else
 				{
 					if(chartArea.GetSecondaryCategoryAxis().IsVisible)
 						if(isSecondaryFixed)
 							App.Charting.AxisLabelLayout.DrawCategoryAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossX, plotRect, secondaryPointCount);
-						else if(firstSecondary.method_38())
+						else if(firstSecondary.IsXYType())
 							App.Charting.AxisLabelLayout.DrawNumericAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossY, plotRect, firstSecondary);
 						else
 							App.Charting.AxisLabelLayout.DrawAxis(graphics, chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis().IsPlotOrderReversed, secondaryCrossY, plotRect, secondaryPointCount, isSecondaryFixed);
@@ -374,14 +374,14 @@ namespace Charting11
 				if(chartArea.GetPrimaryValueAxis().IsVisible)
 					if(isPrimaryFixed)
 						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.GetPrimaryValueAxis(), chartArea.GetPrimaryCategoryAxis().IsPlotOrderReversed, primaryCategoryY, plotRect, firstSeries);
-					else if(firstSeries.method_36())
+					else if(firstSeries.IsRadarType())
 						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, primarySeries, chartArea.GetPrimaryValueAxis(), plotRect);
 					else
 						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.GetPrimaryValueAxis(), chartArea.GetPrimaryCategoryAxis().IsPlotOrderReversed, primaryCategoryX, plotRect, firstSeries);
 				if(chartArea.GetSecondaryValueAxis().IsVisible)
 					if(isSecondaryFixed)
 						App.Charting.AxisLabelLayout.DrawValueAxisLabels(graphics, chartArea.GetSecondaryValueAxis(), chartArea.GetSecondaryCategoryAxis().IsPlotOrderReversed, secondaryCategoryY, plotRect, firstSecondary);
-					else if(firstSecondary.method_36())
+					else if(firstSecondary.IsRadarType())
 						App.Charting.AxisLabelLayout.DrawRadialTicks(graphics, secondarySeries, chartArea.GetSecondaryValueAxis(), plotRect);
 					else
 						App.Charting.AxisLabelLayout.DrawAxisLabels(graphics, chartArea.GetSecondaryValueAxis(), chartArea.GetSecondaryCategoryAxis().IsPlotOrderReversed, secondaryCategoryX, plotRect, firstSecondary);
@@ -398,31 +398,31 @@ namespace Charting11
 
 				// Axis titles get the current plot size before drawing. Secondary titles are drawn
 				// only when secondary series exist.
-				if(chartArea.GetPrimaryCategoryAxis().method_10().yos())
+				if(chartArea.GetPrimaryCategoryAxis().method_10().HasText())
 				{
-					chartArea.GetPrimaryCategoryAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
-					chartArea.GetPrimaryCategoryAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					chartArea.GetPrimaryCategoryAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetPrimaryCategoryAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().method_10());
 				}
 
-				if(chartArea.GetPrimaryValueAxis().method_10().yos())
+				if(chartArea.GetPrimaryValueAxis().method_10().HasText())
 				{//spn-0016
-					chartArea.GetPrimaryValueAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
-					chartArea.GetPrimaryValueAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					chartArea.GetPrimaryValueAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetPrimaryValueAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().method_10());
 				}
 
-				if(chartArea.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryCategoryAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
-					chartArea.GetSecondaryCategoryAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					chartArea.GetSecondaryCategoryAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetSecondaryCategoryAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryCategoryAxis().method_10());
 				}
 
-				if(chartArea.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryValueAxis().method_10().method_0().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
-					chartArea.GetSecondaryValueAxis().method_10().method_0().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					chartArea.GetSecondaryValueAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetSecondaryValueAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().method_10());
 				}
 
@@ -550,81 +550,81 @@ namespace Charting11
 				// Seeding with the series' own Type means any type not listed in the switch keeps
 				// it. Type itself is never changed here, which is why DrawChart tests both Type
 				// and method_22.
-				series.method_23(series.Type);
+				series.SetChartType(series.Type);
 				// Chart Type Change - gni-0017
 				switch(series.Type)
 				{
 					case ChartType.Bar:
-						series.method_23(ChartType.Bar);
+						series.SetChartType(ChartType.Bar);
 						break;
 					case ChartType.BarStacked:
-						series.method_23(ChartType.BarStacked);
+						series.SetChartType(ChartType.BarStacked);
 						break;
 					case ChartType.BarStacked100:
-						series.method_23(ChartType.BarStacked100);
+						series.SetChartType(ChartType.BarStacked100);
 						break;
 					case ChartType.Area:
-						series.method_23(ChartType.Area);
+						series.SetChartType(ChartType.Area);
 						break;
 					case ChartType.AreaStacked:
-						series.method_23(ChartType.AreaStacked);
+						series.SetChartType(ChartType.AreaStacked);
 						break;
 					// Variants collapse onto a base type, e.g. Bubble3D to Bubble, Cylinder, Cone
 					// and Pyramid to Column, PieOfPie and BarOfPie to Pie, and all scatter line
 					// styles to Scatter.
 					case ChartType.Bubble:
 					case ChartType.Bubble3D:
-						series.method_23(ChartType.Bubble);
+						series.SetChartType(ChartType.Bubble);
 						break;
 					case ChartType.Stock:
-						series.method_23(ChartType.Stock);
+						series.SetChartType(ChartType.Stock);
 						break;
 					case ChartType.StockVolume:
-						series.method_23(ChartType.StockVolume);
+						series.SetChartType(ChartType.StockVolume);
 						break;
 					case ChartType.Pyramid:
 					case ChartType.Column:
 					case ChartType.Cylinder:
 					case ChartType.Cone:
-						series.method_23(ChartType.Column);
+						series.SetChartType(ChartType.Column);
 						break;
 					case ChartType.PyramidStacked:
 					case ChartType.ColumnStacked:
 					case ChartType.CylinderStacked:
 					case ChartType.ConeStacked:
-						series.method_23(ChartType.ColumnStacked);
+						series.SetChartType(ChartType.ColumnStacked);
 						break;
 					case ChartType.PyramidStacked100:
 					case ChartType.ColumnStacked100:
 					case ChartType.CylinderStacked100:
 					case ChartType.ConeStacked100:
-						series.method_23(ChartType.ColumnStacked100);
+						series.SetChartType(ChartType.ColumnStacked100);
 						break;
 					case ChartType.Doughnut:
 					case ChartType.DoughnutExploded:
 					case ChartType.Doughnut3D:
-						series.method_23(ChartType.Doughnut);
+						series.SetChartType(ChartType.Doughnut);
 						break;
 					case ChartType.Pie:
 					case ChartType.PieExploded:
 					case ChartType.Pie3D:
 					case ChartType.PieOfPie:
 					case ChartType.BarOfPie:
-						series.method_23(ChartType.Pie);
+						series.SetChartType(ChartType.Pie);
 						break;
 					case ChartType.Radar:
 					case ChartType.RadarMarkers:
-						series.method_23(ChartType.Radar);
+						series.SetChartType(ChartType.Radar);
 						break;
 					case ChartType.RadarFilled:
-						series.method_23(ChartType.RadarFilled);
+						series.SetChartType(ChartType.RadarFilled);
 						break;
 					case ChartType.Scatter:
 					case ChartType.ScatterLines:
 					case ChartType.ScatterLinesNoMarkers:
 					case ChartType.ScatterSmooth:
 					case ChartType.ScatterSmoothNoMarkers:
-						series.method_23(ChartType.Scatter);
+						series.SetChartType(ChartType.Scatter);
 						break;
 					default: break;
 				}
@@ -690,7 +690,7 @@ namespace Charting11
 				
 				// A pie or doughnut turns off the data table and hides both axes of its group with
 				// titles cleared and formatting removed.
-				if(series.method_12())
+				if(series.IsFillAutomatic())
 					series.IsColorVaried = true;
 				chartArea.IsDataTableShown = false;
 				if(series.GetAxisGroup() == AxisGroup.XAxis)

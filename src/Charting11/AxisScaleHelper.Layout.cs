@@ -80,15 +80,15 @@ namespace Charting11
 					CopyAxisSettings(area.imethod_3(), area.CategoryAxis);
 					SwapCategoryCollections(area);
 				}
-				ChartMath.zcq(area.GetPrimaryCategoryAxis(), area.GetSeriesCollection().GetFirstGroup(), primarySeries);
-				ChartMath.zcq(area.GetSecondaryCategoryAxis(), area.GetSeriesCollection().GetSecondGroup(), secondarySeries);
+				ChartMath.SetUpCategoryAxis(area.GetPrimaryCategoryAxis(), area.GetSeriesCollection().GetFirstGroup(), primarySeries);
+				ChartMath.SetUpCategoryAxis(area.GetSecondaryCategoryAxis(), area.GetSeriesCollection().GetSecondGroup(), secondarySeries);
 				ChartSeries firstSeries = primarySeries.SeriesAt(0);
 				// With no secondary series, secondaryFirstSeries is a new Column series holding no
 				// data. The type and rotation checks below therefore never see null.
 				ChartSeries secondaryFirstSeries = new ChartSeries(area, null, ChartType.Column);
 				if (secondarySeries.Count > 0) secondaryFirstSeries = secondarySeries[0];
-				ChartMath.zcv(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), primarySeries, firstSeries);
-				ChartMath.zcv(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, secondaryFirstSeries);
+				ChartMath.SetUpAxes(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), primarySeries, firstSeries);
+				ChartMath.SetUpAxes(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, secondaryFirstSeries);
 				bool primaryRotated = IsSpecialSeriesType(firstSeries.GetChartType());
 				bool secondaryRotated = IsSpecialSeriesType(secondaryFirstSeries.GetChartType());
 				ApplyCrossingRules(area, primaryRotated, secondaryRotated);
@@ -98,7 +98,7 @@ namespace Charting11
 				// The working rectangle is inset by DefaultMajorDivisions on every side. A 400x300
 				// area with 5 gives (5, 5, 390, 290).
 				Rectangle rectangle = new Rectangle(DefaultMajorDivisions, DefaultMajorDivisions, area.Width - DefaultMajorDivisions * 2, area.Height - DefaultMajorDivisions * 2);
-				if (area.method_12().yos())
+				if (area.method_12().HasText())
 				{
 					// The title may use up to 80% of the width and half of the height, so a 390 px
 					// wide rectangle allows 312 px.
@@ -106,9 +106,9 @@ namespace Charting11
 					Size titleSize = CellTextRenderer.MeasureCellText(context, area.method_12(), titleLimit);
 					// The title is centred on the full area width, not on the inset rectangle. A
 					// 120 px title in a 400 px area gets X = 140.
-					area.method_12().method_0().yqb.X = (area.Width - titleSize.Width) / 2;
-					area.method_12().method_0().yqb.Y = DefaultMajorDivisions;
-					area.method_12().method_0().yqb.Size = titleSize;
+					area.method_12().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
+					area.method_12().GetFrameFill().yqb.Y = DefaultMajorDivisions;
+					area.method_12().GetFrameFill().yqb.Size = titleSize;
 					rectangle.Y += titleSize.Height + DefaultMinorDivisions;
 					rectangle.Height -= titleSize.Height + DefaultMinorDivisions;
 				}
@@ -139,7 +139,7 @@ namespace Charting11
 						LegendLayout.PositionLegendInRect(context, area.method_6(), ref rectangle);
 					}
 				}
-				if (area.GetPrimaryCategoryAxis().method_10().yos())
+				if (area.GetPrimaryCategoryAxis().method_10().HasText())
 				{
 					ApplyXAxisLabelRotation(area.GetPrimaryCategoryAxis(), primaryRotated);
 					SizeF categoryTitleLimit = default(SizeF);
@@ -164,7 +164,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetPrimaryCategoryAxis(), ref rectangle, primaryRotated, categoryTitleSize);
 				}
-				if (area.GetPrimaryValueAxis().method_10().yos())
+				if (area.GetPrimaryValueAxis().method_10().HasText())
 				{
 					ApplyXAxisLabelRotation(area.GetPrimaryValueAxis(), primaryRotated);
 					SizeF valueTitleLimit = default(SizeF);
@@ -187,7 +187,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetPrimaryValueAxis(), ref rectangle, primaryRotated, valueTitleSize);
 				}
-				if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
 					ApplyXAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
 					SizeF secondaryCategoryTitleLimit = default(SizeF);
@@ -213,7 +213,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetSecondaryCategoryAxis(), ref rectangle, secondaryRotated, secondaryCategoryTitleSize);
 				}
-				if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
 					ApplyXAxisLabelRotation(area.GetSecondaryValueAxis(), secondaryRotated);
 					SizeF secondaryValueTitleLimit = default(SizeF);
@@ -279,19 +279,19 @@ namespace Charting11
 					}
 					// The titles were measured against the earlier rectangle and are positioned
 					// here along the fixed plot rectangle.
-					if (area.GetPrimaryCategoryAxis().method_10().yos())
+					if (area.GetPrimaryCategoryAxis().method_10().HasText())
 					{
 						PositionAlongAxis(area.GetPrimaryCategoryAxis(), rectangle, primaryRotated);
 					}
-					if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
+					if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
 					{
 						PositionAlongAxis(area.GetSecondaryCategoryAxis(), rectangle, secondaryRotated);
 					}
-					if (area.GetPrimaryValueAxis().method_10().yos())
+					if (area.GetPrimaryValueAxis().method_10().HasText())
 					{
 						PositionAlongAxis(area.GetPrimaryValueAxis(), rectangle, primaryRotated);
 					}
-					if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
+					if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
 					{
 						PositionAlongAxis(area.GetSecondaryValueAxis(), rectangle, secondaryRotated);
 					}
@@ -302,8 +302,8 @@ namespace Charting11
 					// left of the plot rectangle.
 					int left = rectangle.X - DefaultLabelPadding;
 					int top = rectangle.Y - DefaultLabelPadding;
-					int newWidth = ChartMath.zcu(rectangle.Width);
-					int newHeight = ChartMath.zcu(rectangle.Height);
+					int newWidth = ChartMath.RoundToInt(rectangle.Width);
+					int newHeight = ChartMath.RoundToInt(rectangle.Height);
 					area.method_28(new Rectangle(left, top, newWidth, newHeight));
 				}
 				// initialRect records the plot rectangle before tick labels and margins are taken
@@ -330,9 +330,9 @@ namespace Charting11
 						ticksRemoved = true;
 					}
 					Size dataTableSize = DataTableRenderer.MeasureDataTable(context, area.method_4(), rectangle);
-					area.method_4().method_8(dataTableSize);
+					area.method_4().SetHeaderSize(dataTableSize);
 					int dataTableHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), rectangle);
-					area.method_4().method_10(dataTableHeight);
+					area.method_4().SetBodyHeight(dataTableHeight);
 					// The data table takes its width from the left side and its height plus the
 					// extra height from the bottom. A 60x40 table with 20 extra gives X += 60,
 					// Width -= 60 and Height -= 60.
@@ -387,7 +387,7 @@ namespace Charting11
 					if (area.yln == area.GetPrimaryValueAxis()) ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMax, dataMin, rangeFound, area.GetPrimaryValueAxis().ynv, firstSeries.GetChartType(), rectangle, primaryRotated, primarySeries.SeriesAt(0)); else ApplyAxisLayout(context, area.GetSecondaryValueAxis(), dataMax, dataMin, rangeFound, area.GetSecondaryValueAxis().ynv, secondaryFirstSeries.GetChartType(), rectangle, secondaryRotated, secondarySeries.SeriesAt(0));
 					// When both first series satisfy method_36, each value axis is laid out again
 					// from its own group's range, and its state is saved.
-					if (firstSeries.method_36() && secondaryFirstSeries.method_36())
+					if (firstSeries.IsRadarType() && secondaryFirstSeries.IsRadarType())
 					{
 						double ownMin;
 						double ownMax;
@@ -411,7 +411,7 @@ namespace Charting11
 				// the primary group only.
 				if (area.GetPrimaryCategoryAxis().yoc) PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), allSeries, primaryRotated); else PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), primarySeries, primaryRotated);
 				// Every shrink step below runs only while ChartMath.zdi(rectangle) is false.
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.IsRadarType())
 				{
 					ResolveTickLabelSide(area.GetPrimaryValueAxis(), area.GetPrimaryCategoryAxis(), primarySeries, area);
 					Size valueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetPrimaryValueAxis(), firstSeries, primaryRotated);
@@ -428,7 +428,7 @@ namespace Charting11
 					Size valueLabelTitleSize = CellTextRenderer.MeasureAndSetSize(area, area.GetPrimaryValueAxis().GetDisplayUnit(), valueLabelTitleLimit, initialRect);
 					AdjustPlotRectForLabels(area, context, area.GetPrimaryValueAxis(), valueLabelSize, valueLabelTitleSize, ref rectangle, primaryRotated);
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetPrimaryCategoryAxis().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetPrimaryCategoryAxis().IsVisible && !firstSeries.IsRadarType())
 				{
 					ResolveTickLabelSide(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), primarySeries, area);
 					bool labelsTooTall = false;
@@ -500,7 +500,7 @@ namespace Charting11
 						PrepareAxisLabels(context, area.GetSecondaryCategoryAxis(), area.GetSecondaryCategoryAxis().ynv, rectangle, secondaryFirstSeries.GetChartType(), secondarySeries, secondaryRotated);
 					}
 					ExtendAxisScale(area.GetSecondaryCategoryAxis(), secondarySeries);
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && !secondaryFirstSeries.IsRadarType())
 					{
 						ResolveTickLabelSide(area.GetSecondaryValueAxis(), area.GetSecondaryCategoryAxis(), secondarySeries, area);
 						Size secondaryValueLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetSecondaryValueAxis(), secondaryFirstSeries, secondaryRotated);
@@ -530,7 +530,7 @@ namespace Charting11
 						}
 						AdjustPlotRectForLabels(area, context, area.GetSecondaryValueAxis(), secondaryValueLabelSize, secondaryValueLabelTitleSize, ref rectangle, secondaryRotated);
 					}
-					if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetSecondaryCategoryAxis().IsVisible && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && !ticksRemoved && area.GetSecondaryCategoryAxis().IsVisible && !secondaryFirstSeries.IsRadarType())
 					{
 						ResolveTickLabelSide(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, area);
 						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.GetSecondaryCategoryAxis(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
@@ -564,7 +564,7 @@ namespace Charting11
 						AdjustPlotRectForLabelsWithGap(area, context, area.GetSecondaryCategoryAxis(), secondaryCategoryLabelSize, secondaryCategoryGap, ref rectangle, secondaryRotated);
 					}
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && area.GetPrimaryValueAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && area.GetPrimaryValueAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.IsRadarType())
 				{
 					bool valueLabelsTooTall = false;
 					if (rectangle.Height <= 15 || rectangle.Height <= area.GetPrimaryValueAxis().TickLabels.Font.Height)
@@ -610,7 +610,7 @@ namespace Charting11
 						}
 					}
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryCategoryAxis().IsVisible && area.GetPrimaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryCategoryAxis().IsVisible && area.GetPrimaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !firstSeries.IsRadarType())
 				{
 					if (area.GetPrimaryCategoryAxis().ynt > 0f || area.GetPrimaryCategoryAxis().ynu > 0f)
 					{
@@ -648,7 +648,7 @@ namespace Charting11
 				}
 				if (secondarySeries.Count > 0)
 				{
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && area.GetSecondaryValueAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryValueAxis().IsVisible && area.GetSecondaryValueAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.IsRadarType())
 					{
 						if (secondaryRotated)
 						{
@@ -684,7 +684,7 @@ namespace Charting11
 							}
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryCategoryAxis().IsVisible && area.GetSecondaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.method_36())
+					if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetSecondaryCategoryAxis().IsVisible && area.GetSecondaryCategoryAxis().TickLabelPosition != TickLabelPosition.None && !secondaryFirstSeries.IsRadarType())
 					{
 						if (area.GetSecondaryCategoryAxis().ynt > 0f || area.GetSecondaryCategoryAxis().ynu > 0f)
 						{
@@ -730,23 +730,23 @@ namespace Charting11
 				}
 				area.GetPlotArea().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 				LegendLayout.AlignLegendArea(area.method_6(), rectangle);
-				if (area.GetPrimaryCategoryAxis().method_10().yos())
+				if (area.GetPrimaryCategoryAxis().method_10().HasText())
 				{
 					CenterOnAxis(area.GetPrimaryCategoryAxis(), primaryRotated);
 				}
-				if (area.GetPrimaryValueAxis().method_10().yos())
+				if (area.GetPrimaryValueAxis().method_10().HasText())
 				{
 					CenterOnAxis(area.GetPrimaryValueAxis(), primaryRotated);
 				}
-				if (area.GetSecondaryCategoryAxis().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
 					CenterOnAxis(area.GetSecondaryCategoryAxis(), secondaryRotated);
 				}
-				if (area.GetSecondaryValueAxis().method_10().yos() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
 				{
 					CenterOnAxis(area.GetSecondaryValueAxis(), secondaryRotated);
 				}
-				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.method_36())
+				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.IsRadarType())
 				{
 					// When the auto-maximum value axis has more labels than minLabelCount and they
 					// need more room than the plot offers along the axis, the labels are cleared.

@@ -29,7 +29,7 @@ namespace Charting11
 			bool isHistogram = IsHistogramType(axis.GetChartArea().Type) && axis.method_2();
 			IsSpecialChartGroup(axis.GetChartArea());
 			double step = majorUnit;
-			int digits = ChartMath.zcy(step);
+			int digits = ChartMath.CountDecimals(step);
 			if (mode == 1)
 			{
 				double cursor = max;
@@ -43,17 +43,17 @@ namespace Charting11
 				{
 					while (cursor >= min || min - cursor < majorUnit)
 					{
-						cursor = ChartMath.zda(cursor, digits);
+						cursor = ChartMath.RoundToDecimals(cursor, digits);
 						lower = cursor;
-						cursor = ChartMath.zcz(cursor, step);
+						cursor = ChartMath.SubtractDecimal(cursor, step);
 					}
 					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
-						if (lower <= ChartMath.zcz(dataMin, step) && lower != 0.0)
+						if (lower <= ChartMath.SubtractDecimal(dataMin, step) && lower != 0.0)
 						{
 							if (tightenMin)
 							{
-								lower = ChartMath.zdb(lower, step);
+								lower = ChartMath.AddDecimal(lower, step);
 							}
 						}
 					}
@@ -61,9 +61,9 @@ namespace Charting11
 					// from max to lower, one more step is added below. For example, with max 100,
 					// lower 0 and dataMin 2, (2-100)/(0-100) = 0.98. A zero bound is only pushed
 					// past for histograms.
-					if ((!(ChartMath.zcz(dataMin, lower) > majorUnit) || (lower == 0.0 && !isHistogram)) && (dataMin - max) / (lower - max) > 0.9523809523809523 && (lower != 0.0 || isHistogram))
+					if ((!(ChartMath.SubtractDecimal(dataMin, lower) > majorUnit) || (lower == 0.0 && !isHistogram)) && (dataMin - max) / (lower - max) > 0.9523809523809523 && (lower != 0.0 || isHistogram))
 					{
-						lower = ChartMath.zda(lower - majorUnit, digits);
+						lower = ChartMath.RoundToDecimals(lower - majorUnit, digits);
 					}
 				}
 			}
@@ -78,9 +78,9 @@ namespace Charting11
 				{
 					while (cursor <= max || cursor < max + majorUnit)
 					{
-						cursor = ChartMath.zda(cursor, digits);
+						cursor = ChartMath.RoundToDecimals(cursor, digits);
 						upper = cursor;
-						cursor = ChartMath.zdb(cursor, step);
+						cursor = ChartMath.AddDecimal(cursor, step);
 					}
 					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
@@ -88,13 +88,13 @@ namespace Charting11
 						{
 							if (tightenMax)
 							{
-								upper = ChartMath.zcz(upper, step);
+								upper = ChartMath.SubtractDecimal(upper, step);
 							}
 						}
 					}
-					if ((!(ChartMath.zcz(upper, dataMax) > majorUnit) || (upper == 0.0 && !isHistogram)) && (dataMax - min) / (upper - min) > 0.9523809523809523 && (upper != 0.0 || isHistogram))
+					if ((!(ChartMath.SubtractDecimal(upper, dataMax) > majorUnit) || (upper == 0.0 && !isHistogram)) && (dataMax - min) / (upper - min) > 0.9523809523809523 && (upper != 0.0 || isHistogram))
 					{
-						upper = ChartMath.zda(upper + majorUnit, digits);
+						upper = ChartMath.RoundToDecimals(upper + majorUnit, digits);
 					}
 				}
 			}
@@ -111,27 +111,27 @@ namespace Charting11
 				{
 					while (cursor >= min || min - cursor < majorUnit)
 					{
-						cursor = ChartMath.zda(cursor, digits);
+						cursor = ChartMath.RoundToDecimals(cursor, digits);
 						lower = cursor;
-						cursor = ChartMath.zcz(cursor, step);
+						cursor = ChartMath.SubtractDecimal(cursor, step);
 					}
 					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
-						if (lower <= ChartMath.zcz(dataMin, step) && lower != 0.0)
+						if (lower <= ChartMath.SubtractDecimal(dataMin, step) && lower != 0.0)
 						{
 							if (tightenMin)
 							{
-								lower = ChartMath.zdb(lower, step);
+								lower = ChartMath.AddDecimal(lower, step);
 							}
 						}
 					}
 					// Unlike modes 1 and 2, mode 3 never pushes past a bound of zero, histogram or
 					// not.
-					if (!(ChartMath.zcz(dataMin, lower) > majorUnit) || lower == 0.0)
+					if (!(ChartMath.SubtractDecimal(dataMin, lower) > majorUnit) || lower == 0.0)
 					{
 						if ((dataMin - max) / (lower - max) > 0.9523809523809523 && lower != 0.0)
 						{
-							lower = ChartMath.zda(lower - majorUnit, digits);
+							lower = ChartMath.RoundToDecimals(lower - majorUnit, digits);
 						}
 					}
 				}
@@ -144,9 +144,9 @@ namespace Charting11
 				{
 					while (cursor <= max || cursor < max + majorUnit)
 					{
-						cursor = ChartMath.zda(cursor, digits);
+						cursor = ChartMath.RoundToDecimals(cursor, digits);
 						upper = cursor;
-						cursor = ChartMath.zdb(cursor, step);
+						cursor = ChartMath.AddDecimal(cursor, step);
 					}
 					if (timeScale || IsSpecialChartGroup(axis.GetChartArea()))
 					{
@@ -154,15 +154,15 @@ namespace Charting11
 						{
 							if (tightenMax)
 							{
-								upper = ChartMath.zcz(upper, step);
+								upper = ChartMath.SubtractDecimal(upper, step);
 							}
 						}
 					}
-					if (!(ChartMath.zcz(upper, dataMax) > majorUnit) || upper == 0.0)
+					if (!(ChartMath.SubtractDecimal(upper, dataMax) > majorUnit) || upper == 0.0)
 					{
 						if ((dataMax - min) / (upper - min) > 0.9523809523809523 && upper != 0.0)
 						{
-							upper = ChartMath.zda(upper + majorUnit, digits);
+							upper = ChartMath.RoundToDecimals(upper + majorUnit, digits);
 						}
 					}
 				}
@@ -329,13 +329,13 @@ namespace Charting11
 			if (mode == 1)
 			{
 				double value = highestTick;
-				int num = ChartMath.zcy(majorUnit);
+				int num = ChartMath.CountDecimals(majorUnit);
 				// Stops only once value is a full step below lowestTick, so the last tick added is
 				// at or below it. For example, with highestTick 100, lowestTick 20 and unit 30,
 				// the ticks are 100, 70, 40, 10.
 				while (value >= lowestTick || lowestTick - value < majorUnit)
 				{
-					value = ChartMath.zda(value, num);
+					value = ChartMath.RoundToDecimals(value, num);
 					if (!tightenMin && value < axis.MinValue)
 					{
 						ticks.Add(axis.MinValue);
@@ -363,7 +363,7 @@ namespace Charting11
 					}
 					else if ((min - highestTick) / (x - highestTick) > 0.9523809523809523 && x != 0.0)
 					{
-						value = ChartMath.zda(x - majorUnit, num);
+						value = ChartMath.RoundToDecimals(x - majorUnit, num);
 						ticks.Add(value);
 					}
 				}
@@ -371,10 +371,10 @@ namespace Charting11
 			else if (mode == 2)
 			{
 				double value2 = lowestTick;
-				int num2 = ChartMath.zcy(majorUnit);
+				int num2 = ChartMath.CountDecimals(majorUnit);
 				while (value2 <= highestTick || value2 < highestTick + majorUnit)
 				{
-					value2 = ChartMath.zda(value2, num2);
+					value2 = ChartMath.RoundToDecimals(value2, num2);
 					if (!tightenMax && value2 > axis.MaxValue)
 					{
 						ticks.Add(axis.MaxValue);
@@ -402,7 +402,7 @@ namespace Charting11
 					}
 					else if ((max - lowestTick) / (num3 - lowestTick) > 0.9523809523809523 && num3 != 0.0)
 					{
-						value2 = ChartMath.zda(num3 + majorUnit, num2);
+						value2 = ChartMath.RoundToDecimals(num3 + majorUnit, num2);
 						ticks.Add(value2);
 					}
 				}
@@ -413,10 +413,10 @@ namespace Charting11
 			else
 			{
 				double value3 = 0.0;
-				int num4 = ChartMath.zcy(majorUnit);
+				int num4 = ChartMath.CountDecimals(majorUnit);
 				while (value3 <= highestTick || value3 - highestTick < majorUnit)
 				{
-					value3 = ChartMath.zda(value3, num4);
+					value3 = ChartMath.RoundToDecimals(value3, num4);
 					ticks.Add(value3);
 					value3 += majorUnit;
 				}
@@ -437,7 +437,7 @@ namespace Charting11
 					}
 					else if ((max - min) / (num5 - min) > 0.9523809523809523)
 					{
-						value3 = ChartMath.zda(num5 + majorUnit, num4);
+						value3 = ChartMath.RoundToDecimals(num5 + majorUnit, num4);
 						ticks.Add(value3);
 					}
 				}
@@ -447,7 +447,7 @@ namespace Charting11
 				value3 = 0.0 - majorUnit;
 				while (value3 >= lowestTick || lowestTick - value3 < majorUnit)
 				{
-					value3 = ChartMath.zda(value3, num4);
+					value3 = ChartMath.RoundToDecimals(value3, num4);
 					ticks.Add(value3);
 					value3 -= majorUnit;
 				}
@@ -468,7 +468,7 @@ namespace Charting11
 					}
 					else if ((min - max) / (x2 - max) > 0.9523809523809523)
 					{
-						value3 = ChartMath.zda(x2 - majorUnit, num4);
+						value3 = ChartMath.RoundToDecimals(x2 - majorUnit, num4);
 						ticks.Add(value3);
 					}
 				}
@@ -971,9 +971,9 @@ namespace Charting11
 					return AxisLabelLayout.ToSerial(data, date1904);
 				}
 				default:
-					return ChartMath.zdn(value, result);
+					return ChartMath.ToIntOrDefault(value, result);
 				case TypeCode.String:
-					return ChartMath.zdn(value, result);
+					return ChartMath.ToIntOrDefault(value, result);
 				case TypeCode.Boolean:
 				case TypeCode.Int32:
 				case TypeCode.Double:

@@ -120,7 +120,7 @@ namespace Charting11
 			bool result = true;
 			foreach (ChartSeries series in seriesList)
 			{
-				if (!series.method_20())
+				if (!series.HasValueAxis())
 					result = false;
 			}
 			return result;
@@ -131,7 +131,7 @@ namespace Charting11
 			bool result = true;
 			foreach (ChartSeries series in seriesList)
 			{
-				if (!series.method_19())
+				if (!series.HasCategoryAxis())
 					result = false;
 			}
 			return result;
@@ -262,8 +262,8 @@ namespace Charting11
 		/// </summary>
 		private static void ComputeNiceBounds(ref double niceMax, ref double niceMin, ref double minValue, ref double maxValue, ref double step, ref int mode, Axis axis, bool horizontal, double originalMax, double originalMin, bool autoMax, bool autoMin, bool isPercent)
 		{
-			double roundedMax = ChartMath.zda(maxValue, ChartMath.zcy(maxValue));
-			double roundedMin = ChartMath.zda(minValue, ChartMath.zcy(minValue));
+			double roundedMax = ChartMath.RoundToDecimals(maxValue, ChartMath.CountDecimals(maxValue));
+			double roundedMin = ChartMath.RoundToDecimals(minValue, ChartMath.CountDecimals(minValue));
 			if (axis.imethod_7())
 			{
 				double minStep, minBound;
@@ -281,22 +281,22 @@ namespace Charting11
 
 				if (roundedMax != roundedMin && maxValue > 0 && minValue > 0)
 				{
-					double range = ChartMath.zcz(maxValue, minValue);
+					double range = ChartMath.SubtractDecimal(maxValue, minValue);
 					double rangeStep, rangeBound;
 					ComputeRoundingBounds(range, out rangeStep, out rangeBound);
 					// The axis leaves 0 out only when the smallest value is at least five times
 					// the spread, as with 1000..1100. Otherwise the axis is anchored at 0.
 					if (minValue / range >= 5)
 					{
-						niceMin = ChartMath.zcz(minValue, rangeBound / 2);
+						niceMin = ChartMath.SubtractDecimal(minValue, rangeBound / 2);
 						niceMax = minValue + rangeBound;
 						step = Math.Abs(rangeStep);
 						// A step that would give 8 or more intervals over the data is moved up one
 						// tidy size.
-						if (ChartMath.zcz(maxValue, minValue) / step >= 8)
+						if (ChartMath.SubtractDecimal(maxValue, minValue) / step >= 8)
 							ScaleToNiceStep(ref step);
-						int digits = ChartMath.zcy(step);
-						double start = ChartMath.zda(Math.Floor((3 * minValue - maxValue) / (2 * step)) * step, digits);
+						int digits = ChartMath.CountDecimals(step);
+						double start = ChartMath.RoundToDecimals(Math.Floor((3 * minValue - maxValue) / (2 * step)) * step, digits);
 						if (axis.imethod_3() && axis.imethod_5())
 						{
 							axis.MinValue = start;
@@ -322,10 +322,10 @@ namespace Charting11
 						step = Math.Abs(rangeStep);
 						if ((maxValue - minValue) / step >= 8)
 							ScaleToNiceStep(ref step);
-						int digits = ChartMath.zcy(step);
+						int digits = ChartMath.CountDecimals(step);
 						double end = 0;
 						for (; end - 3 * step > maxValue; end -= step)
-							end = ChartMath.zda(end, digits);
+							end = ChartMath.RoundToDecimals(end, digits);
 						if (axis.imethod_5() && axis.imethod_3())
 						{
 							axis.MaxValue = end;
@@ -389,7 +389,7 @@ namespace Charting11
 					niceMax = axis.MaxValue;
 					minValue = axis.MinValue;
 					maxValue = axis.MaxValue;
-					double range = ChartMath.zcz(maxValue, minValue);
+					double range = ChartMath.SubtractDecimal(maxValue, minValue);
 					double rangeStep, rangeBound;
 					ComputeRoundingBounds(range, out rangeStep, out rangeBound);
 					step = rangeStep;
@@ -419,18 +419,18 @@ namespace Charting11
 					niceMin = minValue - rangeBound / 2;
 					niceMax = minValue + rangeBound;
 					double unit = Math.Abs(rangeStep);
-					int digits = ChartMath.zcy(unit);
+					int digits = ChartMath.CountDecimals(unit);
 					double start = 0;
 					// Both loops count from 0, so the number of passes grows with the size of the
 					// value.
 					for (; start < niceMin; start += unit)
-						start = ChartMath.zda(start, digits);
+						start = ChartMath.RoundToDecimals(start, digits);
 					if (axis.imethod_3() && axis.imethod_5())
 					{
-						digits = ChartMath.zcy(step);
+						digits = ChartMath.CountDecimals(step);
 						double aligned = 0;
 						for (; aligned <= start; aligned += step)
-							aligned = ChartMath.zda(aligned, digits);
+							aligned = ChartMath.RoundToDecimals(aligned, digits);
 						axis.MinValue = aligned - step;
 						minValue = axis.MinValue;
 						niceMin = axis.MinValue;
@@ -456,16 +456,16 @@ namespace Charting11
 					niceMax = maxValue - rangeBound / 2;
 					niceMin = maxValue + rangeBound;
 					double unit = Math.Abs(rangeStep);
-					int digits = ChartMath.zcy(unit);
+					int digits = ChartMath.CountDecimals(unit);
 					double end = 0;
 					for (; end > niceMax; end -= unit)
-						end = ChartMath.zda(end, digits);
+						end = ChartMath.RoundToDecimals(end, digits);
 					if (axis.imethod_5() && axis.imethod_3())
 					{
-						digits = ChartMath.zcy(step);
+						digits = ChartMath.CountDecimals(step);
 						double aligned = 0;
 						for (; aligned >= end; aligned -= step)
-							aligned = ChartMath.zda(aligned, digits);
+							aligned = ChartMath.RoundToDecimals(aligned, digits);
 						axis.MaxValue = aligned + step;
 						maxValue = axis.MaxValue;
 						niceMax = axis.MaxValue;
@@ -548,10 +548,10 @@ namespace Charting11
 			{
 				//从最大值向下生成刻度
 				double value = niceMax;
-				int digits = ChartMath.zcy(step);
-				while (value >= niceMin || ChartMath.zcz(niceMin, value) < step || niceMin == step && value > 0 || niceMin == value)
+				int digits = ChartMath.CountDecimals(step);
+				while (value >= niceMin || ChartMath.SubtractDecimal(niceMin, value) < step || niceMin == step && value > 0 || niceMin == value)
 				{
-					value = ChartMath.zda(value, digits);
+					value = ChartMath.RoundToDecimals(value, digits);
 					// Ticks below a fixed minimum are clamped to that minimum rather than dropped.
 					if (!axis.imethod_3() && value < axis.MinValue)
 						ticks.Add(axis.MinValue);
@@ -564,7 +564,7 @@ namespace Charting11
 					double last = int.MaxValue;
 					if (ticks.Count > 0)
 						last = (double)ticks[ticks.Count - 1];
-					if (ChartMath.zcz(originalMin, last) > step && (last != 0 || isHistogram))
+					if (ChartMath.SubtractDecimal(originalMin, last) > step && (last != 0 || isHistogram))
 					{
 						last += step;
 						// The end tick is added or removed by comparing how far the data reaches
@@ -576,7 +576,7 @@ namespace Charting11
 					}
 					else if ((originalMin - niceMax) / (last - niceMax) > 0.9523809523809523 && (last != 0 || isHistogram))
 					{
-						value = ChartMath.zda(last - step, digits);
+						value = ChartMath.RoundToDecimals(last - step, digits);
 						ticks.Add(value);
 					}
 				}
@@ -585,10 +585,10 @@ namespace Charting11
 			{
 				//从最小值向上生成刻度
 				double value = niceMin;
-				int digits = ChartMath.zcy(step);
+				int digits = ChartMath.CountDecimals(step);
 				while (value <= niceMax || value < niceMax + step || value == step && niceMax > 0 || value == niceMax)
 				{
-					value = ChartMath.zda(value, digits);
+					value = ChartMath.RoundToDecimals(value, digits);
 					if (!axis.imethod_5() && value > axis.MaxValue)
 						ticks.Add(axis.MaxValue);
 					else
@@ -600,7 +600,7 @@ namespace Charting11
 					double last = int.MinValue;
 					if (ticks.Count > 0)
 						last = (double)ticks[ticks.Count - 1];
-					if (ChartMath.zcz(last, originalMax) > step && (last != 0 || isHistogram))
+					if (ChartMath.SubtractDecimal(last, originalMax) > step && (last != 0 || isHistogram))
 					{
 						last -= step;
 						if ((originalMax - niceMin) / (last - niceMin) <= 0.9523809523809523)
@@ -608,7 +608,7 @@ namespace Charting11
 					}
 					else if ((originalMax - niceMin) / (last - niceMin) > 0.9523809523809523 && (last != 0 || isHistogram))
 					{
-						value = ChartMath.zda(last + step, digits);
+						value = ChartMath.RoundToDecimals(last + step, digits);
 						ticks.Add(value);
 					}
 				}
@@ -619,10 +619,10 @@ namespace Charting11
 			{
 				//从0开始分别向上、向下生成刻度
 				double value = 0;
-				int digits = ChartMath.zcy(step);
-				while (value <= niceMax || ChartMath.zcz(value, niceMax) < step || value == step && niceMax > 0 || value == niceMax)
+				int digits = ChartMath.CountDecimals(step);
+				while (value <= niceMax || ChartMath.SubtractDecimal(value, niceMax) < step || value == step && niceMax > 0 || value == niceMax)
 				{
-					value = ChartMath.zda(value, digits);
+					value = ChartMath.RoundToDecimals(value, digits);
 					if (!axis.imethod_5() && value > axis.MaxValue)
 						ticks.Add(axis.MaxValue);
 					else
@@ -642,7 +642,7 @@ namespace Charting11
 					}
 					else if ((originalMax - originalMin) / (last - originalMin) > 0.9523809523809523)
 					{
-						value = ChartMath.zda(last + step, digits);
+						value = ChartMath.RoundToDecimals(last + step, digits);
 						ticks.Add(value);
 					}
 				}
@@ -650,9 +650,9 @@ namespace Charting11
 				// Negative ticks are appended after the reversed positive part, which keeps the
 				// whole list descending.
 				value = 0 - step;
-				while (value >= niceMin || ChartMath.zcz(niceMin, value) < step || niceMin == step && value > 0 || niceMin == value)
+				while (value >= niceMin || ChartMath.SubtractDecimal(niceMin, value) < step || niceMin == step && value > 0 || niceMin == value)
 				{
-					value = ChartMath.zda(value, digits);
+					value = ChartMath.RoundToDecimals(value, digits);
 					if (!axis.imethod_3() && value < axis.MinValue)
 						ticks.Add(axis.MinValue);
 					else
@@ -672,7 +672,7 @@ namespace Charting11
 					}
 					else if ((originalMin - originalMax) / (last - originalMax) > 0.9523809523809523)
 					{
-						value = ChartMath.zda(last - step, digits);
+						value = ChartMath.RoundToDecimals(last - step, digits);
 						ticks.Add(value);
 					}
 				}
@@ -688,7 +688,7 @@ namespace Charting11
 					if (autoMax && ticks.Count >= 3)
 						ticks.RemoveAt(0);
 				}
-				if ((isPercent || special) && (double)ticks[ticks.Count - 1] <= ChartMath.zcz(originalMin, step) && (double)ticks[ticks.Count - 1] != 0)
+				if ((isPercent || special) && (double)ticks[ticks.Count - 1] <= ChartMath.SubtractDecimal(originalMin, step) && (double)ticks[ticks.Count - 1] != 0)
 				{
 					if (autoMin && ticks.Count >= 3)
 						ticks.RemoveAt(ticks.Count - 1);
@@ -764,7 +764,7 @@ namespace Charting11
 			{
 				if (value == 0)
 					return;
-				int digits = ChartMath.zcy(value);
+				int digits = ChartMath.CountDecimals(value);
 				double scaled = value * Math.Pow(10, digits);
 				ComputeRoundingSteps(scaled, out step, out bound);
 				step = step / Math.Pow(10, digits);

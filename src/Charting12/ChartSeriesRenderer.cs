@@ -1237,7 +1237,7 @@ namespace Charting12
             context.ibn(outArea);
             // When method_39() is false, every kept point with a source point gets its own label,
             // halfway between the point and origin.
-            if (!series.method_39())
+            if (!series.PlacesLabelsAtPoints())
             {
                 for (int num = 0; num < points.Count; num++)
                 {
@@ -1301,7 +1301,7 @@ namespace Charting12
                         tfArray2[(tfArray2.Length - 1) - i] = new PointF(tf4.X, origin);
                     }
                     RectangleF frectf = ComputePointBounds(tfArray2);
-                    using (Brush brush = Charting.Fills.FillHelper.CreateBrush(series.method_7(), frectf))
+                    using (Brush brush = Charting.Fills.FillHelper.CreateBrush(series.GetFill(), frectf))
                     {
                         context.iay(brush, tfArray2);
                         // The pen outlines the whole polygon, the baseline return included.
@@ -1328,7 +1328,7 @@ namespace Charting12
                     }
                 }
             }
-            series.vmethod_4();
+            series.UpdatePointFormats();
             context.ibj(gstate);
         }
 
@@ -1395,7 +1395,7 @@ namespace Charting12
                         polygon[(polygon.Length - 1) - k] = (PointF)previous[k];
                     }
                 }
-                if (!currentSeries.method_39())
+                if (!currentSeries.PlacesLabelsAtPoints())
                 {
                     for (int k = 0; k < current.Count; k++)
                     {
@@ -1452,7 +1452,7 @@ namespace Charting12
                     }
                 }
                 RectangleF bounds = ComputePointBounds(polygon);
-                using (Brush brush = Charting.Fills.FillHelper.CreateBrush(currentSeries.method_7(), bounds))
+                using (Brush brush = Charting.Fills.FillHelper.CreateBrush(currentSeries.GetFill(), bounds))
                 {
                     context.iay(brush, polygon);
                 }
@@ -1588,7 +1588,7 @@ namespace Charting12
                         edges.Add(top);
                         if ((point != null) && !point.imethod_0())
                         {
-                            if (!current.method_39())
+                            if (!current.PlacesLabelsAtPoints())
                             {
                                 PointF labelPoint = new PointF(0f, 0f);
                                 // For Rotation in [90, 270) the label uses the back corners ([1]),
@@ -1711,7 +1711,7 @@ namespace Charting12
                         edges.Add(top);
                         if ((point != null) && !point.imethod_0())
                         {
-                            if (!current.method_39())
+                            if (!current.PlacesLabelsAtPoints())
                             {
                                 PointF labelPoint = new PointF(0f, 0f);
                                 if ((chartLayout.Rotation >= 90) && (chartLayout.Rotation < 270))
@@ -1867,7 +1867,7 @@ namespace Charting12
                         edges.Add(top);
                         if ((point != null) && !point.imethod_0())
                         {
-                            if (!current.method_39())
+                            if (!current.PlacesLabelsAtPoints())
                             {
                                 PointF labelPoint = new PointF(0f, 0f);
                                 if ((chartLayout.Rotation >= 90) && (chartLayout.Rotation < 270))
@@ -1983,7 +1983,7 @@ namespace Charting12
                         edges.Add(top);
                         if ((point != null) && !point.imethod_0())
                         {
-                            if (!current.method_39())
+                            if (!current.PlacesLabelsAtPoints())
                             {
                                 PointF labelPoint = new PointF(0f, 0f);
                                 if ((chartLayout.Rotation >= 90) && (chartLayout.Rotation < 270))
@@ -2189,7 +2189,7 @@ namespace Charting12
                         // The label sits at the edge's x, halfway between this layer and the one
                         // below at the same category. It uses the back corners for Rotation in
                         // [90, 270).
-                        if (!current.method_39() && (previousEdges.Count > j))
+                        if (!current.PlacesLabelsAtPoints() && (previousEdges.Count > j))
                         {
                             PointF labelPoint = new PointF(0f, 0f);
                             PointF[] previous = (PointF[])previousEdges[j];
@@ -2379,7 +2379,7 @@ namespace Charting12
                     currentEdges.Add(edgePoints);
                     if ((point != null) && !point.imethod_0())
                     {
-                        if (!current.method_39() && (previousEdges.Count > j))
+                        if (!current.PlacesLabelsAtPoints() && (previousEdges.Count > j))
                         {
                             PointF labelPoint = new PointF(0f, 0f);
                             PointF[] previous = (PointF[])previousEdges[j];

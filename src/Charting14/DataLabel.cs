@@ -281,8 +281,8 @@ namespace Charting14
                     return false;
                 }
             }
-            if (owner != null && owner.method_34() && this.IsPercentageShown) return true;
-            if (owner != null && owner.method_37() && this.IsBubbleSizeShown) return true;            
+            if (owner != null && owner.IsPieType() && this.IsPercentageShown) return true;
+            if (owner != null && owner.IsBubbleType() && this.IsBubbleSizeShown) return true;            
             return false;
         }
         
@@ -315,8 +315,8 @@ namespace Charting14
                     else if (this.parent.GetOwnerElement() is acj.DataPoint)
                         owner = ((acj.DataPoint)this.parent.GetOwnerElement()).GetEnvironment().Initialize();
 
-                    if (owner != null && owner.method_34() && this.IsPercentageShown) return false;
-                    if (owner != null && owner.method_37() && this.IsBubbleSizeShown) return false;                                                            
+                    if (owner != null && owner.IsPieType() && this.IsPercentageShown) return false;
+                    if (owner != null && owner.IsBubbleType() && this.IsBubbleSizeShown) return false;                                                            
                     return true;
                 }
             }
@@ -336,7 +336,7 @@ namespace Charting14
 
             // With no resolvable owner, or when method_28 is true, the size is fixed at 27 instead
             // of being calculated.
-            if (owner == null || owner.method_28()) li = 27;//send the value '27' to set the data label size
+            if (owner == null || owner.IsLineType()) li = 27;//send the value '27' to set the data label size
             else li = this.CalculateFontSize();
             return li;
         }
@@ -355,7 +355,7 @@ namespace Charting14
             ///Calculate the data label height
             if (this.GetSeries().Font != null)
             {
-                li = ato.ChartMath.zcu(this.GetSeries().GetFontHeight() * ls);///Gets the font height
+                li = ato.ChartMath.RoundToInt(this.GetSeries().GetFontHeight() * ls);///Gets the font height
                 // Results below 3 are raised to 3, so a label with a font is never smaller than
                 // that.
                 if (li < 3) return 3;
@@ -375,7 +375,7 @@ namespace Charting14
             ///Calculate the data label height
             if (this.GetSeries().Font != null)
             {
-                li = ato.ChartMath.zcu(this.GetSeries().GetFontHeight());///Gets the font height
+                li = ato.ChartMath.RoundToInt(this.GetSeries().GetFontHeight());///Gets the font height
                 return li;
             }
             return 0;

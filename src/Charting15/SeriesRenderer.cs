@@ -1110,7 +1110,7 @@ namespace Charting15
     private static PointF[] GetDepthPoints( ChartModel2.ChartArea area, Single center, Single seriesDepth, Single y )
     {
       var points = new PointF[2];
-      var middle = area.GetAxisLayout().method_2();
+      var middle = area.GetAxisLayout().GetRight();
       // Categories at or left of method_2() use corners 0 and 3, those to the right use corners 1
       // and 2. Width is twice the distance from that middle; for example, middle 200 and center
       // 150 give 100.

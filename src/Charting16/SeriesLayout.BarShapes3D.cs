@@ -412,7 +412,7 @@ namespace Charting16
 			PointF[] points = null;
 			float gapDepth = width * chart.GapDepth / 100F;
 			points = new PointF[ 2 ];
-			float pos0 = chart.GetAxisLayout( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).GetRight( );
 			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 			float gap = chart.GetAxisLayout( ).GetDepth( ) / noOfPoints;
 			float zeroOffset = noOfPoints / 2F;
@@ -511,7 +511,7 @@ namespace Charting16
 			if(Config2.FeatureFlags.atbg(10548))return;
 			float gapDepth = depth * chart.GapDepth / 100F;
 			PointF[] points = new PointF[ 8 ];
-			float pos0 = chart.GetAxisLayout( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).GetRight( );
 			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 
 			float tempHeight1 = width;
@@ -640,7 +640,7 @@ namespace Charting16
 			float depth, int noOfPoints, int noOfSeries, float per )
 		{
 			if(Config2.FeatureFlags.atbg(10552))return;
-			float pos0 = chart.GetAxisLayout( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).GetRight( );
 
 			Hashtable dict = new Hashtable( );
 			Hashtable dict2 = new Hashtable( );
@@ -972,7 +972,7 @@ namespace Charting16
 					pos0AddHeight = 0; break;
 			}
 
-			float pos0 = chart.GetAxisLayout( ).method_2( );
+			float pos0 = chart.GetAxisLayout( ).GetRight( );
 			depth += valueAdd;
 			Charting18.Axis plotOrder = chart.GetSeriesAxis( );
 			float gapDepth = width * chart.GapDepth / 100F;

@@ -17,7 +17,7 @@ namespace Charting16
 			if (Config2.FeatureFlags.atbg(10572))
 			{
 				PointF[] corners = new PointF[8];
-				float axisCenter = area.GetAxisLayout().method_2();
+				float axisCenter = area.GetAxisLayout().GetRight();
 				point.method_1().method_0();
 				// The first pass fills slots 0 and 3 from the left edge. offset then drops to 1,
 				// so the second pass fills slots 1 and 2 from the right edge.
@@ -507,7 +507,7 @@ namespace Charting16
 		{
 			if (Config2.FeatureFlags.atbg(10580))
 			{
-				float axisCenter = area.GetAxisLayout().method_2();
+				float axisCenter = area.GetAxisLayout().GetRight();
 				Hashtable frontPoints = new Hashtable();
 				Hashtable backPoints = new Hashtable();
 				float center = position + slotWidth / 2f;

@@ -445,7 +445,7 @@ namespace Charting16
 			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount; // Height of marker
 			
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, seriesCount);//barwidth
-			float barGap = area.GetAxisLayout().aapd();
+			float barGap = area.GetAxisLayout().GetBarGap();
 
 			// Half of this gap goes before the first bar of each category. Example: barWidth 20
 			// and GapWidth 150 give 30, so 15 pixels of lead.
@@ -537,7 +537,7 @@ namespace Charting16
 			
 			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, seriesCount);//markerwidth
-			float barGap = area.GetAxisLayout().aapd();//gap in markerWidth
+			float barGap = area.GetAxisLayout().GetBarGap();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
@@ -643,7 +643,7 @@ namespace Charting16
 			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount; // Height of marker
 			// One bar per category, since the series stack in it rather than sit side by side.
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, 1);
-			float barGap = area.GetAxisLayout().aapd();
+			float barGap = area.GetAxisLayout().GetBarGap();
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together in a category
 			for(int slot = 0 ; slot < categoryCount ;slot++)
@@ -762,7 +762,7 @@ namespace Charting16
 
 			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, 1);//markerwidth
-			float barGap = area.GetAxisLayout().aapd();//gap in markerWidth
+			float barGap = area.GetAxisLayout().GetBarGap();//gap in markerWidth
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
@@ -888,7 +888,7 @@ namespace Charting16
 
 			float slotHeight = area.GetAxisLayout().GetWidth()/categoryCount;
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, categoryCount, 1);
-			float barGap = area.GetAxisLayout().aapd();
+			float barGap = area.GetAxisLayout().GetBarGap();
 
 			float clusterGap = barWidth * area.GapWidth / 100f;
 

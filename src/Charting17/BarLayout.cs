@@ -1657,7 +1657,7 @@ namespace Charting17
 
             float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, seriesCount),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             // The gap is the area's GapWidth taken as a percentage of one bar width.
             float gap = barWidth * area.GapWidth / 100;
@@ -1743,7 +1743,7 @@ namespace Charting17
 
             float slotWidth = layout.GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, seriesCount),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -1847,7 +1847,7 @@ namespace Charting17
             // One bar width per slot, because all stacked series share the same bar.
             float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, 1),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -1974,7 +1974,7 @@ namespace Charting17
 
             float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -2115,7 +2115,7 @@ namespace Charting17
 
             float slotWidth = area.GetAxisLayout().GetHeight() / categoryCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, categoryCount, 1),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -2243,7 +2243,7 @@ namespace Charting17
 
             float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
-                depth = area.GetAxisLayout().aapd();
+                depth = area.GetAxisLayout().GetBarGap();
 
             float gap = barWidth * area.GapWidth / 100;
 
@@ -2424,7 +2424,7 @@ namespace Charting17
             float baseline, float length)
         {
             float end = baseline + length,
-                center = area.GetAxisLayout().method_2();
+                center = area.GetAxisLayout().GetRight();
             PointF corner;
             // Corner indices 0 and 3 are used when the tip lies at or left of the layout centre,
             // and 1 and 2 when it lies to the right. Within each pair the choice follows the bar's
@@ -2462,7 +2462,7 @@ namespace Charting17
         {
             start += length / 2;
 
-            float center = area.GetAxisLayout().method_2();
+            float center = area.GetAxisLayout().GetRight();
             if (start <= center)
             {
                 float distance = 2 * (center - start);
@@ -2708,7 +2708,7 @@ namespace Charting17
             Canvas2.LineFormat line = point.GetBorder();
 
             var corners = new PointF[8];
-            float center = area.GetAxisLayout().method_2();
+            float center = area.GetAxisLayout().GetRight();
 
             float end = baseline;
 
@@ -2860,7 +2860,7 @@ namespace Charting17
 
             float start = baseline;
 
-            float center = area.GetAxisLayout().method_2();
+            float center = area.GetAxisLayout().GetRight();
 
             var baseOutline = new Hashtable();
             var tipOutline = new Hashtable();

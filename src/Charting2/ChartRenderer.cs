@@ -168,7 +168,7 @@ namespace Charting2
                 Color color2 = Color.FromArgb(255, Series.GetStyle().ForegroundColor());
                 // A true ForegroundValue.method_2() replaces the second color with white.
                 if (Series.GetStyle().ForegroundValue.IsAutomatic()) color2 = Color.White;
-                ArrayList gradient = aqc.BarFactory.affx(color1, color2, rectangle, Series.GetStyle().GetThemeColorKind(), Series.GetStyle().GetThemeTint());
+                ArrayList gradient = aqc.BarFactory.CreateGradientShapes(color1, color2, rectangle, Series.GetStyle().GetThemeColorKind(), Series.GetStyle().GetThemeTint());
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
                 // When a rotated cell has borders, the fill is sheared like the borders, goes into
                 // RotatedGroup and is not clipped. Render emits RotatedGroup inside LineGroup.

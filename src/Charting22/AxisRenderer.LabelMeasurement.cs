@@ -307,7 +307,7 @@ namespace Charting22
 									// Scatter and bubble values are scaled by 10 to the power of
 									// the display unit's integer value before formatting, so 2.5
 									// with 3 becomes 2500.
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().vmethod_0()), unitFormat, unitLinked);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 								}
 								else
 								{
@@ -558,7 +558,7 @@ namespace Charting22
 						labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
 						if (series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 						{
-							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().vmethod_0()), unitFormat, unitLinked);
+							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 						}
 						else
 						{
@@ -751,7 +751,7 @@ namespace Charting22
 								labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
 								if (series.method_36())
 								{
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().vmethod_0()), unitFormat, unitLinked);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 								}
 								else
 								{

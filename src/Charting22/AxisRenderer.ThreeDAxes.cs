@@ -357,7 +357,7 @@ namespace Charting22
 					string text2 = "";
 					// Non-log values are scaled by 10 to the integer from the display unit.
 					// Example: 3 turns 2.5 into 2500.
-					num4 = (axis.IsLogarithmic ? num4 : num4 * Math.Pow(10d, (double)(int)axis.GetDisplayUnit().vmethod_0()));
+					num4 = (axis.IsLogarithmic ? num4 : num4 * Math.Pow(10d, (double)(int)axis.GetDisplayUnit().GetUnitExponent()));
 					Color fontColor = labelStyle.FontColor;
 					if (flag2)
 					{

@@ -490,7 +490,7 @@ namespace Charting22
                             // Linear values are scaled by ten to the display-unit exponent before
                             // formatting. With an exponent of 3, a tick of 2.5 is shown as 2500.
                             // Logarithmic labels are left as they are.
-                            labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+                            labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
                             if (useLinkedFormat)
                             {
                                 text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, isSourceLinked);
@@ -534,7 +534,7 @@ namespace Charting22
                         {
                             string text = "";
                             Color color = labelStyle.FontColor;
-                            labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+                            labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
                             if (useLinkedFormat)
                             {
                                 text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, isSourceLinked);
@@ -970,7 +970,7 @@ namespace Charting22
                     numberFormat = Config2.FeatureFlags.atbh(245004);
                 }
                 string text = "";
-                labelValue = axis.IsLogarithmic ? labelValue : (labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0()));
+                labelValue = axis.IsLogarithmic ? labelValue : (labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent()));
                 Color color = labelStyle.FontColor;
                 if (useLinkedFormat)
                 {

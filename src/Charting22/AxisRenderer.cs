@@ -735,7 +735,7 @@ namespace Charting22
 							string labelText = "";
 							// Linear labels scale by 10^(int)vmethod_0, so with 3 a tick of 5
 							// shows as 5000. Logarithmic labels keep their value.
-							labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+							labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
 							Color labelColor = tickLabels.FontColor;
 							// Linked labels take format and colour from the first data point's
 							// format; otherwise the axis format and tickLabels.imethod_0 apply.
@@ -790,7 +790,7 @@ namespace Charting22
 							}
 
 							string labelText = "";
-							labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+							labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
 							Color labelColor = tickLabels.FontColor;
 							if (useSourceFormat)
 							{

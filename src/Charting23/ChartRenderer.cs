@@ -238,10 +238,10 @@ namespace Charting23
                         Charting6.AxisHelper.AddSeriesLegendEntries(area);
 
                         System.Drawing.Size maxLabelSize = Charting8.DataTableRenderer.MeasureDataTable(graphics, area.GetDataTable());
-                        area.GetDataTable().method_2(maxLabelSize);
+                        area.GetDataTable().SetHeaderSize(maxLabelSize);
 
                         int tableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.GetDataTable(), r);
-                        area.GetDataTable().method_4(tableHeight);
+                        area.GetDataTable().SetBodyHeight(tableHeight);
 
                         // The data table reserves its label row height plus the table body height.
                         int tempTableHeight = maxLabelSize.Height + tableHeight;
@@ -482,7 +482,7 @@ namespace Charting23
                             System.Drawing.PointF bds = ChartRenderer.GetAxisAnchorPoint(area);
 
                             //Avoid the intersection of the axis crosses and the left or right side of the plot area border
-                            if (bds.X < area.GetAxisLayout().method_2())
+                            if (bds.X < area.GetAxisLayout().GetRight())
                             {
                                 int szSpare = (int)(bds.X - r.X);
                                 // isFound stays false throughout this method, so the value axis
@@ -492,7 +492,7 @@ namespace Charting23
 
                                 int sz = zSize.Width;
                                 if (area.IsDataTableShown)
-                                    sz -= area.GetDataTable().method_1().Width;
+                                    sz -= area.GetDataTable().GetHeaderSize().Width;
 
                                 if (szSpare < sz)
                                 {
@@ -703,10 +703,10 @@ namespace Charting23
                     if ((!cok.MathHelper.IsEmpty(r)) && area.IsDataTableShown)
                     {
                         int newTableHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(graphics, area.GetDataTable(), r);
-                        if (newTableHeight > area.GetDataTable().method_3())
+                        if (newTableHeight > area.GetDataTable().GetBodyHeight())
                         {
-                            int delta = newTableHeight - area.GetDataTable().method_3();
-                            area.GetDataTable().method_4(newTableHeight);
+                            int delta = newTableHeight - area.GetDataTable().GetBodyHeight();
+                            area.GetDataTable().SetBodyHeight(newTableHeight);
                             area.GetDataTable().aanr.Height += delta;
 
                             ChartRenderer.GetBaseCorners(area);
@@ -1116,7 +1116,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9776))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().GetRight(), area.GetAxisLayout().GetBottom());
 
                 // Folds the rotation into 0 to 45 degrees within its quadrant, so the sideways
                 // offset of the depth grows up to 45 degrees and then shrinks again. Example: 70
@@ -1313,7 +1313,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9780))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().GetRight(), area.GetAxisLayout().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1480,7 +1480,7 @@ namespace Charting23
         {
             if (!Config2.FeatureFlags.atbg(9784))
             {
-                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().method_2(), area.GetAxisLayout().GetBottom());
+                System.Drawing.PointF p1 = new System.Drawing.PointF(area.GetAxisLayout().GetRight(), area.GetAxisLayout().GetBottom());
 
                 int t = area.Rotation % 90;
                 if (t >= 45)
@@ -1711,7 +1711,7 @@ namespace Charting23
 
                 System.Drawing.PointF ptZ = ChartRenderer.GetAxisAnchorPoint(area);
 
-                if (ptZ.X < area.GetAxisLayout().method_2())
+                if (ptZ.X < area.GetAxisLayout().GetRight())
                 {
                     spare = (int)(ptZ.X - r.X);
                     if (spare < zSize.Width)
@@ -1991,7 +1991,7 @@ namespace Charting23
                 // On the left the title sits past the labels, or right at the anchor when there
                 // are none, and is centred on half the aapa height. On the right it stays unmoved
                 // when r has no room for it.
-                if (ptZ.X < area.GetAxisLayout().method_2())
+                if (ptZ.X < area.GetAxisLayout().GetRight())
                 {
                     meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)(ptZ.X - szSpare.Width) : (int)(ptZ.X - labelSz.Width - szSpare.Width);
                     meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);

@@ -381,14 +381,14 @@ namespace Charting3
                 // and the pad is recomputed, because the span has changed.
                 if (autoYMin && yLow - yPad <= yMin)
                 {
-                    yMin = ChartMath.zcz(yMin, yMajor);
+                    yMin = ChartMath.SubtractDecimal(yMin, yMajor);
                     labels.Add(yMin);
                     yPad = bubbleSize * (yMax - yMin) / bounds.Height;
                     changed = true;
                 }
                 if (autoYMax && yHigh + yPad >= yMax)
                 {
-                    yMax = ChartMath.zdb(yMax, yMajor);
+                    yMax = ChartMath.AddDecimal(yMax, yMajor);
                     labels.Insert(0, yMax);
                     yPad = bubbleSize * (yMax - yMin) / bounds.Height;
                     changed = true;
@@ -410,7 +410,7 @@ namespace Charting3
                         double first = (double)labels[0];
                         double last = (double)labels[labels.Count - 1];
                         double step = yMajor;
-                        int decimals = ChartMath.zcy(step);
+                        int decimals = ChartMath.CountDecimals(step);
                         labels.Clear();
 
                         // Order 1 builds down from the top label, order 2 builds up from the
@@ -422,9 +422,9 @@ namespace Charting3
                         {
                             // High to Low
                             double value = first;
-                            while (value > last || ChartMath.zcz(last, value) < step)
+                            while (value > last || ChartMath.SubtractDecimal(last, value) < step)
                             {
-                                value = ChartMath.zda(value, decimals);
+                                value = ChartMath.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value -= step;
                             }
@@ -433,9 +433,9 @@ namespace Charting3
                         {
                             // Low to high
                             double value = last;
-                            while (value <= first || ChartMath.zcz(value, first) < step)
+                            while (value <= first || ChartMath.SubtractDecimal(value, first) < step)
                             {
-                                value = ChartMath.zda(value, decimals);
+                                value = ChartMath.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value += step;
                             }
@@ -447,9 +447,9 @@ namespace Charting3
                             double value = 0;
 
                             // Plus numbers on to zero
-                            while (value <= first || ChartMath.zcz(value, first) < step)
+                            while (value <= first || ChartMath.SubtractDecimal(value, first) < step)
                             {
-                                value = ChartMath.zda(value, decimals);
+                                value = ChartMath.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value += step;
                             }
@@ -457,9 +457,9 @@ namespace Charting3
 
                             // Minus numbers on to zero
                             value = -step;
-                            while (value > last || ChartMath.zcz(last, value) < step)
+                            while (value > last || ChartMath.SubtractDecimal(last, value) < step)
                             {
-                                value = ChartMath.zda(value, decimals);
+                                value = ChartMath.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value -= step;
                             }
@@ -496,28 +496,28 @@ namespace Charting3
 
                 if (autoXMin && xLow - xPad <= xMin)
                 {
-                    xMin = ChartMath.zcz(xMin, xMajor);
+                    xMin = ChartMath.SubtractDecimal(xMin, xMajor);
                     labels.Add(xMin);
                     xPad = bubbleSize * (xMax - xMin) / bounds.Width;
                     changed = true;
                 }
                 if (autoXMax && xHigh + xPad >= xMax)
                 {
-                    xMax = ChartMath.zdb(xMax, xMajor);
+                    xMax = ChartMath.AddDecimal(xMax, xMajor);
                     labels.Insert(0, xMax);
                     xPad = bubbleSize * (xMax - xMin) / bounds.Width;
                     changed = true;
                 }
                 if (autoXMin)
                 {
-                    int decimals = ChartMath.zcy(xMajor);
+                    int decimals = ChartMath.CountDecimals(xMajor);
 
                     // Adds one more step when the padded data fills more than 20/21 of the
                     // distance from xMin to the padded right edge. With xMin 0 and padded data
                     // from 2 to 100, the ratio is 0.98, so the limit extends.
                     if ((xLow - xPad - (xHigh + xPad)) / (xMin - (xHigh + xPad)) > 0.9523809523809523)
                     {
-                        double newMin = ChartMath.zda(xMin - xMajor, decimals);
+                        double newMin = ChartMath.RoundToDecimals(xMin - xMajor, decimals);
                         labels.Add(newMin);
                         xMin = newMin;
                         xPad = bubbleSize * (xMax - xMin) / bounds.Width;
@@ -526,12 +526,12 @@ namespace Charting3
                 }
                 if (autoXMax)
                 {
-                    int decimals = ChartMath.zcy(xMajor);
+                    int decimals = ChartMath.CountDecimals(xMajor);
 
                     // This is the same test mirrored for the right side.
                     if ((xHigh + xPad - (xLow - xPad)) / (xMax - (xLow - xPad)) > 0.9523809523809523)
                     {
-                        double newMax = ChartMath.zda(xMax + xMajor, decimals);
+                        double newMax = ChartMath.RoundToDecimals(xMax + xMajor, decimals);
                         labels.Insert(0, newMax);
                         xMax = newMax;
                         xPad = bubbleSize * (xMax - xMin) / bounds.Width;
@@ -550,7 +550,7 @@ namespace Charting3
                     double first = (double)labels[0];
                     double last = (double)labels[labels.Count - 1];
                     double step = xMajor;
-                    int decimals = ChartMath.zcy(step);
+                    int decimals = ChartMath.CountDecimals(step);
                     labels.Clear();
 
                     int order = GetLabelOrder(autoXMax, autoXMin, first, last);
@@ -559,9 +559,9 @@ namespace Charting3
                     {
                         // High to Low
                         double value = first;
-                        while (value > last || ChartMath.zcz(last, value) < step)
+                        while (value > last || ChartMath.SubtractDecimal(last, value) < step)
                         {
-                            value = ChartMath.zda(value, decimals);
+                            value = ChartMath.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value -= step;
                         }
@@ -570,9 +570,9 @@ namespace Charting3
                     {
                         // Low to high
                         double value = last;
-                        while (value <= first || ChartMath.zcz(value, first) < step)
+                        while (value <= first || ChartMath.SubtractDecimal(value, first) < step)
                         {
-                            value = ChartMath.zda(value, decimals);
+                            value = ChartMath.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value += step;
                         }
@@ -584,9 +584,9 @@ namespace Charting3
                         double value = 0;
 
                         // Plus numbers on to zero
-                        while (value <= first || ChartMath.zcz(value, first) < step)
+                        while (value <= first || ChartMath.SubtractDecimal(value, first) < step)
                         {
-                            value = ChartMath.zda(value, decimals);
+                            value = ChartMath.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value += step;
                         }
@@ -594,9 +594,9 @@ namespace Charting3
 
                         // Minus numbers on to zero
                         value = -step;
-                        while (value > last || ChartMath.zcz(last, value) < step)
+                        while (value > last || ChartMath.SubtractDecimal(last, value) < step)
                         {
-                            value = ChartMath.zda(value, decimals);
+                            value = ChartMath.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value -= step;
                         }

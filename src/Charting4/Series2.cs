@@ -95,7 +95,7 @@ namespace Charting4
 				else
 				{
 					this.fill = new atd.GradientFill();
-					((atd.GradientFill)this.fill).aede((atd.GradientFill)source.fill);
+					((atd.GradientFill)this.fill).CopyFrom((atd.GradientFill)source.fill);
 				}
 			}
 			else
@@ -119,7 +119,7 @@ namespace Charting4
 			if(source.secondaryGradient != null)
 			{
 				this.secondaryGradient       = new atd.GradientFill();
-				this.secondaryGradient.aede(source.secondaryGradient);
+				this.secondaryGradient.CopyFrom(source.secondaryGradient);
 			}
 			else
 			{
@@ -259,11 +259,11 @@ namespace Charting4
 
                             if (typ == clz.ChartKind.Rectangle)
                             {
-                                ((atd.GradientFill)this.fill).aecz = clf.GradientDirection.Rectangle;
+                                ((atd.GradientFill)this.fill).Path = clf.GradientDirection.Rectangle;
                             }
                             else
                             {
-                                ((atd.GradientFill)this.fill).aecz = clf.GradientDirection.Circle;
+                                ((atd.GradientFill)this.fill).Path = clf.GradientDirection.Circle;
                             }
 
                             // Each corner sets two of the four offsets to half of the 100000
@@ -273,45 +273,45 @@ namespace Charting4
                             switch (richtung)
                             {
                                 case cdi.ImageFormatKind.FromCorner1:
-                                    ((atd.GradientFill)this.fill).aedb = 50000;
-                                    ((atd.GradientFill)this.fill).aeda = 50000;
+                                    ((atd.GradientFill)this.fill).TopInset = 50000;
+                                    ((atd.GradientFill)this.fill).LeftInset = 50000;
                                     // Only corner directions replace secondaryGradient. FromCenter
                                     // and the Shape and LinearAngle kinds keep whatever secondary
                                     // gradient was already there.
                                     this.secondaryGradient = new atd.GradientFill();
-                                    this.secondaryGradient.aedc = -100000;
-                                    this.secondaryGradient.aedd = -100000;
+                                    this.secondaryGradient.BottomInset = -100000;
+                                    this.secondaryGradient.RightInset = -100000;
                                     break;
 
                                 case cdi.ImageFormatKind.FromCorner2:
-                                    ((atd.GradientFill)this.fill).aedd = 50000;
-                                    ((atd.GradientFill)this.fill).aedb = 50000;
+                                    ((atd.GradientFill)this.fill).RightInset = 50000;
+                                    ((atd.GradientFill)this.fill).TopInset = 50000;
                                     this.secondaryGradient = new atd.GradientFill();
-                                    this.secondaryGradient.aedc = -100000;
-                                    this.secondaryGradient.aeda = -100000;
+                                    this.secondaryGradient.BottomInset = -100000;
+                                    this.secondaryGradient.LeftInset = -100000;
                                     break;
 
                                 case cdi.ImageFormatKind.FromCorner3:
-                                    ((atd.GradientFill)this.fill).aedc = 50000;
-                                    ((atd.GradientFill)this.fill).aeda = 50000;
+                                    ((atd.GradientFill)this.fill).BottomInset = 50000;
+                                    ((atd.GradientFill)this.fill).LeftInset = 50000;
                                     this.secondaryGradient = new atd.GradientFill();
-                                    this.secondaryGradient.aedd = -100000;
-                                    this.secondaryGradient.aedb = -100000;
+                                    this.secondaryGradient.RightInset = -100000;
+                                    this.secondaryGradient.TopInset = -100000;
                                     break;
 
                                 case cdi.ImageFormatKind.FromCorner4:
-                                    ((atd.GradientFill)this.fill).aedc = 50000;
-                                    ((atd.GradientFill)this.fill).aedd = 50000;
+                                    ((atd.GradientFill)this.fill).BottomInset = 50000;
+                                    ((atd.GradientFill)this.fill).RightInset = 50000;
                                     this.secondaryGradient = new atd.GradientFill();
-                                    this.secondaryGradient.aedb = -100000;
-                                    this.secondaryGradient.aeda = -100000;
+                                    this.secondaryGradient.TopInset = -100000;
+                                    this.secondaryGradient.LeftInset = -100000;
                                     break;
 
                                 case cdi.ImageFormatKind.FromCenter:
-                                    ((atd.GradientFill)this.fill).aedb = 50000;
-                                    ((atd.GradientFill)this.fill).aedc = 50000;
-                                    ((atd.GradientFill)this.fill).aedd = 50000;
-                                    ((atd.GradientFill)this.fill).aeda = 50000;
+                                    ((atd.GradientFill)this.fill).TopInset = 50000;
+                                    ((atd.GradientFill)this.fill).BottomInset = 50000;
+                                    ((atd.GradientFill)this.fill).RightInset = 50000;
+                                    ((atd.GradientFill)this.fill).LeftInset = 50000;
                                     break;
                             }
                         }
@@ -324,11 +324,11 @@ namespace Charting4
                         {
                             this.fill = new atd.GradientFill();
 
-                            ((atd.GradientFill)this.fill).aecz = clf.GradientDirection.Shape;
-                            ((atd.GradientFill)this.fill).aedc = 50000;
-                            ((atd.GradientFill)this.fill).aedb = 50000;
-                            ((atd.GradientFill)this.fill).aedd = 50000;
-                            ((atd.GradientFill)this.fill).aeda = 50000;
+                            ((atd.GradientFill)this.fill).Path = clf.GradientDirection.Shape;
+                            ((atd.GradientFill)this.fill).BottomInset = 50000;
+                            ((atd.GradientFill)this.fill).TopInset = 50000;
+                            ((atd.GradientFill)this.fill).RightInset = 50000;
+                            ((atd.GradientFill)this.fill).LeftInset = 50000;
                         }
 
                         break;
@@ -352,7 +352,7 @@ namespace Charting4
 			else if(this.fill is atd.GradientFill)
 			{
 				atd.GradientFill on = ((atd.GradientFill)this.fill);
-				switch(on.aecz)
+				switch(on.Path)
 				{
 					case clf.GradientDirection.Circle:
 						return clz.ChartKind.Circle;
@@ -393,7 +393,7 @@ namespace Charting4
                     atd.GradientFill on     = ((atd.GradientFill)this.fill);
 
 
-                    switch (on.aecz)
+                    switch (on.Path)
                     {
                         case clf.GradientDirection.Circle:
                         case clf.GradientDirection.Rectangle:
@@ -401,23 +401,23 @@ namespace Charting4
                                 // Order matters because the first matching pair wins. A fill with
                                 // aedb, aeda and aedd all at full scale reports FromCorner4. Shape
                                 // fills and unmatched offsets fall through to None.
-                                if (on.aedb == scale && on.aeda == scale)
+                                if (on.TopInset == scale && on.LeftInset == scale)
 
                                     return cdi.ImageFormatKind.FromCorner4;
 
-                                else if (on.aedb == scale && on.aedd == scale)
+                                else if (on.TopInset == scale && on.RightInset == scale)
 
                                     return cdi.ImageFormatKind.FromCorner3;
 
-                                else if (on.aeda == scale / 2 && on.aedd == scale / 2 && on.aedb == scale / 2 && on.aedc == scale / 2)
+                                else if (on.LeftInset == scale / 2 && on.RightInset == scale / 2 && on.TopInset == scale / 2 && on.BottomInset == scale / 2)
 
                                     return cdi.ImageFormatKind.FromCenter;
 
-                                else if (on.aedc == scale && on.aeda == scale)
+                                else if (on.BottomInset == scale && on.LeftInset == scale)
 
                                     return cdi.ImageFormatKind.FromCorner2;
 
-                                else if (on.aedc == scale && on.aedd == scale)
+                                else if (on.BottomInset == scale && on.RightInset == scale)
 
                                     return cdi.ImageFormatKind.FromCorner1;
                             }
@@ -654,7 +654,7 @@ namespace Charting4
 
                     // All four offsets at half scale mark a linear gradient from the centre. Any
                     // other combination is taken as a center fade.
-                    if (tmpLinear.aedc == 50000 && tmpLinear.aeda == 50000 && tmpLinear.aedb == 50000 && tmpLinear.aedd == 50000)
+                    if (tmpLinear.BottomInset == 50000 && tmpLinear.LeftInset == 50000 && tmpLinear.TopInset == 50000 && tmpLinear.RightInset == 50000)
                     {
                         this.fillSettings.aecs = kp.GradientKind.Linear;
                         this.fillSettings.aecu = 1;
@@ -668,16 +668,16 @@ namespace Charting4
                         // The variant comes from aeda and aedb. aeda 0 gives 1 or 3, aeda 100000
                         // gives 2 or 4, and aedb 0 picks the lower number. Any other aeda leaves
                         // the variant at its default.
-                        if ((tmpLinear.aeda == 0))
+                        if ((tmpLinear.LeftInset == 0))
                         {
-                            if ((tmpLinear.aedb == 0))
+                            if ((tmpLinear.TopInset == 0))
                                 this.fillSettings.aecu = 1;
                             else
                                 this.fillSettings.aecu = 3;
                         }
-                        else if ((tmpLinear.aeda == 100000))
+                        else if ((tmpLinear.LeftInset == 100000))
                         {
-                            if ((tmpLinear.aedb == 0))
+                            if ((tmpLinear.TopInset == 0))
                                 this.fillSettings.aecu = 2;
                             else
                                 this.fillSettings.aecu = 4;
@@ -834,21 +834,21 @@ namespace Charting4
 
                         atd.GradientFill tmpLinear = new atd.GradientFill();
 
-                        tmpLinear.aecz = clf.GradientDirection.Rectangle;
+                        tmpLinear.Path = clf.GradientDirection.Rectangle;
 
                         this.fill = tmpLinear;
 
-                        tmpLinear.aedc = 50000;
-                        tmpLinear.aedb = 50000;
-                        tmpLinear.aedd = 50000;
-                        tmpLinear.aeda = 50000;
+                        tmpLinear.BottomInset = 50000;
+                        tmpLinear.TopInset = 50000;
+                        tmpLinear.RightInset = 50000;
+                        tmpLinear.LeftInset = 50000;
 
                         break;
 
                     case kp.GradientKind.CenterFade:
                         atd.GradientFill tmpCenterFade = new atd.GradientFill();
 
-                        tmpCenterFade.aecz = clf.GradientDirection.Rectangle;
+                        tmpCenterFade.Path = clf.GradientDirection.Rectangle;
 
                         this.fill = tmpCenterFade;
 
@@ -858,23 +858,23 @@ namespace Charting4
                         switch (direction)
                         {
                             case 1:
-                                tmpCenterFade.aedc = 100000;
-                                tmpCenterFade.aedd = 100000;
+                                tmpCenterFade.BottomInset = 100000;
+                                tmpCenterFade.RightInset = 100000;
                                 break;
 
                             case 2:
-                                tmpCenterFade.aedc = 100000;
-                                tmpCenterFade.aeda = 100000;
+                                tmpCenterFade.BottomInset = 100000;
+                                tmpCenterFade.LeftInset = 100000;
                                 break;
 
                             case 3:
-                                tmpCenterFade.aedd = 100000;
-                                tmpCenterFade.aedb = 100000;
+                                tmpCenterFade.RightInset = 100000;
+                                tmpCenterFade.TopInset = 100000;
                                 break;
 
                             case 4:
-                                tmpCenterFade.aedb = 100000;
-                                tmpCenterFade.aeda = 100000;
+                                tmpCenterFade.TopInset = 100000;
+                                tmpCenterFade.LeftInset = 100000;
                                 break;
                         }
 
@@ -961,14 +961,14 @@ namespace Charting4
 
                         atd.GradientFill tmpLinear = new atd.GradientFill();
 
-                        tmpLinear.aecz = clf.GradientDirection.Rectangle;
+                        tmpLinear.Path = clf.GradientDirection.Rectangle;
 
                         this.fill = tmpLinear;
 
-                        tmpLinear.aedc = 50000;
-                        tmpLinear.aedb = 50000;
-                        tmpLinear.aedd = 50000;
-                        tmpLinear.aeda = 50000;
+                        tmpLinear.BottomInset = 50000;
+                        tmpLinear.TopInset = 50000;
+                        tmpLinear.RightInset = 50000;
+                        tmpLinear.LeftInset = 50000;
 
                         break;
 
@@ -977,30 +977,30 @@ namespace Charting4
 
                         atd.GradientFill tmpCenterFade = new atd.GradientFill();
 
-                        tmpCenterFade.aecz = clf.GradientDirection.Rectangle;
+                        tmpCenterFade.Path = clf.GradientDirection.Rectangle;
 
                         this.fill = tmpCenterFade;
 
                         switch (direction)
                         {
                             case 1:
-                                tmpCenterFade.aedc = 100000;
-                                tmpCenterFade.aedd = 100000;
+                                tmpCenterFade.BottomInset = 100000;
+                                tmpCenterFade.RightInset = 100000;
                                 break;
 
                             case 2:
-                                tmpCenterFade.aedc = 100000;
-                                tmpCenterFade.aeda = 100000;
+                                tmpCenterFade.BottomInset = 100000;
+                                tmpCenterFade.LeftInset = 100000;
                                 break;
 
                             case 3:
-                                tmpCenterFade.aedd = 100000;
-                                tmpCenterFade.aedb = 100000;
+                                tmpCenterFade.RightInset = 100000;
+                                tmpCenterFade.TopInset = 100000;
                                 break;
 
                             case 4:
-                                tmpCenterFade.aedb = 100000;
-                                tmpCenterFade.aeda = 100000;
+                                tmpCenterFade.TopInset = 100000;
+                                tmpCenterFade.LeftInset = 100000;
                                 break;
                         }
 
@@ -1149,14 +1149,14 @@ namespace Charting4
 
                             atd.GradientFill tmpLinear = new atd.GradientFill();
 
-                            tmpLinear.aecz = clf.GradientDirection.Rectangle;
+                            tmpLinear.Path = clf.GradientDirection.Rectangle;
                             this.fill = tmpLinear;
                             // All four offsets at half scale is the pattern EnsureFillSettings
                             // reads back as Linear.
-                            tmpLinear.aedc = 50000;
-                            tmpLinear.aedb = 50000;
-                            tmpLinear.aedd = 50000;
-                            tmpLinear.aeda = 50000;
+                            tmpLinear.BottomInset = 50000;
+                            tmpLinear.TopInset = 50000;
+                            tmpLinear.RightInset = 50000;
+                            tmpLinear.LeftInset = 50000;
                         }
 
                         break;
@@ -1179,7 +1179,7 @@ namespace Charting4
 
                             atd.GradientFill tmpCenterFade = new atd.GradientFill();
 
-                            tmpCenterFade.aecz = clf.GradientDirection.Rectangle;
+                            tmpCenterFade.Path = clf.GradientDirection.Rectangle;
 
                             this.fill = tmpCenterFade;
                             // Same direction-to-offset mapping as InitializeFill. Other directions
@@ -1187,23 +1187,23 @@ namespace Charting4
                             switch (direction)
                             {
                                 case 1:
-                                    tmpCenterFade.aedc = 100000;
-                                    tmpCenterFade.aedd = 100000;
+                                    tmpCenterFade.BottomInset = 100000;
+                                    tmpCenterFade.RightInset = 100000;
                                     break;
 
                                 case 2:
-                                    tmpCenterFade.aedc = 100000;
-                                    tmpCenterFade.aeda = 100000;
+                                    tmpCenterFade.BottomInset = 100000;
+                                    tmpCenterFade.LeftInset = 100000;
                                     break;
 
                                 case 3:
-                                    tmpCenterFade.aedd = 100000;
-                                    tmpCenterFade.aedb = 100000;
+                                    tmpCenterFade.RightInset = 100000;
+                                    tmpCenterFade.TopInset = 100000;
                                     break;
 
                                 case 4:
-                                    tmpCenterFade.aedb = 100000;
-                                    tmpCenterFade.aeda = 100000;
+                                    tmpCenterFade.TopInset = 100000;
+                                    tmpCenterFade.LeftInset = 100000;
                                     break;
                             }
 
@@ -1391,12 +1391,12 @@ namespace Charting4
 
                             atd.GradientFill tmpLinear = new atd.GradientFill();
 
-                            tmpLinear.aecz = clf.GradientDirection.Rectangle;
+                            tmpLinear.Path = clf.GradientDirection.Rectangle;
                             this.fill = tmpLinear;
-                            tmpLinear.aedc = 50000;
-                            tmpLinear.aedb = 50000;
-                            tmpLinear.aedd = 50000;
-                            tmpLinear.aeda = 50000;
+                            tmpLinear.BottomInset = 50000;
+                            tmpLinear.TopInset = 50000;
+                            tmpLinear.RightInset = 50000;
+                            tmpLinear.LeftInset = 50000;
                         }
 
                         break;
@@ -1419,7 +1419,7 @@ namespace Charting4
 
                             atd.GradientFill tmpCenterFade = new atd.GradientFill();
 
-                            tmpCenterFade.aecz = clf.GradientDirection.Rectangle;
+                            tmpCenterFade.Path = clf.GradientDirection.Rectangle;
 
                             this.fill = tmpCenterFade;
                             // Here direction 1 leaves all offsets at their defaults, 2 and 3 set
@@ -1430,20 +1430,20 @@ namespace Charting4
                                     break;
 
                                 case 2:
-                                    tmpCenterFade.aedd = 100000;
-                                    tmpCenterFade.aeda = 100000;
+                                    tmpCenterFade.RightInset = 100000;
+                                    tmpCenterFade.LeftInset = 100000;
                                     break;
 
                                 case 3:
-                                    tmpCenterFade.aedc = 100000;
-                                    tmpCenterFade.aedb = 100000;
+                                    tmpCenterFade.BottomInset = 100000;
+                                    tmpCenterFade.TopInset = 100000;
                                     break;
 
                                 case 4:
-                                    tmpCenterFade.aedc = 100000;
-                                    tmpCenterFade.aedd = 100000;
-                                    tmpCenterFade.aedb = 100000;
-                                    tmpCenterFade.aeda = 100000;
+                                    tmpCenterFade.BottomInset = 100000;
+                                    tmpCenterFade.RightInset = 100000;
+                                    tmpCenterFade.TopInset = 100000;
+                                    tmpCenterFade.LeftInset = 100000;
                                     break;
                             }
 

@@ -447,7 +447,7 @@ namespace Charting6
             if ((axis.GetAxisType() == (aci.AxisOrientation)1 || axis.GetAxisType() == (aci.AxisOrientation)3))
                 isX = !isX;
             // Only the display unit is turned, to 90 degrees, and only when its method_0 is true.
-            if (isX && axis.GetDisplayUnit().method_0())
+            if (isX && axis.GetDisplayUnit().IsRotationAuto())
                axis.GetDisplayUnit().Rotation = 90;
         }
         /// <summary>
@@ -1067,7 +1067,7 @@ namespace Charting6
                                     // width is reserved. For example, labels 30 + 20 wide against
                                     // a table 40 wide reserve 10, and a wider table reserves
                                     // nothing.
-                                    tableSize = chart.GetDataTable().method_1();
+                                    tableSize = chart.GetDataTable().GetHeaderSize();
                                     if (axisLabelsSize.Width + xAxisLabelsSize.Width <= tableSize.Width)
                                         break;
                                     chart.aahi -= axisLabelsSize.Width + xAxisLabelsSize.Width - tableSize.Width;
@@ -1085,7 +1085,7 @@ namespace Charting6
                                 }
                                 else
                                 {
-                                    System.Drawing.Size dataTableSize = chart.GetDataTable().method_1();
+                                    System.Drawing.Size dataTableSize = chart.GetDataTable().GetHeaderSize();
                                     if (axisLabelsSize.Width + xAxisLabelsSize.Width > dataTableSize.Width)
                                     {
                                         plotRect.X += axisLabelsSize.Width + xAxisLabelsSize.Width - dataTableSize.Width;

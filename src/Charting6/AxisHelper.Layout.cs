@@ -294,9 +294,9 @@ namespace Charting6
 					tickMarksHidden = true;
 				}
 				global::System.Drawing.Size dataTableHeaderSize = Charting8.DataTableRenderer.MeasureDataTable(context, chartArea.GetDataTable());
-				chartArea.GetDataTable().method_2(dataTableHeaderSize);
+				chartArea.GetDataTable().SetHeaderSize(dataTableHeaderSize);
 				int dataTableBodyHeight = Charting8.DataTableRenderer.LayoutDataTableHeight(context, chartArea.GetDataTable(), plotRect);
-				chartArea.GetDataTable().method_4(dataTableBodyHeight);
+				chartArea.GetDataTable().SetBodyHeight(dataTableBodyHeight);
 				// The data table height is its header height plus its body height. A 20 high
 				// header with a 60 high body takes 80.
 				dataTableHeight = dataTableHeaderSize.Height + dataTableBodyHeight;
@@ -431,7 +431,7 @@ namespace Charting6
 				{
 					valueUnitMax = new global::System.Drawing.SizeF((float)initialPlotRect.Width, (float)initialPlotRect.Height);
 				}
-				global::System.Drawing.Size valueUnitSize = chartArea.GetValueAxis().GetDisplayUnit().abbz(valueUnitMax);
+				global::System.Drawing.Size valueUnitSize = chartArea.GetValueAxis().GetDisplayUnit().MeasureLabel(valueUnitMax);
 				AxisHelper.ReserveAxisLabelSpace(chartArea, context, chartArea.GetValueAxis(), valueLabelSize, valueUnitSize, ref plotRect, primaryHorizontal);
 			}
 			if (!cok.MathHelper.IsEmpty(plotRect) && !tickMarksHidden && chartArea.GetCategoryAxis().IsVisible && firstPrimary.GetChartType() != Stacking.ChartType.PieOfPie && firstPrimary.GetChartType() != Stacking.ChartType.BarOfPie)
@@ -459,7 +459,7 @@ namespace Charting6
 					{
 						categoryUnitMax = new global::System.Drawing.SizeF((float)initialPlotRect.Width, (float)initialPlotRect.Height);
 					}
-					global::System.Drawing.Size categoryUnitSize = chartArea.GetCategoryAxis().GetDisplayUnit().abbz(categoryUnitMax);
+					global::System.Drawing.Size categoryUnitSize = chartArea.GetCategoryAxis().GetDisplayUnit().MeasureLabel(categoryUnitMax);
 					// Scatter and bubble category axes also reserve the height of their display
 					// unit label.
 					categoryExtent += categoryUnitSize.Height;
@@ -545,7 +545,7 @@ namespace Charting6
 					{
 						secondValueUnitMax = new global::System.Drawing.SizeF((float)initialPlotRect.Width, (float)initialPlotRect.Height);
 					}
-					global::System.Drawing.Size secondValueUnitSize = chartArea.GetSecondaryValueAxis().GetDisplayUnit().abbz(secondValueUnitMax);
+					global::System.Drawing.Size secondValueUnitSize = chartArea.GetSecondaryValueAxis().GetDisplayUnit().MeasureLabel(secondValueUnitMax);
 					if (primaryHorizontal == secondaryHorizontal)
 					{
 						// If the secondary value axis has the same label offset as its matching
@@ -578,7 +578,7 @@ namespace Charting6
 						{
 							secondCategoryUnitMax = new global::System.Drawing.SizeF((float)initialPlotRect.Width, (float)initialPlotRect.Height);
 						}
-						global::System.Drawing.Size secondCategoryUnitSize = chartArea.GetSecondaryCategoryAxis().GetDisplayUnit().abbz(secondCategoryUnitMax);
+						global::System.Drawing.Size secondCategoryUnitSize = chartArea.GetSecondaryCategoryAxis().GetDisplayUnit().MeasureLabel(secondCategoryUnitMax);
 						secondCategoryExtent += secondCategoryUnitSize.Height;
 					}
 					if (primaryHorizontal == secondaryHorizontal)

@@ -689,7 +689,7 @@ namespace Charting6 {
 				}
 
 				string value="";
-				d=d*Math.Pow(10,(double)(int)bg.GetDisplayUnit().vmethod_0());
+				d=d*Math.Pow(10,(double)(int)bg.GetDisplayUnit().GetUnitExponent());
 				if(usingSpecialW) value=Charting.Labels3.DataLabelRenderer.FormatLabelValue(ehb3.vmethod_2(), d, format, uOXSlash);
 				else value=Charting22.AxisRenderer.FormatAxisLabel(bg, d);
 				// Only character count decides the widest label; the first of equal lengths is

@@ -28,7 +28,7 @@ namespace Charting6
 							}
 							else
 							{
-								Size tableSize = area.GetDataTable().method_1();
+								Size tableSize = area.GetDataTable().GetHeaderSize();
 								if( labelSize.Width + spacing <= tableSize.Width )
 								{
 									return;
@@ -47,7 +47,7 @@ namespace Charting6
 						}
 						else
 						{
-							Size tableSize = area.GetDataTable().method_1();
+							Size tableSize = area.GetDataTable().GetHeaderSize();
 							if( labelSize.Width + spacing <= tableSize.Width )
 							{
 								return;
@@ -787,7 +787,7 @@ namespace Charting6
 		internal static void AddSeriesLegendEntries( ChartModel2.ChartArea area )
 		{
 			IList list = area.GetSeriesCollection().aalp();
-			Charting.Series.SeriesCollection entries = area.GetDataTable().aany();
+			Charting.Series.SeriesCollection entries = area.GetDataTable().GetEntries();
 			for (int index = 0; index < list.Count; index++)
 			{
 				SeriesModel.Series2 series = (SeriesModel.Series2)list[index];	

@@ -15,15 +15,15 @@ namespace Charting8
 		{
 			if (Config2.FeatureFlags.atbg(10796))
 			{
-				if ((Container.aanx().IsDataTableShown) && !(Container.aanx().GetLayout().IsHidden()))
+				if ((Container.GetChartArea().IsDataTableShown) && !(Container.GetChartArea().GetLayout().IsHidden()))
 				{
 					Size columnGap = ced.TextMeasurer.MeasureTextBox(g, Config2.FeatureFlags.atbh(245604), Container.Font);
 					// Multiply before dividing so integer math does not truncate the gap to zero.
 					// For example, Offset 100 and a measured width of 30 give 3000 / 300 = 10
 					// pixels.
-					int gap = ((Container.aanx().GetCategoryAxis().TickLabels.Offset) * (columnGap.Width)) / 300;
+					int gap = ((Container.GetChartArea().GetCategoryAxis().TickLabels.Offset) * (columnGap.Width)) / 300;
 
-					qe.ChartArea chart = Container.aanx();
+					qe.ChartArea chart = Container.GetChartArea();
 
 					// The current hint is saved so it can be put back at the end. The same
 					// condition is checked again there, so the hint is only restored if it was
@@ -34,28 +34,28 @@ namespace Charting8
 
 					bool plotOrderReversed = chart.GetCategoryAxis().IsPlotOrderReversed;
 
-					Size tableSize = Container.method_1();
+					Size tableSize = Container.GetHeaderSize();
 					
 
-					int ChartDataTableHeight = tableSize.Height + Container.method_3();
+					int ChartDataTableHeight = tableSize.Height + Container.GetBodyHeight();
 					
 
-					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.aanx().GetLegend());
+					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.GetChartArea().GetLegend());
 
-					ArrayList categories = Container.aany().BuildOrderedSeries(true ,includeAll);
+					ArrayList categories = Container.GetEntries().BuildOrderedSeries(true ,includeAll);
 
 					Rectangle Rect1 = new Rectangle(X, Y, ChartAreaWidth, ChartDataTableHeight);
 					// Rect1 covers the header band plus the rows, starting at X. Rect covers only
 					// the rows: it starts method_3() lower and reaches tableSize.Width further
 					// left to hold the row headers. For example, header 24 and rows 60 give Rect1
 					// height 84 and Rect top Y+24.
-					Rectangle Rect = new Rectangle(X - tableSize.Width, Y + Container.method_3(),
+					Rectangle Rect = new Rectangle(X - tableSize.Width, Y + Container.GetBodyHeight(),
 						ChartAreaWidth + tableSize.Width, tableSize.Height);
 
 					if (Container.IsOutlineShown)
 					{
-						Container.method_0().Draw(Rect1);
-						Container.method_0().Draw(Rect);
+						Container.GetBorder().Draw(Rect1);
+						Container.GetBorder().Draw(Rect);
 					}	
 
 					// This uses float division, so an empty category list gives no exception, and
@@ -64,7 +64,7 @@ namespace Charting8
 					int i;
 					// Starting at 1 draws only the lines between rows. The outer edges come from
 					// the outline.
-					if (Container.vmethod_1())
+					if (Container.HasHorizontalLines())
 						for (i = 1; i < categories.Count; i++)
 						{
 							float x1 = Rect.Left;
@@ -72,7 +72,7 @@ namespace Charting8
 							float x2 = Rect.Right;
 							float y2 = y1;
 
-							Container.method_0().DrawLine(x1, y1, x2, y2);
+							Container.GetBorder().DrawLine(x1, y1, x2, y2);
 						}
 
 
@@ -91,13 +91,13 @@ namespace Charting8
 					if (levelLabels != null && (levelLabels.Length > 0) && (labels.Count > 0)) useLabelFormat = true;
 					for (int j = 0; j < NSeries; j++)
 					{
-						if (Container.imethod_1())
+						if (Container.HasVerticalLines())
 						{
 							float x1 = X + (seriesWidth * j);
 							float y1 = Rect1.Top;
 							float x2 = x1;
-							float y2 = (y1 + Container.method_5());
-							Container.method_0().DrawLine(x1, y1, x2, y2);
+							float y2 = (y1 + Container.GetCaptionHeight());
+							Container.GetBorder().DrawLine(x1, y1, x2, y2);
 						}
 
 						// With reversed plot order, column j shows label NSeries-1-j. For example,
@@ -131,7 +131,7 @@ namespace Charting8
 								X + (j * seriesWidth),
 								Y + gap,
 								seriesWidth,
-								Container.method_5() - gap);
+								Container.GetCaptionHeight() - gap);
 
 						StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
 						stringFormat.LineAlignment = StringAlignment.Near;
@@ -148,7 +148,7 @@ namespace Charting8
 						System.Collections.IList firstLevel = levelLabels[0];
 						Charting.LabelItems.LabelItem firstLabel = (Charting.LabelItems.LabelItem) firstLevel[0];
 						string firstLabelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), firstLabel.GetValue(),  firstLabel.GetText(), firstLabel.GetVisible());
-						ced.TextMeasurer.MeasureRotatedWithSize(levelAxis.GetScaleInfo().imethod_0(), firstLabelText, 0, font, new System.Drawing.Size(ChartAreaWidth, Container.method_3()), (alf.TextAlignment)1, (alf.TextAlignment)1);
+						ced.TextMeasurer.MeasureRotatedWithSize(levelAxis.GetScaleInfo().imethod_0(), firstLabelText, 0, font, new System.Drawing.Size(ChartAreaWidth, Container.GetBodyHeight()), (alf.TextAlignment)1, (alf.TextAlignment)1);
 						float FirstCategoryTop = Y;
 						bool showXValues = false;
 						float ChartDataTableColumnValuesTop = Rect.Top;
@@ -172,7 +172,7 @@ namespace Charting8
 						// Rows are stacked from the top of Rect, one category per row.
 						float topPoint = Rect.Top + (k * distanceBetweenTwoCategories);
 						float rowValueWidth = 0.0f;
-						if (Container.vmethod_0())
+						if (Container.HasLegendKeys())
 						{
 							System.Drawing.RectangleF rectImage =
 								new RectangleF(
@@ -199,14 +199,14 @@ namespace Charting8
 						{
 							// The separator after the last column is skipped because the right
 							// edge belongs to the outline.
-							if ((Container.imethod_1()) && (j < (NSeries - 1)))
+							if ((Container.HasVerticalLines()) && (j < (NSeries - 1)))
 							{
 								float x1 = X + (j + 1) * seriesWidth;
 								float y1 = topPoint;
 								float x2 = x1;
 								float y2 = (y1 + distanceBetweenTwoCategories);
 								
-								Container.method_0().DrawLine(x1, y1, x2, y2);
+								Container.GetBorder().DrawLine(x1, y1, x2, y2);
 							}
 
 
@@ -258,7 +258,7 @@ namespace Charting8
 		{
 			if (Config2.FeatureFlags.atbg(10800))
 			{
-				qe.ChartArea chart = Container.aanx();
+				qe.ChartArea chart = Container.GetChartArea();
 				int indexOf_ArrayListOfXValues_From_YZSeries = 0;
 				float YStart_Of_XValues = Y;
 				// Each label is measured within one column width and at most half the height of
@@ -298,10 +298,10 @@ namespace Charting8
 							(float)  maxSizeNeeded.Height);
 
 						Charting22.AxisRenderer.DrawRotatedTextTrimmed(g, System.Drawing.Rectangle.Round(rXz), whatToShow, indexOf_ArrayListOfXValues_From_YZSeries, Container.Font, Container.FontColor, (alf.TextAlignment)1, Mod);
-						if(ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
-							Container.method_0().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
+						if(ChartDataTable.GetScaleInfo().ChartDataTable.HasVerticalLines())
+							Container.GetBorder().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
 
-						if (ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
+						if (ChartDataTable.GetScaleInfo().ChartDataTable.HasVerticalLines())
 						{
 							float z = YStart_Of_XValues;
 
@@ -319,8 +319,8 @@ namespace Charting8
 					}
 
 					// This draws the closing boundary after the last group of the level.
-					if (ChartDataTable.GetScaleInfo().ChartDataTable.imethod_1())
-						Container.method_0().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
+					if (ChartDataTable.GetScaleInfo().ChartDataTable.HasVerticalLines())
+						Container.GetBorder().DrawLine(Xz, YStartOfCategories, Xz, YStart_Of_XValues);
 
 					// The next level moves by the gap plus the tallest label of this level.
 					if (ShowXValues)
@@ -341,7 +341,7 @@ namespace Charting8
 		{
 			if (!Config2.FeatureFlags.atbg(10804))
 				{
-					qe.ChartArea chart = theContainer.aanx();
+					qe.ChartArea chart = theContainer.GetChartArea();
 					int intWidth = 0;
 					int intHeight = 0;
 					Size a;
@@ -380,7 +380,7 @@ namespace Charting8
 					XForSetPlotting += columnHeight;
 				else
 					XForSetPlotting -= columnHeight;
-				ChartDataTable.GetScaleInfo().GetDataTable().method_0().DrawLine(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
+				ChartDataTable.GetScaleInfo().GetDataTable().GetBorder().DrawLine(XForSetPlotting, YbaseStart, XForSetPlotting, YXvalues);
 			}
 		}
 
@@ -394,9 +394,9 @@ namespace Charting8
 			if (!Config2.FeatureFlags.atbg(10808))
 			{
 				RowHeaderStringSize = IteratorToGetMaxOfSeriesHeader(g, Container);
-				if (Container.vmethod_0())
+				if (Container.HasLegendKeys())
 				{
-					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.abpd(g, Container.aanx().GetLegend());
+					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.abpd(g, Container.GetChartArea().GetLegend());
 					// Width is the longest series name plus the legend key, plus aboz and 1 pixel
 					// of padding.
 					Width = (int) (RowHeaderStringSizeMore.Width + RowHeaderStringSize.Width) + dy.LegendItemRenderer.aboz + 1;
@@ -424,17 +424,17 @@ namespace Charting8
 				Height = (int)(sampleSize.Height + 0.5) + 1 + dy.LegendItemRenderer.aboz;
 			}
 
-			if ((Width > Container.aanx().Width))	{
-				Width = Container.aanx().Width;
+			if ((Width > Container.GetChartArea().Width))	{
+				Width = Container.GetChartArea().Width;
 			}
 			// The width is clamped first to the chart width, then to method_3() width minus
 			// FirstValue on both sides.
-			if ((Width > ((Container.aanx().GetFrame().Width) - (2 * Charting6.AxisHelper.FirstValue))))	{
-				Width = (int) Container.aanx().GetFrame().Width - 2
+			if ((Width > ((Container.GetChartArea().GetFrame().Width) - (2 * Charting6.AxisHelper.FirstValue))))	{
+				Width = (int) Container.GetChartArea().GetFrame().Width - 2
 					*Charting6.AxisHelper.FirstValue;
 			}
 			// The total height is one row per series.
-			return new Size(Width, Height * Container.aanx().NSeries.Count);
+			return new Size(Width, Height * Container.GetChartArea().NSeries.Count);
 		}
 
 		/// <summary>
@@ -442,7 +442,7 @@ namespace Charting8
 		/// </summary>
 		private static SizeF IteratorToGetMaxOfSeriesHeader(Graphics2.RenderContext g, aky.ChartPanel Container)
 		{
-			bsv.SeriesCollection S = Container.aanx().GetSeriesCollection();
+			bsv.SeriesCollection S = Container.GetChartArea().GetSeriesCollection();
 			SizeF maxSize = new SizeF(0.0f, 0.0f);
 			for (int i = 0; i < S.Count; i++)
 			{
@@ -464,14 +464,14 @@ namespace Charting8
 		{
 			if (!Config2.FeatureFlags.atbg(10812))
 			{
-				qe.ChartArea chart = ChartDataTable.aanx();
+				qe.ChartArea chart = ChartDataTable.GetChartArea();
 				Size columnGap = ced.TextMeasurer.MeasureTextBox(g, Config2.FeatureFlags.atbh(245628), ChartDataTable.Font);
-				int gap = (columnGap.Width) * ChartDataTable.aanx().GetCategoryAxis().TickLabels.Offset / 300;
+				int gap = (columnGap.Width) * ChartDataTable.GetChartArea().GetCategoryAxis().TickLabels.Offset / 300;
 				int ChartHeightNeeded = 0;
 				ChartHeightNeeded = 0 /*initial offset*/+ gap;
 
 				Font textFontUsedForSets = ChartDataTable.Font;
-				qe.ChartArea chart1 = ChartDataTable.aanx();
+				qe.ChartArea chart1 = ChartDataTable.GetChartArea();
 				ArrayList x = chart1.GetSeriesCollection().GetCategoryValues();
 				ArrayList[] xz = chart1.GetSeriesCollection().GetPrimaryLevels();
 
@@ -508,7 +508,7 @@ namespace Charting8
 
 				ChartHeightNeeded = ChartHeightNeeded + sChartRowSize.Height;
 
-				ChartDataTable.method_6(ChartHeightNeeded); // this value must be set for later use don't remove this line
+				ChartDataTable.SetCaptionHeight(ChartHeightNeeded); // this value must be set for later use don't remove this line
 
 				//WE HAVE TO CALCULATE HOW MUCH HEIGHT YZ TAKES, EACH YZ HEIGHT = HEIGHT OF THE STRING
 				//COLUMN TO SEPARATE 2  YZ ARE ALSO NEEDED

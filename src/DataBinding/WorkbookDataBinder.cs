@@ -1692,7 +1692,7 @@ namespace DataBinding
             if (this.autoRecalculate)
             {
                 recalculated = true;
-                this.workbook.GetSettings().qqi(false);
+                this.workbook.GetSettings().SetIterationEnabled(false);
                 this.workbook.kha();
             }
 
@@ -1707,7 +1707,7 @@ namespace DataBinding
                     if (!recalculated)
                     {
                         recalculated = true;
-                        this.workbook.GetSettings().qqi(false);
+                        this.workbook.GetSettings().SetIterationEnabled(false);
                         this.workbook.kha();
                     }
 

@@ -95,14 +95,14 @@ namespace Decoding
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						source.mxh=Records9.RecordSerializer.ReadStringAt(this.buffer,0);
 						if (source.mxh==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,Config2.FeatureFlags.atbh(411484));
-						path=source.mxr(source.mxh);
+						path=source.GetRelationshipTarget(source.mxh);
 						this.sheet.tables.ajei=Config2.FeatureFlags.atbh(411460)+path.Substring(2);
 						break;
 					case 551:
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 						source.mxf=Records9.RecordSerializer.ReadStringAt(this.buffer,0);
 						if (source.mxf==null) throw new bap.FormulaException(hn.ErrorCode.ValueNull,Config2.FeatureFlags.atbh(411540));
-						path=source.mxr(source.mxf);
+						path=source.GetRelationshipTarget(source.mxf);
 						if (path[0]=='/')
 							this.sheet.tables.ajej=Config2.FeatureFlags.atbh(411468)+path.Substring(3);
 						else
@@ -155,7 +155,7 @@ namespace Decoding
 			else
 			{
 				string name=Records9.RecordSerializer.ReadPrefixedString(this.buffer,ref offset);
-				App.Data.ConnectionSettings settings=this.book.mxs(name);
+				App.Data.ConnectionSettings settings=this.book.GetRelationship(name);
 				if (settings!=null)
 				{
 					image.alco=settings.Location;
@@ -172,7 +172,7 @@ namespace Decoding
 			int offset=4;
 			metadata.aggg=Converters2.EnumTextMapper.FormatInt(System.BitConverter.ToInt32(this.buffer,0));
 			metadata.creator=Records9.RecordSerializer.ReadPrefixedString(this.buffer,ref offset);
-			metadata.aggi=this.book.mxr(metadata.creator);
+			metadata.aggi=this.book.GetRelationshipTarget(metadata.creator);
 			metadata.aggh=Records9.RecordSerializer.ReadPrefixedString(this.buffer,ref offset);
 			this.sheet.tables.ajep.Add(metadata);
 		}
@@ -495,8 +495,8 @@ namespace Decoding
 						int type=this.buffer[0];
 						int id1=System.BitConverter.ToInt32(this.buffer,4);
 						int id2=System.BitConverter.ToInt32(this.buffer,16);
-						atu.Codec.mgk(this.buffer,type,id1,id2,value);
-						value.SetValueKind(atu.Codec.mfn(System.BitConverter.ToInt32(this.buffer,16)));
+						atu.Codec.ReadRuleKind(this.buffer,type,id1,id2,value);
+						value.SetValueKind(atu.Codec.ToConditionOperator(System.BitConverter.ToInt32(this.buffer,16)));
 						int ci=System.BitConverter.ToInt32(this.buffer,8);
 						if ((ci!=-1)&&(ci<this.workbook.Worksheets().method_56().Count))
 							value.GetTokens().kpb(this.workbook.Worksheets().method_56().GetStyle(ci));
@@ -583,7 +583,7 @@ namespace Decoding
 			App.Charting.Data.CellData data=new App.Charting.Data.CellData(value);
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			int kind=System.BitConverter.ToInt32(this.buffer,0);
-			data.SetKind(atu.Codec.mgl(kind));
+			data.SetKind(atu.Codec.ToValueObjectKind(kind));
 			double number=System.BitConverter.ToDouble(this.buffer,4);
 			data.SetNumber(number);
 			if (this.buffer[12]==1)
@@ -606,9 +606,9 @@ namespace Decoding
 		{
 			awh.BarSettings bar=new awh.BarSettings(this.workbook,value);
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
-			bar.kmw(this.buffer[0]);
-			bar.kmy(this.buffer[1]);
-			bar.kna(this.buffer[2]==1);
+			bar.SetMinLength(this.buffer[0]);
+			bar.SetMaxLength(this.buffer[1]);
+			bar.SetValueShown(this.buffer[2]==1);
 			while(true)
 			{
 				this.recordType=this.reader.ReadCompactInt();
@@ -620,7 +620,7 @@ namespace Decoding
 					{
 						bool unsupported=false;
 						this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
-						bar.method_5(Records12.RecordParser.ReadNumericValue(this.buffer,0,out unsupported));
+						bar.SetFillColor(Records12.RecordParser.ReadNumericValue(this.buffer,0,out unsupported));
 						break;
 					}
 					case 471:

@@ -347,9 +347,9 @@ namespace DesignerXml
             bool useDefaultLayout = title.IsAutoPosition() && title.IsAutoSize();
             string target = FeatureFlags.atbh(435306);
             // The target changes only when both method_1() and method_3() are true.
-            if (title.method_1() && title.method_3()) target = FeatureFlags.atbh(435322);
+            if (title.IsXSet() && title.IsYSet()) target = FeatureFlags.atbh(435322);
             WriteLayout(writer, title, target, true, useDefaultLayout, title.IsInnerMode());
-            if (title.rve)
+            if (title.IsOverlaySet)
             {
                 if (!title.IsOverlay())
                     WriteValueElement(writer, FeatureFlags.atbh(435334), FeatureFlags.atbh(435352));
@@ -836,7 +836,7 @@ namespace DesignerXml
                     WriteValueElement(writer, FeatureFlags.atbh(437176), cell.GetArea().IsInvertIfNegative() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
                     // The stored fragment sdh.aedk is appended with WriteRaw only when kjz()
                     // holds.
-                    if (cell.GetArea().IsInvertIfNegative() && cell.sdh.aedk != null) writer.WriteRaw(cell.sdh.aedk);
+                    if (cell.GetArea().IsInvertIfNegative() && cell.sdh.RawXml != null) writer.WriteRaw(cell.sdh.RawXml);
                 }
                 if (isBar || isArea) WritePictureOptions(writer, cell);
                 if (isLine || isScatter || isRadar)

@@ -273,7 +273,7 @@ namespace Drawing5
 			{
 				state.SetFont(font);
 				state.SetFontSize(fontSize);
-				stream.WriteOperatorFormat(FeatureFlags.atbh(569912), font.method_3(), PdfWriter.FormatNumber(fontSize));
+				stream.WriteOperatorFormat(FeatureFlags.atbh(569912), font.GetResourceNumber(), PdfWriter.FormatNumber(fontSize));
 			}
 		}
 
@@ -344,7 +344,7 @@ namespace Drawing5
 			if (!graphicsEffect.Equals(state.ScaleStyle()))
 			{
 				state.SetScaleStyle(graphicsEffect);
-				stream.WriteOperatorFormat(FeatureFlags.atbh(570052), graphicsEffect.method_3());
+				stream.WriteOperatorFormat(FeatureFlags.atbh(570052), graphicsEffect.GetResourceNumber());
 			}
 		}
 

@@ -31,8 +31,8 @@ namespace Effects
             {
                 // The arrow heads are cleared only while the pen is built, then restored, so the
                 // outline has no caps and the stroke stays unchanged.
-                bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
-                bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
+                bmz.ArrowHeadKind startKind = shape.Stroke().GetStartHead();
+                bmz.ArrowHeadKind endKind = shape.Stroke().GetEndHead();
                 shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
                 shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());

@@ -500,7 +500,7 @@ namespace Engines
             // compares against groupSeparator.
             ConfigureSymbols(this.formatHost.Palette);
             StringBuilder stringBuilder = new StringBuilder(end - start);
-            qhd(pattern, start, end, stringBuilder);
+            NormalizePattern(pattern, start, end, stringBuilder);
             // From here on, pattern, start and end refer to the text rewritten by qhd, not the
             // caller's array.
             pattern = stringBuilder.ToString().ToCharArray();

@@ -7,7 +7,7 @@ namespace Execution
 	{
 		internal static void RunWithFlag(Workbook2 workbook)
 		{
-			workbook.GetSettings().qoc = true;
+			workbook.GetSettings().IsLoadingProject = true;
 			// The finally block clears qoc and calls aiky even when loading throws.
 			try
 			{
@@ -16,7 +16,7 @@ namespace Execution
 			}
 			finally
 			{
-				workbook.GetSettings().qoc = false;
+				workbook.GetSettings().IsLoadingProject = false;
 				workbook.kdy.mhc.Close();
 			}
 		}

@@ -164,7 +164,7 @@ namespace Export10
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60044));
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x6006E));
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x60086));
-        if (this.workbook.GetSettings().method_7())
+        if (this.workbook.GetSettings().KeepsSourceParts())
         {
           this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600A6));
         }
@@ -291,7 +291,7 @@ namespace Export10
               }
             }
             akt.fqq linkWriter = new akt.fqq(this, item);
-            linkWriter.ajyx(str2, options);
+            linkWriter.WritePart(str2, options);
           }
         }
       }

@@ -138,12 +138,12 @@ namespace Export9
 		private void WriteFileSharing(XmlTextWriter writer)
 		{
 			apt.CalcContext settings = this.workbook.GetSettings();
-			if (!settings.qsd() && settings.GetReservationHash() == 0)
+			if (!settings.IsWriteProtected() && settings.GetReservationHash() == 0)
 			{
 				return;
 			}
 			writer.WriteStartElement(_FILESHARINGELEMENT, _NAMESPACE);
-			if (settings.qsd())
+			if (settings.IsWriteProtected())
 			{
 				writer.WriteAttributeString(_READONLYATTRIBUTE, _TRUEVALUE);
 			}
@@ -243,11 +243,11 @@ namespace Export9
 			{
 				writer.WriteAttributeString(_SHEETTABSATTRIBUTE, _FALSEVALUE);
 			}
-			if (settings.qsh())
+			if (settings.IsWindowIconic())
 			{
 				writer.WriteAttributeString(_MINIMIZEDATTRIBUTE, _TRUEVALUE);
 			}
-			if (settings.qsj())
+			if (settings.IsWindowHidden())
 			{
 				writer.WriteAttributeString(_VISIBILITYATTRIBUTE, _HIDDENVALUE);
 			}
@@ -384,7 +384,7 @@ namespace Export9
 			writer.WriteAttributeString(_ITERATECOUNTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(settings.GetMaxIterations()));
 			writer.WriteAttributeString(_ITERATEDELTAATTRIBUTE, Converters2.EnumTextMapper.FormatDouble(settings.GetMaxChange()));
 			// The reader keeps the negation of this attribute.
-			writer.WriteAttributeString(_CALCONSAVEATTRIBUTE, this.Flag(!settings.qqd()));
+			writer.WriteAttributeString(_CALCONSAVEATTRIBUTE, this.Flag(!settings.IsPrecisionAsDisplayed()));
 			if (settings.CalculateBeforeSave())
 			{
 				writer.WriteAttributeString(_BEFORESAVEATTRIBUTE, _TRUEVALUE);

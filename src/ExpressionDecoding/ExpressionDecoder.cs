@@ -1279,7 +1279,7 @@ namespace ExpressionDecoding
 				case 351: return Func( FeatureFlags.atbh( 519118 ), 3, Expression );
 			}
 
-			BuiltinFunctionInfo	info	= BuiltinFunctionInfo.amqo( iftab );
+			BuiltinFunctionInfo	info	= BuiltinFunctionInfo.FindByNumber( iftab );
 			if( info != null )
 			{
 				return Func( info.ampq, info.amps, Expression );
@@ -1405,14 +1405,14 @@ namespace ExpressionDecoding
 
 					if( !HasSpecialFunction )
 					{					
-						HasSpecialFunction	= BuiltinFunctionInfo.amqk( NameRecord.GetSpeciesName() );
+						HasSpecialFunction	= BuiltinFunctionInfo.IsUnknownName( NameRecord.GetSpeciesName() );
 					}
 
 					return Func( NameRecord.GetSpeciesName(), cArgs - 1, Expression );
 				}
 			}
 
-			BuiltinFunctionInfo	info	= BuiltinFunctionInfo.amqo( iftab );
+			BuiltinFunctionInfo	info	= BuiltinFunctionInfo.FindByNumber( iftab );
 			if( info != null )
 			{
 				return Func( info.ampq, cArgs, Expression );

@@ -1192,7 +1192,7 @@ namespace FormulaEncoding
                         return;
                     }
 
-                    if (workbook.GetWorkbook().GetSettings().qoc)
+                    if (workbook.GetWorkbook().GetSettings().IsLoadingProject)
                     {
                         // The length is recomputed from the converted text, which is still
                         // expected to start and end with a quote.
@@ -2084,9 +2084,9 @@ namespace FormulaEncoding
                 sysaddin = true;
             }
 
-            BuiltinFunctionInfo exnam = BuiltinFunctionInfo.amqp(tmpTxt, argClass);
+            BuiltinFunctionInfo exnam = BuiltinFunctionInfo.FindByName(tmpTxt, argClass);
 
-            if (exnam != null && BuiltinFunctionInfo.amqq(exnam.ampp))
+            if (exnam != null && BuiltinFunctionInfo.IsUnknownNumber(exnam.ampp))
             {
                 // The display name gets this prefix unless it already carried the first one.
                 if (!hasPrefix) fg.displayName = FeatureFlags.atbh(387978) + fg.displayName;

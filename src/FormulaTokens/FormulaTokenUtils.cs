@@ -2346,8 +2346,8 @@ namespace FormulaTokens
 					case 44: case 76: case 108:
 						if (sameSheet)
 						{
-							firstRow = axa.OffsetCalculator.aehf(tokens, pos + 1, baseRow, tokens[pos + 4]);
-							firstColumn = axa.OffsetCalculator.aehg(tokens, pos + 3, baseColumn, tokens[pos + 4]);
+							firstRow = axa.OffsetCalculator.ReadRow(tokens, pos + 1, baseRow, tokens[pos + 4]);
+							firstColumn = axa.OffsetCalculator.ReadColumn(tokens, pos + 3, baseColumn, tokens[pos + 4]);
 							if (firstRow == row && firstColumn == column)
 							{
 								return true;
@@ -2358,10 +2358,10 @@ namespace FormulaTokens
 					case 45: case 77: case 109:
 						if (sameSheet)
 						{
-							firstRow = axa.OffsetCalculator.aehf(tokens, pos + 1, baseRow, tokens[pos + 6]);
-							lastRow = axa.OffsetCalculator.aehf(tokens, pos + 3, baseRow, tokens[pos + 8]);
-							firstColumn = axa.OffsetCalculator.aehg(tokens, pos + 5, baseColumn, tokens[pos + 6]);
-							lastColumn = axa.OffsetCalculator.aehg(tokens, pos + 7, baseColumn, tokens[pos + 8]);
+							firstRow = axa.OffsetCalculator.ReadRow(tokens, pos + 1, baseRow, tokens[pos + 6]);
+							lastRow = axa.OffsetCalculator.ReadRow(tokens, pos + 3, baseRow, tokens[pos + 8]);
+							firstColumn = axa.OffsetCalculator.ReadColumn(tokens, pos + 5, baseColumn, tokens[pos + 6]);
+							lastColumn = axa.OffsetCalculator.ReadColumn(tokens, pos + 7, baseColumn, tokens[pos + 8]);
 							if (row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
 							{
 								return true;

@@ -3635,7 +3635,7 @@ namespace Formulas {
             string text = node.GetName();
             if(text.StartsWith("ApplySym(")) text = text.Substring("ApplySym(".Length);
 
-            BuiltinFunctionInfo info = BuiltinFunctionInfo.amqp(text, argumentClass);
+            BuiltinFunctionInfo info = BuiltinFunctionInfo.FindByName(text, argumentClass);
             if(info != null) {
                 ushort functionIndex = info.ampp;
                 if(functionIndex == 480) info = null;

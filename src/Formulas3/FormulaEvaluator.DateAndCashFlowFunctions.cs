@@ -193,9 +193,9 @@ namespace Formulas3
 			DateTime date = (DateTime)value;
 			// Date patterns are converted to .NET form before FormatDate, and only the first
 			// element of the result is used.
-			object[] converted = NumberFormatter.ConvertToNetFormat(pattern, Context.GetSettings().qrr(), false);
+			object[] converted = NumberFormatter.ConvertToNetFormat(pattern, Context.GetSettings().GetLanguageId(), false);
 			pattern = (string)converted[0];
-			return NumberFormatter.FormatDate(pattern, date, Context.GetSettings().qrr(), Context.GetSettings().Is1904DateSystem());
+			return NumberFormatter.FormatDate(pattern, date, Context.GetSettings().GetLanguageId(), Context.GetSettings().Is1904DateSystem());
 		}
 
 		private object EvaluateArrayStatistic(FormulaNode node, Cell cell)
@@ -375,12 +375,12 @@ namespace Formulas3
 		{
 			if (node.GetChildren() == null || node.GetChildren().Count < 2 || node.GetChildren().Count > 3)
 				throw new Errors2.FormulaException(Codes3.ErrorCode.aetk, Config2.FeatureFlags.atbh(325142) + cell.GetSheet().Sheet().Name() + Config2.FeatureFlags.atbh(325184) + cell.GetAddress());
-			object startValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().qrr());
+			object startValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[0], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().GetLanguageId());
 			if (!(startValue is double))
 				return startValue;
 			// Both dates are floored, so the time of day never affects the fraction.
 			double start = Math.Floor((double)startValue);
-			object endValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().qrr());
+			object endValue = FormulaHelpers.ConvertToNumberLoose(EvaluateOperand((FormulaNode)node.GetChildren()[1], cell), Context.GetSettings().Is1904DateSystem(), Context.GetSettings().GetLanguageId());
 			if (!(endValue is double))
 				return endValue;
 			double end = Math.Floor((double)endValue);

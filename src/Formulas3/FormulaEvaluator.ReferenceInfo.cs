@@ -689,8 +689,8 @@ namespace Formulas3
 					// flag byte at offset 4 is passed along with them.
 					result = new int[]
 					{
-						OffsetCalculator.aehf(data, 1, row, data[4]),
-						OffsetCalculator.aehg(data, 3, column, data[4]),
+						OffsetCalculator.ReadRow(data, 1, row, data[4]),
+						OffsetCalculator.ReadColumn(data, 3, column, data[4]),
 						bookIndex,
 						sheetIndex
 					};
@@ -700,8 +700,8 @@ namespace Formulas3
 				case 109:
 					result = new int[]
 					{
-						OffsetCalculator.aehf(data, 1, row, data[6]),
-						OffsetCalculator.aehg(data, 5, column, data[6]),
+						OffsetCalculator.ReadRow(data, 1, row, data[6]),
+						OffsetCalculator.ReadColumn(data, 5, column, data[6]),
 						bookIndex,
 						sheetIndex
 					};

@@ -187,7 +187,7 @@ namespace Formulas3
 					// means UTF-16LE. Text starts at byte 3, so 11 bytes of data hold 8 bytes of
 					// text, which is 4 UTF-16 characters.
 					if ((tokenArray.GetData()[2] & 1) == 0)
-						return aon.StringEncoder.aehz(tokenArray.GetData(), 3, tokenArray.GetData().Length - 3);
+						return aon.StringEncoder.ReadCompressedString(tokenArray.GetData(), 3, tokenArray.GetData().Length - 3);
 					else
 						return Encoding.Unicode.GetString(tokenArray.GetData(), 3, tokenArray.GetData().Length - 3);
 					
@@ -490,10 +490,10 @@ namespace Formulas3
 					{
 					// The stored offsets are combined with the formula cell's row and column, with
 					// byte 4 passed as the third argument. contextCell must not be null.
-					int iStartRow = axa.OffsetCalculator.aehf(tokenArray.GetData(), 1,
+					int iStartRow = axa.OffsetCalculator.ReadRow(tokenArray.GetData(), 1,
 										contextCell.GetRow(),
 										tokenArray.GetData()[4]);
-					int iStartCol = axa.OffsetCalculator.aehg(tokenArray.GetData(), 3,
+					int iStartCol = axa.OffsetCalculator.ReadColumn(tokenArray.GetData(), 3,
 										contextCell.GetColumn(),
 										tokenArray.GetData()[4]);
 					return EvaluateReferenceFunction(tokenArray, contextCell.GetSheet().Sheet(), 
@@ -510,16 +510,16 @@ namespace Formulas3
 					Int32 iStartCol1;
 					// Byte 6 is passed with the first corner (bytes 1 and 5) and byte 8 with the
 					// second corner (bytes 3 and 7).
-					iStartRow = axa.OffsetCalculator.aehf(tokenArray.GetData(), 1,
+					iStartRow = axa.OffsetCalculator.ReadRow(tokenArray.GetData(), 1,
 										contextCell.GetRow(),
 										tokenArray.GetData()[6]);
-					iStartRow1 = axa.OffsetCalculator.aehf(tokenArray.GetData(), 3,
+					iStartRow1 = axa.OffsetCalculator.ReadRow(tokenArray.GetData(), 3,
 										contextCell.GetRow(),
 										tokenArray.GetData()[8]);
-					iStartCol = axa.OffsetCalculator.aehg(tokenArray.GetData(), 5,
+					iStartCol = axa.OffsetCalculator.ReadColumn(tokenArray.GetData(), 5,
 										contextCell.GetColumn(),
 										tokenArray.GetData()[6]);
-					iStartCol1 = axa.OffsetCalculator.aehg(tokenArray.GetData(), 7,
+					iStartCol1 = axa.OffsetCalculator.ReadColumn(tokenArray.GetData(), 7,
 										contextCell.GetColumn(),
 										tokenArray.GetData()[8]);
 					return ReadRange(tokenArray, contextCell.GetSheet().Sheet(), 

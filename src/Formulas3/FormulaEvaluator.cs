@@ -39,7 +39,7 @@ namespace Formulas3 {
                 Context = workbook;
                 cachedRanges = new System.Collections.ArrayList();
                 cache = new System.Collections.Hashtable();
-                dateSystem = workbook.GetSettings().qqx();
+                dateSystem = workbook.GetSettings().GetDateSystem();
         }
 
         internal void SetContext( bool arrayMode, btj.BorderStyle2 target ) {

@@ -87,7 +87,7 @@ namespace Formulas4
 						bool isFormula;
 						// isFormula tells whether the text converted to a formula; if not, every
 						// affected sibling's link is cleared rather than set.
-						byte[] bArr = agl.BinaryChecker.aolc(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
+						byte[] bArr = agl.BinaryChecker.EncodeReference(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
 
 						// When method_38() is true the link is shared within the group, or among
 						// ungrouped siblings; otherwise every sibling of this kind in kst gets it.

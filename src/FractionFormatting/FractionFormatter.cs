@@ -33,7 +33,7 @@ namespace FractionFormatting
 			// integer part ends (slash) and where the '/' is (f2). The later passes build the
 			// integer part, numerator and denominator in sb.
 			StringBuilder sb=new StringBuilder(last-first);
-			qhd (q, first, last, sb);
+			NormalizePattern (q, first, last, sb);
 			q=sb.ToString().ToCharArray();
 			first=0;
 			last=q.Length;

@@ -38,8 +38,8 @@ namespace Images {
       this.size = size;
       this.data = data;
       ezy checksum = new ezy();
-      checksum.aehs(data);
-      this.contentId = checksum.aeht();
+      checksum.Update(data);
+      this.contentId = checksum.GetValue();
     }
 
     public static ImageElement FromStream(PointF location, SizeF size, Stream stream) {

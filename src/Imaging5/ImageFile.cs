@@ -230,10 +230,10 @@ internal class ImageFile : System.Object
 		// The result becomes Info.astz, from which WriteHeader and BuildRecord copy 16 bytes.
 		byte[] hash = ByteTransformer.TransformBytes(data);
 		info = new PictureData();
-		info.astz		= hash;
+		info.Identifier		= hash;
 		formatCode		= code;
-		info.astx	= code;
-		info.asty	= code;
+		info.WindowsFormat	= code;
+		info.MacFormat	= code;
 		header		= new ImageHeader(this);
 		header.Payload	= data;
 		dpi		= imageInfo[3];
@@ -391,7 +391,7 @@ internal class ImageFile : System.Object
 	internal void CopyFrom(ImageFile source)
 	{
 		info = new PictureData();
-		info.asuf(source.Info);
+		info.CopyFrom(source.Info);
 		formatCode = source.formatCode;
 		dpi = source.dpi;
 
@@ -459,22 +459,22 @@ internal class ImageFile : System.Object
 
 		int offset	= 8;
 		
-		buffer[offset]		= this.info.astx;
-		buffer[offset+1]	= this.info.asty;
+		buffer[offset]		= this.info.WindowsFormat;
+		buffer[offset+1]	= this.info.MacFormat;
 		offset += 2;
 		
 		// Info.astz must hold at least 16 bytes, or this copy throws.
-		System.Array.Copy(this.info.astz, 0, 
+		System.Array.Copy(this.info.Identifier, 0, 
 			buffer, 10, 16);
 		offset += 16;
-		Array.Copy(BitConverter.GetBytes(this.info.asua), 0,
+		Array.Copy(BitConverter.GetBytes(this.info.Tag), 0,
 			buffer, 26, 2);
 		Array.Copy(BitConverter.GetBytes(totalLength+8), 0,
 			buffer, 28, 4);
-		Array.Copy(BitConverter.GetBytes(this.info.asub), 0,
+		Array.Copy(BitConverter.GetBytes(this.info.ReferenceCount), 0,
 			buffer, 32, 4);
 		// Bytes 36 to 39 and 42 to 43 are not written and keep whatever the caller's buffer held.
-		buffer[40] = this.info.asuc;
+		buffer[40] = this.info.NameLength;
 		
 		buffer[41] = 0x00;
 		offset		= 44;
@@ -503,7 +503,7 @@ internal class ImageFile : System.Object
 			offset += this.header.ExtraData.Length;
 		}
 
-		Array.Copy(this.info.astz, 0,
+		Array.Copy(this.info.Identifier, 0,
 			buffer, offset, 16);
 		offset += 16;
 
@@ -595,7 +595,7 @@ internal class ImageFile : System.Object
 				offset += this.header.ExtraData.Length;
 			}
 
-			Array.Copy(this.info.astz, 0,
+			Array.Copy(this.info.Identifier, 0,
 				record, offset, 16);
 			offset += 16;
 
@@ -788,7 +788,7 @@ internal class ImageFile : System.Object
 		Array.Copy(data, offset, target.Payload, 0, payloadLength);
 		
 		byte[] hash = ByteTransformer.TransformBytes(target.Payload);
-		this.Info.astz	= hash;
+		this.Info.Identifier	= hash;
 
 		if(!this.Header.IsExtended)
 		{
@@ -835,17 +835,17 @@ internal class ImageFile : System.Object
 
 	internal byte[] Data
 	{
-		get { return this.info.astz; }
+		get { return this.info.Identifier; }
 	}
 
 	internal void BumpRevision()
 	{
-		Info.asub++;
+		Info.ReferenceCount++;
 	}
 
 	internal void BumpSequence()
 	{
-		Info.asub++;
+		Info.ReferenceCount++;
 	}
 
 	/// <summary>
@@ -853,7 +853,7 @@ internal class ImageFile : System.Object
 	/// </summary>
 	internal void AddReference()
 	{
-		Info.asub++;
+		Info.ReferenceCount++;
 	}
 
 	internal int Width

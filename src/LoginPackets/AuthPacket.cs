@@ -57,7 +57,7 @@ namespace LoginPackets
                     lhs[0] = 1;
                     lhs[4] = 0;
                     // Only some kinds use byte 16. Otherwise it stays zero from allocation.
-                    lhs[16] = (byte)atu.Codec.mfo(value.GetValueKind());
+                    lhs[16] = (byte)atu.Codec.EncodeConditionOperator(value.GetValueKind());
                     break;
                 case aem.ItemKind.aon:
                     lhs[0] = 2;

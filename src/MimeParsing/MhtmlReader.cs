@@ -97,7 +97,7 @@ namespace MimeParsing
                     }
                     continue;
                 }
-                if (HeaderParser.nlr(line, boundary))
+                if (HeaderParser.IsBoundary(line, boundary))
                 {
                     inParts = true;
                 }
@@ -122,23 +122,23 @@ namespace MimeParsing
                 {
                     if (partLine.StartsWith(locationHeader))
                     {
-                        fileName = HeaderParser.nls(partLine);
+                        fileName = HeaderParser.GetHeaderValue(partLine);
                     }
                     if (partLine.StartsWith(idHeader))
                     {
-                        partId = HeaderParser.nls(partLine);
+                        partId = HeaderParser.GetHeaderValue(partLine);
                     }
                     if (partLine.StartsWith(tagHeader))
                     {
-                        partTag = HeaderParser.nls(partLine);
+                        partTag = HeaderParser.GetHeaderValue(partLine);
                     }
                     if (partLine.StartsWith(typeHeader))
                     {
-                        type = HeaderParser.nls(partLine);
+                        type = HeaderParser.GetHeaderValue(partLine);
                     }
                     if (lineIndex > 3)
                     {
-                        if (HeaderParser.nlr(partLine, boundary))
+                        if (HeaderParser.IsBoundary(partLine, boundary))
                         {
                             boundaryReached = true;
                             break;
@@ -237,7 +237,7 @@ namespace MimeParsing
 
                         case 3:
                         {
-                            Stream src = ImageReader.nko(itemStream, encode);
+                            Stream src = ImageReader.DecodeQuotedPrintable(itemStream, encode);
                             this.parts.Add(filename, src);
                             return;
                         }

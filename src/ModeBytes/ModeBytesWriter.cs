@@ -12,9 +12,9 @@ namespace ModeBytes
         Runtime3.Bootstrap.SLV0fFIsptsZtjvFft17();
         this.lht = 0x1d3;
         this.lhs = new byte[3];
-        this.lhs[0] = (byte) settings.kmv();
-        this.lhs[1] = (byte) settings.kmx();
-        if (settings.kmz())
+        this.lhs[0] = (byte) settings.GetMinLength();
+        this.lhs[1] = (byte) settings.GetMaxLength();
+        if (settings.IsValueShown())
         {
           this.lhs[2] = 1;
         }

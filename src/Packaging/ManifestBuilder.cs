@@ -58,10 +58,10 @@ namespace Packaging
     private NamedElement BuildKeyInfo(SigningCertificate certificate)
     {
       NamedElement keyInfo = new NamedElement(Config2.FeatureFlags.atbh(275772), "");
-      string keyXml = certificate.afko().PublicKey.Key.ToXmlString(false);
+      string keyXml = certificate.GetCertificate().PublicKey.Key.ToXmlString(false);
       NamedElement keyValue = new NamedElement(Config2.FeatureFlags.atbh(275790), keyXml);
       keyInfo.AddChild(keyValue);
-      string rawData = Convert.ToBase64String(certificate.afko().RawData);
+      string rawData = Convert.ToBase64String(certificate.GetCertificate().RawData);
       NamedElement x509Data = new NamedElement(Config2.FeatureFlags.atbh(275810), Config2.FeatureFlags.atbh(275830) + rawData + Config2.FeatureFlags.atbh(275868));
       keyInfo.AddChild(x509Data);
       return keyInfo;
@@ -90,7 +90,7 @@ namespace Packaging
     
     private NamedElement BuildSigningTime()
     {
-      DateTime signingTime = this.currentCertificate.afks();
+      DateTime signingTime = this.currentCertificate.GetSigningTime();
       string formatted = signingTime.ToString(Config2.FeatureFlags.atbh(275966));
       string value = Config2.FeatureFlags.atbh(276010) + formatted + Config2.FeatureFlags.atbh(276322);
       return new NamedElement(Config2.FeatureFlags.atbh(276438), value);
@@ -244,7 +244,7 @@ namespace Packaging
     
     private NamedElement BuildOfficeObject(SigningCertificate certificate)
     {
-      string content = Config2.FeatureFlags.atbh(277904) + certificate.afkq() + Config2.FeatureFlags.atbh(278442);
+      string content = Config2.FeatureFlags.atbh(277904) + certificate.GetComment() + Config2.FeatureFlags.atbh(278442);
       NamedElement officeObject = new NamedElement(Config2.FeatureFlags.atbh(279716), content);
       officeObject.Attributes.Add(new NameValuePair(Config2.FeatureFlags.atbh(279732), Config2.FeatureFlags.atbh(279740)));
       return officeObject;
@@ -314,7 +314,7 @@ namespace Packaging
       {
         Monitor.Exit(seen);
       }
-      RSACryptoServiceProvider privateKey = (RSACryptoServiceProvider) certificate.afko().PrivateKey;
+      RSACryptoServiceProvider privateKey = (RSACryptoServiceProvider) certificate.GetCertificate().PrivateKey;
       RSAPKCS1SignatureFormatter formatter = new RSAPKCS1SignatureFormatter(privateKey);
       formatter.SetHashAlgorithm(Config2.FeatureFlags.atbh(279944));
       byte[] hash = this.sha1.ComputeHash(Encoding.UTF8.GetBytes(canonical));

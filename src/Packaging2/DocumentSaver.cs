@@ -207,7 +207,7 @@ namespace Packaging2
 
             // The schema parts are copied from the embedded resource only when the root lacks
             // them; with the option off the part is removed.
-            if (this.workbook.GetWorkbook().GetSettings().qrl())
+            if (this.workbook.GetWorkbook().GetSettings().WritesSchemaParts())
             {
                 System.IO.MemoryStream schemaPart = this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(211134));
 

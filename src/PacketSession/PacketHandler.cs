@@ -121,7 +121,7 @@ namespace PacketSession
 				{
 					int size = BitConverter.ToUInt16(data, position);
 					int count = BitConverter.ToUInt16(data, position + 2);
-					string text = data[position + 4] == 0 ? aon.StringEncoder.aehz(data, position + 5, count) : System.Text.Encoding.Unicode.GetString(data, position + 5, count * 2);
+					string text = data[position + 4] == 0 ? aon.StringEncoder.ReadCompressedString(data, position + 5, count) : System.Text.Encoding.Unicode.GetString(data, position + 5, count * 2);
 					style.SetNumberFormat(text);
 					position += size;
 				}

@@ -33,8 +33,8 @@ namespace Painting
             {
                 // The arrow heads are set to None only while the pen is built, so the rectangle
                 // outline gets no arrow caps.
-                bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
-                bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
+                bmz.ArrowHeadKind startKind = shape.Stroke().GetStartHead();
+                bmz.ArrowHeadKind endKind = shape.Stroke().GetEndHead();
                 shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
                 shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());

@@ -77,7 +77,7 @@ namespace PathEngine
 					this.OriginsB = null;
 				}
 				this.quality = newQuality;
-				this.source = agu.SourceResolver.acpl(this.quality);
+				this.source = agu.SourceResolver.GetPreset(this.quality);
 				if (this.source != null)
 				{
 					// Entries are copied, so this builder's entries are separate objects from the

@@ -83,7 +83,7 @@ namespace PolarCharts
                 points2.Add(pt);
 
                 // Markers
-                LegendLayout.DrawMarker(context, (float)xp, (float)yp, series.method_8(), series.method_8().MarkerSize, false);
+                LegendLayout.DrawMarker(context, (float)xp, (float)yp, series.GetMarker(), series.GetMarker().MarkerSize, false);
 
                 // Cache geometry for optional labeling pass
                 var record = new object[]
@@ -165,7 +165,7 @@ namespace PolarCharts
             }
 
             System.Drawing.RectangleF rect = Charting12.ChartSeriesRenderer.ComputePointBounds(polygon);
-            using (System.Drawing.Brush brush = Charting.Fills.FillHelper.CreateBrush(series.method_7(), rect))
+            using (System.Drawing.Brush brush = Charting.Fills.FillHelper.CreateBrush(series.GetFill(), rect))
             {
                 context.iay(brush, polygon);
             }

@@ -29,8 +29,8 @@ namespace ProjectXmlLoader
             this.sheet = book.mxd;
             this.sharedFormulas = new Hashtable();
             this.cellSink = this.registry.Host.Worksheets().lbd;
-            this.createEmptyCells = !this.registry.Host.GetSettings().qpv;
-            this.checkStyleCache = registry.Host.GetSettings().qpw;
+            this.createEmptyCells = !this.registry.Host.GetSettings().SkipEmptyCells;
+            this.checkStyleCache = registry.Host.GetSettings().CheckStyleCache;
         }
 
         internal Tables2.TableReader ExtensionReader
@@ -459,9 +459,9 @@ namespace ProjectXmlLoader
                         ajp.EntityListData data = this.sheet.ColumnBreaksList().GetAt(index);
                         if (flags != null && flags != "")
                         {
-                            data.method_2(ushort.Parse(flags, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+                            data.SetPasswordHash(ushort.Parse(flags, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
                         }
-                        data.wec(text);
+                        data.SetSecurityDescriptor(text);
                     }
                     reader.Skip();
                 }
@@ -631,7 +631,7 @@ namespace ProjectXmlLoader
                     else if (reader.LocalName == FeatureFlags.atbh(484208) && reader.NamespaceURI == this.relationshipNamespace)
                     {
                         string id = reader.Value;
-                        App.Data.ConnectionSettings settings = this.book.mxs(id);
+                        App.Data.ConnectionSettings settings = this.book.GetRelationship(id);
                         if (settings != null)
                         {
                             image.alco = settings.Location;
@@ -688,7 +688,7 @@ namespace ProjectXmlLoader
                                 else if (reader.LocalName == FeatureFlags.atbh(484446) && reader.NamespaceURI == this.relationshipNamespace)
                                 {
                                     metadata.creator = reader.Value;
-                                    metadata.aggi = this.book.mxr(metadata.creator);
+                                    metadata.aggi = this.book.GetRelationshipTarget(metadata.creator);
                                 }
                                 else if (reader.LocalName == FeatureFlags.atbh(484454))
                                 {
@@ -868,19 +868,19 @@ namespace ProjectXmlLoader
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485000))
                         {
-                            protection.method_0().myc = reader.Value;
+                            protection.method_0().hashAlgorithm = reader.Value;
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485030))
                         {
-                            protection.method_0().myd = Convert.FromBase64String(reader.Value);
+                            protection.method_0().hashValue = Convert.FromBase64String(reader.Value);
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485052))
                         {
-                            protection.method_0().mye = Convert.FromBase64String(reader.Value);
+                            protection.method_0().saltValue = Convert.FromBase64String(reader.Value);
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485074))
                         {
-                            protection.method_0().myf = EnumTextMapper.ParseInt(reader.Value);
+                            protection.method_0().spinCount = EnumTextMapper.ParseInt(reader.Value);
                         }
                     }
                 }
@@ -1341,7 +1341,7 @@ namespace ProjectXmlLoader
             {
                 throw new Errors2.FormulaException((Codes3.ErrorCode) 6, FeatureFlags.atbh(486230));
             }
-            string str = this.book.mxr(this.book.mxh);
+            string str = this.book.GetRelationshipTarget(this.book.mxh);
             this.sheet.tables.ajei = FeatureFlags.atbh(486286) + str.Substring(2);
         }
 
@@ -1538,7 +1538,7 @@ namespace ProjectXmlLoader
             {
                 throw new Errors2.FormulaException((Codes3.ErrorCode) 6, FeatureFlags.atbh(486912));
             }
-            string str = this.book.mxr(this.book.mxf);
+            string str = this.book.GetRelationshipTarget(this.book.mxf);
             if (str[0] == '/')
             {
                 this.sheet.tables.ajej = FeatureFlags.atbh(486974) + str.Substring(3);
@@ -3150,7 +3150,7 @@ namespace ProjectXmlLoader
                 {
                     if (reader.LocalName == FeatureFlags.atbh(489964))
                     {
-                        attrsInfo.arpj = this.ReadPane(reader);
+                        attrsInfo.Pane = this.ReadPane(reader);
                     }
                     else if (reader.LocalName == FeatureFlags.atbh(489976))
                     {
@@ -3165,7 +3165,7 @@ namespace ProjectXmlLoader
                             {
                                 item.arpw = EnumTextMapper.ParseInt(attribute);
                             }
-                            attrsInfo.arpk.Add(item);
+                            attrsInfo.Selections.Add(item);
                         }
                         reader.Skip();
                     }
@@ -3180,7 +3180,7 @@ namespace ProjectXmlLoader
                 }
             }
             reader.ReadEndElement();
-            attrsInfo.arpn(this.sheet);
+            attrsInfo.KeepFor(this.sheet);
         }
 
         [FlagAttribute(true)]
@@ -3369,7 +3369,7 @@ namespace ProjectXmlLoader
                 if (list.Count > 0)
                 {
                     Geometry3.Extent first = (Geometry3.Extent) list[0];
-                    document = this.sheet.validation.opy(first.RowStart, first.ColumnStart);
+                    document = this.sheet.validation.FindTableAt(first.RowStart, first.ColumnStart);
                 }
                 else
                 {
@@ -3944,55 +3944,55 @@ namespace ProjectXmlLoader
             string num9 = reader.GetAttribute(FeatureFlags.atbh(491524));
             if (num == null)
             {
-                dxf.kmi(bnc.dby.Close);
+                dxf.SetGradient(bnc.dby.Close);
             }
             else
             {
-                dxf.kmi(bnc.dby.Open);
+                dxf.SetGradient(bnc.dby.Open);
             }
             if (num2 != null)
             {
-                dxf.kml().klo(zx.dbw.Close);
+                dxf.GetBorder().SetMode(zx.dbw.Close);
             }
             else
             {
-                dxf.kml().klo(zx.dbw.Open);
+                dxf.GetBorder().SetMode(zx.dbw.Open);
             }
             if (num3 != null)
             {
-                dxf.kmk(EnumTextMapper.ParseJfKind(num3));
+                dxf.SetDirection(EnumTextMapper.ParseJfKind(num3));
             }
             if (num6 != null)
             {
-                dxf.kmg(EnumTextMapper.ParseAxvKind(num6));
+                dxf.SetAxisPosition(EnumTextMapper.ParseAxvKind(num6));
             }
             if (num4 != null)
             {
-                dxf.kmm().kno(bno.dbz.Close);
+                dxf.GetNegativeFormat().SetFillMode(bno.dbz.Close);
             }
             else
             {
-                dxf.kmm().kno(bno.dbz.Open);
+                dxf.GetNegativeFormat().SetFillMode(bno.dbz.Open);
             }
             if (num5 != null)
             {
-                dxf.kmm().knk(bno.dbz.Open);
+                dxf.GetNegativeFormat().SetBorderMode(bno.dbz.Open);
             }
             else
             {
-                dxf.kmm().knk(bno.dbz.Close);
+                dxf.GetNegativeFormat().SetBorderMode(bno.dbz.Close);
             }
             if (num7 != null)
             {
-                dxf.kmw(EnumTextMapper.ParseInt(num7));
+                dxf.SetMinLength(EnumTextMapper.ParseInt(num7));
             }
             if (num8 != null)
             {
-                dxf.kmy(EnumTextMapper.ParseInt(num8));
+                dxf.SetMaxLength(EnumTextMapper.ParseInt(num8));
             }
             if (num9 == FeatureFlags.atbh(491546))
             {
-                dxf.kna(false);
+                dxf.SetValueShown(false);
             }
             if (reader.IsEmptyElement)
             {
@@ -4025,23 +4025,23 @@ namespace ProjectXmlLoader
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491564))
                 {
-                    dxf.method_5(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
+                    dxf.SetFillColor(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491578))
                 {
-                    dxf.kmm().method_1(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
+                    dxf.GetNegativeFormat().SetFillColor(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491620))
                 {
-                    dxf.kmm().method_3(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
+                    dxf.GetNegativeFormat().SetBorderColor(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491658))
                 {
-                    dxf.method_1(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
+                    dxf.SetAxisColor(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491680))
                 {
-                    dxf.kml().method_1(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
+                    dxf.GetBorder().SetColor(App.Spreadsheet.Xml.SheetReader.ReadColor(reader, this.registry));
                 }
                 else
                 {

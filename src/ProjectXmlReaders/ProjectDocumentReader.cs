@@ -428,7 +428,7 @@ namespace ProjectXmlReaders
             {
                 throw new Errors2.FormulaException(Codes3.ErrorCode.referencedFileFormatIsInvalid, "ReferencedPageOrigin does not exist.");
             }
-            string value = this.xmlTrans.mxr(this.xmlTrans.mxf);
+            string value = this.xmlTrans.GetRelationshipTarget(this.xmlTrans.mxf);
             // The mapped value must be non-empty, and at least 3 characters long when it starts
             // with '/', or indexing and Substring throw. For example, "/xyABC" gives "==ABC" and
             // "xyABC" gives "=HOSEI(ABC".

@@ -109,7 +109,7 @@ namespace PropertyBags
 
 				HyperlinkModel hyperlink;
 
-				switch (entry.method_2())
+				switch (entry.GetPropertyType())
 				{
 				case PropertyType.Hyperlink:
 
@@ -128,9 +128,9 @@ namespace PropertyBags
 					break;
 				}
 
-				PackedEntry copy = new PackedEntry(entry.method_1(), entry.method_2(), key);
+				PackedEntry copy = new PackedEntry(entry.GetId(), entry.GetPropertyType(), key);
 
-				entries.Add(copy.method_1(), copy);
+				entries.Add(copy.GetId(), copy);
 			}
 		}
 
@@ -171,9 +171,9 @@ namespace PropertyBags
 
 			foreach (PackedEntry value in entries.Values)
 			{
-				if (value.method_0())
+				if (value.IsComplex())
 				{
-					switch (value.method_2())
+					switch (value.GetPropertyType())
 					{
 					case PropertyType.Text:
 					{
@@ -198,9 +198,9 @@ namespace PropertyBags
 
 						Array.Copy(writer.GetPayload(), 8, array, 0, num3);
 
-						value.method_5(array);
+						value.SetRawValue(array);
 
-						value.method_3(PropertyType.Binary);
+						value.SetPropertyType(PropertyType.Binary);
 
 						num += num3;
 
@@ -280,9 +280,9 @@ namespace PropertyBags
 
 			if (entry != null)
 			{
-				entry.method_3(type);
+				entry.SetPropertyType(type);
 
-				entry.method_5(value);
+				entry.SetRawValue(value);
 			}
 			else
 			{
@@ -302,9 +302,9 @@ namespace PropertyBags
 
 			// Binary is the unparsed form. Reading it replaces the entry with the parsed
 			// hyperlink, so later calls return that object.
-			if (entry.method_2() != PropertyType.Binary)
+			if (entry.GetPropertyType() != PropertyType.Binary)
 			{
-				if (entry.method_2() == PropertyType.Hyperlink)
+				if (entry.GetPropertyType() == PropertyType.Hyperlink)
 				{
 					return (HyperlinkModel)entry.GetRawValue();
 				}
@@ -323,9 +323,9 @@ namespace PropertyBags
 
 			ranges.ParseBinaryRecord(array2);
 
-			entry.method_3(PropertyType.Hyperlink);
+			entry.SetPropertyType(PropertyType.Hyperlink);
 
-			entry.method_5(ranges.GetRangeAt(0));
+			entry.SetRawValue(ranges.GetRangeAt(0));
 
 			if (owner is GraphicsObject)
 			{
@@ -356,7 +356,7 @@ namespace PropertyBags
 				return null;
 			}
 
-			if (entry.method_2() == PropertyType.Binary)
+			if (entry.GetPropertyType() == PropertyType.Binary)
 			{
 				return (byte[])entry.GetRawValue();
 			}
@@ -375,7 +375,7 @@ namespace PropertyBags
 				return "";
 			}
 
-			switch (entry.method_2())
+			switch (entry.GetPropertyType())
 			{
 			case PropertyType.Text:
 				return (string)entry.GetRawValue();
@@ -479,7 +479,7 @@ namespace PropertyBags
 
 			num2 |= (value ? (num3 + num) : (num << 16));
 
-			entry.method_5((int)num2);
+			entry.SetRawValue((int)num2);
 		}
 
 		internal float GetFloat(ushort id, float defaultValue)
@@ -547,7 +547,7 @@ namespace PropertyBags
 				return defaultColor;
 			}
 
-			if (entry.method_2() == PropertyType.Color)
+			if (entry.GetPropertyType() == PropertyType.Color)
 			{
 				return (Color)entry.GetRawValue();
 			}
@@ -567,9 +567,9 @@ namespace PropertyBags
 				// Red sits in the low byte, so 0x000000FF reads as red 255.
 				color = Color.FromArgb(num & 255, num >> 8 & 255, num >> 16 & 255);
 
-				entry.method_5(color);
+				entry.SetRawValue(color);
 
-				entry.method_3(PropertyType.Color);
+				entry.SetPropertyType(PropertyType.Color);
 
 				return color;
 			}
@@ -586,9 +586,9 @@ namespace PropertyBags
 					return defaultColor;
 				}
 
-				entry.method_5(color);
+				entry.SetRawValue(color);
 
-				entry.method_3(PropertyType.Color);
+				entry.SetPropertyType(PropertyType.Color);
 
 				return color;
 			}
@@ -607,7 +607,7 @@ namespace PropertyBags
 				return true;
 			}
 
-			if (entry.method_2() == PropertyType.Color)
+			if (entry.GetPropertyType() == PropertyType.Color)
 			{
 				return ColorHelper.IsEmpty((Color)entry.GetRawValue());
 			}
@@ -670,15 +670,15 @@ namespace PropertyBags
 				{
 					PackedEntry entry = (PackedEntry)enumerator.Current;
 
-					Array.Copy(BitConverter.GetBytes(entry.method_1()), 0, buffer, position, 2);
+					Array.Copy(BitConverter.GetBytes(entry.GetId()), 0, buffer, position, 2);
 
-					switch (entry.method_2())
+					switch (entry.GetPropertyType())
 					{
 					case PropertyType.Integer:
 					{
 						// Id 4 is a fixed-point angle. When exactly one of kyk and kym holds, it
 						// is negated and then wrapped into 0..360, so 30 becomes 330.
-						if (entry.method_1() == 4)
+						if (entry.GetId() == 4)
 						{
 							double num3 = DecodeFixed((int)entry.GetRawValue());
 
@@ -708,7 +708,7 @@ namespace PropertyBags
 
 						if (ColorHelper.IsEmpty(color))
 						{
-							ushort num4 = entry.method_1();
+							ushort num4 = entry.GetId();
 
 							if (num4 == 448)
 							{

@@ -24,13 +24,13 @@ namespace Records10
             Array.Copy(BitConverter.GetBytes(workbook.ActiveIndex()), 0, lhs, 24, 4);
             // The flag byte starts at 64, so that bit is always set. Bit 2 is never set here.
             byte b = 64;
-            bool flag2 = context.qsj();
+            bool flag2 = context.IsWindowHidden();
             if (flag2)
             {
                 b |= 1;
             }
 
-            bool flag3 = context.qsh();
+            bool flag3 = context.IsWindowIconic();
             if (flag3)
             {
                 b |= 4;

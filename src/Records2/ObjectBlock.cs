@@ -142,7 +142,7 @@ namespace Records2
 			int size = Header().GetHeaderSize() + 8 + 8;
 			if (extension != null)
 			{
-				size += extension.asui();
+				size += extension.GetSize();
 			}
 			return size;
 		}

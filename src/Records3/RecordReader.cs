@@ -128,7 +128,7 @@ namespace Records3
 								byte[] colors = new byte[colorsLength];
 								Array.Copy(_data, position, colors, 0, colors.Length);
 
-								_items.method_4().Extension().asuh = colors;
+								_items.method_4().Extension().Record = colors;
 								position += colors.Length;
 								break;
 							case 61720:
@@ -245,7 +245,7 @@ namespace Records3
 				case bwq.ItemKind.TextBox:
 					Connectors.Connector textBox = new Connectors.Connector(_items);
 					if (!IsDirectContainer())
-						_sheet.EnsureConditionalFormats().asuv(textBox);
+						_sheet.EnsureConditionalFormats().Add(textBox);
 					ret = textBox;
 					length = 0;
 					ret = ProcessVector(out length, ret, data, 0, _data);
@@ -751,7 +751,7 @@ namespace Records3
 
 							if (data[position + 2] == 0)
 							{
-								item.SetFormatName(aon.StringEncoder.aehz(data, position + 3, count));
+								item.SetFormatName(aon.StringEncoder.ReadCompressedString(data, position + 3, count));
 							}
 							else
 							{
@@ -779,7 +779,7 @@ namespace Records3
 
 					if (data[position + 2] == 0)
 					{
-						item.SetFormatName(aon.StringEncoder.aehz(data, position + 3, countNext));
+						item.SetFormatName(aon.StringEncoder.ReadCompressedString(data, position + 3, countNext));
 					}
 					else
 					{
@@ -1808,7 +1808,7 @@ namespace Records3
 
 					if (_data[0] == 0x00)
 					{
-						objectText = objectText + aon.StringEncoder.aehz(_data, 1, _dataLength - 1);
+						objectText = objectText + aon.StringEncoder.ReadCompressedString(_data, 1, _dataLength - 1);
 
 						textLength -= _dataLength - 1;
 					}

@@ -327,7 +327,7 @@ namespace Rendering12
 				stringBuilder.Append(FeatureFlags.atbh(570406));
 			}
 			BrushResource resource = aeid.GetResources().GetOrCreateBrush(currentShape.method_2());
-			stringBuilder.Append(FeatureFlags.atbh(570422) + resource.method_3() + FeatureFlags.atbh(570428));
+			stringBuilder.Append(FeatureFlags.atbh(570422) + resource.GetResourceNumber() + FeatureFlags.atbh(570428));
 			return stringBuilder.ToString();
 		}
 

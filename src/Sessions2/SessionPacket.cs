@@ -56,7 +56,7 @@ namespace Sessions2 {
 
         internal void LoadBlob(gl.ItemList record) {
             this.chunkWriter = new b.ChunkWriter();
-            this.chunkWriter.asva(record);
+            this.chunkWriter.SetDrawing(record);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Sessions2 {
         /// </summary>
         internal void WriteBlob(ByteStreamWriter handler) {
             handler.WriteInt16(this.GetPacketId());
-            handler.WriteInt16((short)(this.chunkWriter.asux + (int)this.headerLength));
+            handler.WriteInt16((short)(this.chunkWriter.PayloadLength + (int)this.headerLength));
             byte[] header = new byte[(int)this.headerLength];
             header[0] = (byte)102;
             header[1] = (byte)8;

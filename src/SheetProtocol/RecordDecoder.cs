@@ -348,7 +348,7 @@ namespace SheetProtocol
 			ReadPayload();
 			if (payload[2] == 0)
 			{
-				sheet.SetAlias(aon.StringEncoder.aehz(payload, 3, payload.Length - 3));
+				sheet.SetAlias(aon.StringEncoder.ReadCompressedString(payload, 3, payload.Length - 3));
 				return;
 			}
 			sheet.SetAlias(Encoding.Unicode.GetString(payload, 3, payload.Length - 3));
@@ -2490,8 +2490,8 @@ namespace SheetProtocol
 			int formulaLength = BitConverter.ToUInt16(payload, 6);
 			if (formulaLength != 0)
 			{
-				style.rvc = new byte[formulaLength + 2];
-				Array.Copy(payload, 6, style.rvc, 0, style.rvc.Length);
+				style.CompiledLinkedSource = new byte[formulaLength + 2];
+				Array.Copy(payload, 6, style.CompiledLinkedSource, 0, style.CompiledLinkedSource.Length);
 			}
 		}
 

@@ -15,11 +15,11 @@ namespace Sorting3
             age.ChartSeries x1 = (age.ChartSeries)x;
             age.ChartSeries y1 = (age.ChartSeries)y;
 
-            if (x1.vmethod_3() > y1.vmethod_3())
+            if (x1.GetPlotOrder() > y1.GetPlotOrder())
             {
                 return 1;
             }
-            else if (x1.vmethod_3() == y1.vmethod_3())
+            else if (x1.GetPlotOrder() == y1.GetPlotOrder())
             {
                 if (x1.GetIndex() < y1.GetIndex())
                 {

@@ -540,7 +540,7 @@ namespace Spreadsheet5
 			}
 			if (this.sheet.validation != null)
 			{
-				ArrayList collection = this.sheet.validation.opm();
+				ArrayList collection = this.sheet.validation.GetAreas();
 				arrayList.AddRange(collection);
 			}
 			if (arrayList.Count == 0)

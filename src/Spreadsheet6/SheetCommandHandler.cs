@@ -874,7 +874,7 @@ namespace Spreadsheet6
                     int pictureIndex = -1;
                     if (descriptor.GetData() == null)
                     {
-                        Stream stream = fileResolver.nkl(ref source, descriptor.GetExtension() + source);
+                        Stream stream = fileResolver.OpenStream(ref source, descriptor.GetExtension() + source);
                         if (stream == null) return;
                         pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, stream);
                     }
@@ -928,7 +928,7 @@ namespace Spreadsheet6
                         if (descriptor == null) continue;
                         int pictureIndex = -1;
                         if (descriptor.GetData() == null)
-                            pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, fileResolver.nkl(ref source, descriptor.GetExtension() + source));
+                            pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, fileResolver.OpenStream(ref source, descriptor.GetExtension() + source));
                         else pictureIndex = sheet.EnsurePrintSettings().AddStream(row, column, descriptor.GetData());
                         PictureElement picture = sheet.EnsurePrintSettings().GetPicture(pictureIndex);
                         int width = descriptor.GetWidth();
@@ -1525,7 +1525,7 @@ namespace Spreadsheet6
         public void ResetTextRun() => currentRun = new SheetCursor();
         private string DecodeEntities(string value)
         {
-            if (value.IndexOf(FeatureFlags.atbh(121014)) > -1) value = aoh.EntityDecoder.nkh(value);
+            if (value.IndexOf(FeatureFlags.atbh(121014)) > -1) value = aoh.EntityDecoder.Decode(value);
             return value;
         }
         private void SetDocumentAlias(string value)

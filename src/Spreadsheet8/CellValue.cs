@@ -935,7 +935,7 @@ namespace Spreadsheet8
 				switch (type)
 				{
 				case bph.DataType.numberReal:
-					if (agl.BinaryChecker.aolb(workbook, data, offset))
+					if (agl.BinaryChecker.IsStringConstant(workbook, data, offset))
 					{
 						if (decoded.IndexOf(Config2.FeatureFlags.atbh(216678)) == -1)
 						{

@@ -87,15 +87,15 @@ namespace SpreadsheetXml
                 {
                     // ReadOuterXml stores the element's full markup, tags included, and moves past
                     // it.
-                    config.aedi(cph.AttributeKind.FLDDSPCODE, reader.ReadOuterXml());
+                    config.SetValue(cph.AttributeKind.FLDDSPCODE, reader.ReadOuterXml());
                 }
                 else if (type.Equals("FORMULA"))
                 {
-                    config.aedi(cph.AttributeKind.FORMULA, reader.ReadOuterXml());
+                    config.SetValue(cph.AttributeKind.FORMULA, reader.ReadOuterXml());
                 }
                 else if (type.Equals("SEQFIELD"))
                 {
-                    config.aedi(cph.AttributeKind.SEQCODE, reader.ReadOuterXml());
+                    config.SetValue(cph.AttributeKind.SEQCODE, reader.ReadOuterXml());
                 }
                 else
                     reader.Skip();

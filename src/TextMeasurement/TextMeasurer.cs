@@ -56,8 +56,8 @@ namespace TextMeasurement
 
             SizeF @is = @as.ibf(bg, by, @do, @in);
 
-            int on = ato.ChartMath.zcs(@is.Width);
-            int @or = ato.ChartMath.zcs(@is.Height);
+            int on = ato.ChartMath.RoundUp(@is.Width);
+            int @or = ato.ChartMath.RoundUp(@is.Height);
 
             return new Size(on, @or);
         }
@@ -90,15 +90,15 @@ namespace TextMeasurement
                 @if = bg.Height;
             }
 
-            return new Size(ato.ChartMath.zcs(ie), ato.ChartMath.zcs(@if));
+            return new Size(ato.ChartMath.RoundUp(ie), ato.ChartMath.RoundUp(@if));
         }
 
         internal static Size MeasureTextBox(Graphics2.RenderContext @as, string bg, Font by)
         {
             SizeF @do = @as.ibc(bg, by);
 
-            int ie = ato.ChartMath.zcs(@do.Width);
-            int @if = ato.ChartMath.zcs(@do.Height);
+            int ie = ato.ChartMath.RoundUp(@do.Width);
+            int @if = ato.ChartMath.RoundUp(@do.Height);
 
             return new Size(ie, @if);
         }
@@ -132,8 +132,8 @@ namespace TextMeasurement
 
             SizeF @is = @as.ibf(bg, by, @do, @in);
 
-            int on = ato.ChartMath.zcs(@is.Width);
-            int @or = ato.ChartMath.zcs(@is.Height);
+            int on = ato.ChartMath.RoundUp(@is.Width);
+            int @or = ato.ChartMath.RoundUp(@is.Height);
 
             return new Size(on, @or);
         }
@@ -147,8 +147,8 @@ namespace TextMeasurement
 
             SizeF ie = @as.ibg(bg, by, int.MaxValue, @do);
 
-            int @if = ato.ChartMath.zcs(ie.Width);
-            int @in = ato.ChartMath.zcs(ie.Height);
+            int @if = ato.ChartMath.RoundUp(ie.Width);
+            int @in = ato.ChartMath.RoundUp(ie.Height);
 
             return new SizeF(@if, @in);
         }
@@ -163,7 +163,7 @@ namespace TextMeasurement
 
             // ie serves as a one-line height. A result taller than 1.5 times ie is treated as
             // several lines, and empty input returns this as the height.
-            int ie = ato.ChartMath.zcs(@as.imethod_0().imethod_2(by));
+            int ie = ato.ChartMath.RoundUp(@as.imethod_0().imethod_2(by));
 
             if (bg != null && bg.Length > 0)
             {
@@ -223,7 +223,7 @@ namespace TextMeasurement
                     @int = true;
                 }
 
-                int key = ato.ChartMath.zcs(@get.Height);
+                int key = ato.ChartMath.RoundUp(@get.Height);
 
                 if (key >= 1 && @get.Width >= 1) // 存在 文本宽度为0 但文本高度并不为0的情况
                 {
@@ -241,7 +241,7 @@ namespace TextMeasurement
                     {
                         // 2. 在图片右侧对齐位置绘制文本
 
-                        float @out = ato.ChartMath.zcs(@get.Width);
+                        float @out = ato.ChartMath.RoundUp(@get.Width);
 
                         if (!@int)
                         {

@@ -16,33 +16,33 @@ namespace TextRendering
         {
             // Axis cells are skipped entirely when this check on the area holds, so no fill,
             // border or text is drawn for them.
-            if (bg.method_0().GetOwnerElement() is bgq.Axis && @as.GetPlotArea().yrd())
+            if (bg.GetFrameFill().GetOwnerElement() is bgq.Axis && @as.GetPlotArea().yrd())
             {
                 return;
             }
 
-            bxy.BarFill by = bg.method_0();
-            if (bg.yos())
+            bxy.BarFill by = bg.GetFrameFill();
+            if (bg.HasText())
             {
                 Graphics2.RenderContext @do = @as.imethod_0();
-                bg.method_0().UpdateDrawBounds();
-                Rectangle ie = bg.method_0().DrawBounds;
+                bg.GetFrameFill().UpdateDrawBounds();
+                Rectangle ie = bg.GetFrameFill().DrawBounds;
 
-                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.method_0().GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
+                using (Brush @if = Charting.Fills.FillHelper.CreateBrush(bg.GetFrameFill().GetFill(), GraphicsUtilities.GraphicsHelper.ToRectF(ie)))
                 {
                     @do.iaz(@if, ie);
                 }
 
-                if (bg.method_0().GetBorder().IsVisible())
+                if (bg.GetFrameFill().GetBorder().IsVisible())
                 {
-                    @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.method_0().GetBorder()), ie);
+                    @do.imethod_21(Charting.Lines.LineHelper.CreateLinePen(bg.GetFrameFill().GetBorder()), ie);
                 }
 
                 // The current hint is saved before switching to AntiAlias, so the same hint can be
                 // put back after the text is drawn.
                 TextRenderingHint @in = @as.imethod_0().imethod_56();
 
-                if (@as.GetDocument().GetFill().IsTransparent() && bg.method_0().GetFill().IsTransparent())
+                if (@as.GetDocument().GetFill().IsTransparent() && bg.GetFrameFill().GetFill().IsTransparent())
                 {
                     @as.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
                 }
@@ -116,7 +116,7 @@ namespace TextRendering
 
         public static Size MeasureCellText(Graphics2.RenderContext @as, api.TextCell bg, SizeF by)
         {
-            return TextMeasurement.TextMeasurer.MeasureRotatedText(@as, bg.Text, bg.Rotation, bg.method_0().Font, by, bg.TextHorizontalAlignment,
+            return TextMeasurement.TextMeasurer.MeasureRotatedText(@as, bg.Text, bg.Rotation, bg.GetFrameFill().Font, by, bg.TextHorizontalAlignment,
                 bg.TextVerticalAlignment);
         }
 

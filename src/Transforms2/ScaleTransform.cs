@@ -55,7 +55,7 @@ namespace Transforms2
 			return false;
 		}
 
-		internal override RecordKind vmethod_0()
+		internal override RecordKind GetResourceKind()
 		{
 			return RecordKind.GraphicsState;
 		}

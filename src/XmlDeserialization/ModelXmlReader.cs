@@ -169,17 +169,17 @@ namespace XmlDeserialization
 										{
 											if (value == FeatureFlags.atbh(556790))
 											{
-												workbook.GetSettings().GetWindow().anlz(DisplayMode.PageBreakPreview);
+												workbook.GetSettings().GetWindow().SetViewMode(DisplayMode.PageBreakPreview);
 											}
 										}
 										else
 										{
-											workbook.GetSettings().GetWindow().anlz(DisplayMode.PageLayout);
+											workbook.GetSettings().GetWindow().SetViewMode(DisplayMode.PageLayout);
 										}
 									}
 									else
 									{
-										workbook.GetSettings().GetWindow().anlz(DisplayMode.Normal);
+										workbook.GetSettings().GetWindow().SetViewMode(DisplayMode.Normal);
 									}
 								}
 							}
@@ -282,11 +282,11 @@ namespace XmlDeserialization
 					{
 						// This setter receives the negation of the parsed flag, unlike its
 						// siblings.
-						workbook.GetWorkbook().GetSettings().qqe(!EnumTextMapper.IsFlagToken(reader.Value));
+						workbook.GetWorkbook().GetSettings().SetPrecisionAsDisplayed(!EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556950))
 					{
-						registry.Host.GetSettings().qra(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().SetCalculatedOnLoad(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556974))
 					{
@@ -294,23 +294,23 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557006))
 					{
-						registry.Host.GetSettings().qqo(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().SetRecalcBeforeSave(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557024))
 					{
-						registry.Host.GetSettings().qqq(EnumTextMapper.ParseInt(reader.Value));
+						registry.Host.GetSettings().SetMaxIterations(EnumTextMapper.ParseInt(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557052))
 					{
-						registry.Host.GetSettings().qqs(EnumTextMapper.ParseDouble(reader.Value));
+						registry.Host.GetSettings().SetMaxChange(EnumTextMapper.ParseDouble(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557080))
 					{
-						registry.Host.GetSettings().method_2(reader.Value == FeatureFlags.atbh(557098));
+						registry.Host.GetSettings().SetR1C1(reader.Value == FeatureFlags.atbh(557098));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557110))
 					{
-						registry.Host.GetSettings().qqw(reader.Value);
+						registry.Host.GetSettings().SetCalcId(reader.Value);
 					}
 				}
 				reader.MoveToElement();
@@ -408,14 +408,14 @@ namespace XmlDeserialization
 						{
 							if (reader.Value == FeatureFlags.atbh(557312))
 							{
-								registry.Host.GetSettings().qsc(b: true);
+								registry.Host.GetSettings().SetWriteProtected(b: true);
 							}
 						}
 						else if (reader.LocalName == FeatureFlags.atbh(557318) && reader.Value != FeatureFlags.atbh(557360))
 						{
 							// Base-16 text to 16 bits, e.g. "83AF" gives 33711. Convert.ToUInt16
 							// throws on overflow or non-hex text.
-							registry.Host.GetSettings().method_5(Convert.ToUInt16(reader.Value, 16));
+							registry.Host.GetSettings().SetReservationHash(Convert.ToUInt16(reader.Value, 16));
 						}
 					}
 					reader.MoveToElement();
@@ -460,7 +460,7 @@ namespace XmlDeserialization
 					}
 				}
 				reader.MoveToElement();
-				registry.Host.GetSettings().method_22(relation);
+				registry.Host.GetSettings().SetRelation(relation);
 			}
 			reader.Skip();
 		}
@@ -588,7 +588,7 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(558034) && reader.Value == FeatureFlags.atbh(558054))
 					{
-						registry.Host.GetSettings().qqb(b: true);
+						registry.Host.GetSettings().SetDate1904(b: true);
 					}
 				}
 				reader.MoveToElement();
@@ -664,7 +664,7 @@ namespace XmlDeserialization
 									{
 										if (reader.Value == FeatureFlags.atbh(558288))
 										{
-											registry.Host.GetSettings().qsi(b: true);
+											registry.Host.GetSettings().SetWindowIconic(b: true);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558294))
@@ -672,32 +672,32 @@ namespace XmlDeserialization
 										// Either of two values turns this setting on.
 										if (reader.Value == FeatureFlags.atbh(558318))
 										{
-											registry.Host.GetSettings().qsk(b: true);
+											registry.Host.GetSettings().SetWindowHidden(b: true);
 										}
 										else if (reader.Value == FeatureFlags.atbh(558334))
 										{
-											registry.Host.GetSettings().qsk(b: true);
+											registry.Host.GetSettings().SetWindowHidden(b: true);
 										}
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558358))
 									{
-										registry.Host.GetSettings().qrc(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().SetTabRatio(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558378))
 									{
-										registry.Host.GetSettings().method_19(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().SetWindowHeight(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558406))
 									{
-										registry.Host.GetSettings().method_17(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().SetWindowWidth(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558432))
 									{
-										registry.Host.GetSettings().method_13(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().SetWindowLeft(EnumTextMapper.ParseInt(reader.Value));
 									}
 									else if (reader.LocalName == FeatureFlags.atbh(558450))
 									{
-										registry.Host.GetSettings().method_15(EnumTextMapper.ParseInt(reader.Value));
+										registry.Host.GetSettings().SetWindowTop(EnumTextMapper.ParseInt(reader.Value));
 									}
 								}
 							}

@@ -139,7 +139,7 @@ namespace XmlExport
 					WriteCharacter(xt, sp.Name);
 					return;
 				}
-				ArrayList coders = aya.EntryItem.pqk(sp, null, m_brand);
+				ArrayList coders = aya.EntryItem.SplitRuns(sp, null, m_brand);
 
 				for (int jCount = (0); jCount < (coders.Count); jCount++)
 				{

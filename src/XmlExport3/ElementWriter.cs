@@ -699,7 +699,7 @@ namespace XmlExport3
 				{
 					GradientFill fill = series.GetGradientFill();
 					writer.WriteStartElement(FeatureFlags.atbh(464116), null);
-					writer.WriteAttributeString(FeatureFlags.atbh(464132), EnumTextMapper.FormatModeLabel(fill.aecz));
+					writer.WriteAttributeString(FeatureFlags.atbh(464132), EnumTextMapper.FormatModeLabel(fill.Path));
 					WriteGradientFill(writer, fill, FeatureFlags.atbh(464144));
 					writer.WriteEndElement();
 				}
@@ -713,14 +713,14 @@ namespace XmlExport3
 		private void WriteGradientFill(XmlTextWriter writer, GradientFill fill, string name)
 		{
 			writer.WriteStartElement(FeatureFlags.atbh(464188) + name, null);
-			if (fill.aeda != 0)
-				writer.WriteAttributeString(FeatureFlags.atbh(464196), EnumTextMapper.FormatInt(fill.aeda));
-			if (fill.aedb != 0)
-				writer.WriteAttributeString(FeatureFlags.atbh(464202), EnumTextMapper.FormatInt(fill.aedb));
-			if (fill.aedd != 0)
-				writer.WriteAttributeString(FeatureFlags.atbh(464208), EnumTextMapper.FormatInt(fill.aedd));
-			if (fill.aedc != 0)
-				writer.WriteAttributeString(FeatureFlags.atbh(464214), EnumTextMapper.FormatInt(fill.aedc));
+			if (fill.LeftInset != 0)
+				writer.WriteAttributeString(FeatureFlags.atbh(464196), EnumTextMapper.FormatInt(fill.LeftInset));
+			if (fill.TopInset != 0)
+				writer.WriteAttributeString(FeatureFlags.atbh(464202), EnumTextMapper.FormatInt(fill.TopInset));
+			if (fill.RightInset != 0)
+				writer.WriteAttributeString(FeatureFlags.atbh(464208), EnumTextMapper.FormatInt(fill.RightInset));
+			if (fill.BottomInset != 0)
+				writer.WriteAttributeString(FeatureFlags.atbh(464214), EnumTextMapper.FormatInt(fill.BottomInset));
 			writer.WriteEndElement();
 		}
 

@@ -51,7 +51,7 @@ namespace aey
 		/// <summary>
 		/// The chart area the table belongs to.
 		/// </summary>
-		internal l.ChartArea yrs()
+		internal l.ChartArea GetChartArea()
 		{
 			return area;
 		}
@@ -59,7 +59,7 @@ namespace aey
 		/// <summary>
 		/// Legend entries of the series, one row each.
 		/// </summary>
-		internal ank.SeriesCollection yrt()
+		internal ank.SeriesCollection GetEntries()
 		{
 			return items;
 		}
@@ -88,7 +88,7 @@ namespace aey
 			}
 		}
 
-		internal cma.LineStyle method_0()
+		internal cma.LineStyle GetBorder()
 		{
 			return border;
 		}
@@ -104,7 +104,7 @@ namespace aey
 		/// <summary>
 		/// Margin around the text of a cell.
 		/// </summary>
-		internal int method_1()
+		internal int GetCellMargin()
 		{
 			return Margin;
 		}
@@ -112,7 +112,7 @@ namespace aey
 		/// <summary>
 		/// Inset of a row header text from the left of the header.
 		/// </summary>
-		internal int method_2()
+		internal int GetHeaderTextInset()
 		{
 			return Margin;
 		}
@@ -120,7 +120,7 @@ namespace aey
 		/// <summary>
 		/// Inset of the legend key from the left of the row header.
 		/// </summary>
-		internal int method_3()
+		internal int GetKeyInset()
 		{
 			return Margin;
 		}
@@ -128,7 +128,7 @@ namespace aey
 		/// <summary>
 		/// Width of the legend key: one line of the font.
 		/// </summary>
-		internal int method_4()
+		internal int GetKeyWidth()
 		{
 			return (int)(KeySize() + 0.5f);
 		}
@@ -136,7 +136,7 @@ namespace aey
 		/// <summary>
 		/// Height of the filled block of a legend key.
 		/// </summary>
-		internal float method_5()
+		internal float GetKeyBlockHeight()
 		{
 			return KeySize() / 2f;
 		}
@@ -144,7 +144,7 @@ namespace aey
 		/// <summary>
 		/// Height of the legend key area.
 		/// </summary>
-		internal float yru()
+		internal float GetKeyHeight()
 		{
 			return KeySize();
 		}
@@ -156,12 +156,12 @@ namespace aey
 			return font.GetHeight(96f);
 		}
 
-		internal Size method_7()
+		internal Size GetHeaderSize()
 		{
 			return headerSize;
 		}
 
-		internal void method_8(Size value)
+		internal void SetHeaderSize(Size value)
 		{
 			headerSize = value;
 		}
@@ -169,12 +169,12 @@ namespace aey
 		/// <summary>
 		/// Height of the rows under the header.
 		/// </summary>
-		internal int method_9()
+		internal int GetBodyHeight()
 		{
 			return rowsHeight;
 		}
 
-		internal void method_10(int value)
+		internal void SetBodyHeight(int value)
 		{
 			rowsHeight = value;
 		}
@@ -182,12 +182,12 @@ namespace aey
 		/// <summary>
 		/// Height of the category caption row.
 		/// </summary>
-		internal int method_11()
+		internal int GetCaptionHeight()
 		{
 			return captionHeight;
 		}
 
-		internal void method_12(int value)
+		internal void SetCaptionHeight(int value)
 		{
 			captionHeight = value;
 		}
@@ -195,7 +195,7 @@ namespace aey
 		/// <summary>
 		/// True when each row header shows the series' legend key.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool HasLegendKeys()
 		{
 			return keysShown;
 		}
@@ -208,7 +208,7 @@ namespace aey
 		/// <summary>
 		/// True when lines are drawn between the rows.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool HasHorizontalLines()
 		{
 			return horizontalLines;
 		}
@@ -221,7 +221,7 @@ namespace aey
 		/// <summary>
 		/// True when lines are drawn between the columns.
 		/// </summary>
-		internal bool imethod_1()
+		internal bool HasVerticalLines()
 		{
 			return verticalLines;
 		}

@@ -18,7 +18,7 @@ namespace afq
 		/// <summary>
 		/// The same reference as an older-format reference (aal.LegacyRenderer).
 		/// </summary>
-		internal wt.ControlEntry ajjq()
+		internal wt.ControlEntry ToLegacy()
 		{
 			aal.LegacyRenderer legacy = new aal.LegacyRenderer(this.workbook, this.sheet);
 			legacy.TakeFrom(this);

@@ -134,7 +134,7 @@ namespace age
 			return area;
 		}
 
-		internal void method_2(l.ChartArea value)
+		internal void SetChartArea(l.ChartArea value)
 		{
 			area = value;
 		}
@@ -142,12 +142,12 @@ namespace age
 		/// <summary>
 		/// The series collection the series belongs to.
 		/// </summary>
-		internal App.Charting4.SeriesCollection ywa()
+		internal App.Charting4.SeriesCollection GetOwner()
 		{
 			return owner;
 		}
 
-		internal void method_26(App.Charting4.SeriesCollection value)
+		internal void SetOwner(App.Charting4.SeriesCollection value)
 		{
 			owner = value;
 		}
@@ -167,7 +167,7 @@ namespace age
 		/// <summary>
 		/// Name of the series as a label of the series axis.
 		/// </summary>
-		internal object yvx()
+		internal object GetSeriesAxisLabel()
 		{
 			return name;
 		}
@@ -189,7 +189,7 @@ namespace age
 			return type;
 		}
 
-		internal void method_23(Stacking.ChartType value)
+		internal void SetChartType(Stacking.ChartType value)
 		{
 			type = value;
 		}
@@ -197,7 +197,7 @@ namespace age
 		/// <summary>
 		/// True when the series has one of the given chart types.
 		/// </summary>
-		internal bool yvy(params Stacking.ChartType[] types)
+		internal bool IsChartType(params Stacking.ChartType[] types)
 		{
 			for (int i = 0; i < types.Length; i++)
 			{
@@ -207,9 +207,9 @@ namespace age
 			return false;
 		}
 
-		internal bool yvz(params Stacking.ChartType[] types)
+		internal bool IsBaseChartType(params Stacking.ChartType[] types)
 		{
-			return yvy(types);
+			return IsChartType(types);
 		}
 
 		internal int GetIndex()
@@ -235,7 +235,7 @@ namespace age
 		/// <summary>
 		/// Id of the series' legend entry.
 		/// </summary>
-		internal int vmethod_6()
+		internal int GetSortIndex()
 		{
 			return legendId;
 		}
@@ -253,7 +253,7 @@ namespace age
 		/// <summary>
 		/// Plot order of the series; series are drawn by plot order, then by position.
 		/// </summary>
-		internal int vmethod_3()
+		internal int GetPlotOrder()
 		{
 			return plotOrder;
 		}
@@ -272,7 +272,7 @@ namespace age
 		/// Index of the automatic colour of the series: the format index when one is set, else
 		/// the position.
 		/// </summary>
-		internal int vmethod_5()
+		internal int GetColorIndex()
 		{
 			return formatIndex >= 0 ? formatIndex : index;
 		}
@@ -286,14 +286,14 @@ namespace age
 		/// True when the automatic colours come from the palette of a chart style other than the
 		/// default one (2); lines then take the same entry as fills instead of one eight further on.
 		/// </summary>
-		internal bool vmethod_7()
+		internal bool UsesStylePalette()
 		{
 			return area.GetStyle() != 2;
 		}
 
 		internal bool GetPaletteIndex()
 		{
-			return vmethod_7();
+			return UsesStylePalette();
 		}
 
 		public bool IsColorVaried
@@ -311,7 +311,7 @@ namespace age
 		/// <summary>
 		/// True while the series' fill is automatic, so a pie varies its colours by point.
 		/// </summary>
-		internal bool method_12()
+		internal bool IsFillAutomatic()
 		{
 			return fill.Formatting == cit.TextFormatting2.Automatic;
 		}
@@ -385,7 +385,7 @@ namespace age
 			}
 		}
 
-		internal bqn.FillStyle method_7()
+		internal bqn.FillStyle GetFill()
 		{
 			return fill;
 		}
@@ -398,7 +398,7 @@ namespace age
 			}
 		}
 
-		internal tq.SeriesMarker method_8()
+		internal tq.SeriesMarker GetMarker()
 		{
 			return marker;
 		}
@@ -520,7 +520,7 @@ namespace age
 		/// <summary>
 		/// True when the series draws high-low lines.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool HasHighLowLines()
 		{
 			return hasHighLowLines;
 		}
@@ -657,7 +657,7 @@ namespace age
 		/// <summary>
 		/// Size of the second plot of a pie of pie or bar of pie, in percent of the first.
 		/// </summary>
-		internal int vmethod_2()
+		internal int GetSecondPlotSize()
 		{
 			return secondPlotSize;
 		}
@@ -763,9 +763,9 @@ namespace age
 		/// <summary>
 		/// Line types: the series draws a line through its points.
 		/// </summary>
-		internal bool method_27()
+		internal bool IsDrawnAsLine()
 		{
-			return method_28() || yvy(Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker, Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker,
+			return IsLineType() || IsChartType(Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker, Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker,
 				Stacking.ChartType.ScatterConnectedByLinesWithDataMarker, Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker,
 				Stacking.ChartType.Radar, Stacking.ChartType.RadarWithMarkers);
 		}
@@ -773,9 +773,9 @@ namespace age
 		/// <summary>
 		/// Line chart types.
 		/// </summary>
-		internal bool method_28()
+		internal bool IsLineType()
 		{
-			return yvy(Stacking.ChartType.Line, Stacking.ChartType.LineStacked, Stacking.ChartType.Line100PercentStacked,
+			return IsChartType(Stacking.ChartType.Line, Stacking.ChartType.LineStacked, Stacking.ChartType.Line100PercentStacked,
 				Stacking.ChartType.LineWithDataMarkers, Stacking.ChartType.LineStackedWithDataMarkers,
 				Stacking.ChartType.Line100PercentStackedWithDataMarkers, Stacking.ChartType.Line3D);
 		}
@@ -783,7 +783,7 @@ namespace age
 		/// <summary>
 		/// Bar and column chart types.
 		/// </summary>
-		internal bool method_29()
+		internal bool IsBarOrColumnType()
 		{
 			return IsBarOrColumn(type);
 		}
@@ -791,9 +791,9 @@ namespace age
 		/// <summary>
 		/// Stacked chart types.
 		/// </summary>
-		internal bool method_30()
+		internal bool IsStackedType()
 		{
-			return yvy(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.BarStacked,
+			return IsChartType(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.BarStacked,
 				Stacking.ChartType.Bar3DStacked, Stacking.ChartType.ColumnStacked, Stacking.ChartType.Column3DStacked,
 				Stacking.ChartType.ConeStacked, Stacking.ChartType.ConicalBarStacked, Stacking.ChartType.CylinderStacked,
 				Stacking.ChartType.CylindricalBarStacked, Stacking.ChartType.PyramidStacked, Stacking.ChartType.PyramidBarStacked,
@@ -803,9 +803,9 @@ namespace age
 		/// <summary>
 		/// Stacked line and area types, whose values add up across series whatever their sign.
 		/// </summary>
-		internal bool method_31()
+		internal bool IsStackedLineOrArea()
 		{
-			return yvy(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.LineStacked,
+			return IsChartType(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.LineStacked,
 				Stacking.ChartType.LineStackedWithDataMarkers);
 		}
 
@@ -814,7 +814,7 @@ namespace age
 		/// </summary>
 		internal bool IsLinearGauge()
 		{
-			return yvy(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Bar100PercentStacked,
+			return IsChartType(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Bar100PercentStacked,
 				Stacking.ChartType.Bar3D100PercentStacked, Stacking.ChartType.Column100PercentStacked, Stacking.ChartType.Column3D100PercentStacked,
 				Stacking.ChartType.Cone100PercentStacked, Stacking.ChartType.ConicalBar100PercentStacked, Stacking.ChartType.Cylinder100PercentStacked,
 				Stacking.ChartType.CylindricalBar100PercentStacked, Stacking.ChartType.Pyramid100PercentStacked, Stacking.ChartType.PyramidBar100PercentStacked,
@@ -824,27 +824,27 @@ namespace age
 		/// <summary>
 		/// 100% stacked line and area types.
 		/// </summary>
-		internal bool method_33()
+		internal bool IsPercentStackedLineOrArea()
 		{
-			return yvy(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Line100PercentStacked,
+			return IsChartType(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Line100PercentStacked,
 				Stacking.ChartType.Line100PercentStackedWithDataMarkers);
 		}
 
 		/// <summary>
 		/// Pie and doughnut types.
 		/// </summary>
-		internal bool method_34()
+		internal bool IsPieType()
 		{
-			return yvy(Stacking.ChartType.Pie, Stacking.ChartType.Pie3D, Stacking.ChartType.PiePie, Stacking.ChartType.PieExploded,
+			return IsChartType(Stacking.ChartType.Pie, Stacking.ChartType.Pie3D, Stacking.ChartType.PiePie, Stacking.ChartType.PieExploded,
 				Stacking.ChartType.Pie3DExploded, Stacking.ChartType.PieBar, Stacking.ChartType.Doughnut, Stacking.ChartType.DoughnutExploded);
 		}
 
 		/// <summary>
 		/// Three-dimensional chart types.
 		/// </summary>
-		internal bool method_35()
+		internal bool Is3DType()
 		{
-			return yvy(Stacking.ChartType.Area3D, Stacking.ChartType.Area3DStacked, Stacking.ChartType.Area3D100PercentStacked,
+			return IsChartType(Stacking.ChartType.Area3D, Stacking.ChartType.Area3DStacked, Stacking.ChartType.Area3D100PercentStacked,
 				Stacking.ChartType.Bar3DClustered, Stacking.ChartType.Bar3DStacked, Stacking.ChartType.Bar3D100PercentStacked,
 				Stacking.ChartType.Column3DClustered, Stacking.ChartType.Column3DStacked, Stacking.ChartType.Column3D100PercentStacked,
 				Stacking.ChartType.Column3D, Stacking.ChartType.Line3D, Stacking.ChartType.Pie3D, Stacking.ChartType.Pie3DExploded,
@@ -854,35 +854,35 @@ namespace age
 		/// <summary>
 		/// Radar types.
 		/// </summary>
-		internal bool method_36()
+		internal bool IsRadarType()
 		{
-			return yvy(Stacking.ChartType.Radar, Stacking.ChartType.RadarWithMarkers, Stacking.ChartType.RadarFilled);
+			return IsChartType(Stacking.ChartType.Radar, Stacking.ChartType.RadarWithMarkers, Stacking.ChartType.RadarFilled);
 		}
 
 		/// <summary>
 		/// Bubble types.
 		/// </summary>
-		internal bool method_37()
+		internal bool IsBubbleType()
 		{
-			return yvy(Stacking.ChartType.Bubble, Stacking.ChartType.Bubble3D);
+			return IsChartType(Stacking.ChartType.Bubble, Stacking.ChartType.Bubble3D);
 		}
 
 		/// <summary>
 		/// XY types, whose category axis is a value axis.
 		/// </summary>
-		internal bool method_38()
+		internal bool IsXYType()
 		{
 			return type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker ||
 				type == Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker || type == Stacking.ChartType.ScatterConnectedByLinesWithDataMarker ||
-				type == Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker || method_37();
+				type == Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker || IsBubbleType();
 		}
 
 		/// <summary>
 		/// Line types, whose data labels sit at the points; area labels sit halfway to the axis.
 		/// </summary>
-		internal bool method_39()
+		internal bool PlacesLabelsAtPoints()
 		{
-			return method_28();
+			return IsLineType();
 		}
 
 		private static bool IsBarOrColumn(Stacking.ChartType value)
@@ -994,7 +994,7 @@ namespace age
 		/// Brings the points up to date with the series after drawing: labels, lines, fills and
 		/// markers that are still automatic follow the series.
 		/// </summary>
-		internal void vmethod_4()
+		internal void UpdatePointFormats()
 		{
 			UpdateDataLabels();
 			UpdateLineFormat();
@@ -1047,24 +1047,24 @@ namespace age
 		/// <summary>
 		/// True for a series drawn against a category axis: all but pie and doughnut.
 		/// </summary>
-		internal bool method_19()
+		internal bool HasCategoryAxis()
 		{
-			return !method_34();
+			return !IsPieType();
 		}
 
 		/// <summary>
 		/// True for a series drawn against a value axis: all but pie and doughnut.
 		/// </summary>
-		internal bool method_20()
+		internal bool HasValueAxis()
 		{
-			return !method_34();
+			return !IsPieType();
 		}
 
 		/// <summary>
 		/// A point that carries the series' own fill, line and marker, for drawing the series'
 		/// key when it has no points.
 		/// </summary>
-		internal acj.DataPoint method_0()
+		internal acj.DataPoint GetKeyPoint()
 		{
 			keyPoint.GetFill().Formatting = fill.Formatting;
 			keyPoint.GetFill().ForegroundColor = fill.ForegroundColor;

@@ -59,7 +59,7 @@ namespace agg
 		}
 
 		/// <summary>The cell areas of all tables (Geometry3.Extent values).</summary>
-		internal ArrayList opm()
+		internal ArrayList GetAreas()
 		{
 			ArrayList areas = new ArrayList();
 			for (int i = 0; i < this.Count; i++)
@@ -108,7 +108,7 @@ namespace agg
 		/// <summary>
 		/// The first table whose bounds hold the cell (row, column); null when there is none.
 		/// </summary>
-		internal Designer.ProjectDocument opy(int row, int column)
+		internal Designer.ProjectDocument FindTableAt(int row, int column)
 		{
 			for (int i = 0; i < this.Count; i++)
 			{

@@ -10,7 +10,7 @@ namespace agl
 		/// True when the formula at offset is one whole string constant (a literal list); -1 reads
 		/// past the length prefix.
 		/// </summary>
-		internal static bool aolb(Runtime2.Workbook2 workbook, byte[] data, int offset)
+		internal static bool IsStringConstant(Runtime2.Workbook2 workbook, byte[] data, int offset)
 		{
 			return Serialization2.PayloadCodec.WriteFlagAt(workbook, data, offset, false)
 				&& !Serialization2.PayloadCodec.WriteFlagAt(workbook, data, offset, true);
@@ -20,7 +20,7 @@ namespace agl
 		/// Encodes a reference (or, with allowNames, a defined name) given as text on the sheet;
 		/// success is false when the text is neither.
 		/// </summary>
-		internal static byte[] aolc(Runtime2.Workbook2 workbook, int sheetIndex, string text, bool use3D, bool allowNames, bool useNameRecord, out bool success)
+		internal static byte[] EncodeReference(Runtime2.Workbook2 workbook, int sheetIndex, string text, bool use3D, bool allowNames, bool useNameRecord, out bool success)
 		{
 			if (workbook.GetWorkbook().IsModernLayout())
 			{
@@ -31,7 +31,7 @@ namespace agl
 
 		internal static byte[] TryEncode(Runtime2.Workbook2 workbook, int sheetIndex, string text, bool use3D, bool allowNames, bool useNameRecord, out bool success)
 		{
-			return aolc(workbook, sheetIndex, text, use3D, allowNames, useNameRecord, out success);
+			return EncodeReference(workbook, sheetIndex, text, use3D, allowNames, useNameRecord, out success);
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace agu
     {
         private static readonly Hashtable presets = new Hashtable();
 
-        internal static ShapeBuilder acpl(RenderQuality quality)
+        internal static ShapeBuilder GetPreset(RenderQuality quality)
         {
             lock (presets)
             {

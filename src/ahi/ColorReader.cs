@@ -208,7 +208,7 @@ namespace ahi
 					string kind = reader.GetAttribute(_PATHATTRIBUTE);
 					if (kind != null)
 					{
-						path.aecz = Converters2.EnumTextMapper.ParseModeLabel(kind);
+						path.Path = Converters2.EnumTextMapper.ParseModeLabel(kind);
 					}
 					gradient.fill = path;
 					this.ReadRectangles(reader, path);
@@ -282,10 +282,10 @@ namespace ahi
 		/// </summary>
 		private static void ReadRectangle(XmlTextReader reader, atd.GradientFill fill)
 		{
-			fill.aeda = ReadInt(reader, _LEFTATTRIBUTE);
-			fill.aedb = ReadInt(reader, _TOPATTRIBUTE);
-			fill.aedd = ReadInt(reader, _RIGHTATTRIBUTE);
-			fill.aedc = ReadInt(reader, _BOTTOMATTRIBUTE);
+			fill.LeftInset = ReadInt(reader, _LEFTATTRIBUTE);
+			fill.TopInset = ReadInt(reader, _TOPATTRIBUTE);
+			fill.RightInset = ReadInt(reader, _RIGHTATTRIBUTE);
+			fill.BottomInset = ReadInt(reader, _BOTTOMATTRIBUTE);
 		}
 
 		private static int ReadInt(XmlTextReader reader, string name)

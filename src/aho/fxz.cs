@@ -41,22 +41,22 @@ namespace aho {
 		/// <summary>
 		/// True when there are no bookmarks: the catalog then names no outline.
 		/// </summary>
-		internal bool method_2() {
+		internal bool IsEmpty() {
 			return children.Count == 0;
 		}
 
 		/// <summary>
 		/// The reference the catalog writes for the outline.
 		/// </summary>
-		internal string method_3() {
+		internal string GetOutlineReference() {
 			return GetIndirectReference();
 		}
 
 		/// <summary>
 		/// Writes the outline dictionary and every item; nothing when there are no bookmarks.
 		/// </summary>
-		internal void amka(ContentWriter writer) {
-			if (method_2())
+		internal void WriteOutline(ContentWriter writer) {
+			if (IsEmpty())
 				return;
 			writer.BeginObject(this);
 			writer.BeginDictionary();
@@ -70,7 +70,7 @@ namespace aho {
 		}
 
 		public override void WriteObject(ContentWriter writer) {
-			amka(writer);
+			WriteOutline(writer);
 		}
 
 		private static int CountOpen(ArrayList items) {

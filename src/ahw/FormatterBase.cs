@@ -52,14 +52,14 @@ namespace ahw
 		/// </summary>
 		protected virtual void Parse(char[] chars, int start, int end)
 		{
-			this.qhc(chars, start, end, new StringBuilder(end - start));
+			this.TranslatePattern(chars, start, end, new StringBuilder(end - start));
 		}
 
 		/// <summary>
 		/// Translates the section into a .NET custom numeric format in buffer, one token at a time
 		/// through ParseExponent.
 		/// </summary>
-		protected void qhc(char[] chars, int start, int end, StringBuilder buffer)
+		protected void TranslatePattern(char[] chars, int start, int end, StringBuilder buffer)
 		{
 			while (start < end)
 			{
@@ -122,7 +122,7 @@ namespace ahw
 		/// between digit placeholders turns grouping on. Quoted text and escaped characters are
 		/// copied unchanged.
 		/// </summary>
-		protected void qhd(char[] pattern, int start, int end, StringBuilder builder)
+		protected void NormalizePattern(char[] pattern, int start, int end, StringBuilder builder)
 		{
 			bool afterPoint = false;
 			while (start < end)
@@ -193,7 +193,7 @@ namespace ahw
 		/// <summary>
 		/// The value as this section shows it: scaled, then rounded.
 		/// </summary>
-		internal double qhb(double value)
+		internal double ScaleAndRound(double value)
 		{
 			return this.Scale(value * this.qha.Scale());
 		}
@@ -260,7 +260,7 @@ namespace ahw
 					number = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 					break;
 			}
-			this.FormatNumber(context, this.qhb(number), result);
+			this.FormatNumber(context, this.ScaleAndRound(number), result);
 			return result;
 		}
 	}

@@ -26,7 +26,7 @@ namespace aic
 			this.workbook = workbook;
 		}
 
-		internal void agod(Shapes2.TextContent content, XmlTextReader reader)
+		internal void ReadAnnotation(Shapes2.TextContent content, XmlTextReader reader)
 		{
 			if (reader.IsEmptyElement)
 			{

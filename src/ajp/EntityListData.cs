@@ -21,32 +21,32 @@ namespace ajp
 			this.ranges = ranges;
 		}
 
-		internal ArrayList method_0()
+		internal ArrayList GetRanges()
 		{
 			return this.ranges;
 		}
 
-		internal int method_1()
+		internal int GetPasswordHash()
 		{
 			return this.password;
 		}
 
-		internal void method_2(ushort value)
+		internal void SetPasswordHash(ushort value)
 		{
 			this.password = value;
 		}
 
-		internal string wdt()
+		internal string GetTitle()
 		{
 			return this.title;
 		}
 
-		internal string web()
+		internal string GetSecurityDescriptor()
 		{
 			return this.securityDescriptor;
 		}
 
-		internal void wec(string value)
+		internal void SetSecurityDescriptor(string value)
 		{
 			this.securityDescriptor = value;
 		}

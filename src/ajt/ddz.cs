@@ -7,12 +7,12 @@ namespace ajt
 	internal class ddz
 	{
 		internal int legacyHash;
-		internal string myc;
-		internal byte[] myd;
-		internal byte[] mye;
-		internal int myf;
+		internal string hashAlgorithm;
+		internal byte[] hashValue;
+		internal byte[] saltValue;
+		internal int spinCount;
 
-		internal int method_0()
+		internal int GetLegacyHash()
 		{
 			return this.legacyHash;
 		}

@@ -12,41 +12,41 @@ namespace ake
 	/// </summary>
 	internal class LinkNode
 	{
-		internal string sya;
+		internal string Name;
 		internal int Id;
-		internal xd.ChartKind syd = xd.ChartKind.Standard;
+		internal xd.ChartKind Kind = xd.ChartKind.Standard;
 		internal bool IsGrouped;
-		internal ArrayList syf = new ArrayList();
-		internal ArrayList sye = new ArrayList();
+		internal ArrayList Elements = new ArrayList();
+		internal ArrayList Attributes = new ArrayList();
 		private int partCount = 1;
 
 		/// <summary>
 		/// A node for one format section: the kind follows from the section's code, which is
 		/// kept as the node's text element.
 		/// </summary>
-		internal void syo(string name, int id, string code)
+		internal void InitFromCode(string name, int id, string code)
 		{
-			this.sya = name;
+			this.Name = name;
 			this.Id = id;
-			this.syd = ClassifyCode(code);
-			this.syf.Add(new so.ElementRecord(aqd.ElementKind.Text, code));
+			this.Kind = ClassifyCode(code);
+			this.Elements.Add(new so.ElementRecord(aqd.ElementKind.Text, code));
 		}
 
 		/// <summary>
 		/// A node for a format id without a code: named after the id, standard kind, no elements.
 		/// </summary>
-		internal void syp(int id)
+		internal void InitFromId(int id)
 		{
-			this.sya = id.ToString(CultureInfo.InvariantCulture);
+			this.Name = id.ToString(CultureInfo.InvariantCulture);
 			this.Id = id;
-			this.syd = xd.ChartKind.Standard;
+			this.Kind = xd.ChartKind.Standard;
 		}
 
 		/// <summary>
 		/// Marks this node as the last of count sections of one format; with more than one
 		/// section it is grouped.
 		/// </summary>
-		internal void syq(int count)
+		internal void SetPartCount(int count)
 		{
 			this.partCount = count;
 			this.IsGrouped = count > 1;

@@ -8,24 +8,24 @@ namespace aki
 	/// </summary>
 	internal class ExtensionHandler
 	{
-		internal string aons;
-		internal string aont;
-		internal string[] aonw;
-		internal string[] aonx;
-		internal string[] aony;
-		internal string[] aonz;
-		internal bool aonu;
-		internal bool aonv;
+		internal string Name;
+		internal string PageLayoutName;
+		internal string[] HeaderTexts;
+		internal string[] FooterTexts;
+		internal string[] EvenHeaderTexts;
+		internal string[] EvenFooterTexts;
+		internal bool EvenHeaderShown;
+		internal bool EvenFooterShown;
 
 		/// <summary>
 		/// Applies the page to a sheet that uses it: its page layout, then the header and footer
 		/// texts. Shown even page texts make odd and even pages differ.
 		/// </summary>
-		internal void aooa(App.Printing.PageSetup setup, Spreadsheet.Model.WorkbookData data)
+		internal void ApplyTo(App.Printing.PageSetup setup, Spreadsheet.Model.WorkbookData data)
 		{
-			if (aont != null && data.Drawings != null)
+			if (PageLayoutName != null && data.Drawings != null)
 			{
-				eq.PageLayout layout = (eq.PageLayout)data.Drawings.PageLayouts[aont];
+				eq.PageLayout layout = (eq.PageLayout)data.Drawings.PageLayouts[PageLayoutName];
 				if (layout != null)
 				{
 					layout.Apply(setup);
@@ -33,24 +33,24 @@ namespace aki
 			}
 			for (int section = 0; section < 3; section++)
 			{
-				if (aonw != null)
+				if (HeaderTexts != null)
 				{
-					setup.SetHeaderSection(section, aonw[section]);
+					setup.SetHeaderSection(section, HeaderTexts[section]);
 				}
-				if (aonx != null)
+				if (FooterTexts != null)
 				{
-					setup.SetFooterSection(section, aonx[section]);
+					setup.SetFooterSection(section, FooterTexts[section]);
 				}
-				if (aonu && aony != null)
+				if (EvenHeaderShown && EvenHeaderTexts != null)
 				{
-					setup.SetEvenPageHeaderSection(section, aony[section]);
+					setup.SetEvenPageHeaderSection(section, EvenHeaderTexts[section]);
 				}
-				if (aonv && aonz != null)
+				if (EvenFooterShown && EvenFooterTexts != null)
 				{
-					setup.SetEvenPageFooterSection(section, aonz[section]);
+					setup.SetEvenPageFooterSection(section, EvenFooterTexts[section]);
 				}
 			}
-			if (aonu || aonv)
+			if (EvenHeaderShown || EvenFooterShown)
 			{
 				setup.SetFlagBit1(true);
 			}

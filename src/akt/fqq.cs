@@ -28,7 +28,7 @@ namespace akt
 		/// <summary>
 		/// Single use: the records are collected in memory and stored under path.
 		/// </summary>
-		internal void ajyx(string path, kq.WriteOptions options)
+		internal void WritePart(string path, kq.WriteOptions options)
 		{
 			this.stream = new MemoryStream();
 			Payloads.ValueRecordWriter book = new Payloads.ValueRecordWriter();

@@ -9,14 +9,14 @@ namespace akx
 		/// <summary>
 		/// The record with its 8-byte header; null when there is none.
 		/// </summary>
-		internal byte[] asuh;
+		internal byte[] Record;
 
 		/// <summary>
 		/// Bytes the record takes.
 		/// </summary>
-		internal int asui()
+		internal int GetSize()
 		{
-			return this.asuh == null ? 0 : this.asuh.Length;
+			return this.Record == null ? 0 : this.Record.Length;
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace aky
 			fontColor = area.FontColor;
 		}
 
-		internal ChartModel2.ChartArea aanx()
+		internal ChartModel2.ChartArea GetChartArea()
 		{
 			return area;
 		}
@@ -61,12 +61,12 @@ namespace aky
 		/// <summary>
 		/// The rows of the table: one entry per series, with its legend key.
 		/// </summary>
-		internal Charting.Series.SeriesCollection aany()
+		internal Charting.Series.SeriesCollection GetEntries()
 		{
 			return entries;
 		}
 
-		internal Canvas2.LineFormat method_0()
+		internal Canvas2.LineFormat GetBorder()
 		{
 			return border;
 		}
@@ -91,7 +91,7 @@ namespace aky
 		/// <summary>
 		/// True when lines are drawn between the rows.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool HasHorizontalLines()
 		{
 			return horizontalLines;
 		}
@@ -104,7 +104,7 @@ namespace aky
 		/// <summary>
 		/// True when lines are drawn between the series columns.
 		/// </summary>
-		internal bool imethod_1()
+		internal bool HasVerticalLines()
 		{
 			return verticalLines;
 		}
@@ -123,7 +123,7 @@ namespace aky
 		/// <summary>
 		/// True when each row starts with the series' legend key.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool HasLegendKeys()
 		{
 			return legendKeys;
 		}
@@ -136,12 +136,12 @@ namespace aky
 		/// <summary>
 		/// Size of the widest and of the tallest row header.
 		/// </summary>
-		internal Size method_1()
+		internal Size GetHeaderSize()
 		{
 			return maxLabelSize;
 		}
 
-		internal void method_2(Size value)
+		internal void SetHeaderSize(Size value)
 		{
 			maxLabelSize = value;
 		}
@@ -149,12 +149,12 @@ namespace aky
 		/// <summary>
 		/// Height of the whole table.
 		/// </summary>
-		internal int method_3()
+		internal int GetBodyHeight()
 		{
 			return tableHeight;
 		}
 
-		internal void method_4(int value)
+		internal void SetBodyHeight(int value)
 		{
 			tableHeight = value;
 		}
@@ -162,12 +162,12 @@ namespace aky
 		/// <summary>
 		/// Height of the row of column headers.
 		/// </summary>
-		internal float method_5()
+		internal float GetCaptionHeight()
 		{
 			return headerHeight;
 		}
 
-		internal void method_6(int value)
+		internal void SetCaptionHeight(int value)
 		{
 			headerHeight = value;
 		}

@@ -96,7 +96,7 @@ namespace ank
 			if (primary.Count > 0)
 			{
 				ChartSeries series = ((LegendItem)primary[0]).GetSeries();
-				if (series.method_30() || series.IsLinearGauge())
+				if (series.IsStackedType() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
 				}
@@ -104,7 +104,7 @@ namespace ank
 			if (secondary.Count > 0)
 			{
 				ChartSeries series = ((LegendItem)secondary[0]).GetSeries();
-				if (series.method_30() || series.IsLinearGauge())
+				if (series.IsStackedType() || series.IsLinearGauge())
 				{
 					useSecondAxis = true;
 				}
@@ -237,7 +237,7 @@ namespace ank
 					{
 						return true;
 					}
-					if (item.GetKind() == SeriesKind.B && item.GetSeries().method_28())
+					if (item.GetKind() == SeriesKind.B && item.GetSeries().IsLineType())
 					{
 						return true;
 					}

@@ -13,12 +13,12 @@ namespace anp
 		/// <summary>
 		/// True when upper and lower case must match.
 		/// </summary>
-		internal bool aoju()
+		internal bool GetMatchCase()
 		{
 			return this.matchCase;
 		}
 
-		internal void aojv(bool value)
+		internal void SetMatchCase(bool value)
 		{
 			this.matchCase = value;
 		}
@@ -26,7 +26,7 @@ namespace anp
 		/// <summary>
 		/// True when only a cell whose whole text equals the search text matches.
 		/// </summary>
-		internal bool aojw()
+		internal bool GetMatchEntireCell()
 		{
 			return this.matchEntireCell;
 		}

@@ -18,7 +18,7 @@ namespace aof
 		/// <summary>
 		/// Adds a text box read for the sheet.
 		/// </summary>
-		internal void asuv(Connectors.Connector textBox)
+		internal void Add(Connectors.Connector textBox)
 		{
 			this.InnerList.Add(textBox);
 		}

@@ -12,13 +12,13 @@ namespace aog
 	{
 		private static readonly ConditionalWeakTable<Spreadsheet3.Sheet, gmi> Views = new ConditionalWeakTable<Spreadsheet3.Sheet, gmi>();
 
-		internal m.gmj arpj;
-		internal ArrayList arpk = new ArrayList();
+		internal m.gmj Pane;
+		internal ArrayList Selections = new ArrayList();
 
 		/// <summary>
 		/// Keeps this view as the view of sheet, replacing one kept before.
 		/// </summary>
-		internal void arpn(Spreadsheet3.Sheet sheet)
+		internal void KeepFor(Spreadsheet3.Sheet sheet)
 		{
 			lock (Views)
 			{
@@ -30,7 +30,7 @@ namespace aog
 		/// <summary>
 		/// The view kept for sheet, or an empty view (no pane, no selection).
 		/// </summary>
-		internal static gmi arpo(Spreadsheet3.Sheet sheet)
+		internal static gmi GetKept(Spreadsheet3.Sheet sheet)
 		{
 			gmi view;
 			lock (Views)

@@ -13,7 +13,7 @@ namespace aoh
 		/// <summary>
 		/// Decodes every reference in value.
 		/// </summary>
-		internal static string nkh(string value)
+		internal static string Decode(string value)
 		{
 			return value == null ? null : WebUtility.HtmlDecode(value);
 		}
@@ -22,7 +22,7 @@ namespace aoh
 		/// Appends the character(s) of one reference, given with its leading '&amp;' and closing
 		/// ';', to target.
 		/// </summary>
-		internal static void nki(StringBuilder target, StringBuilder entity)
+		internal static void AppendDecoded(StringBuilder target, StringBuilder entity)
 		{
 			target.Append(WebUtility.HtmlDecode(entity.ToString()));
 		}

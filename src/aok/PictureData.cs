@@ -8,32 +8,32 @@ namespace aok
 	internal class PictureData
 	{
 		/// <summary>The format code for Windows.</summary>
-		internal byte astx;
+		internal byte WindowsFormat;
 
 		/// <summary>The format code for the Mac.</summary>
-		internal byte asty;
+		internal byte MacFormat;
 
 		/// <summary>The identifier: 16 bytes derived from the picture bytes.</summary>
-		internal byte[] astz = new byte[16];
+		internal byte[] Identifier = new byte[16];
 
 		/// <summary>The tag (0xFF when unused).</summary>
-		internal ushort asua = 0xFF;
+		internal ushort Tag = 0xFF;
 
 		/// <summary>How many shapes use the picture.</summary>
-		internal int asub;
+		internal int ReferenceCount;
 
 		/// <summary>Length of the name that follows, in bytes.</summary>
-		internal byte asuc;
+		internal byte NameLength;
 
 		/// <summary>Copies every field from another entry.</summary>
-		internal void asuf(PictureData source)
+		internal void CopyFrom(PictureData source)
 		{
-			astx = source.astx;
-			asty = source.asty;
-			astz = source.astz == null ? null : (byte[])source.astz.Clone();
-			asua = source.asua;
-			asub = source.asub;
-			asuc = source.asuc;
+			WindowsFormat = source.WindowsFormat;
+			MacFormat = source.MacFormat;
+			Identifier = source.Identifier == null ? null : (byte[])source.Identifier.Clone();
+			Tag = source.Tag;
+			ReferenceCount = source.ReferenceCount;
+			NameLength = source.NameLength;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace aon
 		/// <summary>
 		/// The characters of the text, compressed when possible.
 		/// </summary>
-		internal static byte[] aehy(string text)
+		internal static byte[] EncodeCharacters(string text)
 		{
 			if (StringEncoder.IsCompressible(text))
 			{
@@ -29,7 +29,7 @@ namespace aon
 		/// <summary>
 		/// Reads count compressed characters, one byte each.
 		/// </summary>
-		internal static string aehz(byte[] data, int offset, int count)
+		internal static string ReadCompressedString(byte[] data, int offset, int count)
 		{
 			char[] chars = new char[count];
 			for (int i = 0; i < count; i++)
@@ -41,16 +41,16 @@ namespace aon
 
 		internal static string GetString(byte[] data, int offset, int count)
 		{
-			return StringEncoder.aehz(data, offset, count);
+			return StringEncoder.ReadCompressedString(data, offset, count);
 		}
 
 		/// <summary>
 		/// Writes the flag byte and the characters at offset; returns the number of bytes
 		/// written.
 		/// </summary>
-		internal static int aeia(byte[] data, int offset, string text)
+		internal static int WriteFlaggedString(byte[] data, int offset, string text)
 		{
-			byte[] bytes = StringEncoder.aehy(text);
+			byte[] bytes = StringEncoder.EncodeCharacters(text);
 			data[offset] = (byte)(bytes.Length == text.Length ? 0 : 1);
 			Array.Copy(bytes, 0, data, offset + 1, bytes.Length);
 			return bytes.Length + 1;
@@ -58,17 +58,17 @@ namespace aon
 
 		internal static int WriteString(byte[] data, int offset, string text)
 		{
-			return StringEncoder.aeia(data, offset, text);
+			return StringEncoder.WriteFlaggedString(data, offset, text);
 		}
 
 		/// <summary>
 		/// Writes the character count (2 bytes), the flag byte and the characters at offset and
 		/// moves offset past them; returns the number of bytes written.
 		/// </summary>
-		internal static int aeib(byte[] data, ref int offset, string text)
+		internal static int WriteCountedString(byte[] data, ref int offset, string text)
 		{
 			Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, data, offset, 2);
-			int written = 2 + StringEncoder.aeia(data, offset + 2, text);
+			int written = 2 + StringEncoder.WriteFlaggedString(data, offset + 2, text);
 			offset += written;
 			return written;
 		}
@@ -82,7 +82,7 @@ namespace aon
 			int count = BitConverter.ToUInt16(data, offset);
 			if (data[offset + 2] == 0)
 			{
-				return StringEncoder.aehz(data, offset + 3, count);
+				return StringEncoder.ReadCompressedString(data, offset + 3, count);
 			}
 			return System.Text.Encoding.Unicode.GetString(data, offset + 3, count * 2);
 		}

@@ -19,13 +19,13 @@ namespace aos {
 
 		internal object GetAttribute(cph.AttributeKind kind) => items[kind];
 
-		internal void aedi(cph.AttributeKind kind, object value) {
+		internal void SetValue(cph.AttributeKind kind, object value) {
 			items[kind] = value;
 		}
 
 		/// <summary>
 		/// The raw markup kept with the object, or null.
 		/// </summary>
-		internal string aedk => items[cph.AttributeKind.RawXml] as string;
+		internal string RawXml => items[cph.AttributeKind.RawXml] as string;
 	}
 }

@@ -47,19 +47,19 @@ namespace aox
 		/// Power of ten the axis values are multiplied by for display: 0 for none, -3 for
 		/// thousands, -6 for millions.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetUnitExponent()
 		{
 			return (int)unit;
 		}
 
 		internal int GetPower()
 		{
-			return vmethod_0();
+			return GetUnitExponent();
 		}
 
 		internal int GetExponent()
 		{
-			return vmethod_0();
+			return GetUnitExponent();
 		}
 
 		public void SetUnit(ot.NativeResult value)
@@ -106,7 +106,7 @@ namespace aox
 		/// <summary>
 		/// True while the rotation is automatic.
 		/// </summary>
-		internal bool method_0()
+		internal bool IsRotationAuto()
 		{
 			return autoRotation;
 		}
@@ -126,7 +126,7 @@ namespace aox
 		/// <summary>
 		/// Size the label needs, at most the given size; empty when the label is not shown.
 		/// </summary>
-		internal Size abbz(SizeF maxSize)
+		internal Size MeasureLabel(SizeF maxSize)
 		{
 			if (!IsLabelShown() || frame.Font == null || area.imethod_0() == null || GetText().Length == 0)
 				return Size.Empty;

@@ -96,14 +96,14 @@ namespace apc {
 		/// <summary>
 		/// Package path of the sheet's comments part, or null.
 		/// </summary>
-		internal string mxp() => mxr(mxo);
+		internal string GetCommentsPath() => GetRelationshipTarget(mxo);
 
 		/// <summary>
 		/// Adds to list the sheet relationships that none of the fields above takes (their parts
 		/// are kept and written back), in id order, each with its id as Host: a save gives them
 		/// new ids (Account) and rewrites the references from Host.
 		/// </summary>
-		internal void mxq(ArrayList list) {
+		internal void AddOtherRelationships(ArrayList list) {
 			if (mxe == null)
 				return;
 			ArrayList ids = new ArrayList(mxe.Keys);
@@ -122,7 +122,7 @@ namespace apc {
 		/// <summary>
 		/// The sheet relationship with the given id, or null.
 		/// </summary>
-		internal App.Data.ConnectionSettings mxs(string id) {
+		internal App.Data.ConnectionSettings GetRelationship(string id) {
 			if (id == null || mxe == null)
 				return null;
 			return (App.Data.ConnectionSettings)mxe[id];
@@ -131,8 +131,8 @@ namespace apc {
 		/// <summary>
 		/// Target of the sheet relationship with the given id, or null.
 		/// </summary>
-		internal string mxr(string id) {
-			App.Data.ConnectionSettings settings = mxs(id);
+		internal string GetRelationshipTarget(string id) {
+			App.Data.ConnectionSettings settings = GetRelationship(id);
 			return settings == null ? null : settings.Location;
 		}
 	}

@@ -74,7 +74,7 @@ namespace ape
             this.color = value;
         }
 
-        internal Color jwg()
+        internal Color GetColor()
         {
             return this.color;
         }
@@ -106,7 +106,7 @@ namespace ape
             this.dashKind = value;
         }
 
-        internal any.DashKind jwi()
+        internal any.DashKind GetDashKind()
         {
             return this.dashKind;
         }
@@ -116,20 +116,20 @@ namespace ape
             this.compound = value;
         }
 
-        internal any.CompoundKind jwe()
+        internal any.CompoundKind GetCompound()
         {
             return this.compound;
         }
 
         /// <summary>The compound lines; the pen applies a dash pattern only to Single (0).</summary>
-        internal any.CompoundKind jwk()
+        internal any.CompoundKind GetCompoundLines()
         {
             return this.compound;
         }
 
         // ---- line ends ----
 
-        internal bmz.ArrowHeadKind method_2()
+        internal bmz.ArrowHeadKind GetStartHead()
         {
             return this.startHead;
         }
@@ -139,7 +139,7 @@ namespace ape
             this.startHead = value;
         }
 
-        internal any.ArrowSize method_4()
+        internal any.ArrowSize GetStartLength()
         {
             return this.startLength;
         }
@@ -149,7 +149,7 @@ namespace ape
             this.startLength = value;
         }
 
-        internal any.ArrowWidth method_6()
+        internal any.ArrowWidth GetStartWidth()
         {
             return this.startWidth;
         }
@@ -159,7 +159,7 @@ namespace ape
             this.startWidth = value;
         }
 
-        internal bmz.ArrowHeadKind method_8()
+        internal bmz.ArrowHeadKind GetEndHead()
         {
             return this.endHead;
         }
@@ -169,7 +169,7 @@ namespace ape
             this.endHead = value;
         }
 
-        internal any.ArrowSize method_10()
+        internal any.ArrowSize GetEndLength()
         {
             return this.endLength;
         }
@@ -179,7 +179,7 @@ namespace ape
             this.endLength = value;
         }
 
-        internal any.ArrowWidth method_12()
+        internal any.ArrowWidth GetEndWidth()
         {
             return this.endWidth;
         }

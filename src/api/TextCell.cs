@@ -34,7 +34,7 @@ namespace api
 			this.frame = frame;
 		}
 
-		internal bxy.BarFill method_0()
+		internal bxy.BarFill GetFrameFill()
 		{
 			return frame;
 		}
@@ -55,7 +55,7 @@ namespace api
 		/// <summary>
 		/// A title is shown when it has text.
 		/// </summary>
-		internal bool yos()
+		internal bool HasText()
 		{
 			return text != null && text.Length > 0;
 		}
@@ -91,7 +91,7 @@ namespace api
 		/// <summary>
 		/// True while the rotation is automatic, so a title on a vertical axis may be turned.
 		/// </summary>
-		internal bool yoq
+		internal bool IsRotationAuto
 		{
 			get
 			{

@@ -125,7 +125,7 @@ namespace apk
 		/// <summary>
 		/// The entry of a function number, or null for a number the table does not hold.
 		/// </summary>
-		internal static BuiltinFunctionInfo amqo(int number)
+		internal static BuiltinFunctionInfo FindByNumber(int number)
 		{
 			EnsureTable();
 			BuiltinFunctionInfo info;
@@ -140,7 +140,7 @@ namespace apk
 		/// The entry of a function name, with its argument and result classes as the given
 		/// formula context encodes them; null when no entry has the name.
 		/// </summary>
-		internal static BuiltinFunctionInfo amqp(string name, ArgumentClass argumentClass)
+		internal static BuiltinFunctionInfo FindByName(string name, ArgumentClass argumentClass)
 		{
 			EnsureTable();
 			BuiltinFunctionInfo info;
@@ -155,7 +155,7 @@ namespace apk
 		/// True for a function number that is not a built-in function of the table, so a call of
 		/// it is written as a call of a name.
 		/// </summary>
-		internal static bool amqq(ushort number)
+		internal static bool IsUnknownNumber(ushort number)
 		{
 			EnsureTable();
 			return !byNumber.ContainsKey(number);
@@ -165,7 +165,7 @@ namespace apk
 		/// True when a name called as a function is no built-in function, so the formula calls an
 		/// add-in or user function that only its host can compute.
 		/// </summary>
-		internal static bool amqk(string name)
+		internal static bool IsUnknownName(string name)
 		{
 			EnsureTable();
 			return name == null || !byName.ContainsKey(name);

@@ -55,7 +55,7 @@ namespace apt
 		/// <summary>
 		/// Set while a guarded block of code runs.
 		/// </summary>
-		internal bool qoc;
+		internal bool IsLoadingProject;
 
 		/// <summary>
 		/// Set while the grid is drawn.
@@ -119,7 +119,7 @@ namespace apt
 			return this.date1904;
 		}
 
-		internal void qqb(bool b)
+		internal void SetDate1904(bool b)
 		{
 			this.date1904 = b;
 		}
@@ -127,7 +127,7 @@ namespace apt
 		/// <summary>
 		/// The date system as a number: 1 for 1904, 0 for 1900.
 		/// </summary>
-		internal int qqx()
+		internal int GetDateSystem()
 		{
 			return this.date1904 ? 1 : 0;
 		}
@@ -146,12 +146,12 @@ namespace apt
 			return this.formatter;
 		}
 
-		internal anj.LanguageId qrr()
+		internal anj.LanguageId GetLanguageId()
 		{
 			return this.formatter.LanguageId();
 		}
 
-		internal CultureInfo qrp()
+		internal CultureInfo GetCulture()
 		{
 			return this.formatter.Culture();
 		}
@@ -160,7 +160,7 @@ namespace apt
 		/// Parts of the source package that the writer does not make are copied into the new
 		/// package.
 		/// </summary>
-		internal bool method_7()
+		internal bool KeepsSourceParts()
 		{
 			return this.keepSourceParts;
 		}
@@ -174,7 +174,7 @@ namespace apt
 			return this.encoding;
 		}
 
-		internal void qrw(System.Text.Encoding value)
+		internal void SetEncoding(System.Text.Encoding value)
 		{
 			this.encoding = value;
 			this.defaultEncoding = false;
@@ -196,7 +196,7 @@ namespace apt
 		/// <summary>
 		/// The code page written for the book's strings.
 		/// </summary>
-		internal ushort qob
+		internal ushort CodePage
 		{
 			get { return (ushort)this.encoding.CodePage; }
 		}
@@ -213,12 +213,12 @@ namespace apt
 		/// <summary>
 		/// Saving asks for the file to be opened read-only.
 		/// </summary>
-		internal bool qsd()
+		internal bool IsWriteProtected()
 		{
 			return this.writeProtected;
 		}
 
-		internal void qsc(bool b)
+		internal void SetWriteProtected(bool b)
 		{
 			this.writeProtected = b;
 		}
@@ -226,7 +226,7 @@ namespace apt
 		/// <summary>
 		/// The hash of the password that reserves the file for writing.
 		/// </summary>
-		internal void method_5(ushort value)
+		internal void SetReservationHash(ushort value)
 		{
 			this.reservationHash = value;
 		}
@@ -239,7 +239,7 @@ namespace apt
 		/// <summary>
 		/// The schema parts are written with the file.
 		/// </summary>
-		internal bool qrl()
+		internal bool WritesSchemaParts()
 		{
 			return this.schemaParts;
 		}
@@ -261,7 +261,7 @@ namespace apt
 		/// <summary>
 		/// Every formula is calculated when the file is opened.
 		/// </summary>
-		internal void qra(bool value)
+		internal void SetCalculatedOnLoad(bool value)
 		{
 			this.calcOnLoad = value;
 		}
@@ -274,7 +274,7 @@ namespace apt
 		/// <summary>
 		/// The version of the calculation engine that last calculated the book.
 		/// </summary>
-		internal void qqw(string value)
+		internal void SetCalcId(string value)
 		{
 			this.calcId = value;
 		}
@@ -289,7 +289,7 @@ namespace apt
 			return this.iterationEnabled;
 		}
 
-		internal void qqi(bool value)
+		internal void SetIterationEnabled(bool value)
 		{
 			this.iterationEnabled = value;
 		}
@@ -299,12 +299,12 @@ namespace apt
 			this.iterationEnabled = value;
 		}
 
-		internal void qqq(int value)
+		internal void SetMaxIterations(int value)
 		{
 			this.maxIterations = value;
 		}
 
-		internal void qqs(double value)
+		internal void SetMaxChange(double value)
 		{
 			this.maxChange = value;
 		}
@@ -332,7 +332,7 @@ namespace apt
 			return this.r1c1;
 		}
 
-		internal void method_2(bool value)
+		internal void SetR1C1(bool value)
 		{
 			this.r1c1 = value;
 		}
@@ -347,7 +347,7 @@ namespace apt
 			return this.recalcBeforeSave;
 		}
 
-		internal void qqo(bool value)
+		internal void SetRecalcBeforeSave(bool value)
 		{
 			this.recalcBeforeSave = value;
 		}
@@ -356,7 +356,7 @@ namespace apt
 		/// The option bits of a formula record: 2 (calculate on load) when the book is
 		/// recalculated before saving.
 		/// </summary>
-		internal byte qoi
+		internal byte FormulaRecordFlags
 		{
 			get { return (byte)(this.recalcBeforeSave ? 2 : 0); }
 		}
@@ -364,12 +364,12 @@ namespace apt
 		/// <summary>
 		/// Precision as displayed.
 		/// </summary>
-		internal bool qqd()
+		internal bool IsPrecisionAsDisplayed()
 		{
 			return this.precisionAsDisplayed;
 		}
 
-		internal void qqe(bool value)
+		internal void SetPrecisionAsDisplayed(bool value)
 		{
 			this.precisionAsDisplayed = value;
 		}
@@ -393,7 +393,7 @@ namespace apt
 		/// <summary>
 		/// The number of threads a recalculation may use.
 		/// </summary>
-		internal int qtt()
+		internal int GetThreadCount()
 		{
 			return Environment.ProcessorCount;
 		}
@@ -403,7 +403,7 @@ namespace apt
 		/// </summary>
 		internal void Reset()
 		{
-			this.qoc = false;
+			this.IsLoadingProject = false;
 			this.qog = false;
 		}
 
@@ -478,19 +478,19 @@ namespace apt
 		/// <summary>
 		/// Loading leaves out cells that hold nothing (qpv) and checks the style cache (qpw).
 		/// </summary>
-		internal bool qpv;
+		internal bool SkipEmptyCells;
 
-		internal bool qpw;
+		internal bool CheckStyleCache;
 
 		/// <summary>
 		/// The relationship of the book's workbook part.
 		/// </summary>
-		internal void method_22(Relations.RelationModel value)
+		internal void SetRelation(Relations.RelationModel value)
 		{
 			this.relation = value;
 		}
 
-		internal void anlz(DocumentModel.DisplayMode mode)
+		internal void SetViewMode(DocumentModel.DisplayMode mode)
 		{
 			this.viewMode = mode;
 		}
@@ -509,22 +509,22 @@ namespace apt
 			return this;
 		}
 
-		internal void method_13(int value)
+		internal void SetWindowLeft(int value)
 		{
 			this.windowX = value;
 		}
 
-		internal void method_15(int value)
+		internal void SetWindowTop(int value)
 		{
 			this.windowY = value;
 		}
 
-		internal void method_17(int value)
+		internal void SetWindowWidth(int value)
 		{
 			this.windowWidth = value;
 		}
 
-		internal void method_19(int value)
+		internal void SetWindowHeight(int value)
 		{
 			this.windowHeight = value;
 		}
@@ -554,27 +554,27 @@ namespace apt
 			return this.tabRatio;
 		}
 
-		internal void qrc(int value)
+		internal void SetTabRatio(int value)
 		{
 			this.tabRatio = value;
 		}
 
-		internal bool qsj()
+		internal bool IsWindowHidden()
 		{
 			return this.windowHidden;
 		}
 
-		internal void qsk(bool b)
+		internal void SetWindowHidden(bool b)
 		{
 			this.windowHidden = b;
 		}
 
-		internal bool qsh()
+		internal bool IsWindowIconic()
 		{
 			return this.windowIconic;
 		}
 
-		internal void qsi(bool b)
+		internal void SetWindowIconic(bool b)
 		{
 			this.windowIconic = b;
 		}

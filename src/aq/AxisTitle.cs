@@ -624,7 +624,7 @@ using ChartModel2 = bpr.ChartModel2;
 	}
 
 	/// <summary>The linked source as compiled bytes (the linkedSource field).</summary>
-	internal byte[] rvc {
+	internal byte[] CompiledLinkedSource {
 		get {
 			return this.linkedSource;
 		}
@@ -639,19 +639,19 @@ using ChartModel2 = bpr.ChartModel2;
 	}
 
 	/// <summary>True when the overlay was given explicitly (the overlaySet field).</summary>
-	internal bool rve {
+	internal bool IsOverlaySet {
 		get {
 			return this.overlaySet;
 		}
 	}
 
 	/// <summary>HasManualX: the X position was set.</summary>
-	internal bool method_1() {
+	internal bool IsXSet() {
 		return this.HasManualX();
 	}
 
 	/// <summary>HasManualY: the Y position was set.</summary>
-	internal bool method_3() {
+	internal bool IsYSet() {
 		return this.HasManualY();
 	}
 }

@@ -28,7 +28,7 @@ namespace aqc
 		/// a chart's CenterFade) variant 1 starts top left, 2 top right, 3 bottom left and 4
 		/// bottom right.
 		/// </summary>
-		internal static ArrayList affx(Color first, Color second, RectangleF bounds, kp.GradientKind kind, int variant)
+		internal static ArrayList CreateGradientShapes(Color first, Color second, RectangleF bounds, kp.GradientKind kind, int variant)
 		{
 			ArrayList shapes = new ArrayList();
 			switch (kind)

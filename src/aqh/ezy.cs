@@ -22,7 +22,7 @@ namespace aqh {
 		/// <summary>
 		/// Adds the bytes to the checksum; null adds nothing.
 		/// </summary>
-		internal void aehs(byte[] data) {
+		internal void Update(byte[] data) {
 			if (data == null)
 				return;
 			foreach (byte b in data)
@@ -32,7 +32,7 @@ namespace aqh {
 		/// <summary>
 		/// The checksum of all bytes added so far.
 		/// </summary>
-		internal long aeht() {
+		internal long GetValue() {
 			return crc ^ 0xFFFFFFFF;
 		}
 	}

@@ -26,7 +26,7 @@ namespace aqw {
 		/// Starts the object of the given node and notes where it starts.
 		/// </summary>
 		public void BeginObject(NodeBase node) {
-			int number = node.method_0();
+			int number = node.GetObjectNumber();
 			offsets[number] = GetStream().Position;
 			if (number > highestObject)
 				highestObject = number;
@@ -41,7 +41,7 @@ namespace aqw {
 		/// <summary>
 		/// The /Size of the trailer: one more than the highest object number written.
 		/// </summary>
-		public int method_23() {
+		public int GetTrailerSize() {
 			return highestObject + 1;
 		}
 
@@ -49,10 +49,10 @@ namespace aqw {
 		/// Writes the cross-reference table for objects 0 to the highest one written and returns
 		/// the offset it starts at. Numbers that were never written are listed as free.
 		/// </summary>
-		public int aeio() {
+		public int WriteCrossReferenceTable() {
 			long start = GetStream().Position;
 			WriteRaw("xref\r\n");
-			WriteRaw("0 " + method_23().ToString(CultureInfo.InvariantCulture) + "\r\n");
+			WriteRaw("0 " + GetTrailerSize().ToString(CultureInfo.InvariantCulture) + "\r\n");
 			WriteRaw("0000000000 65535 f\r\n");
 			for (int number = 1; number <= highestObject; number++) {
 				if (offsets.ContainsKey(number))

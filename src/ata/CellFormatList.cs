@@ -18,7 +18,7 @@ namespace ata
 		/// <summary>
 		/// The index of style, appending it when this exact object is not in the list yet.
 		/// </summary>
-		internal int ucf(Formatting3.CellStyle style)
+		internal int IndexOf(Formatting3.CellStyle style)
 		{
 			int index = this.styles.IndexOf(style);
 			if (index == -1)
@@ -32,7 +32,7 @@ namespace ata
 		/// Appends style as read from a file, so that it keeps the file's position; returns that
 		/// position.
 		/// </summary>
-		internal int ucg(Formatting3.CellStyle style)
+		internal int Add(Formatting3.CellStyle style)
 		{
 			return this.styles.Add(style);
 		}

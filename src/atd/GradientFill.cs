@@ -7,15 +7,15 @@ namespace atd
 	internal class GradientFill
 	{
 		/// <summary>The path the gradient follows.</summary>
-		internal clf.GradientDirection aecz;
+		internal clf.GradientDirection Path;
 		/// <summary>Left inset.</summary>
-		internal int aeda;
+		internal int LeftInset;
 		/// <summary>Top inset.</summary>
-		internal int aedb;
+		internal int TopInset;
 		/// <summary>Bottom inset.</summary>
-		internal int aedc;
+		internal int BottomInset;
 		/// <summary>Right inset.</summary>
-		internal int aedd;
+		internal int RightInset;
 
 		internal GradientFill()
 		{
@@ -24,13 +24,13 @@ namespace atd
 		/// <summary>
 		/// Copies the path kind and the insets of source.
 		/// </summary>
-		internal void aede(GradientFill source)
+		internal void CopyFrom(GradientFill source)
 		{
-			this.aecz = source.aecz;
-			this.aeda = source.aeda;
-			this.aedb = source.aedb;
-			this.aedc = source.aedc;
-			this.aedd = source.aedd;
+			this.Path = source.Path;
+			this.LeftInset = source.LeftInset;
+			this.TopInset = source.TopInset;
+			this.BottomInset = source.BottomInset;
+			this.RightInset = source.RightInset;
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace ato
 		/// <summary>
 		/// Inverse of zcw: 3 gives 1000.
 		/// </summary>
-		internal static double zcx(double value)
+		internal static double Pow10(double value)
 		{
 			return Math.Pow(10.0, value);
 		}
@@ -43,7 +43,7 @@ namespace ato
 		/// <summary>
 		/// a - b worked out in decimal where the values allow, so 0.3 - 0.1 gives 0.2 exactly.
 		/// </summary>
-		internal static double zcz(double a, double b)
+		internal static double SubtractDecimal(double a, double b)
 		{
 			decimal x, y;
 			if (TryDecimal(a, out x) && TryDecimal(b, out y))
@@ -54,7 +54,7 @@ namespace ato
 		/// <summary>
 		/// a + b worked out in decimal where the values allow, so 0.1 + 0.2 gives 0.3 exactly.
 		/// </summary>
-		internal static double zdb(double a, double b)
+		internal static double AddDecimal(double a, double b)
 		{
 			decimal x, y;
 			if (TryDecimal(a, out x) && TryDecimal(b, out y))
@@ -104,7 +104,7 @@ namespace ato
 		/// </summary>
 		internal static double Distance(double a, double b)
 		{
-			return Math.Abs(zcz(a, b));
+			return Math.Abs(SubtractDecimal(a, b));
 		}
 
 		internal static double Truncate(double value)
@@ -117,13 +117,13 @@ namespace ato
 		/// </summary>
 		internal static int ToInt(float value)
 		{
-			return zcu(value);
+			return RoundToInt(value);
 		}
 
 		/// <summary>
 		/// The value rounded to the given number of decimals (0 to 15).
 		/// </summary>
-		internal static double zda(double value, int decimals)
+		internal static double RoundToDecimals(double value, int decimals)
 		{
 			if (decimals < 0)
 				decimals = 0;
@@ -135,7 +135,7 @@ namespace ato
 		/// <summary>
 		/// Number of decimals the value is written with, at most 15: 0.25 gives 2, 10 gives 0.
 		/// </summary>
-		internal static int zcy(double value)
+		internal static int CountDecimals(double value)
 		{
 			string text = Math.Abs(value).ToString("R", CultureInfo.InvariantCulture);
 			int exponent = 0;
@@ -158,7 +158,7 @@ namespace ato
 		/// <summary>
 		/// The value rounded up to a whole number.
 		/// </summary>
-		internal static int zcs(double value)
+		internal static int RoundUp(double value)
 		{
 			return (int)Math.Ceiling(value);
 		}
@@ -171,7 +171,7 @@ namespace ato
 		/// <summary>
 		/// The value rounded to the nearest whole number, halves away from zero.
 		/// </summary>
-		internal static int zcu(double value)
+		internal static int RoundToInt(double value)
 		{
 			return (int)Math.Round(value, MidpointRounding.AwayFromZero);
 		}
@@ -179,7 +179,7 @@ namespace ato
 		/// <summary>
 		/// The value rounded down to a whole number.
 		/// </summary>
-		internal static int zct(double value)
+		internal static int RoundDown(double value)
 		{
 			return (int)Math.Floor(value);
 		}
@@ -192,7 +192,7 @@ namespace ato
 		/// <summary>
 		/// Power of ten of the value's magnitude: 1 for 10 to 99, 6 for a million, 0 for 0.
 		/// </summary>
-		internal static int zdc(double value)
+		internal static int GetPowerOfTen(double value)
 		{
 			if (value == 0.0 || double.IsNaN(value) || double.IsInfinity(value))
 				return 0;
@@ -229,7 +229,7 @@ namespace ato
 		/// <summary>
 		/// Makes the rectangle the largest square centred in it, the room of a pie.
 		/// </summary>
-		internal static void zdh(ref Rectangle rect)
+		internal static void MakeCenteredSquare(ref Rectangle rect)
 		{
 			int side = Math.Min(rect.Width, rect.Height);
 			rect.X += (rect.Width - side) / 2;
@@ -241,7 +241,7 @@ namespace ato
 		/// <summary>
 		/// Keeps a plot rectangle that lost too much room from getting a negative size.
 		/// </summary>
-		internal static void zdj(ref Rectangle rect)
+		internal static void ClampNegativeSize(ref Rectangle rect)
 		{
 			if (rect.Width < 0)
 				rect.Width = 0;
@@ -253,7 +253,7 @@ namespace ato
 		/// Reference width the tick label offset (in percent) is measured against: 250 for a
 		/// vertical axis and 300 for a horizontal one.
 		/// </summary>
-		internal static float zdg(l.ChartArea area, bool vertical)
+		internal static float GetLabelOffsetReference(l.ChartArea area, bool vertical)
 		{
 			return vertical ? 250f : 300f;
 		}
@@ -263,7 +263,7 @@ namespace ato
 		/// 29 February 1900, so serials below 61 are one day off the OLE date), or 2 January
 		/// 1904 in the 1904 system.
 		/// </summary>
-		internal static DateTime zdl(double serial, bool date1904)
+		internal static DateTime SerialToDate(double serial, bool date1904)
 		{
 			if (date1904)
 				serial += 1462.0;
@@ -279,7 +279,7 @@ namespace ato
 		/// <summary>
 		/// The serial number of a date; the inverse of zdl.
 		/// </summary>
-		internal static double zdm(DateTime date, bool date1904)
+		internal static double DateToSerial(DateTime date, bool date1904)
 		{
 			double serial = date.ToOADate();
 			if (date1904)
@@ -293,7 +293,7 @@ namespace ato
 		/// The value as a whole number when it is one or reads as one (numbers and numeric
 		/// text), else the fallback.
 		/// </summary>
-		internal static int zdn(object value, int fallback)
+		internal static int ToIntOrDefault(object value, int fallback)
 		{
 			if (value == null)
 				return fallback;
@@ -327,7 +327,7 @@ namespace ato
 		/// Sets up a category axis for its categories: with no category labels the slots are
 		/// counted from the longest series, which the axis then keeps as its maximum (yob).
 		/// </summary>
-		internal static void zcq(bgq.Axis axis, ArrayList categories, App.Charting4.SeriesCollection series)
+		internal static void SetUpCategoryAxis(bgq.Axis axis, ArrayList categories, App.Charting4.SeriesCollection series)
 		{
 			if (categories != null && categories.Count > 0)
 			{
@@ -346,11 +346,11 @@ namespace ato
 		/// Sets up the axes of a chart group from its first series: XY and radar series are
 		/// plotted on the tick marks of their category axis, the others between them.
 		/// </summary>
-		internal static void zcv(bgq.Axis categoryAxis, bgq.Axis valueAxis, App.Charting4.SeriesCollection series, age.ChartSeries first)
+		internal static void SetUpAxes(bgq.Axis categoryAxis, bgq.Axis valueAxis, App.Charting4.SeriesCollection series, age.ChartSeries first)
 		{
 			if (series.Count == 0 || first == null)
 				return;
-			if (first.method_38() || first.method_36())
+			if (first.IsXYType() || first.IsRadarType())
 				categoryAxis.AxisBetweenCategories = false;
 			if (first.IsLinearGauge() && valueAxis.imethod_5())
 			{
@@ -365,7 +365,7 @@ namespace ato
 		/// value the height of its own piece, both cut to the axis range; false when the piece
 		/// lies wholly outside it.
 		/// </summary>
-		internal static bool zdd(ref double value, out double baseValue, IList seriesList, int seriesIndex, int pointIndex, double max, double min)
+		internal static bool TryStackValue(ref double value, out double baseValue, IList seriesList, int seriesIndex, int pointIndex, double max, double min)
 		{
 			double bottom = StackBase(seriesList, seriesIndex, pointIndex, value);
 			double top = bottom + value;
@@ -382,14 +382,14 @@ namespace ato
 		/// </summary>
 		internal static bool TryGetStackedValue(ref double value, out double stackTop, IList seriesList, int seriesIndex, int pointIndex, double max, double min)
 		{
-			return zdd(ref value, out stackTop, seriesList, seriesIndex, pointIndex, max, min);
+			return TryStackValue(ref value, out stackTop, seriesList, seriesIndex, pointIndex, max, min);
 		}
 
 		/// <summary>
 		/// Sum of the absolute values of all series at the category, the 100% of a percent
 		/// stacked bar.
 		/// </summary>
-		internal static double zde(IList seriesList, int pointIndex)
+		internal static double SumAbsoluteValues(IList seriesList, int pointIndex)
 		{
 			double total = 0.0;
 			for (int i = 0; i < seriesList.Count; i++)
@@ -405,7 +405,7 @@ namespace ato
 		/// As zdd for a percent stacked bar: the stack is cut to the axis range in percent of
 		/// total, and the top and height are given back as values.
 		/// </summary>
-		internal static bool zdf(ref double value, out double baseValue, IList seriesList, int seriesIndex, int pointIndex, bgq.Axis axis, double total)
+		internal static bool TryStackPercentValue(ref double value, out double baseValue, IList seriesList, int seriesIndex, int pointIndex, bgq.Axis axis, double total)
 		{
 			double bottom = StackBase(seriesList, seriesIndex, pointIndex, value);
 			baseValue = bottom + value;
@@ -462,7 +462,7 @@ namespace ato
 		/// (X bars of a horizontal bar chart) up and down from each point, X bars to the sides,
 		/// each side only when DisplayType asks for it, with a short cap at each end.
 		/// </summary>
-		internal static void zcp(Graphics2.RenderContext context, bdw.ErrorBar errorBar, Stacking.ChartType type, Rectangle plot)
+		internal static void DrawErrorBars(Graphics2.RenderContext context, bdw.ErrorBar errorBar, Stacking.ChartType type, Rectangle plot)
 		{
 			if (errorBar == null)
 				return;

@@ -30,7 +30,7 @@ namespace atu
 		/// Comparison operator of a conditional format rule: 1 between to 8 less or equal, the same
 		/// numbers as the operator's values. Anything else gives None.
 		/// </summary>
-		internal static DataType mfn(int code)
+		internal static DataType ToConditionOperator(int code)
 		{
 			if (code >= 1 && code <= 8)
 			{
@@ -39,7 +39,7 @@ namespace atu
 			return DataType.None;
 		}
 
-		internal static int mfo(DataType kind)
+		internal static int EncodeConditionOperator(DataType kind)
 		{
 			int code = (int)kind;
 			if (code >= 1 && code <= 8)
@@ -227,7 +227,7 @@ namespace atu
 			}
 		}
 
-		internal static byte mgh(CriterionOperator op)
+		internal static byte EncodeComparison(CriterionOperator op)
 		{
 			switch (op)
 			{
@@ -260,7 +260,7 @@ namespace atu
 			return AreaKind.Year;
 		}
 
-		internal static int mgj(AreaKind kind)
+		internal static int EncodeDatePrecision(AreaKind kind)
 		{
 			int code = (int)kind;
 			if (code >= 0 && code <= 5)
@@ -276,7 +276,7 @@ namespace atu
 		/// template's parameter, the reverse of what LoginPackets.AuthPacket writes. The top-N
 		/// flags are bits 8 and 16 of byte 28.
 		/// </summary>
-		internal static void mgk(byte[] data, int type, int template, int parameter, App.Spreadsheet2.CellValue value)
+		internal static void ReadRuleKind(byte[] data, int type, int template, int parameter, App.Spreadsheet2.CellValue value)
 		{
 			switch (type)
 			{
@@ -414,7 +414,7 @@ namespace atu
 		/// them 0 number, 1 lowest, 2 highest, 3 formula, 4 percent, 5 percentile, 6 and 7
 		/// automatic.
 		/// </summary>
-		internal static btf.BtfKind mgl(int code)
+		internal static btf.BtfKind ToValueObjectKind(int code)
 		{
 			switch (code)
 			{
@@ -466,7 +466,7 @@ namespace atu
 		/// <summary>
 		/// Type of a table: 0 worksheet, 1 XML map, 2 query table.
 		/// </summary>
-		internal static object mgn(int code)
+		internal static object ToTableType(int code)
 		{
 			return (jp.MarkerKind)code;
 		}
@@ -474,7 +474,7 @@ namespace atu
 		/// <summary>
 		/// Totals row function of a table column, 0 none to 9 custom, by number.
 		/// </summary>
-		internal static StyleKind mgp(int code)
+		internal static StyleKind ToTotalsFunction(int code)
 		{
 			return (StyleKind)code;
 		}
@@ -483,7 +483,7 @@ namespace atu
 		/// Source type of a pivot cache: 0 worksheet, 1 external, 2 consolidation, 3 scenario,
 		/// which the model numbers from 1.
 		/// </summary>
-		internal static BitDepth mgu(int code)
+		internal static BitDepth ToPivotSourceType(int code)
 		{
 			return (BitDepth)(code + 1);
 		}
@@ -491,7 +491,7 @@ namespace atu
 		/// <summary>
 		/// Grouping of a pivot field range: 0 numeric, 1 seconds to 7 years, by number.
 		/// </summary>
-		internal static CellKind mgx(byte code)
+		internal static CellKind ToFieldGrouping(byte code)
 		{
 			return (CellKind)code;
 		}

@@ -7,23 +7,23 @@ namespace atx
 	/// </summary>
 	internal class BuildOptions
 	{
-		internal string mxt;
-		internal bool mxu = true;
-		internal bool mxv = true;
+		internal string Path;
+		internal bool AdvanceAfterTime = true;
+		internal bool AdvanceOnClick = true;
 
 		internal string FileName
 		{
-			get { return this.mxt; }
+			get { return this.Path; }
 		}
 
-		internal bool mxw()
+		internal bool AdvancesAfterTime()
 		{
-			return this.mxu;
+			return this.AdvanceAfterTime;
 		}
 
-		internal bool mxy()
+		internal bool AdvancesOnClick()
 		{
-			return this.mxv;
+			return this.AdvanceOnClick;
 		}
 	}
 }

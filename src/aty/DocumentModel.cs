@@ -27,7 +27,7 @@ namespace aty
 		/// <summary>
 		/// Opens the file at source for reading; path becomes source.
 		/// </summary>
-		internal virtual Stream nkl(ref string path, string source)
+		internal virtual Stream OpenStream(ref string path, string source)
 		{
 			path = source;
 			return new FileStream(source, FileMode.Open, FileAccess.Read);

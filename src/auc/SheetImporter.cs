@@ -35,7 +35,7 @@ namespace auc
 		/// Fills the target from the bytes of the part; idMap holds the part's relationships by id
 		/// (null when the part has none). Null data leaves the target as it is.
 		/// </summary>
-		internal void ajyj(byte[] data, Hashtable idMap)
+		internal void Read(byte[] data, Hashtable idMap)
 		{
 			if (data == null)
 			{

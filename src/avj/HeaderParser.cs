@@ -8,7 +8,7 @@ namespace avj
 		/// <summary>
 		/// True when the line is a part boundary, that is, contains the (non-empty) boundary.
 		/// </summary>
-		internal static bool nlr(string line, string boundary)
+		internal static bool IsBoundary(string line, string boundary)
 		{
 			return line != null && boundary != null && boundary.Length != 0 && line.IndexOf(boundary) != -1;
 		}
@@ -17,7 +17,7 @@ namespace avj
 		/// The value of a header line: what follows its first colon, without surrounding white
 		/// space. A line without a colon gives an empty string.
 		/// </summary>
-		internal static string nls(string line)
+		internal static string GetHeaderValue(string line)
 		{
 			int colon = line.IndexOf(':');
 			if (colon < 0)

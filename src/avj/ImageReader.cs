@@ -14,7 +14,7 @@ namespace avj
 		/// and "=" at the end of a line joins it to the next. The result is positioned at its
 		/// start.
 		/// </summary>
-		internal static Stream nko(Stream source, Encoding encoding)
+		internal static Stream DecodeQuotedPrintable(Stream source, Encoding encoding)
 		{
 			StreamReader reader = new StreamReader(source, encoding);
 			MemoryStream result = new MemoryStream();

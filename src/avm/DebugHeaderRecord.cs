@@ -15,7 +15,7 @@ namespace avm
 			SetPacketId(24);
 			bool builtIn = name.GetKind() == ev.FieldKind.BuiltIn;
 			string text = name.GetSpeciesNameRaw() == null ? "" : name.GetSpeciesNameRaw();
-			byte[] nameBytes = builtIn ? new byte[] { name.GetSpeciesIndex() } : aon.StringEncoder.aehy(text);
+			byte[] nameBytes = builtIn ? new byte[] { name.GetSpeciesIndex() } : aon.StringEncoder.EncodeCharacters(text);
 			byte[] formula = name.ExtractRawBytes();
 			if (formula == null)
 			{

@@ -12,15 +12,15 @@ namespace awh {
 		/// <summary>
 		/// Custom when the bars have a border.
 		/// </summary>
-		internal zx.dbw kln() => mode;
+		internal zx.dbw GetMode() => mode;
 
-		internal void klo(zx.dbw value) {
+		internal void SetMode(zx.dbw value) {
 			mode = value;
 		}
 
-		internal Fills.ColorChoice method_0() => color;
+		internal Fills.ColorChoice GetColor() => color;
 
-		internal void method_1(Fills.ColorChoice value) {
+		internal void SetColor(Fills.ColorChoice value) {
 			color.CopyFrom(value);
 		}
 

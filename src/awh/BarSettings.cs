@@ -36,16 +36,16 @@ namespace awh {
 		/// <summary>
 		/// A new rule whose bars run from the lowest to the highest value.
 		/// </summary>
-		internal static BarSettings kmo(Metadata7.Workbook2 workbook, App.Spreadsheet2.CellValue owner) {
+		internal static BarSettings CreateDefault(Metadata7.Workbook2 workbook, App.Spreadsheet2.CellValue owner) {
 			BarSettings bar = new BarSettings(workbook, owner);
 			bar.klp = new App.Charting.Data.CellData(owner, btf.BtfKind.Min, null);
 			bar.klq = new App.Charting.Data.CellData(owner, btf.BtfKind.Max, null);
 			return bar;
 		}
 
-		internal App.Charting.Data.CellData kmp() => klp;
+		internal App.Charting.Data.CellData GetMinimum() => klp;
 
-		internal App.Charting.Data.CellData kmq() => klq;
+		internal App.Charting.Data.CellData GetMaximum() => klq;
 
 		internal App.Charting.Data.CellData Minimum => klp;
 
@@ -54,73 +54,73 @@ namespace awh {
 		/// <summary>
 		/// The length of the shortest bar in percent of the cell width.
 		/// </summary>
-		internal int kmv() => minLength;
+		internal int GetMinLength() => minLength;
 
-		internal void kmw(int value) {
+		internal void SetMinLength(int value) {
 			minLength = value;
 		}
 
 		/// <summary>
 		/// The length of the longest bar in percent of the cell width.
 		/// </summary>
-		internal int kmx() => maxLength;
+		internal int GetMaxLength() => maxLength;
 
-		internal void kmy(int value) {
+		internal void SetMaxLength(int value) {
 			maxLength = value;
 		}
 
 		/// <summary>
 		/// True when the cell value is shown beside the bar.
 		/// </summary>
-		internal bool kmz() => showValue;
+		internal bool IsValueShown() => showValue;
 
-		internal void kna(bool value) {
+		internal void SetValueShown(bool value) {
 			showValue = value;
 		}
 
-		internal bnc.dby kmh() => gradient;
+		internal bnc.dby GetGradient() => gradient;
 
-		internal void kmi(bnc.dby value) {
+		internal void SetGradient(bnc.dby value) {
 			gradient = value;
 		}
 
-		internal jf.AlignmentKind kmj() => direction;
+		internal jf.AlignmentKind GetDirection() => direction;
 
-		internal void kmk(jf.AlignmentKind value) {
+		internal void SetDirection(jf.AlignmentKind value) {
 			direction = value;
 		}
 
-		internal axv.AxvKind kmf() => axisPosition;
+		internal axv.AxvKind GetAxisPosition() => axisPosition;
 
-		internal void kmg(axv.AxvKind value) {
+		internal void SetAxisPosition(axv.AxvKind value) {
 			axisPosition = value;
 		}
 
 		internal Fills.ColorChoice GetFillColor() => fillColor;
 
-		internal void method_5(Fills.ColorChoice value) {
+		internal void SetFillColor(Fills.ColorChoice value) {
 			fillColor.CopyFrom(value);
 		}
 
-		internal System.Drawing.Color kmt() => fillColor.ToColor(workbook);
+		internal System.Drawing.Color GetResolvedFillColor() => fillColor.ToColor(workbook);
 
 		/// <summary>
 		/// The colour of the axis between negative and positive bars.
 		/// </summary>
-		internal Fills.ColorChoice method_0() => axisColor;
+		internal Fills.ColorChoice GetAxisColor() => axisColor;
 
-		internal void method_1(Fills.ColorChoice value) {
+		internal void SetAxisColor(Fills.ColorChoice value) {
 			axisColor.CopyFrom(value);
 		}
 
-		internal BarBorder kml() => border;
+		internal BarBorder GetBorder() => border;
 
-		internal NegativeBarFormat kmm() => negative;
+		internal NegativeBarFormat GetNegativeFormat() => negative;
 
 		/// <summary>
 		/// Copies source, its values moved by rowOffset and columnOffset as the rule is copied.
 		/// </summary>
-		internal void kmn(BarSettings source, Display2.DisplayState state, int rowOffset, int columnOffset) {
+		internal void CopyFrom(BarSettings source, Display2.DisplayState state, int rowOffset, int columnOffset) {
 			if (source.klp != null) {
 				klp = new App.Charting.Data.CellData(owner);
 				klp.CopyFrom(source.klp, source.workbook.Worksheets(), workbook.Worksheets(), state, rowOffset, columnOffset);

@@ -12,27 +12,27 @@ namespace awh {
 		internal NegativeBarFormat() {
 		}
 
-		internal bno.dbz knn() => fillMode;
+		internal bno.dbz GetFillMode() => fillMode;
 
-		internal void kno(bno.dbz value) {
+		internal void SetFillMode(bno.dbz value) {
 			fillMode = value;
 		}
 
-		internal bno.dbz knj() => borderMode;
+		internal bno.dbz GetBorderMode() => borderMode;
 
-		internal void knk(bno.dbz value) {
+		internal void SetBorderMode(bno.dbz value) {
 			borderMode = value;
 		}
 
-		internal Fills.ColorChoice method_0() => fillColor;
+		internal Fills.ColorChoice GetFillColor() => fillColor;
 
-		internal void method_1(Fills.ColorChoice value) {
+		internal void SetFillColor(Fills.ColorChoice value) {
 			fillColor.CopyFrom(value);
 		}
 
-		internal Fills.ColorChoice method_2() => borderColor;
+		internal Fills.ColorChoice GetBorderColor() => borderColor;
 
-		internal void method_3(Fills.ColorChoice value) {
+		internal void SetBorderColor(Fills.ColorChoice value) {
 			borderColor.CopyFrom(value);
 		}
 

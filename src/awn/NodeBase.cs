@@ -27,7 +27,7 @@ namespace awn {
 			get { return aeid; }
 		}
 
-		internal int method_0() {
+		internal int GetObjectNumber() {
 			return aeie;
 		}
 
@@ -41,7 +41,7 @@ namespace awn {
 		/// <summary>
 		/// The number the resource dictionaries name this object by.
 		/// </summary>
-		internal int method_3() {
+		internal int GetResourceNumber() {
 			return aeie;
 		}
 
@@ -49,22 +49,22 @@ namespace awn {
 		/// The name a content stream uses for this object, as the resource dictionary lists it.
 		/// </summary>
 		internal string GetResourceName() {
-			return string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", method_3());
+			return string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", GetResourceNumber());
 		}
 
 		/// <summary>
 		/// The resource list of a page this object is named in.
 		/// </summary>
-		internal virtual bxa.RecordKind vmethod_0() {
+		internal virtual bxa.RecordKind GetResourceKind() {
 			return bxa.RecordKind.XObject;
 		}
 
 		internal virtual bxa.RecordKind GetRecordKind() {
-			return vmethod_0();
+			return GetResourceKind();
 		}
 
 		internal virtual bxa.RecordKind GetEncoding() {
-			return vmethod_0();
+			return GetResourceKind();
 		}
 
 		/// <summary>

@@ -13,7 +13,7 @@ namespace axa
 		/// <summary>
 		/// The row stored at offset, resolved against baseRow when the flags mark it relative.
 		/// </summary>
-		internal static int aehf(byte[] data, int offset, int baseRow, byte flags)
+		internal static int ReadRow(byte[] data, int offset, int baseRow, byte flags)
 		{
 			if ((flags & 128) == 0)
 			{
@@ -26,7 +26,7 @@ namespace axa
 		/// The column stored in the byte at offset, resolved against baseColumn when the flags mark
 		/// it relative.
 		/// </summary>
-		internal static int aehg(byte[] data, int offset, int baseColumn, byte flags)
+		internal static int ReadColumn(byte[] data, int offset, int baseColumn, byte flags)
 		{
 			if ((flags & 64) == 0)
 			{

@@ -26,7 +26,7 @@ namespace axz {
 		/// True when the value is stored after the fixed part of the table (text, binary data, a
 		/// hyperlink or an array) rather than in the entry's own four bytes.
 		/// </summary>
-		internal bool method_0() {
+		internal bool IsComplex() {
 			switch (type) {
 				case PropertyType.Complex:
 				case PropertyType.ComplexArray:
@@ -40,15 +40,15 @@ namespace axz {
 			}
 		}
 
-		internal ushort method_1() {
+		internal ushort GetId() {
 			return id;
 		}
 
-		internal PropertyType method_2() {
+		internal PropertyType GetPropertyType() {
 			return type;
 		}
 
-		internal void method_3(PropertyType value) {
+		internal void SetPropertyType(PropertyType value) {
 			type = value;
 		}
 
@@ -56,7 +56,7 @@ namespace axz {
 			return value;
 		}
 
-		internal void method_5(object value) {
+		internal void SetRawValue(object value) {
 			this.value = value;
 		}
 	}

@@ -49,7 +49,7 @@ namespace aya {
 		/// defaultFont (the workbook's default font when null), and each run of the packed run
 		/// records (a 16-bit start position and a 16-bit font index each) takes its font.
 		/// </summary>
-		internal static ArrayList pqk(Segments.SegmentMap map, App.Formatting2.CellFormat defaultFont, Metadata7.Workbook2 book) {
+		internal static ArrayList SplitRuns(Segments.SegmentMap map, App.Formatting2.CellFormat defaultFont, Metadata7.Workbook2 book) {
 			ArrayList items = new ArrayList();
 			string text = map.Name ?? "";
 			byte[] runs = map.RunData;

@@ -36,7 +36,7 @@ namespace ayc
 		/// <summary>
 		/// Right edge of the plot.
 		/// </summary>
-		internal float method_2()
+		internal float GetRight()
 		{
 			return left + width;
 		}
@@ -70,7 +70,7 @@ namespace ayc
 		/// Spacing between two bars of one category from the last aapc call: negative when they
 		/// overlap.
 		/// </summary>
-		internal float aapd()
+		internal float GetBarGap()
 		{
 			return barGap;
 		}

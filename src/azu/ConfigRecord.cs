@@ -16,10 +16,10 @@ namespace azu
 			{
 				user = user.Substring(0, 255);
 			}
-			byte[] name = aon.StringEncoder.aehy(user);
+			byte[] name = aon.StringEncoder.EncodeCharacters(user);
 			SetPayloadLength((short)(7 + name.Length));
 			Payload = new byte[GetPayloadLength()];
-			Payload[0] = (byte)(workbook.GetSettings().qsd() ? 1 : 0);
+			Payload[0] = (byte)(workbook.GetSettings().IsWriteProtected() ? 1 : 0);
 			Array.Copy(BitConverter.GetBytes((ushort)user.Length), 0, Payload, 4, 2);
 			Payload[6] = (byte)(name.Length == user.Length ? 0 : 1);
 			Array.Copy(name, 0, Payload, 7, name.Length);

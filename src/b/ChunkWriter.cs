@@ -13,7 +13,7 @@ namespace b
 		/// <summary>
 		/// Bytes of the payload in use.
 		/// </summary>
-		internal int asux;
+		internal int PayloadLength;
 
 		/// <summary>
 		/// The drawing's opening records, made by asvb for the first shape.
@@ -29,7 +29,7 @@ namespace b
 		/// The payload is count bytes of data from offset, such as a piece of a record kept as
 		/// read.
 		/// </summary>
-		internal void asuy(byte[] data, int offset, int count)
+		internal void SetData(byte[] data, int offset, int count)
 		{
 			byte[] payload = new byte[count];
 			Array.Copy(data, offset, payload, 0, count);
@@ -39,7 +39,7 @@ namespace b
 		/// <summary>
 		/// The payload is the empty client text box record that goes before a text object record.
 		/// </summary>
-		internal void asuz()
+		internal void SetEmptyTextBox()
 		{
 			byte[] payload = new byte[8];
 			payload[2] = 0x0D;
@@ -51,7 +51,7 @@ namespace b
 		/// The whole drawing of items in one payload: the opening records, then every shape, the
 		/// shapes of a group right after the group.
 		/// </summary>
-		internal void asva(gl.ItemList items)
+		internal void SetDrawing(gl.ItemList items)
 		{
 			ArrayList parts = new ArrayList();
 			int size = 0;
@@ -86,7 +86,7 @@ namespace b
 		/// group container and the top group shape) sized for all shapes of items, and returns
 		/// their length; the next shape written carries them in front of it.
 		/// </summary>
-		internal int asvb(gl.ItemList items, bwf.DrawingObject first)
+		internal int PrepareHeader(gl.ItemList items, bwf.DrawingObject first)
 		{
 			this.header = this.BuildHeader(items);
 			return this.header.Length;
@@ -96,7 +96,7 @@ namespace b
 		/// A control in a cell row spanning the columns column to nextColumn - 1: a shape with the
 		/// cell's shape id and a client anchor over those cells, 90 bytes.
 		/// </summary>
-		internal void asvd(Cells2.FormulaCell cell, int headerSize, int row, int column, int nextColumn)
+		internal void SetControlShape(Cells2.FormulaCell cell, int headerSize, int row, int column, int nextColumn)
 		{
 			byte[] payload = new byte[headerSize + 90];
 			this.CopyHeader(payload, headerSize);
@@ -147,16 +147,16 @@ namespace b
 		/// <summary>
 		/// A control in one cell.
 		/// </summary>
-		internal void asve(Cells2.FormulaCell cell, int headerSize, int row, byte column)
+		internal void SetControlShape(Cells2.FormulaCell cell, int headerSize, int row, byte column)
 		{
-			this.asvd(cell, headerSize, row, column, column + 1);
+			this.SetControlShape(cell, headerSize, row, column, column + 1);
 		}
 
 		/// <summary>
 		/// One shape: a group opens its group container here and is pushed on groupStack (its
 		/// children follow in later records); any other shape is one shape container.
 		/// </summary>
-		internal void asvf(bwf.DrawingObject item, int headerSize, ArrayList groupStack)
+		internal void SetShape(bwf.DrawingObject item, int headerSize, ArrayList groupStack)
 		{
 			byte[] shape = this.BuildShape(item);
 			byte[] payload;
@@ -183,7 +183,7 @@ namespace b
 		/// <summary>
 		/// Writes the drawing record: the record id, the payload length and the payload.
 		/// </summary>
-		internal void asvg(BinaryIo.ByteStreamWriter writer)
+		internal void WriteRecord(BinaryIo.ByteStreamWriter writer)
 		{
 			this.WriteTo(writer);
 		}
@@ -191,7 +191,7 @@ namespace b
 		private void SetBody(byte[] payload)
 		{
 			this.SetPayload(payload);
-			this.asux = payload.Length;
+			this.PayloadLength = payload.Length;
 		}
 
 		private void CopyHeader(byte[] payload, int headerSize)

@@ -21,17 +21,17 @@ namespace bbi
 			this.signingTime = DateTime.Now;
 		}
 
-		internal X509Certificate2 afko()
+		internal X509Certificate2 GetCertificate()
 		{
 			return this.certificate;
 		}
 
-		internal string afkq()
+		internal string GetComment()
 		{
 			return this.comment;
 		}
 
-		internal DateTime afks()
+		internal DateTime GetSigningTime()
 		{
 			return this.signingTime;
 		}

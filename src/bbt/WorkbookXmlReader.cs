@@ -335,7 +335,7 @@ namespace bbt
             RowSet rows = link.GetOrCreateRow(EnumTextMapper.ParseInt(sheetId));
             string attributeValue = reader.GetAttribute(FeatureFlags.atbh(559762));
             if (attributeValue != null)
-                rows.Attributes.aedi(AttributeKind.RefreshError, attributeValue);
+                rows.Attributes.SetValue(AttributeKind.RefreshError, attributeValue);
             if (reader.IsEmptyElement)
             {
                 reader.Skip();

@@ -898,7 +898,7 @@ namespace bgq
 			{
 				if (disposing)
 				{
-					title.method_0().Dispose();
+					title.GetFrameFill().Dispose();
 					displayUnit.method_2().Dispose();
 				}
 				disposed = true;

@@ -29,12 +29,12 @@ namespace bjl
 		/// A source whose last path segment names a part opens that part, rewound; any other
 		/// source is opened as a file.
 		/// </summary>
-		internal override Stream nkl(ref string path, string source)
+		internal override Stream OpenStream(ref string path, string source)
 		{
 			Stream part = FindPart(source);
 			if (part == null)
 			{
-				return base.nkl(ref path, source);
+				return base.OpenStream(ref path, source);
 			}
 			path = source;
 			if (part.CanSeek)

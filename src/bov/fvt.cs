@@ -134,11 +134,11 @@ namespace bov
 			Array.Copy(BitConverter.GetBytes(this.book.FirstVisibleIndex()), 0, view.lhs, 20, 4);
 			Array.Copy(BitConverter.GetBytes(this.book.GetActiveSheetIndex()), 0, view.lhs, 24, 4);
 			int flags = 0;
-			if (settings.qsj())
+			if (settings.IsWindowHidden())
 			{
 				flags |= 1;
 			}
-			if (settings.qsh())
+			if (settings.IsWindowIconic())
 			{
 				flags |= 4;
 			}

@@ -2165,14 +2165,14 @@ namespace bpr
 			if(this.PeekItems() != null && this.PeekItems().Count > 0)
 				this.Items.vhi();
 			aq.AxisTitle lv = this.PeekXLabels();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Transcoding.Transcoder.Encode(lv.rvc , -1 , 0 , 0 , false);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Transcoding.Transcoder.Encode(lv.CompiledLinkedSource , -1 , 0 , 0 , false);
 			lv = this.chartTitleAxis.TitleInternal();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Transcoding.Transcoder.Encode(lv.rvc, -1 , 0 , 0 , false);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Transcoding.Transcoder.Encode(lv.CompiledLinkedSource, -1 , 0 , 0 , false);
 			lv = this.xAxisTitle.TitleInternal();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Transcoding.Transcoder.Encode(lv.rvc, -1 , 0 , 0 , false);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Transcoding.Transcoder.Encode(lv.CompiledLinkedSource, -1 , 0 , 0 , false);
 
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
@@ -2230,14 +2230,14 @@ namespace bpr
 			if(this.PeekItems() != null && this.PeekItems().Count > 0)
 				this.Items.vhh();
 			aq.AxisTitle lv = this.PeekXLabels();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Recoding.BlockTranscoder.Decode(lv.rvc , -1);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Recoding.BlockTranscoder.Decode(lv.CompiledLinkedSource , -1);
 			lv = this.chartTitleAxis.TitleInternal();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Recoding.BlockTranscoder.Decode(lv.rvc, -1);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Recoding.BlockTranscoder.Decode(lv.CompiledLinkedSource, -1);
 			lv = this.xAxisTitle.TitleInternal();
-			if( lv != null && lv.rvc != null)
-				lv.rvc = App.Recoding.BlockTranscoder.Decode(lv.rvc, -1);
+			if( lv != null && lv.CompiledLinkedSource != null)
+				lv.CompiledLinkedSource = App.Recoding.BlockTranscoder.Decode(lv.CompiledLinkedSource, -1);
 			for(int i=0; i<this.seriesCells.Count ; i++)
 			{
 				ae.Cell series = this.seriesCells.Get(i);
@@ -2248,26 +2248,26 @@ namespace bpr
 					series.seq( App.Recoding.BlockTranscoder.Decode(recordWithFure , -1));
 				}
 				if(series.GetCategories() != null)
-					series.method_19(((afq.ModernRenderer)series.GetCategories()).ajjq());
+					series.method_19(((afq.ModernRenderer)series.GetCategories()).ToLegacy());
 				if(series.GetValues() != null)
-					series.method_17(((afq.ModernRenderer)series.GetValues()).ajjq());
+					series.method_17(((afq.ModernRenderer)series.GetValues()).ToLegacy());
 				if(series.GetBubbleSizes() != null)
-					series.method_21(((afq.ModernRenderer)series.GetBubbleSizes()).ajjq());
+					series.method_21(((afq.ModernRenderer)series.GetBubbleSizes()).ToLegacy());
 				if(series.PeekXErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
 					if(series1.GetLabelRange() != null)
-						series1.SetLabelRange(((afq.ModernRenderer)series1.GetLabelRange()).ajjq());
+						series1.SetLabelRange(((afq.ModernRenderer)series1.GetLabelRange()).ToLegacy());
 					if(series1.GetValueRange() != null)
-						series1.SetValueRange(((afq.ModernRenderer)series1.GetValueRange()).ajjq());
+						series1.SetValueRange(((afq.ModernRenderer)series1.GetValueRange()).ToLegacy());
 				}
 				if(series.PeekYErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series2 = series.PeekYErrorBar();
 					if(series2.GetLabelRange() != null)
-						series2.SetLabelRange(((afq.ModernRenderer)series2.GetLabelRange()).ajjq());
+						series2.SetLabelRange(((afq.ModernRenderer)series2.GetLabelRange()).ToLegacy());
 					if(series2.GetValueRange() != null)
-						series2.SetValueRange(((afq.ModernRenderer)series2.GetValueRange()).ajjq());
+						series2.SetValueRange(((afq.ModernRenderer)series2.GetValueRange()).ToLegacy());
 				}
 				if(series.PeekConnectors() != null)
 				{

@@ -482,7 +482,7 @@ namespace bwf {
 					return;
 				}
 				bool isFormula;
-				byte[] bytes = agl.BinaryChecker.aolc(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
+				byte[] bytes = agl.BinaryChecker.EncodeReference(GetWorkbook(), GetSheet().Position(), value, false, true, false, out isFormula);
 				kti = isFormula ? bytes : null;
 			}
 		}

@@ -22,7 +22,7 @@ namespace cc
 			this.gradient = gradient;
 		}
 
-		internal override bxa.RecordKind vmethod_0()
+		internal override bxa.RecordKind GetResourceKind()
 		{
 			return bxa.RecordKind.Shading;
 		}

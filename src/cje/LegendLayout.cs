@@ -44,7 +44,7 @@ namespace cje
             for (int i = 0; i < seriesList.Count; i++)
             {
                 age.ChartSeries ser = seriesList.SeriesAt(i);
-                if (ser.GetLineFormat().IsVisible() && !UsesBoxSymbol(ser.Type) && !ser.method_37())
+                if (ser.GetLineFormat().IsVisible() && !UsesBoxSymbol(ser.Type) && !ser.IsBubbleType())
                 {
                     bar = true;
                     break;
@@ -163,7 +163,7 @@ namespace cje
                 RectangleF rect = new RectangleF(bounds.X,
                     bounds.Y + bounds.Height / 2 - width / 2,
                     width, width);
-                Charting.Fills.FillHelper.FillRectangleArea(context, rect, series.method_7());
+                Charting.Fills.FillHelper.FillRectangleArea(context, rect, series.GetFill());
                 Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, series.GetLineFormat());
                 return;
             }
@@ -179,7 +179,7 @@ namespace cje
                 float x = bounds.X + bounds.Width / 2;
                 float y = bounds.Y + bounds.Height / 2;
                 float size;
-                if (series.method_8().MarkerSize == 0)
+                if (series.GetMarker().MarkerSize == 0)
                     size = bounds.Height * SymbolScale;
                 else
                 {
@@ -189,7 +189,7 @@ namespace cje
                     // A marker that already fits within 40% of the height keeps its own MarkerSize
                     // unchanged.
                     if (s <= bounds.Height * SymbolScale)
-                        size = series.method_8().MarkerSize;
+                        size = series.GetMarker().MarkerSize;
                     else
                     {
                         // A larger marker grows the base size by at most double, because d is
@@ -207,8 +207,8 @@ namespace cje
                 // The computed size is written back to the series marker, so the next call starts
                 // from this value instead of the one the series had before. DrawItemSymbol
                 // computes the same size but never stores it.
-                series.method_8().MarkerSize = (int)size;
-                DrawMarker(context, x, y, series.method_8(), series.method_8().MarkerSize, true);
+                series.GetMarker().MarkerSize = (int)size;
+                DrawMarker(context, x, y, series.GetMarker(), series.GetMarker().MarkerSize, true);
             }
         }
         internal static nc.MarkerStyle GetMarkerStyle(age.ChartSeries series, int index)
@@ -524,11 +524,11 @@ namespace cje
             int plotHeight = legend.method_0().DrawBounds.Height;
 
             // count number of columns for the legend. Must be at least 1 column
-            int columns = ato.ChartMath.zct((plotWidth - LegendPadding) / (float)entryWidth);
+            int columns = ato.ChartMath.RoundDown((plotWidth - LegendPadding) / (float)entryWidth);
             if (columns < 1)
                 columns = 1;
 
-            int rows = ato.ChartMath.zcs((float)countLeg / columns);
+            int rows = ato.ChartMath.RoundUp((float)countLeg / columns);
 
             // now find out how much space we have left - divide this evenly between
             // legend entries - this way our legend will be centered
@@ -724,18 +724,18 @@ namespace cje
                 labelSpacing = (int)(maxMarkerSize.Width + maxSeriesSize.Width + 2 * legendLabelSpacing);
 
                 // count number of columns for the legend. Must be at least 1 column
-                columns = ato.ChartMath.zct((float)maxMarkerWidth / (float)labelSpacing);
+                columns = ato.ChartMath.RoundDown((float)maxMarkerWidth / (float)labelSpacing);
                 if (columns < 1)
                     columns = 1;
 
-                rows = ato.ChartMath.zcs((float)countLeg / (float)columns);
+                rows = ato.ChartMath.RoundUp((float)countLeg / (float)columns);
 
                 // now find out how much space we have left - divide this evenly between
                 // legend entries - this way our legend will be centered
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - maxSeriesSize.Height * rows) / rows;
                 // Lines needed for the tallest label decide which minimum row gap applies below.
-                maxLinesPerSeries = ato.ChartMath.zcs(maxSeriesSize.Height / legend.method_0().GetFontHeight());
+                maxLinesPerSeries = ato.ChartMath.RoundUp(maxSeriesSize.Height / legend.method_0().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -816,8 +816,8 @@ namespace cje
                 }
                 else
                 {
-                    float width = ato.ChartMath.zcs(maxLabelSize.Width);
-                    float height = ato.ChartMath.zcs(maxLabelSize.Height);
+                    float width = ato.ChartMath.RoundUp(maxLabelSize.Width);
+                    float height = ato.ChartMath.RoundUp(maxLabelSize.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
                     context.DrawStringF(text, legend.method_0().Font,
                         new SolidBrush(legend.method_0().FontColor), r, sf);
@@ -839,17 +839,17 @@ namespace cje
         internal static void DrawItemSymbol(Graphics2.RenderContext context, RectangleF bounds, age.ChartSeries series, int index)
         {
             Stacking.ChartType type = series.Type;
-            series.GetChartArea().GetPalette(series.vmethod_7()).GetColor(series.GetIndex());
+            series.GetChartArea().GetPalette(series.UsesStylePalette()).GetColor(series.GetIndex());
             acj.DataPoint labelPoint = series.GetPoints().GetPoint(index);
 
             // If no points, use series coloring
             if (labelPoint == null)
-                labelPoint = series.method_0();
+                labelPoint = series.GetKeyPoint();
 
 
             // A method_37() series draws a square the size of yvw().method_6().method_10(),
             // left-aligned and centred vertically.
-            if (series.method_37())
+            if (series.IsBubbleType())
             {
                 float size = series.GetChartArea().method_6().method_10();
                 RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
@@ -888,7 +888,7 @@ namespace cje
                     float x = bounds.X + bounds.Width / 2;
                     float y = bounds.Y + bounds.Height / 2;
                     float size;
-                    if (series.method_8().MarkerSize == 0)
+                    if (series.GetMarker().MarkerSize == 0)
                         size = bounds.Height * SymbolScale;
                     else
                     {
@@ -896,7 +896,7 @@ namespace cje
                         // DrawMarker and not stored on the series.
                         int s = (int)(series.Marker.MarkerSize * 72 / context.imethod_51());
                         if (s <= bounds.Height * SymbolScale)
-                            size = series.method_8().MarkerSize;
+                            size = series.GetMarker().MarkerSize;
                         else
                         {
                             float d = s / series.GetChartArea().GetDocument().Height;
@@ -986,7 +986,7 @@ namespace cje
             {
                 double value = System.Convert.ToDouble(label.Tag());
                 DateTime date = new DateTime();
-                date = ato.ChartMath.zdl(value, useAxis);
+                date = ato.ChartMath.SerialToDate(value, useAxis);
                 return Evaluation.ExpressionEvaluator.EvaluateFormula(area.vmethod_2(), date, format);
             }
             else
@@ -1110,7 +1110,7 @@ namespace cje
                 width = LegendPadding + columns * data;
                 // Otherwise the height is rows times the label height plus padding on top and
                 // bottom. The check below limits this to half the chart area height.
-                height = ato.ChartMath.zcs((float)countLeg / (float)columns) * (int)maxSeriesSize.Height + 2 * LegendPadding;
+                height = ato.ChartMath.RoundUp((float)countLeg / (float)columns) * (int)maxSeriesSize.Height + 2 * LegendPadding;
                 int maxHeight = legend.ysf().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                 if (height > maxHeight)
                 {
@@ -1125,7 +1125,7 @@ namespace cje
                     {
                         if (d > countLeg)
                             break;
-                        checkValue = ato.ChartMath.zcs((float)d / columns) *
+                        checkValue = ato.ChartMath.RoundUp((float)d / columns) *
                             (int)maxSeriesSize.Height + 2 * LegendPadding;
                         d += columns;
                     }
@@ -1176,8 +1176,8 @@ namespace cje
                     legX = chartWidth - borderX - legendSize.Width;
                     // The legend only drops below the method_12() element when yos() is true.
                     // Otherwise it sits borderX from the top.
-                    if (legend.ysf().method_12().yos() == true)
-                        legY = borderX + legend.ysf().method_12().method_0().yqb.Height + borderY;
+                    if (legend.ysf().method_12().HasText() == true)
+                        legY = borderX + legend.ysf().method_12().GetFrameFill().yqb.Height + borderY;
                     else
                         legY = borderX;
 
@@ -1204,7 +1204,7 @@ namespace cje
                     legX = (chartWidth - legendSize.Width) / 2;
                     // For Top docking the legend is always placed below the method_12() element's
                     // height, without checking yos().
-                    legY = borderX + legend.ysf().method_12().method_0().yqb.Height + borderY;
+                    legY = borderX + legend.ysf().method_12().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
@@ -1369,8 +1369,8 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.TopRight:
                     newX = chartWidth - borderX - legendSize.Width;
-                    if (legend.method_0().GetOwner().method_12().yos() == true)
-                        newY = borderX + legend.method_0().GetOwner().method_12().method_0().yqb.Height + borderY;
+                    if (legend.method_0().GetOwner().method_12().HasText() == true)
+                        newY = borderX + legend.method_0().GetOwner().method_12().GetFrameFill().yqb.Height + borderY;
                     else
                         newY = borderX;
 
@@ -1397,7 +1397,7 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.Top:
                     newX = (chartWidth - legendSize.Width) / 2;
-                    newY = borderX + legend.method_0().GetOwner().method_12().method_0().yqb.Height + borderY;
+                    newY = borderX + legend.method_0().GetOwner().method_12().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
@@ -1429,10 +1429,10 @@ namespace cje
             {
                 Size size = legend.method_0().GetSize();
                 SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.method_0().GetOwner().Width, (float)legend.method_0().GetOwner().Height));
-                int itemWidth = ato.ChartMath.zcs(szMaxMarker.Width + szItems.Width);
+                int itemWidth = ato.ChartMath.RoundUp(szMaxMarker.Width + szItems.Width);
                 // Flags method_6 false when at least two fixed-size items fit across the legend.
                 // size.Width / itemWidth is integer division, so 130 / 60 gives 2.
-                if (ato.ChartMath.zct(size.Width / itemWidth) >= 2)
+                if (ato.ChartMath.RoundDown(size.Width / itemWidth) >= 2)
                     legend.method_6(false);
                 else
                     legend.method_6(true);
@@ -1457,11 +1457,11 @@ namespace cje
 
                 SizeF szMaxLabel = new SizeF(maxMarkerWidth, plotHeight);
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
-                entryWidth = ato.ChartMath.zcs(legendSpacing + szMaxMarker.Width + szMaxSeries.Width);
+                entryWidth = ato.ChartMath.RoundUp(legendSpacing + szMaxMarker.Width + szMaxSeries.Width);
                 // Each item takes its text height plus legendLabelSpacing, with legendSpacing
                 // above and below. Example: 4 items 15 high with spacing 3 and 5 give 10 + 72 =
                 // 82.
-                entryHeight = ato.ChartMath.zcs(2 * legendSpacing + (seriesCount * (szMaxSeries.Height + legendLabelSpacing)));
+                entryHeight = ato.ChartMath.RoundUp(2 * legendSpacing + (seriesCount * (szMaxSeries.Height + legendLabelSpacing)));
 
                 if (entryWidth > maxMarkerWidth)
                     entryWidth = maxMarkerWidth;
@@ -1474,8 +1474,8 @@ namespace cje
             {
                 SizeF szMaxLabel = new SizeF((float)(legend.method_0().GetOwner().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
-                int labelSpacing = ato.ChartMath.zcs(szMaxMarker.Width + szMaxSeries.Width);
-                int columnWidth = ato.ChartMath.zcu(szMaxLabel.Width) - legendSpacing;
+                int labelSpacing = ato.ChartMath.RoundUp(szMaxMarker.Width + szMaxSeries.Width);
+                int columnWidth = ato.ChartMath.RoundToInt(szMaxLabel.Width) - legendSpacing;
                 // Integer division, raised to at least 1 so a single item wider than the row still
                 // gets a column.
                 int columns = columnWidth / labelSpacing;
@@ -1483,13 +1483,13 @@ namespace cje
                     columns = 1;
 
                 SizeF totalLabelSize = MeasureLegendItems(context, legend, szMaxLabel);
-                int totalWidth = ato.ChartMath.zcs(szMaxMarker.Width * seriesCount + totalLabelSize.Width);
+                int totalWidth = ato.ChartMath.RoundUp(szMaxMarker.Width * seriesCount + totalLabelSize.Width);
                 if (totalWidth <= columnWidth)
                 {
                     legend.method_6(false);
 
                     entryWidth = legendSpacing + totalWidth + legendLabelSpacing;
-                    entryHeight = ato.ChartMath.zcs(totalLabelSize.Height + 2 * legendSpacing);
+                    entryHeight = ato.ChartMath.RoundUp(totalLabelSize.Height + 2 * legendSpacing);
                 }
                 else
                 {
@@ -1499,8 +1499,8 @@ namespace cje
                     entryWidth = legendSpacing + columns * labelSpacing + legendLabelSpacing;
 
                     // find out how many rows if only one entry is taking up more than 1 row...
-                    entryHeight = ato.ChartMath.zcs((float)seriesCount / (float)columns) *
-                        (ato.ChartMath.zcs(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
+                    entryHeight = ato.ChartMath.RoundUp((float)seriesCount / (float)columns) *
+                        (ato.ChartMath.RoundUp(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
 
                     int maxHeight = legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                     if (entryHeight > maxHeight)
@@ -1516,8 +1516,8 @@ namespace cje
                         {
                             if (j > seriesCount)
                                 break;
-                            checkValue = ato.ChartMath.zcs((float)j / (float)columns) *
-                                (ato.ChartMath.zcs(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
+                            checkValue = ato.ChartMath.RoundUp((float)j / (float)columns) *
+                                (ato.ChartMath.RoundUp(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
                             j += columns;
                         }
 
@@ -1526,7 +1526,7 @@ namespace cje
                             if (checkValue == maxHeight)
                                 entryHeight = checkValue;
                             else if (checkValue > maxHeight)
-                                entryHeight = checkValue - (ato.ChartMath.zcs(szMaxSeries.Height) + legendLabelSpacing);
+                                entryHeight = checkValue - (ato.ChartMath.RoundUp(szMaxSeries.Height) + legendLabelSpacing);
                         }
                         else
                             entryHeight = checkValue;
@@ -1660,11 +1660,11 @@ namespace cje
                 labelSpacing = (int)(maxMarkerSize.Width + szSeries.Width);
 
                 // count number of columns for the legend. Must be at least 1 column
-                columns = labelSpacing == 0 ? 1 : ato.ChartMath.zct((float)maxMarkerWidth / (float)labelSpacing);
+                columns = labelSpacing == 0 ? 1 : ato.ChartMath.RoundDown((float)maxMarkerWidth / (float)labelSpacing);
                 if (columns < 1)
                     columns = 1;
 
-                rows = ato.ChartMath.zcs((float)countLeg / (float)columns);
+                rows = ato.ChartMath.RoundUp((float)countLeg / (float)columns);
 
                 // if one cookie yields more than on row, must separate cookies more - into a minimum of 2 columns
                 int maxColumns;
@@ -1682,7 +1682,7 @@ namespace cje
                 // legend entries - this way our legend will be centered
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - szSeries.Height * rows) / rows;
-                maxLinesPerItem = ato.ChartMath.zcs(szSeries.Height / legend.method_0().GetFontHeight());
+                maxLinesPerItem = ato.ChartMath.RoundUp(szSeries.Height / legend.method_0().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -1742,7 +1742,7 @@ namespace cje
                     // If the legend is shorter than one text line, the label is measured in a box
                     // one line plus a pixel tall, so the measured width does not collapse.
                     if (tempSize.Height < legend.method_0().GetFontHeight())
-                        tempSize.Height = ato.ChartMath.zcu(legend.method_0().GetFontHeight() + 1);
+                        tempSize.Height = ato.ChartMath.RoundToInt(legend.method_0().GetFontHeight() + 1);
                     SizeF labelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
                         legend.method_0().Font, tempSize);
                     // Advances by symbol, label and two label spacings, the same amounts
@@ -1752,8 +1752,8 @@ namespace cje
                 }
                 else
                 {
-                    float width = ato.ChartMath.zcs(szLabel.Width);
-                    float height = ato.ChartMath.zcs(szLabel.Height);
+                    float width = ato.ChartMath.RoundUp(szLabel.Width);
+                    float height = ato.ChartMath.RoundUp(szLabel.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
                     context.DrawStringF(text, legend.method_0().Font,
                         new SolidBrush(legend.method_0().FontColor), r, sf);
@@ -1789,11 +1789,11 @@ namespace cje
             if (item.GetKind() == brp.SeriesKind.Marker)
             {
                 age.ChartSeries ser = item.GetSeries();
-                if (ser.method_37())
+                if (ser.IsBubbleType())
                 {
                     float size = legend.method_10();
                     RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
-                    using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(ser.method_7(), cookieRect))
+                    using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(ser.GetFill(), cookieRect))
                     {
                         context.iau(cookieBrush, cookieRect);
                     }
@@ -1802,7 +1802,7 @@ namespace cje
                         context.imethod_9(cookiePen, cookieRect);
                     }
                 }
-                else if (ser.method_27())
+                else if (ser.IsDrawnAsLine())
                 {
                     if (ser.GetLineFormat().IsVisible())
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
@@ -1810,7 +1810,7 @@ namespace cje
                             bounds.Y + bounds.Height / 2, ser.GetLineFormat());
 
                     // After the line is drawn, a marker style of None ends the item.
-                    if (ser.method_8().MarkerStyle == nc.MarkerStyle.None)
+                    if (ser.GetMarker().MarkerStyle == nc.MarkerStyle.None)
                     {
                         return;
                     }
@@ -1818,7 +1818,7 @@ namespace cje
                     float x = bounds.X + bounds.Width / 2;
                     float y = bounds.Y + bounds.Height / 2;
                     float size;
-                    if (ser.method_8().MarkerSize == 0)
+                    if (ser.GetMarker().MarkerSize == 0)
                         size = bounds.Height * SymbolScale;
                     else
                     {
@@ -1826,7 +1826,7 @@ namespace cje
                         // 40% of the cell height; for example, a height of 15 gives 6.
                         int s = (int)(ser.Marker.MarkerSize * 72 / context.imethod_51());
                         if (s <= bounds.Height * SymbolScale)
-                            size = ser.method_8().MarkerSize;
+                            size = ser.GetMarker().MarkerSize;
                         else
                         {
                             float d = s / ser.GetChartArea().GetDocument().Height;
@@ -1837,7 +1837,7 @@ namespace cje
                         }
                     }
 
-                    DrawMarker(context, x, y, ser.method_8(), size, true);
+                    DrawMarker(context, x, y, ser.GetMarker(), size, true);
                 }
                 else
                 {
@@ -1848,7 +1848,7 @@ namespace cje
                     RectangleF rect = new RectangleF(bounds.X,
                         bounds.Y + bounds.Height / 2 - height / 2,
                         width, height);
-                    Charting.Fills.FillHelper.FillRectangleArea(context, rect, ser.method_7());
+                    Charting.Fills.FillHelper.FillRectangleArea(context, rect, ser.GetFill());
                     Charting.Lines.LineHelper.DrawRectangleOutline(context, rect, ser.GetLineFormat());
                 }
             }

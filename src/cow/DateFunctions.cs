@@ -172,7 +172,7 @@ namespace cow
                     string text = (string)value;
                     // In this language mode, text is tried as a date string before it is tried as
                     // a number.
-                    if (context.qrr() == anj.LanguageId.DAY)
+                    if (context.GetLanguageId() == anj.LanguageId.DAY)
                     { 
                         try
                         { 

@@ -110,8 +110,8 @@ namespace gl {
 			if (index < 1 || index > store.Count)
 				return;
 			aok.PictureData entry = store.GetAt(index - 1).Info;
-			if (entry.asub > 0)
-				entry.asub--;
+			if (entry.ReferenceCount > 0)
+				entry.ReferenceCount--;
 		}
 
 		/// <summary>

@@ -20,11 +20,11 @@ namespace zq
 			Array.Copy(BitConverter.GetBytes((short)context.GetWindowWidth()), 0, Payload, 4, 2);
 			Array.Copy(BitConverter.GetBytes((short)context.GetWindowHeight()), 0, Payload, 6, 2);
 			ushort flags = 0;
-			if (context.qsj())
+			if (context.IsWindowHidden())
 			{
 				flags |= 1;
 			}
-			if (context.qsh())
+			if (context.IsWindowIconic())
 			{
 				flags |= 2;
 			}

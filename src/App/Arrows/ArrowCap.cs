@@ -30,12 +30,12 @@ namespace App.Arrows {
             bool hasEndHead = false;
             // method_2 is read as the start head and method_8 as the end head. Each is called
             // again inside its block to take the kind.
-            if (Format.Stroke().method_2() != bmz.ArrowHeadKind.None) {
-                headKind = Format.Stroke().method_2();
+            if (Format.Stroke().GetStartHead() != bmz.ArrowHeadKind.None) {
+                headKind = Format.Stroke().GetStartHead();
                 hasStartHead = true;
             }
-            if (Format.Stroke().method_8() != bmz.ArrowHeadKind.None) {
-                headKind = Format.Stroke().method_8();
+            if (Format.Stroke().GetEndHead() != bmz.ArrowHeadKind.None) {
+                headKind = Format.Stroke().GetEndHead();
                 hasEndHead = true;
             }
             // A true method_0 returns the empty path before any geometry is built. Draw checks the

@@ -159,7 +159,7 @@ namespace App.Charting
 			}
 			// Edges at or below the zco threshold are treated as flat enough for labels to sit
 			// underneath.
-			int angleDegrees = ChartMath.zcu(angle * 180.0 / 3.1415926535897931);
+			int angleDegrees = ChartMath.RoundToInt(angle * 180.0 / 3.1415926535897931);
 			bool isShallow = false;
 			if (angleDegrees <= ChartMath.zco)
 			{
@@ -388,18 +388,18 @@ namespace App.Charting
 				for (int i = 0; i < axis.ynv.Count; i++)
 				{
 					double value = (double)axis.ynv[i];
-					double displayValue = (axis.IsLogarithmic ? ChartMath.zcx(value) : value);
+					double displayValue = (axis.IsLogarithmic ? ChartMath.Pow10(value) : value);
 					// For i of 2 or more the value is compared with the previous one; for i of 0
 					// and 1 it is compared with the next. A value whose exact gap to that
 					// neighbour is not majorUnit gets neither a label nor a major tick.
 					if (i - 1 > 0)
 					{
-						if (Math.Abs(ChartMath.zcz(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
+						if (Math.Abs(ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
 						{
 							continue;
 						}
 					}
-					else if (i + 1 < values.Count && Math.Abs(ChartMath.zcz(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
+					else if (i + 1 < values.Count && Math.Abs(ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
 					{
 						continue;
 					}
@@ -643,7 +643,7 @@ namespace App.Charting
 				{
 					angle = Math.Atan(Math.Abs((double)((points[0].Y - points[1].Y) / (points[1].X - points[0].X))));
 				}
-				int angleDegrees = ChartMath.zcu(angle * 180.0 / 3.1415926535897931);
+				int angleDegrees = ChartMath.RoundToInt(angle * 180.0 / 3.1415926535897931);
 				bool isShallow = false;
 				if (angleDegrees <= ChartMath.zco)
 				{
@@ -890,7 +890,7 @@ namespace App.Charting
 				{
 					angle = Math.Atan(Math.Abs((double)((points[0].Y - points[1].Y) / (points[1].X - points[0].X))));
 				}
-				int angleDegrees = ChartMath.zcu(180.0 * angle / 3.1415926535897931);
+				int angleDegrees = ChartMath.RoundToInt(180.0 * angle / 3.1415926535897931);
 				bool isShallow = false;
 				if (angleDegrees <= ChartMath.zco)
 				{

@@ -576,9 +576,9 @@ namespace App.Charting
 					// them; later indexes compare with the previous one. A value is skipped when
 					// the zcz test against that neighbour, divided by majorUnit, exceeds 1e-10.
 					if (i - 1 > 0) {
-						skip = Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, System.Convert.ToDouble(values[i - 1]))))) / majorUnit > tolerance;
+						skip = Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, System.Convert.ToDouble(values[i - 1]))))) / majorUnit > tolerance;
 					} else {
-						skip = i + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, System.Convert.ToDouble(values[i + 1]))))) / majorUnit > tolerance;
+						skip = i + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, System.Convert.ToDouble(values[i + 1]))))) / majorUnit > tolerance;
 					}
 					if (skip)
 						continue;
@@ -615,9 +615,9 @@ namespace App.Charting
 					double value = System.Convert.ToDouble(axis.ynv[i]);
 					bool skip;
 					if (i - 1 > 0) {
-						skip = Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, System.Convert.ToDouble(values[i - 1]))))) / majorUnit > tolerance;
+						skip = Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, System.Convert.ToDouble(values[i - 1]))))) / majorUnit > tolerance;
 					} else {
-						skip = i + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, System.Convert.ToDouble(values[i + 1]))))) / majorUnit > tolerance;
+						skip = i + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, System.Convert.ToDouble(values[i + 1]))))) / majorUnit > tolerance;
 					}
 					if (skip)
 						continue;

@@ -29,7 +29,7 @@ namespace App.Charting {
                 {
                     for (int i = 0; i < values.Count; i++)
                     {
-                        values[i] = ato.ChartMath.zcx(Convert.ToDouble(values[i]));
+                        values[i] = ato.ChartMath.Pow10(Convert.ToDouble(values[i]));
                     }
                 }
                 l.ChartArea area = axis.GetChartArea();
@@ -56,7 +56,7 @@ namespace App.Charting {
                     toCutTickLabels = true;
                 }
                 ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
-                float zoom = ato.ChartMath.zdg(area, verticalAxis);
+                float zoom = ato.ChartMath.GetLabelOffsetReference(area, verticalAxis);
                 string numberFormat = series.GetPoints().GetPoint(0) != null ? series.GetPoints().GetPoint(0).imethod_10() : "";
                 bool showPositiveSign = series.GetPoints().GetPoint(0) != null && series.GetPoints().GetPoint(0).imethod_12();
                 string tickMarkLabel = "";
@@ -108,7 +108,7 @@ namespace App.Charting {
                 // 1000 slots is 0.3 px per slot, so the step is 10. Over 5000 slots it is 0.06 px,
                 // so the step is 100.
                 int spacingStep = 1;
-                if (!series.method_38())
+                if (!series.IsXYType())
                 {
                     if (verticalAxis)
                     {
@@ -162,7 +162,7 @@ namespace App.Charting {
                         startOverflow = 0;
                         endOverflow = 0;
                         float extent;
-                        if (!series.method_38())
+                        if (!series.IsXYType())
                         {
                             if (verticalAxis)
                             {
@@ -228,14 +228,14 @@ namespace App.Charting {
                             {
                                 cellSize.Height = ((float) plotRect.Height) / ((float) values.Count);
                                 cellSize.Width = plotRect.Width * sizeFactor;
-                                cellSize.Height += ato.ChartMath.zcs(padding.Height);
+                                cellSize.Height += ato.ChartMath.RoundUp(padding.Height);
                                 extent = cellSize.Height;
                             }
                             else
                             {
                                 cellSize.Width = ((float) plotRect.Width) / ((float) values.Count);
                                 cellSize.Height = plotRect.Height * sizeFactor;
-                                cellSize.Width += ato.ChartMath.zcs(padding.Width);
+                                cellSize.Width += ato.ChartMath.RoundUp(padding.Width);
                                 extent = cellSize.Width;
                             }
                         }
@@ -245,7 +245,7 @@ namespace App.Charting {
                         // width 600, slot 100 and index 2 give 600 − 200 − 50 = 350.
                         if (labelStyle.Rotation == 45)
                         {
-                            if (series.method_38())
+                            if (series.IsXYType())
                             {
                                 slotSize = verticalAxis ? (plotRect.Height / values.Count) : (plotRect.Width / values.Count);
                             }
@@ -291,7 +291,7 @@ namespace App.Charting {
                             // pass.
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             // Texts depend only on the values, so they are built on the first pass
@@ -542,7 +542,7 @@ namespace App.Charting {
                     {
                         if (i == 0)
                         {
-                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcu(charSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundToInt(charSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -566,7 +566,7 @@ namespace App.Charting {
                         {
                             tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
-                            if (series.method_38())
+                            if (series.IsXYType())
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                             }
@@ -597,7 +597,7 @@ namespace App.Charting {
                 {
                     float sizeFactor = 0.5f;
                     float slotSize = 0f;
-                    if (series.method_38())
+                    if (series.IsXYType())
                     {
                         SizeF padding = TextMeasurement.TextMeasurer.MeasureTextPadding(context, Config2.FeatureFlags.atbh(240498), labelStyle.Font);
                         if (verticalAxis)
@@ -647,7 +647,7 @@ namespace App.Charting {
                         if (i == 0)
                         {
                             sampleSize = TextMeasurement.TextMeasurer.MeasureTextBox(context, Config2.FeatureFlags.atbh(240504), labelStyle.Font);
-                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                            axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                         }
                         string text;
                         if (categoryScale)
@@ -785,7 +785,7 @@ namespace App.Charting {
                         {
                             tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
-                            if (series.method_38())
+                            if (series.IsXYType())
                             {
                                 text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                             }
@@ -810,7 +810,7 @@ namespace App.Charting {
                         maxHeight = 0;
                         startOverflow = 0;
                         endOverflow = 0;
-                        if (!series.method_38())
+                        if (!series.IsXYType())
                         {
                             if (verticalAxis)
                             {
@@ -869,13 +869,13 @@ namespace App.Charting {
                             {
                                 cellSize.Height = ((float) plotRect.Height) / ((float) values.Count);
                                 cellSize.Width = plotRect.Width * sizeFactor;
-                                cellSize.Height += ato.ChartMath.zcs(padding.Height);
+                                cellSize.Height += ato.ChartMath.RoundUp(padding.Height);
                             }
                             else
                             {
                                 cellSize.Width = ((float) plotRect.Width) / ((float) values.Count);
                                 cellSize.Height = plotRect.Height * sizeFactor;
-                                cellSize.Width += ato.ChartMath.zcs(padding.Width);
+                                cellSize.Width += ato.ChartMath.RoundUp(padding.Width);
                             }
                         }
                         // Only every spacing-th label is measured and cached.
@@ -883,7 +883,7 @@ namespace App.Charting {
                         {
                             if ((i == 0) && (pass <= 0))
                             {
-                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcu(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundToInt(sampleSize.Width * axis.GetTickLabelStyle().Offset / zoom));
                             }
                             string text;
                             if (pass <= 0)
@@ -909,7 +909,7 @@ namespace App.Charting {
                                 {
                                     tickMarkLabel = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).Text() : "";
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
-                                    if (series.method_38())
+                                    if (series.IsXYType())
                                     {
                                         text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
                                     }

@@ -104,7 +104,7 @@ namespace App.Charting
                 // Determine whether the axis line is close to horizontal.
                 double angle = axisLine[1].X == axisLine[0].X ? Math.PI / 2 : Math.Atan(Math.Abs((axisLine[0].Y - axisLine[1].Y) /
                     (axisLine[1].X - axisLine[0].X)));
-                int angleDegrees = ato.ChartMath.zcu(angle * 180 / Math.PI);
+                int angleDegrees = ato.ChartMath.RoundToInt(angle * 180 / Math.PI);
                 bool isShallow = false;
                 // Lines at or below ChartMath.zco degrees are treated as shallow and measured like
                 // horizontal ones.
@@ -135,7 +135,7 @@ namespace App.Charting
                 bool labelsByTag = area.GetSeriesCollection().yoy;
                 bool hasLabelLevels = false;
                 if (isCategoryAxis && labelLevels != null && labelLevels.Length > 0 && labels.Count > 0) hasLabelLevels = true;
-                float scale = ato.ChartMath.zdg(area, isVertical);
+                float scale = ato.ChartMath.GetLabelOffsetReference(area, isVertical);
                 string labelText = "";
                 bool labelVisible = false;
                 bool useCustomLabels = false;
@@ -299,7 +299,7 @@ namespace App.Charting
                             // Set once per pass, on the first tick: the sample width times the
                             // label offset, divided by the area scale, then rounded by
                             // ChartMath.zcs.
-                            if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                            if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             string text = "";
                             text = FormatCategoryLabel(axis, ticks[i]);
                             if (isCategoryAxis)
@@ -460,7 +460,7 @@ namespace App.Charting
                                 // Here the shorter sample is measured only to scale the label
                                 // offset.
                                 sampleSize = TextMeasurer.MeasureTextBox(context, @"Wygz doi", labelStyle.Font);
-                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                                axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             }
 
                             // Apply the label format
@@ -880,7 +880,7 @@ namespace App.Charting
 
                             for (int i = 0; i < ticks.Count; i++)
                             {
-                                if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.zcs(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
+                                if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                                 string text = "";
                                 text = FormatCategoryLabel(axis, ticks[i]);
                                 if (isCategoryAxis)

@@ -73,7 +73,7 @@ namespace App.Charting
 					// a leading gap of 2 and a trailing gap of 6 give min(2, 3) = 2.
 					fAdditionalGap = (fTickLabelBetweenGap <= fAdditionalGap/2 ) ? fTickLabelBetweenGap: fAdditionalGap/2;
 					fTickLabelBetweenGap =fAdditionalGap ;
-					nMaxStaggerRow=ato.ChartMath.zcu((fTickLabelBetweenGap+(1+fAdditionalGap)));//(1 gap left blank)_
+					nMaxStaggerRow=ato.ChartMath.RoundToInt((fTickLabelBetweenGap+(1+fAdditionalGap)));//(1 gap left blank)_
 					if (nMaxStaggerRow >1  )
 					{
 						// Keeps the smallest row count produced by any label, so the whole axis
@@ -232,12 +232,12 @@ namespace App.Charting
 
 		internal static DateTime ToDate(double cls, bool isFrom1904)
 		{
-			return ato.ChartMath.zdl(cls,isFrom1904);
+			return ato.ChartMath.SerialToDate(cls,isFrom1904);
 		}
 		
 		internal static int ToSerial(DateTime value, bool isFrom1904)
 		{
-			return (int)ato.ChartMath.zdm(value,isFrom1904);
+			return (int)ato.ChartMath.DateToSerial(value,isFrom1904);
 		}
 		internal static string FormatCategoryLabel(bgq.Axis axisInfo, object value)
 		{

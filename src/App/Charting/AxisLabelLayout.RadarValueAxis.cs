@@ -61,16 +61,16 @@ namespace App.Charting {
                 if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None) {
                     for (int index = 0; index < axis.ynv.Count; index++) {
                         double value = Convert.ToDouble(values[index]);
-                        double labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(value) : value;
+                        double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(value) : value;
                         // Label filter: indexes 0 and 1 are checked against the next value, and
                         // later indexes against the previous one. A value is skipped when that gap
                         // differs from majorUnit, and the comparison is exact. A single-value list
                         // is always labelled.
                         if (index - 1 > 0) {
-                            if (Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[index - 1]))) != majorUnit) {
+                            if (Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[index - 1]))) != majorUnit) {
                                 continue;
                             }
-                        } else if (index + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[index + 1]))) != majorUnit) {
+                        } else if (index + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[index + 1]))) != majorUnit) {
                             continue;
                         }
 
@@ -150,7 +150,7 @@ namespace App.Charting {
                                 angle -= angleStep;
                             }
 
-                            majorTick = ato.ChartMath.zdb(majorTick, majorUnit);
+                            majorTick = ato.ChartMath.AddDecimal(majorTick, majorUnit);
                         }
                     }
 
@@ -181,7 +181,7 @@ namespace App.Charting {
                             angle -= angleStep;
                         }
 
-                        scaledMinorTick = ato.ChartMath.zdb(scaledMinorTick, minorUnit);
+                        scaledMinorTick = ato.ChartMath.AddDecimal(scaledMinorTick, minorUnit);
                     }
 
                     return;
@@ -215,7 +215,7 @@ namespace App.Charting {
                             angle -= angleStep;
                         }
 
-                        majorTick = ato.ChartMath.zdb(majorTick, majorUnit);
+                        majorTick = ato.ChartMath.AddDecimal(majorTick, majorUnit);
                     }
                 }
 
@@ -244,7 +244,7 @@ namespace App.Charting {
                         angle -= angleStep;
                     }
 
-                    minorTick = ato.ChartMath.zdb(minorTick, minorUnit);
+                    minorTick = ato.ChartMath.AddDecimal(minorTick, minorUnit);
                 }
 
                 return;
@@ -295,14 +295,14 @@ namespace App.Charting {
                 epsilon = 1E-10;
                 for (index = 0; index < axis.ynv.Count; index++) {
                     value = Convert.ToDouble(values[index]);
-                    labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(value) : value;
+                    labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(value) : value;
                     // Index 0 and 1 look ahead and later indexes look back, mirroring the drawing
                     // filter.
                     if (index - 1 > 0) {
-                        if (Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[index - 1]))))) / majorUnit > 1E+10) {
+                        if (Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[index - 1]))))) / majorUnit > 1E+10) {
                             continue;
                         }
-                    } else if (index + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[index + 1]))))) / epsilon > 1E+10) {
+                    } else if (index + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[index + 1]))))) / epsilon > 1E+10) {
                         continue;
                     }
 

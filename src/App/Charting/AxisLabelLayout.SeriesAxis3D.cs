@@ -493,7 +493,7 @@ namespace App.Charting
 
 			// Calculate the slope of the axis line
 			double angle = edge [1].X == edge [0].X ? Math.PI / 2 : Math.Atan (Math.Abs ((edge [0].Y - edge [1].Y) / (edge [1].X - edge [0].X)));
-			int degrees = ato.ChartMath.zcu (180 * angle / Math.PI);
+			int degrees = ato.ChartMath.RoundToInt (180 * angle / Math.PI);
 			bool isFlat = false;
 			if (degrees <= ato.ChartMath.zco) 
 				isFlat = true;

@@ -56,7 +56,7 @@ namespace App.Charting
             // of dividing by a zero X span. For example, corners (0,10) and (20,0) give
             // atan(10/20) = 0.4636 rad, about 26.6 degrees.
             double dSlope = (r[1].X == r[0].X) ? Math.PI / 2 : Math.Atan(Math.Abs((r[0].Y - r[1].Y) / (r[1].X - r[0].X)));
-            int degrees = ChartMath.zcu(180d * dSlope / Math.PI);
+            int degrees = ChartMath.RoundToInt(180d * dSlope / Math.PI);
 
             bool flat = false;
             // Edges at or below ChartMath.zco degrees count as flat. Flat edges are walked along X
@@ -361,7 +361,7 @@ namespace App.Charting
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
 
             double angle = (r[1].X == r[0].X) ? Math.PI / 2 : Math.Atan(Math.Abs((r[0].Y - r[1].Y) / (r[1].X - r[0].X)));
-            int degrees = ChartMath.zcu(180d * angle / Math.PI);
+            int degrees = ChartMath.RoundToInt(180d * angle / Math.PI);
 
             bool flat = false;
 
@@ -648,19 +648,19 @@ namespace App.Charting
             {
                 double d = (double)axis.ynv[i];
 
-                double value = (axis.IsLogarithmic) ? ChartMath.zcx(d) : d;
+                double value = (axis.IsLogarithmic) ? ChartMath.Pow10(d) : d;
 
                 // An entry is skipped unless its zcz distance to a neighbour equals majorvalue
                 // exactly. Indices 0 and 1 compare with the next entry, and later ones with the
                 // previous.
                 if (i - 1 > 0)
                 {
-                    if (Math.Abs(ChartMath.zcz(d, Convert.ToDouble(arr[i - 1]))) != majorvalue)
+                    if (Math.Abs(ChartMath.SubtractDecimal(d, Convert.ToDouble(arr[i - 1]))) != majorvalue)
                         continue;
                 }
                 else if (i + 1 < arr.Count)
                 {
-                    if (Math.Abs(ChartMath.zcz(d, Convert.ToDouble(arr[i + 1]))) != majorvalue)
+                    if (Math.Abs(ChartMath.SubtractDecimal(d, Convert.ToDouble(arr[i + 1]))) != majorvalue)
                         continue;
                 }
 

@@ -639,16 +639,16 @@ namespace App.Charting
 					for(int i=0; i<values.Count; i++)
 					{
 						double value = System.Convert.ToDouble(values[i]);
-						double labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(value) : value;
+						double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(value) : value;
                         // A value is labelled and ticked only when the absolute zcz of it and a
                         // neighbour equals majorUnit. From index 2 on, the neighbour is the
                         // previous value; indices 0 and 1 use the next one.
                         if (i - 1 > 0)
                         {
-                            if (Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
+                            if (Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
                                 continue;
                         }
-                        else if (i + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
+                        else if (i + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
                             continue;
 						// Maps the value linearly onto the width: with min 0, max 100 and width
 						// 500, value 25 gives bounds.X + 125. The reversed branch mirrors this
@@ -682,13 +682,13 @@ namespace App.Charting
 					for(int i=values.Count-1; i>=0; i--)
 					{
 						double value = System.Convert.ToDouble(values[i]);
-						double labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(value) : value;
+						double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(value) : value;
                         if (i - 1 > 0)
                         {
-                            if (Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
+                            if (Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i - 1]))) != majorUnit)
                                 continue;
                         }
-                        else if (i + 1 < values.Count && Math.Abs(ato.ChartMath.zcz(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
+                        else if (i + 1 < values.Count && Math.Abs(ato.ChartMath.SubtractDecimal(value, Convert.ToDouble(values[i + 1]))) != majorUnit)
                             continue;
                         float x = (float)(bounds.X + (maxValue - value) / (maxValue - minValue) * bounds.Width);
 						if(axis.ynw != 0)

@@ -45,7 +45,7 @@ namespace App.Charting
             double rangeMin;
             // Category-scale horizontal axis: the limits are truncated to int and every category
             // gets an equal pixel slot of length / unitCount.
-            if (!chart.method_38() && horizontalAxis)
+            if (!chart.IsXYType() && horizontalAxis)
             {
                 double rangeMax = (int)axis.MaxValue;
                 rangeMin = (int)axis.MinValue;
@@ -153,7 +153,7 @@ namespace App.Charting
                     {
                         value = AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)value, axis.GetChartArea().vmethod_0());
                     }
-                    else if (!chart.method_38() && horizontalAxis)
+                    else if (!chart.IsXYType() && horizontalAxis)
                     {
                         // Categories advance by majorUnit * TickMarkSpacing. For example,
                         // majorUnit 1 and spacing 2 draw a line at every second category.
@@ -161,7 +161,7 @@ namespace App.Charting
                     }
                     else
                     {
-                        value = ato.ChartMath.zdb(value, majorUnit);
+                        value = ato.ChartMath.AddDecimal(value, majorUnit);
                     }
                 }
             }
@@ -202,7 +202,7 @@ namespace App.Charting
                     else
                     {
                         offset = pixelsPerUnit * (position - rangeMin);
-                        if (ato.ChartMath.zcz(position, rangeMin) % majorUnit == 0.0 && axis.method_7().IsVisible())
+                        if (ato.ChartMath.SubtractDecimal(position, rangeMin) % majorUnit == 0.0 && axis.method_7().IsVisible())
                         {
                             onMajorLine = true;
                         }
@@ -238,13 +238,13 @@ namespace App.Charting
                     {
                         position = AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)minorUnit, (int)position, axis.GetChartArea().vmethod_0());
                     }
-                    else if (!chart.method_38() && horizontalAxis)
+                    else if (!chart.IsXYType() && horizontalAxis)
                     {
                         position += minorUnit * axis.TickMarkSpacing;
                     }
                     else
                     {
-                        position = ato.ChartMath.zdb(position, minorUnit);
+                        position = ato.ChartMath.AddDecimal(position, minorUnit);
                     }
                 }
 
@@ -256,13 +256,13 @@ namespace App.Charting
             // * 10^decade for factor 1 to 10. Each value is passed through zcw before it is
             // compared with maxValue or turned into an offset.
             double logMinorUnit = axis.MinorUnit;
-            int digit = ato.ChartMath.zdc(logMinorUnit);
+            int digit = ato.ChartMath.GetPowerOfTen(logMinorUnit);
             double minorStep = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(logMinorUnit) : logMinorUnit;
             if (axis.method_8().IsVisible() && logMinorUnit > 0.0)
             {
                 // The bound runs one minorStep past maxValue so the last, partial decade is still
                 // visited. Values beyond maxValue are dropped by the check below.
-                for (double decade = rangeMin; decade <= maxValue + minorStep; decade = ato.ChartMath.zdb(decade, minorStep))
+                for (double decade = rangeMin; decade <= maxValue + minorStep; decade = ato.ChartMath.AddDecimal(decade, minorStep))
                 {
                     for (int factor = 1; factor <= 10; factor++)
                     {
@@ -384,7 +384,7 @@ namespace App.Charting
                         angle -= angleStep;
                     }
 
-                    value = ato.ChartMath.zdb(value, major);
+                    value = ato.ChartMath.AddDecimal(value, major);
                 }
             }
 
@@ -420,7 +420,7 @@ namespace App.Charting
                     angle -= angleStep;
                 }
 
-                minorValue = ato.ChartMath.zdb(minorValue, minor);
+                minorValue = ato.ChartMath.AddDecimal(minorValue, minor);
             }
         }
 
@@ -508,18 +508,18 @@ namespace App.Charting
                 for (int index = tickValues.Count - 1; index >= 0; index--)
                 {
                     double tickValue = Convert.ToDouble(tickValues[index]);
-                    double labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(tickValue) : tickValue;
+                    double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(tickValue) : tickValue;
                     // A tick is skipped entirely (no label, no tick mark) when its gap to a
                     // neighbouring tick differs from majorUnit by more than a relative 1e-10. The
                     // lowest indexes compare with the following entry instead of the previous one.
                     if (index - 1 > 0)
                     {
-                        if (Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
+                        if (Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
                         {
                             continue;
                         }
                     }
-                    else if (index + 1 < tickValues.Count && Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
+                    else if (index + 1 < tickValues.Count && Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
                     {
                         continue;
                     }
@@ -569,15 +569,15 @@ namespace App.Charting
                 for (int index = 0; index < tickValues.Count; index++)
                 {
                     double tickValue = Convert.ToDouble(tickValues[index]);
-                    double labelValue = axis.IsLogarithmic ? ato.ChartMath.zcx(tickValue) : tickValue;
+                    double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(tickValue) : tickValue;
                     if (index - 1 > 0)
                     {
-                        if (Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
+                        if (Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(tickValue, Convert.ToDouble(tickValues[index - 1]))))) / majorUnit > tolerance)
                         {
                             continue;
                         }
                     }
-                    else if (index + 1 < tickValues.Count && Math.Abs(ato.ChartMath.zcz(majorUnit, Math.Abs(ato.ChartMath.zcz(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
+                    else if (index + 1 < tickValues.Count && Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(tickValue, Convert.ToDouble(tickValues[index + 1]))))) / majorUnit > tolerance)
                     {
                         continue;
                     }

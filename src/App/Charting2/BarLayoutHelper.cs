@@ -162,7 +162,7 @@ namespace App.Charting2
 					// barHeight 16 at least 4 px must stay.
 					if (rc.Height+1 >=(barHeight-1)/3) {
 						// A zero-length bar is not drawn but still gets a label entry.
-						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,valueAxis);
+						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,valueAxis);
 						object[] av = new object[4];
 						bool ht;
 						// ht is true when the label goes on the right of the bar. A zero value
@@ -198,7 +198,7 @@ namespace App.Charting2
 			if (rc.Height < 10) rc.Y = (int) rc.Y;
 			// The point's own InvertIfNegative applies when its FillStyle.zdw is false; otherwise
 			// the series value is used.
-			bool invert = pt.GetEnvironment().Initialize().method_7().InvertIfNegative;
+			bool invert = pt.GetEnvironment().Initialize().GetFill().InvertIfNegative;
 			if (!pt.GetFill().IsAutomatic) invert = pt.GetFill().InvertIfNegative;
 			bool b = false;
 			// Inversion applies only when the bar reaches more than 2 px past the origin on the
@@ -318,7 +318,7 @@ namespace App.Charting2
 			age.ChartSeries zr = sg.SeriesAt(si);
 			// For clustered bars the label is pulled back so it keeps LegendKeyPadding from the
 			// bar's left edge when ht, or stays within its right edge otherwise.
-			if (zr.yvy(new Stacking.ChartType[]{Stacking.ChartType.ClusteredBar}))
+			if (zr.IsChartType(new Stacking.ChartType[]{Stacking.ChartType.ClusteredBar}))
 			{
 				if (ht) {
 					if (x2f-DataLabelLayout.LegendKeyPadding < er.X) x2f += er.X - (x2f-DataLabelLayout.LegendKeyPadding);
@@ -329,8 +329,8 @@ namespace App.Charting2
 				}
 			}
 
-			el.GetSeries().yqb = new Rectangle(ato.ChartMath.zcu(x2f),
-				ato.ChartMath.zcu(bshz),ato.ChartMath.zcs(fp.Width),ato.ChartMath.zcs(fp.Height));
+			el.GetSeries().yqb = new Rectangle(ato.ChartMath.RoundToInt(x2f),
+				ato.ChartMath.RoundToInt(bshz),ato.ChartMath.RoundUp(fp.Width),ato.ChartMath.RoundUp(fp.Height));
 			el.GetSeries().UpdateDrawBounds();
 			DataLabelLayout.DrawLabelInRectangle(g,i,sg,si,ti,el.GetSeries().DrawBounds);
 		}
@@ -469,7 +469,7 @@ namespace App.Charting2
 						rc.Width-=rc.Right-r.Right;
 					}
 					if (rc.Height+1 >=(barHeight-1)/3) {
-						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
+						if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,xi);
 						object[] av = new object[4];
 						bool ht;
 						if (rc.X < xOrigin) ht = false;
@@ -645,7 +645,7 @@ namespace App.Charting2
 							rc.Height-=rc.Bottom-r.Bottom;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -861,7 +861,7 @@ namespace App.Charting2
 							rc.Width-=rc.Right-r.Right;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -1048,7 +1048,7 @@ namespace App.Charting2
 							rc.Height-=rc.Bottom-r.Bottom;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -1237,7 +1237,7 @@ namespace App.Charting2
 							rc.Width-=rc.Right-r.Right;
 						}
 						if (rc.Height+1 >=(barHeight-1)/3) {
-							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.vmethod_7()).GetColor(seriesIndex),xOrigin,xi);
+							if (!noBar) PlotSimpleBar(g,pt,rc,ch.GetPalette(s.UsesStylePalette()).GetColor(seriesIndex),xOrigin,xi);
 							object[] av = new object[4];
 							bool ht;
 							if (rc.X + rc.Width/2 < xOrigin) ht = false;
@@ -1438,7 +1438,7 @@ namespace App.Charting2
 								double gbz;
 								// zdd decides whether the point is drawn and yields gbz; the bar
 								// starts at gbz's position minus its own length.
-								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I3,cg.MaxValue,cg.MinValue))
+								if (ato.ChartMath.TryStackValue(ref ft,out gbz,ss2,ti,I3,cg.MaxValue,cg.MinValue))
 								{
 									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
@@ -1534,7 +1534,7 @@ namespace App.Charting2
 							{
 								double ft = atq.YValue;
 								double gbz;
-								if (ato.ChartMath.zdd(ref ft,out gbz,ss2,ti,I4,cg.MaxValue,cg.MinValue))
+								if (ato.ChartMath.TryStackValue(ref ft,out gbz,ss2,ti,I4,cg.MaxValue,cg.MinValue))
 								{
 									float lg = (float)ft/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 									float tm = (float)gbz/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
@@ -1621,14 +1621,14 @@ namespace App.Charting2
 						if (!(atq.imethod_0()))
 							if (!(atq.method_10()))
 							{
-								double gh = ato.ChartMath.zde(ss2,I3);
+								double gh = ato.ChartMath.SumAbsoluteValues(ss2,I3);
 								// gh from zde is the category total used as 100%; a zero total
 								// skips the point so the division below cannot fail.
 								if (gh != 0)
 								{
 									double ft = atq.YValue;
 									double gbz = ft;
-									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I3,cg,gh))
+									if (ato.ChartMath.TryStackPercentValue(ref ft,out gbz,ss2,ti,I3,cg,gh))
 									{
 										// With gh 200 and ft 50, the bar spans 25 axis units.
 										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
@@ -1718,12 +1718,12 @@ namespace App.Charting2
 						if (!(atq.imethod_0()))
 							if (!(atq.method_10()))
 							{
-								double gh = ato.ChartMath.zde(ss2,I4);
+								double gh = ato.ChartMath.SumAbsoluteValues(ss2,I4);
 								if (gh != 0)
 								{
 									double ft = atq.YValue;
 									double gbz = ft;
-									if (ato.ChartMath.zdf(ref ft,out gbz,ss2,ti,I4,cg,gh))
+									if (ato.ChartMath.TryStackPercentValue(ref ft,out gbz,ss2,ti,I4,cg,gh))
 									{
 										float lg = (float)ft*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
 										float tm = (float)gbz*100f/(float)gh/(float)(cg.MaxValue - cg.MinValue)*ch.GetPlotLayout().GetPlotWidth();
@@ -1895,11 +1895,11 @@ namespace App.Charting2
 					break;
 				case jv.BarShapeKind.PyramidToPoint:
 					// Without method_30 or method_32 the far face collapses to a point (offset 0).
-					if (!s.method_30() && !s.IsLinearGauge()) offset = 0;
+					if (!s.IsStackedType() && !s.IsLinearGauge()) offset = 0;
 					else
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							// Scales both faces by how much of the stack lies beyond them, so a
 							// pyramid spanning the stack tapers linearly. With positiveSum 100,
@@ -1917,10 +1917,10 @@ namespace App.Charting2
 				case jv.BarShapeKind.PyramidToMax:
 					// Same taper, measured against the largest positive or smallest negative value
 					// from GetMaxPositiveAndMinNegative instead of the sum.
-					if (s.method_30())
+					if (s.IsStackedType())
 					{
 						double maxPositive,minNegative;
-						BarChartRenderer.GetMaxPositiveAndMinNegative(s.ywa(),pt.zhz(),out maxPositive,out minNegative);
+						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.zhz(),out maxPositive,out minNegative);
 						if (pt.YValue > 0) {
 							offset = maxPositive==0?1:(maxPositive-stackTotal)/maxPositive;
 							k = maxPositive==0?1:(maxPositive-(stackTotal-pt.YValue))/maxPositive;
@@ -1932,7 +1932,7 @@ namespace App.Charting2
 					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;
@@ -1952,11 +1952,11 @@ namespace App.Charting2
 					DrawCylinderBar(g,pt,ch,position,height,lateral,begin,length,(float)offset,(float)k);
 					break;
 				case jv.BarShapeKind.ConeToPoint:
-					if (!s.method_30() && !s.IsLinearGauge()) offset = 0;
+					if (!s.IsStackedType() && !s.IsLinearGauge()) offset = 0;
 					else
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;
@@ -1968,10 +1968,10 @@ namespace App.Charting2
 					DrawCylinderBar(g,pt,ch,position,height,lateral,begin,length,(float)offset,(float)k);
 					break;
 				case jv.BarShapeKind.ConeToMax:
-					if (s.method_30())
+					if (s.IsStackedType())
 					{
 						double maxPositive,minNegative;
-						BarChartRenderer.GetMaxPositiveAndMinNegative(s.ywa(),pt.zhz(),out maxPositive,out minNegative);
+						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.zhz(),out maxPositive,out minNegative);
 						if (pt.YValue > 0) {
 							offset = maxPositive==0?1:(maxPositive-stackTotal)/maxPositive;
 							k = maxPositive==0?1:(maxPositive-(stackTotal-pt.YValue))/maxPositive;
@@ -1983,7 +1983,7 @@ namespace App.Charting2
 					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.ywa(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;

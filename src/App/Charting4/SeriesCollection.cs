@@ -100,11 +100,11 @@ namespace App.Charting4
 		internal int AddSeries(age.ChartSeries series)
 		{
 			// method_26 runs only when ywa() returns null. method_2 runs for every added series.
-			if (series.ywa() == null)
+			if (series.GetOwner() == null)
 			{
-				series.method_26(this);
+				series.SetOwner(this);
 			}
-			series.method_2(this.chartArea);
+			series.SetChartArea(this.chartArea);
 			return base.InnerList.Add(series);
 		}
 		internal int MaxPointCount()
@@ -125,7 +125,7 @@ namespace App.Charting4
 			// Returns the first match in insertion order, or null when none matches.
 			foreach (age.ChartSeries series in this)
 			{
-				if (series.method_29() && series.GetAxisGroup() == axis)
+				if (series.IsBarOrColumnType() && series.GetAxisGroup() == axis)
 				{
 					return series;
 				}
@@ -137,7 +137,7 @@ namespace App.Charting4
 			int num = 0;
 			foreach (age.ChartSeries current in this)
 			{
-				if (current.method_29() && axis == current.GetAxisGroup())
+				if (current.IsBarOrColumnType() && axis == current.GetAxisGroup())
 				{
 					num++;
 				}
@@ -188,7 +188,7 @@ namespace App.Charting4
 			ArrayList arrayList = new ArrayList();
 			foreach (age.ChartSeries series in list)
 			{
-				if (series.yvy(kinds) && series.GetAxisGroup() == axis)
+				if (series.IsChartType(kinds) && series.GetAxisGroup() == axis)
 				{
 					arrayList.Add(series);
 				}
@@ -299,7 +299,7 @@ namespace App.Charting4
 			}
 			foreach (age.ChartSeries series in base.InnerList)
 			{
-				if (series.method_28())
+				if (series.IsLineType())
 				{
 					return true;
 				}

@@ -139,8 +139,8 @@ namespace App.Charts2
 				count = series.oqq.Length;
 				Array.Copy(BitConverter.GetBytes((short)count), 0, Payload, offset, 2);
 				offset += 2;
-				offset += aon.StringEncoder.aeia(Payload, offset, series.oqp);
-				offset += aon.StringEncoder.aeia(Payload, offset, series.oqq);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, series.oqp);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, series.oqq);
 			}
 		}
 	}

@@ -875,7 +875,7 @@ namespace App.Documents
                     }
                     ArrayList Files = new ArrayList();
                     global::Text.StyleSheets.StyleSheetParser adfid = new global::Text.StyleSheets.StyleSheetParser();
-                    adfid.SetSource(source.nkl(ref package, include));
+                    adfid.SetSource(source.OpenStream(ref package, include));
                     if (adfid.GetSource() != null)
                     {
                         Files = adfid.ReadRules();
@@ -937,7 +937,7 @@ namespace App.Documents
                                     imageBasePath = basePath + cutstr + Config2.FeatureFlags.atbh(117354);
                                 }
                             }
-                            stream = source.nkl(ref originimg, Image);
+                            stream = source.OpenStream(ref originimg, Image);
                         }
                         else if (localName == Config2.FeatureFlags.atbh(117186))
                         {

@@ -13,7 +13,7 @@ namespace App.Drawing {
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     double strokeWidth = shape.Stroke().Width();
                     double startInset = 0.0;
-                    switch (shape.Stroke().method_2()) {
+                    switch (shape.Stroke().GetStartHead()) {
                         case bmz.ArrowHeadKind.const_1:
                         case bmz.ArrowHeadKind.const_2:
                             break;
@@ -30,7 +30,7 @@ namespace App.Drawing {
                             break;
                     }
                     double endInset = 0.0;
-                    switch (shape.Stroke().method_8()) {
+                    switch (shape.Stroke().GetEndHead()) {
                         case bmz.ArrowHeadKind.const_1:
                         case bmz.ArrowHeadKind.const_2:
                             break;
@@ -443,8 +443,8 @@ namespace App.Drawing {
                     image.Dispose();
                 }
                 if (!shape.Stroke().IsEmpty()) {
-                    bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
-                    bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
+                    bmz.ArrowHeadKind startKind = shape.Stroke().GetStartHead();
+                    bmz.ArrowHeadKind endKind = shape.Stroke().GetEndHead();
                     shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
@@ -475,8 +475,8 @@ namespace App.Drawing {
                     }
                 }
                 if (!shape.Stroke().IsEmpty()) {
-                    bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
-                    bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
+                    bmz.ArrowHeadKind startKind = shape.Stroke().GetStartHead();
+                    bmz.ArrowHeadKind endKind = shape.Stroke().GetEndHead();
                     shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
@@ -581,8 +581,8 @@ namespace App.Drawing {
                     ctx.iba(brush, shape.Bounds());
                 }
                 if (!shape.Stroke().IsEmpty()) {
-                    bmz.ArrowHeadKind startKind = shape.Stroke().method_2();
-                    bmz.ArrowHeadKind endKind = shape.Stroke().method_8();
+                    bmz.ArrowHeadKind startKind = shape.Stroke().GetStartHead();
+                    bmz.ArrowHeadKind endKind = shape.Stroke().GetEndHead();
                     shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());

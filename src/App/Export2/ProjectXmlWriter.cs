@@ -188,7 +188,7 @@ namespace App.Export2
 			if (FeatureFlags.IsEnabled(23748))
 				return;
 			string elementName = null;
-			switch (node.syd)
+			switch (node.Kind)
 			{
 			case ChartKind.Line:
 				elementName = FeatureFlags.GetString(642568);
@@ -216,10 +216,10 @@ namespace App.Export2
 				break;
 			}
 			writer.WriteStartElement(elementName);
-			writer.WriteAttributeString(FeatureFlags.GetString(642888), FeatureFlags.GetString(642902), null, node.sya);
-			for (int index = 0; index < node.sye.Count; index++)
+			writer.WriteAttributeString(FeatureFlags.GetString(642888), FeatureFlags.GetString(642902), null, node.Name);
+			for (int index = 0; index < node.Attributes.Count; index++)
 			{
-				string[] pair = (string[])node.sye[index];
+				string[] pair = (string[])node.Attributes[index];
 				string qualifiedName = pair[0];
 				char[] separators = new char[1];
 				separators[0] = ':';
@@ -229,9 +229,9 @@ namespace App.Export2
 				string[] parts = qualifiedName.Split(separators);
 				writer.WriteAttributeString(parts[0], parts[1], null, pair[1]);
 			}
-			for (int childIndex = 0; childIndex < node.syf.Count; childIndex++)
+			for (int childIndex = 0; childIndex < node.Elements.Count; childIndex++)
 			{
-				ElementRecord record = (ElementRecord)node.syf[childIndex];
+				ElementRecord record = (ElementRecord)node.Elements[childIndex];
 				switch (record.syr)
 				{
 				case ElementKind.Text:

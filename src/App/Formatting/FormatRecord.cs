@@ -92,7 +92,7 @@ namespace App.Formatting
 				{
 					offset += 2;
 					// Bytes 6 and 7 were skipped and now take the written size plus 2.
-					int written = aon.StringEncoder.aeib(Payload, ref offset, text);
+					int written = aon.StringEncoder.WriteCountedString(Payload, ref offset, text);
 					Array.Copy(BitConverter.GetBytes((short)(written + 2)), 0, Payload, 6, 2);
 				}
 				else
@@ -114,7 +114,7 @@ namespace App.Formatting
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontName))
 				{
-					int nameLength = aon.StringEncoder.aeia(Payload, offset + 1, style.Properties().GetFontName());
+					int nameLength = aon.StringEncoder.WriteFlaggedString(Payload, offset + 1, style.Properties().GetFontName());
 					Payload[offset] = (byte)nameLength;
 				}
 				if (style.IsAttributeSet(aui.FormatFlag.FontHeight))

@@ -392,10 +392,10 @@ namespace App.Layout
 			position.WriteObjectAnchor(title);
 			position.WriteTo(writer);
 			ChartFormulaRecords.FormulaRecord formula = new ChartFormulaRecords.FormulaRecord();
-			formula.WriteRawBytes(title.rvc);
+			formula.WriteRawBytes(title.CompiledLinkedSource);
 			formula.WriteTo(writer);
 			string value = title.GetText();
-			if (title.rvc == null && !string.IsNullOrEmpty(value))
+			if (title.CompiledLinkedSource == null && !string.IsNullOrEmpty(value))
 			{
 				abt.SeriesNameRecord name = new abt.SeriesNameRecord(workbook.GetAlgorithmKind(), value);
 				name.WriteTo(writer);

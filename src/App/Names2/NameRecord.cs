@@ -72,27 +72,27 @@ namespace App.Names2
 			// TableStyle, Suffix.
 			if (sheet.Title != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.Title);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.Title);
 			}
 			if (sheet.Author != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.Author);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.Author);
 			}
 			if (sheet.Tag != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.Tag);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.Tag);
 			}
 			if (sheet.Caption != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.Caption);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.Caption);
 			}
 			if (sheet.TableStyle != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.TableStyle);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.TableStyle);
 			}
 			if (sheet.Suffix != null)
 			{
-				offset += aon.StringEncoder.aeia(Payload, offset, sheet.Suffix);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, sheet.Suffix);
 			}
 		}
 	}

@@ -330,9 +330,9 @@ namespace App.Packets
 			System.IO.BinaryWriter writer = new System.IO.BinaryWriter(data);
 			writer.Write((ushort)0);
 			writer.Write((byte)0);
-			writer.Write((byte)(bar.kmz() ? 2 : 0));
-			writer.Write((byte)bar.kmv());
-			writer.Write((byte)bar.kmx());
+			writer.Write((byte)(bar.IsValueShown() ? 2 : 0));
+			writer.Write((byte)bar.GetMinLength());
+			writer.Write((byte)bar.GetMaxLength());
 			WriteColor(writer, bar.GetFillColor());
 			WriteValueObject(writer, bar.Minimum);
 			WriteValueObject(writer, bar.Maximum);

@@ -95,7 +95,7 @@ namespace App.Packets2
 			sheet.EnsureOutline().Add(table);
 			int num;
 			num = BitConverter.ToInt32(buffer, 16);
-			table.method_14(atu.Codec.mgn(num));
+			table.method_14(atu.Codec.ToTableType(num));
 			int num2;
 			num2 = BitConverter.ToInt32(buffer, 20);
 			table.wcl(num2);
@@ -200,7 +200,7 @@ namespace App.Packets2
 			table.GetItems().AddEntry(item);
 			item.anchorColumn = BitConverter.ToInt32(buffer, 0);
 			abf.StyleKind styleKind;
-			styleKind = atu.Codec.mgp(BitConverter.ToInt32(buffer, 4));
+			styleKind = atu.Codec.ToTotalsFunction(BitConverter.ToInt32(buffer, 4));
 			item.SetStyleRaw(styleKind);
 			item.sortKeys[0] = BitConverter.ToInt32(buffer, 8);
 			item.sortKeys[1] = BitConverter.ToInt32(buffer, 12);

@@ -720,7 +720,7 @@ namespace App.Project
 			if (book.mxj != null)
 			{
 				// The primary image goes into ActiveRows; the rest are keyed by account in ajfa.
-				string text = book.mxr(book.mxj);
+				string text = book.GetRelationshipTarget(book.mxj);
 				if (text != null)
 				{
 					string text2 = Converters2.EnumTextMapper.NormalizeRoutePath(text);
@@ -786,7 +786,7 @@ namespace App.Project
 			{
 				string text = (string)dictionaryEnumerator.Key;
 				string text2 = (string)dictionaryEnumerator.Value;
-				string text3 = book.mxr(text2);
+				string text3 = book.GetRelationshipTarget(text2);
 				if (text3 != null)
 				{
 					text3 = Converters2.EnumTextMapper.NormalizeRoutePath(text3);
@@ -803,7 +803,7 @@ namespace App.Project
 
 		private void LoadBookImage(apc.Book book)
 		{
-			string text = Converters2.EnumTextMapper.NormalizeRoutePath(book.mxr(book.mxi));
+			string text = Converters2.EnumTextMapper.NormalizeRoutePath(book.GetRelationshipTarget(book.mxi));
 			ld.ArchiveEntry entry = archive.GetEntry(text);
 			Stream stream = archive.OpenEntry(entry);
 			byte[] array = new byte[entry.GetLength()];
@@ -818,7 +818,7 @@ namespace App.Project
 			{
 				return;
 			}
-			string text = book.mxr(book.mxg);
+			string text = book.GetRelationshipTarget(book.mxg);
 			if (text != null)
 			{
 				text = Converters2.EnumTextMapper.NormalizeRoutePath(text);
@@ -931,7 +931,7 @@ namespace App.Project
 			book.mxe = btw.HeaderWriter.ReadEntryTable(xmlTextReader);
 			xmlTextReader.Close();
 			// Runs only after book.mxe has been filled from the header part.
-			book.mxq(book.mxd.tables.ajer);
+			book.AddOtherRelationships(book.mxd.tables.ajer);
 		}
 
 		private void LoadPageDocument()
@@ -1119,7 +1119,7 @@ namespace App.Project
 			{
 				return;
 			}
-			string text = book.mxr(book.mxf);
+			string text = book.GetRelationshipTarget(book.mxf);
 			if (text == null)
 			{
 				return;
@@ -1143,7 +1143,7 @@ namespace App.Project
 
 		private void ReadTextRuns(apc.Book book)
 		{
-			string text = book.mxp();
+			string text = book.GetCommentsPath();
 			if (text != null)
 			{
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
@@ -1167,7 +1167,7 @@ namespace App.Project
 		{
 			if (Config2.FeatureFlags.atbg(13056))
 			{
-				string text = book.mxr(book.mxh);
+				string text = book.GetRelationshipTarget(book.mxh);
 				if (text == null)
 				{
 					return;

@@ -138,7 +138,7 @@ namespace App.Resources
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 			
 			int columnType = BitConverter.ToInt32 ( incomingBuff, 0 ) ;
-			document.Kind = atu.Codec.mgu( columnType ) ;
+			document.Kind = atu.Codec.ToPivotSourceType( columnType ) ;
 			if( document.Kind != che.BitDepth.Depth1 && document.Kind != che.BitDepth.Depth4 )
 			{
 				SourceToken readError = new SourceToken() ;
@@ -538,7 +538,7 @@ namespace App.Resources
 			
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
-			totalSq.Kind = atu.Codec.mgx( incomingBuff[0] ) ;
+			totalSq.Kind = atu.Codec.ToFieldGrouping( incomingBuff[0] ) ;
 			totalSq.Visible = (incomingBuff[1] & 1) != 0;
 			totalSq.Enabled = (incomingBuff[1] & 2) != 0;
 			if( (incomingBuff[1] & 4) != 0 )

@@ -31,7 +31,7 @@ namespace App.Selection
         {
             // Stores whatever position ucf reports. The range is checked only when reading, not
             // here.
-            selectedIndex = parent.owner.Host.opd.Book().method_56().ucf(style);
+            selectedIndex = parent.owner.Host.opd.Book().method_56().IndexOf(style);
         }
         /// <summary>
         /// La property de obtención del horario

@@ -44,7 +44,7 @@ namespace App.Sending
 				int length = text.Length;
 				Array.Copy(BitConverter.GetBytes((ushort)length), 0, Payload, offset, 2);
 				offset += 2;
-				offset += aon.StringEncoder.aeia(Payload, offset, text);
+				offset += aon.StringEncoder.WriteFlaggedString(Payload, offset, text);
 			}
 		}
 	}

@@ -204,7 +204,7 @@ namespace App.Spreadsheet2
 			if (source.chartData != null)
 			{
 				chartData = new BarSettings(Location.Host.whh.Book().GetWorkbook(), this);
-				chartData.kmn(source.chartData, state, row, column);
+				chartData.CopyFrom(source.chartData, state, row, column);
 			}
 			if (source.validations != null)
 			{
@@ -952,7 +952,7 @@ namespace App.Spreadsheet2
 		{
 			if (chartData == null)
 			{
-				chartData = BarSettings.kmo(GetFormulaContext().GetWorkbook(), this);
+				chartData = BarSettings.CreateDefault(GetFormulaContext().GetWorkbook(), this);
 			}
 			return chartData;
 		}

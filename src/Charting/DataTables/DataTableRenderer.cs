@@ -20,9 +20,9 @@ namespace Charting.DataTables
 		/// <param name="plotOrderFlag">Passed on when collecting the series in plot order</param>
 		internal static void DrawDataTable(Graphics2.RenderContext g, aey.ChartElement table, bool plotOrderFlag)
 		{
-			if (table.yrs().IsDataTableShown && !table.yrs().GetPlotArea().yrd())
+			if (table.GetChartArea().IsDataTableShown && !table.GetChartArea().GetPlotArea().yrd())
 			{
-				l.ChartArea area = table.yrs();
+				l.ChartArea area = table.GetChartArea();
 				System.Drawing.Text.TextRenderingHint oldHint = area.imethod_0().imethod_56();
 				// The hint is restored at the end only under this same test; if the test's result
 				// changes in between, the saved hint is not put back.
@@ -31,13 +31,13 @@ namespace Charting.DataTables
 
 				bool reversed = area.GetPrimaryCategoryAxis().IsPlotOrderReversed;
 				int left = table.yrm.X; int top = table.yrm.Y; int width = table.yrm.Width;
-				System.Drawing.Size headerSize = table.method_7();
-				int tableHeight = headerSize.Height + table.method_9();
+				System.Drawing.Size headerSize = table.GetHeaderSize();
+				int tableHeight = headerSize.Height + table.GetBodyHeight();
 
-				cje.LegendLayout.MeasureSymbolSize(g, table.yrs().method_6());
+				cje.LegendLayout.MeasureSymbolSize(g, table.GetChartArea().method_6());
 
 				// Collect all the series
-				System.Collections.ArrayList items = table.yrt().GetPlotOrder(true, plotOrderFlag);
+				System.Collections.ArrayList items = table.GetEntries().GetPlotOrder(true, plotOrderFlag);
 
 				//--------------------------------------------------------------
 				// Prepare the variables for drawing
@@ -46,15 +46,15 @@ namespace Charting.DataTables
 				// The row header area sticks out left of the grid by the header width and starts
 				// below the category band, e.g. left 100, header width 60, width 400 spans 40 to
 				// 500.
-				System.Drawing.Rectangle rowHeaderRect = new Rectangle(left - headerSize.Width, top + table.method_9(), width + headerSize.Width, headerSize.Height);
+				System.Drawing.Rectangle rowHeaderRect = new Rectangle(left - headerSize.Width, top + table.GetBodyHeight(), width + headerSize.Width, headerSize.Height);
 				// Draw the outlines
 				if (table.IsOutlineShown)
 				{
-					Charting.Lines.LineHelper.DrawRectangleOutlineInt(g, tableRect, table.method_0());
-					Charting.Lines.LineHelper.DrawRectangleOutlineInt(g, rowHeaderRect, table.method_0());
+					Charting.Lines.LineHelper.DrawRectangleOutlineInt(g, tableRect, table.GetBorder());
+					Charting.Lines.LineHelper.DrawRectangleOutlineInt(g, rowHeaderRect, table.GetBorder());
 				}
 				// Horizontal internal lines
-				if (table.vmethod_1())
+				if (table.HasHorizontalLines())
 				{
 					float lineY = rowHeaderRect.Top;
 					// Only Count - 1 separators are drawn, one under each row but the last, whose
@@ -70,7 +70,7 @@ namespace Charting.DataTables
 						lineY += series.yvp.Height;
 						float x2 = rowHeaderRect.Right;
 						float y2 = lineY;
-						Charting.Lines.LineHelper.DrawLine(g, x1, lineY, x2, y2, table.method_0());
+						Charting.Lines.LineHelper.DrawLine(g, x1, lineY, x2, y2, table.GetBorder());
 					}
 				}
 
@@ -88,13 +88,13 @@ namespace Charting.DataTables
 					for (int col = 0; col < categoryCount; col++)
 					{
 						// Vertical internal lines
-						if (table.imethod_1())
+						if (table.HasVerticalLines())
 						{
 							float x1 = left + columnWidth * col;
 							float y1 = tableRect.Top;
 							float x2 = x1;
-							float y2 = y1 + table.method_11();
-							Charting.Lines.LineHelper.DrawLine(g, x1, y1, x2, y2, table.method_0());
+							float y2 = y1 + table.GetCaptionHeight();
+							Charting.Lines.LineHelper.DrawLine(g, x1, y1, x2, y2, table.GetBorder());
 						}
 
 						// Draw string
@@ -106,7 +106,7 @@ namespace Charting.DataTables
 						string text = ((index) > area.GetSeriesCollection().GetFirstGroup().Count - 1
 							? "" : ((cfk.ChartLabel)area.GetSeriesCollection().GetFirstGroup()[index]).Tag().ToString());
 						System.Drawing.RectangleF cellRect
-							= new System.Drawing.RectangleF(left + col * columnWidth, top + table.method_1(), columnWidth, table.method_11() - table.method_1());
+							= new System.Drawing.RectangleF(left + col * columnWidth, top + table.GetCellMargin(), columnWidth, table.GetCaptionHeight() - table.GetCellMargin());
 						System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
 						format.LineAlignment = System.Drawing.StringAlignment.Near;
 						format.Alignment = System.Drawing.StringAlignment.Center;
@@ -120,11 +120,11 @@ namespace Charting.DataTables
 					if ((labelRows != null) && labelRows.Length > 0 && area.GetSeriesCollection().GetFirstGroup().Count > 0)
 					{
 						bgq.Axis axis = area.GetPrimaryCategoryAxis();
-						float margin = table.method_1();
+						float margin = table.GetCellMargin();
 						System.Collections.IList firstRow = labelRows[0];
 						cfk.ChartLabel firstLabel = (cfk.ChartLabel)firstRow[0];
 						string firstText = App.Charts.Labels.DataLabelLayout.FormatValue(area.vmethod_2(), firstLabel.Tag(), firstLabel.Text(), firstLabel.IsVisible());
-						TextMeasurement.TextMeasurer.MeasureRotatedWithSize(axis.GetChartArea().imethod_0(), firstText, 0, font, new Size(width, table.method_9()), alf.TextAlignment.Default, alf.TextAlignment.Default);
+						TextMeasurement.TextMeasurer.MeasureRotatedWithSize(axis.GetChartArea().imethod_0(), firstText, 0, font, new Size(width, table.GetBodyHeight()), alf.TextAlignment.Default, alf.TextAlignment.Default);
 
 						float lineTop = top;
 						bool downward = false;
@@ -145,22 +145,22 @@ namespace Charting.DataTables
 						age.ChartSeries rowSeries = rowItem.GetSeries();
 						// Row header text is inset by method_2() horizontally and method_1()
 						// vertically.
-						System.Drawing.PointF textPos = new PointF(rowHeaderRect.Left + table.method_2(),
-							rowY + table.method_1());
+						System.Drawing.PointF textPos = new PointF(rowHeaderRect.Left + table.GetHeaderTextInset(),
+							rowY + table.GetCellMargin());
 						float textWidth = rowSeries.yvp.Width;
 						float textHeight = rowSeries.yvp.Height;
 
 						// Draw the rowheader color block if needed
-						if (table.vmethod_0())
+						if (table.HasLegendKeys())
 						{
-							System.Drawing.RectangleF markerRect = new RectangleF(rowHeaderRect.Left + table.method_3(),
-								rowY + table.method_1(), table.method_4(), table.yru());
+							System.Drawing.RectangleF markerRect = new RectangleF(rowHeaderRect.Left + table.GetKeyInset(),
+								rowY + table.GetCellMargin(), table.GetKeyWidth(), table.GetKeyHeight());
 							DrawSeriesMarker(g, table, markerRect, rowSeries);
 							// With a swatch the name moves right by method_3() + method_4() and
 							// loses that much width, the same amount MeasureDataTable added to
 							// yvp, so the text keeps its measured room.
-							textPos.X += table.method_3() + table.method_4();
-							textWidth -= table.method_3() + table.method_4();
+							textPos.X += table.GetKeyInset() + table.GetKeyWidth();
+							textWidth -= table.GetKeyInset() + table.GetKeyWidth();
 						}
 
 						// Draw the rowheader labels
@@ -172,7 +172,7 @@ namespace Charting.DataTables
 						for (int col = 0; col < rowSeries.GetPoints().Count; col++)
 						{
 							// Vertical internal lines
-							if (table.imethod_1())
+							if (table.HasVerticalLines())
 								if (col < (rowSeries.GetPoints().Count - 1))
 								{
 									// The divider sits on the right edge of the current column.
@@ -180,7 +180,7 @@ namespace Charting.DataTables
 									float y1 = rowY;
 									float x2 = x1;
 									float y2 = rowY + rowSeries.yvp.Height;
-									Charting.Lines.LineHelper.DrawLine(g, x1, y1, x2, y2, table.method_0());
+									Charting.Lines.LineHelper.DrawLine(g, x1, y1, x2, y2, table.GetBorder());
 								}
 
 							int pointIndex = col;
@@ -195,9 +195,9 @@ namespace Charting.DataTables
 								bool valueFlag = point.vmethod_7();
 								text = App.Charts.Labels.DataLabelLayout.FormatValue(area.vmethod_2(), point.YValue, valueFormat, valueFlag);
 								System.Drawing.RectangleF valueRect = new RectangleF(left + col * columnWidth,
-									rowY + table.method_1(),
+									rowY + table.GetCellMargin(),
 									columnWidth,
-									rowSeries.yvp.Height - 2 * table.method_1());
+									rowSeries.yvp.Height - 2 * table.GetCellMargin());
 								System.Drawing.StringFormat valueStringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
 								valueStringFormat.Alignment = System.Drawing.StringAlignment.Center;
 								valueStringFormat.LineAlignment = System.Drawing.StringAlignment.Near;
@@ -219,14 +219,14 @@ namespace Charting.DataTables
 			// swatch.
 			if (series.Type != Stacking.ChartType.Pie && series.Type != Stacking.ChartType.Doughnut)
 			{
-				if (series.method_27())
+				if (series.IsDrawnAsLine())
 				{
 					// The line is drawn from the middle of the series width
 					if (series.GetLineFormat().IsVisible())
 						Charting.Lines.LineHelper.DrawLine(g, bounds.X, bounds.Y + bounds.Height / 2F, bounds.X + bounds.Width, bounds.Y + bounds.Height / 2F, series.GetLineFormat());
 
 					// Draw the line's marker
-					if (series.method_8().MarkerStyle == nc.MarkerStyle.None)
+					if (series.GetMarker().MarkerStyle == nc.MarkerStyle.None)
 						return;
 					else
 					{
@@ -234,7 +234,7 @@ namespace Charting.DataTables
 						float markerY = bounds.Y + bounds.Height / 2F;
 						float markerSize = 0;
 						// A marker size of 0 means the automatic size, scaled from the row height.
-						if (series.method_8().MarkerSize == 0)
+						if (series.GetMarker().MarkerSize == 0)
 							markerSize = bounds.Height * cje.LegendLayout.SymbolScale;
 						else
 						{
@@ -242,7 +242,7 @@ namespace Charting.DataTables
 							int scaledSize = (int)(series.Marker.MarkerSize * 72 / g.imethod_51());
 							if (scaledSize <= bounds.Height * cje.LegendLayout.SymbolScale)
 								// The size for a 72dpi image will be smaller than the max size
-								markerSize = series.method_8().MarkerSize;
+								markerSize = series.GetMarker().MarkerSize;
 							else
 							{
 								// The size will be larger than the currently allowed so we'll shrink it so that it is at most two times the currently allowed size
@@ -256,28 +256,28 @@ namespace Charting.DataTables
 								markerSize = (int)(markerSize * g.imethod_51() / 72F + 0.5F);
 							}
 						}
-						cje.LegendLayout.DrawMarker(g, markerX, markerY, series.method_8(), markerSize, true);
+						cje.LegendLayout.DrawMarker(g, markerX, markerY, series.GetMarker(), markerSize, true);
 					}
 				}
 				else
 				{
 					float blockWidth = bounds.Width;
-					float blockHeight = table.method_5();
+					float blockHeight = table.GetKeyBlockHeight();
 					// The block is centred vertically in the swatch area, keeping the full swatch
 					// width.
 					System.Drawing.RectangleF block = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2F - blockHeight / 2F, blockWidth, blockHeight);
 
-					Charting.Fills.FillHelper.FillRectangleArea(g, block, series.method_7());
+					Charting.Fills.FillHelper.FillRectangleArea(g, block, series.GetFill());
 					Charting.Lines.LineHelper.DrawRectangleOutline(g, block, series.GetLineFormat());
 				}
 			}
 			else
 			{
-				float side = table.method_5();
+				float side = table.GetKeyBlockHeight();
 				// The square is left aligned and centred vertically, with side method_5().
 				System.Drawing.RectangleF square = new RectangleF(bounds.X, bounds.Y + (bounds.Height - side) / 2F, side, side);
 				// Brush and pen are made for this square and disposed right after use.
-				using (System.Drawing.Brush brush = Charting.Fills.FillHelper.CreateBrush(series.method_7(), square))
+				using (System.Drawing.Brush brush = Charting.Fills.FillHelper.CreateBrush(series.GetFill(), square))
 				{
 					g.iau(brush, square);
 				}
@@ -293,7 +293,7 @@ namespace Charting.DataTables
 		/// </summary>
 		private static void DrawCategoryLabels(Graphics2.RenderContext g, System.Collections.ArrayList[] labelRows, float startX, float startY, float spacing, bool downward, bgq.Axis axis, double columnWidth, aey.ChartElement table, alf.TextAlignment alignment, float lineTop, System.Drawing.Rectangle bounds, bool unused)
 		{
-			l.ChartArea area = table.yrs();
+			l.ChartArea area = table.GetChartArea();
 			int rotation = 0;
 			float rowY = startY;
 			// Category labels may use at most half the table height.
@@ -322,10 +322,10 @@ namespace Charting.DataTables
 
 					App.Charting.AxisLabelLayout.DrawRotatedText(g, System.Drawing.Rectangle.Round(labelRect), text, rotation, table.Font, table.FontColor, alf.TextAlignment.Default, alignment);
 
-					if (axis.GetChartArea().ChartDataTable.imethod_1())
-						Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.method_0());
+					if (axis.GetChartArea().ChartDataTable.HasVerticalLines())
+						Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.GetBorder());
 
-					if (axis.GetChartArea().ChartDataTable.imethod_1())
+					if (axis.GetChartArea().ChartDataTable.HasVerticalLines())
 					{
 						float tickEnd = rowY;
 						if (downward) tickEnd = rowY + spacing + labelSize.Height; else tickEnd = rowY - spacing - labelSize.Height;
@@ -337,8 +337,8 @@ namespace Charting.DataTables
 
 				}
 				// Closes the row with a line after its last label.
-				if (axis.GetChartArea().ChartDataTable.imethod_1())
-					Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.method_0());
+				if (axis.GetChartArea().ChartDataTable.HasVerticalLines())
+					Charting.Lines.LineHelper.DrawLine(g, x, lineTop, x, rowY, table.GetBorder());
 
 				// Rows stack by the tallest label of the row plus the spacing.
 				if (downward) rowY += spacing + labelSize.Height; else rowY -= spacing + labelSize.Height;
@@ -357,7 +357,7 @@ namespace Charting.DataTables
 			for (int i = 0; i < labels.Count; i++)
 			{
 				cfk.ChartLabel label = (cfk.ChartLabel)labels[i];
-				string text = App.Charts.Labels.DataLabelLayout.FormatValue(table.yrs().vmethod_2(), label.Tag(), label.Text(), label.IsVisible());
+				string text = App.Charts.Labels.DataLabelLayout.FormatValue(table.GetChartArea().vmethod_2(), label.Tag(), label.Text(), label.IsVisible());
 				System.Drawing.Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(g, text, rotation, table.Font, maxSize, alf.TextAlignment.Default, alf.TextAlignment.Default);
 				if (size.Width > maxWidth)
 					maxWidth = size.Width;
@@ -381,23 +381,23 @@ namespace Charting.DataTables
 				// The step comes before drawing, so ticks mark the end of each child's span and
 				// none is drawn at startX.
 				if (!axis.IsPlotOrderReversed) x += spanWidth; else x -= spanWidth;
-				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.GetChartArea().method_4().method_0());
+				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.GetChartArea().method_4().GetBorder());
 			}
 		}
 		internal static System.Drawing.Size MeasureDataTable(Graphics2.RenderContext g, aey.ChartElement table, System.Drawing.Rectangle bounds)
 		{
 			// A hidden table reserves no space.
-			if (!table.yrs().IsDataTableShown)
+			if (!table.GetChartArea().IsDataTableShown)
 				return new Size(0, 0);
 
 			// Series names wrap within a third of the bounds, e.g. 600 x 300 gives 200 x 100, less
 			// the swatch width and its gap when a swatch is shown.
 			System.Drawing.SizeF maxSize = new Size(bounds.Width / 3, bounds.Height / 3);
-			int markerWidth = table.method_4();
-			if (table.vmethod_0())
-				maxSize.Width -= table.method_3() + markerWidth;
+			int markerWidth = table.GetKeyWidth();
+			if (table.HasLegendKeys())
+				maxSize.Width -= table.GetKeyInset() + markerWidth;
 			System.Drawing.SizeF total = new Size(0, 0);
-			ank.SeriesCollection seriesCollection = table.yrt();
+			ank.SeriesCollection seriesCollection = table.GetEntries();
 			for (int i = 0; i < seriesCollection.Count; i++)
 			{
 				// Get the text to print
@@ -408,28 +408,28 @@ namespace Charting.DataTables
 
 				// Get the size of it
 				System.Drawing.SizeF sizef = TextMeasurement.TextMeasurer.MeasureWrappedText(g, text, table.Font, maxSize);
-				sizef.Width += 2 * table.method_2();
-				sizef.Height += 2 * table.method_1();
-				if (table.vmethod_0())
-					sizef.Width += table.method_3() + markerWidth;
+				sizef.Width += 2 * table.GetHeaderTextInset();
+				sizef.Height += 2 * table.GetCellMargin();
+				if (table.HasLegendKeys())
+					sizef.Width += table.GetKeyInset() + markerWidth;
 
 				// Each series keeps its measured row size here, and DrawDataTable reads it for row
 				// heights, separators and the swatch-adjusted text width, so this measure must run
 				// before any draw.
-				series.yvp = new Size(ato.ChartMath.zcs(sizef.Width), ato.ChartMath.zcs(sizef.Height));
+				series.yvp = new Size(ato.ChartMath.RoundUp(sizef.Width), ato.ChartMath.RoundUp(sizef.Height));
 
 				// Set the dims for all the data table to the largest of the series
 				if (total.Width < sizef.Width) total.Width = sizef.Width;
 				total.Height += sizef.Height;
 			}
-			return new Size(ato.ChartMath.zcs(total.Width), ato.ChartMath.zcs(total.Height));
+			return new Size(ato.ChartMath.RoundUp(total.Width), ato.ChartMath.RoundUp(total.Height));
 		}
 		internal static int MeasureDataTableHeight(Graphics2.RenderContext g, aey.ChartElement table, System.Drawing.Rectangle bounds)
 		{
 			System.Drawing.Size charSize = TextMeasurement.TextMeasurer.MeasureTextBox(g, Config2.FeatureFlags.atbh(241538), table.Font);
 			int height = 0;
 			System.Drawing.Font font = table.Font;
-			l.ChartArea area = table.yrs();
+			l.ChartArea area = table.GetChartArea();
 			System.Collections.ArrayList categories = area.GetSeriesCollection().GetFirstGroup();
 			System.Collections.ArrayList[] labelRows = area.GetSeriesCollection().GetGroupLists();
 
@@ -442,7 +442,7 @@ namespace Charting.DataTables
 				for (int i = 0; i < categories.Count; i++)
 				{
 					cfk.ChartLabel label = (cfk.ChartLabel)categories[i];
-					string text = App.Charts.Labels.DataLabelLayout.FormatValue(table.yrs().vmethod_2(), label.Tag(), label.Text(), label.IsVisible());
+					string text = App.Charts.Labels.DataLabelLayout.FormatValue(table.GetChartArea().vmethod_2(), label.Tag(), label.Text(), label.IsVisible());
 					System.Drawing.Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(g, text, 0, font, maxSize, alf.TextAlignment.Default, alf.TextAlignment.Default);
 					if ((size.Width > labelSize.Width)) labelSize.Width = size.Width;
 					if (size.Height > labelSize.Height) labelSize.Height = size.Height;
@@ -456,15 +456,15 @@ namespace Charting.DataTables
 			if (labelSize.Height > charSize.Height * 2)
 				labelSize.Height = charSize.Height * 2;
 			// Stores the caption height plus top and bottom margins, e.g. 28 + 2 * 3 = 34.
-			table.method_12(labelSize.Height + table.method_1() * 2);
-			height += +table.method_11();
+			table.SetCaptionHeight(labelSize.Height + table.GetCellMargin() * 2);
+			height += +table.GetCaptionHeight();
 
 			// Calculate Y labels' height how big they need be, with the width scaled between 1 and 2 characters	
 			int rowsHeight = 0;
 			if (labelRows != null && labelRows.Length > 0 && categories.Count > 0)
 			{
 				// Add the vertical margin at the top and bottom
-				height += table.method_1() * labelRows.Length;
+				height += table.GetCellMargin() * labelRows.Length;
 				for (int row = 0; row < labelRows.Length; row++)
 				{
 					System.Collections.IList rowLabels = labelRows[row];

@@ -112,7 +112,7 @@ namespace Charting.Labels3
 			// Otherwise it is multiplied by 10 to the display unit. Example: unit 3 turns 1.5 into
 			// 1500.
 			value = valueAxis.IsLogarithmic? valueAxis.FromLogScale(value): value;
-			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().vmethod_0());
+			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().GetUnitExponent());
 			string valueText = FormatLabelValue(area.vmethod_2(), value, format, textLinked);
 			// A linked source formats with the point's own format instead of the label's.
 			if(linkedSource)
@@ -258,7 +258,7 @@ namespace Charting.Labels3
 			Axis valueAxis = AxisRenderer.SelectAxisByPosition(axis);
 			double value = point.YValue;
 			value = valueAxis.IsLogarithmic? valueAxis.FromLogScale(value): value;
-			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().vmethod_0());
+			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().GetUnitExponent());
 			string valueText = FormatLabelValue(area.vmethod_2(), value, format, textLinked);
 			bool negativeValue = false;
 			if(linkedSource)

@@ -76,7 +76,7 @@ namespace Charting.Layout
 					NormalizePieSettings(area);
 					AxisScaleHelper.UpdateAllLabelIntervals(area);
 					ApplyDefaultGapWidth(area);
-					ChartMath.zcv(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().SeriesAt(0));
+					ChartMath.SetUpAxes(area.GetPrimaryCategoryAxis(), area.GetPrimaryValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().SeriesAt(0));
 					bool isHorizontal = AxisScaleHelper.IsSpecialSeriesType(area.Type);
 					bool hasSeriesAxis = Chart3DRenderer.IsStackedSeriesType(area);
 					// For these types Elevation and Rotation are clamped to 0–44. Rotation / 45 is
@@ -117,16 +117,16 @@ namespace Charting.Layout
 					{
 						bounds.Height = 0;
 					}
-					if (area.method_12().yos())
+					if (area.method_12().HasText())
 					{
 						// The title may use at most 80% of the remaining bounds each way; 380×280
 						// allows 304×224. It is centred on the full area width, not on bounds, and
 						// bounds then lose its height plus spacing at the top.
 						SizeF titleMaxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.8f);
 						Size titleSize = CellTextRenderer.MeasureCellText(context, area.method_12(), titleMaxSize);
-						area.method_12().method_0().yqb.X = (area.Width - titleSize.Width) / 2;
-						area.method_12().method_0().yqb.Y = outerMargin;
-						area.method_12().method_0().yqb.Size = titleSize;
+						area.method_12().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
+						area.method_12().GetFrameFill().yqb.Y = outerMargin;
+						area.method_12().GetFrameFill().yqb.Size = titleSize;
 						bounds.Y += titleSize.Height + spacing;
 						bounds.Height -= titleSize.Height + spacing;
 					}
@@ -187,14 +187,14 @@ namespace Charting.Layout
 							// Grown out by padding at the top-left, with each side scaled by 1 −
 							// 2·padding/area size. With padding 4 in a 400-wide area, a width of
 							// 300 passes 300 × 0.98 = 294 to zcu.
-							area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.zcu((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.zcu((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
+							area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 						}
 						area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					}
 					else
 					{
 						int padding = AxisScaleHelper.DefaultLabelPadding;
-						area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.zcu((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.zcu((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
+						area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 					}
 					area.method_24(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
 					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -229,15 +229,15 @@ namespace Charting.Layout
 					// Kept before the axis titles take room. LayoutAxisTitle measures left room
 					// from it and can place a vertical-axis title against its bottom.
 					Rectangle outerBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
 						LayoutAxisTitle(context, area.GetPrimaryCategoryAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
 					{
 						LayoutAxisTitle(context, area.GetPrimaryValueAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.method_11().method_10().yos() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.method_11().method_10().HasText() && area.method_11().IsVisible)
 					{
 						LayoutSeriesAxisTitle(context, area.method_11(), ref bounds);
 					}
@@ -250,9 +250,9 @@ namespace Charting.Layout
 					{
 						AxisScaleHelper.AddSeriesItems(area);
 						Size headerSize = DataTableRenderer.MeasureDataTable(context, area.method_4(), bounds);
-						area.method_4().method_8(headerSize);
+						area.method_4().SetHeaderSize(headerSize);
 						int rowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
-						area.method_4().method_10(rowsHeight);
+						area.method_4().SetBodyHeight(rowsHeight);
 						int tableHeight = headerSize.Height + rowsHeight;
 						area.method_4().yrm.Height = tableHeight;
 						GetWallCorners(area);
@@ -351,7 +351,7 @@ namespace Charting.Layout
 								int leftRoom = (int)(anchor.X - (float)bounds.X);
 								if (!labelsInside)
 								{
-									leftRoom -= area.GetPrimaryValueAxis().method_10().method_0().yqb.Size.Width;
+									leftRoom -= area.GetPrimaryValueAxis().method_10().GetFrameFill().yqb.Size.Width;
 								}
 								if (leftRoom < valueLabelSize.Width)
 								{
@@ -463,10 +463,10 @@ namespace Charting.Layout
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown)
 					{
 						int newRowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
-						if (newRowsHeight > area.method_4().method_9())
+						if (newRowsHeight > area.method_4().GetBodyHeight())
 						{
-							int extraHeight = newRowsHeight - area.method_4().method_9();
-							area.method_4().method_10(newRowsHeight);
+							int extraHeight = newRowsHeight - area.method_4().GetBodyHeight();
+							area.method_4().SetBodyHeight(newRowsHeight);
 							area.method_4().yrm.Height += extraHeight;
 							GetWallCorners(area);
 							if (area.Elevation > 0 && !isHorizontal)
@@ -508,11 +508,11 @@ namespace Charting.Layout
 						int axisLength = 0;
 						if (isHorizontal)
 						{
-							axisLength = ChartMath.zcs(area.GetPlotLayout().GetPlotWidth());
+							axisLength = ChartMath.RoundUp(area.GetPlotLayout().GetPlotWidth());
 						}
 						else
 						{
-							axisLength = ChartMath.zcs(area.GetPlotLayout().GetPlotHeight());
+							axisLength = ChartMath.RoundUp(area.GetPlotLayout().GetPlotHeight());
 						}
 						// The value axis is re-laid out only when its major unit is automatic,
 						// there are more than 3 labels, and the label extent exceeds a non-zero
@@ -528,15 +528,15 @@ namespace Charting.Layout
 							AxisScaleHelper.ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMin, dataMax, hasRange, area.GetPrimaryValueAxis().ynv, area.GetSeriesCollection().SeriesAt(0).GetChartType(), bounds, isHorizontal, area.GetSeriesCollection().SeriesAt(0));
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
 						PositionAxisTitle(area.GetPrimaryCategoryAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
 					{
 						PositionAxisTitle(area.GetPrimaryValueAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().method_10().yos() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().method_10().HasText() && area.method_11().IsVisible)
 					{
 						// The series tick length counts toward the title's offset only when the
 						// series axis shows tick labels.
@@ -554,7 +554,7 @@ namespace Charting.Layout
 						{
 							if (area.Elevation >= 0)
 							{
-								area.method_11().method_10().method_0().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.method_11().method_10().method_0().yqb.Width / 2));
+								area.method_11().method_10().GetFrameFill().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.method_11().method_10().GetFrameFill().yqb.Width / 2));
 							}
 						}
 						else
@@ -564,7 +564,7 @@ namespace Charting.Layout
 							case 0:
 							case 4:
 							case 8:
-								area.method_11().method_10().method_0().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.method_11().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							case 1:
 							case 2:
@@ -573,10 +573,10 @@ namespace Charting.Layout
 								break;
 							case 3:
 							case 7:
-								area.method_11().method_10().method_0().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.method_11().method_10().method_0().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.method_11().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.method_11().method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							}
-							area.method_11().method_10().method_0().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
+							area.method_11().method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
 						}
 					}
 					// Final table placement for the elevated quadrants 0, 3, 4, 7 and 8. It starts
@@ -642,7 +642,7 @@ namespace Charting.Layout
 				AxisScaleHelper.ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), (int)(area.GetPlotLayout().GetBottom() - area.GetPlotLayout().GetPlotHeight()), (int)area.GetPlotLayout().GetPlotHeight(), isHorizontal, area.GetSeriesCollection());
 				AxisScaleHelper.ComputeCategoryCrossPosition(area.GetPrimaryCategoryAxis(), (int)area.GetPlotLayout().GetLeft(), (int)area.GetPlotLayout().GetPlotWidth(), isHorizontal, area.GetSeriesCollection());
 				ChartSeries firstSeries = (ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
-				if (firstSeries.method_35())
+				if (firstSeries.Is3DType())
 				{
 					area.GetPlotArea().UpdateDrawBounds();
 				}
@@ -771,19 +771,19 @@ namespace Charting.Layout
 				{
 					area.imethod_0().imethod_57(originalHint);
 				}
-				if (area.GetPrimaryValueAxis().method_10().yos() && area.GetPrimaryValueAxis().IsVisible)
+				if (area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.GetPrimaryValueAxis());
 				}
-				if (area.GetPrimaryCategoryAxis().method_10().yos() && area.GetPrimaryCategoryAxis().IsVisible)
+				if (area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.GetPrimaryCategoryAxis());
 				}
-				if (area.method_11().method_10().yos() && area.method_11().IsVisible)
+				if (area.method_11().method_10().HasText() && area.method_11().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.method_11());
 				}
-				if (area.method_12().yos())
+				if (area.method_12().HasText())
 				{
 					CellTextRenderer.DrawCellText(area, area.method_12());
 				}
@@ -837,7 +837,7 @@ namespace Charting.Layout
 				{
 					foreach (ChartSeries series in area.GetSeriesCollection())
 					{
-						if (series.method_12())
+						if (series.IsFillAutomatic())
 						{
 							series.IsColorVaried = true;
 						}
@@ -1364,7 +1364,7 @@ namespace Charting.Layout
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.8f);
 				titleSize = CellTextRenderer.MeasureCellText(area.imethod_0(), axis.method_10(), maxSize);
-				axis.method_10().method_0().yqb.Size = titleSize;
+				axis.method_10().GetFrameFill().yqb.Size = titleSize;
 				PointF anchor = GetLabelAnchor(area);
 				if (anchor.X < area.GetPlotLayout().method_2())
 				{
@@ -1380,8 +1380,8 @@ namespace Charting.Layout
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom < titleSize.Width)
 					{
-						axis.method_10().method_0().yqb.X = bounds.Right - titleSize.Width;
-						axis.method_10().method_0().yqb.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
+						axis.method_10().GetFrameFill().yqb.X = bounds.Right - titleSize.Width;
+						axis.method_10().GetFrameFill().yqb.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
 						bounds.Width -= titleSize.Width;
 					}
 				}
@@ -1393,8 +1393,8 @@ namespace Charting.Layout
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
 				titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-				axis.method_10().method_0().yqb.Size = titleSize;
-				axis.method_10().method_0().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+				axis.method_10().GetFrameFill().yqb.Size = titleSize;
+				axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 				int bottomRoom = bounds.Bottom - (int)wallCorners[0].Y;
 				if (bottomRoom < titleSize.Height + titlePadding)
 				{
@@ -1410,17 +1410,17 @@ namespace Charting.Layout
 					{
 						SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
 						titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-						axis.method_10().method_0().yqb.Size = titleSize;
+						axis.method_10().GetFrameFill().yqb.Size = titleSize;
 						int bottomRoom = 0;
 						if (wasHorizontal)
 						{
-							axis.method_10().method_0().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+							axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 						}
 						else
 						{
 							// For a non-horizontal chart, the title sits against outerBounds,
 							// raised by 4 × titlePadding (8).
-							axis.method_10().method_0().yqb.Y = outerBounds.Bottom - titleSize.Height - titlePadding * 4;
+							axis.method_10().GetFrameFill().yqb.Y = outerBounds.Bottom - titleSize.Height - titlePadding * 4;
 						}
 						bottomRoom = bounds.Bottom - (int)wallCorners[0].Y;
 						if (bottomRoom < titleSize.Height + titlePadding)
@@ -1435,7 +1435,7 @@ namespace Charting.Layout
 						// and 275 give 175.
 						SizeF maxSize = new SizeF((float)bounds.Width * 0.3f, (float)bounds.Height * 0.3f);
 						titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-						axis.method_10().method_0().yqb.Size = titleSize;
+						axis.method_10().GetFrameFill().yqb.Size = titleSize;
 						switch (area.Rotation / 45)
 						{
 						case 1:
@@ -1486,8 +1486,8 @@ namespace Charting.Layout
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
 				titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-				axis.method_10().method_0().yqb.Size = titleSize;
-				axis.method_10().method_0().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+				axis.method_10().GetFrameFill().yqb.Size = titleSize;
+				axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 				int bottomRoom = bounds.Bottom - (int)floorEdge[0].Y;
 				if (bottomRoom < titleSize.Height + titlePadding)
 				{
@@ -1501,9 +1501,9 @@ namespace Charting.Layout
 				{
 					SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
 					titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-					axis.method_10().method_0().yqb.Size = titleSize;
+					axis.method_10().GetFrameFill().yqb.Size = titleSize;
 					int bottomRoom = 0;
-					axis.method_10().method_0().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+					axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 					bottomRoom = bounds.Bottom - (int)floorEdge[0].Y;
 					if (bottomRoom < titleSize.Height + titlePadding)
 					{
@@ -1514,7 +1514,7 @@ namespace Charting.Layout
 				{
 					SizeF maxSize = new SizeF((float)bounds.Width * 0.3f, (float)bounds.Height * 0.3f);
 					titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-					axis.method_10().method_0().yqb.Size = titleSize;
+					axis.method_10().GetFrameFill().yqb.Size = titleSize;
 					switch (area.Rotation / 45)
 					{
 					case 0:
@@ -1574,22 +1574,22 @@ namespace Charting.Layout
 				}
 				if (horizontal)
 				{
-					Size titleSize = axis.method_10().method_0().yqb.Size;
+					Size titleSize = axis.method_10().GetFrameFill().yqb.Size;
 					PointF anchor = GetLabelAnchor(area);
 					if (anchor.X < area.GetPlotLayout().method_2())
 					{
 						// With tick labels, the title sits left of them. For example, anchor X 75
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
 						// ytf above the anchor.
-						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
+						axis.method_10().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom >= titleSize.Width)
 					{
-						axis.method_10().method_0().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
-						axis.method_10().method_0().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.method_10().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
+						axis.method_10().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 				}
@@ -1600,7 +1600,7 @@ namespace Charting.Layout
 					{
 						if (area.Elevation >= 0)
 						{
-							axis.method_10().method_0().yqb.X = (int)((wallCorners[0].X + wallCorners[1].X) / 2f - (float)(axis.method_10().method_0().yqb.Width / 2));
+							axis.method_10().GetFrameFill().yqb.X = (int)((wallCorners[0].X + wallCorners[1].X) / 2f - (float)(axis.method_10().GetFrameFill().yqb.Width / 2));
 							return;
 						}
 					}
@@ -1611,13 +1611,13 @@ namespace Charting.Layout
 						// puts it to the right.
 						if (area.Rotation >= 45 && area.Rotation < 90 || (area.Rotation >= 225 && area.Rotation < 270))
 						{
-							axis.method_10().method_0().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f - (float)axis.method_10().method_0().yqb.Width - (float)GetRotatedExtent(area, labelSize));
+							axis.method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f - (float)axis.method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, labelSize));
 						}
 						else
 						{
-							axis.method_10().method_0().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f + (float)GetRotatedExtent(area, labelSize));
+							axis.method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f + (float)GetRotatedExtent(area, labelSize));
 						}
-						axis.method_10().method_0().yqb.Y = (int)((float)Math.Abs(wallCorners[0].Y + wallCorners[1].Y) / 2f);
+						axis.method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(wallCorners[0].Y + wallCorners[1].Y) / 2f);
 					}
 				}
 			}
@@ -1639,7 +1639,7 @@ namespace Charting.Layout
 				for (int i = 0; i < sortedSeries.Count; i++)
 				{
 					ChartSeries series = (ChartSeries)sortedSeries[i];
-					labels.Add(series.yvx());
+					labels.Add(series.GetSeriesAxisLabel());
 				}
 				seriesAxis.MinValue = 0.0;
 				seriesAxis.MaxValue = (double)sortedSeries.Count;

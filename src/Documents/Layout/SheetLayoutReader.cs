@@ -177,7 +177,7 @@ namespace Documents.Layout
                 ExtensionHandler handler = (ExtensionHandler)ItemPara.Ranges[setupInfo.method_0()];
                 if (handler != null)
                 {
-                    handler.aooa(ActSheet.ActiveRows(), ItemPara);
+                    handler.ApplyTo(ActSheet.ActiveRows(), ItemPara);
                 }
             }
             if (stPrintArea != null)

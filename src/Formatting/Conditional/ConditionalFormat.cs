@@ -35,7 +35,7 @@ namespace Formatting.Conditional {
 					case fe.FormatKind.NUMBER:
 					case fe.FormatKind.PERCENT:
 					case fe.FormatKind.SCIENTIFIC:
-						return ((ahw.FormatterBase)d).qhb(value);
+						return ((ahw.FormatterBase)d).ScaleAndRound(value);
 				}
 			}
 			return value;

@@ -39,7 +39,7 @@ namespace Formatting.Scientific {
 			exponentIndex = -1;	// #.00e0
 			System.Text.StringBuilder buffer=new System.Text.StringBuilder(end-start+1);
 
-			qhc(chars,start,end,buffer);
+			TranslatePattern(chars,start,end,buffer);
 
 			pattern=buffer.ToString();
 

@@ -13,7 +13,7 @@ namespace Network.Packets2
 
 		internal void WriteString(string value)
 		{
-			byte[] array = aon.StringEncoder.aehy(value);
+			byte[] array = aon.StringEncoder.EncodeCharacters(value);
 			base.SetPayloadLength((short)(array.Length + 3));
 			this.Payload = new byte[(int)this.GetPayloadLength()];
 			System.Array.Copy(BitConverter.GetBytes(value.Length), this.Payload, 2);

@@ -29,7 +29,7 @@ namespace Packets.Handshake
 				Array.Copy(tag.Header, 0, Payload, 2, Math.Min(14, tag.Header.Length));
 			}
 			Array.Copy(BitConverter.GetBytes((short)text.Length), 0, Payload, 16, 2);
-			int offset = 18 + aon.StringEncoder.aeia(Payload, 18, text);
+			int offset = 18 + aon.StringEncoder.WriteFlaggedString(Payload, 18, text);
 			Array.Copy(BitConverter.GetBytes(tag.ajde), 0, Payload, offset, 2);
 		}
 	}

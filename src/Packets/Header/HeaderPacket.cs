@@ -30,7 +30,7 @@ namespace Packets.Header
 				return;
 			}
 			Array.Copy(BitConverter.GetBytes((short)extended.formula.Length), 0, Payload, 10, 2);
-			aon.StringEncoder.aeia(Payload, 20, extended.formula);
+			aon.StringEncoder.WriteFlaggedString(Payload, 20, extended.formula);
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace Packets.ItemUpdate
 				return;
 			}
 			Array.Copy(BitConverter.GetBytes((ushort)flags.Label.Length), 0, Payload, 8, 2);
-			aon.StringEncoder.aeia(Payload, 10, flags.Label);
+			aon.StringEncoder.WriteFlaggedString(Payload, 10, flags.Label);
 		}
 
 		private static int CountItemRecords(Sessions.TreeItem field)

@@ -20,7 +20,7 @@ namespace Packets.Opcodes
 			if (properties.label != null)
 			{
 				Array.Copy(BitConverter.GetBytes((short)properties.label.Length), 0, Payload, 14, 2);
-				aon.StringEncoder.aeia(Payload, 16, properties.label);
+				aon.StringEncoder.WriteFlaggedString(Payload, 16, properties.label);
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace Packets.Record
 				return;
 			}
 			Array.Copy(BitConverter.GetBytes((ushort)definition.baseName.Length), 0, Payload, 12, 2);
-			aon.StringEncoder.aeia(Payload, 14, definition.baseName);
+			aon.StringEncoder.WriteFlaggedString(Payload, 14, definition.baseName);
 		}
 	}
 }

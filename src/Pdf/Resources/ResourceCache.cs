@@ -93,7 +93,7 @@ namespace Pdf.Resources
 				{
 					resource = new BrushResource(document, gradient);
 					SortedList sortedList = GetList(RecordKind.Shading);
-					sortedList.Add(resource.method_3(), resource);
+					sortedList.Add(resource.GetResourceNumber(), resource);
 					return resource;
 				}
 				return null;
@@ -103,7 +103,7 @@ namespace Pdf.Resources
 			{
 				BrushPainter painter = BrushPainter.Create(brush, document);
 				SortedList sortedList = GetList(RecordKind.Pattern);
-				sortedList.Add(painter.method_3(), painter);
+				sortedList.Add(painter.GetResourceNumber(), painter);
 				return painter;
 			}
 
@@ -111,7 +111,7 @@ namespace Pdf.Resources
 			{
 				ScaleTransform transform = new ScaleTransform(document);
 				SortedList sortedList = GetList(RecordKind.Shading);
-				sortedList.Add(transform.method_3(), transform);
+				sortedList.Add(transform.GetResourceNumber(), transform);
 				return transform;
 			}
 
@@ -119,7 +119,7 @@ namespace Pdf.Resources
 			{
 				SortedList sortedList = GetList(RecordKind.XObject);
 				ImageRecorder recorder = new ImageRecorder(document, image);
-				sortedList.Add(recorder.method_3(), recorder);
+				sortedList.Add(recorder.GetResourceNumber(), recorder);
 				return recorder;
 			}
 
@@ -134,7 +134,7 @@ namespace Pdf.Resources
 				{
 					ImageRecorder recorder = new ImageRecorder(document, image);
 					imagesByKey[key] = recorder;
-					sortedList.Add(recorder.method_3(), recorder);
+					sortedList.Add(recorder.GetResourceNumber(), recorder);
 					return recorder;
 				}
 				return (ImageRecorder)imagesByKey[key];
@@ -178,7 +178,7 @@ namespace Pdf.Resources
                     {
                         NodeBase node = (NodeBase)item.Value;
                         // Each name is "/F" followed by method_3, e.g. 3 gives "/F3".
-                        writer.WriteNameValue(string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", node.method_3()), node.GetIndirectReference());
+                        writer.WriteNameValue(string.Format(CultureInfo.InvariantCulture, "/F{0:F0}", node.GetResourceNumber()), node.GetIndirectReference());
                     }
                     writer.EndDictionary();
                 }

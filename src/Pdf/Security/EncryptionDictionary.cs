@@ -281,9 +281,9 @@ namespace Pdf.Security
 				0
 			};
             digest.Initialize();
-            array[0] = (byte)node.method_0();
-            array[1] = (byte)(node.method_0() >> 8);
-            array[2] = (byte)(node.method_0() >> 16);
+            array[0] = (byte)node.GetObjectNumber();
+            array[1] = (byte)(node.GetObjectNumber() >> 8);
+            array[2] = (byte)(node.GetObjectNumber() >> 16);
             array[3] = 0;
             array[4] = 0;
             digest.TransformBlock(encryptionKey, 0, encryptionKey.Length, encryptionKey, 0);

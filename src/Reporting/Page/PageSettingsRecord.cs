@@ -29,7 +29,7 @@ namespace Reporting.Page
 				Array.Copy(BitConverter.GetBytes((ushort)spec.Hour()), 0, this.lhs, 8, 2);
 				Array.Copy(BitConverter.GetBytes((ushort)spec.Minute()), 0, this.lhs, 10, 2);
 				Array.Copy(BitConverter.GetBytes((ushort)spec.Second()), 0, this.lhs, 12, 2);
-				Array.Copy(BitConverter.GetBytes(Codec.mgj(spec.Precision())), 0, this.lhs, 20, 4);
+				Array.Copy(BitConverter.GetBytes(Codec.EncodeDatePrecision(spec.Precision())), 0, this.lhs, 20, 4);
 			}
 		}
 	}

@@ -27,7 +27,7 @@ namespace Reporting.Values
 			}
 			int num = 10;
 			int num2 = 0;
-			byte operation = Codec.mgh(criterion.Operation);
+			byte operation = Codec.EncodeComparison(criterion.Operation);
 			object obj = criterion.Operand;
 			if (obj != null)
 			{

@@ -786,7 +786,7 @@ namespace RichText.Html
 						}
 					}
 					if(isSpecialChar)
-					aoh.EntityDecoder.nki(stringBuilder, entity);
+					aoh.EntityDecoder.AppendDecoded(stringBuilder, entity);
 					else
 					{
 						// Without a ';' the '&' is not an entity. The scan is undone and the '&'

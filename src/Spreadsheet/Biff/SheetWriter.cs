@@ -311,7 +311,7 @@ namespace Spreadsheet.Biff
                                         FormulaRecord formulaRecord = new FormulaRecord(entry.formulaBytes);
                                         // The column fits the byte, since columns past 255 end the
                                         // row above.
-                                        formulaRecord.SetCellHeader((ushort)rowIndex, (byte)column, (ushort)xfIndex, cachedValue, cell.IsSpillAnchor(), _sheet.BookName().GetSettings().qoi, _sheet.BookName().GetSettings().Is1904DateSystem());
+                                        formulaRecord.SetCellHeader((ushort)rowIndex, (byte)column, (ushort)xfIndex, cachedValue, cell.IsSpillAnchor(), _sheet.BookName().GetSettings().FormulaRecordFlags, _sheet.BookName().GetSettings().Is1904DateSystem());
                                         formulaRecord.WriteTo(cellWriter);
                                         // The formula record is followed by its locked (array) or
                                         // unlocked (shared) definition, or else by its name-based

@@ -222,7 +222,7 @@ namespace Spreadsheet.Xml
                                 {
                                     // When no file exists at the path, the model is asked for a
                                     // stream instead. A null result leaves the image without data.
-                                    Stream stream = model.nkl(ref source, image.GetPath());
+                                    Stream stream = model.OpenStream(ref source, image.GetPath());
                                     if (stream != null)
                                         image.SetData(stream);
                                 }

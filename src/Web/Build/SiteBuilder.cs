@@ -1025,7 +1025,7 @@ namespace Web.Build
 				// is listed yet.
 				if (!file.alcw || !ContainsFile(file.alcx))
 				{
-					if (!project.GetSettings().method_7())
+					if (!project.GetSettings().KeepsSourceParts())
 					{
 						string target = file.alcz;
 						if (target != null
@@ -1051,7 +1051,7 @@ namespace Web.Build
 			for (int i = 0; i < connections.Count; ++ i)
 			{
 				App.Data.ConnectionSettings settings = (App.Data.ConnectionSettings) connections[i];
-				if (!project.GetSettings().method_7())
+				if (!project.GetSettings().KeepsSourceParts())
 				{
 					string secret = settings.Secret;
 					if (secret != null

@@ -25,7 +25,7 @@ namespace Web.Config
 		internal void WriteTo(XmlTextWriter ostream)
 		{
 			Settings4.PackageArchive archive = siteBuilder.resources;
-			ld.ArchiveEntry node = archive.GetEntry(options.mxt);
+			ld.ArchiveEntry node = archive.GetEntry(options.Path);
 			Stream isStream = archive.OpenEntry(node);
 			document = App.Xml.XmlHelper.LoadXmlFromStream(isStream);
 			isStream.Close();
@@ -42,11 +42,11 @@ namespace Web.Config
 			XmlElement rootElt = document.DocumentElement;
 			App.Xml.XmlHelper.RemoveAttributeByName(rootElt, "BXPISQ");
 			App.Xml.XmlHelper.RemoveAttributeByName(rootElt, "BXPIWC");
-			if (!options.mxy())
+			if (!options.AdvancesOnClick())
 			{
 				AddAttribute(rootElt, "ID", "BXP_PROGRAM_");
 			}
-			if (!options.mxw())
+			if (!options.AdvancesAfterTime())
 			{
 				AddAttribute(rootElt, "StubName", "BXP_PROGRAM_");
 			}

@@ -64,8 +64,8 @@ namespace Workbook.Ptg
 						rangeBounds[0] = BitConverter.ToUInt16(rawValidationData, offset + 1);
 						if (convert)
 						{
-							rangeBounds[1] = axa.OffsetCalculator.aehf(rawValidationData, offset + 3, startingColIndex, rawValidationData[offset + 6]);
-							rangeBounds[2] = axa.OffsetCalculator.aehg(rawValidationData, offset + 5, startingRowIndex, rawValidationData[offset + 6]);
+							rangeBounds[1] = axa.OffsetCalculator.ReadRow(rawValidationData, offset + 3, startingColIndex, rawValidationData[offset + 6]);
+							rangeBounds[2] = axa.OffsetCalculator.ReadColumn(rawValidationData, offset + 5, startingRowIndex, rawValidationData[offset + 6]);
 						}
 						else
 						{
@@ -89,10 +89,10 @@ namespace Workbook.Ptg
 							rangeBounds[0] = BitConverter.ToUInt16(rawValidationData, offset + 1);
 							if (convert)
 							{
-								rangeBounds[1] = axa.OffsetCalculator.aehf(rawValidationData, offset + 3, startingColIndex, rawValidationData[offset + 8]);
-								rangeBounds[2] = axa.OffsetCalculator.aehg(rawValidationData, offset + 7, startingRowIndex, rawValidationData[offset + 8]);
-								rangeBounds[3] = axa.OffsetCalculator.aehf(rawValidationData, offset + 5, startingColIndex, rawValidationData[offset + 10]);
-								rangeBounds[4] = axa.OffsetCalculator.aehg(rawValidationData, offset + 9, startingRowIndex, rawValidationData[offset + 10]);
+								rangeBounds[1] = axa.OffsetCalculator.ReadRow(rawValidationData, offset + 3, startingColIndex, rawValidationData[offset + 8]);
+								rangeBounds[2] = axa.OffsetCalculator.ReadColumn(rawValidationData, offset + 7, startingRowIndex, rawValidationData[offset + 8]);
+								rangeBounds[3] = axa.OffsetCalculator.ReadRow(rawValidationData, offset + 5, startingColIndex, rawValidationData[offset + 10]);
+								rangeBounds[4] = axa.OffsetCalculator.ReadColumn(rawValidationData, offset + 9, startingRowIndex, rawValidationData[offset + 10]);
 							}
 							else
 							{

@@ -326,7 +326,7 @@ namespace ok.Records {
                         string dataEntryName = FeatureFlags.atbh(403014) + settings.Location;
                         target = new LinkTarget(NameScope.External);
                         SheetImporter importer = new SheetImporter(loader, target);
-                        importer.ajyj(
+                        importer.Read(
                             PackageLoader.ReadEntryBytes(archive, dataEntryName), idMap);
                         targets.tze(target);
                         break;
@@ -388,7 +388,7 @@ namespace ok.Records {
                 buffer = loader.ReadLengthPrefixedBytes(reader);
 
                 if ((buffer[0] & 1) != 0)
-                    workbook.GetSettings().qqb(true);
+                    workbook.GetSettings().SetDate1904(true);
                 info.mic = ((buffer[0] & 8) >> 3).ToString();
                 info.mie = ((BitConverter.ToInt16(buffer, 0) & 384) >> 7).ToString();
 
@@ -424,20 +424,20 @@ namespace ok.Records {
                     case 158:
                         buffer = loader.ReadLengthPrefixedBytes(
                             reader);
-                        book.GetWorkbook().GetSettings().method_13(BitConverter.ToInt32(buffer, 0));
-                        book.GetWorkbook().GetSettings().method_15(
+                        book.GetWorkbook().GetSettings().SetWindowLeft(BitConverter.ToInt32(buffer, 0));
+                        book.GetWorkbook().GetSettings().SetWindowTop(
                             BitConverter.ToInt32(buffer, 4));
-                        book.GetWorkbook().GetSettings().method_17(
+                        book.GetWorkbook().GetSettings().SetWindowWidth(
                             BitConverter.ToInt32(buffer, 8));
-                        book.GetWorkbook().GetSettings().method_19(
+                        book.GetWorkbook().GetSettings().SetWindowHeight(
                             BitConverter.ToInt32(buffer, 12));
-                        book.GetWorkbook().GetSettings().qrc(
+                        book.GetWorkbook().GetSettings().SetTabRatio(
                             BitConverter.ToInt32(buffer, 16));
                         book.SetFirstVisibleIndex(BitConverter.ToInt32(buffer, 20));
                         book.SetActiveIndex(BitConverter.ToInt32(buffer, 24));
-                        book.GetWorkbook().GetSettings().qsk(
+                        book.GetWorkbook().GetSettings().SetWindowHidden(
                             (buffer[28] & 1) != 0);
-                        book.GetWorkbook().GetSettings().qsi(
+                        book.GetWorkbook().GetSettings().SetWindowIconic(
                             (buffer[28] & 4) != 0);
                         book.GetWorkbook().GetSettings().SetShowHorizontalScrollBar(
                             (buffer[28] & 8) != 0);

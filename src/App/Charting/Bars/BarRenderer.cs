@@ -23,8 +23,8 @@ namespace App.Charting.Bars
         {
             try
             {
-                double upperLimit = (double)App.Charting6.RendererBase.ComputeValue(this.series, this.settings.kmq(), this.scale, this.engine);
-                double lowerLimit = (double)App.Charting6.RendererBase.ComputeValue(this.series, this.settings.kmp(), this.scale, this.engine);
+                double upperLimit = (double)App.Charting6.RendererBase.ComputeValue(this.series, this.settings.GetMaximum(), this.scale, this.engine);
+                double lowerLimit = (double)App.Charting6.RendererBase.ComputeValue(this.series, this.settings.GetMinimum(), this.scale, this.engine);
                 float fraction = 0;
                 // Equal limits would divide by zero, so a value on the limit gets half, a value
                 // above it gets the full fraction, and a value below it gets none.
@@ -53,20 +53,20 @@ namespace App.Charting.Bars
                 // Example: kmv 10, kmx 90 and fraction 0.5 give (0.5*80+10)/100 = 0.5 of the
                 // width. Values beyond the limits are clamped to 0.1..0.9 below. If kmv exceeds
                 // kmx, the kmv clamp is applied last and wins.
-                fraction = (((float)(((fraction * (this.settings.kmx() - this.settings.kmv())) + this.settings.kmv()))) / (float)100);
-                if (fraction > (this.settings.kmx() / (float)100))
+                fraction = (((float)(((fraction * (this.settings.GetMaxLength() - this.settings.GetMinLength())) + this.settings.GetMinLength()))) / (float)100);
+                if (fraction > (this.settings.GetMaxLength() / (float)100))
                 {
-                    fraction = this.settings.kmx() / (float)100;
+                    fraction = this.settings.GetMaxLength() / (float)100;
                 }
-                if (fraction < (this.settings.kmv() / (float)100))
+                if (fraction < (this.settings.GetMinLength() / (float)100))
                 {
-                    fraction = this.settings.kmv() / (float)100;
+                    fraction = this.settings.GetMinLength() / (float)100;
                 }
-                System.Drawing.Color barColor = System.Drawing.Color.FromArgb(((int)(0xff)), this.settings.kmt());
+                System.Drawing.Color barColor = System.Drawing.Color.FromArgb(((int)(0xff)), this.settings.GetResolvedFillColor());
                 System.Drawing.Color fadeColor = System.Drawing.Color.FromArgb(((int)(0xff)), 255, 255, 255);
                 // The bar is inset one unit at the top and at the bottom.
                 System.Drawing.RectangleF barBounds = new System.Drawing.RectangleF(new System.Drawing.PointF(bounds.Location.X,(bounds.Location.Y + 1)), new System.Drawing.SizeF((bounds.Width * fraction), (bounds.Height - 2)));
-                System.Collections.ArrayList shapes = aqc.BarFactory.affx(barColor, fadeColor, barBounds, (kp.GradientKind)5, 1);
+                System.Collections.ArrayList shapes = aqc.BarFactory.CreateGradientShapes(barColor, fadeColor, barBounds, (kp.GradientKind)5, 1);
                 zw.DrawingGroup group = new zw.DrawingGroup();
                 // The bar bounds are set on the group before the gradient shapes are added.
                 group.vmethod_2(new xe.BoundedShape(barBounds));
@@ -84,7 +84,7 @@ namespace App.Charting.Bars
         
         public override bool CanRender()
         {
-            return this.settings.kmz();
+            return this.settings.IsValueShown();
         }
 
     }

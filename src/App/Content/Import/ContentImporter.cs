@@ -24,7 +24,7 @@ namespace App.Content.Import
             // input.
             if (options != null && options is App.Options.ParserOptions)
             {
-                workbook.GetSettings().qrw(((App.Options.ParserOptions)options).GetEncoding());
+                workbook.GetSettings().SetEncoding(((App.Options.ParserOptions)options).GetEncoding());
                 parser = new App.Markup.MarkupParser(path, workbook, (App.Options.ParserOptions)options, System.Text.Encoding.UTF8);
             }
             else
@@ -59,7 +59,7 @@ namespace App.Content.Import
                 App.Markup.MarkupParser parser = null;
                 if (options != null && options is App.Options.ParserOptions)
                 {
-                    workbook.GetSettings().qrw(((App.Options.ParserOptions)options).GetEncoding());
+                    workbook.GetSettings().SetEncoding(((App.Options.ParserOptions)options).GetEncoding());
                     parser = new App.Markup.MarkupParser(stream, workbook, (App.Options.ParserOptions)options, System.Text.Encoding.UTF8);
                 }
                 else

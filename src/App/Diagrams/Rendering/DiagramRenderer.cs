@@ -68,14 +68,14 @@ namespace App.Diagrams.Rendering
             Pen pen = null;
             // Both branches use the same jwg() colour and jwl() width. Dash styles are only
             // applied when jwk() is 0.
-            if ((int)lineStyle.jwk() != 0)
+            if ((int)lineStyle.GetCompoundLines() != 0)
             {
-                pen = new Pen(lineStyle.jwg(), lineStyle.Width());
+                pen = new Pen(lineStyle.GetColor(), lineStyle.Width());
             }
             else
             {
-                pen = new Pen(lineStyle.jwg(), lineStyle.Width());
-                switch (lineStyle.jwi())
+                pen = new Pen(lineStyle.GetColor(), lineStyle.Width());
+                switch (lineStyle.GetDashKind())
                 {
                     case DashKind.Dash:
                         pen.DashStyle = DashStyle.Custom;
@@ -107,7 +107,7 @@ namespace App.Diagrams.Rendering
             }
             // CompoundArray pairs give the start and end of each line as fractions of the pen
             // width, increasing from 0 to 1. Kinds not listed keep one solid band.
-            switch (lineStyle.jwe())
+            switch (lineStyle.GetCompound())
             {
                 case CompoundKind.Triple:
                     // Triple on a 6-unit pen gives bands at 0–1, 2–4 and 5–6: thin, thick and
@@ -141,10 +141,10 @@ namespace App.Diagrams.Rendering
         {
             // The start end uses method_2/4/6 and the other end uses method_8/10/12. An end whose
             // kind is None keeps the pen's default cap.
-            if (myStyle.method_2() != ArrowHeadKind.None)
-                ApplyArrowCap(pen, myStyle.method_2(), myStyle.method_4(), myStyle.method_6(), true, myStyle);
-            if (myStyle.method_8() != ArrowHeadKind.None)
-                ApplyArrowCap(pen, myStyle.method_8(), myStyle.method_10(), myStyle.method_12(), false, myStyle);
+            if (myStyle.GetStartHead() != ArrowHeadKind.None)
+                ApplyArrowCap(pen, myStyle.GetStartHead(), myStyle.GetStartLength(), myStyle.GetStartWidth(), true, myStyle);
+            if (myStyle.GetEndHead() != ArrowHeadKind.None)
+                ApplyArrowCap(pen, myStyle.GetEndHead(), myStyle.GetEndLength(), myStyle.GetEndWidth(), false, myStyle);
         }
 
         /// <summary>
@@ -902,7 +902,7 @@ namespace App.Diagrams.Rendering
                 // Start sizes scale with jwl(): widths are 3, 4 and 6 times it and lengths 5, 4
                 // and 6 times. With jwl() 2, Medium and Medium give 8 and 8. Values not listed
                 // leave 0.
-                switch (style.method_6())
+                switch (style.GetStartWidth())
                 {
                     case ArrowWidth.Narrow:
                         startWidth = 3f * lineWidth;
@@ -914,7 +914,7 @@ namespace App.Diagrams.Rendering
                         startWidth = 6f * lineWidth;
                         break;
                 }
-                switch (style.method_4())
+                switch (style.GetStartLength())
                 {
                     case ArrowSize.Small:
                         startLength = 5f * lineWidth;
@@ -927,7 +927,7 @@ namespace App.Diagrams.Rendering
                         break;
                 }
                 // Open heads get 2 × jwl() more in both directions.
-                if (style.method_2() == ArrowHeadKind.Open)
+                if (style.GetStartHead() == ArrowHeadKind.Open)
                 {
                     startLength += 2f * lineWidth;
                     startWidth += 2f * lineWidth;
@@ -938,7 +938,7 @@ namespace App.Diagrams.Rendering
                 double diagonal = Math.Sqrt(Math.Pow(textObj.Width(), 2d) + Math.Pow(textObj.Height(), 2d));
                 double offsetX = 0d;
                 double offsetY = 0d;
-                switch (style.method_2())
+                switch (style.GetStartHead())
                 {
                     case ArrowHeadKind.Normal:
                     case ArrowHeadKind.Diamond:
@@ -993,14 +993,14 @@ namespace App.Diagrams.Rendering
                 PointF[] startPoints;
                 // With no start head, a pair jwl() apart crosses the start corner. With a head, a
                 // pair startLength apart crosses the tip.
-                if (style.method_2() == ArrowHeadKind.None)
+                if (style.GetStartHead() == ArrowHeadKind.None)
                     startPoints = GetPerpendicularPoints(fromX, fromY, fromX, fromY, lineWidth, toX, toY);
                 else
                     startPoints = GetPerpendicularPoints(fromX, fromY, tipX, tipY, startLength, toX, toY);
                 points.AddRange(startPoints);
                 // Rectangle and Circle heads reach past the corner, so a point half startWidth
                 // outside it is added along the diagonal.
-                if (style.method_2() == ArrowHeadKind.Rectangle)
+                if (style.GetStartHead() == ArrowHeadKind.Rectangle)
                 {
                     double half = startWidth / 2f;
                     offsetX = textObj.Width() * half / diagonal;
@@ -1009,7 +1009,7 @@ namespace App.Diagrams.Rendering
                     double y = (textObj.ZOrder == 1 || textObj.ZOrder == 4) ? textObj.Top() - offsetY : textObj.Bounds().Bottom + offsetY;
                     points.Add(new PointF((float)x, (float)y));
                 }
-                else if (style.method_2() == ArrowHeadKind.Circle)
+                else if (style.GetStartHead() == ArrowHeadKind.Circle)
                 {
                     double half = startWidth / 2f;
                     offsetX = textObj.Width() * half / diagonal;
@@ -1022,7 +1022,7 @@ namespace App.Diagrams.Rendering
                 // length.
                 float endLength = 0f;
                 float endWidth = 0f;
-                switch (style.method_12())
+                switch (style.GetEndWidth())
                 {
                     case ArrowWidth.Narrow:
                         endWidth = 3f * lineWidth;
@@ -1034,7 +1034,7 @@ namespace App.Diagrams.Rendering
                         endWidth = 6f * lineWidth;
                         break;
                 }
-                switch (style.method_10())
+                switch (style.GetEndLength())
                 {
                     case ArrowSize.Small:
                         endLength = 3f * lineWidth;
@@ -1046,7 +1046,7 @@ namespace App.Diagrams.Rendering
                         endLength = 6f * lineWidth;
                         break;
                 }
-                if (style.method_8() == ArrowHeadKind.Open)
+                if (style.GetEndHead() == ArrowHeadKind.Open)
                 {
                     endLength += 2f * lineWidth;
                     endWidth += 2f * lineWidth;
@@ -1054,7 +1054,7 @@ namespace App.Diagrams.Rendering
                 double endDiagonal = Math.Sqrt(Math.Pow(textObj.Width(), 2d) + Math.Pow(textObj.Height(), 2d));
                 double endOffsetX = 0d;
                 double endOffsetY = 0d;
-                switch (style.method_8())
+                switch (style.GetEndHead())
                 {
                     case ArrowHeadKind.Normal:
                     case ArrowHeadKind.Diamond:
@@ -1105,12 +1105,12 @@ namespace App.Diagrams.Rendering
                         break;
                 }
                 PointF[] endPoints;
-                if (style.method_8() == ArrowHeadKind.None)
+                if (style.GetEndHead() == ArrowHeadKind.None)
                     endPoints = GetPerpendicularPoints(endFromX, endFromY, endFromX, endFromY, lineWidth, endToX, endToY);
                 else
                     endPoints = GetPerpendicularPoints(endFromX, endFromY, endTipX, endTipY, endLength, endToX, endToY);
                 points.AddRange(endPoints);
-                if (style.method_8() == ArrowHeadKind.Rectangle)
+                if (style.GetEndHead() == ArrowHeadKind.Rectangle)
                 {
                     double half = endWidth / 2f;
                     endOffsetX = textObj.Width() * half / endDiagonal;
@@ -1119,7 +1119,7 @@ namespace App.Diagrams.Rendering
                     double y = (textObj.ZOrder == 3 || textObj.ZOrder == 2) ? textObj.Top() - endOffsetY : textObj.Bounds().Bottom + endOffsetY;
                     points.Add(new PointF((float)x, (float)y));
                 }
-                else if (style.method_8() == ArrowHeadKind.Circle)
+                else if (style.GetEndHead() == ArrowHeadKind.Circle)
                 {
                     double half = endWidth / 2f;
                     endOffsetX = textObj.Width() * half / endDiagonal;
@@ -1157,16 +1157,16 @@ namespace App.Diagrams.Rendering
             bool hasStart = false;
             bool hasEnd = false;
             ArrowHeadKind kind = ArrowHeadKind.None;
-            if (textObj.Stroke().method_2() != ArrowHeadKind.None)
+            if (textObj.Stroke().GetStartHead() != ArrowHeadKind.None)
             {
-                kind = textObj.Stroke().method_2();
+                kind = textObj.Stroke().GetStartHead();
                 hasStart = true;
             }
             // When both ends carry a head, the end kind decides the case. hasStart and hasEnd
             // record which ends have one.
-            if (textObj.Stroke().method_8() != ArrowHeadKind.None)
+            if (textObj.Stroke().GetEndHead() != ArrowHeadKind.None)
             {
-                kind = textObj.Stroke().method_8();
+                kind = textObj.Stroke().GetEndHead();
                 hasEnd = true;
             }
             switch (kind)
@@ -1383,13 +1383,13 @@ namespace App.Diagrams.Rendering
                 offset = (textObj.Width() > textObj.Height() ? textObj.Width() : textObj.Height()) * 50000f / 100000f;
             // capWidth is shared by both calls and not read afterwards. The head lengths come back
             // through the last ref.
-            if (textObj.Stroke().method_2() != ArrowHeadKind.None)
+            if (textObj.Stroke().GetStartHead() != ArrowHeadKind.None)
             {
-                GetArrowCapSize(textObj.Stroke().method_2(), textObj.Stroke().method_4(), textObj.Stroke().method_6(), textObj.Stroke(), ref capWidth, ref startLength);
+                GetArrowCapSize(textObj.Stroke().GetStartHead(), textObj.Stroke().GetStartLength(), textObj.Stroke().GetStartWidth(), textObj.Stroke(), ref capWidth, ref startLength);
             }
-            if (textObj.Stroke().method_8() != ArrowHeadKind.None)
+            if (textObj.Stroke().GetEndHead() != ArrowHeadKind.None)
             {
-                GetArrowCapSize(textObj.Stroke().method_8(), textObj.Stroke().method_10(), textObj.Stroke().method_12(), textObj.Stroke(), ref capWidth, ref endLength);
+                GetArrowCapSize(textObj.Stroke().GetEndHead(), textObj.Stroke().GetEndLength(), textObj.Stroke().GetEndWidth(), textObj.Stroke(), ref capWidth, ref endLength);
             }
             // Wide shapes grow in height by jwl() plus both head lengths; tall shapes grow in
             // width. Width grows only once the offset reaches half the side. With no extra the
@@ -1640,7 +1640,7 @@ namespace App.Diagrams.Rendering
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
             result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             // With a head at either end, the shorter side gets 4 more.
-            if (textObj.Stroke().method_2() != ArrowHeadKind.None || textObj.Stroke().method_8() != ArrowHeadKind.None)
+            if (textObj.Stroke().GetStartHead() != ArrowHeadKind.None || textObj.Stroke().GetEndHead() != ArrowHeadKind.None)
             {
                 if (result.Width < result.Height)
                 {

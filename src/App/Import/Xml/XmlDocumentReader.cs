@@ -71,15 +71,15 @@ namespace App.Import.Xml
 				{
 					string attributeName = reader.LocalName;
 					if (attributeName == FeatureFlags.atbh(621398))
-						handler.aons = reader.Value;
+						handler.Name = reader.Value;
 					else if (attributeName == FeatureFlags.atbh(621410))
-						handler.aont = reader.Value;
+						handler.PageLayoutName = reader.Value;
 				}
 				reader.MoveToElement();
 			}
 			// The handler is added before its children are read, and they fill the same object
 			// afterwards.
-			workbook.Ranges.Add(handler.aons, handler);
+			workbook.Ranges.Add(handler.Name, handler);
 
 			reader.Read();
 			while (XmlHelper.WrapReader(reader))
@@ -92,32 +92,32 @@ namespace App.Import.Xml
 				{
 					// Each array has three slots and is created only once, so a repeated element
 					// overwrites only the slots it fills.
-					if (handler.aonw == null)
-						handler.aonw = new string[3];
-					ReadSections(handler.aonw);
+					if (handler.HeaderTexts == null)
+						handler.HeaderTexts = new string[3];
+					ReadSections(handler.HeaderTexts);
 				}
 				else if (localName == FeatureFlags.atbh(621462))
 				{
-					if (handler.aony == null)
-						handler.aony = new string[3];
+					if (handler.EvenHeaderTexts == null)
+						handler.EvenHeaderTexts = new string[3];
 					// aonu and aonv are set only from the second and fourth elements, and only
 					// when ReadSections returns true. A later false result leaves an earlier true
 					// value in place.
-					if (ReadSections(handler.aony))
-						handler.aonu = true;
+					if (ReadSections(handler.EvenHeaderTexts))
+						handler.EvenHeaderShown = true;
 				}
 				else if (localName == FeatureFlags.atbh(621488))
 				{
-					if (handler.aonx == null)
-						handler.aonx = new string[3];
-					ReadSections(handler.aonx);
+					if (handler.FooterTexts == null)
+						handler.FooterTexts = new string[3];
+					ReadSections(handler.FooterTexts);
 				}
 				else if (localName == FeatureFlags.atbh(621504))
 				{
-					if (handler.aonz == null)
-						handler.aonz = new string[3];
-					if (ReadSections(handler.aonz))
-						handler.aonv = true;
+					if (handler.EvenFooterTexts == null)
+						handler.EvenFooterTexts = new string[3];
+					if (ReadSections(handler.EvenFooterTexts))
+						handler.EvenFooterShown = true;
 				}
 			}
 		}

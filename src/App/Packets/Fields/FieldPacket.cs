@@ -138,10 +138,10 @@ namespace App.Packets.Fields {
 					buffer[offset] = 1;
 					offset += 12;
 					// Stored values are divided by 100000, so 50000 becomes 0.5.
-					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().aeda / 100000d), 0, buffer, offset, 8);
-					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().aedd / 100000d), 0, buffer, offset + 8, 8);
-					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().aedb / 100000d), 0, buffer, offset + 16, 8);
-					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().aedc / 100000d), 0, buffer, offset + 24, 8);
+					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().LeftInset / 100000d), 0, buffer, offset, 8);
+					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().RightInset / 100000d), 0, buffer, offset + 8, 8);
+					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().TopInset / 100000d), 0, buffer, offset + 16, 8);
+					Array.Copy(BitConverter.GetBytes(series.GetGradientFill().BottomInset / 100000d), 0, buffer, offset + 24, 8);
 				} else {
 					buffer[offset] = 0;
 					double angle = (double) series.GetAngle();
@@ -150,10 +150,10 @@ namespace App.Packets.Fields {
 					// Without a secondary gradient, the 32 bytes keep whatever the buffer already
 					// holds.
 					if (series.GetSecondaryGradient() != null) {
-						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().aeda / 100000d), 0, buffer, offset, 8);
-						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().aedd / 100000d), 0, buffer, offset + 8, 8);
-						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().aedb / 100000d), 0, buffer, offset + 16, 8);
-						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().aedc / 100000d), 0, buffer, offset + 24, 8);
+						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().LeftInset / 100000d), 0, buffer, offset, 8);
+						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().RightInset / 100000d), 0, buffer, offset + 8, 8);
+						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().TopInset / 100000d), 0, buffer, offset + 16, 8);
+						Array.Copy(BitConverter.GetBytes(series.GetSecondaryGradient().BottomInset / 100000d), 0, buffer, offset + 24, 8);
 					}
 				}
 				offset += 32;

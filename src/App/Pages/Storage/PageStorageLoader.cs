@@ -31,7 +31,7 @@ namespace App.Pages.Storage
 		private void Load()
 		{
 			atx.BuildOptions options = new atx.BuildOptions();
-			options.mxt = path;
+			options.Path = path;
 			// Options are registered with the path before the transition is examined, so they
 			// apply even when no transition is found.
 			sheet.EnsureHyperlinks().mya(options);
@@ -48,12 +48,12 @@ namespace App.Pages.Storage
 			// unchanged.
 			if (text == "0")
 			{
-				options.mxv = false;
+				options.AdvanceOnClick = false;
 			}
 			string text2 = Converters2.EnumTextMapper.GetAttributeValue(xmlElement, "advTm");
 			if (text2 == "0")
 			{
-				options.mxu = false;
+				options.AdvanceAfterTime = false;
 			}
 		}
 	}

@@ -27,10 +27,10 @@ namespace App.Pdf.ImageObjects
             writer.aelb("<UnlzwInfo>", " #513");
             writer.aelb("<ColorMapInfo>", colorTable.GetIndirectReference());
             // The transparency entries are written only when method_2 returns false.
-            if (!imageFlags.method_2())
+            if (!imageFlags.IsEmpty())
             {
                 writer.aelb("<TransparentColorInfo>", " #525");
-                writer.aelb("<TransparentColorIndex>", imageFlags.method_3());
+                writer.aelb("<TransparentColorIndex>", imageFlags.GetOutlineReference());
             }
             if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)
             {
@@ -43,7 +43,7 @@ namespace App.Pdf.ImageObjects
             writer.EndObject();
 
             colorTable.WriteObject(writer);
-            imageFlags.amka(writer);
+            imageFlags.WriteOutline(writer);
             // This repeats the PdfA test above, so the objects written here match the ones
             // referenced in the entry.
             if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)

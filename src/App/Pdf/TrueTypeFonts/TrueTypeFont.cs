@@ -124,7 +124,7 @@ namespace App.Pdf.TrueTypeFonts
         {
             StringBuilder text = new StringBuilder();
             text.Append(" #660");
-            String sj = string.Format(" #666", method_0());
+            String sj = string.Format(" #666", GetObjectNumber());
             for (int s = 0; s < sj.Length; s++)
                 text.Append((char)(sj[s] + 17));
             return text.ToString();

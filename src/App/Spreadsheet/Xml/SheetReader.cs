@@ -181,7 +181,7 @@ namespace App.Spreadsheet.Xml
         private void ReadExtensionList(XmlTextReader reader)
         {
             // ReadOuterXml consumes the element and returns its markup, which is stored unparsed.
-            this.registry.Host.kdy.mho.aedi(cph.AttributeKind.ExtensionList, reader.ReadOuterXml());
+            this.registry.Host.kdy.mho.SetValue(cph.AttributeKind.ExtensionList, reader.ReadOuterXml());
         }
 
         [Markup2.FlagAttribute(true)]
@@ -1958,7 +1958,7 @@ namespace App.Spreadsheet.Xml
                         // When qrr() is non-zero, the scheme font replaces the name read so far. A
                         // name element that comes after this element sets the name again, so
                         // element order matters.
-                        if (host.GetSettings().qrr() != 0)
+                        if (host.GetSettings().GetLanguageId() != 0)
                         {
                             bool isMajor = true;
                             // Only this lowercase token selects false. Any other scheme value
@@ -1968,7 +1968,7 @@ namespace App.Spreadsheet.Xml
                                 isMajor = false;
                             }
 
-                            string themeFont = host.kec.ubm.ajii(host.GetSettings().qrr(), isMajor);
+                            string themeFont = host.kec.ubm.ajii(host.GetSettings().GetLanguageId(), isMajor);
 
                             // When ajii returns null, the name already read is kept.
                             if (themeFont != null)
@@ -2095,7 +2095,7 @@ namespace App.Spreadsheet.Xml
                         reader.MoveToElement();
                         if (0 < attributes.Count)
                         {
-                            this.registry.Host.kdy.mho.aedi(cph.AttributeKind.RootAttributes, attributes);
+                            this.registry.Host.kdy.mho.SetValue(cph.AttributeKind.RootAttributes, attributes);
                         }
                     }
                 }
@@ -2131,7 +2131,7 @@ namespace App.Spreadsheet.Xml
                         hm.CellFormat format = this.ReadCellFormat(reader);
                         Formatting3.CellStyle style = new Formatting3.CellStyle(this.workbook);
                         XmlDocumentReader.ApplyFormatting(style, format);
-                        this.workbook.method_56().ucg(style);
+                        this.workbook.method_56().Add(style);
                     }
                     else
                     {

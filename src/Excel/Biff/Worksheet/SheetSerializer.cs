@@ -76,12 +76,12 @@ namespace Excel.Biff.Worksheet
 						b.ChunkWriter chunkWriter = new b.ChunkWriter();
 						for (remaining = data.Length - offset; remaining > 8224; remaining = data.Length - offset)
 						{
-							chunkWriter.asuy(data, offset, 8224);
-							chunkWriter.asvg(this.writer);
+							chunkWriter.SetData(data, offset, 8224);
+							chunkWriter.WriteRecord(this.writer);
 							offset += 8224;
 						}
-						chunkWriter.asuy(data, offset, remaining);
-						chunkWriter.asvg(this.writer);
+						chunkWriter.SetData(data, offset, remaining);
+						chunkWriter.WriteRecord(this.writer);
 					}
 				}
 			}
@@ -124,7 +124,7 @@ namespace Excel.Biff.Worksheet
 			int headerSize = 0;
 			if (isFirst)
 			{
-				headerSize = chunkWriter.asvb(this.items, item);
+				headerSize = chunkWriter.PrepareHeader(this.items, item);
 			}
 			Cells2.FormulaCell formulaCell = (Cells2.FormulaCell)item;
 			// Which records are written depends on the owner type. Owners other than the three
@@ -165,8 +165,8 @@ namespace Excel.Biff.Worksheet
 					// This runs once per record, so a range written as three records raises the
 					// font index by three.
 					cellFormat.SetFontIndex(cellFormat.GetFontIndex() + 1);
-					chunkWriter.asvd(formulaCell, headerSize, row, column, nextColumn);
-					chunkWriter.asvg(this.writer);
+					chunkWriter.SetControlShape(formulaCell, headerSize, row, column, nextColumn);
+					chunkWriter.WriteRecord(this.writer);
 					packetBuilder.WriteEntityHeader(item, entityIndex++);
 					packetBuilder.Flush(this.writer);
 					// Only the first record may carry the header.
@@ -186,8 +186,8 @@ namespace Excel.Biff.Worksheet
 				int column2 = 0;
 				App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(reference, out row2, out column2);
 				// The cast keeps only the low eight bits of the parsed column.
-				chunkWriter.asve(formulaCell, headerSize, row2, (byte)column2);
-				chunkWriter.asvg(this.writer);
+				chunkWriter.SetControlShape(formulaCell, headerSize, row2, (byte)column2);
+				chunkWriter.WriteRecord(this.writer);
 				Game.Packets.PacketBuilder packetBuilder2 = new Game.Packets.PacketBuilder();
 				packetBuilder2.WriteEntityHeader(item, item.GetObjectId());
 				packetBuilder2.Flush(this.writer);
@@ -208,8 +208,8 @@ namespace Excel.Biff.Worksheet
 					row3 = (ushort)(document.OriginX - 1 - (footers.Count() - j));
 					CellFormatting.CellFormat cellFormat3 = formulaCell.GetLayout().GetPageLayout();
 					cellFormat3.SetFontIndex(cellFormat3.GetFontIndex() + 1);
-					chunkWriter.asvd(formulaCell, headerSize, row3, column3, (byte)(column3 + 1));
-					chunkWriter.asvg(this.writer);
+					chunkWriter.SetControlShape(formulaCell, headerSize, row3, column3, (byte)(column3 + 1));
+					chunkWriter.WriteRecord(this.writer);
 					packetBuilder3.WriteEntityHeader(item, entityIndex3++);
 					packetBuilder3.Flush(this.writer);
 					headerSize = 0;
@@ -230,10 +230,10 @@ namespace Excel.Biff.Worksheet
 			int headerSize = 0;
 			if (isFirst)
 			{
-				headerSize = chunkWriter.asvb(this.items, item);
+				headerSize = chunkWriter.PrepareHeader(this.items, item);
 			}
-			chunkWriter.asvf(item, headerSize, this.groupStack);
-			chunkWriter.asvg(this.writer);
+			chunkWriter.SetShape(item, headerSize, this.groupStack);
+			chunkWriter.WriteRecord(this.writer);
 			Game.Packets.PacketBuilder packetBuilder = new Game.Packets.PacketBuilder();
 			packetBuilder.WriteEntityBody(item);
 			packetBuilder.Flush(this.writer);
@@ -302,8 +302,8 @@ namespace Excel.Biff.Worksheet
 				return;
 			}
 			b.ChunkWriter chunkWriter = new b.ChunkWriter();
-			chunkWriter.asuz();
-			chunkWriter.asvg(this.writer);
+			chunkWriter.SetEmptyTextBox();
+			chunkWriter.WriteRecord(this.writer);
 			Packets3.RangePacketBuilder rangePacketBuilder = new Packets3.RangePacketBuilder();
 			int textLength = 0;
 			// Null and empty text both give length 0. The cast keeps only the low 16 bits, so

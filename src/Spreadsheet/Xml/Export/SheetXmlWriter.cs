@@ -454,19 +454,19 @@ namespace Spreadsheet.Xml.Export
 					{
 						// Entries with no ranges are skipped, and a method_1 value of 0 is left
 						// out.
-						if (current.method_0() != null && current.method_0().Count != 0)
+						if (current.GetRanges() != null && current.GetRanges().Count != 0)
 						{
 							writer.WriteStartElement(FeatureFlags.atbh(469092));
-							if (current.method_1() != 0)
+							if (current.GetPasswordHash() != 0)
 							{
-								writer.WriteAttributeString(FeatureFlags.atbh(469124), Formatting2.InvariantFormat.FormatIntWide(current.method_1()));
+								writer.WriteAttributeString(FeatureFlags.atbh(469124), Formatting2.InvariantFormat.FormatIntWide(current.GetPasswordHash()));
 							}
-							string value = EnumTextMapper.FormatRangeListA1(current.method_0(), 0, current.method_0().Count);
+							string value = EnumTextMapper.FormatRangeListA1(current.GetRanges(), 0, current.GetRanges().Count);
 							writer.WriteAttributeString(FeatureFlags.atbh(469144), value);
-							writer.WriteAttributeString(FeatureFlags.atbh(469158), current.wdt());
-							if (current.web() != null)
+							writer.WriteAttributeString(FeatureFlags.atbh(469158), current.GetTitle());
+							if (current.GetSecurityDescriptor() != null)
 							{
-								writer.WriteAttributeString(FeatureFlags.atbh(469170), current.web());
+								writer.WriteAttributeString(FeatureFlags.atbh(469170), current.GetSecurityDescriptor());
 							}
 							writer.WriteEndElement();
 						}
@@ -493,19 +493,19 @@ namespace Spreadsheet.Xml.Export
 				if (protection.vru != null)
 				{
 					ajt.ddz password = protection.vru;
-					if (password.myc == null)
+					if (password.hashAlgorithm == null)
 					{
-						if (password.method_0() != 0)
+						if (password.GetLegacyHash() != 0)
 						{
-							writer.WriteAttributeString(FeatureFlags.atbh(469244), Formatting2.InvariantFormat.FormatIntWide(password.method_0()));
+							writer.WriteAttributeString(FeatureFlags.atbh(469244), Formatting2.InvariantFormat.FormatIntWide(password.GetLegacyHash()));
 						}
 					}
 					else
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(469264), password.myc);
-						writer.WriteAttributeString(FeatureFlags.atbh(469294), Convert.ToBase64String(password.myd));
-						writer.WriteAttributeString(FeatureFlags.atbh(469316), Convert.ToBase64String(password.mye));
-						writer.WriteAttributeString(FeatureFlags.atbh(469338), EnumTextMapper.FormatInt(password.myf));
+						writer.WriteAttributeString(FeatureFlags.atbh(469264), password.hashAlgorithm);
+						writer.WriteAttributeString(FeatureFlags.atbh(469294), Convert.ToBase64String(password.hashValue));
+						writer.WriteAttributeString(FeatureFlags.atbh(469316), Convert.ToBase64String(password.saltValue));
+						writer.WriteAttributeString(FeatureFlags.atbh(469338), EnumTextMapper.FormatInt(password.spinCount));
 					}
 				}
 				// vtp, vtt, vtx, vuf and vuj write their attribute when false; all the other flags
@@ -1580,10 +1580,10 @@ namespace Spreadsheet.Xml.Export
 			// example, 2 and 9 give the letters for column 2 followed by "10".
 			string value = SpreadsheetUtils.ToColumnLetters(this.sheet.OffsetYValue()) + EnumTextMapper.FormatInt(this.sheet.OffsetXValue() + 1);
 			writer.WriteAttributeString(FeatureFlags.atbh(474136), value);
-			aog.gmi view = aog.gmi.arpo(this.sheet);
-			if (view.arpj != null)
+			aog.gmi view = aog.gmi.GetKept(this.sheet);
+			if (view.Pane != null)
 			{
-				m.gmj pane = view.arpj;
+				m.gmj pane = view.Pane;
 				writer.WriteStartElement(FeatureFlags.atbh(474162));
 				// Pane split values of 0.0 and null pane references are left out. The last pane
 				// attribute is always written.
@@ -1606,7 +1606,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteAttributeString(FeatureFlags.atbh(474256), pane.arpp);
 				writer.WriteEndElement();
 			}
-			ArrayList arrayList = view.arpk;
+			ArrayList arrayList = view.Selections;
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				ats.gmk selection = (ats.gmk)arrayList[i];
@@ -2923,70 +2923,70 @@ namespace Spreadsheet.Xml.Export
 			// that differ from their zero or Custom defaults.
 			if (rule.IsSimpleRule() && extended)
 			{
-				writer.WriteAttributeString(FeatureFlags.atbh(477422), EnumTextMapper.FormatInt(bar.kmv()));
-				writer.WriteAttributeString(FeatureFlags.atbh(477444), EnumTextMapper.FormatInt(bar.kmx()));
-				if ((int)bar.kmh() == 0)
+				writer.WriteAttributeString(FeatureFlags.atbh(477422), EnumTextMapper.FormatInt(bar.GetMinLength()));
+				writer.WriteAttributeString(FeatureFlags.atbh(477444), EnumTextMapper.FormatInt(bar.GetMaxLength()));
+				if ((int)bar.GetGradient() == 0)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477466), FeatureFlags.atbh(477486));
 				}
-				if (bar.kml().kln() == zx.dbw.Custom)
+				if (bar.GetBorder().GetMode() == zx.dbw.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477492), FeatureFlags.atbh(477508));
 				}
-				if ((int)bar.kmj() != 0)
+				if ((int)bar.GetDirection() != 0)
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(477514), EnumTextMapper.FormatJfKind(bar.kmj()));
+					writer.WriteAttributeString(FeatureFlags.atbh(477514), EnumTextMapper.FormatJfKind(bar.GetDirection()));
 				}
-				if (bar.kmm().knj() != bno.dbz.Custom)
+				if (bar.GetNegativeFormat().GetBorderMode() != bno.dbz.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477536), FeatureFlags.atbh(477612));
 				}
-				if (bar.kmm().knn() == bno.dbz.Custom)
+				if (bar.GetNegativeFormat().GetFillMode() == bno.dbz.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477618), FeatureFlags.atbh(477682));
 				}
-				if ((int)bar.kmf() != 0)
+				if ((int)bar.GetAxisPosition() != 0)
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(477688), EnumTextMapper.FormatAxvKind(bar.kmf()));
+					writer.WriteAttributeString(FeatureFlags.atbh(477688), EnumTextMapper.FormatAxvKind(bar.GetAxisPosition()));
 				}
 			}
 			else
 			{
 				// Lengths 10 and 90 are left out of the plain form.
-				if (bar.kmv() != 10)
+				if (bar.GetMinLength() != 10)
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(477716), EnumTextMapper.FormatInt(bar.kmv()));
+					writer.WriteAttributeString(FeatureFlags.atbh(477716), EnumTextMapper.FormatInt(bar.GetMinLength()));
 				}
-				if (bar.kmx() != 90)
+				if (bar.GetMaxLength() != 90)
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(477738), EnumTextMapper.FormatInt(bar.kmx()));
+					writer.WriteAttributeString(FeatureFlags.atbh(477738), EnumTextMapper.FormatInt(bar.GetMaxLength()));
 				}
 			}
-			if (!bar.kmz())
+			if (!bar.IsValueShown())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(477760), FeatureFlags.atbh(477782));
 			}
-			this.WriteValueObject(writer, bar.kmp(), extended, true);
-			this.WriteValueObject(writer, bar.kmq(), extended, true);
+			this.WriteValueObject(writer, bar.GetMinimum(), extended, true);
+			this.WriteValueObject(writer, bar.GetMaximum(), extended, true);
 			if (!extended)
 			{
 				Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetFillColor(), FeatureFlags.atbh(477788));
 			}
 			else
 			{
-				if (bar.kml().kln() == zx.dbw.Custom)
+				if (bar.GetBorder().GetMode() == zx.dbw.Custom)
 				{
-					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.kml().method_0(), FeatureFlags.atbh(477802));
+					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetBorder().GetColor(), FeatureFlags.atbh(477802));
 				}
-				if (bar.kmm().knn() == bno.dbz.Automatic)
+				if (bar.GetNegativeFormat().GetFillMode() == bno.dbz.Automatic)
 				{
-					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.kmm().method_2(), FeatureFlags.atbh(477836));
+					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetNegativeFormat().GetBorderColor(), FeatureFlags.atbh(477836));
 				}
-				if (bar.kml().kln() == zx.dbw.Custom && bar.kmm().knj() != bno.dbz.Custom)
+				if (bar.GetBorder().GetMode() == zx.dbw.Custom && bar.GetNegativeFormat().GetBorderMode() != bno.dbz.Custom)
 				{
-					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.kmm().method_0(), FeatureFlags.atbh(477882));
+					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetNegativeFormat().GetFillColor(), FeatureFlags.atbh(477882));
 				}
-				Export11.DocumentXmlWriter.WriteColorValue(writer, bar.method_0(), FeatureFlags.atbh(477932));
+				Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetAxisColor(), FeatureFlags.atbh(477932));
 			}
 			writer.WriteEndElement();
 		}

@@ -987,7 +987,7 @@ namespace Spreadsheet.Xml.Import
 						case 6:
 						{
 							int cellIndex = this.sheet.Drawings().FindOrAdd(this.row, this.column);
-							this.drawingReader.agod(this.sheet.Drawings().Item(cellIndex).GetTextContent(), this.reader);
+							this.drawingReader.ReadAnnotation(this.sheet.Drawings().Item(cellIndex).GetTextContent(), this.reader);
 							continue;
 						}
 						default:
